@@ -1,0 +1,538 @@
+namespace galrarix.XLAddin
+{
+    using ExcelDna.Integration;
+    using galrarix.Library;
+    using galrarix.Query;
+    using stdole;
+    using System;
+    using System.Collections.Generic;
+    using System.Drawing;
+    using System.IO;
+    using System.Reflection;
+    using System.Windows.Forms;
+
+    internal static class CommandBarHelper
+    {
+        internal static IPictureDisp GetAssemblyImageIPictureDist(string ImageName)
+        {
+            try
+            {
+                Assembly executingAssembly = Assembly.GetExecutingAssembly();
+                IPictureDisp gettIPictureDisp = null;
+                List<string> list = new List<string>(executingAssembly.GetManifestResourceNames());
+                if (list.Contains(ImageName))
+                {
+                    Stream manifestResourceStream = executingAssembly.GetManifestResourceStream(ImageName);
+                    gettIPictureDisp = PictureAxHost.GettIPictureDispFromPicture(Image.FromStream(manifestResourceStream));
+                    manifestResourceStream.Close();
+                }
+                else
+                {
+                    executingAssembly = typeof(galrarix.Library.Resources).Assembly;
+                    List<string> list2 = new List<string>(executingAssembly.GetManifestResourceNames());
+                    if (list2.Contains(ImageName))
+                    {
+                        Stream manifestResourceStream = executingAssembly.GetManifestResourceStream(ImageName);
+                        gettIPictureDisp = PictureAxHost.GettIPictureDispFromPicture(Image.FromStream(manifestResourceStream));
+                        manifestResourceStream.Close();
+                    }
+                }
+                return gettIPictureDisp;
+            }
+            catch (Exception exception)
+            {
+                return null;
+            }
+        }
+
+        internal static Image GetAssemblyImage(string ImageName)
+        {
+            try
+            {
+                Image image = null;
+                Assembly executingAssembly = Assembly.GetExecutingAssembly();
+                List<string> list = new List<string>(executingAssembly.GetManifestResourceNames());
+                if (list.Contains(ImageName))
+                {
+                    Stream manifestResourceStream = executingAssembly.GetManifestResourceStream(ImageName);
+                    image = Image.FromStream(manifestResourceStream);
+                    manifestResourceStream.Close();
+                }
+                else
+                {
+                    executingAssembly = typeof(galrarix.Library.Resources).Assembly;
+                    List<string> list2 = new List<string>(executingAssembly.GetManifestResourceNames());
+                    if (list2.Contains(ImageName))
+                    {
+                        Stream manifestResourceStream = executingAssembly.GetManifestResourceStream(ImageName);
+                        image = Image.FromStream(manifestResourceStream);
+                        manifestResourceStream.Close();
+                    }
+                }
+                return image;
+            }
+            catch (Exception exception)
+            {
+                return null;
+            }
+        }
+
+        private static Image ConvertIconToImage(Icon newIcon)
+        {
+            Image image = null;
+            ImageList imageList = new ImageList();
+            try
+            {
+                imageList.Images.Add(newIcon);
+                imageList.TransparentColor = System.Drawing.Color.FromArgb(0xff, System.Drawing.Color.FromArgb(0xff, 0, 0xff));
+                image = imageList.Images[0];
+                return image;
+            }
+            catch (Exception exception)
+            {
+                MessageBox.Show(exception.Message);
+                return image;
+            }
+            finally
+            {
+                imageList.Dispose();
+            }
+        }
+
+        public static void SetPicture(string ImageName, string MaskImageName, object CommandBarControl)
+        {
+            try
+            {
+                IPictureDisp assemblyImageIPictureDist = GetAssemblyImageIPictureDist(ImageName);
+                if (assemblyImageIPictureDist != null)
+                {
+                    CommandBarControl.GetType().InvokeMember("Picture", BindingFlags.SetProperty, null, CommandBarControl, new object[] { assemblyImageIPictureDist }, StaticCore.Excel.CultureInfo);
+                }
+                if (MaskImageName != null)
+                {
+                    assemblyImageIPictureDist = GetAssemblyImageIPictureDist(MaskImageName);
+                    if (assemblyImageIPictureDist != null)
+                    {
+                        CommandBarControl.GetType().InvokeMember("Mask", BindingFlags.SetProperty, null, CommandBarControl, new object[] { assemblyImageIPictureDist }, StaticCore.Excel.CultureInfo);
+                    }
+                }
+            }
+            catch (Exception exception)
+            {
+            }
+        }
+
+        public static void SetPictureMask(string MaskImageName, object CommandBarControl)
+        {
+            try
+            {
+                IPictureDisp assemblyImageIPictureDist = GetAssemblyImageIPictureDist(MaskImageName);
+                if (assemblyImageIPictureDist != null)
+                {
+                    CommandBarControl.GetType().InvokeMember("Mask", BindingFlags.SetProperty, null, CommandBarControl, new object[] { assemblyImageIPictureDist }, StaticCore.Excel.CultureInfo);
+                }
+            }
+            catch (Exception exception)
+            {
+            }
+        }
+
+        /// <summary>
+        /// Removes this add-in's controls, plus the two default recalc items, from the named
+        /// command bar. Any failure of the automation calls propagates to the caller.
+        /// </summary>
+        public static void DeleteFromContextMenu(string HostCommandBarName)
+        {
+            object obj2 = StaticCore.Excel.CommandBar(HostCommandBarName);
+            obj2.GetType().InvokeMember("Controls", BindingFlags.GetProperty, null, obj2, null, StaticCore.Excel.CultureInfo);
+            // The count is read once before deleting, and the loop never grows past it.
+            int commandBarControlCount = GetCommandBarControlCount(HostCommandBarName);
+            List<string> defaultRecords = new List<string>() { "Recalculate Workbook", "Recalculate Range" };
+            // Controls are walked from the last index down to 1 because deleting shifts later
+            // items left; a forward walk would skip the item after each deleted one.
+            for (int i = commandBarControlCount; i >= 1; i--)
+            {
+                object commandControl = GetCommandControl(obj2, i);
+                if (commandControl != null)
+                {
+                    // Tag and Caption are read through ToString, so a control whose Tag returns
+                    // null throws here and ends the whole method, since this loop has no try.
+                    string text1 = commandControl.GetType().InvokeMember("Tag", BindingFlags.GetProperty, null, commandControl, null, StaticCore.Excel.CultureInfo).ToString();
+                    string str = commandControl.GetType().InvokeMember("Caption", BindingFlags.GetProperty, null, commandControl, null, StaticCore.Excel.CultureInfo).ToString();
+                    // Tagged controls are always removed; untagged or recalc-tagged controls are
+                    // removed only when their caption is one of the two default English captions,
+                    // so a localized caption added earlier survives here.
+                    if ((text1.StartsWith("JALRANEX") || ((((text1 == "") || (text1 == "JALRANEXRECALC")) && defaultRecords.Contains(str)))))
+                    {
+                        commandControl.GetType().InvokeMember("Delete", BindingFlags.InvokeMethod, null, commandControl, null, StaticCore.Excel.CultureInfo);
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Rebuilds the add-in's recalc items on the named bar. Old tagged items are deleted first
+        /// so that repeated calls do not stack duplicates.
+        /// </summary>
+        public static void CreateMenuReCalculate(string HostCommandBarName)
+        {
+            object obj2 = StaticCore.Excel.CommandBar(HostCommandBarName);
+            object obj3 = obj2.GetType().InvokeMember("Controls", BindingFlags.GetProperty, null, obj2, null, StaticCore.Excel.CultureInfo);
+            int commandBarControlCount = GetCommandBarControlCount(HostCommandBarName);
+            // Walks backwards so that deleting an item does not shift the index of the next item
+            // visited.
+            for (int i = commandBarControlCount; i >= 1; i--)
+            {
+                try
+                {
+                    object commandControl = GetCommandControl(obj2, i);
+                    if (commandControl != null)
+                    {
+                        commandControl.GetType().InvokeMember("Caption", BindingFlags.GetProperty, null, commandControl, null, StaticCore.Excel.CultureInfo).ToString();
+                        if (commandControl.GetType().InvokeMember("Tag", BindingFlags.GetProperty, null, commandControl, null, StaticCore.Excel.CultureInfo).ToString().StartsWith("JALRANEX"))
+                        {
+                            // A failed delete of a single control is ignored so the remaining
+                            // controls are still processed.
+                            try
+                            {
+                                commandControl.GetType().InvokeMember("Delete", BindingFlags.InvokeMethod, null, commandControl, null, StaticCore.Excel.CultureInfo);
+                            }
+                            catch (Exception exception)
+                            {
+                            }
+                        }
+                    }
+                }
+                catch (Exception exception2)
+                {
+                    // Any other failure is rethrown, which aborts the rebuild before the new items
+                    // are added.
+                    throw exception2;
+                }
+            }
+            // Each Add without a position appends at the end, so the items appear in the order
+            // added: Workbook, Worksheet, Range. Control type 1 is passed to every Add.
+            object obj4 = obj3.GetType().InvokeMember("Add", BindingFlags.InvokeMethod, null, obj3, new object[] { 1 }, StaticCore.Excel.CultureInfo);
+            obj4.GetType().InvokeMember("Caption", BindingFlags.SetProperty, null, obj4, new object[] { StaticCore.LanguageTextDefGet("ExcelWorkbookRecalculate", "Recalculate Workbook") }, StaticCore.Excel.CultureInfo);
+            obj4.GetType().InvokeMember("OnAction", BindingFlags.SetProperty, null, obj4, new object[] { "mdRecalcActiveWorkbook" }, StaticCore.Excel.CultureInfo);
+            // The tag marks the item as the add-in's own, which is what the delete loops above
+            // match on.
+            obj4.GetType().InvokeMember("Tag", BindingFlags.SetProperty, null, obj4, new object[] { "JALRANEX" }, StaticCore.Excel.CultureInfo);
+            // This icon has no mask image, so it is drawn without transparency.
+            SetPicture("galrarix.Library.Resources.Refresh2.ico", null, obj4);
+            obj4 = obj3.GetType().InvokeMember("Add", BindingFlags.InvokeMethod, null, obj3, new object[] { 1 }, StaticCore.Excel.CultureInfo);
+            obj4.GetType().InvokeMember("Caption", BindingFlags.SetProperty, null, obj4, new object[] { StaticCore.LanguageTextDefGet("ExcelRecalcWorksheet", "Recalculate Worksheet") }, StaticCore.Excel.CultureInfo);
+            obj4.GetType().InvokeMember("OnAction", BindingFlags.SetProperty, null, obj4, new object[] { "mdRecalcActiveWorksheet" }, StaticCore.Excel.CultureInfo);
+            obj4.GetType().InvokeMember("Tag", BindingFlags.SetProperty, null, obj4, new object[] { "JALRANEX" }, StaticCore.Excel.CultureInfo);
+            SetPicture("galrarix.XLAddin.Resources.RefreshTable.ico", "galrarix.XLAddin.Resources.RefreshTableMask.ico", obj4);
+            obj4 = obj3.GetType().InvokeMember("Add", BindingFlags.InvokeMethod, null, obj3, new object[] { 1 }, StaticCore.Excel.CultureInfo);
+            obj4.GetType().InvokeMember("Caption", BindingFlags.SetProperty, null, obj4, new object[] { StaticCore.LanguageTextDefGet("ExcelRecalcRange", "Recalculate Range") }, StaticCore.Excel.CultureInfo);
+            obj4.GetType().InvokeMember("OnAction", BindingFlags.SetProperty, null, obj4, new object[] { "mdRecalcSelectionRange" }, StaticCore.Excel.CultureInfo);
+            obj4.GetType().InvokeMember("Tag", BindingFlags.SetProperty, null, obj4, new object[] { "JALRANEX" }, StaticCore.Excel.CultureInfo);
+            SetPicture("galrarix.XLAddin.Resources.table_replace.ico", "galrarix.XLAddin.Resources.table_replaceMask.ico", obj4);
+        }
+
+        /// <summary>
+        /// Returns a fresh type-10 control tagged as the add-in's context menu. Any existing one is
+        /// deleted and recreated, which drops its old child items.
+        /// </summary>
+        public static object GetOrCreateContextMenu(string HostCommandBarName)
+        {
+            object obj2 = StaticCore.Excel.CommandBar(HostCommandBarName);
+            object obj3 = obj2.GetType().InvokeMember("Controls", BindingFlags.GetProperty, null, obj2, null, StaticCore.Excel.CultureInfo);
+            int commandBarControlCount = GetCommandBarControlCount(HostCommandBarName);
+            // The outer while(true) runs once: the inner loop either returns on a match or falls
+            // through to the add-and-return below.
+            int num2 = 1;
+            while (true)
+            {
+                while (num2 <= commandBarControlCount)
+                {
+                    // Unlike the other loops, this call is not null-checked; an index that
+                    // GetCommandControl cannot resolve makes the Tag read throw.
+                    object obj5 = GetCommandControl(obj2, num2);
+                    // A null Tag casts to null and compares unequal, so that control is skipped
+                    // without error.
+                    if ((string)obj5.GetType().InvokeMember("Tag", BindingFlags.GetProperty, null, obj5, null, StaticCore.Excel.CultureInfo) == "JALRANEXCONTEXTMENU")
+                    {
+                        obj5.GetType().InvokeMember("Delete", BindingFlags.InvokeMethod, null, obj5, null, StaticCore.Excel.CultureInfo);
+                        // Only the first matching control is replaced; the method returns at once,
+                        // so later duplicates stay in place.
+                        object obj4 = obj3.GetType().InvokeMember("Add", BindingFlags.InvokeMethod, null, obj3, new object[] { 10 }, StaticCore.Excel.CultureInfo);
+                        obj4.GetType().InvokeMember("Caption", BindingFlags.SetProperty, null, obj4, new object[] { DnaLibrary.CurrentLibrary.Name }, StaticCore.Excel.CultureInfo);
+                        obj4.GetType().InvokeMember("Tag", BindingFlags.SetProperty, null, obj4, new object[] { "JALRANEXCONTEXTMENU" }, StaticCore.Excel.CultureInfo);
+                        return obj4;
+                    }
+                    else
+                    {
+                        num2++;
+                    }
+                }
+                // Reached only when no control carries the tag, including when the count lookup
+                // failed and returned 0.
+                object obj6 = obj3.GetType().InvokeMember("Add", BindingFlags.InvokeMethod, null, obj3, new object[] { 10 }, StaticCore.Excel.CultureInfo);
+                obj6.GetType().InvokeMember("Caption", BindingFlags.SetProperty, null, obj6, new object[] { DnaLibrary.CurrentLibrary.Name }, StaticCore.Excel.CultureInfo);
+                obj6.GetType().InvokeMember("Tag", BindingFlags.SetProperty, null, obj6, new object[] { "JALRANEXCONTEXTMENU" }, StaticCore.Excel.CultureInfo);
+                return obj6;
+            }
+        }
+
+        /// <summary>
+        /// Builds the table pop-up toolbar from scratch on each call, so items never accumulate
+        /// from an earlier right-click. Item order: Edit Query, Annotations, drill items, the two
+        /// drilldowns, then Detach.
+        /// </summary>
+        public static object GetOrCreateTableQueryFieldCommandBar(Command.Item command, string CurrentField, bool EditQuery)
+        {
+            // A full collection runs first; this can free runtime callable wrappers left by
+            // earlier builds before the bar is deleted and recreated.
+            GC.Collect();
+            object obj2 = StaticCore.Excel.CommandBar("TableQueryCommandBar");
+            if (obj2 != null)
+            {
+                // The old bar is deleted before adding one with the same name, so the add does not
+                // collide with it.
+                obj2.GetType().InvokeMember("Delete", BindingFlags.InvokeMethod, null, obj2, null, StaticCore.Excel.CultureInfo);
+            }
+            // Position 5 is passed when the bar is created.
+            obj2 = StaticCore.Excel.CommandBarAdd("TableQueryCommandBar", 5);
+            object obj3 = obj2.GetType().InvokeMember("Controls", BindingFlags.GetProperty, null, obj2, null, StaticCore.Excel.CultureInfo);
+            object obj5 = null;
+            if (EditQuery)
+            {
+                obj5 = obj3.GetType().InvokeMember("Add", BindingFlags.InvokeMethod, null, obj3, new object[] { 1 }, StaticCore.Excel.CultureInfo);
+                obj5.GetType().InvokeMember("Caption", BindingFlags.SetProperty, null, obj5, new object[] { StaticCore.LanguageTextDefGet("QueryEdit", "Edit Query") }, StaticCore.Excel.CultureInfo);
+                obj5.GetType().InvokeMember("OnAction", BindingFlags.SetProperty, null, obj5, new object[] { "mdEditTableQuery" }, StaticCore.Excel.CultureInfo);
+                // An empty tag keeps these items out of the prefix-based delete loops, which match
+                // on the tag text only.
+                obj5.GetType().InvokeMember("Tag", BindingFlags.SetProperty, null, obj5, new object[] { "" }, StaticCore.Excel.CultureInfo);
+                // A mode with no case leaves the Edit Query item without a picture.
+                switch (command.mode)
+                {
+                    case Command.QueryMode.DetailedReport:
+                        SetCommandControlPicture("QueryModeDetailedReport", obj5);
+                        break;
+
+                    case Command.QueryMode.SummaryReport:
+                        SetCommandControlPicture("QueryModeSummaryReport", obj5);
+                        break;
+
+                    case Command.QueryMode.Aggregation:
+                        SetCommandControlPicture("QueryModeAggregation", obj5);
+                        break;
+
+                    case Command.QueryMode.Reference:
+                        SetCommandControlPicture("QueryModeReference", obj5);
+                        break;
+                }
+            }
+            if (command.AnnotationsActive())
+            {
+                obj5 = obj3.GetType().InvokeMember("Add", BindingFlags.InvokeMethod, null, obj3, new object[] { 1 }, StaticCore.Excel.CultureInfo);
+                obj5.GetType().InvokeMember("Caption", BindingFlags.SetProperty, null, obj5, new object[] { StaticCore.LanguageTextDefGet("Annotations", "Annotations") }, StaticCore.Excel.CultureInfo);
+                obj5.GetType().InvokeMember("OnAction", BindingFlags.SetProperty, null, obj5, new object[] { "mdAnnotations" }, StaticCore.Excel.CultureInfo);
+                obj5.GetType().InvokeMember("Tag", BindingFlags.SetProperty, null, obj5, new object[] { "" }, StaticCore.Excel.CultureInfo);
+                SetCommandControlPicture("Window_Edit", obj5);
+            }
+            if (command.drill != null)
+            {
+                bool flag = true;
+                // The index i is embedded in the macro call, so it must match the item's position
+                // in command.drill.items when the macro runs.
+                for (int i = 0; i < command.drill.items.Count; i++)
+                {
+                    Command.DrillItem item = command.drill.items[i];
+                    // Data items get two entries (in place, then "[To Sheet]"); Link items get
+                    // only the first. For example, items [Data, Link] make three controls with
+                    // OnAction indices 0, 0 and 1.
+                    int num3 = 2;
+                    if (item.contentType == Command.DrillItem.ContentType.Link)
+                    {
+                        num3 = 1;
+                    }
+                    for (int j = 0; j < num3; j++)
+                    {
+                        string str = (j == 0) ? "mdDrillThrough(\"" : "mdDrillThroughSheet(\"";
+                        string str2 = (j == 0) ? item.title : (item.title + " [To Sheet]");
+                        obj5 = obj3.GetType().InvokeMember("Add", BindingFlags.InvokeMethod, null, obj3, new object[] { 1 }, StaticCore.Excel.CultureInfo);
+                        obj5.GetType().InvokeMember("Caption", BindingFlags.SetProperty, null, obj5, new object[] { str2 }, StaticCore.Excel.CultureInfo);
+                        // For example, i = 2 with j = 1 builds mdDrillThroughSheet("2").
+                        obj5.GetType().InvokeMember("OnAction", BindingFlags.SetProperty, null, obj5, new object[] { str + i.ToString() + "\")" }, StaticCore.Excel.CultureInfo);
+                        obj5.GetType().InvokeMember("Tag", BindingFlags.SetProperty, null, obj5, new object[] { "" }, StaticCore.Excel.CultureInfo);
+                        
+                        // Content types other than Link and Data get no picture.
+                        switch (item.contentType)
+                        {
+                            case Command.DrillItem.ContentType.Link:
+                                SetCommandControlPicture("DrillThroughLink", obj5);
+                                break;
+
+                            case Command.DrillItem.ContentType.Data:
+                                if (j == 0)
+                                {
+                                    SetCommandControlPicture("DrillThrough", obj5);
+                                    break;
+                                }
+                                SetCommandControlPicture("TableWriteback", obj5);
+                                break;
+                        }
+                        // Only the first drill control starts a separator group.
+                        if (flag)
+                        {
+                            flag = false;
+                            obj5.GetType().InvokeMember("BeginGroup", BindingFlags.SetProperty, null, obj5, new object[] { true }, StaticCore.Excel.CultureInfo);
+                        }
+                    }
+                }
+            }
+            obj5 = obj3.GetType().InvokeMember("Add", BindingFlags.InvokeMethod, null, obj3, new object[] { 1 }, StaticCore.Excel.CultureInfo);
+            obj5.GetType().InvokeMember("Caption", BindingFlags.SetProperty, null, obj5, new object[] { StaticCore.LanguageTextDefGet("DrilldownSummary", "Drilldown - Summary") }, StaticCore.Excel.CultureInfo);
+            obj5.GetType().InvokeMember("OnAction", BindingFlags.SetProperty, null, obj5, new object[] { "mdDrillonTableRowSummary" }, StaticCore.Excel.CultureInfo);
+            obj5.GetType().InvokeMember("Tag", BindingFlags.SetProperty, null, obj5, new object[] { "" }, StaticCore.Excel.CultureInfo);
+            SetCommandControlPicture("DrilldownSummary", obj5);
+            // Drilldown - Summary always begins a new group, whether or not drill items came
+            // before it.
+            obj5.GetType().InvokeMember("BeginGroup", BindingFlags.SetProperty, null, obj5, new object[] { true }, StaticCore.Excel.CultureInfo);
+            obj5 = obj3.GetType().InvokeMember("Add", BindingFlags.InvokeMethod, null, obj3, new object[] { 1 }, StaticCore.Excel.CultureInfo);
+            obj5.GetType().InvokeMember("Caption", BindingFlags.SetProperty, null, obj5, new object[] { StaticCore.LanguageTextDefGet("DrilldownDetailed", "Drilldown - Detailed") }, StaticCore.Excel.CultureInfo);
+            obj5.GetType().InvokeMember("OnAction", BindingFlags.SetProperty, null, obj5, new object[] { "mdDrillonTableRowDetail" }, StaticCore.Excel.CultureInfo);
+            obj5.GetType().InvokeMember("Tag", BindingFlags.SetProperty, null, obj5, new object[] { "" }, StaticCore.Excel.CultureInfo);
+            SetCommandControlPicture("DrilldownDetail", obj5);
+            if (EditQuery)
+            {
+                obj5 = obj3.GetType().InvokeMember("Add", BindingFlags.InvokeMethod, null, obj3, new object[] { 1 }, StaticCore.Excel.CultureInfo);
+                obj5.GetType().InvokeMember("Caption", BindingFlags.SetProperty, null, obj5, new object[] { StaticCore.LanguageTextDefGet("DetachTableFormula", "Detach Table Formula") }, StaticCore.Excel.CultureInfo);
+                obj5.GetType().InvokeMember("OnAction", BindingFlags.SetProperty, null, obj5, new object[] { "mdDetachTableFormulaWithPrompt(\"true\")" }, StaticCore.Excel.CultureInfo);
+                obj5.GetType().InvokeMember("Tag", BindingFlags.SetProperty, null, obj5, new object[] { "" }, StaticCore.Excel.CultureInfo);
+                obj5.GetType().InvokeMember("BeginGroup", BindingFlags.SetProperty, null, obj5, new object[] { true }, StaticCore.Excel.CultureInfo);
+                SetCommandControlPicture("FormulaToValue", obj5);
+            }
+            // The caller gets the bar itself, not the last control added.
+            return obj2;
+        }
+
+        /// <summary>
+        /// Output functions with fixed icons take precedence; otherwise the key comes from the
+        /// field of whichever detail type is attached. An empty string means no icon applies.
+        /// </summary>
+        public static string GetImageKey(Command.OutputItem outputItem)
+        {
+            switch (outputItem.function)
+            {
+                case Command.OutputFunction.Expression:
+                    return "Expression";
+
+                case Command.OutputFunction.DrillLink:
+                    return "DrillLink";
+
+                case Command.OutputFunction.QueryBuilder:
+                    return "QueryBuilder";
+            }
+            if ((outputItem.details is Command.Objects.ItemDetails))
+            {
+                return ((Command.Objects.ItemDetails)outputItem.details).field.GetIconKey();
+            }
+            if ((outputItem.details is Editor.ItemDetails))
+            {
+                return ((Editor.ItemDetails)outputItem.details).field.iconKey;
+            }
+            return "";
+        }
+
+        /// <summary>
+        /// Sets both the picture and the mask from one icon. Icons.GetIcon returning null throws at
+        /// ToBitmap, and that exception is not caught here.
+        /// </summary>
+        public static void SetCommandControlPicture(string engineKey, object cmdCtrl)
+        {
+            Icon icon = Icons.GetIcon(engineKey);
+            IPictureDisp gettIPictureDispFromPicture = PictureAxHost.GettIPictureDispFromPicture(icon.ToBitmap());
+            if (gettIPictureDispFromPicture != null)
+            {
+                cmdCtrl.GetType().InvokeMember("Picture", BindingFlags.SetProperty, null, cmdCtrl, new object[] { gettIPictureDispFromPicture }, StaticCore.Excel.CultureInfo);
+            }
+            // The mask is built from the same bitmap only when the picture succeeded. Otherwise
+            // Mask is set to null.
+            if (gettIPictureDispFromPicture != null)
+            {
+                gettIPictureDispFromPicture = PictureAxHost.GettIPictureDispFromPictureMask(icon.ToBitmap());
+            }
+            cmdCtrl.GetType().InvokeMember("Mask", BindingFlags.SetProperty, null, cmdCtrl, new object[] { gettIPictureDispFromPicture }, StaticCore.Excel.CultureInfo);
+            icon = null;
+            gettIPictureDispFromPicture = null;
+        }
+
+        /// <summary>
+        /// Returns 0 when the bar is missing or any automation call fails, so callers' loops then
+        /// do nothing.
+        /// </summary>
+        public static int GetCommandBarControlCount(string CommandBarName)
+        {
+            try
+            {
+                object obj2 = StaticCore.Excel.CommandBar(CommandBarName);
+                object obj3 = obj2.GetType().InvokeMember("Controls", BindingFlags.GetProperty, null, obj2, null, StaticCore.Excel.CultureInfo);
+                return (int)obj3.GetType().InvokeMember("Count", BindingFlags.GetProperty, null, obj3, null, StaticCore.Excel.CultureInfo);
+            }
+            catch (Exception exception)
+            {
+                return 0;
+            }
+        }
+
+        /// <summary>
+        /// Copies action, caption, picture and mask from an existing control onto a new appended
+        /// control. Style is 1 for icon-only and 3 otherwise. Failures are ignored, which can leave
+        /// a partly configured control on the bar.
+        /// </summary>
+        public static void CommandControlAdd(object CommandBar, object CommandControl, bool IconOnly)
+        {
+            try
+            {
+                object obj2 = CommandBar.GetType().InvokeMember("Controls", BindingFlags.GetProperty, null, CommandBar, null, StaticCore.Excel.CultureInfo);
+                object obj3 = obj2.GetType().InvokeMember("Add", BindingFlags.InvokeMethod, null, obj2, new object[] { 1 }, StaticCore.Excel.CultureInfo);
+                obj3.GetType().InvokeMember("OnAction", BindingFlags.SetProperty, null, obj3, new object[] { CommandControl.GetType().InvokeMember("OnAction", BindingFlags.GetProperty, null, CommandControl, null, StaticCore.Excel.CultureInfo) }, StaticCore.Excel.CultureInfo);
+                obj3.GetType().InvokeMember("Style", BindingFlags.SetProperty, null, obj3, new object[] { IconOnly ? 1 : 3 }, StaticCore.Excel.CultureInfo);
+                obj3.GetType().InvokeMember("Caption", BindingFlags.SetProperty, null, obj3, new object[] { CommandControl.GetType().InvokeMember("Caption", BindingFlags.GetProperty, null, CommandControl, null, StaticCore.Excel.CultureInfo) }, StaticCore.Excel.CultureInfo);
+                obj3.GetType().InvokeMember("Picture", BindingFlags.SetProperty, null, obj3, new object[] { CommandControl.GetType().InvokeMember("Picture", BindingFlags.GetProperty, null, CommandControl, null, StaticCore.Excel.CultureInfo) }, StaticCore.Excel.CultureInfo);
+                obj3.GetType().InvokeMember("Mask", BindingFlags.SetProperty, null, obj3, new object[] { CommandControl.GetType().InvokeMember("Mask", BindingFlags.GetProperty, null, CommandControl, null, StaticCore.Excel.CultureInfo) }, StaticCore.Excel.CultureInfo);
+            }
+            catch (Exception exception)
+            {
+            }
+        }
+
+        /// <summary>
+        /// The bar's Controls property is read with an index to get that control. The index is
+        /// 1-based, as the callers' loops from 1 to count show. Returns null on any failure, for
+        /// example an index past the end.
+        /// </summary>
+        public static object GetCommandControl(object cmdBar, int CommandControlIndex)
+        {
+            try
+            {
+                return cmdBar.GetType().InvokeMember("Controls", BindingFlags.GetProperty, null, cmdBar, new object[] { CommandControlIndex }, StaticCore.Excel.CultureInfo);
+            }
+            catch (Exception exception)
+            {
+                return null;
+            }
+        }
+
+        /// <summary>
+        /// Returns an empty string rather than throwing when the caption cannot be read, or when it
+        /// is not a string.
+        /// </summary>
+        public static string GetCommandControlCaption(object CommandControl)
+        {
+            try
+            {
+                return (string)CommandControl.GetType().InvokeMember("Caption", BindingFlags.GetProperty, null, CommandControl, null, StaticCore.Excel.CultureInfo);
+            }
+            catch (Exception exception)
+            {
+                return "";
+            }
+        }
+    }
+}

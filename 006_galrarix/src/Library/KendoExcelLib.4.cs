@@ -1,0 +1,978 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using System.Xml;
+
+namespace galrarix.Library
+{
+  public partial class KendoExcelLib
+  {
+    /// <summary>
+    /// Reads a table size from a validation that has no type attribute and covers formulaCellRef.
+    /// The size is held in its error text, e.g. error="Columns:5,Rows:1" gives colCount 5 and
+    /// rowCount 1. Returns true only when both counts are above zero. Any exception returns false
+    /// with both counts at -1.
+    /// </summary>
+    public bool SheetListAndSheetRowColCountGetXml(XmlNodeList x14_dataValidationsXml, string formulaCellRef, out int rowCount, out int colCount)
+    {
+      rowCount = -1;
+      colCount = -1;
+
+      try
+      {
+        // Only the first node of the list is walked. An empty list throws, and the catch turns
+        // that into false.
+        foreach (XmlElement x14_dataValidationsXmlElement in x14_dataValidationsXml[0].ChildNodes)
+        {
+          if (!x14_dataValidationsXmlElement.Name.Equals("x14:dataValidation") && !x14_dataValidationsXmlElement.Name.Equals("dataValidation"))
+          {
+            continue;
+          }
+          // Validations with a type are real rules and are handled by
+          // SheetDataValidationProcessXml. Only untyped ones carry size metadata.
+          if (x14_dataValidationsXmlElement.HasAttribute("type"))
+          {
+            continue;
+          }
+          // The x14 extension form keeps its range in an xm:sqref child, while the plain form
+          // keeps it in an sqref attribute. The child is tried first.
+          string validationRange = XmlTextSectionGet(x14_dataValidationsXmlElement.InnerXml, "<xm:sqref ", "<xm:sqref>", "</xm:sqref>").Trim();
+          if (validationRange.Length == 0 && x14_dataValidationsXmlElement.HasAttribute("sqref"))
+          {
+            validationRange = x14_dataValidationsXmlElement.Attributes["sqref"].Value.Trim();
+          }
+          // This Contains test is only a cheap prefilter. "A1" also matches "A10", so the exact
+          // match is done per item below.
+          if (validationRange.Length == 0 || !validationRange.Contains(formulaCellRef))
+          {
+            continue;
+          }
+          // sqref holds space-separated ranges, e.g. "B2 D4:F9".
+          foreach (string item in validationRange.Split(' '))
+          {
+            if (item.Length == 0 || !item.Contains(formulaCellRef))
+            {
+              continue;
+            }
+            // The item counts only when it is the cell itself, or a range that starts or ends at
+            // it. This rules out partial hits such as "A1" inside "A10".
+            if (!item.Equals(formulaCellRef) && !item.Trim().StartsWith(formulaCellRef + ":") && !item.Trim().EndsWith(":" + formulaCellRef))
+            {
+              continue;
+            }
+            if (x14_dataValidationsXmlElement.HasAttribute("showErrorMessage") && x14_dataValidationsXmlElement.Attributes["showErrorMessage"].Value.Equals("1"))
+            {
+              if (x14_dataValidationsXmlElement.HasAttribute("error"))
+              {
+                // showErrorMessage="1" error="Columns:5,Rows:1"
+                string text = x14_dataValidationsXmlElement.Attributes["error"].Value.Trim();
+                if (text.Contains("Columns") && text.Contains("Rows"))
+                {
+                  string[] array = text.Split(',');
+                  for (int j = 0; j < array.Length; j++)
+                  {
+                    if (array[j].StartsWith("Columns:"))
+                    {
+                      colCount = Data.ValInt(array[j].Replace("Columns:", ""));
+                    }
+                    else if (array[j].StartsWith("Rows:"))
+                    {
+                      rowCount = Data.ValInt(array[j].Replace("Rows:", ""));
+                    }
+                  }
+                  // The first matching element with Columns and Rows in its error text ends the
+                  // search, even if its counts are not positive.
+                  return (colCount > 0 && rowCount > 0) ? true : false;
+                }
+              }
+            }
+          }
+        }
+      }
+      catch
+      {
+      }
+      return false;
+    }
+
+    /// <summary>
+    /// Both the extension list (x14 validations) and the standard dataValidations block are read,
+    /// so rules in either place are found.
+    /// </summary>
+    public void SheetDataValidationProcess(ExcelKendoUiDataValidationList dataValidationList)
+    {
+      try
+      {
+        XmlNodeList elementsByTagName = _ws.WorksheetXml.GetElementsByTagName("extLst");
+        if (elementsByTagName.Count >= 1)
+        {
+          // This assumes the first extLst holds an ext element whose children are the
+          // x14:dataValidations. The assumption holds only for sheets where that ext comes first,
+          // and any other layout is caught and logged.
+          XmlNodeList childNodes = elementsByTagName[0].ChildNodes[0].ChildNodes;
+          SheetDataValidationProcessXml(dataValidationList, childNodes);
+        }
+        XmlNodeList elementsByTagName2 = _ws.WorksheetXml.GetElementsByTagName("dataValidations");
+        if (elementsByTagName2.Count >= 1)
+        {
+          SheetDataValidationProcessXml(dataValidationList, elementsByTagName2);
+        }
+      }
+      catch (Exception ex)
+      {
+        ErrorAdd("SheetDataValidationProcess", _ws.Name, ex.Message);
+        galrarix.Debug.Log.ShowError(GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name, ex.Message);
+      }
+    }
+
+    /// <summary>
+    /// Turns typed validations into widget validation items, one item per range in sqref. Only the
+    /// first node of the list is walked.
+    /// </summary>
+    public void SheetDataValidationProcessXml(ExcelKendoUiDataValidationList dataValidationList, XmlNodeList x14_dataValidationsXml)
+    {
+      try
+      {
+        foreach (XmlElement x14_dataValidationsXmlElement in x14_dataValidationsXml[0].ChildNodes)
+        {
+          if (!x14_dataValidationsXmlElement.Name.Equals("x14:dataValidation") && !x14_dataValidationsXmlElement.Name.Equals("dataValidation"))
+          {
+            continue;
+          }
+          if (!x14_dataValidationsXmlElement.HasAttribute("type"))
+          {
+            continue;
+          }
+          string text = x14_dataValidationsXmlElement.Attributes["type"].Value.Trim().ToLower();
+          if (text.Length == 0)
+          {
+            continue;
+          }
+          // The widget has no textLength type, so it is treated as text.
+          if (text.Equals("textlength"))
+          {
+            text = "text";
+          }
+          // This is a substring test against the list, not an exact match. Types outside it, such
+          // as "any", are skipped.
+          if (!"list,whole,date,time,custom,decimal,text".Contains(text))
+          {
+            continue;
+          }
+          string text2 = XmlTextSectionGet(x14_dataValidationsXmlElement.InnerXml, "<xm:f ", "<xm:f>", "</xm:f>");
+          // text3 is always empty here, so formula2 is always read.
+          string text3 = "";
+          if (text2.Length == 0)
+          {
+            text2 = XmlTextSectionGet(x14_dataValidationsXmlElement.InnerXml, "<formula1 ", "<formula1>", "</formula1>");
+          }
+          if (text3.Length == 0)
+          {
+            text3 = XmlTextSectionGet(x14_dataValidationsXmlElement.InnerXml, "<formula2 ", "<formula2>", "</formula2>");
+          }
+          // A list or custom rule with no formula has nothing to check, so it is dropped.
+          if ("list,custom".Contains(text) && text2.Length == 0)
+          {
+            continue;
+          }
+          string text4 = "";
+          if (x14_dataValidationsXmlElement.HasAttribute("operator"))
+          {
+            text4 = x14_dataValidationsXmlElement.Attributes["operator"].Value;
+            // Excel operators such as greaterThanOrEqual become greaterThanOrEqualTo, and equal
+            // becomes equalTo, to match the widget's comparer names. The capital case is checked
+            // first so "notEqual" becomes "notEqualTo" and not "notequalTo".
+            if (text4.Contains("Equal"))
+            {
+              text4 = text4.Replace("Equal", "EqualTo");
+            }
+            else if (text4.Contains("equal"))
+            {
+              text4 = text4.Replace("equal", "equalTo");
+            }
+          }
+          string text5 = XmlTextSectionGet(x14_dataValidationsXmlElement.InnerXml, "<xm:sqref ", "<xm:sqref>", "</xm:sqref>").Trim();
+          if (text5.Length == 0 && x14_dataValidationsXmlElement.HasAttribute("sqref"))
+          {
+            text5 = x14_dataValidationsXmlElement.Attributes["sqref"].Value.Trim();
+          }
+          if (text5.Length == 0)
+          {
+            continue;
+          }
+          string[] array = text5.Split(' ');
+          foreach (string text6 in array)
+          {
+            if (text6.Length == 0)
+            {
+              continue;
+            }
+            // ExcelAddress also accepts single cells, so A1 gives a 1x1 item.
+            OfficeOpenXml.ExcelAddress excelAddress = new OfficeOpenXml.ExcelAddress(text6);
+            ExcelKendoUiDataValidationItem excelKendoUiDataValidationItem = new ExcelKendoUiDataValidationItem(excelAddress.Start.Row, excelAddress.Start.Column, excelAddress.End.Row, excelAddress.End.Column, text);
+            if (text4.Length > 0)
+            {
+              excelKendoUiDataValidationItem.comparerType = text4;
+            }
+            excelKendoUiDataValidationItem.allowNulls = x14_dataValidationsXmlElement.HasAttribute("allowBlank") && x14_dataValidationsXmlElement.Attributes["allowBlank"].Value.Equals("1");
+            if (text.Equals("list"))
+            {
+              // The dropdown button is on by default. Excel's showDropDown="1" means hide the
+              // arrow, so the value is inverted.
+              excelKendoUiDataValidationItem.showButton = true;
+              if (x14_dataValidationsXmlElement.HasAttribute("showDropDown"))
+              {
+                excelKendoUiDataValidationItem.showButton = !x14_dataValidationsXmlElement.Attributes["showDropDown"].Value.Equals("1");
+              }
+              excelKendoUiDataValidationItem.from = text2;
+            }
+            else
+            {
+              // A COUNTIF formula stored as a quoted string is unquoted. Doubled quotes are parked
+              // as ^ while single quotes are removed, then put back as single quotes. For example
+              // "COUNTIF(A:A,""x"")" becomes COUNTIF(A:A,"x").
+              if (text2.StartsWith("\"COUNTIF(") && text2.Contains(")") && text2.EndsWith("\""))
+              {
+                text2 = text2.Replace("\"\"", "^").Replace("\"", "").Replace("^", "\"");
+              }
+              excelKendoUiDataValidationItem.from = text2;
+              excelKendoUiDataValidationItem.to = text3;
+            }
+            if (x14_dataValidationsXmlElement.HasAttribute("showErrorMessage") && x14_dataValidationsXmlElement.Attributes["showErrorMessage"].Value.Equals("1"))
+            {
+              if (x14_dataValidationsXmlElement.HasAttribute("errorTitle"))
+              {
+                excelKendoUiDataValidationItem.titleTemplate = x14_dataValidationsXmlElement.Attributes["errorTitle"].Value;
+              }
+              if (x14_dataValidationsXmlElement.HasAttribute("error"))
+              {
+                excelKendoUiDataValidationItem.messageTemplate = x14_dataValidationsXmlElement.Attributes["error"].Value;
+              }
+              // _x000d_ and _x000a_ are the OOXML escapes for CR and LF in attribute text, in
+              // either hex case.
+              if (excelKendoUiDataValidationItem.messageTemplate.Contains("_x00"))
+              {
+                excelKendoUiDataValidationItem.messageTemplate = excelKendoUiDataValidationItem.messageTemplate.Replace("_x000d_", "\r").Replace("_x000a_", "\n").Replace("_x000D_", "\r").Replace("_x000A_", "\n");
+              }
+              if (excelKendoUiDataValidationItem.titleTemplate.Contains("_x00"))
+              {
+                excelKendoUiDataValidationItem.titleTemplate = excelKendoUiDataValidationItem.titleTemplate.Replace("_x000d_", "\r").Replace("_x000a_", "\n").Replace("_x000D_", "\r").Replace("_x000A_", "\n");
+              }
+              // Defaults are filled in only when showErrorMessage is on, so the widget always has
+              // some text to show.
+              if (excelKendoUiDataValidationItem.titleTemplate.Length == 0)
+              {
+                excelKendoUiDataValidationItem.titleTemplate = "Error";
+              }
+              if (excelKendoUiDataValidationItem.messageTemplate.Length == 0)
+              {
+                excelKendoUiDataValidationItem.messageTemplate = "Invalid value";
+              }
+            }
+            // Excel's stop style maps to reject, while warning and information map to warn.
+            excelKendoUiDataValidationItem.type = "reject";
+            if (x14_dataValidationsXmlElement.HasAttribute("errorStyle"))
+            {
+              string text7 = x14_dataValidationsXmlElement.Attributes["errorStyle"].Value.ToLower();
+              if (text7.StartsWith("warn") || text7.StartsWith("info"))
+              {
+                excelKendoUiDataValidationItem.type = "warn";
+              }
+            }
+            // time not kendo supported
+            if (excelKendoUiDataValidationItem.dataType.Equals("time", StringComparison.OrdinalIgnoreCase))
+            {
+              // The widget has no time type, so time values are checked as numbers.
+              excelKendoUiDataValidationItem.dataType = "number";
+            }
+            dataValidationList.Add(excelKendoUiDataValidationItem);
+          }
+        }
+      }
+      catch (Exception ex)
+      {
+        ErrorAdd("SheetDataValidationProcessXml", _ws.Name, ex.Message);
+        galrarix.Debug.Log.ShowError(GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name, ex.Message);
+      }
+    }
+
+    /// <summary>
+    /// Widens the sheet's used area so that tables and images placed past the cell data still get
+    /// rendered.
+    /// </summary>
+    public void SheetAdjustMaxRowCol(ref int rowEnd, ref int colEnd)
+    {
+      // Tables could be off bounds
+      foreach (ExcelKendoUiTableItem item in this._tables.items)
+      {
+        if (_ws.Name.Equals(item.sheet))
+        {
+          if (item.row2 > rowEnd)
+          {
+            rowEnd = item.row2;
+          }
+          if (item.col2 > colEnd)
+          {
+            colEnd = item.col2;
+          }
+        }
+      }
+
+      // Images could be off bounds
+      if (_images.maxRow > rowEnd)
+      {
+        // Images widen the area to one past their max, while tables widen it to exactly row2 and
+        // col2.
+        rowEnd = _images.maxRow + 1;
+      }
+      if (_images.maxCol > colEnd)
+      {
+        colEnd = _images.maxCol + 1;
+      }
+    }
+
+    /// <summary>
+    /// Returns the content of a worksheet custom property by name (case-insensitive), or null.
+    /// Returns null when the property, its r:id, or the relationship target is missing.
+    /// </summary>
+    public string SheetCustomPropertyGet(string code)
+    {
+      XmlNodeList elementsByTagName = this._ws.WorksheetXml.GetElementsByTagName("customProperties");
+      if (elementsByTagName.Count <= 0)
+      {
+        return null;
+      }
+      string text = null;
+      foreach (XmlElement childNode in ((XmlElement)elementsByTagName[0]).ChildNodes)
+      {
+        if (childNode.HasAttribute("name") && childNode.Attributes["name"].Value != null && childNode.Attributes["name"].Value.Equals(code, StringComparison.OrdinalIgnoreCase))
+        {
+          // Only the first property with a matching name is used, even if it has no r:id.
+          if (!childNode.HasAttribute("r:id"))
+          {
+            break;
+          }
+          text = childNode.Attributes["r:id"].Value;
+          break;
+        }
+      }
+      if (string.IsNullOrEmpty(text))
+      {
+        return null;
+      }
+      // The rels file is named after the sheet index, e.g. sheet3.xml.rels. The target path is
+      // relative to xl/worksheets, so "../" is removed and the path is rooted at \xl\.
+      string text2 = XmlFileGet("\\xl\\worksheets\\_rels\\sheet" + _ws.Index.ToString() + ".xml.rels", Encoding.Default);
+      string text3 = null;
+      string v;
+      string text4;
+      string v2;
+      if (Strings.FindBlock("<Relationship Id=\"" + text + "\"", "/>", ref text2, out v, out text4))
+      {
+        if (Strings.FindBlock("Target=", "/>", ref v, out v2, out text4))
+        {
+          text3 = "\\xl\\" + text4.Replace("\"", "").Replace("../", "");
+        }
+      }
+      if (text3 == null)
+      {
+        return null;
+      }
+      // Custom property parts are read as UTF-16.
+      return XmlFileGet(text3, Encoding.Unicode);
+    }
+
+    /// <summary>
+    /// Turns an mdList or mdSheet formula cell into a widget table named Query_NNN, plus a named
+    /// range, column maps, an optional filter script and a cell comment. It returns the formula,
+    /// which for mdSheet is rewritten to carry the stored query code. On error it logs and returns
+    /// the formula unchanged.
+    /// </summary>
+    public string SheetListAndSheetsSet(OfficeOpenXml.ExcelRange listCell, string cellFormula, int formulaRowIndex, int formulaColIndex)
+    {
+      try
+      {
+        string text = "";
+        const string prefix = "Query_";
+        // The name numbers depend on how many tables already exist, e.g. with 4 tables the name is
+        // Query_005. The order in which cells are processed fixes these names.
+        int count = _tables.items.Count + 1;
+        string name = prefix + count.ToString("000");
+        galrarix.Query.Command.Item item = new galrarix.Query.Command.Item();
+        string v;
+        string text2;
+        string xmlInnerText;
+        ExcelKendoUiStorageItem excelKendoUiStorageItem;
+        if (cellFormula.StartsWith("mdList", StringComparison.OrdinalIgnoreCase))
+        {
+          // Kendo notes:
+          // Validation is not supported in display mode.
+          // List control is editable, need to lock. Workbook.protection.lockedcells will not work.
+          text = "mdList";
+          // The query name is the first quoted text in the formula, e.g. mdList("Sales") looks up
+          // "Sales".
+          if (Strings.FindBlock("\"", "\"", ref cellFormula, out v, out text2))
+          {
+            string queryName = text2.Trim();
+            ExcelKendoUiStorageItem excelKendoUiStorageItem2 = _storage.Find(queryName, nameof(Query));
+            if (excelKendoUiStorageItem2 != null)
+            {
+              item = excelKendoUiStorageItem2.tag as galrarix.Query.Command.Item;
+              // Stored data may carry the _Base64Zip prefix, and such data is unzipped before it
+              // is deserialized.
+              item = ((!excelKendoUiStorageItem2.data.StartsWith("_Base64Zip")) ? item.SerializeStringRead(excelKendoUiStorageItem2.data) : item.SerializeStringRead(Strings.Base64ZipDecode(excelKendoUiStorageItem2.data)));
+            }
+          }
+        }
+        else if (cellFormula.StartsWith("mdSheet", StringComparison.OrdinalIgnoreCase))
+        {
+          text = "mdSheet";
+          string code = Strings.CodeGroomForInvalidChars(name);
+          // mdSheet formulas take their query from the sheet's mdSheetQuery custom property, not
+          // from the formula text.
+          xmlInnerText = this.SheetCustomPropertyGet("mdSheetQuery");
+          if (string.IsNullOrEmpty(xmlInnerText))
+          {
+            this.ErrorAdd("PROPERTIES", this._ws.Name, "Can not find custom property value for mdSheet");
+            return "";
+          }
+          try
+          {
+            item = item.SerializeStringRead(xmlInnerText);
+            // The query is stored zipped under the table name, so the formula can refer to it by
+            // code.
+            excelKendoUiStorageItem = new ExcelKendoUiStorageItem(code, nameof(Query), "}", Strings.Base64ZipEncode(item.SerializeStringWrite(), true), item);
+            // meta is built as a JSON-like object literal, e.g. { queryMode:"X",drill:null }.
+            excelKendoUiStorageItem.meta = "{ queryMode:\"" + item.mode.ToString() + "\"";
+            if (item.drill != null && item.drill.items.Count > 0)
+            {
+              excelKendoUiStorageItem.meta += ",drill:[ ";
+              foreach (galrarix.Query.Command.DrillItem item2 in item.drill.items)
+              {
+                if (item.drill.items.IndexOf(item2) > 0)
+                {
+                  excelKendoUiStorageItem.meta += ",";
+                }
+                ExcelKendoUiStorageItem excelKendoUiStorageItem3 = excelKendoUiStorageItem;
+                excelKendoUiStorageItem3.meta = excelKendoUiStorageItem3.meta + "{code:\"" + Strings.JSONEncode(item2.code) + "\",title:\"" + Strings.JSONEncode(item2.title) + "\",contentType:\"" + Strings.JSONEncode(item2.contentType.ToString()) + "\"}";
+              }
+              excelKendoUiStorageItem.meta += "]";
+            }
+            else
+            {
+              excelKendoUiStorageItem.meta += ",drill:null";
+            }
+            excelKendoUiStorageItem.meta += " }";
+            // Filter values such as "=B3" refer to sheet cells. They are gathered once each into a
+            // pipe-separated cellRefList, e.g. "B3|C4". The pipes around the list make the
+            // duplicate check exact, so B3 does not match B30. Values shorter than 3 characters
+            // are skipped.
+            foreach (galrarix.Query.Command.FilterItem item3 in item.filter.items)
+            {
+              foreach (galrarix.Query.Command.FilterValue item4 in item3.items)
+              {
+                if (!item4.value.StartsWith("=") || item4.value.Length < 3)
+                {
+                  continue;
+                }
+                string text4 = item4.value.Replace("=", "").TrimEnd();
+                if (!("|" + excelKendoUiStorageItem.cellRefList + "|").Contains("|" + text4 + "|"))
+                {
+                  if (excelKendoUiStorageItem.cellRefList.Length > 0)
+                  {
+                    excelKendoUiStorageItem.cellRefList += "|";
+                  }
+                  excelKendoUiStorageItem.cellRefList += text4;
+                }
+              }
+            }
+            _storage.Add(excelKendoUiStorageItem);
+          }
+          catch
+          {
+            this.ErrorAdd("PROPERTIES", this._ws.Name, "Invalid or corrupt mdSheet custom property value: " + xmlInnerText);
+            return "";
+          }
+          if (!cellFormula.Contains("(") || !cellFormula.Contains(")"))
+          {
+            return cellFormula;
+          }
+          int num2 = cellFormula.IndexOf("(");
+          // The code is added as the first argument, e.g. mdSheet(x) becomes
+          // mdSheet("Query_001",x).
+          cellFormula = Strings.MidZ(cellFormula, 0, num2) + "(\"" + code + "\"," + Strings.MidZ(cellFormula, (num2 + 1), cellFormula.Length);
+        }
+        // Layout: the formula sits on formulaRowIndex. num3 is the header row below it, num4 is
+        // the first data row, and num5 is the first column.
+        int num3 = (formulaRowIndex + 1);
+        int num4 = (num3 + 1);
+        int num5 = formulaColIndex;
+        // An explicit size in validation metadata takes priority over scanning the cells.
+        if (!SheetListAndSheetRowColCountGet(formulaRowIndex, formulaColIndex, out var rowCount, out var colCount))
+        {
+          // rowCount & colCount need to be calculated
+          rowCount = 0;
+          colCount = 0;
+          int endRow = (this._ws.Dimension.Start.Row + this._ws.Dimension.Rows);
+          int endCol = (this._ws.Dimension.Start.Column + this._ws.Dimension.Columns);
+          OfficeOpenXml.ExcelRange c;
+          int num7;
+          // Columns are counted rightwards while the header or the first data cell is non-empty.
+          // The first column where both are blank ends the count.
+          for (num7 = num5; num7 <= endCol; num7++)
+          {
+            c = this._ws.Cells[num3, num7];
+            if (c.Value == null || string.IsNullOrEmpty(Strings.FormatObject(c.Value)))
+            {
+              c = this._ws.Cells[num4, num7];
+              if (c.Value == null || string.IsNullOrEmpty(Strings.FormatObject(c.Value)))
+              {
+                break;
+              }
+            }
+            colCount++;
+          }
+          // Rows are scanned bottom-up for the last non-empty row within the used dimension.
+          // rowCount is measured from the first data row, e.g. header 5 with the last value on row
+          // 9 gives 3.
+          for (int num8 = endRow; num8 >= num4; num8--)
+          {
+            for (int num9 = num5; num9 <= endCol; num9++)
+            {
+              c = this._ws.Cells[num8, num9];
+              if (c.Value != null && !string.IsNullOrEmpty(Strings.FormatObject(c.Value)))
+              {
+                rowCount = (num8 - num3 - 1);
+                break;
+              }
+            }
+            if (rowCount != 0)
+            {
+              break;
+            }
+          }
+        }
+        // A table always has at least one row and one column.
+        if (rowCount == 0)
+        {
+          rowCount = 1;
+        }
+        if (colCount == 0)
+        {
+          colCount = 1;
+        }
+        // r is the last row: header plus rowCount plus one. With header 5 and rowCount 3, r is 9.
+        int r = (num3 + rowCount + 1);
+        if (r <= num3)
+        {
+          num3 = num4;
+        }
+        int c2 = (num5 + colCount - 1);
+        if (c2 < num5)
+        {
+          c2 = num5;
+        }
+        // r is clamped to the Rows count of the dimension, not to its end row.
+        if (r > this._ws.Dimension.Rows)
+        {
+          r = this._ws.Dimension.Rows;
+        }
+        ExcelKendoUiTableItem item5 = new ExcelKendoUiTableItem(text, this._ws.Name, name, num3, num5, r, c2, false);
+        this._tables.Add(item5);
+        string text5 = Data.ExcelRange(num3, num5, r, c2, startsWithEqual: true);
+        this._namedRanges.Add(new ExcelKendoUiNamedRangeItem(name, this._ws.Name + "!" + text5, isTableRange: true));
+        // For list filters, bold text in the first column becomes an OR "contains" filter on that
+        // column. Duplicate values are added only once.
+        if (_options.listFilters)
+        {
+          string filterRange = Data.ExcelRange(num3, num5, r, c2);
+          item5.filterRange = filterRange;
+          string text6 = "";
+          for (int num10 = num4; num10 <= r; num10++)
+          {
+            OfficeOpenXml.ExcelRange excelRange = this._ws.Cells[num10, num5];
+            if (!excelRange.Style.Font.Bold)
+            {
+              continue;
+            }
+            object obj;
+            if ((obj = excelRange.Value) != null && obj is string text7 && text7.Trim().Length != 0)
+            {
+              string text8 = "\"" + Strings.JSONEncode(Strings.FormatObject(obj)) + "\"";
+              if (!text6.Contains(text8))
+              {
+                if (text6.Length > 0)
+                {
+                  text6 += ",";
+                }
+                text6 = text6 + "{ operator: \"contains\", value: " + text8 + "}\n";
+              }
+            }
+          }
+          if (text6.Length > 0)
+          {
+            // The script swallows its own errors so that one bad filter does not stop the
+            // remaining script on the page.
+            item5.filterIncludeScript = "try { let fRange = _sd.sheetByName(\"" + Strings.JSONEncode(this._ws.Name) + "\").range(\"" + item5.filterRange + "\");\nfRange.filter(true);\nfRange.filter([ { column: 0, filter: new kendo.spreadsheet.CustomFilter({ logic: \"or\", criteria:[" + text6 + "]\n}) } ]);\n} catch(err) { console.error('ERROR table filter ' + err);}\n\n";
+          }
+        }
+        for (int num11 = num5; num11 <= c2; num11++)
+        {
+          ExcelKendoUiTableItemColumnItem excelKendoUiTableItemColumnItem = new ExcelKendoUiTableItemColumnItem("", num11);
+          item5.columns.Add(excelKendoUiTableItemColumnItem);
+          int column = num11;
+          OfficeOpenXml.ExcelRange c3 = this._ws.Cells[num4, column];
+          string text9 = Data.ExcelCellRef(num4, column);
+          string valueOnly = Data.ExcelCellRef((num4 - 1), column);
+          // A column's output mapping comes from the error text of a validation on its header or
+          // first data cell.
+          string text10 = SheetValidationDataColumnMapToOutputName(valueOnly, text9);
+          excelKendoUiTableItemColumnItem.dataFormat = _commonFormat.GroomFormat(c3.Style.Numberformat.Format);
+          if (c3.Style.HorizontalAlignment == OfficeOpenXml.Style.ExcelHorizontalAlignment.Left || c3.Style.HorizontalAlignment == OfficeOpenXml.Style.ExcelHorizontalAlignment.Right || c3.Style.HorizontalAlignment == OfficeOpenXml.Style.ExcelHorizontalAlignment.Center)
+          {
+            excelKendoUiTableItemColumnItem.dataAlign = c3.Style.HorizontalAlignment.ToString().ToLower();
+          }
+          if (text10.Length <= 0)
+          {
+            continue;
+          }
+          // Text after ":#" in a mapping is dropped, leaving only the output name.
+          if (text10.Contains(":#"))
+          {
+            text10 = Strings.MidZ(text10, 0, text10.IndexOf(":#"));
+            excelKendoUiTableItemColumnItem.code = Strings.ExcelGroomNamedRange(text10, true);
+            excelKendoUiTableItemColumnItem.map = text10;
+          }
+          else
+          {
+            excelKendoUiTableItemColumnItem.code = Strings.ExcelGroomNamedRange(text10, true);
+            excelKendoUiTableItemColumnItem.map = text10;
+          }
+        }
+        // Columns still without a map are matched to query outputs. The matching runs only when
+        // the query has a productCode.
+        if (item != null && item.productCode.Length > 0)
+        {
+                    try
+                    {
+                        bool
+                            flag = false;
+                        foreach (ExcelKendoUiTableItemColumnItem item9 in item5.columns)
+                        {
+                            if (item9.map.Length == 0)
+                            {
+                                flag = true;
+                                break;
+                            }
+                        }
+                        if (flag)
+                        {
+                            galrarix.Query.Process process = new galrarix.Query.Process(_core);
+                            process._suppressAllErrorLogic = true;
+                            galrarix.Query.Command.Item item10 = item.Clone();
+                            galrarix.Schema.Product.Item ptSuperItem;
+                            galrarix.Schema.Table.Item ptTableItem;
+                            if (_core.product.FindCode(item10.productCode, out ptSuperItem) && ptSuperItem.table.FindCode(item10.tableCode, true, out ptTableItem))
+                            {
+                                Resolver parser = new Resolver(userSessionId: this._userSessionId, ptSuperItemParam: ptSuperItem, ptTableItemParam: ptTableItem, item10);
+                                foreach (galrarix.Query.Command.FilterItem item11 in item10.filter.items)
+                                {
+                                    // Filters that take cell references cannot be resolved here. A
+                                    // top-level filter is replaced by the product's default value,
+                                    // and remaining references become <ALL>, so the query can be
+                                    // validated on its own.
+                                    if (!item11.codePath.Contains("/") && item11.items.Count >= 1 && (item11.items[0].value.StartsWith("=") || item11.items[0].value.StartsWith("{=")))
+                                    {
+                                        item11.items.Clear();
+                                        string filter1 = ptSuperItem.superField.item.behaviour.filter.defaultValue1;
+                                        parser.Parse(ref filter1);
+                                        item11.items.Add(new galrarix.Query.Command.FilterValue(filter1));
+                                    }
+                                    foreach (galrarix.Query.Command.FilterValue item12 in item11.items)
+                                    {
+                                        if (item12.value.StartsWith("=") || item12.value.Contains("{=") || item12.value.Contains(" {@") || (item12.value.Contains("{@") && item12.value.Contains("} ")))
+                                        {
+                                            item12.value = "<ALL>";
+                                            item11.op = galrarix.Query.Command.FilterOperator.Equal;
+                                        }
+                                    }
+                                }
+                            }
+                            galrarix.Query.ValidateOptions options = new galrarix.Query.ValidateOptions();
+                            options.useFilterDefaultsIfInvalid = true;
+                            options.details = galrarix.Query.ValidDetails.MetaDefaults;
+                            options.level = galrarix.Query.ValidLevel.ValidateAndPreRun;
+                            // Validation fills in meta defaults on the clone, while the original
+                            // item stays unchanged.
+                            process.Validate(this._userSessionId, item10, options);
+                            int num12 = -1;
+                            foreach (ExcelKendoUiTableItemColumnItem item13 in item5.columns)
+                            {
+                                num12++;
+                                if (item13.map.Length <= 0)
+                                {
+                                    int num13 = -1;
+                                    foreach (galrarix.Query.Command.OutputItem item14 in item.output.items)
+                                    {
+                                        if (!item14.hidden)
+                                        {
+                                            num13++;
+                                            string description = galrarix.Query.Library.Output.GetDescription(item, item14);
+                                            string text11 = Strings.CodeGroomForInvalidChars(description, true, true).Replace("_", "").Replace("'", "");
+                                            // An unmapped column is matched either by position
+                                            // among visible outputs (when it has no code) or by
+                                            // groomed name. Underscores and quotes are ignored, so
+                                            // "Total_Sales" matches "TotalSales".
+                                            if ((item13.code.Length == 0 && num13 == num12) || (text11.Length > 0 && (text11.Equals(item13.code.Replace("_", "").Replace("'", ""), StringComparison.OrdinalIgnoreCase) || text11.Equals(Strings.CodeGroomForInvalidChars(item13.headerText, true, true).Replace("_", "").Replace("'", ""), StringComparison.OrdinalIgnoreCase))))
+                                            {
+                                                if (item13.code.Length == 0)
+                                                {
+                                                    item13.code = Strings.ExcelGroomNamedRange(item14.name, true);
+                                                    if (item13.code.Contains(":#"))
+                                                    {
+                                                        item13.code = Strings.MidZ(item13.code, 0, item13.code.IndexOf(":#"));
+                                                    }
+                                                }
+                                                item13.map = item14.name;
+                                                if (item13.headerText.Length != 0)
+                                                {
+                                                    // Header text already present is kept and not
+                                                    // overwritten.
+                                                    break;
+                                                }
+                                                item13.headerText = description;
+                                                break;
+                                            }
+                                        }
+                                    }
+                                }
+                            }
+                        }
+                        galrarix.Query.Data.FormatItem formatItem = new galrarix.Query.Data.FormatItem();
+                        // Header colours, alignment and width come from output attributes. A
+                        // number or date format is used only when the cell had no format of its
+                        // own.
+                        foreach (galrarix.Query.Command.OutputItem item15 in item.output.items)
+                        {
+                            foreach (ExcelKendoUiTableItemColumnItem item16 in item5.columns)
+                            {
+                                if (item15.name.Length == 0 || !item15.name.Replace("_", "").Equals(item16.code.Replace("_", "").Replace("'", ""), StringComparison.OrdinalIgnoreCase))
+                                {
+                                    continue;
+                                }
+                                galrarix.Schema.Field.CalDataType dataType = galrarix.Query.Library.Output.GetDataType(item15);
+                                if (dataType == galrarix.Schema.Field.CalDataType.DataHtml || dataType == galrarix.Schema.Field.CalDataType.DataTextHtml)
+                                {
+                                    item16.dataIsHtml = true;
+                                }
+                                string formatBackColor = item15.attributes.GetFormatBackColor().ToLower();
+                                if (formatBackColor.Length > 0)
+                                {
+                                    // A dark or black background gets white header text, unless an
+                                    // explicit fore colour set just below overrides it.
+                                    if (formatBackColor.StartsWith("dark", StringComparison.OrdinalIgnoreCase) || formatBackColor.Equals("black"))
+                                    {
+                                        item16.headerFC = "#ffffff";
+                                    }
+                                    item16.headerBC = Data.ColorConvertDrawingToHtlm(formatItem.ConvertToDrawingColor(formatBackColor, true));
+                                    if (item16.headerBC.Equals("#fffff"))
+                                    {
+                                        item16.headerFC = "#000000";
+                                    }
+                                }
+                                formatBackColor = item15.attributes.GetFormatForeColor();
+                                if (formatBackColor.Length > 0)
+                                {
+                                    item16.headerFC = Data.ColorConvertDrawingToHtlm(formatItem.ConvertToDrawingColor(formatBackColor, true));
+                                }
+                                formatBackColor = item15.attributes.GetFormatColumnHeaderAlign();
+                                if (formatBackColor.Length > 0)
+                                {
+                                    item16.headerAlign = formatBackColor;
+                                }
+                                if (item15.attributes.GetFormatWidth() > 0)
+                                {
+                                    item16.headerWidth = item15.attributes.GetFormatWidth();
+                                }
+                                if (item16.dataFormat.Length != 0)
+                                {
+                                    continue;
+                                }
+                                galrarix.Query.Command.OutputFormat format = item15.attributes.GetFormat();
+                                if (format.fNumber != null && format.fNumber.Active())
+                                {
+                                    item16.dataFormat = format.fNumber.GetFormatBuffer(formatOnly: false, excelFormat: true);
+                                }
+                                else if (format.fDate != null && format.fDate.Active())
+                                {
+                                    item16.dataFormat = format.fDate.format;
+                                }
+                            }
+                        }
+                    }
+                    catch
+                    {
+                    }
+                }
+        // For recalc-on-load, data rows after the first are cleared and the first data row keeps
+        // only a typed placeholder ("" or 0). The widget refills the table, and the placeholder
+        // keeps each column's type.
+        if (this._options.recalcOnLoad && num4 + 1 <= r)
+        {
+          // clear the first data row, now that kendo forces them back in
+          this._ws.Cells[(num4 + 1), num5, r, c2].Clear();
+          for (int num14 = num5; num14 <= c2; num14++)
+          {
+            OfficeOpenXml.ExcelRange excelRange2 = this._ws.Cells[num4, num14];
+            if (excelRange2.Value is string)
+            {
+              excelRange2.Value = "";
+            }
+            else
+            {
+              excelRange2.Value = 0;
+            }
+          }
+        }
+        // "Group=" prefixes in the header row are removed only when the sheet is not recalculated
+        // on load.
+        if (!this._options.recalcOnLoad)
+        {
+        for (int num15 = num5; num15 <= c2; num15++)
+        {
+            OfficeOpenXml.ExcelRange excelRange3 = this._ws.Cells[num3, num15];
+          if (excelRange3.Value != null && Strings.FormatObject(excelRange3.Value).StartsWith("Group="))
+          {
+            excelRange3.Value = Strings.ReplaceFirst(Strings.FormatObject(excelRange3.Value), "Group=", "");
+          }
+        }
+        }
+        item5.formula = cellFormula;
+        item5.mode = text.Replace("galrarix", "").ToLower();
+        string comment = item5.FormulaMetaGet(false);
+        listCell.AddComment(comment, "Jalranex");
+        // Tables are re-sorted after each add, so the list stays ordered for later use.
+        _tables.Sort();
+        return cellFormula;
+      }
+      catch (Exception ex)
+      {
+        ErrorAdd("mdList,mdSheet", _ws.Name, ex.Message + " " + cellFormula);
+        return cellFormula;
+      }
+    }
+
+        /// <summary>
+        /// Finds the output name for a column in a validation's error text. An exact match on the
+        /// data cell comes first. After that, a range list that starts or ends with the header or
+        /// data cell is tried, then a range starting at the data cell. The spaces in ref1 to ref4
+        /// make the matches whole-token.
+        /// </summary>
+        public string SheetValidationDataColumnMapToOutputName(string cellRefHeader, string cellRefData)
+        {
+            string ref1 = cellRefHeader + " ";
+            string ref2 = " " + cellRefHeader;
+            string ref3 = cellRefData + " ";
+            string ref4 = " " + cellRefData;
+            try
+            {
+                foreach (OfficeOpenXml.DataValidation.Contracts.IExcelDataValidation item in _ws.DataValidations)
+                {
+                    if (item.Address != null && item.Address.Address.Equals(cellRefData, StringComparison.OrdinalIgnoreCase))
+                    {
+                        return item.Error;
+                    }
+                }
+                foreach (OfficeOpenXml.DataValidation.Contracts.IExcelDataValidation item2 in _ws.DataValidations)
+                {
+                    if (item2.Address != null && (item2.Address.Address.StartsWith(ref1, StringComparison.OrdinalIgnoreCase) || item2.Address.Address.StartsWith(ref3, StringComparison.OrdinalIgnoreCase) || item2.Address.Address.EndsWith(ref2, StringComparison.OrdinalIgnoreCase) || item2.Address.Address.EndsWith(ref4, StringComparison.OrdinalIgnoreCase)))
+                    {
+                        return item2.Error;
+                    }
+                }
+                foreach (OfficeOpenXml.DataValidation.Contracts.IExcelDataValidation item3 in _ws.DataValidations)
+                {
+                    if (item3.Address != null && item3.Address.Address.Contains(ref4 + ":"))
+                    {
+                        return item3.Error;
+                    }
+                }
+            }
+            catch
+            {
+                // When the validation API throws, the raw dataValidations XML is searched instead.
+                // It is cached once per sheet name.
+                if (_wsDataValidationsXml.Length == 0 || !_wsDataValidationsXmlSheet.Equals(_ws.Name))
+                {
+                    _wsDataValidationsXmlSheet = _ws.Name;
+                    string InnerXML = _ws.WorksheetXml.InnerXml;
+                    string Out = default;
+                    string XML = default;
+                    if (Strings.FindBlockXml("<dataValidations", ref InnerXML, ref Out, ref XML))
+                    {
+                        _wsDataValidationsXml = XML;
+                    }
+                }
+                int num = _wsDataValidationsXml.IndexOf("sqref=\"" + cellRefData + "\"");
+                // The error attribute is looked for in a 100-character window starting 60
+                // characters before the sqref match. Matches within the first 60 characters are
+                // skipped, and an error attribute outside that window is not found.
+                if (num > 60)
+                {
+                    string buffer = Strings.MidZ(_wsDataValidationsXml, num - 60, 100);
+                    if (Strings.FindBlock("error=\"", "\"", ref buffer, out string _, out string textFound))
+                    {
+                        return Data.XmlDecode(textFound);
+                    }
+                }
+                num = _wsDataValidationsXml.IndexOf("sqref=\"" + ref1);
+                if (num > 60)
+                {
+                    string buffer2 = Strings.MidZ(_wsDataValidationsXml, num - 60, 100);
+                    if (Strings.FindBlock("error=\"", "\"", ref buffer2, out string _, out string textFound2))
+                    {
+                        return Data.XmlDecode(textFound2);
+                    }
+                }
+                num = _wsDataValidationsXml.IndexOf("sqref=\"" + ref3);
+                if (num > 60)
+                {
+                    string buffer3 = Strings.MidZ(_wsDataValidationsXml, num - 60, 100);
+                    if (Strings.FindBlock("error=\"", "\"", ref buffer3, out string _, out string textFound3))
+                    {
+                        return Data.XmlDecode(textFound3);
+                    }
+                }
+                num = _wsDataValidationsXml.IndexOf(ref2 + "\" xr:uid=");
+                if (num > 60)
+                {
+                    string buffer4 = Strings.MidZ(_wsDataValidationsXml, num - 60, 100);
+                    if (Strings.FindBlock("error=\"", "\"", ref buffer4, out string _, out string textFound4))
+                    {
+                        return Data.XmlDecode(textFound4);
+                    }
+                }
+                num = _wsDataValidationsXml.IndexOf(ref4 + "\" xr:uid=");
+                if (num > 60)
+                {
+                    string buffer5 = Strings.MidZ(_wsDataValidationsXml, num - 60, 100);
+                    if (Strings.FindBlock("error=\"", "\"", ref buffer5, out string _, out string textFound5))
+                    {
+                        return Data.XmlDecode(textFound5);
+                    }
+                }
+                num = _wsDataValidationsXml.IndexOf(ref4 + ":");
+                if (num > 60)
+                {
+                    string buffer6 = Strings.MidZ(_wsDataValidationsXml, num - 60, 100);
+                    if (Strings.FindBlock("error=\"", "\"", ref buffer6, out string _, out string textFound6))
+                    {
+                        return Data.XmlDecode(textFound6);
+                    }
+                }
+            }
+            return "";
+        }
+    }
+}

@@ -1,0 +1,658 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using System.Xml.Serialization;
+using galrarix.Library;
+using galrarix.Schema.Calcs.Script.Eval;
+using galrarix.Schema.Encryption;
+using galrarix.Schema.Global;
+using galrarix.Schema.Table;
+
+namespace galrarix.Schema.Dictionary;
+
+[Serializable]
+[XmlType("DictionaryList", Namespace = "Schema.Dictionary")]
+public class List : SerializeFast.INxSerializable
+{
+	[XmlAttribute]
+	public Guid ID = Guid.NewGuid();
+
+	[XmlIgnore]
+	public Product.Item parent;
+
+	[XmlIgnore]
+	[NonSerialized]
+	public galrarix.Library.Resolver resolver;
+
+	[XmlElement("DictionaryItem")]
+	public List<Item> items = new List<Item>();
+
+	[XmlElement("DictionaryLanguageItem")]
+	public List<LanguageItem> languages = new List<LanguageItem>();
+
+	private int _lastFindIndex = -1;
+
+	public const short fixedID = 3344;
+
+	[XmlIgnore]
+	public Item this[int index]
+	{
+		get
+		{
+			return items[index];
+		}
+		set
+		{
+			items[index] = value;
+		}
+	}
+
+	public string ActiveLanguageCodeListGet()
+	{
+		string text = "";
+		foreach (LanguageItem language in languages)
+		{
+			if (text.Length > 0)
+			{
+				text += ",";
+			}
+			text += language.code;
+		}
+		return text;
+	}
+
+	public LanguageItem ActiveLanguageFind(string code)
+	{
+		foreach (LanguageItem language in languages)
+		{
+			if (language.code.Equals(code, StringComparison.OrdinalIgnoreCase))
+			{
+				return language;
+			}
+		}
+		return null;
+	}
+
+	public bool FindLanguageExists(string code)
+	{
+		foreach (LanguageItem language in languages)
+		{
+			if (language.code.Equals(code, StringComparison.OrdinalIgnoreCase))
+			{
+				return true;
+			}
+		}
+		return false;
+	}
+
+	public static void SerializeFastRegister()
+	{
+		galrarix.Library.Serialize.Register(typeof(List), 3344);
+		galrarix.Library.Serialize.Register(typeof(Item), 3346);
+		galrarix.Library.Serialize.Register(typeof(LanguageItem), 3345);
+		galrarix.Library.Serialize.Register(typeof(ItemTranslations), 3347);
+	}
+
+	void SerializeFast.INxSerializable.Serialize(SerializeFast.IO.INxBinaryWriter w)
+	{
+		w.WriteObject(ID);
+		w.WriteObject(languages.Count);
+		for (int i = 0; i < languages.Count; i++)
+		{
+			w.WriteObject(languages[i]);
+		}
+		w.WriteObject(items.Count);
+		for (int j = 0; j < items.Count; j++)
+		{
+			w.WriteObject(items[j]);
+		}
+	}
+
+	void SerializeFast.INxSerializable.Deserialize(SerializeFast.IO.INxBinaryReader r)
+	{
+		ID = (Guid)r.ReadObject();
+		int num = (int)r.ReadObject();
+		languages = new List<LanguageItem>();
+		for (int i = 0; i < num; i++)
+		{
+			languages.Add((LanguageItem)r.ReadObject());
+		}
+		num = (int)r.ReadObject();
+		items = new List<Item>();
+		for (int j = 0; j < num; j++)
+		{
+			items.Add((Item)r.ReadObject());
+		}
+	}
+
+	public void Add(Item xitem)
+	{
+		items.Add(xitem);
+	}
+
+	public bool FindID(Guid ID)
+	{
+		foreach (Item item in items)
+		{
+			if (item.ID.Equals(ID))
+			{
+				return true;
+			}
+		}
+		return false;
+	}
+
+	public bool FindID(Guid ID, out Item xitem)
+	{
+		foreach (Item item in items)
+		{
+			if (item.ID.Equals(ID))
+			{
+				xitem = item;
+				return true;
+			}
+		}
+		xitem = null;
+		return false;
+	}
+
+	public int FindCodeExistsCount(string code)
+	{
+		int num = 0;
+		foreach (Item item in items)
+		{
+			if (item.code.Equals(code, StringComparison.OrdinalIgnoreCase))
+			{
+				num++;
+			}
+		}
+		return num;
+	}
+
+	public bool FindTextExists(string text, out string code)
+	{
+		code = "";
+		foreach (Item item in items)
+		{
+			if (item.text.Trim().Equals(text, StringComparison.OrdinalIgnoreCase))
+			{
+				code = item.code;
+				return true;
+			}
+		}
+		if (text.EndsWith("\n") || text.EndsWith("\r") || text.EndsWith("\t"))
+		{
+			text = galrarix.Library.Strings.MidZ(text, 0, text.Length - 1).Trim();
+			foreach (Item item2 in items)
+			{
+				if (item2.text.Trim().Equals(text, StringComparison.OrdinalIgnoreCase))
+				{
+					code = item2.code;
+					return true;
+				}
+			}
+		}
+		return false;
+	}
+
+	public bool FindTextExists(string text, out Item xItem)
+	{
+		xItem = null;
+		foreach (Item item in items)
+		{
+			if (item.text.Trim().Equals(text, StringComparison.OrdinalIgnoreCase))
+			{
+				xItem = item;
+				return true;
+			}
+		}
+		if (text.EndsWith("\n") || text.EndsWith("\r") || text.EndsWith("\t"))
+		{
+			text = galrarix.Library.Strings.MidZ(text, 0, text.Length - 1).Trim();
+			foreach (Item item2 in items)
+			{
+				if (item2.text.Trim().Equals(text, StringComparison.OrdinalIgnoreCase))
+				{
+					xItem = item2;
+					return true;
+				}
+			}
+		}
+		return false;
+	}
+
+	public bool FindCode(string code, out Item xitem)
+	{
+		if (code == null || code.Length == 0)
+		{
+			xitem = null;
+			return false;
+		}
+		int num = _lastFindIndex;
+		if (num >= 0 && num < items.Count && items[num].code.Equals(code))
+		{
+			xitem = items[num];
+			return true;
+		}
+		if (items.Count > 200)
+		{
+			int num2 = items.Count / 2;
+			int num3 = code.CompareTo(items[num2].code);
+			if (num3 == 0)
+			{
+				xitem = items[num2];
+				return true;
+			}
+			int num4 = num2 / 30;
+			if (num4 < 20)
+			{
+				num4 = 20;
+			}
+			if (num3 < 0)
+			{
+				for (int i = 1; i < 31; i++)
+				{
+					num2 -= num4;
+					if (num2 < 0)
+					{
+						num2 = 0;
+					}
+					num3 = code.CompareTo(items[num2].code);
+					if (num3 == 0)
+					{
+						xitem = items[num2];
+						return true;
+					}
+					if (num3 > 0 || num2 == 0)
+					{
+						break;
+					}
+				}
+			}
+			else
+			{
+				for (int j = 1; j < 31; j++)
+				{
+					num2 += num4;
+					if (num2 > items.Count - 1)
+					{
+						num2 = items.Count - 1;
+					}
+					num3 = code.CompareTo(items[num2].code);
+					if (num3 == 0)
+					{
+						xitem = items[num2];
+						return true;
+					}
+					if (num3 < 0 || num2 == items.Count - 1)
+					{
+						num2 -= num4;
+						if (num2 >= 0)
+						{
+							break;
+						}
+						num2 = 0;
+						break;
+					}
+				}
+			}
+			if (num2 >= 0 && num2 < items.Count)
+			{
+				for (int k = num2; k < items.Count; k++)
+				{
+					if (items[k].code.Equals(code))
+					{
+						xitem = items[k];
+						_lastFindIndex = k;
+						return true;
+					}
+				}
+			}
+		}
+		try
+		{
+			for (int l = 0; l < items.Count; l++)
+			{
+				if (items[l].code.Equals(code, StringComparison.OrdinalIgnoreCase))
+				{
+					xitem = items[l];
+					_lastFindIndex = l;
+					return true;
+				}
+			}
+		}
+		catch
+		{
+		}
+		xitem = null;
+		return false;
+	}
+
+	public bool FindText(string text, out Item xitem)
+	{
+		foreach (Item item in items)
+		{
+			if (item.text.Equals(text, StringComparison.OrdinalIgnoreCase))
+			{
+				xitem = item;
+				return true;
+			}
+		}
+		xitem = null;
+		return false;
+	}
+
+	public bool Remove(Guid ID)
+	{
+		foreach (Item item in items)
+		{
+			if (item.ID.Equals(ID))
+			{
+				items.Remove(item);
+				return true;
+			}
+		}
+		return false;
+	}
+
+	public List CreateDictionaryExportObject(string saveList)
+	{
+		List list = new List();
+		string[] array = saveList.Split(new char[1] { ',' });
+		foreach (string text in array)
+		{
+			foreach (LanguageItem language in languages)
+			{
+				if (language.code.Equals(text, StringComparison.OrdinalIgnoreCase))
+				{
+					list.languages.Add(new LanguageItem(language.code, language.text));
+					break;
+				}
+			}
+		}
+		foreach (Item item in items)
+		{
+			if (item.translations == null)
+			{
+				continue;
+			}
+			Item item2 = new Item();
+			item2.code = item.code;
+			item2.ID = item.ID;
+			item2.text = item.text;
+			foreach (ItemTranslations translation in item.translations)
+			{
+				foreach (LanguageItem language2 in list.languages)
+				{
+					if (translation.languageCode.Equals(language2.code, StringComparison.OrdinalIgnoreCase))
+					{
+						if (item2.translations == null)
+						{
+							item2.translations = new List<ItemTranslations>();
+						}
+						item2.translations.Add(new ItemTranslations(language2.code, translation.text));
+						break;
+					}
+				}
+			}
+			list.Add(item2);
+		}
+		return list;
+	}
+
+	public int MergeCustomDictionary(List newDictList)
+	{
+		try
+		{
+			int num = 0;
+			if (newDictList == null)
+			{
+				return 0;
+			}
+			if (newDictList.items == null)
+			{
+				return 0;
+			}
+			if (newDictList.items.Count == 0)
+			{
+				return 0;
+			}
+			foreach (LanguageItem language in newDictList.languages)
+			{
+				bool flag = false;
+				foreach (LanguageItem language2 in languages)
+				{
+					if (language.code.Equals(language2.code, StringComparison.OrdinalIgnoreCase))
+					{
+						flag = true;
+						break;
+					}
+				}
+				if (!flag)
+				{
+					languages.Add(new LanguageItem(language.code, language.text));
+				}
+			}
+			foreach (Item item in newDictList.items)
+			{
+				try
+				{
+					FindCode(item.code, out var xitem);
+					if (xitem == null)
+					{
+						FindID(item.ID, out xitem);
+					}
+					if (xitem != null && !xitem.ID.Equals(item.ID))
+					{
+						FindID(item.ID, out xitem);
+						if (xitem == null)
+						{
+							FindCode(item.code, out xitem);
+						}
+					}
+					if (xitem == null)
+					{
+						continue;
+					}
+					foreach (LanguageItem language3 in newDictList.languages)
+					{
+						ItemTranslations itemTranslations = xitem.Find(language3.code);
+						ItemTranslations itemTranslations2 = item.Find(language3.code);
+						if (itemTranslations2 != null)
+						{
+							if (itemTranslations == null)
+							{
+								if (xitem.translations == null)
+								{
+									xitem.translations = new List<ItemTranslations>();
+								}
+								xitem.translations.Add(new ItemTranslations(language3.code, itemTranslations2.text));
+								num++;
+							}
+							else if (!itemTranslations.text.Equals(itemTranslations2.text))
+							{
+								num++;
+								itemTranslations.text = itemTranslations2.text;
+							}
+						}
+					}
+				}
+				catch
+				{
+				}
+			}
+			if (num > 0)
+			{
+				Sync(parent);
+				if (parent.table != null)
+				{
+					parent.table.Sync(parent, syncChildren: true);
+				}
+			}
+			return num;
+		}
+		catch
+		{
+			return 0;
+		}
+	}
+
+	public void SerializeWrite(string directory)
+	{
+		galrarix.Library.Serialize.XmlFileWrite(directory + "_dictionary.xml", this);
+	}
+
+	public void SerializeWrite(string pathOrDirectory, bool isPath)
+	{
+		if (isPath)
+		{
+			galrarix.Library.Serialize.XmlFileWrite(pathOrDirectory, this);
+		}
+		else
+		{
+			galrarix.Library.Serialize.XmlFileWrite(pathOrDirectory + "_dictionary.xml", this);
+		}
+	}
+
+	public List SerializeRead(string directory)
+	{
+		return (List)galrarix.Library.Serialize.XmlFileRead(directory + "_dictionary.xml", GetType());
+	}
+
+	public List SerializeRead(string pathOrDirectory, bool isPath)
+	{
+		if (isPath)
+		{
+			return (List)galrarix.Library.Serialize.XmlFileRead(pathOrDirectory, GetType());
+		}
+		return (List)galrarix.Library.Serialize.XmlFileRead(pathOrDirectory + "_dictionary.xml", GetType());
+	}
+
+	public void Sync(Product.Item productItem)
+	{
+		try
+		{
+			parent = productItem;
+			productItem.description.Sync(productItem);
+		}
+		catch (Exception xe)
+		{
+			galrarix.Debug.Log.ShowError(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, xe.Message);
+		}
+	}
+
+	public bool AutoGenerateKey(Description description)
+	{
+		if (description.xntext.Length == 0)
+		{
+			if (description.dictionary != null)
+			{
+				if (description.dictionaryID.Equals(description.dictionary.ID))
+				{
+					return false;
+				}
+				description.xntext = "ERROR dictionary ID's are out of sync";
+			}
+			description.dictionaryID = Guid.Empty;
+			description.dictionary = null;
+			return false;
+		}
+		string text = description.xntext.TrimEnd();
+		if (text.Length == 0)
+		{
+			description.dictionaryID = Guid.Empty;
+			description.dictionary = null;
+			return false;
+		}
+		if (text.Contains("{") && (text.Contains("{_") || text.Contains("{=") || text.Contains("{?")))
+		{
+			description.dictionaryID = Guid.Empty;
+			description.dictionary = null;
+			return false;
+		}
+		if (text.Contains("broken") && text.Contains("broken dictionary link"))
+		{
+			return false;
+		}
+		if (galrarix.Library.Data.IsInteger(text) || galrarix.Library.Data.IsDecimal(text))
+		{
+			description.dictionaryID = Guid.Empty;
+			description.dictionary = null;
+			return false;
+		}
+		if (description.dictionary == null && FindText(text, out var xitem))
+		{
+			description.dictionaryID = xitem.ID;
+			description.dictionary = xitem;
+			description.xntext = "";
+			return true;
+		}
+		xitem = new Item();
+		string text2 = text;
+		text2 = text2.Replace(" a ", "");
+		text2 = text2.Replace(" an ", "");
+		text2 = text2.Replace(" of ", "");
+		text2 = text2.Replace(" or ", "");
+		text2 = text2.Replace(" and ", "");
+		text2 = text2.Replace(" the ", "");
+		text2 = text2.Replace("The ", "");
+		xitem.code = galrarix.Library.Strings.CodeCreateUnique("", text2, 15);
+		if (FindCode(xitem.code, out var _))
+		{
+			string suppliedList = "";
+			foreach (Item item in items)
+			{
+				suppliedList = suppliedList + "[" + item.code + "]";
+			}
+			xitem.code = galrarix.Library.Strings.CodeCreateUnique(suppliedList, text2, 15);
+		}
+		xitem.isExtension = parent.IsExtension();
+		xitem.text = text;
+		description.dictionaryID = xitem.ID;
+		description.dictionary = xitem;
+		description.xntext = "";
+		Add(xitem);
+		return true;
+	}
+
+	public void GenerateKeysTableItem(galrarix.Schema.Table.Item tableItem)
+	{
+		try
+		{
+			if (tableItem == null)
+			{
+				return;
+			}
+			AutoGenerateKey(tableItem.description);
+			foreach (galrarix.Schema.Field.Item item in tableItem.field.items)
+			{
+				AutoGenerateKey(item.description);
+			}
+		}
+		catch (Exception xe)
+		{
+			galrarix.Debug.Log.ShowError(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, xe.Message);
+		}
+	}
+
+	public void GenerateKeysTables(galrarix.Schema.Table.List tableList)
+	{
+		try
+		{
+			if (tableList == null)
+			{
+				return;
+			}
+			foreach (galrarix.Schema.Table.Item tableItem in tableList.items)
+			{
+				GenerateKeysTableItem(tableItem);
+			}
+		}
+		catch (Exception xe)
+		{
+			galrarix.Debug.Log.ShowError(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, xe.Message);
+		}
+	}
+}

@@ -1,0 +1,407 @@
+using System;
+
+using galrarix.Library;
+using galrarix.Types;
+using galrarix.Schema;
+using galrarix.Eval;
+using galrarix.Types.Writeback;
+using galrarix.Connection;
+using galrarix.Server;
+using galrarix.Query.Library;
+using galrarix.Query;
+
+namespace galrarix.WriteBack {
+  public partial class Generic {
+
+    public bool _ResolveTemplateBuffer(ref string buffer, Resolver resolver, UserSession.Item userSessionItem, DisplayList displayList, DataList dataList, int rowIndex, StatusList statusList) {
+      string         sValue = "";
+      string         field = "";
+
+      if (buffer.Contains("{_f")) {
+        field = "";
+
+        for (var fieldIndex = 0; fieldIndex < displayList.items.Count; fieldIndex++) {
+          field = "{_f" + (fieldIndex + 1) + "}";
+          if (buffer.Contains(field)) {
+            sValue = displayList.items[fieldIndex].sqlValue;
+
+            if (sValue.Contains(field)) {
+              StatusErrorAdd(dataList, statusList, StatusItem.Category.DATA_INVALID, "SQL template is recursive referencing itself " + sValue, rowIndex, fieldIndex, dataList.records[rowIndex].tag);
+              return false;
+            }
+
+            if (sValue.StartsWith("_Expression(")) {
+              var recursiveDepth = 0;
+              if (!_ResolveExpression(ref sValue, resolver, userSessionItem, dataList, rowIndex, fieldIndex, statusList, ref recursiveDepth))
+                return false;
+            }
+
+            if (buffer.Contains("'" + field + "'")) {
+              buffer = Strings.RegExReplaceText(buffer, "'" + field + "'", Data.QuoteProtect(sValue, "'"));
+            }
+            if (displayList.items[fieldIndex].dataType == Field.CalDataType.CHAR && (sValue.Equals("''") || sValue.Equals("N''"))) {
+              buffer = Strings.RegExReplaceText(buffer, field, sValue);
+            } else if (displayList.items[fieldIndex].dataType == Field.CalDataType.CHAR && sValue.StartsWith("'") && sValue.EndsWith("'") && displayList.platform == Platform.MSSQL && (displayList.items[fieldIndex].sqlDataTypeRaw.StartsWith("nvarchar", StringComparison.OrdinalIgnoreCase) || displayList.items[fieldIndex].sqlDataTypeRaw.StartsWith("nchar", StringComparison.OrdinalIgnoreCase))) {
+              buffer = Strings.RegExReplaceText(buffer, field, "N" + sValue);
+            } else {
+              buffer = Strings.RegExReplaceText(buffer, field, sValue);
+            }
+            buffer = Strings.RegExReplaceText(buffer, field, sValue);
+          }
+
+          if (!buffer.Contains("{_f"))
+            break;
+        }
+      }
+
+      if (buffer.Contains("{/")) {
+        field = "";
+        for (var fieldIndex = 0; fieldIndex < displayList.items.Count; fieldIndex++) {
+          field = "{" + displayList.items[fieldIndex].codePath + "}";
+          if (buffer.Contains(field)) {
+            sValue = displayList.items[fieldIndex].sqlValue;
+            if (sValue.Contains(field)) {
+              StatusErrorAdd(dataList, statusList, StatusItem.Category.DATA_INVALID, "SQL template is recursive referencing itself " + sValue, rowIndex, fieldIndex, dataList.records[rowIndex].tag);
+              return false;
+            }
+            if (sValue.StartsWith("_Expression(")) {
+              var recursiveDepth = 0;
+              if (!_ResolveExpression(ref sValue, resolver, userSessionItem, dataList, rowIndex, fieldIndex, statusList, ref recursiveDepth))
+                return false;
+            }
+            if (sValue.Equals("<!!>"))
+              sValue = "null";
+
+            if (buffer.Contains("'" + field + "'")) {
+              buffer = Strings.RegExReplaceText(buffer, "'" + field + "'", Data.QuoteProtect(sValue, "'"));
+            } else {
+              if (displayList.items[fieldIndex].dataType == Field.CalDataType.CHAR && (sValue.Equals("''") || sValue.Equals("N''"))) {
+                buffer = Strings.RegExReplaceText(buffer, field, sValue);
+              } else if (displayList.items[fieldIndex].dataType == Field.CalDataType.CHAR && sValue.StartsWith("'") && sValue.EndsWith("'") && displayList.platform == Platform.MSSQL && (displayList.items[fieldIndex].sqlDataTypeRaw.StartsWith("nvarchar", StringComparison.OrdinalIgnoreCase) || displayList.items[fieldIndex].sqlDataTypeRaw.StartsWith("nchar", StringComparison.OrdinalIgnoreCase))) {
+                buffer = Strings.RegExReplaceText(buffer, field, "N" + sValue);
+              } else {
+                buffer = Strings.RegExReplaceText(buffer, field, sValue);
+              }
+            }
+            if (!buffer.Contains("{/"))
+              break;
+          }
+        }
+
+        if (buffer.Contains("{/")) {
+          for (var fieldIndex = 0; fieldIndex < displayList.items.Count; fieldIndex++) {
+            if (displayList.items[fieldIndex].realFieldItem != null && displayList.items[fieldIndex].realFieldItem.codePath.Length > 0) {
+              field = "{" + displayList.items[fieldIndex].realFieldItem.codePath + "}";
+              if (buffer.Contains(field)) {
+                sValue = displayList.items[fieldIndex].sqlValue;
+                if (sValue.Contains(field)) {
+                  StatusErrorAdd(dataList, statusList, StatusItem.Category.DATA_INVALID, "SQL template is recursive referencing itself " + sValue, rowIndex, fieldIndex, dataList.records[rowIndex].tag);
+                  return false;
+                }
+                if (sValue.StartsWith("_Expression(")) {
+                  var recursiveDepth = 0;
+                  if (!_ResolveExpression(ref sValue, resolver, userSessionItem, dataList, rowIndex, fieldIndex, statusList, ref recursiveDepth))
+                    return false;
+                }
+                if (sValue.Equals("<!!>"))
+                  sValue = "null";
+
+                if (buffer.Contains("'" + field + "'")) {
+                  buffer = Strings.RegExReplaceText(buffer, "'" + field + "'", Data.QuoteProtect(sValue, "'"));
+                }
+                if (displayList.items[fieldIndex].dataType == Field.CalDataType.CHAR && (sValue.Equals("''") || sValue.Equals("N''"))) {
+                  buffer = Strings.RegExReplaceText(buffer, field, sValue);
+                } else if (displayList.items[fieldIndex].dataType == Field.CalDataType.CHAR && sValue.StartsWith("'") && sValue.EndsWith("'") && displayList.platform == Platform.MSSQL && (displayList.items[fieldIndex].sqlDataTypeRaw.StartsWith("nvarchar", StringComparison.OrdinalIgnoreCase) || displayList.items[fieldIndex].sqlDataTypeRaw.StartsWith("nchar", StringComparison.OrdinalIgnoreCase))) {
+                  buffer = Strings.RegExReplaceText(buffer, field, "N" + sValue);
+                } else {
+                  buffer = Strings.RegExReplaceText(buffer, field, sValue);
+                }
+                if (!buffer.Contains("{/"))
+                  break;
+              }
+            }
+          }
+        }
+      }
+
+      return true;
+    }
+
+    private void _ResolveExpressionValueDataTypeCheck(ref string value, UserSession.Item userSessionItem, DataList dataList, int colIndex) {
+      try {
+        if (value == null || value.Contains("{") || value.StartsWith("_Expression"))
+          return;
+
+        if (dataList.displayList.items[colIndex].dataTypeBase == Field.CalDataTypeBase.DATE_TIME) {
+          if (userSessionItem == null || userSessionItem.cultureCode.Length == 0)
+            return;
+          if (value.StartsWith("\"")) {
+            if (Data.IsDate(value.Replace("\"", ""), false, userSessionItem.cultureCode))
+              value = "\"" + Strings.FormatObject(Data.ValDateTime(value.Replace("\"", ""), false, userSessionItem.cultureCode)) + "\"";
+          } else if (Data.IsDate(value, false, userSessionItem.cultureCode))
+            value = Strings.FormatObject(Data.ValDateTime(value, false, userSessionItem.cultureCode));
+          return;
+        }
+
+        if (dataList.displayList.items[colIndex].dataTypeBase == Field.CalDataTypeBase.FLOAT && value.Contains(","))
+          value = value.Replace(",", ".");
+      }
+      catch {
+      }
+    }
+    private bool _ResolveExpressionBuffer(ref string buffer, ref string sValue, Resolver resolver, UserSession.Item userSessionItem, DataList dataList, int rowIndex, int colIndex, StatusList statusList, ref int recursiveDepth) {
+      string str;
+      if (dataList == null) {
+        return true;
+      }
+      if (buffer.Contains("{Value")) {
+        if (buffer.Contains("{Value}")) {
+          str = Strings.FormatObject(dataList.records[rowIndex].fields[colIndex].value);
+          this._ResolveExpressionValueDataTypeCheck(ref str, userSessionItem, dataList, colIndex);
+          buffer = buffer.Replace("\"{Value}\"", Data.QuoteProtect(str, "\"", true));
+          if (buffer.Contains("{Value}")) {
+            if (Data.IsNumeric(str)) {
+              buffer = buffer.Replace("{Value}", Data.QuoteProtect(str, "\"", false));
+            } else {
+              buffer = buffer.Replace("{Value}", Data.QuoteProtect(str, "\"", true));
+            }
+          }
+        }
+        if (buffer.Contains("{Value.Previous}")) {
+          if (rowIndex != 0) {
+            str = Strings.FormatObject(dataList.records[rowIndex - 1].fields[colIndex].value);
+          } else {
+            str = Strings.FormatObject(galrarix.Library.Types.GetNullDefaultValue(dataList.displayList.items[colIndex].dataType));
+          }
+          this._ResolveExpressionValueDataTypeCheck(ref str, userSessionItem, dataList, colIndex);
+          buffer = buffer.Replace("\"{Value.Previous}\"", Data.QuoteProtect(str, "\"", true));
+          if (buffer.Contains("{Value.Previous}")) {
+            if (Data.IsNumeric(str)) {
+              buffer = buffer.Replace("{Value.Previous}", Data.QuoteProtect(str, "\"", false));
+            } else {
+              buffer = buffer.Replace("{Value.Previous}", Data.QuoteProtect(str, "\"", true));
+            }
+          }
+        }
+        buffer = buffer.Replace("<null>", "null");
+      }
+      string str2 = "";
+      if (buffer.Contains("{_f")) {
+        for (int i = 0; i < dataList.records[rowIndex].fields.Count; i++) {
+          str2 = "{_f" + (i + 1) + "}";
+          if (buffer.Contains(str2)) {
+            str = Strings.FormatObject(dataList.records[rowIndex].fields[i].value);
+            if (str.Contains(str2)) {
+              this.StatusErrorAdd(dataList, statusList, StatusItem.Category.DATA_INVALID, "Expression is recursive referencing itself '" + sValue + "'", rowIndex, colIndex, dataList.records[rowIndex].tag);
+              return false;
+            }
+            if (str.StartsWith("_Expression(") && !this._ResolveExpression(ref str, resolver, userSessionItem, dataList, rowIndex, i, statusList, ref recursiveDepth)) {
+              return false;
+            }
+            this._ResolveExpressionValueDataTypeCheck(ref str, userSessionItem, dataList, colIndex);
+            if (str.Contains("\"")) {
+              buffer = buffer.Replace(str2, str.Replace("\"", "\" + Chr(34) + \""));
+            } else {
+              buffer = buffer.Replace(str2, str);
+            }
+          }
+          str2 = "{_f" + (i + 1) + ".Previous}";
+          if (buffer.Contains(str2)) {
+            if (rowIndex != 0) {
+              str = Strings.FormatObject(dataList.records[rowIndex - 1].fields[i].value);
+            } else {
+              str = Strings.FormatObject(galrarix.Library.Types.GetNullDefaultValue(dataList.displayList.items[i].dataType));
+            }
+            if (str.Contains(str2)) {
+              this.StatusErrorAdd(dataList, statusList, StatusItem.Category.DATA_INVALID, "Expression is recursive referencing itself '" + sValue + "'", rowIndex, colIndex, dataList.records[rowIndex].tag);
+              return false;
+            }
+            if (str.StartsWith("_Expression(") && !this._ResolveExpression(ref str, resolver, userSessionItem, dataList, rowIndex, i, statusList, ref recursiveDepth)) {
+              return false;
+            }
+            this._ResolveExpressionValueDataTypeCheck(ref str, userSessionItem, dataList, colIndex);
+            if (str.Contains("\"")) {
+              buffer = buffer.Replace(str2, str.Replace("\"", "\" + Chr(34) + \""));
+            } else {
+              buffer = buffer.Replace(str2, str);
+            }
+          }
+          if (!buffer.Contains("{_f")) {
+            break;
+          }
+        }
+        buffer = buffer.Replace("<null>", "null");
+      }
+      if (buffer.Contains("{/")) {
+        for (int j = 0; j < dataList.records[rowIndex].fields.Count; j++) {
+          string oldValue = "{" + dataList.displayList.items[j].codePath;
+          if (buffer.Contains(oldValue + "}")) {
+            str = Strings.FormatObject(dataList.records[rowIndex].fields[j].value);
+            if (str.Contains(oldValue + "}")) {
+              this.StatusErrorAdd(dataList, statusList, StatusItem.Category.DATA_INVALID, "Expression is recursive referencing itself '" + sValue + "'", rowIndex, colIndex, dataList.records[rowIndex].tag);
+              return false;
+            }
+            if (str.StartsWith("_Expression(") && !this._ResolveExpression(ref str, resolver, userSessionItem, dataList, rowIndex, j, statusList, ref recursiveDepth)) {
+              return false;
+            }
+            this._ResolveExpressionValueDataTypeCheck(ref str, userSessionItem, dataList, colIndex);
+            if (str.Contains("\"")) {
+              buffer = buffer.Replace(oldValue + "}", str.Replace("\"", "\" + Chr(34) + \""));
+            } else {
+              buffer = buffer.Replace(oldValue + "}", str);
+            }
+          } else {
+            if (buffer.Contains(oldValue + ".Previous}")) {
+              if (rowIndex != 0) {
+                str = Strings.FormatObject(dataList.records[rowIndex - 1].fields[j].value);
+              } else {
+                str = Strings.FormatObject(galrarix.Library.Types.GetNullDefaultValue(dataList.displayList.items[j].dataType));
+              }
+              if (str.Contains(oldValue + ".Previous}")) {
+                this.StatusErrorAdd(dataList, statusList, StatusItem.Category.DATA_INVALID, "Expression is recursive referencing itself '" + sValue + "'", rowIndex, colIndex, dataList.records[rowIndex].tag);
+                return false;
+              }
+              if (str.StartsWith("_Expression(") && !this._ResolveExpression(ref str, resolver, userSessionItem, dataList, rowIndex, j, statusList, ref recursiveDepth)) {
+                return false;
+              }
+              this._ResolveExpressionValueDataTypeCheck(ref str, userSessionItem, dataList, colIndex);
+              if (str.Contains("\"")) {
+                buffer = buffer.Replace(oldValue + ".Previous}", str.Replace("\"", "\" + Chr(34) + \""));
+              } else {
+                buffer = buffer.Replace(oldValue + ".Previous}", str);
+              }
+            } else if (dataList.displayList.items[j].realFieldItem != null) {
+              oldValue = "{" + dataList.displayList.items[j].realFieldItem.codePath;
+              if (buffer.Contains(oldValue)) {
+                str = Strings.FormatObject(dataList.records[rowIndex].fields[j].value);
+                if (str.StartsWith("_Expression(") && !this._ResolveExpression(ref str, resolver, userSessionItem, dataList, rowIndex, j, statusList, ref recursiveDepth)) {
+                  return false;
+                }
+                this._ResolveExpressionValueDataTypeCheck(ref str, userSessionItem, dataList, colIndex);
+                if (str.Contains("\"")) {
+                  buffer = buffer.Replace(oldValue + "}", str.Replace("\"", "\" + Chr(34) + \""));
+                } else {
+                  buffer = buffer.Replace(oldValue + "}", str);
+                }
+              }
+              if (buffer.Contains(oldValue + ".Previous}")) {
+                if (rowIndex != 0) {
+                  str = Strings.FormatObject(dataList.records[rowIndex - 1].fields[j].value);
+                } else {
+                  str = Strings.FormatObject(galrarix.Library.Types.GetNullDefaultValue(dataList.displayList.items[j].dataType));
+                }
+                if (str.StartsWith("_Expression(") && !this._ResolveExpression(ref str, resolver, userSessionItem, dataList, rowIndex, j, statusList, ref recursiveDepth)) {
+                  return false;
+                }
+                this._ResolveExpressionValueDataTypeCheck(ref str, userSessionItem, dataList, colIndex);
+                if (str.Contains("\"")) {
+                  buffer = buffer.Replace(oldValue + ".Previous}", str.Replace("\"", "\" + Chr(34) + \""));
+                } else {
+                  buffer = buffer.Replace(oldValue + ".Previous}", str);
+                }
+              }
+            }
+          }
+          if (!buffer.Contains("{/")) {
+            break;
+          }
+        }
+        if (buffer.Contains("{/")) {
+          for (int k = 0; k < dataList.records[rowIndex].fields.Count; k++) {
+            string old = "{/" + Strings.CodeGroomForInvalidChars(dataList.displayList.items[k].description.Trim());
+            if (buffer.Contains(old + "}")) {
+              str = Strings.FormatObject(dataList.records[rowIndex].fields[k].value);
+              if (str.Contains(old + "}")) {
+                this.StatusErrorAdd(dataList, statusList, StatusItem.Category.DATA_INVALID, "Expression is recursive referencing itself '" + sValue + "'", rowIndex, colIndex, dataList.records[rowIndex].tag);
+                return false;
+              }
+              if (str.StartsWith("_Expression(") && !this._ResolveExpression(ref str, resolver, userSessionItem, dataList, rowIndex, k, statusList, ref recursiveDepth)) {
+                return false;
+              }
+              this._ResolveExpressionValueDataTypeCheck(ref str, userSessionItem, dataList, colIndex);
+              if (str.Contains("\"")) {
+                buffer = buffer.Replace(old + "}", str.Replace("\"", "\" + Chr(34) + \""));
+              } else {
+                buffer = buffer.Replace(old + "}", str);
+              }
+            }
+          }
+        }
+        if (buffer.Contains("{_")) {
+          buffer = Query.Library.Expression.ResolveSpecialTags(buffer, resolver, null, Guid.Empty);
+        }
+        buffer = buffer.Replace("<null>", "null");
+      }
+      return true;
+    }
+    private bool _ResolveExpression(ref string sValue, Resolver resolver, UserSession.Item userSessionItem, DataList dataList, int rowIndex, int colIndex, StatusList statusList, ref int recursiveDepth) {
+      recursiveDepth++;
+      if (recursiveDepth > 4) {
+        if (statusList != null) {
+          StatusErrorAdd(dataList, statusList, StatusItem.Category.DATA_CHECK, "Expression is recursive beyond 4 levels '" + sValue + "'", rowIndex, colIndex, dataList.records[rowIndex].tag);
+        } else {
+          sValue = "Recursive Expression '" + sValue + "' ";
+        }
+        recursiveDepth--;
+        return false;
+      }
+      string str = Strings.MidZ(sValue, "_Expression(".Length, sValue.Length).TrimEnd(new char[0]);
+      string str2 = "";
+      if (str.EndsWith(")")) {
+        str = Strings.MidZ(str, 0, str.Length - 1);
+      } else {
+        int length = str.LastIndexOf(")");
+        if (length > 0) {
+          str2 = Strings.MidZ(str, length + 1, str.Length);
+          str = Strings.MidZ(str, 0, length);
+        } else {
+          if (statusList != null) {
+            StatusErrorAdd(dataList, statusList, StatusItem.Category.DATA_INVALID, "Invalid Expression missing closing bracket '" + sValue + "'", rowIndex, colIndex, dataList.records[rowIndex].tag);
+          } else {
+            sValue = "Invalid Expression missing closing bracket '" + sValue + "' ";
+          }
+          return false;
+        }
+      }
+      if (str.Contains("{") && !this._ResolveExpressionBuffer(ref str, ref sValue, resolver, userSessionItem, dataList, rowIndex, colIndex, statusList, ref recursiveDepth)) {
+        return false;
+      }
+      if (!Filter.ExpressionAccessIsSafe(str)) {
+        sValue = "ERROR: Access denied to Expression function";
+      } else {
+        resolver.Parse(ref str);
+        this._evalSharedObjects.queryItem = resolver._queryItem;
+        this._evalSharedObjects.result = null;
+        try {
+          this._evalResult = this._evaluator.Parse(str);
+        } catch (Exception exception) {
+          if (statusList != null) {
+            StatusErrorAdd(dataList, statusList, StatusItem.Category.DATA_INVALID, "Invalid Expression '" + sValue + "' " + exception.Message, rowIndex, colIndex, dataList.records[rowIndex].tag);
+          } else {
+            sValue = "Invalid Expression '" + sValue + "' " + exception.Message;
+          }
+          recursiveDepth--;
+          return false;
+        }
+        sValue = Strings.FormatObject(this._evalResult.value) + str2;
+      }
+      if (dataList != null) {
+        dataList.records[rowIndex].fields[colIndex].value = sValue;
+      }
+      recursiveDepth--;
+      return true;
+    }
+
+    public bool IsPlatformCode(DisplayList displayList, string code) {
+      try {
+        if (displayList.queryItem.details != null && displayList.queryItem.details is Query.Command.Objects.MainDetails && ((Query.Command.Objects.MainDetails)displayList.queryItem.details).connDetails.code.Equals(code, StringComparison.OrdinalIgnoreCase)) {
+          return true;
+        }
+        return false;
+      }
+      catch {
+      }
+      return false;
+    }
+  }
+}

@@ -1,0 +1,1305 @@
+using System;
+using System.Collections;
+using System.Data;
+using System.Globalization;
+using System.IO;
+using System.Text.RegularExpressions;
+using galrarix.Connection;
+using galrarix.Library;
+using galrarix.Query.Command;
+using galrarix.Query.Command.Objects;
+using galrarix.Query.Sql;
+using galrarix.Resource.Message;
+using galrarix.Schema;
+using galrarix.Schema.Field;
+using galrarix.Schema.Process.Module;
+using galrarix.Schema.Product;
+using galrarix.Scheduler;
+using galrarix.Types.Writeback;
+
+
+namespace galrarix.WriteBack
+{
+    public partial class Generic
+    {
+	    public bool Commit(Guid userSessionID, bool idIgnore, bool ignoreRowsErrorsAndCommit, bool sqlTransCommitSuppress, DataList dataList, Resolver resolver, ref StatusList statusList)
+	    {
+		    int index = -1;
+		    string text = "";
+		    ItemInstance connt = null;
+		    string transPrefix = "SL";
+		    string transName = transPrefix + Guid.NewGuid().ToString().Replace("-", "").Substring(0, 8).ToUpper();
+		    bool session = false;
+		    bool flag = false;
+		    bool flag2 = false;
+		    bool flag3 = false;
+		    Platform platform = dataList.displayList.platform;
+		    bool flag4 = false;
+		    string aliasBlock = null;
+		    string aliasContent = null;
+		    try
+		    {
+			    galrarix.Query.Command.Item queryItem = dataList.displayList.queryItem;
+			    DisplayList displayList = dataList.displayList;
+			    if (dataList.records.Count == 0)
+			    {
+				    return true;
+			    }
+			    ResolverPeriods resolverPeriods = new ResolverPeriods();
+			    ResolverDates resolverDates = new ResolverDates();
+			    string value = "";
+			    MainDetails mainDetails = queryItem.details as MainDetails;
+			    mainDetails.connDetails = mainDetails.product.connection.GetPrimaryConnection(mainDetails.product.connectionTemplate);
+			    string forceTransactionCode = BatchCustomTransID(dataList, platform, mainDetails, connt, out flag3, out flag);
+			    if (forceTransactionCode.Length > 0)
+			    {
+				    transName = forceTransactionCode;
+				    flag2 = true;
+				    connt = _conn;
+				    if (_conn.idbConnection.State != ConnectionState.Open)
+				    {
+					    connt = mainDetails.connDetails.CreateInstance();
+				    }
+			    }
+			    else if (sqlTransCommitSuppress)
+			    {
+				    connt = mainDetails.connDetails.CreateInstance();
+			    }
+			    else
+			    {
+				    connt = mainDetails.connDetails.CreateInstance();
+			    }
+			    if (mainDetails.table.processEvents.onTablePreProcess.Active())
+			    {
+				    mainDetails.sqlStatement = new Statement();
+				    if (dataList.options.deleteMode)
+				    {
+					    mainDetails.sqlStatement.command = displayList.sqlDelete;
+				    }
+				    else
+				    {
+					    mainDetails.sqlStatement.command = displayList.sqlRowCommit;
+				    }
+				    mainDetails.sqlStatement.conn = connt;
+				    resolver.processTestMode = true;
+				    mainDetails.product.ProcessEventExecute(ModCategory.Core, mainDetails.table.processEvents.onTablePreProcess, queryItem, resolver, true, false);
+				    connt = mainDetails.sqlStatement.conn;
+			    }
+			    if (displayList.sqlTableName.Contains("/*ConnectionSwitch:"))
+			    {
+				    try
+				    {
+					    string tableName = displayList.sqlTableName;
+					    if (galrarix.Query.Library.Product.ConnectionSwitch(_core, ref tableName, out string text3) && mainDetails.product.core.product.FindCodeFuzzy(text3, out var prd))
+					    {
+						    Access.ConnectionClose(connt);
+						    mainDetails.connDetails = prd.connection.GetPrimaryConnection(prd.connectionTemplate);
+						    connt = mainDetails.connDetails.CreateInstance();
+						    platform = connt.platform;
+					    }
+				    }
+				    catch
+				    {
+				    }
+			    }
+			    string text2 ="";
+			    switch (platform)
+			    {
+			    case Platform.SQLServer:
+			    case Platform.AzureSQL:
+				    if (!sqlTransCommitSuppress && !flag2)
+				    {
+					    session = true;
+					    Access.ExecuteCommand(connt, "begin transaction " + transName);
+				    }
+				    text2 = "N";
+				    break;
+			    case Platform.Oracle:
+			    case Platform.ODBC:
+				    session = true;
+				    break;
+			    }
+			    foreach (DataRecordItem record in dataList.records)
+			    {
+				    index++;
+				    if (record.hasError)
+				    {
+					    continue;
+				    }
+				    if (dataList.options.deleteMode)
+				    {
+					    text = displayList.sqlDelete;
+				    }
+				    else
+				    {
+					    text = displayList.sqlRowCommit;
+				    }
+				    if (text.Contains("{_Writeback."))
+				    {
+					    WritebackOptionsResolve(dataList, dataList.displayList, ref text);
+				    }
+				    if (text.Contains("{=") && !text.Contains("{/") && !text.Contains("{_Writeback.") && !text.Contains("{_f"))
+				    {
+					    resolver.Parse(ref text);
+				    }
+				    for (int j = 0; j < record.fields.Count; j++)
+				    {
+					    DataFieldItem dataFieldItem = record.fields[j];
+					    int num = j;
+					    if (dataList.options.deleteMode)
+					    {
+						    if (dataList.options.deleteBasedUniqueKeysOnly && dataList.options.deleteKeyOrId.Length > 0)
+						    {
+							    if (j > 0)
+							    {
+								    break;
+							    }
+							    num = -1;
+							    int num2 = 0;
+							    string text3 = "";
+							    for (int k = 0; k < displayList.items.Count; k++)
+							    {
+								    text3 = "NuLL";
+								    if (displayList.items[k].isIdentity)
+								    {
+									    text3 = "-1";
+								    }
+								    else if (displayList.items[k].isUnique && displayList.items[k].visible && !displayList.items[k].isIdentity)
+								    {
+									    num2++;
+									    if (num == -1)
+									    {
+										    text3 = dataList.options.deleteKeyOrId;
+										    num = k;
+										    continue;
+									    }
+								    }
+								    if (text.Contains("{"))
+								    {
+									    if (text.Contains("{_f" + (k + 1) + "}"))
+									    {
+										    text = Strings.RegExReplaceText(text, "{_f" + (k + 1) + "}", text3);
+									    }
+									    if (displayList.items[k].realFieldItem != null && displayList.items[k].realFieldItem.codePath.Length > 0)
+									    {
+										    text = Strings.RegExReplaceText(text, "{" + displayList.items[k].realFieldItem.codePath + "}", text3);
+									    }
+									    else if (displayList.items[k].codePath.Length > 0)
+									    {
+										    text = Strings.RegExReplaceText(text, "{" + displayList.items[k].codePath + "}", text3);
+									    }
+								    }
+							    }
+							    if (num == -1)
+							    {
+								    StatusErrorAdd(dataList, statusList, StatusItem.Category.DataRecordItem, "Cannot delete based on unique key as there are none in the table " + displayList.tableCode, index, -1, record);
+								    return false;
+							    }
+							    if (num2 > 1)
+							    {
+								    StatusErrorAdd(dataList, statusList, StatusItem.Category.DataRecordItem, "Cannot delete based on unique key when there are multiple unique fields.  There are " + num2 + " unique fields in the table " + displayList.tableCode, index, -1, record);
+								    return false;
+							    }
+							    dataFieldItem.value = dataList.options.deleteKeyOrId;
+						    }
+						    else if (dataList.options.deleteBasedUniqueKeysOnly && record.fields.Count != displayList.items.Count)
+						    {
+							    num = -1;
+							    int num3 = -1;
+							    for (int l = 0; l < displayList.items.Count; l++)
+							    {
+								    if (displayList.items[l].isUnique && displayList.items[l].visible)
+								    {
+									    num3++;
+									    if (num3 == j)
+									    {
+										    num = l;
+										    break;
+									    }
+								    }
+							    }
+						    }
+						    else if (dataList.options.deleteBasedIdentityOnly)
+						    {
+							    num = -1;
+							    string idValue = "";
+							    for (int m = 0; m < displayList.items.Count; m++)
+							    {
+								    idValue = "NuLL";
+								    if (displayList.items[m].isIdentity)
+								    {
+									    num = m;
+									    if (dataList.options.deleteKeyOrId.Length > 0)
+									    {
+										    idValue = dataList.options.deleteKeyOrId;
+									    }
+									    else
+									    {
+										    idValue = Strings.FormatObject(dataFieldItem.value);
+									    }
+									    if (idValue.Length == 0 || !long.TryParse(idValue, NumberStyles.Integer, CultureInfo.InvariantCulture, out _))
+									    {
+										    idValue = "-2";
+									    }
+								    }
+								    if (text.Contains("{"))
+								    {
+									    if (text.Contains("{_f" + (m + 1) + "}"))
+									    {
+										    text = Strings.RegExReplaceText(text, "{_f" + (m + 1) + "}", idValue);
+									    }
+									    if (displayList.items[m].realFieldItem != null && displayList.items[m].realFieldItem.codePath.Length > 0)
+									    {
+										    text = Strings.RegExReplaceText(text, "{" + displayList.items[m].realFieldItem.codePath + "}", idValue);
+									    }
+									    else if (displayList.items[m].codePath.Length > 0)
+									    {
+										    text = Strings.RegExReplaceText(text, "{" + displayList.items[m].codePath + "}", idValue);
+									    }
+								    }
+							    }
+							    if (num != -1)
+							    {
+								    break;
+							    }
+							    StatusErrorAdd(dataList, statusList, StatusItem.Category.DataRecordItem, "Cannot delete based on Identity because there is no identity field in the table " + displayList.tableCode, index, -1, record);
+							    BatchTransRollback(connt);
+							    return false;
+						    }
+					    }
+					    if (num < j)
+					    {
+						    StatusErrorAdd(dataList, statusList, StatusItem.Category.DataRecordItem, "The record item field count for unique key deleting does not match the required field count " + displayList.uniqueKeyCount, index, -1, record);
+						    BatchTransRollback(connt);
+						    return false;
+					    }
+					    DisplayItem displayItem = displayList.items[num];
+					    displayItem.sqlValue = Strings.FormatObject(dataFieldItem.value);
+					    if (!displayItem.isExcludeFromUpdate && !displayItem.sqlValue.Equals("<!!>"))
+					    {
+						    if (displayItem.isIdentity)
+						    {
+							    if (displayItem.sqlValue.Trim().Length == 0)
+							    {
+								    displayItem.sqlValue = "-1";
+							    }
+							    else if (idIgnore)
+							    {
+								    displayItem.sqlValue = "-1";
+							    }
+						    }
+						    if (displayItem.sqlValue.StartsWith("_Expression("))
+						    {
+							    int outputId = 0;
+							    if (!_ResolveExpression(ref displayItem.sqlValue, resolver, mainDetails.userSession, dataList, index, j, statusList, ref outputId))
+							    {
+								    if (ignoreRowsErrorsAndCommit)
+								    {
+									    continue;
+								    }
+								    BatchTransRollback(connt);
+								    return false;
+							    }
+						    }
+						    if (displayItem.validationMethod != FilterValidationMethod.None)
+						    {
+							    if (displayItem.isNullable && (displayItem.sqlValue == null || displayItem.sqlValue.Length == 0 || displayItem.sqlValue.Equals("<null>")))
+							    {
+								    displayItem.sqlValue = "NuLL";
+								    continue;
+							    }
+							    if (displayItem.validationMethod == FilterValidationMethod.ValidateOutput)
+							    {
+								    if (!_ValidationMethod(ref displayItem.sqlValue, resolver, mainDetails.userSession, displayItem, dataList, index, j, statusList))
+								    {
+									    if (ignoreRowsErrorsAndCommit)
+									    {
+										    continue;
+									    }
+									    BatchTransRollback(connt);
+									    return false;
+								    }
+							    }
+							    else if (displayItem.validationBuffer.Length > 0)
+							    {
+								    if (displayItem.sqlValue.Contains(",") && displayItem.sqlFieldName.Contains("<WritebackMultiCheckbox>"))
+								    {
+									    string[] array = displayItem.sqlValue.Split(',');
+									    for (int i = 0; i < array.Length; i++)
+									    {
+										    string checkValue = array[i].Trim();
+										    if (!_ValidationMethod(ref checkValue, resolver, mainDetails.userSession, displayItem, dataList, index, j, statusList) && !ignoreRowsErrorsAndCommit)
+										    {
+											    BatchTransRollback(connt);
+											    return false;
+										    }
+									    }
+								    }
+								    else if (!_ValidationMethod(ref displayItem.sqlValue, resolver, mainDetails.userSession, displayItem, dataList, index, j, statusList))
+								    {
+									    if (ignoreRowsErrorsAndCommit)
+									    {
+										    continue;
+									    }
+									    BatchTransRollback(connt);
+									    return false;
+								    }
+							    }
+							    if (displayItem.validationMethod == FilterValidationMethod.Validate && !displayItem.sqlFieldName.Contains("<WritebackMultiCheckbox>") && displayItem.sqlValue.Length >= 3 && displayItem.sqlValue.Contains(",") && !displayItem.sqlValue.StartsWith(","))
+							    {
+								    try
+								    {
+									    displayItem.sqlValue = Strings.MidZ(displayItem.sqlValue, 0, displayItem.sqlValue.IndexOf(",")).Trim();
+								    }
+								    catch
+								    {
+								    }
+							    }
+						    }
+						    switch (displayItem.dataType)
+						    {
+						    case CalDataType.Time:
+						    case CalDataType.TimeOnly:
+							    if (displayItem.sqlValue.Length == 0 && displayItem.isNullable)
+							    {
+								    displayItem.sqlValue = "NuLL";
+							    }
+							    else if (dataFieldItem.value != null)
+							    {
+								    DateTime value2 = Data.ValDateTime(Data.ValTime(displayItem.sqlValue, defaultTimeOfDayHours: true, mainDetails.userSession.cultureCode));
+								    displayItem.sqlValue = Strings.FormatObject(value2);
+							    }
+							    break;
+						    case CalDataType.Period:
+						    {
+							    if (displayItem.sqlValue.Length == 0 && displayItem.isNullable)
+							    {
+								    displayItem.sqlValue = "NuLL";
+								    break;
+							    }
+							    Data.IsPeriod(displayItem.sqlValue, out value);
+							    if (dataFieldItem.value != null && (value.Length > 0 || displayItem.sqlValue.StartsWith("PERIOD", StringComparison.OrdinalIgnoreCase)))
+							    {
+								    resolverPeriods.ProductOverridesSet(queryItem, mainDetails.product, resolver, displayItem);
+								    resolverPeriods.Calculate(displayItem.sqlValue, mainDetails.userSession.cultureCode);
+								    displayItem.sqlValue = $"{resolverPeriods.result:0000000}";
+								    try
+								    {
+									    string scaleParam2 = "";
+									    if (displayItem.scale != 0)
+									    {
+										    try
+										    {
+											    scaleParam2 = ((char)displayItem.scale).ToString();
+										    }
+										    catch
+										    {
+										    }
+									    }
+									    switch (displayItem.sqlDataType)
+									    {
+									    case SqlDataType.Int:
+									    case SqlDataType.BigInt:
+									    case SqlDataType.Float:
+										    displayItem.sqlValue = Data.ValPeriodSQL(quote: false, Data.ValPeriod(displayItem.sqlValue).ToString(), displayItem.length, scaleParam2);
+										    break;
+									    default:
+										    displayItem.sqlValue = Data.ValPeriodSQL(quote: true, displayItem.sqlValue, displayItem.length, scaleParam2).Replace("'", "");
+										    break;
+									    }
+								    }
+								    catch
+								    {
+								    }
+								    break;
+							    }
+							    try
+							    {
+								    string scaleParam3 = "";
+								    if (displayItem.scale != 0)
+								    {
+									    try
+									    {
+										    scaleParam3 = ((char)displayItem.scale).ToString();
+									    }
+									    catch
+									    {
+									    }
+								    }
+								    switch (displayItem.sqlDataType)
+								    {
+								    case SqlDataType.Int:
+								    case SqlDataType.BigInt:
+								    case SqlDataType.Float:
+									    displayItem.sqlValue = Data.ValPeriodSQL(quote: false, Data.ValPeriod(displayItem.sqlValue).ToString(), displayItem.length, scaleParam3);
+									    break;
+								    default:
+									    displayItem.sqlValue = Data.ValPeriodSQL(quote: true, displayItem.sqlValue, displayItem.length, scaleParam3).Replace("'", "");
+									    break;
+								    }
+							    }
+							    catch
+							    {
+							    }
+							    break;
+						    }
+						    case CalDataType.Date:
+							    if (displayItem.sqlValue.Length == 0 && displayItem.isNullable)
+							    {
+								    displayItem.sqlValue = "NuLL";
+								    break;
+							    }
+							    if (dataFieldItem.value == null)
+							    {
+								    displayItem.sqlValue = "NuLL";
+							    }
+							    else if (Data.IsDate(displayItem.sqlValue, defaultTimeOfDayHours: false, mainDetails.userSession.cultureCode))
+							    {
+								    displayItem.sqlValue = Strings.FormatObject(Data.ValDateTime(displayItem.sqlValue, defaultTimeOfDayHours: false, mainDetails.userSession.cultureCode));
+							    }
+							    else
+							    {
+								    resolverDates.Calculate(displayItem.sqlValue, defaultTimeOfDayHours: false, mainDetails.userSession.cultureCode, false);
+								    displayItem.sqlValue = Strings.FormatObject(resolverDates.result);
+							    }
+							    if (platform == Platform.SQLServer || platform == Platform.AzureSQL)
+							    {
+								    displayItem.sqlValue = displayItem.sqlValue.Replace("-", "");
+							    }
+							    break;
+						    case CalDataType.DateTime:
+						    case CalDataType.DateAnyTime:
+							    if (displayItem.sqlValue.Length == 0 && displayItem.isNullable)
+							    {
+								    displayItem.sqlValue = "NuLL";
+							    }
+							    else if (dataFieldItem.value != null && !Data.IsDate(displayItem.sqlValue, defaultTimeOfDayHours: false, mainDetails.userSession.cultureCode))
+							    {
+								    resolverDates.Calculate(displayItem.sqlValue, defaultTimeOfDayHours: true, mainDetails.userSession.cultureCode, displayItem.dataType == CalDataType.DateAnyTime);
+								    displayItem.sqlValue = Strings.FormatObject(resolverDates.result);
+							    }
+							    else
+							    {
+								    DateTime value3 = Data.ValDateTime(displayItem.sqlValue, defaultTimeOfDayHours: false, mainDetails.userSession.cultureCode);
+								    if (displayItem.sqlDataType == SqlDataType.DateTimeOffset)
+								    {
+									    if (displayItem.dataType == CalDataType.DateTime && !displayItem.sqlFieldName.Contains("<WritebackModifiedDateTimeUTC>") && !displayItem.sqlFieldName.Contains("<WritebackCreatedDateTimeUTC>"))
+									    {
+										    value3 = value3.ToUniversalTime();
+									    }
+								    }
+								    if (value3.Millisecond > 0 && (platform == Platform.SQLServer || platform == Platform.AzureSQL))
+								    {
+									    displayItem.sqlValue = $"{value3:yyyy-MM-dd HH:mm:ss.fff}";
+								    }
+								    else
+								    {
+									    displayItem.sqlValue = Strings.FormatObject(value3);
+								    }
+							    }
+							    if (platform == Platform.SQLServer || platform == Platform.AzureSQL)
+							    {
+								    displayItem.sqlValue = displayItem.sqlValue.Replace("-", "");
+							    }
+							    break;
+						    case CalDataType.Bool:
+							    if (displayItem.sqlValue.Length == 0 && displayItem.isNullable)
+							    {
+								    displayItem.sqlValue = "NuLL";
+								    break;
+							    }
+							    string boolText = displayItem.sqlValue.ToLower().Trim();
+							    switch (boolText)
+							    {
+							    case "yes":
+							    case "si":
+							    case "sí":
+							    case "sim":
+							    case "ja":
+							    case "jå":
+							    case "oui":
+							    case "はい":
+							    case "是":
+							    case "y":
+							    case "s":
+							    case "j":
+							    case "o":
+							    case "true":
+							    case "-1":
+							    case "1":
+							    case "t":
+							    case "on":
+							    case "enabled":
+							    case "да":
+							    case "kyllä":
+							    case "active":
+								    displayItem.sqlValue = "1";
+								    break;
+							    default:
+								    displayItem.sqlValue = "0";
+								    break;
+							    }
+							    break;
+						    default:
+							    if (displayItem.realFieldItem != null && displayItem.realFieldItem.dataType == CalDataType.Period)
+							    {
+								    try
+								    {
+									    string scaleParam4 = "";
+									    if (displayItem.realFieldItem.scale != 0)
+									    {
+										    try
+										    {
+											    scaleParam4 = ((char)displayItem.realFieldItem.scale).ToString();
+										    }
+										    catch
+										    {
+										    }
+									    }
+									    switch (displayItem.realFieldItem.sqlDataType)
+									    {
+									    case SqlDataType.Int:
+									    case SqlDataType.BigInt:
+									    case SqlDataType.Float:
+										    displayItem.sqlValue = Data.ValPeriodSQL(quote: false, Data.ValPeriod(displayItem.sqlValue).ToString(), displayItem.realFieldItem.length, scaleParam4);
+										    break;
+									    default:
+										    displayItem.sqlValue = Data.ValPeriodSQL(quote: true, displayItem.sqlValue, displayItem.realFieldItem.length, scaleParam4).Replace("'", "");
+										    break;
+									    }
+								    }
+								    catch
+								    {
+								    }
+							    }
+							    break;
+						    }
+						    switch (displayItem.sqlDataType)
+						    {
+						    case SqlDataType.VarChar:
+						    {
+							    if (displayItem.sqlFieldName.Contains("<WritebackEncrypt>") && displayItem.sqlValue != null && !displayItem.sqlValue.Equals("<null>") && !displayItem.sqlValue.StartsWith("__eb64:") && displayItem.sqlValue.Length > 0)
+							    {
+								    displayItem.sqlValue = "__eb64:" + Data.EncryptBase64(displayItem.sqlValue);
+							    }
+							    if (displayItem.sqlFieldName.Contains("<WritebackPassword"))
+							    {
+								    if (displayItem.sqlFieldName.Contains("<WritebackPasswordSHA256"))
+								    {
+									    if (displayItem.sqlValue != null && !displayItem.sqlValue.Equals("<null>") && displayItem.sqlValue.Length <= 40 && (displayItem.sqlValue.Length != 0 || (!displayItem.sqlFieldName.Contains("<WritebackPasswordSHA256Optional>") && !displayItem.sqlFieldName.Contains("<WritebackPasswordSHA256NoCheck>"))))
+									    {
+										    displayItem.sqlValue = Data.HashSHA256(displayItem.sqlValue);
+									    }
+								    }
+								    else if (displayItem.sqlFieldName.Contains("<WritebackPasswordEncrypt") && displayItem.sqlValue != null && !displayItem.sqlValue.Equals("<null>") && !displayItem.sqlValue.StartsWith("__eb64:") && (displayItem.sqlValue.Length != 0 || (!displayItem.sqlFieldName.Contains("<WritebackPasswordEncryptOptional>") && !displayItem.sqlFieldName.Contains("<WritebackPasswordEncryptNoCheck>"))))
+									    {
+										    displayItem.sqlValue = "__eb64:" + Data.EncryptBase64(displayItem.sqlValue);
+									    }
+							    }
+							    if (displayItem.sqlValue.Contains("{") && displayItem.sqlValue.Contains("}"))
+							    {
+								    if (displayItem.sqlValue.Contains("{_"))
+								    {
+									    displayItem.sqlValue = displayItem.sqlValue.Replace("{_", "[^^_");
+								    }
+								    if (displayItem.sqlValue.Contains("{="))
+								    {
+									    displayItem.sqlValue = displayItem.sqlValue.Replace("{=", "[^^=");
+								    }
+							    }
+							    if (displayItem.sqlValue.Contains("##") && displayItem.sqlValue.Contains("("))
+							    {
+								    displayItem.sqlValue = displayItem.sqlValue.Replace("##IF", "[^#IF").Replace("##ELSE", "[^#ELSE")
+									    .Replace("##END", "[^#END")
+									    .Replace("##SWITCH", "[^#SWITCH")
+									    .Replace("##DEFAULT", "[^#DEFAULT")
+									    .Replace("##CASE", "[^#CASE");
+							    }
+							    if (displayItem.sqlDataTypeRaw != null && (displayItem.sqlDataTypeRaw.StartsWith("varchar", StringComparison.OrdinalIgnoreCase) || displayItem.sqlDataTypeRaw.StartsWith("char", StringComparison.OrdinalIgnoreCase)))
+							    {
+								    displayItem.sqlValue = Data.QuoteProtect(displayItem.sqlValue);
+							    }
+							    else
+							    {
+								    displayItem.sqlValue = text2 + Data.QuoteProtect(displayItem.sqlValue);
+							    }
+							    if ((platform == Platform.Oracle || platform == Platform.ODBC) && displayItem.sqlValue.Equals("''") && !displayItem.isNullable)
+							    {
+								    displayItem.sqlValue = "' '";
+							    }
+							    break;
+						    }
+						    case SqlDataType.Char:
+						    case SqlDataType.Text:
+							    if (displayItem.sqlValue.Length == 0 && displayItem.isNullable || displayItem.sqlValue.Equals("NuLL", StringComparison.InvariantCulture) || displayItem.sqlValue.Equals("<null>", StringComparison.InvariantCulture))
+							    {
+								    displayItem.sqlValue = "NuLL";
+							    }
+							    else
+							    {
+								    if (!displayItem.isMulipleLine && displayItem.sqlDataType == SqlDataType.Char && displayItem.sqlValue.Length > 0)
+								    {
+									    displayItem.sqlValue = displayItem.sqlValue.Replace("\r\n", " ");
+									    displayItem.sqlValue = displayItem.sqlValue.Replace("\n\r", " ");
+									    displayItem.sqlValue = displayItem.sqlValue.Replace("\n", " ");
+									    displayItem.sqlValue = displayItem.sqlValue.Replace("\r", " ");
+								    }
+								    displayItem.sqlValue = text2 + Data.QuoteProtect(displayItem.sqlValue);
+								    if ((platform == Platform.Oracle || platform == Platform.ODBC) && displayItem.sqlValue.Equals("''") && !displayItem.isNullable)
+								    {
+									    displayItem.sqlValue = "' '";
+								    }
+							    }
+							    break;
+						    case SqlDataType.Int:
+						    case SqlDataType.BigInt:
+						    case SqlDataType.Float:
+							    if (displayItem.sqlValue.TrimEnd().Length == 0 && displayItem.isNullable || displayItem.sqlValue.Equals("NuLL", StringComparison.InvariantCulture) || displayItem.sqlValue.Equals("<null>", StringComparison.InvariantCulture))
+							    {
+								    displayItem.sqlValue = "NuLL";
+							    }
+							    displayItem.sqlValue = Strings.SqlNumberGroom(displayItem.sqlValue);
+							    break;
+						    case SqlDataType.DateTime:
+						    case SqlDataType.DateTime2:
+						    case SqlDataType.DateTimeOffset:
+						    case SqlDataType.Date:
+						    case SqlDataType.Time:
+							    if (displayItem.sqlValue.Length == 0 && displayItem.isNullable || displayItem.sqlValue.Equals("NuLL", StringComparison.InvariantCulture) || displayItem.sqlValue.Equals("<null>", StringComparison.InvariantCulture))
+							    {
+								    displayItem.sqlValue = "NuLL";
+							    }
+							    else
+							    {
+								    displayItem.sqlValue = Data.QuoteProtect(displayItem.sqlValue);
+								    if (platform == Platform.Oracle || platform == Platform.ODBC)
+								    {
+									    if (displayItem.sqlValue.Contains(":"))
+									    {
+										    displayItem.sqlValue = "TO_DATE(" + displayItem.sqlValue + ", 'yyyy-mm-dd hh24:mi:ss')";
+									    }
+									    else
+									    {
+										    displayItem.sqlValue = "TO_DATE(" + displayItem.sqlValue + ", 'yyyy-mm-dd')";
+									    }
+								    }
+								    else if (platform == Platform.DB2)
+								    {
+									    if (displayItem.sqlValue.Contains(":"))
+									    {
+										    displayItem.sqlValue = "TIMESTAMP(DATE(" + displayItem.sqlValue + "),TIME(" + displayItem.sqlValue + "))";
+									    }
+									    else
+									    {
+										    displayItem.sqlValue = "TO_DATE(" + displayItem.sqlValue + ")";
+									    }
+								    }
+							    }
+							    break;
+						    case SqlDataType.Structured:
+							    if (displayItem.sqlValue.Length == 0 && displayItem.isNullable || displayItem.sqlValue.Equals("NuLL", StringComparison.InvariantCulture) || displayItem.sqlValue.Equals("<null>", StringComparison.InvariantCulture))
+							    {
+								    displayItem.sqlValue = "NuLL";
+							    }
+							    else
+							    {
+								    displayItem.sqlValue = Data.QuoteProtect(displayItem.sqlValue);
+							    }
+							    break;
+						    case SqlDataType.Image:
+							    if (displayItem.sqlValue.Equals("NuLL", StringComparison.InvariantCulture) || displayItem.sqlValue.Equals("<null>", StringComparison.InvariantCulture))
+							    {
+								    displayItem.sqlValue = "NuLL";
+							    }
+							    else if (displayItem.sqlFieldName.Contains("<WritebackFileImage>"))
+							    {
+								    if (displayItem.sqlValue.StartsWith("_FUID_"))
+								    {
+									    string text4 = Core.environment.directory.serviceResourcesPublish + "\\_fileUpload_" + displayItem.sqlValue + ".dat";
+									    displayItem.sqlValue = "NuLL";
+									    try
+									    {
+										    if (File.Exists(text4))
+										    {
+											    byte[] array2 = File.ReadAllBytes(text4);
+											    if (array2.Length == 0)
+											    {
+												    displayItem.sqlValue = "NuLL";
+											    }
+											    else
+											    {
+												    displayItem.sqlValue = "0x" + Data.ArrayToHex(array2);
+											    }
+											    File.Delete(text4);
+										    }
+										    else
+										    {
+											    displayItem.sqlValue = "NuLL";
+										    }
+									    }
+									    catch
+									    {
+									    }
+								    }
+								    else if (!displayItem.sqlValue.StartsWith("0x") && displayItem.sqlValue.Contains("\\") && displayItem.sqlValue.Contains(".") && displayItem.sqlValue.Length < 300)
+								    {
+									    try
+									    {
+										    if (File.Exists(displayItem.sqlValue))
+										    {
+											    string text5 = displayItem.sqlValue;
+											    byte[] array3 = File.ReadAllBytes(text5);
+											    if (array3.Length == 0)
+											    {
+												    displayItem.sqlValue = "NuLL";
+											    }
+											    else
+											    {
+												    displayItem.sqlValue = "0x" + Data.ArrayToHex(array3);
+												    int num4 = j + 1;
+												    for (int k = displayList.items.IndexOf(displayItem) + 1; k < displayList.items.Count; k++)
+												    {
+													    if (displayList.items[k].sqlFieldName.Contains("<WritebackFileImage>"))
+													    {
+														    break;
+													    }
+													    if (displayList.items[k].sqlFieldName.Contains("<WritebackFileName>"))
+													    {
+														    record.fields[num4].value = Path.GetFileName(text5);
+													    }
+													    else if (displayList.items[k].sqlFieldName.Contains("<WritebackFileType>"))
+													    {
+														    record.fields[num4].value = Path.GetExtension(text5);
+													    }
+													    else if (displayList.items[k].sqlFieldName.Contains("<WritebackFileSize>"))
+													    {
+														    if (array3 == null)
+														    {
+															    record.fields[k + num4].value = 0;
+														    }
+														    else
+														    {
+															    record.fields[num4].value = array3.Length;
+														    }
+													    }
+													    num4++;
+												    }
+											    }
+										    }
+									    }
+									    catch
+									    {
+										    displayItem.sqlValue = "NuLL";
+									    }
+								    }
+								    else
+								    {
+									    if (Strings.FindBlock(displayItem.sqlFieldName, "},", ref text, out var block, out var _))
+									    {
+										    text = Strings.RegExReplaceText(text, block, "/*Removed Image Field as Update*/");
+									    }
+									    displayItem.sqlValue = "NuLL";
+								    }
+							    }
+							    else if (displayItem.sqlValue.Length == 0 && displayItem.isNullable)
+							    {
+								    displayItem.sqlValue = "NuLL";
+							    }
+							    else if (displayItem.sqlDataType == SqlDataType.Image && displayItem.sqlDataTypeRaw.Equals("geography", StringComparison.OrdinalIgnoreCase))
+							    {
+								    if (displayItem.sqlValue.Length == 0)
+								    {
+									    displayItem.sqlValue = "POINT EMPTY";
+								    }
+								    displayItem.sqlValue = "geography::STGeomFromText(" + Data.QuoteProtect(Strings.FormatObject(displayItem.sqlValue)) + ",4326)";
+							    }
+							    else if (displayItem.sqlDataType == SqlDataType.Image && displayItem.sqlDataTypeRaw.Equals("geometry", StringComparison.OrdinalIgnoreCase))
+							    {
+								    if (displayItem.sqlValue.Length == 0)
+								    {
+									    displayItem.sqlValue = "POINT EMPTY";
+								    }
+								    displayItem.sqlValue = "geometry::STGeomFromText(" + Data.QuoteProtect(Strings.FormatObject(displayItem.sqlValue)) + ",0)";
+							    }
+							    break;
+						    case SqlDataType.UniqueIdentifier:
+							    if (displayItem.sqlValue.Length == 0 && displayItem.isNullable || displayItem.sqlValue.Equals("NuLL", StringComparison.InvariantCulture) || displayItem.sqlValue.Equals("<null>", StringComparison.InvariantCulture))
+							    {
+								    displayItem.sqlValue = "NuLL";
+							    }
+							    else
+							    {
+								    displayItem.sqlValue = Data.QuoteProtect(displayItem.sqlValue);
+							    }
+							    break;
+						    case SqlDataType.Bit:
+							    if (displayItem.sqlValue.Trim().Length == 0 && displayItem.isNullable || displayItem.sqlValue.Equals("NuLL", StringComparison.InvariantCulture) || displayItem.sqlValue.Equals("<null>", StringComparison.InvariantCulture))
+							    {
+								    displayItem.sqlValue = "NuLL";
+							    }
+							    else if (displayItem.sqlValue.Equals("True") || displayItem.sqlValue.Equals("False") || displayItem.sqlValue.Equals("B'1'") || displayItem.sqlValue.Equals("B'0'"))
+							    {
+								    if (!IsPlatformCode(dataList.displayList, "PostgreSQL"))
+								    {
+									    displayItem.sqlValue = (Data.ValBool(displayItem.sqlValue) ? "1" : "0");
+								    }
+							    }
+							    else
+							    {
+								    displayItem.sqlValue = (Data.ValBool(displayItem.sqlValue) ? "1" : "0");
+							    }
+							    break;
+						    }
+						    if (dataFieldItem.value == null || dataFieldItem.value.Equals("<null>"))
+						    {
+							    displayItem.sqlValue = "NuLL";
+						    }
+						    string fieldToken = "{_f" + (num + 1) + "}";
+						    if (text.Contains(fieldToken))
+						    {
+							    if (displayItem.sqlValue.Equals("NuLL") && displayItem.isNullable && text.Contains(" = " + fieldToken))
+							    {
+								    text = Strings.RegExReplaceText(text, " = " + fieldToken, " IS NuLL ");
+							    }
+							    text = Strings.RegExReplaceText(text, fieldToken, displayItem.sqlValue);
+						    }
+						    if (displayItem.realFieldItem != null && displayItem.realFieldItem.codePath.Length > 0)
+						    {
+							    text = Strings.RegExReplaceText(text, "{" + displayItem.realFieldItem.codePath + "}", displayItem.sqlValue);
+						    }
+					    }
+				    }
+				    if (text.Contains("{_Row"))
+				    {
+					    text = Strings.RegExReplaceText(text, "{_RowNumber}", (index + 1).ToString());
+					    text = Strings.RegExReplaceText(text, "{_RowCount}", dataList.records.Count.ToString());
+				    }
+				    if (!_ResolveTemplateBuffer(ref text, resolver, mainDetails.userSession, displayList, dataList, index, statusList))
+				    {
+					    BatchTransRollback(connt);
+					    return false;
+				    }
+				    if (text.Contains(" = NuLL"))
+				    {
+					    Strings.RegExReplaceText(text, " = NuLL", " is null");
+				    }
+				    if (text.Contains("/*_AllowIsNull*/"))
+				    {
+					    text = Strings.RegExReplaceText(text, " = '' /*_AllowIsNull*/", " is null");
+				    }
+				    if (text.Contains("{_"))
+				    {
+					    if (text.Contains("{_Table.Alias}"))
+					    {
+						    text = Strings.RegExReplaceText(text, "{_Table.Alias}", displayList.sqlTableName);
+					    }
+					    if (text.Contains("{_Writeback.Option."))
+					    {
+						    foreach (DisplayItem option in displayList.options)
+						    {
+							    text = Strings.RegExReplaceText(text, "{_Writeback.Option." + option.codePath + "}", Data.QuoteProtect(option.sqlValue, "'", false));
+						    }
+					    }
+				    }
+				    if ((platform == Platform.Oracle || platform == Platform.ODBC) && text.Trim().StartsWith("insert into") && text.Trim().EndsWith(";"))
+				    {
+					    text = text.Trim();
+					    text = Strings.MidZ(text, 0, text.Length - 1);
+				    }
+				    if (text.Contains("/*"))
+				    {
+					    if (text.Contains(" /*<"))
+					    {
+						    if (text.Contains("/*<TagMeta:"))
+						    {
+							    text = Regex.Replace(text, "[ ][/][*]<TagMeta.*?[/][>][*][/]", "");
+						    }
+						    text = Regex.Replace(text, "[ ][/][*]<Writeback.*?[>][*][/]", "");
+						    if (text.Contains("/*<ReportFilter>*/"))
+						    {
+							    text = text.Replace(" /*<ReportFilter>*/", "");
+						    }
+						    if (text.Contains("/*<LookupWildCard>*/"))
+						    {
+							    text = text.Replace(" /*<LookupWildCard>*/", "");
+						    }
+					    }
+					    if (text.Contains("/*MoveSQL"))
+					    {
+						    if (text.Contains("/*MoveSQLBlockToTopBegin*/"))
+						    {
+							    for (int num5 = 0; num5 < 1000; num5++)
+							    {
+								    if (!Strings.FindBlock("/*MoveSQLBlockToTopBegin*/", "/*MoveSQLBlockToTopEnd*/", ref text, out var block2, out var block3))
+								    {
+									    break;
+								    }
+								    text = block3 + "\r\n" + Strings.RegExReplaceText(text, block2, "");
+							    }
+						    }
+						    if (text.Contains("/*MoveSQLBlockToBottomBegin*/"))
+						    {
+							    for (int num6 = 0; num6 < 1000; num6++)
+							    {
+								    if (!Strings.FindBlock("/*MoveSQLBlockToBottomBegin*/", "/*MoveSQLBlockToBottomEnd*/", ref text, out var block4, out var block5))
+								    {
+									    break;
+								    }
+								    text = Strings.RegExReplaceText(text, block4, "") + "\r\n" + block5;
+							    }
+						    }
+						    if (text.Contains("/*MoveSQLBlockAfterTableAliasBegin*/"))
+						    {
+							    for (int num7 = 0; num7 < 1000 && Strings.FindBlock(true, "/*MoveSQLBlockAfterTableAliasBegin*/", "/*MoveSQLBlockAfterTableAliasEnd*/", ref text, ref aliasBlock, ref aliasContent); num7++)
+							    {
+								    text = Strings.RegExReplaceText(text, aliasBlock, "");
+							    }
+						    }
+						    if (text.Contains("/*MoveSQLBlockExecuteBegin*/"))
+						    {
+							    string text6 = "";
+							    string text7 = "";
+							    for (int num8 = 0; num8 < 1000; num8++)
+							    {
+								    if (!Strings.FindBlock("/*MoveSQLBlockExecuteBegin*/", "/*MoveSQLBlockExecuteEnd*/", ref text, out var block6, out var block7))
+								    {
+									    break;
+								    }
+								    text = Strings.RegExReplaceText(text, block6, "");
+								    string text12 = "[" + Strings.GroomWhiteSpace(block7).ToLower() + "]";
+								    if (text7.Contains(text12))
+								    {
+									    continue;
+								    }
+								    text7 += text12;
+								    text6 = block7;
+								    resolver.Parse(ref text6);
+								    ArrayList arrayList = Strings.SqlSplit(text6, "GO");
+								    for (int num9 = 0; num9 < arrayList.Count; num9++)
+								    {
+									    string text13 = arrayList[num9].ToString().Trim();
+									    if (Strings.GroomWhiteSpace(text13).Length != 0)
+									    {
+										    if (flag2)
+										    {
+											    Access.ExecuteCommand(_connCmd, text13);
+										    }
+										    else
+										    {
+											    Access.ExecuteCommand(connt, text13);
+										    }
+									    }
+								    }
+							    }
+						    }
+					    }
+				    }
+				    resolver.Parse(ref text);
+				    if (text.Contains("##"))
+				    {
+					    if (text.Contains("##IF"))
+					    {
+						    resolver.ParseIfBlock(ref text, true);
+					    }
+					    if (text.Contains("##SWITCH"))
+					    {
+						    resolver.ParseSwitchBlock(ref text, true);
+					    }
+				    }
+				    if (text.Contains("[^"))
+				    {
+					    text = text.Replace("[^^", "{");
+					    text = text.Replace("[^#", "##");
+				    }
+				    statusList.recordId = -1;
+				    int num10 = 0;
+				    if (platform == Platform.MSAccess && text.Contains("insert into") && text.Contains("else\n") && _CommitAccessExecute(ref text, ref num10, ref statusList, connt, flag2))
+				    {
+					    continue;
+				    }
+				    try
+				    {
+					    if (flag2)
+					    {
+						    num10 = Access.ExecuteCommand(_connCmd, text);
+					    }
+					    else if (_useExecuteScalar)
+					    {
+						    object obj = Access.ExecuteScalar(connt, text);
+						    if (obj != null)
+						    {
+							    string scalarText = obj.ToString();
+							    if (scalarText.Contains("|"))
+							    {
+								    statusList.recordId = Data.ValInt(Strings.MidZ(scalarText, 0, scalarText.IndexOf("|")));
+								    statusList.message = Strings.MidZ(scalarText, scalarText.IndexOf("|") + 1, 10000);
+								    if (dataList.displayList.settings.formActive)
+								    {
+									    dataList.displayList.settings.formSubmissionID = statusList.recordId;
+									    dataList.displayList.settings.formSubmissionCode = statusList.message;
+									    if (dataList.displayList.settings.formSubmissionCode.Contains("|>"))
+									    {
+										    dataList.displayList.settings.formAction = Strings.MidZ(dataList.displayList.settings.formSubmissionCode, dataList.displayList.settings.formSubmissionCode.IndexOf("|>") + 2, 1000).Trim();
+										    dataList.displayList.settings.formSubmissionCode = Strings.MidZ(dataList.displayList.settings.formSubmissionCode, 0, dataList.displayList.settings.formSubmissionCode.IndexOf("|>")).Trim();
+									    }
+									    else if (dataList.displayList.settings.formSubmissionCode.Contains("|<"))
+									    {
+										    dataList.displayList.settings.formStatus = Strings.MidZ(dataList.displayList.settings.formSubmissionCode, dataList.displayList.settings.formSubmissionCode.IndexOf("|<") + 2, 1000).Trim();
+										    dataList.displayList.settings.formSubmissionCode = Strings.MidZ(dataList.displayList.settings.formSubmissionCode, 0, dataList.displayList.settings.formSubmissionCode.IndexOf("|<")).Trim();
+									    }
+									    statusList.message = "";
+								    }
+							    }
+							    else
+							    {
+								    statusList.recordId = Data.ValInt(obj);
+							    }
+							    if (dataList.displayList.settings.formActive && dataList.displayList.settings.schedulerCodeList.Length > 0)
+							    {
+								    int recordsAffected = statusList.recordsAffected;
+								    statusList.recordsAffected = 1;
+								    if (session)
+								    {
+									    session = false;
+									    try
+									    {
+										    Access.ExecuteCommand(connt, "commit transaction " + transName);
+									    }
+									    catch
+									    {
+									    }
+								    }
+								    SchedulerTaskCall(userSessionID, mainDetails.userSession, dataList, statusList);
+								    statusList.recordsAffected = recordsAffected;
+							    }
+						    }
+						    num10 = 1;
+					    }
+					    else if (ignoreRowsErrorsAndCommit)
+					    {
+						    try
+						    {
+							    num10 = Access.ExecuteCommand(connt, text);
+						    }
+						    catch
+						    {
+							    num10 = -77;
+						    }
+					    }
+					    else
+					    {
+						    num10 = Access.ExecuteCommand(connt, text);
+					    }
+					    if (num10 == -77)
+					    {
+						    num10 = 0;
+					    }
+					    else if (_scheduler != null && !dataList.displayList.settings.formActive)
+					    {
+						    SchedulerTaskDataRecord(dataList, false);
+					    }
+				    }
+				    catch (Exception ex)
+				    {
+					    if (!ignoreRowsErrorsAndCommit)
+					    {
+						    bool flag5 = true;
+						    if (text.ToUpper().Contains("RAISERROR(") || text.ToUpper().Contains("HINT_CUSTOMERROR"))
+						    {
+							    if (!dataList.options.breakOnFirstRowError)
+							    {
+								    string text3 = ex.Message;
+								    if (text3.ToUpper().StartsWith("WARNING:") || text3.ToUpper().StartsWith("INFO:") || text3.StartsWith("::"))
+								    {
+									    object ptrData = null;
+									    try
+									    {
+										    ptrData = dataList.records[index];
+									    }
+									    catch
+									    {
+									    }
+									    StatusErrorAdd(dataList, statusList, StatusItem.Category.WarningMessage, text3, index, 0, ptrData);
+									    flag5 = false;
+								    }
+							    }
+						    }
+						    if (flag5)
+						    {
+							    string text3 = ex.Message;
+							    if (text3.Contains("_WARNING:") || text3.Contains("_INFO:") || text3.Contains("_ERROR:"))
+							    {
+								    if (text3.ToLower().Contains("transaction ended") || text3.ToLower().Contains("batch has been aborted"))
+								    {
+									    flag4 = true;
+								    }
+								    object ptrData2 = null;
+								    try
+								    {
+									    ptrData2 = dataList.records[index];
+								    }
+								    catch
+								    {
+								    }
+								    if (text3.Contains("_WARNING:"))
+								    {
+									    text3 = Strings.MidZ(text3, text3.IndexOf("_WARNING:"), 10000);
+								    }
+								    else if (text3.Contains("_INFO:"))
+								    {
+									    text3 = Strings.MidZ(text3, text3.IndexOf("_INFO:"), 10000);
+								    }
+								    else if (text3.Contains("_ERROR:"))
+								    {
+									    text3 = Strings.MidZ(text3, text3.IndexOf("_ERROR:"), 10000);
+								    }
+								    StatusErrorAdd(dataList, statusList, StatusItem.Category.WarningMessage, text3, index, -1, ptrData2);
+								    flag5 = false;
+							    }
+							    else if (text3.ToLower().Contains("Microsoft.SqlServer.Types.SqlGeography.GeographyFromText(".ToLower()))
+							    {
+								    object ptrData3 = null;
+								    try
+								    {
+									    ptrData3 = dataList.records[index];
+								    }
+								    catch
+								    {
+								    }
+								    StatusErrorAdd(dataList, statusList, StatusItem.Category.ErrorMessage, "Invalid geography values", index, -1, ptrData3);
+							    }
+							    else if (text3.ToLower().Contains("Microsoft.SqlServer.Types.SqlGeometry.GeometryFromText(".ToLower()))
+							    {
+								    object ptrData4 = null;
+								    try
+								    {
+									    ptrData4 = dataList.records[index];
+								    }
+								    catch
+								    {
+								    }
+								    StatusErrorAdd(dataList, statusList, StatusItem.Category.ErrorMessage, "Invalid geometry values", index, -1, ptrData4);
+							    }
+							    else
+							    {
+								    throw new Exception(ex.Message);
+							    }
+						    }
+					    }
+				    }
+				    if (num10 < 0)
+				    {
+					    num10 = 1;
+				    }
+				    statusList.recordsAffected += num10;
+			    }
+			    if (session)
+			    {
+				    switch (platform)
+				    {
+				    case Platform.SQLServer:
+				    case Platform.AzureSQL:
+					    if (!(flag | flag4))
+					    {
+						    Access.ExecuteCommand(connt, "commit transaction " + transName);
+					    }
+					    try
+					    {
+						    IDataReader iDataReader = Access.DataReaderOpen(connt, "SELECT SCOPE_IDENTITY()");
+						    if (iDataReader.Read())
+						    {
+							    object value4 = iDataReader.GetValue(0);
+							    if (value4 != null && Data.IsInteger(value4))
+							    {
+								    statusList.recordId = Data.ValInt(value4);
+							    }
+						    }
+						    Access.DataReaderClose(connt, iDataReader);
+						    break;
+					    }
+					    catch
+					    {
+						    break;
+					    }
+				    case Platform.Oracle:
+				    case Platform.ODBC:
+					    Access.ExecuteCommand(connt, "commit work");
+					    break;
+				    }
+				    session = false;
+			    }
+			    return true;
+		    }
+		    catch (Exception ex2)
+		    {
+			    if (text.Contains("/*JalraNex:SuppressErrors*/"))
+			    {
+				    return true;
+			    }
+			    string text2 = "";
+			    if (text.ToUpper().Contains("RAISERROR(") || text.ToUpper().Contains("HINT_CUSTOMERROR"))
+			    {
+				    text2 = ex2.Message;
+			    }
+			    else
+			    {
+				    text2 = ex2.Message + "\r\nRecord Index " + (index + 1);
+				    if (!text.ToUpper().Contains("HINT_HIDESQL"))
+				    {
+					    text2 = text2 + "\r\n\r\n" + text;
+				    }
+			    }
+			    if (text2.StartsWith("Cannot insert duplicate key row in object", StringComparison.OrdinalIgnoreCase) || text2.ToLower().Contains("ORA-00001: unique constraint"))
+			    {
+				    text2 = LanguageTextGet("DuplicateRecordCannotAdd");
+			    }
+			    else if (text2.ToLower().Contains("violated integrity") || text2.Contains("ORA-02290") || text2.Contains("ORA-02291") || text2.Contains("ORA-02292"))
+			    {
+				    text2 = LanguageTextGet("RecordCannotBeDeleteRefByOtherRecords");
+			    }
+			    else if (text2.StartsWith("The DELETE statement conflicted with the REFERENCE constraint", StringComparison.OrdinalIgnoreCase))
+			    {
+				    text2 = LanguageTextGet("RecordCannotBeDeleteRefByOtherRecords");
+			    }
+			    try
+			    {
+				    if (session)
+				    {
+					    switch (platform)
+					    {
+					    case Platform.SQLServer:
+					    case Platform.AzureSQL:
+						    Access.ExecuteCommand(connt, "rollback transaction " + transName);
+						    break;
+					    case Platform.Oracle:
+					    case Platform.ODBC:
+						    Access.ExecuteCommand(connt, "rollback work");
+						    break;
+					    }
+				    }
+			    }
+			    catch
+			    {
+			    }
+			    StatusErrorAdd(dataList, statusList, StatusItem.Category.DataRecordItem, text2);
+			    BatchTransRollback(connt);
+			    return false;
+		    }
+		    finally
+		    {
+			    if (!flag2)
+			    {
+				    if (sqlTransCommitSuppress)
+				    {
+					    Access.ConnectionClose(connt);
+				    }
+				    else
+				    {
+					    BatchTransCommit(connt);
+					    Access.ConnectionClose(connt);
+				    }
+			    }
+		    }
+	    }
+    }
+}

@@ -1,0 +1,25 @@
+namespace galrarix.Schema.Field
+{
+    using System;
+    using System.Xml.Schema;
+    using System.Xml.Serialization;
+
+    /// <summary>
+    /// Field flags saved as XML attributes; both default to false.
+    /// </summary>
+    [Serializable()]
+    [XmlType(TypeName = "FieldItemAttributes", Namespace = "Schema.Field")]
+    [Newtonsoft.Json.JsonConverter(typeof(Newtonsoft.Json.Converters.StringEnumConverter))]
+    public class ItemAttributes
+    {
+        [XmlAttribute]
+        public bool isMeasure;
+
+        [XmlAttribute]
+        public bool isUnique;
+
+        public ItemAttributes()
+        {
+        }
+    }
+}

@@ -1,0 +1,51 @@
+using System;
+using System.IO;
+using System.ServiceModel.Web;
+using System.ServiceModel;
+using System.ServiceModel.Syndication;
+using System.Web;
+using System.Web.Caching;
+using System.Security.Cryptography.X509Certificates;
+using System.IdentityModel.Selectors;
+using System.IdentityModel.Policy;
+using System.Web.UI.WebControls;
+
+using galrarix.Engine;
+using galrarix.Types;
+using galrarix.Library;
+using galrarix.Eval;
+using galrarix.Cube;
+using galrarix.DateLib;
+using galrarix.Eval.FnBool;
+using galrarix.Eval.FnT;
+using galrarix.Eval.FnUniverse;
+using galrarix.Eval.FnX;
+using galrarix.AR.Library;
+using Newtonsoft.Json;
+using galrarix.Eval.Json;
+using galrarix.Service.Library;
+
+namespace galrarix.Service.Contract {
+    public partial class HostRest : IDisposable {
+        /// <summary>
+        /// Two operations with the same body cover the address with and without a trailing slash,
+        /// because a WCF UriTemplate treats them as distinct templates. A change to one must be
+        /// made to the other.
+        /// </summary>
+        [OperationContract]
+        [WebGet(UriTemplate = "/TableGrid", BodyStyle = WebMessageBodyStyle.Bare)]
+        public Stream TableGrid2() {
+            string Errors;
+            // Empty first argument and null second ask for the default grid. The Errors text is
+            // dropped, so the caller gets only the stream.
+            return TableGridLogic("", null, out Errors);
+
+        }
+        [OperationContract]
+        [WebGet(UriTemplate = "/TableGrid/", BodyStyle = WebMessageBodyStyle.Bare)]
+        public Stream TableGrid() {
+            string Errors;
+            return TableGridLogic("", null, out Errors);
+        }
+    }
+}

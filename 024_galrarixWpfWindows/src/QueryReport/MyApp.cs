@@ -1,0 +1,11 @@
+using System.Windows;
+
+namespace galrarix.Wpf.Windows.QueryReport
+{
+    /// <summary>
+    /// An empty Application subclass.
+    /// </summary>
+    public class MyApp : Application
+    {
+    }
+}
