@@ -1,0 +1,24 @@
+using galrarix.Library;
+using Xunit;
+
+namespace galrarix.Tests
+{
+    public class StringsTests
+    {
+        [Fact]
+        public void FindBlockReturnsTheOuterNestedBlock()
+        {
+            string buffer = "a {b {c} d} e";
+            Assert.True(Strings.FindBlock("{", "}", ref buffer, out string withTags, out string withoutTags));
+            Assert.Equal("{b {c} d}", withTags);
+            Assert.Equal("b {c} d", withoutTags);
+        }
+
+        [Fact]
+        public void FindBlockWithoutCloseFails()
+        {
+            string buffer = "a {b";
+            Assert.False(Strings.FindBlock("{", "}", ref buffer, out _, out _));
+        }
+    }
+}
