@@ -164,7 +164,7 @@ namespace galrarix.Installer
             {
                 string[] postKeys = new string[] { @"Software", @"Software\Wow6432Node" };
                 // An x86 platform has no WOW6432Node view, so only the native root is searched.
-                if (mdInstaller.GetPlatform() == PlatformType.x86 )
+                if (mdInstaller.GetPlatform() == mdInstaller.Platform.X86 )
                     postKeys = new string[] { @"Software" };
                 sb.AppendLine("subkeys:" + string.Join(",", postKeys));
                 foreach (string postKey in postKeys)
@@ -187,7 +187,7 @@ namespace galrarix.Installer
                         sb.AppendLine("ExcelExePathKey:" + excelExePathKey);
                         sb.AppendLine("ExcelVersion:" + version);
                         excelPath += @"\Excel.exe";
-                        if (mdInstaller.GetPlatform() == PlatformType.x86)
+                        if (mdInstaller.GetPlatform() == mdInstaller.Platform.X86)
                             filename = @"md.XLAddin.xll";
                         else
                         {

@@ -266,7 +266,9 @@ namespace galrarix.Installer
         public static Platform GetPlatform()
         {
             SYSTEM_INFO systemInfo = new SYSTEM_INFO();
-            GetNativeSystemInfo(ref systemInfo);
+            // Without kernel32 (Mono on Linux) the platform is unknown.
+            try { GetNativeSystemInfo(ref systemInfo); }
+            catch (Exception) { return Platform.Unknown; }
             switch (systemInfo.wProcessorArchitecture)
             {
                 case PROCESSOR_ARCHITECTURE_AMD64:
