@@ -104,6 +104,14 @@ namespace galrarix.LateBindLib
             return false;
         }
         /// <summary>
+        /// Resolves a date expression against the local clock, with no time part and the default
+        /// culture, as the mail search filters use it.
+        /// </summary>
+        public bool Calculate(string dateSyntaxBuffer)
+        {
+            return Calculate(dateSyntaxBuffer, false, "", false);
+        }
+        /// <summary>
         /// Picks the clock that serves as "today", and records the choice in _useUtc.
         /// DeparseSyntax, the "now" token and MakeBuffer read the same clock later.
         /// </summary>

@@ -100,7 +100,7 @@ namespace galrarix.LateBindLib.Email
             }
             else if (searchMode.StartsWith("CONTAINSCUSTOMFLAG:"))
             {
-                searchQuery = SearchQuery.HasCustomFlag(searchArg);
+                searchQuery = SearchQuery.HasKeyword(searchArg);
             }
             else if (searchMode.StartsWith("CONTAINSTO:"))
             {
@@ -204,7 +204,7 @@ namespace galrarix.LateBindLib.Email
                     resultSendAfter = resolverDates.result;
                 }
 
-                searchQuery = SearchQuery.SentAfter(resultSendAfter);
+                searchQuery = SearchQuery.SentSince(resultSendAfter);
             }
             else if (searchMode.StartsWith("DATE"))
             {
@@ -214,7 +214,7 @@ namespace galrarix.LateBindLib.Email
                 galrarix.LateBindLib.ResolverDates resolverDates = new ResolverDates();
                 resolverDates.Calculate(searchModeX.Trim());
 
-                searchQuery = SearchQuery.SentAfter(resolverDates.result);
+                searchQuery = SearchQuery.SentSince(resolverDates.result);
             }
             else if (searchMode.StartsWith("OLDERTHANSECONDS:"))
             {
@@ -265,7 +265,7 @@ namespace galrarix.LateBindLib.Email
             }
             else if (galrarix.Library.Data.IsDate(searchModeX))
             {
-                searchQuery = SearchQuery.SentAfter(galrarix.Library.Data.ValDateTime(searchModeX));
+                searchQuery = SearchQuery.SentSince(galrarix.Library.Data.ValDateTime(searchModeX));
             }
             else
             {
@@ -383,7 +383,7 @@ namespace galrarix.LateBindLib.Email
                 SearchQuery sq;
                 DateTime dNow = DateTime.Now;
                 // This seven-day window applies only when every tab-separated entry is blank.
-                sq = SearchQuery.SentAfter(dNow.AddDays(-7));
+                sq = SearchQuery.SentSince(dNow.AddDays(-7));
                 // Several expressions may be given, separated by tabs; blank entries are skipped.
                 // A single ALL entry selects everything. Otherwise the first entry becomes the
                 // query, later ones are ANDed onto it, and ALL entries after the first add
@@ -571,7 +571,7 @@ namespace galrarix.LateBindLib.Email
                         {
                             azureImpartance = "2";
                         }
-                        galrarix.Schema.Email.Item schemaEmailItem = new Schema.Email.Item(messageId, inReplyToId, sentTo, sentFrom, sendCc, dt, subject, messageBody, bodyFormat, priority, azureImpartance);
+                        galrarix.Schema.Email.Item schemaEmailItem = new Schema.Email.Item(messageId, inReplyToId, sentTo, sentFrom, sendCc, dt, subject, messageBody, bodyFormat, priority, azureImpartance, 0);
                         int attachmentCount = 0;
 
                         try
@@ -657,10 +657,10 @@ namespace galrarix.LateBindLib.Email
                                             try
                                             {
                                                 MimeKit.MimePart attachmentPart = (attachment as MimeKit.MimePart);
-                                                attachmentPart.ContentObject.Open();
+                                                attachmentPart.Content.Open();
 
                                                 System.IO.Stream stream;
-                                                stream = attachmentPart.ContentObject.Stream;
+                                                stream = attachmentPart.Content.Stream;
                                                 int sizeX = galrarix.Library.Data.ValInt(stream.Length);
                                                 byte[] data = new byte[sizeX];
                                                 stream.Read(data, 0, sizeX);
