@@ -707,7 +707,7 @@ namespace galrarix.Library
             {
                 cacheKeyCode = objToXml.GetType().ToString();
             }
-            var cacheKey = new k<Type, string>(objToXml.GetType(), cacheKeyCode);
+            var cacheKey = new Tuple<Type, string>(objToXml.GetType(), cacheKeyCode);
 
             var serializer = _serializerCache[cacheKey] as XmlSerializer;
 

@@ -1,0 +1,9 @@
+namespace galrarix.Library.SerializeFast.IO
+{
+  public interface INxBinaryReader
+  {
+    object ReadObject();
+
+    string ReadString();
+  }
+}
