@@ -518,6 +518,37 @@ namespace galrarix.Eval
         }
 
         /// <summary>
+        /// Cleanup after a Word export: closes the document (saving it when saveFile is set; a
+        /// document already closed by the export is skipped), quits Word and ends the process this
+        /// call started when it is still running.
+        /// </summary>
+        public void WordClose(ref Process currentProcess, ref object wordapp, ref object wordDoc, bool isWindowsService, bool saveFile)
+        {
+            if (wordDoc != null)
+            {
+                try
+                {
+                    // wdSaveChanges = -1, wdDoNotSaveChanges = 0
+                    NewLateBinding.LateCall(wordDoc, null, "Close", new object[] { saveFile ? -1 : 0 }, null, null, null, true);
+                }
+                catch { }
+                ComRelease(ref wordDoc);
+            }
+            if (wordapp != null)
+            {
+                try
+                {
+                    NewLateBinding.LateCall(wordapp, null, "Quit", new object[] { 0 }, null, null, null, true);
+                }
+                catch { }
+                ComRelease(ref wordapp);
+            }
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            ProcessEnd(ref currentProcess, isWindowsService ? 0 : 2000);
+        }
+
+        /// <summary>
         /// Ends a WINWORD process, tried in this order. First the process that owns window hWnd,
         /// when hWnd is non-zero. Otherwise currentProcess. Otherwise each WINWORD whose window
         /// title contains guidTitle, compared ignoring case.

@@ -279,5 +279,80 @@ namespace galrarix.Eval
             }
         }
 
+        /// <summary>
+        /// Cleanup after an Excel export: restores the calculation mode read at start (0 means it
+        /// was never read), closes the workbook without saving, unloads the add-in reference,
+        /// quits Excel and ends the process this call started when it is still running.
+        /// </summary>
+        public void ExcelClose(ref Process p, ref object objExcel, ref object objWorkbook, ref object objAddIn, bool loadAddIn, bool isWindowsService, int calculation)
+        {
+            if (objExcel != null && calculation != 0)
+            {
+                try
+                {
+                    NewLateBinding.LateSet(objExcel, null, "Calculation", new object[] { calculation }, null, null);
+                }
+                catch { }
+            }
+            if (objWorkbook != null)
+            {
+                try
+                {
+                    NewLateBinding.LateCall(objWorkbook, null, "Close", new object[] { false }, null, null, null, true);
+                }
+                catch { }
+                ComRelease(ref objWorkbook);
+            }
+            if (loadAddIn)
+            {
+                ComRelease(ref objAddIn);
+            }
+            if (objExcel != null)
+            {
+                try
+                {
+                    NewLateBinding.LateCall(objExcel, null, "Quit", new object[] { }, null, null, null, true);
+                }
+                catch { }
+                ComRelease(ref objExcel);
+            }
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            // A service has no user to close a hung instance, so the process is ended at once;
+            // otherwise Excel is given a moment to exit on its own first.
+            ProcessEnd(ref p, isWindowsService ? 0 : 2000);
+        }
+
+        /// <summary>Releases a COM object and clears the reference; a non-COM object is only cleared.</summary>
+        static void ComRelease(ref object o)
+        {
+            try
+            {
+                if (o != null && System.Runtime.InteropServices.Marshal.IsComObject(o))
+                {
+                    System.Runtime.InteropServices.Marshal.ReleaseComObject(o);
+                }
+            }
+            catch { }
+            o = null;
+        }
+
+        /// <summary>Waits up to waitMs for the process to exit, then kills it.</summary>
+        static void ProcessEnd(ref Process p, int waitMs)
+        {
+            if (p == null)
+            {
+                return;
+            }
+            try
+            {
+                if (!p.HasExited && (waitMs == 0 || !p.WaitForExit(waitMs)))
+                {
+                    p.Kill();
+                }
+            }
+            catch { }
+            p = null;
+        }
     }
 }

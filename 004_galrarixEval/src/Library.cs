@@ -17,7 +17,7 @@ namespace galrarix.Eval
     /// them needs a compile-time reference. Member names passed as strings must match the target
     /// types exactly, because a rename there only fails at run time.
     /// </summary>
-    public class Library
+    public partial class Library
     {
         public object _powerShellAssType = null;
 
@@ -613,5 +613,57 @@ namespace galrarix.Eval
             }
         }
         //---------------------------------------------------
+            //---------------------------------------------------
+        // RUN A POWERSHELL SCRIPT
+        //---------------------------------------------------
+        /// <summary>
+        /// Runs the script through the PowerShell engine (System.Management.Automation, late bound
+        /// and kept in _powerShellAssType) and returns its output lines followed by any error
+        /// records; "" when the script wrote nothing. A failure to load or run the engine returns
+        /// the exception message.
+        /// </summary>
+        public string PowerShellExecute(string script)
+        {
+            try
+            {
+                if (_powerShellAssType == null)
+                {
+                    _powerShellAssType = Assembly.LoadWithPartialName("System.Management.Automation");
+                    if (_powerShellAssType == null)
+                    {
+                        return "PowerShell (System.Management.Automation) is not available on this machine";
+                    }
+                }
+                Type psType = ((Assembly)_powerShellAssType).GetType("System.Management.Automation.PowerShell", true);
+                object ps = psType.GetMethod("Create", Type.EmptyTypes).Invoke(null, null);
+                try
+                {
+                    NewLateBinding.LateCall(ps, null, "AddScript", new object[] { script }, null, null, null, true);
+                    object results = psType.GetMethod("Invoke", Type.EmptyTypes).Invoke(ps, null);
+                    System.Text.StringBuilder sb = new System.Text.StringBuilder();
+                    foreach (object o in (System.Collections.IEnumerable)results)
+                    {
+                        if (o != null)
+                        {
+                            sb.AppendLine(o.ToString());
+                        }
+                    }
+                    object errors = NewLateBinding.LateGet(NewLateBinding.LateGet(ps, null, "Streams", new object[0], null, null, null), null, "Error", new object[0], null, null, null);
+                    foreach (object e in (System.Collections.IEnumerable)errors)
+                    {
+                        sb.AppendLine(e.ToString());
+                    }
+                    return sb.ToString().TrimEnd();
+                }
+                finally
+                {
+                    ((IDisposable)ps).Dispose();
+                }
+            }
+            catch (Exception ex)
+            {
+                return (ex is TargetInvocationException && ex.InnerException != null) ? ex.InnerException.Message : ex.Message;
+            }
+        }
     }
 }
