@@ -11,6 +11,7 @@ namespace galrarix.Tests
         public class StateValues
         {
             public Dictionary<string, object> values = new Dictionary<string, object>();
+            public Row CurrentRow = new Row();
 
             public object FindValueState(string code)
             {
@@ -21,6 +22,16 @@ namespace galrarix.Tests
                 }
                 throw new Exception("State Value {=" + code + "} was not found");
             }
+        }
+
+        public class Row
+        {
+            public List<Cell> cell = new List<Cell>();
+        }
+
+        public class Cell
+        {
+            public object value;
         }
 
         // As Resolver.ParseIfBlock builds it: new Evaluator(), environment added, Parse(text).value.
@@ -63,6 +74,10 @@ namespace galrarix.Tests
             env.values["QAVal0"] = "A";
             Assert.Equal(true, Eval("FindValueState(\"QAVal0\") == findvaluestate('QAVal0')", env));
             Assert.Equal("yes", Eval("IIF(FindValueState(\"QAVal0\")=\"A\", \"yes\", FindValueState(\"missing\"))", env));
+            // Output expressions index row fields VB-style: "CurrentRow.cell(" + i + ").value".
+            env.CurrentRow.cell.Add(new Cell { value = 5m });
+            env.CurrentRow.cell.Add(new Cell { value = 2.5m });
+            Assert.Equal(15m, Eval("(CurrentRow.cell(0).value+CurrentRow.cell(1).value)*2", env));
             Exception ex = Assert.Throws<Exception>(() => Eval("FindValueState(\"missing\")", env));
             Assert.Contains("{=missing}", ex.Message);
         }

@@ -69,7 +69,7 @@ namespace galrarix.Eval
             get { return caseSensitive ? StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase; }
         }
 
-        private bool HasMember(string name, bool asCall)
+        private bool HasMember(string name)
         {
             foreach (object env in _environment)
             {
@@ -81,7 +81,7 @@ namespace galrarix.Eval
                         return true;
                     }
                 }
-                if (!asCall && (t.GetProperty(name, Flags) != null || t.GetField(name, Flags) != null))
+                if (t.GetProperty(name, Flags) != null || t.GetField(name, Flags) != null)
                 {
                     return true;
                 }
@@ -426,13 +426,13 @@ namespace galrarix.Eval
                                 }
                                 return new Conditional(args[0], args[1], args[2]);
                             }
-                            if (!_eval.HasMember(t.text, true))
+                            if (!_eval.HasMember(t.text))
                             {
                                 throw Error("unknown function '" + t.text + "'", t.pos);
                             }
                             return new Member(_eval, null, t.text, ParseArguments());
                         }
-                        if (!_eval.HasMember(t.text, false))
+                        if (!_eval.HasMember(t.text))
                         {
                             throw Error("unknown name '" + t.text + "'", t.pos);
                         }
@@ -628,17 +628,6 @@ namespace galrarix.Eval
                     {
                         throw new NullReferenceException("'" + (_name ?? "[]") + "' used on a null value");
                     }
-                    if (_name == null)
-                    {
-                        if (target is Array && args.Length == 1)
-                        {
-                            return ((Array)target).GetValue(Convert.ToInt32(args[0], CultureInfo.InvariantCulture));
-                        }
-                        if (target is string && args.Length == 1)
-                        {
-                            return ((string)target)[Convert.ToInt32(args[0], CultureInfo.InvariantCulture)];
-                        }
-                    }
                     if (_eval.TryInvoke(target, _name, args, _args == null, out result))
                     {
                         return result;
@@ -668,13 +657,20 @@ namespace galrarix.Eval
         /// <summary>
         /// Calls the member name of target with args: a property or field when there are no
         /// brackets, else the first method whose parameters take the arguments, trying methods
-        /// whose types match as given before those that need a conversion. A null name calls the
-        /// indexer.
+        /// whose types match as given before those that need a conversion. A property or field
+        /// followed by brackets is indexed, as VB writes it: CurrentRow.cell(4).value. A null name
+        /// indexes target itself.
         /// </summary>
         private bool TryInvoke(object target, string name, object[] args, bool noBrackets, out object result)
         {
             result = null;
             Type t = target.GetType();
+            if (name == null && args.Length == 1 && (target is Array || target is string || target is IList))
+            {
+                int index = Convert.ToInt32(args[0], CultureInfo.InvariantCulture);
+                result = target is Array ? ((Array)target).GetValue(index) : target is string ? ((string)target)[index] : ((IList)target)[index];
+                return true;
+            }
             if (noBrackets && name != null)
             {
                 PropertyInfo p = t.GetProperty(name, Flags);
@@ -725,6 +721,14 @@ namespace galrarix.Eval
                         }
                         return true;
                     }
+                }
+            }
+            if (name != null && !noBrackets)
+            {
+                object member;
+                if (TryInvoke(target, name, new object[0], true, out member) && member != null)
+                {
+                    return TryInvoke(member, null, args, false, out result);
                 }
             }
             return false;
