@@ -16,8 +16,8 @@ namespace galrarix.Eval
     /// Any other name is a public method, property or field of the objects handed to
     /// AddEnvironmentFunctions, searched in the order they were added; results can be followed by
     /// .Member, .Method(...) and [index]. Names match ignoring case unless caseSensitive.
-    /// Parse throws on malformed text or an unknown name; reading value throws what a called
-    /// function throws.
+    /// Parse throws on malformed text or an unknown name (blank text gives opCode.none); reading
+    /// value throws what a called function throws.
     /// </summary>
     public class Evaluator
     {
@@ -81,12 +81,31 @@ namespace galrarix.Eval
                         return true;
                     }
                 }
-                if (t.GetProperty(name, Flags) != null || t.GetField(name, Flags) != null)
+                if (FindValueMember(t, name) != null)
                 {
                     return true;
                 }
             }
             return false;
+        }
+
+        /// <summary>The property (without index) or field called name, an exact-case match first.</summary>
+        private MemberInfo FindValueMember(Type t, string name)
+        {
+            MemberInfo found = null;
+            foreach (MemberInfo m in t.GetMembers(Flags))
+            {
+                if ((m is FieldInfo || (m is PropertyInfo && ((PropertyInfo)m).GetIndexParameters().Length == 0 && ((PropertyInfo)m).CanRead))
+                    && m.Name.Equals(name, NameComparison))
+                {
+                    if (m.Name == name)
+                    {
+                        return m;
+                    }
+                    found = found ?? m;
+                }
+            }
+            return found;
         }
 
         //------------------------------------------
@@ -227,7 +246,8 @@ namespace galrarix.Eval
             {
                 if (Peek.kind == Tk.End)
                 {
-                    throw Error("empty expression", 0);
+                    // Blank text, as "_Expression()" gives, has no value.
+                    return opCode.none;
                 }
                 opCode result = ParseOr();
                 if (Peek.kind != Tk.End)
@@ -673,16 +693,15 @@ namespace galrarix.Eval
             }
             if (noBrackets && name != null)
             {
-                PropertyInfo p = t.GetProperty(name, Flags);
-                if (p != null && p.GetIndexParameters().Length == 0)
+                MemberInfo member = FindValueMember(t, name);
+                if (member is PropertyInfo)
                 {
-                    result = Unwrap(() => p.GetValue(target, null));
+                    result = Unwrap(() => ((PropertyInfo)member).GetValue(target, null));
                     return true;
                 }
-                FieldInfo f = t.GetField(name, Flags);
-                if (f != null)
+                if (member is FieldInfo)
                 {
-                    result = f.GetValue(target);
+                    result = ((FieldInfo)member).GetValue(target);
                     return true;
                 }
             }
