@@ -1,5 +1,4 @@
 using System;
-using Proxies = galrarix.Proxies;
 
 using System.Xml.Serialization;
 

@@ -1,6 +1,7 @@
 using System;
 using System.Xml.Serialization;
 using galrarix.Schema;
+using Field = galrarix.Schema.Field;
 using Newtonsoft.Json;
 
 namespace galrarix.Query.Command

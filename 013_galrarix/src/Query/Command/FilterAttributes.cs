@@ -3,6 +3,7 @@ using System;
 
 namespace galrarix.Query.Command
 {
+    using Data = global::galrarix.Library.Data;
     #region Class : FilterAttributes
     /// <summary>
     /// Per-filter settings. Most flags live as tagged blocks inside options, such as

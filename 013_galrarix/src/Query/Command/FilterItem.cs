@@ -4,6 +4,7 @@ using System.Collections.Generic;
 
 namespace galrarix.Query.Command
 {
+    using Data = global::galrarix.Library.Data;
     #region Class : FilterItem
     /// <summary>
     /// One filter condition: a field path, an operator, its values and its attributes. Members

@@ -5,6 +5,7 @@ using Newtonsoft.Json;
 
 namespace galrarix.Query.Command
 {
+    using Data = global::galrarix.Library.Data;
     /// <summary>
     /// Per-column output settings. Most options are packed into the calc, other and format strings
     /// and parsed back out by the methods below.

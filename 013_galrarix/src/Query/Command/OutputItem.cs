@@ -24,7 +24,7 @@ namespace galrarix.Query.Command
         /// Attended record type (as a further restriction than WHERE)
         /// </summary>
         [System.Xml.Serialization.XmlAttribute("dataType")] 
-        public galrarix.Schema.Field.CalDataType dataType = galrarix.Schema.Field.CalDataType.Unknown;
+        public galrarix.Schema.Field.CalDataType dataType = galrarix.Schema.Field.CalDataType.None;
 
         /// <summary>
         /// Name for the column
@@ -154,13 +154,12 @@ namespace galrarix.Query.Command
         /// <returns>True if this output is a Number</returns>
         public bool IsNumber()
         {
-            // Any data type not listed here, including Unknown, is treated as not numeric.
+            // Any data type not listed here, including None, is treated as not numeric.
             switch (this.dataType)
             {
                 case galrarix.Schema.Field.CalDataType.Decimal: return (true);
                 case galrarix.Schema.Field.CalDataType.Integer: return (true);
-                case galrarix.Schema.Field.CalDataType.Money: return (true);
-                case galrarix.Schema.Field.CalDataType.Double: return (true);
+                case galrarix.Schema.Field.CalDataType.Currency: return (true);
                 case galrarix.Schema.Field.CalDataType.Percentage: return (true);
             }
             return (false);
@@ -344,7 +343,7 @@ namespace galrarix.Query.Command
                             for (int i=0;i<values.Length;i++)
                             {
                                 if (i != 0) { buf += ","; }
-                                if (locations[i] == OutputRankLocation.None) { buf += values[i]; }
+                                if (locations[i] == OutputRankLocation.Default) { buf += values[i]; }
                                 else { buf += locations[i].ToString() + " " + values[i]; }
                             }
                             buf += ")";

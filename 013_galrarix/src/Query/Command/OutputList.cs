@@ -280,7 +280,7 @@ namespace galrarix.Query.Command
                         // Passing true to GetTotalRow is relied on to always yield an entry for
                         // this level that Find can return.
                         OutputFormatTotalRowItem actual = xitem.attributes.GetTotalRow(level, true).Find(level);
-                        if (actual.bColor != Schema.System.TotalRowColourMap.NotSpecified)
+                        if (actual.bColor != galrarix.Query.Publish.Color.Default)
                         {
                             //got it
                             int start=columnNo; int counter=columnNo;                            
@@ -329,7 +329,7 @@ namespace galrarix.Query.Command
 
                         if (xitem.attributes == null) { xitem.attributes = new OutputAttributes(); }
                         OutputFormatTotalRowItem actual = xitem.attributes.GetTotalRow(level, true).Find(level);
-                        if (actual.fColor != Schema.System.TotalRowColourMap.NotSpecified)
+                        if (actual.fColor != galrarix.Query.Publish.Color.Default)
                         {
                             //got it
                             int start = columnNo; int counter = columnNo;

@@ -8,6 +8,7 @@ using System.Reflection;
 using System.Xml.Serialization;
 
 namespace galrarix.Query.Command {
+	using Data = global::galrarix.Library.Data;
 	public class AnnotationExpressionControlItem {
 		public bool isDefault = true;
 		public string code = "";

@@ -7,7 +7,6 @@ using System.CodeDom.Compiler;
 using galrarix.Library;
 using galrarix.Debug;
 
-using Proxies = galrarix.Proxies;
 using CD = System.Collections.Specialized.ListDictionary;
 using Dictionary = System.Collections.Generic.Dictionary<string, string>;
 
@@ -151,7 +150,7 @@ namespace galrarix.Query.Data
     [System.Xml.Serialization.XmlType(Namespace = "Query.Data", TypeName = "QueryDataPacket")]
     public class Packet 
     {
-        public galrarix.Query.Results dataResults;
+        public galrarix.Query.Data.Results dataResults;
         public galrarix.Query.Status.Item queryStatus = new galrarix.Query.Status.Item();
         public bool compressedData;
         public bool encryptedData;
@@ -180,7 +179,7 @@ namespace galrarix.Query.Data
         {
         }
 
-        public galrarix.Query.Results dataResults;
+        public galrarix.Query.Data.Results dataResults;
         public galrarix.Query.Command.Item lookupQueryItem;
         public galrarix.Query.Status.Item queryStatus = new galrarix.Query.Status.Item();
     }

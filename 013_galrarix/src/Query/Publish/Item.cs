@@ -967,7 +967,7 @@ namespace galrarix.Query.Publish
             {
                 pi.layout.backcolor = pi.table.backcolor;
                 GetColours(pi.layout.backcolor.ToString(), false, out backColor, out foreColor);
-                if (pi.layout.style == ReportStyle.Default)
+                if (pi.table.style == ReportStyle.Default)
                 {
                     pi.layout.backcolor = pi.table.backcolor;
                     try
@@ -1368,11 +1368,11 @@ namespace galrarix.Query.Publish
             {
                 pi.report.backcolor = Color.Default;
             }
-            // A layout with the Default style takes the darker colour. A layout with its own style
-            // takes the table background.
+            // With the table on the Default style the layout takes the darker colour; with its own style
+            // the layout takes the table background.
             if (pi.layout != null)
             {
-                if (pi.layout.style == ReportStyle.Default)
+                if (pi.table.style == ReportStyle.Default)
                 {
                     pi.layout.backcolor = cLow;
                 }

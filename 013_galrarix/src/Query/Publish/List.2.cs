@@ -456,9 +456,9 @@ namespace galrarix.Query.Publish
 		    {
 		      foreach (LayoutItem li in pi.layout.items)
 		      {
-		        // Page layout sources match the code ignoring case; other sources go through the
+		        // Report layout sources match the code ignoring case; other sources go through the
 		        // reference rewriter.
-		        if (li.sourceType == LayoutItem.SourceType.Page && li.source.Equals(targetUniqueCode, StringComparison.OrdinalIgnoreCase))
+		        if (li.sourceType == LayoutItem.SourceType.Report && li.source.Equals(targetUniqueCode, StringComparison.OrdinalIgnoreCase))
 		        {
 				  if (newUniqueCode != null) { li.source = newUniqueCode; }
 				  _RelatedItemAdd(clist, "Parent", "Layout", pi);
@@ -653,7 +653,7 @@ namespace galrarix.Query.Publish
 		    {
 		      foreach (LayoutItem li in targetItem.layout.items)
 		      {
-			    if (li.sourceType == LayoutItem.SourceType.Page && li.source != null && li.source.Equals(targetUniqueCode, StringComparison.OrdinalIgnoreCase))
+			    if (li.sourceType == LayoutItem.SourceType.Report && li.source != null && li.source.Equals(targetUniqueCode, StringComparison.OrdinalIgnoreCase))
 			    {
 					_RelatedItemAdd(clist, "Child", "Layout", pi);
 		        }
@@ -687,7 +687,7 @@ namespace galrarix.Query.Publish
 		        {
 		          foreach (LayoutItem li in targetItem.layout.items)
 		          {
-			        if (li.sourceType == LayoutItem.SourceType.Page && li.source != null && li.source.Equals(targetUniqueCode, StringComparison.OrdinalIgnoreCase))
+			        if (li.sourceType == LayoutItem.SourceType.Report && li.source != null && li.source.Equals(targetUniqueCode, StringComparison.OrdinalIgnoreCase))
 			        {
 						_RelatedItemAdd(clist, "Child", "Dashboard", dpi);
 				    }

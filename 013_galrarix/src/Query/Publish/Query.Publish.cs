@@ -41,7 +41,7 @@ namespace galrarix.Query.Publish
 
                 public bool dataScaleOnMinValue = false;
 
-                public ChartDataColors dataColours = null;
+                public ChartDataColors dataColours = ChartDataColors.Default;
                 public Color backColor;
 
                 public ChartType chartType;

@@ -8,6 +8,7 @@ using System.IO;
 
 namespace galrarix.Query.Publish
 {
+    using Data = global::galrarix.Library.Data;
     /// <summary>
     /// Holds the task resources that can be inlined into task text with
     /// &lt;ResourceImport=code/&gt; and deployed to or synced with files on disk.

@@ -9,7 +9,6 @@ using CD = System.Collections.Specialized.ListDictionary;
 using galrarix.Library;
 using galrarix.Debug;
 
-using Proxies = galrarix.Proxies;
 using EventLogEntryType = System.Diagnostics.EventLogEntryType;
 using DictionaryEntry = System.Collections.DictionaryEntry;
 using Console = System.Console;
@@ -42,7 +41,7 @@ namespace galrarix.Query.Status
         }
 
         public galrarix.Query.Category category;
-        public galrarix.Query.Constraint constraint;
+        public galrarix.Query.Status.Constraint constraint;
         public string message = "";
         public string code = "";
         public string details = "";

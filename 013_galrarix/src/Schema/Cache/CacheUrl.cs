@@ -7,9 +7,7 @@ using System.Xml.Serialization;
 
 using galrarix.Debug;
 using galrarix.Library;
-using galrarix.Library.Debug;
 
-using Proxies = galrarix.Proxies;
 
 
 namespace galrarix.Schema.Cache

@@ -2,7 +2,6 @@ using System;
 using System.Xml.Serialization;
 
 using galrarix.Library;
-using Member = galrarix.Member;
 
 namespace galrarix.Schema.Company
 {

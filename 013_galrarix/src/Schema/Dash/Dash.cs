@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Proxies = galrarix.Proxies;
 using System.Xml.Serialization;
 using System.Xml;
 using galrarix.Library;
@@ -16,20 +15,16 @@ namespace galrarix.Schema.Dash
     #region Classes
 
     /// <summary>
-    /// One dashboard tile. Every field is a string defaulting to empty, so numbers such as
-    /// position, size and refresh interval are kept as text and parsed by the caller.
+    /// The tile settings of a dashboard (the rest of Item is in Item.cs). Every field is a string
+    /// defaulting to empty, so numbers such as position, size and refresh interval are kept as
+    /// text and parsed by the caller.
     /// </summary>
-    [Serializable]
-    [XmlType(Namespace = "Schema.Dash", TypeName = "DashItem")]
-    public class Item
+    public partial class Item
     {
-        public string group = "";
-        public string code = "";
         public string type = "";
         public string outputIndex = "";
         public string outputFormat = "";
         public string autoRefreshMillesecond = "";
-        public string title = "";
         public string subTitle = "";
         public string x = "";
         public string y = "";

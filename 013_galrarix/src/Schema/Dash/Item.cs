@@ -14,7 +14,7 @@ namespace galrarix.Schema.Dash
    ///-----------------------------------------------------------------------
    [Serializable()]
    [XmlType( Namespace="Schema.Dash", TypeName="DashItem" )]
-   public class Item : IComparable<Item>
+   public partial class Item : IComparable<Item>
    {
       /// <summary>
       /// Group and code have no initializer. They are set by the second constructor or by
@@ -77,8 +77,8 @@ namespace galrarix.Schema.Dash
       ///--------------------------------------------------------------------
       public int CompareTo( Item other )
       {  
-         string   oa = ( this.group + "               " ).MidZ( 0,20 ) + "." + this.code;
-         string   ob = ( other.group + "               " ).MidZ( 0,20 ) + "." + other.code;
+         string   oa = Strings.MidZ( this.group + "               ", 0,20 ) + "." + this.code;
+         string   ob = Strings.MidZ( other.group + "               ", 0,20 ) + "." + other.code;
          return( oa.CompareTo( ob ) );
       }
       ///--------------------------------------------------------------------

@@ -106,8 +106,8 @@ namespace galrarix.Schema.Dash
       {  
          // Pages order by group first, then code. The group is padded with spaces before it is cut
          // to a fixed width, so the "." separator lines up whatever the group length.
-         string   oa = ( this.group + "               " ).MidZ( 0,20 ) + "." + this.code;
-         string   ob = ( other.group + "               " ).MidZ( 0,20 ) + "." + other.code;
+         string   oa = galrarix.Library.Strings.MidZ( this.group + "               ", 0,20 ) + "." + this.code;
+         string   ob = galrarix.Library.Strings.MidZ( other.group + "               ", 0,20 ) + "." + other.code;
          return( oa.CompareTo( ob ) );
       }
       ///--------------------------------------------------------------------

@@ -173,7 +173,7 @@ namespace galrarix.Schema.Dash
             {
                // When the block runs to the end of the URL, at most 100 characters after "query="
                // are taken.
-               rvalue = url.MidZ( url.IndexOf( "query=" ) + "query=".Length, 100 ).Trim();
+               rvalue = galrarix.Library.Strings.MidZ( url, url.IndexOf( "query=" ) + "query=".Length, 100 ).Trim();
             }
             else
             {

@@ -40,7 +40,7 @@ namespace galrarix.Schema.Field
         /// restriction this is still true when the field validates against a ValueList or the mode
         /// is Reference.
         /// </summary>
-        public bool IsSingleValuesOnly(galrarix.Query.Command.QueryMode mode)
+        public bool IsSingleValuesOnly(galrarix.Query.QueryMode mode)
         {
             switch (this.restrict)
             {
@@ -49,7 +49,7 @@ namespace galrarix.Schema.Field
                     {
                         return true;
                     }
-                    if (mode == galrarix.Query.Command.QueryMode.Reference)
+                    if (mode == galrarix.Query.QueryMode.Reference)
                     {
                         return true;
                     }
@@ -59,7 +59,7 @@ namespace galrarix.Schema.Field
                 case galrarix.Schema.Field.FilterRestrictions.SingleNoOperatorsOnlyOnce:
                     return true;
                 case galrarix.Schema.Field.FilterRestrictions.SingleWhenReference:
-                    if (mode == galrarix.Query.Command.QueryMode.Reference)
+                    if (mode == galrarix.Query.QueryMode.Reference)
                     {
                         return true;
                     }
@@ -74,7 +74,7 @@ namespace galrarix.Schema.Field
         /// A suppressed filter is never mandatory, whatever the mandatory setting says. The
         /// mode-specific settings apply only in their own QueryMode.
         /// </summary>
-        public bool IsMandatory(galrarix.Query.Command.QueryMode mode)
+        public bool IsMandatory(galrarix.Query.QueryMode mode)
         {
             if (this.restrict == galrarix.Schema.Field.FilterRestrictions.Suppress)
             {
@@ -91,37 +91,37 @@ namespace galrarix.Schema.Field
                 case galrarix.Schema.Field.FilterMandatory.TableModifier:
                     return true;
                 case galrarix.Schema.Field.FilterMandatory.Summary:
-                    if (mode == galrarix.Query.Command.QueryMode.Summary)
+                    if (mode == galrarix.Query.QueryMode.Summary)
                     {
                         return true;
                     }
                     return false;
                 case galrarix.Schema.Field.FilterMandatory.Detail:
-                    if (mode == galrarix.Query.Command.QueryMode.Detail)
+                    if (mode == galrarix.Query.QueryMode.Detail)
                     {
                         return true;
                     }
                     return false;
                 case galrarix.Schema.Field.FilterMandatory.Aggregation:
-                    if (mode == galrarix.Query.Command.QueryMode.Aggregation)
+                    if (mode == galrarix.Query.QueryMode.Aggregation)
                     {
                         return true;
                     }
                     return false;
                 case galrarix.Schema.Field.FilterMandatory.Reference:
-                    if (mode == galrarix.Query.Command.QueryMode.Reference)
+                    if (mode == galrarix.Query.QueryMode.Reference)
                     {
                         return true;
                     }
                     return false;
                 case galrarix.Schema.Field.FilterMandatory.Task:
-                    if (mode == galrarix.Query.Command.QueryMode.Task)
+                    if (mode == galrarix.Query.QueryMode.Task)
                     {
                         return true;
                     }
                     return false;
                 case galrarix.Schema.Field.FilterMandatory.Writeback:
-                    if (mode == galrarix.Query.Command.QueryMode.Writeback)
+                    if (mode == galrarix.Query.QueryMode.Writeback)
                     {
                         return true;
                     }
