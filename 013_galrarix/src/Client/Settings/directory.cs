@@ -73,9 +73,9 @@ namespace galrarix.Client.Settings
             // Example: base "C:\ProgramData\" with instance idNo 7 gives
             // "C:\ProgramData\JalraNex\Instance\7\".
             this.directory.applicationData = this.baseDirectory + projectName + @"\";
-            if (App.instance.Active())
+            if (galrarix.App.instance.Active())
             {
-                this.directory.applicationData += @"Instance\" + App.instance.idNo.ToString() + @"\";
+                this.directory.applicationData += @"Instance\" + galrarix.App.instance.idNo.ToString() + @"\";
             }
             this.directory.metaDataWorkDir = this.directory.applicationData + @"Metadata\";
 
@@ -146,12 +146,12 @@ namespace galrarix.Client.Settings
 
             // An active instance derives its folders from applicationData instead of the per-user
             // registry entries.
-            if (App.instance.Active())
+            if (galrarix.App.instance.Active())
             {
                 this.directory.clientSettings = this.directory.applicationData + @"ClientSettings";
-                if (App.instance.clientSetupOverride == true && Library.Files.FolderExists(App.instance.clientSetupDirectory))
+                if (galrarix.App.instance.clientSetupOverride == true && Library.Files.FolderExists(galrarix.App.instance.clientSetupDirectory))
                     {
-                        this.directory.clientSettings = App.instance.clientSetupDirectory;
+                        this.directory.clientSettings = galrarix.App.instance.clientSetupDirectory;
                     }
                 this.directory.clientSettings = Library.Files.FolderGroomWithSlash(this.directory.clientSettings);
                 this.directory.metaData = this.directory.applicationData + @"MetaData";

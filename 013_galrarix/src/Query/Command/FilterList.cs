@@ -63,7 +63,7 @@ namespace galrarix.Query.Command
         {
             try
             {
-                return Library.Serialize.XmlStringWrite(this);
+                return galrarix.Library.Serialize.XmlStringWrite(this);
             }
             catch (Exception e)
             {
@@ -80,7 +80,7 @@ namespace galrarix.Query.Command
         {
             if (buffer.Length == 0)
                 return new FilterList();
-            return (FilterList)Library.Serialize.XmlStringRead(buffer, this.GetType());
+            return (FilterList)galrarix.Library.Serialize.XmlStringRead(buffer, this.GetType());
         }
 
         /// <summary>
@@ -90,7 +90,7 @@ namespace galrarix.Query.Command
         {
             try
             {
-                return Library.Serialize.XmlStringWrite(this);
+                return galrarix.Library.Serialize.XmlStringWrite(this);
             }
             catch (Exception xe)
             {
@@ -292,9 +292,9 @@ namespace galrarix.Query.Command
                 else
                 {
                     int qq = codePath.IndexOf("...");
-                    string a = Library.Strings.MidZ(codePath, 0, qq);
+                    string a = galrarix.Library.Strings.MidZ(codePath, 0, qq);
                     // 1000 caps the length of the remaining text taken after the wildcard.
-                    string b = Library.Strings.MidZ(codePath, qq + 3, 1000);
+                    string b = galrarix.Library.Strings.MidZ(codePath, qq + 3, 1000);
                     foreach (FilterItem item in items)
                     {
                         if (item.codePath.StartsWith(a) && item.codePath.EndsWith(b))

@@ -119,7 +119,7 @@ namespace galrarix.Query.Command
                 buf.Equals("p4") ||
                 buf.Equals("p5"))
             {
-                decPlaces = (short)Library.Data.ValInt(buf.Replace("p", ""));
+                decPlaces = (short)galrarix.Library.Data.ValInt(buf.Replace("p", ""));
                 suffix = "%";
                 return;
             }
@@ -132,7 +132,7 @@ namespace galrarix.Query.Command
                 buf.Equals("n6") ||
                 buf.Equals("n7"))
             {
-                decPlaces = (short)Library.Data.ValInt(buf.Replace("n", ""));
+                decPlaces = (short)galrarix.Library.Data.ValInt(buf.Replace("n", ""));
                 return;
             }
 
@@ -141,11 +141,11 @@ namespace galrarix.Query.Command
             // currency.
             string vrbuffer = buf;
             if (buf.Contains(";"))
-                vrbuffer = Library.Strings.MidZ(buf, 0, buf.IndexOf(";"));
+                vrbuffer = galrarix.Library.Strings.MidZ(buf, 0, buf.IndexOf(";"));
 
             if (vrbuffer.IndexOf(".") > 0)
             {
-                string c = Library.Strings.MidZ(vrbuffer, vrbuffer.IndexOf(".") + 1, 1000);
+                string c = galrarix.Library.Strings.MidZ(vrbuffer, vrbuffer.IndexOf(".") + 1, 1000);
                 // Counts the 0 and # after the first "."; e.g. "#,##0.00 EUR" gives decPlaces 2
                 // and suffix " EUR".
                 decPlaces = (short)(c.Length - c.Replace("0", "").Replace("#", "").Length);
@@ -167,7 +167,7 @@ namespace galrarix.Query.Command
 
             if (posHash > 0)
             {
-                string c = Library.Strings.MidZ(vrbuffer, 0, posHash);
+                string c = galrarix.Library.Strings.MidZ(vrbuffer, 0, posHash);
                 currency = c;
             }
         }
@@ -221,19 +221,19 @@ namespace galrarix.Query.Command
                 string suffixPos = "";
                 if (currencyEx.Length > 0 && currencyEx.Contains(";"))
                 {
-                    currencyNeg = Library.Strings.MidZ(currencyEx, 0, currencyEx.IndexOf(";"));
+                    currencyNeg = galrarix.Library.Strings.MidZ(currencyEx, 0, currencyEx.IndexOf(";"));
                 }
                 if (currencyEx.Length > 0 && currencyEx.Contains(";"))
                 {
-                    currencyPos = Library.Strings.MidZ(currencyEx, currencyEx.IndexOf(";") + 1, 100);
+                    currencyPos = galrarix.Library.Strings.MidZ(currencyEx, currencyEx.IndexOf(";") + 1, 100);
                 }
                 if (suffixEx.Length > 0 && suffixEx.Contains(";"))
                 {
-                    suffixNeg += Library.Strings.MidZ(suffixEx, 0, suffixEx.IndexOf(";"));
+                    suffixNeg += galrarix.Library.Strings.MidZ(suffixEx, 0, suffixEx.IndexOf(";"));
                 }
                 if (suffixEx.Length > 0 && suffixEx.Contains(";"))
                 {
-                    suffixPos += Library.Strings.MidZ(suffixEx, suffixEx.IndexOf(";") + 1, 100);
+                    suffixPos += galrarix.Library.Strings.MidZ(suffixEx, suffixEx.IndexOf(";") + 1, 100);
                 }
 
                 if (useExcelFormat)
@@ -257,7 +257,7 @@ namespace galrarix.Query.Command
                     // The [Red] marker is inserted right after the first ";", so it applies to the
                     // negative section.
                     if (buffer.Contains(";"))
-                        buffer = Library.Strings.ReplaceFirst(buffer, ";", ";[Red]");
+                        buffer = galrarix.Library.Strings.ReplaceFirst(buffer, ";", ";[Red]");
                     else
                         buffer = buffer + ";[Red]-" + buffer;
                 }
@@ -272,7 +272,7 @@ namespace galrarix.Query.Command
             if (useExcelFormat && showNegAsRed)
             {
                 if (buffer.Contains(";"))
-                    buffer = Library.Strings.ReplaceFirst(buffer, ";", ";[Red]");
+                    buffer = galrarix.Library.Strings.ReplaceFirst(buffer, ";", ";[Red]");
                 else
                     buffer = buffer + ";[Red]-" + buffer;
             }
@@ -295,7 +295,7 @@ namespace galrarix.Query.Command
             if (value == null)
                 return "";
 
-            decimal dValue = Library.Data.ValDecimal(value);
+            decimal dValue = galrarix.Library.Data.ValDecimal(value);
             // When showZeros is off, a zero gives an empty string before any formatting.
             if (!showZeros && dValue == 0)
                 return "";
@@ -311,9 +311,9 @@ namespace galrarix.Query.Command
                 {
                     sepFormatToApply = true;
                     if (dValue < 0)
-                        formatedBuffer.Append(Library.Strings.MidZ(currency, 0, currency.IndexOf(";")));
+                        formatedBuffer.Append(galrarix.Library.Strings.MidZ(currency, 0, currency.IndexOf(";")));
                     else
-                        formatedBuffer.Append(Library.Strings.MidZ(currency, currency.IndexOf(";") + 1, 100));
+                        formatedBuffer.Append(galrarix.Library.Strings.MidZ(currency, currency.IndexOf(";") + 1, 100));
                 }
                 else
                     formatedBuffer.Append(currency);
@@ -330,9 +330,9 @@ namespace galrarix.Query.Command
                 {
                     sepFormatToApply = true;
                     if (dValue < 0)
-                        formatedBuffer.Append(Library.Strings.MidZ(suffix, 0, suffix.IndexOf(";")));
+                        formatedBuffer.Append(galrarix.Library.Strings.MidZ(suffix, 0, suffix.IndexOf(";")));
                     else
-                        formatedBuffer.Append(Library.Strings.MidZ(suffix, suffix.IndexOf(";") + 1, 100));
+                        formatedBuffer.Append(galrarix.Library.Strings.MidZ(suffix, suffix.IndexOf(";") + 1, 100));
                 }
                 else
                     formatedBuffer.Append(suffix);
@@ -388,12 +388,12 @@ namespace galrarix.Query.Command
                     // A TimeSpan is placed on today's date so that a time format can be applied to
                     // it.
                     work = DateTime.Now;
-                    work = Library.Data.ValDateTime(work.ToString("yyyy-MM-dd " + value.ToString()), false);
+                    work = galrarix.Library.Data.ValDateTime(work.ToString("yyyy-MM-dd " + value.ToString()), false);
                     buffer = string.Format("{0:" + format + "}", work);
                 }
                 else
                 {
-                    DateTime date = Library.Data.ValDateTime(value, false);
+                    DateTime date = galrarix.Library.Data.ValDateTime(value, false);
                     if (format.Length == 0)
                         buffer = string.Format("{0:d}", date);
                     else
@@ -521,19 +521,19 @@ namespace galrarix.Query.Command
                 int valPeriod = 0;
                 if (value is Int32 || value is double || value is decimal)
                 {
-                    valPeriod = Library.Data.ValInt(value);
+                    valPeriod = galrarix.Library.Data.ValInt(value);
                     if (valPeriod == 0)
                         return "";
                 }
                 else if (value is string)
                 {
-                    valPeriod = Library.Data.ValPeriod(value.ToString(), yearStart);
+                    valPeriod = galrarix.Library.Data.ValPeriod(value.ToString(), yearStart);
                     if (valPeriod == 0)
                         return value.ToString();
                 }
                 else if (value is DateTime)
                 {
-                    valPeriod = Library.Data.ValPeriod(((DateTime)value).ToString("yyyy/MM"));
+                    valPeriod = galrarix.Library.Data.ValPeriod(((DateTime)value).ToString("yyyy/MM"));
                 }
 
                 // Values outside this range are shown as they are; the lower bound itself,
@@ -541,25 +541,25 @@ namespace galrarix.Query.Command
                 if (valPeriod <= 1901001 || valPeriod > 2200999)
                     return value.ToString();
                 string vr = valPeriod.ToString();
-                string period = Library.Strings.MidZ(vr, 0, 4);
+                string period = galrarix.Library.Strings.MidZ(vr, 0, 4);
                 // For a fiscal year, "ss" and early months are shown with the year before: with
                 // yearStart 4 and period 2024002, this gives "2023".
-                string periodSubt1 = (Library.Data.ValInt(period) - 1).ToString();
+                string periodSubt1 = (galrarix.Library.Data.ValInt(period) - 1).ToString();
                 if (yearStart <= 1)
                     periodSubt1 = period;
-                string month = Library.Strings.Right(vr, 3);
-                string monthFormated = Library.Strings.Right(month, 2);
+                string month = galrarix.Library.Strings.Right(vr, 3);
+                string monthFormated = galrarix.Library.Strings.Right(month, 2);
                 string buffer = format;
                 if (buffer.Contains("ff"))
-                    buffer = buffer.Replace("ffff", period).Replace("ff", Library.Strings.Right(period, 2));
+                    buffer = buffer.Replace("ffff", period).Replace("ff", galrarix.Library.Strings.Right(period, 2));
                 if (buffer.Contains("ss"))
-                    buffer = buffer.Replace("ssss", periodSubt1).Replace("ss", Library.Strings.Right(periodSubt1, 2));
+                    buffer = buffer.Replace("ssss", periodSubt1).Replace("ss", galrarix.Library.Strings.Right(periodSubt1, 2));
                 if (buffer.Contains("yy"))
                 {
                     if (yearStart <= 1)
                     {
-                        buffer = buffer.Replace("yyyy", period).Replace("yy", Library.Strings.Right(period, 2));
-                        DateTime date = Library.Data.ValDate("2000-" + monthFormated + "-01");
+                        buffer = buffer.Replace("yyyy", period).Replace("yy", galrarix.Library.Strings.Right(period, 2));
+                        DateTime date = galrarix.Library.Data.ValDate("2000-" + monthFormated + "-01");
                         if (culture.Length > 0)
                         {
                             try
@@ -584,23 +584,23 @@ namespace galrarix.Query.Command
                         // culture name is not valid.
                         buffer = buffer.Replace("MMMM", date.ToString("MMMM")).Replace("MMM", date.ToString("MMM"));
                     }
-                    else if (Library.Data.ValInt(month) <= 0)
+                    else if (galrarix.Library.Data.ValInt(month) <= 0)
                     {
-                        buffer = buffer.Replace("yyyy", periodSubt1).Replace("yy", Library.Strings.Right(periodSubt1, 2));
+                        buffer = buffer.Replace("yyyy", periodSubt1).Replace("yy", galrarix.Library.Strings.Right(periodSubt1, 2));
                         buffer = buffer.Replace("MMMM", month).Replace("MMM", month).Replace("MM", monthFormated);
                     }
-                    else if (Library.Data.ValInt(month) > 12)
+                    else if (galrarix.Library.Data.ValInt(month) > 12)
                     {
-                        buffer = buffer.Replace("yyyy", period).Replace("yy", Library.Strings.Right(period, 2));
+                        buffer = buffer.Replace("yyyy", period).Replace("yy", galrarix.Library.Strings.Right(period, 2));
                         buffer = buffer.Replace("MMMM", month).Replace("MMM", month).Replace("MM", monthFormated);
                     }
-                    else if (Library.Data.ValInt(month) < yearStart)
+                    else if (galrarix.Library.Data.ValInt(month) < yearStart)
                     {
-                        buffer = buffer.Replace("yyyy", periodSubt1).Replace("yy", Library.Strings.Right(periodSubt1, 2));
+                        buffer = buffer.Replace("yyyy", periodSubt1).Replace("yy", galrarix.Library.Strings.Right(periodSubt1, 2));
                     }
                     else
                     {
-                        buffer = buffer.Replace("yyyy", period).Replace("yy", Library.Strings.Right(period, 2));
+                        buffer = buffer.Replace("yyyy", period).Replace("yy", galrarix.Library.Strings.Right(period, 2));
                     }
                 }
                 if (buffer.Contains("pp"))
@@ -608,7 +608,7 @@ namespace galrarix.Query.Command
 
                 if (buffer.Contains("MM"))
                 {
-                    if (Library.Data.ValInt(month) <= 0 || Library.Data.ValInt(month) > 12)
+                    if (galrarix.Library.Data.ValInt(month) <= 0 || galrarix.Library.Data.ValInt(month) > 12)
                     {
                         buffer = buffer.Replace("MMMM", month).Replace("MMM", month).Replace("MM", monthFormated);
                     }
@@ -617,21 +617,21 @@ namespace galrarix.Query.Command
                         DateTime date;
                         if (yearStart <= 1)
                         {
-                            date = Library.Data.ValDate("2000-" + monthFormated + "-01");
+                            date = galrarix.Library.Data.ValDate("2000-" + monthFormated + "-01");
                         }
                         else
                         {
                             // Maps the fiscal period to a calendar month: with yearStart 4, period
                             // 1 gives April and period 10 gives 13-12, which is January.
-                            int nm = yearStart + Library.Data.ValInt(month) - 1;
+                            int nm = yearStart + galrarix.Library.Data.ValInt(month) - 1;
                             if (nm > 12)
                                 nm -= 12;
-                            if (Library.Data.ValInt(month) <= 0 || Library.Data.ValInt(month) > 12)
+                            if (galrarix.Library.Data.ValInt(month) <= 0 || galrarix.Library.Data.ValInt(month) > 12)
                             {
                                 buffer = buffer.Replace("MMMM", month).Replace("MMM", month).Replace("MM", monthFormated);
                                 return buffer;
                             }
-                            date = Library.Data.ValDate("2000-" + (nm.ToString("00")) + "-01");
+                            date = galrarix.Library.Data.ValDate("2000-" + (nm.ToString("00")) + "-01");
                         }
 
                         if (culture.Length > 0)
@@ -844,20 +844,20 @@ namespace galrarix.Query.Command
             {
                 // 4 skips the letter and the three-character tag, e.g. "B90-". The colour name
                 // then runs up to the next comma, with 30 characters at most.
-                cor = Library.Strings.MidZ(totalRowMeta, pos + 4, 30);
+                cor = galrarix.Library.Strings.MidZ(totalRowMeta, pos + 4, 30);
                 pos = cor.IndexOf(",");
                 if (pos >= 0)
-                    cor = Library.Strings.MidZ(cor, 0, pos);
+                    cor = galrarix.Library.Strings.MidZ(cor, 0, pos);
                 item.bColor = ColorGet(cor);
             }
 
             pos = totalRowMeta.IndexOf("F" + item.LevelAsTag());
             if (pos >= 0)
             {
-                cor = Library.Strings.MidZ(totalRowMeta, pos + 4, 30);
+                cor = galrarix.Library.Strings.MidZ(totalRowMeta, pos + 4, 30);
                 pos = cor.IndexOf(",");
                 if (pos >= 0)
-                    cor = Library.Strings.MidZ(cor, 0, pos);
+                    cor = galrarix.Library.Strings.MidZ(cor, 0, pos);
                 item.fColor = ColorGet(cor);
             }
 

@@ -72,12 +72,12 @@ namespace galrarix.Query.DataSimple
 
 		public string ConvertToJson()
 		{
-			return Library.Serialize.JsonStringWrite(this);
+			return galrarix.Library.Serialize.JsonStringWrite(this);
 		}
 
 		public string ConvertToXml()
 		{
-			return Library.Serialize.XmlStringWrite(this);
+			return galrarix.Library.Serialize.XmlStringWrite(this);
 		}
 	}
 }

@@ -25,17 +25,17 @@ namespace galrarix.Query.DataSimple
 
 		public void SerializeWriteFile(string filename)
 		{
-			Library.Serialize.XmlFileWrite(filename, this);
+			galrarix.Library.Serialize.XmlFileWrite(filename, this);
 		}
 
 		public string SerializeWriteString()
 		{
-			return Library.Serialize.XmlStringWrite(this);
+			return galrarix.Library.Serialize.XmlStringWrite(this);
 		}
 
 		public Results SerializeFileRead(string filename)
 		{
-			return (Results)Library.Serialize.XmlFileRead(filename, GetType());
+			return (Results)galrarix.Library.Serialize.XmlFileRead(filename, GetType());
 		}
 		
 		/// <summary>
@@ -43,7 +43,7 @@ namespace galrarix.Query.DataSimple
 		/// </summary>
 		public Results SerializeReadString(string buffer)
 		{
-			return (Results)Library.Serialize.XmlStringRead(buffer, GetType());
+			return (Results)galrarix.Library.Serialize.XmlStringRead(buffer, GetType());
 		}
 	}
 }

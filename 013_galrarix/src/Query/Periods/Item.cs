@@ -71,7 +71,7 @@ namespace galrarix.Query.Periods
 			if (splitPoint <= 0)
 				return "";
 			else
-				return Library.Strings.MidZ(uniqueCode, 0, splitPoint);
+				return galrarix.Library.Strings.MidZ(uniqueCode, 0, splitPoint);
 		}
 
 
@@ -83,7 +83,7 @@ namespace galrarix.Query.Periods
 			if (splitPoint <= 0)
 				return uniqueCode;
 			else
-				return Library.Strings.MidZ(uniqueCode, splitPoint + 1, 1000);
+				return galrarix.Library.Strings.MidZ(uniqueCode, splitPoint + 1, 1000);
 		}
 
 		public int CompareTo(Item other)
@@ -112,7 +112,7 @@ namespace galrarix.Query.Periods
 			if (buffer.Length == 0)
 				return new Item();
 
-			return (Item)Library.Serialize.XmlStringRead(buffer, GetType());
+			return (Item)galrarix.Library.Serialize.XmlStringRead(buffer, GetType());
 		}
 
 
@@ -127,7 +127,7 @@ namespace galrarix.Query.Periods
 		{
 			try
 			{
-				return Library.Serialize.XmlStringWrite(this);
+				return galrarix.Library.Serialize.XmlStringWrite(this);
 			}
 			catch (Exception e)
 			{

@@ -104,7 +104,7 @@ namespace galrarix.Query.Publish
         public void OptionsAdd(string tag, string value)
         {
             tag = "[" + tag + ":'";
-            if (Library.Strings.FindBlock(tag, "']", ref options, out string response1, out string response2))
+            if (galrarix.Library.Strings.FindBlock(tag, "']", ref options, out string response1, out string response2))
                 options = options.Replace(response1, "");
             options += tag + value + "']";
         }
@@ -116,9 +116,9 @@ namespace galrarix.Query.Publish
         public string OptionsGet(string tag, string stateDefault)
         {
             tag = "[" + tag + ":";
-            if (Library.Strings.FindBlock(tag + "'", "']", ref options, out string response1, out string response2))
+            if (galrarix.Library.Strings.FindBlock(tag + "'", "']", ref options, out string response1, out string response2))
                 return response2;
-            if (Library.Strings.FindBlock(tag, "]", ref options, out response1, out response2))
+            if (galrarix.Library.Strings.FindBlock(tag, "]", ref options, out response1, out response2))
                 return response2;
             return stateDefault;
         }
@@ -160,7 +160,7 @@ namespace galrarix.Query.Publish
                 }
                 catch
                 {
-                    backup = Library.Files.TempPathGet(App.instance.code, true, "Import", ".xlsx");
+                    backup = galrarix.Library.Files.TempPathGet(App.instance.code, true, "Import", ".xlsx");
                     File.Copy(filePath, backup);
                     //
                     using (FileStream fs = new FileStream(backup, FileMode.Open, FileAccess.Read, FileShare.None))

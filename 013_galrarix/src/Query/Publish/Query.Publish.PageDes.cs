@@ -76,7 +76,7 @@ namespace galrarix.Query.Publish
                     if (attribute1.Length == 0)
                         return "";
                     else
-                        return Library.Data.DecryptTripleDES("PageDesigner", attribute1);
+                        return galrarix.Library.Data.DecryptTripleDES("PageDesigner", attribute1);
                 }
                 catch
                 {
@@ -85,7 +85,7 @@ namespace galrarix.Query.Publish
             }
             set
             {
-                attribute1 = Library.Data.EncryptTripleDES("PageDesigner", value);
+                attribute1 = galrarix.Library.Data.EncryptTripleDES("PageDesigner", value);
             }
         }
 

@@ -145,13 +145,13 @@ namespace galrarix.Client.Settings.Service
         public string ResolveCode()
             {
             string code = ResolveValue(this.channel.serviceCode);
-            if (App.instance.Active() == true)
+            if (galrarix.App.instance.Active() == true)
                 {
-                if(App.instance.webChannelUseInstanceCode == true)
+                if(galrarix.App.instance.webChannelUseInstanceCode == true)
                     {
-                    if (App.instance.code.Length > 0)
+                    if (galrarix.App.instance.code.Length > 0)
                         {
-                        code = App.instance.code;
+                        code = galrarix.App.instance.code;
                         }
                     }
                 }
@@ -161,13 +161,13 @@ namespace galrarix.Client.Settings.Service
         public string ResolveDescription()
             {
             string description = ResolveValue(this.description);
-            if (App.instance.Active() == true)
+            if (galrarix.App.instance.Active() == true)
                 {
-                if (App.instance.webChannelUseInstanceDesc == true)
+                if (galrarix.App.instance.webChannelUseInstanceDesc == true)
                     {
-                    if (App.instance.description.Length > 0)
+                    if (galrarix.App.instance.description.Length > 0)
                         {
-                        description = App.instance.description;
+                        description = galrarix.App.instance.description;
                         }
                     }
                 }
@@ -180,11 +180,11 @@ namespace galrarix.Client.Settings.Service
         /// </summary>
         public string ResolveValue(string value)
             {
-            if (App.instance.Active() == true)
+            if (galrarix.App.instance.Active() == true)
                 {
-                value = value.Replace("{_InstanceId}", App.instance.idNo);
-                value = value.Replace("{_InstanceCode}", App.instance.code);
-                value = value.Replace("{_InstanceDesc}", App.instance.description);
+                value = value.Replace("{_InstanceId}", galrarix.App.instance.idNo);
+                value = value.Replace("{_InstanceCode}", galrarix.App.instance.code);
+                value = value.Replace("{_InstanceDesc}", galrarix.App.instance.description);
                 }
             return value;
             }
