@@ -1647,5 +1647,14 @@ namespace galrarix.Library
             string ex;
             return IsPeriod(value, out ex);
         }
+
+        /// <summary>
+        /// True when ValPeriod reads value as a period; options is the text after it, e.g.
+        /// "2021/03 ytd" gives "ytd".
+        /// </summary>
+        public static bool IsPeriod(string value, out string options)
+        {
+            return ValPeriod(value, out options) > 0;
+        }
     }
 }

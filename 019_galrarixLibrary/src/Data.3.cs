@@ -7,7 +7,6 @@ using System.Runtime.CompilerServices;
 using System.Security.Authentication;
 using System.Security.Cryptography;
 using System.Windows.Forms;
-using galrarix.Library.Lang;
 using Microsoft.Identity.Client;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -16,6 +15,23 @@ namespace galrarix.Library
 {
     public static partial class Data
     {
+		public static int ValPeriod(this string value)
+		{
+			string options;
+			return ValPeriod(value, out options, 0);
+		}
+
+		public static int ValPeriod(string value, int finYearStart)
+		{
+			string options;
+			return ValPeriod(value, out options, finYearStart);
+		}
+
+		public static int ValPeriod(string value, out string options)
+		{
+			return ValPeriod(value, out options, 0);
+		}
+
 		/// <summary>
 		/// Turns a typed period into year × 1000 + period, e.g. "2021/03", "03-2021", "mar 2021"
 		/// and "202103" all give 2021003. Text after the first space of the date is returned in
@@ -382,5 +398,31 @@ namespace galrarix.Library
                 return 0;
             }
         }
+
+		/// <summary>
+		/// The period, as two digits, of calendar month in a financial year that starts in
+		/// finYearStart: with finYearStart 4, April is "01" and March is "12". A start of 0 or 1
+		/// is the calendar year, so the month stays as it is.
+		/// </summary>
+		private static string ValFinMonthAdj(string value, int month, int finYearStart)
+		{
+			if (finYearStart <= 1 || finYearStart > 12) return month.ToString("00");
+			int period = month >= finYearStart ? month - finYearStart + 1 : month + 12 - finYearStart + 1;
+			return period.ToString("00");
+		}
+
+		/// <summary>
+		/// Moves the calendar year in value to the financial year that month falls in. A financial
+		/// year is named by the year it ends in (as OutputFormatPeriod shows it), so with
+		/// finYearStart 4 "2021/01" (April 2021) becomes "2022/01", while months before the start
+		/// keep their year. Without incFinYear (the year was given as fy) value is left as it is.
+		/// </summary>
+		private static string ValFinYearAdj(string value, bool incFinYear, int month, int finYearStart)
+		{
+			if (!incFinYear || finYearStart <= 1 || finYearStart > 12 || month < finYearStart) return value;
+			System.Text.RegularExpressions.Match year = System.Text.RegularExpressions.Regex.Match(value, @"(?<!\d)[12]\d{3}(?!\d)");
+			if (!year.Success) return value;
+			return value.Substring(0, year.Index) + (int.Parse(year.Value) + 1).ToString() + value.Substring(year.Index + year.Length);
+		}
     }
 }

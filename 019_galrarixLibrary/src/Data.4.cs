@@ -16,6 +16,156 @@ namespace galrarix.Library
 	/// </summary>
 	public static partial class Data
 	{
+		#region -- values, integer, double, bool, guid
+
+		/// <summary>
+		/// Convert a value to int; anything that is not a number gives 0, never an exception.
+		/// Text that is empty, starts with "&lt;" or with a letter is 0 at once, and text such as
+		/// "3.7" is read through double and rounded, giving 4.
+		/// </summary>
+		public static int ValInt( this object value )
+		{
+			try
+			{
+				if ( value == null || value is System.DBNull ) return 0;
+				if ( value is int ) return ( int ) value;
+				if ( value is string )
+				{
+					string v = value.ToString();
+					if ( v.Length == 0 ) return 0;
+					if ( v[ 0 ] == '<' || v[ 0 ] >= 'A' ) return 0;
+				}
+				return System.Convert.ToInt32( value );
+			}
+			catch
+			{
+				if ( value.ToString().Contains( "." ) )
+				{
+					try
+					{
+						return System.Convert.ToInt32( string.Format( "{0:0}", System.Convert.ToDouble( value ) ) );
+					}
+					catch
+					{
+						return 0;
+					}
+				}
+				return 0;
+			}
+		}
+
+		/// <summary>
+		/// Convert a value to long, read the same way as ValInt.
+		/// </summary>
+		public static long ValLong( object value )
+		{
+			try
+			{
+				if ( value == null || value is System.DBNull ) return 0L;
+				if ( value is long ) return ( long ) value;
+				if ( value is string )
+				{
+					string v = value.ToString();
+					if ( v.Length == 0 ) return 0L;
+					if ( v[ 0 ] == '<' || v[ 0 ] >= 'A' ) return 0L;
+				}
+				return System.Convert.ToInt64( value );
+			}
+			catch
+			{
+				if ( value.ToString().Contains( "." ) )
+				{
+					try
+					{
+						return System.Convert.ToInt64( string.Format( "{0:0}", System.Convert.ToDouble( value ) ) );
+					}
+					catch
+					{
+						return 0L;
+					}
+				}
+				return 0L;
+			}
+		}
+
+		/// <summary>
+		/// Convert a value to double; anything that is not a number gives 0. With a culture code
+		/// the text is read in that culture first, e.g. "1,5" is 1.5 for "de".
+		/// </summary>
+		public static double ValDouble( object value )
+		{
+			return ValDouble( value, "" );
+		}
+
+		public static double ValDouble( object value, string cultureCode )
+		{
+			try
+			{
+				if ( value == null || value is System.DBNull ) return 0;
+				if ( value is double ) return ( double ) value;
+				if ( value is string && value.ToString().Length == 0 ) return 0;
+				if ( !string.IsNullOrEmpty( cultureCode ) )
+				{
+					try
+					{
+						return System.Convert.ToDouble( value, new CultureInfo( CultureAdjust( cultureCode ) ) );
+					}
+					catch { }
+				}
+				return System.Convert.ToDouble( value );
+			}
+			catch
+			{
+				return 0;
+			}
+		}
+
+		public static float ValFloat( object value )
+		{
+			return ( float ) ValDouble( value, "" );
+		}
+
+		public static float ValFloat( object value, string cultureCode )
+		{
+			return ( float ) ValDouble( value, cultureCode );
+		}
+
+		/// <summary>
+		/// Convert a value to bool: "true" and "false" in any case are read as they are, anything
+		/// else as IsYes reads it (non-zero numbers, yes words).
+		/// </summary>
+		public static bool ValBool( object value )
+		{
+			bool result;
+			if ( value is string && bool.TryParse( value.ToString().Trim(), out result ) ) return result;
+			return IsYes( value );
+		}
+
+		/// <summary>
+		/// Convert a value to a Guid; anything that is not a Guid gives Guid.Empty.
+		/// </summary>
+		public static Guid ValGuid( this object value )
+		{
+			if ( value is Guid ) return ( Guid ) value;
+			if ( value == null || value is System.DBNull ) return Guid.Empty;
+			return ValGuid( value.ToString() );
+		}
+
+		public static Guid ValGuid( this string value )
+		{
+			try
+			{
+				if ( string.IsNullOrEmpty( value ) ) return Guid.Empty;
+				return new Guid( value.Trim() );
+			}
+			catch
+			{
+				return Guid.Empty;
+			}
+		}
+
+		#endregion
+
 		#region -- values, decimal
 
 		/// <summary>
@@ -25,6 +175,11 @@ namespace galrarix.Library
 		/// <param name="value">the value to convert</param>
 		/// <param name="cultureCode"></param>
 		/// <returns></returns>
+		public static decimal ValDecimal( this object value )
+		{
+			return ValDecimal( value, "" );
+		}
+
 		public static decimal ValDecimal( object value, string cultureCode ) //  added v1.4.7556.43026, cultureCode
 		{
 			try
@@ -311,6 +466,11 @@ namespace galrarix.Library
 			return ValDate( value, acceptSerialDates, "" );
 		}
 
+		public static DateTime ValDate( object value, string cultureCode )
+		{
+			return ValDate( value, false, cultureCode );
+		}
+
 		public static DateTime ValDate( object value, bool acceptSerialDates, string cultureCode ) //  added v1.4.7553.33804
 		{
 			try
@@ -536,6 +696,11 @@ namespace galrarix.Library
 			return ValDateTime( value, acceptSerialDates, "" );
 		}
 
+		public static DateTime ValDateTime( object value, string cultureCode )
+		{
+			return ValDateTime( value, false, cultureCode );
+		}
+
 		public static DateTime ValDateTime( object value, bool acceptSerialDates, string cultureCode ) //  added v1.4.7556.43026, cultureCode
 		{
 			try
@@ -693,6 +858,216 @@ namespace galrarix.Library
 
 			return new DateTime( 1900, 1, 1 );
 		}
+		#endregion
+
+		#region -- values, date parts and times
+
+		// Each date part is read from a plain number in its range, from a name where the part has
+		// names (quarter "Q1", month, day of week), or else from a date in the culture. For example
+		// "2021-03-15" gives year 2021, quarter 1, month 3, day of week 2 (Sunday is 1, as in SQL),
+		// day of month 15 and day of year 74. Values that give none of these are not that part.
+
+		private static CultureInfo _DatePartCulture( string cultureCode )
+		{
+			try
+			{
+				if ( !string.IsNullOrEmpty( cultureCode ) ) return new CultureInfo( CultureAdjust( cultureCode ) );
+			}
+			catch { }
+			return CultureInfo.CurrentCulture;
+		}
+
+		private static bool _DatePart( string value, bool acceptSerialDates, string cultureCode, string part, out int result )
+		{
+			result = 0;
+			if ( value == null ) return false;
+			string v = value.Trim();
+			if ( v.Length == 0 ) return false;
+			int max;
+			switch ( part )
+			{
+				case "year": max = 9999; break;
+				case "quarter": max = 4; break;
+				case "month": max = 12; break;
+				case "week": max = 53; break;
+				case "dayofweek": max = 7; break;
+				case "dayofmonth": max = 31; break;
+				default: max = 366; break;
+			}
+			if ( IsInteger( v ) )
+			{
+				int i = ValInt( v );
+				if ( i >= 1 && i <= max )
+				{
+					result = i;
+					return true;
+				}
+			}
+			CultureInfo ci = _DatePartCulture( cultureCode );
+			if ( part == "quarter" && v.Length == 2 && ( v[ 0 ] == 'q' || v[ 0 ] == 'Q' ) && v[ 1 ] >= '1' && v[ 1 ] <= '4' )
+			{
+				result = v[ 1 ] - '0';
+				return true;
+			}
+			if ( part == "month" || part == "dayofweek" )
+			{
+				string[] names = part == "month" ? ci.DateTimeFormat.MonthNames : ci.DateTimeFormat.DayNames;
+				string[] shortNames = part == "month" ? ci.DateTimeFormat.AbbreviatedMonthNames : ci.DateTimeFormat.AbbreviatedDayNames;
+				for ( int i = 0; i < names.Length; i++ )
+				{
+					if ( ( names[ i ].Length > 0 && string.Compare( names[ i ], v, true, ci ) == 0 ) || ( shortNames[ i ].Length > 0 && string.Compare( shortNames[ i ].TrimEnd( '.' ), v.TrimEnd( '.' ), true, ci ) == 0 ) )
+					{
+						result = i + 1;
+						return true;
+					}
+				}
+			}
+			if ( !IsDate( v, acceptSerialDates, cultureCode ) ) return false;
+			DateTime dt = ValDate( v, acceptSerialDates, cultureCode );
+			switch ( part )
+			{
+				case "year": result = dt.Year; break;
+				case "quarter": result = ( dt.Month + 2 ) / 3; break;
+				case "month": result = dt.Month; break;
+				case "week": result = ci.Calendar.GetWeekOfYear( dt, ci.DateTimeFormat.CalendarWeekRule, ci.DateTimeFormat.FirstDayOfWeek ); break;
+				case "dayofweek": result = ( int ) dt.DayOfWeek + 1; break;
+				case "dayofmonth": result = dt.Day; break;
+				default: result = dt.DayOfYear; break;
+			}
+			return true;
+		}
+
+		private static int _DatePart( string value, bool acceptSerialDates, string cultureCode, string part )
+		{
+			int result;
+			_DatePart( value, acceptSerialDates, cultureCode, part, out result );
+			return result;
+		}
+
+		public static bool IsYear( string value ) { return IsYear( value, false, "" ); }
+		public static bool IsYear( string value, string cultureCode ) { return IsYear( value, false, cultureCode ); }
+		public static bool IsYear( string value, bool acceptSerialDates, string cultureCode ) { int r; return _DatePart( value, acceptSerialDates, cultureCode, "year", out r ); }
+		public static int ValYear( string value ) { return ValYear( value, false, "" ); }
+		public static int ValYear( string value, string cultureCode ) { return ValYear( value, false, cultureCode ); }
+		public static int ValYear( string value, bool acceptSerialDates, string cultureCode ) { return _DatePart( value, acceptSerialDates, cultureCode, "year" ); }
+
+		public static bool IsQuarter( string value ) { return IsQuarter( value, "" ); }
+		public static bool IsQuarter( string value, string cultureCode ) { int r; return _DatePart( value, false, cultureCode, "quarter", out r ); }
+		public static int ValQuarter( string value ) { return ValQuarter( value, "" ); }
+		public static int ValQuarter( string value, string cultureCode ) { return _DatePart( value, false, cultureCode, "quarter" ); }
+
+		public static bool IsMonth( string value ) { return IsMonth( value, "" ); }
+		public static bool IsMonth( string value, string cultureCode ) { int r; return _DatePart( value, false, cultureCode, "month", out r ); }
+		public static int ValMonth( string value ) { return ValMonth( value, "" ); }
+		public static int ValMonth( string value, string cultureCode ) { return _DatePart( value, false, cultureCode, "month" ); }
+
+		public static bool IsWeek( string value ) { return IsWeek( value, "" ); }
+		public static bool IsWeek( string value, string cultureCode ) { int r; return _DatePart( value, false, cultureCode, "week", out r ); }
+		public static int ValWeek( string value ) { return ValWeek( value, "" ); }
+		public static int ValWeek( string value, string cultureCode ) { return _DatePart( value, false, cultureCode, "week" ); }
+
+		public static bool IsDayOfWeek( string value ) { return IsDayOfWeek( value, "" ); }
+		public static bool IsDayOfWeek( string value, string cultureCode ) { int r; return _DatePart( value, false, cultureCode, "dayofweek", out r ); }
+		public static int ValDayOfWeek( string value ) { return ValDayOfWeek( value, "" ); }
+		public static int ValDayOfWeek( string value, string cultureCode ) { return _DatePart( value, false, cultureCode, "dayofweek" ); }
+
+		public static bool IsDayOfMonth( string value ) { return IsDayOfMonth( value, "" ); }
+		public static bool IsDayOfMonth( string value, string cultureCode ) { int r; return _DatePart( value, false, cultureCode, "dayofmonth", out r ); }
+		public static int ValDayOfMonth( string value ) { return ValDayOfMonth( value, "" ); }
+		public static int ValDayOfMonth( string value, string cultureCode ) { return _DatePart( value, false, cultureCode, "dayofmonth" ); }
+
+		public static bool IsDayOfYear( string value ) { return IsDayOfYear( value, "" ); }
+		public static bool IsDayOfYear( string value, string cultureCode ) { int r; return _DatePart( value, false, cultureCode, "dayofyear", out r ); }
+		public static int ValDayOfYear( string value ) { return ValDayOfYear( value, "" ); }
+		public static int ValDayOfYear( string value, string cultureCode ) { return _DatePart( value, false, cultureCode, "dayofyear" ); }
+
+		/// <summary>
+		/// Year and quarter as "yyyy/q", the form the SQL builder compares with, from "2021/1",
+		/// "2021-Q1", "2021 q1", "Q1 2021" or a date. Anything else gives "".
+		/// </summary>
+		public static bool IsYearQuarter( string value ) { return ValYearQuarter( value, "" ).Length > 0; }
+		public static bool IsYearQuarter( string value, string cultureCode ) { return ValYearQuarter( value, cultureCode ).Length > 0; }
+		public static string ValYearQuarter( string value ) { return ValYearQuarter( value, "" ); }
+		public static string ValYearQuarter( string value, string cultureCode )
+		{
+			if ( value == null ) return "";
+			string v = value.Trim().ToLower().Replace( " ", "/" ).Replace( "-", "/" ).Replace( "q", "" ).Replace( "//", "/" );
+			string[] parts = v.Split( '/' );
+			if ( parts.Length == 2 && IsInteger( parts[ 0 ] ) && IsInteger( parts[ 1 ] ) )
+			{
+				int a = ValInt( parts[ 0 ] );
+				int b = ValInt( parts[ 1 ] );
+				if ( a >= 1000 && a <= 9999 && b >= 1 && b <= 4 ) return a.ToString() + "/" + b.ToString();
+				if ( b >= 1000 && b <= 9999 && a >= 1 && a <= 4 ) return b.ToString() + "/" + a.ToString();
+			}
+			if ( !IsDate( value, false, cultureCode ) ) return "";
+			DateTime dt = ValDate( value, false, cultureCode );
+			return dt.Year.ToString() + "/" + ( ( dt.Month + 2 ) / 3 ).ToString();
+		}
+
+		/// <summary>
+		/// Year and month as "yyyy/MM", e.g. 2021/03, from any text ValPeriod reads as a month of
+		/// a year ("2021/3", "03-2021", "mar 2021", "202103") or from a date. Anything else gives "".
+		/// </summary>
+		public static bool IsYearMonth( string value ) { return ValYearMonth( value, false, "" ).Length > 0; }
+		public static bool IsYearMonth( string value, string cultureCode ) { return ValYearMonth( value, false, cultureCode ).Length > 0; }
+		public static bool IsYearMonth( string value, bool acceptSerialDates, string cultureCode ) { return ValYearMonth( value, acceptSerialDates, cultureCode ).Length > 0; }
+		public static string ValYearMonth( string value ) { return ValYearMonth( value, false, "" ); }
+		public static string ValYearMonth( string value, string cultureCode ) { return ValYearMonth( value, false, cultureCode ); }
+		public static string ValYearMonth( string value, bool acceptSerialDates, string cultureCode )
+		{
+			if ( value == null || value.Trim().Length == 0 ) return "";
+			string options;
+			int period = ValPeriod( value, out options );
+			if ( period > 0 && options.Length == 0 && period % 1000 >= 1 && period % 1000 <= 12 ) return ( period / 1000 ).ToString() + "/" + ( period % 1000 ).ToString( "00" );
+			if ( !IsDate( value, acceptSerialDates, cultureCode ) ) return "";
+			return ValDate( value, acceptSerialDates, cultureCode ).ToString( "yyyy/MM", CultureInfo.InvariantCulture );
+		}
+
+		/// <summary>
+		/// A time of day such as "10:30", "10:30:15" or "10:30 pm" (a date with a time also
+		/// counts). With acceptSerialTimes a fraction of a day such as 0.5 (12:00) is a time too.
+		/// </summary>
+		public static bool IsTime( string value ) { return IsTime( value, false, "" ); }
+		public static bool IsTime( string value, string cultureCode ) { return IsTime( value, false, cultureCode ); }
+		public static bool IsTime( string value, bool acceptSerialTimes, string cultureCode )
+		{
+			TimeSpan time;
+			return _TimeOfDay( value, acceptSerialTimes, cultureCode, out time );
+		}
+
+		/// <summary>
+		/// The time of day as 24 hour "HH:mm:ss", or "HH:mm" without seconds; "" when value is no
+		/// time. Serial times (fractions of a day) are read too.
+		/// </summary>
+		public static string ValTime( string value, bool showSeconds ) { return ValTime( value, showSeconds, "" ); }
+		public static string ValTime( string value, bool showSeconds, string cultureCode )
+		{
+			TimeSpan time;
+			if ( !_TimeOfDay( value, true, cultureCode, out time ) ) return "";
+			return showSeconds ? string.Format( "{0:00}:{1:00}:{2:00}", time.Hours, time.Minutes, time.Seconds ) : string.Format( "{0:00}:{1:00}", time.Hours, time.Minutes );
+		}
+
+		private static bool _TimeOfDay( string value, bool acceptSerialTimes, string cultureCode, out TimeSpan time )
+		{
+			time = System.TimeSpan.Zero;
+			if ( value == null ) return false;
+			string v = value.Trim();
+			if ( v.Length == 0 ) return false;
+			double serial;
+			if ( double.TryParse( v, NumberStyles.Float, CultureInfo.InvariantCulture, out serial ) )
+			{
+				if ( !acceptSerialTimes || serial < 0 || serial >= 1 ) return false;
+				time = System.TimeSpan.FromSeconds( Math.Round( serial * 86400 ) );
+				return true;
+			}
+			if ( !v.Contains( ":" ) ) return false;
+			DateTime dt;
+			if ( !DateTime.TryParse( v, _DatePartCulture( cultureCode ), DateTimeStyles.NoCurrentDateDefault, out dt ) ) return false;
+			time = dt.TimeOfDay;
+			return true;
+		}
+
 		#endregion
 
 		#region -- date time comparisons (sorting)

@@ -10,6 +10,11 @@ namespace galrarix.Library
 {
      public static partial class Data
      {
+          public static string SqlDateTimeUtc(object value)
+          {
+               return SqlDateTimeUtc(value, true);
+          }
+
           public static string SqlDateTimeUtc(object value, bool quotes)
           {
                if (value == null)
@@ -296,6 +301,38 @@ namespace galrarix.Library
                {
                     return "'" + s.Replace("'", "''") + "'";
                }
+          }
+
+          /// <summary>
+          /// A period (any text ValPeriod reads, e.g. "2021/3" or "2021003") in the form a period
+          /// column holds: yyyyppp (2021003), or yyyypp (202103) in a column 6 long. A one
+          /// character separator (the column's scale) goes between year and period in text
+          /// columns: 2021/003, or 2021/03 in a column 7 long. Text columns (isChar) get the value
+          /// quoted. Text that is no period is passed on as it is.
+          /// </summary>
+          public static string ValPeriodSQL(bool isChar, string value, int length, string sep)
+          {
+               int period = ValPeriod(value);
+               if (period <= 0)
+               {
+                    return isChar ? SqlChar(value) : value;
+               }
+               string year = (period / 1000).ToString("0000");
+               int pd = period % 1000;
+               if (!isChar || sep == null || sep.Length != 1)
+               {
+                    sep = "";
+               }
+               string result;
+               if (sep.Length == 0)
+               {
+                    result = year + (length == 6 ? pd.ToString("00") : pd.ToString("000"));
+               }
+               else
+               {
+                    result = year + sep + (length == 7 ? pd.ToString("00") : pd.ToString("000"));
+               }
+               return isChar ? SqlChar(result) : result;
           }
 
           public static DateTime Now()

@@ -5,8 +5,9 @@ using System.Text;
 using System.Diagnostics;
 using System.Reflection;
 using System.IO.Compression;	// Zip support
-using galrarix.SharpZipLib.Zip;
-using galrarix.SharpZipLib.BZip2;
+using ICSharpCode.SharpZipLib.Zip;
+using ZipFile = ICSharpCode.SharpZipLib.Zip.ZipFile;
+using ICSharpCode.SharpZipLib.BZip2;
 
 namespace galrarix.Library
 {
@@ -155,7 +156,7 @@ namespace galrarix.Library
         {
             MemoryStream msOut = new MemoryStream();
             buffer.Position = 0;
-            galrarix.SharpZipLib.BZip2.BZip2.Compress(buffer, msOut, 32000);
+            ICSharpCode.SharpZipLib.BZip2.BZip2.Compress(buffer, msOut, true, 32000);
             var outBuf = msOut.ToArray();
 
             if (base64Encode)
@@ -240,8 +241,8 @@ namespace galrarix.Library
             {
                 using (var zip = new ZipFile(fileName))
                 {
-                    galrarix.SharpZipLib.Core.PathFilter lsFileFilter = new galrarix.SharpZipLib.Core.PathFilter(fileFilter);
-                    galrarix.SharpZipLib.Core.PathFilter lsDirectoryFilter = new galrarix.SharpZipLib.Core.PathFilter(directoryFilter);
+                    ICSharpCode.SharpZipLib.Core.PathFilter lsFileFilter = new ICSharpCode.SharpZipLib.Core.PathFilter(fileFilter);
+                    ICSharpCode.SharpZipLib.Core.PathFilter lsDirectoryFilter = new ICSharpCode.SharpZipLib.Core.PathFilter(directoryFilter);
 
                     if (zip.Count != 0)
                     {
@@ -596,7 +597,7 @@ namespace galrarix.Library
 
                 // This is a library-wide static, so it also affects later SharpZipLib use anywhere
                 // in the process.
-                ZipConstants.DefaultCodePage = Encoding.UTF8.CodePage;
+                ZipStrings.CodePage = Encoding.UTF8.CodePage;
 
                 using (ZipOutputStream newZipStream = new ZipOutputStream(File.Create(toFileName)))
                     {
