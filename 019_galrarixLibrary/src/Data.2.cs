@@ -311,7 +311,7 @@ namespace galrarix.Library
         /// </summary>
         /// <param name="buffer">String to escape</param>
         /// <returns>Returns escaped quote, good for SQL/JavaScript strings </returns>
-        public static string QuoteProtect(string buffer)
+        public static string QuoteProtect(this string buffer)
         {
             // Null becomes an empty string, so callers can concatenate the result without checks.
             if (buffer == null)
@@ -338,7 +338,7 @@ namespace galrarix.Library
         /// <param name="buffer"></param>
         /// <param name="quoteChar"></param>
         /// <returns></returns>
-        public static string QuoteProtect(string buffer, string quoteChar)
+        public static string QuoteProtect(this string buffer, string quoteChar)
         {
             // Null or empty input returns a pair of quote characters, an empty quoted literal, not
             // an empty string.
@@ -358,7 +358,7 @@ namespace galrarix.Library
             }
         }
 
-        public static string QuoteProtect(string buffer, string quoteChar, bool encloseInQuotes)
+        public static string QuoteProtect(this string buffer, string quoteChar, bool encloseInQuotes)
         {
             if (encloseInQuotes)
             {
@@ -399,14 +399,14 @@ namespace galrarix.Library
         // IsGuid()
         // Purpose:     Determine if the passed parameter is a valid GUID/UUID
         // Parameters:  value in format: {8 char}-{4 char}-{4 char}-{4 char}-{12 char} or {36 char}
-        public static bool IsGuid(object value)
+        public static bool IsGuid(this object value)
         {
             if (value == null)
                 return false;
             return IsGuid(value.ToString());
         }
 
-        public static bool IsGuid(string value)
+        public static bool IsGuid(this string value)
         {
 
             try
@@ -432,7 +432,7 @@ namespace galrarix.Library
                 }
         }
 
-        public static bool IsNumeric(object value)
+        public static bool IsNumeric(this object value)
         {
             try
             {
@@ -1105,7 +1105,7 @@ namespace galrarix.Library
             return false;
         }
 
-        public static bool IsInteger(object value)
+        public static bool IsInteger(this object value)
         {
             try
             {
@@ -1207,7 +1207,7 @@ namespace galrarix.Library
             }
         }
 
-        public static bool IsInteger(string value)
+        public static bool IsInteger(this string value)
         {
             try
             {
@@ -1314,7 +1314,7 @@ namespace galrarix.Library
             return cultureCode;
         }
 
-        public static bool IsDate(object value)
+        public static bool IsDate(this object value)
         {
             if (value == null)
             {
@@ -1326,7 +1326,7 @@ namespace galrarix.Library
             }
         }
 
-        public static bool IsDate(object value, bool acceptSerialDates)
+        public static bool IsDate(this object value, bool acceptSerialDates)
         {
             if (value == null)
             {
@@ -1339,7 +1339,7 @@ namespace galrarix.Library
 
         }
 
-        public static bool IsDate(string value, bool acceptSerialDates)
+        public static bool IsDate(this string value, bool acceptSerialDates)
         {
             if (value == null)
             {
@@ -1351,7 +1351,7 @@ namespace galrarix.Library
             }
         }
 
-        public static bool IsDate(object value, bool acceptSerialDates, string cultureCode)
+        public static bool IsDate(this object value, bool acceptSerialDates, string cultureCode)
         {
             try
             {
@@ -1456,7 +1456,7 @@ namespace galrarix.Library
             return false;
         }
 
-        public static bool IsDate(string value, bool acceptSerialDates, string cultureCode)
+        public static bool IsDate(this string value, bool acceptSerialDates, string cultureCode)
         {
             if (value == null)
             {

@@ -456,7 +456,7 @@ namespace galrarix.Library
 		/// </summary>
 		/// <param name="value">the value to convert</param>
 		/// <returns></returns>
-		public static DateTime ValDate( object value )
+		public static DateTime ValDate( this object value )
 		{
 			return ValDate( value, false, "" );
 		}

@@ -1709,7 +1709,7 @@ namespace galrarix.Library
 		/// <summary>
 		/// Data.SqlDate(v)
 		/// </summary>
-		public static string SqlDate(object value)
+		public static string SqlDate(this object value)
 		{
 			return SqlDate(value, true);
 		}
@@ -1717,7 +1717,7 @@ namespace galrarix.Library
 		/// <summary>
 		/// Data.SqlDate(v, toLocalTime)
 		/// </summary>
-		public static string SqlDate(object value, bool toLocalTime)
+		public static string SqlDate(this object value, bool toLocalTime)
 		{
 
 			if ((value == null))

@@ -74,11 +74,11 @@ namespace galrarix.Library
                sqlDateTimeDefaultToLocalTimeChanged = true;
           }
 
-          public static string SqlDateTime(object value)
+          public static string SqlDateTime(this object value)
           {
                return SqlDateTime(value, sqlDateTimeDefaultToLocalTime);
           }
-          public static string SqlDateTime(object value, bool toLocalTime)
+          public static string SqlDateTime(this object value, bool toLocalTime)
           {
                if (value == null)
                {
@@ -282,7 +282,7 @@ namespace galrarix.Library
                     return "N'" + s.Replace("'", "''") + "'";
                }
           }
-          public static string SqlChar(object value)
+          public static string SqlChar(this object value)
           {
                if (value == null)
                {

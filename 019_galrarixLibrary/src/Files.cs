@@ -311,7 +311,7 @@ namespace galrarix.Library
 
 
 
-        public static string TempFolderGet(string instanceIdNo, bool ensureExists, string appendFolder)
+        public static string TempFolderGet(string instanceIdNo, bool ensureExists = true, string appendFolder = "")
         {
             string TempFolder = Path.GetTempPath() + @"SL_Temp\";
 
@@ -882,7 +882,7 @@ namespace galrarix.Library
         }
 
 
-        public static bool FolderDelete(string folderPath, bool recursive)
+        public static bool FolderDelete(string folderPath, bool recursive = true)
         {
             if (!Files.FolderIsSafe(folderPath))
                 throw new Exception(@"Folder access is denied to " + folderPath + ", so can not delete");

@@ -667,7 +667,7 @@ namespace galrarix.Library
         /// </summary>
         /// <param name="text"></param>
         /// <returns></returns>
-        public static string UrlEncode(string text)
+        public static string UrlEncode(this string text)
         {
             if (text == null) return "";
             if (text.Length == 0) return "";
@@ -949,7 +949,7 @@ namespace galrarix.Library
         /// </summary>
         /// <param name="buffer"></param>
         /// <returns></returns>
-        public static string SqlNumberGroom(string buffer)
+        public static string SqlNumberGroom(this string buffer)
         {
             // Null becomes the SQL literal NULL, written as NuLL, which SQL reads without regard
             // to case. An empty string becomes 0.
@@ -1004,7 +1004,7 @@ namespace galrarix.Library
         /// <param name="buffer"></param>
         /// <param name="separator"></param>
         /// <returns></returns>
-        public static ArrayList SqlSplit(string buffer, string separator)
+        public static ArrayList SqlSplit(this string buffer, string separator)
         {
             string statement = "";
             string line = "";
@@ -1417,7 +1417,7 @@ namespace galrarix.Library
         /// <param name="value"></param>
         /// <param name="useLocalSettings"></param>
         /// <returns></returns>
-        public static string FormatObject(object value, bool useLocalSettings)
+        public static string FormatObject(this object value, bool useLocalSettings)
         {
             if (!useLocalSettings) return Strings.FormatObject(value);
             // In local mode booleans show as Yes/No, and dates use the short culture date, with
@@ -1455,7 +1455,7 @@ namespace galrarix.Library
         /// <param name="useLocalFormats"></param>
         /// <param name="javaSafe"></param>
         /// <returns></returns>
-        public static string FormatObjectDate(object value, bool useLocalFormats, bool javaSafe)
+        public static string FormatObjectDate(object value, bool useLocalFormats = false, bool javaSafe = false)
         {
             if (value == null || value == DBNull.Value) return "<null>";
             if (!useLocalFormats)
@@ -1491,7 +1491,7 @@ namespace galrarix.Library
         /// </summary>
         /// <param name="value"></param>
         /// <returns></returns>
-        public static string FormatObject(object value)
+        public static string FormatObject(this object value)
         {
             if (value == null || value == DBNull.Value) return "<null>";
             if (value is string) return value.ToString();
@@ -1539,7 +1539,7 @@ namespace galrarix.Library
         /// <param name="caseInsenative"></param>
         /// <param name="list"></param>
         /// <returns></returns>
-        public static bool MatchFoundInList(string code, bool caseInsenative, string[] list)
+        public static bool MatchFoundInList(string code, bool caseInsenative, params string[] list)
         {
             return Strings.MatchFoundInList(code, caseInsenative, list, false);
         } // end MatchFoundInList
@@ -1761,7 +1761,7 @@ namespace galrarix.Library
         /// </summary>
         /// <param name="buffer"></param>
         /// <returns></returns>
-        public static string GroomWhiteSpace(string buffer)
+        public static string GroomWhiteSpace(this string buffer)
         {
             if (buffer == null) return "";
             if (buffer.Length == 0) return "";
@@ -1775,7 +1775,7 @@ namespace galrarix.Library
         /// <param name="buffer"></param>
         /// <param name="convertToSpaces"></param>
         /// <returns></returns>
-        public static string GroomWhiteSpace(string buffer, bool convertToSpaces)
+        public static string GroomWhiteSpace(this string buffer, bool convertToSpaces)
         {
             if (buffer == null) return "";
             if (buffer.Length == 0) return "";
@@ -1841,7 +1841,7 @@ namespace galrarix.Library
         /// <param name="search"></param>
         /// <param name="replace"></param>
         /// <returns></returns>
-        public static string ReplaceFirst(string text, string search, string replace)
+        public static string ReplaceFirst(this string text, string search, string replace)
         {
             if (text == null || text.Length == 0) return "";
             if (search == null || search.Length == 0) return text;
@@ -1860,7 +1860,7 @@ namespace galrarix.Library
         /// <param name="search"></param>
         /// <param name="replace"></param>
         /// <returns></returns>
-        public static string ReplaceLast(string text, string search, string replace)
+        public static string ReplaceLast(this string text, string search, string replace)
         {
             if (text == null || text.Length == 0) return ""; 
             if (search == null || search.Length == 0) return text;
@@ -2118,7 +2118,7 @@ namespace galrarix.Library
         /// <param name="start"></param>
         /// <param name="numberOfChars"></param>
         /// <returns></returns>
-        public static string MidZ(string buffer, int start, int numberOfChars)
+        public static string MidZ(this string buffer, int start, int numberOfChars)
         {
             // Start and length are clamped, so out-of-range arguments give a shorter result or ""
             // instead of throwing. A negative start counts from 0.
@@ -2134,6 +2134,14 @@ namespace galrarix.Library
             return buffer.Substring(start, length);
         }// end safeSubString
 
+        /// <summary>
+        /// The rest of buffer from start, e.g. MidZ("abcd", 1) is "bcd".
+        /// </summary>
+        public static string MidZ(this string buffer, int start)
+        {
+            return MidZ(buffer, start, buffer.Length);
+        }
+
         // ===============================================================================
         /// <summary>
         /// Return constrained right most substring
@@ -2141,7 +2149,7 @@ namespace galrarix.Library
         /// <param name="buffer"></param>
         /// <param name="numberOfChars"></param>
         /// <returns></returns>
-        public static string Right(string buffer, int numberOfChars)
+        public static string Right(this string buffer, int numberOfChars)
         {
             if (buffer.Length < 0) return "";
             if (numberOfChars <= 0) return "";
@@ -2485,7 +2493,7 @@ namespace galrarix.Library
         /// </summary>
         /// <param name="code"></param>
         /// <returns></returns>
-        public static string CodeGroomForInvalidChars(string code)
+        public static string CodeGroomForInvalidChars(this string code)
         {
             if (String.IsNullOrEmpty(code)) return "";
             // Several separators are removed outright first. The split then drops every remaining
@@ -2511,7 +2519,7 @@ namespace galrarix.Library
         /// <param name="allowDot"></param>
         /// <param name="allowDash"></param>
         /// <returns></returns>
-        public static string CodeGroomForInvalidChars(string code, bool allowDot, bool allowDash)
+        public static string CodeGroomForInvalidChars(this string code, bool allowDot, bool allowDash)
         {
             if (String.IsNullOrEmpty(code)) return "";
 
@@ -2555,7 +2563,7 @@ namespace galrarix.Library
         /// <param name="code"></param>
         /// <param name="invalidCharList"></param>
         /// <returns></returns>
-        public static string CodeGroomForInvalidChars(string code, Char[] invalidCharList)
+        public static string CodeGroomForInvalidChars(this string code, Char[] invalidCharList)
         {
             if (String.IsNullOrEmpty(code)) return "";
             string[] split = code.Split(invalidCharList);
