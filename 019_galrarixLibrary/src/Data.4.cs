@@ -168,6 +168,11 @@ namespace galrarix.Library
 
 		#region -- values, decimal
 
+		public static decimal ValDecimal( this object value )
+		{
+			return ValDecimal( value, "" );
+		}
+
 		/// <summary>
 		/// Convert a value to decimal.
 		/// For nulls insert: galrarix.Library.DBNull.Decimal
@@ -175,11 +180,6 @@ namespace galrarix.Library
 		/// <param name="value">the value to convert</param>
 		/// <param name="cultureCode"></param>
 		/// <returns></returns>
-		public static decimal ValDecimal( this object value )
-		{
-			return ValDecimal( value, "" );
-		}
-
 		public static decimal ValDecimal( object value, string cultureCode ) //  added v1.4.7556.43026, cultureCode
 		{
 			try
