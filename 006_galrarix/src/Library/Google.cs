@@ -5,6 +5,7 @@ using System.Security;
 
 using galrarix.Library;
 using galrarix.Schema;
+using Field = galrarix.Schema.Field;
 
 
 /* More Info on GData Google Data APIs

@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Reflection;
 using galrarix.Client.Settings.App;
-using md.Core;
 using galrarix.Debug;
 
 namespace galrarix.Library

@@ -4,7 +4,6 @@ using System.Configuration.Install;
 using System.IO;
 using System.Reflection;
 using System.ServiceProcess;
-using md.Core;
 using galrarix.Debug;
 using galrarix.Server.Instance;
 

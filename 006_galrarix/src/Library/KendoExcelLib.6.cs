@@ -9,7 +9,7 @@ using OfficeOpenXml.Drawing.Chart;
 using OfficeOpenXml.Table.PivotTable;
 using OfficeOpenXml.VBA;
 using OfficeOpenXml.Style;
-using Strings = galrarix.Types.Strings;
+using Strings = galrarix.Library.Strings;
 
 namespace galrarix.Library
 {

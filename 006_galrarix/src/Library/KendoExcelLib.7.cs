@@ -711,7 +711,7 @@ namespace galrarix.Library
                 string storageCode = "";
                 string parms = "";
                 // A formula with no quoted block adds nothing.
-                if (!galrarix.Schema.Strings.FindBlock("\"", "\"", ref formula, out findText, out findValue)) { return; }
+                if (!galrarix.Library.Strings.FindBlock("\"", "\"", ref formula, out findText, out findValue)) { return; }
                 if (formula.StartsWith("mdTable", StringComparison.OrdinalIgnoreCase))
                 {
                     //ex: mdTable("z|storage_key123",Sheet1!$A$270,Sheet1!C272)
@@ -719,20 +719,20 @@ namespace galrarix.Library
                     // Marking the storage code with "<done>" lets the argument list be taken as
                     // the text after the last "<done>,". Spaces are removed so that "<done>,
                     // Sheet1!C1" still matches.
-                    formula = galrarix.Schema.Strings.ReplaceFirst(formula, findText, "<done>").Replace(" ", "");
+                    formula = galrarix.Library.Strings.ReplaceFirst(formula, findText, "<done>").Replace(" ", "");
                     // mdTable expects a second quoted block. If it is absent, nothing is added,
                     // even though the storage code was found.
-                    if (!galrarix.Schema.Strings.FindBlock("\"", "\"", ref formula, out findText, out findValue)) { return; }
-                    formula = galrarix.Schema.Strings.ReplaceFirst(formula, findText, "<done>");
+                    if (!galrarix.Library.Strings.FindBlock("\"", "\"", ref formula, out findText, out findValue)) { return; }
+                    formula = galrarix.Library.Strings.ReplaceFirst(formula, findText, "<done>");
                     // Every ")" is stripped, not only the closing one. An argument that itself
                     // contains parentheses is therefore flattened before the split on commas.
-                    parms = galrarix.Schema.Strings.MidZ(formula, formula.LastIndexOf("<done>,") + ("<done>,".Length), formula.Length).Replace(")", "");
+                    parms = galrarix.Library.Strings.MidZ(formula, formula.LastIndexOf("<done>,") + ("<done>,".Length), formula.Length).Replace(")", "");
                 }
                 else if (formula.StartsWith("mdValue", StringComparison.OrdinalIgnoreCase) || formula.StartsWith("mdList", StringComparison.OrdinalIgnoreCase) || formula.StartsWith("mdSheet", StringComparison.OrdinalIgnoreCase))
                 {
                     storageCode = findValue;
-                    formula = galrarix.Schema.Strings.ReplaceFirst(formula, findText, "<done>").Replace(" ", "");
-                    parms = galrarix.Schema.Strings.MidZ(formula, formula.LastIndexOf("<done>,") + ("<done>,".Length), formula.Length).Replace(")", "");
+                    formula = galrarix.Library.Strings.ReplaceFirst(formula, findText, "<done>").Replace(" ", "");
+                    parms = galrarix.Library.Strings.MidZ(formula, formula.LastIndexOf("<done>,") + ("<done>,".Length), formula.Length).Replace(")", "");
                 }
                 // Formulas with another prefix leave storageCode empty and return here. So does a
                 // call with no arguments after the code.
@@ -852,7 +852,7 @@ namespace galrarix.Library
             StringBuilder str = new StringBuilder(5000);
             foreach (ExcelKendoUiCommonMessageItem item in items)
             {
-                str.Append("const " + item.varName + "=\"" + galrarix.Schema.Strings.JSONEncode(item.message) + "\";\n");
+                str.Append("const " + item.varName + "=\"" + galrarix.Library.Strings.JSONEncode(item.message) + "\";\n");
             }
 
             if (str.Length == 0) { return ""; }
@@ -909,7 +909,7 @@ namespace galrarix.Library
             StringBuilder str = new StringBuilder(5000);
             foreach (ExcelKendoUiCommonColorItem item in items)
             {
-                str.Append("const " + item.varName + "=\"" + galrarix.Schema.Strings.JSONEncode(item.color) + "\";\n");
+                str.Append("const " + item.varName + "=\"" + galrarix.Library.Strings.JSONEncode(item.color) + "\";\n");
             }
 
             if (str.Length == 0) { return ""; }
@@ -990,33 +990,33 @@ namespace galrarix.Library
             {
                 string gbIdText;
                 string gbId;
-                if (format.Contains("[$-F") && format.Contains("]") && galrarix.Schema.Strings.FindBlock("[$-F", "]", ref format, out gbIdText, out gbId))
+                if (format.Contains("[$-F") && format.Contains("]") && galrarix.Library.Strings.FindBlock("[$-F", "]", ref format, out gbIdText, out gbId))
                 {
                     //https://learn.microsoft.com/en-us/windows/win32/intl/table-of-geographical-locations
                     format = format.Replace(gbIdText, "");  //ignore this 
                 }
                 string cnIdTextC;
                 string cnIdC;
-                if (format.Contains("[$-C") && format.Contains("]") && galrarix.Schema.Strings.FindBlock("[$-C", "]", ref format, out cnIdTextC, out cnIdC))
+                if (format.Contains("[$-C") && format.Contains("]") && galrarix.Library.Strings.FindBlock("[$-C", "]", ref format, out cnIdTextC, out cnIdC))
                 {
                     //https://learn.microsoft.com/en-us/windows/win32/intl/table-of-geographical-locations
                     format = format.Replace(cnIdTextC, "");  //ignore this 
                     // The trailing ";@" text section is dropped only when a "[$-C" block was
                     // found.
-                    if (format.EndsWith(";@")) { format = galrarix.Schema.Strings.ReplaceLast(format, ";@", ""); }  //ignore this 
+                    if (format.EndsWith(";@")) { format = galrarix.Library.Strings.ReplaceLast(format, ";@", ""); }  //ignore this 
                 }
                 string fmtDollar;
                 string fmtDollarId;
                 // The whole "[$$-…]" block collapses to a plain "$". All occurrences of that exact
                 // block text are replaced.
-                if (format.Contains("[$$-") && format.Contains("]") && galrarix.Schema.Strings.FindBlock("[$$-", "]", ref format, out fmtDollarId, out fmtDollar))
+                if (format.Contains("[$$-") && format.Contains("]") && galrarix.Library.Strings.FindBlock("[$$-", "]", ref format, out fmtDollarId, out fmtDollar))
                 {
                     //https://learn.microsoft.com/en-us/windows/win32/intl/table-of-geographical-locations
                     format = format.Replace(fmtDollarId, "$");
                 }
                 string fmtYen;
                 string fmtYenId;
-                if (format.Contains("[$¥-") && format.Contains("]") && galrarix.Schema.Strings.FindBlock("[$¥-", "]", ref format, out fmtYenId, out fmtYen))
+                if (format.Contains("[$¥-") && format.Contains("]") && galrarix.Library.Strings.FindBlock("[$¥-", "]", ref format, out fmtYenId, out fmtYen))
                 {
                     format = format.Replace(fmtYenId, "¥");
                 }
@@ -1024,11 +1024,11 @@ namespace galrarix.Library
                 string fmtEuroId;
                 // Any remaining "[$X-id]" keeps only the symbol before the dash. For example,
                 // "[$€-2] #,##0" becomes "€ #,##0". Without a dash, the inner text is kept whole.
-                if (format.Contains("[$") && format.Contains("]") && galrarix.Schema.Strings.FindBlock("[$", "]", ref format, out fmtEuroId, out fmtEuro))
+                if (format.Contains("[$") && format.Contains("]") && galrarix.Library.Strings.FindBlock("[$", "]", ref format, out fmtEuroId, out fmtEuro))
                 {
                     //https://learn.microsoft.com/en-us/windows/win32/intl/table-of-geographical-locations
                     if (fmtEuroId.Contains("-")) { 
-                        format = format.Replace(fmtEuroId, galrarix.Schema.Strings.MidZ(fmtEuro,0,fmtEuro.IndexOf("-")));
+                        format = format.Replace(fmtEuroId, galrarix.Library.Strings.MidZ(fmtEuro,0,fmtEuro.IndexOf("-")));
                     }else
                     {
                         format = format.Replace(fmtEuroId, fmtEuro );
@@ -1046,7 +1046,7 @@ namespace galrarix.Library
             {
                 // The grooming step above runs here on every write, so changing GroomFormat
                 // changes every emitted format constant.
-                str.Append("const " + item.varName + "=\"" + galrarix.Schema.Strings.JSONEncode(GroomFormat(item.format)) + "\";\n");
+                str.Append("const " + item.varName + "=\"" + galrarix.Library.Strings.JSONEncode(GroomFormat(item.format)) + "\";\n");
             }
 
             if (str.Length == 0) { return ""; }
@@ -1132,7 +1132,7 @@ namespace galrarix.Library
                 {
                     str.Append(",\n");
                 }
-                str.Append("\"" + item.code + "\":\"" + galrarix.Schema.Strings.JSONEncode(item.dataUrl) + "\"");
+                str.Append("\"" + item.code + "\":\"" + galrarix.Library.Strings.JSONEncode(item.dataUrl) + "\"");
             }
             str.Append(",\nitems:[\n");
             foreach (ExcelKendoUiImageItem item in items)
@@ -1141,10 +1141,10 @@ namespace galrarix.Library
                 // separator. The lookup also makes this loop quadratic in the image count.
                 if (items.IndexOf(item) > 0) { str.Append(",\n"); }
                 str.Append("  {");
-                str.Append("code:\"" + galrarix.Schema.Strings.JSONEncode(item.code) + "\"");
-                str.Append(",name:\"" + galrarix.Schema.Strings.JSONEncode(item.name) + "\"");
-                str.Append(",macro:\"" + galrarix.Schema.Strings.JSONEncode(item.macro) + "\"");
-                str.Append(",sheet:\"" + galrarix.Schema.Strings.JSONEncode(item.sheet) + "\"");
+                str.Append("code:\"" + galrarix.Library.Strings.JSONEncode(item.code) + "\"");
+                str.Append(",name:\"" + galrarix.Library.Strings.JSONEncode(item.name) + "\"");
+                str.Append(",macro:\"" + galrarix.Library.Strings.JSONEncode(item.macro) + "\"");
+                str.Append(",sheet:\"" + galrarix.Library.Strings.JSONEncode(item.sheet) + "\"");
                 str.Append("}");
             }
             str.Append("]\n");
@@ -1165,10 +1165,10 @@ namespace galrarix.Library
                 {
                     str.Append(",\n");
                 }
-                str.Append(item.code + ":\"" + galrarix.Schema.Strings.JSONEncode(item.code) + "\"");
-                str.Append(item.name + ":\"" + galrarix.Schema.Strings.JSONEncode(item.name) + "\"");
-                str.Append(item.macro + ":\"" + galrarix.Schema.Strings.JSONEncode(item.macro) + "\"");
-                str.Append(item.sheet + ":\"" + galrarix.Schema.Strings.JSONEncode(item.sheet) + "\"");
+                str.Append(item.code + ":\"" + galrarix.Library.Strings.JSONEncode(item.code) + "\"");
+                str.Append(item.name + ":\"" + galrarix.Library.Strings.JSONEncode(item.name) + "\"");
+                str.Append(item.macro + ":\"" + galrarix.Library.Strings.JSONEncode(item.macro) + "\"");
+                str.Append(item.sheet + ":\"" + galrarix.Library.Strings.JSONEncode(item.sheet) + "\"");
             }
 
             if (str.Length == 0) { return ""; }

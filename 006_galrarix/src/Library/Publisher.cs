@@ -214,7 +214,7 @@ namespace galrarix.Library
                         pti.version = version.Clone();
                     }
                     pti.version.lastModified = System.DateTime.Now;
-                    galrarix.Query.Command.Item query = new galrarix.Query.Command.Item(galrarix.Query.Command.QueryMode.Report, pi.code, ti.code);
+                    galrarix.Query.Command.Item query = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Report, pi.code, ti.code);
                     List<galrarix.Schema.Hierarchy.Node> ths;
                     galrarix.Query.Command.OutputItem oi;
                     galrarix.Query.Command.OutputItem oiEdit = null;
@@ -281,7 +281,7 @@ namespace galrarix.Library
                                             {
                                                 if (!fid.sql.isIdentity)
                                                 {
-                                                    if (fid.isUnique || fid.behaviour.filter.IsMandatory(galrarix.Query.Command.QueryMode.Report))
+                                                    if (fid.isUnique || fid.behaviour.filter.IsMandatory(galrarix.Query.QueryMode.Report))
                                                     {
                                                         // Skips a "<Name>_ID" field when a field named
                                                         // "<Name>" is already in fieldTop, so a code and its
@@ -1525,7 +1525,7 @@ namespace galrarix.Library
                 strLineInfo += "\r\n";
                 strMenu += strLineInfo;
 
-                galrarix.Query.Command.Item queryWeb = new Query.Command.Item(galrarix.Query.Command.QueryMode.Report, "System", "DataSet");
+                galrarix.Query.Command.Item queryWeb = new Query.Command.Item(galrarix.Query.QueryMode.Report, "System", "DataSet");
                 galrarix.Query.Command.FilterItem dataOutFilter = new galrarix.Query.Command.FilterItem("/DataSet_Text", galrarix.Query.Command.FilterOperator.Equal);
                 dataOutFilter.items.Add(new galrarix.Query.Command.FilterValue(strMenu));
                 dataOutFilter.name = "Data";
@@ -1631,7 +1631,7 @@ namespace galrarix.Library
                             }
                             if (fidUnq != null)
                             {
-                                galrarix.Query.Command.Item queryFilterList = new galrarix.Query.Command.Item(galrarix.Query.Command.QueryMode.Picklist, pi.code, tix.code);
+                                galrarix.Query.Command.Item queryFilterList = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Picklist, pi.code, tix.code);
                                 string fidPath = "/" + fidUnq.code;
                                 galrarix.Query.Command.FilterItem fi = new galrarix.Query.Command.FilterItem(fidPath, galrarix.Query.Command.FilterOperator.Like, "", "");
                                 fi.name = lableCode;

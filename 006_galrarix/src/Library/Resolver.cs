@@ -3375,16 +3375,16 @@ namespace galrarix.Library
 						{
 							if (_lookupModeWriteback)
 							{
-								value = Query.Command.QueryMode.SelectStatistics.ToString();
+								value = Query.QueryMode.SelectStatistics.ToString();
 							}
 							else
 							{
-								value = Query.Command.QueryMode.SelectFindAuto.ToString();
+								value = Query.QueryMode.SelectFindAuto.ToString();
 							}
 						}
 						else if (queryCmd == null)
 						{
-							value = Query.Command.QueryMode.SelectSql.ToString();
+							value = Query.QueryMode.SelectSql.ToString();
 						}
 						else
 						{
@@ -3402,15 +3402,15 @@ namespace galrarix.Library
 						}
 						if (_writebackMode)
 						{
-							value = Query.Command.QueryMode.SelectStatistics.ToString();
+							value = Query.QueryMode.SelectStatistics.ToString();
 						}
 						else if (_lookupMode)
 						{
-							value = Query.Command.QueryMode.SelectFindAuto.ToString();
+							value = Query.QueryMode.SelectFindAuto.ToString();
 						}
 						else if (queryCmd == null)
 						{
-							value = Query.Command.QueryMode.SelectSql.ToString();
+							value = Query.QueryMode.SelectSql.ToString();
 						}
 						else
 						{
@@ -3625,7 +3625,7 @@ namespace galrarix.Library
 				int idx = code.IndexOf(":");
 				if (queryCmd != null)
 				{
-					if (queryCmd.mode == Query.Command.QueryMode.SelectSql || queryCmd.mode == Query.Command.QueryMode.SelectFind)
+					if (queryCmd.mode == Query.QueryMode.SelectSql || queryCmd.mode == Query.QueryMode.SelectFind)
 					{
 						value = "/*_AggrPresent*/";
 						if (idx <= 0)

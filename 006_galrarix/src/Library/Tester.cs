@@ -457,7 +457,7 @@ namespace galrarix.Library
                 que = new galrarix.Query.Process(core);
                 for (int loop = 0; loop < 10; loop++)
                 {
-                    commands = new galrarix.Query.Command.Item(galrarix.Query.Command.QueryMode.Query, "ADVW", "ProTraHis");
+                    commands = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Query, "ADVW", "ProTraHis");
                     commands.debug = true;
 
                     // From the fifth run on the query is limited to one row, so both limited and
@@ -637,7 +637,7 @@ namespace galrarix.Library
                 }
                 core.server.userSession.Add(useSee);
 
-                galrarix.Query.Command.Item command = new galrarix.Query.Command.Item(galrarix.Query.Command.QueryMode.Query, "ADVW", "ProTraHis");
+                galrarix.Query.Command.Item command = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Query, "ADVW", "ProTraHis");
                 command.details = new galrarix.Query.Command.Objects.MainDetails();
                 ((galrarix.Query.Command.Objects.MainDetails)command.details).userSession = useSee;
                 command.filter.Add(new galrarix.Query.Command.FilterItem("/TraId", galrarix.Query.Command.FilterOperator.Equal, 1));

@@ -1,6 +1,5 @@
 using galrarix.Library;
 using galrarix.Server.Settings;
-using galrarix.Schema.Process.Events;
 using System;
 using System.Collections.Generic;
 

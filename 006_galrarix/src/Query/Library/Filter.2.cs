@@ -59,7 +59,7 @@ namespace galrarix.Query.Library
                     // current sub-query; the marker is stripped before the name lookup.
                     if (cref.StartsWith("@"))
                     {
-                        cref = cref.MidZ(1, cref.Length);
+                        cref = galrarix.Library.Strings.MidZ(cref, 1, cref.Length);
                         withinCurrentSubQueryNameFilter = true;
                     }
 
@@ -101,7 +101,7 @@ namespace galrarix.Query.Library
                             if (valueIndex > 0)
                             {
                                 valueIndex -= 1;
-                                String crefTest = cref.MidZ(0, cref.Length - 1);
+                                String crefTest = galrarix.Library.Strings.MidZ(cref, 0, cref.Length - 1);
                                 foreach (FilterItem item in queryItem.filter.items)
                                 {
 
@@ -762,20 +762,20 @@ namespace galrarix.Query.Library
                                 // string concatenation. For example, "x{@n}y" with
                                 // "_Expression(E)" becomes an expression that adds "x" before and
                                 // "y" after.
-                                String preFormula = filterValue.MidZ(0, filterValue.IndexOf(reference));
+                                String preFormula = galrarix.Library.Strings.MidZ(filterValue, 0, filterValue.IndexOf(reference));
 
                                 if (preFormula.Length > 0)
                                 {
                                     outValue = outValue.Replace("_Expression(", "_Expression( \"" + preFormula + "\" +");
                                 }
 
-                                String postFormula = filterValue.MidZ(filterValue.IndexOf(reference) + reference.Length, 10000);
+                                String postFormula = galrarix.Library.Strings.MidZ(filterValue, filterValue.IndexOf(reference) + reference.Length, 10000);
                                 if (postFormula.Length > 0)
                                 {
                                     // The cut drops the last character before the closing ")"
                                     // together with the ")" itself, then appends the post text and
                                     // a new ")".
-                                    outValue = outValue.MidZ(0, outValue.LastIndexOf(")") - 1) + "+ \"" + postFormula + "\" )";
+                                    outValue = galrarix.Library.Strings.MidZ(outValue, 0, outValue.LastIndexOf(")") - 1) + "+ \"" + postFormula + "\" )";
                                 }
 
                                 if (quoteProtect)

@@ -278,7 +278,7 @@ namespace galrarix.Query.Library {
 
 
 		/// <summary>Function to calculate value, for instance, getting month from date value</summary>
-		public static string GetDisplayValueAdjustedForFunction(Query.Command.Item queryItem, Query.Command.FilterItem filterItem, Query.Command.QueryMode queryMode, string value, galrarix.Schema.Field.CalDataTypeBase dataTypeBase, galrarix.Schema.Field.CalDataType dataType) {
+		public static string GetDisplayValueAdjustedForFunction(Query.Command.Item queryItem, Query.Command.FilterItem filterItem, Query.QueryMode queryMode, string value, galrarix.Schema.Field.CalDataTypeBase dataTypeBase, galrarix.Schema.Field.CalDataType dataType) {
 			if(value == null || value.Length == 0) {
 				return value;
 			}
@@ -701,27 +701,27 @@ namespace galrarix.Query.Library {
 		}
 
 
-		public static string GetDisplayWindowResolvedValues(Query.Command.Item queryItem, Query.Command.FilterItem filterItem, Query.Command.QueryMode queryMode) {
+		public static string GetDisplayWindowResolvedValues(Query.Command.Item queryItem, Query.Command.FilterItem filterItem, Query.QueryMode queryMode) {
 			return GetDisplayWindowResolvedValues(queryItem, null, filterItem, queryMode, false);
 		}
 
 
-		public static string GetDisplayWindowResolvedValues(Query.Command.Item queryItem, Query.Command.FilterItem filterItem, Query.Command.QueryMode queryMode, galrarix.Localization localization) {
+		public static string GetDisplayWindowResolvedValues(Query.Command.Item queryItem, Query.Command.FilterItem filterItem, Query.QueryMode queryMode, galrarix.Localization localization) {
 			return GetDisplayWindowResolvedValues(queryItem, null, filterItem, queryMode, false, localization);
 		}
 
 
-		public static string GetDisplayWindowResolvedValues(Query.Command.Item queryItem, Query.Command.FilterItem filterItem, Query.Command.QueryMode queryMode, bool titleMode) {
+		public static string GetDisplayWindowResolvedValues(Query.Command.Item queryItem, Query.Command.FilterItem filterItem, Query.QueryMode queryMode, bool titleMode) {
 			return GetDisplayWindowResolvedValues(queryItem, null, filterItem, queryMode, titleMode);
 		}
 
 
-		public static string GetDisplayWindowResolvedValues(Query.Command.Item queryItem, Query.Command.FilterItem filterItem, Query.Command.QueryMode queryMode, bool titleMode, galrarix.Localization localization) {
+		public static string GetDisplayWindowResolvedValues(Query.Command.Item queryItem, Query.Command.FilterItem filterItem, Query.QueryMode queryMode, bool titleMode, galrarix.Localization localization) {
 			return GetDisplayWindowResolvedValues(queryItem, null, filterItem, queryMode, titleMode, localization);
 		}
 
 
-		public static string GetDisplayWindowResolvedValues(Query.Command.Item queryItem, Query.Command.Item queryItemParent, Query.Command.FilterItem filterItem, Query.Command.QueryMode queryMode, bool titleMode) {
+		public static string GetDisplayWindowResolvedValues(Query.Command.Item queryItem, Query.Command.Item queryItemParent, Query.Command.FilterItem filterItem, Query.QueryMode queryMode, bool titleMode) {
 			return GetDisplayWindowResolvedValues(queryItem, queryItemParent, filterItem, queryMode, titleMode, null);
 		}
 	}

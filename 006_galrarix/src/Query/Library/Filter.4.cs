@@ -20,7 +20,7 @@ namespace galrarix.Query.Library
         /// date, time or period the resolvers cannot calculate. Any exception is logged, and the
         /// text built so far is returned.
         /// </summary>
-        public static string GetDisplayWindowResolvedValues(galrarix.Query.Command.Item queryItem, galrarix.Query.Command.Item queryItemParent, galrarix.Query.Command.FilterItem filterItem, galrarix.Query.Command.QueryMode queryMode, bool titleMode, galrarix.Localization localization)
+        public static string GetDisplayWindowResolvedValues(galrarix.Query.Command.Item queryItem, galrarix.Query.Command.Item queryItemParent, galrarix.Query.Command.FilterItem filterItem, galrarix.Query.QueryMode queryMode, bool titleMode, galrarix.Localization localization)
         {
             //create the filter display
 

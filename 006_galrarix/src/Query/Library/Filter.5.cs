@@ -8,11 +8,11 @@ namespace galrarix.Query.Library
 {
     public static partial class Filter
     {
-        public static System.Boolean SingleValuesOnly(galrarix.Query.Command.FilterItem filterItem, galrarix.Query.Command.QueryMode queryMode)
+        public static System.Boolean SingleValuesOnly(galrarix.Query.Command.FilterItem filterItem, galrarix.Query.QueryMode queryMode)
         {
             return SingleValuesOnly(filterItem, queryMode, false);
         }
-        public static System.Boolean SingleValuesOnly(galrarix.Query.Command.FilterItem filterItem, galrarix.Query.Command.QueryMode queryMode, System.Boolean ignoreBehaviour)
+        public static System.Boolean SingleValuesOnly(galrarix.Query.Command.FilterItem filterItem, galrarix.Query.QueryMode queryMode, System.Boolean ignoreBehaviour)
         {
             try
             {
@@ -61,7 +61,7 @@ namespace galrarix.Query.Library
             }
             return false;
         }
-        public static System.Boolean IsMandatory(galrarix.Query.Command.QueryMode mode, galrarix.Query.Command.FilterItem filterItem)
+        public static System.Boolean IsMandatory(galrarix.Query.QueryMode mode, galrarix.Query.Command.FilterItem filterItem)
         {
             try
             {
@@ -84,27 +84,27 @@ namespace galrarix.Query.Library
                     // The mode-specific settings make a filter mandatory only in the matching
                     // query mode and optional in every other mode.
                     case Schema.Field.FilterMandatory.Data:
-                        if (mode == galrarix.Query.Command.QueryMode.Data)
+                        if (mode == galrarix.Query.QueryMode.Data)
                             return true;
                         return false;
                     case Schema.Field.FilterMandatory.Info:
-                        if (mode == galrarix.Query.Command.QueryMode.Info)
+                        if (mode == galrarix.Query.QueryMode.Info)
                             return true;
                         return false;
                     case Schema.Field.FilterMandatory.Graph:
-                        if (mode == galrarix.Query.Command.QueryMode.Graph)
+                        if (mode == galrarix.Query.QueryMode.Graph)
                             return true;
                         return false;
                     case Schema.Field.FilterMandatory.Card:
-                        if (mode == galrarix.Query.Command.QueryMode.Card)
+                        if (mode == galrarix.Query.QueryMode.Card)
                             return true;
                         return false;
                     case Schema.Field.FilterMandatory.Calc:
-                        if (mode == galrarix.Query.Command.QueryMode.Calc)
+                        if (mode == galrarix.Query.QueryMode.Calc)
                             return true;
                         return false;
                     case Schema.Field.FilterMandatory.Report:
-                        if (mode == galrarix.Query.Command.QueryMode.Report)
+                        if (mode == galrarix.Query.QueryMode.Report)
                             return true;
                         return false;
                     // Record mutation filters are never mandatory here.

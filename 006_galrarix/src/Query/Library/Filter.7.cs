@@ -11,6 +11,7 @@ using System.Linq;
 using System.Reflection;
 using System.Web;
 using System.Web.Script.Serialization;
+using Field = galrarix.Schema.Field;
 
 namespace galrarix.Query.Library
 {

@@ -1,15 +1,8 @@
 using System;
 using System.Text;
-using galrarix.Query.Const;
-using galrarix.Types.Connection;
-using galrarix.Net;
-using galrarix.Database;
 using galrarix.Query.Data;
-using galrarix.Types.DataTransfer;
 using galrarix.Library;
 using galrarix.Types;
-using galrarix.Misc;
-using galrarix.Types.Log;
 
 namespace galrarix.Query.Library
 {
@@ -61,15 +54,15 @@ namespace galrarix.Query.Library
                                 // after the last ")" is kept as a suffix and added to the result,
                                 // so "_Expression(1+1) days" gives "2 days". If there is no ")"
                                 // after position 0, the whole remainder is evaluated as it stands.
-                                string exec = buff.MidZ("_Expression(".Length, buff.Length).Trim();
+                                string exec = galrarix.Library.Strings.MidZ(buff, "_Expression(".Length, buff.Length).Trim();
                                 string suffix = "";
                                 if (exec.EndsWith(")"))
-                                    exec = exec.MidZ(0, exec.Length - 1);
+                                    exec = galrarix.Library.Strings.MidZ(exec, 0, exec.Length - 1);
                                 else {
                                     int pos = exec.LastIndexOf(")");
                                     if (pos > 0) {
-                                        suffix = exec.MidZ(pos + 1, exec.Length);
-                                        exec = exec.MidZ(0, pos);
+                                        suffix = galrarix.Library.Strings.MidZ(exec, pos + 1, exec.Length);
+                                        exec = galrarix.Library.Strings.MidZ(exec, 0, pos);
                                     }
                                 }
                                 // Only expressions that pass the access check are parsed.
@@ -222,8 +215,8 @@ namespace galrarix.Query.Library
                 int itemVisibleCount = 0;
                 // Chart map and motion modes leave an output placeholder in place when its value
                 // is null. Other modes replace it with an empty string.
-                bool excludeNullValues = queryItem.mode == Command.QueryMode.ChartMap ||
-                                            queryItem.mode == Command.QueryMode.ChartMotion;
+                bool excludeNullValues = queryItem.mode == galrarix.Query.QueryMode.ChartMap ||
+                                            queryItem.mode == galrarix.Query.QueryMode.ChartMotion;
                 // Output items of the clone and the parent are matched by position, so both lists
                 // must be the same length and in the same order. The current values, held in tag,
                 // are copied from the parent.

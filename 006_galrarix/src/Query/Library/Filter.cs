@@ -6,12 +6,7 @@ using galrarix.Query.Command;
 using galrarix.Query.Command.Objects;
 using galrarix.Query.Data;
 using galrarix.Query.Status;
-using galrarix.Query.Values;
-using galrarix.Schema.Objects;
-using galrarix.Schema.Objects.Calculation;
 using galrarix.Schema.Field;
-using galrarix.Schema.Option;
-using galrarix.Schema.XmlIO;
 using galrarix.Schema;
 
 namespace galrarix.Query.Library

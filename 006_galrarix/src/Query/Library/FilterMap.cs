@@ -51,7 +51,7 @@ namespace galrarix.Query.Library
                     {
                         if (!prod.processEvents.onStartUp.initializeDone)
                         {
-                            galrarix.Query.Command.Item qi1 = new galrarix.Query.Command.Item(galrarix.Query.Command.QueryMode.None, "System", "FilterMapping");
+                            galrarix.Query.Command.Item qi1 = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.None, "System", "FilterMapping");
                             galrarix.Library.Resolver resolver1 = new galrarix.Library.Resolver(qi1);
                             resolver1._productItem = prod;
                             resolver1._queryItem = qi1;

@@ -6,6 +6,7 @@ using galrarix.Eval; // Evaluator
 using galrarix.Schema; // Field types
 using galrarix.Query.Command; 
 using galrarix.Query.Command.Objects; 
+using Field = galrarix.Schema.Field;
 
 namespace galrarix.Query.Library {
 	public static class Output {

@@ -53,7 +53,7 @@ namespace galrarix.Query.Library
                     {
                         if (!core.product.GetSystem().processEvents.onStartUp.initializeDone)
                         {
-                            var query = new galrarix.Query.Command.Item(galrarix.Query.Command.QueryMode.Record, "System", "ReportRowHeader");
+                            var query = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Record, "System", "ReportRowHeader");
                             var resolver = new galrarix.Library.Resolver(query);
                             resolver._productItem = core.product.GetSystem();
                             resolver._queryItem = query;

@@ -1,6 +1,4 @@
 using galrarix.Library;
-using galrarix.Schema.Process.Events;
-using md.Vocab;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -53,7 +51,7 @@ namespace galrarix.Query.Library
                {
                   if (product.processEvents.onStartUp.initializeDone == false)
                   {
-                     Query.Command.Item queryItem = new galrarix.Query.Command.Item(Query.Command.QueryMode.builder, "System", "ReportRowHeader");
+                     Query.Command.Item queryItem = new galrarix.Query.Command.Item(Query.QueryMode.builder, "System", "ReportRowHeader");
                      galrarix.Library.Resolver resolver = new galrarix.Library.Resolver(queryItem);
                      resolver._productItem = product;
                      resolver._queryItem = queryItem;

@@ -133,15 +133,15 @@ namespace galrarix.Query.Library
                     Core core,
                     System.Guid userSessionID,
                     galrarix.WebApp.QueryBuilder.Main qb,
-                    galrarix.Query.Command.ValidLevel level,
+                    galrarix.Query.ValidLevel level,
                     bool useFilterDefaultsIfInvalid)
         {
             galrarix.Query.Process queryProcessor = new galrarix.Query.Process(core);
-            galrarix.Query.Command.ValidateOptions validateOptions = new galrarix.Query.Command.ValidateOptions();
+            galrarix.Query.ValidateOptions validateOptions = new galrarix.Query.ValidateOptions();
             validateOptions.editQueryMode = true;
             validateOptions.setDynamicOutputs = false;
             validateOptions.level = level;
-            validateOptions.details = galrarix.Query.Command.ValidDetails.GeneralAndFilter;
+            validateOptions.details = galrarix.Query.ValidDetails.GeneralAndFilter;
             validateOptions.useFilterDefaultsIfInvalid = useFilterDefaultsIfInvalid;
 
             galrarix.Query.Command.Item backup = qb.query.Clone();
@@ -192,7 +192,7 @@ namespace galrarix.Query.Library
             }
             else
             {
-                dfi.caption = galrarix.Query.Command.Filter.GetDescription(fi, langCode,true);
+                dfi.caption = galrarix.Query.Library.Filter.GetDescription(fi, langCode,true);
             }
             if (fi.attributes.description.TrimEnd().Length > 0)
             {
@@ -207,11 +207,11 @@ namespace galrarix.Query.Library
             {
                 dfi.category = galrarix.WebApp.QueryBuilder.DisplayFilterItem.Category.SuperField;
             }
-            if (galrarix.Query.Command.Filter.GetMandatoryEnum(fi) != Schema.Field.FilterMandatory.None)
+            if (galrarix.Query.Library.Filter.GetMandatoryEnum(fi) != Schema.Field.FilterMandatory.None)
             {
                 dfi.category = galrarix.WebApp.QueryBuilder.DisplayFilterItem.Category.Mandatory;
             }
-            dfi.icon = galrarix.Query.Command.Filter.GetIconKey(fi);
+            dfi.icon = galrarix.Query.Library.Filter.GetIconKey(fi);
 
             galrarix.Localization dictionImp = new Localization(core, core.localization._dictList, false);
             dictionImp._languageCode = langCode;
@@ -223,13 +223,13 @@ namespace galrarix.Query.Library
             }
 
             #region auto adjust operator based on values
-            galrarix.Query.Command.Filter.AutoAdjustOperatorBasedOnValues(fi, qb.query.mode);
+            galrarix.Query.Library.Filter.AutoAdjustOperatorBasedOnValues(fi, qb.query.mode);
 
             #endregion 
 
             if (qb.mode.isSubQuery)
             {
-                dfi.details = galrarix.Query.Command.Filter.GetDisplayWindowResolvedValues(
+                dfi.details = galrarix.Query.Library.Filter.GetDisplayWindowResolvedValues(
                                                         qb.query,
                                                         qb.mode.subQuery.parentQuery,
                                                         fi,
@@ -239,14 +239,14 @@ namespace galrarix.Query.Library
             }
             else
             {
-                dfi.details = galrarix.Query.Command.Filter.GetDisplayWindowResolvedValues(qb.query,
+                dfi.details = galrarix.Query.Library.Filter.GetDisplayWindowResolvedValues(qb.query,
                                                         fi,
                                                         qb.query.mode,
                                                         false,
                                                         dictionImp);
             }
 
-            dfi.attr.isRange = !galrarix.Query.Command.Filter.SingleValuesOnly(fi, qb.query.mode);
+            dfi.attr.isRange = !galrarix.Query.Library.Filter.SingleValuesOnly(fi, qb.query.mode);
             dfi.attr.isHidden = fi.attributes.behaviour == galrarix.Query.Command.FilterBehaviour.Hidden;
             dfi.attr.behaviour = fi.attributes.behaviour;
             if (dfi.attr.isHidden)
@@ -266,7 +266,7 @@ namespace galrarix.Query.Library
             string vd1 = "";
             string vd2 = "";
 
-            galrarix.Query.Command.Filter.GetDisplayWindowValues(fi, qb.query.mode, 
+            galrarix.Query.Library.Filter.GetDisplayWindowValues(fi, qb.query.mode, 
                                                         out ss1, out ss2,
                                                         out vd1, out vd2);
 
@@ -313,8 +313,8 @@ namespace galrarix.Query.Library
             dfi.attr.comments = fi.CommentsGet();
 
 
-            dfi.dataTypeBase = galrarix.Query.Command.Filter.GetDataTypeBase(fi, true);
-            dfi.dataType = galrarix.Query.Command.Filter.GetDataType(fi);
+            dfi.dataTypeBase = galrarix.Query.Library.Filter.GetDataTypeBase(fi, true);
+            dfi.dataType = galrarix.Query.Library.Filter.GetDataType(fi);
 
             dfi.attr.isPromptOnly = fi.type == Command.FilterType.PromptOnly;
             dfi.attr.isLocked = fi.IsLocked();
@@ -529,7 +529,7 @@ namespace galrarix.Query.Library
         public static bool TransferQueryToDisplay(Core core,
             System.Guid userSessionID,
                                                   galrarix.WebApp.QueryBuilder.Main qb,
-                                                  galrarix.Query.Command.ValidLevel level = ValidLevel.Full
+                                                  galrarix.Query.ValidLevel level = ValidLevel.Full
                                                   )
         {
             ValidateQuery(core, userSessionID, qb, level, false);
@@ -566,19 +566,19 @@ namespace galrarix.Query.Library
             fmode.icon = "QueryModeSummaryReport";
             switch (qb.query.mode)
             {
-                case galrarix.Query.Command.QueryMode.DetailedReport:
+                case galrarix.Query.QueryMode.DetailedReport:
                     fmode.value1 = core.localization.GetTextLang("QueryModeDetailedReport", langCode); break;
-                case galrarix.Query.Command.QueryMode.SummaryReport:
+                case galrarix.Query.QueryMode.SummaryReport:
                     fmode.value1 = core.localization.GetTextLang("QueryModeSummaryReport", langCode); break;
-                case galrarix.Query.Command.QueryMode.Aggregation:
+                case galrarix.Query.QueryMode.Aggregation:
                     fmode.value1 = core.localization.GetTextLang("QueryModeAggregation", langCode); break;
-                case galrarix.Query.Command.QueryMode.Reference:
+                case galrarix.Query.QueryMode.Reference:
                     fmode.value1 = core.localization.GetTextLang("QueryModeReference", langCode); break;
-                case galrarix.Query.Command.QueryMode.Task:
+                case galrarix.Query.QueryMode.Task:
                     fmode.value1 = core.localization.GetTextLang("Task", langCode); break;
-                case galrarix.Query.Command.QueryMode.Lookup:
+                case galrarix.Query.QueryMode.Lookup:
                     fmode.value1 = core.localization.GetTextLang("QueryModeLookup", langCode); break;
-                case galrarix.Query.Command.QueryMode.Writeback:
+                case galrarix.Query.QueryMode.Writeback:
                     fmode.value1 = core.localization.GetTextLang("Writeback", langCode); break;
                 default:
                     fmode.value1 = qb.query.mode.ToString();
@@ -653,7 +653,7 @@ namespace galrarix.Query.Library
                             d1);
 
                     sFilt.details = new galrarix.Query.Command.Objects.ItemDetails((galrarix.Schema.Table.Item)null, details.product.superField.item);
-                    string sfDisCode = galrarix.Query.Command.Filter.GetDescription(sFilt).Replace("_Expression(", "");
+                    string sfDisCode = galrarix.Query.Library.Filter.GetDescription(sFilt).Replace("_Expression(", "");
                     sFilt.name = galrarix.Library.Strings.CodeCreateUnique("", sfDisCode, 10);
                     qb.query.filter.Add(sFilt);
 
@@ -2119,7 +2119,7 @@ namespace galrarix.Query.Library
 
                             qb.response.category = galrarix.WebApp.QueryBuilder.Response.Category.Error;
                             qb.response.message = core.LanguageGet("ItemMandatoryNoDelete", langCode, "");
-                            qb.response.title = galrarix.Query.Command.Filter.GetDescription(fi);
+                            qb.response.title = galrarix.Query.Library.Filter.GetDescription(fi);
                             return true;
                         }
                     }
@@ -2153,7 +2153,7 @@ namespace galrarix.Query.Library
                 {
                     qb.response.category = galrarix.WebApp.QueryBuilder.Response.Category.Error;
                     qb.response.message = core.LanguageGet("FilterItemCannotBeFiltered", langCode, "");
-                    qb.response.title = galrarix.Query.Command.Filter.GetDescription(fi);
+                    qb.response.title = galrarix.Query.Library.Filter.GetDescription(fi);
                     return true;
                 }
 
@@ -2163,20 +2163,20 @@ namespace galrarix.Query.Library
                     {
                         qb.response.category = galrarix.WebApp.QueryBuilder.Response.Category.Error;
                         qb.response.message = core.LanguageGet("FilterItemCanOnlyBeFilteredOnce", langCode, "");
-                        qb.response.title = galrarix.Query.Command.Filter.GetDescription(fi);
+                        qb.response.title = galrarix.Query.Library.Filter.GetDescription(fi);
                         return true;
                     }
                 }
-                if (galrarix.Query.Command.Filter.SingleValuesOnly(fi, qb.query.mode))
+                if (galrarix.Query.Library.Filter.SingleValuesOnly(fi, qb.query.mode))
                 {
                     fi.op = Command.FilterOperator.Like;
-                    fi.items.Add(new galrarix.Query.Command.FilterValue(galrarix.Query.Command.Filter.GetDefaultValue(fi, false)));
+                    fi.items.Add(new galrarix.Query.Command.FilterValue(galrarix.Query.Library.Filter.GetDefaultValue(fi, false)));
                 } else
                 {
                     fi.op = Command.FilterOperator.In;
 
-                    fi.items.Add(new galrarix.Query.Command.FilterValue(galrarix.Query.Command.Filter.GetDefaultValue(fi, false)));
-                    fi.items.Add(new galrarix.Query.Command.FilterValue(galrarix.Query.Command.Filter.GetDefaultValue(fi, true)));
+                    fi.items.Add(new galrarix.Query.Command.FilterValue(galrarix.Query.Library.Filter.GetDefaultValue(fi, false)));
+                    fi.items.Add(new galrarix.Query.Command.FilterValue(galrarix.Query.Library.Filter.GetDefaultValue(fi, true)));
                 }
                 if (am.moveTo.index < 0)
                 {
@@ -2269,7 +2269,7 @@ namespace galrarix.Query.Library
                                             {
                                                 galrarix.Query.Command.OutputItem fi1 = new galrarix.Query.Command.OutputItem(newPathName, galrarix.Query.Command.OutputFunction.None);
                                                 fi1.details = new galrarix.Query.Editor.ItemDetails((galrarix.Types.Table.Item)null, ht.fieldItem);
-                                                fi1.function = galrarix.Query.Command.Output.GetFunctionDefault(fi1,qb.query.mode);
+                                                fi1.function = galrarix.Query.Library.Output.GetFunctionDefault(fi1,qb.query.mode);
                                                 qb.query.output.items.Add(fi1);
                                                 qb.session.state.outputDisplayIndex = qb.query.output.items.Count - 1;
                                             }
@@ -2287,11 +2287,11 @@ namespace galrarix.Query.Library
                     {
                         qb.response.category = galrarix.WebApp.QueryBuilder.Response.Category.Error;
                         qb.response.message = core.LanguageGet("QueryBuilderOutputRestriction", langCode, "");
-                        qb.response.title = galrarix.Query.Command.Output.GetDescription(qb.query, oi);
+                        qb.response.title = galrarix.Query.Library.Output.GetDescription(qb.query, oi);
                         return true;
                     }
 
-                    oi.function = galrarix.Query.Command.Output.GetFunctionDefault(oi, qb.query.mode);
+                    oi.function = galrarix.Query.Library.Output.GetFunctionDefault(oi, qb.query.mode);
                     if (am.moveTo.index < 0)
                     {
                         qb.query.output.items.Add(oi);
@@ -2307,7 +2307,7 @@ namespace galrarix.Query.Library
             }
             #endregion
             Filter.UniqueNamesAutoCreate(qb.query);
-            galrarix.Query.Command.Output.UniqueNamesAutoCreate(qb.query, false);               
+            galrarix.Query.Library.Output.UniqueNamesAutoCreate(qb.query, false);               
             TransferQueryToDisplay(core, userSessionID, qb, ValidLevel.Full);
 
 
@@ -2519,7 +2519,7 @@ namespace galrarix.Query.Library
             if (fi.attributes.SubQueryActive() == false)
             {
                 Command.Item r1 = qb.query.Clone(true);
-                r1.mode = Command.QueryMode.DetailedReport;
+                r1.mode = galrarix.Query.QueryMode.DetailedReport;
                 r1.filter.distinct = true;
                 r1.filter.topPercent = false;
                 r1.filter.top = 0;
@@ -2726,7 +2726,7 @@ namespace galrarix.Query.Library
 
             else if (am.move.category.Equals("AddSubQuery"))
             {
-                ValidateQuery(core, userSessionID, qb, Command.ValidLevel.Full, true);
+                ValidateQuery(core, userSessionID, qb, galrarix.Query.ValidLevel.Full, true);
 
                 WebApp.QueryBuilder.DisplayOutputItem doi = new WebApp.QueryBuilder.DisplayOutputItem();
                 System.Random r1 = new System.Random();
@@ -2742,7 +2742,7 @@ namespace galrarix.Query.Library
                 oiNew.attributes.subQuery = new Command.OutputSubQuery();
                 oiNew.attributes.subQuery.queryItem = qb.query.Clone(true);
                 galrarix.Query.Command.Item q1 = oiNew.attributes.subQuery.queryItem;
-                q1.mode = galrarix.Query.Command.QueryMode.Aggregation;
+                q1.mode = galrarix.Query.QueryMode.Aggregation;
                 q1.output.Clear();
                 for (int i1 = q1.filter.items.Count - 1; i1 >= 0; i1--)
                 {
@@ -2755,7 +2755,7 @@ namespace galrarix.Query.Library
                         }
                     } else
                     {
-                        switch (galrarix.Query.Command.Filter.GetMandatoryEnum(fi))
+                        switch (galrarix.Query.Library.Filter.GetMandatoryEnum(fi))
                         {
                             case galrarix.Schema.Field.FilterMandatory.Force:
                             case galrarix.Schema.Field.FilterMandatory.ForceGlobally:
@@ -2833,8 +2833,8 @@ namespace galrarix.Query.Library
 
 
             if (
-                (qb.query.mode == galrarix.Query.Command.QueryMode.SummaryReport) ||
-                (qb.query.mode == galrarix.Query.Command.QueryMode.DetailedReport))
+                (qb.query.mode == galrarix.Query.QueryMode.SummaryReport) ||
+                (qb.query.mode == galrarix.Query.QueryMode.DetailedReport))
             {
                 oiq.showTotal = oi.attr.showTotal;
             }
@@ -3210,50 +3210,50 @@ namespace galrarix.Query.Library
             int dIndex = am.move.displayIndex;
             galrarix.WebApp.QueryBuilder.DisplayFilterItem fi = qb.display.filter.items[dIndex];
             string langCode = qb.session.languageCode;
-            Command.ValidLevel vLev = ValidLevel.Full;
+            galrarix.Query.ValidLevel vLev = ValidLevel.Full;
 
 
 
 
             if (am.move.category.Equals("Mode", StringComparison.OrdinalIgnoreCase))
             {
-                vLev = Command.ValidLevel.Full;
+                vLev = galrarix.Query.ValidLevel.Full;
                 bool revalidate = false;
                 bool reoutput = false;
-                if (am.move.source.Equals(galrarix.Query.Command.QueryMode.SummaryReport.ToString(), StringComparison.OrdinalIgnoreCase))
+                if (am.move.source.Equals(galrarix.Query.QueryMode.SummaryReport.ToString(), StringComparison.OrdinalIgnoreCase))
                 {
-                    reoutput = !(qb.query.mode == galrarix.Query.Command.QueryMode.Aggregation || qb.query.mode == galrarix.Query.Command.QueryMode.SummaryReport);
-                    qb.query.mode = galrarix.Query.Command.QueryMode.SummaryReport;
+                    reoutput = !(qb.query.mode == galrarix.Query.QueryMode.Aggregation || qb.query.mode == galrarix.Query.QueryMode.SummaryReport);
+                    qb.query.mode = galrarix.Query.QueryMode.SummaryReport;
                 }
-                else if (am.move.source.Equals(galrarix.Query.Command.QueryMode.Aggregation.ToString(), StringComparison.OrdinalIgnoreCase))
+                else if (am.move.source.Equals(galrarix.Query.QueryMode.Aggregation.ToString(), StringComparison.OrdinalIgnoreCase))
                 {
-                    reoutput = qb.query.mode != galrarix.Query.Command.QueryMode.Aggregation;
-                    qb.query.mode = galrarix.Query.Command.QueryMode.Aggregation;
+                    reoutput = qb.query.mode != galrarix.Query.QueryMode.Aggregation;
+                    qb.query.mode = galrarix.Query.QueryMode.Aggregation;
                 }
-                else if (am.move.source.Equals(galrarix.Query.Command.QueryMode.DetailedReport.ToString(), StringComparison.OrdinalIgnoreCase))
+                else if (am.move.source.Equals(galrarix.Query.QueryMode.DetailedReport.ToString(), StringComparison.OrdinalIgnoreCase))
                 {
-                    revalidate = qb.query.mode == galrarix.Query.Command.QueryMode.Aggregation || qb.query.mode == galrarix.Query.Command.QueryMode.SummaryReport;
-                    qb.query.mode = galrarix.Query.Command.QueryMode.DetailedReport;
+                    revalidate = qb.query.mode == galrarix.Query.QueryMode.Aggregation || qb.query.mode == galrarix.Query.QueryMode.SummaryReport;
+                    qb.query.mode = galrarix.Query.QueryMode.DetailedReport;
                 }
-                else if (am.move.source.Equals(galrarix.Query.Command.QueryMode.Reference.ToString(), StringComparison.OrdinalIgnoreCase))
+                else if (am.move.source.Equals(galrarix.Query.QueryMode.Reference.ToString(), StringComparison.OrdinalIgnoreCase))
                 {
-                    revalidate = qb.query.mode == galrarix.Query.Command.QueryMode.Aggregation || qb.query.mode == galrarix.Query.Command.QueryMode.SummaryReport;
-                    qb.query.mode = galrarix.Query.Command.QueryMode.Reference;
+                    revalidate = qb.query.mode == galrarix.Query.QueryMode.Aggregation || qb.query.mode == galrarix.Query.QueryMode.SummaryReport;
+                    qb.query.mode = galrarix.Query.QueryMode.Reference;
                 }
-                else if (am.move.source.Equals(galrarix.Query.Command.QueryMode.Lookup.ToString(), StringComparison.OrdinalIgnoreCase))
+                else if (am.move.source.Equals(galrarix.Query.QueryMode.Lookup.ToString(), StringComparison.OrdinalIgnoreCase))
                 {
-                    revalidate = qb.query.mode == galrarix.Query.Command.QueryMode.Aggregation || qb.query.mode == galrarix.Query.Command.QueryMode.SummaryReport;
-                    qb.query.mode = galrarix.Query.Command.QueryMode.Lookup;
+                    revalidate = qb.query.mode == galrarix.Query.QueryMode.Aggregation || qb.query.mode == galrarix.Query.QueryMode.SummaryReport;
+                    qb.query.mode = galrarix.Query.QueryMode.Lookup;
                 }
-                else if (am.move.source.Equals(galrarix.Query.Command.QueryMode.Task.ToString(), StringComparison.OrdinalIgnoreCase))
+                else if (am.move.source.Equals(galrarix.Query.QueryMode.Task.ToString(), StringComparison.OrdinalIgnoreCase))
                 {
-                    revalidate = qb.query.mode == galrarix.Query.Command.QueryMode.Aggregation || qb.query.mode == galrarix.Query.Command.QueryMode.SummaryReport;
-                    qb.query.mode = galrarix.Query.Command.QueryMode.Task;
+                    revalidate = qb.query.mode == galrarix.Query.QueryMode.Aggregation || qb.query.mode == galrarix.Query.QueryMode.SummaryReport;
+                    qb.query.mode = galrarix.Query.QueryMode.Task;
                 }
-                else if (am.move.source.Equals(galrarix.Query.Command.QueryMode.Writeback.ToString(), StringComparison.OrdinalIgnoreCase))
+                else if (am.move.source.Equals(galrarix.Query.QueryMode.Writeback.ToString(), StringComparison.OrdinalIgnoreCase))
                 {
-                    revalidate = qb.query.mode == galrarix.Query.Command.QueryMode.Aggregation || qb.query.mode == galrarix.Query.Command.QueryMode.SummaryReport;
-                    qb.query.mode = galrarix.Query.Command.QueryMode.Writeback;
+                    revalidate = qb.query.mode == galrarix.Query.QueryMode.Aggregation || qb.query.mode == galrarix.Query.QueryMode.SummaryReport;
+                    qb.query.mode = galrarix.Query.QueryMode.Writeback;
                 }
                 if (revalidate)
                 {
@@ -3268,7 +3268,7 @@ namespace galrarix.Query.Library
                 }
                 if (reoutput)
                 {
-                    ValidateQuery(core, userSessionID, qb, Command.ValidLevel.Full, true);
+                    ValidateQuery(core, userSessionID, qb, galrarix.Query.ValidLevel.Full, true);
                     foreach (Command.OutputItem oi in qb.query.output.items)
                     {
                         if (((oi.function > galrarix.Query.Command.OutputFunction.None) &&
@@ -3279,7 +3279,7 @@ namespace galrarix.Query.Library
                         }
                         try
                         {
-                            oi.function = Command.Output.GetFunctionDefault(oi, qb.query.mode);
+                            oi.function = Output.GetFunctionDefault(oi, qb.query.mode);
                         }
                         catch
                         {
@@ -3287,7 +3287,7 @@ namespace galrarix.Query.Library
                         }
                     }
                 }
-                TransferQueryToDisplay(core, userSessionID, qb, Command.ValidLevel.Categories);
+                TransferQueryToDisplay(core, userSessionID, qb, galrarix.Query.ValidLevel.Categories);
             }
             else if (am.move.category.Equals("Product", StringComparison.OrdinalIgnoreCase))
             {
@@ -3298,7 +3298,7 @@ namespace galrarix.Query.Library
                 qb.query.union = new galrarix.Query.Command.Union();
                 qb.query.drill = new Command.Drill();
                 qb.query.annotate = "";
-                TransferQueryToDisplay(core, userSessionID, qb, Command.ValidLevel.Categories);
+                TransferQueryToDisplay(core, userSessionID, qb, galrarix.Query.ValidLevel.Categories);
                 return true;
             }
             else if (am.move.category.Equals("Table", StringComparison.OrdinalIgnoreCase))
@@ -3309,7 +3309,7 @@ namespace galrarix.Query.Library
                 }
                 else
                 {
-                    vLev = Command.ValidLevel.Table;
+                    vLev = galrarix.Query.ValidLevel.Table;
                     qb.query.tableCode = fi.value1;
                     qb.query.filter.Clear();
                     qb.query.output.Clear();
@@ -3320,7 +3320,7 @@ namespace galrarix.Query.Library
             else if ((am.move.category.Equals("Normal", StringComparison.OrdinalIgnoreCase)) ||
                       (am.move.category.Equals("Mandatory", StringComparison.OrdinalIgnoreCase)))
             {
-                ValidateQuery(core, userSessionID, qb, Command.ValidLevel.TableFilters, true);
+                ValidateQuery(core, userSessionID, qb, galrarix.Query.ValidLevel.TableFilters, true);
 
                 #region FILTER
                 int actOnInd = am.move.index;
@@ -3731,7 +3731,7 @@ namespace galrarix.Query.Library
             fltItem.attributes.having = dispFilt.attr.having;
 
             #region auto adjust operator based on values
-            galrarix.Query.Command.Filter.AutoAdjustOperatorBasedOnValues(fltItem, qb.query.mode);
+            galrarix.Query.Library.Filter.AutoAdjustOperatorBasedOnValues(fltItem, qb.query.mode);
             #endregion
 
             if (dispFilt.attr.selectMode == WebApp.QueryBuilder.DisplayFilterItemAttr.SelectMode.AutoComplete)
@@ -3776,14 +3776,14 @@ namespace galrarix.Query.Library
 
             string langCode = qb.session.languageCode;
 
-            TransferQueryToDisplay(core, userSessionID, qb, Command.ValidLevel.Full);
+            TransferQueryToDisplay(core, userSessionID, qb, galrarix.Query.ValidLevel.Full);
 
             return true;
         }
         public static bool ClipboardQueryCopy(Core core, Guid userSessionID, galrarix.WebApp.QueryBuilder.Main qb)
         {
             CacheAdd(userSessionID, qb, "Clipboard");
-            TransferQueryToDisplay(core, userSessionID, qb, Command.ValidLevel.Full);
+            TransferQueryToDisplay(core, userSessionID, qb, galrarix.Query.ValidLevel.Full);
             return true;
         }
 
@@ -3794,7 +3794,7 @@ namespace galrarix.Query.Library
             if (CacheGet(qb.session.id, out qb1, "Clipboard"))
             {
                 qb.query = qb1.query;
-                TransferQueryToDisplay(core, userSessionID, qb, Command.ValidLevel.Full);
+                TransferQueryToDisplay(core, userSessionID, qb, galrarix.Query.ValidLevel.Full);
             }
 
             return true;
@@ -3823,7 +3823,7 @@ namespace galrarix.Query.Library
                 qb.query = tQuery;
             }
 
-            TransferQueryToDisplay(core, userSessionID, qb, Command.ValidLevel.Full);
+            TransferQueryToDisplay(core, userSessionID, qb, galrarix.Query.ValidLevel.Full);
 
             return true;
         }

@@ -3,12 +3,10 @@ using System.Collections.Generic;
 using galrarix.Types;
 using galrarix.Query;
 using galrarix.Query.Command;
-using galrarix.Query.Language;
 using galrarix.Query.Library;
 using galrarix.Query.Publish;
 using galrarix.Library;
 using galrarix.Engine;
-using galrarix.Library.Info;
 using Command = galrarix.Query.Command;
 
 namespace galrarix.WebApp.QueryBlock
@@ -667,7 +665,7 @@ namespace galrarix.WebApp.QueryBuilder
 		/// values are allowed for this mode, or when fi already holds exactly one value; otherwise
 		/// the keyword becomes both ends of a Between.
 		/// </summary>
-		void _OperatorConvertGet(string keyword, Command.QueryMode mode, Command.FilterItem fi)
+		void _OperatorConvertGet(string keyword, galrarix.Query.QueryMode mode, Command.FilterItem fi)
 		{
 			if (Filter.SingleValuesOnly(fi, mode) || fi.items.Count == 1)
 			{
@@ -690,7 +688,7 @@ namespace galrarix.WebApp.QueryBuilder
 		/// FilterOperator of their own; each becomes a keyword value written through
 		/// _OperatorConvertGet, and those branches replace the existing values.
 		/// </summary>
-		public void OperatorConvertGet(Command.QueryMode mode, Command.FilterItem fi)
+		public void OperatorConvertGet(galrarix.Query.QueryMode mode, Command.FilterItem fi)
 		{
 			if (op == DisplayFilterOperatorWeb.IsNull)
 			{
