@@ -416,7 +416,7 @@ namespace galrarix.Library
                                 borderColor = Data.XlColorSchemeColorToHtml(forwardColorScheme, "", "", "");
                                 //A Photo will not have this, so no borderColor will be found
                                 string lnSize = forwardColorScheme;
-                                if (Strings.FindBlock(true, " w=\"", "\"", ref lnSize, ref forwardColorScheme, ref answer))
+                                if (Strings.FindBlock(true, " w=\"", "\"", ref lnSize, out forwardColorScheme, out answer))
                                 {
                                     borderWidth = SheetDrawingOffset(Data.ValInt(answer.Replace("\"", "")));
                                     if (borderWidth < 0)

@@ -909,7 +909,7 @@ namespace galrarix.Library
                     string InnerXML = _ws.WorksheetXml.InnerXml;
                     string Out = default;
                     string XML = default;
-                    if (Strings.FindBlockXml("<dataValidations", ref InnerXML, ref Out, ref XML))
+                    if (Strings.FindBlockXml("<dataValidations", ref InnerXML, out Out, out XML))
                     {
                         _wsDataValidationsXml = XML;
                     }

@@ -279,7 +279,7 @@ namespace galrarix.Library
                     String wks = null; int ir = 0, ic = 0;
                     // Only the first cell of the selection is kept, because the start row and
                     // column are what this call returns.
-                    Data.ExcelCellRefToSheetRowCol(_ws.SelectedRange.Address, ref wks, ref ir, ref ic);
+                    Data.ExcelCellRefToSheetRowCol(_ws.SelectedRange.Address, out wks, out ir, out ic);
                     sheetMeta.activeCell = Data.ExcelCellRef(ir, ic, false, false);
                 }
 
@@ -404,7 +404,7 @@ namespace galrarix.Library
                         {
                             String sw = "";
                             int sr1 = 0; int sr2 = 0; int sc1 = 0; int sc2 = 0;
-                            if (Data.ExcelCellRefToSheetRowCol(s.cellRange, ref sw, ref sr1, ref sc1, ref sr2, ref sc2))
+                            if (Data.ExcelCellRefToSheetRowCol(s.cellRange, out sw, out sr1, out sc1, out sr2, out sc2))
                             {
                                 if (sr1 < minChartRow)
                                 {
@@ -435,7 +435,7 @@ namespace galrarix.Library
                             String wks = "";
                             int r1 = 0; int r2 = 0; int s = 0; int s1 = 0;
 
-                            if (Data.ExcelCellRefToSheetRowCol(nr.cellRange, ref wks, ref r1, ref s, ref r2, ref s1))
+                            if (Data.ExcelCellRefToSheetRowCol(nr.cellRange, out wks, out r1, out s, out r2, out s1))
                             {
                                 // A table data area is accepted when it covers the chart box with
                                 // one row of slack above and below, which allows for header and

@@ -756,7 +756,7 @@ namespace galrarix.Library
                     // Arguments that do not parse as a sheet/row/col reference are skipped. They
                     // still consume their position, so parmIndex keeps matching the argument
                     // order.
-                    if (galrarix.Library.Data.ExcelCellRefToSheetRowCol(cellRefStr, ref cellrefsheet, ref cellrefrow, ref cellrefcol))
+                    if (galrarix.Library.Data.ExcelCellRefToSheetRowCol(cellRefStr, out cellrefsheet, out cellrefrow, out cellrefcol))
                     {
                         found = false;
                         // With duplicate prevention on, an argument is dropped when an existing

@@ -6,6 +6,7 @@ using galrarix.Query.Command;
 
 namespace galrarix.Query.Library
 {
+    using Data = global::galrarix.Library.Data;
     public static partial class Filter
     {
         public static bool NamedFilterResolver(Item queryItem, FilterItem filterItem, ref string filterValue, bool useResolvedValues, bool useLocalFormating, bool quoteProtect, bool showUnresolvedErrors, int reffilterValueIndex, bool isExpression, ref int depthProtection)

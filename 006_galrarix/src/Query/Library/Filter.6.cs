@@ -10,6 +10,7 @@ using galrarix.Debug;
 
 namespace galrarix.Query.Library
 {
+    using Data = global::galrarix.Library.Data;
     public static partial class Filter 
     {
         /// <summary>

@@ -9,6 +9,7 @@ using galrarix.Query.Command.Objects;
 using Field = galrarix.Schema.Field;
 
 namespace galrarix.Query.Library {
+	using Data = global::galrarix.Library.Data;
 	public static class Output {
 
 

@@ -2505,7 +2505,7 @@ namespace galrarix.Query.Library
 
             if (bodyFontName.Length > 0)
             {
-                Query.Publish.Item.ThemeFontGet(bodyFontName, ref bodyFontName);
+                Query.Publish.Item.ThemeFontGet(bodyFontName, out bodyFontName);
             }
 
             if (bodyFontSize < 5)

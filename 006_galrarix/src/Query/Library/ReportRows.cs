@@ -6,6 +6,7 @@ using System.Text;
 
 namespace galrarix.Query.Library
 {
+   using Data = global::galrarix.Library.Data;
    /// <summary>
    /// Report row layouts are stored in the table mdReportRows. Category 90001 is the one header row
    /// per report, and category 90000 holds the formula and filter lines. Several header fields are

@@ -11,6 +11,7 @@ using galrarix.Library;
 
 namespace galrarix.Query.Library
 {
+    using Data = global::galrarix.Library.Data;
     /// <summary>
     /// Task data lives in the shared "mdReportRows" table, split by "Category": 92000 holds task
     /// definitions, 92001 holds run history rows, and 92002 holds one last-run record per task. All

@@ -12,6 +12,7 @@ using galrarix.Types.Table;
 
 namespace galrarix.Query.Library
 {
+    using Data = global::galrarix.Library.Data;
     public static class WebQueryBuilder
     {
 
