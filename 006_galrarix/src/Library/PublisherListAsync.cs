@@ -4,6 +4,7 @@ using System.Threading;
 using galrarix;
 using galrarix.Query.Publish;
 using galrarix.Schema.Response;
+using List = galrarix.Query.Publish.List;
 
 namespace galrarix.Library
 {

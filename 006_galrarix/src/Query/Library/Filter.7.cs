@@ -17,6 +17,14 @@ namespace galrarix.Query.Library
 {
     public static partial class Filter
     {
+        // Filter value codes: "<<" + code marks a shevron value, "!" negates.
+        public const string ALL = "<ALL>";
+        public const string cIN = "<in>";
+        public const string cLIKE = "<like>";
+        public const string cNULL = "<null>";
+        public const string NOT_in = "!<in>";
+        public const string NOT_like = "!<like>";
+        public const string NOT_null = "!<null>";
 
         public static bool AutoAdjustOperatorBasedOnValues(FilterItem filterItem, QueryMode queryMode, bool resetOpsMode, bool preserveShevrons)
         {

@@ -652,7 +652,7 @@ namespace galrarix.Query.Library
                 {
                     //Resolvable at the Database Level.
                     //Hidden - can't use.
-                    if (isFilterFieldItem.attributes.behaviour == FilterBehaviour.Hidden)
+                    if (isFilterFieldItem.attributes.behaviour == Command.FilterBehaviour.Hide)
                     {
                         filterValue = filterValue.Replace(namedBlock, namedBlock.Replace("{@", "[#@"));
                     }

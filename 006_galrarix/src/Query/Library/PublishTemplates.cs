@@ -27,9 +27,9 @@ namespace galrarix.Query.Library
         /// scope, then bare group, then wildcard scopes, then the first unscoped template. Returns
         /// null when none match or the list cannot be read.
         /// </summary>
-        public static Publish.TemplateItem TemplateDefaultGet(Core core, string group, string code)
+        public static galrarix.Query.Publish.TemplateItem TemplateDefaultGet(Core core, string group, string code)
         {
-            Publish.TemplateList allTemplates; Publish.TemplateItem matching = null;
+            galrarix.Query.Publish.TemplateList allTemplates; galrarix.Query.Publish.TemplateItem matching = null;
             // With group "Sales" and code "Q1", scopeCheck is "Sales.Q1". With an empty group it
             // is just "Q1".
             string scopeCheck = code; if (group.Length > 0) { scopeCheck = group + "." + code; }
@@ -38,18 +38,18 @@ namespace galrarix.Query.Library
                 // Scopes are comma lists with spaces stripped, compared case-insensitively. The
                 // first unscoped template is only remembered, so any scoped match found later
                 // still wins over it.
-                foreach (Publish.TemplateItem tmpl in allTemplates.items) { if (tmpl.enabled) { if (tmpl.scope.Length == 0 && matching == null) { matching = tmpl; } if (tmpl.scope.Length > 0) { string[] scopes = tmpl.scope.Replace(" ", "").Split(','); foreach (string scope in scopes) { if (scope.Length != 0) { if (scope.Equals(scopeCheck, StringComparison.OrdinalIgnoreCase)) { return tmpl; } } } } } }
+                foreach (galrarix.Query.Publish.TemplateItem tmpl in allTemplates.items) { if (tmpl.enabled) { if (tmpl.scope.Length == 0 && matching == null) { matching = tmpl; } if (tmpl.scope.Length > 0) { string[] scopes = tmpl.scope.Replace(" ", "").Split(','); foreach (string scope in scopes) { if (scope.Length != 0) { if (scope.Equals(scopeCheck, StringComparison.OrdinalIgnoreCase)) { return tmpl; } } } } } }
 
                 bool checkExtras = false;
                 // Records whether any scope holds "*" or "%" so the costlier pattern pass only
                 // runs when a pattern exists.
-                foreach (Publish.TemplateItem tmpl in allTemplates.items) { if (tmpl.enabled && tmpl.scope.Length != 0) { string[] scopes = tmpl.scope.Replace(" ", "").Split(','); if (!checkExtras) { checkExtras = tmpl.scope.Contains("*") || tmpl.scope.Contains("%"); } foreach (string scope in scopes) { if (scope.Length != 0) { if (scope.Equals(group, StringComparison.OrdinalIgnoreCase)) { return tmpl; } } } } }
+                foreach (galrarix.Query.Publish.TemplateItem tmpl in allTemplates.items) { if (tmpl.enabled && tmpl.scope.Length != 0) { string[] scopes = tmpl.scope.Replace(" ", "").Split(','); if (!checkExtras) { checkExtras = tmpl.scope.Contains("*") || tmpl.scope.Contains("%"); } foreach (string scope in scopes) { if (scope.Length != 0) { if (scope.Equals(group, StringComparison.OrdinalIgnoreCase)) { return tmpl; } } } } }
 
                 if (checkExtras)
                 {
                     // Each scope is tried as a pattern against the group first and then against
                     // "group.code". Both sides are lower-cased so the match ignores case.
-                    foreach (Publish.TemplateItem tmpl in allTemplates.items) { if (tmpl.enabled && tmpl.scope.Length != 0) { string[] scopes = tmpl.scope.Replace(" ", "").Split(','); foreach (string scope in scopes) { if (scope.Length != 0) { if (galrarix.Library.Data.SqlLike(scope.ToLower(), group.ToLower())) { return tmpl; } if (galrarix.Library.Data.SqlLike(scope.ToLower(), scopeCheck.ToLower())) { return tmpl; } } } } }
+                    foreach (galrarix.Query.Publish.TemplateItem tmpl in allTemplates.items) { if (tmpl.enabled && tmpl.scope.Length != 0) { string[] scopes = tmpl.scope.Replace(" ", "").Split(','); foreach (string scope in scopes) { if (scope.Length != 0) { if (galrarix.Library.Data.SqlLike(scope.ToLower(), group.ToLower())) { return tmpl; } if (galrarix.Library.Data.SqlLike(scope.ToLower(), scopeCheck.ToLower())) { return tmpl; } } } } }
                 }
             }
 
@@ -60,10 +60,10 @@ namespace galrarix.Query.Library
         /// Returns every stored template sorted, even when some records are unreadable. The result
         /// is false only when the settings lookup itself fails.
         /// </summary>
-        public static bool ListGet(Core core, out Publish.TemplateList list, out string errorMessage)
+        public static bool ListGet(Core core, out galrarix.Query.Publish.TemplateList list, out string errorMessage)
         {
             errorMessage = "Query Publish Templdates ListGet error: ";
-            list = new Publish.TemplateList();
+            list = new galrarix.Query.Publish.TemplateList();
             try
             {
                 // An empty code gives the bare prefix, so "%" makes this a prefix search over all
@@ -74,7 +74,7 @@ namespace galrarix.Query.Library
                 {
                     try
                     {
-                        Publish.TemplateItem template = new Publish.TemplateItem();
+                        galrarix.Query.Publish.TemplateItem template = new galrarix.Query.Publish.TemplateItem();
                         try
                         {
                             template = template.SerializeStringRead(record.value.ToString());
@@ -92,7 +92,7 @@ namespace galrarix.Query.Library
                                 // An unreadable record is listed as a disabled placeholder whose
                                 // name carries the parse error, so it can still be seen and
                                 // overwritten.
-                                template = new Publish.TemplateItem(record.code.Replace(GetPropertyKey(""), ""), "!Broken Database Record" + zip.Message, "", false);
+                                template = new galrarix.Query.Publish.TemplateItem(record.code.Replace(GetPropertyKey(""), ""), "!Broken Database Record" + zip.Message, "", false);
                             }
                         }
                         list.Add(template);
@@ -106,10 +106,10 @@ namespace galrarix.Query.Library
             catch (Exception zip) { errorMessage += zip.Message; return false; }
         }
 
-        public static bool Find(Core core, string code, out Publish.TemplateItem templateItem, out string errorMessage)
+        public static bool Find(Core core, string code, out galrarix.Query.Publish.TemplateItem templateItem, out string errorMessage)
         {
             errorMessage = "";
-            templateItem = new Publish.TemplateItem();
+            templateItem = new galrarix.Query.Publish.TemplateItem();
             try
             {
                 Server.Settings.Item setting;
@@ -126,13 +126,13 @@ namespace galrarix.Query.Library
             catch (Exception zip) { errorMessage = "Publish Template Find Error" + errorMessage + "r\n" + zip.Message; return false; }
         }
 
-        public static bool Update(Core core, Publish.TemplateItem templateItem, out string errorMessage) { return Update(core, templateItem, false, out errorMessage); }
+        public static bool Update(Core core, galrarix.Query.Publish.TemplateItem templateItem, out string errorMessage) { return Update(core, templateItem, false, out errorMessage); }
 
         /// <summary>
         /// In sync mode, an author containing "[hidden]" writes under the hidden key, and
         /// "[delete]" removes the hidden key. Every other case writes the normal key.
         /// </summary>
-        public static bool Update(Core core, Publish.TemplateItem templateItem, bool syncMode, out string errorMessage)
+        public static bool Update(Core core, galrarix.Query.Publish.TemplateItem templateItem, bool syncMode, out string errorMessage)
         {
             errorMessage = "Publish Template Update error: ";
             try

@@ -5,6 +5,7 @@ using System.Data;
 using System.Data.Common;
 using galrarix.Server;
 using Microsoft.VisualBasic;
+using Item = galrarix.Query.SecurityRole.Item;
 
 namespace galrarix.Query.Library
 {

@@ -8,6 +8,7 @@ using galrarix.Query.Command;
 using galrarix.Schema.Product;
 using galrarix.Schema.Process;
 using galrarix.Library;
+using List = galrarix.Types.Scheduler.List;
 
 namespace galrarix.Query.Library
 {
