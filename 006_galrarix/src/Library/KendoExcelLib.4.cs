@@ -580,8 +580,8 @@ namespace galrarix.Library
         }
         ExcelKendoUiTableItem item5 = new ExcelKendoUiTableItem(text, this._ws.Name, name, num3, num5, r, c2, false);
         this._tables.Add(item5);
-        string text5 = Data.ExcelRange(num3, num5, r, c2, startsWithEqual: true);
-        this._namedRanges.Add(new ExcelKendoUiNamedRangeItem(name, this._ws.Name + "!" + text5, isTableRange: true));
+        string text5 = Data.ExcelRange(num3, num5, r, c2, isAbsolute: true);
+        this._namedRanges.Add(new ExcelKendoUiNamedRangeItem(name, this._ws.Name + "!" + text5, isTableDataArea: true));
         // For list filters, bold text in the first column becomes an OR "contains" filter on that
         // column. Duplicate values are added only once.
         if (_options.listFilters)
@@ -675,7 +675,7 @@ namespace galrarix.Library
                             galrarix.Schema.Table.Item ptTableItem;
                             if (_core.product.FindCode(item10.productCode, out ptSuperItem) && ptSuperItem.table.FindCode(item10.tableCode, true, out ptTableItem))
                             {
-                                Resolver parser = new Resolver(userSessionId: this._userSessionId, ptSuperItemParam: ptSuperItem, ptTableItemParam: ptTableItem, item10);
+                                Resolver parser = new Resolver(this._userSessionId, ptSuperItem, ptTableItem, item10);
                                 foreach (galrarix.Query.Command.FilterItem item11 in item10.filter.items)
                                 {
                                     // Filters that take cell references cannot be resolved here. A
@@ -802,7 +802,7 @@ namespace galrarix.Library
                                 galrarix.Query.Command.OutputFormat format = item15.attributes.GetFormat();
                                 if (format.fNumber != null && format.fNumber.Active())
                                 {
-                                    item16.dataFormat = format.fNumber.GetFormatBuffer(formatOnly: false, excelFormat: true);
+                                    item16.dataFormat = format.fNumber.GetFormatBuffer(addInsertStringParm: false, useExcelFormat: true);
                                 }
                                 else if (format.fDate != null && format.fDate.Active())
                                 {

@@ -480,7 +480,7 @@ namespace galrarix.Library
                                                             {
                                                                 galrarix.Query.Command.OutputFormat of = new galrarix.Query.Command.OutputFormat();
                                                                 of.fNumber.SetFormatBasedOnTemplate("#,##0");
-                                                                oi.attributes.SetFormat(of, colWidth);
+                                                                oi.attributes.SetFormat(of, colWidth, "", false, "", "");
                                                                 colWidth = 0;
                                                             }
 
@@ -491,7 +491,7 @@ namespace galrarix.Library
                                                                 if (fid.dataTypeBase == Schema.Field.CalDataTypeBase.Numeric) {
                                                                     galrarix.Query.Command.OutputFormat of = new galrarix.Query.Command.OutputFormat();
                                                                     of.fNumber.SetFormatBasedOnTemplate(format);
-                                                                    oi.attributes.SetFormat(of, colWidth);
+                                                                    oi.attributes.SetFormat(of, colWidth, "", false, "", "");
                                                                 }
                                                                 else if ((fid.dataTypeBase == Schema.Field.CalDataTypeBase.Date) || (fid.dataTypeBase == Schema.Field.CalDataTypeBase.DateTime)) {
                                                                     galrarix.Query.Command.OutputFormat of = new galrarix.Query.Command.OutputFormat();
@@ -499,7 +499,7 @@ namespace galrarix.Library
                                                                     // object, so only the date pattern takes effect.
                                                                     of.fNumber = new galrarix.Query.Command.OutputFormatNumber();
                                                                     of.fDate.format = format;
-                                                                    oi.attributes.SetFormat(of, colWidth);
+                                                                    oi.attributes.SetFormat(of, colWidth, "", false, "", "");
                                                                 }
                                                             }
                                                         }
@@ -507,7 +507,7 @@ namespace galrarix.Library
                                                             galrarix.Query.Command.OutputFormat of = new galrarix.Query.Command.OutputFormat();
                                                             of.fDate = null;
                                                             of.fNumber = null;
-                                                            oi.attributes.SetFormat(of, colWidth);
+                                                            oi.attributes.SetFormat(of, colWidth, "", false, "", "");
                                                         }
                                                         if (fid.comment.Contains("<WritebackFileType>") || fid.comment.Contains("<WritebackFileSize>")) {
                                                             oi.IsObscured(true);
@@ -887,7 +887,7 @@ namespace galrarix.Library
                         oiEdit.codePath = oiEdit.name;
                         oiEdit.dataType = Schema.Field.CalDataType.Html;
                         galrarix.Query.Command.OutputFormat of = new galrarix.Query.Command.OutputFormat();
-                        oiEdit.attributes.SetFormat(of,12);
+                        oiEdit.attributes.SetFormat(of, 12, "", false, "", "");
                         // The edit column is inserted at index 0 so it is the first grid column.
                         query.output.items.Insert(0,oiEdit);
                         string dexp = htmlAssets.Replace("#dataEntryColumns#", qform).Replace("#dataEntryWidth#", qformWidth).Replace("#dataEntryHeight#", qformHeight);
@@ -919,7 +919,7 @@ namespace galrarix.Library
                         oiEdit.codePath = oiEdit.name;
                         oiEdit.dataType = Schema.Field.CalDataType.Html;
                         galrarix.Query.Command.OutputFormat of = new galrarix.Query.Command.OutputFormat();
-                        oiEdit.attributes.SetFormat(of, 15);
+                        oiEdit.attributes.SetFormat(of, 15, "", false, "", "");
                         query.output.items.Insert(0,oiEdit);
                         string dexp = htmlAssets.Replace("#dataEntryColumns#", qform).Replace("#dataEntryWidth#", qformWidth).Replace("#dataEntryHeight#", qformHeight);
                         if (tableDetailCode.Length > 0)

@@ -2879,7 +2879,7 @@ namespace galrarix.Library
 								value = buildOption;
 								return true;
 							}
-							else if (item.op == Query.Command.FilterOperator.Equals)
+							else if (item.op == Query.Command.FilterOperator.Equal)
 							{
 								if (item.items[0].unresolvedValue != null)
 								{
@@ -3192,7 +3192,7 @@ namespace galrarix.Library
 								if (item.op == Query.Command.FilterOperator.Between && item.items.Count == 2 && item.items[0].value.Equals(item.items[1].value))
 								{
 									// Special case to allow logical checks against _op_BETWEEN_)3..3 so we can parse the =
-									value = Query.Command.FilterOperator.Equals.ToString();
+									value = Query.Command.FilterOperator.Equal.ToString();
 									return true;
 								}
 								value = item.op.ToString();

@@ -96,9 +96,9 @@ namespace galrarix.Query.Library
                         // Only the last character is checked, so "Level12" tries "Level1" at
                         // position 2. Names with more than one trailing digit cannot take an index
                         // above 9.
-                        if (cref.Right(1).IsNumeric())
+                        if (Data.IsNumeric(Strings.Right(cref, 1)))
                         {
-                            valueIndex = cref.Right(1).ValInt();
+                            valueIndex = Data.ValInt(Strings.Right(cref, 1));
                             if (valueIndex > 0)
                             {
                                 valueIndex -= 1;
@@ -325,7 +325,7 @@ namespace galrarix.Query.Library
                                         FilterOperator operatorCode = filterItem.op;
                                         if (operatorCode == FilterOperator.Numeric || operatorCode == FilterOperator.Equals || operatorCode == FilterOperator.Always)
                                         {
-                                            operatorCode = GetOperator(filterItem.items[0].value.FormatObject());
+                                            operatorCode = GetOperator(Strings.FormatObject(filterItem.items[0].value));
                                         }
 
                                         // A comparison takes only the first list value as its
@@ -918,7 +918,7 @@ namespace galrarix.Query.Library
                             if (useLocalFormating && Data.IsDate(filterValue, false))
                             {
                                 DateTime resultdate = Data.ValDate(filterValue, false);
-                                filterValue = resultdate.FormatObject(true);
+                                filterValue = Strings.FormatObject(resultdate, true);
                             }
 
                         }

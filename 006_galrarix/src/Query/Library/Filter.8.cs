@@ -114,7 +114,7 @@ namespace galrarix.Query.Library
                                 {
                                     if (sb.Length > 0)
                                         sb.Append("|");
-                                    sb.Append(fltValItem.value.FormatObject());
+                                    sb.Append(Strings.FormatObject(fltValItem.value));
                                 }
                                 // Values are joined with "|". They are switched to "," only when
                                 // no value contains a comma, so a value with a comma in it is not
@@ -242,7 +242,7 @@ namespace galrarix.Query.Library
                             }
                             else
                             {
-                                string strValue = outputItem.tag.FormatObject();
+                                string strValue = Strings.FormatObject(outputItem.tag);
                                 if (outputItem.tag == null)
                                 {
                                     if (excludeNullValues)
