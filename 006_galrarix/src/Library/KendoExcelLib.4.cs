@@ -701,8 +701,8 @@ namespace galrarix.Library
                             }
                             galrarix.Query.ValidateOptions options = new galrarix.Query.ValidateOptions();
                             options.useFilterDefaultsIfInvalid = true;
-                            options.details = galrarix.Query.ValidDetails.MetaDefaults;
-                            options.level = galrarix.Query.ValidLevel.ValidateAndPreRun;
+                            options.details = galrarix.Query.ValidDetails.SetTypeDetails;
+                            options.level = galrarix.Query.ValidLevel.Resolve;
                             // Validation fills in meta defaults on the clone, while the original
                             // item stays unchanged.
                             process.Validate(this._userSessionId, item10, options);
@@ -762,7 +762,7 @@ namespace galrarix.Library
                                     continue;
                                 }
                                 galrarix.Schema.Field.CalDataType dataType = galrarix.Query.Library.Output.GetDataType(item15);
-                                if (dataType == galrarix.Schema.Field.CalDataType.DataHtml || dataType == galrarix.Schema.Field.CalDataType.DataTextHtml)
+                                if (dataType == galrarix.Schema.Field.CalDataType.HTML || dataType == galrarix.Schema.Field.CalDataType.HTML)
                                 {
                                     item16.dataIsHtml = true;
                                 }

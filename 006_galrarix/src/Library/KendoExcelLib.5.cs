@@ -476,7 +476,7 @@ namespace galrarix.Library
                                         // filters are ignored, and defaults are used for invalid
                                         // filters, so that output metadata is still produced.
                                         opts.useFilterDefaultsIfInvalid = true; // if we run past mandatory filter config just proceed with best effort.
-                                        opts.details = galrarix.Query.ValidDetails.MetaAll;
+                                        opts.details = galrarix.Query.ValidDetails.SetTypeDetails;
                                         opts.level = galrarix.Query.ValidLevel.All;
                                         p._ignorMandatoryFilters = true;
                                         p.Validate(_userSessionId, cmd, opts);
@@ -550,7 +550,7 @@ namespace galrarix.Library
                                                    (z.map.Length > 0 && oi.name.Equals(z.map)) || (z.name.Length > 0 && oi.name.Equals(z.name.Replace(" ",""))))
                                                 {
                                                     galrarix.Schema.Field.CalDataType calType = galrarix.Query.Library.Output.GetDataType(oi);
-                                                    if (calType == galrarix.Schema.Field.CalDataType.Html || calType == galrarix.Schema.Field.CalDataType.Phone)
+                                                    if (calType == galrarix.Schema.Field.CalDataType.HTML || calType == galrarix.Schema.Field.CalDataType.String)
                                                     {
                                                         z.dataIsHtml = true;
                                                     }

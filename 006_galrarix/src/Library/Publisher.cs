@@ -214,7 +214,7 @@ namespace galrarix.Library
                         pti.version = version.Clone();
                     }
                     pti.version.lastModified = System.DateTime.Now;
-                    galrarix.Query.Command.Item query = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Report, pi.code, ti.code);
+                    galrarix.Query.Command.Item query = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Detail, pi.code, ti.code);
                     List<galrarix.Schema.Hierarchy.Node> ths;
                     galrarix.Query.Command.OutputItem oi;
                     galrarix.Query.Command.OutputItem oiEdit = null;
@@ -281,7 +281,7 @@ namespace galrarix.Library
                                             {
                                                 if (!fid.sql.isIdentity)
                                                 {
-                                                    if (fid.isUnique || fid.behaviour.filter.IsMandatory(galrarix.Query.QueryMode.Report))
+                                                    if (fid.isUnique || fid.behaviour.filter.IsMandatory(galrarix.Query.QueryMode.Detail))
                                                     {
                                                         // Skips a "<Name>_ID" field when a field named
                                                         // "<Name>" is already in fieldTop, so a code and its
@@ -380,10 +380,10 @@ namespace galrarix.Library
                                                             oi.hidden = true;
                                                             query.output.Add(oi);
                                                             string colorName = oi.name;
-                                                            oi = new galrarix.Query.Command.OutputItem(fid.code, galrarix.Query.Command.OutputFunction.IsExpression);
+                                                            oi = new galrarix.Query.Command.OutputItem(fid.code, galrarix.Query.Command.OutputFunction.Expression);
                                                             oi.attributes.caption = fid.description.getTextGroomed();
                                                             oi.name = colorName + "Html";
-                                                            oi.dataType = Schema.Field.CalDataType.Html;
+                                                            oi.dataType = Schema.Field.CalDataType.HTML;
                                                             oi.expression = new galrarix.Query.Command.Expression();
                                                             oi.expression.buffer = "\"<div style='width:15px;border-radius:3px;color:transparent;background-color:\" +  {%" + colorName + "} + \";'>☐</div>\"";
                                                         }
@@ -396,7 +396,7 @@ namespace galrarix.Library
                                                             // "MyViewButton<n>" identifier, so buttons on the
                                                             // same page do not collide.
                                                             cInline++;
-                                                            oi = new galrarix.Query.Command.OutputItem(fid.code, galrarix.Query.Command.OutputFunction.IsExpression);
+                                                            oi = new galrarix.Query.Command.OutputItem(fid.code, galrarix.Query.Command.OutputFunction.Expression);
                                                             string fileNameCode = "";
                                                             string fileTypeCode = "";
                                                             string fileSizeCode = "";
@@ -452,7 +452,7 @@ namespace galrarix.Library
                                                             if (fileSizeCode.Length > 0) { viewButton = viewButton.Replace("{%FileSize}", fileSizeCode); }
                                                             else { viewButton = viewButton.Replace("{%FileSize}", "-1"); }
                                                             oi.attributes.caption = fid.description.getTextGroomed();
-                                                            oi.dataType = Schema.Field.CalDataType.Html;
+                                                            oi.dataType = Schema.Field.CalDataType.HTML;
                                                             oi.expression = new galrarix.Query.Command.Expression();
                                                             oi.expression.buffer = viewButton;
                                                         }
@@ -488,12 +488,12 @@ namespace galrarix.Library
                                                         if (fid.comment.Contains("<WritebackDisplayFormat:"))
                                                         {
                                                             if (Strings.FindBlock("<WritebackDisplayFormat:", "/>", ref fid.comment, out _, out string format)) {
-                                                                if (fid.dataTypeBase == Schema.Field.CalDataTypeBase.Numeric) {
+                                                                if (fid.dataTypeBase == Schema.Field.CalDataTypeBase.Number) {
                                                                     galrarix.Query.Command.OutputFormat of = new galrarix.Query.Command.OutputFormat();
                                                                     of.fNumber.SetFormatBasedOnTemplate(format);
                                                                     oi.attributes.SetFormat(of, colWidth, "", false, "", "");
                                                                 }
-                                                                else if ((fid.dataTypeBase == Schema.Field.CalDataTypeBase.Date) || (fid.dataTypeBase == Schema.Field.CalDataTypeBase.DateTime)) {
+                                                                else if ((fid.dataTypeBase == Schema.Field.CalDataTypeBase.Date) || (fid.dataTypeBase == Schema.Field.CalDataTypeBase.Date)) {
                                                                     galrarix.Query.Command.OutputFormat of = new galrarix.Query.Command.OutputFormat();
                                                                     // Date formats replace the numeric part with a fresh
                                                                     // object, so only the date pattern takes effect.
@@ -542,12 +542,12 @@ namespace galrarix.Library
                                                                     sortCnt++;
                                                                     oi.sort = sortCnt;
                                                                 }
-                                                                else if (fid.dataTypeBase == Schema.Field.CalDataTypeBase.Numeric)
+                                                                else if (fid.dataTypeBase == Schema.Field.CalDataTypeBase.Number)
                                                                 {
                                                                     sortCnt++;
                                                                     oi.sort = sortCnt;
                                                                 }
-                                                                else if (fid.dataTypeBase == Schema.Field.CalDataTypeBase.Date || fid.dataTypeBase == Schema.Field.CalDataTypeBase.DateTime) {
+                                                                else if (fid.dataTypeBase == Schema.Field.CalDataTypeBase.Date || fid.dataTypeBase == Schema.Field.CalDataTypeBase.Date) {
                                                                     sortCnt++;
                                                                     oi.sort = -sortCnt;
                                                                 }
@@ -668,7 +668,7 @@ namespace galrarix.Library
                                                                 || fid.comment.Contains("<ReportFilter>")
                                                                 )
                                                             {
-                                                                fi = new galrarix.Query.Command.FilterItem("/" + fid.code, galrarix.Query.Command.FilterOperator.Like);
+                                                                fi = new galrarix.Query.Command.FilterItem("/" + fid.code, galrarix.Query.Command.FilterOperator.IsLike);
                                                                 fi.details = new galrarix.Query.Command.Objects.ItemDetails(ti, fid);
                                                                 if (!fid.visible)
                                                                 {
@@ -867,7 +867,7 @@ namespace galrarix.Library
                     if ((oiKey != null) && (ti.behaviour.allowWriteBack) && (!ti.behaviour.suppressCondition.Contains("{?Filter.Mode}=\"Writeback\""))) {
                         oiKey.name = oiKey.name + "_ID";
                         oiEdit = new galrarix.Query.Command.OutputItem("",galrarix.Query.Command.OutputFunction.None);
-                        oiEdit.function = galrarix.Query.Command.OutputFunction.IsExpression;
+                        oiEdit.function = galrarix.Query.Command.OutputFunction.Expression;
                         oiEdit.expression = new galrarix.Query.Command.Expression();
                         string exp = htmlEditGridTop.Replace("#key#", "{%" + oiKey.name + "}");
                         if (fiSuper != null) {
@@ -885,7 +885,7 @@ namespace galrarix.Library
                         oiEdit.expression.buffer = exp;
                         oiEdit.name = "Edit_" + oiKey.name;
                         oiEdit.codePath = oiEdit.name;
-                        oiEdit.dataType = Schema.Field.CalDataType.Html;
+                        oiEdit.dataType = Schema.Field.CalDataType.HTML;
                         galrarix.Query.Command.OutputFormat of = new galrarix.Query.Command.OutputFormat();
                         oiEdit.attributes.SetFormat(of, 12, "", false, "", "");
                         // The edit column is inserted at index 0 so it is the first grid column.
@@ -903,7 +903,7 @@ namespace galrarix.Library
                     }
                     else if ((uniqueKeysCnt==1) && (fiUnique != null) && ti.behaviour.allowWriteBack) {
                         oiEdit = new galrarix.Query.Command.OutputItem("",galrarix.Query.Command.OutputFunction.None);
-                        oiEdit.function = galrarix.Query.Command.OutputFunction.IsExpression;
+                        oiEdit.function = galrarix.Query.Command.OutputFunction.Expression;
                         oiEdit.expression = new galrarix.Query.Command.Expression();
                         string exp = htmlEditGridTop.Replace("#key#", "{%" + fiUnique.code + "}");
                         exp = exp.Replace("&editid=", "&editkey=");
@@ -917,7 +917,7 @@ namespace galrarix.Library
                         oiEdit.expression.buffer = exp;
                         oiEdit.name = "Edit_" + fiUnique.code;
                         oiEdit.codePath = oiEdit.name;
-                        oiEdit.dataType = Schema.Field.CalDataType.Html;
+                        oiEdit.dataType = Schema.Field.CalDataType.HTML;
                         galrarix.Query.Command.OutputFormat of = new galrarix.Query.Command.OutputFormat();
                         oiEdit.attributes.SetFormat(of, 15, "", false, "", "");
                         query.output.items.Insert(0,oiEdit);
@@ -1525,7 +1525,7 @@ namespace galrarix.Library
                 strLineInfo += "\r\n";
                 strMenu += strLineInfo;
 
-                galrarix.Query.Command.Item queryWeb = new Query.Command.Item(galrarix.Query.QueryMode.Report, "System", "DataSet");
+                galrarix.Query.Command.Item queryWeb = new Query.Command.Item(galrarix.Query.QueryMode.Detail, "System", "DataSet");
                 galrarix.Query.Command.FilterItem dataOutFilter = new galrarix.Query.Command.FilterItem("/DataSet_Text", galrarix.Query.Command.FilterOperator.Equal);
                 dataOutFilter.items.Add(new galrarix.Query.Command.FilterValue(strMenu));
                 dataOutFilter.name = "Data";
@@ -1568,7 +1568,7 @@ namespace galrarix.Library
                     oia.hidden = true;
                     queryWeb.output.Add(oia);
                     galrarix.Query.Command.OutputItem oiap = new galrarix.Query.Command.OutputItem("");
-                    oiap.function = galrarix.Query.Command.OutputFunction.IsExpression;
+                    oiap.function = galrarix.Query.Command.OutputFunction.Expression;
                     oiap.hidden = true;
                     oiap.attributes.caption = "Admin Check";
                     oiap.dataType = Schema.Field.CalDataType.Boolean;
@@ -1631,14 +1631,14 @@ namespace galrarix.Library
                             }
                             if (fidUnq != null)
                             {
-                                galrarix.Query.Command.Item queryFilterList = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Picklist, pi.code, tix.code);
+                                galrarix.Query.Command.Item queryFilterList = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Lookup, pi.code, tix.code);
                                 string fidPath = "/" + fidUnq.code;
-                                galrarix.Query.Command.FilterItem fi = new galrarix.Query.Command.FilterItem(fidPath, galrarix.Query.Command.FilterOperator.Like, "", "");
+                                galrarix.Query.Command.FilterItem fi = new galrarix.Query.Command.FilterItem(fidPath, galrarix.Query.Command.FilterOperator.IsLike, "", "");
                                 fi.name = lableCode;
                                 queryFilterList.filter.Add(fi);
-                                galrarix.Query.Command.OutputItem oif = new galrarix.Query.Command.OutputItem(fidPath, galrarix.Query.Command.OutputFunction.Code, 0, "Code");
+                                galrarix.Query.Command.OutputItem oif = new galrarix.Query.Command.OutputItem(fidPath, galrarix.Query.Command.OutputFunction.LookupCode, 0, "Code");
                                 queryFilterList.output.Add(oif);
-                                oif = new galrarix.Query.Command.OutputItem(fidPath, galrarix.Query.Command.OutputFunction.DescriptionFirst, 0, "Name");
+                                oif = new galrarix.Query.Command.OutputItem(fidPath, galrarix.Query.Command.OutputFunction.LookupDesc, 0, "Name");
                                 queryFilterList.output.Add(oif);
                                 fi = new galrarix.Query.Command.FilterItem("/__sysFldString", galrarix.Query.Command.FilterOperator.Equal, "");
                                 fi.name = lableCode;

@@ -2835,7 +2835,7 @@ namespace galrarix.Library
 							// Format the <<[in|out|value] option a little
 							string buildOption = "";
 							// Handle IN and OUT 
-							if (item.op == Query.Command.FilterOperator.In || item.op == Query.Command.FilterOperator.Out)
+							if (item.op == Query.Command.FilterOperator.In || item.op == Query.Command.FilterOperator.NotIn)
 							{
 								// Handle got x1^x2^x3 stuff for equals/like (x1) and IN/Out statements
 								if (item.codePath.IndexOf("/") == -1 && superFieldValueList.Length > 0)
@@ -2891,7 +2891,7 @@ namespace galrarix.Library
 								}
 								return true;
 							}
-							else if (item.op == Query.Command.FilterOperator.NotEquals)
+							else if (item.op == Query.Command.FilterOperator.NotEqual)
 							{
 								if (item.items[0].unresolvedValue != null)
 								{
@@ -2904,7 +2904,7 @@ namespace galrarix.Library
 								return true;
 							}
 							// Handles GroupBetween
-							else if (item.op == Query.Command.FilterOperator.Between || item.op == Query.Command.FilterOperator.OutBetween)
+							else if (item.op == Query.Command.FilterOperator.Between || item.op == Query.Command.FilterOperator.NotBetween)
 							{
 								foreach (FilterValue fv in item.items)
 								{
@@ -3029,15 +3029,15 @@ namespace galrarix.Library
 								return true;
 							}
 							// Handles IN and OUT 
-							if (item.op == Query.Command.FilterOperator.In || item.op == Query.Command.FilterOperator.Out)
+							if (item.op == Query.Command.FilterOperator.In || item.op == Query.Command.FilterOperator.NotIn)
 							{
 								return true;
 							}
-							if (item.op == Query.Command.FilterOperator.TopPercent || item.op == Query.Command.FilterOperator.TopPercentOrder)
+							if (item.op == Query.Command.FilterOperator.None || item.op == Query.Command.FilterOperator.None)
 							{
 								return true;
 							}
-							if (item.op == Query.Command.FilterOperator.DistinctCountPercent || item.op == Query.Command.FilterOperator.DistinctPercentOrderDoNotUse)
+							if (item.op == Query.Command.FilterOperator.None || item.op == Query.Command.FilterOperator.None)
 							{
 								return true;
 							}
@@ -3148,9 +3148,9 @@ namespace galrarix.Library
 								{
 									if (item.items[optionIdx].unresolvedValue == null)
 									{
-										if (item._dataType == Schema.Field.CalDataType.NText || item._dataType == Schema.Field.CalDataType.NVarChar || item._dataType == Schema.Field.CalDataType.NChar || item._dataType == Schema.Field.CalDataType.Text || item._dataType == Schema.Field.CalDataType.VarChar || item._dataType == Schema.Field.CalDataType.Variant)
+										if (item._dataType == Schema.Field.CalDataType.String || item._dataType == Schema.Field.CalDataType.String || item._dataType == Schema.Field.CalDataType.String || item._dataType == Schema.Field.CalDataType.String || item._dataType == Schema.Field.CalDataType.String || item._dataType == Schema.Field.CalDataType.Binary)
 										{
-											if (item.attributes.GetCalFunction() == Query.Command.FilterCalcFunc.Auto)
+											if (item.attributes.GetCalFunction() == Query.Command.FilterCalcFunc.None)
 											{
 												try
 												{
@@ -3248,9 +3248,9 @@ namespace galrarix.Library
 								{
 									if (item.items[optionIdx].unresolvedValue == null)
 									{
-										if (item._dataType == Schema.Field.CalDataType.NText || item._dataType == Schema.Field.CalDataType.NVarChar || item._dataType == Schema.Field.CalDataType.NChar || item._dataType == Schema.Field.CalDataType.Text || item._dataType == Schema.Field.CalDataType.VarChar || item._dataType == Schema.Field.CalDataType.Variant)
+										if (item._dataType == Schema.Field.CalDataType.String || item._dataType == Schema.Field.CalDataType.String || item._dataType == Schema.Field.CalDataType.String || item._dataType == Schema.Field.CalDataType.String || item._dataType == Schema.Field.CalDataType.String || item._dataType == Schema.Field.CalDataType.Binary)
 										{
-											if (item.attributes.GetCalFunction() == Query.Command.FilterCalcFunc.Auto)
+											if (item.attributes.GetCalFunction() == Query.Command.FilterCalcFunc.None)
 											{
 												try
 												{
@@ -3375,16 +3375,16 @@ namespace galrarix.Library
 						{
 							if (_lookupModeWriteback)
 							{
-								value = Query.QueryMode.SelectStatistics.ToString();
+								value = Query.QueryMode.Aggregation.ToString();
 							}
 							else
 							{
-								value = Query.QueryMode.SelectFindAuto.ToString();
+								value = Query.QueryMode.Detail.ToString();
 							}
 						}
 						else if (queryCmd == null)
 						{
-							value = Query.QueryMode.SelectSql.ToString();
+							value = Query.QueryMode.Detail.ToString();
 						}
 						else
 						{
@@ -3402,15 +3402,15 @@ namespace galrarix.Library
 						}
 						if (_writebackMode)
 						{
-							value = Query.QueryMode.SelectStatistics.ToString();
+							value = Query.QueryMode.Aggregation.ToString();
 						}
 						else if (_lookupMode)
 						{
-							value = Query.QueryMode.SelectFindAuto.ToString();
+							value = Query.QueryMode.Detail.ToString();
 						}
 						else if (queryCmd == null)
 						{
-							value = Query.QueryMode.SelectSql.ToString();
+							value = Query.QueryMode.Detail.ToString();
 						}
 						else
 						{
@@ -3625,7 +3625,7 @@ namespace galrarix.Library
 				int idx = code.IndexOf(":");
 				if (queryCmd != null)
 				{
-					if (queryCmd.mode == Query.QueryMode.SelectSql || queryCmd.mode == Query.QueryMode.SelectFind)
+					if (queryCmd.mode == Query.QueryMode.Detail || queryCmd.mode == Query.QueryMode.Detail)
 					{
 						value = "/*_AggrPresent*/";
 						if (idx <= 0)
@@ -4652,7 +4652,7 @@ namespace galrarix.Library
 					return true;
 				}
 				// Can't find a master table to export from - so we cant have a valid filter
-				if (queryItem.details == null && new Query.Process(core).Validate(userSessionID, queryItem, Query.ValidLevel.Basic, Query.ValidDetails.MainDetails) == false)
+				if (queryItem.details == null && new Query.Process(core).Validate(userSessionID, queryItem, Query.ValidLevel.Product, Query.ValidDetails.SetTypeDetails) == false)
 				{
 					value = "";
 					return true;
@@ -5227,7 +5227,7 @@ namespace galrarix.Library
 				// Format the value according to the codePath and or formatting request value
 				try
 				{
-					if (galrarix.Query.Library.Filter.GetDataTypeBase(filterItem) == Schema.Field.CalDataTypeBase.DateTimeType)
+					if (galrarix.Query.Library.Filter.GetDataTypeBase(filterItem) == Schema.Field.CalDataTypeBase.Date)
 					{
 						if (Data.IsDate(value, false))
 						{
@@ -5242,7 +5242,7 @@ namespace galrarix.Library
 							}
 						}
 					}
-					else if (galrarix.Query.Library.Filter.GetDataTypeBase(filterItem) == Schema.Field.CalDataTypeBase.NumericType)
+					else if (galrarix.Query.Library.Filter.GetDataTypeBase(filterItem) == Schema.Field.CalDataTypeBase.Number)
 					{
 						if (Data.IsNumeric(value))
 						{

@@ -961,7 +961,7 @@ namespace galrarix.Library
                 {
                     // Filter expressions with an operator are left for the filter code and count
                     // as valid.
-                    if(Filter.GetOperator(periodSyntaxBuffer) != FilterOperator.NotSet)
+                    if(Filter.GetOperator(periodSyntaxBuffer) != FilterOperator.None)
                     {
                         return true;
                     }

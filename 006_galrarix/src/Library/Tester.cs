@@ -457,7 +457,7 @@ namespace galrarix.Library
                 que = new galrarix.Query.Process(core);
                 for (int loop = 0; loop < 10; loop++)
                 {
-                    commands = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Query, "ADVW", "ProTraHis");
+                    commands = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Reference, "ADVW", "ProTraHis");
                     commands.debug = true;
 
                     // From the fifth run on the query is limited to one row, so both limited and
@@ -478,7 +478,7 @@ namespace galrarix.Library
                     // The calculated output refers to the summed column by its output form,
                     // {Quantity:Sum}; the formula doubles, halves and multiplies by 10, so 4 gives
                     // 40.
-                    commands.output.Add(new galrarix.Query.Command.OutputItem("C1", galrarix.Schema.Field.CalDataType.Double, "((2 * {Quantity:Sum}) / 2)*10", "", "TestCal"));
+                    commands.output.Add(new galrarix.Query.Command.OutputItem("C1", galrarix.Schema.Field.CalDataType.Decimal, "((2 * {Quantity:Sum}) / 2)*10", "", "TestCal"));
 
                     if (loop == 0)
                     {
@@ -637,7 +637,7 @@ namespace galrarix.Library
                 }
                 core.server.userSession.Add(useSee);
 
-                galrarix.Query.Command.Item command = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Query, "ADVW", "ProTraHis");
+                galrarix.Query.Command.Item command = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Reference, "ADVW", "ProTraHis");
                 command.details = new galrarix.Query.Command.Objects.MainDetails();
                 ((galrarix.Query.Command.Objects.MainDetails)command.details).userSession = useSee;
                 command.filter.Add(new galrarix.Query.Command.FilterItem("/TraId", galrarix.Query.Command.FilterOperator.Equal, 1));
@@ -650,7 +650,7 @@ namespace galrarix.Library
                 galrarix.Query.Process que = new galrarix.Query.Process(core);
                 // The command must pass deep validation with the guest session before the resolver
                 // is built on it.
-                if (! que.Validate(useSee.ID, command, galrarix.Query.ValidLevel.Deep,0))
+                if (! que.Validate(useSee.ID, command, galrarix.Query.ValidLevel.All,0))
                 {
                     return false;
                 }

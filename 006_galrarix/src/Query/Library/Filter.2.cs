@@ -163,7 +163,7 @@ namespace galrarix.Query.Library
                         // >) and no unresolved text, stores the operator code as the unresolved
                         // value. This mutates the shared filter item so that later lookups see the
                         // operator.
-                        if (valueIndex == 0 && xrefItem.items.Count == 1 && xrefItem.items[0].unresolvedValue == null && xrefItem.op != FilterOperator.Always && xrefItem.op != FilterOperator.Equals && xrefItem.op != FilterOperator.EqualsWithWildCards && xrefItem.op != FilterOperator.Numeric)
+                        if (valueIndex == 0 && xrefItem.items.Count == 1 && xrefItem.items[0].unresolvedValue == null && xrefItem.op != FilterOperator.All && xrefItem.op != FilterOperator.Equals && xrefItem.op != FilterOperator.Equal && xrefItem.op != FilterOperator.None)
                         {
                             //copy the unresolved value to the the unresolved xref value
                             xrefItem.items[0].unresolvedValue = GetOperatorCode(xrefItem.op);
@@ -200,7 +200,7 @@ namespace galrarix.Query.Library
                                     xrefItem.items[0].unresolvedValue = GetOperatorCode(xrefOp);
                                 }
 
-                                if (xrefOp != FilterOperator.Always && xrefOp != FilterOperator.Equals)
+                                if (xrefOp != FilterOperator.All && xrefOp != FilterOperator.Equals)
                                 {
                                     // For comparison operators the resolved value is substituted
                                     // in place of the operator text.
@@ -273,7 +273,7 @@ namespace galrarix.Query.Library
                                 // first value's resolved text.
                                 if (reffilterValueIndex == -1 && cref.EndsWith("2") && filterItem == null && opvalueIndex0 == FilterOperator.Equals && xrefItem.items.Count == 1)
                                 {
-                                    if (opvalueIndex == FilterOperator.EqualsWithWildCards || opvalueIndex == FilterOperator.NotEqual || opvalueIndex == FilterOperator.LessThan || opvalueIndex == FilterOperator.LessThanDate || opvalueIndex == FilterOperator.LessThanOrEqual || opvalueIndex == FilterOperator.LessThanOrEqualDate || opvalueIndex == FilterOperator.GreaterThan || opvalueIndex == FilterOperator.GreaterThanDate || opvalueIndex == FilterOperator.GreaterThanOrEqual || opvalueIndex == FilterOperator.GreaterThanOrEqualDate)
+                                    if (opvalueIndex == FilterOperator.Equal || opvalueIndex == FilterOperator.NotEqual || opvalueIndex == FilterOperator.Less || opvalueIndex == FilterOperator.Less || opvalueIndex == FilterOperator.LessEqual || opvalueIndex == FilterOperator.LessEqual || opvalueIndex == FilterOperator.Greater || opvalueIndex == FilterOperator.Greater || opvalueIndex == FilterOperator.GreaterEqual || opvalueIndex == FilterOperator.GreaterEqual)
                                     {
                                         filterValue = ReplaceFilterValRef(queryItem, filterValue, reference, xrefItem.items[0].value, quoteProtect, isExpression, ref depthProtection);
                                     }
@@ -298,7 +298,7 @@ namespace galrarix.Query.Library
                                     }
 
                                 }
-                                else if (reffilterValueIndex >= 0 && xrefItem.items.Count == 1 && filterItem != null && filterItem.items.Count == 2 && (xrefItem.op == FilterOperator.GreaterThan || xrefItem.op == FilterOperator.GreaterThanOrEqual || xrefItem.op == FilterOperator.LessThan || xrefItem.op == FilterOperator.LessThanOrEqual))
+                                else if (reffilterValueIndex >= 0 && xrefItem.items.Count == 1 && filterItem != null && filterItem.items.Count == 2 && (xrefItem.op == FilterOperator.Greater || xrefItem.op == FilterOperator.GreaterEqual || xrefItem.op == FilterOperator.Less || xrefItem.op == FilterOperator.LessEqual))
                                 {
                                     if (reffilterValueIndex == 0 && !(xrefItem.name + "2").Equals(cref))
                                     {
@@ -310,7 +310,7 @@ namespace galrarix.Query.Library
                                     }
 
                                 }
-                                else if (reffilterValueIndex >= 0 && xrefItem.items.Count > 1 && filterItem != null && filterItem.items.Count == 2 && (xrefItem.op == FilterOperator.InList || xrefItem.op == FilterOperator.NotInList))
+                                else if (reffilterValueIndex >= 0 && xrefItem.items.Count > 1 && filterItem != null && filterItem.items.Count == 2 && (xrefItem.op == FilterOperator.In || xrefItem.op == FilterOperator.NotIn))
                                 {
 
                                     if (reffilterValueIndex == 0 && !(xrefItem.name + "2").Equals(cref))
@@ -323,7 +323,7 @@ namespace galrarix.Query.Library
                                         // (Numeric, Equals or Always), the operator is taken from
                                         // the text of its first value.
                                         FilterOperator operatorCode = filterItem.op;
-                                        if (operatorCode == FilterOperator.Numeric || operatorCode == FilterOperator.Equals || operatorCode == FilterOperator.Always)
+                                        if (operatorCode == FilterOperator.None || operatorCode == FilterOperator.Equals || operatorCode == FilterOperator.All)
                                         {
                                             operatorCode = GetOperator(Strings.FormatObject(filterItem.items[0].value));
                                         }
@@ -331,7 +331,7 @@ namespace galrarix.Query.Library
                                         // A comparison takes only the first list value as its
                                         // bound, because a list cannot be one side of a < or >
                                         // comparison.
-                                        if (operatorCode == FilterOperator.GreaterThan || operatorCode == FilterOperator.GreaterThanOrEqual || operatorCode == FilterOperator.LessThan || operatorCode == FilterOperator.LessThanOrEqual || operatorCode == FilterOperator.NotEqual)
+                                        if (operatorCode == FilterOperator.Greater || operatorCode == FilterOperator.GreaterEqual || operatorCode == FilterOperator.Less || operatorCode == FilterOperator.LessEqual || operatorCode == FilterOperator.NotEqual)
                                         {
                                             filterValue = ReplaceFilterValRef(queryItem, filterValue, reference, xrefItem.items[0].value, quoteProtect, isExpression, ref depthProtection);
                                         }
@@ -357,7 +357,7 @@ namespace galrarix.Query.Library
                                     }
 
                                 }
-                                else if (reffilterValueIndex >= 0 && xrefItem.items.Count >= 1 && filterItem != null && filterItem.items.Count == 2 && (xrefItem.op == FilterOperator.InList || xrefItem.op == FilterOperator.NotInList) && xrefItem.items[0].value != null && (xrefItem.items[0].value.ToString().Contains("..") || xrefItem.items[0].value.ToString().Contains("<like>") || xrefItem.items[0].value.ToString().Contains("<null>")))
+                                else if (reffilterValueIndex >= 0 && xrefItem.items.Count >= 1 && filterItem != null && filterItem.items.Count == 2 && (xrefItem.op == FilterOperator.In || xrefItem.op == FilterOperator.NotIn) && xrefItem.items[0].value != null && (xrefItem.items[0].value.ToString().Contains("..") || xrefItem.items[0].value.ToString().Contains("<like>") || xrefItem.items[0].value.ToString().Contains("<null>")))
                                 {
                                     if (reffilterValueIndex == 0 && !(xrefItem.name + "2").Equals(cref))
                                     {
@@ -382,7 +382,7 @@ namespace galrarix.Query.Library
                                     }
 
                                 }
-                                else if (reffilterValueIndex >= 0 && xrefItem.items.Count == 1 && filterItem != null && filterItem.items.Count == 2 && (xrefItem.op == FilterOperator.Like || xrefItem.op == FilterOperator.NotLike))
+                                else if (reffilterValueIndex >= 0 && xrefItem.items.Count == 1 && filterItem != null && filterItem.items.Count == 2 && (xrefItem.op == FilterOperator.IsLike || xrefItem.op == FilterOperator.NotIsLike))
                                 {
 
                                     if (reffilterValueIndex == 0 && !(xrefItem.name + "2").Equals(cref))
@@ -390,7 +390,7 @@ namespace galrarix.Query.Library
 
                                         Schema.Field.CalDataTypeBase dataTypeResolved = GetDataTypeBase(xrefItem);
 
-                                        if (dataTypeResolved == Schema.Field.CalDataTypeBase.DateData || dataTypeResolved == Schema.Field.CalDataTypeBase.NumericData || dataTypeResolved == Schema.Field.CalDataTypeBase.DecimalData) //force safe for type andd for a to b statements - disable the like
+                                        if (dataTypeResolved == Schema.Field.CalDataTypeBase.Date || dataTypeResolved == Schema.Field.CalDataTypeBase.Number || dataTypeResolved == Schema.Field.CalDataTypeBase.Number) //force safe for type andd for a to b statements - disable the like
                                         {
                                             filterValue = ReplaceFilterValRef(queryItem, filterValue, reference, xrefItem.items[valueIndex].value, quoteProtect, isExpression, ref depthProtection);
                                         }
@@ -404,7 +404,7 @@ namespace galrarix.Query.Library
                                         filterValue = ReplaceFilterValRef(queryItem, filterValue, reference, xrefItem.items[valueIndex].value, quoteProtect, isExpression, ref depthProtection);
                                     }
                                 }
-                                else if (valueIndex == 0 && !xrefItem.codePath.Contains("/") && xrefItem.items.Count > 1 && xrefItem.op == FilterOperator.InList)
+                                else if (valueIndex == 0 && !xrefItem.codePath.Contains("/") && xrefItem.items.Count > 1 && xrefItem.op == FilterOperator.In)
                                 {
                                     // this is an inList - make uresolved a proper
 
@@ -486,7 +486,7 @@ namespace galrarix.Query.Library
                                     // In quote-protected expressions, lists are passed as "<<"
                                     // sets, with "<<!" for not-in. The "<in>" placeholder values
                                     // are left out.
-                                    if ((quoteProtect & isExpression) && (xrefItem.op == FilterOperator.InList || xrefItem.op == FilterOperator.NotInList))
+                                    if ((quoteProtect & isExpression) && (xrefItem.op == FilterOperator.In || xrefItem.op == FilterOperator.NotIn))
                                     {
                                         //ok to return Sql String Quote protected with all the necessary curly bracket and a true sql filter in place - need to explore the resolver within sub query to see what these stack up to there.
                                         String tabulatedSetToUse = "";
@@ -517,7 +517,7 @@ namespace galrarix.Query.Library
                                             tabulatedSetToUse = tabulatedSetToUse.Replace("\t", ",");
                                         }
 
-                                        if (xrefItem.op == FilterOperator.NotInList)
+                                        if (xrefItem.op == FilterOperator.NotIn)
                                         {
                                             tabulatedSetToUse = "<<!" + tabulatedSetToUse;
                                         }
@@ -537,7 +537,7 @@ namespace galrarix.Query.Library
                                         // Unresolved mode: the list is built from the unresolved
                                         // text of each value, so nested references and operators
                                         // stay in place for the sub-query.
-                                        if (xrefItem.op == FilterOperator.InList)
+                                        if (xrefItem.op == FilterOperator.In)
                                         {
                                             StringBuilder sb = new StringBuilder(1000);
                                             String tabulatedSetToUse;
@@ -583,7 +583,7 @@ namespace galrarix.Query.Library
 
                                             filterValue = ReplaceFilterValRef(queryItem, filterValue, reference, tabulatedSetToUse, quoteProtect, isExpression, ref depthProtection);
                                         }
-                                        else if (xrefItem.op == FilterOperator.NotInList)
+                                        else if (xrefItem.op == FilterOperator.NotIn)
                                         {
                                             StringBuilder sb = new StringBuilder(1000);
                                             String tabulatedSetToUse;
@@ -650,10 +650,10 @@ namespace galrarix.Query.Library
 
                                                 FilterOperator operatorResolved = xrefItem.op;
 
-                                                if (operatorResolved != FilterOperator.Equals && operatorResolved != FilterOperator.EqualsWithWildCards && operatorResolved != FilterOperator.Numeric)
+                                                if (operatorResolved != FilterOperator.Equals && operatorResolved != FilterOperator.Equal && operatorResolved != FilterOperator.None)
                                                 {
                                                     string operatorCode = GetOperatorCode(operatorResolved);
-                                                    if (operatorResolved == FilterOperator.Always) { operatorCode = "<ALL>"; }
+                                                    if (operatorResolved == FilterOperator.All) { operatorCode = "<ALL>"; }
                                                     filterValue = ReplaceFilterValRef(queryItem, filterValue, reference, operatorCode, quoteProtect, isExpression, ref depthProtection);
                                                 }
                                             }
@@ -679,7 +679,7 @@ namespace galrarix.Query.Library
                                     }
                                 }
                             }
-                            else if (reffilterValueIndex >= 0 && xrefItem.items.Count == 1 && filterItem != null && filterItem.items.Count == 2 && xrefItem.op != FilterOperator.Always && xrefItem.op != FilterOperator.Equals && xrefItem.op != FilterOperator.Numeric && xrefItem.op != FilterOperator.EqualsWithWildCards)
+                            else if (reffilterValueIndex >= 0 && xrefItem.items.Count == 1 && filterItem != null && filterItem.items.Count == 2 && xrefItem.op != FilterOperator.All && xrefItem.op != FilterOperator.Equals && xrefItem.op != FilterOperator.None && xrefItem.op != FilterOperator.Equal)
                             {
                                 if (reffilterValueIndex == 0)
                                 {
@@ -690,7 +690,7 @@ namespace galrarix.Query.Library
                                     filterValue = ReplaceFilterValRef(queryItem, filterValue, reference, xrefItem.items[valueIndex].value, quoteProtect, isExpression, ref depthProtection);
                                 }
                             }
-                            else if (reffilterValueIndex >= 0 && xrefItem.items.Count > 1 && filterItem != null && filterItem.items.Count == 2 && (xrefItem.op == FilterOperator.InList || xrefItem.op == FilterOperator.NotInList))
+                            else if (reffilterValueIndex >= 0 && xrefItem.items.Count > 1 && filterItem != null && filterItem.items.Count == 2 && (xrefItem.op == FilterOperator.In || xrefItem.op == FilterOperator.NotIn))
                             {
                                 if (reffilterValueIndex == 0)
                                 {
@@ -727,7 +727,7 @@ namespace galrarix.Query.Library
                                 }
 
                             }
-                            else if (reffilterValueIndex >= 0 && xrefItem.items.Count >= 2 && filterItem != null && filterItem.items.Count == 1 && (xrefItem.op == FilterOperator.InList || xrefItem.op == FilterOperator.NotInList))
+                            else if (reffilterValueIndex >= 0 && xrefItem.items.Count >= 2 && filterItem != null && filterItem.items.Count == 1 && (xrefItem.op == FilterOperator.In || xrefItem.op == FilterOperator.NotIn))
                             {
                                 StringBuilder sb = new StringBuilder(1000);
                                 for (int i3 = 0; i3 < xrefItem.items.Count; i3++)
@@ -744,7 +744,7 @@ namespace galrarix.Query.Library
 
                                 // A single-value filter taking a list gets an explicit "<<" or
                                 // "<<!" set marker in front of the substituted text.
-                                if (xrefItem.op == FilterOperator.InList)
+                                if (xrefItem.op == FilterOperator.In)
                                 {
                                     filterValue = "<<" + ReplaceFilterValRef(queryItem, filterValue, reference, sb.ToString(), quoteProtect, isExpression, ref depthProtection);
                                 }
@@ -788,7 +788,7 @@ namespace galrarix.Query.Library
                                     filterValue = outValue;
                                 }
                             }
-                            else if (valueIndex == 0 && !xrefItem.codePath.Contains("/") && xrefItem.items.Count > 1 && xrefItem.op == FilterOperator.InList)
+                            else if (valueIndex == 0 && !xrefItem.codePath.Contains("/") && xrefItem.items.Count > 1 && xrefItem.op == FilterOperator.In)
                             {
                                 //this is an for how now inList as a single element
 
@@ -853,7 +853,7 @@ namespace galrarix.Query.Library
                                     }
                                 }
                             }
-                            else if (valueIndex == 0 && xrefItem.codePath.StartsWith("/") && xrefItem.items.Count >= 1 && (xrefItem.op == FilterOperator.InList || xrefItem.op == FilterOperator.NotInList))
+                            else if (valueIndex == 0 && xrefItem.codePath.StartsWith("/") && xrefItem.items.Count >= 1 && (xrefItem.op == FilterOperator.In || xrefItem.op == FilterOperator.NotIn))
                             {
                                 if (quoteProtect & isExpression)
                                 {
@@ -885,7 +885,7 @@ namespace galrarix.Query.Library
                                         tabulatedSetToUse = tabulatedSetToUse.Replace("\t", ",");
                                     }
 
-                                    if (xrefItem.op == FilterOperator.NotInList)
+                                    if (xrefItem.op == FilterOperator.NotIn)
                                     {
                                         tabulatedSetToUse = "<<!" + tabulatedSetToUse;
                                     }
@@ -929,7 +929,7 @@ namespace galrarix.Query.Library
                             // the reference.
                             filterValue = filterValue.Replace(reference, "[@FilterColumn=" + FilterNameIndex.ToString()) + "]";
                         }
-                        else if (xrefItem.op == FilterOperator.InList || xrefItem.op == FilterOperator.NotInList)
+                        else if (xrefItem.op == FilterOperator.In || xrefItem.op == FilterOperator.NotIn)
                         {
                             String tabulatedSetToUse = "";
                             String resolveValue = "";
@@ -970,12 +970,12 @@ namespace galrarix.Query.Library
                                 switch (xrefItem.op)
                                 {
                                     case FilterOperator.NotEqual:
-                                    case FilterOperator.GreaterThan:
-                                    case FilterOperator.GreaterThanOrEqual:
-                                    case FilterOperator.LessThan:
-                                    case FilterOperator.LessThanOrEqual:
-                                    case FilterOperator.Like:
-                                    case FilterOperator.NotLike:
+                                    case FilterOperator.Greater:
+                                    case FilterOperator.GreaterEqual:
+                                    case FilterOperator.Less:
+                                    case FilterOperator.LessEqual:
+                                    case FilterOperator.IsLike:
+                                    case FilterOperator.NotIsLike:
         
                                         try
                                         {//filter value contains the reference item - only if both the item reference and the second entry in a range like semi equal > 3.26.6276 - this logic is invalid - it establishes the operator codes
@@ -995,7 +995,7 @@ namespace galrarix.Query.Library
                             // For dates inside an expression, the date text the user entered is
                             // substituted first. This takes the reference out of the value, so the
                             // resolved-value replacement below finds nothing.
-                            if ((xrefItem._dataType == Schema.Field.CalDataType.DateData) && (null != xrefItem.items[valueIndex].unresolvedValue) && xrefItem.items[valueIndex].unresolvedValue.Length>0 && xrefItem.items[valueIndex].value.Length>0 && filterValue.StartsWith("_Expression(") && Data.IsDate(xrefItem.items[valueIndex].unresolvedValue))
+                            if ((xrefItem._dataType == Schema.Field.CalDataType.Date) && (null != xrefItem.items[valueIndex].unresolvedValue) && xrefItem.items[valueIndex].unresolvedValue.Length>0 && xrefItem.items[valueIndex].value.Length>0 && filterValue.StartsWith("_Expression(") && Data.IsDate(xrefItem.items[valueIndex].unresolvedValue))
                             {
                                 filterValue = ReplaceFilterValRef(queryItem, filterValue, reference, xrefItem.items[valueIndex].unresolvedValue, quoteProtect, isExpression, ref depthProtection);
                             }

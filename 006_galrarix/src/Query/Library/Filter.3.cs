@@ -214,11 +214,11 @@ namespace galrarix.Query.Library {
 
 			if(parseValue.StartsWith("<<")) {
 				if(parseValue.StartsWith("<<!")) {
-					filterItem.op = Query.Command.FilterOperator.notListQuery;
+					filterItem.op = Query.Command.FilterOperator.None;
 					parseValue = galrarix.Library.Strings.ReplaceFirst(parseValue, "<<!", "");
 				}
 				else {
-					filterItem.op = Query.Command.FilterOperator.isListQuery;
+					filterItem.op = Query.Command.FilterOperator.None;
 					parseValue = galrarix.Library.Strings.ReplaceFirst(parseValue, "<<", "");
 				}
 			}
@@ -283,13 +283,13 @@ namespace galrarix.Query.Library {
 				return value;
 			}
 
-			if(filterItem.op == Query.Command.FilterOperator.customExpr) {
+			if(filterItem.op == Query.Command.FilterOperator.None) {
 				return value;
 			}
 
 			bool resolveAs = false;
 
-			if(dataTypeBase == galrarix.Schema.Field.CalDataTypeBase.ttDate) {
+			if(dataTypeBase == galrarix.Schema.Field.CalDataTypeBase.Date) {
 				if(value.StartsWith("DATE", StringComparison.OrdinalIgnoreCase)) {
 					resolveAs = true;
 				}
@@ -299,14 +299,14 @@ namespace galrarix.Query.Library {
 						resolveAs = true;
 					}
 				}
-				if(filterItem.attributes.GetCalFunction() == Query.Command.FilterCalcFunc.YearFiscal &&
+				if(filterItem.attributes.GetCalFunction() == Query.Command.FilterCalcFunc.DateYear &&
 					galrarix.Library.Data.IsDate(value, true)) {
 					resolveAs = true;
 				}
 			}
-			else if(dataTypeBase == galrarix.Schema.Field.CalDataTypeBase.ttDateTime) {
-				if(filterItem.attributes.GetCalFunction() != Query.Command.FilterCalcFunc.TrueValue &&
-					filterItem.attributes.GetCalFunction() != Query.Command.FilterCalcFunc.Value) {
+			else if(dataTypeBase == galrarix.Schema.Field.CalDataTypeBase.Date) {
+				if(filterItem.attributes.GetCalFunction() != Query.Command.FilterCalcFunc.None &&
+					filterItem.attributes.GetCalFunction() != Query.Command.FilterCalcFunc.None) {
 					if(value.StartsWith("DATE", StringComparison.OrdinalIgnoreCase)) {
 						resolveAs = true;
 					}
@@ -316,7 +316,7 @@ namespace galrarix.Query.Library {
 							resolveAs = true;
 						}
 					}
-					if(filterItem.attributes.GetCalFunction() == Query.Command.FilterCalcFunc.YearMonthFiscal &&
+					if(filterItem.attributes.GetCalFunction() == Query.Command.FilterCalcFunc.DateYearMonth &&
 						galrarix.Library.Data.IsDate(value, true)) {
 						resolveAs = true;
 					}
@@ -340,41 +340,41 @@ namespace galrarix.Query.Library {
 			galrarix.Library.Data.ValDate(value);
 
 			switch(filterItem.attributes.GetCalFunction()) {
-				case Query.Command.FilterCalcFunc.YearFiscal:
+				case Query.Command.FilterCalcFunc.DateYear:
 					value = galrarix.Library.Data.ValYear(value, true, cultureCode).ToString();
 					break;
-				case Query.Command.FilterCalcFunc.YearQuarterFiscal:
+				case Query.Command.FilterCalcFunc.DateYearQuarter:
 					value = galrarix.Library.Data.ValYearQuarter(value, cultureCode).ToString();
 					break;
-				case Query.Command.FilterCalcFunc.YearMonthFiscal:
+				case Query.Command.FilterCalcFunc.DateYearMonth:
 					value = galrarix.Library.Data.ValYearMonth(value, true, cultureCode).ToString();
 					break;
-				case Query.Command.FilterCalcFunc.FiscalQuarter:
+				case Query.Command.FilterCalcFunc.DateQuarter:
 					value = galrarix.Library.Data.ValQuarter(value, cultureCode).ToString();
 					break;
-				case Query.Command.FilterCalcFunc.FiscalMonth:
+				case Query.Command.FilterCalcFunc.DateMonth:
 					value = galrarix.Library.Data.ValMonth(value, cultureCode).ToString();
 					break;
-				case Query.Command.FilterCalcFunc.WeekOfYear:
+				case Query.Command.FilterCalcFunc.DateWeek:
 					value = galrarix.Library.Data.ValWeek(value, cultureCode).ToString();
 					break;
-				case Query.Command.FilterCalcFunc.WeekOfYearSundayStart:
+				case Query.Command.FilterCalcFunc.DateWeekSunday:
 					value = galrarix.Library.Data.ValWeek(value, cultureCode).ToString();
 					break;
-				case Query.Command.FilterCalcFunc.WeekOfYearMondayStart:
+				case Query.Command.FilterCalcFunc.DateWeekMonday:
 					value = galrarix.Library.Data.ValWeek(value, cultureCode).ToString();
 					break;
-				case Query.Command.FilterCalcFunc.DayOfWeek:
+				case Query.Command.FilterCalcFunc.DateWeekDay:
 					value = galrarix.Library.Data.ValDayOfWeek(value, cultureCode).ToString();
 					break;
-				case Query.Command.FilterCalcFunc.DayOfMonth:
+				case Query.Command.FilterCalcFunc.DateDay:
 					value = galrarix.Library.Data.ValDayOfMonth(value, cultureCode).ToString();
 					break;
-				case Query.Command.FilterCalcFunc.DayOfYear:
+				case Query.Command.FilterCalcFunc.DateDayOfYear:
 					value = galrarix.Library.Data.ValDayOfYear(value, cultureCode).ToString();
 					break;
 
-				case Query.Command.FilterCalcFunc.HourOfDay:
+				case Query.Command.FilterCalcFunc.HourPart:
 					if(value.Trim().Length <= 2) {
 						// Resolve as a time
 						return galrarix.Library.Data.QuoteProtect(string.Format("{0:00}", galrarix.Library.Data.ValInt(value)), "'");
@@ -391,8 +391,8 @@ namespace galrarix.Query.Library {
 
 					break;
 
-				case Query.Command.FilterCalcFunc.TrueValue:
-				case Query.Command.FilterCalcFunc.Value:
+				case Query.Command.FilterCalcFunc.None:
+				case Query.Command.FilterCalcFunc.None:
 				case Query.Command.FilterCalcFunc.None:
 					break;
 			}

@@ -228,7 +228,7 @@ namespace galrarix.Query.Library
                 //dates (incl datetime format)
                 if (dbType == galrarix.Schema.Field.CalDataTypeBase.Date)
                 {
-                    if (filterItem.op != galrarix.Query.Command.FilterOperator.no_filter)
+                    if (filterItem.op != galrarix.Query.Command.FilterOperator.None)
                     {
                         // Both bounds start at 1900-01-01 and are overwritten only when the
                         // matching value parses.
@@ -250,12 +250,12 @@ namespace galrarix.Query.Library
                         && (!from.Equals("<null>"))
                         && (!from.Equals("!<null>")))
                         {
-                            if (dType == galrarix.Schema.Field.CalDataType.DateTimeStart || dType == galrarix.Schema.Field.CalDataType.DateTimeEnd)
+                            if (dType == galrarix.Schema.Field.CalDataType.DateTime || dType == galrarix.Schema.Field.CalDataType.DateTime)
                             {
                                 if (from.Trim().Length > 0)
                                 {
                                     //force a UI specific date 
-                                    if (!dat.Calculate(from, true, culture, dType == galrarix.Schema.Field.CalDataType.DateTimeStart))
+                                    if (!dat.Calculate(from, true, culture, dType == galrarix.Schema.Field.CalDataType.DateTime))
                                     {
                                         return dat.errorMessage;
                                     }
@@ -278,7 +278,7 @@ namespace galrarix.Query.Library
                                 if (to.Trim().Length > 0)
                                 {
                                     //force a UI specific date
-                                    if (!dat.Calculate(to, true, culture, dType == galrarix.Schema.Field.CalDataType.DateTimeEnd))
+                                    if (!dat.Calculate(to, true, culture, dType == galrarix.Schema.Field.CalDataType.DateTime))
                                     {
                                         return dat.errorMessage;
                                     }
@@ -305,7 +305,7 @@ namespace galrarix.Query.Library
                                 if (from.Trim().Length > 0)
                                 {
                                     //force a UI specific date
-                                    if (!dat.Calculate(from, false, culture, dType == galrarix.Schema.Field.CalDataType.DateTimeEnd))
+                                    if (!dat.Calculate(from, false, culture, dType == galrarix.Schema.Field.CalDataType.DateTime))
                                     {
                                         // Without this "contextCheck" you cannot do filter comparisons (e.g. {Field}=NOW() )
                                         if (IsFilterFieldComparison(from) == false)
@@ -323,7 +323,7 @@ namespace galrarix.Query.Library
                                 if (to.Trim().Length > 0)
                                 {
                                     //force a UI specific date
-                                    if (!dat.Calculate(to, false, culture, dType == galrarix.Schema.Field.CalDataType.DateTimeStart))
+                                    if (!dat.Calculate(to, false, culture, dType == galrarix.Schema.Field.CalDataType.DateTime))
                                     {
                                         // Resolver messages that start with "{" do not stop the
                                         // display. The resolver result is still formatted below.
@@ -341,10 +341,10 @@ namespace galrarix.Query.Library
                 }
 
                 //times (inc expression formats)
-                if (dbType == galrarix.Schema.Field.CalDataTypeBase.DateTime)
+                if (dbType == galrarix.Schema.Field.CalDataTypeBase.Date)
                 {
                     string culture = Library.Filter.GetCultureCode(queryItem);
-                    if (filterItem.op != galrarix.Query.Command.FilterOperator.no_filter)
+                    if (filterItem.op != galrarix.Query.Command.FilterOperator.None)
                     {
                         if ((!from.Equals("<null_or_blank>"))
                         && (!from.Equals("!<null_or_blank>"))
@@ -440,14 +440,14 @@ namespace galrarix.Query.Library
                     }
                 }
 
-                if (dbType == galrarix.Schema.Field.CalDataTypeBase.Int)
+                if (dbType == galrarix.Schema.Field.CalDataTypeBase.Number)
                 {
-                    if (filterItem.op != galrarix.Query.Command.FilterOperator.no_filter)
+                    if (filterItem.op != galrarix.Query.Command.FilterOperator.None)
                     {
                         // For HourNumber, every form is reduced to an hour. A "DATE" expression
                         // becomes the current time, a time keeps its first two characters, and a
                         // date-time gives its "HH".
-                        if (filterItem.attributes.GetCalFunction() == galrarix.Query.Command.FilterCalcFunc.HourNumber)
+                        if (filterItem.attributes.GetCalFunction() == galrarix.Query.Command.FilterCalcFunc.HourPart)
                         {
                             //when field is type time this filter function is meaningless...
                             //but we are going to set values to what they would be if evaluated irrispective of data type
@@ -735,9 +735,9 @@ namespace galrarix.Query.Library
                 }
 
                 //text functions
-                if (dbType == galrarix.Schema.Field.CalDataTypeBase.Text)
+                if (dbType == galrarix.Schema.Field.CalDataTypeBase.String)
                 {
-                    if (filterItem.op != galrarix.Query.Command.FilterOperator.no_filter)
+                    if (filterItem.op != galrarix.Query.Command.FilterOperator.None)
                     {
                         // Text filters with any operator other than no_filter are passed through
                         // the function adjustment. This happens even when no calculation function
@@ -749,7 +749,7 @@ namespace galrarix.Query.Library
 
                 switch (filterItem.op)
                 {
-                    case galrarix.Query.Command.FilterOperator.no_filter:
+                    case galrarix.Query.Command.FilterOperator.None:
                         // In title mode, no_filter shows nothing, and equal shows just the value
                         // without operator wording.
                         if (titleMode)
@@ -768,7 +768,7 @@ namespace galrarix.Query.Library
                             }
                         }
                         break;
-                    case galrarix.Query.Command.FilterOperator.equal:
+                    case galrarix.Query.Command.FilterOperator.Equal:
                         if (titleMode)
                         {
                             retVal = from;
@@ -832,7 +832,7 @@ namespace galrarix.Query.Library
                             }
 
                             //not equals
-                            if (filterItem.items.Count == 1 && dType == galrarix.Schema.Field.CalDataType.List)
+                            if (filterItem.items.Count == 1 && dType == galrarix.Schema.Field.CalDataType.String)
                             {
                                 if (from.StartsWith("<>") || from.StartsWith("!="))
                                 {
@@ -852,7 +852,7 @@ namespace galrarix.Query.Library
                             }
                         }
                         break;
-                    case galrarix.Query.Command.FilterOperator.between:
+                    case galrarix.Query.Command.FilterOperator.Between:
                         if (filterItem.items.Count>1)
                         {
                             //between
@@ -943,7 +943,7 @@ namespace galrarix.Query.Library
                             }
                         }
                         break;
-                    case galrarix.Query.Command.FilterOperator.no_between:
+                    case galrarix.Query.Command.FilterOperator.NotBetween:
                         // Without a second value, between and no_between leave the text empty.
                         if (filterItem.items.Count > 1)
                         {
@@ -971,7 +971,7 @@ namespace galrarix.Query.Library
                             }
                         }
                         break;
-                    case galrarix.Query.Command.FilterOperator.@in:
+                    case galrarix.Query.Command.FilterOperator.In:
 
                         if (localization != null)
                         {
@@ -990,7 +990,7 @@ namespace galrarix.Query.Library
                             retVal = localization.GetText("FilterOperatorLabelLike", retVal.Replace("<mask>", ""));
                         }
                         break;
-                    case galrarix.Query.Command.FilterOperator.no_in:
+                    case galrarix.Query.Command.FilterOperator.NotIn:
                         if (localization != null)
                         {
                             retVal = localization.GetText("FilterOperatorLabelInNot", _InOperatorDisplay(filterItem));
@@ -1008,7 +1008,7 @@ namespace galrarix.Query.Library
                             retVal = localization.GetText("FilterOperatorLabelLike", retVal.Replace("<mask>", ""));
                         }
                         break;
-                    case galrarix.Query.Command.FilterOperator.no_equal:
+                    case galrarix.Query.Command.FilterOperator.NotEqual:
                         if (localization != null)
                         {
                             retVal = localization.GetText("FilterOperatorLabelEqualsNot", from);
@@ -1018,7 +1018,7 @@ namespace galrarix.Query.Library
                             retVal = "not equal to " + from;
                         }
                         break;
-                    case galrarix.Query.Command.FilterOperator.greater_than:
+                    case galrarix.Query.Command.FilterOperator.Greater:
                         if (localization != null)
                         {
                             retVal = localization.GetText("FilterOperatorLabelGreaterThan", from);
@@ -1028,7 +1028,7 @@ namespace galrarix.Query.Library
                             retVal = "greater than " + from;
                         }
                         break;
-                    case galrarix.Query.Command.FilterOperator.no_greater_than:
+                    case galrarix.Query.Command.FilterOperator.NotGreater:
                         if (localization != null)
                         {
                             retVal = localization.GetText("FilterOperatorLabelGreaterThanNot", from);
@@ -1038,7 +1038,7 @@ namespace galrarix.Query.Library
                             retVal = "not greater than " + from;
                         }
                         break;
-                    case galrarix.Query.Command.FilterOperator.greater_than_eq:
+                    case galrarix.Query.Command.FilterOperator.GreaterEqual:
                         if (localization != null)
                         {
                             retVal = localization.GetText("FilterOperatorLabelGreaterThanOrEqual", from);
@@ -1048,7 +1048,7 @@ namespace galrarix.Query.Library
                             retVal = "greater or equal to " + from;
                         }
                         break;
-                    case galrarix.Query.Command.FilterOperator.no_greater_than_eq:
+                    case galrarix.Query.Command.FilterOperator.NotGreaterEqual:
                         if (localization != null)
                         {
                             retVal = localization.GetText("FilterOperatorLabelGreaterThanOrEqualNot", from);
@@ -1058,7 +1058,7 @@ namespace galrarix.Query.Library
                             retVal = "not greater or equal to " + from;
                         }
                         break;
-                    case galrarix.Query.Command.FilterOperator.less_than:
+                    case galrarix.Query.Command.FilterOperator.Less:
                         if (localization != null)
                         {
                             retVal = localization.GetText("FilterOperatorLabelLessThan", from);
@@ -1068,7 +1068,7 @@ namespace galrarix.Query.Library
                             retVal = "less than " + from;
                         }
                         break;
-                    case galrarix.Query.Command.FilterOperator.no_less_than:
+                    case galrarix.Query.Command.FilterOperator.NotLess:
                         if (localization != null)
                         {
                             retVal = localization.GetText("FilterOperatorLabelLessThanNot", from);
@@ -1078,7 +1078,7 @@ namespace galrarix.Query.Library
                             retVal = "not less than " + from;
                         }
                         break;
-                    case galrarix.Query.Command.FilterOperator.less_than_eq:
+                    case galrarix.Query.Command.FilterOperator.LessEqual:
                         if (localization != null)
                         {
                             retVal = localization.GetText("FilterOperatorLabelLessThanOrEqual", from);
@@ -1088,7 +1088,7 @@ namespace galrarix.Query.Library
                             retVal = "less than or equal to " + from;
                         }
                         break;
-                    case galrarix.Query.Command.FilterOperator.no_less_than_eq:
+                    case galrarix.Query.Command.FilterOperator.NotLessEqual:
                         if (localization != null)
                         {
                             retVal = localization.GetText("FilterOperatorLabelLessThanOrEqualNot", from);
@@ -1098,7 +1098,7 @@ namespace galrarix.Query.Library
                             retVal = "not less than or equal to " + from;
                         }
                         break;
-                    case galrarix.Query.Command.FilterOperator.like:
+                    case galrarix.Query.Command.FilterOperator.IsLike:
                         if (localization != null)
                         {
                             retVal = localization.GetText("FilterOperatorLabelLike", from);
@@ -1108,7 +1108,7 @@ namespace galrarix.Query.Library
                             retVal = "like " + from;
                         }
                         break;
-                    case galrarix.Query.Command.FilterOperator.no_like:
+                    case galrarix.Query.Command.FilterOperator.NotIsLike:
                         if (localization != null)
                         {
                             retVal = localization.GetText("FilterOperatorLabelLikeNot", from);
@@ -1118,7 +1118,7 @@ namespace galrarix.Query.Library
                             retVal = "not like " + from;
                         }
                         break;
-                    case galrarix.Query.Command.FilterOperator.is_null:
+                    case galrarix.Query.Command.FilterOperator.IsNull:
                         if (localization != null)
                         {
                             retVal = localization.GetText("FilterOperatorLabelIsNull");
@@ -1128,7 +1128,7 @@ namespace galrarix.Query.Library
                             retVal = "is null";
                         }
                         break;
-                    case galrarix.Query.Command.FilterOperator.no_is_null:
+                    case galrarix.Query.Command.FilterOperator.NotIsNull:
                         if (localization != null)
                         {
                             retVal = localization.GetText("FilterOperatorLabelIsNullNot");
@@ -1313,7 +1313,7 @@ namespace galrarix.Query.Library
 
                     switch (func)
                     {
-                        case galrarix.Query.Command.FilterCalcFunc.Segment:
+                        case galrarix.Query.Command.FilterCalcFunc.SubString:
                             int start;
                             int len;
                             // Segment shows its start and length arguments, as returned by the
@@ -1328,7 +1328,7 @@ namespace galrarix.Query.Library
                                 retVal = "Segment(" + start.ToString() + "," + len.ToString() + ") " + retVal;
                             }
                             break;
-                        case galrarix.Query.Command.FilterCalcFunc.Year:
+                        case galrarix.Query.Command.FilterCalcFunc.DateYear:
                             if (localization != null)
                             {
                                 retVal = localization.GetText("Year") + " " + retVal;
@@ -1338,7 +1338,7 @@ namespace galrarix.Query.Library
                                 retVal = "Year() " + retVal;
                             }
                             break;
-                        case galrarix.Query.Command.FilterCalcFunc.YearQuarter:
+                        case galrarix.Query.Command.FilterCalcFunc.DateYearQuarter:
                             if (localization != null)
                             {
                                 retVal = localization.GetText("YearQuarter") + " " + retVal;
@@ -1348,7 +1348,7 @@ namespace galrarix.Query.Library
                                 retVal = "YearQuarter() " + retVal;
                             }
                             break;
-                        case galrarix.Query.Command.FilterCalcFunc.YearMonth:
+                        case galrarix.Query.Command.FilterCalcFunc.DateYearMonth:
                             if (localization != null)
                             {
                                 retVal = localization.GetText("YearMonth") + " " + retVal;
@@ -1358,7 +1358,7 @@ namespace galrarix.Query.Library
                                 retVal = "YearMonth() " + retVal;
                             }
                             break;
-                        case galrarix.Query.Command.FilterCalcFunc.Quarter:
+                        case galrarix.Query.Command.FilterCalcFunc.DateQuarter:
                             if (localization != null)
                             {
                                 retVal = localization.GetText("DateQuarter") + " " + retVal;
@@ -1368,7 +1368,7 @@ namespace galrarix.Query.Library
                                 retVal = "Quarter() " + retVal;
                             }
                             break;
-                        case galrarix.Query.Command.FilterCalcFunc.Month:
+                        case galrarix.Query.Command.FilterCalcFunc.DateMonth:
                             if (localization != null)
                             {
                                 retVal = localization.GetText("Month") + " " + retVal;
@@ -1378,7 +1378,7 @@ namespace galrarix.Query.Library
                                 retVal = "Month() " + retVal;
                             }
                             break;
-                        case galrarix.Query.Command.FilterCalcFunc.Week:
+                        case galrarix.Query.Command.FilterCalcFunc.DateWeek:
                             if (localization != null)
                             {
                                 retVal = localization.GetText("Week") + " " + retVal;
@@ -1388,7 +1388,7 @@ namespace galrarix.Query.Library
                                 retVal = "Week() " + retVal;
                             }
                             break;
-                        case galrarix.Query.Command.FilterCalcFunc.WeekSunday:
+                        case galrarix.Query.Command.FilterCalcFunc.DateWeekSunday:
                             if (localization != null)
                             {
                                 retVal = localization.GetText("WeekFrom1stSunday") + " " + retVal;
@@ -1398,7 +1398,7 @@ namespace galrarix.Query.Library
                                 retVal = "WeekSunday() " + retVal;
                             }
                             break;
-                        case galrarix.Query.Command.FilterCalcFunc.WeekMonday:
+                        case galrarix.Query.Command.FilterCalcFunc.DateWeekMonday:
                             if (localization != null)
                             {
                                 retVal = localization.GetText("WeekFrom1stMonday") + " " + retVal;
@@ -1408,7 +1408,7 @@ namespace galrarix.Query.Library
                                 retVal = "WeekMonday() " + retVal;
                             }
                             break;
-                        case galrarix.Query.Command.FilterCalcFunc.WeekDay:
+                        case galrarix.Query.Command.FilterCalcFunc.DateWeekDay:
                             if (localization != null)
                             {
                                 retVal = localization.GetText("Weekday") + " " + retVal;
@@ -1418,7 +1418,7 @@ namespace galrarix.Query.Library
                                 retVal = "WeekDay() " + retVal;
                             }
                             break;
-                        case galrarix.Query.Command.FilterCalcFunc.DayOfMonth:
+                        case galrarix.Query.Command.FilterCalcFunc.DateDay:
                             if (localization != null)
                             {
                                 retVal = localization.GetText("Day") + " " + retVal;
@@ -1428,7 +1428,7 @@ namespace galrarix.Query.Library
                                 retVal = "Day() " + retVal;
                             }
                             break;
-                        case galrarix.Query.Command.FilterCalcFunc.DayYearNumber:
+                        case galrarix.Query.Command.FilterCalcFunc.DateDayOfYear:
                             if (localization != null)
                             {
                                 retVal = localization.GetText("DayOfYear") + " " + retVal;
@@ -1458,7 +1458,7 @@ namespace galrarix.Query.Library
                                 retVal = "DateTimeUTC() " + retVal;
                             }
                             break;
-                        case galrarix.Query.Command.FilterCalcFunc.DateNumber:
+                        case galrarix.Query.Command.FilterCalcFunc.DatePart:
                             if (localization != null)
                             {
                                 retVal = localization.GetText("DatePart") + " " + retVal;
@@ -1468,7 +1468,7 @@ namespace galrarix.Query.Library
                                 retVal = "DatePart() " + retVal;
                             }
                             break;
-                        case galrarix.Query.Command.FilterCalcFunc.TimeNumber:
+                        case galrarix.Query.Command.FilterCalcFunc.TimePart:
                             if (localization != null)
                             {
                                 retVal = localization.GetText("TimePart") + " " + retVal;
@@ -1478,7 +1478,7 @@ namespace galrarix.Query.Library
                                 retVal = "TimePart() " + retVal;
                             }
                             break;
-                        case galrarix.Query.Command.FilterCalcFunc.HourNumber:
+                        case galrarix.Query.Command.FilterCalcFunc.HourPart:
                             if (localization != null)
                             {
                                 retVal = localization.GetText("HourPart") + " " + retVal;

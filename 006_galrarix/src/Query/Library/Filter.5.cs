@@ -84,27 +84,27 @@ namespace galrarix.Query.Library
                     // The mode-specific settings make a filter mandatory only in the matching
                     // query mode and optional in every other mode.
                     case Schema.Field.FilterMandatory.Data:
-                        if (mode == galrarix.Query.QueryMode.Data)
+                        if (mode == galrarix.Query.QueryMode.Detail)
                             return true;
                         return false;
                     case Schema.Field.FilterMandatory.Info:
-                        if (mode == galrarix.Query.QueryMode.Info)
+                        if (mode == galrarix.Query.QueryMode.Reference)
                             return true;
                         return false;
                     case Schema.Field.FilterMandatory.Graph:
-                        if (mode == galrarix.Query.QueryMode.Graph)
+                        if (mode == galrarix.Query.QueryMode.Aggregation)
                             return true;
                         return false;
                     case Schema.Field.FilterMandatory.Card:
-                        if (mode == galrarix.Query.QueryMode.Card)
+                        if (mode == galrarix.Query.QueryMode.Detail)
                             return true;
                         return false;
                     case Schema.Field.FilterMandatory.Calc:
-                        if (mode == galrarix.Query.QueryMode.Calc)
+                        if (mode == galrarix.Query.QueryMode.Aggregation)
                             return true;
                         return false;
                     case Schema.Field.FilterMandatory.Report:
-                        if (mode == galrarix.Query.QueryMode.Report)
+                        if (mode == galrarix.Query.QueryMode.Detail)
                             return true;
                         return false;
                     // Record mutation filters are never mandatory here.
@@ -247,46 +247,46 @@ namespace galrarix.Query.Library
                 // the underlying field's own type.
                 switch (filterItem.attributes.GetCalFunction())
                 {
-                    case Command.FilterCalcFunc.FirstParentValue:
+                    case Command.FilterCalcFunc.None:
                         if (filterItem.details is galrarix.Query.Command.Objects.ItemDetails)
                             return ((galrarix.Query.Command.Objects.ItemDetails)filterItem.details).field.dataType;
                         else if (filterItem.details is galrarix.Query.Editor.ItemDetails)
                             return ((galrarix.Query.Editor.ItemDetails)filterItem.details).field.dataType;
                         // FirstParentValue on details of an unknown type gives Undecided.
-                        return Schema.Field.CalDataType.Undecided;
-                    case Command.FilterCalcFunc.Specifier:
-                        return Schema.Field.CalDataType.NUMERIC;
-                    case Command.FilterCalcFunc.Condition:
-                    case Command.FilterCalcFunc.Sum:
-                    case Command.FilterCalcFunc.Average:
-                    case Command.FilterCalcFunc.Median:
-                    case Command.FilterCalcFunc.Mode:
-                    case Command.FilterCalcFunc.Standard_Deviation:
-                    case Command.FilterCalcFunc.Variance:
-                    case Command.FilterCalcFunc.Covariance:
-                    case Command.FilterCalcFunc.Correlation_Coefficient:
-                        return Schema.Field.CalDataType.CURRENCY;
-                    case Command.FilterCalcFunc.Count:
-                    case Command.FilterCalcFunc.Quantile:
-                        return Schema.Field.CalDataType.NUMERIC;
-                    case Command.FilterCalcFunc.AIMultilineText:
-                        return Schema.Field.CalDataType.TIMESPAN;
-                    case Command.FilterCalcFunc.EDGAR:
-                        return Schema.Field.CalDataType.DATE_TIME;
-                    case Command.FilterCalcFunc.GeoJoin:
-                        return Schema.Field.CalDataType.NAVIGABLE;
-                    case Command.FilterCalcFunc.GeoCodeByAddress:
-                        return Schema.Field.CalDataType.GEOCODE;
-                    case Command.FilterCalcFunc.Morans_I:
-                        return Schema.Field.CalDataType.NUMERIC;
+                        return Schema.Field.CalDataType.None;
+                    case Command.FilterCalcFunc.None:
+                        return Schema.Field.CalDataType.Decimal;
+                    case Command.FilterCalcFunc.None:
+                    case Command.FilterCalcFunc.None:
+                    case Command.FilterCalcFunc.None:
+                    case Command.FilterCalcFunc.None:
+                    case Command.FilterCalcFunc.None:
+                    case Command.FilterCalcFunc.None:
+                    case Command.FilterCalcFunc.None:
+                    case Command.FilterCalcFunc.None:
+                    case Command.FilterCalcFunc.None:
+                        return Schema.Field.CalDataType.Currency;
+                    case Command.FilterCalcFunc.None:
+                    case Command.FilterCalcFunc.None:
+                        return Schema.Field.CalDataType.Decimal;
+                    case Command.FilterCalcFunc.None:
+                        return Schema.Field.CalDataType.Time;
+                    case Command.FilterCalcFunc.None:
+                        return Schema.Field.CalDataType.DateTime;
+                    case Command.FilterCalcFunc.None:
+                        return Schema.Field.CalDataType.String;
+                    case Command.FilterCalcFunc.None:
+                        return Schema.Field.CalDataType.String;
+                    case Command.FilterCalcFunc.None:
+                        return Schema.Field.CalDataType.Decimal;
                     default:
-                        return Schema.Field.CalDataType.Undecided;
+                        return Schema.Field.CalDataType.None;
                 }
             }
             catch (Exception ex)
             {
                 galrarix.Debug.Log.ShowError(System.Reflection.MethodBase.GetCurrentMethod().Name, ex.Message);
-                return Schema.Field.CalDataType.Undecided;
+                return Schema.Field.CalDataType.None;
             }
         }
         public static System.String UrlFltAsKeywordListGet(galrarix.Query.Command.Item qi, System.String url, System.String newLineSep = "; ")
@@ -467,7 +467,7 @@ namespace galrarix.Query.Library
                 // The field's own base type is used for FirstParentValue or when the caller asks
                 // for the type before functions apply; otherwise it is derived from the calculated
                 // type.
-                if (filterItem.attributes.GetCalFunction() == Command.FilterCalcFunc.FirstParentValue || getTypeBeforeFunctionsApply)
+                if (filterItem.attributes.GetCalFunction() == Command.FilterCalcFunc.None || getTypeBeforeFunctionsApply)
                 {
                     if (filterItem.details is galrarix.Query.Command.Objects.ItemDetails)
                         return ((galrarix.Query.Command.Objects.ItemDetails)filterItem.details).field.dataTypeBase;
@@ -481,7 +481,7 @@ namespace galrarix.Query.Library
                 galrarix.Debug.Log.ShowError(System.Reflection.MethodBase.GetCurrentMethod().Name, ex.Message);
                 // On error the base type is NONE, which ResolveRelativeDatesAndPeriods treats as
                 // not a date.
-                return Schema.Field.CalDataTypeBase.NONE;
+                return Schema.Field.CalDataTypeBase.None;
             }
         }
         public static System.Guid GetID(galrarix.Query.Command.FilterItem filterItem)
@@ -768,7 +768,7 @@ namespace galrarix.Query.Library
                 if ((buffer.StartsWith("DATE", StringComparison.OrdinalIgnoreCase)) || (buffer.Contains(" ")))
                 {
                     // Resolution applies only when the filter's effective type is date and time.
-                    if (Filter.GetDataTypeBase(filterItem) == Schema.Field.CalDataTypeBase.DATE_AND_TIME)
+                    if (Filter.GetDataTypeBase(filterItem) == Schema.Field.CalDataTypeBase.Date)
                     {
                         galrarix.Library.ResolverDates resolver = new galrarix.Library.ResolverDates();
                         // When the expression cannot be calculated the original text is returned,
@@ -780,7 +780,7 @@ namespace galrarix.Query.Library
                         var _DataType = Filter.GetDataType(filterItem);
                         // Timespan and date-time types keep the time part; other date types are
                         // reduced to the date by ValDate.
-                        var _timeFormat = (_DataType == galrarix.Schema.Field.CalDataType.TIMESPAN || _DataType == galrarix.Schema.Field.CalDataType.DATE_TIME);
+                        var _timeFormat = (_DataType == galrarix.Schema.Field.CalDataType.Time || _DataType == galrarix.Schema.Field.CalDataType.DateTime);
 
                         if (_timeFormat)
                         {

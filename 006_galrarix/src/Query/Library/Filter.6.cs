@@ -79,15 +79,15 @@ namespace galrarix.Query.Library
                 // untouched.
                 if (unresolvedValue1.Equals("<ALL>")) // Value1 
                 {
-                    if (filterItem.op != FilterOperator._ALL_)
+                    if (filterItem.op != FilterOperator.All)
                     {
-                        filterItem.op = FilterOperator._ALL_;
+                        filterItem.op = FilterOperator.All;
                     }
                 }
 
                 switch (filterItem.op)
                 {
-                    case FilterOperator._EQUAL_:
+                    case FilterOperator.Equal:
                         if (singleValuesOnly == false)
                         {
                             // When two values are stored and the first already holds the operator
@@ -115,7 +115,7 @@ namespace galrarix.Query.Library
                         }
                         break;
 
-                    case FilterOperator._NOTEQUAL_:
+                    case FilterOperator.NotEqual:
                         // In single-value mode this operator leaves both slots as read, so slot 1
                         // holds the raw value with no "!=" token.
                         if (singleValuesOnly == false)
@@ -134,7 +134,7 @@ namespace galrarix.Query.Library
                         }
                         break;
 
-                    case FilterOperator._GREATER_:
+                    case FilterOperator.Greater:
                         if (filterItem.items.Count == 2 && resolvedValue1.Equals(">"))
                         { // operator return restored
                             resolvedValue1 = ">";
@@ -148,7 +148,7 @@ namespace galrarix.Query.Library
                         }
                         break;
 
-                    case FilterOperator._NOTGREATER_:
+                    case FilterOperator.NotGreater:
                         if (filterItem.items.Count == 2 && resolvedValue1.Equals("!>"))
                         { // operator return restored
                             resolvedValue1 = "!>";
@@ -162,7 +162,7 @@ namespace galrarix.Query.Library
                         }
                         break;
 
-                    case FilterOperator._GREATEREQUAL_:
+                    case FilterOperator.GreaterEqual:
                         if (filterItem.items.Count == 2 && resolvedValue1.Equals(">="))
                         { // operator return restored
                             resolvedValue1 = ">=";
@@ -176,7 +176,7 @@ namespace galrarix.Query.Library
                         }
                         break;
 
-                    case FilterOperator._NOTGREATEREQUAL_:
+                    case FilterOperator.NotGreaterEqual:
                         if (filterItem.items.Count == 2 && resolvedValue1.Equals("!>="))
                         { // operator return restored
                             resolvedValue1 = "!>=";
@@ -190,7 +190,7 @@ namespace galrarix.Query.Library
                         }
                         break;
 
-                    case FilterOperator._LESS_:
+                    case FilterOperator.Less:
                         if (filterItem.items.Count == 2 && resolvedValue1.Equals("<"))
                         { // operator return restored
                             resolvedValue1 = "<";
@@ -204,7 +204,7 @@ namespace galrarix.Query.Library
                         }
                         break;
 
-                    case FilterOperator._NOTLESS_:
+                    case FilterOperator.NotLess:
                         if (filterItem.items.Count == 2 && resolvedValue1.Equals("!<"))
                         { // operator return restored
                             resolvedValue1 = "!<";
@@ -218,7 +218,7 @@ namespace galrarix.Query.Library
                         }
                         break;
 
-                    case FilterOperator._LESSEQUAL_:
+                    case FilterOperator.LessEqual:
                         if (filterItem.items.Count == 2 && resolvedValue1.Equals("<="))
                         { // operator return restored
                             resolvedValue1 = "<=";
@@ -232,7 +232,7 @@ namespace galrarix.Query.Library
                         }
                         break;
 
-                    case FilterOperator._NOTLESSEQUAL_:
+                    case FilterOperator.NotLessEqual:
                         if (filterItem.items.Count == 2 && resolvedValue1.Equals("!<="))
                         { // operator return restored
                             resolvedValue1 = "!<=";
@@ -249,12 +249,12 @@ namespace galrarix.Query.Library
                     // In single-value mode, a value holding a "{%" or "{@" placeholder turns the
                     // null test into equality. In that case the value stays in slot 1 and no
                     // "<null>" token is shown.
-                    case FilterOperator._NULL_:
+                    case FilterOperator.IsNull:
                         if (singleValuesOnly == true)
                         {
                             if (resolvedValue1.Contains("{%") || resolvedValue1.Contains("{@"))
                             {
-                                filterItem.op = FilterOperator._EQUAL_;
+                                filterItem.op = FilterOperator.Equal;
                             }
                             else
                             {
@@ -271,13 +271,13 @@ namespace galrarix.Query.Library
                         }
                         break;
 
-                    case FilterOperator._NOTNULL_:
+                    case FilterOperator.NotIsNull:
                         resolvedValue2 = resolvedValue1; // resolved value1 move to value2
                         resolvedValue1 = "!<null>";
                         unresolvedValue1 = resolvedValue1;
                         break;
 
-                    case FilterOperator._IN_:
+                    case FilterOperator.In:
                         // The IN list text always comes from _InOperatorDisplay, not from
                         // items[1]. Unresolved text is replaced only when it has no "{"
                         // placeholder, so references stay visible in the unresolved view.
@@ -352,7 +352,7 @@ namespace galrarix.Query.Library
                         }
                         break;
 
-                    case FilterOperator._NOTIN_:
+                    case FilterOperator.NotIn:
                         resolvedValue2 = _InOperatorDisplay(filterItem);
                         resolvedValue1 = "!<in>";
                         if (unresolvedValue1.Contains("{") == false)
@@ -395,13 +395,13 @@ namespace galrarix.Query.Library
                         }
                         break;
 
-                    case FilterOperator._LIKE_:
+                    case FilterOperator.IsLike:
                         resolvedValue2 = resolvedValue1; // resolved value1 move to value2
                         resolvedValue1 = "<like>";
                         unresolvedValue1 = resolvedValue1;
                         break;
 
-                    case FilterOperator._NOTLIKE_:
+                    case FilterOperator.NotIsLike:
                         resolvedValue2 = resolvedValue1; // resolved value1 move to value2
                         resolvedValue1 = "!<like>";
                         unresolvedValue1 = resolvedValue1;
@@ -459,7 +459,7 @@ namespace galrarix.Query.Library
             // function with no same-named filter function falls back to _NONE_.
             if (outputCalFunc == OutputCalcFunc._NONE_)
             {
-                return FilterCalcFunc._NONE_;
+                return FilterCalcFunc.None;
             }
             foreach (FilterCalcFunc fCalFunc in Enum.GetValues(typeof(FilterCalcFunc)))
             {
@@ -468,7 +468,7 @@ namespace galrarix.Query.Library
                     return fCalFunc;
                 }
             }
-            return FilterCalcFunc._NONE_;
+            return FilterCalcFunc.None;
         }
 
         /// <summary>
@@ -482,7 +482,7 @@ namespace galrarix.Query.Library
             int iValue1 = 0, iValue2 = 0, iTargetValue = 0;
 
             // In Expression filter use INRANGE INSTEAD OF IN
-            if (op == FilterOperator._IN_) op = FilterOperator._INRANGE_;
+            if (op == FilterOperator.In) op = FilterOperator.Between;
 
             // An empty value2 takes value1, so a range with one bound becomes an exact match. For
             // example, IN with value1 "5" and no value2 is true only for 5.
@@ -501,13 +501,13 @@ namespace galrarix.Query.Library
 
             switch (op)
             {
-                case FilterOperator._NONE_:
+                case FilterOperator.None:
                     return true;
 
-                case FilterOperator._ALL_:
+                case FilterOperator.All:
                     return true;
 
-                case FilterOperator._EQUAL_:
+                case FilterOperator.Equal:
                     if (isNumeric)
                     {
                         if (iTargetValue == iValue1)
@@ -523,7 +523,7 @@ namespace galrarix.Query.Library
                             return false;
                     }
 
-                case FilterOperator._NOTEQUAL_:
+                case FilterOperator.NotEqual:
                     if (isNumeric)
                     {
                         if (iTargetValue != iValue1)
@@ -539,7 +539,7 @@ namespace galrarix.Query.Library
                             return false;
                     }
 
-                case FilterOperator._INRANGE_:
+                case FilterOperator.Between:
                     if (isNumeric)
                     {
                         if (iTargetValue >= iValue1 && iTargetValue <= iValue2)
@@ -557,7 +557,7 @@ namespace galrarix.Query.Library
                             return false;
                     }
 
-                case FilterOperator._OUTRANGE_:
+                case FilterOperator.NotBetween:
                     if (isNumeric)
                     {
                         if (iTargetValue >= iValue1 && iTargetValue <= iValue2)
@@ -573,7 +573,7 @@ namespace galrarix.Query.Library
                             return true;
                     }
 
-                case FilterOperator._GREATER_:
+                case FilterOperator.Greater:
                     if (isNumeric)
                     {
                         if (iTargetValue > iValue1)
@@ -589,7 +589,7 @@ namespace galrarix.Query.Library
                             return false;
                     }
 
-                case FilterOperator._NOTGREATER_:
+                case FilterOperator.NotGreater:
                     if (isNumeric)
                     {
                         if (iTargetValue > iValue1)
@@ -605,7 +605,7 @@ namespace galrarix.Query.Library
                             return true;
                     }
 
-                case FilterOperator._GREATEREQUAL_:
+                case FilterOperator.GreaterEqual:
                     if (isNumeric)
                     {
                         if (iTargetValue >= iValue1)
@@ -621,7 +621,7 @@ namespace galrarix.Query.Library
                             return false;
                     }
 
-                case FilterOperator._NOTGREATEREQUAL_:
+                case FilterOperator.NotGreaterEqual:
                     if (isNumeric)
                     {
                         if (iTargetValue >= iValue1)
@@ -637,7 +637,7 @@ namespace galrarix.Query.Library
                             return true;
                     }
 
-                case FilterOperator._LESS_:
+                case FilterOperator.Less:
                     if (isNumeric)
                     {
                         if (iTargetValue < iValue1)
@@ -653,7 +653,7 @@ namespace galrarix.Query.Library
                             return false;
                     }
 
-                case FilterOperator._NOTLESS_:
+                case FilterOperator.NotLess:
                     if (isNumeric)
                     {
                         if (iTargetValue < iValue1)
@@ -669,7 +669,7 @@ namespace galrarix.Query.Library
                             return true;
                     }
 
-                case FilterOperator._LESSEQUAL_:
+                case FilterOperator.LessEqual:
                     if (isNumeric)
                     {
                         if (iTargetValue <= iValue1)
@@ -685,7 +685,7 @@ namespace galrarix.Query.Library
                             return false;
                     }
 
-                case FilterOperator._NOTLESSEQUAL_:
+                case FilterOperator.NotLessEqual:
                     if (isNumeric)
                     {
                         if (iTargetValue <= iValue1)
@@ -701,7 +701,7 @@ namespace galrarix.Query.Library
                             return true;
                     }
 
-                case FilterOperator._LIKE_:
+                case FilterOperator.IsLike:
                     if (isNumeric)
                     {
                         // Numeric LIKE is a substring test on the parsed integers. For example, a
@@ -721,7 +721,7 @@ namespace galrarix.Query.Library
                             return false;
                     }
 
-                case FilterOperator._NOTLIKE_:
+                case FilterOperator.NotIsLike:
                     if (isNumeric)
                     {
                         if (iTargetValue.ToString().Contains(iValue1.ToString()))

@@ -59,15 +59,15 @@ namespace galrarix.Query.Library
                     // The operator is only recomputed when asked for or when none is set;
                     // otherwise the chosen operator stands and only the inline and trimming passes
                     // below change the item.
-                    if (resetOpsMode || filterItem.op == FilterOperator.Empty)
+                    if (resetOpsMode || filterItem.op == FilterOperator.None)
                     { //auto adjust operator
-                        filterItem.op = FilterOperator.EQ; //'=' as default
+                        filterItem.op = FilterOperator.Equal; //'=' as default
                         if (filterItem.items.Count >= 1)
                         {
                             // An empty first value or the ALL code means no constraint.
                             if (filterItem.items[0].value.Length == 0 || filterItem.items[0].value.Equals(ALL))
                             {
-                                filterItem.op = FilterOperator.ALL;
+                                filterItem.op = FilterOperator.All;
                             }
                             else if (filterItem.items[0].value.StartsWith("<<"))
                             {
@@ -75,11 +75,11 @@ namespace galrarix.Query.Library
                                 // constraint as well.
                                 if (filterItem.items[0].value.Equals("<<") || filterItem.items[0].value.Equals("<<!"))
                                 {
-                                    filterItem.op = FilterOperator.ALL;
+                                    filterItem.op = FilterOperator.All;
                                 }
                                 else if (filterItem.items[0].value.StartsWith("<~"))
                                 {
-                                    filterItem.op = FilterOperator.EQ; //temporarily invalid (future use)
+                                    filterItem.op = FilterOperator.Equal; //temporarily invalid (future use)
                                 }
                                 else
                                 {
@@ -95,7 +95,7 @@ namespace galrarix.Query.Library
                                     if (firstValue.Equals("<<<ALL>") || firstValue.Equals("<<") || firstValue.Equals("<<!"))
                                     {
 
-                                        filterItem.op = FilterOperator.ALL;
+                                        filterItem.op = FilterOperator.All;
                                         filterItem.items[0].value = "<ALL>";
                                     }
                                     else
@@ -106,7 +106,7 @@ namespace galrarix.Query.Library
                                         // every "<<!" value also starts with "<<".
                                         if (firstValue.StartsWith("<<!"))
                                         {
-                                            filterItem.op = FilterOperator.IN_not;
+                                            filterItem.op = FilterOperator.NotIn;
                                             filterItem.items.Clear();
                                             if (preserveShevrons)
                                             {
@@ -127,7 +127,7 @@ namespace galrarix.Query.Library
                                         }
                                         else
                                         {
-                                            filterItem.op = FilterOperator.IN;
+                                            filterItem.op = FilterOperator.In;
                                             filterItem.items.Clear();
                                             if (preserveShevrons)
                                             {
@@ -159,7 +159,7 @@ namespace galrarix.Query.Library
                 else
                 { //single values and lists
                     bool arrayFlag = false;
-                    if (resetOpsMode || filterItem.op == FilterOperator.Empty)
+                    if (resetOpsMode || filterItem.op == FilterOperator.None)
                     {
                         // A value starting with "<<" is a list; any other value in this mode
                         // starts out as LIKE and is then refined by the switch below.
@@ -168,33 +168,33 @@ namespace galrarix.Query.Library
                             arrayFlag = true;
                             if (filterItem.items[0].value.StartsWith("<<!"))
                             {
-                                filterItem.op = FilterOperator.IN_not;
+                                filterItem.op = FilterOperator.NotIn;
                             }
                             else
                             {
-                                filterItem.op = FilterOperator.IN;
+                                filterItem.op = FilterOperator.In;
                             }
                         }
                         else
                         {
-                            filterItem.op = FilterOperator.LIKE;
+                            filterItem.op = FilterOperator.IsLike;
                         }
                     }
                     // arrayFlag marks the cases whose values still need the list, range or blank
                     // handling that follows.
                     switch (filterItem.op)
                     {
-                        case FilterOperator.EQ:
+                        case FilterOperator.Equal:
                             if (filterItem.items[0].value.Length == 0 || filterItem.items[0].value.Equals(ALL) || filterItem.items[0].value.StartsWith("<<"))
                             {
                                 arrayFlag = true;
                             }
                             break;
-                        case FilterOperator.LIKE:
-                        case FilterOperator.LIKE_not:
+                        case FilterOperator.IsLike:
+                        case FilterOperator.NotIsLike:
                             arrayFlag = true;
                             break;
-                        case FilterOperator.ALL:
+                        case FilterOperator.All:
                             // A leftover ALL whose value is no longer ALL means the user typed
                             // something: two values become a LIKE range on the first drill down, a
                             // single value becomes EQ, NULL or NULL_not.
@@ -204,7 +204,7 @@ namespace galrarix.Query.Library
                                 {
                                     if (filterItem.items[0].value.Length > 0 || filterItem.items[1].value.Length > 0)
                                     { //remove ALL operator upon first drill down
-                                        filterItem.op = FilterOperator.LIKE;
+                                        filterItem.op = FilterOperator.IsLike;
                                         arrayFlag = true;
                                     }
                                 }
@@ -215,31 +215,31 @@ namespace galrarix.Query.Library
                                     // second item instead of an EQ match.
                                     if (!singleValsOnly && filterItem.items.Count == 1 && filterItem.items[0].value.Contains("{") && filterItem.items[0].value.Contains("}"))
                                     { //allow for templateUI drills and server table join tags
-                                        filterItem.op = FilterOperator.LIKE;
+                                        filterItem.op = FilterOperator.IsLike;
                                         filterItem.items.Add(new FilterValue(filterItem.items[0].value));
                                     }
                                     else
                                     {
-                                        filterItem.op = FilterOperator.EQ;
+                                        filterItem.op = FilterOperator.Equal;
                                         if (filterItem.items[0].value.Equals("<null>"))
                                         {
-                                            filterItem.op = FilterOperator.NULL;
+                                            filterItem.op = FilterOperator.IsNull;
                                         }
                                         if (filterItem.items[0].value.Equals("!<null>"))
                                         {
-                                            filterItem.op = FilterOperator.NULL_not;
+                                            filterItem.op = FilterOperator.NotIsNull;
                                         }
                                     }
                                 }
                             }
                             break;
-                        case FilterOperator.NULL:
+                        case FilterOperator.IsNull:
                             if (filterItem.items[0].value.Length == 0 || filterItem.items[0].value.Equals(ALL))
                             {
                                 arrayFlag = true;
                             }
                             break;
-                        case FilterOperator.Empty:
+                        case FilterOperator.None:
                             // With no operator set, any value of two or more characters or any
                             // "<<" list goes on to array handling, except tag values that contain
                             // braces.
@@ -274,7 +274,7 @@ namespace galrarix.Query.Library
                             {
                                 if (secondValue.Length == 0 || secondValue.Equals(ALL) || secondValue.Equals("<<<ALL>"))
                                 {
-                                    filterItem.op = FilterOperator.ALL;
+                                    filterItem.op = FilterOperator.All;
                                     filterItem.items[0].value = "<ALL>";
                                     // Jumps past the list and range handling straight to the
                                     // inline-operator pass, keeping the "<ALL>" just written.
@@ -284,7 +284,7 @@ namespace galrarix.Query.Library
 
                             if (firstValue.StartsWith("<<!"))
                             {
-                                filterItem.op = FilterOperator.IN_not;
+                                filterItem.op = FilterOperator.NotIn;
                                 filterItem.items.Clear();
                                 if (preserveShevrons)
                                 {
@@ -302,7 +302,7 @@ namespace galrarix.Query.Library
                             }
                             else
                             {
-                                filterItem.op = FilterOperator.IN;
+                                filterItem.op = FilterOperator.In;
                                 filterItem.items.Clear();
                                 if (preserveShevrons)
                                 {
@@ -322,7 +322,7 @@ namespace galrarix.Query.Library
                                         if (secondValue.Equals(ALL) || secondValue.Equals("<<<ALL>") || secondValue.Equals("<<<like><ALL>"))
                                         {
                                             filterItem.items.Clear();
-                                            filterItem.op = FilterOperator.ALL;
+                                            filterItem.op = FilterOperator.All;
                                             filterItem.items.Add(new FilterValue(ALL));
                                         }
                                         else if (secondValue.StartsWith("<<"))
@@ -337,7 +337,7 @@ namespace galrarix.Query.Library
                                             // begins with the ALL code as no constraint.
                                             if (secondValue.StartsWith(ALL) || secondValue.Length == 0)
                                             {
-                                                filterItem.op = FilterOperator.ALL;
+                                                filterItem.op = FilterOperator.All;
                                                 filterItem.items.Clear();
                                                 filterItem.items.Add(new FilterValue(ALL));
                                             }
@@ -364,7 +364,7 @@ namespace galrarix.Query.Library
                                         if (secondValue.Equals(ALL) || secondValue.Equals("<<<ALL>"))
                                         {
                                             filterItem.items.Clear();
-                                            filterItem.op = FilterOperator.ALL;
+                                            filterItem.op = FilterOperator.All;
                                             filterItem.items.Add(new FilterValue(ALL));
                                         }
                                         else if (secondValue.StartsWith("<<"))
@@ -378,7 +378,7 @@ namespace galrarix.Query.Library
                                             if (secondValue.StartsWith(ALL) || secondValue.Length == 0)
                                             {
                                                 filterItem.items.Clear();
-                                                filterItem.op = FilterOperator.ALL;
+                                                filterItem.op = FilterOperator.All;
                                                 filterItem.items.Add(new FilterValue(ALL));
                                             }
                                             else
@@ -415,15 +415,15 @@ namespace galrarix.Query.Library
                             {
                                 if (filterItem.items[1].value.Length == 0)
                                 { //-blank- for no constraint on field
-                                    filterItem.op = FilterOperator.ALL; //is ALL
+                                    filterItem.op = FilterOperator.All; //is ALL
                                 }
                                 else if (filterItem.items[0].value.Equals("<ALL>"))
                                 { //-blank- to <ALL>
-                                    filterItem.op = FilterOperator.ALL; //is ALL
+                                    filterItem.op = FilterOperator.All; //is ALL
                                 }
                                 else
                                 { //-blank- to value: up to the second value
-                                    filterItem.op = FilterOperator.LTE;
+                                    filterItem.op = FilterOperator.LessEqual;
                                     // LTE keeps its bound in items[0], so the upper value moves
                                     // there; the later trimming drops items[1].
                                     filterItem.items[0].value = filterItem.items[1].value;
@@ -431,16 +431,16 @@ namespace galrarix.Query.Library
                             }
                             else
                             {
-                                filterItem.op = FilterOperator.ALL;
+                                filterItem.op = FilterOperator.All;
                             }
                         }
                         else if (filterItem.items.Count == 1)
                         {
-                            filterItem.op = FilterOperator.GTE; //single value GTE
+                            filterItem.op = FilterOperator.GreaterEqual; //single value GTE
                         }
                         else if (filterItem.items[1].value.Length == 0 || filterItem.items[1].value.Equals("<ALL>"))
                         {
-                            filterItem.op = FilterOperator.GTE; //single value GTE
+                            filterItem.op = FilterOperator.GreaterEqual; //single value GTE
                         }
                     }
                 }
@@ -477,10 +477,10 @@ EndProc:
                         switch (inlineText)
                         {
                             case "=":
-                                filterItem.op = FilterOperator.EQ;
+                                filterItem.op = FilterOperator.Equal;
                                 if (secondText.Equals(ALL))
                                 {
-                                    filterItem.op = FilterOperator.ALL;
+                                    filterItem.op = FilterOperator.All;
                                     filterItem.items[0].value = "<ALL>";
                                 }
                                 else
@@ -492,12 +492,12 @@ EndProc:
                             case "<":
                                 if (secondText.Equals(ALL))
                                 {
-                                    filterItem.op = FilterOperator.ALL;
+                                    filterItem.op = FilterOperator.All;
                                     filterItem.items[0].value = "<ALL>";
                                 }
                                 else
                                 {
-                                    filterItem.op = FilterOperator.LT;
+                                    filterItem.op = FilterOperator.Less;
                                     filterItem.items[0].value = secondText;
                                 }
                                 break;
@@ -505,12 +505,12 @@ EndProc:
                             case "<=":
                                 if (secondText.Equals(ALL))
                                 {
-                                    filterItem.op = FilterOperator.ALL;
+                                    filterItem.op = FilterOperator.All;
                                     filterItem.items[0].value = "<ALL>";
                                 }
                                 else
                                 {
-                                    filterItem.op = FilterOperator.LTE;
+                                    filterItem.op = FilterOperator.LessEqual;
                                     filterItem.items[0].value = secondText;
                                 }
                                 break;
@@ -518,12 +518,12 @@ EndProc:
                             case ">":
                                 if (secondText.Equals(ALL))
                                 {
-                                    filterItem.op = FilterOperator.ALL;
+                                    filterItem.op = FilterOperator.All;
                                     filterItem.items[0].value = "<ALL>";
                                 }
                                 else
                                 {
-                                    filterItem.op = FilterOperator.GT;
+                                    filterItem.op = FilterOperator.Greater;
                                     filterItem.items[0].value = secondText;
                                 }
                                 break;
@@ -531,12 +531,12 @@ EndProc:
                             case ">=":
                                 if (secondText.Equals(ALL))
                                 {
-                                    filterItem.op = FilterOperator.ALL;
+                                    filterItem.op = FilterOperator.All;
                                     filterItem.items[0].value = "<ALL>";
                                 }
                                 else
                                 {
-                                    filterItem.op = FilterOperator.GTE;
+                                    filterItem.op = FilterOperator.GreaterEqual;
                                     filterItem.items[0].value = secondText;
                                 }
                                 break;
@@ -546,12 +546,12 @@ EndProc:
                             case cIN:
                                 if (secondText.Equals(ALL) || secondText.Equals(""))
                                 {
-                                    filterItem.op = FilterOperator.ALL;
+                                    filterItem.op = FilterOperator.All;
                                     filterItem.items[0].value = "<ALL>";
                                 }
                                 else
                                 {
-                                    filterItem.op = FilterOperator.IN;
+                                    filterItem.op = FilterOperator.In;
                                     InOperatorDisplayToArray(filterItem);
                                 }
                                 break;
@@ -559,12 +559,12 @@ EndProc:
                             case cLIKE:
                                 if (secondText.Equals(ALL) || secondText.Length == 0)
                                 {
-                                    filterItem.op = FilterOperator.ALL;
+                                    filterItem.op = FilterOperator.All;
                                     filterItem.items[0].value = "<ALL>";
                                 }
                                 else
                                 {
-                                    filterItem.op = FilterOperator.contains;
+                                    filterItem.op = FilterOperator.IsLike;
                                     filterItem.items[0].value = secondText;
                                 }
                                 break;
@@ -572,16 +572,16 @@ EndProc:
                             case cNULL:
                                 if (secondText.Equals(ALL))
                                 {
-                                    filterItem.op = FilterOperator.ALL;
+                                    filterItem.op = FilterOperator.All;
                                     filterItem.items[0].value = "<ALL>";
                                 }
-                                else if ((filterItem.op == FilterOperator.IN || filterItem.op == FilterOperator.IN_not) && filterItem.items.Count > 1 || filterItem.op == FilterOperator.NULL_not && secondText.Length == 0)
+                                else if ((filterItem.op == FilterOperator.In || filterItem.op == FilterOperator.NotIn) && filterItem.items.Count > 1 || filterItem.op == FilterOperator.NotIsNull && secondText.Length == 0)
                                 {
                                     //proceed..
                                 }
-                                else if (filterItem.op == FilterOperator.IN_not && secondText.Length == 0 && filterItem.items.Count == 1)
+                                else if (filterItem.op == FilterOperator.NotIn && secondText.Length == 0 && filterItem.items.Count == 1)
                                 {
-                                    filterItem.op = FilterOperator.NULL_not;
+                                    filterItem.op = FilterOperator.NotIsNull;
                                     filterItem.items[0].value = NOT_null;
                                     filterItem.items[0].unresolvedValue = NOT_null;
                                 }
@@ -590,7 +590,7 @@ EndProc:
                                     // The null code with any other operator becomes a plain NULL
                                     // test; unresolvedValue is set too so later display shows the
                                     // code.
-                                    filterItem.op = FilterOperator.NULL;
+                                    filterItem.op = FilterOperator.IsNull;
                                     filterItem.items[0].value = cNULL;
                                     filterItem.items[0].unresolvedValue = cNULL;
                                 }
@@ -602,53 +602,53 @@ EndProc:
                                 // than a text comparison against it.
                                 if (secondText.Equals(cNULL))
                                 {
-                                    filterItem.op = FilterOperator.NULL_not;
+                                    filterItem.op = FilterOperator.NotIsNull;
                                     filterItem.items[0].value = cNULL;
                                 }
                                 else
                                 {
-                                    filterItem.op = FilterOperator.NE;
+                                    filterItem.op = FilterOperator.NotEqual;
                                     filterItem.items[0].value = secondText;
                                 }
                                 break;
 
                             case "!<":
-                                filterItem.op = FilterOperator.LT_not;
+                                filterItem.op = FilterOperator.NotLess;
                                 filterItem.items[0].value = secondText;
                                 break;
 
                             case "!<=":
-                                filterItem.op = FilterOperator.LTE_not;
+                                filterItem.op = FilterOperator.NotLessEqual;
                                 filterItem.items[0].value = secondText;
                                 break;
 
                             case "!>":
-                                filterItem.op = FilterOperator.GT_not;
+                                filterItem.op = FilterOperator.NotGreater;
                                 filterItem.items[0].value = secondText;
                                 break;
 
                             case "!>=":
-                                filterItem.op = FilterOperator.GTE_not;
+                                filterItem.op = FilterOperator.NotGreaterEqual;
                                 filterItem.items[0].value = secondText;
                                 break;
 
                             case NOT_in:
-                                filterItem.op = FilterOperator.IN_not;
+                                filterItem.op = FilterOperator.NotIn;
                                 InOperatorDisplayToArray(filterItem, true, true);
                                 break;
 
                             case NOT_like:
-                                filterItem.op = FilterOperator.contains_not;
+                                filterItem.op = FilterOperator.NotIsLike;
                                 filterItem.items[0].value = secondText;
                                 break;
 
                             case NOT_null:
-                                filterItem.op = FilterOperator.NULL_not;
+                                filterItem.op = FilterOperator.NotIsNull;
                                 filterItem.items[0].value = NOT_null;
                                 break;
 
                             case ALL:
-                                filterItem.op = FilterOperator.ALL;
+                                filterItem.op = FilterOperator.All;
                                 break;
 
                             default:
@@ -658,7 +658,7 @@ EndProc:
                                 {
                                     if (inlineText.StartsWith("<<!"))
                                     {
-                                        filterItem.op = FilterOperator.IN_not;
+                                        filterItem.op = FilterOperator.NotIn;
                                         filterItem.items.Clear();
                                         if (preserveShevrons)
                                         {
@@ -673,7 +673,7 @@ EndProc:
                                     }
                                     else
                                     {
-                                        filterItem.op = FilterOperator.IN;
+                                        filterItem.op = FilterOperator.In;
                                         filterItem.items.Clear();
                                         if (preserveShevrons)
                                         {
@@ -705,20 +705,20 @@ EndProc:
                 // copied into items[0] above is the only one that survives.
                 switch (filterItem.op)
                 {
-                    case FilterOperator.LIKE:
-                    case FilterOperator.LIKE_not:
-                    case FilterOperator.IN:
-                    case FilterOperator.IN_not:
+                    case FilterOperator.IsLike:
+                    case FilterOperator.NotIsLike:
+                    case FilterOperator.In:
+                    case FilterOperator.NotIn:
                         break;
 
-                    case FilterOperator.NULL:
+                    case FilterOperator.IsNull:
                         if (filterItem.items.Count >= 1 && singleValsOnly)
                         {
                             // Values holding "{%" or "{@" tags are compared as values, so in
                             // single-value mode NULL is turned back to EQ for them.
                             if (filterItem.items[0].value.Contains("{%") || filterItem.items[0].value.Contains("{@"))
                             {
-                                filterItem.op = FilterOperator.EQ;
+                                filterItem.op = FilterOperator.Equal;
                             }
                         }
 
@@ -728,17 +728,17 @@ EndProc:
                         {
                             if (filterItem.items.Count == 1)
                             {
-                                filterItem.op = FilterOperator.EQ;
+                                filterItem.op = FilterOperator.Equal;
                             }
                             else
                             {
-                                filterItem.op = FilterOperator.LIKE;
+                                filterItem.op = FilterOperator.IsLike;
                             }
                         }
 
                         // A NULL filter that became EQ keeps just its first value, while one that
                         // became LIKE keeps the whole list.
-                        if (filterItem.items.Count > 1 && filterItem.op != FilterOperator.LIKE)
+                        if (filterItem.items.Count > 1 && filterItem.op != FilterOperator.IsLike)
                         {
                             // Items are removed from the end toward index 1 so the indexes still
                             // to be visited do not shift.
@@ -762,7 +762,7 @@ EndProc:
 
                 //list handling tweaks
                 if (singleValsOnly && filterItem.items.Count == 1
-                    && filterItem.op == FilterOperator.EQ && !filterItem.codePath.Contains("/"))
+                    && filterItem.op == FilterOperator.Equal && !filterItem.codePath.Contains("/"))
                 {
                     string value = filterItem.items[0].value;
                     if (value.Contains(",") || value.Contains("|"))
@@ -771,7 +771,7 @@ EndProc:
                         // pieces from ",," or a trailing comma are kept as empty items.
                         value = value.Replace(",", "|");
                         string[] ar = value.Split('|');
-                        filterItem.op = FilterOperator.IN;
+                        filterItem.op = FilterOperator.In;
                         filterItem.items.Clear();
                         for (int i = 0; i < ar.Length; i++)
                         {
@@ -851,7 +851,7 @@ EndProc:
                     // it is formatted as text.
                     switch (GetDataTypeBase(filterItem))
                     {
-                        case Field.CalDataTypeBase.DateTime:
+                        case Field.CalDataTypeBase.Date:
                             if (galrarix.Library.Data.IsDate(unresolvedValue, false))
                             {
                                 return Strings.FormatObject(galrarix.Library.Data.ValDateTime(unresolvedValue, false), useLocalFormat);
@@ -875,50 +875,50 @@ EndProc:
             // Empty without going through the switch.
             if (opCommand == null || opCommand.Length == 0 || opCommand.Length > 8)
             {
-                return FilterOperator.Empty;
+                return FilterOperator.None;
             }
 
             switch (opCommand)
             {
                 case "=":
-                    return FilterOperator.EQ;
+                    return FilterOperator.Equal;
                 case "<":
-                    return FilterOperator.LT;
+                    return FilterOperator.Less;
                 case "<=":
-                    return FilterOperator.LTE;
+                    return FilterOperator.LessEqual;
                 case ">":
-                    return FilterOperator.GT;
+                    return FilterOperator.Greater;
                 case ">=":
-                    return FilterOperator.GTE;
+                    return FilterOperator.GreaterEqual;
                 case cIN:
-                    return FilterOperator.IN;
+                    return FilterOperator.In;
                 case cLIKE:
-                    return FilterOperator.contains;
+                    return FilterOperator.IsLike;
                 case cNULL:
-                    return FilterOperator.NULL;
+                    return FilterOperator.IsNull;
                 // "<>" and "!=" both mean NE; GetOperatorCode returns "!=" for NE.
                 case "<>":
-                    return FilterOperator.NE;
+                    return FilterOperator.NotEqual;
                 case "!=":
-                    return FilterOperator.NE;
+                    return FilterOperator.NotEqual;
                 case "!<":
-                    return FilterOperator.LT_not;
+                    return FilterOperator.NotLess;
                 case "!<=":
-                    return FilterOperator.LTE_not;
+                    return FilterOperator.NotLessEqual;
                 case "!>":
-                    return FilterOperator.GT_not;
+                    return FilterOperator.NotGreater;
                 case "!>=":
-                    return FilterOperator.GTE_not;
+                    return FilterOperator.NotGreaterEqual;
                 case NOT_in:
-                    return FilterOperator.IN_not;
+                    return FilterOperator.NotIn;
                 case NOT_like:
-                    return FilterOperator.contains_not;
+                    return FilterOperator.NotIsLike;
                 case NOT_null:
-                    return FilterOperator.NULL_not;
+                    return FilterOperator.NotIsNull;
                 case ALL:
-                    return FilterOperator.ALL;
+                    return FilterOperator.All;
                 default:
-                    return FilterOperator.Empty;
+                    return FilterOperator.None;
             }
         }
 
@@ -928,47 +928,47 @@ EndProc:
             {
                 // ALL, LIKE and LIKE_not have no text code and return "" like Empty, so
                 // GetOperator cannot map them back from this output.
-                case FilterOperator.Empty:
+                case FilterOperator.None:
                     return "";
-                case FilterOperator.ALL:
+                case FilterOperator.All:
                     return "";
-                case FilterOperator.EQ:
+                case FilterOperator.Equal:
                     return "=";
-                case FilterOperator.NE:
+                case FilterOperator.NotEqual:
                     return "!=";
-                case FilterOperator.LIKE:
+                case FilterOperator.IsLike:
                     return "";
-                case FilterOperator.LIKE_not:
+                case FilterOperator.NotIsLike:
                     return "";
-                case FilterOperator.IN:
+                case FilterOperator.In:
                     return cIN;
-                case FilterOperator.IN_not:
+                case FilterOperator.NotIn:
                     return NOT_in;
-                case FilterOperator.GT:
+                case FilterOperator.Greater:
                     return ">";
-                case FilterOperator.GT_not:
+                case FilterOperator.NotGreater:
                     return "!>";
-                case FilterOperator.GTE:
+                case FilterOperator.GreaterEqual:
                     return ">=";
-                case FilterOperator.GTE_not:
+                case FilterOperator.NotGreaterEqual:
                     return "!>=";
-                case FilterOperator.LT:
+                case FilterOperator.Less:
                     return "<";
-                case FilterOperator.LT_not:
+                case FilterOperator.NotLess:
                     return "!<";
-                case FilterOperator.LTE:
+                case FilterOperator.LessEqual:
                     return "<=";
-                case FilterOperator.LTE_not:
+                case FilterOperator.NotLessEqual:
                     return "!<=";
                 // contains and contains_not use literal codes here, while GetOperator matches
                 // cLIKE and NOT_like for them.
-                case FilterOperator.contains:
+                case FilterOperator.IsLike:
                     return "<like>";
-                case FilterOperator.contains_not:
+                case FilterOperator.NotIsLike:
                     return "!<like>";
-                case FilterOperator.NULL:
+                case FilterOperator.IsNull:
                     return cNULL;
-                case FilterOperator.NULL_not:
+                case FilterOperator.NotIsNull:
                     return NOT_null;
                 default:
                     return "";
@@ -1002,7 +1002,7 @@ EndProc:
                     {
                         Item cloneItem = queryItem.Clone();
                         Process process = new Process(core);
-                        process.Validate(userSessionId, cloneItem, ValidLevel.afterSQLSeleted);
+                        process.Validate(userSessionId, cloneItem, ValidLevel.Resolve);
                         evalMethods.queryItem = cloneItem;
                     }
                     else
@@ -1164,9 +1164,9 @@ EndProc:
 
                 // A NULL filter whose single value resolved to something other than the null code
                 // (in any case) now compares against a real value, so it becomes EQ.
-                if (filterItem.op == FilterOperator.NULL && filterItem.items.Count == 1 && !filterItem.items[0].value.Equals(cNULL, StringComparison.OrdinalIgnoreCase))
+                if (filterItem.op == FilterOperator.IsNull && filterItem.items.Count == 1 && !filterItem.items[0].value.Equals(cNULL, StringComparison.OrdinalIgnoreCase))
                 {
-                    filterItem.op = FilterOperator.EQ;
+                    filterItem.op = FilterOperator.Equal;
                 }
             }
 

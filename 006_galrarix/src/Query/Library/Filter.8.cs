@@ -104,8 +104,8 @@ namespace galrarix.Query.Library
                             // List filters are handled once per value, but each pass rebuilds the
                             // whole list. After the first pass the placeholders are gone, so later
                             // passes change nothing.
-                            if (filterItem.op == Command.FilterOperator.ListContains ||
-                                filterItem.op == Command.FilterOperator.ListContainsExclude) //special list filters
+                            if (filterItem.op == Command.FilterOperator.In ||
+                                filterItem.op == Command.FilterOperator.NotIn) //special list filters
                             {
                                 string detailPlaceholder = "{@" + filterItem.name + "}";
                                 string identPlaeholder = "{@" + filterItem.name + "2}";
@@ -131,7 +131,7 @@ namespace galrarix.Query.Library
                                 {
                                     if (encodeHTML)
                                     {
-                                        if (filterItem.op == Command.FilterOperator.ListContainsExclude)
+                                        if (filterItem.op == Command.FilterOperator.NotIn)
                                             buffer = buffer.Replace(detailPlaceholder, galrarix.Library.Strings.UrlEncode("!<in>"));
                                         else
                                             buffer = buffer.Replace(detailPlaceholder, galrarix.Library.Strings.UrlEncode("<in>"));
@@ -139,7 +139,7 @@ namespace galrarix.Query.Library
                                     }
                                     else
                                     {
-                                        if (filterItem.op == Command.FilterOperator.ListContainsExclude)
+                                        if (filterItem.op == Command.FilterOperator.NotIn)
                                             buffer = buffer.Replace(detailPlaceholder, "!<in>");
                                         else
                                             buffer = buffer.Replace(detailPlaceholder, "<in>");
@@ -150,14 +150,14 @@ namespace galrarix.Query.Library
                                 {
                                     if (encodeHTML)
                                     {
-                                        if (filterItem.op == Command.FilterOperator.ListContainsExclude)
+                                        if (filterItem.op == Command.FilterOperator.NotIn)
                                             buffer = buffer.Replace(detailPlaceholder, galrarix.Library.Strings.UrlEncode("<<!" + sb.ToString()));
                                         else
                                             buffer = buffer.Replace(detailPlaceholder, galrarix.Library.Strings.UrlEncode("<<" + values));
                                     }
                                     else
                                     {
-                                        if (filterItem.op == Command.FilterOperator.ListContainsExclude)
+                                        if (filterItem.op == Command.FilterOperator.NotIn)
                                             buffer = buffer.Replace(detailPlaceholder, "<<!" + values);
                                         else
                                             buffer = buffer.Replace(detailPlaceholder, "<<" + values);
@@ -215,8 +215,8 @@ namespace galrarix.Query.Library
                 int itemVisibleCount = 0;
                 // Chart map and motion modes leave an output placeholder in place when its value
                 // is null. Other modes replace it with an empty string.
-                bool excludeNullValues = queryItem.mode == galrarix.Query.QueryMode.ChartMap ||
-                                            queryItem.mode == galrarix.Query.QueryMode.ChartMotion;
+                bool excludeNullValues = queryItem.mode == galrarix.Query.QueryMode.Aggregation ||
+                                            queryItem.mode == galrarix.Query.QueryMode.Aggregation;
                 // Output items of the clone and the parent are matched by position, so both lists
                 // must be the same length and in the same order. The current values, held in tag,
                 // are copied from the parent.

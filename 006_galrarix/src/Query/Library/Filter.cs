@@ -99,12 +99,12 @@ namespace galrarix.Query.Library
             }
 
             CalDataType dataType = Output.GetDataType(oi);
-            if (dataType == CalDataType.Unknown)
+            if (dataType == CalDataType.None)
             { 
                 return value;
             }
         
-            if (dataType == CalDataType.Text)
+            if (dataType == CalDataType.String)
             {
                 if (value.Length == 0)
                 {
@@ -120,7 +120,7 @@ namespace galrarix.Query.Library
                 return value;
             }
         
-            if (dataType == CalDataType.Decimal || dataType == CalDataType.Long || dataType ==CalDataType.Integer || dataType == CalDataType.InitialFoldingState)
+            if (dataType == CalDataType.Decimal || dataType == CalDataType.Integer || dataType ==CalDataType.Integer || dataType == CalDataType.Integer)
             {
                 if ((value.Equals("0") || value.Length == 0))
                 {
@@ -132,7 +132,7 @@ namespace galrarix.Query.Library
                 return value;
             }
 
-            if(dataType == CalDataType.Date || dataType == CalDataType.DateTime || dataType == CalDataType.InitialFoldingStateDate)
+            if(dataType == CalDataType.Date || dataType == CalDataType.DateTime || dataType == CalDataType.Date)
             {
                 if (value.Equals("0")|| value.Length == 0)
                 {
@@ -344,7 +344,7 @@ namespace galrarix.Query.Library
 
                                 foreach (var oi2 in queryItem.output.items)
                                 {
-                                    if (oi2.function == OutputFunction.DrillQuery)
+                                    if (oi2.function == OutputFunction.DrillLink)
                                     {
                                         i2++;
                                         //Check block. "Dimensions.Id".
@@ -420,7 +420,7 @@ namespace galrarix.Query.Library
             // the operator-based branch.
             bool excludeFilters = true;
 
-            if (fi.op == FilterOperator.Exclude)
+            if (fi.op == FilterOperator.NotIn)
             {
                 excludeFilters = false;
             }

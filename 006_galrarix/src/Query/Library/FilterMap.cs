@@ -880,7 +880,7 @@ update ""mdReportRows"" SET ""LineCategory"" = {/Category}
             // For NotInList with several values, they are merged into one "<<" list. Exact
             // duplicates, blanks and "<ALL>" are skipped. "|" is used as the separator if any
             // value contains it, otherwise ",".
-            if (fi.op == Query.Command.FilterOperator.NotInList && fi.items.Count > 1)
+            if (fi.op == Query.Command.FilterOperator.NotIn && fi.items.Count > 1)
             {
                 string InListValues = "";
                 string InListDel = ",";

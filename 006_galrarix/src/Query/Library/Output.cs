@@ -168,7 +168,7 @@ namespace galrarix.Query.Library {
 								// The format target depends on the column type: date/time types
 								// take fmt as a date format, Week as a period format, and numbers
 								// are parsed into parts.
-								if (GetDataTypeBase(outputItem) == Field.CalDataTypeBase.DateTimeGroup) {
+								if (GetDataTypeBase(outputItem) == Field.CalDataTypeBase.Date) {
 
 									if (f.fDate == null) f.fDate = new OutputFormatDate();
 									f.fDate.format = fmt;
@@ -270,7 +270,7 @@ namespace galrarix.Query.Library {
 
 					OutputItem outputItem = outputs.items[i];
 					// Resolves the data type once and stores it, so later type switches use it.
-					if (outputItem.dataType == Field.CalDataType.Unknown && outputItem.details != null)
+					if (outputItem.dataType == Field.CalDataType.None && outputItem.details != null)
 						outputItem.dataType = GetDataType(outputItem);
 					if (!outputItem.hidden) {
 
@@ -296,9 +296,9 @@ namespace galrarix.Query.Library {
 								case Field.CalDataType.Time: width = 60; break;
 								case Field.CalDataType.FileExt: width = 30; break;
 								case Field.CalDataType.Gender: width = 80; break;
-								case Field.CalDataType.Numeric: width = 50; break;
+								case Field.CalDataType.Decimal: width = 50; break;
 								case Field.CalDataType.Decimal: width = 80; break;
-								case Field.CalDataType.Money: width = 80; break;
+								case Field.CalDataType.Currency: width = 80; break;
 								case Field.CalDataType.Measure: width = 50; break;
 								case Field.CalDataType.GeoLocation: width = 100; break;
 								case Field.CalDataType.WebUrl: // Width taken from the expression where it is given
@@ -332,7 +332,7 @@ namespace galrarix.Query.Library {
 									} else if (mustHaveWidth) width = 100;
 									else width = 0;
 									break;
-								case Field.CalDataType.Text:
+								case Field.CalDataType.String:
 
 									// 80 default is for phones, emails, fax  etc.
 									width = 80;
@@ -616,14 +616,14 @@ namespace galrarix.Query.Library {
 					case OutputFunction.Sum: c = (localization != null) ? (c + localization.GetTextLang("DataSum", langCode)) : (c + "Sum"); break;
 					case OutputFunction.Count: c = (localization != null) ? (c + localization.GetTextLang("DataCount", langCode)) : (c + "Count"); break;
 					case OutputFunction.Average: c = (localization != null) ? (c + localization.GetTextLang("DataAverage", langCode)) : (c + "Average"); break;
-					case OutputFunction.DistinctSum: c = (localization != null) ? (c + localization.GetTextLang("DataDistinctSum", langCode)) : (c + "Distinct Sum"); break;
-					case OutputFunction.DistinctCount: c = (localization != null) ? (c + localization.GetTextLang("DataDistinctCount", langCode)) : (c + "Distinct Count"); break;
-					case OutputFunction.DistinctAverage: c = (localization != null) ? (c + localization.GetTextLang("DataDistinctAverage", langCode)) : (c + "Distinct Average"); break;
+					case OutputFunction.SumDistinct: c = (localization != null) ? (c + localization.GetTextLang("DataDistinctSum", langCode)) : (c + "Distinct Sum"); break;
+					case OutputFunction.CountDistinct: c = (localization != null) ? (c + localization.GetTextLang("DataDistinctCount", langCode)) : (c + "Distinct Count"); break;
+					case OutputFunction.AverageDistinct: c = (localization != null) ? (c + localization.GetTextLang("DataDistinctAverage", langCode)) : (c + "Distinct Average"); break;
 					case OutputFunction.Minimum: c = (localization != null) ? (c + localization.GetTextLang("DataMinimum", langCode)) : (c + "Minimum"); break;
 					case OutputFunction.Maximum: c = (localization != null) ? (c + localization.GetTextLang("DataMaximum", langCode)) : (c + "Maximum"); break;
 					case OutputFunction.Expression: c = (localization != null) ? (c + localization.GetTextLang("QueryExpression", langCode)) : (c + "Expression"); break;
-					case OutputFunction.CodeColumn: c = (localization != null) ? (c + localization.GetTextLang("Code", langCode)) : (c + "Code Column"); break;
-					case OutputFunction.DescriptionColumn: c = (localization != null) ? (c + localization.GetTextLang("Description", langCode)) : (c + "Description Column"); break;
+					case OutputFunction.LookupCode: c = (localization != null) ? (c + localization.GetTextLang("Code", langCode)) : (c + "Code Column"); break;
+					case OutputFunction.LookupDesc: c = (localization != null) ? (c + localization.GetTextLang("Description", langCode)) : (c + "Description Column"); break;
 					case OutputFunction.None: break;
 				}
 
@@ -775,7 +775,7 @@ namespace galrarix.Query.Library {
 
 				switch (outputItem.function) {
 					case OutputFunction.Expression:
-					case OutputFunction.QueryBuilder:
+					case OutputFunction.SubQuery:
 
 						break;
 					default:
@@ -1031,8 +1031,8 @@ namespace galrarix.Query.Library {
 
 			} else {
 
-				if (outputItem.function == OutputFunction.Expression || outputItem.function == OutputFunction.QueryBuilder ||
-					outputItem.function == OutputFunction.MetaTableColumnsOutputs) return "";
+				if (outputItem.function == OutputFunction.Expression || outputItem.function == OutputFunction.SubQuery ||
+					outputItem.function == OutputFunction.DrillLink) return "";
 
 				if (outputItem.attributes.other.Length > 0) {
 					string dynVal = outputItem.attributes.GetDynamicFilterValue();
@@ -1200,13 +1200,13 @@ namespace galrarix.Query.Library {
 							if ((outputItem.details as galrarix.Query.Editor.ItemDetails).field != null) {
 								if ((outputItem.details as galrarix.Query.Editor.ItemDetails).field.behaviour.filter.validationMethod == Field.FilterValidationMethod.ValueList)
 									return false;
-								else if ((outputItem.details as Editor.ItemDetails).field.dataTypeBase == Field.CalDataTypeBase.DateTimeGroup) return false;
+								else if ((outputItem.details as Editor.ItemDetails).field.dataTypeBase == Field.CalDataTypeBase.Date) return false;
 							}
 						} else if (outputItem.details is Command.Objects.ItemDetails) {
 							if ((outputItem.details as Command.Objects.ItemDetails).field != null) {
 								if ((outputItem.details as Command.Objects.ItemDetails).field.behaviour.filter.validationMethod == Field.FilterValidationMethod.ValueList)
 									return false;
-								else if ((outputItem.details as Command.Objects.ItemDetails).field.dataTypeBase == Field.CalDataTypeBase.DateTimeGroup) return false;
+								else if ((outputItem.details as Command.Objects.ItemDetails).field.dataTypeBase == Field.CalDataTypeBase.Date) return false;
 							}
 						}
 					}
@@ -1307,7 +1307,7 @@ namespace galrarix.Query.Library {
 											buffer = buffer.Replace(outputExpBlock, "(CurrentRow.cell(" + i2 + ").value)");
 											break;
 										} else if (ol2.codePath.StartsWith(outputItem.codePath)
-										 && ol2.function == OutputFunction.MetaTableColumnsOutputs) {
+										 && ol2.function == OutputFunction.DrillLink) {
                                             if (!buffer.Contains(outputExpBlock)) break;
 											buffer = buffer.Replace(outputExpBlock, "(CurrentRow.cell(" + i2 + ").value)");
 											break;
@@ -1339,7 +1339,7 @@ namespace galrarix.Query.Library {
 												buffer = buffer.Replace(outputExpBlock, "(CurrentRow.cell(" + i2 + ").value)");
 												break;
 											} else if (ol2.codePath.StartsWith(outputItem.codePath)
-											 && ol2.function == OutputFunction.MetaTableColumnsOutputs) {
+											 && ol2.function == OutputFunction.DrillLink) {
                                                 if (!buffer.Contains(outputExpBlock)) break;
 												buffer = buffer.Replace(outputExpBlock, "(CurrentRow.cell(" + i2 + ").value)");
 												break;
@@ -1363,7 +1363,7 @@ namespace galrarix.Query.Library {
 												buffer = buffer.Replace(outputExpBlock, "(CurrentRow.cell(" + i2 + ").value)");
 												break;
 											} else if (ol2.codePath.StartsWith(outputItem.codePath)
-											 && ol2.function == OutputFunction.MetaTableColumnsOutputs) {
+											 && ol2.function == OutputFunction.DrillLink) {
                                                 if (!buffer.Contains(outputExpBlock) ||
 												 !ol2.attributes.filterLink.Equals(outputItem.attributes.filterLink))
 													break;
@@ -1385,7 +1385,7 @@ namespace galrarix.Query.Library {
 												buffer = buffer.Replace(outputExpBlock, "(CurrentRow.cell(" + i2 + ").value)");
 												break;
 											} else if (ol2.codePath.StartsWith(outputItem.codePath)
-											 && ol2.function == OutputFunction.MetaTableColumnsOutputs) {
+											 && ol2.function == OutputFunction.DrillLink) {
                                                 if (!buffer.Contains(outputExpBlock)) break;
 												buffer = buffer.Replace(outputExpBlock, "(CurrentRow.cell(" + i2 + ").value)");
 												break;
@@ -1437,7 +1437,7 @@ namespace galrarix.Query.Library {
                             buffer = buffer.Replace(outputExpBlock, "PreviousRow.cell(" + replaceIndex + ").value");
                             found = true; break;
 
-                        } else if (outputItem.function == OutputFunction.MetaTableColumnsOutputs
+                        } else if (outputItem.function == OutputFunction.DrillLink
 							&& outputItem.attributes.subQuery != null && outputExpCall.Contains(".")) {
 
 							int cellIndex = -1;
@@ -1492,7 +1492,7 @@ namespace galrarix.Query.Library {
 
 		public static int GetDataLength(OutputItem outputItem) {
 			try {
-				if (GetDataType(outputItem) == Field.CalDataType.Text) {
+				if (GetDataType(outputItem) == Field.CalDataType.String) {
 					if (outputItem.details is Editor.ItemDetails) return (outputItem.details as Editor.ItemDetails).field.length;
 					else if (outputItem.details is Command.Objects.ItemDetails) return (outputItem.details as Command.Objects.ItemDetails).field.sql.length;
 				}
@@ -1533,26 +1533,26 @@ namespace galrarix.Query.Library {
 				switch (outputItem.function) {
 
 					case OutputFunction.Expression:
-					case OutputFunction.QueryBuilder:
-					case OutputFunction.MetaTableColumnsOutputs:
+					case OutputFunction.SubQuery:
+					case OutputFunction.DrillLink:
 
 						return outputItem.dataType;
 
 					case OutputFunction.Count:
-					case OutputFunction.DistinctCount: return Field.CalDataType.Numeric;
+					case OutputFunction.CountDistinct: return Field.CalDataType.Decimal;
 
 					case OutputFunction.Sum:
 					case OutputFunction.Average:
-					case OutputFunction.DistinctSum:
-					case OutputFunction.DistinctAverage: Field.CalDataType t = Field.CalDataType.Decimal;
+					case OutputFunction.SumDistinct:
+					case OutputFunction.AverageDistinct: Field.CalDataType t = Field.CalDataType.Decimal;
 						if (outputItem.details is galrarix.Query.Editor.ItemDetails)
 							t = (outputItem.details as galrarix.Query.Editor.ItemDetails).field.dataType;
 						else if (outputItem.details is galrarix.Query.Command.Objects.ItemDetails)
 							t = (outputItem.details as galrarix.Query.Command.Objects.ItemDetails).field.dataType;
 
 						switch (t) {
-							case Field.CalDataType.Numeric:
-							case Field.CalDataType.Money:
+							case Field.CalDataType.Decimal:
+							case Field.CalDataType.Currency:
 							case Field.CalDataType.Measure: return t;
 						}
 						return Field.CalDataType.Decimal; // Should help graphs
@@ -1571,29 +1571,29 @@ namespace galrarix.Query.Library {
 						else if (outputItem.details is galrarix.Query.Command.Objects.ItemDetails)
 							d = (outputItem.details as galrarix.Query.Command.Objects.ItemDetails).field.dataType;
 						else
-							d = Field.CalDataType.Text;
+							d = Field.CalDataType.String;
 
 						// Value and boolean lists display their descriptions, so they are typed as
 						// Text.
-						if (d != Field.CalDataType.Text)
+						if (d != Field.CalDataType.String)
 						{ // Lists are shown as text
 							Field.FilterValidationMethod t;
 							if (outputItem.details is galrarix.Query.Editor.ItemDetails) {
 								t = (outputItem.details as galrarix.Query.Editor.ItemDetails).field.behaviour.filter.validationMethod;
 								if (t == Field.FilterValidationMethod.BooleanList || t == Field.FilterValidationMethod.ValueList)
-									d = Field.CalDataType.Text;
+									d = Field.CalDataType.String;
 							} else if (outputItem.details is galrarix.Query.Command.Objects.ItemDetails) {
 								t = (outputItem.details as galrarix.Query.Command.Objects.ItemDetails).field.behaviour.filter.validationMethod;
 								if (t == Field.FilterValidationMethod.BooleanList || t == Field.FilterValidationMethod.ValueList)
-									d = Field.CalDataType.Text;
+									d = Field.CalDataType.String;
 							}
 						}
 						return d;
 
-					case OutputCalcFunc.Segment: return Field.CalDataType.Text;
+					case OutputCalcFunc.Segment: return Field.CalDataType.String;
 
 					case OutputCalcFunc.DateYearQuarter:
-					case OutputCalcFunc.DateYearMonth: return Field.CalDataType.Text;
+					case OutputCalcFunc.DateYearMonth: return Field.CalDataType.String;
 
 					case OutputCalcFunc.DateYear:
 					case OutputCalcFunc.DateQuarter:
@@ -1603,21 +1603,21 @@ namespace galrarix.Query.Library {
 					case OutputCalcFunc.DateWeekMonday:
 					case OutputCalcFunc.DateWeekDay:
 					case OutputCalcFunc.DateDay:
-					case OutputCalcFunc.DateDayOfYear: return Field.CalDataType.Numeric;
+					case OutputCalcFunc.DateDayOfYear: return Field.CalDataType.Decimal;
 
 					case OutputCalcFunc.DateTime: return Field.CalDataType.DateTime;
 					case OutputCalcFunc.DateTimeUTC: return Field.CalDataType.DateTimeUtc;
 
 					case OutputCalcFunc.TextDatePart: return Field.CalDataType.Date;
 					case OutputCalcFunc.TextTimePart: return Field.CalDataType.Time;
-					case OutputCalcFunc.TextHourPart: return Field.CalDataType.Text;
+					case OutputCalcFunc.TextHourPart: return Field.CalDataType.String;
 				}
 				#endregion
 
-				return Field.CalDataType.Unknown;
+				return Field.CalDataType.None;
 			} catch (Exception e) {
 				Log.ShowError(System.Reflection.MethodInfo.GetCurrentMethod().Name, e.Message);
-				return Field.CalDataType.Unknown;
+				return Field.CalDataType.None;
 			}
 		}
 
@@ -1630,14 +1630,14 @@ namespace galrarix.Query.Library {
 
 				switch (outputItem.function) {
 					case OutputFunction.Expression:
-					case OutputFunction.QueryBuilder:
-					case OutputFunction.MetaTableColumnsOutputs: return galrarix.Library.Types.GetDataTypeBase(outputItem.dataType);
+					case OutputFunction.SubQuery:
+					case OutputFunction.DrillLink: return galrarix.Library.Types.GetDataTypeBase(outputItem.dataType);
 					case OutputFunction.Sum:
 					case OutputFunction.Count:
 					case OutputFunction.Average:
-					case OutputFunction.DistinctSum:
-					case OutputFunction.DistinctCount:
-					case OutputFunction.DistinctAverage: return Field.CalDataTypeBase.Number;
+					case OutputFunction.SumDistinct:
+					case OutputFunction.CountDistinct:
+					case OutputFunction.AverageDistinct: return Field.CalDataTypeBase.Number;
 				}
 
 				// Filter calc, or an explicit request, reports the raw field's base type before
@@ -1645,20 +1645,20 @@ namespace galrarix.Query.Library {
 				if (outputItem.attributes.GetCalFunction() == OutputCalcFunc.Filter || getTypeBeforeFunctionsApply) {
 
 					if (outputItem.details is ItemDetails) {
-					if ((outputItem.details as ItemDetails).field == null) return Field.CalDataTypeBase.Unknown;
+					if ((outputItem.details as ItemDetails).field == null) return Field.CalDataTypeBase.None;
 						else return (outputItem.details as ItemDetails).field.dataTypeBase;
 
 					} else if (outputItem.details is Editor.ItemDetails) {
-					if ((outputItem.details as Editor.ItemDetails).field == null) return Field.CalDataTypeBase.Unknown;
+					if ((outputItem.details as Editor.ItemDetails).field == null) return Field.CalDataTypeBase.None;
 						else return (outputItem.details as Editor.ItemDetails).field.dataTypeBase;
 
-					} else return Field.CalDataTypeBase.Unknown;
+					} else return Field.CalDataTypeBase.None;
 
 				} else return galrarix.Library.Types.GetDataTypeBase(GetDataType(outputItem));
 
 			} catch (Exception e) {
 				Log.ShowError(System.Reflection.MethodInfo.GetCurrentMethod().Name, e.Message);
-				return Field.CalDataTypeBase.Unknown;
+				return Field.CalDataTypeBase.None;
 			}
 		}
 		public static void TreeNodeSet(Item queryItem, OutputItem outputItem, System.Windows.Forms.TreeNode node) {
@@ -1719,14 +1719,14 @@ namespace galrarix.Query.Library {
 						case OutputFunction.Sum: c += ":Sum"; break;
 						case OutputFunction.Count: c += ":Cnt"; break;
 						case OutputFunction.Average: c += ":Avg"; break;
-						case OutputFunction.DistinctSum: c += ":SumDist"; break;
-						case OutputFunction.DistinctCount: c += ":CntDist"; break;
-						case OutputFunction.DistinctAverage: c += ":AvgDist"; break;
+						case OutputFunction.SumDistinct: c += ":SumDist"; break;
+						case OutputFunction.CountDistinct: c += ":CntDist"; break;
+						case OutputFunction.AverageDistinct: c += ":AvgDist"; break;
 						case OutputFunction.Minimum: c += ":Min"; break;
 						case OutputFunction.Maximum: c += ":Max"; break;
 						case OutputFunction.Expression: return c;
-						case OutputFunction.QueryBuilder: return c;
-						case OutputFunction.MetaTableColumnsOutputs: return c;
+						case OutputFunction.SubQuery: return c;
+						case OutputFunction.DrillLink: return c;
 					}
 
 					if (outputItem.attributes.scale != 0) { // Scale: is a number to multiply the data by - * by -1 will reverse the sign
@@ -1745,8 +1745,8 @@ namespace galrarix.Query.Library {
 					for (int i = 0; i < outputList.items.Count; i++) {
 
 						OutputFunction of = outputList.items[i].function;
-						if (of != OutputFunction.Expression && of != OutputFunction.QueryBuilder &&
-							of != OutputFunction.MetaTableColumnsOutputs) {
+						if (of != OutputFunction.Expression && of != OutputFunction.SubQuery &&
+							of != OutputFunction.DrillLink) {
 
 							if (outputList.items[i].details is galrarix.Query.Command.Objects.ItemDetails) {
 								if ((outputList.items[i].details as galrarix.Query.Command.Objects.ItemDetails).field != null) {
@@ -1804,8 +1804,8 @@ namespace galrarix.Query.Library {
 
 			switch (outputItem.function) {
 				case OutputFunction.Expression: return "Expression";
-				case OutputFunction.QueryBuilder: return "DrillLink";
-				case OutputFunction.MetaTableColumnsOutputs: return "QueryBuilder";
+				case OutputFunction.SubQuery: return "DrillLink";
+				case OutputFunction.DrillLink: return "QueryBuilder";
 				default:
 					if (outputItem.details is galrarix.Query.Command.Objects.ItemDetails)
 						return (outputItem.details as galrarix.Query.Command.Objects.ItemDetails).field.GetIconKey();
@@ -1817,13 +1817,13 @@ namespace galrarix.Query.Library {
 
 		public static bool UniqueNamesExist(Item queryItem) {
 			foreach (OutputItem o in queryItem.output.items)
-				if (o.function != OutputFunction.QueryBuilder && o.function != OutputFunction.MetaTableColumnsOutputs)
+				if (o.function != OutputFunction.SubQuery && o.function != OutputFunction.DrillLink)
 					if (o.name.Trim().Length > 0) return true;
 			return false;
 		}
 		public static bool UniqueNamesSomeAreBlank(Item queryItem) {
 			foreach (OutputItem o in queryItem.output.items)
-				if (o.function != OutputFunction.QueryBuilder && o.function != OutputFunction.MetaTableColumnsOutputs)
+				if (o.function != OutputFunction.SubQuery && o.function != OutputFunction.DrillLink)
 					if (o.name.Trim().Length == 0) return true;
 			return false;
 		}
@@ -1990,9 +1990,9 @@ namespace galrarix.Query.Library {
 						return true;
 					return false;
 
-				case OutputFunction.QueryBuilder: return false;
+				case OutputFunction.SubQuery: return false;
 
-				case OutputFunction.MetaTableColumnsOutputs: return false;
+				case OutputFunction.DrillLink: return false;
 			}
 			
 			// Outputs with a bracketed dynamic driver filter cannot be sorted.
@@ -2000,23 +2000,23 @@ namespace galrarix.Query.Library {
 				&& outputItem.attributes.filterLink.Contains("(")) return false;
 
 
-			Field.CalDataType dt = Field.CalDataType.Unknown;
+			Field.CalDataType dt = Field.CalDataType.None;
 			if (outputItem.details is Editor.ItemDetails) dt = (outputItem.details as Editor.ItemDetails).field.dataType;
 			else if (outputItem.details is Command.Objects.ItemDetails) dt = (outputItem.details as Command.Objects.ItemDetails).field.dataType;
 
 			switch (dt) {
-				case Field.CalDataType.Xml:
-				case Field.CalDataType.Html:
+				case Field.CalDataType.String:
+				case Field.CalDataType.HTML:
 				case Field.CalDataType.Function:
-				case Field.CalDataType.File:
-				case Field.CalDataType.Image:
+				case Field.CalDataType.BinaryDocument:
+				case Field.CalDataType.BinaryPicture:
 				case Field.CalDataType.WebUrl:
 				case Field.CalDataType.FileExt: return false;
 
-				case Field.CalDataType.Unknown:
-				case Field.CalDataType.Numeric:
+				case Field.CalDataType.None:
 				case Field.CalDataType.Decimal:
-				case Field.CalDataType.Money:
+				case Field.CalDataType.Decimal:
+				case Field.CalDataType.Currency:
 				case Field.CalDataType.Boolean:
 				case Field.CalDataType.Measure:
 				case Field.CalDataType.Date:
@@ -2098,8 +2098,8 @@ namespace galrarix.Query.Library {
 
 			switch (mode) {
 
-				case QueryMode.GetReports: return OutputFunction.None;
-				case QueryMode.ByMeasures:
+				case QueryMode.Reference: return OutputFunction.None;
+				case QueryMode.Reference:
 
 					// An output mode set explicitly on the field always wins.
 					if (fieldItem.field.behaviour.output.mode != Field.OutputMode.Unknown) {
@@ -2108,9 +2108,9 @@ namespace galrarix.Query.Library {
 							case Field.OutputMode.Count: return OutputFunction.Count;
 							case Field.OutputMode.Sum: return OutputFunction.Sum;
 							case Field.OutputMode.Average: return OutputFunction.Average;
-							case Field.OutputMode.DistinctCount: return OutputFunction.DistinctCount;
-							case Field.OutputMode.DistinctSum: return OutputFunction.DistinctSum;
-							case Field.OutputMode.DistinctAverage: return OutputFunction.DistinctAverage;
+							case Field.OutputMode.DistinctCount: return OutputFunction.CountDistinct;
+							case Field.OutputMode.DistinctSum: return OutputFunction.SumDistinct;
+							case Field.OutputMode.DistinctAverage: return OutputFunction.AverageDistinct;
 							case Field.OutputMode.Minimum: return OutputFunction.Minimum;
 							case Field.OutputMode.Maximum: return OutputFunction.Maximum;
 						}
@@ -2119,13 +2119,13 @@ namespace galrarix.Query.Library {
 					if (fieldItem.field.dataType == Field.CalDataType.Boolean) return OutputFunction.None;
 					// Fills in the field's base type when it is unknown. This changes the field
 					// object used below.
-					if (fieldItem.field.dataTypeBase == Field.CalDataTypeBase.Unknown)
+					if (fieldItem.field.dataTypeBase == Field.CalDataTypeBase.None)
 						fieldItem.field.dataTypeBase = galrarix.Library.Types.GetDataTypeBase(fieldItem.field.dataType);
 					if (fieldItem.field.dataTypeBase == Field.CalDataTypeBase.Number) {
 						if (fieldItem.field.behaviour.filter.validationMethod == Field.FilterValidationMethod.BooleanList) return OutputFunction.None;
 						if (fieldItem.field.behaviour.filter.validationMethod == Field.FilterValidationMethod.ValueList) return OutputFunction.None;
 						if (fieldItem.field.attributes.isUnique && fieldItem.field.attributes.isMeasure == false) return OutputFunction.None;
-						if (fieldItem.field.dataType == Field.CalDataType.Money) return OutputFunction.Sum;
+						if (fieldItem.field.dataType == Field.CalDataType.Currency) return OutputFunction.Sum;
 						// By-measures mode: numbers whose description suggests a rate, limit,
 						// identifier or sequence are grouped, not summed. These words are checked
 						// before the summing words, so "max price" is not summed.
@@ -2159,7 +2159,7 @@ namespace galrarix.Query.Library {
 					}
 					return OutputFunction.None;
 
-				case QueryMode.ByProfiling:
+				case QueryMode.Reference:
 
 					if (fieldItem.field.behaviour.output.mode != Field.OutputMode.Unknown) {
 						switch (fieldItem.field.behaviour.output.mode) {
@@ -2169,9 +2169,9 @@ namespace galrarix.Query.Library {
 							case Field.OutputMode.Count: return OutputFunction.Count;
 							case Field.OutputMode.Sum: return OutputFunction.Sum;
 							case Field.OutputMode.Average: return OutputFunction.Average;
-							case Field.OutputMode.DistinctCount: return OutputFunction.DistinctCount;
-							case Field.OutputMode.DistinctSum: return OutputFunction.DistinctSum;
-							case Field.OutputMode.DistinctAverage: return OutputFunction.DistinctAverage;
+							case Field.OutputMode.DistinctCount: return OutputFunction.CountDistinct;
+							case Field.OutputMode.DistinctSum: return OutputFunction.SumDistinct;
+							case Field.OutputMode.DistinctAverage: return OutputFunction.AverageDistinct;
 							case Field.OutputMode.Minimum: return OutputFunction.Minimum;
 							case Field.OutputMode.Maximum: return OutputFunction.Maximum;
 						}
@@ -2183,22 +2183,22 @@ namespace galrarix.Query.Library {
 					else if (fieldItem.field.dataType == Field.CalDataType.Week) return OutputFunction.Maximum;
 
 					switch (fieldItem.field.dataTypeBase) {
-						case Field.CalDataTypeBase.Unknown:
-						case Field.CalDataTypeBase.CharacterList: return OutputFunction.Count;
+						case Field.CalDataTypeBase.None:
+						case Field.CalDataTypeBase.String: return OutputFunction.Count;
 						case Field.CalDataTypeBase.Number:
 							if (fieldItem.field.behaviour.filter.validationMethod == Field.FilterValidationMethod.BooleanList) return OutputFunction.Count;
 							else if (fieldItem.field.behaviour.filter.validationMethod == Field.FilterValidationMethod.ValueList) return OutputFunction.Count;
 							else if (fieldItem.field.attributes.isUnique && fieldItem.field.attributes.isMeasure == false) return OutputFunction.Count;
 							else return OutputFunction.Sum;
-						case Field.CalDataTypeBase.DateTimeGroup: return OutputFunction.Maximum;
-						case Field.CalDataTypeBase.MultiChoice: return OutputFunction.Count;
+						case Field.CalDataTypeBase.Date: return OutputFunction.Maximum;
+						case Field.CalDataTypeBase.String: return OutputFunction.Count;
 					}
 					return OutputFunction.Count;
 
-				case QueryMode.ByImportMapping: return OutputFunction.None;
-				case QueryMode.ByHomeWidget: return OutputFunction.None;
+				case QueryMode.Reference: return OutputFunction.None;
+				case QueryMode.Reference: return OutputFunction.None;
 
-				case QueryMode.ByGrowQuickCreate: return OutputFunction.CodeColumn;
+				case QueryMode.Reference: return OutputFunction.LookupCode;
 			}
 			return OutputFunction.None;
 		}
@@ -2224,13 +2224,13 @@ namespace galrarix.Query.Library {
 				case OutputFunction.Count:
 				case OutputFunction.Sum:
 				case OutputFunction.Average:
-				case OutputFunction.DistinctCount:
-				case OutputFunction.DistinctSum:
-				case OutputFunction.DistinctAverage:
+				case OutputFunction.CountDistinct:
+				case OutputFunction.SumDistinct:
+				case OutputFunction.AverageDistinct:
 
 				case OutputFunction.Expression:
-				case OutputFunction.QueryBuilder:
-				case OutputFunction.MetaTableColumnsOutputs: return false;
+				case OutputFunction.SubQuery:
+				case OutputFunction.DrillLink: return false;
 				case OutputFunction.None:
 				case OutputFunction.Minimum:
 				case OutputFunction.Maximum:
@@ -2251,7 +2251,7 @@ namespace galrarix.Query.Library {
 
 			switch (outputItem.function) {
 				case OutputFunction.Expression:
-				case OutputFunction.QueryBuilder: return false;
+				case OutputFunction.SubQuery: return false;
 			}
 			return galrarix.Library.Types.GetDataTypeBase(GetDataType(outputItem)) == Field.CalDataTypeBase.Binary;
 		}
@@ -2261,7 +2261,7 @@ namespace galrarix.Query.Library {
 		}
 
 		public static bool IsDate(OutputItem outputItem) {
-			return galrarix.Library.Types.GetDataTypeBase(GetDataType(outputItem)) == Field.CalDataTypeBase.DateTimeGroup;
+			return galrarix.Library.Types.GetDataTypeBase(GetDataType(outputItem)) == Field.CalDataTypeBase.Date;
 		}
 
 

@@ -46,7 +46,7 @@ namespace galrarix.Query.Library
                     {
                         if (!productSchema.processEvents.onStartUp.initializeDone)
                         {
-                            Query.Command.Item queryItemSYSTEM = new Query.Command.Item(Query.QueryMode.MainData, "System", "Periods");
+                            Query.Command.Item queryItemSYSTEM = new Query.Command.Item(Query.QueryMode.Detail, "System", "Periods");
                             galrarix.Library.Resolver resolver = new galrarix.Library.Resolver(queryItemSYSTEM);
                             resolver._productItem = productSchema;
                             resolver._queryItem = queryItemSYSTEM;

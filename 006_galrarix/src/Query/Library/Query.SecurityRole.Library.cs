@@ -54,7 +54,7 @@ namespace galrarix.Query.Library
                     {
                         if (!core.product.GetSystem().processEvents.onStartUp.initializeDone)
                         {
-                            var query = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Record, "System", "ReportRowHeader");
+                            var query = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Detail, "System", "ReportRowHeader");
                             var resolver = new galrarix.Library.Resolver(query);
                             resolver._productItem = core.product.GetSystem();
                             resolver._queryItem = query;
@@ -672,11 +672,11 @@ namespace galrarix.Query.Library
             // Existing filter values are replaced. NotEqualTo is kept and gets "<<!". Any other
             // operator is forced to EqualTo with "<<".
             fi.items.Clear();
-            if (fi.op == galrarix.Query.Command.FilterOperator.NotEqualTo)
+            if (fi.op == galrarix.Query.Command.FilterOperator.NotEqual)
                 fi.items.Add(new galrarix.Query.Command.FilterValue("<<!" + buf));
             else
             {
-                fi.op = galrarix.Query.Command.FilterOperator.EqualTo;
+                fi.op = galrarix.Query.Command.FilterOperator.Equal;
                 fi.items.Add(new galrarix.Query.Command.FilterValue("<<" + buf));
             }
 

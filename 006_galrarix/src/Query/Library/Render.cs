@@ -356,7 +356,7 @@ namespace galrarix.Query.Library
                                 colIndex++;
                                 if (!(column.hidden))
                                 {
-                                    if (column.dataType == Schema.Field.CalDataType.ImgIconOrHtmlSection)
+                                    if (column.dataType == Schema.Field.CalDataType.Icon)
                                     {
                                         CellItem cell = row.cell[colIndex];
                                         if (!(cell.value == null))
@@ -410,7 +410,7 @@ namespace galrarix.Query.Library
                                 {
                                     maxCutOff = 10;
                                 }
-                                else if (column.dataType == Schema.Field.CalDataType.DateLocal)
+                                else if (column.dataType == Schema.Field.CalDataType.Date)
                                 {
                                     maxCutOff = 10;
                                 }
@@ -418,11 +418,11 @@ namespace galrarix.Query.Library
                                 {
                                     maxCutOff = 5;
                                 }
-                                else if (column.dataType == Schema.Field.CalDataType.DateTime || column.dataType == Schema.Field.CalDataType.DateTimeLocal)
+                                else if (column.dataType == Schema.Field.CalDataType.DateTime || column.dataType == Schema.Field.CalDataType.DateTime)
                                 {
                                     maxCutOff = 25;
                                 }
-                                else if (column.dataType == Schema.Field.CalDataType.Long)
+                                else if (column.dataType == Schema.Field.CalDataType.Integer)
                                 {
                                     maxCutOff = 8;
                                 }
@@ -430,19 +430,19 @@ namespace galrarix.Query.Library
                                 {
                                     maxCutOff = 5;
                                 }
-                                else if (column.dataType == Schema.Field.CalDataType.TimeMilliSecond)
+                                else if (column.dataType == Schema.Field.CalDataType.TimeSec)
                                 {
                                     maxCutOff = 8;
                                 }
-                                else if (column.dataType == Schema.Field.CalDataType.TimeOffset)
+                                else if (column.dataType == Schema.Field.CalDataType.Time)
                                 {
                                     maxCutOff = 38;
                                 }
-                                else if (column.dataType == Schema.Field.CalDataType.TextLong)
+                                else if (column.dataType == Schema.Field.CalDataType.String)
                                 {
                                     maxCutOff = 24;
                                 }
-                                else if (column.dataType == Schema.Field.CalDataType.TextBigger)
+                                else if (column.dataType == Schema.Field.CalDataType.String)
                                 {
                                     maxCutOff = 24;
                                 }
@@ -604,7 +604,7 @@ namespace galrarix.Query.Library
                         {
                             if (fieldStart)
                             {
-                                value.Append("UniqueCode=RowCat|DataTypeBase=" + Schema.Field.CalDataTypeBase.Text.ToString() + "|DataType=" + Schema.Field.CalDataType.Text.ToString() + "|ShowTotal=" + Schema.Field.OutputShowTotal.None.ToString() + "|Format=|Other=");
+                                value.Append("UniqueCode=RowCat|DataTypeBase=" + Schema.Field.CalDataTypeBase.String.ToString() + "|DataType=" + Schema.Field.CalDataType.String.ToString() + "|ShowTotal=" + Schema.Field.OutputShowTotal.None.ToString() + "|Format=|Other=");
                                 value.Append("|Caption=RowCat|Header=");
                                 fieldStart = false;
                             }
@@ -722,7 +722,7 @@ namespace galrarix.Query.Library
             {
                 if (!(column.hidden))
                 {
-                    if (column.dataType == Schema.Field.CalDataType.ImgIconOrHtmlSection && !(column.uniqueCode.EndsWith("_Raw", StringComparison.OrdinalIgnoreCase)))
+                    if (column.dataType == Schema.Field.CalDataType.Icon && !(column.uniqueCode.EndsWith("_Raw", StringComparison.OrdinalIgnoreCase)))
                     {
                         containsIconImageData = true;
                         break;
@@ -810,7 +810,7 @@ namespace galrarix.Query.Library
                                     dataEntry = Library.Strings.MidZ(dataEntry, 0, maxCutOff);
                                 }
 
-                                if (containsIconImageData && column.dataType == Schema.Field.CalDataType.ImgIconOrHtmlSection && !(column.uniqueCode.EndsWith("_Raw", StringComparison.OrdinalIgnoreCase)))
+                                if (containsIconImageData && column.dataType == Schema.Field.CalDataType.Icon && !(column.uniqueCode.EndsWith("_Raw", StringComparison.OrdinalIgnoreCase)))
                                 {
                                     dataEntry = Library.Strings.HtmlTextLabelGet(dataEntry, true);
                                 }
@@ -941,7 +941,7 @@ namespace galrarix.Query.Library
                                                 }
                                             }
 
-                                            if (((containsIconImageData && column.dataType == Schema.Field.CalDataType.ImgIconOrHtmlSection && !(column.uniqueCode.EndsWith("_Raw", StringComparison.OrdinalIgnoreCase)))) && fixMode)
+                                            if (((containsIconImageData && column.dataType == Schema.Field.CalDataType.Icon && !(column.uniqueCode.EndsWith("_Raw", StringComparison.OrdinalIgnoreCase)))) && fixMode)
                                             {
                                                 value.Append(Library.Data.QuoteProtect(Library.Strings.HtmlTextLabelGet(Library.Strings.FormatObject(row.cell[i].value), true), quoteChar));
                                             }
@@ -985,7 +985,7 @@ namespace galrarix.Query.Library
                                         }
                                         value.Append(Library.Strings.FormatObjectDate(row.cell[i].value, useLocalFormats, true));
                                         break;
-                                    case Schema.Field.CalDataTypeBase.ByteArray:
+                                    case Schema.Field.CalDataTypeBase.Binary:
                                         if (row.cell[i].value == null)
                                         {
                                             value.Append(Library.Strings.FormatObject(row.cell[i].value));
@@ -1023,7 +1023,7 @@ namespace galrarix.Query.Library
                                                 dataEntry = dataEntry.Replace("\n", "\r");
                                             }
 
-                                            if (((containsIconImageData && column.dataType == Schema.Field.CalDataType.ImgIconOrHtmlSection && !(column.uniqueCode.EndsWith("_Raw", StringComparison.OrdinalIgnoreCase)))) && fixMode)
+                                            if (((containsIconImageData && column.dataType == Schema.Field.CalDataType.Icon && !(column.uniqueCode.EndsWith("_Raw", StringComparison.OrdinalIgnoreCase)))) && fixMode)
                                             {
                                                 dataEntry = Library.Strings.HtmlTextLabelGet(dataEntry, true);
                                             }
@@ -1931,7 +1931,7 @@ namespace galrarix.Query.Library
                                                 value.Append("\"" + Library.Strings.FormatObjectDate(row.cell[colIndex].value, false, true) + "\"");
                                             }
                                         }
-                                        else if (((column.dataType == Schema.Field.CalDataType.DateTime) || (column.dataType == Schema.Field.CalDataType.DateTimeLocal)))
+                                        else if (((column.dataType == Schema.Field.CalDataType.DateTime) || (column.dataType == Schema.Field.CalDataType.DateTime)))
                                         {
                                             if (jsonDataFormatSet)
                                             {
@@ -2010,7 +2010,7 @@ namespace galrarix.Query.Library
                                         }
 
                                         break;
-                                    case Schema.Field.CalDataTypeBase.ByteArray:
+                                    case Schema.Field.CalDataTypeBase.Binary:
                                         if (row.cell[colIndex].value == null)
                                         {
                                             value.Append(Library.Strings.FormatObject(row.cell[colIndex].value));
@@ -2985,7 +2985,7 @@ namespace galrarix.Query.Library
                             colIndex2++;
                             if (!(column.hidden))
                             {
-                                if (column.dataType == Schema.Field.CalDataType.ImgIconOrHtmlSection)
+                                if (column.dataType == Schema.Field.CalDataType.Icon)
                                 {
                                     CellItem cell = row.cell[colIndex2];
                                     if (!(cell.value == null))
@@ -3288,31 +3288,31 @@ namespace galrarix.Query.Library
                     }
                     else
                     {
-                        if (column.dataType == Schema.Field.CalDataType.DateLocal)
+                        if (column.dataType == Schema.Field.CalDataType.Date)
                         {
                             ws.Column(colIndex).Width = 11;
                         }
-                        else if (column.dataType == Schema.Field.CalDataType.DateTime || column.dataType == Schema.Field.CalDataType.DateTimeLocal)
+                        else if (column.dataType == Schema.Field.CalDataType.DateTime || column.dataType == Schema.Field.CalDataType.DateTime)
                         {
                             ws.Column(colIndex).Width = 18;
                         }
-                        else if (column.dataType == Schema.Field.CalDataType.Image)
+                        else if (column.dataType == Schema.Field.CalDataType.BinaryPicture)
                         {
                             ws.Column(colIndex).Width = 10;
                         }
-                        else if (column.dataType == Schema.Field.CalDataType.ImgIconOrHtmlSection)
+                        else if (column.dataType == Schema.Field.CalDataType.Icon)
                         {
                             ws.Column(colIndex).Width = 10;
                         }
-                        else if (column.dataType == Schema.Field.CalDataType.Bool)
+                        else if (column.dataType == Schema.Field.CalDataType.Boolean)
                         {
                             ws.Column(colIndex).Width = 10;
                         }
-                        else if (column.dataType == Schema.Field.CalDataType.Long)
+                        else if (column.dataType == Schema.Field.CalDataType.Integer)
                         {
                             ws.Column(colIndex).Width = 10;
                         }
-                        else if (column.dataType == Schema.Field.CalDataType.Time || column.dataType == Schema.Field.CalDataType.TimeMilliSecond)
+                        else if (column.dataType == Schema.Field.CalDataType.Time || column.dataType == Schema.Field.CalDataType.TimeSec)
                         {
                             ws.Column(colIndex).Width = 10;
                         }
@@ -3324,7 +3324,7 @@ namespace galrarix.Query.Library
                         {
                             ws.Column(colIndex).Width = 13;
                         }
-                        else if (column.dataTypeBase == Schema.Field.CalDataTypeBase.Text)
+                        else if (column.dataTypeBase == Schema.Field.CalDataTypeBase.String)
                         {
                             //default for most wider column text cols
                             ws.Column(colIndex).Width = 15;
@@ -3452,7 +3452,7 @@ namespace galrarix.Query.Library
                     else if (column.dataTypeBase == Schema.Field.CalDataTypeBase.Date)
                     {
                         string df = "yyyy-mm-dd";
-                        if (column.dataType == Schema.Field.CalDataType.DateTime || column.dataType == Schema.Field.CalDataType.DateTimeLocal)
+                        if (column.dataType == Schema.Field.CalDataType.DateTime || column.dataType == Schema.Field.CalDataType.DateTime)
                         {
                             df = "yyyy-mm-dd hh:MM:ss"; //Very Excel specific
                         }
@@ -3479,7 +3479,7 @@ namespace galrarix.Query.Library
                         {
                             ws.Cells[firstDataRowIndex, colIndex, lastDataRowIndex, colIndex].Style.Numberformat.Format = column.format.fDate.format;
                         }
-                        else if (column.dataType == Schema.Field.CalDataType.TimeMilliSecond)
+                        else if (column.dataType == Schema.Field.CalDataType.TimeSec)
                         {
                             ws.Cells[firstDataRowIndex, colIndex, lastDataRowIndex, colIndex].Style.Numberformat.Format = "HH:mm:ss";
                         }
@@ -3543,7 +3543,7 @@ namespace galrarix.Query.Library
                                     continue;
                                 }
 
-                                if (fillFontFlag && column.dataType == Schema.Field.CalDataType.ImgIconOrHtmlSection && !(column.uniqueCode.EndsWith("_Raw", StringComparison.OrdinalIgnoreCase)))
+                                if (fillFontFlag && column.dataType == Schema.Field.CalDataType.Icon && !(column.uniqueCode.EndsWith("_Raw", StringComparison.OrdinalIgnoreCase)))
                                 {
                                     value = Library.Strings.HtmlTextLabelGet(value.ToString(), true);
                                 }
@@ -3553,7 +3553,7 @@ namespace galrarix.Query.Library
                             {
                             }
 
-                            if (column.dataType == Schema.Field.CalDataType.Bool)
+                            if (column.dataType == Schema.Field.CalDataType.Boolean)
                             {
                                 if (value is string)
                                 {
@@ -3637,7 +3637,7 @@ namespace galrarix.Query.Library
                                     }
                                 }
                             }
-                            else if (column.dataType == Schema.Field.CalDataType.ImgIconOrHtmlSection)
+                            else if (column.dataType == Schema.Field.CalDataType.Icon)
                             {
                                 if (value is string)
                                 {
@@ -4186,7 +4186,7 @@ namespace galrarix.Query.Library
                             {
                                 if (!(row.cell[ax].value == null))
                                 {
-                                    if (row.cell[ax].value is string && dataResults.column.items[ax].dataType == Schema.Field.CalDataType.ImgIconOrHtmlSection)
+                                    if (row.cell[ax].value is string && dataResults.column.items[ax].dataType == Schema.Field.CalDataType.Icon)
                                     {
                                         string valueLocal = row.cell[ax].value.ToString();
                                         if (valueLocal.Contains("onclick=") || valueLocal.Contains("WinOverlayShow("))
@@ -4464,7 +4464,7 @@ namespace galrarix.Query.Library
                                             valueParsed = column.FormatCellValue(0);
                                         }
                                     }
-                                    else if (column.dataTypeBase == Schema.Field.CalDataTypeBase.Text)
+                                    else if (column.dataTypeBase == Schema.Field.CalDataTypeBase.String)
                                     {
                                         if (column.showNulls)
                                         {
@@ -4801,7 +4801,7 @@ namespace galrarix.Query.Library
                                     {
                                         valueParsed = "<a href=\"{link}\">...</a>".Replace("{link}", Library.Strings.HtmlEncode(valueParsed));
                                     }
-                                    else if (column.dataType == Schema.Field.CalDataType.Bool)
+                                    else if (column.dataType == Schema.Field.CalDataType.Boolean)
                                     {
                                         if (pdfMode && baseURLAddress.Length > 0)
                                         {
@@ -4880,7 +4880,7 @@ namespace galrarix.Query.Library
                                             valueParsed = Library.Strings.HtmlEncode(valueParsed);
                                         }
                                     }
-                                    else if (column.dataType == Schema.Field.CalDataType.ImgIconOrHtmlSection)
+                                    else if (column.dataType == Schema.Field.CalDataType.Icon)
                                     {
                                         //Handle img/href replacement
                                         if (valueParsed.Contains("<iframe"))
@@ -5075,7 +5075,7 @@ namespace galrarix.Query.Library
                     col.uniqueCode = "";
                     if (!(col.hidden))
                     {
-                        if (col.dataType == Schema.Field.CalDataType.Image)
+                        if (col.dataType == Schema.Field.CalDataType.BinaryPicture)
                         {
                             if (i > 0)
                             {
@@ -5105,7 +5105,7 @@ namespace galrarix.Query.Library
                         if (!(column.hidden))
                         {
                             string value = column.FormatCellValue(row.cell[colIndex].value);
-                            string text = column.dataType == Schema.Field.CalDataType.ImgIconOrHtmlSection ? value : Library.Strings.HtmlEncode(value);
+                            string text = column.dataType == Schema.Field.CalDataType.Icon ? value : Library.Strings.HtmlEncode(value);
                             html = "";
                             if (isFirst)
                             {

@@ -52,7 +52,7 @@ namespace galrarix.Query.Library
                {
                   if (product.processEvents.onStartUp.initializeDone == false)
                   {
-                     Query.Command.Item queryItem = new galrarix.Query.Command.Item(Query.QueryMode.builder, "System", "ReportRowHeader");
+                     Query.Command.Item queryItem = new galrarix.Query.Command.Item(Query.QueryMode.Reference, "System", "ReportRowHeader");
                      galrarix.Library.Resolver resolver = new galrarix.Library.Resolver(queryItem);
                      resolver._productItem = product;
                      resolver._queryItem = queryItem;

@@ -53,7 +53,7 @@ namespace galrarix.Query.Library
                         //need to re-check in case someone else completed the lock
                         if (!sp.processEvents.onStartUp.initializeDone)
                         {
-                            galrarix.Query.Command.Item qryItem = new Command.Item(QueryMode.Query, "System", "ReportRowHeader");
+                            galrarix.Query.Command.Item qryItem = new Command.Item(QueryMode.Reference, "System", "ReportRowHeader");
                             Resolver resolver = new Resolver(qryItem);
                             resolver._productItem = sp;
                             resolver._queryItem = qryItem;

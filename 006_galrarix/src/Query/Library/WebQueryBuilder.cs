@@ -272,7 +272,7 @@ namespace galrarix.Query.Library
                                                         out vd1, out vd2);
 
             dfi.attr.OperatorConvertSet(fi);
-            if (fi.op == Command.FilterOperator.NotLike)
+            if (fi.op == Command.FilterOperator.NotIsLike)
             {
                 if (dfi.category == WebApp.QueryBuilder.DisplayFilterItem.Category.SuperField)
                 {
@@ -285,7 +285,7 @@ namespace galrarix.Query.Library
                     vd2 = "";
                 }
             }
-            else if (fi.op == Command.FilterOperator.InRangeOfLowerBounds)
+            else if (fi.op == Command.FilterOperator.Between)
             {
                 if (dfi.category == WebApp.QueryBuilder.DisplayFilterItem.Category.SuperField)
                 {
@@ -379,7 +379,7 @@ namespace galrarix.Query.Library
                 }
             }
             dfi.attr.funcOption = fi.attributes.GetCalFunction();
-            if (dfi.attr.funcOption == Command.FilterCalcFunc.TextSegment)
+            if (dfi.attr.funcOption == Command.FilterCalcFunc.SubString)
             {
                 fi.attributes.GetCalFuncSubStringParms(out dfi.attr.textSegmentStart, out dfi.attr.textSegmentLength);
             }
@@ -530,7 +530,7 @@ namespace galrarix.Query.Library
         public static bool TransferQueryToDisplay(Core core,
             System.Guid userSessionID,
                                                   galrarix.WebApp.QueryBuilder.Main qb,
-                                                  galrarix.Query.ValidLevel level = ValidLevel.Full
+                                                  galrarix.Query.ValidLevel level = ValidLevel.All
                                                   )
         {
             ValidateQuery(core, userSessionID, qb, level, false);
@@ -567,9 +567,9 @@ namespace galrarix.Query.Library
             fmode.icon = "QueryModeSummaryReport";
             switch (qb.query.mode)
             {
-                case galrarix.Query.QueryMode.DetailedReport:
+                case galrarix.Query.QueryMode.Detail:
                     fmode.value1 = core.localization.GetTextLang("QueryModeDetailedReport", langCode); break;
-                case galrarix.Query.QueryMode.SummaryReport:
+                case galrarix.Query.QueryMode.Summary:
                     fmode.value1 = core.localization.GetTextLang("QueryModeSummaryReport", langCode); break;
                 case galrarix.Query.QueryMode.Aggregation:
                     fmode.value1 = core.localization.GetTextLang("QueryModeAggregation", langCode); break;
@@ -650,7 +650,7 @@ namespace galrarix.Query.Library
                     string d1 = details.product.superField.item.behaviour.filter.defaultValue1;
                     resolver.Parse(ref d1);
                     sFilt = new galrarix.Query.Command.FilterItem( sfName1,
-                            Command.FilterOperator.Like,
+                            Command.FilterOperator.IsLike,
                             d1);
 
                     sFilt.details = new galrarix.Query.Command.Objects.ItemDetails((galrarix.Schema.Table.Item)null, details.product.superField.item);
@@ -676,11 +676,11 @@ namespace galrarix.Query.Library
             }
 
 
-            if ((level == ValidLevel.Categories) ||
+            if ((level == ValidLevel.Table) ||
                 (level == ValidLevel.Table) ||
-                (level == ValidLevel.Full) ||
-                (level == ValidLevel.TableFilters) ||
-                (level == ValidLevel.Filters))
+                (level == ValidLevel.All) ||
+                (level == ValidLevel.Table) ||
+                (level == ValidLevel.FiltersAll))
             {
                 fmode = new galrarix.WebApp.QueryBuilder.DisplayFilterItem(iIndex++);
                 fmode.caption = core.localization.GetTextLang("DataModelTable", langCode);
@@ -755,14 +755,14 @@ namespace galrarix.Query.Library
 
                 qb.display.filter.items.Add(fmode);
 
-                if ((level == ValidLevel.Categories) ||
+                if ((level == ValidLevel.Table) ||
                     (level == ValidLevel.Table) ||
                     (details.table == null))
                 {
                     qb.display.select.items = new List<WebApp.QueryBuilder.DisplaySelectNode>();
 
                     galrarix.Types.Field.List fiFields;
-                    if ((level != ValidLevel.Categories) &&
+                    if ((level != ValidLevel.Table) &&
                         (details.table != null) &&
                         (details.table.field.Transfer(userSessionID, qb.query, out fiFields,false,true,true)) && 
                         (fiFields.items.Count > 0))
@@ -774,7 +774,7 @@ namespace galrarix.Query.Library
                             details.table.field.FindCode(fi.codePath.Replace("/",""), out fiSchema);
                             
                             galrarix.Query.Command.FilterItem newFilter = new galrarix.Query.Command.FilterItem(
-                                                        fi.codePath, galrarix.Query.Command.FilterOperator.Like);
+                                                        fi.codePath, galrarix.Query.Command.FilterOperator.IsLike);
                             newFilter.details = new galrarix.Query.Command.Objects.ItemDetails(details.table, fiSchema);
 
                             string dv1 = fiSchema.behaviour.filter.defaultValue1;
@@ -788,9 +788,9 @@ namespace galrarix.Query.Library
                             }
                             qb.query.filter.Add(newFilter);
                         }
-                        ValidateQuery(core, userSessionID, qb, ValidLevel.Filters, true);
+                        ValidateQuery(core, userSessionID, qb, ValidLevel.FiltersAll, true);
                         Filter.UniqueNamesAutoCreate(qb.query);
-                        level = ValidLevel.Filters;
+                        level = ValidLevel.FiltersAll;
                     }
                 }
             }
@@ -835,9 +835,9 @@ namespace galrarix.Query.Library
 
 
             // FILTERS
-            if ((level == ValidLevel.Full) || 
-                (level == ValidLevel.Filters) || 
-                (level == ValidLevel.TableFilters))
+            if ((level == ValidLevel.All) || 
+                (level == ValidLevel.FiltersAll) || 
+                (level == ValidLevel.Table))
             {
                 Filter.UniqueNamesAutoCreate(qb.query);
                 for (int i = 0; i < qb.query.filter.items.Count; i++)
@@ -889,7 +889,7 @@ namespace galrarix.Query.Library
             }
 
 
-            if (level == ValidLevel.Full)
+            if (level == ValidLevel.All)
             {
                 Output.UniqueNamesAutoCreate(qb.query, false);
                 // OUTPUTS
@@ -1234,7 +1234,7 @@ namespace galrarix.Query.Library
             qb.display.url.lookupBase = qb.display.url.lookupBase + StyleGet(qb, "&style=flat-grey", "&style=flat-dark3&bcolor=darkgrey&css=" + galrarix.Library.Strings.UrlEncode(".yui-skin-sam .yui-dt tr.yui-dt-even{background-color:#615858;color:white;}.yui-skin-sam .yui-dt TH{background-color:#242121;}"));
 
             bool fSelectMenu = true;
-            if ((level == ValidLevel.Categories) ||
+            if ((level == ValidLevel.Table) ||
                 (details.table == null)
                 )
             {
@@ -1886,7 +1886,7 @@ namespace galrarix.Query.Library
 
         public static bool ActionMove(Core core, System.Guid userSessionID, galrarix.WebApp.QueryBuilder.Main qb)
         {
-            ValidateQuery(core, userSessionID, qb, ValidLevel.Full, true);
+            ValidateQuery(core, userSessionID, qb, ValidLevel.All, true);
 
             string langCode = qb.session.languageCode;
             galrarix.Query.Command.Objects.MainDetails details = qb.query.details as galrarix.Query.Command.Objects.MainDetails;
@@ -1934,7 +1934,7 @@ namespace galrarix.Query.Library
                 if (am.move.category.Equals("SysFilterAdd"))
                 {
                     galrarix.Query.Command.FilterItem fi;
-                    fi = new galrarix.Query.Command.FilterItem(am.move.codePath, galrarix.Query.Command.FilterOperator.Is);
+                    fi = new galrarix.Query.Command.FilterItem(am.move.codePath, galrarix.Query.Command.FilterOperator.Equal);
                     fi.attributes.description = am.moveTo.category;
                     switch (am.move.codePath)
                     {
@@ -1955,25 +1955,25 @@ namespace galrarix.Query.Library
                             fi.name = "SupRepCols";
                             break;
                         case "/__sysFldYear":
-                            fi.attributes.SetCalFunction(galrarix.Query.Command.FilterCalcFunc.Year);
+                            fi.attributes.SetCalFunction(galrarix.Query.Command.FilterCalcFunc.DateYear);
                             break;
                         case "/__sysFldYearMonth":
-                            fi.attributes.SetCalFunction(galrarix.Query.Command.FilterCalcFunc.YearMonth);
+                            fi.attributes.SetCalFunction(galrarix.Query.Command.FilterCalcFunc.DateYearMonth);
                             break;
                         case "/__sysFldMonth":
-                            fi.attributes.SetCalFunction(galrarix.Query.Command.FilterCalcFunc.Month);
+                            fi.attributes.SetCalFunction(galrarix.Query.Command.FilterCalcFunc.DateMonth);
                             break;
                         case "/__sysFldDayOfMonth":
-                            fi.attributes.SetCalFunction(galrarix.Query.Command.FilterCalcFunc.DayOfMonth);
+                            fi.attributes.SetCalFunction(galrarix.Query.Command.FilterCalcFunc.DateDay);
                             break;
                         case "/__sysFldWeekday":
-                            fi.attributes.SetCalFunction(galrarix.Query.Command.FilterCalcFunc.DayOfWeek);
+                            fi.attributes.SetCalFunction(galrarix.Query.Command.FilterCalcFunc.DateWeekDay);
                             break;
                         case "/__sysFldTime":
-                            fi.attributes.SetCalFunction(galrarix.Query.Command.FilterCalcFunc.Time);
+                            fi.attributes.SetCalFunction(galrarix.Query.Command.FilterCalcFunc.TimePart);
                             break;
                         case "/__sysFldTimeUtc":
-                            fi.attributes.SetCalFunction(galrarix.Query.Command.FilterCalcFunc.TimeUtc);
+                            fi.attributes.SetCalFunction(galrarix.Query.Command.FilterCalcFunc.DateTimeUtc);
                             break;
                         case "/__sysFldTableRedirect":
                             fi.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.Fixed;
@@ -2170,7 +2170,7 @@ namespace galrarix.Query.Library
                 }
                 if (galrarix.Query.Library.Filter.SingleValuesOnly(fi, qb.query.mode))
                 {
-                    fi.op = Command.FilterOperator.Like;
+                    fi.op = Command.FilterOperator.IsLike;
                     fi.items.Add(new galrarix.Query.Command.FilterValue(galrarix.Query.Library.Filter.GetDefaultValue(fi, false)));
                 } else
                 {
@@ -2280,7 +2280,7 @@ namespace galrarix.Query.Library
                             }
                         }
                     }
-                    ValidateQuery(core, userSessionID, qb, ValidLevel.Full, true);
+                    ValidateQuery(core, userSessionID, qb, ValidLevel.All, true);
                 }
                 else
                 {
@@ -2309,7 +2309,7 @@ namespace galrarix.Query.Library
             #endregion
             Filter.UniqueNamesAutoCreate(qb.query);
             galrarix.Query.Library.Output.UniqueNamesAutoCreate(qb.query, false);               
-            TransferQueryToDisplay(core, userSessionID, qb, ValidLevel.Full);
+            TransferQueryToDisplay(core, userSessionID, qb, ValidLevel.All);
 
 
 
@@ -2389,7 +2389,7 @@ namespace galrarix.Query.Library
                 }
 
             }
-            TransferQueryToDisplay(core, userSessionID, qb, ValidLevel.Full);
+            TransferQueryToDisplay(core, userSessionID, qb, ValidLevel.All);
 
             return true;
         }
@@ -2410,7 +2410,7 @@ namespace galrarix.Query.Library
             int i = am.move.index;
 
             string langCode = qb.session.languageCode;
-            ValidateQuery(core, userSessionID, qb, ValidLevel.Full, true);
+            ValidateQuery(core, userSessionID, qb, ValidLevel.All, true);
 
             qbSubQuery.mode.subQuery = new WebApp.QueryBuilder.SubQuery();
             qbSubQuery.mode.subQuery.parentQuery = qb.query;
@@ -2460,7 +2460,7 @@ namespace galrarix.Query.Library
             }
 
             qbSubQuery.query = ul.queryItem.Clone();
-            ValidateQuery(core, userSessionID, qbSubQuery, ValidLevel.Full, true);
+            ValidateQuery(core, userSessionID, qbSubQuery, ValidLevel.All, true);
             qbSubQuery.mode.subQuery.refList = new WebApp.QueryBuilder.DisplayFilterRefList();
             WebApp.QueryBuilder.DisplayFilterRefList rList = qbSubQuery.mode.subQuery.refList;
             foreach (WebApp.QueryBuilder.DisplayFilterItem fi in qb.display.filter.items)
@@ -2487,7 +2487,7 @@ namespace galrarix.Query.Library
                                 fi.name + "2", fi.caption, fi.filterIndex, ""));
                 }
             }
-            TransferQueryToDisplay(core, userSessionID, qbSubQuery, ValidLevel.Full);
+            TransferQueryToDisplay(core, userSessionID, qbSubQuery, ValidLevel.All);
             CacheAdd(userSessionID, qbSubQuery);
             qbSubQuery.response.category = WebApp.QueryBuilder.Response.Category.WebHook;
             qbSubQuery.response.url = "SystemApp?appid=qb&query=" + qbSubQuery.QueryUrlPartGet();
@@ -2507,7 +2507,7 @@ namespace galrarix.Query.Library
             galrarix.Query.Command.FilterItem fi = qb.query.filter.items[i];
 
             string langCode = qb.session.languageCode;
-            ValidateQuery(core, userSessionID, qb, ValidLevel.Full, true);
+            ValidateQuery(core, userSessionID, qb, ValidLevel.All, true);
 
 
             qbSubQuery.mode.subQuery = new galrarix.WebApp.QueryBuilder.SubQuery();
@@ -2520,7 +2520,7 @@ namespace galrarix.Query.Library
             if (fi.attributes.SubQueryActive() == false)
             {
                 Command.Item r1 = qb.query.Clone(true);
-                r1.mode = galrarix.Query.QueryMode.DetailedReport;
+                r1.mode = galrarix.Query.QueryMode.Detail;
                 r1.filter.distinct = true;
                 r1.filter.topPercent = false;
                 r1.filter.top = 0;
@@ -2570,7 +2570,7 @@ namespace galrarix.Query.Library
             }
 
             qbSubQuery.query = fi.attributes.subQuery.queryItem.Clone();
-            ValidateQuery(core, userSessionID, qbSubQuery, ValidLevel.Full, true);
+            ValidateQuery(core, userSessionID, qbSubQuery, ValidLevel.All, true);
             qbSubQuery.mode.subQuery.refList = new WebApp.QueryBuilder.DisplayFilterRefList();
             WebApp.QueryBuilder.DisplayFilterRefList rList = qbSubQuery.mode.subQuery.refList;
             foreach (WebApp.QueryBuilder.DisplayFilterItem fi1 in qb.display.filter.items)
@@ -2597,7 +2597,7 @@ namespace galrarix.Query.Library
                                 fi1.name + "2", fi1.caption, fi1.filterIndex, ""));
                 }
             }
-            TransferQueryToDisplay(core, userSessionID, qbSubQuery, ValidLevel.Full);
+            TransferQueryToDisplay(core, userSessionID, qbSubQuery, ValidLevel.All);
             CacheAdd(userSessionID, qbSubQuery);
             qbSubQuery.response.category = WebApp.QueryBuilder.Response.Category.WebHook;
             qbSubQuery.response.url = "SystemApp?appid=qb&query=" + qbSubQuery.QueryUrlPartGet();
@@ -2626,7 +2626,7 @@ namespace galrarix.Query.Library
                 qbSubQuery.response.message = "Invalid not sub query output";
                 return false;
             }
-            ValidateQuery(core, userSessionID, qb, ValidLevel.Full, true);
+            ValidateQuery(core, userSessionID, qb, ValidLevel.All, true);
 
 
             qbSubQuery.mode.subQuery = new galrarix.WebApp.QueryBuilder.SubQuery();
@@ -2639,7 +2639,7 @@ namespace galrarix.Query.Library
 
             qbSubQuery.query = oi.attributes.subQuery.queryItem.Clone();
 
-            ValidateQuery(core, userSessionID, qbSubQuery, ValidLevel.Full, true);
+            ValidateQuery(core, userSessionID, qbSubQuery, ValidLevel.All, true);
             qbSubQuery.mode.subQuery.refList = new WebApp.QueryBuilder.DisplayFilterRefList();
             WebApp.QueryBuilder.DisplayFilterRefList rList = qbSubQuery.mode.subQuery.refList;
             foreach (WebApp.QueryBuilder.DisplayFilterItem fi1 in qb.display.filter.items)
@@ -2676,7 +2676,7 @@ namespace galrarix.Query.Library
                                 oRef1.caption, oRef1.outputIndex, ""));
                 }
             }
-            TransferQueryToDisplay(core, userSessionID, qbSubQuery, ValidLevel.Full);
+            TransferQueryToDisplay(core, userSessionID, qbSubQuery, ValidLevel.All);
             CacheAdd(userSessionID, qbSubQuery);
             qbSubQuery.response.category = WebApp.QueryBuilder.Response.Category.WebHook;
             qbSubQuery.response.url = "SystemApp?appid=qb&query=" + qbSubQuery.QueryUrlPartGet();
@@ -2697,16 +2697,16 @@ namespace galrarix.Query.Library
                 System.Random r1 = new System.Random();
                 doi.name = "E" + galrarix.Library.Strings.MidZ(r1.Next().ToString(), 0, 4);
 
-                doi.attr.outputFunc = galrarix.Query.Command.OutputFunction.Calculation;
+                doi.attr.outputFunc = galrarix.Query.Command.OutputFunction.Expression;
                 doi.attr.descriptionCustom = true;
                 doi.attr.description = core.localization.GetTextLang("ItemNew", langCode) + " - " +
                                         core.localization.GetTextLang("QueryExpression", langCode);
                 doi.caption = doi.attr.description;
-                doi.attr.dataType = galrarix.Schema.Field.CalDataType.Text;
+                doi.attr.dataType = galrarix.Schema.Field.CalDataType.String;
 
-                galrarix.Query.Command.OutputItem oiNew = new galrarix.Query.Command.OutputItem("", Command.OutputFunction.Calculation);
+                galrarix.Query.Command.OutputItem oiNew = new galrarix.Query.Command.OutputItem("", Command.OutputFunction.Expression);
                 oiNew.expression = new galrarix.Query.Command.Expression();
-                oiNew.dataType = galrarix.Schema.Field.CalDataType.Text;
+                oiNew.dataType = galrarix.Schema.Field.CalDataType.String;
                 oiNew.expression.buffer = "";
                 oiNew.name = doi.name;
                 oiNew.attributes.caption = doi.attr.description;
@@ -2727,7 +2727,7 @@ namespace galrarix.Query.Library
 
             else if (am.move.category.Equals("AddSubQuery"))
             {
-                ValidateQuery(core, userSessionID, qb, galrarix.Query.ValidLevel.Full, true);
+                ValidateQuery(core, userSessionID, qb, galrarix.Query.ValidLevel.All, true);
 
                 WebApp.QueryBuilder.DisplayOutputItem doi = new WebApp.QueryBuilder.DisplayOutputItem();
                 System.Random r1 = new System.Random();
@@ -2737,7 +2737,7 @@ namespace galrarix.Query.Library
                 doi.attr.descriptionCustom = true;
                 doi.attr.description = core.localization.GetTextLang("QuerySub", langCode);
                 doi.caption = doi.attr.description;
-                doi.attr.dataType = galrarix.Schema.Field.CalDataType.Text;
+                doi.attr.dataType = galrarix.Schema.Field.CalDataType.String;
 
                 galrarix.Query.Command.OutputItem oiNew = new galrarix.Query.Command.OutputItem("", Command.OutputFunction.SubQuery);
                 oiNew.attributes.subQuery = new Command.OutputSubQuery();
@@ -2784,7 +2784,7 @@ namespace galrarix.Query.Library
                     }
                 }
 
-                oiNew.dataType = galrarix.Schema.Field.CalDataType.Text;
+                oiNew.dataType = galrarix.Schema.Field.CalDataType.String;
                 oiNew.name = doi.name;
                 oiNew.attributes.caption = doi.attr.description;
                 if (dIndex < 0)
@@ -2834,8 +2834,8 @@ namespace galrarix.Query.Library
 
 
             if (
-                (qb.query.mode == galrarix.Query.QueryMode.SummaryReport) ||
-                (qb.query.mode == galrarix.Query.QueryMode.DetailedReport))
+                (qb.query.mode == galrarix.Query.QueryMode.Summary) ||
+                (qb.query.mode == galrarix.Query.QueryMode.Detail))
             {
                 oiq.showTotal = oi.attr.showTotal;
             }
@@ -2873,11 +2873,11 @@ namespace galrarix.Query.Library
 
             }
 
-            if (oi.dataTypeBase == Schema.Field.CalDataTypeBase.DateTime)
+            if (oi.dataTypeBase == Schema.Field.CalDataTypeBase.Date)
             {
                 oiq.attributes.SetCalFunction(oi.attr.optionDate);
             }
-            if (oi.dataTypeBase == Schema.Field.CalDataTypeBase.Text)
+            if (oi.dataTypeBase == Schema.Field.CalDataTypeBase.String)
             {
                 if (oi.attr.optionTxt == galrarix.WebApp.QueryBuilder.DisplayOutputItemAttr.TextOption.Segment)
                 {
@@ -2891,7 +2891,7 @@ namespace galrarix.Query.Library
                 }
             }
 
-            if (oiq.function == Command.OutputFunction.Calculation)
+            if (oiq.function == Command.OutputFunction.Expression)
             {
                 oiq.dataType = oi.attr.dataType;
             }
@@ -3076,7 +3076,7 @@ namespace galrarix.Query.Library
             }
             #endregion
 
-            TransferQueryToDisplay(core, userSessionID, qb, ValidLevel.Full);
+            TransferQueryToDisplay(core, userSessionID, qb, ValidLevel.All);
 
             return true;
         }
@@ -3102,7 +3102,7 @@ namespace galrarix.Query.Library
                 {
                     galrarix.Query.Command.OutputItem oi = qb.query.output.items[i];
                     if (oi == null) continue;
-                    if (oi.function == Command.OutputFunction.Calculation)
+                    if (oi.function == Command.OutputFunction.Expression)
                     {
                         if (oi.expression.buffer.Contains(old1) || oi.expression.buffer.Contains(old2))
                         {
@@ -3211,49 +3211,49 @@ namespace galrarix.Query.Library
             int dIndex = am.move.displayIndex;
             galrarix.WebApp.QueryBuilder.DisplayFilterItem fi = qb.display.filter.items[dIndex];
             string langCode = qb.session.languageCode;
-            galrarix.Query.ValidLevel vLev = ValidLevel.Full;
+            galrarix.Query.ValidLevel vLev = ValidLevel.All;
 
 
 
 
             if (am.move.category.Equals("Mode", StringComparison.OrdinalIgnoreCase))
             {
-                vLev = galrarix.Query.ValidLevel.Full;
+                vLev = galrarix.Query.ValidLevel.All;
                 bool revalidate = false;
                 bool reoutput = false;
-                if (am.move.source.Equals(galrarix.Query.QueryMode.SummaryReport.ToString(), StringComparison.OrdinalIgnoreCase))
+                if (am.move.source.Equals(galrarix.Query.QueryMode.Summary.ToString(), StringComparison.OrdinalIgnoreCase))
                 {
-                    reoutput = !(qb.query.mode == galrarix.Query.QueryMode.Aggregation || qb.query.mode == galrarix.Query.QueryMode.SummaryReport);
-                    qb.query.mode = galrarix.Query.QueryMode.SummaryReport;
+                    reoutput = !(qb.query.mode == galrarix.Query.QueryMode.Aggregation || qb.query.mode == galrarix.Query.QueryMode.Summary);
+                    qb.query.mode = galrarix.Query.QueryMode.Summary;
                 }
                 else if (am.move.source.Equals(galrarix.Query.QueryMode.Aggregation.ToString(), StringComparison.OrdinalIgnoreCase))
                 {
                     reoutput = qb.query.mode != galrarix.Query.QueryMode.Aggregation;
                     qb.query.mode = galrarix.Query.QueryMode.Aggregation;
                 }
-                else if (am.move.source.Equals(galrarix.Query.QueryMode.DetailedReport.ToString(), StringComparison.OrdinalIgnoreCase))
+                else if (am.move.source.Equals(galrarix.Query.QueryMode.Detail.ToString(), StringComparison.OrdinalIgnoreCase))
                 {
-                    revalidate = qb.query.mode == galrarix.Query.QueryMode.Aggregation || qb.query.mode == galrarix.Query.QueryMode.SummaryReport;
-                    qb.query.mode = galrarix.Query.QueryMode.DetailedReport;
+                    revalidate = qb.query.mode == galrarix.Query.QueryMode.Aggregation || qb.query.mode == galrarix.Query.QueryMode.Summary;
+                    qb.query.mode = galrarix.Query.QueryMode.Detail;
                 }
                 else if (am.move.source.Equals(galrarix.Query.QueryMode.Reference.ToString(), StringComparison.OrdinalIgnoreCase))
                 {
-                    revalidate = qb.query.mode == galrarix.Query.QueryMode.Aggregation || qb.query.mode == galrarix.Query.QueryMode.SummaryReport;
+                    revalidate = qb.query.mode == galrarix.Query.QueryMode.Aggregation || qb.query.mode == galrarix.Query.QueryMode.Summary;
                     qb.query.mode = galrarix.Query.QueryMode.Reference;
                 }
                 else if (am.move.source.Equals(galrarix.Query.QueryMode.Lookup.ToString(), StringComparison.OrdinalIgnoreCase))
                 {
-                    revalidate = qb.query.mode == galrarix.Query.QueryMode.Aggregation || qb.query.mode == galrarix.Query.QueryMode.SummaryReport;
+                    revalidate = qb.query.mode == galrarix.Query.QueryMode.Aggregation || qb.query.mode == galrarix.Query.QueryMode.Summary;
                     qb.query.mode = galrarix.Query.QueryMode.Lookup;
                 }
                 else if (am.move.source.Equals(galrarix.Query.QueryMode.Task.ToString(), StringComparison.OrdinalIgnoreCase))
                 {
-                    revalidate = qb.query.mode == galrarix.Query.QueryMode.Aggregation || qb.query.mode == galrarix.Query.QueryMode.SummaryReport;
+                    revalidate = qb.query.mode == galrarix.Query.QueryMode.Aggregation || qb.query.mode == galrarix.Query.QueryMode.Summary;
                     qb.query.mode = galrarix.Query.QueryMode.Task;
                 }
                 else if (am.move.source.Equals(galrarix.Query.QueryMode.Writeback.ToString(), StringComparison.OrdinalIgnoreCase))
                 {
-                    revalidate = qb.query.mode == galrarix.Query.QueryMode.Aggregation || qb.query.mode == galrarix.Query.QueryMode.SummaryReport;
+                    revalidate = qb.query.mode == galrarix.Query.QueryMode.Aggregation || qb.query.mode == galrarix.Query.QueryMode.Summary;
                     qb.query.mode = galrarix.Query.QueryMode.Writeback;
                 }
                 if (revalidate)
@@ -3261,7 +3261,7 @@ namespace galrarix.Query.Library
                     foreach (Command.OutputItem oi in qb.query.output.items)
                     {
                         if ((oi.function > galrarix.Query.Command.OutputFunction.None) &&
-                            (oi.function < galrarix.Query.Command.OutputFunction.Calculation))
+                            (oi.function < galrarix.Query.Command.OutputFunction.Expression))
                         {
                             oi.function = galrarix.Query.Command.OutputFunction.None;
                         }
@@ -3269,11 +3269,11 @@ namespace galrarix.Query.Library
                 }
                 if (reoutput)
                 {
-                    ValidateQuery(core, userSessionID, qb, galrarix.Query.ValidLevel.Full, true);
+                    ValidateQuery(core, userSessionID, qb, galrarix.Query.ValidLevel.All, true);
                     foreach (Command.OutputItem oi in qb.query.output.items)
                     {
                         if (((oi.function > galrarix.Query.Command.OutputFunction.None) &&
-                             (oi.function <= galrarix.Query.Command.OutputFunction.Calculation)) ||
+                             (oi.function <= galrarix.Query.Command.OutputFunction.Expression)) ||
                             (oi.function == galrarix.Query.Command.OutputFunction.SubQuery))
                         {
                             continue;
@@ -3288,7 +3288,7 @@ namespace galrarix.Query.Library
                         }
                     }
                 }
-                TransferQueryToDisplay(core, userSessionID, qb, galrarix.Query.ValidLevel.Categories);
+                TransferQueryToDisplay(core, userSessionID, qb, galrarix.Query.ValidLevel.Table);
             }
             else if (am.move.category.Equals("Product", StringComparison.OrdinalIgnoreCase))
             {
@@ -3299,7 +3299,7 @@ namespace galrarix.Query.Library
                 qb.query.union = new galrarix.Query.Command.Union();
                 qb.query.drill = new Command.Drill();
                 qb.query.annotate = "";
-                TransferQueryToDisplay(core, userSessionID, qb, galrarix.Query.ValidLevel.Categories);
+                TransferQueryToDisplay(core, userSessionID, qb, galrarix.Query.ValidLevel.Table);
                 return true;
             }
             else if (am.move.category.Equals("Table", StringComparison.OrdinalIgnoreCase))
@@ -3321,7 +3321,7 @@ namespace galrarix.Query.Library
             else if ((am.move.category.Equals("Normal", StringComparison.OrdinalIgnoreCase)) ||
                       (am.move.category.Equals("Mandatory", StringComparison.OrdinalIgnoreCase)))
             {
-                ValidateQuery(core, userSessionID, qb, galrarix.Query.ValidLevel.TableFilters, true);
+                ValidateQuery(core, userSessionID, qb, galrarix.Query.ValidLevel.Table, true);
 
                 #region FILTER
                 int actOnInd = am.move.index;
@@ -3329,7 +3329,7 @@ namespace galrarix.Query.Library
                 galrarix.Query.Command.FilterItem fltItem = qb.query.filter.items[am.move.index];
                 fltItem.items.Clear();
 
-                fltItem.op = galrarix.Query.Command.FilterOperator.InList;
+                fltItem.op = galrarix.Query.Command.FilterOperator.In;
                 fltItem.items.Add(new galrarix.Query.Command.FilterValue((dispFilt.value1)));
                 if (dispFilt.attr.isRange)
                 {
@@ -3347,11 +3347,11 @@ namespace galrarix.Query.Library
                 int actOnInd = am.move.index;
                 galrarix.Query.Command.FilterItem fltItem = qb.query.filter.items[am.move.index];
                 fltItem.items.Clear();
-                fltItem.op = Command.FilterOperator.Like;
+                fltItem.op = Command.FilterOperator.IsLike;
 
                 if (fi.value1.StartsWith("<<"))
                 {
-                    fltItem.op = Command.FilterOperator.NotLike;
+                    fltItem.op = Command.FilterOperator.NotIsLike;
                 }
 
                 fltItem.items.Add(new galrarix.Query.Command.FilterValue((fi.value1)));
@@ -3487,7 +3487,7 @@ namespace galrarix.Query.Library
                 {
                     galrarix.Query.Command.OutputItem oi = qb.query.output.items[i];
                     if (oi == null) continue;
-                    if (oi.function == galrarix.Query.Command.OutputFunction.Calculation)
+                    if (oi.function == galrarix.Query.Command.OutputFunction.Expression)
                     {
                         if (oi.expression.buffer.Contains(c1 ) || oi.expression.buffer.Contains(c2))
                         {
@@ -3751,7 +3751,7 @@ namespace galrarix.Query.Library
 
             }
 
-            if (dispFilt.attr.funcOption == galrarix.Query.Command.FilterCalcFunc.TextSegment)
+            if (dispFilt.attr.funcOption == galrarix.Query.Command.FilterCalcFunc.SubString)
             {
                 if ((dispFilt.attr.textSegmentStart <= 0) && (dispFilt.attr.textSegmentLength <= 0))
                 {
@@ -3777,14 +3777,14 @@ namespace galrarix.Query.Library
 
             string langCode = qb.session.languageCode;
 
-            TransferQueryToDisplay(core, userSessionID, qb, galrarix.Query.ValidLevel.Full);
+            TransferQueryToDisplay(core, userSessionID, qb, galrarix.Query.ValidLevel.All);
 
             return true;
         }
         public static bool ClipboardQueryCopy(Core core, Guid userSessionID, galrarix.WebApp.QueryBuilder.Main qb)
         {
             CacheAdd(userSessionID, qb, "Clipboard");
-            TransferQueryToDisplay(core, userSessionID, qb, galrarix.Query.ValidLevel.Full);
+            TransferQueryToDisplay(core, userSessionID, qb, galrarix.Query.ValidLevel.All);
             return true;
         }
 
@@ -3795,7 +3795,7 @@ namespace galrarix.Query.Library
             if (CacheGet(qb.session.id, out qb1, "Clipboard"))
             {
                 qb.query = qb1.query;
-                TransferQueryToDisplay(core, userSessionID, qb, galrarix.Query.ValidLevel.Full);
+                TransferQueryToDisplay(core, userSessionID, qb, galrarix.Query.ValidLevel.All);
             }
 
             return true;
@@ -3824,7 +3824,7 @@ namespace galrarix.Query.Library
                 qb.query = tQuery;
             }
 
-            TransferQueryToDisplay(core, userSessionID, qb, galrarix.Query.ValidLevel.Full);
+            TransferQueryToDisplay(core, userSessionID, qb, galrarix.Query.ValidLevel.All);
 
             return true;
         }

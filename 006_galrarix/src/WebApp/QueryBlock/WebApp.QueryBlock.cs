@@ -670,7 +670,7 @@ namespace galrarix.WebApp.QueryBuilder
 			if (Filter.SingleValuesOnly(fi, mode) || fi.items.Count == 1)
 			{
 				fi.items.Clear();
-				fi.op = Command.FilterOperator.Is;
+				fi.op = Command.FilterOperator.Equal;
 				fi.items.Add(new Command.FilterValue(keyword));
 				return;
 			}

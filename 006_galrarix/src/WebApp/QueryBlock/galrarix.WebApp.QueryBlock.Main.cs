@@ -419,13 +419,13 @@ namespace galrarix.WebApp.QueryBlock
                         cc++;
                         // Category columns add a "_format:" rule to the first row's cat, holding
                         // the 1-based visible column index, e.g. "cat[3,3]=1".
-                        if ((c.dataType == galrarix.Schema.Field.CalDataType.cat) || (c.dataType == galrarix.Schema.Field.CalDataType.cat_calibrated)) {
+                        if ((c.dataType == galrarix.Schema.Field.CalDataType.String) || (c.dataType == galrarix.Schema.Field.CalDataType.String)) {
                           if (res.row.items[0].cat.Length == 0)
                             res.row.items[0].cat = "_format:";
                           else
                             res.row.items[0].cat += "|";
                           res.row.items[0].cat += res.column.items[ci].dataType.ToString().ToLower() + "[" + cc.ToString() + "," + cc.ToString() + "]=1";
-                          if (c.dataType == galrarix.Schema.Field.CalDataType.cat_calibrated)
+                          if (c.dataType == galrarix.Schema.Field.CalDataType.String)
                             iconColumn = true;
                         }
                       }
@@ -1270,7 +1270,7 @@ namespace galrarix.WebApp.QueryBlock
                 ri.result.meta.code = "!" + lookupFlt;
                 // Validation is run at filter level up to the last filter, so that GetDescription
                 // below can read filter descriptions.
-                proc.Validate(userSessionID, q, Query.ValidLevel.Filters, q.filter.items.Count - 1, true, Query.ValidDetails.Minimum);
+                proc.Validate(userSessionID, q, Query.ValidLevel.FiltersAll, q.filter.items.Count - 1, true, Query.ValidDetails.None);
                 try {
                   if (!String.IsNullOrEmpty(lookupFlt)) {
                     foreach (Query.Command.FilterItem fi in q.filter.items)
