@@ -430,7 +430,7 @@ namespace galrarix.Library
                       if ((int) attributeLen[j] == 0) emptyRows++;
               }
             }
-            else if (results.row.items[i].cell[j].value is decimal && (int) attributeLen[j] == 0){ attributeLen[j] = -1; results.column.items[j].dataType = Field.CalDataType.Deciml; results.column.items[j].dataTypeBase = Field.CalDataTypeBase.Number; }
+            else if (results.row.items[i].cell[j].value is decimal && (int) attributeLen[j] == 0){ attributeLen[j] = -1; results.column.items[j].dataType = Field.CalDataType.Decimal; results.column.items[j].dataTypeBase = Field.CalDataTypeBase.Number; }
             else if (results.row.items[i].cell[j].value is DateTime || results.row.items[i].cell[j].value is DateTimeOffset) {
               if ((int)attributeLen[j] == 0) {
                 dt = (DateTime)results.row.items[i].cell[j].value;
@@ -581,7 +581,7 @@ namespace galrarix.Library
             colN.dataTypeBase = Field.CalDataTypeBase.String;
           }
           else if (data.Equals("number", StringComparison.OrdinalIgnoreCase)){
-            colN.dataType = Field.CalDataType.Deciml;
+            colN.dataType = Field.CalDataType.Decimal;
             colN.dataTypeBase = Field.CalDataTypeBase.Number;
           }
           else if (data.Equals("date", StringComparison.OrdinalIgnoreCase)) {

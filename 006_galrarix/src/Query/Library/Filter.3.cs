@@ -392,8 +392,6 @@ namespace galrarix.Query.Library {
 					break;
 
 				case Query.Command.FilterCalcFunc.None:
-				case Query.Command.FilterCalcFunc.None:
-				case Query.Command.FilterCalcFunc.None:
 					break;
 			}
 

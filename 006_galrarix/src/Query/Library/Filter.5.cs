@@ -254,31 +254,6 @@ namespace galrarix.Query.Library
                             return ((galrarix.Query.Editor.ItemDetails)filterItem.details).field.dataType;
                         // FirstParentValue on details of an unknown type gives Undecided.
                         return Schema.Field.CalDataType.None;
-                    case Command.FilterCalcFunc.None:
-                        return Schema.Field.CalDataType.Decimal;
-                    case Command.FilterCalcFunc.None:
-                    case Command.FilterCalcFunc.None:
-                    case Command.FilterCalcFunc.None:
-                    case Command.FilterCalcFunc.None:
-                    case Command.FilterCalcFunc.None:
-                    case Command.FilterCalcFunc.None:
-                    case Command.FilterCalcFunc.None:
-                    case Command.FilterCalcFunc.None:
-                    case Command.FilterCalcFunc.None:
-                        return Schema.Field.CalDataType.Currency;
-                    case Command.FilterCalcFunc.None:
-                    case Command.FilterCalcFunc.None:
-                        return Schema.Field.CalDataType.Decimal;
-                    case Command.FilterCalcFunc.None:
-                        return Schema.Field.CalDataType.Time;
-                    case Command.FilterCalcFunc.None:
-                        return Schema.Field.CalDataType.DateTime;
-                    case Command.FilterCalcFunc.None:
-                        return Schema.Field.CalDataType.String;
-                    case Command.FilterCalcFunc.None:
-                        return Schema.Field.CalDataType.String;
-                    case Command.FilterCalcFunc.None:
-                        return Schema.Field.CalDataType.Decimal;
                     default:
                         return Schema.Field.CalDataType.None;
                 }

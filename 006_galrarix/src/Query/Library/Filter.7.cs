@@ -926,8 +926,8 @@ EndProc:
         {
             switch (op)
             {
-                // ALL, LIKE and LIKE_not have no text code and return "" like Empty, so
-                // GetOperator cannot map them back from this output.
+                // All has no text code and returns "" like None, so GetOperator cannot map it
+                // back from this output.
                 case FilterOperator.None:
                     return "";
                 case FilterOperator.All:
@@ -936,10 +936,6 @@ EndProc:
                     return "=";
                 case FilterOperator.NotEqual:
                     return "!=";
-                case FilterOperator.IsLike:
-                    return "";
-                case FilterOperator.NotIsLike:
-                    return "";
                 case FilterOperator.In:
                     return cIN;
                 case FilterOperator.NotIn:
@@ -960,8 +956,6 @@ EndProc:
                     return "<=";
                 case FilterOperator.NotLessEqual:
                     return "!<=";
-                // contains and contains_not use literal codes here, while GetOperator matches
-                // cLIKE and NOT_like for them.
                 case FilterOperator.IsLike:
                     return "<like>";
                 case FilterOperator.NotIsLike:

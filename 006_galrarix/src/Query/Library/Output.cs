@@ -173,7 +173,7 @@ namespace galrarix.Query.Library {
 									if (f.fDate == null) f.fDate = new OutputFormatDate();
 									f.fDate.format = fmt;
 
-								} else if (GetDataType(outputItem) == Field.CalDataType.Week) {
+								} else if (GetDataType(outputItem) == Field.CalDataType.Period) {
 
 									if (f.fPeriod == null) f.fPeriod = new OutputFormatPeriod();
 									f.fPeriod.format = fmt;
@@ -282,7 +282,7 @@ namespace galrarix.Query.Library {
 							// width of 70 for most things
 							width = 70;
 							switch (outputItem.dataType) {
-								case Field.CalDataType.Week: width = 70; break;
+								case Field.CalDataType.Period: width = 70; break;
 								case Field.CalDataType.Date:
 									if (mustHaveWidth) width = 90;
 									else width = 70;
@@ -292,16 +292,11 @@ namespace galrarix.Query.Library {
 									if (mustHaveWidth) width = width = 145;
 									else width = 125;
 									break;
-								case Field.CalDataType.Enablement: width = 50; break;
+								case Field.CalDataType.Boolean: width = 50; break;
 								case Field.CalDataType.Time: width = 60; break;
-								case Field.CalDataType.FileExt: width = 30; break;
-								case Field.CalDataType.Gender: width = 80; break;
-								case Field.CalDataType.Decimal: width = 50; break;
 								case Field.CalDataType.Decimal: width = 80; break;
 								case Field.CalDataType.Currency: width = 80; break;
-								case Field.CalDataType.Measure: width = 50; break;
-								case Field.CalDataType.GeoLocation: width = 100; break;
-								case Field.CalDataType.WebUrl: // Width taken from the expression where it is given
+								case Field.CalDataType.URL: // Width taken from the expression where it is given
 									string b; // Base URL
 									// URL columns take their width from a "width=" or "width:"
 									// inside the expression, plus 5 for padding. For example,
@@ -1553,7 +1548,7 @@ namespace galrarix.Query.Library {
 						switch (t) {
 							case Field.CalDataType.Decimal:
 							case Field.CalDataType.Currency:
-							case Field.CalDataType.Measure: return t;
+							case Field.CalDataType.Decimal: return t;
 						}
 						return Field.CalDataType.Decimal; // Should help graphs
 				}
@@ -2007,25 +2002,18 @@ namespace galrarix.Query.Library {
 			switch (dt) {
 				case Field.CalDataType.String:
 				case Field.CalDataType.HTML:
-				case Field.CalDataType.Function:
 				case Field.CalDataType.BinaryDocument:
 				case Field.CalDataType.BinaryPicture:
-				case Field.CalDataType.WebUrl:
-				case Field.CalDataType.FileExt: return false;
+				case Field.CalDataType.URL: return false;
 
 				case Field.CalDataType.None:
 				case Field.CalDataType.Decimal:
-				case Field.CalDataType.Decimal:
 				case Field.CalDataType.Currency:
 				case Field.CalDataType.Boolean:
-				case Field.CalDataType.Measure:
 				case Field.CalDataType.Date:
 				case Field.CalDataType.DateTime:
-				case Field.CalDataType.Enablement:
 				case Field.CalDataType.Time:
-				case Field.CalDataType.Week:
-				case Field.CalDataType.Gender:
-				case Field.CalDataType.GeoLocation:
+				case Field.CalDataType.Period:
 				case Field.CalDataType.DateTimeUtc: return true;
 			}
 
@@ -2180,7 +2168,7 @@ namespace galrarix.Query.Library {
 					// Profiling mode aggregates every column: it counts non-numbers, takes the
 					// maximum of dates and weeks, and sums measures.
 					if (fieldItem.field.dataType == Field.CalDataType.Boolean) return OutputFunction.Count;
-					else if (fieldItem.field.dataType == Field.CalDataType.Week) return OutputFunction.Maximum;
+					else if (fieldItem.field.dataType == Field.CalDataType.Period) return OutputFunction.Maximum;
 
 					switch (fieldItem.field.dataTypeBase) {
 						case Field.CalDataTypeBase.None:
