@@ -31,7 +31,7 @@ namespace galrarix.Query.Status
         public Item()
         {
         }
-        public Item(galrarix.Query.Category category, string code, string message, string details)
+        public Item(galrarix.Query.Status.Category category, string code, string message, string details)
         {
             this.category = category;
             this.code = code;
@@ -40,7 +40,7 @@ namespace galrarix.Query.Status
 
         }
 
-        public galrarix.Query.Category category;
+        public galrarix.Query.Status.Category category;
         public galrarix.Query.Status.Constraint constraint;
         public string message = "";
         public string code = "";
