@@ -494,7 +494,7 @@ namespace galrarix.Library
 			{
 				if (!trigger.enabled || trigger.code.Length == 0)
 					continue;
-				if (trigger.TypeGet() == TaskTriggerItem.Type.LoadComplete || trigger.TypeGet() == TaskTriggerItem.Type.Manual || trigger.TypeGet() == TaskTriggerItem.Type.OnDBChange)
+				if (trigger.TypeGet() == TaskTriggerItem.Type.WindowsEvent || trigger.TypeGet() == TaskTriggerItem.Type.None || trigger.TypeGet() == TaskTriggerItem.Type.WindowsEvent)
 					continue;
 
 				string taskCode = TaskCodeUniqueWithInstance(taskItem)+ "." + trigger.code;
@@ -543,7 +543,7 @@ namespace galrarix.Library
 				List<KeyValuePair<string, string>> parameters = new List<KeyValuePair<string, string>>();
 				switch (trigger.TypeEnum)
 				{
-					case TaskTriggerItem.Type.OnEvent:
+					case TaskTriggerItem.Type.WindowsEvent:
 
 						parameters.Add(new KeyValuePair<string, string>("Trigger.Event.New", ""));
 						parameters.Add(new KeyValuePair<string, string>("Trigger.Event.Log", trigger.attributes));
@@ -556,7 +556,7 @@ namespace galrarix.Library
 						parameters.Add(new KeyValuePair<string, string>("Trigger.Time.New", ""));
 						break;
 
-					case TaskTriggerItem.Type.DailyWeekDayOnly:
+					case TaskTriggerItem.Type.Daily:
 
 						parameters.Add(new KeyValuePair<string, string>("Trigger.Daily.New", ""));
 						parameters.Add(new KeyValuePair<string, string>("Trigger.Daily.DaysInterval", trigger.recurEvery.ToString()));

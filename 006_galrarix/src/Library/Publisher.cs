@@ -226,7 +226,7 @@ namespace galrarix.Library
                     {
                         fiSuper = new galrarix.Query.Command.FilterItem(pi.superField.item.code,galrarix.Query.Command.FilterOperator.Equal);
                         fiSuper.attributes.description = pi.superField.item.description.getTextGroomed();
-                        fiSuper.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.SingleValuesOnly;
+                        fiSuper.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.Single;
                         fiSuper.name = pi.superField.item.code;
                         if (superField.Length > 0)
                         {
@@ -258,7 +258,7 @@ namespace galrarix.Library
                     foreach (galrarix.Schema.Field.Item fieldAny in ti.field.items) {
                         if (fieldAny.comment.Contains("<WritebackTableDetails>")) {
                             tableDetailCode = "Auto";
-                            if (fieldAny.category == Schema.Field.Category.Tunnel) {
+                            if (fieldAny.category == Schema.Field.Category.Join) {
                                 galrarix.Schema.Table.Item subTi;
                                 if (pi.table.FindID(fieldAny.linkID, out subTi)) { tableDetailCode = subTi.code; }
                             }
@@ -274,7 +274,7 @@ namespace galrarix.Library
                                 galrarix.Schema.Field.Item fid = n.field.item;
                                 if (fid != null)
                                 {
-                                    if (fid.category == galrarix.Schema.Field.Category.Local) {
+                                    if (fid.category == galrarix.Schema.Field.Category.Field) {
                                         if (fid.behaviour.suppressCondition.Trim().Length == 0 || fid.behaviour.suppressCondition.Replace(" ", "").Equals("{?Filter.Mode}=\"Writeback\""))
                                         {
                                             if (fid.visible)
@@ -317,7 +317,7 @@ namespace galrarix.Library
                                 galrarix.Schema.Field.Item fid = n.field.item;
                                 if (fid != null)
                                 {
-                                    if (fid.category == galrarix.Schema.Field.Category.Local)
+                                    if (fid.category == galrarix.Schema.Field.Category.Field)
                                     {
                                         // For "System" product tables whose code starts with "FM",
                                         // the fixed submission-status and statistics fields are
@@ -559,7 +559,7 @@ namespace galrarix.Library
                                                         // columns. A colour or image field with this
                                                         // restriction still has its hidden raw column added
                                                         // above.
-                                                        if (fid.behaviour.output.restrict != galrarix.Schema.Field.OutputRestrictions.Never) {
+                                                        if (fid.behaviour.output.restrict != galrarix.Schema.Field.OutputRestrictions.None) {
                                                             // Captions are word-wrapped at about 10 characters
                                                             // only when the product has no dictionary. With a
                                                             // dictionary, captions are expected to be
@@ -602,7 +602,7 @@ namespace galrarix.Library
                                                                     if (fidNext.category == Schema.Hierarchy.Category.Field) {
                                                                         if ((fidNext.field != null)) {
                                                                             if (fidNext.field.item != null) {
-                                                                                if ((fidNext.field.item.category == Schema.Field.Category.Tunnel) && (!fid.comment.Contains("<WritebackMultiCheckbox>"))) {
+                                                                                if ((fidNext.field.item.category == Schema.Field.Category.Join) && (!fid.comment.Contains("<WritebackMultiCheckbox>"))) {
                                                                                     galrarix.Schema.Field.Item ftun = fidNext.field.item;
                                                                                     galrarix.Schema.Table.Item titunPrim;
                                                                                     galrarix.Schema.Field.Item fid3;
@@ -613,11 +613,11 @@ namespace galrarix.Library
                                                                                     // runs of up to four spaces shrink to one.
                                                                                     string titleAdd = fid.description.getTextGroomed().Replace("\r\n", " ").Replace("\n", " ").Replace("\r", " ").Replace("\t", " ").Replace("  ", " ").Replace("  ", " ") + "\r\n";
                                                                                     if ((pi.table.FindID(fid.lookup.linkID, out titunPrim)) && (titunPrim.field.FindID(fid.lookup.link2ID, out fid3))) {
-                                                                                        if (fid3.lookup.category == Schema.Field.ItemLookupCategory.ItemList) {
+                                                                                        if (fid3.lookup.category == Schema.Field.ItemLookupCategory.FieldList) {
                                                                                             // For an item-list lookup, the second list entry
                                                                                             // names the description field. That field must be a
                                                                                             // visible, local, unlinked string.
-                                                                                            if (fid3.lookup.linkList.items.Count > 1 && (titunPrim.field.FindID(fid3.lookup.linkList.items[1].ID, out fid4)) && (fid4.category == Schema.Field.Category.Local && fid4.visible && fid4.dataType == Schema.Field.CalDataType.String && fid4.linkID.Equals(Guid.Empty))) {
+                                                                                            if (fid3.lookup.linkList.items.Count > 1 && (titunPrim.field.FindID(fid3.lookup.linkList.items[1].ID, out fid4)) && (fid4.category == Schema.Field.Category.Field && fid4.visible && fid4.dataType == Schema.Field.CalDataType.String && fid4.linkID.Equals(Guid.Empty))) {
                                                                                                 // The path has the form "/<table>*<tunnel>/<field>";
                                                                                                 // the tunnel part is left out when the tunnel has no
                                                                                                 // code.
@@ -627,13 +627,13 @@ namespace galrarix.Library
                                                                                                 titleAdd += fid4.description.getTextGroomed().Replace("\r\n", " ").Replace("\n", " ").Replace("\r", " ").Replace("\t", " ").Replace("  ", " ").Replace("  ", " ").Trim();
                                                                                             }
                                                                                         }
-                                                                                        else if (fid3.lookup.category == Schema.Field.ItemLookupCategory.Table)
+                                                                                        else if (fid3.lookup.category == Schema.Field.ItemLookupCategory.Lookup)
                                                                                         {
                                                                                             // For a table lookup, the first visible local field
                                                                                             // after the linked key is used as the description.
                                                                                             for (int i = titunPrim.field.FindIDIndex(fid3.ID) + 1; i < titunPrim.field.items.Count; i++) {
                                                                                                 fid4 = titunPrim.field.items[i];
-                                                                                                if (fid4.category == Schema.Field.Category.Local && fid4.visible && (fid4.dataType == Schema.Field.CalDataType.String || fid4.sql.join.Length <= 0 || fid4.linkID.Equals(Guid.Empty) || fid4.isUnique)) {
+                                                                                                if (fid4.category == Schema.Field.Category.Field && fid4.visible && (fid4.dataType == Schema.Field.CalDataType.String || fid4.sql.join.Length <= 0 || fid4.linkID.Equals(Guid.Empty) || fid4.isUnique)) {
                                                                                                     cp = "/" + titunPrim.code;
                                                                                                     if (ftun.code.Length > 0) { cp += "*" + ftun.code; }
                                                                                                     cp += "/" + fid4.code;
@@ -657,7 +657,7 @@ namespace galrarix.Library
                                                                 catch { }
                                                             }
                                                         }
-                                                        if ((fid.behaviour.filter.restrict != galrarix.Schema.Field.FilterRestrictions.Never))
+                                                        if ((fid.behaviour.filter.restrict != galrarix.Schema.Field.FilterRestrictions.None))
                                                         {
                                                             // A filter prompt is made only for mandatory or
                                                             // unique fields, or for fields tagged as filter
@@ -672,7 +672,7 @@ namespace galrarix.Library
                                                                 fi.details = new galrarix.Query.Command.Objects.ItemDetails(ti, fid);
                                                                 if (!fid.visible)
                                                                 {
-                                                                    fi.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.Hidden;
+                                                                    fi.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.Hide;
                                                                 }
                                                                 string val1 = fid.behaviour.filter.defaultValue1;
                                                                 string val2 = fid.behaviour.filter.defaultValue2;
@@ -742,7 +742,7 @@ namespace galrarix.Library
                                                                 }
                                                                 if (fid.behaviour.filter.IsSingleValuesOnly(query.mode) || fid.comment.Contains("<WritebackFilterSingle>"))
                                                                 {
-                                                                    fi.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.SingleValuesOnly;
+                                                                    fi.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.Single;
                                                                     fi.items.Add(new galrarix.Query.Command.FilterValue(val1));
                                                                 }
                                                                 else
@@ -806,7 +806,7 @@ namespace galrarix.Library
                                 fi.name = "Split";
                                 fi.attributes.description = "Split";
                                 fi.items.Add(new galrarix.Query.Command.FilterValue(""));
-                                fi.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.SingleValuesOnly;
+                                fi.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.Single;
 
                                 query.filter.Add(fi);
                             }
@@ -985,7 +985,7 @@ namespace galrarix.Library
                                                 string description = "";
                                                 if (code.Contains(">>")) { description = Strings.MidZ(code, code.IndexOf(">>") + 2, 1000); code = Strings.MidZ(code, 0, code.IndexOf(">>")); }
                                                 if (description.Trim().Length == 0) { description = code; }
-                                                nodeT.table.item = new Schema.Table.Item(code, description, Schema.Table.Category.Data,pi.table);
+                                                nodeT.table.item = new Schema.Table.Item(code, description, Schema.Table.Category.Table,pi.table);
                                             }
                                             else if(nodeT.table.item == null)
                                             {
@@ -1008,7 +1008,7 @@ namespace galrarix.Library
                                     string description = "";
                                     if (code.Contains(">>")) { description = Strings.MidZ(code, code.IndexOf(">>") + 2, 1000); code = Strings.MidZ(code, 0, code.IndexOf(">>")); }
                                     if (description.Trim().Length == 0) { description = code; }
-                                    n.table.item = new Schema.Table.Item(code, description, Schema.Table.Category.Data,pi.table);
+                                    n.table.item = new Schema.Table.Item(code, description, Schema.Table.Category.Table,pi.table);
                                 }
                                 else if (n.table.item == null) {
                                     if (pi.table.FindCode(n.code, true, out galrarix.Schema.Table.Item ti)) { n.table.item = ti; }
@@ -1529,13 +1529,13 @@ namespace galrarix.Library
                 galrarix.Query.Command.FilterItem dataOutFilter = new galrarix.Query.Command.FilterItem("/DataSet_Text", galrarix.Query.Command.FilterOperator.Equal);
                 dataOutFilter.items.Add(new galrarix.Query.Command.FilterValue(strMenu));
                 dataOutFilter.name = "Data";
-                dataOutFilter.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.Hidden;
+                dataOutFilter.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.Hide;
                 queryWeb.filter.Add(dataOutFilter);
 
                 galrarix.Query.Command.FilterItem headerOutFilter = new galrarix.Query.Command.FilterItem("/Header", galrarix.Query.Command.FilterOperator.Equal);
                 headerOutFilter.items.Add(new galrarix.Query.Command.FilterValue("Y"));
                 headerOutFilter.name = "Header";
-                headerOutFilter.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.Hidden;
+                headerOutFilter.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.Hide;
                 queryWeb.filter.Add(headerOutFilter);
 
                 galrarix.Query.Command.OutputItem orderOutItem = new galrarix.Query.Command.OutputItem("/N1");
@@ -1644,7 +1644,7 @@ namespace galrarix.Library
                                 fi.name = lableCode;
                                 fi.attributes.description = tix.description.getTextGroomed();
                                 fi.attributes.options = "[_SubQueryLookup][_SubQueryUseFirst][_PickList_Y:_][_PickSD:_]";
-                                fi.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.SingleValuesOnly;
+                                fi.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.Single;
                                 fi.attributes.subQuery = new galrarix.Query.Command.FilterSubQuery();
                                 fi.attributes.subQuery.queryItem = queryFilterList;
                                 queryWeb.filter.Add(fi);

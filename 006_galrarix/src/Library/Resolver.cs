@@ -2821,7 +2821,7 @@ namespace galrarix.Library
 					if (statPromptOnly)
 					{
 						value = 0;
-						if (item.type == Query.Command.FilterType.Variable)
+						if (item.type == Query.Command.FilterType.None)
 						{
 							value = 1;
 						}
@@ -2994,7 +2994,7 @@ namespace galrarix.Library
 					else if (textOption.Length > 0)
 					{
 						// Build the sql where clause for this filter
-						if (item.type == Query.Command.FilterType.Variable || item.op == Query.Command.FilterOperator.All)
+						if (item.type == Query.Command.FilterType.None || item.op == Query.Command.FilterOperator.All)
 						{
 							value = "7=7";
 							return true;
@@ -3024,7 +3024,7 @@ namespace galrarix.Library
 						value = "<ALL>";
 						try
 						{
-							if (item.type == Query.Command.FilterType.Variable)
+							if (item.type == Query.Command.FilterType.None)
 							{
 								return true;
 							}
@@ -3048,7 +3048,7 @@ namespace galrarix.Library
 								{
 									return true;
 								}
-								if (item.attributes.having != Query.Command.FilterHaving.Auto)
+								if (item.attributes.having != Query.Command.FilterHaving.None)
 								{
 									return true;
 								}
@@ -3069,7 +3069,7 @@ namespace galrarix.Library
 								{
 									return true;
 								}
-								if (item.attributes != null && filterItemTmp.attributes.logic != Query.Command.Logic.Auto)
+								if (item.attributes != null && filterItemTmp.attributes.logic != Query.Command.Logic.None)
 								{
 									return true;
 								}
@@ -3201,7 +3201,7 @@ namespace galrarix.Library
 							else if (statPromptOnly)
 							{
 								value = 0;
-								if (item.type == Query.Command.FilterType.Variable)
+								if (item.type == Query.Command.FilterType.None)
 								{
 									value = 1;
 								}

@@ -133,9 +133,9 @@ namespace galrarix.Query.Library
                             // The first error replaces a successful status. Later errors are
                             // appended only if that exact message is not already present, so
                             // repeated references report once.
-                            if (queryItem.status.category == Status.Category.SUCCESS)
+                            if (queryItem.status.category == Status.Category.OK)
                             {
-                                queryItem.status = new Status.Item(Status.Category.FAILED_QUERY, filterCodePath, message, "Filter Field '" + filterCodePath + "' on Table " + queryItem.tableCode);
+                                queryItem.status = new Status.Item(Status.Category.Error, filterCodePath, message, "Filter Field '" + filterCodePath + "' on Table " + queryItem.tableCode);
                             }
                             else
                             {                            
@@ -211,9 +211,9 @@ namespace galrarix.Query.Library
                             {
                                 message = "Named Filter Reference '" + reference + "' index position is out of bounds\r\n";
 
-                                if (queryItem.status.category == Status.Category.SUCCESS)
+                                if (queryItem.status.category == Status.Category.OK)
                                 {
-                                    queryItem.status = new Status.Item(Status.Category.FAILED_QUERY, filterCodePath, message, "Filter Field '" + filterCodePath + "' on Table " + queryItem.tableCode);
+                                    queryItem.status = new Status.Item(Status.Category.Error, filterCodePath, message, "Filter Field '" + filterCodePath + "' on Table " + queryItem.tableCode);
                                 }
                                 else
                                 {
@@ -240,9 +240,9 @@ namespace galrarix.Query.Library
 
                             message = "Named Filter Reference would cause recursion '" + reference + "'\r\n";
 
-                            if (queryItem.status.category == Status.Category.SUCCESS)
+                            if (queryItem.status.category == Status.Category.OK)
                             {
-                                queryItem.status = new Status.Item(Status.Category.FAILED_QUERY, filterCodePath, message, "Filter Field '" + filterCodePath + "' on Table " + queryItem.tableCode);
+                                queryItem.status = new Status.Item(Status.Category.Error, filterCodePath, message, "Filter Field '" + filterCodePath + "' on Table " + queryItem.tableCode);
                             }
                             else
                             {

@@ -837,7 +837,7 @@ namespace galrarix.Query.Library
                                 if (from.StartsWith("<>") || from.StartsWith("!="))
                                 {
                                     //user is either marked ui as not equal, or the underlying filter is marked as not field type, which in the past drove a not in filter
-                                    if (Filter.GetValidationMethod(filterItem) == galrarix.Schema.Field.FilterValidationMethod.not_in)
+                                    if (Filter.GetValidationMethod(filterItem) == galrarix.Schema.Field.FilterValidationMethod.ValueList)
                                     {
                                         if (localization != null)
                                         {
@@ -1205,7 +1205,7 @@ namespace galrarix.Query.Library
                                 retVal = "having Average " + retVal;
                             }
                             break;
-                        case galrarix.Query.Command.FilterHaving.DistinctSum:
+                        case galrarix.Query.Command.FilterHaving.SumDistinct:
                             if (localization != null)
                             {
                                 retVal = havingStr + localization.GetText("DataDistinctSum") + ") " + retVal;
@@ -1215,7 +1215,7 @@ namespace galrarix.Query.Library
                                 retVal = "having Distinct Sum " + retVal;
                             }
                             break;
-                        case galrarix.Query.Command.FilterHaving.DistinctCount:
+                        case galrarix.Query.Command.FilterHaving.CountDistinct:
                             if (localization != null)
                             {
                                 retVal = havingStr + localization.GetText("DataDistinctCount") + ") " + retVal;
@@ -1225,7 +1225,7 @@ namespace galrarix.Query.Library
                                 retVal = "having Distinct Count " + retVal;
                             }
                             break;
-                        case galrarix.Query.Command.FilterHaving.DistinctAverage:
+                        case galrarix.Query.Command.FilterHaving.AverageDistinct:
                             if (localization != null)
                             {
                                 retVal = havingStr + localization.GetText("DataDistinctAverage") + ") " + retVal;
@@ -1235,7 +1235,7 @@ namespace galrarix.Query.Library
                                 retVal = "having Distinct Average " + retVal;
                             }
                             break;
-                        case galrarix.Query.Command.FilterHaving.Minimum:
+                        case galrarix.Query.Command.FilterHaving.Min:
                             if (localization != null)
                             {
                                 retVal = havingStr + localization.GetText("DataMinimum") + ") " + retVal;
@@ -1245,7 +1245,7 @@ namespace galrarix.Query.Library
                                 retVal = "having Min " + retVal;
                             }
                             break;
-                        case galrarix.Query.Command.FilterHaving.Maximum:
+                        case galrarix.Query.Command.FilterHaving.Max:
                             if (localization != null)
                             {
                                 retVal = havingStr + localization.GetText("DataMaximum") + ") " + retVal;
@@ -1511,7 +1511,7 @@ namespace galrarix.Query.Library
                     //logical
                     switch (filterItem.attributes.logic)
                     {
-                        case galrarix.Query.Command.Logic.and:
+                        case galrarix.Query.Command.Logic.And:
                             // Localized logic words are used only when a language code is set.
                             // Otherwise "AND" or "OR" is used.
                             if (localization != null && localization._languageCode.Length > 0)
@@ -1523,7 +1523,7 @@ namespace galrarix.Query.Library
                                 retVal = "AND " + retVal;
                             }
                             break;
-                        case galrarix.Query.Command.Logic.or:
+                        case galrarix.Query.Command.Logic.Or:
                             if (localization != null && localization._languageCode.Length > 0)
                             {
                                 retVal = localization.GetText("FunctionLogicalOperatorsOR") + " " + retVal;

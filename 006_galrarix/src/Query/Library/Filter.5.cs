@@ -24,11 +24,11 @@ namespace galrarix.Query.Library
                     {
                         // A HideAll filter is always treated as single-valued, whatever the field
                         // says.
-                        if (filterItem.attributes.behaviour == Command.FilterBehaviour.HideAll)
+                        if (filterItem.attributes.behaviour == Command.FilterBehaviour.Hide)
                             return true;
                         // With default behaviour, the "[_HideSingle]" option also forces single
                         // values.
-                        if (filterItem.attributes.behaviour == Command.FilterBehaviour.Default)
+                        if (filterItem.attributes.behaviour == Command.FilterBehaviour.None)
                             if ((filterItem.attributes.options != null) && (filterItem.attributes.options.Length > 0))
                                 if (filterItem.attributes.options.Contains("[_HideSingle]"))
                                     return true;
@@ -73,42 +73,42 @@ namespace galrarix.Query.Library
                     return true;
                 switch (GetMandatoryEnum(filterItem))
                 {
-                    case Schema.Field.FilterMandatory.Off:
+                    case Schema.Field.FilterMandatory.Never:
                         return false;
-                    case Schema.Field.FilterMandatory.On:
+                    case Schema.Field.FilterMandatory.Always:
                         return true;
                     case Schema.Field.FilterMandatory.Always:
                         return true;
-                    case Schema.Field.FilterMandatory.Export:
+                    case Schema.Field.FilterMandatory.Detail:
                         return true;
                     // The mode-specific settings make a filter mandatory only in the matching
                     // query mode and optional in every other mode.
-                    case Schema.Field.FilterMandatory.Data:
+                    case Schema.Field.FilterMandatory.Detail:
                         if (mode == galrarix.Query.QueryMode.Detail)
                             return true;
                         return false;
-                    case Schema.Field.FilterMandatory.Info:
+                    case Schema.Field.FilterMandatory.Detail:
                         if (mode == galrarix.Query.QueryMode.Reference)
                             return true;
                         return false;
-                    case Schema.Field.FilterMandatory.Graph:
+                    case Schema.Field.FilterMandatory.Aggregation:
                         if (mode == galrarix.Query.QueryMode.Aggregation)
                             return true;
                         return false;
-                    case Schema.Field.FilterMandatory.Card:
+                    case Schema.Field.FilterMandatory.Detail:
                         if (mode == galrarix.Query.QueryMode.Detail)
                             return true;
                         return false;
-                    case Schema.Field.FilterMandatory.Calc:
+                    case Schema.Field.FilterMandatory.Aggregation:
                         if (mode == galrarix.Query.QueryMode.Aggregation)
                             return true;
                         return false;
-                    case Schema.Field.FilterMandatory.Report:
+                    case Schema.Field.FilterMandatory.Summary:
                         if (mode == galrarix.Query.QueryMode.Detail)
                             return true;
                         return false;
                     // Record mutation filters are never mandatory here.
-                    case Schema.Field.FilterMandatory.RecordMutation:
+                    case Schema.Field.FilterMandatory.Writeback:
                         return false;
                 }
             }
@@ -130,21 +130,21 @@ namespace galrarix.Query.Library
                 if (filterItem.details is galrarix.Query.Editor.ItemDetails)
                 {
                     if (((galrarix.Query.Editor.ItemDetails)filterItem.details).field == null)
-                        return Schema.Field.FilterMandatory.Off;
+                        return Schema.Field.FilterMandatory.Never;
                     return ((galrarix.Query.Editor.ItemDetails)filterItem.details).field.behaviour.filter.mandatory;
                 }
                 else if (filterItem.details is galrarix.Query.Command.Objects.ItemDetails)
                 {
                     if (((galrarix.Query.Command.Objects.ItemDetails)filterItem.details).field == null)
-                        return Schema.Field.FilterMandatory.Off;
+                        return Schema.Field.FilterMandatory.Never;
                     return ((galrarix.Query.Command.Objects.ItemDetails)filterItem.details).field.behaviour.filter.mandatory;
                 }
-                return Schema.Field.FilterMandatory.Off;
+                return Schema.Field.FilterMandatory.Never;
             }
             catch (Exception ex)
             {
                 galrarix.Debug.Log.ShowError(System.Reflection.MethodBase.GetCurrentMethod().Name, ex.Message);
-                return Schema.Field.FilterMandatory.Off;
+                return Schema.Field.FilterMandatory.Never;
             }
         }
 
@@ -200,7 +200,7 @@ namespace galrarix.Query.Library
                         return false;
                     // Fields whose lookup category is Data get no lookup; every other category
                     // does.
-                    if (((galrarix.Query.Command.Objects.ItemDetails)filterItem.details).field.lookup.category == Schema.Field.ItemLookupCategory.Data) // NO lookup on data
+                    if (((galrarix.Query.Command.Objects.ItemDetails)filterItem.details).field.lookup.category == Schema.Field.ItemLookupCategory.Auto) // NO lookup on data
                         return false;
                     return true;
                 }
@@ -217,26 +217,26 @@ namespace galrarix.Query.Library
             try
             {
                 if (filterItem == null)
-                    return Schema.Field.FilterValidationMethod.None;
+                    return Schema.Field.FilterValidationMethod.Auto;
 
                 if (filterItem.details is galrarix.Query.Editor.ItemDetails)
                 {
                     if (((galrarix.Query.Editor.ItemDetails)filterItem.details).field == null)
-                        return Schema.Field.FilterValidationMethod.None;
+                        return Schema.Field.FilterValidationMethod.Auto;
                     return ((galrarix.Query.Editor.ItemDetails)filterItem.details).field.behaviour.filter.validationMethod;
                 }
                 else if (filterItem.details is galrarix.Query.Command.Objects.ItemDetails)
                 {
                     if (((galrarix.Query.Command.Objects.ItemDetails)filterItem.details).field == null)
-                        return Schema.Field.FilterValidationMethod.None;
+                        return Schema.Field.FilterValidationMethod.Auto;
                     return ((galrarix.Query.Command.Objects.ItemDetails)filterItem.details).field.behaviour.filter.validationMethod;
                 }
-                return Schema.Field.FilterValidationMethod.None;
+                return Schema.Field.FilterValidationMethod.Auto;
             }
             catch (Exception ex)
             {
                 galrarix.Debug.Log.ShowError(System.Reflection.MethodBase.GetCurrentMethod().Name, ex.Message);
-                return Schema.Field.FilterValidationMethod.None;
+                return Schema.Field.FilterValidationMethod.Auto;
             }
         }
         public static galrarix.Schema.Field.CalDataType GetDataType(galrarix.Query.Command.FilterItem filterItem)
@@ -317,7 +317,7 @@ namespace galrarix.Query.Library
                         continue;
                     // Only filters with a non-default behaviour are listed; default, hidden-single
                     // and locked filters are left out of the summary.
-                    if (fi.attributes.behaviour == Command.FilterBehaviour.Default)
+                    if (fi.attributes.behaviour == Command.FilterBehaviour.None)
                         continue;
                     if (fi.IsHiddenSingle())
                         continue;
@@ -491,14 +491,14 @@ namespace galrarix.Query.Library
                     var restrictions = ((galrarix.Query.Command.Objects.ItemDetails)filterItem.details).field.behaviour.filter.restrict;
                     // Both operator restrictions turn operators off; every other restriction,
                     // unknown details and errors allow them.
-                    if ((restrictions == Schema.Field.FilterRestrictions.OperatorAndSingleValue) || (restrictions == Schema.Field.FilterRestrictions.OperatorAndValue))
+                    if ((restrictions == Schema.Field.FilterRestrictions.SingleValues) || (restrictions == Schema.Field.FilterRestrictions.AllowRange))
                         return false;
                     return true;
                 }
                 else if (filterItem.details is galrarix.Query.Editor.ItemDetails)
                 {
                     var restrictions = ((galrarix.Query.Editor.ItemDetails)filterItem.details).field.behaviour.filter.restrict;
-                    if ((restrictions == Schema.Field.FilterRestrictions.OperatorAndSingleValue) || (restrictions == Schema.Field.FilterRestrictions.OperatorAndValue))
+                    if ((restrictions == Schema.Field.FilterRestrictions.SingleValues) || (restrictions == Schema.Field.FilterRestrictions.AllowRange))
                         return false;
                     return true;
                 }
@@ -581,17 +581,17 @@ namespace galrarix.Query.Library
                     Schema.Field.Item field = ((galrarix.Query.Command.Objects.ItemDetails)filterItem.details).field;
                     // Both static lookup variants, including parent-children-only, count as
                     // static.
-                    if (field.behaviour.filter.validationMethod == Schema.Field.FilterValidationMethod.StaticLookup)
+                    if (field.behaviour.filter.validationMethod == Schema.Field.FilterValidationMethod.ValueList)
                         return true;
-                    if (field.behaviour.filter.validationMethod == Schema.Field.FilterValidationMethod.StaticLookupParentChildsOnly)
+                    if (field.behaviour.filter.validationMethod == Schema.Field.FilterValidationMethod.Hierarchy)
                         return true;
                 }
                 else if (filterItem.details is galrarix.Query.Editor.ItemDetails)
                 {
                     Types.Field.Item field = ((galrarix.Query.Editor.ItemDetails)filterItem.details).field;
-                    if (field.behaviour.filter.validationMethod == Schema.Field.FilterValidationMethod.StaticLookup)
+                    if (field.behaviour.filter.validationMethod == Schema.Field.FilterValidationMethod.ValueList)
                         return true;
-                    if (field.behaviour.filter.validationMethod == Schema.Field.FilterValidationMethod.StaticLookupParentChildsOnly)
+                    if (field.behaviour.filter.validationMethod == Schema.Field.FilterValidationMethod.Hierarchy)
                         return true;
                 }
                 return false;

@@ -457,7 +457,7 @@ namespace galrarix.Query.Library
             // Enum values are matched by name, ignoring case. For example, an output function
             // named "_SUM_" maps to a filter function named "_sum_" or "_SUM_". Any output
             // function with no same-named filter function falls back to _NONE_.
-            if (outputCalFunc == OutputCalcFunc._NONE_)
+            if (outputCalFunc == OutputCalcFunc.None)
             {
                 return FilterCalcFunc.None;
             }

@@ -539,7 +539,7 @@ namespace galrarix.Query.Library
             string reserved = Library.Filter.UniqueNamesGetReservedCode(queryItem);
             foreach (Command.FilterItem fItem in queryItem.filter.items)
             {
-                if (fItem.name.Length == 0 && fItem.attributes.behaviour != Command.FilterBehaviour.SubHasChanged)
+                if (fItem.name.Length == 0 && fItem.attributes.behaviour != Command.FilterBehaviour.None)
                 {
                     string bName = Library.Filter.GetDescription(fItem).Replace("_Expression(", "");
                     fItem.name = galrarix.Library.Strings.CodeCreateUnique(reserved, bName, 10);
@@ -559,7 +559,7 @@ namespace galrarix.Query.Library
             {
                 if(!fItem.attributes.SubQueryActive() || fItem.attributes.SubQueryIsForLookup() || fItem.attributes.SubQueryIsRestrictsLookupValues())
                 {
-                    if (fItem.name.Length == 0 && fItem.attributes.behaviour != Command.FilterBehaviour.SubHasChanged)
+                    if (fItem.name.Length == 0 && fItem.attributes.behaviour != Command.FilterBehaviour.None)
                         return true;
                 }
             }

@@ -558,12 +558,12 @@ namespace galrarix.Query.Library {
 				#region " Calcs before (function) - Custom column filters "
 
 				switch (outputItem.attributes.GetCalFunction()) {
-					case OutputCalcFunc.Filter: if (outputItem.attributes.calc.Length > 0 && GetValidationMethod(outputItem) == Field.FilterValidationMethod.ValueList) {
+					case OutputCalcFunc.None: if (outputItem.attributes.calc.Length > 0 && GetValidationMethod(outputItem) == Field.FilterValidationMethod.ValueList) {
 							if (outputItem.attributes.calc.Equals("ValueListCode")) c += (localization != null ? localization.GetTextLang("UseCode", langCode) : "UseCode()");
 							if (outputItem.attributes.calc.Equals("ValueListDesc")) c += (localization != null ? localization.GetTextLang("UseDescription", langCode) : "UseDesc()");
 						}
 						break;
-					case OutputCalcFunc.Segment: int start, chars; outputItem.attributes.GetCalFuncSubStringParms(out start, out chars);
+					case OutputCalcFunc.SubString: int start, chars; outputItem.attributes.GetCalFuncSubStringParms(out start, out chars);
 						// Segment replaces, rather than appends to, anything built before it.
 						c = (localization != null ? (localization.GetTextLang("TextSegment", langCode) + "(" + start + "," + chars + ")") : c + "Segment(" + start + "," + chars + ")");
 						break;
@@ -594,10 +594,10 @@ namespace galrarix.Query.Library {
 					case OutputCalcFunc.DateDay: c = localization != null ? (c + localization.GetTextLang("Day", langCode)) : (c + "Day()"); break;
 					case OutputCalcFunc.DateDayOfYear: c = localization != null ? (c + localization.GetTextLang("DayOfYear", langCode)) : (c + "DayOfYear()"); break;
 					case OutputCalcFunc.DateTime: c = localization != null ? (c + localization.GetTextLang("DateTime", langCode)) : (c + "DateTime()"); break;
-					case OutputCalcFunc.DateTimeUTC: c = localization != null ? (c + localization.GetTextLang("DateTimeUtc", langCode)) : (c + "DateTimeUTC()"); break;
-					case OutputCalcFunc.TextDatePart: c = localization != null ? (c + localization.GetTextLang("DatePart", langCode)) : (c + "DatePart()"); break;
-					case OutputCalcFunc.TextTimePart: c = localization != null ? (c + localization.GetTextLang("TimePart", langCode)) : (c + "TimePart()"); break;
-					case OutputCalcFunc.TextHourPart: c = localization != null ? (c + localization.GetTextLang("HourPart", langCode)) : (c + "HourPart()"); break;
+					case OutputCalcFunc.DateTimeUtc: c = localization != null ? (c + localization.GetTextLang("DateTimeUtc", langCode)) : (c + "DateTimeUTC()"); break;
+					case OutputCalcFunc.DatePart: c = localization != null ? (c + localization.GetTextLang("DatePart", langCode)) : (c + "DatePart()"); break;
+					case OutputCalcFunc.TimePart: c = localization != null ? (c + localization.GetTextLang("TimePart", langCode)) : (c + "TimePart()"); break;
+					case OutputCalcFunc.HourPart: c = localization != null ? (c + localization.GetTextLang("HourPart", langCode)) : (c + "HourPart()"); break;
 				}
 				// Each section ends with a single trailing space, so the next word can be appended
 				// directly.
@@ -1474,8 +1474,8 @@ namespace galrarix.Query.Library {
 					// has been set yet.
 					if (!found) {
 						string message = "Named Output Reference can not be found '" + outputExpBlock + "'\r\n";
-						if (queryItem.status.category == Status.Category.Unknown)
-							queryItem.status = new Status.Item(Status.Category.Unknown_NameOutputExpressionResolver, "", message, "Table " + queryItem.tableCode);
+						if (queryItem.status.category == Status.Category.Error)
+							queryItem.status = new Status.Item(Status.Category.Error, "", message, "Table " + queryItem.tableCode);
 						else if (!queryItem.status.message.Contains(message))
 							queryItem.status.message += "\r\n\r\n" + message;
 						return false;
@@ -1556,7 +1556,7 @@ namespace galrarix.Query.Library {
 				#region " By Output Calc Function " 
 
 				switch (outputItem.attributes.GetCalFunction()) {
-					case OutputCalcFunc.Filter: // Use underlying column attributes (drop down lists etc)
+					case OutputCalcFunc.None: // Use underlying column attributes (drop down lists etc)
 					case OutputCalcFunc.Rank:
 
 						Field.CalDataType d;
@@ -1584,7 +1584,7 @@ namespace galrarix.Query.Library {
 						}
 						return d;
 
-					case OutputCalcFunc.Segment: return Field.CalDataType.String;
+					case OutputCalcFunc.SubString: return Field.CalDataType.String;
 
 					case OutputCalcFunc.DateYearQuarter:
 					case OutputCalcFunc.DateYearMonth: return Field.CalDataType.String;
@@ -1600,11 +1600,11 @@ namespace galrarix.Query.Library {
 					case OutputCalcFunc.DateDayOfYear: return Field.CalDataType.Decimal;
 
 					case OutputCalcFunc.DateTime: return Field.CalDataType.DateTime;
-					case OutputCalcFunc.DateTimeUTC: return Field.CalDataType.DateTimeUtc;
+					case OutputCalcFunc.DateTimeUtc: return Field.CalDataType.DateTimeUtc;
 
-					case OutputCalcFunc.TextDatePart: return Field.CalDataType.Date;
-					case OutputCalcFunc.TextTimePart: return Field.CalDataType.Time;
-					case OutputCalcFunc.TextHourPart: return Field.CalDataType.String;
+					case OutputCalcFunc.DatePart: return Field.CalDataType.Date;
+					case OutputCalcFunc.TimePart: return Field.CalDataType.Time;
+					case OutputCalcFunc.HourPart: return Field.CalDataType.String;
 				}
 				#endregion
 
@@ -1636,7 +1636,7 @@ namespace galrarix.Query.Library {
 
 				// Filter calc, or an explicit request, reports the raw field's base type before
 				// any function changes it.
-				if (outputItem.attributes.GetCalFunction() == OutputCalcFunc.Filter || getTypeBeforeFunctionsApply) {
+				if (outputItem.attributes.GetCalFunction() == OutputCalcFunc.None || getTypeBeforeFunctionsApply) {
 
 					if (outputItem.details is ItemDetails) {
 					if ((outputItem.details as ItemDetails).field == null) return Field.CalDataTypeBase.None;
@@ -1685,8 +1685,8 @@ namespace galrarix.Query.Library {
 					c = outputItem.name;
 				} else {
 					switch (outputItem.attributes.GetCalFunction()) {
-						case OutputCalcFunc.Filter: break;
-	                    case OutputCalcFunc.Segment:
+						case OutputCalcFunc.None: break;
+	                    case OutputCalcFunc.SubString:
 							int s, e;
 							outputItem.attributes.GetCalFuncSubStringParms(out s, out e);
 							c = c + ":Segment(" + s + "," + e + ")";
@@ -1704,10 +1704,10 @@ namespace galrarix.Query.Library {
 						case OutputCalcFunc.DateDay: c += ":DateDay"; break;
 						case OutputCalcFunc.DateDayOfYear: c += ":DateDayOfYear"; break;
 						case OutputCalcFunc.DateTime: c += ":DateTime"; break;
-						case OutputCalcFunc.DateTimeUTC: c += ":DateTimeUTC"; break;
-						case OutputCalcFunc.TextDatePart: c += ":DatePart"; break;
-						case OutputCalcFunc.TextTimePart: c += ":TimePart"; break;
-						case OutputCalcFunc.TextHourPart: c += ":HourPart"; break;
+						case OutputCalcFunc.DateTimeUtc: c += ":DateTimeUTC"; break;
+						case OutputCalcFunc.DatePart: c += ":DatePart"; break;
+						case OutputCalcFunc.TimePart: c += ":TimePart"; break;
+						case OutputCalcFunc.HourPart: c += ":HourPart"; break;
 					}
 					switch (outputItem.function) {
 						case OutputFunction.Sum: c += ":Sum"; break;
@@ -2096,11 +2096,11 @@ namespace galrarix.Query.Library {
 		/// </summary>
 		public static OutputCalcFunc ConvertCalFunction(galrarix.Query.Command.FilterCalcFunc filterCalFunc) {
 			if (filterCalFunc == galrarix.Query.Command.FilterCalcFunc.None)
-                return OutputCalcFunc.Filter;
+                return OutputCalcFunc.None;
 			foreach (OutputCalcFunc c in Enum.GetValues(typeof(OutputCalcFunc)))
 				if (c.ToString().Equals(filterCalFunc.ToString(), StringComparison.OrdinalIgnoreCase))
 					return c;
-			return OutputCalcFunc.Filter;
+			return OutputCalcFunc.None;
 		}
 
 		public static bool IsPossibleToFilter(OutputItem outputItem) {
@@ -2124,10 +2124,10 @@ namespace galrarix.Query.Library {
 					if (IsBinary(outputItem)) return false;
 					else if (outputItem.details is Command.Objects.ItemDetails) {
 						Command.Objects.ItemDetails di = outputItem.details as Command.Objects.ItemDetails;
-						if (di != null && di.field.behaviour.filter.restrict == Field.FilterRestrictions.OutputOnly) return false;
+						if (di != null && di.field.behaviour.filter.restrict == Field.FilterRestrictions.Suppress) return false;
 					} else {
 						Editor.ItemDetails di = outputItem.details as Editor.ItemDetails;
-						if (di != null && di.field.behaviour.filter.restrict == Field.FilterRestrictions.OutputOnly) return false;
+						if (di != null && di.field.behaviour.filter.restrict == Field.FilterRestrictions.Suppress) return false;
 					}
 					return true;
 			}

@@ -296,13 +296,13 @@ namespace galrarix.Query.Library
                     return baseURL + "Report/?query=" + queryCode + accessCode;                    
                 case Query.Publish.OutputType.Table:
                     return baseURL + "Table/?query=" + queryCode + accessCode;
-                case Query.Publish.OutputType.Silverlight:
+                case Query.Publish.OutputType.TableSilverlight:
                     return baseURL + "TableSilverlight/?query=" + queryCode + accessCode;
                 case Query.Publish.OutputType.Chart:
                     return baseURL + "Chart/?query=" + queryCode + accessCode;
                 case Query.Publish.OutputType.Pivot:
                     return baseURL + "Pivot/?query=" + queryCode + accessCode;
-                case Query.Publish.OutputType.Rss:
+                case Query.Publish.OutputType.RSS:
                     return baseURL + "Rss/?query=" + queryCode + accessCode;
                 case Query.Publish.OutputType.Atom:
                     return baseURL + "Atom/?query=" + queryCode + accessCode;

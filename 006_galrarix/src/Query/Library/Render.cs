@@ -153,7 +153,7 @@ namespace galrarix.Query.Library
                     {
                         foreach (Command.FilterItem filter in queryItem.filter.items)
                         {
-                            if (filter.attributes.behaviour != Command.FilterBehaviour.RunTime)
+                            if (filter.attributes.behaviour != Command.FilterBehaviour.None)
                             {
                                 if (filter.name.Length > 0)
                                 {
@@ -332,7 +332,7 @@ namespace galrarix.Query.Library
                     {
                         foreach (FormatItem format in row.GetFormatDetails(row.cat, row.cell.Count).items)
                         {
-                            if (format.category == FormatItem.Category.ColVisible)
+                            if (format.category == FormatItem.Category.ColumnVisible)
                             {
                                 for (int ax = format.colIndex; ax <= format.colIndex2; ax++)
                                 {
@@ -2328,7 +2328,7 @@ namespace galrarix.Query.Library
                                 {
                                     continue;
                                 }
-                                else if (column.showTotal == Schema.Field.OutputShowTotal.Highlight)
+                                else if (column.showTotal == Schema.Field.OutputShowTotal.true)
                                 {
                                     if (!(row.cell[colIndex].value == null))
                                     {
@@ -2961,7 +2961,7 @@ namespace galrarix.Query.Library
                     formatList = row.GetFormatDetails(row.cat, row.cell.Count);
                     foreach (FormatItem format in formatList.items)
                     {
-                        if (format.category == FormatItem.Category.ColVisible)
+                        if (format.category == FormatItem.Category.ColumnVisible)
                         {
                             for (int ax = format.colIndex; ax <= format.colIndex2; ax++)
                             {
@@ -3696,7 +3696,7 @@ namespace galrarix.Query.Library
                             {
                                 switch (format.category)
                                 {
-                                    case FormatItem.Category.CellHtmlStyle:
+                                    case FormatItem.Category.ColumnText:
                                         if (format.foreColor.Length > 0)
                                         {
                                             if ((format.foreColor.Equals("fsize")))
@@ -3771,13 +3771,13 @@ namespace galrarix.Query.Library
                                             }
                                         }
                                         break;
-                                    case FormatItem.Category.ColHide:
+                                    case FormatItem.Category.ColumnVisible:
                                         for (int n = format.colIndex; n <= format.colIndex2; n++)
                                         {
                                             ws.SetValue(currentRowIndex, n, "");
                                         }
                                         break;
-                                    case FormatItem.Category.ColBackColor:
+                                    case FormatItem.Category.BackColor:
                                         if (format.backColor.Length > 0)
                                         {
                                             Query.Publish.Item.GetColours(format.backColor, false, out fontColor, out backColor);
@@ -3787,7 +3787,7 @@ namespace galrarix.Query.Library
                                             ws.Cells[currentRowIndex, format.colIndex, currentRowIndex, format.colIndex2].Style.Fill.BackgroundColor.SetColor(colorXlsx);
                                         }
                                         break;
-                                    case FormatItem.Category.ColForeColor:
+                                    case FormatItem.Category.ForeColor:
                                         if ((format.backColor.Equals("darkgray")))
                                         {
                                             format.foreColor = "#424242";
@@ -3800,7 +3800,7 @@ namespace galrarix.Query.Library
                                             ws.Cells[currentRowIndex, format.colIndex, currentRowIndex, format.colIndex2].Style.Font.Color.SetColor(colorXlsx);
                                         }
                                         break;
-                                    case FormatItem.Category.RowHideLine:
+                                    case FormatItem.Category.RowVisible:
                                         if (!(format.state))
                                         {
                                             currentRowIndex = currentRowIndex - 1;
@@ -3821,7 +3821,7 @@ namespace galrarix.Query.Library
                                             zebraLine = !(zebraLine);
                                         }
                                         break;
-                                    case FormatItem.Category.ColBold:
+                                    case FormatItem.Category.ColumnText:
                                         for (int n = format.colIndex; n <= format.colIndex2; n++)
                                         {
                                             ws.SetValue(currentRowIndex, n, format.value);
@@ -4166,7 +4166,7 @@ namespace galrarix.Query.Library
                             formatList = row.GetFormatDetails(row.cat, row.cell.Count);
                             foreach (FormatItem format in formatList.items)
                             {
-                                if (format.category == FormatItem.Category.ColVisible)
+                                if (format.category == FormatItem.Category.ColumnVisible)
                                 {
                                     for (int ax = format.colIndex; ax <= format.colIndex2; ax++)
                                     {
@@ -4547,7 +4547,7 @@ namespace galrarix.Query.Library
                                     {
                                         switch (format.category)
                                         {
-                                            case FormatItem.Category.CellHtmlStyle:
+                                            case FormatItem.Category.ColumnText:
                                                 if (format.foreColor.Length > 0)
                                                 {
                                                     if ((format.foreColor.Equals("colalign")))
@@ -4670,7 +4670,7 @@ namespace galrarix.Query.Library
                                                 }
 
                                                 break;
-                                            case FormatItem.Category.ColHide:
+                                            case FormatItem.Category.ColumnVisible:
                                                 for (int n = format.colIndex; n <= format.colIndex2; n++)
                                                 {
                                                     if (n == (includedFieldCols + 1))
@@ -4681,7 +4681,7 @@ namespace galrarix.Query.Library
                                                 }
 
                                                 break;
-                                            case FormatItem.Category.ColBackColor:
+                                            case FormatItem.Category.BackColor:
                                                 for (int n = format.colIndex; n <= format.colIndex2; n++)
                                                 {
                                                     if (n == (includedFieldCols + 1))
@@ -4754,7 +4754,7 @@ namespace galrarix.Query.Library
                                                 }
 
                                                 break;
-                                            case FormatItem.Category.ColForeColor:
+                                            case FormatItem.Category.ForeColor:
                                                 for (int n = format.colIndex; n <= format.colIndex2; n++)
                                                 {
                                                     if (n == (includedFieldCols + 1))
@@ -4773,14 +4773,14 @@ namespace galrarix.Query.Library
                                                     }
                                                 }
                                                 break;
-                                            case FormatItem.Category.RowHideLine:
+                                            case FormatItem.Category.RowVisible:
                                                 if (!(format.state))
                                                 {
                                                     ignoreRow = true;
                                                     zebra = !(zebra);
                                                 }
                                                 break;
-                                            case FormatItem.Category.ColBold:
+                                            case FormatItem.Category.ColumnText:
                                                 for (int n = format.colIndex; n <= format.colIndex2; n++)
                                                 {
                                                     if (n == (includedFieldCols + 1))

@@ -76,7 +76,7 @@ namespace galrarix.Query.Library
             {
                 if (this.packet.queryStatus == null)
                     this.packet.queryStatus = new galrarix.Query.Status.Item();
-                this.packet.queryStatus.category = galrarix.Query.Status.Category.error;
+                this.packet.queryStatus.category = galrarix.Query.Status.Category.Error;
                 this.packet.queryStatus.code = "BinaryRead";
                 this.packet.queryStatus.message = "Binary Read is out of sync - check unions and sub-total logic";
                 this.packet.queryStatus.details = "";
@@ -167,7 +167,7 @@ namespace galrarix.Query.Library
             }
             else
             {
-                this.packet.queryStatus.category = galrarix.Query.Status.Category.error;
+                this.packet.queryStatus.category = galrarix.Query.Status.Category.Error;
                 this.packet.queryStatus.code = "BinaryRead";
                 this.packet.queryStatus.message = "Binary Read is out of sync - check unions and sub-total logic";
                 this.packet.queryStatus.details = "";
@@ -244,7 +244,7 @@ namespace galrarix.Query.Library
             }
             else
             {
-                this.packet.queryStatus.category = galrarix.Query.Status.Category.error;
+                this.packet.queryStatus.category = galrarix.Query.Status.Category.Error;
                 this.packet.queryStatus.code = "BinaryRead";
                 this.packet.queryStatus.message = "Binary Read is out of sync - check unions and sub-total logic";
                 this.packet.queryStatus.details = "";

@@ -208,7 +208,7 @@ namespace galrarix.Query.Library
             {
                 dfi.category = galrarix.WebApp.QueryBuilder.DisplayFilterItem.Category.SuperField;
             }
-            if (galrarix.Query.Library.Filter.GetMandatoryEnum(fi) != Schema.Field.FilterMandatory.None)
+            if (galrarix.Query.Library.Filter.GetMandatoryEnum(fi) != Schema.Field.FilterMandatory.Never)
             {
                 dfi.category = galrarix.WebApp.QueryBuilder.DisplayFilterItem.Category.Mandatory;
             }
@@ -248,18 +248,18 @@ namespace galrarix.Query.Library
             }
 
             dfi.attr.isRange = !galrarix.Query.Library.Filter.SingleValuesOnly(fi, qb.query.mode);
-            dfi.attr.isHidden = fi.attributes.behaviour == galrarix.Query.Command.FilterBehaviour.Hidden;
+            dfi.attr.isHidden = fi.attributes.behaviour == galrarix.Query.Command.FilterBehaviour.Hide;
             dfi.attr.behaviour = fi.attributes.behaviour;
             if (dfi.attr.isHidden)
             {
                 if (fi.IsHiddenSingle())
                 {
                     dfi.attr.isRange = false;
-                    dfi.attr.behaviour = galrarix.Query.Command.FilterBehaviour.Fixed;
+                    dfi.attr.behaviour = galrarix.Query.Command.FilterBehaviour.Single;
                 }
                 else
                 {
-                    dfi.attr.behaviour = galrarix.Query.Command.FilterBehaviour.Basic;
+                    dfi.attr.behaviour = galrarix.Query.Command.FilterBehaviour.None;
                 }
             }
             string ss1 = "";
@@ -317,7 +317,7 @@ namespace galrarix.Query.Library
             dfi.dataTypeBase = galrarix.Query.Library.Filter.GetDataTypeBase(fi, true);
             dfi.dataType = galrarix.Query.Library.Filter.GetDataType(fi);
 
-            dfi.attr.isPromptOnly = fi.type == Command.FilterType.PromptOnly;
+            dfi.attr.isPromptOnly = fi.type == Command.FilterType.Prompt;
             dfi.attr.isLocked = fi.IsLocked();
             if (fi.IsAutoComplete())
             {
@@ -407,7 +407,7 @@ namespace galrarix.Query.Library
             }
             #endregion
 
-            if ((fi.attributes.behaviour == Command.FilterBehaviour.Hidden) || fi.IsHiddenSingle())
+            if ((fi.attributes.behaviour == Command.FilterBehaviour.Hide) || fi.IsHiddenSingle())
             {
                 dfi.style.row = dfi.style.row + "opacity:0.5;";
             }
@@ -417,7 +417,7 @@ namespace galrarix.Query.Library
                 dfi.style.valueRef2 = dfi.style.valueRef2 + "display:none;";
             }
             if (
-                ((fiDetails != null &&  fiDetails.field.lookup.category != galrarix.Schema.Field.ItemLookupCategory.Table))  ||
+                ((fiDetails != null &&  fiDetails.field.lookup.category != galrarix.Schema.Field.ItemLookupCategory.Lookup))  ||
                 (fi.codePath.StartsWith("/__sys")) ||
                 (fi.attributes.SubQueryIsForLookup()) ||
                 (fi.attributes.SubQueryIsRestrictsLookupValues()))
@@ -991,7 +991,7 @@ namespace galrarix.Query.Library
                         }
                     }
 
-                    if (oi.attributes.GetCalFunction() == Command.OutputCalcFunc.TextSegment)
+                    if (oi.attributes.GetCalFunction() == Command.OutputCalcFunc.SubString)
                     {
                         doi.attr.optionTxt = WebApp.QueryBuilder.DisplayOutputItemAttr.TextOption.Segment;
                         oi.attributes.GetCalFuncSubStringParms(out doi.attr.optionTxtSegStart, out doi.attr.optionTxtSegLength);
@@ -1636,7 +1636,7 @@ namespace galrarix.Query.Library
                         }
                     } else
                     {
-                        if (fd.fieldItem.category != Schema.Field.Category.Normal)
+                        if (fd.fieldItem.category != Schema.Field.Category.Field)
                         {
                             fd.codePath = parentTablePath + fd.codePath;
                         }
@@ -1939,19 +1939,19 @@ namespace galrarix.Query.Library
                     switch (am.move.codePath)
                     {
                         case "/__sysTopNo":
-                            fi.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.Fixed;
+                            fi.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.Single;
                             fi.name = "Top";
                             break;
                         case "/__sysSupZeroRows":
-                            fi.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.Fixed;
+                            fi.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.Single;
                             fi.name = "SupZeroRows";
                             break;
                         case "/__sysSecRolesApply":
-                            fi.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.Fixed;
+                            fi.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.Single;
                             fi.name = "SecurityRoles";
                             break;
                         case "/__sysSupRepCols":
-                            fi.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.Fixed;
+                            fi.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.Single;
                             fi.name = "SupRepCols";
                             break;
                         case "/__sysFldYear":
@@ -1976,25 +1976,25 @@ namespace galrarix.Query.Library
                             fi.attributes.SetCalFunction(galrarix.Query.Command.FilterCalcFunc.DateTimeUtc);
                             break;
                         case "/__sysFldTableRedirect":
-                            fi.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.Fixed;
+                            fi.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.Single;
                             fi.name = "TableRedirect";
                             break;
                         case "/__sysFldPublisherRedirect":
-                            fi.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.Fixed;
+                            fi.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.Single;
                             fi.name = "PublisherRedirect";
                             break;
                         case "/__sysFldService":
-                            fi.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.Fixed;
+                            fi.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.Single;
                             fi.name = "ServiceCode";
                             break;
                         case "/__sysFldMediaType":
-                            fi.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.Fixed;
+                            fi.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.Single;
                             fi.PickListBufferSet(true, "PDF," + "Table,Grid,Chart,HTML,Word,Excel,Pivot,Image,Silverlight", false, false, false, true, false);
                             fi.name = "MediaType";
                             fi.codePath = "/__sysFldString";
                             break;
                         case "/__sysFldSplit":
-                            fi.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.Fixed;
+                            fi.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.Single;
                             string splitOptions = "";
                             try
                             {
@@ -2026,7 +2026,7 @@ namespace galrarix.Query.Library
 
                     }
                     fi.items.Add(new Command.FilterValue(""));
-                    if (fi.attributes.behaviour != galrarix.Query.Command.FilterBehaviour.Fixed)
+                    if (fi.attributes.behaviour != galrarix.Query.Command.FilterBehaviour.Single)
                     {
                         fi.items.Add(new Command.FilterValue(""));
                     }
@@ -2150,7 +2150,7 @@ namespace galrarix.Query.Library
                 {
                     return true;
                 }
-                if (fiDetails.@field.behaviour.filter.restrict == Schema.Field.FilterRestrictions.Restricted)
+                if (fiDetails.@field.behaviour.filter.restrict == Schema.Field.FilterRestrictions.SingleValues)
                 {
                     qb.response.category = galrarix.WebApp.QueryBuilder.Response.Category.Error;
                     qb.response.message = core.LanguageGet("FilterItemCannotBeFiltered", langCode, "");
@@ -2158,7 +2158,7 @@ namespace galrarix.Query.Library
                     return true;
                 }
 
-                if (fiDetails.@field.behaviour.filter.restrict == Schema.Field.FilterRestrictions.RestrictGlobally)
+                if (fiDetails.@field.behaviour.filter.restrict == Schema.Field.FilterRestrictions.SingleValuesOnlyOnce)
                 {
                     if (qb.query.filter.FindCodePath(cPath))
                     {
@@ -2266,7 +2266,7 @@ namespace galrarix.Query.Library
                                     {
                                         if (ht.iconKey.Equals("Join") == false)
                                         {
-                                            if (ht.fieldItem.behaviour.output.restrict != Schema.Field.OutputRestrictions.Restricted)
+                                            if (ht.fieldItem.behaviour.output.restrict != Schema.Field.OutputRestrictions.Suppress)
                                             {
                                                 galrarix.Query.Command.OutputItem fi1 = new galrarix.Query.Command.OutputItem(newPathName, galrarix.Query.Command.OutputFunction.None);
                                                 fi1.details = new galrarix.Query.Editor.ItemDetails((galrarix.Types.Table.Item)null, ht.fieldItem);
@@ -2284,7 +2284,7 @@ namespace galrarix.Query.Library
                 }
                 else
                 {
-                    if (fiDetails.@field.behaviour.output.restrict == Schema.Field.OutputRestrictions.Restricted)
+                    if (fiDetails.@field.behaviour.output.restrict == Schema.Field.OutputRestrictions.Suppress)
                     {
                         qb.response.category = galrarix.WebApp.QueryBuilder.Response.Category.Error;
                         qb.response.message = core.LanguageGet("QueryBuilderOutputRestriction", langCode, "");
@@ -2549,10 +2549,10 @@ namespace galrarix.Query.Library
                         }
                         switch (Filter.GetMandatoryEnum(fiq))
                         {
-                            case galrarix.Schema.Field.FilterMandatory.Force:
-                            case galrarix.Schema.Field.FilterMandatory.ForceGlobally:
-                            case galrarix.Schema.Field.FilterMandatory.ForceSequence:
-                            case galrarix.Schema.Field.FilterMandatory.ForceSequenceGlobally:
+                            case galrarix.Schema.Field.FilterMandatory.Always:
+                            case galrarix.Schema.Field.FilterMandatory.Always:
+                            case galrarix.Schema.Field.FilterMandatory.Always:
+                            case galrarix.Schema.Field.FilterMandatory.Always:
                                 fiq.attributes.bracketOpen = 0;
                                 fiq.attributes.bracketClose = 0;
                                 fiq.attributes.subQuery = null;
@@ -2758,10 +2758,10 @@ namespace galrarix.Query.Library
                     {
                         switch (galrarix.Query.Library.Filter.GetMandatoryEnum(fi))
                         {
-                            case galrarix.Schema.Field.FilterMandatory.Force:
-                            case galrarix.Schema.Field.FilterMandatory.ForceGlobally:
-                            case galrarix.Schema.Field.FilterMandatory.ForceSequence:
-                            case galrarix.Schema.Field.FilterMandatory.ForceSequenceGlobally:
+                            case galrarix.Schema.Field.FilterMandatory.Always:
+                            case galrarix.Schema.Field.FilterMandatory.Always:
+                            case galrarix.Schema.Field.FilterMandatory.Always:
+                            case galrarix.Schema.Field.FilterMandatory.Always:
                                 fi.attributes.bracketOpen = 0;
                                 fi.attributes.bracketClose = 0;
                                 foreach (Command.OutputItem oiii in qb.query.output.items)
@@ -2881,7 +2881,7 @@ namespace galrarix.Query.Library
             {
                 if (oi.attr.optionTxt == galrarix.WebApp.QueryBuilder.DisplayOutputItemAttr.TextOption.Segment)
                 {
-                    oiq.attributes.SetCalFunction(galrarix.Query.Command.OutputCalcFunc.TextSegment,
+                    oiq.attributes.SetCalFunction(galrarix.Query.Command.OutputCalcFunc.SubString,
                                                 oi.attr.optionTxtSegStart,
                                                 oi.attr.optionTxtSegLength);
                 }
@@ -3647,7 +3647,7 @@ namespace galrarix.Query.Library
 
             if (dispFilt.attr.isPromptOnly)
             {
-                fltItem.type = galrarix.Query.Command.FilterType.PromptOnly;
+                fltItem.type = galrarix.Query.Command.FilterType.Prompt;
             }  
             if (dispFilt.attr.isLocked == true)
             {
@@ -3714,18 +3714,18 @@ namespace galrarix.Query.Library
             fltItem.attributes.ignorCase = dispFilt.attr.ignorCase;
             fltItem.attributes.calc = dispFilt.attr.calc;
             fltItem.attributes.behaviour = dispFilt.attr.behaviour;
-            if (fltItem.attributes.behaviour == galrarix.Query.Command.FilterBehaviour.Fixed)
+            if (fltItem.attributes.behaviour == galrarix.Query.Command.FilterBehaviour.Single)
             {
                 if (dispFilt.attr.isHidden)
                 {
                     fltItem.attributes.options = fltItem.attributes.options + "[_HideSingle]";
-                    fltItem.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.Hidden;
+                    fltItem.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.Hide;
                 }
             } else
             {
                 if (dispFilt.attr.isHidden)
                 {
-                    fltItem.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.Hidden;
+                    fltItem.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.Hide;
                 }
             }
             fltItem.attributes.logic = dispFilt.attr.logic;
