@@ -163,7 +163,7 @@ namespace galrarix.Query.Library
                         // >) and no unresolved text, stores the operator code as the unresolved
                         // value. This mutates the shared filter item so that later lookups see the
                         // operator.
-                        if (valueIndex == 0 && xrefItem.items.Count == 1 && xrefItem.items[0].unresolvedValue == null && xrefItem.op != FilterOperator.All && xrefItem.op != FilterOperator.Equals && xrefItem.op != FilterOperator.Equal && xrefItem.op != FilterOperator.None)
+                        if (valueIndex == 0 && xrefItem.items.Count == 1 && xrefItem.items[0].unresolvedValue == null && xrefItem.op != FilterOperator.All && xrefItem.op != FilterOperator.Equal && xrefItem.op != FilterOperator.Equal && xrefItem.op != FilterOperator.None)
                         {
                             //copy the unresolved value to the the unresolved xref value
                             xrefItem.items[0].unresolvedValue = GetOperatorCode(xrefItem.op);
@@ -200,7 +200,7 @@ namespace galrarix.Query.Library
                                     xrefItem.items[0].unresolvedValue = GetOperatorCode(xrefOp);
                                 }
 
-                                if (xrefOp != FilterOperator.All && xrefOp != FilterOperator.Equals)
+                                if (xrefOp != FilterOperator.All && xrefOp != FilterOperator.Equal)
                                 {
                                     // For comparison operators the resolved value is substituted
                                     // in place of the operator text.
@@ -271,7 +271,7 @@ namespace galrarix.Query.Library
                                 // filter item) whose resolved value reads as a plain equals, while
                                 // its unresolved text carries a comparison, is replaced with the
                                 // first value's resolved text.
-                                if (reffilterValueIndex == -1 && cref.EndsWith("2") && filterItem == null && opvalueIndex0 == FilterOperator.Equals && xrefItem.items.Count == 1)
+                                if (reffilterValueIndex == -1 && cref.EndsWith("2") && filterItem == null && opvalueIndex0 == FilterOperator.Equal && xrefItem.items.Count == 1)
                                 {
                                     if (opvalueIndex == FilterOperator.Equal || opvalueIndex == FilterOperator.NotEqual || opvalueIndex == FilterOperator.Less || opvalueIndex == FilterOperator.Less || opvalueIndex == FilterOperator.LessEqual || opvalueIndex == FilterOperator.LessEqual || opvalueIndex == FilterOperator.Greater || opvalueIndex == FilterOperator.Greater || opvalueIndex == FilterOperator.GreaterEqual || opvalueIndex == FilterOperator.GreaterEqual)
                                     {
@@ -282,7 +282,7 @@ namespace galrarix.Query.Library
                                 // Two-value range filters: reference slot 0 receives the operator
                                 // code and slot 1 receives the value. An explicit "name2"
                                 // reference in slot 0 still gets the value.
-                                if (reffilterValueIndex >= 0 && xrefItem.items.Count == 1 && filterItem != null && filterItem.items.Count == 2 && opvalueIndex != FilterOperator.Equals && opvalueIndex0 == FilterOperator.Equals)
+                                if (reffilterValueIndex >= 0 && xrefItem.items.Count == 1 && filterItem != null && filterItem.items.Count == 2 && opvalueIndex != FilterOperator.Equal && opvalueIndex0 == FilterOperator.Equal)
                                 {
 
                                     // Operator code in slot 0, except when the reference is the
@@ -323,7 +323,7 @@ namespace galrarix.Query.Library
                                         // (Numeric, Equals or Always), the operator is taken from
                                         // the text of its first value.
                                         FilterOperator operatorCode = filterItem.op;
-                                        if (operatorCode == FilterOperator.None || operatorCode == FilterOperator.Equals || operatorCode == FilterOperator.All)
+                                        if (operatorCode == FilterOperator.None || operatorCode == FilterOperator.Equal || operatorCode == FilterOperator.All)
                                         {
                                             operatorCode = GetOperator(Strings.FormatObject(filterItem.items[0].value));
                                         }
@@ -477,7 +477,7 @@ namespace galrarix.Query.Library
 
                                         if (quoteProtect)
                                         {
-                                            filterValue = filterValue.QuoteProtect("\"");
+                                            filterValue = Data.QuoteProtect(filterValue, "\"");
                                         }
                                     }
                                 }
@@ -650,7 +650,7 @@ namespace galrarix.Query.Library
 
                                                 FilterOperator operatorResolved = xrefItem.op;
 
-                                                if (operatorResolved != FilterOperator.Equals && operatorResolved != FilterOperator.Equal && operatorResolved != FilterOperator.None)
+                                                if (operatorResolved != FilterOperator.Equal && operatorResolved != FilterOperator.Equal && operatorResolved != FilterOperator.None)
                                                 {
                                                     string operatorCode = GetOperatorCode(operatorResolved);
                                                     if (operatorResolved == FilterOperator.All) { operatorCode = "<ALL>"; }
@@ -679,7 +679,7 @@ namespace galrarix.Query.Library
                                     }
                                 }
                             }
-                            else if (reffilterValueIndex >= 0 && xrefItem.items.Count == 1 && filterItem != null && filterItem.items.Count == 2 && xrefItem.op != FilterOperator.All && xrefItem.op != FilterOperator.Equals && xrefItem.op != FilterOperator.None && xrefItem.op != FilterOperator.Equal)
+                            else if (reffilterValueIndex >= 0 && xrefItem.items.Count == 1 && filterItem != null && filterItem.items.Count == 2 && xrefItem.op != FilterOperator.All && xrefItem.op != FilterOperator.Equal && xrefItem.op != FilterOperator.None && xrefItem.op != FilterOperator.Equal)
                             {
                                 if (reffilterValueIndex == 0)
                                 {
@@ -781,7 +781,7 @@ namespace galrarix.Query.Library
 
                                 if (quoteProtect)
                                 {
-                                    filterValue = outValue.QuoteProtect("\"");
+                                    filterValue = Data.QuoteProtect(outValue, "\"");
                                 }
                                 else
                                 {
@@ -849,7 +849,7 @@ namespace galrarix.Query.Library
 
                                     if (quoteProtect)
                                     {
-                                        filterValue = filterValue.QuoteProtect("\"");
+                                        filterValue = Data.QuoteProtect(filterValue, "\"");
                                     }
                                 }
                             }

@@ -77,26 +77,14 @@ namespace galrarix.Query.Library
                         return false;
                     case Schema.Field.FilterMandatory.Always:
                         return true;
-                    case Schema.Field.FilterMandatory.Always:
-                        return true;
-                    case Schema.Field.FilterMandatory.Detail:
-                        return true;
                     // The mode-specific settings make a filter mandatory only in the matching
                     // query mode and optional in every other mode.
                     case Schema.Field.FilterMandatory.Detail:
                         if (mode == galrarix.Query.QueryMode.Detail)
                             return true;
                         return false;
-                    case Schema.Field.FilterMandatory.Detail:
+                    case Schema.Field.FilterMandatory.Reference:
                         if (mode == galrarix.Query.QueryMode.Reference)
-                            return true;
-                        return false;
-                    case Schema.Field.FilterMandatory.Aggregation:
-                        if (mode == galrarix.Query.QueryMode.Aggregation)
-                            return true;
-                        return false;
-                    case Schema.Field.FilterMandatory.Detail:
-                        if (mode == galrarix.Query.QueryMode.Detail)
                             return true;
                         return false;
                     case Schema.Field.FilterMandatory.Aggregation:

@@ -2328,7 +2328,7 @@ namespace galrarix.Query.Library
                                 {
                                     continue;
                                 }
-                                else if (column.showTotal == Schema.Field.OutputShowTotal.true)
+                                else if (column.showTotal == Schema.Field.OutputShowTotal.@true)
                                 {
                                     if (!(row.cell[colIndex].value == null))
                                     {
@@ -3696,7 +3696,7 @@ namespace galrarix.Query.Library
                             {
                                 switch (format.category)
                                 {
-                                    case FormatItem.Category.ColumnText:
+                                    case FormatItem.Category.None:
                                         if (format.foreColor.Length > 0)
                                         {
                                             if ((format.foreColor.Equals("fsize")))
@@ -4547,7 +4547,7 @@ namespace galrarix.Query.Library
                                     {
                                         switch (format.category)
                                         {
-                                            case FormatItem.Category.ColumnText:
+                                            case FormatItem.Category.None:
                                                 if (format.foreColor.Length > 0)
                                                 {
                                                     if ((format.foreColor.Equals("colalign")))

@@ -2550,9 +2550,6 @@ namespace galrarix.Query.Library
                         switch (Filter.GetMandatoryEnum(fiq))
                         {
                             case galrarix.Schema.Field.FilterMandatory.Always:
-                            case galrarix.Schema.Field.FilterMandatory.Always:
-                            case galrarix.Schema.Field.FilterMandatory.Always:
-                            case galrarix.Schema.Field.FilterMandatory.Always:
                                 fiq.attributes.bracketOpen = 0;
                                 fiq.attributes.bracketClose = 0;
                                 fiq.attributes.subQuery = null;
@@ -2758,9 +2755,6 @@ namespace galrarix.Query.Library
                     {
                         switch (galrarix.Query.Library.Filter.GetMandatoryEnum(fi))
                         {
-                            case galrarix.Schema.Field.FilterMandatory.Always:
-                            case galrarix.Schema.Field.FilterMandatory.Always:
-                            case galrarix.Schema.Field.FilterMandatory.Always:
                             case galrarix.Schema.Field.FilterMandatory.Always:
                                 fi.attributes.bracketOpen = 0;
                                 fi.attributes.bracketClose = 0;
