@@ -1295,7 +1295,7 @@ namespace galrarix.Library
 							authHeader = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(authHeader));
 							request.Headers.Add(HttpRequestHeader.Authorization, authHeader);
 							break;
-						case AuthenticationTypes.AuthType.NTLM_AD_Services:
+						case AuthenticationTypes.AuthType.Windows:
 							request.UseDefaultCredentials = true;
 							request.PreAuthenticate = true;
 							request.Credentials = CredentialCache.DefaultNetworkCredentials;
@@ -1328,10 +1328,10 @@ namespace galrarix.Library
 								}
 							}
 							break;
-						case AuthenticationTypes.AuthType.OAuth2_MSGraph:
+						case AuthenticationTypes.AuthType.AzureGraph:
 							request.Headers.Add(HttpRequestHeader.Authorization, "Bearer " + Security.AzureAdAccessTokenGet(auth));
 							break;
-						case AuthenticationTypes.AuthType.OAuth2_MSGraphSetting:
+						case AuthenticationTypes.AuthType.AzureGraphGlobal:
 
 							auth.clientID = App.msApiGraphClientId;
 							auth.tenantID = App.msApiGraphTenantId;
@@ -1543,11 +1543,11 @@ namespace galrarix.Library
 				switch (auth != null ? auth.AuthTypeGet() : AuthenticationTypes.AuthType.None)
 				{
 					case AuthenticationTypes.AuthType.Basic:
-					case AuthenticationTypes.AuthType.Database:
+					case AuthenticationTypes.AuthType.UserAndPassword:
 						userName = auth.userName.Trim();
 						userPwrd = auth.userPwd;
 						break;
-					case AuthenticationTypes.AuthType.File_PKI:
+					case AuthenticationTypes.AuthType.PublicKey:
 						userName = auth.userName.Trim();
 						userPwrd = auth.userPwd;
 						privateKeyData = auth.secret;
@@ -2047,7 +2047,7 @@ namespace galrarix.Library
 					{
 
 						case AuthenticationTypes.AuthType.Basic:
-						case AuthenticationTypes.AuthType.File_PKI:
+						case AuthenticationTypes.AuthType.PublicKey:
 							authHeader = auth.userName.Trim();
 							if (authHeader.Length == 0)
 								authHeader = auth.userPwd;
@@ -2056,7 +2056,7 @@ namespace galrarix.Library
 							authHeader = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(authHeader));
 							request.Headers.Add(HttpRequestHeader.Authorization, authHeader);
 							break;
-						case AuthenticationTypes.AuthType.Database:
+						case AuthenticationTypes.AuthType.UserAndPassword:
 							string userName = auth.userName;
 							string userDomain = "";
 							if (userName.Contains("\\") && !userName.StartsWith("\\"))
@@ -2066,7 +2066,7 @@ namespace galrarix.Library
 							}
 							request.Credentials = new NetworkCredential(userName, auth.userPwd, userDomain);
 							break;
-						case AuthenticationTypes.AuthType.NTLM_AD_Services:
+						case AuthenticationTypes.AuthType.Windows:
 							request.UseDefaultCredentials = true;
 							request.PreAuthenticate = true;
 							request.Credentials = CredentialCache.DefaultNetworkCredentials;
@@ -2099,11 +2099,11 @@ namespace galrarix.Library
 								}
 							}
 							break;
-						case AuthenticationTypes.AuthType.OAuth2_MSGraph:
+						case AuthenticationTypes.AuthType.AzureGraph:
 							request.Headers.Add(HttpRequestHeader.Authorization, "Bearer " + Security.AzureAdAccessTokenGet(auth));
 							break;
 
-						case AuthenticationTypes.AuthType.OAuth2_MSGraphSetting:
+						case AuthenticationTypes.AuthType.AzureGraphGlobal:
 
 							auth.clientID = App.msApiGraphClientId;
 							auth.tenantID = App.msApiGraphTenantId;

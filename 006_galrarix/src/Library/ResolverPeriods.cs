@@ -329,7 +329,7 @@ namespace galrarix.Library
                         galrarix.Schema.Field.Item fieldItem = null;
                         // The code path is looked up without its first character. Any failure
                         // leaves the comment empty, and the product defaults then apply.
-                        if (queryItem.details.table.field.FindCode(Strings.MidZ(writebackItem.codePath, 1, 1000), out fieldItem))
+                        if (((Query.Command.Objects.MainDetails)queryItem.details).table.field.FindCode(Strings.MidZ(writebackItem.codePath, 1, 1000), out fieldItem))
                         {
                             customPeriodComment = fieldItem.comment;
                         }

@@ -412,7 +412,7 @@ namespace galrarix.Query.Library
 
                     Eval.Evaluator eval = new Eval.Evaluator(galrarix.Eval.eParserSyntax.Legacy_mdDatagrid, false);
 
-                    Library.ProcessEvalSharedObjects processEval = new Library.ProcessEvalSharedObjects();
+                    ProcessEvalSharedObjects processEval = new ProcessEvalSharedObjects();
                     processEval.queryItem = queryItem;
                     processEval.core = core;
 

@@ -736,7 +736,7 @@ namespace galrarix.Query.Library
                         galrarix.Library.ResolverDates resolver = new galrarix.Library.ResolverDates();
                         // When the expression cannot be calculated the original text is returned,
                         // so a literal value is never lost.
-                        if (resolver.Calculate(buffer, calcDate2: true, cultureCode, convertDISTINCTdatesToRqlEqualFalse: false) == false)
+                        if (resolver.Calculate(buffer, true, cultureCode, false) == false)
                             return buffer;
 
                         System.DateTime _dateTime = galrarix.Library.Data.ValDate(resolver.result);

@@ -300,7 +300,7 @@ namespace galrarix.Query.Library
                             if (filterItem.details is ItemDetails)
                             {
                                 ItemDetails id = filterItem.details as ItemDetails;
-                                Field field = id.field;
+                                galrarix.Types.Field.Item field = id.field;
 
                                 if (field != null)
                                 {

@@ -76,7 +76,7 @@ namespace galrarix.Query.Library
                                 }
                                 else
                                 {
-                                    string res = e.Parse(exec).value.FormatObject(true) + suffix;
+                                    string res = Strings.FormatObject(e.Parse(exec).value, true) + suffix;
                                     buffer = buffer.Replace(detailPlaceholder, res);
                                     buffer = buffer.Replace(identPlaeholder, res);
                                 }
@@ -430,7 +430,7 @@ namespace galrarix.Query.Library
                     {
                         case Command.DrillItem.Media.Default:
                             break;
-                        case Command.DrillItem.Media.PivotTable:
+                        case Command.DrillItem.Media.Pivot:
                             result += "rtype=pivot" + qMode;
                             break;
                         case Command.DrillItem.Media.Table:
@@ -439,13 +439,13 @@ namespace galrarix.Query.Library
                         case Command.DrillItem.Media.TableBasic:
                             result += "rtype=tablebasic" + qMode;
                             break;
-                        case Command.DrillItem.Media.TableDHTML:
+                        case Command.DrillItem.Media.Silverlight:
                             result += "rtype=tablesilverlight" + qMode;
                             break;
                         case Command.DrillItem.Media.Chart:
                             result += "rtype=chart" + qMode;
                             break;
-                        case Command.DrillItem.Media.ChartColumn:
+                        case Command.DrillItem.Media.ChartBar:
                             result += "rtype=chart&ctype=column" + qMode;
                             break;
                         case Command.DrillItem.Media.ChartPie:
@@ -454,13 +454,13 @@ namespace galrarix.Query.Library
                         case Command.DrillItem.Media.ChartLine:
                             result += "rtype=chart&ctype=line" + qMode;
                             break;
-                        case Command.DrillItem.Media.ChartBarHorzStacked:
+                        case Command.DrillItem.Media.ChartStacked:
                             result += "rtype=chart&ctype=barhorz-stacked" + qMode;
                             break;
                         case Command.DrillItem.Media.ChartArea:
                             result += "rtype=chart&ctype=area" + qMode;
                             break;
-                        case Command.DrillItem.Media.ChartTimeline:
+                        case Command.DrillItem.Media.ChartTimeLine:
                             result += "rtype=chart&ctype=timeline" + qMode;
                             break;
                         case Command.DrillItem.Media.ChartMotion:

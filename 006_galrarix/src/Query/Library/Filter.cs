@@ -255,9 +255,9 @@ namespace galrarix.Query.Library
                     if (blockFound == false)
                     {
                         block = "Named Output Reference can not be found '" + namedBlock + "'" + "\r\n";
-                        if (queryItem.status.category == Category.Information)
+                        if (queryItem.status.category == Status.Category.OK)
                         {
-                            queryItem.status = new galrarix.Query.Status.Item(Category.ResolverError, "", block,"Table "+ queryItem.tableCode);
+                            queryItem.status = new galrarix.Query.Status.Item(Status.Category.Error, "", block,"Table "+ queryItem.tableCode);
                         }
                         else
                         {
@@ -384,9 +384,9 @@ namespace galrarix.Query.Library
                     if (blockFound == false)
                     {
                         block = "Named Output Reference can not be found '" + namedBlock + "'" + "\r\n";
-                        if (queryItem.status.category == Category.Information)
+                        if (queryItem.status.category == Status.Category.OK)
                         {
-                            queryItem.status = new galrarix.Query.Status.Item(Category.ResolverError, "", block,"Table "+ queryItem.tableCode);
+                            queryItem.status = new galrarix.Query.Status.Item(Status.Category.Error, "", block,"Table "+ queryItem.tableCode);
                         }
                         else
                         {

@@ -55,7 +55,7 @@ namespace galrarix.Query.Library
                             galrarix.Library.Resolver resolver1 = new galrarix.Library.Resolver(qi1);
                             resolver1._productItem = prod;
                             resolver1._queryItem = qi1;
-                            prod.ProcessEventExecute(galrarix.Schema.Process.Module.ModCategory.ProductStartup, prod.processEvents.onStartUp, qi1, resolver1);
+                            prod.ProcessEventExecute(galrarix.Schema.Process.Module.ModCategory.SystemOnStartup, prod.processEvents.onStartUp, qi1, resolver1);
                         }
                     }
                 }

@@ -340,7 +340,7 @@ namespace galrarix.Query.Library {
 									if (outputItem.details is ItemDetails) {
 										try {
 											ItemDetails deets = outputItem.details as ItemDetails;
-											if (deets.field.behaviour.filter.validationMethod == Field.FilterValidationMethod.BooleanList) {
+											if (deets.field.behaviour.filter.validationMethod == Field.FilterValidationMethod.BooleanYesNo) {
 												width = 55;
 											} else if (deets.field.comment.Contains("<WritebackColorHtml")) {
 												width = 40;
@@ -576,7 +576,7 @@ namespace galrarix.Query.Library {
 
 								// Isolated ranking shows only the file. Other locations prefix the
 								// location name.
-								if (ranklocation[i] == OutputRankLocation.Isolated) c += files[i];
+								if (ranklocation[i] == OutputRankLocation.Default) c += files[i];
 								else c = c + ranklocation[i].ToString() + " " + files[i];
 							}
 							c += ")";
@@ -1574,11 +1574,11 @@ namespace galrarix.Query.Library {
 							Field.FilterValidationMethod t;
 							if (outputItem.details is galrarix.Query.Editor.ItemDetails) {
 								t = (outputItem.details as galrarix.Query.Editor.ItemDetails).field.behaviour.filter.validationMethod;
-								if (t == Field.FilterValidationMethod.BooleanList || t == Field.FilterValidationMethod.ValueList)
+								if (t == Field.FilterValidationMethod.BooleanYesNo || t == Field.FilterValidationMethod.ValueList)
 									d = Field.CalDataType.String;
 							} else if (outputItem.details is galrarix.Query.Command.Objects.ItemDetails) {
 								t = (outputItem.details as galrarix.Query.Command.Objects.ItemDetails).field.behaviour.filter.validationMethod;
-								if (t == Field.FilterValidationMethod.BooleanList || t == Field.FilterValidationMethod.ValueList)
+								if (t == Field.FilterValidationMethod.BooleanYesNo || t == Field.FilterValidationMethod.ValueList)
 									d = Field.CalDataType.String;
 							}
 						}
@@ -2048,21 +2048,21 @@ namespace galrarix.Query.Library {
 
 		public static Field.FilterValidationMethod GetValidationMethod(OutputItem outputItem) {
 			try {
-                if (outputItem == null) return Field.FilterValidationMethod.CreateNew;
+                if (outputItem == null) return Field.FilterValidationMethod.Auto;
                 if (outputItem.details is Editor.ItemDetails) {
 
 					if ((outputItem.details as Editor.ItemDetails).field == null)
-						return Field.FilterValidationMethod.CreateNew;
+						return Field.FilterValidationMethod.Auto;
 					else return (outputItem.details as Editor.ItemDetails).field.behaviour.filter.validationMethod;
 
 				} else if (outputItem.details is Command.Objects.ItemDetails) {
 
 					if ((outputItem.details as Command.Objects.ItemDetails).field == null)
-						return Field.FilterValidationMethod.CreateNew;
+						return Field.FilterValidationMethod.Auto;
 					else return (outputItem.details as Command.Objects.ItemDetails).field.behaviour.filter.validationMethod;
 
-				} else return Field.FilterValidationMethod.CreateNew;
-			} catch (Exception e) { Log.ShowError(System.Reflection.MethodInfo.GetCurrentMethod().Name, e.Message); return Field.FilterValidationMethod.CreateNew; }
+				} else return Field.FilterValidationMethod.Auto;
+			} catch (Exception e) { Log.ShowError(System.Reflection.MethodInfo.GetCurrentMethod().Name, e.Message); return Field.FilterValidationMethod.Auto; }
 		}
 
 		// ref GetDataType for proper types for query field

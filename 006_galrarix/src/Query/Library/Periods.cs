@@ -50,7 +50,7 @@ namespace galrarix.Query.Library
                             galrarix.Library.Resolver resolver = new galrarix.Library.Resolver(queryItemSYSTEM);
                             resolver._productItem = productSchema;
                             resolver._queryItem = queryItemSYSTEM;
-                            productSchema.ProcessEventExecute(Schema.Process.Module.ModCategory.StartUp, productSchema.processEvents.onStartUp, queryItemSYSTEM, resolver);
+                            productSchema.ProcessEventExecute(Schema.Process.Module.ModCategory.SystemOnStartup, productSchema.processEvents.onStartUp, queryItemSYSTEM, resolver);
                         }
                     }
                 }

@@ -592,7 +592,7 @@ namespace galrarix.Query.Library
                         {
                             // The code is taken from the key with its "Publish.Query." prefix
                             // removed. Keys of hidden items keep their "!" prefix.
-                            publishItem = new galrarix.Query.Publish.Item(Query.Publish.Category.Undefined, "", mdSettingItem.code.Replace(GetPropertyKey("", ""), ""), "!Broken Database Record", Ex.Message);
+                            publishItem = new galrarix.Query.Publish.Item(Query.Publish.Category.None, "", mdSettingItem.code.Replace(GetPropertyKey("", ""), ""), "!Broken Database Record", Ex.Message);
                         }
 
                         list.Add(publishItem);
@@ -670,7 +670,7 @@ namespace galrarix.Query.Library
                         }
                         catch (System.Exception Ex)
                         {
-                            publishItem = new galrarix.Query.Publish.Item(Query.Publish.Category.Undefined, "", mdSettingItem.code.Replace(GetPropertyKey("", ""), ""), "!Broken Database Record", Ex.Message);
+                            publishItem = new galrarix.Query.Publish.Item(Query.Publish.Category.None, "", mdSettingItem.code.Replace(GetPropertyKey("", ""), ""), "!Broken Database Record", Ex.Message);
                         }
 
                         list.Add(publishItem);
@@ -958,7 +958,7 @@ namespace galrarix.Query.Library
                 galrarix.Query.Command.Annotation annotataion = publishItem.queryItem.AnnotationsGet();
                 // Turning annotations off deletes all of them for the item. Otherwise only those
                 // older than clearDays are removed, and only when clearDays is positive.
-                if (annotataion.mode == galrarix.Query.Command.Annotation.Mode.Off)
+                if (annotataion.mode == galrarix.Query.Command.Annotation.Mode.None)
                 {
                     try
                     {

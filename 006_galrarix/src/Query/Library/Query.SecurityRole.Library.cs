@@ -58,7 +58,7 @@ namespace galrarix.Query.Library
                             var resolver = new galrarix.Library.Resolver(query);
                             resolver._productItem = core.product.GetSystem();
                             resolver._queryItem = query;
-                            core.product.GetSystem().ProcessEventExecute(galrarix.Schema.Process.Module.ModCategory.Initialize, core.product.GetSystem().processEvents.onStartUp, query, resolver);
+                            core.product.GetSystem().ProcessEventExecute(galrarix.Schema.Process.Module.ModCategory.SystemOnStartup, core.product.GetSystem().processEvents.onStartUp, query, resolver);
                         }
                     }
                 }

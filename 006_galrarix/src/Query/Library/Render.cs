@@ -744,7 +744,7 @@ namespace galrarix.Query.Library
                         case Data.RowCategory.SubTotal:
                             continue;
                         case Data.RowCategory.Format:
-                        case Data.RowCategory.Normal:
+                        case Data.RowCategory.None:
                             break;
                     }
                 }

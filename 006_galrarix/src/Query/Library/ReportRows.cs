@@ -56,7 +56,7 @@ namespace galrarix.Query.Library
                      galrarix.Library.Resolver resolver = new galrarix.Library.Resolver(queryItem);
                      resolver._productItem = product;
                      resolver._queryItem = queryItem;
-                     product.ProcessEventExecute(galrarix.Schema.Process.Module.ModCategory.query, product.processEvents.onStartUp, queryItem, resolver);
+                     product.ProcessEventExecute(galrarix.Schema.Process.Module.ModCategory.SystemOnStartup, product.processEvents.onStartUp, queryItem, resolver);
                   }
                }
             }

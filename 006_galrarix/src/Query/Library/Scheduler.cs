@@ -57,7 +57,7 @@ namespace galrarix.Query.Library
                             Resolver resolver = new Resolver(qryItem);
                             resolver._productItem = sp;
                             resolver._queryItem = qryItem;
-                            sp.ProcessEventExecute(galrarix.Schema.Process.Module.ModCategory.Product, sp.processEvents.onStartUp, qryItem, resolver);
+                            sp.ProcessEventExecute(galrarix.Schema.Process.Module.ModCategory.SystemOnStartup, sp.processEvents.onStartUp, qryItem, resolver);
                         }
                     }
                 }

@@ -142,7 +142,7 @@ namespace galrarix.Query.Library
             validateOptions.editQueryMode = true;
             validateOptions.setDynamicOutputs = false;
             validateOptions.level = level;
-            validateOptions.details = galrarix.Query.ValidDetails.GeneralAndFilter;
+            validateOptions.details = galrarix.Query.ValidDetails.None;
             validateOptions.useFilterDefaultsIfInvalid = useFilterDefaultsIfInvalid;
 
             galrarix.Query.Command.Item backup = qb.query.Clone();
@@ -1014,8 +1014,8 @@ namespace galrarix.Query.Library
                             case "right": doi.attr.styleAlignment = WebApp.QueryBuilder.DisplayOutputItemAttr.StyleAlignment.Right; break;
                             default: doi.attr.styleAlignment = WebApp.QueryBuilder.DisplayOutputItemAttr.StyleAlignment.Default; break;
                         }
-                        doi.attr.styleBc = Publish.Item.GetColorEnumName(oi.attributes.GetFormatBackColor());
-                        doi.attr.styleFc = Publish.Item.GetColorEnumName(oi.attributes.GetFormatForeColor());
+                        doi.attr.styleBc = galrarix.Query.Publish.Item.GetColorEnumName(oi.attributes.GetFormatBackColor());
+                        doi.attr.styleFc = galrarix.Query.Publish.Item.GetColorEnumName(oi.attributes.GetFormatForeColor());
 
                     }
                     doi.attr.format = oi.attributes.GetFormat();
@@ -1065,7 +1065,7 @@ namespace galrarix.Query.Library
                             FilterMap.BasedOnType bt = FilterMap.BasedOnTypeGet(bConfig);
                             FilterMap.ReturnMode ret = FilterMap.ReturnModeGet(returnMode);
 
-                            if (ret == FilterMap.ReturnMode.UniqueCodeMapRaw)
+                            if (ret == FilterMap.ReturnMode.UniqueCodeWithBrackets)
                             {
                                 doi.attr.filterMapReturnVal = WebApp.QueryBuilder.DisplayOutputItemAttr.FilterMapReturnVal.UniqueCodeMapRaw;
                             }
@@ -1423,7 +1423,7 @@ namespace galrarix.Query.Library
                                 if (sn.codePath.StartsWith(qbNode.codePath))
                                 {
                                     nExpand = true;
-                                    if (sn.state == WebApp.QueryBuilder.DisplaySelectNode.State.Expanded)
+                                    if (sn.state == WebApp.QueryBuilder.DisplaySelectNodeStateItem.State.Expand)
                                     {
                                         nDt = galrarix.WebApp.QueryBuilder.DisplaySelectNode.State.Expanded;
                                     }
@@ -1493,7 +1493,7 @@ namespace galrarix.Query.Library
                                         if (sn.codePath.StartsWith(fin.codePath))
                                         {
                                             nExpand = true;
-                                            if (sn.state == WebApp.QueryBuilder.DisplaySelectNode.State.Expanded)
+                                            if (sn.state == WebApp.QueryBuilder.DisplaySelectNodeStateItem.State.Expand)
                                             {
                                                 nDt = WebApp.QueryBuilder.DisplaySelectNode.State.Expanded;
                                             }
@@ -1585,7 +1585,7 @@ namespace galrarix.Query.Library
 
                 Resolver resolver = new Resolver(userSessionID, product, table, queryProcess);
                 resolver.processTestMode = true;
-                product.ProcessEventExecute(galrarix.Schema.Process.Module.ModCategory.Global, 
+                product.ProcessEventExecute(galrarix.Schema.Process.Module.ModCategory.SystemOnStartup, 
                             table.processEvents.onInitialiseGlobal, queryProcess, resolver);
                 table.CustomFieldsCheck();
             }
@@ -1625,11 +1625,11 @@ namespace galrarix.Query.Library
             {
                 foreach (Types.Field.HierarchyNode fd in parentFieldHierarchy.nodes)
                 {
-                    if (fd.category == Types.Field.HierarchyCategory.Join)
+                    if (fd.category == Types.Field.HierarchyCategory.Folder)
                     {
                         foreach (Types.Field.HierarchyNode fd1 in fd.nodes)
                         {
-                            if (fd1.category != Types.Field.HierarchyCategory.Join)
+                            if (fd1.category != Types.Field.HierarchyCategory.Folder)
                             {
                                 fd1.codePath = parentTablePath + fd1.codePath;
                             }

@@ -97,7 +97,7 @@ namespace galrarix.WebApp.QueryBlock
     /// Prepare must have run first, because ResponseGet and QueryResolvedGet read what it stored.
     /// </summary>
     public galrarix.WebApp.QueryBlock.ResponseList Process(
-      galrarix.WebApp.Core core, galrarix.Query.Process proc, Guid userSessionID, string queryUniqueCode,
+      galrarix.Core core, galrarix.Query.Process proc, Guid userSessionID, string queryUniqueCode,
       string baseUrl, string totalCaptionDefault) {
 
       galrarix.WebApp.QueryBlock.ResponseList responseList = new galrarix.WebApp.QueryBlock.ResponseList();
@@ -405,7 +405,7 @@ namespace galrarix.WebApp.QueryBlock
                           // captioned "_blank_" or with the marker removed. Other hidden columns
                           // are skipped and do not add to cc.
                           if (c.caption.Contains("<null>")) {
-                            if (c.GetDynamicType() == ColumnItem.DynamicType.Column) {
+                            if (c.GetDynamicType() == ColumnItem.DynamicType.IsChild) {
                               c.hidden = false;
                               if (c.caption.Equals("<null>"))
                                 c.caption = "_blank_";
@@ -1082,7 +1082,7 @@ namespace galrarix.WebApp.QueryBlock
     }
   
     public void Prepare(
-      galrarix.WebApp.Core core, galrarix.Query.Process proc, Guid userSessionID,
+      galrarix.Core core, galrarix.Query.Process proc, Guid userSessionID,
       string baseUrl) {
 
       galrarix.WebApp.QueryBlock.ResponseItem ri = null;
