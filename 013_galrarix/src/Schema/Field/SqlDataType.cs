@@ -34,7 +34,8 @@ namespace galrarix.Schema.Field
 	  DateTimeSmallUTC = 12,
     Time = 13,
     Binary = 14,
-	  GUID = 15
+	  GUID = 15,
+    VarChar = 16
   } // SqlDataType
   #endregion
 }
