@@ -60,7 +60,7 @@ namespace galrarix.Query.Library
                     // current sub-query; the marker is stripped before the name lookup.
                     if (cref.StartsWith("@"))
                     {
-                        cref = galrarix.Library.Strings.MidZ(cref, 1, cref.Length);
+                        cref = cref.MidZ(1, cref.Length);
                         withinCurrentSubQueryNameFilter = true;
                     }
 
@@ -96,13 +96,13 @@ namespace galrarix.Query.Library
                         // Only the last character is checked, so "Level12" tries "Level1" at
                         // position 2. Names with more than one trailing digit cannot take an index
                         // above 9.
-                        if (Data.IsNumeric(Strings.Right(cref, 1)))
+                        if (cref.Right(1).IsNumeric())
                         {
-                            valueIndex = Data.ValInt(Strings.Right(cref, 1));
+                            valueIndex = cref.Right(1).ValInt();
                             if (valueIndex > 0)
                             {
                                 valueIndex -= 1;
-                                String crefTest = galrarix.Library.Strings.MidZ(cref, 0, cref.Length - 1);
+                                String crefTest = cref.MidZ(0, cref.Length - 1);
                                 foreach (FilterItem item in queryItem.filter.items)
                                 {
 
@@ -325,7 +325,7 @@ namespace galrarix.Query.Library
                                         FilterOperator operatorCode = filterItem.op;
                                         if (operatorCode == FilterOperator.None || operatorCode == FilterOperator.Equal || operatorCode == FilterOperator.All)
                                         {
-                                            operatorCode = GetOperator(Strings.FormatObject(filterItem.items[0].value));
+                                            operatorCode = GetOperator(filterItem.items[0].value.FormatObject());
                                         }
 
                                         // A comparison takes only the first list value as its
@@ -477,7 +477,7 @@ namespace galrarix.Query.Library
 
                                         if (quoteProtect)
                                         {
-                                            filterValue = Data.QuoteProtect(filterValue, "\"");
+                                            filterValue = filterValue.QuoteProtect("\"");
                                         }
                                     }
                                 }
@@ -763,25 +763,25 @@ namespace galrarix.Query.Library
                                 // string concatenation. For example, "x{@n}y" with
                                 // "_Expression(E)" becomes an expression that adds "x" before and
                                 // "y" after.
-                                String preFormula = galrarix.Library.Strings.MidZ(filterValue, 0, filterValue.IndexOf(reference));
+                                String preFormula = filterValue.MidZ(0, filterValue.IndexOf(reference));
 
                                 if (preFormula.Length > 0)
                                 {
                                     outValue = outValue.Replace("_Expression(", "_Expression( \"" + preFormula + "\" +");
                                 }
 
-                                String postFormula = galrarix.Library.Strings.MidZ(filterValue, filterValue.IndexOf(reference) + reference.Length, 10000);
+                                String postFormula = filterValue.MidZ(filterValue.IndexOf(reference) + reference.Length, 10000);
                                 if (postFormula.Length > 0)
                                 {
                                     // The cut drops the last character before the closing ")"
                                     // together with the ")" itself, then appends the post text and
                                     // a new ")".
-                                    outValue = galrarix.Library.Strings.MidZ(outValue, 0, outValue.LastIndexOf(")") - 1) + "+ \"" + postFormula + "\" )";
+                                    outValue = outValue.MidZ(0, outValue.LastIndexOf(")") - 1) + "+ \"" + postFormula + "\" )";
                                 }
 
                                 if (quoteProtect)
                                 {
-                                    filterValue = Data.QuoteProtect(outValue, "\"");
+                                    filterValue = outValue.QuoteProtect("\"");
                                 }
                                 else
                                 {
@@ -849,7 +849,7 @@ namespace galrarix.Query.Library
 
                                     if (quoteProtect)
                                     {
-                                        filterValue = Data.QuoteProtect(filterValue, "\"");
+                                        filterValue = filterValue.QuoteProtect("\"");
                                     }
                                 }
                             }
@@ -918,7 +918,7 @@ namespace galrarix.Query.Library
                             if (useLocalFormating && Data.IsDate(filterValue, false))
                             {
                                 DateTime resultdate = Data.ValDate(filterValue, false);
-                                filterValue = Strings.FormatObject(resultdate, true);
+                                filterValue = resultdate.FormatObject(true);
                             }
 
                         }

@@ -54,15 +54,15 @@ namespace galrarix.Query.Library
                                 // after the last ")" is kept as a suffix and added to the result,
                                 // so "_Expression(1+1) days" gives "2 days". If there is no ")"
                                 // after position 0, the whole remainder is evaluated as it stands.
-                                string exec = galrarix.Library.Strings.MidZ(buff, "_Expression(".Length, buff.Length).Trim();
+                                string exec = buff.MidZ("_Expression(".Length, buff.Length).Trim();
                                 string suffix = "";
                                 if (exec.EndsWith(")"))
-                                    exec = galrarix.Library.Strings.MidZ(exec, 0, exec.Length - 1);
+                                    exec = exec.MidZ(0, exec.Length - 1);
                                 else {
                                     int pos = exec.LastIndexOf(")");
                                     if (pos > 0) {
-                                        suffix = galrarix.Library.Strings.MidZ(exec, pos + 1, exec.Length);
-                                        exec = galrarix.Library.Strings.MidZ(exec, 0, pos);
+                                        suffix = exec.MidZ(pos + 1, exec.Length);
+                                        exec = exec.MidZ(0, pos);
                                     }
                                 }
                                 // Only expressions that pass the access check are parsed.
@@ -76,7 +76,7 @@ namespace galrarix.Query.Library
                                 }
                                 else
                                 {
-                                    string res = Strings.FormatObject(e.Parse(exec).value, true) + suffix;
+                                    string res = e.Parse(exec).value.FormatObject(true) + suffix;
                                     buffer = buffer.Replace(detailPlaceholder, res);
                                     buffer = buffer.Replace(identPlaeholder, res);
                                 }
@@ -114,7 +114,7 @@ namespace galrarix.Query.Library
                                 {
                                     if (sb.Length > 0)
                                         sb.Append("|");
-                                    sb.Append(Strings.FormatObject(fltValItem.value));
+                                    sb.Append(fltValItem.value.FormatObject());
                                 }
                                 // Values are joined with "|". They are switched to "," only when
                                 // no value contains a comma, so a value with a comma in it is not
@@ -242,7 +242,7 @@ namespace galrarix.Query.Library
                             }
                             else
                             {
-                                string strValue = Strings.FormatObject(outputItem.tag);
+                                string strValue = outputItem.tag.FormatObject();
                                 if (outputItem.tag == null)
                                 {
                                     if (excludeNullValues)

@@ -78,20 +78,20 @@ namespace galrarix.Query.Library
 
 			if (parentTableCode.Contains("/"))
 			{
-				parentTableCode = galrarix.Library.Strings.MidZ(parentTableCode, 0, parentTableCode.LastIndexOf("/"));
+				parentTableCode = parentTableCode.MidZ(0, parentTableCode.LastIndexOf("/"));
 
 				if (parentTableCode.Length > 0)
 				{
 					if (hasFieldCode)
-						parentTableCode = galrarix.Library.Strings.MidZ(parentTableCode, 0, parentTableCode.LastIndexOf("/"));
+						parentTableCode = parentTableCode.MidZ(0, parentTableCode.LastIndexOf("/"));
 
 					if (parentTableCode.Length > 0)
 					{
 						if (parentTableCode.Contains("/"))
-							parentTableCode = galrarix.Library.Strings.MidZ(parentTableCode, parentTableCode.LastIndexOf("/") + 1, 1000);
+							parentTableCode = parentTableCode.MidZ(parentTableCode.LastIndexOf("/") + 1, 1000);
 
 						if (parentTableCode.Contains("*"))
-							parentTableCode = galrarix.Library.Strings.MidZ(parentTableCode, 0, parentTableCode.LastIndexOf("*"));
+							parentTableCode = parentTableCode.MidZ(0, parentTableCode.LastIndexOf("*"));
 					}
 				}
 			}
