@@ -214,7 +214,7 @@ namespace galrarix.Library
                         pti.version = version.Clone();
                     }
                     pti.version.lastModified = System.DateTime.Now;
-                    galrarix.Query.Command.Item query = new galrarix.Query.Command.Item(galrarix.Query.Command.QueryMode.Report, pi.code, ti.code);
+                    galrarix.Query.Command.Item query = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Detail, pi.code, ti.code);
                     List<galrarix.Schema.Hierarchy.Node> ths;
                     galrarix.Query.Command.OutputItem oi;
                     galrarix.Query.Command.OutputItem oiEdit = null;
@@ -226,7 +226,7 @@ namespace galrarix.Library
                     {
                         fiSuper = new galrarix.Query.Command.FilterItem(pi.superField.item.code,galrarix.Query.Command.FilterOperator.Equal);
                         fiSuper.attributes.description = pi.superField.item.description.getTextGroomed();
-                        fiSuper.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.SingleValuesOnly;
+                        fiSuper.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.Single;
                         fiSuper.name = pi.superField.item.code;
                         if (superField.Length > 0)
                         {
@@ -258,7 +258,7 @@ namespace galrarix.Library
                     foreach (galrarix.Schema.Field.Item fieldAny in ti.field.items) {
                         if (fieldAny.comment.Contains("<WritebackTableDetails>")) {
                             tableDetailCode = "Auto";
-                            if (fieldAny.category == Schema.Field.Category.Tunnel) {
+                            if (fieldAny.category == Schema.Field.Category.Join) {
                                 galrarix.Schema.Table.Item subTi;
                                 if (pi.table.FindID(fieldAny.linkID, out subTi)) { tableDetailCode = subTi.code; }
                             }
@@ -274,14 +274,14 @@ namespace galrarix.Library
                                 galrarix.Schema.Field.Item fid = n.field.item;
                                 if (fid != null)
                                 {
-                                    if (fid.category == galrarix.Schema.Field.Category.Local) {
+                                    if (fid.category == galrarix.Schema.Field.Category.Field) {
                                         if (fid.behaviour.suppressCondition.Trim().Length == 0 || fid.behaviour.suppressCondition.Replace(" ", "").Equals("{?Filter.Mode}=\"Writeback\""))
                                         {
                                             if (fid.visible)
                                             {
                                                 if (!fid.sql.isIdentity)
                                                 {
-                                                    if (fid.isUnique || fid.behaviour.filter.IsMandatory(galrarix.Query.Command.QueryMode.Report))
+                                                    if (fid.isUnique || fid.behaviour.filter.IsMandatory(galrarix.Query.QueryMode.Detail))
                                                     {
                                                         // Skips a "<Name>_ID" field when a field named
                                                         // "<Name>" is already in fieldTop, so a code and its
@@ -317,7 +317,7 @@ namespace galrarix.Library
                                 galrarix.Schema.Field.Item fid = n.field.item;
                                 if (fid != null)
                                 {
-                                    if (fid.category == galrarix.Schema.Field.Category.Local)
+                                    if (fid.category == galrarix.Schema.Field.Category.Field)
                                     {
                                         // For "System" product tables whose code starts with "FM",
                                         // the fixed submission-status and statistics fields are
@@ -380,10 +380,10 @@ namespace galrarix.Library
                                                             oi.hidden = true;
                                                             query.output.Add(oi);
                                                             string colorName = oi.name;
-                                                            oi = new galrarix.Query.Command.OutputItem(fid.code, galrarix.Query.Command.OutputFunction.IsExpression);
+                                                            oi = new galrarix.Query.Command.OutputItem(fid.code, galrarix.Query.Command.OutputFunction.Expression);
                                                             oi.attributes.caption = fid.description.getTextGroomed();
                                                             oi.name = colorName + "Html";
-                                                            oi.dataType = Schema.Field.CalDataType.Html;
+                                                            oi.dataType = Schema.Field.CalDataType.HTML;
                                                             oi.expression = new galrarix.Query.Command.Expression();
                                                             oi.expression.buffer = "\"<div style='width:15px;border-radius:3px;color:transparent;background-color:\" +  {%" + colorName + "} + \";'>☐</div>\"";
                                                         }
@@ -396,7 +396,7 @@ namespace galrarix.Library
                                                             // "MyViewButton<n>" identifier, so buttons on the
                                                             // same page do not collide.
                                                             cInline++;
-                                                            oi = new galrarix.Query.Command.OutputItem(fid.code, galrarix.Query.Command.OutputFunction.IsExpression);
+                                                            oi = new galrarix.Query.Command.OutputItem(fid.code, galrarix.Query.Command.OutputFunction.Expression);
                                                             string fileNameCode = "";
                                                             string fileTypeCode = "";
                                                             string fileSizeCode = "";
@@ -452,7 +452,7 @@ namespace galrarix.Library
                                                             if (fileSizeCode.Length > 0) { viewButton = viewButton.Replace("{%FileSize}", fileSizeCode); }
                                                             else { viewButton = viewButton.Replace("{%FileSize}", "-1"); }
                                                             oi.attributes.caption = fid.description.getTextGroomed();
-                                                            oi.dataType = Schema.Field.CalDataType.Html;
+                                                            oi.dataType = Schema.Field.CalDataType.HTML;
                                                             oi.expression = new galrarix.Query.Command.Expression();
                                                             oi.expression.buffer = viewButton;
                                                         }
@@ -480,7 +480,7 @@ namespace galrarix.Library
                                                             {
                                                                 galrarix.Query.Command.OutputFormat of = new galrarix.Query.Command.OutputFormat();
                                                                 of.fNumber.SetFormatBasedOnTemplate("#,##0");
-                                                                oi.attributes.SetFormat(of, colWidth);
+                                                                oi.attributes.SetFormat(of, colWidth, "", false, "", "");
                                                                 colWidth = 0;
                                                             }
 
@@ -488,18 +488,18 @@ namespace galrarix.Library
                                                         if (fid.comment.Contains("<WritebackDisplayFormat:"))
                                                         {
                                                             if (Strings.FindBlock("<WritebackDisplayFormat:", "/>", ref fid.comment, out _, out string format)) {
-                                                                if (fid.dataTypeBase == Schema.Field.CalDataTypeBase.Numeric) {
+                                                                if (fid.dataTypeBase == Schema.Field.CalDataTypeBase.Number) {
                                                                     galrarix.Query.Command.OutputFormat of = new galrarix.Query.Command.OutputFormat();
                                                                     of.fNumber.SetFormatBasedOnTemplate(format);
-                                                                    oi.attributes.SetFormat(of, colWidth);
+                                                                    oi.attributes.SetFormat(of, colWidth, "", false, "", "");
                                                                 }
-                                                                else if ((fid.dataTypeBase == Schema.Field.CalDataTypeBase.Date) || (fid.dataTypeBase == Schema.Field.CalDataTypeBase.DateTime)) {
+                                                                else if ((fid.dataTypeBase == Schema.Field.CalDataTypeBase.Date) || (fid.dataTypeBase == Schema.Field.CalDataTypeBase.Date)) {
                                                                     galrarix.Query.Command.OutputFormat of = new galrarix.Query.Command.OutputFormat();
                                                                     // Date formats replace the numeric part with a fresh
                                                                     // object, so only the date pattern takes effect.
                                                                     of.fNumber = new galrarix.Query.Command.OutputFormatNumber();
                                                                     of.fDate.format = format;
-                                                                    oi.attributes.SetFormat(of, colWidth);
+                                                                    oi.attributes.SetFormat(of, colWidth, "", false, "", "");
                                                                 }
                                                             }
                                                         }
@@ -507,7 +507,7 @@ namespace galrarix.Library
                                                             galrarix.Query.Command.OutputFormat of = new galrarix.Query.Command.OutputFormat();
                                                             of.fDate = null;
                                                             of.fNumber = null;
-                                                            oi.attributes.SetFormat(of, colWidth);
+                                                            oi.attributes.SetFormat(of, colWidth, "", false, "", "");
                                                         }
                                                         if (fid.comment.Contains("<WritebackFileType>") || fid.comment.Contains("<WritebackFileSize>")) {
                                                             oi.IsObscured(true);
@@ -542,12 +542,12 @@ namespace galrarix.Library
                                                                     sortCnt++;
                                                                     oi.sort = sortCnt;
                                                                 }
-                                                                else if (fid.dataTypeBase == Schema.Field.CalDataTypeBase.Numeric)
+                                                                else if (fid.dataTypeBase == Schema.Field.CalDataTypeBase.Number)
                                                                 {
                                                                     sortCnt++;
                                                                     oi.sort = sortCnt;
                                                                 }
-                                                                else if (fid.dataTypeBase == Schema.Field.CalDataTypeBase.Date || fid.dataTypeBase == Schema.Field.CalDataTypeBase.DateTime) {
+                                                                else if (fid.dataTypeBase == Schema.Field.CalDataTypeBase.Date || fid.dataTypeBase == Schema.Field.CalDataTypeBase.Date) {
                                                                     sortCnt++;
                                                                     oi.sort = -sortCnt;
                                                                 }
@@ -559,7 +559,7 @@ namespace galrarix.Library
                                                         // columns. A colour or image field with this
                                                         // restriction still has its hidden raw column added
                                                         // above.
-                                                        if (fid.behaviour.output.restrict != galrarix.Schema.Field.OutputRestrictions.Never) {
+                                                        if (fid.behaviour.output.restrict != galrarix.Schema.Field.OutputRestrictions.None) {
                                                             // Captions are word-wrapped at about 10 characters
                                                             // only when the product has no dictionary. With a
                                                             // dictionary, captions are expected to be
@@ -602,7 +602,7 @@ namespace galrarix.Library
                                                                     if (fidNext.category == Schema.Hierarchy.Category.Field) {
                                                                         if ((fidNext.field != null)) {
                                                                             if (fidNext.field.item != null) {
-                                                                                if ((fidNext.field.item.category == Schema.Field.Category.Tunnel) && (!fid.comment.Contains("<WritebackMultiCheckbox>"))) {
+                                                                                if ((fidNext.field.item.category == Schema.Field.Category.Join) && (!fid.comment.Contains("<WritebackMultiCheckbox>"))) {
                                                                                     galrarix.Schema.Field.Item ftun = fidNext.field.item;
                                                                                     galrarix.Schema.Table.Item titunPrim;
                                                                                     galrarix.Schema.Field.Item fid3;
@@ -613,11 +613,11 @@ namespace galrarix.Library
                                                                                     // runs of up to four spaces shrink to one.
                                                                                     string titleAdd = fid.description.getTextGroomed().Replace("\r\n", " ").Replace("\n", " ").Replace("\r", " ").Replace("\t", " ").Replace("  ", " ").Replace("  ", " ") + "\r\n";
                                                                                     if ((pi.table.FindID(fid.lookup.linkID, out titunPrim)) && (titunPrim.field.FindID(fid.lookup.link2ID, out fid3))) {
-                                                                                        if (fid3.lookup.category == Schema.Field.ItemLookupCategory.ItemList) {
+                                                                                        if (fid3.lookup.category == Schema.Field.ItemLookupCategory.FieldList) {
                                                                                             // For an item-list lookup, the second list entry
                                                                                             // names the description field. That field must be a
                                                                                             // visible, local, unlinked string.
-                                                                                            if (fid3.lookup.linkList.items.Count > 1 && (titunPrim.field.FindID(fid3.lookup.linkList.items[1].ID, out fid4)) && (fid4.category == Schema.Field.Category.Local && fid4.visible && fid4.dataType == Schema.Field.CalDataType.String && fid4.linkID.Equals(Guid.Empty))) {
+                                                                                            if (fid3.lookup.linkList.items.Count > 1 && (titunPrim.field.FindID(fid3.lookup.linkList.items[1].ID, out fid4)) && (fid4.category == Schema.Field.Category.Field && fid4.visible && fid4.dataType == Schema.Field.CalDataType.String && fid4.linkID.Equals(Guid.Empty))) {
                                                                                                 // The path has the form "/<table>*<tunnel>/<field>";
                                                                                                 // the tunnel part is left out when the tunnel has no
                                                                                                 // code.
@@ -627,13 +627,13 @@ namespace galrarix.Library
                                                                                                 titleAdd += fid4.description.getTextGroomed().Replace("\r\n", " ").Replace("\n", " ").Replace("\r", " ").Replace("\t", " ").Replace("  ", " ").Replace("  ", " ").Trim();
                                                                                             }
                                                                                         }
-                                                                                        else if (fid3.lookup.category == Schema.Field.ItemLookupCategory.Table)
+                                                                                        else if (fid3.lookup.category == Schema.Field.ItemLookupCategory.Lookup)
                                                                                         {
                                                                                             // For a table lookup, the first visible local field
                                                                                             // after the linked key is used as the description.
                                                                                             for (int i = titunPrim.field.FindIDIndex(fid3.ID) + 1; i < titunPrim.field.items.Count; i++) {
                                                                                                 fid4 = titunPrim.field.items[i];
-                                                                                                if (fid4.category == Schema.Field.Category.Local && fid4.visible && (fid4.dataType == Schema.Field.CalDataType.String || fid4.sql.join.Length <= 0 || fid4.linkID.Equals(Guid.Empty) || fid4.isUnique)) {
+                                                                                                if (fid4.category == Schema.Field.Category.Field && fid4.visible && (fid4.dataType == Schema.Field.CalDataType.String || fid4.sql.join.Length <= 0 || fid4.linkID.Equals(Guid.Empty) || fid4.isUnique)) {
                                                                                                     cp = "/" + titunPrim.code;
                                                                                                     if (ftun.code.Length > 0) { cp += "*" + ftun.code; }
                                                                                                     cp += "/" + fid4.code;
@@ -657,7 +657,7 @@ namespace galrarix.Library
                                                                 catch { }
                                                             }
                                                         }
-                                                        if ((fid.behaviour.filter.restrict != galrarix.Schema.Field.FilterRestrictions.Never))
+                                                        if ((fid.behaviour.filter.restrict != galrarix.Schema.Field.FilterRestrictions.None))
                                                         {
                                                             // A filter prompt is made only for mandatory or
                                                             // unique fields, or for fields tagged as filter
@@ -668,11 +668,11 @@ namespace galrarix.Library
                                                                 || fid.comment.Contains("<ReportFilter>")
                                                                 )
                                                             {
-                                                                fi = new galrarix.Query.Command.FilterItem("/" + fid.code, galrarix.Query.Command.FilterOperator.Like);
+                                                                fi = new galrarix.Query.Command.FilterItem("/" + fid.code, galrarix.Query.Command.FilterOperator.IsLike);
                                                                 fi.details = new galrarix.Query.Command.Objects.ItemDetails(ti, fid);
                                                                 if (!fid.visible)
                                                                 {
-                                                                    fi.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.Hidden;
+                                                                    fi.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.Hide;
                                                                 }
                                                                 string val1 = fid.behaviour.filter.defaultValue1;
                                                                 string val2 = fid.behaviour.filter.defaultValue2;
@@ -742,7 +742,7 @@ namespace galrarix.Library
                                                                 }
                                                                 if (fid.behaviour.filter.IsSingleValuesOnly(query.mode) || fid.comment.Contains("<WritebackFilterSingle>"))
                                                                 {
-                                                                    fi.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.SingleValuesOnly;
+                                                                    fi.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.Single;
                                                                     fi.items.Add(new galrarix.Query.Command.FilterValue(val1));
                                                                 }
                                                                 else
@@ -806,7 +806,7 @@ namespace galrarix.Library
                                 fi.name = "Split";
                                 fi.attributes.description = "Split";
                                 fi.items.Add(new galrarix.Query.Command.FilterValue(""));
-                                fi.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.SingleValuesOnly;
+                                fi.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.Single;
 
                                 query.filter.Add(fi);
                             }
@@ -867,7 +867,7 @@ namespace galrarix.Library
                     if ((oiKey != null) && (ti.behaviour.allowWriteBack) && (!ti.behaviour.suppressCondition.Contains("{?Filter.Mode}=\"Writeback\""))) {
                         oiKey.name = oiKey.name + "_ID";
                         oiEdit = new galrarix.Query.Command.OutputItem("",galrarix.Query.Command.OutputFunction.None);
-                        oiEdit.function = galrarix.Query.Command.OutputFunction.IsExpression;
+                        oiEdit.function = galrarix.Query.Command.OutputFunction.Expression;
                         oiEdit.expression = new galrarix.Query.Command.Expression();
                         string exp = htmlEditGridTop.Replace("#key#", "{%" + oiKey.name + "}");
                         if (fiSuper != null) {
@@ -885,9 +885,9 @@ namespace galrarix.Library
                         oiEdit.expression.buffer = exp;
                         oiEdit.name = "Edit_" + oiKey.name;
                         oiEdit.codePath = oiEdit.name;
-                        oiEdit.dataType = Schema.Field.CalDataType.Html;
+                        oiEdit.dataType = Schema.Field.CalDataType.HTML;
                         galrarix.Query.Command.OutputFormat of = new galrarix.Query.Command.OutputFormat();
-                        oiEdit.attributes.SetFormat(of,12);
+                        oiEdit.attributes.SetFormat(of, 12, "", false, "", "");
                         // The edit column is inserted at index 0 so it is the first grid column.
                         query.output.items.Insert(0,oiEdit);
                         string dexp = htmlAssets.Replace("#dataEntryColumns#", qform).Replace("#dataEntryWidth#", qformWidth).Replace("#dataEntryHeight#", qformHeight);
@@ -903,7 +903,7 @@ namespace galrarix.Library
                     }
                     else if ((uniqueKeysCnt==1) && (fiUnique != null) && ti.behaviour.allowWriteBack) {
                         oiEdit = new galrarix.Query.Command.OutputItem("",galrarix.Query.Command.OutputFunction.None);
-                        oiEdit.function = galrarix.Query.Command.OutputFunction.IsExpression;
+                        oiEdit.function = galrarix.Query.Command.OutputFunction.Expression;
                         oiEdit.expression = new galrarix.Query.Command.Expression();
                         string exp = htmlEditGridTop.Replace("#key#", "{%" + fiUnique.code + "}");
                         exp = exp.Replace("&editid=", "&editkey=");
@@ -917,9 +917,9 @@ namespace galrarix.Library
                         oiEdit.expression.buffer = exp;
                         oiEdit.name = "Edit_" + fiUnique.code;
                         oiEdit.codePath = oiEdit.name;
-                        oiEdit.dataType = Schema.Field.CalDataType.Html;
+                        oiEdit.dataType = Schema.Field.CalDataType.HTML;
                         galrarix.Query.Command.OutputFormat of = new galrarix.Query.Command.OutputFormat();
-                        oiEdit.attributes.SetFormat(of, 15);
+                        oiEdit.attributes.SetFormat(of, 15, "", false, "", "");
                         query.output.items.Insert(0,oiEdit);
                         string dexp = htmlAssets.Replace("#dataEntryColumns#", qform).Replace("#dataEntryWidth#", qformWidth).Replace("#dataEntryHeight#", qformHeight);
                         if (tableDetailCode.Length > 0)
@@ -985,7 +985,7 @@ namespace galrarix.Library
                                                 string description = "";
                                                 if (code.Contains(">>")) { description = Strings.MidZ(code, code.IndexOf(">>") + 2, 1000); code = Strings.MidZ(code, 0, code.IndexOf(">>")); }
                                                 if (description.Trim().Length == 0) { description = code; }
-                                                nodeT.table.item = new Schema.Table.Item(code, description, Schema.Table.Category.Data,pi.table);
+                                                nodeT.table.item = new Schema.Table.Item(code, description, Schema.Table.Category.Table,pi.table);
                                             }
                                             else if(nodeT.table.item == null)
                                             {
@@ -1008,7 +1008,7 @@ namespace galrarix.Library
                                     string description = "";
                                     if (code.Contains(">>")) { description = Strings.MidZ(code, code.IndexOf(">>") + 2, 1000); code = Strings.MidZ(code, 0, code.IndexOf(">>")); }
                                     if (description.Trim().Length == 0) { description = code; }
-                                    n.table.item = new Schema.Table.Item(code, description, Schema.Table.Category.Data,pi.table);
+                                    n.table.item = new Schema.Table.Item(code, description, Schema.Table.Category.Table,pi.table);
                                 }
                                 else if (n.table.item == null) {
                                     if (pi.table.FindCode(n.code, true, out galrarix.Schema.Table.Item ti)) { n.table.item = ti; }
@@ -1525,17 +1525,17 @@ namespace galrarix.Library
                 strLineInfo += "\r\n";
                 strMenu += strLineInfo;
 
-                galrarix.Query.Command.Item queryWeb = new Query.Command.Item(galrarix.Query.Command.QueryMode.Report, "System", "DataSet");
+                galrarix.Query.Command.Item queryWeb = new Query.Command.Item(galrarix.Query.QueryMode.Detail, "System", "DataSet");
                 galrarix.Query.Command.FilterItem dataOutFilter = new galrarix.Query.Command.FilterItem("/DataSet_Text", galrarix.Query.Command.FilterOperator.Equal);
                 dataOutFilter.items.Add(new galrarix.Query.Command.FilterValue(strMenu));
                 dataOutFilter.name = "Data";
-                dataOutFilter.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.Hidden;
+                dataOutFilter.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.Hide;
                 queryWeb.filter.Add(dataOutFilter);
 
                 galrarix.Query.Command.FilterItem headerOutFilter = new galrarix.Query.Command.FilterItem("/Header", galrarix.Query.Command.FilterOperator.Equal);
                 headerOutFilter.items.Add(new galrarix.Query.Command.FilterValue("Y"));
                 headerOutFilter.name = "Header";
-                headerOutFilter.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.Hidden;
+                headerOutFilter.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.Hide;
                 queryWeb.filter.Add(headerOutFilter);
 
                 galrarix.Query.Command.OutputItem orderOutItem = new galrarix.Query.Command.OutputItem("/N1");
@@ -1568,7 +1568,7 @@ namespace galrarix.Library
                     oia.hidden = true;
                     queryWeb.output.Add(oia);
                     galrarix.Query.Command.OutputItem oiap = new galrarix.Query.Command.OutputItem("");
-                    oiap.function = galrarix.Query.Command.OutputFunction.IsExpression;
+                    oiap.function = galrarix.Query.Command.OutputFunction.Expression;
                     oiap.hidden = true;
                     oiap.attributes.caption = "Admin Check";
                     oiap.dataType = Schema.Field.CalDataType.Boolean;
@@ -1631,20 +1631,20 @@ namespace galrarix.Library
                             }
                             if (fidUnq != null)
                             {
-                                galrarix.Query.Command.Item queryFilterList = new galrarix.Query.Command.Item(galrarix.Query.Command.QueryMode.Picklist, pi.code, tix.code);
+                                galrarix.Query.Command.Item queryFilterList = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Lookup, pi.code, tix.code);
                                 string fidPath = "/" + fidUnq.code;
-                                galrarix.Query.Command.FilterItem fi = new galrarix.Query.Command.FilterItem(fidPath, galrarix.Query.Command.FilterOperator.Like, "", "");
+                                galrarix.Query.Command.FilterItem fi = new galrarix.Query.Command.FilterItem(fidPath, galrarix.Query.Command.FilterOperator.IsLike, "", "");
                                 fi.name = lableCode;
                                 queryFilterList.filter.Add(fi);
-                                galrarix.Query.Command.OutputItem oif = new galrarix.Query.Command.OutputItem(fidPath, galrarix.Query.Command.OutputFunction.Code, 0, "Code");
+                                galrarix.Query.Command.OutputItem oif = new galrarix.Query.Command.OutputItem(fidPath, galrarix.Query.Command.OutputFunction.LookupCode, 0, "Code");
                                 queryFilterList.output.Add(oif);
-                                oif = new galrarix.Query.Command.OutputItem(fidPath, galrarix.Query.Command.OutputFunction.DescriptionFirst, 0, "Name");
+                                oif = new galrarix.Query.Command.OutputItem(fidPath, galrarix.Query.Command.OutputFunction.LookupDesc, 0, "Name");
                                 queryFilterList.output.Add(oif);
                                 fi = new galrarix.Query.Command.FilterItem("/__sysFldString", galrarix.Query.Command.FilterOperator.Equal, "");
                                 fi.name = lableCode;
                                 fi.attributes.description = tix.description.getTextGroomed();
                                 fi.attributes.options = "[_SubQueryLookup][_SubQueryUseFirst][_PickList_Y:_][_PickSD:_]";
-                                fi.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.SingleValuesOnly;
+                                fi.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.Single;
                                 fi.attributes.subQuery = new galrarix.Query.Command.FilterSubQuery();
                                 fi.attributes.subQuery.queryItem = queryFilterList;
                                 queryWeb.filter.Add(fi);

@@ -8,11 +8,11 @@ namespace galrarix.Query.Library
 {
     public static partial class Filter
     {
-        public static System.Boolean SingleValuesOnly(galrarix.Query.Command.FilterItem filterItem, galrarix.Query.Command.QueryMode queryMode)
+        public static System.Boolean SingleValuesOnly(galrarix.Query.Command.FilterItem filterItem, galrarix.Query.QueryMode queryMode)
         {
             return SingleValuesOnly(filterItem, queryMode, false);
         }
-        public static System.Boolean SingleValuesOnly(galrarix.Query.Command.FilterItem filterItem, galrarix.Query.Command.QueryMode queryMode, System.Boolean ignoreBehaviour)
+        public static System.Boolean SingleValuesOnly(galrarix.Query.Command.FilterItem filterItem, galrarix.Query.QueryMode queryMode, System.Boolean ignoreBehaviour)
         {
             try
             {
@@ -24,11 +24,11 @@ namespace galrarix.Query.Library
                     {
                         // A HideAll filter is always treated as single-valued, whatever the field
                         // says.
-                        if (filterItem.attributes.behaviour == Command.FilterBehaviour.HideAll)
+                        if (filterItem.attributes.behaviour == Command.FilterBehaviour.Hide)
                             return true;
                         // With default behaviour, the "[_HideSingle]" option also forces single
                         // values.
-                        if (filterItem.attributes.behaviour == Command.FilterBehaviour.Default)
+                        if (filterItem.attributes.behaviour == Command.FilterBehaviour.None)
                             if ((filterItem.attributes.options != null) && (filterItem.attributes.options.Length > 0))
                                 if (filterItem.attributes.options.Contains("[_HideSingle]"))
                                     return true;
@@ -61,7 +61,7 @@ namespace galrarix.Query.Library
             }
             return false;
         }
-        public static System.Boolean IsMandatory(galrarix.Query.Command.QueryMode mode, galrarix.Query.Command.FilterItem filterItem)
+        public static System.Boolean IsMandatory(galrarix.Query.QueryMode mode, galrarix.Query.Command.FilterItem filterItem)
         {
             try
             {
@@ -73,42 +73,30 @@ namespace galrarix.Query.Library
                     return true;
                 switch (GetMandatoryEnum(filterItem))
                 {
-                    case Schema.Field.FilterMandatory.Off:
+                    case Schema.Field.FilterMandatory.Never:
                         return false;
-                    case Schema.Field.FilterMandatory.On:
-                        return true;
                     case Schema.Field.FilterMandatory.Always:
-                        return true;
-                    case Schema.Field.FilterMandatory.Export:
                         return true;
                     // The mode-specific settings make a filter mandatory only in the matching
                     // query mode and optional in every other mode.
-                    case Schema.Field.FilterMandatory.Data:
-                        if (mode == galrarix.Query.Command.QueryMode.Data)
+                    case Schema.Field.FilterMandatory.Detail:
+                        if (mode == galrarix.Query.QueryMode.Detail)
                             return true;
                         return false;
-                    case Schema.Field.FilterMandatory.Info:
-                        if (mode == galrarix.Query.Command.QueryMode.Info)
+                    case Schema.Field.FilterMandatory.Reference:
+                        if (mode == galrarix.Query.QueryMode.Reference)
                             return true;
                         return false;
-                    case Schema.Field.FilterMandatory.Graph:
-                        if (mode == galrarix.Query.Command.QueryMode.Graph)
+                    case Schema.Field.FilterMandatory.Aggregation:
+                        if (mode == galrarix.Query.QueryMode.Aggregation)
                             return true;
                         return false;
-                    case Schema.Field.FilterMandatory.Card:
-                        if (mode == galrarix.Query.Command.QueryMode.Card)
-                            return true;
-                        return false;
-                    case Schema.Field.FilterMandatory.Calc:
-                        if (mode == galrarix.Query.Command.QueryMode.Calc)
-                            return true;
-                        return false;
-                    case Schema.Field.FilterMandatory.Report:
-                        if (mode == galrarix.Query.Command.QueryMode.Report)
+                    case Schema.Field.FilterMandatory.Summary:
+                        if (mode == galrarix.Query.QueryMode.Detail)
                             return true;
                         return false;
                     // Record mutation filters are never mandatory here.
-                    case Schema.Field.FilterMandatory.RecordMutation:
+                    case Schema.Field.FilterMandatory.Writeback:
                         return false;
                 }
             }
@@ -130,21 +118,21 @@ namespace galrarix.Query.Library
                 if (filterItem.details is galrarix.Query.Editor.ItemDetails)
                 {
                     if (((galrarix.Query.Editor.ItemDetails)filterItem.details).field == null)
-                        return Schema.Field.FilterMandatory.Off;
+                        return Schema.Field.FilterMandatory.Never;
                     return ((galrarix.Query.Editor.ItemDetails)filterItem.details).field.behaviour.filter.mandatory;
                 }
                 else if (filterItem.details is galrarix.Query.Command.Objects.ItemDetails)
                 {
                     if (((galrarix.Query.Command.Objects.ItemDetails)filterItem.details).field == null)
-                        return Schema.Field.FilterMandatory.Off;
+                        return Schema.Field.FilterMandatory.Never;
                     return ((galrarix.Query.Command.Objects.ItemDetails)filterItem.details).field.behaviour.filter.mandatory;
                 }
-                return Schema.Field.FilterMandatory.Off;
+                return Schema.Field.FilterMandatory.Never;
             }
             catch (Exception ex)
             {
                 galrarix.Debug.Log.ShowError(System.Reflection.MethodBase.GetCurrentMethod().Name, ex.Message);
-                return Schema.Field.FilterMandatory.Off;
+                return Schema.Field.FilterMandatory.Never;
             }
         }
 
@@ -200,7 +188,7 @@ namespace galrarix.Query.Library
                         return false;
                     // Fields whose lookup category is Data get no lookup; every other category
                     // does.
-                    if (((galrarix.Query.Command.Objects.ItemDetails)filterItem.details).field.lookup.category == Schema.Field.ItemLookupCategory.Data) // NO lookup on data
+                    if (((galrarix.Query.Command.Objects.ItemDetails)filterItem.details).field.lookup.category == Schema.Field.ItemLookupCategory.Auto) // NO lookup on data
                         return false;
                     return true;
                 }
@@ -217,26 +205,26 @@ namespace galrarix.Query.Library
             try
             {
                 if (filterItem == null)
-                    return Schema.Field.FilterValidationMethod.None;
+                    return Schema.Field.FilterValidationMethod.Auto;
 
                 if (filterItem.details is galrarix.Query.Editor.ItemDetails)
                 {
                     if (((galrarix.Query.Editor.ItemDetails)filterItem.details).field == null)
-                        return Schema.Field.FilterValidationMethod.None;
+                        return Schema.Field.FilterValidationMethod.Auto;
                     return ((galrarix.Query.Editor.ItemDetails)filterItem.details).field.behaviour.filter.validationMethod;
                 }
                 else if (filterItem.details is galrarix.Query.Command.Objects.ItemDetails)
                 {
                     if (((galrarix.Query.Command.Objects.ItemDetails)filterItem.details).field == null)
-                        return Schema.Field.FilterValidationMethod.None;
+                        return Schema.Field.FilterValidationMethod.Auto;
                     return ((galrarix.Query.Command.Objects.ItemDetails)filterItem.details).field.behaviour.filter.validationMethod;
                 }
-                return Schema.Field.FilterValidationMethod.None;
+                return Schema.Field.FilterValidationMethod.Auto;
             }
             catch (Exception ex)
             {
                 galrarix.Debug.Log.ShowError(System.Reflection.MethodBase.GetCurrentMethod().Name, ex.Message);
-                return Schema.Field.FilterValidationMethod.None;
+                return Schema.Field.FilterValidationMethod.Auto;
             }
         }
         public static galrarix.Schema.Field.CalDataType GetDataType(galrarix.Query.Command.FilterItem filterItem)
@@ -247,46 +235,21 @@ namespace galrarix.Query.Library
                 // the underlying field's own type.
                 switch (filterItem.attributes.GetCalFunction())
                 {
-                    case Command.FilterCalcFunc.FirstParentValue:
+                    case Command.FilterCalcFunc.None:
                         if (filterItem.details is galrarix.Query.Command.Objects.ItemDetails)
                             return ((galrarix.Query.Command.Objects.ItemDetails)filterItem.details).field.dataType;
                         else if (filterItem.details is galrarix.Query.Editor.ItemDetails)
                             return ((galrarix.Query.Editor.ItemDetails)filterItem.details).field.dataType;
                         // FirstParentValue on details of an unknown type gives Undecided.
-                        return Schema.Field.CalDataType.Undecided;
-                    case Command.FilterCalcFunc.Specifier:
-                        return Schema.Field.CalDataType.NUMERIC;
-                    case Command.FilterCalcFunc.Condition:
-                    case Command.FilterCalcFunc.Sum:
-                    case Command.FilterCalcFunc.Average:
-                    case Command.FilterCalcFunc.Median:
-                    case Command.FilterCalcFunc.Mode:
-                    case Command.FilterCalcFunc.Standard_Deviation:
-                    case Command.FilterCalcFunc.Variance:
-                    case Command.FilterCalcFunc.Covariance:
-                    case Command.FilterCalcFunc.Correlation_Coefficient:
-                        return Schema.Field.CalDataType.CURRENCY;
-                    case Command.FilterCalcFunc.Count:
-                    case Command.FilterCalcFunc.Quantile:
-                        return Schema.Field.CalDataType.NUMERIC;
-                    case Command.FilterCalcFunc.AIMultilineText:
-                        return Schema.Field.CalDataType.TIMESPAN;
-                    case Command.FilterCalcFunc.EDGAR:
-                        return Schema.Field.CalDataType.DATE_TIME;
-                    case Command.FilterCalcFunc.GeoJoin:
-                        return Schema.Field.CalDataType.NAVIGABLE;
-                    case Command.FilterCalcFunc.GeoCodeByAddress:
-                        return Schema.Field.CalDataType.GEOCODE;
-                    case Command.FilterCalcFunc.Morans_I:
-                        return Schema.Field.CalDataType.NUMERIC;
+                        return Schema.Field.CalDataType.None;
                     default:
-                        return Schema.Field.CalDataType.Undecided;
+                        return Schema.Field.CalDataType.None;
                 }
             }
             catch (Exception ex)
             {
                 galrarix.Debug.Log.ShowError(System.Reflection.MethodBase.GetCurrentMethod().Name, ex.Message);
-                return Schema.Field.CalDataType.Undecided;
+                return Schema.Field.CalDataType.None;
             }
         }
         public static System.String UrlFltAsKeywordListGet(galrarix.Query.Command.Item qi, System.String url, System.String newLineSep = "; ")
@@ -342,7 +305,7 @@ namespace galrarix.Query.Library
                         continue;
                     // Only filters with a non-default behaviour are listed; default, hidden-single
                     // and locked filters are left out of the summary.
-                    if (fi.attributes.behaviour == Command.FilterBehaviour.Default)
+                    if (fi.attributes.behaviour == Command.FilterBehaviour.None)
                         continue;
                     if (fi.IsHiddenSingle())
                         continue;
@@ -467,7 +430,7 @@ namespace galrarix.Query.Library
                 // The field's own base type is used for FirstParentValue or when the caller asks
                 // for the type before functions apply; otherwise it is derived from the calculated
                 // type.
-                if (filterItem.attributes.GetCalFunction() == Command.FilterCalcFunc.FirstParentValue || getTypeBeforeFunctionsApply)
+                if (filterItem.attributes.GetCalFunction() == Command.FilterCalcFunc.None || getTypeBeforeFunctionsApply)
                 {
                     if (filterItem.details is galrarix.Query.Command.Objects.ItemDetails)
                         return ((galrarix.Query.Command.Objects.ItemDetails)filterItem.details).field.dataTypeBase;
@@ -481,7 +444,7 @@ namespace galrarix.Query.Library
                 galrarix.Debug.Log.ShowError(System.Reflection.MethodBase.GetCurrentMethod().Name, ex.Message);
                 // On error the base type is NONE, which ResolveRelativeDatesAndPeriods treats as
                 // not a date.
-                return Schema.Field.CalDataTypeBase.NONE;
+                return Schema.Field.CalDataTypeBase.None;
             }
         }
         public static System.Guid GetID(galrarix.Query.Command.FilterItem filterItem)
@@ -516,14 +479,14 @@ namespace galrarix.Query.Library
                     var restrictions = ((galrarix.Query.Command.Objects.ItemDetails)filterItem.details).field.behaviour.filter.restrict;
                     // Both operator restrictions turn operators off; every other restriction,
                     // unknown details and errors allow them.
-                    if ((restrictions == Schema.Field.FilterRestrictions.OperatorAndSingleValue) || (restrictions == Schema.Field.FilterRestrictions.OperatorAndValue))
+                    if ((restrictions == Schema.Field.FilterRestrictions.SingleValues) || (restrictions == Schema.Field.FilterRestrictions.AllowRange))
                         return false;
                     return true;
                 }
                 else if (filterItem.details is galrarix.Query.Editor.ItemDetails)
                 {
                     var restrictions = ((galrarix.Query.Editor.ItemDetails)filterItem.details).field.behaviour.filter.restrict;
-                    if ((restrictions == Schema.Field.FilterRestrictions.OperatorAndSingleValue) || (restrictions == Schema.Field.FilterRestrictions.OperatorAndValue))
+                    if ((restrictions == Schema.Field.FilterRestrictions.SingleValues) || (restrictions == Schema.Field.FilterRestrictions.AllowRange))
                         return false;
                     return true;
                 }
@@ -606,17 +569,17 @@ namespace galrarix.Query.Library
                     Schema.Field.Item field = ((galrarix.Query.Command.Objects.ItemDetails)filterItem.details).field;
                     // Both static lookup variants, including parent-children-only, count as
                     // static.
-                    if (field.behaviour.filter.validationMethod == Schema.Field.FilterValidationMethod.StaticLookup)
+                    if (field.behaviour.filter.validationMethod == Schema.Field.FilterValidationMethod.ValueList)
                         return true;
-                    if (field.behaviour.filter.validationMethod == Schema.Field.FilterValidationMethod.StaticLookupParentChildsOnly)
+                    if (field.behaviour.filter.validationMethod == Schema.Field.FilterValidationMethod.Hierarchy)
                         return true;
                 }
                 else if (filterItem.details is galrarix.Query.Editor.ItemDetails)
                 {
                     Types.Field.Item field = ((galrarix.Query.Editor.ItemDetails)filterItem.details).field;
-                    if (field.behaviour.filter.validationMethod == Schema.Field.FilterValidationMethod.StaticLookup)
+                    if (field.behaviour.filter.validationMethod == Schema.Field.FilterValidationMethod.ValueList)
                         return true;
-                    if (field.behaviour.filter.validationMethod == Schema.Field.FilterValidationMethod.StaticLookupParentChildsOnly)
+                    if (field.behaviour.filter.validationMethod == Schema.Field.FilterValidationMethod.Hierarchy)
                         return true;
                 }
                 return false;
@@ -768,19 +731,19 @@ namespace galrarix.Query.Library
                 if ((buffer.StartsWith("DATE", StringComparison.OrdinalIgnoreCase)) || (buffer.Contains(" ")))
                 {
                     // Resolution applies only when the filter's effective type is date and time.
-                    if (Filter.GetDataTypeBase(filterItem) == Schema.Field.CalDataTypeBase.DATE_AND_TIME)
+                    if (Filter.GetDataTypeBase(filterItem) == Schema.Field.CalDataTypeBase.Date)
                     {
                         galrarix.Library.ResolverDates resolver = new galrarix.Library.ResolverDates();
                         // When the expression cannot be calculated the original text is returned,
                         // so a literal value is never lost.
-                        if (resolver.Calculate(buffer, calcDate2: true, cultureCode, convertDISTINCTdatesToRqlEqualFalse: false) == false)
+                        if (resolver.Calculate(buffer, true, cultureCode, false) == false)
                             return buffer;
 
                         System.DateTime _dateTime = galrarix.Library.Data.ValDate(resolver.result);
                         var _DataType = Filter.GetDataType(filterItem);
                         // Timespan and date-time types keep the time part; other date types are
                         // reduced to the date by ValDate.
-                        var _timeFormat = (_DataType == galrarix.Schema.Field.CalDataType.TIMESPAN || _DataType == galrarix.Schema.Field.CalDataType.DATE_TIME);
+                        var _timeFormat = (_DataType == galrarix.Schema.Field.CalDataType.Time || _DataType == galrarix.Schema.Field.CalDataType.DateTime);
 
                         if (_timeFormat)
                         {

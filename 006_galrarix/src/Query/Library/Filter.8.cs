@@ -1,15 +1,8 @@
 using System;
 using System.Text;
-using galrarix.Query.Const;
-using galrarix.Types.Connection;
-using galrarix.Net;
-using galrarix.Database;
 using galrarix.Query.Data;
-using galrarix.Types.DataTransfer;
 using galrarix.Library;
 using galrarix.Types;
-using galrarix.Misc;
-using galrarix.Types.Log;
 
 namespace galrarix.Query.Library
 {
@@ -111,8 +104,8 @@ namespace galrarix.Query.Library
                             // List filters are handled once per value, but each pass rebuilds the
                             // whole list. After the first pass the placeholders are gone, so later
                             // passes change nothing.
-                            if (filterItem.op == Command.FilterOperator.ListContains ||
-                                filterItem.op == Command.FilterOperator.ListContainsExclude) //special list filters
+                            if (filterItem.op == Command.FilterOperator.In ||
+                                filterItem.op == Command.FilterOperator.NotIn) //special list filters
                             {
                                 string detailPlaceholder = "{@" + filterItem.name + "}";
                                 string identPlaeholder = "{@" + filterItem.name + "2}";
@@ -138,7 +131,7 @@ namespace galrarix.Query.Library
                                 {
                                     if (encodeHTML)
                                     {
-                                        if (filterItem.op == Command.FilterOperator.ListContainsExclude)
+                                        if (filterItem.op == Command.FilterOperator.NotIn)
                                             buffer = buffer.Replace(detailPlaceholder, galrarix.Library.Strings.UrlEncode("!<in>"));
                                         else
                                             buffer = buffer.Replace(detailPlaceholder, galrarix.Library.Strings.UrlEncode("<in>"));
@@ -146,7 +139,7 @@ namespace galrarix.Query.Library
                                     }
                                     else
                                     {
-                                        if (filterItem.op == Command.FilterOperator.ListContainsExclude)
+                                        if (filterItem.op == Command.FilterOperator.NotIn)
                                             buffer = buffer.Replace(detailPlaceholder, "!<in>");
                                         else
                                             buffer = buffer.Replace(detailPlaceholder, "<in>");
@@ -157,14 +150,14 @@ namespace galrarix.Query.Library
                                 {
                                     if (encodeHTML)
                                     {
-                                        if (filterItem.op == Command.FilterOperator.ListContainsExclude)
+                                        if (filterItem.op == Command.FilterOperator.NotIn)
                                             buffer = buffer.Replace(detailPlaceholder, galrarix.Library.Strings.UrlEncode("<<!" + sb.ToString()));
                                         else
                                             buffer = buffer.Replace(detailPlaceholder, galrarix.Library.Strings.UrlEncode("<<" + values));
                                     }
                                     else
                                     {
-                                        if (filterItem.op == Command.FilterOperator.ListContainsExclude)
+                                        if (filterItem.op == Command.FilterOperator.NotIn)
                                             buffer = buffer.Replace(detailPlaceholder, "<<!" + values);
                                         else
                                             buffer = buffer.Replace(detailPlaceholder, "<<" + values);
@@ -222,8 +215,8 @@ namespace galrarix.Query.Library
                 int itemVisibleCount = 0;
                 // Chart map and motion modes leave an output placeholder in place when its value
                 // is null. Other modes replace it with an empty string.
-                bool excludeNullValues = queryItem.mode == Command.QueryMode.ChartMap ||
-                                            queryItem.mode == Command.QueryMode.ChartMotion;
+                bool excludeNullValues = queryItem.mode == galrarix.Query.QueryMode.Aggregation ||
+                                            queryItem.mode == galrarix.Query.QueryMode.Aggregation;
                 // Output items of the clone and the parent are matched by position, so both lists
                 // must be the same length and in the same order. The current values, held in tag,
                 // are copied from the parent.
@@ -437,7 +430,7 @@ namespace galrarix.Query.Library
                     {
                         case Command.DrillItem.Media.Default:
                             break;
-                        case Command.DrillItem.Media.PivotTable:
+                        case Command.DrillItem.Media.Pivot:
                             result += "rtype=pivot" + qMode;
                             break;
                         case Command.DrillItem.Media.Table:
@@ -446,13 +439,13 @@ namespace galrarix.Query.Library
                         case Command.DrillItem.Media.TableBasic:
                             result += "rtype=tablebasic" + qMode;
                             break;
-                        case Command.DrillItem.Media.TableDHTML:
+                        case Command.DrillItem.Media.Silverlight:
                             result += "rtype=tablesilverlight" + qMode;
                             break;
                         case Command.DrillItem.Media.Chart:
                             result += "rtype=chart" + qMode;
                             break;
-                        case Command.DrillItem.Media.ChartColumn:
+                        case Command.DrillItem.Media.ChartBar:
                             result += "rtype=chart&ctype=column" + qMode;
                             break;
                         case Command.DrillItem.Media.ChartPie:
@@ -461,13 +454,13 @@ namespace galrarix.Query.Library
                         case Command.DrillItem.Media.ChartLine:
                             result += "rtype=chart&ctype=line" + qMode;
                             break;
-                        case Command.DrillItem.Media.ChartBarHorzStacked:
+                        case Command.DrillItem.Media.ChartStacked:
                             result += "rtype=chart&ctype=barhorz-stacked" + qMode;
                             break;
                         case Command.DrillItem.Media.ChartArea:
                             result += "rtype=chart&ctype=area" + qMode;
                             break;
-                        case Command.DrillItem.Media.ChartTimeline:
+                        case Command.DrillItem.Media.ChartTimeLine:
                             result += "rtype=chart&ctype=timeline" + qMode;
                             break;
                         case Command.DrillItem.Media.ChartMotion:
@@ -546,7 +539,7 @@ namespace galrarix.Query.Library
             string reserved = Library.Filter.UniqueNamesGetReservedCode(queryItem);
             foreach (Command.FilterItem fItem in queryItem.filter.items)
             {
-                if (fItem.name.Length == 0 && fItem.attributes.behaviour != Command.FilterBehaviour.SubHasChanged)
+                if (fItem.name.Length == 0 && fItem.attributes.behaviour != Command.FilterBehaviour.None)
                 {
                     string bName = Library.Filter.GetDescription(fItem).Replace("_Expression(", "");
                     fItem.name = galrarix.Library.Strings.CodeCreateUnique(reserved, bName, 10);
@@ -566,7 +559,7 @@ namespace galrarix.Query.Library
             {
                 if(!fItem.attributes.SubQueryActive() || fItem.attributes.SubQueryIsForLookup() || fItem.attributes.SubQueryIsRestrictsLookupValues())
                 {
-                    if (fItem.name.Length == 0 && fItem.attributes.behaviour != Command.FilterBehaviour.SubHasChanged)
+                    if (fItem.name.Length == 0 && fItem.attributes.behaviour != Command.FilterBehaviour.None)
                         return true;
                 }
             }

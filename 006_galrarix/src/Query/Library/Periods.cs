@@ -46,11 +46,11 @@ namespace galrarix.Query.Library
                     {
                         if (!productSchema.processEvents.onStartUp.initializeDone)
                         {
-                            Query.Command.Item queryItemSYSTEM = new Query.Command.Item(Query.Command.QueryMode.MainData, "System", "Periods");
+                            Query.Command.Item queryItemSYSTEM = new Query.Command.Item(Query.QueryMode.Detail, "System", "Periods");
                             galrarix.Library.Resolver resolver = new galrarix.Library.Resolver(queryItemSYSTEM);
                             resolver._productItem = productSchema;
                             resolver._queryItem = queryItemSYSTEM;
-                            productSchema.ProcessEventExecute(Schema.Process.Module.ModCategory.StartUp, productSchema.processEvents.onStartUp, queryItemSYSTEM, resolver);
+                            productSchema.ProcessEventExecute(Schema.Process.Module.ModCategory.SystemOnStartup, productSchema.processEvents.onStartUp, queryItemSYSTEM, resolver);
                         }
                     }
                 }

@@ -1,6 +1,4 @@
 using galrarix.Library;
-using galrarix.Schema.Process.Events;
-using md.Vocab;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -8,6 +6,7 @@ using System.Text;
 
 namespace galrarix.Query.Library
 {
+   using Data = global::galrarix.Library.Data;
    /// <summary>
    /// Report row layouts are stored in the table mdReportRows. Category 90001 is the one header row
    /// per report, and category 90000 holds the formula and filter lines. Several header fields are
@@ -53,11 +52,11 @@ namespace galrarix.Query.Library
                {
                   if (product.processEvents.onStartUp.initializeDone == false)
                   {
-                     Query.Command.Item queryItem = new galrarix.Query.Command.Item(Query.Command.QueryMode.builder, "System", "ReportRowHeader");
+                     Query.Command.Item queryItem = new galrarix.Query.Command.Item(Query.QueryMode.Reference, "System", "ReportRowHeader");
                      galrarix.Library.Resolver resolver = new galrarix.Library.Resolver(queryItem);
                      resolver._productItem = product;
                      resolver._queryItem = queryItem;
-                     product.ProcessEventExecute(galrarix.Schema.Process.Module.ModCategory.query, product.processEvents.onStartUp, queryItem, resolver);
+                     product.ProcessEventExecute(galrarix.Schema.Process.Module.ModCategory.SystemOnStartup, product.processEvents.onStartUp, queryItem, resolver);
                   }
                }
             }

@@ -12,6 +12,7 @@ using galrarix.Types.Table;
 
 namespace galrarix.Query.Library
 {
+    using Data = global::galrarix.Library.Data;
     public static class WebQueryBuilder
     {
 
@@ -133,15 +134,15 @@ namespace galrarix.Query.Library
                     Core core,
                     System.Guid userSessionID,
                     galrarix.WebApp.QueryBuilder.Main qb,
-                    galrarix.Query.Command.ValidLevel level,
+                    galrarix.Query.ValidLevel level,
                     bool useFilterDefaultsIfInvalid)
         {
             galrarix.Query.Process queryProcessor = new galrarix.Query.Process(core);
-            galrarix.Query.Command.ValidateOptions validateOptions = new galrarix.Query.Command.ValidateOptions();
+            galrarix.Query.ValidateOptions validateOptions = new galrarix.Query.ValidateOptions();
             validateOptions.editQueryMode = true;
             validateOptions.setDynamicOutputs = false;
             validateOptions.level = level;
-            validateOptions.details = galrarix.Query.Command.ValidDetails.GeneralAndFilter;
+            validateOptions.details = galrarix.Query.ValidDetails.None;
             validateOptions.useFilterDefaultsIfInvalid = useFilterDefaultsIfInvalid;
 
             galrarix.Query.Command.Item backup = qb.query.Clone();
@@ -192,7 +193,7 @@ namespace galrarix.Query.Library
             }
             else
             {
-                dfi.caption = galrarix.Query.Command.Filter.GetDescription(fi, langCode,true);
+                dfi.caption = galrarix.Query.Library.Filter.GetDescription(fi, langCode,true);
             }
             if (fi.attributes.description.TrimEnd().Length > 0)
             {
@@ -207,11 +208,11 @@ namespace galrarix.Query.Library
             {
                 dfi.category = galrarix.WebApp.QueryBuilder.DisplayFilterItem.Category.SuperField;
             }
-            if (galrarix.Query.Command.Filter.GetMandatoryEnum(fi) != Schema.Field.FilterMandatory.None)
+            if (galrarix.Query.Library.Filter.GetMandatoryEnum(fi) != Schema.Field.FilterMandatory.Never)
             {
                 dfi.category = galrarix.WebApp.QueryBuilder.DisplayFilterItem.Category.Mandatory;
             }
-            dfi.icon = galrarix.Query.Command.Filter.GetIconKey(fi);
+            dfi.icon = galrarix.Query.Library.Filter.GetIconKey(fi);
 
             galrarix.Localization dictionImp = new Localization(core, core.localization._dictList, false);
             dictionImp._languageCode = langCode;
@@ -223,13 +224,13 @@ namespace galrarix.Query.Library
             }
 
             #region auto adjust operator based on values
-            galrarix.Query.Command.Filter.AutoAdjustOperatorBasedOnValues(fi, qb.query.mode);
+            galrarix.Query.Library.Filter.AutoAdjustOperatorBasedOnValues(fi, qb.query.mode);
 
             #endregion 
 
             if (qb.mode.isSubQuery)
             {
-                dfi.details = galrarix.Query.Command.Filter.GetDisplayWindowResolvedValues(
+                dfi.details = galrarix.Query.Library.Filter.GetDisplayWindowResolvedValues(
                                                         qb.query,
                                                         qb.mode.subQuery.parentQuery,
                                                         fi,
@@ -239,26 +240,26 @@ namespace galrarix.Query.Library
             }
             else
             {
-                dfi.details = galrarix.Query.Command.Filter.GetDisplayWindowResolvedValues(qb.query,
+                dfi.details = galrarix.Query.Library.Filter.GetDisplayWindowResolvedValues(qb.query,
                                                         fi,
                                                         qb.query.mode,
                                                         false,
                                                         dictionImp);
             }
 
-            dfi.attr.isRange = !galrarix.Query.Command.Filter.SingleValuesOnly(fi, qb.query.mode);
-            dfi.attr.isHidden = fi.attributes.behaviour == galrarix.Query.Command.FilterBehaviour.Hidden;
+            dfi.attr.isRange = !galrarix.Query.Library.Filter.SingleValuesOnly(fi, qb.query.mode);
+            dfi.attr.isHidden = fi.attributes.behaviour == galrarix.Query.Command.FilterBehaviour.Hide;
             dfi.attr.behaviour = fi.attributes.behaviour;
             if (dfi.attr.isHidden)
             {
                 if (fi.IsHiddenSingle())
                 {
                     dfi.attr.isRange = false;
-                    dfi.attr.behaviour = galrarix.Query.Command.FilterBehaviour.Fixed;
+                    dfi.attr.behaviour = galrarix.Query.Command.FilterBehaviour.Single;
                 }
                 else
                 {
-                    dfi.attr.behaviour = galrarix.Query.Command.FilterBehaviour.Basic;
+                    dfi.attr.behaviour = galrarix.Query.Command.FilterBehaviour.None;
                 }
             }
             string ss1 = "";
@@ -266,12 +267,12 @@ namespace galrarix.Query.Library
             string vd1 = "";
             string vd2 = "";
 
-            galrarix.Query.Command.Filter.GetDisplayWindowValues(fi, qb.query.mode, 
+            galrarix.Query.Library.Filter.GetDisplayWindowValues(fi, qb.query.mode, 
                                                         out ss1, out ss2,
                                                         out vd1, out vd2);
 
             dfi.attr.OperatorConvertSet(fi);
-            if (fi.op == Command.FilterOperator.NotLike)
+            if (fi.op == Command.FilterOperator.NotIsLike)
             {
                 if (dfi.category == WebApp.QueryBuilder.DisplayFilterItem.Category.SuperField)
                 {
@@ -284,7 +285,7 @@ namespace galrarix.Query.Library
                     vd2 = "";
                 }
             }
-            else if (fi.op == Command.FilterOperator.InRangeOfLowerBounds)
+            else if (fi.op == Command.FilterOperator.Between)
             {
                 if (dfi.category == WebApp.QueryBuilder.DisplayFilterItem.Category.SuperField)
                 {
@@ -313,10 +314,10 @@ namespace galrarix.Query.Library
             dfi.attr.comments = fi.CommentsGet();
 
 
-            dfi.dataTypeBase = galrarix.Query.Command.Filter.GetDataTypeBase(fi, true);
-            dfi.dataType = galrarix.Query.Command.Filter.GetDataType(fi);
+            dfi.dataTypeBase = galrarix.Query.Library.Filter.GetDataTypeBase(fi, true);
+            dfi.dataType = galrarix.Query.Library.Filter.GetDataType(fi);
 
-            dfi.attr.isPromptOnly = fi.type == Command.FilterType.PromptOnly;
+            dfi.attr.isPromptOnly = fi.type == Command.FilterType.Prompt;
             dfi.attr.isLocked = fi.IsLocked();
             if (fi.IsAutoComplete())
             {
@@ -378,7 +379,7 @@ namespace galrarix.Query.Library
                 }
             }
             dfi.attr.funcOption = fi.attributes.GetCalFunction();
-            if (dfi.attr.funcOption == Command.FilterCalcFunc.TextSegment)
+            if (dfi.attr.funcOption == Command.FilterCalcFunc.SubString)
             {
                 fi.attributes.GetCalFuncSubStringParms(out dfi.attr.textSegmentStart, out dfi.attr.textSegmentLength);
             }
@@ -406,7 +407,7 @@ namespace galrarix.Query.Library
             }
             #endregion
 
-            if ((fi.attributes.behaviour == Command.FilterBehaviour.Hidden) || fi.IsHiddenSingle())
+            if ((fi.attributes.behaviour == Command.FilterBehaviour.Hide) || fi.IsHiddenSingle())
             {
                 dfi.style.row = dfi.style.row + "opacity:0.5;";
             }
@@ -416,7 +417,7 @@ namespace galrarix.Query.Library
                 dfi.style.valueRef2 = dfi.style.valueRef2 + "display:none;";
             }
             if (
-                ((fiDetails != null &&  fiDetails.field.lookup.category != galrarix.Schema.Field.ItemLookupCategory.Table))  ||
+                ((fiDetails != null &&  fiDetails.field.lookup.category != galrarix.Schema.Field.ItemLookupCategory.Lookup))  ||
                 (fi.codePath.StartsWith("/__sys")) ||
                 (fi.attributes.SubQueryIsForLookup()) ||
                 (fi.attributes.SubQueryIsRestrictsLookupValues()))
@@ -529,7 +530,7 @@ namespace galrarix.Query.Library
         public static bool TransferQueryToDisplay(Core core,
             System.Guid userSessionID,
                                                   galrarix.WebApp.QueryBuilder.Main qb,
-                                                  galrarix.Query.Command.ValidLevel level = ValidLevel.Full
+                                                  galrarix.Query.ValidLevel level = ValidLevel.All
                                                   )
         {
             ValidateQuery(core, userSessionID, qb, level, false);
@@ -566,19 +567,19 @@ namespace galrarix.Query.Library
             fmode.icon = "QueryModeSummaryReport";
             switch (qb.query.mode)
             {
-                case galrarix.Query.Command.QueryMode.DetailedReport:
+                case galrarix.Query.QueryMode.Detail:
                     fmode.value1 = core.localization.GetTextLang("QueryModeDetailedReport", langCode); break;
-                case galrarix.Query.Command.QueryMode.SummaryReport:
+                case galrarix.Query.QueryMode.Summary:
                     fmode.value1 = core.localization.GetTextLang("QueryModeSummaryReport", langCode); break;
-                case galrarix.Query.Command.QueryMode.Aggregation:
+                case galrarix.Query.QueryMode.Aggregation:
                     fmode.value1 = core.localization.GetTextLang("QueryModeAggregation", langCode); break;
-                case galrarix.Query.Command.QueryMode.Reference:
+                case galrarix.Query.QueryMode.Reference:
                     fmode.value1 = core.localization.GetTextLang("QueryModeReference", langCode); break;
-                case galrarix.Query.Command.QueryMode.Task:
+                case galrarix.Query.QueryMode.Task:
                     fmode.value1 = core.localization.GetTextLang("Task", langCode); break;
-                case galrarix.Query.Command.QueryMode.Lookup:
+                case galrarix.Query.QueryMode.Lookup:
                     fmode.value1 = core.localization.GetTextLang("QueryModeLookup", langCode); break;
-                case galrarix.Query.Command.QueryMode.Writeback:
+                case galrarix.Query.QueryMode.Writeback:
                     fmode.value1 = core.localization.GetTextLang("Writeback", langCode); break;
                 default:
                     fmode.value1 = qb.query.mode.ToString();
@@ -649,11 +650,11 @@ namespace galrarix.Query.Library
                     string d1 = details.product.superField.item.behaviour.filter.defaultValue1;
                     resolver.Parse(ref d1);
                     sFilt = new galrarix.Query.Command.FilterItem( sfName1,
-                            Command.FilterOperator.Like,
+                            Command.FilterOperator.IsLike,
                             d1);
 
                     sFilt.details = new galrarix.Query.Command.Objects.ItemDetails((galrarix.Schema.Table.Item)null, details.product.superField.item);
-                    string sfDisCode = galrarix.Query.Command.Filter.GetDescription(sFilt).Replace("_Expression(", "");
+                    string sfDisCode = galrarix.Query.Library.Filter.GetDescription(sFilt).Replace("_Expression(", "");
                     sFilt.name = galrarix.Library.Strings.CodeCreateUnique("", sfDisCode, 10);
                     qb.query.filter.Add(sFilt);
 
@@ -675,11 +676,11 @@ namespace galrarix.Query.Library
             }
 
 
-            if ((level == ValidLevel.Categories) ||
+            if ((level == ValidLevel.Table) ||
                 (level == ValidLevel.Table) ||
-                (level == ValidLevel.Full) ||
-                (level == ValidLevel.TableFilters) ||
-                (level == ValidLevel.Filters))
+                (level == ValidLevel.All) ||
+                (level == ValidLevel.Table) ||
+                (level == ValidLevel.FiltersAll))
             {
                 fmode = new galrarix.WebApp.QueryBuilder.DisplayFilterItem(iIndex++);
                 fmode.caption = core.localization.GetTextLang("DataModelTable", langCode);
@@ -754,14 +755,14 @@ namespace galrarix.Query.Library
 
                 qb.display.filter.items.Add(fmode);
 
-                if ((level == ValidLevel.Categories) ||
+                if ((level == ValidLevel.Table) ||
                     (level == ValidLevel.Table) ||
                     (details.table == null))
                 {
                     qb.display.select.items = new List<WebApp.QueryBuilder.DisplaySelectNode>();
 
                     galrarix.Types.Field.List fiFields;
-                    if ((level != ValidLevel.Categories) &&
+                    if ((level != ValidLevel.Table) &&
                         (details.table != null) &&
                         (details.table.field.Transfer(userSessionID, qb.query, out fiFields,false,true,true)) && 
                         (fiFields.items.Count > 0))
@@ -773,7 +774,7 @@ namespace galrarix.Query.Library
                             details.table.field.FindCode(fi.codePath.Replace("/",""), out fiSchema);
                             
                             galrarix.Query.Command.FilterItem newFilter = new galrarix.Query.Command.FilterItem(
-                                                        fi.codePath, galrarix.Query.Command.FilterOperator.Like);
+                                                        fi.codePath, galrarix.Query.Command.FilterOperator.IsLike);
                             newFilter.details = new galrarix.Query.Command.Objects.ItemDetails(details.table, fiSchema);
 
                             string dv1 = fiSchema.behaviour.filter.defaultValue1;
@@ -787,9 +788,9 @@ namespace galrarix.Query.Library
                             }
                             qb.query.filter.Add(newFilter);
                         }
-                        ValidateQuery(core, userSessionID, qb, ValidLevel.Filters, true);
+                        ValidateQuery(core, userSessionID, qb, ValidLevel.FiltersAll, true);
                         Filter.UniqueNamesAutoCreate(qb.query);
-                        level = ValidLevel.Filters;
+                        level = ValidLevel.FiltersAll;
                     }
                 }
             }
@@ -834,9 +835,9 @@ namespace galrarix.Query.Library
 
 
             // FILTERS
-            if ((level == ValidLevel.Full) || 
-                (level == ValidLevel.Filters) || 
-                (level == ValidLevel.TableFilters))
+            if ((level == ValidLevel.All) || 
+                (level == ValidLevel.FiltersAll) || 
+                (level == ValidLevel.Table))
             {
                 Filter.UniqueNamesAutoCreate(qb.query);
                 for (int i = 0; i < qb.query.filter.items.Count; i++)
@@ -888,7 +889,7 @@ namespace galrarix.Query.Library
             }
 
 
-            if (level == ValidLevel.Full)
+            if (level == ValidLevel.All)
             {
                 Output.UniqueNamesAutoCreate(qb.query, false);
                 // OUTPUTS
@@ -990,7 +991,7 @@ namespace galrarix.Query.Library
                         }
                     }
 
-                    if (oi.attributes.GetCalFunction() == Command.OutputCalcFunc.TextSegment)
+                    if (oi.attributes.GetCalFunction() == Command.OutputCalcFunc.SubString)
                     {
                         doi.attr.optionTxt = WebApp.QueryBuilder.DisplayOutputItemAttr.TextOption.Segment;
                         oi.attributes.GetCalFuncSubStringParms(out doi.attr.optionTxtSegStart, out doi.attr.optionTxtSegLength);
@@ -1013,8 +1014,8 @@ namespace galrarix.Query.Library
                             case "right": doi.attr.styleAlignment = WebApp.QueryBuilder.DisplayOutputItemAttr.StyleAlignment.Right; break;
                             default: doi.attr.styleAlignment = WebApp.QueryBuilder.DisplayOutputItemAttr.StyleAlignment.Default; break;
                         }
-                        doi.attr.styleBc = Publish.Item.GetColorEnumName(oi.attributes.GetFormatBackColor());
-                        doi.attr.styleFc = Publish.Item.GetColorEnumName(oi.attributes.GetFormatForeColor());
+                        doi.attr.styleBc = galrarix.Query.Publish.Item.GetColorEnumName(oi.attributes.GetFormatBackColor());
+                        doi.attr.styleFc = galrarix.Query.Publish.Item.GetColorEnumName(oi.attributes.GetFormatForeColor());
 
                     }
                     doi.attr.format = oi.attributes.GetFormat();
@@ -1064,7 +1065,7 @@ namespace galrarix.Query.Library
                             FilterMap.BasedOnType bt = FilterMap.BasedOnTypeGet(bConfig);
                             FilterMap.ReturnMode ret = FilterMap.ReturnModeGet(returnMode);
 
-                            if (ret == FilterMap.ReturnMode.UniqueCodeMapRaw)
+                            if (ret == FilterMap.ReturnMode.UniqueCodeWithBrackets)
                             {
                                 doi.attr.filterMapReturnVal = WebApp.QueryBuilder.DisplayOutputItemAttr.FilterMapReturnVal.UniqueCodeMapRaw;
                             }
@@ -1233,7 +1234,7 @@ namespace galrarix.Query.Library
             qb.display.url.lookupBase = qb.display.url.lookupBase + StyleGet(qb, "&style=flat-grey", "&style=flat-dark3&bcolor=darkgrey&css=" + galrarix.Library.Strings.UrlEncode(".yui-skin-sam .yui-dt tr.yui-dt-even{background-color:#615858;color:white;}.yui-skin-sam .yui-dt TH{background-color:#242121;}"));
 
             bool fSelectMenu = true;
-            if ((level == ValidLevel.Categories) ||
+            if ((level == ValidLevel.Table) ||
                 (details.table == null)
                 )
             {
@@ -1422,7 +1423,7 @@ namespace galrarix.Query.Library
                                 if (sn.codePath.StartsWith(qbNode.codePath))
                                 {
                                     nExpand = true;
-                                    if (sn.state == WebApp.QueryBuilder.DisplaySelectNode.State.Expanded)
+                                    if (sn.state == WebApp.QueryBuilder.DisplaySelectNodeStateItem.State.Expand)
                                     {
                                         nDt = galrarix.WebApp.QueryBuilder.DisplaySelectNode.State.Expanded;
                                     }
@@ -1492,7 +1493,7 @@ namespace galrarix.Query.Library
                                         if (sn.codePath.StartsWith(fin.codePath))
                                         {
                                             nExpand = true;
-                                            if (sn.state == WebApp.QueryBuilder.DisplaySelectNode.State.Expanded)
+                                            if (sn.state == WebApp.QueryBuilder.DisplaySelectNodeStateItem.State.Expand)
                                             {
                                                 nDt = WebApp.QueryBuilder.DisplaySelectNode.State.Expanded;
                                             }
@@ -1584,7 +1585,7 @@ namespace galrarix.Query.Library
 
                 Resolver resolver = new Resolver(userSessionID, product, table, queryProcess);
                 resolver.processTestMode = true;
-                product.ProcessEventExecute(galrarix.Schema.Process.Module.ModCategory.Global, 
+                product.ProcessEventExecute(galrarix.Schema.Process.Module.ModCategory.SystemOnStartup, 
                             table.processEvents.onInitialiseGlobal, queryProcess, resolver);
                 table.CustomFieldsCheck();
             }
@@ -1624,18 +1625,18 @@ namespace galrarix.Query.Library
             {
                 foreach (Types.Field.HierarchyNode fd in parentFieldHierarchy.nodes)
                 {
-                    if (fd.category == Types.Field.HierarchyCategory.Join)
+                    if (fd.category == Types.Field.HierarchyCategory.Folder)
                     {
                         foreach (Types.Field.HierarchyNode fd1 in fd.nodes)
                         {
-                            if (fd1.category != Types.Field.HierarchyCategory.Join)
+                            if (fd1.category != Types.Field.HierarchyCategory.Folder)
                             {
                                 fd1.codePath = parentTablePath + fd1.codePath;
                             }
                         }
                     } else
                     {
-                        if (fd.fieldItem.category != Schema.Field.Category.Normal)
+                        if (fd.fieldItem.category != Schema.Field.Category.Field)
                         {
                             fd.codePath = parentTablePath + fd.codePath;
                         }
@@ -1885,7 +1886,7 @@ namespace galrarix.Query.Library
 
         public static bool ActionMove(Core core, System.Guid userSessionID, galrarix.WebApp.QueryBuilder.Main qb)
         {
-            ValidateQuery(core, userSessionID, qb, ValidLevel.Full, true);
+            ValidateQuery(core, userSessionID, qb, ValidLevel.All, true);
 
             string langCode = qb.session.languageCode;
             galrarix.Query.Command.Objects.MainDetails details = qb.query.details as galrarix.Query.Command.Objects.MainDetails;
@@ -1933,67 +1934,67 @@ namespace galrarix.Query.Library
                 if (am.move.category.Equals("SysFilterAdd"))
                 {
                     galrarix.Query.Command.FilterItem fi;
-                    fi = new galrarix.Query.Command.FilterItem(am.move.codePath, galrarix.Query.Command.FilterOperator.Is);
+                    fi = new galrarix.Query.Command.FilterItem(am.move.codePath, galrarix.Query.Command.FilterOperator.Equal);
                     fi.attributes.description = am.moveTo.category;
                     switch (am.move.codePath)
                     {
                         case "/__sysTopNo":
-                            fi.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.Fixed;
+                            fi.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.Single;
                             fi.name = "Top";
                             break;
                         case "/__sysSupZeroRows":
-                            fi.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.Fixed;
+                            fi.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.Single;
                             fi.name = "SupZeroRows";
                             break;
                         case "/__sysSecRolesApply":
-                            fi.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.Fixed;
+                            fi.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.Single;
                             fi.name = "SecurityRoles";
                             break;
                         case "/__sysSupRepCols":
-                            fi.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.Fixed;
+                            fi.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.Single;
                             fi.name = "SupRepCols";
                             break;
                         case "/__sysFldYear":
-                            fi.attributes.SetCalFunction(galrarix.Query.Command.FilterCalcFunc.Year);
+                            fi.attributes.SetCalFunction(galrarix.Query.Command.FilterCalcFunc.DateYear);
                             break;
                         case "/__sysFldYearMonth":
-                            fi.attributes.SetCalFunction(galrarix.Query.Command.FilterCalcFunc.YearMonth);
+                            fi.attributes.SetCalFunction(galrarix.Query.Command.FilterCalcFunc.DateYearMonth);
                             break;
                         case "/__sysFldMonth":
-                            fi.attributes.SetCalFunction(galrarix.Query.Command.FilterCalcFunc.Month);
+                            fi.attributes.SetCalFunction(galrarix.Query.Command.FilterCalcFunc.DateMonth);
                             break;
                         case "/__sysFldDayOfMonth":
-                            fi.attributes.SetCalFunction(galrarix.Query.Command.FilterCalcFunc.DayOfMonth);
+                            fi.attributes.SetCalFunction(galrarix.Query.Command.FilterCalcFunc.DateDay);
                             break;
                         case "/__sysFldWeekday":
-                            fi.attributes.SetCalFunction(galrarix.Query.Command.FilterCalcFunc.DayOfWeek);
+                            fi.attributes.SetCalFunction(galrarix.Query.Command.FilterCalcFunc.DateWeekDay);
                             break;
                         case "/__sysFldTime":
-                            fi.attributes.SetCalFunction(galrarix.Query.Command.FilterCalcFunc.Time);
+                            fi.attributes.SetCalFunction(galrarix.Query.Command.FilterCalcFunc.TimePart);
                             break;
                         case "/__sysFldTimeUtc":
-                            fi.attributes.SetCalFunction(galrarix.Query.Command.FilterCalcFunc.TimeUtc);
+                            fi.attributes.SetCalFunction(galrarix.Query.Command.FilterCalcFunc.DateTimeUtc);
                             break;
                         case "/__sysFldTableRedirect":
-                            fi.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.Fixed;
+                            fi.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.Single;
                             fi.name = "TableRedirect";
                             break;
                         case "/__sysFldPublisherRedirect":
-                            fi.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.Fixed;
+                            fi.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.Single;
                             fi.name = "PublisherRedirect";
                             break;
                         case "/__sysFldService":
-                            fi.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.Fixed;
+                            fi.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.Single;
                             fi.name = "ServiceCode";
                             break;
                         case "/__sysFldMediaType":
-                            fi.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.Fixed;
+                            fi.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.Single;
                             fi.PickListBufferSet(true, "PDF," + "Table,Grid,Chart,HTML,Word,Excel,Pivot,Image,Silverlight", false, false, false, true, false);
                             fi.name = "MediaType";
                             fi.codePath = "/__sysFldString";
                             break;
                         case "/__sysFldSplit":
-                            fi.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.Fixed;
+                            fi.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.Single;
                             string splitOptions = "";
                             try
                             {
@@ -2025,7 +2026,7 @@ namespace galrarix.Query.Library
 
                     }
                     fi.items.Add(new Command.FilterValue(""));
-                    if (fi.attributes.behaviour != galrarix.Query.Command.FilterBehaviour.Fixed)
+                    if (fi.attributes.behaviour != galrarix.Query.Command.FilterBehaviour.Single)
                     {
                         fi.items.Add(new Command.FilterValue(""));
                     }
@@ -2119,7 +2120,7 @@ namespace galrarix.Query.Library
 
                             qb.response.category = galrarix.WebApp.QueryBuilder.Response.Category.Error;
                             qb.response.message = core.LanguageGet("ItemMandatoryNoDelete", langCode, "");
-                            qb.response.title = galrarix.Query.Command.Filter.GetDescription(fi);
+                            qb.response.title = galrarix.Query.Library.Filter.GetDescription(fi);
                             return true;
                         }
                     }
@@ -2149,34 +2150,34 @@ namespace galrarix.Query.Library
                 {
                     return true;
                 }
-                if (fiDetails.@field.behaviour.filter.restrict == Schema.Field.FilterRestrictions.Restricted)
+                if (fiDetails.@field.behaviour.filter.restrict == Schema.Field.FilterRestrictions.SingleValues)
                 {
                     qb.response.category = galrarix.WebApp.QueryBuilder.Response.Category.Error;
                     qb.response.message = core.LanguageGet("FilterItemCannotBeFiltered", langCode, "");
-                    qb.response.title = galrarix.Query.Command.Filter.GetDescription(fi);
+                    qb.response.title = galrarix.Query.Library.Filter.GetDescription(fi);
                     return true;
                 }
 
-                if (fiDetails.@field.behaviour.filter.restrict == Schema.Field.FilterRestrictions.RestrictGlobally)
+                if (fiDetails.@field.behaviour.filter.restrict == Schema.Field.FilterRestrictions.SingleValuesOnlyOnce)
                 {
                     if (qb.query.filter.FindCodePath(cPath))
                     {
                         qb.response.category = galrarix.WebApp.QueryBuilder.Response.Category.Error;
                         qb.response.message = core.LanguageGet("FilterItemCanOnlyBeFilteredOnce", langCode, "");
-                        qb.response.title = galrarix.Query.Command.Filter.GetDescription(fi);
+                        qb.response.title = galrarix.Query.Library.Filter.GetDescription(fi);
                         return true;
                     }
                 }
-                if (galrarix.Query.Command.Filter.SingleValuesOnly(fi, qb.query.mode))
+                if (galrarix.Query.Library.Filter.SingleValuesOnly(fi, qb.query.mode))
                 {
-                    fi.op = Command.FilterOperator.Like;
-                    fi.items.Add(new galrarix.Query.Command.FilterValue(galrarix.Query.Command.Filter.GetDefaultValue(fi, false)));
+                    fi.op = Command.FilterOperator.IsLike;
+                    fi.items.Add(new galrarix.Query.Command.FilterValue(galrarix.Query.Library.Filter.GetDefaultValue(fi, false)));
                 } else
                 {
                     fi.op = Command.FilterOperator.In;
 
-                    fi.items.Add(new galrarix.Query.Command.FilterValue(galrarix.Query.Command.Filter.GetDefaultValue(fi, false)));
-                    fi.items.Add(new galrarix.Query.Command.FilterValue(galrarix.Query.Command.Filter.GetDefaultValue(fi, true)));
+                    fi.items.Add(new galrarix.Query.Command.FilterValue(galrarix.Query.Library.Filter.GetDefaultValue(fi, false)));
+                    fi.items.Add(new galrarix.Query.Command.FilterValue(galrarix.Query.Library.Filter.GetDefaultValue(fi, true)));
                 }
                 if (am.moveTo.index < 0)
                 {
@@ -2265,11 +2266,11 @@ namespace galrarix.Query.Library
                                     {
                                         if (ht.iconKey.Equals("Join") == false)
                                         {
-                                            if (ht.fieldItem.behaviour.output.restrict != Schema.Field.OutputRestrictions.Restricted)
+                                            if (ht.fieldItem.behaviour.output.restrict != Schema.Field.OutputRestrictions.Suppress)
                                             {
                                                 galrarix.Query.Command.OutputItem fi1 = new galrarix.Query.Command.OutputItem(newPathName, galrarix.Query.Command.OutputFunction.None);
                                                 fi1.details = new galrarix.Query.Editor.ItemDetails((galrarix.Types.Table.Item)null, ht.fieldItem);
-                                                fi1.function = galrarix.Query.Command.Output.GetFunctionDefault(fi1,qb.query.mode);
+                                                fi1.function = galrarix.Query.Library.Output.GetFunctionDefault(fi1,qb.query.mode);
                                                 qb.query.output.items.Add(fi1);
                                                 qb.session.state.outputDisplayIndex = qb.query.output.items.Count - 1;
                                             }
@@ -2279,19 +2280,19 @@ namespace galrarix.Query.Library
                             }
                         }
                     }
-                    ValidateQuery(core, userSessionID, qb, ValidLevel.Full, true);
+                    ValidateQuery(core, userSessionID, qb, ValidLevel.All, true);
                 }
                 else
                 {
-                    if (fiDetails.@field.behaviour.output.restrict == Schema.Field.OutputRestrictions.Restricted)
+                    if (fiDetails.@field.behaviour.output.restrict == Schema.Field.OutputRestrictions.Suppress)
                     {
                         qb.response.category = galrarix.WebApp.QueryBuilder.Response.Category.Error;
                         qb.response.message = core.LanguageGet("QueryBuilderOutputRestriction", langCode, "");
-                        qb.response.title = galrarix.Query.Command.Output.GetDescription(qb.query, oi);
+                        qb.response.title = galrarix.Query.Library.Output.GetDescription(qb.query, oi);
                         return true;
                     }
 
-                    oi.function = galrarix.Query.Command.Output.GetFunctionDefault(oi, qb.query.mode);
+                    oi.function = galrarix.Query.Library.Output.GetFunctionDefault(oi, qb.query.mode);
                     if (am.moveTo.index < 0)
                     {
                         qb.query.output.items.Add(oi);
@@ -2307,8 +2308,8 @@ namespace galrarix.Query.Library
             }
             #endregion
             Filter.UniqueNamesAutoCreate(qb.query);
-            galrarix.Query.Command.Output.UniqueNamesAutoCreate(qb.query, false);               
-            TransferQueryToDisplay(core, userSessionID, qb, ValidLevel.Full);
+            galrarix.Query.Library.Output.UniqueNamesAutoCreate(qb.query, false);               
+            TransferQueryToDisplay(core, userSessionID, qb, ValidLevel.All);
 
 
 
@@ -2388,7 +2389,7 @@ namespace galrarix.Query.Library
                 }
 
             }
-            TransferQueryToDisplay(core, userSessionID, qb, ValidLevel.Full);
+            TransferQueryToDisplay(core, userSessionID, qb, ValidLevel.All);
 
             return true;
         }
@@ -2409,7 +2410,7 @@ namespace galrarix.Query.Library
             int i = am.move.index;
 
             string langCode = qb.session.languageCode;
-            ValidateQuery(core, userSessionID, qb, ValidLevel.Full, true);
+            ValidateQuery(core, userSessionID, qb, ValidLevel.All, true);
 
             qbSubQuery.mode.subQuery = new WebApp.QueryBuilder.SubQuery();
             qbSubQuery.mode.subQuery.parentQuery = qb.query;
@@ -2459,7 +2460,7 @@ namespace galrarix.Query.Library
             }
 
             qbSubQuery.query = ul.queryItem.Clone();
-            ValidateQuery(core, userSessionID, qbSubQuery, ValidLevel.Full, true);
+            ValidateQuery(core, userSessionID, qbSubQuery, ValidLevel.All, true);
             qbSubQuery.mode.subQuery.refList = new WebApp.QueryBuilder.DisplayFilterRefList();
             WebApp.QueryBuilder.DisplayFilterRefList rList = qbSubQuery.mode.subQuery.refList;
             foreach (WebApp.QueryBuilder.DisplayFilterItem fi in qb.display.filter.items)
@@ -2486,7 +2487,7 @@ namespace galrarix.Query.Library
                                 fi.name + "2", fi.caption, fi.filterIndex, ""));
                 }
             }
-            TransferQueryToDisplay(core, userSessionID, qbSubQuery, ValidLevel.Full);
+            TransferQueryToDisplay(core, userSessionID, qbSubQuery, ValidLevel.All);
             CacheAdd(userSessionID, qbSubQuery);
             qbSubQuery.response.category = WebApp.QueryBuilder.Response.Category.WebHook;
             qbSubQuery.response.url = "SystemApp?appid=qb&query=" + qbSubQuery.QueryUrlPartGet();
@@ -2506,7 +2507,7 @@ namespace galrarix.Query.Library
             galrarix.Query.Command.FilterItem fi = qb.query.filter.items[i];
 
             string langCode = qb.session.languageCode;
-            ValidateQuery(core, userSessionID, qb, ValidLevel.Full, true);
+            ValidateQuery(core, userSessionID, qb, ValidLevel.All, true);
 
 
             qbSubQuery.mode.subQuery = new galrarix.WebApp.QueryBuilder.SubQuery();
@@ -2519,7 +2520,7 @@ namespace galrarix.Query.Library
             if (fi.attributes.SubQueryActive() == false)
             {
                 Command.Item r1 = qb.query.Clone(true);
-                r1.mode = Command.QueryMode.DetailedReport;
+                r1.mode = galrarix.Query.QueryMode.Detail;
                 r1.filter.distinct = true;
                 r1.filter.topPercent = false;
                 r1.filter.top = 0;
@@ -2548,10 +2549,7 @@ namespace galrarix.Query.Library
                         }
                         switch (Filter.GetMandatoryEnum(fiq))
                         {
-                            case galrarix.Schema.Field.FilterMandatory.Force:
-                            case galrarix.Schema.Field.FilterMandatory.ForceGlobally:
-                            case galrarix.Schema.Field.FilterMandatory.ForceSequence:
-                            case galrarix.Schema.Field.FilterMandatory.ForceSequenceGlobally:
+                            case galrarix.Schema.Field.FilterMandatory.Always:
                                 fiq.attributes.bracketOpen = 0;
                                 fiq.attributes.bracketClose = 0;
                                 fiq.attributes.subQuery = null;
@@ -2569,7 +2567,7 @@ namespace galrarix.Query.Library
             }
 
             qbSubQuery.query = fi.attributes.subQuery.queryItem.Clone();
-            ValidateQuery(core, userSessionID, qbSubQuery, ValidLevel.Full, true);
+            ValidateQuery(core, userSessionID, qbSubQuery, ValidLevel.All, true);
             qbSubQuery.mode.subQuery.refList = new WebApp.QueryBuilder.DisplayFilterRefList();
             WebApp.QueryBuilder.DisplayFilterRefList rList = qbSubQuery.mode.subQuery.refList;
             foreach (WebApp.QueryBuilder.DisplayFilterItem fi1 in qb.display.filter.items)
@@ -2596,7 +2594,7 @@ namespace galrarix.Query.Library
                                 fi1.name + "2", fi1.caption, fi1.filterIndex, ""));
                 }
             }
-            TransferQueryToDisplay(core, userSessionID, qbSubQuery, ValidLevel.Full);
+            TransferQueryToDisplay(core, userSessionID, qbSubQuery, ValidLevel.All);
             CacheAdd(userSessionID, qbSubQuery);
             qbSubQuery.response.category = WebApp.QueryBuilder.Response.Category.WebHook;
             qbSubQuery.response.url = "SystemApp?appid=qb&query=" + qbSubQuery.QueryUrlPartGet();
@@ -2625,7 +2623,7 @@ namespace galrarix.Query.Library
                 qbSubQuery.response.message = "Invalid not sub query output";
                 return false;
             }
-            ValidateQuery(core, userSessionID, qb, ValidLevel.Full, true);
+            ValidateQuery(core, userSessionID, qb, ValidLevel.All, true);
 
 
             qbSubQuery.mode.subQuery = new galrarix.WebApp.QueryBuilder.SubQuery();
@@ -2638,7 +2636,7 @@ namespace galrarix.Query.Library
 
             qbSubQuery.query = oi.attributes.subQuery.queryItem.Clone();
 
-            ValidateQuery(core, userSessionID, qbSubQuery, ValidLevel.Full, true);
+            ValidateQuery(core, userSessionID, qbSubQuery, ValidLevel.All, true);
             qbSubQuery.mode.subQuery.refList = new WebApp.QueryBuilder.DisplayFilterRefList();
             WebApp.QueryBuilder.DisplayFilterRefList rList = qbSubQuery.mode.subQuery.refList;
             foreach (WebApp.QueryBuilder.DisplayFilterItem fi1 in qb.display.filter.items)
@@ -2675,7 +2673,7 @@ namespace galrarix.Query.Library
                                 oRef1.caption, oRef1.outputIndex, ""));
                 }
             }
-            TransferQueryToDisplay(core, userSessionID, qbSubQuery, ValidLevel.Full);
+            TransferQueryToDisplay(core, userSessionID, qbSubQuery, ValidLevel.All);
             CacheAdd(userSessionID, qbSubQuery);
             qbSubQuery.response.category = WebApp.QueryBuilder.Response.Category.WebHook;
             qbSubQuery.response.url = "SystemApp?appid=qb&query=" + qbSubQuery.QueryUrlPartGet();
@@ -2696,16 +2694,16 @@ namespace galrarix.Query.Library
                 System.Random r1 = new System.Random();
                 doi.name = "E" + galrarix.Library.Strings.MidZ(r1.Next().ToString(), 0, 4);
 
-                doi.attr.outputFunc = galrarix.Query.Command.OutputFunction.Calculation;
+                doi.attr.outputFunc = galrarix.Query.Command.OutputFunction.Expression;
                 doi.attr.descriptionCustom = true;
                 doi.attr.description = core.localization.GetTextLang("ItemNew", langCode) + " - " +
                                         core.localization.GetTextLang("QueryExpression", langCode);
                 doi.caption = doi.attr.description;
-                doi.attr.dataType = galrarix.Schema.Field.CalDataType.Text;
+                doi.attr.dataType = galrarix.Schema.Field.CalDataType.String;
 
-                galrarix.Query.Command.OutputItem oiNew = new galrarix.Query.Command.OutputItem("", Command.OutputFunction.Calculation);
+                galrarix.Query.Command.OutputItem oiNew = new galrarix.Query.Command.OutputItem("", Command.OutputFunction.Expression);
                 oiNew.expression = new galrarix.Query.Command.Expression();
-                oiNew.dataType = galrarix.Schema.Field.CalDataType.Text;
+                oiNew.dataType = galrarix.Schema.Field.CalDataType.String;
                 oiNew.expression.buffer = "";
                 oiNew.name = doi.name;
                 oiNew.attributes.caption = doi.attr.description;
@@ -2726,7 +2724,7 @@ namespace galrarix.Query.Library
 
             else if (am.move.category.Equals("AddSubQuery"))
             {
-                ValidateQuery(core, userSessionID, qb, Command.ValidLevel.Full, true);
+                ValidateQuery(core, userSessionID, qb, galrarix.Query.ValidLevel.All, true);
 
                 WebApp.QueryBuilder.DisplayOutputItem doi = new WebApp.QueryBuilder.DisplayOutputItem();
                 System.Random r1 = new System.Random();
@@ -2736,13 +2734,13 @@ namespace galrarix.Query.Library
                 doi.attr.descriptionCustom = true;
                 doi.attr.description = core.localization.GetTextLang("QuerySub", langCode);
                 doi.caption = doi.attr.description;
-                doi.attr.dataType = galrarix.Schema.Field.CalDataType.Text;
+                doi.attr.dataType = galrarix.Schema.Field.CalDataType.String;
 
                 galrarix.Query.Command.OutputItem oiNew = new galrarix.Query.Command.OutputItem("", Command.OutputFunction.SubQuery);
                 oiNew.attributes.subQuery = new Command.OutputSubQuery();
                 oiNew.attributes.subQuery.queryItem = qb.query.Clone(true);
                 galrarix.Query.Command.Item q1 = oiNew.attributes.subQuery.queryItem;
-                q1.mode = galrarix.Query.Command.QueryMode.Aggregation;
+                q1.mode = galrarix.Query.QueryMode.Aggregation;
                 q1.output.Clear();
                 for (int i1 = q1.filter.items.Count - 1; i1 >= 0; i1--)
                 {
@@ -2755,12 +2753,9 @@ namespace galrarix.Query.Library
                         }
                     } else
                     {
-                        switch (galrarix.Query.Command.Filter.GetMandatoryEnum(fi))
+                        switch (galrarix.Query.Library.Filter.GetMandatoryEnum(fi))
                         {
-                            case galrarix.Schema.Field.FilterMandatory.Force:
-                            case galrarix.Schema.Field.FilterMandatory.ForceGlobally:
-                            case galrarix.Schema.Field.FilterMandatory.ForceSequence:
-                            case galrarix.Schema.Field.FilterMandatory.ForceSequenceGlobally:
+                            case galrarix.Schema.Field.FilterMandatory.Always:
                                 fi.attributes.bracketOpen = 0;
                                 fi.attributes.bracketClose = 0;
                                 foreach (Command.OutputItem oiii in qb.query.output.items)
@@ -2783,7 +2778,7 @@ namespace galrarix.Query.Library
                     }
                 }
 
-                oiNew.dataType = galrarix.Schema.Field.CalDataType.Text;
+                oiNew.dataType = galrarix.Schema.Field.CalDataType.String;
                 oiNew.name = doi.name;
                 oiNew.attributes.caption = doi.attr.description;
                 if (dIndex < 0)
@@ -2833,8 +2828,8 @@ namespace galrarix.Query.Library
 
 
             if (
-                (qb.query.mode == galrarix.Query.Command.QueryMode.SummaryReport) ||
-                (qb.query.mode == galrarix.Query.Command.QueryMode.DetailedReport))
+                (qb.query.mode == galrarix.Query.QueryMode.Summary) ||
+                (qb.query.mode == galrarix.Query.QueryMode.Detail))
             {
                 oiq.showTotal = oi.attr.showTotal;
             }
@@ -2872,15 +2867,15 @@ namespace galrarix.Query.Library
 
             }
 
-            if (oi.dataTypeBase == Schema.Field.CalDataTypeBase.DateTime)
+            if (oi.dataTypeBase == Schema.Field.CalDataTypeBase.Date)
             {
                 oiq.attributes.SetCalFunction(oi.attr.optionDate);
             }
-            if (oi.dataTypeBase == Schema.Field.CalDataTypeBase.Text)
+            if (oi.dataTypeBase == Schema.Field.CalDataTypeBase.String)
             {
                 if (oi.attr.optionTxt == galrarix.WebApp.QueryBuilder.DisplayOutputItemAttr.TextOption.Segment)
                 {
-                    oiq.attributes.SetCalFunction(galrarix.Query.Command.OutputCalcFunc.TextSegment,
+                    oiq.attributes.SetCalFunction(galrarix.Query.Command.OutputCalcFunc.SubString,
                                                 oi.attr.optionTxtSegStart,
                                                 oi.attr.optionTxtSegLength);
                 }
@@ -2890,7 +2885,7 @@ namespace galrarix.Query.Library
                 }
             }
 
-            if (oiq.function == Command.OutputFunction.Calculation)
+            if (oiq.function == Command.OutputFunction.Expression)
             {
                 oiq.dataType = oi.attr.dataType;
             }
@@ -3075,7 +3070,7 @@ namespace galrarix.Query.Library
             }
             #endregion
 
-            TransferQueryToDisplay(core, userSessionID, qb, ValidLevel.Full);
+            TransferQueryToDisplay(core, userSessionID, qb, ValidLevel.All);
 
             return true;
         }
@@ -3101,7 +3096,7 @@ namespace galrarix.Query.Library
                 {
                     galrarix.Query.Command.OutputItem oi = qb.query.output.items[i];
                     if (oi == null) continue;
-                    if (oi.function == Command.OutputFunction.Calculation)
+                    if (oi.function == Command.OutputFunction.Expression)
                     {
                         if (oi.expression.buffer.Contains(old1) || oi.expression.buffer.Contains(old2))
                         {
@@ -3210,57 +3205,57 @@ namespace galrarix.Query.Library
             int dIndex = am.move.displayIndex;
             galrarix.WebApp.QueryBuilder.DisplayFilterItem fi = qb.display.filter.items[dIndex];
             string langCode = qb.session.languageCode;
-            Command.ValidLevel vLev = ValidLevel.Full;
+            galrarix.Query.ValidLevel vLev = ValidLevel.All;
 
 
 
 
             if (am.move.category.Equals("Mode", StringComparison.OrdinalIgnoreCase))
             {
-                vLev = Command.ValidLevel.Full;
+                vLev = galrarix.Query.ValidLevel.All;
                 bool revalidate = false;
                 bool reoutput = false;
-                if (am.move.source.Equals(galrarix.Query.Command.QueryMode.SummaryReport.ToString(), StringComparison.OrdinalIgnoreCase))
+                if (am.move.source.Equals(galrarix.Query.QueryMode.Summary.ToString(), StringComparison.OrdinalIgnoreCase))
                 {
-                    reoutput = !(qb.query.mode == galrarix.Query.Command.QueryMode.Aggregation || qb.query.mode == galrarix.Query.Command.QueryMode.SummaryReport);
-                    qb.query.mode = galrarix.Query.Command.QueryMode.SummaryReport;
+                    reoutput = !(qb.query.mode == galrarix.Query.QueryMode.Aggregation || qb.query.mode == galrarix.Query.QueryMode.Summary);
+                    qb.query.mode = galrarix.Query.QueryMode.Summary;
                 }
-                else if (am.move.source.Equals(galrarix.Query.Command.QueryMode.Aggregation.ToString(), StringComparison.OrdinalIgnoreCase))
+                else if (am.move.source.Equals(galrarix.Query.QueryMode.Aggregation.ToString(), StringComparison.OrdinalIgnoreCase))
                 {
-                    reoutput = qb.query.mode != galrarix.Query.Command.QueryMode.Aggregation;
-                    qb.query.mode = galrarix.Query.Command.QueryMode.Aggregation;
+                    reoutput = qb.query.mode != galrarix.Query.QueryMode.Aggregation;
+                    qb.query.mode = galrarix.Query.QueryMode.Aggregation;
                 }
-                else if (am.move.source.Equals(galrarix.Query.Command.QueryMode.DetailedReport.ToString(), StringComparison.OrdinalIgnoreCase))
+                else if (am.move.source.Equals(galrarix.Query.QueryMode.Detail.ToString(), StringComparison.OrdinalIgnoreCase))
                 {
-                    revalidate = qb.query.mode == galrarix.Query.Command.QueryMode.Aggregation || qb.query.mode == galrarix.Query.Command.QueryMode.SummaryReport;
-                    qb.query.mode = galrarix.Query.Command.QueryMode.DetailedReport;
+                    revalidate = qb.query.mode == galrarix.Query.QueryMode.Aggregation || qb.query.mode == galrarix.Query.QueryMode.Summary;
+                    qb.query.mode = galrarix.Query.QueryMode.Detail;
                 }
-                else if (am.move.source.Equals(galrarix.Query.Command.QueryMode.Reference.ToString(), StringComparison.OrdinalIgnoreCase))
+                else if (am.move.source.Equals(galrarix.Query.QueryMode.Reference.ToString(), StringComparison.OrdinalIgnoreCase))
                 {
-                    revalidate = qb.query.mode == galrarix.Query.Command.QueryMode.Aggregation || qb.query.mode == galrarix.Query.Command.QueryMode.SummaryReport;
-                    qb.query.mode = galrarix.Query.Command.QueryMode.Reference;
+                    revalidate = qb.query.mode == galrarix.Query.QueryMode.Aggregation || qb.query.mode == galrarix.Query.QueryMode.Summary;
+                    qb.query.mode = galrarix.Query.QueryMode.Reference;
                 }
-                else if (am.move.source.Equals(galrarix.Query.Command.QueryMode.Lookup.ToString(), StringComparison.OrdinalIgnoreCase))
+                else if (am.move.source.Equals(galrarix.Query.QueryMode.Lookup.ToString(), StringComparison.OrdinalIgnoreCase))
                 {
-                    revalidate = qb.query.mode == galrarix.Query.Command.QueryMode.Aggregation || qb.query.mode == galrarix.Query.Command.QueryMode.SummaryReport;
-                    qb.query.mode = galrarix.Query.Command.QueryMode.Lookup;
+                    revalidate = qb.query.mode == galrarix.Query.QueryMode.Aggregation || qb.query.mode == galrarix.Query.QueryMode.Summary;
+                    qb.query.mode = galrarix.Query.QueryMode.Lookup;
                 }
-                else if (am.move.source.Equals(galrarix.Query.Command.QueryMode.Task.ToString(), StringComparison.OrdinalIgnoreCase))
+                else if (am.move.source.Equals(galrarix.Query.QueryMode.Task.ToString(), StringComparison.OrdinalIgnoreCase))
                 {
-                    revalidate = qb.query.mode == galrarix.Query.Command.QueryMode.Aggregation || qb.query.mode == galrarix.Query.Command.QueryMode.SummaryReport;
-                    qb.query.mode = galrarix.Query.Command.QueryMode.Task;
+                    revalidate = qb.query.mode == galrarix.Query.QueryMode.Aggregation || qb.query.mode == galrarix.Query.QueryMode.Summary;
+                    qb.query.mode = galrarix.Query.QueryMode.Task;
                 }
-                else if (am.move.source.Equals(galrarix.Query.Command.QueryMode.Writeback.ToString(), StringComparison.OrdinalIgnoreCase))
+                else if (am.move.source.Equals(galrarix.Query.QueryMode.Writeback.ToString(), StringComparison.OrdinalIgnoreCase))
                 {
-                    revalidate = qb.query.mode == galrarix.Query.Command.QueryMode.Aggregation || qb.query.mode == galrarix.Query.Command.QueryMode.SummaryReport;
-                    qb.query.mode = galrarix.Query.Command.QueryMode.Writeback;
+                    revalidate = qb.query.mode == galrarix.Query.QueryMode.Aggregation || qb.query.mode == galrarix.Query.QueryMode.Summary;
+                    qb.query.mode = galrarix.Query.QueryMode.Writeback;
                 }
                 if (revalidate)
                 {
                     foreach (Command.OutputItem oi in qb.query.output.items)
                     {
                         if ((oi.function > galrarix.Query.Command.OutputFunction.None) &&
-                            (oi.function < galrarix.Query.Command.OutputFunction.Calculation))
+                            (oi.function < galrarix.Query.Command.OutputFunction.Expression))
                         {
                             oi.function = galrarix.Query.Command.OutputFunction.None;
                         }
@@ -3268,18 +3263,18 @@ namespace galrarix.Query.Library
                 }
                 if (reoutput)
                 {
-                    ValidateQuery(core, userSessionID, qb, Command.ValidLevel.Full, true);
+                    ValidateQuery(core, userSessionID, qb, galrarix.Query.ValidLevel.All, true);
                     foreach (Command.OutputItem oi in qb.query.output.items)
                     {
                         if (((oi.function > galrarix.Query.Command.OutputFunction.None) &&
-                             (oi.function <= galrarix.Query.Command.OutputFunction.Calculation)) ||
+                             (oi.function <= galrarix.Query.Command.OutputFunction.Expression)) ||
                             (oi.function == galrarix.Query.Command.OutputFunction.SubQuery))
                         {
                             continue;
                         }
                         try
                         {
-                            oi.function = Command.Output.GetFunctionDefault(oi, qb.query.mode);
+                            oi.function = Output.GetFunctionDefault(oi, qb.query.mode);
                         }
                         catch
                         {
@@ -3287,7 +3282,7 @@ namespace galrarix.Query.Library
                         }
                     }
                 }
-                TransferQueryToDisplay(core, userSessionID, qb, Command.ValidLevel.Categories);
+                TransferQueryToDisplay(core, userSessionID, qb, galrarix.Query.ValidLevel.Table);
             }
             else if (am.move.category.Equals("Product", StringComparison.OrdinalIgnoreCase))
             {
@@ -3298,7 +3293,7 @@ namespace galrarix.Query.Library
                 qb.query.union = new galrarix.Query.Command.Union();
                 qb.query.drill = new Command.Drill();
                 qb.query.annotate = "";
-                TransferQueryToDisplay(core, userSessionID, qb, Command.ValidLevel.Categories);
+                TransferQueryToDisplay(core, userSessionID, qb, galrarix.Query.ValidLevel.Table);
                 return true;
             }
             else if (am.move.category.Equals("Table", StringComparison.OrdinalIgnoreCase))
@@ -3309,7 +3304,7 @@ namespace galrarix.Query.Library
                 }
                 else
                 {
-                    vLev = Command.ValidLevel.Table;
+                    vLev = galrarix.Query.ValidLevel.Table;
                     qb.query.tableCode = fi.value1;
                     qb.query.filter.Clear();
                     qb.query.output.Clear();
@@ -3320,7 +3315,7 @@ namespace galrarix.Query.Library
             else if ((am.move.category.Equals("Normal", StringComparison.OrdinalIgnoreCase)) ||
                       (am.move.category.Equals("Mandatory", StringComparison.OrdinalIgnoreCase)))
             {
-                ValidateQuery(core, userSessionID, qb, Command.ValidLevel.TableFilters, true);
+                ValidateQuery(core, userSessionID, qb, galrarix.Query.ValidLevel.Table, true);
 
                 #region FILTER
                 int actOnInd = am.move.index;
@@ -3328,7 +3323,7 @@ namespace galrarix.Query.Library
                 galrarix.Query.Command.FilterItem fltItem = qb.query.filter.items[am.move.index];
                 fltItem.items.Clear();
 
-                fltItem.op = galrarix.Query.Command.FilterOperator.InList;
+                fltItem.op = galrarix.Query.Command.FilterOperator.In;
                 fltItem.items.Add(new galrarix.Query.Command.FilterValue((dispFilt.value1)));
                 if (dispFilt.attr.isRange)
                 {
@@ -3346,11 +3341,11 @@ namespace galrarix.Query.Library
                 int actOnInd = am.move.index;
                 galrarix.Query.Command.FilterItem fltItem = qb.query.filter.items[am.move.index];
                 fltItem.items.Clear();
-                fltItem.op = Command.FilterOperator.Like;
+                fltItem.op = Command.FilterOperator.IsLike;
 
                 if (fi.value1.StartsWith("<<"))
                 {
-                    fltItem.op = Command.FilterOperator.NotLike;
+                    fltItem.op = Command.FilterOperator.NotIsLike;
                 }
 
                 fltItem.items.Add(new galrarix.Query.Command.FilterValue((fi.value1)));
@@ -3486,7 +3481,7 @@ namespace galrarix.Query.Library
                 {
                     galrarix.Query.Command.OutputItem oi = qb.query.output.items[i];
                     if (oi == null) continue;
-                    if (oi.function == galrarix.Query.Command.OutputFunction.Calculation)
+                    if (oi.function == galrarix.Query.Command.OutputFunction.Expression)
                     {
                         if (oi.expression.buffer.Contains(c1 ) || oi.expression.buffer.Contains(c2))
                         {
@@ -3646,7 +3641,7 @@ namespace galrarix.Query.Library
 
             if (dispFilt.attr.isPromptOnly)
             {
-                fltItem.type = galrarix.Query.Command.FilterType.PromptOnly;
+                fltItem.type = galrarix.Query.Command.FilterType.Prompt;
             }  
             if (dispFilt.attr.isLocked == true)
             {
@@ -3713,25 +3708,25 @@ namespace galrarix.Query.Library
             fltItem.attributes.ignorCase = dispFilt.attr.ignorCase;
             fltItem.attributes.calc = dispFilt.attr.calc;
             fltItem.attributes.behaviour = dispFilt.attr.behaviour;
-            if (fltItem.attributes.behaviour == galrarix.Query.Command.FilterBehaviour.Fixed)
+            if (fltItem.attributes.behaviour == galrarix.Query.Command.FilterBehaviour.Single)
             {
                 if (dispFilt.attr.isHidden)
                 {
                     fltItem.attributes.options = fltItem.attributes.options + "[_HideSingle]";
-                    fltItem.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.Hidden;
+                    fltItem.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.Hide;
                 }
             } else
             {
                 if (dispFilt.attr.isHidden)
                 {
-                    fltItem.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.Hidden;
+                    fltItem.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.Hide;
                 }
             }
             fltItem.attributes.logic = dispFilt.attr.logic;
             fltItem.attributes.having = dispFilt.attr.having;
 
             #region auto adjust operator based on values
-            galrarix.Query.Command.Filter.AutoAdjustOperatorBasedOnValues(fltItem, qb.query.mode);
+            galrarix.Query.Library.Filter.AutoAdjustOperatorBasedOnValues(fltItem, qb.query.mode);
             #endregion
 
             if (dispFilt.attr.selectMode == WebApp.QueryBuilder.DisplayFilterItemAttr.SelectMode.AutoComplete)
@@ -3750,7 +3745,7 @@ namespace galrarix.Query.Library
 
             }
 
-            if (dispFilt.attr.funcOption == galrarix.Query.Command.FilterCalcFunc.TextSegment)
+            if (dispFilt.attr.funcOption == galrarix.Query.Command.FilterCalcFunc.SubString)
             {
                 if ((dispFilt.attr.textSegmentStart <= 0) && (dispFilt.attr.textSegmentLength <= 0))
                 {
@@ -3776,14 +3771,14 @@ namespace galrarix.Query.Library
 
             string langCode = qb.session.languageCode;
 
-            TransferQueryToDisplay(core, userSessionID, qb, Command.ValidLevel.Full);
+            TransferQueryToDisplay(core, userSessionID, qb, galrarix.Query.ValidLevel.All);
 
             return true;
         }
         public static bool ClipboardQueryCopy(Core core, Guid userSessionID, galrarix.WebApp.QueryBuilder.Main qb)
         {
             CacheAdd(userSessionID, qb, "Clipboard");
-            TransferQueryToDisplay(core, userSessionID, qb, Command.ValidLevel.Full);
+            TransferQueryToDisplay(core, userSessionID, qb, galrarix.Query.ValidLevel.All);
             return true;
         }
 
@@ -3794,7 +3789,7 @@ namespace galrarix.Query.Library
             if (CacheGet(qb.session.id, out qb1, "Clipboard"))
             {
                 qb.query = qb1.query;
-                TransferQueryToDisplay(core, userSessionID, qb, Command.ValidLevel.Full);
+                TransferQueryToDisplay(core, userSessionID, qb, galrarix.Query.ValidLevel.All);
             }
 
             return true;
@@ -3823,7 +3818,7 @@ namespace galrarix.Query.Library
                 qb.query = tQuery;
             }
 
-            TransferQueryToDisplay(core, userSessionID, qb, Command.ValidLevel.Full);
+            TransferQueryToDisplay(core, userSessionID, qb, galrarix.Query.ValidLevel.All);
 
             return true;
         }
