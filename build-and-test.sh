@@ -5,4 +5,11 @@ cd "$(dirname "$0")"
 export MONO_IOMAP=all
 dotnet build galrarix.sln -c Release -nologo -v q
 runner=$(ls -d "${NUGET_PACKAGES:-$HOME/.nuget/packages}"/xunit.runner.console/2.9.3/tools/net472/xunit.console.exe)
-xvfb-run -a mono "$runner" tests/bin/Release/galrarix.Tests.dll -noappdomain -parallel none
+set +e
+xvfb-run -a mono "$runner" tests/bin/Release/galrarix.Tests.dll -noappdomain -parallel none | tee /tmp/galrarix-tests.log
+rc=${PIPESTATUS[0]}
+set -e
+# The plain closing line: N passed, N failed.
+sed -n 's/.*Total: \([0-9]*\), Errors: \([0-9]*\), Failed: \([0-9]*\), Skipped: \([0-9]*\).*/\1 \2 \3 \4/p' /tmp/galrarix-tests.log |
+  awk '{ printf "%d passed, %d failed, %d skipped\n", $1 - $2 - $3 - $4, $2 + $3, $4 }'
+exit $rc
