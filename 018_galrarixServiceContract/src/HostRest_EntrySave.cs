@@ -105,7 +105,7 @@ namespace galrarix.Service.Contract
 				}
 				Int32 historyId = ValInt(Library.UrlParamValueGet("historyId", edt.postCollection, "-1", true));
 				connX = new ItemDetails(_core.product.GetSystem().connectionTemplate.GetPrimaryConnection()).CreateInstance();
-				string sqlDeleteHistoryRows = "DELETE FROM " + (connX.IsPostgreSQL ? "\"dbo\"" : "") + ".\"mdReportRows\" WHERE \"ID\" =" + historyId.ToString() + " AND \"Category\" = 93001";
+				string sqlDeleteHistoryRows = "DELETE FROM " + (connX.IsPostgreSQL ? "\"public\"" : "") + ".\"mdReportRows\" WHERE \"ID\" =" + historyId.ToString() + " AND \"Category\" = 93001";
 				Access.Open(connX);
 				Access.ExecuteCommand(connX, sqlDeleteHistoryRows);
 				Access.ConnectionClose(connX);

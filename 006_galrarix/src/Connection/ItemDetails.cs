@@ -247,6 +247,7 @@ namespace galrarix.Connection
                         if (providerName.Equals("Npgsql"))
                         {
                             string loc = AppDomain.CurrentDomain.BaseDirectory + @"PostgreSQL\Npgsql.dll";
+                            if (!File.Exists(loc)) loc = AppDomain.CurrentDomain.BaseDirectory + "Npgsql.dll";
                             if (File.Exists(loc))
                             {
                                 providerDLL = loc;

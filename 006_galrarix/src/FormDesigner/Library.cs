@@ -2163,7 +2163,7 @@ namespace galrarix.FormDesigner
             if (fi.row_ID >= 0 && !fi.ArrayActive() && fi.attr.isUnique && fi.enabled)
             {
               uniqueCount = 1;
-              if (uniqueLogic.Length > 0) uniqueLogic += "+'|'+";
+              if (uniqueLogic.Length > 0) uniqueLogic += isPostgreSQL ? "||'|'||" : "+'|'+";
               if (fi.DataTypeIsNumber())
               {
                 if (isPostgreSQL)
@@ -2338,7 +2338,7 @@ namespace galrarix.FormDesigner
                 if (isPostgreSQL)
                 {
                   //null out the schedule date if the driving input element is not visible - otherwise user will get cached value form the conditional 
-                  tmpSql += "mdFormDataDate :={/_SubScheduledDate};\r\nif @mdFormDataDate is null then mdFormDataDate := formSub_ScheduleDate; /*use slot date*/ end if; \r\nupdate \"public\".\"mdFormSubmission\" set \"ScheduledDate\"= mdFormDataDate where \"DataCat\" = 30000 and \"Form_ID\" = form_ID and \"Row_ID\" = formSub_ID;\r\n";
+                  tmpSql += "mdFormDataDate :={/_SubScheduledDate};\r\nif mdFormDataDate is null then mdFormDataDate := formSub_ScheduleDate; /*use slot date*/ end if; \r\nupdate \"public\".\"mdFormSubmission\" set \"ScheduledDate\"= mdFormDataDate where \"DataCat\" = 30000 and \"Form_ID\" = form_ID and \"Row_ID\" = formSub_ID;\r\n";
                 }
                 else
                 {

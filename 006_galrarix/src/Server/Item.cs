@@ -4438,7 +4438,7 @@ namespace galrarix.Server
           string sqle = "";
           string sqlAll;
 
-          sqlAll = System.IO.File.ReadAllText(Core.environment.directory.resources + "\\templates\\database\\Functions.sql");
+          sqlAll = conn.IsPostgreSQL ? "" : System.IO.File.ReadAllText(Core.environment.directory.resources + "\\templates\\database\\Functions.sql");
           if (conn.IsPostgreSQL)
           {
             sqlAll = System.IO.File.ReadAllText(Core.environment.directory.resources + "\\templates\\database\\Functions_PostgreSQL.sql").Replace("-- GO", "GO");

@@ -347,12 +347,13 @@ namespace galrarix.WriteBack
                 else
                 {
                     sql = @"insert into ""mdReportRows""
-(""Category"",""ReportCode"" ,""LineCategory"",""LineNo"",""LineName"",""LineFormula"",""Reversesign"",""FilterCriteriaA"",""FilterCriteriaB"",""FilterCriteriaC"",""FutureChar2"",""Description"",""FutureDate1"",""FutureDate2"",""FutureNum1"",""FutureNum2""
+(""Category"",""ReportCode"" ,""LineCategory"",""LineNo"",""LineName"",""LineFormula"",""ReverseSign"",""FilterCriteriaA"",""FilterCriteriaB"",""FilterCriteriaC"",""FutureChar2"",""Description"",""FutureDate1"",""FutureDate2"",""FutureNum1"",""FutureNum2""
 ,""StyleDescription"",""StyleAmounts"",""Disable"",""Other""  )
 output Inserted.ID
 values ( 93001,{/ReportCode},{/LineCat},{/LineNo},{/LineName},{/LineFormula},{/ReverseSign},{/FilterCriteriaA},{/FilterCriteriaB},{/FilterCriteriaC},{/FutureChar2},{/Description},{/FutureDate1},null,{/FutureNum1},0 
 ,'','',0,'' )
 ";
+                    if (sqlConn.IsPostgreSQL) sql = sql.Replace("output Inserted.ID", "").TrimEnd() + " RETURNING \"ID\"\r\n";
                 }
                 // Number and status values are inserted without quotes. All text values pass
                 // through QuoteProtect and get the connection's prefix.

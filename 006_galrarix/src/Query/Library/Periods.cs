@@ -167,7 +167,7 @@ namespace galrarix.Query.Library
                     "\"Description\",\"Disable\",\"ReverseSign\",\"FutureDate1\",\"FutureDate2\",\"FilterCriteriaA\",\"FilterCriteriaB\",\"FilterCriteriaC\",\"StyleDescription\",\"StyleAmounts\"\r\n " +
                     " ,\"LineFormula\",\"Other\" )\r\n values ( 90027,{/ReportCode},{/Group},{/PeriodYear},{/PeriodNo},{/Label},{/Description},{/Locked},{/Enabled},{/DateStart},{/DateEnd},{/DateList},{/Meta},{/Other},{/ModifiedBy},{/ModifiedDate}\r\n " +
                     ",'','' )" + (conInstances.IsPostgreSQL ? ";" : "") + "\r\n" + (conInstances.IsPostgreSQL ? "" : " end") + "\r\nelse\r\n" + (conInstances.IsPostgreSQL ? "" : " begin") + "\r\n" +
-                    "update \"dbo\".\"mdReportRows\" SET \"LineCategory\" = {/Group}\r\n" + ", \"LineNo\" ={/PeriodYear}\r\n" + ", \"FutureNum1\" ={/PeriodNo}\r\n" + ", \"LineName\" = {/Label}\r\n" + ", \"Description\" = {/Description}\r\n  " +
+                    "update \"mdReportRows\" SET \"LineCategory\" = {/Group}\r\n" + ", \"LineNo\" ={/PeriodYear}\r\n" + ", \"FutureNum1\" ={/PeriodNo}\r\n" + ", \"LineName\" = {/Label}\r\n" + ", \"Description\" = {/Description}\r\n  " +
                     ",\"Disable\" = {/Locked}\r\n" + ",\"ReverseSign\" = {/Enabled}\r\n" + ",\"FutureDate1\" ={/DateStart}\r\n" + ",\"FutureDate2\" ={/DateEnd}\r\n" + ",\"FilterCriteriaA\"={/DateList}\r\n " +
                     ",\"FilterCriteriaB\"={/Meta},\"FilterCriteriaC\"={/Other}, \"StyleDescription\" ={/ModifiedBy},\"StyleAmounts\"={/ModifiedDate}\r\n where \"Category\" = 90027 and Upper(\"ReportCode\")=Upper( {/ReportCode} )" +
                     (conInstances.IsPostgreSQL ? ";" : "") + "\r\n" + (conInstances.IsPostgreSQL ? "end if;\r\nEND $$;" : " end") + "\r\n";
