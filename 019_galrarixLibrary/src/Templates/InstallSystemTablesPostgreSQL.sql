@@ -21,8 +21,7 @@ CREATE TABLE IF NOT EXISTS "public"."mdUserAccounts" (
  "LastLogon" timestamp NOT NULL,
  "LastModified" timestamp NOT NULL,
  "CRC" varchar(100) NOT NULL DEFAULT '',
- CONSTRAINT "PK_mdUserAccounts" PRIMARY KEY ("ID"),
- CONSTRAINT "UK_mdUserAccounts_UserName" UNIQUE ("UserName")
+ CONSTRAINT "PK_mdUserAccounts" PRIMARY KEY ("ID")
 );
 
 CREATE TABLE IF NOT EXISTS "public"."mdUserGroups" (
@@ -35,8 +34,7 @@ CREATE TABLE IF NOT EXISTS "public"."mdUserGroups" (
  "AppPermissions" text NOT NULL DEFAULT '',
  "LastModified" timestamp NOT NULL,
  "CRC" varchar(100) NOT NULL DEFAULT '',
- CONSTRAINT "PK_mdUserGroups" PRIMARY KEY ("ID"),
- CONSTRAINT "UK_mdUserGroups_Code" UNIQUE ("Code")
+ CONSTRAINT "PK_mdUserGroups" PRIMARY KEY ("ID")
 );
 
 CREATE TABLE IF NOT EXISTS "public"."mdUserLog" (
@@ -94,8 +92,8 @@ CREATE TABLE IF NOT EXISTS "public"."mdReportRows" (
  "ReportCode" varchar(250) NOT NULL,
  "LineNo" integer NULL,
  "Description" text NULL,
- "LineCategory" varchar(250) NULL,
- "LineName" varchar(250) NULL,
+ "LineCategory" text NULL,
+ "LineName" text NULL,
  "LineFormula" text NULL,
  "FilterCriteriaA" text NULL,
  "FilterCriteriaB" text NULL,
