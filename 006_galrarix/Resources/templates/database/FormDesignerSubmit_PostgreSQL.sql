@@ -47,12 +47,12 @@ IF foundID IS NULL THEN
   formSub_IsNew := 1;
   formSub_Comment := '';
   INSERT INTO "public"."mdFormSubmission" ("DataCat", "Form_ID", "Code", "Status", "Category", "Comments", "Reference1", "Reference2", "ScheduledDate", "CreatedDate", "CreatedBy", "LastModified", "ModifiedBy")
-  VALUES (30000, form_ID, '', 'NON', '', '', '', '', COALESCE(formSub_ScheduleDate, date_trunc('day', LOCALTIMESTAMP)), modifiedDate, '{_User.Code}', modifiedDate, '{_User.Code}')
+  VALUES (30000, form_ID, '', 'NON', '', '', '', '', COALESCE(formSub_ScheduleDate, date_trunc('day', LOCALTIMESTAMP)), modifiedDate, {_'User.Code'}, modifiedDate, {_'User.Code'})
   RETURNING "Row_ID" INTO formSub_ID;
 ELSE
   formSub_ID := foundID;
   formSub_Code := foundCode;
-  UPDATE "public"."mdFormSubmission" SET "LastModified" = modifiedDate, "ModifiedBy" = '{_User.Code}'
+  UPDATE "public"."mdFormSubmission" SET "LastModified" = modifiedDate, "ModifiedBy" = {_'User.Code'}
   WHERE "DataCat" = 30000 AND "Form_ID" = form_ID AND "Row_ID" = formSub_ID;
 END IF;
 
