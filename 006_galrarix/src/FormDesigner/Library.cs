@@ -3163,7 +3163,7 @@ namespace galrarix.FormDesigner
                 {
                   if (isPostgreSQL)
                   {
-                    bd.Append("," + fb.value);
+                    bd.Append(",decode('" + fb.value.Substring(2) + "','hex')");
                     bd.Append("," + Data.SqlChar(fb.meta));
                     bd.Append("," + Data.SqlChar(fb.type));
                     bd.Append("," + Data.SqlNum(fb.size) + ");\r\n");
