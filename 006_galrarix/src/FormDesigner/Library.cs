@@ -2243,7 +2243,7 @@ namespace galrarix.FormDesigner
                 tmpSql = "/*Submission Comments: " + fi.id + "*/\r\n";
                 if (isPostgreSQL)
                 {
-                  tmpSql += "mdFormDataText :={/_SubComment};\r\nif length(COALESCE(mdFormDataText,''))>0 then\r\n  if formSub_IsNew = 1 then\r\n    update \"public\".\"mdFormSubmission\" set \"Comments\"= COALESCE(mdFormDataText,'') where \"DataCat\" = 30000 and \"Form_ID\" = form_ID and \"Row_ID\" = formSub_ID;\r\n  else\r\n    if length(COALESCE(formSub_Comment,''))>0 then formSub_Comment := formSub_Comment || char(13) || char(10) || char(13) || char(10) || mdFormDataText;\r\n    else formSub_Comment :=  mdFormDataText;\r\n    end if;    update \"public\".\"mdFormSubmission\" set \"Comments\"= formSub_Comment where \"DataCat\" = 30000 and \"Form_ID\" = form_ID and \"Row_ID\" = formSub_ID;\r\n end if;\r\nend if;\r\n";
+                  tmpSql += "mdFormDataText :={/_SubComment};\r\nif length(COALESCE(mdFormDataText,''))>0 then\r\n  if formSub_IsNew = 1 then\r\n    update \"public\".\"mdFormSubmission\" set \"Comments\"= COALESCE(mdFormDataText,'') where \"DataCat\" = 30000 and \"Form_ID\" = form_ID and \"Row_ID\" = formSub_ID;\r\n  else\r\n    if length(COALESCE(formSub_Comment,''))>0 then formSub_Comment := formSub_Comment || chr(13) || chr(10) || chr(13) || chr(10) || mdFormDataText;\r\n    else formSub_Comment :=  mdFormDataText;\r\n    end if;    update \"public\".\"mdFormSubmission\" set \"Comments\"= formSub_Comment where \"DataCat\" = 30000 and \"Form_ID\" = form_ID and \"Row_ID\" = formSub_ID;\r\n end if;\r\nend if;\r\n";
                 }
                 else
                 {
