@@ -2297,7 +2297,7 @@ namespace galrarix.FormDesigner
                 tmpSql = "/*Submission Category: " + fi.id + "*/\r\n";
                 if (isPostgreSQL)
                 {
-                  tmpSql += "mdFormDataString :={/_SubCategory};\r\nupdate \"public\".\"mdFormSubmission\" set \"Category\"= mdFormDataString where \"DataCat\" = 30000 and \"Form_ID\" = form_ID and \"Row_ID\" =@formSub_ID;\r\n";
+                  tmpSql += "mdFormDataString :={/_SubCategory};\r\nupdate \"public\".\"mdFormSubmission\" set \"Category\"= mdFormDataString where \"DataCat\" = 30000 and \"Form_ID\" = form_ID and \"Row_ID\"  = formSub_ID;\r\n";
                 }
                 else
                 {

@@ -15,6 +15,7 @@ uniqueActive integer := /*_UniqueActive*/;
 modifiedDate timestamp := NOW() AT TIME ZONE 'UTC';
 foundID integer;
 foundCode varchar(45);
+foundScheduleDate timestamp;
 rowcount integer := 0;
 formField_ID integer := 0;
 mdFormDataInteger bigint;
@@ -38,7 +39,7 @@ IF formExpiresOn IS NOT NULL AND LOCALTIMESTAMP > formExpiresOn THEN
 END IF;
 
 /*find the submission being edited by its id or its unique code*/
-SELECT SB."Row_ID", SB."Code", COALESCE(SB."Comments", '') INTO foundID, foundCode, formSub_Comment
+SELECT SB."Row_ID", SB."Code", COALESCE(SB."Comments", ''), SB."ScheduledDate" INTO foundID, foundCode, formSub_Comment, foundScheduleDate
 FROM "public"."mdFormSubmission" SB
 WHERE SB."DataCat" = 30000 AND SB."Form_ID" = form_ID AND (SB."Row_ID" = formSub_ID OR (SB."Code" = formSub_Code AND formSub_Code <> ''))
 LIMIT 1;
@@ -46,12 +47,14 @@ LIMIT 1;
 IF foundID IS NULL THEN
   formSub_IsNew := 1;
   formSub_Comment := '';
+  formSub_ScheduleDate := COALESCE(formSub_ScheduleDate, date_trunc('day', LOCALTIMESTAMP));
   INSERT INTO "public"."mdFormSubmission" ("DataCat", "Form_ID", "Code", "Status", "Category", "Comments", "Reference1", "Reference2", "ScheduledDate", "CreatedDate", "CreatedBy", "LastModified", "ModifiedBy")
-  VALUES (30000, form_ID, '', 'NON', '', '', '', '', COALESCE(formSub_ScheduleDate, date_trunc('day', LOCALTIMESTAMP)), modifiedDate, {_'User.Code'}, modifiedDate, {_'User.Code'})
+  VALUES (30000, form_ID, '', 'NON', '', '', '', '', formSub_ScheduleDate, modifiedDate, {_'User.Code'}, modifiedDate, {_'User.Code'})
   RETURNING "Row_ID" INTO formSub_ID;
 ELSE
   formSub_ID := foundID;
   formSub_Code := foundCode;
+  formSub_ScheduleDate := COALESCE(formSub_ScheduleDate, foundScheduleDate);
   UPDATE "public"."mdFormSubmission" SET "LastModified" = modifiedDate, "ModifiedBy" = {_'User.Code'}
   WHERE "DataCat" = 30000 AND "Form_ID" = form_ID AND "Row_ID" = formSub_ID;
 END IF;
