@@ -4,7 +4,6 @@ using System.Data.Common;
 using System.Reflection;
 using System.IO;
 using System.Collections;
-using galrarix.Library.Sql;
 using galrarix.Library.SerializeFast.IO;
 using galrarix.Library;
 

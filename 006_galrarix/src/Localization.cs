@@ -7,9 +7,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Data;
 using System.Data.SqlClient;
-using galrarix.Types.BusinessObjects;
 using galrarix.Connection;
-using galrarix.Types.BusinessObjectsSupport;
 using galrarix.Library;
 
 namespace galrarix

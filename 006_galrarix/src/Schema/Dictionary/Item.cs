@@ -5,7 +5,6 @@ using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 using System.Xml.Serialization;
 using galrarix.Library;
-using galrarix.Schema.Encryption;
 
 namespace galrarix.Schema.Dictionary;
 

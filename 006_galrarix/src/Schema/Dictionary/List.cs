@@ -5,9 +5,6 @@ using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Xml.Serialization;
 using galrarix.Library;
-using galrarix.Schema.Calcs.Script.Eval;
-using galrarix.Schema.Encryption;
-using galrarix.Schema.Global;
 using galrarix.Schema.Table;
 
 namespace galrarix.Schema.Dictionary;

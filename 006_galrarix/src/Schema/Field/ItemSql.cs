@@ -10,7 +10,6 @@ namespace galrarix.Schema.Field
     using galrarix.Library.SerializeFast;
     using galrarix.Library.SerializeFast.IO;
 
-    using galrarix.Schema.Query;
 
     // ADO database field definition
     [Serializable]

@@ -22,13 +22,11 @@ using galrarix.Schema.Folder;
 using galrarix.Schema.Table;
 using galrarix.Schema.Field;
 using galrarix.Debug;
-using md.Core;
 using System.Text;
 using System.Windows.Forms;
 using System.Diagnostics;
 using galrarix.Client.Dlls;
 using System.Data;
-using md.WebServer;
 using galrarix.Library.SerializeFast.IO;
 using galrarix.Library.SerializeFast;
 

@@ -4,7 +4,6 @@ using galrarix.Query;
 using galrarix.Query.Command;
 using galrarix.Query.Data;
 using galrarix.Schema.Field;
-using galrarix.Schema.Result;
 using galrarix.Server.UserSession;
 using galrarix.Query.Command.Objects;
 

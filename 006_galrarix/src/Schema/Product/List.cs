@@ -5,7 +5,6 @@ namespace galrarix.Schema.Product
     using galrarix.Library.SerializeFast;
     using galrarix.Library.SerializeFast.IO;
     using galrarix.Types;
-    using galrarix.Types.Network;
     using galrarix.Types.Product;
     using System;
     using System.Collections.Generic;

@@ -3,15 +3,10 @@ using System.Collections.Generic;
 using System.Xml.Schema;
 using System.Xml.Serialization;
 using galrarix.Library;
-using galrarix.Library.TextOut;
-using galrarix.Library.Style;
-using galrarix.Library.Alert;
 
-using galrarix.Schema.Files;
 using System.Windows.Forms;
 using galrarix.Schema.Response;
 using System.Web.Configuration;
-using galrarix.SpireXls;
 using System.ServiceModel.Channels;
 using System.CodeDom;
 

@@ -7,11 +7,8 @@ using System.Windows.Forms;
 using System.Xml.Serialization;
 using galrarix.Debug;
 using galrarix.Library;
-using galrarix.Schema.Calcs.Script.Eval.Compile;
 using galrarix.Schema.Dictionary;
-using galrarix.Schema.Encryption;
 using galrarix.Schema.Product;
-using galrarix.Schema.Sql;
 using galrarix.Schema.Table;
 
 namespace galrarix.Schema.Property;

@@ -1,7 +1,6 @@
 using System;
 using System.Reflection;
 using System.Collections.Generic;
-using MTImports.md.Types.Schema;
 using galrarix.Library;
 using galrarix.Schema.Table;
 using galrarix.Types;

@@ -4,13 +4,10 @@ using System.Collections.Concurrent;
 using System.Xml.Serialization;
 using System.Reflection;
 
-using galrarix.Library.Extensions;
 using galrarix.Schema.Field;
 using galrarix.Schema.Hierarchy;
-using galrarix.Schema.Index;
 using galrarix.Library;
 using galrarix.Types;
-using galrarix.Types.Compression;
 using galrarix.Library.SerializeFast;
 using galrarix.Library.SerializeFast.IO;
 

@@ -7,7 +7,6 @@ using System.Diagnostics;
 using System.Messaging;
 
 using galrarix.Library;
-using galrarix.Library.WinLib;
 
 using galrarix.Types;
 using galrarix.Query;

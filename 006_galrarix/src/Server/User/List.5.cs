@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using galrarix.Library;
-using galrarix.Types.Common;
 using galrarix.Schema.GeneralList;
 using galrarix.Query.Data;
 

@@ -1,13 +1,9 @@
-using galrarix.Security;
-using galrarix.Security.Obfuscate;
-using galrarix.Validate;
 using Microsoft.VisualBasic;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Reflection;
 using System.Text;
-using static galrarix.Connection.ConnectionString;
 
 namespace galrarix.Server.User
 {

@@ -7,14 +7,10 @@ using galrarix.Connection;
 using galrarix.Debug;
 using galrarix.Library;
 using galrarix.Client;
-using md.DB;
-using galrarix.Library.DbQuery;
 using System.Net.Sockets;
-using galrarix.Schema.Devices;
 using System.Reflection;
 using System.Xml.Serialization;
 using System.Security.Cryptography.X509Certificates;
-using galrarix.Library.Devices;
 using galrarix.Library.Security;
 using Renci.SshNet;
 

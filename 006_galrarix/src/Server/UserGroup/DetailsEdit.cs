@@ -1,7 +1,6 @@
 using
 
 galrarix.Library;
-using galrarix.Types.Enum.EnumHelper;
 using System;
 
 

@@ -6,7 +6,6 @@ using galrarix.Client.Settings;
 using static galrarix.Library.Serialize;
 using SysDrawing = System.Drawing;
 using System.Drawing.Drawing2D;
-using galrarix.Enums;
 using System.Windows.Forms;
 using Newtonsoft.Json;
 

@@ -5,7 +5,6 @@ using System.Xml;
 using System.Xml.Serialization;
 using galrarix.Library;
 using galrarix.Debug;
-using galrarix.Enums;
 using galrarix.Client.Settings.Email;
 using Newtonsoft.Json;
 using System.Collections.Generic;
