@@ -158,7 +158,7 @@ public bool CreateSchemaTableSqlGet(Schema.Table.Item ti, string indexPrefix, Co
 
 	// Off SQL Server the schema is cleared, and only the first "[" and last "]" are removed, so
 	// brackets inside the name are kept.
-	if (plateform != Connection.Platform.SQLServer) {
+	if (plateform != Connection.Platform.MsSQL) {
 		schemaString = "";
 		// Platform value 999 paired with the code "SQLite" keeps the brackets.
 		if ((int)plateform == 999 && plateformCode.Equals("SQLite")) {
@@ -174,7 +174,7 @@ public bool CreateSchemaTableSqlGet(Schema.Table.Item ti, string indexPrefix, Co
 	if (ti.sql.orginal.schema.Length > 0) {
 		// The schema prefix and CREATE SCHEMA guard apply only on SQL Server; other platforms get
 		// the bare table name.
-		if (plateform == Connection.Platform.SQLServer) {
+		if (plateform == Connection.Platform.MsSQL) {
 			string schemaActual = ti.sql.orginal.schema.Trim().Replace("{_Product.Schema}", schemaString);
 			// If the placeholder substitution leaves nothing, dbo is used so the name is never
 			// built as ".[table]".
@@ -183,7 +183,7 @@ public bool CreateSchemaTableSqlGet(Schema.Table.Item ti, string indexPrefix, Co
 				}
 			// dbo always exists, so the schema-creation guard is emitted only for other schemas
 			// and is later put at the very front of the script.
-			if ((schemaActual.Equals("dbo", StringComparison.OrdinalIgnoreCase) == false) && (plateform == Connection.Platform.SQLServer)) {
+			if ((schemaActual.Equals("dbo", StringComparison.OrdinalIgnoreCase) == false) && (plateform == Connection.Platform.MsSQL)) {
 				schemaStatement = "IF NOT EXISTS (SELECT * FROM sys.schemas WHERE name = '" + schemaActual.Replace("[", "").Replace("]", "") + "') BEGIN EXEC('CREATE SCHEMA [" + schemaActual + "]') END\r\n";
 				}
 			// An unbracketed schema is bracketed and given its dot here; an already bracketed one
@@ -518,7 +518,7 @@ public bool CreateSchemaTableSqlGet(Schema.Table.Item ti, string indexPrefix, Co
 					sqlType = "[nvarchar](" + fi.sql.length.ToString() + ")";
 					}
 				break;
-			case Schema.Field.SqlDataType.LongText:
+			case Schema.Field.SqlDataType.Text:
 				sqlType = "[text]";
 				if (fi.sql.orginal.dataType.Equals("ntext", StringComparison.OrdinalIgnoreCase)) {
 					sqlType = "[ntext]";
@@ -547,7 +547,7 @@ public bool CreateSchemaTableSqlGet(Schema.Table.Item ti, string indexPrefix, Co
 				// An identity column's primary key is added by a separate ALTER TABLE after the
 				// CREATE, and its constraint name includes the schema when there is one. Only one
 				// is kept, so a later identity field overwrites the earlier one.
-				if (fi.sql.isIdentity && (plateform == Connection.Platform.SQLServer)) {
+				if (fi.sql.isIdentity && (plateform == Connection.Platform.MsSQL)) {
 					sqlType = sqlType + " IDENTITY ";
 					if (schemaString.Length > 0) {
 						tablewriteBackPK = "ALTER TABLE " + tableName + " ADD CONSTRAINT [PK_" + schemaString + "_" + ti.code + "_" + fi.sql.orginal.name + "] PRIMARY KEY ([" + fi.sql.orginal.name + "])";
@@ -564,7 +564,7 @@ public bool CreateSchemaTableSqlGet(Schema.Table.Item ti, string indexPrefix, Co
 				sqlType = "[date]";
 				break;
 			case Schema.Field.SqlDataType.DateTime:
-			case Schema.Field.SqlDataType.DateTimeGreg:
+			case Schema.Field.SqlDataType.DateTime:
 				if (fi.sql.orginal.dataType.Equals("datetime2", StringComparison.OrdinalIgnoreCase)) {
 					sqlType = "[datetime2]";
 					}
@@ -606,7 +606,7 @@ public bool CreateSchemaTableSqlGet(Schema.Table.Item ti, string indexPrefix, Co
 					}
 				break;
 			case Schema.Field.SqlDataType.Time:
-			case Schema.Field.SqlDataType.TimeGreg:
+			case Schema.Field.SqlDataType.Time:
 				sqlType = "[smalldatetime]";
 				break;
 			case Schema.Field.SqlDataType.Decimal:
@@ -718,13 +718,13 @@ public bool CreateSchemaTableSqlGet(Schema.Table.Item ti, string indexPrefix, Co
 					sqlType = "[varbinary](" + fi.sql.length.ToString() + ")";
 					}
 				break;
-			case Schema.Field.SqlDataType.TBD:
+			case Schema.Field.SqlDataType.None:
 				sqlType = "[nvarchar](max)  /*DataType unknown*/";
 				break;
-			case Schema.Field.SqlDataType.Timestamp:
+			case Schema.Field.SqlDataType.DateTime:
 				sqlType = "[time](7)";
 				break;
-			case Schema.Field.SqlDataType.XML:
+			case Schema.Field.SqlDataType.Xml:
 				sqlType = "[xml]";
 				break;
 			default:
@@ -735,7 +735,7 @@ public bool CreateSchemaTableSqlGet(Schema.Table.Item ti, string indexPrefix, Co
 		// Off SQL Server the brackets are stripped. SQLite then gets its own type names, and the
 		// order matters: datetime is tested before date and date before time, because the later
 		// words are substrings of the earlier ones.
-		if (plateform != Connection.Platform.SQLServer) {
+		if (plateform != Connection.Platform.MsSQL) {
 			//none-SQLServer replace brackets [] with nothing just use name
 			sqlType = sqlType.Replace("[", "").Replace("]", "");
 
@@ -965,7 +965,7 @@ public bool CreateSchemaTableSqlGet(Schema.Table.Item ti, string indexPrefix, Co
 		}
 
 	//Forming CREATE TABLE
-	if (plateform == Connection.Platform.SQLServer) {
+	if (plateform == Connection.Platform.MsSQL) {
 		//only for the SQLServer case, prefix with DROP TABLE IF TABLE EXISTS
 		sql = "/*********************************************************************************" + descr + "*********************************************************************************/\r\n" +
 		"IF EXISTS (SELECT * FROM sys.objects WHERE object_id = OBJECT_ID(N'" + tableName + "') AND type in (N'U')) DROP TABLE " + tableName + "\r\nGO\r\n" +

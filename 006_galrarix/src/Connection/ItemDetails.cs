@@ -126,7 +126,7 @@ namespace galrarix.Connection
         {
             // Fabric Warehouse is identified by code under the MSSQL platform, so IsPostgreSQL and
             // IsSQLite stay false for it.
-            get { return ((platform == Platform.MSSQL) && code.Equals("FabricWarehouse")) ? true : false; }
+            get { return ((platform == Platform.MsSQL) && code.Equals("FabricWarehouse")) ? true : false; }
         }
         /// <summary>
         /// Rewrites a table script in place for Fabric Warehouse limits. Only the exact lower and

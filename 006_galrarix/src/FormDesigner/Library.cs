@@ -532,7 +532,7 @@ namespace galrarix.FormDesigner
               string sessionId = "__SL" + Data.StringToHex(Data.EncryptTripleDES("SESSION_KEY_PLACEHOLDER", Data.HashSHA1(string.Format("{0:yyyyMMddHH}", DateTime.UtcNow), false))) + "__";
               Types.User.Details se;
 
-              if (core.server.user.SessionCreate(sessionId, null, "", "", 60, App.AppID.WebView, "", "", "", out se))
+              if (core.server.user.SessionCreate(sessionId, null, "", "", 60, App.AppID.WebApp, "", "", "", out se))
               {
                 session = new galrarix.Server.UserSession.Item();
                 session.ID = se.userSessionID;
@@ -610,7 +610,7 @@ namespace galrarix.FormDesigner
             }
           }
 
-          Query.Command.Item s = new Query.Command.Item(Query.Command.QueryMode.Select, "System", tix.code);
+          Query.Command.Item s = new Query.Command.Item(Query.QueryMode.Detail, "System", tix.code);
           s.output.Add(new Query.Command.OutputItem("/" + fix.code));
           s.filter.top = 1;
           if (t_uniqueValue.Length > 0)
@@ -699,7 +699,7 @@ namespace galrarix.FormDesigner
       ti.field.Add(fi);
 
       ordinal++;
-      fi = new Schema.Field.Item(Schema.Field.Category.Data, "SubCode", "{_Dictionary.Code.SubmissionCode}", "{_Table.Alias}.\"Code\"", Schema.Field.CalDataType.String, Schema.Field.SqlDataType.VarChar, ordinal);
+      fi = new Schema.Field.Item(Schema.Field.Category.Data, "SubCode", "{_Dictionary.Code.SubmissionCode}", "{_Table.Alias}.\"Code\"", Schema.Field.CalDataType.String, Schema.Field.SqlDataType.Char, ordinal);
       fi.ID = Data.GuidBasedOnSeedText(fi.code);
       fi.lookup.category = Schema.Field.ItemLookupCategory.Hide;
       fi.sql.isUnique = true;
@@ -719,7 +719,7 @@ namespace galrarix.FormDesigner
       ti.field.Add(fi);
 
       ordinal++;
-      fi = new Schema.Field.Item(Schema.Field.Category.Data, "SubCreatedUser", "{_Dictionary.Code.SubmissionUser}", "{_Table.Alias}.\"CreatedBy\"", Schema.Field.CalDataType.String, Schema.Field.SqlDataType.VarChar, ordinal);
+      fi = new Schema.Field.Item(Schema.Field.Category.Data, "SubCreatedUser", "{_Dictionary.Code.SubmissionUser}", "{_Table.Alias}.\"CreatedBy\"", Schema.Field.CalDataType.String, Schema.Field.SqlDataType.Char, ordinal);
       fi.ID = Data.GuidBasedOnSeedText(fi.code);
       fi.lookup.category = Schema.Field.ItemLookupCategory.Hide;
       fi.behaviour.allowWriteBack = false;
@@ -728,7 +728,7 @@ namespace galrarix.FormDesigner
       ti.field.Add(fi);
 
       ordinal++;
-      fi = new Schema.Field.Item(Schema.Field.Category.Data, "SubStatus", "{_Dictionary.Code.SubmissionStatus}", "{_Table.Alias}.\"Status\"", Schema.Field.CalDataType.String, Schema.Field.SqlDataType.VarChar, ordinal);
+      fi = new Schema.Field.Item(Schema.Field.Category.Data, "SubStatus", "{_Dictionary.Code.SubmissionStatus}", "{_Table.Alias}.\"Status\"", Schema.Field.CalDataType.String, Schema.Field.SqlDataType.Char, ordinal);
       fi.ID = Data.GuidBasedOnSeedText(fi.code);
       fi.behaviour.allowWriteBack = false;
       fi.behaviour.suppressCondition = "{?Filter.Mode}=\"Writeback\"";
@@ -739,7 +739,7 @@ namespace galrarix.FormDesigner
       ti.field.Add(fi);
 
       ordinal++;
-      fi = new Schema.Field.Item(Schema.Field.Category.Data, "SubCategory", "{_Dictionary.Code.SubmissionCategory}", "{_Table.Alias}.\"Category\"", Schema.Field.CalDataType.String, Schema.Field.SqlDataType.VarChar, ordinal);
+      fi = new Schema.Field.Item(Schema.Field.Category.Data, "SubCategory", "{_Dictionary.Code.SubmissionCategory}", "{_Table.Alias}.\"Category\"", Schema.Field.CalDataType.String, Schema.Field.SqlDataType.Char, ordinal);
       fi.ID = Data.GuidBasedOnSeedText(fi.code);
       fi.behaviour.allowWriteBack = false;
       fi.behaviour.suppressCondition = "{?Filter.Mode}=\"Writeback\"";
@@ -754,7 +754,7 @@ namespace galrarix.FormDesigner
       ti.field.Add(fi);
 
       ordinal++;
-      fi = new Schema.Field.Item(Schema.Field.Category.Data, "SubReference1", "{_Dictionary.Code.SubmissionReference} 1", "{_Table.Alias}.\"Reference1\"", Schema.Field.CalDataType.String, Schema.Field.SqlDataType.VarChar, ordinal);
+      fi = new Schema.Field.Item(Schema.Field.Category.Data, "SubReference1", "{_Dictionary.Code.SubmissionReference} 1", "{_Table.Alias}.\"Reference1\"", Schema.Field.CalDataType.String, Schema.Field.SqlDataType.Char, ordinal);
       fi.ID = Data.GuidBasedOnSeedText(fi.code);
       fi.lookup.category = Schema.Field.ItemLookupCategory.Hide;
       fi.behaviour.allowWriteBack = false;
@@ -763,7 +763,7 @@ namespace galrarix.FormDesigner
       ti.field.Add(fi);
 
       ordinal++;
-      fi = new Schema.Field.Item(Schema.Field.Category.Data, "SubReference2", "{_Dictionary.Code.SubmissionReference} 2", "{_Table.Alias}.\"Reference2\"", Schema.Field.CalDataType.String, Schema.Field.SqlDataType.VarChar, ordinal);
+      fi = new Schema.Field.Item(Schema.Field.Category.Data, "SubReference2", "{_Dictionary.Code.SubmissionReference} 2", "{_Table.Alias}.\"Reference2\"", Schema.Field.CalDataType.String, Schema.Field.SqlDataType.Char, ordinal);
       fi.ID = Data.GuidBasedOnSeedText(fi.code);
       fi.lookup.category = Schema.Field.ItemLookupCategory.Hide;
       fi.behaviour.allowWriteBack = false;
@@ -773,7 +773,7 @@ namespace galrarix.FormDesigner
 
       //false join
       ordinal++;
-      fi = new Schema.Field.Item(Schema.Field.Category.Join, "", "{_Join.Table.Description}", "", Schema.Field.CalDataType.String, Schema.Field.SqlDataType.VarChar, ordinal);
+      fi = new Schema.Field.Item(Schema.Field.Category.Join, "", "{_Join.Table.Description}", "", Schema.Field.CalDataType.String, Schema.Field.SqlDataType.Char, ordinal);
       fi.sql.join = "LEFT OUTER JOIN {_Join.Table.SQL.Name} {_Join.Alias} ON {_Join.Alias}.\"Row_ID\" = {_Table.Alias}.\"Row_ID\"";
       if (pi.table.FindCode("FormSubmission", out Schema.Table.Item tie))
       {
@@ -846,7 +846,7 @@ namespace galrarix.FormDesigner
 
         ordinal++;
 
-        Schema.Field.Item fi = new Schema.Field.Item(Schema.Field.Category.Join, name, caption, "", Schema.Field.CalDataType.Unknown, Schema.Field.SqlDataType.Unknown, ordinal);
+        Schema.Field.Item fi = new Schema.Field.Item(Schema.Field.Category.Join, name, caption, "", Schema.Field.CalDataType.None, Schema.Field.SqlDataType.None, ordinal);
         string seed = "|" + field.join.tableCode;
         if (name.Length > 0) seed = name + "|" + field.join.tableCode;
         seed = seed.ToLower();
@@ -901,7 +901,7 @@ namespace galrarix.FormDesigner
                 //the table may not know about the field because it is a special table with no schema - if so make a temporary field
                 if (isIncluded && tix.description.xntext.Equals("!"))
                 {
-                  fiTix = new Schema.Field.Item(Schema.Field.Category.Data, c.target.code, "", "", CalDataType.Unknown, SqlDataType.Unknown, 0);
+                  fiTix = new Schema.Field.Item(Schema.Field.Category.Data, c.target.code, "", "", CalDataType.None, SqlDataType.None, 0);
                   tix.field.Add(fiTix);
                 }
                 else
@@ -1087,7 +1087,7 @@ namespace galrarix.FormDesigner
 
       CalDataType cdt = field.DataTypeGet();
       ordinal++;
-      Schema.Field.Item fi = new Schema.Field.Item(Schema.Field.Category.Data, name, caption, k2, cdt, Schema.Field.SqlDataType.VarChar, ordinal);
+      Schema.Field.Item fi = new Schema.Field.Item(Schema.Field.Category.Data, name, caption, k2, cdt, Schema.Field.SqlDataType.Char, ordinal);
       fi.ID = Data.GuidBasedOnSeedText(name);
       fi.comment = "<WritebackUseThisDescription>" + "<FormCode:" + formItem.code + "/>";
       if (field.parentId != null && field.parentId.Length >= 0)
@@ -1107,33 +1107,33 @@ namespace galrarix.FormDesigner
           fi.sql.dataType = SqlDataType.Date;
           break;
         case Schema.Field.CalDataType.DateTime:
-          fi.sql.dataType = SqlDataType.SmallDateTime;
+          fi.sql.dataType = SqlDataType.DateTimeSmall;
           break;
-        case Schema.Field.CalDataType.YearMonth:
+        case Schema.Field.CalDataType.Period:
           fi.dataType = CalDataType.DateTime;
           fi.sql.dataType = SqlDataType.DateTime;
           break;
-        case CalDataType.Real:
-          fi.sql.dataType = SqlDataType.Float;
+        case CalDataType.Decimal:
+          fi.sql.dataType = SqlDataType.Decimal;
           fi.sql.scale = 5;
           break;
         case CalDataType.Currency:
-          fi.sql.dataType = SqlDataType.Float;
+          fi.sql.dataType = SqlDataType.Decimal;
           fi.sql.scale = 8;
           break;
         case CalDataType.Integer:
           fi.sql.dataType = SqlDataType.Integer;
           break;
-        case Schema.Field.CalDataType.Decimal3:
-          fi.sql.dataType = SqlDataType.Float5;
+        case Schema.Field.CalDataType.Decimal:
+          fi.sql.dataType = SqlDataType.Decimal;
           fi.sql.scale = 5;
           break;
         case Schema.Field.CalDataType.Decimal:
-          fi.sql.dataType = SqlDataType.Float5;
+          fi.sql.dataType = SqlDataType.Decimal;
           fi.sql.scale = 5;
           break;
         case Schema.Field.CalDataType.Percentage:
-          fi.sql.dataType = SqlDataType.Float5;
+          fi.sql.dataType = SqlDataType.Decimal;
           fi.sql.scale = 2;
           break;
         case Schema.Field.CalDataType.Boolean:
@@ -1144,7 +1144,7 @@ namespace galrarix.FormDesigner
           {
             if (field.dataType.Equals("Text", StringComparison.OrdinalIgnoreCase) || field.dataType.Equals("Submit_Comment", StringComparison.OrdinalIgnoreCase))
             {
-              fi.sql.dataType = SqlDataType.NVarChar;
+              fi.sql.dataType = SqlDataType.Char;
               fi.comment += "<WritebackMultipleLine>";
               if (field.attr.maxLength > 0)
               {//allow for too small so set to max
@@ -1157,7 +1157,7 @@ namespace galrarix.FormDesigner
             }
             else if (field.dataType.Equals("Code", StringComparison.OrdinalIgnoreCase))
             {
-              fi.sql.dataType = SqlDataType.VarChar;
+              fi.sql.dataType = SqlDataType.Char;
               fi.sql.length = field.attr.maxLength;
               if (fi.sql.length <= 0 || fi.sql.length > 50)
               {
@@ -1166,7 +1166,7 @@ namespace galrarix.FormDesigner
             }
             else if (field.dataType.Equals("Password", StringComparison.OrdinalIgnoreCase))
             {
-              fi.sql.dataType = SqlDataType.VarChar;
+              fi.sql.dataType = SqlDataType.Char;
               fi.sql.length = field.attr.maxLength;
               if (field.attr.maxLength > 0)
               {//allow for too small so set to max
@@ -1180,7 +1180,7 @@ namespace galrarix.FormDesigner
             }
             else if (field.dataType.Equals("PasswordSHA256", StringComparison.OrdinalIgnoreCase))
             {
-              fi.sql.dataType = SqlDataType.VarChar;
+              fi.sql.dataType = SqlDataType.Char;
               fi.sql.length = field.attr.maxLength;
               if (field.attr.maxLength > 0)
               {//allow for too small so set to max
@@ -1194,7 +1194,7 @@ namespace galrarix.FormDesigner
             }
             else if (field.dataType.Equals("PasswordSHA256Optional", StringComparison.OrdinalIgnoreCase))
             {
-              fi.sql.dataType = SqlDataType.VarChar;
+              fi.sql.dataType = SqlDataType.Char;
               fi.sql.length = field.attr.maxLength;
               if (field.attr.maxLength > 0)
               {//allow for too small so set to max
@@ -1208,7 +1208,7 @@ namespace galrarix.FormDesigner
             }
             else if (field.dataType.Equals("PasswordEncrypt", StringComparison.OrdinalIgnoreCase))
             {
-              fi.sql.dataType = SqlDataType.VarChar;
+              fi.sql.dataType = SqlDataType.Char;
               fi.sql.length = field.attr.maxLength;
               if (field.attr.maxLength > 0)
               {//allow for too small so set to max
@@ -1226,7 +1226,7 @@ namespace galrarix.FormDesigner
             }
             else if (field.dataType.Equals("PasswordEncryptNoCheck", StringComparison.OrdinalIgnoreCase))
             {
-              fi.sql.dataType = SqlDataType.VarChar;
+              fi.sql.dataType = SqlDataType.Char;
               fi.sql.length = field.attr.maxLength;
               if (field.attr.maxLength > 0)
               {//allow for too small so set to max
@@ -1244,7 +1244,7 @@ namespace galrarix.FormDesigner
             }
             else if (field.dataType.Equals("PasswordEncryptOptional", StringComparison.OrdinalIgnoreCase))
             {
-              fi.sql.dataType = SqlDataType.VarChar;
+              fi.sql.dataType = SqlDataType.Char;
               fi.sql.length = field.attr.maxLength;
               if (field.attr.maxLength > 0)
               {//allow for too small so set to max
@@ -1262,7 +1262,7 @@ namespace galrarix.FormDesigner
             }
             else if (field.dataType.Equals("Encrypt", StringComparison.OrdinalIgnoreCase))
             {
-              fi.sql.dataType = SqlDataType.VarChar;
+              fi.sql.dataType = SqlDataType.Char;
               fi.sql.length = -1;
               if (field.attr.maxLength > 0)
               {//allow for too small so set to max
@@ -1276,19 +1276,19 @@ namespace galrarix.FormDesigner
             }
             else if (field.dataType.Equals("Color", StringComparison.OrdinalIgnoreCase))
             {
-              fi.sql.dataType = SqlDataType.VarChar;
+              fi.sql.dataType = SqlDataType.Char;
               fi.sql.length = 20;
               fi.comment += "<WritebackColorHtml>";
             }
             else if (field.dataType.Equals("ColorBasic", StringComparison.OrdinalIgnoreCase))
             {
-              fi.sql.dataType = SqlDataType.VarChar;
+              fi.sql.dataType = SqlDataType.Char;
               fi.sql.length = 20;
               fi.comment += "<WritebackColorHtmlBasic>";
             }
             else if (field.dataType.Equals("XML", StringComparison.OrdinalIgnoreCase))
             {
-              fi.sql.dataType = SqlDataType.TextX;
+              fi.sql.dataType = SqlDataType.Text;
               fi.sql.length = -1;
               if (field.attr.maxLength > 0)
               {//allow for too small so set to max
@@ -1298,7 +1298,7 @@ namespace galrarix.FormDesigner
             }
             else
             {
-              fi.sql.dataType = SqlDataType.VarChar;
+              fi.sql.dataType = SqlDataType.Char;
               fi.sql.length = field.attr.maxLength;
               if (fi.sql.length <= 0 || fi.sql.length > 200)
               {
@@ -1309,9 +1309,9 @@ namespace galrarix.FormDesigner
 
             break;
           }
-        case Schema.Field.CalDataType.MultiCheckBox:
+        case Schema.Field.CalDataType.String:
           {
-            fi.sql.dataType = SqlDataType.NVarChar;
+            fi.sql.dataType = SqlDataType.Char;
             if (field.attr.maxLength > 0)
             {//allow for too small so set to max
               fi.sql.length = field.attr.maxLength;
@@ -1323,9 +1323,9 @@ namespace galrarix.FormDesigner
             fi.comment += "<WritebackMultipleLine>";
             break;
           }
-        case CalDataType.MultiList:
+        case CalDataType.String:
           {
-            fi.sql.dataType = SqlDataType.NVarChar;
+            fi.sql.dataType = SqlDataType.Char;
             if (field.attr.maxLength > 0)
             {//allow for too small so set to max
               fi.sql.length = field.attr.maxLength;
@@ -1336,14 +1336,14 @@ namespace galrarix.FormDesigner
             }
             break;
           }
-        case CalDataType.Picture:
+        case CalDataType.BinaryPicture:
           {
             fi.sql.dataType = SqlDataType.Binary;
             fi.sql.length = -1;
             fi.comment += "<WritebackFileImage>";
             break;
           }
-        case CalDataType.PictureThumb:
+        case CalDataType.BinaryPicture:
           {
             fi.sql.dataType = SqlDataType.Binary;
             fi.sql.length = -1;
@@ -1450,7 +1450,7 @@ namespace galrarix.FormDesigner
         fi.sql.name = "{_Table.Alias}.[Status]";
         fi.sql.join = "";
         fi.dataType = CalDataType.String;
-        fi.sql.dataType = SqlDataType.VarChar;
+        fi.sql.dataType = SqlDataType.Char;
         fi.sql.length = 10;
         fi.behaviour.filter.validationMethod = Schema.Field.FilterValidationMethod.ValueList;
         fi.behaviour.filter.validationBuffer = ValueListConvert(field.DataTypeToValueList(), true, true);
@@ -1463,7 +1463,7 @@ namespace galrarix.FormDesigner
         fi.sql.name = "{_Table.Alias}.\"Category\"";
         fi.sql.join = "";
         fi.dataType = CalDataType.String;
-        fi.sql.dataType = SqlDataType.VarChar;
+        fi.sql.dataType = SqlDataType.Char;
         fi.sql.length = 10;
         fi.behaviour.suppressCondition = "{?Filter.Mode}<>\"Writeback\"";
         fi.comment += "<WritebackDropdownList>";
@@ -1474,7 +1474,7 @@ namespace galrarix.FormDesigner
         fi.sql.name = "{_Table.Alias}.\"Category\"";
         fi.sql.join = "";
         fi.dataType = CalDataType.String;
-        fi.sql.dataType = SqlDataType.VarChar;
+        fi.sql.dataType = SqlDataType.Char;
         fi.sql.length = 10;
         fi.behaviour.suppressCondition = "{?Filter.Mode}<>\"Writeback\"";
         fi.comment += "<WritebackColorHtmlBasic>";
@@ -1492,7 +1492,7 @@ namespace galrarix.FormDesigner
         fi.sql.name = "{_Table.Alias}.\"Reference1\"";
         fi.sql.join = "";
         fi.dataType = CalDataType.String;
-        fi.sql.dataType = SqlDataType.VarChar;
+        fi.sql.dataType = SqlDataType.Char;
         fi.behaviour.suppressCondition = "{?Filter.Mode}<>\"Writeback\"";
       }
       else if (field.dataType.Equals("Submit_Reference2", StringComparison.OrdinalIgnoreCase))
@@ -1501,7 +1501,7 @@ namespace galrarix.FormDesigner
         fi.sql.name = "{_Table.Alias}.\"Reference2\"";
         fi.sql.join = "";
         fi.dataType = CalDataType.String;
-        fi.sql.dataType = SqlDataType.VarChar;
+        fi.sql.dataType = SqlDataType.Char;
         fi.behaviour.suppressCondition = "{?Filter.Mode}<>\"Writeback\"";
       }
       else if (field.dataType.Equals("Submit_NextTime", StringComparison.OrdinalIgnoreCase))
@@ -1565,7 +1565,7 @@ namespace galrarix.FormDesigner
           }
           else
           {
-            fi.sql.dataType = Schema.Field.SqlDataType.VarChar;
+            fi.sql.dataType = Schema.Field.SqlDataType.Char;
           }
 
         }
@@ -1779,12 +1779,12 @@ namespace galrarix.FormDesigner
       if (!field.ArrayActive())
       {
         ti.field.Add(fi);
-        if (cdt == CalDataType.PictureThumb || cdt == CalDataType.Picture)
+        if (cdt == CalDataType.BinaryPicture || cdt == CalDataType.BinaryPicture)
         {
           //add in the additional metadata fields
           string join = fi.sql.join;
           ordinal++;
-          fi = new Schema.Field.Item(Schema.Field.Category.Data, name + "_FileName", caption + " - {_Dictionary.Code.FileName}", k2.Replace("\"Value\"", "\"Meta\""), Schema.Field.CalDataType.String, SqlDataType.VarChar, ordinal);
+          fi = new Schema.Field.Item(Schema.Field.Category.Data, name + "_FileName", caption + " - {_Dictionary.Code.FileName}", k2.Replace("\"Value\"", "\"Meta\""), Schema.Field.CalDataType.String, SqlDataType.Char, ordinal);
           fi.sql.join = join;
           fi.sql.isNullable = true;
           fi.comment = "<WritebackFileName>";
@@ -1792,7 +1792,7 @@ namespace galrarix.FormDesigner
           ti.field.Add(fi);
 
           ordinal++;
-          fi = new Schema.Field.Item(Schema.Field.Category.Data, name + "_FileType", caption + " - {_Dictionary.Code.FileExtension}", k2.Replace("\"Value\"", "\"Type\""), Schema.Field.CalDataType.String, SqlDataType.VarChar, ordinal);
+          fi = new Schema.Field.Item(Schema.Field.Category.Data, name + "_FileType", caption + " - {_Dictionary.Code.FileExtension}", k2.Replace("\"Value\"", "\"Type\""), Schema.Field.CalDataType.String, SqlDataType.Char, ordinal);
           fi.sql.join = join;
           fi.sql.isNullable = true;
           fi.comment = "<WritebackFileType>";
@@ -1800,7 +1800,7 @@ namespace galrarix.FormDesigner
           ti.field.Add(fi);
 
           ordinal++;
-          fi = new Schema.Field.Item(Schema.Field.Category.Data, name + "_FileSize", caption + " - {_Dictionary.Code.FileSize}", k2.Replace("\"Value\"", "\"Size\""), Schema.Field.CalDataType.Decimal3, SqlDataType.Float5, ordinal);
+          fi = new Schema.Field.Item(Schema.Field.Category.Data, name + "_FileSize", caption + " - {_Dictionary.Code.FileSize}", k2.Replace("\"Value\"", "\"Size\""), Schema.Field.CalDataType.Decimal, SqlDataType.Decimal, ordinal);
           fi.sql.join = join;
           fi.sql.isNullable = true;
           fi.comment = "<WritebackFileSize>";
@@ -1865,7 +1865,7 @@ namespace galrarix.FormDesigner
         ordinal++;
 
         //direct join
-        fix = new Schema.Field.Item(Schema.Field.Category.Join, "", "{_Join.Table.Description}", "", CalDataType.Unknown, Schema.Field.SqlDataType.Unknown, ordinal);
+        fix = new Schema.Field.Item(Schema.Field.Category.Join, "", "{_Join.Table.Description}", "", CalDataType.None, Schema.Field.SqlDataType.None, ordinal);
         if (isPostgreSQL)
         {
           fix.sql.join = "FULL OUTER JOIN {_Join.Table.SQL.Name} {_Join.Alias} ON {_Join.Alias}.\"DataCat\" = 30000 \r\nand {_Join.Alias}.\"Form_ID\" = " + formItem.row_ID.ToString() + " and \r\n ( {_Join.Alias}.\"ScheduledDate\" = {_Table.Alias}.\"ScheduledDate\"\r\n or (\r\n      {_Join.Alias}.\"ScheduledDate\" is null \r\n      and {_Join.Alias}.\"CreatedDate\" BETWEEN {_Table.Alias}.\"ScheduledDate\" - INTERVAL '1 day' AND {_Table.Alias}.\"ScheduledDate\" + INTERVAL '1 day'  --help index \r\n      and CAST({_Join.Alias}.\"CreatedDate\" AT TIME ZONE 'UTC' AT TIME ZONE 'LOCALTIME' AS DATE) = {_Table.Alias}.\"ScheduledDate\" \r\n    )\r\n )\r\n";
@@ -2031,7 +2031,7 @@ namespace galrarix.FormDesigner
                     {
                       //this makes up for the "hack" of not being able to include these columns until they have been defined by force the select detauls.
                       // the below will work as it uses the filter to drive the cascade
-                      Query.Command.Item q = new Query.Command.Item(Query.Command.QueryMode.Select, "System", field.join.tableCode);
+                      Query.Command.Item q = new Query.Command.Item(Query.QueryMode.Detail, "System", field.join.tableCode);
                       for (int j = 0; j < field.join.columns.Count; j++)
                       {
                         FieldItemJoinColumnItem jc = field.join.columns[j];

@@ -62,10 +62,10 @@ namespace galrarix.Schema
                     case galrarix.Schema.Field.CalDataTypeBase.Number:
                         return galrarix.Library.Data.ValDouble(x);
                     case galrarix.Schema.Field.CalDataTypeBase.Date:
-                    case galrarix.Schema.Field.CalDataTypeBase.DateTime:
+                    case galrarix.Schema.Field.CalDataTypeBase.Date:
                         DateTime dt = galrarix.Library.Data.ValDateTime(x);
                         return dt.ToFileTime();
-                    case galrarix.Schema.Field.CalDataTypeBase.Period:
+                    case galrarix.Schema.Field.CalDataTypeBase.Number:
                         if (galrarix.Library.Data.IsPeriod(x))
                         {
                             return galrarix.Library.Data.ValPeriod(galrarix.Library.Strings.FormatObject(x));
@@ -163,15 +163,15 @@ namespace galrarix.Schema
                     {
                         if (ds.column.items[c].dataType == galrarix.Schema.Field.CalDataType.Period) {
                             iX = c;
-                            baseDataTypeOfX = galrarix.Schema.Field.CalDataTypeBase.Period;
+                            baseDataTypeOfX = galrarix.Schema.Field.CalDataTypeBase.Number;
                         }
                         else if (ds.column.items[c].dataTypeBase == galrarix.Schema.Field.CalDataTypeBase.Date) {
                             iX = c;
                             baseDataTypeOfX = galrarix.Schema.Field.CalDataTypeBase.Date;
                         }    
-                        else if (ds.column.items[c].dataTypeBase == galrarix.Schema.Field.CalDataTypeBase.DateTime) {
+                        else if (ds.column.items[c].dataTypeBase == galrarix.Schema.Field.CalDataTypeBase.Date) {
                             iX = c;
-                            baseDataTypeOfX = galrarix.Schema.Field.CalDataTypeBase.DateTime;
+                            baseDataTypeOfX = galrarix.Schema.Field.CalDataTypeBase.Date;
                         }    
                         else if (ds.column.items[c].dataTypeBase == galrarix.Schema.Field.CalDataTypeBase.Number) {
                             iX = c;
@@ -195,7 +195,7 @@ namespace galrarix.Schema
                         {
                             item.x = galrarix.Library.Data.ValPeriod(r.cell[c].value.ToString());
                         }
-                        else if (ds.column.items[c].dataTypeBase == galrarix.Schema.Field.CalDataTypeBase.DateTime)
+                        else if (ds.column.items[c].dataTypeBase == galrarix.Schema.Field.CalDataTypeBase.Date)
                         {
                             DateTime d = galrarix.Library.Data.ValDateTime(r.cell[c].value);
                             item.x = d.ToFileTime();
@@ -205,7 +205,7 @@ namespace galrarix.Schema
                             DateTime d = galrarix.Library.Data.ValDateTime(r.cell[c].value);
                             item.x = d.ToFileTime();
                         }
-                        else if (ds.column.items[c].dataTypeBase == galrarix.Schema.Field.CalDataTypeBase.Period)
+                        else if (ds.column.items[c].dataTypeBase == galrarix.Schema.Field.CalDataTypeBase.Number)
                         {
                             DateTime d = galrarix.Library.Data.ValDateTime(r.cell[c].value);
                             item.x = d.ToFileTime();

@@ -170,14 +170,14 @@ namespace galrarix.Server
                   pwd = "";
                 }
                 Types.User.Details userData;
-                if (!this._core.server.user.SessionCreate(user, pwd, 30, App.AppID.Server, "", "", "", out userData))
+                if (!this._core.server.user.SessionCreate(user, pwd, 30, App.AppID.Service, "", "", "", out userData))
                 {
                   break;
                 }
                 userSessionID = userData.userSessionID;
               }
 
-              Query.Command.Item query = new Query.Command.Item(Query.Command.QueryMode.Runtime, productItem.code, tableItem.code);
+              Query.Command.Item query = new Query.Command.Item(Query.QueryMode.None, productItem.code, tableItem.code);
               query.filter.items.Add(new Query.Command.FilterItem(productItem.superField.item.code, Query.Command.FilterOperator.Equal, productItem.superField.item.behaviour.filter.defaultValue1));
               query.output.Add(new Query.Command.OutputItem("/" + fieldItem.code));
 
@@ -445,7 +445,7 @@ namespace galrarix.Server
             {
               // In local cache mode the System product is pointed at a local SQLite file instead
               // of its configured server.
-              Connection.Template.Item item = new Connection.Template.Item(Connection.Platform.SQLite, false, "SQLite");
+              Connection.Template.Item item = new Connection.Template.Item(Connection.Platform.Other, false, "SQLite");
               item.connectionStringTemplate = "Data Source=" + this._core.localCacheDbPath + ";";
               item.connectionString = item.connectionStringTemplate;
               item.enabled = true;
@@ -589,7 +589,7 @@ namespace galrarix.Server
 
         try
         {
-          if (App.ID == App.AppID.Server || App.ID == App.AppID.Scheduler)
+          if (App.ID == App.AppID.Service || App.ID == App.AppID.Scheduler)
           { this._core.server.settings.Remove("System.Settings.LastModified.License.Gen.Json"); } //Pull mode if we have an API Key
         }
         catch
@@ -757,7 +757,7 @@ namespace galrarix.Server
             }
           }
 
-          if (App.ID != App.AppID.WpfSiteSetup)
+          if (App.ID != App.AppID.SiteSetup)
           {
             //Check the product licence against the Site Licence, if site license overrides it with 
             if (productItem.licence == null && productItem.code.Equals("MQSYSDM"))
@@ -824,7 +824,7 @@ namespace galrarix.Server
               {
                 string warning = "Wrapper Datamodel: " + productItem.code + " depends on Master Datamodel: " + masterProductItem.code + " and it's license.  ";
                 productItem.extensionToProduct = "";
-                if (App.ID != App.AppID.WpfSiteSetup)
+                if (App.ID != App.AppID.SiteSetup)
                 {
                   if (!masterProductItem.licence.isValid || masterProductItem.licence.isExpired || masterProductItem.licence.isLimited)
                   {
@@ -889,7 +889,7 @@ namespace galrarix.Server
             //Sync needed or forced sync on
             this.StartupProductAndServerSync(productItem);
           }
-          else if (App.ID == App.AppID.WpfSiteSetup || App.ID == App.AppID.Server)
+          else if (App.ID == App.AppID.SiteSetup || App.ID == App.AppID.Service)
           {
             //Site Setup and the Server always sync so that missing objects get published
             this.StartupProductAndServerSync(productItem);
@@ -1155,7 +1155,7 @@ namespace galrarix.Server
     {
       try
       {
-        if (App.ID != App.AppID.Scheduler && App.ID != App.AppID.Server) { return; }
+        if (App.ID != App.AppID.Scheduler && App.ID != App.AppID.Service) { return; }
         // Runs once per process. The database ID check below also skips a run that this process
         // already recorded in shared settings.
         if (this._serviceCleanUpLastProcessID.Equals(App.processID)) { return; }
@@ -3245,7 +3245,7 @@ namespace galrarix.Server
     public void LicenseUpdateSyncCheck(bool forceCheck)
     {
       // Only the Server and Scheduler pull licence changes stored by another process.
-      if (App.ID != App.AppID.Server && App.ID != App.AppID.Scheduler) { return; } //Auto Pull API implemented only
+      if (App.ID != App.AppID.Service && App.ID != App.AppID.Scheduler) { return; } //Auto Pull API implemented only
       if (forceCheck)
       {
         if (this._licenseUpdateSyncCheckNextWindowShort > DateTime.UtcNow) { return; }
@@ -4154,7 +4154,7 @@ namespace galrarix.Server
         if (repeatTest)
         {
           int sleepMe = 500;
-          if (App.ID == App.AppID.Server) { sleepMe = 1000; }
+          if (App.ID == App.AppID.Service) { sleepMe = 1000; }
 
           System.Threading.Thread.Sleep(sleepMe);
           data = this._core.server.settings.Find("System.Settings.Database.ID", "");

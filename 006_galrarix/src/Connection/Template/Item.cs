@@ -109,14 +109,14 @@ namespace galrarix.Connection.Template
 
             switch (xplatform)
             {
-                case Platform.MSSQL: //MsSQL
+                case Platform.MsSQL: //MsSQL
                     // Both Entra variants switch to Microsoft.Data.SqlClient, because their
                     // Authentication= keywords are only set here for that provider. The stored
                     // code stays MsSQL, so dialect handling is the same as the plain SQL Server
                     // template.
                     if (code.Equals("EntraServicePrincipal"))
                     {
-                        platform = Platform.MSSQL;
+                        platform = Platform.MsSQL;
                         this.code = "MsSQL";
                         providerName = "Microsoft.Data.SqlClient"; 
                         providerDLL = "Microsoft.Data.SqlClient.dll";
@@ -143,7 +143,7 @@ namespace galrarix.Connection.Template
                     {
                         //https://learn.microsoft.com/en-us/cli/azure/authenticate-azure-cli-interactively
 
-                        platform = Platform.MSSQL;
+                        platform = Platform.MsSQL;
                         this.code = "MsSQL";
                         providerName = "Microsoft.Data.SqlClient";
                         providerDLL = "Microsoft.Data.SqlClient.dll";
@@ -199,7 +199,7 @@ namespace galrarix.Connection.Template
                     }
                     break;
 
-                case Platform.MSSQLLocalDB: //MsSQL MDF or LocalDB
+                case Platform.MsSQLMDF: //MsSQL MDF or LocalDB
                     // An empty InstanceName or DbFilename is left as "Data Source=;" or
                     // "AttachDbFilename=;". MakeConnectionString later replaces these with the
                     // LocalDB default instance and the deployed MDF file.
@@ -265,7 +265,7 @@ namespace galrarix.Connection.Template
                     sqlAttributes.charRtrim = true;
                     break;
 
-                case Platform.OracleMDT: //Oracle Microsoft Driver as Datatable collection
+                case Platform.OracleMs: //Oracle Microsoft Driver as Datatable collection
                     // The stored platform is Oracle, so everything downstream treats this item as
                     // Oracle. Only the provider differs.
                     platform = Platform.Oracle; //force
@@ -283,7 +283,7 @@ namespace galrarix.Connection.Template
                     sqlAttributes.charRtrim = true;
                     break;
 
-                case Platform.DB2: //DB2 (Needs IBM DB2 driver)
+                case Platform.Db2: //DB2 (Needs IBM DB2 driver)
                     this.code = "DB2";
                     providerName = "IBM.Data.DB2";
                     providerDLL = "";
@@ -324,7 +324,7 @@ namespace galrarix.Connection.Template
                     sqlAttributes.charRtrim = true;
                     break;
 
-                case Platform.MySql: //MySQL
+                case Platform.MySQL: //MySQL
                     this.code = "MySQL";
                     providerName = "MySql.Data.MySqlClient";
                     providerDLL = "";
@@ -367,7 +367,7 @@ namespace galrarix.Connection.Template
 
                 // Only placeholder provider names are set here. They are meant to be edited by the
                 // user.
-                case Platform.customDB: // Custom DB
+                case Platform.QueryPassThrough: // Custom DB
                     this.code = "QPass";
                     providerName = "XXX.Data.XXXClient";
                     providerDLL = "XXX.Data.dll";
@@ -385,7 +385,7 @@ namespace galrarix.Connection.Template
                     sqlAttributes.charRtrim = true;
                     break;
 
-                case Platform.custom: // Custom ODBC or other
+                case Platform.Other: // Custom ODBC or other
                     
                     // Under Platform.custom, code chooses the provider. Any unknown code falls
                     // through to the "Other" branch at the end.
@@ -1042,7 +1042,7 @@ namespace galrarix.Connection.Template
 
                 // Enlist=False is added before substitution so a user value cannot hide it. It is
                 // skipped when the template already sets ";Enlist=".
-                if (this.platform == Platform.MSSQL | this.platform == Platform.MSSQLLocalDB)
+                if (this.platform == Platform.MsSQL | this.platform == Platform.MsSQLMDF)
                 {
                     if (this.connectionString.Contains(";Enlist=") == false)
                     {

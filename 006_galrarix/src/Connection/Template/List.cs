@@ -223,42 +223,42 @@ namespace galrarix.Connection.Template
         public void CreateStandardDefaults()
         {
 
-            Add(new Item(Platform.MsSql, true));
-            Add(new Item(Platform.MsSql, false));
-            Add(new Item(Platform.MsSql, false, "EntraServicePrincipal"));
-            Add(new Item(Platform.MsSql, false, "EntraDefault"));
-            Add(new Item(Platform.OleDb, true));
-            Add(new Item(Platform.OleDb, false));
-            Add(new Item(Platform.OleDb, true, "LocalDB"));
+            Add(new Item(Platform.MsSQL, true));
+            Add(new Item(Platform.MsSQL, false));
+            Add(new Item(Platform.MsSQL, false, "EntraServicePrincipal"));
+            Add(new Item(Platform.MsSQL, false, "EntraDefault"));
+            Add(new Item(Platform.MsSQLMDF, true));
+            Add(new Item(Platform.MsSQLMDF, false));
+            Add(new Item(Platform.MsSQLMDF, true, "LocalDB"));
             Add(new Item(Platform.Oracle, false));
-            Add(new Item(Platform.ODBC, false, "Excel"));
-            Add(new Item(Platform.MySql, false));
-            Add(new Item(Platform.ODBC, false, "OracleODBC"));
-            Add(new Item(Platform.Sybase, false));
-            Add(new Item(Platform.TeraData, false));
-            Add(new Item(Platform.DB2, false));
+            Add(new Item(Platform.Other, false, "Excel"));
+            Add(new Item(Platform.MySQL, false));
+            Add(new Item(Platform.Other, false, "OracleODBC"));
+            Add(new Item(Platform.Other, false, "Sybase"));
+            Add(new Item(Platform.Other, false, "Teradata"));
+            Add(new Item(Platform.Db2, false));
             // This second DB2 entry is changed by reading the last item, so this line and the next
             // three must stay together.
-            Add(new Item(Platform.DB2, false));
+            Add(new Item(Platform.Db2, false));
             var t = items[items.Count - 1];
             t.providerName = "IBM.Data.DB2.iSeries";
             t.description.xntext = "DB2 iSeries";
-            Add(new Item(Platform.InformixDB, false));
-            Add(new Item(Platform.ODBC, false, "SqlAnywhere"));
-            Add(new Item(Platform.ODBC, false, "SQLite"));
-            Add(new Item(Platform.ODBC, false, "Teradata")); 
-            Add(new Item(Platform.ODBC, false, "PostgreSQL"));
-            Add(new Item(Platform.ODBC, true, "PostgreSQL")); 
-            Add(new Item(Platform.ODBC, false, "HANA")); 
-            Add(new Item(Platform.ODBC, true, "HANA"));
-            Add(new Item(Platform.ODBC, false, "CSV"));
-            Add(new Item(Platform.ODBC, false, "ODBC System DSN"));
-            Add(new Item(Platform.ODBC, true, "ODBC File DSN"));
-            Add(new Item(Platform.ODBC, false, "Snowflake DSN"));
-            Add(new Item(Platform.ODBC, false, "MongoDB DSN"));
-            Add(new Item(Platform.ODBC, false, "CDataOData"));
-            Add(new Item(Platform.ODBC, false, "FoxPro"));
-            Add(new Item(Platform.ODBC, false, "ApacheDrill"));
+            Add(new Item(Platform.Other, false, "InformixDB"));
+            Add(new Item(Platform.Other, false, "SqlAnywhere"));
+            Add(new Item(Platform.Other, false, "SQLite"));
+            Add(new Item(Platform.Other, false, "Teradata")); 
+            Add(new Item(Platform.Other, false, "PostgreSQL"));
+            Add(new Item(Platform.Other, true, "PostgreSQL")); 
+            Add(new Item(Platform.Other, false, "HANA")); 
+            Add(new Item(Platform.Other, true, "HANA"));
+            Add(new Item(Platform.Other, false, "CSV"));
+            Add(new Item(Platform.Other, false, "ODBC System DSN"));
+            Add(new Item(Platform.Other, true, "ODBC File DSN"));
+            Add(new Item(Platform.Other, false, "Snowflake DSN"));
+            Add(new Item(Platform.Other, false, "MongoDB DSN"));
+            Add(new Item(Platform.Other, false, "CDataOData"));
+            Add(new Item(Platform.Other, false, "FoxPro"));
+            Add(new Item(Platform.Other, false, "ApacheDrill"));
         }
 
         /// <summary>

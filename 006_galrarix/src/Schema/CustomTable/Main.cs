@@ -625,7 +625,7 @@ namespace galrarix.Schema.CustomTable
                         string code = galrarix.Library.Strings.CodeGroomForInvalidChars(description);
 
 
-                        galrarix.Schema.Field.Item columnItem = new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.FieldSql,code, description, columnName, galrarix.Schema.Field.CalDataType.String, galrarix.Schema.Field.SqlDataType.Varchar, (short)(columnIndex + 1));
+                        galrarix.Schema.Field.Item columnItem = new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.FieldSql,code, description, columnName, galrarix.Schema.Field.CalDataType.String, galrarix.Schema.Field.SqlDataType.Char, (short)(columnIndex + 1));
                         columnItem.sql.orginal.name = columnName;
                         columnItem.sql.name = "\"" + columnName + "\"";
 
@@ -633,7 +633,7 @@ namespace galrarix.Schema.CustomTable
                         if (dotNetDataType.ToLower().Equals("int16") || dotNetDataType.ToLower().Equals("int32") || dotNetDataType.ToLower().Equals("int64") || dotNetDataType.ToLower().Equals("uint16") || dotNetDataType.ToLower().Equals("uint32") || dotNetDataType.ToLower().Equals("uint64"))
                         {
                             dotNetDataType = "Int";
-                            if (connectionInstanceDetails.platform == galrarix.Connection.Platform.Exasol) dotNetDataType = "Integer";
+                            if (connectionInstanceDetails.platform == galrarix.Connection.Platform.Other && connectionInstanceDetails.code.Equals("Exasol", System.StringComparison.OrdinalIgnoreCase)) dotNetDataType = "Integer";
                         }
 
                         if (dotNetDataType.Equals("String", System.StringComparison.OrdinalIgnoreCase))
@@ -645,11 +645,11 @@ namespace galrarix.Schema.CustomTable
                         columnItem.sql.dataType = columnItem.sql.GetDataTypeBasedOnSqlDataType(dotNetDataType);
 
                         //Fix sql native data types
-                        if (connectionInstanceDetails.platform == galrarix.Connection.Platform.Exasol || connectionInstanceDetails.platform == galrarix.Connection.Platform.Extended)
+                        if (connectionInstanceDetails.platform == galrarix.Connection.Platform.Other && (connectionInstanceDetails.code.Equals("Exasol", System.StringComparison.OrdinalIgnoreCase) || connectionInstanceDetails.code.Equals("Extended", System.StringComparison.OrdinalIgnoreCase)))
                         {
                             if (columnItem.sql.orginal.dataType.Equals("LONG", System.StringComparison.OrdinalIgnoreCase))
                             {
-                                columnItem.sql.dataType = galrarix.Schema.Field.SqlDataType.Long;//Because EXASOL int max is +2000 million
+                                columnItem.sql.dataType = galrarix.Schema.Field.SqlDataType.Integer;//Because EXASOL int max is +2000 million
                             }
                         }
 
@@ -811,13 +811,13 @@ namespace galrarix.Schema.CustomTable
                         description = description.Replace("Product Product", "Product").Trim();
                         description = description.Replace("Product Product", "Product").Trim();
 
-                        galrarix.Schema.Field.Item columnItem = new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.FieldSql, code, description, "[" + code + "]", galrarix.Schema.Field.CalDataType.String, galrarix.Schema.Field.SqlDataType.Varchar, (short)(columnIndex + 1));
+                        galrarix.Schema.Field.Item columnItem = new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.FieldSql, code, description, "[" + code + "]", galrarix.Schema.Field.CalDataType.String, galrarix.Schema.Field.SqlDataType.Char, (short)(columnIndex + 1));
                         columnItem.sql.orginal.name = columnName;
 
                         if (columnName.ToLower().Contains("[measures]"))
                         {
-                            columnItem.dataType = galrarix.Schema.Field.CalDataType.Real;
-                            columnItem.sql.dataType = galrarix.Schema.Field.SqlDataType.Double;
+                            columnItem.dataType = galrarix.Schema.Field.CalDataType.Decimal;
+                            columnItem.sql.dataType = galrarix.Schema.Field.SqlDataType.Decimal;
                             if (columnName.ToLower().Contains("sales amount") || columnName.ToLower().Contains("price") || columnName.Contains("$"))
                             {
                                 columnItem.dataType = galrarix.Schema.Field.CalDataType.Decimal;
@@ -837,7 +837,7 @@ namespace galrarix.Schema.CustomTable
                             sql += "     ";
 
                         //Cast the MDX out of the original wierd datatypes to prevent glitchy crashy behavior
-                        if (columnItem.dataType == galrarix.Schema.Field.CalDataType.Real || columnItem.dataType == galrarix.Schema.Field.CalDataType.Decimal)
+                        if (columnItem.dataType == galrarix.Schema.Field.CalDataType.Decimal || columnItem.dataType == galrarix.Schema.Field.CalDataType.Decimal)
                         {
                             sql += "cast(MDX." + columnNameAsSql + " as decimal) as \"" + code + "\""+"\r\n";
                         }

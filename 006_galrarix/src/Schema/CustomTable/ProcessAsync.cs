@@ -95,7 +95,7 @@ namespace galrarix.Schema.CustomTable
 						itemProduct.table.Sync(itemProduct, true);
 						
 						string Contents = "";
-						Resolver._queryItem = new galrarix.Query.Command.Item(galrarix.Query.Command.QueryMode.Edit, itemProduct.code, "");
+						Resolver._queryItem = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Writeback, itemProduct.code, "");
 
 						// When a super field is active, its default filter value (with any
 						// placeholders resolved) is added to the query so later placeholders see
@@ -105,7 +105,7 @@ namespace galrarix.Schema.CustomTable
 							string superValue1 = product.superField.item.behaviour.filter.defaultValue1;
 							if (superValue1.Contains("{")) Resolver.Parse(ref superValue1);
 
-							galrarix.Query.Command.FilterItem filterItem = new galrarix.Query.Command.FilterItem(product.superField.item.code, galrarix.Query.Command.FilterOperator.Contains, superValue1);
+							galrarix.Query.Command.FilterItem filterItem = new galrarix.Query.Command.FilterItem(product.superField.item.code, galrarix.Query.Command.FilterOperator.IsLike, superValue1);
 							Resolver._queryItem.filter.Add(filterItem);
 						}
 
@@ -206,7 +206,7 @@ namespace galrarix.Schema.CustomTable
 							{
 								// Unlike the matching-build branch, the query is rebuilt per table
 								// with that table's code and no super-field filter.
-								Resolver._queryItem = new galrarix.Query.Command.Item(galrarix.Query.Command.QueryMode.Edit, itemProductDifferentBuild.code, tableItem.code);
+								Resolver._queryItem = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Writeback, itemProductDifferentBuild.code, tableItem.code);
 
 								if (tableItem.description.xntext != null) if (tableItem.description.xntext.Contains("{"))
 								{

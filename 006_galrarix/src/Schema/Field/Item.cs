@@ -381,24 +381,24 @@ namespace galrarix.Schema.Field
         {
             // The base mapping comes from the SQL enum, and unknown SQL types default to String.
             // The description can then upgrade Decimal to Currency or Date to DateTime.
-            CalDataType dataType = CalDataType.NotSet;
+            CalDataType dataType = CalDataType.None;
             switch (sqlDataType)
             {
-                case SqlDataType.CHAR: dataType = CalDataType.String; break;
-                case SqlDataType.TEXT: dataType = CalDataType.String; break;
-                case SqlDataType.INT: dataType = CalDataType.Integer; break;
-                case SqlDataType.MONEY: dataType = CalDataType.Currency; break;
-                case SqlDataType.DECIMAL: dataType = CalDataType.Decimal; break;
-                case SqlDataType.BIT: dataType = CalDataType.Boolean; break;
-                case SqlDataType.DATE: dataType = CalDataType.Date; break;
-                case SqlDataType.DATETIME:
-                case SqlDataType.DATETIMEUTC:
-                case SqlDataType.DATETIME2:
-                case SqlDataType.DATETIMEOFFSET:
+                case SqlDataType.Char: dataType = CalDataType.String; break;
+                case SqlDataType.Text: dataType = CalDataType.String; break;
+                case SqlDataType.Integer: dataType = CalDataType.Integer; break;
+                case SqlDataType.Currency: dataType = CalDataType.Currency; break;
+                case SqlDataType.Decimal: dataType = CalDataType.Decimal; break;
+                case SqlDataType.Boolean: dataType = CalDataType.Boolean; break;
+                case SqlDataType.Date: dataType = CalDataType.Date; break;
+                case SqlDataType.DateTime:
+                case SqlDataType.DateTimeUTC:
+                case SqlDataType.DateTime:
+                case SqlDataType.DateTimeUTC:
                     dataType = CalDataType.Date; break;
-                case SqlDataType.TIME: dataType = CalDataType.Time; break;
-                case SqlDataType.BINARY: dataType = CalDataType.Binary; break;
-                case SqlDataType.UNIQUEIDENTIFIER: dataType = CalDataType.Guid; break;
+                case SqlDataType.Time: dataType = CalDataType.Time; break;
+                case SqlDataType.Binary: dataType = CalDataType.Binary; break;
+                case SqlDataType.GUID: dataType = CalDataType.GUID; break;
                 default: dataType = CalDataType.String; break;
             }
             /// required to catch very edge case when a DWH uses Decimal to store money
@@ -447,7 +447,7 @@ namespace galrarix.Schema.Field
             {
                 if (sqlRawDataType.ToLower().Contains("binary")
                     || sqlRawDataType.ToLower().Contains("varbyte"))
-                    sqlDataType = SqlDataType.BINARY;
+                    sqlDataType = SqlDataType.Binary;
             }
             return dataType;
         }
@@ -459,7 +459,7 @@ namespace galrarix.Schema.Field
                 case CalDataType.Decimal:
                 case CalDataType.Currency:
                 case CalDataType.Boolean:
-                case CalDataType.Percent:
+                case CalDataType.Percentage:
                     return true;
             }
             return false;
@@ -470,7 +470,7 @@ namespace galrarix.Schema.Field
             {
                 case CalDataType.Date:
                 case CalDataType.DateTime:
-                case CalDataType.DateTimeNoOffset:
+                case CalDataType.DateTime:
                     return true;
             }
             return false;
@@ -507,81 +507,81 @@ namespace galrarix.Schema.Field
             if (typeHint.StartsWith("int"))
             {
                 this.dataType = galrarix.Schema.Field.CalDataType.Integer;
-                this.sql.dataType = galrarix.Schema.Field.SqlDataType.INT;
+                this.sql.dataType = galrarix.Schema.Field.SqlDataType.Integer;
                 this.sql.orginal.dataType = "int";
             }
             else if (typeHint.StartsWith("bigint"))
             {
                 this.dataType = galrarix.Schema.Field.CalDataType.Integer;
-                this.sql.dataType = galrarix.Schema.Field.SqlDataType.INT;
+                this.sql.dataType = galrarix.Schema.Field.SqlDataType.Integer;
                 this.sql.orginal.dataType = "bigint";
             }
             else if (typeHint.StartsWith("tinyint"))
             {
                 this.dataType = galrarix.Schema.Field.CalDataType.Integer;
-                this.sql.dataType = galrarix.Schema.Field.SqlDataType.INT;
+                this.sql.dataType = galrarix.Schema.Field.SqlDataType.Integer;
                 this.sql.orginal.dataType = "bigint";
             }
             else if (typeHint.StartsWith("float")
                   || typeHint.StartsWith("num" ))
             {
                 this.dataType = galrarix.Schema.Field.CalDataType.Decimal;
-                this.sql.dataType = galrarix.Schema.Field.SqlDataType.DECIMAL;
+                this.sql.dataType = galrarix.Schema.Field.SqlDataType.Decimal;
                 this.sql.orginal.dataType = "float";
             }
             else if (typeHint.StartsWith("real"))
             {
                 this.dataType = galrarix.Schema.Field.CalDataType.Decimal;
-                this.sql.dataType = galrarix.Schema.Field.SqlDataType.DECIMAL;
+                this.sql.dataType = galrarix.Schema.Field.SqlDataType.Decimal;
                 this.sql.orginal.dataType = "real";
             }
             else if (typeHint.StartsWith("dec"))
             {
                 this.dataType = galrarix.Schema.Field.CalDataType.Decimal;
-                this.sql.dataType = galrarix.Schema.Field.SqlDataType.DECIMAL;
+                this.sql.dataType = galrarix.Schema.Field.SqlDataType.Decimal;
                 this.sql.orginal.dataType = "decimal";
             }
             else if (typeHint.StartsWith("money"))
             {
                 this.dataType = galrarix.Schema.Field.CalDataType.Currency;
-                this.sql.dataType = galrarix.Schema.Field.SqlDataType.DECIMAL;
+                this.sql.dataType = galrarix.Schema.Field.SqlDataType.Decimal;
                 this.sql.orginal.dataType = "money";
             }
             else if (typeHint.StartsWith("datetime2"))
             {
                 this.dataType = galrarix.Schema.Field.CalDataType.DateTime;
-                this.sql.dataType = galrarix.Schema.Field.SqlDataType.DATETIME;
+                this.sql.dataType = galrarix.Schema.Field.SqlDataType.DateTime;
                 this.sql.orginal.dataType = "datetime2";
             }
             else if (typeHint.StartsWith("datetimeutc"))
             {
                 this.dataType = galrarix.Schema.Field.CalDataType.DateTime;
-                this.sql.dataType = galrarix.Schema.Field.SqlDataType.DATETIMEUTC;
+                this.sql.dataType = galrarix.Schema.Field.SqlDataType.DateTimeUTC;
                 this.sql.orginal.dataType = "datetime";
             }
             else if (typeHint.StartsWith("datetime"))
             {
                 this.dataType = galrarix.Schema.Field.CalDataType.DateTime;
-                this.sql.dataType = galrarix.Schema.Field.SqlDataType.DATETIME;
+                this.sql.dataType = galrarix.Schema.Field.SqlDataType.DateTime;
                 this.sql.orginal.dataType = "datetime";
             }
             else if (typeHint.StartsWith("date"))
             {
                 this.dataType = galrarix.Schema.Field.CalDataType.Date;
-                this.sql.dataType = galrarix.Schema.Field.SqlDataType.DATE;
+                this.sql.dataType = galrarix.Schema.Field.SqlDataType.Date;
                 this.sql.orginal.dataType = "date";
             }
             else if (typeHint.StartsWith("xml"))
             {
                 this.dataType = galrarix.Schema.Field.CalDataType.String;
-                this.sql.dataType = galrarix.Schema.Field.SqlDataType.XML;
+                this.sql.dataType = galrarix.Schema.Field.SqlDataType.Xml;
                 this.sql.orginal.dataType = "xml";
                 this.sql.length = -1;
             }
             else if (typeHint.StartsWith("period"))
             {
                 this.dataType = galrarix.Schema.Field.CalDataType.Period;
-                this.sql.dataType = galrarix.Schema.Field.SqlDataType.INT;
+                this.sql.dataType = galrarix.Schema.Field.SqlDataType.Integer;
                 this.sql.orginal.dataType = "int";
                 // A Period is stored in SQL as int with length 7, which lies inside the 6 to 8
                 // range that TreeNodeSet accepts for periods.
@@ -590,8 +590,8 @@ namespace galrarix.Schema.Field
             else if (typeHint.StartsWith("guid")
                   || typeHint.Equals("uniqueidentifier"))
             {
-                this.dataType = galrarix.Schema.Field.CalDataType.Guid;
-                this.sql.dataType = galrarix.Schema.Field.SqlDataType.UNIQUEIDENTIFIER;
+                this.dataType = galrarix.Schema.Field.CalDataType.GUID;
+                this.sql.dataType = galrarix.Schema.Field.SqlDataType.GUID;
                 this.sql.orginal.dataType = "uniqueidentifier";
                 this.sql.length = 0;
             }
@@ -638,7 +638,7 @@ namespace galrarix.Schema.Field
                     this.sql.length = galrarix.Library.Data.ValInt(typeHint);
                 }
                 this.dataType = galrarix.Schema.Field.CalDataType.String;
-                this.sql.dataType = galrarix.Schema.Field.SqlDataType.CHAR;
+                this.sql.dataType = galrarix.Schema.Field.SqlDataType.Char;
             }
             else
                 return false;
@@ -870,11 +870,11 @@ namespace galrarix.Schema.Field
                             //
                             if (this.dataTypeBase == CalDataTypeBase.String)
                             {
-                                if (this.sql.dataType == SqlDataType.DATE
-                                    || this.sql.dataType == SqlDataType.DATETIME
-                                    || this.sql.dataType == SqlDataType.DATETIME2
-                                    || this.sql.dataType == SqlDataType.DATETIMEOFFSET
-                                    || this.sql.dataType == SqlDataType.DATETIMEUTC
+                                if (this.sql.dataType == SqlDataType.Date
+                                    || this.sql.dataType == SqlDataType.DateTime
+                                    || this.sql.dataType == SqlDataType.DateTime
+                                    || this.sql.dataType == SqlDataType.DateTimeUTC
+                                    || this.sql.dataType == SqlDataType.DateTimeUTC
                                     )
                                 {
                                     node.ForeColor = Color.Red;
@@ -883,8 +883,8 @@ namespace galrarix.Schema.Field
                             }
                             if (this.dataType == CalDataType.Period)
                             {
-                                if(   this.sql.dataType != SqlDataType.CHAR 
-                                    && this.sql.dataType != SqlDataType.INT)
+                                if(   this.sql.dataType != SqlDataType.Char 
+                                    && this.sql.dataType != SqlDataType.Integer)
                                 {
                                     node.ForeColor = Color.Red;
                                     node.Text += "  (Data type mismatch on Period, SQL must be Char or Int)";
@@ -909,8 +909,8 @@ namespace galrarix.Schema.Field
                             }
                             // The ValueList check only runs when there is no Number or Financial
                             // to CHAR mismatch, so at most one of these two warnings appears.
-                            if ((this.dataTypeBase == CalDataTypeBase.Number || this.dataTypeBase == CalDataTypeBase.Financial)
-                                && this.sql.dataType == SqlDataType.CHAR)
+                            if ((this.dataTypeBase == CalDataTypeBase.Number || this.dataTypeBase == CalDataTypeBase.Number)
+                                && this.sql.dataType == SqlDataType.Char)
                             {
                                 node.ForeColor = Color.Red;
                                 node.Text += "  (Data type mismatch on SQL Char)";
@@ -942,13 +942,13 @@ namespace galrarix.Schema.Field
                             //
                             // data type match - SQLDataType
                             //
-                            if(this.sql.dataType == SqlDataType.NONE)
+                            if(this.sql.dataType == SqlDataType.None)
                             {
                                 switch(this.dataTypeBase)
                                 {
                                     case CalDataTypeBase.Date:
                                     case CalDataTypeBase.Number:
-                                    case CalDataTypeBase.Financial:
+                                    case CalDataTypeBase.Number:
                                     case CalDataTypeBase.String:
                                         if(this.sql.orginal.dataType.StartsWith("collection", StringComparison.OrdinalIgnoreCase))
                                         {
@@ -1033,7 +1033,7 @@ namespace galrarix.Schema.Field
                         //
                         if (this.comment.Contains("<ApiSyncDeltaDriver>"))
                         {
-                            if (this.dataTypeBase == CalDataTypeBase.Number || this.dataTypeBase == CalDataTypeBase.Financial)
+                            if (this.dataTypeBase == CalDataTypeBase.Number || this.dataTypeBase == CalDataTypeBase.Number)
                             {
                                 node.BackColor = Color.PeachPuff;
                             }
@@ -1208,13 +1208,13 @@ namespace galrarix.Schema.Field
                     case Category.Column:
                         switch (this.dataType)
                         {
-                            case CalDataType.NotSet: i = "Field"; break;
+                            case CalDataType.None: i = "Field"; break;
                             case CalDataType.String:
                                 i = "Field_String";
                                 // XML and TEXT icons take precedence over YesNo and variant
                                 // detection for strings.
-                                if (this.sql.dataType == SqlDataType.XML) i = "Field_XML";
-                                else if (this.sql.dataType == SqlDataType.TEXT) i = "Field_Text";
+                                if (this.sql.dataType == SqlDataType.Xml) i = "Field_XML";
+                                else if (this.sql.dataType == SqlDataType.Text) i = "Field_Text";
                                 else
                                 {
                                     if (this.behaviour.filter.validationMethod == FilterValidationMethod.YesNo) i = "Field_YesNo";
@@ -1235,20 +1235,20 @@ namespace galrarix.Schema.Field
                                 break;
                             case CalDataType.Decimal: i = "Field_Number"; break;
                             case CalDataType.Currency: i = "Field_Currency"; break;
-                            case CalDataType.Percent: i = "Field_Percent"; break;
+                            case CalDataType.Percentage: i = "Field_Percent"; break;
                             case CalDataType.Date: i = "Field_Date"; break;
                             case CalDataType.DateTime: i = "Field_DateTime"; break;
-                            case CalDataType.DateTimeNoOffset: i = "Field_DateTime"; break;
+                            case CalDataType.DateTime: i = "Field_DateTime"; break;
                             case CalDataType.Time: i = "Field_Time"; break;
-                            case CalDataType.TimeSpan: i = "Field_Time"; break;
+                            case CalDataType.Time: i = "Field_Time"; break;
                             case CalDataType.Period: i = "Field_Period"; break;
                             case CalDataType.Binary: i = "Field"; break;
-                            case CalDataType.Picture: i = "Field_Picture"; break;
-                            case CalDataType.Sound: i = "Field_Sound"; break;
-                            case CalDataType.Guid: i = "Field_ID"; break;
-                            case CalDataType.PercentComplete: i = "Global"; break;
-                            case CalDataType.Image: i = "Field_Picture"; break;
-                            case CalDataType.CalendarYearWeek: i = "VisualStudio"; break;
+                            case CalDataType.BinaryPicture: i = "Field_Picture"; break;
+                            case CalDataType.BinarySound: i = "Field_Sound"; break;
+                            case CalDataType.GUID: i = "Field_ID"; break;
+                            case CalDataType.Percentage: i = "Global"; break;
+                            case CalDataType.BinaryPicture: i = "Field_Picture"; break;
+                            case CalDataType.Period: i = "VisualStudio"; break;
                             case CalDataType.Boolean: if (this.behaviour.filter.validationMethod == FilterValidationMethod.YesNo) i = "Field_YesNo"; else i = "Field_Boolean"; break;
                             default: i = "Field"; break;
                         };

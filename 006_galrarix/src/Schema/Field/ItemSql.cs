@@ -423,7 +423,7 @@ namespace galrarix.Schema.Field
 
             switch (cdata)
             {
-                case CalDataType.vartext:
+                case CalDataType.String:
                     {
                         // SU60 MySQL SIZEOF(nvarchar(max)) 65535 store "text"
                         if (hints.Length > 0 && hints.ToLower().Contains("text"))
@@ -449,116 +449,116 @@ namespace galrarix.Schema.Field
                         }
                         // Whatever raw type the hints picked, the logical kind reported is always
                         // nvarchar.
-                        return SqlDataType.nvarchar;
+                        return SqlDataType.Char;
                     }
 
-                case CalDataType.integer:
+                case CalDataType.Integer:
                     {
                         rawDataType = "int";
-                        return SqlDataType.int32;
+                        return SqlDataType.Integer;
                     }
 
-                case CalDataType.numeric:
+                case CalDataType.Decimal:
                     {
                         rawDataType = "float";
-                        return SqlDataType.float64;
+                        return SqlDataType.Decimal;
                     }
 
-                case CalDataType.qdecimal:
+                case CalDataType.Decimal:
                     {
                         rawDataType = "decimal";
                         // The raw name stays "decimal" while the logical kind is float64, so the
                         // two outputs differ for this case.
-                        return SqlDataType.float64;
+                        return SqlDataType.Decimal;
                     }
 
-                case CalDataType.money:
+                case CalDataType.Currency:
                     {
                         rawDataType = "money";
-                        return SqlDataType.money;
+                        return SqlDataType.Currency;
                     }
 
-                case CalDataType.logical:
+                case CalDataType.Boolean:
                     {
                         rawDataType = "bit";
-                        return SqlDataType.boolean;
+                        return SqlDataType.Boolean;
                     }
 
-                case CalDataType.vardate:
+                case CalDataType.Date:
                     {
                         rawDataType = "date";
-                        return SqlDataType.date;
+                        return SqlDataType.Date;
                     }
 
-                case CalDataType.vardatetime:
+                case CalDataType.DateTime:
                     {
                         // This "UTC" test is case-sensitive, unlike the vartext hints, which are
                         // lowercased first; "utc" in the hints gives plain datetime.
                         if (hints.Contains("UTC"))
                         {
                             rawDataType = "datetimeutc";
-                            return SqlDataType.datetimeutc;
+                            return SqlDataType.DateTimeUTC;
                         }
                         rawDataType = "datetime";
-                        return SqlDataType.datetime;
+                        return SqlDataType.DateTime;
                     }
 
-                case CalDataType.UTCvardatetime:
+                case CalDataType.DateTimeUtc:
                     {
                         rawDataType = "datetimeutc";
-                        return SqlDataType.datetimeutc;
+                        return SqlDataType.DateTimeUTC;
                     }
 
-                case CalDataType.microvardatetime:
-                case CalDataType.filetime:
+                case CalDataType.DateTime:
+                case CalDataType.DateTime:
                     {
                         if (hints.Contains("UTC"))
                         {
                             rawDataType = "datetimeutc";
-                            return SqlDataType.datetimeutc;
+                            return SqlDataType.DateTimeUTC;
                         }
                         rawDataType = "datetime";
-                        return SqlDataType.datetime;
+                        return SqlDataType.DateTime;
                     }
 
-                case CalDataType.cid:
+                case CalDataType.GUID:
                     {
                         rawDataType = "int";
-                        return SqlDataType.int32;
+                        return SqlDataType.Integer;
                     }
 
-                case CalDataType.guid64:
+                case CalDataType.GUID:
                     {
                         rawDataType = "uniqueidentifier";
-                        return SqlDataType.guid;
+                        return SqlDataType.GUID;
                     }
 
-                case CalDataType.record:
+                case CalDataType.String:
                     {
                         rawDataType = "nvarchar";
-                        return SqlDataType.nvarchar;
+                        return SqlDataType.Char;
                     }
 
-                case CalDataType.Fxml:
+                case CalDataType.String:
                     {
                         rawDataType = "nvarchar";
-                        return SqlDataType.nvarchar;
+                        return SqlDataType.Char;
                     }
 
-                case CalDataType.bitmap:
-                case CalDataType.imprint:
-                case CalDataType.document:
-                case CalDataType.externalfunc:
-                case CalDataType.Fxform:
+                case CalDataType.BinaryPicture:
+                case CalDataType.Binary:
+                case CalDataType.BinaryDocument:
+                case CalDataType.String:
+                case CalDataType.String:
                     {
                         rawDataType = "varbinary(max)";
-                        return SqlDataType.blob;
+                        return SqlDataType.Binary;
                     }
             }
             // Any CalDataType not listed in the switch falls through to nvarchar(max) with logical
             // kind nvarchar.
             rawDataType = "nvarchar(max)";
-            return SqlDataType.nvarchar;
+            return SqlDataType.Char;
         }
 
         // SCSC METHOD FUNCTION 13154// SCID FUNCTION 10457:  FUNCTION GetDataTypeBasedOnSqlDataType
@@ -575,7 +575,7 @@ namespace galrarix.Schema.Field
             if (buffer.Length == 0)
             {
                 // An empty or all-whitespace name gives unknow before any other test runs.
-                return SqlDataType.unknow;
+                return SqlDataType.None;
             }
 
             // CHECK TO SEE IF THIS IS AN ACCESS DATE OR TIME DATATYPE OR SIMILAR SQL DATATYPE
@@ -616,7 +616,7 @@ namespace galrarix.Schema.Field
             {
                 // The lists are checked in order and the first match wins, so moving a list
                 // changes which kind a shared name gets.
-                return SqlDataType.nvarchar;
+                return SqlDataType.Char;
             }
 
             // LOGICAL DATATYPE TO COVER ALPHANUMERIC DATABASE VENDORS
@@ -625,7 +625,7 @@ namespace galrarix.Schema.Field
             {
                 // SQL 2005 nvarchar(max)
                 // MySQL nvarchar(65535)
-                return SqlDataType.textalpha;
+                return SqlDataType.Char;
             }
 
             // LOGICAL DATATYPE TO COVER ANY_INT SIGNED AND UNSIGNED COMMA
@@ -639,7 +639,7 @@ namespace galrarix.Schema.Field
             {
                 // Signed, unsigned and 64-bit integer names all report int32 here, along with
                 // "byte", "cid" and the serial types.
-                return SqlDataType.int32;
+                return SqlDataType.Integer;
             }
 
             // LOGICAL DATATYPE ADDITIONAL FOR INTERVAL OR DURATION
@@ -648,7 +648,7 @@ namespace galrarix.Schema.Field
             {
                 // Interval and duration units are stored as a whole number, so they also report
                 // int32.
-                return SqlDataType.int32;
+                return SqlDataType.Integer;
             }
 
             // LOGICAL DATATYPE TO COVER ANY FLOAT
@@ -657,28 +657,28 @@ namespace galrarix.Schema.Field
                 "numeric", "float", "binary_float", "real", "single", "double", "double precision", "binary_double",
                 "decimal", "dec", "real", "varnumeric", "decfloat", "double precision", "smalldecimal"}))
             {
-                return SqlDataType.float64;
+                return SqlDataType.Decimal;
             }
 
             // LOGICAL DATATYPE TO COVER MONEY
             if (Strings.MatchFoundInList(buffer, true, new string[]{
                 "currency", "money", "smallmoney"}))
             {
-                return SqlDataType.money;
+                return SqlDataType.Currency;
             }
 
             // LOGICAL DATATYPE TO COVER ANY BOOLEAN
             if (Strings.MatchFoundInList(buffer, true, new string[]{
                 "boolean", "bit", "logical", "bool"}))
             {
-                return SqlDataType.boolean;
+                return SqlDataType.Boolean;
             }
 
             // LOGICAL DATATYPE TO COVER ANY DATES.
             if (Strings.MatchFoundInList(buffer, true, new string[]{
                 "date", "dbdate"}))
             {
-                return SqlDataType.date;
+                return SqlDataType.Date;
             }
 
             // LOGICAL DATATYPE TO COVER ANY TIMESTAMP - 600 800 900 1000
@@ -687,42 +687,42 @@ namespace galrarix.Schema.Field
             {
                 // Timestamps with and without a time zone both report datetime here; only
                 // "datetimeoffset" reaches the offset kind below.
-                return SqlDataType.datetime;
+                return SqlDataType.DateTime;
             }
 
             // LOGICAL DATATYPE TO COVER ANY TIMESTAMP WITH TIME ZONE - 600 1000
             if (Strings.MatchFoundInList(buffer, true, new string[]{
                 "datetimeoffset"}))
             {
-                return SqlDataType.datetimeoffset;
+                return SqlDataType.DateTimeUTC;
             }
 
             // LOGICAL DATATYPE TO COVER SMALLDATETIME - 600 900 1000
             if (Strings.MatchFoundInList(buffer, true, new string[]{
                 "smalldatetime", "seconddate"}))
             {
-                return SqlDataType.smalldatetime;
+                return SqlDataType.DateTimeSmall;
             }
 
             // LOGICAL DATATYPE TO COVER ANY TIMES - 600 900 1000
             if (Strings.MatchFoundInList(buffer, true, new string[]{
                 "time", "dbtime", "utctime", "reltime", "time without time zone", "time with time zone"}))
             {
-                return SqlDataType.time;
+                return SqlDataType.Time;
             }
 
             // MANAGED V600 SPECIAL BINARY DATATYPE BOB BLOBs
             if (Strings.MatchFoundInList(buffer, true, new string[]{
                 "image", "blob", "longblob", "binary", "longbinary", "longvarbinary", "varbinary", "varbyte", "raw", "longraw", "bintext"}))
             {
-                return SqlDataType.blob;
+                return SqlDataType.Binary;
             }
 
             // LOGICAL DATATYPE TO COVER ELEVATOR TIME
             if (Strings.MatchFoundInList(buffer, true, new string[]{
                 "dbtimestamp"}))
             {
-                return SqlDataType.datetime;
+                return SqlDataType.DateTime;
             }
 
             // LOGICAL DATATYPE TO COVER ELEVATOR TIME
@@ -730,7 +730,7 @@ namespace galrarix.Schema.Field
                 "timestamp", "rowversion"}))
             {
                 // SQL SERVER TIMESTAMP
-                return SqlDataType.int32;
+                return SqlDataType.Integer;
             }
 
             // LOGICAL DATATYPE TO COVER ANY GEOGRAPHY
@@ -738,14 +738,14 @@ namespace galrarix.Schema.Field
                 "geography"}))
             {
 
-                return SqlDataType.blob;
+                return SqlDataType.Binary;
             }
 
             // LOGICAL DATATYPE TO COVER ANY GEOMETRY
             if (Strings.MatchFoundInList(buffer, true, new string[]{
                 "geometry"}))
             {
-                return SqlDataType.blob;
+                return SqlDataType.Binary;
             }
            
             // LOGICAL DATATYPE TO COVER GEOMETRY ALPHANUMERICS
@@ -754,21 +754,21 @@ namespace galrarix.Schema.Field
                 "alphanum",
                 "st_geometry", "st_point", "st_pointz"}))
             {
-                return SqlDataType.nvarchar;
+                return SqlDataType.Char;
             }
 
             // LOGICAL DATATYPE TO COVER GEOMETRY ALPHANUMERICS
             if (Strings.MatchFoundInList(buffer, true, new string[]{
                 "st_geometry"}))
             {
-                return SqlDataType.textalpha;
+                return SqlDataType.Char;
             }
        
             // LOGICAL DATATYPE TO COVER ANY UNIQUE_GUID 128BITS
             if (Strings.MatchFoundInList(buffer, true, new string[]{
                 "uniqueidentifier", "guid"}))
             {
-                return SqlDataType.guid;
+                return SqlDataType.GUID;
             }
 
             // LOGICAL DATATYPE TO COVER POLYMORPHIC VARIANTS
@@ -777,42 +777,42 @@ namespace galrarix.Schema.Field
             {
                 // The COM placeholder names in this list match here first, so they report nvarchar
                 // rather than the unknow given further down.
-                return SqlDataType.nvarchar;
+                return SqlDataType.Char;
             }
 
             // LOGICAL DATATYPE TO COVER ANY XML DATATYPE ALSO XMLTYPE 421
             if (Strings.MatchFoundInList(buffer, true, new string[]{
                 "xml", "xmltype"}))
             {
-                return SqlDataType.xml;
+                return SqlDataType.Xml;
             }
 
             // ORACLE 421 ENUM DATATYPE RETURN NVARCHAR
             if (Strings.MatchFoundInList(buffer, true, new string[]{
                 "enum"}))
             {
-                return SqlDataType.nvarchar;
+                return SqlDataType.Char;
             }
 
             // ORACLE 421 ANYDATA DATATYPE RETURN NVARCHAR
             if (Strings.MatchFoundInList(buffer, true, new string[]{
                 "anydata", "bfile"}))
             {
-                return SqlDataType.nvarchar;
+                return SqlDataType.Char;
             }
 
             // COM VARIANT PLACEHOLDER DATATYPES RETURN UNKNOWN
             if (Strings.MatchFoundInList(buffer, true, new string[]{
                 "empty", "error", "idispatch", "iunknown"}))
             {
-                return SqlDataType.unknow;
+                return SqlDataType.None;
             }
 
             // LOGICAL DATATYPE TO COVER EXTERNAL ENTITY RETURN NVARCHAR
             if (Strings.MatchFoundInList(buffer, true, new string[]{
                 "lookupdesc"}))
             {
-                return SqlDataType.nvarchar;
+                return SqlDataType.Char;
             }
 
             // LOGICAL DATATYPE TO COVER ANYTHING CONTAINING char ANYTIME AS ALPHANUMERIC SMALLEST ENUMERATION
@@ -820,7 +820,7 @@ namespace galrarix.Schema.Field
             {
                 // This substring test is a late catch-all, so it only sees names such as "bpchar"
                 // that none of the exact lists above took.
-                return SqlDataType.nvarchar;
+                return SqlDataType.Char;
             }
 
             if (buffer.ToLower().StartsWith("period(")) // period(timestamp with time zone)
@@ -829,33 +829,33 @@ namespace galrarix.Schema.Field
                 // before the plain timestamp test, or it would report datetime.
                 if (buffer.ToLower().Contains("timestamp") && buffer.ToLower().Contains("zone"))
                 {
-                    return SqlDataType.datetimeoffset;
+                    return SqlDataType.DateTimeUTC;
                 }
 
                 if (buffer.ToLower().Contains("timestamp"))
                 {
-                    return SqlDataType.datetime;
+                    return SqlDataType.DateTime;
                 }
 
                 if (buffer.ToLower().Contains("time"))
                 {
-                    return SqlDataType.time;
+                    return SqlDataType.Time;
                 }
 
                 // A "period(" name with no timestamp or time inside reports date.
-                return SqlDataType.date;
+                return SqlDataType.Date;
             }
 
             if (Strings.MatchFoundInList(buffer, true, new string[]{
                 "timestamp_ntz"}))
             {
-                return SqlDataType.datetime;
+                return SqlDataType.DateTime;
             }
 
             if (Strings.MatchFoundInList(buffer, true, new string[]{
                 "timestamp_tz", "timestamp_ltz"}))
             {
-                return SqlDataType.datetimeoffset;
+                return SqlDataType.DateTimeUTC;
             }
 
             // LOGICAL DATATYPE TO COVER ANY CASE UTC TIMESTAMP LEFT AS LAST CATCH BEFORE ELVATOR CATCH.
@@ -864,7 +864,7 @@ namespace galrarix.Schema.Field
                 // The UTC forms are tested before the general datetime prefix test, since
                 // "datetimeutc" also starts with "datetime" and would otherwise report plain
                 // datetime.
-                return SqlDataType.datetimeoffset;
+                return SqlDataType.DateTimeUTC;
             }
 
             // LOGICAL DATATYPE TO COVER ELEVATOR TIME !!
@@ -872,12 +872,12 @@ namespace galrarix.Schema.Field
             if ((buffer.ToLower().StartsWith("datetime")) || (buffer.ToLower().EndsWith("datetime")))
             {
                 // Any other name that starts or ends with "datetime" reports datetime.
-                return SqlDataType.datetime;
+                return SqlDataType.DateTime;
             }
 
 
             // Names that no test recognises report unknow, the same result as an empty name.
-            return SqlDataType.unknow;
+            return SqlDataType.None;
 
         }
     }

@@ -1148,7 +1148,7 @@ namespace galrarix.Schema.Field
 
                                 // Binary fields other than images are left out in update and
                                 // insert modes.
-                                if (xitem.dataTypeBase == Core.Processor.Data.CalDataTypeBase.Binary && xitem.dataType != Library.MetaData.Type.CalImage && (queryItem.mode == Query.Command.QueryMode.Update || queryItem.mode == Query.Command.QueryMode.Insert))
+                                if (xitem.dataTypeBase == Core.Processor.Data.CalDataTypeBase.Binary && xitem.dataType != Library.MetaData.Type.CalImage && (queryItem.mode == Query.QueryMode.Writeback || queryItem.mode == Query.QueryMode.Writeback))
                                     {
                                     continue;
                                     }
@@ -1160,11 +1160,11 @@ namespace galrarix.Schema.Field
                                         }
                                     }
                                 //if it's a hidden link field that's mandatory for the report output then don't include it in the availaable fields
-                                if (xitem.behaviour.output.restrict == Query.Command.OutputRestrictions.Hide)
+                                if (xitem.behaviour.output.restrict == galrarix.Schema.Field.OutputRestrictions.Hide)
                                     {
                                     // Hidden-output fields that are mandatory select-type filters
                                     // are dropped from the available fields.
-                                    if (xitem.behaviour.filter.IsMandatory(queryItem.mode) && (xitem.behaviour.filter.restrict == Query.Command.FilterRestrictions.Select || xitem.behaviour.filter.restrict == Query.Command.FilterRestrictions.SelectSubSelect || xitem.behaviour.filter.restrict == Query.Command.FilterRestrictions.SelectXSelect))
+                                    if (xitem.behaviour.filter.IsMandatory(queryItem.mode) && (xitem.behaviour.filter.restrict == galrarix.Schema.Field.FilterRestrictions.Select || xitem.behaviour.filter.restrict == galrarix.Schema.Field.FilterRestrictions.SelectSubSelect || xitem.behaviour.filter.restrict == galrarix.Schema.Field.FilterRestrictions.SelectXSelect))
                                         {
                                         continue;
                                         }
@@ -1333,7 +1333,7 @@ namespace galrarix.Schema.Field
                                     }
                                 // Unlike the top level, any binary field is left out in update and
                                 // insert modes, images included.
-                                if (xitem.dataTypeBase == Core.Processor.Data.CalDataTypeBase.Binary && (queryItem.mode == Query.Command.QueryMode.Update || queryItem.mode == Query.Command.QueryMode.Insert))
+                                if (xitem.dataTypeBase == Core.Processor.Data.CalDataTypeBase.Binary && (queryItem.mode == Query.QueryMode.Writeback || queryItem.mode == Query.QueryMode.Writeback))
                                     {
                                     continue;
                                     }
@@ -1345,9 +1345,9 @@ namespace galrarix.Schema.Field
                                         }
                                     }
                                 //if it's a hidden link field that's mandatory for the report output then don't include it in the availaable fields
-                                if (xitem.behaviour.output.restrict == Query.Command.OutputRestrictions.Hide)
+                                if (xitem.behaviour.output.restrict == galrarix.Schema.Field.OutputRestrictions.Hide)
                                     {
-                                    if (xitem.behaviour.filter.IsMandatory(queryItem.mode) && (xitem.behaviour.filter.restrict == Query.Command.FilterRestrictions.Select || xitem.behaviour.filter.restrict == Query.Command.FilterRestrictions.SelectSubSelect || xitem.behaviour.filter.restrict == Query.Command.FilterRestrictions.SelectXSelect))
+                                    if (xitem.behaviour.filter.IsMandatory(queryItem.mode) && (xitem.behaviour.filter.restrict == galrarix.Schema.Field.FilterRestrictions.Select || xitem.behaviour.filter.restrict == galrarix.Schema.Field.FilterRestrictions.SelectSubSelect || xitem.behaviour.filter.restrict == galrarix.Schema.Field.FilterRestrictions.SelectXSelect))
                                         {
                                         continue;
                                         }

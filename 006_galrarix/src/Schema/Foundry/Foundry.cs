@@ -20,7 +20,7 @@ namespace galrarix.Schema.Foundry
         public int ordinal;
 
         [System.Xml.Serialization.XmlAttribute]
-        public galrarix.Schema.Field.SqlDataType sqlDataType = galrarix.Schema.Field.SqlDataType.char_;
+        public galrarix.Schema.Field.SqlDataType sqlDataType = galrarix.Schema.Field.SqlDataType.Char;
 
         [System.Xml.Serialization.XmlAttribute]
         public int length;
@@ -357,16 +357,16 @@ namespace galrarix.Schema.Foundry
             if (op == FilterOperator.Equal) {
                 return "=";
             }
-            else if (op == FilterOperator.GreaterThan) {
+            else if (op == FilterOperator.Greater) {
                 return ">";
             }
-            else if (op == FilterOperator.GreaterThanOrEqual) {
+            else if (op == FilterOperator.GreaterEqual) {
                 return ">=";
             }
-            else if (op == FilterOperator.LessThan) {
+            else if (op == FilterOperator.Less) {
                 return "<";
             }
-            else if (op == FilterOperator.LessThanOrEqual) {
+            else if (op == FilterOperator.LessEqual) {
                 return "<=";
             }
             else if (op == FilterOperator.NotEqual) {
@@ -384,16 +384,16 @@ namespace galrarix.Schema.Foundry
                 return FilterOperator.Equal;
             }
             else if (value.Trim().Equals(">")) {
-                return FilterOperator.GreaterThan;
+                return FilterOperator.Greater;
             }
             else if (value.Trim().Equals(">=")) {
-                return FilterOperator.GreaterThanOrEqual;
+                return FilterOperator.GreaterEqual;
             }
             else if (value.Trim().Equals("<")) {
-                return FilterOperator.LessThan;
+                return FilterOperator.Less;
             }
             else if (value.Trim().Equals("<=")) {
-                return FilterOperator.LessThanOrEqual;
+                return FilterOperator.LessEqual;
             }
             else if (value.Trim().Equals("<>")) {
                 return FilterOperator.NotEqual;
@@ -434,7 +434,7 @@ namespace galrarix.Schema.Foundry
         public string folderName = "";
 
         [System.Xml.Serialization.XmlAttribute]
-        public CalDataType dataType = CalDataType.Alpha;
+        public CalDataType dataType = CalDataType.String;
 
         [System.Xml.Serialization.XmlAttribute]
         public bool isCalculated;

@@ -223,11 +223,11 @@ namespace galrarix.Schema.Import
                         #region ... Special Cases ..
                         // On DB2 and AS400 these type names override the generic mapping. This has
                         // to happen before the calculated type is derived from sql.dataType.
-                        if ((connDetails.platform == galrarix.Connection.Platform.DB2) || (connDetails.platform == galrarix.Connection.Platform.AS400))
+                        if ((connDetails.platform == galrarix.Connection.Platform.Db2) || (connDetails.platform == galrarix.Connection.Platform.Db2))
                         {
                             if (f.sql.orginal.dataType.Equals("LONG", StringComparison.OrdinalIgnoreCase))
                             {
-                                f.sql.dataType = galrarix.Schema.Field.SqlDataType.DateTimeOffset;
+                                f.sql.dataType = galrarix.Schema.Field.SqlDataType.DateTimeUTC;
                             }
                             if (f.sql.orginal.dataType.Equals("DATE", StringComparison.OrdinalIgnoreCase))
                             {
@@ -243,11 +243,11 @@ namespace galrarix.Schema.Import
                         #region ... Special Cases ..
                         // A period column mapped to Date or TimeStamp is shown as a timestamp in
                         // the report layer, whichever base type it has.
-                        if ((f.sql.dataType == galrarix.Schema.Field.SqlDataType.Date) || (f.sql.dataType == galrarix.Schema.Field.SqlDataType.TimeStamp))
+                        if ((f.sql.dataType == galrarix.Schema.Field.SqlDataType.Date) || (f.sql.dataType == galrarix.Schema.Field.SqlDataType.DateTime))
                         {
                             if (f.sql.orginal.dataType.StartsWith("period(", StringComparison.OrdinalIgnoreCase))
                             {
-                                f.dataType = galrarix.Schema.Field.CalDataType.TimeStamp;
+                                f.dataType = galrarix.Schema.Field.CalDataType.DateTime;
                             }
                         }
 
@@ -263,7 +263,7 @@ namespace galrarix.Schema.Import
                         {
                             if (f.sql.orginal.dataType.Equals("datetimeoffset"))
                             {
-                                f.dataType = galrarix.Schema.Field.CalDataType.TimeStamp;
+                                f.dataType = galrarix.Schema.Field.CalDataType.DateTime;
                             }
                             else
                             {
@@ -271,14 +271,14 @@ namespace galrarix.Schema.Import
                                 // text and totalled only as a count of distinct values.
                                 if (f.sql.orginal.dataType.Equals("geography", StringComparison.OrdinalIgnoreCase))
                                 {
-                                    f.dataType = galrarix.Schema.Field.CalDataType.Text;
+                                    f.dataType = galrarix.Schema.Field.CalDataType.String;
                                     f.behaviour.output.showTotals = galrarix.Schema.Field.OutputShowTotal.CountDistinct;
                                 }
                                 else
                                 {
                                     if (f.sql.orginal.dataType.Equals("geometry", StringComparison.OrdinalIgnoreCase))
                                     {
-                                        f.dataType = galrarix.Schema.Field.CalDataType.Text;
+                                        f.dataType = galrarix.Schema.Field.CalDataType.String;
                                         f.behaviour.output.showTotals = galrarix.Schema.Field.OutputShowTotal.CountDistinct;
                                     }
                                 }
@@ -315,12 +315,12 @@ namespace galrarix.Schema.Import
                                 // value starts at 39.
                                 f1.sql.name = "cast(substr(cast({_Table.Alias}." + f1.sql.name + " as varchar(72)),03,32) as timestamp)";
                                 f1.sql.orginal.dataType = "timestamp";
-                                f1.sql.dataType = galrarix.Schema.Field.SqlDataType.TimeStamp;
+                                f1.sql.dataType = galrarix.Schema.Field.SqlDataType.DateTime;
                                 list.Add(f1);
 
                                 f2.sql.name = "cast(substr(cast({_Table.Alias}." + f2.sql.name + " as varchar(72)),39,32) as timestamp)";
                                 f2.sql.orginal.dataType = "timestamp";
-                                f2.sql.dataType = galrarix.Schema.Field.SqlDataType.TimeStamp;
+                                f2.sql.dataType = galrarix.Schema.Field.SqlDataType.DateTime;
                                 list.Add(f2);
 
                             }
@@ -347,13 +347,13 @@ namespace galrarix.Schema.Import
                                 // while the calculated type is Time.
                                 f1.sql.name = "cast(substr(cast({_Table.Alias}." + f1.sql.name + " as varchar(48)),03,21) as time)";
                                 f1.sql.orginal.dataType = "time";
-                                f1.sql.dataType = galrarix.Schema.Field.SqlDataType.TimeStamp;
+                                f1.sql.dataType = galrarix.Schema.Field.SqlDataType.DateTime;
                                 f1.dataType = galrarix.Schema.Field.CalDataType.Time;
                                 list.Add(f1);
 
                                 f2.sql.name = "cast(substr(cast({_Table.Alias}." + f2.sql.name + " as varchar(48)),28,21) as time)";
                                 f2.sql.orginal.dataType = "time";
-                                f2.sql.dataType = galrarix.Schema.Field.SqlDataType.TimeStamp;
+                                f2.sql.dataType = galrarix.Schema.Field.SqlDataType.DateTime;
                                 f2.dataType = galrarix.Schema.Field.CalDataType.Time;
                                 list.Add(f2);
 
@@ -393,7 +393,7 @@ namespace galrarix.Schema.Import
                             // It holds the raw text of the period as a 75-character varchar.
                             galrarix.Schema.Field.Item f3 = f.Clone(true);
                             f3.description.xntext += " (Period)";
-                            f3.dataType = galrarix.Schema.Field.CalDataType.Text;
+                            f3.dataType = galrarix.Schema.Field.CalDataType.String;
                             f3.sql.dataType = galrarix.Schema.Field.SqlDataType.Text;
                             f3.sql.length = 75;
                             f3.sql.orginal.dataType = "varchar";
@@ -530,7 +530,7 @@ namespace galrarix.Schema.Import
                         // For Excel and CSV sources the name is always wrapped in the connection's
                         // prefix and suffix, since sheet column names can hold spaces. Plain OLE
                         // DB is wrapped only when a prefix is set.
-                        if ((connDetails.platform == galrarix.Connection.Platform.ExcelXLSX) || 
+                        if ((connDetails.platform == galrarix.Connection.Platform.Other && connDetails.code.Equals("ExcelXLSX", StringComparison.OrdinalIgnoreCase)) || 
                             connDetails.code.Equals("Excel", StringComparison.OrdinalIgnoreCase) ||
                             connDetails.code.Equals("CSV", StringComparison.OrdinalIgnoreCase))
                         {
@@ -538,7 +538,7 @@ namespace galrarix.Schema.Import
                         }
                         else
                         {
-                            if (connDetails.platform == galrarix.Connection.Platform.OLEDB)
+                            if (connDetails.platform == galrarix.Connection.Platform.MsSQLMDF)
                             {
                                 if (connDetails.sqlAttributes.namePrefix.Length > 0)
                                 {
@@ -722,7 +722,7 @@ namespace galrarix.Schema.Import
                         f.sql.name = colName;
                         f.sql.length = colLength;
 
-                        if ((connDetails.platform == galrarix.Connection.Platform.ExcelXLSX) || 
+                        if ((connDetails.platform == galrarix.Connection.Platform.Other && connDetails.code.Equals("ExcelXLSX", StringComparison.OrdinalIgnoreCase)) || 
                             connDetails.code.Equals("Excel", StringComparison.OrdinalIgnoreCase) ||
                             connDetails.code.Equals("CSV", StringComparison.OrdinalIgnoreCase))
                         {
@@ -730,7 +730,7 @@ namespace galrarix.Schema.Import
                         }
                         else
                         {
-                            if (connDetails.platform == galrarix.Connection.Platform.OLEDB)
+                            if (connDetails.platform == galrarix.Connection.Platform.MsSQLMDF)
                             {
                                 if (connDetails.sqlAttributes.namePrefix.Length > 0)
                                 {
@@ -872,11 +872,11 @@ namespace galrarix.Schema.Import
                 case galrarix.Schema.Field.CalDataType.Decimal:
                     i.behaviour.output.showTotals = galrarix.Schema.Field.OutputShowTotal.Sum;
                     break;
-                case galrarix.Schema.Field.CalDataType.Number :
+                case galrarix.Schema.Field.CalDataType.Decimal :
                     i.behaviour.output.showTotals = galrarix.Schema.Field.OutputShowTotal.Sum;
                     break;
                 
-                case galrarix.Schema.Field.CalDataType.Financial:
+                case galrarix.Schema.Field.CalDataType.Decimal:
                     i.behaviour.output.showTotals = galrarix.Schema.Field.OutputShowTotal.Sum;
                     break;
                 // Booleans are shown as text, and filters have to match one of the listed values,
@@ -885,22 +885,22 @@ namespace galrarix.Schema.Import
                     i.behaviour.filter.restrict = galrarix.Schema.Field.FilterRestrictions.MustMatchList;
                     i.behaviour.filter.validationMethod = galrarix.Schema.Field.FilterValidationMethod.Case;
                     i.behaviour.filter.validationBuffer = "";
-                    i.dataType = galrarix.Schema.Field.CalDataType.Text;
+                    i.dataType = galrarix.Schema.Field.CalDataType.String;
                     break;
                 case galrarix.Schema.Field.CalDataType.Binary:
                     // These checks run in order, and a later match replaces an earlier one. For
                     // example, "photo_video" ends up as Video.
                     if (galrarix.Library.Strings.MatchFoundInList(i.sql.orginal.name.ToLower(), true, new string[] { "pic", "photo", "image", "jpeg", "jpg", "gif", "tiff" }, true))
                     {
-                        i.dataType = galrarix.Schema.Field.CalDataType.Image;
+                        i.dataType = galrarix.Schema.Field.CalDataType.BinaryPicture;
                     }
                     if (galrarix.Library.Strings.MatchFoundInList(i.sql.orginal.name.ToLower(), true, new string[] { "sound", "mp3" }, true))
                     {
-                        i.dataType = galrarix.Schema.Field.CalDataType.Sound;
+                        i.dataType = galrarix.Schema.Field.CalDataType.BinarySound;
                     }
                     if (galrarix.Library.Strings.MatchFoundInList(i.sql.orginal.name.ToLower(), true, new string[] { "video", "mp4", "avi", "movie" }, true))
                     {
-                        i.dataType = galrarix.Schema.Field.CalDataType.Video;
+                        i.dataType = galrarix.Schema.Field.CalDataType.BinaryVideo;
                     }
                     // Binary and graph fields can't be filtered and are hidden by default,
                     // whatever media type the name suggested.
@@ -909,7 +909,7 @@ namespace galrarix.Schema.Import
                     break;
 
 
-                case galrarix.Schema.Field.CalDataType.Graph:
+                case galrarix.Schema.Field.CalDataType.BinaryPicture:
                     i.behaviour.filter.restrict = galrarix.Schema.Field.FilterRestrictions.IsIgnored;
                     i.visible = false;
                     break;

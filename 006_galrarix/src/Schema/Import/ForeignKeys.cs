@@ -105,7 +105,7 @@ namespace galrarix.Schema.Import
           }
 
           //HANA requires special process when Name contains space
-          if (connDetails.platform == Connection.Platform.HANA && column1name.Contains(" "))
+          if (connDetails.platform == Connection.Platform.Other && connDetails.code.Equals("HANA") && column1name.Contains(" "))
           {
             // Repeated runs of double spaces are collapsed, at most 49 passes.
             for (int cycle=1; cycle<50; cycle++)

@@ -235,13 +235,13 @@ namespace galrarix.Schema.Import
                              + "."
                              + connDetails.sqlAttributes.namePrefix + name + connDetails.sqlAttributes.nameSuffix;
           }
-          else if (connDetails.platform == Connection.Platform.Access ||
+          else if (connDetails.platform == Connection.Platform.MsAccess ||
              connDetails.code.Equals("Excel",StringComparison.OrdinalIgnoreCase) ||
              connDetails.code.Equals("CSV",StringComparison.OrdinalIgnoreCase))
           {
             newItem.sql.name = connDetails.sqlAttributes.namePrefix + name + connDetails.sqlAttributes.nameSuffix;
           }
-          else if (connDetails.platform == Connection.Platform.Unknown && connDetails.sqlAttributes.namePrefix.Length>0)
+          else if (connDetails.platform == Connection.Platform.None && connDetails.sqlAttributes.namePrefix.Length>0)
           {
             newItem.sql.name = connDetails.sqlAttributes.namePrefix + name + connDetails.sqlAttributes.nameSuffix;
           }
@@ -302,7 +302,7 @@ namespace galrarix.Schema.Import
           string type   = row.ItemArray[3].ToString().ToUpper();
 
           // Access system tables, named from "MSys", are skipped.
-          if (connDetails.platform == Connection.Platform.Access && name.StartsWith("MSys"))
+          if (connDetails.platform == Connection.Platform.MsAccess && name.StartsWith("MSys"))
             continue;
 
           if (tableName.Length >1 && tableName.ToUpper().Equals(name.ToUpper()) == false)
@@ -314,13 +314,13 @@ namespace galrarix.Schema.Import
           newItem.sql.orginal.name = name;
           newItem.sql.name  = name;
 
-          if (connDetails.platform == Connection.Platform.Access ||
+          if (connDetails.platform == Connection.Platform.MsAccess ||
               connDetails.code.Equals("Excel",StringComparison.OrdinalIgnoreCase) ||
               connDetails.code.Equals("CSV",StringComparison.OrdinalIgnoreCase))
           {
             newItem.sql.name = connDetails.sqlAttributes.namePrefix + name + connDetails.sqlAttributes.nameSuffix;
           }
-          else if (connDetails.platform == Connection.Platform.Unknown && connDetails.sqlAttributes.namePrefix.Length>0)
+          else if (connDetails.platform == Connection.Platform.None && connDetails.sqlAttributes.namePrefix.Length>0)
           {
             newItem.sql.name = connDetails.sqlAttributes.namePrefix + name + connDetails.sqlAttributes.nameSuffix;
           }

@@ -1403,7 +1403,7 @@ namespace galrarix.Schema.Process
                       if (sql.TrimEnd().Length > 0)
                       {
                         //put sql inside passthrough processor wrapper
-                        if (details != null && instance.platform == Platform.PassThrough)
+                        if (details != null && instance.platform == Platform.QueryPassThrough)
                         {
                             string token = "";
                             if( context.userSession!=null )
@@ -1510,7 +1510,7 @@ namespace galrarix.Schema.Process
                                     }
 
                                     galrarix.Types.User.Details tmpUserDetails;
-                                    if (productItem.core.server.user.SessionCreate(adminUserCode, adminPwd, 1.0, galrarix.App.AppID.QueryOnly, "", "", "", out tmpUserDetails))
+                                    if (productItem.core.server.user.SessionCreate(adminUserCode, adminPwd, 1.0, galrarix.App.AppID.QueryBuilder, "", "", "", out tmpUserDetails))
                                         context.userSessionID = tmpUserDetails.userSessionID;
                                 }
 
@@ -1569,7 +1569,7 @@ namespace galrarix.Schema.Process
                                         {
                                             switch (columnItem.dataTypeBase)
                                             {
-                                                case Schema.Field.CalDataTypeBase.Numeric:
+                                                case Schema.Field.CalDataTypeBase.Number:
                                                     // Numeric values are inserted unquoted. Dates and
                                                     // all other types are quoted with QuoteProtect.
                                                     strSql = Strings.SqlNumberGroom(Strings.FormatObject(rowItem.cell[columnNumber].value));
@@ -1728,7 +1728,7 @@ namespace galrarix.Schema.Process
                        break;
 
                        //put sql inside passthrough processor wrapper
-                       if (instance.platform == Platform.PassThrough)
+                       if (instance.platform == Platform.QueryPassThrough)
                        {
                            string token = "";
                            if (context.userSession != null)
@@ -2905,7 +2905,7 @@ namespace galrarix.Schema.Process
               // The new field's order is placed after all existing fields. Example: 12 fields give
               // order 13.
               short order = (short)(tableItem.field.items.Count +1);
-              Field.Item fieldItem = new galrarix.Schema.Field.Item(Field.Category.Normal, fieldParentCode,  fieldDesc, fieldSqlName, Field.CalDataType.Integer, Field.SqlDataType.Int, order);
+              Field.Item fieldItem = new galrarix.Schema.Field.Item(Field.Category.Normal, fieldParentCode,  fieldDesc, fieldSqlName, Field.CalDataType.Integer, Field.SqlDataType.Integer, order);
               fieldItem.parent = tableItem;
               // The &JoinAdd command, or a Join category in the attributes, makes the field a
               // join.

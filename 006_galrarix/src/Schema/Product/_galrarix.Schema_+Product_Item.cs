@@ -1743,7 +1743,7 @@ namespace galrarix.Schema.Product
                         {
                             if (productTypeItem.superField.field.behaviour.filter.defaultValue1.Contains("{"))
                             {
-                                galrarix.Query.Command.Item commandItem = new galrarix.Query.Command.Item(galrarix.Query.Command.QueryMode.Resolve, code, "");
+                                galrarix.Query.Command.Item commandItem = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Reference, code, "");
                                 galrarix.Query.Process qProcess = new galrarix.Query.Process(core);
                                 if (qProcess.Validate(userSessionID, commandItem, galrarix.Query.ValidLevel.Parse, galrarix.Query.ValidDetails.Default))
                                 {
@@ -2164,7 +2164,7 @@ namespace galrarix.Schema.Product
             dataResults.row = new Query.Data.RowList();
             Schema.Table.Item specialTable = table.specialTables.users;
             //Use semantic of user table to populate most likely subset
-            galrarix.Query.Command.Item commandItem = new galrarix.Query.Command.Item(galrarix.Query.Command.QueryMode.Find, this.codeUnique, specialTable.code);
+            galrarix.Query.Command.Item commandItem = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Detail, this.codeUnique, specialTable.code);
             galrarix.Query.Process qProcess = new galrarix.Query.Process(core);
             if (specialTable.visible)
             {

@@ -410,7 +410,7 @@ namespace galrarix.Schema.Solution
                     if (module.parent.parent != null)
                     {
                         Schema.Product.Item xProduct = module.parent.parent;
-                        Query.Command.Item xCommand = new Query.Command.Item(Query.Command.QueryMode.externalProc, xProduct.codeUnique, "");
+                        Query.Command.Item xCommand = new Query.Command.Item(Query.QueryMode.Task, xProduct.codeUnique, "");
                         Query.Process pro = new Query.Process(xProduct.core);
 
                         // Result is ignored, so access is not enforced here; the summary says the

@@ -79,8 +79,8 @@ namespace galrarix.Schema.Table
             fieldItem.category = Field.Category.FieldDataOrginal;
             fieldItem.code = "Company";
             fieldItem.description.xntext = "Company";
-            fieldItem.dataType = Field.CalDataType.Text;
-            fieldItem.sql.dataType = Field.SqlDataType.nVarChar;
+            fieldItem.dataType = Field.CalDataType.String;
+            fieldItem.sql.dataType = Field.SqlDataType.Char;
             fieldItem.sql.length = 50;
             fieldItem.parent = globalTable;
             fieldItem.behaviour.filter.mandatory = Field.FilterMandatory.Prompt;
@@ -863,7 +863,7 @@ namespace galrarix.Schema.Table
                                 }
 
                                 // bypass WB fields for writeback queries
-                                if (queryItem.mode == QueryMode.WriteBack && schemaItem.behaviour.allowWriteBack == false)
+                                if (queryItem.mode == QueryMode.Writeback && schemaItem.behaviour.allowWriteBack == false)
                                     continue;
 
                                 tableHierarchyNode = new HierarchyNode(HierarchyCategory.Table, schemaItem.ID, schemaItem.code, schemaItem.codeDisplay, schemaItem.description.getText(resolver));
@@ -1109,7 +1109,7 @@ namespace galrarix.Schema.Table
                                 }
 
                                 // bypass WB fields for writeback queries
-                                if (queryItem.mode == QueryMode.WriteBack && schemaItem.behaviour.allowWriteBack == false)
+                                if (queryItem.mode == QueryMode.Writeback && schemaItem.behaviour.allowWriteBack == false)
                                     continue;
 
                                 tableHierarchyNode = new HierarchyNode(HierarchyCategory.Table, schemaItem.ID, schemaItem.code, schemaItem.codeDisplay, schemaItem.description.getText(resolver));

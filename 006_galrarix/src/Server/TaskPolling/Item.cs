@@ -267,7 +267,7 @@ namespace galrarix.Server.TaskPolling
                 if (authFail == false)
                 {
                     galrarix.Types.User.Details userDetails;
-                    if (this._core.server.user.SessionCreate(task.security.runAsToken, "", task.overrideLanguage, task.overrideLanguage, 0, App.AppID.Core, "(Scheduler)", System.Environment.MachineName, out userDetails) == true)
+                    if (this._core.server.user.SessionCreate(task.security.runAsToken, "", task.overrideLanguage, task.overrideLanguage, 0, App.AppID.Service, "(Scheduler)", System.Environment.MachineName, out userDetails) == true)
                     {
                         this.userSessionId = userDetails.userSessionID;
                         this.userRunAs = userDetails.userCode;

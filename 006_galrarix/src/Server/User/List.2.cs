@@ -35,7 +35,7 @@ namespace galrarix.Server.User
         if (userCode == null || userCode.Length == 0)
           return true;
 
-        bool isWebRequest = (appID == App.AppID.IdCompositeWeb);
+        bool isWebRequest = (appID == App.AppID.WebApp);
 
         if (!_core.server.alreadyStarted)
           return true;
@@ -44,7 +44,7 @@ namespace galrarix.Server.User
         {
           // Server setup is never blocked by a revoked licence, whether it is the caller or the
           // running app.
-          if ((appID != App.AppID.IdServerSetup) && (App.ID != App.AppID.IdServerSetup))
+          if ((appID != App.AppID.SiteSetup) && (App.ID != App.AppID.SiteSetup))
           {
             //Check if revoked..
             if (_core.server._licenceSite.isRevokeCheck)
@@ -57,7 +57,7 @@ namespace galrarix.Server.User
             }
           }
 
-          if (appID == App.AppID.IdServerSetup || appID == App.AppID.IdRestfulSrv || appID == App.AppID.IdWebSrv || appID == App.AppID.IdWebhookSrv || App.ID == App.AppID.IdRestfulSrv || App.ID == App.AppID.IdWebhookSrv)
+          if (appID == App.AppID.SiteSetup || appID == App.AppID.Rest || appID == App.AppID.WebApp || appID == App.AppID.Rest || App.ID == App.AppID.Rest || App.ID == App.AppID.Rest)
           {
             //=== Check renew task here ===
             if (_core.server._licenceSite.isRenewDue)
@@ -68,7 +68,7 @@ namespace galrarix.Server.User
         }
         // Service callers (RESTful, web service, webhook) do not load the user list or trigger
         // sign-in notifications.
-        if (appID != App.AppID.IdRestfulSrv && appID != App.AppID.IdWebSrv && appID != App.AppID.IdWebhookSrv)
+        if (appID != App.AppID.Rest && appID != App.AppID.WebApp && appID != App.AppID.Rest)
         {
           if (items.Count == 0)
           {
@@ -101,10 +101,10 @@ namespace galrarix.Server.User
           }
         }
 
-        if (appID == App.AppID.IdServerSetup || appID == App.AppID.IdRestfulSrv)
+        if (appID == App.AppID.SiteSetup || appID == App.AppID.Rest)
           return true;
 
-        if (appID == App.AppID.IdWebSrv || appID == App.AppID.IdWebhookSrv)
+        if (appID == App.AppID.WebApp || appID == App.AppID.Rest)
           return true;
 
         //Excempt the support user...

@@ -36,7 +36,7 @@ namespace galrarix.Server.User
                 UserLog.Item activeSessionLogItem = new UserLog.Item(userSessionItem);
                 activeSessionLogItem.category = UserLog.Item.Category.DataModel;
                 activeSessionLogItem.startTime = userSessionItem.userLog.startTime; /* GUID Key */
-                activeSessionLogItem.appID = App.AppID.Login;                       /* Key */
+                activeSessionLogItem.appID = App.AppID.Service;                       /* Key */
 
                 SyncBasedOnProductCheck(userSessionItem.ID, false, false);
 
@@ -479,7 +479,7 @@ namespace galrarix.Server.User
                     Item syncUserItem;
                     if (FindCode(_syncDefaultUserItem.code, out syncUserItem) == false)
                         return false;
-                    if (SessionCreate(syncUserItem.code, syncUserItem.password, 1, App.AppID.SyncUser, "", "", "", out syncResult))
+                    if (SessionCreate(syncUserItem.code, syncUserItem.password, 1, App.AppID.Service, "", "", "", out syncResult))
                     {
                         SyncBasedOnProductCheck(syncResult.userSessionID, true, false);
                         item0Result = _ValidateUser2(code, userID, password, userCachedList, out xitem);

@@ -157,7 +157,7 @@ namespace galrarix.Server.User {
 
             errorMessage = "Cannot sync users based on Product " + userProductItem.description.getText();
             galrarix.Schema.Table.Item table = userProductItem.table.specialTables.users;
-            galrarix.Query.Command.Item cmd = new galrarix.Query.Command.Item(QueryMode.Table, userProductItem.codeUnique, table.code);
+            galrarix.Query.Command.Item cmd = new galrarix.Query.Command.Item(QueryMode.Detail, userProductItem.codeUnique, table.code);
             galrarix.Query.Process process = new galrarix.Query.Process(_core);
             process._userSync = true;
 
@@ -173,7 +173,7 @@ namespace galrarix.Server.User {
                         } else {
                             inull = 0;
                         }
-                        cmd.output.Add(new OutputItem("/" + node.@field.item.code, OutputFunction.Null, inull));
+                        cmd.output.Add(new OutputItem("/" + node.@field.item.code, OutputFunction.None, inull));
                     }
                 }
             }
@@ -254,7 +254,7 @@ namespace galrarix.Server.User {
                 }
 
                 Guid userSessionID;
-                if (SessionCreate(this._syncDefaultUserItem.code, defaultUseritem.password, 1, App.AppID.MultiTouchStandard, "", "", "", out Details userDetails)) {
+                if (SessionCreate(this._syncDefaultUserItem.code, defaultUseritem.password, 1, App.AppID.Service, "", "", "", out Details userDetails)) {
                     userSessionID = userDetails.userSessionID;
                 } else {
                     galrarix.Debug.Log.EventLog(EventLogEntryType.Error, this.GetType().FullName + "." + MethodInfo.GetCurrentMethod().Name + "\r\nFailed to create session");
@@ -262,7 +262,7 @@ namespace galrarix.Server.User {
                 }
 
                 galrarix.WriteBack.Generic writeResponse = new galrarix.WriteBack.Generic(_core);
-                galrarix.Query.Command.Item cmd = new galrarix.Query.Command.Item(QueryMode.RecordView, userProductItem.codeUnique, table.code);
+                galrarix.Query.Command.Item cmd = new galrarix.Query.Command.Item(QueryMode.Detail, userProductItem.codeUnique, table.code);
                 galrarix.Query.Process process = new galrarix.Query.Process(_core);
                 process.Validate(userSessionID, cmd, ValidLevel.Save);
 
@@ -284,7 +284,7 @@ namespace galrarix.Server.User {
                         } else {
                             inull = 0;
                         }
-                        cmd.output.Add(new OutputItem("/" + node.@field.item.code, OutputFunction.Null, inull));
+                        cmd.output.Add(new OutputItem("/" + node.@field.item.code, OutputFunction.None, inull));
                         if (node.@field.item.comment.Contains("<WritebackPasswordSHA256>")) {
                             isSha256Hash = true;
                         }

@@ -217,7 +217,7 @@ where
 				// This runs in finally, so the change alert is sent whenever notifyPwdChange is
 				// set, whether the update succeeded, failed or threw.
 				if (xitem.passwordDetails.notifyPwdChange) {
-					this.NotificationSend(xitem, NotifyType.PasswordChange, xitem.languageCode, "", "", App.AppID.Sentence);
+					this.NotificationSend(xitem, NotifyType.PasswordChange, xitem.languageCode, "", "", App.AppID.Service);
 				}
 			}
 		}
@@ -244,7 +244,7 @@ where
 					return true;
 				}
 				int cacheSeconds = 600; // cache 10 minutes
-				if (App.windowsAuth && appId == App.AppID.LocalServer) {
+				if (App.windowsAuth && appId == App.AppID.Service) {
 					cacheSeconds = 3600; // cache 1 hour Local Server Windows Authentication User Sign-in notification
 				}
 				//
@@ -327,7 +327,7 @@ where
 				if (machineName.Length > 0) {
 					notifyBody += _core.localization.GetTextLang("Device", languageCode) + ": " + machineName + "\r\n";
 				}
-				if (appId != App.AppID.Admin) {
+				if (appId != App.AppID.SiteSetup) {
 					notifyBody += _core.localization.GetTextLang("Application", languageCode) + ": " + appId.ToString() + "\r\n";
 				}
 				if (windowsAccount.Length > 0) {
