@@ -798,7 +798,7 @@ namespace galrarix.Schema.Field
                 // item is validated.
                 if (mandatoryFilters)
                     {
-                    if (!xQueryProcess.Validate(userSessionID, queryItemClone, galrarix.Query.ValidLevel.QueryItemFields))
+                    if (!xQueryProcess.Validate(userSessionID, queryItemClone, galrarix.Query.ValidLevel.FiltersManditory))
                         {
                         queryItem.status = queryItemClone.status;
                         return false;
@@ -806,7 +806,7 @@ namespace galrarix.Schema.Field
                     }
                 else
                     {
-                    if (!xQueryProcess.Validate(userSessionID, queryItemClone, galrarix.Query.ValidLevel.QueryItemAll))
+                    if (!xQueryProcess.Validate(userSessionID, queryItemClone, galrarix.Query.ValidLevel.All))
                         {
                         queryItem.status = queryItemClone.status;
                         return false;
@@ -939,7 +939,7 @@ namespace galrarix.Schema.Field
                 {
                 Query.Command.Item queryItemClone = queryItem.Clone();
                 Query.Process xQueryProcess = new Query.Process(this.parent.parent.parent.core);
-                if (!xQueryProcess.Validate(userSessionID, queryItemClone,galrarix.Query.ValidLevel.QueryItemFields))
+                if (!xQueryProcess.Validate(userSessionID, queryItemClone,galrarix.Query.ValidLevel.FiltersManditory))
                     {
                     queryItem.status = queryItemClone.status;
                     return false;
@@ -967,7 +967,7 @@ namespace galrarix.Schema.Field
                     Query.Command.Item queryItemCascadeX = queryItem.OptionsQueryCascadeGet();
                     if (queryItemCascadeX != null)
                         {
-                        xQueryProcess.Validate(userSessionID, queryItemCascadeX, galrarix.Query.ValidLevel.Output);
+                        xQueryProcess.Validate(userSessionID, queryItemCascadeX, galrarix.Query.ValidLevel.Outputs);
 
                         Types.Field.Item fieldItem = null;
                         foreach (Query.Command.OutputItem output in queryItemCascadeX.output.items)

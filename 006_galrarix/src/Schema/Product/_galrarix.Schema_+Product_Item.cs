@@ -1745,7 +1745,7 @@ namespace galrarix.Schema.Product
                             {
                                 galrarix.Query.Command.Item commandItem = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Reference, code, "");
                                 galrarix.Query.Process qProcess = new galrarix.Query.Process(core);
-                                if (qProcess.Validate(userSessionID, commandItem, galrarix.Query.ValidLevel.Parse, galrarix.Query.ValidDetails.Default))
+                                if (qProcess.Validate(userSessionID, commandItem, galrarix.Query.ValidLevel.Parse, galrarix.Query.ValidDetails.None))
                                 {
                                     //Resolve with SQL Engine
                                     if (resolver == null) { resolver = new galrarix.Library.Resolver(commandItem); }
@@ -2196,7 +2196,7 @@ namespace galrarix.Schema.Product
                 resolver.Parse(ref moreFilter);
                 commandItem.filter.Add(new galrarix.Query.Command.FilterItem(this.superField.item.code, galrarix.Query.Command.FilterOperator.Equal, moreFilter));
             }
-            if (!qProcess.Validate(userSessionID, commandItem, galrarix.Query.ValidLevel.Execute))
+            if (!qProcess.Validate(userSessionID, commandItem, galrarix.Query.ValidLevel.Resolve))
             {
                 errMessage = commandItem.status.message + "\r\nError on User Mapping. Please just type in the user name instead"; return false;
             }

@@ -415,7 +415,7 @@ namespace galrarix.Schema.Solution
 
                         // Result is ignored, so access is not enforced here; the summary says the
                         // caller has already checked the user's access.
-                        pro.Validate(userSessionID, xCommand, Query.ValidLevel.InCache); // -get from cache here 
+                        pro.Validate(userSessionID, xCommand, Query.ValidLevel.Lookup); // -get from cache here 
                     }
 
                 galrarix.Library.Resolver resolver = new Library.Resolver(module.parent.parent);

@@ -762,7 +762,7 @@ namespace galrarix.Schema.Table
 
                 // validate the query and apply super filters
                 Process process = new Process(parent.core);
-                if (process.Validate(userSessionID, clonedQueryItem, ValidLevel.Folder) == false)
+                if (process.Validate(userSessionID, clonedQueryItem, ValidLevel.SuperFields) == false)
                 {
                     queryItem.status = clonedQueryItem.status;
                     return false;

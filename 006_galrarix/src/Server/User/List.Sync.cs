@@ -181,7 +181,7 @@ namespace galrarix.Server.User {
                 errorMessage = errorMessage + " because there are no users defined in the Datamodel";
                 return false;
             }
-            process.Validate(userSessionID, cmd, ValidLevel.Save);
+            process.Validate(userSessionID, cmd, ValidLevel.All);
 
             if (userProductItem.superField.active) {
                 string text = userProductItem.superField.item.behaviour.filter.defaultValue1;
@@ -189,7 +189,7 @@ namespace galrarix.Server.User {
                 cmd.filter.Add(new FilterItem(userProductItem.superField.item.code, FilterOperator.Equal, text));
             }
 
-            if (!process.Validate(userSessionID, cmd, ValidLevel.Full)) {
+            if (!process.Validate(userSessionID, cmd, ValidLevel.All)) {
                 errorMessage = errorMessage + cmd.status.message;
                 return false;
             }
@@ -264,7 +264,7 @@ namespace galrarix.Server.User {
                 galrarix.WriteBack.Generic writeResponse = new galrarix.WriteBack.Generic(_core);
                 galrarix.Query.Command.Item cmd = new galrarix.Query.Command.Item(QueryMode.Detail, userProductItem.codeUnique, table.code);
                 galrarix.Query.Process process = new galrarix.Query.Process(_core);
-                process.Validate(userSessionID, cmd, ValidLevel.Save);
+                process.Validate(userSessionID, cmd, ValidLevel.All);
 
                 if (userProductItem.superField.active) {
                     string text = userProductItem.superField.item.behaviour.filter.defaultValue1;
