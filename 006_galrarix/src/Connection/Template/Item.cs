@@ -125,13 +125,13 @@ namespace galrarix.Connection.Template
                         connectionStringTemplate = "Data Source={ServerName};Initial Catalog={InitialCatalog};Connect Timeout={ConnectTimeout};Authentication=Active Directory Service Principal;Encrypt=True;TrustServerCertificate=False;User Id={UserID};Password={Password};";
                         providerPooling = true;
 
-                        property.Add(new galrarix.Schema.Property.Item("ServerName", "Server Name", "<SERVERNAME>.database.windows.net,1433", "The SQL Server name or Fabric Warehouse.  eg. <SERVERNAME>.database.windows.net,1433 or <SERVERADDRESS>.datawarehouse.fabric.microsoft.com,1433", isMandatory: false, isPassword: false, galrarix.Schema.Property.DataType.SqlServer));
+                        property.Add(new galrarix.Schema.Property.Item("ServerName", "Server Name", "<SERVERNAME>.database.windows.net,1433", "The SQL Server name or Fabric Warehouse.  eg. <SERVERNAME>.database.windows.net,1433 or <SERVERADDRESS>.datawarehouse.fabric.microsoft.com,1433", encrypt: false, protect: false, galrarix.Schema.Property.DataType.MsSqlServerName));
                         property.Add(new galrarix.Schema.Property.Item("InitialCatalog", "Initial Catalog", "", "The SQL Server database name or Fabric Warehouse name"));
 
-                        property.Add(new galrarix.Schema.Property.Item("UserID", "Client ID", "", "Entra ID Service Principal's Application (client) ID (e.g., 12345678-1234-1234-1234-123456789012).", isMandatory: true, isPassword: false, galrarix.Schema.Property.DataType.Text));
-                        property.Add(new galrarix.Schema.Property.Item("Password", "Client Secret", "", "Entra ID Service Principal's Client Secret", isMandatory: true, isPassword: true, galrarix.Schema.Property.DataType.Text));
+                        property.Add(new galrarix.Schema.Property.Item("UserID", "Client ID", "", "Entra ID Service Principal's Application (client) ID (e.g., 12345678-1234-1234-1234-123456789012).", encrypt: true, protect: false, galrarix.Schema.Property.DataType.String));
+                        property.Add(new galrarix.Schema.Property.Item("Password", "Client Secret", "", "Entra ID Service Principal's Client Secret", encrypt: true, protect: true, galrarix.Schema.Property.DataType.String));
                         description.xntext = "Microsoft SQL Server (Entra Service Principal)";
-                        property.Add(new galrarix.Schema.Property.Item("Advanced", "ConnectTimeout", "Connect Timeout", 900, "Length in seconds to wait for a connection to the server before terminating the attempt and generating an error. For example, set to 120 for two minutes or 0 for the default timeout.", false, false, galrarix.Schema.Property.DataType.Int));
+                        property.Add(new galrarix.Schema.Property.Item("Advanced", "ConnectTimeout", "Connect Timeout", 900, "Length in seconds to wait for a connection to the server before terminating the attempt and generating an error. For example, set to 120 for two minutes or 0 for the default timeout.", false, false, galrarix.Schema.Property.DataType.Integer));
 
                         sqlAttributes.namePrefix = "["; //[
                         sqlAttributes.nameSuffix = "]"; //]
@@ -149,11 +149,11 @@ namespace galrarix.Connection.Template
                         providerDLL = "Microsoft.Data.SqlClient.dll";
                         connectionStringTemplate = "Data Source={ServerName};Initial Catalog={InitialCatalog};Connect Timeout={ConnectTimeout};Authentication=Active Directory Default;Encrypt=True;";
                         providerPooling = true;
-                        property.Add(new galrarix.Schema.Property.Item("ServerName", "Server Name", "<SERVERNAME>.database.windows.net", "The SQL Server name or Fabric Warehouse.  eg. <SERVERNAME>.database.windows.net or <SERVERADDRESS>.datawarehouse.fabric.microsoft.com  Ensure Azure CLI is installed and execute command line az login to configure the default Azure sign in account. https://learn.microsoft.com/en-us/cli/azure/authenticate-azure-cli-interactively", isMandatory: false, isPassword: false, galrarix.Schema.Property.DataType.SqlServer));
+                        property.Add(new galrarix.Schema.Property.Item("ServerName", "Server Name", "<SERVERNAME>.database.windows.net", "The SQL Server name or Fabric Warehouse.  eg. <SERVERNAME>.database.windows.net or <SERVERADDRESS>.datawarehouse.fabric.microsoft.com  Ensure Azure CLI is installed and execute command line az login to configure the default Azure sign in account. https://learn.microsoft.com/en-us/cli/azure/authenticate-azure-cli-interactively", encrypt: false, protect: false, galrarix.Schema.Property.DataType.MsSqlServerName));
                         property.Add(new galrarix.Schema.Property.Item("InitialCatalog", "Initial Catalog", "", "The SQL Server database name or Fabric Warehouse name"));
 
                         description.xntext= "Microsoft SQL Server (Entra Default)";
-                        property.Add(new galrarix.Schema.Property.Item("Advanced", "ConnectTimeout", "Connect Timeout", 900, "Length in seconds to wait for a connection to the server before terminating the attempt and generating an error. For example, set to 120 for two minutes or 0 for the default timeout.", false, false, galrarix.Schema.Property.DataType.Int));
+                        property.Add(new galrarix.Schema.Property.Item("Advanced", "ConnectTimeout", "Connect Timeout", 900, "Length in seconds to wait for a connection to the server before terminating the attempt and generating an error. For example, set to 120 for two minutes or 0 for the default timeout.", false, false, galrarix.Schema.Property.DataType.Integer));
 
                         sqlAttributes.namePrefix = "["; //[
                         sqlAttributes.nameSuffix = "]"; //]
@@ -169,7 +169,7 @@ namespace galrarix.Connection.Template
                         // be appended directly.
                         connectionStringTemplate = "Data Source={ServerName};Initial Catalog={InitialCatalog};Connect Timeout={ConnectTimeout};Encrypt={Encrypt};";
                         providerPooling = true;
-                        property.Add(new galrarix.Schema.Property.Item("ServerName", "Server Name", "localhost", "The name of the computer and SQL Server instance.  eg. servername, localhost or localhost\\SQLEXPRESS", isMandatory: false, isPassword: false, galrarix.Schema.Property.DataType.SqlServer));
+                        property.Add(new galrarix.Schema.Property.Item("ServerName", "Server Name", "localhost", "The name of the computer and SQL Server instance.  eg. servername, localhost or localhost\\SQLEXPRESS", encrypt: false, protect: false, galrarix.Schema.Property.DataType.MsSqlServerName));
                         property.Add(new galrarix.Schema.Property.Item("InitialCatalog", "Initial Catalog", "", "The SQL Server database name"));
                         // xsecondType chooses Windows authentication here. Without it, user and
                         // password properties are added.
@@ -186,11 +186,11 @@ namespace galrarix.Connection.Template
                             // example "...password={Password}" becomes
                             // "...password={Password};Enlist=False;".
                             connectionStringTemplate += "User Id={UserID};password={Password}";
-                            property.Add(new galrarix.Schema.Property.Item("UserID", "User Name", "sa", "The SQL Server database user name to use when connecting", true, false, galrarix.Schema.Property.DataType.Text));
-                            property.Add(new galrarix.Schema.Property.Item("Password", "Password", "", "The SQL Server database user password", true, true, galrarix.Schema.Property.DataType.Text));
+                            property.Add(new galrarix.Schema.Property.Item("UserID", "User Name", "sa", "The SQL Server database user name to use when connecting", true, false, galrarix.Schema.Property.DataType.String));
+                            property.Add(new galrarix.Schema.Property.Item("Password", "Password", "", "The SQL Server database user password", true, true, galrarix.Schema.Property.DataType.String));
                         }
-                        property.Add(new galrarix.Schema.Property.Item("Advanced", "ConnectTimeout", "Connect Timeout", 900, "Length in seconds to wait for a connection to the server before terminating the attempt and generating an error. For example, set to 120 for two minutes or 0 for the default timeout.", false, false, galrarix.Schema.Property.DataType.Int));
-                        property.Add(new galrarix.Schema.Property.Item("Advanced", "Encrypt", "Encrypt", false, "When true, SQL Server uses SSL encrption for all data sent between the client and server if the server has a certificate installed.", false, false, galrarix.Schema.Property.DataType.Bool));
+                        property.Add(new galrarix.Schema.Property.Item("Advanced", "ConnectTimeout", "Connect Timeout", 900, "Length in seconds to wait for a connection to the server before terminating the attempt and generating an error. For example, set to 120 for two minutes or 0 for the default timeout.", false, false, galrarix.Schema.Property.DataType.Integer));
+                        property.Add(new galrarix.Schema.Property.Item("Advanced", "Encrypt", "Encrypt", false, "When true, SQL Server uses SSL encrption for all data sent between the client and server if the server has a certificate installed.", false, false, galrarix.Schema.Property.DataType.Boolean));
 
                         sqlAttributes.namePrefix = "["; //[
                         sqlAttributes.nameSuffix = "]"; //]
@@ -210,9 +210,9 @@ namespace galrarix.Connection.Template
                         connectionStringTemplate = "Data Source={InstanceName};AttachDbFilename={DbFilename};Trusted_Connection=yes;Connect Timeout={ConnectTimeout};";
                         providerPooling = true;
                         description.xntext = "Microsoft SQL Server MDF LocalDB";
-                        property.Add(new galrarix.Schema.Property.Item("InstanceName", "Instance Name", "", "Leave blank to use the default which is (LocalDB)\\MSSQLLocalDB  Valid values are (LocalDB)MSSQLLocalDB, (LocalDB)\\v11.0, (LocalDB)\\v12.0 or localhost  Note: Download and install the SQL Server Express LocalDB SqlLocalDb.msi file", false, false, galrarix.Schema.Property.DataType.SqlServer));
+                        property.Add(new galrarix.Schema.Property.Item("InstanceName", "Instance Name", "", "Leave blank to use the default which is (LocalDB)\\MSSQLLocalDB  Valid values are (LocalDB)MSSQLLocalDB, (LocalDB)\\v11.0, (LocalDB)\\v12.0 or localhost  Note: Download and install the SQL Server Express LocalDB SqlLocalDb.msi file", false, false, galrarix.Schema.Property.DataType.MsSqlServerName));
                         property.Add(new galrarix.Schema.Property.Item("DbFilename", "Database file", "", "Leave blank to use the default Database in the Datamodel"));
-                        property.Add(new galrarix.Schema.Property.Item("Advanced", "ConnectTimeout", "Connect Timeout", 900, "Length in seconds to wait for a connection to the server before terminating the attempt and generating an error. For example, set to 120 for two minutes or 0 for the default timeout.", false, false, galrarix.Schema.Property.DataType.Int));
+                        property.Add(new galrarix.Schema.Property.Item("Advanced", "ConnectTimeout", "Connect Timeout", 900, "Length in seconds to wait for a connection to the server before terminating the attempt and generating an error. For example, set to 120 for two minutes or 0 for the default timeout.", false, false, galrarix.Schema.Property.DataType.Integer));
                     }
                     else
                     {
@@ -222,7 +222,7 @@ namespace galrarix.Connection.Template
                         // so the attached file alone picks the database.
                         connectionStringTemplate = "Data Source={ServerName};Database={DbName};AttachDbFilename={DbFilename};Connect Timeout={ConnectTimeout};";
                         providerPooling = true;
-                        property.Add(new galrarix.Schema.Property.Item("ServerName", "Server Name", "localhost", "The name of the computer and SQL Server instance.  eg. servername, localhost or localhost\\SQLEXPRESS", false, false, galrarix.Schema.Property.DataType.SqlServer));
+                        property.Add(new galrarix.Schema.Property.Item("ServerName", "Server Name", "localhost", "The name of the computer and SQL Server instance.  eg. servername, localhost or localhost\\SQLEXPRESS", false, false, galrarix.Schema.Property.DataType.MsSqlServerName));
                         property.Add(new galrarix.Schema.Property.Item("DbFilename", "Database file", "", "The SQL Server mdf filename"));
                         property.Add(new galrarix.Schema.Property.Item("DbName", "Database Name", "", "The SQL Server database name"));
                         if (xsecondType == true)
@@ -234,10 +234,10 @@ namespace galrarix.Connection.Template
                         {
                             description.xntext = "Microsoft SQL Server MDF (Database Server Authentication)";
                             connectionStringTemplate += "User Id={UserID};password={Password};";
-                            property.Add(new galrarix.Schema.Property.Item("UserID", "User Name", "sa", "The SQL Server database user name to use when connecting", true, false, galrarix.Schema.Property.DataType.Text));
-                            property.Add(new galrarix.Schema.Property.Item("Password", "Password", "", "The SQL Server database user password", true, true, galrarix.Schema.Property.DataType.Text));
+                            property.Add(new galrarix.Schema.Property.Item("UserID", "User Name", "sa", "The SQL Server database user name to use when connecting", true, false, galrarix.Schema.Property.DataType.String));
+                            property.Add(new galrarix.Schema.Property.Item("Password", "Password", "", "The SQL Server database user password", true, true, galrarix.Schema.Property.DataType.String));
                         }
-                        property.Add(new galrarix.Schema.Property.Item("Advanced", "ConnectTimeout", "Connect Timeout", 900, "Length in seconds to wait for a connection to the server before terminating the attempt and generating an error. For example, set to 120 for two minutes or 0 for the default timeout.", false, false, galrarix.Schema.Property.DataType.Int));
+                        property.Add(new galrarix.Schema.Property.Item("Advanced", "ConnectTimeout", "Connect Timeout", 900, "Length in seconds to wait for a connection to the server before terminating the attempt and generating an error. For example, set to 120 for two minutes or 0 for the default timeout.", false, false, galrarix.Schema.Property.DataType.Integer));
                     }
                     // Shared by both MDF variants, so it sits outside the if/else.
                     sqlAttributes.namePrefix = "["; //[
@@ -253,11 +253,11 @@ namespace galrarix.Connection.Template
                     providerObjectName = "";
                     connectionStringTemplate = "Data Source={Service};User Id={UserID};password={Password};Connection Timeout={ConnectionTimeout};Connection Lifetime={ConnectionLifetime};";
                     providerPooling = true;
-                    property.Add(new galrarix.Schema.Property.Item("Service", "Service Name", "localhost", "TNS or Service name  e.g MyServer/XE", false, false, galrarix.Schema.Property.DataType.RegText));
-                    property.Add(new galrarix.Schema.Property.Item("UserID", "User Name", "SYS", "The Oracle user name to use when connecting", true, false, galrarix.Schema.Property.DataType.Text));
-                    property.Add(new galrarix.Schema.Property.Item("Password", "Password", "", "The Oracle user password", true, true, galrarix.Schema.Property.DataType.Text));
-                    property.Add(new galrarix.Schema.Property.Item("ConnectionTimeout", "Connection Timeout", 120, "Maximum time (in seconds) to wait for a free connection from the pool", false, false, galrarix.Schema.Property.DataType.Int));
-                    property.Add(new galrarix.Schema.Property.Item("ConnectionLifetime", "Connection Lifetime", 120, "Maximum life time (in seconds) of the connection", false, false, galrarix.Schema.Property.DataType.Int));
+                    property.Add(new galrarix.Schema.Property.Item("Service", "Service Name", "localhost", "TNS or Service name  e.g MyServer/XE", false, false, galrarix.Schema.Property.DataType.String));
+                    property.Add(new galrarix.Schema.Property.Item("UserID", "User Name", "SYS", "The Oracle user name to use when connecting", true, false, galrarix.Schema.Property.DataType.String));
+                    property.Add(new galrarix.Schema.Property.Item("Password", "Password", "", "The Oracle user password", true, true, galrarix.Schema.Property.DataType.String));
+                    property.Add(new galrarix.Schema.Property.Item("ConnectionTimeout", "Connection Timeout", 120, "Maximum time (in seconds) to wait for a free connection from the pool", false, false, galrarix.Schema.Property.DataType.Integer));
+                    property.Add(new galrarix.Schema.Property.Item("ConnectionLifetime", "Connection Lifetime", 120, "Maximum life time (in seconds) of the connection", false, false, galrarix.Schema.Property.DataType.Integer));
                     description.xntext = "Oracle";
                     sqlAttributes.namePrefix = "\""; //"
                     sqlAttributes.nameSuffix = "\""; //"
@@ -273,9 +273,9 @@ namespace galrarix.Connection.Template
                     providerName = "System.Data.OracleClient";
                     connectionStringTemplate = "Data Source={Service};User Id={UserID};password={Password}";
                     providerPooling = true;
-                    property.Add(new galrarix.Schema.Property.Item("Service", "Service Name", "localhost", "TNS or Service name  e.g MyServer/XE", false, false, galrarix.Schema.Property.DataType.RegText));
-                    property.Add(new galrarix.Schema.Property.Item("UserID", "User Name", "SYS", "The Oracle user name to use when connecting", true, false, galrarix.Schema.Property.DataType.Text));
-                    property.Add(new galrarix.Schema.Property.Item("Password", "Password", "", "The Oracle user password", true, true, galrarix.Schema.Property.DataType.Text));
+                    property.Add(new galrarix.Schema.Property.Item("Service", "Service Name", "localhost", "TNS or Service name  e.g MyServer/XE", false, false, galrarix.Schema.Property.DataType.String));
+                    property.Add(new galrarix.Schema.Property.Item("UserID", "User Name", "SYS", "The Oracle user name to use when connecting", true, false, galrarix.Schema.Property.DataType.String));
+                    property.Add(new galrarix.Schema.Property.Item("Password", "Password", "", "The Oracle user password", true, true, galrarix.Schema.Property.DataType.String));
                     description.xntext = "Oracle - Microsoft Driver";
                     sqlAttributes.namePrefix = "\""; //"
                     sqlAttributes.nameSuffix = "\""; //"
@@ -290,12 +290,12 @@ namespace galrarix.Connection.Template
                     providerObjectName = "";
                     connectionStringTemplate = "Server={Server};Database={DbName};UID={UserID};PWD={Password};Connection Timeout={ConnectionTimeout};Connection Lifetime={ConnectionLifetime};";
                     providerPooling = true;
-                    property.Add(new galrarix.Schema.Property.Item("Server", "Server", "localhost:50000", "Server name and Port number  e.g MyServer:50000", false, false, galrarix.Schema.Property.DataType.RegText));
+                    property.Add(new galrarix.Schema.Property.Item("Server", "Server", "localhost:50000", "Server name and Port number  e.g MyServer:50000", false, false, galrarix.Schema.Property.DataType.String));
                     property.Add(new galrarix.Schema.Property.Item("DbName", "Database Name", "", "Database name"));
-                    property.Add(new galrarix.Schema.Property.Item("UserID", "User Name", "db2admin", "User name", true, false, galrarix.Schema.Property.DataType.Text));
-                    property.Add(new galrarix.Schema.Property.Item("Password", "Password", "", "User password", true, true, galrarix.Schema.Property.DataType.Text));
-                    property.Add(new galrarix.Schema.Property.Item("ConnectionTimeout", "Connection Timeout", 120, "Maximum time (in seconds) to wait for a free connection from the pool", false, false, galrarix.Schema.Property.DataType.Int));
-                    property.Add(new galrarix.Schema.Property.Item("ConnectionLifetime", "Connection Lifetime", 120, "Maximum life time (in seconds) of the connection", false, false, galrarix.Schema.Property.DataType.Int));
+                    property.Add(new galrarix.Schema.Property.Item("UserID", "User Name", "db2admin", "User name", true, false, galrarix.Schema.Property.DataType.String));
+                    property.Add(new galrarix.Schema.Property.Item("Password", "Password", "", "User password", true, true, galrarix.Schema.Property.DataType.String));
+                    property.Add(new galrarix.Schema.Property.Item("ConnectionTimeout", "Connection Timeout", 120, "Maximum time (in seconds) to wait for a free connection from the pool", false, false, galrarix.Schema.Property.DataType.Integer));
+                    property.Add(new galrarix.Schema.Property.Item("ConnectionLifetime", "Connection Lifetime", 120, "Maximum life time (in seconds) of the connection", false, false, galrarix.Schema.Property.DataType.Integer));
                     description.xntext = "DB2";
                     sqlAttributes.namePrefix = "\""; //"
                     sqlAttributes.nameSuffix = "\""; //"
@@ -315,8 +315,8 @@ namespace galrarix.Connection.Template
                     // empty Jet password.
                     connectionStringTemplate = "Provider=Microsoft.ACE.OLEDB.12.0;Data Source={DatabaseFile};Jet OLEDB:Database Password={DBPassword};";
                     providerPooling = true;
-                    property.Add(new galrarix.Schema.Property.Item("DatabaseFile", "Access Database File", "Access.mdb", "The Microsoft Access database file name", false, false, galrarix.Schema.Property.DataType.file));
-                    property.Add(new galrarix.Schema.Property.Item("DBPassword", "Database Password", "", "Database Password (Only works for 2007 encrypted databases)", true, true, galrarix.Schema.Property.DataType.Text));
+                    property.Add(new galrarix.Schema.Property.Item("DatabaseFile", "Access Database File", "Access.mdb", "The Microsoft Access database file name", false, false, galrarix.Schema.Property.DataType.FileName));
+                    property.Add(new galrarix.Schema.Property.Item("DBPassword", "Database Password", "", "Database Password (Only works for 2007 encrypted databases)", true, true, galrarix.Schema.Property.DataType.String));
                     description.xntext = "Microsoft Access";
                     sqlAttributes.namePrefix = "`"; //`
                     sqlAttributes.nameSuffix = "`"; //`
@@ -331,11 +331,11 @@ namespace galrarix.Connection.Template
                     providerObjectName = "MySql.Data.MySqlClient.MySqlConnection";
                     providerPooling = true;
                     connectionStringTemplate = "server={ServerName};DATABASE={Database};UID={UserID};PWD={Password};Connect Timeout={ConnectTimeout}";
-                    property.Add(new galrarix.Schema.Property.Item("ServerName", "Server Name", "localhost", "The name of the computer where MySQL Server resides", false, false, galrarix.Schema.Property.DataType.RegText));
-                    property.Add(new galrarix.Schema.Property.Item("UserID", "User Name", "root", "The user name to use when connecting", true, false, galrarix.Schema.Property.DataType.Text));
-                    property.Add(new galrarix.Schema.Property.Item("Password", "Password", "", "The user password", true, true, galrarix.Schema.Property.DataType.Text));
-                    property.Add(new galrarix.Schema.Property.Item("Database", "Database", "", "The database name to use when connecting", true, false, galrarix.Schema.Property.DataType.Text));
-                    property.Add(new galrarix.Schema.Property.Item("ConnectTimeout", "ConnectTimeout", 0, "Length in seconds to wait for a connection to the server before terminating the attempt and generating an error. For example, set to 120 for two minutes or 0 for the default timeout.", false, false, galrarix.Schema.Property.DataType.Int));
+                    property.Add(new galrarix.Schema.Property.Item("ServerName", "Server Name", "localhost", "The name of the computer where MySQL Server resides", false, false, galrarix.Schema.Property.DataType.String));
+                    property.Add(new galrarix.Schema.Property.Item("UserID", "User Name", "root", "The user name to use when connecting", true, false, galrarix.Schema.Property.DataType.String));
+                    property.Add(new galrarix.Schema.Property.Item("Password", "Password", "", "The user password", true, true, galrarix.Schema.Property.DataType.String));
+                    property.Add(new galrarix.Schema.Property.Item("Database", "Database", "", "The database name to use when connecting", true, false, galrarix.Schema.Property.DataType.String));
+                    property.Add(new galrarix.Schema.Property.Item("ConnectTimeout", "ConnectTimeout", 0, "Length in seconds to wait for a connection to the server before terminating the attempt and generating an error. For example, set to 120 for two minutes or 0 for the default timeout.", false, false, galrarix.Schema.Property.DataType.Integer));
                     description.xntext = "MySQL";
                     sqlAttributes.namePrefix = "`"; //`
                     sqlAttributes.nameSuffix = "`"; //`
@@ -350,11 +350,11 @@ namespace galrarix.Connection.Template
                     providerObjectName = "FirebirdSql.Data.FirebirdClient.FbConnection";
                     providerPooling = true;
                     connectionStringTemplate = "DataSource={ServerName};Database={Database};User={UserID};Password={Password};ServerType={ServerType};Pooling=true";
-                    property.Add(new galrarix.Schema.Property.Item("ServerName", "Server Name", "localhost", "The name of the computer where Firebird Server resides", false, false, galrarix.Schema.Property.DataType.RegText));
-                    property.Add(new galrarix.Schema.Property.Item("Database", "Database", "", "The Firebird database name to use when connecting", true, false, galrarix.Schema.Property.DataType.Text));
-                    property.Add(new galrarix.Schema.Property.Item("UserID", "User Name", "SYSDBA", "The user name to use when connecting", true, false, galrarix.Schema.Property.DataType.Text));
-                    property.Add(new galrarix.Schema.Property.Item("Password", "Password", "masterkey", "The user password", true, true, galrarix.Schema.Property.DataType.Text));
-                    property.Add(new galrarix.Schema.Property.Item("ServerType", "Server Type", "1", "0=Server 1=Client", false, false, galrarix.Schema.Property.DataType.Int));
+                    property.Add(new galrarix.Schema.Property.Item("ServerName", "Server Name", "localhost", "The name of the computer where Firebird Server resides", false, false, galrarix.Schema.Property.DataType.String));
+                    property.Add(new galrarix.Schema.Property.Item("Database", "Database", "", "The Firebird database name to use when connecting", true, false, galrarix.Schema.Property.DataType.String));
+                    property.Add(new galrarix.Schema.Property.Item("UserID", "User Name", "SYSDBA", "The user name to use when connecting", true, false, galrarix.Schema.Property.DataType.String));
+                    property.Add(new galrarix.Schema.Property.Item("Password", "Password", "masterkey", "The user password", true, true, galrarix.Schema.Property.DataType.String));
+                    property.Add(new galrarix.Schema.Property.Item("ServerType", "Server Type", "1", "0=Server 1=Client", false, false, galrarix.Schema.Property.DataType.Integer));
                     description.xntext = "Firebird";
                     sqlAttributes.namePrefix = "\""; //"
                     sqlAttributes.nameSuffix = "\""; //"
@@ -374,10 +374,10 @@ namespace galrarix.Connection.Template
                     providerObjectName = "XXX.Data.XXXClient.XXXConnection";
                     providerPooling = true;
                     connectionStringTemplate = "server={ServerName};DATABASE={Database};UID={UserID};PWD={Password}";
-                    property.Add(new galrarix.Schema.Property.Item("ServerName", "Server Name", "localhost", "Server Name", false, false, galrarix.Schema.Property.DataType.RegText));
-                    property.Add(new galrarix.Schema.Property.Item("UserID", "User Name", "root", "The user name to use when connecting", true, false, galrarix.Schema.Property.DataType.Text));
-                    property.Add(new galrarix.Schema.Property.Item("Password", "Password", "", "The user password", true, true, galrarix.Schema.Property.DataType.Text));
-                    property.Add(new galrarix.Schema.Property.Item("Database", "Database", "", "The database name to use when connecting", true, false, galrarix.Schema.Property.DataType.Text));
+                    property.Add(new galrarix.Schema.Property.Item("ServerName", "Server Name", "localhost", "Server Name", false, false, galrarix.Schema.Property.DataType.String));
+                    property.Add(new galrarix.Schema.Property.Item("UserID", "User Name", "root", "The user name to use when connecting", true, false, galrarix.Schema.Property.DataType.String));
+                    property.Add(new galrarix.Schema.Property.Item("Password", "Password", "", "The user password", true, true, galrarix.Schema.Property.DataType.String));
+                    property.Add(new galrarix.Schema.Property.Item("Database", "Database", "", "The database name to use when connecting", true, false, galrarix.Schema.Property.DataType.String));
                     description.xntext = "Custom Data Provider";
                     sqlAttributes.namePrefix = "["; //[
                     sqlAttributes.nameSuffix = "]"; //]
@@ -401,9 +401,9 @@ namespace galrarix.Connection.Template
                         connectionStringTemplate = "DSN={DNS};UID={UserID};PWD={Password};";
                         // The property code DNS must match the {DNS} placeholder exactly. The
                         // replacement in MakeConnectionString is case-sensitive.
-                        property.Add(new galrarix.Schema.Property.Item("DNS", "System DNS", "", "ODBC Data Source Administrator DSN Name for the Oracle Driver", false, false, galrarix.Schema.Property.DataType.Text));
-                        property.Add(new galrarix.Schema.Property.Item("UserID", "User Name", "", "The user name to use when connecting", true, false, galrarix.Schema.Property.DataType.Text));
-                        property.Add(new galrarix.Schema.Property.Item("Password", "Password", "", "The user password", true, true, galrarix.Schema.Property.DataType.Text));
+                        property.Add(new galrarix.Schema.Property.Item("DNS", "System DNS", "", "ODBC Data Source Administrator DSN Name for the Oracle Driver", false, false, galrarix.Schema.Property.DataType.String));
+                        property.Add(new galrarix.Schema.Property.Item("UserID", "User Name", "", "The user name to use when connecting", true, false, galrarix.Schema.Property.DataType.String));
+                        property.Add(new galrarix.Schema.Property.Item("Password", "Password", "", "The user password", true, true, galrarix.Schema.Property.DataType.String));
                         providerPooling = true;
                         description.xntext = "Oracle ODBC DSN";
                         sqlAttributes.namePrefix = "\""; //"
@@ -421,11 +421,11 @@ namespace galrarix.Connection.Template
                         connectionStringTemplate = "Server={Server};DatabaseName={Database};UID={UserID};PWD={Password}";
                         // Host has no {Host} placeholder in the template, so its value is never
                         // placed in the connection string.
-                        property.Add(new galrarix.Schema.Property.Item("Host", "Host", "localhost", "Host", false, false, galrarix.Schema.Property.DataType.RegText));
-                        property.Add(new galrarix.Schema.Property.Item("Server", "Server Name", "", "Server Name", false, false, galrarix.Schema.Property.DataType.RegText));
-                        property.Add(new galrarix.Schema.Property.Item("Database", "Database", "", "Database name", true, false, galrarix.Schema.Property.DataType.Text));
-                        property.Add(new galrarix.Schema.Property.Item("UserID", "User Name", "DBA", "", true, false, galrarix.Schema.Property.DataType.Text));
-                        property.Add(new galrarix.Schema.Property.Item("Password", "Password", "sql", "", true, true, galrarix.Schema.Property.DataType.Text));
+                        property.Add(new galrarix.Schema.Property.Item("Host", "Host", "localhost", "Host", false, false, galrarix.Schema.Property.DataType.String));
+                        property.Add(new galrarix.Schema.Property.Item("Server", "Server Name", "", "Server Name", false, false, galrarix.Schema.Property.DataType.String));
+                        property.Add(new galrarix.Schema.Property.Item("Database", "Database", "", "Database name", true, false, galrarix.Schema.Property.DataType.String));
+                        property.Add(new galrarix.Schema.Property.Item("UserID", "User Name", "DBA", "", true, false, galrarix.Schema.Property.DataType.String));
+                        property.Add(new galrarix.Schema.Property.Item("Password", "Password", "sql", "", true, true, galrarix.Schema.Property.DataType.String));
                         description.xntext = "SQL Anywhere Data Provider";
 
                         sqlAttributes.namePrefix = "["; //[
@@ -447,33 +447,33 @@ namespace galrarix.Connection.Template
                         // properties below are stored but not substituted unless the template is
                         // edited to include them.
                         connectionStringTemplate = "URL={URL};User={User};Password={Password};Auto Cache={AutoCache};";
-                        property.Add(new galrarix.Schema.Property.Item("URL", "URL Address", "http://services.odata.org/V4/Northwind/Northwind.svc/", "http://services.odata.org/V4/Northwind/Northwind.svc/", false, false, galrarix.Schema.Property.DataType.Text));
-                        property.Add(new galrarix.Schema.Property.Item("User", "User", "", "", true, false, galrarix.Schema.Property.DataType.Text));
-                        property.Add(new galrarix.Schema.Property.Item("Password", "Password", "", "", true, true, galrarix.Schema.Property.DataType.Text));
-                        property.Add(new galrarix.Schema.Property.Item("AutoCache", "Cache Auto", "true", "The AutoCache property controls the automatic caching of data.", false, false, galrarix.Schema.Property.DataType.Bool));
-                        property.Add(new galrarix.Schema.Property.Item("CacheLocation", "Cache Location", "", "Specifies the path to the cache when caching to a file.", false, false, galrarix.Schema.Property.DataType.Text));
-                        property.Add(new galrarix.Schema.Property.Item("CacheProvider", "Cache Provider", "", "The name of the provider to be used to cache data.", false, false, galrarix.Schema.Property.DataType.Text));
-                        property.Add(new galrarix.Schema.Property.Item("CacheConnection", "Cache Connection", "", "The connection string for the cache database.", false, false, galrarix.Schema.Property.DataType.Text));
-                        property.Add(new galrarix.Schema.Property.Item("CacheMetadata", "Cache Metadata", "false", "Whether or not to cache the table metadata. The cache will be stored in memory unless CacheConnection or CacheLocation are set.", false, false, galrarix.Schema.Property.DataType.Bool));
-                        property.Add(new galrarix.Schema.Property.Item("AuthScheme", "Auth Scheme", "NONE", "The scheme used for authentication. Accepted entries are NTLM, BASIC, DIGEST, NONE, NEGOTIATE, or SHAREPOINTONLINE.", false, false, galrarix.Schema.Property.DataType.Text));
-                        property.Add(new galrarix.Schema.Property.Item("OAuthCallbackURL", "OAuth Callback URL", "", "The OAuth callback URL to return to when authenticating. This value must match the callback URL you specify in your app settings.", false, false, galrarix.Schema.Property.DataType.Text));
-                        property.Add(new galrarix.Schema.Property.Item("OAuthInitiate", "OAuth Initiate", "OFF", "Set this property to initiate the process to obtain or refresh the OAuth access token when you connect.", false, false, galrarix.Schema.Property.DataType.Text));
-                        property.Add(new galrarix.Schema.Property.Item("OAuthAccessToken", "OAuth Access Token", "", "The access token for connecting using OAuth.", true, true, galrarix.Schema.Property.DataType.Text));
-                        property.Add(new galrarix.Schema.Property.Item("OAuthAccessTokenSecret", "OAuth Access Token Secret", "", "The OAuth access token secret for connecting using OAuth.", true, true, galrarix.Schema.Property.DataType.Text));
-                        property.Add(new galrarix.Schema.Property.Item("OAuthAccessTokenURL", "OAuth Access Token URL", "", "The URL to retrieve the OAuth access token from.", false, false, galrarix.Schema.Property.DataType.Text));
-                        property.Add(new galrarix.Schema.Property.Item("OAuthAuthorizationURL", "OAuth Authorization URL", "", "The authorization URL for the OAuth service.", false, false, galrarix.Schema.Property.DataType.Text));
-                        property.Add(new galrarix.Schema.Property.Item("OAuthClientId", "OAuth Client Id", "", "The client Id assigned when you register your application with an OAuth authorization server.", true, true, galrarix.Schema.Property.DataType.Text));
-                        property.Add(new galrarix.Schema.Property.Item("OAuthClientSecret", "OAuth Client Secret", "", "The client secret assigned when you register your application with an OAuth authorization server.", true, true, galrarix.Schema.Property.DataType.Text));
-                        property.Add(new galrarix.Schema.Property.Item("OAuthGrantType", "OAuth Grant Type", "CODE", "The grant type for the OAuth flow.  Can be either CODE or PASSWORD.", false, false, galrarix.Schema.Property.DataType.Text));
-                        property.Add(new galrarix.Schema.Property.Item("OAuthParams", "OAuth Params", "", "A comma-separated list of other parameters to submit in the request for the OAuth access token in the format paramname=value.", false, false, galrarix.Schema.Property.DataType.Text));
-                        property.Add(new galrarix.Schema.Property.Item("OAuthRefreshToken", "OAuth Refresh Token", "", "The URL to refresh the OAuth token from.", false, false, galrarix.Schema.Property.DataType.Text));
-                        property.Add(new galrarix.Schema.Property.Item("OAuthRequestTokenURL", "OAuth Request Token URL", "", "The URL the service provides to retrieve request tokens from. Required in OAuth 1.0.", false, false, galrarix.Schema.Property.DataType.Text));
-                        property.Add(new galrarix.Schema.Property.Item("OAuthSettingsLocation", "OAuth Settings Location", "%APPDATA%\\CData\\OData Data Provider\\OAuthSettings.txt", "The location of the settings file where OAuth values are saved when InitiateOAuth is set to GETANDREFRESH or REFRESH.", false, false, galrarix.Schema.Property.DataType.Text));
-                        property.Add(new galrarix.Schema.Property.Item("OAuthVersion", "OAuth Version", "1.0,2.0", "The version of OAuth being used. Enter 1.0 or 2.0.", false, false, galrarix.Schema.Property.DataType.Text));
-                        property.Add(new galrarix.Schema.Property.Item("SSLClientCert", "SSL Client Cert", "", "The TLS/SSL client certificate store for SSL Client Authentication (2-way SSL).", false, false, galrarix.Schema.Property.DataType.Text));
-                        property.Add(new galrarix.Schema.Property.Item("SSLClientCertPassword", "SSL Client Cert Password", "", "The password for the TLS/SSL client certificate.", true, true, galrarix.Schema.Property.DataType.Text));
-                        property.Add(new galrarix.Schema.Property.Item("AzureADResource", "Azure AD/Entra ID Resource", "", "The Azure Active Directory resource to authenticate to (only used with Azure AD/Entra ID OAuth).", false, false, galrarix.Schema.Property.DataType.Text));
-                        property.Add(new galrarix.Schema.Property.Item("AzureADTenant", "Azure AD/Entra ID Tenant", "common", "The Azure Active Directory tenant to authenticate against (only used with Azure AD/Entra ID OAuth).", false, false, galrarix.Schema.Property.DataType.Text));
+                        property.Add(new galrarix.Schema.Property.Item("URL", "URL Address", "http://services.odata.org/V4/Northwind/Northwind.svc/", "http://services.odata.org/V4/Northwind/Northwind.svc/", false, false, galrarix.Schema.Property.DataType.String));
+                        property.Add(new galrarix.Schema.Property.Item("User", "User", "", "", true, false, galrarix.Schema.Property.DataType.String));
+                        property.Add(new galrarix.Schema.Property.Item("Password", "Password", "", "", true, true, galrarix.Schema.Property.DataType.String));
+                        property.Add(new galrarix.Schema.Property.Item("AutoCache", "Cache Auto", "true", "The AutoCache property controls the automatic caching of data.", false, false, galrarix.Schema.Property.DataType.Boolean));
+                        property.Add(new galrarix.Schema.Property.Item("CacheLocation", "Cache Location", "", "Specifies the path to the cache when caching to a file.", false, false, galrarix.Schema.Property.DataType.String));
+                        property.Add(new galrarix.Schema.Property.Item("CacheProvider", "Cache Provider", "", "The name of the provider to be used to cache data.", false, false, galrarix.Schema.Property.DataType.String));
+                        property.Add(new galrarix.Schema.Property.Item("CacheConnection", "Cache Connection", "", "The connection string for the cache database.", false, false, galrarix.Schema.Property.DataType.String));
+                        property.Add(new galrarix.Schema.Property.Item("CacheMetadata", "Cache Metadata", "false", "Whether or not to cache the table metadata. The cache will be stored in memory unless CacheConnection or CacheLocation are set.", false, false, galrarix.Schema.Property.DataType.Boolean));
+                        property.Add(new galrarix.Schema.Property.Item("AuthScheme", "Auth Scheme", "NONE", "The scheme used for authentication. Accepted entries are NTLM, BASIC, DIGEST, NONE, NEGOTIATE, or SHAREPOINTONLINE.", false, false, galrarix.Schema.Property.DataType.String));
+                        property.Add(new galrarix.Schema.Property.Item("OAuthCallbackURL", "OAuth Callback URL", "", "The OAuth callback URL to return to when authenticating. This value must match the callback URL you specify in your app settings.", false, false, galrarix.Schema.Property.DataType.String));
+                        property.Add(new galrarix.Schema.Property.Item("OAuthInitiate", "OAuth Initiate", "OFF", "Set this property to initiate the process to obtain or refresh the OAuth access token when you connect.", false, false, galrarix.Schema.Property.DataType.String));
+                        property.Add(new galrarix.Schema.Property.Item("OAuthAccessToken", "OAuth Access Token", "", "The access token for connecting using OAuth.", true, true, galrarix.Schema.Property.DataType.String));
+                        property.Add(new galrarix.Schema.Property.Item("OAuthAccessTokenSecret", "OAuth Access Token Secret", "", "The OAuth access token secret for connecting using OAuth.", true, true, galrarix.Schema.Property.DataType.String));
+                        property.Add(new galrarix.Schema.Property.Item("OAuthAccessTokenURL", "OAuth Access Token URL", "", "The URL to retrieve the OAuth access token from.", false, false, galrarix.Schema.Property.DataType.String));
+                        property.Add(new galrarix.Schema.Property.Item("OAuthAuthorizationURL", "OAuth Authorization URL", "", "The authorization URL for the OAuth service.", false, false, galrarix.Schema.Property.DataType.String));
+                        property.Add(new galrarix.Schema.Property.Item("OAuthClientId", "OAuth Client Id", "", "The client Id assigned when you register your application with an OAuth authorization server.", true, true, galrarix.Schema.Property.DataType.String));
+                        property.Add(new galrarix.Schema.Property.Item("OAuthClientSecret", "OAuth Client Secret", "", "The client secret assigned when you register your application with an OAuth authorization server.", true, true, galrarix.Schema.Property.DataType.String));
+                        property.Add(new galrarix.Schema.Property.Item("OAuthGrantType", "OAuth Grant Type", "CODE", "The grant type for the OAuth flow.  Can be either CODE or PASSWORD.", false, false, galrarix.Schema.Property.DataType.String));
+                        property.Add(new galrarix.Schema.Property.Item("OAuthParams", "OAuth Params", "", "A comma-separated list of other parameters to submit in the request for the OAuth access token in the format paramname=value.", false, false, galrarix.Schema.Property.DataType.String));
+                        property.Add(new galrarix.Schema.Property.Item("OAuthRefreshToken", "OAuth Refresh Token", "", "The URL to refresh the OAuth token from.", false, false, galrarix.Schema.Property.DataType.String));
+                        property.Add(new galrarix.Schema.Property.Item("OAuthRequestTokenURL", "OAuth Request Token URL", "", "The URL the service provides to retrieve request tokens from. Required in OAuth 1.0.", false, false, galrarix.Schema.Property.DataType.String));
+                        property.Add(new galrarix.Schema.Property.Item("OAuthSettingsLocation", "OAuth Settings Location", "%APPDATA%\\CData\\OData Data Provider\\OAuthSettings.txt", "The location of the settings file where OAuth values are saved when InitiateOAuth is set to GETANDREFRESH or REFRESH.", false, false, galrarix.Schema.Property.DataType.String));
+                        property.Add(new galrarix.Schema.Property.Item("OAuthVersion", "OAuth Version", "1.0,2.0", "The version of OAuth being used. Enter 1.0 or 2.0.", false, false, galrarix.Schema.Property.DataType.String));
+                        property.Add(new galrarix.Schema.Property.Item("SSLClientCert", "SSL Client Cert", "", "The TLS/SSL client certificate store for SSL Client Authentication (2-way SSL).", false, false, galrarix.Schema.Property.DataType.String));
+                        property.Add(new galrarix.Schema.Property.Item("SSLClientCertPassword", "SSL Client Cert Password", "", "The password for the TLS/SSL client certificate.", true, true, galrarix.Schema.Property.DataType.String));
+                        property.Add(new galrarix.Schema.Property.Item("AzureADResource", "Azure AD/Entra ID Resource", "", "The Azure Active Directory resource to authenticate to (only used with Azure AD/Entra ID OAuth).", false, false, galrarix.Schema.Property.DataType.String));
+                        property.Add(new galrarix.Schema.Property.Item("AzureADTenant", "Azure AD/Entra ID Tenant", "common", "The Azure Active Directory tenant to authenticate against (only used with Azure AD/Entra ID OAuth).", false, false, galrarix.Schema.Property.DataType.String));
                         description.xntext = "CData for OData";
                         sqlAttributes.namePrefix = "["; //[
                         sqlAttributes.nameSuffix = "]"; //]
@@ -503,11 +503,11 @@ namespace galrarix.Connection.Template
                             connectionStringTemplate = "Server={Server};Current schema={Database};Database={Database};UserID={UserID};Password={Password};Connection timeout={ConnectionTimeout};";
                         }
                         providerPooling = true;
-                        property.Add(new galrarix.Schema.Property.Item("Server", "Server", "localhost:30015", "SAP HANA Server name or IP address and Port  e.g MyServer:30015", false, false, galrarix.Schema.Property.DataType.RegText));
-                        property.Add(new galrarix.Schema.Property.Item("Database", "Database", "", "The SAP HANA database name to use when connecting", true, false, galrarix.Schema.Property.DataType.Text));
-                        property.Add(new galrarix.Schema.Property.Item("UserID", "User Name", "SYSTEM", "The SAP HANA User ID to use when connecting", true, false, galrarix.Schema.Property.DataType.Text));
-                        property.Add(new galrarix.Schema.Property.Item("Password", "Password", "", "The user password", true, true, galrarix.Schema.Property.DataType.Text));
-                        property.Add(new galrarix.Schema.Property.Item("ConnectionTimeout", "Connection Timeout", 120, "Specifies the length of time (in seconds) to wait for a connection to the SAP HANA database server before terminating the attempt and generating an error. The default is 15.", false, false, galrarix.Schema.Property.DataType.Int));
+                        property.Add(new galrarix.Schema.Property.Item("Server", "Server", "localhost:30015", "SAP HANA Server name or IP address and Port  e.g MyServer:30015", false, false, galrarix.Schema.Property.DataType.String));
+                        property.Add(new galrarix.Schema.Property.Item("Database", "Database", "", "The SAP HANA database name to use when connecting", true, false, galrarix.Schema.Property.DataType.String));
+                        property.Add(new galrarix.Schema.Property.Item("UserID", "User Name", "SYSTEM", "The SAP HANA User ID to use when connecting", true, false, galrarix.Schema.Property.DataType.String));
+                        property.Add(new galrarix.Schema.Property.Item("Password", "Password", "", "The user password", true, true, galrarix.Schema.Property.DataType.String));
+                        property.Add(new galrarix.Schema.Property.Item("ConnectionTimeout", "Connection Timeout", 120, "Specifies the length of time (in seconds) to wait for a connection to the SAP HANA database server before terminating the attempt and generating an error. The default is 15.", false, false, galrarix.Schema.Property.DataType.Integer));
                         sqlAttributes.namePrefix = "\""; //"
                         sqlAttributes.nameSuffix = "\""; //"
                         sqlAttributes.nameSep = "."; //.
@@ -547,12 +547,12 @@ namespace galrarix.Connection.Template
                             connectionStringTemplate = "Host={ServerName};Database={Database};Username={UserID};Password={Password};CommandTimeout={ConnectionTimeout};Port={Port};Pooling=True;";
                         }
                         providerPooling = true;
-                        property.Add(new galrarix.Schema.Property.Item("ServerName", "Server Name", "localhost", "The name of the computer where PostgreSQL Server resides", false, false, galrarix.Schema.Property.DataType.RegText));
-                        property.Add(new galrarix.Schema.Property.Item("Database", "Database", "", "The PostgreSQL database name to use when connecting", true, false, galrarix.Schema.Property.DataType.Text));
-                        property.Add(new galrarix.Schema.Property.Item("Port", "Port", "5432", "The PostgreSQL Port default is 5432", false, false, galrarix.Schema.Property.DataType.Int));
-                        property.Add(new galrarix.Schema.Property.Item("UserID", "User Name", "postgres", "The user name to use when connecting", true, false, galrarix.Schema.Property.DataType.Text));
-                        property.Add(new galrarix.Schema.Property.Item("Password", "Password", "", "The user password", true, true, galrarix.Schema.Property.DataType.Text));
-                        property.Add(new galrarix.Schema.Property.Item("ConnectionTimeout", "Connection Timeout", 120, "Maximum time (in seconds) to wait for a free connection from the pool", false, false, galrarix.Schema.Property.DataType.Int));
+                        property.Add(new galrarix.Schema.Property.Item("ServerName", "Server Name", "localhost", "The name of the computer where PostgreSQL Server resides", false, false, galrarix.Schema.Property.DataType.String));
+                        property.Add(new galrarix.Schema.Property.Item("Database", "Database", "", "The PostgreSQL database name to use when connecting", true, false, galrarix.Schema.Property.DataType.String));
+                        property.Add(new galrarix.Schema.Property.Item("Port", "Port", "5432", "The PostgreSQL Port default is 5432", false, false, galrarix.Schema.Property.DataType.Integer));
+                        property.Add(new galrarix.Schema.Property.Item("UserID", "User Name", "postgres", "The user name to use when connecting", true, false, galrarix.Schema.Property.DataType.String));
+                        property.Add(new galrarix.Schema.Property.Item("Password", "Password", "", "The user password", true, true, galrarix.Schema.Property.DataType.String));
+                        property.Add(new galrarix.Schema.Property.Item("ConnectionTimeout", "Connection Timeout", 120, "Maximum time (in seconds) to wait for a free connection from the pool", false, false, galrarix.Schema.Property.DataType.Integer));
                         sqlAttributes.namePrefix = "\""; //"
                         sqlAttributes.nameSuffix = "\""; //"
                         sqlAttributes.nameSep = "."; //.
@@ -593,9 +593,9 @@ namespace galrarix.Connection.Template
                         //Register it with the .Net 4.0 registry: add to HKEY_LOCAL_MACHINE\SOFTWARE\Microsoft\.NETFramework\v4.0.30319\AssemblyFoldersEx\
 
                         connectionStringTemplate = "Data Source={Server};User Id={UserID};Password={Password}";
-                        property.Add(new galrarix.Schema.Property.Item("Server", "Server Name", "", "Server Name", false, false, galrarix.Schema.Property.DataType.RegText));
-                        property.Add(new galrarix.Schema.Property.Item("UserID", "User Name", "dbc", "", true, false, galrarix.Schema.Property.DataType.Text));
-                        property.Add(new galrarix.Schema.Property.Item("Password", "Password", "dbc", "", true, true, galrarix.Schema.Property.DataType.Text));
+                        property.Add(new galrarix.Schema.Property.Item("Server", "Server Name", "", "Server Name", false, false, galrarix.Schema.Property.DataType.String));
+                        property.Add(new galrarix.Schema.Property.Item("UserID", "User Name", "dbc", "", true, false, galrarix.Schema.Property.DataType.String));
+                        property.Add(new galrarix.Schema.Property.Item("Password", "Password", "dbc", "", true, true, galrarix.Schema.Property.DataType.String));
                         description.xntext = "Teradata Data Provider";
                         
                         sqlAttributes.namePrefix = "";
@@ -613,7 +613,7 @@ namespace galrarix.Connection.Template
                         providerName = "System.Data.OleDb"; //x64 ONLY
                         connectionStringTemplate = "Provider=Microsoft.ACE.OLEDB.12.0;Data Source={FilePath};Extended Properties=\"Excel 8.0;HDR=YES\";";
                         providerPooling = true;
-                        property.Add(new galrarix.Schema.Property.Item("FilePath", "Workbook File", "Book1.xlsx", "The Microsoft Excel Workbook file path", false, false, galrarix.Schema.Property.DataType.file));
+                        property.Add(new galrarix.Schema.Property.Item("FilePath", "Workbook File", "Book1.xlsx", "The Microsoft Excel Workbook file path", false, false, galrarix.Schema.Property.DataType.FileName));
                         description.xntext = "Microsoft Excel";
                         sqlAttributes.namePrefix = "`"; //`
                         sqlAttributes.nameSuffix = "`"; //`
@@ -626,7 +626,7 @@ namespace galrarix.Connection.Template
                         providerName = "System.Data.OleDb";
                         connectionStringTemplate = "Provider=Microsoft.ACE.OLEDB.12.0;Data Source={FolderPath};Extended Properties='text;HDR=YES;FMT=Delimited;'";
                         providerPooling = true;
-                        property.Add(new galrarix.Schema.Property.Item("FolderPath", "Folder", @"C:\Temp\", "The CSV Folder", false, false, galrarix.Schema.Property.DataType.folder));
+                        property.Add(new galrarix.Schema.Property.Item("FolderPath", "Folder", @"C:\Temp\", "The CSV Folder", false, false, galrarix.Schema.Property.DataType.Folder));
                         description.xntext = "CSV files";
                         sqlAttributes.namePrefix = "`"; //`
                         sqlAttributes.nameSuffix = "`"; //`
@@ -643,7 +643,7 @@ namespace galrarix.Connection.Template
                         providerPooling = true;
                         // The FoxPro OLE DB provider is 32-bit only, so this template only works
                         // when the process runs as 32-bit.
-                        property.Add(new galrarix.Schema.Property.Item("Location", "Folder", @"C:\Temp\Folder\", "The FoxPro Folder or DBC file\r\nThe driver only support 32bit so you need 32bit Jalranex on the Application Server for this to work", false, false, galrarix.Schema.Property.DataType.folder));
+                        property.Add(new galrarix.Schema.Property.Item("Location", "Folder", @"C:\Temp\Folder\", "The FoxPro Folder or DBC file\r\nThe driver only support 32bit so you need 32bit Jalranex on the Application Server for this to work", false, false, galrarix.Schema.Property.DataType.Folder));
                         description.xntext = "FoxPro (32bit)";
                         
                         sqlAttributes.namePrefix = "`"; //`
@@ -685,8 +685,8 @@ namespace galrarix.Connection.Template
                         // An empty Password is still substituted, which leaves "Password=;" in the
                         // string.
                         connectionStringTemplate = "Data Source={Database};Password={Password};Pooling=True;Max Pool Size=100;";
-                        property.Add(new galrarix.Schema.Property.Item("Database", "Database", "", "Database Filename", true, false, galrarix.Schema.Property.DataType.Text));
-                        property.Add(new galrarix.Schema.Property.Item("Password", "Password", "", "", true, true, galrarix.Schema.Property.DataType.Text));
+                        property.Add(new galrarix.Schema.Property.Item("Database", "Database", "", "Database Filename", true, false, galrarix.Schema.Property.DataType.String));
+                        property.Add(new galrarix.Schema.Property.Item("Password", "Password", "", "", true, true, galrarix.Schema.Property.DataType.String));
                         description.xntext = "SQLite Data Provider";
                         sqlAttributes.namePrefix = "["; //[
                         sqlAttributes.nameSuffix = "]"; //]
@@ -733,10 +733,10 @@ namespace galrarix.Connection.Template
                         description.xntext = code;
 
                         connectionStringTemplate = "DSN={DNS};UID={UserID};PWD={Password};";
-                        property.Add(new galrarix.Schema.Property.Item("DNS", "System DNS", "", "MongoDB Devart ODBC Data Source Administrator DSN Name", false, false, galrarix.Schema.Property.DataType.Text));
+                        property.Add(new galrarix.Schema.Property.Item("DNS", "System DNS", "", "MongoDB Devart ODBC Data Source Administrator DSN Name", false, false, galrarix.Schema.Property.DataType.String));
                         providerPooling = true;
-                        property.Add(new galrarix.Schema.Property.Item("UserID", "User Name", "", "The user name to use when connecting", true, false, galrarix.Schema.Property.DataType.Text));
-                        property.Add(new galrarix.Schema.Property.Item("Password", "Password", "", "The user password", true, true, galrarix.Schema.Property.DataType.Text));
+                        property.Add(new galrarix.Schema.Property.Item("UserID", "User Name", "", "The user name to use when connecting", true, false, galrarix.Schema.Property.DataType.String));
+                        property.Add(new galrarix.Schema.Property.Item("Password", "Password", "", "The user password", true, true, galrarix.Schema.Property.DataType.String));
                         sqlAttributes.namePrefix = "\""; //"
                         sqlAttributes.nameSuffix = "\""; //"
                         sqlAttributes.nameSep = "."; //.
@@ -790,10 +790,10 @@ namespace galrarix.Connection.Template
                         description.xntext = code;
 
                         connectionStringTemplate = "DSN={DNS};UID={UserID};PWD={Password};";
-                        property.Add(new galrarix.Schema.Property.Item("DNS", "System DNS", "", "Snowflake ODBC Data Source Administrator DSN Name", false, false, galrarix.Schema.Property.DataType.Text));
+                        property.Add(new galrarix.Schema.Property.Item("DNS", "System DNS", "", "Snowflake ODBC Data Source Administrator DSN Name", false, false, galrarix.Schema.Property.DataType.String));
                         providerPooling = true;
-                        property.Add(new galrarix.Schema.Property.Item("UserID", "User Name", "", "The user name to use when connecting", true, false, galrarix.Schema.Property.DataType.Text));
-                        property.Add(new galrarix.Schema.Property.Item("Password", "Password", "", "The user password", true, true, galrarix.Schema.Property.DataType.Text));
+                        property.Add(new galrarix.Schema.Property.Item("UserID", "User Name", "", "The user name to use when connecting", true, false, galrarix.Schema.Property.DataType.String));
+                        property.Add(new galrarix.Schema.Property.Item("Password", "Password", "", "The user password", true, true, galrarix.Schema.Property.DataType.String));
                         sqlAttributes.namePrefix = "\""; //"
                         sqlAttributes.nameSuffix = "\""; //"
                         sqlAttributes.nameSep = "."; //.
@@ -842,18 +842,18 @@ namespace galrarix.Connection.Template
                             description.xntext = code;
 
                             connectionStringTemplate = "FILEDSN={FILEDNS};UID={UserID};PWD={Password};";
-                            property.Add(new galrarix.Schema.Property.Item("FILEDNS", "File DNS", "", "ODBC Data Source file including the path", false, false, galrarix.Schema.Property.DataType.file));
+                            property.Add(new galrarix.Schema.Property.Item("FILEDNS", "File DNS", "", "ODBC Data Source file including the path", false, false, galrarix.Schema.Property.DataType.FileName));
                         }
                         else
                         {
                             description.xntext = code;
 
                             connectionStringTemplate = "DSN={DNS};UID={UserID};PWD={Password};";
-                            property.Add(new galrarix.Schema.Property.Item("DNS", "System DNS", "", "ODBC Data Source Administrator DSN Name", false, false, galrarix.Schema.Property.DataType.Text));
+                            property.Add(new galrarix.Schema.Property.Item("DNS", "System DNS", "", "ODBC Data Source Administrator DSN Name", false, false, galrarix.Schema.Property.DataType.String));
                         }
                         providerPooling = true;
-                        property.Add(new galrarix.Schema.Property.Item("UserID", "User Name", "", "The user name to use when connecting", true, false, galrarix.Schema.Property.DataType.Text));
-                        property.Add(new galrarix.Schema.Property.Item("Password", "Password", "", "The user password", true, true, galrarix.Schema.Property.DataType.Text));
+                        property.Add(new galrarix.Schema.Property.Item("UserID", "User Name", "", "The user name to use when connecting", true, false, galrarix.Schema.Property.DataType.String));
+                        property.Add(new galrarix.Schema.Property.Item("Password", "Password", "", "The user password", true, true, galrarix.Schema.Property.DataType.String));
                         sqlAttributes.namePrefix = "\""; //"
                         sqlAttributes.nameSuffix = "\""; //"
                         sqlAttributes.nameSep = "."; //.
@@ -899,10 +899,10 @@ namespace galrarix.Connection.Template
                         providerObjectName = "";
                         connectionStringTemplate = "DSN={DNS};UID={UserID};PWD={Password};";
                         connectionStringTemplate = "DSN={DNS};UID={UserID};PWD={Password};";
-                        property.Add(new galrarix.Schema.Property.Item("DNS", "Apache Drill ODBC System DNS", "", "Apache Drill ODBC DSN Name", false, false, galrarix.Schema.Property.DataType.Text));
+                        property.Add(new galrarix.Schema.Property.Item("DNS", "Apache Drill ODBC System DNS", "", "Apache Drill ODBC DSN Name", false, false, galrarix.Schema.Property.DataType.String));
                         providerPooling = true;
-                        property.Add(new galrarix.Schema.Property.Item("UserID", "User Name", "", "The user name to use when connecting", true, false, galrarix.Schema.Property.DataType.Text));
-                        property.Add(new galrarix.Schema.Property.Item("Password", "Password", "", "The user password", true, true, galrarix.Schema.Property.DataType.Text));
+                        property.Add(new galrarix.Schema.Property.Item("UserID", "User Name", "", "The user name to use when connecting", true, false, galrarix.Schema.Property.DataType.String));
+                        property.Add(new galrarix.Schema.Property.Item("Password", "Password", "", "The user password", true, true, galrarix.Schema.Property.DataType.String));
                         sqlAttributes.charRtrim = true;
                         sqlAttributes.namePrefix = "`"; //`
                         sqlAttributes.nameSuffix = "`"; //`
@@ -951,10 +951,10 @@ namespace galrarix.Connection.Template
                         providerObjectName = "XXX.Data.XXXClient.XXXConnection";
                         providerPooling = true;
                         connectionStringTemplate = "server={ServerName};DATABASE={Database};UID={UserID};PWD={Password}";
-                        property.Add(new galrarix.Schema.Property.Item("ServerName", "Server Name", "localhost", "Server Name", false, false, galrarix.Schema.Property.DataType.RegText));
-                        property.Add(new galrarix.Schema.Property.Item("UserID", "User Name", "root", "The user name to use when connecting", true, false, galrarix.Schema.Property.DataType.Text));
-                        property.Add(new galrarix.Schema.Property.Item("Password", "Password", "", "The user password", true, true, galrarix.Schema.Property.DataType.Text));
-                        property.Add(new galrarix.Schema.Property.Item("Database", "Database", "", "The database name to use when connecting", true, false, galrarix.Schema.Property.DataType.Text));
+                        property.Add(new galrarix.Schema.Property.Item("ServerName", "Server Name", "localhost", "Server Name", false, false, galrarix.Schema.Property.DataType.String));
+                        property.Add(new galrarix.Schema.Property.Item("UserID", "User Name", "root", "The user name to use when connecting", true, false, galrarix.Schema.Property.DataType.String));
+                        property.Add(new galrarix.Schema.Property.Item("Password", "Password", "", "The user password", true, true, galrarix.Schema.Property.DataType.String));
+                        property.Add(new galrarix.Schema.Property.Item("Database", "Database", "", "The database name to use when connecting", true, false, galrarix.Schema.Property.DataType.String));
                         description.xntext = "Other Data Provider";
                         sqlAttributes.namePrefix = "["; //[
                         sqlAttributes.nameSuffix = "]"; //]
