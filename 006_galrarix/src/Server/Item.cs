@@ -1259,7 +1259,7 @@ namespace galrarix.Server
             // The StartupOnce event is read from reserved1. A failure in one product is logged and
             // the loop moves on to the next product.
             if (this._core.product.items[i].processEvents.reserved1 != null && this._core.product.items[i].processEvents.reserved1.Active())
-            { this._core.product.items[i].ProcessEventExecute((Schema.Process.Module.ModCategory)Schema.Process.Event.Name.StartupOnce, this._core.product.items[i].processEvents.reserved1); }
+            { this._core.product.items[i].ProcessEventExecute(Schema.Process.Module.ModCategory.SystemOnStartup, this._core.product.items[i].processEvents.reserved1); }
           }
           catch (Exception ex)
           {
@@ -1811,7 +1811,7 @@ namespace galrarix.Server
         productItem.ResourceRepairTempFolder(false, null);
 
         //Update Templates - Dashpages
-        foreach (galrarix.Schema.IncludeFile.Item includeFileItem in productItem.includeFiles.GetFileByCategory(galrarix.Schema.IncludeFile.FolderCategory.HTMLPages))
+        foreach (galrarix.Schema.IncludeFile.Item includeFileItem in productItem.includeFiles.GetFileByCategory(galrarix.Schema.IncludeFile.FolderCategory.System_BrowserContent))
         {
           try
           {
@@ -3290,7 +3290,7 @@ namespace galrarix.Server
       try
       {
         Schema.Product.Item tempProductItem = new galrarix.Schema.Product.Item();
-        if (tempProductItem.Open(fileName, out productItem) != Schema.Product.Item.LoadStatus.Ok) { return false; }
+        if (tempProductItem.Open(fileName, out productItem) != Schema.Product.Item.LoadStatus.OK) { return false; }
 
         int con = productItem.connectionTemplate.GetPrimaryConnectionIndex();
         connectionTemplate = productItem.connectionTemplate.items[con];
@@ -3374,9 +3374,9 @@ namespace galrarix.Server
         switch (settingsProductItems.processAction)
         {
           case galrarix.Client.Settings.Metadata.ProductItem.ProcessAction.New: break;
-          case galrarix.Client.Settings.Metadata.ProductItem.ProcessAction.Loaded:
+          case galrarix.Client.Settings.Metadata.ProductItem.ProcessAction.Same:
           case galrarix.Client.Settings.Metadata.ProductItem.ProcessAction.Updated:
-          case galrarix.Client.Settings.Metadata.ProductItem.ProcessAction.ReImprint:
+          case galrarix.Client.Settings.Metadata.ProductItem.ProcessAction.Updated:
             if (System.IO.File.Exists(settingsProductItems.product.fileNameMetaDataBinaryImage))
             {
               if (System.IO.File.GetCreationTime(settingsProductItems.product.fileNameMetaDataBinaryImage).Equals(settingsProductItems.metaDataFileLastModifiedDateTime))
@@ -3529,7 +3529,7 @@ namespace galrarix.Server
           }
 
           Schema.Product.Item.LoadStatus status = settingsProductItems.product.Open(settingsProductItems.product.fileName, out productItem);
-          if (status != Schema.Product.Item.LoadStatus.Ok)
+          if (status != Schema.Product.Item.LoadStatus.OK)
           {
             if (status == galrarix.Schema.Product.Item.LoadStatus.PermissionsInsufficient)
             {
@@ -3666,7 +3666,7 @@ namespace galrarix.Server
         if (Client.Settings.EnvironmentService.active || this.runAsService) { loadToTier = Schema.IncludeFile.TierLocation.ServerSide; }
 
         //Native DLLs
-        var nativeFiles = productItem.includeFiles.GetFileByCategory(Schema.IncludeFile.FolderCategory.AssembliesNative);
+        var nativeFiles = productItem.includeFiles.GetFileByCategory(Schema.IncludeFile.FolderCategory.System_ComponentLibrary);
         if (nativeFiles != null)
         {
           for (int i = 0; i < nativeFiles.Count; i++)
@@ -3743,7 +3743,7 @@ namespace galrarix.Server
         }
 
         //Managed Projects (Compile and Create per Need)
-        var projectFiles = productItem.includeFiles.GetFileByCategory(Schema.IncludeFile.FolderCategory.Projects);
+        var projectFiles = productItem.includeFiles.GetFileByCategory(Schema.IncludeFile.FolderCategory.System_VisualStudio);
         // With no project include files the method returns false even when the native DLLs above
         // loaded.
         if (projectFiles == null) { return false; }
@@ -4074,7 +4074,7 @@ namespace galrarix.Server
                   System.Threading.Monitor.Enter(item, ref lockTaken);
                   if (!productItem.processEvents.onShutdown.initializeDone)
                   {
-                    productItem.ProcessEventExecute((Schema.Process.Module.ModCategory)galrarix.Schema.Process.Event.Name.ApplicationShutDown, productItem.processEvents.onShutdown);
+                    productItem.ProcessEventExecute(Schema.Process.Module.ModCategory.SystemOnShutdown, productItem.processEvents.onShutdown);
                   }
                 }
                 finally { if (lockTaken) System.Threading.Monitor.Exit(item); }

@@ -66,7 +66,7 @@ namespace galrarix.Schema.CustomTable
 						{
 							lock (product.processEvents.onStartUp)
 							{
-								if (product.processEvents.onStartUp.initializeDone == false) product.ProcessEventExecute(Schema.Process.Module.ModCategory.none, product.processEvents.onStartUp, null, Resolver);
+								if (product.processEvents.onStartUp.initializeDone == false) product.ProcessEventExecute(Schema.Process.Module.ModCategory.Custom, product.processEvents.onStartUp, null, Resolver);
 							}
 						}
 
@@ -170,7 +170,7 @@ namespace galrarix.Schema.CustomTable
 						{
 							lock (product.processEvents.onStartUp)
 							{
-								if (product.processEvents.onStartUp.initializeDone == false) product.ProcessEventExecute(Schema.Process.Module.ModCategory.none, product.processEvents.onStartUp, null, Resolver);
+								if (product.processEvents.onStartUp.initializeDone == false) product.ProcessEventExecute(Schema.Process.Module.ModCategory.Custom, product.processEvents.onStartUp, null, Resolver);
 							}
 						}
 

@@ -247,12 +247,12 @@ namespace galrarix.Schema.Manifest
                         // "ABC_" + "helper.js".
                         String codePrefix = Files.GroomInvalidFileNameChars(productItem.code) + "_";
 
-                        System.Collections.Generic.List<IncludeFile.Item> xItemList = productItem.includeFiles.GetFileByCategory(IncludeFile.FolderCategory.Include1_1Auto, false, true, thisTier);
+                        System.Collections.Generic.List<IncludeFile.Item> xItemList = productItem.includeFiles.GetFileByCategory(IncludeFile.FolderCategory.System_ComponentLibrary, false, true, thisTier);
                         for (int i = 0; i < xItemList.Count; i++)
                         {
                             switch (xItemList[i].tierLocation)
                             {
-                                case IncludeFile.TierLocation.ClientSideOnly:
+                                case IncludeFile.TierLocation.ClientSide:
                                 case IncludeFile.TierLocation.ServerAndClientSide:
                                     {
                                         xManifestItem.clientSide.fileList.Add(new FileItem(codePrefix + xItemList[i].fileName, false));
@@ -261,12 +261,12 @@ namespace galrarix.Schema.Manifest
                             };
                         };
 
-                        xItemList = productItem.includeFiles.GetFileByCategory(IncludeFile.FolderCategory.Include1_0Auto, false, true, thisTier);
+                        xItemList = productItem.includeFiles.GetFileByCategory(IncludeFile.FolderCategory.System_VisualStudio, false, true, thisTier);
                         for (int i = 0; i < xItemList.Count; i++)
                         {
                             switch (xItemList[i].tierLocation)
                             {
-                                case IncludeFile.TierLocation.ClientSideOnly:
+                                case IncludeFile.TierLocation.ClientSide:
                                 case IncludeFile.TierLocation.ServerAndClientSide:
                                     {
                                         var dllFilename = codePrefix + xItemList[i].fileName;
@@ -302,7 +302,7 @@ namespace galrarix.Schema.Manifest
                         {
                             // Only enabled Agent modules are sent, and disabled items inside their
                             // hierarchy are skipped.
-                            if (xProcessModule.category == Schema.Process.Module.Category.Agent && xProcessModule.enabled)
+                            if (xProcessModule.category == Schema.Process.Module.ModCategory.Custom && xProcessModule.enabled)
                             {
                                 var typesModule = new galrarix.Types.Process.Module(xProcessModule.ID, xProcessModule.code, xProcessModule.description);
                                 var flat = xProcessModule.hierarchy.GetFlatList();

@@ -678,7 +678,7 @@ namespace galrarix.Schema.Process
 
             // Documents are matched first by code and then, in a second pass, by file name, each
             // case-insensitively; the first match in list order wins.
-            includeFiles = productItem.includeFiles.GetFileByCategory(Schema.IncludeFile.FolderCategory.Documents, false, true);
+            includeFiles = productItem.includeFiles.GetFileByCategory(Schema.IncludeFile.FolderCategory.System_Documents, false, true);
 
             // Search asc order, return first found
             foreach (Schema.IncludeFile.Item fileItem in includeFiles)

@@ -141,7 +141,7 @@ namespace galrarix.Schema.Process
          Add(module);
          
          module = new Module(
-           Module.ModCategory.SystemOnStartUp,
+           Module.ModCategory.SystemOnStartup,
            "OnStartup",
            "Executed when the Product is first touched, used to initialise objects");
          Add(module);

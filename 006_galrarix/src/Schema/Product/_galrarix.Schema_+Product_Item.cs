@@ -801,14 +801,14 @@ namespace galrarix.Schema.Product
                 for (int i = 0; i < thisProcessList.modules.Count; i++)
                 {
                     galrarix.Schema.Process.Module process = thisProcessList.modules[i];
-                    if (!process.isExtension && process.category == galrarix.Schema.Process.Module.ModCategory.Base && !process.code.EndsWith("_!")) { process.code = process.code + "_!"; }
+                    if (!process.isExtension && process.category == galrarix.Schema.Process.Module.ModCategory.Custom && !process.code.EndsWith("_!")) { process.code = process.code + "_!"; }
                     _ExtensionSaveHierarchy(process.hierarchy);
                     //-- sync existing to this
                     for (int j = 0; j < extProcessList.modules.Count; j++)
                     {
                         found = false;
-                        if (process.category != galrarix.Schema.Process.Module.ModCategory.Base && process.code.Equals(extProcessList.modules[j].code)) { found = true; extProcessList.modules[j] = process; break; }
-                        if (process.category == galrarix.Schema.Process.Module.ModCategory.Base && process.ID.Equals(extProcessList.modules[j].ID)) { found = true; extProcessList.modules[j] = process; break; }
+                        if (process.category != galrarix.Schema.Process.Module.ModCategory.Custom && process.code.Equals(extProcessList.modules[j].code)) { found = true; extProcessList.modules[j] = process; break; }
+                        if (process.category == galrarix.Schema.Process.Module.ModCategory.Custom && process.ID.Equals(extProcessList.modules[j].ID)) { found = true; extProcessList.modules[j] = process; break; }
                     }
                     if (!found) { extProcessList.modules.Add(process); }
                 }
@@ -1118,8 +1118,8 @@ namespace galrarix.Schema.Product
                     {
                         masterModule = masterProcessList.modules[j];
                         found = false;
-                        if (extModule.category != galrarix.Schema.Process.Module.ModCategory.Base && extModule.code.Equals(masterModule.code)) { found = true; _ExtensionMergeProcessModule(extProductItem, extModule, masterProcessList.modules[j], studioMode); break; }
-                        if (extModule.category == galrarix.Schema.Process.Module.ModCategory.Base && extModule.ID.Equals(masterModule.ID))
+                        if (extModule.category != galrarix.Schema.Process.Module.ModCategory.Custom && extModule.code.Equals(masterModule.code)) { found = true; _ExtensionMergeProcessModule(extProductItem, extModule, masterProcessList.modules[j], studioMode); break; }
+                        if (extModule.category == galrarix.Schema.Process.Module.ModCategory.Custom && extModule.ID.Equals(masterModule.ID))
                         {
                             found = true;
                             extModule.isExtension = !extModule.code.EndsWith("_!");
@@ -1131,7 +1131,7 @@ namespace galrarix.Schema.Product
                     {
                         if (!extModule.code.EndsWith("_!"))
                         {
-                            if (extModule.category == galrarix.Schema.Process.Module.ModCategory.Base)
+                            if (extModule.category == galrarix.Schema.Process.Module.ModCategory.Custom)
                             {
                                 extModule.isExtension = true;
                                 foreach (Schema.Hierarchy.Node node in extModule.hierarchy.GetFlatList()) { node.isExtension = true; }
@@ -1255,7 +1255,7 @@ namespace galrarix.Schema.Product
                 {
                     _ExtensionMergeHierarchy(extProductItem, extModule.hierarchy, masterModule.hierarchy);
                 }
-                if (extModule.category == galrarix.Schema.Process.Module.ModCategory.Base)
+                if (extModule.category == galrarix.Schema.Process.Module.ModCategory.Custom)
                 {
                     extModule.isExtension = !extModule.code.EndsWith("_!");
                     masterModule.isExtension = extModule.isExtension;

@@ -494,7 +494,7 @@ namespace galrarix.Server.TaskPolling
                                                         // path, so moving a trigger to another path creates
                                                         // a new item and the old one is swept as
                                                         // unprocessed.
-                                                        if (pollItem.category == Category.MessageQueue && pollItem.uniqueCode.Equals(task.codeUnique) && pollItem.messageQueue.path.Equals(queuePath))
+                                                        if (pollItem.category == Category.TaskMessageQueue && pollItem.uniqueCode.Equals(task.codeUnique) && pollItem.messageQueue.path.Equals(queuePath))
                                                         {
                                                             int checkInterval = timerInterval;
                                                             if (timerInterval == 0)
@@ -882,7 +882,7 @@ namespace galrarix.Server.TaskPolling
                         item.timing.SetNextExecutWindow(false, false, false);
                         bool okToProcess = false;
                         string paramList = "";
-                        if (item.category == Category.MessageQueue)
+                        if (item.category == Category.TaskMessageQueue)
                         {
                             string messageQueueId = "";
                             string messageLabel = "";
