@@ -495,6 +495,76 @@ namespace galrarix.Server.User
             return item0Result;
         }
         /// <summary>
+        /// Validates one account: found by code (by ID when no code is given) in the loaded list when
+        /// userCachedList is set, else read fresh from mdUserAccounts. It must be enabled and the
+        /// password must match by the kind of account: LDAP and Entra ID users against their directory,
+        /// a sign-in without password (Windows integrated) only for Windows accounts, and all others
+        /// against the stored password, converted first by the external account plug-in when one is set up.
+        /// </summary>
+        private bool _ValidateUser2(string code, Guid userID, string password, bool userCachedList, out Item xitem)
+        {
+            xitem = null;
+            try
+            {
+                bool found;
+                if (userCachedList)
+                    found = (code.Length == 0) ? FindID(userID, out xitem) : FindCode(code, out xitem);
+                else
+                    found = _DatabaseFind(code, userID, out xitem);
+
+                if (found == false || xitem == null)
+                {
+                    xitem = null;
+                    /* Entra ID users without their own record sign in through the groups they are members of */
+                    Item groupItem;
+                    if (_syncUsersIsAzureAd && code.Length > 0 && _ValidateAzureAdGroupCheck(code, password, out groupItem))
+                    {
+                        xitem = groupItem;
+                        return true;
+                    }
+                    return false;
+                }
+                if (xitem.disabled)
+                    return false;
+
+                /* Windows integrated sign-in: the host has already authenticated the Windows account */
+                if (password == null)
+                    return Security.WindowsLooksLikeUserDomain(xitem.code);
+
+                bool cachedUserFound = false;
+                bool cacheSetRequired = true;
+                if (xitem.isLDapUser)
+                    return ValidateSyncUserLDAP(xitem.code, password, xitem, ref cachedUserFound, ref cacheSetRequired);
+                if (xitem.isAzureAdUser)
+                {
+                    if (_ValidateAzureTrustedPassword(xitem.code, password))
+                        return true;
+                    return ValidateSyncUserAzureAD(xitem.code, password, xitem, ref cachedUserFound, ref cacheSetRequired);
+                }
+                /* Directory used for sign-in only: its accounts are not synchronised, so a local record may use either */
+                if (_syncUsersIsLapAuthOnlyMode && ValidateSyncUserLDAP(xitem.code, password, xitem, ref cachedUserFound, ref cacheSetRequired))
+                    return true;
+                if (_syncUsersIsAzureAdAuthOnlyMode && ValidateSyncUserAzureAD(xitem.code, password, xitem, ref cachedUserFound, ref cacheSetRequired))
+                    return true;
+
+                string checkPassword = password;
+                if (_userAccountExternalInvokeObject != null)
+                {
+                    string converted = UserAccountExternalCustomCheck(xitem.code, password);
+                    if (converted.Equals("!ERRROR!"))
+                        return false;
+                    if (converted.Length > 0)
+                        checkPassword = converted;
+                }
+                return xitem.password.Equals(checkPassword);
+            }
+            catch (Exception ex)
+            {
+                Debug.Log.Error("_ValidateUser2", ex.Message, 3332);
+                return false;
+            }
+        }
+        /// <summary>
         /// External User Account Account - if its not configurerd then the user account and password
         /// are assumed to validate against mdUserAccounts table
         /// </summary>
