@@ -318,7 +318,7 @@ namespace galrarix.Connection.Template
                 galrarix.Library.Serialize.XmlFileWrite(fileName(directory, templateMode), this);
             }
             catch (Exception _e) {
-                galrarix.Debug.Log.ShowError(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, _e.Message);
+                galrarix.Debug.Log.ShowError(typeof(List).FullName + "." + MethodBase.GetCurrentMethod().Name, _e.Message);
             }
         }
 
@@ -329,11 +329,11 @@ namespace galrarix.Connection.Template
         public List SerializeRead(string directory, bool templateMode) 
         {
             try {
-                List myT = (List)galrarix.Library.Serialize.XmlFileRead(fileName(directory, templateMode), GetType());
+                List myT = (List)galrarix.Library.Serialize.XmlFileRead(fileName(directory, templateMode), typeof(List));
                 return (myT);
             }
             catch (Exception _e) {
-                galrarix.Debug.Log.ShowError(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, _e.Message);
+                galrarix.Debug.Log.ShowError(typeof(List).FullName + "." + MethodBase.GetCurrentMethod().Name, _e.Message);
                 return (null);
             }
         }
@@ -379,7 +379,7 @@ namespace galrarix.Connection.Template
                 }
             }
             catch (Exception ex) {
-                galrarix.Debug.Log.ShowError(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+                galrarix.Debug.Log.ShowError(typeof(List).FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
             }
         }
 

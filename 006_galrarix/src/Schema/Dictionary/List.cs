@@ -515,16 +515,16 @@ public class List : SerializeFast.INxSerializable
 
 	public List SerializeRead(string directory)
 	{
-		return (List)galrarix.Library.Serialize.XmlFileRead(directory + "_dictionary.xml", GetType());
+		return (List)galrarix.Library.Serialize.XmlFileRead(directory + "_dictionary.xml", typeof(List));
 	}
 
 	public List SerializeRead(string pathOrDirectory, bool isPath)
 	{
 		if (isPath)
 		{
-			return (List)galrarix.Library.Serialize.XmlFileRead(pathOrDirectory, GetType());
+			return (List)galrarix.Library.Serialize.XmlFileRead(pathOrDirectory, typeof(List));
 		}
-		return (List)galrarix.Library.Serialize.XmlFileRead(pathOrDirectory + "_dictionary.xml", GetType());
+		return (List)galrarix.Library.Serialize.XmlFileRead(pathOrDirectory + "_dictionary.xml", typeof(List));
 	}
 
 	public void Sync(Product.Item productItem)
@@ -536,7 +536,7 @@ public class List : SerializeFast.INxSerializable
 		}
 		catch (Exception xe)
 		{
-			galrarix.Debug.Log.ShowError(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, xe.Message);
+			galrarix.Debug.Log.ShowError(typeof(List).FullName + "." + MethodBase.GetCurrentMethod().Name, xe.Message);
 		}
 	}
 
@@ -630,7 +630,7 @@ public class List : SerializeFast.INxSerializable
 		}
 		catch (Exception xe)
 		{
-			galrarix.Debug.Log.ShowError(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, xe.Message);
+			galrarix.Debug.Log.ShowError(typeof(List).FullName + "." + MethodBase.GetCurrentMethod().Name, xe.Message);
 		}
 	}
 
@@ -649,7 +649,7 @@ public class List : SerializeFast.INxSerializable
 		}
 		catch (Exception xe)
 		{
-			galrarix.Debug.Log.ShowError(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, xe.Message);
+			galrarix.Debug.Log.ShowError(typeof(List).FullName + "." + MethodBase.GetCurrentMethod().Name, xe.Message);
 		}
 	}
 }

@@ -151,7 +151,7 @@ namespace galrarix.Schema.Folder
             }
             catch (Exception ex)
             {
-                Debug.Log.ShowError(GetType().FullName + "." +
+                Debug.Log.ShowError(typeof(Item).FullName + "." +
                               System.Reflection.MethodInfo.GetCurrentMethod().Name, ex.Message);
             }
         }

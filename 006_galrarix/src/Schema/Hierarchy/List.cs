@@ -313,7 +313,7 @@ namespace galrarix.Schema.Hierarchy {
         // 50 levels is the limit used to catch a node that contains itself. Past it the whole
         // removal is abandoned and false is returned.
         if (level > 50) {
-          Log.ShowError(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name,
+          Log.ShowError(typeof(List).FullName + "." + MethodBase.GetCurrentMethod().Name,
                         "Recursive loop found in hierarchy");
           return false;
         }
@@ -340,7 +340,7 @@ namespace galrarix.Schema.Hierarchy {
       catch (Exception error) {
         // Any failure is logged and turned into false, which stops the whole removal. Nodes
         // already removed stay removed.
-        Log.ShowError(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, error.Message);
+        Log.ShowError(typeof(List).FullName + "." + MethodBase.GetCurrentMethod().Name, error.Message);
         return false;
       }
       finally {
@@ -424,7 +424,7 @@ namespace galrarix.Schema.Hierarchy {
       }
       // The copy gets a new lock object from its field initializer, and keeps the same ID and code
       // as the source.
-      return (List)Serialize.XmlStringRead(xml, GetType());
+      return (List)Serialize.XmlStringRead(xml, typeof(List));
     }
     #endregion Clone()
 
@@ -740,7 +740,7 @@ namespace galrarix.Schema.Hierarchy {
       try {
         level++;
         if (level > 50) {
-          Log.ShowError(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name,
+          Log.ShowError(typeof(List).FullName + "." + MethodBase.GetCurrentMethod().Name,
                         "Recursive loop found in hierarchy");
           xnode = null;
           xparentNode = null;
@@ -763,7 +763,7 @@ namespace galrarix.Schema.Hierarchy {
         return false;
       }
       catch (Exception error) {
-        Log.ShowError(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, error.Message);
+        Log.ShowError(typeof(List).FullName + "." + MethodBase.GetCurrentMethod().Name, error.Message);
         xnode = null;
         xparentNode = null;
         // An exception is also reported as found with null results, so it ends the search instead
@@ -850,7 +850,7 @@ namespace galrarix.Schema.Hierarchy {
       try {
         level++;
         if (level > 50) {
-          Log.ShowError(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name,
+          Log.ShowError(typeof(List).FullName + "." + MethodBase.GetCurrentMethod().Name,
                         "Recursive loop found in hierarchy");
           xnode = null;
           xparentNode = null;
@@ -902,7 +902,7 @@ namespace galrarix.Schema.Hierarchy {
         return false;
       }
       catch (Exception error) {
-        Log.ShowError(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, error.Message);
+        Log.ShowError(typeof(List).FullName + "." + MethodBase.GetCurrentMethod().Name, error.Message);
         xnode = null;
         xparentNode = null;
         // An exception is turned into found with null results, as in the other recursive finds.
@@ -981,7 +981,7 @@ namespace galrarix.Schema.Hierarchy {
       try {
         level++;
         if (level > 50) {
-          Log.ShowError(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name,
+          Log.ShowError(typeof(List).FullName + "." + MethodBase.GetCurrentMethod().Name,
                         "Recursive loop found in hierarchy");
           // Returns true past the depth limit, so a too-deep branch is skipped silently after
           // logging and the flattening goes on.
@@ -1001,7 +1001,7 @@ namespace galrarix.Schema.Hierarchy {
         return true;
       }
       catch (Exception error) {
-        Log.ShowError(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, error.Message);
+        Log.ShowError(typeof(List).FullName + "." + MethodBase.GetCurrentMethod().Name, error.Message);
         // An exception stops this branch and is passed up as false. Only the recursive calls check
         // that value.
         return false;
@@ -1143,7 +1143,7 @@ namespace galrarix.Schema.Hierarchy {
       try {
         level++;
         if (level > 50) {
-          Log.ShowError(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name,
+          Log.ShowError(typeof(List).FullName + "." + MethodBase.GetCurrentMethod().Name,
                         "Recursive loop found in hierarchy");
           xnode = null;
           xparentNode = null;
@@ -1210,7 +1210,7 @@ namespace galrarix.Schema.Hierarchy {
         return false;
       }
       catch (Exception error) {
-        Log.ShowError(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, error.Message);
+        Log.ShowError(typeof(List).FullName + "." + MethodBase.GetCurrentMethod().Name, error.Message);
         xnode = null;
         xparentNode = null;
         // An exception is also reported as found with null results.
@@ -1277,7 +1277,7 @@ namespace galrarix.Schema.Hierarchy {
       try {
         level++;
         if (level > 50) {
-          Log.ShowError(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name,
+          Log.ShowError(typeof(List).FullName + "." + MethodBase.GetCurrentMethod().Name,
                         "Recursive loop found in field hierarchy");
           return;
         }
@@ -1301,7 +1301,7 @@ namespace galrarix.Schema.Hierarchy {
       catch (Exception error) {
         // An exception ends the loop at this level, so later siblings keep their previous isBroken
         // and links.
-        Log.ShowError(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, error.Message);
+        Log.ShowError(typeof(List).FullName + "." + MethodBase.GetCurrentMethod().Name, error.Message);
       }
       finally {
         level--;
@@ -1334,7 +1334,7 @@ namespace galrarix.Schema.Hierarchy {
         }
       }
       catch (Exception error) {
-        Log.ShowError(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, error.Message);
+        Log.ShowError(typeof(List).FullName + "." + MethodBase.GetCurrentMethod().Name, error.Message);
       }
     }
 
@@ -1350,7 +1350,7 @@ namespace galrarix.Schema.Hierarchy {
       try {
         level++;
         if (level > 50) {
-          Log.ShowError(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name,
+          Log.ShowError(typeof(List).FullName + "." + MethodBase.GetCurrentMethod().Name,
                         "Recursive loop found in field hierarchy");
           return;
         }
@@ -1377,7 +1377,7 @@ namespace galrarix.Schema.Hierarchy {
         }
       }
       catch (Exception error) {
-        Log.ShowError(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, error.Message);
+        Log.ShowError(typeof(List).FullName + "." + MethodBase.GetCurrentMethod().Name, error.Message);
       }
       finally {
         level--;
@@ -1411,7 +1411,7 @@ namespace galrarix.Schema.Hierarchy {
         }
       }
       catch (Exception error) {
-        Log.ShowError(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, error.Message);
+        Log.ShowError(typeof(List).FullName + "." + MethodBase.GetCurrentMethod().Name, error.Message);
       }
     }
 
@@ -1449,7 +1449,7 @@ namespace galrarix.Schema.Hierarchy {
         }
       }
       catch (Exception error) {
-        Log.ShowError(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, error.Message);
+        Log.ShowError(typeof(List).FullName + "." + MethodBase.GetCurrentMethod().Name, error.Message);
       }
     }
 
@@ -1463,7 +1463,7 @@ namespace galrarix.Schema.Hierarchy {
       try {
         level++;
         if (level > 50) {
-          Log.ShowError(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name,
+          Log.ShowError(typeof(List).FullName + "." + MethodBase.GetCurrentMethod().Name,
                         "Recursive loop found in hierarchy");
           return;
         }
@@ -1488,7 +1488,7 @@ namespace galrarix.Schema.Hierarchy {
       }
       catch (Exception error) {
         // The category of the parent is added to the log to help find which branch failed.
-        Log.ShowError(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, error.Message + "\r\n" + parentNode.category);
+        Log.ShowError(typeof(List).FullName + "." + MethodBase.GetCurrentMethod().Name, error.Message + "\r\n" + parentNode.category);
       }
       finally {
         level--;
@@ -1531,7 +1531,7 @@ namespace galrarix.Schema.Hierarchy {
         }
       }
       catch (Exception error) {
-        Log.ShowError(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, error.Message);
+        Log.ShowError(typeof(List).FullName + "." + MethodBase.GetCurrentMethod().Name, error.Message);
       }
     }
 
@@ -1545,7 +1545,7 @@ namespace galrarix.Schema.Hierarchy {
       try {
         level++;
         if (level > 50) {
-          Log.ShowError(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name,
+          Log.ShowError(typeof(List).FullName + "." + MethodBase.GetCurrentMethod().Name,
                         "Recursive loop found in hierarchy");
           return;
         }
@@ -1571,7 +1571,7 @@ namespace galrarix.Schema.Hierarchy {
         }
       }
       catch (Exception error) {
-        Log.ShowError(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, error.Message);
+        Log.ShowError(typeof(List).FullName + "." + MethodBase.GetCurrentMethod().Name, error.Message);
       }
       finally {
         level--;

@@ -354,7 +354,7 @@ namespace galrarix.Schema.Process
             {
                 // UI failures are logged, not rethrown, so a bad item does not stop the tree from
                 // filling.
-                galrarix.Debug.Log.ShowError((GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name), e.Message);
+                galrarix.Debug.Log.ShowError((typeof(Item).FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name), e.Message);
             }
         }
 

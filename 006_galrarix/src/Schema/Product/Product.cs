@@ -81,7 +81,7 @@ namespace galrarix.Schema.Product
             {
                 // Errors are logged and not thrown, so if one file fails to write, the files after
                 // it are skipped and the caller is not told.
-                Debug.Log.ShowError(GetType().FullName + "." + System.Reflection.MethodInfo.GetCurrentMethod().Name, e.Message);
+                Debug.Log.ShowError(typeof(Properties).FullName + "." + System.Reflection.MethodInfo.GetCurrentMethod().Name, e.Message);
             }
         }
         public void SerializeRead(string directory)
@@ -96,7 +96,7 @@ namespace galrarix.Schema.Product
             }
             catch (Exception e)
             {
-                Debug.Log.ShowError(GetType().FullName + "." + System.Reflection.MethodInfo.GetCurrentMethod().Name, e.Message);
+                Debug.Log.ShowError(typeof(Properties).FullName + "." + System.Reflection.MethodInfo.GetCurrentMethod().Name, e.Message);
             }
         }
     }
@@ -267,7 +267,7 @@ namespace galrarix.Schema.Product
             }
             catch (Exception e)
             {
-                Debug.Log.ShowError(GetType().FullName + "." + System.Reflection.MethodInfo.GetCurrentMethod().Name, e.Message);
+                Debug.Log.ShowError(typeof(ProcessEvents).FullName + "." + System.Reflection.MethodInfo.GetCurrentMethod().Name, e.Message);
             }
         }
         
@@ -279,15 +279,15 @@ namespace galrarix.Schema.Product
                 // The ".xml" check ignores case, so "X.XML" is read as a file path; any other
                 // string is treated as a directory and has the events file name added to it.
                 if (directoryOrFileName.ToLower().EndsWith(".xml"))
-                    return (ProcessEvents)galrarix.Library.Serialize.XmlFileRead(directoryOrFileName, GetType());
+                    return (ProcessEvents)galrarix.Library.Serialize.XmlFileRead(directoryOrFileName, typeof(ProcessEvents));
                 else
-                    return (ProcessEvents)galrarix.Library.Serialize.XmlFileRead(fileName(directoryOrFileName), GetType());
+                    return (ProcessEvents)galrarix.Library.Serialize.XmlFileRead(fileName(directoryOrFileName), typeof(ProcessEvents));
             }
             catch (Exception e)
             {
                 // On failure this returns a new default instance and never null, so callers cannot
                 // tell a read error from an empty event set.
-                Debug.Log.ShowError(GetType().FullName + "." + System.Reflection.MethodInfo.GetCurrentMethod().Name, e.Message);
+                Debug.Log.ShowError(typeof(ProcessEvents).FullName + "." + System.Reflection.MethodInfo.GetCurrentMethod().Name, e.Message);
                 return new ProcessEvents();
             }
         }

@@ -226,7 +226,7 @@ namespace galrarix.Schema.Table
                     return items.Remove(xitem);
                 }
             }
-            catch (Exception except) { Log.ShowError(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, except.Message); return false; }
+            catch (Exception except) { Log.ShowError(typeof(List).FullName + "." + MethodBase.GetCurrentMethod().Name, except.Message); return false; }
         }
 
         /// <summary>
@@ -661,7 +661,7 @@ namespace galrarix.Schema.Table
             }
             catch (Exception except)
             {
-                Log.ShowError(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, except.Message);
+                Log.ShowError(typeof(List).FullName + "." + MethodBase.GetCurrentMethod().Name, except.Message);
                 return schemaTables;
             }
         }

@@ -170,7 +170,7 @@ namespace galrarix.Server.ProductSettings
 								items[k].SyncProperties(item2, item2.properties.other);
 								break;
 							default:
-								Log.ShowError(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, "unhandled category " + category.ToString());
+								Log.ShowError(typeof(List).FullName + "." + MethodBase.GetCurrentMethod().Name, "unhandled category " + category.ToString());
 								break;
 							}
 							// Only the first item matching a product is synced.
@@ -195,7 +195,7 @@ namespace galrarix.Server.ProductSettings
 							item4.SyncProperties(item3, item3.properties.other);
 							break;
 						default:
-							Log.ShowError(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, "unhandled category " + category.ToString());
+							Log.ShowError(typeof(List).FullName + "." + MethodBase.GetCurrentMethod().Name, "unhandled category " + category.ToString());
 							break;
 						}
 						item4.processStatus = ProcessStatus.New;
@@ -211,7 +211,7 @@ namespace galrarix.Server.ProductSettings
 			}
 			catch (Exception ex)
 			{
-				Log.ShowError(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+				Log.ShowError(typeof(List).FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
 				return false;
 			}
 		}
@@ -230,7 +230,7 @@ namespace galrarix.Server.ProductSettings
 			}
 			catch (Exception ex)
 			{
-				Log.ShowError(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+				Log.ShowError(typeof(List).FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
 			}
 		}
 
@@ -352,7 +352,7 @@ namespace galrarix.Server.ProductSettings
 			}
 			catch (Exception ex)
 			{
-				Log.ShowError(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message + "\r\nparentID=" + parentID.ToString());
+				Log.ShowError(typeof(List).FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message + "\r\nparentID=" + parentID.ToString());
 				return false;
 			}
 		}
@@ -384,7 +384,7 @@ namespace galrarix.Server.ProductSettings
 			}
 			catch (Exception ex)
 			{
-				Log.ShowError(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message + "\r\nID=" + ID.ToString());
+				Log.ShowError(typeof(List).FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message + "\r\nID=" + ID.ToString());
 				xitem = null;
 				return false;
 			}
@@ -484,7 +484,7 @@ namespace galrarix.Server.ProductSettings
 				xitem.category = Category.Other;
 				break;
 			default:
-				Log.ShowError(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, "unknown group category " + num2.ToString());
+				Log.ShowError(typeof(List).FullName + "." + MethodBase.GetCurrentMethod().Name, "unknown group category " + num2.ToString());
 				break;
 			}
 			xitem.accessGranted = Convert.ToInt16(dr.GetValue(num++)) != 0;
@@ -508,7 +508,7 @@ namespace galrarix.Server.ProductSettings
 			{
 				// Carries the stored XML text in the message. In _DatabaseFindList this ends the
 				// read, and only the rows read so far are returned.
-				throw new Exception(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name + "\r\n" + ex.Message + "The database xml product setting buffer is invalid and will be reset\r\nparentID=" + xitem.parentID.ToString() + "\r\n" + text);
+				throw new Exception(typeof(List).FullName + "." + MethodBase.GetCurrentMethod().Name + "\r\n" + ex.Message + "The database xml product setting buffer is invalid and will be reset\r\nparentID=" + xitem.parentID.ToString() + "\r\n" + text);
 			}
 			xitem.crc = dr.GetValue(num++).ToString();
 			return true;
@@ -551,7 +551,7 @@ namespace galrarix.Server.ProductSettings
 			}
 			catch (Exception ex)
 			{
-				Log.ShowError(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message + "\r\nparentID=" + parentID.ToString() + "\r\n" + text);
+				Log.ShowError(typeof(List).FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message + "\r\nparentID=" + parentID.ToString() + "\r\n" + text);
 				return list;
 			}
 			finally
@@ -571,7 +571,7 @@ namespace galrarix.Server.ProductSettings
 				// An empty ID is rejected here, so the check below always passes.
 				if (ID == Guid.Empty)
 				{
-					Log.ShowError(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, "ID is blank!");
+					Log.ShowError(typeof(List).FullName + "." + MethodBase.GetCurrentMethod().Name, "ID is blank!");
 					return false;
 				}
 				xitem = new Item(category);
@@ -607,7 +607,7 @@ namespace galrarix.Server.ProductSettings
 			}
 			catch (Exception ex)
 			{
-				Log.ShowError(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message + "\r\nproductID=" + ID.ToString() + "\r\n" + text);
+				Log.ShowError(typeof(List).FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message + "\r\nproductID=" + ID.ToString() + "\r\n" + text);
 				xitem = null;
 				return false;
 			}
@@ -625,7 +625,7 @@ namespace galrarix.Server.ProductSettings
 			{
 				if (xitem.ID == Guid.Empty)
 				{
-					Log.ShowError(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, "product settings ID is blank!");
+					Log.ShowError(typeof(List).FullName + "." + MethodBase.GetCurrentMethod().Name, "product settings ID is blank!");
 					return false;
 				}
 				cmdText = "DELETE FROM \"mdProductSettings\" WHERE \"ID\"=@ID";
@@ -634,7 +634,7 @@ namespace galrarix.Server.ProductSettings
 			}
 			catch (Exception ex)
 			{
-				Log.ShowError(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message + "\r\n" + cmdText);
+				Log.ShowError(typeof(List).FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message + "\r\n" + cmdText);
 				return false;
 			}
 			finally
@@ -651,7 +651,7 @@ namespace galrarix.Server.ProductSettings
 			{
 				if (parentID == Guid.Empty)
 				{
-					Log.ShowError(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, "product settings ID is blank!");
+					Log.ShowError(typeof(List).FullName + "." + MethodBase.GetCurrentMethod().Name, "product settings ID is blank!");
 					return false;
 				}
 				Item item = new Item(Category.None);
@@ -662,7 +662,7 @@ namespace galrarix.Server.ProductSettings
 			}
 			catch (Exception ex)
 			{
-				Log.ShowError(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message + "\r\n" + cmdText);
+				Log.ShowError(typeof(List).FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message + "\r\n" + cmdText);
 				return false;
 			}
 			finally
@@ -681,7 +681,7 @@ namespace galrarix.Server.ProductSettings
 				xitem.lastModified = DateTime.UtcNow;
 				if (xitem.ID == Guid.Empty)
 				{
-					Log.ShowError(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, "product settings ID is blank!");
+					Log.ShowError(typeof(List).FullName + "." + MethodBase.GetCurrentMethod().Name, "product settings ID is blank!");
 					return false;
 				}
 				cmdText = "UPDATE \"mdProductSettings\" SET \"ID\"=@ID,\"ParentID\"=@ParentID,\"ProductID\"=@ProductID,\"CodeSub\"=@CodeSub,\"Category\"=@Category,\"AccessGranted\"=@AccessGranted,\"AppPermissions\"=@AppPermissions,\"UserName\"=@UserName,\"Password\"=@Password,\"OtherAttribute\"=@OtherAttribute,\"LastModifiedBuild\"=@LastModifiedBuild,\"LastModified\"=@LastModified,\"TransLimit0\"=@TransLimit0,\"TransLimit1\"=@TransLimit1,\"TransLimit2\"=@TransLimit2,\"TransLimit3\"=@TransLimit3,\"TransLimit4\"=@TransLimit4,\"PropertySettings\"=@PropertySettings,\"CRC\"=@CRC \r\nWHERE \"ID\"=@ID\r\n";
@@ -698,7 +698,7 @@ namespace galrarix.Server.ProductSettings
 					Access.ConnectionClose(connInstance);
 					return _DatabaseAdd(xitem, doUpdateIfInsertFails: false);
 				}
-				Log.ShowError(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message + "\r\n" + cmdText);
+				Log.ShowError(typeof(List).FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message + "\r\n" + cmdText);
 				return false;
 			}
 			finally
@@ -715,7 +715,7 @@ namespace galrarix.Server.ProductSettings
 			{
 				if (xitem.ID == Guid.Empty)
 				{
-					Log.ShowError(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, "product settings ID is blank!");
+					Log.ShowError(typeof(List).FullName + "." + MethodBase.GetCurrentMethod().Name, "product settings ID is blank!");
 					return false;
 				}
 				cmdText = "INSERT INTO \"mdProductSettings\" (\"ID\",\"ParentID\",\"ProductID\",\"CodeSub\",\"Category\",\"AccessGranted\",\"AppPermissions\",\"UserName\",\"Password\",\"OtherAttribute\",\"LastModifiedBuild\",\"LastModified\",\"TransLimit0\",\"TransLimit1\",\"TransLimit2\",\"TransLimit3\",\"TransLimit4\",\"PropertySettings\",\"CRC\" )\r\nVALUES ( \r\n @ID,@ParentID,@ProductID,@CodeSub,@Category,@AccessGranted,@AppPermissions,@UserName,@Password,@OtherAttribute \r\n,@LastModifiedBuild,@LastModified,@TransLimit0,@TransLimit1,@TransLimit2,@TransLimit3,@TransLimit4,@PropertySettings,@CRC) \r\n";
@@ -731,7 +731,7 @@ namespace galrarix.Server.ProductSettings
 					Access.ConnectionClose(connInstance);
 					return _DatabaseUpdate(xitem, doInsertIfUpdateFails: false);
 				}
-				Log.ShowError(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message + "\r\n" + cmdText);
+				Log.ShowError(typeof(List).FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message + "\r\n" + cmdText);
 				return false;
 			}
 			finally
