@@ -3626,14 +3626,14 @@ namespace galrarix.Server
           // Each present script language is compiled separately. The method returns false if any
           // one fails, but the product still loads.
           if (productItem.processServerSide.scripting.cSharp.present) { r1 = this.StartupCompileProcessScript(productItem.processServerSide, galrarix.Types.Scripting.Language.CSharp); }
-          if (productItem.processServerSide.scripting.vBasic.present) { r2 = this.StartupCompileProcessScript(productItem.processServerSide, galrarix.Types.Scripting.Language.VisualBasic); }
+          if (productItem.processServerSide.scripting.vBasic.present) { r2 = this.StartupCompileProcessScript(productItem.processServerSide, galrarix.Types.Scripting.Language.VBasic); }
         }
 
         //Client side scripts are not needed when running as a service
         if (productItem.processClientSide.scripting.present && !this.runAsService)
         {
           if (productItem.processClientSide.scripting.cSharp.present) { r3 = this.StartupCompileProcessScript(productItem.processClientSide, galrarix.Types.Scripting.Language.CSharp); }
-          if (productItem.processClientSide.scripting.vBasic.present) { r4 = this.StartupCompileProcessScript(productItem.processClientSide, galrarix.Types.Scripting.Language.VisualBasic); }
+          if (productItem.processClientSide.scripting.vBasic.present) { r4 = this.StartupCompileProcessScript(productItem.processClientSide, galrarix.Types.Scripting.Language.VBasic); }
         }
 
         if (r1 && r2 && r3 && r4) { return true; }
@@ -3944,7 +3944,7 @@ namespace galrarix.Server
 
         switch (scriptLanguage)
         {
-          case galrarix.Types.Scripting.Language.VisualBasic:
+          case galrarix.Types.Scripting.Language.VBasic:
             sri = processList.scripting.vBasic;
             targetFile = processList.scripting.vBasic.dllMasterFileName;
             targetFileDebug = processList.scripting.vBasic.dllMasterFileNameDebug;

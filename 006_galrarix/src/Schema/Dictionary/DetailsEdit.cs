@@ -7,14 +7,14 @@ public class DetailsEdit
 {
 	public Schema.Product.Item productItem;
 
-	public Schema.Dictionary.Description description;
+	public Schema.Description description;
 
 	public DetailsEdit(Schema.Product.Item productItem)
 	{
 		this.productItem = productItem;
 	}
 
-	public DetailsEdit(Schema.Product.Item productItem, Schema.Dictionary.Description description)
+	public DetailsEdit(Schema.Product.Item productItem, Schema.Description description)
 	{
 		this.productItem = productItem;
 		this.description = description;
@@ -23,7 +23,7 @@ public class DetailsEdit
 	public DetailsEdit(Schema.Product.Item productItem, string text)
 	{
 		this.productItem = productItem;
-		this.description = new Schema.Dictionary.Description(productItem, text);
+		this.description = new Schema.Description(productItem, text);
 	}
 
 	public override string ToString()

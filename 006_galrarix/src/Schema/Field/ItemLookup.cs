@@ -23,7 +23,7 @@ namespace galrarix.Schema.Field
         [XmlAttribute]
         public System.Guid link2ID;
         [XmlAttribute]
-        public galrarix.Schema.ItemLookupMode mode;
+        public galrarix.Schema.Field.ItemLookupMode mode;
         [XmlAttribute]
         public int top;
         [XmlAttribute]

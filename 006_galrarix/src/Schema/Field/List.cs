@@ -536,8 +536,8 @@ namespace galrarix.Schema.Field
                                 s += "  /*" + fieldListItem.parent.description.getText().Replace("[", " ").Replace("]", " ").Replace("/*", "").Replace("*/", "") + " - " + fieldListItem.description.getText().Replace("[", "").Replace("]", "").Replace("/*", "").Replace("*/", "") + "*/";
                                 fieldTechInfoItem.securityRolesCodePaths = s;
 
-                                Core.Processor.Data.CalDataType dataType = fieldListItem.dataType;
-                                Core.Processor.Data.CalDataTypeBase dataTypeBase = fieldListItem.dataTypeBase;
+                                galrarix.Schema.Field.CalDataType dataType = fieldListItem.dataType;
+                                galrarix.Schema.Field.CalDataTypeBase dataTypeBase = fieldListItem.dataTypeBase;
 
                                 // - if field is a parent field we need to find fields in the table that are related i.e. link back to it
                                 Table.Item tableItem;
@@ -1148,7 +1148,7 @@ namespace galrarix.Schema.Field
 
                                 // Binary fields other than images are left out in update and
                                 // insert modes.
-                                if (xitem.dataTypeBase == Core.Processor.Data.CalDataTypeBase.Binary && xitem.dataType != Library.MetaData.Type.CalImage && (queryItem.mode == Query.QueryMode.Writeback || queryItem.mode == Query.QueryMode.Writeback))
+                                if (xitem.dataTypeBase == galrarix.Schema.Field.CalDataTypeBase.Binary && xitem.dataType != Library.MetaData.Type.CalImage && (queryItem.mode == Query.QueryMode.Writeback || queryItem.mode == Query.QueryMode.Writeback))
                                     {
                                     continue;
                                     }
@@ -1333,7 +1333,7 @@ namespace galrarix.Schema.Field
                                     }
                                 // Unlike the top level, any binary field is left out in update and
                                 // insert modes, images included.
-                                if (xitem.dataTypeBase == Core.Processor.Data.CalDataTypeBase.Binary && (queryItem.mode == Query.QueryMode.Writeback || queryItem.mode == Query.QueryMode.Writeback))
+                                if (xitem.dataTypeBase == galrarix.Schema.Field.CalDataTypeBase.Binary && (queryItem.mode == Query.QueryMode.Writeback || queryItem.mode == Query.QueryMode.Writeback))
                                     {
                                     continue;
                                     }

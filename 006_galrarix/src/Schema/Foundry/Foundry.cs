@@ -252,7 +252,7 @@ namespace galrarix.Schema.Foundry
 
     public class FieldJoinListRuntime
     {
-        public Table.Item targetTable;
+        public Schema.Table.Item targetTable;
 
         public System.Collections.Generic.List<FieldJoinMatching> fieldIds = new System.Collections.Generic.List<FieldJoinMatching>();
 

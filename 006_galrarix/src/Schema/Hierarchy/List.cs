@@ -1344,7 +1344,7 @@ namespace galrarix.Schema.Hierarchy {
     /// <param name="tableItem"></param>
     /// <param name="level"></param>
     /// <param name="parentNode"></param>
-    private void _SyncTableFields(Table.Item tableItem, ref int level, Node parentNode) {
+    private void _SyncTableFields(Schema.Table.Item tableItem, ref int level, Node parentNode) {
       // Points every table node at tableItem and re-resolves fields inside it. isBroken is only
       // ever set to true here, never cleared, so a node once broken stays broken.
       try {
@@ -1388,7 +1388,7 @@ namespace galrarix.Schema.Hierarchy {
     /// Synchronize the hierarchy.
     /// </summary>
     /// <param name="tableItem"></param>
-    public void SyncTableFields(Table.Item tableItem) {
+    public void SyncTableFields(Schema.Table.Item tableItem) {
       // Works on tableItem.field.hierarchy, not on this instance, and takes no lock.
       try {
         Node tempNode;
@@ -1499,7 +1499,7 @@ namespace galrarix.Schema.Hierarchy {
     /// Synchronize the hierarchy.
     /// </summary>
     /// <param name="tableList"></param>
-    public void Sync(Table.List tableList) {
+    public void Sync(Schema.Table.List tableList) {
       // Re-links tables and fields from tableList and recomputes isBroken for each visited node.
       // Children of broken nodes are skipped and keep their earlier flags.
       try {
@@ -1541,7 +1541,7 @@ namespace galrarix.Schema.Hierarchy {
     /// <param name="tableList"></param>
     /// <param name="level"></param>
     /// <param name="parentNode"></param>
-    private void _SyncRecursive(Table.List tableList, ref int level, Node parentNode) {
+    private void _SyncRecursive(Schema.Table.List tableList, ref int level, Node parentNode) {
       try {
         level++;
         if (level > 50) {

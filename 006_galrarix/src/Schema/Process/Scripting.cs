@@ -28,11 +28,11 @@ namespace galrarix.Schema.Process
         /// </summary>
         public int refreshIntervalMinutes = 1440;
         public bool compileDebugMode = false;
-        public galrarix.Types.Scripting.Language defaultLanguage = galrarix.Types.Scripting.Language.VBNet;
+        public galrarix.Types.Scripting.Language defaultLanguage = galrarix.Types.Scripting.Language.VBasic;
 
         //subclasses And Data
-        public ScriptingItem cSharp = new ScriptingItem(galrarix.Types.Scripting.Language.CSharpNet);
-        public ScriptingItem vBasic = new ScriptingItem(galrarix.Types.Scripting.Language.VBNet);
+        public ScriptingItem cSharp = new ScriptingItem(galrarix.Types.Scripting.Language.CSharp);
+        public ScriptingItem vBasic = new ScriptingItem(galrarix.Types.Scripting.Language.VBasic);
         
         //non serialisable
         [System.NonSerialized]

@@ -45,15 +45,15 @@ namespace galrarix.Schema.Process
         /// <summary>
         /// Fills the default imports for the language; other languages get an empty prefix.
         /// </summary>
-        public ScriptingItem(Language language)
+        public ScriptingItem(galrarix.Types.Scripting.Language language)
         {
             
             switch (language)
             {
-                case Language.VBNet:
+                case galrarix.Types.Scripting.Language.VBasic:
                     this.includeLibrary = "Imports System\r\nImports System.Collections.Generic\r\nImports System.Text\r\nImports System.Data\r\nImports System.Linq\r\nImports System.Xml\r\nImports VB = Microsoft.VisualBasic\r\nImports System.Windows.Forms\r\n";
                     break;
-                case Language.CSharpNet:
+                case galrarix.Types.Scripting.Language.CSharp:
                     this.includeLibrary = "using System;\r\nusing System.Collections.Generic;\r\nusing System.Text;\r\nusing System.Data;\r\nusing System.Linq;\r\nusing System.Xml;\r\nusing System.Windows.Forms;\r\n";
                     break;
                 default: break;

@@ -250,9 +250,9 @@ namespace galrarix.Schema.Product
             return null;
         }
 
-        public Boolean TransferSiteSetup(galrarix.Core core, Guid userSessionID, out Types.Product.List productTypeList, Boolean connectedOnly)
+        public Boolean TransferSiteSetup(galrarix.Core core, Guid userSessionID, out galrarix.Types.Product.List productTypeList, Boolean connectedOnly)
         {
-            productTypeList = new Types.Product.List();
+            productTypeList = new galrarix.Types.Product.List();
 
             try
             {
@@ -263,7 +263,7 @@ namespace galrarix.Schema.Product
                     // The flag widens the selection rather than narrowing it.
                     if (xitem.connectionTemplate.enabled || connectedOnly)
                     {
-                        xitem.Transfer(userSessionID, null, false, out Types.Product.Item productType);
+                        xitem.Transfer(userSessionID, null, false, out galrarix.Types.Product.Item productType);
                         // productIndex keeps the item's position in this catalogue, not its
                         // position in the output list, which skips disabled items.
                         productType.productIndex = c;
@@ -284,9 +284,9 @@ namespace galrarix.Schema.Product
             }
         }
 
-        public Boolean Transfer(Guid userSessionID, out Types.Product.List productTypeList, Boolean connectedOnly)
+        public Boolean Transfer(Guid userSessionID, out galrarix.Types.Product.List productTypeList, Boolean connectedOnly)
         {
-            productTypeList = new Types.Product.List();
+            productTypeList = new galrarix.Types.Product.List();
 
             try
             {
@@ -294,7 +294,7 @@ namespace galrarix.Schema.Product
                     if (!this.items[c].code.Equals("MQSYSDM"))
                         if (this.items[c].connectionTemplate.enabled || connectedOnly)
                         {
-                            this.items[c].Transfer(userSessionID, null, false, out Types.Product.Item productType);
+                            this.items[c].Transfer(userSessionID, null, false, out galrarix.Types.Product.Item productType);
                             productTypeList.Add(productType);
                         }
                 return true;

@@ -1277,8 +1277,8 @@ namespace galrarix.Schema.Product
         {
             try
             {
-                if (!processServerSide.Compile(this, galrarix.Types.Scripting.Language.CS)) { return false; }
-                if (!processServerSide.Compile(this, galrarix.Types.Scripting.Language.VB)) { return false; }
+                if (!processServerSide.Compile(this, galrarix.Types.Scripting.Language.CSharp)) { return false; }
+                if (!processServerSide.Compile(this, galrarix.Types.Scripting.Language.VBasic)) { return false; }
                 return true;
             }
             catch (Exception Ex)

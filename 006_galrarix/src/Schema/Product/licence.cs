@@ -725,7 +725,7 @@ namespace galrarix.Schema.Product
     /// </summary>
     public void IssueSet()
     {
-      galrarix.Types.Product.LicenceIssue info = new galrarix.Types.Product.LicenceIssue();
+      galrarix.Schema.Product.LicenceIssue info = new galrarix.Schema.Product.LicenceIssue();
       info.machineName = System.Environment.MachineName;
       info.domainName = System.Environment.UserDomainName;
       info.userName = System.Environment.UserName;

@@ -456,7 +456,7 @@ namespace galrarix.Schema.Solution
                             // Excel-only items are dropped unless the request comes from Excel;
                             // this runs after the node is built, so the continue simply discards
                             // it.
-                            if (solutionItem.hostEnvironment == Schema.HostEnvironment.OfficeExcel && hostEnvironment != Schema.HostEnvironment.OfficeExcel)
+                            if (solutionItem.hostEnvironment == Schema.Solution.HostEnvironment.OfficeExcel && hostEnvironment != Schema.Solution.HostEnvironment.OfficeExcel)
                                 continue;
 
                             // Item target is chosen in priority order: a process in a module, then
@@ -600,7 +600,7 @@ namespace galrarix.Schema.Solution
                             newHierarchyNode.visible = solutionItem.visible;
                             newHierarchyNode.iconKey = solutionItem.GetIconKey();
                             // Excel add-in conditional
-                            if (solutionItem.hostEnvironment == HostEnvironment.OfficeExcel && hostEnvironment != Schema.HostEnvironment.OfficeExcel)
+                            if (solutionItem.hostEnvironment == HostEnvironment.OfficeExcel && hostEnvironment != Schema.Solution.HostEnvironment.OfficeExcel)
                                 continue;
 
                             newHierarchyNode.process.serviceCode = "localhost";

@@ -1028,7 +1028,7 @@ namespace galrarix.Schema.Table
             if (fi.category != Field.Category.Data) { return true; }
             if (fi.sql.join.Length > 0) { return true; }
             if (fi.behaviour.output.restrict == OutputRestrictions.Hide) { return true; }
-            if (fi.behaviour.filter.mandatory == FilterMandatoryLevel.User) { return true; }
+            if (fi.behaviour.filter.mandatory == Field.FilterMandatory.User) { return true; }
             if (!fi.linkID.Equals(Guid.Empty)) { return true; }
             if (fi.sql.name.Contains("{_Table.Alias}")) { return true; }
             if (fi.sql.name.Contains("+")) { return true; }

@@ -7,6 +7,7 @@ using galrarix.Library.SerializeFast.IO;
 using galrarix.Debug;
 using galrarix.Query;
 using galrarix.Query.Command;
+using Command = galrarix.Query.Command;
 using galrarix.Query.Command.Objects;
 using galrarix.Query.Library;
 using galrarix.Library;
@@ -678,7 +679,7 @@ namespace galrarix.Schema.Table
             {
                 galrarix.Query.Command.Item clonedQueryItem = queryItem.Clone();
 
-                Process process = new Process(parent.core);
+                galrarix.Query.Process process = new galrarix.Query.Process(parent.core);
                 if (process.Validate(userSessionID, clonedQueryItem, ValidLevel.Table) == false)
                 {
                     queryItem.status = clonedQueryItem.status;
@@ -761,7 +762,7 @@ namespace galrarix.Schema.Table
                 galrarix.Query.Command.Item clonedQueryItem = queryItem.Clone();
 
                 // validate the query and apply super filters
-                Process process = new Process(parent.core);
+                galrarix.Query.Process process = new galrarix.Query.Process(parent.core);
                 if (process.Validate(userSessionID, clonedQueryItem, ValidLevel.SuperFields) == false)
                 {
                     queryItem.status = clonedQueryItem.status;

@@ -48,7 +48,7 @@ namespace galrarix.Server.Annotations
             // connDetails is set once, so later calls keep the details taken the first time.
             if (connDetails == null) connDetails = new galrarix.Connection.ItemDetails(_core.product.GetSystem().connectionTemplate.GetPrimaryConnection());
             galrarix.Connection.ItemInstance result = connDetails.CreateInstance();
-            galrarix.Query.library.Access.Open(result);
+            galrarix.Access.Open(result);
             return result;
         }
         /// <summary>
@@ -82,13 +82,13 @@ namespace galrarix.Server.Annotations
             try
             {
                 connSql = GetConnection();
-                dr = galrarix.Query.library.Access.DataReaderOpen(connSql, c);
+                dr = galrarix.Access.DataReaderOpen(connSql, c);
                 while (dr.Read())
                 {
                     r2 = galrarix.Library.Data.ValInt(dr.GetValue(0));
                 }
-                galrarix.Query.library.Access.DataReaderClose(connSql, dr);
-                galrarix.Query.library.Access.ConnectionClose(connSql);
+                galrarix.Access.DataReaderClose(connSql, dr);
+                galrarix.Access.ConnectionClose(connSql);
                 // The cache is filled only after the reader and connection are closed, so an error
                 // while closing takes the catch path and caches 0.
                 lock (_lastActiveOverallLock)
@@ -101,8 +101,8 @@ namespace galrarix.Server.Annotations
             }
             catch
             {
-                galrarix.Query.library.Access.DataReaderClose(connSql, dr);
-                galrarix.Query.library.Access.ConnectionClose(connSql);
+                galrarix.Access.DataReaderClose(connSql, dr);
+                galrarix.Access.ConnectionClose(connSql);
                 lock (_lastActiveOverallLock)
                 {
                     _lastActiveOverallUniqueCode = uniqueCode;
@@ -178,15 +178,15 @@ namespace galrarix.Server.Annotations
             try
             {
                 connSql = GetConnection();
-                dr = galrarix.Query.library.Access.DataReaderOpen(connSql, c);
+                dr = galrarix.Access.DataReaderOpen(connSql, c);
                 // count and max always return exactly one row, so the loop body runs once.
                 while (dr.Read())
                 {
                     r = galrarix.Library.Data.ValInt(dr.GetValue(0));
                     lastMessageDateTimeUtc = galrarix.Library.Data.ValDateTime(dr.GetValue(1));
                 }
-                galrarix.Query.library.Access.DataReaderClose(connSql, dr);
-                galrarix.Query.library.Access.ConnectionClose(connSql);
+                galrarix.Access.DataReaderClose(connSql, dr);
+                galrarix.Access.ConnectionClose(connSql);
                 lock (_lastActiveDetailLock)
                 {
                     _lastActiveDetailHash = criteriaHash;
@@ -198,8 +198,8 @@ namespace galrarix.Server.Annotations
             }
             catch
             {
-                galrarix.Query.library.Access.DataReaderClose(connSql, dr);
-                galrarix.Query.library.Access.ConnectionClose(connSql);
+                galrarix.Access.DataReaderClose(connSql, dr);
+                galrarix.Access.ConnectionClose(connSql);
                 lock (_lastActiveDetailLock)
                 {
                     _lastActiveDetailHash = criteriaHash;
@@ -239,19 +239,19 @@ namespace galrarix.Server.Annotations
             try
             {
                 connSql = GetConnection();
-                dr = galrarix.Query.library.Access.DataReaderOpen(connSql, c);
+                dr = galrarix.Access.DataReaderOpen(connSql, c);
                 while (dr.Read())
                 {
                     r = galrarix.Library.Data.ValDateTime(dr.GetValue(0));
                 }
-                galrarix.Query.library.Access.DataReaderClose(connSql, dr);
-                galrarix.Query.library.Access.ConnectionClose(connSql);
+                galrarix.Access.DataReaderClose(connSql, dr);
+                galrarix.Access.ConnectionClose(connSql);
                 return r;
             }
             catch
             {
-                galrarix.Query.library.Access.DataReaderClose(connSql, dr);
-                galrarix.Query.library.Access.ConnectionClose(connSql);
+                galrarix.Access.DataReaderClose(connSql, dr);
+                galrarix.Access.ConnectionClose(connSql);
                 return r;
             }
         }
@@ -519,8 +519,8 @@ namespace galrarix.Server.Annotations
                                 // Separate-process run. The user is passed as a hex token derived
                                 // from the task's own run-as token.
                                 string arguments = "/task ";
-                                if (galrarix.Server.App.serviceCode.Length > 0)
-                                    arguments += "\"service:" + galrarix.Server.App.serviceCode + "\" ";
+                                if (global::galrarix.App.serviceCode.Length > 0)
+                                    arguments += "\"service:" + global::galrarix.App.serviceCode + "\" ";
 
                                 arguments += "\"task:" + taskcode + "\" ";
                                 arguments += "\"user:TUH=" + galrarix.Library.Data.StringToHex(galrarix.Library.Data.EncryptTripleDES("SL" + taskItem.codeUnique, taskItem.security.runAsToken)) + "\" ";
@@ -597,7 +597,7 @@ namespace galrarix.Server.Annotations
                         System.Data.IDataReader dr = null;
                         try
                         {
-                            dr = galrarix.Query.library.Access.DataReaderOpen(connSql, sq);
+                            dr = galrarix.Access.DataReaderOpen(connSql, sq);
                             while (dr.Read())
                             {
                                 annotationItem.viewedByUsers = galrarix.Library.Data.Format(dr.GetValue(0));
@@ -611,7 +611,7 @@ namespace galrarix.Server.Annotations
                         catch { }
                         finally
                         {
-                            galrarix.Query.library.Access.DataReaderClose(connSql, dr);
+                            galrarix.Access.DataReaderClose(connSql, dr);
                         }
 
                         if (annotationItem.action.Equals("viewed", StringComparison.OrdinalIgnoreCase))
@@ -659,7 +659,7 @@ namespace galrarix.Server.Annotations
                 }
 
                 c = SqlResolve(annotationItem, c);
-                galrarix.Query.library.Access.ExecuteCommand(connSql, c);
+                galrarix.Access.ExecuteCommand(connSql, c);
                 errorMessage = "";
 
                 // Only when tasks will run: the new row's number is read back as the report's
@@ -671,7 +671,7 @@ namespace galrarix.Server.Annotations
                     System.Data.IDataReader dr = null;
                     try
                     {
-                        dr = galrarix.Query.library.Access.DataReaderOpen(connSql, sq);
+                        dr = galrarix.Access.DataReaderOpen(connSql, sq);
                         while (dr.Read())
                         {
                             annotationItem.lineNo = galrarix.Library.Data.ValInt(dr.GetValue(0));
@@ -681,7 +681,7 @@ namespace galrarix.Server.Annotations
                     catch { }
                     finally
                     {
-                        galrarix.Query.library.Access.DataReaderClose(connSql, dr);
+                        galrarix.Access.DataReaderClose(connSql, dr);
                     }
                 }
 
@@ -692,7 +692,7 @@ namespace galrarix.Server.Annotations
                 errorMessage += ex.Message + "\r\n" + galrarix.Library.Strings.MidZ(c, 0, 1000);
                 return false;
             }
-            finally { galrarix.Query.library.Access.ConnectionClose(connSql); }
+            finally { galrarix.Access.ConnectionClose(connSql); }
         }
 
         /// <summary>
@@ -719,12 +719,12 @@ namespace galrarix.Server.Annotations
                     c += " and [LineNo] = " + lineNo.ToString();
 
                 connSql = GetConnection();
-                galrarix.Query.library.Access.ExecuteCommand(connSql, c);
+                galrarix.Access.ExecuteCommand(connSql, c);
                 errorMessage = "";
                 return true;
             }
             catch (System.Exception ex) { errorMessage += ex.Message; return false; }
-            finally { galrarix.Query.library.Access.ConnectionClose(connSql); }
+            finally { galrarix.Access.ConnectionClose(connSql); }
         }
 
         /// <summary>
@@ -746,12 +746,12 @@ namespace galrarix.Server.Annotations
                 string c = "update [dbo].[mdReportRows] set [ReportCode] = N" + galrarix.Library.Data.QuoteProtect(newCodeUnique, "'", true) + "WHERE [Category] = 95000 and [ReportCode]=N" + galrarix.Library.Data.QuoteProtect(oldCodeUnique, "'", true);
 
                 connSql = GetConnection();
-                galrarix.Query.library.Access.ExecuteCommand(connSql, c);
+                galrarix.Access.ExecuteCommand(connSql, c);
                 errorMessage = "";
                 return true;
             }
             catch (System.Exception ex) { errorMessage += ex.Message; return false; }
-            finally { galrarix.Query.library.Access.ConnectionClose(connSql); }
+            finally { galrarix.Access.ConnectionClose(connSql); }
         }
     }
 }

@@ -185,7 +185,7 @@ namespace galrarix.Server.User
 
             if ( twoFactorCode.Length == 0)
             {
-                if (App.ID == galrarix.Library.App.AppID.MDQueryDetail)
+                if (App.ID == global::galrarix.App.AppID.Excel)
                 {
                     if (password == null && galrarix.Library.Security.WindowsLooksLikeUserDomain(xitem.code))
                     {

@@ -388,7 +388,7 @@ namespace galrarix.Client.Settings.Metadata
                     oProductSettingstList = new Metadata.ProductList();
                     for (int m = 0; m < metaFiles.Count; m++)
                     {
-                        if (oMDConnItem.Open(metaFiles[m].ToString(), out oPI) == galrarix.Enums.DataActionResult.NoError)
+                        if (oMDConnItem.Open(metaFiles[m].ToString(), out oPI) == galrarix.Schema.Product.Item.LoadStatus.OK)
                         {
                             if (oPI != null)
                                 _ProductSettingstListAdd(oProductSettingstList, oPI);
@@ -490,7 +490,7 @@ namespace galrarix.Client.Settings.Metadata
                                 {
                                     // Extensions, and files that fail to open, are skipped here;
                                     // the item stays marked Delete unless another entry matches.
-                                    if ((oProductItem.product != null && oProductItem.product.IsExtension()) || oMDConnItem.Open(metaFiles[m].ToString(), out oPI) != galrarix.Enums.DataActionResult.NoError || oPI == null)
+                                    if ((oProductItem.product != null && oProductItem.product.IsExtension()) || oMDConnItem.Open(metaFiles[m].ToString(), out oPI) != galrarix.Schema.Product.Item.LoadStatus.OK || oPI == null)
                                         continue;
                                     // A file whose product code differs from the stored item's is
                                     // not treated as an update to that item.
@@ -522,7 +522,7 @@ namespace galrarix.Client.Settings.Metadata
                                     // Plain extensions get no image of their own; extension
                                     // wrappers do.
                                     if (oProductItem.product == null || !oProductItem.product.IsExtension() || oProductItem.product.IsExtensionWrapper())
-                                        if (oPI != null || (oMDConnItem.Open(metaFiles[m].ToString(), out oPI) == galrarix.Enums.DataActionResult.NoError && oPI != null))
+                                        if (oPI != null || (oMDConnItem.Open(metaFiles[m].ToString(), out oPI) == galrarix.Schema.Product.Item.LoadStatus.OK && oPI != null))
                                         {
                                             // need to read in user mods to the dictionary file so be passed into the Image file
                                             try
@@ -558,7 +558,7 @@ namespace galrarix.Client.Settings.Metadata
                         {
                             // oPI may still hold a model opened while checking an earlier entry in
                             // the inner loop.
-                            if (oPI != null || (oMDConnItem.Open(metaFiles[m].ToString(), out oPI) == galrarix.Enums.DataActionResult.NoError && oPI != null))
+                            if (oPI != null || (oMDConnItem.Open(metaFiles[m].ToString(), out oPI) == galrarix.Schema.Product.Item.LoadStatus.OK && oPI != null))
                             {
                                 _ProductSettingstListAdd(oProductSettingstList, oPI);
                             }
