@@ -1259,7 +1259,7 @@ namespace galrarix.Server
             // The StartupOnce event is read from reserved1. A failure in one product is logged and
             // the loop moves on to the next product.
             if (this._core.product.items[i].processEvents.reserved1 != null && this._core.product.items[i].processEvents.reserved1.Active())
-            { this._core.product.items[i].ProcessEventExecute(Schema.Process.Module.ModCategory.SystemOnStartup, this._core.product.items[i].processEvents.reserved1); }
+            { this._core.product.items[i].ProcessEventExecute(Schema.Process.Module.ModCategory.SystemOnStartup, this._core.product.items[i].processEvents.reserved1, null); }
           }
           catch (Exception ex)
           {
@@ -1811,7 +1811,7 @@ namespace galrarix.Server
         productItem.ResourceRepairTempFolder(false, null);
 
         //Update Templates - Dashpages
-        foreach (galrarix.Schema.IncludeFile.Item includeFileItem in productItem.includeFiles.GetFileByCategory(galrarix.Schema.IncludeFile.FolderCategory.System_BrowserContent))
+        foreach (galrarix.Schema.IncludeFile.Item includeFileItem in productItem.includeFiles.GetFileByCategory(galrarix.Schema.IncludeFile.FolderCategory.System_BrowserContent, false, true))
         {
           try
           {
@@ -2415,8 +2415,8 @@ namespace galrarix.Server
 
             // Clears both named lists before the new lists are applied, so users dropped from the
             // request lose their named seat.
-            this._core.server.user.LicenseNamedListSet(false);
-            this._core.server.user.LicenseNamedListSet(true);
+            this._core.server.user.LicenseNamedListSet(false, "");
+            this._core.server.user.LicenseNamedListSet(true, "");
 
             if (licUpdate.web.userNamedList.Trim().Length == 0 && licUpdate.web.userCount < 0)
             { licUpdate.web.userCount = 0; }
@@ -3376,7 +3376,6 @@ namespace galrarix.Server
           case galrarix.Client.Settings.Metadata.ProductItem.ProcessAction.New: break;
           case galrarix.Client.Settings.Metadata.ProductItem.ProcessAction.Same:
           case galrarix.Client.Settings.Metadata.ProductItem.ProcessAction.Updated:
-          case galrarix.Client.Settings.Metadata.ProductItem.ProcessAction.Updated:
             if (System.IO.File.Exists(settingsProductItems.product.fileNameMetaDataBinaryImage))
             {
               if (System.IO.File.GetCreationTime(settingsProductItems.product.fileNameMetaDataBinaryImage).Equals(settingsProductItems.metaDataFileLastModifiedDateTime))
@@ -3442,7 +3441,7 @@ namespace galrarix.Server
             Schema.Product.Item mergedProduct = (Schema.Product.Item)galrarix.Library.Serialize.BinaryFileRead(modifiedProduct.fileNameMetaDataBinaryImage); //load up the previous "Master" product image and wrap it
 
             Schema.Product.Item.LoadStatus loadExt = settingsProductItems.product.Open(settingsProductItems.metaDataFileName, out extProduct); //Locate the latest Wrapper definition file
-            mergedProduct._ExtensionMerge(extProduct, mergedProduct);
+            mergedProduct._ExtensionMerge(extProduct, mergedProduct, false);
 
             //Rename the Product to the docked product properties
             mergedProduct.code = extProduct.code;
@@ -3568,7 +3567,7 @@ namespace galrarix.Server
               {
                 Schema.Product.Item extItemProd;
                 extItem.product.Open(extItem.metaDataFileName, out extItemProd);
-                productItem._ExtensionMerge(extItemProd, productItem);
+                productItem._ExtensionMerge(extItemProd, productItem, false);
               }
               catch { }
             }
@@ -3666,7 +3665,7 @@ namespace galrarix.Server
         if (Client.Settings.EnvironmentService.active || this.runAsService) { loadToTier = Schema.IncludeFile.TierLocation.ServerSide; }
 
         //Native DLLs
-        var nativeFiles = productItem.includeFiles.GetFileByCategory(Schema.IncludeFile.FolderCategory.System_ComponentLibrary);
+        var nativeFiles = productItem.includeFiles.GetFileByCategory(Schema.IncludeFile.FolderCategory.System_ComponentLibrary, false, true);
         if (nativeFiles != null)
         {
           for (int i = 0; i < nativeFiles.Count; i++)
@@ -3719,7 +3718,7 @@ namespace galrarix.Server
                   { regAsmLocation = windowsPath + "\\Microsoft.NET\\Framework64\\v2.0.50727\\regasm.exe"; }
 
                   loadMethod += regAsmLocation + " " + target;
-                  galrarix.Library.Misc.Shell(regAsmLocation, "", target, runSynchronously);
+                  galrarix.Library.Misc.Shell(regAsmLocation, "", target, runSynchronously, 60);
                 }
                 catch (Exception regex) { galrarix.Debug.Log.EventLog(EventLogEntryType.Error, this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name + " Failed to Regasm DLL " + regex.Message + "\r\n" + target); }
               }
@@ -3743,7 +3742,7 @@ namespace galrarix.Server
         }
 
         //Managed Projects (Compile and Create per Need)
-        var projectFiles = productItem.includeFiles.GetFileByCategory(Schema.IncludeFile.FolderCategory.System_VisualStudio);
+        var projectFiles = productItem.includeFiles.GetFileByCategory(Schema.IncludeFile.FolderCategory.System_VisualStudio, false, true);
         // With no project include files the method returns false even when the native DLLs above
         // loaded.
         if (projectFiles == null) { return false; }
@@ -3823,7 +3822,7 @@ namespace galrarix.Server
             }
 
             //Compile It
-            if (galrarix.Library.Misc.ApplicationsLaunchWithArgs("/compile \"" + sourceFilePathName + "\" \"" + commandLineStdOutput + "\"") != 0)
+            if (galrarix.Library.Misc.ApplicationsLaunchWithArgs("/compile \"" + sourceFilePathName + "\" \"" + commandLineStdOutput + "\"", true) != 0)
             {
               success = false;
               string logContent = "";
@@ -4074,7 +4073,7 @@ namespace galrarix.Server
                   System.Threading.Monitor.Enter(item, ref lockTaken);
                   if (!productItem.processEvents.onShutdown.initializeDone)
                   {
-                    productItem.ProcessEventExecute(Schema.Process.Module.ModCategory.SystemOnShutdown, productItem.processEvents.onShutdown);
+                    productItem.ProcessEventExecute(Schema.Process.Module.ModCategory.SystemOnShutdown, productItem.processEvents.onShutdown, null);
                   }
                 }
                 finally { if (lockTaken) System.Threading.Monitor.Exit(item); }

@@ -283,7 +283,7 @@ namespace galrarix.Schema.Process
                         {
                             // Without a query, one is made from the product's first table, so a
                             // product with no tables throws and is caught below.
-                            queryItem = new Query.Command.Item(QueryMode.SQL, productItem.code, productItem.table.items[0].code);
+                            queryItem = new Query.Command.Item(galrarix.Query.QueryMode.Detail, productItem.code, productItem.table.items[0].code);
                         }
 
                         if (queryItem.details == null)

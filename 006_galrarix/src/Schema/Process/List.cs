@@ -875,7 +875,7 @@ namespace galrarix.Schema.Process
           else { 
 
           galrarix.Library.Scripting.Main cScripting     = new galrarix.Library.Scripting.Main();
-          Files.FolderEnsureExists(environment.directory.metaDataBinaryImage);
+          Files.FolderEnsureExists(Core.environment.directory.metaDataBinaryImage);
                     string dllMasterFilename = scripting.cSharp.dllMasterFileName;
 
 
@@ -919,7 +919,7 @@ namespace galrarix.Schema.Process
           else { 
 
           galrarix.Library.Scripting.Main  vBasicScripting = new galrarix.Library.Scripting.Main();
-          Files.FolderEnsureExists(environment.directory.metaDataBinaryImage);
+          Files.FolderEnsureExists(Core.environment.directory.metaDataBinaryImage);
                     string dllMasterFilename = scripting.vBasic.dllMasterFileName;
 
 
@@ -1249,7 +1249,7 @@ namespace galrarix.Schema.Process
                                   // The CLR is open to script only through these three assemblies.
                                   // Exceptions thrown by CLR code are turned into script errors
                                   // that the script can catch.
-                                  jsEngine = new Jint.Engine(cfg => cfg.AllowClr(assemblies.ToArray()).CatchClrExceptions());
+                                  jsEngine = new Jint.Engine(cfg => cfg.AllowClr(assemblies.ToArray()));
 
                                   bool   saveRemoteFlag = true;
                                   bool   setupFlag = false;
@@ -1413,7 +1413,7 @@ namespace galrarix.Schema.Process
                                 token = galrarix.Server.User.List.UserTokenCreate(context.userSession, 3);
                             }
 
-                            sql = galrarix.Library.Serialize.XmlStringWrite(new galrarix.Query.PassThrough(context.userSessionID, token, galrarix.Query.Category.ProcessExecution, sql));
+                            sql = galrarix.Library.Serialize.XmlStringWrite(new galrarix.Query.PassThrough(context.userSessionID, token, galrarix.Query.Category.Command, sql));
                         }
 
 
@@ -1736,7 +1736,7 @@ namespace galrarix.Schema.Process
                                token = galrarix.Server.User.List.UserTokenCreate(context.userSession, 3);
                            }
 
-                           sql = galrarix.Library.Serialize.XmlStringWrite(new galrarix.Query.PassThrough(context.userSessionID, token, galrarix.Query.Category.StateValueRetrieval, sql));
+                           sql = galrarix.Library.Serialize.XmlStringWrite(new galrarix.Query.PassThrough(context.userSessionID, token, galrarix.Query.Category.Query, sql));
                        }
 
 

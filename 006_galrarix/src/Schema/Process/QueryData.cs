@@ -50,7 +50,7 @@ namespace galrarix.Schema.Process
             context.queryItem.status.code = "";
             context.queryItem.status.message = "";
             context.queryItem.status.details = "";
-            context.queryItem.status.category = galrarix.Query.Status.Category.Success;
+            context.queryItem.status.category = galrarix.Query.Status.Category.OK;
         }
 
         public Schema.Field.CalDataType FilterDataTypeGet(Query.Command.FilterItem fi)

@@ -39,7 +39,7 @@ namespace galrarix.Server.Company
 			try
 			{
 				initialized = true;
-				List list = _core.server.settings.FindLike("System.Company.%");
+				galrarix.Server.Settings.List list = _core.server.settings.FindLike("System.Company.%");
 				item.companyName = list.GetValue("System.Company.Name", "");
 				item.address1 = list.GetValue("System.Company.Address1", "");
 				item.address2 = list.GetValue("System.Company.Address2", "");

@@ -369,7 +369,7 @@ namespace galrarix.Server.Settings
                 }
 
                 connInstance = _core.server.connDetails.CreateInstance();
-                if (connInstance.platform == ePlatform.VisualFoxPro)
+                if (connInstance.platform == galrarix.Connection.Platform.Other)
                 {
                     xsql = xsql.Replace(" WITH(NOLOCK)", "");
                 }

@@ -289,7 +289,7 @@ namespace galrarix.Server.User
             {
               if (licenseUsage >= (_core.server._licenseUserFullCount + _core.server._licenseUserWebCount))
               {
-                errorMessage = _core.LanguageGet("LicensesUseageExceedsLimit", languageCode);
+                errorMessage = _core.LanguageGet("LicensesUseageExceedsLimit", languageCode, "");
                 return false;
               }
             }
@@ -297,7 +297,7 @@ namespace galrarix.Server.User
             {
               if (licenseUsage >= _core.server._licenseUserFullCount)
               {
-                errorMessage = _core.LanguageGet("LicensesUseageExceedsLimit", languageCode);
+                errorMessage = _core.LanguageGet("LicensesUseageExceedsLimit", languageCode, "");
                 return false;
               }
             }
@@ -609,7 +609,7 @@ namespace galrarix.Server.User
               try { gi1.AppPermissions(appIndex, true); } catch { }
 
         galrarix.Schema.Property.Item gi1RestrictTables = null;
-        foreach (Property.Item cp in gi1.property.items)
+        foreach (galrarix.Schema.Property.Item cp in gi1.property.items)
           if (cp.code.Equals("_restrictTables"))
           {
             gi1RestrictTables = cp;
@@ -625,7 +625,7 @@ namespace galrarix.Server.User
           if (gi1RestrictTables.value != null)
             if (gi1RestrictTables.value.ToString().Length > 0)
             {
-              foreach (Property.Item cp in gi2.property.items)
+              foreach (galrarix.Schema.Property.Item cp in gi2.property.items)
                 if (cp.code.Equals("_restrictTables"))
                 {
                   gi2RestrictTables = cp;

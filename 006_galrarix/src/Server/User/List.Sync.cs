@@ -56,7 +56,7 @@ namespace galrarix.Server.User {
                     return false;
                 }
 
-                galrarix.Library.SecurityAzureAdUserJs azureAdUserJs = galrarix.Library.Security.AzureAdUsersListGet(_syncAzureAdGraphClient);
+                galrarix.Library.SecurityAzureAdUserListJs azureAdUserJs = galrarix.Library.Security.AzureAdUsersListGet(_syncAzureAdGraphClient);
 
                 foreach (galrarix.Library.SecurityAzureAdUserItemJs azureAdUserJsItem in azureAdUserJs.value) {
                     for (int i = this.items.Count - 1; i >= 0; i--) {
@@ -167,7 +167,7 @@ namespace galrarix.Server.User {
                 table.@field.hierarchy.Sync(userProductItem.table);
                 foreach (Node node in table.@field.hierarchy.nodes) {
                     ix++;
-                    if ((node.category == Category.Field) && node.@field.item.visible) {
+                    if ((node.category == galrarix.Schema.Hierarchy.Category.Field) && node.@field.item.visible) {
                         if (ix == 1) {
                             inull = ix;
                         } else {
@@ -254,7 +254,7 @@ namespace galrarix.Server.User {
                 }
 
                 Guid userSessionID;
-                if (SessionCreate(this._syncDefaultUserItem.code, defaultUseritem.password, 1, App.AppID.Service, "", "", "", out Details userDetails)) {
+                if (SessionCreate(this._syncDefaultUserItem.code, defaultUseritem.password, 1, App.AppID.Service, "", "", "", out galrarix.Types.User.Details userDetails)) {
                     userSessionID = userDetails.userSessionID;
                 } else {
                     galrarix.Debug.Log.EventLog(EventLogEntryType.Error, this.GetType().FullName + "." + MethodInfo.GetCurrentMethod().Name + "\r\nFailed to create session");
@@ -278,7 +278,7 @@ namespace galrarix.Server.User {
                 bool isSha256Hash = false;
                 foreach (Node node in table.@field.hierarchy.nodes) {
                     ix++;
-                    if ((node.category == Category.Field) && (node.@field != null) && (node.@field.item != null) && node.@field.item.visible) {
+                    if ((node.category == galrarix.Schema.Hierarchy.Category.Field) && (node.@field != null) && (node.@field.item != null) && node.@field.item.visible) {
                         if (ix == 1) {
                             inull = ix;
                         } else {
