@@ -485,7 +485,7 @@ public class List : SerializeFast.INxSerializable
 				Sync(parent);
 				if (parent.table != null)
 				{
-					parent.table.Sync(parent, syncChildren: true);
+					parent.table.Sync(parent, true);
 				}
 			}
 			return num;

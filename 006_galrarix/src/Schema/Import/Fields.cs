@@ -426,7 +426,7 @@ namespace galrarix.Schema.Import
                 }
                 else
                 {
-                    list.CodesCreateUniqueList();
+                    list.CodesCreateUniqueList("");
                 }
                 #endregion
 

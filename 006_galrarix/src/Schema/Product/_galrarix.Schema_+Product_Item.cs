@@ -1745,7 +1745,7 @@ namespace galrarix.Schema.Product
                             {
                                 galrarix.Query.Command.Item commandItem = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Reference, code, "");
                                 galrarix.Query.Process qProcess = new galrarix.Query.Process(core);
-                                if (qProcess.Validate(userSessionID, commandItem, galrarix.Query.ValidLevel.Parse, galrarix.Query.ValidDetails.None))
+                                if (qProcess.Validate(userSessionID, commandItem, galrarix.Query.ValidLevel.Resolve, galrarix.Query.ValidDetails.None))
                                 {
                                     //Resolve with SQL Engine
                                     if (resolver == null) { resolver = new galrarix.Library.Resolver(commandItem); }
@@ -2187,7 +2187,7 @@ namespace galrarix.Schema.Product
                 return true;
             }
 
-            qProcess.Validate(userSessionID, commandItem, galrarix.Query.ValidLevel.Parse);
+            qProcess.Validate(userSessionID, commandItem, galrarix.Query.ValidLevel.Resolve);
             if (this.superField.active)
             {
                 string moreFilter = this.superField.item.behaviour.filter.defaultValue1;

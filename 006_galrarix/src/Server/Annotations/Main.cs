@@ -530,7 +530,7 @@ namespace galrarix.Server.Annotations
                                 // line well under the Windows limit.
                                 if (cmdLineZip.Length > 5000)
                                 {
-                                    string paramFile = galrarix.Library.Files.TempPathGet(galrarix.Server.App.instance.code, true, "CommandLine", ".cmd");
+                                    string paramFile = galrarix.Library.Files.TempPathGet(global::galrarix.App.instance.code, true, "CommandLine", ".cmd");
                                     System.IO.File.WriteAllText(paramFile, cmdLineZip);
                                     string paramFileEnc = "_Base64:" + Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(paramFile));
                                     arguments += "\"paramFile:" + paramFileEnc + "\" ";
