@@ -464,6 +464,13 @@ namespace galrarix.Schema.Field
                         return SqlDataType.Decimal;
                     }
 
+                case CalDataType.Decimal:
+                    {
+                        rawDataType = "decimal";
+                        // The raw name stays "decimal" while the logical kind is float64, so the
+                        // two outputs differ for this case.
+                        return SqlDataType.Decimal;
+                    }
 
                 case CalDataType.Currency:
                     {
@@ -502,6 +509,17 @@ namespace galrarix.Schema.Field
                         return SqlDataType.DateTimeUTC;
                     }
 
+                case CalDataType.DateTime:
+                case CalDataType.DateTime:
+                    {
+                        if (hints.Contains("UTC"))
+                        {
+                            rawDataType = "datetimeutc";
+                            return SqlDataType.DateTimeUTC;
+                        }
+                        rawDataType = "datetime";
+                        return SqlDataType.DateTime;
+                    }
 
                 case CalDataType.GUID:
                     {
@@ -509,12 +527,29 @@ namespace galrarix.Schema.Field
                         return SqlDataType.Integer;
                     }
 
+                case CalDataType.GUID:
+                    {
+                        rawDataType = "uniqueidentifier";
+                        return SqlDataType.GUID;
+                    }
 
+                case CalDataType.String:
+                    {
+                        rawDataType = "nvarchar";
+                        return SqlDataType.Char;
+                    }
 
+                case CalDataType.String:
+                    {
+                        rawDataType = "nvarchar";
+                        return SqlDataType.Char;
+                    }
 
                 case CalDataType.BinaryPicture:
                 case CalDataType.Binary:
                 case CalDataType.BinaryDocument:
+                case CalDataType.String:
+                case CalDataType.String:
                     {
                         rawDataType = "varbinary(max)";
                         return SqlDataType.Binary;
