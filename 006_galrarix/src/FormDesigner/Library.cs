@@ -699,7 +699,7 @@ namespace galrarix.FormDesigner
       ti.field.Add(fi);
 
       ordinal++;
-      fi = new Schema.Field.Item(Schema.Field.Category.Data, "SubCode", "{_Dictionary.Code.SubmissionCode}", "{_Table.Alias}.\"Code\"", Schema.Field.CalDataType.String, Schema.Field.SqlDataType.Char, ordinal);
+      fi = new Schema.Field.Item(Schema.Field.Category.Data, "SubCode", "{_Dictionary.Code.SubmissionCode}", "{_Table.Alias}.\"Code\"", Schema.Field.CalDataType.String, Schema.Field.SqlDataType.VarChar, ordinal);
       fi.ID = Data.GuidBasedOnSeedText(fi.code);
       fi.lookup.category = Schema.Field.ItemLookupCategory.Hide;
       fi.sql.isUnique = true;
@@ -719,7 +719,7 @@ namespace galrarix.FormDesigner
       ti.field.Add(fi);
 
       ordinal++;
-      fi = new Schema.Field.Item(Schema.Field.Category.Data, "SubCreatedUser", "{_Dictionary.Code.SubmissionUser}", "{_Table.Alias}.\"CreatedBy\"", Schema.Field.CalDataType.String, Schema.Field.SqlDataType.Char, ordinal);
+      fi = new Schema.Field.Item(Schema.Field.Category.Data, "SubCreatedUser", "{_Dictionary.Code.SubmissionUser}", "{_Table.Alias}.\"CreatedBy\"", Schema.Field.CalDataType.String, Schema.Field.SqlDataType.VarChar, ordinal);
       fi.ID = Data.GuidBasedOnSeedText(fi.code);
       fi.lookup.category = Schema.Field.ItemLookupCategory.Hide;
       fi.behaviour.allowWriteBack = false;
@@ -728,7 +728,7 @@ namespace galrarix.FormDesigner
       ti.field.Add(fi);
 
       ordinal++;
-      fi = new Schema.Field.Item(Schema.Field.Category.Data, "SubStatus", "{_Dictionary.Code.SubmissionStatus}", "{_Table.Alias}.\"Status\"", Schema.Field.CalDataType.String, Schema.Field.SqlDataType.Char, ordinal);
+      fi = new Schema.Field.Item(Schema.Field.Category.Data, "SubStatus", "{_Dictionary.Code.SubmissionStatus}", "{_Table.Alias}.\"Status\"", Schema.Field.CalDataType.String, Schema.Field.SqlDataType.VarChar, ordinal);
       fi.ID = Data.GuidBasedOnSeedText(fi.code);
       fi.behaviour.allowWriteBack = false;
       fi.behaviour.suppressCondition = "{?Filter.Mode}=\"Writeback\"";
@@ -739,7 +739,7 @@ namespace galrarix.FormDesigner
       ti.field.Add(fi);
 
       ordinal++;
-      fi = new Schema.Field.Item(Schema.Field.Category.Data, "SubCategory", "{_Dictionary.Code.SubmissionCategory}", "{_Table.Alias}.\"Category\"", Schema.Field.CalDataType.String, Schema.Field.SqlDataType.Char, ordinal);
+      fi = new Schema.Field.Item(Schema.Field.Category.Data, "SubCategory", "{_Dictionary.Code.SubmissionCategory}", "{_Table.Alias}.\"Category\"", Schema.Field.CalDataType.String, Schema.Field.SqlDataType.VarChar, ordinal);
       fi.ID = Data.GuidBasedOnSeedText(fi.code);
       fi.behaviour.allowWriteBack = false;
       fi.behaviour.suppressCondition = "{?Filter.Mode}=\"Writeback\"";
@@ -754,7 +754,7 @@ namespace galrarix.FormDesigner
       ti.field.Add(fi);
 
       ordinal++;
-      fi = new Schema.Field.Item(Schema.Field.Category.Data, "SubReference1", "{_Dictionary.Code.SubmissionReference} 1", "{_Table.Alias}.\"Reference1\"", Schema.Field.CalDataType.String, Schema.Field.SqlDataType.Char, ordinal);
+      fi = new Schema.Field.Item(Schema.Field.Category.Data, "SubReference1", "{_Dictionary.Code.SubmissionReference} 1", "{_Table.Alias}.\"Reference1\"", Schema.Field.CalDataType.String, Schema.Field.SqlDataType.VarChar, ordinal);
       fi.ID = Data.GuidBasedOnSeedText(fi.code);
       fi.lookup.category = Schema.Field.ItemLookupCategory.Hide;
       fi.behaviour.allowWriteBack = false;
@@ -763,7 +763,7 @@ namespace galrarix.FormDesigner
       ti.field.Add(fi);
 
       ordinal++;
-      fi = new Schema.Field.Item(Schema.Field.Category.Data, "SubReference2", "{_Dictionary.Code.SubmissionReference} 2", "{_Table.Alias}.\"Reference2\"", Schema.Field.CalDataType.String, Schema.Field.SqlDataType.Char, ordinal);
+      fi = new Schema.Field.Item(Schema.Field.Category.Data, "SubReference2", "{_Dictionary.Code.SubmissionReference} 2", "{_Table.Alias}.\"Reference2\"", Schema.Field.CalDataType.String, Schema.Field.SqlDataType.VarChar, ordinal);
       fi.ID = Data.GuidBasedOnSeedText(fi.code);
       fi.lookup.category = Schema.Field.ItemLookupCategory.Hide;
       fi.behaviour.allowWriteBack = false;
@@ -773,7 +773,7 @@ namespace galrarix.FormDesigner
 
       //false join
       ordinal++;
-      fi = new Schema.Field.Item(Schema.Field.Category.Join, "", "{_Join.Table.Description}", "", Schema.Field.CalDataType.String, Schema.Field.SqlDataType.Char, ordinal);
+      fi = new Schema.Field.Item(Schema.Field.Category.Join, "", "{_Join.Table.Description}", "", Schema.Field.CalDataType.String, Schema.Field.SqlDataType.VarChar, ordinal);
       fi.sql.join = "LEFT OUTER JOIN {_Join.Table.SQL.Name} {_Join.Alias} ON {_Join.Alias}.\"Row_ID\" = {_Table.Alias}.\"Row_ID\"";
       if (pi.table.FindCode("FormSubmission", out Schema.Table.Item tie))
       {
@@ -1087,7 +1087,7 @@ namespace galrarix.FormDesigner
 
       CalDataType cdt = field.DataTypeGet();
       ordinal++;
-      Schema.Field.Item fi = new Schema.Field.Item(Schema.Field.Category.Data, name, caption, k2, cdt, Schema.Field.SqlDataType.Char, ordinal);
+      Schema.Field.Item fi = new Schema.Field.Item(Schema.Field.Category.Data, name, caption, k2, cdt, Schema.Field.SqlDataType.VarChar, ordinal);
       fi.ID = Data.GuidBasedOnSeedText(name);
       fi.comment = "<WritebackUseThisDescription>" + "<FormCode:" + formItem.code + "/>";
       if (field.parentId != null && field.parentId.Length >= 0)
@@ -1144,7 +1144,7 @@ namespace galrarix.FormDesigner
           {
             if (field.dataType.Equals("Text", StringComparison.OrdinalIgnoreCase) || field.dataType.Equals("Submit_Comment", StringComparison.OrdinalIgnoreCase))
             {
-              fi.sql.dataType = SqlDataType.Char;
+              fi.sql.dataType = SqlDataType.VarChar;
               fi.comment += "<WritebackMultipleLine>";
               if (field.attr.maxLength > 0)
               {//allow for too small so set to max
@@ -1157,7 +1157,7 @@ namespace galrarix.FormDesigner
             }
             else if (field.dataType.Equals("Code", StringComparison.OrdinalIgnoreCase))
             {
-              fi.sql.dataType = SqlDataType.Char;
+              fi.sql.dataType = SqlDataType.VarChar;
               fi.sql.length = field.attr.maxLength;
               if (fi.sql.length <= 0 || fi.sql.length > 50)
               {
@@ -1166,7 +1166,7 @@ namespace galrarix.FormDesigner
             }
             else if (field.dataType.Equals("Password", StringComparison.OrdinalIgnoreCase))
             {
-              fi.sql.dataType = SqlDataType.Char;
+              fi.sql.dataType = SqlDataType.VarChar;
               fi.sql.length = field.attr.maxLength;
               if (field.attr.maxLength > 0)
               {//allow for too small so set to max
@@ -1180,7 +1180,7 @@ namespace galrarix.FormDesigner
             }
             else if (field.dataType.Equals("PasswordSHA256", StringComparison.OrdinalIgnoreCase))
             {
-              fi.sql.dataType = SqlDataType.Char;
+              fi.sql.dataType = SqlDataType.VarChar;
               fi.sql.length = field.attr.maxLength;
               if (field.attr.maxLength > 0)
               {//allow for too small so set to max
@@ -1194,7 +1194,7 @@ namespace galrarix.FormDesigner
             }
             else if (field.dataType.Equals("PasswordSHA256Optional", StringComparison.OrdinalIgnoreCase))
             {
-              fi.sql.dataType = SqlDataType.Char;
+              fi.sql.dataType = SqlDataType.VarChar;
               fi.sql.length = field.attr.maxLength;
               if (field.attr.maxLength > 0)
               {//allow for too small so set to max
@@ -1208,7 +1208,7 @@ namespace galrarix.FormDesigner
             }
             else if (field.dataType.Equals("PasswordEncrypt", StringComparison.OrdinalIgnoreCase))
             {
-              fi.sql.dataType = SqlDataType.Char;
+              fi.sql.dataType = SqlDataType.VarChar;
               fi.sql.length = field.attr.maxLength;
               if (field.attr.maxLength > 0)
               {//allow for too small so set to max
@@ -1226,7 +1226,7 @@ namespace galrarix.FormDesigner
             }
             else if (field.dataType.Equals("PasswordEncryptNoCheck", StringComparison.OrdinalIgnoreCase))
             {
-              fi.sql.dataType = SqlDataType.Char;
+              fi.sql.dataType = SqlDataType.VarChar;
               fi.sql.length = field.attr.maxLength;
               if (field.attr.maxLength > 0)
               {//allow for too small so set to max
@@ -1244,7 +1244,7 @@ namespace galrarix.FormDesigner
             }
             else if (field.dataType.Equals("PasswordEncryptOptional", StringComparison.OrdinalIgnoreCase))
             {
-              fi.sql.dataType = SqlDataType.Char;
+              fi.sql.dataType = SqlDataType.VarChar;
               fi.sql.length = field.attr.maxLength;
               if (field.attr.maxLength > 0)
               {//allow for too small so set to max
@@ -1262,7 +1262,7 @@ namespace galrarix.FormDesigner
             }
             else if (field.dataType.Equals("Encrypt", StringComparison.OrdinalIgnoreCase))
             {
-              fi.sql.dataType = SqlDataType.Char;
+              fi.sql.dataType = SqlDataType.VarChar;
               fi.sql.length = -1;
               if (field.attr.maxLength > 0)
               {//allow for too small so set to max
@@ -1276,13 +1276,13 @@ namespace galrarix.FormDesigner
             }
             else if (field.dataType.Equals("Color", StringComparison.OrdinalIgnoreCase))
             {
-              fi.sql.dataType = SqlDataType.Char;
+              fi.sql.dataType = SqlDataType.VarChar;
               fi.sql.length = 20;
               fi.comment += "<WritebackColorHtml>";
             }
             else if (field.dataType.Equals("ColorBasic", StringComparison.OrdinalIgnoreCase))
             {
-              fi.sql.dataType = SqlDataType.Char;
+              fi.sql.dataType = SqlDataType.VarChar;
               fi.sql.length = 20;
               fi.comment += "<WritebackColorHtmlBasic>";
             }
@@ -1298,7 +1298,7 @@ namespace galrarix.FormDesigner
             }
             else
             {
-              fi.sql.dataType = SqlDataType.Char;
+              fi.sql.dataType = SqlDataType.VarChar;
               fi.sql.length = field.attr.maxLength;
               if (fi.sql.length <= 0 || fi.sql.length > 200)
               {
@@ -1311,7 +1311,7 @@ namespace galrarix.FormDesigner
           }
         case Schema.Field.CalDataType.String:
           {
-            fi.sql.dataType = SqlDataType.Char;
+            fi.sql.dataType = SqlDataType.VarChar;
             if (field.attr.maxLength > 0)
             {//allow for too small so set to max
               fi.sql.length = field.attr.maxLength;
@@ -1325,7 +1325,7 @@ namespace galrarix.FormDesigner
           }
         case CalDataType.String:
           {
-            fi.sql.dataType = SqlDataType.Char;
+            fi.sql.dataType = SqlDataType.VarChar;
             if (field.attr.maxLength > 0)
             {//allow for too small so set to max
               fi.sql.length = field.attr.maxLength;
@@ -1450,7 +1450,7 @@ namespace galrarix.FormDesigner
         fi.sql.name = "{_Table.Alias}.[Status]";
         fi.sql.join = "";
         fi.dataType = CalDataType.String;
-        fi.sql.dataType = SqlDataType.Char;
+        fi.sql.dataType = SqlDataType.VarChar;
         fi.sql.length = 10;
         fi.behaviour.filter.validationMethod = Schema.Field.FilterValidationMethod.ValueList;
         fi.behaviour.filter.validationBuffer = ValueListConvert(field.DataTypeToValueList(), true, true);
@@ -1463,7 +1463,7 @@ namespace galrarix.FormDesigner
         fi.sql.name = "{_Table.Alias}.\"Category\"";
         fi.sql.join = "";
         fi.dataType = CalDataType.String;
-        fi.sql.dataType = SqlDataType.Char;
+        fi.sql.dataType = SqlDataType.VarChar;
         fi.sql.length = 10;
         fi.behaviour.suppressCondition = "{?Filter.Mode}<>\"Writeback\"";
         fi.comment += "<WritebackDropdownList>";
@@ -1474,7 +1474,7 @@ namespace galrarix.FormDesigner
         fi.sql.name = "{_Table.Alias}.\"Category\"";
         fi.sql.join = "";
         fi.dataType = CalDataType.String;
-        fi.sql.dataType = SqlDataType.Char;
+        fi.sql.dataType = SqlDataType.VarChar;
         fi.sql.length = 10;
         fi.behaviour.suppressCondition = "{?Filter.Mode}<>\"Writeback\"";
         fi.comment += "<WritebackColorHtmlBasic>";
@@ -1492,7 +1492,7 @@ namespace galrarix.FormDesigner
         fi.sql.name = "{_Table.Alias}.\"Reference1\"";
         fi.sql.join = "";
         fi.dataType = CalDataType.String;
-        fi.sql.dataType = SqlDataType.Char;
+        fi.sql.dataType = SqlDataType.VarChar;
         fi.behaviour.suppressCondition = "{?Filter.Mode}<>\"Writeback\"";
       }
       else if (field.dataType.Equals("Submit_Reference2", StringComparison.OrdinalIgnoreCase))
@@ -1501,7 +1501,7 @@ namespace galrarix.FormDesigner
         fi.sql.name = "{_Table.Alias}.\"Reference2\"";
         fi.sql.join = "";
         fi.dataType = CalDataType.String;
-        fi.sql.dataType = SqlDataType.Char;
+        fi.sql.dataType = SqlDataType.VarChar;
         fi.behaviour.suppressCondition = "{?Filter.Mode}<>\"Writeback\"";
       }
       else if (field.dataType.Equals("Submit_NextTime", StringComparison.OrdinalIgnoreCase))
@@ -1565,7 +1565,7 @@ namespace galrarix.FormDesigner
           }
           else
           {
-            fi.sql.dataType = Schema.Field.SqlDataType.Char;
+            fi.sql.dataType = Schema.Field.SqlDataType.VarChar;
           }
 
         }
@@ -1784,7 +1784,7 @@ namespace galrarix.FormDesigner
           //add in the additional metadata fields
           string join = fi.sql.join;
           ordinal++;
-          fi = new Schema.Field.Item(Schema.Field.Category.Data, name + "_FileName", caption + " - {_Dictionary.Code.FileName}", k2.Replace("\"Value\"", "\"Meta\""), Schema.Field.CalDataType.String, SqlDataType.Char, ordinal);
+          fi = new Schema.Field.Item(Schema.Field.Category.Data, name + "_FileName", caption + " - {_Dictionary.Code.FileName}", k2.Replace("\"Value\"", "\"Meta\""), Schema.Field.CalDataType.String, SqlDataType.VarChar, ordinal);
           fi.sql.join = join;
           fi.sql.isNullable = true;
           fi.comment = "<WritebackFileName>";
@@ -1792,7 +1792,7 @@ namespace galrarix.FormDesigner
           ti.field.Add(fi);
 
           ordinal++;
-          fi = new Schema.Field.Item(Schema.Field.Category.Data, name + "_FileType", caption + " - {_Dictionary.Code.FileExtension}", k2.Replace("\"Value\"", "\"Type\""), Schema.Field.CalDataType.String, SqlDataType.Char, ordinal);
+          fi = new Schema.Field.Item(Schema.Field.Category.Data, name + "_FileType", caption + " - {_Dictionary.Code.FileExtension}", k2.Replace("\"Value\"", "\"Type\""), Schema.Field.CalDataType.String, SqlDataType.VarChar, ordinal);
           fi.sql.join = join;
           fi.sql.isNullable = true;
           fi.comment = "<WritebackFileType>";

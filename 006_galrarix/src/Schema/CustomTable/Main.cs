@@ -625,7 +625,7 @@ namespace galrarix.Schema.CustomTable
                         string code = galrarix.Library.Strings.CodeGroomForInvalidChars(description);
 
 
-                        galrarix.Schema.Field.Item columnItem = new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.FieldSql,code, description, columnName, galrarix.Schema.Field.CalDataType.String, galrarix.Schema.Field.SqlDataType.Char, (short)(columnIndex + 1));
+                        galrarix.Schema.Field.Item columnItem = new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.FieldSql,code, description, columnName, galrarix.Schema.Field.CalDataType.String, galrarix.Schema.Field.SqlDataType.VarChar, (short)(columnIndex + 1));
                         columnItem.sql.orginal.name = columnName;
                         columnItem.sql.name = "\"" + columnName + "\"";
 
@@ -811,7 +811,7 @@ namespace galrarix.Schema.CustomTable
                         description = description.Replace("Product Product", "Product").Trim();
                         description = description.Replace("Product Product", "Product").Trim();
 
-                        galrarix.Schema.Field.Item columnItem = new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.FieldSql, code, description, "[" + code + "]", galrarix.Schema.Field.CalDataType.String, galrarix.Schema.Field.SqlDataType.Char, (short)(columnIndex + 1));
+                        galrarix.Schema.Field.Item columnItem = new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.FieldSql, code, description, "[" + code + "]", galrarix.Schema.Field.CalDataType.String, galrarix.Schema.Field.SqlDataType.VarChar, (short)(columnIndex + 1));
                         columnItem.sql.orginal.name = columnName;
 
                         if (columnName.ToLower().Contains("[measures]"))

@@ -449,7 +449,7 @@ namespace galrarix.Schema.Field
                         }
                         // Whatever raw type the hints picked, the logical kind reported is always
                         // nvarchar.
-                        return SqlDataType.Char;
+                        return SqlDataType.VarChar;
                     }
 
                 case CalDataType.Integer:
@@ -536,13 +536,13 @@ namespace galrarix.Schema.Field
                 case CalDataType.String:
                     {
                         rawDataType = "nvarchar";
-                        return SqlDataType.Char;
+                        return SqlDataType.VarChar;
                     }
 
                 case CalDataType.String:
                     {
                         rawDataType = "nvarchar";
-                        return SqlDataType.Char;
+                        return SqlDataType.VarChar;
                     }
 
                 case CalDataType.BinaryPicture:
@@ -558,7 +558,7 @@ namespace galrarix.Schema.Field
             // Any CalDataType not listed in the switch falls through to nvarchar(max) with logical
             // kind nvarchar.
             rawDataType = "nvarchar(max)";
-            return SqlDataType.Char;
+            return SqlDataType.VarChar;
         }
 
         // SCSC METHOD FUNCTION 13154// SCID FUNCTION 10457:  FUNCTION GetDataTypeBasedOnSqlDataType
@@ -616,7 +616,7 @@ namespace galrarix.Schema.Field
             {
                 // The lists are checked in order and the first match wins, so moving a list
                 // changes which kind a shared name gets.
-                return SqlDataType.Char;
+                return SqlDataType.VarChar;
             }
 
             // LOGICAL DATATYPE TO COVER ALPHANUMERIC DATABASE VENDORS
@@ -754,7 +754,7 @@ namespace galrarix.Schema.Field
                 "alphanum",
                 "st_geometry", "st_point", "st_pointz"}))
             {
-                return SqlDataType.Char;
+                return SqlDataType.VarChar;
             }
 
             // LOGICAL DATATYPE TO COVER GEOMETRY ALPHANUMERICS
@@ -777,7 +777,7 @@ namespace galrarix.Schema.Field
             {
                 // The COM placeholder names in this list match here first, so they report nvarchar
                 // rather than the unknow given further down.
-                return SqlDataType.Char;
+                return SqlDataType.VarChar;
             }
 
             // LOGICAL DATATYPE TO COVER ANY XML DATATYPE ALSO XMLTYPE 421
@@ -791,14 +791,14 @@ namespace galrarix.Schema.Field
             if (Strings.MatchFoundInList(buffer, true, new string[]{
                 "enum"}))
             {
-                return SqlDataType.Char;
+                return SqlDataType.VarChar;
             }
 
             // ORACLE 421 ANYDATA DATATYPE RETURN NVARCHAR
             if (Strings.MatchFoundInList(buffer, true, new string[]{
                 "anydata", "bfile"}))
             {
-                return SqlDataType.Char;
+                return SqlDataType.VarChar;
             }
 
             // COM VARIANT PLACEHOLDER DATATYPES RETURN UNKNOWN
@@ -812,7 +812,7 @@ namespace galrarix.Schema.Field
             if (Strings.MatchFoundInList(buffer, true, new string[]{
                 "lookupdesc"}))
             {
-                return SqlDataType.Char;
+                return SqlDataType.VarChar;
             }
 
             // LOGICAL DATATYPE TO COVER ANYTHING CONTAINING char ANYTIME AS ALPHANUMERIC SMALLEST ENUMERATION
@@ -820,7 +820,7 @@ namespace galrarix.Schema.Field
             {
                 // This substring test is a late catch-all, so it only sees names such as "bpchar"
                 // that none of the exact lists above took.
-                return SqlDataType.Char;
+                return SqlDataType.VarChar;
             }
 
             if (buffer.ToLower().StartsWith("period(")) // period(timestamp with time zone)

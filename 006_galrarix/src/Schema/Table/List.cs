@@ -81,7 +81,7 @@ namespace galrarix.Schema.Table
             fieldItem.code = "Company";
             fieldItem.description.xntext = "Company";
             fieldItem.dataType = Field.CalDataType.String;
-            fieldItem.sql.dataType = Field.SqlDataType.Char;
+            fieldItem.sql.dataType = Field.SqlDataType.VarChar;
             fieldItem.sql.length = 50;
             fieldItem.parent = globalTable;
             fieldItem.behaviour.filter.mandatory = Field.FilterMandatory.Prompt;
