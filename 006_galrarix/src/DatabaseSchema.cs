@@ -124,7 +124,7 @@ public bool CreateSchemaTableSqlGet(Schema.Table.Item ti, string indexPrefix, Co
 	// from all unique fields, so the two do not both get created.
 	bool fieldNameUniqueIndexSuppress = false; //no unique so support semantic that every unique field can be just created with unique
 	foreach (Schema.Field.Item fi in ti.field.items) {
-		if (fi.category == Schema.Field.Category.Unique) {
+		if (fi.category == Schema.Field.Category.Field) {
 			if (fi.comment.Contains("<SQL.Index.Unique[")) {
 				fieldNameUniqueIndexSuppress = true;
 				break;
@@ -231,7 +231,7 @@ public bool CreateSchemaTableSqlGet(Schema.Table.Item ti, string indexPrefix, Co
 	if (extSchemaMerge) {
 		// Merge mode applies to SQL objects, and to views whose stored text is a SELECT ... FROM
 		// query or a CREATE statement.
-		if ((ti.category == Schema.Table.Category.SQL) || ((ti.category == Schema.Table.Category.View) && ((table_origTest.Contains("select") && table_origTest.Contains("from")) || (table_origTest.Contains("create table") || table_origTest.Contains("create view") || table_origTest.Contains("create or alter")) ))) {
+		if ((ti.category == Schema.Table.Category.Table) || ((ti.category == Schema.Table.Category.View) && ((table_origTest.Contains("select") && table_origTest.Contains("from")) || (table_origTest.Contains("create table") || table_origTest.Contains("create view") || table_origTest.Contains("create or alter")) ))) {
 			sqlCreateTable = (ti.sql.orginal.name) + "\r\nGO\r\n";
 			// Resource markers are expanded before the placeholders are substituted.
 			if (sqlCreateTable.Contains("/*JalraNex:Resource")) {
@@ -253,7 +253,7 @@ public bool CreateSchemaTableSqlGet(Schema.Table.Item ti, string indexPrefix, Co
 			if (extPropsEnabled) {
 				// SQL objects whose text mentions a trigger get no extended properties and fall
 				// through to the checks below.
-				if ((ti.category != Schema.Table.Category.SQL) || (sqlCreateTable.ToLower().Contains("trigger") == false)) {
+				if ((ti.category != Schema.Table.Category.Table) || (sqlCreateTable.ToLower().Contains("trigger") == false)) {
 					//add some ext - props only on views or procedure
 					extPropsSql.Clear();
 					extPropsSql.Append(ExtendedPropertySql(extPropsAddUpdate, true, schemaFirst, table_origOriginal, "TableCode", ti.code) +
@@ -273,7 +273,7 @@ public bool CreateSchemaTableSqlGet(Schema.Table.Item ti, string indexPrefix, Co
 					if (ti.category == Schema.Table.Category.View) {
 						extPropsSql = extPropsSql.Replace(",'Table',", ",'View',");
 						}
-					else if (ti.category == Schema.Table.Category.SQL) {
+					else if (ti.category == Schema.Table.Category.Table) {
 						if (sqlCreateTable.ToLower().Contains("function")) {
 							extPropsSql = extPropsSql.Replace(",'Table',", ",'FUNCTION',");
 							}

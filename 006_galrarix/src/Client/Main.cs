@@ -46,13 +46,13 @@ namespace galrarix.Client
 
                 switch (resultFolderMetaData)
                 {
-                    case Files.PermissionsCheckStatus.Directory_Not_Exist:
-                    case Files.PermissionsCheckStatus.Directory_Exists_System_File_Created:
-                    case Files.PermissionsCheckStatus.Directory_Exists_System_File_Not_Exist:  //Default installation scenario, does not have a system.meta
+                    case Files.PermissionsCheckStatus.FolderDoesNotExist:
+                    case Files.PermissionsCheckStatus.OK:
+                    case Files.PermissionsCheckStatus.OK:  //Default installation scenario, does not have a system.meta
 
                         //Dont Throw Error
                         break;
-                    case Files.PermissionsCheckStatus.No_Permissions:
+                    case Files.PermissionsCheckStatus.InsufficientPermissions:
                         errorMessage = string.Format(errorTemplate, galrarix.Core.environment.directory.metaData, "read/write");
                         return false;
                 }
@@ -64,7 +64,7 @@ namespace galrarix.Client
 
                 switch (resultFolderMetaData)
                 {
-                    case Files.PermissionsCheckStatus.No_Permissions:
+                    case Files.PermissionsCheckStatus.InsufficientPermissions:
                         errorMessage = string.Format(errorTemplate, galrarix.Core.environment.directory.metaData, "read");
                         return false;
                 }
@@ -77,7 +77,7 @@ namespace galrarix.Client
 
             switch (resultFolderAppData)
             {
-                case Files.PermissionsCheckStatus.No_Permissions:
+                case Files.PermissionsCheckStatus.InsufficientPermissions:
                     errorMessage = string.Format(errorTemplate, galrarix.Core.environment.directory.applicationData, "read/write");
                     return false;
             }
@@ -87,7 +87,7 @@ namespace galrarix.Client
 
             switch (resultFolderBinaryImage)
             {
-                case Files.PermissionsCheckStatus.No_Permissions:
+                case Files.PermissionsCheckStatus.InsufficientPermissions:
                     errorMessage = string.Format(errorTemplate, galrarix.Core.environment.directory.metaDataBinaryImage, "read/write");
                     return false;
             }

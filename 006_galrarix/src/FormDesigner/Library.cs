@@ -597,7 +597,7 @@ namespace galrarix.FormDesigner
             fix = null;
             foreach (Schema.Field.Item fi in tix.field.items)
             {
-              if (fi.category == Schema.Field.Category.Data && fi.comment.Contains("<FormCode:" + t_form + "/>"))
+              if (fi.category == Schema.Field.Category.Field && fi.comment.Contains("<FormCode:" + t_form + "/>"))
               {
                 fix = fi;
                 break;
@@ -618,7 +618,7 @@ namespace galrarix.FormDesigner
             bool goodFilter = false;
             foreach (Schema.Field.Item fi in tix.field.items)
             {
-              if (fi.category == Schema.Field.Category.Data && fi.code.StartsWith("Q") && fi.isUnique)
+              if (fi.category == Schema.Field.Category.Field && fi.code.StartsWith("Q") && fi.isUnique)
               {
                 goodFilter = true;
                 s.filter.Add(new Query.Command.FilterItem("/" + fi.code, Query.Command.FilterOperator.Equal, t_uniqueValue));
@@ -630,7 +630,7 @@ namespace galrarix.FormDesigner
               //search harder until we found something
               foreach (Schema.Field.Item fi in tix.field.items)
               {
-                if (fi.category == Schema.Field.Category.Data && fi.code.StartsWith("Q") && fi.dataType == Schema.Field.CalDataType.String && fi.sql.length == 50)
+                if (fi.category == Schema.Field.Category.Field && fi.code.StartsWith("Q") && fi.dataType == Schema.Field.CalDataType.String && fi.sql.length == 50)
                 {
                   goodFilter = true;
                   s.filter.Add(new Query.Command.FilterItem("/" + fi.code, Query.Command.FilterOperator.Equal, t_uniqueValue));
@@ -690,18 +690,18 @@ namespace galrarix.FormDesigner
     public static void DatamodelTableFieldCoreAdd(Schema.Product.Item pi, Schema.Table.Item ti, FormItem formItem, ref short ordinal)
     {
       ordinal++;
-      Schema.Field.Item fi = new Schema.Field.Item(Schema.Field.Category.Data, "SubID", "{_Dictionary.Code.SubmissionID}", "{_Table.Alias}.\"Row_ID\"", Schema.Field.CalDataType.Integer, Schema.Field.SqlDataType.Integer, ordinal);
+      Schema.Field.Item fi = new Schema.Field.Item(Schema.Field.Category.Field, "SubID", "{_Dictionary.Code.SubmissionID}", "{_Table.Alias}.\"Row_ID\"", Schema.Field.CalDataType.Integer, Schema.Field.SqlDataType.Integer, ordinal);
       fi.ID = Data.GuidBasedOnSeedText(fi.code);
       fi.behaviour.allowWriteBack = true;
       fi.sql.isIdentity = true;
       fi.sql.isUnique = true;
-      fi.lookup.category = Schema.Field.ItemLookupCategory.Hide;
+      fi.lookup.category = Schema.Field.ItemLookupCategory.None;
       ti.field.Add(fi);
 
       ordinal++;
-      fi = new Schema.Field.Item(Schema.Field.Category.Data, "SubCode", "{_Dictionary.Code.SubmissionCode}", "{_Table.Alias}.\"Code\"", Schema.Field.CalDataType.String, Schema.Field.SqlDataType.VarChar, ordinal);
+      fi = new Schema.Field.Item(Schema.Field.Category.Field, "SubCode", "{_Dictionary.Code.SubmissionCode}", "{_Table.Alias}.\"Code\"", Schema.Field.CalDataType.String, Schema.Field.SqlDataType.VarChar, ordinal);
       fi.ID = Data.GuidBasedOnSeedText(fi.code);
-      fi.lookup.category = Schema.Field.ItemLookupCategory.Hide;
+      fi.lookup.category = Schema.Field.ItemLookupCategory.None;
       fi.sql.isUnique = true;
       fi.behaviour.allowWriteBack = true;
       fi.sql.length = 45;
@@ -709,7 +709,7 @@ namespace galrarix.FormDesigner
       ti.field.Add(fi);
 
       ordinal++;
-      fi = new Schema.Field.Item(Schema.Field.Category.Data, "SubCreatedDate", "{_Dictionary.Code.SubmissionDate}", "{_Table.Alias}.\"CreatedDate\"", Schema.Field.CalDataType.DateTime, Schema.Field.SqlDataType.DateTime, ordinal);
+      fi = new Schema.Field.Item(Schema.Field.Category.Field, "SubCreatedDate", "{_Dictionary.Code.SubmissionDate}", "{_Table.Alias}.\"CreatedDate\"", Schema.Field.CalDataType.DateTime, Schema.Field.SqlDataType.DateTime, ordinal);
       fi.ID = Data.GuidBasedOnSeedText(fi.code);
       fi.comment += "<WritebackFilterPrompt>";
       fi.behaviour.filter.defaultValue1 = "DATE -10y";
@@ -719,16 +719,16 @@ namespace galrarix.FormDesigner
       ti.field.Add(fi);
 
       ordinal++;
-      fi = new Schema.Field.Item(Schema.Field.Category.Data, "SubCreatedUser", "{_Dictionary.Code.SubmissionUser}", "{_Table.Alias}.\"CreatedBy\"", Schema.Field.CalDataType.String, Schema.Field.SqlDataType.VarChar, ordinal);
+      fi = new Schema.Field.Item(Schema.Field.Category.Field, "SubCreatedUser", "{_Dictionary.Code.SubmissionUser}", "{_Table.Alias}.\"CreatedBy\"", Schema.Field.CalDataType.String, Schema.Field.SqlDataType.VarChar, ordinal);
       fi.ID = Data.GuidBasedOnSeedText(fi.code);
-      fi.lookup.category = Schema.Field.ItemLookupCategory.Hide;
+      fi.lookup.category = Schema.Field.ItemLookupCategory.None;
       fi.behaviour.allowWriteBack = false;
       fi.behaviour.suppressCondition = "{?Filter.Mode}=\"Writeback\"";
       fi.sql.length = 100;
       ti.field.Add(fi);
 
       ordinal++;
-      fi = new Schema.Field.Item(Schema.Field.Category.Data, "SubStatus", "{_Dictionary.Code.SubmissionStatus}", "{_Table.Alias}.\"Status\"", Schema.Field.CalDataType.String, Schema.Field.SqlDataType.VarChar, ordinal);
+      fi = new Schema.Field.Item(Schema.Field.Category.Field, "SubStatus", "{_Dictionary.Code.SubmissionStatus}", "{_Table.Alias}.\"Status\"", Schema.Field.CalDataType.String, Schema.Field.SqlDataType.VarChar, ordinal);
       fi.ID = Data.GuidBasedOnSeedText(fi.code);
       fi.behaviour.allowWriteBack = false;
       fi.behaviour.suppressCondition = "{?Filter.Mode}=\"Writeback\"";
@@ -739,7 +739,7 @@ namespace galrarix.FormDesigner
       ti.field.Add(fi);
 
       ordinal++;
-      fi = new Schema.Field.Item(Schema.Field.Category.Data, "SubCategory", "{_Dictionary.Code.SubmissionCategory}", "{_Table.Alias}.\"Category\"", Schema.Field.CalDataType.String, Schema.Field.SqlDataType.VarChar, ordinal);
+      fi = new Schema.Field.Item(Schema.Field.Category.Field, "SubCategory", "{_Dictionary.Code.SubmissionCategory}", "{_Table.Alias}.\"Category\"", Schema.Field.CalDataType.String, Schema.Field.SqlDataType.VarChar, ordinal);
       fi.ID = Data.GuidBasedOnSeedText(fi.code);
       fi.behaviour.allowWriteBack = false;
       fi.behaviour.suppressCondition = "{?Filter.Mode}=\"Writeback\"";
@@ -747,25 +747,25 @@ namespace galrarix.FormDesigner
       ti.field.Add(fi);
 
       ordinal++;
-      fi = new Schema.Field.Item(Schema.Field.Category.Data, "SubScheduledDate", "{_Dictionary.Code.ScheduledDate}", "{_Table.Alias}.\"ScheduledDate\"", Schema.Field.CalDataType.Date, Schema.Field.SqlDataType.Date, ordinal);
+      fi = new Schema.Field.Item(Schema.Field.Category.Field, "SubScheduledDate", "{_Dictionary.Code.ScheduledDate}", "{_Table.Alias}.\"ScheduledDate\"", Schema.Field.CalDataType.Date, Schema.Field.SqlDataType.Date, ordinal);
       fi.ID = Data.GuidBasedOnSeedText(fi.code);
       fi.behaviour.allowWriteBack = true;
       fi.sql.isNullable = true;
       ti.field.Add(fi);
 
       ordinal++;
-      fi = new Schema.Field.Item(Schema.Field.Category.Data, "SubReference1", "{_Dictionary.Code.SubmissionReference} 1", "{_Table.Alias}.\"Reference1\"", Schema.Field.CalDataType.String, Schema.Field.SqlDataType.VarChar, ordinal);
+      fi = new Schema.Field.Item(Schema.Field.Category.Field, "SubReference1", "{_Dictionary.Code.SubmissionReference} 1", "{_Table.Alias}.\"Reference1\"", Schema.Field.CalDataType.String, Schema.Field.SqlDataType.VarChar, ordinal);
       fi.ID = Data.GuidBasedOnSeedText(fi.code);
-      fi.lookup.category = Schema.Field.ItemLookupCategory.Hide;
+      fi.lookup.category = Schema.Field.ItemLookupCategory.None;
       fi.behaviour.allowWriteBack = false;
       fi.behaviour.suppressCondition = "{?Filter.Mode}=\"Writeback\"";
       fi.sql.length = 200;
       ti.field.Add(fi);
 
       ordinal++;
-      fi = new Schema.Field.Item(Schema.Field.Category.Data, "SubReference2", "{_Dictionary.Code.SubmissionReference} 2", "{_Table.Alias}.\"Reference2\"", Schema.Field.CalDataType.String, Schema.Field.SqlDataType.VarChar, ordinal);
+      fi = new Schema.Field.Item(Schema.Field.Category.Field, "SubReference2", "{_Dictionary.Code.SubmissionReference} 2", "{_Table.Alias}.\"Reference2\"", Schema.Field.CalDataType.String, Schema.Field.SqlDataType.VarChar, ordinal);
       fi.ID = Data.GuidBasedOnSeedText(fi.code);
-      fi.lookup.category = Schema.Field.ItemLookupCategory.Hide;
+      fi.lookup.category = Schema.Field.ItemLookupCategory.None;
       fi.behaviour.allowWriteBack = false;
       fi.behaviour.suppressCondition = "{?Filter.Mode}=\"Writeback\"";
       fi.sql.length = 200;
@@ -787,27 +787,27 @@ namespace galrarix.FormDesigner
     public static void DatamodelTableFieldStatsAdd(Schema.Product.Item pi, Schema.Table.Item ti, FormItem formItem, ref short ordinal)
     {
       ordinal++;
-      Schema.Field.Item fi = new Schema.Field.Item(Schema.Field.Category.Data, "StatsFieldCount", "{_Dictionary.Code.FieldCount}", "{=SqlDbo}.\"mdFormFieldCount\"({_Table.Alias}.\"Form_ID\")", Schema.Field.CalDataType.Integer, Schema.Field.SqlDataType.Integer, ordinal);
+      Schema.Field.Item fi = new Schema.Field.Item(Schema.Field.Category.Field, "StatsFieldCount", "{_Dictionary.Code.FieldCount}", "{=SqlDbo}.\"mdFormFieldCount\"({_Table.Alias}.\"Form_ID\")", Schema.Field.CalDataType.Integer, Schema.Field.SqlDataType.Integer, ordinal);
       fi.ID = Data.GuidBasedOnSeedText(fi.code);
       fi.behaviour.allowWriteBack = false;
       fi.behaviour.suppressCondition = "{?Filter.Mode}=\"Writeback\"";
-      fi.lookup.category = Schema.Field.ItemLookupCategory.Hide;
+      fi.lookup.category = Schema.Field.ItemLookupCategory.None;
       ti.field.Add(fi);
 
       ordinal++;
-      fi = new Schema.Field.Item(Schema.Field.Category.Data, "StatsFieldCheckComplete", "{_Dictionary.Code.Complete}", "{=SqlDbo}.\"mdFormFieldCheckCount\"({_Table.Alias}.\"Form_ID\",null,{_Table.Alias}.\"Row_ID\",'I')", Schema.Field.CalDataType.Integer, Schema.Field.SqlDataType.Integer, ordinal);
+      fi = new Schema.Field.Item(Schema.Field.Category.Field, "StatsFieldCheckComplete", "{_Dictionary.Code.Complete}", "{=SqlDbo}.\"mdFormFieldCheckCount\"({_Table.Alias}.\"Form_ID\",null,{_Table.Alias}.\"Row_ID\",'I')", Schema.Field.CalDataType.Integer, Schema.Field.SqlDataType.Integer, ordinal);
       fi.ID = Data.GuidBasedOnSeedText(fi.code);
       fi.behaviour.allowWriteBack = false;
       fi.behaviour.suppressCondition = "{?Filter.Mode}=\"Writeback\"";
-      fi.lookup.category = Schema.Field.ItemLookupCategory.Hide;
+      fi.lookup.category = Schema.Field.ItemLookupCategory.None;
       ti.field.Add(fi);
 
       ordinal++;
-      fi = new Schema.Field.Item(Schema.Field.Category.Data, "StatsFieldCheckFlagged", "{_Dictionary.Code.Flagged}", "{=SqlDbo}.\"mdFormFieldCheckCount\"({_Table.Alias}.\"Form_ID\",null,{_Table.Alias}.\"Row_ID\",'F')", Schema.Field.CalDataType.Integer, Schema.Field.SqlDataType.Integer, ordinal);
+      fi = new Schema.Field.Item(Schema.Field.Category.Field, "StatsFieldCheckFlagged", "{_Dictionary.Code.Flagged}", "{=SqlDbo}.\"mdFormFieldCheckCount\"({_Table.Alias}.\"Form_ID\",null,{_Table.Alias}.\"Row_ID\",'F')", Schema.Field.CalDataType.Integer, Schema.Field.SqlDataType.Integer, ordinal);
       fi.ID = Data.GuidBasedOnSeedText(fi.code);
       fi.behaviour.allowWriteBack = false;
       fi.behaviour.suppressCondition = "{?Filter.Mode}=\"Writeback\"";
-      fi.lookup.category = Schema.Field.ItemLookupCategory.Hide;
+      fi.lookup.category = Schema.Field.ItemLookupCategory.None;
       ti.field.Add(fi);
 
 
@@ -858,7 +858,7 @@ namespace galrarix.FormDesigner
         {
           if (isIncluded)
           {
-            tix = new Schema.Table.Item(field.join.tableCode, "!", Schema.Table.Category.Production,pi.table);
+            tix = new Schema.Table.Item(field.join.tableCode, "!", Schema.Table.Category.Table,pi.table);
             tix.ID = field.join.tableID;
           }
           else
@@ -901,7 +901,7 @@ namespace galrarix.FormDesigner
                 //the table may not know about the field because it is a special table with no schema - if so make a temporary field
                 if (isIncluded && tix.description.xntext.Equals("!"))
                 {
-                  fiTix = new Schema.Field.Item(Schema.Field.Category.Data, c.target.code, "", "", CalDataType.None, SqlDataType.None, 0);
+                  fiTix = new Schema.Field.Item(Schema.Field.Category.Field, c.target.code, "", "", CalDataType.None, SqlDataType.None, 0);
                   tix.field.Add(fiTix);
                 }
                 else
@@ -1087,7 +1087,7 @@ namespace galrarix.FormDesigner
 
       CalDataType cdt = field.DataTypeGet();
       ordinal++;
-      Schema.Field.Item fi = new Schema.Field.Item(Schema.Field.Category.Data, name, caption, k2, cdt, Schema.Field.SqlDataType.VarChar, ordinal);
+      Schema.Field.Item fi = new Schema.Field.Item(Schema.Field.Category.Field, name, caption, k2, cdt, Schema.Field.SqlDataType.VarChar, ordinal);
       fi.ID = Data.GuidBasedOnSeedText(name);
       fi.comment = "<WritebackUseThisDescription>" + "<FormCode:" + formItem.code + "/>";
       if (field.parentId != null && field.parentId.Length >= 0)
@@ -1361,7 +1361,7 @@ namespace galrarix.FormDesigner
       {
         if (field.lookup.mode.Equals("HIDE", StringComparison.OrdinalIgnoreCase))
         {
-          fi.lookup.category = Schema.Field.ItemLookupCategory.Hide;
+          fi.lookup.category = Schema.Field.ItemLookupCategory.None;
         }
         else if (field.lookup.mode.Equals("HIDE_WRITEBACK", StringComparison.OrdinalIgnoreCase))
         {
@@ -1398,7 +1398,7 @@ namespace galrarix.FormDesigner
         }
         else
         {
-          fi.behaviour.filter.validationMethod = Schema.Field.FilterValidationMethod.Regex;
+          fi.behaviour.filter.validationMethod = Schema.Field.FilterValidationMethod.RegularExpression;
           string errorMessage = ResolveReferences(field.attr.errorMessage, core, formItem, field);
           if (errorMessage.Length == 0) errorMessage = "{_Dictionary.Code.DataInvalid}";
           fi.behaviour.filter.validationBuffer = "##IF({?Filter.Mode}=\"Writeback\")iif(" + fie + ",\"\"," + Data.QuoteProtect(errorMessage, "\"") + ")##ENDIF";
@@ -1409,7 +1409,7 @@ namespace galrarix.FormDesigner
       {
         fi.dataType = CalDataType.String;
         fi.sql.dataType = SqlDataType.Integer;
-        fi.behaviour.filter.validationMethod = Schema.Field.FilterValidationMethod.SingleValue;
+        fi.behaviour.filter.validationMethod = Schema.Field.FilterValidationMethod.Auto;
         fi.behaviour.filter.validationBuffer = "";
         fi.comment += "<WritebackCheckBox>";
       }
@@ -1417,7 +1417,7 @@ namespace galrarix.FormDesigner
       {
         fi.dataType = CalDataType.String;
         fi.sql.dataType = SqlDataType.Integer;
-        fi.behaviour.filter.validationMethod = Schema.Field.FilterValidationMethod.SingleValue;
+        fi.behaviour.filter.validationMethod = Schema.Field.FilterValidationMethod.Auto;
         fi.behaviour.filter.validationBuffer = "";
       }
       else if (field.dataType.StartsWith("YesNoNa", StringComparison.OrdinalIgnoreCase))
@@ -1545,7 +1545,7 @@ namespace galrarix.FormDesigner
           )
         {
           //this uses a base select statment from the column first and the rules provided below override the base select statement for each row check implemented by the Picker in the App.
-          fi.lookup.category = Schema.Field.ItemLookupCategory.Base;
+          fi.lookup.category = Schema.Field.ItemLookupCategory.Auto;
           fi.behaviour.filter.validationMethod = Schema.Field.FilterValidationMethod.ValueList;
           string valueListFormatted = ResolveReferences(field.lookup.valueList, core, formItem, field).Trim();
           fi.behaviour.filter.validationBuffer = ValueListConvert(valueListFormatted, fi.dataType == Schema.Field.CalDataType.Integer, true);
@@ -1574,7 +1574,7 @@ namespace galrarix.FormDesigner
       {//skip process of this is the drop down/method is a cross select list of values handled above
         if (field.lookup.method.Equals("LIST", StringComparison.OrdinalIgnoreCase))
         {
-          fi.lookup.category = Schema.Field.ItemLookupCategory.Select;
+          fi.lookup.category = Schema.Field.ItemLookupCategory.Auto;
           fi.lookup.linkList = new Schema.Field.ItemLookupLinkList();
           fi.lookup.linkList.Add(new Schema.Field.ItemLookupLinkItem(fi.ID));
           //look for the referenced fields to cascade the select as needed. Note that data from the same form will only allow a cascade if the driving field is before this field in the fields list.
@@ -1591,7 +1591,7 @@ namespace galrarix.FormDesigner
         {
           if (field.lookup.query != null && field.lookup.query.tableCode.Length > 0 && field.lookup.query.output.items.Count > 0)
           {
-            fi.lookup.category = Schema.Field.ItemLookupCategory.Base;
+            fi.lookup.category = Schema.Field.ItemLookupCategory.Auto;
             fi.comment += "<LookupQuery:_base64:" + Data.EncryptBase64(field.lookup.query.SerializeStringWrite()) + "/>";
             if (field.lookup.writebackValidation)
             {
@@ -1672,12 +1672,12 @@ namespace galrarix.FormDesigner
       if (field.lookup.filterByDefault && !fi.comment.Contains("<ReportFilter>"))
       {
         fi.comment += "<ReportFilter>";
-        fi.behaviour.filter.mandatory = Schema.Field.FilterMandatory.MultiValue;
+        fi.behaviour.filter.mandatory = Schema.Field.FilterMandatory.Always;
       }
       if (field.lookup.filterIsSingle && !fi.comment.Contains("<WritebackFilterSingle>"))
       {
         //special mode for filters to SUBMIT/DRILL with value lists or for when a single selection is required to avoid large result sets
-        fi.behaviour.filter.restrict = Schema.Field.FilterRestrictions.DefaultFromMustExist;
+        fi.behaviour.filter.restrict = Schema.Field.FilterRestrictions.None;
         fi.comment += "<WritebackFilterSingle>";
       }
       if (field.lookup.wildCardSearch)
@@ -1784,7 +1784,7 @@ namespace galrarix.FormDesigner
           //add in the additional metadata fields
           string join = fi.sql.join;
           ordinal++;
-          fi = new Schema.Field.Item(Schema.Field.Category.Data, name + "_FileName", caption + " - {_Dictionary.Code.FileName}", k2.Replace("\"Value\"", "\"Meta\""), Schema.Field.CalDataType.String, SqlDataType.VarChar, ordinal);
+          fi = new Schema.Field.Item(Schema.Field.Category.Field, name + "_FileName", caption + " - {_Dictionary.Code.FileName}", k2.Replace("\"Value\"", "\"Meta\""), Schema.Field.CalDataType.String, SqlDataType.VarChar, ordinal);
           fi.sql.join = join;
           fi.sql.isNullable = true;
           fi.comment = "<WritebackFileName>";
@@ -1792,7 +1792,7 @@ namespace galrarix.FormDesigner
           ti.field.Add(fi);
 
           ordinal++;
-          fi = new Schema.Field.Item(Schema.Field.Category.Data, name + "_FileType", caption + " - {_Dictionary.Code.FileExtension}", k2.Replace("\"Value\"", "\"Type\""), Schema.Field.CalDataType.String, SqlDataType.VarChar, ordinal);
+          fi = new Schema.Field.Item(Schema.Field.Category.Field, name + "_FileType", caption + " - {_Dictionary.Code.FileExtension}", k2.Replace("\"Value\"", "\"Type\""), Schema.Field.CalDataType.String, SqlDataType.VarChar, ordinal);
           fi.sql.join = join;
           fi.sql.isNullable = true;
           fi.comment = "<WritebackFileType>";
@@ -1800,7 +1800,7 @@ namespace galrarix.FormDesigner
           ti.field.Add(fi);
 
           ordinal++;
-          fi = new Schema.Field.Item(Schema.Field.Category.Data, name + "_FileSize", caption + " - {_Dictionary.Code.FileSize}", k2.Replace("\"Value\"", "\"Size\""), Schema.Field.CalDataType.Decimal, SqlDataType.Decimal, ordinal);
+          fi = new Schema.Field.Item(Schema.Field.Category.Field, name + "_FileSize", caption + " - {_Dictionary.Code.FileSize}", k2.Replace("\"Value\"", "\"Size\""), Schema.Field.CalDataType.Decimal, SqlDataType.Decimal, ordinal);
           fi.sql.join = join;
           fi.sql.isNullable = true;
           fi.comment = "<WritebackFileSize>";
@@ -1833,17 +1833,17 @@ namespace galrarix.FormDesigner
         short ordinal = 0;
         Schema.Field.Item fix;
 
-        fix = new Schema.Field.Item(Schema.Field.Category.Data, "ScheduleRangeNum", "{_Dictionary.Code.ScheduleRange}", "0", CalDataType.Integer, Schema.Field.SqlDataType.Integer, ordinal);
-        fix.behaviour.filter.mandatory = Schema.Field.FilterMandatory.MultiValue;
-        fix.lookup.category = Schema.Field.ItemLookupCategory.Hide;
+        fix = new Schema.Field.Item(Schema.Field.Category.Field, "ScheduleRangeNum", "{_Dictionary.Code.ScheduleRange}", "0", CalDataType.Integer, Schema.Field.SqlDataType.Integer, ordinal);
+        fix.behaviour.filter.mandatory = Schema.Field.FilterMandatory.Always;
+        fix.lookup.category = Schema.Field.ItemLookupCategory.None;
         fix.behaviour.filter.defaultValue1 = "-7";
         fix.behaviour.filter.defaultValue2 = "2";
-        fix.behaviour.filter.restrict = Schema.Field.FilterRestrictions.HideAllActiveSelections;
-        fix.behaviour.output.restrict = Schema.Field.OutputRestrictions.Hide;//by defualt the output for computed fields cause group by.  This forces the output to be used in GROUP BY so it can be a sort order.
+        fix.behaviour.filter.restrict = Schema.Field.FilterRestrictions.Suppress;
+        fix.behaviour.output.restrict = Schema.Field.OutputRestrictions.Suppress;//by defualt the output for computed fields cause group by.  This forces the output to be used in GROUP BY so it can be a sort order.
         tiScheduled.field.Add(fix);
         ordinal++;
 
-        fix = new Schema.Field.Item(Schema.Field.Category.Data, "SubmissionDate", "{_Dictionary.Code.SubmissionDate}", "", CalDataType.Date, Schema.Field.SqlDataType.Date, ordinal);
+        fix = new Schema.Field.Item(Schema.Field.Category.Field, "SubmissionDate", "{_Dictionary.Code.SubmissionDate}", "", CalDataType.Date, Schema.Field.SqlDataType.Date, ordinal);
         if (isPostgreSQL)
         {
           fix.sql.name = "##IF( {?CodePath[/FormSubmission/...]}=0 )null ##ELSE case when {_Table.Alias}.\"ScheduledDate\" is null\r\nCOALESCE(J002.\"ScheduledDate\", CAST(J002.\"CreatedDate\" + INTERVAL '1 minute' * EXTRACT(EPOCH FROM (NOW() AT TIME ZONE 'UTC' - NOW())) / 60 AS DATE))\r\nelse {_Table.Alias}.\"ScheduledDate\"\r\nend\r\n##ENDIF";
@@ -1856,11 +1856,11 @@ namespace galrarix.FormDesigner
         tiScheduled.field.Add(fix);
         ordinal++;
 
-        fix = new Schema.Field.Item(Schema.Field.Category.Data, "ScheduleSeqNum", "{_Dictionary.Code.SequenceNo}", "\"SeqNumber\"", CalDataType.Integer, Schema.Field.SqlDataType.Integer, ordinal);
+        fix = new Schema.Field.Item(Schema.Field.Category.Field, "ScheduleSeqNum", "{_Dictionary.Code.SequenceNo}", "\"SeqNumber\"", CalDataType.Integer, Schema.Field.SqlDataType.Integer, ordinal);
         tiScheduled.field.Add(fix);
         ordinal++;
 
-        fix = new Schema.Field.Item(Schema.Field.Category.Data, "ScheduleDate", "{_Dictionary.Code.ScheduleDate}", "\"ScheduledDate\"", CalDataType.Date, Schema.Field.SqlDataType.Date, ordinal);
+        fix = new Schema.Field.Item(Schema.Field.Category.Field, "ScheduleDate", "{_Dictionary.Code.ScheduleDate}", "\"ScheduledDate\"", CalDataType.Date, Schema.Field.SqlDataType.Date, ordinal);
         tiScheduled.field.Add(fix);
         ordinal++;
 
@@ -1914,7 +1914,7 @@ namespace galrarix.FormDesigner
         bool isPostgreSQL = pi.IsPostgreSQL;
         if (!pi.table.FindCode(code, out ti))
         {
-          ti = new Schema.Table.Item(code, description, Schema.Table.Category.FormData,pi.table);
+          ti = new Schema.Table.Item(code, description, Schema.Table.Category.Table,pi.table);
           ti.comment = "<FormCode:" + formItem.code + "/><FormGroup:" + formItem.group + "/>";
           ti.Sync(pi.table);
           pi.table.Add(ti);
@@ -1927,7 +1927,7 @@ namespace galrarix.FormDesigner
             pi.table.hierarchy.Add(ti);
           }
 
-          tiScheduled = new Schema.Table.Item("FormSchedule_" + code, description + " - {_Dictionary.Code.Schedule}", Schema.Table.Category.FormData,pi.table);
+          tiScheduled = new Schema.Table.Item("FormSchedule_" + code, description + " - {_Dictionary.Code.Schedule}", Schema.Table.Category.Table,pi.table);
           DatamodelTableScheduledAdd(core, formItem, pi, tiScheduled);
           if (pi.table.hierarchy.FindCode("FormSchedule", out hModelNode, out hTableNode))
           {
@@ -2027,7 +2027,7 @@ namespace galrarix.FormDesigner
                   {
                     joinActive = formItem.fields[i - 1].DatamodelFieldCode(true);
                     Schema.Field.Item fiDrive = ti.field.items[ti.field.items.Count - 2];
-                    if (!fiDrive.comment.Contains("<LookupQuery:") && fiDrive.lookup.category == Schema.Field.ItemLookupCategory.Base)
+                    if (!fiDrive.comment.Contains("<LookupQuery:") && fiDrive.lookup.category == Schema.Field.ItemLookupCategory.Auto)
                     {
                       //this makes up for the "hack" of not being able to include these columns until they have been defined by force the select detauls.
                       // the below will work as it uses the filter to drive the cascade
@@ -2141,7 +2141,7 @@ namespace galrarix.FormDesigner
               if (!i.code.StartsWith("Sub") && i.category != Schema.Field.Category.Join)
               {
                 i.comment += "<FilterCascading><WritebackFilterDriver><[DriverField:" + i.code + "]><WritebackFilterTarget>";
-                i.lookup.mode = Schema.Field.ItemLookupMode.HideDropdown;
+                i.lookup.mode = Schema.Field.ItemLookupMode.None;
                 if (i.code.Equals(joinActive)) break;
               }
             }

@@ -137,7 +137,7 @@ namespace galrarix.Server
           for (int i = 0; i < this._core.product.items.Count; i++)
           {
             Schema.Product.Item productItem = this._core.product.items[i];
-            if (productItem.superField != null && productItem.superField.active && productItem.superField.item != null && productItem.superField.item.visible && productItem.superField.item.lookup != null && !productItem.superField.item.lookup.linkID.Equals(Guid.Empty) && productItem.superField.item.lookup.category == Schema.Field.ItemLookupCategory.TableField)
+            if (productItem.superField != null && productItem.superField.active && productItem.superField.item != null && productItem.superField.item.visible && productItem.superField.item.lookup != null && !productItem.superField.item.lookup.linkID.Equals(Guid.Empty) && productItem.superField.item.lookup.category == Schema.Field.ItemLookupCategory.Inheritance)
             {
               Schema.Table.Item tableItem;
               if (!productItem.table.FindID(productItem.superField.item.lookup.linkID, out tableItem))
@@ -1683,7 +1683,7 @@ namespace galrarix.Server
 
     private bool StartupProductAndServerSyncPublisher(Schema.Product.Item productItem, galrarix.Query.Publish.Item publishItemUpdate)
     {
-      publishItemUpdate.category = Query.Publish.Category.Product;
+      publishItemUpdate.category = Query.Publish.Category.ProductOwner;
 
       galrarix.Query.Publish.Item existingPublishItem;
       string finD;

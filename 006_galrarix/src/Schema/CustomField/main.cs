@@ -117,15 +117,15 @@ namespace galrarix.Schema.CustomField
             {
                 // Any category other than resource is forced to native on both the item and its
                 // field, so only resource and native ever get stored.
-                if (customFieldItem.fieldItem.category == galrarix.Schema.Field.Category.resource)
+                if (customFieldItem.fieldItem.category == galrarix.Schema.Field.Category.Field)
                 {
-                    customFieldItem.category = galrarix.Schema.Field.Category.resource;
+                    customFieldItem.category = galrarix.Schema.Field.Category.Field;
                     customFieldItem.fieldCode = customFieldItem.fieldItem.code.Replace("CusF_", "");
                 }
                 else
                 {
-                    customFieldItem.category = galrarix.Schema.Field.Category.native;
-                    customFieldItem.fieldItem.category = galrarix.Schema.Field.Category.native;
+                    customFieldItem.category = galrarix.Schema.Field.Category.Field;
+                    customFieldItem.fieldItem.category = galrarix.Schema.Field.Category.Field;
                     customFieldItem.fieldCode = customFieldItem.fieldItem.code.Replace("CusF_", "");
                 }
                 customFieldItem.fieldItem.sql.orginal.ordinal = 8888;

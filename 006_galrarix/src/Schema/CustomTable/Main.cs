@@ -408,7 +408,7 @@ namespace galrarix.Schema.CustomTable
                             bool inDependents = false;
                             foreach (galrarix.Schema.Field.Item tableField in customTableItem.tableItem.field.items)
                             {
-                                if (tableField.category == galrarix.Schema.Field.Category.FieldSql)
+                                if (tableField.category == galrarix.Schema.Field.Category.Field)
                                 {
                                     if (missingCodePath.EndsWith("/" + tableField.code))
                                     {
@@ -596,7 +596,7 @@ namespace galrarix.Schema.CustomTable
                 }
 
                 //Inject the Table Schema into the system
-                tableItem = new galrarix.Schema.Table.Item(parms.tableCode, parms.tableDescription, galrarix.Schema.Table.Category.TableLinked, productItem.table);
+                tableItem = new galrarix.Schema.Table.Item(parms.tableCode, parms.tableDescription, galrarix.Schema.Table.Category.Table, productItem.table);
                 tableItem.sql.name = "(\r\n" + parms.sqlCmd + "\r\n)";
 
                 string[] abbrevations = galrarix.Library.Strings.AbbrevationsGet();
@@ -625,7 +625,7 @@ namespace galrarix.Schema.CustomTable
                         string code = galrarix.Library.Strings.CodeGroomForInvalidChars(description);
 
 
-                        galrarix.Schema.Field.Item columnItem = new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.FieldSql,code, description, columnName, galrarix.Schema.Field.CalDataType.String, galrarix.Schema.Field.SqlDataType.VarChar, (short)(columnIndex + 1));
+                        galrarix.Schema.Field.Item columnItem = new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field,code, description, columnName, galrarix.Schema.Field.CalDataType.String, galrarix.Schema.Field.SqlDataType.VarChar, (short)(columnIndex + 1));
                         columnItem.sql.orginal.name = columnName;
                         columnItem.sql.name = "\"" + columnName + "\"";
 
@@ -703,7 +703,7 @@ namespace galrarix.Schema.CustomTable
             string sql = "";
             string parmsMDX = parms.sqlCmd;
             errorMessage = "";
-            tableItem = new galrarix.Schema.Table.Item(parms.tableCode, parms.tableDescription, galrarix.Schema.Table.Category.TableLinked, productItem.table);
+            tableItem = new galrarix.Schema.Table.Item(parms.tableCode, parms.tableDescription, galrarix.Schema.Table.Category.Table, productItem.table);
             try
             {
                 galrarix.Connection.ItemDetails connectionInstanceDetails = productItem.connection.GetPrimaryConnection(productItem.connectionTemplate);
@@ -811,7 +811,7 @@ namespace galrarix.Schema.CustomTable
                         description = description.Replace("Product Product", "Product").Trim();
                         description = description.Replace("Product Product", "Product").Trim();
 
-                        galrarix.Schema.Field.Item columnItem = new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.FieldSql, code, description, "[" + code + "]", galrarix.Schema.Field.CalDataType.String, galrarix.Schema.Field.SqlDataType.VarChar, (short)(columnIndex + 1));
+                        galrarix.Schema.Field.Item columnItem = new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field, code, description, "[" + code + "]", galrarix.Schema.Field.CalDataType.String, galrarix.Schema.Field.SqlDataType.VarChar, (short)(columnIndex + 1));
                         columnItem.sql.orginal.name = columnName;
 
                         if (columnName.ToLower().Contains("[measures]"))

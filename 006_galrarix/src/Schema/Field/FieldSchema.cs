@@ -164,7 +164,7 @@ namespace galrarix.Schema.Field
             switch (lookupDetails.category)
             {
                 case ItemLookupCategory.Auto: category = "Auto"; break;
-                case ItemLookupCategory.List:
+                case ItemLookupCategory.FieldList:
                     {
                         // Builds a comma list of field codes, e.g. "[A,B,<Broken>]". An empty link
                         // list gives "[]".
@@ -186,7 +186,7 @@ namespace galrarix.Schema.Field
                         item = "[" + item + "]";
                         break;
                     };
-                case ItemLookupCategory.Inherit:
+                case ItemLookupCategory.Inheritanceance:
                     {
                         if (!this.productItem.table.FindID(lookupDetails.linkID, out xtableItem))
                         {
@@ -245,16 +245,16 @@ namespace galrarix.Schema.Field
                             }
                         }
                     };
-                case ItemLookupCategory.NoneAllowed: return "None";
+                case ItemLookupCategory.None: return "None";
                 default: return "??";
             }
             // Example result: "Field List <M>[A,B]". Default mode adds no prefix.
             switch (lookupDetails.mode)
             {
-                case ItemLookupMode.Query: { item = "<Q>" + item; break; };
-                case ItemLookupMode.Multiple: { item = "<M>" + item; break; };
-                case ItemLookupMode.Full: { item = "<F>" + item; break; };
-                case ItemLookupMode.Default: break;
+                case ItemLookupMode.BasedOnQuery: { item = "<Q>" + item; break; };
+                case ItemLookupMode.None: { item = "<M>" + item; break; };
+                case ItemLookupMode.RestrictByAllFilters: { item = "<F>" + item; break; };
+                case ItemLookupMode.None: break;
             }
             return category + " " + item;
         }

@@ -87,7 +87,7 @@ namespace galrarix.Schema.Field
             short sqlOrdinal
             )
         {
-            category = Category.Column;
+            category = Category.Field;
             this.code = galrarix.Library.Strings.CodeGroomForInvalidChars(code);
             this.description.xntext = description;
             // Brackets are stripped from the code to form the original name and then added back
@@ -289,7 +289,7 @@ namespace galrarix.Schema.Field
         #endregion
         public string GetCodePathBase()
         {
-            if (this.category == Category.Link)
+            if (this.category == Category.Join)
             {
                 // Markers "!!!*" and "???*" are returned in place of a table code when the owning
                 // schema cannot be reached or the linked table is not found. They never throw.
@@ -310,7 +310,7 @@ namespace galrarix.Schema.Field
         }
         public string GetCodePathBaseDisplay()
         {
-            if (this.category == Category.Link)
+            if (this.category == Category.Join)
             {
                 galrarix.Schema.Table.Item t;
                 // Unlike GetCodePathBase, this dereferences parent.parent without null checks, so
@@ -667,14 +667,14 @@ namespace galrarix.Schema.Field
                 if (displayMode == Schema.DisplayMode.Design)
                 {
                     node.BackColor = Color.White;
-                    if (this.category == Category.Column)
+                    if (this.category == Category.Field)
                     {
                         if (this.sql.join.Length > 0) node.ForeColor = Color.DarkGreen;
                         if (!this.linkID.Equals(System.Guid.Empty)) node.ForeColor = Color.DarkOliveGreen;
                     }
-                    if (this.behaviour.filter.mandatory != FilterMandatory.All_MightNotExist)
+                    if (this.behaviour.filter.mandatory != FilterMandatory.Always)
                     {
-                        if (this.behaviour.filter.mandatory == FilterMandatory.RequireOnlyWhereFilterCodePathIsChildOrChildDrill)
+                        if (this.behaviour.filter.mandatory == FilterMandatory.Always)
                             node.ForeColor = Color.DarkCyan;
                         else
                             node.ForeColor = Color.Blue;
@@ -692,7 +692,7 @@ namespace galrarix.Schema.Field
                     case DisplayMode.Design:
                         if (resolver == null)
                         {
-                            if (this.category == Category.Link)
+                            if (this.category == Category.Join)
                                 txt = this._GroomText(DisplayMode.Design, this.GetCodePathBase() + " \\ " + this.description.getText() + " \\ " + this.sql.join.Replace("{_Join.Alias}", "J2").Replace("{_Table.Alias}", "J1"));
                             else if (this.sql.name.Length > 100)
                                 txt = this._GroomText(DisplayMode.Design, galrarix.Library.Strings.MidZ(this.sql.name, 0, 50) + "... \\ " + this.description.getText()) + " \\ " + this.code;
@@ -713,7 +713,7 @@ namespace galrarix.Schema.Field
                             {
 
                                 txt = this.parent.parent.parent.studioOptions.fieldLabel;
-                                if (this.category == Category.Link)
+                                if (this.category == Category.Join)
                                 {
                                     //{_Code}
                                     txt = txt.Replace("{_Code}", this.GetCodePathBase());
@@ -765,7 +765,7 @@ namespace galrarix.Schema.Field
 
                             }
                         }
-                        else if (this.category == Category.Link)
+                        else if (this.category == Category.Join)
                             txt = this._GroomText(DisplayMode.Design, resolver, this.GetCodePathBase() + " \\ " + this.description.getText(resolver));
                         else
                                 txt = this._GroomText(DisplayMode.Design, resolver, this.code + " \\ " + this.description.getText(resolver));
@@ -778,12 +778,12 @@ namespace galrarix.Schema.Field
                     case DisplayMode.Resolve:
                         if (resolver == null)
                         {
-                            if (this.category == Category.Link)
+                            if (this.category == Category.Join)
                                 txt = this._GroomText(DisplayMode.Resolve, this.GetCodePathBaseDisplay() + " \\ " + this.description.getText());
                             else
                                 txt = this._GroomText(DisplayMode.Resolve, this.description.getText());
                         }
-                        else if (this.category == Category.Link)
+                        else if (this.category == Category.Join)
                             txt = this._GroomText(DisplayMode.Resolve, resolver, this.GetCodePathBaseDisplay() + " \\ " + this.description.getText(resolver));
                         else
                             txt = this._GroomText(DisplayMode.Resolve, resolver, this.description.getText(resolver));
@@ -806,7 +806,7 @@ namespace galrarix.Schema.Field
                         // this throws build compile issues and should not happen as validation
                         // prevents fields to be added
                         //
-                        if (this.category == Category.Column)
+                        if (this.category == Category.Field)
                         {
                             //
                             // this is the main check to look for white space etc that is non usable
@@ -831,7 +831,7 @@ namespace galrarix.Schema.Field
                                     // fields, skipping this one by ID. Only the first duplicate
                                     // found is reported.
                                     if (this.ID.Equals(this.parent.field.items[i].ID)) continue;
-                                    if (this.parent.field.items[i].category != Category.Column) continue;
+                                    if (this.parent.field.items[i].category != Category.Field) continue;
                                     if (!this.code.ToLower().Equals(this.parent.field.items[i].code.ToLower())) continue;
                                     node.ForeColor = Color.Red;
                                     node.Text += "  (Duplicate code)";
@@ -932,7 +932,7 @@ namespace galrarix.Schema.Field
                             //
                             if (this.behaviour.filter.validationMethod == FilterValidationMethod.Hierarchy
                                   && this.lookup.category != ItemLookupCategory.Hierarchy
-                                  && this.lookup.category != ItemLookupCategory.Parent
+                                  && this.lookup.category != ItemLookupCategory.Inheritance
                                 )
                             {
                                 node.ForeColor = Color.Red;
@@ -998,7 +998,7 @@ namespace galrarix.Schema.Field
                         //
                         // needs a join
                         //
-                        if (this.category == Category.Link)
+                        if (this.category == Category.Join)
                         {
                             if (this.sql.join.Length == 0)
                             {
@@ -1018,7 +1018,7 @@ namespace galrarix.Schema.Field
                                 //
                                 for (int i = 0; i < this.parent.field.items.Count; i++)
                                 {
-                                    if (this.parent.field.items[i].category != Category.Link) continue;
+                                    if (this.parent.field.items[i].category != Category.Join) continue;
                                     if (this.ID.Equals(this.parent.field.items[i].ID)) continue;
                                     if (!this.linkID.Equals(this.parent.field.items[i].linkID)) continue;
                                     if (!this.code.ToLower().Equals(this.parent.field.items[i].code.ToLower())) continue;
@@ -1205,7 +1205,7 @@ namespace galrarix.Schema.Field
                 string i = "Field";
                 switch (this.category)
                 {
-                    case Category.Column:
+                    case Category.Field:
                         switch (this.dataType)
                         {
                             case CalDataType.None: i = "Field"; break;
@@ -1217,7 +1217,7 @@ namespace galrarix.Schema.Field
                                 else if (this.sql.dataType == SqlDataType.Text) i = "Field_Text";
                                 else
                                 {
-                                    if (this.behaviour.filter.validationMethod == FilterValidationMethod.YesNo) i = "Field_YesNo";
+                                    if (this.behaviour.filter.validationMethod == FilterValidationMethod.BooleanYesNo) i = "Field_YesNo";
                                     //
                                     // 2023-07  special icon for Variant type, lets hope this does not catch out the occasional
                                     //          object or variant types that are actually not variant
@@ -1230,7 +1230,7 @@ namespace galrarix.Schema.Field
                                 break;
                             case CalDataType.Integer:
                                 i = "Field_Number";
-                                if (this.behaviour.filter.validationMethod == FilterValidationMethod.YesNo) i = "Field_YesNo";
+                                if (this.behaviour.filter.validationMethod == FilterValidationMethod.BooleanYesNo) i = "Field_YesNo";
                                 else if (this.sql.isIdentity) i = "Field_ID";
                                 break;
                             case CalDataType.Decimal: i = "Field_Number"; break;
@@ -1249,12 +1249,12 @@ namespace galrarix.Schema.Field
                             case CalDataType.Percentage: i = "Global"; break;
                             case CalDataType.BinaryPicture: i = "Field_Picture"; break;
                             case CalDataType.Period: i = "VisualStudio"; break;
-                            case CalDataType.Boolean: if (this.behaviour.filter.validationMethod == FilterValidationMethod.YesNo) i = "Field_YesNo"; else i = "Field_Boolean"; break;
+                            case CalDataType.Boolean: if (this.behaviour.filter.validationMethod == FilterValidationMethod.BooleanYesNo) i = "Field_YesNo"; else i = "Field_Boolean"; break;
                             default: i = "Field"; break;
                         };
                         break;
-                    case Category.Link: i = "Join"; break;
-                    case Category.NotSet: break;
+                    case Category.Join: i = "Join"; break;
+                    case Category.None: break;
                 }
                 return i;
             }
@@ -1361,7 +1361,7 @@ namespace galrarix.Schema.Field
                             // A Link may take an empty code, because GetCodePathBase then returns
                             // just the joined table code. A Column keeps its existing code when
                             // the groomed text is blank.
-                            if (this.category == galrarix.Schema.Field.Category.Link)
+                            if (this.category == galrarix.Schema.Field.Category.Join)
                             {
                                 this.code = temp.Trim();
                             }
@@ -1528,7 +1528,7 @@ namespace galrarix.Schema.Field
                         // is set to that Link field's own ID, not to a table ID.
                         foreach (galrarix.Schema.Field.Item f in this.parent.field.items)
                         {
-                            if (f.category != Category.Link) continue;
+                            if (f.category != Category.Join) continue;
                             if (!this.parent.parent.FindID(f.linkID, out temporaryJoinTableItem)) continue;
                             if (!joinTableCode.Equals(temporaryJoinTableItem.code)) continue;
                             if (!joinedFieldCode.Equals(f.code)) continue;
@@ -1641,7 +1641,7 @@ namespace galrarix.Schema.Field
                                             if (temp.ToLower().Equals("yesno"))
                                             {
                                                 /// issue #177 1.1.21
-                                                this.behaviour.filter.validationMethod = FilterValidationMethod.YesNo;
+                                                this.behaviour.filter.validationMethod = FilterValidationMethod.BooleanYesNo;
                                             }
                                             else
                                             {
@@ -2320,7 +2320,7 @@ namespace galrarix.Schema.Field
                 fieldTypeItem.attributes.isUnique = this.sql.isUnique;
                 // two main paths from here, Link fields default to their field description, else if
                 // a link is defined use the qualified field 
-                if (this.category == Category.Link)
+                if (this.category == Category.Join)
                 {
                     //
                     // 2024-04  allows the source table to hide the Codes part of the field in the UI

@@ -216,7 +216,7 @@ namespace galrarix.Schema.Field
             foreach (Item fieldListItem in this.items)
                 {
                 // Expression fields are never matched by code; the comparison is case-sensitive.
-                if (!fieldListItem.category.Equals(Category.Expression) && fieldListItem.code.Equals(code))
+                if (!fieldListItem.category.Equals(Category.Field) && fieldListItem.code.Equals(code))
                     {
                     xitem = fieldListItem;
                     return true;
@@ -336,7 +336,7 @@ namespace galrarix.Schema.Field
                 // all are taken the last tried code is used.
                 for (int x = 1; x < 3000; x++)
                     {
-                    if (category.Equals(Category.Expression))
+                    if (category.Equals(Category.Field))
                         {
                         code = "J" + x.ToString();
                         }
@@ -349,9 +349,9 @@ namespace galrarix.Schema.Field
                         break;
                         }
                     }
-                if (category.Equals(Category.Expression))
+                if (category.Equals(Category.Field))
                     {
-                    item.category = Category.Expression;
+                    item.category = Category.Field;
                     // Expression fields get no code here and a join template with placeholders
                     // resolved later.
                     item.code = "";
@@ -360,7 +360,7 @@ namespace galrarix.Schema.Field
                     }
                 else
                     {
-                    item.category = Category.Implicit;
+                    item.category = Category.Field;
                     item.code = code;
                     item.dataType = Library.MetaData.Type.CalString;
                     item.sql.name = "fieldName";
@@ -441,7 +441,7 @@ namespace galrarix.Schema.Field
                         Table.Item lookupTableItem;
                         // When the super field looks up an external table, the path of the lookup
                         // field in that table is added as a second line.
-                        if (superField.item.lookup.category == ItemLookupCategory.ExternalTable && this.parent.parent.FindID(superField.item.lookup.linkID, out lookupTableItem))
+                        if (superField.item.lookup.category == ItemLookupCategory.Lookup && this.parent.parent.FindID(superField.item.lookup.linkID, out lookupTableItem))
                             {
                             fieldTechInfoItem.tableDesc = lookupTableItem.description.getText();
                             Item lookupFieldItem;
@@ -483,7 +483,7 @@ namespace galrarix.Schema.Field
                         fieldTechInfoItem.joinSql = fieldListItem.sql.join;
                         Item linkFieldListItem;
                         //if field is a primaryky linked field use the join sql and table name from the linkID field instead
-                        if (fieldListItem.category.Equals(Category.Implicit) && !fieldListItem.linkID.Equals(Guid.Empty) && this.FindID(fieldListItem.linkID, out linkFieldListItem))
+                        if (fieldListItem.category.Equals(Category.Field) && !fieldListItem.linkID.Equals(Guid.Empty) && this.FindID(fieldListItem.linkID, out linkFieldListItem))
                             {
                             fieldTechInfoItem.joinSql = linkFieldListItem.sql.join;
                             Table.Item tableItem;
@@ -506,7 +506,7 @@ namespace galrarix.Schema.Field
                         // Expression fields take their join table from their own linkID; this
                         // replaces the placeholders in the join SQL with the fixed aliases J1 and
                         // J2.
-                        if (fieldListItem.category == Category.Expression)
+                        if (fieldListItem.category == Category.Field)
                             {
                             Table.Item tableItem;
                             if (this.parent.parent.FindID(fieldListItem.linkID, out tableItem))
@@ -555,7 +555,7 @@ namespace galrarix.Schema.Field
                                             // when it is implicit, visible, an external-table
                                             // lookup, and both link ids match this table and this
                                             // field.
-                                            if (tableItem.field.items[y].category.Equals(Category.Implicit) && tableItem.field.items[y].visible && tableItem.field.items[y].lookup.category.Equals(ItemLookupCategory.ExternalTable) && tableItem.field.items[y].lookup.linkID.Equals(fieldListItem.parent.ID) && tableItem.field.items[y].lookup.link2ID.Equals(fieldListItem.ID))
+                                            if (tableItem.field.items[y].category.Equals(Category.Field) && tableItem.field.items[y].visible && tableItem.field.items[y].lookup.category.Equals(ItemLookupCategory.Lookup) && tableItem.field.items[y].lookup.linkID.Equals(fieldListItem.parent.ID) && tableItem.field.items[y].lookup.link2ID.Equals(fieldListItem.ID))
                                                 {
                                                 otherFieldItem = tableItem.field.items[y];
                                                 // Only fields with the same base data type as this
@@ -582,7 +582,7 @@ namespace galrarix.Schema.Field
                                         }
                                     }
                                 //if it's a foreign key field then get the parent field details as well
-                                if (fieldListItem.lookup.category.Equals(ItemLookupCategory.ExternalTable) && !fieldListItem.lookup.link2ID.Equals(Guid.Empty))
+                                if (fieldListItem.lookup.category.Equals(ItemLookupCategory.Lookup) && !fieldListItem.lookup.link2ID.Equals(Guid.Empty))
                                     {
                                     Table.Item lookupTableItem;
                                     Item lookupFieldItem;
@@ -616,7 +616,7 @@ namespace galrarix.Schema.Field
                                                         // category, unlike the first search at 483; it
                                                         // matches any visible implicit field whose link ids
                                                         // point at the lookup table and lookup field.
-                                                        if (tableItem.field.items[y].category.Equals(Category.Implicit) && tableItem.field.items[y].visible && tableItem.field.items[y].lookup.linkID.Equals(lookupTableItem.ID) && tableItem.field.items[y].lookup.link2ID.Equals(lookupFieldItem.ID))
+                                                        if (tableItem.field.items[y].category.Equals(Category.Field) && tableItem.field.items[y].visible && tableItem.field.items[y].lookup.linkID.Equals(lookupTableItem.ID) && tableItem.field.items[y].lookup.link2ID.Equals(lookupFieldItem.ID))
                                                             {
                                                             otherFieldItem = tableItem.field.items[y];
                                                             if (otherFieldItem.dataTypeBase == dataTypeBase )
@@ -975,7 +975,7 @@ namespace galrarix.Schema.Field
                             if (!output.hidden)
                                 {
                                 fieldItem = new galrarix.Types.Field.Item();
-                                fieldItem.category = galrarix.Schema.Field.Category.Implicit;
+                                fieldItem.category = galrarix.Schema.Field.Category.Field;
                                 fieldItem.code = output.name;
                                 fieldItem.codePath = "/" + output.name;
                                 fieldItem.description = output.name;
@@ -1160,11 +1160,11 @@ namespace galrarix.Schema.Field
                                         }
                                     }
                                 //if it's a hidden link field that's mandatory for the report output then don't include it in the availaable fields
-                                if (xitem.behaviour.output.restrict == galrarix.Schema.Field.OutputRestrictions.Hide)
+                                if (xitem.behaviour.output.restrict == galrarix.Schema.Field.OutputRestrictions.Suppress)
                                     {
                                     // Hidden-output fields that are mandatory select-type filters
                                     // are dropped from the available fields.
-                                    if (xitem.behaviour.filter.IsMandatory(queryItem.mode) && (xitem.behaviour.filter.restrict == galrarix.Schema.Field.FilterRestrictions.Select || xitem.behaviour.filter.restrict == galrarix.Schema.Field.FilterRestrictions.SelectSubSelect || xitem.behaviour.filter.restrict == galrarix.Schema.Field.FilterRestrictions.SelectXSelect))
+                                    if (xitem.behaviour.filter.IsMandatory(queryItem.mode) && (xitem.behaviour.filter.restrict == galrarix.Schema.Field.FilterRestrictions.None || xitem.behaviour.filter.restrict == galrarix.Schema.Field.FilterRestrictions.None || xitem.behaviour.filter.restrict == galrarix.Schema.Field.FilterRestrictions.None))
                                         {
                                         continue;
                                         }
@@ -1195,7 +1195,7 @@ namespace galrarix.Schema.Field
                                             // For a foreign key, the path is also checked against
                                             // the table joined by its expression field, so fields
                                             // of a secured parent table are marked.
-                                            if (!xitem.linkID.Equals(Guid.Empty) && xitem.category.Equals(Category.Implicit) && this.parent.field.FindID(xitem.linkID, out fieldItem) && fieldItem.category.Equals(Category.Expression) && this.parent.parent.FindID(fieldItem.linkID, out tableItem))
+                                            if (!xitem.linkID.Equals(Guid.Empty) && xitem.category.Equals(Category.Field) && this.parent.field.FindID(xitem.linkID, out fieldItem) && fieldItem.category.Equals(Category.Field) && this.parent.parent.FindID(fieldItem.linkID, out tableItem))
                                                 {
                                                 if (galrarix.Query.Library.SecurityRole._cache.matchCodePathList.Contains("[" + this.parent.parent.parent.code + "," + tableItem.code + "," + xhierarchy.fieldItem.codePath.Replace("/", "") + "]"))
                                                     {
@@ -1345,9 +1345,9 @@ namespace galrarix.Schema.Field
                                         }
                                     }
                                 //if it's a hidden link field that's mandatory for the report output then don't include it in the availaable fields
-                                if (xitem.behaviour.output.restrict == galrarix.Schema.Field.OutputRestrictions.Hide)
+                                if (xitem.behaviour.output.restrict == galrarix.Schema.Field.OutputRestrictions.Suppress)
                                     {
-                                    if (xitem.behaviour.filter.IsMandatory(queryItem.mode) && (xitem.behaviour.filter.restrict == galrarix.Schema.Field.FilterRestrictions.Select || xitem.behaviour.filter.restrict == galrarix.Schema.Field.FilterRestrictions.SelectSubSelect || xitem.behaviour.filter.restrict == galrarix.Schema.Field.FilterRestrictions.SelectXSelect))
+                                    if (xitem.behaviour.filter.IsMandatory(queryItem.mode) && (xitem.behaviour.filter.restrict == galrarix.Schema.Field.FilterRestrictions.None || xitem.behaviour.filter.restrict == galrarix.Schema.Field.FilterRestrictions.None || xitem.behaviour.filter.restrict == galrarix.Schema.Field.FilterRestrictions.None))
                                         {
                                         continue;
                                         }

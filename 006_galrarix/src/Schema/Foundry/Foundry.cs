@@ -587,7 +587,7 @@ namespace galrarix.Schema.Foundry
         /// </summary>
         public string GetIconKey() {
             string r = new galrarix.Schema.Field.Item() {
-                category = galrarix.Schema.Field.Category.Calculated_Field,
+                category = galrarix.Schema.Field.Category.Field,
                 dataType = this.dataType,
             }.GetIconKey();
 

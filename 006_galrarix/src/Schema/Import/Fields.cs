@@ -79,7 +79,7 @@ namespace galrarix.Schema.Import
 
                         galrarix.Schema.Field.Item r2 = new galrarix.Schema.Field.Item();
                         r2.ID = Guid.NewGuid();
-                        r2.category = galrarix.Schema.Field.Category.Standard;
+                        r2.category = galrarix.Schema.Field.Category.Field;
                         r2.sql.orginal.name = galrarix.Library.Data.Format(reader.GetValue(1)).Trim();
                         r2.sql.name = galrarix.Library.Data.Format(reader.GetValue(1)).Trim();
                         if (r2.sql.name.Length == 0)
@@ -142,7 +142,7 @@ namespace galrarix.Schema.Import
                     {
                         galrarix.Schema.Field.Item f = new galrarix.Schema.Field.Item();
                         f.ID = Guid.NewGuid();
-                        f.category = galrarix.Schema.Field.Category.Standard;
+                        f.category = galrarix.Schema.Field.Category.Field;
                         f.sql.orginal.name = galrarix.Library.Data.Format(reader.GetValue(0)).Trim();
                         f.sql.name = galrarix.Library.Data.Format(reader.GetValue(1)).Trim();
                         // An empty SQL name falls back to the original catalog name, so every
@@ -272,14 +272,14 @@ namespace galrarix.Schema.Import
                                 if (f.sql.orginal.dataType.Equals("geography", StringComparison.OrdinalIgnoreCase))
                                 {
                                     f.dataType = galrarix.Schema.Field.CalDataType.String;
-                                    f.behaviour.output.showTotals = galrarix.Schema.Field.OutputShowTotal.CountDistinct;
+                                    f.behaviour.output.showTotals = galrarix.Schema.Field.OutputShowTotal.Count;
                                 }
                                 else
                                 {
                                     if (f.sql.orginal.dataType.Equals("geometry", StringComparison.OrdinalIgnoreCase))
                                     {
                                         f.dataType = galrarix.Schema.Field.CalDataType.String;
-                                        f.behaviour.output.showTotals = galrarix.Schema.Field.OutputShowTotal.CountDistinct;
+                                        f.behaviour.output.showTotals = galrarix.Schema.Field.OutputShowTotal.Count;
                                     }
                                 }
                             }
@@ -522,7 +522,7 @@ namespace galrarix.Schema.Import
                     // kept only when their table name matches, ignoring case.
                     if ((tableName.Length <= 1) || (tableName.ToUpper().Equals(tabSchema.ToUpper())))
                     {
-                        f.category = galrarix.Schema.Field.Category.Standard;
+                        f.category = galrarix.Schema.Field.Category.Field;
                         f.sql.orginal.name = colName;
                         f.sql.name = colName;
                         f.sql.length = colLength;
@@ -646,7 +646,7 @@ namespace galrarix.Schema.Import
 
                             galrarix.Schema.Field.Item f2 = new galrarix.Schema.Field.Item();
                             f2.ID = Guid.NewGuid();
-                            f2.category = galrarix.Schema.Field.Category.Standard;
+                            f2.category = galrarix.Schema.Field.Category.Field;
                             f2.sql.orginal.name = reader.GetValue(1).ToString().Trim();
                             // FileMaker names are always put in double quotes, since field names
                             // may contain spaces or reserved words.
@@ -717,7 +717,7 @@ namespace galrarix.Schema.Import
                     {
                         f.sql.orginal.ordinal = (short)colOrdinal;
                         f.sql.isNullable = isNullable;
-                        f.category = galrarix.Schema.Field.Category.Standard;
+                        f.category = galrarix.Schema.Field.Category.Field;
                         f.sql.orginal.name = colName;
                         f.sql.name = colName;
                         f.sql.length = colLength;
@@ -819,7 +819,7 @@ namespace galrarix.Schema.Import
 
                     if ((tableName.Length <=1) || (tableName.ToUpper().Equals(tabSchema.ToUpper())))
                     {
-                        f.category = galrarix.Schema.Field.Category.Standard;
+                        f.category = galrarix.Schema.Field.Category.Field;
                         f.sql.orginal.name = colName;
                         f.sql.name = colName;
                         f.sql.length = colLength;
@@ -882,8 +882,8 @@ namespace galrarix.Schema.Import
                 // Booleans are shown as text, and filters have to match one of the listed values,
                 // checked by case.
                 case galrarix.Schema.Field.CalDataType.Boolean:
-                    i.behaviour.filter.restrict = galrarix.Schema.Field.FilterRestrictions.MustMatchList;
-                    i.behaviour.filter.validationMethod = galrarix.Schema.Field.FilterValidationMethod.Case;
+                    i.behaviour.filter.restrict = galrarix.Schema.Field.FilterRestrictions.None;
+                    i.behaviour.filter.validationMethod = galrarix.Schema.Field.FilterValidationMethod.Auto;
                     i.behaviour.filter.validationBuffer = "";
                     i.dataType = galrarix.Schema.Field.CalDataType.String;
                     break;
@@ -904,13 +904,13 @@ namespace galrarix.Schema.Import
                     }
                     // Binary and graph fields can't be filtered and are hidden by default,
                     // whatever media type the name suggested.
-                    i.behaviour.filter.restrict = galrarix.Schema.Field.FilterRestrictions.IsIgnored;
+                    i.behaviour.filter.restrict = galrarix.Schema.Field.FilterRestrictions.Suppress;
                     i.visible = false;
                     break;
 
 
                 case galrarix.Schema.Field.CalDataType.BinaryPicture:
-                    i.behaviour.filter.restrict = galrarix.Schema.Field.FilterRestrictions.IsIgnored;
+                    i.behaviour.filter.restrict = galrarix.Schema.Field.FilterRestrictions.Suppress;
                     i.visible = false;
                     break;
             }

@@ -2413,7 +2413,7 @@ namespace galrarix.Schema.Process
             
               }
 
-              tableItem = new galrarix.Schema.Table.Item(tableCode, tableDescription, galrarix.Schema.Table.Category.Normal, productItem.table);
+              tableItem = new galrarix.Schema.Table.Item(tableCode, tableDescription, galrarix.Schema.Table.Category.Table, productItem.table);
               tableItem.sql.name = tableSqlName;
               resolver._tableItem = tableItem;
               if (fieldExtended != null && fieldExtended.Length > 0)
@@ -2615,7 +2615,7 @@ namespace galrarix.Schema.Process
                     for (int y = tableItem.field.items.Count - 1; y >= 0; y--)
                     {
                       galrarix.Schema.Field.Item item = tableItem.field.items[y];
-                      if ((exclusionList.Length > 0) && (((item.category == Field.Category.Normal) && (exclusionList.Contains("|" + item.code.ToLower() + "|")))
+                      if ((exclusionList.Length > 0) && (((item.category == Field.Category.Field) && (exclusionList.Contains("|" + item.code.ToLower() + "|")))
                                                      || ((item.category == Field.Category.Join) && (exclusionList.Contains("|joins|")))))
                       { }//do not delete
                       else
@@ -2905,7 +2905,7 @@ namespace galrarix.Schema.Process
               // The new field's order is placed after all existing fields. Example: 12 fields give
               // order 13.
               short order = (short)(tableItem.field.items.Count +1);
-              Field.Item fieldItem = new galrarix.Schema.Field.Item(Field.Category.Normal, fieldParentCode,  fieldDesc, fieldSqlName, Field.CalDataType.Integer, Field.SqlDataType.Integer, order);
+              Field.Item fieldItem = new galrarix.Schema.Field.Item(Field.Category.Field, fieldParentCode,  fieldDesc, fieldSqlName, Field.CalDataType.Integer, Field.SqlDataType.Integer, order);
               fieldItem.parent = tableItem;
               // The &JoinAdd command, or a Join category in the attributes, makes the field a
               // join.
@@ -2953,7 +2953,7 @@ namespace galrarix.Schema.Process
                   {
                       foreach (galrarix.Schema.Field.Item tempItem in tableItem.field.items)
                       {
-                          if (tempItem.category == Field.Category.Normal && tempItem.sql.name.Length > 0 && tempName.Equals(tempItem.sql.name.ToLower().Replace("[", "").Replace("]", "").Replace("\"", "").Replace("\n", "").Replace("\r", "").Replace("\n", "").Replace("\t", "").Trim()) &&
+                          if (tempItem.category == Field.Category.Field && tempItem.sql.name.Length > 0 && tempName.Equals(tempItem.sql.name.ToLower().Replace("[", "").Replace("]", "").Replace("\"", "").Replace("\n", "").Replace("\r", "").Replace("\n", "").Replace("\t", "").Trim()) &&
                               tempItem.behaviour.suppressCondition != null && tempItem.behaviour.suppressCondition.Equals(fieldItem.behaviour.suppressCondition, StringComparison.OrdinalIgnoreCase))
                           {
                               foundFlag = true;

@@ -1389,7 +1389,7 @@ namespace galrarix.Schema.Product
                         Library.Files.PermissionsCheckStatus permissionsCheck = galrarix.Library.Files.FolderPermissionCheck(directory, "_product.xml", Library.Files.PermissionsCheckMode.Write);
                         if (permissionsCheck != galrarix.Library.Files.PermissionsCheckStatus.OK)
                         {
-                            if (permissionsCheck == Library.Files.PermissionsCheckStatus.Denied)
+                            if (permissionsCheck == Library.Files.PermissionsCheckStatus.InsufficientPermissions)
                             {
                                 return LoadStatus.PermissionsInsufficient;
                             }
@@ -1423,7 +1423,7 @@ namespace galrarix.Schema.Product
                 {
                     product.superField.active = true;
                     product.superField.item = product.table.globalTable.field.items[0];
-                    if (!studioMode) { product.superField.item.behaviour.filter.mandatory = Schema.Field.FilterMandatory.None; }
+                    if (!studioMode) { product.superField.item.behaviour.filter.mandatory = Schema.Field.FilterMandatory.Never; }
                 }
                 //8. Common - Serialize - Connection templates
                 currentStage = "Connection Templates";
@@ -2104,7 +2104,7 @@ namespace galrarix.Schema.Product
                         if (!field.visible) { stats.FieldHiddenCount += 1; }
                         if (field.category == galrarix.Schema.Field.Category.Join) { stats.JoinsCount += 1; }
                         if (field.lookup.category != galrarix.Schema.Field.ItemLookupCategory.None) { stats.FieldLookupsCount += 1; }
-                        if (field.behaviour.filter.validationMethod != galrarix.Schema.Field.FilterValidationMethod.None) { stats.FieldValidationCount += 1; }
+                        if (field.behaviour.filter.validationMethod != galrarix.Schema.Field.FilterValidationMethod.Auto) { stats.FieldValidationCount += 1; }
                     }
                     if (isExtension)
                     {

@@ -441,7 +441,7 @@ namespace galrarix.Schema.Solution
                             folderItem = hierarchyItem.folder;
                             if (folderItem.visible == false && showHiddenItems == false)
                                 continue;
-                            newHierarchyNode = new galrarix.Types.Solution.HierarchyNode(galrarix.Types.Solution.HierarchyCategory.folder, folderItem.ID, folderItem.code, folderItem.description.getText(resolver));
+                            newHierarchyNode = new galrarix.Types.Solution.HierarchyNode(galrarix.Types.Solution.HierarchyCategory.Folder, folderItem.ID, folderItem.code, folderItem.description.getText(resolver));
                             newHierarchyNode.visible = folderItem.visible;
                             newHierarchyNode.iconKey = "FolderClosed";
                             conditionExpression = folderItem.suppressCondition;
@@ -450,7 +450,7 @@ namespace galrarix.Schema.Solution
                             solutionItem = hierarchyItem.solution.item;
                             if (solutionItem.visible == false && showHiddenItems == false)
                                 continue;
-                            newHierarchyNode = new galrarix.Types.Solution.HierarchyNode(galrarix.Types.Solution.HierarchyCategory.solution, solutionItem.ID, solutionItem.code, solutionItem.description.getText(resolver));
+                            newHierarchyNode = new galrarix.Types.Solution.HierarchyNode(galrarix.Types.Solution.HierarchyCategory.Solution, solutionItem.ID, solutionItem.code, solutionItem.description.getText(resolver));
                             newHierarchyNode.visible = solutionItem.visible;
                             newHierarchyNode.iconKey = solutionItem.GetIconKey();
                             // Excel-only items are dropped unless the request comes from Excel;
@@ -587,7 +587,7 @@ namespace galrarix.Schema.Solution
                             folderItem = subItem.folder;
                             if (folderItem.visible == false && showHiddenItems == false)
                                 continue;
-                            newHierarchyNode = new galrarix.Types.Solution.HierarchyNode(galrarix.Types.Solution.HierarchyCategory.folder, folderItem.ID, folderItem.code, folderItem.description.getText(resolver));
+                            newHierarchyNode = new galrarix.Types.Solution.HierarchyNode(galrarix.Types.Solution.HierarchyCategory.Folder, folderItem.ID, folderItem.code, folderItem.description.getText(resolver));
                             newHierarchyNode.visible = folderItem.visible;
                             newHierarchyNode.iconKey = "FolderClosed";
                             conditionExpression = folderItem.suppressCondition;
@@ -596,7 +596,7 @@ namespace galrarix.Schema.Solution
                             solutionItem = subItem.solution.item;
                             if (solutionItem.visible == false && showHiddenItems == false)
                                 continue;
-                            newHierarchyNode = new galrarix.Types.Solution.HierarchyNode(galrarix.Types.Solution.HierarchyCategory.solution, solutionItem.ID, solutionItem.code, solutionItem.description.getText(resolver));
+                            newHierarchyNode = new galrarix.Types.Solution.HierarchyNode(galrarix.Types.Solution.HierarchyCategory.Solution, solutionItem.ID, solutionItem.code, solutionItem.description.getText(resolver));
                             newHierarchyNode.visible = solutionItem.visible;
                             newHierarchyNode.iconKey = solutionItem.GetIconKey();
                             // Excel add-in conditional

@@ -325,17 +325,17 @@ namespace galrarix.Schema.Table
         /// </summary>
         public bool IsSystemTable()
         {
-            if (category == Category.User) { return true; }
-            if (category == Category.Identify) { return true; }
-            if (category == Category.Auto) { return true; }
+            if (category == Category.Userss) { return true; }
+            if (category == Category.Table) { return true; }
+            if (category == Category.None) { return true; }
 
             return false;
         }
 
         public bool IsSpecialTable()
         {
-            if (category == Category.Hierarchy) { return true; }
-            if (category == Category.Link) { return true; }
+            if (category == Category.Table) { return true; }
+            if (category == Category.Table) { return true; }
 
             return false;
         }
@@ -666,7 +666,7 @@ namespace galrarix.Schema.Table
                 // custom fields are prefixed "CusF_". The prefix is removed first so it never
                 // doubles. For example, "CusF_Amt" stays "CusF_Amt" for a normal field and becomes
                 // "Amt" for an override.
-                if (customFieldDef.category == Field.Category.Override)
+                if (customFieldDef.category == Field.Category.Field)
                 {
                     customFieldDef.code = customFieldDef.code.Replace("CusF_", "");
                 }
@@ -859,7 +859,7 @@ namespace galrarix.Schema.Table
                                 {
                                     // When replacing, only Data fields get the prefix back; other
                                     // categories keep the stripped code.
-                                    if (fieldItemCusF_Clone.category == Field.Category.Data)
+                                    if (fieldItemCusF_Clone.category == Field.Category.Field)
                                     {
                                         fieldItemCusF_Clone.code = "CusF_" + fieldItemCusF_Clone.code;
                                     }
@@ -881,7 +881,7 @@ namespace galrarix.Schema.Table
 
                         // Field def was not found in the current table def, so add.  Overrides and additional.
 
-                        if (customFieldDef.fieldItem.category == Field.Category.Override)
+                        if (customFieldDef.fieldItem.category == Field.Category.Field)
                         {
                             // In the add path the incoming definition object itself is changed and
                             // added with no clone, so the table shares that instance with lstDef.
@@ -936,7 +936,7 @@ namespace galrarix.Schema.Table
             {
                 switch (category)
                 {
-                    case Category.Hide: return "";
+                    case Category.Table: return "";
                     case Category.Table:
                         {
                             if (behaviour.allowWriteBack)
@@ -973,10 +973,10 @@ namespace galrarix.Schema.Table
                                 }
                             }
                         }
-                    case Category.State: return "TableRun";
-                    case Category.User: return "Table";
-                    case Category.Identify: return "Table";
-                    case Category.Hierarchy:
+                    case Category.Table: return "TableRun";
+                    case Category.Userss: return "Table";
+                    case Category.Table: return "Table";
+                    case Category.Table:
                         {
                             if (code.Contains("\\"))
                             {
@@ -987,7 +987,7 @@ namespace galrarix.Schema.Table
                                 return "User";
                             }
                         }
-                    case Category.Link: return "UserGroup";
+                    case Category.Table: return "UserGroup";
                     default: return "";
                 }
             }
@@ -997,9 +997,9 @@ namespace galrarix.Schema.Table
                 {
                     case Category.Table: return "Table";
                     case Category.View: return "Table";
-                    case Category.User: return "Table";
-                    case Category.Identify: return "TableShared";
-                    case Category.Hierarchy:
+                    case Category.Userss: return "Table";
+                    case Category.Table: return "TableShared";
+                    case Category.Table:
                         {
                             if (code.Contains("\\"))
                             {
@@ -1010,7 +1010,7 @@ namespace galrarix.Schema.Table
                                 return "User";
                             }
                         }
-                    case Category.Link: return "UserGroup";
+                    case Category.Table: return "UserGroup";
                     default: return "";
                 }
             }
@@ -1025,9 +1025,9 @@ namespace galrarix.Schema.Table
         /// </summary>
         public bool SqlSchemaFieldSkip(Field.Item fi)
         {
-            if (fi.category != Field.Category.Data) { return true; }
+            if (fi.category != Field.Category.Field) { return true; }
             if (fi.sql.join.Length > 0) { return true; }
-            if (fi.behaviour.output.restrict == OutputRestrictions.Hide) { return true; }
+            if (fi.behaviour.output.restrict == OutputRestrictions.Suppress) { return true; }
             if (fi.behaviour.filter.mandatory == Field.FilterMandatory.User) { return true; }
             if (!fi.linkID.Equals(Guid.Empty)) { return true; }
             if (fi.sql.name.Contains("{_Table.Alias}")) { return true; }
@@ -1048,10 +1048,10 @@ namespace galrarix.Schema.Table
                 if (fi.ID.Equals(fic.ID)) { break; }
 
                 if (fic.sql.orginal.name.Equals(fi.sql.orginal.name) &&
-                    (fic.category == Field.Category.Data) &&
+                    (fic.category == Field.Category.Field) &&
                     (fic.sql.join.Length <= 0) &&
                     (fic.sql.orginal.name.Length != 0) &&
-                    (fic.behaviour.output.restrict != OutputRestrictions.Hide) &&
+                    (fic.behaviour.output.restrict != OutputRestrictions.Suppress) &&
                     (fic.sql.name.Trim().Length != 0) &&
                     (!fic.sql.name.Trim().Equals("0")) &&
                     (!fic.sql.name.Trim().Equals("''")) &&
@@ -1291,9 +1291,9 @@ namespace galrarix.Schema.Table
 
                             break;
 
-                        case Table.Category.User:
-                        case Table.Category.Hierarchy:
-                        case Table.Category.Link:
+                        case Table.Category.Userss:
+                        case Table.Category.Table:
+                        case Table.Category.Table:
 
                             node.Text = _GroomText(displayMode, this.description.getText());
 
@@ -1309,13 +1309,13 @@ namespace galrarix.Schema.Table
 
                             break;
 
-                        case Table.Category.Identify:
+                        case Table.Category.Table:
 
                             node.Text = _GroomText(displayMode, this.description.getText());
 
                             break;
 
-                        case Table.Category.Hide:
+                        case Table.Category.Table:
                             break;
                     }
 
@@ -1877,7 +1877,7 @@ namespace galrarix.Schema.Table
                     // field gets its ID, so old-to-new matching stays one to one.
                     foreach (Field.Item f2 in cItem.field.items)
                     {                        
-                        if (f2.lookup.category == ItemLookupCategory.Link)
+                        if (f2.lookup.category == ItemLookupCategory.Inheritance)
                         {                        
                             foreach (Field.ItemLookupLinkItem i3 in f2.lookup.linkList.items)
                             {

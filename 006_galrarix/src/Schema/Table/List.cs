@@ -68,7 +68,7 @@ namespace galrarix.Schema.Table
             // used for global field definitions
             this.parent = parent;
             
-            globalTable = new Item("_global", "Super Field", Category.SuperField, this);
+            globalTable = new Item("_global", "Super Field", Category.Table, this);
             
             if (parent != null)
             {
@@ -77,21 +77,21 @@ namespace galrarix.Schema.Table
             }
             // define the default mandatory field
             Field.Item fieldItem = new galrarix.Schema.Field.Item();
-            fieldItem.category = Field.Category.FieldDataOrginal;
+            fieldItem.category = Field.Category.Field;
             fieldItem.code = "Company";
             fieldItem.description.xntext = "Company";
             fieldItem.dataType = Field.CalDataType.String;
             fieldItem.sql.dataType = Field.SqlDataType.VarChar;
             fieldItem.sql.length = 50;
             fieldItem.parent = globalTable;
-            fieldItem.behaviour.filter.mandatory = Field.FilterMandatory.Prompt;
+            fieldItem.behaviour.filter.mandatory = Field.FilterMandatory.Always;
             fieldItem.behaviour.filter.defaultPreserve = true;
-            fieldItem.behaviour.filter.restrict = Field.FilterRestrictions.Hide;
+            fieldItem.behaviour.filter.restrict = Field.FilterRestrictions.Suppress;
             fieldItem.visible = false;
             globalTable.field.items.Add(fieldItem);
             globalTable.field.hierarchy.Add(fieldItem, globalTable);
             
-            sharedTable = new Item("_shared", "Shared Fields", Category.SharedField, this);
+            sharedTable = new Item("_shared", "Shared Fields", Category.Shared, this);
         }
 
         /// <summary>
@@ -193,7 +193,7 @@ namespace galrarix.Schema.Table
 
                             // Drops original data fields whose link leads, through another field
                             // in the same table, to the removed table.
-                            if (fieldItem.category == Field.Category.FieldDataOrginal && !fieldItem.linkID.Equals(System.Guid.Empty))
+                            if (fieldItem.category == Field.Category.Field && !fieldItem.linkID.Equals(System.Guid.Empty))
                             {
                                 if (fromTableItem.field.FindID(fieldItem.linkID, out Field.Item toTableFieldItem))
                                 {
@@ -215,7 +215,7 @@ namespace galrarix.Schema.Table
                         {
                             Field.Item fieldItem = toTableItem.field.items[c];
 
-                            if (fieldItem.category == Field.Category.FieldLink && fieldItem.linkID.Equals(tableID))
+                            if (fieldItem.category == Field.Category.Join && fieldItem.linkID.Equals(tableID))
                             {
                                 toTableItem.field.Remove(fieldItem);
                             }
@@ -1233,7 +1233,7 @@ namespace galrarix.Schema.Table
 
                         foreach (Field.Item item in t1.field.items)
                         {
-                            if (item.category == Field.Category.FieldLink && item.linkID.Equals(t2.ID) == true)
+                            if (item.category == Field.Category.Join && item.linkID.Equals(t2.ID) == true)
                             {
                                 w1 = item;
                                 break;
@@ -1243,7 +1243,7 @@ namespace galrarix.Schema.Table
                         // window field moved right without extra write back field
                         foreach (Field.Item item in t2.field.items)
                         {
-                            if (item.category == Field.Category.FieldLink && item.linkID.Equals(t1.ID) == true)
+                            if (item.category == Field.Category.Join && item.linkID.Equals(t1.ID) == true)
                             {
                                 w2 = item;
                                 break;
@@ -1360,13 +1360,13 @@ namespace galrarix.Schema.Table
                     if (this.FindCode(code) == false)
                         break;
                 }
-                item.category = galrarix.Schema.Table.Category.Normal;
+                item.category = galrarix.Schema.Table.Category.Table;
                 item.code = code;
                 item.description.xntext = "new table " + code;
                 item.sql.name = "[schema].[tableName]";
                 item.parent = this;
 
-                item.field.CreateBlankTemplate(galrarix.Schema.Field.Category.FieldDataOrginal, true);
+                item.field.CreateBlankTemplate(galrarix.Schema.Field.Category.Field, true);
 
                 return item;
             }
@@ -1427,7 +1427,7 @@ namespace galrarix.Schema.Table
 
                                         foreach (Field.Item f in n.table.item.field.items)
                                         {
-                                            if (f.category == Field.Category.FieldLink || f.lookup.linkID.Equals(Guid.Empty) == false)
+                                            if (f.category == Field.Category.Join || f.lookup.linkID.Equals(Guid.Empty) == false)
                                             {
                                                 if (f.visible || f.behaviour.suppressCondition.Length > 0)
                                                 {
@@ -1509,7 +1509,7 @@ namespace galrarix.Schema.Table
 
                     foreach (Field.Item f in t.field.items)
                     {
-                        if (f.category == Field.Category.FieldLink || f.lookup.linkID.Equals(Guid.Empty) == false)
+                        if (f.category == Field.Category.Join || f.lookup.linkID.Equals(Guid.Empty) == false)
                         {
                             if (f.visible || f.behaviour.suppressCondition.Length > 0)
                             {

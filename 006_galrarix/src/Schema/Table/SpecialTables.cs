@@ -76,23 +76,23 @@ namespace galrarix.Schema.Table
 
                     // The trailing numbers give the column order, 1 to 7, and must stay distinct.
                     // Only the login code is unique and searchable.
-                    Field.Item code = new Field.Item(Field.Category.User, "code", "User", "[UserCode]", Field.CalDataType.String, Field.SqlDataType.VarChar, 1, FilterRestrictions.Search);
+                    Field.Item code = new Field.Item(Field.Category.Field, "code", "User", "[UserCode]", Field.CalDataType.String, Field.SqlDataType.VarChar, 1, FilterRestrictions.None);
                     code.isUnique = true;
                     users.field.Add(code);
-                    users.field.Add(new Field.Item(Field.Category.User, "desc", "Description", "[UserDesc]", Field.CalDataType.String, Field.SqlDataType.VarChar, 2));
+                    users.field.Add(new Field.Item(Field.Category.Field, "desc", "Description", "[UserDesc]", Field.CalDataType.String, Field.SqlDataType.VarChar, 2));
                     // The code variable is reused for each field that needs extra settings before
                     // it is added.
-                    code = new Field.Item(Field.Category.User, "group", "Group", "[UserGroup]", Field.CalDataType.String, Field.SqlDataType.VarChar, 3);
+                    code = new Field.Item(Field.Category.Field, "group", "Group", "[UserGroup]", Field.CalDataType.String, Field.SqlDataType.VarChar, 3);
                     code.sql.isNullable = true;
                     users.field.Add(code);
-                    users.field.Add(new Field.Item(Field.Category.User, "email", "email", "[UserEmail]", Field.CalDataType.String, Field.SqlDataType.VarChar, 4));
-                    users.field.Add(new Field.Item(Field.Category.User, "pwd", "Password", "[UserPass]", Field.CalDataType.String, Field.SqlDataType.VarChar, 5));
-                    code = new Field.Item(Field.Category.User, "attr", "Attributes", "[UserAttr]", Field.CalDataType.String, Field.SqlDataType.VarChar, 6);
+                    users.field.Add(new Field.Item(Field.Category.Field, "email", "email", "[UserEmail]", Field.CalDataType.String, Field.SqlDataType.VarChar, 4));
+                    users.field.Add(new Field.Item(Field.Category.Field, "pwd", "Password", "[UserPass]", Field.CalDataType.String, Field.SqlDataType.VarChar, 5));
+                    code = new Field.Item(Field.Category.Field, "attr", "Attributes", "[UserAttr]", Field.CalDataType.String, Field.SqlDataType.VarChar, 6);
                     code.sql.isNullable = true;
                     code.visible = false;
                     users.field.Add(code);
                     // Kept hidden and nullable so users without two-factor setup need no value.
-                    code = new Field.Item(Field.Category.User, "twoFactorAuthSecretKey", "2FA Secret Key", "[twoFactorAuthSecretKey]", Field.CalDataType.String, Field.SqlDataType.VarChar, 7);
+                    code = new Field.Item(Field.Category.Field, "twoFactorAuthSecretKey", "2FA Secret Key", "[twoFactorAuthSecretKey]", Field.CalDataType.String, Field.SqlDataType.VarChar, 7);
                     code.sql.isNullable = true;
                     code.visible = false;
                     users.field.Add(code);
@@ -106,7 +106,7 @@ namespace galrarix.Schema.Table
                     // The lookup on the code field shows code, description and group. Indices 0, 1
                     // and 2 depend on the order the fields were added above.
                     ItemLookup pLookup = users.field.items[0].lookup;
-                    pLookup.category = ItemLookupCategory.Table;
+                    pLookup.category = ItemLookupCategory.Lookup;
                     pLookup.linkList = new ItemLookupLinkList();
                     pLookup.linkList.Add(new ItemLookupLinkItem(users.field.items[0].ID));
                     pLookup.linkList.Add(new ItemLookupLinkItem(users.field.items[1].ID));
@@ -125,10 +125,10 @@ namespace galrarix.Schema.Table
                     userGroups.sql.name = "[UserGroupsTable]";
                     userGroups.visible = false;
 
-                    userGroups.field.Add(new Field.Item(Field.Category.User, "code", "Group", "[GroupCode]", Field.CalDataType.String, Field.SqlDataType.VarChar, 1, FilterRestrictions.Search));
-                    userGroups.field.Add(new Field.Item(Field.Category.User, "desc", "Description", "[GroupDesc]", Field.CalDataType.String, Field.SqlDataType.VarChar, 2));
-                    userGroups.field.Add(new Field.Item(Field.Category.User, "email", "email", "[GroupEmail]", Field.CalDataType.String, Field.SqlDataType.VarChar, 3));
-                    userGroups.field.Add(new Field.Item(Field.Category.User, "attr", "Attributes", "[GroupAttr]", Field.CalDataType.String, Field.SqlDataType.VarChar, 4));
+                    userGroups.field.Add(new Field.Item(Field.Category.Field, "code", "Group", "[GroupCode]", Field.CalDataType.String, Field.SqlDataType.VarChar, 1, FilterRestrictions.None));
+                    userGroups.field.Add(new Field.Item(Field.Category.Field, "desc", "Description", "[GroupDesc]", Field.CalDataType.String, Field.SqlDataType.VarChar, 2));
+                    userGroups.field.Add(new Field.Item(Field.Category.Field, "email", "email", "[GroupEmail]", Field.CalDataType.String, Field.SqlDataType.VarChar, 3));
+                    userGroups.field.Add(new Field.Item(Field.Category.Field, "attr", "Attributes", "[GroupAttr]", Field.CalDataType.String, Field.SqlDataType.VarChar, 4));
 
                     for (int f = 0; f < userGroups.field.items.Count; f++) {
                         userGroups.field.hierarchy.Add(new Node(userGroups.field.items[f], userGroups.field.items[f].parent));
@@ -137,7 +137,7 @@ namespace galrarix.Schema.Table
                     // The group code lookup shows code and description, relying on the add order
                     // above.
                     ItemLookup pLookup = userGroups.field.items[0].lookup;
-                    pLookup.category = ItemLookupCategory.Table;
+                    pLookup.category = ItemLookupCategory.Lookup;
                     pLookup.linkList = new ItemLookupLinkList();
                     pLookup.linkList.Add(new ItemLookupLinkItem(userGroups.field.items[0].ID));
                     pLookup.linkList.Add(new ItemLookupLinkItem(userGroups.field.items[1].ID));

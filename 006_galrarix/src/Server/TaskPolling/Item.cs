@@ -62,7 +62,7 @@ namespace galrarix.Server.TaskPolling
                 this.userArgs += " \"user:TUH=" + Data.StringToHex(Data.EncryptTripleDES("SL" + task.codeUnique, task.security.runAsToken)) + "\" ";
             }
 
-            if (trigger.TypeGet() == galrarix.Types.Scheduler.TaskTriggerItem.Type.AlertMessageQueue && path.Length > 0)
+            if (trigger.TypeGet() == galrarix.Types.Scheduler.TaskTriggerItem.Type.MessageQueue && path.Length > 0)
             {
                 this.category = Category.TaskMessageQueue;
                 this.messageQueue.path = path;
@@ -96,7 +96,7 @@ namespace galrarix.Server.TaskPolling
                     userFail = true;
                 }
             }
-            else if (trigger.TypeGet() == galrarix.Types.Scheduler.TaskTriggerItem.Type.AlertServiceTimer)
+            else if (trigger.TypeGet() == galrarix.Types.Scheduler.TaskTriggerItem.Type.ServiceTimer)
             {
                 this.category = Category.ServiceTimer;
                 if (trigger.recurEvery < 1)
@@ -146,7 +146,7 @@ namespace galrarix.Server.TaskPolling
                     userFail = true;
                 }
             }
-            else if (trigger.TypeGet() == galrarix.Types.Scheduler.TaskTriggerItem.Type.AlertFileSystemChange)
+            else if (trigger.TypeGet() == galrarix.Types.Scheduler.TaskTriggerItem.Type.FileSystemChange)
             {
                 this.category = Category.FileSystemChange;
                 if (trigger.recurEvery < 1)

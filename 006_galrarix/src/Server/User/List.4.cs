@@ -929,12 +929,12 @@ namespace galrarix.Server.User
 
                 if (groupItem != null && siteSetupMode == false)
                 {
-                    _MergeGroupPermissions((int)galrarix.Types.Product.PermissionsCat.GlobalResourceProductAccess, matchedItem, groupItem);
-                    _MergeGroupPermissions((int)galrarix.Types.Product.PermissionsCat.DataImportExport, matchedItem, groupItem);
-                    _MergeGroupPermissions((int)galrarix.Types.Product.PermissionsCat.ApplicationService, matchedItem, groupItem);
-                    _MergeGroupPermissions((int)galrarix.Types.Product.PermissionsCat.ApplicationPlatform, matchedItem, groupItem);
-                    _MergeGroupPermissions((int)galrarix.Types.Product.PermissionsCat.ApplicationDisplay, matchedItem, groupItem);
-                    _MergeGroupPermissions((int)galrarix.Types.Product.PermissionsCat.DataUploadExport, matchedItem, groupItem);
+                    _MergeGroupPermissions((int)galrarix.Types.Product.PermissionsCat.Solutions, matchedItem, groupItem);
+                    _MergeGroupPermissions((int)galrarix.Types.Product.PermissionsCat.QueryBuilder, matchedItem, groupItem);
+                    _MergeGroupPermissions((int)galrarix.Types.Product.PermissionsCat.Solutions, matchedItem, groupItem);
+                    _MergeGroupPermissions((int)galrarix.Types.Product.PermissionsCat.Solutions, matchedItem, groupItem);
+                    _MergeGroupPermissions((int)galrarix.Types.Product.PermissionsCat.Solutions, matchedItem, groupItem);
+                    _MergeGroupPermissions((int)galrarix.Types.Product.PermissionsCat.QueryBuilder, matchedItem, groupItem);
 
                     _MergeGroupPermissions(22, matchedItem, groupItem); // do not merge comments
                     _MergeGroupPermissions(23, matchedItem, groupItem); // do not merge import export cat
@@ -1121,7 +1121,7 @@ namespace galrarix.Server.User
                     return;
                 }
 
-                if (index == (int)galrarix.Types.Product.PermissionsCat.DataUploadExport)
+                if (index == (int)galrarix.Types.Product.PermissionsCat.QueryBuilder)
                 {
                     // &DataSettingsEng.* + &DataSettingsEngSellarenlised == only grant ability to edit DataSettingsEng prompts collection after query is built after permission is granted to do so
                     if (userGroup.AppPermissions(40) == false)
