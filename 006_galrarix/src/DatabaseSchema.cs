@@ -518,12 +518,6 @@ public bool CreateSchemaTableSqlGet(Schema.Table.Item ti, string indexPrefix, Co
 					sqlType = "[nvarchar](" + fi.sql.length.ToString() + ")";
 					}
 				break;
-			case Schema.Field.SqlDataType.Text:
-				sqlType = "[text]";
-				if (fi.sql.orginal.dataType.Equals("ntext", StringComparison.OrdinalIgnoreCase)) {
-					sqlType = "[ntext]";
-					}
-				break;
 			case Schema.Field.SqlDataType.Boolean:
 				sqlType = "[bit]";
 				break;
@@ -563,7 +557,6 @@ public bool CreateSchemaTableSqlGet(Schema.Table.Item ti, string indexPrefix, Co
 			case Schema.Field.SqlDataType.Date:
 				sqlType = "[date]";
 				break;
-			case Schema.Field.SqlDataType.DateTime:
 			case Schema.Field.SqlDataType.DateTime:
 				if (fi.sql.orginal.dataType.Equals("datetime2", StringComparison.OrdinalIgnoreCase)) {
 					sqlType = "[datetime2]";
@@ -605,7 +598,6 @@ public bool CreateSchemaTableSqlGet(Schema.Table.Item ti, string indexPrefix, Co
 					createSyncDateIndexSql = "CREATE INDEX [" + IndexName + "] ON " + tableName + "(" + idx_expr + ")";
 					}
 				break;
-			case Schema.Field.SqlDataType.Time:
 			case Schema.Field.SqlDataType.Time:
 				sqlType = "[smalldatetime]";
 				break;
@@ -720,9 +712,6 @@ public bool CreateSchemaTableSqlGet(Schema.Table.Item ti, string indexPrefix, Co
 				break;
 			case Schema.Field.SqlDataType.None:
 				sqlType = "[nvarchar](max)  /*DataType unknown*/";
-				break;
-			case Schema.Field.SqlDataType.DateTime:
-				sqlType = "[time](7)";
 				break;
 			case Schema.Field.SqlDataType.Xml:
 				sqlType = "[xml]";

@@ -48,7 +48,6 @@ namespace galrarix.Client
                 {
                     case Files.PermissionsCheckStatus.FolderDoesNotExist:
                     case Files.PermissionsCheckStatus.OK:
-                    case Files.PermissionsCheckStatus.OK:  //Default installation scenario, does not have a system.meta
 
                         //Dont Throw Error
                         break;

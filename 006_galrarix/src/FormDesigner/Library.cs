@@ -1128,10 +1128,6 @@ namespace galrarix.FormDesigner
           fi.sql.dataType = SqlDataType.Decimal;
           fi.sql.scale = 5;
           break;
-        case Schema.Field.CalDataType.Decimal:
-          fi.sql.dataType = SqlDataType.Decimal;
-          fi.sql.scale = 5;
-          break;
         case Schema.Field.CalDataType.Percentage:
           fi.sql.dataType = SqlDataType.Decimal;
           fi.sql.scale = 2;
@@ -1309,20 +1305,6 @@ namespace galrarix.FormDesigner
 
             break;
           }
-        case Schema.Field.CalDataType.String:
-          {
-            fi.sql.dataType = SqlDataType.VarChar;
-            if (field.attr.maxLength > 0)
-            {//allow for too small so set to max
-              fi.sql.length = field.attr.maxLength;
-            }
-            else
-            {
-              fi.sql.length = -1;
-            }
-            fi.comment += "<WritebackMultipleLine>";
-            break;
-          }
         case CalDataType.String:
           {
             fi.sql.dataType = SqlDataType.VarChar;
@@ -1341,13 +1323,6 @@ namespace galrarix.FormDesigner
             fi.sql.dataType = SqlDataType.Binary;
             fi.sql.length = -1;
             fi.comment += "<WritebackFileImage>";
-            break;
-          }
-        case CalDataType.BinaryPicture:
-          {
-            fi.sql.dataType = SqlDataType.Binary;
-            fi.sql.length = -1;
-            fi.comment += "<ReportImageThumbnail><WritebackFileImage>";
             break;
           }
       }

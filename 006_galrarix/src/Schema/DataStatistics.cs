@@ -62,15 +62,8 @@ namespace galrarix.Schema
                     case galrarix.Schema.Field.CalDataTypeBase.Number:
                         return galrarix.Library.Data.ValDouble(x);
                     case galrarix.Schema.Field.CalDataTypeBase.Date:
-                    case galrarix.Schema.Field.CalDataTypeBase.Date:
                         DateTime dt = galrarix.Library.Data.ValDateTime(x);
                         return dt.ToFileTime();
-                    case galrarix.Schema.Field.CalDataTypeBase.Number:
-                        if (galrarix.Library.Data.IsPeriod(x))
-                        {
-                            return galrarix.Library.Data.ValPeriod(galrarix.Library.Strings.FormatObject(x));
-                        }
-                        return galrarix.Library.Data.ValDouble(x);
                     default:
                         return galrarix.Library.Data.ValDouble(x);
                 } 

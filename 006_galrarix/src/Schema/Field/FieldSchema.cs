@@ -254,7 +254,6 @@ namespace galrarix.Schema.Field
                 case ItemLookupMode.BasedOnQuery: { item = "<Q>" + item; break; };
                 case ItemLookupMode.None: { item = "<M>" + item; break; };
                 case ItemLookupMode.RestrictByAllFilters: { item = "<F>" + item; break; };
-                case ItemLookupMode.None: break;
             }
             return category + " " + item;
         }

@@ -393,8 +393,6 @@ namespace galrarix.Schema.Field
                 case SqlDataType.Date: dataType = CalDataType.Date; break;
                 case SqlDataType.DateTime:
                 case SqlDataType.DateTimeUTC:
-                case SqlDataType.DateTime:
-                case SqlDataType.DateTimeUTC:
                     dataType = CalDataType.Date; break;
                 case SqlDataType.Time: dataType = CalDataType.Time; break;
                 case SqlDataType.Binary: dataType = CalDataType.Binary; break;
@@ -469,7 +467,6 @@ namespace galrarix.Schema.Field
             switch (this.dataType)
             {
                 case CalDataType.Date:
-                case CalDataType.DateTime:
                 case CalDataType.DateTime:
                     return true;
             }
@@ -948,7 +945,6 @@ namespace galrarix.Schema.Field
                                 {
                                     case CalDataTypeBase.Date:
                                     case CalDataTypeBase.Number:
-                                    case CalDataTypeBase.Number:
                                     case CalDataTypeBase.String:
                                         if(this.sql.orginal.dataType.StartsWith("collection", StringComparison.OrdinalIgnoreCase))
                                         {
@@ -1238,17 +1234,12 @@ namespace galrarix.Schema.Field
                             case CalDataType.Percentage: i = "Field_Percent"; break;
                             case CalDataType.Date: i = "Field_Date"; break;
                             case CalDataType.DateTime: i = "Field_DateTime"; break;
-                            case CalDataType.DateTime: i = "Field_DateTime"; break;
-                            case CalDataType.Time: i = "Field_Time"; break;
                             case CalDataType.Time: i = "Field_Time"; break;
                             case CalDataType.Period: i = "Field_Period"; break;
                             case CalDataType.Binary: i = "Field"; break;
                             case CalDataType.BinaryPicture: i = "Field_Picture"; break;
                             case CalDataType.BinarySound: i = "Field_Sound"; break;
                             case CalDataType.GUID: i = "Field_ID"; break;
-                            case CalDataType.Percentage: i = "Global"; break;
-                            case CalDataType.BinaryPicture: i = "Field_Picture"; break;
-                            case CalDataType.Period: i = "VisualStudio"; break;
                             case CalDataType.Boolean: if (this.behaviour.filter.validationMethod == FilterValidationMethod.BooleanYesNo) i = "Field_YesNo"; else i = "Field_Boolean"; break;
                             default: i = "Field"; break;
                         };

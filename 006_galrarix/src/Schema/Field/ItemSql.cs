@@ -464,13 +464,6 @@ namespace galrarix.Schema.Field
                         return SqlDataType.Decimal;
                     }
 
-                case CalDataType.Decimal:
-                    {
-                        rawDataType = "decimal";
-                        // The raw name stays "decimal" while the logical kind is float64, so the
-                        // two outputs differ for this case.
-                        return SqlDataType.Decimal;
-                    }
 
                 case CalDataType.Currency:
                     {
@@ -509,23 +502,6 @@ namespace galrarix.Schema.Field
                         return SqlDataType.DateTimeUTC;
                     }
 
-                case CalDataType.DateTime:
-                case CalDataType.DateTime:
-                    {
-                        if (hints.Contains("UTC"))
-                        {
-                            rawDataType = "datetimeutc";
-                            return SqlDataType.DateTimeUTC;
-                        }
-                        rawDataType = "datetime";
-                        return SqlDataType.DateTime;
-                    }
-
-                case CalDataType.GUID:
-                    {
-                        rawDataType = "int";
-                        return SqlDataType.Integer;
-                    }
 
                 case CalDataType.GUID:
                     {
@@ -533,23 +509,12 @@ namespace galrarix.Schema.Field
                         return SqlDataType.GUID;
                     }
 
-                case CalDataType.String:
-                    {
-                        rawDataType = "nvarchar";
-                        return SqlDataType.VarChar;
-                    }
 
-                case CalDataType.String:
-                    {
-                        rawDataType = "nvarchar";
-                        return SqlDataType.VarChar;
-                    }
+
 
                 case CalDataType.BinaryPicture:
                 case CalDataType.Binary:
                 case CalDataType.BinaryDocument:
-                case CalDataType.String:
-                case CalDataType.String:
                     {
                         rawDataType = "varbinary(max)";
                         return SqlDataType.Binary;

@@ -872,13 +872,7 @@ namespace galrarix.Schema.Import
                 case galrarix.Schema.Field.CalDataType.Decimal:
                     i.behaviour.output.showTotals = galrarix.Schema.Field.OutputShowTotal.Sum;
                     break;
-                case galrarix.Schema.Field.CalDataType.Decimal :
-                    i.behaviour.output.showTotals = galrarix.Schema.Field.OutputShowTotal.Sum;
-                    break;
                 
-                case galrarix.Schema.Field.CalDataType.Decimal:
-                    i.behaviour.output.showTotals = galrarix.Schema.Field.OutputShowTotal.Sum;
-                    break;
                 // Booleans are shown as text, and filters have to match one of the listed values,
                 // checked by case.
                 case galrarix.Schema.Field.CalDataType.Boolean:

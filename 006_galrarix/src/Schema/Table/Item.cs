@@ -936,7 +936,6 @@ namespace galrarix.Schema.Table
             {
                 switch (category)
                 {
-                    case Category.Table: return "";
                     case Category.Table:
                         {
                             if (behaviour.allowWriteBack)
@@ -973,21 +972,7 @@ namespace galrarix.Schema.Table
                                 }
                             }
                         }
-                    case Category.Table: return "TableRun";
                     case Category.Userss: return "Table";
-                    case Category.Table: return "Table";
-                    case Category.Table:
-                        {
-                            if (code.Contains("\\"))
-                            {
-                                return "UserWindows";
-                            }
-                            else
-                            {
-                                return "User";
-                            }
-                        }
-                    case Category.Table: return "UserGroup";
                     default: return "";
                 }
             }
@@ -998,19 +983,6 @@ namespace galrarix.Schema.Table
                     case Category.Table: return "Table";
                     case Category.View: return "Table";
                     case Category.Userss: return "Table";
-                    case Category.Table: return "TableShared";
-                    case Category.Table:
-                        {
-                            if (code.Contains("\\"))
-                            {
-                                return "UserWindows";
-                            }
-                            else
-                            {
-                                return "User";
-                            }
-                        }
-                    case Category.Table: return "UserGroup";
                     default: return "";
                 }
             }
@@ -1292,8 +1264,6 @@ namespace galrarix.Schema.Table
                             break;
 
                         case Table.Category.Userss:
-                        case Table.Category.Table:
-                        case Table.Category.Table:
 
                             node.Text = _GroomText(displayMode, this.description.getText());
 
@@ -1309,14 +1279,7 @@ namespace galrarix.Schema.Table
 
                             break;
 
-                        case Table.Category.Table:
 
-                            node.Text = _GroomText(displayMode, this.description.getText());
-
-                            break;
-
-                        case Table.Category.Table:
-                            break;
                     }
 
                     node.SelectedImageKey = node.ImageKey;
