@@ -186,7 +186,7 @@ namespace galrarix.Schema.Field
                         item = "[" + item + "]";
                         break;
                     };
-                case ItemLookupCategory.Inheritanceance:
+                case ItemLookupCategory.Inheritance:
                     {
                         if (!this.productItem.table.FindID(lookupDetails.linkID, out xtableItem))
                         {

@@ -325,7 +325,7 @@ namespace galrarix.Schema.Table
         /// </summary>
         public bool IsSystemTable()
         {
-            if (category == Category.Userss) { return true; }
+            if (category == Category.Users) { return true; }
             if (category == Category.Table) { return true; }
             if (category == Category.None) { return true; }
 
@@ -972,7 +972,7 @@ namespace galrarix.Schema.Table
                                 }
                             }
                         }
-                    case Category.Userss: return "Table";
+                    case Category.Users: return "Table";
                     default: return "";
                 }
             }
@@ -982,7 +982,7 @@ namespace galrarix.Schema.Table
                 {
                     case Category.Table: return "Table";
                     case Category.View: return "Table";
-                    case Category.Userss: return "Table";
+                    case Category.Users: return "Table";
                     default: return "";
                 }
             }
@@ -1263,7 +1263,7 @@ namespace galrarix.Schema.Table
 
                             break;
 
-                        case Table.Category.Userss:
+                        case Table.Category.Users:
 
                             node.Text = _GroomText(displayMode, this.description.getText());
 
