@@ -1113,10 +1113,6 @@ namespace galrarix.FormDesigner
           fi.dataType = CalDataType.DateTime;
           fi.sql.dataType = SqlDataType.DateTime;
           break;
-        case CalDataType.Decimal:
-          fi.sql.dataType = SqlDataType.Decimal;
-          fi.sql.scale = 5;
-          break;
         case CalDataType.Currency:
           fi.sql.dataType = SqlDataType.Decimal;
           fi.sql.scale = 8;
@@ -1303,19 +1299,6 @@ namespace galrarix.FormDesigner
               fi.comment += "<WritebackSingleLine>";
             }
 
-            break;
-          }
-        case CalDataType.String:
-          {
-            fi.sql.dataType = SqlDataType.VarChar;
-            if (field.attr.maxLength > 0)
-            {//allow for too small so set to max
-              fi.sql.length = field.attr.maxLength;
-            }
-            else
-            {
-              fi.sql.length = -1;
-            }
             break;
           }
         case CalDataType.BinaryPicture:
