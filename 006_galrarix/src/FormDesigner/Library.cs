@@ -1679,7 +1679,7 @@ namespace galrarix.FormDesigner
         string calName = "";
         string calHtmlValue = "";
         string calJoin = "";
-        formItem.CalculatedFieldResolve(field, ref calName, ref calJoin, ref calHtmlValue);
+        formItem.CalculatedFieldResolve(field, out calName, out calJoin, out calHtmlValue);
 
         //replace writeback config for calculated fields
         fi.sql.name = calName;
@@ -1690,7 +1690,7 @@ namespace galrarix.FormDesigner
         {
           fi.behaviour.suppressCondition = "";//do not prevent update records from updating
           string js = "";
-          formItem.JavaScriptCalculatedFieldResolve(field, ref js, ref calHtmlValue);
+          formItem.JavaScriptCalculatedFieldResolve(field, out js, out calHtmlValue);
           fi.comment += "<WritebackCalc>";
           if (js.Length > 0) fi.comment += "<WritebackCalcCustom:_base64:" + Data.EncryptBase64(js) + "/>";
         }
@@ -1703,7 +1703,7 @@ namespace galrarix.FormDesigner
       {
         string js = field.attr.jsOnChange;
         string calHtmlValue = "";
-        formItem.JavaScriptOnChangeFieldResolve(field, ref js, ref calHtmlValue);
+        formItem.JavaScriptOnChangeFieldResolve(field, out js, out calHtmlValue);
         fi.comment += "<WritebackJsOnchange:_base64:" + Data.EncryptBase64(field.attr.jsOnChange) + "/>";
       }
       if (field.attr.conditionVisible.Length > 0)

@@ -282,7 +282,7 @@ namespace galrarix.Server.User
                     SyncBasedOnProductGetLDAP(ref _syncLdapHost, ref _syncLdapBaseSettings, ref _syncLdapFields, ref _syncLdapOptions, ref _syncLdapAccountUser, ref _syncLdapAccountPassword);
                 }
 
-                if (galrarix.Library.Security.LdapUserValidate(uid, argLdapUidNumber, password, _syncLdapHost, _syncLdapBaseSettings, _syncLdapAccountUser, _syncLdapAccountPassword, xitemLdapAdsPath, _syncLdapFields, _syncLdapOptions, ref messageHint) == true)
+                if (galrarix.Library.Security.LdapUserValidate(uid, argLdapUidNumber, password, _syncLdapHost, _syncLdapBaseSettings, _syncLdapAccountUser, _syncLdapAccountPassword, xitemLdapAdsPath, _syncLdapFields, _syncLdapOptions, out messageHint) == true)
                 {
                     blValidated = true;
                 }
@@ -290,7 +290,7 @@ namespace galrarix.Server.User
                 {
                     if (messageHint.ToLower().Contains("server is unavailable") == true)
                     {
-                        if (galrarix.Library.Security.LdapUserValidate(uid, argLdapUidNumber, password, _syncLdapHost, _syncLdapBaseSettings, _syncLdapAccountUser, _syncLdapAccountPassword, xitemLdapAdsPath, _syncLdapFields, _syncLdapOptions, ref messageHint) == true)
+                        if (galrarix.Library.Security.LdapUserValidate(uid, argLdapUidNumber, password, _syncLdapHost, _syncLdapBaseSettings, _syncLdapAccountUser, _syncLdapAccountPassword, xitemLdapAdsPath, _syncLdapFields, _syncLdapOptions, out messageHint) == true)
                         {
                             blValidated = true;
                         }
@@ -383,7 +383,7 @@ namespace galrarix.Server.User
                     return false;
                 }
 
-                if (galrarix.Library.Security.AzureAdUserValidate(_syncAzureAdGraphClient, userName, password, ref updatedAttributeID, ref messageHint) == true)
+                if (galrarix.Library.Security.AzureAdUserValidate(_syncAzureAdGraphClient, userName, password, out updatedAttributeID, out messageHint) == true)
                 {
                     if (!updatedAttributeID.Equals(System.Guid.Empty) && !updatedAttributeID.Equals(xitem.attributeID))
                     {
@@ -396,7 +396,7 @@ namespace galrarix.Server.User
                 {
                     if (messageHint.ToLower().Contains("server is unavailable") == true)
                     {
-                        if (galrarix.Library.Security.AzureAdUserValidate(_syncAzureAdGraphClient, userName, password, ref updatedAttributeID, ref messageHint) == true)
+                        if (galrarix.Library.Security.AzureAdUserValidate(_syncAzureAdGraphClient, userName, password, out updatedAttributeID, out messageHint) == true)
                         {
                             blValidated = true;
 
@@ -694,7 +694,7 @@ namespace galrarix.Server.User
                 if (xxxxxTokenRaw.Contains("&userLanguage="))
                 {
                     string temp = xxxxxTokenRaw + "&";
-                    Strings.FindBlock(true, "userLanguage=", "&", ref temp, ref blockFound, ref userLanguage);
+                    Strings.FindBlock(true, "userLanguage=", "&", ref temp, out blockFound, out userLanguage);
                     xxxxxTokenRaw = Strings.MidZ( xxxxxTokenRaw, 0 , xxxxxTokenRaw.IndexOf("&userLanguage=") );
                 }
 
