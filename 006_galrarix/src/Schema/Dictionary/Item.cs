@@ -10,7 +10,7 @@ namespace galrarix.Schema.Dictionary;
 
 [Serializable]
 [XmlType("DictionaryItem", Namespace = "Schema.Dictionary")]
-public class Item : IComparable<Item>, SerializeFast.INxSerializable
+public class Item : IComparable<Item>, galrarix.Library.SerializeFast.INxSerializable
 {
 	[XmlAttribute]
 	public Guid ID = Guid.NewGuid();
@@ -70,7 +70,7 @@ public class Item : IComparable<Item>, SerializeFast.INxSerializable
 		}
 	}
 
-	void SerializeFast.INxSerializable.Serialize(SerializeFast.IO.INxBinaryWriter w)
+	void galrarix.Library.SerializeFast.INxSerializable.Serialize(galrarix.Library.SerializeFast.IO.INxBinaryWriter w)
 	{
 		w.WriteObject(ID);
 		w.WriteObject(code);
@@ -103,7 +103,7 @@ public class Item : IComparable<Item>, SerializeFast.INxSerializable
 		}
 	}
 
-	void SerializeFast.INxSerializable.Deserialize(SerializeFast.IO.INxBinaryReader r)
+	void galrarix.Library.SerializeFast.INxSerializable.Deserialize(galrarix.Library.SerializeFast.IO.INxBinaryReader r)
 	{
 		ID = (Guid)r.ReadObject();
 		code = (string)r.ReadObject();

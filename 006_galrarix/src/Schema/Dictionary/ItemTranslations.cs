@@ -7,7 +7,7 @@ namespace galrarix.Schema.Dictionary;
 
 [Serializable]
 [XmlType("DictionaryItemTranslations", Namespace = "Schema.Dictionary")]
-public class ItemTranslations : SerializeFast.INxSerializable
+public class ItemTranslations : galrarix.Library.SerializeFast.INxSerializable
 {
 	[XmlAttribute]
 	public string languageCode;
@@ -27,13 +27,13 @@ public class ItemTranslations : SerializeFast.INxSerializable
 		this.text = text;
 	}
 
-	void SerializeFast.INxSerializable.Serialize(SerializeFast.IO.INxBinaryWriter w)
+	void galrarix.Library.SerializeFast.INxSerializable.Serialize(galrarix.Library.SerializeFast.IO.INxBinaryWriter w)
 	{
 		w.WriteObject(languageCode);
 		w.WriteObject(text);
 	}
 
-	void SerializeFast.INxSerializable.Deserialize(SerializeFast.IO.INxBinaryReader r)
+	void galrarix.Library.SerializeFast.INxSerializable.Deserialize(galrarix.Library.SerializeFast.IO.INxBinaryReader r)
 	{
 		languageCode = (string)r.ReadObject();
 		text = (string)r.ReadObject();

@@ -7,7 +7,7 @@ namespace galrarix.Schema.Dictionary;
 
 [Serializable]
 [XmlType("DictionaryLanguageItem", Namespace = "Schema.Dictionary")]
-public class LanguageItem : SerializeFast.INxSerializable
+public class LanguageItem : galrarix.Library.SerializeFast.INxSerializable
 {
 	[XmlAttribute]
 	public Guid ID = Guid.NewGuid();
@@ -30,14 +30,14 @@ public class LanguageItem : SerializeFast.INxSerializable
 		this.text = text;
 	}
 
-	void SerializeFast.INxSerializable.Serialize(SerializeFast.IO.INxBinaryWriter w)
+	void galrarix.Library.SerializeFast.INxSerializable.Serialize(galrarix.Library.SerializeFast.IO.INxBinaryWriter w)
 	{
 		w.WriteObject(ID);
 		w.WriteObject(code);
 		w.WriteObject(text);
 	}
 
-	void SerializeFast.INxSerializable.Deserialize(SerializeFast.IO.INxBinaryReader r)
+	void galrarix.Library.SerializeFast.INxSerializable.Deserialize(galrarix.Library.SerializeFast.IO.INxBinaryReader r)
 	{
 		ID = (Guid)r.ReadObject();
 		code = (string)r.ReadObject();

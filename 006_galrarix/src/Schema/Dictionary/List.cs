@@ -11,7 +11,7 @@ namespace galrarix.Schema.Dictionary;
 
 [Serializable]
 [XmlType("DictionaryList", Namespace = "Schema.Dictionary")]
-public class List : SerializeFast.INxSerializable
+public class List : galrarix.Library.SerializeFast.INxSerializable
 {
 	[XmlAttribute]
 	public Guid ID = Guid.NewGuid();
@@ -92,7 +92,7 @@ public class List : SerializeFast.INxSerializable
 		galrarix.Library.Serialize.Register(typeof(ItemTranslations), 3347);
 	}
 
-	void SerializeFast.INxSerializable.Serialize(SerializeFast.IO.INxBinaryWriter w)
+	void galrarix.Library.SerializeFast.INxSerializable.Serialize(galrarix.Library.SerializeFast.IO.INxBinaryWriter w)
 	{
 		w.WriteObject(ID);
 		w.WriteObject(languages.Count);
@@ -107,7 +107,7 @@ public class List : SerializeFast.INxSerializable
 		}
 	}
 
-	void SerializeFast.INxSerializable.Deserialize(SerializeFast.IO.INxBinaryReader r)
+	void galrarix.Library.SerializeFast.INxSerializable.Deserialize(galrarix.Library.SerializeFast.IO.INxBinaryReader r)
 	{
 		ID = (Guid)r.ReadObject();
 		int num = (int)r.ReadObject();

@@ -14,7 +14,7 @@ namespace galrarix.Schema.Field
     // ADO database field definition
     [Serializable]
     [XmlType(Namespace = "Schema.Field", TypeName = "FieldItemSql")]
-    public class ItemSql : SerializeFast.INxSerializable
+    public class ItemSql : galrarix.Library.SerializeFast.INxSerializable
     {
         public const short fixedID = 2834;
 

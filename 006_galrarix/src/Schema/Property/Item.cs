@@ -15,7 +15,7 @@ namespace galrarix.Schema.Property;
 
 [Serializable]
 [XmlType("PropertyItem", Namespace = "Schema.Property")]
-public class Item : IComparable<Item>, SerializeFast.INxSerializable
+public class Item : IComparable<Item>, galrarix.Library.SerializeFast.INxSerializable
 {
 	[XmlAttribute]
 	public Guid ID = Guid.NewGuid();
@@ -212,7 +212,7 @@ public class Item : IComparable<Item>, SerializeFast.INxSerializable
 		this.valueDefault = valueDefault;
 	}
 
-	void SerializeFast.INxSerializable.Serialize(SerializeFast.IO.INxBinaryWriter w)
+	void galrarix.Library.SerializeFast.INxSerializable.Serialize(galrarix.Library.SerializeFast.IO.INxBinaryWriter w)
 	{
 		w.WriteObject(ID);
 		w.WriteObject(code);
@@ -230,7 +230,7 @@ public class Item : IComparable<Item>, SerializeFast.INxSerializable
 		w.WriteObject(valueRawDefault);
 	}
 
-	void SerializeFast.INxSerializable.Deserialize(SerializeFast.IO.INxBinaryReader r)
+	void galrarix.Library.SerializeFast.INxSerializable.Deserialize(galrarix.Library.SerializeFast.IO.INxBinaryReader r)
 	{
 		ID = (Guid)r.ReadObject();
 		code = (string)r.ReadObject();
