@@ -4,7 +4,6 @@ using galrarix.Library.SerializeFast.IO;
 using System.Security.Cryptography;
 using System.Linq.Expressions;
 using galrarix.Types;
-using Jint.Parser.Ast;
 using galrarix.Types.Query;
 using System.Data.Common;
 

@@ -9,8 +9,6 @@ using Newtonsoft.Json.Linq;
 using System.Security.Cryptography;
 using System.Security.Authentication;
 using System.Security.Policy;
-using Microsoft.Graph.Reports.GetMailboxUsageDetailWithPeriod;
-using Azure.Core;
 
 namespace galrarix.Server.User
 {

@@ -7,8 +7,6 @@ using galrarix.Schema.Product;
 using galrarix.Schema.Table;
 using galrarix.Types.User;
 using galrarix.Types.Writeback;
-using Microsoft.Graph;
-using Renci.SshNet.Messages;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -11,7 +11,6 @@ using System.Net.Sockets;
 using System.Reflection;
 using System.Xml.Serialization;
 using System.Security.Cryptography.X509Certificates;
-using Renci.SshNet;
 
 namespace galrarix.Server.User {
 	// Instance of the a list of users this server supports

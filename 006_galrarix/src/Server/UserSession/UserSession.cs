@@ -1,5 +1,3 @@
-using Azure;
-using Microsoft.Graph;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
