@@ -1,5 +1,4 @@
 using System;
-using System.Messaging;
 using System.Reflection;
 using System.IO;
 using System.Threading;

@@ -7,7 +7,6 @@ using galrarix.Library;
 using System.Windows.Forms;
 using galrarix.Schema.Response;
 using System.Web.Configuration;
-using System.ServiceModel.Channels;
 using System.CodeDom;
 
 namespace galrarix.Schema.Product

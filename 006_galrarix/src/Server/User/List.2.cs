@@ -8,7 +8,6 @@ using galrarix.Connection;
 using galrarix.Types;
 using galrarix.Schema;
 using System.Threading;
-using System.Runtime.Remoting.Messaging;
 
 namespace galrarix.Server.User
 {
