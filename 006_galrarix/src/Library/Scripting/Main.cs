@@ -96,6 +96,8 @@ namespace galrarix.Library.Scripting
                 throw new Exception(errors.ToString());
             }
             File.SetCreationTime(outputFile, lastModified);
+            // Mono on Unix reports the last write time as the creation time.
+            if (Environment.OSVersion.Platform == PlatformID.Unix) File.SetLastWriteTime(outputFile, lastModified);
             return results;
         }
     }
