@@ -40,6 +40,15 @@ namespace galrarix.Library.Scripting
             return Assembly.LoadFrom(path);
         }
 
+        /// <summary>
+        /// Builds a product's Visual Studio project (the "/compile" command that server start-up
+        /// launches) through the MSBuild engine that galrarix.Eval binds late.
+        /// </summary>
+        public bool CompileProject(string projectFile, string logFile)
+        {
+            return new galrarix.Eval.Library().CompileProject(projectFile, logFile);
+        }
+
         public object CompileCSharp(string source, string outputFile, bool debugMode, DllResolverDetailsList references, DateTime lastModified)
         {
             using (CodeDomProvider provider = CodeDomProvider.CreateProvider("CSharp"))
