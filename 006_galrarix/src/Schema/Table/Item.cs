@@ -1000,7 +1000,6 @@ namespace galrarix.Schema.Table
             if (fi.category != Field.Category.Field) { return true; }
             if (fi.sql.join.Length > 0) { return true; }
             if (fi.behaviour.output.restrict == OutputRestrictions.Suppress) { return true; }
-            if (fi.behaviour.filter.mandatory == Field.FilterMandatory.User) { return true; }
             if (!fi.linkID.Equals(Guid.Empty)) { return true; }
             if (fi.sql.name.Contains("{_Table.Alias}")) { return true; }
             if (fi.sql.name.Contains("+")) { return true; }
