@@ -17,6 +17,11 @@ namespace galrarix.Query.Command
 	  None = 0,
 
     Prompt  = 1,
+    // Filter kinds the SQL builder, the system queries and the drill-through window handle apart.
+    Calculation = 2,
+    Exp = 3,
+    InvalidFilter = 4,
+    Line = 5,
 	} // Function
   #endregion
 }
