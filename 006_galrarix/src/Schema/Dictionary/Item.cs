@@ -5,13 +5,12 @@ using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 using System.Xml.Serialization;
 using galrarix.Library;
-using galrarix.Schema.Encryption;
 
 namespace galrarix.Schema.Dictionary;
 
 [Serializable]
 [XmlType("DictionaryItem", Namespace = "Schema.Dictionary")]
-public class Item : IComparable<Item>, SerializeFast.INxSerializable
+public class Item : IComparable<Item>, galrarix.Library.SerializeFast.INxSerializable
 {
 	[XmlAttribute]
 	public Guid ID = Guid.NewGuid();
@@ -71,7 +70,7 @@ public class Item : IComparable<Item>, SerializeFast.INxSerializable
 		}
 	}
 
-	void SerializeFast.INxSerializable.Serialize(SerializeFast.IO.INxBinaryWriter w)
+	void galrarix.Library.SerializeFast.INxSerializable.Serialize(galrarix.Library.SerializeFast.IO.INxBinaryWriter w)
 	{
 		w.WriteObject(ID);
 		w.WriteObject(code);
@@ -104,7 +103,7 @@ public class Item : IComparable<Item>, SerializeFast.INxSerializable
 		}
 	}
 
-	void SerializeFast.INxSerializable.Deserialize(SerializeFast.IO.INxBinaryReader r)
+	void galrarix.Library.SerializeFast.INxSerializable.Deserialize(galrarix.Library.SerializeFast.IO.INxBinaryReader r)
 	{
 		ID = (Guid)r.ReadObject();
 		code = (string)r.ReadObject();

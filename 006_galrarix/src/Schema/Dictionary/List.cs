@@ -5,16 +5,13 @@ using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Xml.Serialization;
 using galrarix.Library;
-using galrarix.Schema.Calcs.Script.Eval;
-using galrarix.Schema.Encryption;
-using galrarix.Schema.Global;
 using galrarix.Schema.Table;
 
 namespace galrarix.Schema.Dictionary;
 
 [Serializable]
 [XmlType("DictionaryList", Namespace = "Schema.Dictionary")]
-public class List : SerializeFast.INxSerializable
+public class List : galrarix.Library.SerializeFast.INxSerializable
 {
 	[XmlAttribute]
 	public Guid ID = Guid.NewGuid();
@@ -95,7 +92,7 @@ public class List : SerializeFast.INxSerializable
 		galrarix.Library.Serialize.Register(typeof(ItemTranslations), 3347);
 	}
 
-	void SerializeFast.INxSerializable.Serialize(SerializeFast.IO.INxBinaryWriter w)
+	void galrarix.Library.SerializeFast.INxSerializable.Serialize(galrarix.Library.SerializeFast.IO.INxBinaryWriter w)
 	{
 		w.WriteObject(ID);
 		w.WriteObject(languages.Count);
@@ -110,7 +107,7 @@ public class List : SerializeFast.INxSerializable
 		}
 	}
 
-	void SerializeFast.INxSerializable.Deserialize(SerializeFast.IO.INxBinaryReader r)
+	void galrarix.Library.SerializeFast.INxSerializable.Deserialize(galrarix.Library.SerializeFast.IO.INxBinaryReader r)
 	{
 		ID = (Guid)r.ReadObject();
 		int num = (int)r.ReadObject();
@@ -488,7 +485,7 @@ public class List : SerializeFast.INxSerializable
 				Sync(parent);
 				if (parent.table != null)
 				{
-					parent.table.Sync(parent, syncChildren: true);
+					parent.table.Sync(parent, true);
 				}
 			}
 			return num;
@@ -518,16 +515,16 @@ public class List : SerializeFast.INxSerializable
 
 	public List SerializeRead(string directory)
 	{
-		return (List)galrarix.Library.Serialize.XmlFileRead(directory + "_dictionary.xml", GetType());
+		return (List)galrarix.Library.Serialize.XmlFileRead(directory + "_dictionary.xml", typeof(List));
 	}
 
 	public List SerializeRead(string pathOrDirectory, bool isPath)
 	{
 		if (isPath)
 		{
-			return (List)galrarix.Library.Serialize.XmlFileRead(pathOrDirectory, GetType());
+			return (List)galrarix.Library.Serialize.XmlFileRead(pathOrDirectory, typeof(List));
 		}
-		return (List)galrarix.Library.Serialize.XmlFileRead(pathOrDirectory + "_dictionary.xml", GetType());
+		return (List)galrarix.Library.Serialize.XmlFileRead(pathOrDirectory + "_dictionary.xml", typeof(List));
 	}
 
 	public void Sync(Product.Item productItem)
@@ -539,7 +536,7 @@ public class List : SerializeFast.INxSerializable
 		}
 		catch (Exception xe)
 		{
-			galrarix.Debug.Log.ShowError(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, xe.Message);
+			galrarix.Debug.Log.ShowError(typeof(List).FullName + "." + MethodBase.GetCurrentMethod().Name, xe.Message);
 		}
 	}
 
@@ -633,7 +630,7 @@ public class List : SerializeFast.INxSerializable
 		}
 		catch (Exception xe)
 		{
-			galrarix.Debug.Log.ShowError(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, xe.Message);
+			galrarix.Debug.Log.ShowError(typeof(List).FullName + "." + MethodBase.GetCurrentMethod().Name, xe.Message);
 		}
 	}
 
@@ -652,7 +649,7 @@ public class List : SerializeFast.INxSerializable
 		}
 		catch (Exception xe)
 		{
-			galrarix.Debug.Log.ShowError(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, xe.Message);
+			galrarix.Debug.Log.ShowError(typeof(List).FullName + "." + MethodBase.GetCurrentMethod().Name, xe.Message);
 		}
 	}
 }

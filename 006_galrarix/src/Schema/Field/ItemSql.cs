@@ -10,12 +10,11 @@ namespace galrarix.Schema.Field
     using galrarix.Library.SerializeFast;
     using galrarix.Library.SerializeFast.IO;
 
-    using galrarix.Schema.Query;
 
     // ADO database field definition
     [Serializable]
     [XmlType(Namespace = "Schema.Field", TypeName = "FieldItemSql")]
-    public class ItemSql : SerializeFast.INxSerializable
+    public class ItemSql : galrarix.Library.SerializeFast.INxSerializable
     {
         public const short fixedID = 2834;
 
@@ -424,7 +423,7 @@ namespace galrarix.Schema.Field
 
             switch (cdata)
             {
-                case CalDataType.vartext:
+                case CalDataType.String:
                     {
                         // SU60 MySQL SIZEOF(nvarchar(max)) 65535 store "text"
                         if (hints.Length > 0 && hints.ToLower().Contains("text"))
@@ -450,116 +449,81 @@ namespace galrarix.Schema.Field
                         }
                         // Whatever raw type the hints picked, the logical kind reported is always
                         // nvarchar.
-                        return SqlDataType.nvarchar;
+                        return SqlDataType.VarChar;
                     }
 
-                case CalDataType.integer:
+                case CalDataType.Integer:
                     {
                         rawDataType = "int";
-                        return SqlDataType.int32;
+                        return SqlDataType.Integer;
                     }
 
-                case CalDataType.numeric:
+                case CalDataType.Decimal:
                     {
                         rawDataType = "float";
-                        return SqlDataType.float64;
+                        return SqlDataType.Decimal;
                     }
 
-                case CalDataType.qdecimal:
-                    {
-                        rawDataType = "decimal";
-                        // The raw name stays "decimal" while the logical kind is float64, so the
-                        // two outputs differ for this case.
-                        return SqlDataType.float64;
-                    }
 
-                case CalDataType.money:
+                case CalDataType.Currency:
                     {
                         rawDataType = "money";
-                        return SqlDataType.money;
+                        return SqlDataType.Currency;
                     }
 
-                case CalDataType.logical:
+                case CalDataType.Boolean:
                     {
                         rawDataType = "bit";
-                        return SqlDataType.boolean;
+                        return SqlDataType.Boolean;
                     }
 
-                case CalDataType.vardate:
+                case CalDataType.Date:
                     {
                         rawDataType = "date";
-                        return SqlDataType.date;
+                        return SqlDataType.Date;
                     }
 
-                case CalDataType.vardatetime:
+                case CalDataType.DateTime:
                     {
                         // This "UTC" test is case-sensitive, unlike the vartext hints, which are
                         // lowercased first; "utc" in the hints gives plain datetime.
                         if (hints.Contains("UTC"))
                         {
                             rawDataType = "datetimeutc";
-                            return SqlDataType.datetimeutc;
+                            return SqlDataType.DateTimeUTC;
                         }
                         rawDataType = "datetime";
-                        return SqlDataType.datetime;
+                        return SqlDataType.DateTime;
                     }
 
-                case CalDataType.UTCvardatetime:
+                case CalDataType.DateTimeUtc:
                     {
                         rawDataType = "datetimeutc";
-                        return SqlDataType.datetimeutc;
+                        return SqlDataType.DateTimeUTC;
                     }
 
-                case CalDataType.microvardatetime:
-                case CalDataType.filetime:
-                    {
-                        if (hints.Contains("UTC"))
-                        {
-                            rawDataType = "datetimeutc";
-                            return SqlDataType.datetimeutc;
-                        }
-                        rawDataType = "datetime";
-                        return SqlDataType.datetime;
-                    }
 
-                case CalDataType.cid:
-                    {
-                        rawDataType = "int";
-                        return SqlDataType.int32;
-                    }
-
-                case CalDataType.guid64:
+                case CalDataType.GUID:
                     {
                         rawDataType = "uniqueidentifier";
-                        return SqlDataType.guid;
+                        return SqlDataType.GUID;
                     }
 
-                case CalDataType.record:
-                    {
-                        rawDataType = "nvarchar";
-                        return SqlDataType.nvarchar;
-                    }
 
-                case CalDataType.Fxml:
-                    {
-                        rawDataType = "nvarchar";
-                        return SqlDataType.nvarchar;
-                    }
 
-                case CalDataType.bitmap:
-                case CalDataType.imprint:
-                case CalDataType.document:
-                case CalDataType.externalfunc:
-                case CalDataType.Fxform:
+
+                case CalDataType.BinaryPicture:
+                case CalDataType.Binary:
+                case CalDataType.BinaryDocument:
                     {
                         rawDataType = "varbinary(max)";
-                        return SqlDataType.blob;
+                        return SqlDataType.Binary;
                     }
             }
             // Any CalDataType not listed in the switch falls through to nvarchar(max) with logical
             // kind nvarchar.
             rawDataType = "nvarchar(max)";
-            return SqlDataType.nvarchar;
+            return SqlDataType.VarChar;
         }
 
         // SCSC METHOD FUNCTION 13154// SCID FUNCTION 10457:  FUNCTION GetDataTypeBasedOnSqlDataType
@@ -576,7 +540,7 @@ namespace galrarix.Schema.Field
             if (buffer.Length == 0)
             {
                 // An empty or all-whitespace name gives unknow before any other test runs.
-                return SqlDataType.unknow;
+                return SqlDataType.None;
             }
 
             // CHECK TO SEE IF THIS IS AN ACCESS DATE OR TIME DATATYPE OR SIMILAR SQL DATATYPE
@@ -617,7 +581,7 @@ namespace galrarix.Schema.Field
             {
                 // The lists are checked in order and the first match wins, so moving a list
                 // changes which kind a shared name gets.
-                return SqlDataType.nvarchar;
+                return SqlDataType.VarChar;
             }
 
             // LOGICAL DATATYPE TO COVER ALPHANUMERIC DATABASE VENDORS
@@ -626,7 +590,7 @@ namespace galrarix.Schema.Field
             {
                 // SQL 2005 nvarchar(max)
                 // MySQL nvarchar(65535)
-                return SqlDataType.textalpha;
+                return SqlDataType.Char;
             }
 
             // LOGICAL DATATYPE TO COVER ANY_INT SIGNED AND UNSIGNED COMMA
@@ -640,7 +604,7 @@ namespace galrarix.Schema.Field
             {
                 // Signed, unsigned and 64-bit integer names all report int32 here, along with
                 // "byte", "cid" and the serial types.
-                return SqlDataType.int32;
+                return SqlDataType.Integer;
             }
 
             // LOGICAL DATATYPE ADDITIONAL FOR INTERVAL OR DURATION
@@ -649,7 +613,7 @@ namespace galrarix.Schema.Field
             {
                 // Interval and duration units are stored as a whole number, so they also report
                 // int32.
-                return SqlDataType.int32;
+                return SqlDataType.Integer;
             }
 
             // LOGICAL DATATYPE TO COVER ANY FLOAT
@@ -658,28 +622,28 @@ namespace galrarix.Schema.Field
                 "numeric", "float", "binary_float", "real", "single", "double", "double precision", "binary_double",
                 "decimal", "dec", "real", "varnumeric", "decfloat", "double precision", "smalldecimal"}))
             {
-                return SqlDataType.float64;
+                return SqlDataType.Decimal;
             }
 
             // LOGICAL DATATYPE TO COVER MONEY
             if (Strings.MatchFoundInList(buffer, true, new string[]{
                 "currency", "money", "smallmoney"}))
             {
-                return SqlDataType.money;
+                return SqlDataType.Currency;
             }
 
             // LOGICAL DATATYPE TO COVER ANY BOOLEAN
             if (Strings.MatchFoundInList(buffer, true, new string[]{
                 "boolean", "bit", "logical", "bool"}))
             {
-                return SqlDataType.boolean;
+                return SqlDataType.Boolean;
             }
 
             // LOGICAL DATATYPE TO COVER ANY DATES.
             if (Strings.MatchFoundInList(buffer, true, new string[]{
                 "date", "dbdate"}))
             {
-                return SqlDataType.date;
+                return SqlDataType.Date;
             }
 
             // LOGICAL DATATYPE TO COVER ANY TIMESTAMP - 600 800 900 1000
@@ -688,42 +652,42 @@ namespace galrarix.Schema.Field
             {
                 // Timestamps with and without a time zone both report datetime here; only
                 // "datetimeoffset" reaches the offset kind below.
-                return SqlDataType.datetime;
+                return SqlDataType.DateTime;
             }
 
             // LOGICAL DATATYPE TO COVER ANY TIMESTAMP WITH TIME ZONE - 600 1000
             if (Strings.MatchFoundInList(buffer, true, new string[]{
                 "datetimeoffset"}))
             {
-                return SqlDataType.datetimeoffset;
+                return SqlDataType.DateTimeUTC;
             }
 
             // LOGICAL DATATYPE TO COVER SMALLDATETIME - 600 900 1000
             if (Strings.MatchFoundInList(buffer, true, new string[]{
                 "smalldatetime", "seconddate"}))
             {
-                return SqlDataType.smalldatetime;
+                return SqlDataType.DateTimeSmall;
             }
 
             // LOGICAL DATATYPE TO COVER ANY TIMES - 600 900 1000
             if (Strings.MatchFoundInList(buffer, true, new string[]{
                 "time", "dbtime", "utctime", "reltime", "time without time zone", "time with time zone"}))
             {
-                return SqlDataType.time;
+                return SqlDataType.Time;
             }
 
             // MANAGED V600 SPECIAL BINARY DATATYPE BOB BLOBs
             if (Strings.MatchFoundInList(buffer, true, new string[]{
                 "image", "blob", "longblob", "binary", "longbinary", "longvarbinary", "varbinary", "varbyte", "raw", "longraw", "bintext"}))
             {
-                return SqlDataType.blob;
+                return SqlDataType.Binary;
             }
 
             // LOGICAL DATATYPE TO COVER ELEVATOR TIME
             if (Strings.MatchFoundInList(buffer, true, new string[]{
                 "dbtimestamp"}))
             {
-                return SqlDataType.datetime;
+                return SqlDataType.DateTime;
             }
 
             // LOGICAL DATATYPE TO COVER ELEVATOR TIME
@@ -731,7 +695,7 @@ namespace galrarix.Schema.Field
                 "timestamp", "rowversion"}))
             {
                 // SQL SERVER TIMESTAMP
-                return SqlDataType.int32;
+                return SqlDataType.Integer;
             }
 
             // LOGICAL DATATYPE TO COVER ANY GEOGRAPHY
@@ -739,14 +703,14 @@ namespace galrarix.Schema.Field
                 "geography"}))
             {
 
-                return SqlDataType.blob;
+                return SqlDataType.Binary;
             }
 
             // LOGICAL DATATYPE TO COVER ANY GEOMETRY
             if (Strings.MatchFoundInList(buffer, true, new string[]{
                 "geometry"}))
             {
-                return SqlDataType.blob;
+                return SqlDataType.Binary;
             }
            
             // LOGICAL DATATYPE TO COVER GEOMETRY ALPHANUMERICS
@@ -755,21 +719,21 @@ namespace galrarix.Schema.Field
                 "alphanum",
                 "st_geometry", "st_point", "st_pointz"}))
             {
-                return SqlDataType.nvarchar;
+                return SqlDataType.VarChar;
             }
 
             // LOGICAL DATATYPE TO COVER GEOMETRY ALPHANUMERICS
             if (Strings.MatchFoundInList(buffer, true, new string[]{
                 "st_geometry"}))
             {
-                return SqlDataType.textalpha;
+                return SqlDataType.Char;
             }
        
             // LOGICAL DATATYPE TO COVER ANY UNIQUE_GUID 128BITS
             if (Strings.MatchFoundInList(buffer, true, new string[]{
                 "uniqueidentifier", "guid"}))
             {
-                return SqlDataType.guid;
+                return SqlDataType.GUID;
             }
 
             // LOGICAL DATATYPE TO COVER POLYMORPHIC VARIANTS
@@ -778,42 +742,42 @@ namespace galrarix.Schema.Field
             {
                 // The COM placeholder names in this list match here first, so they report nvarchar
                 // rather than the unknow given further down.
-                return SqlDataType.nvarchar;
+                return SqlDataType.VarChar;
             }
 
             // LOGICAL DATATYPE TO COVER ANY XML DATATYPE ALSO XMLTYPE 421
             if (Strings.MatchFoundInList(buffer, true, new string[]{
                 "xml", "xmltype"}))
             {
-                return SqlDataType.xml;
+                return SqlDataType.Xml;
             }
 
             // ORACLE 421 ENUM DATATYPE RETURN NVARCHAR
             if (Strings.MatchFoundInList(buffer, true, new string[]{
                 "enum"}))
             {
-                return SqlDataType.nvarchar;
+                return SqlDataType.VarChar;
             }
 
             // ORACLE 421 ANYDATA DATATYPE RETURN NVARCHAR
             if (Strings.MatchFoundInList(buffer, true, new string[]{
                 "anydata", "bfile"}))
             {
-                return SqlDataType.nvarchar;
+                return SqlDataType.VarChar;
             }
 
             // COM VARIANT PLACEHOLDER DATATYPES RETURN UNKNOWN
             if (Strings.MatchFoundInList(buffer, true, new string[]{
                 "empty", "error", "idispatch", "iunknown"}))
             {
-                return SqlDataType.unknow;
+                return SqlDataType.None;
             }
 
             // LOGICAL DATATYPE TO COVER EXTERNAL ENTITY RETURN NVARCHAR
             if (Strings.MatchFoundInList(buffer, true, new string[]{
                 "lookupdesc"}))
             {
-                return SqlDataType.nvarchar;
+                return SqlDataType.VarChar;
             }
 
             // LOGICAL DATATYPE TO COVER ANYTHING CONTAINING char ANYTIME AS ALPHANUMERIC SMALLEST ENUMERATION
@@ -821,7 +785,7 @@ namespace galrarix.Schema.Field
             {
                 // This substring test is a late catch-all, so it only sees names such as "bpchar"
                 // that none of the exact lists above took.
-                return SqlDataType.nvarchar;
+                return SqlDataType.VarChar;
             }
 
             if (buffer.ToLower().StartsWith("period(")) // period(timestamp with time zone)
@@ -830,33 +794,33 @@ namespace galrarix.Schema.Field
                 // before the plain timestamp test, or it would report datetime.
                 if (buffer.ToLower().Contains("timestamp") && buffer.ToLower().Contains("zone"))
                 {
-                    return SqlDataType.datetimeoffset;
+                    return SqlDataType.DateTimeUTC;
                 }
 
                 if (buffer.ToLower().Contains("timestamp"))
                 {
-                    return SqlDataType.datetime;
+                    return SqlDataType.DateTime;
                 }
 
                 if (buffer.ToLower().Contains("time"))
                 {
-                    return SqlDataType.time;
+                    return SqlDataType.Time;
                 }
 
                 // A "period(" name with no timestamp or time inside reports date.
-                return SqlDataType.date;
+                return SqlDataType.Date;
             }
 
             if (Strings.MatchFoundInList(buffer, true, new string[]{
                 "timestamp_ntz"}))
             {
-                return SqlDataType.datetime;
+                return SqlDataType.DateTime;
             }
 
             if (Strings.MatchFoundInList(buffer, true, new string[]{
                 "timestamp_tz", "timestamp_ltz"}))
             {
-                return SqlDataType.datetimeoffset;
+                return SqlDataType.DateTimeUTC;
             }
 
             // LOGICAL DATATYPE TO COVER ANY CASE UTC TIMESTAMP LEFT AS LAST CATCH BEFORE ELVATOR CATCH.
@@ -865,7 +829,7 @@ namespace galrarix.Schema.Field
                 // The UTC forms are tested before the general datetime prefix test, since
                 // "datetimeutc" also starts with "datetime" and would otherwise report plain
                 // datetime.
-                return SqlDataType.datetimeoffset;
+                return SqlDataType.DateTimeUTC;
             }
 
             // LOGICAL DATATYPE TO COVER ELEVATOR TIME !!
@@ -873,12 +837,12 @@ namespace galrarix.Schema.Field
             if ((buffer.ToLower().StartsWith("datetime")) || (buffer.ToLower().EndsWith("datetime")))
             {
                 // Any other name that starts or ends with "datetime" reports datetime.
-                return SqlDataType.datetime;
+                return SqlDataType.DateTime;
             }
 
 
             // Names that no test recognises report unknow, the same result as an empty name.
-            return SqlDataType.unknow;
+            return SqlDataType.None;
 
         }
     }

@@ -313,7 +313,7 @@ namespace galrarix.Schema.Hierarchy {
         // 50 levels is the limit used to catch a node that contains itself. Past it the whole
         // removal is abandoned and false is returned.
         if (level > 50) {
-          Log.ShowError(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name,
+          Log.ShowError(typeof(List).FullName + "." + MethodBase.GetCurrentMethod().Name,
                         "Recursive loop found in hierarchy");
           return false;
         }
@@ -340,7 +340,7 @@ namespace galrarix.Schema.Hierarchy {
       catch (Exception error) {
         // Any failure is logged and turned into false, which stops the whole removal. Nodes
         // already removed stay removed.
-        Log.ShowError(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, error.Message);
+        Log.ShowError(typeof(List).FullName + "." + MethodBase.GetCurrentMethod().Name, error.Message);
         return false;
       }
       finally {
@@ -424,7 +424,7 @@ namespace galrarix.Schema.Hierarchy {
       }
       // The copy gets a new lock object from its field initializer, and keeps the same ID and code
       // as the source.
-      return (List)Serialize.XmlStringRead(xml, GetType());
+      return (List)Serialize.XmlStringRead(xml, typeof(List));
     }
     #endregion Clone()
 
@@ -740,7 +740,7 @@ namespace galrarix.Schema.Hierarchy {
       try {
         level++;
         if (level > 50) {
-          Log.ShowError(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name,
+          Log.ShowError(typeof(List).FullName + "." + MethodBase.GetCurrentMethod().Name,
                         "Recursive loop found in hierarchy");
           xnode = null;
           xparentNode = null;
@@ -763,7 +763,7 @@ namespace galrarix.Schema.Hierarchy {
         return false;
       }
       catch (Exception error) {
-        Log.ShowError(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, error.Message);
+        Log.ShowError(typeof(List).FullName + "." + MethodBase.GetCurrentMethod().Name, error.Message);
         xnode = null;
         xparentNode = null;
         // An exception is also reported as found with null results, so it ends the search instead
@@ -850,7 +850,7 @@ namespace galrarix.Schema.Hierarchy {
       try {
         level++;
         if (level > 50) {
-          Log.ShowError(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name,
+          Log.ShowError(typeof(List).FullName + "." + MethodBase.GetCurrentMethod().Name,
                         "Recursive loop found in hierarchy");
           xnode = null;
           xparentNode = null;
@@ -902,7 +902,7 @@ namespace galrarix.Schema.Hierarchy {
         return false;
       }
       catch (Exception error) {
-        Log.ShowError(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, error.Message);
+        Log.ShowError(typeof(List).FullName + "." + MethodBase.GetCurrentMethod().Name, error.Message);
         xnode = null;
         xparentNode = null;
         // An exception is turned into found with null results, as in the other recursive finds.
@@ -981,7 +981,7 @@ namespace galrarix.Schema.Hierarchy {
       try {
         level++;
         if (level > 50) {
-          Log.ShowError(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name,
+          Log.ShowError(typeof(List).FullName + "." + MethodBase.GetCurrentMethod().Name,
                         "Recursive loop found in hierarchy");
           // Returns true past the depth limit, so a too-deep branch is skipped silently after
           // logging and the flattening goes on.
@@ -1001,7 +1001,7 @@ namespace galrarix.Schema.Hierarchy {
         return true;
       }
       catch (Exception error) {
-        Log.ShowError(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, error.Message);
+        Log.ShowError(typeof(List).FullName + "." + MethodBase.GetCurrentMethod().Name, error.Message);
         // An exception stops this branch and is passed up as false. Only the recursive calls check
         // that value.
         return false;
@@ -1143,7 +1143,7 @@ namespace galrarix.Schema.Hierarchy {
       try {
         level++;
         if (level > 50) {
-          Log.ShowError(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name,
+          Log.ShowError(typeof(List).FullName + "." + MethodBase.GetCurrentMethod().Name,
                         "Recursive loop found in hierarchy");
           xnode = null;
           xparentNode = null;
@@ -1210,7 +1210,7 @@ namespace galrarix.Schema.Hierarchy {
         return false;
       }
       catch (Exception error) {
-        Log.ShowError(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, error.Message);
+        Log.ShowError(typeof(List).FullName + "." + MethodBase.GetCurrentMethod().Name, error.Message);
         xnode = null;
         xparentNode = null;
         // An exception is also reported as found with null results.
@@ -1277,7 +1277,7 @@ namespace galrarix.Schema.Hierarchy {
       try {
         level++;
         if (level > 50) {
-          Log.ShowError(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name,
+          Log.ShowError(typeof(List).FullName + "." + MethodBase.GetCurrentMethod().Name,
                         "Recursive loop found in field hierarchy");
           return;
         }
@@ -1301,7 +1301,7 @@ namespace galrarix.Schema.Hierarchy {
       catch (Exception error) {
         // An exception ends the loop at this level, so later siblings keep their previous isBroken
         // and links.
-        Log.ShowError(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, error.Message);
+        Log.ShowError(typeof(List).FullName + "." + MethodBase.GetCurrentMethod().Name, error.Message);
       }
       finally {
         level--;
@@ -1334,7 +1334,7 @@ namespace galrarix.Schema.Hierarchy {
         }
       }
       catch (Exception error) {
-        Log.ShowError(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, error.Message);
+        Log.ShowError(typeof(List).FullName + "." + MethodBase.GetCurrentMethod().Name, error.Message);
       }
     }
 
@@ -1344,13 +1344,13 @@ namespace galrarix.Schema.Hierarchy {
     /// <param name="tableItem"></param>
     /// <param name="level"></param>
     /// <param name="parentNode"></param>
-    private void _SyncTableFields(Table.Item tableItem, ref int level, Node parentNode) {
+    private void _SyncTableFields(Schema.Table.Item tableItem, ref int level, Node parentNode) {
       // Points every table node at tableItem and re-resolves fields inside it. isBroken is only
       // ever set to true here, never cleared, so a node once broken stays broken.
       try {
         level++;
         if (level > 50) {
-          Log.ShowError(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name,
+          Log.ShowError(typeof(List).FullName + "." + MethodBase.GetCurrentMethod().Name,
                         "Recursive loop found in field hierarchy");
           return;
         }
@@ -1377,7 +1377,7 @@ namespace galrarix.Schema.Hierarchy {
         }
       }
       catch (Exception error) {
-        Log.ShowError(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, error.Message);
+        Log.ShowError(typeof(List).FullName + "." + MethodBase.GetCurrentMethod().Name, error.Message);
       }
       finally {
         level--;
@@ -1388,7 +1388,7 @@ namespace galrarix.Schema.Hierarchy {
     /// Synchronize the hierarchy.
     /// </summary>
     /// <param name="tableItem"></param>
-    public void SyncTableFields(Table.Item tableItem) {
+    public void SyncTableFields(Schema.Table.Item tableItem) {
       // Works on tableItem.field.hierarchy, not on this instance, and takes no lock.
       try {
         Node tempNode;
@@ -1411,7 +1411,7 @@ namespace galrarix.Schema.Hierarchy {
         }
       }
       catch (Exception error) {
-        Log.ShowError(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, error.Message);
+        Log.ShowError(typeof(List).FullName + "." + MethodBase.GetCurrentMethod().Name, error.Message);
       }
     }
 
@@ -1449,7 +1449,7 @@ namespace galrarix.Schema.Hierarchy {
         }
       }
       catch (Exception error) {
-        Log.ShowError(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, error.Message);
+        Log.ShowError(typeof(List).FullName + "." + MethodBase.GetCurrentMethod().Name, error.Message);
       }
     }
 
@@ -1463,7 +1463,7 @@ namespace galrarix.Schema.Hierarchy {
       try {
         level++;
         if (level > 50) {
-          Log.ShowError(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name,
+          Log.ShowError(typeof(List).FullName + "." + MethodBase.GetCurrentMethod().Name,
                         "Recursive loop found in hierarchy");
           return;
         }
@@ -1488,7 +1488,7 @@ namespace galrarix.Schema.Hierarchy {
       }
       catch (Exception error) {
         // The category of the parent is added to the log to help find which branch failed.
-        Log.ShowError(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, error.Message + "\r\n" + parentNode.category);
+        Log.ShowError(typeof(List).FullName + "." + MethodBase.GetCurrentMethod().Name, error.Message + "\r\n" + parentNode.category);
       }
       finally {
         level--;
@@ -1499,7 +1499,7 @@ namespace galrarix.Schema.Hierarchy {
     /// Synchronize the hierarchy.
     /// </summary>
     /// <param name="tableList"></param>
-    public void Sync(Table.List tableList) {
+    public void Sync(Schema.Table.List tableList) {
       // Re-links tables and fields from tableList and recomputes isBroken for each visited node.
       // Children of broken nodes are skipped and keep their earlier flags.
       try {
@@ -1531,7 +1531,7 @@ namespace galrarix.Schema.Hierarchy {
         }
       }
       catch (Exception error) {
-        Log.ShowError(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, error.Message);
+        Log.ShowError(typeof(List).FullName + "." + MethodBase.GetCurrentMethod().Name, error.Message);
       }
     }
 
@@ -1541,11 +1541,11 @@ namespace galrarix.Schema.Hierarchy {
     /// <param name="tableList"></param>
     /// <param name="level"></param>
     /// <param name="parentNode"></param>
-    private void _SyncRecursive(Table.List tableList, ref int level, Node parentNode) {
+    private void _SyncRecursive(Schema.Table.List tableList, ref int level, Node parentNode) {
       try {
         level++;
         if (level > 50) {
-          Log.ShowError(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name,
+          Log.ShowError(typeof(List).FullName + "." + MethodBase.GetCurrentMethod().Name,
                         "Recursive loop found in hierarchy");
           return;
         }
@@ -1571,7 +1571,7 @@ namespace galrarix.Schema.Hierarchy {
         }
       }
       catch (Exception error) {
-        Log.ShowError(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, error.Message);
+        Log.ShowError(typeof(List).FullName + "." + MethodBase.GetCurrentMethod().Name, error.Message);
       }
       finally {
         level--;

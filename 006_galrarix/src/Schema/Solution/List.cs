@@ -410,12 +410,12 @@ namespace galrarix.Schema.Solution
                     if (module.parent.parent != null)
                     {
                         Schema.Product.Item xProduct = module.parent.parent;
-                        Query.Command.Item xCommand = new Query.Command.Item(Query.Command.QueryMode.externalProc, xProduct.codeUnique, "");
+                        Query.Command.Item xCommand = new Query.Command.Item(Query.QueryMode.Task, xProduct.codeUnique, "");
                         Query.Process pro = new Query.Process(xProduct.core);
 
                         // Result is ignored, so access is not enforced here; the summary says the
                         // caller has already checked the user's access.
-                        pro.Validate(userSessionID, xCommand, Query.ValidLevel.InCache); // -get from cache here 
+                        pro.Validate(userSessionID, xCommand, Query.ValidLevel.Lookup); // -get from cache here 
                     }
 
                 galrarix.Library.Resolver resolver = new Library.Resolver(module.parent.parent);
@@ -441,7 +441,7 @@ namespace galrarix.Schema.Solution
                             folderItem = hierarchyItem.folder;
                             if (folderItem.visible == false && showHiddenItems == false)
                                 continue;
-                            newHierarchyNode = new galrarix.Types.Solution.HierarchyNode(galrarix.Types.Solution.HierarchyCategory.folder, folderItem.ID, folderItem.code, folderItem.description.getText(resolver));
+                            newHierarchyNode = new galrarix.Types.Solution.HierarchyNode(galrarix.Types.Solution.HierarchyCategory.Folder, folderItem.ID, folderItem.code, folderItem.description.getText(resolver));
                             newHierarchyNode.visible = folderItem.visible;
                             newHierarchyNode.iconKey = "FolderClosed";
                             conditionExpression = folderItem.suppressCondition;
@@ -450,13 +450,13 @@ namespace galrarix.Schema.Solution
                             solutionItem = hierarchyItem.solution.item;
                             if (solutionItem.visible == false && showHiddenItems == false)
                                 continue;
-                            newHierarchyNode = new galrarix.Types.Solution.HierarchyNode(galrarix.Types.Solution.HierarchyCategory.solution, solutionItem.ID, solutionItem.code, solutionItem.description.getText(resolver));
+                            newHierarchyNode = new galrarix.Types.Solution.HierarchyNode(galrarix.Types.Solution.HierarchyCategory.Solution, solutionItem.ID, solutionItem.code, solutionItem.description.getText(resolver));
                             newHierarchyNode.visible = solutionItem.visible;
                             newHierarchyNode.iconKey = solutionItem.GetIconKey();
                             // Excel-only items are dropped unless the request comes from Excel;
                             // this runs after the node is built, so the continue simply discards
                             // it.
-                            if (solutionItem.hostEnvironment == Schema.HostEnvironment.OfficeExcel && hostEnvironment != Schema.HostEnvironment.OfficeExcel)
+                            if (solutionItem.hostEnvironment == Schema.Solution.HostEnvironment.OfficeExcel && hostEnvironment != Schema.Solution.HostEnvironment.OfficeExcel)
                                 continue;
 
                             // Item target is chosen in priority order: a process in a module, then
@@ -587,7 +587,7 @@ namespace galrarix.Schema.Solution
                             folderItem = subItem.folder;
                             if (folderItem.visible == false && showHiddenItems == false)
                                 continue;
-                            newHierarchyNode = new galrarix.Types.Solution.HierarchyNode(galrarix.Types.Solution.HierarchyCategory.folder, folderItem.ID, folderItem.code, folderItem.description.getText(resolver));
+                            newHierarchyNode = new galrarix.Types.Solution.HierarchyNode(galrarix.Types.Solution.HierarchyCategory.Folder, folderItem.ID, folderItem.code, folderItem.description.getText(resolver));
                             newHierarchyNode.visible = folderItem.visible;
                             newHierarchyNode.iconKey = "FolderClosed";
                             conditionExpression = folderItem.suppressCondition;
@@ -596,11 +596,11 @@ namespace galrarix.Schema.Solution
                             solutionItem = subItem.solution.item;
                             if (solutionItem.visible == false && showHiddenItems == false)
                                 continue;
-                            newHierarchyNode = new galrarix.Types.Solution.HierarchyNode(galrarix.Types.Solution.HierarchyCategory.solution, solutionItem.ID, solutionItem.code, solutionItem.description.getText(resolver));
+                            newHierarchyNode = new galrarix.Types.Solution.HierarchyNode(galrarix.Types.Solution.HierarchyCategory.Solution, solutionItem.ID, solutionItem.code, solutionItem.description.getText(resolver));
                             newHierarchyNode.visible = solutionItem.visible;
                             newHierarchyNode.iconKey = solutionItem.GetIconKey();
                             // Excel add-in conditional
-                            if (solutionItem.hostEnvironment == HostEnvironment.OfficeExcel && hostEnvironment != Schema.HostEnvironment.OfficeExcel)
+                            if (solutionItem.hostEnvironment == HostEnvironment.OfficeExcel && hostEnvironment != Schema.Solution.HostEnvironment.OfficeExcel)
                                 continue;
 
                             newHierarchyNode.process.serviceCode = "localhost";

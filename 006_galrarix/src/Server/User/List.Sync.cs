@@ -7,8 +7,6 @@ using galrarix.Schema.Product;
 using galrarix.Schema.Table;
 using galrarix.Types.User;
 using galrarix.Types.Writeback;
-using Microsoft.Graph;
-using Renci.SshNet.Messages;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -56,7 +54,7 @@ namespace galrarix.Server.User {
                     return false;
                 }
 
-                galrarix.Library.SecurityAzureAdUserJs azureAdUserJs = galrarix.Library.Security.AzureAdUsersListGet(_syncAzureAdGraphClient);
+                galrarix.Library.SecurityAzureAdUserListJs azureAdUserJs = galrarix.Library.Security.AzureAdUsersListGet(_syncAzureAdGraphClient);
 
                 foreach (galrarix.Library.SecurityAzureAdUserItemJs azureAdUserJsItem in azureAdUserJs.value) {
                     for (int i = this.items.Count - 1; i >= 0; i--) {
@@ -157,7 +155,7 @@ namespace galrarix.Server.User {
 
             errorMessage = "Cannot sync users based on Product " + userProductItem.description.getText();
             galrarix.Schema.Table.Item table = userProductItem.table.specialTables.users;
-            galrarix.Query.Command.Item cmd = new galrarix.Query.Command.Item(QueryMode.Table, userProductItem.codeUnique, table.code);
+            galrarix.Query.Command.Item cmd = new galrarix.Query.Command.Item(QueryMode.Detail, userProductItem.codeUnique, table.code);
             galrarix.Query.Process process = new galrarix.Query.Process(_core);
             process._userSync = true;
 
@@ -167,13 +165,13 @@ namespace galrarix.Server.User {
                 table.@field.hierarchy.Sync(userProductItem.table);
                 foreach (Node node in table.@field.hierarchy.nodes) {
                     ix++;
-                    if ((node.category == Category.Field) && node.@field.item.visible) {
+                    if ((node.category == galrarix.Schema.Hierarchy.Category.Field) && node.@field.item.visible) {
                         if (ix == 1) {
                             inull = ix;
                         } else {
                             inull = 0;
                         }
-                        cmd.output.Add(new OutputItem("/" + node.@field.item.code, OutputFunction.Null, inull));
+                        cmd.output.Add(new OutputItem("/" + node.@field.item.code, OutputFunction.None, inull));
                     }
                 }
             }
@@ -181,7 +179,7 @@ namespace galrarix.Server.User {
                 errorMessage = errorMessage + " because there are no users defined in the Datamodel";
                 return false;
             }
-            process.Validate(userSessionID, cmd, ValidLevel.Save);
+            process.Validate(userSessionID, cmd, ValidLevel.All);
 
             if (userProductItem.superField.active) {
                 string text = userProductItem.superField.item.behaviour.filter.defaultValue1;
@@ -189,7 +187,7 @@ namespace galrarix.Server.User {
                 cmd.filter.Add(new FilterItem(userProductItem.superField.item.code, FilterOperator.Equal, text));
             }
 
-            if (!process.Validate(userSessionID, cmd, ValidLevel.Full)) {
+            if (!process.Validate(userSessionID, cmd, ValidLevel.All)) {
                 errorMessage = errorMessage + cmd.status.message;
                 return false;
             }
@@ -254,7 +252,7 @@ namespace galrarix.Server.User {
                 }
 
                 Guid userSessionID;
-                if (SessionCreate(this._syncDefaultUserItem.code, defaultUseritem.password, 1, App.AppID.MultiTouchStandard, "", "", "", out Details userDetails)) {
+                if (SessionCreate(this._syncDefaultUserItem.code, defaultUseritem.password, 1, App.AppID.Service, "", "", "", out galrarix.Types.User.Details userDetails)) {
                     userSessionID = userDetails.userSessionID;
                 } else {
                     galrarix.Debug.Log.EventLog(EventLogEntryType.Error, this.GetType().FullName + "." + MethodInfo.GetCurrentMethod().Name + "\r\nFailed to create session");
@@ -262,9 +260,9 @@ namespace galrarix.Server.User {
                 }
 
                 galrarix.WriteBack.Generic writeResponse = new galrarix.WriteBack.Generic(_core);
-                galrarix.Query.Command.Item cmd = new galrarix.Query.Command.Item(QueryMode.RecordView, userProductItem.codeUnique, table.code);
+                galrarix.Query.Command.Item cmd = new galrarix.Query.Command.Item(QueryMode.Detail, userProductItem.codeUnique, table.code);
                 galrarix.Query.Process process = new galrarix.Query.Process(_core);
-                process.Validate(userSessionID, cmd, ValidLevel.Save);
+                process.Validate(userSessionID, cmd, ValidLevel.All);
 
                 if (userProductItem.superField.active) {
                     string text = userProductItem.superField.item.behaviour.filter.defaultValue1;
@@ -278,13 +276,13 @@ namespace galrarix.Server.User {
                 bool isSha256Hash = false;
                 foreach (Node node in table.@field.hierarchy.nodes) {
                     ix++;
-                    if ((node.category == Category.Field) && (node.@field != null) && (node.@field.item != null) && node.@field.item.visible) {
+                    if ((node.category == galrarix.Schema.Hierarchy.Category.Field) && (node.@field != null) && (node.@field.item != null) && node.@field.item.visible) {
                         if (ix == 1) {
                             inull = ix;
                         } else {
                             inull = 0;
                         }
-                        cmd.output.Add(new OutputItem("/" + node.@field.item.code, OutputFunction.Null, inull));
+                        cmd.output.Add(new OutputItem("/" + node.@field.item.code, OutputFunction.None, inull));
                         if (node.@field.item.comment.Contains("<WritebackPasswordSHA256>")) {
                             isSha256Hash = true;
                         }
