@@ -11,7 +11,6 @@ using galrarix.Query.Data;
 using System.IO;
 using static galrarix.Schema.CustomField.Main.CusF_COL_TYPE;
 using System.Security.Policy;
-using static Jint.Runtime.Debugger.DebugInformation;
 using static System.Net.Mime.MediaTypeNames;
 
 using galrarix.Query.Command.Objects;

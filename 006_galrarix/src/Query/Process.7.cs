@@ -6,14 +6,11 @@ using System.Security.Permissions;
 using System.Security.Principal;
 using System.Windows.Forms;
 
-using galrarix.Schema.Build;
-using galrarix.Schema.Grid;
 using galrarix.Query.Data;
 using galrarix.Query.Command;
 using galrarix.Query.Command.Objects;
 using galrarix.Query.Status;
 using galrarix.Library;
-using galrarix.Interfaces;
 using galrarix.Eval;
 
 

@@ -6,22 +6,8 @@ using Newtonsoft.Json;
 
 namespace galrarix.Query
 {
-	public class Process
+	public partial class Process
 	{
-		//internal objects
-		public galrarix.Core _core;
-		public galrarix.Library.Resolver _resolver;
-		public Eval.opCode _evalResult;
-		public bool testMode = false;
-
-		public string _restUsid;
-
-		//expression support objects
-		public ProcessReportRows	_reportRows = null;
-		public Eval.Evaluator	_evaluator;
-
-		//expression private data objects
-		public ProcessEvalSharedObjects _evalSharedObjects;
 		private void _ReadRowsTransposeData(int colStart, Command.Item queryItem, Command.Objects.MainDetails queryMainDetails)
 		{
 			try

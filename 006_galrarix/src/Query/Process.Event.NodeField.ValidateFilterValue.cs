@@ -4,8 +4,6 @@ using System.Reflection;
 using galrarix.Library;
 using galrarix.Schema.Field;
 
-using static galrarix.Schema.Field.SchemaCoreField;
-using static galrarix.Schema.Field.SchemaCore;
 using static galrarix.Query.Command;
 using static galrarix.Library.Data;
 using static galrarix.Library.Strings;

@@ -1,4 +1,3 @@
-using Jint.Native.Object;
 using galrarix.Library;
 using galrarix.Query.Command;
 using galrarix.Query.Command.Objects;

@@ -8,7 +8,6 @@ using System.Web;
 using System.Web.Configuration;
 
 using galrarix.Types;
-using galrarix.Data;
 using galrarix.Schema;
 
 using System.Data;

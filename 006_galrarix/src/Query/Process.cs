@@ -11,7 +11,6 @@ using galrarix.Query.Command;
 using galrarix.Query.Command.Objects;
 using galrarix.Query.Data;
 using galrarix.SellarenlisedQuery;
-using galrarix.SellarenlisedQuery.Filter;
 using Newtonsoft.Json;
 using galrarix.Query.Library;
 namespace galrarix.Query

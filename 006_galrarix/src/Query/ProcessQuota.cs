@@ -3,27 +3,15 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 
-using galrarix.common.library;
 using galrarix.Server;
 using galrarix.Server.UserGroup;
-using galrarix.Parameter;
-using galrarix.Globals;
 using Newtonsoft.Json;
 using System.Dynamic;
 using System.Data.Sql;
-using galrarix.custom;
-using galrarix.Literal;
-using galrarix.custom.administration;
-using galrarix.Data;
-using galrarix.Html;
 using galrarix.Types;
-using galrarix.field;
 using galrarix.Query;
 using galrarix.Query.Command;
-using galrarix.ExpressionParser;
-using galrarix.Query.Command.FunctionSupport;
 using galrarix.Eval;
-using Jint.Native.Object;
 using galrarix.Library;
 using static System.Collections.Specialized.BitVector32;
 

@@ -7,7 +7,6 @@ using galrarix.Query.Data;
 using galrarix.Query.Status;
 using galrarix.Schema.Response;
 using Client = galrarix.Client;
-using DEBUG = galrarix.Client.Debug;
 
 namespace galrarix.Query
 {

@@ -5,7 +5,6 @@ using galrarix.Query.Command;
 using galrarix.Query.Data;
 using galrarix.Query.Status;
 using galrarix.Schema.Response;
-using DEBUG = galrarix.Client.Debug;
 
 
 namespace galrarix.Query

@@ -3,12 +3,8 @@ using System.Diagnostics;
 using System.Reflection;
 using System.Web;
 using galrarix.Library;
-using galrarix.Library.Sql;
-using galrarix.Library.Statics;
 using galrarix.Query.Command;
 using galrarix.Query.Status;
-using galrarix.Types.Data.Sql;
-using galrarix.Library.Sql.WinSql;
 using Newtonsoft.Json;
 using System.Text;
 

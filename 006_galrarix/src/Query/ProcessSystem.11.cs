@@ -14,18 +14,8 @@ using galrarix.Query.Status;
 
 namespace galrarix.Query
 {
-    public class ProcessSystem
+    public partial class ProcessSystem
     {
-
-        #region "---[VARIABLES]---"
-        public galrarix.Core _core;
-        public Query.Process _process;
-        public galrarix.Library.Resolver _resolver;
-        public ProcessEvalSharedObjects _evalSharedObjects;
-        public galrarix.Eval.Evaluator _evaluator;
-        public galrarix.Eval.opCode _evalResult;
-
-        #endregion
 
         #region "---[META]---"
 

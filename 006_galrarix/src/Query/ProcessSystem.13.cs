@@ -5,17 +5,10 @@ using System.IO;
 using System.IO.Compression;
 using System.Web;
 using System.Windows.Forms;
-using galrarix.API.Connector;
-using galrarix.API.Experiment;
-using galrarix.API.Message;
 using galrarix.Library;
-using galrarix.Library.Action;
-using galrarix.Library.System;
-using galrarix.Message;
 using galrarix.Query;
 using galrarix.Query.Command;
 using galrarix.Query.Data;
-using MQTTnet;
 
 namespace galrarix.Query
 {

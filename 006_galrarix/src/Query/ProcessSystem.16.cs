@@ -16,22 +16,12 @@ using galrarix.Query.Status;
 using galrarix.Types.Scheduler;
 using galrarix.Query.Command;
 using galrarix.Eval;
-using galrarix.Eval.JavaScript;
-using galrarix.Eval.MsSql;
-using galrarix.Eval.PostgreSql;
 using galrarix.Query.Library;
 using galrarix.Query.Command.Objects;
 using galrarix.Query.Data;
 using galrarix.Schema.Product;
 using galrarix.Schema.Table;
 using galrarix.Types;
-using galrarix.Types.Gateway;
-using galrarix.Types.ApiPersistence;
-using galrarix.Types.Account.Mq;
-using galrarix.Types.Account;
-using galrarix.Types.Writeback.Agent;
-using galrarix.Types.Writeback.Lookup;
-using galrarix.Types.Language;
 
 using galrarix.WriteBack;
 

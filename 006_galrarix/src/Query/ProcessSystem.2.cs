@@ -6,21 +6,17 @@ using System.Reflection;
 using System.Text;
 
 using galrarix.Query.Library;
-using galrarix.Query.Output;
 using galrarix.Query.Command.Objects;
 using Objects = galrarix.Query.Command.Objects;
 using galrarix.Query.Data;
 using galrarix.Query.Sql;
-using Cache = galrarix.Query.Library.App;
 
 using galrarix.Query.Publish;
-using galrarix.Query.Report;
 #endregion
 
 
 namespace galrarix.Query {
-	public class ProcessSystem {
-		public Core _core;
+	public partial class ProcessSystem {
 
 		#region Section M
 		#region 2023

@@ -1,17 +1,9 @@
 using galrarix;
 using galrarix.Eval;
-using galrarix.Eval.Execute;
 using galrarix.Library;
 using galrarix.Query.Command.Objects;
-using galrarix.Query.Display;
-using galrarix.Query.Schema.Extract;
-using galrarix.Schema.DataObject;
-using galrarix.Schema.Its;
-using galrarix.Schema.Query;
 using galrarix.Schema.State;
-using galrarix.Schema.User;
 using galrarix.Types;
-using galrarix.Validator;
 using Newtonsoft.Json;
 using System;
 

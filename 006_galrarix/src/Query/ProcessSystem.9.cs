@@ -15,17 +15,14 @@ using galrarix.Query.Command;
 using galrarix.Query.Status;
 using galrarix.Query.Library;
 using galrarix.Query.Data;
-using galrarix.Query.Output;
-using ots = galrarix.Query.Output.Transformation;
 using galrarix.Library;
 using sd = System.Collections.Specialized;
 using objects = galrarix.Query.Command.Objects;
 
 namespace galrarix.Query
 {
-	public class ProcessSystem
+	public partial class ProcessSystem
 	{
-		public Core _core;
 
 		#region Ldap
 

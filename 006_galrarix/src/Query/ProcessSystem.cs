@@ -1,15 +1,7 @@
-using md.Data;
 using galrarix.Eval;
 using galrarix.Library;
-using galrarix.Query.Batch;
 using galrarix.Types;
-using Microsoft.Graph;
-using Microsoft.Graph.Models;
 using Microsoft.Win32;
-using MQTTnet.Packets;
-using Renci.SshNet;
-using Renci.SshNet.Security;
-using Spire.Xls;
 using System;
 using System.Collections.Concurrent;
 using System.Data.SqlClient;
@@ -17,8 +9,6 @@ using System.Diagnostics;
 using System.Diagnostics.Eventing.Reader;
 using System.Net.NetworkInformation;
 using System.Security.Principal;
-using static galrarix.Query.Batch.Objects;
-using static Spire.Xls.TreeProperties;
 
 namespace galrarix.Query
 {

@@ -9,10 +9,6 @@ namespace galrarix.Query
 {
     public partial class ProcessSystem
     {
-        public galrarix.Core _core;
-        public Process _process;
-        public galrarix.Library.Resolver _resolver;
-
         /// <summary>
         /// Builds one insert statement per filter and per output field of the chosen published
         /// report. The statements are spliced into the prepared command at the [_sqlInsertBlock]

@@ -1,9 +1,7 @@
 using System;
 
-using galrarix.Database;
 using galrarix.Schema;
 using galrarix.Schema.Field;
-using galrarix.Schema.Relation;
 using galrarix.Query;
 using galrarix.Query.Command;
 using galrarix.Query.Data;

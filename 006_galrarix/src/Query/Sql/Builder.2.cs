@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Reflection;
-using galrarix.Query.Filter;
 using galrarix.Connection.Template;
 
 namespace galrarix.Query.Sql

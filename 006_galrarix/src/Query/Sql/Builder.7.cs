@@ -1,12 +1,7 @@
 using galrarix.Library;
 using galrarix.Query.Library;
-using galrarix.Query.Sql.Library;
-using galrarix.Query.Sql.Library.Enums;
 using galrarix.Query.Command;
-using galrarix.Query.Command.Enums;
 using galrarix.Query.Command.Objects;
-using galrarix.Query.Library.Enums;
-using galrarix.Query.Library.Objects;
 using System;
 using System.Data.SqlTypes;
 using System.Linq;

@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using System.Linq;
 using System.Reflection;
-using EasyXls = Spire.Xls;
 using galrarix.Library;
 using galrarix.Schema;
 using galrarix.Schema.Field;
@@ -10,13 +9,6 @@ using galrarix.Query.Command;
 using galrarix.Query.Status;
 using galrarix.Library.Resolver.Item;
 using galrarix.Query.Command.Objects;
-using galrarix.Query.Command.Output;
-using galrarix.Query.Command.Output.Field;
-using galrarix.Query.Command.Attribute;
-using galrarix.Query.Assembly;
-using galrarix.Query.Assembly.Items;
-using galrarix.Query.Tree;
-using galrarix.Types.Control;
 using galrarix.Server;
 
 namespace galrarix.Query.Sql {

@@ -6,7 +6,6 @@ using galrarix.Query.Command;
 using galrarix.Query.Data;
 using galrarix.Query.Command.Objects;
 using galrarix.Query.Status;
-using galrarix.Query.Status.Objects;
 using galrarix.Query.Library;
 
 namespace galrarix.Query.Sql

@@ -13,7 +13,6 @@ using System.Xml.Serialization;
 using System.Security.Cryptography;
 using System.Net.Mail;
 using galrarix.Server;
-using galrarix.StandardFunctions;
 using System.Web.UI.WebControls;
 using System.Web;
 
