@@ -9,14 +9,12 @@ using galrarix.Query.Command;
 using galrarix.Query.Data;
 
 using System.IO;
-using static galrarix.Schema.CustomField.Main.CusF_COL_TYPE;
 using System.Security.Policy;
 using static System.Net.Mime.MediaTypeNames;
 
 using galrarix.Query.Command.Objects;
 using ItemDetailsOutputFilter = galrarix.Query.Command.Objects.ItemDetailsOutputFilter;
 using galrarix.Query.Library;
-using galrarix.Schema.Process.Module;
 using System.CodeDom;
 using static galrarix.Query.Command.FilterList;
 using static galrarix.Schema.Field.Item;

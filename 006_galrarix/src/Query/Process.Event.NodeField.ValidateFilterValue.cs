@@ -4,7 +4,7 @@ using System.Reflection;
 using galrarix.Library;
 using galrarix.Schema.Field;
 
-using static galrarix.Query.Command;
+using galrarix.Query.Command;
 using static galrarix.Library.Data;
 using static galrarix.Library.Strings;
 using static galrarix.Query.Library.Filter;

@@ -7,7 +7,6 @@ using galrarix.Schema;
 using galrarix.Schema.Field;
 using galrarix.Query.Command;
 using galrarix.Query.Status;
-using galrarix.Library.Resolver.Item;
 using galrarix.Query.Command.Objects;
 using galrarix.Server;
 
