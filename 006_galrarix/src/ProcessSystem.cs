@@ -486,7 +486,7 @@ namespace galrarix
 
           for (int looper = 0; looper < 300000; looper++)
           {
-            if (Strings.FindBlockXml(nodeStart, ref bufferText, ref valueTemp, ref innerText))
+            if (Strings.FindBlockXml(nodeStart, ref bufferText, out valueTemp, out innerText))
             {
               if (nodeStart.Equals("<Folder>") == false)
               {
@@ -510,21 +510,21 @@ namespace galrarix
                 }
               }
 
-              if (Strings.FindBlockXml(nodeStart, ref bufferText, ref valueTemp, ref innerText))
+              if (Strings.FindBlockXml(nodeStart, ref bufferText, out valueTemp, out innerText))
               {
                 innerText = nodeStart + innerText + nodeStart.Replace("<", "</") + ">";
               }
               else
               {
                 nodeStart = nodeEnd;
-                if (Strings.FindBlockXml(nodeStart, ref bufferText, ref valueTemp, ref innerText))
+                if (Strings.FindBlockXml(nodeStart, ref bufferText, out valueTemp, out innerText))
                 {
                   innerText = nodeStart + innerText + nodeStart.Replace("<", "</") + ">";
                 }
                 else
                 {
                   nodeStart = "<Polygon";
-                  if (Strings.FindBlockXml(nodeStart, ref bufferText, ref valueTemp, ref innerText))
+                  if (Strings.FindBlockXml(nodeStart, ref bufferText, out valueTemp, out innerText))
                   {
                     innerText = "<Placemark>" + innerText + "</Placemark>";
                   }
@@ -539,7 +539,7 @@ namespace galrarix
             bufferText = Strings.ReplaceFirst(bufferText, valueTemp, "");
 
             name = "";
-            if (Strings.FindBlock(true, "<name>", "</name>", ref innerText, ref valueTemp, ref text))
+            if (Strings.FindBlock(true, "<name>", "</name>", ref innerText, out valueTemp, out text))
             {
               innerText = Strings.ReplaceFirst(innerText, valueTemp, "");
               name = galrarix.Library.Data.XmlDecode(text.Trim());
@@ -552,7 +552,7 @@ namespace galrarix
             int visibilityWhere = innerText.IndexOf("<visibility>");
             if ((visibilityWhere > 0)
               && (visibilityWhere < innerText.IndexOf("<Placemark"))
-              && Strings.FindBlock(true, "<visibility>", "</visibility>", ref innerText, ref valueTemp, ref visibility))
+              && Strings.FindBlock(true, "<visibility>", "</visibility>", ref innerText, out valueTemp, out visibility))
             {
               if (galrarix.Library.Data.IsYes(visibility))
               {
@@ -640,14 +640,14 @@ namespace galrarix
               if (hasGroundOverlays
                 && placemarkOrGround == "GroundOverlay")
               {
-                if (!Strings.FindBlock(true, "<GroundOverlay", "</GroundOverlay>", ref innerText, ref valueTemp, ref bulkText))
+                if (!Strings.FindBlock(true, "<GroundOverlay", "</GroundOverlay>", ref innerText, out valueTemp, out bulkText))
                 {
                   placemarkOrGround = "Placemark";
                 }
                 else
                 {
                   innerText = Strings.ReplaceFirst(innerText, valueTemp, "");
-                  if (Strings.FindBlock(true, "<href>", "</href>", ref bulkText, ref valueTemp, ref value))
+                  if (Strings.FindBlock(true, "<href>", "</href>", ref bulkText, out valueTemp, out value))
                   {
                     pointImageUrl = galrarix.Library.Data.XmlDecode(value.Trim());
                     if (pointImageUrl.StartsWith("http:") && pointImageUrl.Contains(".google.com"))
@@ -655,23 +655,23 @@ namespace galrarix
                       pointImageUrl = Strings.ReplaceFirst(pointImageUrl, "http:", "https:");
                     }
                   }
-                  if (Strings.FindBlock(true, "<LatLonBox", "</LatLonBox>", ref bulkText, ref valueTemp, ref value))
+                  if (Strings.FindBlock(true, "<LatLonBox", "</LatLonBox>", ref bulkText, out valueTemp, out value))
                   {
                     location = "{ north: [n], south:[s], east:[e], west:[w] }";
                     string locationXml = value;
-                    if (Strings.FindBlock(true, "<north>", "</north>", ref locationXml, ref valueTemp, ref value))
+                    if (Strings.FindBlock(true, "<north>", "</north>", ref locationXml, out valueTemp, out value))
                     {
                       location = location.Replace("[n]", value);
                     }
-                    if (Strings.FindBlock(true, "<south>", "</south>", ref locationXml, ref valueTemp, ref value))
+                    if (Strings.FindBlock(true, "<south>", "</south>", ref locationXml, out valueTemp, out value))
                     {
                       location = location.Replace("[s]", value);
                     }
-                    if (Strings.FindBlock(true, "<east>", "</east>", ref locationXml, ref valueTemp, ref value))
+                    if (Strings.FindBlock(true, "<east>", "</east>", ref locationXml, out valueTemp, out value))
                     {
                       location = location.Replace("[e]", value);
                     }
-                    if (Strings.FindBlock(true, "<west>", "</west>", ref locationXml, ref valueTemp, ref value))
+                    if (Strings.FindBlock(true, "<west>", "</west>", ref locationXml, out valueTemp, out value))
                     {
                       location = location.Replace("[w]", value);
                     }
@@ -692,10 +692,10 @@ namespace galrarix
                   int polygonStart = innerText.IndexOf("<Polygon>");
                   if ((multiGeoEnd < placeEnd) && multiGeoEnd >= 0 && polygonStart < placeEnd)
                   {
-                    if (Strings.FindBlock(true, "<Polygon", "</Polygon>", ref innerText, ref polygonBlock, ref value))
+                    if (Strings.FindBlock(true, "<Polygon", "</Polygon>", ref innerText, out polygonBlock, out value))
                     {
                       innerText = Strings.ReplaceFirst(innerText, polygonBlock, "");
-                      if (Strings.FindBlock(true, "<Placemark", "<MultiGeometry", ref innerText, ref valueTemp, ref bulkText))
+                      if (Strings.FindBlock(true, "<Placemark", "<MultiGeometry", ref innerText, out valueTemp, out bulkText))
                       {
                         bulkText += polygonBlock;
                       }
@@ -706,11 +706,11 @@ namespace galrarix
                     }
                     else
                     {
-                      if (Strings.FindBlock(true, "<MultiGeometry", "</MultiGeometry>", ref innerText, ref valueTemp, ref value))
+                      if (Strings.FindBlock(true, "<MultiGeometry", "</MultiGeometry>", ref innerText, out valueTemp, out value))
                       {
                         innerText = Strings.ReplaceFirst(innerText, valueTemp, "");
                       }
-                      if (Strings.FindBlock(true, "<Placemark", "</Placemark>", ref innerText, ref valueTemp, ref bulkText))
+                      if (Strings.FindBlock(true, "<Placemark", "</Placemark>", ref innerText, out valueTemp, out bulkText))
                       {
                         innerText = Strings.ReplaceFirst(innerText, valueTemp, "");
                         continue;
@@ -723,7 +723,7 @@ namespace galrarix
                   }
                   else
                   {
-                    if (Strings.FindBlock(true, "<Placemark", "</Placemark>", ref innerText, ref valueTemp, ref bulkText))
+                    if (Strings.FindBlock(true, "<Placemark", "</Placemark>", ref innerText, out valueTemp, out bulkText))
                     {
                       innerText = Strings.ReplaceFirst(innerText, valueTemp, "");
                     }
@@ -735,7 +735,7 @@ namespace galrarix
                 }
                 else
                 {
-                  if (Strings.FindBlock(true, "<Placemark", "</Placemark>", ref innerText, ref valueTemp, ref bulkText))
+                  if (Strings.FindBlock(true, "<Placemark", "</Placemark>", ref innerText, out valueTemp, out bulkText))
                   {
                     innerText = Strings.ReplaceFirst(innerText, valueTemp, "");
                   }
@@ -748,10 +748,10 @@ namespace galrarix
               rowNumber++;
 
               mapLocation = folder;
-              if (Strings.FindBlock(true, "<name>", "</", ref bulkText, ref valueTemp, ref value))
+              if (Strings.FindBlock(true, "<name>", "</", ref bulkText, out valueTemp, out value))
               {
                 label = galrarix.Library.Data.XmlDecode(value.Trim());
-                if (label.Contains("<openparen") && Strings.FindBlock(true, "<openparen>", "<closeparen>", ref label, ref valueTemp, ref value) && value.Length > 0)
+                if (label.Contains("<openparen") && Strings.FindBlock(true, "<openparen>", "<closeparen>", ref label, out valueTemp, out value) && value.Length > 0)
                 {
                   label = value;
                 }
@@ -761,10 +761,10 @@ namespace galrarix
                 }
               }
 
-              if (Strings.FindBlock(true, "<ExtendedData>", "</ExtendedData>", ref bulkText, ref valueTemp, ref value))
+              if (Strings.FindBlock(true, "<ExtendedData>", "</ExtendedData>", ref bulkText, out valueTemp, out value))
               {
                 other = value;
-                if (Strings.FindBlock(true, "<SchemaData", "</SchemaData>", ref bulkText, ref valueTemp, ref value))
+                if (Strings.FindBlock(true, "<SchemaData", "</SchemaData>", ref bulkText, out valueTemp, out value))
                 {
                   other = Strings.MidZ(value, value.IndexOf(">") + 1, value.Length).Replace("\t", "");
                   if (other.StartsWith("\n"))
@@ -774,7 +774,7 @@ namespace galrarix
                 }
 
               }
-              if (Strings.FindBlock(true, "<visibility>", "</visibility>", ref bulkText, ref valueTemp, ref value))
+              if (Strings.FindBlock(true, "<visibility>", "</visibility>", ref bulkText, out valueTemp, out value))
               {
                 if (galrarix.Library.Data.IsYes(value))
                 {
@@ -786,14 +786,14 @@ namespace galrarix
                 }
               }
 
-              if (Strings.FindBlock(true, "<styleUrl>", "</styleUrl>", ref bulkText, ref valueTemp, ref value))
+              if (Strings.FindBlock(true, "<styleUrl>", "</styleUrl>", ref bulkText, out valueTemp, out value))
               {
                 styleUrl = galrarix.Library.Data.XmlDecode(Strings.ReplaceFirst(value.Trim(), "#", ""));
-                if (!Strings.FindBlock(true, "<Style id=\"" + styleUrl + "\"", "</Style>", ref opensWith, ref valueTemp, ref styleUrlText)
-                  && Strings.FindBlock(true, "<StyleMap id=\"" + styleUrl + "\"", "</StyleMap>", ref opensWith, ref valueTemp, ref value))
+                if (!Strings.FindBlock(true, "<Style id=\"" + styleUrl + "\"", "</Style>", ref opensWith, out valueTemp, out styleUrlText)
+                  && Strings.FindBlock(true, "<StyleMap id=\"" + styleUrl + "\"", "</StyleMap>", ref opensWith, out valueTemp, out value))
                 {
                   styleUrlText = value;
-                  if (Strings.FindBlock(true, "<styleUrl", "</styleUrl>", ref styleUrlText, ref valueTemp, ref value))
+                  if (Strings.FindBlock(true, "<styleUrl", "</styleUrl>", ref styleUrlText, out valueTemp, out value))
                   {
                     styleUrl = galrarix.Library.Data.XmlDecode(Strings.ReplaceFirst(value.Trim().Replace(">", ""), "#", ""));
 
@@ -802,9 +802,9 @@ namespace galrarix
                 }
                 if (styleUrlText.Length > 0)
                 {
-                  if (Strings.FindBlock(true, "<LineStyle", "</LineStyle>", ref styleUrlText, ref valueTemp, ref lineStyle))
+                  if (Strings.FindBlock(true, "<LineStyle", "</LineStyle>", ref styleUrlText, out valueTemp, out lineStyle))
                   {
-                    if (Strings.FindBlock(true, "<color>", "</color>", ref lineStyle, ref valueTemp, ref value))
+                    if (Strings.FindBlock(true, "<color>", "</color>", ref lineStyle, out valueTemp, out value))
                     {
                       if (styles.Length > 0)
                       {
@@ -813,7 +813,7 @@ namespace galrarix
                       value = value.Trim();
                       styles = styles + "strokeColor:\"#" + Strings.MidZ(value, 6, 2) + Strings.MidZ(value, 4, 2) + Strings.MidZ(value, 2, 2) + "\"";
                     }
-                    if (Strings.FindBlock(true, "<width>", "</width>", ref lineStyle, ref valueTemp, ref value))
+                    if (Strings.FindBlock(true, "<width>", "</width>", ref lineStyle, out valueTemp, out value))
                     {
                       if (styles.Length > 0)
                       {
@@ -822,9 +822,9 @@ namespace galrarix
                       styles = styles + "strokeWeight:" + value.Trim();
                     }
                   }
-                  if (Strings.FindBlock(true, "<PolyStyle", "</PolyStyle>", ref styleUrlText, ref valueTemp, ref lineStyle))
+                  if (Strings.FindBlock(true, "<PolyStyle", "</PolyStyle>", ref styleUrlText, out valueTemp, out lineStyle))
                   {
-                    if (Strings.FindBlock(true, "<color>", "</color>", ref lineStyle, ref valueTemp, ref value))
+                    if (Strings.FindBlock(true, "<color>", "</color>", ref lineStyle, out valueTemp, out value))
                     {
                       if (styles.Length > 0)
                       {
@@ -834,9 +834,9 @@ namespace galrarix
                       styles = styles + "fillColor:\"#" + Strings.MidZ(value, 6, 2) + Strings.MidZ(value, 4, 2) + Strings.MidZ(value, 2, 2) + "\"";
                     }
                   }
-                  if (Strings.FindBlock(true, "<IconStyle", "</IconStyle>", ref styleUrlText, ref valueTemp, ref lineStyle))
+                  if (Strings.FindBlock(true, "<IconStyle", "</IconStyle>", ref styleUrlText, out valueTemp, out lineStyle))
                   {
-                    if (Strings.FindBlock(true, "<href>", "</href>", ref lineStyle, ref valueTemp, ref value))
+                    if (Strings.FindBlock(true, "<href>", "</href>", ref lineStyle, out valueTemp, out value))
                     {
                       pointImageUrl = galrarix.Library.Data.XmlDecode(value.Trim());
                       if (pointImageUrl.Contains("wht-blank_maps.png"))
@@ -844,7 +844,7 @@ namespace galrarix
                         pointImageUrl = "";
                       }
                     }
-                    if (Strings.FindBlock(true, "<color>", "</color>", ref lineStyle, ref valueTemp, ref value))
+                    if (Strings.FindBlock(true, "<color>", "</color>", ref lineStyle, out valueTemp, out value))
                     {
                       value = value.Trim();
                       iconColor = "#" + Strings.MidZ(value, 6, 2) + Strings.MidZ(value, 4, 2) + Strings.MidZ(value, 2, 2);
@@ -855,9 +855,9 @@ namespace galrarix
 
               if (location.Length == 0)
               {
-                if (Strings.FindBlock(true, "<Point", "</Point>", ref bulkText, ref valueTemp, ref value))
+                if (Strings.FindBlock(true, "<Point", "</Point>", ref bulkText, out valueTemp, out value))
                 {
-                  if (Strings.FindBlock(true, "<coordinates>", "</coordinates>", ref bulkText, ref valueTemp, ref value))
+                  if (Strings.FindBlock(true, "<coordinates>", "</coordinates>", ref bulkText, out valueTemp, out value))
                   {
                     value = Strings.MidZ(value, 0, value.LastIndexOf(","));
                     location = "{lat:" + Strings.MidZ(value, value.IndexOf(",") + 1, 100) + ",lng:" + Strings.MidZ(value, 0, value.IndexOf(",")) + "}";
@@ -867,23 +867,23 @@ namespace galrarix
               }
               if (location.Length == 0)
               {
-                if (Strings.FindBlock(true, "<Polygon", "</Polygon>", ref bulkText, ref valueTemp, ref value))
+                if (Strings.FindBlock(true, "<Polygon", "</Polygon>", ref bulkText, out valueTemp, out value))
                 {
                   string polygonText = value;
-                  if (Strings.FindBlock(true, "<outerBoundaryIs", "</outerBoundaryIs>", ref polygonText, ref valueTemp, ref value))
+                  if (Strings.FindBlock(true, "<outerBoundaryIs", "</outerBoundaryIs>", ref polygonText, out valueTemp, out value))
                   {
                     string ringText = value;
-                    if (Strings.FindBlock(true, "<coordinates>", "</coordinates>", ref ringText, ref valueTemp, ref value))
+                    if (Strings.FindBlock(true, "<coordinates>", "</coordinates>", ref ringText, out valueTemp, out value))
                     {
                       location = galrarix.Library.Data.ValGeoLinearRingToLatLngJson(value);
                       if (location.Length > 0)
                       {
                         type = "Polygon";
                       }
-                      if (Strings.FindBlock(true, "<innerBoundaryIs", "</innerBoundaryIs>", ref polygonText, ref valueTemp, ref value))
+                      if (Strings.FindBlock(true, "<innerBoundaryIs", "</innerBoundaryIs>", ref polygonText, out valueTemp, out value))
                       {
                         string innerRingText = value;
-                        if (Strings.FindBlock(true, "<coordinates>", "</coordinates>", ref innerRingText, ref valueTemp, ref value))
+                        if (Strings.FindBlock(true, "<coordinates>", "</coordinates>", ref innerRingText, out valueTemp, out value))
                         {
                           string innerLocation = galrarix.Library.Data.ValGeoLinearRingToLatLngJson(value, true);
                           if (innerLocation.Length > 0)
@@ -898,9 +898,9 @@ namespace galrarix
               }
               if (location.Length == 0)
               {
-                if (Strings.FindBlock(true, "<LineString", "</LineString>", ref bulkText, ref valueTemp, ref value))
+                if (Strings.FindBlock(true, "<LineString", "</LineString>", ref bulkText, out valueTemp, out value))
                 {
-                  if (Strings.FindBlock(true, "<coordinates>", "</coordinates>", ref bulkText, ref valueTemp, ref value))
+                  if (Strings.FindBlock(true, "<coordinates>", "</coordinates>", ref bulkText, out valueTemp, out value))
                   {
                     location = galrarix.Library.Data.ValGeoLinearRingToLatLngJson(value);
                     type = "Polyline";
@@ -909,12 +909,12 @@ namespace galrarix
               }
               if (location.Length == 0)
               {
-                if (Strings.FindBlock(true, "<LookAt", "</LookAt>", ref bulkText, ref valueTemp, ref value))
+                if (Strings.FindBlock(true, "<LookAt", "</LookAt>", ref bulkText, out valueTemp, out value))
                 {
-                  if (Strings.FindBlock(true, "<latitude>", "</latitude>", ref bulkText, ref valueTemp, ref value))
+                  if (Strings.FindBlock(true, "<latitude>", "</latitude>", ref bulkText, out valueTemp, out value))
                   {
                     location = "{lat:" + value;
-                    if (Strings.FindBlock(true, "<longitude>", "</longitude>", ref bulkText, ref valueTemp, ref value))
+                    if (Strings.FindBlock(true, "<longitude>", "</longitude>", ref bulkText, out valueTemp, out value))
                     {
                       location = location + ",lng:" + value + "}";
                     }
@@ -950,21 +950,21 @@ namespace galrarix
               {
                 pointImageUrl = Strings.ReplaceFirst(pointImageUrl, "http:", "https:");
               }
-              if (Strings.FindBlock(true, "<description>", "</description>", ref bulkText, ref valueTemp, ref value))
+              if (Strings.FindBlock(true, "<description>", "</description>", ref bulkText, out valueTemp, out value))
               {
                 rowText = galrarix.Library.Data.XmlDecode(value.Trim());
                 if (rowText.Length > 0
                   && (rowText.Contains("<meta>") && rowText.Contains("</meta>")))
                 {
-                  if (Strings.FindBlock(true, "<label>", "</label>", ref rowText, ref valueTemp, ref value))
+                  if (Strings.FindBlock(true, "<label>", "</label>", ref rowText, out valueTemp, out value))
                   {
                     labelName = value;
                   }
-                  if (Strings.FindBlock(true, "<title>", "</title>", ref rowText, ref valueTemp, ref value))
+                  if (Strings.FindBlock(true, "<title>", "</title>", ref rowText, out valueTemp, out value))
                   {
                     title = value;
                   }
-                  if (Strings.FindBlock(true, "<type>", "</type>", ref rowText, ref valueTemp, ref value))
+                  if (Strings.FindBlock(true, "<type>", "</type>", ref rowText, out valueTemp, out value))
                   {
                     value = value.Trim();
                     if (value.Equals("TextBox", System.StringComparison.OrdinalIgnoreCase))
@@ -1054,19 +1054,19 @@ namespace galrarix
                       type = "GeoJson";
                     }
                   }
-                  if (Strings.FindBlock(true, "<value>", "</value>", ref rowText, ref valueTemp, ref value))
+                  if (Strings.FindBlock(true, "<value>", "</value>", ref rowText, out valueTemp, out value))
                   {
                     sqlValue = galrarix.Library.Data.ValDecimal(value);
                   }
-                  else if (Strings.FindBlock(true, "<weight>", "</weight>", ref rowText, ref valueTemp, ref value))
+                  else if (Strings.FindBlock(true, "<weight>", "</weight>", ref rowText, out valueTemp, out value))
                   {
                     sqlValue = galrarix.Library.Data.ValDecimal(value);
                   }
-                  else if (Strings.FindBlock(true, "<radius>", "</radius>", ref rowText, ref valueTemp, ref value))
+                  else if (Strings.FindBlock(true, "<radius>", "</radius>", ref rowText, out valueTemp, out value))
                   {
                     sqlValue = galrarix.Library.Data.ValDecimal(value);
                   }
-                  if (Strings.FindBlock(true, "<visible>", "</visible>", ref rowText, ref valueTemp, ref value))
+                  if (Strings.FindBlock(true, "<visible>", "</visible>", ref rowText, out valueTemp, out value))
                   {
                     if (galrarix.Library.Data.IsYes(value))
                     {
@@ -1077,7 +1077,7 @@ namespace galrarix
                       visible = 0;
                     }
                   }
-                  else if (Strings.FindBlock(true, "<visibility>", "</visibility>", ref rowText, ref valueTemp, ref value))
+                  else if (Strings.FindBlock(true, "<visibility>", "</visibility>", ref rowText, out valueTemp, out value))
                   {
                     if (galrarix.Library.Data.IsYes(value))
                     {
@@ -1088,52 +1088,52 @@ namespace galrarix
                       visible = 0;
                     }
                   }
-                  if (Strings.FindBlock(true, "<url>", "</url>", ref rowText, ref valueTemp, ref value))
+                  if (Strings.FindBlock(true, "<url>", "</url>", ref rowText, out valueTemp, out value))
                   {
                     pointImageUrl = value.Trim();
                   }
-                  if (Strings.FindBlock(true, "<info>", "</info>", ref rowText, ref valueTemp, ref value))
+                  if (Strings.FindBlock(true, "<info>", "</info>", ref rowText, out valueTemp, out value))
                   {
                     info = value.Trim();
                   }
-                  else if (Strings.FindBlock(true, "<information>", "</information>", ref rowText, ref valueTemp, ref value))
+                  else if (Strings.FindBlock(true, "<information>", "</information>", ref rowText, out valueTemp, out value))
                   {
                     info = value.Trim();
                   }
-                  if (Strings.FindBlock(true, "<location>", "</location>", ref rowText, ref valueTemp, ref value))
+                  if (Strings.FindBlock(true, "<location>", "</location>", ref rowText, out valueTemp, out value))
                   {
                     locationText = value.Trim();
                   }
-                  if (Strings.FindBlock(true, "<style>", "</style>", ref rowText, ref valueTemp, ref value))
+                  if (Strings.FindBlock(true, "<style>", "</style>", ref rowText, out valueTemp, out value))
                   {
                     styles = value.Trim();
                   }
-                  if (Strings.FindBlock(true, "<color>", "</color>", ref rowText, ref valueTemp, ref value)
+                  if (Strings.FindBlock(true, "<color>", "</color>", ref rowText, out valueTemp, out value)
                     && value.Trim().Length > 0)
                   {
                     iconColor = galrarix.Library.Data.HtmlColor(value.Trim(), "#FF0000");
                   }
-                  if (Strings.FindBlock(true, "<folder>", "</folder>", ref rowText, ref valueTemp, ref value))
+                  if (Strings.FindBlock(true, "<folder>", "</folder>", ref rowText, out valueTemp, out value))
                   {
                     folder = value.Trim();
                   }
-                  if (Strings.FindBlock(true, "<content>", "</content>", ref rowText, ref valueTemp, ref value))
+                  if (Strings.FindBlock(true, "<content>", "</content>", ref rowText, out valueTemp, out value))
                   {
                     text = value;
                   }
-                  if (Strings.FindBlock(true, "<code>", "</code>", ref rowText, ref valueTemp, ref value))
+                  if (Strings.FindBlock(true, "<code>", "</code>", ref rowText, out valueTemp, out value))
                   {
                     code = value;
                   }
-                  if (Strings.FindBlock(true, "<range>", "</range>", ref rowText, ref valueTemp, ref value))
+                  if (Strings.FindBlock(true, "<range>", "</range>", ref rowText, out valueTemp, out value))
                   {
                     sqlRange = galrarix.Library.Data.ValDecimal(value);
                   }
-                  if (Strings.FindBlock(true, "<category>", "</category>", ref rowText, ref valueTemp, ref value))
+                  if (Strings.FindBlock(true, "<category>", "</category>", ref rowText, out valueTemp, out value))
                   {
                     category = value;
                   }
-                  if (Strings.FindBlock(true, "<other>", "</other>", ref rowText, ref valueTemp, ref value))
+                  if (Strings.FindBlock(true, "<other>", "</other>", ref rowText, out valueTemp, out value))
                   {
                     other = value;
                   }

@@ -151,7 +151,7 @@ private void _ReadRowsOptions(Query.Command.Item queryItem, MainDetails queryMai
                 outputListIndex ++;
 
                 // Total, Average, Minimum, Maximum
-                queryMainDetails.rowTotals.rowItem.Add(Library.Types.GetNullDefaultValue(field.dataType));
+                queryMainDetails.rowTotals.rowItem.Add(galrarix.Library.Types.GetNullDefaultValue(field.dataType));
                 // Decimal-based columns start at 0 so that sums begin from a number instead of the
                 // type's null default.
                 if (field.dataTypeBase == Field.CalDataTypeBase.Decimal)
@@ -559,7 +559,7 @@ private void _ReadRowsOptions(Query.Command.Item queryItem, MainDetails queryMai
                                 outputListIndex++;
 
                                 // Total, Average, Minimum, Maximum
-                                newRowToal.rowItem.Add(Library.Types.GetNullDefaultValue(field.dataType));
+                                newRowToal.rowItem.Add(galrarix.Library.Types.GetNullDefaultValue(field.dataType));
                                 if (field.dataTypeBase == Field.CalDataTypeBase.Decimal)
                                 {
                                     // Integer decimal-based columns start at int 0 and others at
@@ -674,7 +674,7 @@ private void _ReadRowsOptions(Query.Command.Item queryItem, MainDetails queryMai
                     {
                         var formmattedValue = rowItem.cell[subTotalItem.outputListIndex[c]].value;
 
-                        compare += Library.Strings.FormatObject(formmattedValue) + "\t";
+                        compare += galrarix.Library.Strings.FormatObject(formmattedValue) + "\t";
                     }
 
                     // The last index in the list is the highest output position whose sort level

@@ -652,7 +652,7 @@ public partial class Process
 
                                 if (rowList.block == null)
                                 {
-                                    rowList.block = new Block(1);
+                                    rowList.block = new Data.Block(1);
                                 }
 
                                 // currentIndex below the last union index means more union queries
@@ -683,7 +683,7 @@ public partial class Process
                                         {
                                             if (rowList.block == null)
                                             {
-                                                rowList.block = new Block(1);
+                                                rowList.block = new Data.Block(1);
                                             }
                                         }
 
@@ -1048,7 +1048,7 @@ public partial class Process
                 for (var cnt = 0; cnt < 1000; cnt++)
                 {
                     if (Strings.FindBlock(true, "/*MoveSQLBlockToTopBegin*/", "/*MoveSQLBlockToTopEnd*/", ref sqlCmd,
-                            ref segment, ref sqlStatement))
+                            out segment, out sqlStatement))
                     {
                         // Each moved block goes to the very top, so when there are several blocks
                         // the one moved last ends up first.
@@ -1070,7 +1070,7 @@ public partial class Process
                 for (var cnt = 0; cnt < 1000; cnt++)
                 {
                     if (Strings.FindBlock(true, "/*MoveSQLBlockToBottomBegin*/", "/*MoveSQLBlockToBottomEnd*/",
-                            ref sqlCmd, ref segment, ref sqlStatement))
+                            ref sqlCmd, out segment, out sqlStatement))
                     {
                         // Each bottom block is appended after the remaining command, so blocks
                         // keep the order in which they are found.

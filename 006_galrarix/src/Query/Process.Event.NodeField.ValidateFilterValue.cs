@@ -64,7 +64,7 @@ namespace galrarix.Query
                 {
                     try
                     {
-                        value = Data.DecryptPrivate_xAll(value, galrarix.App.processID);
+                        value = galrarix.Library.Data.DecryptPrivate_xAll(value, galrarix.App.processID);
                         // If the marker is still present after decryption, the value was not fully
                         // decrypted and is rejected.
                         if (value.Contains("_@x"))
@@ -253,7 +253,7 @@ namespace galrarix.Query
                                     return false;
                                 }
                             }
-                            else if ((!value.Equals("<null>")) && (!value.Equals("!<null>")) && (!value.Equals("!!!")) && (!Data.IsYear(value, true, queryMainDetails.userSession.cultureCode)) && (!Library.Filter.IsFilterFieldComparison(value)))
+                            else if ((!value.Equals("<null>")) && (!value.Equals("!<null>")) && (!value.Equals("!!!")) && (!galrarix.Library.Data.IsYear(value, true, queryMainDetails.userSession.cultureCode)) && (!Library.Filter.IsFilterFieldComparison(value)))
                             {
                                 errorMessage = ValidateFilterError(queryMainDetails, value, "FilterValueInvalidYear", true);
                                 return false;
@@ -275,7 +275,7 @@ namespace galrarix.Query
                                     return false;
                                 }
                             }
-                            else if ((!value.Equals("<null>")) && (!value.Equals("!<null>")) && (!value.Equals("!!!")) && (!Data.IsYearQuarter(value, queryMainDetails.userSession.cultureCode)))
+                            else if ((!value.Equals("<null>")) && (!value.Equals("!<null>")) && (!value.Equals("!!!")) && (!galrarix.Library.Data.IsYearQuarter(value, queryMainDetails.userSession.cultureCode)))
                             {
                                 // A field-comparison value fails here without a message.
                                 if (!Library.Filter.IsFilterFieldComparison(value))
@@ -308,9 +308,9 @@ namespace galrarix.Query
                             {
                                 // The unresolvedValue holds the normalised year-month that the
                                 // query will use.
-                                if (Data.IsYearMonth(value, true, queryMainDetails.userSession.cultureCode))
+                                if (galrarix.Library.Data.IsYearMonth(value, true, queryMainDetails.userSession.cultureCode))
                                 {
-                                    filterItem.items[valueIndex].unresolvedValue = Data.ValYearMonth(value, true, queryMainDetails.userSession.cultureCode);
+                                    filterItem.items[valueIndex].unresolvedValue = galrarix.Library.Data.ValYearMonth(value, true, queryMainDetails.userSession.cultureCode);
                                 }
                                 else
                                 {
@@ -338,7 +338,7 @@ namespace galrarix.Query
                                     return false;
                                 }
                             }
-                            else if ((!value.Equals("<null>")) && (!value.Equals("!<null>")) && (!value.Equals("!!!")) && (!Data.IsQuarter(value, queryMainDetails.userSession.cultureCode)) && (!Library.Filter.IsFilterFieldComparison(value)))
+                            else if ((!value.Equals("<null>")) && (!value.Equals("!<null>")) && (!value.Equals("!!!")) && (!galrarix.Library.Data.IsQuarter(value, queryMainDetails.userSession.cultureCode)) && (!Library.Filter.IsFilterFieldComparison(value)))
                             {
                                 errorMessage = ValidateFilterError(queryMainDetails, value, "FilterValueInvalidQuarter", true);
                                 return false;
@@ -360,7 +360,7 @@ namespace galrarix.Query
                                     return false;
                                 }
                             }
-                            else if ((!value.Equals("<null>")) && (!value.Equals("!<null>")) && (!value.Equals("!!!")) && (!Data.IsMonth(value, queryMainDetails.userSession.cultureCode)) && (!Library.Filter.IsFilterFieldComparison(value)))
+                            else if ((!value.Equals("<null>")) && (!value.Equals("!<null>")) && (!value.Equals("!!!")) && (!galrarix.Library.Data.IsMonth(value, queryMainDetails.userSession.cultureCode)) && (!Library.Filter.IsFilterFieldComparison(value)))
                             {
                                 errorMessage = ValidateFilterError(queryMainDetails, value, "FilterValueInvalidMonth", true);
                                 return false;
@@ -384,7 +384,7 @@ namespace galrarix.Query
                                     return false;
                                 }
                             }
-                            else if ((!value.Equals("<null>")) && (!value.Equals("!<null>")) && (!value.Equals("!!!")) && (!Data.IsWeek(value, queryMainDetails.userSession.cultureCode)) && (!Library.Filter.IsFilterFieldComparison(value)))
+                            else if ((!value.Equals("<null>")) && (!value.Equals("!<null>")) && (!value.Equals("!!!")) && (!galrarix.Library.Data.IsWeek(value, queryMainDetails.userSession.cultureCode)) && (!Library.Filter.IsFilterFieldComparison(value)))
                             {
                                 errorMessage = ValidateFilterError(queryMainDetails, value, "FilterValueInvalidWeekOfYear", true);
                                 return false;
@@ -406,7 +406,7 @@ namespace galrarix.Query
                                     return false;
                                 }
                             }
-                            else if ((!value.Equals("<null>")) && (!value.Equals("!<null>")) && (!value.Equals("!!!")) && (!Data.IsDayOfWeek(value, queryMainDetails.userSession.cultureCode)) && (!Library.Filter.IsFilterFieldComparison(value)))
+                            else if ((!value.Equals("<null>")) && (!value.Equals("!<null>")) && (!value.Equals("!!!")) && (!galrarix.Library.Data.IsDayOfWeek(value, queryMainDetails.userSession.cultureCode)) && (!Library.Filter.IsFilterFieldComparison(value)))
                             {
                                 // An invalid day of week sets errorMessage but still returns true.
                                 errorMessage = ValidateFilterError(queryMainDetails, value, "FilterValueInvalidDayOfWeek", true);
@@ -428,7 +428,7 @@ namespace galrarix.Query
                                     return false;
                                 }
                             }
-                            else if ((!value.Equals("<null>")) && (!value.Equals("!<null>")) && (!value.Equals("!!!")) && (!Data.IsDayOfMonth(value, queryMainDetails.userSession.cultureCode)) && (!Library.Filter.IsFilterFieldComparison(value)))
+                            else if ((!value.Equals("<null>")) && (!value.Equals("!<null>")) && (!value.Equals("!!!")) && (!galrarix.Library.Data.IsDayOfMonth(value, queryMainDetails.userSession.cultureCode)) && (!Library.Filter.IsFilterFieldComparison(value)))
                             {
                                 errorMessage = ValidateFilterError(queryMainDetails, value, "FilterValueInvalidDayOfMonth", true);
                                 return false;
@@ -450,7 +450,7 @@ namespace galrarix.Query
                                     return false;
                                 }
                             }
-                            else if ((!value.Equals("<null>")) && (!value.Equals("!<null>")) && (!value.Equals("!!!")) && (!Data.IsDayOfYear(value, queryMainDetails.userSession.cultureCode)) && (!Library.Filter.IsFilterFieldComparison(value)))
+                            else if ((!value.Equals("<null>")) && (!value.Equals("!<null>")) && (!value.Equals("!!!")) && (!galrarix.Library.Data.IsDayOfYear(value, queryMainDetails.userSession.cultureCode)) && (!Library.Filter.IsFilterFieldComparison(value)))
                             {
                                 errorMessage = ValidateFilterError(queryMainDetails, value, "FilterValueInvalidDayOfYear", true);
                                 return false;
@@ -476,7 +476,7 @@ namespace galrarix.Query
                                     return false;
                                 }
                             }
-                            else if ((!value.Equals("<null>")) && (!value.Equals("!<null>")) && (!value.Equals("!!!")) && (!Data.IsDate(value, true, queryMainDetails.userSession.cultureCode)) && (!Library.Filter.IsFilterFieldComparison(value)))
+                            else if ((!value.Equals("<null>")) && (!value.Equals("!<null>")) && (!value.Equals("!!!")) && (!galrarix.Library.Data.IsDate(value, true, queryMainDetails.userSession.cultureCode)) && (!Library.Filter.IsFilterFieldComparison(value)))
                             {
                                 errorMessage = ValidateFilterError(queryMainDetails, value, "FilterValueInvalidDate", true);
                                 return false;
@@ -499,7 +499,7 @@ namespace galrarix.Query
                                     return false;
                                 }
                             }
-                            else if ((!value.Equals("<null>")) && (!value.Equals("!<null>")) && (!value.Equals("!!!")) && (!Data.IsTime(value, queryMainDetails.userSession.cultureCode)) && (!Library.Filter.IsFilterFieldComparison(value)) && (value.Length > 0))
+                            else if ((!value.Equals("<null>")) && (!value.Equals("!<null>")) && (!value.Equals("!!!")) && (!galrarix.Library.Data.IsTime(value, queryMainDetails.userSession.cultureCode)) && (!Library.Filter.IsFilterFieldComparison(value)) && (value.Length > 0))
                             {
                                 errorMessage = ValidateFilterError(queryMainDetails, value, "FilterValueInvalidTime", true);
                                 return false;
@@ -544,7 +544,7 @@ namespace galrarix.Query
                                                 if (v.Contains(".."))
                                                 {
                                                     string v1 = MidZ(v, 0, v.IndexOf(".."));
-                                                    if (!Data.IsInteger(v1))
+                                                    if (!galrarix.Library.Data.IsInteger(v1))
                                                     {
                                                         // The whole original value is added after the
                                                         // message so the user can see which list the bad
@@ -553,7 +553,7 @@ namespace galrarix.Query
                                                         return false;
                                                     }
                                                     v1 = MidZ(v, v.IndexOf("..") + 2, v.Length);
-                                                    if (!Data.IsInteger(v1))
+                                                    if (!galrarix.Library.Data.IsInteger(v1))
                                                     {
                                                         errorMessage = ValidateFilterError(queryMainDetails, v1, "FilterValueInvalidInteger", true) + "\r\n" + value;
                                                         return false;
@@ -561,7 +561,7 @@ namespace galrarix.Query
                                                 }
                                                 else
                                                 {
-                                                    if (!Data.IsInteger(v))
+                                                    if (!galrarix.Library.Data.IsInteger(v))
                                                     {
                                                         errorMessage = ValidateFilterError(queryMainDetails, v, "FilterValueInvalidInteger", true) + "\r\n" + value;
                                                         return false;
@@ -603,13 +603,13 @@ namespace galrarix.Query
                                                 if (v.Contains(".."))
                                                 {
                                                     string v1 = MidZ(v, 0, v.IndexOf(".."));
-                                                    if (!Data.IsDecimal(v1, queryMainDetails.userSession.cultureCode))
+                                                    if (!galrarix.Library.Data.IsDecimal(v1, queryMainDetails.userSession.cultureCode))
                                                     {
                                                         errorMessage = ValidateFilterError(queryMainDetails, v1, "FilterValueInvalidDecimal", true) + "\r\n" + value;
                                                         return false;
                                                     }
                                                     v1 = MidZ(v, v.IndexOf("..") + 2, v.Length);
-                                                    if (!Data.IsDecimal(v1, queryMainDetails.userSession.cultureCode))
+                                                    if (!galrarix.Library.Data.IsDecimal(v1, queryMainDetails.userSession.cultureCode))
                                                     {
                                                         errorMessage = ValidateFilterError(queryMainDetails, v1, "FilterValueInvalidDecimal", true) + "\r\n" + value;
                                                         return false;
@@ -617,7 +617,7 @@ namespace galrarix.Query
                                                 }
                                                 else
                                                 {
-                                                    if (!Data.IsDecimal(v, queryMainDetails.userSession.cultureCode))
+                                                    if (!galrarix.Library.Data.IsDecimal(v, queryMainDetails.userSession.cultureCode))
                                                     {
                                                         errorMessage = ValidateFilterError(queryMainDetails, v, "FilterValueInvalidDecimal", true) + "\r\n" + value;
                                                         return false;
@@ -669,13 +669,13 @@ namespace galrarix.Query
                                         if (v.Contains(".."))
                                         {
                                             string v1 = MidZ(v, 0, v.IndexOf(".."));
-                                            if (!Data.IsInteger(v1))
+                                            if (!galrarix.Library.Data.IsInteger(v1))
                                             {
                                                 errorMessage = ValidateFilterError(queryMainDetails, v1, "FilterValueInvalidInteger", true) + "\r\n" + value;
                                                 return false;
                                             }
                                             v1 = MidZ(v, v.IndexOf("..") + 2, v.Length);
-                                            if (!Data.IsInteger(v1))
+                                            if (!galrarix.Library.Data.IsInteger(v1))
                                             {
                                                 errorMessage = ValidateFilterError(queryMainDetails, v1, "FilterValueInvalidInteger", true) + "\r\n" + value;
                                                 return false;
@@ -683,7 +683,7 @@ namespace galrarix.Query
                                         }
                                         else
                                         {
-                                            if (!Data.IsInteger(v))
+                                            if (!galrarix.Library.Data.IsInteger(v))
                                             {
                                                 errorMessage = ValidateFilterError(queryMainDetails, v, "FilterValueInvalidInteger", true) + "\r\n" + value;
                                                 return false;
@@ -722,13 +722,13 @@ namespace galrarix.Query
                                         if (v.Contains(".."))
                                         {
                                             string v1 = MidZ(v, 0, v.IndexOf(".."));
-                                            if (!Data.IsDecimal(v1, queryMainDetails.userSession.cultureCode))
+                                            if (!galrarix.Library.Data.IsDecimal(v1, queryMainDetails.userSession.cultureCode))
                                             {
                                                 errorMessage = ValidateFilterError(queryMainDetails, v1, "FilterValueInvalidDecimal", true) + "\r\n" + value;
                                                 return false;
                                             }
                                             v1 = MidZ(v, v.IndexOf("..") + 2, v.Length);
-                                            if (!Data.IsDecimal(v1, queryMainDetails.userSession.cultureCode))
+                                            if (!galrarix.Library.Data.IsDecimal(v1, queryMainDetails.userSession.cultureCode))
                                             {
                                                 errorMessage = ValidateFilterError(queryMainDetails, v1, "FilterValueInvalidDecimal", true) + "\r\n" + value;
                                                 return false;
@@ -736,7 +736,7 @@ namespace galrarix.Query
                                         }
                                         else
                                         {
-                                            if (!Data.IsDecimal(v, queryMainDetails.userSession.cultureCode))
+                                            if (!galrarix.Library.Data.IsDecimal(v, queryMainDetails.userSession.cultureCode))
                                             {
                                                 errorMessage = ValidateFilterError(queryMainDetails, v, "FilterValueInvalidDecimal", true) + "\r\n" + value;
                                                 return false;
@@ -780,13 +780,13 @@ namespace galrarix.Query
                                         if (v.Contains(".."))
                                         {
                                             string v1 = MidZ(v, 0, v.IndexOf(".."));
-                                            if (!Data.IsDecimal(v1, queryMainDetails.userSession.cultureCode))
+                                            if (!galrarix.Library.Data.IsDecimal(v1, queryMainDetails.userSession.cultureCode))
                                             {
                                                 errorMessage = ValidateFilterError(queryMainDetails, v1, "FilterValueInvalidCurrency", true) + "\r\n" + value;
                                                 return false;
                                             }
                                             v1 = MidZ(v, v.IndexOf("..") + 2, v.Length);
-                                            if (!Data.IsDecimal(v1, queryMainDetails.userSession.cultureCode))
+                                            if (!galrarix.Library.Data.IsDecimal(v1, queryMainDetails.userSession.cultureCode))
                                             {
                                                 errorMessage = ValidateFilterError(queryMainDetails, v1, "FilterValueInvalidCurrency", true) + "\r\n" + value;
                                                 return false;
@@ -794,7 +794,7 @@ namespace galrarix.Query
                                         }
                                         else
                                         {
-                                            if (!Data.IsDecimal(v, queryMainDetails.userSession.cultureCode))
+                                            if (!galrarix.Library.Data.IsDecimal(v, queryMainDetails.userSession.cultureCode))
                                             {
                                                 errorMessage = ValidateFilterError(queryMainDetails, v, "FilterValueInvalidCurrency", true) + "\r\n" + value;
                                                 return false;
@@ -1269,27 +1269,27 @@ namespace galrarix.Query
                                 {
                                     filterItem.items[valueIndex].value = Strings.FormatObject((object)_resolverPeriods.result);
                                 }
-                                filterItem.items[valueIndex].unresolvedValue = Data.ValPeriodSQL((filterItemDetails.field.sql.dataType == SqlDataType.numberInt), _resolverPeriods.result.ToString(), filterItemDetails.field.sql.length, filterItemDetails.field.comment).Replace("'", "");
+                                filterItem.items[valueIndex].unresolvedValue = galrarix.Library.Data.ValPeriodSQL((filterItemDetails.field.sql.dataType == SqlDataType.numberInt), _resolverPeriods.result.ToString(), filterItemDetails.field.sql.length, filterItemDetails.field.comment).Replace("'", "");
                                 break;
                             }
 
                             // IsPeriod also reports a custom financial-year start month. The value
                             // is not assigned on the paths that break early.
                             string finYearCustomStartMonth;
-                            if (!Data.IsPeriod(value, out finYearCustomStartMonth))
+                            if (!galrarix.Library.Data.IsPeriod(value, out finYearCustomStartMonth))
                             {
                                 // A list range "a..b" only has its two ends checked. Each end must
                                 // be a valid period.
                                 if (((filterItem.op == FilterOperator.list) || (filterItem.op == FilterOperator.notList)) && value.Contains(".."))
                                 {
                                     string period = MidZ(value, 0, value.IndexOf(".."));
-                                    if (!Data.IsPeriod(period))
+                                    if (!galrarix.Library.Data.IsPeriod(period))
                                     {
                                         errorMessage = ValidateFilterError(queryMainDetails, period, "FilterValueInvalidPeriod", true);
                                         return false;
                                     }
                                     period = MidZ(value, value.IndexOf("..") + 2, value.Length);
-                                    if (!Data.IsPeriod(period))
+                                    if (!galrarix.Library.Data.IsPeriod(period))
                                     {
                                         errorMessage = ValidateFilterError(queryMainDetails, period, "FilterValueInvalidPeriod", true);
                                         return false;
@@ -1304,9 +1304,9 @@ namespace galrarix.Query
                                     int lowest = 9999001;
                                     foreach (string pv in values)
                                     {
-                                        if ((Data.IsPeriod(pv)) && (Data.ValPeriod(pv) < lowest))
+                                        if ((galrarix.Library.Data.IsPeriod(pv)) && (galrarix.Library.Data.ValPeriod(pv) < lowest))
                                         {
-                                            lowest = Data.ValPeriod(pv);
+                                            lowest = galrarix.Library.Data.ValPeriod(pv);
                                         }
                                     }
                                     if (lowest != 9999001)
@@ -1326,9 +1326,9 @@ namespace galrarix.Query
                                     int highest = -1;
                                     foreach (string pv in values)
                                     {
-                                        if ((Data.IsPeriod(pv)) && (Data.ValPeriod(pv) > highest))
+                                        if ((galrarix.Library.Data.IsPeriod(pv)) && (galrarix.Library.Data.ValPeriod(pv) > highest))
                                         {
-                                            highest = Data.ValPeriod(pv);
+                                            highest = galrarix.Library.Data.ValPeriod(pv);
                                         }
                                     }
                                     if (highest != -1)
@@ -1349,7 +1349,7 @@ namespace galrarix.Query
                                     bool invalid = false;
                                     for (int i = 0; i < values.Length; i++)
                                     {
-                                        if ((!values[i].StartsWith("PERIOD")) && (!Data.IsPeriod(values[i])))
+                                        if ((!values[i].StartsWith("PERIOD")) && (!galrarix.Library.Data.IsPeriod(values[i])))
                                         {
                                             invalid = true;
                                             break;
@@ -1385,14 +1385,14 @@ namespace galrarix.Query
                                     {
                                         filterItem.items[valueIndex].value = Strings.FormatObject((object)_resolverPeriods.result);
                                     }
-                                    filterItem.items[valueIndex].unresolvedValue = Data.ValPeriodSQL((filterItemDetails.field.sql.dataType == SqlDataType.numberInt), _resolverPeriods.result.ToString(), filterItemDetails.field.sql.length, filterItemDetails.field.comment).Replace("'", "");
+                                    filterItem.items[valueIndex].unresolvedValue = galrarix.Library.Data.ValPeriodSQL((filterItemDetails.field.sql.dataType == SqlDataType.numberInt), _resolverPeriods.result.ToString(), filterItemDetails.field.sql.length, filterItemDetails.field.comment).Replace("'", "");
                                 }
                                 break;
                             }
 
                             // A plain period is converted into the column's SQL period format,
                             // using the filter's financial-year start.
-                            filterItem.items[valueIndex].unresolvedValue = Data.ValPeriodSQL((filterItemDetails.field.sql.dataType == SqlDataType.numberInt), (Data.ValPeriod(value, filterItem.attributes.PeriodCustomFormatFinYearStartGet())).ToString(), filterItemDetails.field.sql.length, filterItemDetails.field.comment).Replace("'", "");
+                            filterItem.items[valueIndex].unresolvedValue = galrarix.Library.Data.ValPeriodSQL((filterItemDetails.field.sql.dataType == SqlDataType.numberInt), (galrarix.Library.Data.ValPeriod(value, filterItem.attributes.PeriodCustomFormatFinYearStartGet())).ToString(), filterItemDetails.field.sql.length, filterItemDetails.field.comment).Replace("'", "");
                         }
                         break;
 

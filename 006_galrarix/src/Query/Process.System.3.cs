@@ -87,7 +87,7 @@ namespace galrarix.Query
                     }
                     else if (filterItem.codePath.Equals("/Options"))
                     {
-                        options = Library.Data.IsYes(filterItem.items[0].value);
+                        options = galrarix.Library.Data.IsYes(filterItem.items[0].value);
                     }
                 }
 
@@ -142,7 +142,7 @@ namespace galrarix.Query
                     // only for those.
                     if (tableDescription.Contains("{"))
                     {
-                        Library.Resolver resolver = new Library.Resolver(userSessionID, productItem, tableItem, queryItemLocal);
+                        galrarix.Library.Resolver resolver = new galrarix.Library.Resolver(userSessionID, productItem, tableItem, queryItemLocal);
 
                         Types.Table.Item tableDescriptionTransform;
                         if (tableItem.Transfer(resolver, out tableDescriptionTransform))
@@ -183,20 +183,20 @@ namespace galrarix.Query
                     fieldsList.Append("insert into @twt values(");
 
                     // 2.7
-                    fieldsList.Append("N" + Library.Data.QuoteProtect(productItem.code, "\'") + ",");
-                    fieldsList.Append("N" + Library.Data.QuoteProtect(productItem.description.getText(), "\'") + ",");
+                    fieldsList.Append("N" + galrarix.Library.Data.QuoteProtect(productItem.code, "\'") + ",");
+                    fieldsList.Append("N" + galrarix.Library.Data.QuoteProtect(productItem.description.getText(), "\'") + ",");
                     // "<ALL>" is written as an empty string, so an unfiltered super field shows
                     // blank.
-                    fieldsList.Append("N" + Library.Data.QuoteProtect(superField.Replace("<ALL>", ""), "\'") + ",");
-                    fieldsList.Append("N" + Library.Data.QuoteProtect(writebackList.tableCode, "\'") + ",");
-                    fieldsList.Append("N" + Library.Data.QuoteProtect(tableDescription, "\'") + ",");
+                    fieldsList.Append("N" + galrarix.Library.Data.QuoteProtect(superField.Replace("<ALL>", ""), "\'") + ",");
+                    fieldsList.Append("N" + galrarix.Library.Data.QuoteProtect(writebackList.tableCode, "\'") + ",");
+                    fieldsList.Append("N" + galrarix.Library.Data.QuoteProtect(tableDescription, "\'") + ",");
                     fieldsList.Append(order.ToString() + ",");
-                    fieldsList.Append("N" + Library.Data.QuoteProtect(item.codePath, "\'") + ",");
-                    fieldsList.Append("N" + Library.Data.QuoteProtect(item.description, "\'") + ",");
-                    fieldsList.Append("N" + Library.Data.QuoteProtect(item.descriptionExt, "\'") + ",");
-                    fieldsList.Append("N" + Library.Data.QuoteProtect(item.groupDescription, "\'") + ",");
-                    fieldsList.Append("N" + Library.Data.QuoteProtect(item.dataTypeBase.ToString(), "\'") + ",");
-                    fieldsList.Append("N" + Library.Data.QuoteProtect(item.dataType.ToString(), "\'") + ",");
+                    fieldsList.Append("N" + galrarix.Library.Data.QuoteProtect(item.codePath, "\'") + ",");
+                    fieldsList.Append("N" + galrarix.Library.Data.QuoteProtect(item.description, "\'") + ",");
+                    fieldsList.Append("N" + galrarix.Library.Data.QuoteProtect(item.descriptionExt, "\'") + ",");
+                    fieldsList.Append("N" + galrarix.Library.Data.QuoteProtect(item.groupDescription, "\'") + ",");
+                    fieldsList.Append("N" + galrarix.Library.Data.QuoteProtect(item.dataTypeBase.ToString(), "\'") + ",");
+                    fieldsList.Append("N" + galrarix.Library.Data.QuoteProtect(item.dataType.ToString(), "\'") + ",");
 
                     // 2.8
                     if (item.scale == 0)
@@ -215,11 +215,11 @@ namespace galrarix.Query
                     {
                         // A default of "<ALL>" means there is no real default, so it is stored
                         // empty.
-                        fieldsList.Append("N" + Library.Data.QuoteProtect("", "\'") + ",");
+                        fieldsList.Append("N" + galrarix.Library.Data.QuoteProtect("", "\'") + ",");
                     }
                     else
                     {
-                        fieldsList.Append("N" + Library.Data.QuoteProtect(item.defaultValue, "\'") + ",");
+                        fieldsList.Append("N" + galrarix.Library.Data.QuoteProtect(item.defaultValue, "\'") + ",");
                     }
 
                     // 2.10
@@ -287,7 +287,7 @@ namespace galrarix.Query
                             if (!lookupValueItem.code.Equals("<ALL>"))
                             {
                                 if (lookupValues.Length > 0) lookupValues = lookupValues + ",";
-                                lookupValues = lookupValues + "{\"code\":\"" + Library.Strings.JSONEncode(lookupValueItem.code) + "\",\"description\":\"" + Library.Strings.JSONEncode(lookupValueItem.description) + "\"}";
+                                lookupValues = lookupValues + "{\"code\":\"" + galrarix.Library.Strings.JSONEncode(lookupValueItem.code) + "\",\"description\":\"" + galrarix.Library.Strings.JSONEncode(lookupValueItem.description) + "\"}";
                             }
                         }
                         lookupValues = "[" + lookupValues + "]";
@@ -295,7 +295,7 @@ namespace galrarix.Query
 
 
                     // 2.12
-                    fieldsList.Append("N" + Library.Data.QuoteProtect(lookupValues, "\'") + ",");
+                    fieldsList.Append("N" + galrarix.Library.Data.QuoteProtect(lookupValues, "\'") + ",");
 
                     string lookupUrl = "";
 
@@ -314,8 +314,8 @@ namespace galrarix.Query
 
                     }
                     // 2.13
-                    fieldsList.Append("N" + Library.Data.QuoteProtect(lookupUrl, "\'") + ",");
-                    fieldsList.Append("N" + Library.Data.QuoteProtect(item.sqlFieldName, "\'"));
+                    fieldsList.Append("N" + galrarix.Library.Data.QuoteProtect(lookupUrl, "\'") + ",");
+                    fieldsList.Append("N" + galrarix.Library.Data.QuoteProtect(item.sqlFieldName, "\'"));
                     // Rows are separated by CRLF and joined into a single batch.
                     fieldsList.Append(")\r\n");
                 }

@@ -72,21 +72,21 @@ namespace galrarix.Query
                 {
                     if (searchFilterItem.items[0].value.ToString().Trim().Length > 0 && !searchFilterItem.items[0].value.ToString().Trim().Equals("<ALL>"))
                     {
-                        UserDescUnprotected = Library.Misc.ProtectedContentDecode(searchFilterItem.items[0].value.ToString());
+                        UserDescUnprotected = galrarix.Library.Misc.ProtectedContentDecode(searchFilterItem.items[0].value.ToString());
                     }
                 }
                 if (queryItem.filter.FindCodePath("/PasswordDESenc", out searchFilterItem))
                 {
                     if (searchFilterItem.items[0].value.ToString().Trim().Length > 0 && !searchFilterItem.items[0].value.ToString().Trim().Equals("<ALL>"))
                     {
-                        PwdDescUnprotected = Library.Misc.ProtectedContentDecode(searchFilterItem.items[0].value.ToString());
+                        PwdDescUnprotected = galrarix.Library.Misc.ProtectedContentDecode(searchFilterItem.items[0].value.ToString());
                     }
                 }
                 if (queryItem.filter.FindCodePath("/Header", out searchFilterItem))
                 {
                     if (searchFilterItem.items[0].value.ToString().Trim().Length > 0 && !searchFilterItem.items[0].value.ToString().Trim().Equals("<ALL>"))
                     {
-                        ColumnHeader = Library.Data.IsYes(searchFilterItem.items[0].value.ToString());
+                        ColumnHeader = galrarix.Library.Data.IsYes(searchFilterItem.items[0].value.ToString());
                     }
                 }
                 if (queryItem.filter.FindCodePath("/CellStart", out searchFilterItem))
@@ -100,14 +100,14 @@ namespace galrarix.Query
                 {
                     if (searchFilterItem.items[0].value.ToString().Trim().Length > 0 && !searchFilterItem.items[0].value.ToString().Trim().Equals("<ALL>"))
                     {
-                        colOffSet = Library.Data.ValInt(searchFilterItem.items[0].value.ToString());
+                        colOffSet = galrarix.Library.Data.ValInt(searchFilterItem.items[0].value.ToString());
                     }
                 }
                 if (queryItem.filter.FindCodePath("/RowOffset", out searchFilterItem))
                 {
                     if (searchFilterItem.items[0].value.ToString().Trim().Length > 0 && !searchFilterItem.items[0].value.ToString().Trim().Equals("<ALL>"))
                     {
-                        rowOffSet = Library.Data.ValInt(searchFilterItem.items[0].value.ToString());
+                        rowOffSet = galrarix.Library.Data.ValInt(searchFilterItem.items[0].value.ToString());
                     }
                 }
                 if (queryItem.filter.FindCodePath("/ForceNumber", out searchFilterItem))
@@ -116,11 +116,11 @@ namespace galrarix.Query
                     {
                         if (searchFilterItem.items[0].value.ToString().Trim().Length > 0 && !searchFilterItem.items[0].value.ToString().Trim().Equals("<ALL>"))
                         {
-                            forceNumberStart = Library.Data.ValInt(searchFilterItem.items[0].value.ToString());
+                            forceNumberStart = galrarix.Library.Data.ValInt(searchFilterItem.items[0].value.ToString());
                         }
                         if (searchFilterItem.items.Count > 1 && searchFilterItem.items[1].value.ToString().Trim().Length > 0 && !searchFilterItem.items[1].value.ToString().Trim().Equals("<ALL>"))
                         {
-                            forceNumberEnd = Library.Data.ValInt(searchFilterItem.items[1].value.ToString());
+                            forceNumberEnd = galrarix.Library.Data.ValInt(searchFilterItem.items[1].value.ToString());
                         }
                     }
                     catch { }
@@ -135,7 +135,7 @@ namespace galrarix.Query
                     {
                         if (sdtnfi.codePath.Equals("/SetDataTypeIsNum"))
                         {
-                            string txt = Library.Strings.FormatObject(sdtnfi.items[0].value).Trim().ToLower();
+                            string txt = galrarix.Library.Strings.FormatObject(sdtnfi.items[0].value).Trim().ToLower();
                             if (txt.Length > 0 && !txt.Equals("<all>"))
                             {
                                 if (txt.Contains("|")) { txt = txt.Replace("|", "\t").Replace(" ", ""); }
@@ -152,7 +152,7 @@ namespace galrarix.Query
                     {
                         if (sdtdfi.codePath.Equals("/SetDataTypeIsDate"))
                         {
-                            string txt = Library.Strings.FormatObject(sdtdfi.items[0].value).Trim().ToLower();
+                            string txt = galrarix.Library.Strings.FormatObject(sdtdfi.items[0].value).Trim().ToLower();
                             if (txt.Length > 0 && !txt.Equals("<all>"))
                             {
                                 if (txt.Contains("|")) { txt = txt.Replace("|", "\t").Replace(" ", ""); }
@@ -181,7 +181,7 @@ namespace galrarix.Query
                 {
                     Url = "http://" + Url;
                 }
-                Library.AuthenticationTypes auth = null;
+                galrarix.Library.AuthenticationTypes auth = null;
                 if (queryItem.filter.FindCodePath("/AuthToken", out searchFilterItem))
                 {
                     if (searchFilterItem.items[0].value.ToString().Trim().Length > 0 && !searchFilterItem.items[0].value.ToString().Trim().Equals("<ALL>"))
@@ -189,7 +189,7 @@ namespace galrarix.Query
                         authSharedToken = searchFilterItem.items[0].value.ToString().Trim();
                         try
                         {
-                            auth = new Library.AuthenticationTypes();
+                            auth = new galrarix.Library.AuthenticationTypes();
                             auth = auth.TokenParse(authSharedToken);
                             if (auth.IsNamed(authSharedToken)) // the authentication id code has been used
                             {
@@ -220,7 +220,7 @@ namespace galrarix.Query
 
                 bool cacheNameFileOutput = false;
                 if (queryItem.output.items.Count == 2 && queryItem.output.items[0].codePath.Equals("/Worksheet")) { cacheNameFileOutput = true; }
-                cacheNamePrefix = "Excel_" + Library.Data.HashMD5(Url + "_" + queryItem.mode + "_" + queryItem.filter.distinct + "_"  + UserDescUnprotected + "_" + PwdDescUnprotected + "_" + WorksheetDefault + "_" + ColumnHeader + "_" + cacheQueryMin + "_" + colOffSet.ToString() + "_" + rowOffSet.ToString() + "_" + maxRows.ToString() + "_" + sqlColumn + "_" + cacheNameFileOutput.ToString() + "_" + forceNumberStart.ToString() + "_" + forceNumberEnd.ToString() + "_" + authSharedToken + "_" + setDataTypeColumnNumsList + "_" + setDataTypeColumnDatesList);
+                cacheNamePrefix = "Excel_" + galrarix.Library.Data.HashMD5(Url + "_" + queryItem.mode + "_" + queryItem.filter.distinct + "_"  + UserDescUnprotected + "_" + PwdDescUnprotected + "_" + WorksheetDefault + "_" + ColumnHeader + "_" + cacheQueryMin + "_" + colOffSet.ToString() + "_" + rowOffSet.ToString() + "_" + maxRows.ToString() + "_" + sqlColumn + "_" + cacheNameFileOutput.ToString() + "_" + forceNumberStart.ToString() + "_" + forceNumberEnd.ToString() + "_" + authSharedToken + "_" + setDataTypeColumnNumsList + "_" + setDataTypeColumnDatesList);
 
                 #region url auth/setup
                 if (auth != null)
@@ -284,8 +284,8 @@ namespace galrarix.Query
                             foreach (string linex in item.buffer3.Split('\t'))
                             {
                                 if (linex.Length == 0) { continue; }
-                                string caption = Library.Strings.MidZ(linex, linex.IndexOf("_") + 1, linex.Length);
-                                string codePath = "/" + Library.Strings.MidZ(linex, 0, linex.IndexOf("_"));
+                                string caption = galrarix.Library.Strings.MidZ(linex, linex.IndexOf("_") + 1, linex.Length);
+                                string codePath = "/" + galrarix.Library.Strings.MidZ(linex, 0, linex.IndexOf("_"));
                                 foreach (Command.OutputItem keycol in queryItem.output.items)
                                 {
                                     if (keycol.attributes.caption.Length <= 0 && keycol.codePath.Equals(codePath))
@@ -307,17 +307,17 @@ namespace galrarix.Query
 
                 if (Url.StartsWith("https") && Url.Contains("sourcedoc=") && auth != null)
                 {
-                    if (auth.AuthTypeGet() == Library.AuthenticationTypes.AuthType.AzureToken || auth.AuthTypeGet() == Library.AuthenticationTypes.AuthType.GraphPermissions)
+                    if (auth.AuthTypeGet() == galrarix.Library.AuthenticationTypes.AuthType.AzureToken || auth.AuthTypeGet() == galrarix.Library.AuthenticationTypes.AuthType.GraphPermissions)
                     {
                         string buf;
                         string fileName;
-                        if (Library.Strings.FindBlock("sourcedoc=", "&", ref Url, out buf, out fileName))
+                        if (galrarix.Library.Strings.FindBlock("sourcedoc=", "&", ref Url, out buf, out fileName))
                         {
                             var fileName1 = fileName;
                             var buf1 = galrarix.Library.Security.AzureAdContentGet("https://graph.microsoft.com/v1.0/me/drive/root/search(q='" + fileName1 + "')?select=name,id,webUrl", auth);
                             if (buf1.Contains(fileName1))
                             {
-                                if (Library.Strings.FindBlock("\"id\":", ",", ref buf1, out buf, out fileName))
+                                if (galrarix.Library.Strings.FindBlock("\"id\":", ",", ref buf1, out buf, out fileName))
                                 {
                                     fileName = fileName.Replace("\"", "").Trim();
                                     Url = "https://graph.microsoft.com/v1.0/me/drive/items/" + fileName + "/content";
@@ -330,9 +330,9 @@ namespace galrarix.Query
                 {
                     int port = 22;
                     string fileName = "";
-                    string server = Library.Strings.MidZ(Url, Url.IndexOf(":"), 10000).Replace("://","").Replace("//","/").Trim();
-                    if (server.Contains("/")) { fileName = Library.Strings.MidZ(server, server.IndexOf("/"), server.Length).Trim(); server = Library.Strings.MidZ(server, 0, server.IndexOf("/")).Trim(); }
-                    if (server.Contains(":")) { port = Library.Data.ValInt(Library.Strings.MidZ(server, server.IndexOf(":") + 1, 10)); if (port <= 0) { port = 22; } server = Library.Strings.MidZ(server, 0, server.IndexOf(":")).Trim(); }
+                    string server = galrarix.Library.Strings.MidZ(Url, Url.IndexOf(":"), 10000).Replace("://","").Replace("//","/").Trim();
+                    if (server.Contains("/")) { fileName = galrarix.Library.Strings.MidZ(server, server.IndexOf("/"), server.Length).Trim(); server = galrarix.Library.Strings.MidZ(server, 0, server.IndexOf("/")).Trim(); }
+                    if (server.Contains(":")) { port = galrarix.Library.Data.ValInt(galrarix.Library.Strings.MidZ(server, server.IndexOf(":") + 1, 10)); if (port <= 0) { port = 22; } server = galrarix.Library.Strings.MidZ(server, 0, server.IndexOf(":")).Trim(); }
                     byte[] buffer = null;
                     using (var client = new Renci.SshNet.SftpClient(server, port, UserDescUnprotected, PwdDescUnprotected))
                     {
@@ -356,8 +356,8 @@ namespace galrarix.Query
 
                     if (uid.Contains(@"\") && !uid.StartsWith(@"\"))
                     {
-                        domain = Library.Strings.MidZ(uid, 0, uid.IndexOf(@"\"));
-                        uid = Library.Strings.MidZ(uid, uid.IndexOf(@"\") + 1, 1000);
+                        domain = galrarix.Library.Strings.MidZ(uid, 0, uid.IndexOf(@"\"));
+                        uid = galrarix.Library.Strings.MidZ(uid, uid.IndexOf(@"\") + 1, 1000);
                     }
                     System.Net.WebRequest webReq = System.Net.WebRequest.Create(Url);
                     if (uid.Equals("Windows"))
@@ -370,7 +370,7 @@ namespace galrarix.Query
                     {
                         webReq.Credentials = new NetworkCredential(uid, PwdDescUnprotected, domain);
                     }
-                    if(auth != null && auth.AuthTypeGet() != Library.AuthenticationTypes.AuthType.None)
+                    if(auth != null && auth.AuthTypeGet() != galrarix.Library.AuthenticationTypes.AuthType.None)
                     {
                         switch (auth.AuthTypeGet())
                         {
@@ -397,8 +397,8 @@ namespace galrarix.Query
                                     string domainNagtive2 = "";
                                     if (auth.userName.Contains(@"\"))
                                     {
-                                        domainNagtive = Library.Strings.MidZ(auth.userName, 0, auth.userName.IndexOf(@"\"));
-                                        domainNagtive2 = Library.Strings.MidZ(auth.userName, auth.userName.IndexOf(@"\") + 1, 1000);
+                                        domainNagtive = galrarix.Library.Strings.MidZ(auth.userName, 0, auth.userName.IndexOf(@"\"));
+                                        domainNagtive2 = galrarix.Library.Strings.MidZ(auth.userName, auth.userName.IndexOf(@"\") + 1, 1000);
                                     }
                                     webReq.Credentials = new NetworkCredential(domainNagtive, auth.userPwd, domainNagtive2);
                                 }
@@ -460,7 +460,7 @@ namespace galrarix.Query
                     {
                         if (Url.StartsWith("file://") && System.IO.File.Exists(Url.Replace("file://", ""))) { Url = Url.Replace("file://", ""); }
                     } catch { }
-                    if (!Library.Files.FolderAccessAllowed(galrarix.App.instance.idNo, Url, galrarix.App.allowServerSideFolder) && !Library.Files.FolderAccessAllowed(galrarix.App.instance.idNo, Url, galrarix.App.allowServerSideSecureFolder))
+                    if (!galrarix.Library.Files.FolderAccessAllowed(galrarix.App.instance.idNo, Url, galrarix.App.allowServerSideFolder) && !galrarix.Library.Files.FolderAccessAllowed(galrarix.App.instance.idNo, Url, galrarix.App.allowServerSideSecureFolder))
                     {
                         queryItem.status = new Status.Item(Status.Category.ExternalFailure, "", "Access denied to Excel file because Site Setup settings limit access to\r\nServer Side: " + galrarix.App.allowServerSideFolder + "\r\nExcel file:" + Url);
                         return false;
@@ -485,12 +485,12 @@ namespace galrarix.Query
                         {
                             if (objs.Hidden == OfficeOpenXml.eWorkSheetHidden.Visible)
                             {
-                                workSheetAll += "insert into @twt values( N" + Library.Data.QuoteProtect(objs.Name, "'") + ",N'Worksheet')\r\n";
+                                workSheetAll += "insert into @twt values( N" + galrarix.Library.Data.QuoteProtect(objs.Name, "'") + ",N'Worksheet')\r\n";
                                 try
                                 {
                                     foreach (OfficeOpenXml.Table.ExcelTable objTable in objs.Tables)
                                     {
-                                        workSheetAll += "insert into @twt values( N" + Library.Data.QuoteProtect(objTable.Name, "'") + ", N" + Library.Data.QuoteProtect("Table: " + objs.Name + "!" + objTable.Address.Address.Replace("$", ""), "'") + " )\r\n";
+                                        workSheetAll += "insert into @twt values( N" + galrarix.Library.Data.QuoteProtect(objTable.Name, "'") + ", N" + galrarix.Library.Data.QuoteProtect("Table: " + objs.Name + "!" + objTable.Address.Address.Replace("$", ""), "'") + " )\r\n";
                                     }
                                 } catch { }
                             }
@@ -501,7 +501,7 @@ namespace galrarix.Query
                             {
                                 try
                                 {
-                                    workSheetAll += "insert into @twt values( N" + Library.Data.QuoteProtect(objs.Name, "'") + ", N" + Library.Data.QuoteProtect("Named Range: " + objs.Address.Replace("$", ""), "'") + " )\r\n";
+                                    workSheetAll += "insert into @twt values( N" + galrarix.Library.Data.QuoteProtect(objs.Name, "'") + ", N" + galrarix.Library.Data.QuoteProtect("Named Range: " + objs.Address.Replace("$", ""), "'") + " )\r\n";
                                 }
                                 catch { }
                             }
@@ -520,9 +520,9 @@ namespace galrarix.Query
                         }
                         bool buildingCacheAdded = false;
                         double cacheMinDuration = 600;
-                        if (cacheQueryMin.Length > 0 && Library.Data.ValDouble(cacheQueryMin) > 0)
+                        if (cacheQueryMin.Length > 0 && galrarix.Library.Data.ValDouble(cacheQueryMin) > 0)
                         {
-                            cacheMinDuration = Library.Data.ValDouble(cacheQueryMin) * 60;
+                            cacheMinDuration = galrarix.Library.Data.ValDouble(cacheQueryMin) * 60;
                         }
                         _core._webPageTableCache.CleanExpired();
                         if (cacheMinDuration >= 1)
@@ -639,7 +639,7 @@ namespace galrarix.Query
                     {
                         int offset = 0;
                         if (sqlColumn.StartsWith("StartAfter:", System.StringComparison.OrdinalIgnoreCase)) { offset = 1; }
-                        string matchText = Library.Strings.MidZ(sqlColumn, sqlColumn.IndexOf(":") + 1, 10000).Trim();
+                        string matchText = galrarix.Library.Strings.MidZ(sqlColumn, sqlColumn.IndexOf(":") + 1, 10000).Trim();
                         bool offsetWorkSheetFound = false;
                         for (int rowIndex = 1; rowIndex <= 1000; rowIndex++)
                         {
@@ -810,7 +810,7 @@ namespace galrarix.Query
                                 }
                                 catch
                                 {
-                                    addRows.Add((object)Library.Data.ValDecimal(cell));
+                                    addRows.Add((object)galrarix.Library.Data.ValDecimal(cell));
                                 }
                                 if (addRows.Count <= queryResults2.column.items.Count && queryResults2.column.items[addRows.Count - 1].dataType == CalDataType.Null)
                                 {
@@ -827,7 +827,7 @@ namespace galrarix.Query
                             }
                             else
                             {
-                                addRows.Add((object)Library.Strings.FormatObject(cell));
+                                addRows.Add((object)galrarix.Library.Strings.FormatObject(cell));
                             }
                             #endregion
 
@@ -839,7 +839,7 @@ namespace galrarix.Query
                             foreach (object cell in addRows)
                             {
                                 if (cell == null) { break; } // no header text so goto columns known
-                                string header = Library.Strings.FormatObject(cell).Replace("\r\n", " ").Replace("\n", " ").Replace("\r", " ").Replace("\t", " ").Trim();
+                                string header = galrarix.Library.Strings.FormatObject(cell).Replace("\r\n", " ").Replace("\n", " ").Replace("\r", " ").Replace("\t", " ").Trim();
                                 header = header.Replace("  ", " ").Replace("  ", " ").Replace("  ", " ");
                                 if (header.Length == 0) { break; } // stop adding columns once a blank header is found
                                 rowColumnIndex++;
@@ -864,7 +864,7 @@ namespace galrarix.Query
                         bool isEmpty = false;
                         foreach (var cell in addRows)
                         {
-                            if (cell != null && Library.Strings.FormatObject(cell).Length > 0) { rowCountBlank = 0; isEmpty = true; break; }
+                            if (cell != null && galrarix.Library.Strings.FormatObject(cell).Length > 0) { rowCountBlank = 0; isEmpty = true; break; }
                         }
                         if (!isEmpty)
                         {
@@ -978,7 +978,7 @@ namespace galrarix.Query
                                 }
                                 else
                                 {
-                                    rowx[colIndex] = Library.Strings.FormatObject(cell);
+                                    rowx[colIndex] = galrarix.Library.Strings.FormatObject(cell);
                                 }
                                 continue;
                             }
@@ -990,7 +990,7 @@ namespace galrarix.Query
                                 }
                                 else
                                 {
-                                    rowx[colIndex] = Library.Data.ValDecimal(cell);
+                                    rowx[colIndex] = galrarix.Library.Data.ValDecimal(cell);
                                 }
                                 continue;
                             }
@@ -1003,13 +1003,13 @@ namespace galrarix.Query
                                 }
                                 else
                                 {
-                                    cell = Library.Data.ValDateTime(cell, true);
+                                    cell = galrarix.Library.Data.ValDateTime(cell, true);
                                     if (cell == null) { cell = DBNull.Value; }
                                     rowx[colIndex] = cell;
                                 }
                                 continue;
                             }
-                            rowx[colIndex] = Library.Strings.FormatObject(cell);
+                            rowx[colIndex] = galrarix.Library.Strings.FormatObject(cell);
                         }
                         queryAllColumns.Rows.Add(rowx);
                     }
@@ -1074,11 +1074,11 @@ namespace galrarix.Query
                             {
                                 if (item.EndsWith("$") || item.EndsWith("$'"))
                                 {
-                                    workSheetLineAdds += "insert into @twt values( N" + Library.Data.QuoteProtect(item.Replace("$", "").Replace("'", ""), "'") + ",'Worksheet')\r\n";
+                                    workSheetLineAdds += "insert into @twt values( N" + galrarix.Library.Data.QuoteProtect(item.Replace("$", "").Replace("'", ""), "'") + ",'Worksheet')\r\n";
                                 }
                                 else
                                 {
-                                    workSheetLineAdds += "insert into @twt values( N" + Library.Data.QuoteProtect(item, "'") + ",'Named Range')\r\n";
+                                    workSheetLineAdds += "insert into @twt values( N" + galrarix.Library.Data.QuoteProtect(item, "'") + ",'Named Range')\r\n";
                                 }
                             }
                             if (WorksheetDefault.Length == 0 && !item.StartsWith("mdStorage") && item.Contains("$"))
@@ -1125,7 +1125,7 @@ namespace galrarix.Query
                     }
                     myCommand.CommandText = "Select * from [" + workSheetName + "]";
                     queryAllColumns = new DataTable();
-                    queryAllColumns.TableName = Library.Strings.CodeGroomForInvalidChars(workSheetName);
+                    queryAllColumns.TableName = galrarix.Library.Strings.CodeGroomForInvalidChars(workSheetName);
                     new System.Data.OleDb.OleDbDataAdapter() { SelectCommand = myCommand }.Fill(queryAllColumns);
                     #endregion
                 }
@@ -1273,8 +1273,8 @@ namespace galrarix.Query
                                         else
                                         {
                                             setNull = false;
-                                            d1 = Library.Data.ValDecimal(row.ItemArray[columnsRead2]);
-                                            line.Append("," + Library.Strings.FormatObject(d1));
+                                            d1 = galrarix.Library.Data.ValDecimal(row.ItemArray[columnsRead2]);
+                                            line.Append("," + galrarix.Library.Strings.FormatObject(d1));
                                         }
                                     }
                                 } 
@@ -1290,7 +1290,7 @@ namespace galrarix.Query
                                         else
                                         {
                                             setNull = false;
-                                            DateTime dt1 = Library.Data.ValDateTime(row.ItemArray[columnsRead2]);
+                                            DateTime dt1 = galrarix.Library.Data.ValDateTime(row.ItemArray[columnsRead2]);
                                             if (dt1.Year < 1753)
                                             {
                                                 if (dt1.Hour == 0 && dt1.Minute == 0 && dt1.Second == 0)
@@ -1326,8 +1326,8 @@ namespace galrarix.Query
                                         else
                                         {
                                             setNull = false;
-                                            d1 = Library.Data.ValDecimal(row.ItemArray[columnsRead2]);
-                                            line.Append("," + Library.Strings.FormatObject(d1));
+                                            d1 = galrarix.Library.Data.ValDecimal(row.ItemArray[columnsRead2]);
+                                            line.Append("," + galrarix.Library.Strings.FormatObject(d1));
                                         }
                                     }
                                 }
@@ -1343,7 +1343,7 @@ namespace galrarix.Query
                                         else
                                         {
                                             setNull = false;
-                                            line.Append(",N" + Library.Data.QuoteProtect(Library.Strings.FormatObject(row.ItemArray[columnsRead2]), "'"));
+                                            line.Append(",N" + galrarix.Library.Data.QuoteProtect(galrarix.Library.Strings.FormatObject(row.ItemArray[columnsRead2]), "'"));
                                         }
                                     }
                                 }
@@ -1359,8 +1359,8 @@ namespace galrarix.Query
                                         else
                                         {
                                             setNull = false;
-                                            d1 = Library.Data.ValDecimal(row.ItemArray[columnsRead2]);
-                                            line.Append("," + Library.Strings.FormatObject(d1));
+                                            d1 = galrarix.Library.Data.ValDecimal(row.ItemArray[columnsRead2]);
+                                            line.Append("," + galrarix.Library.Strings.FormatObject(d1));
                                         }
                                     }
                                 }
@@ -1376,7 +1376,7 @@ namespace galrarix.Query
                                         else
                                         {
                                             setNull = false;
-                                            DateTime dt1 = Library.Data.ValDateTime(row.ItemArray[columnsRead2]);
+                                            DateTime dt1 = galrarix.Library.Data.ValDateTime(row.ItemArray[columnsRead2]);
                                             if (dt1.Year < 1753)
                                             {
                                                 if (dt1.Hour == 0 && dt1.Minute == 0 && dt1.Second == 0)
@@ -1412,7 +1412,7 @@ namespace galrarix.Query
                                         else
                                         {
                                             setNull = false;
-                                            line.Append(",N" + Library.Data.QuoteProtect(Library.Strings.FormatObject(row.ItemArray[columnsRead2]), "'"));
+                                            line.Append(",N" + galrarix.Library.Data.QuoteProtect(galrarix.Library.Strings.FormatObject(row.ItemArray[columnsRead2]), "'"));
                                         }
                                     }
                                 }
@@ -1440,9 +1440,9 @@ namespace galrarix.Query
                 }
                 bool cacheAdded = false;
                 double cacheDuration = 600;
-                if (cacheQueryMin.Length > 0 && Library.Data.ValDouble(cacheQueryMin) > 0)
+                if (cacheQueryMin.Length > 0 && galrarix.Library.Data.ValDouble(cacheQueryMin) > 0)
                 {
-                    cacheDuration = Library.Data.ValDouble(cacheQueryMin) * 60;
+                    cacheDuration = galrarix.Library.Data.ValDouble(cacheQueryMin) * 60;
                 }
                 _core._webPageTableCache.CleanExpired();
                 if (cacheDuration >= 1)

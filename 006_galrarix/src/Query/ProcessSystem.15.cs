@@ -582,7 +582,7 @@ namespace galrarix.Query
                         break;
                     }
                     bool nameFound = false;
-                    string variableValue = queryItem.filter.FindNameValue(variableName, 0, "", ref nameFound);
+                    string variableValue = queryItem.filter.FindNameValue(variableName, 0, "", out nameFound);
 
                     if (nameFound && variableValue.Length > 0)
                     {

@@ -123,7 +123,7 @@ namespace galrarix.Query
                 // data
                 queryMainDetails.dataResults = new Data.Results();
                 queryMainDetails.dataResults.row = new RowList();
-                queryMainDetails.dataResults.debug = new Debug();
+                queryMainDetails.dataResults.debug = new Data.Debug();
                 _resolver._productItem = productItem;
                 _resolver._queryItem = productQuery;
                 // get current user session product

@@ -71,7 +71,7 @@ namespace galrarix.Query
 
         // The cache key hashes every filter value that shapes the result, so queries with the same
         // filters share one entry and any change makes a new one.
-        cacheCode = "Mqtt_" + Library.Data.HashMD5(serviceCode + "_" + queryMin + "_" + topic + "_" + topicLike + "_" + topicFrom + "_" + topicTo);
+        cacheCode = "Mqtt_" + galrarix.Library.Data.HashMD5(serviceCode + "_" + queryMin + "_" + topic + "_" + topicLike + "_" + topicFrom + "_" + topicTo);
 
         try
           {
@@ -103,8 +103,8 @@ namespace galrarix.Query
                   {
                   if (token.Length > 0)
                     {
-                    var tokenName = Library.Strings.MidZ(token, token.IndexOf("_") + 1, token.Length);
-                    var tokenCodePath = "/" + Library.Strings.MidZ(token, 0, token.IndexOf("_"));
+                    var tokenName = galrarix.Library.Strings.MidZ(token, token.IndexOf("_") + 1, token.Length);
+                    var tokenCodePath = "/" + galrarix.Library.Strings.MidZ(token, 0, token.IndexOf("_"));
                     foreach (Command.OutputItem outputItem in queryItem.output.items)
                       {
                       // A caption already set on an output item is kept.
@@ -253,7 +253,7 @@ namespace galrarix.Query
                     if (colCntDd < 10)
                       {
                       colCntDd++;
-                      rowItem.cell[colNumOffset + colCntDd].value = Library.Data.ValDecimal(jp.Value);
+                      rowItem.cell[colNumOffset + colCntDd].value = galrarix.Library.Data.ValDecimal(jp.Value);
                       if (!results2.column.items[colNumOffset + colCntDd].caption.Contains(jp.Name))
                         {
                         results2.column.items[colNumOffset + colCntDd].caption += " / " + jp.Name;
@@ -415,7 +415,7 @@ namespace galrarix.Query
               }
             else if (column.dataTypeBase == Schema.Field.CalDataTypeBase.Timestamp)
               {
-              DateTime queryValueDateTime = Library.Data.ValDateTime(row.cell[colCnt].value);
+              DateTime queryValueDateTime = galrarix.Library.Data.ValDateTime(row.cell[colCnt].value);
               // SQL Server datetime starts at 1753, so earlier dates keep month, day and time but
               // take the year 1900.
               if (queryValueDateTime.Year < 1753)
@@ -465,9 +465,9 @@ namespace galrarix.Query
         // The cache lifetime is counted in seconds: CacheQueryMin of 10 gives 600 seconds, and 600
         // is also used when the value is missing or not positive.
         double minutesBuff = 600;
-        if (queryMin.Length > 0 && Library.Data.ValDouble(queryMin) > 0)
+        if (queryMin.Length > 0 && galrarix.Library.Data.ValDouble(queryMin) > 0)
           {
-          minutesBuff = (Library.Data.ValDouble(queryMin) * 60);
+          minutesBuff = (galrarix.Library.Data.ValDouble(queryMin) * 60);
           }
 
         _core._webPageTableCache.CleanExpired(false);

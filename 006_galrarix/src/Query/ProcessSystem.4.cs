@@ -40,7 +40,7 @@ namespace galrarix.Query
 				{
 					// The filter is given in minutes and converted to seconds, so 1.5 becomes 90
 					// seconds. Despite its name, cacheMin holds seconds from here on.
-					cacheMin = Library.Data.ValInt(Library.Data.ValDecimal(cacheMinText) * 60);
+					cacheMin = galrarix.Library.Data.ValInt(galrarix.Library.Data.ValDecimal(cacheMinText) * 60);
 					// A negative value is raised to one second.
 					if (cacheMin < 0)
 					{
@@ -56,7 +56,7 @@ namespace galrarix.Query
 				string queryServiceTimeout = queryItem.filter.FindCodePathValue("/TimeoutSec", 0, 0, "").Trim();
 				if (queryServiceTimeout.Length > 0)
 				{
-					queryServiceTimeoutSec = Library.Data.ValInt(queryServiceTimeout);
+					queryServiceTimeoutSec = galrarix.Library.Data.ValInt(queryServiceTimeout);
 					// Values below 5 seconds are replaced by 45 rather than raised to 5.
 					if (queryServiceTimeoutSec < 5)
 					{
@@ -161,7 +161,7 @@ namespace galrarix.Query
 							continue;
 						}
 						string rowSQL = "insert into @twt values(";
-						rowSQL += Library.Data.QuoteProtect(instance.IdNo, "'") + ",";
+						rowSQL += galrarix.Library.Data.QuoteProtect(instance.IdNo, "'") + ",";
 						string instanceCode = instance.code;
 						string instanceDesc = instance.description;
 						string serverName = Environment.MachineName;
@@ -222,12 +222,12 @@ namespace galrarix.Query
 						{
 							instanceDesc = connectSettings.description;
 						}
-						rowSQL += Library.Data.QuoteProtect(instanceCode, "'") + ",";
-						rowSQL += Library.Data.QuoteProtect(instanceDesc, "'") + ",";
+						rowSQL += galrarix.Library.Data.QuoteProtect(instanceCode, "'") + ",";
+						rowSQL += galrarix.Library.Data.QuoteProtect(instanceDesc, "'") + ",";
 						if (connectSettings.channel.protocol == Channel.Protocol.https)
 						{
 							probeURL = "https://{_ServerName}";
-							if (connectSettings.channel.port2.Trim().Length > 0 && Library.Data.ValInt(connectSettings.channel.port2) != 443)
+							if (connectSettings.channel.port2.Trim().Length > 0 && galrarix.Library.Data.ValInt(connectSettings.channel.port2) != 443)
 							{
 								probeURL += ":" + connectSettings.channel.port2.Trim();
 							}
@@ -236,7 +236,7 @@ namespace galrarix.Query
 						else
 						{
 							probeURL = "http://{_ServerName}";
-							if (connectSettings.channel.port2.Trim().Length > 0 && Library.Data.ValInt(connectSettings.channel.port2) != 80)
+							if (connectSettings.channel.port2.Trim().Length > 0 && galrarix.Library.Data.ValInt(connectSettings.channel.port2) != 80)
 							{
 								probeURL += ":" + connectSettings.channel.port2.Trim();
 							}
@@ -268,15 +268,15 @@ namespace galrarix.Query
 						{
 							if (!sysOK)
 							{
-								rowSQL += Library.Data.QuoteProtect("Windows Service missing needs repair", "'") + ",";
+								rowSQL += galrarix.Library.Data.QuoteProtect("Windows Service missing needs repair", "'") + ",";
 							}
 							else
 							{
-								rowSQL += Library.Data.QuoteProtect("", "'") + ",";
+								rowSQL += galrarix.Library.Data.QuoteProtect("", "'") + ",";
 							}
-							rowSQL += Library.Data.QuoteProtect("", "'") + ",";
-							rowSQL += Library.Data.QuoteProtect("", "'") + ",";
-							rowSQL += Library.Data.QuoteProtect("", "'") + ",";
+							rowSQL += galrarix.Library.Data.QuoteProtect("", "'") + ",";
+							rowSQL += galrarix.Library.Data.QuoteProtect("", "'") + ",";
+							rowSQL += galrarix.Library.Data.QuoteProtect("", "'") + ",";
 							if (instance.webChannelEnableApiService)
 							{
 								rowSQL += "1,";
@@ -299,12 +299,12 @@ namespace galrarix.Query
 							rowSQL += "null,";
 							rowSQL += "0,";
 							rowSQL += "0,";
-							rowSQL += Library.Data.QuoteProtect("", "'") + ",";
-							rowSQL += Library.Data.QuoteProtect("", "'") + ",";
-							rowSQL += Library.Data.QuoteProtect("", "'") + ",";
+							rowSQL += galrarix.Library.Data.QuoteProtect("", "'") + ",";
+							rowSQL += galrarix.Library.Data.QuoteProtect("", "'") + ",";
+							rowSQL += galrarix.Library.Data.QuoteProtect("", "'") + ",";
 							rowSQL += "0,";
 							rowSQL += "0,";
-							rowSQL += Library.Data.QuoteProtect(probeURLuf + "/Index", "'");
+							rowSQL += galrarix.Library.Data.QuoteProtect(probeURLuf + "/Index", "'");
 							rowSQL += ")\r\n";
 							sqlInsertBlockSB.Append(rowSQL);
 							continue;
@@ -316,7 +316,7 @@ namespace galrarix.Query
 						GeneralList.List jsonSLDItems = new GeneralList.List();
 						if (!sysOK)
 						{
-							rowSQL += Library.Data.QuoteProtect("Windows Service missing needs repair", "'") + ",";
+							rowSQL += galrarix.Library.Data.QuoteProtect("Windows Service missing needs repair", "'") + ",";
 						}
 						else
 						{
@@ -337,7 +337,7 @@ namespace galrarix.Query
 									{
 										timeoutSecondStatus = 15;
 									}
-									jsonSC = Library.Misc.WebPageGet(probeURL + "/ServiceCheck", "", timeoutSecond);
+									jsonSC = galrarix.Library.Misc.WebPageGet(probeURL + "/ServiceCheck", "", timeoutSecond);
 									// The details call is made only when ServiceCheck returned
 									// nothing or "OK"; any other reply is stored as the status
 									// text.
@@ -346,7 +346,7 @@ namespace galrarix.Query
 										try
 										{
 											// The levelkey carries today's local date as yyyyMMdd.
-											jsonSLD = Library.Misc.WebPageGet(probeURL + "/ServiceStatusDetails?levelkey=SL" + DateTime.Now.ToString("yyyyMMdd"), "", timeoutSecondStatus);
+											jsonSLD = galrarix.Library.Misc.WebPageGet(probeURL + "/ServiceStatusDetails?levelkey=SL" + DateTime.Now.ToString("yyyyMMdd"), "", timeoutSecondStatus);
 											// The reply is read as "Code:Value" lines, split at
 											// the first colon. A reply without "StartTime:" is
 											// ignored, and failures in the details call leave the
@@ -362,8 +362,8 @@ namespace galrarix.Query
 													}
 													if (lines[i].Contains(":"))
 													{
-														string code = Library.Strings.MidZ(lines[i], 0, lines[i].IndexOf(":"));
-														string desc = Library.Strings.MidZ(lines[i], lines[i].IndexOf(":") + 1, 10000);
+														string code = galrarix.Library.Strings.MidZ(lines[i], 0, lines[i].IndexOf(":"));
+														string desc = galrarix.Library.Strings.MidZ(lines[i], lines[i].IndexOf(":") + 1, 10000);
 														jsonSLDItems.Add(new GeneralList.Item(code, desc));
 													}
 												}
@@ -381,11 +381,11 @@ namespace galrarix.Query
 								// status.
 								jsonSC = ex.Message;
 							}
-							rowSQL += Library.Data.QuoteProtect(jsonSC, "'") + ",";
+							rowSQL += galrarix.Library.Data.QuoteProtect(jsonSC, "'") + ",";
 						}
-						rowSQL += Library.Data.QuoteProtect(jsonSLDItems.FindCodeAndOtherDefault("CompanyName", ""), "'") + ",";
-						rowSQL += Library.Data.QuoteProtect(jsonSLDItems.FindCodeAndOtherDefault("CompanyEmail", ""), "'") + ",";
-						rowSQL += Library.Data.QuoteProtect(jsonSLDItems.FindCodeAndOtherDefault("CompanyPhone", ""), "'") + ",";
+						rowSQL += galrarix.Library.Data.QuoteProtect(jsonSLDItems.FindCodeAndOtherDefault("CompanyName", ""), "'") + ",";
+						rowSQL += galrarix.Library.Data.QuoteProtect(jsonSLDItems.FindCodeAndOtherDefault("CompanyEmail", ""), "'") + ",";
+						rowSQL += galrarix.Library.Data.QuoteProtect(jsonSLDItems.FindCodeAndOtherDefault("CompanyPhone", ""), "'") + ",";
 						if (instance.webChannelEnableApiService)
 						{
 							rowSQL += "1,";
@@ -403,21 +403,21 @@ namespace galrarix.Query
 							// StartTimeUtc is written only when it parses as a date, otherwise
 							// null. Counts that are missing default to 0.
 							string s = jsonSLDItems.FindCodeAndOtherDefault("StartTimeUtc", "");
-							if (s.Length > 0 && Library.Data.IsDate(s, false))
+							if (s.Length > 0 && galrarix.Library.Data.IsDate(s, false))
 							{
-								rowSQL += "'" + Strings.FormatObject(Library.Data.ValDateTime(s)) + "',";
+								rowSQL += "'" + Strings.FormatObject(galrarix.Library.Data.ValDateTime(s)) + "',";
 							}
 							else
 							{
 								rowSQL += "null,";
 							}
-							rowSQL += Library.Data.ValLong(jsonSLDItems.FindCodeAndOtherDefault("StatusTotalQueryCount", "0")) + ",";
-							rowSQL += Library.Data.ValLong(jsonSLDItems.FindCodeAndOtherDefault("ChannelSessions", "0")) + ",";
-							rowSQL += Library.Data.QuoteProtect(jsonSLDItems.FindCodeAndOtherDefault("LicenseStatus", ""), "'") + ",";
-							rowSQL += Library.Data.QuoteProtect(jsonSLDItems.FindCodeAndOtherDefault("LicenseCompanyName", ""), "'") + ",";
-							rowSQL += Library.Data.QuoteProtect(jsonSLDItems.FindCodeAndOtherDefault("LicenseSiteCode", ""), "'") + ",";
-							rowSQL += Library.Data.ValLong(jsonSLDItems.FindCodeAndOtherDefault("CheckTotalTableCount", "0")) + ",";
-							rowSQL += Library.Data.ValLong(jsonSLDItems.FindCodeAndOtherDefault("CheckIssueProductCount", "0")) + ",";
+							rowSQL += galrarix.Library.Data.ValLong(jsonSLDItems.FindCodeAndOtherDefault("StatusTotalQueryCount", "0")) + ",";
+							rowSQL += galrarix.Library.Data.ValLong(jsonSLDItems.FindCodeAndOtherDefault("ChannelSessions", "0")) + ",";
+							rowSQL += galrarix.Library.Data.QuoteProtect(jsonSLDItems.FindCodeAndOtherDefault("LicenseStatus", ""), "'") + ",";
+							rowSQL += galrarix.Library.Data.QuoteProtect(jsonSLDItems.FindCodeAndOtherDefault("LicenseCompanyName", ""), "'") + ",";
+							rowSQL += galrarix.Library.Data.QuoteProtect(jsonSLDItems.FindCodeAndOtherDefault("LicenseSiteCode", ""), "'") + ",";
+							rowSQL += galrarix.Library.Data.ValLong(jsonSLDItems.FindCodeAndOtherDefault("CheckTotalTableCount", "0")) + ",";
+							rowSQL += galrarix.Library.Data.ValLong(jsonSLDItems.FindCodeAndOtherDefault("CheckIssueProductCount", "0")) + ",";
 						}
 						else
 						{
@@ -433,7 +433,7 @@ namespace galrarix.Query
 							rowSQL += "0,";
 							rowSQL += "0,";
 						}
-						rowSQL += Library.Data.QuoteProtect(probeURLuf + "/Index", "'");
+						rowSQL += galrarix.Library.Data.QuoteProtect(probeURLuf + "/Index", "'");
 						rowSQL += ")\r\n";
 						sqlInsertBlockSB.Append(rowSQL);
 					}
@@ -442,9 +442,9 @@ namespace galrarix.Query
 						// The error row keeps the 23-column layout: Running is 0, Status holds the
 						// message, and URL is null.
 						string errorSQL = "insert into @twt values(";
-						errorSQL += Library.Data.QuoteProtect(instance.IdNo, "'") + ",";
-						errorSQL += Library.Data.QuoteProtect(instance.code, "'") + ",";
-						errorSQL += Library.Data.QuoteProtect(instance.description, "'") + ",";
+						errorSQL += galrarix.Library.Data.QuoteProtect(instance.IdNo, "'") + ",";
+						errorSQL += galrarix.Library.Data.QuoteProtect(instance.code, "'") + ",";
+						errorSQL += galrarix.Library.Data.QuoteProtect(instance.description, "'") + ",";
 						if (instance.Active())
 						{
 							errorSQL += "1,";
@@ -454,7 +454,7 @@ namespace galrarix.Query
 							errorSQL += "0,";
 						}
 						errorSQL += "0,";
-						errorSQL += Library.Data.QuoteProtect("RUNTIME ERROR:" + ex.Message, "'") + ",";
+						errorSQL += galrarix.Library.Data.QuoteProtect("RUNTIME ERROR:" + ex.Message, "'") + ",";
 						errorSQL += "null,";
 						errorSQL += "null,";
 						errorSQL += "null,";
@@ -609,11 +609,11 @@ namespace galrarix.Query
 						{
 							sqlInsertBlockSB.Append("\r\n,(");
 						}
-						sqlInsertBlockSB.Append(Library.Data.QuoteProtect(item.ID.ToString(), "'") + ",");
-						sqlInsertBlockSB.Append(Library.Data.QuoteProtect(item.code, "'") + ",");
-						sqlInsertBlockSB.Append(Library.Data.QuoteProtect(item.description.xntext, "'") + ",");
-						sqlInsertBlockSB.Append(Library.Data.QuoteProtect(item.version.ToString(false, false), "'") + ",");
-						sqlInsertBlockSB.Append(Library.Data.SqlDateTime(item.version.lastModified) + ")");
+						sqlInsertBlockSB.Append(galrarix.Library.Data.QuoteProtect(item.ID.ToString(), "'") + ",");
+						sqlInsertBlockSB.Append(galrarix.Library.Data.QuoteProtect(item.code, "'") + ",");
+						sqlInsertBlockSB.Append(galrarix.Library.Data.QuoteProtect(item.description.xntext, "'") + ",");
+						sqlInsertBlockSB.Append(galrarix.Library.Data.QuoteProtect(item.version.ToString(false, false), "'") + ",");
+						sqlInsertBlockSB.Append(galrarix.Library.Data.SqlDateTime(item.version.lastModified) + ")");
 					}
 					catch
 					{
@@ -731,7 +731,7 @@ namespace galrarix.Query
 						if (filterItemSize.op == FilterOperator.Greater || filterItemSize.op == FilterOperator.GreaterEqual ||
 							filterItemSize.op == FilterOperator.Lesser || filterItemSize.op == FilterOperator.LesserEqual)
 						{
-							fileSizeOp = Library.Data.ValLong(filterItemSize.items[0].value);
+							fileSizeOp = galrarix.Library.Data.ValLong(filterItemSize.items[0].value);
 						}
 						else
 						{
@@ -753,7 +753,7 @@ namespace galrarix.Query
 				}
 				if (queryItem.filter.FindCodePath("/SubFolders", out filterItem))
 				{
-					folderRequireSubFolders = Library.Data.IsYes(filterItem.items[0].value.ToString().Trim());
+					folderRequireSubFolders = galrarix.Library.Data.IsYes(filterItem.items[0].value.ToString().Trim());
 				}
 				bool postgreSQL = queryMainDetails.product.IsPostgreSQL;
 				// The dialect differs by target: PostgreSQL drops the N prefix, uses the table
@@ -799,19 +799,19 @@ namespace galrarix.Query
 							{
 								folderSB.Append(",(");
 							}
-							folderSB.Append(NU + Library.Data.QuoteProtect(Path.GetDirectoryName(fs), "'") + ",");
-							folderSB.Append(NU + Library.Data.QuoteProtect(fs, "'") + ",");
+							folderSB.Append(NU + galrarix.Library.Data.QuoteProtect(Path.GetDirectoryName(fs), "'") + ",");
+							folderSB.Append(NU + galrarix.Library.Data.QuoteProtect(fs, "'") + ",");
 							folderSB.Append("null,");
 							folderSB.Append("null,");
 							folderSB.Append("0,");
-							folderSB.Append(Library.Data.QuoteProtect(Directory.GetLastWriteTimeUtc(fs).ToString("yyyy-MM-dd HH:mm:ss"), "'") + ")\r\n");
+							folderSB.Append(galrarix.Library.Data.QuoteProtect(Directory.GetLastWriteTimeUtc(fs).ToString("yyyy-MM-dd HH:mm:ss"), "'") + ")\r\n");
 						}
 						else
 						{
 							string fileName = Path.GetFileName(fs);
 							if (filenameLike.Length > 0)
 							{
-								if (!Library.Data.SqlLike(filenameLike, fileName))
+								if (!galrarix.Library.Data.SqlLike(filenameLike, fileName))
 								{
 									continue;
 								}
@@ -857,12 +857,12 @@ namespace galrarix.Query
 							{
 								folderSB.Append(",(");
 							}
-							folderSB.Append(NU + Library.Data.QuoteProtect(Path.GetDirectoryName(fs), "'") + ",");
-							folderSB.Append(NU + Library.Data.QuoteProtect(fs, "'") + ",");
-							folderSB.Append(NU + Library.Data.QuoteProtect(fileName, "'") + ",");
-							folderSB.Append(NU + Library.Data.QuoteProtect(Path.GetExtension(fs), "'") + ",");
+							folderSB.Append(NU + galrarix.Library.Data.QuoteProtect(Path.GetDirectoryName(fs), "'") + ",");
+							folderSB.Append(NU + galrarix.Library.Data.QuoteProtect(fs, "'") + ",");
+							folderSB.Append(NU + galrarix.Library.Data.QuoteProtect(fileName, "'") + ",");
+							folderSB.Append(NU + galrarix.Library.Data.QuoteProtect(Path.GetExtension(fs), "'") + ",");
 							folderSB.Append(fi.Length + ",");
-							folderSB.Append(Library.Data.QuoteProtect(fi.LastWriteTimeUtc.ToString("yyyy-MM-dd HH:mm:ss"), "'") + ")\r\n");
+							folderSB.Append(galrarix.Library.Data.QuoteProtect(fi.LastWriteTimeUtc.ToString("yyyy-MM-dd HH:mm:ss"), "'") + ")\r\n");
 						}
 					}
 					catch

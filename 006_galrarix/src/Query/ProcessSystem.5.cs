@@ -66,7 +66,7 @@ namespace galrarix.Query
                             try
                             {
                                 filePathOrginal = fields[3];
-                                if (Library.Data.IsYes(fields[4]))
+                                if (galrarix.Library.Data.IsYes(fields[4]))
                                 {
                                     isFolder = 1;
                                 }
@@ -92,13 +92,13 @@ namespace galrarix.Query
                             // Values are appended in the table's column order, so timestamp comes
                             // before eventType. Any change to the DECLARE column list must be
                             // mirrored here.
-                            sqlInsertBlock.Append(Library.Data.QuoteProtect(timestamp, "'") + ",");
-                            sqlInsertBlock.Append(Library.Data.QuoteProtect(eventType, "'") + ",");
-                            sqlInsertBlock.Append(Library.Data.QuoteProtect(filePath, "'") + ",");
-                            sqlInsertBlock.Append(Library.Data.QuoteProtect(Path.GetFileName(filePath), "'") + ",");
-                            sqlInsertBlock.Append(Library.Data.QuoteProtect(Path.GetExtension(filePath), "'") + ",");
+                            sqlInsertBlock.Append(galrarix.Library.Data.QuoteProtect(timestamp, "'") + ",");
+                            sqlInsertBlock.Append(galrarix.Library.Data.QuoteProtect(eventType, "'") + ",");
+                            sqlInsertBlock.Append(galrarix.Library.Data.QuoteProtect(filePath, "'") + ",");
+                            sqlInsertBlock.Append(galrarix.Library.Data.QuoteProtect(Path.GetFileName(filePath), "'") + ",");
+                            sqlInsertBlock.Append(galrarix.Library.Data.QuoteProtect(Path.GetExtension(filePath), "'") + ",");
                             sqlInsertBlock.Append(isFolder.ToString() + ",");
-                            sqlInsertBlock.Append(Library.Data.QuoteProtect(filePathOrginal, "'") + ")\r\n");
+                            sqlInsertBlock.Append(galrarix.Library.Data.QuoteProtect(filePathOrginal, "'") + ")\r\n");
                         }
                         catch { }
                     }
@@ -154,7 +154,7 @@ namespace galrarix.Query
                 string emailSearch = queryItem.filter.FindCodePathValue("/SearchMode", 0, 0, "").TrimStart();
                 string saveFolder = queryItem.filter.FindCodePathValue("/SaveFolder", 0, 0, "").Replace("<ALL>", "").Trim();
                 string saveContains = queryItem.filter.FindCodePathValue("/AttachementsContain", 0, 0, "").Replace("<ALL>", "").Trim();
-                bool subFolders = Library.Data.IsYes(queryItem.filter.FindCodePathValue("/SubFolders", 0, 0, "N").Replace("<ALL>", "").Trim());
+                bool subFolders = galrarix.Library.Data.IsYes(queryItem.filter.FindCodePathValue("/SubFolders", 0, 0, "N").Replace("<ALL>", "").Trim());
                 if (saveFolder.Length > 0 && Files.FolderAccessAllowed(App.instance.idNo, saveFolder, App.allowServerSideFolder, true, false) == false && Files.FolderAccessAllowed(App.instance.idNo, saveFolder, App.allowServerSideSecureFolder, true, false) == false)
                 {
                     queryItem.status = new Status.Item(Status.Category.AccessDenied, "", "Access denied to Email Save Attachments to folder because Site Setup / Product Settings /  System \r\n" + App.allowServerSideFolder + "\r\n" + App.allowServerSideSecureFolder + "\r\nNeed to also include folder " + saveFolder, "");
@@ -179,14 +179,14 @@ namespace galrarix.Query
                     }
                 }
 
-                int limit = Library.Data.ValInt(queryItem.filter.FindCodePathValue("/RowLimit", 0, 0, "").Trim());
+                int limit = galrarix.Library.Data.ValInt(queryItem.filter.FindCodePathValue("/RowLimit", 0, 0, "").Trim());
 
                 // The raw text is kept because it is part of the cache key. It is converted to
                 // minutes only when the cache time is set near the end.
                 string forceUpdateMinStr = queryItem.filter.FindCodePathValue("/ForceUpdateMin", 0, 0, "").Trim();
                 if (forceUpdateMinStr.Length > 0)
                 {
-                    Library.Data.ValDouble(forceUpdateMinStr);
+                    galrarix.Library.Data.ValDouble(forceUpdateMinStr);
                 }
 
                 // [Date] is always present. Each other column is added only when it appears in the
@@ -394,7 +394,7 @@ namespace galrarix.Query
                         {
                             // The N prefix makes the literal nvarchar so non-ASCII text in headers
                             // is preserved.
-                            sqlInsert += ",N" + Library.Data.QuoteProtect(emailItem.ID, "'");
+                            sqlInsert += ",N" + galrarix.Library.Data.QuoteProtect(emailItem.ID, "'");
                         }
                     }
                     if (_idInReplyTo)
@@ -405,7 +405,7 @@ namespace galrarix.Query
                         }
                         else
                         {
-                            sqlInsert += ",N" + Library.Data.QuoteProtect(emailItem.IdReplayTo, "'");
+                            sqlInsert += ",N" + galrarix.Library.Data.QuoteProtect(emailItem.IdReplayTo, "'");
                         }
                     }
                     if (_emailFrom)
@@ -416,7 +416,7 @@ namespace galrarix.Query
                         }
                         else
                         {
-                            sqlInsert += ",N" + Library.Data.QuoteProtect(emailItem.from, "'");
+                            sqlInsert += ",N" + galrarix.Library.Data.QuoteProtect(emailItem.from, "'");
                         }
                     }
                     if (_emailTo)
@@ -427,7 +427,7 @@ namespace galrarix.Query
                         }
                         else
                         {
-                            sqlInsert += ",N" + Library.Data.QuoteProtect(emailItem.to, "'");
+                            sqlInsert += ",N" + galrarix.Library.Data.QuoteProtect(emailItem.to, "'");
                         }
                     }
                     if (_emailCc)
@@ -438,7 +438,7 @@ namespace galrarix.Query
                         }
                         else
                         {
-                            sqlInsert += ",N" + Library.Data.QuoteProtect(emailItem.cc, "'");
+                            sqlInsert += ",N" + galrarix.Library.Data.QuoteProtect(emailItem.cc, "'");
                         }
                     }
                     if (_priority)
@@ -449,7 +449,7 @@ namespace galrarix.Query
                         }
                         else
                         {
-                            sqlInsert += ",N" + Library.Data.QuoteProtect(emailItem.priority, "'");
+                            sqlInsert += ",N" + galrarix.Library.Data.QuoteProtect(emailItem.priority, "'");
                         }
                     }
                     if (_importance)
@@ -460,7 +460,7 @@ namespace galrarix.Query
                         }
                         else
                         {
-                            sqlInsert += ",N" + Library.Data.QuoteProtect(emailItem.importance, "'");
+                            sqlInsert += ",N" + galrarix.Library.Data.QuoteProtect(emailItem.importance, "'");
                         }
                     }
                     if (_attCount)
@@ -488,7 +488,7 @@ namespace galrarix.Query
                                 // "_". For example, "a,b.pdf" and "c.txt" give "a_b.pdf,c.txt".
                                 attachFileList += attachemnts.fileName.Replace(",", "_");
                             }
-                            sqlInsert += ",N" + Library.Data.QuoteProtect(attachFileList, "'");
+                            sqlInsert += ",N" + galrarix.Library.Data.QuoteProtect(attachFileList, "'");
                         }
                     }
                     if (_subject)
@@ -499,11 +499,11 @@ namespace galrarix.Query
                         }
                         else if (emailItem.subject.Length > 999)
                         {
-                            sqlInsert += ",N" + Library.Data.QuoteProtect(Library.Strings.MidZ(emailItem.subject, 0, 998), "'");
+                            sqlInsert += ",N" + galrarix.Library.Data.QuoteProtect(galrarix.Library.Strings.MidZ(emailItem.subject, 0, 998), "'");
                         }
                         else
                         {
-                            sqlInsert += ",N" + Library.Data.QuoteProtect(emailItem.subject, "'");
+                            sqlInsert += ",N" + galrarix.Library.Data.QuoteProtect(emailItem.subject, "'");
                         }
                     }
                     if (_textFormat)
@@ -514,7 +514,7 @@ namespace galrarix.Query
                         }
                         else
                         {
-                            sqlInsert += ",N" + Library.Data.QuoteProtect(emailItem.format, "'");
+                            sqlInsert += ",N" + galrarix.Library.Data.QuoteProtect(emailItem.format, "'");
                         }
                     }
                     if (_message)
@@ -525,7 +525,7 @@ namespace galrarix.Query
                         }
                         else
                         {
-                            sqlInsert += ",N" + Library.Data.QuoteProtect(emailItem.message, "'");
+                            sqlInsert += ",N" + galrarix.Library.Data.QuoteProtect(emailItem.message, "'");
                         }
                     }
                     sqlInsert += ")\n";
@@ -550,9 +550,9 @@ namespace galrarix.Query
                 // minutes, so 5 gives 300 seconds. Zero, negative or non-numeric values keep the
                 // default.
                 double cacheSeconds = 120;
-                if (forceUpdateMinStr.Length > 0 && Library.Data.ValDouble(forceUpdateMinStr) > 0)
+                if (forceUpdateMinStr.Length > 0 && galrarix.Library.Data.ValDouble(forceUpdateMinStr) > 0)
                 {
-                    cacheSeconds = Library.Data.ValDouble(forceUpdateMinStr) * 60;
+                    cacheSeconds = galrarix.Library.Data.ValDouble(forceUpdateMinStr) * 60;
                 }
                 // Expired entries are removed first so an outdated entry with the same key is less
                 // likely to be found below.

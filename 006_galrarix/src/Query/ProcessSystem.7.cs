@@ -384,7 +384,7 @@ namespace galrarix.Query
                         {
                             if (galrarix.Library.Strings.FindBlock("{@", "}", ref headerAdditional, out jsonOutputFeedRegEx, out value) == false) break;
                             bool found = false;
-                            var filterValue = queryItem.filter.FindNameValue(value, 0, "", ref found);
+                            var filterValue = queryItem.filter.FindNameValue(value, 0, "", out found);
                             if (found && filterValue.Length > 0)
                             {
                                 filterValue = galrarix.Library.Misc.ProtectedContentDecode(filterValue);
@@ -408,7 +408,7 @@ namespace galrarix.Query
                         {
                             if (galrarix.Library.Strings.FindBlock("{@", "}", ref recordPostBody, out jsonOutputFeedRegEx, out value) == false) break;
                             bool found = false;
-                            var filterValue = queryItem.filter.FindNameValue(value, 0, "", ref found);
+                            var filterValue = queryItem.filter.FindNameValue(value, 0, "", out found);
                             if (found && filterValue.Length > 0)
                             {
                                 filterValue = galrarix.Library.Misc.ProtectedContentDecode(filterValue);

@@ -727,7 +727,7 @@ namespace galrarix.Query
                             {
                                 try
                                 {
-                                    Debug d = queryMainDetails.dataResults.debug;
+                                    Data.Debug d = queryMainDetails.dataResults.debug;
                                     d.sqlCommand += "\r\n\r\n/* Sub Query: '" + outputItem.name + "' Error\r\n" + details.templateSubQueryItem.status.message + "\r\n*/\r\n";
                                 }
                                 catch
@@ -795,10 +795,10 @@ namespace galrarix.Query
                             {
                                 if (queryMainDetails.dataResults.debug == null)
                                 {
-                                    queryMainDetails.dataResults.debug = new Debug();
+                                    queryMainDetails.dataResults.debug = new Data.Debug();
                                 }
 
-                                Debug dbg = queryMainDetails.dataResults.debug;
+                                Data.Debug dbg = queryMainDetails.dataResults.debug;
                                 dbg.sqlCommand += "\r\n\r\n/* Sub Query: '" + outputItem.name + "' First Row */\r\n" + rowResults.debug.sqlCommand;
                             }
 
@@ -806,7 +806,7 @@ namespace galrarix.Query
                             // stored there is the cache match key.
                             if (rowResults.debug == null)
                             {
-                                rowResults.debug = new Debug();
+                                rowResults.debug = new Data.Debug();
                             }
 
                             rowResults.debug.sqlUnresolved = outputItem.name;
@@ -964,7 +964,7 @@ namespace galrarix.Query
 
                             if (rowResults.debug == null)
                             {
-                                rowResults.debug = new Debug();
+                                rowResults.debug = new Data.Debug();
                             }
 
                             // queryBuffer is filled only when it is empty, so the key used for the

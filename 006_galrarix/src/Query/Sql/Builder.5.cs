@@ -153,11 +153,11 @@ namespace galrarix.Query.Sql
                     string hintFilter = "";
                     // items[0] is read without a count check, so a filter with no items throws,
                     // which the catch turns into an error status and the unchanged query.
-                    string hintColumn = Library.Data.QuoteProtect(filterItem.items[0].value, "\"");
+                    string hintColumn = galrarix.Library.Data.QuoteProtect(filterItem.items[0].value, "\"");
                     string hintColumn2 = "";
                     if (filterItem.items.Count == 2) 
                     {
-                        hintColumn2 = Library.Data.QuoteProtect(filterItem.items[1].value, "\"");               // between needs 2 columns
+                        hintColumn2 = galrarix.Library.Data.QuoteProtect(filterItem.items[1].value, "\"");               // between needs 2 columns
                     }
                     if(filterItem.attributes.ignorCase)
                     {
@@ -170,10 +170,10 @@ namespace galrarix.Query.Sql
                     if (itemDetail.field.dataTypeBase == galrarix.Schema.Field.CalDataTypeBase.Date)
                     {
                         filterMdxColumnBase = "CDate(" + filterMdxColumnBase + ")";
-                        hintColumn = "CDate(" + Library.Data.QuoteProtect(filterItem.items[0].unresolvedValue, "\"") + ")";
+                        hintColumn = "CDate(" + galrarix.Library.Data.QuoteProtect(filterItem.items[0].unresolvedValue, "\"") + ")";
                         if (filterItem.items.Count == 2)
                         {
-                            hintColumn2 = "CDate(" + Library.Data.QuoteProtect(filterItem.items[1].unresolvedValue, "\"") + ")";    // between needs 2 columns
+                            hintColumn2 = "CDate(" + galrarix.Library.Data.QuoteProtect(filterItem.items[1].unresolvedValue, "\"") + ")";    // between needs 2 columns
                         }
                     }
 
@@ -247,10 +247,10 @@ namespace galrarix.Query.Sql
                                 {
                                     for (int i = 0; i < filterItem.items.Count; i++)
                                     {
-                                        string tempHintColumn = Library.Data.QuoteProtect(filterItem.items[i].value, "\""); // So we can apply a correct datatype conversion if a DATE.. this way date range still works
+                                        string tempHintColumn = galrarix.Library.Data.QuoteProtect(filterItem.items[i].value, "\""); // So we can apply a correct datatype conversion if a DATE.. this way date range still works
                                         if (itemDetail.field.dataTypeBase == galrarix.Schema.Field.CalDataTypeBase.Date)
                                         {
-                                            tempHintColumn = "CDate(" + Library.Data.QuoteProtect(filterItem.items[i].unresolvedValue, "\"") + ")";
+                                            tempHintColumn = "CDate(" + galrarix.Library.Data.QuoteProtect(filterItem.items[i].unresolvedValue, "\"") + ")";
                                         }
                                         if(filterItem.attributes.ignorCase)
                                         {
@@ -286,7 +286,7 @@ namespace galrarix.Query.Sql
                                         string tempHintColumn = filterItem.items[i].value; // So we can apply a correct datatype conversion if a DATE.. this way date range still works
                                         if (itemDetail.field.dataTypeBase == galrarix.Schema.Field.CalDataTypeBase.Date)
                                         {
-                                            tempHintColumn = "CDate(" + Library.Data.QuoteProtect(filterItem.items[i].unresolvedValue, "\"") + ")";
+                                            tempHintColumn = "CDate(" + galrarix.Library.Data.QuoteProtect(filterItem.items[i].unresolvedValue, "\"") + ")";
                                         }
                                         if (filterItem.attributes.ignorCase)
                                         {
@@ -300,8 +300,8 @@ namespace galrarix.Query.Sql
                                             }
                                             // Splits "low..high" at the first "..", e.g. "10..20"
                                             // gives "10" and "20", which become ">= 10 AND <= 20".
-                                            string tempHintColumn1 = Library.Data.QuoteProtect(Strings.MidZ(tempHintColumn, 0, tempHintColumn.IndexOf("..")), "\"");
-                                            string tempHintColumn2 = Library.Data.QuoteProtect(Strings.MidZ(tempHintColumn, tempHintColumn.IndexOf("..")+2, tempHintColumn.Length), "\"");
+                                            string tempHintColumn1 = galrarix.Library.Data.QuoteProtect(Strings.MidZ(tempHintColumn, 0, tempHintColumn.IndexOf("..")), "\"");
+                                            string tempHintColumn2 = galrarix.Library.Data.QuoteProtect(Strings.MidZ(tempHintColumn, tempHintColumn.IndexOf("..")+2, tempHintColumn.Length), "\"");
 
                                             equalsList = equalsList + "(" + filterMdxColumnBase + " >= " + tempHintColumn1 + " AND " + filterMdxColumnBase + " <= " + tempHintColumn2 + ")\r\n";
                                         } 
@@ -311,7 +311,7 @@ namespace galrarix.Query.Sql
                                             {
                                                 equalsList = equalsList + " OR ";
                                             }
-                                            equalsList = equalsList + filterMdxColumnBase + " = " + Library.Data.QuoteProtect(tempHintColumn,"\"") + "\r\n";
+                                            equalsList = equalsList + filterMdxColumnBase + " = " + galrarix.Library.Data.QuoteProtect(tempHintColumn,"\"") + "\r\n";
                                         }
                                     }
                                     // The range form restarts hintFilter because each entry

@@ -564,11 +564,11 @@ namespace galrarix.Query.Sql
                                 {
                                     // search for Current
                                     cmd = cmd.Replace("Current=", "").Trim();
-                                    if (Data.IsPeriod(cmd))
+                                    if (galrarix.Library.Data.IsPeriod(cmd))
                                     {
                                         _resolverPeriods.productCustomPeriodSet = true;
                                         _resolverPeriods.productOverride = true;
-                                        _resolverPeriods.productPeriodCurrent = Data.ValPeriod(cmd);
+                                        _resolverPeriods.productPeriodCurrent = galrarix.Library.Data.ValPeriod(cmd);
                                     }
                                     else
                                     {
@@ -580,10 +580,10 @@ namespace galrarix.Query.Sql
                                 {
                                     // search for MaxLevel
                                     cmd = cmd.Replace("Max=", "").Trim();
-                                    if (Data.ValInt(cmd) > 0)
+                                    if (galrarix.Library.Data.ValInt(cmd) > 0)
                                     {
                                         _resolverPeriods.productOverride = true;
-                                        _resolverPeriods.productPeriodMax = Data.ValInt(cmd);
+                                        _resolverPeriods.productPeriodMax = galrarix.Library.Data.ValInt(cmd);
                                     }
                                     else
                                     {
@@ -595,10 +595,10 @@ namespace galrarix.Query.Sql
                                 {
                                     // search for Start
                                     cmd = cmd.Replace("Start=", "").Trim();
-                                    if (Data.ValInt(cmd) == 0 || Data.ValInt(cmd) == 1)
+                                    if (galrarix.Library.Data.ValInt(cmd) == 0 || galrarix.Library.Data.ValInt(cmd) == 1)
                                     {
                                         _resolverPeriods.productOverride = true;
-                                        _resolverPeriods.productPeriodStartsAtZero = Data.ValInt(cmd) == 0;
+                                        _resolverPeriods.productPeriodStartsAtZero = galrarix.Library.Data.ValInt(cmd) == 0;
                                     }
                                     else
                                     {

@@ -68,7 +68,7 @@ namespace galrarix.Query.Sql
                     // The resolver leaves "[@FilterColumn=n]". Only n is kept and used as an index
                     // into the query's filter items. For example, "[@FilterColumn=3]" gives index
                     // 3.
-                    fIntdxValue = Data.ValInt(value.Replace("[@FilterColumn=", "").Replace("]", ""));
+                    fIntdxValue = galrarix.Library.Data.ValInt(value.Replace("[@FilterColumn=", "").Replace("]", ""));
                     ItemDetails iDetails = this._queryItem.filter.items[fIntdxValue].details as ItemDetails;
                     if (iDetails == null)
                     {
@@ -167,11 +167,11 @@ namespace galrarix.Query.Sql
                         int lowest = 9999001;
                         foreach (string period in periodList)
                         {
-                            if (Data.IsPeriod(period) == true)
+                            if (galrarix.Library.Data.IsPeriod(period) == true)
                             {
-                                if (Data.ValPeriod(period) < lowest)
+                                if (galrarix.Library.Data.ValPeriod(period) < lowest)
                                 {
-                                    lowest = Data.ValPeriod(period);
+                                    lowest = galrarix.Library.Data.ValPeriod(period);
                                 }
                             }
                         }
@@ -192,11 +192,11 @@ namespace galrarix.Query.Sql
                         int highestest = -1;
                         foreach (string period in periodList)
                         {
-                            if (Data.IsPeriod(period) == true)
+                            if (galrarix.Library.Data.IsPeriod(period) == true)
                             {
-                                if (Data.ValPeriod(period) > highestest)
+                                if (galrarix.Library.Data.ValPeriod(period) > highestest)
                                 {
-                                    highestest = Data.ValPeriod(period);
+                                    highestest = galrarix.Library.Data.ValPeriod(period);
                                 }
                             }
                         }
@@ -212,7 +212,7 @@ namespace galrarix.Query.Sql
                     // are, with no period resolution.
                     if (value.Contains("_") || value.Contains("%"))
                     {
-                        return Data.QuoteProtect(value);
+                        return galrarix.Library.Data.QuoteProtect(value);
                     }
                 }
                 if (filterItem.op != FilterOperator.EqualTo && filterItem.op != FilterOperator.NotEqual)
@@ -236,11 +236,11 @@ namespace galrarix.Query.Sql
                 // one. Both use the column length and comment.
                 if (iDetails1.field.sql.dataType == Field.SqlDataType.Int || iDetails1.field.sql.dataType == Field.SqlDataType.Float || iDetails1.field.sql.dataType == Field.SqlDataType.Money)
                 {
-                    return Data.ValPeriodSQL(false, filterItem.items[valueIndex].unresolvedValue, iDetails1.field.sql.length, iDetails1.field.comment);
+                    return galrarix.Library.Data.ValPeriodSQL(false, filterItem.items[valueIndex].unresolvedValue, iDetails1.field.sql.length, iDetails1.field.comment);
                 }
                 else
                 {
-                    return Data.ValPeriodSQL(true, filterItem.items[valueIndex].unresolvedValue, iDetails1.field.sql.length, iDetails1.field.comment);
+                    return galrarix.Library.Data.ValPeriodSQL(true, filterItem.items[valueIndex].unresolvedValue, iDetails1.field.sql.length, iDetails1.field.comment);
                 }
             }
             else if (filterItem.attributes.GetCalFunction() != FilterCalcFunc.Off)
@@ -312,7 +312,7 @@ namespace galrarix.Query.Sql
                         if (value.StartsWith("DATE", StringComparison.OrdinalIgnoreCase))
                         {
                             this._resolverDates.Calculate(value, true, this._cultureCode,false);
-                            intValue = Data.ValYear(Strings.FormatObject(this._resolverDates.result, false), this._cultureCode);
+                            intValue = galrarix.Library.Data.ValYear(Strings.FormatObject(this._resolverDates.result, false), this._cultureCode);
                             value = intValue.ToString();
                         }
                         else
@@ -334,9 +334,9 @@ namespace galrarix.Query.Sql
                             }
                             // A value that is not a recognised year passes through unchanged and
                             // is handled by the type switch below.
-                            if (Data.IsYear(value, true, this._cultureCode) == true)
+                            if (galrarix.Library.Data.IsYear(value, true, this._cultureCode) == true)
                             {
-                                intValue = Data.ValYear(value, true, this._cultureCode);
+                                intValue = galrarix.Library.Data.ValYear(value, true, this._cultureCode);
                                 value = intValue.ToString();
                             }
                         }
@@ -351,7 +351,7 @@ namespace galrarix.Query.Sql
                         if (value.StartsWith("DATE", StringComparison.OrdinalIgnoreCase))
                         {
                             this._resolverDates.Calculate(value, true, this._cultureCode, false);
-                            value = Data.ValYearQuarter(Strings.FormatObject(this._resolverDates.result, false), this._cultureCode);
+                            value = galrarix.Library.Data.ValYearQuarter(Strings.FormatObject(this._resolverDates.result, false), this._cultureCode);
                         }
                         else
                         {
@@ -367,9 +367,9 @@ namespace galrarix.Query.Sql
                             {
                                 return "2400/01";
                             }
-                            if (Data.IsYearQuarter(value, this._cultureCode) == true)
+                            if (galrarix.Library.Data.IsYearQuarter(value, this._cultureCode) == true)
                             {
-                                value = Data.ValYearQuarter(value, this._cultureCode);
+                                value = galrarix.Library.Data.ValYearQuarter(value, this._cultureCode);
                             }
                         }
 
@@ -380,7 +380,7 @@ namespace galrarix.Query.Sql
                         if (value.StartsWith("DATE", StringComparison.OrdinalIgnoreCase))
                         {
                             this._resolverDates.Calculate(value, true, this._cultureCode, false);
-                            value = Data.ValYearMonth(Strings.FormatObject(this._resolverDates.result, false), this._cultureCode);
+                            value = galrarix.Library.Data.ValYearMonth(Strings.FormatObject(this._resolverDates.result, false), this._cultureCode);
                         }
                         else
                         {
@@ -396,9 +396,9 @@ namespace galrarix.Query.Sql
                             {
                                 return "2400/12";
                             }
-                            if (Data.IsYearMonth(value, true, this._cultureCode) == true)
+                            if (galrarix.Library.Data.IsYearMonth(value, true, this._cultureCode) == true)
                             {
-                                value = Data.ValYearMonth(value, true, this._cultureCode);
+                                value = galrarix.Library.Data.ValYearMonth(value, true, this._cultureCode);
                             }
                         }
 
@@ -409,7 +409,7 @@ namespace galrarix.Query.Sql
                         if (value.StartsWith("DATE", StringComparison.OrdinalIgnoreCase))
                         {
                             this._resolverDates.Calculate(value, true, this._cultureCode, false);
-                            intValue = Data.ValQuarter(Strings.FormatObject(this._resolverDates.result, false), this._cultureCode);
+                            intValue = galrarix.Library.Data.ValQuarter(Strings.FormatObject(this._resolverDates.result, false), this._cultureCode);
                             value = intValue.ToString();
                         }
                         else
@@ -426,9 +426,9 @@ namespace galrarix.Query.Sql
                             {
                                 return "9";
                             }
-                            if (Data.IsQuarter(value, this._cultureCode) == true)
+                            if (galrarix.Library.Data.IsQuarter(value, this._cultureCode) == true)
                             {
-                                intValue = Data.ValQuarter(value, this._cultureCode);
+                                intValue = galrarix.Library.Data.ValQuarter(value, this._cultureCode);
                                 value = intValue.ToString();
                             }
                         }
@@ -457,9 +457,9 @@ namespace galrarix.Query.Sql
                             {
                                 return "99";
                             }
-                            if (Data.IsMonth(value, this._cultureCode) == true)
+                            if (galrarix.Library.Data.IsMonth(value, this._cultureCode) == true)
                             {
-                                intValue = Data.ValMonth(value, this._cultureCode);
+                                intValue = galrarix.Library.Data.ValMonth(value, this._cultureCode);
                                 value = intValue.ToString();
                             }
                         }
@@ -473,7 +473,7 @@ namespace galrarix.Query.Sql
                         if (value.StartsWith("DATE", StringComparison.OrdinalIgnoreCase))
                         {
                             this._resolverDates.Calculate(value, true, this._cultureCode, false);
-                            intValue = Data.ValWeek(Strings.FormatObject(this._resolverDates.result, false), this._cultureCode);
+                            intValue = galrarix.Library.Data.ValWeek(Strings.FormatObject(this._resolverDates.result, false), this._cultureCode);
                             value = intValue.ToString();
                         }
                         else
@@ -490,9 +490,9 @@ namespace galrarix.Query.Sql
                             {
                                 return "999";
                             }
-                            if (Data.IsWeek(value, this._cultureCode) == true)
+                            if (galrarix.Library.Data.IsWeek(value, this._cultureCode) == true)
                             {
-                                intValue = Data.ValWeek(value, this._cultureCode);
+                                intValue = galrarix.Library.Data.ValWeek(value, this._cultureCode);
                                 value = intValue.ToString();
                             }
                         }
@@ -504,7 +504,7 @@ namespace galrarix.Query.Sql
                         if (value.StartsWith("DATE", StringComparison.OrdinalIgnoreCase))
                         {
                             this._resolverDates.Calculate(value, true, this._cultureCode, false);
-                            intValue = Data.ValDayOfWeek(Strings.FormatObject(this._resolverDates.result, false), this._cultureCode);
+                            intValue = galrarix.Library.Data.ValDayOfWeek(Strings.FormatObject(this._resolverDates.result, false), this._cultureCode);
                             value = intValue.ToString();
                         }
                         else
@@ -521,9 +521,9 @@ namespace galrarix.Query.Sql
                             {
                                 return "999";
                             }
-                            if (Data.IsDayOfWeek(value, this._cultureCode) == true)
+                            if (galrarix.Library.Data.IsDayOfWeek(value, this._cultureCode) == true)
                             {
-                                intValue = Data.ValDayOfWeek(value, this._cultureCode);
+                                intValue = galrarix.Library.Data.ValDayOfWeek(value, this._cultureCode);
                                 value = intValue.ToString();
                             }
                         }
@@ -535,7 +535,7 @@ namespace galrarix.Query.Sql
                         if (value.StartsWith("DATE", StringComparison.OrdinalIgnoreCase))
                         {
                             this._resolverDates.Calculate(value, true, this._cultureCode, false);
-                            intValue = Data.ValDayOfMonth(Strings.FormatObject(this._resolverDates.result, false), this._cultureCode);
+                            intValue = galrarix.Library.Data.ValDayOfMonth(Strings.FormatObject(this._resolverDates.result, false), this._cultureCode);
                             value = intValue.ToString();
                         }
                         else
@@ -552,9 +552,9 @@ namespace galrarix.Query.Sql
                             {
                                 return "999";
                             }
-                            if (Data.IsDayOfMonth(value, this._cultureCode) == true)
+                            if (galrarix.Library.Data.IsDayOfMonth(value, this._cultureCode) == true)
                             {
-                                intValue = Data.ValDayOfMonth(value, this._cultureCode);
+                                intValue = galrarix.Library.Data.ValDayOfMonth(value, this._cultureCode);
                                 value = intValue.ToString();
                             }
                         }
@@ -566,7 +566,7 @@ namespace galrarix.Query.Sql
                         if (value.StartsWith("DATE", StringComparison.OrdinalIgnoreCase))
                         {
                             this._resolverDates.Calculate(value, true, this._cultureCode, false);
-                            intValue = Data.ValDayOfYear(Strings.FormatObject(this._resolverDates.result, false), this._cultureCode);
+                            intValue = galrarix.Library.Data.ValDayOfYear(Strings.FormatObject(this._resolverDates.result, false), this._cultureCode);
                             value = intValue.ToString();
                         }
                         else
@@ -583,9 +583,9 @@ namespace galrarix.Query.Sql
                             {
                                 return "999";
                             }
-                            if (Data.IsDayOfYear(value, this._cultureCode) == true)
+                            if (galrarix.Library.Data.IsDayOfYear(value, this._cultureCode) == true)
                             {
-                                intValue = Data.ValDayOfYear(value, this._cultureCode);
+                                intValue = galrarix.Library.Data.ValDayOfYear(value, this._cultureCode);
                                 value = intValue.ToString();
                             }
                         }
@@ -616,7 +616,7 @@ namespace galrarix.Query.Sql
                             }
                             else
                             {
-                                this._resolverDates.result = Data.ValDateTime(value, true, this._cultureCode);
+                                this._resolverDates.result = galrarix.Library.Data.ValDateTime(value, true, this._cultureCode);
                             }
                         }
                         // DateTime2 and DateTimeOffset columns are compared in UTC, so the local
@@ -662,7 +662,7 @@ namespace galrarix.Query.Sql
 
                         }
 
-                        return Data.QuoteProtect(value);
+                        return galrarix.Library.Data.QuoteProtect(value);
 
                     case FilterCalcFunc.HH:
                         // A value of one or two characters is read as an hour number and
@@ -676,9 +676,9 @@ namespace galrarix.Query.Sql
                                 case galrarix.Connection.Platform.Jet_MDBx86:
                                 case galrarix.Connection.Platform.Jet_MDBx64:
                                 case galrarix.Connection.Platform.ACE_ACCDB_OLEDB:
-                                    return Data.QuoteProtect(string.Format("{0:00}", Data.ValInt(value)));
+                                    return galrarix.Library.Data.QuoteProtect(string.Format("{0:00}", galrarix.Library.Data.ValInt(value)));
                                 default:
-                                    return string.Format("{0:00}", Data.ValInt(value));
+                                    return string.Format("{0:00}", galrarix.Library.Data.ValInt(value));
                             }
                             
                         }
@@ -701,7 +701,7 @@ namespace galrarix.Query.Sql
                             {
                                 return "99";
                             }
-                            this._resolverDates.result = Data.ValDateTime(value, true, this._cultureCode);
+                            this._resolverDates.result = galrarix.Library.Data.ValDateTime(value, true, this._cultureCode);
                         }
                         if (iDetails1.field.sql.dataType == Field.SqlDataType.DateTime2 || iDetails1.field.sql.dataType == Field.SqlDataType.DateTimeOffset)
                         {
@@ -717,7 +717,7 @@ namespace galrarix.Query.Sql
                             case galrarix.Connection.Platform.Jet_MDBx86:
                             case galrarix.Connection.Platform.Jet_MDBx64:
                             case galrarix.Connection.Platform.ACE_ACCDB_OLEDB:
-                                return Data.QuoteProtect(value);
+                                return galrarix.Library.Data.QuoteProtect(value);
                             default:
                                 return value;
                         }
@@ -745,7 +745,7 @@ namespace galrarix.Query.Sql
                     case Field.CalDataTypeBase.Null:
                         break;
                     case Field.CalDataTypeBase.String:
-                        return Data.QuoteProtect(value) + " /*Warning SQL type is None*/";
+                        return galrarix.Library.Data.QuoteProtect(value) + " /*Warning SQL type is None*/";
                     case Field.CalDataTypeBase.Boolean:
                         datatypeBackup = Field.SqlDataType.Float;
                         break;
@@ -756,7 +756,7 @@ namespace galrarix.Query.Sql
                         datatypeBackup = Field.SqlDataType.Time;
                         break;
                     default:
-                        return Data.QuoteProtect(value) + " /*Warning SQL type is None*/";
+                        return galrarix.Library.Data.QuoteProtect(value) + " /*Warning SQL type is None*/";
                 }
 
 
@@ -794,7 +794,7 @@ namespace galrarix.Query.Sql
                         }
 
                     }
-                    return Data.QuoteProtect(value);
+                    return galrarix.Library.Data.QuoteProtect(value);
                 case Field.SqlDataType.VarChar:
                     if (value.EndsWith(">"))
                     {
@@ -835,13 +835,13 @@ namespace galrarix.Query.Sql
                             {
                                 if(value.Any(c=>c>127)==false)
                                 {
-                                    return Data.QuoteProtect(value);
+                                    return galrarix.Library.Data.QuoteProtect(value);
                                 }
                             }
                         }
                     }
 
-                    return this._sqlUnicodeN + Data.QuoteProtect(value);
+                    return this._sqlUnicodeN + galrarix.Library.Data.QuoteProtect(value);
                 case Field.SqlDataType.Text:
                     if (value.EndsWith(">"))
                     {
@@ -865,7 +865,7 @@ namespace galrarix.Query.Sql
                             }
                         }
                     }
-                    return this._sqlUnicodeN + Data.QuoteProtect(value);
+                    return this._sqlUnicodeN + galrarix.Library.Data.QuoteProtect(value);
                 case Field.SqlDataType.Int:
                     // "!!!" is replaced by a fixed value. It is 255 for byte types, -32768 for
                     // smallint, and -161803398 for other integer types.
@@ -935,7 +935,7 @@ namespace galrarix.Query.Sql
                         // with 0, 1, -1 or "<null>" to 1 or 0 through the yes test.
                         if(value.StartsWith("0")==false && value.StartsWith("1") == false && value.StartsWith("-1") == false && value.StartsWith("<null>") == false)
                         {
-                            if(Data.IsYes(value)==true)
+                            if(galrarix.Library.Data.IsYes(value)==true)
                             {
                                 value = "1";
                             }
@@ -955,7 +955,7 @@ namespace galrarix.Query.Sql
                         }
                         if (value.Contains("_") || value.Contains("%"))
                         {
-                            return Data.QuoteProtect(value);
+                            return galrarix.Library.Data.QuoteProtect(value);
                         }
                         return "'" + Strings.SqlNumberGroom(value) + "'";
                     }
@@ -1026,7 +1026,7 @@ namespace galrarix.Query.Sql
                         }
                         if (value.Contains("_") || value.Contains("%"))
                         {
-                            return Data.QuoteProtect(value);
+                            return galrarix.Library.Data.QuoteProtect(value);
                         }
                         return "'" + Strings.SqlNumberGroom(value) + "'";
                     }
@@ -1104,7 +1104,7 @@ namespace galrarix.Query.Sql
                     {
                         if (value.Contains("_") || value.Contains("%"))
                         {
-                            return Data.QuoteProtect(value);
+                            return galrarix.Library.Data.QuoteProtect(value);
                         }
                     }
 
@@ -1118,7 +1118,7 @@ namespace galrarix.Query.Sql
                         }
                         else
                         {
-                            this._resolverDates.result = Data.ValDateTime(value, true, this._cultureCode);
+                            this._resolverDates.result = galrarix.Library.Data.ValDateTime(value, true, this._cultureCode);
                         }
                         if (iDetails1.field.sql.dataType == Field.SqlDataType.DateTime2 || iDetails1.field.sql.dataType == Field.SqlDataType.DateTimeOffset)
                         {
@@ -1143,7 +1143,7 @@ namespace galrarix.Query.Sql
                         {
                             value = string.Format("{0:HH:mm:ss}", this._resolverDates.result);
                         }
-                        return Data.QuoteProtect(value);
+                        return galrarix.Library.Data.QuoteProtect(value);
                     }
 
                     this._resolverDates.Calculate(value, false, this._cultureCode, false);
@@ -1181,7 +1181,7 @@ namespace galrarix.Query.Sql
                                 }
                                 else
                                 {
-                                    DateTime temp = Data.ValDateTime(value);
+                                    DateTime temp = galrarix.Library.Data.ValDateTime(value);
                                     DateTime temp2 = temp.AddDays(1);
                                     value = "'(" + value + ", " + temp2.ToString("yyyy-MM-dd") + ")'";
                                 }
@@ -1244,7 +1244,7 @@ namespace galrarix.Query.Sql
                     {
                         if (value.Contains("_") || value.Contains("%"))
                         {
-                            return Data.QuoteProtect(value);
+                            return galrarix.Library.Data.QuoteProtect(value);
                         }
                     }
 
@@ -1284,7 +1284,7 @@ namespace galrarix.Query.Sql
                             }
                             else
                             {
-                                this._resolverDates.result = Data.ValDateTime(value, true, this._cultureCode);
+                                this._resolverDates.result = galrarix.Library.Data.ValDateTime(value, true, this._cultureCode);
                             }
                             if (iDetails1.field.sql.dataType == Field.SqlDataType.DateTime2 || iDetails1.field.sql.dataType == Field.SqlDataType.DateTimeOffset)
                             {
@@ -1311,7 +1311,7 @@ namespace galrarix.Query.Sql
                             }
 
 
-                            return Data.QuoteProtect(value);
+                            return galrarix.Library.Data.QuoteProtect(value);
                         case Field.CalDataType.Date:
                             if (filterItem.op != FilterOperator.EqualTo && filterItem.op != FilterOperator.NotEqual)
                             {
@@ -1352,11 +1352,11 @@ namespace galrarix.Query.Sql
                                     DateTime lowest = new DateTime(3000, 1, 1);
                                     foreach (string date in dateList)
                                     {
-                                        if (Data.IsDate(date, false) == true)
+                                        if (galrarix.Library.Data.IsDate(date, false) == true)
                                         {
-                                            if (Data.ValDate(date) < lowest)
+                                            if (galrarix.Library.Data.ValDate(date) < lowest)
                                             {
-                                                lowest = Data.ValDate(date);
+                                                lowest = galrarix.Library.Data.ValDate(date);
                                             }
                                         }
                                     }
@@ -1377,11 +1377,11 @@ namespace galrarix.Query.Sql
                                     DateTime highest = new DateTime(1000, 1, 1);
                                     foreach (string date in dateList)
                                     {
-                                        if (Data.IsDate(date, false) == true)
+                                        if (galrarix.Library.Data.IsDate(date, false) == true)
                                         {
-                                            if (Data.ValDate(date) > highest)
+                                            if (galrarix.Library.Data.ValDate(date) > highest)
                                             {
-                                                highest = Data.ValDate(date);
+                                                highest = galrarix.Library.Data.ValDate(date);
                                             }
                                         }
                                     }
@@ -1477,11 +1477,11 @@ namespace galrarix.Query.Sql
                                     DateTime lowest = new DateTime(3000, 1, 1);
                                     foreach (string date in dateList)
                                     {
-                                        if (Data.IsDate(date, false) == true)
+                                        if (galrarix.Library.Data.IsDate(date, false) == true)
                                         {
-                                            if (Data.ValDateTime(date) < lowest)
+                                            if (galrarix.Library.Data.ValDateTime(date) < lowest)
                                             {
-                                                lowest = Data.ValDateTime(date);
+                                                lowest = galrarix.Library.Data.ValDateTime(date);
                                             }
                                         }
                                     }
@@ -1500,11 +1500,11 @@ namespace galrarix.Query.Sql
                                     DateTime highest = new DateTime(1000, 1, 1);
                                     foreach (string date in dateList)
                                     {
-                                        if (Data.IsDate(date, false) == true)
+                                        if (galrarix.Library.Data.IsDate(date, false) == true)
                                         {
-                                            if (Data.ValDateTime(date) > highest)
+                                            if (galrarix.Library.Data.ValDateTime(date) > highest)
                                             {
-                                                highest = Data.ValDateTime(date);
+                                                highest = galrarix.Library.Data.ValDateTime(date);
                                             }
                                         }
                                     }
@@ -1833,7 +1833,7 @@ namespace galrarix.Query.Sql
                         {
                             value = value.MidZ(1, value.Length - 2);
                         }
-                        DateTime temp = Data.ValDateTime(value);
+                        DateTime temp = galrarix.Library.Data.ValDateTime(value);
                         DateTime tempUtc = temp.ToUniversalTime();
                         if (useAsToValue == true)
                         {
@@ -1844,7 +1844,7 @@ namespace galrarix.Query.Sql
                             value = "(" + tempUtc.ToString("HH:mm:ss.ffffff") + ", " + tempUtc.ToString("HH:mm:ss") + ".999999)";
                         }
                     }
-                    return Data.QuoteProtect(value);
+                    return galrarix.Library.Data.QuoteProtect(value);
                 case Field.SqlDataType.Binary:
                     if (value.EndsWith(">"))
                     {
@@ -1875,15 +1875,15 @@ namespace galrarix.Query.Sql
                         }
                         else
                         {
-                            byte[] rowByteShortIndex = BitConverter.GetBytes((long)Data.ValLong(value));
+                            byte[] rowByteShortIndex = BitConverter.GetBytes((long)galrarix.Library.Data.ValLong(value));
                             byte[] rowByte = new byte[8] { rowByteShortIndex[7], rowByteShortIndex[6], rowByteShortIndex[5], rowByteShortIndex[4], rowByteShortIndex[3], rowByteShortIndex[2], rowByteShortIndex[1], rowByteShortIndex[0] };
                             if (iDetails1.field.sql.length > 0)
                             {
-                                bin = Strings.Right(Data.ArrayToHex(rowByte), iDetails1.field.sql.length * 2);
+                                bin = Strings.Right(galrarix.Library.Data.ArrayToHex(rowByte), iDetails1.field.sql.length * 2);
                             }
                             else
                             {
-                                bin = Data.ArrayToHex(rowByte);
+                                bin = galrarix.Library.Data.ArrayToHex(rowByte);
                             }
                         }
 
@@ -1911,7 +1911,7 @@ namespace galrarix.Query.Sql
                             {
                                 //MSAccess seems to eliminate the data when its large binary, eg images
                                 //guess we hit a registry value limit.
-                                return Data.QuoteProtect(value);
+                                return galrarix.Library.Data.QuoteProtect(value);
                             }
                         }
                     }
@@ -1930,7 +1930,7 @@ namespace galrarix.Query.Sql
                         // A non-hex value must be a number from 0 to 255, or the conversion
                         // throws. It is written as the two bytes of a short, in the machine's byte
                         // order.
-                        bin2 = Data.ArrayToHex(BitConverter.GetBytes((short)Convert.ToByte(value)));
+                        bin2 = galrarix.Library.Data.ArrayToHex(BitConverter.GetBytes((short)Convert.ToByte(value)));
                     }
 
                     if (this._platform == galrarix.Connection.Platform.Sql2008_UsingCLR && this.IsPlatformCode("Teradata"))
@@ -1957,7 +1957,7 @@ namespace galrarix.Query.Sql
                         }
 
                     }
-                    return Data.QuoteProtect(value);
+                    return galrarix.Library.Data.QuoteProtect(value);
 
                 // Unhandled SQL types give the placeholder '???'.
                 default:

@@ -199,36 +199,36 @@ namespace galrarix.Query.Sql
                             {//4927
                                 // N-prefixed literals keep non-Latin translated text intact on SQL
                                 // Server and Azure SQL.
-                                _confirmSQL = "case " + fieldSQL + " when 0 then N'" + Library.Data.QuoteProtect(_queryMainDetails.LanguageTextGet("ConfirmNo").Trim()) + "' when 1 then N'" + Library.Data.QuoteProtect(_queryMainDetails.LanguageTextGet("ConfirmYes").Trim()) + "' else null end"; //4678
+                                _confirmSQL = "case " + fieldSQL + " when 0 then N'" + galrarix.Library.Data.QuoteProtect(_queryMainDetails.LanguageTextGet("ConfirmNo").Trim()) + "' when 1 then N'" + galrarix.Library.Data.QuoteProtect(_queryMainDetails.LanguageTextGet("ConfirmYes").Trim()) + "' else null end"; //4678
                             }
                             else if (_platform==galrarix.Connection.Platform.Custom && IsPlatformCode("PostgreSQL"))
                             {
                                 if (itemDetails.field.sql.orginal.dataType.Length == 0 || itemDetails.field.sql.orginal.dataType.ToLower().Contains("boolean"))
                                 {
-                                    _confirmSQL = "case " + fieldSQL + " when False then '" + Library.Data.QuoteProtect(_queryMainDetails.LanguageTextGet("ConfirmNo").Trim()) + "' when True then '" + Library.Data.QuoteProtect(_queryMainDetails.LanguageTextGet("ConfirmYes").Trim()) + "' else null end"; //4678
+                                    _confirmSQL = "case " + fieldSQL + " when False then '" + galrarix.Library.Data.QuoteProtect(_queryMainDetails.LanguageTextGet("ConfirmNo").Trim()) + "' when True then '" + galrarix.Library.Data.QuoteProtect(_queryMainDetails.LanguageTextGet("ConfirmYes").Trim()) + "' else null end"; //4678
                                 }
                                 else if (itemDetails.field.sql.orginal.dataType.StartsWith("bit",StringComparison.OrdinalIgnoreCase))
                                 {
-                                    _confirmSQL = "case " + fieldSQL + " when B'0' then '" + Library.Data.QuoteProtect(_queryMainDetails.LanguageTextGet("ConfirmNo").Trim()) + "' when B'1' then '" + Library.Data.QuoteProtect(_queryMainDetails.LanguageTextGet("ConfirmYes").Trim()) + "' else null end"; //4678
+                                    _confirmSQL = "case " + fieldSQL + " when B'0' then '" + galrarix.Library.Data.QuoteProtect(_queryMainDetails.LanguageTextGet("ConfirmNo").Trim()) + "' when B'1' then '" + galrarix.Library.Data.QuoteProtect(_queryMainDetails.LanguageTextGet("ConfirmYes").Trim()) + "' else null end"; //4678
                                 }
                                 else
                                 {
-                                    _confirmSQL = "case " + fieldSQL + " when 0 then '" + Library.Data.QuoteProtect(_queryMainDetails.LanguageTextGet("ConfirmNo").Trim()) + "' when 1 then '" + Library.Data.QuoteProtect(_queryMainDetails.LanguageTextGet("ConfirmYes").Trim()) + "' else null end"; //4678
+                                    _confirmSQL = "case " + fieldSQL + " when 0 then '" + galrarix.Library.Data.QuoteProtect(_queryMainDetails.LanguageTextGet("ConfirmNo").Trim()) + "' when 1 then '" + galrarix.Library.Data.QuoteProtect(_queryMainDetails.LanguageTextGet("ConfirmYes").Trim()) + "' else null end"; //4678
                                 }
                             }
                             else if (_platform==galrarix.Connection.Platform.SGCloud)
                             {//4937
                                 // Swaps only the quoted words inside the switch() already built,
                                 // so the SGCloud structure is kept.
-                                _confirmSQL = _confirmSQL.Replace("'No'", "'" + Library.Data.QuoteProtect(_queryMainDetails.LanguageTextGet("ConfirmNo").Trim()) + "'").Replace("'Yes'", "'" + Library.Data.QuoteProtect(_queryMainDetails.LanguageTextGet("ConfirmYes").Trim()) + "'");
+                                _confirmSQL = _confirmSQL.Replace("'No'", "'" + galrarix.Library.Data.QuoteProtect(_queryMainDetails.LanguageTextGet("ConfirmNo").Trim()) + "'").Replace("'Yes'", "'" + galrarix.Library.Data.QuoteProtect(_queryMainDetails.LanguageTextGet("ConfirmYes").Trim()) + "'");
                             }
                             else if (_platform==galrarix.Connection.Platform.Custom && (IsPlatformCode("CDataOData") || IsPlatformCode("ApacheDrill")))
                             {//4910
-                                _confirmSQL = "case " + fieldSQL + " when false then '" + Library.Data.QuoteProtect(_queryMainDetails.LanguageTextGet("ConfirmNo").Trim()) + "' when true then '" + Library.Data.QuoteProtect(_queryMainDetails.LanguageTextGet("ConfirmYes").Trim()) + "' else null end";
+                                _confirmSQL = "case " + fieldSQL + " when false then '" + galrarix.Library.Data.QuoteProtect(_queryMainDetails.LanguageTextGet("ConfirmNo").Trim()) + "' when true then '" + galrarix.Library.Data.QuoteProtect(_queryMainDetails.LanguageTextGet("ConfirmYes").Trim()) + "' else null end";
                             }
                             else
                             {
-                                _confirmSQL = "case " + fieldSQL + " when 0 then '" + Library.Data.QuoteProtect(_queryMainDetails.LanguageTextGet("ConfirmNo").Trim()) + "' when 1 then '" + Library.Data.QuoteProtect(_queryMainDetails.LanguageTextGet("ConfirmYes").Trim()) + "' else null end"; //4678
+                                _confirmSQL = "case " + fieldSQL + " when 0 then '" + galrarix.Library.Data.QuoteProtect(_queryMainDetails.LanguageTextGet("ConfirmNo").Trim()) + "' when 1 then '" + galrarix.Library.Data.QuoteProtect(_queryMainDetails.LanguageTextGet("ConfirmYes").Trim()) + "' else null end"; //4678
                             }
                         }
                     }
@@ -293,11 +293,11 @@ namespace galrarix.Query.Sql
                                     }
                                     if (_valueItems.outputCodes) //4498
                                     {
-                                        _ruleCaseSQL = _ruleCaseSQL + " when " + _ruleSQL + " then " + _sqlUnicodeN + "'" + Library.Data.QuoteProtect(_valueItems.items[k].code) + "'";
+                                        _ruleCaseSQL = _ruleCaseSQL + " when " + _ruleSQL + " then " + _sqlUnicodeN + "'" + galrarix.Library.Data.QuoteProtect(_valueItems.items[k].code) + "'";
                                     }
                                     else
                                     {
-                                        _ruleCaseSQL = _ruleCaseSQL + " when " + _ruleSQL + " then " + _sqlUnicodeN + "'" + Library.Data.QuoteProtect(_valueItems.items[k].description) + "'";
+                                        _ruleCaseSQL = _ruleCaseSQL + " when " + _ruleSQL + " then " + _sqlUnicodeN + "'" + galrarix.Library.Data.QuoteProtect(_valueItems.items[k].description) + "'";
                                     }
                                 }
                             }
@@ -322,11 +322,11 @@ namespace galrarix.Query.Sql
                                 }
                                 if (_valueItems.outputCodes) //4498
                                 {
-                                    _ruleCaseSQL = _ruleCaseSQL + " when " + _ruleSQL + " then " + _sqlUnicodeN + "'" + Library.Data.QuoteProtect(_valueItems.items[k].code) + "'";
+                                    _ruleCaseSQL = _ruleCaseSQL + " when " + _ruleSQL + " then " + _sqlUnicodeN + "'" + galrarix.Library.Data.QuoteProtect(_valueItems.items[k].code) + "'";
                                 }
                                 else
                                 {
-                                    _ruleCaseSQL = _ruleCaseSQL + " when " + _ruleSQL + " then " + _sqlUnicodeN + "'" + Library.Data.QuoteProtect(_valueItems.items[k].description) + "'";
+                                    _ruleCaseSQL = _ruleCaseSQL + " when " + _ruleSQL + " then " + _sqlUnicodeN + "'" + galrarix.Library.Data.QuoteProtect(_valueItems.items[k].description) + "'";
                                 }
                             }
                         }
@@ -393,11 +393,11 @@ namespace galrarix.Query.Sql
                     // original expression text is found.
                     if (_platform==galrarix.Connection.Platform.SGCloud)
                     {//4933
-                        fieldSQL=Library.Strings.ReplaceFirst(fieldSQL, "case ", "switch( ");
+                        fieldSQL=galrarix.Library.Strings.ReplaceFirst(fieldSQL, "case ", "switch( ");
                         // Strips the first occurrence of the original column expression, which at
                         // this point is the one right after "switch( "; later occurrences stay
                         // because they feed the else branch.
-                        fieldSQL=Library.Strings.ReplaceFirst(fieldSQL, _fieldSQLbeforeRuleSet, "");
+                        fieldSQL=galrarix.Library.Strings.ReplaceFirst(fieldSQL, _fieldSQLbeforeRuleSet, "");
                         // Turns each "when X then Y" into ",col = X,Y" so the switch gets
                         // condition/value pairs; for example "case col when 1 then 'A' end"
                         // becomes "switch( ,col = 1,'A' )" before the leading comma is dropped.
@@ -405,11 +405,11 @@ namespace galrarix.Query.Sql
                         fieldSQL=fieldSQL.Replace(" else ",", true, ");
                         // Only the last " end" closes the switch, so an "end" inside a value
                         // description is left alone.
-                        fieldSQL=Library.Strings.ReplaceLast(fieldSQL," end"," )"); //4790
+                        fieldSQL=galrarix.Library.Strings.ReplaceLast(fieldSQL," end"," )"); //4790
                         // The first comma is the one left after "switch(" by the pair rewrite, so
                         // this must run after the when/then replacement or it would remove a real
                         // separator.
-                        fieldSQL=Library.Strings.ReplaceFirst(fieldSQL, ",", " "); //4880 removed leading comma
+                        fieldSQL=galrarix.Library.Strings.ReplaceFirst(fieldSQL, ",", " "); //4880 removed leading comma
                     }
                     return true;
                 default:

@@ -773,7 +773,7 @@ namespace galrarix.Query.Sql
 						// stops a block that is never removed from looping forever.
 						for (int j = 0; j < 100; j++)
 						{
-							if (Strings.FindBlock(true, "/*MoveSQLBlockAfterTableAliasBegin*/", "/*MoveSQLBlockAfterTableAliasEnd*/", ref _sql.from, ref blockBeginString, ref blockFrom) == false)
+							if (Strings.FindBlock(true, "/*MoveSQLBlockAfterTableAliasBegin*/", "/*MoveSQLBlockAfterTableAliasEnd*/", ref _sql.from, out blockBeginString, out blockFrom) == false)
 							{
 								break;
 							}
@@ -1139,7 +1139,7 @@ namespace galrarix.Query.Sql
 
 								for (int j = 0; j < 100; j++)
 								{
-									if (Strings.FindBlock(true, "/*MoveSQLBlockAfterTableAliasBegin*/", "/*MoveSQLBlockAfterTableAliasEnd*/", ref sqlJoin, ref joinBlockBeginString, ref joinBlockFrom) == false)
+									if (Strings.FindBlock(true, "/*MoveSQLBlockAfterTableAliasBegin*/", "/*MoveSQLBlockAfterTableAliasEnd*/", ref sqlJoin, out joinBlockBeginString, out joinBlockFrom) == false)
 									{
 										break;
 									}
