@@ -52,7 +52,7 @@ namespace galrarix
 
           if (!queryItem.filter.FindCodePath("/UrlLink", out tempFilter))
           {
-            queryItem.status = new galrarix.Query.Status.Item(Category.Error, "", "Missing URL", "");
+            queryItem.status = new galrarix.Query.Status.Item(Status.Category.Error, "", "Missing URL", "");
             return false;
           }
           url = tempFilter.items[0].value.ToString();
@@ -116,7 +116,7 @@ namespace galrarix
                 string serviceSettingValue = _core.server.settings.Find(authenticationType.SystemKey(authToken), "").ToString();
                 if (serviceSettingValue.Length == 0)
                 {
-                  queryItem.status = new galrarix.Query.Status.Item(Category.Error, "/AuthToken", queryMainDetails.LanguageTextGet("ItemNotFound") + ": " + authToken, "");
+                  queryItem.status = new galrarix.Query.Status.Item(Status.Category.Error, "/AuthToken", queryMainDetails.LanguageTextGet("ItemNotFound") + ": " + authToken, "");
                   return false;
                 }
                 authenticationType = authenticationType.SerializeReadString(serviceSettingValue);
@@ -207,12 +207,12 @@ namespace galrarix
           {
             if (!authenticationType.IsProtectSourceValid(url))
             {
-              queryItem.status = new galrarix.Query.Status.Item(Category.Security, "", queryMainDetails.LanguageTextDefaultGet("AuthenticationFailed", "Authentication Failed") + "\r\n" + queryMainDetails.LanguageTextDefaultGet("SecurityRestrictContext", "Restrict Context") + "\r\n" + authenticationType.protectSource, "");
+              queryItem.status = new galrarix.Query.Status.Item(Status.Category.AccessDenied, "", queryMainDetails.LanguageTextDefaultGet("AuthenticationFailed", "Authentication Failed") + "\r\n" + queryMainDetails.LanguageTextDefaultGet("SecurityRestrictContext", "Restrict Context") + "\r\n" + authenticationType.protectSource, "");
               return false;
             }
             if (authenticationType.HasExpired())
             {
-              queryItem.status = new galrarix.Query.Status.Item(Category.Security, "", queryMainDetails.LanguageTextGet("AuthenticationFailed") + " / " + queryMainDetails.LanguageTextGet("IntervalExpired") + ": " + authenticationType.expiresOnUtc, "");
+              queryItem.status = new galrarix.Query.Status.Item(Status.Category.AccessDenied, "", queryMainDetails.LanguageTextGet("AuthenticationFailed") + " / " + queryMainDetails.LanguageTextGet("IntervalExpired") + ": " + authenticationType.expiresOnUtc, "");
               return false;
             }
             if (authenticationType.protectAssignUsers.Length > 0)
@@ -229,7 +229,7 @@ namespace galrarix
                     string userSessionData = "Authentication Name Failed: "
                       + "The current user or user group has not been included in the Assigned Users list.  Ask the creator of the Shared Authentication Name to give access by adding the current User Account to the Assigned Users list.\r\nCurrent User: " + queryMainDetails.userSession.user.code;
 
-                    queryItem.status = new galrarix.Query.Status.Item(Category.Security, "", queryMainDetails.LanguageTextGet("AuthenticationFailed") + "\r\n" + userSessionData, "");
+                    queryItem.status = new galrarix.Query.Status.Item(Status.Category.AccessDenied, "", queryMainDetails.LanguageTextGet("AuthenticationFailed") + "\r\n" + userSessionData, "");
                     return false;
                   }
                 }
@@ -279,7 +279,7 @@ namespace galrarix
                       }
                     }
                   }
-                  queryItem.status.category = Category.Ok;
+                  queryItem.status.category = Status.Category.OK;
                   return true;
                 }
               }
@@ -334,7 +334,7 @@ namespace galrarix
                   && bufferText.Contains("\"code\":")
                   && bufferText.Contains("\"message\":"))
                 {
-                  queryItem.status = new galrarix.Query.Status.Item(Category.Error, "", "Azure AD error:\r\n" + bufferText, "");
+                  queryItem.status = new galrarix.Query.Status.Item(Status.Category.Error, "", "Azure AD error:\r\n" + bufferText, "");
                   return false;
                 }
               }
@@ -353,7 +353,7 @@ namespace galrarix
             testData = Strings.MidZ(bufferText, 0, 1000).Replace("\r", "").Replace("\n", "").Replace("\t", "").Trim();
             if (testData.StartsWith("Access denied to path"))
             {
-              queryItem.status = new galrarix.Query.Status.Item(Category.Error, "", bufferText, "");
+              queryItem.status = new galrarix.Query.Status.Item(Status.Category.Error, "", bufferText, "");
               return false;
             }
             if (bufferText.Length < 1000)
@@ -363,11 +363,11 @@ namespace galrarix
               {
                 if (url.Contains("//graph."))
                 {
-                  queryItem.status = new galrarix.Query.Status.Item(Category.Security, "", "This content requires a Microsoft Azure Graph API sign in or token details to access the data. Please check the Authentication Type filter\r\n\r\n" + bufferText, "");
+                  queryItem.status = new galrarix.Query.Status.Item(Status.Category.AccessDenied, "", "This content requires a Microsoft Azure Graph API sign in or token details to access the data. Please check the Authentication Type filter\r\n\r\n" + bufferText, "");
                 }
                 else
                 {
-                  queryItem.status = new galrarix.Query.Status.Item(Category.Security, "", "This content requires the correct sign in or token details to access the data. Please check the Authentication Type filter\r\n\r\n" + bufferText, "");
+                  queryItem.status = new galrarix.Query.Status.Item(Status.Category.AccessDenied, "", "This content requires the correct sign in or token details to access the data. Please check the Authentication Type filter\r\n\r\n" + bufferText, "");
                 }
                 return false;
               }
@@ -393,12 +393,12 @@ namespace galrarix
           {
             if (bufferText.Contains("The remote server returned an error: (403) Forbidden"))
             {
-              queryItem.status = new galrarix.Query.Status.Item(Category.Security, "", "This web site has denied access to your IP address. It may be displaying a reCAPTCHA challenge.\r\n\r\n" + bufferText, "");
+              queryItem.status = new galrarix.Query.Status.Item(Status.Category.AccessDenied, "", "This web site has denied access to your IP address. It may be displaying a reCAPTCHA challenge.\r\n\r\n" + bufferText, "");
               return false;
             }
             else if (bufferText.Contains("The remote server returned an error:"))
             {
-              queryItem.status = new galrarix.Query.Status.Item(Category.Error, "", bufferText, "");
+              queryItem.status = new galrarix.Query.Status.Item(Status.Category.Error, "", bufferText, "");
               return false;
             }
           }
@@ -423,11 +423,11 @@ namespace galrarix
               _core.stats.QueryStatsSet(true, 0, 0, 1);
               if (url.Contains("/File/Publisher/"))
               {
-                queryItem.status = new galrarix.Query.Status.Item(Category.Error, "", "Invalid URL link or the Published Report has not been Applied or Saved yet.  Try saving the Report or setting the Filter Content Type to KML", url + "\r\n" + ex.Message);
+                queryItem.status = new galrarix.Query.Status.Item(Status.Category.Error, "", "Invalid URL link or the Published Report has not been Applied or Saved yet.  Try saving the Report or setting the Filter Content Type to KML", url + "\r\n" + ex.Message);
               }
               else
               {
-                queryItem.status = new galrarix.Query.Status.Item(Category.Error, "", "Invalid URL link or the map may not be a valid KMZ file.  Try setting the Filter Content Type to KML instead of Auto or KMZ", url + "\r\n" + ex.Message);
+                queryItem.status = new galrarix.Query.Status.Item(Status.Category.Error, "", "Invalid URL link or the map may not be a valid KMZ file.  Try setting the Filter Content Type to KML instead of Auto or KMZ", url + "\r\n" + ex.Message);
               }
               return false;
             }
@@ -459,7 +459,7 @@ namespace galrarix
             || !testData.Contains("kml"))
           {
             _core.stats.QueryStatsSet(true, 0, 0, 1);
-            queryItem.status = new galrarix.Query.Status.Item(Category.Error, "", "Invalid link or not avalid KML or KMZ map file. Try changing the Content Type to KMZ or KML and if using Resource Links ensure you save the report at least once.", Strings.MidZ(url, 0, 1000));
+            queryItem.status = new galrarix.Query.Status.Item(Status.Category.Error, "", "Invalid link or not avalid KML or KMZ map file. Try changing the Content Type to KMZ or KML and if using Resource Links ensure you save the report at least once.", Strings.MidZ(url, 0, 1000));
             return false;
           }
 
@@ -1261,13 +1261,13 @@ namespace galrarix
               _core._webPageTableCache.Add(cache);
             }
           }
-          queryItem.status.category = Category.Ok;
+          queryItem.status.category = Status.Category.OK;
           return true;
         }
         catch (Exception ex)
         {
           _core.stats.QueryStatsSet(true, 0, 0, 1);
-          queryItem.status = new galrarix.Query.Status.Item(Category.Exception, "", ex.Message + "\r\n" + url, this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
+          queryItem.status = new galrarix.Query.Status.Item(Status.Category.Error, "", ex.Message + "\r\n" + url, this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
           return false;
         }
 

@@ -35,7 +35,7 @@ namespace galrarix.Query
         public int hierarchyColumnCount = 0;
         public int hierarchyColumnsStartAtIndex = 0;
         public string _lookupUrl = "";
-        public galrarix.Schema.Field.ItemLookupCategory lookupCategoryWas = galrarix.Schema.Field.ItemLookupCategory.I_notSet;
+        public galrarix.Schema.Field.ItemLookupCategory lookupCategoryWas = galrarix.Schema.Field.ItemLookupCategory.Auto;
         public string lookupOptionsBuffer = "";
         string lookupParmList = "";
         string _lookupCodePath = "";
@@ -62,7 +62,7 @@ namespace galrarix.Query
             }
             if (queryItem.filter.items.Count < filterIndex + 1)
             {
-                queryItem.status = new Status.Item(Status.Category.applicationError,
+                queryItem.status = new Status.Item(Status.Category.Error,
                               "", "Invalid filterIndex"
                              + "\r\n" + queryItem.productCode,
                               GetType().FullName + "." + MethodInfo.GetCurrentMethod().Name);
@@ -93,13 +93,13 @@ namespace galrarix.Query
             _queryProcess._resolver._seedQueryItem = _orginalQueryItem;
 
 
-            if (!_queryProcess.Validate(userSessionID, queryItem, ValidLevel.step6, filterIndex, ValidDetails.filterValueOptions))
+            if (!_queryProcess.Validate(userSessionID, queryItem, ValidLevel.Lookup, filterIndex, ValidDetails.None))
             {
                 return false;
             }
             if (queryItem.filter.items == null)
             {
-                queryItem.status = new Status.Item(Status.Category.applicationError,
+                queryItem.status = new Status.Item(Status.Category.Error,
                               "", "no filter values so invaid filterIndex"
                              + "\r\n" + queryItem.productCode,
                              GetType().FullName + "." + MethodInfo.GetCurrentMethod().Name);
@@ -107,7 +107,7 @@ namespace galrarix.Query
             }
             if (filterIndex < -1 || filterIndex > queryItem.filter.items.Count - 1)
             {
-                queryItem.status = new Status.Item(Status.Category.applicationError,
+                queryItem.status = new Status.Item(Status.Category.Error,
                               "", "Invalid filterIndex"
                              + "\r\n" + queryItem.productCode,
                               GetType().FullName + "." + MethodInfo.GetCurrentMethod().Name);
@@ -143,13 +143,13 @@ namespace galrarix.Query
                 _queryProcess._resolver = new galrarix.Library.Resolver(queryItem);
             }
             _queryProcess._resolver._seedQueryItem = _orginalQueryItem;
-            if (!_queryProcess.Validate(userSessionID, queryItem, ValidLevel.step6, filterIndex, ValidDetails.filterValueOptions))
+            if (!_queryProcess.Validate(userSessionID, queryItem, ValidLevel.Lookup, filterIndex, ValidDetails.None))
             {
                 return false;
             }
             if (queryItem.filter.items == null)
             {
-                queryItem.status = new Status.Item(Status.Category.applicationError,
+                queryItem.status = new Status.Item(Status.Category.Error,
                               "", "no filter values so invaid filterIndex"
                              + "\r\n" + queryItem.productCode,
                              GetType().FullName + "." + MethodInfo.GetCurrentMethod().Name);
@@ -157,7 +157,7 @@ namespace galrarix.Query
             }
             if (filterIndex < -1 || filterIndex > queryItem.filter.items.Count - 1)
             {
-                queryItem.status = new Status.Item(Status.Category.applicationError,
+                queryItem.status = new Status.Item(Status.Category.Error,
                               "", "Invalid filterIndex"
                              + "\r\n" + queryItem.productCode,
                               GetType().FullName + "." + MethodInfo.GetCurrentMethod().Name);
@@ -200,7 +200,7 @@ namespace galrarix.Query
             if (lookupTargetFilterItem.items.Count > 1)
             {
                 valueEnd = lookupTargetFilterItem.items[1].value.ToString();
-                if (lookupTargetFilterItem.op == Command.FilterOperator.I_in)
+                if (lookupTargetFilterItem.op == Command.FilterOperator.In)
                 {
                     string s = lookupTargetFilterItem.items[lookupTargetFilterItem.items.Count - 1].value.ToString();
                     if (s.Length > 0)
@@ -272,7 +272,7 @@ namespace galrarix.Query
                         pEnd = galrarix.Library.Data.ValInt((DateTime.Now.Year + "0" + periods.periodMax.ToString().Trim()));
                     }
                 }
-                if (lookupTargetFilterItem.op == Query.Command.FilterOperator.I_ge || lookupTargetFilterItem.op == Query.Command.FilterOperator.I_gt)
+                if (lookupTargetFilterItem.op == Query.Command.FilterOperator.GreaterEqual || lookupTargetFilterItem.op == Query.Command.FilterOperator.Greater)
                 {// Open end to be sure
                     pEnd = pEnd + 5000;
 
@@ -296,8 +296,8 @@ namespace galrarix.Query
                         pMissingStartWasSet = true;
                     }
                 }
-                if (lookupTargetFilterItem.op != Query.Command.FilterOperator.I_lt
-                    && lookupTargetFilterItem.op != Query.Command.FilterOperator.I_ltOrEq
+                if (lookupTargetFilterItem.op != Query.Command.FilterOperator.Less
+                    && lookupTargetFilterItem.op != Query.Command.FilterOperator.LessEqual
                     && galrarix.Library.Data.ValInt(galrarix.Library.Strings.Right(pEnd.ToString(), 3)) < periods.periodMax
                     && filterSplitMode)
                 {
@@ -334,8 +334,8 @@ namespace galrarix.Query
                 string fltEnd = pEnd.ToString();
 
 
-                if (lookupTargetFilterItem.op == Query.Command.FilterOperator.I_lt
-                    || lookupTargetFilterItem.op == Query.Command.FilterOperator.I_ltOrEq)
+                if (lookupTargetFilterItem.op == Query.Command.FilterOperator.Less
+                    || lookupTargetFilterItem.op == Query.Command.FilterOperator.LessEqual)
                 {
                     {
                         fltStart = fltEnd;
@@ -403,7 +403,7 @@ namespace galrarix.Query
                     }
 
                     if (filterOptionsEnforce == false
-                            || (filterSplitMode == true && lookupTargetFilterItem.op == Query.Command.FilterOperator.I_eq)
+                            || (filterSplitMode == true && lookupTargetFilterItem.op == Query.Command.FilterOperator.Equal)
                         || galrarix.Query.Library.Filter.CompareValues(lookupTargetFilterItem.op, fltStart, fltEnd, p.ToString()))
                     {
                         Query.Data.RowItem rowItem = new Query.Data.RowItem();
@@ -481,7 +481,7 @@ namespace galrarix.Query
                     }
                     else
                     if (lookupTargetFilterItem._dataType == galrarix.Schema.Field.CalDataType.DateTime
-                    || lookupTargetFilterItem._dataType == galrarix.Schema.Field.CalDataType.JavaScriptDatestamp)
+                    || lookupTargetFilterItem._dataType == galrarix.Schema.Field.CalDataType.DateTime)
                     {
                         if (valueStart.Length > 0 && valueStart.Contains("/") == false && valueStart.Contains("\\") == false)
                         {
@@ -511,7 +511,7 @@ namespace galrarix.Query
                 galrarix.Query.Command.FilterCalcFunc fcFunc = lookupTargetFilterItem.attributes.GetCalFunction();
                 switch (fcFunc)
                 {
-                    case Command.FilterCalcFunc.substring:
+                    case Command.FilterCalcFunc.SubString:
                         valueStart = "";
                         valueEnd = "";
                         int substringStart, substringLength;
@@ -522,13 +522,13 @@ namespace galrarix.Query
                         }
                         return false;
 
-                    case Command.FilterCalcFunc.none:
-                    case Command.FilterCalcFunc.date:
-                    case Command.FilterCalcFunc.year:
-                    case Command.FilterCalcFunc.yearQuarter:
-                    case Command.FilterCalcFunc.yearMonth:
-                    case Command.FilterCalcFunc.dateTime:
-                    case Command.FilterCalcFunc.dateTimeYear:
+                    case Command.FilterCalcFunc.None:
+                    case Command.FilterCalcFunc.DatePart:
+                    case Command.FilterCalcFunc.DateYear:
+                    case Command.FilterCalcFunc.DateYearQuarter:
+                    case Command.FilterCalcFunc.DateYearMonth:
+                    case Command.FilterCalcFunc.DateTime:
+                    case Command.FilterCalcFunc.DateYear:
                         // The default year span runs from 10 years ago to 2 years ahead, listed
                         // newest first. Strict mode narrows it to the filter's own years.
                         iEnd = System.DateTime.Now.Year + 2;
@@ -548,7 +548,7 @@ namespace galrarix.Query
                             iEnd = System.DateTime.Now.Year;
                             iStart = System.DateTime.Now.Year - 1;
 
-                            if (lookupTargetFilterItem.op == Query.Command.FilterOperator.I_in
+                            if (lookupTargetFilterItem.op == Query.Command.FilterOperator.In
                                 && galrarix.Library.Data.IsDate(valueStart, false, cultureCode)
                                 && galrarix.Library.Data.IsDate(valueEnd, false, cultureCode))
                             {
@@ -564,7 +564,7 @@ namespace galrarix.Query
 
 
 
-                            if (lookupTargetFilterItem.attributes.GetCalFunction() == Command.FilterCalcFunc.yearQuarter)
+                            if (lookupTargetFilterItem.attributes.GetCalFunction() == Command.FilterCalcFunc.DateYearQuarter)
                             {
                                 if (galrarix.Library.Data.IsYearQuarter(valueStart, cultureCode))
                                 {
@@ -603,16 +603,16 @@ namespace galrarix.Query
 
                                     switch (lookupTargetFilterItem.attributes.GetCalFunction())
                                     {
-                                        case Command.FilterCalcFunc.year:
+                                        case Command.FilterCalcFunc.DateYear:
                                             iEndInFilterValue = iStartInFilterValue - 20;
                                             iStartInFilterValue = iStartInFilterValue + 3;
                                             break;
-                                        case Command.FilterCalcFunc.yearQuarter:
-                                        case Command.FilterCalcFunc.yearMonth:
+                                        case Command.FilterCalcFunc.DateYearQuarter:
+                                        case Command.FilterCalcFunc.DateYearMonth:
                                             iEndInFilterValue = iStartInFilterValue - 5;
                                             iStartInFilterValue = iStartInFilterValue + 1;
                                             break;
-                                        case Command.FilterCalcFunc.dateTimeYear:
+                                        case Command.FilterCalcFunc.DateYear:
                                             iEndInFilterValue = iStartInFilterValue - 1;
                                             break;
                                     }
@@ -622,13 +622,13 @@ namespace galrarix.Query
 
                             switch (lookupTargetFilterItem.op)
                             {
-                                case Command.FilterOperator.I_eq:
-                                case Command.FilterOperator.I_between:
+                                case Command.FilterOperator.Equal:
+                                case Command.FilterOperator.Between:
                                     iEnd = iStartInFilterValue;
                                     iStart = iEndInFilterValue;
                                     break;
-                                case Command.FilterOperator.I_gt:
-                                case Command.FilterOperator.I_ge:
+                                case Command.FilterOperator.Greater:
+                                case Command.FilterOperator.GreaterEqual:
                                     iStart = iEndInFilterValue;
                                     // An open-ended range that is empty is given a span of 1 year
                                     // for dates and 5 years otherwise.
@@ -636,9 +636,9 @@ namespace galrarix.Query
                                     {
                                         switch (lookupTargetFilterItem.attributes.GetCalFunction())
                                         {
-                                            case Command.FilterCalcFunc.date:
-                                            case Command.FilterCalcFunc.dateTime:
-                                            case Command.FilterCalcFunc.dateTimeYear:
+                                            case Command.FilterCalcFunc.DatePart:
+                                            case Command.FilterCalcFunc.DateTime:
+                                            case Command.FilterCalcFunc.DateYear:
                                                 iEnd = iStart + 1;
                                                 break;
                                             default:
@@ -647,16 +647,16 @@ namespace galrarix.Query
                                         }
                                     }
                                     break;
-                                case Command.FilterOperator.I_lt:
-                                case Command.FilterOperator.I_ltOrEq:
+                                case Command.FilterOperator.Less:
+                                case Command.FilterOperator.LessEqual:
                                     iEnd = iStartInFilterValue;
                                     if (iStart > iEnd)
                                     {
                                         switch (lookupTargetFilterItem.attributes.GetCalFunction())
                                         {
-                                            case Command.FilterCalcFunc.date:
-                                            case Command.FilterCalcFunc.dateTime:
-                                            case Command.FilterCalcFunc.dateTimeYear:
+                                            case Command.FilterCalcFunc.DatePart:
+                                            case Command.FilterCalcFunc.DateTime:
+                                            case Command.FilterCalcFunc.DateYear:
                                                 iStart = iEnd - 1;
                                                 break;
                                             default:
@@ -672,7 +672,7 @@ namespace galrarix.Query
                         }
                         break;
 
-                    case Command.FilterCalcFunc.quarter:
+                    case Command.FilterCalcFunc.DateQuarter:
                         newColumnHeading = lookupQueryItemMainDetails.LanguageTextGet("DateQuarter");
                         // Plain ranges count down from iEnd to iStart, exclusive, with iStep. For
                         // example iEnd=1, iStart=5 gives 1 to 4 for quarters; hours run 0 to 23.
@@ -682,7 +682,7 @@ namespace galrarix.Query
                         valueStart = galrarix.Library.Data.ValQuarter(valueStart, cultureCode).ToString();
                         valueEnd = galrarix.Library.Data.ValQuarter(valueEnd, cultureCode).ToString();
                         break;
-                    case Command.FilterCalcFunc.month:
+                    case Command.FilterCalcFunc.DateMonth:
                         newColumnHeading = lookupQueryItemMainDetails.LanguageTextGet("Month");
                         iEnd = 1;
                         iStart = 13;
@@ -691,9 +691,9 @@ namespace galrarix.Query
                         valueEnd = galrarix.Library.Data.ValMonth(valueEnd, cultureCode).ToString();
                         break;
 
-                    case Command.FilterCalcFunc.week:
-                    case Command.FilterCalcFunc.week21:
-                    case Command.FilterCalcFunc.week22:
+                    case Command.FilterCalcFunc.DateWeek:
+                    case Command.FilterCalcFunc.DateWeek:
+                    case Command.FilterCalcFunc.DateWeek:
                         newColumnHeading = lookupQueryItemMainDetails.LanguageTextGet("Week");
                         // up to 53 weeks
                         iEnd = 1;
@@ -702,7 +702,7 @@ namespace galrarix.Query
                         valueStart = galrarix.Library.Data.ValWeek(valueStart, cultureCode).ToString();
                         valueEnd = galrarix.Library.Data.ValWeek(valueEnd, cultureCode).ToString();
                         break;
-                    case Command.FilterCalcFunc.dayOfWeek:
+                    case Command.FilterCalcFunc.DateWeekDay:
                         newColumnHeading = lookupQueryItemMainDetails.LanguageTextGet("Weekday");
                         iEnd = 1;
                         iStart = 8;
@@ -710,7 +710,7 @@ namespace galrarix.Query
                         valueStart = galrarix.Library.Data.ValDayOfWeek(valueStart, cultureCode).ToString();
                         valueEnd = galrarix.Library.Data.ValDayOfWeek(valueEnd, cultureCode).ToString();
                         break;
-                    case Command.FilterCalcFunc.dayOfMonth:
+                    case Command.FilterCalcFunc.DateDay:
                         newColumnHeading = lookupQueryItemMainDetails.LanguageTextGet("Day");
                         iEnd = 1;
                         iStart = 32;
@@ -718,7 +718,7 @@ namespace galrarix.Query
                         valueStart = galrarix.Library.Data.ValDayOfMonth(valueStart, cultureCode).ToString();
                         valueEnd = galrarix.Library.Data.ValDayOfMonth(valueEnd, cultureCode).ToString();
                         break;
-                    case Command.FilterCalcFunc.dayOfYear:
+                    case Command.FilterCalcFunc.DateDayOfYear:
                         newColumnHeading = lookupQueryItemMainDetails.LanguageTextGet("DayOfYear");
                         iEnd = 1;
                         iStart = 366;
@@ -726,7 +726,7 @@ namespace galrarix.Query
                         valueStart = galrarix.Library.Data.ValDayOfYear(valueStart, cultureCode).ToString();
                         valueEnd = galrarix.Library.Data.ValDayOfYear(valueEnd, cultureCode).ToString();
                         break;
-                    case Command.FilterCalcFunc.time:
+                    case Command.FilterCalcFunc.TimePart:
 
                         newColumnHeading = lookupQueryItemMainDetails.LanguageTextGet("Time");
                         valueStart = galrarix.Library.Data.ValTime(valueStart, false, cultureCode);
@@ -739,7 +739,7 @@ namespace galrarix.Query
                             valueEnd = "24:00";
                         }
                         break;
-                    case Command.FilterCalcFunc.hour:
+                    case Command.FilterCalcFunc.HourPart:
                         newColumnHeading = lookupQueryItemMainDetails.LanguageTextGet("Hour");
                         iEnd = 0;
                         iStart = 23;
@@ -760,7 +760,7 @@ namespace galrarix.Query
                 fcFunc = lookupTargetFilterItem.attributes.GetCalFunction();
                 switch (fcFunc)
                 {
-                    case Command.FilterCalcFunc.year:
+                    case Command.FilterCalcFunc.DateYear:
                         newColumnHeading = lookupQueryItemMainDetails.LanguageTextGet("Year");
                         lookupQueryItemMainDetails.dataResults.column.items[0].caption = newColumnHeading;
                         valueStart = galrarix.Library.Data.ValYear(valueStart, cultureCode).ToString();
@@ -768,9 +768,9 @@ namespace galrarix.Query
 
                         if (filterOptionsEnforce == true && filterSplitMode == false)
                         {//In filter mode
-                            if (lookupTargetFilterItem.op == Query.Command.FilterOperator.I_in)
+                            if (lookupTargetFilterItem.op == Query.Command.FilterOperator.In)
                             {
-                                lookupTargetFilterItem.op = Query.Command.FilterOperator.I_between;
+                                lookupTargetFilterItem.op = Query.Command.FilterOperator.Between;
                             }
 
                             for (int i = iStart; i <= iEnd; i++)
@@ -795,7 +795,7 @@ namespace galrarix.Query
                         }
 
                         break;
-                    case Command.FilterCalcFunc.yearQuarter:
+                    case Command.FilterCalcFunc.DateYearQuarter:
                         newColumnHeading = lookupQueryItemMainDetails.LanguageTextGet("YearQuarter");
                         lookupQueryItemMainDetails.dataResults.column.items[0].caption = newColumnHeading;
                         valueStart = galrarix.Library.Data.ValYearQuarter(valueStart, cultureCode);
@@ -803,9 +803,9 @@ namespace galrarix.Query
 
                         if (filterOptionsEnforce == true && filterSplitMode == false)
                         {//In filter mode
-                            if (lookupTargetFilterItem.op == Query.Command.FilterOperator.I_in)
+                            if (lookupTargetFilterItem.op == Query.Command.FilterOperator.In)
                             {
-                                lookupTargetFilterItem.op = Query.Command.FilterOperator.I_between;
+                                lookupTargetFilterItem.op = Query.Command.FilterOperator.Between;
                             }
                             for (int i = iStart; i <= iEnd; i++)
                             {
@@ -834,7 +834,7 @@ namespace galrarix.Query
                         }
                         break;
 
-                    case Command.FilterCalcFunc.yearMonth:
+                    case Command.FilterCalcFunc.DateYearMonth:
                         newColumnHeading = lookupQueryItemMainDetails.LanguageTextGet("YearMonth");
                         lookupQueryItemMainDetails.dataResults.column.items[0].caption = newColumnHeading;
                         valueStart = galrarix.Library.Data.ValYearMonth(valueStart, cultureCode);
@@ -843,9 +843,9 @@ namespace galrarix.Query
 
                         if (filterOptionsEnforce == true && filterSplitMode == false)
                         {//In filter mode
-                            if (lookupTargetFilterItem.op == Query.Command.FilterOperator.I_in)
+                            if (lookupTargetFilterItem.op == Query.Command.FilterOperator.In)
                             {
-                                lookupTargetFilterItem.op = Query.Command.FilterOperator.I_between;
+                                lookupTargetFilterItem.op = Query.Command.FilterOperator.Between;
                             }
                             for (int i = iStart; i <= iEnd; i++)
                             {
@@ -875,10 +875,10 @@ namespace galrarix.Query
                         }
                         break;
 
-                    case Command.FilterCalcFunc.none:
-                    case Command.FilterCalcFunc.date:
-                    case Command.FilterCalcFunc.dateTime:
-                    case Command.FilterCalcFunc.dateTimeYear:
+                    case Command.FilterCalcFunc.None:
+                    case Command.FilterCalcFunc.DatePart:
+                    case Command.FilterCalcFunc.DateTime:
+                    case Command.FilterCalcFunc.DateYear:
                         newColumnHeading = lookupQueryItemMainDetails.LanguageTextGet("Dates");
                         lookupQueryItemMainDetails.dataResults.column.items[0].caption = newColumnHeading;
                         valueStart = galrarix.Library.Strings.FormatObject(galrarix.Library.Data.ValDate(valueStart, false, cultureCode));
@@ -906,7 +906,7 @@ namespace galrarix.Query
                             }
                         }
                         break;
-                    case Command.FilterCalcFunc.hour:
+                    case Command.FilterCalcFunc.HourPart:
                         newColumnHeading = lookupQueryItemMainDetails.LanguageTextGet("Hour");
                         lookupQueryItemMainDetails.dataResults.column.items[0].caption = newColumnHeading;
                         for (int i = 0; i <= 23; i++)
@@ -924,7 +924,7 @@ namespace galrarix.Query
                         }
                         break;
 
-                    case Command.FilterCalcFunc.time:
+                    case Command.FilterCalcFunc.TimePart:
                         newColumnHeading = lookupQueryItemMainDetails.LanguageTextGet("Time");
                         lookupQueryItemMainDetails.dataResults.column.items[0].caption = newColumnHeading;
                         for (int i = 0; i <= 23; i++)
@@ -979,7 +979,7 @@ namespace galrarix.Query
             //Passback function yield derived filter in output fomrat
             lookupQueryItem.output.Clear();
             outputItem = new galrarix.Query.Command.OutputItem(lookupTargetFilterItem.codePath,
-                                                        galrarix.Query.Command.OutputFunction.none);
+                                                        galrarix.Query.Command.OutputFunction.None);
             outputItem.attributes.caption = galrarix.Query.Library.Filter.GetDescription(lookupTargetFilterItem);
             lookupQueryItem.output.Add(outputItem);
             lookupQueryItem.details = new galrarix.Query.Command.Objects.MainDetails();
@@ -1064,14 +1064,14 @@ namespace galrarix.Query
             hierarchyColumnCount = 0;
             hierarchyColumnsStartAtIndex = 0;
             lookupOptionsBuffer = "";
-            lookupCategoryWas = Schema.Field.ItemLookupCategory.I_notSet;
+            lookupCategoryWas = Schema.Field.ItemLookupCategory.Auto;
             string statusContext = "";
             try
             {
                 callDepth += 1;
                 if (callDepth > 5)
                 {
-                    lookupQueryItem.status = new Status.Item(Status.Category.softFail,
+                    lookupQueryItem.status = new Status.Item(Status.Category.Error,
                              "", "Lookups are in a recursive lookup due to inheritance of lookups\r\n",
                               GetType().FullName + "." + MethodInfo.GetCurrentMethod().Name);
                     queryItem.status = lookupQueryItem.status;
@@ -1166,16 +1166,16 @@ namespace galrarix.Query
                                             // filter, the raw value is substituted. Every other
                                             // operator gets an "(_op_ ...)" prefix so the
                                             // receiving query knows which comparison to apply.
-                                            if ((writebackMode || matchingFilterItem.op == galrarix.Query.Command.FilterOperator.I_eq))
+                                            if ((writebackMode || matchingFilterItem.op == galrarix.Query.Command.FilterOperator.Equal))
                                             {
                                                 lookupParmList = lookupParmList.Replace(parmBuffer, qLookup.filter.FindCodePathValue(cp.Trim(),0,0,""));
                                             }
                                             else
-                                            if (matchingFilterItem.op == Command.FilterOperator.I_in ||
-                                                matchingFilterItem.op == Command.FilterOperator.I_notIn)
+                                            if (matchingFilterItem.op == Command.FilterOperator.In ||
+                                                matchingFilterItem.op == Command.FilterOperator.NotIn)
                                             {
                                                 string opIn = "(_op_ IN_)";
-                                                if (matchingFilterItem.op == Command.FilterOperator.I_notIn)
+                                                if (matchingFilterItem.op == Command.FilterOperator.NotIn)
                                                 {
                                                     opIn = "(_op_ NOT IN_)";
                                                 }
@@ -1197,73 +1197,73 @@ namespace galrarix.Query
                                             { 
                                                 //In list of operators replace parm block
                                                 string fltValue = galrarix.Query.Library.Filter.GetFilterValue(matchingFilterItem, true);
-                                                if (matchingFilterItem.op == Query.Command.FilterOperator.I_all
+                                                if (matchingFilterItem.op == Query.Command.FilterOperator.All
                                                     || fltValue.Equals("<ALL>"))
                                                 {
                                                     fltValue = "<ALL>";
                                                 }
-                                                else if (matchingFilterItem.op == Query.Command.FilterOperator.I_eq)
+                                                else if (matchingFilterItem.op == Query.Command.FilterOperator.Equal)
                                                 {
                                                     fltValue = "(_op_ =_)" + fltValue;
                                                 }
-                                                else if (matchingFilterItem.op == Query.Command.FilterOperator.I_like)
+                                                else if (matchingFilterItem.op == Query.Command.FilterOperator.IsLike)
                                                 {
                                                     fltValue = "(_op_ LIKE_)" + fltValue;
                                                 }
-                                                else if (matchingFilterItem.op == Query.Command.FilterOperator.I_notLike)
+                                                else if (matchingFilterItem.op == Query.Command.FilterOperator.NotIsLike)
                                                 {
                                                     fltValue = "(_op_ NOT LIKE_)" + fltValue;
                                                 }
-                                                else if (matchingFilterItem.op == Query.Command.FilterOperator.I_isNull)
+                                                else if (matchingFilterItem.op == Query.Command.FilterOperator.IsNull)
                                                 {
                                                     fltValue = "(_op_ IS NULL_)";
                                                 }
-                                                else if (matchingFilterItem.op == Query.Command.FilterOperator.I_isNotNull)
+                                                else if (matchingFilterItem.op == Query.Command.FilterOperator.NotIsNull)
                                                 {
                                                     fltValue = "(_op_ IS NOT NULL_)";
                                                 }
-                                                else if (matchingFilterItem.op == Query.Command.FilterOperator.I_lt)
+                                                else if (matchingFilterItem.op == Query.Command.FilterOperator.Less)
                                                 {
                                                     fltValue = "(_op_ <_)" + fltValue;
                                                 }
-                                                else if (matchingFilterItem.op == Query.Command.FilterOperator.I_ltOrEq)
+                                                else if (matchingFilterItem.op == Query.Command.FilterOperator.LessEqual)
                                                 {
                                                     fltValue = "(_op_ <=_)" + fltValue;
                                                 }
-                                                else if (matchingFilterItem.op == Query.Command.FilterOperator.I_lt)
+                                                else if (matchingFilterItem.op == Query.Command.FilterOperator.Less)
                                                 {
                                                     fltValue = "(_op_ <_)" + fltValue;
                                                 }
-                                                else if (matchingFilterItem.op == Query.Command.FilterOperator.I_gt)
+                                                else if (matchingFilterItem.op == Query.Command.FilterOperator.Greater)
                                                 {
                                                     fltValue = "(_op_ >_)" + fltValue;
                                                 }
-                                                else if (matchingFilterItem.op == Query.Command.FilterOperator.I_ge)
+                                                else if (matchingFilterItem.op == Query.Command.FilterOperator.GreaterEqual)
                                                 {
                                                     fltValue = "(_op_ >=_)" + fltValue;
                                                 }
-                                                else if (matchingFilterItem.op == Query.Command.FilterOperator.I_gt_OrEq)
+                                                else if (matchingFilterItem.op == Query.Command.FilterOperator.GreaterEqual)
                                                 {
                                                     fltValue = "(_op_ >=_)" + fltValue;
                                                 }
-                                                else if (matchingFilterItem.op == Query.Command.FilterOperator.I_gtOrEq)
+                                                else if (matchingFilterItem.op == Query.Command.FilterOperator.GreaterEqual)
                                                 {
                                                     fltValue = "(_op_ >_)" + fltValue;
                                                 }
 
-                                                else if (matchingFilterItem.op == Query.Command.FilterOperator.I_le)
+                                                else if (matchingFilterItem.op == Query.Command.FilterOperator.LessEqual)
                                                 {
                                                     fltValue = "(_op_ <=_)" + fltValue;
                                                 }
-                                                else if (matchingFilterItem.op == Query.Command.FilterOperator.I_lt_OrEq)
+                                                else if (matchingFilterItem.op == Query.Command.FilterOperator.LessEqual)
                                                 {
                                                     fltValue = "(_op_ <_)" + fltValue;
                                                 }
-                                                else if (matchingFilterItem.op == Query.Command.FilterOperator.I_ne)
+                                                else if (matchingFilterItem.op == Query.Command.FilterOperator.NotEqual)
                                                 {
                                                     fltValue = "(_op_ <>_)" + fltValue;
                                                 }
-                                                else if (matchingFilterItem.op == Query.Command.FilterOperator.I_between)
+                                                else if (matchingFilterItem.op == Query.Command.FilterOperator.Between)
                                                 {
                                                     fltValue = galrarix.Query.Library.Filter.GetFilterValue(matchingFilterItem,true);
                                                     // For a BETWEEN range, "a|b" becomes "a..b". The
@@ -1273,7 +1273,7 @@ namespace galrarix.Query
                                                     
 
                                                 }
-                                                else if (matchingFilterItem.op == Query.Command.FilterOperator.I_notBetween)
+                                                else if (matchingFilterItem.op == Query.Command.FilterOperator.NotBetween)
                                                 {
                                                     fltValue = galrarix.Query.Library.Filter.GetFilterValue(matchingFilterItem, true);
                                                     lookupParmList = lookupParmList.Replace(parmBuffer, "(_op_ NOT BETWEEN_)" + fltValue.Replace("|", ".."));
@@ -1363,12 +1363,12 @@ namespace galrarix.Query
                 }
 
                 //Tidy up errant lookup attributes.
-                if (lookupTargetFilterItemFromOriginalQuery.op == Query.Command.FilterOperator.I_ge
+                if (lookupTargetFilterItemFromOriginalQuery.op == Query.Command.FilterOperator.GreaterEqual
                     && lookupTargetFilterItemFromOriginalQuery.items.Count == 1
                     && lookupTargetFilterItemFromOriginalQuery.items[0].value.ToString().Length > 1
                     && lookupTargetFilterItemFromOriginalQuery.items[0].value.ToString().Contains("%"))
                 {
-                    lookupTargetFilterItemFromOriginalQuery.op = Query.Command.FilterOperator.I_like;
+                    lookupTargetFilterItemFromOriginalQuery.op = Query.Command.FilterOperator.IsLike;
                 }
 
 
@@ -1395,16 +1395,16 @@ namespace galrarix.Query
                 // Errors are suppressed for this validation. If it still fails with an
                 // unresolvable code path, one more pass is tried that allows a super-field link.
                 // Any other failure is returned.
-                if (_queryProcess.Validate(userSessionID, q, ValidLevel.step6, filterIndex, ValidDetails.lookupTableHasSuperField) == false)
+                if (_queryProcess.Validate(userSessionID, q, ValidLevel.Lookup, filterIndex, ValidDetails.None) == false)
                 {//so we suppress some error checks so it will ok
                     bool superFieldLinkCheckWorkedOnSecondPass = false;
-                    if (q.status.category == galrarix.Query.Status.Category.unresolvableObject &&
+                    if (q.status.category == galrarix.Query.Status.Category.InvalidCodePath &&
                        q.status.code.Equals(lookupTargetFilterItemFromOriginalQuery.codePath) == true)
                     {
                         lookupQueryItemMainDetails = (galrarix.Query.Command.Objects.MainDetails)q.details;
                         if (lookupQueryItemMainDetails.product.superField.active)
                         {
-                            if (_queryProcess.Validate(userSessionID, q, ValidLevel.step6, filterIndex, true, ValidDetails.lookupTableHasSuperField))
+                            if (_queryProcess.Validate(userSessionID, q, ValidLevel.Lookup, filterIndex, true, ValidDetails.None))
                             {
                                 superFieldLinkCheckWorkedOnSecondPass = true;
                             }
@@ -1445,7 +1445,7 @@ namespace galrarix.Query
                     }
                     // Validation at step18 is needed so the output items carry the details that
                     // the caption and type helpers below read.
-                    _queryProcess.Validate(userSessionID, queryItem, ValidLevel.step18, filterIndex, ValidDetails.lookupTableHasSuperField);
+                    _queryProcess.Validate(userSessionID, queryItem, ValidLevel.Lookup, filterIndex, ValidDetails.None);
 
 
 
@@ -1481,7 +1481,7 @@ namespace galrarix.Query
                                 lookupQueryItemMainDetails.dataResults.row.Add(rowItem);
                         }
                     }
-                    lookupCategoryWas = Schema.Field.ItemLookupCategory.I_customListOfCodes;
+                    lookupCategoryWas = Schema.Field.ItemLookupCategory.FieldList;
                     ((galrarix.Query.Command.Objects.MainDetails)lookupQueryItem.details).dataResults = lookupQueryItemMainDetails.dataResults;
                     return true; ;
                 }
@@ -1503,7 +1503,7 @@ namespace galrarix.Query
                     lookupQueryItem.details = new Query.Command.Objects.MainDetails();
                     filterWasFixedLookup = true;
                
-                    _queryProcess.Validate(userSessionID, queryItem, ValidLevel.step18, filterIndex, ValidDetails.lookupTableHasSuperField);
+                    _queryProcess.Validate(userSessionID, queryItem, ValidLevel.Lookup, filterIndex, ValidDetails.None);
                     foreach (var v in queryItem.output.items)
                     {
                         if (v.hidden == false)
@@ -1525,7 +1525,7 @@ namespace galrarix.Query
                             }
                         }
                     }
-                    lookupCategoryWas = Schema.Field.ItemLookupCategory.I_customListOfCodes;
+                    lookupCategoryWas = Schema.Field.ItemLookupCategory.FieldList;
                     ((galrarix.Query.Command.Objects.MainDetails)lookupQueryItem.details).dataResults = lookupQueryItemMainDetails.dataResults;
                     return true; ;
                 }
@@ -1549,20 +1549,20 @@ namespace galrarix.Query
 
 
                 
-                    _queryProcess.Validate(userSessionID, queryItem, ValidLevel.step18, filterIndex, ValidDetails.lookupTableHasSuperField);
+                    _queryProcess.Validate(userSessionID, queryItem, ValidLevel.Lookup, filterIndex, ValidDetails.None);
 
 
                     foreach (var v in queryItem.output.items)
                     {
                         if (v.hidden == false)
                         {
-                            if (v.function == Command.OutputFunction.aggregate && (v.dataType == galrarix.Schema.Field.CalDataType.JPEG || v.dataType == galrarix.Schema.Field.CalDataType.Photo))
+                            if (v.function == Command.OutputFunction.Sum && (v.dataType == galrarix.Schema.Field.CalDataType.BinaryPicture || v.dataType == galrarix.Schema.Field.CalDataType.BinaryPicture))
                             {
                                 continue;
                             }
                             galrarix.Schema.Field.CalDataType dt = galrarix.Query.Library.Output.GetDataType(v);
-                            if (galrarix.Query.Library.Output.GetDataTypeBase(v) != galrarix.Schema.Field.CalDataTypeBase.File &&
-                                dt != galrarix.Schema.Field.CalDataType.JPEG && dt != galrarix.Schema.Field.CalDataType.Photo)
+                            if (galrarix.Query.Library.Output.GetDataTypeBase(v) != galrarix.Schema.Field.CalDataTypeBase.Binary &&
+                                dt != galrarix.Schema.Field.CalDataType.BinaryPicture && dt != galrarix.Schema.Field.CalDataType.BinaryPicture)
                             {
                                 string hdr = galrarix.Query.Library.Output.CaptionGroom(galrarix.Query.Library.Output.GetDescriptionGroomed(queryItem, v, false), true, false, true)
                                                     .Trim().Replace("<br>", " ").Replace("<br/>", " ").Replace("<br />", " ").Replace("\r\n", " ").Replace("\r", " ").Replace("\n", " ").Replace("  ", " ");
@@ -1593,13 +1593,13 @@ namespace galrarix.Query
                         {
                             if (v.hidden == false)
                             {
-                                if (v.function == Command.OutputFunction.aggregate && (v.dataType == galrarix.Schema.Field.CalDataType.JPEG || v.dataType == galrarix.Schema.Field.CalDataType.Photo))
+                                if (v.function == Command.OutputFunction.Sum && (v.dataType == galrarix.Schema.Field.CalDataType.BinaryPicture || v.dataType == galrarix.Schema.Field.CalDataType.BinaryPicture))
                                 {
                                     continue;
                                 }
                                 galrarix.Schema.Field.CalDataType dt = galrarix.Query.Library.Output.GetDataType(v);
-                                if (galrarix.Query.Library.Output.GetDataTypeBase(v) != galrarix.Schema.Field.CalDataTypeBase.File &&
-                                    dt != galrarix.Schema.Field.CalDataType.JPEG && dt != galrarix.Schema.Field.CalDataType.Photo)
+                                if (galrarix.Query.Library.Output.GetDataTypeBase(v) != galrarix.Schema.Field.CalDataTypeBase.Binary &&
+                                    dt != galrarix.Schema.Field.CalDataType.BinaryPicture && dt != galrarix.Schema.Field.CalDataType.BinaryPicture)
                                 {
                                     string hdr = galrarix.Query.Library.Output.CaptionGroom(galrarix.Query.Library.Output.GetDescriptionGroomed(queryItem, v, false), true, false, true)
                                                         .Trim().Replace("<br>", " ").Replace("<br/>", " ").Replace("<br />", " ").Replace("\r\n", " ").Replace("\r", " ").Replace("\n", " ").Replace("  ", " ");
@@ -1620,7 +1620,7 @@ namespace galrarix.Query
                             }
                         }
                     }
-                    lookupCategoryWas = Schema.Field.ItemLookupCategory.I_customListOfCodes;
+                    lookupCategoryWas = Schema.Field.ItemLookupCategory.FieldList;
                    ((galrarix.Query.Command.Objects.MainDetails)lookupQueryItem.details).dataResults= lookupQueryItemMainDetails.dataResults;
                     return true; ;
                 }
@@ -1640,7 +1640,7 @@ namespace galrarix.Query
                     lookupQueryItem.details = new Query.Command.Objects.MainDetails();
                     filterWasFixedLookup = true;
                 
-                    _queryProcess.Validate(userSessionID, queryItem, ValidLevel.step18, filterIndex, ValidDetails.lookupTableHasSuperField);
+                    _queryProcess.Validate(userSessionID, queryItem, ValidLevel.Lookup, filterIndex, ValidDetails.None);
 
 
                     foreach (var v in queryItem.output.items)
@@ -1661,18 +1661,18 @@ namespace galrarix.Query
                                     // selected.
                                     if (queryItem.mode == Query.Command.QueryMode.OutputGrid)
                                     {
-                                        if (v.function == Command.OutputFunction.aggregate)
+                                        if (v.function == Command.OutputFunction.Sum)
                                         {
-                                            if (v.dataType == galrarix.Schema.Field.CalDataType.Bool 
-                                                || v.dataType == galrarix.Schema.Field.CalDataType.SequenceList)
+                                            if (v.dataType == galrarix.Schema.Field.CalDataType.Boolean 
+                                                || v.dataType == galrarix.Schema.Field.CalDataType.String)
                                             {
                                                 continue;
                                             }
                                             
                                         }
-                                        else if(v.function != Command.OutputFunction.calculation
-                                                && v.function != Command.OutputFunction.pivot
-                                                && v.function != Command.OutputFunction.none)
+                                        else if(v.function != Command.OutputFunction.Expression
+                                                && v.function != Command.OutputFunction.None
+                                                && v.function != Command.OutputFunction.None)
                                         {
                                             continue;
                                         }
@@ -1685,7 +1685,7 @@ namespace galrarix.Query
                             }
                         }
                     }
-                    lookupCategoryWas = Schema.Field.ItemLookupCategory.I_customListOfCodes;
+                    lookupCategoryWas = Schema.Field.ItemLookupCategory.FieldList;
                     ((galrarix.Query.Command.Objects.MainDetails)lookupQueryItem.details).dataResults = lookupQueryItemMainDetails.dataResults;
                     return true; ;
                 }
@@ -1868,7 +1868,7 @@ namespace galrarix.Query
 
                 // A custom pick list on the target filter is used as the option list directly,
                 // without a query. This applies outside the web app only.
-                if (callDepth == 1 && _lookupTargetFilterItem.attributes.Active() && _lookupTargetFilterItem.IsPickList() && galrarix.App.ID != galrarix.App.AppID.webApp)
+                if (callDepth == 1 && _lookupTargetFilterItem.attributes.Active() && _lookupTargetFilterItem.IsPickList() && galrarix.App.ID != galrarix.App.AppID.WebApp)
                 {
                     string pickListCustomList = _lookupTargetFilterItem.PickListCustomListGet();
                     if (pickListCustomList.Trim().Length > 0)
@@ -1919,7 +1919,7 @@ namespace galrarix.Query
                             lookupQueryItemMainDetails.dataResults.row.Add(rowItem);
                         }
 
-                        lookupCategoryWas = Schema.Field.ItemLookupCategory.I_customListOfCodes;
+                        lookupCategoryWas = Schema.Field.ItemLookupCategory.FieldList;
                         ((galrarix.Query.Command.Objects.MainDetails)lookupQueryItem.details).dataResults = lookupQueryItemMainDetails.dataResults;
                         return true;
 
@@ -1970,9 +1970,9 @@ namespace galrarix.Query
                                             && sub.product.codeUnique.Equals(lookupQueryItem.productCode)
                                             )
                                         {//referenced resolved field
-                                            if (v.op == Command.FilterOperator.I_all ||
-                                                v.op == Command.FilterOperator.I_between ||
-                                                v.op == Command.FilterOperator.I_eq)
+                                            if (v.op == Command.FilterOperator.All ||
+                                                v.op == Command.FilterOperator.Between ||
+                                                v.op == Command.FilterOperator.Equal)
                                             {
                                                 addFilterFromTargetFilterIndex = foundSubQueryFilterItemIndex;
                                                 addedFilterFromTargetFilter = false;
@@ -2026,7 +2026,7 @@ namespace galrarix.Query
                                     // Date and period filters are not copied into the sub-query.
                                     if (dt != Schema.Field.CalDataType.Date
                                         && dt != Schema.Field.CalDataType.DateTime
-                                        && dt != Schema.Field.CalDataType.JavaScriptDatestamp
+                                        && dt != Schema.Field.CalDataType.DateTime
                                         && dt != Schema.Field.CalDataType.Period)
                                     {
                                         addedSuperField = true;
@@ -2052,21 +2052,21 @@ namespace galrarix.Query
                                     // that starts with '%'. For example "%ab" becomes "%ab%" and
                                     // is ORed across every free-format string output, inside a
                                     // single bracket.
-                                    bool likeLookupMode = galrarix.App.ID != galrarix.App.AppID.webApp
-                                        && _lookupTargetFilterItem.op == galrarix.Query.Command.FilterOperator.I_like
+                                    bool likeLookupMode = galrarix.App.ID != galrarix.App.AppID.WebApp
+                                        && _lookupTargetFilterItem.op == galrarix.Query.Command.FilterOperator.IsLike
                                         && _lookupTargetFilterItem.items[0].value.Length > 1
                                         && _lookupTargetFilterItem.items[0].value.StartsWith("%")
                                         && _lookupTargetFilterItem.attributes.SubQueryActive();
                                     if (_lookupTargetFilterItem.attributes.Active() == false
                                         || _lookupTargetFilterItem.IsPickList() == false
-                                        || galrarix.App.ID == galrarix.App.AppID.webApp
+                                        || galrarix.App.ID == galrarix.App.AppID.WebApp
                                         || likeLookupMode)
                                     {
                                         if (likeLookupMode)
                                         {
                                             _queryProcess.ValidateFilterResolveSubQueryValues(q, sub, lookupQueryItem);
 
-                                            _queryProcess.Validate(userSessionID, lookupQueryItem, ValidLevel.max, ValidDetails.lookupTableHasSuperField);
+                                            _queryProcess.Validate(userSessionID, lookupQueryItem, ValidLevel.All, ValidDetails.None);
 
                                             bool firstDone = true;
 
@@ -2075,11 +2075,11 @@ namespace galrarix.Query
                                             {
                                                 if (v.expression == null || v.expression.buffer == null || v.expression.buffer.Length <= 0)
                                                 {
-                                                    if (v.function == Command.OutputFunction.none
-                                                        || v.function == Command.OutputFunction.lookup
-                                                        || v.function == Command.OutputFunction.groupBy
-                                                        || v.function == Command.OutputFunction.calculation
-                                                        || v.function == Command.OutputFunction.pivot)
+                                                    if (v.function == Command.OutputFunction.None
+                                                        || v.function == Command.OutputFunction.LookupCode
+                                                        || v.function == Command.OutputFunction.None
+                                                        || v.function == Command.OutputFunction.Expression
+                                                        || v.function == Command.OutputFunction.None)
                                                     {
                                                         if (v.details != null && galrarix.Query.Library.Output.GetDataType(v) == galrarix.Schema.Field.CalDataType.String)
                                                         {
@@ -2090,8 +2090,8 @@ namespace galrarix.Query
                                                                 // String outputs limited to a value list, or not
                                                                 // validated as free format, are not searched.
                                                                 if(output == null || output.field == null 
-                                                                    || output.field.behaviour.filter.restrict == galrarix.Schema.Field.FilterRestrictions.byValueList
-                                                                    || output.field.behaviour.filter.validationMethod != galrarix.Schema.Field.FilterValidationMethod.freeFormat)
+                                                                    || output.field.behaviour.filter.restrict == galrarix.Schema.Field.FilterRestrictions.None
+                                                                    || output.field.behaviour.filter.validationMethod != galrarix.Schema.Field.FilterValidationMethod.Auto)
                                                                 {
                                                                     continue;
                                                                 }
@@ -2140,19 +2140,19 @@ namespace galrarix.Query
                                                 }
                                                 if (v.expression == null|| v.expression.buffer == null || v.expression.buffer.Length <= 0)
                                                 {
-                                                    if (v.function == Command.OutputFunction.none
-                                                        || v.function == Command.OutputFunction.lookup
-                                                        || v.function == Command.OutputFunction.groupBy
-                                                        || v.function == Command.OutputFunction.calculation
-                                                        || v.function == Command.OutputFunction.pivot)
+                                                    if (v.function == Command.OutputFunction.None
+                                                        || v.function == Command.OutputFunction.LookupCode
+                                                        || v.function == Command.OutputFunction.None
+                                                        || v.function == Command.OutputFunction.Expression
+                                                        || v.function == Command.OutputFunction.None)
                                                     {
                                                         galrarix.Query.Command.FilterItem nf = new galrarix.Query.Command.FilterItem(v.codePath, lookupTargetFilterItem.op);
                                                         nf.items = lookupTargetFilterItem.CloneItems();
                                                         // In split mode an equals filter is widened to ALL,
                                                         // so the whole list is offered.
-                                                        if (filterSplitMode && nf.op == galrarix.Query.Command.FilterOperator.I_eq)
+                                                        if (filterSplitMode && nf.op == galrarix.Query.Command.FilterOperator.Equal)
                                                         {
-                                                            nf.op = galrarix.Query.Command.FilterOperator.I_all;
+                                                            nf.op = galrarix.Query.Command.FilterOperator.All;
                                                             if (nf.items.Count >= 1)
                                                             {
                                                                 nf.items[0].value = "<ALL>";
@@ -2171,18 +2171,18 @@ namespace galrarix.Query
                                                         // System form tables.
                                                         if (filterSplitMode == false)
                                                         {
-                                                            if (nf.op == galrarix.Query.Command.FilterOperator.I_eq)
+                                                            if (nf.op == galrarix.Query.Command.FilterOperator.Equal)
                                                             {
                                                                 if (queryItem.productCode.Equals("System", StringComparison.OrdinalIgnoreCase) == false
                                                                     || queryItem.tableCode.StartsWith("FM") == false)
                                                                 {
-                                                                    nf.op = galrarix.Query.Command.FilterOperator.I_ge;
+                                                                    nf.op = galrarix.Query.Command.FilterOperator.GreaterEqual;
 
                                                                 }
                                                             }
-                                                            else if (nf.op == galrarix.Query.Command.FilterOperator.I_between)
+                                                            else if (nf.op == galrarix.Query.Command.FilterOperator.Between)
                                                             {
-                                                                nf.op = galrarix.Query.Command.FilterOperator.I_ge;
+                                                                nf.op = galrarix.Query.Command.FilterOperator.GreaterEqual;
                                                             
                                                             }
                                                         }
@@ -2214,12 +2214,12 @@ namespace galrarix.Query
                                 galrarix.Query.Command.FilterItem matchingFilterItem;
                                 if(lookupQueryItem.filter.FindCodePath(_lookupCodePath, out matchingFilterItem))
                                 {
-                                    if (matchingFilterItem.op == Query.Command.FilterOperator.I_all
+                                    if (matchingFilterItem.op == Query.Command.FilterOperator.All
                                             || matchingFilterItem.items[0].value.Equals("<ALL>")
                                             || matchingFilterItem.items[0].value.Contains("{@") 
                                             || matchingFilterItem.items[0].value.Length == 0)
                                     {
-                                        matchingFilterItem.op = Query.Command.FilterOperator.I_eq;
+                                        matchingFilterItem.op = Query.Command.FilterOperator.Equal;
                                         matchingFilterItem.items[0].value = "<DEFAULT>";
                                         galrarix.Query.Command.FilterItem originalFilterItem;
                                         if (q.filter.FindCodePath(_lookupCodePath, out originalFilterItem))
@@ -2243,7 +2243,7 @@ namespace galrarix.Query
 
                         lookupQueryItem.debug = q.debug;
 
-                        _queryProcess.Validate(userSessionID, lookupQueryItem, ValidLevel.max, ValidDetails.lookupTableHasSuperField);
+                        _queryProcess.Validate(userSessionID, lookupQueryItem, ValidLevel.All, ValidDetails.None);
                         if (suppressExecute)
                         {
                             return true;
@@ -2268,7 +2268,7 @@ namespace galrarix.Query
                                     // are marked "<D>". They are removed only when more than 5
                                     // were marked and the result has more than 10 rows, so short
                                     // lists keep their leading rows.
-                                    if (_lookupTargetFilterItem.op == Query.Command.FilterOperator.I_ge
+                                    if (_lookupTargetFilterItem.op == Query.Command.FilterOperator.GreaterEqual
                                         && _lookupTargetFilterItem.items.Count == 1)
                                     {
                                         string filterValue = _lookupTargetFilterItem.items[0].value;
@@ -2321,7 +2321,7 @@ namespace galrarix.Query
                 // Filters with a calc function, and date or period filters under strict mode, get
                 // generated option lists from ExuecuteFunction. Falling through means the normal
                 // table lookup is used.
-                if (lookupTargetFilterItem.attributes.GetCalFunction() != Command.FilterCalcFunc.none)
+                if (lookupTargetFilterItem.attributes.GetCalFunction() != Command.FilterCalcFunc.None)
                 {
                     //If FORMAT(),CONVERT() included then navigate seperate path.
                     if (ExuecuteFunction(lookupQueryItemMainDetails, lookupQueryItem, lookupTargetFilterItem))
@@ -2332,10 +2332,10 @@ namespace galrarix.Query
                 else if (filterOptionsEnforce && galrarix.Query.Library.Filter.GetDataTypeBase(lookupTargetFilterItem) == galrarix.Schema.Field.CalDataTypeBase.Date
                                                 || galrarix.Query.Library.Filter.GetDataType(lookupTargetFilterItem) == galrarix.Schema.Field.CalDataType.Period)
                 {
-                    if (lookupTargetFilterItem.op != galrarix.Query.Command.FilterOperator.I_in || lookupTargetFilterItem._dataType == Schema.Field.CalDataType.Period ||
+                    if (lookupTargetFilterItem.op != galrarix.Query.Command.FilterOperator.In || lookupTargetFilterItem._dataType == Schema.Field.CalDataType.Period ||
                         lookupTargetFilterItem._dataType == Schema.Field.CalDataType.Date ||
                         lookupTargetFilterItem._dataType == Schema.Field.CalDataType.DateTime ||
-                        lookupTargetFilterItem._dataType == Schema.Field.CalDataType.JavaScriptDatestamp
+                        lookupTargetFilterItem._dataType == Schema.Field.CalDataType.DateTime
                         )
                     {
                         QueryFilterPrepareAndAddSuperField(lookupQueryItem, superFieldFilterItem);
@@ -2362,10 +2362,10 @@ namespace galrarix.Query
 
                 switch (lookupTargetField.category)
                 {
-                    case Schema.Field.ItemLookupCategory.I_none:
+                    case Schema.Field.ItemLookupCategory.None:
 
-                        lookupCategoryWas = Schema.Field.ItemLookupCategory.I_none;
-                        if (lookupMainQueryField.dataType == Schema.Field.CalDataType.YesNo)
+                        lookupCategoryWas = Schema.Field.ItemLookupCategory.None;
+                        if (lookupMainQueryField.dataType == Schema.Field.CalDataType.Boolean)
                         {
                             lookupTargetFieldIsYesNo = true;
                         }
@@ -2416,7 +2416,7 @@ namespace galrarix.Query
 
                          
                             outputItem = new Query.Command.OutputItem("/" + lookupMainQueryField.code,
-                                                                       galrarix.Query.Command.OutputFunction.none);
+                                                                       galrarix.Query.Command.OutputFunction.None);
                             outputItem.sort = 1;
                             outputItem.attributes.caption = lookupTargetFilterItem.attributes.description;
 
@@ -2429,18 +2429,18 @@ namespace galrarix.Query
                             {
                                 outputItem.attributes.caption = lookupMainQueryField.description.getText(lookupQueryItemMainDetails.userSession.language);
                             }
-                            if (lookupTargetFilterItem.attributes.GetCalFunction() == Command.FilterCalcFunc.substring)
+                            if (lookupTargetFilterItem.attributes.GetCalFunction() == Command.FilterCalcFunc.SubString)
                             {
                                 int start, length;
                                 lookupTargetFilterItem.attributes.GetCalFuncSubStringParms(out start, out length);
-                                outputItem.attributes.SetCalFunction(Command.OutputCalcFunc.substring, start, length);
+                                outputItem.attributes.SetCalFunction(Command.OutputCalcFunc.SubString, start, length);
                             }
 
                             outputItem.attributes.nulls = true;
                             lookupQueryItem.output.Add(outputItem);
                             if (_queryProcess.Validate(userSessionID, lookupQueryItem,
-                                                     ValidLevel.step6,
-                                                     lookupQueryItem.filter.items.Count - 1, ValidDetails.lookupTableHasSuperField) == false)
+                                                     ValidLevel.Lookup,
+                                                     lookupQueryItem.filter.items.Count - 1, ValidDetails.None) == false)
                             {
                                 return false;
                             }
@@ -2509,7 +2509,7 @@ namespace galrarix.Query
                             PrepareTargetFilter(lookupTargetField, lookupQueryItem, lookupTargetFilterItem, userRefreshMode, false);
                             lookupQueryItem.output.Clear();
                             outputItem = new Query.Command.OutputItem(lookupTargetFilterItem.codePath,
-                                                                       galrarix.Query.Command.OutputFunction.none);
+                                                                       galrarix.Query.Command.OutputFunction.None);
                             outputItem.sort = 1;
                             outputItem.attributes.nulls = true;
                             outputItem.attributes.caption = " "; 
@@ -2518,7 +2518,7 @@ namespace galrarix.Query
                         }
 
                         //Target a column in the lookups field primary table if its not a listOfCodes type query
-                        if (lookupMainQueryField.behaviour.filter.validationMethod != galrarix.Schema.Field.FilterValidationMethod.listOfCodes)
+                        if (lookupMainQueryField.behaviour.filter.validationMethod != galrarix.Schema.Field.FilterValidationMethod.ValueList)
                         {
                             if (lookupMainQueryField.isUnique)
                             {
@@ -2534,7 +2534,7 @@ namespace galrarix.Query
                                     }
                                     if (searchCounter != -1)
                                     {
-                                        if (n - searchCounter > 5 || sField.category == galrarix.Schema.Field.Category.divider)
+                                        if (n - searchCounter > 5 || sField.category == galrarix.Schema.Field.Category.Field)
                                         {
                                             break;
                                         }
@@ -2543,7 +2543,7 @@ namespace galrarix.Query
                                             && sField.dataType == galrarix.Schema.Field.CalDataType.String)
                                         {
                                             outputItem = new Query.Command.OutputItem("/" + sField.code,
-                                                                                    galrarix.Query.Command.OutputFunction.none);
+                                                                                    galrarix.Query.Command.OutputFunction.None);
                                             outputItem.attributes.caption = sField.description.getText(lookupQueryItemMainDetails.userSession.language);
                                             lookupQueryItem.output.Add(outputItem);
                                             break;// first output only
@@ -2577,7 +2577,7 @@ namespace galrarix.Query
                                             }
                                             if (targetFieldFound)
                                             {
-                                                if (fieldNode.field == null || fieldNode.field.item.category != Schema.Field.Category.divider)
+                                                if (fieldNode.field == null || fieldNode.field.item.category != Schema.Field.Category.Field)
                                                 {
                                                     break;
                                                 }
@@ -2624,7 +2624,7 @@ namespace galrarix.Query
                                             }
                                             if (targetFieldFound)
                                             {
-                                                if (fieldNode.field == null || fieldNode.field.item.category != Schema.Field.Category.divider)
+                                                if (fieldNode.field == null || fieldNode.field.item.category != Schema.Field.Category.Field)
                                                 {
                                                     break;
                                                 }
@@ -2659,7 +2659,7 @@ namespace galrarix.Query
                                                     if (foundField.sql.name.ToLower().Contains(lookupMainQueryField.sql.name.ToLower().Trim()))
                                                     {
                                                         lookupTargetLink2ID = foundField.ID;
-                                                        goto case Schema.Field.ItemLookupCategory.I_fieldLink;
+                                                        goto case Schema.Field.ItemLookupCategory.Inheritance;
                                                     }
                                                 }
                                             }
@@ -2681,11 +2681,11 @@ namespace galrarix.Query
                                                         for (int n = 0; n < joinTable.field.items.Count; n++)
                                                         {
                                                             foundField = joinTable.field.items[n];
-                                                            if (foundField.category == Schema.Field.Category.normal && foundField.visible
+                                                            if (foundField.category == Schema.Field.Category.Field && foundField.visible
                                                                 && foundField.sql.name.Trim().Equals(itemName, StringComparison.OrdinalIgnoreCase))
                                                             {
                                                                 lookupTargetLink2ID = foundField.ID;
-                                                                goto case Schema.Field.ItemLookupCategory.I_fieldLink;
+                                                                goto case Schema.Field.ItemLookupCategory.Inheritance;
                                                             }                                                           
                                                         }
                                                     }
@@ -2703,7 +2703,7 @@ namespace galrarix.Query
                                                 if (foundField.visible && foundField.isUnique)
                                                 {
                                                     lookupTargetLink2ID = foundField.ID;
-                                                    goto case Schema.Field.ItemLookupCategory.I_fieldLink;
+                                                    goto case Schema.Field.ItemLookupCategory.Inheritance;
                                                 }
                                             }
                                         }
@@ -2716,9 +2716,9 @@ namespace galrarix.Query
 
 
 
-                    case Schema.Field.ItemLookupCategory.I_customListOfCodes:
+                    case Schema.Field.ItemLookupCategory.FieldList:
                         {
-                            lookupCategoryWas = Schema.Field.ItemLookupCategory.I_customListOfCodes;
+                            lookupCategoryWas = Schema.Field.ItemLookupCategory.FieldList;
 
 
 
@@ -2868,7 +2868,7 @@ namespace galrarix.Query
                                     continue;
                                 }
                                 outputItem = new Query.Command.OutputItem("/" + lookupMainQueryField.code,
-                                                                           galrarix.Query.Command.OutputFunction.none);
+                                                                           galrarix.Query.Command.OutputFunction.None);
                                 if(lookupMainQueryField.comment.Contains("<WritebackMultiCheckbox>"))
                                 {
                                     outputItem.attributes.calc = "ValueListCode";
@@ -2882,7 +2882,7 @@ namespace galrarix.Query
                                 outputItem.sort = i + 1;//Make sure there is an order for output selection in lookup options
                                 if (i == 0)
                                 {//Dont allow overriding the first item, as its the one to search in the lookup query                           
-                                    if (lookupTargetFilterItem.attributes.GetCalFunction() == Command.FilterCalcFunc.substring || _substringStart != -1)
+                                    if (lookupTargetFilterItem.attributes.GetCalFunction() == Command.FilterCalcFunc.SubString || _substringStart != -1)
                                     {
                                         int start, length;
                                         if(_substringStart >= 0)
@@ -2895,7 +2895,7 @@ namespace galrarix.Query
                                         {
                                             lookupTargetFilterItem.attributes.GetCalFuncSubStringParms(out start, out length);
                                         }
-                                        outputItem.attributes.SetCalFunction(Command.OutputCalcFunc.substring, start, length);
+                                        outputItem.attributes.SetCalFunction(Command.OutputCalcFunc.SubString, start, length);
                                         outputItem.attributes.nulls = true;
                                         lookupQueryItem.output.Add(outputItem);
                                         targetFieldFilterAdded = true;
@@ -2946,8 +2946,8 @@ namespace galrarix.Query
                             }
 
                             if (_queryProcess.Validate(userSessionID, lookupQueryItem,
-                                                     ValidLevel.step6,
-                                                     lookupQueryItem.filter.items.Count - 1, ValidDetails.lookupTableHasSuperField) == false)
+                                                     ValidLevel.Lookup,
+                                                     lookupQueryItem.filter.items.Count - 1, ValidDetails.None) == false)
                             {
                                 return false;
                             }
@@ -2959,8 +2959,8 @@ namespace galrarix.Query
                             break;
                         }
 
-                    case Schema.Field.ItemLookupCategory.I_hierarchy:
-                        lookupCategoryWas = Schema.Field.ItemLookupCategory.I_hierarchy;
+                    case Schema.Field.ItemLookupCategory.Hierarchy:
+                        lookupCategoryWas = Schema.Field.ItemLookupCategory.Hierarchy;
 
 
 
@@ -2968,7 +2968,7 @@ namespace galrarix.Query
                         if (lookupQueryItemMainDetails.product.table.FindID(lookupTargetLinkID, out hTable) == false)
                         {
 
-                            lookupQueryItem.status = new Status.Item(Status.Category.lookupTableMissing,
+                            lookupQueryItem.status = new Status.Item(Status.Category.InvalidTable,
                                                   lookupTargetField.linkID.ToString(), "Broken lookup table link id "
                                                  + lookupTargetField.linkID.ToString(), "");
 
@@ -2989,11 +2989,11 @@ namespace galrarix.Query
                             if (hTable.field.FindID(i.ID, out hField) == false)
                             {
 
-                                lookupQueryItem.status = new Status.Item(Status.Category.lookupTableMissing,
+                                lookupQueryItem.status = new Status.Item(Status.Category.InvalidTable,
                                                       lookupTargetField.linkID.ToString(), "Broken hierarchy lookup on table " + hTable.code + " field ID not found " + i.ID.ToString(), "");
                                 return false;
                             }
-                            Query.Command.OutputItem hOutputItem = new Query.Command.OutputItem("/" + hField.code, galrarix.Query.Command.OutputFunction.none);
+                            Query.Command.OutputItem hOutputItem = new Query.Command.OutputItem("/" + hField.code, galrarix.Query.Command.OutputFunction.None);
                             if (ic == 0)
                             {
                                 hOutputItem.sort = 1;
@@ -3043,11 +3043,11 @@ namespace galrarix.Query
                                 galrarix.Library.Strings.FindBlock("<LookupLoadSelectedNodePath>", "</LookupLoadSelectedNodePath>", ref q.options.hints, out nNotInBuffer, out nResultBuffer);
                                 galrarix.Query.Command.FilterItem fi = new galrarix.Query.Command.FilterItem();
                                 fi.codePath = lookupQueryItem.output.items[0].codePath;
-                                fi.op = galrarix.Query.Command.FilterOperator.I_like;
+                                fi.op = galrarix.Query.Command.FilterOperator.IsLike;
                                 fi.items.Add(new galrarix.Query.Command.FilterValue(nResultBuffer + "%"));
                                 galrarix.Query.Command.FilterItem fi2 = new galrarix.Query.Command.FilterItem();
                                 fi2.codePath = lookupQueryItem.output.items[2].codePath;
-                                fi2.op = galrarix.Query.Command.FilterOperator.I_eq;
+                                fi2.op = galrarix.Query.Command.FilterOperator.Equal;
                                 fi2.items.Add(new galrarix.Query.Command.FilterValue((object)galrarix.Query.Library.Hierarchy.GetLevel(nResultBuffer)));
                                 lookupQueryItem.filter.Add(fi2);
                                 Query.Process fr = new Process(_core);
@@ -3059,7 +3059,7 @@ namespace galrarix.Query
 
                                 galrarix.Query.Command.FilterItem fi2 = new galrarix.Query.Command.FilterItem();
                                 fi2.codePath = lookupQueryItem.output.items[2].codePath;
-                                fi2.op = galrarix.Query.Command.FilterOperator.I_eq;
+                                fi2.op = galrarix.Query.Command.FilterOperator.Equal;
                                 fi2.items.Add(new galrarix.Query.Command.FilterValue("1"));
                                 lookupQueryItem.filter.Add(fi2);
 
@@ -3069,7 +3069,7 @@ namespace galrarix.Query
                         break;
 
 
-                    case Schema.Field.ItemLookupCategory.I_fieldLink:
+                    case Schema.Field.ItemLookupCategory.Inheritance:
 
                         Schema.Table.Item table = null;
                         Schema.Field.Item fLink = null;
@@ -3084,7 +3084,7 @@ namespace galrarix.Query
                         if (lookupQueryItemMainDetails.product.table.FindID(lookupTargetLinkID, out table) == false)
                         {
 
-                            lookupQueryItem.status = new Status.Item(Status.Category.lookupTableMissing,
+                            lookupQueryItem.status = new Status.Item(Status.Category.InvalidTable,
                                                   lookupTargetField.linkID.ToString(), "Broken lookup table link id "
                                                  + lookupTargetField.linkID.ToString(), "");
 
@@ -3094,7 +3094,7 @@ namespace galrarix.Query
                         {
 
 
-                            lookupQueryItem.status = new Status.Item(Status.Category.lookupFieldMissing,
+                            lookupQueryItem.status = new Status.Item(Status.Category.InvalidCodePath,
                                                   lookupTargetField.link2ID.ToString(), "Broken lookup field link id "
                                                  + lookupTargetField.link2ID.ToString(), "");
                             return false;
@@ -3115,7 +3115,7 @@ namespace galrarix.Query
                         // the current link list is copied, by position, to the matching field of
                         // the linked list. This way the nested lookup stays restricted in the same
                         // way.
-                        if (fLink.lookup.category == Schema.Field.ItemLookupCategory.I_customListOfCodes
+                        if (fLink.lookup.category == Schema.Field.ItemLookupCategory.FieldList
                             && fLink.lookup.linkList != null
                             && lookupMainQueryField.lookup.linkList != null
                             && fLink.lookup.linkList.items != null)
@@ -3178,7 +3178,7 @@ namespace galrarix.Query
                                                      ref callDepth,
                                                      out lookupQueryItem,false);
 
-                    case Schema.Field.ItemLookupCategory.I_notSet:
+                    case Schema.Field.ItemLookupCategory.Auto:
                         {
                             lookupQueryItemMainDetails.dataResults = new galrarix.Query.Data.Results();
                             lookupQueryItemMainDetails.dataResults.row = new galrarix.Query.Data.RowList();
@@ -3260,10 +3260,10 @@ namespace galrarix.Query
                                         }
                                     }
                                     lookupQueryItem.output.Clear();
-                                    outputItem = new galrarix.Query.Command.OutputItem(lookupTargetFilterItem.codePath, galrarix.Query.Command.OutputFunction.none);
+                                    outputItem = new galrarix.Query.Command.OutputItem(lookupTargetFilterItem.codePath, galrarix.Query.Command.OutputFunction.None);
                                     outputItem.attributes.caption = galrarix.Query.Library.Filter.GetDescription(lookupTargetFilterItem);
                                     lookupQueryItem.output.Add(outputItem);
-                                    outputItem = new galrarix.Query.Command.OutputItem(lookupTargetFilterItem.codePath, galrarix.Query.Command.OutputFunction.none);
+                                    outputItem = new galrarix.Query.Command.OutputItem(lookupTargetFilterItem.codePath, galrarix.Query.Command.OutputFunction.None);
                                     outputItem.attributes.caption = lookupQueryItemMainDetails.LanguageTextGet("Description");
                                     lookupQueryItem.output.Add(outputItem);
                                 }
@@ -3279,10 +3279,10 @@ namespace galrarix.Query
                 // below uses the operator the user chose.
                 Query.Command.FilterOperator originalOperator = lookupTargetFilterItem.op;
                 galrarix.Query.Library.Filter.AutoAdjustOperatorBasedOnValues(lookupTargetFilterItem, lookupQueryItem.mode);
-                if (lookupMainQueryField != null && lookupTargetField.category == Schema.Field.ItemLookupCategory.I_none)
+                if (lookupMainQueryField != null && lookupTargetField.category == Schema.Field.ItemLookupCategory.None)
                 {
                     string valueListBuffer = "";
-                    if (lookupMainQueryField.behaviour.filter.validationMethod == galrarix.Schema.Field.FilterValidationMethod.listOfCodes || lookupTargetFieldIsYesNo)
+                    if (lookupMainQueryField.behaviour.filter.validationMethod == galrarix.Schema.Field.FilterValidationMethod.ValueList || lookupTargetFieldIsYesNo)
                     {//Fixed Yes/No list
                         // Yes/No and list-of-codes fields get a fixed ALL/Y/N list. Y matches both
                         // 1 and -1. The Y code is localized to S, O or J depending on the
@@ -3309,7 +3309,7 @@ namespace galrarix.Query
                             }
                         }
                     }
-                    if (lookupMainQueryField.behaviour.filter.validationMethod == galrarix.Schema.Field.FilterValidationMethod.valueList || valueListBuffer.Length > 0)
+                    if (lookupMainQueryField.behaviour.filter.validationMethod == galrarix.Schema.Field.FilterValidationMethod.ValueList || valueListBuffer.Length > 0)
                     {
                         if (valueListBuffer.Length == 0)
                         {
@@ -3347,7 +3347,7 @@ namespace galrarix.Query
                             {
                                 queryItem.status = new Status.Item();
                             }
-                            queryItem.status.category = Status.Category.softFail;
+                            queryItem.status.category = Status.Category.Error;
                             queryItem.status.message = loadError;
                             return false;
                         }
@@ -3378,20 +3378,20 @@ namespace galrarix.Query
                         bool removeAll = lookupTargetFilterItem.IsRemoveAll();
                         for (int i = 0; i < valueList.items.Count; i++)
                         {
-                            if (filterOptionsEnforce && lookupTargetFilterItem.op != galrarix.Query.Command.FilterOperator.I_all)
+                            if (filterOptionsEnforce && lookupTargetFilterItem.op != galrarix.Query.Command.FilterOperator.All)
                             {
                                 string code = valueList.items[i].code;
                                 string description = valueList.items[i].description;
                                 bool include = true;
                                 switch (originalOperator)
                                 {
-                                    case galrarix.Query.Command.FilterOperator.I_eq:
+                                    case galrarix.Query.Command.FilterOperator.Equal:
                                         include = lookupTargetFilterItem.items.Count < 1 || filterSplitMode
                                             || lookupTargetFilterItem.items[0].value.ToString().Equals("<ALL>")
                                             || code.CompareTo(lookupTargetFilterItem.items[0].value.ToString()) == 0
                                             || description.CompareTo(lookupTargetFilterItem.items[0].value.ToString()) == 0;
                                         break;
-                                    case galrarix.Query.Command.FilterOperator.I_between:
+                                    case galrarix.Query.Command.FilterOperator.Between:
                                         if (lookupTargetFilterItem.items.Count >= 1)
                                         {
                                             if (code.CompareTo(lookupTargetFilterItem.items[0].value.ToString()) == -1)
@@ -3404,7 +3404,7 @@ namespace galrarix.Query
                                             }
                                         }
                                         break;
-                                    case galrarix.Query.Command.FilterOperator.I_in:
+                                    case galrarix.Query.Command.FilterOperator.In:
                                         include = false;
                                         foreach (galrarix.Query.Command.FilterValue fv in lookupTargetFilterItem.items)
                                         {
@@ -3415,16 +3415,16 @@ namespace galrarix.Query
                                             }
                                         }
                                         break;
-                                    case galrarix.Query.Command.FilterOperator.I_gt:
+                                    case galrarix.Query.Command.FilterOperator.Greater:
                                         include = lookupTargetFilterItem.items.Count < 1 || code.CompareTo(lookupTargetFilterItem.items[0].value.ToString()) == 1;
                                         break;
-                                    case galrarix.Query.Command.FilterOperator.I_ge:
+                                    case galrarix.Query.Command.FilterOperator.GreaterEqual:
                                         include = lookupTargetFilterItem.items.Count < 1 || code.CompareTo(lookupTargetFilterItem.items[0].value.ToString()) >= 0;
                                         break;
-                                    case galrarix.Query.Command.FilterOperator.I_lt:
+                                    case galrarix.Query.Command.FilterOperator.Less:
                                         include = lookupTargetFilterItem.items.Count < 1 || code.CompareTo(lookupTargetFilterItem.items[0].value.ToString()) == -1;
                                         break;
-                                    case galrarix.Query.Command.FilterOperator.I_ltOrEq:
+                                    case galrarix.Query.Command.FilterOperator.LessEqual:
                                         include = lookupTargetFilterItem.items.Count < 1 || code.CompareTo(lookupTargetFilterItem.items[0].value.ToString()) <= 0;
                                         break;
                                 }
@@ -3442,10 +3442,10 @@ namespace galrarix.Query
                             }
                         }
                         lookupQueryItem.output.Clear();
-                        outputItem = new galrarix.Query.Command.OutputItem(lookupTargetFilterItem.codePath, galrarix.Query.Command.OutputFunction.none);
+                        outputItem = new galrarix.Query.Command.OutputItem(lookupTargetFilterItem.codePath, galrarix.Query.Command.OutputFunction.None);
                         outputItem.attributes.caption = galrarix.Query.Library.Filter.GetDescription(lookupTargetFilterItem);
                         lookupQueryItem.output.Add(outputItem);
-                        outputItem = new galrarix.Query.Command.OutputItem(lookupTargetFilterItem.codePath, galrarix.Query.Command.OutputFunction.none);
+                        outputItem = new galrarix.Query.Command.OutputItem(lookupTargetFilterItem.codePath, galrarix.Query.Command.OutputFunction.None);
                         outputItem.attributes.caption = "Description";
                         lookupQueryItem.output.Add(outputItem);
                         // When the user's session requires security roles for this code path, the
@@ -3631,11 +3631,11 @@ namespace galrarix.Query
                     }
                     if (_lookupTargetFilterItem.items.Count >= 0 && _lookupTargetFilterItem.items[0].value.Length > 0)
                     {
-                        if (_lookupTargetFilterItem.op == galrarix.Query.Command.FilterOperator.I_like)
+                        if (_lookupTargetFilterItem.op == galrarix.Query.Command.FilterOperator.IsLike)
                         {
                             likeValue = _lookupTargetFilterItem.items[0].value;
                         }
-                        else if (_lookupTargetFilterItem.op == galrarix.Query.Command.FilterOperator.I_ge || _lookupTargetFilterItem.op == galrarix.Query.Command.FilterOperator.I_gt)
+                        else if (_lookupTargetFilterItem.op == galrarix.Query.Command.FilterOperator.GreaterEqual || _lookupTargetFilterItem.op == galrarix.Query.Command.FilterOperator.Greater)
                         {
                             if (_lookupTargetFilterItem.items[0].value[0] > '#')
                             {
@@ -3655,7 +3655,7 @@ namespace galrarix.Query
                     {
                         if (lookupQueryItem.filter.items != null && lookupQueryItem.filter.items.Count >= 2)
                         {
-                            if (lookupQueryItem.filter.items[0].op != galrarix.Query.Command.FilterOperator.I_in)
+                            if (lookupQueryItem.filter.items[0].op != galrarix.Query.Command.FilterOperator.In)
                             {
                                 lookupQueryItem.filter.items[1].items[0].value = "";
                                 lookupQueryItem.debug = true;
@@ -3801,35 +3801,35 @@ namespace galrarix.Query
                         {
                             switch (_lookupTargetFilterItem.op)
                             {
-                                case galrarix.Query.Command.FilterOperator.I_between:
-                                case galrarix.Query.Command.FilterOperator.I_in:
-                                    fi.op = galrarix.Query.Command.FilterOperator.I_in;
+                                case galrarix.Query.Command.FilterOperator.Between:
+                                case galrarix.Query.Command.FilterOperator.In:
+                                    fi.op = galrarix.Query.Command.FilterOperator.In;
                                     fi.items.Clear();
                                     fi.items = _lookupTargetFilterItem.items;
                                     break;
-                                case galrarix.Query.Command.FilterOperator.I_notIn:
-                                    fi.op = galrarix.Query.Command.FilterOperator.I_notIn;
+                                case galrarix.Query.Command.FilterOperator.NotIn:
+                                    fi.op = galrarix.Query.Command.FilterOperator.NotIn;
                                     fi.items.Clear();
                                     fi.items = _lookupTargetFilterItem.items;
                                     break;
-                                case galrarix.Query.Command.FilterOperator.I_like:
-                                case galrarix.Query.Command.FilterOperator.I_notLike:
-                                    fi.op = galrarix.Query.Command.FilterOperator.I_like;
+                                case galrarix.Query.Command.FilterOperator.IsLike:
+                                case galrarix.Query.Command.FilterOperator.NotIsLike:
+                                    fi.op = galrarix.Query.Command.FilterOperator.IsLike;
                                     fi.items.Clear();
                                     fi.items = _lookupTargetFilterItem.items;
                                     break;
-                                case galrarix.Query.Command.FilterOperator.I_eq:
-                                case galrarix.Query.Command.FilterOperator.I_ne:
-                                case galrarix.Query.Command.FilterOperator.I_ge:
-                                case galrarix.Query.Command.FilterOperator.I_gt:
-                                case galrarix.Query.Command.FilterOperator.I_ltOrEq:
-                                case galrarix.Query.Command.FilterOperator.I_lt:
-                                    fi.op = galrarix.Query.Command.FilterOperator.I_eq;
+                                case galrarix.Query.Command.FilterOperator.Equal:
+                                case galrarix.Query.Command.FilterOperator.NotEqual:
+                                case galrarix.Query.Command.FilterOperator.GreaterEqual:
+                                case galrarix.Query.Command.FilterOperator.Greater:
+                                case galrarix.Query.Command.FilterOperator.LessEqual:
+                                case galrarix.Query.Command.FilterOperator.Less:
+                                    fi.op = galrarix.Query.Command.FilterOperator.Equal;
                                     fi.items.Clear();
                                     fi.items = _lookupTargetFilterItem.items;
                                     break;
                                 default:
-                                    fi.op = galrarix.Query.Command.FilterOperator.I_eq;
+                                    fi.op = galrarix.Query.Command.FilterOperator.Equal;
                                     fi.items.Clear();
                                     fi.items.Add(new galrarix.Query.Command.FilterValue(_lookupTargetFilterItem.items[0].value));
                                     break;
@@ -3955,7 +3955,7 @@ namespace galrarix.Query
                         r += " Table=" + lookupQueryItem.tableCode;
                     }
                 }
-                lookupQueryItem.status = new Status.Item(Status.Category.applicationException,
+                lookupQueryItem.status = new Status.Item(Status.Category.Error,
                               "", ex.Message + "\r\n" + r + "\r\n\r\n" + statusContext,
                               GetType().FullName + "." + MethodInfo.GetCurrentMethod().Name);
                 queryItem.status = lookupQueryItem.status;
@@ -4000,7 +4000,7 @@ namespace galrarix.Query
             if (userRefreshMode && _isSuperFieldLookup)
             {//clear all user selected values if field has user refresh mode and this is a super field lookup
                 Int32 foff = queryItem.filter.items.Count - 1;
-                queryItem.filter.items[foff].op = Query.Command.FilterOperator.I_all;
+                queryItem.filter.items[foff].op = Query.Command.FilterOperator.All;
                 queryItem.filter.items[foff].items.Clear();
                 queryItem.filter.items[foff].items.Add(new Query.Command.FilterValue("<ALL>"));
             }
@@ -4008,25 +4008,25 @@ namespace galrarix.Query
             {//No values send from controller. Replace last value with ALL(list of codes)
                 Int32 foff = queryItem.filter.items.Count - 1;
 
-                queryItem.filter.items[foff].op = Query.Command.FilterOperator.I_all;
+                queryItem.filter.items[foff].op = Query.Command.FilterOperator.All;
                 queryItem.filter.items[foff].items.Clear();
                 queryItem.filter.items[foff].items.Add(new Query.Command.FilterValue("<ALL>"));
             }
             else if (fieldLookup.showSelectedRange == false && userRefreshMode == false)
             {
                 Int32 foff = queryItem.filter.items.Count - 1;
-                queryItem.filter.items[foff].op = Query.Command.FilterOperator.I_all;
+                queryItem.filter.items[foff].op = Query.Command.FilterOperator.All;
                 queryItem.filter.items[foff].items.Clear();
                 queryItem.filter.items[foff].items.Add(new Query.Command.FilterValue("<ALL>"));
             }
             else if (userRefreshMode == false && fieldLookup.showSelectedRange)
             {
                 Int32 foff = queryItem.filter.items.Count - 1;
-                queryItem.filter.items[foff].op = Query.Command.FilterOperator.I_all;
+                queryItem.filter.items[foff].op = Query.Command.FilterOperator.All;
                 if (queryItem.filter.items[foff].items.Count >= 1
                     && queryItem.filter.items[foff].items[0].value.Trim().Length > 0)
                 {
-                    queryItem.filter.items[foff].op = Query.Command.FilterOperator.I_ge;
+                    queryItem.filter.items[foff].op = Query.Command.FilterOperator.GreaterEqual;
                 }
                 else
                 {

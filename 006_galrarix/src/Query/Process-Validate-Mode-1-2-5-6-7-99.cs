@@ -49,13 +49,13 @@ namespace galrarix.Query {
                 // status back to the caller.
                 if (queryItem == null) {
                     queryItem = new galrarix.Query.Command.Item();
-                    queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.failed, "", "Query object null!", "");
+                    queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error, "", "Query object null!", "");
                     return false;
                 }
                 // Details and status are reset on every call, so a query validated twice does not
                 // keep the previous run's product, table or error text.
                 queryItem.details = queryDetails;
-                queryItem.status = new Status.Item(Status.Category.success, "", "", "");
+                queryItem.status = new Status.Item(Status.Category.OK, "", "", "");
                 // writebackMode is an instance field, so it must be cleared here. Otherwise a
                 // writeback hint from an earlier query would still apply to this one.
                 writebackMode = false;
@@ -74,13 +74,13 @@ namespace galrarix.Query {
                         Command.OutputItem outputItemHide = new Command.OutputItem("_DataRowCat");
                         outputItemHide.name = "_DataRowCat";
                         outputItemHide.attributes.caption = "Row Category";
-                        outputItemHide.function = OutputFunction.expression;
+                        outputItemHide.function = OutputFunction.Expression;
                         outputItemHide.expression = new Expression();
                         // The expression is an empty string literal, so the column exists with a
                         // blank value until row categories are written into it later.
                         outputItemHide.expression.buffer = "\"\"";
                         outputItemHide.hidden = true;
-                        outputItemHide.dataType = Schema.Field.CalDataType.text;
+                        outputItemHide.dataType = Schema.Field.CalDataType.String;
                         outputItemHide.showTotal = Schema.Field.OutputShowTotal.hide;
                         queryItem.output.Add(outputItemHide);
                     }
@@ -90,20 +90,20 @@ namespace galrarix.Query {
                 // case because queryDetails was just created.
                 if (!userSessionID.Equals(System.Guid.Empty)) {
                     if (_core == null) {
-                        queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.failed, "", "No engine core set during query validation", "");
+                        queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error, "", "No engine core set during query validation", "");
                         return false;
                     }
                     // FindID writes straight into queryDetails.userSession. Everything after this
                     // point reads the session from there.
                     if (!_core.server.userSession.FindID(userSessionID, out queryDetails.userSession)) {
-                        queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.failed, "", "User Session has expired, try refreshing\r\n" + userSessionID.ToString(), "");
+                        queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error, "", "User Session has expired, try refreshing\r\n" + userSessionID.ToString(), "");
                         return false;
                     }
                 }
                 else if (queryDetails.userSession == null) {
                     resultsMessage = "The query user session details have not been set";
-                    if (galrarix.App.ID == App.AppID.Publisher) { resultsMessage += "\r\nThis can occur if the User Account that Published this report is not longer valid and it is set as Public\r\nPlease try opening and closing the Published Report in Publisher so that a valid user can be associated with it"; }
-                    queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.failed, "", resultsMessage, "");
+                    if (galrarix.App.ID == App.AppID.QueryPublisher) { resultsMessage += "\r\nThis can occur if the User Account that Published this report is not longer valid and it is set as Public\r\nPlease try opening and closing the Published Report in Publisher so that a valid user can be associated with it"; }
+                    queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error, "", resultsMessage, "");
                     return false;
                 }
                 // A blank product code is filled from the details' product when one is present.
@@ -111,7 +111,7 @@ namespace galrarix.Query {
                 if (queryItem.productCode.Length == 0) {
                     if (queryDetails.product != null) { queryItem.productCode = queryDetails.product.code; }
                     else {
-                        queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.expired, "", _core.LanguageGet("DataValueCannotBeLeftBlank", queryDetails.LanguageCode(), "%%1is blank").Replace("%%1", _core.LanguageGet("ProductCode", queryDetails.LanguageCode(), "")), "");
+                        queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.InvalidFilterValue, "", _core.LanguageGet("DataValueCannotBeLeftBlank", queryDetails.LanguageCode(), "%%1is blank").Replace("%%1", _core.LanguageGet("ProductCode", queryDetails.LanguageCode(), "")), "");
                         return false;
                     }
                 }
@@ -120,7 +120,7 @@ namespace galrarix.Query {
                 // they build the message.
                 if (!_core.product.FindCodeUnique(queryItem.productCode, out queryDetails.product)) {
                     _core.product.FindCodeUnique("System", out queryDetails.product);
-                    queryItem.status = new Status.Item(galrarix.Query.Status.Category.expired, "", ValidateFilterError(queryDetails, queryItem.productCode, queryDetails.LanguageTextGet("FilterValueInvalidProductCode", queryItem.productCode), false), "");
+                    queryItem.status = new Status.Item(galrarix.Query.Status.Category.InvalidFilterValue, "", ValidateFilterError(queryDetails, queryItem.productCode, queryDetails.LanguageTextGet("FilterValueInvalidProductCode", queryItem.productCode), false), "");
                     return false;
                 }
                 // This is the product default. A "/__sysFldSqlNoLock" filter further on may
@@ -235,11 +235,11 @@ namespace galrarix.Query {
                 // The product exists in the engine but not in the session's product list, so the
                 // session predates the product mount and cannot be used.
                 if (pi == null) {
-                    queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.failed, "", "The user session product details are out of sync for " + queryItem.productCode, "");
+                    queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error, "", "The user session product details are out of sync for " + queryItem.productCode, "");
                     return false;
                 }
                 // Level1 stops here, after session and product checks only.
-                if (options.level < ValidLevel.Level2) { return true; }
+                if (options.level < ValidLevel.Product) { return true; }
                 if (_resolver != null && _resolver._seedQueryItem != null) {
                     // When a seed query is present the resolver is rebuilt for this query, but the
                     // seed query is carried over so that validating a child item still resolves
@@ -257,7 +257,7 @@ namespace galrarix.Query {
                 if (queryItem.OptionsActive()) {
                     queryDetails.optionsActive = true;
                     if (queryItem.options.calcTotals) {
-                        if (queryItem.mode == QueryMode.Data || queryItem.mode == QueryMode.Aggregate) {
+                        if (queryItem.mode == QueryMode.Detail || queryItem.mode == QueryMode.Aggregation) {
                             queryDetails.calTotalsActive = true;
                             // Clearing rowTotals makes the totals be rebuilt for this run instead
                             // of reusing totals from an earlier one.
@@ -267,7 +267,7 @@ namespace galrarix.Query {
                 }
                 // For MobileDocs, any enabled child union item that includes totals forces totals
                 // on for the main query. Otherwise the union rows would have no totals to include.
-                if (App.ID == galrarix.App.AppID.MobileDocs) { // mobiledocs specific
+                if (App.ID == galrarix.App.AppID.WebApp) { // mobiledocs specific
                     if (queryItem.mode == galrarix.Query.Command.QueryMode.Aggregate || queryItem.mode == galrarix.Query.Command.QueryMode.Data) {
                         if (queryItem.union != null && queryItem.union.Active()) {
                             bool IncludesTotalOn = false;
@@ -318,7 +318,7 @@ namespace galrarix.Query {
                                 // are not validated here.
                                 if (filterItem.attributes.SubQueryActive() && !filterItem.attributes.SubQueryIsForLookup() && !filterItem.attributes.SubQueryIsRestrictsLookupValues()) {
                                     if (!ValidateFilterSubQueryValues(queryItem, queryDetails, filterItem)) {
-                                        if (queryItem.status.category == Status.Category.success) { queryItem.status = new Status.Item(galrarix.Query.Status.Category.expiredModule, filterItem.codePath, queryDetails.LanguageTextGet("SubQueryInvalid") + " - " + queryDetails.LanguageTextGet("Filter"), "Filter Field '" + filterItem.codePath + "' on Table " + queryItem.tableCode + " / " + ((Command.Objects.MainDetails)queryItem.details).table.description.getText() + " in product " + ((Command.Objects.MainDetails)queryItem.details).product.description.getText()); }
+                                        if (queryItem.status.category == Status.Category.OK) { queryItem.status = new Status.Item(galrarix.Query.Status.Category.InvalidProduct, filterItem.codePath, queryDetails.LanguageTextGet("SubQueryInvalid") + " - " + queryDetails.LanguageTextGet("Filter"), "Filter Field '" + filterItem.codePath + "' on Table " + queryItem.tableCode + " / " + ((Command.Objects.MainDetails)queryItem.details).table.description.getText() + " in product " + ((Command.Objects.MainDetails)queryItem.details).product.description.getText()); }
                                         else if (!queryItem.status.message.Contains(resultsMessage)) { queryItem.status.message += "\r\n\r\n" + queryDetails.LanguageTextGet("SubQueryInvalid") + " - " + queryDetails.LanguageTextGet("Filter"); }
                                         result = false;
                                     }
@@ -336,7 +336,7 @@ namespace galrarix.Query {
                                     // recomputed straight after mapping.
                                     if (filterItem.items[nValue].value.Contains("#[")) { // Filter Mapping
                                         if (!galrarix.Query.Library.FilterMap.FilterResolve(_core, queryItem, filterItem, out resultsMessage)) {
-                                            queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.expiredModule, filterItem.codePath, resultsMessage, "");
+                                            queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.InvalidProduct, filterItem.codePath, resultsMessage, "");
                                             return false;
                                         }
                                         galrarix.Query.Library.Filter.AutoAdjustOperatorBasedOnValues(filterItem, queryItem.mode);
@@ -348,7 +348,7 @@ namespace galrarix.Query {
                                         // when checking up to the first filter (0) or all filters
                                         // (-99). Only value positions 0 and 1 have defaults; any
                                         // later position becomes an empty string.
-                                        if (options.useFilterDefaultsIfInvalid || (options.level == ValidLevel.Level6 && (options.upToIndex == 0 || options.upToIndex == -99))) {
+                                        if (options.useFilterDefaultsIfInvalid || (options.level == ValidLevel.Lookup && (options.upToIndex == 0 || options.upToIndex == -99))) {
                                             string filter1 = queryDetails.product.superField.item.behaviour.filter.defaultValue1;
                                             string filter2 = queryDetails.product.superField.item.behaviour.filter.defaultValue2;
                                             string superFieldValueAfter = string.Empty;
@@ -361,12 +361,12 @@ namespace galrarix.Query {
                                             // also fails, the message reported is the one from the
                                             // original value.
                                             if (!ValidateFilterValue(userSessionID, queryItem, queryDetails, options, filterItem, nValue, superFieldValueAfter, out string resultsMessageDefault)) {
-                                                queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.expiredModule, filterItem.codePath, resultsMessage, "Field code path " + filterItem.codePath + " in Product " + queryDetails.product.description.getText());
+                                                queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.InvalidProduct, filterItem.codePath, resultsMessage, "Field code path " + filterItem.codePath + " in Product " + queryDetails.product.description.getText());
                                                 return false;
                                             }
                                         }
                                         else {
-                                            queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.expiredModule, filterItem.codePath, resultsMessage, "Field code path " + filterItem.codePath + " in Product " + queryDetails.product.description.getText());
+                                            queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.InvalidProduct, filterItem.codePath, resultsMessage, "Field code path " + filterItem.codePath + " in Product " + queryDetails.product.description.getText());
                                             return false;
                                         }
                                     }
@@ -414,7 +414,7 @@ namespace galrarix.Query {
                                                     // query afterwards.
                                                     Command.Item queryItemCloned = queryItem.Clone(true);
                                                     queryItemCloned.filter.items[filterItensIndex].items.Clear();
-                                                    queryItemCloned.filter.items[filterItensIndex].op = FilterOperator.equals;
+                                                    queryItemCloned.filter.items[filterItensIndex].op = FilterOperator.Equal;
                                                     queryItemCloned.filter.items[filterItensIndex].items.Add(new Command.FilterValue(filterItem.items[nValue].value));
                                                     _resolver._queryItem = queryItemCloned;
                                                     queryDetails.product.processEvents.onSuperField.values += superFieldValueLast;
@@ -436,7 +436,7 @@ namespace galrarix.Query {
                                                 if (!queryDetails.userSessionProductItem.processEvents.onUserSuperField.values.Contains(superFieldValueLast)) {
                                                     Command.Item queryItemCloned = queryItem.Clone(true);
                                                     queryItemCloned.filter.items[filterItensIndex].items.Clear();
-                                                    queryItemCloned.filter.items[filterItensIndex].op = FilterOperator.equals;
+                                                    queryItemCloned.filter.items[filterItensIndex].op = FilterOperator.Equal;
                                                     queryItemCloned.filter.items[filterItensIndex].items.Add(new Command.FilterValue(filterItem.items[nValue].value));
                                                     _resolver._queryItem = queryItemCloned;
                                                     queryDetails.userSessionProductItem.processEvents.onUserSuperField.values += superFieldValueLast;
@@ -453,11 +453,11 @@ namespace galrarix.Query {
                         if (superFieldCheckDone) { break; }
                         string defaultValue1 = queryDetails.product.superField.item.behaviour.filter.defaultValue1;
                         if (defaultValue1.Contains("{")) { _resolver.Parse(ref defaultValue1); }
-                        galrarix.Query.Command.FilterItem filterItemAdd = new Command.FilterItem(queryDetails.product.superField.item.code, FilterOperator.equals, defaultValue1);
+                        galrarix.Query.Command.FilterItem filterItemAdd = new Command.FilterItem(queryDetails.product.superField.item.code, FilterOperator.Equal, defaultValue1);
                         queryItem.filter.items.Add(filterItemAdd);
                     }
                     // At Level6 with upToIndex 0 only the super field is validated.
-                    if (options.level == ValidLevel.Level6 && options.upToIndex == 0) { return true; }
+                    if (options.level == ValidLevel.Lookup && options.upToIndex == 0) { return true; }
                 } // Super Field Check #################################################################
                 // The table and filter stage runs inside a loop. A table redirect filter changes
                 // the table code and restarts the loop, and every filter is then re-resolved
@@ -491,7 +491,7 @@ namespace galrarix.Query {
                         else { queryDetails.userSession.user.productRestrictTablesInactive += "[" + pi.codeUnique + "]"; } // Optimise as  custom  code is not used
                     }
                     // Level2 ends after the super field and the table access check.
-                    if (options.level < ValidLevel.Level3) {
+                    if (options.level < ValidLevel.Table) {
                         return true;
                     }
                     if (queryItem.tableCode.Length == 0) {
@@ -499,7 +499,7 @@ namespace galrarix.Query {
                             queryItem.tableCode = queryDetails.table.code;
                         }
                         else {
-                            queryItem.status = new Status.Item(Status.Category.expiredTable, "", "Table Code is blank!", "");
+                            queryItem.status = new Status.Item(Status.Category.InvalidTable, "", "Table Code is blank!", "");
                             return false;
                         }
                     }
@@ -513,13 +513,13 @@ namespace galrarix.Query {
                             if (db != null) { db._core = _core; db.TableLoadMissing(queryDetails.product, queryItem, queryDetails); }
                             string sellarenlisedQueryMissingMessage = string.Empty;
                             if (!queryDetails.product.table.FindCode(queryItem.tableCode, out queryDetails.table)) {
-                                if (App.ID == App.AppID.QueryService || App.ID == App.AppID.Publisher) {
+                                if (App.ID == App.AppID.QueryPublisher || App.ID == App.AppID.QueryPublisher) {
                                     sellarenlisedQueryMissingMessage = "\r\nThe missing table may have been created outside the Service on a local connection or it may have been delete. Restarting the Service will pick up the new Tables";
                                 }
                                 else {
                                     sellarenlisedQueryMissingMessage = "\r\nThe missing table may have been created outside this session. Restarting the session will pick up the new Tables";
                                 }
-                                queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.expiredTable, "", "Invalid Sellarenlized Query Table Code " + queryItem.tableCode + " in Product " + queryDetails.product.description.getText() + sellarenlisedQueryMissingMessage, "");
+                                queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.InvalidTable, "", "Invalid Sellarenlized Query Table Code " + queryItem.tableCode + " in Product " + queryDetails.product.description.getText() + sellarenlisedQueryMissingMessage, "");
                                 return false;
                             }
                         }
@@ -529,12 +529,12 @@ namespace galrarix.Query {
                             if (galrarix.FormDesigner.Library.Find(_core, queryItem.tableCode.Replace("FM", ""), true, false, false, out galrarix.FormDesigner.FormItem formItemOut, out string handle)) {
                                 galrarix.FormDesigner.Library.DatamodelSyncCheck(_core, true);
                                 if (!queryDetails.product.table.FindCode(queryItem.tableCode, out queryDetails.table)) {
-                                    queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.expiredTable, "", "Form Designer failed to initialise correctly on Table Code " + queryItem.tableCode + ". The Windows Service will have to be restarted to fix this rare issue and if it persists then the Form Designer data may be corrupt.", "");
+                                    queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.InvalidTable, "", "Form Designer failed to initialise correctly on Table Code " + queryItem.tableCode + ". The Windows Service will have to be restarted to fix this rare issue and if it persists then the Form Designer data may be corrupt.", "");
                                     return false;
                                 }
                             }
                             else {
-                                queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.expiredTable, "", "Invalid Form Designer Table Code " + queryItem.tableCode + ". This can happen if the ID has changed or the Form Design has not been imported", "");
+                                queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.InvalidTable, "", "Invalid Form Designer Table Code " + queryItem.tableCode + ". This can happen if the ID has changed or the Form Design has not been imported", "");
                                 return false;
                             }
                         }
@@ -542,7 +542,7 @@ namespace galrarix.Query {
                             CustomTable.Main customTableMain = new CustomTable.Main(_core);
                             customTableMain.RuntimeTableOnTheFlySyncWhenTableOrCodePathMissing(queryItem, queryDetails, string.Empty);
                             if (!queryDetails.product.table.FindCode(queryItem.tableCode, out queryDetails.table)) {
-                                queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.expiredTable, "", "Invalid Table Code " + queryItem.tableCode + " in Product " + queryDetails.product.description.getText(), "");
+                                queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.InvalidTable, "", "Invalid Table Code " + queryItem.tableCode + " in Product " + queryDetails.product.description.getText(), "");
                                 return false;
                             }
                         }
@@ -587,11 +587,11 @@ namespace galrarix.Query {
                     }
                     // Level3, and calls with upToIndex -1, stop before the query mode and filters
                     // are checked.
-                    if (options.level < ValidLevel.Level4 || options.upToIndex == -1) {
+                    if (options.level < ValidLevel.FiltersManditory || options.upToIndex == -1) {
                         return true;
                     }
                     if (queryItem.mode == galrarix.Query.Command.QueryMode.None) {
-                        queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.expiredQuery, "", "Invalid Query Mode for table code " + queryItem.tableCode + " in Product " + queryDetails.product.description.getText(), "");
+                        queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.InvalidMode, "", "Invalid Query Mode for table code " + queryItem.tableCode + " in Product " + queryDetails.product.description.getText(), "");
                         return false;
                     }
                     bool _tableSellarenlisedIsInvalid = false;
@@ -600,7 +600,7 @@ namespace galrarix.Query {
                         // _tableSellarenlisedIsInvalid is used later to turn off NOLOCK for those
                         // tables.
                         if (!ValidateSellarenlisedQuery(queryItem, queryDetails, out _tableSellarenlisedIsInvalid, out resultsMessage)) {
-                            queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.expiredQuery, "", resultsMessage + "\r\nError on Refreshing Sellarenlised Query code:" + queryItem.tableCode + " in Product " + queryDetails.product.description.getText(), "");
+                            queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.InvalidMode, "", resultsMessage + "\r\nError on Refreshing Sellarenlised Query code:" + queryItem.tableCode + " in Product " + queryDetails.product.description.getText(), "");
                             return false;
                         }
                     }
@@ -654,15 +654,15 @@ namespace galrarix.Query {
                                     // At Level6, a filter list in writeback context falls back to
                                     // a generic string field so that the lookup list can still be
                                     // built.
-                                    if (options.level == ValidLevel.Level6 && queryItem.mode == QueryMode.filterList && queryItem.options != null && queryItem.options.hints.Contains("<WritebackContext/>")) { filterItem.codePath = "/__sysFldString"; continue; }
-                                    queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.expiredField, filterItem.codePath, "Invalid Filter Code Path '" + filterItem.codePath + "' under Table " + queryItem.tableCode + " / " + ((Command.Objects.MainDetails)queryItem.details).table.description.getText() + " in Product " + ((Command.Objects.MainDetails)queryItem.details).product.description.getText(), "");
+                                    if (options.level == ValidLevel.Lookup && queryItem.mode == QueryMode.Lookup && queryItem.options != null && queryItem.options.hints.Contains("<WritebackContext/>")) { filterItem.codePath = "/__sysFldString"; continue; }
+                                    queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.InvalidCodePath, filterItem.codePath, "Invalid Filter Code Path '" + filterItem.codePath + "' under Table " + queryItem.tableCode + " / " + ((Command.Objects.MainDetails)queryItem.details).table.description.getText() + " in Product " + ((Command.Objects.MainDetails)queryItem.details).product.description.getText(), "");
                                     if (queryDetails.table.comment.StartsWith("_customTable") && !queryItem.status.message.Contains("Custom Table may have been modified")) {
-                                        if (galrarix.App.ID == galrarix.App.AppID.QueryService || galrarix.App.ID == galrarix.App.AppID.Publisher) { queryItem.status.message += "\r\nThe Custom Table may have been modified outside the Service. Try restarting the Service to pick up any changes to Custom Tables."; }
+                                        if (galrarix.App.ID == galrarix.App.AppID.QueryPublisher || galrarix.App.ID == galrarix.App.AppID.QueryPublisher) { queryItem.status.message += "\r\nThe Custom Table may have been modified outside the Service. Try restarting the Service to pick up any changes to Custom Tables."; }
                                         else { queryItem.status.message += "\r\nThe Custom Table may have been modified outside this session. Try restarting the session to pick up any changes to Custom Tables."; }
                                     }
                                     // Level999 records the error and goes on to the next filter,
                                     // so every bad code path ends up in the status.
-                                    if (options.level == ValidLevel.Level999) { continue; }
+                                    if (options.level == ValidLevel.All) { continue; }
                                     return false;
                                 }
                             }
@@ -711,7 +711,7 @@ namespace galrarix.Query {
                                     // value holding "|" is split on "|", otherwise on ",". Any
                                     // error is ignored, and the outputs keep whatever changes were
                                     // made before it.
-                                    if (sysFieldValue.Length > 0 && !sysFieldValue.Equals("<ALL>") && !editQueryMode && options.level == ValidLevel.Level999 && options.setDynamicOutputs && (options.details == ValidDetails.FullSave || options.details == ValidDetails.FullNew)) {
+                                    if (sysFieldValue.Length > 0 && !sysFieldValue.Equals("<ALL>") && !editQueryMode && options.level == ValidLevel.All && options.setDynamicOutputs && (options.details == ValidDetails.None || options.details == ValidDetails.None)) {
                                         try {
                                             char split = ',';
                                             if (filterItem.items.Count > 1) {
@@ -765,7 +765,7 @@ namespace galrarix.Query {
                                     }
                                 }
                                 else if (filterItem.codePath.Equals("/__sysFldOutputHide")) {
-                                    if (sysFieldValue.Length > 0 && !sysFieldValue.Equals("<ALL>") && !editQueryMode && options.level == ValidLevel.Level999 && options.setDynamicOutputs && (options.details == ValidDetails.FullSave || options.details == ValidDetails.FullNew)) {
+                                    if (sysFieldValue.Length > 0 && !sysFieldValue.Equals("<ALL>") && !editQueryMode && options.level == ValidLevel.All && options.setDynamicOutputs && (options.details == ValidDetails.None || options.details == ValidDetails.None)) {
                                         try {
                                             char split = ',';
                                             if (filterItem.items.Count > 1) {
@@ -814,7 +814,7 @@ namespace galrarix.Query {
                                     }
                                 }
                                 else if (filterItem.codePath.Equals("/__sysFldOutputSelected")) {
-                                    if (sysFieldValue.Length > 0 && !sysFieldValue.Equals("<ALL>") && !editQueryMode && options.level == ValidLevel.Level999 && options.setDynamicOutputs && (options.details == ValidDetails.FullSave || options.details == ValidDetails.FullNew)) {
+                                    if (sysFieldValue.Length > 0 && !sysFieldValue.Equals("<ALL>") && !editQueryMode && options.level == ValidLevel.All && options.setDynamicOutputs && (options.details == ValidDetails.None || options.details == ValidDetails.None)) {
                                         try {
                                             char split = ',';
                                             if (filterItem.items.Count > 1) {
@@ -862,8 +862,8 @@ namespace galrarix.Query {
                                             // may depend on them.
                                             if (outputItemList.items.Count > 0) {
                                                 foreach (galrarix.Query.Command.OutputItem item in queryItem.output.items) {
-                                                    if (item.function != OutputFunction.text && item.function != OutputFunction.ExpandRowCode && item.function != OutputFunction.ExpandRowDSE) {
-                                                        if (item.function != OutputFunction.expression || item.dataType == galrarix.Schema.Field.CalDataType.image || item.dataType == galrarix.Schema.Field.CalDataType.imageExtended) { outputItemList.items.Add(item); }
+                                                    if (item.function != OutputFunction.None && item.function != OutputFunction.DrillLink && item.function != OutputFunction.DrillLink) {
+                                                        if (item.function != OutputFunction.Expression || item.dataType == galrarix.Schema.Field.CalDataType.BinaryPicture || item.dataType == galrarix.Schema.Field.CalDataType.BinaryPicture) { outputItemList.items.Add(item); }
                                                     }
                                                 }
                                                 // Three passes remove expressions and sub-queries
@@ -875,8 +875,8 @@ namespace galrarix.Query {
                                                     for (int j = outputItemList.items.Count - 1; j >= 0; j--) {
                                                         galrarix.Query.Command.OutputItem outputItem = outputItemList.items[j];
                                                         string outputItemNameDependanciesCheckSource = "";
-                                                        if (outputItem.function == OutputFunction.expression && outputItem.expression != null) { outputItemNameDependanciesCheckSource = outputItem.expression.buffer; }
-                                                        if (outputItem.function == OutputFunction.subQuery && outputItem.attributes.subQuery != null) {
+                                                        if (outputItem.function == OutputFunction.Expression && outputItem.expression != null) { outputItemNameDependanciesCheckSource = outputItem.expression.buffer; }
+                                                        if (outputItem.function == OutputFunction.SubQuery && outputItem.attributes.subQuery != null) {
                                                             Command.FilterList subQueryFilters = outputItem.attributes.subQuery.queryItem.filter.Clone();
                                                             // Nested sub-query filters are dropped from the
                                                             // copy, so the dependency scan reads only this
@@ -910,7 +910,7 @@ namespace galrarix.Query {
                                     }
                                 }
                                 else if (filterItem.codePath.Equals("/__sysFldOutputSort")) {
-                                    if (sysFieldValue.Length > 0 && !sysFieldValue.Equals("<ALL>") && !editQueryMode && options.level == ValidLevel.Level999 && options.setDynamicOutputs && (options.details == ValidDetails.FullSave || options.details == ValidDetails.FullNew)) {
+                                    if (sysFieldValue.Length > 0 && !sysFieldValue.Equals("<ALL>") && !editQueryMode && options.level == ValidLevel.All && options.setDynamicOutputs && (options.details == ValidDetails.None || options.details == ValidDetails.None)) {
                                         try {
                                             char split = ',';
                                             if (filterItem.items.Count > 1) {
@@ -976,7 +976,7 @@ namespace galrarix.Query {
                                         isOutputFilter = true;
                                         try {
                                             string redirectSysTable = galrarix.Library.Strings.FormatObject(sysFieldValue).Trim();
-                                            if (filterItem.op != FilterOperator.Remove || redirectSysTable.Length > 0 || redirectSysTable.Equals("<ALL>") || redirectSysTable.Equals("DEFAULT", StringComparison.OrdinalIgnoreCase)) {
+                                            if (filterItem.op != FilterOperator.None || redirectSysTable.Length > 0 || redirectSysTable.Equals("<ALL>") || redirectSysTable.Equals("DEFAULT", StringComparison.OrdinalIgnoreCase)) {
                                                 queryItem.tableCode = redirectSysTable; // Restart to solve issue of filters being lost due to redirect edit types
                                                 tableRedirectRestart = true;
                                                 // Leaving the filter loop here skips the bracket
@@ -1018,8 +1018,8 @@ namespace galrarix.Query {
                                 // The code path is looked up again so that details reflect the
                                 // field after its dynamic behaviour has been applied.
                                 if (!queryDetails.FindCodePath(filterItem.codePath, out details, queryItem, queryDetails, queryItem.status, _resolver)) {
-                                    queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.expiredField, filterItem.codePath, "Invalid Filter Code Path '" + filterItem.codePath + "' under Table " + queryItem.tableCode + " / " + ((Command.Objects.MainDetails)queryItem.details).table.description.getText() + " in Product " + ((Command.Objects.MainDetails)queryItem.details).product.description.getText(), "");
-                                    if (options.level == ValidLevel.Level999) {  continue; }
+                                    queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.InvalidCodePath, filterItem.codePath, "Invalid Filter Code Path '" + filterItem.codePath + "' under Table " + queryItem.tableCode + " / " + ((Command.Objects.MainDetails)queryItem.details).table.description.getText() + " in Product " + ((Command.Objects.MainDetails)queryItem.details).product.description.getText(), "");
+                                    if (options.level == ValidLevel.All) {  continue; }
                                     return false;
                                 }
                             }
@@ -1032,15 +1032,15 @@ namespace galrarix.Query {
                             // to equals. For required behaviour any first value counts. For unused
                             // behaviour there must be exactly one value. "<ALL>" and empty values
                             // do not count.
-                            if (filterItem.op == FilterOperator.Remove && filterItem.attributes != null) {
-                                if (filterItem.attributes.behaviour == FilterBehaviour.required) {
+                            if (filterItem.op == FilterOperator.None && filterItem.attributes != null) {
+                                if (filterItem.attributes.behaviour == FilterBehaviour.None) {
                                     if (filterItem.items.Count >= 1 && filterItem.items[0].value != null && filterItem.items[0].value.Length > 0 && !filterItem.items[0].value.Trim().Equals("<ALL>")) {
-                                        filterItem.op = FilterOperator.equals;
+                                        filterItem.op = FilterOperator.Equal;
                                     }
                                 }
-                                else if (filterItem.attributes.behaviour == FilterBehaviour.unused) {
+                                else if (filterItem.attributes.behaviour == FilterBehaviour.None) {
                                     if (filterItem.items.Count == 1 && filterItem.items[0].value != null && filterItem.items[0].value.Length > 0 && !filterItem.items[0].value.Trim().Equals("<ALL>")) {
-                                        filterItem.op = FilterOperator.equals;
+                                        filterItem.op = FilterOperator.Equal;
                                     }
                                 }
                             }
@@ -1077,15 +1077,15 @@ namespace galrarix.Query {
                                 if (filterItem.attributes.SubQueryIsRestrictsLookupValues()) {
                                     if (!lookupMode && !_suppressAllErrorLogic) {
                                         switch (filterItem.op) {
-                                            case FilterOperator.Remove: break;
-                                            case FilterOperator.particalMatch: case FilterOperator.equals: case FilterOperator.rangeBetween: case FilterOperator.greaterThan:
+                                            case FilterOperator.None: break;
+                                            case FilterOperator.IsLike: case FilterOperator.Equal: case FilterOperator.Between: case FilterOperator.Greater:
                                                 if (filterItem.items != null && filterItem.items.Count >= 1 && filterItem.items[0].value.Equals("<ALL>") || ValidateFilterSubQueryValues(queryItem, queryDetails, filterItem, true)) { break; }
-                                                if (queryItem.status.category == Status.Category.success) { queryItem.status = new Status.Item(galrarix.Query.Status.Category.expiredModule, filterItem.codePath, "Filter Sub Query is invalid", "Filter Field '" + filterItem.codePath + "' on Table " + queryItem.tableCode + " / " + ((Command.Objects.MainDetails)queryItem.details).table.description.getText() + " in product " + ((Command.Objects.MainDetails)queryItem.details).product.description.getText()); }
+                                                if (queryItem.status.category == Status.Category.OK) { queryItem.status = new Status.Item(galrarix.Query.Status.Category.InvalidProduct, filterItem.codePath, "Filter Sub Query is invalid", "Filter Field '" + filterItem.codePath + "' on Table " + queryItem.tableCode + " / " + ((Command.Objects.MainDetails)queryItem.details).table.description.getText() + " in product " + ((Command.Objects.MainDetails)queryItem.details).product.description.getText()); }
                                                 else if (!queryItem.status.message.Contains(resultsMessage)) { queryItem.status.message += "\r\n\r\nFilter Sub Query is invalid"; }
                                                 result = false;
                                                 break;
                                             default:
-                                                if (queryItem.status.category == Status.Category.success) { queryItem.status = new Status.Item(galrarix.Query.Status.Category.expiredModule, filterItem.codePath, galrarix.Query.Library.Filter.GetDescription(filterItem) + " " + queryDetails.LanguageTextDefaultGet("FilterValidValuesInLookupAndNoOp", "Filter values must be values as listed in the Lookup and cannot contain operators"), "Filter Field '" + filterItem.codePath + "' on Table " + queryItem.tableCode + " / " + ((Command.Objects.MainDetails)queryItem.details).table.description.getText() + " in product " + ((Command.Objects.MainDetails)queryItem.details).product.description.getText()); }
+                                                if (queryItem.status.category == Status.Category.OK) { queryItem.status = new Status.Item(galrarix.Query.Status.Category.InvalidProduct, filterItem.codePath, galrarix.Query.Library.Filter.GetDescription(filterItem) + " " + queryDetails.LanguageTextDefaultGet("FilterValidValuesInLookupAndNoOp", "Filter values must be values as listed in the Lookup and cannot contain operators"), "Filter Field '" + filterItem.codePath + "' on Table " + queryItem.tableCode + " / " + ((Command.Objects.MainDetails)queryItem.details).table.description.getText() + " in product " + ((Command.Objects.MainDetails)queryItem.details).product.description.getText()); }
                                                 else if (!queryItem.status.message.Contains(resultsMessage)) { queryItem.status.message += "\r\n\r\n" + galrarix.Query.Library.Filter.GetDescription(filterItem) + " " + queryDetails.LanguageTextDefaultGet("FilterValidValuesInLookupAndNoOp", "Filter values must be values as listed in the Lookup and cannot contain operators"); }
                                                 result = false;
                                                 break;
@@ -1094,7 +1094,7 @@ namespace galrarix.Query {
                                 }
                                 else {
                                     if (!ValidateFilterSubQueryValues(queryItem, queryDetails, filterItem)) {
-                                        if (queryItem.status.category == Status.Category.success) { queryItem.status = new Status.Item(galrarix.Query.Status.Category.expiredModule, filterItem.codePath, queryDetails.LanguageTextGet("SubQueryInvalid") + " - " + queryDetails.LanguageTextGet("Filter"), "Filter Field '" + filterItem.codePath + "' on Table " + queryItem.tableCode + " / " + ((Command.Objects.MainDetails)queryItem.details).table.description.getText() + " in product " + ((Command.Objects.MainDetails)queryItem.details).product.description.getText()); }
+                                        if (queryItem.status.category == Status.Category.OK) { queryItem.status = new Status.Item(galrarix.Query.Status.Category.InvalidProduct, filterItem.codePath, queryDetails.LanguageTextGet("SubQueryInvalid") + " - " + queryDetails.LanguageTextGet("Filter"), "Filter Field '" + filterItem.codePath + "' on Table " + queryItem.tableCode + " / " + ((Command.Objects.MainDetails)queryItem.details).table.description.getText() + " in product " + ((Command.Objects.MainDetails)queryItem.details).product.description.getText()); }
                                         else if (!queryItem.status.message.Contains(resultsMessage)) { queryItem.status.message += "\r\n\r\n" + queryDetails.LanguageTextGet("SubQueryInvalid") + " - " + queryDetails.LanguageTextGet("Filter"); }
                                         result = false;
                                     }
@@ -1116,7 +1116,7 @@ namespace galrarix.Query {
                                             if (!queryItem.status.message.Contains(resultsMessage)) { queryItem.status.message += "\r\n\r\n" + resultsMessage; }
                                             result = false;
                                         }
-                                        if (filterItem.op == FilterOperator.IN && filterItem.items.Count == 1 && filterItem.items[nv].value.StartsWith("<<") && !filterItem.items[nv].value.StartsWith("<<!")) {
+                                        if (filterItem.op == FilterOperator.In && filterItem.items.Count == 1 && filterItem.items[nv].value.StartsWith("<<") && !filterItem.items[nv].value.StartsWith("<<!")) {
                                             filterItem.items[nv].value = galrarix.Library.Strings.ReplaceFirst(filterItem.items[nv].value, "<<", "<<!");
                                         }
                                         else if (filterItem.op == FilterOperator.NotIn && filterItem.items[nv].value.StartsWith("<<") && !filterItem.items[nv].value.StartsWith("<<!")) {
@@ -1167,16 +1167,16 @@ namespace galrarix.Query {
                                     // the query for mandatory fields placed before upToIndex.
                                     // Otherwise the message is discarded, because later filters
                                     // may still be unfilled.
-                                    if (lookupMode || options.level == ValidLevel.Level6) { // Lookup may not have required filter values configured so only "stop" on the last filter value processing
+                                    if (lookupMode || options.level == ValidLevel.Lookup) { // Lookup may not have required filter values configured so only "stop" on the last filter value processing
                                         if (details.field.behaviour.filter.mandatory == FilterMandatory.On && queryItem.filter.items.IndexOf(filterItem) < options.upToIndex) {
-                                            if (queryItem.status.category == Status.Category.success) { queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.expiredModule, filterItem.codePath, resultsMessage, "Filter Field '" + filterItem.codePath + "' on Table " + queryItem.tableCode + " / " + ((Command.Objects.MainDetails)queryItem.details).table.description.getText() + " in product " + ((Command.Objects.MainDetails)queryItem.details).product.description.getText()); }
+                                            if (queryItem.status.category == Status.Category.OK) { queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.InvalidProduct, filterItem.codePath, resultsMessage, "Filter Field '" + filterItem.codePath + "' on Table " + queryItem.tableCode + " / " + ((Command.Objects.MainDetails)queryItem.details).table.description.getText() + " in product " + ((Command.Objects.MainDetails)queryItem.details).product.description.getText()); }
                                             else if (!queryItem.status.message.Contains(resultsMessage)) { queryItem.status.message += "\r\n\r\n" + resultsMessage; }
                                             result = false;
                                         }
                                         else { resultsMessage = ""; }
                                     }
                                     else {
-                                        if (queryItem.status.category == Status.Category.success) { queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.expiredModule, filterItem.codePath, resultsMessage, "Filter Field '" + filterItem.codePath + "' on Table " + queryItem.tableCode + " / " + ((Command.Objects.MainDetails)queryItem.details).table.description.getText() + " in product " + ((Command.Objects.MainDetails)queryItem.details).product.description.getText()); }
+                                        if (queryItem.status.category == Status.Category.OK) { queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.InvalidProduct, filterItem.codePath, resultsMessage, "Filter Field '" + filterItem.codePath + "' on Table " + queryItem.tableCode + " / " + ((Command.Objects.MainDetails)queryItem.details).table.description.getText() + " in product " + ((Command.Objects.MainDetails)queryItem.details).product.description.getText()); }
                                         else if (!queryItem.status.message.Contains(resultsMessage)) { queryItem.status.message += "\r\n\r\n" + resultsMessage; }
                                         result = false;
                                     }
@@ -1187,7 +1187,7 @@ namespace galrarix.Query {
                             // validation buffer already prompted the user, mandatory filters are
                             // being ignored, the same field is filtered earlier in the list, or
                             // the filter allows blanks through "<FilterAllowBlank>".
-                            if (filterItem.op == FilterOperator.Remove && filterItem.items.Count == 1 && options.level != ValidLevel.Level6 && !lookupMode && !editQueryMode && filterItem.items[0].value.Length == 0) {
+                            if (filterItem.op == FilterOperator.None && filterItem.items.Count == 1 && options.level != ValidLevel.Lookup && !lookupMode && !editQueryMode && filterItem.items[0].value.Length == 0) {
                                 if (details.field.behaviour.filter.IsMandatory(queryItem.mode) || filterItem.IsMandatory()) { // Value not specified yet
                                     if (details.field.behaviour.filter.validationBuffer.Length > 0 && !filterItem.IsMandatory()) { } // Has Validation buffer reseult screen shown already, this occurs on selecting Filter and options form af a field with no value specified
                                     else if (_ignorMandatoryFilters) { }
@@ -1202,7 +1202,7 @@ namespace galrarix.Query {
                                         if (!filterValueUsed && !galrarix.Query.Library.Filter.GetHints(filterItem).Contains("<FilterAllowBlank>")) {
                                             string preFilterName = galrarix.Query.Library.Filter.GetDescription(filterItem, queryDetails.userSession.language.code);
                                             resultsMessage = queryDetails.LanguageTextGet("FilterValuesAreMandatoryFor", preFilterName.Replace("<br>", " ").Replace("</br>", " ").Trim());
-                                            if (queryItem.status.category == Status.Category.success) { queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.expiredModule, filterItem.codePath, resultsMessage, "Filter Field '" + filterItem.codePath + "' on Table " + queryItem.tableCode + " / " + ((Command.Objects.MainDetails)queryItem.details).table.description.getText() + " in product " + ((Command.Objects.MainDetails)queryItem.details).product.description.getText()); }
+                                            if (queryItem.status.category == Status.Category.OK) { queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.InvalidProduct, filterItem.codePath, resultsMessage, "Filter Field '" + filterItem.codePath + "' on Table " + queryItem.tableCode + " / " + ((Command.Objects.MainDetails)queryItem.details).table.description.getText() + " in product " + ((Command.Objects.MainDetails)queryItem.details).product.description.getText()); }
                                             else if (!queryItem.status.message.Contains(resultsMessage)) { queryItem.status.message += "\r\n\r\n" + resultsMessage; }
                                             result = false;
                                         }
@@ -1214,12 +1214,12 @@ namespace galrarix.Query {
                             // result stays true. The basic-operator restrictions accept only
                             // remove, equals, partial match and range.
                             switch (details.field.behaviour.filter.restrict) { /* Field Behaviour when changing Filter settings*/
-                                case Schema.Field.FilterRestrictions.DoNotAllowUserToEditFilterSettings: queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.expiredModule, filterItem.codePath, queryDetails.LanguageTextGet("FilterRestrictionOnField", details.field.description.getText(_resolver)), "Product " + ((Command.Objects.MainDetails)queryItem.details).product.description.getText()); break;
-                                case Schema.Field.FilterRestrictions.RestrictedToBasicRelationalOperators: case Schema.Field.FilterRestrictions.RestrictedToBasicRelationalOperatorsNoMaxColumns:
+                                case Schema.Field.FilterRestrictions.Suppress: queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.InvalidProduct, filterItem.codePath, queryDetails.LanguageTextGet("FilterRestrictionOnField", details.field.description.getText(_resolver)), "Product " + ((Command.Objects.MainDetails)queryItem.details).product.description.getText()); break;
+                                case Schema.Field.FilterRestrictions.SingleValues: case Schema.Field.FilterRestrictions.AllowRange:
                                     switch (filterItem.op) {
-                                        case FilterOperator.Remove: case FilterOperator.equals: case FilterOperator.particalMatch: case FilterOperator.rangeBetween: break; /*OK*/
+                                        case FilterOperator.None: case FilterOperator.Equal: case FilterOperator.IsLike: case FilterOperator.Between: break; /*OK*/
                                         default: resultsMessage = queryDetails.LanguageTextGet("FilterRestrictionOperators", details.field.description.getText(_resolver));
-                                            if (queryItem.status.category == Status.Category.success) { queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.expiredModule, filterItem.codePath, resultsMessage, "Product " + ((Command.Objects.MainDetails)queryItem.details).product.description.getText()); }
+                                            if (queryItem.status.category == Status.Category.OK) { queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.InvalidProduct, filterItem.codePath, resultsMessage, "Product " + ((Command.Objects.MainDetails)queryItem.details).product.description.getText()); }
                                             else if (!queryItem.status.message.Contains(resultsMessage)) { queryItem.status.message += "\r\n\r\n" + resultsMessage; }
                                             result = false; break;
                                     }
@@ -1235,7 +1235,7 @@ namespace galrarix.Query {
                                 // Example: "150%" gives top 0 with topPercent set.
                                 if (filterItem.codePath.Equals("/__sysTopNo") || filterItem.codePath.Equals("/__sysTopPerc")) { // Jump to last as now filters are StartsWith and Remove would break StartsWith
                                     if (!filterTopSet) { queryItem.filter.top = 0; queryItem.filter.topPercent = false; }
-                                    if (filterItem.op != FilterOperator.Remove && filterItem.items.Count > 0 && filterItem.items[0].value != null && filterItem.items[0].value.Trim().Length > 0 && galrarix.Library.Data.ValInt(filterItem.items[0].value) >= 0) {
+                                    if (filterItem.op != FilterOperator.None && filterItem.items.Count > 0 && filterItem.items[0].value != null && filterItem.items[0].value.Trim().Length > 0 && galrarix.Library.Data.ValInt(filterItem.items[0].value) >= 0) {
                                         queryItem.filter.top = galrarix.Library.Data.ValInt(filterItem.items[0].value.Replace("%", "").Trim());
                                         if (filterItem.codePath.Equals("/__sysTopPerc")) {
                                             if (queryItem.filter.top < 0 || queryItem.filter.top > 100) { queryItem.filter.top = 0; }
@@ -1248,47 +1248,47 @@ namespace galrarix.Query {
                                     // The hint is removed and then added back only for a yes
                                     // value, so the hint never appears twice.
                                     queryItem.options.hints = queryItem.options.hints.Replace("<SupZeroRows>", "") ?? "";
-                                    if (filterItem.op != FilterOperator.Remove && filterItem.items.Count > 0 && filterItem.items[0].value != null && filterItem.items[0].value.Trim().Length > 0 && galrarix.Library.Data.IsYes(filterItem.items[0].value)) { queryItem.options.hints = queryItem.options.hints.Replace("<SupZeroRows>", "") + "<SupZeroRows>"; }
+                                    if (filterItem.op != FilterOperator.None && filterItem.items.Count > 0 && filterItem.items[0].value != null && filterItem.items[0].value.Trim().Length > 0 && galrarix.Library.Data.IsYes(filterItem.items[0].value)) { queryItem.options.hints = queryItem.options.hints.Replace("<SupZeroRows>", "") + "<SupZeroRows>"; }
                                 }
                                 else if (filterItem.codePath.Equals("/__sysSecRolesApply")) { if (queryItem.options == null) { queryItem.options = new galrarix.Query.Command.Options(); }
                                     // Exactly one of the opt-in and opt-out hints is left. A
                                     // missing or removed value means opt-in.
                                     if (queryItem.options.hints.Contains("<SecurityRoles")) { queryItem.options.hints = queryItem.options.hints.Replace("<SecurityRolesOptOut>", "").Replace("<SecurityRolesOptIn>", ""); }
-                                    if (filterItem.op != FilterOperator.Remove && filterItem.items.Count > 0 && filterItem.items[0].value != null && filterItem.items[0].value.Trim().Length > 0) { if (!galrarix.Library.Data.IsYes(filterItem.items[0].value)) { queryItem.options.hints += "<SecurityRolesOptOut>"; } else { queryItem.options.hints += "<SecurityRolesOptIn>"; } }
+                                    if (filterItem.op != FilterOperator.None && filterItem.items.Count > 0 && filterItem.items[0].value != null && filterItem.items[0].value.Trim().Length > 0) { if (!galrarix.Library.Data.IsYes(filterItem.items[0].value)) { queryItem.options.hints += "<SecurityRolesOptOut>"; } else { queryItem.options.hints += "<SecurityRolesOptIn>"; } }
                                     else { queryItem.options.hints += "<SecurityRolesOptIn>"; }
                                 }
                                 else if (filterItem.codePath.Equals("/__sysSecRolesCat")) { if (queryItem.options == null) { queryItem.options = new galrarix.Query.Command.Options(); }
                                     // Any earlier "<SecurityRolesCat:...>" block is removed before
                                     // the new one is added, so the hint holds a single category.
                                     if (galrarix.Library.Strings.FindBlock("<SecurityRolesCat:", "/>", ref queryItem.options.hints, out string Dummy, out string hits)) { queryItem.options.hints = queryItem.options.hints.Replace(Dummy, ""); }
-                                    if (filterItem.op != FilterOperator.Remove && filterItem.items.Count > 0 && filterItem.items[0].value != null && filterItem.items[0].value.Trim().Length > 0 && filterItem.items[0].value.Trim().Length > 0) { queryItem.options.hints += "<SecurityRolesCat:" + galrarix.Query.Library.Filter.GetFilterValue(filterItem, false).Trim() + "/>"; }
+                                    if (filterItem.op != FilterOperator.None && filterItem.items.Count > 0 && filterItem.items[0].value != null && filterItem.items[0].value.Trim().Length > 0 && filterItem.items[0].value.Trim().Length > 0) { queryItem.options.hints += "<SecurityRolesCat:" + galrarix.Query.Library.Filter.GetFilterValue(filterItem, false).Trim() + "/>"; }
                                 }
                                 else if (filterItem.codePath.Equals("/__sysSecRolesGroup")) { if (queryItem.options == null) { queryItem.options = new galrarix.Query.Command.Options(); }
                                     if (galrarix.Library.Strings.FindBlock("<SecurityRolesGroup:", "/>", ref queryItem.options.hints, out string Dummy, out string hits)) { queryItem.options.hints = queryItem.options.hints.Replace(Dummy, ""); }
-                                    if (filterItem.op != FilterOperator.Remove && filterItem.items.Count > 0 && filterItem.items[0].value != null && filterItem.items[0].value.Trim().Length > 0) { queryItem.options.hints += "<SecurityRolesGroup:" + galrarix.Query.Library.Filter.GetFilterValue(filterItem, false).Trim() + "/>"; }
+                                    if (filterItem.op != FilterOperator.None && filterItem.items.Count > 0 && filterItem.items[0].value != null && filterItem.items[0].value.Trim().Length > 0) { queryItem.options.hints += "<SecurityRolesGroup:" + galrarix.Query.Library.Filter.GetFilterValue(filterItem, false).Trim() + "/>"; }
                                 }
                                 else if (filterItem.codePath.Equals("/__sysSecRolesUniqueCode")) { if (queryItem.options == null) { queryItem.options = new galrarix.Query.Command.Options(); }
                                     if (galrarix.Library.Strings.FindBlock("<SecurityRolesUniqueCode:", "/>", ref queryItem.options.hints, out string Dummy, out string hits)) { queryItem.options.hints = queryItem.options.hints.Replace(Dummy, ""); }
-                                    if (filterItem.op != FilterOperator.Remove && filterItem.items.Count > 0 && filterItem.items[0].value != null && filterItem.items[0].value.Trim().Length > 0) { queryItem.options.hints += "<SecurityRolesUniqueCode:" + galrarix.Query.Library.Filter.GetFilterValue(filterItem, false).Trim() + "/>"; }
+                                    if (filterItem.op != FilterOperator.None && filterItem.items.Count > 0 && filterItem.items[0].value != null && filterItem.items[0].value.Trim().Length > 0) { queryItem.options.hints += "<SecurityRolesUniqueCode:" + galrarix.Query.Library.Filter.GetFilterValue(filterItem, false).Trim() + "/>"; }
                                 }
                                 else if (filterItem.codePath.Equals("/__sysSupRepCols")) { if (queryItem.options == null) { queryItem.options = new galrarix.Query.Command.Options(); }
                                     // A removed or negative value resets this setting to 0.
                                     queryItem.options.clearRepeatingUpTo = 0;
-                                    if (filterItem.op != FilterOperator.Remove && filterItem.items.Count > 0 && filterItem.items[0].value != null && filterItem.items[0].value.Trim().Length > 0 && galrarix.Library.Data.ValInt(filterItem.items[0].value) >=0) { queryItem.options.clearRepeatingUpTo = galrarix.Library.Data.ValInt(filterItem.items[0].value); }
+                                    if (filterItem.op != FilterOperator.None && filterItem.items.Count > 0 && filterItem.items[0].value != null && filterItem.items[0].value.Trim().Length > 0 && galrarix.Library.Data.ValInt(filterItem.items[0].value) >=0) { queryItem.options.clearRepeatingUpTo = galrarix.Library.Data.ValInt(filterItem.items[0].value); }
                                 }
                             }
                             // A remove-all filter is treated as a missing mandatory value, except
                             // in the lenient modes checked in this same condition.
-                            if (filterItem.op == FilterOperator.Remove && filterItem.IsRemoveAll() && !_ignorMandatoryFilters && !lookupMode && !editQueryMode && !_suppressAllErrorLogic) {
+                            if (filterItem.op == FilterOperator.None && filterItem.IsRemoveAll() && !_ignorMandatoryFilters && !lookupMode && !editQueryMode && !_suppressAllErrorLogic) {
                                 string preFilterName = galrarix.Query.Library.Filter.GetDescription(filterItem, queryDetails.userSession.language.code);
                                 resultsMessage = queryDetails.LanguageTextGet("FilterValuesAreMandatoryFor", preFilterName);
-                                if (queryItem.status.category == Status.Category.success) { queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.expiredModule, filterItem.codePath, resultsMessage, "Filter Field '" + filterItem.codePath + "' on Table " + queryItem.tableCode + " / " + ((Command.Objects.MainDetails)queryItem.details).table.description.getText() + " in product " + ((Command.Objects.MainDetails)queryItem.details).product.description.getText()); }
+                                if (queryItem.status.category == Status.Category.OK) { queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.InvalidProduct, filterItem.codePath, resultsMessage, "Filter Field '" + filterItem.codePath + "' on Table " + queryItem.tableCode + " / " + ((Command.Objects.MainDetails)queryItem.details).table.description.getText() + " in product " + ((Command.Objects.MainDetails)queryItem.details).product.description.getText()); }
                                 else if (!queryItem.status.message.Contains(resultsMessage)) { queryItem.status.message += "\r\n\r\n" + resultsMessage; }
                                 result = false;
                             }
                             // At Level6 validation stops right after the filter at position
                             // upToIndex among the checked filters.
-                            if (options.level == ValidLevel.Level6 && options.upToIndex == eCount) { return result; }
+                            if (options.level == ValidLevel.Lookup && options.upToIndex == eCount) { return result; }
                             eCount += 1;
                         }
                     }
@@ -1298,14 +1298,14 @@ namespace galrarix.Query {
                     if (filterBracketCountTotal != 0) {
                         if (filterBracketCountTotal > 0) { resultsMessage = queryDetails.LanguageTextGet("FilterBracketsClosingNotEnoughError"); }
                         else { resultsMessage = queryDetails.LanguageTextGet("FilterBracketClosingTooManyError"); }
-                        if (queryItem.status.category == Status.Category.success) { queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.expiredModule, "", resultsMessage, "Product " + ((Command.Objects.MainDetails)queryItem.details).product.description.getText()); }
+                        if (queryItem.status.category == Status.Category.OK) { queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.InvalidProduct, "", resultsMessage, "Product " + ((Command.Objects.MainDetails)queryItem.details).product.description.getText()); }
                         else if (!queryItem.status.message.Contains(resultsMessage)) { queryItem.status.message += "\r\n\r\n" + resultsMessage; }
                         result = false;
                     }
                     break;
                 }
-                if (options.level < ValidLevel.Level6) { return result; }
-                if (options.level < ValidLevel.Level7) { return result; }
+                if (options.level < ValidLevel.Lookup) { return result; }
+                if (options.level < ValidLevel.Lookup) { return result; }
                 int eCountOutput = 0;
                 galrarix.Query.Command.Objects.OutputListDetails outputListDetails = new Command.Objects.OutputListDetails();
                 queryItem.output.details = outputListDetails;
@@ -1322,16 +1322,16 @@ namespace galrarix.Query {
                         _hasSortGroupingPresent = true;
                     }
                     switch (outputItem.function) {
-                        case OutputFunction.expression:
+                        case OutputFunction.Expression:
                             if (outputItem.sort != 0) { _hasExpressionSort = true; }
                             // Expression state is reset only on a full save. An expression using
                             // rowskipexceptfortotals( turns totals on, because it needs total rows
                             // to exist.
-                            if (options.details == ValidDetails.FullSave) {
+                            if (options.details == ValidDetails.None) {
                                 outputListDetails.evalExpressionPresent = true;
                                 outputItem.expression.Reset();
                                 if (!queryDetails.calTotalsActive && (outputItem.expression.ContainsPhrase("rowskipexceptfortotals("))) {
-                                    if (queryItem.mode == QueryMode.Data || queryItem.mode == QueryMode.Aggregate) {
+                                    if (queryItem.mode == QueryMode.Detail || queryItem.mode == QueryMode.Aggregation) {
                                         queryDetails.optionsActive = true;
                                         queryDetails.calTotalsActive = true;
                                         queryDetails.rowTotals = null; ;
@@ -1357,7 +1357,7 @@ namespace galrarix.Query {
                                 resultsMessage = string.Empty;
                                 if (!galrarix.Query.Library.Output.GetOutputFilters(queryItem, outputItem.attributes.caption, outputItem.attributes.filterLink, true, out ItemDetailsOutputFilter outputFilter, out resultsMessage)) {
                                     result = false;
-                                    if (queryItem.status.category == Status.Category.success) { queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.expiredExpression, outputItem.codePath, resultsMessage, ""); }
+                                    if (queryItem.status.category == Status.Category.OK) { queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.InvalidOutput, outputItem.codePath, resultsMessage, ""); }
                                     else if (!queryItem.status.message.Contains(resultsMessage)) { queryItem.status.message += "\r\n\r\n" + resultsMessage; }
                                 }
                                 if (outputItem.details == null) { outputItem.details = new Command.Objects.ItemDetails(); }
@@ -1366,15 +1366,15 @@ namespace galrarix.Query {
                             }
                             break;
                         // Drill links have no field details and are always typed as hyperlinks.
-                        case OutputFunction.ExpandRowLink:
+                        case OutputFunction.DrillLink:
                             outputItem.details = null;
-                            outputItem.dataType = galrarix.Schema.Field.CalDataType.hyperlink;
-                            if (options.details == ValidDetails.FullSave) { outputListDetails.drillLinkPresent = true; }
+                            outputItem.dataType = galrarix.Schema.Field.CalDataType.URL;
+                            if (options.details == ValidDetails.None) { outputListDetails.drillLinkPresent = true; }
                             break;
-                        case OutputFunction.subQuery:
+                        case OutputFunction.SubQuery:
                             outputItem.details = null; outputItem.attributes.subQuery.details = null;
-                            if (outputItem.dataType == Schema.Field.CalDataType.unassigned) { outputItem.dataType = Schema.Field.CalDataType.text; }
-                            if (options.details == ValidDetails.FullSave) { outputListDetails.subQueryPresent = true; }
+                            if (outputItem.dataType == Schema.Field.CalDataType.None) { outputItem.dataType = Schema.Field.CalDataType.String; }
+                            if (options.details == ValidDetails.None) { outputListDetails.subQueryPresent = true; }
                             // A sub-query output gets filter details only when its link names a
                             // filter with "(". The field and table are left empty, because the
                             // sub-query has no field of its own.
@@ -1382,7 +1382,7 @@ namespace galrarix.Query {
                                 resultsMessage = string.Empty;
                                 if (!galrarix.Query.Library.Output.GetOutputFilters(queryItem, outputItem.attributes.caption, outputItem.attributes.filterLink, true, out ItemDetailsOutputFilter outputFilter, out resultsMessage)) {
                                     result = false;
-                                    if (queryItem.status.category == Status.Category.success) { queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.expiredExpression, outputItem.codePath, resultsMessage, ""); }
+                                    if (queryItem.status.category == Status.Category.OK) { queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.InvalidOutput, outputItem.codePath, resultsMessage, ""); }
                                     else if (!queryItem.status.message.Contains(resultsMessage)) { queryItem.status.message += "\r\n\r\n" + resultsMessage; }
                                 }
                                 else {
@@ -1424,16 +1424,16 @@ namespace galrarix.Query {
                                     if (!fieldFound) {
                                         resultsMessage = queryDetails.LanguageTextGet("QueryCodePathOutputInvalid", outputItem.codePath) + "\r\n Table " + queryItem.tableCode + " /  in Product " + ((Command.Objects.MainDetails)queryItem.details).product.description.getText(); ;
                                         if (queryDetails.table.comment.StartsWith("_customTable") && !queryItem.status.message.Contains("Custom Table may have been modified")) {
-                                            if (galrarix.App.ID == galrarix.App.AppID.QueryService  || galrarix.App.ID == galrarix.App.AppID.Publisher) { queryItem.status.message += "\r\nThe Custom Table may have been modified outside the Service. Please restart the Service to pick up any changes to Custom Tables."; }
+                                            if (galrarix.App.ID == galrarix.App.AppID.QueryPublisher  || galrarix.App.ID == galrarix.App.AppID.QueryPublisher) { queryItem.status.message += "\r\nThe Custom Table may have been modified outside the Service. Please restart the Service to pick up any changes to Custom Tables."; }
                                             else { queryItem.status.message += "\r\nThe Custom Table may have been modified outside this session. Please restart the session to pick up any changes to Custom Tables."; }
                                         }
                                         try { if (queryItem.OptionsActive() && queryItem.options.hints.Contains("<WritebackContext/>") && !queryItem.status.message.Contains("may not support grid")) { queryItem.status.message += "\r\nThis writeback table may not support grid entry\r\n"; } }
                                         catch { }
-                                        if (queryItem.status.category == Status.Category.success) { queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.expiredField, outputItem.codePath, resultsMessage, ""); }
+                                        if (queryItem.status.category == Status.Category.OK) { queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.InvalidCodePath, outputItem.codePath, resultsMessage, ""); }
                                         else if (!queryItem.status.message.Contains(resultsMessage)) { queryItem.status.message += "\r\n\r\n" + resultsMessage; }
                                         // Level999 records the bad output and goes on to the next
                                         // output. The break leaves only the switch.
-                                        if (options.level == ValidLevel.Level999) { break; }
+                                        if (options.level == ValidLevel.All) { break; }
                                         return false;
                                     }
                                 }
@@ -1446,8 +1446,8 @@ namespace galrarix.Query {
                                 details.field.DynamicSet(_resolver, behaviourDynimaic, out bool dynamicDone);
                                 details.field.behaviour.dynamicDone = dynamicDone;
                                 if (!queryDetails.FindCodePath(outputItem.codePath, out details, queryItem, queryDetails, queryItem.status, _resolver)) {
-                                    queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.expiredField, outputItem.codePath, "Invalid Output Code Path '" + outputItem.codePath + "' under Table " + queryItem.tableCode + " / " + ((Command.Objects.MainDetails)queryItem.details).table.description.getText() + " in Product " + ((Command.Objects.MainDetails)queryItem.details).product.description.getText(), "");
-                                    if (options.level == ValidLevel.Level999) { break; }
+                                    queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.InvalidCodePath, outputItem.codePath, "Invalid Output Code Path '" + outputItem.codePath + "' under Table " + queryItem.tableCode + " / " + ((Command.Objects.MainDetails)queryItem.details).table.description.getText() + " in Product " + ((Command.Objects.MainDetails)queryItem.details).product.description.getText(), "");
+                                    if (options.level == ValidLevel.All) { break; }
                                     return false;
                                 }
                             }
@@ -1478,26 +1478,26 @@ namespace galrarix.Query {
                                 resultsMessage = string.Empty;
                                 if (!galrarix.Query.Library.Output.GetOutputFilters(queryItem, details.field.description.getText(), outputItem.attributes.filterLink, true, out ItemDetailsOutputFilter outputFilter, out resultsMessage)) {
                                     result = false;
-                                    if (queryItem.status.category == Status.Category.success) { queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.expiredExpression, outputItem.codePath, resultsMessage, ""); }
+                                    if (queryItem.status.category == Status.Category.OK) { queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.InvalidOutput, outputItem.codePath, resultsMessage, ""); }
                                     else if (!queryItem.status.message.Contains(resultsMessage)) { queryItem.status.message += "\r\n\r\n" + resultsMessage; }
                                 }
                                 details.outputFilter = outputFilter;
                                 // In Data mode a plain text output with a filter link must be
                                 // aggregated, unless it is a rank. Image and html outputs get no
                                 // hint text after the prefix.
-                                if (queryItem.mode == Command.QueryMode.Data && outputItem.function == OutputFunction.text && outputItem.attributes.GetCalFunction() != OutputCalcFunc.Rank) {
+                                if (queryItem.mode == Command.QueryMode.Data && outputItem.function == OutputFunction.None && outputItem.attributes.GetCalFunction() != OutputCalcFunc.Rank) {
                                     result = false;
                                     string outputLinkName = outputItem.attributes.filterLink.Replace("(", "@").Replace(")", "");
                                     resultsMessage = "When applying Filters '" + outputLinkName + "' to ";
                                     switch (galrarix.Query.Library.Output.GetDataTypeBase(outputItem)) {
-                                        case Schema.Field.CalDataTypeBase.decimals: case Schema.Field.CalDataTypeBase.integer: resultsMessage += "a text output ensure it also has an Aggregation applied, such as Count, Min or Max etc"; break;
-                                        case Schema.Field.CalDataTypeBase.numeric: resultsMessage += "a numeric output ensure it also has an Aggregation applied, such as Sum, Count, Average etc"; break;
-                                        case Schema.Field.CalDataTypeBase.date: resultsMessage += "a date output ensure it also has an Aggregation applied, such as Count, Min or Max etc"; break;
-                                        case Schema.Field.CalDataTypeBase.image: break;
-                                        case Schema.Field.CalDataTypeBase.html: break;
+                                        case Schema.Field.CalDataTypeBase.Number: case Schema.Field.CalDataTypeBase.Number: resultsMessage += "a text output ensure it also has an Aggregation applied, such as Count, Min or Max etc"; break;
+                                        case Schema.Field.CalDataTypeBase.Number: resultsMessage += "a numeric output ensure it also has an Aggregation applied, such as Sum, Count, Average etc"; break;
+                                        case Schema.Field.CalDataTypeBase.Date: resultsMessage += "a date output ensure it also has an Aggregation applied, such as Count, Min or Max etc"; break;
+                                        case Schema.Field.CalDataTypeBase.Binary: break;
+                                        case Schema.Field.CalDataTypeBase.String: break;
                                         default: resultsMessage += "an output ensure it also has an Aggregation applied, such as Sum, Count, Average etc"; break;
                                     }
-                                    if (queryItem.status.category == Status.Category.success) { queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.expiredExpression, outputItem.codePath, resultsMessage, ""); }
+                                    if (queryItem.status.category == Status.Category.OK) { queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.InvalidOutput, outputItem.codePath, resultsMessage, ""); }
                                     else if (!queryItem.status.message.Contains(resultsMessage)) { queryItem.status.message += "\r\n\r\n" + resultsMessage; }
                                 }
                             }
@@ -1507,13 +1507,13 @@ namespace galrarix.Query {
                                 Command.Objects.ItemDetailsRank rank = new Command.Objects.ItemDetailsRank(true);
                                 if (!rank.SetDetails(outputItem)) {
                                     result = false; resultsMessage = "Ranking Output Field '" + details.field.description + "' has invalid syntax.  Try rebuilding the ranking.\r\n" + outputItem.attributes.calc;
-                                    if (queryItem.status.category == Status.Category.success) { queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.expiredExpression, outputItem.codePath, resultsMessage, ""); }
+                                    if (queryItem.status.category == Status.Category.OK) { queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.InvalidOutput, outputItem.codePath, resultsMessage, ""); }
                                     else if (!queryItem.status.message.Contains(resultsMessage)) { queryItem.status.message += "\r\n\r\n" + resultsMessage; }
                                     break;
                                 }
                                 else if (!details.outputFilter.active) {
                                     result = false; resultsMessage = "Ranking Output Field '" + details.field.description + "' has has not filter linked to it!.  Try rebuilding the ranking and link a named filter to it.";
-                                    if (queryItem.status.category == Status.Category.success) { queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.expiredExpression, outputItem.codePath, resultsMessage, ""); }
+                                    if (queryItem.status.category == Status.Category.OK) { queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.InvalidOutput, outputItem.codePath, resultsMessage, ""); }
                                     else if (!queryItem.status.message.Contains(resultsMessage)) { queryItem.status.message += "\r\n\r\n" + resultsMessage; }
                                     break;
                                 }
@@ -1532,7 +1532,7 @@ namespace galrarix.Query {
                                     galrarix.Query.Library.FilterMap.BasedOnType basedOnType = galrarix.Query.Library.FilterMap.BasedOnTypeGet(BasedOnModeLabel);
                                     galrarix.Query.Library.FilterMap.ReturnModeType returnMode = galrarix.Query.Library.FilterMap.ReturnModeGet(returnModeLabel);
                                     if (!galrarix.Query.Library.FilterMap.ParseCodeList(_core, fmList, FilterMapCSV, basedOnType, queryItem, false, out ColumnValues, out string Message)) {
-                                        queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.expiredExpression, outputItem.codePath, Message, galrarix.Query.Library.Output.GetCaption(queryItem, outputItem));
+                                        queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.InvalidOutput, outputItem.codePath, Message, galrarix.Query.Library.Output.GetCaption(queryItem, outputItem));
                                     }
                                 }
                                 else if (FilterModeCode.Equals("CM")) { // Custom Mapping directly stored in the MappingDetails of the FilterItem (Ignore Mapping setup Records)
@@ -1543,7 +1543,7 @@ namespace galrarix.Query {
                                     // one-item list.
                                     fmItem.code = "CM123"; fmItem.mapping = FilterMapCSV; fmList.Add(fmItem);
                                     if (!galrarix.Query.Library.FilterMap.ParseCodeList(_core, fmList, "CM123", galrarix.Query.Library.FilterMap.BasedOnType.UniqueCode, queryItem, false, out ColumnValues, out string Message)) {
-                                        queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.expiredExpression, outputItem.codePath, Message, galrarix.Query.Library.Output.GetCaption(queryItem, outputItem));
+                                        queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.InvalidOutput, outputItem.codePath, Message, galrarix.Query.Library.Output.GetCaption(queryItem, outputItem));
                                     }
                                 }
                             }
@@ -1558,12 +1558,12 @@ namespace galrarix.Query {
                     // Lookups are limited to 20 outputs and must have at least one filter.
                     if (queryItem.output.items.Count > 20) {
                         result = false; resultsMessage = "Lookups can only have up to 20 Outputs, Code and Description to Description (n). Please remove some of the Output Fields so there is no more than two outputs";
-                        if (queryItem.status.category == Status.Category.success) { queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.expiredExpression, "", resultsMessage, ""); }
+                        if (queryItem.status.category == Status.Category.OK) { queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.InvalidOutput, "", resultsMessage, ""); }
                         else if (!queryItem.status.message.Contains(resultsMessage)) { queryItem.status.message += "\r\n\r\n" + resultsMessage; }
                     }
                     if (queryItem.filter.items.Count == 0) {
                         result = false; resultsMessage = "Lookups use a matching Field Filter and Outputs on the target Field to define the dataset.  Please add a Filter on the target Field";
-                        if (queryItem.status.category == Status.Category.success) { queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.expiredExpression, "", resultsMessage, ""); }
+                        if (queryItem.status.category == Status.Category.OK) { queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.InvalidOutput, "", resultsMessage, ""); }
                         else if (!queryItem.status.message.Contains(resultsMessage)) { queryItem.status.message += "\r\n\r\n" + resultsMessage; }
                     }
                     foreach (galrarix.Query.Command.OutputItem outputItem in queryItem.output.items) {
@@ -1572,10 +1572,10 @@ namespace galrarix.Query {
                             // filter on that same path must exist. Without expand outputs
                             // pass1Field stays empty, and the check then needs a filter with an
                             // empty code path.
-                            if (outputItem.function == OutputFunction.ExpandRowCode || outputItem.function == OutputFunction.ExpandRowDSE) { // Table.Type Lookup Syntax
+                            if (outputItem.function == OutputFunction.DrillLink || outputItem.function == OutputFunction.DrillLink) { // Table.Type Lookup Syntax
                                 if (pass1Field.Length > 0 && !pass1Field.Equals(outputItem.codePath)) {
                                     result = false; resultsMessage = "Lookups can only have up to 20 Outputs, Code and Description and these must to be on the same Field. Remove the Fields that are different.";
-                                    if (queryItem.status.category == Status.Category.success) { queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.expiredExpression, "", resultsMessage, ""); }
+                                    if (queryItem.status.category == Status.Category.OK) { queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.InvalidOutput, "", resultsMessage, ""); }
                                     else if (!queryItem.status.message.Contains(resultsMessage)) { queryItem.status.message += "\r\n\r\n" + resultsMessage; }
                                 }
                                 pass1Field = outputItem.codePath;
@@ -1589,21 +1589,21 @@ namespace galrarix.Query {
                         }
                         if (!filterFoundForMatchingCodePath) {
                             result = false; resultsMessage = "Lookups use a matching Field Filter and Outputs on the target Field to define the dataset.  Currenty there is no matching Filter for the Ouputs. Please add a Filter on the same target Output Field";
-                            if (queryItem.status.category == Status.Category.success) { queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.expiredExpression, "", resultsMessage, ""); }
+                            if (queryItem.status.category == Status.Category.OK) { queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.InvalidOutput, "", resultsMessage, ""); }
                             else if (!queryItem.status.message.Contains(resultsMessage)) { queryItem.status.message += "\r\n\r\n" + resultsMessage; }
                         }
                     }
                 }
                 // Any field error fails the call here, even if result is still true, for example
                 // when Level999 carried on past it.
-                if (queryItem.status != null && queryItem.status.category == Status.Category.expiredField) { return false; }
+                if (queryItem.status != null && queryItem.status.category == Status.Category.InvalidCodePath) { return false; }
                 // Level100 and below stop before the execution-based checks.
-                if (options.level <= Query.ValidLevel.Level100) { return result; }
+                if (options.level <= Query.ValidLevel.Outputs) { return result; }
                 // Level888 runs the query in test mode on a copy, then copies column headers and
                 // captions back by position. Lookup filter values are copied back when
                 // code-to-description conversion is active. testMode is restored afterwards even
                 // after a failure, and errors here never fail the validation.
-                if (options.level == Query.ValidLevel.Level888) { // SQL Execution - Harder and deeper checks on OutputField(s) and Definition but doesn't fetch any data for overhead reasons
+                if (options.level == Query.ValidLevel.Resolve) { // SQL Execution - Harder and deeper checks on OutputField(s) and Definition but doesn't fetch any data for overhead reasons
                     bool orignalTestMode = testMode;
                     testMode = true;
                     try {
@@ -1637,7 +1637,7 @@ namespace galrarix.Query {
                 }
                 if (queryItem.union != null && queryItem.union.Active()) {
                     if (!ValidateUnions(userSessionID, queryItem, queryDetails, options)) {
-                        if (queryItem.status.message.Length > 0) { queryItem.status.category = Status.Category.expiredModule; queryItem.status.details = "Union error"; }
+                        if (queryItem.status.message.Length > 0) { queryItem.status.category = Status.Category.InvalidProduct; queryItem.status.details = "Union error"; }
                     }
                 }
                 if (!lookupMode && queryDetails.table.comment.Length > 0 && queryDetails.table.comment.Contains("<ValidationRequiresExecute>")) { // Checks on 'real' data and EXISTS on Unions effecting SQL (e.g. SAP Batches in GEN Alt Code - Field[119] is mandatory in table OIBT for key values ItemCode	T0.ItemCode	item_code NvarChar31M)
@@ -1653,7 +1653,7 @@ namespace galrarix.Query {
                         if (queryItemValidationRequires.options != null) {
                             if (queryItemValidationRequires.options.hints.Contains("<OutputsAdjusted>")) { queryItem.output = queryItemValidationRequires.output; } // Copy Adjust outputs
                         }
-                        if (queryItemValidationRequires.status.category == Status.Category.batchWillFailContinuationRequired) { queryItem.status = queryItemValidationRequires.status; } // Copy Errors
+                        if (queryItemValidationRequires.status.category == Status.Category.Error) { queryItem.status = queryItemValidationRequires.status; } // Copy Errors
                     }
                 }
                 // Grand-total row formatting is worked out here so that execution can read it
@@ -1669,16 +1669,16 @@ namespace galrarix.Query {
                 // An exception adds its message to an existing status. When there is no message
                 // yet, it replaces the status with a failure naming this method.
                 if (queryItem != null && queryItem.status != null && queryItem.status.message != null && queryItem.status.message.Length > 0) { queryItem.status.message += "\r\n" + e.Message; }
-                else { queryItem.status = new Query.Status.Item(Status.Category.failed, string.Empty, e.Message, this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name); }
+                else { queryItem.status = new Query.Status.Item(Status.Category.Error, string.Empty, e.Message, this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name); }
                 return false;
             }
             finally {
                 // FullNew sets up types from the details gathered, FullSave keeps the details on
                 // the query for execution, and Low discards them.
                 switch (options.details) {
-                    case ValidDetails.FullNew: ValidateSetTypes(userSessionID, queryItem, queryDetails); break;
-                    case ValidDetails.FullSave: queryItem.details = queryDetails; break;
-                    case ValidDetails.Low: break;
+                    case ValidDetails.None: ValidateSetTypes(userSessionID, queryItem, queryDetails); break;
+                    case ValidDetails.None: queryItem.details = queryDetails; break;
+                    case ValidDetails.None: break;
                 }
             }
         }

@@ -34,14 +34,14 @@ namespace galrarix.Query
 
             // With no detail requested, every union counts as valid and no conditional is
             // evaluated.
-            if (options.details == ValidDetails.none)
+            if (options.details == ValidDetails.None)
             {
                 return true;
             }
 
             // For the two VELRELIA application IDs, sub-query filter values are resolved only when
             // forced, resolveAll is set or full format is requested.
-            bool skipConditional = ((galrarix.App.ID == galrarix.App.AppID.VELRELIA || galrarix.App.ID == galrarix.App.AppID.VELRELIA_Search));
+            bool skipConditional = ((galrarix.App.ID == galrarix.App.AppID.Explorer || galrarix.App.ID == galrarix.App.AppID.Explorer));
 
             foreach (galrarix.Query.Command.UnionItem un in parentQueryItem.union.items)
             {
@@ -103,7 +103,7 @@ namespace galrarix.Query
                         }
                     }
 
-                    if (options.level == galrarix.Query.Options.Validate.Level.force || options.resolveAll || (options.details == ValidDetails.fullFormat && skipConditional) || (!skipConditional))
+                    if (options.level == galrarix.Query.Options.Validate.Level.force || options.resolveAll || (options.details == ValidDetails.None && skipConditional) || (!skipConditional))
                     {
                         ValidateFilterResolveSubQueryValues(parentQueryItem, queryMainDetails, un.queryItem);
                     }
@@ -123,7 +123,7 @@ namespace galrarix.Query
                         // If the parent has no status yet, it takes the child's status object
                         // (shared, not copied) so the error category is kept; otherwise only the
                         // message is appended.
-                        if (parentQueryItem.status.category == galrarix.Query.Status.Category.none)
+                        if (parentQueryItem.status.category == galrarix.Query.Status.Category.OK)
                         {
                             parentQueryItem.status = un.queryItem.status;
                             parentQueryItem.status.message += moreMessage;
@@ -277,7 +277,7 @@ namespace galrarix.Query
             }
 
             //  Check Calendar value against a FilterValue that looks like YYYY|0N
-            if (fi._dataType == galrarix.Schema.Field.CalDataType.calendar)
+            if (fi._dataType == galrarix.Schema.Field.CalDataType.DateTime)
             {
                 // Calendar values whose length equals that of "2012/10" are retried with "/"
                 // turned into "/0", so "2012/1" with no padding, wait, a value of seven characters
@@ -326,7 +326,7 @@ namespace galrarix.Query
                 if (o.attributes.filterLink.Length > 0)
                 {
                     itemDetails = o.details as ItemDetails;
-                    if (o.function == OutputFunction.dynamics)
+                    if (o.function == OutputFunction.None)
                     {
                         // Dynamic-function outputs without details get empty ItemDetails so they
                         // can be inspected below.
@@ -440,7 +440,7 @@ namespace galrarix.Query
                                         galrarix.Query.Command.Item iLookup = null;
 
                                         //  Set Cloned Item's Filter's DynamicColumn OUtput Values
-                                        if (fi.op != FilterOperator.list)
+                                        if (fi.op != FilterOperator.In)
                                         {
                                             bool isSuperFootPrint = (!(fi.codePath.Contains("/")) && queryMainDetails.product.superField != null && queryMainDetails.product.superField.active && queryMainDetails.product.superField.item.code.Equals(fi.codePath));
                                             // A first value of "!!!" marks all values as dynamic:
@@ -487,7 +487,7 @@ namespace galrarix.Query
 
                                                 // The driver filter becomes a list of the looked-up
                                                 // values, replacing whatever it held.
-                                                fi.op = FilterOperator.list;
+                                                fi.op = FilterOperator.In;
                                                 fi.items.Clear();
 
                                                 if (results.row.items.Count == 0)
@@ -537,9 +537,9 @@ namespace galrarix.Query
                                         {
                                             string dMessage = queryMainDetails.LanguageTextGet("FilterValueInvalidDynamicColumnsTooMany", fi.items.Count.ToString(), galrarix.Query.Library.Filter.GetDescription(fi), "1000");
 
-                                            if (queryItem.status.category == galrarix.Query.Status.Category.none)
+                                            if (queryItem.status.category == galrarix.Query.Status.Category.OK)
                                             {
-                                                queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.error, fi.codePath, dMessage, "");
+                                                queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error, fi.codePath, dMessage, "");
                                             }
                                             else
                                             {
@@ -552,7 +552,7 @@ namespace galrarix.Query
                                             return false;
                                         }
 
-                                        if (fi.op == FilterOperator.list)
+                                        if (fi.op == FilterOperator.In)
                                         {
                                             bool isSubQueryOutput = false;
                                             string lastValue = "..";
@@ -564,7 +564,7 @@ namespace galrarix.Query
                                                 //  Dynamic Column has Sub Query and is a Date value - if so only allow 1 DynamicColumn
                                                 if (fi.attributes.SubQueryActive())
                                                 {
-                                                    if (galrarix.Query.Library.Filter.GetDataType(fi) == galrarix.Schema.Field.CalDataType.calendar || galrarix.Query.Library.Filter.GetDataTypeBase(fi) == galrarix.Schema.Field.CalDataTypeBase.date || galrarix.Query.Library.Filter.GetDataTypeBase(fi) == galrarix.Schema.Field.CalDataTypeBase.dateTime)
+                                                    if (galrarix.Query.Library.Filter.GetDataType(fi) == galrarix.Schema.Field.CalDataType.DateTime || galrarix.Query.Library.Filter.GetDataTypeBase(fi) == galrarix.Schema.Field.CalDataTypeBase.Date || galrarix.Query.Library.Filter.GetDataTypeBase(fi) == galrarix.Schema.Field.CalDataTypeBase.Date)
                                                     {
                                                         isSubQueryOutput = true;
                                                     }
@@ -611,7 +611,7 @@ namespace galrarix.Query
                                             {
                                                 // A super-field list with several values is kept as
                                                 // given rather than replaced by lookup results.
-                                                if (!(isSuperFieldFilter) || fi.op != FilterOperator.list || fi.items.Count <= 1)
+                                                if (!(isSuperFieldFilter) || fi.op != FilterOperator.In || fi.items.Count <= 1)
                                                 {
                                                     if (lookup.Execute(queryMainDetails.userSession.ID, iCloned, linkIndex, out iLookup))
                                                     {
@@ -631,7 +631,7 @@ namespace galrarix.Query
                                                                 {
                                                                     fiChanged = true;
                                                                     //  DynamicColumn is sorted in descending order
-                                                                    fi.op = FilterOperator.list;
+                                                                    fi.op = FilterOperator.In;
                                                                     fi.items.Clear();
 
                                                                     for (int row = results.row.items.Count - 1; row >= 0; row--)
@@ -657,7 +657,7 @@ namespace galrarix.Query
                                                                     {
                                                                         for (int i = 0; i < results.row.items.Count; i++)
                                                                         {
-                                                                            if (fi._dataType == galrarix.Schema.Field.CalDataType.calendar)
+                                                                            if (fi._dataType == galrarix.Schema.Field.CalDataType.DateTime)
                                                                             {
                                                                                 if (filterV.value.Length == "2012/10".Length)
                                                                                 {
@@ -682,7 +682,7 @@ namespace galrarix.Query
 
                                                                     if (itemsMatches == fi.items.Count)
                                                                     {
-                                                                        fi.op = FilterOperator.list;
+                                                                        fi.op = FilterOperator.In;
                                                                         fiChanged = true;
                                                                     }
                                                                 }
@@ -694,7 +694,7 @@ namespace galrarix.Query
                                                             // in which case its list is kept.
                                                             if (fiChanged == false && (!(saveCodePath.Equals(o.attributes.filterLink))))
                                                             {
-                                                                fi.op = FilterOperator.list;
+                                                                fi.op = FilterOperator.In;
                                                                 fi.items.Clear();
 
                                                                 foreach (galrarix.Query.Data.RowItem r in results.row.items)
@@ -787,7 +787,7 @@ namespace galrarix.Query
                                                             // Later values get a clone that carries its own
                                                             // dynamic index, group and value.
                                                             subOutput = o.Clone(true);
-                                                            if (subOutput.function == OutputFunction.dynamics)
+                                                            if (subOutput.function == OutputFunction.None)
                                                             {
                                                                 try
                                                                 {
@@ -886,7 +886,7 @@ namespace galrarix.Query
                                                         //EXAMPLE:    IL(Total) sum(Invoice)))), L%))
                                                         try
                                                         {
-                                                            if (o.function == OutputFunction.dynamics)
+                                                            if (o.function == OutputFunction.None)
                                                             {
                                                                 bool isParentColumn = false;
 
@@ -1056,7 +1056,7 @@ namespace galrarix.Query
                 }
 
                 //  EXCLUDE ORV SUPERFIELD VALUES - SUPERFILED VALUE RESTRICIONS SHOULD NOT BE APPLY TO ORVS
-                if ((galrarix.App.ID == galrarix.App.AppID.ORV_Search))
+                if ((galrarix.App.ID == galrarix.App.AppID.Explorer))
                 {
                     return;
                 }

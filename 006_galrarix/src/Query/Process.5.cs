@@ -126,7 +126,7 @@ namespace galrarix.Query
 
                 ValidateOptions validOptions = new ValidateOptions();
                 validOptions.setDynamicOutputs = true;
-                validOptions.details = ValidDetails.Links;
+                validOptions.details = ValidDetails.None;
                 validOptions.level = ValidLevel.All;
 
                 writebackMode = false;
@@ -148,7 +148,7 @@ namespace galrarix.Query
                         bool lsClosed = false;
                         for (int i = queryItem.filter.items.Count - 1; i >= 0; i--)
                         {
-                            if (queryItem.filter.items[i].op == FilterOperator.StartsWith)
+                            if (queryItem.filter.items[i].op == FilterOperator.IsLike)
                             {
                                 lookupValue = FormatObject(queryItem.filter.items[i].items[0].value);
                                 queryItem.filter.items[i].attributes.ignorCase = true;
@@ -173,7 +173,7 @@ namespace galrarix.Query
                             {
                                 if (!outputItem.codePath.Equals(lookupCodePath))
                                 {
-                                    if (galrarix.Query.Library.Output.GetDataTypeBase(outputItem) != galrarix.Schema.Field.CalDataTypeBase.String && galrarix.Query.Library.Output.GetDataTypeBase(outputItem) != galrarix.Schema.Field.CalDataTypeBase.Header)
+                                    if (galrarix.Query.Library.Output.GetDataTypeBase(outputItem) != galrarix.Schema.Field.CalDataTypeBase.String && galrarix.Query.Library.Output.GetDataTypeBase(outputItem) != galrarix.Schema.Field.CalDataTypeBase.String)
                                     {
                                         continue;
                                     }
@@ -181,7 +181,7 @@ namespace galrarix.Query
                                     if (queryItem.productCode.Equals("System") && queryItem.tableCode.Equals("Publisher") && outputItem.codePath.Equals("/Stats")) continue;
 
 
-                                    nsfilterItem = new Command.FilterItem(outputItem.codePath, FilterOperator.StartsWith, lookupValue);
+                                    nsfilterItem = new Command.FilterItem(outputItem.codePath, FilterOperator.IsLike, lookupValue);
                                     nsfilterItem.details = outputItem.details;
                                     if (galrarix.Query.Library.Filter.GetOperatorsAllowed(nsfilterItem))
                                     {
@@ -281,7 +281,7 @@ namespace galrarix.Query
                     return this._LookupExecute(queryItem, details.userSession.ID, ref dataResults);
                 }
 
-                if (details.product.licence != null && details.product.licence.isLimited && !_userSync && App.ID != App.AppID.WINSE)
+                if (details.product.licence != null && details.product.licence.isLimited && !_userSync && App.ID != App.AppID.Cache)
                 {
                     if (!details.product.IsSystem() || details.product.IsSystemTableLimited(queryItem.tableCode))
                     {
@@ -290,7 +290,7 @@ namespace galrarix.Query
                         queryItem.status.constraint = Status.Constraint.ProductLicense;
                         switch (queryItem.mode)
                         {
-                            case QueryMode.Report:
+                            case QueryMode.Detail:
                             case QueryMode.Summary:
                                 queryItem.filter.topPercent = false;
                                 if (queryItem.filter.top == 0 || queryItem.filter.top >= 99)
@@ -376,7 +376,7 @@ namespace galrarix.Query
                 }
 
 
-                if (details.connDetails.platform == galrarix.Connection.Platform.PassThrough)
+                if (details.connDetails.platform == galrarix.Connection.Platform.QueryPassThrough)
                 {
 
                     Item itemPassThrough = queryItem.Clone();
@@ -424,7 +424,7 @@ namespace galrarix.Query
                                 }
                                 else
                                 {
-                                    queryItem.status = new galrarix.Query.Status.Item(Status.Category.SystemCommand, "", "Invalid Product Connection Switch value '" + conSwValue + "'", this.GetType().FullName + "." + System.Reflection.MethodInfo.GetCurrentMethod().Name);
+                                    queryItem.status = new galrarix.Query.Status.Item(Status.Category.Error, "", "Invalid Product Connection Switch value '" + conSwValue + "'", this.GetType().FullName + "." + System.Reflection.MethodInfo.GetCurrentMethod().Name);
                                     _core.stats.QueryStatsSet(true, 0, 0, 1);
                                     return false;
                                 }
@@ -494,7 +494,7 @@ namespace galrarix.Query
                 {
                     try
                     {
-                        if (builder._platform == galrarix.Connection.Platform.MSSQLServer)
+                        if (builder._platform == galrarix.Connection.Platform.MsSQL)
                         {
                             cmd = "SET TRANSACTION ISOLATION LEVEL READ UNCOMMITTED\r\n" + cmd + "\r\nSET TRANSACTION ISOLATION LEVEL READ COMMITTED\r\n";
                             details.sqlStatement.command = cmd;
@@ -521,7 +521,7 @@ namespace galrarix.Query
                     }
                 } else if (details.querySuppress)
                 {
-                    if(queryItem.mode == QueryMode.Pivot || queryItem.mode == QueryMode.Matrix) //don't use lookup which uses the old format
+                    if(queryItem.mode == QueryMode.Aggregation || queryItem.mode == QueryMode.Aggregation) //don't use lookup which uses the old format
                     {
                         if(queryItem.output.items.Count <= 2) // only Code,Caption or just Code ....
                         {
@@ -574,7 +574,7 @@ namespace galrarix.Query
 
                     if (details.dataResults == null)
                     { // if the rawQuery function is used the dataresults can hold override results rather thna using an event
-                        if (queryItem.status.category != Status.Category.None)
+                        if (queryItem.status.category != Status.Category.OK)
                         {
                             _core.stats.QueryStatsSet(true, 0, 0, 1);
                             return false; // error on filters events./resolvers are fatal
@@ -589,7 +589,7 @@ namespace galrarix.Query
 
                         if (dataResults.row.items != null && dataResults.row.items.Count >= 1 && dataResults.row.items[0].cell != null && dataResults.row.items[0].cell.Count != queryItem.output.items.Count)
                         {
-                            queryItem.status = new galrarix.Query.Status.Item(Status.Category.SystemCommand, "", "The table pre-process custom row set cell count does not match the query object output array count " + dataResults.row.items[0].cell.Count.ToString(), this.GetType().FullName + "." + System.Reflection.MethodInfo.GetCurrentMethod().Name);
+                            queryItem.status = new galrarix.Query.Status.Item(Status.Category.Error, "", "The table pre-process custom row set cell count does not match the query object output array count " + dataResults.row.items[0].cell.Count.ToString(), this.GetType().FullName + "." + System.Reflection.MethodInfo.GetCurrentMethod().Name);
                             _core.stats.QueryStatsSet(true, 0, 0, 1);
                             return false; // errror if counts don't match
                         }
@@ -621,7 +621,7 @@ namespace galrarix.Query
                         }
                         else
                         {
-                            queryItem.status = new galrarix.Query.Status.Item(Status.Category.SystemError, "", "Could not create connection to Product Code '" + details.productConnnectionRedirectTo + "' as this code is invalid or not installed", this.GetType().FullName + "." + System.Reflection.MethodInfo.GetCurrentMethod().Name);
+                            queryItem.status = new galrarix.Query.Status.Item(Status.Category.Error, "", "Could not create connection to Product Code '" + details.productConnnectionRedirectTo + "' as this code is invalid or not installed", this.GetType().FullName + "." + System.Reflection.MethodInfo.GetCurrentMethod().Name);
                             _core.stats.QueryStatsSet(true, 0, 0, 1);
                             return false;
                         }
@@ -669,7 +669,7 @@ namespace galrarix.Query
 
                     try
                     {
-                        if (!systemResult && queryItem.status.category != Status.Category.None)
+                        if (!systemResult && queryItem.status.category != Status.Category.OK)
                         {
                             if (dataResults == null || dataResults.row == null)
                                 return systemResult;
@@ -685,18 +685,18 @@ namespace galrarix.Query
                     // CELL WRITEBACK OPTION HINT
                     if (queryItem.options.hints.Contains("<CellWriteback>"))
                     {
-                        if (queryItem.mode == QueryMode.Pivot || queryItem.mode == QueryMode.Matrix)
+                        if (queryItem.mode == QueryMode.Aggregation || queryItem.mode == QueryMode.Aggregation)
                         {
                             if (!details.table.comment.Contains("<WritebackCellAllow>"))
                             {
-                                queryItem.status = new galrarix.Query.Status.Item(Status.Category.Informational, "", "Cell Writeback is not allowed on this Table.\r\n" + details.table.description.getText(), "");
+                                queryItem.status = new galrarix.Query.Status.Item(Status.Category.OK, "", "Cell Writeback is not allowed on this Table.\r\n" + details.table.description.getText(), "");
                                 return false;
                             }
 
                             //use count not just first item
                             if (queryItem.output.items.Count > 1)
                             {
-                                queryItem.status = new galrarix.Query.Status.Item(Status.Category.Validation, "", "Cell Writeback can only be done on one output not many.", "");
+                                queryItem.status = new galrarix.Query.Status.Item(Status.Category.InvalidFilterValue, "", "Cell Writeback can only be done on one output not many.", "");
                                 return false;
                             }
 
@@ -706,18 +706,18 @@ namespace galrarix.Query
                                 outputField = (queryItem.output.items[0].details as ItemDetails).field;
                                 if (!outputField.behaviour.allowWriteBack)
                                 {
-                                    queryItem.status = new galrarix.Query.Status.Item(Status.Category.Validation, "", "Cell Writeback is not allowed on this Field", "");
+                                    queryItem.status = new galrarix.Query.Status.Item(Status.Category.InvalidFilterValue, "", "Cell Writeback is not allowed on this Field", "");
                                     return false;
                                 }
-                                if (outputField.dataTypeBase == galrarix.Schema.Field.CalDataTypeBase.Image)
+                                if (outputField.dataTypeBase == galrarix.Schema.Field.CalDataTypeBase.Binary)
                                 {
-                                    queryItem.output.items[0].function = Query.Command.OutputFunction.Group;
-                                    queryItem.output.items[0].attributes.SetCalFunction(OutputCalcFunc.MAX);
+                                    queryItem.output.items[0].function = Query.Command.OutputFunction.None;
+                                    queryItem.output.items[0].attributes.SetCalFunction(OutputCalcFunc.None);
                                 }
                             }
                             else
                             {
-                                queryItem.status = new galrarix.Query.Status.Item(Status.Category.Validation, "", "Cell Writeback can only work on real fields not Expressions etc.", "");
+                                queryItem.status = new galrarix.Query.Status.Item(Status.Category.InvalidFilterValue, "", "Cell Writeback can only work on real fields not Expressions etc.", "");
                                 return false;
                             }
 
@@ -730,7 +730,7 @@ namespace galrarix.Query
                             WritebackValue = WritebackValue.Trim();
 
                             string originalSelect = details.sqlStatement.select.Replace("SELECT\r\n", "").Trim();
-                            if (queryItem.mode == QueryMode.Pivot)
+                            if (queryItem.mode == QueryMode.Aggregation)
                             {
                                 originalSelect = originalSelect.Trim();
                                 int antiInfinite = originalSelect.Length;
@@ -780,10 +780,10 @@ namespace galrarix.Query
 
                             string updateQuery = "set " + originalSelect.Replace("J001.", "") + " = ";
 
-                            if (outputField.dataTypeBase != galrarix.Schema.Field.CalDataTypeBase.String && outputField.dataTypeBase != galrarix.Schema.Field.CalDataTypeBase.Image
+                            if (outputField.dataTypeBase != galrarix.Schema.Field.CalDataTypeBase.String && outputField.dataTypeBase != galrarix.Schema.Field.CalDataTypeBase.Binary
                                 && !decimal.TryParse(WritebackValue.Replace(",", ".").TrimStart('*', '=', 'F', 'f', '+', '-').Trim(), NumberStyles.Number, CultureInfo.InvariantCulture, out decimal writebackNumber))
                             {
-                                queryItem.status = new galrarix.Query.Status.Item(Status.Category.Validation, "", "Invalid Cell Writeback value format. For constants use =1234.56 To increment use F+100 or F-100 and to multiple the existing value use *0.2 For a weighted value adjustment enter just a number e.g. 1200", "");
+                                queryItem.status = new galrarix.Query.Status.Item(Status.Category.InvalidFilterValue, "", "Invalid Cell Writeback value format. For constants use =1234.56 To increment use F+100 or F-100 and to multiple the existing value use *0.2 For a weighted value adjustment enter just a number e.g. 1200", "");
                                 return false;
                             }
 
@@ -792,7 +792,7 @@ namespace galrarix.Query
                             {
                                 updateQuery += galrarix.Library.Data.QuoteProtect(WritebackValue, "'");
                             }
-                            else if (outputField.dataTypeBase == galrarix.Schema.Field.CalDataTypeBase.Image)
+                            else if (outputField.dataTypeBase == galrarix.Schema.Field.CalDataTypeBase.Binary)
                             {
                                 updateQuery += galrarix.Library.Data.QuoteProtect(WritebackValue, "'");
                             }
@@ -820,7 +820,7 @@ namespace galrarix.Query
                             {
                                 if ("abcdefghijklmnopqrstuvwxyz#!@$%^&()".Contains(Strings.MidZ(WritebackValue.Trim(), 0, 1).ToLower()))
                                 {
-                                    queryItem.status = new galrarix.Query.Status.Item(Status.Category.Validation, "", "Invalid Cell Writeback value format. For constants use =1234.56 To increment use F+100 or F-100 and to multiple the existing value use *0.2 For a weighted value adjustment enter just a number e.g. 1200", "");
+                                    queryItem.status = new galrarix.Query.Status.Item(Status.Category.InvalidFilterValue, "", "Invalid Cell Writeback value format. For constants use =1234.56 To increment use F+100 or F-100 and to multiple the existing value use *0.2 For a weighted value adjustment enter just a number e.g. 1200", "");
                                     return false;
                                 }
 
@@ -897,7 +897,7 @@ namespace galrarix.Query
                                     }
                                     else
                                     {
-                                        if (builder._platform == galrarix.Connection.Platform.MSSQLServer)
+                                        if (builder._platform == galrarix.Connection.Platform.MsSQL)
                                         {
                                             SqlBlock = "cast( " + SqlBlock + " as nvarchar(max)) COLLATE database_default ";
                                         }
@@ -1032,7 +1032,7 @@ namespace galrarix.Query
                             }
                             else
                             { //ignore errors in the graceful mode - if they are records load them further up the chain
-                                if (queryItem.status.category == Status.Category.None && dataResultsUnion != null && dataResultsUnion.row != null)
+                                if (queryItem.status.category == Status.Category.OK && dataResultsUnion != null && dataResultsUnion.row != null)
                                 {
                                     _UnionQueriesMergeData(details, details.dataResults.row, dataResultsUnion.row, last, grandTotal);
                                 }
@@ -1155,7 +1155,7 @@ namespace galrarix.Query
 
                         innerMessage = innerMessage + "\r\n" + strErr + "\r\n\r\n" + GroomCrLfDuplications(cmd);
 
-                        queryItem.status = new galrarix.Query.Status.Item(Status.Category.SystemError, "", innerMessage, this.GetType().FullName + "." + System.Reflection.MethodInfo.GetCurrentMethod().Name);
+                        queryItem.status = new galrarix.Query.Status.Item(Status.Category.Error, "", innerMessage, this.GetType().FullName + "." + System.Reflection.MethodInfo.GetCurrentMethod().Name);
                         if (details != null && details.sqlStatement != null)
                             galrarix.Access.DataReaderClose(details.sqlStatement.conn, details.sqlStatement.dr);
 

@@ -24,7 +24,7 @@ namespace galrarix.Query
 
             // The status is overwritten on purpose. Without this the caller would still see the
             // handler's error even though true is returned.
-            queryItem.status.category = galrarix.Query.Status.Category.success;
+            queryItem.status.category = galrarix.Query.Status.Category.OK;
             queryItem.status.message = "";
 
             // Columns are only built when the handler produced none. This way a handler that
@@ -867,13 +867,13 @@ namespace galrarix.Query
                 // functions.
                 for (int i = 0; i < 20; i++)
                 {
-                    functions.Add(Command.OutputFunction.unknown);
+                    functions.Add(Command.OutputFunction.None);
                 }
                 int iCount = -1;
                 foreach (galrarix.Query.Command.OutputItem outputItem in queryItem.output.items)
                 {
                     ++iCount;
-                    if (outputItem.attributes.GetCalFunction() == Command.OutputCalcFunc.none)
+                    if (outputItem.attributes.GetCalFunction() == Command.OutputCalcFunc.None)
                     {
                         // Only plain outputs on the first non-empty code path are considered.
                         // Calculated outputs and outputs on other paths are ignored.
@@ -882,19 +882,19 @@ namespace galrarix.Query
                             if (outputItem.codePath.Length > 0)
                             {
                                 qoPath = outputItem.codePath;
-                                if (functions[0] == Command.OutputFunction.unknown)
+                                if (functions[0] == Command.OutputFunction.None)
                                 {
                                     functions[0] = outputItem.function;
                                     // An output on the lookup path with no function defaults to
                                     // the code, so a bare field yields a Code column.
-                                    if (functions[0] == Command.OutputFunction.unknown)
-                                        functions[0] = Command.OutputFunction.rcode;
+                                    if (functions[0] == Command.OutputFunction.None)
+                                        functions[0] = Command.OutputFunction.LookupCode;
                                 }
-                                else if (iCount > 0 && functions[1] == Command.OutputFunction.unknown)
+                                else if (iCount > 0 && functions[1] == Command.OutputFunction.None)
                                 {
                                     functions[1] = outputItem.function;
-                                    if (functions[1] == Command.OutputFunction.unknown)
-                                        functions[1] = Command.OutputFunction.rcode;
+                                    if (functions[1] == Command.OutputFunction.None)
+                                        functions[1] = Command.OutputFunction.LookupCode;
                                 }
                                 else if (iCount > 0 && iCount < functions.Count)
                                 {
@@ -905,7 +905,7 @@ namespace galrarix.Query
                     }
                 }
 
-                if (functions[0] == Command.OutputFunction.unknown) functions[0] = Command.OutputFunction.rcode;
+                if (functions[0] == Command.OutputFunction.None) functions[0] = Command.OutputFunction.LookupCode;
                 iCount = -1;
                 // When several filters target the lookup path, the last one wins. -1 means none
                 // matched.
@@ -937,23 +937,23 @@ namespace galrarix.Query
                 dataResults.row = new Data.RowList();
                 dataResults.column = new Data.ColumnList();
                 dataResults.debug = results.debug;
-                galrarix.Query.Data.ColumnItem aColumnCode = new Data.ColumnItem("Lookup", "Code", Schema.Field.CalDataType.cal, Schema.Field.CalDataTypeBase.text, "code");
-                galrarix.Query.Data.ColumnItem aColumnDesc = new Data.ColumnItem("Lookup", "Description", Schema.Field.CalDataType.cal, Schema.Field.CalDataTypeBase.text, "description");
+                galrarix.Query.Data.ColumnItem aColumnCode = new Data.ColumnItem("Lookup", "Code", Schema.Field.CalDataType.String, Schema.Field.CalDataTypeBase.String, "code");
+                galrarix.Query.Data.ColumnItem aColumnDesc = new Data.ColumnItem("Lookup", "Description", Schema.Field.CalDataType.String, Schema.Field.CalDataTypeBase.String, "description");
                 // Slots 0 and 1 are checked independently, so code+desc, desc+code, code only or
                 // the same column twice are all possible. Column order follows slot order.
-                if (functions[0] == Command.OutputFunction.rcode)
+                if (functions[0] == Command.OutputFunction.LookupCode)
                 {
                     dataResults.column.items.Add(aColumnCode);
                 }
-                if (functions[0] == Command.OutputFunction.rdesc)
+                if (functions[0] == Command.OutputFunction.LookupDesc)
                 {
                     dataResults.column.items.Add(aColumnDesc);
                 }
-                if (functions[1] == Command.OutputFunction.rcode)
+                if (functions[1] == Command.OutputFunction.LookupCode)
                 {
                     dataResults.column.items.Add(aColumnCode);
                 }
-                if (functions[1] == Command.OutputFunction.rdesc)
+                if (functions[1] == Command.OutputFunction.LookupDesc)
                 {
                     dataResults.column.items.Add(aColumnDesc);
                 }
@@ -962,11 +962,11 @@ namespace galrarix.Query
                 {
                     galrarix.Query.Data.RowItem aRowItem = new Data.RowItem();
                     int offset = 0;
-                    if (functions[0] == Command.OutputFunction.rcode)
+                    if (functions[0] == Command.OutputFunction.LookupCode)
                     {
                         aRowItem.cell.Add(rowItem.cell[0]);
                     }
-                    if (functions[0] == Command.OutputFunction.rdesc)
+                    if (functions[0] == Command.OutputFunction.LookupDesc)
                     {
                         // A row with only one cell serves as both code and description. With two
                         // or more cells the description is cell 1, and extras then start after it.
@@ -978,11 +978,11 @@ namespace galrarix.Query
                             offset = 1;
                         }
                     }
-                    if (functions[1] == Command.OutputFunction.rcode)
+                    if (functions[1] == Command.OutputFunction.LookupCode)
                     {
                         aRowItem.cell.Add(rowItem.cell[0]);
                     }
-                    if (functions[1] == Command.OutputFunction.rdesc)
+                    if (functions[1] == Command.OutputFunction.LookupDesc)
                     {
                         if (rowItem.cell.Count < 2)
                             aRowItem.cell.Add(rowItem.cell[0]);
@@ -995,7 +995,7 @@ namespace galrarix.Query
                     // Extra cells are copied from offset+1 up to the output count or 20 cells in
                     // total. Headers are taken from the first row only, which assumes every row
                     // has the same shape.
-                    if (functions[2] != Command.OutputFunction.unknown)
+                    if (functions[2] != Command.OutputFunction.None)
                     {
                         try
                         {
@@ -1020,7 +1020,7 @@ namespace galrarix.Query
             }
             catch (Exception ex)
             {
-                queryItem.status = new Query.Status.Item(Query.Status.Category.error, "", ex.Message, this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name);
+                queryItem.status = new Query.Status.Item(Query.Status.Category.Error, "", ex.Message, this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name);
                 return false;
             }
         }

@@ -219,7 +219,7 @@ namespace galrarix.Query
                             {
                                 // In the prisalin app a null cell stays null, but its format
                                 // caption is still recorded in cat below.
-                                if (galrarix.App.ID != galrarix.App.AppID.prisalin)
+                                if (galrarix.App.ID != galrarix.App.AppID.Cache)
                                 {
                                     item.value = queryItemSysDescription;
                                 }
@@ -269,7 +269,7 @@ namespace galrarix.Query
                             foreach (Command.OutputItem item in parentQueryItem.output.items)
                             {
                                 ii++;
-                                if (item.function == galrarix.Query.Command.OutputFunction.Row_Expression)
+                                if (item.function == galrarix.Query.Command.OutputFunction.Expression)
                                 {
                                     if (item.expression.ContainsPhrase("includetotalrows") && !item.expression.ContainsPhrase("weightedaverage"))
                                     {
@@ -315,14 +315,14 @@ namespace galrarix.Query
                 // A failure with no status carries on, and ds may then be null.
                 if (!data.process.Execute(userSessionID, data.queryItem, data.preloadResults, out ds))
                 {
-                    if (data.queryItem.status != null && data.queryItem.status.category != Category.none)
+                    if (data.queryItem.status != null && data.queryItem.status.category != Status.Category.OK)
                     {
                         if (parentQueryItem.status == null)
                         {
                             parentQueryItem.status = new Status.Item();
                         }
                         parentQueryItem.status = data.queryItem.status;
-                        if (parentQueryItem.status.category == Category.none)
+                        if (parentQueryItem.status.category == Status.Category.OK)
                         {
                             parentQueryItem.status.category = Category.warning;
                         }
@@ -375,7 +375,7 @@ namespace galrarix.Query
             }
             catch (Exception ex)
             {
-                parentQueryItem.status = new Status.Item(Category.error, "", "Query Union:" + queryItemCode + "\r\n" + ex.Message, this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
+                parentQueryItem.status = new Status.Item(Status.Category.Error, "", "Query Union:" + queryItemCode + "\r\n" + ex.Message, this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
                 return false;
             }
         }
@@ -424,7 +424,7 @@ namespace galrarix.Query
             }
             catch (Exception ex)
             {
-                queryItem.status = new Status.Item(Status.Category.error, "", ex.Message, this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
+                queryItem.status = new Status.Item(Status.Category.Error, "", ex.Message, this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
                 rowItem = null;
                 Access.DataReaderClose(details.sqlStatement.conn, details.sqlStatement.dr);
                 try
@@ -614,7 +614,7 @@ namespace galrarix.Query
                     bool endOfReport = false;
                     for (int i = 0; i < queryItem.output.items.Count; i++)
                     {
-                        if (queryItem.output.items[i].function == Command.OutputFunction.Row_Expression && queryItem.output.items[i].expression != null)
+                        if (queryItem.output.items[i].function == Command.OutputFunction.Expression && queryItem.output.items[i].expression != null)
                         {
                             if (queryItem.output.items[i].expression.ContainsPhrase("endofreport"))
                             {
@@ -701,7 +701,7 @@ namespace galrarix.Query
                     details.expressionPostProcessActive = false;
                     for (int i = 0; i < queryItem.output.items.Count; i++)
                     {
-                        if (queryItem.output.items[i].function == Command.OutputFunction.Row_Expression && queryItem.output.items[i].expression != null)
+                        if (queryItem.output.items[i].function == Command.OutputFunction.Expression && queryItem.output.items[i].expression != null)
                         {
                             bool execute = false;
                             if (queryItem.output.items[i].expression.ContainsPhraseTopic("report", "emailreport(", "[attachreport:true]"))
@@ -799,16 +799,16 @@ namespace galrarix.Query
                 // and the serialized query to the message.
                 if (ex.Message.Contains("Sub Query Error"))
                 {
-                    queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.softerror, "", ex.Message, "");
+                    queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error, "", ex.Message, "");
                 }
                 else if (ex.Message.Contains(" quota "))
                 {
-                    queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.softerror, "", ex.Message, "");
+                    queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error, "", ex.Message, "");
                 }
                 else
                 {
                     extendedMessages = "ReadRowsBlockGet\r\n" + ex.Message + "\r\n\r\n" + details.sqlStatement.command + "\r\n\r\n" + queryItem.SerializeStringWrite() + "\r\n";
-                    queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.error, "", extendedMessages, this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
+                    queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error, "", extendedMessages, this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
                 }
 
                 Access.DataReaderClose(details.sqlStatement.conn, details.sqlStatement.dr);
@@ -884,7 +884,7 @@ namespace galrarix.Query
                 {
                     for (int i = 0; i < queryItem.output.items.Count; i++)
                     {
-                        if (queryItem.output.items[i].function == Command.OutputFunction.Row_Expression && queryItem.output.items[i].expression != null && queryItem.output.items[i].expression.ContainsPhrase("rowskipallbutlast("))
+                        if (queryItem.output.items[i].function == Command.OutputFunction.Expression && queryItem.output.items[i].expression != null && queryItem.output.items[i].expression.ContainsPhrase("rowskipallbutlast("))
                         {
                             rowList.Add(_evalSharedObjects.PreviousRow);
                             break;
@@ -941,7 +941,7 @@ namespace galrarix.Query
                     details.expressionPostProcessActive = false;
                     for (int i = 0; i < queryItem.output.items.Count; i++)
                     {
-                        if (queryItem.output.items[i].function == Command.OutputFunction.Row_Expression && queryItem.output.items[i].expression != null)
+                        if (queryItem.output.items[i].function == Command.OutputFunction.Expression && queryItem.output.items[i].expression != null)
                         {
                             bool execute = false;
                             bool runAgainForCell = false;
@@ -1029,7 +1029,7 @@ namespace galrarix.Query
             }
             catch (Exception ex)
             {
-                queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.error, "", ex.Message + "\r\n\r\n" + details.sqlStatement.command, this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
+                queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error, "", ex.Message + "\r\n\r\n" + details.sqlStatement.command, this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
                 Access.DataReaderClose(details.sqlStatement.conn, details.sqlStatement.dr);
                 try
                 {

@@ -206,7 +206,7 @@ private void _ReadRowsOptions(Query.Command.Item queryItem, MainDetails queryMai
 
 
             }
-            else if (App.ID == App.AppID.MDOLAPOFFLINE || App.ID == App.AppID.MDOLAPINTEGRATOR || App.ID == App.AppID.MDOLAPINTERACT || App.ID == App.AppID.MDOLAPWEB)
+            else if (App.ID == App.AppID.Excel || App.ID == App.AppID.Excel || App.ID == App.AppID.Excel || App.ID == App.AppID.Excel)
             {
                 queryMainDetails.rowTotals.rowItem.cat += "_format:fweight[0,0]=bold";
             }
@@ -624,7 +624,7 @@ private void _ReadRowsOptions(Query.Command.Item queryItem, MainDetails queryMai
                                     queryItem.output.CustomTotalRowFormattingCatMetaSet(level, ref newRowToal.rowItem.cat);
 
                                 }
-                                else if (App.ID == App.AppID.MDOLAPOFFLINE || App.ID == App.AppID.MDOLAPINTEGRATOR || App.ID == App.AppID.MDOLAPINTERACT || App.ID == App.AppID.MDOLAPWEB)
+                                else if (App.ID == App.AppID.Excel || App.ID == App.AppID.Excel || App.ID == App.AppID.Excel || App.ID == App.AppID.Excel)
                                 {
                                     newRowToal.rowItem.cat += "_format:fcolor[0,0]=black|fweight[0,0]=bold|bcolor[0,0]=" + colorLevel;
                                 }

@@ -143,7 +143,7 @@ namespace galrarix.Query
 						}
 
 						//row category - output item 
-						Command.OutputItem _newOutputItem = new Command.OutputItem("_rowCat", Command.OutputFunction.Output, 0, "", "Row Category");
+						Command.OutputItem _newOutputItem = new Command.OutputItem("_rowCat", Command.OutputFunction.None, 0, "", "Row Category");
 						_newOutputItem.name = "_rowCat";
 
 						_newOutputItem.expression = new Command.Expression();
@@ -317,12 +317,12 @@ namespace galrarix.Query
 				//check the row logic and other row handling options
 				if (_reportRows != null)
 				{
-					if (queryItem.output.items[i].function == Command.OutputFunction.ReportRows)
+					if (queryItem.output.items[i].function == Command.OutputFunction.None)
 					{
 						//this is a row logic item expression record - do not execute this - just set the bool that it exists
 						_noExpression = true;
 					}
-					else if (queryItem.output.items[i].function == Command.OutputFunction.Output)
+					else if (queryItem.output.items[i].function == Command.OutputFunction.None)
 					{
 						if (subQueryFilterMode)
 						{
@@ -348,7 +348,7 @@ namespace galrarix.Query
 							//this is a row logic item expression record - do not execute this - just set the bool that it exists
 							_noExpression = true;
 						}
-                        else if (queryItem.output.items[i].dataType == Schema.Field.CalDataType.Int || queryItem.output.items[i].dataType == Schema.Field.CalDataType.Decimal || queryItem.output.items[i].dataType == Schema.Field.CalDataType.Double || queryItem.output.items[i].dataType == Schema.Field.CalDataType.Currency)
+                        else if (queryItem.output.items[i].dataType == Schema.Field.CalDataType.Integer || queryItem.output.items[i].dataType == Schema.Field.CalDataType.Decimal || queryItem.output.items[i].dataType == Schema.Field.CalDataType.Decimal || queryItem.output.items[i].dataType == Schema.Field.CalDataType.Currency)
                         {
                             //when we have columns from the parent query itself we push into the sub query
                             try
@@ -379,12 +379,12 @@ namespace galrarix.Query
                                         // as fed from an earlier column.
                                         for (int ii = 0; ii < i; ii++)
                                         {
-                                            if (queryItem.output.items[ii].function != Command.OutputFunction.ReportRows)
+                                            if (queryItem.output.items[ii].function != Command.OutputFunction.None)
                                             {
                                                 if (_compareResolve.Contains("{%" + queryItem.output.items[ii].name + "}"))
                                                 {
                                                     //we only handle numbers - no string concatination
-                                                    if (Query.Library.Output.GetDataTypeBase(queryItem.output.items[ii]) != Schema.Field.CalDataTypeBase.Text)
+                                                    if (Query.Library.Output.GetDataTypeBase(queryItem.output.items[ii]) != Schema.Field.CalDataTypeBase.String)
                                                     {
                                                         _noExpression = true;
                                                         queryItem.output.items[i].tag = true;
@@ -432,7 +432,7 @@ namespace galrarix.Query
 							else
 							{
 								//just get the expression for an output item
-								if (queryItem.output.items[i].function == Command.OutputFunction.Output)
+								if (queryItem.output.items[i].function == Command.OutputFunction.None)
 								{
 									//get the expression into the evel execution pipeline
 									_evalExpression = queryItem.output.items[i].expression;
@@ -447,7 +447,7 @@ namespace galrarix.Query
 					}
 					catch { }
 				}
-                else if (queryItem.output.items[i].function == Command.OutputFunction.Output)
+                else if (queryItem.output.items[i].function == Command.OutputFunction.None)
                 {
 					if (subQueryFilterMode)
 					{
@@ -494,8 +494,8 @@ namespace galrarix.Query
 							//resolve the relevant object
 							switch (queryItem.output.items[i].dataType)
 							{
-								case galrarix.Schema.Field.CalDataType.Text:
-								case galrarix.Schema.Field.CalDataType.TextMulti:
+								case galrarix.Schema.Field.CalDataType.String:
+								case galrarix.Schema.Field.CalDataType.String:
 									{
 										// Null and DBNull become null in every type branch before
 										// any conversion is tried, so the conversion helpers are
@@ -540,7 +540,7 @@ namespace galrarix.Query
 										}
 									}
 									break;
-								case galrarix.Schema.Field.CalDataType.Int:
+								case galrarix.Schema.Field.CalDataType.Integer:
 									{
 										if (null == value || value is System.DBNull)
 										{
@@ -599,7 +599,7 @@ namespace galrarix.Query
 										}
 									}
 									break;
-								case galrarix.Schema.Field.CalDataType.Bool:
+								case galrarix.Schema.Field.CalDataType.Boolean:
 									{
 										if (null == value || value is System.DBNull)
 										{
@@ -616,7 +616,7 @@ namespace galrarix.Query
 										}
 									}
 									break;
-								case galrarix.Schema.Field.CalDataType.Double:
+								case galrarix.Schema.Field.CalDataType.Decimal:
 									{
 										if (null == value || value is System.DBNull)
 										{
@@ -682,7 +682,7 @@ namespace galrarix.Query
 										}
 									}
 									break;
-								case galrarix.Schema.Field.CalDataType.Guid:
+								case galrarix.Schema.Field.CalDataType.GUID:
 									{
 										if (null == value || value is System.DBNull)
 										{
@@ -695,11 +695,11 @@ namespace galrarix.Query
                                         }
 									}
 									break;
-								case galrarix.Schema.Field.CalDataType.StemSet:
-								case galrarix.Schema.Field.CalDataType.StemGet:
-								case galrarix.Schema.Field.CalDataType.StemLookupRemoteRecord:
-								case galrarix.Schema.Field.CalDataType.StemLookupRecord:
-								case galrarix.Schema.Field.CalDataType.StemLookupHeirarchyDropDown:
+								case galrarix.Schema.Field.CalDataType.String:
+								case galrarix.Schema.Field.CalDataType.String:
+								case galrarix.Schema.Field.CalDataType.String:
+								case galrarix.Schema.Field.CalDataType.String:
+								case galrarix.Schema.Field.CalDataType.String:
 									{
 										if (null == value || value is System.DBNull)
 										{
@@ -712,11 +712,11 @@ namespace galrarix.Query
 										}
 									}
 									break;
-								case galrarix.Schema.Field.CalDataType.Image:
-								case galrarix.Schema.Field.CalDataType.Attachment:
-								case galrarix.Schema.Field.CalDataType.TextHtml:
-								case galrarix.Schema.Field.CalDataType.TextCss:
-								case galrarix.Schema.Field.CalDataType.TextJavascript:
+								case galrarix.Schema.Field.CalDataType.BinaryPicture:
+								case galrarix.Schema.Field.CalDataType.BinaryDocument:
+								case galrarix.Schema.Field.CalDataType.HTML:
+								case galrarix.Schema.Field.CalDataType.String:
+								case galrarix.Schema.Field.CalDataType.String:
 									{
 										if (null == value || value is System.DBNull)
 										{
@@ -1024,7 +1024,7 @@ namespace galrarix.Query
 							if (sourceBuffer.Contains("{_System.Rest.Usid}"))
 							{
 								//handle raptor clustering requests 
-								if (App.ID == App.AppID.Raptor)
+								if (App.ID == App.AppID.Cache)
 								{
 									//check for rest origination scope
 									if (_restUsid != null && _restUsid.Length > 0)

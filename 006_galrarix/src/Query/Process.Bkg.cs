@@ -72,11 +72,11 @@ public partial class Process
                 {
                     return outputItem.attributes.caption.Replace("{_Value}", "");
                 }
-                else if (outputItem.function == OutputFunction.Chart)
+                else if (outputItem.function == OutputFunction.None)
                 {
                     return outputItem.attributes.caption.Replace('\uFEFF'.ToString(), "");
                 }
-                else if (outputItem.function == OutputFunction.HtmlGraph)
+                else if (outputItem.function == OutputFunction.None)
                 {
                     return outputItem.attributes.caption.Replace('\uFEFF'.ToString(), "");
                 }
@@ -85,9 +85,9 @@ public partial class Process
 
         switch (outputItem.function)
         {
-            case OutputFunction.Chart:   // No caption
-            case OutputFunction.Chart2:
-            case OutputFunction.HtmlGraph:
+            case OutputFunction.None:   // No caption
+            case OutputFunction.None:
+            case OutputFunction.None:
                 return "";
         }
 
@@ -167,9 +167,9 @@ public partial class Process
 
         switch (outputItem.function)
         {
-            case OutputFunction.Chart:   // No caption
-            case OutputFunction.Chart2:
-            case OutputFunction.HtmlGraph:
+            case OutputFunction.None:   // No caption
+            case OutputFunction.None:
+            case OutputFunction.None:
                 return "";
         }
 
@@ -217,7 +217,7 @@ public partial class Process
                 ItemDetails itemDetails;
                 // Chart and HtmlGraph items are not treated as field details here, so the unique
                 // and identity checks for totals skip them.
-                if (outputItem.details != null && outputItem.function != OutputFunction.Chart && outputItem.function != OutputFunction.HtmlGraph)
+                if (outputItem.details != null && outputItem.function != OutputFunction.None && outputItem.function != OutputFunction.None)
                 {
                     itemDetails = (ItemDetails) outputItem.details;
                 }
@@ -272,18 +272,18 @@ public partial class Process
                     columnItem.showTotal = Field.OutputShowTotal.Exclude;
                     switch (outputItem.function)
                     {
-                        case OutputFunction.Chart2:
+                        case OutputFunction.None:
                             columnItem.showTotal = Field.OutputShowTotal.Exclude;
                             break;
-                        case OutputFunction.ID:
-                        case OutputFunction.Chart:
+                        case OutputFunction.None:
+                        case OutputFunction.None:
                             // Number columns total by default only in Report mode, or in Editor
                             // mode for Chart but never for ID. The order matters: Currency
                             // excludes, Float averages, unique or identity fields exclude, and
                             // ID-like captions exclude only if Sum is still chosen.
                             if (columnItem.dataTypeBase == Field.CalDataTypeBase.Number &&
-                                ((outputItem.function != OutputFunction.ID && queryItem.mode == QueryMode.Editor) ||
-                                 queryItem.mode == QueryMode.Report))
+                                ((outputItem.function != OutputFunction.None && queryItem.mode == QueryMode.Writeback) ||
+                                 queryItem.mode == QueryMode.Detail))
                             {
                                 columnItem.showTotal = Field.OutputShowTotal.Sum;
                                 if (columnItem.dataType == Field.CalDataType.Currency)
@@ -316,20 +316,20 @@ public partial class Process
                                 }
                             }
                             break;
-                        case OutputFunction.NotSet:
-                        case OutputFunction.Auto:
-                        case OutputFunction.Hide:
-                        case OutputFunction.Description:
+                        case OutputFunction.None:
+                        case OutputFunction.None:
+                        case OutputFunction.None:
+                        case OutputFunction.LookupDesc:
                             columnItem.showTotal = Field.OutputShowTotal.Sum;
                             break;
-                        case OutputFunction.Max:
-                        case OutputFunction.Min:
+                        case OutputFunction.Maximum:
+                        case OutputFunction.Minimum:
                             columnItem.showTotal = Field.OutputShowTotal.Count;
                             break;
-                        case OutputFunction.Deviation:
+                        case OutputFunction.Average:
                             columnItem.showTotal = Field.OutputShowTotal.Exclude;
                             break;
-                        case OutputFunction.UniqueCount:
+                        case OutputFunction.CountDistinct:
                             columnItem.showTotal = Field.OutputShowTotal.Exclude;
                             break;
                         default:
@@ -470,7 +470,7 @@ public partial class Process
         catch (Exception ex)
         {
             queryItem.status = new Status.Item(
-                Status.Category.ErrorTerminate,
+                Status.Category.Error,
                 "",
                 "ReadColumns: " + ex.Message,
                 GetType().FullName + "." + MethodBase.GetCurrentMethod().Name);
@@ -785,7 +785,7 @@ public partial class Process
                                             // still counts as the label cell, so the cat entry
                                             // below is written with the summary header even though
                                             // the cell itself shows nothing.
-                                            if (App.ID != App.AppID.Sync)
+                                            if (App.ID != App.AppID.Service)
                                             {
                                                 cellItem.value = summaryHeader;
                                             }

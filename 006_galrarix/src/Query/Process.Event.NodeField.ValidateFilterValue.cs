@@ -128,7 +128,7 @@ namespace galrarix.Query
 
                 // ************* check on valid LOOKUP CODE **********
 
-                if (filterItemDetails.field.behaviour.filter.validationMethod == FilterValidationMethod.filterValid_lookup)
+                if (filterItemDetails.field.behaviour.filter.validationMethod == FilterValidationMethod.Contains)
                 {
                     // A nullable lookup field accepts "<null>" without checking the code list.
                     if (filterItemDetails.field.sql.isNullable && value.Equals("<null>"))
@@ -188,7 +188,7 @@ namespace galrarix.Query
                                 {
                                     // When saving as, empty entries such as the trailing part of
                                     // "A,B," are skipped instead of rejected.
-                                    if (queryItem.mode == QueryMode.save_as && v.Length == 0)
+                                    if (queryItem.mode == QueryMode.Writeback && v.Length == 0)
                                         continue;
                                     else
                                     {
@@ -233,10 +233,10 @@ namespace galrarix.Query
                 // filters.
                 switch (filterItem.attributes.GetCalFunction())
                 {
-                    case Command.FilterCalcFunc.typeList:
+                    case Command.FilterCalcFunc.None:
                         return true;
 
-                    case Command.FilterCalcFunc.year:
+                    case Command.FilterCalcFunc.DateYear:
                         if (value.StartsWith("<ALL>"))
                         {
                             value = "<ALL>";
@@ -260,7 +260,7 @@ namespace galrarix.Query
                             }
                         }
                         return true;
-                    case Command.FilterCalcFunc.yearQuarter:
+                    case Command.FilterCalcFunc.DateYearQuarter:
                         if (value.StartsWith("<ALL>"))
                         {
                             value = "<ALL>";
@@ -285,7 +285,7 @@ namespace galrarix.Query
                             }
                         }
                         return true;
-                    case Command.FilterCalcFunc.yearMonth:
+                    case Command.FilterCalcFunc.DateYearMonth:
                         if (value.StartsWith("<ALL>"))
                         {
                             value = "<ALL>";
@@ -323,7 +323,7 @@ namespace galrarix.Query
                             }
                         }
                         return true;
-                    case Command.FilterCalcFunc.quarter:
+                    case Command.FilterCalcFunc.DateQuarter:
                         if (value.StartsWith("<ALL>"))
                         {
                             value = "<ALL>";
@@ -345,7 +345,7 @@ namespace galrarix.Query
                             }
                         }
                         return true;
-                    case Command.FilterCalcFunc.month:
+                    case Command.FilterCalcFunc.DateMonth:
                         if (value.StartsWith("<ALL>"))
                         {
                             value = "<ALL>";
@@ -367,9 +367,9 @@ namespace galrarix.Query
                             }
                         }
                         return true;
-                    case Command.FilterCalcFunc.week:
-                    case Command.FilterCalcFunc.weekISO8601:
-                    case Command.FilterCalcFunc.weekOfYear:
+                    case Command.FilterCalcFunc.DateWeek:
+                    case Command.FilterCalcFunc.DateWeek:
+                    case Command.FilterCalcFunc.DateWeek:
                         if (value.StartsWith("<ALL>"))
                         {
                             value = "<ALL>";
@@ -391,7 +391,7 @@ namespace galrarix.Query
                             }
                         }
                         return true;
-                    case Command.FilterCalcFunc.dayOfWeek:
+                    case Command.FilterCalcFunc.DateWeekDay:
                         if (value.StartsWith("<ALL>"))
                         {
                             value = "<ALL>";
@@ -413,7 +413,7 @@ namespace galrarix.Query
                             }
                         }
                         return true;
-                    case Command.FilterCalcFunc.dayOfMonth:
+                    case Command.FilterCalcFunc.DateDay:
                         if (value.StartsWith("<ALL>"))
                         {
                             value = "<ALL>";
@@ -435,7 +435,7 @@ namespace galrarix.Query
                             }
                         }
                         return true;
-                    case Command.FilterCalcFunc.dayOfYear:
+                    case Command.FilterCalcFunc.DateDayOfYear:
                         if (value.StartsWith("<ALL>"))
                         {
                             value = "<ALL>";
@@ -457,9 +457,9 @@ namespace galrarix.Query
                             }
                         }
                         return true;
-                    case Command.FilterCalcFunc.date:
-                    case Command.FilterCalcFunc.priorWorkday:
-                    case Command.FilterCalcFunc.nearestWorkday:
+                    case Command.FilterCalcFunc.DatePart:
+                    case Command.FilterCalcFunc.DateDay:
+                    case Command.FilterCalcFunc.DateDay:
                         if (value.StartsWith("<ALL>"))
                         {
                             value = "<ALL>";
@@ -470,7 +470,7 @@ namespace galrarix.Query
                             {
                                 // For priorWorkday the last argument is true. For date and
                                 // nearestWorkday it is false.
-                                if (!_resolverDates.Calculate(value, false, queryMainDetails.userSession.cultureCode, filterItem.attributes.GetCalFunction() == Command.FilterCalcFunc.priorWorkday))
+                                if (!_resolverDates.Calculate(value, false, queryMainDetails.userSession.cultureCode, filterItem.attributes.GetCalFunction() == Command.FilterCalcFunc.DateDay))
                                 {
                                     errorMessage = _resolverDates.errorMessage;
                                     return false;
@@ -483,8 +483,8 @@ namespace galrarix.Query
                             }
                         }
                         return true;
-                    case Command.FilterCalcFunc.hour:
-                    case Command.FilterCalcFunc.minute:
+                    case Command.FilterCalcFunc.HourPart:
+                    case Command.FilterCalcFunc.TimePart:
                         if (value.StartsWith("<ALL>"))
                         {
                             value = "<ALL>";
@@ -512,12 +512,12 @@ namespace galrarix.Query
                 // moves on to the validation-method checks below.
                 switch (filterItem._dataType)
                 {
-                    case CalDataType.text_or_number:
+                    case CalDataType.String:
                         // A text-or-number field is checked as a number only when it has no
                         // validation method of its own and its SQL type is int or decimal.
-                        if (filterItemDetails != null && filterItemDetails.field != null && filterItemDetails.field.behaviour.filter.validationMethod == FilterValidationMethod.filterValid_none)
+                        if (filterItemDetails != null && filterItemDetails.field != null && filterItemDetails.field.behaviour.filter.validationMethod == FilterValidationMethod.Auto)
                         {
-                            if (filterItemDetails.field.sql.dataType == SqlDataType._int)
+                            if (filterItemDetails.field.sql.dataType == SqlDataType.Integer)
                             {
                                 if (value.StartsWith("<ALL>"))
                                 {
@@ -531,7 +531,7 @@ namespace galrarix.Query
                                         // is split on '|' or ','. Each part may be a range "a..b"
                                         // with both ends checked. For example, "1..5|9" checks 1,
                                         // 5 and 9.
-                                        if ((filterItem.op == FilterOperator.list) || (filterItem.op == FilterOperator.notList))
+                                        if ((filterItem.op == FilterOperator.In) || (filterItem.op == FilterOperator.notList))
                                         {
                                             // multiple values
                                             char splitter = ',';
@@ -580,7 +580,7 @@ namespace galrarix.Query
                                 // for decimal fields.
                                 break;
                             }
-                            if (filterItemDetails.field.sql.dataType == SqlDataType._decimal)
+                            if (filterItemDetails.field.sql.dataType == SqlDataType.Decimal)
                             {
                                 if (value.StartsWith("<ALL>"))
                                 {
@@ -590,7 +590,7 @@ namespace galrarix.Query
                                 {
                                     if (!IsDecimal(value, queryMainDetails.userSession.cultureCode))
                                     {
-                                        if ((filterItem.op == FilterOperator.list) || (filterItem.op == FilterOperator.notList))
+                                        if ((filterItem.op == FilterOperator.In) || (filterItem.op == FilterOperator.notList))
                                         {
                                             // multiple values
                                             char splitter = ',';
@@ -647,7 +647,7 @@ namespace galrarix.Query
                         }
                         break;
 
-                    case CalDataType.integer:
+                    case CalDataType.Integer:
                         if (value.StartsWith("<ALL>"))
                         {
                             value = "<ALL>";
@@ -656,7 +656,7 @@ namespace galrarix.Query
                         {
                             if (!IsInteger(value))
                             {
-                                if ((filterItem.op == FilterOperator.list) || (filterItem.op == FilterOperator.notList))
+                                if ((filterItem.op == FilterOperator.In) || (filterItem.op == FilterOperator.notList))
                                 {
                                     // multiple values
                                     char splitter = ',';
@@ -709,7 +709,7 @@ namespace galrarix.Query
                         {
                             if (!IsDecimal(value, queryMainDetails.userSession.cultureCode))
                             {
-                                if ((filterItem.op == FilterOperator.list) || (filterItem.op == FilterOperator.notList))
+                                if ((filterItem.op == FilterOperator.In) || (filterItem.op == FilterOperator.notList))
                                 {
                                     // multiple values
                                     char splitter = ',';
@@ -758,7 +758,7 @@ namespace galrarix.Query
                         }
                         break;
 
-                    case CalDataType.currency:
+                    case CalDataType.Currency:
                         if (value.StartsWith("<ALL>"))
                         {
                             value = "<ALL>";
@@ -767,7 +767,7 @@ namespace galrarix.Query
                         {
                             if (!IsDecimal(value, queryMainDetails.userSession.cultureCode))
                             {
-                                if ((filterItem.op == FilterOperator.list) || (filterItem.op == FilterOperator.notList))
+                                if ((filterItem.op == FilterOperator.In) || (filterItem.op == FilterOperator.notList))
                                 {
                                     // multiple values
                                     char splitter = ',';
@@ -816,7 +816,7 @@ namespace galrarix.Query
                         }
                         break;
 
-                    case CalDataType.percentage:
+                    case CalDataType.Percentage:
                         if (value.StartsWith("<ALL>"))
                         {
                             value = "<ALL>";
@@ -837,7 +837,7 @@ namespace galrarix.Query
                         }
                         break;
 
-                    case CalDataType.date:
+                    case CalDataType.Date:
                         if (value.StartsWith("<ALL>"))
                         {
                             value = "<ALL>";
@@ -911,14 +911,14 @@ namespace galrarix.Query
                             }
                             // Like patterns with '_' or '%' wildcards are not dates, so they skip
                             // date evaluation.
-                            if ((filterItem.op == FilterOperator.like) || (filterItem.op == FilterOperator.notLike))
+                            if ((filterItem.op == FilterOperator.IsLike) || (filterItem.op == FilterOperator.notLike))
                             {
                                 if (value.Contains("_"))
                                     break;
                                 if (value.Contains("%"))
                                     break;
                             }
-                            else if ((filterItem.op == FilterOperator.between) || (filterItem.op == FilterOperator.notBetween))
+                            else if ((filterItem.op == FilterOperator.Between) || (filterItem.op == FilterOperator.notBetween))
                             {
                                 // For between, if every comma part is a DATE expression or a date,
                                 // only the first part is evaluated here. If any part is neither,
@@ -956,7 +956,7 @@ namespace galrarix.Query
                                     // for list filters item 0 carries the operator text.
                                     FilterOperator filterOp = GetOperator(filterItem.items[0].value);
 
-                                    if (filterOp == FilterOperator.list || filterOp == FilterOperator.notList)
+                                    if (filterOp == FilterOperator.In || filterOp == FilterOperator.notList)
                                     {
                                         if (value.Contains(",") || value.Contains("|"))
                                             throwIt = false;
@@ -982,8 +982,8 @@ namespace galrarix.Query
                         }
                         break;
 
-                    case CalDataType.dateTime:
-                    case CalDataType.dateTimeOffset:
+                    case CalDataType.DateTime:
+                    case CalDataType.DateTime:
                         if (value.StartsWith("<ALL>"))
                         {
                             value = "<ALL>";
@@ -1043,14 +1043,14 @@ namespace galrarix.Query
                                     }
                                 }
                             }
-                            if ((filterItem.op == FilterOperator.like) || (filterItem.op == FilterOperator.notLike))
+                            if ((filterItem.op == FilterOperator.IsLike) || (filterItem.op == FilterOperator.notLike))
                             {
                                 if (value.Contains("_"))
                                     break;
                                 if (value.Contains("%"))
                                     break;
                             }
-                            else if ((filterItem.op == FilterOperator.between) || (filterItem.op == FilterOperator.notBetween))
+                            else if ((filterItem.op == FilterOperator.Between) || (filterItem.op == FilterOperator.notBetween))
                             {
                                 if (value.Contains(","))
                                 {
@@ -1073,7 +1073,7 @@ namespace galrarix.Query
 
                             // The last argument makes the resolver keep the offset for
                             // dateTimeOffset fields.
-                            if (!_resolverDates.Calculate(value, true, queryMainDetails.userSession.cultureCode, (filterItem._dataType == CalDataType.dateTimeOffset)))
+                            if (!_resolverDates.Calculate(value, true, queryMainDetails.userSession.cultureCode, (filterItem._dataType == CalDataType.DateTime)))
                             {
                                 bool throwIt = true;
 
@@ -1083,7 +1083,7 @@ namespace galrarix.Query
                                 {
                                     FilterOperator filterOp = GetOperator(filterItem.items[0].value);
 
-                                    if (filterOp == FilterOperator.list || filterOp == FilterOperator.notList)
+                                    if (filterOp == FilterOperator.In || filterOp == FilterOperator.notList)
                                     {
                                         if (value.Contains(",") || value.Contains("|"))
                                             throwIt = false;
@@ -1158,8 +1158,8 @@ namespace galrarix.Query
                         }
                         break;
 
-                    case CalDataType.timeOnly:
-                    case CalDataType.timeOnlyOffset:
+                    case CalDataType.Time:
+                    case CalDataType.Time:
                         if (value.StartsWith("<ALL>"))
                         {
                             value = "<ALL>";
@@ -1176,14 +1176,14 @@ namespace galrarix.Query
                             {
                                 if ((filterItem.op != FilterOperator.before) && (filterItem.op != FilterOperator.beforeOrAt) || (!value.Contains("|")))
                                 {
-                                    if ((filterItem.op == FilterOperator.like) || (filterItem.op == FilterOperator.notLike))
+                                    if ((filterItem.op == FilterOperator.IsLike) || (filterItem.op == FilterOperator.notLike))
                                     {
                                         if (value.Contains("_"))
                                             break;
                                         if (value.Contains("%"))
                                             break;
                                     }
-                                    else if ((filterItem.op == FilterOperator.between) || (filterItem.op == FilterOperator.notBetween))
+                                    else if ((filterItem.op == FilterOperator.Between) || (filterItem.op == FilterOperator.notBetween))
                                     {
                                         if (value.Contains(","))
                                         {
@@ -1217,7 +1217,7 @@ namespace galrarix.Query
                                 {
                                     FilterOperator filterOp = GetOperator(filterItem.items[0].value);
 
-                                    if (filterOp == FilterOperator.list || filterOp == FilterOperator.notList)
+                                    if (filterOp == FilterOperator.In || filterOp == FilterOperator.notList)
                                     {
                                         if (value.Contains(",") || value.Contains("|"))
                                             throwIt = false;
@@ -1245,7 +1245,7 @@ namespace galrarix.Query
                         }
                         break;
 
-                    case CalDataType.period:
+                    case CalDataType.Period:
                         if (value.StartsWith("<ALL>"))
                         {
                             value = "<ALL>";
@@ -1269,7 +1269,7 @@ namespace galrarix.Query
                                 {
                                     filterItem.items[valueIndex].value = Strings.FormatObject((object)_resolverPeriods.result);
                                 }
-                                filterItem.items[valueIndex].unresolvedValue = galrarix.Library.Data.ValPeriodSQL((filterItemDetails.field.sql.dataType == SqlDataType.numberInt), _resolverPeriods.result.ToString(), filterItemDetails.field.sql.length, filterItemDetails.field.comment).Replace("'", "");
+                                filterItem.items[valueIndex].unresolvedValue = galrarix.Library.Data.ValPeriodSQL((filterItemDetails.field.sql.dataType == SqlDataType.Integer), _resolverPeriods.result.ToString(), filterItemDetails.field.sql.length, filterItemDetails.field.comment).Replace("'", "");
                                 break;
                             }
 
@@ -1280,7 +1280,7 @@ namespace galrarix.Query
                             {
                                 // A list range "a..b" only has its two ends checked. Each end must
                                 // be a valid period.
-                                if (((filterItem.op == FilterOperator.list) || (filterItem.op == FilterOperator.notList)) && value.Contains(".."))
+                                if (((filterItem.op == FilterOperator.In) || (filterItem.op == FilterOperator.notList)) && value.Contains(".."))
                                 {
                                     string period = MidZ(value, 0, value.IndexOf(".."));
                                     if (!galrarix.Library.Data.IsPeriod(period))
@@ -1338,12 +1338,12 @@ namespace galrarix.Query
                                     }
                                     errorMessage = ValidateFilterError(queryMainDetails, value, "FilterValueInvalidPeriod", true);
                                 }
-                                else if ((filterItem.op == FilterOperator.like) || (filterItem.op == FilterOperator.notLike))
+                                else if ((filterItem.op == FilterOperator.IsLike) || (filterItem.op == FilterOperator.notLike))
                                 {
                                     // Like patterns on periods are not validated.
                                     break;
                                 }
-                                else if (((filterItem.op == FilterOperator.between) || (filterItem.op == FilterOperator.notBetween)) && value.Contains(","))
+                                else if (((filterItem.op == FilterOperator.Between) || (filterItem.op == FilterOperator.notBetween)) && value.Contains(","))
                                 {
                                     string[] values = value.Split(',');
                                     bool invalid = false;
@@ -1385,18 +1385,18 @@ namespace galrarix.Query
                                     {
                                         filterItem.items[valueIndex].value = Strings.FormatObject((object)_resolverPeriods.result);
                                     }
-                                    filterItem.items[valueIndex].unresolvedValue = galrarix.Library.Data.ValPeriodSQL((filterItemDetails.field.sql.dataType == SqlDataType.numberInt), _resolverPeriods.result.ToString(), filterItemDetails.field.sql.length, filterItemDetails.field.comment).Replace("'", "");
+                                    filterItem.items[valueIndex].unresolvedValue = galrarix.Library.Data.ValPeriodSQL((filterItemDetails.field.sql.dataType == SqlDataType.Integer), _resolverPeriods.result.ToString(), filterItemDetails.field.sql.length, filterItemDetails.field.comment).Replace("'", "");
                                 }
                                 break;
                             }
 
                             // A plain period is converted into the column's SQL period format,
                             // using the filter's financial-year start.
-                            filterItem.items[valueIndex].unresolvedValue = galrarix.Library.Data.ValPeriodSQL((filterItemDetails.field.sql.dataType == SqlDataType.numberInt), (galrarix.Library.Data.ValPeriod(value, filterItem.attributes.PeriodCustomFormatFinYearStartGet())).ToString(), filterItemDetails.field.sql.length, filterItemDetails.field.comment).Replace("'", "");
+                            filterItem.items[valueIndex].unresolvedValue = galrarix.Library.Data.ValPeriodSQL((filterItemDetails.field.sql.dataType == SqlDataType.Integer), (galrarix.Library.Data.ValPeriod(value, filterItem.attributes.PeriodCustomFormatFinYearStartGet())).ToString(), filterItemDetails.field.sql.length, filterItemDetails.field.comment).Replace("'", "");
                         }
                         break;
 
-                    case CalDataType.uid:
+                    case CalDataType.GUID:
                         if (value.StartsWith("<ALL>"))
                         {
                             value = "<ALL>";
@@ -1418,7 +1418,7 @@ namespace galrarix.Query
                 // the steps above.
                 switch (filterItemDetails.field.behaviour.filter.validationMethod)
                 {
-                    case FilterValidationMethod.filterValid_codeValidation:
+                    case FilterValidationMethod.Contains:
                         string validCodes = filterItemDetails.field.behaviour.filter.validationBuffer;
                         if (validCodes.Length > 0)
                         {
@@ -1462,11 +1462,11 @@ namespace galrarix.Query
                         }
                         break;
 
-                    case FilterValidationMethod.filterValid_expression:
+                    case FilterValidationMethod.Expression:
                         string validEval = value;
                         // For date-only fields a relative DATE value is turned into yyyy-MM-dd
                         // before the expression is evaluated.
-                        if ((validEval.StartsWith("DATE")) && (filterItemDetails.field.dataTypeBase == CalDataTypeBase.dateOnly) && (_resolverDates != null))
+                        if ((validEval.StartsWith("DATE")) && (filterItemDetails.field.dataTypeBase == CalDataTypeBase.Date) && (_resolverDates != null))
                         {
                             _resolverDates.Calculate(validEval, false, "");
                             validEval = _resolverDates.result.ToString("yyyy-MM-dd");
@@ -1477,7 +1477,7 @@ namespace galrarix.Query
                         string validExpression = filterItemDetails.field.behaviour.filter.validationBuffer.Replace("\"{Value}\"", QuoteProtect(validEval, "\"", true));
                         // "<ALL>" and is-null filters pass unless the expression itself mentions
                         // "<ALL>".
-                        if ((validEval.Trim().Equals("<ALL>")) || (filterItem.op == FilterOperator.is_null))
+                        if ((validEval.Trim().Equals("<ALL>")) || (filterItem.op == FilterOperator.IsNull))
                         {
                             if (!filterItemDetails.field.behaviour.filter.validationBuffer.Contains("<ALL>"))
                             {
@@ -1546,7 +1546,7 @@ namespace galrarix.Query
                         }
                         break;
 
-                    case FilterValidationMethod.filterValid_regexMatch:
+                    case FilterValidationMethod.RegularExpression:
                         string regexMatchPattern = filterItemDetails.field.behaviour.filter.validationBuffer;
                         if (regexMatchPattern.Length > 0)
                         {
@@ -1567,12 +1567,12 @@ namespace galrarix.Query
                         }
                         break;
 
-                    case FilterValidationMethod.filterValid_hierarchy:
+                    case FilterValidationMethod.Hierarchy:
                         // Hierarchy validation needs a table or iview-categories lookup, and only
                         // the first value is checked. Save-as skips it.
-                        if ((filterItemDetails.field.lookup.category == ItemLookupCategory.a_table) || (filterItemDetails.field.lookup.category == ItemLookupCategory.iviewCategories))
+                        if ((filterItemDetails.field.lookup.category == ItemLookupCategory.Lookup) || (filterItemDetails.field.lookup.category == ItemLookupCategory.FieldList))
                         {
-                            if ((options.level == ValidLevel.save_as) || (valueIndex > 0))
+                            if ((options.level == ValidLevel.All) || (valueIndex > 0))
                                 return true;
 
                             if ((queryMainDetails != null) && queryMainDetails.subQuerySuppress)
@@ -1594,7 +1594,7 @@ namespace galrarix.Query
 
                             // The lookup must resolve to iview categories to supply hierarchy
                             // columns for the check below.
-                            if (plugInLookup.lookupCategoryWas != ItemLookupCategory.iviewCategories)
+                            if (plugInLookup.lookupCategoryWas != ItemLookupCategory.FieldList)
                             {
                                 errorMessage = "Data Model hierarchy definition error. A hierarchy Lookup is required when using hierarchy validation on field '" + filterItemDetails.field.description.getText(_resolver) + "'\r\n";
                                 return false;
@@ -1610,7 +1610,7 @@ namespace galrarix.Query
                         }
                         break;
 
-                    case FilterValidationMethod.filterValid_none:
+                    case FilterValidationMethod.Auto:
                     default:
 
                         // Nothing Validated - Passed The Test

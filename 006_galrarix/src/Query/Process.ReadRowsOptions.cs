@@ -264,7 +264,7 @@ namespace galrarix.Query
                         d = totalItem.rowItem.cell[s].value.ValDecimal();
                         if (initialValue)
                         {
-                            if (output.dataType == CalDataType.Int)
+                            if (output.dataType == CalDataType.Integer)
                             {
                                 queryMainDetails.rowTotals.rowItemBeforeAverage.cell[s].value = d.ValInt();
                             }
@@ -296,7 +296,7 @@ namespace galrarix.Query
                         {
                             d = 0;
                         }
-                        if (output.dataType == CalDataType.Int)
+                        if (output.dataType == CalDataType.Integer)
                         {
                             totalItem.rowItem.cell[s].value = d.ValInt();
                         }
@@ -308,7 +308,7 @@ namespace galrarix.Query
                     case OutputShowTotal.Count:
                         try
                         {
-                            if (output.dataType == CalDataType.Int)
+                            if (output.dataType == CalDataType.Integer)
                             {
                                 // Reads the per-column non-empty count. If it cannot be read, the
                                 // total's row count is used instead.
@@ -321,7 +321,7 @@ namespace galrarix.Query
                         }
                         catch
                         {
-                            if (output.dataType == CalDataType.Int)
+                            if (output.dataType == CalDataType.Integer)
                             {
                                 totalItem.rowItem.cell[s].value = totalItem.rowCount;
                             }
@@ -374,7 +374,7 @@ namespace galrarix.Query
                                     // shows the caption.
                                     if (galrarix.App.ID == App.AppID.Excel)
                                     {
-                                        if (totalItem.rowItem.cell[s].value is string || output.dataType == CalDataType.Text)
+                                        if (totalItem.rowItem.cell[s].value is string || output.dataType == CalDataType.String)
                                         {
                                             tfShow = false;
                                         }

@@ -64,7 +64,7 @@ namespace galrarix.Query
                             {
                                 // The match is a right wildcard, so a partial value selects every
                                 // super field starting with it.
-                                queryItemLocal.filter.Add(new Query.Command.FilterItem(productItem.superField.item.code, Query.Command.FilterOperator.EqualWildRight, superField));
+                                queryItemLocal.filter.Add(new Query.Command.FilterItem(productItem.superField.item.code, Query.Command.FilterOperator.IsLike, superField));
                             }
                         }
                     }
@@ -81,7 +81,7 @@ namespace galrarix.Query
                             // An empty table code sets an Invalid status but does not return.
                             // Processing carries on, and the display list call below decides the
                             // outcome.
-                            queryItem.status = new Status.Item(Status.Category.Invalid, "", "Set the Table Table Filter", this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
+                            queryItem.status = new Status.Item(Status.Category.Error, "", "Set the Table Table Filter", this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
                         }
                         else queryItemLocal.tableCode = tableCode;
                     }
@@ -120,8 +120,8 @@ namespace galrarix.Query
                 {
                     // The inner status is kept when it names a cause. The generic message is used
                     // only when the inner call failed while still reporting Ok.
-                    if (queryItemLocal.status.category != Status.Category.Ok) queryItem.status = queryItemLocal.status;
-                    else queryItem.status = new Status.Item(Status.Category.Invalid, "", "Invalid Super Field, Table code or other details", this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
+                    if (queryItemLocal.status.category != Status.Category.OK) queryItem.status = queryItemLocal.status;
+                    else queryItem.status = new Status.Item(Status.Category.Error, "", "Invalid Super Field, Table code or other details", this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
                     return (false);
                 }
 
@@ -341,7 +341,7 @@ namespace galrarix.Query
                 _SystemFieldDescriptionStateSet("DataSet", userSessionID, queryItem, queryMainDetails, "");
                 // The table code is added to the message because it is the only filter value known
                 // at the point of failure.
-                queryItem.status = new Status.Item(Status.Category.Exception, "", ex.Message + "\r\nTable Code:" + tableCode, this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
+                queryItem.status = new Status.Item(Status.Category.Error, "", ex.Message + "\r\nTable Code:" + tableCode, this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
                 return (false);
             }
         }

@@ -53,7 +53,7 @@ namespace galrarix.Query
                 Command.FilterItem searchFilterItem;
                 if (!queryItem.filter.FindCodePath("/UrlLink", out searchFilterItem))
                 {
-                    queryItem.status = new Status.Item(Status.Category.ValidationReject, "", "Missing URL");
+                    queryItem.status = new Status.Item(Status.Category.InvalidFilterValue, "", "Missing URL");
                     return false;
                 }
                 Url = searchFilterItem.items[0].value.ToString().Trim();
@@ -196,7 +196,7 @@ namespace galrarix.Query
                                 string buf1 = _core.server.settings.Find(auth.SystemKey(authSharedToken), "").ToString();
                                 if (buf1.Length == 0)
                                 {
-                                    queryItem.status = new Status.Item(Status.Category.ValidationReject, "/AuthToken", queryMainDetails.LanguageTextGet("ItemNotFound") + ": " + authSharedToken, "");
+                                    queryItem.status = new Status.Item(Status.Category.InvalidFilterValue, "/AuthToken", queryMainDetails.LanguageTextGet("ItemNotFound") + ": " + authSharedToken, "");
                                     return false;
                                 }
                                 auth = auth.SerializeReadString(buf1);
@@ -227,12 +227,12 @@ namespace galrarix.Query
                 {
                     if (!auth.IsProtectSourceValid(Url))
                     {
-                        queryItem.status = new Status.Item(Status.Category.ExternalFailure, "", queryMainDetails.LanguageTextDefaultGet("AuthenticationFailed", "Authentication Failed") + "\r\n" + queryMainDetails.LanguageTextDefaultGet("SecurityRestrictContext", "Restrict Context") + "\r\n" + auth.protectSource, GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
+                        queryItem.status = new Status.Item(Status.Category.Error, "", queryMainDetails.LanguageTextDefaultGet("AuthenticationFailed", "Authentication Failed") + "\r\n" + queryMainDetails.LanguageTextDefaultGet("SecurityRestrictContext", "Restrict Context") + "\r\n" + auth.protectSource, GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
                         return false;
                     } // check protect source
                     if (auth.HasExpired())
                     {
-                        queryItem.status = new Status.Item(Status.Category.ExternalFailure, "", queryMainDetails.LanguageTextGet("AuthenticationFailed") + " / " + queryMainDetails.LanguageTextGet("IntervalExpired") + ": " + auth.expiresOnUtc, GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
+                        queryItem.status = new Status.Item(Status.Category.Error, "", queryMainDetails.LanguageTextGet("AuthenticationFailed") + " / " + queryMainDetails.LanguageTextGet("IntervalExpired") + ": " + auth.expiresOnUtc, GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
                         return false;
                     }
                     if (auth.protectAssignUsers.Length > 0) // is assigned
@@ -248,14 +248,14 @@ namespace galrarix.Query
                                 if (!auth.IsAssignedUsersValid(uid, gid, adminRights))
                                 {
                                     string cause = "Authentication Name Failed: The current user or user group has not been included in the Assigned Users list.  Ask the creator of the Shared Authentication Name to give access by adding the current User Account to the Assigned Users list.\r\nCurrent User: " + queryMainDetails.userSession.user.code;
-                                    queryItem.status = new Status.Item(Status.Category.ExternalFailure, "", queryMainDetails.LanguageTextGet("AuthenticationFailed") + "\r\n" + cause);
+                                    queryItem.status = new Status.Item(Status.Category.Error, "", queryMainDetails.LanguageTextGet("AuthenticationFailed") + "\r\n" + cause);
                                     return false;
                                 } // protect assigned user check 
                             } // do not check if admin
                         }
                         catch
                         {
-                            queryItem.status = new Status.Item(Status.Category.ExternalFailure, "", queryMainDetails.LanguageTextGet("AuthenticationFailed"));
+                            queryItem.status = new Status.Item(Status.Category.Error, "", queryMainDetails.LanguageTextGet("AuthenticationFailed"));
                             return false;
                         }
                     } // check assigned users
@@ -462,12 +462,12 @@ namespace galrarix.Query
                     } catch { }
                     if (!galrarix.Library.Files.FolderAccessAllowed(galrarix.App.instance.idNo, Url, galrarix.App.allowServerSideFolder) && !galrarix.Library.Files.FolderAccessAllowed(galrarix.App.instance.idNo, Url, galrarix.App.allowServerSideSecureFolder))
                     {
-                        queryItem.status = new Status.Item(Status.Category.ExternalFailure, "", "Access denied to Excel file because Site Setup settings limit access to\r\nServer Side: " + galrarix.App.allowServerSideFolder + "\r\nExcel file:" + Url);
+                        queryItem.status = new Status.Item(Status.Category.Error, "", "Access denied to Excel file because Site Setup settings limit access to\r\nServer Side: " + galrarix.App.allowServerSideFolder + "\r\nExcel file:" + Url);
                         return false;
                     }
                     if (!System.IO.File.Exists(Url))
                     {
-                        queryItem.status = new Status.Item(Status.Category.ValidationReject, "", "Excel file not found or cannot be accessed\r\n" + Url);
+                        queryItem.status = new Status.Item(Status.Category.InvalidFilterValue, "", "Excel file not found or cannot be accessed\r\n" + Url);
                         return false;
                     }
                     OfficeOpenXml.ExcelPackage excelPackage = null;
@@ -632,7 +632,7 @@ namespace galrarix.Query
                     }
                     if (workSheet == null)
                     {
-                        queryItem.status = new Status.Item(Status.Category.ValidationReject, "", "Did not find worksheet or named range '" + WorksheetDefault + " in Excel input file " + Url);
+                        queryItem.status = new Status.Item(Status.Category.InvalidFilterValue, "", "Did not find worksheet or named range '" + WorksheetDefault + " in Excel input file " + Url);
                         return false;
                     }
                     if (sqlColumn.StartsWith("StartAt:", System.StringComparison.OrdinalIgnoreCase) || sqlColumn.StartsWith("StartAfter:", System.StringComparison.OrdinalIgnoreCase))
@@ -797,9 +797,9 @@ namespace galrarix.Query
                             else if (cell is string)
                             {
                                 addRows.Add((object)cell);
-                                if (addRows.Count <= queryResults2.column.items.Count && queryResults2.column.items[addRows.Count - 1].dataType == CalDataType.Null && cell.ToString().Length > 0)
+                                if (addRows.Count <= queryResults2.column.items.Count && queryResults2.column.items[addRows.Count - 1].dataType == CalDataType.None && cell.ToString().Length > 0)
                                 {
-                                    queryResults2.column.items[addRows.Count - 1].dataType = CalDataType.Text;
+                                    queryResults2.column.items[addRows.Count - 1].dataType = CalDataType.String;
                                 }
                             }
                             else if (cell is Double || cell is decimal || cell is Int32)
@@ -812,7 +812,7 @@ namespace galrarix.Query
                                 {
                                     addRows.Add((object)galrarix.Library.Data.ValDecimal(cell));
                                 }
-                                if (addRows.Count <= queryResults2.column.items.Count && queryResults2.column.items[addRows.Count - 1].dataType == CalDataType.Null)
+                                if (addRows.Count <= queryResults2.column.items.Count && queryResults2.column.items[addRows.Count - 1].dataType == CalDataType.None)
                                 {
                                     queryResults2.column.items[addRows.Count - 1].dataType = CalDataType.Decimal;
                                 }
@@ -820,7 +820,7 @@ namespace galrarix.Query
                             else if (cell is DateTime)
                             {
                                 addRows.Add((object)cell);
-                                if (addRows.Count <= queryResults2.column.items.Count && queryResults2.column.items[addRows.Count - 1].dataType == CalDataType.Null)
+                                if (addRows.Count <= queryResults2.column.items.Count && queryResults2.column.items[addRows.Count - 1].dataType == CalDataType.None)
                                 {
                                     queryResults2.column.items[addRows.Count - 1].dataType = CalDataType.DateTime;
                                 }
@@ -844,7 +844,7 @@ namespace galrarix.Query
                                 if (header.Length == 0) { break; } // stop adding columns once a blank header is found
                                 rowColumnIndex++;
                                 galrarix.Query.Data.ColumnItem ci = new galrarix.Query.Data.ColumnItem("", "C" + rowColumnIndex.ToString());
-                                ci.dataType = CalDataType.Null;
+                                ci.dataType = CalDataType.None;
                                 if (ColumnHeader)
                                 {
                                     ci.caption = header;
@@ -887,13 +887,13 @@ namespace galrarix.Query
                     {
                         for (int colIndex = 0; colIndex < queryResults2.column.items.Count; colIndex++)
                         {
-                            if (queryResults2.column.items[colIndex].dataType == CalDataType.Null)
+                            if (queryResults2.column.items[colIndex].dataType == CalDataType.None)
                             {
                                 object cell = queryResults2.row.items[0].cell[colIndex].value;
-                                if (cell == null || cell == DBNull.Value) { queryResults2.column.items[colIndex].dataType = CalDataType.Text; continue; }
+                                if (cell == null || cell == DBNull.Value) { queryResults2.column.items[colIndex].dataType = CalDataType.String; continue; }
                                 if (cell is decimal || cell is Double || cell is Int32) { queryResults2.column.items[colIndex].dataType = CalDataType.Decimal; continue; }
                                 if (cell is DateTime) { queryResults2.column.items[colIndex].dataType = CalDataType.DateTime; continue; }
-                                queryResults2.column.items[colIndex].dataType = CalDataType.Text;
+                                queryResults2.column.items[colIndex].dataType = CalDataType.String;
                             }
                         }
                     }
@@ -935,7 +935,7 @@ namespace galrarix.Query
                         else
                         {
                             if (item.dataType == CalDataType.Decimal) { colx.DataType = typeof(decimal); }
-                            else if (item.dataType == CalDataType.DateTime || item.dataType == CalDataType.DateTimeString) { colx.DataType = typeof(DateTime); }
+                            else if (item.dataType == CalDataType.DateTime || item.dataType == CalDataType.DateTime) { colx.DataType = typeof(DateTime); }
                             else { colx.DataType = typeof(string); }
                         }
                     }
@@ -955,7 +955,7 @@ namespace galrarix.Query
                             }
                             else
                             {
-                                setCol.dataType = CalDataType.Text;
+                                setCol.dataType = CalDataType.String;
                             }
                         }
                     }
@@ -970,7 +970,7 @@ namespace galrarix.Query
                                 rowx[colIndex] = DBNull.Value;
                                 continue;
                             }
-                            if (queryResults2.column.items[colIndex].dataType == CalDataType.Text)
+                            if (queryResults2.column.items[colIndex].dataType == CalDataType.String)
                             {
                                 if (cell is string)
                                 { 
@@ -995,7 +995,7 @@ namespace galrarix.Query
                                 continue;
                             }
 
-                            if (queryResults2.column.items[colIndex].dataType == CalDataType.DateTime || queryResults2.column.items[colIndex].dataType == CalDataType.DateTimeString)
+                            if (queryResults2.column.items[colIndex].dataType == CalDataType.DateTime || queryResults2.column.items[colIndex].dataType == CalDataType.DateTime)
                             {
                                 if (cell is DateTime)
                                 {
@@ -1030,10 +1030,10 @@ namespace galrarix.Query
                         {
                             if (test3.Contains("Access denied"))
                             {
-                                queryItem.status = new Status.Item(Status.Category.ExternalFailure, "", queryMainDetails.LanguageTextGet("AuthenticationFailed") + "\r\nPlease set some user details to gain access also check Site Setup / Product Settings / trusted locations");
+                                queryItem.status = new Status.Item(Status.Category.Error, "", queryMainDetails.LanguageTextGet("AuthenticationFailed") + "\r\nPlease set some user details to gain access also check Site Setup / Product Settings / trusted locations");
                                 return false;
                             }
-                            queryItem.status = new Status.Item(Status.Category.OtherError, "", "Failed to get Excel workbook but instead got HTML message", test3);
+                            queryItem.status = new Status.Item(Status.Category.Error, "", "Failed to get Excel workbook but instead got HTML message", test3);
                             return false;
                         }
                     }
@@ -1494,11 +1494,11 @@ namespace galrarix.Query
                 if (exceptionMes.Contains("could not find the object") || exceptionMes.Contains("valid name"))
                 {
                     _core.stats.QueryStatsSet(true, 0, 0, 1);
-                    queryItem.status = new Status.Item(Status.Category.ValidationReject, "", "Invalid Worksheet or Named Range, valid values are " + workSheetNames + "\r\n\r\n" + exceptionMes, GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
+                    queryItem.status = new Status.Item(Status.Category.InvalidFilterValue, "", "Invalid Worksheet or Named Range, valid values are " + workSheetNames + "\r\n\r\n" + exceptionMes, GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
                     this._SystemFieldDescriptionStateSet("ExcelWkb", userSessionID, queryItem, queryMainDetails, "");
                     return false;
                 }
-                queryItem.status = new Status.Item(Status.Category.InputProcessing, "", exceptionMes + "\r\n" + Url, GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
+                queryItem.status = new Status.Item(Status.Category.Error, "", exceptionMes + "\r\n" + Url, GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
                 return false;
             }
             finally

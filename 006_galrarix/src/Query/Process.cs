@@ -205,7 +205,7 @@ namespace galrarix.Query
                         // timeStarted was 20 seconds ago, UtcNow minus 30 seconds is still earlier
                         // than timeStarted, so the method returns without refreshing.
                         int lastRefreshSeconds = -30;
-                        if(galrarix.App.ID== galrarix.App.AppID.dragonfly)
+                        if(galrarix.App.ID== galrarix.App.AppID.Cache)
                         {
                             lastRefreshSeconds = -60;
                         }
@@ -274,9 +274,9 @@ namespace galrarix.Query
             try
             {
 
-                if (options.level != ValidLevel.desc) return;
+                if (options.level != ValidLevel.Outputs) return;
 
-                if (options.details != ValidDetails.lookupFast && options.details != ValidDetails.lookupDesc) return; //Works for simple field lookups too, not only lookupDesc
+                if (options.details != ValidDetails.None && options.details != ValidDetails.None) return; //Works for simple field lookups too, not only lookupDesc
 
                 Boolean showDay = false;
                 if (filterItem.codePath.Equals("/__sysFldLookupCodeDescGet"))
@@ -358,7 +358,7 @@ namespace galrarix.Query
                     }
                     Schema.Field.CalDataTypeBase dataTypeBase = Filter.GetDataTypeBase(sourceFilterItem);
                     Schema.Field.CalDataType searchDataType = Filter.GetDataType(sourceFilterItem);
-                    if (searchDataType == Schema.Field.CalDataType.period)
+                    if (searchDataType == Schema.Field.CalDataType.Period)
                     {
                         needSearchValues = false;
                         filterItem.Clear();
@@ -385,7 +385,7 @@ namespace galrarix.Query
                         }
                         return;
                     }
-                    if (dataTypeBase == Schema.Field.CalDataTypeBase.date)
+                    if (dataTypeBase == Schema.Field.CalDataTypeBase.Date)
                     {
                         needSearchValues = false;
                         // Comments that are code and description templates are not date formats,
@@ -413,7 +413,7 @@ namespace galrarix.Query
                                     }
                                     else
                                     {
-                                        if (searchDataType == Schema.Field.CalDataType.dateTime || searchDataType == Schema.Field.CalDataType.dateTimeSec)
+                                        if (searchDataType == Schema.Field.CalDataType.DateTime || searchDataType == Schema.Field.CalDataType.DateTime)
                                         {
                                             // The time is shown only when the hour, the minute and
                                             // the second are all non-zero. A value such as
@@ -487,7 +487,7 @@ namespace galrarix.Query
                                     }
                                     else
                                     {
-                                        if (searchDataType == Schema.Field.CalDataType.dateTime || searchDataType == Schema.Field.CalDataType.dateTimeSec)
+                                        if (searchDataType == Schema.Field.CalDataType.DateTime || searchDataType == Schema.Field.CalDataType.DateTime)
                                         {
                                             if (_resolverDates.result.Hour != 0 && _resolverDates.result.Minute != 0 && _resolverDates.result.Second != 0)
                                             {
@@ -592,7 +592,7 @@ namespace galrarix.Query
 
                                 if (fd2 != null && fd2.field != null)
                                 {
-                                    if (fd2.field.behaviour.filter.mandatory == Schema.Field.FilterMandatory.fieldOrModeler)
+                                    if (fd2.field.behaviour.filter.mandatory == Schema.Field.FilterMandatory.Always)
                                     {
                                         lookupKeyText += "ↈMod:" + fi.codePath;
                                         foreach (Command.FilterValue fv in fi.items)
@@ -622,7 +622,7 @@ namespace galrarix.Query
                                             ItemDetails fi3 = fi2.details as ItemDetails;
                                             if (fi3 != null && fi3.field != null)
                                             {
-                                                if (fi2.IsMandatory() || fi3.field.behaviour.filter.mandatory != Schema.Field.FilterMandatory.notRequired)
+                                                if (fi2.IsMandatory() || fi3.field.behaviour.filter.mandatory != Schema.Field.FilterMandatory.Never)
                                                 {//Only include if its available
                                                     foreach (Command.FilterValue fv in fi2.items)
                                                     {
@@ -823,7 +823,7 @@ namespace galrarix.Query
 
         public Boolean Validate(Guid userSessionID, Command.Item queryItem, ValidLevel validLevel)
         {
-            return Validate(userSessionID, queryItem, validLevel, -99, false, ValidDetails.none);
+            return Validate(userSessionID, queryItem, validLevel, -99, false, ValidDetails.None);
         }
 
         public Boolean Validate(Guid userSessionID, Command.Item queryItem, ValidLevel validLevel, ValidDetails validDetails)

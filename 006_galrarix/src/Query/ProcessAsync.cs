@@ -44,17 +44,17 @@ namespace galrarix.Query
             // Modes not listed keep the QueryTable category.
             switch (queryItem.mode)
             {
-                case QueryMode.Time:
-                case QueryMode.Total:
+                case QueryMode.Task:
+                case QueryMode.Summary:
                     responseCategory = Response.Item.Category.QueryAggr;
                     break;
-                case QueryMode.Table:
-                case QueryMode.Meta:
-                case QueryMode.FullTable:
+                case QueryMode.Detail:
+                case QueryMode.Reference:
+                case QueryMode.Detail:
                     responseCategory = Response.Item.Category.QueryTable;
                     break;
-                case QueryMode.UpdateDatabase:
-                case QueryMode.UpdateMethod:
+                case QueryMode.Writeback:
+                case QueryMode.Writeback:
                     responseCategory = Response.Item.Category.Writeback;
                     break;
             }
@@ -79,7 +79,7 @@ namespace galrarix.Query
                 if (_response.result == false)
                 {
                     if (packet.queryItem.status == null) packet.queryItem.status = new Status.Item();
-                    if (packet.queryItem.status.category == Status.Category.None)
+                    if (packet.queryItem.status.category == Status.Category.OK)
                     {
                         packet.queryItem.status.category = Status.Category.Error;
                         packet.queryItem.status.message = "unknown";
@@ -115,7 +115,7 @@ namespace galrarix.Query
                         {
                             // Unlike the other paths, status is not null-checked here, so it must
                             // already be set at this point.
-                            if (packet.queryItem.status.category == Status.Category.None)
+                            if (packet.queryItem.status.category == Status.Category.OK)
                             {
                                 packet.queryItem.status.category = Status.Category.Error;
                                 packet.queryItem.status.message = "unknown";

@@ -41,7 +41,7 @@ namespace galrarix.Query
                 if (!state.response.result)
                 {
                     if (state.queryItem.status == null) state.queryItem.status = new Status.Item();
-                    if (state.queryItem.status.category == Status.Category.None)
+                    if (state.queryItem.status.category == Status.Category.OK)
                     {
                         state.queryItem.status.category = Status.Category.Error;
                         state.queryItem.status.message = "unknown";
@@ -64,7 +64,7 @@ namespace galrarix.Query
                     // A fresh status is used when there is no lookup query, so a status is always
                     // reported.
                     Status.Item lookupStatus = lookupQueryItem != null ? lookupQueryItem.status : new Status.Item();
-                    if (lookupStatus.category == Status.Category.None)
+                    if (lookupStatus.category == Status.Category.OK)
                     {
                         lookupStatus.category = Status.Category.Error;
                         lookupStatus.message = "unknown";

@@ -540,7 +540,7 @@ namespace galrarix.Query
                                 lookupDescription = expand.item.description.Replace("{Description}", lookupDescription).Replace("{Code}", lookupValue);
                                 if (lookupDescription.Contains("{Indent}"))
                                 {
-                                    if (App.ID == App.AppID.Opus)
+                                    if (App.ID == App.AppID.Cache)
                                     {
                                         lookupDescription = lookupDescription.Replace("{Indent}", "　"); // double-width space for Chinese
                                     }
@@ -716,7 +716,7 @@ namespace galrarix.Query
                 // "[2,5]". A range still open at the end is closed with 99.
                 for (int t = cOffSet; t < _queryMainDetails.dataResults.column.items.Count; t++)
                 {
-                    if (_queryMainDetails.dataResults.column.items[t].dataTypeBase == Schema.Field.CalDataTypeBase.Numeric && _queryItem.output.items[t].codePath.Equals("/LineNo") == false)
+                    if (_queryMainDetails.dataResults.column.items[t].dataTypeBase == Schema.Field.CalDataTypeBase.Number && _queryItem.output.items[t].codePath.Equals("/LineNo") == false)
                     {
                         if (cAmountRanges.Length == 0 || cAmountRanges.EndsWith("]"))
                         {
@@ -1012,7 +1012,7 @@ namespace galrarix.Query
 
                         if (applyFormatToRow.Length > 0)
                         {
-                            if (App.ID == App.AppID.Ali)
+                            if (App.ID == App.AppID.Cache)
                             {
                                 if (applyFormatToRow.Contains("pt"))
                                 {

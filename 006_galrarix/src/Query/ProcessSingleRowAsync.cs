@@ -38,7 +38,7 @@ namespace galrarix.Query
                 if (state._response.result == false)
                 {
                     if (state._queryItem.status == null) state._queryItem.status = new Status.Item();
-                    if (state._queryItem.status.category == Status.Category.None)
+                    if (state._queryItem.status.category == Status.Category.OK)
                     {
                         state._queryItem.status.category = Status.Category.Error;
                         state._queryItem.status.message = "unknown";
@@ -50,7 +50,7 @@ namespace galrarix.Query
                 else
                 {
                     if (state._queryItem.status == null) state._queryItem.status = new Status.Item();
-                    if (state._queryItem.status.category != Status.Category.None)
+                    if (state._queryItem.status.category != Status.Category.OK)
                         result.queryStatus = state._queryItem.status;
                     // Only the first row is returned; with no rows an empty RowItem is sent so the
                     // client never gets null.

@@ -49,7 +49,7 @@ namespace galrarix.Query
                 if (_response.result == false)
                 {
                     if (_queryItem.status == null) _queryItem.status = new Status.Item();
-                    if (_queryItem.status.category == Status.Category.None)
+                    if (_queryItem.status.category == Status.Category.OK)
                     {
                         _queryItem.status.category = Status.Category.Error;
                         _queryItem.status.message = "unknown";
@@ -63,7 +63,7 @@ namespace galrarix.Query
                     if (_queryItem.status == null) _queryItem.status = new Status.Item();
                     // A status set during a successful run, such as a warning, is passed on; a
                     // None status is left out of the packet.
-                    if (_queryItem.status.category != Status.Category.None)
+                    if (_queryItem.status.category != Status.Category.OK)
                         result.queryStatus = _queryItem.status;
                     // An empty or missing row list yields an empty RowItem instead of null; with
                     // several rows only the first is sent.

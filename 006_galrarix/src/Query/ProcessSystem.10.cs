@@ -106,7 +106,7 @@ namespace galrarix.Query
                 urlLink = urlLink.Replace("{EndDate}", uUnixDef2);
 
                 //Table
-                Command.Item getData = new Command.Item(QueryMode.Select, "System", "WebPageTable");
+                Command.Item getData = new Command.Item(QueryMode.Detail, "System", "WebPageTable");
                 getData.filter.Add(new FilterItem("/UrlLink", FilterOperator.Equal, urlLink));
                 getData.filter.Add(new FilterItem("/CacheQueryMin", FilterOperator.Equal, cacheMin));
                 getData.filter.Add(new FilterItem("/ContentType", FilterOperator.Equal, "application/csv"));
@@ -370,7 +370,7 @@ namespace galrarix.Query
                 }
 
                 // Results
-                Command.Item getData = new Command.Item(QueryMode.Select, "System", "WebPageTable");
+                Command.Item getData = new Command.Item(QueryMode.Detail, "System", "WebPageTable");
                 // The JSON text itself goes in the /UrlLink filter, and the application/json
                 // content type tells WebPageTable to read it as data. Only date and rates are
                 // typed and output, as D1 and N1.

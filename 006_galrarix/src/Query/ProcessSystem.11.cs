@@ -54,7 +54,7 @@ namespace galrarix.Query
                     {
                         if (_core.product.FindCodeFuzzy(filterItem.items[0].value.Trim(), out targetProductItem) == false)
                         {
-                            queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.API, "", "Invalid Product Code " + filterItem.items[0].value.Trim(), this.GetType().FullName + "." + System.Reflection.MethodInfo.GetCurrentMethod().Name);
+                            queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error, "", "Invalid Product Code " + filterItem.items[0].value.Trim(), this.GetType().FullName + "." + System.Reflection.MethodInfo.GetCurrentMethod().Name);
                             return false;
                         }
                     }
@@ -86,7 +86,7 @@ namespace galrarix.Query
                     {
                         if (targetProductItem == null)
                         {
-                            queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.API, "", "Need Product Code before Table Code ", this.GetType().FullName + "." + System.Reflection.MethodInfo.GetCurrentMethod().Name);
+                            queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error, "", "Need Product Code before Table Code ", this.GetType().FullName + "." + System.Reflection.MethodInfo.GetCurrentMethod().Name);
                             return false;
                         }
                         tableCode = filterItem.items[0].value.Trim();
@@ -104,13 +104,13 @@ namespace galrarix.Query
                                 {
                                     if (targetProductItem.table.FindID(galrarix.Library.Data.ValGuid(tableCode), out targetTableItem) == false)
                                     {
-                                        queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.API, "", "Invalid Table Code " + tableCode, this.GetType().FullName + "." + System.Reflection.MethodInfo.GetCurrentMethod().Name);
+                                        queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error, "", "Invalid Table Code " + tableCode, this.GetType().FullName + "." + System.Reflection.MethodInfo.GetCurrentMethod().Name);
                                         return false;
                                     }
                                 }
                                 else
                                 {
-                                    queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.API, "", "Invalid Table Code " + tableCode, this.GetType().FullName + "." + System.Reflection.MethodInfo.GetCurrentMethod().Name);
+                                    queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error, "", "Invalid Table Code " + tableCode, this.GetType().FullName + "." + System.Reflection.MethodInfo.GetCurrentMethod().Name);
                                     return false;
                                 }
 
@@ -140,7 +140,7 @@ namespace galrarix.Query
                 // A product is required even when no other filter is sent.
                 if (targetProductItem == null)
                 {
-                    queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.API, "", "Need Product Code filter", this.GetType().FullName + "." + System.Reflection.MethodInfo.GetCurrentMethod().Name);
+                    queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error, "", "Need Product Code filter", this.GetType().FullName + "." + System.Reflection.MethodInfo.GetCurrentMethod().Name);
                     return false;
                 }
 
@@ -182,7 +182,7 @@ namespace galrarix.Query
                     validQueryProcess2.writebackMode = _process.writebackMode;
                     if (validQueryProcess2.Validate(queryMainDetails.userSession.ID, seedQueryItem, galrarix.Query.Command.ValidLevel.Product, galrarix.Query.Command.ValidDetails.Minimal) == false)
                     {
-                        queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.API, "", "Invalid Super Field Value '" + targetSuperField + "'", this.GetType().FullName + "." + System.Reflection.MethodInfo.GetCurrentMethod().Name);
+                        queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error, "", "Invalid Super Field Value '" + targetSuperField + "'", this.GetType().FullName + "." + System.Reflection.MethodInfo.GetCurrentMethod().Name);
                         return false;
                     }
                 }
@@ -665,7 +665,7 @@ namespace galrarix.Query
                     {
                         if (_core.product.FindCodeFuzzy(filterItem.items[0].value.Trim(), out seedProductItem) == false)
                         {
-                            queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.API, "", "Invalid Product Code " + filterItem.items[0].value.Trim(), this.GetType().FullName + "." + System.Reflection.MethodInfo.GetCurrentMethod().Name);
+                            queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error, "", "Invalid Product Code " + filterItem.items[0].value.Trim(), this.GetType().FullName + "." + System.Reflection.MethodInfo.GetCurrentMethod().Name);
                             return false;
                         }
                     }
@@ -673,7 +673,7 @@ namespace galrarix.Query
                     {
                         if (seedProductItem == null)
                         {
-                            queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.API, "", "Need Product Code before Dictionary Code ", this.GetType().FullName + "." + System.Reflection.MethodInfo.GetCurrentMethod().Name);
+                            queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error, "", "Need Product Code before Dictionary Code ", this.GetType().FullName + "." + System.Reflection.MethodInfo.GetCurrentMethod().Name);
                             return false;
                         }
                         dictionaryCode = filterItem.items[0].value.Trim();
@@ -689,7 +689,7 @@ namespace galrarix.Query
                 }
                 if (seedProductItem == null)
                 {
-                    queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.API, "", "Need Product Code filter", this.GetType().FullName + "." + System.Reflection.MethodInfo.GetCurrentMethod().Name);
+                    queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error, "", "Need Product Code filter", this.GetType().FullName + "." + System.Reflection.MethodInfo.GetCurrentMethod().Name);
                     return false;
                 }
 

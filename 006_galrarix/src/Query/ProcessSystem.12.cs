@@ -124,27 +124,27 @@ namespace galrarix.Query
                 // Latitude, longitude, elevation, floor and radius are typed as numbers so they
                 // can be sorted and calculated. The other GeoRSS fields stay text.
                 ColumnItem c = new ColumnItem("GEO Latitude", "N1");
-                c.dataType = galrarix.Schema.Field.CalDataType.Double; // X
+                c.dataType = galrarix.Schema.Field.CalDataType.Decimal; // X
                 c.dataTypeBase = galrarix.Schema.Field.CalDataTypeBase.Number; // nnn.nn
                 rs.column.Add(c);
 
                 c = new ColumnItem("GEO Longitude", "N2");
-                c.dataType = galrarix.Schema.Field.CalDataType.Double; // Y
+                c.dataType = galrarix.Schema.Field.CalDataType.Decimal; // Y
                 c.dataTypeBase = galrarix.Schema.Field.CalDataTypeBase.Number;
                 rs.column.Add(c);
 
                 c = new ColumnItem("GEO Elevation ", "N3");
-                c.dataType = galrarix.Schema.Field.CalDataType.Double; // Z
+                c.dataType = galrarix.Schema.Field.CalDataType.Decimal; // Z
                 c.dataTypeBase = galrarix.Schema.Field.CalDataTypeBase.Number;
                 rs.column.Add(c);
 
                 c = new ColumnItem("GEO Floor ", "N4");
-                c.dataType = galrarix.Schema.Field.CalDataType.Double; // H
+                c.dataType = galrarix.Schema.Field.CalDataType.Decimal; // H
                 c.dataTypeBase = galrarix.Schema.Field.CalDataTypeBase.Number;
                 rs.column.Add(c);
 
                 c = new ColumnItem("GEO Radius", "N5");
-                c.dataType = galrarix.Schema.Field.CalDataType.Double; // RADIUS
+                c.dataType = galrarix.Schema.Field.CalDataType.Decimal; // RADIUS
                 c.dataTypeBase = galrarix.Schema.Field.CalDataTypeBase.Number;
                 rs.column.Add(c);
 

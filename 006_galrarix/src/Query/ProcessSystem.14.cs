@@ -392,7 +392,7 @@ namespace galrarix.Query
 												queryMainDetails.dataResults.debug.sqlCommand = queryMainDetails.sqlStatement.command;	// for the debug stats
 											}
 										}
-										queryItem.status.category = galrarix.Query.Status.Category.Normal;
+										queryItem.status.category = galrarix.Query.Status.Category.OK;
 										return true;
 									}
 								}
@@ -445,10 +445,10 @@ namespace galrarix.Query
 					switch (column.dataTypeBase)
 					{
 						// TimeSpan columns get a name but no type here, unlike the other branches.
-						case galrarix.Schema.Field.CalDataTypeBase.TimeSpan:
+						case galrarix.Schema.Field.CalDataTypeBase.Time:
 							continue;
 						case galrarix.Schema.Field.CalDataTypeBase.String:
-							if (column.dataType == galrarix.Schema.Field.CalDataType.DateToDay)
+							if (column.dataType == galrarix.Schema.Field.CalDataType.Date)
 							{
 								sqlField += "int ";
 							}
@@ -465,11 +465,11 @@ namespace galrarix.Query
 							{
 								sqlField += "tinyint ";
 							}
-							else if (column.dataType == galrarix.Schema.Field.CalDataType.Long)
+							else if (column.dataType == galrarix.Schema.Field.CalDataType.Integer)
 							{
 								sqlField += "bigint ";
 							}
-							else if (column.dataType == galrarix.Schema.Field.CalDataType.Money)
+							else if (column.dataType == galrarix.Schema.Field.CalDataType.Currency)
 							{
 								sqlField += "money ";
 							}
@@ -561,7 +561,7 @@ namespace galrarix.Query
 							switch (rs.column.items[ti].dataTypeBase)
 							{
 								case galrarix.Schema.Field.CalDataTypeBase.String:
-									if (rs.column.items[ti].dataType == galrarix.Schema.Field.CalDataType.DateToDay)
+									if (rs.column.items[ti].dataType == galrarix.Schema.Field.CalDataType.Date)
 									{
 										// remove slash
 										lcalNum = rowItem.cell[ti].value.ToString().Replace("/", "");
@@ -627,7 +627,7 @@ namespace galrarix.Query
 									}
 									insertSql.Append(lcalNum);
 									continue;
-								case galrarix.Schema.Field.CalDataTypeBase.TimeSpan:
+								case galrarix.Schema.Field.CalDataTypeBase.Time:
 									insertSql.Append(galrarix.Library.Data.SqlDateTime(rowItem.cell[ti].value));
 									continue;
 								case galrarix.Schema.Field.CalDataTypeBase.Number:
@@ -766,7 +766,7 @@ namespace galrarix.Query
 			galrarix.Query.Command.FilterItem lookupLink;
 			if (!queryItem.filter.FindCodePath("/UrlLinkTeams", out lookupLink))
 			{
-				queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.WorkFlowException
+				queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error
 						, ""
 						, queryMainDetails.LanguageTextGet("Required") + ": "
 						+ queryMainDetails.LanguageTextGet("ChannelLink")

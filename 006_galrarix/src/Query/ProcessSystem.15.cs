@@ -205,14 +205,14 @@ namespace galrarix.Query
                     // below.
                     if (!authCustom.IsProtectSourceValid(userUrl))
                     {
-                        queryItem.status = new Query.Status.Item(Query.Status.Category.AccessNotAvailable, "", queryMainDetails.LanguageTextGet("AuthenticationFailed") + "\r\n" + queryMainDetails.LanguageTextDefaultGet("SecurityRestrictContext", "Restrict Context") + "\r\n" + authCustom.protectSource, this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
+                        queryItem.status = new Query.Status.Item(Query.Status.Category.AccessDenied, "", queryMainDetails.LanguageTextGet("AuthenticationFailed") + "\r\n" + queryMainDetails.LanguageTextDefaultGet("SecurityRestrictContext", "Restrict Context") + "\r\n" + authCustom.protectSource, this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
                         return false;
                     }
 
                     // Expire Authentication
                     if (authCustom.HasExpired())
                     {
-                        queryItem.status = new Query.Status.Item(Query.Status.Category.AccessNotAvailable, "", queryMainDetails.LanguageTextGet("AuthenticationFailed") + " / " + queryMainDetails.LanguageTextGet("IntervalExpired") + ": " + authCustom.expiresOnUtc, this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
+                        queryItem.status = new Query.Status.Item(Query.Status.Category.AccessDenied, "", queryMainDetails.LanguageTextGet("AuthenticationFailed") + " / " + queryMainDetails.LanguageTextGet("IntervalExpired") + ": " + authCustom.expiresOnUtc, this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
                         return false;
                     }
 
@@ -239,7 +239,7 @@ namespace galrarix.Query
                                     string msg = "Authentication Name Failed: The current user or user group has not been included in the Assigned Users list.  Ask the creator of the Shared Authentication Name to give access by adding the current User Account to the Assigned Users list.";
                                     msg = msg + "\r\nCurrent User: " + queryMainDetails.userSession.user.code;
 
-                                    queryItem.status = new Query.Status.Item(Query.Status.Category.AccessNotAvailable, "", queryMainDetails.LanguageTextGet("AuthenticationFailed") + "\r\n" + msg, "");
+                                    queryItem.status = new Query.Status.Item(Query.Status.Category.AccessDenied, "", queryMainDetails.LanguageTextGet("AuthenticationFailed") + "\r\n" + msg, "");
                                     return false;
                                 }
                             }
@@ -271,7 +271,7 @@ namespace galrarix.Query
                                     queryMainDetails.dataResults.debug.sqlCommand = queryMainDetails.sqlStatement.command;
                                 }
                             }
-                            queryItem.status.category = Query.Status.Category.Success;
+                            queryItem.status.category = Query.Status.Category.OK;
                             return true;
                         }
                     }
@@ -282,70 +282,70 @@ namespace galrarix.Query
 
                 // Build a simple command to get and import the data
                 Query.Command.Item tmpCommand = new Query.Command.Item(Query.Command.QueryMode.Select, "System", "WebPageTable");
-                tmpCommand.filter.Add(new Query.Command.FilterItem("/UrlLink", Query.Command.FilterOperator.EqualTo, nURL));
-                tmpCommand.filter.Add(new Query.Command.FilterItem("/UserNameDESenc", Query.Command.FilterOperator.EqualTo, getUserName));
-                tmpCommand.filter.Add(new Query.Command.FilterItem("/PasswordDESenc", Query.Command.FilterOperator.EqualTo, getPassword));
-                tmpCommand.filter.Add(new Query.Command.FilterItem("/AuthToken", Query.Command.FilterOperator.EqualTo, saveAuthToken));
-                tmpCommand.filter.Add(new Query.Command.FilterItem("/SetDataTypeIsNum", Query.Command.FilterOperator.EqualTo, ""));
+                tmpCommand.filter.Add(new Query.Command.FilterItem("/UrlLink", Query.Command.FilterOperator.Equal, nURL));
+                tmpCommand.filter.Add(new Query.Command.FilterItem("/UserNameDESenc", Query.Command.FilterOperator.Equal, getUserName));
+                tmpCommand.filter.Add(new Query.Command.FilterItem("/PasswordDESenc", Query.Command.FilterOperator.Equal, getPassword));
+                tmpCommand.filter.Add(new Query.Command.FilterItem("/AuthToken", Query.Command.FilterOperator.Equal, saveAuthToken));
+                tmpCommand.filter.Add(new Query.Command.FilterItem("/SetDataTypeIsNum", Query.Command.FilterOperator.Equal, ""));
                 // Graph date fields are listed so they are typed as dates rather than text.
-                tmpCommand.filter.Add(new Query.Command.FilterItem("/SetDataTypeIsDate", Query.Command.FilterOperator.EqualTo, "lastModifiedDateTime|createdDateTime|deletedDateTime"));
-                tmpCommand.filter.Add(new Query.Command.FilterItem("/ContentType", Query.Command.FilterOperator.EqualTo, "application/json"));
-                tmpCommand.filter.Add(new Query.Command.FilterItem("/CacheQueryMin", Query.Command.FilterOperator.EqualTo, tmpDefaultCacheMin));
+                tmpCommand.filter.Add(new Query.Command.FilterItem("/SetDataTypeIsDate", Query.Command.FilterOperator.Equal, "lastModifiedDateTime|createdDateTime|deletedDateTime"));
+                tmpCommand.filter.Add(new Query.Command.FilterItem("/ContentType", Query.Command.FilterOperator.Equal, "application/json"));
+                tmpCommand.filter.Add(new Query.Command.FilterItem("/CacheQueryMin", Query.Command.FilterOperator.Equal, tmpDefaultCacheMin));
                 // Quoted name of the JSON property holding the next page URL.
-                tmpCommand.filter.Add(new Query.Command.FilterItem("/oDataNextPage", Query.Command.FilterOperator.EqualTo, "\"@odata.nextLink\""));
-                tmpCommand.filter.Add(new Query.Command.FilterItem("/oDataPageCount", Query.Command.FilterOperator.EqualTo, oDataPageCount.ToString()));
+                tmpCommand.filter.Add(new Query.Command.FilterItem("/oDataNextPage", Query.Command.FilterOperator.Equal, "\"@odata.nextLink\""));
+                tmpCommand.filter.Add(new Query.Command.FilterItem("/oDataPageCount", Query.Command.FilterOperator.Equal, oDataPageCount.ToString()));
 
                 // First output column; the insert loop below overwrites its values with a running
                 // row number.
-                tmpCommand.output.Add(new Query.Command.OutputItem("/LineNo", Query.Command.OutputFunction.FieldGet, 1, "LineNo"));
+                tmpCommand.output.Add(new Query.Command.OutputItem("/LineNo", Query.Command.OutputFunction.None, 1, "LineNo"));
 
-                tmpCommand.output.Add(new Query.Command.OutputItem("/T1", Query.Command.OutputFunction.FieldGet, "Id"));
-                tmpCommand.output.Add(new Query.Command.OutputItem("/T2", Query.Command.OutputFunction.FieldGet, "ReplyToId"));
-                tmpCommand.output.Add(new Query.Command.OutputItem("/T3", Query.Command.OutputFunction.FieldGet, "ETag"));
-                tmpCommand.output.Add(new Query.Command.OutputItem("/T4", Query.Command.OutputFunction.FieldGet, "MessageType"));
-                tmpCommand.output.Add(new Query.Command.OutputItem("/T5", Query.Command.OutputFunction.FieldGet, "Subject"));
-                tmpCommand.output.Add(new Query.Command.OutputItem("/T6", Query.Command.OutputFunction.FieldGet, "Summary"));
-                tmpCommand.output.Add(new Query.Command.OutputItem("/T7", Query.Command.OutputFunction.FieldGet, "Importance"));
-                tmpCommand.output.Add(new Query.Command.OutputItem("/T8", Query.Command.OutputFunction.FieldGet, "Locale"));
-                tmpCommand.output.Add(new Query.Command.OutputItem("/T9", Query.Command.OutputFunction.FieldGet, "WebUrl"));
-                tmpCommand.output.Add(new Query.Command.OutputItem("/T10", Query.Command.OutputFunction.FieldGet, "PolicyViolation"));
-                tmpCommand.output.Add(new Query.Command.OutputItem("/T11", Query.Command.OutputFunction.FieldGet, "From"));
-                tmpCommand.output.Add(new Query.Command.OutputItem("/T12", Query.Command.OutputFunction.FieldGet, "Body"));
-                tmpCommand.output.Add(new Query.Command.OutputItem("/T13", Query.Command.OutputFunction.FieldGet, "Attachments"));
-                tmpCommand.output.Add(new Query.Command.OutputItem("/T14", Query.Command.OutputFunction.FieldGet, "Mentions"));
-                tmpCommand.output.Add(new Query.Command.OutputItem("/T15", Query.Command.OutputFunction.FieldGet, "Reactions"));
+                tmpCommand.output.Add(new Query.Command.OutputItem("/T1", Query.Command.OutputFunction.None, "Id"));
+                tmpCommand.output.Add(new Query.Command.OutputItem("/T2", Query.Command.OutputFunction.None, "ReplyToId"));
+                tmpCommand.output.Add(new Query.Command.OutputItem("/T3", Query.Command.OutputFunction.None, "ETag"));
+                tmpCommand.output.Add(new Query.Command.OutputItem("/T4", Query.Command.OutputFunction.None, "MessageType"));
+                tmpCommand.output.Add(new Query.Command.OutputItem("/T5", Query.Command.OutputFunction.None, "Subject"));
+                tmpCommand.output.Add(new Query.Command.OutputItem("/T6", Query.Command.OutputFunction.None, "Summary"));
+                tmpCommand.output.Add(new Query.Command.OutputItem("/T7", Query.Command.OutputFunction.None, "Importance"));
+                tmpCommand.output.Add(new Query.Command.OutputItem("/T8", Query.Command.OutputFunction.None, "Locale"));
+                tmpCommand.output.Add(new Query.Command.OutputItem("/T9", Query.Command.OutputFunction.None, "WebUrl"));
+                tmpCommand.output.Add(new Query.Command.OutputItem("/T10", Query.Command.OutputFunction.None, "PolicyViolation"));
+                tmpCommand.output.Add(new Query.Command.OutputItem("/T11", Query.Command.OutputFunction.None, "From"));
+                tmpCommand.output.Add(new Query.Command.OutputItem("/T12", Query.Command.OutputFunction.None, "Body"));
+                tmpCommand.output.Add(new Query.Command.OutputItem("/T13", Query.Command.OutputFunction.None, "Attachments"));
+                tmpCommand.output.Add(new Query.Command.OutputItem("/T14", Query.Command.OutputFunction.None, "Mentions"));
+                tmpCommand.output.Add(new Query.Command.OutputItem("/T15", Query.Command.OutputFunction.None, "Reactions"));
 
                 Query.Command.OutputItem tmpOutputItem;
-                tmpOutputItem = new Query.Command.OutputItem("/D1", Query.Command.OutputFunction.FieldGet, "CreatedDateTime");
+                tmpOutputItem = new Query.Command.OutputItem("/D1", Query.Command.OutputFunction.None, "CreatedDateTime");
                 tmpOutputItem.attributes.calc = "DateTime()";
                 tmpCommand.output.Add(tmpOutputItem);
 
-                tmpOutputItem = new Query.Command.OutputItem("/D2", Query.Command.OutputFunction.FieldGet, "LastModifiedDateTime");
+                tmpOutputItem = new Query.Command.OutputItem("/D2", Query.Command.OutputFunction.None, "LastModifiedDateTime");
                 tmpOutputItem.attributes.calc = "DateTime()";
                 tmpCommand.output.Add(tmpOutputItem);
 
-                tmpOutputItem = new Query.Command.OutputItem("/D3", Query.Command.OutputFunction.FieldGet, "DeletedDateTime");
+                tmpOutputItem = new Query.Command.OutputItem("/D3", Query.Command.OutputFunction.None, "DeletedDateTime");
                 tmpOutputItem.attributes.calc = "DateTime()";
                 tmpCommand.output.Add(tmpOutputItem);
 
-                tmpOutputItem = new Query.Command.OutputItem("ContentType", Query.Command.OutputFunction.CalculatedField, "ContentType");
+                tmpOutputItem = new Query.Command.OutputItem("ContentType", Query.Command.OutputFunction.Expression, "ContentType");
                 tmpOutputItem.expression = new Query.Command.Expression();
                 // Extracts the text between "contentType":" and the next quote in the raw Body
                 // JSON, with an empty default.
                 tmpOutputItem.expression.buffer = "FindSection( {%Body},\"contentType\" + ChQuote()+\":\"+ChQuote(),ChQuote(),\"\" )";
                 tmpCommand.output.Add(tmpOutputItem);
 
-                tmpOutputItem = new Query.Command.OutputItem("FromDisplayName", Query.Command.OutputFunction.CalculatedField, "FromDisplayName");
+                tmpOutputItem = new Query.Command.OutputItem("FromDisplayName", Query.Command.OutputFunction.Expression, "FromDisplayName");
                 tmpOutputItem.expression = new Query.Command.Expression();
                 tmpOutputItem.expression.buffer = "FindSection( {%From},\"displayName\" + ChQuote()+\":\"+ChQuote(),ChQuote(),\"\" )";
                 tmpCommand.output.Add(tmpOutputItem);
 
-                tmpOutputItem = new Query.Command.OutputItem("FromID", Query.Command.OutputFunction.CalculatedField, "FromID");
+                tmpOutputItem = new Query.Command.OutputItem("FromID", Query.Command.OutputFunction.Expression, "FromID");
                 tmpOutputItem.expression = new Query.Command.Expression();
                 tmpOutputItem.expression.buffer = "FindSection( {%From},\"id\" + ChQuote()+\":\"+ChQuote(),ChQuote(),\"\" )";
                 tmpCommand.output.Add(tmpOutputItem);
 
-                tmpOutputItem = new Query.Command.OutputItem("BodyText", Query.Command.OutputFunction.CalculatedField, "BodyText");
+                tmpOutputItem = new Query.Command.OutputItem("BodyText", Query.Command.OutputFunction.Expression, "BodyText");
                 tmpOutputItem.expression = new Query.Command.Expression();
                 // Body content is read as a JSON value rather than by quote search, because
                 // message HTML usually contains quotes.
@@ -540,13 +540,13 @@ namespace galrarix.Query
                     }
                 }
 
-                queryItem.status.category = Query.Status.Category.Success;
+                queryItem.status.category = Query.Status.Category.OK;
                 return true;
             }
             catch (Exception e)
             {
                 _core.stats.QueryStatsSet(true, 0, 0, 1);
-                queryItem.status = new Query.Status.Item(Query.Status.Category.Exception, "", e.Message + "\r\n" + nURL, this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
+                queryItem.status = new Query.Status.Item(Query.Status.Category.Error, "", e.Message + "\r\n" + nURL, this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
                 return false;
             }
         }
@@ -627,7 +627,7 @@ namespace galrarix.Query
                 string filterUniq = "";
                 if (queryItem.filter.FindCodePath("/UniqueCode", out filterItem))
                 {
-                    if (filterItem.op == FilterOperator.EqualTo)
+                    if (filterItem.op == FilterOperator.Equal)
                     {
                         filterUniq = queryItem.filter.FindCodePathValue("/UniqueCode", 0, 0, "");
                     }
@@ -647,7 +647,7 @@ namespace galrarix.Query
                 string filterGroup = "";
                 if (queryItem.filter.FindCodePath("/Group", out filterItem))
                 {
-                    if (filterItem.op == FilterOperator.EqualTo)
+                    if (filterItem.op == FilterOperator.Equal)
                     {
                         filterGroup = queryItem.filter.FindCodePathValue("/Group", 0, 0, "");
                     }
@@ -697,7 +697,7 @@ namespace galrarix.Query
                             {
                                 dataResults.debug.sqlCommand = queryMainDetails.sqlStatement.command;
                             }
-                            queryItem.status.category = Query.Status.Category.Success;
+                            queryItem.status.category = Query.Status.Category.OK;
                             return true;
                         }
                     }
@@ -708,7 +708,7 @@ namespace galrarix.Query
                 Schema.Dash.PageList dashList;
                 if (!Query.Library.DashPage.ListGet(_core, out dashList, out jsString))
                 {
-                    queryItem.status = new Query.Status.Item(Query.Status.Category.Internal, "DashPage", jsString, this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
+                    queryItem.status = new Query.Status.Item(Query.Status.Category.ErrorInternal, "DashPage", jsString, this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
                     return false;
                 }
 
@@ -716,7 +716,7 @@ namespace galrarix.Query
                 Query.Publish.List pubList;
                 if (!Query.Library.Publish.ListGet(_core, out pubList, out jsString))
                 {
-                    queryItem.status = new Query.Status.Item(Query.Status.Category.Internal, "Publish", jsString, this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
+                    queryItem.status = new Query.Status.Item(Query.Status.Category.ErrorInternal, "Publish", jsString, this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
                     return false;
                 }
 
@@ -877,12 +877,12 @@ namespace galrarix.Query
                     dataResults.debug.sqlCommand = queryMainDetails.sqlStatement.command;
                 }
 
-                queryItem.status.category = Query.Status.Category.Success;
+                queryItem.status.category = Query.Status.Category.OK;
                 return true;
             }
             catch (Exception e)
             {
-                queryItem.status = new Query.Status.Item(Query.Status.Category.Exception, "", e.Message + "\r\nPubDashDep", this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
+                queryItem.status = new Query.Status.Item(Query.Status.Category.Error, "", e.Message + "\r\nPubDashDep", this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
                 // Closes any open reader on the statement's connection; an error while closing is
                 // ignored so the original exception status is kept.
                 try { galrarix.Access.DataReaderClose(queryMainDetails.sqlStatement.conn, queryMainDetails.sqlStatement.dr); } catch { }

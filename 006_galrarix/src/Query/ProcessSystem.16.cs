@@ -49,7 +49,7 @@ namespace galrarix.Query
                     {
                         if (_core.product.FindCodeFuzzy(filterItem.items[0].value.Trim(), out productItem) == false)
                         {
-                            queryItem.status = new Status.Item(Status.Category.InvalidParameter, "", "Invalid Product Code " + filterItem.items[0].value.Trim(), this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name);
+                            queryItem.status = new Status.Item(Status.Category.InvalidFilterValue, "", "Invalid Product Code " + filterItem.items[0].value.Trim(), this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name);
                             return false;
                         }
                         productQuery.productCode = productItem.code;
@@ -73,7 +73,7 @@ namespace galrarix.Query
                         {
                             if ((productItem.superField != null) && productItem.superField.active)
                             {
-                                productQuery.filter.Add(new FilterItem(productItem.superField.item.code, FilterOperator.EqualTo, superFieldValue));
+                                productQuery.filter.Add(new FilterItem(productItem.superField.item.code, FilterOperator.Equal, superFieldValue));
                             }
                         }
                     }
@@ -82,7 +82,7 @@ namespace galrarix.Query
                     {
                         if (productItem == null)
                         {
-                            queryItem.status = new Status.Item(Status.Category.InvalidParameter, "", "Need Product Code before Table Code ", this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name);
+                            queryItem.status = new Status.Item(Status.Category.InvalidFilterValue, "", "Need Product Code before Table Code ", this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name);
                             return false;
                         }
 
@@ -94,7 +94,7 @@ namespace galrarix.Query
                 // check 
                 if (productItem == null)
                 {
-                    queryItem.status = new Status.Item(Status.Category.InvalidParameter, "", "Need Product Code filter", this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name);
+                    queryItem.status = new Status.Item(Status.Category.InvalidFilterValue, "", "Need Product Code filter", this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name);
                     return false;
                 }
 
@@ -104,16 +104,16 @@ namespace galrarix.Query
                     Process productProcess = new Process(_core);
                     // copy
                     productProcess.writebackMode = _process.writebackMode;
-                    productProcess.Validate(queryMainDetails.userSession.ID, productQuery, ValidLevel.FilterSource, ValidDetails.TotalFields);
+                    productProcess.Validate(queryMainDetails.userSession.ID, productQuery, ValidLevel.FiltersManditory, ValidDetails.None);
                 }
                 else if (productQuery.filter.items.Count > 0)
                 {
                     Process productProcess = new Process(_core);
                     // copy
                     productProcess.writebackMode = _process.writebackMode;
-                    if (!productProcess.Validate(queryMainDetails.userSession.ID, productQuery, ValidLevel.FilterWhere, ValidDetails.TotalFields))
+                    if (!productProcess.Validate(queryMainDetails.userSession.ID, productQuery, ValidLevel.FiltersAll, ValidDetails.None))
                     {
-                        queryItem.status = new galrarix.Query.Status.Item(Status.Category.InvalidParameter, "", "Invalid Super Field Value '" + superFieldValue + "'", this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name);
+                        queryItem.status = new galrarix.Query.Status.Item(Status.Category.InvalidFilterValue, "", "Invalid Super Field Value '" + superFieldValue + "'", this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name);
                         return false;
                     }
                 }
@@ -228,7 +228,7 @@ namespace galrarix.Query
                             { rowResult.Add(tableItem.writeback.sqlRecord); }
                             else if (outputItem.codePath.Equals("/WritebackSqlDelete"))
                             { rowResult.Add(tableItem.writeback.sqlDelete); }
-                            else if (outputItem.function == OutputFunction.ReadRowExpression)
+                            else if (outputItem.function == OutputFunction.Expression)
                             { rowResult.Add(null); needsReadColumns = true; }
                         }
                         // output row filled with nulls - read expressions at once
@@ -248,13 +248,13 @@ namespace galrarix.Query
                 { _evalSharedObjects.CurrentRowSubQuery.Clear(); _evalSharedObjects.PreviousRowSubQuery.Clear(); }
 
                 // clean up
-                queryItem.status.category = Status.Category.Ok;
+                queryItem.status.category = Status.Category.OK;
                 return true;
             }
 
             catch (Exception e)
             {
-                queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.InternalError, "", e.Message + "\r\n" + tableCode, this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name);
+                queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.ErrorInternal, "", e.Message + "\r\n" + tableCode, this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name);
                 return false;
             }
             finally
@@ -317,7 +317,7 @@ namespace galrarix.Query
                             bool foundParentTable = false;
                             foreach (Schema.Field.Item fieldItem in lookupTableItem.field.items)
                             {
-                                if (fieldItem.category == Schema.Field.Category.Table)
+                                if (fieldItem.category == Schema.Field.Category.Field)
                                 {
                                     galrarix.Schema.Table.Item fieldTable;
                                     if (productItem.table.FindID(fieldItem.linkID, out fieldTable) && scanDisplayItem.codePath.StartsWith("/" + fieldTable.code + "/"))
@@ -337,9 +337,9 @@ namespace galrarix.Query
                             writebackFilter = scanDisplayItem.codePath;
 
                             // filter
-                            galrarix.Query.Command.FilterItem filterItem = new galrarix.Query.Command.FilterItem(writebackFilter, FilterOperator.EqualTo, "<ALL>");
-                            filterItem.op = galrarix.Query.Command.FilterOperator.EqualTo;
-                            filterItem.attributes.behaviour = FilterBehaviour.Escape;
+                            galrarix.Query.Command.FilterItem filterItem = new galrarix.Query.Command.FilterItem(writebackFilter, FilterOperator.Equal, "<ALL>");
+                            filterItem.op = galrarix.Query.Command.FilterOperator.Equal;
+                            filterItem.attributes.behaviour = FilterBehaviour.None;
                             filterItem.name = Strings.CodeGroomForInvalidChars(writebackFilter);
                             lookupQueryItem.filter.Add(filterItem);
 
@@ -355,7 +355,7 @@ namespace galrarix.Query
             { }
 
             // the return
-            lookupQueryItem.filter.Add(new galrarix.Query.Command.FilterItem(lookUpFilterPath, FilterOperator.EqualTo, "<ALL>"));
+            lookupQueryItem.filter.Add(new galrarix.Query.Command.FilterItem(lookUpFilterPath, FilterOperator.Equal, "<ALL>"));
 
             // clear all output
             lookupQueryItem.output.Clear();
@@ -392,12 +392,12 @@ namespace galrarix.Query
                 string dummy = "";
                 if (!galrarix.Query.Library.Scheduler.Find(_core, uniqueCode, "", out taskItem, out dummy))
                 {
-                    queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.InvalidRequest, "", "Invalid Task Unique Code " + uniqueCode, "");
+                    queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.InvalidMode, "", "Invalid Task Unique Code " + uniqueCode, "");
                     return false;
                 }
                 if (!taskItem.allowQueryExecute)
                 {
-                    queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.InvalidRequest, "", "Permissions - Task Allow Query Execute not enabled " + uniqueCode, "");
+                    queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.InvalidMode, "", "Permissions - Task Allow Query Execute not enabled " + uniqueCode, "");
                     return false;
                 }
                 // check password
@@ -413,13 +413,13 @@ namespace galrarix.Query
 
                     if (!checkPasswordDESenc.Equals(passwordDESenc))
                     {
-                        queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.InvalidRequest, "", "Permissions - Invalid Task Execute password on " + uniqueCode, "");
+                        queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.InvalidMode, "", "Permissions - Invalid Task Execute password on " + uniqueCode, "");
                         return false;
                     }
                 }
                 else if (passwordDESenc.Length > 0)
                 {
-                    queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.InvalidRequest, "", "Permissions - Invalid Task Execute password on " + uniqueCode, "");
+                    queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.InvalidMode, "", "Permissions - Invalid Task Execute password on " + uniqueCode, "");
                     return false;
                 }
 
@@ -453,8 +453,8 @@ namespace galrarix.Query
                         if (paramValue.Equals("<!!!>")) { continue; }
 
                         // validate
-                        if (pi > sourceParamList.Count) { queryItem.status = new Status.Item(Status.Category.InvalidRequest, "", "Invalid Task filter parameter index " + pi.ToString() + " Task: " + uniqueCode + " only has " + sourceParamList.Count.ToString() + " parameters", ""); return false; }
-                        if (sourceParamList[pi - 1].Equals("!")) { queryItem.status = new Status.Item(Status.Category.InvalidRequest, "", "Invalid Task filter parameter index " + pi.ToString() + " Task: " + uniqueCode + " does not have the syntax param=value in this position", ""); return false; }
+                        if (pi > sourceParamList.Count) { queryItem.status = new Status.Item(Status.Category.InvalidMode, "", "Invalid Task filter parameter index " + pi.ToString() + " Task: " + uniqueCode + " only has " + sourceParamList.Count.ToString() + " parameters", ""); return false; }
+                        if (sourceParamList[pi - 1].Equals("!")) { queryItem.status = new Status.Item(Status.Category.InvalidMode, "", "Invalid Task filter parameter index " + pi.ToString() + " Task: " + uniqueCode + " does not have the syntax param=value in this position", ""); return false; }
 
                         // can't determine <!!!> from double <> escape char values
                         string parm = sourceParamList[pi - 1] + "=_UrlEnc:" + Strings.UrlEncode(paramValue);
@@ -495,8 +495,8 @@ namespace galrarix.Query
                         if (paramValue.Equals("<!!!>")) { continue; }
 
                         // validate
-                        if (pi > sourceParamList.Count) { queryItem.status = new Status.Item(Status.Category.InvalidRequest, "", "Invalid Task filter parameter index " + pi.ToString() + " Task: " + uniqueCode + " only has " + sourceParamList.Count.ToString() + " parameters", ""); return false; }
-                        if (sourceParamList[pi - 1].Equals("!")) { queryItem.status = new Status.Item(Status.Category.InvalidRequest, "", "Invalid Task filter parameter index " + pi.ToString() + " Task: " + uniqueCode + " does not have the syntax param=value in this position", ""); return false; }
+                        if (pi > sourceParamList.Count) { queryItem.status = new Status.Item(Status.Category.InvalidMode, "", "Invalid Task filter parameter index " + pi.ToString() + " Task: " + uniqueCode + " only has " + sourceParamList.Count.ToString() + " parameters", ""); return false; }
+                        if (sourceParamList[pi - 1].Equals("!")) { queryItem.status = new Status.Item(Status.Category.InvalidMode, "", "Invalid Task filter parameter index " + pi.ToString() + " Task: " + uniqueCode + " does not have the syntax param=value in this position", ""); return false; }
 
                         // can't determine <!!!> from double <> escape char values
                         string parm = sourceParamList[pi - 1] + "=_UrlEnc:" + Strings.UrlEncode(paramValue);
@@ -518,13 +518,13 @@ namespace galrarix.Query
                 if (queryItem.debug && dataResults != null && dataResults.debug != null)
                 { dataResults.debug.sqlCommand = queryMainDetails.sqlStatement.command; }
 
-                queryItem.status.category = Status.Category.Ok;
+                queryItem.status.category = Status.Category.OK;
                 return true;
             }
 
             catch (Exception e)
             {
-                queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.InternalError, "", e.Message + "\r\nScheduler Execute", this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name);
+                queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.ErrorInternal, "", e.Message + "\r\nScheduler Execute", this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name);
                 try { galrarix.Access.DataReaderClose(queryMainDetails.sqlStatement.conn, queryMainDetails.sqlStatement.dr); }
                 catch { }
                 return false;
@@ -538,7 +538,7 @@ namespace galrarix.Query
                 System.Text.StringBuilder instertBuilder = new System.Text.StringBuilder(20000);
 
                 // list all writeback
-                Query.Command.Item emptyProductQuery = new galrarix.Query.Command.Item(QueryMode.WriteBack, "System", "");
+                Query.Command.Item emptyProductQuery = new galrarix.Query.Command.Item(QueryMode.Writeback, "System", "");
                 galrarix.Library.Resolver resolver = new galrarix.Library.Resolver(emptyProductQuery);
 
                 Process process = new Process(_core);
@@ -571,8 +571,8 @@ namespace galrarix.Query
                             if (productItem.superField.active)
                             {
                                 // check for super field ok
-                                emptyProductQuery = new galrarix.Query.Command.Item(QueryMode.WriteBack, productItem.codeUnique, "");
-                                emptyProductQuery.filter.Add(new FilterItem(productItem.superField.item.code, FilterOperator.Exists, ""));
+                                emptyProductQuery = new galrarix.Query.Command.Item(QueryMode.Writeback, productItem.codeUnique, "");
+                                emptyProductQuery.filter.Add(new FilterItem(productItem.superField.item.code, FilterOperator.None, ""));
                                 Lookup lookup = new Lookup(_core);
                                 lookup._lookupSuperFieldValuesGet = true;
                                 galrarix.Query.Command.Item lookupProductQuery;
@@ -665,13 +665,13 @@ namespace galrarix.Query
                 if (queryItem.debug && dataResults != null && dataResults.debug != null)
                 { dataResults.debug.sqlCommand = queryMainDetails.sqlStatement.command; }
 
-                queryItem.status.category = Status.Category.Ok;
+                queryItem.status.category = Status.Category.OK;
                 return true;
             }
 
             catch (Exception e)
             {
-                queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.InternalError, "", e.Message + "\r\nWritebackList", this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name);
+                queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.ErrorInternal, "", e.Message + "\r\nWritebackList", this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name);
                 try { galrarix.Access.DataReaderClose(queryMainDetails.sqlStatement.conn, queryMainDetails.sqlStatement.dr); }
                 catch { }
                 return false;

@@ -58,7 +58,7 @@ namespace galrarix.Query
                     {
                         reportCodeOutputIndex = outputIndex;
                     }
-                    if (eachOutputItem.dataType == galrarix.Schema.Field.CalDataType.CSV)
+                    if (eachOutputItem.dataType == galrarix.Schema.Field.CalDataType.String)
                     { 
                         csvPayloadOutputIndex = outputIndex;
                     }

@@ -68,7 +68,7 @@ namespace galrarix.Query {
 									queryMainDetails.dataResults.debug.sqlCommand = queryMainDetails.sqlStatement.command;
 								}
 
-								queryItem.status.category = Status.Category.ok;
+								queryItem.status.category = Status.Category.OK;
 
 								return true;
 							}
@@ -442,14 +442,14 @@ namespace galrarix.Query {
 					}
 				}
 
-				queryItem.status.category = Query.Status.Category.ok;
+				queryItem.status.category = Query.Status.Category.OK;
 
 				return true;
 			}
 			catch (Exception e) {
 				// Any failure is recorded as an error status with this method's full name, and
 				// false is returned.
-				queryItem.status = new Query.Status.Item(Query.Status.Category.error, "", e.Message, GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
+				queryItem.status = new Query.Status.Item(Query.Status.Category.Error, "", e.Message, GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
 
 				return false;
 			}

@@ -39,10 +39,10 @@ namespace galrarix.Query
           serviceCode = filterItem.items[0].value.ToString().Trim();
           }
 
-        if (queryItem.filter.FindCodePath("/Topic", out filterItem) && (filterItem.type != Command.FilterType.Exp) && (filterItem.op != Command.FilterOperator.Not) && !filterItem.items[0].value.ToString().Trim().Equals("<ALL>"))
+        if (queryItem.filter.FindCodePath("/Topic", out filterItem) && (filterItem.type != Command.FilterType.Exp) && (filterItem.op != Command.FilterOperator.None) && !filterItem.items[0].value.ToString().Trim().Equals("<ALL>"))
           {
           topic = filterItem.items[0].value.ToString().Trim();
-          if (filterItem.op == Command.FilterOperator.Like &&
+          if (filterItem.op == Command.FilterOperator.IsLike &&
             (topic.Length > 0))
             {
             // Only a trailing % makes a prefix filter; every % is removed, so "sensor/%" matches
@@ -117,7 +117,7 @@ namespace galrarix.Query
                   }
 
                 _SystemFieldDescriptionStateSet("MqttSrv", userSessionID, queryItem, queryMainDetails, checkItem.buffer3);
-                queryItem.status.category = Query.Status.Category.Information;
+                queryItem.status.category = Query.Status.Category.OK;
                 return true;
                 }
               }
@@ -143,11 +143,11 @@ namespace galrarix.Query
           }
 
         Data.Results results2 = new Data.Results();
-        results2.column.Add(new Data.ColumnItem("", "Line No", Schema.Field.CalDataType.Number, Schema.Field.CalDataTypeBase.Number, "LineNo"));
-        results2.column.Add(new Data.ColumnItem("", "Service Code", Schema.Field.CalDataType.Text, Schema.Field.CalDataTypeBase.Text, "ServiceCode"));
-        results2.column.Add(new Data.ColumnItem("", "Topic", Schema.Field.CalDataType.Text, Schema.Field.CalDataTypeBase.Text, "Topic"));
-        results2.column.Add(new Data.ColumnItem("", "Data Type", Schema.Field.CalDataType.Text, Schema.Field.CalDataTypeBase.Text, "DataType"));
-        results2.column.Add(new Data.ColumnItem("", "Data", Schema.Field.CalDataType.Text, Schema.Field.CalDataTypeBase.Text, "Data"));
+        results2.column.Add(new Data.ColumnItem("", "Line No", Schema.Field.CalDataType.Decimal, Schema.Field.CalDataTypeBase.Number, "LineNo"));
+        results2.column.Add(new Data.ColumnItem("", "Service Code", Schema.Field.CalDataType.String, Schema.Field.CalDataTypeBase.String, "ServiceCode"));
+        results2.column.Add(new Data.ColumnItem("", "Topic", Schema.Field.CalDataType.String, Schema.Field.CalDataTypeBase.String, "Topic"));
+        results2.column.Add(new Data.ColumnItem("", "Data Type", Schema.Field.CalDataType.String, Schema.Field.CalDataTypeBase.String, "DataType"));
+        results2.column.Add(new Data.ColumnItem("", "Data", Schema.Field.CalDataType.String, Schema.Field.CalDataTypeBase.String, "Data"));
 
         int colCntT = 0;
         int colCntN = 5;
@@ -163,7 +163,7 @@ namespace galrarix.Query
 
         for (int counter = 1; counter <= colCntD; counter++)
           {
-          results2.column.Add(new Data.ColumnItem("", "T" + counter.ToString(), Schema.Field.CalDataType.Text, Schema.Field.CalDataTypeBase.Text, "T" + counter.ToString()));
+          results2.column.Add(new Data.ColumnItem("", "T" + counter.ToString(), Schema.Field.CalDataType.String, Schema.Field.CalDataTypeBase.String, "T" + counter.ToString()));
           }
 
         for (int counter = 1; counter <= colCntD; counter++)
@@ -173,7 +173,7 @@ namespace galrarix.Query
 
         for (int counter = 1; counter <= colCntD; counter++)
           {
-          results2.column.Add(new Data.ColumnItem("", "D" + counter.ToString(), Schema.Field.CalDataType.Timestamp, Schema.Field.CalDataTypeBase.Timestamp, "D" + counter.ToString()));
+          results2.column.Add(new Data.ColumnItem("", "D" + counter.ToString(), Schema.Field.CalDataType.DateTime, Schema.Field.CalDataTypeBase.Date, "D" + counter.ToString()));
           }
 
         results2.row = new Data.RowList();
@@ -321,7 +321,7 @@ namespace galrarix.Query
           if (colCnt > colCntN)
             {
             string colCaption = columnItem.caption;
-            if (columnItem.dataTypeBase == Schema.Field.CalDataTypeBase.Text)
+            if (columnItem.dataTypeBase == Schema.Field.CalDataTypeBase.String)
               {
               colTotT++;
               // With 10 slots of each kind the 201-column limit is never reached by this table.
@@ -333,7 +333,7 @@ namespace galrarix.Query
                 resultFieldDefList += "T" + colTotT.ToString() + "_" + colCaption + "\t";
                 }
               }
-            else if (columnItem.dataTypeBase == Schema.Field.CalDataTypeBase.Timestamp)
+            else if (columnItem.dataTypeBase == Schema.Field.CalDataTypeBase.Date)
               {
               colTotD++;
               if (colTotD <= maxCol)
@@ -404,7 +404,7 @@ namespace galrarix.Query
               {
               stringBuilder.Append("null");
               }
-            else if (column.dataTypeBase == Schema.Field.CalDataTypeBase.Text)
+            else if (column.dataTypeBase == Schema.Field.CalDataTypeBase.String)
               {
               // Text is quoted as a Unicode literal with single quotes escaped by QuoteProtect.
               stringBuilder.Append("N" + galrarix.Library.Data.QuoteProtect(galrarix.Library.Strings.FormatObject(row.cell[colCnt].value), "'"));
@@ -413,7 +413,7 @@ namespace galrarix.Query
               {
               stringBuilder.Append(galrarix.Library.Strings.FormatObject(row.cell[colCnt].value));
               }
-            else if (column.dataTypeBase == Schema.Field.CalDataTypeBase.Timestamp)
+            else if (column.dataTypeBase == Schema.Field.CalDataTypeBase.Date)
               {
               DateTime queryValueDateTime = galrarix.Library.Data.ValDateTime(row.cell[colCnt].value);
               // SQL Server datetime starts at 1753, so earlier dates keep month, day and time but
@@ -508,7 +508,7 @@ namespace galrarix.Query
           }
 
         _SystemFieldDescriptionStateSet("MqttSvr", userSessionID, queryItem, queryMainDetails, resultFieldDefList);
-        queryItem.status.category = Query.Status.Category.Information;
+        queryItem.status.category = Query.Status.Category.OK;
         return true;
         }
       catch (Exception caughtException)
@@ -518,7 +518,7 @@ namespace galrarix.Query
         _core.stats.QueryStatsSet(true, 0, 0, 1);
         _SystemFieldDescriptionStateSet("MqttSvr", userSessionID, queryItem, queryMainDetails, "");
         string exceptionMessage = caughtException.Message;
-        queryItem.status = new Status.Item(Query.Status.Category.NonResolvable, "", exceptionMessage + "\r\n" + serviceCode, GetType().FullName + "." + MethodInfo.GetCurrentMethod().Name);
+        queryItem.status = new Status.Item(Query.Status.Category.InvalidCodePath, "", exceptionMessage + "\r\n" + serviceCode, GetType().FullName + "." + MethodInfo.GetCurrentMethod().Name);
         return false;
         }
       }

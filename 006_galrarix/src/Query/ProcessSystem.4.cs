@@ -29,7 +29,7 @@ namespace galrarix.Query
 				if (!queryMainDetails.userSession.user.adminRights)
 				{
 					this._core.stats.QueryStatsSet(true, 0, 0, 1);
-					queryItem.status = new Status.Item(galrarix.Query.Status.Category.security, "", "Require admin permissions", "");
+					queryItem.status = new Status.Item(galrarix.Query.Status.Category.AccessDenied, "", "Require admin permissions", "");
 					return false;
 				}
 				int cacheMin = 0;
@@ -92,7 +92,7 @@ namespace galrarix.Query
 								}
 								queryMainDetails.dataResults.debug.sqlCommand = queryMainDetails.sqlStatement.command;
 							}
-							queryItem.status.category = galrarix.Query.Status.Category.nothing;
+							queryItem.status.category = galrarix.Query.Status.Category.OK;
 							return true;
 						}
 					}
@@ -568,7 +568,7 @@ namespace galrarix.Query
 			catch (Exception ex)
 			{
 				this._core.stats.QueryStatsSet(true, 0, 0, 1);
-				queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.server, "", ex.Message + "\r\n" + errorHint, this.GetType().FullName + "." + MethodInfo.GetCurrentMethod().Name);
+				queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.ErrorConnection, "", ex.Message + "\r\n" + errorHint, this.GetType().FullName + "." + MethodInfo.GetCurrentMethod().Name);
 				return false;
 			}
 		}
@@ -634,7 +634,7 @@ namespace galrarix.Query
 			{
 				this._core.stats.QueryStatsSet(true, 0, 0, 1);
 				this._SystemFieldDescriptionStateSet("DataSet", userSessionID, queryItem, queryMainDetails, "");
-				queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.server, "", ex.Message, this.GetType().FullName + "." + MethodInfo.GetCurrentMethod().Name);
+				queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.ErrorConnection, "", ex.Message, this.GetType().FullName + "." + MethodInfo.GetCurrentMethod().Name);
 				return false;
 			}
 		}
@@ -660,7 +660,7 @@ namespace galrarix.Query
 				FilterItem filterItemSize = null;
 				if (!queryItem.filter.FindCodePath("/Folder", out filterItem))
 				{
-					queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.missing_data, "", "Missing Folder", "");
+					queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.InvalidFilterValue, "", "Missing Folder", "");
 					return false;
 				}
 				errorHint = filterItem.items[0].value.ToString().Trim();
@@ -690,7 +690,7 @@ namespace galrarix.Query
 				// required.
 				if (errorHint.Equals("<ALL>",StringComparison.OrdinalIgnoreCase) || errorHint.Length == 0)
 				{
-					queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.missing_data, "", "Folder is required", "");
+					queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.InvalidFilterValue, "", "Folder is required", "");
 					return false;
 				}
 				// The extension filter applies only when it occurs once, as contains or as a
@@ -699,7 +699,7 @@ namespace galrarix.Query
 				{
 					if (filterItem.type != FilterType.InvalidFilter)
 					{
-						if (filterItem.op == FilterOperator.Contains)
+						if (filterItem.op == FilterOperator.IsLike)
 						{
 							fileExtensionUse = "*" + filterItem.items[0].value.Trim();
 						}
@@ -716,7 +716,7 @@ namespace galrarix.Query
 				{
 					if (filterItem.type != FilterType.InvalidFilter)
 					{
-						if (filterItem.op == FilterOperator.Like)
+						if (filterItem.op == FilterOperator.IsLike)
 						{
 							filenameLike = filterItem.items[0].value.Trim();
 						}
@@ -729,7 +729,7 @@ namespace galrarix.Query
 					if (filterItemSize.type != FilterType.InvalidFilter)
 					{
 						if (filterItemSize.op == FilterOperator.Greater || filterItemSize.op == FilterOperator.GreaterEqual ||
-							filterItemSize.op == FilterOperator.Lesser || filterItemSize.op == FilterOperator.LesserEqual)
+							filterItemSize.op == FilterOperator.Less || filterItemSize.op == FilterOperator.LessEqual)
 						{
 							fileSizeOp = galrarix.Library.Data.ValLong(filterItemSize.items[0].value);
 						}
@@ -743,12 +743,12 @@ namespace galrarix.Query
 				// one.
 				if (!Files.FolderAccessAllowed(App.instance.idNo, errorHint, App.allowServerSideFolder, true, false) && !Files.FolderAccessAllowed(App.instance.idNo, errorHint, App.allowServerSideSecureFolder, true, false))
 				{
-					queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.security, "", "Access denied to this folder because Site Setup settings limit access to\r\nServer Side: " + App.allowServerSideFolder + "\r\nFolder:" + errorHint, "");
+					queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.AccessDenied, "", "Access denied to this folder because Site Setup settings limit access to\r\nServer Side: " + App.allowServerSideFolder + "\r\nFolder:" + errorHint, "");
 					return false;
 				}
 				if (!Files.FolderExists(errorHint))
 				{
-					queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.missing_data, "", "Folder does not exist: " + errorHint, "");
+					queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.InvalidFilterValue, "", "Folder does not exist: " + errorHint, "");
 					return false;
 				}
 				if (queryItem.filter.FindCodePath("/SubFolders", out filterItem))
@@ -772,7 +772,7 @@ namespace galrarix.Query
 				{
 					this._core.stats.QueryStatsSet(true, 0, 0, 1);
 					this._SystemFieldDescriptionStateSet("DataSet", userSessionID, queryItem, queryMainDetails, "");
-					queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.server, "", "Check Permissions \r\n" + errorHint, this.GetType().FullName + "." + MethodInfo.GetCurrentMethod().Name);
+					queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.ErrorConnection, "", "Check Permissions \r\n" + errorHint, this.GetType().FullName + "." + MethodInfo.GetCurrentMethod().Name);
 					return false;
 				}
 				int addCount = 0;
@@ -832,13 +832,13 @@ namespace galrarix.Query
 											continue;
 										}
 										break;
-									case FilterOperator.Lesser:
+									case FilterOperator.Less:
 										if (fi.Length >= fileSizeOp)
 										{
 											continue;
 										}
 										break;
-									case FilterOperator.LesserEqual:
+									case FilterOperator.LessEqual:
 										if (fi.Length > fileSizeOp)
 										{
 											continue;
@@ -885,7 +885,7 @@ namespace galrarix.Query
 			{
 				this._core.stats.QueryStatsSet(true, 0, 0, 1);
 				this._SystemFieldDescriptionStateSet("DataSet", userSessionID, queryItem, queryMainDetails, "");
-				queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.server, "", ex.Message + "\r\n" + errorHint, this.GetType().FullName + "." + MethodInfo.GetCurrentMethod().Name);
+				queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.ErrorConnection, "", ex.Message + "\r\n" + errorHint, this.GetType().FullName + "." + MethodInfo.GetCurrentMethod().Name);
 				return false;
 			}
 		}

@@ -22,7 +22,7 @@ namespace galrarix.Query
                 // query fails here instead of returning an empty table.
                 if (queryItem.filter.FindCodePath("/FileListBuffer", out queryFilter) == false)
                 {
-                    queryItem.status = new Status.Item(Status.Category.FailedQuery, "", "The File System Change Table will only have data when a File System Change Trigger event is raised by Scheduler.", "");
+                    queryItem.status = new Status.Item(Status.Category.Error, "", "The File System Change Table will only have data when a File System Change Trigger event is raised by Scheduler.", "");
                     return false;
                 }
                 // Only the first item of the filter is used. Trim also drops a trailing newline,
@@ -124,7 +124,7 @@ namespace galrarix.Query
                 _SystemFieldDescriptionStateSet("DataSet", userSessionID, queryItem, queryMainDetails, "");
                 // The raw buffer is appended to the exception message so the failing event list
                 // can be seen alongside the error.
-                queryItem.status = new Status.Item(Status.Category.Exception, "", exception.Message + "\r\n" + buffer, GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
+                queryItem.status = new Status.Item(Status.Category.Error, "", exception.Message + "\r\n" + buffer, GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
                 return false;
             }
         }
@@ -330,7 +330,7 @@ namespace galrarix.Query
                                     }
                                     queryMainDetails.dataResults.debug.sqlCommand = queryMainDetails.sqlStatement.command;
                                 }
-                                queryItem.status.category = Status.Category.None;
+                                queryItem.status.category = Status.Category.OK;
                                 return true;
                             }
                         }
@@ -356,7 +356,7 @@ namespace galrarix.Query
                 if (error.Length > 0)
                 {
                     _core.stats.QueryStatsSet(true, 0, 0, 1);
-                    queryItem.status = new Status.Item(Status.Category.FailedQuery, "", error, "");
+                    queryItem.status = new Status.Item(Status.Category.Error, "", error, "");
                     return false;
                 }
 
@@ -599,7 +599,7 @@ namespace galrarix.Query
             catch (Exception exception)
             {
                 _core.stats.QueryStatsSet(true, 0, 0, 1);
-                queryItem.status = new Status.Item(Status.Category.Exception, "", exception.Message, GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
+                queryItem.status = new Status.Item(Status.Category.Error, "", exception.Message, GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
                 return false;
             }
         }

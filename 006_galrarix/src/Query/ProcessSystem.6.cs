@@ -62,7 +62,7 @@ namespace galrarix.Query
                 {
                     if (!queryItem.filter.FindCodePath("/UrlLink", out filterItem))
                     {
-                        queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Validation, "", "Missing URL", "");
+                        queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.InvalidFilterValue, "", "Missing URL", "");
                         return false;
                     }
                     url = filterItem.items[0].value.ToString().Trim();
@@ -83,7 +83,7 @@ namespace galrarix.Query
                 {
                     if (!queryItem.filter.FindCodePath("/DataSet_Text", out filterItem))
                     {
-                        queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Validation, "", "Missing Dataset", "");
+                        queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.InvalidFilterValue, "", "Missing Dataset", "");
                         return false;
                     }
                     datasetText = filterItem.items[0].value.ToString();
@@ -211,7 +211,7 @@ namespace galrarix.Query
                             string settingText = _core.server.settings.Find(authentication.SystemKey(authToken), "").ToString();
                             if (settingText.Length == 0)
                             {
-                                queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Validation, "/AuthToken", queryMainDetails.LanguageTextGet("ItemNotFound") + ": " + authToken, "");
+                                queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.InvalidFilterValue, "/AuthToken", queryMainDetails.LanguageTextGet("ItemNotFound") + ": " + authToken, "");
                                 return false;
                             }
                             authentication = authentication.SerializeReadString(settingText);
@@ -312,12 +312,12 @@ namespace galrarix.Query
                 {
                     if (!authentication.IsProtectSourceValid(url))
                     {
-                        queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Security, "", queryMainDetails.LanguageTextDefaultGet("AuthenticationFailed", "Authentication Failed") + "\r\n" + queryMainDetails.LanguageTextDefaultGet("SecurityRestrictContext", "Restrict Context") + "\r\n" + authentication.protectSource, GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
+                        queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.AccessDenied, "", queryMainDetails.LanguageTextDefaultGet("AuthenticationFailed", "Authentication Failed") + "\r\n" + queryMainDetails.LanguageTextDefaultGet("SecurityRestrictContext", "Restrict Context") + "\r\n" + authentication.protectSource, GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
                         return false;
                     }
                     if (authentication.HasExpired())
                     {
-                        queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Security, "", queryMainDetails.LanguageTextGet("AuthenticationFailed") + " / " + queryMainDetails.LanguageTextGet("IntervalExpired") + ": " + authentication.expiresOnUtc, GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
+                        queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.AccessDenied, "", queryMainDetails.LanguageTextGet("AuthenticationFailed") + " / " + queryMainDetails.LanguageTextGet("IntervalExpired") + ": " + authentication.expiresOnUtc, GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
                         return false;
                     }
                     if (authentication.protectAssignUsers.Length > 0)
@@ -332,14 +332,14 @@ namespace galrarix.Query
                                 if (!authentication.IsAssignedUsersValid(userID, groupID, isAdmin))
                                 {
                                     string message = "Authentication Name Failed: The current user or user group has not been included in the Assigned Users list.  Ask the creator of the Shared Authentication Name to give access by adding the current User Account to the Assigned Users list.\r\nCurrent User: " + queryMainDetails.userSession.user.code;
-                                    queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Security, "", queryMainDetails.LanguageTextGet("AuthenticationFailed") + "\r\n" + message, "");
+                                    queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.AccessDenied, "", queryMainDetails.LanguageTextGet("AuthenticationFailed") + "\r\n" + message, "");
                                     return false;
                                 }
                             }
                         }
                         catch
                         {
-                            queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Security, "", queryMainDetails.LanguageTextDefaultGet("AuthenticationFailed", "Authentication Failed"), GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
+                            queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.AccessDenied, "", queryMainDetails.LanguageTextDefaultGet("AuthenticationFailed", "Authentication Failed"), GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
                             return false;
                         }
                     }
@@ -380,7 +380,7 @@ namespace galrarix.Query
                                     }
                                 }
                                 _SystemFieldDescriptionStateSet("DataSet", userSessionID, queryItem, queryMainDetails, cacheItem.buffer3);
-                                queryItem.status.category = galrarix.Query.Status.Category.Ok;
+                                queryItem.status.category = galrarix.Query.Status.Category.OK;
                                 return true;
                             }
                         }
@@ -512,7 +512,7 @@ namespace galrarix.Query
                     galrarix.Query.Publish.Item published;
                     if (!galrarix.Query.Library.Publish.Find(_core, galrarix.Query.Library.Publish.GetGroup(publisherCode), galrarix.Query.Library.Publish.GetCode(publisherCode), out published, out publishMessage))
                     {
-                        queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Validation, "", "Published code not found " + publisherCode, GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
+                        queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.InvalidFilterValue, "", "Published code not found " + publisherCode, GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
                         return false;
                     }
                     Process process = new Process(_core);
@@ -607,7 +607,7 @@ namespace galrarix.Query
                 {
                     if (!galrarix.Library.Files.FolderAccessAllowed(galrarix.App.instance.idNo, filePath, galrarix.App.allowServerSideFolder, true, false) && !galrarix.Library.Files.FolderAccessAllowed(galrarix.App.instance.idNo, filePath, galrarix.App.allowServerSideSecureFolder, true, false))
                     {
-                        queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Security, "", "Access denied to csv file because Site Setup settings limit access to\r\nServer Side: " + galrarix.App.allowServerSideFolder + "\r\nCSV file:" + filePath, "");
+                        queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.AccessDenied, "", "Access denied to csv file because Site Setup settings limit access to\r\nServer Side: " + galrarix.App.allowServerSideFolder + "\r\nCSV file:" + filePath, "");
                         return false;
                     }
                     if (fixedWidth)
@@ -1587,23 +1587,23 @@ namespace galrarix.Query
                         string caption = galrarix.Library.Strings.MidZ(description, separatorIndex + 1, 1000);
                         if (description.StartsWith("T"))
                         {
-                            rawResults.column.Add(new galrarix.Query.Data.ColumnItem("", caption, galrarix.Schema.Field.CalDataType.Text, galrarix.Schema.Field.CalDataTypeBase.Text, codePath));
+                            rawResults.column.Add(new galrarix.Query.Data.ColumnItem("", caption, galrarix.Schema.Field.CalDataType.String, galrarix.Schema.Field.CalDataTypeBase.String, codePath));
                         }
                         else if (description.StartsWith("U"))
                         {
-                            rawResults.column.Add(new galrarix.Query.Data.ColumnItem("", caption, galrarix.Schema.Field.CalDataType.Url, galrarix.Schema.Field.CalDataTypeBase.Text, codePath));
+                            rawResults.column.Add(new galrarix.Query.Data.ColumnItem("", caption, galrarix.Schema.Field.CalDataType.URL, galrarix.Schema.Field.CalDataTypeBase.String, codePath));
                         }
                         else if (description.StartsWith("C"))
                         {
-                            rawResults.column.Add(new galrarix.Query.Data.ColumnItem("", caption, galrarix.Schema.Field.CalDataType.Icon, galrarix.Schema.Field.CalDataTypeBase.Text, codePath));
+                            rawResults.column.Add(new galrarix.Query.Data.ColumnItem("", caption, galrarix.Schema.Field.CalDataType.Icon, galrarix.Schema.Field.CalDataTypeBase.String, codePath));
                         }
                         else if (description.StartsWith("H"))
                         {
-                            rawResults.column.Add(new galrarix.Query.Data.ColumnItem("", caption, galrarix.Schema.Field.CalDataType.Html, galrarix.Schema.Field.CalDataTypeBase.Text, codePath));
+                            rawResults.column.Add(new galrarix.Query.Data.ColumnItem("", caption, galrarix.Schema.Field.CalDataType.HTML, galrarix.Schema.Field.CalDataTypeBase.String, codePath));
                         }
                         else if (description.StartsWith("N"))
                         {
-                            rawResults.column.Add(new galrarix.Query.Data.ColumnItem("", caption, galrarix.Schema.Field.CalDataType.Number, galrarix.Schema.Field.CalDataTypeBase.Number, codePath));
+                            rawResults.column.Add(new galrarix.Query.Data.ColumnItem("", caption, galrarix.Schema.Field.CalDataType.Decimal, galrarix.Schema.Field.CalDataTypeBase.Number, codePath));
                         }
                         else if (description.StartsWith("P"))
                         {
@@ -1650,7 +1650,7 @@ namespace galrarix.Query
                     }
                 }
                 _SystemFieldDescriptionStateSet("DataSet", userSessionID, queryItem, queryMainDetails, fieldDescriptions);
-                queryItem.status.category = galrarix.Query.Status.Category.Ok;
+                queryItem.status.category = galrarix.Query.Status.Category.OK;
                 return true;
             }
             catch (Exception error)

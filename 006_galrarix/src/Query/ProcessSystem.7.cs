@@ -56,7 +56,7 @@ namespace galrarix.Query
                 //[1.URL]
                 if (queryItem.filter.FindCodePath("/UrlLink", out filterItem) == false)
                 {
-                    queryItem.status = new Query.Status.Item(Status.Category.Blank, "", "Missing URL", "");
+                    queryItem.status = new Query.Status.Item(Status.Category.InvalidFilterValue, "", "Missing URL", "");
                     return false;
                 }
                 recordURLPath = filterItem.items[0].value.ToString();
@@ -170,7 +170,7 @@ namespace galrarix.Query
                             string jsonBlock = _core.server.settings.Find(authObj.SystemKey(recordAuthTokenDesenc), "").ToString();
                             if (jsonBlock.Length == 0)
                             {
-                                queryItem.status = new Query.Status.Item(Status.Category.Blank, "/AuthToken", queryMainDetails.LanguageTextGet("ItemNotFound") + ": " + recordAuthTokenDesenc, "");
+                                queryItem.status = new Query.Status.Item(Status.Category.InvalidFilterValue, "/AuthToken", queryMainDetails.LanguageTextGet("ItemNotFound") + ": " + recordAuthTokenDesenc, "");
                                 return false;
                             }
                             authObj = authObj.SerializeReadString(jsonBlock);
@@ -343,12 +343,12 @@ namespace galrarix.Query
                 {
                     if (authObj.IsProtectSourceValid(recordURLPath) == false)
                     {
-                        queryItem.status = new Query.Status.Item(Status.Category.Unauthorized, "", queryMainDetails.LanguageTextDefaultGet("AuthenticationFailed", "Authentication Failed") + "\r\n" + queryMainDetails.LanguageTextDefaultGet("SecurityRestrictContext", "Restrict Context") + "\r\n" + authObj.protectSource, "");
+                        queryItem.status = new Query.Status.Item(Status.Category.AccessDenied, "", queryMainDetails.LanguageTextDefaultGet("AuthenticationFailed", "Authentication Failed") + "\r\n" + queryMainDetails.LanguageTextDefaultGet("SecurityRestrictContext", "Restrict Context") + "\r\n" + authObj.protectSource, "");
                         return false;
                     }
                     if (authObj.HasExpired())
                     {
-                        queryItem.status = new Query.Status.Item(Status.Category.Unauthorized, "", queryMainDetails.LanguageTextGet("AuthenticationFailed") + " / " + queryMainDetails.LanguageTextGet("IntervalExpired") + ": " + authObj.expiresOnUtc, "");
+                        queryItem.status = new Query.Status.Item(Status.Category.AccessDenied, "", queryMainDetails.LanguageTextGet("AuthenticationFailed") + " / " + queryMainDetails.LanguageTextGet("IntervalExpired") + ": " + authObj.expiresOnUtc, "");
                         return false;
                     }
                     if (authObj.protectAssignUsers.Length > 0)
@@ -363,7 +363,7 @@ namespace galrarix.Query
                                 if (!authObj.IsAssignedUsersValid(userAccountOwner, userGroupOwner, adminRights))
                                 {
                                     var errmsg = "Authentication Name Failed: The current user or user group has not been included in the Assigned Users list.  Ask the creator of the Shared Authentication Name to give access by adding the current User Account to the Assigned Users list.\r\nCurrent User: " + queryMainDetails.userSession.user.code;
-                                    queryItem.status = new Query.Status.Item(Status.Category.Unauthorized, "", queryMainDetails.LanguageTextGet("AuthenticationFailed") + "\r\n" + errmsg, "");
+                                    queryItem.status = new Query.Status.Item(Status.Category.AccessDenied, "", queryMainDetails.LanguageTextGet("AuthenticationFailed") + "\r\n" + errmsg, "");
                                     return false;
                                 }
                             }
@@ -453,7 +453,7 @@ namespace galrarix.Query
                                     }
                                 }
                                 _SystemFieldDescriptionStateSet("WebPageTable", userSessionID, queryItem, queryMainDetails, item.buffer3);
-                                queryItem.status.category = Query.Status.Category.Success;
+                                queryItem.status.category = Query.Status.Category.OK;
                                 return true;
                             }
                         }
@@ -497,7 +497,7 @@ namespace galrarix.Query
                             contentHttp = galrarix.Library.Security.AzureAdContentGet(recordURLPath, userObj);
                             if (contentHttp.Contains("\"error\":") && contentHttp.Contains("\"innerError\":") && contentHttp.Contains("\"code\":") && contentHttp.Contains("\"message\":"))
                             {
-                                queryItem.status = new Query.Status.Item(Status.Category.Blank, "", "Azure AD error:\r\n" + contentHttp, "");
+                                queryItem.status = new Query.Status.Item(Status.Category.InvalidFilterValue, "", "Azure AD error:\r\n" + contentHttp, "");
                                 return false;
                             }
                         }
@@ -510,7 +510,7 @@ namespace galrarix.Query
                                 contentHttp = galrarix.Library.Security.AzureAdContentGet(recordURLPath, authObj);
                                 if (contentHttp.Contains("\"error\":") && contentHttp.Contains("\"innerError\":") && contentHttp.Contains("\"code\":") && contentHttp.Contains("\"message\":"))
                                 {
-                                    queryItem.status = new Query.Status.Item(Status.Category.Blank, "", "Azure AD error:\r\n" + contentHttp, "");
+                                    queryItem.status = new Query.Status.Item(Status.Category.InvalidFilterValue, "", "Azure AD error:\r\n" + contentHttp, "");
                                     return false;
                                 }
                             }
@@ -547,7 +547,7 @@ namespace galrarix.Query
                     end = galrarix.Library.Strings.Right(contentHttp, 200).Replace("\r", "").Replace("\n", "").Replace("\t", "").Trim();
                     if (start.StartsWith("Access denied to path"))
                     {
-                        queryItem.status = new Query.Status.Item(Status.Category.Blank, "", contentHttp, "");
+                        queryItem.status = new Query.Status.Item(Status.Category.InvalidFilterValue, "", contentHttp, "");
                         return false;
                     }
 
@@ -558,12 +558,12 @@ namespace galrarix.Query
                         {
                             if (recordURLPath.Contains("//graph."))
                             {
-                                queryItem.status = new Query.Status.Item(Status.Category.Unauthorized, "", "This content requires a Microsoft Azure Graph API sign in or token details to access the data. Please check the Authentication Type filter\r\n\r\n" + contentHttp, "");
+                                queryItem.status = new Query.Status.Item(Status.Category.AccessDenied, "", "This content requires a Microsoft Azure Graph API sign in or token details to access the data. Please check the Authentication Type filter\r\n\r\n" + contentHttp, "");
                                 return false;
                             }
                             else
                             {
-                                queryItem.status = new Query.Status.Item(Status.Category.Unauthorized, "", "This content requires the correct sign in or token details to access the data. Please check the Authentication Type filter\r\n\r\n" + contentHttp, "");
+                                queryItem.status = new Query.Status.Item(Status.Category.AccessDenied, "", "This content requires the correct sign in or token details to access the data. Please check the Authentication Type filter\r\n\r\n" + contentHttp, "");
                                 return false;
                             }
                         }
@@ -580,31 +580,31 @@ namespace galrarix.Query
 
                         if (contentHttp.Contains("The remote server returned an error: (403) Forbidden"))
                         {
-                            queryItem.status = new Query.Status.Item(Status.Category.Unauthorized, "", "This web site has denied access to your IP address. It may be displaying a reCAPTCHA challenge.\r\n\r\n" + contentHttp, "");
+                            queryItem.status = new Query.Status.Item(Status.Category.AccessDenied, "", "This web site has denied access to your IP address. It may be displaying a reCAPTCHA challenge.\r\n\r\n" + contentHttp, "");
                             return false;
                         }
 
                         if (contentHttp.Contains("The remote server returned an error:"))
                         {
-                            queryItem.status = new Query.Status.Item(Status.Category.Blank, "", contentHttp, "");
+                            queryItem.status = new Query.Status.Item(Status.Category.InvalidFilterValue, "", contentHttp, "");
                             return false;
                         }
 
                         if (contentHttp.Contains("Could not create SSL/TLS"))
                         {
-                            queryItem.status = new Query.Status.Item(Status.Category.Blank, "", contentHttp + "\r\n\r\nCheck you have applied recent Windows .NET updates otherwise TLS 1.2 will not work", "");
+                            queryItem.status = new Query.Status.Item(Status.Category.InvalidFilterValue, "", contentHttp + "\r\n\r\nCheck you have applied recent Windows .NET updates otherwise TLS 1.2 will not work", "");
                             return false;
                         }
 
                         if (contentHttp.Contains("The request was aborted"))
                         {
-                            queryItem.status = new Query.Status.Item(Status.Category.Blank, "", contentHttp, "");
+                            queryItem.status = new Query.Status.Item(Status.Category.InvalidFilterValue, "", contentHttp, "");
                             return false;
                         }
 
                         if (start.Contains("\"errorMessage\":\"Published Query Code"))
                         {
-                            queryItem.status = new Query.Status.Item(Status.Category.Blank, "", contentHttp, "");
+                            queryItem.status = new Query.Status.Item(Status.Category.InvalidFilterValue, "", contentHttp, "");
                             return false;
                         }
                     }
@@ -691,7 +691,7 @@ namespace galrarix.Query
                     {
                         if (recordContentType.Equals("application/json", StringComparison.OrdinalIgnoreCase))
                         {
-                            queryItem.status = new Query.Status.Item(Status.Category.Denied, "", jsonErrorMessage, galrarix.Library.Strings.MidZ(contentHttp, 0, 300) + "..");
+                            queryItem.status = new Query.Status.Item(Status.Category.AccessDenied, "", jsonErrorMessage, galrarix.Library.Strings.MidZ(contentHttp, 0, 300) + "..");
                             return false;
                         }
                     }
@@ -728,7 +728,7 @@ namespace galrarix.Query
 
                     if (start.ToLower().StartsWith("The remote name could not be resolved".ToLower()))
                     {
-                        queryItem.status = new Query.Status.Item(Status.Category.Blank, "", "No internet connection or invalid address..\r\n" + contentHttp, recordURLPath);
+                        queryItem.status = new Query.Status.Item(Status.Category.InvalidFilterValue, "", "No internet connection or invalid address..\r\n" + contentHttp, recordURLPath);
                     }
                     else if (contentHttp.Contains("<ul") && contentHttp.Contains("</ul>"))
                     {
@@ -740,7 +740,7 @@ namespace galrarix.Query
                     }
                     else
                     {
-                        queryItem.status = new Query.Status.Item(Status.Category.Blank, "", "No data section found in HTML, JSON, XML or CSV.  When HTML, the page needs <table>..</table> or <ul>..</ul> tags", recordURLPath);
+                        queryItem.status = new Query.Status.Item(Status.Category.InvalidFilterValue, "", "No data section found in HTML, JSON, XML or CSV.  When HTML, the page needs <table>..</table> or <ul>..</ul> tags", recordURLPath);
                     }
 
                     if (!mytable.Equals("UL", StringComparison.OrdinalIgnoreCase)) return false;
@@ -823,7 +823,7 @@ namespace galrarix.Query
 
                 if (mysection.Length == 0)
                 {
-                    queryItem.status = new Query.Status.Item(Status.Category.Blank, "", "No Table section found in Web Page <table> ... </table>", recordURLPath);
+                    queryItem.status = new Query.Status.Item(Status.Category.InvalidFilterValue, "", "No Table section found in Web Page <table> ... </table>", recordURLPath);
                     return false;
                 }
 
@@ -1049,14 +1049,14 @@ namespace galrarix.Query
                         {
                             c2++;
                             column.uniqueCode = "N" + c2;
-                            column.dataTypeBase = Schema.Field.CalDataTypeBase.Integer; //Decimal will be set below later on but integer is default for publishing
-                            column.dataType = Schema.Field.CalDataType.Number;
+                            column.dataTypeBase = Schema.Field.CalDataTypeBase.Number; //Decimal will be set below later on but integer is default for publishing
+                            column.dataType = Schema.Field.CalDataType.Decimal;
                         }
                         else
                         {
                             c1++;
                             column.uniqueCode = "T" + c1;
-                            column.dataTypeBase = Schema.Field.CalDataTypeBase.Text;
+                            column.dataTypeBase = Schema.Field.CalDataTypeBase.String;
                             column.dataType = Schema.Field.CalDataType.String;
                             column.attr = "9000"; //Adjusted below pending contents 
                         }
@@ -1075,10 +1075,10 @@ namespace galrarix.Query
                             {
                                 dataResults.column.items[4].uniqueCode = "D1";
                                 dataResults.column.items[4].dataTypeBase = Schema.Field.CalDataTypeBase.Date;
-                                dataResults.column.items[4].dataType = Schema.Field.CalDataType.TimeStamp;
+                                dataResults.column.items[4].dataType = Schema.Field.CalDataType.DateTime;
                                 dataResults.column.items[5].uniqueCode = "N1";
-                                dataResults.column.items[5].dataTypeBase = Schema.Field.CalDataTypeBase.Integer;
-                                dataResults.column.items[5].dataType = Schema.Field.CalDataType.Number;
+                                dataResults.column.items[5].dataTypeBase = Schema.Field.CalDataTypeBase.Number;
+                                dataResults.column.items[5].dataType = Schema.Field.CalDataType.Decimal;
                             }
                             goto gotFeed;
                         }
@@ -1144,14 +1144,14 @@ namespace galrarix.Query
 
                             c2++;
                             dataResults.column.items[ix].uniqueCode = "N" + c2;
-                            dataResults.column.items[ix].dataTypeBase = Schema.Field.CalDataTypeBase.Integer; //Decimal will be set below later on but integer is default for publishing
-                            dataResults.column.items[ix].dataType = Schema.Field.CalDataType.Number;
+                            dataResults.column.items[ix].dataTypeBase = Schema.Field.CalDataTypeBase.Number; //Decimal will be set below later on but integer is default for publishing
+                            dataResults.column.items[ix].dataType = Schema.Field.CalDataType.Decimal;
                         }
                         else
                         {
                             c1++;
                             dataResults.column.items[ix].uniqueCode = "T" + c1;
-                            dataResults.column.items[ix].dataTypeBase = Schema.Field.CalDataTypeBase.Text;
+                            dataResults.column.items[ix].dataTypeBase = Schema.Field.CalDataTypeBase.String;
                             dataResults.column.items[ix].dataType = Schema.Field.CalDataType.String;
                             if (maxv < 1)
                             {
@@ -1170,7 +1170,7 @@ namespace galrarix.Query
                     {
                         for (int c = 0; c < dataResults.column.items.Count; c++)
                         {
-                            if (dataResults.column.items[c].dataTypeBase == Schema.Field.CalDataTypeBase.Text)
+                            if (dataResults.column.items[c].dataTypeBase == Schema.Field.CalDataTypeBase.String)
                             {
                                 value = "";
                                 foreach (var row in dataResults.row.items)
@@ -1259,7 +1259,7 @@ namespace galrarix.Query
                                             c1--;
                                             for (int c6 = c + 1; c6 < dataResults.column.items.Count; c6++)
                                             {
-                                                if (dataResults.column.items[c6].dataTypeBase == Schema.Field.CalDataTypeBase.Text)
+                                                if (dataResults.column.items[c6].dataTypeBase == Schema.Field.CalDataTypeBase.String)
                                                 {
                                                     var c7 = galrarix.Library.Data.ValInt(dataResults.column.items[c6].uniqueCode.Replace("T", ""));
                                                     dataResults.column.items[c6].uniqueCode = "T" + --c7;
@@ -1284,8 +1284,8 @@ namespace galrarix.Query
 
 
                                         dataResults.column.items[c].uniqueCode = "N" + c2.ToString();
-                                        dataResults.column.items[c].dataTypeBase = Schema.Field.CalDataTypeBase.Integer;
-                                        dataResults.column.items[c].dataType = Schema.Field.CalDataType.Number;
+                                        dataResults.column.items[c].dataTypeBase = Schema.Field.CalDataTypeBase.Number;
+                                        dataResults.column.items[c].dataType = Schema.Field.CalDataType.Decimal;
                                     }
                                 }
                             }
@@ -1301,7 +1301,7 @@ namespace galrarix.Query
                     var adjustedOutputPaths = false;
                     foreach (var nextOutputItem in queryItem.output.items)
                     {
-                        if (nextOutputItem.function == Query.Command.OutputFunction.Null) continue;
+                        if (nextOutputItem.function == Query.Command.OutputFunction.None) continue;
                         foreach (var nextColumnItem in dataResults.column.items)
                         {
                             if (nextColumnItem.caption.Equals(nextOutputItem.name, StringComparison.OrdinalIgnoreCase) ||
@@ -1362,7 +1362,7 @@ namespace galrarix.Query
                             {
                                 c6a++;
                             }
-                            else if (column.dataTypeBase == Schema.Field.CalDataTypeBase.Integer)
+                            else if (column.dataTypeBase == Schema.Field.CalDataTypeBase.Number)
                             {
                                 c5++;
                             }
@@ -1405,7 +1405,7 @@ namespace galrarix.Query
                                 var s = galrarix.Library.Strings.CodeGroomForInvalidChars(column.caption);
                                 bck3 = bck3.Replace("/*" + column.uniqueCode + "*/", "/*" + s + "*/");
                             }
-                            else if (column.dataTypeBase == Schema.Field.CalDataTypeBase.Integer)
+                            else if (column.dataTypeBase == Schema.Field.CalDataTypeBase.Number)
                             {
                                 //[35.2.Number Column Get Clean Caption]
                                 if (isPostgreSQL)
@@ -1826,7 +1826,7 @@ namespace galrarix.Query
 
                 //[39.GET FILTER FIELD COLUMS READY]
                 _SystemFieldDescriptionStateSet("WebPageTable", userSessionID, queryItem, queryMainDetails, cacheColumns);
-                queryItem.status.category = Query.Status.Category.Success;
+                queryItem.status.category = Query.Status.Category.OK;
 
                 return true;
             }

@@ -32,7 +32,7 @@ namespace galrarix.Query
 				queryMainDetails.dataResults = new Data.Results();
 				queryMainDetails.dataResults.row = new Data.RowList();
                 if (!App.allowServerSideObjectAccess) {
-                    queryItem.status = new Status.Item(Category.NoObjectAccess, "", "Access denied to LDAP details. These settings can be changed in Site Setup / Product Settings / System ", GetType().FullName + "." + MethodBase.GetCurrentMethod().Name); return false;
+                    queryItem.status = new Status.Item(Status.Category.AccessDenied, "", "Access denied to LDAP details. These settings can be changed in Site Setup / Product Settings / System ", GetType().FullName + "." + MethodBase.GetCurrentMethod().Name); return false;
                 }
                 Data.Results _results = new Data.Results();
                 _results.row = new Data.RowList();
@@ -153,12 +153,12 @@ namespace galrarix.Query
 				if(_ldapList.items.Count > 0)
 					bTSQL.Append(")\r\n as t(" + fields + ")\r\n");
 				queryMainDetails.sqlStatement.command = queryMainDetails.sqlStatement.command.Replace("[_sqlInsertBlock]", bTSQL.ToString());
-				queryItem.status.category = Category.OK;
+				queryItem.status.category = Status.Category.OK;
 				return true;
 			}
 			catch(Exception ex) {
 				_core.stats.QueryStatsSet(true, 0, 0, 1);
-				queryItem.status = new Status.Item(Status.Category.QueryFormatting, "", ex.Message + "\r\n" + sHost, GetType().FullName + "." + MethodBase.GetCurrentMethod().Name);
+				queryItem.status = new Status.Item(Status.Category.InvalidOutput, "", ex.Message + "\r\n" + sHost, GetType().FullName + "." + MethodBase.GetCurrentMethod().Name);
 				return false;
 			}
 		}
@@ -178,11 +178,11 @@ namespace galrarix.Query
 				sFieldsExt = queryItem.filter.FindCodePathValue("/Fields", 0, 0, "").Replace(" ", "").Replace("<<", "").Trim();
 				Query.Command.FilterItem _filterItem;
 				if (queryItem.filter.FindCodePath("/Fields", out _filterItem)) {
-					if(_filterItem.op == Query.Command.FilterOperator.ActiveDirectory)
+					if(_filterItem.op == Query.Command.FilterOperator.None)
 						sFieldsExt = Library.Filter.GetFilterValue(_filterItem, false);
 				}
 				if (!App.allowServerSideObjectAccess) {
-                    queryItem.status = new Status.Item(Status.Category.NoObjectAccess, "", "Access denied to Windows Domain details. These settings can be changed in Site Setup / Product Settings / System ", GetType().FullName + "." + MethodBase.GetCurrentMethod().Name); return false;
+                    queryItem.status = new Status.Item(Status.Category.AccessDenied, "", "Access denied to Windows Domain details. These settings can be changed in Site Setup / Product Settings / System ", GetType().FullName + "." + MethodBase.GetCurrentMethod().Name); return false;
                 }
 				bool GetUser = false, GetGroup = false;
 				// An empty category, one starting with "<" or one starting with "A" selects both
@@ -333,7 +333,7 @@ namespace galrarix.Query
 			}
 			catch(Exception ex) {
 				_core.stats.QueryStatsSet(true, 0, 0, 1);
-				queryItem.status = new Status.Item(Status.Category.QueryFormatting, "", ex.Message + "\r\n" + sDomain, GetType().FullName + "." + MethodBase.GetCurrentMethod().Name);
+				queryItem.status = new Status.Item(Status.Category.InvalidOutput, "", ex.Message + "\r\n" + sDomain, GetType().FullName + "." + MethodBase.GetCurrentMethod().Name);
 				return false;
 			}
 		}
@@ -354,19 +354,19 @@ namespace galrarix.Query
 				Data.Results _results = new Data.Results();
 				_results.row = new Data.RowList();
 				if (!App.allowServerSideObjectAccess) {
-					queryItem.status = new Status.Item(Status.Category.NoObjectAccess, "", "Access denied to Windows Event Log details. These settings can be changed in Site Setup / Product Settings / System ", GetType().FullName + "." + MethodBase.GetCurrentMethod().Name); return false;
+					queryItem.status = new Status.Item(Status.Category.AccessDenied, "", "Access denied to Windows Event Log details. These settings can be changed in Site Setup / Product Settings / System ", GetType().FullName + "." + MethodBase.GetCurrentMethod().Name); return false;
 				}
 				Query.Command.FilterItem _filterItem;
 				// A query without a /Name filter fails with a status rather than reading the
 				// Application log, which is only the initial value.
 				if(!queryItem.filter.FindCodePath("/Name", out _filterItem)) {
-					queryItem.status = new Query.Status.Item(Query.Status.Category.InvalidObjectReference, "", "Missing Name", "");
+					queryItem.status = new Query.Status.Item(Query.Status.Category.InvalidCodePath, "", "Missing Name", "");
 					return false;
 				}
 				LogName = _filterItem.items[0].value.ToString().Trim();
 				if(queryItem.filter.FindCodePath("/Source", out _filterItem)) {
 					if(_filterItem.items[0].value.ToString().Trim().Length > 0 && !_filterItem.items[0].value.ToString().Trim().Equals("<ALL>")) {
-						if(_filterItem.op == Query.Command.FilterOperator.IsEqual)
+						if(_filterItem.op == Query.Command.FilterOperator.Equal)
 							sProvider = _filterItem.items[0].value.ToString().Trim();
 						else if(_filterItem.op == Query.Command.FilterOperator.Between) {
 							// A range on the source is only used when both ends are equal; any
@@ -472,12 +472,12 @@ namespace galrarix.Query
 				queryMainDetails.sqlStatement.command = queryMainDetails.sqlStatement.command.Replace("[_sqlInsertBlock]", bPsql.ToString());
 				// Category here is the status enumeration, not a local string as in the domain
 				// method.
-				queryItem.status.category = Category.OK;
+				queryItem.status.category = Status.Category.OK;
 				return true;
 			}
 			catch(Exception ex) {
 				_core.stats.QueryStatsSet(true, 0, 0, 1);
-				queryItem.status = new Status.Item(Status.Category.QueryFormatting, "", ex.Message + "\r\n" + LogName + "/" + sProvider + "\r\n" + sQuery, GetType().FullName + "." + MethodBase.GetCurrentMethod().Name);
+				queryItem.status = new Status.Item(Status.Category.InvalidOutput, "", ex.Message + "\r\n" + LogName + "/" + sProvider + "\r\n" + sQuery, GetType().FullName + "." + MethodBase.GetCurrentMethod().Name);
 				return false;
 			}
 		}

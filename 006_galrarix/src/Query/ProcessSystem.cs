@@ -55,7 +55,7 @@ namespace galrarix.Query
 
             if (!queryItem.filter.FindCodePath("/UrlLink", out UrlLinkFi))
             {
-                queryItem.status = new Status.Item(Status.Category.InvalidCallingError, "", "Missing URL", "");
+                queryItem.status = new Status.Item(Status.Category.InvalidMode, "", "Missing URL", "");
                 return false;
             }
             if (queryItem.filter.FindCodePath("/Repeater", out RepeaterFi))
@@ -113,7 +113,7 @@ namespace galrarix.Query
                         UrlLinkFi.items[0].value = replaced_url;
                         galrarix.Query.Data.Results be_results;
                         new_RepaterFi.items[0].value = fv.value;
-                        new_RepaterFi.op = Command.FilterOperator.EQ;
+                        new_RepaterFi.op = Command.FilterOperator.Equal;
                         // A failed run stops the loop, but rows merged so far are still stored and
                         // the method still returns true.
                         if (!p.Execute(userSessionID, new_queryItem, true, out be_results))

@@ -61,7 +61,7 @@ namespace galrarix.Query
                 // read from the published definition, not from the values assigned above.
                 if (!galrarix.Query.Library.Publish.Find(_core, reportGroup, reportCode, out recordFound, out message))
                 {
-                    queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.invalidFilter, "", "Invalid Publisher Group and Code " + uniqueCode + "\r\n" + message, GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
+                    queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.InvalidFilterValue, "", "Invalid Publisher Group and Code " + uniqueCode + "\r\n" + message, GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
                     return false;
                 }
 
@@ -69,7 +69,7 @@ namespace galrarix.Query
                 // Validation with lookups must run before descriptions, data types and value lists
                 // are read from the filter and output items. Those reads depend on the details it
                 // fills in.
-                _process.Validate(queryMainDetails.userSession.ID, queryItemSource, (ValidLevel.model | ValidLevel.product | ValidLevel.table | ValidLevel.workSets | ValidLevel.queryFilters | ValidLevel.queryOutput | ValidLevel.queryFunctions), ValidDetails.withLookups);
+                _process.Validate(queryMainDetails.userSession.ID, queryItemSource, (ValidLevel.Product | ValidLevel.Product | ValidLevel.Table | ValidLevel.SuperFields | ValidLevel.FiltersManditory | ValidLevel.Outputs | ValidLevel.Outputs), ValidDetails.None);
 
                 galrarix.Library.Resolver resolver = new galrarix.Library.Resolver(queryItemSource);
 
@@ -156,20 +156,20 @@ namespace galrarix.Query
                             // Exact matches come first, then prefix matches. "/__sysFldYearMonth"
                             // must stay before "/__sysFldYear", because the shorter prefix would
                             // also match it and give a year integer instead of a date.
-                            if (db.codePath.Equals("/__sysFldNumber")) { dataTypeBase = galrarix.Schema.Field.CalDataTypeBase.calNumber; dataType = galrarix.Schema.Field.CalDataType.calInteger; }
-                            else if (db.codePath.Equals("/__sysFldDate")) { dataTypeBase = galrarix.Schema.Field.CalDataTypeBase.calDate; dataType = galrarix.Schema.Field.CalDataType.calYearMonthDay; }
-                            else if (db.codePath.Equals("/__sysFldDateTime")) { dataTypeBase = galrarix.Schema.Field.CalDataTypeBase.calDate; dataType = galrarix.Schema.Field.CalDataType.calYearMonthDayHourMinutes; }
-                            else if (db.codePath.Equals("/__sysFldDateTimeUTC")) { dataTypeBase = galrarix.Schema.Field.CalDataTypeBase.calDate; dataType = galrarix.Schema.Field.CalDataType.calYearMonthDayHourMinutesUTC; }
-                            else if (db.codePath.Equals("/__sysFldPeriod")) { dataTypeBase = galrarix.Schema.Field.CalDataTypeBase.calText; dataType = galrarix.Schema.Field.CalDataType.calYearMonth; }
-                            else if (db.codePath.StartsWith("/__sysFldYearMonth")) { dataTypeBase = galrarix.Schema.Field.CalDataTypeBase.calDate; dataType = galrarix.Schema.Field.CalDataType.calYearMonthDay; }
-                            else if (db.codePath.StartsWith("/__sysFldYear")) { dataTypeBase = galrarix.Schema.Field.CalDataTypeBase.calNumber; dataType = galrarix.Schema.Field.CalDataType.calIntegerYear; }
-                            else if (db.codePath.StartsWith("/__sysFldMonth")) { dataTypeBase = galrarix.Schema.Field.CalDataTypeBase.calNumber; dataType = galrarix.Schema.Field.CalDataType.calIntegerYear; }
-                            else if (db.codePath.StartsWith("/__sysFldDay")) { dataTypeBase = galrarix.Schema.Field.CalDataTypeBase.calNumber; dataType = galrarix.Schema.Field.CalDataType.calIntegerYear; }
-                            else if (db.codePath.StartsWith("/__sysFldWeek")) { dataTypeBase = galrarix.Schema.Field.CalDataTypeBase.calNumber; dataType = galrarix.Schema.Field.CalDataType.calIntegerYear; }
-                            else if (db.codePath.StartsWith("/__sysFldTime")) { dataTypeBase = galrarix.Schema.Field.CalDataTypeBase.calTime; dataType = galrarix.Schema.Field.CalDataType.calHourMinute; }
-                            else if (db.codePath.StartsWith("/__sysFldYesNo")) { dataTypeBase = galrarix.Schema.Field.CalDataTypeBase.calNumber; dataType = galrarix.Schema.Field.CalDataType.calBool; }
-                            else if (db.codePath.StartsWith("/__sysSecRolesApply")) { dataTypeBase = galrarix.Schema.Field.CalDataTypeBase.calNumber; dataType = galrarix.Schema.Field.CalDataType.calBool; }
-                            else { dataTypeBase = galrarix.Schema.Field.CalDataTypeBase.calText; dataType = galrarix.Schema.Field.CalDataType.calAlpha; }
+                            if (db.codePath.Equals("/__sysFldNumber")) { dataTypeBase = galrarix.Schema.Field.CalDataTypeBase.Number; dataType = galrarix.Schema.Field.CalDataType.Integer; }
+                            else if (db.codePath.Equals("/__sysFldDate")) { dataTypeBase = galrarix.Schema.Field.CalDataTypeBase.Date; dataType = galrarix.Schema.Field.CalDataType.Date; }
+                            else if (db.codePath.Equals("/__sysFldDateTime")) { dataTypeBase = galrarix.Schema.Field.CalDataTypeBase.Date; dataType = galrarix.Schema.Field.CalDataType.DateTime; }
+                            else if (db.codePath.Equals("/__sysFldDateTimeUTC")) { dataTypeBase = galrarix.Schema.Field.CalDataTypeBase.Date; dataType = galrarix.Schema.Field.CalDataType.DateTimeUtc; }
+                            else if (db.codePath.Equals("/__sysFldPeriod")) { dataTypeBase = galrarix.Schema.Field.CalDataTypeBase.String; dataType = galrarix.Schema.Field.CalDataType.Period; }
+                            else if (db.codePath.StartsWith("/__sysFldYearMonth")) { dataTypeBase = galrarix.Schema.Field.CalDataTypeBase.Date; dataType = galrarix.Schema.Field.CalDataType.Date; }
+                            else if (db.codePath.StartsWith("/__sysFldYear")) { dataTypeBase = galrarix.Schema.Field.CalDataTypeBase.Number; dataType = galrarix.Schema.Field.CalDataType.Integer; }
+                            else if (db.codePath.StartsWith("/__sysFldMonth")) { dataTypeBase = galrarix.Schema.Field.CalDataTypeBase.Number; dataType = galrarix.Schema.Field.CalDataType.Integer; }
+                            else if (db.codePath.StartsWith("/__sysFldDay")) { dataTypeBase = galrarix.Schema.Field.CalDataTypeBase.Number; dataType = galrarix.Schema.Field.CalDataType.Integer; }
+                            else if (db.codePath.StartsWith("/__sysFldWeek")) { dataTypeBase = galrarix.Schema.Field.CalDataTypeBase.Number; dataType = galrarix.Schema.Field.CalDataType.Integer; }
+                            else if (db.codePath.StartsWith("/__sysFldTime")) { dataTypeBase = galrarix.Schema.Field.CalDataTypeBase.Time; dataType = galrarix.Schema.Field.CalDataType.Time; }
+                            else if (db.codePath.StartsWith("/__sysFldYesNo")) { dataTypeBase = galrarix.Schema.Field.CalDataTypeBase.Number; dataType = galrarix.Schema.Field.CalDataType.Boolean; }
+                            else if (db.codePath.StartsWith("/__sysSecRolesApply")) { dataTypeBase = galrarix.Schema.Field.CalDataTypeBase.Number; dataType = galrarix.Schema.Field.CalDataType.Boolean; }
+                            else { dataTypeBase = galrarix.Schema.Field.CalDataTypeBase.String; dataType = galrarix.Schema.Field.CalDataType.String; }
 
                         }
                     }
@@ -177,7 +177,7 @@ namespace galrarix.Query
                     queryResults.Append(quoteN + galrarix.Library.Data.QuoteProtect(dataType.ToString(), "'") + ",");
                     queryResults.Append(quoteN + galrarix.Library.Data.QuoteProtect(db.attributes.GetCalFunction().ToString(), "'") + ",");
                     // Writes 1 only for filters whose behaviour is systemFixed.
-                    if (db.attributes.behaviour == galrarix.Query.Command.FilterBehaviour.systemFixed){ queryResults.Append("1,"); } else { queryResults.Append("0,"); }
+                    if (db.attributes.behaviour == galrarix.Query.Command.FilterBehaviour.Single){ queryResults.Append("1,"); } else { queryResults.Append("0,"); }
                     queryResults.Append("0,");      // protected - as system does not currently have a means for a user designed filters to stop changing
 
                     queryResults.Append("0,");      // filter Visibility Link
@@ -216,7 +216,7 @@ namespace galrarix.Query
                             Command.Objects.ItemDetails dbdetails = db.details as Command.Objects.ItemDetails;
                             // For fromList validation, the field's validation buffer is loaded as
                             // a value list. Entries with an empty code are left out of the array.
-                            if (dbdetails != null && dbdetails.field != null && dbdetails.field.behaviour.filter.validationMethod == galrarix.Schema.Field.FilterValidationMethod.fromList)
+                            if (dbdetails != null && dbdetails.field != null && dbdetails.field.behaviour.filter.validationMethod == galrarix.Schema.Field.FilterValidationMethod.ValueList)
                             {
                                 string resolvedValues = dbdetails.field.behaviour.filter.validationBuffer;
                                 galrarix.Schema.Field.ValueList.List list = new galrarix.Schema.Field.ValueList.List();
@@ -239,7 +239,7 @@ namespace galrarix.Query
                                     if (listStr.Length > 0) valueListcsv = "[" + listStr + "]";
                                 }
                             }
-                            else if (dbdetails != null && dbdetails.field != null && dbdetails.field.behaviour.filter.validationMethod == galrarix.Schema.Field.FilterValidationMethod.yesNo)
+                            else if (dbdetails != null && dbdetails.field != null && dbdetails.field.behaviour.filter.validationMethod == galrarix.Schema.Field.FilterValidationMethod.BooleanYesNo)
                             {
                                 // Yes/no filters get a fixed three-entry list, with "<ALL>" first.
                                 // For a non-English session, both the letters and the descriptions
@@ -305,7 +305,7 @@ namespace galrarix.Query
                         // get one only when the sub-query serves or restricts lookups. Field-bound
                         // filters lose it when restricted to own values or when the lookup
                         // category is showAll.
-                        if (galrarix.Query.Library.Filter.GetDataTypeBase(db) == galrarix.Schema.Field.CalDataTypeBase.calDate)
+                        if (galrarix.Query.Library.Filter.GetDataTypeBase(db) == galrarix.Schema.Field.CalDataTypeBase.Date)
                         {
                             isLookUp = false;
                         }
@@ -323,7 +323,7 @@ namespace galrarix.Query
                         else if (db.details != null && db.details is Command.Objects.ItemDetails)
                         {
                             Command.Objects.ItemDetails detail = db.details as Command.Objects.ItemDetails;
-                            if (detail.field.behaviour.filter.restrict == galrarix.Schema.Field.FilterRestrictions.ownOnly || detail.field.lookup.category == galrarix.Schema.Field.ItemLookupCategory.showAll)
+                            if (detail.field.behaviour.filter.restrict == galrarix.Schema.Field.FilterRestrictions.SingleValues || detail.field.lookup.category == galrarix.Schema.Field.ItemLookupCategory.Auto)
                             {
                                 isLookUp = false;
                             }
@@ -415,7 +415,7 @@ namespace galrarix.Query
                     // A format string is written only for numbers with an active number format and
                     // dates with an active date format. Every other type gets an empty literal in
                     // the same column.
-                    if (dataTypeBase == galrarix.Schema.Field.CalDataTypeBase.calNumber)
+                    if (dataTypeBase == galrarix.Schema.Field.CalDataTypeBase.Number)
                     {
                         Command.OutputFormat format = ob.attributes.GetFormat();
                         if (format.fNumber.active)
@@ -427,7 +427,7 @@ namespace galrarix.Query
                             queryResults.Append("'',");
                         }
                     }
-                    else if (dataTypeBase == galrarix.Schema.Field.CalDataTypeBase.calDate)
+                    else if (dataTypeBase == galrarix.Schema.Field.CalDataTypeBase.Date)
                     {
                         Command.OutputFormat format = ob.attributes.GetFormat();
                         if (format.fDate.Active())
@@ -464,18 +464,18 @@ namespace galrarix.Query
                         bool isLookUp = true;
                         // Outputs skip lookups for dates and for count or summary functions. They
                         // also skip them under the same own-only and showAll rules as filters.
-                        if (galrarix.Query.Library.Output.GetDataTypeBase(ob) == galrarix.Schema.Field.CalDataTypeBase.calDate)
+                        if (galrarix.Query.Library.Output.GetDataTypeBase(ob) == galrarix.Schema.Field.CalDataTypeBase.Date)
                         {
                             isLookUp = false;
                         }
-                        else if (ob.function == Command.OutputFunction.count || ob.function == Command.OutputFunction.summary)
+                        else if (ob.function == Command.OutputFunction.Count || ob.function == Command.OutputFunction.Sum)
                         {
                             isLookUp = false;
                         }
                         else if (ob.details != null && ob.details is Command.Objects.ItemDetails)
                         {
                             Command.Objects.ItemDetails detail = ob.details as Command.Objects.ItemDetails;
-                            if (detail.field.behaviour.filter.restrict == galrarix.Schema.Field.FilterRestrictions.ownOnly || detail.field.lookup.category == galrarix.Schema.Field.ItemLookupCategory.showAll)
+                            if (detail.field.behaviour.filter.restrict == galrarix.Schema.Field.FilterRestrictions.SingleValues || detail.field.lookup.category == galrarix.Schema.Field.ItemLookupCategory.Auto)
                             {
                                 isLookUp = false;
                             }
@@ -508,7 +508,7 @@ namespace galrarix.Query
                 // state before the error status is set.
                 _core.stats.QueryStatsSet(true, 0, 0, 1);
                 _SystemFieldDescriptionStateSet("DataSet", userSessionID, queryItem, queryMainDetails, "");
-                queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.error, "", ex.Message + "\r\nPublisher Unique Code:" + uniqueCode, GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
+                queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error, "", ex.Message + "\r\nPublisher Unique Code:" + uniqueCode, GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
                 return false;
             }
 
@@ -538,7 +538,7 @@ namespace galrarix.Query
                 galrarix.Query.Command.FilterItem filterParentUniqueCode;
                 queryItem.filter.FindCodePath("/ParentUniqueCode", out filterParentUniqueCode);
 
-                queryItem.status.category = galrarix.Query.Status.Category.success;
+                queryItem.status.category = galrarix.Query.Status.Category.OK;
                 return true;
             }
             catch

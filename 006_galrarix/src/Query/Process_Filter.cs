@@ -51,7 +51,7 @@ namespace galrarix.Query
                 else
                 {
                     // IN list
-                    if (filterItem.op == galrarix.Query.Command.FilterOperator.ValueIn)
+                    if (filterItem.op == galrarix.Query.Command.FilterOperator.In)
                     {
                         foreach (galrarix.Query.Command.FilterValue f in filterItem.items)
                         {
@@ -67,7 +67,7 @@ namespace galrarix.Query
                     }
                     
                     // Discover filter value
-                    if (galrarix.Query.Library.Filter.GetOperator(filterItem.items[0].value) != galrarix.Query.Command.FilterOperator.NotSet)
+                    if (galrarix.Query.Library.Filter.GetOperator(filterItem.items[0].value) != galrarix.Query.Command.FilterOperator.None)
                     {
                         // Adhoc search
                         filterForValue = filterItem.items[1].value;
@@ -116,9 +116,9 @@ namespace galrarix.Query
 
                 // -------------------------------------------
                 // Multiple Values!
-                if (filterItem.op == galrarix.Query.Command.FilterOperator.ValueIn)
+                if (filterItem.op == galrarix.Query.Command.FilterOperator.In)
                 {
-                    fi.op = galrarix.Query.Command.FilterOperator.ValueIn;
+                    fi.op = galrarix.Query.Command.FilterOperator.In;
                     int t=0;
 
                     foreach (galrarix.Query.Command.FilterValue f in filterItem.items)
@@ -136,7 +136,7 @@ namespace galrarix.Query
                         // and only exact paths go into the shared IN filter.
                         if (f.value.EndsWith("%"))
                         {
-                            galrarix.Query.Command.FilterItem fi2 = new galrarix.Query.Command.FilterItem(codepath, galrarix.Query.Command.FilterOperator.Like);
+                            galrarix.Query.Command.FilterItem fi2 = new galrarix.Query.Command.FilterItem(codepath, galrarix.Query.Command.FilterOperator.IsLike);
                             fi2.items.Add(new galrarix.Query.Command.FilterValue(f.value));
                             if (lookupLazyLoad == false)
                             {
@@ -211,9 +211,9 @@ namespace galrarix.Query
 
                 // -------------------------------------------
                 // Wildcard or range search, its an automatic new Lookup!
-                else if (filterItem.op == galrarix.Query.Command.FilterOperator.Like || (filterForValue.EndsWith("\\%") && filterItem.op == galrarix.Query.Command.FilterOperator.Equal) || filterItem.op == galrarix.Query.Command.FilterOperator.Between)
+                else if (filterItem.op == galrarix.Query.Command.FilterOperator.IsLike || (filterForValue.EndsWith("\\%") && filterItem.op == galrarix.Query.Command.FilterOperator.Equal) || filterItem.op == galrarix.Query.Command.FilterOperator.Between)
                 {
-                    fi.op = galrarix.Query.Command.FilterOperator.Like;
+                    fi.op = galrarix.Query.Command.FilterOperator.IsLike;
                     fi.items.Add(new galrarix.Query.Command.FilterValue(filterForValue));
                     if (lookupLazyLoad == false)
                     {
@@ -285,7 +285,7 @@ namespace galrarix.Query
                     lookupQueryItem.debug = true;
 
                     // Test it out!
-                    if (!t.Validate(userSessionId, lookupQueryItem, galrarix.Query.ValidLevel.Definition, galrarix.Query.ValidDetails.All))
+                    if (!t.Validate(userSessionId, lookupQueryItem, galrarix.Query.ValidLevel.Table, galrarix.Query.ValidDetails.SetTypeDetails))
                     {
                         errorMessage = "Hierarchy Lookup failed on field '" + fieldDesc + "'\r\n" + lookupQueryItem.status.message + "\r\n";
                         return false;
@@ -358,14 +358,14 @@ namespace galrarix.Query
         {
             // ---------------------------------------
             // NUMBER
-            if (valueIndex == 0 && galrarix.Query.Library.Filter.GetOperator(value) != galrarix.Query.Command.FilterOperator.NotSet)
+            if (valueIndex == 0 && galrarix.Query.Library.Filter.GetOperator(value) != galrarix.Query.Command.FilterOperator.None)
             {
                 return true;
             }
 
             if (
-                filterItem.op == galrarix.Query.Command.FilterOperator.Like
-                || filterItem.op == galrarix.Query.Command.FilterOperator.NotLike
+                filterItem.op == galrarix.Query.Command.FilterOperator.IsLike
+                || filterItem.op == galrarix.Query.Command.FilterOperator.NotIsLike
             )
             {
                 if (!galrarix.Library.Data.IsInteger(value.Replace("%", "")))
@@ -384,7 +384,7 @@ namespace galrarix.Query
                 }
 
 
-                if (!value.Equals("<ALL>") && validationMethod != galrarix.Schema.Field.FilterValidationMethod.StrictDateTimeAssessment)
+                if (!value.Equals("<ALL>") && validationMethod != galrarix.Schema.Field.FilterValidationMethod.Auto)
                 {
                     errorMessage = ValidateFilterError(queryMainDetails, value, expectingType, true);
                     return false;
@@ -502,7 +502,7 @@ namespace galrarix.Query
                                     // For Auto operators, a resolved single value becomes Equal.
                                     // Two values become BETWEEN unless the first resolves to an
                                     // operator token, and then that operator is used.
-                                    if (sqFilterItem.op == galrarix.Query.Command.FilterOperator.Auto && searchForValue.Equals("<ALL>") == false && searchForValue.Length > 0)
+                                    if (sqFilterItem.op == galrarix.Query.Command.FilterOperator.None && searchForValue.Equals("<ALL>") == false && searchForValue.Length > 0)
                                     {
                                         if (sqFilterItem.items.Count == 1)
                                         {
@@ -512,7 +512,7 @@ namespace galrarix.Query
                                         {
                                             // More to the top and the 'in' in 'between'
                                             galrarix.Query.Command.FilterOperator op = galrarix.Query.Library.Filter.GetOperator(searchForValue);
-                                            if (op == galrarix.Query.Command.FilterOperator.NotSet)
+                                            if (op == galrarix.Query.Command.FilterOperator.None)
                                             {
                                                 sqFilterItem.op = galrarix.Query.Command.FilterOperator.Between;
                                             }
@@ -522,7 +522,7 @@ namespace galrarix.Query
                                             }
                                         }
                                     }
-                                    else if (valIndex == 0 && galrarix.Query.Library.Filter.GetOperator(searchForValue) != galrarix.Query.Command.FilterOperator.NotSet)
+                                    else if (valIndex == 0 && galrarix.Query.Library.Filter.GetOperator(searchForValue) != galrarix.Query.Command.FilterOperator.None)
                                     {
                                         resetOp = true;
                                     }
@@ -638,11 +638,11 @@ namespace galrarix.Query
                     // 2nd deteremine if its in or not in mode
                     if (parentFilterItem.items[0].value.Equals("!<in>"))
                     {
-                        parentFilterItem.op = galrarix.Query.Command.FilterOperator.ValueNotIn;
+                        parentFilterItem.op = galrarix.Query.Command.FilterOperator.NotIn;
                     }
                     else if (parentFilterItem.items[0].value.Equals("<in>"))
                     {
-                        parentFilterItem.op = galrarix.Query.Command.FilterOperator.ValueIn;
+                        parentFilterItem.op = galrarix.Query.Command.FilterOperator.In;
                     }
                 }
 
@@ -845,7 +845,7 @@ namespace galrarix.Query
                                     validValue = true;
                                     break;
                                 }
-                                else if (filterValue.Length > 0 && parentFilterItem._dataType != galrarix.Schema.Field.CalDataType.Text)
+                                else if (filterValue.Length > 0 && parentFilterItem._dataType != galrarix.Schema.Field.CalDataType.String)
                                 {
                                     if (parentFilterItem._dataType == galrarix.Schema.Field.CalDataType.Period)
                                     {
@@ -865,7 +865,7 @@ namespace galrarix.Query
                                             break;
                                         }
                                     }
-                                    else if (parentFilterItem._dataType == galrarix.Schema.Field.CalDataType.DateTime || parentFilterItem._dataType == galrarix.Schema.Field.CalDataType.DateTimeSeconds)
+                                    else if (parentFilterItem._dataType == galrarix.Schema.Field.CalDataType.DateTime || parentFilterItem._dataType == galrarix.Schema.Field.CalDataType.DateTime)
                                     {
                                         tempDate = galrarix.Library.Data.ValDateTime(item.cell[valPosition].value);
                                         if (tempDate.Equals(galrarix.Library.Data.ValDateTime(filterValue)))
@@ -914,7 +914,7 @@ namespace galrarix.Query
                             if (!validValue)
                             {
                                 // Did not find parent's filter value in subquery : Path is not valid
-                                parentQueryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.BadFilterValue
+                                parentQueryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.InvalidFilterValue
                                     , parentFilterItem.codePath
                                     , galrarix.Query.Library.Filter.GetDescription(parentFilterItem) + ": " + queryMainDetails.LanguageTextGet("FilterValueInvalidParam", filterValue) + "\r\n" + queryMainDetails.LanguageTextDefaultGet("FilterValidValuesInLookup", "Valid values are listed in the Lookup")
                                     , "");
@@ -944,15 +944,15 @@ namespace galrarix.Query
                         {
                             // Shortcut if it out out a | piped list
                             parentFilterItem.items.Clear();
-                            if (parentFilterItem.op == galrarix.Query.Command.FilterOperator.ValueNotIn)
+                            if (parentFilterItem.op == galrarix.Query.Command.FilterOperator.NotIn)
                             {
-                                parentFilterItem.op = galrarix.Query.Command.FilterOperator.ValueNotIn;
+                                parentFilterItem.op = galrarix.Query.Command.FilterOperator.NotIn;
                                 parentFilterItem.items.Add(new galrarix.Query.Command.FilterValue("!<in>"));
                                 parentFilterItem.items.Add(new galrarix.Query.Command.FilterValue(valueList));
                             }
                             else
                             {
-                                parentFilterItem.op = galrarix.Query.Command.FilterOperator.ValueIn;
+                                parentFilterItem.op = galrarix.Query.Command.FilterOperator.In;
                                 parentFilterItem.items.Add(new galrarix.Query.Command.FilterValue("<in>"));
                                 parentFilterItem.items.Add(new galrarix.Query.Command.FilterValue(valueList));
                             }
@@ -987,14 +987,14 @@ namespace galrarix.Query
                             // Shortcut if it out out a single piece of data
                             parentFilterItem.items.Clear();
 
-                            if (parentFilterItem.op == galrarix.Query.Command.FilterOperator.ValueNotIn)
+                            if (parentFilterItem.op == galrarix.Query.Command.FilterOperator.NotIn)
                             {
-                                parentFilterItem.op = galrarix.Query.Command.FilterOperator.ValueNotIn;
+                                parentFilterItem.op = galrarix.Query.Command.FilterOperator.NotIn;
                                 parentFilterItem.items.Add(new galrarix.Query.Command.FilterValue(valueList));
                             }
                             else
                             {
-                                parentFilterItem.op = galrarix.Query.Command.FilterOperator.ValueIn;
+                                parentFilterItem.op = galrarix.Query.Command.FilterOperator.In;
                                 parentFilterItem.items.Add(new galrarix.Query.Command.FilterValue(valueList));
                             }
                         }
@@ -1006,17 +1006,17 @@ namespace galrarix.Query
                         // Pad out non proper dates!!
                         // If an in or < >, then convert to a between statement alert!
                         // We don't want to change the operator selector!
-                        if (parentFilterItem.op != galrarix.Query.Command.FilterOperator.ValueNotIn)
+                        if (parentFilterItem.op != galrarix.Query.Command.FilterOperator.NotIn)
                         {
-                            parentFilterItem.op = galrarix.Query.Command.FilterOperator.ValueIn;
+                            parentFilterItem.op = galrarix.Query.Command.FilterOperator.In;
                         }
                         parentFilterItem.items.Clear();
 
                         // Set a generic valid value in the correct data type, so we use the correct operator!
                         switch (galrarix.Query.Library.Filter.GetDataTypeBase(parentFilterItem))
                         {
-                            case galrarix.Schema.Field.CalDataTypeBase.Text:
-                                if (parentFilterItem.op == galrarix.Query.Command.FilterOperator.ValueNotIn)
+                            case galrarix.Schema.Field.CalDataTypeBase.String:
+                                if (parentFilterItem.op == galrarix.Query.Command.FilterOperator.NotIn)
                                 {
                                     parentFilterItem.items.Add(new galrarix.Query.Command.FilterValue("!<in>"));
                                     parentFilterItem.items.Add(new galrarix.Query.Command.FilterValue("!!!"));
@@ -1029,7 +1029,7 @@ namespace galrarix.Query
                                 break;
 
                             case galrarix.Schema.Field.CalDataTypeBase.Number:
-                                if (parentFilterItem.op == galrarix.Query.Command.FilterOperator.ValueNotIn)
+                                if (parentFilterItem.op == galrarix.Query.Command.FilterOperator.NotIn)
                                 {
                                     parentFilterItem.items.Add(new galrarix.Query.Command.FilterValue("!<in>"));
                                     parentFilterItem.items.Add(new galrarix.Query.Command.FilterValue("!!!"));
@@ -1044,8 +1044,8 @@ namespace galrarix.Query
                                 }
                                 break;
 
-                            case galrarix.Schema.Field.CalDataTypeBase.DateTime:
-                                if (parentFilterItem.op == galrarix.Query.Command.FilterOperator.ValueNotIn)
+                            case galrarix.Schema.Field.CalDataTypeBase.Date:
+                                if (parentFilterItem.op == galrarix.Query.Command.FilterOperator.NotIn)
                                 {
                                     parentFilterItem.items.Add(new galrarix.Query.Command.FilterValue("!<in>"));
                                     parentFilterItem.items.Add(new galrarix.Query.Command.FilterValue("!!!"));
@@ -1057,8 +1057,8 @@ namespace galrarix.Query
                                 }
                                 break;
 
-                            case galrarix.Schema.Field.CalDataTypeBase.Boolean:
-                                if (parentFilterItem.op == galrarix.Query.Command.FilterOperator.ValueNotIn)
+                            case galrarix.Schema.Field.CalDataTypeBase.Number:
+                                if (parentFilterItem.op == galrarix.Query.Command.FilterOperator.NotIn)
                                 {
                                     parentFilterItem.items.Add(new galrarix.Query.Command.FilterValue("!<in>"));
                                     parentFilterItem.items.Add(new galrarix.Query.Command.FilterValue("!!!"));
@@ -1071,7 +1071,7 @@ namespace galrarix.Query
                                 break;
 
                             default:
-                                if (parentFilterItem.op == galrarix.Query.Command.FilterOperator.ValueNotIn)
+                                if (parentFilterItem.op == galrarix.Query.Command.FilterOperator.NotIn)
                                 {
                                     parentFilterItem.items.Add(new galrarix.Query.Command.FilterValue("!<in>"));
                                     parentFilterItem.items.Add(new galrarix.Query.Command.FilterValue("!!!"));
@@ -1123,7 +1123,7 @@ namespace galrarix.Query
                             }
                         }
 
-                        if (parentFilterItem.op == galrarix.Query.Command.FilterOperator.ValueIn)
+                        if (parentFilterItem.op == galrarix.Query.Command.FilterOperator.In)
                         {
                             parentFilterItem.items.Clear();
                             // In de-dup mode an IN filter gets one filter value per distinct
@@ -1148,7 +1148,7 @@ namespace galrarix.Query
                                 parentFilterItem.items.Add(new galrarix.Query.Command.FilterValue(sb.ToString()));
                             }
                         }
-                        else if (parentFilterItem.op == galrarix.Query.Command.FilterOperator.ValueNotIn)
+                        else if (parentFilterItem.op == galrarix.Query.Command.FilterOperator.NotIn)
                         {
                             parentFilterItem.items.Clear();
                             parentFilterItem.items.Add(new galrarix.Query.Command.FilterValue("!<in>"));
@@ -1158,7 +1158,7 @@ namespace galrarix.Query
                         {
                             // Any other operator is forced to IN when the sub-query returns
                             // several rows.
-                            parentFilterItem.op = galrarix.Query.Command.FilterOperator.ValueIn;
+                            parentFilterItem.op = galrarix.Query.Command.FilterOperator.In;
                             parentFilterItem.items.Clear();
                             parentFilterItem.items.Add(new galrarix.Query.Command.FilterValue("<in>"));
                             parentFilterItem.items.Add(new galrarix.Query.Command.FilterValue(sb.ToString()));
@@ -1220,7 +1220,7 @@ namespace galrarix.Query
                 // Any exception inside the sub-query handling is reported on the parent item as an
                 // ExecuteCatch status with the exception message, and the method returns false
                 // instead of throwing.
-                parentQueryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.ExecuteCatch, "", ex.Message, this.GetType().FullName + "." + System.Reflection.MethodInfo.GetCurrentMethod().Name);
+                parentQueryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error, "", ex.Message, this.GetType().FullName + "." + System.Reflection.MethodInfo.GetCurrentMethod().Name);
                 return false;
             }
         }
@@ -1233,17 +1233,17 @@ namespace galrarix.Query
         /// <summary>
         /// Runs the query without a user session and without preloading the results.
         /// </summary>
-        public bool Execute(galrarix.Query.Command.Item queryItem, out galrarix.Query.Data.Results dataResults) { try { return Execute(System.Guid.Empty, queryItem, false, out dataResults); } catch (Exception ex) { queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.ExecuteCatch, "", ex.Message, this.GetType().FullName + "." + System.Reflection.MethodInfo.GetCurrentMethod().Name); dataResults = null; return false; } }
+        public bool Execute(galrarix.Query.Command.Item queryItem, out galrarix.Query.Data.Results dataResults) { try { return Execute(System.Guid.Empty, queryItem, false, out dataResults); } catch (Exception ex) { queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error, "", ex.Message, this.GetType().FullName + "." + System.Reflection.MethodInfo.GetCurrentMethod().Name); dataResults = null; return false; } }
 
 
         /// <summary>
         /// Runs the query in the given user session without preloading the results.
         /// </summary>
-        public bool Execute(System.Guid userSessionID, galrarix.Query.Command.Item queryItem, out galrarix.Query.Data.Results dataResults) { try { return Execute(userSessionID, queryItem, false, out dataResults); } catch (Exception ex) { queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.ExecuteCatch, "", ex.Message, this.GetType().FullName + "." + System.Reflection.MethodInfo.GetCurrentMethod().Name); dataResults = null; return false; } }
+        public bool Execute(System.Guid userSessionID, galrarix.Query.Command.Item queryItem, out galrarix.Query.Data.Results dataResults) { try { return Execute(userSessionID, queryItem, false, out dataResults); } catch (Exception ex) { queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error, "", ex.Message, this.GetType().FullName + "." + System.Reflection.MethodInfo.GetCurrentMethod().Name); dataResults = null; return false; } }
 
         /// <summary>
         /// Runs the query without a user session.
         /// </summary>
-        public bool Execute(galrarix.Query.Command.Item queryItem, bool preLoadResults, out galrarix.Query.Data.Results dataResults) { try { return Execute(System.Guid.Empty, queryItem, preLoadResults, out dataResults); } catch (Exception ex) { queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.ExecuteCatch, "", ex.Message, this.GetType().FullName + "." + System.Reflection.MethodInfo.GetCurrentMethod().Name); dataResults = null; return false; } }
+        public bool Execute(galrarix.Query.Command.Item queryItem, bool preLoadResults, out galrarix.Query.Data.Results dataResults) { try { return Execute(System.Guid.Empty, queryItem, preLoadResults, out dataResults); } catch (Exception ex) { queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error, "", ex.Message, this.GetType().FullName + "." + System.Reflection.MethodInfo.GetCurrentMethod().Name); dataResults = null; return false; } }
     }
 }

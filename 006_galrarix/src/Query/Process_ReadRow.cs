@@ -40,7 +40,7 @@ namespace galrarix.Query
             // add placeholder, populated at later point by subquery
             rowItem.Add(0);
             break;
-          case Command.OutputFunction.Drill:
+          case Command.OutputFunction.DrillLink:
             // add placeholder, populated at later point by options
             rowItem.Add(0);
             break;
@@ -66,7 +66,7 @@ namespace galrarix.Query
               {
                 try
                 {
-                  if ((itemQueryOutputItem.dataType == Schema.Field.CalDataType.Num) && (itemQueryOutputItem.details != null && ((Command.Objects.ItemDetails)itemQueryOutputItem.details).field.behaviour.filter.validationMethod == Schema.Field.FilterValidationMethod.BinaryBit))
+                  if ((itemQueryOutputItem.dataType == Schema.Field.CalDataType.Decimal) && (itemQueryOutputItem.details != null && ((Command.Objects.ItemDetails)itemQueryOutputItem.details).field.behaviour.filter.validationMethod == Schema.Field.FilterValidationMethod.BooleanYesNo))
                   {
                     // BinaryBit Num fields get an empty string instead of a numeric default. That
                     // empty string then skips the decimal conversion further down.
@@ -91,7 +91,7 @@ namespace galrarix.Query
 
             switch (itemQueryOutputItem.dataType)
             {
-              case Schema.Field.CalDataType.Txt: // 1
+              case Schema.Field.CalDataType.String: // 1
 
                 if (currentField != null && !(currentField is String))
                 {
@@ -112,7 +112,7 @@ namespace galrarix.Query
                   }
                 }
                 break;
-              case Schema.Field.CalDataType.Num: // 2
+              case Schema.Field.CalDataType.Decimal: // 2
 
                 if (currentField != null && !(currentField is Int32 || currentField is Int64 || currentField is Int16 || currentField is decimal || currentField is double || currentField is byte)) // add decimal
                 {
@@ -168,8 +168,8 @@ namespace galrarix.Query
                   }
                 }
                 break;
-              case Schema.Field.CalDataType.Dec: // 3
-              case Schema.Field.CalDataType.DecCur:// 4
+              case Schema.Field.CalDataType.Decimal: // 3
+              case Schema.Field.CalDataType.Currency:// 4
 
                 // Double is let through without conversion, so a Dec or DecCur cell may hold
                 // either a decimal or a double.
@@ -196,7 +196,7 @@ namespace galrarix.Query
                     // By operator precedence this reads as (value not null AND Timestamp) OR Date.
                     // For a Date source the cast below therefore runs even if ValDate returned
                     // null.
-                    if ((((currentField != null) && (((Command.Objects.ItemDetails)itemQueryOutputItem.details).field.sql.dataType == Schema.Field.SqlDataType.Timestamp))) || ((Command.Objects.ItemDetails)itemQueryOutputItem.details).field.sql.dataType == Schema.Field.SqlDataType.Date)
+                    if ((((currentField != null) && (((Command.Objects.ItemDetails)itemQueryOutputItem.details).field.sql.dataType == Schema.Field.SqlDataType.DateTime))) || ((Command.Objects.ItemDetails)itemQueryOutputItem.details).field.sql.dataType == Schema.Field.SqlDataType.Date)
                     {
                       currentField = ((DateTime)(currentField)).ToLocalTime();
                       // After conversion to local time the time of day is removed, so only the
@@ -220,14 +220,14 @@ namespace galrarix.Query
                   // really should reduce casting if possible - would need a deep code review
                   if ((itemQueryOutputItem.details is Command.Objects.ItemDetails))
                   {
-                    if ((((currentField != null) && (((Command.Objects.ItemDetails)itemQueryOutputItem.details).field.sql.dataType == Schema.Field.SqlDataType.Timestamp))) || ((Command.Objects.ItemDetails)itemQueryOutputItem.details).field.sql.dataType == Schema.Field.SqlDataType.Date)
+                    if ((((currentField != null) && (((Command.Objects.ItemDetails)itemQueryOutputItem.details).field.sql.dataType == Schema.Field.SqlDataType.DateTime))) || ((Command.Objects.ItemDetails)itemQueryOutputItem.details).field.sql.dataType == Schema.Field.SqlDataType.Date)
                     {
                       currentField = ((DateTime)(currentField)).ToLocalTime();
                     }
                   }
                 }
                 break;
-              case Schema.Field.CalDataType.UTCDateTime: // 21
+              case Schema.Field.CalDataType.DateTimeUtc: // 21
 
                 if (currentField != null)
                 {
@@ -238,7 +238,7 @@ namespace galrarix.Query
                   {
                     // This block keys off UTCTimestamp and UTCDate, not Timestamp and Date, and
                     // converts to universal time instead of local time.
-                    if ((((currentField != null) && (((Command.Objects.ItemDetails)itemQueryOutputItem.details).field.sql.dataType == Schema.Field.SqlDataType.UTCTimestamp))) || ((Command.Objects.ItemDetails)itemQueryOutputItem.details).field.sql.dataType == Schema.Field.SqlDataType.UTCDate)
+                    if ((((currentField != null) && (((Command.Objects.ItemDetails)itemQueryOutputItem.details).field.sql.dataType == Schema.Field.SqlDataType.DateTimeUTC))) || ((Command.Objects.ItemDetails)itemQueryOutputItem.details).field.sql.dataType == Schema.Field.SqlDataType.DateTimeUTC)
                     {
                       currentField = ((DateTime)(currentField)).ToUniversalTime();
                     }
@@ -252,7 +252,7 @@ namespace galrarix.Query
                   {
                     if ((itemQueryOutputItem.details is Command.Objects.ItemDetails))
                     {
-                      if (((Command.Objects.ItemDetails)itemQueryOutputItem.details).field.sql.dataType == Schema.Field.SqlDataType.Timestamp || ((Command.Objects.ItemDetails)itemQueryOutputItem.details).field.sql.dataType == Schema.Field.SqlDataType.Date)
+                      if (((Command.Objects.ItemDetails)itemQueryOutputItem.details).field.sql.dataType == Schema.Field.SqlDataType.DateTime || ((Command.Objects.ItemDetails)itemQueryOutputItem.details).field.sql.dataType == Schema.Field.SqlDataType.Date)
                       {
                         currentField = ((DateTime)(currentField)).ToLocalTime();
                       }
@@ -265,7 +265,7 @@ namespace galrarix.Query
                   {
                     if ((itemQueryOutputItem.details is Command.Objects.ItemDetails))
                     {
-                      if (((Command.Objects.ItemDetails)itemQueryOutputItem.details).field.sql.dataType == Schema.Field.SqlDataType.Timestamp || ((Command.Objects.ItemDetails)itemQueryOutputItem.details).field.sql.dataType == Schema.Field.SqlDataType.Date)
+                      if (((Command.Objects.ItemDetails)itemQueryOutputItem.details).field.sql.dataType == Schema.Field.SqlDataType.DateTime || ((Command.Objects.ItemDetails)itemQueryOutputItem.details).field.sql.dataType == Schema.Field.SqlDataType.Date)
                       {
                         currentField = ((DateTimeOffset)(currentField)).ToLocalTime();
                       }
@@ -300,7 +300,7 @@ namespace galrarix.Query
                         // Format the DateTime
                         currentField = string.Format("{0:HH:mm}", currentField);
                       }
-                      else if (((Command.Objects.ItemDetails)itemQueryOutputItem.details).field.sql.dataType == Schema.Field.SqlDataType.Timestamp || ((Command.Objects.ItemDetails)itemQueryOutputItem.details).field.sql.dataType == Schema.Field.SqlDataType.Date)
+                      else if (((Command.Objects.ItemDetails)itemQueryOutputItem.details).field.sql.dataType == Schema.Field.SqlDataType.DateTime || ((Command.Objects.ItemDetails)itemQueryOutputItem.details).field.sql.dataType == Schema.Field.SqlDataType.Date)
                       {
                         currentField = galrarix.Library.Data.ValDateTime(currentField);
                         currentField = ((DateTime)(currentField)).ToLocalTime();
@@ -312,7 +312,7 @@ namespace galrarix.Query
                   {
                     if ((itemQueryOutputItem.details is Command.Objects.ItemDetails))
                     {
-                      if (((Command.Objects.ItemDetails)itemQueryOutputItem.details).field.sql.dataType == Schema.Field.SqlDataType.Timestamp || ((Command.Objects.ItemDetails)itemQueryOutputItem.details).field.sql.dataType == Schema.Field.SqlDataType.Date)
+                      if (((Command.Objects.ItemDetails)itemQueryOutputItem.details).field.sql.dataType == Schema.Field.SqlDataType.DateTime || ((Command.Objects.ItemDetails)itemQueryOutputItem.details).field.sql.dataType == Schema.Field.SqlDataType.Date)
                       {
                         DateTime date = galrarix.Library.Data.ValDateTime(currentField.ToString());
                         DateTime tz = date.ToLocalTime();
@@ -331,7 +331,7 @@ namespace galrarix.Query
                   {
                     if ((itemQueryOutputItem.details is Command.Objects.ItemDetails))
                     {
-                      if (((Command.Objects.ItemDetails)itemQueryOutputItem.details).field.sql.dataType == Schema.Field.SqlDataType.Timestamp || ((Command.Objects.ItemDetails)itemQueryOutputItem.details).field.sql.dataType == Schema.Field.SqlDataType.Date)
+                      if (((Command.Objects.ItemDetails)itemQueryOutputItem.details).field.sql.dataType == Schema.Field.SqlDataType.DateTime || ((Command.Objects.ItemDetails)itemQueryOutputItem.details).field.sql.dataType == Schema.Field.SqlDataType.Date)
                       {
                         currentField = ((DateTime)(currentField)).ToLocalTime();
                       }
@@ -343,7 +343,7 @@ namespace galrarix.Query
                   {
                     if ((itemQueryOutputItem.details is Command.Objects.ItemDetails))
                     {
-                      if (((Command.Objects.ItemDetails)itemQueryOutputItem.details).field.sql.dataType == Schema.Field.SqlDataType.Timestamp || ((Command.Objects.ItemDetails)itemQueryOutputItem.details).field.sql.dataType == Schema.Field.SqlDataType.Date)
+                      if (((Command.Objects.ItemDetails)itemQueryOutputItem.details).field.sql.dataType == Schema.Field.SqlDataType.DateTime || ((Command.Objects.ItemDetails)itemQueryOutputItem.details).field.sql.dataType == Schema.Field.SqlDataType.Date)
                       {
                         currentField = ((DateTimeOffset)(currentField)).ToLocalTime();
                       }
@@ -374,7 +374,7 @@ namespace galrarix.Query
                         // Format the DateTime
                         currentField = string.Format("{0:HH:mm:ss}", currentField);
                       }
-                      else if (((Command.Objects.ItemDetails)itemQueryOutputItem.details).field.sql.dataType == Schema.Field.SqlDataType.Timestamp || ((Command.Objects.ItemDetails)itemQueryOutputItem.details).field.sql.dataType == Schema.Field.SqlDataType.Date)
+                      else if (((Command.Objects.ItemDetails)itemQueryOutputItem.details).field.sql.dataType == Schema.Field.SqlDataType.DateTime || ((Command.Objects.ItemDetails)itemQueryOutputItem.details).field.sql.dataType == Schema.Field.SqlDataType.Date)
                       {
                         currentField = galrarix.Library.Data.ValDateTime(currentField);
                         currentField = ((DateTime)(currentField)).ToLocalTime();
@@ -386,7 +386,7 @@ namespace galrarix.Query
                   {
                     if ((itemQueryOutputItem.details is Command.Objects.ItemDetails))
                     {
-                      if (((Command.Objects.ItemDetails)itemQueryOutputItem.details).field.sql.dataType == Schema.Field.SqlDataType.Timestamp || ((Command.Objects.ItemDetails)itemQueryOutputItem.details).field.sql.dataType == Schema.Field.SqlDataType.Date)
+                      if (((Command.Objects.ItemDetails)itemQueryOutputItem.details).field.sql.dataType == Schema.Field.SqlDataType.DateTime || ((Command.Objects.ItemDetails)itemQueryOutputItem.details).field.sql.dataType == Schema.Field.SqlDataType.Date)
                       {
                         DateTime date = galrarix.Library.Data.ValDateTime(currentField.ToString());
                         DateTime tz = date.ToLocalTime();
@@ -396,7 +396,7 @@ namespace galrarix.Query
                   }
                 }
                 break;
-              case Schema.Field.CalDataType.ToM: // 11
+              case Schema.Field.CalDataType.Period: // 11
                 if (currentField != null)
                 {
                   // The default of 7 applies when the item has no ItemDetails. It picks the final
@@ -497,11 +497,11 @@ namespace galrarix.Query
                   }
                 }
                 break;
-              case Schema.Field.CalDataType.LogicalStored: // 12
-              case Schema.Field.CalDataType.SpecialText: // 13
-              case Schema.Field.CalDataType.SpecialMarkup: // 14
-              case Schema.Field.CalDataType.SpecialDesigner: // 15
-              case Schema.Field.CalDataType.UserObject: // 16
+              case Schema.Field.CalDataType.Boolean: // 12
+              case Schema.Field.CalDataType.String: // 13
+              case Schema.Field.CalDataType.HTML: // 14
+              case Schema.Field.CalDataType.BinarySound: // 15
+              case Schema.Field.CalDataType.BinaryVideo: // 16
                 if ((!(currentField == null)))
                 {
                   // In writeback mode the raw value, including a byte[], must stay untouched so it
@@ -514,7 +514,7 @@ namespace galrarix.Query
                   {
                     // Base64 conversion only happens for the CoreSuite application when this is
                     // not a data provider. Elsewhere binary values stay as byte[].
-                    if ((galrarix.App.ID == galrarix.App.AppID.CoreSuite) && _isDataProvider == false) // core suite construction
+                    if ((galrarix.App.ID == galrarix.App.AppID.Service) && _isDataProvider == false) // core suite construction
                     {
                       // Convert to String Field Switch
                       if (currentField is Byte[])
@@ -540,7 +540,7 @@ namespace galrarix.Query
             // whitespace is removed, and only when the last character is a space.
             if (queryMainDetails.sqlStatement.conn.sqlAttributes.charRtrim)
             {
-              if (itemQueryOutputItem.dataType == Schema.Field.CalDataType.Txt)
+              if (itemQueryOutputItem.dataType == Schema.Field.CalDataType.String)
               {
                 if ((currentField == null) || (currentField == System.DBNull.Value))
                 {

@@ -266,11 +266,11 @@ namespace galrarix.Query
                                                 ftd.items.Clear();
                                                 ftd.items.Add(new FilterValue("<ALL>"));
                                                 break;
-                                            case galrarix.Query.Command.FilterOperator.Null:
+                                            case galrarix.Query.Command.FilterOperator.IsNull:
                                                 ftd.items.Clear();
                                                 ftd.items.Add(new FilterValue("<null>"));
                                                 break;
-                                            case galrarix.Query.Command.FilterOperator.NotNull:
+                                            case galrarix.Query.Command.FilterOperator.NotIsNull:
                                                 ftd.items.Clear();
                                                 ftd.items.Add(new FilterValue("!<null>"));
                                                 break;
@@ -295,19 +295,19 @@ namespace galrarix.Query
                                     }
                                     else if (filterValue.StartsWith("<<!"))
                                     {
-                                        ftd.op = galrarix.Query.Command.FilterOperator.NotContains;
+                                        ftd.op = galrarix.Query.Command.FilterOperator.NotIsLike;
                                         ftd.items.Clear();
                                         ftd.items.Add(new FilterValue(filterValue));
                                     }
                                     else if (filterValue.StartsWith("<<"))
                                     {
-                                        ftd.op = galrarix.Query.Command.FilterOperator.Contains;
+                                        ftd.op = galrarix.Query.Command.FilterOperator.IsLike;
                                         ftd.items.Clear();
                                         ftd.items.Add(new FilterValue(filterValue));
                                     }
                                     else if (filterValue.Equals("<blank>"))
                                     {
-                                        if (ftd.op == galrarix.Query.Command.FilterOperator.LessThan || ftd.op == galrarix.Query.Command.FilterOperator.NotContains || ftd.op == galrarix.Query.Command.FilterOperator.RightOf || ftd.op == galrarix.Query.Command.FilterOperator.GreaterThanOrEqual || ftd.op == galrarix.Query.Command.FilterOperator.NotIn || ftd.op == galrarix.Query.Command.FilterOperator.LessThanOrEqual)
+                                        if (ftd.op == galrarix.Query.Command.FilterOperator.Less || ftd.op == galrarix.Query.Command.FilterOperator.NotIsLike || ftd.op == galrarix.Query.Command.FilterOperator.None || ftd.op == galrarix.Query.Command.FilterOperator.GreaterEqual || ftd.op == galrarix.Query.Command.FilterOperator.NotIn || ftd.op == galrarix.Query.Command.FilterOperator.LessEqual)
                                         {
                                             if (Library.Filter.SingleValuesOnly(ftd, details.templateSubQueryItem.mode))
                                             {
@@ -324,7 +324,7 @@ namespace galrarix.Query
                                     }
                                     else if (filterValue.Equals("<null_or_blank>") || filterValue.Equals("<null_or_zero>"))
                                     {
-                                        if (ftd.op == galrarix.Query.Command.FilterOperator.LessThan || ftd.op == galrarix.Query.Command.FilterOperator.NotContains)
+                                        if (ftd.op == galrarix.Query.Command.FilterOperator.Less || ftd.op == galrarix.Query.Command.FilterOperator.NotIsLike)
                                         {
                                             if (Library.Filter.SingleValuesOnly(ftd, details.templateSubQueryItem.mode))
                                             {
@@ -347,7 +347,7 @@ namespace galrarix.Query
                                     }
                                     else
                                     {
-                                        if (ftd.op == galrarix.Query.Command.FilterOperator.Contains || ftd.op == galrarix.Query.Command.FilterOperator.NotContains)
+                                        if (ftd.op == galrarix.Query.Command.FilterOperator.IsLike || ftd.op == galrarix.Query.Command.FilterOperator.NotIsLike)
                                         {
                                             // For Contains or NotContains, list or range text (..,
                                             // comma, |, <like>) is stored as one item and nothing
@@ -380,7 +380,7 @@ namespace galrarix.Query
                                         }
                                         else
                                         {
-                                            if ((ftd.op == galrarix.Query.Command.FilterOperator.Contains || ftd.op == galrarix.Query.Command.FilterOperator.NotContains) && ftd.items.Count == 2)
+                                            if ((ftd.op == galrarix.Query.Command.FilterOperator.IsLike || ftd.op == galrarix.Query.Command.FilterOperator.NotIsLike) && ftd.items.Count == 2)
                                             {
                                                 ftd.items[0].value = filterValue;
                                                 ftd.items[0].unresolvedValue = filterValue;
@@ -415,10 +415,10 @@ namespace galrarix.Query
                                 {
                                     // A Null filter that receives a plain value with no operator
                                     // prefix becomes "<=" with that value.
-                                    if (ftd.op == galrarix.Query.Command.FilterOperator.Null && !filterValue.Equals("<null>") && filterValue.Length > 0 && Library.Filter.GetOperator(filterValue) == galrarix.Query.Command.FilterOperator.None)
+                                    if (ftd.op == galrarix.Query.Command.FilterOperator.IsNull && !filterValue.Equals("<null>") && filterValue.Length > 0 && Library.Filter.GetOperator(filterValue) == galrarix.Query.Command.FilterOperator.None)
                                     {
                                         // override for < char at the start .ie < -1     // 19y
-                                        ftd.op = galrarix.Query.Command.FilterOperator.LessThanOrEqual;
+                                        ftd.op = galrarix.Query.Command.FilterOperator.LessEqual;
                                         ftd.items.Clear();
                                         ftd.items.Add(new FilterValue("<="));
                                         ftd.items.Add(new FilterValue(filterValue));
@@ -435,7 +435,7 @@ namespace galrarix.Query
                                             ftd.items[f].value = filterValue;
                                             ftd.items[f].unresolvedValue = filterValue;
 
-                                            if (ftd.op == FilterOperator.Contains || ftd.op == FilterOperator.NotContains && f == 1)
+                                            if (ftd.op == FilterOperator.IsLike || ftd.op == FilterOperator.NotIsLike && f == 1)
                                             {
                                                 if (ftd.items[0].value.Equals(ftd.items[1].value))
                                                 {
@@ -455,7 +455,7 @@ namespace galrarix.Query
 
                                                 if (Library.Filter.GetOperator(filterValue) == galrarix.Query.Command.FilterOperator.None && v0.Length > 0)
                                                 {
-                                                    ftd.op = galrarix.Query.Command.FilterOperator.GreaterThanOrEqual;
+                                                    ftd.op = galrarix.Query.Command.FilterOperator.GreaterEqual;
                                                     ftd.items.Clear();
                                                     ftd.items.Add(new FilterValue(">="));
                                                     ftd.items.Add(new FilterValue(v0));
@@ -472,7 +472,7 @@ namespace galrarix.Query
                                                 }
                                                 else
                                                 {
-                                                    ftd.op = galrarix.Query.Command.FilterOperator.GreaterThanOrEqual;
+                                                    ftd.op = galrarix.Query.Command.FilterOperator.GreaterEqual;
                                                     ftd.items.Clear();
                                                     ftd.items.Add(new FilterValue(">="));
                                                     ftd.items.Add(new FilterValue(v0));
@@ -489,7 +489,7 @@ namespace galrarix.Query
                                             else if (filterValue.Length > 0 && ftd.items[0].value.Length == 0 && Library.Filter.GetOperator(filterValue) == galrarix.Query.Command.FilterOperator.None)
                                             {
                                                 // override for < char at the start .ie < -1     // 19y
-                                                ftd.op = galrarix.Query.Command.FilterOperator.LessThanOrEqual;
+                                                ftd.op = galrarix.Query.Command.FilterOperator.LessEqual;
                                                 ftd.items.Clear();
                                                 ftd.items.Add(new FilterValue("<="));
                                                 ftd.items.Add(new FilterValue(filterValue));
@@ -506,7 +506,7 @@ namespace galrarix.Query
 
                                                 if (v0.Equals("<blank>"))
                                                 {
-                                                    ftd.op = galrarix.Query.Command.FilterOperator.GreaterThanOrEqual;
+                                                    ftd.op = galrarix.Query.Command.FilterOperator.GreaterEqual;
                                                     ftd.items.Clear();
                                                     ftd.items.Add(new FilterValue(">="));
                                                     ftd.items.Add(new FilterValue("<blank>"));
@@ -523,7 +523,7 @@ namespace galrarix.Query
                                                 }
                                             }
                                         }
-                                        else if (ftd.op == galrarix.Query.Command.FilterOperator.Contains || ftd.op == galrarix.Query.Command.FilterOperator.NotContains)
+                                        else if (ftd.op == galrarix.Query.Command.FilterOperator.IsLike || ftd.op == galrarix.Query.Command.FilterOperator.NotIsLike)
                                         {
                                             if (filterValue.StartsWith("<<") && f == 1 && ftd.items[0].value.Length == 0)
                                             {
@@ -618,7 +618,7 @@ namespace galrarix.Query
 
                                             if (fo.items.Count > 1)
                                             {
-                                                fo.op = FilterOperator.Contains;
+                                                fo.op = FilterOperator.IsLike;
                                             }
                                             else
                                             {
@@ -765,7 +765,7 @@ namespace galrarix.Query
 
                             // Defaults are recorded before the throw, so the shared row lists keep
                             // their shape even when the sub-query fails with a non-data error.
-                            if (details.templateSubQueryItem.status != null && details.templateSubQueryItem.status.category != Status.Category.Data)
+                            if (details.templateSubQueryItem.status != null && details.templateSubQueryItem.status.category != Status.Category.OK)
                             {
                                 throw new Exception("Sub Query Error " + details.templateSubQueryItem.status.message);
                             }
@@ -880,9 +880,9 @@ namespace galrarix.Query
                                     // JSON value with ISO8601 dates, and the output's type is
                                     // forced to Object. An empty result gives "[]".
                                     subResult = Render.ConvertDataSourceToJson(rowResults, true, Render.ColumnCodeMode.UseCodes, false, "ISO8601", true);
-                                    if (outputItem.dataType != CalDataType.Object)
+                                    if (outputItem.dataType != CalDataType.Binary)
                                     {
-                                        outputItem.dataType = CalDataType.Object;
+                                        outputItem.dataType = CalDataType.Binary;
                                     }
                                 }
                             }
@@ -904,9 +904,9 @@ namespace galrarix.Query
                                 if (outputItem.name.Contains("_JsonRaw"))
                                 {
                                         subResult = "[]";
-                                        if (outputItem.dataType != CalDataType.Object)
+                                        if (outputItem.dataType != CalDataType.Binary)
                                         {
-                                            outputItem.dataType = CalDataType.Object;
+                                            outputItem.dataType = CalDataType.Binary;
                                         }
                                 }
 

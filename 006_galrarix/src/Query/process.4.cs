@@ -86,8 +86,8 @@ namespace galrarix.Query {
             tmpSuperFilterItem.items.Add(new FilterValue(tmpSuperFieldValue.value));
             ValidateOptions tmpValidateOptions = new ValidateOptions();
             tmpValidateOptions.setDynamicOutputs = true;
-            tmpValidateOptions.details = ValidDetails.dynamic;
-            tmpValidateOptions.level = ValidLevel.maximum;
+            tmpValidateOptions.details = ValidDetails.None;
+            tmpValidateOptions.level = ValidLevel.All;
             if (!Validate(userSessionID, preProcessQueryItem, tmpValidateOptions)) {
               return false;
             }

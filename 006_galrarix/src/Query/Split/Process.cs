@@ -131,7 +131,7 @@ namespace galrarix.Query.Split
                     galrarix.Query.Command.OutputItem o = new galrarix.Query.Command.OutputItem(f.codePath);
                     // Nulls are kept so that a null value still produces its own tab.
                     o.attributes.nulls = true; // Even works in groups
-                    if (f.attributes.GetCalFunction() != galrarix.Query.Command.FilterCalcFunc.none)
+                    if (f.attributes.GetCalFunction() != galrarix.Query.Command.FilterCalcFunc.None)
                     {
                         galrarix.Query.Command.FilterCalcFunc func = f.attributes.GetCalFunction();
 
@@ -144,12 +144,12 @@ namespace galrarix.Query.Split
 
                                 // Substring needs its two parameters copied across; the other
                                 // functions take none.
-                                if (fn == galrarix.Query.Command.OutputCalcFunc.substring)
+                                if (fn == galrarix.Query.Command.OutputCalcFunc.SubString)
                                 {
                                     int par1;
                                     int par2;
                                     f.attributes.GetCalFuncSubStringParms(out par1, out par2);
-                                    o.attributes.SetCalFunction(galrarix.Query.Command.OutputCalcFunc.substring, par1, par2);
+                                    o.attributes.SetCalFunction(galrarix.Query.Command.OutputCalcFunc.SubString, par1, par2);
                                     break;
                                 }
 
@@ -218,7 +218,7 @@ namespace galrarix.Query.Split
 
                 // Validates the restored query at syntax level for the filter at fIDX, before that
                 // filter is read by index.
-                if (!qbuilder.Validate(userSessionID, result.splitQueryItem, galrarix.Query.ValidLevel.syntax, fIDX, true, galrarix.Query.ValidDetails.standard))
+                if (!qbuilder.Validate(userSessionID, result.splitQueryItem, galrarix.Query.ValidLevel.Resolve, fIDX, true, galrarix.Query.ValidDetails.None))
                 {
                     result.errorMessage = "Split failed on getting sub-filter values \r\n" + result.splitQueryItem.status.message;
                     return result;
@@ -271,7 +271,7 @@ namespace galrarix.Query.Split
 
                     // This reads filter.codePath; filter is null if the split filter name was not
                     // found.
-                    result.splitQueryItem.output.Add(new galrarix.Query.Command.OutputItem(filter.codePath, galrarix.Query.Command.OutputFunction.max));
+                    result.splitQueryItem.output.Add(new galrarix.Query.Command.OutputItem(filter.codePath, galrarix.Query.Command.OutputFunction.Maximum));
 
                 }
                 if (result.splitQueryItem.options == null)
@@ -321,7 +321,7 @@ namespace galrarix.Query.Split
                 // Every tab query is a fresh clone of queryItem, with the filter at fIDX replaced
                 // by a single equality value.
                 galrarix.Query.Command.FilterItem newFilter = newQueryItem.filter.items[fIDX];
-                newFilter.op = galrarix.Query.Command.FilterOperator.equalsTo;
+                newFilter.op = galrarix.Query.Command.FilterOperator.Equal;
                 newFilter.items.Clear();
                 string header = galrarix.Library.Strings.FormatObject(ri.cell[0].value);
                 // An empty formatted value becomes "<blank>" for both the filter and the header.
@@ -329,7 +329,7 @@ namespace galrarix.Query.Split
                 if (header.Length == 0)
                 {
                     newFilter.items.Add(new galrarix.Query.Command.FilterValue("<blank>"));
-                    newFilter.op = galrarix.Query.Command.FilterOperator.equalsTo;
+                    newFilter.op = galrarix.Query.Command.FilterOperator.Equal;
                     header = "<blank>";
                 }
 
@@ -337,7 +337,7 @@ namespace galrarix.Query.Split
                 {
                     newFilter.items.Add(new galrarix.Query.Command.FilterValue("<null>"));
                     // "<null>" switches to an is-null test instead of equality.
-                    newFilter.op = galrarix.Query.Command.FilterOperator.equalsIsNull;
+                    newFilter.op = galrarix.Query.Command.FilterOperator.Equal;
 
                     if (rIDX == 1) first = header;
                     if (rIDX == results.row.items.Count) last = header;
@@ -379,7 +379,7 @@ namespace galrarix.Query.Split
                 // from value 400 to value 500, and the loop stops.
                 if (rIDX >= 400 && results.row.items.Count > 405)
                 {
-                    newFilter.op = galrarix.Query.Command.FilterOperator.rangeFromTo;
+                    newFilter.op = galrarix.Query.Command.FilterOperator.Between;
                     // This endpoint is formatted without the blank or null mapping used for the
                     // other tabs.
                     string endF = galrarix.Library.Strings.FormatObject(results.row.items[results.row.items.Count - 1].cell[0].value);
@@ -411,7 +411,7 @@ namespace galrarix.Query.Split
                     {
                         ai.value = "<ALL>";
                     }
-                    else if (filter.op == galrarix.Query.Command.FilterOperator.list && filter.items.Count > 1)
+                    else if (filter.op == galrarix.Query.Command.FilterOperator.In && filter.items.Count > 1)
                     {
                         // A multi-value list filter makes the total reuse the original list,
                         // joined with "|". Example: values A, B give "<<A,B". The "|" separators
@@ -476,7 +476,7 @@ namespace galrarix.Query.Split
                     galrarix.Query.Command.FilterItem newFilter = newQueryItem.filter.items[fIDX];
                     newFilter.attributes.subQuery = null;
 
-                    newFilter.op = galrarix.Query.Command.FilterOperator.rangeFromTo;
+                    newFilter.op = galrarix.Query.Command.FilterOperator.Between;
                     newFilter.items.Clear();
 
                     if (drillItem.SplitOnFilterNameType().Equals("all"))
@@ -492,7 +492,7 @@ namespace galrarix.Query.Split
                         newFilter.items.Add(new galrarix.Query.Command.FilterValue(last));
                         if (first.StartsWith("<<"))
                         {
-                            newFilter.op = galrarix.Query.Command.FilterOperator.list;
+                            newFilter.op = galrarix.Query.Command.FilterOperator.In;
                         }
                         string totalName = "Total";
                         try

@@ -72,9 +72,9 @@ namespace galrarix.Query.Sql
                 // In a writeback context outside the entry form, an image column is reduced to a
                 // placeholder tag or null on MSSql and TSQL, so only the presence of an image is
                 // returned. Other platforms keep the raw column.
-                if (details.field.dataTypeBase == Schema.Field.CalDataTypeBase.Image && _queryItem.OptionsActive() && _queryItem.options.hints.Contains("<WritebackContext/>") && !_queryItem.options.hints.Contains("<WritebackEntryForm/>"))
+                if (details.field.dataTypeBase == Schema.Field.CalDataTypeBase.Binary && _queryItem.OptionsActive() && _queryItem.options.hints.Contains("<WritebackContext/>") && !_queryItem.options.hints.Contains("<WritebackEntryForm/>"))
                 {
-                    if (_platform == Connection.Platform.MSSql || _platform == Connection.Platform.TSQL)
+                    if (_platform == Connection.Platform.MsSQL || _platform == Connection.Platform.MsSQL)
                     {
                         fieldSQL = "case when " + fieldSQL + " is not null then '<ImageData/>' else null end";
                     }
@@ -87,12 +87,12 @@ namespace galrarix.Query.Sql
                     // substring, or converted to char on OracEBS.
                     if (_queryItem.filter.distinct || _queryItem.mode == Command.QueryMode.TallyOnly || _queryItem.mode == Command.QueryMode.Tally)
                     {
-                        if (outputItem.dataType == Schema.Field.CalDataType.Text)
+                        if (outputItem.dataType == Schema.Field.CalDataType.String)
                         {
                             switch (details.field.sql.dataType)
                             {
-                                case Schema.Field.SqlDataType.VarChar:
-                                    if (_platform == Connection.Platform.OracEBS)
+                                case Schema.Field.SqlDataType.Char:
+                                    if (_platform == Connection.Platform.Oracle)
                                     {
                                         BuildSyntax(Syntax.ConvertTextToChar, ref fieldSQL, 1, 200);
                                     }
@@ -102,9 +102,9 @@ namespace galrarix.Query.Sql
                                     }
 
                                     break;
-                                case Schema.Field.SqlDataType.Int:
+                                case Schema.Field.SqlDataType.Integer:
                                     BuildSyntax(Syntax.ConvertTextToChar, ref fieldSQL, 1, 200);
-                                    if (_platform == Connection.Platform.OracEBS)
+                                    if (_platform == Connection.Platform.Oracle)
                                     {
                                         // On OracEBS the Int case swaps the generated CAST for
                                         // XMLCAST. This only takes effect if BuildSyntax produced
@@ -120,13 +120,13 @@ namespace galrarix.Query.Sql
 
                 switch (outputItem.attributes.GetCalFunction())
                 {
-                    case Command.OutputCalcFunc.int64:
+                    case Command.OutputCalcFunc.None:
                         // The int64 function adds a date-part wrapper only for Date columns on
                         // platforms other than MSSql, and on TSQL only when the column's declared
                         // type is not already "date".
-                        if (outputItem.dataType == Schema.Field.CalDataType.Date && selectMode != SelectMode.UseAlais && _platform != Connection.Platform.MSSql)
+                        if (outputItem.dataType == Schema.Field.CalDataType.Date && selectMode != SelectMode.UseAlais && _platform != Connection.Platform.MsSQL)
                         {
-                            if (_platform != Connection.Platform.TSQL || !details.field.sql.orginal.dataType.Equals("date", StringComparison.OrdinalIgnoreCase))
+                            if (_platform != Connection.Platform.MsSQL || !details.field.sql.orginal.dataType.Equals("date", StringComparison.OrdinalIgnoreCase))
                             {
                                 BuildSyntax
                                     (
@@ -138,10 +138,10 @@ namespace galrarix.Query.Sql
                         }
 
                         break;
-                    case Command.OutputCalcFunc.sub:
+                    case Command.OutputCalcFunc.SubString:
                         if (selectMode != SelectMode.UseAlais)
                         {
-                            if (details.field.sql.dataType == Schema.Field.SqlDataType.Int)
+                            if (details.field.sql.dataType == Schema.Field.SqlDataType.Integer)
                             {
                                 BuildSyntax
                                     (
@@ -151,12 +151,12 @@ namespace galrarix.Query.Sql
                                     200
                                     );
                             }
-                            else if (details.field.sql.dataType == Schema.Field.SqlDataType.Double || details.field.sql.dataType == Schema.Field.SqlDataType.Money)
+                            else if (details.field.sql.dataType == Schema.Field.SqlDataType.Decimal || details.field.sql.dataType == Schema.Field.SqlDataType.Currency)
                             {
                                 BuildSyntax
                                     (Syntax.ConvertNumToChar,
                                     ref fieldSQL,
-                                    Schema.Field.SqlDataType.Double
+                                    Schema.Field.SqlDataType.Decimal
                                     );
                             }
 
@@ -175,105 +175,105 @@ namespace galrarix.Query.Sql
                                 );
                         }
 
-                        outputItem.dataType = Schema.Field.CalDataType.Text;
+                        outputItem.dataType = Schema.Field.CalDataType.String;
                         break;
-                    case Command.OutputCalcFunc.year:
+                    case Command.OutputCalcFunc.DateYear:
                         if (selectMode != SelectMode.UseAlais)
                         {
                             BuildSyntax(Syntax.Year, ref fieldSQL, details.field.sql.dataType);
                         }
 
-                        outputItem.dataType = Schema.Field.CalDataType.Int;
+                        outputItem.dataType = Schema.Field.CalDataType.Integer;
                         break;
-                    case Command.OutputCalcFunc.yearQuarter:
+                    case Command.OutputCalcFunc.DateYearQuarter:
                         if (selectMode != SelectMode.UseAlais)
                         {
                             BuildSyntax(Syntax.YearQuarter, ref fieldSQL, details.field.sql.dataType);
                         }
 
-                        outputItem.dataType = Schema.Field.CalDataType.Text;
+                        outputItem.dataType = Schema.Field.CalDataType.String;
                         break;
-                    case Command.OutputCalcFunc.yearMonth:
+                    case Command.OutputCalcFunc.DateYearMonth:
                         if (selectMode != SelectMode.UseAlais)
                         {
                             BuildSyntax(Syntax.YearMonth, ref fieldSQL, details.field.sql.dataType);
                         }
 
-                        outputItem.dataType = Schema.Field.CalDataType.Text;
+                        outputItem.dataType = Schema.Field.CalDataType.String;
                         break;
-                    case Command.OutputCalcFunc.quarter:
+                    case Command.OutputCalcFunc.DateQuarter:
                         if (selectMode != SelectMode.UseAlais)
                         {
                             BuildSyntax(Syntax.Quarter, ref fieldSQL, details.field.sql.dataType);
                         }
 
-                        outputItem.dataType = Schema.Field.CalDataType.Int;
+                        outputItem.dataType = Schema.Field.CalDataType.Integer;
                         break;
-                    case Command.OutputCalcFunc.month:
+                    case Command.OutputCalcFunc.DateMonth:
                         if (selectMode != SelectMode.UseAlais)
                         {
                             BuildSyntax(Syntax.Month, ref fieldSQL, details.field.sql.dataType);
                         }
 
-                        outputItem.dataType = Schema.Field.CalDataType.Int;
+                        outputItem.dataType = Schema.Field.CalDataType.Integer;
                         break;
-                    case Command.OutputCalcFunc.weekofYear:
+                    case Command.OutputCalcFunc.DateWeek:
                         if (selectMode != SelectMode.UseAlais)
                         {
                             BuildSyntax(Syntax.WeekOfYear, ref fieldSQL, details.field.sql.dataType);
                         }
 
-                        outputItem.dataType = Schema.Field.CalDataType.Int;
+                        outputItem.dataType = Schema.Field.CalDataType.Integer;
                         break;
-                    case Command.OutputCalcFunc.weekofYearSunday:
+                    case Command.OutputCalcFunc.DateWeekSunday:
                         if (selectMode != SelectMode.UseAlais)
                         {
                             BuildSyntax(Syntax.WeekOfYearSunday, ref fieldSQL, details.field.sql.dataType);
                         }
 
-                        outputItem.dataType = Schema.Field.CalDataType.Int;
+                        outputItem.dataType = Schema.Field.CalDataType.Integer;
                         break;
-                    case Command.OutputCalcFunc.weekofYearMonday:
+                    case Command.OutputCalcFunc.DateWeekMonday:
                         if (selectMode != SelectMode.UseAlais)
                         {
                             BuildSyntax(Syntax.WeekOfYearMonday, ref fieldSQL, details.field.sql.dataType);
                         }
 
-                        outputItem.dataType = Schema.Field.CalDataType.Int;
+                        outputItem.dataType = Schema.Field.CalDataType.Integer;
                         break;
-                    case Command.OutputCalcFunc.weekday:
+                    case Command.OutputCalcFunc.DateWeekDay:
                         if (selectMode != SelectMode.UseAlais)
                         {
                             BuildSyntax(Syntax.Weekday, ref fieldSQL, details.field.sql.dataType);
                         }
 
-                        outputItem.dataType = Schema.Field.CalDataType.Int;
+                        outputItem.dataType = Schema.Field.CalDataType.Integer;
                         break;
-                    case Command.OutputCalcFunc.dayOfMonth:
+                    case Command.OutputCalcFunc.DateDay:
                         if (selectMode != SelectMode.UseAlais)
                         {
                             BuildSyntax(Syntax.DayOfMonth, ref fieldSQL, details.field.sql.dataType);
                         }
 
-                        outputItem.dataType = Schema.Field.CalDataType.Int;
+                        outputItem.dataType = Schema.Field.CalDataType.Integer;
                         break;
-                    case Command.OutputCalcFunc.dayOfYear:
+                    case Command.OutputCalcFunc.DateDayOfYear:
                         if (selectMode != SelectMode.UseAlais)
                         {
                             BuildSyntax(Syntax.DayOfYear, ref fieldSQL, details.field.sql.dataType);
                         }
 
-                        outputItem.dataType = Schema.Field.CalDataType.Int;
+                        outputItem.dataType = Schema.Field.CalDataType.Integer;
                         break;
                     // Start of month and start of year only change the output data type. The SQL
                     // expression is left as it is.
-                    case Command.OutputCalcFunc.startOfMonth:
-                        outputItem.dataType = Schema.Field.CalDataType.Month;
+                    case Command.OutputCalcFunc.DateYearMonth:
+                        outputItem.dataType = Schema.Field.CalDataType.Integer;
                         break;
-                    case Command.OutputCalcFunc.startOfYear:
-                        outputItem.dataType = Schema.Field.CalDataType.Year;
+                    case Command.OutputCalcFunc.DateYear:
+                        outputItem.dataType = Schema.Field.CalDataType.Integer;
                         break;
-                    case Command.OutputCalcFunc.date:
+                    case Command.OutputCalcFunc.DatePart:
                         if (selectMode != SelectMode.UseAlais)
                         {
                             BuildSyntax(Syntax.DatePart, ref fieldSQL, details.field.sql.dataType, details.field.sql.orginal.dataType);
@@ -291,7 +291,7 @@ namespace galrarix.Query.Sql
 
                         outputItem.dataType = Schema.Field.CalDataType.Date;
                         break;
-                    case Command.OutputCalcFunc.time:
+                    case Command.OutputCalcFunc.TimePart:
                         if (selectMode != SelectMode.UseAlais)
                         {
                             BuildSyntax(Syntax.TimePart, ref fieldSQL, details.field.sql.dataType);
@@ -299,13 +299,13 @@ namespace galrarix.Query.Sql
 
                         outputItem.dataType = Schema.Field.CalDataType.Time;
                         break;
-                    case Command.OutputCalcFunc.hour:
+                    case Command.OutputCalcFunc.HourPart:
                         if (selectMode != SelectMode.UseAlais)
                         {
                             BuildSyntax(Syntax.HourPart, ref fieldSQL, details.field.sql.dataType);
                         }
 
-                        outputItem.dataType = Schema.Field.CalDataType.Text;
+                        outputItem.dataType = Schema.Field.CalDataType.String;
                         break;
                 }
 
@@ -348,7 +348,7 @@ namespace galrarix.Query.Sql
                             bool fmPassed = Query.Library.FilterMap.ParseCodeList(_core, fmL, fmMapping, fmBasedOnR, _queryItem, false, out fmCase, out fmReason);
                             if (fmPassed == false)
                             {
-                                _queryItem.status = new Status.Item(Query.Status.Category.FilterList, outputItem.codePath, fmReason, Query.Library.Output.GetCaption(_queryItem, outputItem));
+                                _queryItem.status = new Status.Item(Query.Status.Category.InvalidFilterValue, outputItem.codePath, fmReason, Query.Library.Output.GetCaption(_queryItem, outputItem));
                             }
                         }
                         else if (fmCmType.Equals("CM"))
@@ -565,7 +565,7 @@ namespace galrarix.Query.Sql
                         case Query.Command.OutputFunction.Sum:
                             // Double sums are cast to decimal, except on MySql and on platform
                             // code 999.
-                            if (details.field.sql.dataType == Schema.Field.SqlDataType.Double && _platform != Connection.Platform.MySql && (int)_platform != 999)
+                            if (details.field.sql.dataType == Schema.Field.SqlDataType.Decimal && _platform != Connection.Platform.MySQL && (int)_platform != 999)
                             {
                                 fieldSQL = "SUM( CAST(" + fieldSQL + " as decimal) )";
                             }
@@ -575,8 +575,8 @@ namespace galrarix.Query.Sql
                             }
                             break;
 
-                        case Query.Command.OutputFunction.DistinctSum:
-                            if (details.field.sql.dataType == Schema.Field.SqlDataType.Double && _platform != Connection.Platform.MySql && (int)_platform != 999)
+                        case Query.Command.OutputFunction.SumDistinct:
+                            if (details.field.sql.dataType == Schema.Field.SqlDataType.Decimal && _platform != Connection.Platform.MySQL && (int)_platform != 999)
                             {
                                 fieldSQL = "SUM(DISTINCT CAST(" + fieldSQL + " as decimal) )";
                             }
@@ -588,15 +588,15 @@ namespace galrarix.Query.Sql
 
                         case Query.Command.OutputFunction.Count:
                             fieldSQL = "COUNT(" + fieldSQL + ")";
-                            outputItem.dataType = Schema.Field.CalDataType.Int;
+                            outputItem.dataType = Schema.Field.CalDataType.Integer;
                             break;
 
-                        case Query.Command.OutputFunction.DistinctCount:
+                        case Query.Command.OutputFunction.CountDistinct:
                             fieldSQL = "COUNT(DISTINCT " + fieldSQL + ")";
-                            outputItem.dataType = Schema.Field.CalDataType.Int;
+                            outputItem.dataType = Schema.Field.CalDataType.Integer;
                             break;
 
-                        case Query.Command.OutputFunction.Avg:
+                        case Query.Command.OutputFunction.Average:
                             // Because && binds tighter than ||, Vertica always rounds, while
                             // Teradata rounds only when _queryMainDetails is set. Rounding is to 4
                             // decimals.
@@ -610,7 +610,7 @@ namespace galrarix.Query.Sql
                             }
                             break;
 
-                        case Query.Command.OutputFunction.DistinctAvg:
+                        case Query.Command.OutputFunction.AverageDistinct:
                             if ((_queryMainDetails != null && _platform == Connection.Platform.Teradata || _platform == Connection.Platform.Vertica))
                             {
                                 fieldSQL = "ROUND(AVG(DISTINCT " + fieldSQL + "),4)";
@@ -621,11 +621,11 @@ namespace galrarix.Query.Sql
                             }
                             break;
 
-                        case Query.Command.OutputFunction.Min:
+                        case Query.Command.OutputFunction.Minimum:
                             fieldSQL = "MIN(" + fieldSQL + ")";
                             break;
 
-                        case Query.Command.OutputFunction.Max:
+                        case Query.Command.OutputFunction.Maximum:
                             fieldSQL = "MAX(" + fieldSQL + ")";
                             break;
 
@@ -662,7 +662,7 @@ namespace galrarix.Query.Sql
             }
             catch (Exception ex)
             {
-                this._queryItem.status = new Query.Status.Item(Query.Status.Category.Exception, "", ex.Message, this.GetType().FullName + "." + System.Reflection.MethodInfo.GetCurrentMethod().Name);
+                this._queryItem.status = new Query.Status.Item(Query.Status.Category.Error, "", ex.Message, this.GetType().FullName + "." + System.Reflection.MethodInfo.GetCurrentMethod().Name);
                 return false;
             }
         }

@@ -44,14 +44,14 @@ namespace galrarix.Query.Sql
                         {
                             switch (_platform)
                             {
-                                case galrarix.Connection.Platform.ORACLE:
-                                case galrarix.Connection.Platform.FIREBIRD:
+                                case galrarix.Connection.Platform.Oracle:
+                                case galrarix.Connection.Platform.Firebird:
                                     tmpSyntax = "SUBSTR({Sql.Column},{%%1},{%%2})";   // SUBSTR(cat_name,3,3)                            
                                     break;
                                 case galrarix.Connection.Platform.INFORMIX:
                                     tmpSyntax = "SUBSTR({Sql.Column},{%%1},{%%2})";   // SUBSTR(cat_name,3,3)
                                     break;
-                                case galrarix.Connection.Platform.MSACCESS:
+                                case galrarix.Connection.Platform.MsAccess:
                                     tmpSyntax = "MID({Sql.Column},{%%1},{%%2})";
                                     break;
                                 default:
@@ -158,16 +158,16 @@ namespace galrarix.Query.Sql
                         {
                             switch (_platform)
                             {
-                                case galrarix.Connection.Platform.MSSQL:
+                                case galrarix.Connection.Platform.MsSQL:
                                     fieldSQL = "TOP " + parm1.ToString();
                                     return true;
-                                case galrarix.Connection.Platform.ORACLE:
+                                case galrarix.Connection.Platform.Oracle:
                                     return true;
-                                case galrarix.Connection.Platform.FIREBIRD:
+                                case galrarix.Connection.Platform.Firebird:
                                     return true;
                                 case galrarix.Connection.Platform.INFORMIX:
                                     return true;
-                                case galrarix.Connection.Platform.MYSQL:
+                                case galrarix.Connection.Platform.MySQL:
                                     return true;
                                 case galrarix.Connection.Platform.NEXTBASE:
                                     fieldSQL = "FIRST " + parm1.ToString();
@@ -206,8 +206,8 @@ namespace galrarix.Query.Sql
                         {
                             switch (_platform)
                             {
-                                case galrarix.Connection.Platform.ORACLE:
-                                case galrarix.Connection.Platform.FIREBIRD:
+                                case galrarix.Connection.Platform.Oracle:
+                                case galrarix.Connection.Platform.Firebird:
                                     return true;
                                 case galrarix.Connection.Platform.INFORMIX:
                                     return true;
@@ -242,7 +242,7 @@ namespace galrarix.Query.Sql
                                     if (_queryMainDetails.connDetails.providerName.ToLower().Contains("IBM.Data.DB2.iSeries".ToLower()))
                                         fieldSQL = "FETCH FIRST  " +parm1.ToString() + " ROWS ONLY";
                                     return true;
-                                case galrarix.Connection.Platform.MYSQL:
+                                case galrarix.Connection.Platform.MySQL:
                                     fieldSQL = "LIMIT 0," + parm1.ToString();
                                     return true;
                                 default:
@@ -269,16 +269,16 @@ namespace galrarix.Query.Sql
                         {
                             switch (_platform)
                             {
-                                case galrarix.Connection.Platform.MSSQL:
+                                case galrarix.Connection.Platform.MsSQL:
                                     fieldSQL = "TOP " + parm1.ToString() + " PERCENT";
                                     return true;
-                                case galrarix.Connection.Platform.ORACLE:
+                                case galrarix.Connection.Platform.Oracle:
                                     tmpSyntax = "";
                                     return false;
-                                case galrarix.Connection.Platform.FIREBIRD:
+                                case galrarix.Connection.Platform.Firebird:
                                     tmpSyntax = "";
                                     return false;
-                                case galrarix.Connection.Platform.MYSQL:
+                                case galrarix.Connection.Platform.MySQL:
                                     tmpSyntax = "";
                                     return false;
                                 case galrarix.Connection.Platform.INFORMIX:
@@ -311,13 +311,13 @@ namespace galrarix.Query.Sql
                         {
                             switch (_platform)
                             {
-                                case galrarix.Connection.Platform.ORACLE:
+                                case galrarix.Connection.Platform.Oracle:
                                     tmpSyntax = "";
                                     return false;
-                                case galrarix.Connection.Platform.FIREBIRD:
+                                case galrarix.Connection.Platform.Firebird:
                                     tmpSyntax = "";
                                     return false;
-                                case galrarix.Connection.Platform.MYSQL:
+                                case galrarix.Connection.Platform.MySQL:
                                     tmpSyntax = "";
                                     return false;
                                 case galrarix.Connection.Platform.INFORMIX:
@@ -347,10 +347,10 @@ namespace galrarix.Query.Sql
                         {
                             switch (_platform)
                             {
-                                case galrarix.Connection.Platform.FIREBIRD:
+                                case galrarix.Connection.Platform.Firebird:
                                     tmpSyntax = "EXTRACT(YEAR FROM {Sql.Column})";
                                     break;
-                                case galrarix.Connection.Platform.ORACLE:
+                                case galrarix.Connection.Platform.Oracle:
                                     tmpSyntax = "EXTRACT(YEAR FROM {Sql.Column})";
                                     break;
                                 default:
@@ -403,12 +403,12 @@ namespace galrarix.Query.Sql
                             // Both parts are turned into text before concatenation so that the +
                             // operator on default platforms joins strings rather than adding
                             // numbers.
-                            if (!this.BuildSyntax(Syntax.ConvertNumToChar, ref tmpY1, Schema.Field.SqlDataType.NText))
+                            if (!this.BuildSyntax(Syntax.ConvertNumToChar, ref tmpY1, Schema.Field.SqlDataType.Text))
                             {
                                 tmpSyntax = "";
                                 return false;
                             }
-                            if (!this.BuildSyntax(Syntax.ConvertNumToChar, ref tmpQ1, Schema.Field.SqlDataType.NText))
+                            if (!this.BuildSyntax(Syntax.ConvertNumToChar, ref tmpQ1, Schema.Field.SqlDataType.Text))
                             {
                                 tmpSyntax = "";
                                 return false;
@@ -456,12 +456,12 @@ namespace galrarix.Query.Sql
 
                         else
                         {                       
-                            if (!this.BuildSyntax(Syntax.ConvertNumToChar, ref tmpY2, Schema.Field.SqlDataType.NText))
+                            if (!this.BuildSyntax(Syntax.ConvertNumToChar, ref tmpY2, Schema.Field.SqlDataType.Text))
                             {
                                 tmpSyntax = "";
                                 return false;
                             }
-                            if (!this.BuildSyntax(Syntax.ConvertNumToChar, ref tmpM2, Schema.Field.SqlDataType.NText))
+                            if (!this.BuildSyntax(Syntax.ConvertNumToChar, ref tmpM2, Schema.Field.SqlDataType.Text))
                             {
                                 tmpSyntax = "";
                                 return false;
@@ -476,13 +476,13 @@ namespace galrarix.Query.Sql
                             }
                             switch (_platform)
                             {
-                                case galrarix.Connection.Platform.ORACLE:
-                                case galrarix.Connection.Platform.FIREBIRD:
+                                case galrarix.Connection.Platform.Oracle:
+                                case galrarix.Connection.Platform.Firebird:
                                     // A negative start in SUBSTR counts from the end of the
                                     // string, so -2,2 takes the last two characters.
                                     tmpM3 = "SUBSTR(" + tmpM3 + ",-2,2)";
                                     break;
-                                case galrarix.Connection.Platform.MSSQL:
+                                case galrarix.Connection.Platform.MsSQL:
                                     tmpM3 = "RIGHT(" + tmpM3 + ",2)";
                                     break;
                                 default:
@@ -522,21 +522,21 @@ namespace galrarix.Query.Sql
                         {
                             switch (_platform)
                             {
-                                case galrarix.Connection.Platform.ORACLE:
-                                case galrarix.Connection.Platform.FIREBIRD:
+                                case galrarix.Connection.Platform.Oracle:
+                                case galrarix.Connection.Platform.Firebird:
                                     tmpSyntax = "CAST(TO_CHAR({Sql.Column},'Q') AS INT)"; // want quarter number as a major sorting ordinal - See http://www.prodata.ie/Firebird/ref_datetime_functions.htm
                                     break;
-                                case galrarix.Connection.Platform.MYSQL:
+                                case galrarix.Connection.Platform.MySQL:
                                     tmpSyntax = "QUARTER({Sql.Column})";  
                                     break;
                                 case galrarix.Connection.Platform.INFORMIX:
                                     tmpSyntax = "QUARTER({Sql.Column})";  
                                     break;
-                                case galrarix.Connection.Platform.MSACCESS:
+                                case galrarix.Connection.Platform.MsAccess:
                                     tmpSyntax = "DATEPART('q',{Sql.Column})";  
                                     break;
-                                case galrarix.Connection.Platform.MSSQL2000:
-                                case galrarix.Connection.Platform.MSSQL:
+                                case galrarix.Connection.Platform.MsSQL:
+                                case galrarix.Connection.Platform.MsSQL:
                                     tmpSyntax = "DATEPART(quarter,{Sql.Column})";   
                                     break;
                                 default:
@@ -568,10 +568,10 @@ namespace galrarix.Query.Sql
                         {
                             switch (_platform)
                             {
-                                case galrarix.Connection.Platform.FIREBIRD:
+                                case galrarix.Connection.Platform.Firebird:
                                     tmpSyntax = "EXTRACT(MONTH FROM {Sql.Column})";
                                     break;
-                                case galrarix.Connection.Platform.ORACLE:
+                                case galrarix.Connection.Platform.Oracle:
                                     tmpSyntax = "EXTRACT(MONTH FROM {Sql.Column})";
                                     break;
                                 default:
@@ -596,13 +596,13 @@ namespace galrarix.Query.Sql
                         {
                             switch (_platform)
                             {
-                                case galrarix.Connection.Platform.FIREBIRD:
+                                case galrarix.Connection.Platform.Firebird:
                                     tmpSyntax = "EXTRACT(DAY FROM {Sql.Column})";
                                     break;
                                 case galrarix.Connection.Platform.INFORMIX:
                                     tmpSyntax = "DAY({Sql.Column})";
                                     break;
-                                case galrarix.Connection.Platform.ORACLE:
+                                case galrarix.Connection.Platform.Oracle:
                                     tmpSyntax = "EXTRACT(DAY FROM {Sql.Column})";
                                     break;
                                 default:
@@ -630,21 +630,21 @@ namespace galrarix.Query.Sql
                         {
                             switch (_platform)
                             {
-                                case galrarix.Connection.Platform.ORACLE:
-                                case galrarix.Connection.Platform.FIREBIRD:
+                                case galrarix.Connection.Platform.Oracle:
+                                case galrarix.Connection.Platform.Firebird:
                                     tmpSyntax = "CAST(TO_CHAR({Sql.Column},'WW') AS INT)";
                                     break;
-                                case galrarix.Connection.Platform.MYSQL:
+                                case galrarix.Connection.Platform.MySQL:
                                     tmpSyntax = "WEEKOFYEAR({Sql.Column})";
                                     break;
                                 case galrarix.Connection.Platform.INFORMIX:
                                     tmpSyntax = "WEEK({Sql.Column})";
                                     break;
-                                case galrarix.Connection.Platform.MSACCESS:
+                                case galrarix.Connection.Platform.MsAccess:
                                     tmpSyntax = "DATEPART('ww',{Sql.Column})";
                                     break;
-                                case galrarix.Connection.Platform.MSSQL2000:
-                                case galrarix.Connection.Platform.MSSQL:
+                                case galrarix.Connection.Platform.MsSQL:
+                                case galrarix.Connection.Platform.MsSQL:
                                     tmpSyntax = "DATEPART(week,{Sql.Column})";
                                     break;
                                 default:
@@ -677,17 +677,17 @@ namespace galrarix.Query.Sql
                         {
                             switch (_platform)
                             {
-                                case galrarix.Connection.Platform.ORACLE:
-                                case galrarix.Connection.Platform.FIREBIRD:
+                                case galrarix.Connection.Platform.Oracle:
+                                case galrarix.Connection.Platform.Firebird:
                                     tmpSyntax = "CAST(TO_CHAR({Sql.Column},'IW') AS INT)"; // ISO 8601 Week
                                     break;
-                                case galrarix.Connection.Platform.MYSQL:
+                                case galrarix.Connection.Platform.MySQL:
                                     tmpSyntax = "WEEK({Sql.Column},1)";
                                     break;
                                 case galrarix.Connection.Platform.INFORMIX:
                                     tmpSyntax = "WEEK_ISO({Sql.Column})";
                                     break;
-                                case galrarix.Connection.Platform.MSACCESS:
+                                case galrarix.Connection.Platform.MsAccess:
                                     tmpSyntax = "DATEPART('ww',{Sql.Column})";
                                     break;
                                 default:
@@ -721,17 +721,17 @@ namespace galrarix.Query.Sql
                         {
                             switch (_platform)
                             {
-                                case galrarix.Connection.Platform.ORACLE:
-                                case galrarix.Connection.Platform.FIREBIRD:
+                                case galrarix.Connection.Platform.Oracle:
+                                case galrarix.Connection.Platform.Firebird:
                                     tmpSyntax = "CAST(TO_CHAR({Sql.Column}-1,'IW') AS INT)"; // ISO 8601 Week
                                     break;
-                                case galrarix.Connection.Platform.MYSQL:
+                                case galrarix.Connection.Platform.MySQL:
                                     tmpSyntax = "WEEK({Sql.Column},0)";
                                     break;
                                 case galrarix.Connection.Platform.INFORMIX:
                                     tmpSyntax = "WEEK_ISO({Sql.Column})";
                                     break;
-                                case galrarix.Connection.Platform.MSACCESS:
+                                case galrarix.Connection.Platform.MsAccess:
                                     tmpSyntax = "DATEPART('ww',{Sql.Column})";
                                     break;
                                 default:
@@ -767,21 +767,21 @@ namespace galrarix.Query.Sql
                         {
                             switch (_platform)
                             {
-                                case galrarix.Connection.Platform.ORACLE:
-                                case galrarix.Connection.Platform.FIREBIRD:
+                                case galrarix.Connection.Platform.Oracle:
+                                case galrarix.Connection.Platform.Firebird:
                                     tmpSyntax = "CAST(TO_CHAR({Sql.Column},'DDD') AS INT)";
                                     break;
-                                case galrarix.Connection.Platform.MYSQL:
+                                case galrarix.Connection.Platform.MySQL:
                                     tmpSyntax = "DAYOFYEAR({Sql.Column})";
                                     break;
                                 case galrarix.Connection.Platform.INFORMIX:
                                     tmpSyntax = "DAYOFYEAR({Sql.Column}) ";
                                     break;
-                                case galrarix.Connection.Platform.MSACCESS:
+                                case galrarix.Connection.Platform.MsAccess:
                                     tmpSyntax = "DATEPART('y',{Sql.Column})";
                                     break;
-                                case galrarix.Connection.Platform.MSSQL:
-                                case galrarix.Connection.Platform.MSSQL2000:
+                                case galrarix.Connection.Platform.MsSQL:
+                                case galrarix.Connection.Platform.MsSQL:
                                     tmpSyntax = "DATEPART(dayofyear,{Sql.Column})";
                                     break;
                                 default:
@@ -812,17 +812,17 @@ namespace galrarix.Query.Sql
                         {
                             switch (_platform)
                             {
-                                case galrarix.Connection.Platform.ORACLE:
-                                case galrarix.Connection.Platform.FIREBIRD:
+                                case galrarix.Connection.Platform.Oracle:
+                                case galrarix.Connection.Platform.Firebird:
                                     tmpSyntax = "CAST(TO_CHAR({Sql.Column},'D') AS INT) ";
                                     break;
-                                case galrarix.Connection.Platform.MYSQL:
+                                case galrarix.Connection.Platform.MySQL:
                                     tmpSyntax = "WEEKDAY({Sql.Column}) ";
                                     break;
                                 case galrarix.Connection.Platform.INFORMIX:
                                     tmpSyntax = "DAYOFWEEK({Sql.Column}) ";
                                     break;
-                                case galrarix.Connection.Platform.MSACCESS:
+                                case galrarix.Connection.Platform.MsAccess:
                                     tmpSyntax = "DATEPART('w',{Sql.Column})";
                                     break;
                                 default:
@@ -853,8 +853,8 @@ namespace galrarix.Query.Sql
                         {
                             switch (_platform)
                             {
-                                case galrarix.Connection.Platform.ORACLE:
-                                case galrarix.Connection.Platform.FIREBIRD:
+                                case galrarix.Connection.Platform.Oracle:
+                                case galrarix.Connection.Platform.Firebird:
                                     // The text must be in year-month-day form for TO_DATE with
                                     // this mask to parse it.
                                     tmpSyntax = "TO_DATE({Sql.Column},'yyyy-mm-dd')";
@@ -862,7 +862,7 @@ namespace galrarix.Query.Sql
                                 case galrarix.Connection.Platform.INFORMIX:
                                     tmpSyntax = "DATE({Sql.Column}) ";
                                     break;
-                                case galrarix.Connection.Platform.MYSQL:
+                                case galrarix.Connection.Platform.MySQL:
                                     tmpSyntax = "DATE({Sql.Column}) ";
                                     break;
                                 default:
@@ -884,8 +884,8 @@ namespace galrarix.Query.Sql
                         {
                             switch (_platform)
                             {
-                                case galrarix.Connection.Platform.ORACLE:
-                                case galrarix.Connection.Platform.FIREBIRD:
+                                case galrarix.Connection.Platform.Oracle:
+                                case galrarix.Connection.Platform.Firebird:
                                     tmpSyntax = "TO_DATE({Sql.Column},'yyyy-mm-dd hh24:mi:ss')";
                                     break;
                                 case galrarix.Connection.Platform.INFORMIX:
@@ -910,18 +910,18 @@ namespace galrarix.Query.Sql
                         {
                             switch (_platform)
                             {
-                                case galrarix.Connection.Platform.ORACLE:
-                                case galrarix.Connection.Platform.FIREBIRD:
+                                case galrarix.Connection.Platform.Oracle:
+                                case galrarix.Connection.Platform.Firebird:
                                     tmpSyntax = "TO_CHAR({Sql.Column},'hh24:mi:ss')";
                                     break;
                                 case galrarix.Connection.Platform.INFORMIX:
                                     tmpSyntax = "TIME({Sql.Column})";
                                     break;
-                                case galrarix.Connection.Platform.MYSQL:
+                                case galrarix.Connection.Platform.MySQL:
                                     tmpSyntax = "TIME({Sql.Column})";
                                     break;
-                                case galrarix.Connection.Platform.MSSQL:
-                                case galrarix.Connection.Platform.MSSQL2000:
+                                case galrarix.Connection.Platform.MsSQL:
+                                case galrarix.Connection.Platform.MsSQL:
                                     tmpSyntax = tmpSyntax = "CONVERT(VARCHAR,{Sql.Column},8)";
                                     break;
                                 default:
@@ -945,22 +945,22 @@ namespace galrarix.Query.Sql
                         {
                             switch (_platform)
                             {
-                                case galrarix.Connection.Platform.ORACLE:
+                                case galrarix.Connection.Platform.Oracle:
                                     tmpSyntax = "SUBSTR(CAST({Sql.Column} AS VARCHAR(200)),1,200) ";// truncate after 200 chars
                                     break;
-                                case galrarix.Connection.Platform.FIREBIRD:
+                                case galrarix.Connection.Platform.Firebird:
                                     tmpSyntax = "SUBSTR(CAST({Sql.Column} AS VARCHAR(200)),1,200) ";// truncate after 200 chars
                                     break;
                                 case galrarix.Connection.Platform.INFORMIX:
                                     tmpSyntax = "SUBSTR(CAST({Sql.Column} AS VARCHAR(200)),1,200) ";// truncate after 200 chars
                                     break;
-                                case galrarix.Connection.Platform.MSSQL:
-                                case galrarix.Connection.Platform.MSSQL2000:
+                                case galrarix.Connection.Platform.MsSQL:
+                                case galrarix.Connection.Platform.MsSQL:
                                     // MSSQL casts to VARCHAR(MAX) first, so the cast itself does
                                     // not truncate before SUBSTRING.
                                     tmpSyntax = "SUBSTRING(CAST({Sql.Column} AS VARCHAR(MAX)),1,200) ";// truncate after 200 chars
                                     break;
-                                case galrarix.Connection.Platform.MYSQL:
+                                case galrarix.Connection.Platform.MySQL:
                                     tmpSyntax = "SUBSTRING(CAST({Sql.Column} AS CHAR(200)),1,200) ";// truncate after 200 chars
                                     break;
                                 default:
@@ -992,17 +992,17 @@ namespace galrarix.Query.Sql
                         {
                             switch (_platform)
                             {
-                                case galrarix.Connection.Platform.ORACLE:
-                                case galrarix.Connection.Platform.FIREBIRD:
+                                case galrarix.Connection.Platform.Oracle:
+                                case galrarix.Connection.Platform.Firebird:
                                     tmpSyntax = "TO_CHAR({Sql.Column}) ";
                                     break;
                                 case galrarix.Connection.Platform.INFORMIX:
                                     tmpSyntax = "TO_CHAR({Sql.Column}) ";
                                     break;
-                                case galrarix.Connection.Platform.MSACCESS:
+                                case galrarix.Connection.Platform.MsAccess:
                                     tmpSyntax = "TRIM(STR({Sql.Column})) ";
                                     break;
-                                case galrarix.Connection.Platform.MYSQL:
+                                case galrarix.Connection.Platform.MySQL:
                                     tmpSyntax = "CONVERT ( {Sql.Column} USING utf8 ) ";
                                     break;
                                 default:
@@ -1037,23 +1037,23 @@ namespace galrarix.Query.Sql
                         {
                             switch (_platform)
                             {
-                                case galrarix.Connection.Platform.ORACLE:
+                                case galrarix.Connection.Platform.Oracle:
                                     tmpSyntax = "TRUNC({Sql.Column})";
                                     break;
-                                case galrarix.Connection.Platform.FIREBIRD:
+                                case galrarix.Connection.Platform.Firebird:
                                     tmpSyntax = "TRUNC({Sql.Column})";
                                     break;
                                 case galrarix.Connection.Platform.INFORMIX:
                                     tmpSyntax = "DATE({Sql.Column})";
                                     break;
-                                case galrarix.Connection.Platform.MYSQL:
+                                case galrarix.Connection.Platform.MySQL:
                                     tmpSyntax = "DATE({Sql.Column})";
                                     break;
-                                case galrarix.Connection.Platform.MSACCESS:
+                                case galrarix.Connection.Platform.MsAccess:
                                     tmpSyntax = "IIf(IsDate({Sql.Column})=True,cdate(format({Sql.Column},\"yyyy-mm-dd\")),null)";
                                     break;
-                                case galrarix.Connection.Platform.MSSQL2000:
-                                case galrarix.Connection.Platform.MSSQL:
+                                case galrarix.Connection.Platform.MsSQL:
+                                case galrarix.Connection.Platform.MsSQL:
                                     // Counting whole days from a base date and adding them back
                                     // gives midnight of the same day. datetime2 and datetimeoffset
                                     // columns use the 0001-01-01 base with a datetime2 result, and
@@ -1072,7 +1072,7 @@ namespace galrarix.Query.Sql
                                         // sqlDataType passes through unchanged.
                                         if (sqlDataType == Schema.Field.SqlDataType.Date)
                                             tmpSyntax = "{Sql.Column}";
-                                        else if (sqlDataType == Schema.Field.SqlDataType.SmallDateTime || sqlDataType == Schema.Field.SqlDataType.DateTime)
+                                        else if (sqlDataType == Schema.Field.SqlDataType.DateTimeSmall || sqlDataType == Schema.Field.SqlDataType.DateTime)
                                             tmpSyntax = "TRUNC({Sql.Column})";
                                         else
                                             tmpSyntax = "{Sql.Column}";  
@@ -1110,21 +1110,21 @@ namespace galrarix.Query.Sql
                         {
                             switch (_platform)
                             {
-                                case galrarix.Connection.Platform.ORACLE:
-                                case galrarix.Connection.Platform.FIREBIRD:
+                                case galrarix.Connection.Platform.Oracle:
+                                case galrarix.Connection.Platform.Firebird:
                                     tmpSyntax = "TO_CHAR({Sql.Column},'hh24:mi:ss')";
                                     break;
-                                case galrarix.Connection.Platform.MYSQL:
+                                case galrarix.Connection.Platform.MySQL:
                                     tmpSyntax = "CAST(RIGHT({Sql.Column},8) as CHAR)";
                                     break;
                                 case galrarix.Connection.Platform.INFORMIX:
                                     tmpSyntax = "TIME({Sql.Column})";
                                     break;
-                                case galrarix.Connection.Platform.MSSQL2000:
-                                case galrarix.Connection.Platform.MSSQL:
+                                case galrarix.Connection.Platform.MsSQL:
+                                case galrarix.Connection.Platform.MsSQL:
                                     tmpSyntax = "CONVERT(VARCHAR,{Sql.Column},8)";
                                     break;
-                                case galrarix.Connection.Platform.MSACCESS:
+                                case galrarix.Connection.Platform.MsAccess:
                                     tmpSyntax = "FORMAT({Sql.Column},'HH:mm:ss')";
                                     break;
                                 default:
@@ -1158,21 +1158,21 @@ namespace galrarix.Query.Sql
                         {
                             switch (_platform)
                             {
-                                case galrarix.Connection.Platform.ORACLE:
-                                case galrarix.Connection.Platform.FIREBIRD:
+                                case galrarix.Connection.Platform.Oracle:
+                                case galrarix.Connection.Platform.Firebird:
                                     tmpSyntax = "SUBSTR(TO_CHAR({Sql.Column},'hh24:mi:ss'),1,2)";
                                     break;
-                                case galrarix.Connection.Platform.MYSQL:
+                                case galrarix.Connection.Platform.MySQL:
                                     tmpSyntax = "HOUR({Sql.Column})";
                                     break;
-                                case galrarix.Connection.Platform.MSACCESS:
+                                case galrarix.Connection.Platform.MsAccess:
                                     tmpSyntax = "HOUR({Sql.Column})";
                                     break;
                                 case galrarix.Connection.Platform.INFORMIX:
                                     tmpSyntax = "HOUR({Sql.Column})";
                                     break;
-                                case galrarix.Connection.Platform.MSSQL2000:
-                                case galrarix.Connection.Platform.MSSQL:
+                                case galrarix.Connection.Platform.MsSQL:
+                                case galrarix.Connection.Platform.MsSQL:
                                     tmpSyntax = "SUBSTRING(CONVERT(VARCHAR,{Sql.Column},8),1,2)";
                                     break;
                                 default:
@@ -1204,17 +1204,17 @@ namespace galrarix.Query.Sql
                         {
                             switch (_platform)
                             {
-                                case galrarix.Connection.Platform.ORACLE:
-                                case galrarix.Connection.Platform.FIREBIRD:
+                                case galrarix.Connection.Platform.Oracle:
+                                case galrarix.Connection.Platform.Firebird:
                                     tmpSyntax = " || ";
                                     break;
                                 case galrarix.Connection.Platform.INFORMIX:
                                     tmpSyntax = " || ";
                                     break;
-                                case galrarix.Connection.Platform.MSACCESS:
+                                case galrarix.Connection.Platform.MsAccess:
                                     tmpSyntax = " & ";
                                     break;
-                                case galrarix.Connection.Platform.MYSQL: 
+                                case galrarix.Connection.Platform.MySQL: 
                                     if (sqlAttributes.syntexConcatenate.Equals("!"))
                                     {
                                         tmpSyntax = "";
@@ -1283,14 +1283,14 @@ namespace galrarix.Query.Sql
             {
                 // The failure is recorded as Critical on the query item, and false is returned.
                 // The finally block still runs afterwards.
-                _queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Critical, "", _exception.Message, this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
+                _queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error, "", _exception.Message, this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
                 fieldSQL = tmpSyntax.Replace("{Sql.Column}", fieldSQL);
                 return false;
             }
             finally
             {
                 // Apply tz translation for DATETIME/TIMESTAMP
-                if (sqlDataType == galrarix.Schema.Field.SqlDataType.DateTime || sqlDataType == galrarix.Schema.Field.SqlDataType.TimeStamp)
+                if (sqlDataType == galrarix.Schema.Field.SqlDataType.DateTime || sqlDataType == galrarix.Schema.Field.SqlDataType.DateTime)
                 {
                     // The UTC-to-local wrap only reaches templates still held in tmpSyntax at this
                     // point. Cases that cleared tmpSyntax or returned from an inner switch get no
@@ -1298,15 +1298,15 @@ namespace galrarix.Query.Sql
                     // Quarter or Month calls, which pass sqlDataType on.
                     switch (_platform)
                     {
-                        case galrarix.Connection.Platform.MSSQL:
-                        case galrarix.Connection.Platform.MSSQL2000:
+                        case galrarix.Connection.Platform.MsSQL:
+                        case galrarix.Connection.Platform.MsSQL:
                              // The wrapper adds the server's current offset between local time and
                              // UTC, in seconds, to the column. The offset is taken when the query
                              // runs, not at the stored value's own date.
                              tmpSyntax = tmpSyntax.Replace("{Sql.Column}", " DATEADD(SECOND,DATEDIFF(SECOND,GETUTCDATE(),GETDATE()),{Sql.Column}) /*UTC to Local*/ ");    
                             break;
-                        case galrarix.Connection.Platform.ORACLE:
-                        case galrarix.Connection.Platform.FIREBIRD:
+                        case galrarix.Connection.Platform.Oracle:
+                        case galrarix.Connection.Platform.Firebird:
                             // Templates that parse text into a date with TO_DATE are left
                             // unwrapped, so the time-zone call is never applied to a string
                             // argument.

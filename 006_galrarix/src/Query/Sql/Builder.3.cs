@@ -111,7 +111,7 @@ namespace galrarix.Query.Sql
 
         // MDX filter hints are rewritten only for SQL Server and Sybase commands that contain the
         // text "MDX".
-        if (_platform == galrarix.Connection.Platform.SQLServer || _platform == galrarix.Connection.Platform.Sybase) {
+        if (_platform == galrarix.Connection.Platform.MsSQL || _platform == galrarix.Connection.Platform.Sybase) {
           if (_sql.command.Contains("MDX")) {
             _sql.command = BuildMdxFilterHints(_sql.command);
           }
@@ -122,7 +122,7 @@ namespace galrarix.Query.Sql
         // Any failure is recorded on the query item's status with the method name, and false is
         // returned instead of the exception being thrown.
         _queryItem.status = new galrarix.Query.Status.Item
-        (galrarix.Query.Status.Category.Bad, "", ex.Message, GetType ().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod ().Name);
+        (galrarix.Query.Status.Category.Error, "", ex.Message, GetType ().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod ().Name);
         return (false);
       }
     }

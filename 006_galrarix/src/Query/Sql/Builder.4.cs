@@ -341,9 +341,9 @@ namespace galrarix.Query.Sql
                     // Dimension, ForceDimension and Null outputs select a constant 1 unless they
                     // carry a SQL override. They still take a column slot, so the F<n> and FF<n>
                     // numbering stays matched to output indexes.
-                    if (outputItem.function == Command.OutputFunction.Dimension || outputItem.function == Command.OutputFunction.ForceDimension || outputItem.function == Command.OutputFunction.Null)
+                    if (outputItem.function == Command.OutputFunction.None || outputItem.function == Command.OutputFunction.None || outputItem.function == Command.OutputFunction.None)
                     {
-                        if (outputItem.function == Command.OutputFunction.Dimension && outputItem.expression != null && outputItem.expression.ContainsSqlOverride() == true)
+                        if (outputItem.function == Command.OutputFunction.None && outputItem.expression != null && outputItem.expression.ContainsSqlOverride() == true)
                         {
                             if (selectMode == SelectMode.UseAlais)
                             {
@@ -385,7 +385,7 @@ namespace galrarix.Query.Sql
                                 }
                             }
 
-                            if (outputItem.function == Command.OutputFunction.Null && outputItem.details != null)
+                            if (outputItem.function == Command.OutputFunction.None && outputItem.details != null)
                             {
                                 galrarix.Query.Command.Objects.ItemDetails filterItemDetails = outputItem.details as galrarix.Query.Command.Objects.ItemDetails;
 
@@ -617,13 +617,13 @@ namespace galrarix.Query.Sql
                                     // The series column is read from the J00X series table. Date
                                     // outputs fall back to the row's own value when SC1 is null,
                                     // using each platform's null function.
-                                    if (dataType == Schema.Field.CalDataType.Date || dataType == Schema.Field.CalDataType.DateRange)
+                                    if (dataType == Schema.Field.CalDataType.Date || dataType == Schema.Field.CalDataType.Date)
                                     {
-                                        if (_platform == Connection.Platform.MSSqlServer || _platform == Connection.Platform.MariaDB)
+                                        if (_platform == Connection.Platform.MsSQL || _platform == Connection.Platform.MySQL)
                                         {
                                             columnAliasBuffer = "ISNull(" + columnAliasBuffer + ",J00X.SC1 )";
                                         }
-                                        else if (_platform == Connection.Platform.MSAccess)
+                                        else if (_platform == Connection.Platform.MsAccess)
                                         {
                                             columnAliasBuffer = "IIF(ISNull(" + columnAliasBuffer + "),J00X.SC1 )";
                                         }
@@ -740,8 +740,8 @@ namespace galrarix.Query.Sql
                                     case galrarix.Query.Command.OutputFunction.Average:
                                     case galrarix.Query.Command.OutputFunction.Minimum:
                                     case galrarix.Query.Command.OutputFunction.Maximum:
-                                    case galrarix.Query.Command.OutputFunction.NonZeroMinimum:
-                                    case galrarix.Query.Command.OutputFunction.NonZeroMaximum:
+                                    case galrarix.Query.Command.OutputFunction.Minimum:
+                                    case galrarix.Query.Command.OutputFunction.Maximum:
 
                                         if (galrarix.Library.Strings.GroomWhiteSpace(rankingOutputFilter).Length == 0)
                                         {
@@ -750,11 +750,11 @@ namespace galrarix.Query.Sql
                                         else
                                         {
 
-                                            if (_platform == galrarix.Connection.Platform.MSSqlServer)
+                                            if (_platform == galrarix.Connection.Platform.MsSQL)
                                             {
                                                 columnAliasBuffer = " CASE WHEN (" + rankingOutputFilter + ") THEN " + columnAliasBuffer + " ELSE NULL END ";
                                             }
-                                            else if (_platform == Connection.Platform.MSAccess || IsPlatformCode("Excel") == true || IsPlatformCode("CSV") == true || IsPlatformCode("FoxPro") == true)
+                                            else if (_platform == Connection.Platform.MsAccess || IsPlatformCode("Excel") == true || IsPlatformCode("CSV") == true || IsPlatformCode("FoxPro") == true)
                                             {
                                                 columnAliasBuffer = " IIF((" + rankingOutputFilter + ") , " + columnAliasBuffer + " , NULL ) ";
                                             }
@@ -778,16 +778,16 @@ namespace galrarix.Query.Sql
                                             else
                                             {
                                                 string actingAsZeroValue = "NULL";
-                                                if (outputItemDetails.field.dataTypeBase == galrarix.Schema.Field.CalDataTypeBase.Numeric && outputItemDetails.field.behaviour.filter.validationMethod != Schema.Field.FilterValidationMethod.Time && outputItemDetails.field.behaviour.filter.validationMethod != Schema.Field.FilterValidationMethod.Timespan)
+                                                if (outputItemDetails.field.dataTypeBase == galrarix.Schema.Field.CalDataTypeBase.Number && outputItemDetails.field.behaviour.filter.validationMethod != Schema.Field.FilterValidationMethod.Auto && outputItemDetails.field.behaviour.filter.validationMethod != Schema.Field.FilterValidationMethod.Auto)
                                                 {
                                                     actingAsZeroValue = "0";
                                                 }
 
-                                                if (_platform == galrarix.Connection.Platform.MSSqlServer)
+                                                if (_platform == galrarix.Connection.Platform.MsSQL)
                                                 {
                                                     columnAliasBuffer = " CASE WHEN (" + rankingOutputFilter + ") THEN " + columnAliasBuffer + " ELSE " + actingAsZeroValue + " END ";
                                                 }
-                                                else if (_platform == Connection.Platform.MSAccess || IsPlatformCode("Excel") == true || IsPlatformCode("CSV") == true || IsPlatformCode("FoxPro") == true)
+                                                else if (_platform == Connection.Platform.MsAccess || IsPlatformCode("Excel") == true || IsPlatformCode("CSV") == true || IsPlatformCode("FoxPro") == true)
                                                 {
                                                     columnAliasBuffer = " IIF((" + rankingOutputFilter + ") , " + columnAliasBuffer + " , " + actingAsZeroValue + " ) ";
                                                 }
@@ -807,11 +807,11 @@ namespace galrarix.Query.Sql
                                             else
                                             {
 
-                                                if (_platform == galrarix.Connection.Platform.MSSqlServer)
+                                                if (_platform == galrarix.Connection.Platform.MsSQL)
                                                 {
                                                     columnAliasBuffer = " CASE WHEN (" + rankingOutputFilter + ") THEN " + columnAliasBuffer + " ELSE 0 END ";
                                                 }
-                                                else if (_platform == Connection.Platform.MSAccess || IsPlatformCode("Excel") == true || IsPlatformCode("CSV") == true || IsPlatformCode("FoxPro") == true)
+                                                else if (_platform == Connection.Platform.MsAccess || IsPlatformCode("Excel") == true || IsPlatformCode("CSV") == true || IsPlatformCode("FoxPro") == true)
                                                 {
                                                     columnAliasBuffer = " IIF((" + rankingOutputFilter + ") , " + columnAliasBuffer + " , 0 ) ";
                                                 }
@@ -918,11 +918,11 @@ namespace galrarix.Query.Sql
                             bool rcDone = false;
                             // SQL Server varchar text columns are wrapped in collate markers,
                             // which can be swapped for a COLLATE clause later.
-                            if (_platform == galrarix.Connection.Platform.MSSqlServer)
+                            if (_platform == galrarix.Connection.Platform.MsSQL)
                             {
-                                if (outputItemDetails.field.dataType == galrarix.Schema.Field.CalDataType.CharacterVariable)
+                                if (outputItemDetails.field.dataType == galrarix.Schema.Field.CalDataType.String)
                                 {
-                                    if (outputItemDetails.field.sql.dataType == galrarix.Schema.Field.SqlDataType.Varchar)
+                                    if (outputItemDetails.field.sql.dataType == galrarix.Schema.Field.SqlDataType.Char)
                                     {
                                         columnAliasBuffer = "/*_FCollate_S*/ " + columnAliasBuffer + " /*_FCollate_E*/ AS F" + outputIndex.ToString();
                                         rcDone = true;
@@ -985,7 +985,7 @@ namespace galrarix.Query.Sql
                     {
                         galrarix.Query.Command.OutputItem outputItem = _queryItem.output.items[outputIndex];
 
-                        if (outputItem.function == Command.OutputFunction.Dimension || outputItem.function == Command.OutputFunction.ForceDimension || outputItem.function == Command.OutputFunction.Null)
+                        if (outputItem.function == Command.OutputFunction.None || outputItem.function == Command.OutputFunction.None || outputItem.function == Command.OutputFunction.None)
                         {
                         }
                         else

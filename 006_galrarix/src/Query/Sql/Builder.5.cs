@@ -120,7 +120,7 @@ namespace galrarix.Query.Sql
                     {
                         break;
                     }
-                    if (filterItem.op == Query.Command.FilterOperator.Freeform)
+                    if (filterItem.op == Query.Command.FilterOperator.None)
                     {
                         continue;
                     }
@@ -180,10 +180,10 @@ namespace galrarix.Query.Sql
                     hintFilter = "filter( " + queryMdxColumnName + "," + filterMdxColumnBase;
                     switch (filterItem.op)
                     {
-                        case Query.Command.FilterOperator.Freeform:
+                        case Query.Command.FilterOperator.None:
                             continue;
-                        case Query.Command.FilterOperator.OpenGroup:
-                        case Query.Command.FilterOperator.CloseGroup:
+                        case Query.Command.FilterOperator.None:
+                        case Query.Command.FilterOperator.None:
                             continue;
                         case Query.Command.FilterOperator.Equal:
                             hintFilter = hintFilter + " = " + hintColumn + ")";
@@ -330,16 +330,16 @@ namespace galrarix.Query.Sql
                                 }
                             }
                             break;
-                        case Query.Command.FilterOperator.GreaterThan:
+                        case Query.Command.FilterOperator.Greater:
                             hintFilter = hintFilter + " > " + hintColumn + ")";
                             break;
-                        case Query.Command.FilterOperator.LessThanEqual:
+                        case Query.Command.FilterOperator.LessEqual:
                             hintFilter = hintFilter + " <= " + hintColumn + ")";
                             break;
-                        case Query.Command.FilterOperator.GreaterThanEqual:
+                        case Query.Command.FilterOperator.GreaterEqual:
                             hintFilter = hintFilter + " >= " + hintColumn + ")";
                             break;
-                        case Query.Command.FilterOperator.LessThan:
+                        case Query.Command.FilterOperator.Less:
                             hintFilter = hintFilter + " < " + hintColumn + ")";
                             break;
                         case Query.Command.FilterOperator.Greater:
@@ -354,7 +354,7 @@ namespace galrarix.Query.Sql
                         case Query.Command.FilterOperator.Less:
                             hintFilter = hintFilter + " > " + hintColumn + ")";
                             break;
-                        case Query.Command.FilterOperator.Like:
+                        case Query.Command.FilterOperator.IsLike:
                             // A bare "%" matches everything, so no hint is added.
                             if(hintColumn.Equals("\"%\""))
                             {
@@ -387,7 +387,7 @@ namespace galrarix.Query.Sql
                                 hintFilter = hintFilter + " = " + hintColumn + ")";
                             }
                             break;
-                        case Query.Command.FilterOperator.NotLike:
+                        case Query.Command.FilterOperator.NotIsLike:
                             if (hintColumn.Equals("\"%\""))
                             {
                                 continue;           //filter for not like "%" does nothing
@@ -441,7 +441,7 @@ namespace galrarix.Query.Sql
                     {
                         if (filterItem.codePath.Equals("/" + fieldPhysical.code))
                         {
-                            if(filterItem.op != Query.Command.FilterOperator.Freeform && filterItem.type != Query.Command.FilterType.Having)
+                            if(filterItem.op != Query.Command.FilterOperator.None && filterItem.type != Query.Command.FilterType.Having)
                             {
                                 isFieldRef = true;
                                 break; 
@@ -664,14 +664,14 @@ namespace galrarix.Query.Sql
                     fieldSQL = "SUM(" + fieldSQL + ")";
                     break;
                 case Query.Command.FilterHaving.Count: // Default  Count(*)
-                    filterItem._dataType = Schema.Field.CalDataType.Int32;
+                    filterItem._dataType = Schema.Field.CalDataType.Integer;
                     fieldSQL = "COUNT(" + fieldSQL + ")";
                     break;
                 case Query.Command.FilterHaving.Average: // Default  AVG(*)
                     filterItem._dataType = Schema.Field.CalDataType.Decimal;
                     // && binds tighter than ||, so the MDX platform rounds even when
                     // _queryMainDetails is null.
-                    if(this._queryMainDetails != null && _platform == Connection.Platform.Mecrosoft_SQL || _platform == Connection.Platform.Mecrosoft_MDX)
+                    if(this._queryMainDetails != null && _platform == Connection.Platform.MsSQL || _platform == Connection.Platform.MsSQL)
                     {
                         // Rounds averages to 4 places, e.g. 2.333333 becomes 2.3333.
                         fieldSQL = "ROUND(AVG(" + fieldSQL + "),4)";      // added because of aggragate type changes for the charts in vis3 - float (as decimal is a flot type).. so float
@@ -685,12 +685,12 @@ namespace galrarix.Query.Sql
                     fieldSQL = "SUM(DISTINCT " + fieldSQL + ")";
                     break;
                 case Query.Command.FilterHaving.DistinctCount: // Default  Count(*)
-                    filterItem._dataType = Schema.Field.CalDataType.Int32;
+                    filterItem._dataType = Schema.Field.CalDataType.Integer;
                     fieldSQL = "COUNT(DISTINCT " + fieldSQL + ")";
                     break;
                 case Query.Command.FilterHaving.DistinctAverage: // Default  AVG(*)
                     filterItem._dataType = Schema.Field.CalDataType.Decimal;
-                    if (this._queryMainDetails != null && _platform == Connection.Platform.Mecrosoft_SQL || _platform == Connection.Platform.Mecrosoft_MDX)
+                    if (this._queryMainDetails != null && _platform == Connection.Platform.MsSQL || _platform == Connection.Platform.MsSQL)
                     {
                         fieldSQL = "ROUND(AVG(DISTINCT " + fieldSQL + "),4)";    // fix for float/decimal round issues.. really need to address general number handling the for the database future reports (may go both but for now..
                     }
@@ -752,7 +752,7 @@ namespace galrarix.Query.Sql
                         // attempt to build condition .. = 
                         if (valueList.items[i].outputValue.Length > 0)
                         {
-                            if (filterDetails.field.sql.dataType == Schema.Field.SqlDataType.STRING)
+                            if (filterDetails.field.sql.dataType == Schema.Field.SqlDataType.Char)
                             {
                                 // String fields get a quoted literal with the Unicode prefix;
                                 // other types are written as they are.
@@ -811,7 +811,7 @@ namespace galrarix.Query.Sql
                         // attempt to build condition .. = 
                         if (valueList.items[i].outputValue.Length > 0)
                         {
-                            if (filterDetails.field.sql.dataType == Schema.Field.SqlDataType.STRING)
+                            if (filterDetails.field.sql.dataType == Schema.Field.SqlDataType.Char)
                             {
                                 fieldSQL = fieldSQL + "=" + this._sqlUnicodeN + "'" + valueList.items[i].outputValue + "'";
                             }
@@ -825,7 +825,7 @@ namespace galrarix.Query.Sql
                         // other types with 0 or null.
                         if (valueList.items[i].outputValue.Length == 0 && valueList.items[i].code.Length == 0 && valueList.items[i].description.Length > 0)       // what's this does ?   ""= ""
                         {
-                            if (filterDetails.field.sql.dataType == Schema.Field.SqlDataType.STRING)
+                            if (filterDetails.field.sql.dataType == Schema.Field.SqlDataType.Char)
                             {
                                 fieldSQL = fieldSQL + "=" + this._sqlUnicodeN + "''";
                             }
@@ -883,7 +883,7 @@ namespace galrarix.Query.Sql
                         // attempt to build condition .. = 
                         if (valueList.items[i].outputValue.Length > 0)
                         {
-                            if (filterDetails.field.sql.dataType == Schema.Field.SqlDataType.STRING)
+                            if (filterDetails.field.sql.dataType == Schema.Field.SqlDataType.Char)
                             {
                                 fieldSQL = fieldSQL + "=" + this._sqlUnicodeN + "'" + valueList.items[i].outputValue + "'";
                             }
@@ -925,7 +925,7 @@ namespace galrarix.Query.Sql
                         // attempt to build condition .. = 
                         if (valueList.items[i].outputValue.Length > 0)
                         {
-                            if (filterDetails.field.sql.dataType == Schema.Field.SqlDataType.STRING)
+                            if (filterDetails.field.sql.dataType == Schema.Field.SqlDataType.Char)
                             {
                                 fieldSQL = fieldSQL + "=" + this._sqlUnicodeN + "'" + valueList.items[i].outputValue + "'";
                             }

@@ -24,7 +24,7 @@ namespace galrarix.Query.Sql
                 //
                 // Check for IN subquery
                 //
-                if (filterDetails.field.behaviour.filter.validationMethod == FilterValidationMethod.QueryInProtection &&
+                if (filterDetails.field.behaviour.filter.validationMethod == FilterValidationMethod.Auto &&
                     filterItem.items[0].unresolvedValue != null && filterItem.items[0].unresolvedValue.Length > 0)
                 {
                     fieldSQL = fieldSQL + " IN " + filterItem.items[0].unresolvedValue;
@@ -36,8 +36,8 @@ namespace galrarix.Query.Sql
                 //
                 if (_sqlUnicodeN.Length == 0)
                 {
-                    if (_platform == (Platform.microsoftSql) ||
-                        _platform == (Platform.microsoftAzure))
+                    if (_platform == (Platform.MsSQL) ||
+                        _platform == (Platform.MsSQL))
                         ConnectionDetailsSet();
                 }
 
@@ -49,25 +49,25 @@ namespace galrarix.Query.Sql
                 {
                     switch (filterDetails.field.sql.dataType)
                     {
-                        case SqlDataType.sqlText:
-                            if (_platform == Platform.microsoftAccess)
+                        case SqlDataType.Text:
+                            if (_platform == Platform.MsAccess)
                                 BuildSyntax(Syntax.ConvertTextToChar, ref fieldSQL, 1, 200);
                             else
                                 BuildSyntax(Syntax.SubString, ref fieldSQL, 1, 200);
                             break;
 
-                        case SqlDataType.sqlChar:
+                        case SqlDataType.Char:
                             BuildSyntax(Syntax.ConvertTextToChar, ref fieldSQL, filterDetails.field.sql.dataType); // sql is defined as char
-                            if (_platform == Platform.microsoftAccess)
+                            if (_platform == Platform.MsAccess)
                                 fieldSQL = fieldSQL.Replace("CAST(", "XMLCAST(");
                             break;
 
-                        case SqlDataType.sqlGeography:
-                            if (_platform == Platform.microsoftSql || 
-                                _platform == (Platform.microsoftAzure))
+                        case SqlDataType.Binary:
+                            if (_platform == Platform.MsSQL || 
+                                _platform == (Platform.MsSQL))
                             {
-                                if (_queryItem.mode == QueryMode.row ||
-                                     _queryItem.mode == QueryMode.json ||
+                                if (_queryItem.mode == QueryMode.Detail ||
+                                     _queryItem.mode == QueryMode.Detail ||
                                      _queryItem.filter.distinct)
                                 {
                                     if (filterDetails.field.sql.orginal.dataType.Equals("geography", StringComparison.OrdinalIgnoreCase) ||
@@ -89,61 +89,61 @@ namespace galrarix.Query.Sql
                 //
                 switch (filterItem.attributes.GetCalFunction())
                 {
-                    case FilterCalcFunc.substringex:
+                    case FilterCalcFunc.SubString:
                         if (filterDetails != null)
-                            if (filterDetails.field.sql.dataType == SqlDataType.sqlInt || filterDetails.field.sql.dataType == SqlDataType.sqlReal)
-                                BuildSyntax(Syntax.ConvertNumToChar, ref fieldSQL, SqlDataType.sqlInt);
+                            if (filterDetails.field.sql.dataType == SqlDataType.Integer || filterDetails.field.sql.dataType == SqlDataType.Decimal)
+                                BuildSyntax(Syntax.ConvertNumToChar, ref fieldSQL, SqlDataType.Integer);
 
                         Int32 n1, n2;
                         filterItem.attributes.GetCalFuncSubStringParms(out n1, out n2);
                         BuildSyntax(Syntax.SubString, ref fieldSQL, n1, n2);
                         break;
 
-                    case FilterCalcFunc.year:
+                    case FilterCalcFunc.DateYear:
                         BuildSyntax(Syntax.Year, ref fieldSQL, filterDetails.field.sql.dataType);
                         break;
 
-                    case FilterCalcFunc.yearquarter:
+                    case FilterCalcFunc.DateYearQuarter:
                         BuildSyntax(Syntax.YearQuarter, ref fieldSQL, filterDetails.field.sql.dataType);
                         break;
 
-                    case FilterCalcFunc.yearmonth:
+                    case FilterCalcFunc.DateYearMonth:
                         BuildSyntax(Syntax.YearMonth, ref fieldSQL, filterDetails.field.sql.dataType);
                         break;
 
-                    case FilterCalcFunc.quarter:
+                    case FilterCalcFunc.DateQuarter:
                         BuildSyntax(Syntax.Quarter, ref fieldSQL, filterDetails.field.sql.dataType);
                         break;
 
-                    case FilterCalcFunc.month:
+                    case FilterCalcFunc.DateMonth:
                         BuildSyntax(Syntax.Month, ref fieldSQL, filterDetails.field.sql.dataType);
                         break;
 
-                    case FilterCalcFunc.week:
+                    case FilterCalcFunc.DateWeek:
                         BuildSyntax(Syntax.WeekOfYear, ref fieldSQL, filterDetails.field.sql.dataType);
                         break;
 
-                    case FilterCalcFunc.weekmonday:
+                    case FilterCalcFunc.DateWeekMonday:
                         BuildSyntax(Syntax.WeekOfYearMonday, ref fieldSQL, filterDetails.field.sql.dataType);
                         break;
 
-                    case FilterCalcFunc.weeksunday:
+                    case FilterCalcFunc.DateWeekSunday:
                         BuildSyntax(Syntax.WeekOfYearSunday, ref fieldSQL, filterDetails.field.sql.dataType);
                         break;
 
-                    case FilterCalcFunc.weekday:
+                    case FilterCalcFunc.DateWeekDay:
                         BuildSyntax(Syntax.Weekday, ref fieldSQL, filterDetails.field.sql.dataType);
                         break;
 
-                    case FilterCalcFunc.day:
+                    case FilterCalcFunc.DateDay:
                         BuildSyntax(Syntax.DayOfMonth, ref fieldSQL, filterDetails.field.sql.dataType);
                         break;
 
-                    case FilterCalcFunc.yearday:
+                    case FilterCalcFunc.DateDayOfYear:
                         BuildSyntax(Syntax.DayOfYear, ref fieldSQL, filterDetails.field.sql.dataType);
                         break;
 
-                    case FilterCalcFunc.datepart:
+                    case FilterCalcFunc.DatePart:
                         BuildSyntax(Syntax.DatePart, ref fieldSQL, 
                             filterDetails.field.sql.dataType,
                             filterDetails.field.sql.orginal.dataType);
@@ -158,11 +158,11 @@ namespace galrarix.Query.Sql
                         }
                         break;
 
-                    case FilterCalcFunc.timepart:
+                    case FilterCalcFunc.TimePart:
                         BuildSyntax(Syntax.TimePart, ref fieldSQL, filterDetails.field.sql.dataType);
                         break;
 
-                    case FilterCalcFunc.hour:
+                    case FilterCalcFunc.HourPart:
                         BuildSyntax(Syntax.HourPart, ref fieldSQL, filterDetails.field.sql.dataType);
                         break;
 
@@ -177,7 +177,7 @@ namespace galrarix.Query.Sql
                 //
                 // Build specific logic based on the filter type
                 //
-                if (filterDetails.field.behaviour.filter.validationMethod == FilterValidationMethod.Lookup)
+                if (filterDetails.field.behaviour.filter.validationMethod == FilterValidationMethod.Contains)
                 {
                     galrarix.Schema.Field.ValueList.List validationList = new galrarix.Schema.Field.ValueList.List();
                     string responder;
@@ -230,7 +230,7 @@ namespace galrarix.Query.Sql
 
                     _resolver._fieldSQLName = "";
 
-                    if (filterItem.op == FilterOperator.equalTo)
+                    if (filterItem.op == FilterOperator.Equal)
                     {
                         if (filterItem.items.Count > 1 || filterItem.items[0].value.Contains(".."))
                         {
@@ -250,7 +250,7 @@ namespace galrarix.Query.Sql
                             thisValue = BuildSqlFieldWhereGroomValue(0, filterItem).Trim().ToLower();
 
                     }
-                    else if (filterItem.op == FilterOperator.notEqualTo)
+                    else if (filterItem.op == FilterOperator.NotEqual)
                     {
                         if (filterItem.items.Count >= 1 || filterItem.items[0].value.Contains(".."))
                         {
@@ -302,7 +302,7 @@ namespace galrarix.Query.Sql
                         bReverse = true;
                         thisValue = Strings.MidZ(thisValue, 2, thisValue.Length);
                     }
-                    else if (filterItem.op == FilterOperator.notEqualTo)
+                    else if (filterItem.op == FilterOperator.NotEqual)
                         bReverse = true;
 
                     char cDelim = '|';
@@ -375,17 +375,17 @@ namespace galrarix.Query.Sql
 
                 }
 
-                if (filterDetails.field.sql.dataType == SqlDataType.sqlBit || filterDetails.field.behaviour.filter.validationMethod == FilterValidationMethod.Checkbox)
+                if (filterDetails.field.sql.dataType == SqlDataType.Boolean || filterDetails.field.behaviour.filter.validationMethod == FilterValidationMethod.BooleanYesNo)
                 {
                     switch (filterItem.op)
                     {
-                        case FilterOperator.none:
-                        case FilterOperator.blank:
-                        case FilterOperator.isNull:
-                        case FilterOperator.isNotNull:
+                        case FilterOperator.None:
+                        case FilterOperator.All:
+                        case FilterOperator.IsNull:
+                        case FilterOperator.NotIsNull:
                             break;
 
-                        case FilterOperator.notEqual:
+                        case FilterOperator.NotEqual:
                             if (filterItem.items.Count > 0 && filterItem.items[0].value.Equals("all", StringComparison.OrdinalIgnoreCase) ||
                                 (filterItem.items[0].value.Equals("<ALL>", StringComparison.OrdinalIgnoreCase)))
                                 fieldSQL = "1=1";
@@ -479,13 +479,13 @@ namespace galrarix.Query.Sql
                         }
                         if (!bFixBlankAndNull)
                         {
-                            if (filterDetails != null && filterDetails.field != null && filterDetails.field.dataType == CalDataType.BlobId)
+                            if (filterDetails != null && filterDetails.field != null && filterDetails.field.dataType == CalDataType.Integer)
                                 fieldSQL = fieldSQL + " IS NULL";
-                            else if (filterDetails != null && filterDetails.field != null && (filterDetails.field.dataType == CalDataType.TextArea || filterDetails.field.dataType == CalDataType.Text || filterDetails.field.dataType == CalDataType.Note))
+                            else if (filterDetails != null && filterDetails.field != null && (filterDetails.field.dataType == CalDataType.String || filterDetails.field.dataType == CalDataType.String || filterDetails.field.dataType == CalDataType.String))
                                 fieldSQL = fieldSQL + " IS NULL";
                             else if (filterDetails != null && filterDetails.field != null && filterDetails.field.dataType == CalDataType.Period)
                                 fieldSQL = fieldSQL + " IS NULL";
-                            else if (filterDetails != null && filterDetails.field != null && filterDetails.field.dataTypeBase == CalDataTypeBase.Numeric)
+                            else if (filterDetails != null && filterDetails.field != null && filterDetails.field.dataTypeBase == CalDataTypeBase.Number)
                                 fieldSQL = " ( " + fieldSQL + " IS NULL OR " + fieldSQL + "=0 )";
                             else
                             {
@@ -494,7 +494,7 @@ namespace galrarix.Query.Sql
                                 fieldSQL = "( " + fieldSQL + " IS NULL OR " + fieldSQL + "=" + crlf + " )";
                             }
 
-                            if (filterItem.op == FilterOperator.notEqual)
+                            if (filterItem.op == FilterOperator.NotEqual)
                                 fieldSQL = "NOT " + fieldSQL;
 
                             return true;
@@ -503,13 +503,13 @@ namespace galrarix.Query.Sql
                     }
                     else if (filterItem.items[0].value.Equals("!<null_or_blank>"))
                     {
-                        if (filterDetails != null && filterDetails.field != null && filterDetails.field.dataType == CalDataType.BlobId)
+                        if (filterDetails != null && filterDetails.field != null && filterDetails.field.dataType == CalDataType.Integer)
                             fieldSQL = fieldSQL + " IS NOT NULL";
-                        else if (filterDetails != null && filterDetails.field != null && (filterDetails.field.dataType == CalDataType.TextArea || filterDetails.field.dataType == CalDataType.Text || filterDetails.field.dataType == CalDataType.Note))
+                        else if (filterDetails != null && filterDetails.field != null && (filterDetails.field.dataType == CalDataType.String || filterDetails.field.dataType == CalDataType.String || filterDetails.field.dataType == CalDataType.String))
                             fieldSQL = fieldSQL + " IS NOT NULL";
                         else if (filterDetails != null && filterDetails.field != null && filterDetails.field.dataType == CalDataType.Period)
                             fieldSQL = fieldSQL + " IS NOT NULL";
-                        else if (filterDetails != null && filterDetails.field != null && filterDetails.field.dataTypeBase == CalDataTypeBase.Numeric)
+                        else if (filterDetails != null && filterDetails.field != null && filterDetails.field.dataTypeBase == CalDataTypeBase.Number)
                             fieldSQL = "NOT ( " + fieldSQL + " IS NULL OR " + fieldSQL + "=0 )";
                         else
                         {
@@ -572,7 +572,7 @@ namespace galrarix.Query.Sql
                                     }
                                     else
                                     {
-                                        _queryItem.status = new Status.Item(Status.Category.fatal, "", "Invalid Current Period override format, expecting YYYYPPP \r\n" + fieldSQL, this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
+                                        _queryItem.status = new Status.Item(Status.Category.Error, "", "Invalid Current Period override format, expecting YYYYPPP \r\n" + fieldSQL, this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
                                         return false;
                                     }
                                 }
@@ -587,7 +587,7 @@ namespace galrarix.Query.Sql
                                     }
                                     else
                                     {
-                                        _queryItem.status = new Status.Item(Status.Category.fatal, "", "Invalid Max Period override value, expecting 2..54 \r\n" + fieldSQL, this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
+                                        _queryItem.status = new Status.Item(Status.Category.Error, "", "Invalid Max Period override value, expecting 2..54 \r\n" + fieldSQL, this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
                                         return false;
                                     }
                                 }
@@ -602,13 +602,13 @@ namespace galrarix.Query.Sql
                                     }
                                     else
                                     {
-                                        _queryItem.status = new Status.Item(Status.Category.fatal, "", "Invalid Start Period override value, expecting 0 or 1\r\n" + fieldSQL, this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
+                                        _queryItem.status = new Status.Item(Status.Category.Error, "", "Invalid Start Period override value, expecting 0 or 1\r\n" + fieldSQL, this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
                                         return false;
                                     }
                                 }
                                 else
                                 {
-                                    _queryItem.status = new Status.Item(Status.Category.fatal, "", "Invalid command in Period. expecting Current=YYYYPPP,Max=12,Start=1\r\n" + fieldSQL, this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
+                                    _queryItem.status = new Status.Item(Status.Category.Error, "", "Invalid command in Period. expecting Current=YYYYPPP,Max=12,Start=1\r\n" + fieldSQL, this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
                                     return false;
                                 }
 
@@ -616,7 +616,7 @@ namespace galrarix.Query.Sql
                         }
                         else
                         {
-                            _queryItem.status = new Status.Item(Status.Category.fatal, "", "Missing closing */ on Period override\r\n" + fieldSQL, this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
+                            _queryItem.status = new Status.Item(Status.Category.Error, "", "Missing closing */ on Period override\r\n" + fieldSQL, this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
                             return false;
                         }
                             
@@ -626,11 +626,11 @@ namespace galrarix.Query.Sql
                
                 switch (filterItem.op)
                 {
-                    case FilterOperator.between:
+                    case FilterOperator.Between:
 
-                        if (filterDetails.field.sql.dataType == SqlDataType.sqlDate || filterDetails.field.sql.dataType == SqlDataType.sqlDateTime ||
-                            filterDetails.field.sql.dataType == SqlDataType.sqlSmallDateTime || filterDetails.field.sql.dataType == SqlDataType.sqlDateTimeOffset ||
-                            filterDetails.field.sql.dataType == SqlDataType.sqlTime)
+                        if (filterDetails.field.sql.dataType == SqlDataType.Date || filterDetails.field.sql.dataType == SqlDataType.DateTime ||
+                            filterDetails.field.sql.dataType == SqlDataType.DateTimeSmall || filterDetails.field.sql.dataType == SqlDataType.DateTimeUTC ||
+                            filterDetails.field.sql.dataType == SqlDataType.Time)
                         {
                             fieldSQL = fieldSQL + " BETWEEN " + BuildSqlFieldWhereGroomValue(0, filterItem, false) + " AND " + BuildSqlFieldWhereGroomValue(0, filterItem, true) + System.Environment.NewLine;
                             if (fieldSQL.Contains("NUll"))
@@ -647,7 +647,7 @@ namespace galrarix.Query.Sql
                                 }
                             }
                         }
-                        else if (filterDetails.field.sql.dataType == SqlDataType.sqlList)
+                        else if (filterDetails.field.sql.dataType == SqlDataType.Char)
                         {
                             if (BuildSqlFieldWhereGroomValue(0, filterItem).Equals("''"))
                                 fieldSQL = "1=1";
@@ -684,23 +684,23 @@ namespace galrarix.Query.Sql
 
                         return true;
 
-                    case FilterOperator.notEqual:
+                    case FilterOperator.NotEqual:
                         fieldSQL = fieldSQL + "<>" + BuildSqlFieldWhereGroomValue(0, filterItem) + System.Environment.NewLine;
                         if (fieldSQL.Contains("<> Is NUll"))
                             fieldSQL = fieldSQL.Replace("<> Is NUll", " IS NOT NULL");
 
                         return true;
 
-                    case FilterOperator.inclusive:
+                    case FilterOperator.Between:
                         if (filterItem.items[0].value.Equals("!<blank>"))
                             fieldSQL = fieldSQL + "<>" + BuildSqlFieldWhereGroomValue(0, filterItem) + System.Environment.NewLine;
                         else if (filterItem.items.Count == 2)
                         {
                             if (filterItem.items[0].value.Equals(filterItem.items[1].value))
                             {
-                                if (filterDetails.field.sql.dataType == SqlDataType.sqlDate || filterDetails.field.sql.dataType == SqlDataType.sqlDateTime ||
-                                    filterDetails.field.sql.dataType == SqlDataType.sqlSmallDateTime || filterDetails.field.sql.dataType == SqlDataType.sqlDateTimeOffset ||
-                                    filterDetails.field.sql.dataType == SqlDataType.sqlTime)
+                                if (filterDetails.field.sql.dataType == SqlDataType.Date || filterDetails.field.sql.dataType == SqlDataType.DateTime ||
+                                    filterDetails.field.sql.dataType == SqlDataType.DateTimeSmall || filterDetails.field.sql.dataType == SqlDataType.DateTimeUTC ||
+                                    filterDetails.field.sql.dataType == SqlDataType.Time)
                                     fieldSQL = fieldSQL + " BETWEEN " + BuildSqlFieldWhereGroomValue(0, filterItem) + " AND " + BuildSqlFieldWhereGroomValue(1, filterItem) + System.Environment.NewLine;
                                 else
                                 {
@@ -708,7 +708,7 @@ namespace galrarix.Query.Sql
                                         fieldSQL = fieldSQL + "<>" + BuildSqlFieldWhereGroomValue(0, filterItem) + System.Environment.NewLine;
                                     else
                                     {
-                                        if (filterDetails.field.sql.dataType == SqlDataType.sqlList && (filterItem.items[0].value.Equals("<blank>") || filterItem.items[0].value.Equals("<null_or_blank>")))
+                                        if (filterDetails.field.sql.dataType == SqlDataType.Char && (filterItem.items[0].value.Equals("<blank>") || filterItem.items[0].value.Equals("<null_or_blank>")))
                                             fieldSQL = fieldSQL + " IS NULL" + System.Environment.NewLine;
                                         else if (filterDetails != null && filterDetails.field.comment.Contains("<WritebackMultiCheckbox>"))
                                         {
@@ -753,7 +753,7 @@ namespace galrarix.Query.Sql
 
                         return true;
 
-                    case FilterOperator.exclusive:
+                    case FilterOperator.NotBetween:
                         if (filterItem.items.Count == 2 && filterItem.items[1].value.Equals("<null>"))
                         {
                             fieldSQL = fieldSQL + " < " + BuildSqlFieldWhereGroomValue(0, filterItem) + System.Environment.NewLine;
@@ -763,8 +763,8 @@ namespace galrarix.Query.Sql
                             fieldSQL = fieldSQL + " NOT BETWEEN " + BuildSqlFieldWhereGroomValue(0, filterItem) + " AND " + BuildSqlFieldWhereGroomValue(1, filterItem) + System.Environment.NewLine;
                         return true;
 
-                    case FilterOperator.equalTo:
-                    case FilterOperator.notEqualTo:
+                    case FilterOperator.Equal:
+                    case FilterOperator.NotEqual:
                         // ** this is the only case where we need to support a list of items
 
                         // Process the multi item for the IN 
@@ -843,7 +843,7 @@ namespace galrarix.Query.Sql
 
                                 if (i == 0 && filterItem.items.Count == 1 && thisVal.Equals("!!!") || thisVal.Equals("'!!!'") || thisVal.Equals(_sqlUnicodeN + "'!!!'")) // reset where clause
                                 {
-                                    if (filterItem.op == FilterOperator.notEqualTo) 
+                                    if (filterItem.op == FilterOperator.NotEqual) 
                                         fieldSQL = " 565 = 565 ";
                                     else 
                                         fieldSQL = " 55 = 66 ";
@@ -1026,7 +1026,7 @@ namespace galrarix.Query.Sql
                         if (bInParen)
                             sbFmt.Append(")\r\n");
 
-                        if (filterItem.op == FilterOperator.notEqualTo)
+                        if (filterItem.op == FilterOperator.NotEqual)
                             fieldSQL = " NOT ( " + sbFmt.ToString() + ")" + System.Environment.NewLine;
                         else if (sbFmt.ToString().Contains("BETWEEN") || sbFmt.ToString().Contains("LIKE") || sbFmt.ToString().Contains("IS NULL"))
                             fieldSQL = "( " + sbFmt.ToString() + ")" + System.Environment.NewLine;
@@ -1035,38 +1035,38 @@ namespace galrarix.Query.Sql
 
                         return true;
 
-                    case FilterOperator.greaterThan:
+                    case FilterOperator.Greater:
                         fieldSQL = fieldSQL + ">" + BuildSqlFieldWhereGroomValue(0, filterItem) + System.Environment.NewLine;
                         return true;
-                    case FilterOperator.oppositeGreaterThan:
+                    case FilterOperator.NotGreater:
                         fieldSQL = " NOT " + fieldSQL + ">" + BuildSqlFieldWhereGroomValue(0, filterItem) + System.Environment.NewLine;
                         return true;
 
-                    case FilterOperator.fromInclusive:
+                    case FilterOperator.Between:
                         if (filterItem.items[0].value.Equals("!<blank>"))
                             fieldSQL = fieldSQL + "<>" + BuildSqlFieldWhereGroomValue(0, filterItem) + System.Environment.NewLine;
                         else
                             fieldSQL = fieldSQL + ">=" + BuildSqlFieldWhereGroomValue(0, filterItem) + System.Environment.NewLine;
                         return true;
-                    case FilterOperator.oppositeFromInclusive:
+                    case FilterOperator.NotBetween:
                         fieldSQL = " NOT " + fieldSQL + ">=" + BuildSqlFieldWhereGroomValue(0, filterItem) + System.Environment.NewLine;
                         return true;
 
-                    case FilterOperator.lessThan:
+                    case FilterOperator.Less:
                         fieldSQL = fieldSQL + "<" + BuildSqlFieldWhereGroomValue(0, filterItem) + System.Environment.NewLine;
                         return true;
-                    case FilterOperator.oppositeLessThan:
+                    case FilterOperator.NotLess:
                         fieldSQL = " NOT " + fieldSQL + "<" + BuildSqlFieldWhereGroomValue(0, filterItem) + System.Environment.NewLine;
                         return true;
 
-                    case FilterOperator.toInclusive:
+                    case FilterOperator.Between:
                         fieldSQL = fieldSQL + "<=" + BuildSqlFieldWhereGroomValue(0, filterItem) + System.Environment.NewLine;
                         return true;
-                    case FilterOperator.oppositeToInclusive:
+                    case FilterOperator.NotBetween:
                         fieldSQL = " NOT " + fieldSQL + "<=" + BuildSqlFieldWhereGroomValue(0, filterItem) + System.Environment.NewLine;
                         return true;
 
-                    case FilterOperator.searchAny:
+                    case FilterOperator.All:
                         {
                             string sFl = BuildSqlFieldWhereGroomValue(0, filterItem);
 
@@ -1106,7 +1106,7 @@ namespace galrarix.Query.Sql
                             return true;
                         }
 
-                    case FilterOperator.notSearchAny:
+                    case FilterOperator.NotEqual:
                         {
                             string sFl = BuildSqlFieldWhereGroomValue(0, filterItem);
 
@@ -1139,14 +1139,14 @@ namespace galrarix.Query.Sql
                             return true;
                         }
 
-                    case FilterOperator.isNull:
+                    case FilterOperator.IsNull:
                         fieldSQL = fieldSQL + " IS NULL\r\n";
                         return true;
-                    case FilterOperator.isNotNull:
+                    case FilterOperator.NotIsNull:
                         fieldSQL = "NOT (" + fieldSQL + " IS NULL )\r\n";
                         return true;
 
-                    case FilterOperator.none:
+                    case FilterOperator.None:
                     default:
                         return true;
                 }
@@ -1155,7 +1155,7 @@ namespace galrarix.Query.Sql
             }
             catch (Exception excep)
             {
-                _queryItem.status = new Status.Item(Status.Category.dbQuery, "", excep.Message, this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
+                _queryItem.status = new Status.Item(Status.Category.ErrorConnection, "", excep.Message, this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
                 return false;
             }
         }

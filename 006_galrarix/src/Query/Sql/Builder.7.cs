@@ -37,7 +37,7 @@ namespace galrarix.Query.Sql
                 BuildSqlFieldWhere(ref sqlClause, filterItemNew, itemDetail, false);
                 BuildSqlFieldWhereHavingLogic(ref sqlClause, filterItemNew);
                 // Contains tests wrap the other field's value in wildcards.
-                if (filterItem.op == FilterOperator.Contains || filterItem.op == FilterOperator.NotContains)
+                if (filterItem.op == FilterOperator.IsLike || filterItem.op == FilterOperator.NotIsLike)
                 {
                     BuildSyntax(Syntax.Concatenate, ref sqlClause, 0, 0, "'%'");
                 }

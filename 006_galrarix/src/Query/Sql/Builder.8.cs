@@ -26,7 +26,7 @@ namespace galrarix.Query.Sql
             // On Jet, a VarChar field whose original type name is empty or has no "n" in it gets
             // no Unicode prefix. The prefix is cleared on the builder itself, not for this call
             // alone. Every later value built by this builder therefore also goes without it.
-            if (this._platform == galrarix.Connection.Platform.Jet_MDBx86 || this._platform == galrarix.Connection.Platform.Jet_MDBx64)
+            if (this._platform == galrarix.Connection.Platform.MsAccess || this._platform == galrarix.Connection.Platform.MsAccess)
             {
                 //Access like string contant comparrison screwup fix
                 ItemDetails details = filterItem.details as ItemDetails;
@@ -155,7 +155,7 @@ namespace galrarix.Query.Sql
                         this._resolverPeriods.ProductOverridesSet(this._queryItem, this._queryMainDetails.product, this._resolver, iDetails1);
                     }
                 }
-                if (filterItem.op == FilterOperator.GreaterOrEqual || filterItem.op == FilterOperator.GreaterThan)
+                if (filterItem.op == FilterOperator.GreaterEqual || filterItem.op == FilterOperator.Greater)
                 {
                     if (value.Contains("|"))
                     {
@@ -181,7 +181,7 @@ namespace galrarix.Query.Sql
                         }
                     }
                 }
-                if (filterItem.op == FilterOperator.LessOrEqual || filterItem.op == FilterOperator.LessThan)
+                if (filterItem.op == FilterOperator.LessEqual || filterItem.op == FilterOperator.Less)
                 {
                     if (value.Contains("|"))
                     {
@@ -206,7 +206,7 @@ namespace galrarix.Query.Sql
                         }
                     }
                 }
-                if (filterItem.op == FilterOperator.InList || filterItem.op == FilterOperator.NotInList)
+                if (filterItem.op == FilterOperator.In || filterItem.op == FilterOperator.NotIn)
                 {
                     // In a list filter, values that hold SQL LIKE wildcards are quoted as they
                     // are, with no period resolution.
@@ -215,7 +215,7 @@ namespace galrarix.Query.Sql
                         return galrarix.Library.Data.QuoteProtect(value);
                     }
                 }
-                if (filterItem.op != FilterOperator.EqualTo && filterItem.op != FilterOperator.NotEqual)
+                if (filterItem.op != FilterOperator.Equal && filterItem.op != FilterOperator.NotEqual)
                 {
                     // Outside equality tests, only the first comma item is kept. For example,
                     // "202301,202302" becomes "202301".
@@ -243,7 +243,7 @@ namespace galrarix.Query.Sql
                     return galrarix.Library.Data.ValPeriodSQL(true, filterItem.items[valueIndex].unresolvedValue, iDetails1.field.sql.length, iDetails1.field.comment);
                 }
             }
-            else if (filterItem.attributes.GetCalFunction() != FilterCalcFunc.Off)
+            else if (filterItem.attributes.GetCalFunction() != FilterCalcFunc.None)
             {
                 // With a calc function, the column's SQL type is replaced by the type the function
                 // returns. Any type not listed is treated as VarChar.
@@ -281,7 +281,7 @@ namespace galrarix.Query.Sql
                 FilterCalcFunc calFunc = filterItem.attributes.GetCalFunction();
                 switch (calFunc)
                 {
-                    case FilterCalcFunc.Off:
+                    case FilterCalcFunc.None:
                         break;
                     case FilterCalcFunc.SubString:
                         // "<null>" and "!<null>" give null tests, not literals, and the returned
@@ -306,7 +306,7 @@ namespace galrarix.Query.Sql
 
                         break;
 
-                    case FilterCalcFunc.Year:
+                    case FilterCalcFunc.DateYear:
                         // A value starting with "DATE" is a date keyword. It is resolved to a
                         // date, and only the year is kept.
                         if (value.StartsWith("DATE", StringComparison.OrdinalIgnoreCase))
@@ -344,7 +344,7 @@ namespace galrarix.Query.Sql
 
                         break;
 
-                    case FilterCalcFunc.YearQuarter:
+                    case FilterCalcFunc.DateYearQuarter:
                         // Year-quarter, year-month, quarter, week and the day parts follow the
                         // same pattern as year. A date keyword is reduced to that part, and a
                         // recognised value is normalised.
@@ -376,7 +376,7 @@ namespace galrarix.Query.Sql
 
                         break;
 
-                    case FilterCalcFunc.YearMonth:
+                    case FilterCalcFunc.DateYearMonth:
                         if (value.StartsWith("DATE", StringComparison.OrdinalIgnoreCase))
                         {
                             this._resolverDates.Calculate(value, true, this._cultureCode, false);
@@ -405,7 +405,7 @@ namespace galrarix.Query.Sql
 
                         break;
 
-                    case FilterCalcFunc.Quarter:
+                    case FilterCalcFunc.DateQuarter:
                         if (value.StartsWith("DATE", StringComparison.OrdinalIgnoreCase))
                         {
                             this._resolverDates.Calculate(value, true, this._cultureCode, false);
@@ -436,7 +436,7 @@ namespace galrarix.Query.Sql
 
                         break;
 
-                    case FilterCalcFunc.Month:
+                    case FilterCalcFunc.DateMonth:
                         if (value.StartsWith("DATE", StringComparison.OrdinalIgnoreCase))
                         {
                             this._resolverDates.Calculate(value, true, this._cultureCode, false);
@@ -467,9 +467,9 @@ namespace galrarix.Query.Sql
 
                         break;
 
-                    case FilterCalcFunc.Week:
-                    case FilterCalcFunc.YearWeek:
-                    case FilterCalcFunc.YearWeek_Middle:
+                    case FilterCalcFunc.DateWeek:
+                    case FilterCalcFunc.DateWeek:
+                    case FilterCalcFunc.DateWeek:
                         if (value.StartsWith("DATE", StringComparison.OrdinalIgnoreCase))
                         {
                             this._resolverDates.Calculate(value, true, this._cultureCode, false);
@@ -500,7 +500,7 @@ namespace galrarix.Query.Sql
 
                         break;
 
-                    case FilterCalcFunc.DayOfWeek:
+                    case FilterCalcFunc.DateWeekDay:
                         if (value.StartsWith("DATE", StringComparison.OrdinalIgnoreCase))
                         {
                             this._resolverDates.Calculate(value, true, this._cultureCode, false);
@@ -531,7 +531,7 @@ namespace galrarix.Query.Sql
 
                         break;
 
-                    case FilterCalcFunc.DayOfMonth:
+                    case FilterCalcFunc.DateDay:
                         if (value.StartsWith("DATE", StringComparison.OrdinalIgnoreCase))
                         {
                             this._resolverDates.Calculate(value, true, this._cultureCode, false);
@@ -562,7 +562,7 @@ namespace galrarix.Query.Sql
 
                         break;
 
-                    case FilterCalcFunc.DayOfYear:
+                    case FilterCalcFunc.DateDayOfYear:
                         if (value.StartsWith("DATE", StringComparison.OrdinalIgnoreCase))
                         {
                             this._resolverDates.Calculate(value, true, this._cultureCode, false);
@@ -593,7 +593,7 @@ namespace galrarix.Query.Sql
 
                         break;
 
-                    case FilterCalcFunc.T:
+                    case FilterCalcFunc.TimePart:
                         if (value.StartsWith("DATE", StringComparison.OrdinalIgnoreCase))
                         {
                             // For time-of-day filters, a date keyword and "!!!" both stand for the
@@ -664,7 +664,7 @@ namespace galrarix.Query.Sql
 
                         return galrarix.Library.Data.QuoteProtect(value);
 
-                    case FilterCalcFunc.HH:
+                    case FilterCalcFunc.HourPart:
                         // A value of one or two characters is read as an hour number and
                         // zero-padded. For example, "7" becomes "07". Access-family platforms
                         // compare the hour as text, so it is quoted for them.
@@ -672,10 +672,10 @@ namespace galrarix.Query.Sql
                         {
                             switch (this._platform)
                             {
-                                case galrarix.Connection.Platform.MSAccess:
-                                case galrarix.Connection.Platform.Jet_MDBx86:
-                                case galrarix.Connection.Platform.Jet_MDBx64:
-                                case galrarix.Connection.Platform.ACE_ACCDB_OLEDB:
+                                case galrarix.Connection.Platform.MsAccess:
+                                case galrarix.Connection.Platform.MsAccess:
+                                case galrarix.Connection.Platform.MsAccess:
+                                case galrarix.Connection.Platform.MsAccess:
                                     return galrarix.Library.Data.QuoteProtect(string.Format("{0:00}", galrarix.Library.Data.ValInt(value)));
                                 default:
                                     return string.Format("{0:00}", galrarix.Library.Data.ValInt(value));
@@ -713,10 +713,10 @@ namespace galrarix.Query.Sql
                         value = string.Format("{0:HH}", this._resolverDates.result);
                         switch (this._platform)
                         {
-                            case galrarix.Connection.Platform.MSAccess:
-                            case galrarix.Connection.Platform.Jet_MDBx86:
-                            case galrarix.Connection.Platform.Jet_MDBx64:
-                            case galrarix.Connection.Platform.ACE_ACCDB_OLEDB:
+                            case galrarix.Connection.Platform.MsAccess:
+                            case galrarix.Connection.Platform.MsAccess:
+                            case galrarix.Connection.Platform.MsAccess:
+                            case galrarix.Connection.Platform.MsAccess:
                                 return galrarix.Library.Data.QuoteProtect(value);
                             default:
                                 return value;
@@ -781,8 +781,8 @@ namespace galrarix.Query.Sql
                             // elsewhere. "<!>" always becomes a single space.
                             switch (this._platform)
                             {
-                                case galrarix.Connection.Platform.Jet_MDBx86:
-                                case galrarix.Connection.Platform.Jet_MDBx64:
+                                case galrarix.Connection.Platform.MsAccess:
+                                case galrarix.Connection.Platform.MsAccess:
                                     return "' '";
                                 default:
                                     return "''";
@@ -812,8 +812,8 @@ namespace galrarix.Query.Sql
                         {
                             switch (this._platform)
                             {
-                                case galrarix.Connection.Platform.Jet_MDBx86:
-                                case galrarix.Connection.Platform.Jet_MDBx64:
+                                case galrarix.Connection.Platform.MsAccess:
+                                case galrarix.Connection.Platform.MsAccess:
                                     return "' '";
                                 default:
                                     return "''";
@@ -857,8 +857,8 @@ namespace galrarix.Query.Sql
                         {
                             switch (this._platform)
                             {
-                                case galrarix.Connection.Platform.Jet_MDBx86:
-                                case galrarix.Connection.Platform.Jet_MDBx64:
+                                case galrarix.Connection.Platform.MsAccess:
+                                case galrarix.Connection.Platform.MsAccess:
                                     return "' '";
                                 default:
                                     return "''";
@@ -894,7 +894,7 @@ namespace galrarix.Query.Sql
                     // Keyword-validated integers accept yes-words in several languages, plus 1,
                     // -1, on, enabled and active. Anything else, including unknown words, becomes
                     // 0.
-                    if (iDetails1.field.behaviour.filter.validationMethod == FilterValidationMethod.BooleanKeywordValidation)
+                    if (iDetails1.field.behaviour.filter.validationMethod == FilterValidationMethod.BooleanYesNo)
                     {
                         switch (value.ToLower())
                         {
@@ -947,7 +947,7 @@ namespace galrarix.Query.Sql
                     }
                     // In IN lists a number is quoted as text. An empty value becomes '0'. Values
                     // with wildcards are kept as they are for LIKE.
-                    if (filterItem.op == FilterOperator.InList || filterItem.op == FilterOperator.NotInList)
+                    if (filterItem.op == FilterOperator.In || filterItem.op == FilterOperator.NotIn)
                     {
                         if (value.Length == 0)
                         {
@@ -982,7 +982,7 @@ namespace galrarix.Query.Sql
                                 return " Is NOT NUll";
                             }
                         }
-                        if (iDetails1.field.behaviour.filter.validationMethod == FilterValidationMethod.StringCollection)
+                        if (iDetails1.field.behaviour.filter.validationMethod == FilterValidationMethod.ValueList)
                         {
                             // A value-list column keeps its "," and "|" separators, and each token
                             // is normalised on its own. For example, "1, 2|3" becomes "1,2|3".
@@ -1018,7 +1018,7 @@ namespace galrarix.Query.Sql
                     {
                         value = filterItem.items[valueIndex].unresolvedValue;
                     }
-                    if (filterItem.op == FilterOperator.InList || filterItem.op == FilterOperator.NotInList)
+                    if (filterItem.op == FilterOperator.In || filterItem.op == FilterOperator.NotIn)
                     {
                         if (value.Length == 0)
                         {
@@ -1100,7 +1100,7 @@ namespace galrarix.Query.Sql
 
                     // In IN lists, wildcard values skip date parsing and are quoted as they are.
                     // The date-time branch does the same.
-                    if (filterItem.op == FilterOperator.InList || filterItem.op == FilterOperator.NotInList)
+                    if (filterItem.op == FilterOperator.In || filterItem.op == FilterOperator.NotIn)
                     {
                         if (value.Contains("_") || value.Contains("%"))
                         {
@@ -1154,7 +1154,7 @@ namespace galrarix.Query.Sql
                     value = "'" + filterItem.items[valueIndex].unresolvedValue + "'";
                     // Access and ACE take the date with its hyphens removed. For example,
                     // '2024-03-05' becomes '20240305'.
-                    if (this._platform == galrarix.Connection.Platform.MSAccess || this._platform == galrarix.Connection.Platform.ACE_ACCDB_OLEDB)
+                    if (this._platform == galrarix.Connection.Platform.MsAccess || this._platform == galrarix.Connection.Platform.MsAccess)
                     {
                         value = value.Replace("-", "");
                     }
@@ -1200,7 +1200,7 @@ namespace galrarix.Query.Sql
                             value = value.Replace("'", "}");
                         }
                     }
-                    else if (this._platform == galrarix.Connection.Platform.ACE_OLEDB_12AccessDataAndFormatting)
+                    else if (this._platform == galrarix.Connection.Platform.MsAccess)
                     {
                         if (this._queryMainDetails != null)
                         {
@@ -1240,7 +1240,7 @@ namespace galrarix.Query.Sql
                         }
                     }
 
-                    if (filterItem.op == FilterOperator.InList || filterItem.op == FilterOperator.NotInList)
+                    if (filterItem.op == FilterOperator.In || filterItem.op == FilterOperator.NotIn)
                     {
                         if (value.Contains("_") || value.Contains("%"))
                         {
@@ -1256,7 +1256,7 @@ namespace galrarix.Query.Sql
 
                             // Outside equality tests, only the first comma item of a date value is
                             // used.
-                            if (filterItem.op != FilterOperator.EqualTo && filterItem.op != FilterOperator.NotEqual)
+                            if (filterItem.op != FilterOperator.Equal && filterItem.op != FilterOperator.NotEqual)
                             {
                                 if (value.Contains(","))
                                 {
@@ -1313,7 +1313,7 @@ namespace galrarix.Query.Sql
 
                             return galrarix.Library.Data.QuoteProtect(value);
                         case Field.CalDataType.Date:
-                            if (filterItem.op != FilterOperator.EqualTo && filterItem.op != FilterOperator.NotEqual)
+                            if (filterItem.op != FilterOperator.Equal && filterItem.op != FilterOperator.NotEqual)
                             {
                                 if (value.Contains(","))
                                 {
@@ -1340,7 +1340,7 @@ namespace galrarix.Query.Sql
                                 }
                             }
 
-                            if (filterItem.op == FilterOperator.GreaterOrEqual || filterItem.op == FilterOperator.GreaterThan)
+                            if (filterItem.op == FilterOperator.GreaterEqual || filterItem.op == FilterOperator.Greater)
                             {
                                 if (value.Contains("|"))
                                 {
@@ -1366,7 +1366,7 @@ namespace galrarix.Query.Sql
                                     }
                                 }
                             }
-                            if (filterItem.op == FilterOperator.LessOrEqual || filterItem.op == FilterOperator.LessThan)
+                            if (filterItem.op == FilterOperator.LessEqual || filterItem.op == FilterOperator.Less)
                             {
                                 if (value.Contains("|"))
                                 {
@@ -1401,8 +1401,8 @@ namespace galrarix.Query.Sql
 
                             switch (filterItem.op)
                             {
-                                case FilterOperator.StrictEqualTo:
-                                case FilterOperator.StrictNotEqualTo:
+                                case FilterOperator.Equal:
+                                case FilterOperator.NotEqual:
                                     if(useAsToValue==true)
                                     {
                                         // ".998" is used instead of ".999" because SQL Server
@@ -1412,28 +1412,28 @@ namespace galrarix.Query.Sql
                                         this._resolverDates.result = Convert.ToDateTime(string.Format("{0:yyyy-MM-dd 23:59:59.998}", this._resolverDates.result));
                                     }
                                     break;
-                                case FilterOperator.NamedValue:
-                                case FilterOperator.NotNamedValue:
+                                case FilterOperator.None:
+                                case FilterOperator.None:
                                     if (useAsToValue == true)
                                     {
                                         this._resolverDates.result = Convert.ToDateTime(string.Format("{0:yyyy-MM-dd 23:59:59.998}", this._resolverDates.result));
                                     }
                                     break;
-                                case FilterOperator.LessOrEqual:
-                                case FilterOperator.LessThanOrEqual:
+                                case FilterOperator.LessEqual:
+                                case FilterOperator.LessEqual:
                                     // Less-or-equal on a date field always compares against the
                                     // last instant of that day. So "<= 2024-03-05" still matches
                                     // rows stamped late on the fifth.
                                     this._resolverDates.result = Convert.ToDateTime(string.Format("{0:yyyy-MM-dd 23:59:59.998}", this._resolverDates.result));
                                     break;
-                                case FilterOperator.GreaterOrEqual:
-                                case FilterOperator.GreaterThanOrEqual:
+                                case FilterOperator.GreaterEqual:
+                                case FilterOperator.GreaterEqual:
                                     // Greater-or-equal on a date field starts at midnight of that
                                     // day.
                                     this._resolverDates.result = Convert.ToDateTime(string.Format("{0:yyyy-MM-dd 00:00:00.000}", this._resolverDates.result));
                                     break;
-                                case FilterOperator.GreaterThan:
-                                case FilterOperator.StrictGreaterThan:
+                                case FilterOperator.Greater:
+                                case FilterOperator.Greater:
                                     // Greater-than on a date field moves to the end of the day.
                                     // The next match then starts on the following day, not later
                                     // on the same day.
@@ -1444,7 +1444,7 @@ namespace galrarix.Query.Sql
                         case Field.CalDataType.DateTime:
                         case Field.CalDataType.DateTimeUtc:
 
-                            if (filterItem.op != FilterOperator.EqualTo && filterItem.op != FilterOperator.NotEqual)
+                            if (filterItem.op != FilterOperator.Equal && filterItem.op != FilterOperator.NotEqual)
                             {
                                 if (value.Contains(","))
                                 {
@@ -1468,7 +1468,7 @@ namespace galrarix.Query.Sql
                                 }
                             }
 
-                            if (filterItem.op == FilterOperator.GreaterOrEqual || filterItem.op == FilterOperator.GreaterThan)
+                            if (filterItem.op == FilterOperator.GreaterEqual || filterItem.op == FilterOperator.Greater)
                             {
                                 if (value.Contains("|"))
                                 {
@@ -1491,7 +1491,7 @@ namespace galrarix.Query.Sql
                                     }
                                 }
                             }
-                            if (filterItem.op == FilterOperator.LessOrEqual || filterItem.op == FilterOperator.LessThan)
+                            if (filterItem.op == FilterOperator.LessEqual || filterItem.op == FilterOperator.Less)
                             {
                                 if (value.Contains("|"))
                                 {
@@ -1552,8 +1552,8 @@ namespace galrarix.Query.Sql
 
                             switch (filterItem.op)
                             {
-                                case FilterOperator.StrictEqualTo:
-                                case FilterOperator.StrictNotEqualTo:
+                                case FilterOperator.Equal:
+                                case FilterOperator.NotEqual:
                                     if (useAsToValue == true)
                                     {
                                         // When seconds and milliseconds are both zero, the
@@ -1575,8 +1575,8 @@ namespace galrarix.Query.Sql
                                     }
 
                                     break;
-                                case FilterOperator.NamedValue:
-                                case FilterOperator.NotNamedValue:
+                                case FilterOperator.None:
+                                case FilterOperator.None:
                                     if (useAsToValue == true)
                                     {
                                         if (this._resolverDates.result.Second == 0 && this._resolverDates.result.Millisecond == 0)
@@ -1593,8 +1593,8 @@ namespace galrarix.Query.Sql
                                         }
                                     }
                                     break;
-                                case FilterOperator.GreaterOrEqual:
-                                case FilterOperator.GreaterThanOrEqual:
+                                case FilterOperator.GreaterEqual:
+                                case FilterOperator.GreaterEqual:
                                     {
                                         // A from-value is snapped to the start of its minute or
                                         // second. For example, 14:30 becomes 14:30:00.000, and an
@@ -1613,14 +1613,14 @@ namespace galrarix.Query.Sql
                                         }
                                     }
                                     break;
-                                case FilterOperator.EqualTo:
+                                case FilterOperator.Equal:
                                 case FilterOperator.NotEqual:
-                                case FilterOperator.LessOrEqual:
-                                case FilterOperator.LessThanOrEqual:
-                                case FilterOperator.LessThan:
-                                case FilterOperator.StrictLessThan:
-                                case FilterOperator.GreaterThan:
-                                case FilterOperator.StrictGreaterThan:
+                                case FilterOperator.LessEqual:
+                                case FilterOperator.LessEqual:
+                                case FilterOperator.Less:
+                                case FilterOperator.Less:
+                                case FilterOperator.Greater:
+                                case FilterOperator.Greater:
                                     // Equality and the remaining comparisons widen the value to
                                     // the end of its minute or second, in the same way as a
                                     // to-value. For example, 14:30 becomes 14:30:59.998.
@@ -1656,7 +1656,7 @@ namespace galrarix.Query.Sql
                             break;
                     }
 
-                    if (filterItem.op == FilterOperator.EqualTo)
+                    if (filterItem.op == FilterOperator.Equal)
                     {
                         // For an equality test, a value at midnight or one ending in :59:59 is
                         // written as a date only. For example, 2024-03-05 23:59:59.998 is written
@@ -1669,7 +1669,7 @@ namespace galrarix.Query.Sql
                         }
                         else
                         {
-                            if (filterItem.op == FilterOperator.EqualTo && value.Contains(":"))
+                            if (filterItem.op == FilterOperator.Equal && value.Contains(":"))
                             {
                                 filterItem.items[valueIndex].unresolvedValue = string.Format("{0:yyyy-MM-dd HH:mm}", this._resolverDates.result);
                             }
@@ -1685,7 +1685,7 @@ namespace galrarix.Query.Sql
                         // Inside this else branch the operator is never EqualTo, so this test is
                         // false here. The full "yyyy-MM-dd HH:mm:ss.fff" form below is always
                         // used.
-                        if (filterItem.op == FilterOperator.EqualTo && value.Contains(":"))
+                        if (filterItem.op == FilterOperator.Equal && value.Contains(":"))
                         {
                             filterItem.items[valueIndex].unresolvedValue = string.Format("{0:yyyy-MM-dd HH:mm}", this._resolverDates.result);
                         }
@@ -1719,8 +1719,8 @@ namespace galrarix.Query.Sql
                     // does. For example, '2024-03-05 14:30:00' becomes '20240305 14:30:00'.
                     switch (this._platform)
                     {
-                        case galrarix.Connection.Platform.MSAccess:
-                        case galrarix.Connection.Platform.ACE_ACCDB_OLEDB:
+                        case galrarix.Connection.Platform.MsAccess:
+                        case galrarix.Connection.Platform.MsAccess:
                             value = value.Replace("-", "");
                             break;
                         default:
@@ -1798,7 +1798,7 @@ namespace galrarix.Query.Sql
                             value = value.Replace("'", "}");
                         }
                     }
-                    else if (this._platform == galrarix.Connection.Platform.ACE_OLEDB_12AccessDataAndFormatting)
+                    else if (this._platform == galrarix.Connection.Platform.MsAccess)
                     {
                         if (this._queryMainDetails != null)
                         {
@@ -1899,12 +1899,12 @@ namespace galrarix.Query.Sql
                         }
 
                     }
-                    if (this._platform == galrarix.Connection.Platform.MSAccess ||
-                    this._platform == galrarix.Connection.Platform.ACE_ACCDB_OLEDB)
+                    if (this._platform == galrarix.Connection.Platform.MsAccess ||
+                    this._platform == galrarix.Connection.Platform.MsAccess)
                     {
                         // On Access, geography and geometry values in count, frequency or distinct
                         // queries are quoted as text, not as hex.
-                        if (this._queryItem.mode == QueryMode.Count || this._queryItem.mode == QueryMode.Frequency || this._queryItem.filter.distinct == true)
+                        if (this._queryItem.mode == QueryMode.Aggregation || this._queryItem.mode == QueryMode.Aggregation || this._queryItem.filter.distinct == true)
                         {
                             if (iDetails1.field.sql.orginal.dataType.Equals("geography", StringComparison.OrdinalIgnoreCase) == true ||
                                 iDetails1.field.sql.orginal.dataType.Equals("geometry", StringComparison.OrdinalIgnoreCase) == true)

@@ -21,7 +21,7 @@ namespace galrarix.Query.Sql
                 // use the primary alias. Once substituted, no more aliasing is applied.
                 if (fieldSQL.Contains("{_Table.Alias}"))
                 {//for planner rules & other embedding, linkID created fields need the alais2
-                    if (itemDetails.field != null && itemDetails.field.category==galrarix.Schema.Field.Category.Schema && !itemDetails.field.linkID.Equals(Guid.Empty) && itemDetails.sql.alais2 != null && itemDetails.sql.alais2.Length > 0)
+                    if (itemDetails.field != null && itemDetails.field.category==galrarix.Schema.Field.Category.Field && !itemDetails.field.linkID.Equals(Guid.Empty) && itemDetails.sql.alais2 != null && itemDetails.sql.alais2.Length > 0)
                     {
                         fieldSQL = fieldSQL.Replace("{_Table.Alias}", itemDetails.sql.alais2);
                         _linkFields=true;
@@ -154,13 +154,13 @@ namespace galrarix.Query.Sql
                 FilterValidationMethod _validationMethod=itemDetails.field.behaviour.filter.validationMethod;
                 switch (_validationMethod)
                 {
-                case galrarix.Schema.Field.FilterValidationMethod.Confirm:
+                case galrarix.Schema.Field.FilterValidationMethod.BooleanYesNo:
                     // Default for platforms not handled below: stored 0/1 become No/Yes and
                     // anything else becomes null.
                     _confirmSQL = "case " + fieldSQL + " when 0 then 'No' when 1 then 'Yes' else null end"; //4678
-                    if (_platform!=galrarix.Connection.Platform.SGSQLServer)
+                    if (_platform!=galrarix.Connection.Platform.MsSQL)
                     {
-                        if (_platform==galrarix.Connection.Platform.SGCloud)
+                        if (_platform==galrarix.Connection.Platform.MsAccess)
                         {//4937
                             // The SGCloud platform uses a switch() expression instead of CASE,
                             // with true as the catch-all condition.
@@ -195,7 +195,7 @@ namespace galrarix.Query.Sql
                         // Translation only applies for a non-empty language code other than "en".
                         if (!_queryMainDetails.LanguageCode().Equals("en") && _queryMainDetails.LanguageCode().Length > 0)
                         {
-                            if (_platform==galrarix.Connection.Platform.SGSQLServer || _platform==galrarix.Connection.Platform.SGAzureSQL)
+                            if (_platform==galrarix.Connection.Platform.MsSQL || _platform==galrarix.Connection.Platform.MsSQL)
                             {//4927
                                 // N-prefixed literals keep non-Latin translated text intact on SQL
                                 // Server and Azure SQL.
@@ -216,7 +216,7 @@ namespace galrarix.Query.Sql
                                     _confirmSQL = "case " + fieldSQL + " when 0 then '" + galrarix.Library.Data.QuoteProtect(_queryMainDetails.LanguageTextGet("ConfirmNo").Trim()) + "' when 1 then '" + galrarix.Library.Data.QuoteProtect(_queryMainDetails.LanguageTextGet("ConfirmYes").Trim()) + "' else null end"; //4678
                                 }
                             }
-                            else if (_platform==galrarix.Connection.Platform.SGCloud)
+                            else if (_platform==galrarix.Connection.Platform.MsAccess)
                             {//4937
                                 // Swaps only the quoted words inside the switch() already built,
                                 // so the SGCloud structure is kept.
@@ -287,7 +287,7 @@ namespace galrarix.Query.Sql
                                     // Text columns need the stored value quoted unless it is null
                                     // or already a literal; a piece with a comma cannot itself be
                                     // quoted here since the split happened first.
-                                    if (_ruleSQL.ToLower().Equals("null") == false && itemDetails.field.sql.dataType == galrarix.Schema.Field.SqlDataType.CharVar && _ruleSQL.StartsWith("'") == false && _ruleSQL.StartsWith(_sqlUnicodeN + "'") == false)
+                                    if (_ruleSQL.ToLower().Equals("null") == false && itemDetails.field.sql.dataType == galrarix.Schema.Field.SqlDataType.Char && _ruleSQL.StartsWith("'") == false && _ruleSQL.StartsWith(_sqlUnicodeN + "'") == false)
                                     {
                                         _ruleSQL = _sqlUnicodeN + "'" + _ruleSQL + "'";
                                     }
@@ -315,7 +315,7 @@ namespace galrarix.Query.Sql
                                     {
                                         _ruleSQL = "";
                                     }
-                                    if (itemDetails.field.sql.dataType == galrarix.Schema.Field.SqlDataType.CharVar && _ruleSQL.StartsWith("'") == false && _ruleSQL.StartsWith(_sqlUnicodeN + "'") == false)
+                                    if (itemDetails.field.sql.dataType == galrarix.Schema.Field.SqlDataType.Char && _ruleSQL.StartsWith("'") == false && _ruleSQL.StartsWith(_sqlUnicodeN + "'") == false)
                                     {
                                         _ruleSQL = _sqlUnicodeN + "'" + _ruleSQL + "'";
                                     }
@@ -333,7 +333,7 @@ namespace galrarix.Query.Sql
                     }
                     if (_ruleCaseSQL.Length>0)
                     {
-                        if (itemDetails.field.sql.dataType==galrarix.Schema.Field.SqlDataType.CharVar)
+                        if (itemDetails.field.sql.dataType==galrarix.Schema.Field.SqlDataType.Char)
                         {
                             if (_ruleCaseSQL.Contains(" when <null>"))
                             {
@@ -343,7 +343,7 @@ namespace galrarix.Query.Sql
                                 _ruleCaseSQL=_ruleCaseSQL.Replace(" when <null>"," when '<_is_null_>'");
                                 fieldSQL="IsNull(" + fieldSQL + ",'<_is_null_>')";
                             }
-                            if (_platform==galrarix.Connection.Platform.SGOnPremise)
+                            if (_platform==galrarix.Connection.Platform.MsSQL)
                             {
                                 // Unmatched values fall through to the raw value cast to NCHAR so
                                 // every branch returns text.
@@ -372,7 +372,7 @@ namespace galrarix.Query.Sql
                                 fieldSQL="IsNull(" + fieldSQL + ",-77077)";
                             }
                             fieldSQL="case " + fieldSQL + _ruleCaseSQL + " else cast(" + fieldSQL + " as char) end";
-                            if (_platform==galrarix.Connection.Platform.SGOnPremise)
+                            if (_platform==galrarix.Connection.Platform.MsSQL)
                             {
                                 // Plain character source types, or an unknown type, get non-N
                                 // literals; any other type keeps N literals and the fallback cast
@@ -391,7 +391,7 @@ namespace galrarix.Query.Sql
                     // Runs on whatever CASE text was built above; if no rule produced CASE text
                     // there is no "case " to rewrite and the field is changed only where the
                     // original expression text is found.
-                    if (_platform==galrarix.Connection.Platform.SGCloud)
+                    if (_platform==galrarix.Connection.Platform.MsAccess)
                     {//4933
                         fieldSQL=galrarix.Library.Strings.ReplaceFirst(fieldSQL, "case ", "switch( ");
                         // Strips the first occurrence of the original column expression, which at
@@ -416,9 +416,9 @@ namespace galrarix.Query.Sql
                     // Spatial columns on SQL Server and Azure SQL are cast to text for cursor or
                     // dataset queries and DISTINCT filters, and only when the expression does not
                     // already contain a cast.
-                    if (itemDetails!=null && itemDetails.field!=null && itemDetails.field.sql.dataType==galrarix.Schema.Field.SqlDataType.Geometry)
+                    if (itemDetails!=null && itemDetails.field!=null && itemDetails.field.sql.dataType==galrarix.Schema.Field.SqlDataType.Binary)
                     {
-                        if (_platform==galrarix.Connection.Platform.SGSQLServer || _platform==galrarix.Connection.Platform.SGAzureSQL)
+                        if (_platform==galrarix.Connection.Platform.MsSQL || _platform==galrarix.Connection.Platform.MsSQL)
                         {
                             if (_queryItem.mode ==galrarix.Query.Command.QueryMode.Cursor || _queryItem.mode ==galrarix.Query.Command.QueryMode.Dataset || _queryItem.filter.distinct == true)
                             {//4631

@@ -20,7 +20,7 @@ namespace galrarix.Query.Sql {
             // by their expressions. An empty statement leaves _sql.groupBy untouched. Errors are
             // recorded on _queryItem.status and false is returned.
             try {
-                if (_queryItem.mode != QueryMode.aggregation) return true;
+                if (_queryItem.mode != QueryMode.Aggregation) return true;
 
                 OutputItem oi;
                 ItemDetails id;
@@ -29,10 +29,10 @@ namespace galrarix.Query.Sql {
                     oi = _queryItem.output.items[i];
 
                     switch (oi.function) {
-                        case OutputFunction.Table:
-                        case OutputFunction.SectionSub:
-                        case OutputFunction.Phantom:
-                            if (oi.function == OutputFunction.Table && oi.expression != null && oi.expression.ContainsSqlOverride()) {
+                        case OutputFunction.None:
+                        case OutputFunction.None:
+                        case OutputFunction.None:
+                            if (oi.function == OutputFunction.None && oi.expression != null && oi.expression.ContainsSqlOverride()) {
                                 string overtideSql = "";
                                 // A Table item with an SQL override is grouped by its alias when
                                 // either the call or the builder-wide override asks for aliases;
@@ -53,14 +53,14 @@ namespace galrarix.Query.Sql {
                             }
                             break;
 
-                        case OutputFunction.Record:
+                        case OutputFunction.None:
                         case OutputFunction.Sum:
-                        case OutputFunction.Rate:
-                        case OutputFunction.Value:
-                        case OutputFunction.Li:
-                        case OutputFunction.Lii:
-                        case OutputFunction.Lio:
-                        case OutputFunction.Lin:
+                        case OutputFunction.None:
+                        case OutputFunction.None:
+                        case OutputFunction.None:
+                        case OutputFunction.None:
+                        case OutputFunction.None:
+                        case OutputFunction.None:
                             if (oi.details is ItemDetails && ((ItemDetails)oi.details).IsOutputFilter()) {
                                 id = (ItemDetails)oi.details;
 
@@ -110,8 +110,8 @@ namespace galrarix.Query.Sql {
                             }
                             break;
 
-                        case OutputFunction.SP:
-                            if (oi.dataType == CalDataType.TimerTrigger) {
+                        case OutputFunction.None:
+                            if (oi.dataType == CalDataType.DateTime) {
                                 continue;
                             }
 
@@ -197,8 +197,8 @@ namespace galrarix.Query.Sql {
                                         statement += (i + 1).ToString() + "\r\n";
                                     } else {
                                         try {
-                                            if (id != null && id.field != null && id.field.sql.dataType == SqlDataType.Geographic) {
-                                                if (_platform == galrarix.Connection.Platform.SQLServer || _platform == galrarix.Connection.Platform.SQLServerLEGACY) {
+                                            if (id != null && id.field != null && id.field.sql.dataType == SqlDataType.Binary) {
+                                                if (_platform == galrarix.Connection.Platform.MsSQL || _platform == galrarix.Connection.Platform.MsSQL) {
                                                     // SQL Server cannot compare geography or geometry
                                                     // values, so they cannot be grouped directly. They
                                                     // are cast to varchar(max) unless the expression
@@ -248,7 +248,7 @@ namespace galrarix.Query.Sql {
                 }
                 return true;
             } catch (Exception _ErrorException) {
-                _queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Failure, "", _ErrorException.Message, this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
+                _queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error, "", _ErrorException.Message, this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
                 return false;
             }
         }
@@ -256,7 +256,7 @@ namespace galrarix.Query.Sql {
         //#################################################################################################
         public bool BuildSqlSectionOrderBy() {
             try {
-                if (_queryItem.mode == QueryMode.Cube) {
+                if (_queryItem.mode == QueryMode.Aggregation) {
                     return true;    //CUBE WILL GROUPBY BY ITSELF
                 }
 
@@ -273,7 +273,7 @@ namespace galrarix.Query.Sql {
                 int highestSortValue = 0;
                 OutputItem oi;
                 for (int i = 0; i < _queryItem.output.items.Count; i++) {
-                    if (_queryItem.output.items[i].function != OutputFunction.Table) {
+                    if (_queryItem.output.items[i].function != OutputFunction.None) {
                         if (_queryItem.output.items[i].sort != 0 && Math.Abs(_queryItem.output.items[i].sort) > highestSortValue) {
                             highestSortValue = Math.Abs(_queryItem.output.items[i].sort);
                         }
@@ -288,16 +288,16 @@ namespace galrarix.Query.Sql {
                     for (int i = 0; i < _queryItem.output.items.Count; i++) {
                         oi = _queryItem.output.items[i];
 
-                        if (oi.function != OutputFunction.SP) continue;
-                        if (oi.function == OutputFunction.Table) continue;
+                        if (oi.function != OutputFunction.None) continue;
+                        if (oi.function == OutputFunction.None) continue;
 
-                        if (galrarix.Query.Library.Output.GetDataTypeBase(oi) == CalDataTypeBase.Form) continue;
+                        if (galrarix.Query.Library.Output.GetDataTypeBase(oi) == CalDataTypeBase.String) continue;
 
                         ItemDetails ss = oi.details as ItemDetails;
                         if (ss != null) {
                             if (ss.field.sql.dataType.Equals(SqlDataType.Boolean)) continue;
-                            if (ss.field.sql.dataType.Equals(SqlDataType.Blob)) continue;
-                            if (ss.field.sql.dataType.Equals(SqlDataType.Geographic)) continue;
+                            if (ss.field.sql.dataType.Equals(SqlDataType.Binary)) continue;
+                            if (ss.field.sql.dataType.Equals(SqlDataType.Binary)) continue;
                         }
 
                         int orderParam = i + 1;
@@ -352,7 +352,7 @@ namespace galrarix.Query.Sql {
                         for (int i = 0; i < _queryItem.output.items.Count; i++) {
                             oi = _queryItem.output.items[i];
 
-                            if (oi.function == OutputFunction.Table) continue;
+                            if (oi.function == OutputFunction.None) continue;
 
                             if (Math.Abs(oi.sort) == sortValue) {
                                 int orderParam = i + 1;
@@ -391,7 +391,7 @@ namespace galrarix.Query.Sql {
                                         galrarix.Query.Command.Objects.ItemDetails iod = (galrarix.Query.Command.Objects.ItemDetails)oi.details;
                                         // In ascending order, geographic columns are left out
                                         // because they cannot be compared.
-                                        if (iod == null || iod.field == null || iod.field.sql.dataType != SqlDataType.Geographic) {
+                                        if (iod == null || iod.field == null || iod.field.sql.dataType != SqlDataType.Binary) {
                                             if (_sql.orderBy.EndsWith("\r\n") || _sql.orderBy.Length == 0) {
                                                 _sql.orderBy += orderParam.ToString();
                                             } else {
@@ -432,7 +432,7 @@ namespace galrarix.Query.Sql {
                 }
                 return true;
             } catch (Exception _ErrorException) {
-                _queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Failure, "", _ErrorException.Message, this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
+                _queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error, "", _ErrorException.Message, this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
                 return false;
             }
         }
@@ -711,7 +711,7 @@ namespace galrarix.Query.Sql {
                         } else {
                             // In the web application, a product without web permission gets the
                             // always-false 1=90 condition.
-                            if (App.ID == galrarix.App.AppID.xlsCentreWEBMVC && !psItem.AppPermissions(galrarix.Types.Product.PermissionsCat.WebXstreamPermitted)) {
+                            if (App.ID == galrarix.App.AppID.WebApp && !psItem.AppPermissions(galrarix.Types.Product.PermissionsCat.WebXstreamPermitted)) {
 
                                 if (_sql.where.Length == 0) {
                                     _sql.where = "WHERE 1=90  /*Site Setup - Web Channel Access Denied*/\r\n";
@@ -755,7 +755,7 @@ namespace galrarix.Query.Sql {
 
                 return true;
             } catch (Exception _ErrorException) {
-                _queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Failure, "", _ErrorException.Message, this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
+                _queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error, "", _ErrorException.Message, this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
                 return false;
             }
         }

@@ -16,7 +16,7 @@ namespace galrarix.Query.Sql
 
         public int _superFieldActiveOutputIndex = -1;
 
-        public galrarix.Connection.Platform _platform = galrarix.Connection.Platform.sqlServer;
+        public galrarix.Connection.Platform _platform = galrarix.Connection.Platform.MsSQL;
         public string _sqlUnicodeN = "";
 
         readonly galrarix.Core _core;
@@ -93,11 +93,11 @@ namespace galrarix.Query.Sql
                 if (_queryMainDetails.connDetails != null)
                 {
                     _platform = _queryMainDetails.connDetails.platform;
-                    if (_platform == galrarix.Connection.Platform.sqlServer || _platform == galrarix.Connection.Platform.sqlServerCLR)
+                    if (_platform == galrarix.Connection.Platform.MsSQL || _platform == galrarix.Connection.Platform.MsSQL)
                     {
                         _sqlUnicodeN = "N";
                     }
-                    else if (_platform == galrarix.Connection.Platform.oracle || _platform == galrarix.Connection.Platform.db2400)
+                    else if (_platform == galrarix.Connection.Platform.Oracle || _platform == galrarix.Connection.Platform.Db2)
                     {
                         _sqlUnicodeN = "N";
                     }
@@ -179,8 +179,8 @@ namespace galrarix.Query.Sql
                     {
                         switch (_platform)
                         {
-                            case galrarix.Connection.Platform.db2400:
-                            case galrarix.Connection.Platform.oracle:
+                            case galrarix.Connection.Platform.Db2:
+                            case galrarix.Connection.Platform.Oracle:
                                 _sql.command = "select * from (\r\n" + sql.command + " )\r\n" + "where ROWNUM <=" + _queryItem.filter.top.ToString() + "\r\n";
                                 break;
                             case galrarix.Connection.Platform.postgreSQL:
@@ -216,7 +216,7 @@ namespace galrarix.Query.Sql
             {
                 // Any failure is recorded on the query item's status and reported as false; sql
                 // still receives whatever statement was built so far.
-                _queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.error, "", ex.Message, GetType().FullName + "." + MethodBase.GetCurrentMethod().Name);
+                _queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error, "", ex.Message, GetType().FullName + "." + MethodBase.GetCurrentMethod().Name);
                 sql = _sql;
                 return false;
             }
@@ -237,15 +237,15 @@ namespace galrarix.Query.Sql
 
         public bool BuildSyntax(Syntax syntex, ref string fieldSQL, int parm1, int parm2)
         {
-            return BuildSyntax(syntex, ref fieldSQL, parm1, parm2, "", galrarix.Schema.Field.SqlDataType.dtNone, "");
+            return BuildSyntax(syntex, ref fieldSQL, parm1, parm2, "", galrarix.Schema.Field.SqlDataType.None, "");
         }
         public bool BuildSyntax(Syntax syntex, ref string fieldSQL, string parm3)
         {
-            return BuildSyntax(syntex, ref fieldSQL, 0, 0, parm3, galrarix.Schema.Field.SqlDataType.dtNone, "");
+            return BuildSyntax(syntex, ref fieldSQL, 0, 0, parm3, galrarix.Schema.Field.SqlDataType.None, "");
         }
         public bool BuildSyntax(Syntax syntex, ref string fieldSQL, int parm1, int parm2, string parm3)
         {
-            return BuildSyntax(syntex, ref fieldSQL, parm1, parm2, parm3, galrarix.Schema.Field.SqlDataType.dtNone, "");
+            return BuildSyntax(syntex, ref fieldSQL, parm1, parm2, parm3, galrarix.Schema.Field.SqlDataType.None, "");
         }
 
 

@@ -60,11 +60,11 @@ namespace galrarix.Query.Sql
 
 							switch(_platform)
 							{
-								case Connection.Platform.SQLServerMD:
+								case Connection.Platform.MsSQLMDF:
 									tempInput = _Lf;
 									break;
-								case Connection.Platform.OracleODBC:
-								case Connection.Platform.OracleODAC:
+								case Connection.Platform.Oracle:
+								case Connection.Platform.Oracle:
 									tempInput = " from dual" + _Lf;
 									break;
 								case Connection.Platform.Enigma2:
@@ -452,7 +452,7 @@ namespace galrarix.Query.Sql
 
 					// Free filters and free-type filters add no joins. Every other filter makes
 					// sure its table is joined.
-					if (_queryItem.filter.items[filterIndex].op != FilterOperator.Free && _queryItem.filter.items[filterIndex].type != FilterType.Free)
+					if (_queryItem.filter.items[filterIndex].op != FilterOperator.None && _queryItem.filter.items[filterIndex].type != FilterType.Free)
 					{
 						if (_queryItem.filter.items[filterIndex].IsApplyToJoinOnly())
 						{
@@ -470,7 +470,7 @@ namespace galrarix.Query.Sql
 							{
 								if (Filter.IsFilterFieldComparison(_queryItem.filter.items[filterIndex].items[0].value))
 								{
-									if (_queryItem.filter.items[filterIndex].op != FilterOperator.Free && _queryItem.filter.items[filterIndex].op != FilterOperator.MakeLive && _queryItem.filter.items[filterIndex].op != FilterOperator.MakeNotLive)
+									if (_queryItem.filter.items[filterIndex].op != FilterOperator.None && _queryItem.filter.items[filterIndex].op != FilterOperator.None && _queryItem.filter.items[filterIndex].op != FilterOperator.None)
 									{
 										string codePath = Filter.FilterFieldComparisonGetCodePath(_queryItem.filter.items[filterIndex].items[0].value);
 
@@ -484,7 +484,7 @@ namespace galrarix.Query.Sql
 											{
 												_queryItem.status = new galrarix.Query.Status.Item();
 											}
-											_queryItem.status.category = galrarix.Query.Status.Category.ErrorCommandInvalid;
+											_queryItem.status.category = galrarix.Query.Status.Category.InvalidMode;
 
 											if (_queryItem.status.message.Length > 0)
 											{
@@ -505,7 +505,7 @@ namespace galrarix.Query.Sql
 							{
 								if (_queryItem.filter.items[filterIndex].items[1].value != null && _queryItem.filter.items[filterIndex].items[1].value.Contains("{Field."))
 								{
-									if (Filter.IsFilterFieldComparison(_queryItem.filter.items[filterIndex].items[1].value) && _queryItem.filter.items[filterIndex].op != FilterOperator.Free && _queryItem.filter.items[filterIndex].op != FilterOperator.MakeLive && _queryItem.filter.items[filterIndex].op != FilterOperator.MakeNotLive)
+									if (Filter.IsFilterFieldComparison(_queryItem.filter.items[filterIndex].items[1].value) && _queryItem.filter.items[filterIndex].op != FilterOperator.None && _queryItem.filter.items[filterIndex].op != FilterOperator.None && _queryItem.filter.items[filterIndex].op != FilterOperator.None)
 									{
 										string codePath = Filter.FilterFieldComparisonGetCodePath(_queryItem.filter.items[filterIndex].items[1].value);
 
@@ -519,7 +519,7 @@ namespace galrarix.Query.Sql
 											{
 												_queryItem.status = new galrarix.Query.Status.Item();
 											}
-											_queryItem.status.category = galrarix.Query.Status.Category.ErrorCommandInvalid;
+											_queryItem.status.category = galrarix.Query.Status.Category.InvalidMode;
 
 											if (_queryItem.status.message.Length > 0)
 											{
@@ -546,7 +546,7 @@ namespace galrarix.Query.Sql
 
 						// External, child-block and saved-query outputs are resolved outside this
 						// SQL and need no table join.
-						if (outputFunction == Query.Command.OutputFunction.External || outputFunction == Query.Command.OutputFunction.ExternalChildBlock || outputFunction == Query.Command.OutputFunction.SavedQuery)
+						if (outputFunction == Query.Command.OutputFunction.SubQuery || outputFunction == Query.Command.OutputFunction.SubQuery || outputFunction == Query.Command.OutputFunction.SubQuery)
 						{
 							continue;
 						}
@@ -594,7 +594,7 @@ namespace galrarix.Query.Sql
 									// them.
 									if (filter.codePath.Length > 2 && filter.codePath.IndexOf("/", 1) > 0)
 									{
-										if (filter.op == galrarix.Query.Command.FilterOperator.Free || filter.items[0].value.Equals("<ALL>"))
+										if (filter.op == galrarix.Query.Command.FilterOperator.None || filter.items[0].value.Equals("<ALL>"))
 										{
 											bitRandD = true;
 											break;
@@ -656,7 +656,7 @@ namespace galrarix.Query.Sql
 					}
 					catch (Exception errSecurity)
 					{
-						_queryItem.status = new Status.Item(galrarix.Query.Status.Category.ErrorEngineInternal, "", errSecurity.Message, this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
+						_queryItem.status = new Status.Item(galrarix.Query.Status.Category.ErrorInternal, "", errSecurity.Message, this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
 						return false;
 					}
 				}
@@ -670,7 +670,7 @@ namespace galrarix.Query.Sql
 				// Bracketed joins are used for generic OLE DB and for Enigma2 connections through
 				// ACE.OLEDB. Those providers need nested join brackets when there is more than one
 				// join.
-				if (_platform == Connection.Platform.OleDBGeneric)
+				if (_platform == Connection.Platform.MsSQLMDF)
 				{
 					bitJoinBrackets = true;
 				}
@@ -827,7 +827,7 @@ namespace galrarix.Query.Sql
 									{
                                         FilterItem filter = _queryItem.filter.items[filterIndex];
                                        
-										if (filter.op == FilterOperator.Free || filter.type == FilterType.Free) //If Boolean.Not yet wrapped
+										if (filter.op == FilterOperator.None || filter.type == FilterType.Free) //If Boolean.Not yet wrapped
 										{
 											continue;
 										}
@@ -1236,7 +1236,7 @@ namespace galrarix.Query.Sql
 			{
 				// Any failure is reported as an internal engine error named after this method, and
 				// the build returns false.
-				_queryItem.status = new Status.Item(galrarix.Query.Status.Category.ErrorEngineInternal, "", err.Message, this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
+				_queryItem.status = new Status.Item(galrarix.Query.Status.Category.ErrorInternal, "", err.Message, this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
 				return false;
 			}
 		}

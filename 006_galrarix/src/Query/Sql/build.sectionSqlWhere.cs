@@ -442,7 +442,7 @@ namespace galrarix.Query.Sql
                                                         // members appears in the dropped field's join or
                                                         // suppressCondition. Entries containing "}[" are
                                                         // result series and are ignored.
-                                                        if (droppedFieldItem.category == Schema.Field.Category.Series)
+                                                        if (droppedFieldItem.category == Schema.Field.Category.Field)
                                                         {
                                                             //find belonging to table so we can confirm that all applyTo fields are included in secRole codePath constraint
                                                             string series_token1 = "[" + droppedTableItem.parent.parent.code + "," + droppedTableItem.code + ",";
@@ -637,7 +637,7 @@ namespace galrarix.Query.Sql
             }
             catch (Exception ex)
             {
-                 _queryItem.status = new Query.Status.Item(Query.Status.Category.System, "", ex.Message, this.GetType().FullName + "." + System.Reflection.MethodInfo.GetCurrentMethod().Name);
+                 _queryItem.status = new Query.Status.Item(Query.Status.Category.Error, "", ex.Message, this.GetType().FullName + "." + System.Reflection.MethodInfo.GetCurrentMethod().Name);
                 return false;
             }
         }
@@ -847,9 +847,9 @@ namespace galrarix.Query.Sql
                         {
                             if (_platform == Connection.Platform.MongoDBDSN)
                             {
-                                if (filterItem._dataType == Schema.Field.CalDataType.ToDate ||
-                                    filterItem._dataType == Schema.Field.CalDataType.ToTime ||
-                                    filterItem._dataType == Schema.Field.CalDataType.ToDateTime
+                                if (filterItem._dataType == Schema.Field.CalDataType.Date ||
+                                    filterItem._dataType == Schema.Field.CalDataType.Time ||
+                                    filterItem._dataType == Schema.Field.CalDataType.DateTime
                                     )
                                 {
                                     if (IsPlatformCode("MongoDB DSN"))
@@ -860,7 +860,7 @@ namespace galrarix.Query.Sql
                             {
                                 if (_queryItem.mode == Query.Command.QueryMode.OlapGrid || _queryItem.mode == Query.Command.QueryMode.Crosstab)
                                 {
-                                    if (filterDetails.field.dataTypeBase == Schema.Field.CalDataTypeBase.Numeric)
+                                    if (filterDetails.field.dataTypeBase == Schema.Field.CalDataTypeBase.Number)
                                     {
                                         // A numeric field filtered per named output filter in OLAP
                                         // or crosstab mode is compared on its SUM.
@@ -956,8 +956,8 @@ namespace galrarix.Query.Sql
                                         case galrarix.Query.Command.FilterOperator.IsNull:
                                             target = " 1=1 ";
                                             break;
-                                        case galrarix.Query.Command.FilterOperator.Like:
-                                        case galrarix.Query.Command.FilterOperator.NotLike:
+                                        case galrarix.Query.Command.FilterOperator.IsLike:
+                                        case galrarix.Query.Command.FilterOperator.NotIsLike:
                                             // A LIKE with one empty value is treated as no
                                             // constraint.
                                             if (filterItem.items.Count == 1 && filterItem.items[0].value.Equals(""))
@@ -1071,7 +1071,7 @@ namespace galrarix.Query.Sql
             }
             catch (Exception ex)
             {
-                _queryItem.status = new Query.Status.Item(Query.Status.Category.System, "", ex.Message, this.GetType().FullName + "." + System.Reflection.MethodInfo.GetCurrentMethod().Name);
+                _queryItem.status = new Query.Status.Item(Query.Status.Category.Error, "", ex.Message, this.GetType().FullName + "." + System.Reflection.MethodInfo.GetCurrentMethod().Name);
                 return false;
             }
         }

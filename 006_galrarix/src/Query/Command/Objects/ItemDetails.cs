@@ -208,7 +208,7 @@ namespace galrarix.Query.Command.Objects
                         if (filterIndex == -1)
                         {
                             OutputItem oi = this.seedQueryItem.output.items[outputIndex];
-                            FilterItem filterItem = new FilterItem(oi.codePath, FilterOperator.EqualExactly, value);
+                            FilterItem filterItem = new FilterItem(oi.codePath, FilterOperator.Equal, value);
 
                             // Equals  - e..g a probing select on a group and sort - will use the complete query select NOT the group by select
 
@@ -217,10 +217,10 @@ namespace galrarix.Query.Command.Objects
                             // The new filter copies the output's calc function, so it compares the
                             // same derived value the row showed. A substring calc also carries its
                             // position and length.
-                            if (cf != FilterCalcFunc.none)
+                            if (cf != FilterCalcFunc.None)
                             {
                                 // if (calc = substring) we need to copy the parameters
-                                if (cf == FilterCalcFunc.substring)
+                                if (cf == FilterCalcFunc.SubString)
                                 {
                                     oi.attributes.GetCalFuncSubStringParms(out int pos, out int length);
                                     filterItem.attributes.SetCalFunction(cf, pos, length);
@@ -238,7 +238,7 @@ namespace galrarix.Query.Command.Objects
                             // Narrowing here overwrites the operator and every value of that
                             // filter. The index must still point to the same filter that
                             // DetectOutputDrivers matched.
-                            this.seedQueryItem.filter.items[filterIndex].op = FilterOperator.EqualExactly;
+                            this.seedQueryItem.filter.items[filterIndex].op = FilterOperator.Equal;
                             this.seedQueryItem.filter.items[filterIndex].items.Clear();
                             this.seedQueryItem.filter.items[filterIndex].items.Add(new FilterValue(value));
                         }
@@ -263,13 +263,13 @@ namespace galrarix.Query.Command.Objects
                 {
                     switch (oi.function)
                     {
-                        case OutputFunction.Total:
+                        case OutputFunction.Sum:
                             this.seedQueryItem.output.items.Remove(oi);
                             remove = true;
                             break;
 
                         case OutputFunction.None:
-                        case OutputFunction.Group:
+                        case OutputFunction.None:
                             // When grooming, plain and group-by outputs are removed too. After
                             // that, only calculated (non-total, non-group) outputs stay in the
                             // seed query.
@@ -305,7 +305,7 @@ namespace galrarix.Query.Command.Objects
                 if (galrarix.Query.Library.Output.IsPossibleToFilter(oi) == false)
                     continue;
 
-                if (oi.dataType == Schema.Field.CalDataType.Blob || oi.dataType == Schema.Field.CalDataType.Text)
+                if (oi.dataType == Schema.Field.CalDataType.Binary || oi.dataType == Schema.Field.CalDataType.String)
                     continue;
 
                 DrillLinkDetailsOutputDriversItem driverItem = new DrillLinkDetailsOutputDriversItem();
@@ -364,7 +364,7 @@ namespace galrarix.Query.Command.Objects
                     // search moves on to the next filter.
                     if (oi.codePath.Equals(filterItem.codePath) && (outputCalcFunc == galrarix.Query.Library.Output.ConvertCalFunction(filterItem.attributes.GetCalFunction())))
                     {
-                        if (outputCalcFunc == OutputCalcFunc.substring)
+                        if (outputCalcFunc == OutputCalcFunc.SubString)
                         {
                             oi.attributes.GetCalFuncSubStringParms(out int oip, out int oil);
                             filterItem.attributes.GetCalFuncSubStringParms(out int fip, out int fil);

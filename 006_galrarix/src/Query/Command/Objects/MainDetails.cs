@@ -232,22 +232,22 @@ namespace galrarix.Query.Command.Objects
             itemDetails = new ItemDetails();
             itemDetails.table = table; // default table - override if required
             itemDetails.field = new galrarix.Schema.Field.Item(
-                  Schema.Field.Category.Data
+                  Schema.Field.Category.Field
                 , "_xxx"
                 , "???"
                 , ""
-                , Schema.Field.CalDataType.Numbers
-                , Schema.Field.SqlDataType.Int
+                , Schema.Field.CalDataType.Decimal
+                , Schema.Field.SqlDataType.Integer
                 , 0
                 );
             itemDetails.field.parent = table;
-            itemDetails.field.dataType = Schema.Field.CalDataType.Text;
+            itemDetails.field.dataType = Schema.Field.CalDataType.String;
             itemDetails.field.sql.dataType = Schema.Field.SqlDataType.Char;
-            itemDetails.field.behaviour.filter.restrict = Schema.Field.FilterRestrictions.Exclude; // only custom values
+            itemDetails.field.behaviour.filter.restrict = Schema.Field.FilterRestrictions.Suppress; // only custom values
             itemDetails.field.behaviour.filter.suppressWhereClause = true;
             itemDetails.field.behaviour.suppressAtChildLevel = true;
             itemDetails.field.behaviour.output.restrict = Schema.Field.OutputRestrictions.Invisible;
-            itemDetails.field.lookup.category = Schema.Field.ItemLookupCategory.NoHelp;
+            itemDetails.field.lookup.category = Schema.Field.ItemLookupCategory.None;
             itemDetails.field.behaviour.allowWriteBack = false; // pseduo or real columns are not written back to the database   
             itemDetails.field.sql.length = 200;
 
@@ -258,8 +258,8 @@ namespace galrarix.Query.Command.Objects
             if (codePath.Equals("/__sysTopNo"))
             {
                 itemDetails.field.code = fldPath;
-                itemDetails.field.dataType = Schema.Field.CalDataType.Numbers;
-                itemDetails.field.sql.dataType = Schema.Field.SqlDataType.Int;
+                itemDetails.field.dataType = Schema.Field.CalDataType.Decimal;
+                itemDetails.field.sql.dataType = Schema.Field.SqlDataType.Integer;
                 itemDetails.field.description.xntext = queryItemMainDetails.LanguageTextGet("RowDataSqlTopNumRows");
                 return true;
             }
@@ -267,8 +267,8 @@ namespace galrarix.Query.Command.Objects
             if (codePath.Equals("/__sysTopPerc"))
             {
                 itemDetails.field.code = fldPath;
-                itemDetails.field.dataType = Schema.Field.CalDataType.Decimals;
-                itemDetails.field.sql.dataType = Schema.Field.SqlDataType.Float;
+                itemDetails.field.dataType = Schema.Field.CalDataType.Decimal;
+                itemDetails.field.sql.dataType = Schema.Field.SqlDataType.Decimal;
                 itemDetails.field.description.xntext = queryItemMainDetails.LanguageTextGet("RowDataSqlTopPercentage");
                 return true;
 
@@ -277,58 +277,58 @@ namespace galrarix.Query.Command.Objects
             if (codePath.Equals("/__sysSupZeroRows")){
                 itemDetails.field.code = fldPath;
                 itemDetails.field.description.xntext = queryItemMainDetails.LanguageTextGet("RowDataSuppressZeroRows");
-                itemDetails.field.behaviour.filter.restrict = Schema.Field.FilterRestrictions.Mandatory;
-                itemDetails.field.dataType = Schema.Field.CalDataType.YesNo;
-                itemDetails.field.sql.dataType = Schema.Field.SqlDataType.Int;
-                itemDetails.field.behaviour.filter.validationMethod = Schema.Field.FilterValidationMethod.ExactMatch;
-                itemDetails.field.lookup.category = Schema.Field.ItemLookupCategory.Default;
+                itemDetails.field.behaviour.filter.restrict = Schema.Field.FilterRestrictions.None;
+                itemDetails.field.dataType = Schema.Field.CalDataType.Boolean;
+                itemDetails.field.sql.dataType = Schema.Field.SqlDataType.Integer;
+                itemDetails.field.behaviour.filter.validationMethod = Schema.Field.FilterValidationMethod.Contains;
+                itemDetails.field.lookup.category = Schema.Field.ItemLookupCategory.Auto;
                 return true;
             }
 
             if (codePath.Equals("/__sysSecRolesApply")) {
                 itemDetails.field.code = fldPath;
                 itemDetails.field.description.xntext = queryItemMainDetails.LanguageTextGet("SecurityRoles");
-                itemDetails.field.behaviour.filter.restrict = Schema.Field.FilterRestrictions.Mandatory;
-                itemDetails.field.dataType = Schema.Field.CalDataType.YesNo;
-                itemDetails.field.sql.dataType = Schema.Field.SqlDataType.Int;
-                itemDetails.field.behaviour.filter.validationMethod = Schema.Field.FilterValidationMethod.ExactMatch;
-                itemDetails.field.lookup.category = Schema.Field.ItemLookupCategory.Default;
+                itemDetails.field.behaviour.filter.restrict = Schema.Field.FilterRestrictions.None;
+                itemDetails.field.dataType = Schema.Field.CalDataType.Boolean;
+                itemDetails.field.sql.dataType = Schema.Field.SqlDataType.Integer;
+                itemDetails.field.behaviour.filter.validationMethod = Schema.Field.FilterValidationMethod.Contains;
+                itemDetails.field.lookup.category = Schema.Field.ItemLookupCategory.Auto;
                 return true;
             }
             if (codePath.Equals("/__sysSecRolesCat")) {
                 itemDetails.field.code = fldPath;
                 itemDetails.field.description.xntext = queryItemMainDetails.LanguageTextGet("SecurityRoles")+" - "+queryItemMainDetails.LanguageTextGet("Category");
-                itemDetails.field.behaviour.filter.restrict = Schema.Field.FilterRestrictions.Mandatory;
-                itemDetails.field.dataType = Schema.Field.CalDataType.Text;
+                itemDetails.field.behaviour.filter.restrict = Schema.Field.FilterRestrictions.None;
+                itemDetails.field.dataType = Schema.Field.CalDataType.String;
                 itemDetails.field.sql.dataType = Schema.Field.SqlDataType.Char;
-                itemDetails.field.lookup.category = Schema.Field.ItemLookupCategory.Default;
+                itemDetails.field.lookup.category = Schema.Field.ItemLookupCategory.Auto;
                 return true;
             }
             if (codePath.Equals("/__sysSecRolesGroup")) {
                 itemDetails.field.code = fldPath;
                 itemDetails.field.description.xntext = queryItemMainDetails.LanguageTextGet("SecurityRoles")+" - "+queryItemMainDetails.LanguageTextGet("Group");
-                itemDetails.field.behaviour.filter.restrict = Schema.Field.FilterRestrictions.Mandatory;
-                itemDetails.field.dataType = Schema.Field.CalDataType.Text;
+                itemDetails.field.behaviour.filter.restrict = Schema.Field.FilterRestrictions.None;
+                itemDetails.field.dataType = Schema.Field.CalDataType.String;
                 itemDetails.field.sql.dataType = Schema.Field.SqlDataType.Char;
-                itemDetails.field.lookup.category = Schema.Field.ItemLookupCategory.Default;
+                itemDetails.field.lookup.category = Schema.Field.ItemLookupCategory.Auto;
                 return true;
             }
             if (codePath.Equals("/__sysSecRolesUniqueCode"))
             {
                 itemDetails.field.code = fldPath;
                 itemDetails.field.description.xntext = queryItemMainDetails.LanguageTextGet("SecurityRoles") + " - " + queryItemMainDetails.LanguageTextGet("UniqueCode");
-                itemDetails.field.behaviour.filter.restrict = Schema.Field.FilterRestrictions.Mandatory;
-                itemDetails.field.dataType = Schema.Field.CalDataType.Text;
+                itemDetails.field.behaviour.filter.restrict = Schema.Field.FilterRestrictions.None;
+                itemDetails.field.dataType = Schema.Field.CalDataType.String;
                 itemDetails.field.sql.dataType = Schema.Field.SqlDataType.Char;
-                itemDetails.field.lookup.category = Schema.Field.ItemLookupCategory.Default;
+                itemDetails.field.lookup.category = Schema.Field.ItemLookupCategory.Auto;
                 return true;
             }
 
             if (codePath.Equals("/__sysSupRepCols"))
             {
                 itemDetails.field.code = fldPath;
-                itemDetails.field.dataType = Schema.Field.CalDataType.Numbers;
-                itemDetails.field.sql.dataType = Schema.Field.SqlDataType.Int;
+                itemDetails.field.dataType = Schema.Field.CalDataType.Decimal;
+                itemDetails.field.sql.dataType = Schema.Field.SqlDataType.Integer;
                 itemDetails.field.description.xntext = queryItemMainDetails.LanguageTextGet("RowDataClearRepeatingUpToColumn");
                 return true;
 
@@ -337,9 +337,9 @@ namespace galrarix.Query.Command.Objects
             if (codePath.Equals("/__sysFldString"))
             {
                 itemDetails.field.code = fldPath;
-                itemDetails.field.behaviour.filter.restrict = Schema.Field.FilterRestrictions.Optional;
+                itemDetails.field.behaviour.filter.restrict = Schema.Field.FilterRestrictions.None;
                 itemDetails.field.description.xntext = queryItemMainDetails.LanguageTextGet("Text");
-                itemDetails.field.dataType = Schema.Field.CalDataType.Text;
+                itemDetails.field.dataType = Schema.Field.CalDataType.String;
                 itemDetails.field.sql.dataType = Schema.Field.SqlDataType.Char;
                 return true;
             }
@@ -347,9 +347,9 @@ namespace galrarix.Query.Command.Objects
             if (codePath.Equals("/__sysFldOutputShowObscured"))
             {
                 itemDetails.field.code = fldPath;
-                itemDetails.field.behaviour.filter.restrict = Schema.Field.FilterRestrictions.Mandatory;
+                itemDetails.field.behaviour.filter.restrict = Schema.Field.FilterRestrictions.None;
                 itemDetails.field.description.xntext = queryItemMainDetails.LanguageTextGet("ShowOutputs");
-                itemDetails.field.dataType = Schema.Field.CalDataType.Text;
+                itemDetails.field.dataType = Schema.Field.CalDataType.String;
                 itemDetails.field.sql.dataType = Schema.Field.SqlDataType.Char;
                 return true;
             }
@@ -357,9 +357,9 @@ namespace galrarix.Query.Command.Objects
             if (codePath.Equals("/__sysFldOutputHide"))
             {
                 itemDetails.field.code = fldPath;
-                itemDetails.field.behaviour.filter.restrict = Schema.Field.FilterRestrictions.Mandatory;
+                itemDetails.field.behaviour.filter.restrict = Schema.Field.FilterRestrictions.None;
                 itemDetails.field.description.xntext = queryItemMainDetails.LanguageTextGet("HideOutputs");
-                itemDetails.field.dataType = Schema.Field.CalDataType.Text;
+                itemDetails.field.dataType = Schema.Field.CalDataType.String;
                 itemDetails.field.sql.dataType = Schema.Field.SqlDataType.Char;
                 return true;
             }
@@ -367,9 +367,9 @@ namespace galrarix.Query.Command.Objects
             if (codePath.Equals("/__sysFldOutputSort"))
             {
                 itemDetails.field.code = fldPath;
-                itemDetails.field.behaviour.filter.restrict = Schema.Field.FilterRestrictions.Mandatory;
+                itemDetails.field.behaviour.filter.restrict = Schema.Field.FilterRestrictions.None;
                 itemDetails.field.description.xntext = queryItemMainDetails.LanguageTextGet("OutputsSort");
-                itemDetails.field.dataType = Schema.Field.CalDataType.Text;
+                itemDetails.field.dataType = Schema.Field.CalDataType.String;
                 itemDetails.field.sql.dataType = Schema.Field.SqlDataType.Char;
                 return true;
             }
@@ -377,9 +377,9 @@ namespace galrarix.Query.Command.Objects
             if (codePath.Equals("/__sysFldOutputSelected"))
             {
                 itemDetails.field.code = fldPath;
-                itemDetails.field.behaviour.filter.restrict = Schema.Field.FilterRestrictions.Mandatory;
+                itemDetails.field.behaviour.filter.restrict = Schema.Field.FilterRestrictions.None;
                 itemDetails.field.description.xntext = queryItemMainDetails.LanguageTextGet("OutputsSelected");
-                itemDetails.field.dataType = Schema.Field.CalDataType.Text;
+                itemDetails.field.dataType = Schema.Field.CalDataType.String;
                 itemDetails.field.sql.dataType = Schema.Field.SqlDataType.Char;
                 return true;
             }
@@ -387,9 +387,9 @@ namespace galrarix.Query.Command.Objects
             if (codePath.Equals("/__sysFldLookupDescGet"))
             {
                 itemDetails.field.code = fldPath;
-                itemDetails.field.behaviour.filter.restrict = Schema.Field.FilterRestrictions.LookupLevel;
+                itemDetails.field.behaviour.filter.restrict = Schema.Field.FilterRestrictions.None;
                 itemDetails.field.description.xntext = queryItemMainDetails.LanguageTextGet("LookupDescrGet");
-                itemDetails.field.dataType = Schema.Field.CalDataType.Text;
+                itemDetails.field.dataType = Schema.Field.CalDataType.String;
                 itemDetails.field.sql.dataType = Schema.Field.SqlDataType.Char;
                 return true;
             }
@@ -397,9 +397,9 @@ namespace galrarix.Query.Command.Objects
             if (codePath.Equals("/__sysFldLookupCodeDescGet"))
             {
                 itemDetails.field.code = fldPath;
-                itemDetails.field.behaviour.filter.restrict = Schema.Field.FilterRestrictions.LookupLevel;
+                itemDetails.field.behaviour.filter.restrict = Schema.Field.FilterRestrictions.None;
                 itemDetails.field.description.xntext = queryItemMainDetails.LanguageTextGet("LookupCodeDescrGet");
-                itemDetails.field.dataType = Schema.Field.CalDataType.Text;
+                itemDetails.field.dataType = Schema.Field.CalDataType.String;
                 itemDetails.field.sql.dataType = Schema.Field.SqlDataType.Char;
                 return true;
             }
@@ -407,9 +407,9 @@ namespace galrarix.Query.Command.Objects
             if (codePath.Equals("/__sysFldPassword"))
             {
                 itemDetails.field.code = fldPath;
-                itemDetails.field.behaviour.filter.restrict = Schema.Field.FilterRestrictions.Mandatory;
+                itemDetails.field.behaviour.filter.restrict = Schema.Field.FilterRestrictions.None;
                 itemDetails.field.description.xntext = queryItemMainDetails.LanguageTextGet("Password");
-                itemDetails.field.dataType = Schema.Field.CalDataType.Text;
+                itemDetails.field.dataType = Schema.Field.CalDataType.String;
                 itemDetails.field.sql.dataType = Schema.Field.SqlDataType.Char;
                 return true;
             }
@@ -417,186 +417,186 @@ namespace galrarix.Query.Command.Objects
             if (codePath.Equals("/__sysFldNumber"))
             {
                 itemDetails.field.code = fldPath;
-                itemDetails.field.behaviour.filter.restrict = Schema.Field.FilterRestrictions.Optional;
+                itemDetails.field.behaviour.filter.restrict = Schema.Field.FilterRestrictions.None;
                 itemDetails.field.description.xntext = queryItemMainDetails.LanguageTextGet("Numbers");
-                itemDetails.field.dataType = Schema.Field.CalDataType.Decimals;
-                itemDetails.field.sql.dataType = Schema.Field.SqlDataType.Float;
+                itemDetails.field.dataType = Schema.Field.CalDataType.Decimal;
+                itemDetails.field.sql.dataType = Schema.Field.SqlDataType.Decimal;
                 return true;
             }
 
             if (codePath.Equals("/__sysFldDate"))
             {
                 itemDetails.field.code = fldPath;
-                itemDetails.field.behaviour.filter.restrict = Schema.Field.FilterRestrictions.Optional;
+                itemDetails.field.behaviour.filter.restrict = Schema.Field.FilterRestrictions.None;
                 itemDetails.field.description.xntext = queryItemMainDetails.LanguageTextGet("Date");
                 itemDetails.field.dataType = Schema.Field.CalDataType.Date;
-                itemDetails.field.sql.dataType = Schema.Field.SqlDataType.SmallDateTime;
-                itemDetails.field.lookup.category = Schema.Field.ItemLookupCategory.Default;
+                itemDetails.field.sql.dataType = Schema.Field.SqlDataType.DateTimeSmall;
+                itemDetails.field.lookup.category = Schema.Field.ItemLookupCategory.Auto;
                 return true;
             }
 
             if (codePath.Equals("/__sysFldDateTime"))
             {
                 itemDetails.field.code = fldPath;
-                itemDetails.field.behaviour.filter.restrict = Schema.Field.FilterRestrictions.Optional;
+                itemDetails.field.behaviour.filter.restrict = Schema.Field.FilterRestrictions.None;
                 itemDetails.field.description.xntext = queryItemMainDetails.LanguageTextGet("DateTime");
                 itemDetails.field.dataType = Schema.Field.CalDataType.DateTime;
                 itemDetails.field.sql.dataType = Schema.Field.SqlDataType.DateTime;
-                itemDetails.field.lookup.category = Schema.Field.ItemLookupCategory.Default;
+                itemDetails.field.lookup.category = Schema.Field.ItemLookupCategory.Auto;
                 return true;
             }
 
             if (codePath.Equals("/__sysFldDateTimeUTC"))
             {
                 itemDetails.field.code = fldPath;
-                itemDetails.field.behaviour.filter.restrict = Schema.Field.FilterRestrictions.Optional;
+                itemDetails.field.behaviour.filter.restrict = Schema.Field.FilterRestrictions.None;
                 itemDetails.field.description.xntext = queryItemMainDetails.LanguageTextGet("DateTimeUtc");
-                itemDetails.field.dataType = Schema.Field.CalDataType.DateTimeUTC; // UTC time in database
+                itemDetails.field.dataType = Schema.Field.CalDataType.DateTimeUtc; // UTC time in database
                 itemDetails.field.sql.dataType = Schema.Field.SqlDataType.Date;
-                itemDetails.field.lookup.category = Schema.Field.ItemLookupCategory.Default;
+                itemDetails.field.lookup.category = Schema.Field.ItemLookupCategory.Auto;
                 return true;
             }
 
             if (codePath.Equals("/__sysFldPeriod"))
             {
                 itemDetails.field.code = fldPath;
-                itemDetails.field.behaviour.filter.restrict = Schema.Field.FilterRestrictions.Optional;
+                itemDetails.field.behaviour.filter.restrict = Schema.Field.FilterRestrictions.None;
                 itemDetails.field.description.xntext = queryItemMainDetails.LanguageTextGet("Period");
-                itemDetails.field.dataType = Schema.Field.CalDataType.YYYYMM;
+                itemDetails.field.dataType = Schema.Field.CalDataType.Period;
                 // The period is stored as an int but given length 7, matching the year-month
                 // layout.
                 itemDetails.field.sql.length = 7;
-                itemDetails.field.sql.dataType = Schema.Field.SqlDataType.Int;
-                itemDetails.field.lookup.category = Schema.Field.ItemLookupCategory.Default;
+                itemDetails.field.sql.dataType = Schema.Field.SqlDataType.Integer;
+                itemDetails.field.lookup.category = Schema.Field.ItemLookupCategory.Auto;
                 return true;
             }
 
             if (codePath.Equals("/__sysFldYear"))
             {
                 itemDetails.field.code = fldPath;
-                itemDetails.field.behaviour.filter.restrict = Schema.Field.FilterRestrictions.Optional;
+                itemDetails.field.behaviour.filter.restrict = Schema.Field.FilterRestrictions.None;
                 itemDetails.field.description.xntext = queryItemMainDetails.LanguageTextGet("Year");
                 itemDetails.field.dataType = Schema.Field.CalDataType.Date;
                 itemDetails.field.sql.length = 4;
-                itemDetails.field.sql.dataType = Schema.Field.SqlDataType.SmallDateTime;
-                itemDetails.field.lookup.category = Schema.Field.ItemLookupCategory.Default;
+                itemDetails.field.sql.dataType = Schema.Field.SqlDataType.DateTimeSmall;
+                itemDetails.field.lookup.category = Schema.Field.ItemLookupCategory.Auto;
                 return true;
             }
 
             if (codePath.Equals("/__sysFldYearMonth"))
             {
                 itemDetails.field.code = fldPath;
-                itemDetails.field.behaviour.filter.restrict = Schema.Field.FilterRestrictions.Optional;
+                itemDetails.field.behaviour.filter.restrict = Schema.Field.FilterRestrictions.None;
                 itemDetails.field.description.xntext = queryItemMainDetails.LanguageTextGet("YearMonth");
                 itemDetails.field.dataType = Schema.Field.CalDataType.Date;
                 itemDetails.field.sql.length = 20;
-                itemDetails.field.sql.dataType = Schema.Field.SqlDataType.SmallDateTime;
-                itemDetails.field.lookup.category = Schema.Field.ItemLookupCategory.Default;
+                itemDetails.field.sql.dataType = Schema.Field.SqlDataType.DateTimeSmall;
+                itemDetails.field.lookup.category = Schema.Field.ItemLookupCategory.Auto;
                 return true;
             }
 
             if (codePath.Equals("/__sysFldMonth"))
             {
                 itemDetails.field.code = fldPath;
-                itemDetails.field.behaviour.filter.restrict = Schema.Field.FilterRestrictions.Optional;
+                itemDetails.field.behaviour.filter.restrict = Schema.Field.FilterRestrictions.None;
                 itemDetails.field.description.xntext = queryItemMainDetails.LanguageTextGet("Month");
                 itemDetails.field.dataType = Schema.Field.CalDataType.Date;
                 itemDetails.field.sql.length = 20;
-                itemDetails.field.sql.dataType = Schema.Field.SqlDataType.SmallDateTime;
-                itemDetails.field.lookup.category = Schema.Field.ItemLookupCategory.Default;
+                itemDetails.field.sql.dataType = Schema.Field.SqlDataType.DateTimeSmall;
+                itemDetails.field.lookup.category = Schema.Field.ItemLookupCategory.Auto;
                 return true;
             }
 
             if (codePath.Equals("/__sysFldDayOfMonth"))
             {
                 itemDetails.field.code = fldPath;
-                itemDetails.field.behaviour.filter.restrict = Schema.Field.FilterRestrictions.Optional;
+                itemDetails.field.behaviour.filter.restrict = Schema.Field.FilterRestrictions.None;
                 itemDetails.field.description.xntext = queryItemMainDetails.LanguageTextGet("DayOfMonth");
                 itemDetails.field.dataType = Schema.Field.CalDataType.Date;
                 itemDetails.field.sql.length = 20;
-                itemDetails.field.sql.dataType = Schema.Field.SqlDataType.SmallDateTime;
-                itemDetails.field.lookup.category = Schema.Field.ItemLookupCategory.Default;
+                itemDetails.field.sql.dataType = Schema.Field.SqlDataType.DateTimeSmall;
+                itemDetails.field.lookup.category = Schema.Field.ItemLookupCategory.Auto;
                 return true;
             }
 
             if (codePath.Equals("/__sysFldWeekday"))
             {
                 itemDetails.field.code = fldPath;
-                itemDetails.field.behaviour.filter.restrict = Schema.Field.FilterRestrictions.Optional;
+                itemDetails.field.behaviour.filter.restrict = Schema.Field.FilterRestrictions.None;
                 itemDetails.field.description.xntext = queryItemMainDetails.LanguageTextGet("Weekday");
                 itemDetails.field.dataType = Schema.Field.CalDataType.Date;
                 itemDetails.field.sql.length = 20;
-                itemDetails.field.sql.dataType = Schema.Field.SqlDataType.SmallDateTime;
-                itemDetails.field.lookup.category = Schema.Field.ItemLookupCategory.Default;
+                itemDetails.field.sql.dataType = Schema.Field.SqlDataType.DateTimeSmall;
+                itemDetails.field.lookup.category = Schema.Field.ItemLookupCategory.Auto;
                 return true;
             }
 
             if (codePath.Equals("/__sysFldTime"))
             {
                 itemDetails.field.code = fldPath;
-                itemDetails.field.behaviour.filter.restrict = Schema.Field.FilterRestrictions.Optional;
+                itemDetails.field.behaviour.filter.restrict = Schema.Field.FilterRestrictions.None;
                 itemDetails.field.description.xntext = queryItemMainDetails.LanguageTextGet("Time");
                 itemDetails.field.dataType = Schema.Field.CalDataType.Time;
                 itemDetails.field.sql.length = 20;
-                itemDetails.field.sql.dataType = Schema.Field.SqlDataType.DateTime2;
-                itemDetails.field.lookup.category = Schema.Field.ItemLookupCategory.Default;
+                itemDetails.field.sql.dataType = Schema.Field.SqlDataType.DateTime;
+                itemDetails.field.lookup.category = Schema.Field.ItemLookupCategory.Auto;
                 return true;
             }
 
             if (codePath.Equals("/__sysFldYesNo"))
             {
                 itemDetails.field.code = fldPath;
-                itemDetails.field.behaviour.filter.restrict = Schema.Field.FilterRestrictions.Mandatory;
+                itemDetails.field.behaviour.filter.restrict = Schema.Field.FilterRestrictions.None;
                 itemDetails.field.description.xntext = queryItemMainDetails.LanguageTextGet("ConfirmYes") + " / " + queryItemMainDetails.LanguageTextGet("ConfirmNo");
-                itemDetails.field.dataType = Schema.Field.CalDataType.YesNo;
-                itemDetails.field.sql.dataType = Schema.Field.SqlDataType.Int;
-                itemDetails.field.behaviour.filter.validationMethod = Schema.Field.FilterValidationMethod.ExactMatch;
-                itemDetails.field.lookup.category = Schema.Field.ItemLookupCategory.Default;
+                itemDetails.field.dataType = Schema.Field.CalDataType.Boolean;
+                itemDetails.field.sql.dataType = Schema.Field.SqlDataType.Integer;
+                itemDetails.field.behaviour.filter.validationMethod = Schema.Field.FilterValidationMethod.Contains;
+                itemDetails.field.lookup.category = Schema.Field.ItemLookupCategory.Auto;
                 return true;
             }
 
             if (codePath.Equals("/__sysFldSqlNoLock"))
             {
                 itemDetails.field.code = fldPath;
-                itemDetails.field.behaviour.filter.restrict = Schema.Field.FilterRestrictions.Mandatory;
+                itemDetails.field.behaviour.filter.restrict = Schema.Field.FilterRestrictions.None;
                 itemDetails.field.description.xntext = queryItemMainDetails.LanguageTextGet("SqlWithNoLock");
-                itemDetails.field.dataType = Schema.Field.CalDataType.YesNo;
-                itemDetails.field.sql.dataType = Schema.Field.SqlDataType.Int;
-                itemDetails.field.behaviour.filter.validationMethod = Schema.Field.FilterValidationMethod.ExactMatch;
-                itemDetails.field.lookup.category = Schema.Field.ItemLookupCategory.Default;
+                itemDetails.field.dataType = Schema.Field.CalDataType.Boolean;
+                itemDetails.field.sql.dataType = Schema.Field.SqlDataType.Integer;
+                itemDetails.field.behaviour.filter.validationMethod = Schema.Field.FilterValidationMethod.Contains;
+                itemDetails.field.lookup.category = Schema.Field.ItemLookupCategory.Auto;
                 return true;
             }
 
             if (codePath.Equals("/__sysFldSubQuerySuppress"))
             {
                 itemDetails.field.code = fldPath;
-                itemDetails.field.behaviour.filter.restrict = Schema.Field.FilterRestrictions.Mandatory;
+                itemDetails.field.behaviour.filter.restrict = Schema.Field.FilterRestrictions.None;
                 itemDetails.field.description.xntext = queryItemMainDetails.LanguageTextGet("SubQuerySuppress");
-                itemDetails.field.dataType = Schema.Field.CalDataType.YesNo;
-                itemDetails.field.sql.dataType = Schema.Field.SqlDataType.Int;
-                itemDetails.field.behaviour.filter.validationMethod = Schema.Field.FilterValidationMethod.ExactMatch;
-                itemDetails.field.lookup.category = Schema.Field.ItemLookupCategory.Default;
+                itemDetails.field.dataType = Schema.Field.CalDataType.Boolean;
+                itemDetails.field.sql.dataType = Schema.Field.SqlDataType.Integer;
+                itemDetails.field.behaviour.filter.validationMethod = Schema.Field.FilterValidationMethod.Contains;
+                itemDetails.field.lookup.category = Schema.Field.ItemLookupCategory.Auto;
                 return true;
             }
 
             if (codePath.Equals("/__sysFldQuerySuppress"))
             {
                 itemDetails.field.code = fldPath;
-                itemDetails.field.behaviour.filter.restrict = Schema.Field.FilterRestrictions.Mandatory;
+                itemDetails.field.behaviour.filter.restrict = Schema.Field.FilterRestrictions.None;
                 itemDetails.field.description.xntext = queryItemMainDetails.LanguageTextGet("QuerySuppress");
-                itemDetails.field.dataType = Schema.Field.CalDataType.YesNo;
-                itemDetails.field.sql.dataType = Schema.Field.SqlDataType.Int;
-                itemDetails.field.behaviour.filter.validationMethod = Schema.Field.FilterValidationMethod.ExactMatch;
-                itemDetails.field.lookup.category = Schema.Field.ItemLookupCategory.Default;
+                itemDetails.field.dataType = Schema.Field.CalDataType.Boolean;
+                itemDetails.field.sql.dataType = Schema.Field.SqlDataType.Integer;
+                itemDetails.field.behaviour.filter.validationMethod = Schema.Field.FilterValidationMethod.Contains;
+                itemDetails.field.lookup.category = Schema.Field.ItemLookupCategory.Auto;
                 return true;
             }
 
             if (codePath.Equals("/__sysFldService"))
             {
                 itemDetails.field.code = fldPath;
-                itemDetails.field.behaviour.filter.restrict = Schema.Field.FilterRestrictions.Optional;
+                itemDetails.field.behaviour.filter.restrict = Schema.Field.FilterRestrictions.None;
                 itemDetails.field.description.xntext = queryItemMainDetails.LanguageTextGet("ServiceCode") + " - " + LanguageTextGet("Redirect");
-                itemDetails.field.dataType = Schema.Field.CalDataType.Text;
+                itemDetails.field.dataType = Schema.Field.CalDataType.String;
                 itemDetails.field.sql.dataType = Schema.Field.SqlDataType.Char;
                 return true;
             }
@@ -604,9 +604,9 @@ namespace galrarix.Query.Command.Objects
             if (codePath.Equals("/__sysFldTableRedirect"))
             {
                 itemDetails.field.code = fldPath;
-                itemDetails.field.behaviour.filter.restrict = Schema.Field.FilterRestrictions.Optional;
+                itemDetails.field.behaviour.filter.restrict = Schema.Field.FilterRestrictions.None;
                 itemDetails.field.description.xntext = queryItemMainDetails.LanguageTextGet("TableCode") + " - " + LanguageTextGet("Redirect");
-                itemDetails.field.dataType = Schema.Field.CalDataType.Text;
+                itemDetails.field.dataType = Schema.Field.CalDataType.String;
                 itemDetails.field.sql.dataType = Schema.Field.SqlDataType.Char;
                 return true;
             }
@@ -614,9 +614,9 @@ namespace galrarix.Query.Command.Objects
             if (codePath.Equals("/__sysFldPublisherRedirect"))
             {
                 itemDetails.field.code = fldPath;
-                itemDetails.field.behaviour.filter.restrict = Schema.Field.FilterRestrictions.Optional;
+                itemDetails.field.behaviour.filter.restrict = Schema.Field.FilterRestrictions.None;
                 itemDetails.field.description.xntext = queryItemMainDetails.LanguageTextGet("Publisher") + " - " + LanguageTextGet("Redirect");
-                itemDetails.field.dataType = Schema.Field.CalDataType.Text;
+                itemDetails.field.dataType = Schema.Field.CalDataType.String;
                 itemDetails.field.sql.dataType = Schema.Field.SqlDataType.Char;
                 return true;
             }
@@ -782,7 +782,7 @@ namespace galrarix.Query.Command.Objects
                         queryProcess = new galrarix.Query.Process(tableItemInit.parent.parent.core);
                         // This needs a user session on queryItemMainDetails. The validation result
                         // is not read here, so only its side effects matter.
-                        queryProcess.Validate(queryItemMainDetails.userSession.ID, initQueryItem, galrarix.Query.ValidLevel.Full, galrarix.Query.ValidDetails.ExcludeFormRow);
+                        queryProcess.Validate(queryItemMainDetails.userSession.ID, initQueryItem, galrarix.Query.ValidLevel.All, galrarix.Query.ValidDetails.None);
 
                     }
                     // end of hack
@@ -795,7 +795,7 @@ namespace galrarix.Query.Command.Objects
                         // text, and its link ID, which is the joined table's ID. The same table
                         // reached through two different link fields is told apart by the star
                         // condition.
-                        if (tableItem.field.items[i].category == galrarix.Schema.Field.Category.Link &&
+                        if (tableItem.field.items[i].category == galrarix.Schema.Field.Category.Join &&
                             tableItem.field.items[i].code.Equals(itemDetails.tableJoinPath.items[j].code) &&
                             tableItem.field.items[i].linkID.Equals(itemDetails.tableJoinPath.items[j].tableItem.ID))
                         {
@@ -836,7 +836,7 @@ namespace galrarix.Query.Command.Objects
             {
                 // Only Data fields resolve here. A Link field with the same code is never returned
                 // as a field.
-                if (itemDetails.table.field.items[i].code.Equals(fieldCode) && itemDetails.table.field.items[i].category == galrarix.Schema.Field.Category.Data)
+                if (itemDetails.table.field.items[i].code.Equals(fieldCode) && itemDetails.table.field.items[i].category == galrarix.Schema.Field.Category.Field)
                 {
                     found = true;
                     itemDetails.field = itemDetails.table.field.items[i];
@@ -850,7 +850,7 @@ namespace galrarix.Query.Command.Objects
                 // output of the underlying query.
                 if (queryItem.productCode.Equals("System") && queryItem.tableCode.Equals("_QueryCascade"))  // hack to overide
                 {
-                    itemDetails.field = new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Data, fieldCode, fieldCode, "[" + fieldCode + "]", Schema.Field.CalDataType.Text, Schema.Field.SqlDataType.Char, 0);
+                    itemDetails.field = new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field, fieldCode, fieldCode, "[" + fieldCode + "]", Schema.Field.CalDataType.String, Schema.Field.SqlDataType.Char, 0);
                     Item cascadeOptionQueryItem = queryItem.OptionsQueryCascadeGet();
                     // With no underlying cascade query the text field is kept and the method still
                     // succeeds.
@@ -873,11 +873,11 @@ namespace galrarix.Query.Command.Objects
                                 itemDetails.field.parent = itemDetails.table;
                                 // Year-month values take 7 characters, the same length the special
                                 // period field uses.
-                                if (oi.dataType == Schema.Field.CalDataType.YYYYMM)
+                                if (oi.dataType == Schema.Field.CalDataType.Period)
                                 {
                                     itemDetails.field.sql.length = 7;
                                 }
-                                if (oi.dataType == Schema.Field.CalDataType.Decimals)
+                                if (oi.dataType == Schema.Field.CalDataType.Decimal)
                                 {
                                     itemDetails.field.behaviour.output.mode = Schema.Field.OutputMode.CellText;
                                 }
@@ -917,7 +917,7 @@ namespace galrarix.Query.Command.Objects
                     Schema.Field.Item fieldLink;
                     if (itemDetails.table.field.FindID(itemDetails.field.linkID, out fieldLink))
                     {
-                        if (fieldLink.category != galrarix.Schema.Field.Category.Link)
+                        if (fieldLink.category != galrarix.Schema.Field.Category.Join)
                         {
                             status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error, "", "Invalid Category on Inherit Table Join in query field '" + codePath + "' under Table " + table.code + " / " + table.description.getText() + " in product " + product.description.getText(), "");
                             return false;
