@@ -528,7 +528,6 @@ namespace galrarix.Query
                     case Command.FilterCalcFunc.DateYearQuarter:
                     case Command.FilterCalcFunc.DateYearMonth:
                     case Command.FilterCalcFunc.DateTime:
-                    case Command.FilterCalcFunc.DateYear:
                         // The default year span runs from 10 years ago to 2 years ahead, listed
                         // newest first. Strict mode narrows it to the filter's own years.
                         iEnd = System.DateTime.Now.Year + 2;
@@ -612,9 +611,6 @@ namespace galrarix.Query
                                             iEndInFilterValue = iStartInFilterValue - 5;
                                             iStartInFilterValue = iStartInFilterValue + 1;
                                             break;
-                                        case Command.FilterCalcFunc.DateYear:
-                                            iEndInFilterValue = iStartInFilterValue - 1;
-                                            break;
                                     }
                                 }
 
@@ -691,8 +687,6 @@ namespace galrarix.Query
                         valueEnd = galrarix.Library.Data.ValMonth(valueEnd, cultureCode).ToString();
                         break;
 
-                    case Command.FilterCalcFunc.DateWeek:
-                    case Command.FilterCalcFunc.DateWeek:
                     case Command.FilterCalcFunc.DateWeek:
                         newColumnHeading = lookupQueryItemMainDetails.LanguageTextGet("Week");
                         // up to 53 weeks
@@ -878,7 +872,6 @@ namespace galrarix.Query
                     case Command.FilterCalcFunc.None:
                     case Command.FilterCalcFunc.DatePart:
                     case Command.FilterCalcFunc.DateTime:
-                    case Command.FilterCalcFunc.DateYear:
                         newColumnHeading = lookupQueryItemMainDetails.LanguageTextGet("Dates");
                         lookupQueryItemMainDetails.dataResults.column.items[0].caption = newColumnHeading;
                         valueStart = galrarix.Library.Strings.FormatObject(galrarix.Library.Data.ValDate(valueStart, false, cultureCode));

@@ -711,7 +711,7 @@ namespace galrarix.Query {
                                     // value holding "|" is split on "|", otherwise on ",". Any
                                     // error is ignored, and the outputs keep whatever changes were
                                     // made before it.
-                                    if (sysFieldValue.Length > 0 && !sysFieldValue.Equals("<ALL>") && !editQueryMode && options.level == ValidLevel.All && options.setDynamicOutputs && (options.details == ValidDetails.None || options.details == ValidDetails.None)) {
+                                    if (sysFieldValue.Length > 0 && !sysFieldValue.Equals("<ALL>") && !editQueryMode && options.level == ValidLevel.All && options.setDynamicOutputs && (options.details == ValidDetails.None || options.details == ValidDetails.SetTypeDetails)) {
                                         try {
                                             char split = ',';
                                             if (filterItem.items.Count > 1) {
@@ -765,7 +765,7 @@ namespace galrarix.Query {
                                     }
                                 }
                                 else if (filterItem.codePath.Equals("/__sysFldOutputHide")) {
-                                    if (sysFieldValue.Length > 0 && !sysFieldValue.Equals("<ALL>") && !editQueryMode && options.level == ValidLevel.All && options.setDynamicOutputs && (options.details == ValidDetails.None || options.details == ValidDetails.None)) {
+                                    if (sysFieldValue.Length > 0 && !sysFieldValue.Equals("<ALL>") && !editQueryMode && options.level == ValidLevel.All && options.setDynamicOutputs && (options.details == ValidDetails.None || options.details == ValidDetails.SetTypeDetails)) {
                                         try {
                                             char split = ',';
                                             if (filterItem.items.Count > 1) {
@@ -814,7 +814,7 @@ namespace galrarix.Query {
                                     }
                                 }
                                 else if (filterItem.codePath.Equals("/__sysFldOutputSelected")) {
-                                    if (sysFieldValue.Length > 0 && !sysFieldValue.Equals("<ALL>") && !editQueryMode && options.level == ValidLevel.All && options.setDynamicOutputs && (options.details == ValidDetails.None || options.details == ValidDetails.None)) {
+                                    if (sysFieldValue.Length > 0 && !sysFieldValue.Equals("<ALL>") && !editQueryMode && options.level == ValidLevel.All && options.setDynamicOutputs && (options.details == ValidDetails.None || options.details == ValidDetails.SetTypeDetails)) {
                                         try {
                                             char split = ',';
                                             if (filterItem.items.Count > 1) {
@@ -910,7 +910,7 @@ namespace galrarix.Query {
                                     }
                                 }
                                 else if (filterItem.codePath.Equals("/__sysFldOutputSort")) {
-                                    if (sysFieldValue.Length > 0 && !sysFieldValue.Equals("<ALL>") && !editQueryMode && options.level == ValidLevel.All && options.setDynamicOutputs && (options.details == ValidDetails.None || options.details == ValidDetails.None)) {
+                                    if (sysFieldValue.Length > 0 && !sysFieldValue.Equals("<ALL>") && !editQueryMode && options.level == ValidLevel.All && options.setDynamicOutputs && (options.details == ValidDetails.None || options.details == ValidDetails.SetTypeDetails)) {
                                         try {
                                             char split = ',';
                                             if (filterItem.items.Count > 1) {
@@ -1490,11 +1490,9 @@ namespace galrarix.Query {
                                     string outputLinkName = outputItem.attributes.filterLink.Replace("(", "@").Replace(")", "");
                                     resultsMessage = "When applying Filters '" + outputLinkName + "' to ";
                                     switch (galrarix.Query.Library.Output.GetDataTypeBase(outputItem)) {
-                                        case Schema.Field.CalDataTypeBase.Number: case Schema.Field.CalDataTypeBase.Number: resultsMessage += "a text output ensure it also has an Aggregation applied, such as Count, Min or Max etc"; break;
                                         case Schema.Field.CalDataTypeBase.Number: resultsMessage += "a numeric output ensure it also has an Aggregation applied, such as Sum, Count, Average etc"; break;
                                         case Schema.Field.CalDataTypeBase.Date: resultsMessage += "a date output ensure it also has an Aggregation applied, such as Count, Min or Max etc"; break;
                                         case Schema.Field.CalDataTypeBase.Binary: break;
-                                        case Schema.Field.CalDataTypeBase.String: break;
                                         default: resultsMessage += "an output ensure it also has an Aggregation applied, such as Sum, Count, Average etc"; break;
                                     }
                                     if (queryItem.status.category == Status.Category.OK) { queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.InvalidOutput, outputItem.codePath, resultsMessage, ""); }
@@ -1673,12 +1671,11 @@ namespace galrarix.Query {
                 return false;
             }
             finally {
-                // FullNew sets up types from the details gathered, FullSave keeps the details on
-                // the query for execution, and Low discards them.
+                // SetTypeDetails sets up types from the details gathered, and None keeps the details on
+                // the query for execution.
                 switch (options.details) {
-                    case ValidDetails.None: ValidateSetTypes(userSessionID, queryItem, queryDetails); break;
+                    case ValidDetails.SetTypeDetails: ValidateSetTypes(userSessionID, queryItem, queryDetails); break;
                     case ValidDetails.None: queryItem.details = queryDetails; break;
-                    case ValidDetails.None: break;
                 }
             }
         }

@@ -495,7 +495,6 @@ namespace galrarix.Query
 							switch (queryItem.output.items[i].dataType)
 							{
 								case galrarix.Schema.Field.CalDataType.String:
-								case galrarix.Schema.Field.CalDataType.String:
 									{
 										// Null and DBNull become null in every type branch before
 										// any conversion is tried, so the conversion helpers are
@@ -616,25 +615,6 @@ namespace galrarix.Query
 										}
 									}
 									break;
-								case galrarix.Schema.Field.CalDataType.Decimal:
-									{
-										if (null == value || value is System.DBNull)
-										{
-											//handle for null directly so that parser does not do it based on expression type
-											rowItem.cell[i].value = null;
-										}
-										else if (value is double)
-										{
-											// In this double branch a double result is stored as
-											// decimal, while other values go through ValDouble.
-											rowItem.cell[i].value = Convert.ToDecimal(value);
-										}
-										else
-										{
-											rowItem.cell[i].value = galrarix.Library.Data.ValDouble(value);
-										}
-									}
-									break;
 								case galrarix.Schema.Field.CalDataType.Date:
 									{
 										if (null == value || value is System.DBNull)
@@ -695,11 +675,6 @@ namespace galrarix.Query
                                         }
 									}
 									break;
-								case galrarix.Schema.Field.CalDataType.String:
-								case galrarix.Schema.Field.CalDataType.String:
-								case galrarix.Schema.Field.CalDataType.String:
-								case galrarix.Schema.Field.CalDataType.String:
-								case galrarix.Schema.Field.CalDataType.String:
 									{
 										if (null == value || value is System.DBNull)
 										{
@@ -715,8 +690,6 @@ namespace galrarix.Query
 								case galrarix.Schema.Field.CalDataType.BinaryPicture:
 								case galrarix.Schema.Field.CalDataType.BinaryDocument:
 								case galrarix.Schema.Field.CalDataType.HTML:
-								case galrarix.Schema.Field.CalDataType.String:
-								case galrarix.Schema.Field.CalDataType.String:
 									{
 										if (null == value || value is System.DBNull)
 										{

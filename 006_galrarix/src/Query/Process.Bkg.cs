@@ -86,8 +86,6 @@ public partial class Process
         switch (outputItem.function)
         {
             case OutputFunction.None:   // No caption
-            case OutputFunction.None:
-            case OutputFunction.None:
                 return "";
         }
 
@@ -168,8 +166,6 @@ public partial class Process
         switch (outputItem.function)
         {
             case OutputFunction.None:   // No caption
-            case OutputFunction.None:
-            case OutputFunction.None:
                 return "";
         }
 
@@ -275,8 +271,6 @@ public partial class Process
                         case OutputFunction.None:
                             columnItem.showTotal = Field.OutputShowTotal.Exclude;
                             break;
-                        case OutputFunction.None:
-                        case OutputFunction.None:
                             // Number columns total by default only in Report mode, or in Editor
                             // mode for Chart but never for ID. The order matters: Currency
                             // excludes, Float averages, unique or identity fields exclude, and
@@ -316,9 +310,6 @@ public partial class Process
                                 }
                             }
                             break;
-                        case OutputFunction.None:
-                        case OutputFunction.None:
-                        case OutputFunction.None:
                         case OutputFunction.LookupDesc:
                             columnItem.showTotal = Field.OutputShowTotal.Sum;
                             break;

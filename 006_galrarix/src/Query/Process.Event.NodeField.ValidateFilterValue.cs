@@ -368,8 +368,6 @@ namespace galrarix.Query
                         }
                         return true;
                     case Command.FilterCalcFunc.DateWeek:
-                    case Command.FilterCalcFunc.DateWeek:
-                    case Command.FilterCalcFunc.DateWeek:
                         if (value.StartsWith("<ALL>"))
                         {
                             value = "<ALL>";
@@ -458,8 +456,6 @@ namespace galrarix.Query
                         }
                         return true;
                     case Command.FilterCalcFunc.DatePart:
-                    case Command.FilterCalcFunc.DateDay:
-                    case Command.FilterCalcFunc.DateDay:
                         if (value.StartsWith("<ALL>"))
                         {
                             value = "<ALL>";
@@ -983,7 +979,6 @@ namespace galrarix.Query
                         break;
 
                     case CalDataType.DateTime:
-                    case CalDataType.DateTime:
                         if (value.StartsWith("<ALL>"))
                         {
                             value = "<ALL>";
@@ -1158,7 +1153,6 @@ namespace galrarix.Query
                         }
                         break;
 
-                    case CalDataType.Time:
                     case CalDataType.Time:
                         if (value.StartsWith("<ALL>"))
                         {

@@ -50,10 +50,8 @@ namespace galrarix.Query
                     break;
                 case QueryMode.Detail:
                 case QueryMode.Reference:
-                case QueryMode.Detail:
                     responseCategory = Response.Item.Category.QueryTable;
                     break;
-                case QueryMode.Writeback:
                 case QueryMode.Writeback:
                     responseCategory = Response.Item.Category.Writeback;
                     break;

@@ -444,9 +444,6 @@ namespace galrarix.Query
 					}
 					switch (column.dataTypeBase)
 					{
-						// TimeSpan columns get a name but no type here, unlike the other branches.
-						case galrarix.Schema.Field.CalDataTypeBase.Time:
-							continue;
 						case galrarix.Schema.Field.CalDataTypeBase.String:
 							if (column.dataType == galrarix.Schema.Field.CalDataType.Date)
 							{
@@ -626,9 +623,6 @@ namespace galrarix.Query
 										lcalNum = lcalNum.Replace(" 00:00:00", "");
 									}
 									insertSql.Append(lcalNum);
-									continue;
-								case galrarix.Schema.Field.CalDataTypeBase.Time:
-									insertSql.Append(galrarix.Library.Data.SqlDateTime(rowItem.cell[ti].value));
 									continue;
 								case galrarix.Schema.Field.CalDataTypeBase.Number:
 									if (rowCategoryLevel > 0)

@@ -1057,19 +1057,6 @@ namespace galrarix.Query
                                 }
                                 break;
 
-                            case galrarix.Schema.Field.CalDataTypeBase.Number:
-                                if (parentFilterItem.op == galrarix.Query.Command.FilterOperator.NotIn)
-                                {
-                                    parentFilterItem.items.Add(new galrarix.Query.Command.FilterValue("!<in>"));
-                                    parentFilterItem.items.Add(new galrarix.Query.Command.FilterValue("!!!"));
-                                }
-                                else
-                                {
-                                    parentFilterItem.op = galrarix.Query.Command.FilterOperator.Equal;
-                                    parentFilterItem.items.Add(new galrarix.Query.Command.FilterValue("!!!"));
-                                }
-                                break;
-
                             default:
                                 if (parentFilterItem.op == galrarix.Query.Command.FilterOperator.NotIn)
                                 {

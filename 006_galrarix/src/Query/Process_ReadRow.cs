@@ -168,7 +168,6 @@ namespace galrarix.Query
                   }
                 }
                 break;
-              case Schema.Field.CalDataType.Decimal: // 3
               case Schema.Field.CalDataType.Currency:// 4
 
                 // Double is let through without conversion, so a Dec or DecCur cell may hold
@@ -498,7 +497,6 @@ namespace galrarix.Query
                 }
                 break;
               case Schema.Field.CalDataType.Boolean: // 12
-              case Schema.Field.CalDataType.String: // 13
               case Schema.Field.CalDataType.HTML: // 14
               case Schema.Field.CalDataType.BinarySound: // 15
               case Schema.Field.CalDataType.BinaryVideo: // 16

@@ -265,14 +265,6 @@ namespace galrarix.Query.Sql
 
                         outputItem.dataType = Schema.Field.CalDataType.Integer;
                         break;
-                    // Start of month and start of year only change the output data type. The SQL
-                    // expression is left as it is.
-                    case Command.OutputCalcFunc.DateYearMonth:
-                        outputItem.dataType = Schema.Field.CalDataType.Integer;
-                        break;
-                    case Command.OutputCalcFunc.DateYear:
-                        outputItem.dataType = Schema.Field.CalDataType.Integer;
-                        break;
                     case Command.OutputCalcFunc.DatePart:
                         if (selectMode != SelectMode.UseAlais)
                         {

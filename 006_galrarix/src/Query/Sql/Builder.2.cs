@@ -536,7 +536,6 @@ namespace galrarix.Query.Sql
                                     tmpSyntax = "DATEPART('q',{Sql.Column})";  
                                     break;
                                 case galrarix.Connection.Platform.MsSQL:
-                                case galrarix.Connection.Platform.MsSQL:
                                     tmpSyntax = "DATEPART(quarter,{Sql.Column})";   
                                     break;
                                 default:
@@ -643,7 +642,6 @@ namespace galrarix.Query.Sql
                                 case galrarix.Connection.Platform.MsAccess:
                                     tmpSyntax = "DATEPART('ww',{Sql.Column})";
                                     break;
-                                case galrarix.Connection.Platform.MsSQL:
                                 case galrarix.Connection.Platform.MsSQL:
                                     tmpSyntax = "DATEPART(week,{Sql.Column})";
                                     break;
@@ -780,7 +778,6 @@ namespace galrarix.Query.Sql
                                 case galrarix.Connection.Platform.MsAccess:
                                     tmpSyntax = "DATEPART('y',{Sql.Column})";
                                     break;
-                                case galrarix.Connection.Platform.MsSQL:
                                 case galrarix.Connection.Platform.MsSQL:
                                     tmpSyntax = "DATEPART(dayofyear,{Sql.Column})";
                                     break;
@@ -921,7 +918,6 @@ namespace galrarix.Query.Sql
                                     tmpSyntax = "TIME({Sql.Column})";
                                     break;
                                 case galrarix.Connection.Platform.MsSQL:
-                                case galrarix.Connection.Platform.MsSQL:
                                     tmpSyntax = tmpSyntax = "CONVERT(VARCHAR,{Sql.Column},8)";
                                     break;
                                 default:
@@ -954,7 +950,6 @@ namespace galrarix.Query.Sql
                                 case galrarix.Connection.Platform.INFORMIX:
                                     tmpSyntax = "SUBSTR(CAST({Sql.Column} AS VARCHAR(200)),1,200) ";// truncate after 200 chars
                                     break;
-                                case galrarix.Connection.Platform.MsSQL:
                                 case galrarix.Connection.Platform.MsSQL:
                                     // MSSQL casts to VARCHAR(MAX) first, so the cast itself does
                                     // not truncate before SUBSTRING.
@@ -1053,7 +1048,6 @@ namespace galrarix.Query.Sql
                                     tmpSyntax = "IIf(IsDate({Sql.Column})=True,cdate(format({Sql.Column},\"yyyy-mm-dd\")),null)";
                                     break;
                                 case galrarix.Connection.Platform.MsSQL:
-                                case galrarix.Connection.Platform.MsSQL:
                                     // Counting whole days from a base date and adding them back
                                     // gives midnight of the same day. datetime2 and datetimeoffset
                                     // columns use the 0001-01-01 base with a datetime2 result, and
@@ -1121,7 +1115,6 @@ namespace galrarix.Query.Sql
                                     tmpSyntax = "TIME({Sql.Column})";
                                     break;
                                 case galrarix.Connection.Platform.MsSQL:
-                                case galrarix.Connection.Platform.MsSQL:
                                     tmpSyntax = "CONVERT(VARCHAR,{Sql.Column},8)";
                                     break;
                                 case galrarix.Connection.Platform.MsAccess:
@@ -1171,7 +1164,6 @@ namespace galrarix.Query.Sql
                                 case galrarix.Connection.Platform.INFORMIX:
                                     tmpSyntax = "HOUR({Sql.Column})";
                                     break;
-                                case galrarix.Connection.Platform.MsSQL:
                                 case galrarix.Connection.Platform.MsSQL:
                                     tmpSyntax = "SUBSTRING(CONVERT(VARCHAR,{Sql.Column},8),1,2)";
                                     break;
@@ -1298,7 +1290,6 @@ namespace galrarix.Query.Sql
                     // Quarter or Month calls, which pass sqlDataType on.
                     switch (_platform)
                     {
-                        case galrarix.Connection.Platform.MsSQL:
                         case galrarix.Connection.Platform.MsSQL:
                              // The wrapper adds the server's current offset between local time and
                              // UTC, in seconds, to the column. The offset is taken when the query

@@ -740,8 +740,6 @@ namespace galrarix.Query.Sql
                                     case galrarix.Query.Command.OutputFunction.Average:
                                     case galrarix.Query.Command.OutputFunction.Minimum:
                                     case galrarix.Query.Command.OutputFunction.Maximum:
-                                    case galrarix.Query.Command.OutputFunction.Minimum:
-                                    case galrarix.Query.Command.OutputFunction.Maximum:
 
                                         if (galrarix.Library.Strings.GroomWhiteSpace(rankingOutputFilter).Length == 0)
                                         {

@@ -182,8 +182,6 @@ namespace galrarix.Query.Sql
                     {
                         case Query.Command.FilterOperator.None:
                             continue;
-                        case Query.Command.FilterOperator.None:
-                        case Query.Command.FilterOperator.None:
                             continue;
                         case Query.Command.FilterOperator.Equal:
                             hintFilter = hintFilter + " = " + hintColumn + ")";
@@ -329,18 +327,6 @@ namespace galrarix.Query.Sql
                                     
                                 }
                             }
-                            break;
-                        case Query.Command.FilterOperator.Greater:
-                            hintFilter = hintFilter + " > " + hintColumn + ")";
-                            break;
-                        case Query.Command.FilterOperator.LessEqual:
-                            hintFilter = hintFilter + " <= " + hintColumn + ")";
-                            break;
-                        case Query.Command.FilterOperator.GreaterEqual:
-                            hintFilter = hintFilter + " >= " + hintColumn + ")";
-                            break;
-                        case Query.Command.FilterOperator.Less:
-                            hintFilter = hintFilter + " < " + hintColumn + ")";
                             break;
                         case Query.Command.FilterOperator.Greater:
                             hintFilter = hintFilter + " < " + hintColumn + ")";

@@ -24,7 +24,7 @@ namespace galrarix.Query.Sql
                 //
                 // Check for IN subquery
                 //
-                if (filterDetails.field.behaviour.filter.validationMethod == FilterValidationMethod.Auto &&
+                if (filterDetails.field.behaviour.filter.validationMethod == FilterValidationMethod.QueryInProtection &&
                     filterItem.items[0].unresolvedValue != null && filterItem.items[0].unresolvedValue.Length > 0)
                 {
                     fieldSQL = fieldSQL + " IN " + filterItem.items[0].unresolvedValue;
@@ -691,68 +691,6 @@ namespace galrarix.Query.Sql
 
                         return true;
 
-                    case FilterOperator.Between:
-                        if (filterItem.items[0].value.Equals("!<blank>"))
-                            fieldSQL = fieldSQL + "<>" + BuildSqlFieldWhereGroomValue(0, filterItem) + System.Environment.NewLine;
-                        else if (filterItem.items.Count == 2)
-                        {
-                            if (filterItem.items[0].value.Equals(filterItem.items[1].value))
-                            {
-                                if (filterDetails.field.sql.dataType == SqlDataType.Date || filterDetails.field.sql.dataType == SqlDataType.DateTime ||
-                                    filterDetails.field.sql.dataType == SqlDataType.DateTimeSmall || filterDetails.field.sql.dataType == SqlDataType.DateTimeUTC ||
-                                    filterDetails.field.sql.dataType == SqlDataType.Time)
-                                    fieldSQL = fieldSQL + " BETWEEN " + BuildSqlFieldWhereGroomValue(0, filterItem) + " AND " + BuildSqlFieldWhereGroomValue(1, filterItem) + System.Environment.NewLine;
-                                else
-                                {
-                                    if (filterItem.items[0].value.Equals("!<blank>"))
-                                        fieldSQL = fieldSQL + "<>" + BuildSqlFieldWhereGroomValue(0, filterItem) + System.Environment.NewLine;
-                                    else
-                                    {
-                                        if (filterDetails.field.sql.dataType == SqlDataType.Char && (filterItem.items[0].value.Equals("<blank>") || filterItem.items[0].value.Equals("<null_or_blank>")))
-                                            fieldSQL = fieldSQL + " IS NULL" + System.Environment.NewLine;
-                                        else if (filterDetails != null && filterDetails.field.comment.Contains("<WritebackMultiCheckbox>"))
-                                        {
-                                            string val = BuildSqlFieldWhereGroomValue(0, filterItem);
-                                            if (val.StartsWith("N'") && val.EndsWith("'"))
-                                            {
-                                                val = Strings.ReplaceFirst(val, "N'", "N'%");
-                                                val = Strings.ReplaceLast(val, "'", "%'");
-                                                fieldSQL = fieldSQL + " LIKE " + val;
-                                            }
-                                            else if (val.StartsWith("'") && val.EndsWith("'"))
-                                            {
-                                                val = Strings.ReplaceFirst(val, "'", "'%");
-                                                val = Strings.ReplaceLast(val, "'", "%'");
-                                                fieldSQL = fieldSQL + " LIKE " + val;
-                                            }
-                                            else
-                                            {
-                                                fieldSQL = fieldSQL + "=" + BuildSqlFieldWhereGroomValue(0, filterItem) + System.Environment.NewLine;
-                                                BuildSqlFieldWhereGroomValue(1, filterItem);
-                                            }
-                                        }
-                                        else
-                                        {
-                                            fieldSQL = fieldSQL + "=" + BuildSqlFieldWhereGroomValue(0, filterItem) + System.Environment.NewLine;
-                                            BuildSqlFieldWhereGroomValue(1, filterItem);
-                                        }
-                                    }
-                                }
-                                return true;
-                            }
-                            else if (filterItem.items[1].value.Equals("<null>"))
-                            {
-                                fieldSQL = fieldSQL + " >= " + BuildSqlFieldWhereGroomValue(0, filterItem) + System.Environment.NewLine;
-                                return true;
-                            }
-                            else
-                                fieldSQL = fieldSQL + " BETWEEN " + BuildSqlFieldWhereGroomValue(0, filterItem) + " AND " + BuildSqlFieldWhereGroomValue(1, filterItem) + System.Environment.NewLine;
-                        }
-                        else
-                            fieldSQL = fieldSQL + " BETWEEN " + BuildSqlFieldWhereGroomValue(0, filterItem) + " AND " + BuildSqlFieldWhereGroomValue(1, filterItem) + System.Environment.NewLine;
-
-                        return true;
-
                     case FilterOperator.NotBetween:
                         if (filterItem.items.Count == 2 && filterItem.items[1].value.Equals("<null>"))
                         {
@@ -764,7 +702,6 @@ namespace galrarix.Query.Sql
                         return true;
 
                     case FilterOperator.Equal:
-                    case FilterOperator.NotEqual:
                         // ** this is the only case where we need to support a list of items
 
                         // Process the multi item for the IN 
@@ -1042,28 +979,11 @@ namespace galrarix.Query.Sql
                         fieldSQL = " NOT " + fieldSQL + ">" + BuildSqlFieldWhereGroomValue(0, filterItem) + System.Environment.NewLine;
                         return true;
 
-                    case FilterOperator.Between:
-                        if (filterItem.items[0].value.Equals("!<blank>"))
-                            fieldSQL = fieldSQL + "<>" + BuildSqlFieldWhereGroomValue(0, filterItem) + System.Environment.NewLine;
-                        else
-                            fieldSQL = fieldSQL + ">=" + BuildSqlFieldWhereGroomValue(0, filterItem) + System.Environment.NewLine;
-                        return true;
-                    case FilterOperator.NotBetween:
-                        fieldSQL = " NOT " + fieldSQL + ">=" + BuildSqlFieldWhereGroomValue(0, filterItem) + System.Environment.NewLine;
-                        return true;
-
                     case FilterOperator.Less:
                         fieldSQL = fieldSQL + "<" + BuildSqlFieldWhereGroomValue(0, filterItem) + System.Environment.NewLine;
                         return true;
                     case FilterOperator.NotLess:
                         fieldSQL = " NOT " + fieldSQL + "<" + BuildSqlFieldWhereGroomValue(0, filterItem) + System.Environment.NewLine;
-                        return true;
-
-                    case FilterOperator.Between:
-                        fieldSQL = fieldSQL + "<=" + BuildSqlFieldWhereGroomValue(0, filterItem) + System.Environment.NewLine;
-                        return true;
-                    case FilterOperator.NotBetween:
-                        fieldSQL = " NOT " + fieldSQL + "<=" + BuildSqlFieldWhereGroomValue(0, filterItem) + System.Environment.NewLine;
                         return true;
 
                     case FilterOperator.All:
@@ -1103,39 +1023,6 @@ namespace galrarix.Query.Sql
                             }
 
                             fieldSQL = fieldSQL + " LIKE " + sFl + System.Environment.NewLine;
-                            return true;
-                        }
-
-                    case FilterOperator.NotEqual:
-                        {
-                            string sFl = BuildSqlFieldWhereGroomValue(0, filterItem);
-
-                            // there is probably a bug with the grooming of the where clause - these fix the user 
-                            // entering the <ALL> inadvertently in the wrong position
-                            if (sFl.Contains("<ALL>"))
-                            {
-                                sFl = sFl.Replace("<ALL>", "");
-                                if (sFl.Contains("'%'") || sFl.Contains("'%%'") || sFl.Contains("'%%%'"))
-                                {
-                                    if (sFl.Equals("'%'") || sFl.Equals("'%%'") || sFl.Equals("'%%%'") || sFl.Equals(_sqlUnicodeN + "'%'") || sFl.Equals(_sqlUnicodeN + "'%%'") || sFl.Equals(_sqlUnicodeN + "'%%%'"))
-                                    {
-                                        fieldSQL = " 7=7\r\n"; // do the same as above, no output
-                                        return true;
-                                    }
-                                }
-                            }
-
-                            if (sFl.Contains("<BLANK>") || sFl.Contains("<blank>"))
-                                sFl = sFl.Replace("<BLANK>", "").Replace("<blank>", "");
-                            else if (sFl.Contains("<IN>") || sFl.Contains("<in>"))
-                                sFl = sFl.Replace("<in>", "").Replace("<IN>", "");
-                            else if (sFl.Contains("<NULL>") || sFl.Contains("<null>"))
-                            {
-                                fieldSQL = fieldSQL + " IS NOT NULL \r\n";
-                                return true;
-                            }
-
-                            fieldSQL = fieldSQL + " NOT LIKE " + sFl + System.Environment.NewLine;
                             return true;
                         }
 

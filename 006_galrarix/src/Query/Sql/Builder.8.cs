@@ -468,8 +468,6 @@ namespace galrarix.Query.Sql
                         break;
 
                     case FilterCalcFunc.DateWeek:
-                    case FilterCalcFunc.DateWeek:
-                    case FilterCalcFunc.DateWeek:
                         if (value.StartsWith("DATE", StringComparison.OrdinalIgnoreCase))
                         {
                             this._resolverDates.Calculate(value, true, this._cultureCode, false);
@@ -673,9 +671,6 @@ namespace galrarix.Query.Sql
                             switch (this._platform)
                             {
                                 case galrarix.Connection.Platform.MsAccess:
-                                case galrarix.Connection.Platform.MsAccess:
-                                case galrarix.Connection.Platform.MsAccess:
-                                case galrarix.Connection.Platform.MsAccess:
                                     return galrarix.Library.Data.QuoteProtect(string.Format("{0:00}", galrarix.Library.Data.ValInt(value)));
                                 default:
                                     return string.Format("{0:00}", galrarix.Library.Data.ValInt(value));
@@ -713,9 +708,6 @@ namespace galrarix.Query.Sql
                         value = string.Format("{0:HH}", this._resolverDates.result);
                         switch (this._platform)
                         {
-                            case galrarix.Connection.Platform.MsAccess:
-                            case galrarix.Connection.Platform.MsAccess:
-                            case galrarix.Connection.Platform.MsAccess:
                             case galrarix.Connection.Platform.MsAccess:
                                 return galrarix.Library.Data.QuoteProtect(value);
                             default:
@@ -782,7 +774,6 @@ namespace galrarix.Query.Sql
                             switch (this._platform)
                             {
                                 case galrarix.Connection.Platform.MsAccess:
-                                case galrarix.Connection.Platform.MsAccess:
                                     return "' '";
                                 default:
                                     return "''";
@@ -812,7 +803,6 @@ namespace galrarix.Query.Sql
                         {
                             switch (this._platform)
                             {
-                                case galrarix.Connection.Platform.MsAccess:
                                 case galrarix.Connection.Platform.MsAccess:
                                     return "' '";
                                 default:
@@ -857,7 +847,6 @@ namespace galrarix.Query.Sql
                         {
                             switch (this._platform)
                             {
-                                case galrarix.Connection.Platform.MsAccess:
                                 case galrarix.Connection.Platform.MsAccess:
                                     return "' '";
                                 default:
@@ -1413,13 +1402,11 @@ namespace galrarix.Query.Sql
                                     }
                                     break;
                                 case FilterOperator.None:
-                                case FilterOperator.None:
                                     if (useAsToValue == true)
                                     {
                                         this._resolverDates.result = Convert.ToDateTime(string.Format("{0:yyyy-MM-dd 23:59:59.998}", this._resolverDates.result));
                                     }
                                     break;
-                                case FilterOperator.LessEqual:
                                 case FilterOperator.LessEqual:
                                     // Less-or-equal on a date field always compares against the
                                     // last instant of that day. So "<= 2024-03-05" still matches
@@ -1427,12 +1414,10 @@ namespace galrarix.Query.Sql
                                     this._resolverDates.result = Convert.ToDateTime(string.Format("{0:yyyy-MM-dd 23:59:59.998}", this._resolverDates.result));
                                     break;
                                 case FilterOperator.GreaterEqual:
-                                case FilterOperator.GreaterEqual:
                                     // Greater-or-equal on a date field starts at midnight of that
                                     // day.
                                     this._resolverDates.result = Convert.ToDateTime(string.Format("{0:yyyy-MM-dd 00:00:00.000}", this._resolverDates.result));
                                     break;
-                                case FilterOperator.Greater:
                                 case FilterOperator.Greater:
                                     // Greater-than on a date field moves to the end of the day.
                                     // The next match then starts on the following day, not later
@@ -1553,7 +1538,6 @@ namespace galrarix.Query.Sql
                             switch (filterItem.op)
                             {
                                 case FilterOperator.Equal:
-                                case FilterOperator.NotEqual:
                                     if (useAsToValue == true)
                                     {
                                         // When seconds and milliseconds are both zero, the
@@ -1576,7 +1560,6 @@ namespace galrarix.Query.Sql
 
                                     break;
                                 case FilterOperator.None:
-                                case FilterOperator.None:
                                     if (useAsToValue == true)
                                     {
                                         if (this._resolverDates.result.Second == 0 && this._resolverDates.result.Millisecond == 0)
@@ -1593,7 +1576,6 @@ namespace galrarix.Query.Sql
                                         }
                                     }
                                     break;
-                                case FilterOperator.GreaterEqual:
                                 case FilterOperator.GreaterEqual:
                                     {
                                         // A from-value is snapped to the start of its minute or
@@ -1613,13 +1595,9 @@ namespace galrarix.Query.Sql
                                         }
                                     }
                                     break;
-                                case FilterOperator.Equal:
                                 case FilterOperator.NotEqual:
                                 case FilterOperator.LessEqual:
-                                case FilterOperator.LessEqual:
                                 case FilterOperator.Less:
-                                case FilterOperator.Less:
-                                case FilterOperator.Greater:
                                 case FilterOperator.Greater:
                                     // Equality and the remaining comparisons widen the value to
                                     // the end of its minute or second, in the same way as a
@@ -1719,7 +1697,6 @@ namespace galrarix.Query.Sql
                     // does. For example, '2024-03-05 14:30:00' becomes '20240305 14:30:00'.
                     switch (this._platform)
                     {
-                        case galrarix.Connection.Platform.MsAccess:
                         case galrarix.Connection.Platform.MsAccess:
                             value = value.Replace("-", "");
                             break;

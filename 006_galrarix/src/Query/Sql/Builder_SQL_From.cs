@@ -64,7 +64,6 @@ namespace galrarix.Query.Sql
 									tempInput = _Lf;
 									break;
 								case Connection.Platform.Oracle:
-								case Connection.Platform.Oracle:
 									tempInput = " from dual" + _Lf;
 									break;
 								case Connection.Platform.Enigma2:

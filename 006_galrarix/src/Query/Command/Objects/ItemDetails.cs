@@ -269,7 +269,6 @@ namespace galrarix.Query.Command.Objects
                             break;
 
                         case OutputFunction.None:
-                        case OutputFunction.None:
                             // When grooming, plain and group-by outputs are removed too. After
                             // that, only calculated (non-total, non-group) outputs stay in the
                             // seed query.
