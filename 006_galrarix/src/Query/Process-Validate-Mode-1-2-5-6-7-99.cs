@@ -75,7 +75,7 @@ namespace galrarix.Query {
                         outputItemHide.name = "_DataRowCat";
                         outputItemHide.attributes.caption = "Row Category";
                         outputItemHide.function = OutputFunction.Expression;
-                        outputItemHide.expression = new Expression();
+                        outputItemHide.expression = new Command.Expression();
                         // The expression is an empty string literal, so the column exists with a
                         // blank value until row categories are written into it later.
                         outputItemHide.expression.buffer = "\"\"";

@@ -30,7 +30,7 @@ namespace galrarix.Query
         /// <summary>
         /// Queries the database using the passed query object and datatype (query/pivot)
         /// </summary>
-        public bool Execute(Guid userSessionID, Item queryItem, bool preLoadResults, out Results dataResults)
+        public bool Execute(Guid userSessionID, Command.Item queryItem, bool preLoadResults, out Results dataResults)
         {
             MainDetails details = null;
             dataResults = new Results();
@@ -60,7 +60,7 @@ namespace galrarix.Query
                         if (gatewayInterceptQueryItems.items.Count == 1)
                         {
                             dataResults = subQueryResults as Results;
-                            queryItem = subQueryItem as Item;
+                            queryItem = subQueryItem as Command.Item;
                             queryItem.details = new MainDetails() { dataResults = dataResults, sqlStatement = new Statement() };
                             return gatewayResult;
                         }
@@ -100,7 +100,7 @@ namespace galrarix.Query
                         } else
                         {
                             gatewaySuccess = false;
-                            Item gatewayError = subQueryItem as Item;
+                            Command.Item gatewayError = subQueryItem as Command.Item;
                             if (queryItem.status == null)
                                 queryItem.status = new Status.Item();
                             if (gatewayError != null)
@@ -232,8 +232,8 @@ namespace galrarix.Query
                             itemOut.dataType = Library.Output.GetDataType(itemOut);
                         }
 
-                        Item baseQueryItem = queryItem.Clone();
-                        Item cascadeQueryItem = queryItem;
+                        Command.Item baseQueryItem = queryItem.Clone();
+                        Command.Item cascadeQueryItem = queryItem;
 
                         cascadeQueryItem.productCode = queryItem.cascade.productCode;
                         cascadeQueryItem.tableCode = queryItem.cascade.tableCode;
@@ -379,7 +379,7 @@ namespace galrarix.Query
                 if (details.connDetails.platform == galrarix.Connection.Platform.QueryPassThrough)
                 {
 
-                    Item itemPassThrough = queryItem.Clone();
+                    Command.Item itemPassThrough = queryItem.Clone();
                     for (int i = 0; i < queryItem.filter.items.Count; i++)
                     {
                         for (int j = 0; j < queryItem.filter.items[i].items.Count; j++)

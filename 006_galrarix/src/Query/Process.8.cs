@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using galrarix.Query.Command.Objects;
 using galrarix.Query.Data;
 using galrarix.Schema;
+using Field = galrarix.Schema.Field;
 
 namespace galrarix.Query
 {

@@ -6,6 +6,7 @@ using galrarix.Query.Command.Objects;
 using galrarix.Query.Data;
 using galrarix.Query.Library;
 using galrarix.Schema;
+using Field = galrarix.Schema.Field;
 
 namespace galrarix.Query;
 

@@ -10,7 +10,7 @@ namespace galrarix.Query
 {
     public partial class Process
     {
-        private void _ReadRowsOptionsClose(Item queryItem, MainDetails queryMainDetails, RowList rowList)
+        private void _ReadRowsOptionsClose(Command.Item queryItem, MainDetails queryMainDetails, RowList rowList)
         {
             //include totals rows
 
@@ -177,7 +177,7 @@ namespace galrarix.Query
             }
         }
 
-        private void _ReadRowsOptionsTotalCreateRow(Item queryItem, MainDetails queryMainDetails, RowList rowList, RowTotals totalItem)
+        private void _ReadRowsOptionsTotalCreateRow(Command.Item queryItem, MainDetails queryMainDetails, RowList rowList, RowTotals totalItem)
         {
             // No totals were collected for this level, so no row is produced.
             if (totalItem == null)

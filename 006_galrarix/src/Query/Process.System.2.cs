@@ -10,12 +10,12 @@ namespace galrarix.Query
 {
 	public partial class ProcessSystem
     {
-        public bool _SystemWebPageListExecute(Guid userSessionID, Item queryItem, MainDetails queryMainDetails)
+        public bool _SystemWebPageListExecute(Guid userSessionID, Command.Item queryItem, MainDetails queryMainDetails)
         {
 	        bool repeatSoDataSetDone;
 	        return _SystemWebPageListExecute(userSessionID, queryItem, queryMainDetails, out repeatSoDataSetDone);
         }
-        public bool _SystemWebPageListExecute(Guid userSessionID, Item queryItem, MainDetails queryMainDetails, out bool repeatSoDataSetDone)
+        public bool _SystemWebPageListExecute(Guid userSessionID, Command.Item queryItem, MainDetails queryMainDetails, out bool repeatSoDataSetDone)
 		{
             repeatSoDataSetDone = false;
 

@@ -13,7 +13,7 @@ namespace galrarix.Query
 {
     public partial class Process
     {
-        private void _ReadRowsSubQuery(Item queryItem, MainDetails queryMainDetails, RowItem rowItem)
+        private void _ReadRowsSubQuery(Command.Item queryItem, MainDetails queryMainDetails, RowItem rowItem)
         {
             OutputItem outputItem;
             int o, f;
@@ -22,7 +22,7 @@ namespace galrarix.Query
             bool templateCreated = false;
             Results rowResults = null;
             object subResult = null;
-            Item subQueryItem;
+            Command.Item subQueryItem;
             Process subQueryProcess;
             ItemDetailsSubQuery details = null;
             Guid userSessionID;

@@ -14,7 +14,7 @@ namespace galrarix.Query.Sql
 {
     public partial class Builder
     {
-        public bool BuildSqlFieldWhere(ref string fieldSQL, FilterItem filterItem, ItemDetails filterDetails, bool isHavingMode)
+        public bool BuildSqlFieldWhere(ref string fieldSQL, FilterItem filterItem, Command.Objects.ItemDetails filterDetails, bool isHavingMode)
         {
             //
             // build the individual where field logic 

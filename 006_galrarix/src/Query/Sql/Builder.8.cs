@@ -7,6 +7,7 @@ using galrarix.Query.Command;
 using galrarix.Query.Command.Objects;
 using galrarix.Query.Library;
 using galrarix.Schema.Field;
+using Field = galrarix.Schema.Field;
 
 namespace galrarix.Query.Sql
 {

@@ -7,6 +7,7 @@ using galrarix.Query.Data;
 using galrarix.Query.Command.Objects;
 using galrarix.Query.Status;
 using galrarix.Query.Library;
+using Field = galrarix.Schema.Field;
 
 namespace galrarix.Query.Sql
 {
