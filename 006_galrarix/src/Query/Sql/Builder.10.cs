@@ -592,7 +592,7 @@ namespace galrarix.Query.Sql
                             // Because && binds tighter than ||, Vertica always rounds, while
                             // Teradata rounds only when _queryMainDetails is set. Rounding is to 4
                             // decimals.
-                            if ((_queryMainDetails != null && _platform == Connection.Platform.Teradata || _platform == Connection.Platform.Vertica))
+                            if ((_queryMainDetails != null && _platform == Connection.Platform.Other && IsPlatformCode("Teradata") || _platform == Connection.Platform.Other && IsPlatformCode("Vertica")))
                             {
                                 fieldSQL = "ROUND(AVG(" + fieldSQL + "),4)";
                             }
@@ -603,7 +603,7 @@ namespace galrarix.Query.Sql
                             break;
 
                         case Query.Command.OutputFunction.AverageDistinct:
-                            if ((_queryMainDetails != null && _platform == Connection.Platform.Teradata || _platform == Connection.Platform.Vertica))
+                            if ((_queryMainDetails != null && _platform == Connection.Platform.Other && IsPlatformCode("Teradata") || _platform == Connection.Platform.Other && IsPlatformCode("Vertica")))
                             {
                                 fieldSQL = "ROUND(AVG(DISTINCT " + fieldSQL + "),4)";
                             }

@@ -48,7 +48,7 @@ namespace galrarix.Query.Sql
                                 case galrarix.Connection.Platform.Firebird:
                                     tmpSyntax = "SUBSTR({Sql.Column},{%%1},{%%2})";   // SUBSTR(cat_name,3,3)                            
                                     break;
-                                case galrarix.Connection.Platform.INFORMIX:
+                                case galrarix.Connection.Platform.Other when IsPlatformCode("InformixDB"):
                                     tmpSyntax = "SUBSTR({Sql.Column},{%%1},{%%2})";   // SUBSTR(cat_name,3,3)
                                     break;
                                 case galrarix.Connection.Platform.MsAccess:
@@ -107,9 +107,9 @@ namespace galrarix.Query.Sql
                     case Syntax.SelectDistinct:
                         if (sqlAttributes.syntexSelectDistinct.Length == 0)
                         {
-                            if (_platform == galrarix.Connection.Platform.NEXTBASE)
+                            if (_platform == galrarix.Connection.Platform.Other && IsPlatformCode("NEXTBASE"))
                                 fieldSQL = "";
-                            else if (_platform == galrarix.Connection.Platform.HANA && IsPlatformCode("HANA"))
+                            else if (_platform == galrarix.Connection.Platform.Other && IsPlatformCode("HANA"))
                                 fieldSQL = "";
                             else
                                 fieldSQL = "DISTINCT ";
@@ -132,9 +132,9 @@ namespace galrarix.Query.Sql
                     case Syntax.SelectDistinct2:
                         if (sqlAttributes.syntexSelectDistinct2.Length == 0)
                         {
-                            if (_platform == galrarix.Connection.Platform.NEXTBASE)
+                            if (_platform == galrarix.Connection.Platform.Other && IsPlatformCode("NEXTBASE"))
                                 fieldSQL = "DISTINCT ";
-                            else if (_platform == galrarix.Connection.Platform.HANA && IsPlatformCode("HANA"))
+                            else if (_platform == galrarix.Connection.Platform.Other && IsPlatformCode("HANA"))
                                 fieldSQL = "DISTINCT ";
                             else 
                                 fieldSQL = "";
@@ -165,17 +165,17 @@ namespace galrarix.Query.Sql
                                     return true;
                                 case galrarix.Connection.Platform.Firebird:
                                     return true;
-                                case galrarix.Connection.Platform.INFORMIX:
+                                case galrarix.Connection.Platform.Other when IsPlatformCode("InformixDB"):
                                     return true;
                                 case galrarix.Connection.Platform.MySQL:
                                     return true;
-                                case galrarix.Connection.Platform.NEXTBASE:
+                                case galrarix.Connection.Platform.Other when IsPlatformCode("NEXTBASE"):
                                     fieldSQL = "FIRST " + parm1.ToString();
                                     return true;
-                                case galrarix.Connection.Platform.HANA:
+                                case galrarix.Connection.Platform.Other when IsPlatformCode("HANA") || IsPlatformCode("Snowflake"):
                                     // HANA connections coded Snowflake use no TOP clause in the
                                     // select list.
-                                    if (_platform == galrarix.Connection.Platform.HANA && IsPlatformCode("Snowflake"))
+                                    if (_platform == galrarix.Connection.Platform.Other && IsPlatformCode("Snowflake"))
                                         return true;
                                     fieldSQL = "TOP " + parm1.ToString();
                                     return true;
@@ -209,7 +209,7 @@ namespace galrarix.Query.Sql
                                 case galrarix.Connection.Platform.Oracle:
                                 case galrarix.Connection.Platform.Firebird:
                                     return true;
-                                case galrarix.Connection.Platform.INFORMIX:
+                                case galrarix.Connection.Platform.Other when IsPlatformCode("InformixDB"):
                                     return true;
                                 default:
                                     return true;
@@ -234,7 +234,7 @@ namespace galrarix.Query.Sql
                         {
                             switch (_platform)
                             {
-                                case galrarix.Connection.Platform.INFORMIX:
+                                case galrarix.Connection.Platform.Other when IsPlatformCode("InformixDB"):
                                     // Informix-class connections get FETCH FIRST only when the
                                     // provider name contains the iSeries provider string, compared
                                     // case-insensitively; other Informix connections return true
@@ -281,10 +281,10 @@ namespace galrarix.Query.Sql
                                 case galrarix.Connection.Platform.MySQL:
                                     tmpSyntax = "";
                                     return false;
-                                case galrarix.Connection.Platform.INFORMIX:
+                                case galrarix.Connection.Platform.Other when IsPlatformCode("InformixDB"):
                                     tmpSyntax = "";
                                     return false;
-                                case galrarix.Connection.Platform.NEXTBASE:
+                                case galrarix.Connection.Platform.Other when IsPlatformCode("NEXTBASE"):
                                     tmpSyntax = "";
                                     return false;
                                 default:
@@ -320,7 +320,7 @@ namespace galrarix.Query.Sql
                                 case galrarix.Connection.Platform.MySQL:
                                     tmpSyntax = "";
                                     return false;
-                                case galrarix.Connection.Platform.INFORMIX:
+                                case galrarix.Connection.Platform.Other when IsPlatformCode("InformixDB"):
                                     tmpSyntax = "";
                                     return false;
                                 default:
@@ -529,7 +529,7 @@ namespace galrarix.Query.Sql
                                 case galrarix.Connection.Platform.MySQL:
                                     tmpSyntax = "QUARTER({Sql.Column})";  
                                     break;
-                                case galrarix.Connection.Platform.INFORMIX:
+                                case galrarix.Connection.Platform.Other when IsPlatformCode("InformixDB"):
                                     tmpSyntax = "QUARTER({Sql.Column})";  
                                     break;
                                 case galrarix.Connection.Platform.MsAccess:
@@ -598,7 +598,7 @@ namespace galrarix.Query.Sql
                                 case galrarix.Connection.Platform.Firebird:
                                     tmpSyntax = "EXTRACT(DAY FROM {Sql.Column})";
                                     break;
-                                case galrarix.Connection.Platform.INFORMIX:
+                                case galrarix.Connection.Platform.Other when IsPlatformCode("InformixDB"):
                                     tmpSyntax = "DAY({Sql.Column})";
                                     break;
                                 case galrarix.Connection.Platform.Oracle:
@@ -636,7 +636,7 @@ namespace galrarix.Query.Sql
                                 case galrarix.Connection.Platform.MySQL:
                                     tmpSyntax = "WEEKOFYEAR({Sql.Column})";
                                     break;
-                                case galrarix.Connection.Platform.INFORMIX:
+                                case galrarix.Connection.Platform.Other when IsPlatformCode("InformixDB"):
                                     tmpSyntax = "WEEK({Sql.Column})";
                                     break;
                                 case galrarix.Connection.Platform.MsAccess:
@@ -682,7 +682,7 @@ namespace galrarix.Query.Sql
                                 case galrarix.Connection.Platform.MySQL:
                                     tmpSyntax = "WEEK({Sql.Column},1)";
                                     break;
-                                case galrarix.Connection.Platform.INFORMIX:
+                                case galrarix.Connection.Platform.Other when IsPlatformCode("InformixDB"):
                                     tmpSyntax = "WEEK_ISO({Sql.Column})";
                                     break;
                                 case galrarix.Connection.Platform.MsAccess:
@@ -726,7 +726,7 @@ namespace galrarix.Query.Sql
                                 case galrarix.Connection.Platform.MySQL:
                                     tmpSyntax = "WEEK({Sql.Column},0)";
                                     break;
-                                case galrarix.Connection.Platform.INFORMIX:
+                                case galrarix.Connection.Platform.Other when IsPlatformCode("InformixDB"):
                                     tmpSyntax = "WEEK_ISO({Sql.Column})";
                                     break;
                                 case galrarix.Connection.Platform.MsAccess:
@@ -772,7 +772,7 @@ namespace galrarix.Query.Sql
                                 case galrarix.Connection.Platform.MySQL:
                                     tmpSyntax = "DAYOFYEAR({Sql.Column})";
                                     break;
-                                case galrarix.Connection.Platform.INFORMIX:
+                                case galrarix.Connection.Platform.Other when IsPlatformCode("InformixDB"):
                                     tmpSyntax = "DAYOFYEAR({Sql.Column}) ";
                                     break;
                                 case galrarix.Connection.Platform.MsAccess:
@@ -816,7 +816,7 @@ namespace galrarix.Query.Sql
                                 case galrarix.Connection.Platform.MySQL:
                                     tmpSyntax = "WEEKDAY({Sql.Column}) ";
                                     break;
-                                case galrarix.Connection.Platform.INFORMIX:
+                                case galrarix.Connection.Platform.Other when IsPlatformCode("InformixDB"):
                                     tmpSyntax = "DAYOFWEEK({Sql.Column}) ";
                                     break;
                                 case galrarix.Connection.Platform.MsAccess:
@@ -856,7 +856,7 @@ namespace galrarix.Query.Sql
                                     // this mask to parse it.
                                     tmpSyntax = "TO_DATE({Sql.Column},'yyyy-mm-dd')";
                                     break;
-                                case galrarix.Connection.Platform.INFORMIX:
+                                case galrarix.Connection.Platform.Other when IsPlatformCode("InformixDB"):
                                     tmpSyntax = "DATE({Sql.Column}) ";
                                     break;
                                 case galrarix.Connection.Platform.MySQL:
@@ -885,7 +885,7 @@ namespace galrarix.Query.Sql
                                 case galrarix.Connection.Platform.Firebird:
                                     tmpSyntax = "TO_DATE({Sql.Column},'yyyy-mm-dd hh24:mi:ss')";
                                     break;
-                                case galrarix.Connection.Platform.INFORMIX:
+                                case galrarix.Connection.Platform.Other when IsPlatformCode("InformixDB"):
                                     // Informix rebuilds the value from its date and time parts.
                                     tmpSyntax = "TIMESTAMP(DATE({Sql.Column}),TIME({Sql.Column}))";
                                     break;
@@ -911,7 +911,7 @@ namespace galrarix.Query.Sql
                                 case galrarix.Connection.Platform.Firebird:
                                     tmpSyntax = "TO_CHAR({Sql.Column},'hh24:mi:ss')";
                                     break;
-                                case galrarix.Connection.Platform.INFORMIX:
+                                case galrarix.Connection.Platform.Other when IsPlatformCode("InformixDB"):
                                     tmpSyntax = "TIME({Sql.Column})";
                                     break;
                                 case galrarix.Connection.Platform.MySQL:
@@ -947,7 +947,7 @@ namespace galrarix.Query.Sql
                                 case galrarix.Connection.Platform.Firebird:
                                     tmpSyntax = "SUBSTR(CAST({Sql.Column} AS VARCHAR(200)),1,200) ";// truncate after 200 chars
                                     break;
-                                case galrarix.Connection.Platform.INFORMIX:
+                                case galrarix.Connection.Platform.Other when IsPlatformCode("InformixDB"):
                                     tmpSyntax = "SUBSTR(CAST({Sql.Column} AS VARCHAR(200)),1,200) ";// truncate after 200 chars
                                     break;
                                 case galrarix.Connection.Platform.MsSQL:
@@ -991,7 +991,7 @@ namespace galrarix.Query.Sql
                                 case galrarix.Connection.Platform.Firebird:
                                     tmpSyntax = "TO_CHAR({Sql.Column}) ";
                                     break;
-                                case galrarix.Connection.Platform.INFORMIX:
+                                case galrarix.Connection.Platform.Other when IsPlatformCode("InformixDB"):
                                     tmpSyntax = "TO_CHAR({Sql.Column}) ";
                                     break;
                                 case galrarix.Connection.Platform.MsAccess:
@@ -1038,7 +1038,7 @@ namespace galrarix.Query.Sql
                                 case galrarix.Connection.Platform.Firebird:
                                     tmpSyntax = "TRUNC({Sql.Column})";
                                     break;
-                                case galrarix.Connection.Platform.INFORMIX:
+                                case galrarix.Connection.Platform.Other when IsPlatformCode("InformixDB"):
                                     tmpSyntax = "DATE({Sql.Column})";
                                     break;
                                 case galrarix.Connection.Platform.MySQL:
@@ -1111,7 +1111,7 @@ namespace galrarix.Query.Sql
                                 case galrarix.Connection.Platform.MySQL:
                                     tmpSyntax = "CAST(RIGHT({Sql.Column},8) as CHAR)";
                                     break;
-                                case galrarix.Connection.Platform.INFORMIX:
+                                case galrarix.Connection.Platform.Other when IsPlatformCode("InformixDB"):
                                     tmpSyntax = "TIME({Sql.Column})";
                                     break;
                                 case galrarix.Connection.Platform.MsSQL:
@@ -1161,7 +1161,7 @@ namespace galrarix.Query.Sql
                                 case galrarix.Connection.Platform.MsAccess:
                                     tmpSyntax = "HOUR({Sql.Column})";
                                     break;
-                                case galrarix.Connection.Platform.INFORMIX:
+                                case galrarix.Connection.Platform.Other when IsPlatformCode("InformixDB"):
                                     tmpSyntax = "HOUR({Sql.Column})";
                                     break;
                                 case galrarix.Connection.Platform.MsSQL:
@@ -1200,7 +1200,7 @@ namespace galrarix.Query.Sql
                                 case galrarix.Connection.Platform.Firebird:
                                     tmpSyntax = " || ";
                                     break;
-                                case galrarix.Connection.Platform.INFORMIX:
+                                case galrarix.Connection.Platform.Other when IsPlatformCode("InformixDB"):
                                     tmpSyntax = " || ";
                                     break;
                                 case galrarix.Connection.Platform.MsAccess:

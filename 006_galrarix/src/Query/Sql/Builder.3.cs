@@ -22,7 +22,7 @@ namespace galrarix.Query.Sql
         // The row limit is added after the final section only for XDM, or where the connection
         // defines a top-after-group-by syntax. Otherwise it is expected within the select text.
         if (!_suppressTop && _queryItem.filter.top > 0) {
-          if (_platform == galrarix.Connection.Platform.XDM ) {
+          if (_platform == galrarix.Connection.Platform.Other && IsPlatformCode("XDM")) {
             string topStr = "";
             BuildSyntax (Syntax.TopAfterGroupBy, ref topStr, _queryItem.filter.top);
             if (topStr.Length > 0) {
@@ -111,7 +111,7 @@ namespace galrarix.Query.Sql
 
         // MDX filter hints are rewritten only for SQL Server and Sybase commands that contain the
         // text "MDX".
-        if (_platform == galrarix.Connection.Platform.MsSQL || _platform == galrarix.Connection.Platform.Sybase) {
+        if (_platform == galrarix.Connection.Platform.MsSQL || _platform == galrarix.Connection.Platform.Other && IsPlatformCode("Sybase")) {
           if (_sql.command.Contains("MDX")) {
             _sql.command = BuildMdxFilterHints(_sql.command);
           }

@@ -323,7 +323,7 @@ namespace galrarix.Query.Sql
                 // On these platforms, when a TOP limit applies and the connection's top syntax is
                 // not "!", every column gets an FF<n> alias ("kinny mode"). This gives each one a
                 // stable, unique name.
-                if (_platform == Connection.Platform.Oracle || _platform == Connection.Platform.Kognitio || _platform == Connection.Platform.Domo)
+                if (_platform == Connection.Platform.Oracle || _platform == Connection.Platform.Other && (IsPlatformCode("Kognitio") || IsPlatformCode("Domo")))
                 {
                     forceColumnAlias = true;
                 }
@@ -631,7 +631,7 @@ namespace galrarix.Query.Sql
                                         {
                                             columnAliasBuffer = "IFNull(" + columnAliasBuffer + ",J00X.SC1 )";
                                         }
-                                        else if (_platform == Connection.Platform.Oracle || _platform == Connection.Platform.Kognitio)
+                                        else if (_platform == Connection.Platform.Oracle || _platform == Connection.Platform.Other && IsPlatformCode("Kognitio"))
                                         {
                                             columnAliasBuffer = "NVL(" + columnAliasBuffer + ",J00X.SC1 )";
                                         }

@@ -147,7 +147,7 @@ namespace galrarix.Query.Sql
                         BuildSyntax(Syntax.DatePart, ref fieldSQL, 
                             filterDetails.field.sql.dataType,
                             filterDetails.field.sql.orginal.dataType);
-                        if (_platform == Platform.generic && IsPlatformCode("Teradata"))
+                        if (_platform == Platform.Other && IsPlatformCode("Teradata"))
                         {
                             // convert TRUNC to CAST
                             if (fieldSQL.Contains("TRUNC(") && filterDetails.field.sql.orginal.dataType.StartsWith("period(", StringComparison.OrdinalIgnoreCase))
@@ -392,9 +392,9 @@ namespace galrarix.Query.Sql
 
                             else if (BuildSqlFieldWhereGroomValue(0, filterItem).Equals("1"))
                             {
-                                if (_platform == Platform.generic && IsPlatformCode("CDataOData") || IsPlatformCode("ApacheDrill"))
+                                if (_platform == Platform.Other && IsPlatformCode("CDataOData") || IsPlatformCode("ApacheDrill"))
                                     fieldSQL = fieldSQL + "=false" + System.Environment.NewLine;
-                                else if (_platform == Platform.generic && IsPlatformCode("PostgreSQL"))
+                                else if (_platform == Platform.Other && IsPlatformCode("PostgreSQL"))
                                 {
                                     if (filterDetails.field.sql.orginal.dataType.Length == 0 || filterDetails.field.sql.orginal.dataType.ToLower().Contains("boolean"))
                                         fieldSQL = fieldSQL + "=False\r\n";
@@ -408,9 +408,9 @@ namespace galrarix.Query.Sql
                             }
                             else // trying to draw a dimension - if the value being returned is a char type '0' assume it is a characeter i.e. true/false, yes/no or Y/N
                             {
-                                if (_platform == Platform.generic && IsPlatformCode("CDataOData") || IsPlatformCode("ApacheDrill"))
+                                if (_platform == Platform.Other && IsPlatformCode("CDataOData") || IsPlatformCode("ApacheDrill"))
                                     fieldSQL = fieldSQL + "=true" + System.Environment.NewLine;
-                                else if (_platform == Platform.generic && IsPlatformCode("PostgreSQL"))
+                                else if (_platform == Platform.Other && IsPlatformCode("PostgreSQL"))
                                 {
                                     if (filterDetails.field.sql.orginal.dataType.Length == 0 || filterDetails.field.sql.orginal.dataType.ToLower().Contains("boolean"))
                                         fieldSQL = fieldSQL + "=True" + System.Environment.NewLine;
@@ -432,9 +432,9 @@ namespace galrarix.Query.Sql
 
                             else if (BuildSqlFieldWhereGroomValue(0, filterItem).Equals("1"))
                             {
-                                if (_platform == Platform.generic && (IsPlatformCode("CDataOData") || IsPlatformCode("ApacheDrill")))
+                                if (_platform == Platform.Other && (IsPlatformCode("CDataOData") || IsPlatformCode("ApacheDrill")))
                                     fieldSQL = fieldSQL + "=true" + System.Environment.NewLine;
-                                else if (_platform == Platform.generic && IsPlatformCode("PostgreSQL"))
+                                else if (_platform == Platform.Other && IsPlatformCode("PostgreSQL"))
                                 {
                                     if (filterDetails.field.sql.orginal.dataType.Length == 0 || filterDetails.field.sql.orginal.dataType.ToLower().Contains("boolean"))
                                         fieldSQL = fieldSQL + "=True" + System.Environment.NewLine;
@@ -448,9 +448,9 @@ namespace galrarix.Query.Sql
                             }
                             else // trying to draw a dimension - if the value being returned is a char type '0' assume it is a characeter i.e. true/false, yes/no or Y/N
                             {
-                                if (_platform == Platform.generic && (IsPlatformCode("CDataOData") || IsPlatformCode("ApacheDrill")))
+                                if (_platform == Platform.Other && (IsPlatformCode("CDataOData") || IsPlatformCode("ApacheDrill")))
                                     fieldSQL = fieldSQL + "=false" + System.Environment.NewLine;
-                                else if (_platform == Platform.generic && IsPlatformCode("PostgreSQL"))
+                                else if (_platform == Platform.Other && IsPlatformCode("PostgreSQL"))
                                 {
                                     if (filterDetails.field.sql.orginal.dataType.Length == 0 || filterDetails.field.sql.orginal.dataType.ToLower().Contains("boolean"))
                                         fieldSQL = fieldSQL + "=False" + System.Environment.NewLine;
@@ -490,7 +490,7 @@ namespace galrarix.Query.Sql
                             else
                             {
                                 string crlf = "''";
-                                if (_platform == Platform.zenith || _platform == Platform.outset) crlf = "' '";
+                                if (_platform == Platform.Other && (IsPlatformCode("zenith") || IsPlatformCode("outset"))) crlf = "' '";
                                 fieldSQL = "( " + fieldSQL + " IS NULL OR " + fieldSQL + "=" + crlf + " )";
                             }
 
@@ -514,7 +514,7 @@ namespace galrarix.Query.Sql
                         else
                         {
                             string crlf = "''";
-                            if (_platform == Platform.zenith || _platform == Platform.outset) crlf = "' '";
+                            if (_platform == Platform.Other && (IsPlatformCode("zenith") || IsPlatformCode("outset"))) crlf = "' '";
                             fieldSQL = "NOT ( " + fieldSQL + " IS NULL OR " + fieldSQL + "=" + crlf + " )";
                         }
                         return true;
@@ -930,7 +930,7 @@ namespace galrarix.Query.Sql
                                             if (numblocks > 0)
                                                 sbFmt.Append(" OR ");
                                             // SAP hana escape sequence is a _ not blackslash
-                                            if (_platform == Platform.generic && IsPlatformCode("HANA"))
+                                            if (_platform == Platform.Other && IsPlatformCode("HANA"))
                                                 thisVal = thisVal.Replace("\\", "_");
                                             
                                             sbFmt.Append(fieldSQL + " LIKE " + thisVal);
@@ -1015,7 +1015,7 @@ namespace galrarix.Query.Sql
                                 }
                             }
 
-                            if (_platform == Platform.generic && IsPlatformCode("HANA"))
+                            if (_platform == Platform.Other && IsPlatformCode("HANA"))
                             {
                                 // SAP hana escape sequence is a _ not blackslash
                                 if (sFl.EndsWith("\\%'") && (sFl.StartsWith("'\\") || sFl.StartsWith(_sqlUnicodeN + "'\\"))) 

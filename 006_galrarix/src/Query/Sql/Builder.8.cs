@@ -1151,7 +1151,7 @@ namespace galrarix.Query.Sql
 
                     BuildSyntax(Builder.Syntax.ConvertToDate, ref value, datatypeBackup);
 
-                    if (this._platform == galrarix.Connection.Platform.Sql2008_UsingCLR)
+                    if (this._platform == galrarix.Connection.Platform.Other)
                     {
                         if (this.IsPlatformCode("Teradata"))
                         {
@@ -1702,15 +1702,15 @@ namespace galrarix.Query.Sql
                             value = value.Replace("-", "");
                             break;
                         default:
-                            if (this._platform == galrarix.Connection.Platform.Sql2008_UsingCLR && this.IsPlatformCode("TeraData") && iDetails1.field.sql.orginal.dataType.StartsWith("period(", StringComparison.OrdinalIgnoreCase) == false)
+                            if (this._platform == galrarix.Connection.Platform.Other && this.IsPlatformCode("TeraData") && iDetails1.field.sql.orginal.dataType.StartsWith("period(", StringComparison.OrdinalIgnoreCase) == false)
                             {
                                 //fractional seconds kept
                             }
-                            else if (this._platform == galrarix.Connection.Platform.Sql2008_UsingCLR && this.IsPlatformCode("PostgreSQL"))
+                            else if (this._platform == galrarix.Connection.Platform.Other && this.IsPlatformCode("PostgreSQL"))
                             {
                                 //fractional seconds kept
                             }
-                            else if (this._platform == galrarix.Connection.Platform.Sql2008_UsingCLR && this.IsPlatformCode("MongoDB DSN"))
+                            else if (this._platform == galrarix.Connection.Platform.Other && this.IsPlatformCode("MongoDB DSN"))
                             {
                                 // Most platforms lose the synthetic fractions. For example,
                                 // '2024-03-05 23:59:59.998' becomes '2024-03-05 23:59:59'.
@@ -1738,7 +1738,7 @@ namespace galrarix.Query.Sql
                     // rewrites, which work on its output.
                     BuildSyntax(Builder.Syntax.ConvertToDateTime, ref value, iDetails1.field.sql.dataType);
 
-                    if (this._platform == galrarix.Connection.Platform.Sql2008_UsingCLR)
+                    if (this._platform == galrarix.Connection.Platform.Other)
                     {
                         if (this.IsPlatformCode("Teradata"))
                         {
@@ -1805,7 +1805,7 @@ namespace galrarix.Query.Sql
                     // A Teradata period time column gets a UTC time period with microsecond
                     // precision. A to-value runs to the end of the day. A from-value covers its
                     // own second.
-                    if (this._platform == galrarix.Connection.Platform.Sql2008_UsingCLR && this.IsPlatformCode("Teradata") && iDetails1.field.sql.orginal.dataType.StartsWith("period(", StringComparison.OrdinalIgnoreCase))
+                    if (this._platform == galrarix.Connection.Platform.Other && this.IsPlatformCode("Teradata") && iDetails1.field.sql.orginal.dataType.StartsWith("period(", StringComparison.OrdinalIgnoreCase))
                     {
                         if (value.StartsWith("'") && value.EndsWith("'"))
                         {
@@ -1867,7 +1867,7 @@ namespace galrarix.Query.Sql
 
                         // Teradata takes hex as 'hex'XB, and other platforms take 0x followed by
                         // the hex.
-                        if (this._platform == galrarix.Connection.Platform.Sql2008_UsingCLR && this.IsPlatformCode("Teradata"))
+                        if (this._platform == galrarix.Connection.Platform.Other && this.IsPlatformCode("Teradata"))
                         {
                             return "'" + bin + "'XB";
                         }
@@ -1911,7 +1911,7 @@ namespace galrarix.Query.Sql
                         bin2 = galrarix.Library.Data.ArrayToHex(BitConverter.GetBytes((short)Convert.ToByte(value)));
                     }
 
-                    if (this._platform == galrarix.Connection.Platform.Sql2008_UsingCLR && this.IsPlatformCode("Teradata"))
+                    if (this._platform == galrarix.Connection.Platform.Other && this.IsPlatformCode("Teradata"))
                     {
                         return "'" + bin2 + "'XB";
                     }

@@ -166,7 +166,7 @@ namespace galrarix.Query.Sql
                             // with true as the catch-all condition.
                             _confirmSQL = "switch( " + fieldSQL + " = 0,  'No' , " + fieldSQL + " = 1, 'Yes' ,true,null )";
                         }
-                        else if (_platform==galrarix.Connection.Platform.Custom)
+                        else if (_platform==galrarix.Connection.Platform.Other)
                         {
                             if (IsPlatformCode("PostgreSQL"))
                             {
@@ -201,7 +201,7 @@ namespace galrarix.Query.Sql
                                 // Server and Azure SQL.
                                 _confirmSQL = "case " + fieldSQL + " when 0 then N'" + galrarix.Library.Data.QuoteProtect(_queryMainDetails.LanguageTextGet("ConfirmNo").Trim()) + "' when 1 then N'" + galrarix.Library.Data.QuoteProtect(_queryMainDetails.LanguageTextGet("ConfirmYes").Trim()) + "' else null end"; //4678
                             }
-                            else if (_platform==galrarix.Connection.Platform.Custom && IsPlatformCode("PostgreSQL"))
+                            else if (_platform==galrarix.Connection.Platform.Other && IsPlatformCode("PostgreSQL"))
                             {
                                 if (itemDetails.field.sql.orginal.dataType.Length == 0 || itemDetails.field.sql.orginal.dataType.ToLower().Contains("boolean"))
                                 {
@@ -222,7 +222,7 @@ namespace galrarix.Query.Sql
                                 // so the SGCloud structure is kept.
                                 _confirmSQL = _confirmSQL.Replace("'No'", "'" + galrarix.Library.Data.QuoteProtect(_queryMainDetails.LanguageTextGet("ConfirmNo").Trim()) + "'").Replace("'Yes'", "'" + galrarix.Library.Data.QuoteProtect(_queryMainDetails.LanguageTextGet("ConfirmYes").Trim()) + "'");
                             }
-                            else if (_platform==galrarix.Connection.Platform.Custom && (IsPlatformCode("CDataOData") || IsPlatformCode("ApacheDrill")))
+                            else if (_platform==galrarix.Connection.Platform.Other && (IsPlatformCode("CDataOData") || IsPlatformCode("ApacheDrill")))
                             {//4910
                                 _confirmSQL = "case " + fieldSQL + " when false then '" + galrarix.Library.Data.QuoteProtect(_queryMainDetails.LanguageTextGet("ConfirmNo").Trim()) + "' when true then '" + galrarix.Library.Data.QuoteProtect(_queryMainDetails.LanguageTextGet("ConfirmYes").Trim()) + "' else null end";
                             }

@@ -136,7 +136,7 @@ namespace galrarix.Query.Sql {
                 bool specialSort = false;
                 // A SqlServerCe provider reached through the FoxPro platform sorts by field
                 // expressions instead of ordinals.
-                if (_platform == galrarix.Connection.Platform.FoxPro) {
+                if (_platform == galrarix.Connection.Platform.Other && IsPlatformCode("FoxPro")) {
                     if (_queryMainDetails.connDetails != null && _queryMainDetails.connDetails.providerName.Contains("SqlServerCe")) {
                         specialSort = true;
                     }

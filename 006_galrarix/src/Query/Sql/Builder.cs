@@ -183,7 +183,7 @@ namespace galrarix.Query.Sql
                             case galrarix.Connection.Platform.Oracle:
                                 _sql.command = "select * from (\r\n" + sql.command + " )\r\n" + "where ROWNUM <=" + _queryItem.filter.top.ToString() + "\r\n";
                                 break;
-                            case galrarix.Connection.Platform.postgreSQL:
+                            case galrarix.Connection.Platform.Other when IsPlatformCode("PostgreSQL"):
                                 // A postgreSQL connection whose provider name contains the iSeries
                                 // provider string is left unwrapped; a missing connection still
                                 // gets FETCH FIRST.

@@ -13,6 +13,8 @@ namespace galrarix.Query.Sql
 {
 	public partial class Builder
 	{
+		// Line break between the parts of the FROM clause and of its status messages.
+		const string _Lf = "\r\n";
 
         public bool BuildSqlSectionFrom()
 		{
@@ -67,7 +69,7 @@ namespace galrarix.Query.Sql
 								case Connection.Platform.Oracle:
 									tempInput = " from dual" + _Lf;
 									break;
-								case Connection.Platform.Enigma2:
+								case Connection.Platform.Other when IsPlatformCode("HANA"):
 									if (IsPlatformCode("HANA"))
 									{
 										tempInput = " from dummy" + _Lf;
@@ -674,7 +676,7 @@ namespace galrarix.Query.Sql
 				{
 					bitJoinBrackets = true;
 				}
-				else if(_platform == Connection.Platform.Enigma2)
+				else if(_platform == Connection.Platform.Other && IsPlatformCode("Enigma2"))
                 {
 					if(_queryMainDetails != null && _queryMainDetails.connDetails != null && _queryMainDetails.connDetails.connectionString.Contains("ACE.OLEDB"))
                     {

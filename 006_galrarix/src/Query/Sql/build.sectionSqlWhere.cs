@@ -845,7 +845,7 @@ namespace galrarix.Query.Sql
                           && target.Contains("."))
                         )
                         {
-                            if (_platform == Connection.Platform.MongoDBDSN)
+                            if (_platform == Connection.Platform.Other && IsPlatformCode("MongoDB DSN"))
                             {
                                 if (filterItem._dataType == Schema.Field.CalDataType.Date ||
                                     filterItem._dataType == Schema.Field.CalDataType.Time ||
