@@ -155,18 +155,18 @@ private void _ReadRowsOptions(Query.Command.Item queryItem, MainDetails queryMai
                 queryMainDetails.rowTotals.rowItem.Add(galrarix.Library.Types.GetNullDefaultValue(field.dataType));
                 // Decimal-based columns start at 0 so that sums begin from a number instead of the
                 // type's null default.
-                if (field.dataTypeBase == Field.CalDataTypeBase.Decimal)
+                if (field.dataTypeBase == Field.CalDataTypeBase.Number)
                 {
                     queryMainDetails.rowTotals.rowItem.cell[outputListIndex].value = 0m;
                 }
                 // Min and Max start from the extreme value of their type, so the first real value
                 // always replaces them. Decimal uses decimal.MaxValue and MinValue. Dates use
                 // 2100-01-01 and 1901-01-01, so only dates inside that range can win.
-                if (field.showTotal == Field.OutputShowTotal.Min && field.dataTypeBase == Field.CalDataTypeBase.Decimal)
+                if (field.showTotal == Field.OutputShowTotal.Min && field.dataTypeBase == Field.CalDataTypeBase.Number)
                 {
                     queryMainDetails.rowTotals.rowItem.cell[outputListIndex].value = decimal.MaxValue;
                 }
-                else if (field.showTotal == Field.OutputShowTotal.Min && field.dataTypeBase == Field.CalDataTypeBase.DateTime)
+                else if (field.showTotal == Field.OutputShowTotal.Min && field.dataTypeBase == Field.CalDataTypeBase.Date)
                 {
                     queryMainDetails.rowTotals.rowItem.cell[outputListIndex].value = new DateTime(2100,1,1);
                 }
@@ -174,11 +174,11 @@ private void _ReadRowsOptions(Query.Command.Item queryItem, MainDetails queryMai
                 {
                     queryMainDetails.rowTotals.rowItem.cell[outputListIndex].value = Char.ConvertFromUtf32(340813);
                 }
-                else if (field.showTotal == Field.OutputShowTotal.Max && field.dataTypeBase == Field.CalDataTypeBase.Decimal)
+                else if (field.showTotal == Field.OutputShowTotal.Max && field.dataTypeBase == Field.CalDataTypeBase.Number)
                 {
                     queryMainDetails.rowTotals.rowItem.cell[outputListIndex].value = decimal.MinValue;
                 }
-                else if (field.showTotal == Field.OutputShowTotal.Max && field.dataTypeBase == Field.CalDataTypeBase.DateTime)
+                else if (field.showTotal == Field.OutputShowTotal.Max && field.dataTypeBase == Field.CalDataTypeBase.Date)
                 {
                     queryMainDetails.rowTotals.rowItem.cell[outputListIndex].value = new DateTime(1901, 1, 1);
                 }
@@ -449,7 +449,7 @@ private void _ReadRowsOptions(Query.Command.Item queryItem, MainDetails queryMai
                     // Only visible decimal-based columns are checked. Integer columns count only
                     // when they show a total other than Hide or Default, so plain ID-like integers
                     // do not keep a row alive.
-                    if (queryMainDetails.dataResults.column.items[newColumnsIndex].dataTypeBase == Field.CalDataTypeBase.Decimal)
+                    if (queryMainDetails.dataResults.column.items[newColumnsIndex].dataTypeBase == Field.CalDataTypeBase.Number)
                     {
                         if (!queryMainDetails.dataResults.column.items[newColumnsIndex].hidden)
                         {
@@ -561,7 +561,7 @@ private void _ReadRowsOptions(Query.Command.Item queryItem, MainDetails queryMai
 
                                 // Total, Average, Minimum, Maximum
                                 newRowToal.rowItem.Add(galrarix.Library.Types.GetNullDefaultValue(field.dataType));
-                                if (field.dataTypeBase == Field.CalDataTypeBase.Decimal)
+                                if (field.dataTypeBase == Field.CalDataTypeBase.Number)
                                 {
                                     // Integer decimal-based columns start at int 0 and others at
                                     // 0m. Only the 0m cells are reset between groups.

@@ -207,8 +207,8 @@ public partial class Process
                 // Force JSON to text
                 if (columnItem.uniqueCode.Contains("_JsonRaw"))
                 {
-                    columnItem.dataType = Field.CalDataType.Text;
-                    columnItem.dataTypeBase = Field.CalDataTypeBase.Text;
+                    columnItem.dataType = Field.CalDataType.String;
+                    columnItem.dataTypeBase = Field.CalDataTypeBase.String;
                 }
 
                 ItemDetails itemDetails;
@@ -228,7 +228,7 @@ public partial class Process
                 if (outputItem.attributes.format.Length > 0)
                 {
                     var format = outputItem.attributes.GetFormat();
-                    if (columnItem.dataType == Field.CalDataType.YesNo)
+                    if (columnItem.dataType == Field.CalDataType.Boolean)
                     {
                         format.fDate = null;
                         format.fNumber = null;
@@ -237,8 +237,8 @@ public partial class Process
                     {
                         switch (columnItem.dataTypeBase)
                         {
-                            case Field.CalDataTypeBase.Text:
-                                if (columnItem.dataType != Field.CalDataType.Guid)
+                            case Field.CalDataTypeBase.String:
+                                if (columnItem.dataType != Field.CalDataType.GUID)
                                 {
                                     format.fDate = null;
                                     format.fNumber = null;
@@ -249,7 +249,7 @@ public partial class Process
                                 format.fDate = null;
                                 format.fPeriod = null;
                                 break;
-                            case Field.CalDataTypeBase.DateTime:
+                            case Field.CalDataTypeBase.Date:
                                 format.fNumber = null;
                                 format.fPeriod = null;
                                 break;
@@ -286,7 +286,7 @@ public partial class Process
                                     columnItem.showTotal = Field.OutputShowTotal.Exclude;
                                 }
 
-                                if (columnItem.dataType == Field.CalDataType.Float)
+                                if (columnItem.dataType == Field.CalDataType.Decimal)
                                 {
                                     columnItem.showTotal = Field.OutputShowTotal.Average;
                                 }

@@ -527,7 +527,7 @@ namespace galrarix.Query
                                         // is split on '|' or ','. Each part may be a range "a..b"
                                         // with both ends checked. For example, "1..5|9" checks 1,
                                         // 5 and 9.
-                                        if ((filterItem.op == FilterOperator.In) || (filterItem.op == FilterOperator.notList))
+                                        if ((filterItem.op == FilterOperator.In) || (filterItem.op == FilterOperator.NotIn))
                                         {
                                             // multiple values
                                             char splitter = ',';
@@ -586,7 +586,7 @@ namespace galrarix.Query
                                 {
                                     if (!IsDecimal(value, queryMainDetails.userSession.cultureCode))
                                     {
-                                        if ((filterItem.op == FilterOperator.In) || (filterItem.op == FilterOperator.notList))
+                                        if ((filterItem.op == FilterOperator.In) || (filterItem.op == FilterOperator.NotIn))
                                         {
                                             // multiple values
                                             char splitter = ',';
@@ -652,7 +652,7 @@ namespace galrarix.Query
                         {
                             if (!IsInteger(value))
                             {
-                                if ((filterItem.op == FilterOperator.In) || (filterItem.op == FilterOperator.notList))
+                                if ((filterItem.op == FilterOperator.In) || (filterItem.op == FilterOperator.NotIn))
                                 {
                                     // multiple values
                                     char splitter = ',';
@@ -705,7 +705,7 @@ namespace galrarix.Query
                         {
                             if (!IsDecimal(value, queryMainDetails.userSession.cultureCode))
                             {
-                                if ((filterItem.op == FilterOperator.In) || (filterItem.op == FilterOperator.notList))
+                                if ((filterItem.op == FilterOperator.In) || (filterItem.op == FilterOperator.NotIn))
                                 {
                                     // multiple values
                                     char splitter = ',';
@@ -763,7 +763,7 @@ namespace galrarix.Query
                         {
                             if (!IsDecimal(value, queryMainDetails.userSession.cultureCode))
                             {
-                                if ((filterItem.op == FilterOperator.In) || (filterItem.op == FilterOperator.notList))
+                                if ((filterItem.op == FilterOperator.In) || (filterItem.op == FilterOperator.NotIn))
                                 {
                                     // multiple values
                                     char splitter = ',';
@@ -841,7 +841,7 @@ namespace galrarix.Query
                         // At index 0 a value that starts with an operator is not validated as a
                         // date. Empty values, null/blank markers, "!!!" and field comparisons are
                         // also left unvalidated.
-                        if ((value.Trim().Length > 0) && (!value.Equals("<ALL>")) && ((valueIndex != 0) || (GetOperator(value) == FilterOperator.unknown)) && (!value.Equals("<null_or_blank>")) && (!value.Equals("!<null_or_blank>")) && (!value.Equals("!!!")) && (!IsFilterFieldComparison(value)))
+                        if ((value.Trim().Length > 0) && (!value.Equals("<ALL>")) && ((valueIndex != 0) || (GetOperator(value) == FilterOperator.None)) && (!value.Equals("<null_or_blank>")) && (!value.Equals("!<null_or_blank>")) && (!value.Equals("!!!")) && (!IsFilterFieldComparison(value)))
                         {
                             // The date resolver is shared state. Localization and language are set
                             // on every call so relative names resolve in the user's language.
@@ -851,7 +851,7 @@ namespace galrarix.Query
                             // For after/afterOrAt with several '|' dates, the earliest valid date
                             // is used. Invalid parts are ignored, and 3000-01-01 means none was
                             // valid. For example, "2020-05-01|2019-01-01" becomes 2019-01-01.
-                            if ((filterItem.op == FilterOperator.after) || (filterItem.op == FilterOperator.afterOrAt))
+                            if ((filterItem.op == FilterOperator.Greater) || (filterItem.op == FilterOperator.GreaterEqual))
                             {
                                 if (value.Contains("|"))
                                 {
@@ -880,7 +880,7 @@ namespace galrarix.Query
                             }
                             // For before/beforeOrAt the latest valid date is used, with 1000-01-01
                             // meaning none was valid.
-                            if ((filterItem.op == FilterOperator.before) || (filterItem.op == FilterOperator.beforeOrAt))
+                            if ((filterItem.op == FilterOperator.Less) || (filterItem.op == FilterOperator.LessEqual))
                             {
                                 if (value.Contains("|"))
                                 {
@@ -907,14 +907,14 @@ namespace galrarix.Query
                             }
                             // Like patterns with '_' or '%' wildcards are not dates, so they skip
                             // date evaluation.
-                            if ((filterItem.op == FilterOperator.IsLike) || (filterItem.op == FilterOperator.notLike))
+                            if ((filterItem.op == FilterOperator.IsLike) || (filterItem.op == FilterOperator.NotIsLike))
                             {
                                 if (value.Contains("_"))
                                     break;
                                 if (value.Contains("%"))
                                     break;
                             }
-                            else if ((filterItem.op == FilterOperator.Between) || (filterItem.op == FilterOperator.notBetween))
+                            else if ((filterItem.op == FilterOperator.Between) || (filterItem.op == FilterOperator.NotBetween))
                             {
                                 // For between, if every comma part is a DATE expression or a date,
                                 // only the first part is evaluated here. If any part is neither,
@@ -952,7 +952,7 @@ namespace galrarix.Query
                                     // for list filters item 0 carries the operator text.
                                     FilterOperator filterOp = GetOperator(filterItem.items[0].value);
 
-                                    if (filterOp == FilterOperator.In || filterOp == FilterOperator.notList)
+                                    if (filterOp == FilterOperator.In || filterOp == FilterOperator.NotIn)
                                     {
                                         if (value.Contains(",") || value.Contains("|"))
                                             throwIt = false;
@@ -983,12 +983,12 @@ namespace galrarix.Query
                         {
                             value = "<ALL>";
                         }
-                        if ((value.Trim().Length > 0) && (!value.Equals("<ALL>")) && ((valueIndex != 0) || (GetOperator(value) == FilterOperator.unknown)) && (!value.Equals("<null_or_blank>")) && (!value.Equals("!<null_or_blank>")) && (!value.Equals("!!!")) && (!IsFilterFieldComparison(value)))
+                        if ((value.Trim().Length > 0) && (!value.Equals("<ALL>")) && ((valueIndex != 0) || (GetOperator(value) == FilterOperator.None)) && (!value.Equals("<null_or_blank>")) && (!value.Equals("!<null_or_blank>")) && (!value.Equals("!!!")) && (!IsFilterFieldComparison(value)))
                         {
                             _resolverDates._localization = _core.localization;
                             _resolverDates._languageCode = queryMainDetails.LanguageCode();
 
-                            if ((filterItem.op == FilterOperator.after) || (filterItem.op == FilterOperator.afterOrAt))
+                            if ((filterItem.op == FilterOperator.Greater) || (filterItem.op == FilterOperator.GreaterEqual))
                             {
                                 if (value.Contains("|"))
                                 {
@@ -1013,7 +1013,7 @@ namespace galrarix.Query
                                     }
                                 }
                             }
-                            if ((filterItem.op == FilterOperator.before) || (filterItem.op == FilterOperator.beforeOrAt))
+                            if ((filterItem.op == FilterOperator.Less) || (filterItem.op == FilterOperator.LessEqual))
                             {
                                 if (value.Contains("|"))
                                 {
@@ -1038,14 +1038,14 @@ namespace galrarix.Query
                                     }
                                 }
                             }
-                            if ((filterItem.op == FilterOperator.IsLike) || (filterItem.op == FilterOperator.notLike))
+                            if ((filterItem.op == FilterOperator.IsLike) || (filterItem.op == FilterOperator.NotIsLike))
                             {
                                 if (value.Contains("_"))
                                     break;
                                 if (value.Contains("%"))
                                     break;
                             }
-                            else if ((filterItem.op == FilterOperator.Between) || (filterItem.op == FilterOperator.notBetween))
+                            else if ((filterItem.op == FilterOperator.Between) || (filterItem.op == FilterOperator.NotBetween))
                             {
                                 if (value.Contains(","))
                                 {
@@ -1078,7 +1078,7 @@ namespace galrarix.Query
                                 {
                                     FilterOperator filterOp = GetOperator(filterItem.items[0].value);
 
-                                    if (filterOp == FilterOperator.In || filterOp == FilterOperator.notList)
+                                    if (filterOp == FilterOperator.In || filterOp == FilterOperator.NotIn)
                                     {
                                         if (value.Contains(",") || value.Contains("|"))
                                             throwIt = false;
@@ -1158,7 +1158,7 @@ namespace galrarix.Query
                         {
                             value = "<ALL>";
                         }
-                        if ((value.Trim().Length > 0) && (!value.Equals("<ALL>")) && ((valueIndex != 0) || (GetOperator(value) == FilterOperator.unknown)) && (!value.Equals("<null_or_blank>")) && (!value.Equals("!<null_or_blank>")) && (!value.Equals("!!!")) && (!IsFilterFieldComparison(value)))
+                        if ((value.Trim().Length > 0) && (!value.Equals("<ALL>")) && ((valueIndex != 0) || (GetOperator(value) == FilterOperator.None)) && (!value.Equals("<null_or_blank>")) && (!value.Equals("!<null_or_blank>")) && (!value.Equals("!!!")) && (!IsFilterFieldComparison(value)))
                         {
                             _resolverDates._localization = _core.localization;
                             _resolverDates._languageCode = queryMainDetails.LanguageCode();
@@ -1166,18 +1166,18 @@ namespace galrarix.Query
                             // The '|' reduction applies only to dates. Multi-value after/before
                             // time filters skip the like and between handling and go straight to
                             // evaluation.
-                            if ((filterItem.op != FilterOperator.after) && (filterItem.op != FilterOperator.afterOrAt) || (!value.Contains("|")))
+                            if ((filterItem.op != FilterOperator.Greater) && (filterItem.op != FilterOperator.GreaterEqual) || (!value.Contains("|")))
                             {
-                                if ((filterItem.op != FilterOperator.before) && (filterItem.op != FilterOperator.beforeOrAt) || (!value.Contains("|")))
+                                if ((filterItem.op != FilterOperator.Less) && (filterItem.op != FilterOperator.LessEqual) || (!value.Contains("|")))
                                 {
-                                    if ((filterItem.op == FilterOperator.IsLike) || (filterItem.op == FilterOperator.notLike))
+                                    if ((filterItem.op == FilterOperator.IsLike) || (filterItem.op == FilterOperator.NotIsLike))
                                     {
                                         if (value.Contains("_"))
                                             break;
                                         if (value.Contains("%"))
                                             break;
                                     }
-                                    else if ((filterItem.op == FilterOperator.Between) || (filterItem.op == FilterOperator.notBetween))
+                                    else if ((filterItem.op == FilterOperator.Between) || (filterItem.op == FilterOperator.NotBetween))
                                     {
                                         if (value.Contains(","))
                                         {
@@ -1211,7 +1211,7 @@ namespace galrarix.Query
                                 {
                                     FilterOperator filterOp = GetOperator(filterItem.items[0].value);
 
-                                    if (filterOp == FilterOperator.In || filterOp == FilterOperator.notList)
+                                    if (filterOp == FilterOperator.In || filterOp == FilterOperator.NotIn)
                                     {
                                         if (value.Contains(",") || value.Contains("|"))
                                             throwIt = false;
@@ -1244,7 +1244,7 @@ namespace galrarix.Query
                         {
                             value = "<ALL>";
                         }
-                        if ((value.Trim().Length > 0) && (!value.Equals("<ALL>")) && ((valueIndex != 0) || (GetOperator(value) == FilterOperator.unknown)) && (!value.Equals("<null_or_blank>")) && (!value.Equals("!<null_or_blank>")) && (!value.Equals("!!!")) && (!IsFilterFieldComparison(value)))
+                        if ((value.Trim().Length > 0) && (!value.Equals("<ALL>")) && ((valueIndex != 0) || (GetOperator(value) == FilterOperator.None)) && (!value.Equals("<null_or_blank>")) && (!value.Equals("!<null_or_blank>")) && (!value.Equals("!!!")) && (!IsFilterFieldComparison(value)))
                         {
                             // A PERIOD expression is evaluated with the product's period
                             // overrides. The result is converted to the SQL form of the column,
@@ -1274,7 +1274,7 @@ namespace galrarix.Query
                             {
                                 // A list range "a..b" only has its two ends checked. Each end must
                                 // be a valid period.
-                                if (((filterItem.op == FilterOperator.In) || (filterItem.op == FilterOperator.notList)) && value.Contains(".."))
+                                if (((filterItem.op == FilterOperator.In) || (filterItem.op == FilterOperator.NotIn)) && value.Contains(".."))
                                 {
                                     string period = MidZ(value, 0, value.IndexOf(".."));
                                     if (!galrarix.Library.Data.IsPeriod(period))
@@ -1290,7 +1290,7 @@ namespace galrarix.Query
                                     }
                                     break;
                                 }
-                                else if (((filterItem.op == FilterOperator.after) || (filterItem.op == FilterOperator.afterOrAt)) && value.Contains("|"))
+                                else if (((filterItem.op == FilterOperator.Greater) || (filterItem.op == FilterOperator.GreaterEqual)) && value.Contains("|"))
                                 {
                                     string[] values = value.Split('|');
                                     // 9999001 marks that no valid period was found. With after
@@ -1312,7 +1312,7 @@ namespace galrarix.Query
                                     // not return. Validation continues with the value unchanged.
                                     errorMessage = ValidateFilterError(queryMainDetails, value, "FilterValueInvalidPeriod", true);
                                 }
-                                else if (((filterItem.op == FilterOperator.before) || (filterItem.op == FilterOperator.beforeOrAt)) && value.Contains("|"))
+                                else if (((filterItem.op == FilterOperator.Less) || (filterItem.op == FilterOperator.LessEqual)) && value.Contains("|"))
                                 {
                                     string[] values = value.Split('|');
                                     // -1 marks that no valid period was found. With before
@@ -1332,12 +1332,12 @@ namespace galrarix.Query
                                     }
                                     errorMessage = ValidateFilterError(queryMainDetails, value, "FilterValueInvalidPeriod", true);
                                 }
-                                else if ((filterItem.op == FilterOperator.IsLike) || (filterItem.op == FilterOperator.notLike))
+                                else if ((filterItem.op == FilterOperator.IsLike) || (filterItem.op == FilterOperator.NotIsLike))
                                 {
                                     // Like patterns on periods are not validated.
                                     break;
                                 }
-                                else if (((filterItem.op == FilterOperator.Between) || (filterItem.op == FilterOperator.notBetween)) && value.Contains(","))
+                                else if (((filterItem.op == FilterOperator.Between) || (filterItem.op == FilterOperator.NotBetween)) && value.Contains(","))
                                 {
                                     string[] values = value.Split(',');
                                     bool invalid = false;
@@ -1397,7 +1397,7 @@ namespace galrarix.Query
                         }
                         // A uid value must be a GUID unless it is empty, a null/blank marker,
                         // "!!!", an operator-prefixed first value, or a field comparison.
-                        if ((value.Trim().Length > 0) && (!value.Equals("<ALL>")) && (!value.Equals("<null_or_blank>")) && (!value.Equals("!<null_or_blank>")) && (!value.Equals("<blank>")) && (!value.Equals("!<blank>")) && (!value.Equals("<null>")) && (!value.Equals("!<null>")) && (!value.Equals("!!!")) && ((valueIndex != 0) || (GetOperator(value) == FilterOperator.unknown)) && ((!IsGuid(value)) && (!IsFilterFieldComparison(value))))
+                        if ((value.Trim().Length > 0) && (!value.Equals("<ALL>")) && (!value.Equals("<null_or_blank>")) && (!value.Equals("!<null_or_blank>")) && (!value.Equals("<blank>")) && (!value.Equals("!<blank>")) && (!value.Equals("<null>")) && (!value.Equals("!<null>")) && (!value.Equals("!!!")) && ((valueIndex != 0) || (GetOperator(value) == FilterOperator.None)) && ((!IsGuid(value)) && (!IsFilterFieldComparison(value))))
                         {
                             errorMessage = ValidateFilterError(queryMainDetails, value, "FilterValueInvalidGUID", true);
                             return false;

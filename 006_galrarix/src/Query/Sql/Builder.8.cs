@@ -235,7 +235,7 @@ namespace galrarix.Query.Sql
 
                 // Numeric columns get an unquoted period literal and text columns get a quoted
                 // one. Both use the column length and comment.
-                if (iDetails1.field.sql.dataType == Field.SqlDataType.Int || iDetails1.field.sql.dataType == Field.SqlDataType.Float || iDetails1.field.sql.dataType == Field.SqlDataType.Money)
+                if (iDetails1.field.sql.dataType == Field.SqlDataType.Integer || iDetails1.field.sql.dataType == Field.SqlDataType.Decimal || iDetails1.field.sql.dataType == Field.SqlDataType.Currency)
                 {
                     return galrarix.Library.Data.ValPeriodSQL(false, filterItem.items[valueIndex].unresolvedValue, iDetails1.field.sql.length, iDetails1.field.comment);
                 }
@@ -250,20 +250,20 @@ namespace galrarix.Query.Sql
                 // returns. Any type not listed is treated as VarChar.
                 switch (filterItem._dataType)
                 {
-                    case Field.CalDataType.Int:
-                        datatypeBackup = Field.SqlDataType.Int;
+                    case Field.CalDataType.Integer:
+                        datatypeBackup = Field.SqlDataType.Integer;
                         break;
                     case Field.CalDataType.Dbl:
-                        datatypeBackup = Field.SqlDataType.Float;
+                        datatypeBackup = Field.SqlDataType.Decimal;
                         break;
-                    case Field.CalDataType.Money:
-                        datatypeBackup = Field.SqlDataType.Money;
+                    case Field.CalDataType.Currency:
+                        datatypeBackup = Field.SqlDataType.Currency;
                         break;
-                    case Field.CalDataType.Bool:
+                    case Field.CalDataType.Boolean:
                         datatypeBackup = Field.SqlDataType.Boolean;
                         break;
                     case Field.CalDataType.Decimal:
-                        datatypeBackup = Field.SqlDataType.Float;
+                        datatypeBackup = Field.SqlDataType.Decimal;
                         break;
                     case Field.CalDataType.Date:
                         datatypeBackup = Field.SqlDataType.Date;
@@ -272,7 +272,7 @@ namespace galrarix.Query.Sql
                         datatypeBackup = Field.SqlDataType.DateTime;
                         break;
                     case Field.CalDataType.DateTimeUtc:
-                        datatypeBackup = Field.SqlDataType.DateTime2;
+                        datatypeBackup = Field.SqlDataType.DateTime;
                         break;
                     default:
                         datatypeBackup = Field.SqlDataType.VarChar;
@@ -621,7 +621,7 @@ namespace galrarix.Query.Sql
                         // DateTime2 and DateTimeOffset columns are compared in UTC, so the local
                         // value is converted first. This conversion step appears several more
                         // times below.
-                        if(iDetails1.field.sql.dataType== Field.SqlDataType.DateTime2 || iDetails1.field.sql.dataType == Field.SqlDataType.DateTimeOffset)
+                        if(iDetails1.field.sql.dataType== Field.SqlDataType.DateTime || iDetails1.field.sql.dataType == Field.SqlDataType.DateTimeUTC)
                         {
                             this._resolverDates.result = this._resolverDates.result.ToUniversalTime();
                         }
@@ -699,7 +699,7 @@ namespace galrarix.Query.Sql
                             }
                             this._resolverDates.result = galrarix.Library.Data.ValDateTime(value, true, this._cultureCode);
                         }
-                        if (iDetails1.field.sql.dataType == Field.SqlDataType.DateTime2 || iDetails1.field.sql.dataType == Field.SqlDataType.DateTimeOffset)
+                        if (iDetails1.field.sql.dataType == Field.SqlDataType.DateTime || iDetails1.field.sql.dataType == Field.SqlDataType.DateTimeUTC)
                         {
                             this._resolverDates.result = this._resolverDates.result.ToUniversalTime();
                         }
@@ -739,13 +739,13 @@ namespace galrarix.Query.Sql
                         break;
                     case Field.CalDataTypeBase.String:
                         return galrarix.Library.Data.QuoteProtect(value) + " /*Warning SQL type is None*/";
-                    case Field.CalDataTypeBase.Boolean:
-                        datatypeBackup = Field.SqlDataType.Float;
+                    case Field.CalDataTypeBase.Number:
+                        datatypeBackup = Field.SqlDataType.Decimal;
                         break;
                     case Field.CalDataTypeBase.Date:
                         datatypeBackup = Field.SqlDataType.DateTime;
                         break;
-                    case Field.CalDataTypeBase.Number:
+                    case Field.CalDataTypeBase.Time:
                         datatypeBackup = Field.SqlDataType.Time;
                         break;
                     default:
@@ -856,7 +856,7 @@ namespace galrarix.Query.Sql
                         }
                     }
                     return this._sqlUnicodeN + galrarix.Library.Data.QuoteProtect(value);
-                case Field.SqlDataType.Int:
+                case Field.SqlDataType.Integer:
                     // "!!!" is replaced by a fixed value. It is 255 for byte types, -32768 for
                     // smallint, and -161803398 for other integer types.
                     if (value.Equals("!!!"))
@@ -919,7 +919,7 @@ namespace galrarix.Query.Sql
                                 return "0";
                         }
                     }
-                    if(iDetails1.field.dataType == Field.CalDataType.Bool)
+                    if(iDetails1.field.dataType == Field.CalDataType.Boolean)
                     {
                         // A boolean field stored as an integer maps any value not already starting
                         // with 0, 1, -1 or "<null>" to 1 or 0 through the yes test.
@@ -1000,8 +1000,8 @@ namespace galrarix.Query.Sql
 
                         return Strings.SqlNumberGroom(value);
                     }
-                case Field.SqlDataType.Float:
-                case Field.SqlDataType.Money:
+                case Field.SqlDataType.Decimal:
+                case Field.SqlDataType.Currency:
                     // The stored, resolved form of the value replaces the current value. This
                     // applies only when it is non-empty and holds no "<", ">" or "=".
                     if (filterItem.items[valueIndex].unresolvedValue != null && filterItem.items[valueIndex].unresolvedValue.Length > 0 && filterItem.items[valueIndex].unresolvedValue.Contains("<") == false && filterItem.items[valueIndex].unresolvedValue.Contains(">") == false && filterItem.items[valueIndex].unresolvedValue.Contains("=") == false)
@@ -1110,7 +1110,7 @@ namespace galrarix.Query.Sql
                         {
                             this._resolverDates.result = galrarix.Library.Data.ValDateTime(value, true, this._cultureCode);
                         }
-                        if (iDetails1.field.sql.dataType == Field.SqlDataType.DateTime2 || iDetails1.field.sql.dataType == Field.SqlDataType.DateTimeOffset)
+                        if (iDetails1.field.sql.dataType == Field.SqlDataType.DateTime || iDetails1.field.sql.dataType == Field.SqlDataType.DateTimeUTC)
                         {
                             this._resolverDates.result = this._resolverDates.result.ToUniversalTime();
                         }
@@ -1214,9 +1214,8 @@ namespace galrarix.Query.Sql
 
                     return value;
                 case Field.SqlDataType.DateTime:
-                case Field.SqlDataType.DateTime2:
-                case Field.SqlDataType.SmallDateTime:
-                case Field.SqlDataType.DateTimeOffset:
+                case Field.SqlDataType.DateTimeSmall:
+                case Field.SqlDataType.DateTimeUTC:
 
                     if (value.EndsWith(">"))
                     {
@@ -1276,7 +1275,7 @@ namespace galrarix.Query.Sql
                             {
                                 this._resolverDates.result = galrarix.Library.Data.ValDateTime(value, true, this._cultureCode);
                             }
-                            if (iDetails1.field.sql.dataType == Field.SqlDataType.DateTime2 || iDetails1.field.sql.dataType == Field.SqlDataType.DateTimeOffset)
+                            if (iDetails1.field.sql.dataType == Field.SqlDataType.DateTime || iDetails1.field.sql.dataType == Field.SqlDataType.DateTimeUTC)
                             {
                                 this._resolverDates.result = this._resolverDates.result.ToUniversalTime();
                             }
@@ -1384,7 +1383,7 @@ namespace galrarix.Query.Sql
 
 
                             this._resolverDates.Calculate(value, false, this._cultureCode, false);
-                            if (iDetails1.field.sql.dataType == Field.SqlDataType.DateTime2 || iDetails1.field.sql.dataType == Field.SqlDataType.DateTimeOffset)
+                            if (iDetails1.field.sql.dataType == Field.SqlDataType.DateTime || iDetails1.field.sql.dataType == Field.SqlDataType.DateTimeUTC)
                             {
                                 this._resolverDates.result = this._resolverDates.result.ToUniversalTime();
                             }
@@ -1508,7 +1507,7 @@ namespace galrarix.Query.Sql
                             this._resolverDates.Calculate(value, true, this._cultureCode, (filterItem._dataType == Field.CalDataType.DateTimeUtc));
 
 
-                            if (iDetails1.field.sql.dataType == Field.SqlDataType.DateTime2 || iDetails1.field.sql.dataType == Field.SqlDataType.DateTimeOffset)
+                            if (iDetails1.field.sql.dataType == Field.SqlDataType.DateTime || iDetails1.field.sql.dataType == Field.SqlDataType.DateTimeUTC)
                             {
                                 if (filterItem._dataType != Field.CalDataType.DateTimeUtc)
                                 {
@@ -1516,7 +1515,7 @@ namespace galrarix.Query.Sql
                                 }
 
                             }
-                            else if (iDetails1.field.sql.dataType == Field.SqlDataType.DateTime || iDetails1.field.sql.dataType == Field.SqlDataType.SmallDateTime)
+                            else if (iDetails1.field.sql.dataType == Field.SqlDataType.DateTime || iDetails1.field.sql.dataType == Field.SqlDataType.DateTimeSmall)
                             {
                                 if (filterItem._dataType == Field.CalDataType.DateTimeUtc)
                                 {
@@ -1624,7 +1623,7 @@ namespace galrarix.Query.Sql
                         default:
                             this._resolverDates.Calculate(value, true, this._cultureCode, (filterItem._dataType == Field.CalDataType.DateTimeUtc));
 
-                            if (iDetails1.field.sql.dataType == Field.SqlDataType.DateTime2 || iDetails1.field.sql.dataType == Field.SqlDataType.DateTimeOffset)
+                            if (iDetails1.field.sql.dataType == Field.SqlDataType.DateTime || iDetails1.field.sql.dataType == Field.SqlDataType.DateTimeUTC)
                             {
                                 if (filterItem._dataType != Field.CalDataType.DateTimeUtc)
                                 {
@@ -1681,7 +1680,7 @@ namespace galrarix.Query.Sql
                     value = "'" + filterItem.items[valueIndex].unresolvedValue + "'";
 
 
-                    if (iDetails1.field.sql.dataType == Field.SqlDataType.SmallDateTime || iDetails1.field.sql.dataType == Field.SqlDataType.DateTimeOffset)
+                    if (iDetails1.field.sql.dataType == Field.SqlDataType.DateTimeSmall || iDetails1.field.sql.dataType == Field.SqlDataType.DateTimeUTC)
                     {
                         // SmallDateTime and DateTimeOffset columns get an end of day of
                         // "59:10.000" instead of "59:59.998". For example, '2024-03-05
@@ -1840,7 +1839,7 @@ namespace galrarix.Query.Sql
                     // significant first. The hex is cut to the column length. For example, 258 in
                     // a 2-byte column gives "0102". A "0x" or "x" prefix is taken as hex as it is,
                     // and a non-hex digit throws.
-                    if (iDetails1.field.dataType == Field.CalDataType.Int)
+                    if (iDetails1.field.dataType == Field.CalDataType.Integer)
                     {
                         string bin = null;
                         if (value.StartsWith("0x") || value.StartsWith("x"))
@@ -1922,7 +1921,7 @@ namespace galrarix.Query.Sql
 
 
 
-                case Field.SqlDataType.XML:
+                case Field.SqlDataType.Xml:
                     if (value.EndsWith(">"))
                     {
                         if (value.Equals("<null>"))

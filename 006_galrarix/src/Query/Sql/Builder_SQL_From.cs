@@ -36,7 +36,7 @@ namespace galrarix.Query.Sql
 				_sql.tableList.Add(new TableItem(tableCount++, _queryMainDetails.table));
 				TableItem tableItemSeed = _sql.tableList.items[0];
 
-				Field.CalDataType seriesFieldDataType = Field.CalDataType.Text;
+				Field.CalDataType seriesFieldDataType = Field.CalDataType.String;
 				bool bitSeriesNumericDateTimeHack = false;
 				for (int filterIndex = 0; filterIndex < _queryItem.filter.items.Count; filterIndex++)
 				{
@@ -147,7 +147,7 @@ namespace galrarix.Query.Sql
 											catch	{}
 										}
 									}
-									else if (seriesFieldDataType == Field.CalDataType.DateOnly || seriesFieldDataType == Field.CalDataType.SecretDate)
+									else if (seriesFieldDataType == Field.CalDataType.Date || seriesFieldDataType == Field.CalDataType.SecretDate)
 									{
 										if (dataResults.column.items.Count == 1)
 										{
@@ -249,7 +249,7 @@ namespace galrarix.Query.Sql
 											{
 												sqlRow1 += sqlRowLine.SqlDate();
 											}
-											else if (seriesFieldDataType == Field.CalDataType.DateOnly)
+											else if (seriesFieldDataType == Field.CalDataType.Date)
 											{
 												sqlRow1 += sqlRowLine.SqlDateTime();
 											}
@@ -376,7 +376,7 @@ namespace galrarix.Query.Sql
 
 										if (outputFieldCodePath2.Length > 0 && outputItem.codePath.Equals(outputFieldCodePath2) && _seriesOutput2Index == -1)
 										{
-											if (Library.Output.GetDataTypeBase(outputItem) == Field.CalDataTypeBase.Numeric) //must be numeric
+											if (Library.Output.GetDataTypeBase(outputItem) == Field.CalDataTypeBase.Number) //must be numeric
 											{
 												if (outputItemDetails == null || outputItemDetails.field.behaviour.filter.validationMethod != Field.FilterValidationMethod.MakeLive)  // the must have Lookup  NOT live
 												{
@@ -387,7 +387,7 @@ namespace galrarix.Query.Sql
 
 										if (outputFieldCodePath3.Length > 0 && outputItem.codePath.Equals(outputFieldCodePath3) && _seriesOutput3Index == -1)
 										{
-											if (Library.Output.GetDataTypeBase(outputItem) == Field.CalDataTypeBase.Numeric) //must be numeric
+											if (Library.Output.GetDataTypeBase(outputItem) == Field.CalDataTypeBase.Number) //must be numeric
 											{
 												if (outputItemDetails == null || outputItemDetails.field.behaviour.filter.validationMethod != Field.FilterValidationMethod.MakeLive)  // the must have Lookup  NOT live
 												{
@@ -421,9 +421,9 @@ namespace galrarix.Query.Sql
 
 												if (outputItemDetails != null)
 												{
-													if (_seriesFieldItemDetails.field != null && outputItemDetails.field.lookup.category == Field.ItemLookupCategory.Table && outputItemDetails.field.lookup.linkID.Equals(mainDetails.table.ID))
+													if (_seriesFieldItemDetails.field != null && outputItemDetails.field.lookup.category == Field.ItemLookupCategory.Lookup && outputItemDetails.field.lookup.linkID.Equals(mainDetails.table.ID))
 													{
-															if (_seriesOutput2Index == -1 && itemDetails2.field.sql.name.Replace("{_Table.Alias}", "").Equals(outputItemDetails.field.sql.name.Replace("{_Table.Alias}", ""), StringComparison.OrdinalIgnoreCase) && Library.Output.GetDataTypeBase(outputItem) == Field.CalDataTypeBase.Numeric) //must be numeric
+															if (_seriesOutput2Index == -1 && itemDetails2.field.sql.name.Replace("{_Table.Alias}", "").Equals(outputItemDetails.field.sql.name.Replace("{_Table.Alias}", ""), StringComparison.OrdinalIgnoreCase) && Library.Output.GetDataTypeBase(outputItem) == Field.CalDataTypeBase.Number) //must be numeric
 															{
 																if (outputItemDetails == null || outputItemDetails.field.behaviour.filter.validationMethod != Field.FilterValidationMethod.MakeLive)  // the must have Lookup  NOT live
 																{
@@ -433,7 +433,7 @@ namespace galrarix.Query.Sql
 
 															if (_seriesOutput3Index == -1 && itemDetails3.field.sql.name.Replace("{_Table.Alias}", "").Equals(outputItemDetails.field.sql.name.Replace("{_Table.Alias}", ""), StringComparison.OrdinalIgnoreCase))
 															{
-																if (Library.Output.GetDataTypeBase(outputItem) == Field.CalDataTypeBase.Numeric && (outputItemDetails == null || outputItemDetails.field.behaviour.filter.validationMethod != Field.FilterValidationMethod.MakeLive))
+																if (Library.Output.GetDataTypeBase(outputItem) == Field.CalDataTypeBase.Number && (outputItemDetails == null || outputItemDetails.field.behaviour.filter.validationMethod != Field.FilterValidationMethod.MakeLive))
 																{ 
 																		_seriesOutput3Index = outputIndex;
 																}
@@ -704,7 +704,7 @@ namespace galrarix.Query.Sql
 						}
 						sqlSeriesSection1 += " on " + sqlSeriesFirstJunk + " = J00X.SC1";
 					}
-					else if (seriesFieldDataType == Field.CalDataType.DateOnly || seriesFieldDataType == Field.CalDataType.SecretDate)
+					else if (seriesFieldDataType == Field.CalDataType.Date || seriesFieldDataType == Field.CalDataType.SecretDate)
 					{
 						// SC2 appears only when a second column was added to the series, either an
 						// EndTime column or a second output column. That turns the match into a
