@@ -1350,9 +1350,9 @@ namespace galrarix.Query
 
 
 
-                if (lookupTargetFilterItemFromOriginalQuery.type == Query.Command.FilterType.parameter)
+                if (lookupTargetFilterItemFromOriginalQuery.type == Query.Command.FilterType.Prompt)
                 {//lookup will be filtered in targeted lookup query
-                    lookupTargetFilterItemFromOriginalQuery.type = Query.Command.FilterType.normal;
+                    lookupTargetFilterItemFromOriginalQuery.type = Query.Command.FilterType.None;
                 }
 
                 //Tidy up errant lookup attributes.
@@ -2103,12 +2103,12 @@ namespace galrarix.Query
 
                                                                 nf.attributes.bracketOpen = 1;
                                                                 firstDone = false;
-                                                                nf.attributes.logic = Command.Logic.I_and;
+                                                                nf.attributes.logic = Command.Logic.And;
 
                                                             }
                                                             else
                                                             {
-                                                                nf.attributes.logic = Command.Logic.I_or;
+                                                                nf.attributes.logic = Command.Logic.Or;
                                                             }
 
                                                             lookupQueryItem.filter.Add(nf);
@@ -2157,7 +2157,7 @@ namespace galrarix.Query
                                                         {//Renintegrated ISuperfield for lookups on __sys filters
                                                             break;
                                                         }
-                                                        nf.attributes.logic = Command.Logic.I_and;
+                                                        nf.attributes.logic = Command.Logic.And;
                                                         // An equals or between filter becomes ">=", so the
                                                         // list starts at the current value instead of
                                                         // showing only that value. Equals is kept only for
@@ -2378,7 +2378,7 @@ namespace galrarix.Query
 
                         // Value mode runs a grouped query on the field's own table with only the
                         // super-field filter and the target filter applied.
-                        if (lookupTargetField.mode == Schema.Field.ItemLookupMode.I_value)
+                        if (lookupTargetField.mode == Schema.Field.ItemLookupMode.None)
                         {
                             lookupQueryItem = new Query.Command.Item(Query.Command.QueryMode.QryAggregateGroupBy, "",
                                 q.productCode, ((galrarix.Query.Command.Objects.ItemDetails)lookupTargetFilterItem.details).table.code);
@@ -2455,7 +2455,7 @@ namespace galrarix.Query
                             {
                                 switch (lookupTargetField.mode)
                                 {
-                                    case Schema.Field.ItemLookupMode.I_allPossibleListOfCodes:
+                                    case Schema.Field.ItemLookupMode.RestrictByMandatoryFilters:
                                         // Drop the filters that come after filterIndex. Of the
                                         // remaining ones, only mandatory filters are kept.
                                         for (int i = lookupQueryItem.filter.items.Count - 1; i >= 0; i--)
@@ -2475,7 +2475,7 @@ namespace galrarix.Query
 
                                         }
                                         break;
-                                    case Schema.Field.ItemLookupMode.I_rowsInCurrentProduct:
+                                    case Schema.Field.ItemLookupMode.RestrictByAllFilters:
                                         for (int i = lookupQueryItem.filter.items.Count - 1; i >= 0; i--)
                                         {
                                             if (lookupQueryItem.filter.items.Count <= filterIndex)
@@ -2485,9 +2485,7 @@ namespace galrarix.Query
                                             lookupQueryItem.filter.Remove(lookupQueryItem.filter.items[lookupQueryItem.filter.items.Count - 1]);
                                         }
                                         break;
-                                    case Schema.Field.ItemLookupMode.I_value:
-                                        break;
-                                    case Schema.Field.ItemLookupMode.I_active:
+                                    case Schema.Field.ItemLookupMode.None:
                                         break;
                                 }
                             }
@@ -2531,7 +2529,7 @@ namespace galrarix.Query
                                         {
                                             break;
                                         }
-                                        if (sField.attributes.isMeasure == false && sField.behaviour.output.restrict != galrarix.Schema.Field.OutputRestrictions.restricted
+                                        if (sField.attributes.isMeasure == false && sField.behaviour.output.restrict != galrarix.Schema.Field.OutputRestrictions.Suppress
                                             && sField.visible == true
                                             && sField.dataType == galrarix.Schema.Field.CalDataType.String)
                                         {
@@ -2744,7 +2742,7 @@ namespace galrarix.Query
                             else
                             {
 
-                                if (lookupTargetField.mode == Schema.Field.ItemLookupMode.I_value)
+                                if (lookupTargetField.mode == Schema.Field.ItemLookupMode.None)
                                 {
                                     lookupQueryItem = new Query.Command.Item(Query.Command.QueryMode.QryAggregateGroupBy, "",
                                         q.productCode, ((galrarix.Query.Command.Objects.ItemDetails)lookupTargetFilterItem.details).table.code);
@@ -2765,7 +2763,7 @@ namespace galrarix.Query
                                         switch (lookupTargetField.mode)
                                         {
 
-                                            case Schema.Field.ItemLookupMode.I_allPossibleListOfCodes:
+                                            case Schema.Field.ItemLookupMode.RestrictByMandatoryFilters:
 
                                                 for (int i = lookupQueryItem.filter.items.Count - 1; i >= 0; i--)
                                                 {//Keep everything up to this index
@@ -2784,7 +2782,7 @@ namespace galrarix.Query
 
                                                 }
                                                 break;
-                                            case Schema.Field.ItemLookupMode.I_rowsInCurrentProduct:
+                                            case Schema.Field.ItemLookupMode.RestrictByAllFilters:
                                                 for (int i = lookupQueryItem.filter.items.Count - 1; i >= 0; i--)
                                                 {
                                                     if (lookupQueryItem.filter.items.Count <= filterIndex)
@@ -2794,9 +2792,7 @@ namespace galrarix.Query
                                                     lookupQueryItem.filter.Remove(lookupQueryItem.filter.items[lookupQueryItem.filter.items.Count - 1]);
                                                 }
                                                 break;
-                                            case Schema.Field.ItemLookupMode.I_value:
-                                                break;
-                                            case Schema.Field.ItemLookupMode.I_active:
+                                            case Schema.Field.ItemLookupMode.None:
                                                 break;
                                         }
                                     }
@@ -3010,7 +3006,7 @@ namespace galrarix.Query
 
                         
 
-                        if (lookupTargetField.mode == Schema.Field.ItemLookupMode.I_lazyLoad)
+                        if (lookupTargetField.mode == Schema.Field.ItemLookupMode.LazyLoadNodes)
                         {
                             lookupOptionsBuffer = "<LazyLoadNodes>true</LazyLoadNodes>";
                         }
@@ -3028,7 +3024,7 @@ namespace galrarix.Query
                         // For lazy loading, the second filter keeps one depth level (NodeDepth in
                         // output 3) below the selected node path. Root-node loading limits the
                         // depth to 1.
-                        if (lookupTargetField.mode == Schema.Field.ItemLookupMode.I_lazyLoad && q.options != null)
+                        if (lookupTargetField.mode == Schema.Field.ItemLookupMode.LazyLoadNodes && q.options != null)
                         {
                             if (q.options.hints.Contains("<LookupLoadSelectedNodePath>"))
                             {

@@ -81,7 +81,7 @@ namespace galrarix.Query {
                         outputItemHide.expression.buffer = "\"\"";
                         outputItemHide.hidden = true;
                         outputItemHide.dataType = Schema.Field.CalDataType.String;
-                        outputItemHide.showTotal = Schema.Field.OutputShowTotal.hide;
+                        outputItemHide.showTotal = Schema.Field.OutputShowTotal.None;
                         queryItem.output.Add(outputItemHide);
                     }
                 }
@@ -137,11 +137,11 @@ namespace galrarix.Query {
                     }
                     if (queryDetails.product.IsSystem()) {
                         if (queryDetails.product.IsSystemTableLimited(queryItem.tableCode)) {
-                            queryItem.status.constraint = Status.Constraint.evaluationModeDataDownload;
+                            queryItem.status.constraint = Status.Constraint.Unlicenced;
                         }
                     }
                     else {
-                        queryItem.status.constraint = Status.Constraint.evaluationModeDataDownload;
+                        queryItem.status.constraint = Status.Constraint.Unlicenced;
                     }
                 }
                 // Double-checked lock on the product's start-up event. The unlocked test keeps the
@@ -164,7 +164,7 @@ namespace galrarix.Query {
                                 _resolver._productItem = queryDetails.product;
                                 _resolver._queryItem = queryItem;
                             }
-                            queryDetails.product.ProcessEventExecute(galrarix.Schema.Process.Module.ModCategory.SystemOnStartUp, queryDetails.product.processEvents.onStartUp, queryItem, _resolver);
+                            queryDetails.product.ProcessEventExecute(galrarix.Schema.Process.Module.ModCategory.SystemOnStartup, queryDetails.product.processEvents.onStartUp, queryItem, _resolver);
                         }
                     }
                 }
@@ -418,7 +418,7 @@ namespace galrarix.Query {
                                                     queryItemCloned.filter.items[filterItensIndex].items.Add(new Command.FilterValue(filterItem.items[nValue].value));
                                                     _resolver._queryItem = queryItemCloned;
                                                     queryDetails.product.processEvents.onSuperField.values += superFieldValueLast;
-                                                    queryDetails.product.ProcessEventExecute(Schema.Process.Module.ModCategory.SuperField, queryDetails.product.processEvents.onSuperField, queryItemCloned, _resolver, true, true);
+                                                    queryDetails.product.ProcessEventExecute(Schema.Process.Module.ModCategory.SystemOnSuperField, queryDetails.product.processEvents.onSuperField, queryItemCloned, _resolver, true, true);
                                                     _resolver._queryItem = queryItem;
                                                 }
                                             }
@@ -1024,7 +1024,7 @@ namespace galrarix.Query {
                                 }
                             }
                             filterItem.details = details;
-                            if (filterItem.attributes.having != FilterHaving.none) { queryDetails.filterHavingPresent = true; }
+                            if (filterItem.attributes.having != FilterHaving.None) { queryDetails.filterHavingPresent = true; }
                             _resolver._fieldItem = details.field;
                             if (filterItem.attributes.bracketOpen > 0) { filterBracketCountTotal += filterItem.attributes.bracketOpen; }
                             if (filterItem.attributes.bracketClose > 0) { filterBracketCountTotal += 0 - filterItem.attributes.bracketClose; }
@@ -1051,7 +1051,7 @@ namespace galrarix.Query {
                                     if (source.tableItem != null) {
                                         if (!source.tableItem.processEvents.onInitialiseGlobal.initializeDone) {
                                             if (_resolver != null) { _resolver.processTestMode = testMode; }
-                                            queryDetails.product.ProcessEventExecute(Schema.Process.Module.ModCategory.SystemOnChanged, source.tableItem.processEvents.onInitialiseGlobal, queryItem, _resolver);
+                                            queryDetails.product.ProcessEventExecute(Schema.Process.Module.ModCategory.SystemOnRefresh, source.tableItem.processEvents.onInitialiseGlobal, queryItem, _resolver);
                                             source.tableItem.CustomFieldsCheck();
                                         }
                                         if (source.tableItem.processEvents.onInitialiseUser.Active()) {
@@ -1458,7 +1458,7 @@ namespace galrarix.Query {
                                     if (item.tableItem != null) {
                                         if (!item.tableItem.processEvents.onInitialiseGlobal.initializeDone) {
                                             if (_resolver != null) { _resolver.processTestMode = testMode; }
-                                            queryDetails.product.ProcessEventExecute(Schema.Process.Module.ModCategory.SystemOnChanged, item.tableItem.processEvents.onInitialiseGlobal, queryItem, _resolver);
+                                            queryDetails.product.ProcessEventExecute(Schema.Process.Module.ModCategory.SystemOnRefresh, item.tableItem.processEvents.onInitialiseGlobal, queryItem, _resolver);
                                             item.tableItem.CustomFieldsCheck();
                                         }
                                         if (item.tableItem.processEvents.onInitialiseUser.Active()) {
@@ -1659,7 +1659,7 @@ namespace galrarix.Query {
                 if (queryItem.mode == Command.QueryMode.Data || queryItem.mode == Command.QueryMode.Aggregate) {
                     queryDetails.customTotalRowFormattingActive = queryItem.output.CustomTotalRowFormattingActive();
                     queryDetails.customTotalRowFormattingData = string.Empty;
-                    if (queryDetails.customTotalRowFormattingActive) { queryItem.output.CustomTotalRowFormattingCatMetaSet(galrarix.Query.Command.OutputFormatTotalRowItem.Level.Grand, ref queryDetails.customTotalRowFormattingData); }
+                    if (queryDetails.customTotalRowFormattingActive) { queryItem.output.CustomTotalRowFormattingCatMetaSet(galrarix.Query.Command.OutputFormatTotalRowItem.Level.TotalGrand, ref queryDetails.customTotalRowFormattingData); }
                 }
                 return result;
             }

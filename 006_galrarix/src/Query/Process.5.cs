@@ -185,7 +185,7 @@ namespace galrarix.Query
                                     nsfilterItem.details = outputItem.details;
                                     if (galrarix.Query.Library.Filter.GetOperatorsAllowed(nsfilterItem))
                                     {
-                                        nsfilterItem.attributes.logic = Logic.OR;
+                                        nsfilterItem.attributes.logic = Logic.Or;
                                         nsfilterItem.attributes.ignorCase = true;
                                         if (!lsClosed)
                                         {
@@ -287,7 +287,7 @@ namespace galrarix.Query
                     {
                         if (queryItem.status == null)
                             queryItem.status = new galrarix.Query.Status.Item();
-                        queryItem.status.constraint = Status.Constraint.ProductLicense;
+                        queryItem.status.constraint = Status.Constraint.Unlicenced;
                         switch (queryItem.mode)
                         {
                             case QueryMode.Detail:
@@ -303,7 +303,7 @@ namespace galrarix.Query
                 {
                     if (queryItem.status == null)
                         queryItem.status = new galrarix.Query.Status.Item();
-                    queryItem.status.constraint = Status.Constraint.UserGroupTableAccessRestriction;
+                    queryItem.status.constraint = Status.Constraint.AccessDenied;
                 }
 
                 if (details.userSessionProductItem != null && details.userSessionProductItem.stateValues.connectionOverridePresent)
@@ -570,7 +570,7 @@ namespace galrarix.Query
                     {
                         _resolver.processTestMode = testMode;
                     }
-                    details.product.ProcessEventExecute(galrarix.Schema.Process.Module.ModCategory.Table, details.table.processEvents.onTablePreProcess, queryItem, this._resolver);
+                    details.product.ProcessEventExecute(galrarix.Schema.Process.Module.ModCategory.Custom, details.table.processEvents.onTablePreProcess, queryItem, this._resolver);
 
                     if (details.dataResults == null)
                     { // if the rawQuery function is used the dataresults can hold override results rather thna using an event
@@ -1066,7 +1066,7 @@ namespace galrarix.Query
                                             }
                                         }catch { }
 
-                                        queryItem.output.CustomTotalRowFormattingCatMetaSet(OutputFormatTotalRowItem.Level.TotalRow, ref rowItem.cat);
+                                        queryItem.output.CustomTotalRowFormattingCatMetaSet(OutputFormatTotalRowItem.Level.Total, ref rowItem.cat);
                                     }
                                     
                                 }

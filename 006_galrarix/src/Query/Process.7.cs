@@ -324,7 +324,7 @@ namespace galrarix.Query
                         parentQueryItem.status = data.queryItem.status;
                         if (parentQueryItem.status.category == Status.Category.OK)
                         {
-                            parentQueryItem.status.category = Category.warning;
+                            parentQueryItem.status.category = Status.Category.Error;
                         }
                         parentQueryItem.status.message += "\r\nCheck Union Query " + queryItemCode;
                         // Setting currentIndex to 999 leaves the chain past its end, so later
@@ -407,7 +407,7 @@ namespace galrarix.Query
                         {
                             endOfReportRead = true;
                             if (_resolver != null) _resolver.processTestMode = testMode;
-                            details.product.ProcessEventExecute(Schema.Process.Module.ModCategory.Module, details.table.processEvents.onTablePostProcess, queryItem, _resolver, true, false);
+                            details.product.ProcessEventExecute(Schema.Process.Module.ModCategory.Custom, details.table.processEvents.onTablePostProcess, queryItem, _resolver, true, false);
                         }
                         return false;
                     }
@@ -434,7 +434,7 @@ namespace galrarix.Query
                     if (details.table.processEvents.onTablePostProcess.Active() && !endOfReportRead)
                     {
                         if (_resolver != null) _resolver.processTestMode = testMode;
-                        details.product.ProcessEventExecute(Schema.Process.Module.ModCategory.Module, details.table.processEvents.onTablePostProcess, queryItem, _resolver, true, false);
+                        details.product.ProcessEventExecute(Schema.Process.Module.ModCategory.Custom, details.table.processEvents.onTablePostProcess, queryItem, _resolver, true, false);
                     }
                 }
                 catch { }
@@ -690,7 +690,7 @@ namespace galrarix.Query
                 {
                     endOfReportRead = true;
                     if (_resolver != null) _resolver.processTestMode = testMode;
-                    details.product.ProcessEventExecute(Schema.Process.Module.ModCategory.Module, details.table.processEvents.onTablePostProcess, queryItem, _resolver, true, false);
+                    details.product.ProcessEventExecute(Schema.Process.Module.ModCategory.Custom, details.table.processEvents.onTablePostProcess, queryItem, _resolver, true, false);
                 }
 
                 // This block runs only if the flag is still set. The earlier end-of-report block
@@ -817,7 +817,7 @@ namespace galrarix.Query
                     if (details.table.processEvents.onTablePostProcess.Active() && !endOfReportRead)
                     {
                         if (_resolver != null) _resolver.processTestMode = testMode;
-                        details.product.ProcessEventExecute(Schema.Process.Module.ModCategory.Module, details.table.processEvents.onTablePostProcess, queryItem, _resolver, true, false);
+                        details.product.ProcessEventExecute(Schema.Process.Module.ModCategory.Custom, details.table.processEvents.onTablePostProcess, queryItem, _resolver, true, false);
                     }
                 }
                 catch { }
@@ -931,7 +931,7 @@ namespace galrarix.Query
                 {
                     endOfReportRead = true;
                     if (_resolver != null) _resolver.processTestMode = testMode;
-                    details.product.ProcessEventExecute(Schema.Process.Module.ModCategory.Module, details.table.processEvents.onTablePostProcess, queryItem, _resolver, true, false);
+                    details.product.ProcessEventExecute(Schema.Process.Module.ModCategory.Custom, details.table.processEvents.onTablePostProcess, queryItem, _resolver, true, false);
                 }
 
                 if (details.expressionPostProcessActive)
@@ -1036,7 +1036,7 @@ namespace galrarix.Query
                     if (details.table.processEvents.onTablePostProcess.Active() && !endOfReportRead)
                     {
                         if (_resolver != null) _resolver.processTestMode = testMode;
-                        details.product.ProcessEventExecute(Schema.Process.Module.ModCategory.Module, details.table.processEvents.onTablePostProcess, queryItem, _resolver, true, false);
+                        details.product.ProcessEventExecute(Schema.Process.Module.ModCategory.Custom, details.table.processEvents.onTablePostProcess, queryItem, _resolver, true, false);
                     }
                 }
                 catch { }

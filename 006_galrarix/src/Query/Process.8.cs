@@ -226,22 +226,22 @@ private void _ReadRowsOptions(Query.Command.Item queryItem, MainDetails queryMai
 
                 // Positions in queryItem.output.items are assumed to line up one to one with
                 // dataResults.column.items.
-                if (queryMainDetails.dataResults.column.items[outputListIndex].showTotal != Field.OutputShowTotal.Hide)
+                if (queryMainDetails.dataResults.column.items[outputListIndex].showTotal != Field.OutputShowTotal.None)
                 {
                     var showTotal = queryMainDetails.dataResults.column.items[outputListIndex].showTotal;
 
                     // Same fallback as for subtotals: Default and Weighted on a non-decimal output
                     // become a plain Total.
-                    if(showTotal == Field.OutputShowTotal.Default || showTotal == Field.OutputShowTotal.Weighted)
+                    if(showTotal == Field.OutputShowTotal.Auto || showTotal == Field.OutputShowTotal.Average)
                     {
                         if (item.dataType != Field.CalDataType.Decimal)
                         {
-                            showTotal = Field.OutputShowTotal.Total;
+                            showTotal = Field.OutputShowTotal.Sum;
                         }
                     }
                     switch (showTotal)
                     {
-                        case Field.OutputShowTotal.Total:
+                        case Field.OutputShowTotal.Sum:
                         case Field.OutputShowTotal.Average:
                             if (rowItem.cell[outputListIndex].value != null)
                             {
@@ -453,7 +453,7 @@ private void _ReadRowsOptions(Query.Command.Item queryItem, MainDetails queryMai
                     {
                         if (!queryMainDetails.dataResults.column.items[newColumnsIndex].hidden)
                         {
-                            if (queryMainDetails.dataResults.column.items[newColumnsIndex].dataType != Field.CalDataType.Integer || (queryMainDetails.dataResults.column.items[newColumnsIndex].showTotal != Field.OutputShowTotal.Hide && queryMainDetails.dataResults.column.items[newColumnsIndex].showTotal != Field.OutputShowTotal.Default))
+                            if (queryMainDetails.dataResults.column.items[newColumnsIndex].dataType != Field.CalDataType.Integer || (queryMainDetails.dataResults.column.items[newColumnsIndex].showTotal != Field.OutputShowTotal.None && queryMainDetails.dataResults.column.items[newColumnsIndex].showTotal != Field.OutputShowTotal.Auto))
                             {
                                 hasNumeric = true;
                                 // Values are rounded to 4 decimal places, so 0.00004 counts as
@@ -484,7 +484,7 @@ private void _ReadRowsOptions(Query.Command.Item queryItem, MainDetails queryMai
                         foreach (var item in queryItem.output.items)
                         {
                             outputListIndex++;
-                            if (queryMainDetails.dataResults.column.items[outputListIndex].showTotal != Field.OutputShowTotal.Hide)
+                            if (queryMainDetails.dataResults.column.items[outputListIndex].showTotal != Field.OutputShowTotal.None)
                             {
                                 // Only the Count and Average counters are reduced, and never below
                                 // zero. Sums are not reduced, since an all-zero row added nothing
@@ -587,34 +587,34 @@ private void _ReadRowsOptions(Query.Command.Item queryItem, MainDetails queryMai
                                 if (Math.Abs(sSort) == 1)
                                 {
                                     colorLevel = "#FBEBDA";
-                                    level = Command.OutputFormatTotalRowItem.Level.Subtotal1;
+                                    level = Command.OutputFormatTotalRowItem.Level.SubTotal1;
                                 }
                                 else if (Math.Abs(sSort) == 2)
                                 {
                                     colorLevel = "#FFFFC4";
-                                    level = Command.OutputFormatTotalRowItem.Level.Subtotal2;
+                                    level = Command.OutputFormatTotalRowItem.Level.SubTotal2;
                                 }
                                 else if (Math.Abs(sSort) == 3)
                                 {
                                     colorLevel = "#C4FFFF";
-                                    level = Command.OutputFormatTotalRowItem.Level.Subtotal3;
+                                    level = Command.OutputFormatTotalRowItem.Level.SubTotal3;
 
                                 }
                                 else if (Math.Abs(sSort) == 4)
                                 {
                                     colorLevel = "#AFFCCB";
-                                    level = Command.OutputFormatTotalRowItem.Level.Subtotal4;
+                                    level = Command.OutputFormatTotalRowItem.Level.SubTotal4;
 
                                 }
                                 else if (Math.Abs(sSort) == 5)
                                 {
                                     colorLevel = "#EFD7FD";
-                                    level = Command.OutputFormatTotalRowItem.Level.Subtotal5;
+                                    level = Command.OutputFormatTotalRowItem.Level.SubTotal5;
                                 }
                                 else
                                 {
                                     colorLevel = "#F4F4CF";
-                                    level = Command.OutputFormatTotalRowItem.Level.Subtotal1;
+                                    level = Command.OutputFormatTotalRowItem.Level.SubTotal1;
                                 }
 
                                 // Tags the row as a subtotal of this level, for example "{S:2}".
@@ -740,23 +740,23 @@ private void _ReadRowsOptions(Query.Command.Item queryItem, MainDetails queryMai
                     {
                         outputListIndex++;
 
-                        if (queryMainDetails.dataResults.column.items[outputListIndex].showTotal != Field.OutputShowTotal.Hide)
+                        if (queryMainDetails.dataResults.column.items[outputListIndex].showTotal != Field.OutputShowTotal.None)
                         {
                             var showTotal = queryMainDetails.dataResults.column.items[outputListIndex].showTotal;
 
                             // Default and Weighted only keep their meaning for decimal outputs.
                             // Any other data type falls back to a plain running total.
-                            if (showTotal == Field.OutputShowTotal.Default || showTotal == Field.OutputShowTotal.Weighted)
+                            if (showTotal == Field.OutputShowTotal.Auto || showTotal == Field.OutputShowTotal.Average)
                             {
                                 if (field.dataType != Field.CalDataType.Decimal)
                                 {
-                                    showTotal = Field.OutputShowTotal.Total;
+                                    showTotal = Field.OutputShowTotal.Sum;
                                 }
                             }
 
                             switch (showTotal)
                             {
-                                case Field.OutputShowTotal.Total:
+                                case Field.OutputShowTotal.Sum:
                                 case Field.OutputShowTotal.Average:
                                     if (rowItem.cell[outputListIndex].value != null)
                                     {

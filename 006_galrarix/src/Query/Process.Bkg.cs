@@ -262,15 +262,15 @@ public partial class Process
                 columnItem.showTotal = outputItem.showTotal;
                 // Inherit modes resolve by output function. Any case not listed ends up as
                 // Exclude.
-                if (columnItem.showTotal == Field.OutputShowTotal.Inherit ||
-                    columnItem.showTotal == Field.OutputShowTotal.InheritHidden ||
-                    columnItem.showTotal == Field.OutputShowTotal.InheritExclude)
+                if (columnItem.showTotal == Field.OutputShowTotal.Auto ||
+                    columnItem.showTotal == Field.OutputShowTotal.Auto ||
+                    columnItem.showTotal == Field.OutputShowTotal.Auto)
                 {
-                    columnItem.showTotal = Field.OutputShowTotal.Exclude;
+                    columnItem.showTotal = Field.OutputShowTotal.None;
                     switch (outputItem.function)
                     {
                         case OutputFunction.None:
-                            columnItem.showTotal = Field.OutputShowTotal.Exclude;
+                            columnItem.showTotal = Field.OutputShowTotal.None;
                             break;
                             // Number columns total by default only in Report mode, or in Editor
                             // mode for Chart but never for ID. The order matters: Currency
@@ -283,7 +283,7 @@ public partial class Process
                                 columnItem.showTotal = Field.OutputShowTotal.Sum;
                                 if (columnItem.dataType == Field.CalDataType.Currency)
                                 {
-                                    columnItem.showTotal = Field.OutputShowTotal.Exclude;
+                                    columnItem.showTotal = Field.OutputShowTotal.None;
                                 }
 
                                 if (columnItem.dataType == Field.CalDataType.Decimal)
@@ -294,7 +294,7 @@ public partial class Process
                                 if (itemDetails != null &&
                                     (itemDetails.field.isUnique || itemDetails.field.sql.isIdentity))
                                 {
-                                    columnItem.showTotal = Field.OutputShowTotal.Exclude;
+                                    columnItem.showTotal = Field.OutputShowTotal.None;
                                 }
 
                                 // Captions such as "Order No", "Unit Price" or "Tax %" hold values
@@ -307,7 +307,7 @@ public partial class Process
                                      columnItem.caption.EndsWith(" Order", StringComparison.OrdinalIgnoreCase) ||
                                      columnItem.caption.EndsWith("%", StringComparison.OrdinalIgnoreCase)))
                                 {
-                                    columnItem.showTotal = Field.OutputShowTotal.Exclude;
+                                    columnItem.showTotal = Field.OutputShowTotal.None;
                                 }
                             }
                             break;
@@ -319,13 +319,13 @@ public partial class Process
                             columnItem.showTotal = Field.OutputShowTotal.Count;
                             break;
                         case OutputFunction.Average:
-                            columnItem.showTotal = Field.OutputShowTotal.Exclude;
+                            columnItem.showTotal = Field.OutputShowTotal.None;
                             break;
                         case OutputFunction.CountDistinct:
-                            columnItem.showTotal = Field.OutputShowTotal.Exclude;
+                            columnItem.showTotal = Field.OutputShowTotal.None;
                             break;
                         default:
-                            columnItem.showTotal = Field.OutputShowTotal.Exclude;
+                            columnItem.showTotal = Field.OutputShowTotal.None;
                             break;
                     }
                 }
@@ -339,8 +339,7 @@ public partial class Process
                     var dynamicType = columnItem.GetDynamicType();
                     switch (dynamicType)
                     {
-                        case ColumnItem.DynamicType.Value:
-                        case ColumnItem.DynamicType.ValueHide:
+                        case ColumnItem.DynamicType.IsChild:
                             {
                                 columnItem.header = columnItem.GetDynamicFilterValue();
                                 break;
@@ -498,7 +497,7 @@ public partial class Process
                             _resolver.processTestMode = testMode;
                         }
                         queryMainDetails.product.ProcessEventExecute(
-                            galrarix.Schema.Process.Module.ModCategory.Query,
+                            galrarix.Schema.Process.Module.ModCategory.Custom,
                             queryMainDetails.table.processEvents.onTablePostProcess,
                             queryItem,
                             _resolver,

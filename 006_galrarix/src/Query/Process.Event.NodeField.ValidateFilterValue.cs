@@ -216,8 +216,8 @@ namespace galrarix.Query
                 // checks run.
                 switch (filterItem.attributes.having)
                 {
-                    case Command.FilterHaving.count:
-                    case Command.FilterHaving.countDistinct:
+                    case Command.FilterHaving.Count:
+                    case Command.FilterHaving.CountDistinct:
                         if ((value.Length > 0) && (!value.Equals("<ALL>")) && (!value.Equals("!!!")) && (!IsInteger(value)))
                         {
                             errorMessage = ValidateFilterError(queryMainDetails, value, "FilterValueInvalidHavingCount", true);
@@ -696,7 +696,7 @@ namespace galrarix.Query
                         }
                         break;
 
-                    case CalDataType.@decimal:
+                    case CalDataType.Decimal:
                         if (value.StartsWith("<ALL>"))
                         {
                             value = "<ALL>";
@@ -970,7 +970,7 @@ namespace galrarix.Query
                                 filterItem.items[valueIndex].unresolvedValue = Strings.FormatObject((object)_resolverDates.result);
                                 // For user filters the resolved date also fills an empty value, so
                                 // the user sees the computed date.
-                                if ((filterItem.type == FilterType.user) && (filterItem.items[valueIndex].value.Length == 0) && (filterItem.items[valueIndex].unresolvedValue.Length > 0))
+                                if ((filterItem.type == FilterType.Prompt) && (filterItem.items[valueIndex].value.Length == 0) && (filterItem.items[valueIndex].unresolvedValue.Length > 0))
                                 {
                                     filterItem.items[valueIndex].value = Strings.FormatObject((object)_resolverDates.result);
                                 }
@@ -1094,7 +1094,7 @@ namespace galrarix.Query
 
                             // These writes also run when evaluation failed but was tolerated
                             // above, so they store the resolver's previous result.
-                            if (filterItem.type == FilterType.user)
+                            if (filterItem.type == FilterType.Prompt)
                             {
                                 filterItem.items[valueIndex].value = Strings.FormatObject((object)_resolverDates.result);
                             }
@@ -1229,7 +1229,7 @@ namespace galrarix.Query
                             // unresolvedValue, for every filter type.
                             string v = _resolverDates.result.ToString("HH:mm:ss");
 
-                            if (filterItem.type == FilterType.user)
+                            if (filterItem.type == FilterType.Prompt)
                             {
                                 filterItem.items[valueIndex].value = v;
                             }
@@ -1259,7 +1259,7 @@ namespace galrarix.Query
                                     errorMessage = _resolverPeriods.errorMessage;
                                     return false;
                                 }
-                                if ((filterItem.type == FilterType.user))
+                                if ((filterItem.type == FilterType.Prompt))
                                 {
                                     filterItem.items[valueIndex].value = Strings.FormatObject((object)_resolverPeriods.result);
                                 }
@@ -1375,7 +1375,7 @@ namespace galrarix.Query
 
                                 if (_resolverPeriods.Calculate(value, queryMainDetails.userSession.cultureCode))
                                 {
-                                    if ((filterItem.type == FilterType.user))
+                                    if ((filterItem.type == FilterType.Prompt))
                                     {
                                         filterItem.items[valueIndex].value = Strings.FormatObject((object)_resolverPeriods.result);
                                     }

@@ -336,7 +336,6 @@ namespace galrarix.Query
                         }
                         continue;
                     case OutputShowTotal.Sum:
-                    case OutputShowTotal.First:
                         tfShow = true;
                         if (uu < 0)
                         {

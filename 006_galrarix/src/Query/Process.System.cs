@@ -307,7 +307,7 @@ namespace galrarix.Query
 
                 if (Url.StartsWith("https") && Url.Contains("sourcedoc=") && auth != null)
                 {
-                    if (auth.AuthTypeGet() == galrarix.Library.AuthenticationTypes.AuthType.AzureToken || auth.AuthTypeGet() == galrarix.Library.AuthenticationTypes.AuthType.GraphPermissions)
+                    if (auth.AuthTypeGet() == galrarix.Library.AuthenticationTypes.AuthType.AzureGraph || auth.AuthTypeGet() == galrarix.Library.AuthenticationTypes.AuthType.AzureGraphGlobal)
                     {
                         string buf;
                         string fileName;
@@ -374,7 +374,7 @@ namespace galrarix.Query
                     {
                         switch (auth.AuthTypeGet())
                         {
-                            case galrarix.Library.AuthenticationTypes.AuthType.BasicAuth:
+                            case galrarix.Library.AuthenticationTypes.AuthType.Basic:
                                 string authBasic = auth.userName.Trim();
                                 if (authBasic.Length == 0)
                                 {
@@ -387,7 +387,7 @@ namespace galrarix.Query
                                 authBasic = "Basic " + System.Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(authBasic));
                                 webReq.Headers.Add(HttpRequestHeader.Authorization, authBasic);
                                 break;
-                            case galrarix.Library.AuthenticationTypes.AuthType.NTLM:
+                            case galrarix.Library.AuthenticationTypes.AuthType.Windows:
                                 webReq.UseDefaultCredentials = true;
                                 webReq.PreAuthenticate = true;
                                 webReq.Credentials = CredentialCache.DefaultNetworkCredentials;
@@ -403,25 +403,7 @@ namespace galrarix.Query
                                     webReq.Credentials = new NetworkCredential(domainNagtive, auth.userPwd, domainNagtive2);
                                 }
                                 break;
-                            case galrarix.Library.AuthenticationTypes.AuthType.WindowsCurrentUser:
-                                webReq.UseDefaultCredentials = true;
-                                webReq.PreAuthenticate = true;
-                                webReq.Credentials = CredentialCache.DefaultNetworkCredentials;
-                                if (auth.userName.Length > 0)
-                                {
-                                    string uidx = auth.userName;
-                                    string domain2 = "";
-                                    try
-                                    {
-                                        webReq.Credentials = new NetworkCredential(uidx, auth.userPwd, domain2);
-                                    }
-                                    catch
-                                    {
-                                        
-                                    }
-                                }
-                                break;
-                            case galrarix.Library.AuthenticationTypes.AuthType.AzureToken:
+                            case galrarix.Library.AuthenticationTypes.AuthType.AzureGraph:
                                 string authToken = "Bearer " + galrarix.Library.Security.AzureAdAccessTokenGet(auth);
                                 webReq.Headers.Add(HttpRequestHeader.Authorization, authToken);
                                 break;

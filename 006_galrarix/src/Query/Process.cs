@@ -600,7 +600,7 @@ namespace galrarix.Query
                                             lookupKeyText += "ↈ" + Strings.FormatObject(fv.value);
                                         }
                                     }
-                                    else if (fd2.field.lookup.mode == Schema.Field.ItemLookupMode.auto)
+                                    else if (fd2.field.lookup.mode == Schema.Field.ItemLookupMode.None)
                                     {
                                         lookupKeyText += "ↈFup:" + fi.codePath;
                                         //Need to use all of the values for the preceeding filters
@@ -613,7 +613,7 @@ namespace galrarix.Query
                                             }
                                         }
                                     }
-                                    else if (fd2.field.lookup.mode == Schema.Field.ItemLookupMode.manual)
+                                    else if (fd2.field.lookup.mode == Schema.Field.ItemLookupMode.BasedOnQuery)
                                     {
                                         lookupKeyText += "ↈMan:" + fi.codePath;
                                         foreach (Command.FilterItem fi2 in queryItem.filter.items)

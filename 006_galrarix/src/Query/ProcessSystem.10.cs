@@ -144,7 +144,7 @@ namespace galrarix.Query
                     }
                     else
                     {
-                        queryItem.status = new Status.Item(Category.Warning, "", tickerCodeDefault, this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name);
+                        queryItem.status = new Status.Item(Status.Category.Error, "", tickerCodeDefault, this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name);
                     }
                     return false;
                 }
@@ -153,7 +153,7 @@ namespace galrarix.Query
             {
                 // A failure is counted in the query statistics before the status is set.
                 _core.stats.QueryStatsSet(true, 0, 0, 1);
-                queryItem.status = new Status.Item(Category.Warning, "", exception.Message + "\r\n" + tickerCodeDefault, this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name);
+                queryItem.status = new Status.Item(Status.Category.Error, "", exception.Message + "\r\n" + tickerCodeDefault, this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name);
                 return false;
             }
 
@@ -181,7 +181,7 @@ namespace galrarix.Query
                 // Category is required. Without it the query stops with a syntax status.
                 if (!queryItem.filter.FindCodePath("/Category", out filter))
                 {
-                    queryItem.status = new Status.Item(Category.Syntax, "", "Missing Category", "");
+                    queryItem.status = new Status.Item(Status.Category.Error, "", "Missing Category", "");
                     return false;
                 }
                 dataCategoryDef = filter.items[0].value.ToString().Trim();
@@ -315,7 +315,7 @@ namespace galrarix.Query
                         if (buf.Contains("base_currency_access_restricted"))
                         {
                             _core.stats.QueryStatsSet(true, 0, 0, 1);
-                            queryItem.status = new Status.Item(Category.Warning, "", "Free accounts are restricted to a limited set of currencies like EURUSD. Create a BASIC or PRO account access code on the site https://manage.exchangeratesapi.io/plan\r\n" + buf + "\r\n\r\n" + urlDate, this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name);
+                            queryItem.status = new Status.Item(Status.Category.Error, "", "Free accounts are restricted to a limited set of currencies like EURUSD. Create a BASIC or PRO account access code on the site https://manage.exchangeratesapi.io/plan\r\n" + buf + "\r\n\r\n" + urlDate, this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name);
                             return false;
                         }
                         // Any single day without "success":true ends the whole query. The days
@@ -323,7 +323,7 @@ namespace galrarix.Query
                         if (!buf.Contains("\"success\":true"))
                         {
                             _core.stats.QueryStatsSet(true, 0, 0, 1);
-                            queryItem.status = new Status.Item(Category.Warning, "", "Free accounts are restricted to a limited set of currencies like EURUSD, only 1000 calls per hour and limited to one month.\r\n" + "Create a BASIC or PRO account access code on the site https://manage.exchangeratesapi.io/plan\r\n" + buf + "\r\n\r\n" + urlDate, this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name);
+                            queryItem.status = new Status.Item(Status.Category.Error, "", "Free accounts are restricted to a limited set of currencies like EURUSD, only 1000 calls per hour and limited to one month.\r\n" + "Create a BASIC or PRO account access code on the site https://manage.exchangeratesapi.io/plan\r\n" + buf + "\r\n\r\n" + urlDate, this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name);
                             return false;
                         }
 
@@ -398,7 +398,7 @@ namespace galrarix.Query
                     }
                     else
                     {
-                        queryItem.status = new Status.Item(Category.Warning, "", dataCategoryDef + "/" + tickerCodeDefault, this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name);
+                        queryItem.status = new Status.Item(Status.Category.Error, "", dataCategoryDef + "/" + tickerCodeDefault, this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name);
                     }
                     return false;
                 }
@@ -407,7 +407,7 @@ namespace galrarix.Query
             catch (Exception exception)
             {
                 _core.stats.QueryStatsSet(true, 0, 0, 1);
-                queryItem.status = new Status.Item(Category.Warning, "", exception.Message + "\r\n" + dataCategoryDef + "/" + tickerCodeDefault, this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name);
+                queryItem.status = new Status.Item(Status.Category.Error, "", exception.Message + "\r\n" + dataCategoryDef + "/" + tickerCodeDefault, this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name);
                 return false;
             }
         }
@@ -437,7 +437,7 @@ namespace galrarix.Query
                 FilterItem filter;
                 if (!queryItem.filter.FindCodePath("/Category", out filter))
                 {
-                    queryItem.status = new Status.Item(Category.Syntax, "", "Missing Catetory", "");
+                    queryItem.status = new Status.Item(Status.Category.Error, "", "Missing Catetory", "");
                     return false;
                 }
                 dataCategoryDef = filter.items[0].value.ToString().Trim();
@@ -556,7 +556,7 @@ namespace galrarix.Query
                         if (buffer2.Contains("base_currency_access_restricted"))
                         {
                             _core.stats.QueryStatsSet(true, 0, 0, 1);
-                            queryItem.status = new Status.Item(Category.Warning, "", "Free accounts are restricted to a limited set of currencies like EURUSD. Create a BASIC or PRO account access code on the site https://manage.exchangeratesapi.io/plan\r\n" + buffer2, this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name);
+                            queryItem.status = new Status.Item(Status.Category.Error, "", "Free accounts are restricted to a limited set of currencies like EURUSD. Create a BASIC or PRO account access code on the site https://manage.exchangeratesapi.io/plan\r\n" + buffer2, this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name);
                             return false;
                         }
                         // Any other response without success is reported with the raw text and
@@ -564,7 +564,7 @@ namespace galrarix.Query
                         if (!buffer2.Contains("\"success\":true"))
                         {
                             _core.stats.QueryStatsSet(true, 0, 0, 1);
-                            queryItem.status = new Status.Item(Category.Warning, "", "Free accounts are restricted to a limited set of currencies like EURUSD and only 1000 calls per hour . Create a BASIC or PRO account access code on the site https://manage.exchangeratesapi.io/plan\r\n" + buffer2, this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name);
+                            queryItem.status = new Status.Item(Status.Category.Error, "", "Free accounts are restricted to a limited set of currencies like EURUSD and only 1000 calls per hour . Create a BASIC or PRO account access code on the site https://manage.exchangeratesapi.io/plan\r\n" + buffer2, this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name);
                             return false;
                         }
                     }
@@ -637,7 +637,7 @@ namespace galrarix.Query
             catch (Exception exception)
             {
                 _core.stats.QueryStatsSet(true, 0, 0, 1);
-                queryItem.status = new Status.Item(Category.Warning, "", exception.Message + "\r\n" + dataCategoryDef + "/" + tickerCodeDefault, this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name);
+                queryItem.status = new Status.Item(Status.Category.Error, "", exception.Message + "\r\n" + dataCategoryDef + "/" + tickerCodeDefault, this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name);
                 return false;
             }
         }

@@ -143,7 +143,7 @@ namespace galrarix.Query {
 							foreach (Publish.SecurityRestrictItem restrictItem in item.security.restrictItems) {
 								bool found = false;
 
-								if (restrictItem.category == Publish.SecurityRestrictItem.Category.userGroup) {
+								if (restrictItem.category == Publish.SecurityRestrictItem.Category.UserGroup) {
 									try {
 										// A restriction ID is looked up among groups first and
 										// then among users, so an ID found as a group never adds a

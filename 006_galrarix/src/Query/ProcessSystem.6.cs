@@ -455,22 +455,7 @@ namespace galrarix.Query
                                         request.Credentials = new NetworkCredential(windowsUser, authentication.userPwd, windowsDomain);
                                     }
                                     break;
-                                case galrarix.Library.AuthenticationTypes.AuthType.Ntlm:
-                                    request.UseDefaultCredentials = true;
-                                    request.PreAuthenticate = true;
-                                    request.Credentials = CredentialCache.DefaultNetworkCredentials;
-                                    if (authentication.userName.Length > 0)
-                                    {
-                                        try
-                                        {
-                                            request.Credentials = new NetworkCredential(authentication.userName, authentication.userPwd, "");
-                                        }
-                                        catch
-                                        {
-                                        }
-                                    }
-                                    break;
-                                case galrarix.Library.AuthenticationTypes.AuthType.AzureAd:
+                                case galrarix.Library.AuthenticationTypes.AuthType.AzureGraph:
                                     string bearerText = "Bearer " + galrarix.Library.Security.AzureAdAccessTokenGet(authentication);
                                     request.Headers.Add(HttpRequestHeader.Authorization, bearerText);
                                     break;

@@ -464,7 +464,7 @@ namespace galrarix.Query
                 //[25.1.Get URL Source Content]
                 string contentHttp = "";
                 string userPassHTTP = "";
-                if (authObj != null && authObj.AuthTypeGet() == galrarix.Library.AuthenticationTypes.AuthType.BasicAuthToken)
+                if (authObj != null && authObj.AuthTypeGet() == galrarix.Library.AuthenticationTypes.AuthType.Basic)
                 {
                     if (recordUserName.Length == 0) recordUserName = authObj.userName;
                     if (recordUserPwd.Length == 0) recordUserPwd = authObj.userPwd;
@@ -503,7 +503,7 @@ namespace galrarix.Query
                         }
                         else
                         {
-                            if (authObj != null && authObj.AuthTypeGet() == galrarix.Library.AuthenticationTypes.AuthType.AzureADWithOAuth && recordPostBody.Length == 0)
+                            if (authObj != null && authObj.AuthTypeGet() == galrarix.Library.AuthenticationTypes.AuthType.OAuth2 && recordPostBody.Length == 0)
                             {
                                 //OPTION_2_[Use Microsoft Graph API with Typical System Token Signin]
 

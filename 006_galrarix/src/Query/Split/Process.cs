@@ -232,8 +232,8 @@ namespace galrarix.Query.Split
                 {
                     galrarix.Query.Command.Item queryItemsubQueryItem = filter.attributes.subQuery.queryItem.Clone();
                     galrarix.Query.Command.Item outqueryItem = galrarix.Query.Library.Filter.PrepareForDrillThrough(result.splitQueryItem, new galrarix.Query.Command.DrillItem(queryItemsubQueryItem,
-                        galrarix.Query.Command.DrillItem.Category.table,
-                        galrarix.Query.Command.DrillItem.ContentType.plain, "", ""));
+                        galrarix.Query.Command.DrillItem.Category.None,
+                        galrarix.Query.Command.DrillItem.ContentType.Query, "", ""));
 
                     if (!qbuilder.Execute(userSessionID, outqueryItem, true, out results))
                     {

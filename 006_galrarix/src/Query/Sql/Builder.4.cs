@@ -861,7 +861,7 @@ namespace galrarix.Query.Sql
                                 string sortingOrder = "";
                                 switch (outputItemDetails.rank.location[rankingOutputOrder])
                                 {
-                                    case Command.OutputRankLocation.Normal:
+                                    case Command.OutputRankLocation.Default:
                                         sortingOrder = outputItemDetails.rank.description[rankingOutputOrder];
                                         break;
                                     case Command.OutputRankLocation.Top:

@@ -104,7 +104,7 @@ namespace galrarix.Query.Sql
                         stopPos = pos;
                         break;     // exceeded current buffer 
                     }
-                    if (filterItem.attributes.logic != Query.Command.Logic.AND)
+                    if (filterItem.attributes.logic != Query.Command.Logic.And)
                     {
                         stopPos = pos;
                         break;    // can only handle and/and/and... or / and/ and ( or / and ) or / and  or..    can not do: and / or
@@ -667,14 +667,14 @@ namespace galrarix.Query.Sql
                         fieldSQL = "AVG(" + fieldSQL + ")";
                     }
                     break;
-                case Query.Command.FilterHaving.DistinctSum: // Default  Sum(*)
+                case Query.Command.FilterHaving.SumDistinct: // Default  Sum(*)
                     fieldSQL = "SUM(DISTINCT " + fieldSQL + ")";
                     break;
-                case Query.Command.FilterHaving.DistinctCount: // Default  Count(*)
+                case Query.Command.FilterHaving.CountDistinct: // Default  Count(*)
                     filterItem._dataType = Schema.Field.CalDataType.Integer;
                     fieldSQL = "COUNT(DISTINCT " + fieldSQL + ")";
                     break;
-                case Query.Command.FilterHaving.DistinctAverage: // Default  AVG(*)
+                case Query.Command.FilterHaving.AverageDistinct: // Default  AVG(*)
                     filterItem._dataType = Schema.Field.CalDataType.Decimal;
                     if (this._queryMainDetails != null && _platform == Connection.Platform.MsSQL || _platform == Connection.Platform.MsSQL)
                     {
@@ -685,10 +685,10 @@ namespace galrarix.Query.Sql
                         fieldSQL = "AVG(DISTINCT " + fieldSQL + ")";
                     }
                     break;
-                case Query.Command.FilterHaving.Minimum: // Default  Min(*)
+                case Query.Command.FilterHaving.Min: // Default  Min(*)
                     fieldSQL = "MIN(" + fieldSQL + ")";
                     break;
-                case Query.Command.FilterHaving.Maxium: // Default  Max(*)
+                case Query.Command.FilterHaving.Max: // Default  Max(*)
                     fieldSQL = "MAX(" + fieldSQL + ")";
                     break;
                 default:

@@ -147,7 +147,7 @@ namespace galrarix.Query.Sql
             int intValue;
             // Custom periods are resolved by the period resolver and always return here. A product
             // override is applied once per resolver, and only when main details exist.
-            if (filterItem._dataType == Field.CalDataType.CustomPeriod || (iDetails1 != null && iDetails1.field.dataType == Field.CalDataType.CustomPeriod))
+            if (filterItem._dataType == Field.CalDataType.Period || (iDetails1 != null && iDetails1.field.dataType == Field.CalDataType.Period))
             {
                 if(this._queryMainDetails!=null)
                 {
@@ -252,9 +252,6 @@ namespace galrarix.Query.Sql
                 {
                     case Field.CalDataType.Integer:
                         datatypeBackup = Field.SqlDataType.Integer;
-                        break;
-                    case Field.CalDataType.Dbl:
-                        datatypeBackup = Field.SqlDataType.Decimal;
                         break;
                     case Field.CalDataType.Currency:
                         datatypeBackup = Field.SqlDataType.Currency;
@@ -731,11 +728,7 @@ namespace galrarix.Query.Sql
                 }
                 switch (Filter.GetDataTypeBase(filterItem))
                 {
-                    case Field.CalDataTypeBase.Unknown:
-                        break;
-                    case Field.CalDataTypeBase.Undefined:
-                        break;
-                    case Field.CalDataTypeBase.Null:
+                    case Field.CalDataTypeBase.None:
                         break;
                     case Field.CalDataTypeBase.String:
                         return galrarix.Library.Data.QuoteProtect(value) + " /*Warning SQL type is None*/";
@@ -1100,7 +1093,7 @@ namespace galrarix.Query.Sql
 
                     // Version-stamp fields compare only the time of day. A to-value is rounded up
                     // to the end of its hour, minute or second.
-                    if (iDetails1.field.dataType == Field.CalDataType.DateTimeVersion || iDetails1.field.dataType == Field.CalDataType.TimeVersion)
+                    if (iDetails1.field.dataType == Field.CalDataType.DateTime || iDetails1.field.dataType == Field.CalDataType.Time)
                     {
                         if (value.StartsWith("DATE", StringComparison.OrdinalIgnoreCase))
                         {
@@ -1240,8 +1233,7 @@ namespace galrarix.Query.Sql
                     switch (iDetails1.field.dataType)
                     {
 
-                        case Field.CalDataType.DateTimeVersion:
-                        case Field.CalDataType.TimeVersion:
+                        case Field.CalDataType.Time:
 
                             // Outside equality tests, only the first comma item of a date value is
                             // used.

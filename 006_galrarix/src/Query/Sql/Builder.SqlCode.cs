@@ -584,7 +584,7 @@ namespace galrarix.Query.Sql {
                         } else {
                             // In the web application, a product without web permission gets the
                             // always-false 1=90 condition.
-                            if (App.ID == galrarix.App.AppID.WebApp && !psItem.AppPermissions(galrarix.Types.Product.PermissionsCat.WebXstreamPermitted)) {
+                            if (App.ID == galrarix.App.AppID.WebApp && !psItem.AppPermissions(galrarix.Types.Product.PermissionsCat.Browser)) {
 
                                 if (_sql.where.Length == 0) {
                                     _sql.where = "WHERE 1=90  /*Site Setup - Web Channel Access Denied*/\r\n";

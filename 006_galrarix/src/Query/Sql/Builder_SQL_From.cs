@@ -147,7 +147,7 @@ namespace galrarix.Query.Sql
 											catch	{}
 										}
 									}
-									else if (seriesFieldDataType == Field.CalDataType.Date || seriesFieldDataType == Field.CalDataType.SecretDate)
+									else if (seriesFieldDataType == Field.CalDataType.Date || seriesFieldDataType == Field.CalDataType.Date)
 									{
 										if (dataResults.column.items.Count == 1)
 										{
@@ -253,7 +253,7 @@ namespace galrarix.Query.Sql
 											{
 												sqlRow1 += sqlRowLine.SqlDateTime();
 											}
-											else if (seriesFieldDataType == Field.CalDataType.SecretDate)
+											else if (seriesFieldDataType == Field.CalDataType.Date)
 											{
 												sqlRow1 += sqlRowLine.SqlDateTime();
 											}
@@ -261,7 +261,7 @@ namespace galrarix.Query.Sql
 											{
 												sqlRow1 += sqlRowLine.SqlChar();
 											}
-											else if (seriesFieldDataType == Field.CalDataType.NumericPeriod)
+											else if (seriesFieldDataType == Field.CalDataType.Period)
 											{
 												if (_seriesFieldItemDetails.field.sql.dataType == Field.SqlDataType.Integer)
 												{
@@ -704,7 +704,7 @@ namespace galrarix.Query.Sql
 						}
 						sqlSeriesSection1 += " on " + sqlSeriesFirstJunk + " = J00X.SC1";
 					}
-					else if (seriesFieldDataType == Field.CalDataType.Date || seriesFieldDataType == Field.CalDataType.SecretDate)
+					else if (seriesFieldDataType == Field.CalDataType.Date || seriesFieldDataType == Field.CalDataType.Date)
 					{
 						// SC2 appears only when a second column was added to the series, either an
 						// EndTime column or a second output column. That turns the match into a

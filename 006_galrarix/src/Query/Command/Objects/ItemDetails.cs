@@ -328,7 +328,7 @@ namespace galrarix.Query.Command.Objects
                     }
 
                     // Cannot have OR logic
-                    if (filterItem.attributes.logic != Logic.AND)
+                    if (filterItem.attributes.logic != Logic.And)
                     {
                         usable = false;
                         break;

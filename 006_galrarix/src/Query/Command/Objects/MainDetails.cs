@@ -246,7 +246,7 @@ namespace galrarix.Query.Command.Objects
             itemDetails.field.behaviour.filter.restrict = Schema.Field.FilterRestrictions.Suppress; // only custom values
             itemDetails.field.behaviour.filter.suppressWhereClause = true;
             itemDetails.field.behaviour.suppressAtChildLevel = true;
-            itemDetails.field.behaviour.output.restrict = Schema.Field.OutputRestrictions.Invisible;
+            itemDetails.field.behaviour.output.restrict = Schema.Field.OutputRestrictions.Suppress;
             itemDetails.field.lookup.category = Schema.Field.ItemLookupCategory.None;
             itemDetails.field.behaviour.allowWriteBack = false; // pseduo or real columns are not written back to the database   
             itemDetails.field.sql.length = 200;
@@ -879,7 +879,7 @@ namespace galrarix.Query.Command.Objects
                                 }
                                 if (oi.dataType == Schema.Field.CalDataType.Decimal)
                                 {
-                                    itemDetails.field.behaviour.output.mode = Schema.Field.OutputMode.CellText;
+                                    itemDetails.field.behaviour.output.mode = Schema.Field.OutputMode.None;
                                 }
 
                                 itemDetails.field.sql.orginal.dataType = sqldt;
