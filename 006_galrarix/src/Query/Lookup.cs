@@ -1580,7 +1580,7 @@ namespace galrarix.Query
                     }
 
                     // Output grids also offer sorting on the aggregated value, marked with ∑.
-                    if (queryItem.mode == Query.Command.QueryMode.OutputGrid)
+                    if (queryItem.mode == Query.QueryMode.Detail)
                     {
                         foreach (var v in queryItem.output.items)
                         {
@@ -1652,7 +1652,7 @@ namespace galrarix.Query
                                     // In output grids, only aggregates (apart from Bool and
                                     // SequenceList) and none, calculation or pivot outputs can be
                                     // selected.
-                                    if (queryItem.mode == Query.Command.QueryMode.OutputGrid)
+                                    if (queryItem.mode == Query.QueryMode.Detail)
                                     {
                                         if (v.function == Command.OutputFunction.Sum)
                                         {
@@ -2243,8 +2243,8 @@ namespace galrarix.Query
                         }
                         // Lookup lists are run as DISTINCT, except for grids and counter queries.
                         if (lookupQueryItem.filter != null && lookupQueryItem.filter.distinct == false
-                                && lookupQueryItem.mode != galrarix.Query.Command.QueryMode.OutputGrid
-                                && lookupQueryItem.mode != galrarix.Query.Command.QueryMode.QryCounter
+                                && lookupQueryItem.mode != galrarix.Query.QueryMode.Detail
+                                && lookupQueryItem.mode != galrarix.Query.QueryMode.Aggregation
                            )
                         {
                             lookupQueryItem.filter.distinct = true;
@@ -2380,7 +2380,7 @@ namespace galrarix.Query
                         // super-field filter and the target filter applied.
                         if (lookupTargetField.mode == Schema.Field.ItemLookupMode.None)
                         {
-                            lookupQueryItem = new Query.Command.Item(Query.Command.QueryMode.QryAggregateGroupBy, "",
+                            lookupQueryItem = new Query.Command.Item(Query.QueryMode.Summary, "",
                                 q.productCode, ((galrarix.Query.Command.Objects.ItemDetails)lookupTargetFilterItem.details).table.code);
                             lookupQueryItem.debug = q.debug;
                             lookupQueryItemMainDetails.table = ((galrarix.Query.Command.Objects.ItemDetails)lookupTargetFilterItem.details).table;
@@ -2441,7 +2441,7 @@ namespace galrarix.Query
                         else
                         {
                             lookupQueryItem = q.Clone();
-                            lookupQueryItem.mode = galrarix.Query.Command.QueryMode.QryAggregateGroupBy;
+                            lookupQueryItem.mode = galrarix.Query.QueryMode.Summary;
                             lookupQueryItem.filter.distinct = true;
                             lookupQueryItem.filter.top = 0;
                             lookupQueryItem.filter.topPercent = false;
@@ -2732,7 +2732,7 @@ namespace galrarix.Query
                             if (passFiltersMode)
                             {
                                 lookupQueryItem = q.Clone();
-                                lookupQueryItem.mode = galrarix.Query.Command.QueryMode.QryAggregateGroupBy;
+                                lookupQueryItem.mode = galrarix.Query.QueryMode.Summary;
                                 lookupQueryItem.filter.distinct = true;
                                 lookupQueryItem.filter.top = 0;
                                 lookupQueryItem.filter.topPercent = false;
@@ -2744,7 +2744,7 @@ namespace galrarix.Query
 
                                 if (lookupTargetField.mode == Schema.Field.ItemLookupMode.None)
                                 {
-                                    lookupQueryItem = new Query.Command.Item(Query.Command.QueryMode.QryAggregateGroupBy, "",
+                                    lookupQueryItem = new Query.Command.Item(Query.QueryMode.Summary, "",
                                         q.productCode, ((galrarix.Query.Command.Objects.ItemDetails)lookupTargetFilterItem.details).table.code);
                                     lookupQueryItem.debug = q.debug;
                                     QueryFilterPrepareAndAddSuperField(lookupQueryItem, superFieldFilterItem);
@@ -2752,7 +2752,7 @@ namespace galrarix.Query
                                 else
                                 {
                                     lookupQueryItem = q.Clone();
-                                    lookupQueryItem.mode = galrarix.Query.Command.QueryMode.QryAggregateGroupBy;
+                                    lookupQueryItem.mode = galrarix.Query.QueryMode.Summary;
                                     lookupQueryItem.filter.distinct = true;
                                     lookupQueryItem.filter.top = 0;
                                     lookupQueryItem.filter.topPercent = false;
@@ -2963,7 +2963,7 @@ namespace galrarix.Query
 
                             return false;
                         }
-                        lookupQueryItem = new Query.Command.Item(Query.Command.QueryMode.QryAggregateGroupBy, "",
+                        lookupQueryItem = new Query.Command.Item(Query.QueryMode.Summary, "",
                             q.productCode, hTable.code);
                         lookupQueryItem.debug = q.debug;
                         QueryFilterPrepareAndAddSuperField(lookupQueryItem, superFieldFilterItem);
@@ -3317,16 +3317,16 @@ namespace galrarix.Query
                             resolverWritebackModeWas = _queryProcess._resolver._writebackMode;
                             _queryProcess._resolver._lookupMode = true;
                         }
-                        if (queryItem.mode == Query.Command.QueryMode.Writeback)
+                        if (queryItem.mode == Query.QueryMode.Writeback)
                         {
                             _queryProcess._resolver._writebackMode = true;
                             _queryProcess._resolver._lookupModeWriteback = true;
                         }
-                        if (valueListBuffer.Contains("{?Filter.Mode}") && queryItem.mode == Query.Command.QueryMode.Writeback)
+                        if (valueListBuffer.Contains("{?Filter.Mode}") && queryItem.mode == Query.QueryMode.Writeback)
                         {
                             valueListBuffer = valueListBuffer.Replace("{?Filter.Mode}", "\"Writeback\"");
                         }
-                        if (valueList.Load(valueListBuffer, _queryProcess._resolver, queryItem.mode == Query.Command.QueryMode.Writeback, out loadError) == false)
+                        if (valueList.Load(valueListBuffer, _queryProcess._resolver, queryItem.mode == Query.QueryMode.Writeback, out loadError) == false)
                         {
                             if (_queryProcess._resolver != null)
                             {
@@ -3744,8 +3744,8 @@ namespace galrarix.Query
                     }
                 }
                 if (lookupQueryItem.filter != null && lookupQueryItem.filter.distinct == false
-                        && lookupQueryItem.mode != galrarix.Query.Command.QueryMode.OutputGrid
-                        && lookupQueryItem.mode != galrarix.Query.Command.QueryMode.QryCounter)
+                        && lookupQueryItem.mode != galrarix.Query.QueryMode.Detail
+                        && lookupQueryItem.mode != galrarix.Query.QueryMode.Aggregation)
                 {
                     lookupQueryItem.filter.distinct = true;
                 }

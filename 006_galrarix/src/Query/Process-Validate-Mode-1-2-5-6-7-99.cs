@@ -268,7 +268,7 @@ namespace galrarix.Query {
                 // For MobileDocs, any enabled child union item that includes totals forces totals
                 // on for the main query. Otherwise the union rows would have no totals to include.
                 if (App.ID == galrarix.App.AppID.WebApp) { // mobiledocs specific
-                    if (queryItem.mode == galrarix.Query.Command.QueryMode.Aggregate || queryItem.mode == galrarix.Query.Command.QueryMode.Data) {
+                    if (queryItem.mode == galrarix.Query.QueryMode.Aggregation || queryItem.mode == galrarix.Query.QueryMode.Detail) {
                         if (queryItem.union != null && queryItem.union.Active()) {
                             bool IncludesTotalOn = false;
                             foreach (Command.UnionItem item in queryItem.union.items) {
@@ -590,7 +590,7 @@ namespace galrarix.Query {
                     if (options.level < ValidLevel.FiltersManditory || options.upToIndex == -1) {
                         return true;
                     }
-                    if (queryItem.mode == galrarix.Query.Command.QueryMode.None) {
+                    if (queryItem.mode == galrarix.Query.QueryMode.None) {
                         queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.InvalidMode, "", "Invalid Query Mode for table code " + queryItem.tableCode + " in Product " + queryDetails.product.description.getText(), "");
                         return false;
                     }
@@ -1485,7 +1485,7 @@ namespace galrarix.Query {
                                 // In Data mode a plain text output with a filter link must be
                                 // aggregated, unless it is a rank. Image and html outputs get no
                                 // hint text after the prefix.
-                                if (queryItem.mode == Command.QueryMode.Data && outputItem.function == OutputFunction.None && outputItem.attributes.GetCalFunction() != OutputCalcFunc.Rank) {
+                                if (queryItem.mode == QueryMode.Detail && outputItem.function == OutputFunction.None && outputItem.attributes.GetCalFunction() != OutputCalcFunc.Rank) {
                                     result = false;
                                     string outputLinkName = outputItem.attributes.filterLink.Replace("(", "@").Replace(")", "");
                                     resultsMessage = "When applying Filters '" + outputLinkName + "' to ";
@@ -1551,7 +1551,7 @@ namespace galrarix.Query {
                 // ValidateDynamicOutputs runs only when something during validation switched
                 // dynamic outputs on.
                 if (queryDetails.dynamicOutputsActive) { if (!ValidateDynamicOutputs(queryDetails, queryItem, options.setDynamicOutputs)) { result = false; } }
-                if (queryItem.mode == Command.QueryMode.Lookup) { // Verify Syntax and convert Code to Desc as needed
+                if (queryItem.mode == QueryMode.Lookup) { // Verify Syntax and convert Code to Desc as needed
                     string pass1Field = "";
                     // Lookups are limited to 20 outputs and must have at least one filter.
                     if (queryItem.output.items.Count > 20) {
@@ -1656,7 +1656,7 @@ namespace galrarix.Query {
                 }
                 // Grand-total row formatting is worked out here so that execution can read it
                 // straight from queryDetails.
-                if (queryItem.mode == Command.QueryMode.Data || queryItem.mode == Command.QueryMode.Aggregate) {
+                if (queryItem.mode == QueryMode.Detail || queryItem.mode == QueryMode.Aggregation) {
                     queryDetails.customTotalRowFormattingActive = queryItem.output.CustomTotalRowFormattingActive();
                     queryDetails.customTotalRowFormattingData = string.Empty;
                     if (queryDetails.customTotalRowFormattingActive) { queryItem.output.CustomTotalRowFormattingCatMetaSet(galrarix.Query.Command.OutputFormatTotalRowItem.Level.TotalGrand, ref queryDetails.customTotalRowFormattingData); }

@@ -759,7 +759,7 @@ namespace galrarix.Query
 
             //###################################################################################################
             //  MQ
-            else if (queryItem.tableCode.Equals("MTQ") && queryItem.mode == Query.Command.QueryMode.execute)
+            else if (queryItem.tableCode.Equals("MTQ") && queryItem.mode == Query.QueryMode.Task)
             {
                 // internal MQ database
                 if (this.splitMode || this.lookupMode)

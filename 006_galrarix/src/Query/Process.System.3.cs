@@ -30,7 +30,7 @@ namespace galrarix.Query
             string superField = "<ALL>";
 
             Query.Command.Item queryItemLocal = new Query.Command.Item();
-            queryItemLocal.mode = Query.Command.QueryMode.MetaWrite;
+            queryItemLocal.mode = Query.QueryMode.Reference;
             bool options = false;
 
             try

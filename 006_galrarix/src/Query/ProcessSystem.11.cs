@@ -41,7 +41,7 @@ namespace galrarix.Query
             // resolver use it, so conditions and defaults are worked out as they would be in that
             // mode. It starts as SchemaRecord when no /QueryMode filter is sent.
             galrarix.Query.Command.Item seedQueryItem = new galrarix.Query.Command.Item();
-            seedQueryItem.mode = galrarix.Query.Command.QueryMode.SchemaRecord;
+            seedQueryItem.mode = galrarix.Query.QueryMode.Reference;
             try
             {
                 galrarix.Schema.Product.Item targetProductItem = null;
@@ -64,12 +64,12 @@ namespace galrarix.Query
                         // An unknown mode code leaves the seed mode unchanged, but the raw text is
                         // still echoed in /QueryMode output. For example "XX" keeps SchemaRecord
                         // in the seed and outputs "XX".
-                        if (targetQueryMode.Equals("SR", StringComparison.OrdinalIgnoreCase)) { seedQueryItem.mode = galrarix.Query.Command.QueryMode.SchemaRecord; }
-                        else if (targetQueryMode.Equals("DR", StringComparison.OrdinalIgnoreCase)) { seedQueryItem.mode = galrarix.Query.Command.QueryMode.DataRecord; }
-                        else if (targetQueryMode.Equals("AG", StringComparison.OrdinalIgnoreCase)) { seedQueryItem.mode = galrarix.Query.Command.QueryMode.Aggregate; }
-                        else if (targetQueryMode.Equals("RF", StringComparison.OrdinalIgnoreCase)) { seedQueryItem.mode = galrarix.Query.Command.QueryMode.References; }
-                        else if (targetQueryMode.Equals("LK", StringComparison.OrdinalIgnoreCase)) { seedQueryItem.mode = galrarix.Query.Command.QueryMode.LookUp; }
-                        else if (targetQueryMode.Equals("WB", StringComparison.OrdinalIgnoreCase)) { seedQueryItem.mode = galrarix.Query.Command.QueryMode.WriteBack; }
+                        if (targetQueryMode.Equals("SR", StringComparison.OrdinalIgnoreCase)) { seedQueryItem.mode = galrarix.Query.QueryMode.Reference; }
+                        else if (targetQueryMode.Equals("DR", StringComparison.OrdinalIgnoreCase)) { seedQueryItem.mode = galrarix.Query.QueryMode.Detail; }
+                        else if (targetQueryMode.Equals("AG", StringComparison.OrdinalIgnoreCase)) { seedQueryItem.mode = galrarix.Query.QueryMode.Aggregation; }
+                        else if (targetQueryMode.Equals("RF", StringComparison.OrdinalIgnoreCase)) { seedQueryItem.mode = galrarix.Query.QueryMode.Reference; }
+                        else if (targetQueryMode.Equals("LK", StringComparison.OrdinalIgnoreCase)) { seedQueryItem.mode = galrarix.Query.QueryMode.Lookup; }
+                        else if (targetQueryMode.Equals("WB", StringComparison.OrdinalIgnoreCase)) { seedQueryItem.mode = galrarix.Query.QueryMode.Writeback; }
                     }
                     else if ((filterItem.codePath.Equals("/SuperField")))
                     {
@@ -174,13 +174,13 @@ namespace galrarix.Query
                 {
                     Process validQueryProcess = new Query.Process(_core);
                     validQueryProcess.writebackMode = _process.writebackMode;
-                    validQueryProcess.Validate(queryMainDetails.userSession.ID, seedQueryItem, galrarix.Query.Command.ValidLevel.Table, galrarix.Query.Command.ValidDetails.Minimal);
+                    validQueryProcess.Validate(queryMainDetails.userSession.ID, seedQueryItem, galrarix.Query.ValidLevel.Table, galrarix.Query.ValidDetails.None);
                 }
                 else if (seedQueryItem.filter.items.Count > 0)
                 {
                     Process validQueryProcess2 = new Query.Process(_core);
                     validQueryProcess2.writebackMode = _process.writebackMode;
-                    if (validQueryProcess2.Validate(queryMainDetails.userSession.ID, seedQueryItem, galrarix.Query.Command.ValidLevel.Product, galrarix.Query.Command.ValidDetails.Minimal) == false)
+                    if (validQueryProcess2.Validate(queryMainDetails.userSession.ID, seedQueryItem, galrarix.Query.ValidLevel.Product, galrarix.Query.ValidDetails.None) == false)
                     {
                         queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error, "", "Invalid Super Field Value '" + targetSuperField + "'", this.GetType().FullName + "." + System.Reflection.MethodInfo.GetCurrentMethod().Name);
                         return false;
@@ -207,7 +207,7 @@ namespace galrarix.Query
                             seedQueryItem.tableCode = ti.code;
                             Process validQueryProcess = new Query.Process(_core);
                             validQueryProcess.writebackMode = _process.writebackMode;
-                            validQueryProcess.Validate(queryMainDetails.userSession.ID, seedQueryItem, galrarix.Query.Command.ValidLevel.Table, galrarix.Query.Command.ValidDetails.Minimal);
+                            validQueryProcess.Validate(queryMainDetails.userSession.ID, seedQueryItem, galrarix.Query.ValidLevel.Table, galrarix.Query.ValidDetails.None);
                         }
                         catch { }
 

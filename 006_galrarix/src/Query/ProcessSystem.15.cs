@@ -281,7 +281,7 @@ namespace galrarix.Query
                 }
 
                 // Build a simple command to get and import the data
-                Query.Command.Item tmpCommand = new Query.Command.Item(Query.Command.QueryMode.Select, "System", "WebPageTable");
+                Query.Command.Item tmpCommand = new Query.Command.Item(Query.QueryMode.Detail, "System", "WebPageTable");
                 tmpCommand.filter.Add(new Query.Command.FilterItem("/UrlLink", Query.Command.FilterOperator.Equal, nURL));
                 tmpCommand.filter.Add(new Query.Command.FilterItem("/UserNameDESenc", Query.Command.FilterOperator.Equal, getUserName));
                 tmpCommand.filter.Add(new Query.Command.FilterItem("/PasswordDESenc", Query.Command.FilterOperator.Equal, getPassword));
@@ -750,7 +750,7 @@ namespace galrarix.Query
 
                         // Lookups and lookup-driven selects never resolve relations, even when
                         // /Dep fields are requested.
-                        if (!needRelations || queryItem.mode == Query.Command.QueryMode.Lookup || (queryItem.mode == Query.Command.QueryMode.Select && _process._lookupCodePath.Length > 0))
+                        if (!needRelations || queryItem.mode == Query.QueryMode.Lookup || (queryItem.mode == Query.QueryMode.Detail && _process._lookupCodePath.Length > 0))
                         {
                             relationList = new Query.Data.ColumnList();
                         }
@@ -805,7 +805,7 @@ namespace galrarix.Query
                                                                                       + "," + nCh + galrarix.Library.Data.QuoteProtect(galrarix.Library.Strings.MidZ(pubItem.email, 0, 99), "'");
                         Query.Data.ColumnList relationList;
 
-                        if (!needRelations || queryItem.mode == Query.Command.QueryMode.Lookup || (queryItem.mode == Query.Command.QueryMode.Select && _process._lookupCodePath.Length > 0))
+                        if (!needRelations || queryItem.mode == Query.QueryMode.Lookup || (queryItem.mode == Query.QueryMode.Detail && _process._lookupCodePath.Length > 0))
                         {
                             relationList = new Query.Data.ColumnList();
                         }
@@ -844,7 +844,7 @@ namespace galrarix.Query
 
                 // Save for future use
                 bool allowCache = true;
-                if (queryItem.mode == Query.Command.QueryMode.Lookup || (queryItem.mode == Query.Command.QueryMode.Select && _process._lookupCodePath.Length > 0))
+                if (queryItem.mode == Query.QueryMode.Lookup || (queryItem.mode == Query.QueryMode.Detail && _process._lookupCodePath.Length > 0))
                 {
                     allowCache = false;
                 }

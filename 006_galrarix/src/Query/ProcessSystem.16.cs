@@ -38,7 +38,7 @@ namespace galrarix.Query
             string superFieldValue = "<ALL>";
             string queryMode = "SR";
             galrarix.Query.Command.Item productQuery = new galrarix.Query.Command.Item();
-            productQuery.mode = galrarix.Query.Command.QueryMode.Normal;
+            productQuery.mode = galrarix.Query.QueryMode.None;
             try
             {
                 galrarix.Schema.Product.Item productItem = null;
@@ -58,12 +58,12 @@ namespace galrarix.Query
                     else if (filterItem.codePath.Equals("/QueryMode"))
                     {
                         queryMode = filterItem.items[0].value.Trim();
-                        if (queryMode.Equals("SR", StringComparison.OrdinalIgnoreCase)) { productQuery.mode = galrarix.Query.Command.QueryMode.Normal; }
-                        else if (queryMode.Equals("DR", StringComparison.OrdinalIgnoreCase)) { productQuery.mode = galrarix.Query.Command.QueryMode.Display; }
-                        else if (queryMode.Equals("AG", StringComparison.OrdinalIgnoreCase)) { productQuery.mode = galrarix.Query.Command.QueryMode.OnlyAggregates; }
-                        else if (queryMode.Equals("RF", StringComparison.OrdinalIgnoreCase)) { productQuery.mode = galrarix.Query.Command.QueryMode.RemoveFilters; }
-                        else if (queryMode.Equals("LK", StringComparison.OrdinalIgnoreCase)) { productQuery.mode = galrarix.Query.Command.QueryMode.Lookup; }
-                        else if (queryMode.Equals("WB", StringComparison.OrdinalIgnoreCase)) { productQuery.mode = galrarix.Query.Command.QueryMode.WriteBack; }
+                        if (queryMode.Equals("SR", StringComparison.OrdinalIgnoreCase)) { productQuery.mode = galrarix.Query.QueryMode.None; }
+                        else if (queryMode.Equals("DR", StringComparison.OrdinalIgnoreCase)) { productQuery.mode = galrarix.Query.QueryMode.Detail; }
+                        else if (queryMode.Equals("AG", StringComparison.OrdinalIgnoreCase)) { productQuery.mode = galrarix.Query.QueryMode.Aggregation; }
+                        else if (queryMode.Equals("RF", StringComparison.OrdinalIgnoreCase)) { productQuery.mode = galrarix.Query.QueryMode.Lookup; }
+                        else if (queryMode.Equals("LK", StringComparison.OrdinalIgnoreCase)) { productQuery.mode = galrarix.Query.QueryMode.Lookup; }
+                        else if (queryMode.Equals("WB", StringComparison.OrdinalIgnoreCase)) { productQuery.mode = galrarix.Query.QueryMode.Writeback; }
                     }
                     // superFieldValue
                     else if (filterItem.codePath.Equals("/SuperField"))
@@ -199,7 +199,7 @@ namespace galrarix.Query
                                     catch { }
                                 }
                                 // remove all non-writeback tables that do not have writeback visibility
-                                if (productQuery.mode == galrarix.Query.Command.QueryMode.WriteBack)
+                                if (productQuery.mode == galrarix.Query.QueryMode.Writeback)
                                 {
                                     if (!tableItem.behaviour.allowWriteBack) { metaTablevisible = false; }
                                 }

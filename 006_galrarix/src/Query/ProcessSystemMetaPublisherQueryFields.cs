@@ -24,7 +24,7 @@ namespace galrarix.Query
             string uniqueCode = "<ALL>";
             string message = "";
             Command.Item queryItemSource = new Command.Item();
-            queryItemSource.mode = Command.QueryMode.global;
+            queryItemSource.mode = QueryMode.None;
             galrarix.Query.Publish.Item recordFound = new galrarix.Query.Publish.Item();
 
             try

@@ -49,7 +49,7 @@ namespace galrarix.Query.Split
             // The value-gathering query is a clone with distinct output. The per-tab queries are
             // cloned from queryItem instead, so changes made here do not leak into the tabs.
             result.splitQueryItem = queryItem.Clone();
-            result.splitQueryItem.mode = galrarix.Query.Command.QueryMode.distinctLeftJoinAction;
+            result.splitQueryItem.mode = galrarix.Query.QueryMode.Lookup;
             result.splitQueryItem.filter.distinct = true;
             // Any active top limit is widened to 1001 absolute rows. The tab list is capped near
             // 400 later, so this limit only needs to exceed the cap.
@@ -266,7 +266,7 @@ namespace galrarix.Query.Split
                 qbuilder.splitMode = true;
                 if (validLookupFilter)
                 {
-                    result.splitQueryItem.mode = galrarix.Query.Command.QueryMode.groupBy;
+                    result.splitQueryItem.mode = galrarix.Query.QueryMode.Summary;
                     result.splitQueryItem.output.Clear();
 
                     // This reads filter.codePath; filter is null if the split filter name was not

@@ -85,7 +85,7 @@ namespace galrarix.Query.Sql
                     // For distinct and tally queries, text columns are cut to 200 characters,
                     // presumably so they can be grouped or made distinct. VarChar is cut with a
                     // substring, or converted to char on OracEBS.
-                    if (_queryItem.filter.distinct || _queryItem.mode == Command.QueryMode.TallyOnly || _queryItem.mode == Command.QueryMode.Tally)
+                    if (_queryItem.filter.distinct || _queryItem.mode == QueryMode.Summary || _queryItem.mode == QueryMode.Summary)
                     {
                         if (outputItem.dataType == Schema.Field.CalDataType.String)
                         {
@@ -542,7 +542,7 @@ namespace galrarix.Query.Sql
                 if (fieldSQL.Contains("/*_AggrPresent*/"))
                 {
                     fieldSQL = fieldSQL.Replace("/*_AggrPresent*/", "");
-                    if (outputItem.function == Query.Command.OutputFunction.None && (_queryItem.mode == Command.QueryMode.Tally || _queryItem.mode == Command.QueryMode.TallyOnly))
+                    if (outputItem.function == Query.Command.OutputFunction.None && (_queryItem.mode == QueryMode.Summary || _queryItem.mode == QueryMode.Summary))
                     {
                         outputItem.function = Query.Command.OutputFunction.Sum;
                     }

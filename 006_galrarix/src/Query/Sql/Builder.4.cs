@@ -226,9 +226,9 @@ namespace galrarix.Query.Sql
                         {
                             if (_queryItem.filter.top > 0)
                             {
-                                if (_queryItem.mode == galrarix.Query.Command.QueryMode.HeaderAndRows || _queryItem.mode == galrarix.Query.Command.QueryMode.Header)
+                                if (_queryItem.mode == galrarix.Query.QueryMode.Detail || _queryItem.mode == galrarix.Query.QueryMode.Detail)
                                 {
-                                    _queryItem.mode = galrarix.Query.Command.QueryMode.Grouped;
+                                    _queryItem.mode = galrarix.Query.QueryMode.Summary;
                                 }
                             }
                             else
@@ -245,9 +245,9 @@ namespace galrarix.Query.Sql
                         {
                             if (_queryItem.filter.top > 0)
                             {
-                                if (_queryItem.mode == galrarix.Query.Command.QueryMode.HeaderAndRows || _queryItem.mode == galrarix.Query.Command.QueryMode.Header)
+                                if (_queryItem.mode == galrarix.Query.QueryMode.Detail || _queryItem.mode == galrarix.Query.QueryMode.Detail)
                                 {
-                                    _queryItem.mode = galrarix.Query.Command.QueryMode.Grouped;
+                                    _queryItem.mode = galrarix.Query.QueryMode.Summary;
                                 }
                             }
                             else
@@ -766,7 +766,7 @@ namespace galrarix.Query.Sql
                                         break;
                                     default:
 
-                                        if (_queryItem.mode == galrarix.Query.Command.QueryMode.Header)
+                                        if (_queryItem.mode == galrarix.Query.QueryMode.Detail)
                                         {
 
                                             if (galrarix.Library.Strings.GroomWhiteSpace(rankingOutputFilter).Length == 0)

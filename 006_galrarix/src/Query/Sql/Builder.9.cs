@@ -420,7 +420,7 @@ namespace galrarix.Query.Sql
                     {
                         if (_platform==galrarix.Connection.Platform.MsSQL || _platform==galrarix.Connection.Platform.MsSQL)
                         {
-                            if (_queryItem.mode ==galrarix.Query.Command.QueryMode.Cursor || _queryItem.mode ==galrarix.Query.Command.QueryMode.Dataset || _queryItem.filter.distinct == true)
+                            if (_queryItem.mode ==galrarix.Query.QueryMode.Detail || _queryItem.mode ==galrarix.Query.QueryMode.Detail || _queryItem.filter.distinct == true)
                             {//4631
                                 if (itemDetails.field.sql.orginal.dataType.Equals("geography",StringComparison.OrdinalIgnoreCase) || itemDetails.field.sql.orginal.dataType.Equals("geometry",StringComparison.OrdinalIgnoreCase))
                                 {//4436

@@ -858,7 +858,7 @@ namespace galrarix.Query.Sql
                             }
                             if (targetOnlyFilterName.Length > 0)
                             {
-                                if (_queryItem.mode == Query.Command.QueryMode.OlapGrid || _queryItem.mode == Query.Command.QueryMode.Crosstab)
+                                if (_queryItem.mode == Query.QueryMode.Aggregation || _queryItem.mode == Query.QueryMode.Aggregation)
                                 {
                                     if (filterDetails.field.dataTypeBase == Schema.Field.CalDataTypeBase.Number)
                                     {
