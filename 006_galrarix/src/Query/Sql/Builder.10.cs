@@ -91,7 +91,7 @@ namespace galrarix.Query.Sql
                         {
                             switch (details.field.sql.dataType)
                             {
-                                case Schema.Field.SqlDataType.Char:
+                                case Schema.Field.SqlDataType.VarChar:
                                     if (_platform == Connection.Platform.Oracle)
                                     {
                                         BuildSyntax(Syntax.ConvertTextToChar, ref fieldSQL, 1, 200);

@@ -920,7 +920,7 @@ namespace galrarix.Query.Sql
                             {
                                 if (outputItemDetails.field.dataType == galrarix.Schema.Field.CalDataType.String)
                                 {
-                                    if (outputItemDetails.field.sql.dataType == galrarix.Schema.Field.SqlDataType.Char)
+                                    if (outputItemDetails.field.sql.dataType == galrarix.Schema.Field.SqlDataType.VarChar)
                                     {
                                         columnAliasBuffer = "/*_FCollate_S*/ " + columnAliasBuffer + " /*_FCollate_E*/ AS F" + outputIndex.ToString();
                                         rcDone = true;

@@ -738,7 +738,7 @@ namespace galrarix.Query.Sql
                         // attempt to build condition .. = 
                         if (valueList.items[i].outputValue.Length > 0)
                         {
-                            if (filterDetails.field.sql.dataType == Schema.Field.SqlDataType.Char)
+                            if (filterDetails.field.sql.dataType == Schema.Field.SqlDataType.VarChar)
                             {
                                 // String fields get a quoted literal with the Unicode prefix;
                                 // other types are written as they are.
@@ -797,7 +797,7 @@ namespace galrarix.Query.Sql
                         // attempt to build condition .. = 
                         if (valueList.items[i].outputValue.Length > 0)
                         {
-                            if (filterDetails.field.sql.dataType == Schema.Field.SqlDataType.Char)
+                            if (filterDetails.field.sql.dataType == Schema.Field.SqlDataType.VarChar)
                             {
                                 fieldSQL = fieldSQL + "=" + this._sqlUnicodeN + "'" + valueList.items[i].outputValue + "'";
                             }
@@ -811,7 +811,7 @@ namespace galrarix.Query.Sql
                         // other types with 0 or null.
                         if (valueList.items[i].outputValue.Length == 0 && valueList.items[i].code.Length == 0 && valueList.items[i].description.Length > 0)       // what's this does ?   ""= ""
                         {
-                            if (filterDetails.field.sql.dataType == Schema.Field.SqlDataType.Char)
+                            if (filterDetails.field.sql.dataType == Schema.Field.SqlDataType.VarChar)
                             {
                                 fieldSQL = fieldSQL + "=" + this._sqlUnicodeN + "''";
                             }
@@ -869,7 +869,7 @@ namespace galrarix.Query.Sql
                         // attempt to build condition .. = 
                         if (valueList.items[i].outputValue.Length > 0)
                         {
-                            if (filterDetails.field.sql.dataType == Schema.Field.SqlDataType.Char)
+                            if (filterDetails.field.sql.dataType == Schema.Field.SqlDataType.VarChar)
                             {
                                 fieldSQL = fieldSQL + "=" + this._sqlUnicodeN + "'" + valueList.items[i].outputValue + "'";
                             }
@@ -911,7 +911,7 @@ namespace galrarix.Query.Sql
                         // attempt to build condition .. = 
                         if (valueList.items[i].outputValue.Length > 0)
                         {
-                            if (filterDetails.field.sql.dataType == Schema.Field.SqlDataType.Char)
+                            if (filterDetails.field.sql.dataType == Schema.Field.SqlDataType.VarChar)
                             {
                                 fieldSQL = fieldSQL + "=" + this._sqlUnicodeN + "'" + valueList.items[i].outputValue + "'";
                             }

@@ -287,7 +287,7 @@ namespace galrarix.Query.Sql
                                     // Text columns need the stored value quoted unless it is null
                                     // or already a literal; a piece with a comma cannot itself be
                                     // quoted here since the split happened first.
-                                    if (_ruleSQL.ToLower().Equals("null") == false && itemDetails.field.sql.dataType == galrarix.Schema.Field.SqlDataType.Char && _ruleSQL.StartsWith("'") == false && _ruleSQL.StartsWith(_sqlUnicodeN + "'") == false)
+                                    if (_ruleSQL.ToLower().Equals("null") == false && itemDetails.field.sql.dataType == galrarix.Schema.Field.SqlDataType.VarChar && _ruleSQL.StartsWith("'") == false && _ruleSQL.StartsWith(_sqlUnicodeN + "'") == false)
                                     {
                                         _ruleSQL = _sqlUnicodeN + "'" + _ruleSQL + "'";
                                     }
@@ -315,7 +315,7 @@ namespace galrarix.Query.Sql
                                     {
                                         _ruleSQL = "";
                                     }
-                                    if (itemDetails.field.sql.dataType == galrarix.Schema.Field.SqlDataType.Char && _ruleSQL.StartsWith("'") == false && _ruleSQL.StartsWith(_sqlUnicodeN + "'") == false)
+                                    if (itemDetails.field.sql.dataType == galrarix.Schema.Field.SqlDataType.VarChar && _ruleSQL.StartsWith("'") == false && _ruleSQL.StartsWith(_sqlUnicodeN + "'") == false)
                                     {
                                         _ruleSQL = _sqlUnicodeN + "'" + _ruleSQL + "'";
                                     }
@@ -333,7 +333,7 @@ namespace galrarix.Query.Sql
                     }
                     if (_ruleCaseSQL.Length>0)
                     {
-                        if (itemDetails.field.sql.dataType==galrarix.Schema.Field.SqlDataType.Char)
+                        if (itemDetails.field.sql.dataType==galrarix.Schema.Field.SqlDataType.VarChar)
                         {
                             if (_ruleCaseSQL.Contains(" when <null>"))
                             {
