@@ -268,14 +268,14 @@ namespace galrarix
                     {
                       continue;
                     }
-                    string value = Strings.MidZ(headItem, headItem.IndexOf("_") + 1, headItem.Length);
+                    string captionValue = Strings.MidZ(headItem, headItem.IndexOf("_") + 1, headItem.Length);
                     string codePath = "/" + Strings.MidZ(headItem, 0, headItem.IndexOf("_"));
                     foreach (OutputItem item in queryItem.output.items)
                     {
                       if (item.attributes.caption.Length <= 0
                         && item.codePath.Equals(codePath))
                       {
-                        item.attributes.caption = value;
+                        item.attributes.caption = captionValue;
                       }
                     }
                   }
@@ -1227,7 +1227,7 @@ namespace galrarix
           {
             cacheQueryCacheMin = galrarix.Library.Data.ValDouble(cacheQueryMin) * 60;
           }
-          _core._webPageTableCache.CleanExpired();
+          _core._webPageTableCache.CleanExpired(false);
           if (cacheQueryCacheMin >= 1)
           {
             try
@@ -1257,7 +1257,7 @@ namespace galrarix
             if (!alreadyKeyed)
             {
               galrarix.Schema.Cache.Item cache = new galrarix.Schema.Cache.Item(hkey, cacheColumnsRename, bulkBulk.ToString(), "", cacheQueryCacheMin);
-              _core._webPageTableCache.CleanExpired();
+              _core._webPageTableCache.CleanExpired(false);
               _core._webPageTableCache.Add(cache);
             }
           }

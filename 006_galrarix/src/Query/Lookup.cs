@@ -404,7 +404,7 @@ namespace galrarix.Query
 
                     if (filterOptionsEnforce == false
                             || (filterSplitMode == true && lookupTargetFilterItem.op == Query.Command.FilterOperator.Equal)
-                        || galrarix.Query.Library.Filter.CompareValues(lookupTargetFilterItem.op, fltStart, fltEnd, p.ToString()))
+                        || galrarix.Query.Library.Filter.CompareValues(lookupTargetFilterItem.op, fltStart, fltEnd, p.ToString(), true))
                     {
                         Query.Data.RowItem rowItem = new Query.Data.RowItem();
                         if (doFmt != null)
@@ -770,7 +770,7 @@ namespace galrarix.Query
                             for (int i = iStart; i <= iEnd; i++)
                             {
                                 String valNext = i.ToString();
-                                if (galrarix.Query.Library.Filter.CompareValues(lookupTargetFilterItem.op, valueStart, valueEnd, valNext))
+                                if (galrarix.Query.Library.Filter.CompareValues(lookupTargetFilterItem.op, valueStart, valueEnd, valNext, true))
                                 {
                                     Query.Data.RowItem rowItem = new Query.Data.RowItem();
                                     rowItem.Add(valNext);
@@ -806,7 +806,7 @@ namespace galrarix.Query
                                 for (int i2 = 1; i2 <= 4; i2++)
                                 {
                                     String valNext = i.ToString() + "/" + i2.ToString();
-                                    if (galrarix.Query.Library.Filter.CompareValues(lookupTargetFilterItem.op, valueStart, valueEnd, valNext))
+                                    if (galrarix.Query.Library.Filter.CompareValues(lookupTargetFilterItem.op, valueStart, valueEnd, valNext, false))
                                     {
                                         Query.Data.RowItem rowItem = new Query.Data.RowItem();
                                         rowItem.Add(valNext);
@@ -847,7 +847,7 @@ namespace galrarix.Query
                                 {
 
                                     String valNext = i.ToString() + "/" + galrarix.Library.Strings.Right("0" + i2.ToString(), 2);
-                                    if (galrarix.Query.Library.Filter.CompareValues(lookupTargetFilterItem.op, valueStart, valueEnd, valNext))
+                                    if (galrarix.Query.Library.Filter.CompareValues(lookupTargetFilterItem.op, valueStart, valueEnd, valNext, false))
                                     {
                                         Query.Data.RowItem rowItem = new Query.Data.RowItem();
                                         rowItem.Add(valNext);
@@ -889,7 +889,7 @@ namespace galrarix.Query
                                 {
                                     tmpVal = val;
                                     if (filterSplitMode || filterOptionsEnforce == false
-                                            || galrarix.Query.Library.Filter.CompareValues(lookupTargetFilterItem.op, valueStart, valueEnd, val))
+                                            || galrarix.Query.Library.Filter.CompareValues(lookupTargetFilterItem.op, valueStart, valueEnd, val, false))
                                     {
                                         Query.Data.RowItem rowItem = new Query.Data.RowItem();
                                         rowItem.Add(val);
@@ -906,7 +906,7 @@ namespace galrarix.Query
                         {
                             String val = String.Format("{0:00}", i);
                             if (filterSplitMode || filterOptionsEnforce == false
-                                    || galrarix.Query.Library.Filter.CompareValues(lookupTargetFilterItem.op, valueStart, valueEnd, val))
+                                    || galrarix.Query.Library.Filter.CompareValues(lookupTargetFilterItem.op, valueStart, valueEnd, val, false))
                             {
                                 Query.Data.RowItem rowItem = new Query.Data.RowItem();
                                 rowItem.Add(val);
@@ -924,7 +924,7 @@ namespace galrarix.Query
                         {
                             String val = String.Format("{0:00}", i) + ":00";
                             if (filterSplitMode || filterOptionsEnforce == false
-                                    || galrarix.Query.Library.Filter.CompareValues(lookupTargetFilterItem.op, valueStart, valueEnd, val))
+                                    || galrarix.Query.Library.Filter.CompareValues(lookupTargetFilterItem.op, valueStart, valueEnd, val, false))
                             {
                                 Query.Data.RowItem rowItem = new Query.Data.RowItem();
                                 rowItem.Add(val);

@@ -150,7 +150,7 @@ namespace galrarix.Query
                         {
                             if (queryItem.filter.items[i].op == FilterOperator.IsLike)
                             {
-                                lookupValue = FormatObject(queryItem.filter.items[i].items[0].value);
+                                lookupValue = Strings.FormatObject(queryItem.filter.items[i].items[0].value);
                                 queryItem.filter.items[i].attributes.ignorCase = true;
                                 lookupCodePath = queryItem.filter.items[i].codePath;
                                 innerBracketRequired = (i == queryItem.filter.items.Count - 1);
@@ -454,15 +454,15 @@ namespace galrarix.Query
                                 {
                                     cmd = cmd.Replace(sqlBlockRun, "");
                                     details.sqlStatement.command = cmd;
-                                    string sqlBlockStringDelim = "[" + GroomWhiteSpace(sqlBlockString).ToLower() + "]";
+                                    string sqlBlockStringDelim = "[" + Strings.GroomWhiteSpace(sqlBlockString).ToLower() + "]";
                                     if (!sqlBlocksAlreadyRunDelim.Contains(sqlBlockStringDelim))
                                     {
                                         sqlBlocksAlreadyRunDelim += sqlBlockStringDelim;
-                                        ArrayList sqlBlockArray = SqlSplit(sqlBlockString, "GO");
+                                        ArrayList sqlBlockArray = Strings.SqlSplit(sqlBlockString, "GO");
                                         for (int j = 0; j < sqlBlockArray.Count; j++)
                                         {
                                             string sBlockItem = sqlBlockArray[j].ToString().Trim();
-                                            if (GroomWhiteSpace(sBlockItem).Length > 0)
+                                            if (Strings.GroomWhiteSpace(sBlockItem).Length > 0)
                                             {
                                                 if (!moveSqlExecuted)
                                                 {
@@ -840,7 +840,7 @@ namespace galrarix.Query
                                 }
                                 else
                                 {
-                                    updateQuery += "(" + originalSelect + "/" + FormatObject(sumVal) + ") * " + WritebackValue;
+                                    updateQuery += "(" + originalSelect + "/" + Strings.FormatObject(sumVal) + ") * " + WritebackValue;
                                 }
                             }
 
@@ -981,7 +981,7 @@ namespace galrarix.Query
                         SortList sortList = new SortList();
                         for (int outputIndex = 0; outputIndex < queryItem.output.items.Count; outputIndex++)
                         {
-                            if (queryItem.output.items[outputIndex].sort != Sort.None)
+                            if (queryItem.output.items[outputIndex].sort != 0)
                             {
                                 SortItem itemSort = new SortItem();
                                 itemSort.sort = queryItem.output.items[outputIndex].sort;

@@ -148,7 +148,7 @@ namespace galrarix.Query
                         // code.
                         if (value.Contains(" - "))
                         {
-                            string codeOnly = MidZ(value, 0, value.IndexOf(" - ")).Trim();
+                            string codeOnly = Strings.MidZ(value, 0, value.IndexOf(" - ")).Trim();
                             if (lookupList.CheckCode(filterItemDetails.field.behaviour.filter.validationBuffer, codeOnly, _resolver, out errorMessage))
                                 value = codeOnly;
                         }
@@ -177,7 +177,7 @@ namespace galrarix.Query
                             string[] codes2 = value.Split(splitter);
                             if (value.StartsWith("<>") || value.StartsWith("!="))
                             {
-                                value = MidZ(value, 2, value.Length);
+                                value = Strings.MidZ(value, 2, value.Length);
                                 codes2 = value.Split(splitter);
                             }
 
@@ -198,7 +198,7 @@ namespace galrarix.Query
                                         if (errorMessage.Contains(", expecting"))
                                         {
                                             int i2 = errorMessage.IndexOf("expecting");
-                                            errorMessage = MidZ(errorMessage, i2, 1000).Replace("expecting", "").Trim();
+                                            errorMessage = Strings.MidZ(errorMessage, i2, 1000).Replace("expecting", "").Trim();
 
                                             errorMessage = ValidateFilterError(queryMainDetails, value, queryMainDetails.LanguageTextGet("FilterValueInvalidAnyValueIn", errorMessage));
                                         }
@@ -218,7 +218,7 @@ namespace galrarix.Query
                 {
                     case Command.FilterHaving.Count:
                     case Command.FilterHaving.CountDistinct:
-                        if ((value.Length > 0) && (!value.Equals("<ALL>")) && (!value.Equals("!!!")) && (!IsInteger(value)))
+                        if ((value.Length > 0) && (!value.Equals("<ALL>")) && (!value.Equals("!!!")) && (!galrarix.Library.Data.IsInteger(value)))
                         {
                             errorMessage = ValidateFilterError(queryMainDetails, value, "FilterValueInvalidHavingCount", true);
                             return false;
@@ -521,7 +521,7 @@ namespace galrarix.Query
                                 }
                                 if ((value.Trim().Length > 0) && (!value.Equals("<ALL>")) && (!value.Equals("!!!")) && (!value.Equals("<null_or_zero>")) && (!value.Equals("!<null_or_zero>")) && (!value.Equals("<null>")) && (!value.Equals("!<null>")))
                                 {
-                                    if (!IsInteger(value))
+                                    if (!galrarix.Library.Data.IsInteger(value))
                                     {
                                         // For list operators a value that is not a single number
                                         // is split on '|' or ','. Each part may be a range "a..b"
@@ -539,7 +539,7 @@ namespace galrarix.Query
                                             {
                                                 if (v.Contains(".."))
                                                 {
-                                                    string v1 = MidZ(v, 0, v.IndexOf(".."));
+                                                    string v1 = Strings.MidZ(v, 0, v.IndexOf(".."));
                                                     if (!galrarix.Library.Data.IsInteger(v1))
                                                     {
                                                         // The whole original value is added after the
@@ -548,7 +548,7 @@ namespace galrarix.Query
                                                         errorMessage = ValidateFilterError(queryMainDetails, v1, "FilterValueInvalidInteger", true) + "\r\n" + value;
                                                         return false;
                                                     }
-                                                    v1 = MidZ(v, v.IndexOf("..") + 2, v.Length);
+                                                    v1 = Strings.MidZ(v, v.IndexOf("..") + 2, v.Length);
                                                     if (!galrarix.Library.Data.IsInteger(v1))
                                                     {
                                                         errorMessage = ValidateFilterError(queryMainDetails, v1, "FilterValueInvalidInteger", true) + "\r\n" + value;
@@ -598,13 +598,13 @@ namespace galrarix.Query
                                             {
                                                 if (v.Contains(".."))
                                                 {
-                                                    string v1 = MidZ(v, 0, v.IndexOf(".."));
+                                                    string v1 = Strings.MidZ(v, 0, v.IndexOf(".."));
                                                     if (!galrarix.Library.Data.IsDecimal(v1, queryMainDetails.userSession.cultureCode))
                                                     {
                                                         errorMessage = ValidateFilterError(queryMainDetails, v1, "FilterValueInvalidDecimal", true) + "\r\n" + value;
                                                         return false;
                                                     }
-                                                    v1 = MidZ(v, v.IndexOf("..") + 2, v.Length);
+                                                    v1 = Strings.MidZ(v, v.IndexOf("..") + 2, v.Length);
                                                     if (!galrarix.Library.Data.IsDecimal(v1, queryMainDetails.userSession.cultureCode))
                                                     {
                                                         errorMessage = ValidateFilterError(queryMainDetails, v1, "FilterValueInvalidDecimal", true) + "\r\n" + value;
@@ -650,7 +650,7 @@ namespace galrarix.Query
                         }
                         if ((value.Trim().Length > 0) && (!value.Equals("<ALL>")) && (!value.Equals("!!!")) && (!value.Equals("<null_or_zero>")) && (!value.Equals("!<null_or_zero>")) && (!value.Equals("<null>")) && (!value.Equals("!<null>")))
                         {
-                            if (!IsInteger(value))
+                            if (!galrarix.Library.Data.IsInteger(value))
                             {
                                 if ((filterItem.op == FilterOperator.In) || (filterItem.op == FilterOperator.NotIn))
                                 {
@@ -664,13 +664,13 @@ namespace galrarix.Query
                                     {
                                         if (v.Contains(".."))
                                         {
-                                            string v1 = MidZ(v, 0, v.IndexOf(".."));
+                                            string v1 = Strings.MidZ(v, 0, v.IndexOf(".."));
                                             if (!galrarix.Library.Data.IsInteger(v1))
                                             {
                                                 errorMessage = ValidateFilterError(queryMainDetails, v1, "FilterValueInvalidInteger", true) + "\r\n" + value;
                                                 return false;
                                             }
-                                            v1 = MidZ(v, v.IndexOf("..") + 2, v.Length);
+                                            v1 = Strings.MidZ(v, v.IndexOf("..") + 2, v.Length);
                                             if (!galrarix.Library.Data.IsInteger(v1))
                                             {
                                                 errorMessage = ValidateFilterError(queryMainDetails, v1, "FilterValueInvalidInteger", true) + "\r\n" + value;
@@ -717,13 +717,13 @@ namespace galrarix.Query
                                     {
                                         if (v.Contains(".."))
                                         {
-                                            string v1 = MidZ(v, 0, v.IndexOf(".."));
+                                            string v1 = Strings.MidZ(v, 0, v.IndexOf(".."));
                                             if (!galrarix.Library.Data.IsDecimal(v1, queryMainDetails.userSession.cultureCode))
                                             {
                                                 errorMessage = ValidateFilterError(queryMainDetails, v1, "FilterValueInvalidDecimal", true) + "\r\n" + value;
                                                 return false;
                                             }
-                                            v1 = MidZ(v, v.IndexOf("..") + 2, v.Length);
+                                            v1 = Strings.MidZ(v, v.IndexOf("..") + 2, v.Length);
                                             if (!galrarix.Library.Data.IsDecimal(v1, queryMainDetails.userSession.cultureCode))
                                             {
                                                 errorMessage = ValidateFilterError(queryMainDetails, v1, "FilterValueInvalidDecimal", true) + "\r\n" + value;
@@ -775,13 +775,13 @@ namespace galrarix.Query
                                     {
                                         if (v.Contains(".."))
                                         {
-                                            string v1 = MidZ(v, 0, v.IndexOf(".."));
+                                            string v1 = Strings.MidZ(v, 0, v.IndexOf(".."));
                                             if (!galrarix.Library.Data.IsDecimal(v1, queryMainDetails.userSession.cultureCode))
                                             {
                                                 errorMessage = ValidateFilterError(queryMainDetails, v1, "FilterValueInvalidCurrency", true) + "\r\n" + value;
                                                 return false;
                                             }
-                                            v1 = MidZ(v, v.IndexOf("..") + 2, v.Length);
+                                            v1 = Strings.MidZ(v, v.IndexOf("..") + 2, v.Length);
                                             if (!galrarix.Library.Data.IsDecimal(v1, queryMainDetails.userSession.cultureCode))
                                             {
                                                 errorMessage = ValidateFilterError(queryMainDetails, v1, "FilterValueInvalidCurrency", true) + "\r\n" + value;
@@ -859,7 +859,7 @@ namespace galrarix.Query
                                     DateTime o = new DateTime(3000, 1, 1);
                                     foreach (string dv in values)
                                     {
-                                        if ((IsDate(dv, false)) && (galrarix.Library.Data.ValDate(dv) < o))
+                                        if ((galrarix.Library.Data.IsDate(dv, false)) && (galrarix.Library.Data.ValDate(dv) < o))
                                         {
                                             o = galrarix.Library.Data.ValDate(dv);
                                         }
@@ -888,7 +888,7 @@ namespace galrarix.Query
                                     DateTime o = new DateTime(1000, 1, 1);
                                     foreach (string dv in values)
                                     {
-                                        if ((IsDate(dv, false)) && (galrarix.Library.Data.ValDate(dv) > o))
+                                        if ((galrarix.Library.Data.IsDate(dv, false)) && (galrarix.Library.Data.ValDate(dv) > o))
                                         {
                                             o = galrarix.Library.Data.ValDate(dv);
                                         }
@@ -925,7 +925,7 @@ namespace galrarix.Query
                                     bool ignore = false;
                                     for (int i = 0; i < values.Length; i++)
                                     {
-                                        if (!values[i].StartsWith("DATE") && !IsDate(values[i]))
+                                        if (!values[i].StartsWith("DATE") && !galrarix.Library.Data.IsDate(values[i]))
                                         {
                                             ignore = true;
                                             break;
@@ -933,7 +933,7 @@ namespace galrarix.Query
                                     }
                                     if (!ignore)
                                     {
-                                        value = MidZ(value, 0, value.IndexOf(","));
+                                        value = Strings.MidZ(value, 0, value.IndexOf(","));
                                     }
                                 }
                             }
@@ -996,7 +996,7 @@ namespace galrarix.Query
                                     DateTime o = new DateTime(3000, 1, 1);
                                     foreach (string dv in values)
                                     {
-                                        if ((IsDate(dv, false)) && (galrarix.Library.Data.ValDateTime(dv) < o))
+                                        if ((galrarix.Library.Data.IsDate(dv, false)) && (galrarix.Library.Data.ValDateTime(dv) < o))
                                         {
                                             o = galrarix.Library.Data.ValDateTime(dv);
                                         }
@@ -1021,7 +1021,7 @@ namespace galrarix.Query
                                     DateTime o = new DateTime(1000, 1, 1);
                                     foreach (string dv in values)
                                     {
-                                        if ((IsDate(dv, false)) && (galrarix.Library.Data.ValDateTime(dv) > o))
+                                        if ((galrarix.Library.Data.IsDate(dv, false)) && (galrarix.Library.Data.ValDateTime(dv) > o))
                                         {
                                             o = galrarix.Library.Data.ValDateTime(dv);
                                         }
@@ -1053,7 +1053,7 @@ namespace galrarix.Query
                                     bool ignore = false;
                                     for (int i = 0; i < values.Length; i++)
                                     {
-                                        if ((!values[i].StartsWith("DATE")) && (!IsDate(values[i])))
+                                        if ((!values[i].StartsWith("DATE")) && (!galrarix.Library.Data.IsDate(values[i])))
                                         {
                                             ignore = true;
                                             break;
@@ -1061,7 +1061,7 @@ namespace galrarix.Query
                                     }
                                     if (!ignore)
                                     {
-                                        value = MidZ(value, 0, value.IndexOf(","));
+                                        value = Strings.MidZ(value, 0, value.IndexOf(","));
                                     }
                                 }
                             }
@@ -1194,7 +1194,7 @@ namespace galrarix.Query
                                             }
                                             if (!ignore)
                                             {
-                                                value = MidZ(value, 0, value.IndexOf(","));
+                                                value = Strings.MidZ(value, 0, value.IndexOf(","));
                                             }
                                         }
                                     }
@@ -1276,13 +1276,13 @@ namespace galrarix.Query
                                 // be a valid period.
                                 if (((filterItem.op == FilterOperator.In) || (filterItem.op == FilterOperator.NotIn)) && value.Contains(".."))
                                 {
-                                    string period = MidZ(value, 0, value.IndexOf(".."));
+                                    string period = Strings.MidZ(value, 0, value.IndexOf(".."));
                                     if (!galrarix.Library.Data.IsPeriod(period))
                                     {
                                         errorMessage = ValidateFilterError(queryMainDetails, period, "FilterValueInvalidPeriod", true);
                                         return false;
                                     }
-                                    period = MidZ(value, value.IndexOf("..") + 2, value.Length);
+                                    period = Strings.MidZ(value, value.IndexOf("..") + 2, value.Length);
                                     if (!galrarix.Library.Data.IsPeriod(period))
                                     {
                                         errorMessage = ValidateFilterError(queryMainDetails, period, "FilterValueInvalidPeriod", true);
@@ -1356,7 +1356,7 @@ namespace galrarix.Query
                                     }
                                     // For between, the first period continues on as value, after
                                     // all parts were checked as periods or PERIOD expressions.
-                                    value = MidZ(value, 0, value.IndexOf(","));
+                                    value = Strings.MidZ(value, 0, value.IndexOf(","));
                                 }
                                 else
                                 {
@@ -1397,7 +1397,7 @@ namespace galrarix.Query
                         }
                         // A uid value must be a GUID unless it is empty, a null/blank marker,
                         // "!!!", an operator-prefixed first value, or a field comparison.
-                        if ((value.Trim().Length > 0) && (!value.Equals("<ALL>")) && (!value.Equals("<null_or_blank>")) && (!value.Equals("!<null_or_blank>")) && (!value.Equals("<blank>")) && (!value.Equals("!<blank>")) && (!value.Equals("<null>")) && (!value.Equals("!<null>")) && (!value.Equals("!!!")) && ((valueIndex != 0) || (GetOperator(value) == FilterOperator.None)) && ((!IsGuid(value)) && (!IsFilterFieldComparison(value))))
+                        if ((value.Trim().Length > 0) && (!value.Equals("<ALL>")) && (!value.Equals("<null_or_blank>")) && (!value.Equals("!<null_or_blank>")) && (!value.Equals("<blank>")) && (!value.Equals("!<blank>")) && (!value.Equals("<null>")) && (!value.Equals("!<null>")) && (!value.Equals("!!!")) && ((valueIndex != 0) || (GetOperator(value) == FilterOperator.None)) && ((!galrarix.Library.Data.IsGuid(value)) && (!IsFilterFieldComparison(value))))
                         {
                             errorMessage = ValidateFilterError(queryMainDetails, value, "FilterValueInvalidGUID", true);
                             return false;
@@ -1468,7 +1468,7 @@ namespace galrarix.Query
 
                         // A quoted "{Value}" placeholder is filled first, with the value quoted.
                         // Only after that is a bare {Value} filled, unquoted if numeric.
-                        string validExpression = filterItemDetails.field.behaviour.filter.validationBuffer.Replace("\"{Value}\"", QuoteProtect(validEval, "\"", true));
+                        string validExpression = filterItemDetails.field.behaviour.filter.validationBuffer.Replace("\"{Value}\"", galrarix.Library.Data.QuoteProtect(validEval, "\"", true));
                         // "<ALL>" and is-null filters pass unless the expression itself mentions
                         // "<ALL>".
                         if ((validEval.Trim().Equals("<ALL>")) || (filterItem.op == FilterOperator.IsNull))
@@ -1480,10 +1480,10 @@ namespace galrarix.Query
                         }
                         if (validExpression.Contains("{Value"))
                         {
-                            if (IsNumeric(validEval))
-                                validExpression = validExpression.Replace("{Value}", QuoteProtect(validEval, "\"", false));
+                            if (galrarix.Library.Data.IsNumeric(validEval))
+                                validExpression = validExpression.Replace("{Value}", galrarix.Library.Data.QuoteProtect(validEval, "\"", false));
                             else
-                                validExpression = validExpression.Replace("{Value}", QuoteProtect(validEval, "\"", true));
+                                validExpression = validExpression.Replace("{Value}", galrarix.Library.Data.QuoteProtect(validEval, "\"", true));
                         }
 
                         if (validExpression.Length > 0)
@@ -1511,7 +1511,7 @@ namespace galrarix.Query
                                     }
                                     else
                                     {
-                                        if (ValInt(o) == 0)
+                                        if (galrarix.Library.Data.ValInt(o) == 0)
                                         {
                                             if (editQueryMode)
                                                 return true;

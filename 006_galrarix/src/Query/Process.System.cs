@@ -506,7 +506,7 @@ namespace galrarix.Query
                         {
                             cacheMinDuration = galrarix.Library.Data.ValDouble(cacheQueryMin) * 60;
                         }
-                        _core._webPageTableCache.CleanExpired();
+                        _core._webPageTableCache.CleanExpired(false);
                         if (cacheMinDuration >= 1)
                         {
                             try
@@ -536,7 +536,7 @@ namespace galrarix.Query
                             if (!buildingCacheAdded)
                             {
                                 Schema.Cache.Item cachex = new Schema.Cache.Item(cacheNamePrefix, qcacheCreateBlock, workSheetAll, cacheAllColumns, cacheMinDuration);
-                                _core._webPageTableCache.CleanExpired();
+                                _core._webPageTableCache.CleanExpired(false);
                                 _core._webPageTableCache.Add(cachex);
                             }
                         }
@@ -1426,7 +1426,7 @@ namespace galrarix.Query
                 {
                     cacheDuration = galrarix.Library.Data.ValDouble(cacheQueryMin) * 60;
                 }
-                _core._webPageTableCache.CleanExpired();
+                _core._webPageTableCache.CleanExpired(false);
                 if (cacheDuration >= 1)
                 {
                     try
@@ -1456,7 +1456,7 @@ namespace galrarix.Query
                     if (!cacheAdded)
                     {
                         Schema.Cache.Item cachex = new Schema.Cache.Item(cacheNamePrefix, qcacheCreateBlock, cacheInsertBlock.ToString(), cacheAllColumns, cacheDuration);
-                        _core._webPageTableCache.CleanExpired();
+                        _core._webPageTableCache.CleanExpired(false);
                         _core._webPageTableCache.Add(cachex);
                     }
                 }

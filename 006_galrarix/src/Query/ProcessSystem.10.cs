@@ -364,7 +364,7 @@ namespace galrarix.Query
                     if (dWebCacheMin >= 1)
                     {
                         itemWeb = new galrarix.Schema.Cache.Item(urlLink, buffer, "", null, dWebCacheMin);
-                        _core._webFinanceSpotCache.CleanExpired();
+                        _core._webFinanceSpotCache.CleanExpired(false);
                         _core._webFinanceSpotCache.Add(itemWeb);
                     }
                 }
@@ -624,7 +624,7 @@ namespace galrarix.Query
                         itemWeb = new galrarix.Schema.Cache.Item(urlLink, sqlCommand, buffer2, null, dWebCacheMin);
                         // Expired entries are removed before each add so the shared cache does not
                         // keep stale links.
-                        _core._webFinanceSpotCache.CleanExpired();
+                        _core._webFinanceSpotCache.CleanExpired(false);
                         _core._webFinanceSpotCache.Add(itemWeb);
                     }
                 }

@@ -64,7 +64,7 @@ namespace galrarix.Query.Command.Objects
             this.filterTitle = "";
 
             // The Query names are to be (p)assed around, so that for drillback from Xrm the Query can be retrieved from the server temporarily cached Query folder
-            string t = queryItem.details;
+            string t = queryItem.details as string;
             this.queryHash = queryItem.Hash();
             if (storeQueryFile)
             {

@@ -177,7 +177,7 @@ namespace galrarix.Query.Command.Objects
                     if (item.dictionary == null)
                         return null;
 
-                    product.core.localization = new galrarix.Localization(item.dictionary, "");
+                    product.core.localization = new galrarix.Localization(item.dictionary, "", false);
                     
                 }
                 else
@@ -211,7 +211,7 @@ namespace galrarix.Query.Command.Objects
                     if (item.dictionary == null)
                         return false;
 
-                    product.core.localization = new galrarix.Localization(item.dictionary, "");
+                    product.core.localization = new galrarix.Localization(item.dictionary, "", false);
                 }
                 else
                 {
@@ -661,7 +661,7 @@ namespace galrarix.Query.Command.Objects
             // the main table with no joins.
             if (lastPos == 0)
             {
-                itemDetails = new ItemDetails(ItemDetails.ResolveType.TableDetailsOnly, table);
+                itemDetails = new ItemDetails(table);
             }
             else
             {
@@ -769,7 +769,7 @@ namespace galrarix.Query.Command.Objects
                         // transfer required filter
                         if (queryItem.filter != null && queryItem.filter.items.Count >= 1)
                         {
-                            foreach (galrarix.Query.FilterItem item in queryItem.filter.items)
+                            foreach (galrarix.Query.Command.FilterItem item in queryItem.filter.items)
                             {
                                 if (!item.codePath.Contains("/")) // route
                                 {
@@ -858,7 +858,7 @@ namespace galrarix.Query.Command.Objects
                     {
 
                         bool found2 = false;
-                        foreach (galrarix.Query.OutputItem oi in cascadeOptionQueryItem.output.items)
+                        foreach (galrarix.Query.Command.OutputItem oi in cascadeOptionQueryItem.output.items)
                         {
                             // Hidden outputs are skipped and names are compared without case, so
                             // "amount" matches an output named "Amount".
