@@ -20,7 +20,7 @@ using static galrarix.Query.Command.FilterList;
 using static galrarix.Schema.Field.Item;
 
 namespace galrarix.Query {
-    public partial class Process : Query.IInterface {
+    public partial class Process {
 
         #region ValidateDataQuery
 
@@ -174,7 +174,7 @@ namespace galrarix.Query {
                             // The flag is set before the check runs. If the check throws, later
                             // calls will not try it again.
                             queryDetails.product.CustomFieldCheckDone(true);
-                            CustomField.Main source = new CustomField.Main(_core);
+                            Schema.CustomField.Main source = new Schema.CustomField.Main(_core);
                             queryDetails.product.CustomFieldActive(source.ProductIsActive(queryDetails.product.code));
                         }
                     }
@@ -539,7 +539,7 @@ namespace galrarix.Query {
                             }
                         }
                         else {
-                            CustomTable.Main customTableMain = new CustomTable.Main(_core);
+                            Schema.CustomTable.Main customTableMain = new Schema.CustomTable.Main(_core);
                             customTableMain.RuntimeTableOnTheFlySyncWhenTableOrCodePathMissing(queryItem, queryDetails, string.Empty);
                             if (!queryDetails.product.table.FindCode(queryItem.tableCode, out queryDetails.table)) {
                                 queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.InvalidTable, "", "Invalid Table Code " + queryItem.tableCode + " in Product " + queryDetails.product.description.getText(), "");
@@ -645,7 +645,7 @@ namespace galrarix.Query {
                                 }
                                 if (!fieldFound) {
                                     if (queryDetails.table.comment.StartsWith("_customTable")) {
-                                        CustomTable.Main customTableMain = new CustomTable.Main(_core);
+                                        Schema.CustomTable.Main customTableMain = new Schema.CustomTable.Main(_core);
                                         customTableMain.RuntimeTableOnTheFlySyncWhenTableOrCodePathMissing(queryItem, queryDetails, filterItem.codePath);
                                         if (queryDetails.FindCodePath(filterItem.codePath, out details, queryItem, queryDetails, queryItem.status, _resolver)) { fieldFound = true; }
                                     }
@@ -1411,7 +1411,7 @@ namespace galrarix.Query {
                                         if (queryDetails.FindCodePath(outputItem.codePath, out details, queryItem, queryDetails, queryItem.status, _resolver)) { fieldFound = true; }
                                     }
                                     if (!fieldFound && queryDetails.table.comment.StartsWith("_customTable")) {
-                                        CustomTable.Main customTableMain = new CustomTable.Main(_core);
+                                        Schema.CustomTable.Main customTableMain = new Schema.CustomTable.Main(_core);
                                         customTableMain.RuntimeTableOnTheFlySyncWhenTableOrCodePathMissing(queryItem, queryDetails, outputItem.codePath);
                                         if (queryDetails.FindCodePath(outputItem.codePath, out details, queryItem, queryDetails, queryItem.status, _resolver)) { fieldFound = true; }
                                     }

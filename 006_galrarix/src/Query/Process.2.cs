@@ -103,7 +103,7 @@ namespace galrarix.Query
                         }
                     }
 
-                    if (options.level == galrarix.Query.Options.Validate.Level.force || options.resolveAll || (options.details == ValidDetails.None && skipConditional) || (!skipConditional))
+                    if (options.level == ValidLevel.All || options.resolveAll || (options.details == ValidDetails.None && skipConditional) || (!skipConditional))
                     {
                         ValidateFilterResolveSubQueryValues(parentQueryItem, queryMainDetails, un.queryItem);
                     }
@@ -575,7 +575,7 @@ namespace galrarix.Query
                                                         {
                                                             for (int subFilerOutputCheck = 0; subFilerOutputCheck < fi.attributes.subQuery.queryItem.output.items.Count; subFilerOutputCheck++)
                                                             {
-                                                                if (fi.attributes.subQuery.queryItem.output.items[subFilerOutputCheck].sort != galrarix.Schema.Field.SortType.none)
+                                                                if (fi.attributes.subQuery.queryItem.output.items[subFilerOutputCheck].sort != 0)
                                                                 {
                                                                     isSubQueryOutput = true;
                                                                     break;

@@ -202,7 +202,7 @@ public partial class Process
                 columnItem.header = header;
                 columnItem.uniqueCode = Output.GetUniqueCode(outputItem, queryItem.output, true);
                 columnItem.dataType = Output.GetDataType(outputItem);
-                columnItem.dataTypeBase = Types.GetDataTypeBase(columnItem.dataType);
+                columnItem.dataTypeBase = galrarix.Library.Types.GetDataTypeBase(columnItem.dataType);
                 
                 // Force JSON to text
                 if (columnItem.uniqueCode.Contains("_JsonRaw"))
