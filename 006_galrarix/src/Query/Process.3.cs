@@ -249,7 +249,7 @@ namespace galrarix.Query
         /// Builds a localized "invalid parameter" text for value. message is appended either as a
         /// dictionary key to translate or as literal text.
         /// </summary>
-        public string ValidateFilterError(Command.Objects.MainDetails queryMainDetails, string value, string message, bool messageIsDictionKey)
+        public string ValidateFilterError(Command.Objects.MainDetails queryMainDetails, string value, string message, bool messageIsDictionKey = false)
         {
             string xResult = queryMainDetails.LanguageTextGet("FilterValueInvalidParam", value);
             if (messageIsDictionKey)

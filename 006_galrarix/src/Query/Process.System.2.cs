@@ -25,7 +25,7 @@ namespace galrarix.Query
 
 			if (!queryItem.filter.FindCodePath("/UrlLink", out fiUrl))
 			{
-                queryItem.status = new galrarix.Query.Status.Item(Category.Query, "", "Missing URL", "");
+                queryItem.status = new galrarix.Query.Status.Item(Status.Category.InvalidFilterValue, "", "Missing URL", "");
 				return false;
 			}
 
@@ -103,7 +103,7 @@ namespace galrarix.Query
 
                     Results res = null;
                     fiEmpty.items[0].value = fv.value; // update original value for filter
-					fiEmpty.op = FilterOperator.Equals;
+					fiEmpty.op = FilterOperator.Equal;
                     if (p.Execute(userSessionID, repeaterItem, true, out res))
                     {
                         // Until some pass returns rows, the first non-empty result becomes the

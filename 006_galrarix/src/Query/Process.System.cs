@@ -53,7 +53,7 @@ namespace galrarix.Query
                 Command.FilterItem searchFilterItem;
                 if (!queryItem.filter.FindCodePath("/UrlLink", out searchFilterItem))
                 {
-                    queryItem.status = new Status.Item(Status.Category.InvalidFilterValue, "", "Missing URL");
+                    queryItem.status = new Status.Item(Status.Category.InvalidFilterValue, "", "Missing URL", "");
                     return false;
                 }
                 Url = searchFilterItem.items[0].value.ToString().Trim();
@@ -248,14 +248,14 @@ namespace galrarix.Query
                                 if (!auth.IsAssignedUsersValid(uid, gid, adminRights))
                                 {
                                     string cause = "Authentication Name Failed: The current user or user group has not been included in the Assigned Users list.  Ask the creator of the Shared Authentication Name to give access by adding the current User Account to the Assigned Users list.\r\nCurrent User: " + queryMainDetails.userSession.user.code;
-                                    queryItem.status = new Status.Item(Status.Category.Error, "", queryMainDetails.LanguageTextGet("AuthenticationFailed") + "\r\n" + cause);
+                                    queryItem.status = new Status.Item(Status.Category.Error, "", queryMainDetails.LanguageTextGet("AuthenticationFailed") + "\r\n" + cause, "");
                                     return false;
                                 } // protect assigned user check 
                             } // do not check if admin
                         }
                         catch
                         {
-                            queryItem.status = new Status.Item(Status.Category.Error, "", queryMainDetails.LanguageTextGet("AuthenticationFailed"));
+                            queryItem.status = new Status.Item(Status.Category.Error, "", queryMainDetails.LanguageTextGet("AuthenticationFailed"), "");
                             return false;
                         }
                     } // check assigned users
@@ -444,12 +444,12 @@ namespace galrarix.Query
                     } catch { }
                     if (!galrarix.Library.Files.FolderAccessAllowed(galrarix.App.instance.idNo, Url, galrarix.App.allowServerSideFolder) && !galrarix.Library.Files.FolderAccessAllowed(galrarix.App.instance.idNo, Url, galrarix.App.allowServerSideSecureFolder))
                     {
-                        queryItem.status = new Status.Item(Status.Category.Error, "", "Access denied to Excel file because Site Setup settings limit access to\r\nServer Side: " + galrarix.App.allowServerSideFolder + "\r\nExcel file:" + Url);
+                        queryItem.status = new Status.Item(Status.Category.Error, "", "Access denied to Excel file because Site Setup settings limit access to\r\nServer Side: " + galrarix.App.allowServerSideFolder + "\r\nExcel file:" + Url, "");
                         return false;
                     }
                     if (!System.IO.File.Exists(Url))
                     {
-                        queryItem.status = new Status.Item(Status.Category.InvalidFilterValue, "", "Excel file not found or cannot be accessed\r\n" + Url);
+                        queryItem.status = new Status.Item(Status.Category.InvalidFilterValue, "", "Excel file not found or cannot be accessed\r\n" + Url, "");
                         return false;
                     }
                     OfficeOpenXml.ExcelPackage excelPackage = null;
@@ -614,7 +614,7 @@ namespace galrarix.Query
                     }
                     if (workSheet == null)
                     {
-                        queryItem.status = new Status.Item(Status.Category.InvalidFilterValue, "", "Did not find worksheet or named range '" + WorksheetDefault + " in Excel input file " + Url);
+                        queryItem.status = new Status.Item(Status.Category.InvalidFilterValue, "", "Did not find worksheet or named range '" + WorksheetDefault + " in Excel input file " + Url, "");
                         return false;
                     }
                     if (sqlColumn.StartsWith("StartAt:", System.StringComparison.OrdinalIgnoreCase) || sqlColumn.StartsWith("StartAfter:", System.StringComparison.OrdinalIgnoreCase))
@@ -1012,7 +1012,7 @@ namespace galrarix.Query
                         {
                             if (test3.Contains("Access denied"))
                             {
-                                queryItem.status = new Status.Item(Status.Category.Error, "", queryMainDetails.LanguageTextGet("AuthenticationFailed") + "\r\nPlease set some user details to gain access also check Site Setup / Product Settings / trusted locations");
+                                queryItem.status = new Status.Item(Status.Category.Error, "", queryMainDetails.LanguageTextGet("AuthenticationFailed") + "\r\nPlease set some user details to gain access also check Site Setup / Product Settings / trusted locations", "");
                                 return false;
                             }
                             queryItem.status = new Status.Item(Status.Category.Error, "", "Failed to get Excel workbook but instead got HTML message", test3);

@@ -23,7 +23,7 @@ namespace galrarix.Query
 
         public Guid _userSessionID;
 
-        public Response.Item _response;
+        public Schema.Response.Item _response;
 
         public Process _process;
 
@@ -40,25 +40,25 @@ namespace galrarix.Query
             _preloadResults = preloadResults;
             _unionIsPresent = unionIsPresent;
 
-            Response.Item.Category responseCategory = Response.Item.Category.QueryTable;
+            Schema.Response.Item.Category responseCategory = Schema.Response.Item.Category.QueryTable;
             // Modes not listed keep the QueryTable category.
             switch (queryItem.mode)
             {
                 case QueryMode.Task:
                 case QueryMode.Summary:
-                    responseCategory = Response.Item.Category.QueryAggr;
+                    responseCategory = Schema.Response.Item.Category.QueryAggr;
                     break;
                 case QueryMode.Detail:
                 case QueryMode.Reference:
-                    responseCategory = Response.Item.Category.QueryTable;
+                    responseCategory = Schema.Response.Item.Category.QueryTable;
                     break;
                 case QueryMode.Writeback:
-                    responseCategory = Response.Item.Category.Writeback;
+                    responseCategory = Schema.Response.Item.Category.Writeback;
                     break;
             }
 
 
-            _response = new Response.Item(id, responseCategory);
+            _response = new Schema.Response.Item(id, responseCategory);
             _process._core._threadResponse.Add(_response);
             _response.ThreadStart(Start);
             return;

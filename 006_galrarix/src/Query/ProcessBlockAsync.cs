@@ -23,7 +23,7 @@ namespace galrarix.Query
 
         public Guid _userSessionID;
 
-        public Response.Item _response;
+        public Schema.Response.Item _response;
 
         public Process _process;
 
@@ -32,7 +32,7 @@ namespace galrarix.Query
             _userSessionID = userSessionID;
             _process = process;
             _queryList = queryList;
-            _response = new Response.Item(id, Response.Item.Category.QueryBatch);
+            _response = new Schema.Response.Item(id, Schema.Response.Item.Category.QueryBatch);
             _process._core._threadResponse.Add(_response);
             // The response is registered with the core before the thread starts, so the client can
             // find it while the batch is still running.

@@ -16,7 +16,7 @@ namespace galrarix.Query
 
         public Guid userSessionID;
 
-        public Response.Item response;
+        public Schema.Response.Item response;
 
         public Core core;
 
@@ -35,7 +35,7 @@ namespace galrarix.Query
             this.queryItem = queryItem;
             this.filterIndex = filterIndex;
             this.userRefreshMode = userRefreshMode;
-            response = new Response.Item(id, Response.Item.Category.QueryAggr);
+            response = new Schema.Response.Item(id, Schema.Response.Item.Category.QueryAggr);
             this.core._threadResponse.Add(response);
         }
     }

@@ -22,7 +22,7 @@ namespace galrarix.Query
 
         public Guid _userSessionID;
 
-        public Response.Item _response;
+        public Schema.Response.Item _response;
 
         public Process _process;
 
@@ -31,8 +31,8 @@ namespace galrarix.Query
             _userSessionID = userSessionID;
             _process = process;
             _queryItem = queryItem;
-            _response = new Response.Item(id,
-                Response.Item.Category.QueryAggr);
+            _response = new Schema.Response.Item(id,
+                Schema.Response.Item.Category.QueryAggr);
             _process._core._threadResponse.Add(_response);
             _response.ThreadStart(Start);
             return;

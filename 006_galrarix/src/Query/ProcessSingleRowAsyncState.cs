@@ -21,7 +21,7 @@ namespace galrarix.Query
 
         public Guid _userSessionID;
 
-        public Response.Item _response;
+        public Schema.Response.Item _response;
 
         public Process _process;
 
@@ -30,8 +30,8 @@ namespace galrarix.Query
             _userSessionID = userSessionID;
             _process = process;
             _queryItem = queryItem;
-            _response = new Response.Item(id,
-                Response.Item.Category.QueryAggr);
+            _response = new Schema.Response.Item(id,
+                Schema.Response.Item.Category.QueryAggr);
             // The response is registered here, before the work item is queued, so it exists as
             // soon as the caller returns.
             _process._core._threadResponse.Add(_response);

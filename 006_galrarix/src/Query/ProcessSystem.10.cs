@@ -131,14 +131,14 @@ namespace galrarix.Query
                 {
                     ((Command.Objects.MainDetails)queryItem.details).sqlStatement = queryMainDetails.sqlStatement;
                     // A success clears any earlier status category so callers see no error.
-                    queryItem.status.category = Category.None;
+                    queryItem.status.category = Status.Category.OK;
                     return true;
                 }
                 else
                 {
                     // The inner query's own status is kept when it has one. Otherwise a generic
                     // warning naming the code is set.
-                    if (getData.status.category != Category.None)
+                    if (getData.status.category != Status.Category.OK)
                     {
                         queryItem.status = getData.status;
                     }
@@ -387,12 +387,12 @@ namespace galrarix.Query
                 //Query
                 if (_SystemWebPageListExecute(userSessionID, getData, queryMainDetails))
                 {
-                    queryItem.status.category = Category.None;
+                    queryItem.status.category = Status.Category.OK;
                     return true;
                 }
                 else
                 {
-                    if (getData.status.category != Category.None)
+                    if (getData.status.category != Status.Category.OK)
                     {
                         queryItem.status = getData.status;
                     }
@@ -630,7 +630,7 @@ namespace galrarix.Query
                 }
 
                 // A spot query that reaches this point succeeds, even when the price stayed 0.
-                queryItem.status.category = Category.None;
+                queryItem.status.category = Status.Category.OK;
                 return true;
 
             }

@@ -609,7 +609,7 @@ namespace galrarix.Query
         }
         
 
-        public bool ValidateFilterSubQueryValues(galrarix.Query.Command.Item parentQueryItem, galrarix.Query.Command.Objects.MainDetails queryMainDetails, galrarix.Query.Command.FilterItem parentFilterItem, bool mustBeInValidListMode)
+        public bool ValidateFilterSubQueryValues(galrarix.Query.Command.Item parentQueryItem, galrarix.Query.Command.Objects.MainDetails queryMainDetails, galrarix.Query.Command.FilterItem parentFilterItem, bool mustBeInValidListMode = false)
         {
             // Local Vars
             galrarix.Query.Command.Item subQueryItem;
