@@ -1168,7 +1168,7 @@ namespace galrarix.Query {
                                     // Otherwise the message is discarded, because later filters
                                     // may still be unfilled.
                                     if (lookupMode || options.level == ValidLevel.Lookup) { // Lookup may not have required filter values configured so only "stop" on the last filter value processing
-                                        if (details.field.behaviour.filter.mandatory == FilterMandatory.On && queryItem.filter.items.IndexOf(filterItem) < options.upToIndex) {
+                                        if (details.field.behaviour.filter.mandatory == Schema.Field.FilterMandatory.Always && queryItem.filter.items.IndexOf(filterItem) < options.upToIndex) {
                                             if (queryItem.status.category == Status.Category.OK) { queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.InvalidProduct, filterItem.codePath, resultsMessage, "Filter Field '" + filterItem.codePath + "' on Table " + queryItem.tableCode + " / " + ((Command.Objects.MainDetails)queryItem.details).table.description.getText() + " in product " + ((Command.Objects.MainDetails)queryItem.details).product.description.getText()); }
                                             else if (!queryItem.status.message.Contains(resultsMessage)) { queryItem.status.message += "\r\n\r\n" + resultsMessage; }
                                             result = false;
@@ -1528,7 +1528,7 @@ namespace galrarix.Query {
                                 if (FilterModeCode.Equals("FM")) {
                                     FilterMap.List fmList = galrarix.Query.Library.FilterMap.Clone(_core);
                                     galrarix.Query.Library.FilterMap.BasedOnType basedOnType = galrarix.Query.Library.FilterMap.BasedOnTypeGet(BasedOnModeLabel);
-                                    galrarix.Query.Library.FilterMap.ReturnModeType returnMode = galrarix.Query.Library.FilterMap.ReturnModeGet(returnModeLabel);
+                                    galrarix.Query.Library.FilterMap.ReturnMode returnMode = galrarix.Query.Library.FilterMap.ReturnModeGet(returnModeLabel);
                                     if (!galrarix.Query.Library.FilterMap.ParseCodeList(_core, fmList, FilterMapCSV, basedOnType, queryItem, false, out ColumnValues, out string Message)) {
                                         queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.InvalidOutput, outputItem.codePath, Message, galrarix.Query.Library.Output.GetCaption(queryItem, outputItem));
                                     }

@@ -141,7 +141,7 @@ namespace galrarix.Query
                     // Otherwise the lookup list is consulted.
                     if ((filterItemDetails.field.behaviour.filter.validationBuffer.Contains("##")) || (filterItemDetails.field.behaviour.filter.validationBuffer.Contains("{=")) || (!filterItemDetails.field.behaviour.filter.validationBuffer.Contains("<code>" + value + "</code>") && !filterItemDetails.field.behaviour.filter.validationBuffer.Contains("<description>" + value + "</description>")))
                     {
-                        ValueList.List lookupList = new ValueList.List();
+                        Schema.Field.ValueList.List lookupList = new Schema.Field.ValueList.List();
 
                         // A "code - description" display value is reduced to the code before
                         // checking. For example, "A1 - North" becomes "A1" if "A1" is a valid

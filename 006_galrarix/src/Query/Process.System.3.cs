@@ -106,7 +106,7 @@ namespace galrarix.Query
                     processExploration.writebackMode = _process.writebackMode;
                     // This check runs only when a super field filter was added, so it tests that
                     // the super field value is valid for the product.
-                    if (!processExploration.Validate(queryMainDetails.userSession.ID, queryItemLocal, Process.ValidLevel.Full, Process.ValidDetails.Full))
+                    if (!processExploration.Validate(queryMainDetails.userSession.ID, queryItemLocal, ValidLevel.All, ValidDetails.None))
                     {
                         queryItem.status = new Status.Item(Status.Category.Error, "", "Invalid Super Field Value '" + superField + "'", this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
                         return (false);

@@ -64,7 +64,7 @@ namespace galrarix.Query
         private List<Data.Results> _subDataResultsCacheList = new List<Data.Results>();
         private Int32 _subDataResultsCacheIndex = -1;
 
-        private Command.OutputFormatPeriod _fPeriod = Command.OutputFormatPeriod.none;
+        private Command.OutputFormatPeriod _fPeriod = null;
         public String _lookupParmList = "";
         public String _lookupCodePath = "";
 

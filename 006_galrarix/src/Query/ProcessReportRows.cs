@@ -230,7 +230,7 @@ namespace galrarix.Query
 
                     if (expand.possible)
                     {
-                        Command.Item queryItemTable = new Command.Item(QueryMode.Detail, queryType: "System", queryName: "ReportRow");
+                        Command.Item queryItemTable = new Command.Item(QueryMode.Detail, "System", "ReportRow");
                         queryItemTable.filter.items.Add(new Command.FilterItem("/ReportCode", Command.FilterOperator.Equal, reportCode));
                         queryItemTable.filter.items.Add(new Command.FilterItem("/LineCategory", Command.FilterOperator.Equal, "EXPAND"));
 

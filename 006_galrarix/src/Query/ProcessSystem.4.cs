@@ -114,7 +114,7 @@ namespace galrarix.Query
 				StringBuilder sqlInsertBlockSB = new StringBuilder(9000);
 				Server.Instance.List instanceList = new Server.Instance.List();
 				instanceList.Load();
-				GeneralList.List serviceManager = new GeneralList.List();
+				Schema.GeneralList.List serviceManager = new Schema.GeneralList.List();
 				try
 				{
 					// Maps each instance IdNo to 1 or 0 depending on whether its Windows service
@@ -136,7 +136,7 @@ namespace galrarix.Query
 									{
 										sReady = 1;
 									}
-									serviceManager.Add(new GeneralList.Item(instance.IdNo, sReady, null));
+									serviceManager.Add(new Schema.GeneralList.Item(instance.IdNo, sReady, null));
 									// The first matching instance wins for each service.
 									break;
 								}
@@ -170,7 +170,7 @@ namespace galrarix.Query
 						string probeURL = "";
 						bool serviceRunAllowed = false;
 						bool sysOK = true;
-						GeneralList.Item ieItem;
+						Schema.GeneralList.Item ieItem;
 						// No matching Windows service means the service is not allowed to run, and
 						// its status is reported as missing.
 						if (!serviceManager.FindCode(instance.IdNo, out ieItem))
@@ -224,7 +224,7 @@ namespace galrarix.Query
 						}
 						rowSQL += galrarix.Library.Data.QuoteProtect(instanceCode, "'") + ",";
 						rowSQL += galrarix.Library.Data.QuoteProtect(instanceDesc, "'") + ",";
-						if (connectSettings.channel.protocol == Channel.Protocol.https)
+						if (connectSettings.channel.protocol == Types.Channel.Protocol.Https)
 						{
 							probeURL = "https://{_ServerName}";
 							if (connectSettings.channel.port2.Trim().Length > 0 && galrarix.Library.Data.ValInt(connectSettings.channel.port2) != 443)
@@ -313,7 +313,7 @@ namespace galrarix.Query
 						// probed over HTTP.
 						string jsonSC = "";
 						string jsonSLD = "";
-						GeneralList.List jsonSLDItems = new GeneralList.List();
+						Schema.GeneralList.List jsonSLDItems = new Schema.GeneralList.List();
 						if (!sysOK)
 						{
 							rowSQL += galrarix.Library.Data.QuoteProtect("Windows Service missing needs repair", "'") + ",";
@@ -364,7 +364,7 @@ namespace galrarix.Query
 													{
 														string code = galrarix.Library.Strings.MidZ(lines[i], 0, lines[i].IndexOf(":"));
 														string desc = galrarix.Library.Strings.MidZ(lines[i], lines[i].IndexOf(":") + 1, 10000);
-														jsonSLDItems.Add(new GeneralList.Item(code, desc));
+														jsonSLDItems.Add(new Schema.GeneralList.Item(code, desc));
 													}
 												}
 											}
@@ -590,7 +590,7 @@ namespace galrarix.Query
 				StringBuilder sqlInsertBlockSB = new StringBuilder(2000);
 				int addCount = 0;
 				int saveBlock = 0;
-				foreach (Product.Item item in this._core.product.items)
+				foreach (Schema.Product.Item item in this._core.product.items)
 				{
 					try
 					{

@@ -380,7 +380,7 @@ namespace galrarix.Query
                         sqlInsert += ",(";
                     }
 
-                    DateTime emailDate = emailItem.date;
+                    DateTime emailDate = emailItem.date.DateTime;
                     // The date is written as a quoted "yyyy/MM/dd HH:mm:ss" literal, which
                     // converts into the DateTime column.
                     sqlInsert += "'" + emailItem.date.ToString("yyyy/MM/dd HH:mm:ss") + "'";

@@ -498,7 +498,7 @@ namespace galrarix.Query.Split
                         try
                         {
                             // A missing localization falls back to "Total".
-                            totalName = core.localization.GetTextLang("TableTotal");
+                            totalName = core.localization.GetText("TableTotal");
                         }
                         catch { totalName = "Total"; }
                         ai.header = totalName;

@@ -42,7 +42,7 @@ namespace galrarix.Query.Split
         public Query.Data.Results ds;
 
         [XmlIgnore]
-        public QueryReport.ReportDetailsItem reportPackItem;
+        public Types.QueryReport.ReportDetailsItem reportPackItem;
 
         public Item()
         {
@@ -92,18 +92,18 @@ namespace galrarix.Query.Split
         /// value "R" plus its 1-based position, for example the third entry gets "R3". The tab
         /// header itself stays empty.
         /// </summary>
-        public void ReportPackImport(QueryReport.ReportDetailsPack reportPack)
+        public void ReportPackImport(Types.QueryReport.ReportDetailsPack reportPack)
         {
             items.Clear();
 
             int i = 0;
-            foreach (QueryReport.ReportDetailsItem packItem in reportPack.items)
+            foreach (Types.QueryReport.ReportDetailsItem packItem in reportPack.items)
             {
                 i += 1;
                 Query.Split.Item item = new Item();
                 item.tabHeader = packItem.tabHeader;
                 item.value = packItem.tabHeader;
-                item.manualExtract = packItem.settings.extractMode == QueryReport.ReportDetailsSettings.ExtractMode.Manual;
+                item.manualExtract = packItem.settings.extractMode == Types.QueryReport.ReportDetailsSettings.ExtractMode.Manual;
                 if (string.IsNullOrEmpty(item.value)) { item.value = "R" + i; }
                 item.queryItem = packItem.queryItem;
                 item.reportPackItem = packItem;
@@ -116,14 +116,14 @@ namespace galrarix.Query.Split
         /// always reset to Separate unless the item is manual, so any other mode is lost. The query
         /// is cloned, which requires every item to have a queryItem.
         /// </summary>
-        public QueryReport.ReportDetailsPack ReportPackExport()
+        public Types.QueryReport.ReportDetailsPack ReportPackExport()
         {
-            QueryReport.ReportDetailsPack reportPack = new QueryReport.ReportDetailsPack();
+            Types.QueryReport.ReportDetailsPack reportPack = new Types.QueryReport.ReportDetailsPack();
             reportPack.description = title;
 
             foreach (Query.Split.Item item in items)
             {
-                QueryReport.ReportDetailsItem packItem = new QueryReport.ReportDetailsItem();
+                Types.QueryReport.ReportDetailsItem packItem = new Types.QueryReport.ReportDetailsItem();
 
                 if (!(item.reportPackItem == null))
                 {
@@ -131,10 +131,10 @@ namespace galrarix.Query.Split
                 }
 
                 packItem.tabHeader = item.tabHeader;
-                packItem.settings.extractMode = QueryReport.ReportDetailsSettings.ExtractMode.Separate;
+                packItem.settings.extractMode = Types.QueryReport.ReportDetailsSettings.ExtractMode.Auto;
                 if (item.manualExtract)
                 {
-                    packItem.settings.extractMode = QueryReport.ReportDetailsSettings.ExtractMode.Manual;
+                    packItem.settings.extractMode = Types.QueryReport.ReportDetailsSettings.ExtractMode.Manual;
                 }
 
                 packItem.queryItem = item.queryItem.Clone();

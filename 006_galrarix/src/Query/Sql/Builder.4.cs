@@ -149,7 +149,7 @@ namespace galrarix.Query.Sql
 
                             if (columnAlias.Length == 0 && _queryMainDetails.product.superField.active == true && outputItemDetails.field.code.Equals(_queryMainDetails.product.superField.item.code) == true)
                             {
-                                columnAlias = _queryItem.filter.FindCodePathValue(_queryMainDetails.product.superField.item.code);
+                                columnAlias = _queryItem.filter.FindCodePathValue(_queryMainDetails.product.superField.item.code, 0, 0, "");
                                 columnAlias = _sqlUnicodeN + galrarix.Library.Data.QuoteProtect(columnAlias, "'");
                             }
 
@@ -452,7 +452,7 @@ namespace galrarix.Query.Sql
                             // value, taken as a quoted literal with _sqlUnicodeN in front.
                             if (columnAliasBuffer.Length == 0 && _queryMainDetails.product.superField.active == true && outputItemDetails.field.code.Equals(_queryMainDetails.product.superField.item.code) == true)
                             {
-                                columnAliasBuffer = _queryItem.filter.FindCodePathValue(_queryMainDetails.product.superField.item.code);
+                                columnAliasBuffer = _queryItem.filter.FindCodePathValue(_queryMainDetails.product.superField.item.code, 0, 0, "");
                                 columnAliasBuffer = _sqlUnicodeN + galrarix.Library.Data.QuoteProtect(columnAliasBuffer, "'");
                             }
 

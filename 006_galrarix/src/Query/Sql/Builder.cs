@@ -235,6 +235,10 @@ namespace galrarix.Query.Sql
             return BuildSyntax(syntex, ref fieldSQL, 0, 0, "", sqlDataType, sqlDataTypeRaw);
         }
 
+        public bool BuildSyntax(Syntax syntex, ref string fieldSQL, int parm1)
+        {
+            return BuildSyntax(syntex, ref fieldSQL, parm1, 0, "", galrarix.Schema.Field.SqlDataType.None, "");
+        }
         public bool BuildSyntax(Syntax syntex, ref string fieldSQL, int parm1, int parm2)
         {
             return BuildSyntax(syntex, ref fieldSQL, parm1, parm2, "", galrarix.Schema.Field.SqlDataType.None, "");
