@@ -26,7 +26,8 @@ namespace galrarix.Schema.Field
     RegularExpression = 3,    // Regular expression
     BooleanYesNo = 4,         // Used only when SingleValues exist (future version)
     ValueList = 5,            // Used with Commma delimited, then created hierarchy <item label="" value="">
-    Hierarchy = 6
+    Hierarchy = 6,
+    PipeList = 7              // Value must be one of a "|" (or comma) delimited list, checked by writeback
   } // FilterValidationMethod
   #endregion
 }
