@@ -711,7 +711,7 @@ namespace galrarix.Query {
                                     // value holding "|" is split on "|", otherwise on ",". Any
                                     // error is ignored, and the outputs keep whatever changes were
                                     // made before it.
-                                    if (sysFieldValue.Length > 0 && !sysFieldValue.Equals("<ALL>") && !editQueryMode && options.level == ValidLevel.All && options.setDynamicOutputs && (options.details == ValidDetails.None || options.details == ValidDetails.SetTypeDetails)) {
+                                    if (sysFieldValue.Length > 0 && !sysFieldValue.Equals("<ALL>") && !editQueryMode && options.level == ValidLevel.All && options.setDynamicOutputs && (options.details == ValidDetails.SetInternalDetails || options.details == ValidDetails.SetTypeDetails)) {
                                         try {
                                             char split = ',';
                                             if (filterItem.items.Count > 1) {
@@ -765,7 +765,7 @@ namespace galrarix.Query {
                                     }
                                 }
                                 else if (filterItem.codePath.Equals("/__sysFldOutputHide")) {
-                                    if (sysFieldValue.Length > 0 && !sysFieldValue.Equals("<ALL>") && !editQueryMode && options.level == ValidLevel.All && options.setDynamicOutputs && (options.details == ValidDetails.None || options.details == ValidDetails.SetTypeDetails)) {
+                                    if (sysFieldValue.Length > 0 && !sysFieldValue.Equals("<ALL>") && !editQueryMode && options.level == ValidLevel.All && options.setDynamicOutputs && (options.details == ValidDetails.SetInternalDetails || options.details == ValidDetails.SetTypeDetails)) {
                                         try {
                                             char split = ',';
                                             if (filterItem.items.Count > 1) {
@@ -814,7 +814,7 @@ namespace galrarix.Query {
                                     }
                                 }
                                 else if (filterItem.codePath.Equals("/__sysFldOutputSelected")) {
-                                    if (sysFieldValue.Length > 0 && !sysFieldValue.Equals("<ALL>") && !editQueryMode && options.level == ValidLevel.All && options.setDynamicOutputs && (options.details == ValidDetails.None || options.details == ValidDetails.SetTypeDetails)) {
+                                    if (sysFieldValue.Length > 0 && !sysFieldValue.Equals("<ALL>") && !editQueryMode && options.level == ValidLevel.All && options.setDynamicOutputs && (options.details == ValidDetails.SetInternalDetails || options.details == ValidDetails.SetTypeDetails)) {
                                         try {
                                             char split = ',';
                                             if (filterItem.items.Count > 1) {
@@ -910,7 +910,7 @@ namespace galrarix.Query {
                                     }
                                 }
                                 else if (filterItem.codePath.Equals("/__sysFldOutputSort")) {
-                                    if (sysFieldValue.Length > 0 && !sysFieldValue.Equals("<ALL>") && !editQueryMode && options.level == ValidLevel.All && options.setDynamicOutputs && (options.details == ValidDetails.None || options.details == ValidDetails.SetTypeDetails)) {
+                                    if (sysFieldValue.Length > 0 && !sysFieldValue.Equals("<ALL>") && !editQueryMode && options.level == ValidLevel.All && options.setDynamicOutputs && (options.details == ValidDetails.SetInternalDetails || options.details == ValidDetails.SetTypeDetails)) {
                                         try {
                                             char split = ',';
                                             if (filterItem.items.Count > 1) {
@@ -1327,7 +1327,7 @@ namespace galrarix.Query {
                             // Expression state is reset only on a full save. An expression using
                             // rowskipexceptfortotals( turns totals on, because it needs total rows
                             // to exist.
-                            if (options.details == ValidDetails.None) {
+                            if (options.details == ValidDetails.SetInternalDetails) {
                                 outputListDetails.evalExpressionPresent = true;
                                 outputItem.expression.Reset();
                                 if (!queryDetails.calTotalsActive && (outputItem.expression.ContainsPhrase("rowskipexceptfortotals("))) {
@@ -1369,12 +1369,12 @@ namespace galrarix.Query {
                         case OutputFunction.DrillLink:
                             outputItem.details = null;
                             outputItem.dataType = galrarix.Schema.Field.CalDataType.URL;
-                            if (options.details == ValidDetails.None) { outputListDetails.drillLinkPresent = true; }
+                            if (options.details == ValidDetails.SetInternalDetails) { outputListDetails.drillLinkPresent = true; }
                             break;
                         case OutputFunction.SubQuery:
                             outputItem.details = null; outputItem.attributes.subQuery.details = null;
                             if (outputItem.dataType == Schema.Field.CalDataType.None) { outputItem.dataType = Schema.Field.CalDataType.String; }
-                            if (options.details == ValidDetails.None) { outputListDetails.subQueryPresent = true; }
+                            if (options.details == ValidDetails.SetInternalDetails) { outputListDetails.subQueryPresent = true; }
                             // A sub-query output gets filter details only when its link names a
                             // filter with "(". The field and table are left empty, because the
                             // sub-query has no field of its own.
@@ -1671,11 +1671,12 @@ namespace galrarix.Query {
                 return false;
             }
             finally {
-                // SetTypeDetails sets up types from the details gathered, and None keeps the details on
-                // the query for execution.
+                // SetTypeDetails sets up types from the details gathered, SetInternalDetails keeps the
+                // details on the query for execution, and None discards them.
                 switch (options.details) {
                     case ValidDetails.SetTypeDetails: ValidateSetTypes(userSessionID, queryItem, queryDetails); break;
-                    case ValidDetails.None: queryItem.details = queryDetails; break;
+                    case ValidDetails.SetInternalDetails: queryItem.details = queryDetails; break;
+                    case ValidDetails.None: break;
                 }
             }
         }

@@ -451,7 +451,7 @@ namespace galrarix.Query
                             totalItem.rowItem.cell[s].value = null;
                         }
                         continue;
-                    case OutputShowTotal.Last:
+                    case OutputShowTotal.Group:
                         {
                             // A Last value is only resolved for subtotal rows and for visible
                             // columns. Grand total rows keep the accumulated cell.

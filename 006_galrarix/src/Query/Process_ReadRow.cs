@@ -496,8 +496,9 @@ namespace galrarix.Query
                   }
                 }
                 break;
-              case Schema.Field.CalDataType.Boolean: // 12
-              case Schema.Field.CalDataType.HTML: // 14
+              case Schema.Field.CalDataType.Binary: // 12
+              case Schema.Field.CalDataType.BinaryPicture: // 13
+              case Schema.Field.CalDataType.BinaryDocument: // 14
               case Schema.Field.CalDataType.BinarySound: // 15
               case Schema.Field.CalDataType.BinaryVideo: // 16
                 if ((!(currentField == null)))

@@ -136,7 +136,7 @@ namespace galrarix.Query.Sql
                     {
                         continue;
                     }
-                    if ((filterItem.attributes.having != Query.Command.FilterHaving.None) || (filterItem.attributes.GetCalFunction() != Query.Command.FilterCalcFunc.None) || (filterItem.type == Query.Command.FilterType.Having))
+                    if ((filterItem.attributes.having != Query.Command.FilterHaving.None) || (filterItem.attributes.GetCalFunction() != Query.Command.FilterCalcFunc.None) || (filterItem.attributes.having != Query.Command.FilterHaving.None))
                     {
                         continue;   // not sure if this is right or needed?
                     }
@@ -427,7 +427,7 @@ namespace galrarix.Query.Sql
                     {
                         if (filterItem.codePath.Equals("/" + fieldPhysical.code))
                         {
-                            if(filterItem.op != Query.Command.FilterOperator.None && filterItem.type != Query.Command.FilterType.Having)
+                            if(filterItem.op != Query.Command.FilterOperator.None && filterItem.attributes.having == Query.Command.FilterHaving.None)
                             {
                                 isFieldRef = true;
                                 break; 

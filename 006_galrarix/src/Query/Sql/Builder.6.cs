@@ -479,7 +479,7 @@ namespace galrarix.Query.Sql
                         }
                         if (!bFixBlankAndNull)
                         {
-                            if (filterDetails != null && filterDetails.field != null && filterDetails.field.dataType == CalDataType.Integer)
+                            if (filterDetails != null && filterDetails.field != null && filterDetails.field.dataType == CalDataType.Binary)
                                 fieldSQL = fieldSQL + " IS NULL";
                             else if (filterDetails != null && filterDetails.field != null && (filterDetails.field.dataType == CalDataType.String || filterDetails.field.dataType == CalDataType.String || filterDetails.field.dataType == CalDataType.String))
                                 fieldSQL = fieldSQL + " IS NULL";
@@ -503,7 +503,7 @@ namespace galrarix.Query.Sql
                     }
                     else if (filterItem.items[0].value.Equals("!<null_or_blank>"))
                     {
-                        if (filterDetails != null && filterDetails.field != null && filterDetails.field.dataType == CalDataType.Integer)
+                        if (filterDetails != null && filterDetails.field != null && filterDetails.field.dataType == CalDataType.Binary)
                             fieldSQL = fieldSQL + " IS NOT NULL";
                         else if (filterDetails != null && filterDetails.field != null && (filterDetails.field.dataType == CalDataType.String || filterDetails.field.dataType == CalDataType.String || filterDetails.field.dataType == CalDataType.String))
                             fieldSQL = fieldSQL + " IS NOT NULL";

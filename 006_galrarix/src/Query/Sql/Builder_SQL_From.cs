@@ -378,7 +378,7 @@ namespace galrarix.Query.Sql
 										{
 											if (Library.Output.GetDataTypeBase(outputItem) == Field.CalDataTypeBase.Number) //must be numeric
 											{
-												if (outputItemDetails == null || outputItemDetails.field.behaviour.filter.validationMethod != Field.FilterValidationMethod.MakeLive)  // the must have Lookup  NOT live
+												if (outputItemDetails == null || outputItemDetails.field.behaviour.filter.validationMethod != Field.FilterValidationMethod.Contains)  // the must have Lookup  NOT live
 												{
 													_seriesOutput2Index = outputIndex;
 												}
@@ -389,7 +389,7 @@ namespace galrarix.Query.Sql
 										{
 											if (Library.Output.GetDataTypeBase(outputItem) == Field.CalDataTypeBase.Number) //must be numeric
 											{
-												if (outputItemDetails == null || outputItemDetails.field.behaviour.filter.validationMethod != Field.FilterValidationMethod.MakeLive)  // the must have Lookup  NOT live
+												if (outputItemDetails == null || outputItemDetails.field.behaviour.filter.validationMethod != Field.FilterValidationMethod.Contains)  // the must have Lookup  NOT live
 												{
 													_seriesOutput3Index = outputIndex;
 													break;
@@ -425,7 +425,7 @@ namespace galrarix.Query.Sql
 													{
 															if (_seriesOutput2Index == -1 && itemDetails2.field.sql.name.Replace("{_Table.Alias}", "").Equals(outputItemDetails.field.sql.name.Replace("{_Table.Alias}", ""), StringComparison.OrdinalIgnoreCase) && Library.Output.GetDataTypeBase(outputItem) == Field.CalDataTypeBase.Number) //must be numeric
 															{
-																if (outputItemDetails == null || outputItemDetails.field.behaviour.filter.validationMethod != Field.FilterValidationMethod.MakeLive)  // the must have Lookup  NOT live
+																if (outputItemDetails == null || outputItemDetails.field.behaviour.filter.validationMethod != Field.FilterValidationMethod.Contains)  // the must have Lookup  NOT live
 																{
 																	_seriesOutput2Index = outputIndex;
 																}
@@ -433,7 +433,7 @@ namespace galrarix.Query.Sql
 
 															if (_seriesOutput3Index == -1 && itemDetails3.field.sql.name.Replace("{_Table.Alias}", "").Equals(outputItemDetails.field.sql.name.Replace("{_Table.Alias}", ""), StringComparison.OrdinalIgnoreCase))
 															{
-																if (Library.Output.GetDataTypeBase(outputItem) == Field.CalDataTypeBase.Number && (outputItemDetails == null || outputItemDetails.field.behaviour.filter.validationMethod != Field.FilterValidationMethod.MakeLive))
+																if (Library.Output.GetDataTypeBase(outputItem) == Field.CalDataTypeBase.Number && (outputItemDetails == null || outputItemDetails.field.behaviour.filter.validationMethod != Field.FilterValidationMethod.Contains))
 																{ 
 																		_seriesOutput3Index = outputIndex;
 																}
@@ -454,7 +454,7 @@ namespace galrarix.Query.Sql
 
 					// Free filters and free-type filters add no joins. Every other filter makes
 					// sure its table is joined.
-					if (_queryItem.filter.items[filterIndex].op != FilterOperator.None && _queryItem.filter.items[filterIndex].type != FilterType.Free)
+					if (_queryItem.filter.items[filterIndex].op != FilterOperator.None)
 					{
 						if (_queryItem.filter.items[filterIndex].IsApplyToJoinOnly())
 						{
@@ -829,7 +829,7 @@ namespace galrarix.Query.Sql
 									{
                                         FilterItem filter = _queryItem.filter.items[filterIndex];
                                        
-										if (filter.op == FilterOperator.None || filter.type == FilterType.Free) //If Boolean.Not yet wrapped
+										if (filter.op == FilterOperator.None) //If Boolean.Not yet wrapped
 										{
 											continue;
 										}

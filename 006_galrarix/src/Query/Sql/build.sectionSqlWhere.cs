@@ -734,10 +734,10 @@ namespace galrarix.Query.Sql
                     if (_seriesMode && filterItem.IsSeries())
                         continue; //skip
 
-                    if (!isHavingSection && filterItem.attributes.having == galrarix.Query.Command.FilterHaving.Include)
+                    if (!isHavingSection && filterItem.attributes.having != galrarix.Query.Command.FilterHaving.None)
                         continue; //skip
 
-                    if (isHavingSection && filterItem.attributes.having != galrarix.Query.Command.FilterHaving.Include)
+                    if (isHavingSection && filterItem.attributes.having == galrarix.Query.Command.FilterHaving.None)
                         continue; //skip
 
                     galrarix.Query.Command.Objects.ItemDetails filterDetails = (galrarix.Query.Command.Objects.ItemDetails)filterItem.details;
@@ -972,7 +972,7 @@ namespace galrarix.Query.Sql
                                 operand = " AND ";
                                 switch (filterItem.attributes.logic)
                                 {
-                                    case galrarix.Query.Command.Logic.Exclude:
+                                    case galrarix.Query.Command.Logic.None:
                                         if (!foundOutputFilter)
                                         {
                                             // A run of adjacent Exclude filters on the same column
