@@ -112,7 +112,7 @@ namespace galrarix.Query
                   }
                 }
                 break;
-              case Schema.Field.CalDataType.Decimal: // 2
+              case Schema.Field.CalDataType.Integer: // 2
 
                 if (currentField != null && !(currentField is Int32 || currentField is Int64 || currentField is Int16 || currentField is decimal || currentField is double || currentField is byte)) // add decimal
                 {
@@ -168,6 +168,7 @@ namespace galrarix.Query
                   }
                 }
                 break;
+              case Schema.Field.CalDataType.Decimal: // 3
               case Schema.Field.CalDataType.Currency:// 4
 
                 // Double is let through without conversion, so a Dec or DecCur cell may hold
