@@ -56,6 +56,33 @@ namespace galrarix.Query
         public string mqttClientHandle = "";
 
         /// <summary>
+        /// Expression function: when the condition holds, the current row is left out of the
+        /// results (Process reads _rowSkip after the row's expressions).
+        /// </summary>
+        public bool RowSkip(bool condition)
+        {
+            if (condition)
+            {
+                _rowSkip = true;
+            }
+            return condition;
+        }
+
+        /// <summary>
+        /// Expression function: the value stored under the code (ExpressStore blocks and
+        /// ValueStoreSet), or an empty string when nothing is stored under it.
+        /// </summary>
+        public string ValueStoreGet(string code)
+        {
+            Schema.GeneralList.Item item;
+            if (_valueStoreList != null && _valueStoreList.FindCode(code, out item))
+            {
+                return item.other;
+            }
+            return "";
+        }
+
+        /// <summary>
         /// Stores a value under a code, replacing the value already stored under that code.
         /// </summary>
         public void ValueStoreSet(string code, string value)
