@@ -24,7 +24,7 @@ namespace galrarix.Query.Sql
                 //
                 // Check for IN subquery
                 //
-                if (filterDetails.field.behaviour.filter.validationMethod == FilterValidationMethod.Auto &&
+                if (filterDetails.field.behaviour.filter.validationMethod == FilterValidationMethod.QueryInProtection &&
                     filterItem.items[0].unresolvedValue != null && filterItem.items[0].unresolvedValue.Length > 0)
                 {
                     fieldSQL = fieldSQL + " IN " + filterItem.items[0].unresolvedValue;
