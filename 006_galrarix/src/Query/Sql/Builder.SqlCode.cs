@@ -29,28 +29,6 @@ namespace galrarix.Query.Sql {
                     oi = _queryItem.output.items[i];
 
                     switch (oi.function) {
-                        case OutputFunction.None:
-                            if (oi.function == OutputFunction.None && oi.expression != null && oi.expression.ContainsSqlOverride()) {
-                                string overtideSql = "";
-                                // A Table item with an SQL override is grouped by its alias when
-                                // either the call or the builder-wide override asks for aliases;
-                                // otherwise the override expression is rebuilt. Table items
-                                // without an override appear only in alias mode.
-                                if (selectMode == SelectMode.UseAlais || _selectModeOverride == SelectMode.UseAlais) {
-                                    overtideSql = "F" + i.ToString();
-                                } else {
-                                    overtideSql = BuildSqlSectionSelectExpession(oi.expression.buffer, i);
-                                }
-                                if (statement.Length > 0) statement += ",";
-                                statement += overtideSql + "\r\n";
-                            } else {
-                                if (selectMode == SelectMode.UseAlais) {
-                                    if (statement.Length > 0) statement += ",";
-                                    statement += "F" + i.ToString() + "\r\n";
-                                }
-                            }
-                            break;
-
                         case OutputFunction.Sum:
                             if (oi.details is ItemDetails && ((ItemDetails)oi.details).IsOutputFilter()) {
                                 id = (ItemDetails)oi.details;
@@ -98,6 +76,134 @@ namespace galrarix.Query.Sql {
                                     }
                                     continue;
                                 }
+                            }
+                            break;
+
+                        case OutputFunction.None:
+                            if (oi.function == OutputFunction.None && oi.expression != null && oi.expression.ContainsSqlOverride()) {
+                                string overtideSql = "";
+                                // An item with an SQL override is grouped by its alias when
+                                // either the call or the builder-wide override asks for aliases;
+                                // otherwise the override expression is rebuilt.
+                                if (selectMode == SelectMode.UseAlais || _selectModeOverride == SelectMode.UseAlais) {
+                                    overtideSql = "F" + i.ToString();
+                                } else {
+                                    overtideSql = BuildSqlSectionSelectExpession(oi.expression.buffer, i);
+                                }
+                                if (statement.Length > 0) statement += ",";
+                                statement += overtideSql + "\r\n";
+                                break;
+                            }
+                            id = (ItemDetails)oi.details;
+
+                            if (selectMode == SelectMode.UseAlais) {
+                                if (statement.Length > 0) statement += ",";
+                                statement += "F" + i.ToString() + "\r\n";
+                            } else {
+                                if (id.sql.field.StartsWith("0") || id.sql.field.Equals("null") || id.sql.field.StartsWith("'") || id.sql.field.StartsWith(_sqlUnicodeN + "'") || id.sql.field.Contains("/*_SuppressGroupBy*/")) {
+                                    continue;
+                                }
+
+                                if (id.sql.field.StartsWith("(")) {
+                                    if (id.sql.field.StartsWith("(0)")) {
+                                        continue; //SEEMS USELESS FOR GROUPING;
+                                    }
+
+                                    if (id.sql.field.ToLower().Contains("select")) {
+                                        string s = id.sql.field.Replace("\n", "").Replace("\r", "").Replace("\t", "").Replace(" ", "").ToLower();
+                                        // Whitespace is stripped before matching, so a scalar
+                                        // subquery spread over several lines is still recognised.
+                                        // A subquery shaped as (select ... from ... where ...)
+                                        // returns one value per row and is left out of GROUP BY.
+                                        if (s.StartsWith("(select") && s.EndsWith(")") && s.Contains("from") && s.Contains("where")) {
+                                            continue; //DONT GROUP ON COMPLETE SQUE
+                                        }
+                                    }
+                                    if (id.sql.field.EndsWith(")")) {
+                                        // Removing digits, dots and spaces from a parenthesised
+                                        // constant such as "(12.5)" leaves just "()", length 2. So
+                                        // an expression holding only a number in brackets is not
+                                        // grouped.
+                                        if (id.sql.field.Replace("0", "").Replace("1", "").Replace("2", "").Replace("3", "").Replace("4", "").Replace("5", "").Replace("6", "").Replace("7", "").Replace("8", "").Replace("9", "").Replace(".", "").Replace(" ", "").Length == 2) {
+                                            continue; //DONT GROUP ON FUNCTIONS WITH NO DATA
+                                        }
+                                    }
+                                }
+
+                                if (id != null && id.field != null && id.field.sql.name.Contains("{?Output.Mode}")) {
+                                    string groupingStatement = id.field.sql.name.Replace("\n", " ").Replace("\r", " ").Replace("\t", " ").Trim();
+                                    // Section placeholders tell the field template which clause it
+                                    // is being built for. Only GroupBy is set to 1, so a template
+                                    // can return a different expression inside GROUP BY than in
+                                    // SELECT or WHERE.
+                                    groupingStatement = groupingStatement.Replace("{?SQL.Section.Select}", "0");
+                                    groupingStatement = groupingStatement.Replace("{?SQL.Section.Where}", "0");
+                                    groupingStatement = groupingStatement.Replace("{?SQL.Section.GroupBy}", "1");
+                                    groupingStatement = groupingStatement.Replace("{?SQL.Section.Writeback}", "0");
+
+                                    if (testMode) {
+                                        groupingStatement = groupingStatement.Replace("{?SQL.TestMode}", "1");
+                                    } else {
+                                        groupingStatement = groupingStatement.Replace("{?SQL.TestMode}", "0");
+                                    }
+                                    groupingStatement = groupingStatement.Replace("{?Output.Mode}", "\"None\"");
+                                    BuildSqlFieldAlais(ref groupingStatement, id);
+                                    BuildSqlFieldAlais(ref groupingStatement, id);
+
+
+                                    // If the resolved grouping expression is empty or a literal,
+                                    // nothing is grouped. With the alias override active, the
+                                    // column alias is still listed so GROUP BY stays in line with
+                                    // the aliased SELECT.
+                                    if (Strings.GroomWhiteSpace(groupingStatement).Length == 0 || Strings.GroomWhiteSpace(groupingStatement).StartsWith("0") || Strings.GroomWhiteSpace(groupingStatement).Equals("null") || Strings.GroomWhiteSpace(groupingStatement).StartsWith("'") || Strings.GroomWhiteSpace(groupingStatement).StartsWith(_sqlUnicodeN + "'")) {
+                                        if (_selectModeOverride == SelectMode.UseAlais) {
+                                            if (statement.Length > 0) statement += ",";
+                                            statement += "F" + i.ToString() + "\r\n";
+                                        }
+                                        continue;
+                                    }
+
+                                    if (statement.Length > 0) statement += ",";
+                                    statement += groupingStatement + "\r\n";
+                                } else {
+                                    if (id.sql.field.Contains("/*_SuppressGroupBy*/")) continue;
+
+                                    if (statement.Length > 0) statement += ",";
+                                    // On FoxPro with FoxPro platform code, grouping is by column
+                                    // position. Output item i is select column i+1, so the third
+                                    // item groups as "3".
+                                    if (_platform == galrarix.Connection.Platform.Other && IsPlatformCode("FoxPro")) {
+                                        statement += (i + 1).ToString() + "\r\n";
+                                    } else {
+                                        try {
+                                            if (id != null && id.field != null && id.field.sql.dataType == SqlDataType.Binary) {
+                                                if (_platform == galrarix.Connection.Platform.MsSQL) {
+                                                    // SQL Server cannot compare geography or geometry
+                                                    // values, so they cannot be grouped directly. They
+                                                    // are cast to varchar(max) unless the expression
+                                                    // already contains a cast. Any failure while reading
+                                                    // the type metadata falls through to the plain
+                                                    // field.
+                                                    if(id.field.sql.orginal.dataType.Equals("geography", StringComparison.OrdinalIgnoreCase) || id.field.sql.orginal.dataType.Equals("geometry", StringComparison.OrdinalIgnoreCase) || id.field.sql.orginal.dataType.ToLower().Contains("sqlgeography")) {
+
+                                                        if (!id.sql.field.Contains("cast(")) {
+                                                            statement += "cast( " + id.sql.field + " as varchar(max) )\r\n";
+                                                            continue;
+                                                        }
+                                                    }
+                                                }
+                                            }
+                                        } catch { }
+                                        statement += id.sql.field + "\r\n";
+                                    }
+                                }
+                            }
+
+                            // Ranked columns carry an extra FRK{i} select alias, and in alias mode
+                            // it must be grouped as well. This is appended with a comma directly,
+                            // because the item's own entry always comes before it.
+                            if (_rankingPresent && id.IsRank() && selectMode == SelectMode.UseAlais && id.rank.sqlSorting.Length > 0) {
+                                statement += ",FRK" + i.ToString() + "\r\n";
                             }
                             break;
                     }
