@@ -20,6 +20,7 @@ namespace galrarix.Query.Command
     Average = 5,
     SumDistinct = 6,
     CountDistinct = 7,
-    AverageDistinct = 8
+    AverageDistinct = 8,
+    Include = 9         // in the HAVING section as written (the condition already holds an aggregate)
   } // Function
 }
