@@ -16,8 +16,8 @@ namespace galrarix.Eval
     /// Any other name is a public method, property or field of the objects handed to
     /// AddEnvironmentFunctions, searched in the order they were added; results can be followed by
     /// .Member, .Method(...) and [index]. Names match ignoring case unless caseSensitive.
-    /// Parse throws on malformed text or an unknown name; reading value throws what a called
-    /// function throws.
+    /// Parse throws on malformed text or an unknown name (blank text gives opCode.none); reading
+    /// value throws what a called function throws.
     /// </summary>
     public class Evaluator
     {
@@ -69,7 +69,7 @@ namespace galrarix.Eval
             get { return caseSensitive ? StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase; }
         }
 
-        private bool HasMember(string name, bool asCall)
+        private bool HasMember(string name)
         {
             foreach (object env in _environment)
             {
@@ -81,12 +81,31 @@ namespace galrarix.Eval
                         return true;
                     }
                 }
-                if (!asCall && (t.GetProperty(name, Flags) != null || t.GetField(name, Flags) != null))
+                if (FindValueMember(t, name) != null)
                 {
                     return true;
                 }
             }
             return false;
+        }
+
+        /// <summary>The property (without index) or field called name, an exact-case match first.</summary>
+        private MemberInfo FindValueMember(Type t, string name)
+        {
+            MemberInfo found = null;
+            foreach (MemberInfo m in t.GetMembers(Flags))
+            {
+                if ((m is FieldInfo || (m is PropertyInfo && ((PropertyInfo)m).GetIndexParameters().Length == 0 && ((PropertyInfo)m).CanRead))
+                    && m.Name.Equals(name, NameComparison))
+                {
+                    if (m.Name == name)
+                    {
+                        return m;
+                    }
+                    found = found ?? m;
+                }
+            }
+            return found;
         }
 
         //------------------------------------------
@@ -227,7 +246,8 @@ namespace galrarix.Eval
             {
                 if (Peek.kind == Tk.End)
                 {
-                    throw Error("empty expression", 0);
+                    // Blank text, as "_Expression()" gives, has no value.
+                    return opCode.none;
                 }
                 opCode result = ParseOr();
                 if (Peek.kind != Tk.End)
@@ -426,13 +446,13 @@ namespace galrarix.Eval
                                 }
                                 return new Conditional(args[0], args[1], args[2]);
                             }
-                            if (!_eval.HasMember(t.text, true))
+                            if (!_eval.HasMember(t.text))
                             {
                                 throw Error("unknown function '" + t.text + "'", t.pos);
                             }
                             return new Member(_eval, null, t.text, ParseArguments());
                         }
-                        if (!_eval.HasMember(t.text, false))
+                        if (!_eval.HasMember(t.text))
                         {
                             throw Error("unknown name '" + t.text + "'", t.pos);
                         }
@@ -628,17 +648,6 @@ namespace galrarix.Eval
                     {
                         throw new NullReferenceException("'" + (_name ?? "[]") + "' used on a null value");
                     }
-                    if (_name == null)
-                    {
-                        if (target is Array && args.Length == 1)
-                        {
-                            return ((Array)target).GetValue(Convert.ToInt32(args[0], CultureInfo.InvariantCulture));
-                        }
-                        if (target is string && args.Length == 1)
-                        {
-                            return ((string)target)[Convert.ToInt32(args[0], CultureInfo.InvariantCulture)];
-                        }
-                    }
                     if (_eval.TryInvoke(target, _name, args, _args == null, out result))
                     {
                         return result;
@@ -668,25 +677,31 @@ namespace galrarix.Eval
         /// <summary>
         /// Calls the member name of target with args: a property or field when there are no
         /// brackets, else the first method whose parameters take the arguments, trying methods
-        /// whose types match as given before those that need a conversion. A null name calls the
-        /// indexer.
+        /// whose types match as given before those that need a conversion. A property or field
+        /// followed by brackets is indexed, as VB writes it: CurrentRow.cell(4).value. A null name
+        /// indexes target itself.
         /// </summary>
         private bool TryInvoke(object target, string name, object[] args, bool noBrackets, out object result)
         {
             result = null;
             Type t = target.GetType();
+            if (name == null && args.Length == 1 && (target is Array || target is string || target is IList))
+            {
+                int index = Convert.ToInt32(args[0], CultureInfo.InvariantCulture);
+                result = target is Array ? ((Array)target).GetValue(index) : target is string ? ((string)target)[index] : ((IList)target)[index];
+                return true;
+            }
             if (noBrackets && name != null)
             {
-                PropertyInfo p = t.GetProperty(name, Flags);
-                if (p != null && p.GetIndexParameters().Length == 0)
+                MemberInfo member = FindValueMember(t, name);
+                if (member is PropertyInfo)
                 {
-                    result = Unwrap(() => p.GetValue(target, null));
+                    result = Unwrap(() => ((PropertyInfo)member).GetValue(target, null));
                     return true;
                 }
-                FieldInfo f = t.GetField(name, Flags);
-                if (f != null)
+                if (member is FieldInfo)
                 {
-                    result = f.GetValue(target);
+                    result = ((FieldInfo)member).GetValue(target);
                     return true;
                 }
             }
@@ -725,6 +740,14 @@ namespace galrarix.Eval
                         }
                         return true;
                     }
+                }
+            }
+            if (name != null && !noBrackets)
+            {
+                object member;
+                if (TryInvoke(target, name, new object[0], true, out member) && member != null)
+                {
+                    return TryInvoke(member, null, args, false, out result);
                 }
             }
             return false;
