@@ -6,14 +6,11 @@ using System.Security.Permissions;
 using System.Security.Principal;
 using System.Windows.Forms;
 
-using galrarix.Schema.Build;
-using galrarix.Schema.Grid;
 using galrarix.Query.Data;
 using galrarix.Query.Command;
 using galrarix.Query.Command.Objects;
 using galrarix.Query.Status;
 using galrarix.Library;
-using galrarix.Interfaces;
 using galrarix.Eval;
 
 
@@ -222,7 +219,7 @@ namespace galrarix.Query
                             {
                                 // In the prisalin app a null cell stays null, but its format
                                 // caption is still recorded in cat below.
-                                if (galrarix.App.ID != galrarix.App.AppID.prisalin)
+                                if (galrarix.App.ID != galrarix.App.AppID.Cache)
                                 {
                                     item.value = queryItemSysDescription;
                                 }
@@ -272,7 +269,7 @@ namespace galrarix.Query
                             foreach (Command.OutputItem item in parentQueryItem.output.items)
                             {
                                 ii++;
-                                if (item.function == galrarix.Query.Command.OutputFunction.Row_Expression)
+                                if (item.function == galrarix.Query.Command.OutputFunction.Expression)
                                 {
                                     if (item.expression.ContainsPhrase("includetotalrows") && !item.expression.ContainsPhrase("weightedaverage"))
                                     {
@@ -318,16 +315,16 @@ namespace galrarix.Query
                 // A failure with no status carries on, and ds may then be null.
                 if (!data.process.Execute(userSessionID, data.queryItem, data.preloadResults, out ds))
                 {
-                    if (data.queryItem.status != null && data.queryItem.status.category != Category.none)
+                    if (data.queryItem.status != null && data.queryItem.status.category != Status.Category.OK)
                     {
                         if (parentQueryItem.status == null)
                         {
                             parentQueryItem.status = new Status.Item();
                         }
                         parentQueryItem.status = data.queryItem.status;
-                        if (parentQueryItem.status.category == Category.none)
+                        if (parentQueryItem.status.category == Status.Category.OK)
                         {
-                            parentQueryItem.status.category = Category.warning;
+                            parentQueryItem.status.category = Status.Category.Error;
                         }
                         parentQueryItem.status.message += "\r\nCheck Union Query " + queryItemCode;
                         // Setting currentIndex to 999 leaves the chain past its end, so later
@@ -378,7 +375,7 @@ namespace galrarix.Query
             }
             catch (Exception ex)
             {
-                parentQueryItem.status = new Status.Item(Category.error, "", "Query Union:" + queryItemCode + "\r\n" + ex.Message, this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
+                parentQueryItem.status = new Status.Item(Status.Category.Error, "", "Query Union:" + queryItemCode + "\r\n" + ex.Message, this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
                 return false;
             }
         }
@@ -410,7 +407,7 @@ namespace galrarix.Query
                         {
                             endOfReportRead = true;
                             if (_resolver != null) _resolver.processTestMode = testMode;
-                            details.product.ProcessEventExecute(Schema.Process.Module.ModCategory.Module, details.table.processEvents.onTablePostProcess, queryItem, _resolver, true, false);
+                            details.product.ProcessEventExecute(Schema.Process.Module.ModCategory.Custom, details.table.processEvents.onTablePostProcess, queryItem, _resolver, true, false);
                         }
                         return false;
                     }
@@ -427,7 +424,7 @@ namespace galrarix.Query
             }
             catch (Exception ex)
             {
-                queryItem.status = new Status.Item(Status.Category.error, "", ex.Message, this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
+                queryItem.status = new Status.Item(Status.Category.Error, "", ex.Message, this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
                 rowItem = null;
                 Access.DataReaderClose(details.sqlStatement.conn, details.sqlStatement.dr);
                 try
@@ -437,7 +434,7 @@ namespace galrarix.Query
                     if (details.table.processEvents.onTablePostProcess.Active() && !endOfReportRead)
                     {
                         if (_resolver != null) _resolver.processTestMode = testMode;
-                        details.product.ProcessEventExecute(Schema.Process.Module.ModCategory.Module, details.table.processEvents.onTablePostProcess, queryItem, _resolver, true, false);
+                        details.product.ProcessEventExecute(Schema.Process.Module.ModCategory.Custom, details.table.processEvents.onTablePostProcess, queryItem, _resolver, true, false);
                     }
                 }
                 catch { }
@@ -617,7 +614,7 @@ namespace galrarix.Query
                     bool endOfReport = false;
                     for (int i = 0; i < queryItem.output.items.Count; i++)
                     {
-                        if (queryItem.output.items[i].function == Command.OutputFunction.Row_Expression && queryItem.output.items[i].expression != null)
+                        if (queryItem.output.items[i].function == Command.OutputFunction.Expression && queryItem.output.items[i].expression != null)
                         {
                             if (queryItem.output.items[i].expression.ContainsPhrase("endofreport"))
                             {
@@ -693,7 +690,7 @@ namespace galrarix.Query
                 {
                     endOfReportRead = true;
                     if (_resolver != null) _resolver.processTestMode = testMode;
-                    details.product.ProcessEventExecute(Schema.Process.Module.ModCategory.Module, details.table.processEvents.onTablePostProcess, queryItem, _resolver, true, false);
+                    details.product.ProcessEventExecute(Schema.Process.Module.ModCategory.Custom, details.table.processEvents.onTablePostProcess, queryItem, _resolver, true, false);
                 }
 
                 // This block runs only if the flag is still set. The earlier end-of-report block
@@ -704,7 +701,7 @@ namespace galrarix.Query
                     details.expressionPostProcessActive = false;
                     for (int i = 0; i < queryItem.output.items.Count; i++)
                     {
-                        if (queryItem.output.items[i].function == Command.OutputFunction.Row_Expression && queryItem.output.items[i].expression != null)
+                        if (queryItem.output.items[i].function == Command.OutputFunction.Expression && queryItem.output.items[i].expression != null)
                         {
                             bool execute = false;
                             if (queryItem.output.items[i].expression.ContainsPhraseTopic("report", "emailreport(", "[attachreport:true]"))
@@ -802,16 +799,16 @@ namespace galrarix.Query
                 // and the serialized query to the message.
                 if (ex.Message.Contains("Sub Query Error"))
                 {
-                    queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.softerror, "", ex.Message, "");
+                    queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error, "", ex.Message, "");
                 }
                 else if (ex.Message.Contains(" quota "))
                 {
-                    queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.softerror, "", ex.Message, "");
+                    queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error, "", ex.Message, "");
                 }
                 else
                 {
                     extendedMessages = "ReadRowsBlockGet\r\n" + ex.Message + "\r\n\r\n" + details.sqlStatement.command + "\r\n\r\n" + queryItem.SerializeStringWrite() + "\r\n";
-                    queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.error, "", extendedMessages, this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
+                    queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error, "", extendedMessages, this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
                 }
 
                 Access.DataReaderClose(details.sqlStatement.conn, details.sqlStatement.dr);
@@ -820,7 +817,7 @@ namespace galrarix.Query
                     if (details.table.processEvents.onTablePostProcess.Active() && !endOfReportRead)
                     {
                         if (_resolver != null) _resolver.processTestMode = testMode;
-                        details.product.ProcessEventExecute(Schema.Process.Module.ModCategory.Module, details.table.processEvents.onTablePostProcess, queryItem, _resolver, true, false);
+                        details.product.ProcessEventExecute(Schema.Process.Module.ModCategory.Custom, details.table.processEvents.onTablePostProcess, queryItem, _resolver, true, false);
                     }
                 }
                 catch { }
@@ -887,7 +884,7 @@ namespace galrarix.Query
                 {
                     for (int i = 0; i < queryItem.output.items.Count; i++)
                     {
-                        if (queryItem.output.items[i].function == Command.OutputFunction.Row_Expression && queryItem.output.items[i].expression != null && queryItem.output.items[i].expression.ContainsPhrase("rowskipallbutlast("))
+                        if (queryItem.output.items[i].function == Command.OutputFunction.Expression && queryItem.output.items[i].expression != null && queryItem.output.items[i].expression.ContainsPhrase("rowskipallbutlast("))
                         {
                             rowList.Add(_evalSharedObjects.PreviousRow);
                             break;
@@ -934,7 +931,7 @@ namespace galrarix.Query
                 {
                     endOfReportRead = true;
                     if (_resolver != null) _resolver.processTestMode = testMode;
-                    details.product.ProcessEventExecute(Schema.Process.Module.ModCategory.Module, details.table.processEvents.onTablePostProcess, queryItem, _resolver, true, false);
+                    details.product.ProcessEventExecute(Schema.Process.Module.ModCategory.Custom, details.table.processEvents.onTablePostProcess, queryItem, _resolver, true, false);
                 }
 
                 if (details.expressionPostProcessActive)
@@ -944,7 +941,7 @@ namespace galrarix.Query
                     details.expressionPostProcessActive = false;
                     for (int i = 0; i < queryItem.output.items.Count; i++)
                     {
-                        if (queryItem.output.items[i].function == Command.OutputFunction.Row_Expression && queryItem.output.items[i].expression != null)
+                        if (queryItem.output.items[i].function == Command.OutputFunction.Expression && queryItem.output.items[i].expression != null)
                         {
                             bool execute = false;
                             bool runAgainForCell = false;
@@ -1032,14 +1029,14 @@ namespace galrarix.Query
             }
             catch (Exception ex)
             {
-                queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.error, "", ex.Message + "\r\n\r\n" + details.sqlStatement.command, this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
+                queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error, "", ex.Message + "\r\n\r\n" + details.sqlStatement.command, this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
                 Access.DataReaderClose(details.sqlStatement.conn, details.sqlStatement.dr);
                 try
                 {
                     if (details.table.processEvents.onTablePostProcess.Active() && !endOfReportRead)
                     {
                         if (_resolver != null) _resolver.processTestMode = testMode;
-                        details.product.ProcessEventExecute(Schema.Process.Module.ModCategory.Module, details.table.processEvents.onTablePostProcess, queryItem, _resolver, true, false);
+                        details.product.ProcessEventExecute(Schema.Process.Module.ModCategory.Custom, details.table.processEvents.onTablePostProcess, queryItem, _resolver, true, false);
                     }
                 }
                 catch { }

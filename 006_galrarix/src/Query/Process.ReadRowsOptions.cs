@@ -1,4 +1,3 @@
-using Jint.Native.Object;
 using galrarix.Library;
 using galrarix.Query.Command;
 using galrarix.Query.Command.Objects;
@@ -11,7 +10,7 @@ namespace galrarix.Query
 {
     public partial class Process
     {
-        private void _ReadRowsOptionsClose(Item queryItem, MainDetails queryMainDetails, RowList rowList)
+        private void _ReadRowsOptionsClose(Command.Item queryItem, MainDetails queryMainDetails, RowList rowList)
         {
             //include totals rows
 
@@ -178,7 +177,7 @@ namespace galrarix.Query
             }
         }
 
-        private void _ReadRowsOptionsTotalCreateRow(Item queryItem, MainDetails queryMainDetails, RowList rowList, RowTotals totalItem)
+        private void _ReadRowsOptionsTotalCreateRow(Command.Item queryItem, MainDetails queryMainDetails, RowList rowList, RowTotals totalItem)
         {
             // No totals were collected for this level, so no row is produced.
             if (totalItem == null)
@@ -265,7 +264,7 @@ namespace galrarix.Query
                         d = totalItem.rowItem.cell[s].value.ValDecimal();
                         if (initialValue)
                         {
-                            if (output.dataType == CalDataType.Int)
+                            if (output.dataType == CalDataType.Integer)
                             {
                                 queryMainDetails.rowTotals.rowItemBeforeAverage.cell[s].value = d.ValInt();
                             }
@@ -297,7 +296,7 @@ namespace galrarix.Query
                         {
                             d = 0;
                         }
-                        if (output.dataType == CalDataType.Int)
+                        if (output.dataType == CalDataType.Integer)
                         {
                             totalItem.rowItem.cell[s].value = d.ValInt();
                         }
@@ -309,7 +308,7 @@ namespace galrarix.Query
                     case OutputShowTotal.Count:
                         try
                         {
-                            if (output.dataType == CalDataType.Int)
+                            if (output.dataType == CalDataType.Integer)
                             {
                                 // Reads the per-column non-empty count. If it cannot be read, the
                                 // total's row count is used instead.
@@ -322,7 +321,7 @@ namespace galrarix.Query
                         }
                         catch
                         {
-                            if (output.dataType == CalDataType.Int)
+                            if (output.dataType == CalDataType.Integer)
                             {
                                 totalItem.rowItem.cell[s].value = totalItem.rowCount;
                             }
@@ -337,7 +336,6 @@ namespace galrarix.Query
                         }
                         continue;
                     case OutputShowTotal.Sum:
-                    case OutputShowTotal.First:
                         tfShow = true;
                         if (uu < 0)
                         {
@@ -375,7 +373,7 @@ namespace galrarix.Query
                                     // shows the caption.
                                     if (galrarix.App.ID == App.AppID.Excel)
                                     {
-                                        if (totalItem.rowItem.cell[s].value is string || output.dataType == CalDataType.Text)
+                                        if (totalItem.rowItem.cell[s].value is string || output.dataType == CalDataType.String)
                                         {
                                             tfShow = false;
                                         }
@@ -453,7 +451,7 @@ namespace galrarix.Query
                             totalItem.rowItem.cell[s].value = null;
                         }
                         continue;
-                    case OutputShowTotal.Last:
+                    case OutputShowTotal.Group:
                         {
                             // A Last value is only resolved for subtotal rows and for visible
                             // columns. Grand total rows keep the accumulated cell.

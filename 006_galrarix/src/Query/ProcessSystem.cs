@@ -1,15 +1,7 @@
-using md.Data;
 using galrarix.Eval;
 using galrarix.Library;
-using galrarix.Query.Batch;
 using galrarix.Types;
-using Microsoft.Graph;
-using Microsoft.Graph.Models;
 using Microsoft.Win32;
-using MQTTnet.Packets;
-using Renci.SshNet;
-using Renci.SshNet.Security;
-using Spire.Xls;
 using System;
 using System.Collections.Concurrent;
 using System.Data.SqlClient;
@@ -17,8 +9,6 @@ using System.Diagnostics;
 using System.Diagnostics.Eventing.Reader;
 using System.Net.NetworkInformation;
 using System.Security.Principal;
-using static galrarix.Query.Batch.Objects;
-using static Spire.Xls.TreeProperties;
 
 namespace galrarix.Query
 {
@@ -65,7 +55,7 @@ namespace galrarix.Query
 
             if (!queryItem.filter.FindCodePath("/UrlLink", out UrlLinkFi))
             {
-                queryItem.status = new Status.Item(Status.Category.InvalidCallingError, "", "Missing URL", "");
+                queryItem.status = new Status.Item(Status.Category.InvalidMode, "", "Missing URL", "");
                 return false;
             }
             if (queryItem.filter.FindCodePath("/Repeater", out RepeaterFi))
@@ -123,7 +113,7 @@ namespace galrarix.Query
                         UrlLinkFi.items[0].value = replaced_url;
                         galrarix.Query.Data.Results be_results;
                         new_RepaterFi.items[0].value = fv.value;
-                        new_RepaterFi.op = Command.FilterOperator.EQ;
+                        new_RepaterFi.op = Command.FilterOperator.Equal;
                         // A failed run stops the loop, but rows merged so far are still stored and
                         // the method still returns true.
                         if (!p.Execute(userSessionID, new_queryItem, true, out be_results))

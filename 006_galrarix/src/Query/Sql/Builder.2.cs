@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Reflection;
-using galrarix.Query.Filter;
 using galrarix.Connection.Template;
 
 namespace galrarix.Query.Sql
@@ -45,14 +44,14 @@ namespace galrarix.Query.Sql
                         {
                             switch (_platform)
                             {
-                                case galrarix.Connection.Platform.ORACLE:
-                                case galrarix.Connection.Platform.FIREBIRD:
+                                case galrarix.Connection.Platform.Oracle:
+                                case galrarix.Connection.Platform.Firebird:
                                     tmpSyntax = "SUBSTR({Sql.Column},{%%1},{%%2})";   // SUBSTR(cat_name,3,3)                            
                                     break;
-                                case galrarix.Connection.Platform.INFORMIX:
+                                case galrarix.Connection.Platform.Other when IsPlatformCode("InformixDB"):
                                     tmpSyntax = "SUBSTR({Sql.Column},{%%1},{%%2})";   // SUBSTR(cat_name,3,3)
                                     break;
-                                case galrarix.Connection.Platform.MSACCESS:
+                                case galrarix.Connection.Platform.MsAccess:
                                     tmpSyntax = "MID({Sql.Column},{%%1},{%%2})";
                                     break;
                                 default:
@@ -108,9 +107,9 @@ namespace galrarix.Query.Sql
                     case Syntax.SelectDistinct:
                         if (sqlAttributes.syntexSelectDistinct.Length == 0)
                         {
-                            if (_platform == galrarix.Connection.Platform.NEXTBASE)
+                            if (_platform == galrarix.Connection.Platform.Other && IsPlatformCode("NEXTBASE"))
                                 fieldSQL = "";
-                            else if (_platform == galrarix.Connection.Platform.HANA && IsPlatformCode("HANA"))
+                            else if (_platform == galrarix.Connection.Platform.Other && IsPlatformCode("HANA"))
                                 fieldSQL = "";
                             else
                                 fieldSQL = "DISTINCT ";
@@ -133,9 +132,9 @@ namespace galrarix.Query.Sql
                     case Syntax.SelectDistinct2:
                         if (sqlAttributes.syntexSelectDistinct2.Length == 0)
                         {
-                            if (_platform == galrarix.Connection.Platform.NEXTBASE)
+                            if (_platform == galrarix.Connection.Platform.Other && IsPlatformCode("NEXTBASE"))
                                 fieldSQL = "DISTINCT ";
-                            else if (_platform == galrarix.Connection.Platform.HANA && IsPlatformCode("HANA"))
+                            else if (_platform == galrarix.Connection.Platform.Other && IsPlatformCode("HANA"))
                                 fieldSQL = "DISTINCT ";
                             else 
                                 fieldSQL = "";
@@ -159,24 +158,24 @@ namespace galrarix.Query.Sql
                         {
                             switch (_platform)
                             {
-                                case galrarix.Connection.Platform.MSSQL:
+                                case galrarix.Connection.Platform.MsSQL:
                                     fieldSQL = "TOP " + parm1.ToString();
                                     return true;
-                                case galrarix.Connection.Platform.ORACLE:
+                                case galrarix.Connection.Platform.Oracle:
                                     return true;
-                                case galrarix.Connection.Platform.FIREBIRD:
+                                case galrarix.Connection.Platform.Firebird:
                                     return true;
-                                case galrarix.Connection.Platform.INFORMIX:
+                                case galrarix.Connection.Platform.Other when IsPlatformCode("InformixDB"):
                                     return true;
-                                case galrarix.Connection.Platform.MYSQL:
+                                case galrarix.Connection.Platform.MySQL:
                                     return true;
-                                case galrarix.Connection.Platform.NEXTBASE:
+                                case galrarix.Connection.Platform.Other when IsPlatformCode("NEXTBASE"):
                                     fieldSQL = "FIRST " + parm1.ToString();
                                     return true;
-                                case galrarix.Connection.Platform.HANA:
+                                case galrarix.Connection.Platform.Other when IsPlatformCode("HANA") || IsPlatformCode("Snowflake"):
                                     // HANA connections coded Snowflake use no TOP clause in the
                                     // select list.
-                                    if (_platform == galrarix.Connection.Platform.HANA && IsPlatformCode("Snowflake"))
+                                    if (_platform == galrarix.Connection.Platform.Other && IsPlatformCode("Snowflake"))
                                         return true;
                                     fieldSQL = "TOP " + parm1.ToString();
                                     return true;
@@ -207,10 +206,10 @@ namespace galrarix.Query.Sql
                         {
                             switch (_platform)
                             {
-                                case galrarix.Connection.Platform.ORACLE:
-                                case galrarix.Connection.Platform.FIREBIRD:
+                                case galrarix.Connection.Platform.Oracle:
+                                case galrarix.Connection.Platform.Firebird:
                                     return true;
-                                case galrarix.Connection.Platform.INFORMIX:
+                                case galrarix.Connection.Platform.Other when IsPlatformCode("InformixDB"):
                                     return true;
                                 default:
                                     return true;
@@ -235,7 +234,7 @@ namespace galrarix.Query.Sql
                         {
                             switch (_platform)
                             {
-                                case galrarix.Connection.Platform.INFORMIX:
+                                case galrarix.Connection.Platform.Other when IsPlatformCode("InformixDB"):
                                     // Informix-class connections get FETCH FIRST only when the
                                     // provider name contains the iSeries provider string, compared
                                     // case-insensitively; other Informix connections return true
@@ -243,7 +242,7 @@ namespace galrarix.Query.Sql
                                     if (_queryMainDetails.connDetails.providerName.ToLower().Contains("IBM.Data.DB2.iSeries".ToLower()))
                                         fieldSQL = "FETCH FIRST  " +parm1.ToString() + " ROWS ONLY";
                                     return true;
-                                case galrarix.Connection.Platform.MYSQL:
+                                case galrarix.Connection.Platform.MySQL:
                                     fieldSQL = "LIMIT 0," + parm1.ToString();
                                     return true;
                                 default:
@@ -270,22 +269,22 @@ namespace galrarix.Query.Sql
                         {
                             switch (_platform)
                             {
-                                case galrarix.Connection.Platform.MSSQL:
+                                case galrarix.Connection.Platform.MsSQL:
                                     fieldSQL = "TOP " + parm1.ToString() + " PERCENT";
                                     return true;
-                                case galrarix.Connection.Platform.ORACLE:
+                                case galrarix.Connection.Platform.Oracle:
                                     tmpSyntax = "";
                                     return false;
-                                case galrarix.Connection.Platform.FIREBIRD:
+                                case galrarix.Connection.Platform.Firebird:
                                     tmpSyntax = "";
                                     return false;
-                                case galrarix.Connection.Platform.MYSQL:
+                                case galrarix.Connection.Platform.MySQL:
                                     tmpSyntax = "";
                                     return false;
-                                case galrarix.Connection.Platform.INFORMIX:
+                                case galrarix.Connection.Platform.Other when IsPlatformCode("InformixDB"):
                                     tmpSyntax = "";
                                     return false;
-                                case galrarix.Connection.Platform.NEXTBASE:
+                                case galrarix.Connection.Platform.Other when IsPlatformCode("NEXTBASE"):
                                     tmpSyntax = "";
                                     return false;
                                 default:
@@ -312,16 +311,16 @@ namespace galrarix.Query.Sql
                         {
                             switch (_platform)
                             {
-                                case galrarix.Connection.Platform.ORACLE:
+                                case galrarix.Connection.Platform.Oracle:
                                     tmpSyntax = "";
                                     return false;
-                                case galrarix.Connection.Platform.FIREBIRD:
+                                case galrarix.Connection.Platform.Firebird:
                                     tmpSyntax = "";
                                     return false;
-                                case galrarix.Connection.Platform.MYSQL:
+                                case galrarix.Connection.Platform.MySQL:
                                     tmpSyntax = "";
                                     return false;
-                                case galrarix.Connection.Platform.INFORMIX:
+                                case galrarix.Connection.Platform.Other when IsPlatformCode("InformixDB"):
                                     tmpSyntax = "";
                                     return false;
                                 default:
@@ -348,10 +347,10 @@ namespace galrarix.Query.Sql
                         {
                             switch (_platform)
                             {
-                                case galrarix.Connection.Platform.FIREBIRD:
+                                case galrarix.Connection.Platform.Firebird:
                                     tmpSyntax = "EXTRACT(YEAR FROM {Sql.Column})";
                                     break;
-                                case galrarix.Connection.Platform.ORACLE:
+                                case galrarix.Connection.Platform.Oracle:
                                     tmpSyntax = "EXTRACT(YEAR FROM {Sql.Column})";
                                     break;
                                 default:
@@ -404,12 +403,12 @@ namespace galrarix.Query.Sql
                             // Both parts are turned into text before concatenation so that the +
                             // operator on default platforms joins strings rather than adding
                             // numbers.
-                            if (!this.BuildSyntax(Syntax.ConvertNumToChar, ref tmpY1, Schema.Field.SqlDataType.NText))
+                            if (!this.BuildSyntax(Syntax.ConvertNumToChar, ref tmpY1, Schema.Field.SqlDataType.Text))
                             {
                                 tmpSyntax = "";
                                 return false;
                             }
-                            if (!this.BuildSyntax(Syntax.ConvertNumToChar, ref tmpQ1, Schema.Field.SqlDataType.NText))
+                            if (!this.BuildSyntax(Syntax.ConvertNumToChar, ref tmpQ1, Schema.Field.SqlDataType.Text))
                             {
                                 tmpSyntax = "";
                                 return false;
@@ -457,12 +456,12 @@ namespace galrarix.Query.Sql
 
                         else
                         {                       
-                            if (!this.BuildSyntax(Syntax.ConvertNumToChar, ref tmpY2, Schema.Field.SqlDataType.NText))
+                            if (!this.BuildSyntax(Syntax.ConvertNumToChar, ref tmpY2, Schema.Field.SqlDataType.Text))
                             {
                                 tmpSyntax = "";
                                 return false;
                             }
-                            if (!this.BuildSyntax(Syntax.ConvertNumToChar, ref tmpM2, Schema.Field.SqlDataType.NText))
+                            if (!this.BuildSyntax(Syntax.ConvertNumToChar, ref tmpM2, Schema.Field.SqlDataType.Text))
                             {
                                 tmpSyntax = "";
                                 return false;
@@ -477,13 +476,13 @@ namespace galrarix.Query.Sql
                             }
                             switch (_platform)
                             {
-                                case galrarix.Connection.Platform.ORACLE:
-                                case galrarix.Connection.Platform.FIREBIRD:
+                                case galrarix.Connection.Platform.Oracle:
+                                case galrarix.Connection.Platform.Firebird:
                                     // A negative start in SUBSTR counts from the end of the
                                     // string, so -2,2 takes the last two characters.
                                     tmpM3 = "SUBSTR(" + tmpM3 + ",-2,2)";
                                     break;
-                                case galrarix.Connection.Platform.MSSQL:
+                                case galrarix.Connection.Platform.MsSQL:
                                     tmpM3 = "RIGHT(" + tmpM3 + ",2)";
                                     break;
                                 default:
@@ -523,21 +522,20 @@ namespace galrarix.Query.Sql
                         {
                             switch (_platform)
                             {
-                                case galrarix.Connection.Platform.ORACLE:
-                                case galrarix.Connection.Platform.FIREBIRD:
+                                case galrarix.Connection.Platform.Oracle:
+                                case galrarix.Connection.Platform.Firebird:
                                     tmpSyntax = "CAST(TO_CHAR({Sql.Column},'Q') AS INT)"; // want quarter number as a major sorting ordinal - See http://www.prodata.ie/Firebird/ref_datetime_functions.htm
                                     break;
-                                case galrarix.Connection.Platform.MYSQL:
+                                case galrarix.Connection.Platform.MySQL:
                                     tmpSyntax = "QUARTER({Sql.Column})";  
                                     break;
-                                case galrarix.Connection.Platform.INFORMIX:
+                                case galrarix.Connection.Platform.Other when IsPlatformCode("InformixDB"):
                                     tmpSyntax = "QUARTER({Sql.Column})";  
                                     break;
-                                case galrarix.Connection.Platform.MSACCESS:
+                                case galrarix.Connection.Platform.MsAccess:
                                     tmpSyntax = "DATEPART('q',{Sql.Column})";  
                                     break;
-                                case galrarix.Connection.Platform.MSSQL2000:
-                                case galrarix.Connection.Platform.MSSQL:
+                                case galrarix.Connection.Platform.MsSQL:
                                     tmpSyntax = "DATEPART(quarter,{Sql.Column})";   
                                     break;
                                 default:
@@ -569,10 +567,10 @@ namespace galrarix.Query.Sql
                         {
                             switch (_platform)
                             {
-                                case galrarix.Connection.Platform.FIREBIRD:
+                                case galrarix.Connection.Platform.Firebird:
                                     tmpSyntax = "EXTRACT(MONTH FROM {Sql.Column})";
                                     break;
-                                case galrarix.Connection.Platform.ORACLE:
+                                case galrarix.Connection.Platform.Oracle:
                                     tmpSyntax = "EXTRACT(MONTH FROM {Sql.Column})";
                                     break;
                                 default:
@@ -597,13 +595,13 @@ namespace galrarix.Query.Sql
                         {
                             switch (_platform)
                             {
-                                case galrarix.Connection.Platform.FIREBIRD:
+                                case galrarix.Connection.Platform.Firebird:
                                     tmpSyntax = "EXTRACT(DAY FROM {Sql.Column})";
                                     break;
-                                case galrarix.Connection.Platform.INFORMIX:
+                                case galrarix.Connection.Platform.Other when IsPlatformCode("InformixDB"):
                                     tmpSyntax = "DAY({Sql.Column})";
                                     break;
-                                case galrarix.Connection.Platform.ORACLE:
+                                case galrarix.Connection.Platform.Oracle:
                                     tmpSyntax = "EXTRACT(DAY FROM {Sql.Column})";
                                     break;
                                 default:
@@ -631,21 +629,20 @@ namespace galrarix.Query.Sql
                         {
                             switch (_platform)
                             {
-                                case galrarix.Connection.Platform.ORACLE:
-                                case galrarix.Connection.Platform.FIREBIRD:
+                                case galrarix.Connection.Platform.Oracle:
+                                case galrarix.Connection.Platform.Firebird:
                                     tmpSyntax = "CAST(TO_CHAR({Sql.Column},'WW') AS INT)";
                                     break;
-                                case galrarix.Connection.Platform.MYSQL:
+                                case galrarix.Connection.Platform.MySQL:
                                     tmpSyntax = "WEEKOFYEAR({Sql.Column})";
                                     break;
-                                case galrarix.Connection.Platform.INFORMIX:
+                                case galrarix.Connection.Platform.Other when IsPlatformCode("InformixDB"):
                                     tmpSyntax = "WEEK({Sql.Column})";
                                     break;
-                                case galrarix.Connection.Platform.MSACCESS:
+                                case galrarix.Connection.Platform.MsAccess:
                                     tmpSyntax = "DATEPART('ww',{Sql.Column})";
                                     break;
-                                case galrarix.Connection.Platform.MSSQL2000:
-                                case galrarix.Connection.Platform.MSSQL:
+                                case galrarix.Connection.Platform.MsSQL:
                                     tmpSyntax = "DATEPART(week,{Sql.Column})";
                                     break;
                                 default:
@@ -678,17 +675,17 @@ namespace galrarix.Query.Sql
                         {
                             switch (_platform)
                             {
-                                case galrarix.Connection.Platform.ORACLE:
-                                case galrarix.Connection.Platform.FIREBIRD:
+                                case galrarix.Connection.Platform.Oracle:
+                                case galrarix.Connection.Platform.Firebird:
                                     tmpSyntax = "CAST(TO_CHAR({Sql.Column},'IW') AS INT)"; // ISO 8601 Week
                                     break;
-                                case galrarix.Connection.Platform.MYSQL:
+                                case galrarix.Connection.Platform.MySQL:
                                     tmpSyntax = "WEEK({Sql.Column},1)";
                                     break;
-                                case galrarix.Connection.Platform.INFORMIX:
+                                case galrarix.Connection.Platform.Other when IsPlatformCode("InformixDB"):
                                     tmpSyntax = "WEEK_ISO({Sql.Column})";
                                     break;
-                                case galrarix.Connection.Platform.MSACCESS:
+                                case galrarix.Connection.Platform.MsAccess:
                                     tmpSyntax = "DATEPART('ww',{Sql.Column})";
                                     break;
                                 default:
@@ -722,17 +719,17 @@ namespace galrarix.Query.Sql
                         {
                             switch (_platform)
                             {
-                                case galrarix.Connection.Platform.ORACLE:
-                                case galrarix.Connection.Platform.FIREBIRD:
+                                case galrarix.Connection.Platform.Oracle:
+                                case galrarix.Connection.Platform.Firebird:
                                     tmpSyntax = "CAST(TO_CHAR({Sql.Column}-1,'IW') AS INT)"; // ISO 8601 Week
                                     break;
-                                case galrarix.Connection.Platform.MYSQL:
+                                case galrarix.Connection.Platform.MySQL:
                                     tmpSyntax = "WEEK({Sql.Column},0)";
                                     break;
-                                case galrarix.Connection.Platform.INFORMIX:
+                                case galrarix.Connection.Platform.Other when IsPlatformCode("InformixDB"):
                                     tmpSyntax = "WEEK_ISO({Sql.Column})";
                                     break;
-                                case galrarix.Connection.Platform.MSACCESS:
+                                case galrarix.Connection.Platform.MsAccess:
                                     tmpSyntax = "DATEPART('ww',{Sql.Column})";
                                     break;
                                 default:
@@ -768,21 +765,20 @@ namespace galrarix.Query.Sql
                         {
                             switch (_platform)
                             {
-                                case galrarix.Connection.Platform.ORACLE:
-                                case galrarix.Connection.Platform.FIREBIRD:
+                                case galrarix.Connection.Platform.Oracle:
+                                case galrarix.Connection.Platform.Firebird:
                                     tmpSyntax = "CAST(TO_CHAR({Sql.Column},'DDD') AS INT)";
                                     break;
-                                case galrarix.Connection.Platform.MYSQL:
+                                case galrarix.Connection.Platform.MySQL:
                                     tmpSyntax = "DAYOFYEAR({Sql.Column})";
                                     break;
-                                case galrarix.Connection.Platform.INFORMIX:
+                                case galrarix.Connection.Platform.Other when IsPlatformCode("InformixDB"):
                                     tmpSyntax = "DAYOFYEAR({Sql.Column}) ";
                                     break;
-                                case galrarix.Connection.Platform.MSACCESS:
+                                case galrarix.Connection.Platform.MsAccess:
                                     tmpSyntax = "DATEPART('y',{Sql.Column})";
                                     break;
-                                case galrarix.Connection.Platform.MSSQL:
-                                case galrarix.Connection.Platform.MSSQL2000:
+                                case galrarix.Connection.Platform.MsSQL:
                                     tmpSyntax = "DATEPART(dayofyear,{Sql.Column})";
                                     break;
                                 default:
@@ -813,17 +809,17 @@ namespace galrarix.Query.Sql
                         {
                             switch (_platform)
                             {
-                                case galrarix.Connection.Platform.ORACLE:
-                                case galrarix.Connection.Platform.FIREBIRD:
+                                case galrarix.Connection.Platform.Oracle:
+                                case galrarix.Connection.Platform.Firebird:
                                     tmpSyntax = "CAST(TO_CHAR({Sql.Column},'D') AS INT) ";
                                     break;
-                                case galrarix.Connection.Platform.MYSQL:
+                                case galrarix.Connection.Platform.MySQL:
                                     tmpSyntax = "WEEKDAY({Sql.Column}) ";
                                     break;
-                                case galrarix.Connection.Platform.INFORMIX:
+                                case galrarix.Connection.Platform.Other when IsPlatformCode("InformixDB"):
                                     tmpSyntax = "DAYOFWEEK({Sql.Column}) ";
                                     break;
-                                case galrarix.Connection.Platform.MSACCESS:
+                                case galrarix.Connection.Platform.MsAccess:
                                     tmpSyntax = "DATEPART('w',{Sql.Column})";
                                     break;
                                 default:
@@ -854,16 +850,16 @@ namespace galrarix.Query.Sql
                         {
                             switch (_platform)
                             {
-                                case galrarix.Connection.Platform.ORACLE:
-                                case galrarix.Connection.Platform.FIREBIRD:
+                                case galrarix.Connection.Platform.Oracle:
+                                case galrarix.Connection.Platform.Firebird:
                                     // The text must be in year-month-day form for TO_DATE with
                                     // this mask to parse it.
                                     tmpSyntax = "TO_DATE({Sql.Column},'yyyy-mm-dd')";
                                     break;
-                                case galrarix.Connection.Platform.INFORMIX:
+                                case galrarix.Connection.Platform.Other when IsPlatformCode("InformixDB"):
                                     tmpSyntax = "DATE({Sql.Column}) ";
                                     break;
-                                case galrarix.Connection.Platform.MYSQL:
+                                case galrarix.Connection.Platform.MySQL:
                                     tmpSyntax = "DATE({Sql.Column}) ";
                                     break;
                                 default:
@@ -885,11 +881,11 @@ namespace galrarix.Query.Sql
                         {
                             switch (_platform)
                             {
-                                case galrarix.Connection.Platform.ORACLE:
-                                case galrarix.Connection.Platform.FIREBIRD:
+                                case galrarix.Connection.Platform.Oracle:
+                                case galrarix.Connection.Platform.Firebird:
                                     tmpSyntax = "TO_DATE({Sql.Column},'yyyy-mm-dd hh24:mi:ss')";
                                     break;
-                                case galrarix.Connection.Platform.INFORMIX:
+                                case galrarix.Connection.Platform.Other when IsPlatformCode("InformixDB"):
                                     // Informix rebuilds the value from its date and time parts.
                                     tmpSyntax = "TIMESTAMP(DATE({Sql.Column}),TIME({Sql.Column}))";
                                     break;
@@ -911,18 +907,17 @@ namespace galrarix.Query.Sql
                         {
                             switch (_platform)
                             {
-                                case galrarix.Connection.Platform.ORACLE:
-                                case galrarix.Connection.Platform.FIREBIRD:
+                                case galrarix.Connection.Platform.Oracle:
+                                case galrarix.Connection.Platform.Firebird:
                                     tmpSyntax = "TO_CHAR({Sql.Column},'hh24:mi:ss')";
                                     break;
-                                case galrarix.Connection.Platform.INFORMIX:
+                                case galrarix.Connection.Platform.Other when IsPlatformCode("InformixDB"):
                                     tmpSyntax = "TIME({Sql.Column})";
                                     break;
-                                case galrarix.Connection.Platform.MYSQL:
+                                case galrarix.Connection.Platform.MySQL:
                                     tmpSyntax = "TIME({Sql.Column})";
                                     break;
-                                case galrarix.Connection.Platform.MSSQL:
-                                case galrarix.Connection.Platform.MSSQL2000:
+                                case galrarix.Connection.Platform.MsSQL:
                                     tmpSyntax = tmpSyntax = "CONVERT(VARCHAR,{Sql.Column},8)";
                                     break;
                                 default:
@@ -946,22 +941,21 @@ namespace galrarix.Query.Sql
                         {
                             switch (_platform)
                             {
-                                case galrarix.Connection.Platform.ORACLE:
+                                case galrarix.Connection.Platform.Oracle:
                                     tmpSyntax = "SUBSTR(CAST({Sql.Column} AS VARCHAR(200)),1,200) ";// truncate after 200 chars
                                     break;
-                                case galrarix.Connection.Platform.FIREBIRD:
+                                case galrarix.Connection.Platform.Firebird:
                                     tmpSyntax = "SUBSTR(CAST({Sql.Column} AS VARCHAR(200)),1,200) ";// truncate after 200 chars
                                     break;
-                                case galrarix.Connection.Platform.INFORMIX:
+                                case galrarix.Connection.Platform.Other when IsPlatformCode("InformixDB"):
                                     tmpSyntax = "SUBSTR(CAST({Sql.Column} AS VARCHAR(200)),1,200) ";// truncate after 200 chars
                                     break;
-                                case galrarix.Connection.Platform.MSSQL:
-                                case galrarix.Connection.Platform.MSSQL2000:
+                                case galrarix.Connection.Platform.MsSQL:
                                     // MSSQL casts to VARCHAR(MAX) first, so the cast itself does
                                     // not truncate before SUBSTRING.
                                     tmpSyntax = "SUBSTRING(CAST({Sql.Column} AS VARCHAR(MAX)),1,200) ";// truncate after 200 chars
                                     break;
-                                case galrarix.Connection.Platform.MYSQL:
+                                case galrarix.Connection.Platform.MySQL:
                                     tmpSyntax = "SUBSTRING(CAST({Sql.Column} AS CHAR(200)),1,200) ";// truncate after 200 chars
                                     break;
                                 default:
@@ -993,17 +987,17 @@ namespace galrarix.Query.Sql
                         {
                             switch (_platform)
                             {
-                                case galrarix.Connection.Platform.ORACLE:
-                                case galrarix.Connection.Platform.FIREBIRD:
+                                case galrarix.Connection.Platform.Oracle:
+                                case galrarix.Connection.Platform.Firebird:
                                     tmpSyntax = "TO_CHAR({Sql.Column}) ";
                                     break;
-                                case galrarix.Connection.Platform.INFORMIX:
+                                case galrarix.Connection.Platform.Other when IsPlatformCode("InformixDB"):
                                     tmpSyntax = "TO_CHAR({Sql.Column}) ";
                                     break;
-                                case galrarix.Connection.Platform.MSACCESS:
+                                case galrarix.Connection.Platform.MsAccess:
                                     tmpSyntax = "TRIM(STR({Sql.Column})) ";
                                     break;
-                                case galrarix.Connection.Platform.MYSQL:
+                                case galrarix.Connection.Platform.MySQL:
                                     tmpSyntax = "CONVERT ( {Sql.Column} USING utf8 ) ";
                                     break;
                                 default:
@@ -1038,23 +1032,22 @@ namespace galrarix.Query.Sql
                         {
                             switch (_platform)
                             {
-                                case galrarix.Connection.Platform.ORACLE:
+                                case galrarix.Connection.Platform.Oracle:
                                     tmpSyntax = "TRUNC({Sql.Column})";
                                     break;
-                                case galrarix.Connection.Platform.FIREBIRD:
+                                case galrarix.Connection.Platform.Firebird:
                                     tmpSyntax = "TRUNC({Sql.Column})";
                                     break;
-                                case galrarix.Connection.Platform.INFORMIX:
+                                case galrarix.Connection.Platform.Other when IsPlatformCode("InformixDB"):
                                     tmpSyntax = "DATE({Sql.Column})";
                                     break;
-                                case galrarix.Connection.Platform.MYSQL:
+                                case galrarix.Connection.Platform.MySQL:
                                     tmpSyntax = "DATE({Sql.Column})";
                                     break;
-                                case galrarix.Connection.Platform.MSACCESS:
+                                case galrarix.Connection.Platform.MsAccess:
                                     tmpSyntax = "IIf(IsDate({Sql.Column})=True,cdate(format({Sql.Column},\"yyyy-mm-dd\")),null)";
                                     break;
-                                case galrarix.Connection.Platform.MSSQL2000:
-                                case galrarix.Connection.Platform.MSSQL:
+                                case galrarix.Connection.Platform.MsSQL:
                                     // Counting whole days from a base date and adding them back
                                     // gives midnight of the same day. datetime2 and datetimeoffset
                                     // columns use the 0001-01-01 base with a datetime2 result, and
@@ -1073,7 +1066,7 @@ namespace galrarix.Query.Sql
                                         // sqlDataType passes through unchanged.
                                         if (sqlDataType == Schema.Field.SqlDataType.Date)
                                             tmpSyntax = "{Sql.Column}";
-                                        else if (sqlDataType == Schema.Field.SqlDataType.SmallDateTime || sqlDataType == Schema.Field.SqlDataType.DateTime)
+                                        else if (sqlDataType == Schema.Field.SqlDataType.DateTimeSmall || sqlDataType == Schema.Field.SqlDataType.DateTime)
                                             tmpSyntax = "TRUNC({Sql.Column})";
                                         else
                                             tmpSyntax = "{Sql.Column}";  
@@ -1111,21 +1104,20 @@ namespace galrarix.Query.Sql
                         {
                             switch (_platform)
                             {
-                                case galrarix.Connection.Platform.ORACLE:
-                                case galrarix.Connection.Platform.FIREBIRD:
+                                case galrarix.Connection.Platform.Oracle:
+                                case galrarix.Connection.Platform.Firebird:
                                     tmpSyntax = "TO_CHAR({Sql.Column},'hh24:mi:ss')";
                                     break;
-                                case galrarix.Connection.Platform.MYSQL:
+                                case galrarix.Connection.Platform.MySQL:
                                     tmpSyntax = "CAST(RIGHT({Sql.Column},8) as CHAR)";
                                     break;
-                                case galrarix.Connection.Platform.INFORMIX:
+                                case galrarix.Connection.Platform.Other when IsPlatformCode("InformixDB"):
                                     tmpSyntax = "TIME({Sql.Column})";
                                     break;
-                                case galrarix.Connection.Platform.MSSQL2000:
-                                case galrarix.Connection.Platform.MSSQL:
+                                case galrarix.Connection.Platform.MsSQL:
                                     tmpSyntax = "CONVERT(VARCHAR,{Sql.Column},8)";
                                     break;
-                                case galrarix.Connection.Platform.MSACCESS:
+                                case galrarix.Connection.Platform.MsAccess:
                                     tmpSyntax = "FORMAT({Sql.Column},'HH:mm:ss')";
                                     break;
                                 default:
@@ -1159,21 +1151,20 @@ namespace galrarix.Query.Sql
                         {
                             switch (_platform)
                             {
-                                case galrarix.Connection.Platform.ORACLE:
-                                case galrarix.Connection.Platform.FIREBIRD:
+                                case galrarix.Connection.Platform.Oracle:
+                                case galrarix.Connection.Platform.Firebird:
                                     tmpSyntax = "SUBSTR(TO_CHAR({Sql.Column},'hh24:mi:ss'),1,2)";
                                     break;
-                                case galrarix.Connection.Platform.MYSQL:
+                                case galrarix.Connection.Platform.MySQL:
                                     tmpSyntax = "HOUR({Sql.Column})";
                                     break;
-                                case galrarix.Connection.Platform.MSACCESS:
+                                case galrarix.Connection.Platform.MsAccess:
                                     tmpSyntax = "HOUR({Sql.Column})";
                                     break;
-                                case galrarix.Connection.Platform.INFORMIX:
+                                case galrarix.Connection.Platform.Other when IsPlatformCode("InformixDB"):
                                     tmpSyntax = "HOUR({Sql.Column})";
                                     break;
-                                case galrarix.Connection.Platform.MSSQL2000:
-                                case galrarix.Connection.Platform.MSSQL:
+                                case galrarix.Connection.Platform.MsSQL:
                                     tmpSyntax = "SUBSTRING(CONVERT(VARCHAR,{Sql.Column},8),1,2)";
                                     break;
                                 default:
@@ -1205,17 +1196,17 @@ namespace galrarix.Query.Sql
                         {
                             switch (_platform)
                             {
-                                case galrarix.Connection.Platform.ORACLE:
-                                case galrarix.Connection.Platform.FIREBIRD:
+                                case galrarix.Connection.Platform.Oracle:
+                                case galrarix.Connection.Platform.Firebird:
                                     tmpSyntax = " || ";
                                     break;
-                                case galrarix.Connection.Platform.INFORMIX:
+                                case galrarix.Connection.Platform.Other when IsPlatformCode("InformixDB"):
                                     tmpSyntax = " || ";
                                     break;
-                                case galrarix.Connection.Platform.MSACCESS:
+                                case galrarix.Connection.Platform.MsAccess:
                                     tmpSyntax = " & ";
                                     break;
-                                case galrarix.Connection.Platform.MYSQL: 
+                                case galrarix.Connection.Platform.MySQL: 
                                     if (sqlAttributes.syntexConcatenate.Equals("!"))
                                     {
                                         tmpSyntax = "";
@@ -1284,14 +1275,14 @@ namespace galrarix.Query.Sql
             {
                 // The failure is recorded as Critical on the query item, and false is returned.
                 // The finally block still runs afterwards.
-                _queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Critical, "", _exception.Message, this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
+                _queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error, "", _exception.Message, this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
                 fieldSQL = tmpSyntax.Replace("{Sql.Column}", fieldSQL);
                 return false;
             }
             finally
             {
                 // Apply tz translation for DATETIME/TIMESTAMP
-                if (sqlDataType == galrarix.Schema.Field.SqlDataType.DateTime || sqlDataType == galrarix.Schema.Field.SqlDataType.TimeStamp)
+                if (sqlDataType == galrarix.Schema.Field.SqlDataType.DateTime || sqlDataType == galrarix.Schema.Field.SqlDataType.DateTime)
                 {
                     // The UTC-to-local wrap only reaches templates still held in tmpSyntax at this
                     // point. Cases that cleared tmpSyntax or returned from an inner switch get no
@@ -1299,15 +1290,14 @@ namespace galrarix.Query.Sql
                     // Quarter or Month calls, which pass sqlDataType on.
                     switch (_platform)
                     {
-                        case galrarix.Connection.Platform.MSSQL:
-                        case galrarix.Connection.Platform.MSSQL2000:
+                        case galrarix.Connection.Platform.MsSQL:
                              // The wrapper adds the server's current offset between local time and
                              // UTC, in seconds, to the column. The offset is taken when the query
                              // runs, not at the stored value's own date.
                              tmpSyntax = tmpSyntax.Replace("{Sql.Column}", " DATEADD(SECOND,DATEDIFF(SECOND,GETUTCDATE(),GETDATE()),{Sql.Column}) /*UTC to Local*/ ");    
                             break;
-                        case galrarix.Connection.Platform.ORACLE:
-                        case galrarix.Connection.Platform.FIREBIRD:
+                        case galrarix.Connection.Platform.Oracle:
+                        case galrarix.Connection.Platform.Firebird:
                             // Templates that parse text into a date with TO_DATE are left
                             // unwrapped, so the time-zone call is never applied to a string
                             // argument.

@@ -14,7 +14,7 @@ namespace galrarix.Query.Sql
 {
     public partial class Builder
     {
-        public bool BuildSqlFieldWhere(ref string fieldSQL, FilterItem filterItem, ItemDetails filterDetails, bool isHavingMode)
+        public bool BuildSqlFieldWhere(ref string fieldSQL, FilterItem filterItem, Command.Objects.ItemDetails filterDetails, bool isHavingMode)
         {
             //
             // build the individual where field logic 
@@ -36,8 +36,8 @@ namespace galrarix.Query.Sql
                 //
                 if (_sqlUnicodeN.Length == 0)
                 {
-                    if (_platform == (Platform.microsoftSql) ||
-                        _platform == (Platform.microsoftAzure))
+                    if (_platform == (Platform.MsSQL) ||
+                        _platform == (Platform.MsSQL))
                         ConnectionDetailsSet();
                 }
 
@@ -49,25 +49,25 @@ namespace galrarix.Query.Sql
                 {
                     switch (filterDetails.field.sql.dataType)
                     {
-                        case SqlDataType.sqlText:
-                            if (_platform == Platform.microsoftAccess)
+                        case SqlDataType.Text:
+                            if (_platform == Platform.MsAccess)
                                 BuildSyntax(Syntax.ConvertTextToChar, ref fieldSQL, 1, 200);
                             else
                                 BuildSyntax(Syntax.SubString, ref fieldSQL, 1, 200);
                             break;
 
-                        case SqlDataType.sqlChar:
+                        case SqlDataType.Char:
                             BuildSyntax(Syntax.ConvertTextToChar, ref fieldSQL, filterDetails.field.sql.dataType); // sql is defined as char
-                            if (_platform == Platform.microsoftAccess)
+                            if (_platform == Platform.MsAccess)
                                 fieldSQL = fieldSQL.Replace("CAST(", "XMLCAST(");
                             break;
 
-                        case SqlDataType.sqlGeography:
-                            if (_platform == Platform.microsoftSql || 
-                                _platform == (Platform.microsoftAzure))
+                        case SqlDataType.Binary:
+                            if (_platform == Platform.MsSQL || 
+                                _platform == (Platform.MsSQL))
                             {
-                                if (_queryItem.mode == QueryMode.row ||
-                                     _queryItem.mode == QueryMode.json ||
+                                if (_queryItem.mode == QueryMode.Detail ||
+                                     _queryItem.mode == QueryMode.Detail ||
                                      _queryItem.filter.distinct)
                                 {
                                     if (filterDetails.field.sql.orginal.dataType.Equals("geography", StringComparison.OrdinalIgnoreCase) ||
@@ -89,65 +89,65 @@ namespace galrarix.Query.Sql
                 //
                 switch (filterItem.attributes.GetCalFunction())
                 {
-                    case FilterCalcFunc.substringex:
+                    case FilterCalcFunc.SubString:
                         if (filterDetails != null)
-                            if (filterDetails.field.sql.dataType == SqlDataType.sqlInt || filterDetails.field.sql.dataType == SqlDataType.sqlReal)
-                                BuildSyntax(Syntax.ConvertNumToChar, ref fieldSQL, SqlDataType.sqlInt);
+                            if (filterDetails.field.sql.dataType == SqlDataType.Integer || filterDetails.field.sql.dataType == SqlDataType.Decimal)
+                                BuildSyntax(Syntax.ConvertNumToChar, ref fieldSQL, SqlDataType.Integer);
 
                         Int32 n1, n2;
                         filterItem.attributes.GetCalFuncSubStringParms(out n1, out n2);
                         BuildSyntax(Syntax.SubString, ref fieldSQL, n1, n2);
                         break;
 
-                    case FilterCalcFunc.year:
+                    case FilterCalcFunc.DateYear:
                         BuildSyntax(Syntax.Year, ref fieldSQL, filterDetails.field.sql.dataType);
                         break;
 
-                    case FilterCalcFunc.yearquarter:
+                    case FilterCalcFunc.DateYearQuarter:
                         BuildSyntax(Syntax.YearQuarter, ref fieldSQL, filterDetails.field.sql.dataType);
                         break;
 
-                    case FilterCalcFunc.yearmonth:
+                    case FilterCalcFunc.DateYearMonth:
                         BuildSyntax(Syntax.YearMonth, ref fieldSQL, filterDetails.field.sql.dataType);
                         break;
 
-                    case FilterCalcFunc.quarter:
+                    case FilterCalcFunc.DateQuarter:
                         BuildSyntax(Syntax.Quarter, ref fieldSQL, filterDetails.field.sql.dataType);
                         break;
 
-                    case FilterCalcFunc.month:
+                    case FilterCalcFunc.DateMonth:
                         BuildSyntax(Syntax.Month, ref fieldSQL, filterDetails.field.sql.dataType);
                         break;
 
-                    case FilterCalcFunc.week:
+                    case FilterCalcFunc.DateWeek:
                         BuildSyntax(Syntax.WeekOfYear, ref fieldSQL, filterDetails.field.sql.dataType);
                         break;
 
-                    case FilterCalcFunc.weekmonday:
+                    case FilterCalcFunc.DateWeekMonday:
                         BuildSyntax(Syntax.WeekOfYearMonday, ref fieldSQL, filterDetails.field.sql.dataType);
                         break;
 
-                    case FilterCalcFunc.weeksunday:
+                    case FilterCalcFunc.DateWeekSunday:
                         BuildSyntax(Syntax.WeekOfYearSunday, ref fieldSQL, filterDetails.field.sql.dataType);
                         break;
 
-                    case FilterCalcFunc.weekday:
+                    case FilterCalcFunc.DateWeekDay:
                         BuildSyntax(Syntax.Weekday, ref fieldSQL, filterDetails.field.sql.dataType);
                         break;
 
-                    case FilterCalcFunc.day:
+                    case FilterCalcFunc.DateDay:
                         BuildSyntax(Syntax.DayOfMonth, ref fieldSQL, filterDetails.field.sql.dataType);
                         break;
 
-                    case FilterCalcFunc.yearday:
+                    case FilterCalcFunc.DateDayOfYear:
                         BuildSyntax(Syntax.DayOfYear, ref fieldSQL, filterDetails.field.sql.dataType);
                         break;
 
-                    case FilterCalcFunc.datepart:
+                    case FilterCalcFunc.DatePart:
                         BuildSyntax(Syntax.DatePart, ref fieldSQL, 
                             filterDetails.field.sql.dataType,
                             filterDetails.field.sql.orginal.dataType);
-                        if (_platform == Platform.generic && IsPlatformCode("Teradata"))
+                        if (_platform == Platform.Other && IsPlatformCode("Teradata"))
                         {
                             // convert TRUNC to CAST
                             if (fieldSQL.Contains("TRUNC(") && filterDetails.field.sql.orginal.dataType.StartsWith("period(", StringComparison.OrdinalIgnoreCase))
@@ -158,11 +158,11 @@ namespace galrarix.Query.Sql
                         }
                         break;
 
-                    case FilterCalcFunc.timepart:
+                    case FilterCalcFunc.TimePart:
                         BuildSyntax(Syntax.TimePart, ref fieldSQL, filterDetails.field.sql.dataType);
                         break;
 
-                    case FilterCalcFunc.hour:
+                    case FilterCalcFunc.HourPart:
                         BuildSyntax(Syntax.HourPart, ref fieldSQL, filterDetails.field.sql.dataType);
                         break;
 
@@ -177,7 +177,7 @@ namespace galrarix.Query.Sql
                 //
                 // Build specific logic based on the filter type
                 //
-                if (filterDetails.field.behaviour.filter.validationMethod == FilterValidationMethod.Lookup)
+                if (filterDetails.field.behaviour.filter.validationMethod == FilterValidationMethod.Contains)
                 {
                     galrarix.Schema.Field.ValueList.List validationList = new galrarix.Schema.Field.ValueList.List();
                     string responder;
@@ -230,7 +230,7 @@ namespace galrarix.Query.Sql
 
                     _resolver._fieldSQLName = "";
 
-                    if (filterItem.op == FilterOperator.equalTo)
+                    if (filterItem.op == FilterOperator.Equal)
                     {
                         if (filterItem.items.Count > 1 || filterItem.items[0].value.Contains(".."))
                         {
@@ -250,7 +250,7 @@ namespace galrarix.Query.Sql
                             thisValue = BuildSqlFieldWhereGroomValue(0, filterItem).Trim().ToLower();
 
                     }
-                    else if (filterItem.op == FilterOperator.notEqualTo)
+                    else if (filterItem.op == FilterOperator.NotEqual)
                     {
                         if (filterItem.items.Count >= 1 || filterItem.items[0].value.Contains(".."))
                         {
@@ -302,7 +302,7 @@ namespace galrarix.Query.Sql
                         bReverse = true;
                         thisValue = Strings.MidZ(thisValue, 2, thisValue.Length);
                     }
-                    else if (filterItem.op == FilterOperator.notEqualTo)
+                    else if (filterItem.op == FilterOperator.NotEqual)
                         bReverse = true;
 
                     char cDelim = '|';
@@ -375,26 +375,26 @@ namespace galrarix.Query.Sql
 
                 }
 
-                if (filterDetails.field.sql.dataType == SqlDataType.sqlBit || filterDetails.field.behaviour.filter.validationMethod == FilterValidationMethod.Checkbox)
+                if (filterDetails.field.sql.dataType == SqlDataType.Boolean || filterDetails.field.behaviour.filter.validationMethod == FilterValidationMethod.BooleanYesNo)
                 {
                     switch (filterItem.op)
                     {
-                        case FilterOperator.none:
-                        case FilterOperator.blank:
-                        case FilterOperator.isNull:
-                        case FilterOperator.isNotNull:
+                        case FilterOperator.None:
+                        case FilterOperator.All:
+                        case FilterOperator.IsNull:
+                        case FilterOperator.NotIsNull:
                             break;
 
-                        case FilterOperator.notEqual:
+                        case FilterOperator.NotEqual:
                             if (filterItem.items.Count > 0 && filterItem.items[0].value.Equals("all", StringComparison.OrdinalIgnoreCase) ||
                                 (filterItem.items[0].value.Equals("<ALL>", StringComparison.OrdinalIgnoreCase)))
                                 fieldSQL = "1=1";
 
                             else if (BuildSqlFieldWhereGroomValue(0, filterItem).Equals("1"))
                             {
-                                if (_platform == Platform.generic && IsPlatformCode("CDataOData") || IsPlatformCode("ApacheDrill"))
+                                if (_platform == Platform.Other && IsPlatformCode("CDataOData") || IsPlatformCode("ApacheDrill"))
                                     fieldSQL = fieldSQL + "=false" + System.Environment.NewLine;
-                                else if (_platform == Platform.generic && IsPlatformCode("PostgreSQL"))
+                                else if (_platform == Platform.Other && IsPlatformCode("PostgreSQL"))
                                 {
                                     if (filterDetails.field.sql.orginal.dataType.Length == 0 || filterDetails.field.sql.orginal.dataType.ToLower().Contains("boolean"))
                                         fieldSQL = fieldSQL + "=False\r\n";
@@ -408,9 +408,9 @@ namespace galrarix.Query.Sql
                             }
                             else // trying to draw a dimension - if the value being returned is a char type '0' assume it is a characeter i.e. true/false, yes/no or Y/N
                             {
-                                if (_platform == Platform.generic && IsPlatformCode("CDataOData") || IsPlatformCode("ApacheDrill"))
+                                if (_platform == Platform.Other && IsPlatformCode("CDataOData") || IsPlatformCode("ApacheDrill"))
                                     fieldSQL = fieldSQL + "=true" + System.Environment.NewLine;
-                                else if (_platform == Platform.generic && IsPlatformCode("PostgreSQL"))
+                                else if (_platform == Platform.Other && IsPlatformCode("PostgreSQL"))
                                 {
                                     if (filterDetails.field.sql.orginal.dataType.Length == 0 || filterDetails.field.sql.orginal.dataType.ToLower().Contains("boolean"))
                                         fieldSQL = fieldSQL + "=True" + System.Environment.NewLine;
@@ -432,9 +432,9 @@ namespace galrarix.Query.Sql
 
                             else if (BuildSqlFieldWhereGroomValue(0, filterItem).Equals("1"))
                             {
-                                if (_platform == Platform.generic && (IsPlatformCode("CDataOData") || IsPlatformCode("ApacheDrill")))
+                                if (_platform == Platform.Other && (IsPlatformCode("CDataOData") || IsPlatformCode("ApacheDrill")))
                                     fieldSQL = fieldSQL + "=true" + System.Environment.NewLine;
-                                else if (_platform == Platform.generic && IsPlatformCode("PostgreSQL"))
+                                else if (_platform == Platform.Other && IsPlatformCode("PostgreSQL"))
                                 {
                                     if (filterDetails.field.sql.orginal.dataType.Length == 0 || filterDetails.field.sql.orginal.dataType.ToLower().Contains("boolean"))
                                         fieldSQL = fieldSQL + "=True" + System.Environment.NewLine;
@@ -448,9 +448,9 @@ namespace galrarix.Query.Sql
                             }
                             else // trying to draw a dimension - if the value being returned is a char type '0' assume it is a characeter i.e. true/false, yes/no or Y/N
                             {
-                                if (_platform == Platform.generic && (IsPlatformCode("CDataOData") || IsPlatformCode("ApacheDrill")))
+                                if (_platform == Platform.Other && (IsPlatformCode("CDataOData") || IsPlatformCode("ApacheDrill")))
                                     fieldSQL = fieldSQL + "=false" + System.Environment.NewLine;
-                                else if (_platform == Platform.generic && IsPlatformCode("PostgreSQL"))
+                                else if (_platform == Platform.Other && IsPlatformCode("PostgreSQL"))
                                 {
                                     if (filterDetails.field.sql.orginal.dataType.Length == 0 || filterDetails.field.sql.orginal.dataType.ToLower().Contains("boolean"))
                                         fieldSQL = fieldSQL + "=False" + System.Environment.NewLine;
@@ -479,22 +479,22 @@ namespace galrarix.Query.Sql
                         }
                         if (!bFixBlankAndNull)
                         {
-                            if (filterDetails != null && filterDetails.field != null && filterDetails.field.dataType == CalDataType.BlobId)
+                            if (filterDetails != null && filterDetails.field != null && filterDetails.field.dataType == CalDataType.Binary)
                                 fieldSQL = fieldSQL + " IS NULL";
-                            else if (filterDetails != null && filterDetails.field != null && (filterDetails.field.dataType == CalDataType.TextArea || filterDetails.field.dataType == CalDataType.Text || filterDetails.field.dataType == CalDataType.Note))
+                            else if (filterDetails != null && filterDetails.field != null && (filterDetails.field.dataType == CalDataType.String || filterDetails.field.dataType == CalDataType.String || filterDetails.field.dataType == CalDataType.String))
                                 fieldSQL = fieldSQL + " IS NULL";
                             else if (filterDetails != null && filterDetails.field != null && filterDetails.field.dataType == CalDataType.Period)
                                 fieldSQL = fieldSQL + " IS NULL";
-                            else if (filterDetails != null && filterDetails.field != null && filterDetails.field.dataTypeBase == CalDataTypeBase.Numeric)
+                            else if (filterDetails != null && filterDetails.field != null && filterDetails.field.dataTypeBase == CalDataTypeBase.Number)
                                 fieldSQL = " ( " + fieldSQL + " IS NULL OR " + fieldSQL + "=0 )";
                             else
                             {
                                 string crlf = "''";
-                                if (_platform == Platform.zenith || _platform == Platform.outset) crlf = "' '";
+                                if (_platform == Platform.Other && (IsPlatformCode("zenith") || IsPlatformCode("outset"))) crlf = "' '";
                                 fieldSQL = "( " + fieldSQL + " IS NULL OR " + fieldSQL + "=" + crlf + " )";
                             }
 
-                            if (filterItem.op == FilterOperator.notEqual)
+                            if (filterItem.op == FilterOperator.NotEqual)
                                 fieldSQL = "NOT " + fieldSQL;
 
                             return true;
@@ -503,18 +503,18 @@ namespace galrarix.Query.Sql
                     }
                     else if (filterItem.items[0].value.Equals("!<null_or_blank>"))
                     {
-                        if (filterDetails != null && filterDetails.field != null && filterDetails.field.dataType == CalDataType.BlobId)
+                        if (filterDetails != null && filterDetails.field != null && filterDetails.field.dataType == CalDataType.Binary)
                             fieldSQL = fieldSQL + " IS NOT NULL";
-                        else if (filterDetails != null && filterDetails.field != null && (filterDetails.field.dataType == CalDataType.TextArea || filterDetails.field.dataType == CalDataType.Text || filterDetails.field.dataType == CalDataType.Note))
+                        else if (filterDetails != null && filterDetails.field != null && (filterDetails.field.dataType == CalDataType.String || filterDetails.field.dataType == CalDataType.String || filterDetails.field.dataType == CalDataType.String))
                             fieldSQL = fieldSQL + " IS NOT NULL";
                         else if (filterDetails != null && filterDetails.field != null && filterDetails.field.dataType == CalDataType.Period)
                             fieldSQL = fieldSQL + " IS NOT NULL";
-                        else if (filterDetails != null && filterDetails.field != null && filterDetails.field.dataTypeBase == CalDataTypeBase.Numeric)
+                        else if (filterDetails != null && filterDetails.field != null && filterDetails.field.dataTypeBase == CalDataTypeBase.Number)
                             fieldSQL = "NOT ( " + fieldSQL + " IS NULL OR " + fieldSQL + "=0 )";
                         else
                         {
                             string crlf = "''";
-                            if (_platform == Platform.zenith || _platform == Platform.outset) crlf = "' '";
+                            if (_platform == Platform.Other && (IsPlatformCode("zenith") || IsPlatformCode("outset"))) crlf = "' '";
                             fieldSQL = "NOT ( " + fieldSQL + " IS NULL OR " + fieldSQL + "=" + crlf + " )";
                         }
                         return true;
@@ -564,15 +564,15 @@ namespace galrarix.Query.Sql
                                 {
                                     // search for Current
                                     cmd = cmd.Replace("Current=", "").Trim();
-                                    if (Data.IsPeriod(cmd))
+                                    if (galrarix.Library.Data.IsPeriod(cmd))
                                     {
                                         _resolverPeriods.productCustomPeriodSet = true;
                                         _resolverPeriods.productOverride = true;
-                                        _resolverPeriods.productPeriodCurrent = Data.ValPeriod(cmd);
+                                        _resolverPeriods.productPeriodCurrent = galrarix.Library.Data.ValPeriod(cmd);
                                     }
                                     else
                                     {
-                                        _queryItem.status = new Status.Item(Status.Category.fatal, "", "Invalid Current Period override format, expecting YYYYPPP \r\n" + fieldSQL, this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
+                                        _queryItem.status = new Status.Item(Status.Category.Error, "", "Invalid Current Period override format, expecting YYYYPPP \r\n" + fieldSQL, this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
                                         return false;
                                     }
                                 }
@@ -580,14 +580,14 @@ namespace galrarix.Query.Sql
                                 {
                                     // search for MaxLevel
                                     cmd = cmd.Replace("Max=", "").Trim();
-                                    if (Data.ValInt(cmd) > 0)
+                                    if (galrarix.Library.Data.ValInt(cmd) > 0)
                                     {
                                         _resolverPeriods.productOverride = true;
-                                        _resolverPeriods.productPeriodMax = Data.ValInt(cmd);
+                                        _resolverPeriods.productPeriodMax = galrarix.Library.Data.ValInt(cmd);
                                     }
                                     else
                                     {
-                                        _queryItem.status = new Status.Item(Status.Category.fatal, "", "Invalid Max Period override value, expecting 2..54 \r\n" + fieldSQL, this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
+                                        _queryItem.status = new Status.Item(Status.Category.Error, "", "Invalid Max Period override value, expecting 2..54 \r\n" + fieldSQL, this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
                                         return false;
                                     }
                                 }
@@ -595,20 +595,20 @@ namespace galrarix.Query.Sql
                                 {
                                     // search for Start
                                     cmd = cmd.Replace("Start=", "").Trim();
-                                    if (Data.ValInt(cmd) == 0 || Data.ValInt(cmd) == 1)
+                                    if (galrarix.Library.Data.ValInt(cmd) == 0 || galrarix.Library.Data.ValInt(cmd) == 1)
                                     {
                                         _resolverPeriods.productOverride = true;
-                                        _resolverPeriods.productPeriodStartsAtZero = Data.ValInt(cmd) == 0;
+                                        _resolverPeriods.productPeriodStartsAtZero = galrarix.Library.Data.ValInt(cmd) == 0;
                                     }
                                     else
                                     {
-                                        _queryItem.status = new Status.Item(Status.Category.fatal, "", "Invalid Start Period override value, expecting 0 or 1\r\n" + fieldSQL, this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
+                                        _queryItem.status = new Status.Item(Status.Category.Error, "", "Invalid Start Period override value, expecting 0 or 1\r\n" + fieldSQL, this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
                                         return false;
                                     }
                                 }
                                 else
                                 {
-                                    _queryItem.status = new Status.Item(Status.Category.fatal, "", "Invalid command in Period. expecting Current=YYYYPPP,Max=12,Start=1\r\n" + fieldSQL, this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
+                                    _queryItem.status = new Status.Item(Status.Category.Error, "", "Invalid command in Period. expecting Current=YYYYPPP,Max=12,Start=1\r\n" + fieldSQL, this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
                                     return false;
                                 }
 
@@ -616,7 +616,7 @@ namespace galrarix.Query.Sql
                         }
                         else
                         {
-                            _queryItem.status = new Status.Item(Status.Category.fatal, "", "Missing closing */ on Period override\r\n" + fieldSQL, this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
+                            _queryItem.status = new Status.Item(Status.Category.Error, "", "Missing closing */ on Period override\r\n" + fieldSQL, this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
                             return false;
                         }
                             
@@ -626,11 +626,11 @@ namespace galrarix.Query.Sql
                
                 switch (filterItem.op)
                 {
-                    case FilterOperator.between:
+                    case FilterOperator.Between:
 
-                        if (filterDetails.field.sql.dataType == SqlDataType.sqlDate || filterDetails.field.sql.dataType == SqlDataType.sqlDateTime ||
-                            filterDetails.field.sql.dataType == SqlDataType.sqlSmallDateTime || filterDetails.field.sql.dataType == SqlDataType.sqlDateTimeOffset ||
-                            filterDetails.field.sql.dataType == SqlDataType.sqlTime)
+                        if (filterDetails.field.sql.dataType == SqlDataType.Date || filterDetails.field.sql.dataType == SqlDataType.DateTime ||
+                            filterDetails.field.sql.dataType == SqlDataType.DateTimeSmall || filterDetails.field.sql.dataType == SqlDataType.DateTimeUTC ||
+                            filterDetails.field.sql.dataType == SqlDataType.Time)
                         {
                             fieldSQL = fieldSQL + " BETWEEN " + BuildSqlFieldWhereGroomValue(0, filterItem, false) + " AND " + BuildSqlFieldWhereGroomValue(0, filterItem, true) + System.Environment.NewLine;
                             if (fieldSQL.Contains("NUll"))
@@ -647,7 +647,7 @@ namespace galrarix.Query.Sql
                                 }
                             }
                         }
-                        else if (filterDetails.field.sql.dataType == SqlDataType.sqlList)
+                        else if (filterDetails.field.sql.dataType == SqlDataType.Char)
                         {
                             if (BuildSqlFieldWhereGroomValue(0, filterItem).Equals("''"))
                                 fieldSQL = "1=1";
@@ -684,76 +684,14 @@ namespace galrarix.Query.Sql
 
                         return true;
 
-                    case FilterOperator.notEqual:
+                    case FilterOperator.NotEqual:
                         fieldSQL = fieldSQL + "<>" + BuildSqlFieldWhereGroomValue(0, filterItem) + System.Environment.NewLine;
                         if (fieldSQL.Contains("<> Is NUll"))
                             fieldSQL = fieldSQL.Replace("<> Is NUll", " IS NOT NULL");
 
                         return true;
 
-                    case FilterOperator.inclusive:
-                        if (filterItem.items[0].value.Equals("!<blank>"))
-                            fieldSQL = fieldSQL + "<>" + BuildSqlFieldWhereGroomValue(0, filterItem) + System.Environment.NewLine;
-                        else if (filterItem.items.Count == 2)
-                        {
-                            if (filterItem.items[0].value.Equals(filterItem.items[1].value))
-                            {
-                                if (filterDetails.field.sql.dataType == SqlDataType.sqlDate || filterDetails.field.sql.dataType == SqlDataType.sqlDateTime ||
-                                    filterDetails.field.sql.dataType == SqlDataType.sqlSmallDateTime || filterDetails.field.sql.dataType == SqlDataType.sqlDateTimeOffset ||
-                                    filterDetails.field.sql.dataType == SqlDataType.sqlTime)
-                                    fieldSQL = fieldSQL + " BETWEEN " + BuildSqlFieldWhereGroomValue(0, filterItem) + " AND " + BuildSqlFieldWhereGroomValue(1, filterItem) + System.Environment.NewLine;
-                                else
-                                {
-                                    if (filterItem.items[0].value.Equals("!<blank>"))
-                                        fieldSQL = fieldSQL + "<>" + BuildSqlFieldWhereGroomValue(0, filterItem) + System.Environment.NewLine;
-                                    else
-                                    {
-                                        if (filterDetails.field.sql.dataType == SqlDataType.sqlList && (filterItem.items[0].value.Equals("<blank>") || filterItem.items[0].value.Equals("<null_or_blank>")))
-                                            fieldSQL = fieldSQL + " IS NULL" + System.Environment.NewLine;
-                                        else if (filterDetails != null && filterDetails.field.comment.Contains("<WritebackMultiCheckbox>"))
-                                        {
-                                            string val = BuildSqlFieldWhereGroomValue(0, filterItem);
-                                            if (val.StartsWith("N'") && val.EndsWith("'"))
-                                            {
-                                                val = Strings.ReplaceFirst(val, "N'", "N'%");
-                                                val = Strings.ReplaceLast(val, "'", "%'");
-                                                fieldSQL = fieldSQL + " LIKE " + val;
-                                            }
-                                            else if (val.StartsWith("'") && val.EndsWith("'"))
-                                            {
-                                                val = Strings.ReplaceFirst(val, "'", "'%");
-                                                val = Strings.ReplaceLast(val, "'", "%'");
-                                                fieldSQL = fieldSQL + " LIKE " + val;
-                                            }
-                                            else
-                                            {
-                                                fieldSQL = fieldSQL + "=" + BuildSqlFieldWhereGroomValue(0, filterItem) + System.Environment.NewLine;
-                                                BuildSqlFieldWhereGroomValue(1, filterItem);
-                                            }
-                                        }
-                                        else
-                                        {
-                                            fieldSQL = fieldSQL + "=" + BuildSqlFieldWhereGroomValue(0, filterItem) + System.Environment.NewLine;
-                                            BuildSqlFieldWhereGroomValue(1, filterItem);
-                                        }
-                                    }
-                                }
-                                return true;
-                            }
-                            else if (filterItem.items[1].value.Equals("<null>"))
-                            {
-                                fieldSQL = fieldSQL + " >= " + BuildSqlFieldWhereGroomValue(0, filterItem) + System.Environment.NewLine;
-                                return true;
-                            }
-                            else
-                                fieldSQL = fieldSQL + " BETWEEN " + BuildSqlFieldWhereGroomValue(0, filterItem) + " AND " + BuildSqlFieldWhereGroomValue(1, filterItem) + System.Environment.NewLine;
-                        }
-                        else
-                            fieldSQL = fieldSQL + " BETWEEN " + BuildSqlFieldWhereGroomValue(0, filterItem) + " AND " + BuildSqlFieldWhereGroomValue(1, filterItem) + System.Environment.NewLine;
-
-                        return true;
-
-                    case FilterOperator.exclusive:
+                    case FilterOperator.NotBetween:
                         if (filterItem.items.Count == 2 && filterItem.items[1].value.Equals("<null>"))
                         {
                             fieldSQL = fieldSQL + " < " + BuildSqlFieldWhereGroomValue(0, filterItem) + System.Environment.NewLine;
@@ -763,8 +701,7 @@ namespace galrarix.Query.Sql
                             fieldSQL = fieldSQL + " NOT BETWEEN " + BuildSqlFieldWhereGroomValue(0, filterItem) + " AND " + BuildSqlFieldWhereGroomValue(1, filterItem) + System.Environment.NewLine;
                         return true;
 
-                    case FilterOperator.equalTo:
-                    case FilterOperator.notEqualTo:
+                    case FilterOperator.Equal:
                         // ** this is the only case where we need to support a list of items
 
                         // Process the multi item for the IN 
@@ -843,7 +780,7 @@ namespace galrarix.Query.Sql
 
                                 if (i == 0 && filterItem.items.Count == 1 && thisVal.Equals("!!!") || thisVal.Equals("'!!!'") || thisVal.Equals(_sqlUnicodeN + "'!!!'")) // reset where clause
                                 {
-                                    if (filterItem.op == FilterOperator.notEqualTo) 
+                                    if (filterItem.op == FilterOperator.NotEqual) 
                                         fieldSQL = " 565 = 565 ";
                                     else 
                                         fieldSQL = " 55 = 66 ";
@@ -993,7 +930,7 @@ namespace galrarix.Query.Sql
                                             if (numblocks > 0)
                                                 sbFmt.Append(" OR ");
                                             // SAP hana escape sequence is a _ not blackslash
-                                            if (_platform == Platform.generic && IsPlatformCode("HANA"))
+                                            if (_platform == Platform.Other && IsPlatformCode("HANA"))
                                                 thisVal = thisVal.Replace("\\", "_");
                                             
                                             sbFmt.Append(fieldSQL + " LIKE " + thisVal);
@@ -1026,7 +963,7 @@ namespace galrarix.Query.Sql
                         if (bInParen)
                             sbFmt.Append(")\r\n");
 
-                        if (filterItem.op == FilterOperator.notEqualTo)
+                        if (filterItem.op == FilterOperator.NotEqual)
                             fieldSQL = " NOT ( " + sbFmt.ToString() + ")" + System.Environment.NewLine;
                         else if (sbFmt.ToString().Contains("BETWEEN") || sbFmt.ToString().Contains("LIKE") || sbFmt.ToString().Contains("IS NULL"))
                             fieldSQL = "( " + sbFmt.ToString() + ")" + System.Environment.NewLine;
@@ -1035,38 +972,21 @@ namespace galrarix.Query.Sql
 
                         return true;
 
-                    case FilterOperator.greaterThan:
+                    case FilterOperator.Greater:
                         fieldSQL = fieldSQL + ">" + BuildSqlFieldWhereGroomValue(0, filterItem) + System.Environment.NewLine;
                         return true;
-                    case FilterOperator.oppositeGreaterThan:
+                    case FilterOperator.NotGreater:
                         fieldSQL = " NOT " + fieldSQL + ">" + BuildSqlFieldWhereGroomValue(0, filterItem) + System.Environment.NewLine;
                         return true;
 
-                    case FilterOperator.fromInclusive:
-                        if (filterItem.items[0].value.Equals("!<blank>"))
-                            fieldSQL = fieldSQL + "<>" + BuildSqlFieldWhereGroomValue(0, filterItem) + System.Environment.NewLine;
-                        else
-                            fieldSQL = fieldSQL + ">=" + BuildSqlFieldWhereGroomValue(0, filterItem) + System.Environment.NewLine;
-                        return true;
-                    case FilterOperator.oppositeFromInclusive:
-                        fieldSQL = " NOT " + fieldSQL + ">=" + BuildSqlFieldWhereGroomValue(0, filterItem) + System.Environment.NewLine;
-                        return true;
-
-                    case FilterOperator.lessThan:
+                    case FilterOperator.Less:
                         fieldSQL = fieldSQL + "<" + BuildSqlFieldWhereGroomValue(0, filterItem) + System.Environment.NewLine;
                         return true;
-                    case FilterOperator.oppositeLessThan:
+                    case FilterOperator.NotLess:
                         fieldSQL = " NOT " + fieldSQL + "<" + BuildSqlFieldWhereGroomValue(0, filterItem) + System.Environment.NewLine;
                         return true;
 
-                    case FilterOperator.toInclusive:
-                        fieldSQL = fieldSQL + "<=" + BuildSqlFieldWhereGroomValue(0, filterItem) + System.Environment.NewLine;
-                        return true;
-                    case FilterOperator.oppositeToInclusive:
-                        fieldSQL = " NOT " + fieldSQL + "<=" + BuildSqlFieldWhereGroomValue(0, filterItem) + System.Environment.NewLine;
-                        return true;
-
-                    case FilterOperator.searchAny:
+                    case FilterOperator.All:
                         {
                             string sFl = BuildSqlFieldWhereGroomValue(0, filterItem);
 
@@ -1095,7 +1015,7 @@ namespace galrarix.Query.Sql
                                 }
                             }
 
-                            if (_platform == Platform.generic && IsPlatformCode("HANA"))
+                            if (_platform == Platform.Other && IsPlatformCode("HANA"))
                             {
                                 // SAP hana escape sequence is a _ not blackslash
                                 if (sFl.EndsWith("\\%'") && (sFl.StartsWith("'\\") || sFl.StartsWith(_sqlUnicodeN + "'\\"))) 
@@ -1106,47 +1026,14 @@ namespace galrarix.Query.Sql
                             return true;
                         }
 
-                    case FilterOperator.notSearchAny:
-                        {
-                            string sFl = BuildSqlFieldWhereGroomValue(0, filterItem);
-
-                            // there is probably a bug with the grooming of the where clause - these fix the user 
-                            // entering the <ALL> inadvertently in the wrong position
-                            if (sFl.Contains("<ALL>"))
-                            {
-                                sFl = sFl.Replace("<ALL>", "");
-                                if (sFl.Contains("'%'") || sFl.Contains("'%%'") || sFl.Contains("'%%%'"))
-                                {
-                                    if (sFl.Equals("'%'") || sFl.Equals("'%%'") || sFl.Equals("'%%%'") || sFl.Equals(_sqlUnicodeN + "'%'") || sFl.Equals(_sqlUnicodeN + "'%%'") || sFl.Equals(_sqlUnicodeN + "'%%%'"))
-                                    {
-                                        fieldSQL = " 7=7\r\n"; // do the same as above, no output
-                                        return true;
-                                    }
-                                }
-                            }
-
-                            if (sFl.Contains("<BLANK>") || sFl.Contains("<blank>"))
-                                sFl = sFl.Replace("<BLANK>", "").Replace("<blank>", "");
-                            else if (sFl.Contains("<IN>") || sFl.Contains("<in>"))
-                                sFl = sFl.Replace("<in>", "").Replace("<IN>", "");
-                            else if (sFl.Contains("<NULL>") || sFl.Contains("<null>"))
-                            {
-                                fieldSQL = fieldSQL + " IS NOT NULL \r\n";
-                                return true;
-                            }
-
-                            fieldSQL = fieldSQL + " NOT LIKE " + sFl + System.Environment.NewLine;
-                            return true;
-                        }
-
-                    case FilterOperator.isNull:
+                    case FilterOperator.IsNull:
                         fieldSQL = fieldSQL + " IS NULL\r\n";
                         return true;
-                    case FilterOperator.isNotNull:
+                    case FilterOperator.NotIsNull:
                         fieldSQL = "NOT (" + fieldSQL + " IS NULL )\r\n";
                         return true;
 
-                    case FilterOperator.none:
+                    case FilterOperator.None:
                     default:
                         return true;
                 }
@@ -1155,7 +1042,7 @@ namespace galrarix.Query.Sql
             }
             catch (Exception excep)
             {
-                _queryItem.status = new Status.Item(Status.Category.dbQuery, "", excep.Message, this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
+                _queryItem.status = new Status.Item(Status.Category.ErrorConnection, "", excep.Message, this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
                 return false;
             }
         }
