@@ -7,10 +7,9 @@ using System.Net.Sockets;
 using System.Net.WebSockets;
 using System.Threading;
 using System.Threading.Tasks;
-using MQTTnet.Client.Options;
 using MQTTnet.Protocol;
 
-namespace MQTTnet.Client.Options
+namespace MQTTnet.Client
 {
     public interface IMqttClientOptions
     {

@@ -147,13 +147,13 @@ namespace galrarix.Library.JintExtend
                 fileDelimiter = ",";
             }
             char delim = fileDelimiter[0];
-            return galrarix.Strings.DelimitedCSVList(lineBuf, delim);
+            return galrarix.Library.Strings.DelimitedCSVList(lineBuf, delim);
         }
 
         // parse CSV contents, return a string[][] array
         public static string[][] ParseCSV(string csvFileContents, string fileDelimiter, string fileComments)
         {
-            return galrarix.Data.ParseCSV(csvFileContents, fileDelimiter, fileComments);
+            return galrarix.Library.Data.ParseCSV(csvFileContents, fileDelimiter, fileComments);
         }
 
         // append text to a file, creating it if it doesn't exist
@@ -206,7 +206,7 @@ namespace galrarix.Library.JintExtend
         public string ReadHtmlAsText(string path)
         {
             AccessCheck(path);
-            return galrarix.Strings.HtmlTextLabelGet(System.IO.File.ReadAllText(path), true);
+            return galrarix.Library.Strings.HtmlTextLabelGet(System.IO.File.ReadAllText(path), true);
         }
 
         // read a binary file
@@ -260,7 +260,7 @@ namespace galrarix.Library.JintExtend
         public void SetLastAccessTime(string path, object dt)
         {
             AccessCheck(path);
-            System.IO.File.SetLastAccessTime(path, galrarix.Data.ValDateTime(dt));
+            System.IO.File.SetLastAccessTime(path, galrarix.Library.Data.ValDateTime(dt));
         }
 
         public DateTime GetLastAccessTime(string path)
@@ -272,7 +272,7 @@ namespace galrarix.Library.JintExtend
         public void SetLastAccessTimeUtc(string path, object dt)
         {
             AccessCheck(path);
-            System.IO.File.SetLastAccessTimeUtc(path, galrarix.Data.ValDateTime(dt));
+            System.IO.File.SetLastAccessTimeUtc(path, galrarix.Library.Data.ValDateTime(dt));
         }
 
         public DateTime GetLastAccessTimeUtc(string path)
@@ -284,7 +284,7 @@ namespace galrarix.Library.JintExtend
         public void SetCreationTime(string path, object dt)
         {
             AccessCheck(path);
-            System.IO.File.SetCreationTime(path, galrarix.Data.ValDateTime(dt));
+            System.IO.File.SetCreationTime(path, galrarix.Library.Data.ValDateTime(dt));
         }
 
         public DateTime GetCreationTime(string path)
@@ -296,7 +296,7 @@ namespace galrarix.Library.JintExtend
         public void SetCreationTimeUtc(string path, object dt)
         {
             AccessCheck(path);
-            System.IO.File.SetCreationTimeUtc(path, galrarix.Data.ValDateTime(dt));
+            System.IO.File.SetCreationTimeUtc(path, galrarix.Library.Data.ValDateTime(dt));
         }
 
         public DateTime GetCreationTimeUtc(string path)

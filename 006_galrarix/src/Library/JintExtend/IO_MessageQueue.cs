@@ -89,7 +89,7 @@ namespace galrarix.Library.JintExtend
                 {
                     // Non-null data is turned into text by FormatObject before it becomes the
                     // body.
-                    message.Body = galrarix.Strings.FormatObject(data);
+                    message.Body = galrarix.Library.Strings.FormatObject(data);
                 }
                 message.Label = label;
                 if (bodyType >= 0)

@@ -7,7 +7,7 @@ namespace galrarix.Library.JintExtend
 	{
 		#region "Private Variables"
 		
-		private galrarix.Sys_Context context;
+		private Sys_Context context;
         public IO_MqttClient client;
         public IO_MqttServer server;
 
@@ -19,7 +19,7 @@ namespace galrarix.Library.JintExtend
 		/// Business Class Constructor
 		/// </summary>
 		/// <param name="context">parent context</param>
-		public IO_Mqtt(galrarix.Sys_Context context)
+		public IO_Mqtt(Sys_Context context)
 		{
 			this.context = context;
             client = new IO_MqttClient(context);

@@ -4,16 +4,9 @@ using System.Runtime.Remoting.Contexts;
 using Jint.Native;
 using MQTTnet;
 using System.Threading.Tasks;
-using MQTTnet.Implementations;
 using MQTTnet.Client;
-using MQTTnet.Client.Options;
 using Jint.Native.Function;
-using MQTTnet.Client.Disconnecting;
-using MQTTnet.Client.Connecting;
-using MQTTnet.Client.Receiving;
-using MQTTnet.Exceptions;
 using MQTTnet.Protocol;
-using galrarix.types;
 
 namespace galrarix.Library.JintExtend {
     public class IO_MqttClient {

@@ -19,7 +19,7 @@ namespace galrarix.Library.JintExtend
 		/// IO SQL Constructor
 		/// </summary>
 		/// <param name="context"></param>
-		public IO_SQL(galrarix.Sys_Context context)
+		public IO_SQL(Sys_Context context)
 		{
 			this.context = context;
 		}
@@ -50,7 +50,7 @@ namespace galrarix.Library.JintExtend
 			{
 				foreach (galrarix.Connection.Template.Item item in templatelist.items)
 				{
-					if (item.platform == Platform.SQLServer && item.connectionStringTemplate.ToLower().Contains("Trusted_Connection=".ToLower()))
+					if (item.platform == Platform.MsSQL && item.connectionStringTemplate.ToLower().Contains("Trusted_Connection=".ToLower()))
 					{
 						continue;
 					}
@@ -69,7 +69,7 @@ namespace galrarix.Library.JintExtend
 			{
 				foreach (galrarix.Connection.Template.Item item in templatelist.items)
 				{
-					if (item.platform == Platform.SQLServer && item.connectionStringTemplate.ToLower().Contains("Trusted_Connection=".ToLower()))
+					if (item.platform == Platform.MsSQL && item.connectionStringTemplate.ToLower().Contains("Trusted_Connection=".ToLower()))
 					{
 						continue;
 					}
@@ -102,7 +102,7 @@ namespace galrarix.Library.JintExtend
 
 			templateItem.connectionString = connectionString;
 
-			if (templateItem.platform == Platform.SQLServer || templateItem.platform == Platform.SQLServerMD)
+			if (templateItem.platform == Platform.MsSQL || templateItem.platform == Platform.MsSQLMDF)
 			{
 				if (!templateItem.connectionString.Contains(";Enlist="))
 				{

@@ -71,7 +71,7 @@ namespace galrarix.Library.JintExtend
             }
             catch { }
         }
-        public static void Add(string id, Engine jsEngine, int seconds)
+        public static void Add(string id, Jint.Engine jsEngine, int seconds)
         {
             ExpiryCheck();
 

@@ -9,7 +9,7 @@ namespace galrarix.Library.JintExtend
 	{
 		#region "Private Variables"
 		
-		private galrarix.Sys_Context context;
+		private Sys_Context context;
 
 		#endregion
 
@@ -19,7 +19,7 @@ namespace galrarix.Library.JintExtend
 		/// Business Class Constructor
 		/// </summary>
 		/// <param name="context"></param>
-		public OData(galrarix.Sys_Context context)
+		public OData(Sys_Context context)
 		{
 			this.context = context;
 		}

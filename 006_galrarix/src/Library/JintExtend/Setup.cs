@@ -57,7 +57,7 @@ namespace galrarix.Library.JintExtend
             rc.timer.AutoReset = false;
             rc.timer.Elapsed += (_, args) =>
             {
-                fn.As<ScriptFunction>().Call(JsValue.Undefined, new JsValue[] { });
+                fn.As<ScriptFunctionInstance>().Call(JsValue.Undefined, new JsValue[] { });
             };
             rc.timer.Enabled = true;
             return rc;
@@ -84,7 +84,7 @@ namespace galrarix.Library.JintExtend
             {
                 rc.timer.Elapsed += (_, args) =>
                 {
-                    fn.As<ScriptFunction>().Call(JsValue.Undefined, new JsValue[] { });
+                    fn.As<ScriptFunctionInstance>().Call(JsValue.Undefined, new JsValue[] { });
                 };
                 rc.timer.Enabled = true;
             }
@@ -177,7 +177,7 @@ namespace galrarix.Library.JintExtend
             }
 
             /// start parsing a new engine;
-            Engine jsEngine = new Engine();
+            Jint.Engine jsEngine = new Jint.Engine();
             string fullContent = "";
             if (path.StartsWith("_eval:"))
             {
@@ -196,7 +196,7 @@ namespace galrarix.Library.JintExtend
                 string resourceName = Strings.ReplaceFirst(path, "ResourceImport:", "").Trim();
 
                 string error = "";
-                resourceName = context.taskResourceList.ResolveResourceCode(resourceName, ref error);
+                resourceName = context.taskResourceList.ResolveResourceCode(resourceName, out error);
 
                 bool found = false;
                 foreach (TaskResourceItem item in context.taskResourceList.items)
@@ -404,15 +404,15 @@ namespace galrarix.Library.JintExtend
             {
                 /// remove basic objects;
 
-                jsEngine.Global.Delete("console");
+                jsEngine.Global.Delete("console", false);
 
-                if (vlib_app != null && vlib_app != JsValue.Undefined) jsEngine.Global.Delete("lib_app");
-                if (vlib_sys != null && vlib_sys != JsValue.Undefined) jsEngine.Global.Delete("lib_sys");
-                if (vlib_task != null && vlib_task != JsValue.Undefined) jsEngine.Global.Delete("lib_task");
-                if (vcontext != null && vcontext != JsValue.Undefined) jsEngine.Global.Delete("context");
+                if (vlib_app != null && vlib_app != JsValue.Undefined) jsEngine.Global.Delete("lib_app", false);
+                if (vlib_sys != null && vlib_sys != JsValue.Undefined) jsEngine.Global.Delete("lib_sys", false);
+                if (vlib_task != null && vlib_task != JsValue.Undefined) jsEngine.Global.Delete("lib_task", false);
+                if (vcontext != null && vcontext != JsValue.Undefined) jsEngine.Global.Delete("context", false);
 
-                if (vlib_data != null && vlib_data != JsValue.Undefined) jsEngine.Global.Delete("lib_data");
-                if (vlib_string != null && vlib_string != JsValue.Undefined) jsEngine.Global.Delete("lib_string");
+                if (vlib_data != null && vlib_data != JsValue.Undefined) jsEngine.Global.Delete("lib_data", false);
+                if (vlib_string != null && vlib_string != JsValue.Undefined) jsEngine.Global.Delete("lib_string", false);
             }
             if (requireStackCheck.Length > 0)
             {
@@ -426,7 +426,7 @@ namespace galrarix.Library.JintExtend
     public class Setup
     {
         public Basics basics;
-        public Setup(Engine jsEngine, string defaultFolder, string restrictAccessToFolder, bool trusted, bool sqlAccessDenied, bool testMode, bool silentRunning, object logConsoleTextBox, TaskResourceList taskResourceList, SetupCallbacks setupCallbacks)
+        public Setup(Jint.Engine jsEngine, string defaultFolder, string restrictAccessToFolder, bool trusted, bool sqlAccessDenied, bool testMode, bool silentRunning, object logConsoleTextBox, TaskResourceList taskResourceList, SetupCallbacks setupCallbacks)
         {
             Sys_Context context = new Sys_Context(jsEngine, defaultFolder, restrictAccessToFolder, sqlAccessDenied, testMode, silentRunning, logConsoleTextBox, taskResourceList, setupCallbacks);
             if (trusted) context.TrustedSet(true);

@@ -70,7 +70,7 @@ namespace galrarix.Library.JintExtend
 
         public object logConsoleTextBox;
         public string defaultFolder = "";
-        public Engine jsEngine;
+        public Jint.Engine jsEngine;
         public bool silentRunning = true;
         public bool sqlAccessDenied = false;
         public Sys_ContextInstance instances = new Sys_ContextInstance();
@@ -94,7 +94,7 @@ namespace galrarix.Library.JintExtend
             return _trusted;
         }
 
-        public Sys_Context(Engine jsEngine, string defaultFolder, string restrictAccessToFolder, bool sqlAccessDenied, bool testMode, bool silentRunning, object logConsoleTextBox, galrarix.Types.Scheduler.TaskResourceList taskResourceList, SetupCallbacks setupCallbacks)
+        public Sys_Context(Jint.Engine jsEngine, string defaultFolder, string restrictAccessToFolder, bool sqlAccessDenied, bool testMode, bool silentRunning, object logConsoleTextBox, galrarix.Types.Scheduler.TaskResourceList taskResourceList, SetupCallbacks setupCallbacks)
         {
             this.jsEngine = jsEngine;
             this.testMode = testMode;

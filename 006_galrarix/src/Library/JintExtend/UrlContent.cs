@@ -12,7 +12,7 @@ namespace galrarix.Library.JintExtend
 	{
 		#region "Private Variables"
 		
-		private galrarix.Sys_Context context;
+		private Sys_Context context;
 
 		#endregion
 
@@ -22,7 +22,7 @@ namespace galrarix.Library.JintExtend
 		/// Business Class Constructor
 		/// </summary>
 		/// <param name="context"></param>
-		public UrlContent(galrarix.Sys_Context context)
+		public UrlContent(Sys_Context context)
 		{
 			this.context = context;
 		}
@@ -143,7 +143,7 @@ namespace galrarix.Library.JintExtend
 			}
 
 			//string url, string authorization, string header, string contentType, X509Certificate2 certificate, int timeOut, bool verifyServerSSLCertificate, bool allowAutoRedirect, AuthenticationTypes authenticationSchemes
-			return galrarix.Misc.WebPageGet(url, authValueText, header, "", null, timeOutSeconds, true, true, authTypes);
+			return galrarix.Library.Misc.WebPageGet(url, authValueText, header, "", null, timeOutSeconds, true, true, authTypes);
 		}
 
 		/// <summary>
@@ -816,7 +816,7 @@ namespace galrarix.Library.JintExtend
 				authorizationText = "";
 			}
 
-			return galrarix.Misc.WebPageMethod(url, authorizationText, contentType, header, options, buf, true, null, authTypes, method, timeOut);
+			return galrarix.Library.Misc.WebPageMethod(url, authorizationText, contentType, header, options, buf, true, null, authTypes, method, timeOut);
 		}
 	}
 }

@@ -1,7 +1,6 @@
 using MQTTnet;
 using MQTTnet.Adapter;
 using MQTTnet.Client;
-using MQTTnet.Diagnostics;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -9,10 +8,8 @@ using System.Linq;
 using System.Text;
 using Jint.Native;
 using MQTTnet.Server;
-using galrarix.Library.Common;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
-using galrarix.Library.Events;
 
 namespace galrarix.Library.JintExtend
 {
@@ -238,7 +235,7 @@ namespace galrarix.Library.JintExtend
             if (storageFileName.Length == 0)
             {
                 string DirName = galrarix.Core.environment.directory.applicationData + "ServiceResources\\MQTT";
-                galrarix.Library.Common.Files.FolderEnsureExists(DirName);
+                galrarix.Library.Files.FolderEnsureExists(DirName);
 
                 string fileName = "server-Default.json";
                 if (serviceCode.Length > 0)
