@@ -313,7 +313,7 @@ namespace galrarix.SellarenlisedQuery
             string ss = "";
             foreach (Schema.Field.Item fi in tableItem.field.items)
             {
-                if (fi.category == Schema.Field.Category.Custom)
+                if (fi.category == Schema.Field.Category.Field)
                 {
                     if (fi.code.StartsWith("slmqv_") == false)
                     {
@@ -342,8 +342,8 @@ namespace galrarix.SellarenlisedQuery
                                 string fieldType = fi.sql.orginal.dataType;
                                 switch (fi.sql.dataType)
                                 {
-                                    case Schema.Field.SqlDataType.Character:
-                                        if (fi.dataType == Schema.Field.CalDataType.pValue)
+                                    case Schema.Field.SqlDataType.Char:
+                                        if (fi.dataType == Schema.Field.CalDataType.Period)
                                         {
                                             if (isPostgreSQL)
                                             {
@@ -370,7 +370,7 @@ namespace galrarix.SellarenlisedQuery
                                             // fields become a datetime instead.
                                             if (fi.sql.length <= 0 || fi.sql.length > 4000)
                                             {
-                                                if (fi.dataTypeBase == Schema.Field.CalDataTypeBase.Option)
+                                                if (fi.dataTypeBase == Schema.Field.CalDataTypeBase.String)
                                                 {
                                                     if (isPostgreSQL)
                                                     {
@@ -396,7 +396,7 @@ namespace galrarix.SellarenlisedQuery
                                             }
                                         }
                                         break;
-                                    case Schema.Field.SqlDataType.Note:
+                                    case Schema.Field.SqlDataType.Text:
                                         if (isPostgreSQL)
                                         {
                                             fieldType = "text";
@@ -532,7 +532,7 @@ namespace galrarix.SellarenlisedQuery
                                         break;
 
                                     case Schema.Field.SqlDataType.DateTime:
-                                    case Schema.Field.SqlDataType.DateTimeMilliseconds:
+                                    case Schema.Field.SqlDataType.DateTime:
                                         if (isPostgreSQL)
                                         {
                                             fieldType = "timestamp";
@@ -543,8 +543,8 @@ namespace galrarix.SellarenlisedQuery
                                         }
 
                                         break;
-                                    case Schema.Field.SqlDataType.DateTimeMinutes:
-                                    case Schema.Field.SqlDataType.DateTimeSeconds:
+                                    case Schema.Field.SqlDataType.DateTime:
+                                    case Schema.Field.SqlDataType.DateTime:
                                         if (isPostgreSQL)
                                         {
                                             fieldType = "timestamp";
@@ -629,7 +629,7 @@ namespace galrarix.SellarenlisedQuery
                                             }
                                         }
                                         break;
-                                    case Schema.Field.SqlDataType.Identifier:
+                                    case Schema.Field.SqlDataType.Char:
                                         if (isPostgreSQL)
                                         {
                                             fieldType = "UUID";
@@ -640,7 +640,7 @@ namespace galrarix.SellarenlisedQuery
                                         }
 
                                         break;
-                                    case Schema.Field.SqlDataType.varBinary:
+                                    case Schema.Field.SqlDataType.Binary:
                                         if (isPostgreSQL)
                                         {
                                             fieldType = "BYTEA";
@@ -673,7 +673,7 @@ namespace galrarix.SellarenlisedQuery
                                         }
 
                                         break;
-                                    case Schema.Field.SqlDataType.SmallDateTime:
+                                    case Schema.Field.SqlDataType.DateTimeSmall:
                                         if (isPostgreSQL)
                                         {
                                             fieldType = "timestamp";
@@ -684,7 +684,7 @@ namespace galrarix.SellarenlisedQuery
                                         }
 
                                         break;
-                                    case Schema.Field.SqlDataType.XML:
+                                    case Schema.Field.SqlDataType.Xml:
                                         if (isPostgreSQL)
                                         {
                                             fieldType = "XML";
@@ -695,7 +695,7 @@ namespace galrarix.SellarenlisedQuery
                                         }
 
                                         break;
-                                    case Schema.Field.SqlDataType.Other:
+                                    case Schema.Field.SqlDataType.None:
                                         break;
                                 }
                                 if (fi.sql.isNullable == false)
@@ -964,17 +964,17 @@ namespace galrarix.SellarenlisedQuery
         /// </summary>
         public void SqlDataTypeSet(Schema.Field.Item fi, Schema.Field.Item seedOutputFieldItem)
         {
-            fi.sql.dataType = galrarix.Schema.Field.SqlDataType.Character;
+            fi.sql.dataType = galrarix.Schema.Field.SqlDataType.Char;
             fi.sql.orginal.dataType = "nvarchar";
             if (seedOutputFieldItem != null &&
               seedOutputFieldItem.sql.dataType == galrarix.Schema.Field.SqlDataType.Boolean)
             {
                 fi.sql.dataType = galrarix.Schema.Field.SqlDataType.Boolean;
                 fi.dataType = galrarix.Schema.Field.CalDataType.Boolean;
-                fi.behaviour.filter.restrict = galrarix.Schema.Field.FilterRestrictions.Required;
-                if (seedOutputFieldItem.behaviour.filter.validationMethod == galrarix.Schema.Field.FilterValidationMethod.FixedOptionsDropDown)
+                fi.behaviour.filter.restrict = galrarix.Schema.Field.FilterRestrictions.None;
+                if (seedOutputFieldItem.behaviour.filter.validationMethod == galrarix.Schema.Field.FilterValidationMethod.ValueList)
                 {
-                    fi.behaviour.filter.validationMethod = galrarix.Schema.Field.FilterValidationMethod.FixedOptionsDropDown;
+                    fi.behaviour.filter.validationMethod = galrarix.Schema.Field.FilterValidationMethod.ValueList;
                     // Defaults holding a { token are not copied. The filter falls back to <ALL>.
                     if (seedOutputFieldItem.behaviour.filter.defaultValue1.Trim().Length > 0 && !seedOutputFieldItem.behaviour.filter.defaultValue1.Contains("{"))
                     {
@@ -989,20 +989,20 @@ namespace galrarix.SellarenlisedQuery
             }
             switch (fi.dataType)
             {
-                case galrarix.Schema.Field.CalDataType.Text:
-                    fi.sql.dataType = galrarix.Schema.Field.SqlDataType.Character;
+                case galrarix.Schema.Field.CalDataType.String:
+                    fi.sql.dataType = galrarix.Schema.Field.SqlDataType.Char;
                     fi.sql.orginal.dataType = "nvarchar";
                     break;
-                case galrarix.Schema.Field.CalDataType.TextFixedLength:
+                case galrarix.Schema.Field.CalDataType.String:
                     break;
-                case galrarix.Schema.Field.CalDataType.Biometric:
+                case galrarix.Schema.Field.CalDataType.BinaryPicture:
                 case galrarix.Schema.Field.CalDataType.Binary:
-                case galrarix.Schema.Field.CalDataType.Image:
-                case galrarix.Schema.Field.CalDataType.Symbol:
-                case galrarix.Schema.Field.CalDataType.File:
-                    fi.sql.dataType = galrarix.Schema.Field.SqlDataType.varBinary;
+                case galrarix.Schema.Field.CalDataType.BinaryPicture:
+                case galrarix.Schema.Field.CalDataType.String:
+                case galrarix.Schema.Field.CalDataType.BinaryDocument:
+                    fi.sql.dataType = galrarix.Schema.Field.SqlDataType.Binary;
                     fi.sql.orginal.dataType = "varbinary";
-                    fi.behaviour.filter.restrict = galrarix.Schema.Field.FilterRestrictions.Optional;
+                    fi.behaviour.filter.restrict = galrarix.Schema.Field.FilterRestrictions.None;
                     fi.sql.length = -1;
                     break;
                 case galrarix.Schema.Field.CalDataType.Boolean:
@@ -1023,8 +1023,8 @@ namespace galrarix.SellarenlisedQuery
                     fi.sql.orginal.dataType = "datetime";
                     break;
 
-                case galrarix.Schema.Field.CalDataType.DateTimeMilliSeconds:
-                    fi.sql.dataType = galrarix.Schema.Field.SqlDataType.DateTimeMilliseconds;
+                case galrarix.Schema.Field.CalDataType.DateTime:
+                    fi.sql.dataType = galrarix.Schema.Field.SqlDataType.DateTime;
                     fi.sql.orginal.dataType = "datetime";
                     break;
                 case galrarix.Schema.Field.CalDataType.Decimal:
@@ -1032,19 +1032,19 @@ namespace galrarix.SellarenlisedQuery
                     fi.sql.orginal.dataType = "decimal";
                     break;
 
-                case galrarix.Schema.Field.CalDataType.Identifier:
-                    fi.sql.dataType = galrarix.Schema.Field.SqlDataType.Identifier;
+                case galrarix.Schema.Field.CalDataType.String:
+                    fi.sql.dataType = galrarix.Schema.Field.SqlDataType.Char;
                     fi.sql.orginal.dataType = "uniqueidentifier";
                     fi.sql.length = 0;
                     break;
 
-                case galrarix.Schema.Field.CalDataType.Narrative:
-                    fi.sql.dataType = galrarix.Schema.Field.SqlDataType.Character;
+                case galrarix.Schema.Field.CalDataType.String:
+                    fi.sql.dataType = galrarix.Schema.Field.SqlDataType.Char;
                     fi.sql.orginal.dataType = "nvarchar";
                     fi.sql.length = 0;
                     break;
-                case galrarix.Schema.Field.CalDataType.Label:
-                    fi.sql.dataType = galrarix.Schema.Field.SqlDataType.Character;
+                case galrarix.Schema.Field.CalDataType.String:
+                    fi.sql.dataType = galrarix.Schema.Field.SqlDataType.Char;
                     fi.sql.orginal.dataType = "varchar";
                     // Labels are fixed at 25 characters. SqlTableAlterColumnWidths widens them
                     // when longer data arrives.
@@ -1070,11 +1070,11 @@ namespace galrarix.SellarenlisedQuery
                         }
                     }
                     break;
-                case galrarix.Schema.Field.CalDataType.Number:
+                case galrarix.Schema.Field.CalDataType.Decimal:
                     fi.sql.dataType = galrarix.Schema.Field.SqlDataType.Decimal;
                     fi.sql.orginal.dataType = "float";
                     break;
-                case galrarix.Schema.Field.CalDataType.pValue:
+                case galrarix.Schema.Field.CalDataType.Period:
                     fi.sql.dataType = galrarix.Schema.Field.SqlDataType.Integer;
                     fi.sql.orginal.dataType = "int";
                     // A pValue is stored as an int of length 7 and scale 0.
@@ -1291,7 +1291,7 @@ namespace galrarix.SellarenlisedQuery
                     // The field index counts only visible result columns, so hidden columns must
                     // not shift the mapping.
                     Schema.Field.Item fi = mqTableItem.dataModel.tableItem.field[insertColumnIndex];
-                    if (fi.dataType == Schema.Field.CalDataType.Text || fi.dataType == Schema.Field.CalDataType.Label)
+                    if (fi.dataType == Schema.Field.CalDataType.String || fi.dataType == Schema.Field.CalDataType.String)
                     {
                         int larger = SqlVarcharLengthFromDatasetGet(rs, colIndex);
                         if (larger > fi.sql.length)
@@ -1373,7 +1373,7 @@ namespace galrarix.SellarenlisedQuery
 
             foreach (Schema.Field.Item fi in mqTableItem.dataModel.tableItem.field.items)
             {
-                if (fi.category == Schema.Field.Category.Custom && !fi.code.StartsWith("slmq"))
+                if (fi.category == Schema.Field.Category.Field && !fi.code.StartsWith("slmq"))
                 {
                     String s = galrarix.Library.Strings.GroomWhiteSpace(fi.sql.name);
                     if (s.StartsWith("[") || s.StartsWith("\"") || (!s.Contains("(") && !s.Contains("+") && !s.Contains(".") && !s.Contains("'") && !s.Contains("{")))
@@ -1408,7 +1408,7 @@ namespace galrarix.SellarenlisedQuery
             foreach (Query.Data.ColumnItem ci in rs.column.items)
             {
                 Schema.Field.Item customField = null;
-                if (ci.dataType == Schema.Field.CalDataType.Text
+                if (ci.dataType == Schema.Field.CalDataType.String
                     && mqTableItem.dataModel.tableItem.field.FindCode(ci.uniqueCode, out customField)
                     && customField.dataType == Schema.Field.CalDataType.Boolean)
                 {
@@ -1444,7 +1444,7 @@ namespace galrarix.SellarenlisedQuery
 
                                 switch (rsc.dataType)
                                 {
-                                    case Schema.Field.CalDataType.Text:
+                                    case Schema.Field.CalDataType.String:
                                         mySqlBatch.Append(galrarix.Library.Data.SqlChar(ri.cell[column].value));
                                         break;
                                     case Schema.Field.CalDataType.Boolean:
@@ -1454,41 +1454,41 @@ namespace galrarix.SellarenlisedQuery
                                         mySqlBatch.Append(galrarix.Library.Data.SqlDate(ri.cell[column].value));
                                         break;
                                     case Schema.Field.CalDataType.DateTime:
-                                    case Schema.Field.CalDataType.DateTimeMilliSeconds:
+                                    case Schema.Field.CalDataType.DateTime:
                                         mySqlBatch.Append(galrarix.Library.Data.SqlDateTime(ri.cell[column].value));
                                         break;
                                     case Schema.Field.CalDataType.Integer:
                                         mySqlBatch.Append(galrarix.Library.Data.SqlInt(ri.cell[column].value));
                                         break;
                                     case Schema.Field.CalDataType.Decimal:
-                                    case Schema.Field.CalDataType.Number:
+                                    case Schema.Field.CalDataType.Decimal:
                                     case Schema.Field.CalDataType.Currency:
                                         mySqlBatch.Append(galrarix.Library.Data.SqlNum(ri.cell[column].value));
                                         break;
-                                    case Schema.Field.CalDataType.pValue:
+                                    case Schema.Field.CalDataType.Period:
                                         mySqlBatch.Append(galrarix.Library.Data.SqlNum(galrarix.Library.Data.ValPeriod(ri.cell[column].value.ToString())));
                                         break;
-                                    case Schema.Field.CalDataType.Identifier:
-                                    case Schema.Field.CalDataType.Narrative:
-                                    case Schema.Field.CalDataType.Label:
+                                    case Schema.Field.CalDataType.String:
+                                    case Schema.Field.CalDataType.String:
+                                    case Schema.Field.CalDataType.String:
                                         mySqlBatch.Append(galrarix.Library.Data.SqlChar(ri.cell[column].value));
                                         break;
                                     case Schema.Field.CalDataType.Time:
-                                    case Schema.Field.CalDataType.TimeMilliSeconds:
+                                    case Schema.Field.CalDataType.TimeSec:
                                         mySqlBatch.Append(galrarix.Library.Data.SqlChar(ri.cell[column].value));
                                         break;
-                                    case Schema.Field.CalDataType.Option:
+                                    case Schema.Field.CalDataType.String:
                                         mySqlBatch.Append(galrarix.Library.Data.SqlChar(ri.cell[column].value));
                                         break;
                                     case Schema.Field.CalDataType.Binary:
-                                    case Schema.Field.CalDataType.Biometric:
-                                    case Schema.Field.CalDataType.Image:
-                                    case Schema.Field.CalDataType.Symbol:
-                                    case Schema.Field.CalDataType.File:
+                                    case Schema.Field.CalDataType.BinaryPicture:
+                                    case Schema.Field.CalDataType.BinaryPicture:
+                                    case Schema.Field.CalDataType.String:
+                                    case Schema.Field.CalDataType.BinaryDocument:
                                         mySqlBatch.Append(galrarix.Library.Data.SqlChar(ri.cell[column].value));
                                         break;
 
-                                    case Schema.Field.CalDataType.TextFixedLength:
+                                    case Schema.Field.CalDataType.String:
                                     default:
                                         mySqlBatch.Append(galrarix.Library.Data.SqlChar(ri.cell[column].value));
                                         break;
@@ -1567,7 +1567,7 @@ namespace galrarix.SellarenlisedQuery
                                         dataTable.Columns.Add(rsc.uniqueCode, typeof(System.DateTime));
                                         break;
                                     case Schema.Field.CalDataType.DateTime:
-                                    case Schema.Field.CalDataType.DateTimeMilliSeconds:
+                                    case Schema.Field.CalDataType.DateTime:
                                         dataTable.Columns.Add(rsc.uniqueCode, typeof(System.DateTime));
                                         break;
                                     case Schema.Field.CalDataType.Decimal:
@@ -1576,7 +1576,7 @@ namespace galrarix.SellarenlisedQuery
                                     case Schema.Field.CalDataType.Currency:
                                         dataTable.Columns.Add(rsc.uniqueCode, typeof(decimal));
                                         break;
-                                    case Schema.Field.CalDataType.Identifier:
+                                    case Schema.Field.CalDataType.String:
                                         dataTable.Columns.Add(rsc.uniqueCode, (new Guid()).GetType());
                                         break;
                                     case Schema.Field.CalDataType.Integer:
@@ -1607,31 +1607,31 @@ namespace galrarix.SellarenlisedQuery
                                         rsc.showNulls = bigInt;
                                         dataTable.Columns.Add(rsc.uniqueCode, (bigInt) ? typeof(long) : (typeof(int)));
                                         break;
-                                    case Schema.Field.CalDataType.Number:
+                                    case Schema.Field.CalDataType.Decimal:
                                         dataTable.Columns.Add(rsc.uniqueCode, typeof(System.Double));
                                         break;
-                                    case Schema.Field.CalDataType.pValue:
+                                    case Schema.Field.CalDataType.Period:
                                         dataTable.Columns.Add(rsc.uniqueCode, typeof(System.Int32));
                                         break;
 
                                     case Schema.Field.CalDataType.Time:
-                                    case Schema.Field.CalDataType.TimeMilliSeconds:
+                                    case Schema.Field.CalDataType.TimeSec:
                                         dataTable.Columns.Add(rsc.uniqueCode, typeof(System.DateTime));
                                         break;
 
                                     case Schema.Field.CalDataType.Binary:
-                                    case Schema.Field.CalDataType.Biometric:
-                                    case Schema.Field.CalDataType.Image:
-                                    case Schema.Field.CalDataType.Symbol:
-                                    case Schema.Field.CalDataType.File:
+                                    case Schema.Field.CalDataType.BinaryPicture:
+                                    case Schema.Field.CalDataType.BinaryPicture:
+                                    case Schema.Field.CalDataType.String:
+                                    case Schema.Field.CalDataType.BinaryDocument:
                                         dataTable.Columns.Add(rsc.uniqueCode, typeof(Byte[]));
                                         break;
 
-                                    case Schema.Field.CalDataType.Narrative:
-                                    case Schema.Field.CalDataType.Text:
-                                    case Schema.Field.CalDataType.TextFixedLength:
-                                    case Schema.Field.CalDataType.Option:
-                                    case Schema.Field.CalDataType.Label:
+                                    case Schema.Field.CalDataType.String:
+                                    case Schema.Field.CalDataType.String:
+                                    case Schema.Field.CalDataType.String:
+                                    case Schema.Field.CalDataType.String:
+                                    case Schema.Field.CalDataType.String:
                                     default:
                                         dataTable.Columns.Add();
                                         break;
@@ -1658,7 +1658,7 @@ namespace galrarix.SellarenlisedQuery
 
                                 switch (dt)
                                 {
-                                    case Schema.Field.CalDataType.Text:
+                                    case Schema.Field.CalDataType.String:
                                         if (mqTableItem.dataModel.tableItem.field[column].sql.dataType == Schema.Field.SqlDataType.Boolean)
                                         {
                                             //convert back go a number (prev iteration of code will have detected a text field)
@@ -1690,33 +1690,33 @@ namespace galrarix.SellarenlisedQuery
                                         }
                                         break;
                                     case Schema.Field.CalDataType.Decimal:
-                                    case Schema.Field.CalDataType.Number:
+                                    case Schema.Field.CalDataType.Decimal:
                                     case Schema.Field.CalDataType.Currency:
                                         objArray.SetValue(galrarix.Library.Data.ValDecimal(ri.cell[a].value), column);
                                         break;
 
                                     case Schema.Field.CalDataType.Binary:
-                                    case Schema.Field.CalDataType.Biometric:
-                                    case Schema.Field.CalDataType.Image:
-                                    case Schema.Field.CalDataType.Symbol:
-                                    case Schema.Field.CalDataType.File:
+                                    case Schema.Field.CalDataType.BinaryPicture:
+                                    case Schema.Field.CalDataType.BinaryPicture:
+                                    case Schema.Field.CalDataType.String:
+                                    case Schema.Field.CalDataType.BinaryDocument:
                                         objArray.SetValue(ri.cell[a].value, column);
                                         if (ri.cell[a].value is string)
                                         {
                                             objArray.SetValue(null, column);
                                         }
                                         break;
-                                    case Schema.Field.CalDataType.Narrative:
+                                    case Schema.Field.CalDataType.String:
                                         objArray.SetValue(ri.cell[a].value, column);
                                         break;
-                                    case Schema.Field.CalDataType.Label:
+                                    case Schema.Field.CalDataType.String:
                                         if (ri.cell[a].value.ToString().Length > mqTableItem.dataModel.tableItem.field[column].sql.length)
                                         {
                                             SqlTableAlterColumnWidths(mqTableItem, rs, conn, createMode);
                                         }
                                         objArray.SetValue(ri.cell[a].value, column);
                                         break;
-                                    case Schema.Field.CalDataType.pValue:
+                                    case Schema.Field.CalDataType.Period:
                                         //Handle 6-2021 and 6.2021
                                         if (ri.cell[a].value is string && ri.cell[a].value.ToString().Length == 8)
                                         {
@@ -1739,7 +1739,7 @@ namespace galrarix.SellarenlisedQuery
                                         }
                                         break;
                                     case Schema.Field.CalDataType.Time:
-                                    case Schema.Field.CalDataType.TimeMilliSeconds:
+                                    case Schema.Field.CalDataType.TimeSec:
                                         if (ri.cell[a].value is string && ri.cell[a].value.ToString().Length == 0)
                                             objArray.SetValue(null, column);
                                         else
@@ -1748,7 +1748,7 @@ namespace galrarix.SellarenlisedQuery
 
                                     case Schema.Field.CalDataType.Date:
                                     case Schema.Field.CalDataType.DateTime:
-                                    case Schema.Field.CalDataType.DateTimeMilliSeconds:
+                                    case Schema.Field.CalDataType.DateTime:
                                         if (ri.cell[a].value is System.DateTime)
                                         {
                                             objArray.SetValue(ri.cell[a].value, column);
@@ -1759,8 +1759,8 @@ namespace galrarix.SellarenlisedQuery
                                         }
                                         break;
 
-                                    case Schema.Field.CalDataType.TextFixedLength:
-                                    case Schema.Field.CalDataType.Option:
+                                    case Schema.Field.CalDataType.String:
+                                    case Schema.Field.CalDataType.String:
                                     default:
                                         objArray.SetValue(ri.cell[a].value, column);
                                         break;
@@ -1812,7 +1812,7 @@ namespace galrarix.SellarenlisedQuery
                 //Read Next Block of Data
                 proc.ReadRowsBlockGet(qi, pageSize, true, out lastBlock, ref rs.row);
             } while (true);
-            if (qi.status.category != Query.Status.Category.Ok)
+            if (qi.status.category != Query.Status.Category.OK)
             {
                 return false;
             }
@@ -1923,7 +1923,7 @@ namespace galrarix.SellarenlisedQuery
                         Schema.Field.Item fi = null;
                         foreach (Schema.Field.Item customField in mqTableItem.dataModel.tableItem.field.items)
                         {
-                            if (customField.category == Schema.Field.Category.Custom)
+                            if (customField.category == Schema.Field.Category.Field)
                             {
                                 if (customField.sql.orginal.name.Equals(mqTableItem.dataModel.updateOutputName, StringComparison.OrdinalIgnoreCase))
                                 {
@@ -1998,7 +1998,7 @@ namespace galrarix.SellarenlisedQuery
                                 {
                                     //its a fixed value passed ignore update field 
                                     //NOTE: TEXT fields shoudl be passed like this ="'Text'"
-                                    if (fi.dataType == Schema.Field.CalDataType.pValue)
+                                    if (fi.dataType == Schema.Field.CalDataType.Period)
                                     {
                                         if (galrarix.Library.Data.IsPeriod(deltaValue))
                                         {
@@ -2006,14 +2006,14 @@ namespace galrarix.SellarenlisedQuery
                                             firstQueryValueString = period.ToString();
                                         }
                                     }
-                                    else if (fi.dataTypeBase == Schema.Field.CalDataTypeBase.DateTime)
+                                    else if (fi.dataTypeBase == Schema.Field.CalDataTypeBase.Date)
                                     {
                                         if (galrarix.Library.Data.IsDate(deltaValue))
                                         {
                                             firstQueryValueString = galrarix.Library.Strings.FormatObject(galrarix.Library.Data.ValDateTime(deltaValue));
                                         }
                                     }
-                                    else if (fi.dataTypeBase == Schema.Field.CalDataTypeBase.Numeric)
+                                    else if (fi.dataTypeBase == Schema.Field.CalDataTypeBase.Number)
                                     {
                                         //format cultural numeric data format
                                         if (galrarix.Library.Data.IsNumeric(deltaValue))
@@ -2033,21 +2033,21 @@ namespace galrarix.SellarenlisedQuery
                                 // resolver to handle. A numeric offset is turned into an
                                 // expression. For example, a maximum of 100 with offset 5 gives
                                 // _Expression(100+ 5).
-                                if (fi.dataType == Schema.Field.CalDataType.pValue)
+                                if (fi.dataType == Schema.Field.CalDataType.Period)
                                 {
                                     if (deltaValue.Length > 0)
                                     {
                                         firstQueryValueString = firstQueryValueString + " " + deltaValue;
                                     }
                                 }
-                                else if (fi.dataTypeBase == Schema.Field.CalDataTypeBase.DateTime)
+                                else if (fi.dataTypeBase == Schema.Field.CalDataTypeBase.Date)
                                 {
                                     if (deltaValue.Length > 0)
                                     {
                                         firstQueryValueString = firstQueryValueString + " " + deltaValue;
                                     }
                                 }
-                                else if (fi.dataTypeBase == Schema.Field.CalDataTypeBase.Numeric)
+                                else if (fi.dataTypeBase == Schema.Field.CalDataTypeBase.Number)
                                 {
                                     if (deltaValue.Length > 0)
                                     {
@@ -2066,11 +2066,11 @@ namespace galrarix.SellarenlisedQuery
                                 galrarix.Query.Command.Item qic = new galrarix.Query.Command.Item(galrarix.Query.Command.QueryMode.Table, "MQ" + _mqDatabase.code, mqTableItem.code);
                                 if (firstQueryValueString.StartsWith("<<"))
                                 {
-                                    qic.filter.Add(new galrarix.Query.Command.FilterItem(outputCodePath, galrarix.Query.Command.FilterOperator.Equal_To, firstQueryValueString));
+                                    qic.filter.Add(new galrarix.Query.Command.FilterItem(outputCodePath, galrarix.Query.Command.FilterOperator.Equal, firstQueryValueString));
                                 }
                                 else
                                 {
-                                    qic.filter.Add(new galrarix.Query.Command.FilterItem(outputCodePath, galrarix.Query.Command.FilterOperator.GreaterThanOrEqualTo, firstQueryValueString));
+                                    qic.filter.Add(new galrarix.Query.Command.FilterItem(outputCodePath, galrarix.Query.Command.FilterOperator.GreaterEqual, firstQueryValueString));
                                 }
                                 qic.output.Add(new galrarix.Query.Command.OutputItem(outputCodePath, galrarix.Query.Command.OutputFunction.None));
                                 qic.debug = true;
@@ -2115,10 +2115,10 @@ namespace galrarix.SellarenlisedQuery
                                 {
                                     // DeltaReplace includes the start value (>=). DeltaAdd loads
                                     // only values strictly greater than it.
-                                    deltaOnlyFilter = new Query.Command.FilterItem(oi.codePath, galrarix.Query.Command.FilterOperator.GreaterThanOrEqualTo, firstQueryValueString);
+                                    deltaOnlyFilter = new Query.Command.FilterItem(oi.codePath, galrarix.Query.Command.FilterOperator.GreaterEqual, firstQueryValueString);
                                     if (mqTableItem.dataModel.updateMode.Contains("[DeltaAdd]"))
                                     {
-                                        deltaOnlyFilter.op = galrarix.Query.Command.FilterOperator.GreaterThan;
+                                        deltaOnlyFilter.op = galrarix.Query.Command.FilterOperator.Greater;
                                     }
 
                                     deltaOnlyFilter.attributes.logic = galrarix.Query.Command.Logic.And;
@@ -2129,12 +2129,12 @@ namespace galrarix.SellarenlisedQuery
                                     // stored.
                                     if (oi.attributes != null)
                                     {
-                                        if (oi.attributes.GetCalFunction() != galrarix.Query.Command.OutputCalcFunc.NotSet)
+                                        if (oi.attributes.GetCalFunction() != galrarix.Query.Command.OutputCalcFunc.None)
                                         {
 
                                             switch (oi.attributes.GetCalFunction())
                                             {
-                                                case galrarix.Query.Command.OutputCalcFunc.CompanionField:
+                                                case galrarix.Query.Command.OutputCalcFunc.None:
                                                     break;
                                                 case galrarix.Query.Command.OutputCalcFunc.SubString:
                                                     int first;
@@ -2142,53 +2142,53 @@ namespace galrarix.SellarenlisedQuery
                                                     oi.attributes.GetCalFuncSubStringParms(out first, out length);
                                                     deltaOnlyFilter.attributes.SetCalFunction(galrarix.Query.Command.FilterCalcFunc.SubString, first, length);
                                                     break;
-                                                case galrarix.Query.Command.OutputCalcFunc.YearOf:
-                                                    deltaOnlyFilter.attributes.SetCalFunction(galrarix.Query.Command.FilterCalcFunc.YearOf);
+                                                case galrarix.Query.Command.OutputCalcFunc.DateYear:
+                                                    deltaOnlyFilter.attributes.SetCalFunction(galrarix.Query.Command.FilterCalcFunc.DateYear);
                                                     break;
-                                                case galrarix.Query.Command.OutputCalcFunc.MonthOf:
-                                                    deltaOnlyFilter.attributes.SetCalFunction(galrarix.Query.Command.FilterCalcFunc.MonthOf);
+                                                case galrarix.Query.Command.OutputCalcFunc.DateMonth:
+                                                    deltaOnlyFilter.attributes.SetCalFunction(galrarix.Query.Command.FilterCalcFunc.DateMonth);
                                                     break;
-                                                case galrarix.Query.Command.OutputCalcFunc.DayOf:
-                                                    deltaOnlyFilter.attributes.SetCalFunction(galrarix.Query.Command.FilterCalcFunc.DayOf);
+                                                case galrarix.Query.Command.OutputCalcFunc.DateDay:
+                                                    deltaOnlyFilter.attributes.SetCalFunction(galrarix.Query.Command.FilterCalcFunc.DateDay);
                                                     break;
-                                                case galrarix.Query.Command.OutputCalcFunc.WeekdayOf:
-                                                    deltaOnlyFilter.attributes.SetCalFunction(galrarix.Query.Command.FilterCalcFunc.WeekdayOf);
+                                                case galrarix.Query.Command.OutputCalcFunc.DateWeekDay:
+                                                    deltaOnlyFilter.attributes.SetCalFunction(galrarix.Query.Command.FilterCalcFunc.DateWeekDay);
                                                     break;
-                                                case galrarix.Query.Command.OutputCalcFunc.HourOf:
-                                                    deltaOnlyFilter.attributes.SetCalFunction(galrarix.Query.Command.FilterCalcFunc.HourOf);
+                                                case galrarix.Query.Command.OutputCalcFunc.HourPart:
+                                                    deltaOnlyFilter.attributes.SetCalFunction(galrarix.Query.Command.FilterCalcFunc.HourPart);
                                                     break;
-                                                case galrarix.Query.Command.OutputCalcFunc.MinuteOf:
-                                                    deltaOnlyFilter.attributes.SetCalFunction(galrarix.Query.Command.FilterCalcFunc.MinuteOf);
+                                                case galrarix.Query.Command.OutputCalcFunc.TimePart:
+                                                    deltaOnlyFilter.attributes.SetCalFunction(galrarix.Query.Command.FilterCalcFunc.TimePart);
                                                     break;
-                                                case galrarix.Query.Command.OutputCalcFunc.SecondOf:
-                                                    deltaOnlyFilter.attributes.SetCalFunction(galrarix.Query.Command.FilterCalcFunc.SecondOf);
+                                                case galrarix.Query.Command.OutputCalcFunc.TimePart:
+                                                    deltaOnlyFilter.attributes.SetCalFunction(galrarix.Query.Command.FilterCalcFunc.TimePart);
                                                     break;
-                                                case galrarix.Query.Command.OutputCalcFunc.Length:
-                                                    deltaOnlyFilter.attributes.SetCalFunction(galrarix.Query.Command.FilterCalcFunc.Length);
+                                                case galrarix.Query.Command.OutputCalcFunc.None:
+                                                    deltaOnlyFilter.attributes.SetCalFunction(galrarix.Query.Command.FilterCalcFunc.None);
                                                     break;
-                                                case galrarix.Query.Command.OutputCalcFunc.YearStart:
-                                                    deltaOnlyFilter.attributes.SetCalFunction(galrarix.Query.Command.FilterCalcFunc.YearStart);
+                                                case galrarix.Query.Command.OutputCalcFunc.DateYear:
+                                                    deltaOnlyFilter.attributes.SetCalFunction(galrarix.Query.Command.FilterCalcFunc.DateYear);
                                                     break;
-                                                case galrarix.Query.Command.OutputCalcFunc.MonthStart:
-                                                    deltaOnlyFilter.attributes.SetCalFunction(galrarix.Query.Command.FilterCalcFunc.MonthStart);
+                                                case galrarix.Query.Command.OutputCalcFunc.DateYearMonth:
+                                                    deltaOnlyFilter.attributes.SetCalFunction(galrarix.Query.Command.FilterCalcFunc.DateYearMonth);
                                                     break;
-                                                case galrarix.Query.Command.OutputCalcFunc.Round0dp:
-                                                    deltaOnlyFilter.attributes.SetCalFunction(galrarix.Query.Command.FilterCalcFunc.Round0dp);
+                                                case galrarix.Query.Command.OutputCalcFunc.None:
+                                                    deltaOnlyFilter.attributes.SetCalFunction(galrarix.Query.Command.FilterCalcFunc.None);
                                                     break;
-                                                case galrarix.Query.Command.OutputCalcFunc.Round1dp:
-                                                    deltaOnlyFilter.attributes.SetCalFunction(galrarix.Query.Command.FilterCalcFunc.Round1dp);
+                                                case galrarix.Query.Command.OutputCalcFunc.None:
+                                                    deltaOnlyFilter.attributes.SetCalFunction(galrarix.Query.Command.FilterCalcFunc.None);
                                                     break;
-                                                case galrarix.Query.Command.OutputCalcFunc.Round2dp:
-                                                    deltaOnlyFilter.attributes.SetCalFunction(galrarix.Query.Command.FilterCalcFunc.Round2dp);
+                                                case galrarix.Query.Command.OutputCalcFunc.None:
+                                                    deltaOnlyFilter.attributes.SetCalFunction(galrarix.Query.Command.FilterCalcFunc.None);
                                                     break;
-                                                case galrarix.Query.Command.OutputCalcFunc.Round3dp:
-                                                    deltaOnlyFilter.attributes.SetCalFunction(galrarix.Query.Command.FilterCalcFunc.Round3dp);
+                                                case galrarix.Query.Command.OutputCalcFunc.None:
+                                                    deltaOnlyFilter.attributes.SetCalFunction(galrarix.Query.Command.FilterCalcFunc.None);
                                                     break;
-                                                case galrarix.Query.Command.OutputCalcFunc.Round4dp:
-                                                    deltaOnlyFilter.attributes.SetCalFunction(galrarix.Query.Command.FilterCalcFunc.Round4dp);
+                                                case galrarix.Query.Command.OutputCalcFunc.None:
+                                                    deltaOnlyFilter.attributes.SetCalFunction(galrarix.Query.Command.FilterCalcFunc.None);
                                                     break;
-                                                case galrarix.Query.Command.OutputCalcFunc.Round5dp:
-                                                    deltaOnlyFilter.attributes.SetCalFunction(galrarix.Query.Command.FilterCalcFunc.Round5dp);
+                                                case galrarix.Query.Command.OutputCalcFunc.None:
+                                                    deltaOnlyFilter.attributes.SetCalFunction(galrarix.Query.Command.FilterCalcFunc.None);
                                                     break;
 
                                             }
@@ -2382,17 +2382,17 @@ namespace galrarix.SellarenlisedQuery
                                         if (fi.items.Count == 0 || galrarix.Query.Library.Filter.SingleValuesOnly(fi, qi.mode))
                                         {
                                             fi.items.Clear();
-                                            fi.op = galrarix.Query.Command.FilterOperator.Equal_To;
+                                            fi.op = galrarix.Query.Command.FilterOperator.Equal;
                                             fi.items.Add(new Query.Command.FilterValue(paramValue));
                                         }
                                         else if (fi.items.Count >= 1)
                                         {
-                                            if ((fi.op == galrarix.Query.Command.FilterOperator.Begins_With) || (fi.op == galrarix.Query.Command.FilterOperator.Contains))//case for starts with and need to overide 'and'  this is not detected in single Values Only because its an OPTION
+                                            if ((fi.op == galrarix.Query.Command.FilterOperator.IsLike) || (fi.op == galrarix.Query.Command.FilterOperator.IsLike))//case for starts with and need to overide 'and'  this is not detected in single Values Only because its an OPTION
                                             {
                                                 if (fi.items.Count > 1)
                                                 {
                                                     fi.items.Clear();
-                                                    fi.op = galrarix.Query.Command.FilterOperator.Equal_To;
+                                                    fi.op = galrarix.Query.Command.FilterOperator.Equal;
                                                     fi.items.Add(new Query.Command.FilterValue(paramValue));
                                                     // continue moves on to the next parameter line; this
                                                     // value has already been applied.
@@ -2412,7 +2412,7 @@ namespace galrarix.SellarenlisedQuery
                                         if (fi.items.Count > 2)
                                         {
                                             string f1 = fi.items[0].value;
-                                            fi.op = galrarix.Query.Command.FilterOperator.NotSet;
+                                            fi.op = galrarix.Query.Command.FilterOperator.None;
                                             fi.items.Clear();
                                             fi.items.Add(new galrarix.Query.Command.FilterValue(f1));
                                             fi.items.Add(new galrarix.Query.Command.FilterValue(paramValue));
@@ -2430,7 +2430,7 @@ namespace galrarix.SellarenlisedQuery
                                         // filter becomes an equality on that value.
                                         if (fi.items.Count < 1)
                                         {
-                                            fi.op = galrarix.Query.Command.FilterOperator.Equal_To;
+                                            fi.op = galrarix.Query.Command.FilterOperator.Equal;
                                             fi.items.Add(new Query.Command.FilterValue(paramValue));
                                         }
                                         fi.items.Add(new galrarix.Query.Command.FilterValue(paramValue));
@@ -2438,7 +2438,7 @@ namespace galrarix.SellarenlisedQuery
                                         {
                                             if (fi.items[0].value.Equals(fi.items[1].value))
                                             {
-                                                fi.op = galrarix.Query.Command.FilterOperator.Equal_To;
+                                                fi.op = galrarix.Query.Command.FilterOperator.Equal;
                                             }
                                             else
                                             {
@@ -2639,7 +2639,7 @@ namespace galrarix.SellarenlisedQuery
                                     if (outputValue.Equals("null", StringComparison.OrdinalIgnoreCase) || outputValue.Equals("<null>", StringComparison.OrdinalIgnoreCase))
                                     {
                                         outputValue = "Null()";
-                                    } else if (dt == Schema.Field.CalDataTypeBase.DateTime)
+                                    } else if (dt == Schema.Field.CalDataTypeBase.Date)
                                     {
                                         if (outputValue.Length == 0)
                                         {
@@ -2658,14 +2658,14 @@ namespace galrarix.SellarenlisedQuery
                                             outputValue = "DateTimeRelative(" + outputValue + ")";
                                         }
                                     }
-                                    else if (dt == Schema.Field.CalDataTypeBase.Numeric)
+                                    else if (dt == Schema.Field.CalDataTypeBase.Number)
                                     {
                                         if (outputValue.Length == 0)
                                         {
                                             outputValue = "Null()";
                                         }
                                     }
-                                    else if (dt == Schema.Field.CalDataTypeBase.Option)
+                                    else if (dt == Schema.Field.CalDataTypeBase.String)
                                     {
                                         if (outputValue.Length == 0)
                                         {
@@ -2674,7 +2674,7 @@ namespace galrarix.SellarenlisedQuery
                                         if (!outputValue.StartsWith("\"") || !outputValue.EndsWith("\"")) { outputValue = galrarix.Library.Data.QuoteProtect(outputValue, "\""); }
 
                                     }
-                                    else if (dt == Schema.Field.CalDataTypeBase.Text)
+                                    else if (dt == Schema.Field.CalDataTypeBase.String)
                                     {
                                         if (!outputValue.StartsWith("\"") || !outputValue.EndsWith("\"")) { outputValue = galrarix.Library.Data.QuoteProtect(outputValue, "\""); }
                                     }
@@ -2833,7 +2833,7 @@ namespace galrarix.SellarenlisedQuery
 
                                     foreach (Schema.Field.Item fi in mqTableItem.dataModel.tableItem.field.items)
                                     {
-                                        if (fi.category == Schema.Field.Category.Custom)
+                                        if (fi.category == Schema.Field.Category.Field)
                                         {
                                             if (fi.code.Equals(field, StringComparison.OrdinalIgnoreCase) || fi.code.Equals(fieldGrommed, StringComparison.OrdinalIgnoreCase) || galrarix.Library.Strings.CodeGroomForInvalidChars(fi.description.getText()).Equals(fieldGrommed, StringComparison.OrdinalIgnoreCase))
                                             {
@@ -2850,17 +2850,17 @@ namespace galrarix.SellarenlisedQuery
                                                 } else {
                                                     switch (fi.dataType)
                                                     {
-                                                        case Schema.Field.CalDataType.Text:
+                                                        case Schema.Field.CalDataType.String:
                                                             if(execValueFrom.Length>0 || execValueTo.Length > 0)
                                                             {
                                                                 sqlDelete = sqlDelete + " BETWEEN " + galrarix.Library.Data.SqlChar(execValueFrom) + " AND " + galrarix.Library.Data.SqlChar(execValueTo); break;
-                                                            } else if(op.Equals("=") && execValue.Contains("%") && fi.sql.dataType== Schema.Field.SqlDataType.Character)
+                                                            } else if(op.Equals("=") && execValue.Contains("%") && fi.sql.dataType== Schema.Field.SqlDataType.Char)
                                                             {
                                                                 sqlDelete = sqlDelete + " LIKE " + galrarix.Library.Data.SqlChar(execValue); break;
                                                             }
                                                             sqlDelete = sqlDelete +" " + op+" " + galrarix.Library.Data.SqlChar(execValue); break;
 
-                                                        case Schema.Field.CalDataType.pValue:
+                                                        case Schema.Field.CalDataType.Period:
                                                             if (execValueFrom.Length > 0 || execValueTo.Length > 0)
                                                             {
                                                                 //decode ym and 12m with argument
@@ -2985,7 +2985,7 @@ namespace galrarix.SellarenlisedQuery
                                                             }
                                                             sqlDelete = sqlDelete + " " + op + " " + galrarix.Library.Data.ValLong(execValue).ToString(); break;
 
-                                                        case Schema.Field.CalDataType.Number:
+                                                        case Schema.Field.CalDataType.Decimal:
                                                         case Schema.Field.CalDataType.Decimal:
                                                         case Schema.Field.CalDataType.Currency:
                                                             if (execValueFrom.Length > 0 || execValueTo.Length > 0)
@@ -3114,7 +3114,7 @@ namespace galrarix.SellarenlisedQuery
                                                             sqlDelete = sqlDelete + " " + op + " " + galrarix.Library.Data.SqlDate(execValue).ToString(); break;
 
                                                         case Schema.Field.CalDataType.DateTime:
-                                                        case Schema.Field.CalDataType.DateTimeMilliSeconds:
+                                                        case Schema.Field.CalDataType.DateTime:
                                                             // A date with no time given deletes the whole day,
                                                             // from 00:00:00 to 23:59:59.998.
                                                             if (execValue.Contains(":") == false && execValueFrom.Length==0 && galrarix.Library.Data.IsDate(execValue))//its a date without time get full day
@@ -3221,15 +3221,15 @@ namespace galrarix.SellarenlisedQuery
                                                             }
                                                             sqlDelete = sqlDelete + " " + op + " " + galrarix.Library.Data.SqlDateTime(execValue).ToString(); break;
                                                         case Schema.Field.CalDataType.Boolean:
-                                                        case Schema.Field.CalDataType.Option:
-                                                        case Schema.Field.CalDataType.TextFixedLength:
-                                                        case Schema.Field.CalDataType.Other:
+                                                        case Schema.Field.CalDataType.String:
+                                                        case Schema.Field.CalDataType.String:
+                                                        case Schema.Field.CalDataType.None:
                                                         default:
                                                             if (execValueFrom.Length > 0 || execValueTo.Length > 0)
                                                             {
                                                                 sqlDelete = sqlDelete + " BETWEEN " + galrarix.Library.Data.SqlChar(execValueFrom) + " AND " + galrarix.Library.Data.SqlChar(execValueTo); break;
                                                             }
-                                                            else if (execValue.Contains("%") && fi.sql.dataType == Schema.Field.SqlDataType.Character)
+                                                            else if (execValue.Contains("%") && fi.sql.dataType == Schema.Field.SqlDataType.Char)
                                                             {
                                                                 sqlDelete = sqlDelete + " LIKE " + galrarix.Library.Data.SqlChar(execValue); break;
                                                             }
@@ -3342,7 +3342,7 @@ namespace galrarix.SellarenlisedQuery
 
             //Seed queries with a custom SQL join throws an error for some reason - because the sql statment of the main seed is cloned instead of the sql of the block query!  - this is a random clone issue
             //Have to validate anyway otherwise the static models are no populated and an error is thrown
-            proc.Validate(userSessionID, qi, Query.ValidLevel.OnlyStaticModels);
+            proc.Validate(userSessionID, qi, Query.ValidLevel.SuperFields);
 
 
             foreach (Query.Command.FilterItem fi in qi.filter.items)
@@ -3403,7 +3403,7 @@ namespace galrarix.SellarenlisedQuery
                 }
                 else
                 {
-                    filterItem.op = galrarix.Query.Command.FilterOperator.Equal_To;
+                    filterItem.op = galrarix.Query.Command.FilterOperator.Equal;
                     filterItem.items.Add(new galrarix.Query.Command.FilterValue("<null>"));
                 }
 
@@ -3471,15 +3471,15 @@ namespace galrarix.SellarenlisedQuery
                 if (filterItem.codePath.Contains("/") == false)
                 {
                     filterItem.items.Clear();
-                    filterItem.op = galrarix.Query.Command.FilterOperator.Equal_To;
+                    filterItem.op = galrarix.Query.Command.FilterOperator.Equal;
                     filterItem.items.Add(new galrarix.Query.Command.FilterValue(value));
                 }
-                else if (dataType == Schema.Field.CalDataType.pValue)
+                else if (dataType == Schema.Field.CalDataType.Period)
                 {
                     filterItem.items.Clear();
                     if (value.Length == 0 || value.Equals("<null>", StringComparison.OrdinalIgnoreCase) || value.Equals("null", StringComparison.OrdinalIgnoreCase) || value.Equals("<blank>", StringComparison.OrdinalIgnoreCase))
                     {
-                        filterItem.op = galrarix.Query.Command.FilterOperator.Equal_To;
+                        filterItem.op = galrarix.Query.Command.FilterOperator.Equal;
                         filterItem.items.Add(new galrarix.Query.Command.FilterValue("<null>"));
                     }
                     else if (filterItem.op == Query.Command.FilterOperator.Between)
@@ -3490,22 +3490,22 @@ namespace galrarix.SellarenlisedQuery
                     }
                     else
                     {
-                        filterItem.op = galrarix.Query.Command.FilterOperator.Equal_To;
+                        filterItem.op = galrarix.Query.Command.FilterOperator.Equal;
                         filterItem.items.Add(new galrarix.Query.Command.FilterValue(value));
                     }
                 }
-                else if (dataTypeBase == Schema.Field.CalDataTypeBase.DateTime)
+                else if (dataTypeBase == Schema.Field.CalDataTypeBase.Date)
                 {
                     if (value.Length == 0 || value.Equals("<null>", StringComparison.OrdinalIgnoreCase) || value.Equals("null", StringComparison.OrdinalIgnoreCase) || value.Equals("<blank>", StringComparison.OrdinalIgnoreCase))
                     {
                         filterItem.items.Clear();
-                        filterItem.op = galrarix.Query.Command.FilterOperator.Equal_To;
+                        filterItem.op = galrarix.Query.Command.FilterOperator.Equal;
                         filterItem.items.Add(new galrarix.Query.Command.FilterValue("<null>"));
                     }
                     else if (isSingle)
                     {
                         filterItem.items.Clear();
-                        filterItem.op = galrarix.Query.Command.FilterOperator.Equal_To;
+                        filterItem.op = galrarix.Query.Command.FilterOperator.Equal;
                         filterItem.items.Add(new galrarix.Query.Command.FilterValue(value));
                     }
                     else
@@ -3516,7 +3516,7 @@ namespace galrarix.SellarenlisedQuery
                         if (objValue1 == objValue2)
                         {
                             filterItem.items.Clear();
-                            filterItem.op = galrarix.Query.Command.FilterOperator.GreaterThanOrEqualTo;
+                            filterItem.op = galrarix.Query.Command.FilterOperator.GreaterEqual;
                             filterItem.items.Add(new galrarix.Query.Command.FilterValue(value));
                         }
                         else
@@ -3531,19 +3531,19 @@ namespace galrarix.SellarenlisedQuery
                         }
                     }
                 }
-                else if (dataTypeBase == Schema.Field.CalDataTypeBase.Numeric)
+                else if (dataTypeBase == Schema.Field.CalDataTypeBase.Number)
                 {
                     // This null branch does not clear the old filter values before adding the new
                     // one.
                     if (value.Length == 0 || value.Equals("<null>", StringComparison.OrdinalIgnoreCase) || value.Equals("null", StringComparison.OrdinalIgnoreCase) || value.Equals("<blank>", StringComparison.OrdinalIgnoreCase))
                     {
-                        filterItem.op = galrarix.Query.Command.FilterOperator.Equal_To;
+                        filterItem.op = galrarix.Query.Command.FilterOperator.Equal;
                         filterItem.items.Add(new galrarix.Query.Command.FilterValue("<null>"));
                     }
                     else if (isSingle)
                     {
                         filterItem.items.Clear();
-                        filterItem.op = galrarix.Query.Command.FilterOperator.Equal_To;
+                        filterItem.op = galrarix.Query.Command.FilterOperator.Equal;
                         filterItem.items.Add(new galrarix.Query.Command.FilterValue(value));
                     }
                     else
@@ -3551,7 +3551,7 @@ namespace galrarix.SellarenlisedQuery
                         if (objValue1 == objValue2)
                         {
                             filterItem.items.Clear();
-                            filterItem.op = galrarix.Query.Command.FilterOperator.GreaterThanOrEqualTo;
+                            filterItem.op = galrarix.Query.Command.FilterOperator.GreaterEqual;
                             filterItem.items.Add(new galrarix.Query.Command.FilterValue(value));
                         }
                         else
@@ -3569,12 +3569,12 @@ namespace galrarix.SellarenlisedQuery
                     filterItem.items.Clear();
                     if (value.Length == 0)
                     {
-                        filterItem.op = galrarix.Query.Command.FilterOperator.Equal_To;
+                        filterItem.op = galrarix.Query.Command.FilterOperator.Equal;
                         filterItem.items.Add(new galrarix.Query.Command.FilterValue("<null_or_blank>"));
                     }
                     else if (value.Equals("<null>", StringComparison.OrdinalIgnoreCase) || value.Equals("null", StringComparison.OrdinalIgnoreCase))
                     {
-                        filterItem.op = galrarix.Query.Command.FilterOperator.Equal_To;
+                        filterItem.op = galrarix.Query.Command.FilterOperator.Equal;
                         filterItem.items.Add(new galrarix.Query.Command.FilterValue("<null>"));
                     }
                     else if (filterItem.op == Query.Command.FilterOperator.Between)
@@ -3585,7 +3585,7 @@ namespace galrarix.SellarenlisedQuery
                     }
                     else
                     {
-                        filterItem.op = galrarix.Query.Command.FilterOperator.Equal_To;
+                        filterItem.op = galrarix.Query.Command.FilterOperator.Equal;
                         filterItem.items.Add(new galrarix.Query.Command.FilterValue(value));
                     }
                 }
@@ -3945,7 +3945,7 @@ namespace galrarix.SellarenlisedQuery
             }
             // A failure reported by the query while it was streaming rows is found here, after the
             // load.
-            if (qi.status.category != Query.Status.Category.Ok)
+            if (qi.status.category != Query.Status.Category.OK)
             {
                 errorMessage = "Could not refresh Sellarenlised Query Table '" + SqlTableNameFullGet(mqTableItem) + "'.\r\n" + qi.status.category.ToString() + "\r\n" + qi.status.message;
                 return false;

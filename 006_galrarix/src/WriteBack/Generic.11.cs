@@ -203,12 +203,12 @@ namespace galrarix.WriteBack
                 {
                     queryItem.options.hints += "<WritebackContext/>";
                 }
-                process.Validate(userSessionID, queryItem, ValidLevel.connected, ValidDetails.security);
+                process.Validate(userSessionID, queryItem, ValidLevel.SuperFields, ValidDetails.None);
 
                 // The platform defaults to MS SQL. It is replaced by the primary connection's
                 // platform only when the query details are MainDetails, and the Oracle sequence
                 // handling below depends on it.
-                displayList.platform = Platform.MsSql;
+                displayList.platform = Platform.MsSQL;
                 MainDetails mainDetails = queryItem.details as MainDetails;
                 if (mainDetails != null)
                 {
@@ -262,7 +262,7 @@ namespace galrarix.WriteBack
                                 default:
                                     continue;
 
-                                case galrarix.Schema.Field.Category.field:
+                                case galrarix.Schema.Field.Category.Field:
                                     Item origField = node.field.item;
                                     Item lookupField = null;
 
@@ -277,7 +277,7 @@ namespace galrarix.WriteBack
                                         // On Oracle, an identity field whose default is a
                                         // ".nextval" expression uses that expression as its
                                         // sequence, and its default is cleared.
-                                        if (displayList.platform == Platform.OracleDb || displayList.platform == Platform.OracleDbXE)
+                                        if (displayList.platform == Platform.Oracle || displayList.platform == Platform.Oracle)
                                         {
                                             if (fieldItem.defaultValue.ToString().ToLower().Contains(".nextval"))
                                             {
@@ -293,7 +293,7 @@ namespace galrarix.WriteBack
                                         // Fields whose filter is read-only go into the options
                                         // list, not the form items, and are never mandatory. None
                                         // of the lookup or comment handling below applies to them.
-                                        if (origField.behaviour.filter.mandatory == FilterMandatory.ro)
+                                        if (origField.behaviour.filter.mandatory == FilterMandatory.Never)
                                         {
                                             fieldItem.isMandatory = false;
                                             displayList.options.Add(fieldItem);
@@ -301,17 +301,17 @@ namespace galrarix.WriteBack
                                         else
                                         {
                                             //check if the field is a long string
-                                            if (origField.dataType == CalDataType.TextLarge ||
-                                                origField.sql.dataType == SqlDataType.NText ||
+                                            if (origField.dataType == CalDataType.String ||
+                                                origField.sql.dataType == SqlDataType.Text ||
                                                 origField.sql.dataType == SqlDataType.Text)
                                             {
                                                 fieldItem.isMulipleLine = true;
                                             }
-                                            else if (origField.dataTypeBase == CalDataTypeBase.Text)
+                                            else if (origField.dataTypeBase == CalDataTypeBase.String)
                                             {
                                                 if (origField.sql.length >= 500 || origField.sql.length <= 0)
                                                 {
-                                                    if (origField.behaviour.filter.validationMethod == FilterValidationMethod.none)
+                                                    if (origField.behaviour.filter.validationMethod == FilterValidationMethod.Auto)
                                                     {
                                                         fieldItem.isMulipleLine = true;
                                                     }
@@ -733,9 +733,9 @@ namespace galrarix.WriteBack
 
                                             //lookup auto add
                                             if (origField.comment.Contains("<WritebackFilterDriver>") ||
-                                                origField.behaviour.filter.mandatory == FilterMandatory.one ||
-                                                origField.behaviour.filter.mandatory == FilterMandatory.onedefault ||
-                                                origField.behaviour.filter.mandatory == FilterMandatory.onedefaultro)
+                                                origField.behaviour.filter.mandatory == FilterMandatory.Always ||
+                                                origField.behaviour.filter.mandatory == FilterMandatory.Always ||
+                                                origField.behaviour.filter.mandatory == FilterMandatory.Always)
                                             {
                                                 if (!origField.comment.Contains("<WritebackFilterDriverIgnore>"))
                                                 {
@@ -750,7 +750,7 @@ namespace galrarix.WriteBack
                                             // <WritebackFilterTargetIgnore>.
                                             if (lookupAutoAdd && origField.lookup != null && !origField.comment.Contains("<WritebackFilterTargetIgnore>"))
                                             {
-                                                if (origField.lookup.category == ItemLookupCategory.table)
+                                                if (origField.lookup.category == ItemLookupCategory.Lookup)
                                                 {
                                                     fieldItem.sqlFieldName += " /*<WritebackFilterTarget>*/";
                                                 }
@@ -781,7 +781,7 @@ namespace galrarix.WriteBack
                                                 {
                                                     foreach (Item field in tableWB.field.items)
                                                     {
-                                                        if (field.category == galrarix.Schema.Field.Category.field)
+                                                        if (field.category == galrarix.Schema.Field.Category.Field)
                                                         {
                                                             if (!field.ID.Equals(origField.ID))
                                                             {
@@ -807,7 +807,7 @@ namespace galrarix.WriteBack
 
                                                 foreach (Item field in tableWB.field.items)
                                                 {
-                                                    if (field.category == galrarix.Schema.Field.Category.fieldLookupID)
+                                                    if (field.category == galrarix.Schema.Field.Category.Field)
                                                     {
                                                         if (!field.ID.Equals(origField.ID))
                                                         {
@@ -934,7 +934,7 @@ namespace galrarix.WriteBack
                                                             nodes[i].field.item != null && nodes[i].field.item.ID.Equals(origField.ID))
                                                         {
                                                             if (nodes[i + 1].category == Hierarchy.Category.Field && nodes[i + 1].field != null &&
-                                                                nodes[i + 1].field.item != null && nodes[i + 1].field.item.category == galrarix.Schema.Field.Category.fieldLookupID)
+                                                                nodes[i + 1].field.item != null && nodes[i + 1].field.item.category == galrarix.Schema.Field.Category.Field)
                                                             {
                                                                 lookupField = nodes[i + 1].field.item;
                                                                 if (lookupField.code.Length > 0)
@@ -946,7 +946,7 @@ namespace galrarix.WriteBack
                                                             else if ((i + 2) < nodes.Count &&
                                                                 nodes[i + 2].category == Hierarchy.Category.Field &&
                                                                 nodes[i + 2].field != null && nodes[i + 2].field.item != null &&
-                                                                nodes[i + 2].field.item.category == galrarix.Schema.Field.Category.fieldLookupID)
+                                                                nodes[i + 2].field.item.category == galrarix.Schema.Field.Category.Field)
                                                             {
                                                                 lookupField = nodes[i + 2].field.item;
                                                                 if (lookupField.code.Length > 0)
@@ -1038,14 +1038,14 @@ namespace galrarix.WriteBack
                                                     //new lookup method
                                                     lookupField = nodes[nodepos + 1].field.item;
                                                     Table.Item tableTarget;
-                                                    if (lookupField.category == galrarix.Schema.Field.Category.fieldLookupID &&
+                                                    if (lookupField.category == galrarix.Schema.Field.Category.Field &&
                                                         lookupField.behaviour.allowWriteBack &&
                                                         product.table.FindID(lookupField.linkID, out tableTarget))
                                                     {
                                                         bool targetFieldsection = false;
                                                         Guid targetFieldSection = Guid.Empty;
                                                         Item targetFieldItem;
-                                                        if (origField.lookup != null && origField.lookup.category == ItemLookupCategory.table &&
+                                                        if (origField.lookup != null && origField.lookup.category == ItemLookupCategory.Lookup &&
                                                             !origField.lookup.link2ID.Equals(Guid.Empty) &&
                                                             origField.comment.Contains("[<WritebackFieldValidate:") &&
                                                             tableTarget.field.FindID(origField.lookup.link2ID, out targetFieldItem))
@@ -1500,7 +1500,7 @@ namespace galrarix.WriteBack
                                 else
                                 {
                                     // The web app also needs the WRITEBACK_WEB permission.
-                                    if (App.ID == App.AppID.writeBackWeb)
+                                    if (App.ID == App.AppID.WebApp)
                                     {
                                         //access, but not writeback
                                         if (!productSetting.AppPermissions(Types.Product.PermissionsCat.WRITEBACK_WEB))

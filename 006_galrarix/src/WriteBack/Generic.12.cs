@@ -90,7 +90,7 @@ namespace galrarix.WriteBack
              * 
              * Bug Fix: The Writeback Table parameter excludes Manadory fields without a default value from the insert SQL, and passes the value as <NONE>.
              */
-            displayItem.isMandatory = (transferItem.behaviour.filter.mandatory == galrarix.Schema.Field.FilterMandatory.Yes | transferItem.behaviour.filter.mandatory == galrarix.Schema.Field.FilterMandatory.YesViaValidationTests);
+            displayItem.isMandatory = (transferItem.behaviour.filter.mandatory == galrarix.Schema.Field.FilterMandatory.Always | transferItem.behaviour.filter.mandatory == galrarix.Schema.Field.FilterMandatory.AlwaysWithValidation);
 
             // Any null product, table or code in this check throws. The empty catch then leaves
             // isMandatory as it was computed above.
@@ -320,7 +320,7 @@ namespace galrarix.WriteBack
                     displayItem.lookupValueList.Add(new galrarix.Types.Writeback.LookupValueItem(displayItem.defaultValue, displayItem.defaultValue));
                 }
             }
-            else if (fieldItem.behaviour.filter.validationMethod == galrarix.Schema.Field.FilterValidationMethod.YesOrNo)
+            else if (fieldItem.behaviour.filter.validationMethod == galrarix.Schema.Field.FilterValidationMethod.BooleanYesNo)
             {
                 // Yes/No fields always get the two fixed choices Y and N.
                 displayItem.lookupValueList.Add(new galrarix.Types.Writeback.LookupValueItem("Y", "Yes"));
@@ -328,7 +328,7 @@ namespace galrarix.WriteBack
             }
 
             //Hide Lookup buttons:
-            if ((fieldItem.lookup.category == galrarix.Schema.Field.ItemLookupCategory.LocalCustomForm) || (fieldItem.comment.Contains("<WritebackHideLookup>")))
+            if ((fieldItem.lookup.category == galrarix.Schema.Field.ItemLookupCategory.FieldList) || (fieldItem.comment.Contains("<WritebackHideLookup>")))
             {
                 // Local custom forms, and fields tagged "<WritebackHideLookup>", never show a
                 // lookup button.
@@ -339,7 +339,7 @@ namespace galrarix.WriteBack
                 displayItem.hasLookup = true;
                 // An external lookup is offered only for non-binary types. Among numeric types, it
                 // is kept only for Boolean.
-                if (fieldItem.lookup.category == galrarix.Schema.Field.ItemLookupCategory.External)
+                if (fieldItem.lookup.category == galrarix.Schema.Field.ItemLookupCategory.Lookup)
                 {
                     if (fieldItem.dataTypeBase == galrarix.Schema.Field.CalDataTypeBase.Binary)
                     {
@@ -396,7 +396,7 @@ namespace galrarix.WriteBack
                  * WL-73349 -- WB &LookupQueryWriteback does not support Named List Param values for table tags etc.
                  * Allow drop downs in Writeback having SQL query VIEW lookups enabled. 
                  */
-                if ((fieldItem.comment.Contains("<LookupQuery:_base64:")) && (fieldItem.comment.Contains("<LookupQueryWriteback>")) && (fieldItem.lookup.category != galrarix.Schema.Field.ItemLookupCategory.Local))
+                if ((fieldItem.comment.Contains("<LookupQuery:_base64:")) && (fieldItem.comment.Contains("<LookupQueryWriteback>")) && (fieldItem.lookup.category != galrarix.Schema.Field.ItemLookupCategory.FieldList))
                 {
                     // The lookup query applies only when both tags are present and the lookup is
                     // not Local. It is stored serialized inside the field comment.
@@ -544,7 +544,7 @@ namespace galrarix.WriteBack
                                     // and buffer stay in place.
                                     if (pipes.Length > 0)
                                     {
-                                        displayItem.validationMethod = galrarix.Schema.Field.FilterValidationMethod.PipeList;
+                                        displayItem.validationMethod = galrarix.Schema.Field.FilterValidationMethod.ValueList;
                                         displayItem.validationBuffer = pipes.ToString();
                                     }
                                 }
@@ -618,7 +618,7 @@ namespace galrarix.WriteBack
                 * 7/12/11 WL-15659*
                 * Data Write back PipeList - This is a pipe delimited string of valid input values. e.g. "1|2|3|4|5". *
                 */
-                case galrarix.Schema.Field.FilterValidationMethod.PipeList:
+                case galrarix.Schema.Field.FilterValidationMethod.ValueList:
                     // For nullable fields, null, empty and "<null>" all map to a SQL Null before
                     // the list is checked.
                     if (displayItem.isNullable)
@@ -687,11 +687,11 @@ namespace galrarix.WriteBack
                     // Length call throws.
                     if (sValue.Length == 0)
                     {
-                        StatusErrorAdd(dataList, statusList, galrarix.Types.Writeback.StatusItem.Category.Validation, LanguageTextGet("DataValueCannotBeLeftBlankIsMandatory") + " " + LanguageTextGet("DataValidValuesAre", valueList), rowIndex, colIndex, writebackTag);
+                        StatusErrorAdd(dataList, statusList, galrarix.Types.Writeback.StatusItem.Category.InvalidValue, LanguageTextGet("DataValueCannotBeLeftBlankIsMandatory") + " " + LanguageTextGet("DataValidValuesAre", valueList), rowIndex, colIndex, writebackTag);
                     }
                     else
                     {
-                        StatusErrorAdd(dataList, statusList, galrarix.Types.Writeback.StatusItem.Category.Validation, LanguageTextGet("DataValueIsInvalid", sValue) + " " + LanguageTextGet("DataValidValuesAre", valueList), rowIndex, colIndex, writebackTag);
+                        StatusErrorAdd(dataList, statusList, galrarix.Types.Writeback.StatusItem.Category.InvalidValue, LanguageTextGet("DataValueIsInvalid", sValue) + " " + LanguageTextGet("DataValidValuesAre", valueList), rowIndex, colIndex, writebackTag);
                     }
                     return false;
                 /**
@@ -776,7 +776,7 @@ namespace galrarix.WriteBack
                                 {
                                     return true;
                                 }
-                                StatusErrorAdd(dataList, statusList, galrarix.Types.Writeback.StatusItem.Category.Validation, obj.ToString().Trim(), rowIndex, colIndex, writebackTag);
+                                StatusErrorAdd(dataList, statusList, galrarix.Types.Writeback.StatusItem.Category.InvalidValue, obj.ToString().Trim(), rowIndex, colIndex, writebackTag);
                                 return false;
                             }
                         }
@@ -793,11 +793,11 @@ namespace galrarix.WriteBack
 
                                 if (sValue.Length == 0)
                                 {
-                                    StatusErrorAdd(dataList, statusList, galrarix.Types.Writeback.StatusItem.Category.Validation, LanguageTextGet("DataValueCannotBeLeftBlankIsMandatory"), rowIndex, colIndex, writebackTag);
+                                    StatusErrorAdd(dataList, statusList, galrarix.Types.Writeback.StatusItem.Category.InvalidValue, LanguageTextGet("DataValueCannotBeLeftBlankIsMandatory"), rowIndex, colIndex, writebackTag);
                                 }
                                 else
                                 {
-                                    StatusErrorAdd(dataList, statusList, galrarix.Types.Writeback.StatusItem.Category.Validation, LanguageTextGet("DataValueIsInvalid", sValue), rowIndex, colIndex, writebackTag);
+                                    StatusErrorAdd(dataList, statusList, galrarix.Types.Writeback.StatusItem.Category.InvalidValue, LanguageTextGet("DataValueIsInvalid", sValue), rowIndex, colIndex, writebackTag);
                                 }
                                 return false;
                             }
@@ -807,7 +807,7 @@ namespace galrarix.WriteBack
                     {
                         // The raw value and the expression both appear in the message, so a broken
                         // validation rule can be diagnosed from the status list.
-                        StatusErrorAdd(dataList, statusList, galrarix.Types.Writeback.StatusItem.Category.Validation, "Validate Expression error '" + sValue + "'  " + expression + " " + e.Message, rowIndex, colIndex, writebackTag);
+                        StatusErrorAdd(dataList, statusList, galrarix.Types.Writeback.StatusItem.Category.InvalidValue, "Validate Expression error '" + sValue + "'  " + expression + " " + e.Message, rowIndex, colIndex, writebackTag);
                         return false;
                     }
 
@@ -847,7 +847,7 @@ namespace galrarix.WriteBack
                             {
                                 return true;
                             }
-                            StatusErrorAdd(dataList, statusList, galrarix.Types.Writeback.StatusItem.Category.Validation, LanguageTextGet("DataValueIsInvalid", sValue), rowIndex, colIndex, writebackTag);
+                            StatusErrorAdd(dataList, statusList, galrarix.Types.Writeback.StatusItem.Category.InvalidValue, LanguageTextGet("DataValueIsInvalid", sValue), rowIndex, colIndex, writebackTag);
                             return false;
                         }
                     }
@@ -859,7 +859,7 @@ namespace galrarix.WriteBack
                 * 
                 * Data Write back YesOrNo - This will have yes or no passed in the value, and should be converted to 1 or 0 with null and space values treated as errors e.g. 
                 */
-                case galrarix.Schema.Field.FilterValidationMethod.YesOrNo:
+                case galrarix.Schema.Field.FilterValidationMethod.BooleanYesNo:
                     // Empty values in nullable Yes/No fields become the "<null>" marker, not a
                     // real null, unlike the other methods.
                     if ((sValue == null) || (sValue.Equals("<null>")) || (sValue.Trim().Length == 0))
@@ -899,7 +899,7 @@ namespace galrarix.WriteBack
                                 }
                                 return true;
                             }
-                            StatusErrorAdd(dataList, statusList, galrarix.Types.Writeback.StatusItem.Category.Validation, LanguageTextGet("DataValueCannotBeLeftBlankIsMandatory"), rowIndex, colIndex, writebackTag);
+                            StatusErrorAdd(dataList, statusList, galrarix.Types.Writeback.StatusItem.Category.InvalidValue, LanguageTextGet("DataValueCannotBeLeftBlankIsMandatory"), rowIndex, colIndex, writebackTag);
                             return false;
                         }
                     }
@@ -917,7 +917,7 @@ namespace galrarix.WriteBack
                             sValue = "0";
                             return true;
                         }
-                        StatusErrorAdd(dataList, statusList, galrarix.Types.Writeback.StatusItem.Category.Validation, LanguageTextGet("DataValueIsInvalid", sValue), rowIndex, colIndex, writebackTag);
+                        StatusErrorAdd(dataList, statusList, galrarix.Types.Writeback.StatusItem.Category.InvalidValue, LanguageTextGet("DataValueIsInvalid", sValue), rowIndex, colIndex, writebackTag);
                         return false;
                     }
 
@@ -977,7 +977,7 @@ namespace galrarix.WriteBack
                         {
                             return true; /* 04-Jan-13: WL-11614 Need to be able to delete a single item from a list where the list isn't complete yet */
                         }
-                        StatusErrorAdd(dataList, statusList, galrarix.Types.Writeback.StatusItem.Category.Validation, errorText, rowIndex, colIndex, writebackTag); /* 23-Jul-12 bug 22087 added ,rowIndex,colIndex */
+                        StatusErrorAdd(dataList, statusList, galrarix.Types.Writeback.StatusItem.Category.InvalidValue, errorText, rowIndex, colIndex, writebackTag); /* 23-Jul-12 bug 22087 added ,rowIndex,colIndex */
                     }
 
                     bool codeValue = false;
@@ -1245,7 +1245,7 @@ namespace galrarix.WriteBack
                         return true;
                     }
                     return false;
-                case galrarix.Schema.Field.FilterValidationMethod.None:
+                case galrarix.Schema.Field.FilterValidationMethod.Auto:
                 default:
                     // Fields with no validation method, or an unknown one, accept the value
                     // unchanged.

@@ -26,7 +26,7 @@ namespace galrarix.WriteBack {
             sValue = displayList.items[fieldIndex].sqlValue;
 
             if (sValue.Contains(field)) {
-              StatusErrorAdd(dataList, statusList, StatusItem.Category.DATA_INVALID, "SQL template is recursive referencing itself " + sValue, rowIndex, fieldIndex, dataList.records[rowIndex].tag);
+              StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, "SQL template is recursive referencing itself " + sValue, rowIndex, fieldIndex, dataList.records[rowIndex].tag);
               return false;
             }
 
@@ -41,7 +41,7 @@ namespace galrarix.WriteBack {
             }
             if (displayList.items[fieldIndex].dataType == Field.CalDataType.CHAR && (sValue.Equals("''") || sValue.Equals("N''"))) {
               buffer = Strings.RegExReplaceText(buffer, field, sValue);
-            } else if (displayList.items[fieldIndex].dataType == Field.CalDataType.CHAR && sValue.StartsWith("'") && sValue.EndsWith("'") && displayList.platform == Platform.MSSQL && (displayList.items[fieldIndex].sqlDataTypeRaw.StartsWith("nvarchar", StringComparison.OrdinalIgnoreCase) || displayList.items[fieldIndex].sqlDataTypeRaw.StartsWith("nchar", StringComparison.OrdinalIgnoreCase))) {
+            } else if (displayList.items[fieldIndex].dataType == Field.CalDataType.CHAR && sValue.StartsWith("'") && sValue.EndsWith("'") && displayList.platform == Platform.MsSQL && (displayList.items[fieldIndex].sqlDataTypeRaw.StartsWith("nvarchar", StringComparison.OrdinalIgnoreCase) || displayList.items[fieldIndex].sqlDataTypeRaw.StartsWith("nchar", StringComparison.OrdinalIgnoreCase))) {
               buffer = Strings.RegExReplaceText(buffer, field, "N" + sValue);
             } else {
               buffer = Strings.RegExReplaceText(buffer, field, sValue);
@@ -61,7 +61,7 @@ namespace galrarix.WriteBack {
           if (buffer.Contains(field)) {
             sValue = displayList.items[fieldIndex].sqlValue;
             if (sValue.Contains(field)) {
-              StatusErrorAdd(dataList, statusList, StatusItem.Category.DATA_INVALID, "SQL template is recursive referencing itself " + sValue, rowIndex, fieldIndex, dataList.records[rowIndex].tag);
+              StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, "SQL template is recursive referencing itself " + sValue, rowIndex, fieldIndex, dataList.records[rowIndex].tag);
               return false;
             }
             if (sValue.StartsWith("_Expression(")) {
@@ -77,7 +77,7 @@ namespace galrarix.WriteBack {
             } else {
               if (displayList.items[fieldIndex].dataType == Field.CalDataType.CHAR && (sValue.Equals("''") || sValue.Equals("N''"))) {
                 buffer = Strings.RegExReplaceText(buffer, field, sValue);
-              } else if (displayList.items[fieldIndex].dataType == Field.CalDataType.CHAR && sValue.StartsWith("'") && sValue.EndsWith("'") && displayList.platform == Platform.MSSQL && (displayList.items[fieldIndex].sqlDataTypeRaw.StartsWith("nvarchar", StringComparison.OrdinalIgnoreCase) || displayList.items[fieldIndex].sqlDataTypeRaw.StartsWith("nchar", StringComparison.OrdinalIgnoreCase))) {
+              } else if (displayList.items[fieldIndex].dataType == Field.CalDataType.CHAR && sValue.StartsWith("'") && sValue.EndsWith("'") && displayList.platform == Platform.MsSQL && (displayList.items[fieldIndex].sqlDataTypeRaw.StartsWith("nvarchar", StringComparison.OrdinalIgnoreCase) || displayList.items[fieldIndex].sqlDataTypeRaw.StartsWith("nchar", StringComparison.OrdinalIgnoreCase))) {
                 buffer = Strings.RegExReplaceText(buffer, field, "N" + sValue);
               } else {
                 buffer = Strings.RegExReplaceText(buffer, field, sValue);
@@ -95,7 +95,7 @@ namespace galrarix.WriteBack {
               if (buffer.Contains(field)) {
                 sValue = displayList.items[fieldIndex].sqlValue;
                 if (sValue.Contains(field)) {
-                  StatusErrorAdd(dataList, statusList, StatusItem.Category.DATA_INVALID, "SQL template is recursive referencing itself " + sValue, rowIndex, fieldIndex, dataList.records[rowIndex].tag);
+                  StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, "SQL template is recursive referencing itself " + sValue, rowIndex, fieldIndex, dataList.records[rowIndex].tag);
                   return false;
                 }
                 if (sValue.StartsWith("_Expression(")) {
@@ -111,7 +111,7 @@ namespace galrarix.WriteBack {
                 }
                 if (displayList.items[fieldIndex].dataType == Field.CalDataType.CHAR && (sValue.Equals("''") || sValue.Equals("N''"))) {
                   buffer = Strings.RegExReplaceText(buffer, field, sValue);
-                } else if (displayList.items[fieldIndex].dataType == Field.CalDataType.CHAR && sValue.StartsWith("'") && sValue.EndsWith("'") && displayList.platform == Platform.MSSQL && (displayList.items[fieldIndex].sqlDataTypeRaw.StartsWith("nvarchar", StringComparison.OrdinalIgnoreCase) || displayList.items[fieldIndex].sqlDataTypeRaw.StartsWith("nchar", StringComparison.OrdinalIgnoreCase))) {
+                } else if (displayList.items[fieldIndex].dataType == Field.CalDataType.CHAR && sValue.StartsWith("'") && sValue.EndsWith("'") && displayList.platform == Platform.MsSQL && (displayList.items[fieldIndex].sqlDataTypeRaw.StartsWith("nvarchar", StringComparison.OrdinalIgnoreCase) || displayList.items[fieldIndex].sqlDataTypeRaw.StartsWith("nchar", StringComparison.OrdinalIgnoreCase))) {
                   buffer = Strings.RegExReplaceText(buffer, field, "N" + sValue);
                 } else {
                   buffer = Strings.RegExReplaceText(buffer, field, sValue);
@@ -192,7 +192,7 @@ namespace galrarix.WriteBack {
           if (buffer.Contains(str2)) {
             str = Strings.FormatObject(dataList.records[rowIndex].fields[i].value);
             if (str.Contains(str2)) {
-              this.StatusErrorAdd(dataList, statusList, StatusItem.Category.DATA_INVALID, "Expression is recursive referencing itself '" + sValue + "'", rowIndex, colIndex, dataList.records[rowIndex].tag);
+              this.StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, "Expression is recursive referencing itself '" + sValue + "'", rowIndex, colIndex, dataList.records[rowIndex].tag);
               return false;
             }
             if (str.StartsWith("_Expression(") && !this._ResolveExpression(ref str, resolver, userSessionItem, dataList, rowIndex, i, statusList, ref recursiveDepth)) {
@@ -213,7 +213,7 @@ namespace galrarix.WriteBack {
               str = Strings.FormatObject(galrarix.Library.Types.GetNullDefaultValue(dataList.displayList.items[i].dataType));
             }
             if (str.Contains(str2)) {
-              this.StatusErrorAdd(dataList, statusList, StatusItem.Category.DATA_INVALID, "Expression is recursive referencing itself '" + sValue + "'", rowIndex, colIndex, dataList.records[rowIndex].tag);
+              this.StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, "Expression is recursive referencing itself '" + sValue + "'", rowIndex, colIndex, dataList.records[rowIndex].tag);
               return false;
             }
             if (str.StartsWith("_Expression(") && !this._ResolveExpression(ref str, resolver, userSessionItem, dataList, rowIndex, i, statusList, ref recursiveDepth)) {
@@ -238,7 +238,7 @@ namespace galrarix.WriteBack {
           if (buffer.Contains(oldValue + "}")) {
             str = Strings.FormatObject(dataList.records[rowIndex].fields[j].value);
             if (str.Contains(oldValue + "}")) {
-              this.StatusErrorAdd(dataList, statusList, StatusItem.Category.DATA_INVALID, "Expression is recursive referencing itself '" + sValue + "'", rowIndex, colIndex, dataList.records[rowIndex].tag);
+              this.StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, "Expression is recursive referencing itself '" + sValue + "'", rowIndex, colIndex, dataList.records[rowIndex].tag);
               return false;
             }
             if (str.StartsWith("_Expression(") && !this._ResolveExpression(ref str, resolver, userSessionItem, dataList, rowIndex, j, statusList, ref recursiveDepth)) {
@@ -258,7 +258,7 @@ namespace galrarix.WriteBack {
                 str = Strings.FormatObject(galrarix.Library.Types.GetNullDefaultValue(dataList.displayList.items[j].dataType));
               }
               if (str.Contains(oldValue + ".Previous}")) {
-                this.StatusErrorAdd(dataList, statusList, StatusItem.Category.DATA_INVALID, "Expression is recursive referencing itself '" + sValue + "'", rowIndex, colIndex, dataList.records[rowIndex].tag);
+                this.StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, "Expression is recursive referencing itself '" + sValue + "'", rowIndex, colIndex, dataList.records[rowIndex].tag);
                 return false;
               }
               if (str.StartsWith("_Expression(") && !this._ResolveExpression(ref str, resolver, userSessionItem, dataList, rowIndex, j, statusList, ref recursiveDepth)) {
@@ -312,7 +312,7 @@ namespace galrarix.WriteBack {
             if (buffer.Contains(old + "}")) {
               str = Strings.FormatObject(dataList.records[rowIndex].fields[k].value);
               if (str.Contains(old + "}")) {
-                this.StatusErrorAdd(dataList, statusList, StatusItem.Category.DATA_INVALID, "Expression is recursive referencing itself '" + sValue + "'", rowIndex, colIndex, dataList.records[rowIndex].tag);
+                this.StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, "Expression is recursive referencing itself '" + sValue + "'", rowIndex, colIndex, dataList.records[rowIndex].tag);
                 return false;
               }
               if (str.StartsWith("_Expression(") && !this._ResolveExpression(ref str, resolver, userSessionItem, dataList, rowIndex, k, statusList, ref recursiveDepth)) {
@@ -338,7 +338,7 @@ namespace galrarix.WriteBack {
       recursiveDepth++;
       if (recursiveDepth > 4) {
         if (statusList != null) {
-          StatusErrorAdd(dataList, statusList, StatusItem.Category.DATA_CHECK, "Expression is recursive beyond 4 levels '" + sValue + "'", rowIndex, colIndex, dataList.records[rowIndex].tag);
+          StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, "Expression is recursive beyond 4 levels '" + sValue + "'", rowIndex, colIndex, dataList.records[rowIndex].tag);
         } else {
           sValue = "Recursive Expression '" + sValue + "' ";
         }
@@ -356,7 +356,7 @@ namespace galrarix.WriteBack {
           str = Strings.MidZ(str, 0, length);
         } else {
           if (statusList != null) {
-            StatusErrorAdd(dataList, statusList, StatusItem.Category.DATA_INVALID, "Invalid Expression missing closing bracket '" + sValue + "'", rowIndex, colIndex, dataList.records[rowIndex].tag);
+            StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, "Invalid Expression missing closing bracket '" + sValue + "'", rowIndex, colIndex, dataList.records[rowIndex].tag);
           } else {
             sValue = "Invalid Expression missing closing bracket '" + sValue + "' ";
           }
@@ -376,7 +376,7 @@ namespace galrarix.WriteBack {
           this._evalResult = this._evaluator.Parse(str);
         } catch (Exception exception) {
           if (statusList != null) {
-            StatusErrorAdd(dataList, statusList, StatusItem.Category.DATA_INVALID, "Invalid Expression '" + sValue + "' " + exception.Message, rowIndex, colIndex, dataList.records[rowIndex].tag);
+            StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, "Invalid Expression '" + sValue + "' " + exception.Message, rowIndex, colIndex, dataList.records[rowIndex].tag);
           } else {
             sValue = "Invalid Expression '" + sValue + "' " + exception.Message;
           }

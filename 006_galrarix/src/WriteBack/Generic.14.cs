@@ -45,7 +45,7 @@ namespace galrarix.WriteBack
 
             // FabricWarehouse is handled as a SQL Server variant, so later type mapping can narrow
             // types while keeping the SQL Server syntax.
-            bool _isFabricWarehouse = displayList.platform == galrarix.Connection.Platform.SqlServer && IsPlatformCode(displayList, "FabricWarehouse");
+            bool _isFabricWarehouse = displayList.platform == galrarix.Connection.Platform.MsSQL && IsPlatformCode(displayList, "FabricWarehouse");
 
             string sqlRowCommit = "";
 
@@ -138,8 +138,8 @@ namespace galrarix.WriteBack
                         {
 
                             case galrarix.Schema.Field.SqlDataType.Char:
-                            case galrarix.Schema.Field.SqlDataType.VarChar:
-                            case galrarix.Schema.Field.SqlDataType.Ntext:
+                            case galrarix.Schema.Field.SqlDataType.Char:
+                            case galrarix.Schema.Field.SqlDataType.Text:
 
                                 // Text lengths outside 1..199 become 200. For example, length 500
                                 // gives varchar(200) and length 50 gives varchar(50).
@@ -173,8 +173,8 @@ namespace galrarix.WriteBack
                                 }
 
                                 break;
-                            case galrarix.Schema.Field.SqlDataType.NChar:
-                            case galrarix.Schema.Field.SqlDataType.NVarChar:
+                            case galrarix.Schema.Field.SqlDataType.Char:
+                            case galrarix.Schema.Field.SqlDataType.Char:
                                 // For N types a zero length keeps the raw type text as-is, without
                                 // a length suffix.
                                 if (length <= 0)
@@ -204,7 +204,7 @@ namespace galrarix.WriteBack
                                     dataType = dataType.Replace("nvarchar", "varchar");
                                 }
                                 break;
-                            case galrarix.Schema.Field.SqlDataType.Bigint:
+                            case galrarix.Schema.Field.SqlDataType.Integer:
                                 if (sqlDataTypeRaw.Length > 0)
                                 {
                                     dataType = sqlDataTypeRaw;
@@ -216,8 +216,8 @@ namespace galrarix.WriteBack
                                 }
                                 break;
 
-                            case galrarix.Schema.Field.SqlDataType.Numeric:
-                            case galrarix.Schema.Field.SqlDataType.RealNumber:
+                            case galrarix.Schema.Field.SqlDataType.Decimal:
+                            case galrarix.Schema.Field.SqlDataType.Decimal:
                                 if (sqlDataTypeRaw.Length > 0)
                                 {
                                     dataType = sqlDataTypeRaw;
@@ -234,7 +234,7 @@ namespace galrarix.WriteBack
                                 }
                                 break;
 
-                            case galrarix.Schema.Field.SqlDataType.Bit:
+                            case galrarix.Schema.Field.SqlDataType.Boolean:
                                 if (sqlDataTypeRaw.Length > 0)
                                 {
                                     dataType = sqlDataTypeRaw;
@@ -246,9 +246,9 @@ namespace galrarix.WriteBack
                                 break;
                             case galrarix.Schema.Field.SqlDataType.Date:
                             case galrarix.Schema.Field.SqlDataType.DateTime:
-                            case galrarix.Schema.Field.SqlDataType.DateTime2:
-                            case galrarix.Schema.Field.SqlDataType.DateTimeOffset:
-                            case galrarix.Schema.Field.SqlDataType.SmallDateTime:
+                            case galrarix.Schema.Field.SqlDataType.DateTime:
+                            case galrarix.Schema.Field.SqlDataType.DateTimeUTC:
+                            case galrarix.Schema.Field.SqlDataType.DateTimeSmall:
                                 if (sqlDataTypeRaw.Length > 0)
                                 {
                                     dataType = sqlDataTypeRaw;
@@ -266,7 +266,7 @@ namespace galrarix.WriteBack
 
                                 break;
 
-                            case galrarix.Schema.Field.SqlDataType.UniqueIdentifier:
+                            case galrarix.Schema.Field.SqlDataType.GUID:
 
                                 if (sqlDataTypeRaw.Length > 0)
                                 {
@@ -289,7 +289,7 @@ namespace galrarix.WriteBack
 
                         switch (displayList.platform)
                         {
-                            case galrarix.Connection.Platform.SqlServer:
+                            case galrarix.Connection.Platform.MsSQL:
                                 // Only SQL Server prefixes variables with @. Every other platform
                                 // uses the bare name.
                                 fieldV = "@" + fieldV;
@@ -333,18 +333,18 @@ namespace galrarix.WriteBack
                                 //Declare
                                 switch (displayList.platform)
                                 {
-                                    case galrarix.Connection.Platform.SqlServer:
+                                    case galrarix.Connection.Platform.MsSQL:
                                         // SQL Server declares the variable and sets it in one
                                         // statement, with no terminator.
                                         variablesD += "declare " + fieldV + " " + dataType + " set " + fieldV + "=(" + di.sqlValidValueCheck.Replace("{_fieldValue}", fieldNo) + ")\n";
                                         break;
-                                    case galrarix.Connection.Platform.U2:
+                                    case galrarix.Connection.Platform.Other:
                                         // U2 gets the lookup only as a comment, so it is never
                                         // executed.
                                         variablesD += "/*declare " + fieldV + "=(" + di.sqlValidValueCheck.Replace("{_fieldValue}", fieldNo) + ")*/\n";
                                         break;
                                     case galrarix.Connection.Platform.Oracle:
-                                    case galrarix.Connection.Platform.OracleManaged:
+                                    case galrarix.Connection.Platform.Oracle:
                                         variablesD += fieldV + " " + dataType + ";\n";
 
                                         // Oracle selects into the variable by inserting "into"
@@ -359,7 +359,7 @@ namespace galrarix.WriteBack
                                         variablesP2 += oracle;
 
                                         break;
-                                    case galrarix.Connection.Platform.MySql:
+                                    case galrarix.Connection.Platform.MySQL:
                                         variablesD += "declare " + fieldV + " " + dataType + "; set " + fieldV + "=(" + di.sqlValidValueCheck.Replace("{_fieldValue}", fieldNo) + ");\n";
                                         break;
                                     default:
@@ -436,7 +436,7 @@ namespace galrarix.WriteBack
                             bool skipTimeStampUpdate = false;
                             if (di.dataTypeBase == galrarix.Schema.Field.CalDataTypeBase.Date)
                             {
-                                if (di.dataType == galrarix.Schema.Field.CalDataType.DateTime || di.dataType == galrarix.Schema.Field.CalDataType.DateTimeOffset)
+                                if (di.dataType == galrarix.Schema.Field.CalDataType.DateTime || di.dataType == galrarix.Schema.Field.CalDataType.DateTime)
                                 {
                                     if (di.sqlFieldName.Contains("<WritebackCreated"))
                                     {
@@ -490,7 +490,7 @@ namespace galrarix.WriteBack
 
                                     string isUnique = di.sqlFieldName + " = " + fieldNo;
 
-                                    if (di.isNullable && di.dataType == galrarix.Schema.Field.CalDataType.Text)
+                                    if (di.isNullable && di.dataType == galrarix.Schema.Field.CalDataType.String)
                                     {
                                         // A nullable text key also matches a stored NULL when the
                                         // incoming value is an empty string.
@@ -587,11 +587,11 @@ namespace galrarix.WriteBack
             switch (displayList.platform)
             {
 
-                case galrarix.Connection.Platform.MySql:
+                case galrarix.Connection.Platform.MySQL:
                     commit += ";\n";
                     break;
                 case galrarix.Connection.Platform.Oracle:
-                case galrarix.Connection.Platform.OracleManaged:
+                case galrarix.Connection.Platform.Oracle:
                     commit += ";\n";
                     break;
                 default:
@@ -609,11 +609,11 @@ namespace galrarix.WriteBack
             switch (displayList.platform)
             {
 
-                case galrarix.Connection.Platform.MySql:
+                case galrarix.Connection.Platform.MySQL:
                     sqlCommitOLD += ";\n";
                     break;
                 case galrarix.Connection.Platform.Oracle:
-                case galrarix.Connection.Platform.OracleManaged:
+                case galrarix.Connection.Platform.Oracle:
                     sqlCommitOLD += ";\n";
                     break;
                 default:
@@ -633,7 +633,7 @@ namespace galrarix.WriteBack
             if (where.Length > 0)
             {
 
-                if (displayList.platform == Connection.Platform.SqlServer)
+                if (displayList.platform == Connection.Platform.MsSQL)
                 {
 
                     sqlUniqueCheck = "select 1 from " + displayList.sqlTableName + " where " + where;
@@ -657,7 +657,7 @@ namespace galrarix.WriteBack
                     sqlUniqueCheck = "select 1 from " + displayList.sqlTableName + " where " + where;
                     dqlCheck = "BEGIN\nif( exists ( " + sqlUniqueCheck + ") ) then\n";
                 }
-                else if (displayList.platform == Connection.Platform.MySql)
+                else if (displayList.platform == Connection.Platform.MySQL)
                 {
                     sqlUniqueCheck = "select 1 from " + displayList.sqlTableName + " where " + where;
                     dqlCheck = "if( exists ( " + sqlUniqueCheck + ") ) then\n";
@@ -678,7 +678,7 @@ namespace galrarix.WriteBack
                     if (displayList.allowUpdate)
                     {
 
-                        if (displayList.platform == galrarix.Connection.Platform.SqlServer)
+                        if (displayList.platform == galrarix.Connection.Platform.MsSQL)
                         {
                             // In exclude-update mode no else branch is added, so missing rows are
                             // not inserted.
@@ -710,7 +710,7 @@ namespace galrarix.WriteBack
                                 sqlRowCommit += ";\r\nelse\n  " + commit + ";\r\nend if;\r\nEND;";
                             }
                         }
-                        else if (displayList.platform == Connection.Platform.MySql)
+                        else if (displayList.platform == Connection.Platform.MySQL)
                         {
                             if (isExcludeUpdateMode)
                             {
@@ -741,7 +741,7 @@ namespace galrarix.WriteBack
                         {
                             sqlRowCommit = commit + ";";
                         }
-                        else if (displayList.platform == Connection.Platform.MySql)
+                        else if (displayList.platform == Connection.Platform.MySQL)
                         {
                             sqlRowCommit = commit + ";";
                         }
@@ -763,7 +763,7 @@ namespace galrarix.WriteBack
             {
                 // Oracle wraps everything in an anonymous block. The v_keyExists declaration is
                 // added only when dqlCheck uses it.
-                if (displayList.platform == galrarix.Connection.Platform.Oracle || displayList.platform == galrarix.Connection.Platform.OracleManaged)
+                if (displayList.platform == galrarix.Connection.Platform.Oracle || displayList.platform == galrarix.Connection.Platform.Oracle)
                 {
                     if (where.Length > 0)
                     {
@@ -807,7 +807,7 @@ namespace galrarix.WriteBack
                 // Closes the Oracle if/block opened by dqlCheck and declare. This happens only
                 // when variablesD is non-empty, which is always the case once a where clause
                 // exists.
-                if (displayList.platform == galrarix.Connection.Platform.Oracle || displayList.platform == galrarix.Connection.Platform.OracleManaged)
+                if (displayList.platform == galrarix.Connection.Platform.Oracle || displayList.platform == galrarix.Connection.Platform.Oracle)
                 {
                     sqlRowCommit += "End if;\nEnd;\n";
                     sqlDelete += ";\nEnd;\n";
@@ -817,7 +817,7 @@ namespace galrarix.WriteBack
 
             // MySQL allows IF only inside stored routines, so the save is wrapped in a temporary
             // procedure that is created, called and dropped.
-            if (displayList.platform == galrarix.Connection.Platform.MySql)
+            if (displayList.platform == galrarix.Connection.Platform.MySQL)
             {
                 string procName = "_slsp_" + displayList.tableCode;
                 sqlRowCommit = "DROP PROCEDURE IF EXISTS `" + procName + "`;\nCREATE PROCEDURE " + procName + "()\nbegin\n" + sqlRowCommit + "\n\ncall " + procName + "();\nDROP PROCEDURE IF EXISTS `" + procName + "`;\n ";

@@ -270,7 +270,7 @@ namespace galrarix.WriteBack
                         // The data is already committed at this point, so an unknown task code is
                         // reported and the loop moves on to the next code.
                         string errorStr = "Data committed but an invalid Scheduler Task '" + codeAndArg + "' set to call after the writeback on Table '" + _scheduler.tableCode + "'. " + "This can be fixed in Setup Setup\\Writeback\\Settings or in Form Designer" + "\r\n";
-                        StatusErrorAdd(dataList, statusList, galrarix.Types.Writeback.StatusItem.Category.FormSettings, errorStr);
+                        StatusErrorAdd(dataList, statusList, galrarix.Types.Writeback.StatusItem.Category.InvalidValue, errorStr);
                         statusList.errorMessageGeneral = errorStr;
                         continue;
                     }
@@ -302,7 +302,7 @@ namespace galrarix.WriteBack
                         if (!argument.Equals(encrypted))
                         {
                             string errorStr = "Data committed but the Scheduler Task '" + codeAndArg + "' requires a valid password to execute after writeback to table '" + _scheduler.tableCode + "'. " + "Add the password to the Task code e.g. TaskCode=password in Setup Setup\\Writeback\\Settings or in Form Designer " + "\r\n";
-                            StatusErrorAdd(dataList, statusList, galrarix.Types.Writeback.StatusItem.Category.FormSettings, errorStr);
+                            StatusErrorAdd(dataList, statusList, galrarix.Types.Writeback.StatusItem.Category.InvalidValue, errorStr);
                             statusList.errorMessageGeneral = errorStr;
                             continue;
                         }
@@ -318,14 +318,14 @@ namespace galrarix.WriteBack
                         {
                             //If this task has a #write or #writeback action to this Product+Table then
                             //we have a recursion i.e. this task is ultimately calling this writeback again!
-                            if (action.TypeEnum == galrarix.Types.Scheduler.TaskActionItem.Type.WritebackTable)
+                            if (action.TypeEnum == galrarix.Types.Scheduler.TaskActionItem.Type.Writeback)
                             {
                                 //If this matches the parent then highlight the issue in the CoreMsg
                                 if (action.parameters.FindValue("_WritebackProductCode", "").Equals(_scheduler.productCode, StringComparison.OrdinalIgnoreCase) && action.parameters.FindValue("_WritebackTableCode", "").Equals(_scheduler.tableCode, StringComparison.OrdinalIgnoreCase))
                                 {
 
                                     string errorStr = "Calling Scheduler Task '" + codeAndArg + "' after writeback on Table '" + _scheduler.tableCode + "' would cause endless recursion";
-                                    StatusErrorAdd(dataList, statusList, galrarix.Types.Writeback.StatusItem.Category.FormSettings, errorStr);
+                                    StatusErrorAdd(dataList, statusList, galrarix.Types.Writeback.StatusItem.Category.InvalidValue, errorStr);
                                     statusList.errorMessageGeneral = errorStr;
                                     taskFoundMatchingSelf = true;
                                     break;
@@ -344,7 +344,7 @@ namespace galrarix.WriteBack
                                     if ((arg.Contains("'" + _scheduler.productCode + "'") || arg.Contains("\"" + _scheduler.productCode + "\"")) && (arg.Contains("'" + _scheduler.tableCode + "'") || arg.Contains("\"" + _scheduler.tableCode + "\"")))
                                     {
                                         string errorStr = "Calling Scheduler Task '" + codeAndArg + "' after JavaScript writeback on Table '" + _scheduler.tableCode + "' would cause endless recursion";
-                                        StatusErrorAdd(dataList, statusList, galrarix.Types.Writeback.StatusItem.Category.FormSettings, errorStr);
+                                        StatusErrorAdd(dataList, statusList, galrarix.Types.Writeback.StatusItem.Category.InvalidValue, errorStr);
                                         statusList.errorMessageGeneral = errorStr;
                                         taskFoundMatchingSelf = true;
                                         break;
@@ -365,12 +365,12 @@ namespace galrarix.WriteBack
                                     {
                                         if (innerAction.enabled)
                                         {
-                                            if (innerAction.TypeEnum == galrarix.Types.Scheduler.TaskActionItem.Type.WritebackTable)
+                                            if (innerAction.TypeEnum == galrarix.Types.Scheduler.TaskActionItem.Type.Writeback)
                                             {
                                                 if (innerAction.parameters.FindValue("_WritebackProductCode", "").Equals(_scheduler.productCode, StringComparison.OrdinalIgnoreCase) && innerAction.parameters.FindValue("_WritebackTableCode", "").Equals(_scheduler.tableCode, StringComparison.OrdinalIgnoreCase))
                                                 {
                                                     string nestedErrorStr = "Data committed but calling Scheduler Task '" + codeAndArg + "' after writeback on Table '" + _scheduler.tableCode + "' would cause endless recursion as there is a nested Task " + innerTaskCode + " with a writeback to this same Table";
-                                                    StatusErrorAdd(dataList, statusList, galrarix.Types.Writeback.StatusItem.Category.FormSettings, nestedErrorStr);
+                                                    StatusErrorAdd(dataList, statusList, galrarix.Types.Writeback.StatusItem.Category.InvalidValue, nestedErrorStr);
                                                     statusList.errorMessageGeneral = nestedErrorStr;
                                                     taskFoundMatchingSelf = true;
                                                     break;
@@ -405,13 +405,13 @@ namespace galrarix.WriteBack
                             {
                                 if (action.enabled)
                                 {
-                                    if (action.TypeEnum == galrarix.Types.Scheduler.TaskActionItem.Type.WritebackTable)
+                                    if (action.TypeEnum == galrarix.Types.Scheduler.TaskActionItem.Type.Writeback)
                                     {
                                         if (action.parameters.FindValue("_WritebackProductCode", "").Equals(_scheduler.productCode, StringComparison.OrdinalIgnoreCase) && action.parameters.FindValue("_WritebackTableCode", "").Equals(_scheduler.tableCode, StringComparison.OrdinalIgnoreCase))
                                         {
 
                                             string errorStr = "Data committed but calling Scheduler Task '" + codeAndArg + "' after writeback on Table '" + _scheduler.tableCode + "' would cause endless recursion. " + "Check the On Error Task " + onErrorTaskCode + " on the History Tab";
-                                            StatusErrorAdd(dataList, statusList, galrarix.Types.Writeback.StatusItem.Category.FormSettings, errorStr);
+                                            StatusErrorAdd(dataList, statusList, galrarix.Types.Writeback.StatusItem.Category.InvalidValue, errorStr);
                                             statusList.errorMessageGeneral = errorStr;
                                             taskFoundMatchingSelf = true;
                                             break;

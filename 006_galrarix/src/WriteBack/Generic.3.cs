@@ -72,7 +72,7 @@ namespace galrarix.WriteBack
                 // A disabled table blocks every save, even for admin users.
                 if (display.settings.enabled == false)
                 {
-                    StatusErrorAdd(dataList, statusList, StatusItem.Category.BlocksSave, "This Writeback Table has been disabled. These settings can be only changed by an Admin User");
+                    StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, "This Writeback Table has been disabled. These settings can be only changed by an Admin User");
                     return false;
                 }
 
@@ -83,7 +83,7 @@ namespace galrarix.WriteBack
                     // userSession, which the restriction checks below read.
                     if (_core.server.userSession.FindID(userSessionID, out userSession) == false)
                     {
-                        StatusErrorAdd(dataList, statusList, StatusItem.Category.BlocksSave, LanguageTextGet("UserSessionExpired"));
+                        StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, LanguageTextGet("UserSessionExpired"));
                         return false;
                     }
                     // An empty restriction list lets every logged-on user through. Otherwise the
@@ -150,7 +150,7 @@ namespace galrarix.WriteBack
                         // Admin users pass even when nothing matched.
                         if (allow == false && userSession.user.adminRights == false)
                         {
-                            StatusErrorAdd(dataList, statusList, StatusItem.Category.BlocksSave, LanguageTextGet("WritebackTableUserPermissionsDenied") + "\r\n" + LanguageTextGet("UserPermissionChangeInSiteSetup"));
+                            StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, LanguageTextGet("WritebackTableUserPermissionsDenied") + "\r\n" + LanguageTextGet("UserPermissionChangeInSiteSetup"));
                             return false;
                         }
                     }
@@ -161,7 +161,7 @@ namespace galrarix.WriteBack
                     // userSession is used for history, validation and module context.
                     if (_core.server.userSession.FindID(userSessionID, out userSession) == false)
                     {
-                        StatusErrorAdd(dataList, statusList, StatusItem.Category.BlocksSave, LanguageTextGet("UserSessionExpired"));
+                        StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, LanguageTextGet("UserSessionExpired"));
                         return false;
                     }
                 }
@@ -292,7 +292,7 @@ namespace galrarix.WriteBack
 
                 // Full validation fills queryItem.details. MainDetails is read from it just below,
                 // so a failure has to return here.
-                if (process.Validate(userSessionID, queryItem, Query.ValidLevel.UserFull, Query.ValidDetails.FilterFullFull) == false)
+                if (process.Validate(userSessionID, queryItem, Query.ValidLevel.FiltersAll, Query.ValidDetails.None) == false)
                 {
                     string errorBreakdown = "";
                     if (queryItem.status != null && queryItem.status.message.Length > 0)
@@ -301,7 +301,7 @@ namespace galrarix.WriteBack
                     if (errorBreakdown.Length == 0)
                         errorBreakdown = "Cannot get Table details as there are invalid filter seed values present\n" + "The record item field count does not match the required field count " + display.items.Count.ToString();
                     errorBreakdown += "\n";
-                    StatusErrorAdd(dataList, statusList, StatusItem.Category.SystemError, errorBreakdown);
+                    StatusErrorAdd(dataList, statusList, StatusItem.Category.InternalError, errorBreakdown);
                     _GeneralErrorMessageCheck(dataList.displayList, statusList, skipErrorsAndCommit);
                     return false;
                 }
@@ -353,7 +353,7 @@ namespace galrarix.WriteBack
                         // put this at the front as it's a great way to shut down everything that post redirects to
                         if (queryDetails.table.comment.Contains("[CF=") && queryDetails.table.sql.where.Contains("101=102"))
                         {
-                            statusList.Add(new StatusItem(StatusItem.Category.BlocksSave, LanguageTextGet("LicensesCheck") + ": " + LanguageTextGet("LicenseFeaturesKey")));
+                            statusList.Add(new StatusItem(StatusItem.Category.InvalidValue, LanguageTextGet("LicensesCheck") + ": " + LanguageTextGet("LicenseFeaturesKey")));
                             return false;
                         }
 
@@ -438,7 +438,7 @@ namespace galrarix.WriteBack
                                 }
                                 else if (outContent.Length > 0)
                                 {
-                                    StatusErrorAdd(dataList, statusList, StatusItem.Category.SystemError, "Datamodel Writeback redirect Mode is invalid:" + outContent);
+                                    StatusErrorAdd(dataList, statusList, StatusItem.Category.InternalError, "Datamodel Writeback redirect Mode is invalid:" + outContent);
                                     _GeneralErrorMessageCheck(dataList.displayList, statusList, skipErrorsAndCommit);
                                     return false;
                                 }
@@ -457,7 +457,7 @@ namespace galrarix.WriteBack
                                 {
                                     if (queryDetails.product.processServerSide.FindCode(outContent, out Schema.Process.Module tempModule) == false)
                                     {
-                                        StatusErrorAdd(dataList, statusList, StatusItem.Category.SystemError, "Datamodel Writeback redirect to PreProcess:" + outContent + " was not found");
+                                        StatusErrorAdd(dataList, statusList, StatusItem.Category.InternalError, "Datamodel Writeback redirect to PreProcess:" + outContent + " was not found");
                                         _GeneralErrorMessageCheck(dataList.displayList, statusList, skipErrorsAndCommit);
                                         return false;
                                     }
@@ -475,7 +475,7 @@ namespace galrarix.WriteBack
                                 {
                                     if (queryDetails.product.processServerSide.FindCode(outContent, out Schema.Process.Module tempModule) == false)
                                     {
-                                        StatusErrorAdd(dataList, statusList, StatusItem.Category.SystemError, "Datamodel Writeback redirect to PostProcess:" + outContent + " was not found");
+                                        StatusErrorAdd(dataList, statusList, StatusItem.Category.InternalError, "Datamodel Writeback redirect to PostProcess:" + outContent + " was not found");
                                         _GeneralErrorMessageCheck(dataList.displayList, statusList, skipErrorsAndCommit);
                                         return false;
                                     }
@@ -492,7 +492,7 @@ namespace galrarix.WriteBack
                 // with "__sys" are exempt.
                 if (queryDetails.product.licence.isLimited && !dataList.displayList.tableCode.StartsWith("__sys") && dataList.records.Count > 1)
                 {
-                    statusList.Add(new StatusItem(StatusItem.Category.BlocksSave, LanguageTextGet("LicensesCheck") + ": " + LanguageTextGet("LicenseExpiredLimitsApply") + " / " + LanguageTextGet("RowDataLimitNumber") + " = 1"));
+                    statusList.Add(new StatusItem(StatusItem.Category.InvalidValue, LanguageTextGet("LicensesCheck") + ": " + LanguageTextGet("LicenseExpiredLimitsApply") + " / " + LanguageTextGet("RowDataLimitNumber") + " = 1"));
                     return false;
                 }
 
@@ -599,7 +599,7 @@ namespace galrarix.WriteBack
                         {
                             if (context.packet.status.status == false && context.packet.status.errorMessage != null && context.packet.status.errorMessage.Length > 0)
                             {
-                                StatusErrorAdd(dataList, statusList, StatusItem.Category.General, context.packet.status.errorMessage);
+                                StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, context.packet.status.errorMessage);
                                 _GeneralErrorMessageCheck(dataList.displayList, statusList, skipErrorsAndCommit);
                                 if (skipErrorsAndCommit == false)
                                     return false;
@@ -630,7 +630,7 @@ namespace galrarix.WriteBack
                     // change-required, admin, disabled.
                     if (queryDetails.userSession.user.adminRights == false)
                     {
-                        StatusErrorAdd(dataList, statusList, StatusItem.Category.BlocksSave, LanguageTextGet("UserAdminRequired"));
+                        StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, LanguageTextGet("UserAdminRequired"));
                         _GeneralErrorMessageCheck(dataList.displayList, statusList, skipErrorsAndCommit);
                         return false;
                     }
@@ -677,20 +677,20 @@ namespace galrarix.WriteBack
                             // because '+' splits group names in the Windows group check above.
                             if (code.Contains(" ") || code.Contains("+"))
                             {
-                                StatusErrorAdd(dataList, statusList, StatusItem.Category.SystemError, "Invalid chars in User Name " + code);
+                                StatusErrorAdd(dataList, statusList, StatusItem.Category.InternalError, "Invalid chars in User Name " + code);
                                 _GeneralErrorMessageCheck(dataList.displayList, statusList, skipErrorsAndCommit);
                                 return false;
                             }
                             if (groupCode.Length == 0)
                             {
-                                StatusErrorAdd(dataList, statusList, StatusItem.Category.SystemError, "Group is required when creating a new User: " + code);
+                                StatusErrorAdd(dataList, statusList, StatusItem.Category.InternalError, "Group is required when creating a new User: " + code);
                                 _GeneralErrorMessageCheck(dataList.displayList, statusList, skipErrorsAndCommit);
                                 return false;
                             }
                             // A password is needed for a new user unless the name contains '\'.
                             if (password.Length==0 && code.Contains("\\")==false)
                             {
-                                StatusErrorAdd(dataList, statusList, StatusItem.Category.SystemError, "You need a password when creating a new User: " + code);
+                                StatusErrorAdd(dataList, statusList, StatusItem.Category.InternalError, "You need a password when creating a new User: " + code);
                                 _GeneralErrorMessageCheck(dataList.displayList, statusList, skipErrorsAndCommit);
                                 return false;
                             }
@@ -701,13 +701,13 @@ namespace galrarix.WriteBack
                         {
                             if (_core.server.userGroup.FindCode(groupCode, out Server.UserGroup.Item userGroup) == false)
                             {
-                                StatusErrorAdd(dataList, statusList, StatusItem.Category.SystemError, "Invalid User Group Code " + groupCode);
+                                StatusErrorAdd(dataList, statusList, StatusItem.Category.InternalError, "Invalid User Group Code " + groupCode);
                                 _GeneralErrorMessageCheck(dataList.displayList, statusList, skipErrorsAndCommit);
                                 return false;
                             }
                             if (userGroup.disabled == true)
                             {
-                                StatusErrorAdd(dataList, statusList, StatusItem.Category.SystemError, "User Group " + groupCode + " has been disabled so cannot assign to user " + code);
+                                StatusErrorAdd(dataList, statusList, StatusItem.Category.InternalError, "User Group " + groupCode + " has been disabled so cannot assign to user " + code);
                                 _GeneralErrorMessageCheck(dataList.displayList, statusList, skipErrorsAndCommit);
                                 return false;
                             }
@@ -785,7 +785,7 @@ namespace galrarix.WriteBack
                                 // direction, so they cannot lock themselves out.
                                 if (queryDetails.userSession.user.code.Equals(code, StringComparison.OrdinalIgnoreCase))
                                 {
-                                    StatusErrorAdd(dataList, statusList, StatusItem.Category.Warning, "You cannot remove admin rights from your own User Account " + code + " as this would lock you out of the system");
+                                    StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, "You cannot remove admin rights from your own User Account " + code + " as this would lock you out of the system");
                                     _GeneralErrorMessageCheck(dataList.displayList, statusList, skipErrorsAndCommit);
                                     return false;
                                 }
@@ -810,7 +810,7 @@ namespace galrarix.WriteBack
                             {
                                 if (queryDetails.userSession.user.code.Equals(code, StringComparison.OrdinalIgnoreCase))
                                 {
-                                    StatusErrorAdd(dataList, statusList, StatusItem.Category.Warning, "You cannot disable from your own User Account " + code + " as this would lock you out of the system");
+                                    StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, "You cannot disable from your own User Account " + code + " as this would lock you out of the system");
                                     _GeneralErrorMessageCheck(dataList.displayList, statusList, skipErrorsAndCommit);
                                     return false;
                                 }
@@ -825,14 +825,14 @@ namespace galrarix.WriteBack
                             // cannot remove own user
                             if (queryDetails.userSession.user.code.Equals(code, StringComparison.OrdinalIgnoreCase))
                             {
-                                StatusErrorAdd(dataList, statusList, StatusItem.Category.Warning, "You cannot delete your own User Account " + code + " as this would lock you out of the system");
+                                StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, "You cannot delete your own User Account " + code + " as this would lock you out of the system");
                                 _GeneralErrorMessageCheck(dataList.displayList, statusList, skipErrorsAndCommit);
                                 return false;
                             }
 
                             if (_core.server.user.Remove(userTemp) == false)
                             {
-                                StatusErrorAdd(dataList, statusList, StatusItem.Category.Warning, "Failed to delete User Name " + code);
+                                StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, "Failed to delete User Name " + code);
                                 _GeneralErrorMessageCheck(dataList.displayList, statusList, skipErrorsAndCommit);
                                 return false;
                             }
@@ -841,7 +841,7 @@ namespace galrarix.WriteBack
                         {
                             if (_core.server.user.Add(userTemp) == false)
                             {
-                                StatusErrorAdd(dataList, statusList, StatusItem.Category.Warning, "Failed to create User Name " + code);
+                                StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, "Failed to create User Name " + code);
                                 _GeneralErrorMessageCheck(dataList.displayList, statusList, skipErrorsAndCommit);
                                 return false;
                             }
@@ -850,7 +850,7 @@ namespace galrarix.WriteBack
                         {
                             if (_core.server.user.Update(userTemp) == false)
                             {
-                                StatusErrorAdd(dataList, statusList, StatusItem.Category.Warning, "Failed to update User Name " + code);
+                                StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, "Failed to update User Name " + code);
                                 _GeneralErrorMessageCheck(dataList.displayList, statusList, skipErrorsAndCommit);
                                 return false;
                             }
@@ -925,7 +925,7 @@ namespace galrarix.WriteBack
             catch (Exception ex)
             {
                 Debug.Log.ShowError(GetType().FullName + "." + System.Reflection.MethodInfo.GetCurrentMethod().Name, ex.Message);
-                StatusErrorAdd(dataList, statusList, StatusItem.Category.Warning, GetType().FullName + "." + System.Reflection.MethodInfo.GetCurrentMethod().Name + " " + ex.Message);
+                StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, GetType().FullName + "." + System.Reflection.MethodInfo.GetCurrentMethod().Name + " " + ex.Message);
                 return false;
             }
             finally

@@ -149,7 +149,7 @@ namespace galrarix.WriteBack
                 for (int v = prodItem.table.items.Count - 1; v >= 0; v--)
                 {
                     Schema.Table.Item tItem = prodItem.table[v];
-                    if (tItem.category == Schema.Table.Category.Base) continue;
+                    if (tItem.category == Schema.Table.Category.Table) continue;
                     if (tItem.code.StartsWith("__sysSync"))
                     {
                         // A __sysSync table is cleared by InstanceID only when it has no BatchID
@@ -191,7 +191,7 @@ namespace galrarix.WriteBack
                         for (int v = prodItem.table.items.Count - 1; v >= 0; v--)
                         {
                             Schema.Table.Item tItem2 = prodItem.table[v];
-                            if (tItem2.category != Schema.Table.Category.Base && tItem2.code.StartsWith("__sysSync") && !tItem2.code.Equals("__sysSyncLoadBatch") && tItem2.field.FindCode("BatchID", out fItem2))
+                            if (tItem2.category != Schema.Table.Category.Table && tItem2.code.StartsWith("__sysSync") && !tItem2.code.Equals("__sysSyncLoadBatch") && tItem2.field.FindCode("BatchID", out fItem2))
                             {
                                 // getIds is put in as a subquery, so these deletes must finish
                                 // before delIds removes the rows the subquery selects.
@@ -702,7 +702,7 @@ namespace galrarix.WriteBack
                         // licenseResp.message is added.
                         ValidationBasicError(dataList, null, statusList, licenseResp.errorMessage, 1, 1);
                         statusList.errorMessageGeneral = licenseResp.errorMessage;//pass back error details
-                        if (statusList.items.Count == 0) statusList.items.Add(new Types.Writeback.StatusItem(Types.Writeback.StatusItem.Category.Error, licenseResp.message));
+                        if (statusList.items.Count == 0) statusList.items.Add(new Types.Writeback.StatusItem(Types.Writeback.StatusItem.Category.InvalidValue, licenseResp.message));
 
 
                         return false;

@@ -105,8 +105,8 @@ namespace galrarix.WriteBack
 			    string text2 ="";
 			    switch (platform)
 			    {
-			    case Platform.SQLServer:
-			    case Platform.AzureSQL:
+			    case Platform.MsSQL:
+			    case Platform.MsSQL:
 				    if (!sqlTransCommitSuppress && !flag2)
 				    {
 					    session = true;
@@ -115,7 +115,7 @@ namespace galrarix.WriteBack
 				    text2 = "N";
 				    break;
 			    case Platform.Oracle:
-			    case Platform.ODBC:
+			    case Platform.Other:
 				    session = true;
 				    break;
 			    }
@@ -192,12 +192,12 @@ namespace galrarix.WriteBack
 							    }
 							    if (num == -1)
 							    {
-								    StatusErrorAdd(dataList, statusList, StatusItem.Category.DataRecordItem, "Cannot delete based on unique key as there are none in the table " + displayList.tableCode, index, -1, record);
+								    StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, "Cannot delete based on unique key as there are none in the table " + displayList.tableCode, index, -1, record);
 								    return false;
 							    }
 							    if (num2 > 1)
 							    {
-								    StatusErrorAdd(dataList, statusList, StatusItem.Category.DataRecordItem, "Cannot delete based on unique key when there are multiple unique fields.  There are " + num2 + " unique fields in the table " + displayList.tableCode, index, -1, record);
+								    StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, "Cannot delete based on unique key when there are multiple unique fields.  There are " + num2 + " unique fields in the table " + displayList.tableCode, index, -1, record);
 								    return false;
 							    }
 							    dataFieldItem.value = dataList.options.deleteKeyOrId;
@@ -262,14 +262,14 @@ namespace galrarix.WriteBack
 							    {
 								    break;
 							    }
-							    StatusErrorAdd(dataList, statusList, StatusItem.Category.DataRecordItem, "Cannot delete based on Identity because there is no identity field in the table " + displayList.tableCode, index, -1, record);
+							    StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, "Cannot delete based on Identity because there is no identity field in the table " + displayList.tableCode, index, -1, record);
 							    BatchTransRollback(connt);
 							    return false;
 						    }
 					    }
 					    if (num < j)
 					    {
-						    StatusErrorAdd(dataList, statusList, StatusItem.Category.DataRecordItem, "The record item field count for unique key deleting does not match the required field count " + displayList.uniqueKeyCount, index, -1, record);
+						    StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, "The record item field count for unique key deleting does not match the required field count " + displayList.uniqueKeyCount, index, -1, record);
 						    BatchTransRollback(connt);
 						    return false;
 					    }
@@ -301,14 +301,14 @@ namespace galrarix.WriteBack
 								    return false;
 							    }
 						    }
-						    if (displayItem.validationMethod != FilterValidationMethod.None)
+						    if (displayItem.validationMethod != FilterValidationMethod.Auto)
 						    {
 							    if (displayItem.isNullable && (displayItem.sqlValue == null || displayItem.sqlValue.Length == 0 || displayItem.sqlValue.Equals("<null>")))
 							    {
 								    displayItem.sqlValue = "NuLL";
 								    continue;
 							    }
-							    if (displayItem.validationMethod == FilterValidationMethod.ValidateOutput)
+							    if (displayItem.validationMethod == FilterValidationMethod.Auto)
 							    {
 								    if (!_ValidationMethod(ref displayItem.sqlValue, resolver, mainDetails.userSession, displayItem, dataList, index, j, statusList))
 								    {
@@ -345,7 +345,7 @@ namespace galrarix.WriteBack
 									    return false;
 								    }
 							    }
-							    if (displayItem.validationMethod == FilterValidationMethod.Validate && !displayItem.sqlFieldName.Contains("<WritebackMultiCheckbox>") && displayItem.sqlValue.Length >= 3 && displayItem.sqlValue.Contains(",") && !displayItem.sqlValue.StartsWith(","))
+							    if (displayItem.validationMethod == FilterValidationMethod.Auto && !displayItem.sqlFieldName.Contains("<WritebackMultiCheckbox>") && displayItem.sqlValue.Length >= 3 && displayItem.sqlValue.Contains(",") && !displayItem.sqlValue.StartsWith(","))
 							    {
 								    try
 								    {
@@ -359,7 +359,7 @@ namespace galrarix.WriteBack
 						    switch (displayItem.dataType)
 						    {
 						    case CalDataType.Time:
-						    case CalDataType.TimeOnly:
+						    case CalDataType.Time:
 							    if (displayItem.sqlValue.Length == 0 && displayItem.isNullable)
 							    {
 								    displayItem.sqlValue = "NuLL";
@@ -398,9 +398,9 @@ namespace galrarix.WriteBack
 									    }
 									    switch (displayItem.sqlDataType)
 									    {
-									    case SqlDataType.Int:
-									    case SqlDataType.BigInt:
-									    case SqlDataType.Float:
+									    case SqlDataType.Integer:
+									    case SqlDataType.Integer:
+									    case SqlDataType.Decimal:
 										    displayItem.sqlValue = Data.ValPeriodSQL(quote: false, Data.ValPeriod(displayItem.sqlValue).ToString(), displayItem.length, scaleParam2);
 										    break;
 									    default:
@@ -428,9 +428,9 @@ namespace galrarix.WriteBack
 								    }
 								    switch (displayItem.sqlDataType)
 								    {
-								    case SqlDataType.Int:
-								    case SqlDataType.BigInt:
-								    case SqlDataType.Float:
+								    case SqlDataType.Integer:
+								    case SqlDataType.Integer:
+								    case SqlDataType.Decimal:
 									    displayItem.sqlValue = Data.ValPeriodSQL(quote: false, Data.ValPeriod(displayItem.sqlValue).ToString(), displayItem.length, scaleParam3);
 									    break;
 								    default:
@@ -462,33 +462,33 @@ namespace galrarix.WriteBack
 								    resolverDates.Calculate(displayItem.sqlValue, defaultTimeOfDayHours: false, mainDetails.userSession.cultureCode, false);
 								    displayItem.sqlValue = Strings.FormatObject(resolverDates.result);
 							    }
-							    if (platform == Platform.SQLServer || platform == Platform.AzureSQL)
+							    if (platform == Platform.MsSQL || platform == Platform.MsSQL)
 							    {
 								    displayItem.sqlValue = displayItem.sqlValue.Replace("-", "");
 							    }
 							    break;
 						    case CalDataType.DateTime:
-						    case CalDataType.DateAnyTime:
+						    case CalDataType.Date:
 							    if (displayItem.sqlValue.Length == 0 && displayItem.isNullable)
 							    {
 								    displayItem.sqlValue = "NuLL";
 							    }
 							    else if (dataFieldItem.value != null && !Data.IsDate(displayItem.sqlValue, defaultTimeOfDayHours: false, mainDetails.userSession.cultureCode))
 							    {
-								    resolverDates.Calculate(displayItem.sqlValue, defaultTimeOfDayHours: true, mainDetails.userSession.cultureCode, displayItem.dataType == CalDataType.DateAnyTime);
+								    resolverDates.Calculate(displayItem.sqlValue, defaultTimeOfDayHours: true, mainDetails.userSession.cultureCode, displayItem.dataType == CalDataType.Date);
 								    displayItem.sqlValue = Strings.FormatObject(resolverDates.result);
 							    }
 							    else
 							    {
 								    DateTime value3 = Data.ValDateTime(displayItem.sqlValue, defaultTimeOfDayHours: false, mainDetails.userSession.cultureCode);
-								    if (displayItem.sqlDataType == SqlDataType.DateTimeOffset)
+								    if (displayItem.sqlDataType == SqlDataType.DateTimeUTC)
 								    {
 									    if (displayItem.dataType == CalDataType.DateTime && !displayItem.sqlFieldName.Contains("<WritebackModifiedDateTimeUTC>") && !displayItem.sqlFieldName.Contains("<WritebackCreatedDateTimeUTC>"))
 									    {
 										    value3 = value3.ToUniversalTime();
 									    }
 								    }
-								    if (value3.Millisecond > 0 && (platform == Platform.SQLServer || platform == Platform.AzureSQL))
+								    if (value3.Millisecond > 0 && (platform == Platform.MsSQL || platform == Platform.MsSQL))
 								    {
 									    displayItem.sqlValue = $"{value3:yyyy-MM-dd HH:mm:ss.fff}";
 								    }
@@ -497,12 +497,12 @@ namespace galrarix.WriteBack
 									    displayItem.sqlValue = Strings.FormatObject(value3);
 								    }
 							    }
-							    if (platform == Platform.SQLServer || platform == Platform.AzureSQL)
+							    if (platform == Platform.MsSQL || platform == Platform.MsSQL)
 							    {
 								    displayItem.sqlValue = displayItem.sqlValue.Replace("-", "");
 							    }
 							    break;
-						    case CalDataType.Bool:
+						    case CalDataType.Boolean:
 							    if (displayItem.sqlValue.Length == 0 && displayItem.isNullable)
 							    {
 								    displayItem.sqlValue = "NuLL";
@@ -558,9 +558,9 @@ namespace galrarix.WriteBack
 									    }
 									    switch (displayItem.realFieldItem.sqlDataType)
 									    {
-									    case SqlDataType.Int:
-									    case SqlDataType.BigInt:
-									    case SqlDataType.Float:
+									    case SqlDataType.Integer:
+									    case SqlDataType.Integer:
+									    case SqlDataType.Decimal:
 										    displayItem.sqlValue = Data.ValPeriodSQL(quote: false, Data.ValPeriod(displayItem.sqlValue).ToString(), displayItem.realFieldItem.length, scaleParam4);
 										    break;
 									    default:
@@ -576,7 +576,7 @@ namespace galrarix.WriteBack
 						    }
 						    switch (displayItem.sqlDataType)
 						    {
-						    case SqlDataType.VarChar:
+						    case SqlDataType.Char:
 						    {
 							    if (displayItem.sqlFieldName.Contains("<WritebackEncrypt>") && displayItem.sqlValue != null && !displayItem.sqlValue.Equals("<null>") && !displayItem.sqlValue.StartsWith("__eb64:") && displayItem.sqlValue.Length > 0)
 							    {
@@ -623,7 +623,7 @@ namespace galrarix.WriteBack
 							    {
 								    displayItem.sqlValue = text2 + Data.QuoteProtect(displayItem.sqlValue);
 							    }
-							    if ((platform == Platform.Oracle || platform == Platform.ODBC) && displayItem.sqlValue.Equals("''") && !displayItem.isNullable)
+							    if ((platform == Platform.Oracle || platform == Platform.Other) && displayItem.sqlValue.Equals("''") && !displayItem.isNullable)
 							    {
 								    displayItem.sqlValue = "' '";
 							    }
@@ -645,15 +645,15 @@ namespace galrarix.WriteBack
 									    displayItem.sqlValue = displayItem.sqlValue.Replace("\r", " ");
 								    }
 								    displayItem.sqlValue = text2 + Data.QuoteProtect(displayItem.sqlValue);
-								    if ((platform == Platform.Oracle || platform == Platform.ODBC) && displayItem.sqlValue.Equals("''") && !displayItem.isNullable)
+								    if ((platform == Platform.Oracle || platform == Platform.Other) && displayItem.sqlValue.Equals("''") && !displayItem.isNullable)
 								    {
 									    displayItem.sqlValue = "' '";
 								    }
 							    }
 							    break;
-						    case SqlDataType.Int:
-						    case SqlDataType.BigInt:
-						    case SqlDataType.Float:
+						    case SqlDataType.Integer:
+						    case SqlDataType.Integer:
+						    case SqlDataType.Decimal:
 							    if (displayItem.sqlValue.TrimEnd().Length == 0 && displayItem.isNullable || displayItem.sqlValue.Equals("NuLL", StringComparison.InvariantCulture) || displayItem.sqlValue.Equals("<null>", StringComparison.InvariantCulture))
 							    {
 								    displayItem.sqlValue = "NuLL";
@@ -661,8 +661,8 @@ namespace galrarix.WriteBack
 							    displayItem.sqlValue = Strings.SqlNumberGroom(displayItem.sqlValue);
 							    break;
 						    case SqlDataType.DateTime:
-						    case SqlDataType.DateTime2:
-						    case SqlDataType.DateTimeOffset:
+						    case SqlDataType.DateTime:
+						    case SqlDataType.DateTimeUTC:
 						    case SqlDataType.Date:
 						    case SqlDataType.Time:
 							    if (displayItem.sqlValue.Length == 0 && displayItem.isNullable || displayItem.sqlValue.Equals("NuLL", StringComparison.InvariantCulture) || displayItem.sqlValue.Equals("<null>", StringComparison.InvariantCulture))
@@ -672,7 +672,7 @@ namespace galrarix.WriteBack
 							    else
 							    {
 								    displayItem.sqlValue = Data.QuoteProtect(displayItem.sqlValue);
-								    if (platform == Platform.Oracle || platform == Platform.ODBC)
+								    if (platform == Platform.Oracle || platform == Platform.Other)
 								    {
 									    if (displayItem.sqlValue.Contains(":"))
 									    {
@@ -683,7 +683,7 @@ namespace galrarix.WriteBack
 										    displayItem.sqlValue = "TO_DATE(" + displayItem.sqlValue + ", 'yyyy-mm-dd')";
 									    }
 								    }
-								    else if (platform == Platform.DB2)
+								    else if (platform == Platform.Db2)
 								    {
 									    if (displayItem.sqlValue.Contains(":"))
 									    {
@@ -696,7 +696,7 @@ namespace galrarix.WriteBack
 								    }
 							    }
 							    break;
-						    case SqlDataType.Structured:
+						    case SqlDataType.Xml:
 							    if (displayItem.sqlValue.Length == 0 && displayItem.isNullable || displayItem.sqlValue.Equals("NuLL", StringComparison.InvariantCulture) || displayItem.sqlValue.Equals("<null>", StringComparison.InvariantCulture))
 							    {
 								    displayItem.sqlValue = "NuLL";
@@ -706,7 +706,7 @@ namespace galrarix.WriteBack
 								    displayItem.sqlValue = Data.QuoteProtect(displayItem.sqlValue);
 							    }
 							    break;
-						    case SqlDataType.Image:
+						    case SqlDataType.Binary:
 							    if (displayItem.sqlValue.Equals("NuLL", StringComparison.InvariantCulture) || displayItem.sqlValue.Equals("<null>", StringComparison.InvariantCulture))
 							    {
 								    displayItem.sqlValue = "NuLL";
@@ -805,7 +805,7 @@ namespace galrarix.WriteBack
 							    {
 								    displayItem.sqlValue = "NuLL";
 							    }
-							    else if (displayItem.sqlDataType == SqlDataType.Image && displayItem.sqlDataTypeRaw.Equals("geography", StringComparison.OrdinalIgnoreCase))
+							    else if (displayItem.sqlDataType == SqlDataType.Binary && displayItem.sqlDataTypeRaw.Equals("geography", StringComparison.OrdinalIgnoreCase))
 							    {
 								    if (displayItem.sqlValue.Length == 0)
 								    {
@@ -813,7 +813,7 @@ namespace galrarix.WriteBack
 								    }
 								    displayItem.sqlValue = "geography::STGeomFromText(" + Data.QuoteProtect(Strings.FormatObject(displayItem.sqlValue)) + ",4326)";
 							    }
-							    else if (displayItem.sqlDataType == SqlDataType.Image && displayItem.sqlDataTypeRaw.Equals("geometry", StringComparison.OrdinalIgnoreCase))
+							    else if (displayItem.sqlDataType == SqlDataType.Binary && displayItem.sqlDataTypeRaw.Equals("geometry", StringComparison.OrdinalIgnoreCase))
 							    {
 								    if (displayItem.sqlValue.Length == 0)
 								    {
@@ -822,7 +822,7 @@ namespace galrarix.WriteBack
 								    displayItem.sqlValue = "geometry::STGeomFromText(" + Data.QuoteProtect(Strings.FormatObject(displayItem.sqlValue)) + ",0)";
 							    }
 							    break;
-						    case SqlDataType.UniqueIdentifier:
+						    case SqlDataType.GUID:
 							    if (displayItem.sqlValue.Length == 0 && displayItem.isNullable || displayItem.sqlValue.Equals("NuLL", StringComparison.InvariantCulture) || displayItem.sqlValue.Equals("<null>", StringComparison.InvariantCulture))
 							    {
 								    displayItem.sqlValue = "NuLL";
@@ -832,7 +832,7 @@ namespace galrarix.WriteBack
 								    displayItem.sqlValue = Data.QuoteProtect(displayItem.sqlValue);
 							    }
 							    break;
-						    case SqlDataType.Bit:
+						    case SqlDataType.Boolean:
 							    if (displayItem.sqlValue.Trim().Length == 0 && displayItem.isNullable || displayItem.sqlValue.Equals("NuLL", StringComparison.InvariantCulture) || displayItem.sqlValue.Equals("<null>", StringComparison.InvariantCulture))
 							    {
 								    displayItem.sqlValue = "NuLL";
@@ -901,7 +901,7 @@ namespace galrarix.WriteBack
 						    }
 					    }
 				    }
-				    if ((platform == Platform.Oracle || platform == Platform.ODBC) && text.Trim().StartsWith("insert into") && text.Trim().EndsWith(";"))
+				    if ((platform == Platform.Oracle || platform == Platform.Other) && text.Trim().StartsWith("insert into") && text.Trim().EndsWith(";"))
 				    {
 					    text = text.Trim();
 					    text = Strings.MidZ(text, 0, text.Length - 1);
@@ -1013,7 +1013,7 @@ namespace galrarix.WriteBack
 				    }
 				    statusList.recordId = -1;
 				    int num10 = 0;
-				    if (platform == Platform.MSAccess && text.Contains("insert into") && text.Contains("else\n") && _CommitAccessExecute(ref text, ref num10, ref statusList, connt, flag2))
+				    if (platform == Platform.MsAccess && text.Contains("insert into") && text.Contains("else\n") && _CommitAccessExecute(ref text, ref num10, ref statusList, connt, flag2))
 				    {
 					    continue;
 				    }
@@ -1119,7 +1119,7 @@ namespace galrarix.WriteBack
 									    catch
 									    {
 									    }
-									    StatusErrorAdd(dataList, statusList, StatusItem.Category.WarningMessage, text3, index, 0, ptrData);
+									    StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, text3, index, 0, ptrData);
 									    flag5 = false;
 								    }
 							    }
@@ -1153,7 +1153,7 @@ namespace galrarix.WriteBack
 								    {
 									    text3 = Strings.MidZ(text3, text3.IndexOf("_ERROR:"), 10000);
 								    }
-								    StatusErrorAdd(dataList, statusList, StatusItem.Category.WarningMessage, text3, index, -1, ptrData2);
+								    StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, text3, index, -1, ptrData2);
 								    flag5 = false;
 							    }
 							    else if (text3.ToLower().Contains("Microsoft.SqlServer.Types.SqlGeography.GeographyFromText(".ToLower()))
@@ -1166,7 +1166,7 @@ namespace galrarix.WriteBack
 								    catch
 								    {
 								    }
-								    StatusErrorAdd(dataList, statusList, StatusItem.Category.ErrorMessage, "Invalid geography values", index, -1, ptrData3);
+								    StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, "Invalid geography values", index, -1, ptrData3);
 							    }
 							    else if (text3.ToLower().Contains("Microsoft.SqlServer.Types.SqlGeometry.GeometryFromText(".ToLower()))
 							    {
@@ -1178,7 +1178,7 @@ namespace galrarix.WriteBack
 								    catch
 								    {
 								    }
-								    StatusErrorAdd(dataList, statusList, StatusItem.Category.ErrorMessage, "Invalid geometry values", index, -1, ptrData4);
+								    StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, "Invalid geometry values", index, -1, ptrData4);
 							    }
 							    else
 							    {
@@ -1197,8 +1197,8 @@ namespace galrarix.WriteBack
 			    {
 				    switch (platform)
 				    {
-				    case Platform.SQLServer:
-				    case Platform.AzureSQL:
+				    case Platform.MsSQL:
+				    case Platform.MsSQL:
 					    if (!(flag | flag4))
 					    {
 						    Access.ExecuteCommand(connt, "commit transaction " + transName);
@@ -1222,7 +1222,7 @@ namespace galrarix.WriteBack
 						    break;
 					    }
 				    case Platform.Oracle:
-				    case Platform.ODBC:
+				    case Platform.Other:
 					    Access.ExecuteCommand(connt, "commit work");
 					    break;
 				    }
@@ -1267,12 +1267,12 @@ namespace galrarix.WriteBack
 				    {
 					    switch (platform)
 					    {
-					    case Platform.SQLServer:
-					    case Platform.AzureSQL:
+					    case Platform.MsSQL:
+					    case Platform.MsSQL:
 						    Access.ExecuteCommand(connt, "rollback transaction " + transName);
 						    break;
 					    case Platform.Oracle:
-					    case Platform.ODBC:
+					    case Platform.Other:
 						    Access.ExecuteCommand(connt, "rollback work");
 						    break;
 					    }
@@ -1281,7 +1281,7 @@ namespace galrarix.WriteBack
 			    catch
 			    {
 			    }
-			    StatusErrorAdd(dataList, statusList, StatusItem.Category.DataRecordItem, text2);
+			    StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, text2);
 			    BatchTransRollback(connt);
 			    return false;
 		    }

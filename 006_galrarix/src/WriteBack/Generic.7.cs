@@ -83,7 +83,7 @@ namespace galrarix.WriteBack
 			if (!dataList.displayList.accessGranted)
 			{
 				string local_change = this._LanguageTextGet(userSessionItem, "SecurityPermissionsUserCannotAccessProd", text) + "\r\n";
-				this.StatusErrorAdd(dataList, statusList, StatusItem.Category.unauthorized, this._LanguageTextGet(userSessionItem, "UserPermissionNoWritebackFunc", "This User does not have permissions to Writeback functionality.") + "\r\n" + this._LanguageTextGet(userSessionItem, "UserPermissionChangeInSiteSetup", local_change));
+				this.StatusErrorAdd(dataList, statusList, StatusItem.Category.Permissions, this._LanguageTextGet(userSessionItem, "UserPermissionNoWritebackFunc", "This User does not have permissions to Writeback functionality.") + "\r\n" + this._LanguageTextGet(userSessionItem, "UserPermissionChangeInSiteSetup", local_change));
 				this._GeneralErrorMessageCheck(dataList.displayList, statusList, true);
 				return false;
 			}
@@ -92,7 +92,7 @@ namespace galrarix.WriteBack
 				if (!dataList.displayList.allowDelete)
 				{
 					string local_change = this._LanguageTextGet(userSessionItem, "SecurityPermissionsUserCannotAccessProd", text) + "\r\n";
-					this.StatusErrorAdd(dataList, statusList, StatusItem.Category.unauthorized, this._LanguageTextGet(userSessionItem, "UserPermissionNoDelete", "This User does not have delete permissions.") + "\r\n" + this._LanguageTextGet(userSessionItem, "UserPermissionChangeInSiteSetup", local_change));
+					this.StatusErrorAdd(dataList, statusList, StatusItem.Category.Permissions, this._LanguageTextGet(userSessionItem, "UserPermissionNoDelete", "This User does not have delete permissions.") + "\r\n" + this._LanguageTextGet(userSessionItem, "UserPermissionChangeInSiteSetup", local_change));
 					this._GeneralErrorMessageCheck(dataList.displayList, statusList, true);
 					return false;
 				}
@@ -100,7 +100,7 @@ namespace galrarix.WriteBack
 			else if (!dataList.displayList.allowUpdate && !dataList.displayList.allowInsert)
 			{
 				string local_change = this._LanguageTextGet(userSessionItem, "SecurityPermissionsUserCannotAccessProd", text) + "\r\n";
-				this.StatusErrorAdd(dataList, statusList, StatusItem.Category.unauthorized, this._LanguageTextGet(userSessionItem, "UserPermissionNoUpdateOrInsert", no_permission) + "\r\n" + this._LanguageTextGet(userSessionItem, "UserPermissionChangeInSiteSetup", local_change));
+				this.StatusErrorAdd(dataList, statusList, StatusItem.Category.Permissions, this._LanguageTextGet(userSessionItem, "UserPermissionNoUpdateOrInsert", no_permission) + "\r\n" + this._LanguageTextGet(userSessionItem, "UserPermissionChangeInSiteSetup", local_change));
 				this._GeneralErrorMessageCheck(dataList.displayList, statusList, true);
 				return false;
 			}
@@ -114,14 +114,14 @@ namespace galrarix.WriteBack
 						if (dataList.options.deleteMode)
 						{
 							string local_change = this._LanguageTextGet(userSessionItem, "SecurityPermissionsUserCannotAccessProd", text) + "\r\n";
-							this.StatusErrorAdd(dataList, statusList, StatusItem.Category.unauthorized, this._LanguageTextGet(userSessionItem, "UserPermissionNoDelete", "This User does not have delete permissions.") + "\r\n" + this._LanguageTextGet(userSessionItem, "UserPermissionChangeInSiteSetup", local_change));
+							this.StatusErrorAdd(dataList, statusList, StatusItem.Category.Permissions, this._LanguageTextGet(userSessionItem, "UserPermissionNoDelete", "This User does not have delete permissions.") + "\r\n" + this._LanguageTextGet(userSessionItem, "UserPermissionChangeInSiteSetup", local_change));
 							this._GeneralErrorMessageCheck(dataList.displayList, statusList, true);
 							return false;
 						}
 						else
 						{
 							string local_change = this._LanguageTextGet(userSessionItem, "SecurityPermissionsUserCannotAccessProd", text) + "\r\n";
-							this.StatusErrorAdd(dataList, statusList, StatusItem.Category.unauthorized, this._LanguageTextGet(userSessionItem, "UserPermissionNoUpdateOrInsert", no_permission) + "\r\n" + this._LanguageTextGet(userSessionItem, "UserPermissionChangeInSiteSetup", local_change));
+							this.StatusErrorAdd(dataList, statusList, StatusItem.Category.Permissions, this._LanguageTextGet(userSessionItem, "UserPermissionNoUpdateOrInsert", no_permission) + "\r\n" + this._LanguageTextGet(userSessionItem, "UserPermissionChangeInSiteSetup", local_change));
 							this._GeneralErrorMessageCheck(dataList.displayList, statusList, true);
 							return false;
 						}
@@ -206,11 +206,11 @@ namespace galrarix.WriteBack
 									{
 										if (dataList.options.deleteMode)
 										{
-											this.StatusErrorAdd(dataList, statusList, StatusItem.Category.unauthorized, this._LanguageTextGet(userSessionItem, "UserPermissionNoDeleteRecord", "This User does not have permissions to delete the record. "));
+											this.StatusErrorAdd(dataList, statusList, StatusItem.Category.Permissions, this._LanguageTextGet(userSessionItem, "UserPermissionNoDeleteRecord", "This User does not have permissions to delete the record. "));
 											this._GeneralErrorMessageCheck(dataList.displayList, statusList, true);
 											return false;
 										}
-										this.StatusErrorAdd(dataList, statusList, StatusItem.Category.unauthorized, this._LanguageTextGet(userSessionItem, "UserPermissionNoUpdateRecord", "This User does not have permissions to update records related to this data."));
+										this.StatusErrorAdd(dataList, statusList, StatusItem.Category.Permissions, this._LanguageTextGet(userSessionItem, "UserPermissionNoUpdateRecord", "This User does not have permissions to update records related to this data."));
 										this._GeneralErrorMessageCheck(dataList.displayList, statusList, true);
 										return false;
 									}
@@ -266,11 +266,11 @@ namespace galrarix.WriteBack
 										{
 											if (dataList.options.deleteMode)
 											{
-												this.StatusErrorAdd(dataList, statusList, StatusItem.Category.unauthorized, this._LanguageTextGet(userSessionItem, "UserPermissionNoDeleteRecord", "This User does not have permissions to delete the record. ") + "  " + fieldValueStr);
+												this.StatusErrorAdd(dataList, statusList, StatusItem.Category.Permissions, this._LanguageTextGet(userSessionItem, "UserPermissionNoDeleteRecord", "This User does not have permissions to delete the record. ") + "  " + fieldValueStr);
 												this._GeneralErrorMessageCheck(dataList.displayList, statusList, true);
 												return false;
 											}
-											this.StatusErrorAdd(dataList, statusList, StatusItem.Category.unauthorized, this._LanguageTextGet(userSessionItem, "UserPermissionNoUpdateRecord", "This User does not have permissions to update records related to this data.") + "  " + fieldValueStr);
+											this.StatusErrorAdd(dataList, statusList, StatusItem.Category.Permissions, this._LanguageTextGet(userSessionItem, "UserPermissionNoUpdateRecord", "This User does not have permissions to update records related to this data.") + "  " + fieldValueStr);
 											this._GeneralErrorMessageCheck(dataList.displayList, statusList, true);
 											return false;
 										}
@@ -356,14 +356,14 @@ namespace galrarix.WriteBack
 							}
 							if (itemIndex == -1)
 							{
-								StatusErrorAdd(dataList, statusList, StatusItem.Category.error, "Cannot delete based on Identity because there is no identity field in the table " + display_list.tableCode, rowIndex, -1, recordItem);
+								StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, "Cannot delete based on Identity because there is no identity field in the table " + display_list.tableCode, rowIndex, -1, recordItem);
 								return false;
 							}
 						}
 					}
 					if (itemIndex < fieldCounter)
 					{
-						StatusErrorAdd(dataList, statusList, StatusItem.Category.error, "The record item field count for unique key deleting does not match the required field count " + display_list.uniqueKeyCount.ToString(), rowIndex, -1, recordItem);
+						StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, "The record item field count for unique key deleting does not match the required field count " + display_list.uniqueKeyCount.ToString(), rowIndex, -1, recordItem);
 						return false;
 					}
 
@@ -375,7 +375,7 @@ namespace galrarix.WriteBack
 					}
 					if (item.sqlValue == null || !item.sqlValue.Equals("<!!>"))
 					{
-						if (item.validationMethod != FilterValidationMethod.none && item.validationBuffer.Length > 0)
+						if (item.validationMethod != FilterValidationMethod.Auto && item.validationBuffer.Length > 0)
 						{
 							// Multi-Checkbox support
 							if (item.sqlValue.Contains(",") && item.sqlFieldName.Contains("/*<WritebackMultiCheckbox>*/"))
@@ -430,7 +430,7 @@ namespace galrarix.WriteBack
 					switch (item.dataType)
 					{
 						case CalDataType.Time:
-						case CalDataType.TimeZone:
+						case CalDataType.String:
 							{
 								if (string.IsNullOrEmpty(item.sqlValue) && item.isNullable)
 								{
@@ -473,8 +473,8 @@ namespace galrarix.WriteBack
 											switch (item.sqlDataType)
 											{
 												case SqlDataType.Integer:
-												case SqlDataType.NumericDecimal:
-												case SqlDataType.NumericFloat:
+												case SqlDataType.Decimal:
+												case SqlDataType.Decimal:
 													item.sqlValue = galrarix.Library.Data.ValPeriodSQL(false, galrarix.Library.Data.ValPeriod(item.sqlValue).ToString(), item.length, scale);
 													break;
 												default:
@@ -504,8 +504,8 @@ namespace galrarix.WriteBack
 											switch (item.sqlDataType)
 											{  
 												case SqlDataType.Integer:
-												case SqlDataType.NumericDecimal:
-												case SqlDataType.NumericFloat:
+												case SqlDataType.Decimal:
+												case SqlDataType.Decimal:
 													item.sqlValue = galrarix.Library.Data.ValPeriodSQL(false, galrarix.Library.Data.ValPeriod(item.sqlValue).ToString(), item.length, scale);
 													break;
 												default:
@@ -519,7 +519,7 @@ namespace galrarix.WriteBack
 								}
 								break;
 							}
-						case CalDataType.Year:
+						case CalDataType.Integer:
 							{
 								if (string.IsNullOrEmpty(item.sqlValue) && item.isNullable)
 								{
@@ -539,7 +539,7 @@ namespace galrarix.WriteBack
 									resolver_dates.Calculate(item.sqlValue, false, queryMainDetails.userSession.cultureCode);
 									item.sqlValue = Strings.FormatObject(resolver_dates.result);
 								}
-								if (platform == Platform.MYSQL || platform == Platform.MARIA_DB)
+								if (platform == Platform.MySQL || platform == Platform.MySQL)
 								{ 
 									item.sqlValue = item.sqlValue.Replace("-", "");
 								}
@@ -563,20 +563,20 @@ namespace galrarix.WriteBack
 									DateTime local_time = galrarix.Library.Data.ValDateTime(item.sqlValue, false, queryMainDetails.userSession.cultureCode);
 									if (local_time.Millisecond > 0)
 									{
-										if (platform == galrarix.Connection.Platform.MYSQL || platform == Platform.MARIA_DB)
+										if (platform == galrarix.Connection.Platform.MySQL || platform == Platform.MySQL)
 										{ 
 											item.sqlValue = string.Format("{0:yyyy-MM-dd HH:mm:ss.fff}", local_time);
 										}
 									} 
 									item.sqlValue = Strings.FormatObject(local_time);
 								}
-								if (platform == galrarix.Connection.Platform.MYSQL || platform == Platform.MARIA_DB)
+								if (platform == galrarix.Connection.Platform.MySQL || platform == Platform.MySQL)
 								{ 
 									item.sqlValue = item.sqlValue.Replace("-", "");
 								}
 								break;
 							}
-						case CalDataType.Bool:
+						case CalDataType.Boolean:
 							{
 								if (string.IsNullOrEmpty(item.sqlValue) && item.isNullable)
 								{
@@ -619,7 +619,7 @@ namespace galrarix.WriteBack
 								}
 								break;
 							}
-						case CalDataType.Long:
+						case CalDataType.Integer:
 						default:
 							{
 								break;
@@ -627,14 +627,14 @@ namespace galrarix.WriteBack
 					}
 					switch (item.sqlDataType)
 					{
-						case SqlDataType.VarChar:
+						case SqlDataType.Char:
 							{
 								if (item.sqlValue == null)
 								{
 									item.sqlValue = "";
 								}
 								item.sqlValue = item.sqlValue.QuoteProtect("'");
-								if (platform == galrarix.Connection.Platform.ORACLE || platform == galrarix.Connection.Platform.SNOWFLAKE)
+								if (platform == galrarix.Connection.Platform.Oracle || platform == galrarix.Connection.Platform.Other)
 								{
 									if (item.sqlValue.Equals("''") && !item.isNullable)
 									{
@@ -643,7 +643,7 @@ namespace galrarix.WriteBack
 								}
 								break;
 							}
-						case SqlDataType.LongText:
+						case SqlDataType.Text:
 						case SqlDataType.Text:
 							{
 								if ((string.IsNullOrEmpty(item.sqlValue) && item.isNullable) || (item.sqlValue.Equals("NuLL", StringComparison.InvariantCulture) || item.sqlValue.Equals("<null>", StringComparison.InvariantCulture)))
@@ -661,7 +661,7 @@ namespace galrarix.WriteBack
 										item.sqlValue = item.sqlValue.Replace("\r", " ");
 									}
 									item.sqlValue = item.sqlValue.QuoteProtect("'");
-									if (platform == galrarix.Connection.Platform.ORACLE || platform == galrarix.Connection.Platform.SNOWFLAKE)      
+									if (platform == galrarix.Connection.Platform.Oracle || platform == galrarix.Connection.Platform.Other)      
 									{
 										if (item.sqlValue.Equals("''") && !item.isNullable)
 										{
@@ -672,8 +672,8 @@ namespace galrarix.WriteBack
 								break;
 							}
 						case SqlDataType.Integer:
-						case SqlDataType.NumericDecimal:
-						case SqlDataType.NumericFloat:
+						case SqlDataType.Decimal:
+						case SqlDataType.Decimal:
 							{
 								if (item.sqlValue == null || ((item.sqlValue.TrimEnd().Length == 0 && item.isNullable) || (item.sqlValue.Equals("NuLL", StringComparison.InvariantCulture) || item.sqlValue.Equals("<null>", StringComparison.InvariantCulture))))
 								{
@@ -683,10 +683,10 @@ namespace galrarix.WriteBack
 								item.sqlValue = item.sqlValue.SqlNumberGroom();
 								break;
 							}
-						case SqlDataType.DateTimeNoTimeZone:
-						case SqlDataType.DateTimeLocalTimeZone:
-						case SqlDataType.DateTimeUTCTimeZone:
-						case SqlDataType.DateNoTimeZone:
+						case SqlDataType.DateTime:
+						case SqlDataType.DateTime:
+						case SqlDataType.DateTimeUTC:
+						case SqlDataType.Date:
 						case SqlDataType.Time:
 							{
 								if ((string.IsNullOrEmpty(item.sqlValue) && item.isNullable) || (item.sqlValue.Equals("NuLL", StringComparison.InvariantCulture) || item.sqlValue.Equals("<null>", StringComparison.InvariantCulture)))
@@ -696,7 +696,7 @@ namespace galrarix.WriteBack
 								else
 								{
 									item.sqlValue = item.sqlValue.QuoteProtect("'");
-									if (platform == galrarix.Connection.Platform.ORACLE || platform == galrarix.Connection.Platform.SNOWFLAKE)
+									if (platform == galrarix.Connection.Platform.Oracle || platform == galrarix.Connection.Platform.Other)
 									{
 										if (item.sqlValue.Contains(":"))
 										{
@@ -708,7 +708,7 @@ namespace galrarix.WriteBack
 										}
 									}
 									// DB2's convert function is different then SQL Server. Here we must convert data types to DATE and TIMESTAMP respectively for Save
-									else if (platform == galrarix.Connection.Platform.DB2)
+									else if (platform == galrarix.Connection.Platform.Db2)
 									{
 										if (item.sqlValue.Contains(":"))
 										{
@@ -734,7 +734,7 @@ namespace galrarix.WriteBack
 								}
 								break;
 							}
-						case SqlDataType.Character:
+						case SqlDataType.Char:
 							{
 								if ((string.IsNullOrEmpty(item.sqlValue) && item.isNullable) || (item.sqlValue.Equals("NuLL", StringComparison.InvariantCulture) || item.sqlValue.Equals("<null>", StringComparison.InvariantCulture)))
 								{
@@ -742,7 +742,7 @@ namespace galrarix.WriteBack
 								}
 								break;
 							}
-						case SqlDataType.VarCharMax:
+						case SqlDataType.Text:
 							{
 								if ((string.IsNullOrEmpty(item.sqlValue) && item.isNullable) || (item.sqlValue.Equals("NuLL", StringComparison.InvariantCulture) || item.sqlValue.Equals("<null>", StringComparison.InvariantCulture)))
 								{
@@ -754,7 +754,7 @@ namespace galrarix.WriteBack
 								}
 								break;
 							}
-						case SqlDataType.Bool:
+						case SqlDataType.Boolean:
 							{
 								if ((string.IsNullOrEmpty(item.sqlValue) && item.isNullable) || (item.sqlValue.Equals("NuLL", StringComparison.InvariantCulture) || item.sqlValue.Equals("<null>", StringComparison.InvariantCulture)))
 								{
@@ -766,7 +766,7 @@ namespace galrarix.WriteBack
 								}
 								break;
 							}
-						case SqlDataType.Undefined:
+						case SqlDataType.None:
 						default:
 							break;
 					}
@@ -835,7 +835,7 @@ namespace galrarix.WriteBack
 				}
 			}
 			// if displayItem is null and modeInPipeline it was an unknown error, such as colindex bad
-			this.StatusErrorAdd(dataList, statusList, StatusItem.Category.validation, message, rowIndex, colIndex, tag);
+			this.StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, message, rowIndex, colIndex, tag);
 			return false;
 		}
 	}

@@ -42,7 +42,7 @@ public bool ValueSpecialRefResolve(ref string sValue, galrarix.Types.Writeback.D
 					string other = _core.server.settings.Find("Def.Global." + code, "!!~~");
 					if (other.Equals("!!~~"))
 					{
-						StatusErrorAdd(dataList, statusList, galrarix.Types.Writeback.StatusItem.Category.ModelValue,
+						StatusErrorAdd(dataList, statusList, galrarix.Types.Writeback.StatusItem.Category.InvalidValue,
 							LanguageTextGet("SystemProperties")+" - "+LanguageTextGet("ItemNotFound") + ": " + code, rowIndex, c, recordItem.tag);
 						return false;
 					}
@@ -61,7 +61,7 @@ public bool ValueSpecialRefResolve(ref string sValue, galrarix.Types.Writeback.D
 					galrarix.Library.AuthenticationTypes av = new galrarix.Library.AuthenticationTypes();
 					if (code.Length == 0)
 					{
-						StatusErrorAdd(dataList, statusList, galrarix.Types.Writeback.StatusItem.Category.ModelValue,
+						StatusErrorAdd(dataList, statusList, galrarix.Types.Writeback.StatusItem.Category.InvalidValue,
 							LanguageTextGet("SecurityAuthenticationSharedNames") + " - Require a code e.g. 'AuthRef:UserName:MyCode'",
 							rowIndex, c, recordItem.tag);
 						return false;
@@ -73,7 +73,7 @@ public bool ValueSpecialRefResolve(ref string sValue, galrarix.Types.Writeback.D
 						string av_raw = _core.server.settings.Find(av.SystemKey(code), "").ToString();
 						if (av_raw.Length == 0)
 						{
-							StatusErrorAdd(dataList, statusList, galrarix.Types.Writeback.StatusItem.Category.ModelValue,
+							StatusErrorAdd(dataList, statusList, galrarix.Types.Writeback.StatusItem.Category.InvalidValue,
 								LanguageTextGet("SecurityAuthenticationSharedNames") + " - "+LanguageTextGet("ItemNotFound")+": " + sValue, rowIndex, c, recordItem.tag);
 							return false;
 						}
@@ -81,14 +81,14 @@ public bool ValueSpecialRefResolve(ref string sValue, galrarix.Types.Writeback.D
 					}
 					catch (Exception ex)
 					{
-						StatusErrorAdd(dataList, statusList, galrarix.Types.Writeback.StatusItem.Category.ModelValue,
+						StatusErrorAdd(dataList, statusList, galrarix.Types.Writeback.StatusItem.Category.InvalidValue,
 							LanguageTextGet("SecurityAuthenticationSharedNames") + " - ERROR : "+ sValue + "  "+ ex.Message, rowIndex, c, recordItem.tag);
 						return false;
 					}
 					// Expired credentials fail the row rather than yield a stale value.
 					if (av.HasExpired())
 					{
-						StatusErrorAdd(dataList, statusList, galrarix.Types.Writeback.StatusItem.Category.ModelValue,
+						StatusErrorAdd(dataList, statusList, galrarix.Types.Writeback.StatusItem.Category.InvalidValue,
 							LanguageTextGet("SecurityAuthenticationSharedNames") + " - "+LanguageTextGet("IntervalExpired")+": " + sValue, rowIndex, c, recordItem.tag);
 						return false;
 					}
@@ -134,7 +134,7 @@ public bool ValueSpecialRefResolve(ref string sValue, galrarix.Types.Writeback.D
 					}
 					else
 					{
-						StatusErrorAdd(dataList, statusList, galrarix.Types.Writeback.StatusItem.Category.ModelValue,
+						StatusErrorAdd(dataList, statusList, galrarix.Types.Writeback.StatusItem.Category.InvalidValue,
 							LanguageTextGet("SecurityAuthenticationSharedNames") + " - Invalid Sub Code valid values are UserName, Password, TenantID, ClientID, Secret, Scope and Other " +
 							" e.g. 'AuthRef:UserName:MyName' : " + sValue, rowIndex, c, recordItem.tag);
 						return false;

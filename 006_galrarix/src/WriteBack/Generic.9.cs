@@ -171,7 +171,7 @@ namespace galrarix.WriteBack
                         }
                         else if (!disp.isNullable)
                         {
-                            StatusErrorAdd(dataList, statusList, StatusItem.Category.WARNING, disp.description + " can not be Null");
+                            StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, disp.description + " can not be Null");
                             return false;
                         }
                     }
@@ -181,7 +181,7 @@ namespace galrarix.WriteBack
                     if (!(disp.sqlValue.Length > 8 && ((disp.sqlValue.Contains(":") || disp.sqlValue.Contains("@")) && (disp.sqlValue.Contains("_@x") || disp.sqlValue.StartsWith("SysProp:") || disp.sqlValue.StartsWith("AuthRef:")))) || ValueSpecialRefResolve(ref disp.sqlValue, dataList, ref statusList, null, 0, 0))
                     {
                     
-                        if (disp.validationMethod != FilterValidationMethod.EQUALS && disp.validationBuffer.Length > 0)
+                        if (disp.validationMethod != FilterValidationMethod.Contains && disp.validationBuffer.Length > 0)
                         {
                             if (_ValidationMethod(ref disp.sqlValue, resolver, userSessionItem, disp, dataList, 0, 0, statusList))
                             {
@@ -192,11 +192,11 @@ namespace galrarix.WriteBack
                         {
                             switch (disp.dataTypeBase)
                             {
-                                case Schema.Field.CalDataTypeBase.BLOB:
+                                case Schema.Field.CalDataTypeBase.Binary:
                                     break;
 
-                                case Schema.Field.CalDataTypeBase.LOGICAL:
-                                    if (disp.dataType == CalDataType.PERIOD)
+                                case Schema.Field.CalDataTypeBase.Number:
+                                    if (disp.dataType == CalDataType.Period)
                                     {
                                         if (!(disp.sqlValue.Equals("<null>") || Data.IsPeriod(disp.sqlValue)))
                                         {
@@ -222,7 +222,7 @@ namespace galrarix.WriteBack
                                                     }
 
                                                     sqlDataType = disp.sqlDataType;
-                                                    if (sqlDataType == SqlDataType.SMALLINT || sqlDataType == SqlDataType.INTEGER || sqlDataType == SqlDataType.BIGINT)
+                                                    if (sqlDataType == SqlDataType.Integer || sqlDataType == SqlDataType.Integer || sqlDataType == SqlDataType.Integer)
                                                         disp.sqlValue = Data.ValPeriodSQL(false, Data.ValPeriod(disp.sqlValue).ToString(), disp.length, scaleChar);
                                                     else
                                                         disp.sqlValue = Data.ValPeriodSQL(true, disp.sqlValue, disp.length, scaleChar).Replace("'","");
@@ -241,16 +241,16 @@ namespace galrarix.WriteBack
                                     }
                                     else if (disp.length > 0 && disp.sqlValue.Length > disp.length && !disp.sqlValue.Equals("<blank>") && !disp.sqlValue.Equals("<null>"))
                                     {
-                                        StatusErrorAdd(dataList, statusList, StatusItem.Category.WARNING, disp.description + " / " + LanguageTextGet("DataValueExceedMaximumLength", disp.length.ToString()), -1, -1, null);
+                                        StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, disp.description + " / " + LanguageTextGet("DataValueExceedMaximumLength", disp.length.ToString()), -1, -1, null);
                                     }
                                     break;
 
-                                case Schema.Field.CalDataTypeBase.NUMERIC:
-                                    if (disp.dataType == CalDataType.BOOLEAN)
+                                case Schema.Field.CalDataTypeBase.Number:
+                                    if (disp.dataType == CalDataType.Boolean)
                                     {
                                         if (!disp.sqlValue.Equals("<null>") && !Data.IsYesNo(disp.sqlValue))
                                         {
-                                            StatusErrorAdd(dataList, statusList, StatusItem.Category.WARNING, disp.description + " / " + LanguageTextGet("DataValueIsInvalid", disp.sqlValue) + " " + LanguageTextGet("FilterValueInvalidYesNo"));
+                                            StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, disp.description + " / " + LanguageTextGet("DataValueIsInvalid", disp.sqlValue) + " " + LanguageTextGet("FilterValueInvalidYesNo"));
                                         }
 
                                         if (Data.IsYes(disp.sqlValue))
@@ -261,29 +261,29 @@ namespace galrarix.WriteBack
                                     }
                                     else if (!disp.sqlValue.Equals("<null>") && !Data.IsNumeric(disp.sqlValue))
                                     {
-                                        StatusErrorAdd(dataList, statusList, StatusItem.Category.WARNING, disp.description + " / " + LanguageTextGet("DataValueInvalidNumber") + ": " + disp.sqlValue);
+                                        StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, disp.description + " / " + LanguageTextGet("DataValueInvalidNumber") + ": " + disp.sqlValue);
                                     }
                                     break;
 
-                                case Schema.Field.CalDataTypeBase.DATE:
+                                case Schema.Field.CalDataTypeBase.Date:
                                     if (disp.sqlValue.StartsWith("DATE", StringComparison.OrdinalIgnoreCase))
                                     {
                                         var dates = new Library.ResolverDates();
-                                        if (dates.Calculate(disp.sqlValue, disp.dataType == CalDataType.DATETIME || disp.dataType == CalDataType.D13, details.userSession.cultureCode, disp.dataType == CalDataType.D13))
+                                        if (dates.Calculate(disp.sqlValue, disp.dataType == CalDataType.DateTime || disp.dataType == CalDataType.DateTime, details.userSession.cultureCode, disp.dataType == CalDataType.DateTime))
                                             disp.sqlValue = Library.Strings.FormatObject(dates.result);
                                     }
 
                                     if (!disp.sqlValue.Equals("<null>") && !Data.IsDate(disp.sqlValue, false, details.userSession.cultureCode))
                                     {
-                                        StatusErrorAdd(dataList, statusList, StatusItem.Category.WARNING, disp.description + " / " + LanguageTextGet("DateInvalid") + ": " + disp.sqlValue);
+                                        StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, disp.description + " / " + LanguageTextGet("DateInvalid") + ": " + disp.sqlValue);
                                     }
                                     break;
 
-                                case Schema.Field.CalDataTypeBase.DATETIME:
+                                case Schema.Field.CalDataTypeBase.Date:
                                     if (disp.sqlValue.StartsWith("DATE", StringComparison.OrdinalIgnoreCase))
                                     {
                                         var dates = new Library.ResolverDates();
-                                        if (dates.Calculate(disp.sqlValue, true, details.userSession.cultureCode, disp.dataType == CalDataType.D13))
+                                        if (dates.Calculate(disp.sqlValue, true, details.userSession.cultureCode, disp.dataType == CalDataType.DateTime))
                                             disp.sqlValue = Library.Strings.FormatObject(dates.result);
                                     }
 
@@ -291,12 +291,12 @@ namespace galrarix.WriteBack
                                     {
                                         if (!Data.IsDate(disp.sqlValue, false, details.userSession.cultureCode))
                                         {
-                                            StatusErrorAdd(dataList, statusList, StatusItem.Category.WARNING, disp.description + " / " + LanguageTextGet("DateInvalid") + ": " + disp.sqlValue);
+                                            StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, disp.description + " / " + LanguageTextGet("DateInvalid") + ": " + disp.sqlValue);
                                         }
 
                                         if (!Data.IsTime(disp.sqlValue, details.userSession.cultureCode))
                                         {
-                                            StatusErrorAdd(dataList, statusList, StatusItem.Category.WARNING, disp.description + " / " + LanguageTextGet("TimeInvalid") + ": " + disp.sqlValue);
+                                            StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, disp.description + " / " + LanguageTextGet("TimeInvalid") + ": " + disp.sqlValue);
                                         }
                                     }
                                     break;
@@ -324,17 +324,17 @@ namespace galrarix.WriteBack
                                     data = Access.DataReaderOpen(connDW, sqlCheck);
                                     if (!data.Read())
                                     {
-                                        StatusErrorAdd(dataList, statusList, StatusItem.Category.WARNING, disp.description + " / " + LanguageTextGet("DataValueIsInvalid", sv));
+                                        StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, disp.description + " / " + LanguageTextGet("DataValueIsInvalid", sv));
                                     }
                                     Access.DataReaderClose(connDW, data);
                                 }
                                 catch (Exception ex)
                                 {
                                     Access.DataReaderClose(connDW, data);
-                                    if (App.ID == App.AppID.TEST)
-                                        StatusErrorAdd(dataList, statusList, StatusItem.Category.WARNING, disp.description + " / " + LanguageTextGet("DataValueIsInvalid", sv) + "\n" + ex.Message + "\n" + sqlCheck);
+                                    if (App.ID == App.AppID.PerformanceTester)
+                                        StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, disp.description + " / " + LanguageTextGet("DataValueIsInvalid", sv) + "\n" + ex.Message + "\n" + sqlCheck);
                                     else
-                                        StatusErrorAdd(dataList, statusList, StatusItem.Category.WARNING, disp.description + " / " + LanguageTextGet("DataValueIsInvalid", sv) + "\n" + ex.Message);
+                                        StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, disp.description + " / " + LanguageTextGet("DataValueIsInvalid", sv) + "\n" + ex.Message);
                                 }
                             }
                         }
@@ -428,7 +428,7 @@ namespace galrarix.WriteBack
                                 }
                                 else
                                 {
-                                    StatusErrorAdd(dataList, statusList, StatusItem.Category.FATAL, "The record item field count for unique key deleting does not match the required field count " + displayList.uniqueKeyCount.ToString(), recordIndex, -1, rec);
+                                    StatusErrorAdd(dataList, statusList, StatusItem.Category.InternalError, "The record item field count for unique key deleting does not match the required field count " + displayList.uniqueKeyCount.ToString(), recordIndex, -1, rec);
                                     return false;
                                 }
                             }
@@ -438,14 +438,14 @@ namespace galrarix.WriteBack
                             }
                             else
                             {
-                                StatusErrorAdd(dataList, statusList, StatusItem.Category.FATAL, "The record item field count for deleting does not match the required field count " + displayList.items.Count.ToString(), recordIndex, -1, rec);
+                                StatusErrorAdd(dataList, statusList, StatusItem.Category.InternalError, "The record item field count for deleting does not match the required field count " + displayList.items.Count.ToString(), recordIndex, -1, rec);
                                 return false;
                             }
 
                         }
                         else
                         {
-                            StatusErrorAdd(dataList, statusList, StatusItem.Category.FATAL, "The record item field count does not match the required field count " + displayList.items.Count.ToString(), recordIndex, -1, rec);
+                            StatusErrorAdd(dataList, statusList, StatusItem.Category.InternalError, "The record item field count does not match the required field count " + displayList.items.Count.ToString(), recordIndex, -1, rec);
                             return false;
                         }
                     }
@@ -485,12 +485,12 @@ namespace galrarix.WriteBack
 
                                 if (displayItemIdxResolved == -1)
                                 {
-                                    StatusErrorAdd(dataList, statusList, StatusItem.Category.FATAL, "Cannot delete based on unique key as there are none in the table " + displayList.tableCode, recordIndex, -1, rec);
+                                    StatusErrorAdd(dataList, statusList, StatusItem.Category.InternalError, "Cannot delete based on unique key as there are none in the table " + displayList.tableCode, recordIndex, -1, rec);
                                     return false;
                                 }
                                 if (prosmatos > 1)
                                 {
-                                    StatusErrorAdd(dataList, statusList, StatusItem.Category.FATAL, "Cannot delete based on unique key when there are multiple unique fields.  There are " + prosmatos.ToString() + " unique fields in the table " + displayList.tableCode, recordIndex, -1, rec);
+                                    StatusErrorAdd(dataList, statusList, StatusItem.Category.InternalError, "Cannot delete based on unique key when there are multiple unique fields.  There are " + prosmatos.ToString() + " unique fields in the table " + displayList.tableCode, recordIndex, -1, rec);
                                     return false;
                                 }
                                 field.value = dataList.options.deleteKeyOrId;
@@ -531,7 +531,7 @@ namespace galrarix.WriteBack
 
                                 if (displayItemIdxResolved == -1)
                                 {
-                                    StatusErrorAdd(dataList, statusList, StatusItem.Category.FATAL, "Cannot delete based on Identity because there is no identity field in the table " + displayList.tableCode, recordIndex, -1, rec);
+                                    StatusErrorAdd(dataList, statusList, StatusItem.Category.InternalError, "Cannot delete based on Identity because there is no identity field in the table " + displayList.tableCode, recordIndex, -1, rec);
                                     return false;
                                 }
                             }
@@ -553,7 +553,7 @@ namespace galrarix.WriteBack
 
                                 if (displayItemIdxResolved == -1)
                                 {
-                                    StatusErrorAdd(dataList, statusList, StatusItem.Category.FATAL, "Cannot delete based on Identity because there is no identity field in the table " + displayList.tableCode, recordIndex, -1, rec);
+                                    StatusErrorAdd(dataList, statusList, StatusItem.Category.InternalError, "Cannot delete based on Identity because there is no identity field in the table " + displayList.tableCode, recordIndex, -1, rec);
                                     return false;
                                 }
                             }
@@ -562,7 +562,7 @@ namespace galrarix.WriteBack
                         #endregion
                         if (displayItemIdxResolved < fieldIdx)
                         {
-                            StatusErrorAdd(dataList, statusList, StatusItem.Category.FATAL, "The record item field count for unique key deleting does not match the required field count " + displayList.uniqueKeyCount.ToString(), recordIndex, -1, rec);
+                            StatusErrorAdd(dataList, statusList, StatusItem.Category.InternalError, "The record item field count for unique key deleting does not match the required field count " + displayList.uniqueKeyCount.ToString(), recordIndex, -1, rec);
                             return false;
                         }
 
@@ -654,17 +654,17 @@ namespace galrarix.WriteBack
                                 {
                                     if (!displayItem.visible)
                                     {
-                                        if (displayItem.dataType == CalDataType.ALPHA)
+                                        if (displayItem.dataType == CalDataType.String)
                                         {
                                             field.value = "";
                                             continue;
                                         }
-                                        else if (displayItem.dataType == CalDataType.INTEGER || displayItem.dataType == CalDataType.AMOUNT || displayItem.dataType == CalDataType.NUMERIC || displayItem.dataType == CalDataType.PERCENTAGE)
+                                        else if (displayItem.dataType == CalDataType.Integer || displayItem.dataType == CalDataType.Currency || displayItem.dataType == CalDataType.Decimal || displayItem.dataType == CalDataType.Percentage)
                                         {
                                             field.value = 0;
                                             continue;
                                         }
-                                        else if (displayItem.dataType == CalDataType.BOOLEAN)
+                                        else if (displayItem.dataType == CalDataType.Boolean)
                                         {
                                             field.value = false;
                                             continue;
@@ -674,22 +674,22 @@ namespace galrarix.WriteBack
                                             field.value = Guid.Empty.ToString();
                                             continue;
                                         }
-                                        else if (displayItem.dataType == CalDataType.DATE || displayItem.dataType == CalDataType.DATETIME || displayItem.dataType == CalDataType.D13)
+                                        else if (displayItem.dataType == CalDataType.Date || displayItem.dataType == CalDataType.DateTime || displayItem.dataType == CalDataType.DateTime)
                                         {
                                             field.value = new DateTime(1900, 1, 1);
                                             continue;
                                         }
-                                        else if (displayItem.dataType == CalDataType.TIME || displayItem.dataType == CalDataType.TIMESTAMP)
+                                        else if (displayItem.dataType == CalDataType.Time || displayItem.dataType == CalDataType.DateTime)
                                         {
                                             field.value = "";
                                             continue;
                                         }
-                                        else if (displayItem.dataType == CalDataType.PERIOD)
+                                        else if (displayItem.dataType == CalDataType.Period)
                                         {
                                             field.value = "0000/000";
                                             continue;
                                         }
-                                        else if (displayItem.dataType == CalDataType.MEMO || displayItem.dataType == CalDataType.JSON || displayItem.dataType == CalDataType.XML)
+                                        else if (displayItem.dataType == CalDataType.String || displayItem.dataType == CalDataType.String || displayItem.dataType == CalDataType.String)
                                         {
                                             field.value = "";
                                             continue;
@@ -707,13 +707,13 @@ namespace galrarix.WriteBack
                                             continue;
                                         }
                                     }
-                                    else if (displayItem.dataType == CalDataType.ALPHA)
+                                    else if (displayItem.dataType == CalDataType.String)
                                     {
                                         field.value = "";
-                                        if (displayItem.validationMethod == FilterValidationMethod.EQUALS)
+                                        if (displayItem.validationMethod == FilterValidationMethod.Contains)
                                             continue;
                                     }
-                                    else if (displayItem.validationMethod == FilterValidationMethod.AUTOCOMPLETEVIEW)
+                                    else if (displayItem.validationMethod == FilterValidationMethod.Contains)
                                     {
                                         ValidationBasicError(dataList, displayItem, statusList, LanguageTextGet("DataValueCannotBeLeftBlankIsMandatory"), recordIndex, fieldIdx, rec.tag);
                                         continue;
@@ -788,7 +788,7 @@ namespace galrarix.WriteBack
                                 #region - special fields -
                                 if (displayItem.sqlFieldName.Contains("<Writeback"))
                                 {
-                                    if (displayItem.dataTypeBase == CalDataTypeBase.DATE && displayItem.sqlFieldName.Contains("edDateTime"))
+                                    if (displayItem.dataTypeBase == CalDataTypeBase.Date && displayItem.sqlFieldName.Contains("edDateTime"))
                                     {
                                         if (displayItem.sqlFieldName.Contains("<WritebackCreatedDateTimeUTC>"))
                                         {
@@ -812,7 +812,7 @@ namespace galrarix.WriteBack
                                         }
                                     }
 
-                                    if (displayItem.dataTypeBase == CalDataTypeBase.LOGICAL)
+                                    if (displayItem.dataTypeBase == CalDataTypeBase.Number)
                                     {
                                         if (displayItem.sqlFieldName.Contains("<WritebackAllowChars:") && sqlValue.Length > 0)
                                         {
@@ -846,13 +846,13 @@ namespace galrarix.WriteBack
                                                     Regex r = new System.Text.RegularExpressions.Regex(regEx);
                                                     if (!r.IsMatch(sqlValue))
                                                     {
-                                                        StatusErrorAdd(dataList, statusList, StatusItem.Category.WARNING, LanguageTextGet("DataValueIsInvalid", sqlValue), recordIndex, fieldIdx, rec.tag);
+                                                        StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, LanguageTextGet("DataValueIsInvalid", sqlValue), recordIndex, fieldIdx, rec.tag);
                                                         continue;
                                                     }
                                                 }
                                                 catch
                                                 {
-                                                    StatusErrorAdd(dataList, statusList, StatusItem.Category.WARNING, LanguageTextGet("DataValueIsInvalid", sqlValue), recordIndex, fieldIdx, rec.tag);
+                                                    StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, LanguageTextGet("DataValueIsInvalid", sqlValue), recordIndex, fieldIdx, rec.tag);
                                                     continue;
                                                 }
                                             }
@@ -864,7 +864,7 @@ namespace galrarix.WriteBack
                                             {
                                                 if (Data.HtmlColor(sqlValue, "").Length == 0)
                                                 {
-                                                    StatusErrorAdd(dataList, statusList, StatusItem.Category.WARNING, LanguageTextGet("ColourInvalid") + ": " + sqlValue, recordIndex, fieldIdx, rec.tag);
+                                                    StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, LanguageTextGet("ColourInvalid") + ": " + sqlValue, recordIndex, fieldIdx, rec.tag);
                                                     continue;
                                                 }
                                                 else
@@ -886,14 +886,14 @@ namespace galrarix.WriteBack
                                                     {
                                                         if (sqlValue.Contains("[") || sqlValue.Contains("]"))
                                                         {
-                                                            StatusErrorAdd(dataList, statusList, StatusItem.Category.WARNING, LanguageTextGet("DataInvalidGeoLatLng") + ": " + sqlValue + "  / " + LanguageTextGet("FunctionBracketsClosing") + " [ ]", recordIndex, fieldIdx, rec.tag);
+                                                            StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, LanguageTextGet("DataInvalidGeoLatLng") + ": " + sqlValue + "  / " + LanguageTextGet("FunctionBracketsClosing") + " [ ]", recordIndex, fieldIdx, rec.tag);
                                                             continue;
                                                         }
                                                         if (!(sqlValue.StartsWith("{") && sqlValue.EndsWith("}")))
                                                         {
                                                             if (sqlValue.Contains("{"))
                                                             {
-                                                                StatusErrorAdd(dataList, statusList, StatusItem.Category.WARNING, LanguageTextGet("DataInvalidGeoLatLng") + ": " + sqlValue + "  / " + LanguageTextGet("FunctionBracketsClosing") + " { }", recordIndex, fieldIdx, rec.tag);
+                                                                StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, LanguageTextGet("DataInvalidGeoLatLng") + ": " + sqlValue + "  / " + LanguageTextGet("FunctionBracketsClosing") + " { }", recordIndex, fieldIdx, rec.tag);
                                                                 continue;
                                                             }
                                                             sqlValue = "{ " + sqlValue + " }";
@@ -904,7 +904,7 @@ namespace galrarix.WriteBack
                                                         }
                                                         else
                                                         {
-                                                            StatusErrorAdd(dataList, statusList, StatusItem.Category.WARNING, LanguageTextGet("DataInvalidGeoLatLng") + ": " + sqlValue, recordIndex, fieldIdx, rec.tag);
+                                                            StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, LanguageTextGet("DataInvalidGeoLatLng") + ": " + sqlValue, recordIndex, fieldIdx, rec.tag);
                                                             continue;
                                                         }
                                                     }
@@ -913,20 +913,20 @@ namespace galrarix.WriteBack
                                                     {
                                                         if (sqlValue.Contains("lat") || sqlValue.Contains("lng"))
                                                         {
-                                                            StatusErrorAdd(dataList, statusList, StatusItem.Category.WARNING, LanguageTextGet("DataInvalidGeoLatLng") + ": " + sqlValue, recordIndex, fieldIdx, rec.tag);
+                                                            StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, LanguageTextGet("DataInvalidGeoLatLng") + ": " + sqlValue, recordIndex, fieldIdx, rec.tag);
                                                             continue;
                                                         }
                                                         string[] terms = sqlValue.Split(',');
                                                         if(terms.Length!=2)
                                                         {
-                                                            StatusErrorAdd(dataList, statusList, StatusItem.Category.WARNING, LanguageTextGet("DataInvalidGeoLatLng") + ": " + sqlValue, recordIndex, fieldIdx, rec.tag);
+                                                            StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, LanguageTextGet("DataInvalidGeoLatLng") + ": " + sqlValue, recordIndex, fieldIdx, rec.tag);
                                                             continue;
                                                         }
                                                         double val1 = Data.ValDouble(terms[0]);
                                                         double val2 = Data.ValDouble(terms[1]);
                                                         if (val2 < -180 || val2 > 180 || val1 < -90 || val1 > 90)
                                                         {
-                                                            StatusErrorAdd(dataList, statusList, StatusItem.Category.WARNING, LanguageTextGet("DataInvalidGeoLatLngRange") + ": " + sqlValue, recordIndex, fieldIdx, rec.tag);
+                                                            StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, LanguageTextGet("DataInvalidGeoLatLngRange") + ": " + sqlValue, recordIndex, fieldIdx, rec.tag);
                                                             continue;
                                                         }
                                                         sqlValue = "{ lat: " + Library.Strings.FormatObject(val1) + ", lng: " + Library.Strings.FormatObject(val2) + " }";
@@ -934,7 +934,7 @@ namespace galrarix.WriteBack
                                                     }
                                                     else
                                                     {
-                                                        StatusErrorAdd(dataList, statusList, StatusItem.Category.WARNING, LanguageTextGet("DataInvalidGeoLatLngRange") + ": " + sqlValue, recordIndex, fieldIdx, rec.tag);
+                                                        StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, LanguageTextGet("DataInvalidGeoLatLngRange") + ": " + sqlValue, recordIndex, fieldIdx, rec.tag);
                                                         continue;
                                                     }
                                                 }
@@ -948,7 +948,7 @@ namespace galrarix.WriteBack
                                                         {
                                                             if (sqlValue.Contains("["))
                                                             {
-                                                                StatusErrorAdd(dataList, statusList, StatusItem.Category.WARNING, LanguageTextGet("DataInvalidGeoLatLng") + ": " + sqlValue + "  / " + LanguageTextGet("FunctionBracketsClosing") + " [ ]", recordIndex, fieldIdx, rec.tag);
+                                                                StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, LanguageTextGet("DataInvalidGeoLatLng") + ": " + sqlValue + "  / " + LanguageTextGet("FunctionBracketsClosing") + " [ ]", recordIndex, fieldIdx, rec.tag);
                                                                 continue;
                                                             }
                                                             sqlValue = "[ " + sqlValue + " ]";
@@ -960,7 +960,7 @@ namespace galrarix.WriteBack
                                                         }
                                                         else
                                                         {
-                                                            StatusErrorAdd(dataList, statusList, StatusItem.Category.WARNING, LanguageTextGet("DataInvalidGeoLatLng") + ": " + sqlValue, recordIndex, fieldIdx, rec.tag);
+                                                            StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, LanguageTextGet("DataInvalidGeoLatLng") + ": " + sqlValue, recordIndex, fieldIdx, rec.tag);
                                                             continue;
                                                         }
                                                     }
@@ -969,13 +969,13 @@ namespace galrarix.WriteBack
                                                     {
                                                         if (sqlValue.Contains("lat") || sqlValue.Contains("lng") || sqlValue.Contains(":") || sqlValue.Contains("{") || sqlValue.Contains("}"))
                                                         {
-                                                            StatusErrorAdd(dataList, statusList, StatusItem.Category.WARNING, LanguageTextGet("DataInvalidGeoLatLng") + ": " + sqlValue, recordIndex, fieldIdx, rec.tag);
+                                                            StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, LanguageTextGet("DataInvalidGeoLatLng") + ": " + sqlValue, recordIndex, fieldIdx, rec.tag);
                                                             continue;
                                                         }
                                                         string[] terms = sqlValue.Split(',');
                                                         if (terms.Length != 4)
                                                         {
-                                                            StatusErrorAdd(dataList, statusList, StatusItem.Category.WARNING, LanguageTextGet("DataInvalidGeoLatLng") + ": " + sqlValue, recordIndex, fieldIdx, rec.tag);
+                                                            StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, LanguageTextGet("DataInvalidGeoLatLng") + ": " + sqlValue, recordIndex, fieldIdx, rec.tag);
                                                             continue;
                                                         }
                                                         double val1 = Data.ValDouble(terms[0]);
@@ -984,7 +984,7 @@ namespace galrarix.WriteBack
                                                         double val4 = Data.ValDouble(terms[3]);
                                                         if (val2 < -180 || val2 > 180 || val1 < -90 || val1 > 90 || val4 < -180 || val4 > 180 || val3 < -90 || val3 > 90)
                                                         {
-                                                            StatusErrorAdd(dataList, statusList, StatusItem.Category.WARNING, LanguageTextGet("DataInvalidGeoLatLngRange") + ": " + sqlValue, recordIndex, fieldIdx, rec.tag);
+                                                            StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, LanguageTextGet("DataInvalidGeoLatLngRange") + ": " + sqlValue, recordIndex, fieldIdx, rec.tag);
                                                             continue;
                                                         }
                                                         sqlValue = "[ { lat: " + Library.Strings.FormatObject(val1) + ", lng: " + Library.Strings.FormatObject(val2) + " }, { lat: " + Library.Strings.FormatObject(val3) + ", lng: " + Library.Strings.FormatObject(val4) + " } ]";
@@ -992,7 +992,7 @@ namespace galrarix.WriteBack
                                                     }
                                                     else
                                                     {
-                                                        StatusErrorAdd(dataList, statusList, StatusItem.Category.WARNING, LanguageTextGet("DataInvalidGeoLatLngRange") + ": " + sqlValue, recordIndex, fieldIdx, rec.tag);
+                                                        StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, LanguageTextGet("DataInvalidGeoLatLngRange") + ": " + sqlValue, recordIndex, fieldIdx, rec.tag);
                                                         continue;
                                                     }
                                                 }
@@ -1014,22 +1014,22 @@ namespace galrarix.WriteBack
                                                         int commaCount = sqlValue.Length - sqlValue.Replace(",", "").Length;
                                                         if (blockOpenCountCurly != blockCloseCountCurly)
                                                         {
-                                                            StatusErrorAdd(dataList, statusList, StatusItem.Category.WARNING, LanguageTextGet("DataInvalidGeoLatLng") + ": " + sqlValue + "  / " + LanguageTextGet("FunctionBracketsClosing") + " { }", recordIndex, fieldIdx, rec.tag);
+                                                            StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, LanguageTextGet("DataInvalidGeoLatLng") + ": " + sqlValue + "  / " + LanguageTextGet("FunctionBracketsClosing") + " { }", recordIndex, fieldIdx, rec.tag);
                                                             continue;
                                                         }
                                                         if (blockOpenCountSquare != blockCloseCountSquare)
                                                         {
-                                                            StatusErrorAdd(dataList, statusList, StatusItem.Category.WARNING, LanguageTextGet("DataInvalidGeoLatLng") + ": " + sqlValue + "  / " + LanguageTextGet("FunctionBracketsClosing") + " [ ]", recordIndex, fieldIdx, rec.tag);
+                                                            StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, LanguageTextGet("DataInvalidGeoLatLng") + ": " + sqlValue + "  / " + LanguageTextGet("FunctionBracketsClosing") + " [ ]", recordIndex, fieldIdx, rec.tag);
                                                             continue;
                                                         }
                                                         if (commaCount < blockCloseCountSquare)
                                                         {
-                                                            StatusErrorAdd(dataList, statusList, StatusItem.Category.WARNING, LanguageTextGet("DataInvalidGeoLatLng") + ": " + sqlValue + "  / " + LanguageTextGet("DataCount") + " ,", recordIndex, fieldIdx, rec.tag);
+                                                            StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, LanguageTextGet("DataInvalidGeoLatLng") + ": " + sqlValue + "  / " + LanguageTextGet("DataCount") + " ,", recordIndex, fieldIdx, rec.tag);
                                                             continue;
                                                         }
                                                         if (blockOpenCountSquare > blockCloseCountCurly)
                                                         {
-                                                            StatusErrorAdd(dataList, statusList, StatusItem.Category.WARNING, LanguageTextGet("DataInvalidGeoLatLng") + ": " + sqlValue + "  / " + LanguageTextGet("DataCount") + " [ ]", recordIndex, fieldIdx, rec.tag);
+                                                            StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, LanguageTextGet("DataInvalidGeoLatLng") + ": " + sqlValue + "  / " + LanguageTextGet("DataCount") + " [ ]", recordIndex, fieldIdx, rec.tag);
                                                             continue;
                                                         }
                                                     }
@@ -1038,13 +1038,13 @@ namespace galrarix.WriteBack
                                                     {
                                                         if (sqlValue.Contains("lat") || sqlValue.Contains("lng") || sqlValue.Contains(":") || sqlValue.Contains("{") || sqlValue.Contains("}"))
                                                         {
-                                                            StatusErrorAdd(dataList, statusList, StatusItem.Category.WARNING, LanguageTextGet("DataInvalidGeoLatLng") + ": " + sqlValue, recordIndex, fieldIdx, rec.tag);
+                                                            StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, LanguageTextGet("DataInvalidGeoLatLng") + ": " + sqlValue, recordIndex, fieldIdx, rec.tag);
                                                             continue;
                                                         }
                                                         string[] terms = sqlValue.Split(',');
                                                         if (terms.Length < 4)
                                                         {
-                                                            StatusErrorAdd(dataList, statusList, StatusItem.Category.WARNING, LanguageTextGet("DataInvalidGeoLatLng") + ": " + sqlValue, recordIndex, fieldIdx, rec.tag);
+                                                            StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, LanguageTextGet("DataInvalidGeoLatLng") + ": " + sqlValue, recordIndex, fieldIdx, rec.tag);
                                                             continue;
                                                         }
                                                         sqlValue = "";
@@ -1054,7 +1054,7 @@ namespace galrarix.WriteBack
                                                         {
                                                             if (terms[i].Trim().Length == 0 || i + 1 >= terms.Length)
                                                             {
-                                                                StatusErrorAdd(dataList, statusList, StatusItem.Category.WARNING, LanguageTextGet("DataInvalidGeoLatLng") + ": " + prevValue + "..", recordIndex, fieldIdx, rec.tag);
+                                                                StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, LanguageTextGet("DataInvalidGeoLatLng") + ": " + prevValue + "..", recordIndex, fieldIdx, rec.tag);
                                                                 continue;
                                                             }
                                                             double val1 = Data.ValDouble(terms[i]);
@@ -1064,7 +1064,7 @@ namespace galrarix.WriteBack
                                                                 firstValue = prevValue;
                                                             if (val2 < -180 || val2 > 180 || val1 < -90 || val1 > 90)
                                                             {
-                                                                StatusErrorAdd(dataList, statusList, StatusItem.Category.WARNING, LanguageTextGet("DataInvalidGeoLatLngRange") + ": " + prevValue, recordIndex, fieldIdx, rec.tag);
+                                                                StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, LanguageTextGet("DataInvalidGeoLatLngRange") + ": " + prevValue, recordIndex, fieldIdx, rec.tag);
                                                                 continue;
                                                             }
                                                             else
@@ -1083,7 +1083,7 @@ namespace galrarix.WriteBack
                                                     }
                                                     else
                                                     {
-                                                        StatusErrorAdd(dataList, statusList, StatusItem.Category.WARNING, LanguageTextGet("DataInvalidGeoLatLngRange") + ": " + sqlValue, recordIndex, fieldIdx, rec.tag);
+                                                        StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, LanguageTextGet("DataInvalidGeoLatLngRange") + ": " + sqlValue, recordIndex, fieldIdx, rec.tag);
                                                         continue;
                                                     }
                                                 }
@@ -1116,7 +1116,7 @@ namespace galrarix.WriteBack
                                                             {
                                                                 if (!displayItem.sqlFieldName.Contains("<WritebackPasswordSHA256Optional>") && !displayItem.sqlFieldName.Contains("<WritebackPasswordEncryptOptional>"))
                                                                 {
-                                                                    StatusErrorAdd(dataList, statusList, StatusItem.Category.WARNING, LanguageTextGet("PasswordCannotBeBlank"), recordIndex, fieldIdx, rec.tag);
+                                                                    StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, LanguageTextGet("PasswordCannotBeBlank"), recordIndex, fieldIdx, rec.tag);
                                                                 }
                                                                 continue;
                                                             }
@@ -1124,7 +1124,7 @@ namespace galrarix.WriteBack
                                                             {
                                                                 if (sqlValue.Length < 8)
                                                                 {
-                                                                    StatusErrorAdd(dataList, statusList, StatusItem.Category.WARNING, LanguageTextGet("PasswordMinLenTooShort", "8"), recordIndex, fieldIdx, rec.tag);
+                                                                    StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, LanguageTextGet("PasswordMinLenTooShort", "8"), recordIndex, fieldIdx, rec.tag);
                                                                     continue;
                                                                 }
                                                                 int hasNumbers = 0;
@@ -1147,7 +1147,7 @@ namespace galrarix.WriteBack
                                                                     {
                                                                         if (hasNumbers + hasSpecials + hasAlpha < 2)
                                                                         {
-                                                                            StatusErrorAdd(dataList, statusList, StatusItem.Category.WARNING, LanguageTextGet("PasswordComplexityFail"), recordIndex, fieldIdx, rec.tag);
+                                                                            StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, LanguageTextGet("PasswordComplexityFail"), recordIndex, fieldIdx, rec.tag);
                                                                             continue;
                                                                         }
                                                                     }
@@ -1166,10 +1166,10 @@ namespace galrarix.WriteBack
                                 }
                                 #endregion
 
-                                if (displayItem.dataTypeBase == Schema.Field.CalDataTypeBase.DATE && sqlValue.StartsWith("DATE", StringComparison.OrdinalIgnoreCase))
+                                if (displayItem.dataTypeBase == Schema.Field.CalDataTypeBase.Date && sqlValue.StartsWith("DATE", StringComparison.OrdinalIgnoreCase))
                                 {
                                     var dates = new Library.ResolverDates();
-                                    if (dates.Calculate(sqlValue, displayItem.dataType == Schema.Field.CalDataType.DATETIME || displayItem.dataType == Schema.Field.CalDataType.D13, details.userSession.cultureCode, displayItem.dataType == Schema.Field.CalDataType.D13))
+                                    if (dates.Calculate(sqlValue, displayItem.dataType == Schema.Field.CalDataType.DateTime || displayItem.dataType == Schema.Field.CalDataType.DateTime, details.userSession.cultureCode, displayItem.dataType == Schema.Field.CalDataType.DateTime))
                                         sqlValue = Library.Strings.FormatObject(dates.result);
                                     else
                                     {
@@ -1232,9 +1232,9 @@ namespace galrarix.WriteBack
                                     }
                                 }
 
-                                if (displayItem.validationMethod != FilterValidationMethod.EQUALS)
+                                if (displayItem.validationMethod != FilterValidationMethod.Contains)
                                 {
-                                    if (displayItem.validationMethod == FilterValidationMethod.AUTOCOMPLETEVIEW)
+                                    if (displayItem.validationMethod == FilterValidationMethod.Contains)
                                     {
                                         if (sqlValue.Trim().Length == 0 || sqlValue.Equals("<null>"))
                                         {
@@ -1325,8 +1325,8 @@ namespace galrarix.WriteBack
                                     string sqlCheck = "";
                                     switch (displayItem.dataTypeBase)
                                     {
-                                        case Schema.Field.CalDataTypeBase.NUMERIC:
-                                            if (displayItem.dataType == CalDataType.BOOLEAN)
+                                        case Schema.Field.CalDataTypeBase.Number:
+                                            if (displayItem.dataType == CalDataType.Boolean)
                                             {
                                                 sqlCheck = displayItem.sqlValidValueCheck.Replace("{_fieldValue}", "0 ");
                                                 if (Data.IsYes(sqlValue))
@@ -1340,7 +1340,7 @@ namespace galrarix.WriteBack
                                             }
                                             break;
 
-                                        case Schema.Field.CalDataTypeBase.DATE:
+                                        case Schema.Field.CalDataTypeBase.Date:
                                             if (!Data.IsDate(sqlValue, false, details.userSession.cultureCode))
                                             {
                                                 ValidationBasicError(dataList, displayItem, statusList, LanguageTextGet("DateInvalid") + " " + sqlValue, recordIndex, fieldIdx, rec.tag);
@@ -1348,14 +1348,14 @@ namespace galrarix.WriteBack
                                             }
                                             switch (displayItem.dataType)
                                             {
-                                                case CalDataType.DATE:
+                                                case CalDataType.Date:
                                                     sqlCheck = displayItem.sqlValidValueCheck.Replace("{_fieldValue}", Data.QuoteProtect(Library.Strings.FormatObjectDate(Data.ValDate(sqlValue, false, details.userSession.cultureCode), false), "'"));
                                                     break;
 
-                                                case CalDataType.DATETIME:
-                                                case CalDataType.D13:
+                                                case CalDataType.DateTime:
+                                                case CalDataType.DateTime:
                                                     DateTime dt = Data.ValDateTime(sqlValue, false, details.userSession.cultureCode);
-                                                    if (dt.Millisecond > 0 && (dataList.displayList.platform == Platform.MICROSOFT || dataList.displayList.platform == Platform.MYSQL))
+                                                    if (dt.Millisecond > 0 && (dataList.displayList.platform == Platform.MsSQL || dataList.displayList.platform == Platform.MySQL))
                                                     {
                                                         sqlCheck = displayItem.sqlValidValueCheck.Replace("{_fieldValue}", String.Format("{0:yyyy/MM/dd HH:mm:ss.fff}", dt));
                                                     }
@@ -1373,7 +1373,7 @@ namespace galrarix.WriteBack
                                             break;
 
                                         default:
-                                            if (displayItem.dataType == CalDataType.PERIOD)
+                                            if (displayItem.dataType == CalDataType.Period)
                                             {
                                                 string periodSqlValue = null;
                                                 try
@@ -1390,7 +1390,7 @@ namespace galrarix.WriteBack
                                                         }
                                                     }
                                                     sqlDataType = displayItem.sqlDataType;
-                                                    if (sqlDataType == SqlDataType.SMALLINT || sqlDataType == SqlDataType.INTEGER || sqlDataType == SqlDataType.BIGINT)
+                                                    if (sqlDataType == SqlDataType.Integer || sqlDataType == SqlDataType.Integer || sqlDataType == SqlDataType.Integer)
                                                         sqlValue = Data.ValPeriodSQL(false, Data.ValPeriod(sqlValue).ToString(), displayItem.length, scaleChar);
                                                     else
                                                         sqlValue = Data.ValPeriodSQL(true, sqlValue, displayItem.length, scaleChar);
@@ -1401,7 +1401,7 @@ namespace galrarix.WriteBack
                                                 }
                                                 sqlCheck = displayItem.sqlValidValueCheck.Replace("{_fieldValue}", periodSqlValue ?? Data.QuoteProtect(sqlValue, "'")); 
                                             }
-                                            else if (displayItem.realFieldItem != null && displayItem.realFieldItem.dataType == CalDataType.PERIOD)
+                                            else if (displayItem.realFieldItem != null && displayItem.realFieldItem.dataType == CalDataType.Period)
                                             {
                                                 string periodSqlValue = null;
                                                 try
@@ -1418,7 +1418,7 @@ namespace galrarix.WriteBack
                                                         }
                                                     }
                                                     sqlDataType = displayItem.realFieldItem.sqlDataType;
-                                                    if (sqlDataType == SqlDataType.SMALLINT || sqlDataType == SqlDataType.INTEGER || sqlDataType == SqlDataType.BIGINT)
+                                                    if (sqlDataType == SqlDataType.Integer || sqlDataType == SqlDataType.Integer || sqlDataType == SqlDataType.Integer)
                                                         sqlValue = Data.ValPeriodSQL(false, Data.ValPeriod(sqlValue).ToString(), displayItem.realFieldItem.length, scaleChar);
                                                     else
                                                         sqlValue = Data.ValPeriodSQL(true, sqlValue, displayItem.realFieldItem.length, scaleChar);
@@ -1448,7 +1448,7 @@ namespace galrarix.WriteBack
                                                     {
                                                         sqlCheck = sqlCheck.Replace("{_fieldValue}", "''");
                                                     }
-                                                    else if (displayList.platform == Platform.MICROSOFT && displayItem.dataType == CalDataType.ALPHA && (displayItem.sqlDataTypeRaw.StartsWith("nvarchar", StringComparison.OrdinalIgnoreCase) || displayItem.sqlDataTypeRaw.StartsWith("nchar", StringComparison.OrdinalIgnoreCase)))
+                                                    else if (displayList.platform == Platform.MsSQL && displayItem.dataType == CalDataType.String && (displayItem.sqlDataTypeRaw.StartsWith("nvarchar", StringComparison.OrdinalIgnoreCase) || displayItem.sqlDataTypeRaw.StartsWith("nchar", StringComparison.OrdinalIgnoreCase)))
                                                     {
                                                         sqlCheck = sqlCheck.Replace("{_fieldValue}", "N" + Data.QuoteProtect(sqlValue, "'"));
                                                     }
@@ -1491,7 +1491,7 @@ namespace galrarix.WriteBack
                                             break;
                                     }
 
-                                    if (dataList.displayList.platform == Platform.MSOLEDB)
+                                    if (dataList.displayList.platform == Platform.MsSQLMDF)
                                     {
                                         sqlCheck = sqlCheck.Replace("=''", "=' '");
                                     }
@@ -1573,13 +1573,13 @@ namespace galrarix.WriteBack
 
                                             if (!data.Read())
                                             {
-                                                if (displayItem.realFieldItem == null || !displayItem.realFieldItem.isNullable || (sqlValue.Trim().Length != 0 && !(sqlValue.Trim().Equals("<null>"))) && (displayItem.dataType != CalDataType.PERIOD || !(sqlValue.Equals("0"))))
+                                                if (displayItem.realFieldItem == null || !displayItem.realFieldItem.isNullable || (sqlValue.Trim().Length != 0 && !(sqlValue.Trim().Equals("<null>"))) && (displayItem.dataType != CalDataType.Period || !(sqlValue.Equals("0"))))
                                                 {
                                                     if (displayItem.realFieldItem == null || !(displayItem.realFieldItem.sqlFieldName.Contains("/*<WritebackCalc>*/ ")) || displayItem.realFieldItem.isValueRequired)
                                                     {
                                                         if (sqlValue.Length == 0 && !displayItem.isValueRequired)
                                                         {
-                                                            if (!displayItem.isNullable && displayItem.realFieldItem!=null && displayItem.realFieldItem.dataType == CalDataType.INTEGER && displayItem.realFieldItem.sqlFieldName.Contains("_ID]"))
+                                                            if (!displayItem.isNullable && displayItem.realFieldItem!=null && displayItem.realFieldItem.dataType == CalDataType.Integer && displayItem.realFieldItem.sqlFieldName.Contains("_ID]"))
                                                             {
                                                                 ValidationBasicError(dataList, displayItem, statusList, LanguageTextGet("DataValueIsInvalid", sqlValue), recordIndex, fieldIdx, rec.tag);
                                                             }
@@ -1628,13 +1628,13 @@ namespace galrarix.WriteBack
                                     {
                                         Access.DataReaderClose(connDW, data);
 
-                                        if (App.ID == App.AppID.TEST)
-                                            StatusErrorAdd(dataList, statusList, StatusItem.Category.WARNING, LanguageTextGet("DataValueIsInvalid", sqlValue) + "\n" + ex.Message + "\n" + sqlCheck, recordIndex, fieldIdx, rec.tag);
+                                        if (App.ID == App.AppID.PerformanceTester)
+                                            StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, LanguageTextGet("DataValueIsInvalid", sqlValue) + "\n" + ex.Message + "\n" + sqlCheck, recordIndex, fieldIdx, rec.tag);
                                         else
-                                            StatusErrorAdd(dataList, statusList, StatusItem.Category.WARNING, LanguageTextGet("DataValueIsInvalid", sqlValue) + "\n" + ex.Message, recordIndex, fieldIdx, rec.tag);
+                                            StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, LanguageTextGet("DataValueIsInvalid", sqlValue) + "\n" + ex.Message, recordIndex, fieldIdx, rec.tag);
                                     }
 
-                                    if (App.ID == App.AppID.TEST && (statusList != null))
+                                    if (App.ID == App.AppID.PerformanceTester && (statusList != null))
                                     {
                                         if (statusList.items.Count > 200)
                                         {
@@ -1647,18 +1647,18 @@ namespace galrarix.WriteBack
                                 {
                                     switch (displayItem.dataType)
                                     {
-                                        case CalDataType.ALPHA:
-                                        case CalDataType.XML:
-                                        case CalDataType.JSON:
+                                        case CalDataType.String:
+                                        case CalDataType.String:
+                                        case CalDataType.String:
                                             if (displayItem.length > 0 && sqlValue.Length > displayItem.length)
                                             {
                                                 ValidationBasicError(dataList, displayItem, statusList, LanguageTextGet("DataValueExceedMaximumLength", displayItem.length.ToString()), recordIndex, fieldIdx, rec.tag);
                                             }
                                             break;
 
-                                        case CalDataType.INTEGER:
-                                        case CalDataType.AMOUNT:
-                                        case CalDataType.NUMERIC:
+                                        case CalDataType.Integer:
+                                        case CalDataType.Currency:
+                                        case CalDataType.Decimal:
                                             if ((displayItem.isIdentity && (sqlValue.Trim().Length == 0 || sqlValue.Trim().Equals("-1"))) || (displayItem.isNullable && sqlValue.Trim().Length == 0) || Data.IsNumeric(sqlValue))
                                             {
                                                 break;
@@ -1673,30 +1673,30 @@ namespace galrarix.WriteBack
                                             }
                                             break;
 
-                                        case CalDataType.PERCENTAGE:
+                                        case CalDataType.Percentage:
                                             if (!(displayItem.isNullable && sqlValue.Trim().Length == 0) && !Data.IsNumeric(sqlValue))
                                             {
                                                 ValidationBasicError(dataList, displayItem, statusList, LanguageTextGet("FilterValueInvalidPercentage", sqlValue), recordIndex, fieldIdx, rec.tag);
                                             }
                                             break;
 
-                                        case CalDataType.BOOLEAN:
+                                        case CalDataType.Boolean:
                                             if (!(displayItem.isNullable && sqlValue.Trim().Length == 0) && !Data.IsYesNo(sqlValue))
                                             {
                                                 ValidationBasicError(dataList, displayItem, statusList, LanguageTextGet("FilterValueInvalidYesNo", sqlValue), recordIndex, fieldIdx, rec.tag);
                                             }
                                             break;
 
-                                        case CalDataType.DATE:
-                                        case CalDataType.DATETIME:
-                                        case CalDataType.D13:
+                                        case CalDataType.Date:
+                                        case CalDataType.DateTime:
+                                        case CalDataType.DateTime:
                                             if (displayItem.isNullable && sqlValue.Trim().Length == 0)
                                             {
                                                 break;
                                             }
                                             if (sqlValue.StartsWith("DATE", StringComparison.OrdinalIgnoreCase))
                                             {
-                                                if (!resolverDates.Calculate(sqlValue, true, details.userSession.cultureCode, displayItem.dataType == CalDataType.D13))
+                                                if (!resolverDates.Calculate(sqlValue, true, details.userSession.cultureCode, displayItem.dataType == CalDataType.DateTime))
                                                 {
                                                     ValidationBasicError(dataList, displayItem, statusList, resolverDates.errorMessage, recordIndex, fieldIdx, rec.tag);
                                                 }
@@ -1729,15 +1729,15 @@ namespace galrarix.WriteBack
                                             }
                                             break;
 
-                                        case CalDataType.TIME:
-                                        case CalDataType.TIMESTAMP:
+                                        case CalDataType.Time:
+                                        case CalDataType.DateTime:
                                             if (!(displayItem.isNullable && sqlValue.Trim().Length == 0) && !sqlValue.StartsWith("DATE", StringComparison.OrdinalIgnoreCase) && !Data.IsTime(Library.Strings.FormatObject(sqlValue), details.userSession.cultureCode))
                                             {
                                                 ValidationBasicError(dataList, displayItem, statusList, LanguageTextGet("TimeInvalid", sqlValue), recordIndex, fieldIdx, rec.tag);
                                             }
                                             break;
 
-                                        case CalDataType.PERIOD:
+                                        case CalDataType.Period:
                                             if (!(displayItem.isNullable && sqlValue.Trim().Length == 0) && !Data.IsPeriod(sqlValue) && !sqlValue.StartsWith("PERIOD", StringComparison.OrdinalIgnoreCase))
                                             {
                                                 ValidationBasicError(dataList, displayItem, statusList, LanguageTextGet("PeriodInvalid", sqlValue), recordIndex, fieldIdx, rec.tag);
@@ -1780,7 +1780,7 @@ namespace galrarix.WriteBack
                                     {
                                         recLockCond = recLockCond.Replace(lockItemCode, value);
                                     }
-                                    else if (displayItem.dataTypeBase == CalDataTypeBase.NUMERIC)
+                                    else if (displayItem.dataTypeBase == CalDataTypeBase.Number)
                                     {
                                         recLockCond = recLockCond.Replace(lockItemCode, value);
                                     }
@@ -1811,7 +1811,7 @@ namespace galrarix.WriteBack
                                         {
                                             recLockCond = recLockCond.Replace(lockItemCode, value);
                                         }
-                                        else if (displayItem.dataTypeBase == CalDataTypeBase.NUMERIC)
+                                        else if (displayItem.dataTypeBase == CalDataTypeBase.Number)
                                         {
                                             recLockCond = recLockCond.Replace(lockItemCode, value);
                                         }
@@ -1870,7 +1870,7 @@ namespace galrarix.WriteBack
                         {
                             if (recordHeaderCheck == null)
                             {
-                                StatusErrorAdd(dataList, statusList, StatusItem.Category.WARNING, "Check the header/line Record Type column.  Expecting a Header instead of a line at Record Index " + (recIdx + 1).ToString());
+                                StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, "Check the header/line Record Type column.  Expecting a Header instead of a line at Record Index " + (recIdx + 1).ToString());
                                 continue;
                             }
 
@@ -1936,11 +1936,11 @@ namespace galrarix.WriteBack
                         {
                             if (isIdentityUnmapped & isUniqueUnmapped)
                             {
-                                StatusErrorAdd(dataList, statusList, StatusItem.Category.WARNING, "When updating records either the unique fields or the identity must always be set", recordIndex, 0, null);
+                                StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, "When updating records either the unique fields or the identity must always be set", recordIndex, 0, null);
                             }
                             else if (!hasIdentity && !hasUnique)
                             {
-                                StatusErrorAdd(dataList, statusList, StatusItem.Category.WARNING, "Only tables with unique fields or an identity can be updated", recordIndex, 0, null);
+                                StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, "Only tables with unique fields or an identity can be updated", recordIndex, 0, null);
                             }
                         }
                     }
@@ -1954,7 +1954,7 @@ namespace galrarix.WriteBack
             catch (Exception e)
             {
                 Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, e.Message + "\r\nRecord Index " + (recordIndex + 1).ToString());
-                StatusErrorAdd(dataList, statusList, StatusItem.Category.FATAL, this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name + " " + e.Message + "\r\nRecord Index " + (recordIndex + 1).ToString());
+                StatusErrorAdd(dataList, statusList, StatusItem.Category.InternalError, this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name + " " + e.Message + "\r\nRecord Index " + (recordIndex + 1).ToString());
                 return false;
             }
             finally

@@ -640,7 +640,7 @@ values ( 93001,{/ReportCode},{/LineCat},{/LineNo},{/LineName},{/LineFormula},{/R
                                 }
                             }
                         }
-                        else if (item.dataTypeBase == galrarix.Schema.Field.CalDataTypeBase.Text) // base type text
+                        else if (item.dataTypeBase == galrarix.Schema.Field.CalDataTypeBase.String) // base type text
                         {
                             // Long text is cut to 200 characters and followed by ".." in the text
                             // output only. The JSON keeps the full value.
@@ -686,7 +686,7 @@ values ( 93001,{/ReportCode},{/LineCat},{/LineNo},{/LineName},{/LineFormula},{/R
                             else
                                 _scheduler.dataJSON.Append("false");
                         }
-                        else if (item.dataTypeBase == galrarix.Schema.Field.CalDataTypeBase.Numeric)
+                        else if (item.dataTypeBase == galrarix.Schema.Field.CalDataTypeBase.Number)
                         {
                             if (value.Length == 0)
                             {
@@ -709,7 +709,7 @@ values ( 93001,{/ReportCode},{/LineCat},{/LineNo},{/LineName},{/LineFormula},{/R
                             }
                         }
                         else if (item.sqlDataType == galrarix.Schema.Field.SqlDataType.Integer ||
-                            item.sqlDataType == galrarix.Schema.Field.SqlDataType.Double ||
+                            item.sqlDataType == galrarix.Schema.Field.SqlDataType.Decimal ||
                             item.sqlDataType == galrarix.Schema.Field.SqlDataType.Decimal)
                         {
                             if (value.Length == 0)
@@ -861,7 +861,7 @@ values ( 93001,{/ReportCode},{/LineCat},{/LineNo},{/LineName},{/LineFormula},{/R
                                 else
                                     _scheduler.dataJSON.Append("false");
                             }
-                            else if (item.dataTypeBase == galrarix.Schema.Field.CalDataTypeBase.Numeric)
+                            else if (item.dataTypeBase == galrarix.Schema.Field.CalDataTypeBase.Number)
                             {
                                 if (value.Length == 0)
                                 {

@@ -69,7 +69,7 @@ namespace galrarix.WriteBack
 
 			switch (displayItem.validationMethod)
 			{
-			 case Field.FilterValidationMethod.InList:
+			 case Field.FilterValidationMethod.ValueList:
 			  {
 			   compareList = displayItem.validationBuffer;
 			  if( compareList.Trim().Length==0 )
@@ -92,7 +92,7 @@ namespace galrarix.WriteBack
 				{
 					publicErrorMessage=LanguageTextGet("DataInvalid") + ": " + displayItem.description + "\r\n" + ValidateFilterError( sValue, LanguageTextGet("FilterValueInvalidAnyValueIn", compareList.Replace("\t<lookup>","").Replace("\t",",")), false );
 				}
-				StatusErrorAdd( dataList, statusList, StatusItem.Category.ValidationFailure, publicErrorMessage, rowIndex, colIndex, tag );
+				StatusErrorAdd( dataList, statusList, StatusItem.Category.InvalidValue, publicErrorMessage, rowIndex, colIndex, tag );
 				return false;
 			  }
 
@@ -117,29 +117,29 @@ namespace galrarix.WriteBack
 				  {
 					 if( _evalResult.value.ToString().Trim().Length>0 )
 					  {
-					   StatusErrorAdd( dataList, statusList, StatusItem.Category.ValidationFailure, _evalResult.value.ToString().Trim(), rowIndex, colIndex, tag );
+					   StatusErrorAdd( dataList, statusList, StatusItem.Category.InvalidValue, _evalResult.value.ToString().Trim(), rowIndex, colIndex, tag );
 					   return false;
 					  }
 				  }
 				 else if(Data.ValInt(_evalResult.value )==0 )
 				  {
 					if( sValue.Length==0 )
-						 StatusErrorAdd(  dataList, statusList,  StatusItem.Category.ValidationFailure, LanguageTextGet("DataValueCannotBeLeftBlank", displayItem.description ), rowIndex, colIndex, tag );
+						 StatusErrorAdd(  dataList, statusList,  StatusItem.Category.InvalidValue, LanguageTextGet("DataValueCannotBeLeftBlank", displayItem.description ), rowIndex, colIndex, tag );
 					else
-						 StatusErrorAdd(  dataList, statusList, StatusItem.Category.ValidationFailure , ValidateFilterError( sValue, "", false ), rowIndex, colIndex, tag );
+						 StatusErrorAdd(  dataList, statusList, StatusItem.Category.InvalidValue , ValidateFilterError( sValue, "", false ), rowIndex, colIndex, tag );
 					 return false;
 				  }
 
 				}
 			 catch(Exception e)
 				{
-				 StatusErrorAdd(  dataList, statusList, StatusItem.Category.ValidationFailure , "Validate Expression error '" + sValue + "'  " + sOutExpression + " " + e.Message, rowIndex, colIndex, tag );
+				 StatusErrorAdd(  dataList, statusList, StatusItem.Category.InvalidValue , "Validate Expression error '" + sValue + "'  " + sOutExpression + " " + e.Message, rowIndex, colIndex, tag );
 				 return false;
 				}
 
 			 return true;
 
-			 case Field.FilterValidationMethod.PatternMatch:
+			 case Field.FilterValidationMethod.RegularExpression:
 
 			  if( displayItem.validationBuffer.Length==0 )
 				 return true;
@@ -148,12 +148,12 @@ namespace galrarix.WriteBack
 			  if(! regex.IsMatch(sValue) )
 				{
 				 // failed check against pattern
-				 StatusErrorAdd(  dataList, statusList, StatusItem.Category.ValidationFailure , ValidateFilterError( sValue, "", false ), rowIndex, colIndex, tag );
+				 StatusErrorAdd(  dataList, statusList, StatusItem.Category.InvalidValue , ValidateFilterError( sValue, "", false ), rowIndex, colIndex, tag );
 				 return false;
 				}
 			  return true;
 
-			 case Field.FilterValidationMethod.YesNo:
+			 case Field.FilterValidationMethod.BooleanYesNo:
 			  if( Data.IsYesNo( sValue ) )
 				 return true;
 			  return ValidationBasicError( dataList, displayItem, statusList, ValidateFilterError( sValue, "FilterValueInvalidYesNo", true ), rowIndex, colIndex, tag);
@@ -165,7 +165,7 @@ namespace galrarix.WriteBack
 			  // goes on over any items that did load.
 			  if(! valueList.Load( displayItem.validationBuffer, resolver, false, out compareList) )
 				{
-				 StatusErrorAdd(  dataList, statusList, StatusItem.Category.ValidationFailure , compareList, rowIndex, colIndex, tag );
+				 StatusErrorAdd(  dataList, statusList, StatusItem.Category.InvalidValue , compareList, rowIndex, colIndex, tag );
 				}
 
 			  foreach( ValueList.Item item in valueList.items )
@@ -253,7 +253,7 @@ namespace galrarix.WriteBack
 				 }
 
 			  // check if validation checks on in the list etc are needed.
-			  if(displayItem.validationMethod!=Field.FilterValidationMethod.None && displayItem.validationBuffer.Length>0 )
+			  if(displayItem.validationMethod!=Field.FilterValidationMethod.Auto && displayItem.validationBuffer.Length>0 )
 				 {
 				  // A failed validation skips conversion for this field only; the error is already
 				  // in statusList and later fields of the row are still groomed.
@@ -270,7 +270,7 @@ namespace galrarix.WriteBack
 				switch (displayItem.dataType)
 			   {
 				case Field.CalDataType.Date:
-				case Field.CalDataType.Datetm:
+				case Field.CalDataType.DateTime:
 
 				 if(  (displayItem.sqlValue.Length==0) && (displayItem.isNullable) )
 					{
@@ -282,7 +282,7 @@ namespace galrarix.WriteBack
 				  if(displayItem.sqlValue.StartsWith("DATE", StringComparison.OrdinalIgnoreCase  ))
 					 {
 					  ResolverDates calculator = new ResolverDates();
-					  if( calculator.Calculate( displayItem.sqlValue, true, queryMainDetails.userSession.cultureCode, (displayItem.dataType==Field.CalDataType.DatetmYear) ) )
+					  if( calculator.Calculate( displayItem.sqlValue, true, queryMainDetails.userSession.cultureCode, (displayItem.dataType==Field.CalDataType.DateTime) ) )
 						{
 						displayItem.sqlValue = Strings.FormatObject( calculator.result );
 						}
@@ -293,7 +293,7 @@ namespace galrarix.WriteBack
 				  }
 				 break;
 
-				case Field.CalDataType.ForPeriod:
+				case Field.CalDataType.Period:
 
 				 if(  (displayItem.sqlValue.Length==0) && (displayItem.isNullable) )
 					{
@@ -328,9 +328,9 @@ namespace galrarix.WriteBack
 						   switch( displayItem.sqlDataType )
 							{
 							 // numeric types don't have the period in quotes.
-							 case SqlDataType.Int:
+							 case SqlDataType.Integer:
 							 case SqlDataType.Decimal:
-							 case SqlDataType.Money:
+							 case SqlDataType.Currency:
 							  displayItem.sqlValue = Data.ValPeriodSQL(false, displayItem.sqlValue, displayItem.length, separator);
 							  displayItem.tag = Data.ValInt(displayItem.sqlValue);
 							  break;
@@ -349,7 +349,7 @@ namespace galrarix.WriteBack
 				   }
 				  break;
 
-				case Field.CalDataType.DateYear:
+				case Field.CalDataType.DateTime:
 				 if(  (displayItem.sqlValue.Length==0) && (displayItem.isNullable) )
 					{
 					 displayItem.sqlValue = "NuLL";
@@ -372,7 +372,7 @@ namespace galrarix.WriteBack
 				 break;
 
 				case Field.CalDataType.Time:
-				case Field.CalDataType.DatetmYear:
+				case Field.CalDataType.DateTime:
 				 if(  (displayItem.sqlValue.Length==0) && (displayItem.isNullable) )
 					{
 					 displayItem.sqlValue = "NuLL";
@@ -381,14 +381,14 @@ namespace galrarix.WriteBack
 					{
 					 if( ! Data.IsDate( displayItem.sqlValue, false, queryMainDetails.userSession.cultureCode ) )
 					  {
-					   resolverDate.Calculate( displayItem.sqlValue, true, queryMainDetails.userSession.cultureCode, (displayItem.dataType==Field.CalDataType.DatetmYear) );
+					   resolverDate.Calculate( displayItem.sqlValue, true, queryMainDetails.userSession.cultureCode, (displayItem.dataType==Field.CalDataType.DateTime) );
 					   displayItem.sqlValue = Strings.FormatObject( resolverDate.result );
 					   displayItem.tag = Data.ValDateTime(displayItem.sqlValue);
 					  }
 					}
 				 break;
 
-				case Field.CalDataType.Bool:
+				case Field.CalDataType.Boolean:
 				 if(  (displayItem.sqlValue.Length==0) && (displayItem.isNullable) )
 					{
 					 displayItem.sqlValue = "NuLL";
@@ -436,8 +436,8 @@ namespace galrarix.WriteBack
 
 			  switch (displayItem.sqlDataType)
 			   {
-				case SqlDataType.AnsiString:
-				 if (displayItem.dataType == Field.CalDataType.ForPeriod )
+				case SqlDataType.Char:
+				 if (displayItem.dataType == Field.CalDataType.Period )
 				  {
 				  displayItem.tag	= Data.ValPeriod( displayItem.sqlValue );
 				  }
@@ -470,12 +470,12 @@ namespace galrarix.WriteBack
 					}
 				 break;
 
-				case SqlDataType.Int:
+				case SqlDataType.Integer:
 				 if(  (displayItem.sqlValue.Length==0) && (displayItem.isNullable) || ( (displayItem.sqlValue.Equals("NuLL",StringComparison.InvariantCulture)) || (displayItem.sqlValue.Equals("<null>",StringComparison.InvariantCulture)) ))
 					{
 					 displayItem.sqlValue = "NuLL";
 					}
-				 else if (displayItem.dataType == Field.CalDataType.ForPeriod )
+				 else if (displayItem.dataType == Field.CalDataType.Period )
 				  {
 				  displayItem.tag	= Data.ValPeriod( displayItem.sqlValue );
 				  }
@@ -486,7 +486,7 @@ namespace galrarix.WriteBack
  				 break;
 
 				case SqlDataType.Decimal:
-				case SqlDataType.Money:
+				case SqlDataType.Currency:
 				 if(  (displayItem.sqlValue.Length==0) && (displayItem.isNullable) || ( (displayItem.sqlValue.Equals("NuLL",StringComparison.InvariantCulture)) || (displayItem.sqlValue.Equals("<null>",StringComparison.InvariantCulture)) ))
 					{
 					 displayItem.sqlValue = "NuLL";
@@ -498,10 +498,10 @@ namespace galrarix.WriteBack
 				 break;
 
 				case SqlDataType.DateTime:
-				case SqlDataType.SmallDateTime:
+				case SqlDataType.DateTimeSmall:
 				case SqlDataType.Date:
 				case SqlDataType.Time:
-				case SqlDataType.DateTime2:
+				case SqlDataType.DateTime:
 				 if(  (displayItem.sqlValue.Length==0) && (displayItem.isNullable) || ( (displayItem.sqlValue.Equals("NuLL",StringComparison.InvariantCulture)) || (displayItem.sqlValue.Equals("<null>",StringComparison.InvariantCulture)) ))
 					{
 					 displayItem.sqlValue = "NuLL";
@@ -512,14 +512,14 @@ namespace galrarix.WriteBack
 					}
 				 break;
 
-				case SqlDataType.NText:
+				case SqlDataType.Text:
 				 if(  (displayItem.sqlValue.Length==0) && (displayItem.isNullable) || ( (displayItem.sqlValue.Equals("NuLL",StringComparison.InvariantCulture)) || (displayItem.sqlValue.Equals("<null>",StringComparison.InvariantCulture)) ))
 					{
 					 displayItem.sqlValue = "NuLL";
 					}
 				 break;
 
-				case SqlDataType.Variant:
+				case SqlDataType.Binary:
 				 if(  (displayItem.sqlValue.Length==0) && (displayItem.isNullable) || ( (displayItem.sqlValue.Equals("NuLL",StringComparison.InvariantCulture)) || (displayItem.sqlValue.Equals("<null>",StringComparison.InvariantCulture)) ))
 					{
 					 displayItem.sqlValue = "NuLL";
@@ -531,7 +531,7 @@ namespace galrarix.WriteBack
 				 break;
 
 
-				case SqlDataType.UniqueIdentifier:
+				case SqlDataType.GUID:
 				 if(  (displayItem.sqlValue.Length==0) && (displayItem.isNullable) || ( (displayItem.sqlValue.Equals("NuLL",StringComparison.InvariantCulture)) || (displayItem.sqlValue.Equals("<null>",StringComparison.InvariantCulture)) ))
 					{
 					 displayItem.sqlValue = "NuLL";
@@ -542,7 +542,7 @@ namespace galrarix.WriteBack
 					}
 				 break;
 
-				case SqlDataType.Bit:
+				case SqlDataType.Boolean:
 				 if(  (displayItem.sqlValue.Length==0) && (displayItem.isNullable) || ( (displayItem.sqlValue.Equals("NuLL",StringComparison.InvariantCulture)) || (displayItem.sqlValue.Equals("<null>",StringComparison.InvariantCulture)) ))
 					{
 					 displayItem.sqlValue = "NuLL";
@@ -553,7 +553,7 @@ namespace galrarix.WriteBack
 					}
 				 break;
 
-				case SqlDataType.Null:
+				case SqlDataType.None:
 				 break;
 			   }
 
@@ -631,7 +631,7 @@ namespace galrarix.WriteBack
 			}
 		    if( transId.Length > 0 )
 			  {
-			   if( (plateform == Connection.Platform.Sql ) || (plateform == Connection.Platform.MsAzureSql) )
+			   if( (plateform == Connection.Platform.MsSQL ) || (plateform == Connection.Platform.MsSQL) )
 				  transId = "["+transId.Replace("[","").Replace("]","")+"]";
 			   // Rollback any transaction with the same transId.
 			   if( commitResult )

@@ -236,7 +236,7 @@ namespace galrarix.DataProvider.Core
 
                     // Attempt connection
                     galrarix.Types.User.Details userDetails;
-                    if (!this._core.server.user.SessionCreate(username, password, 0, App.AppID.JalraNexDataProvider, "", System.Environment.MachineName, System.Globalization.CultureInfo.CurrentCulture.Name, out userDetails))
+                    if (!this._core.server.user.SessionCreate(username, password, 0, App.AppID.DataProvider, "", System.Environment.MachineName, System.Globalization.CultureInfo.CurrentCulture.Name, out userDetails))
                         throw new System.UnauthorizedAccessException("Named user logon failed");
 
                     this._userSessionID = userDetails.userSessionID;
@@ -357,10 +357,10 @@ namespace galrarix.DataProvider.Core
             addCodePathFilter = true;
 
             // Lookup Values must return 20 rows, to do this, repeat output!
-            queryItem.output.items.Add(new Query.Command.OutputItem(_codePath, Query.Command.OutputFunction.AllExceptRecordBlanksAndNullsExludeImages));
+            queryItem.output.items.Add(new Query.Command.OutputItem(_codePath, Query.Command.OutputFunction.None));
             for (int i = 0; i < 19; i++)
             {
-                queryItem.output.items.Add(new Query.Command.OutputItem(_codePath, Query.Command.OutputFunction.LookupRepeat));
+                queryItem.output.items.Add(new Query.Command.OutputItem(_codePath, Query.Command.OutputFunction.LookupCode));
             }
 
             foreach (Query.Command.FilterItem lookupFilter in queryItem.filter.items)
@@ -369,7 +369,7 @@ namespace galrarix.DataProvider.Core
                 {
                     if (!restrictByFilterValues)
                     {
-                        lookupFilter.op = Query.Command.FilterOperator.Matches;
+                        lookupFilter.op = Query.Command.FilterOperator.Equal;
                         lookupFilter.items.Clear();
                         lookupFilter.items.Add(new Query.Command.FilterValue("<ALL>"));
                     }
@@ -381,7 +381,7 @@ namespace galrarix.DataProvider.Core
 
             if (addCodePathFilter)
             {
-                Query.Command.FilterItem codePathFilter = new Query.Command.FilterItem(_codePath, Query.Command.FilterOperator.Matches);
+                Query.Command.FilterItem codePathFilter = new Query.Command.FilterItem(_codePath, Query.Command.FilterOperator.Equal);
                 codePathFilter.items.Add(new Query.Command.FilterValue("<ALL>"));
                 queryItem.filter.Add(codePathFilter);
             }
@@ -412,7 +412,7 @@ namespace galrarix.DataProvider.Core
             galrarix.Query.Process process = new galrarix.Query.Process(_core);
             galrarix.Query.Command.Item queryItem = GetCommandObject(query);
 
-            if (!process.Validate(_userSessionID, queryItem, galrarix.Query.ValidLevel.Query, galrarix.Query.ValidDetails.LocaleOnly))
+            if (!process.Validate(_userSessionID, queryItem, galrarix.Query.ValidLevel.FiltersManditory, galrarix.Query.ValidDetails.None))
                 throw new System.ApplicationException(queryItem.status.message);
 
             queryItem.output.items.ForEach( o => rtn.Rows.Add(
@@ -465,18 +465,18 @@ namespace galrarix.DataProvider.Core
             galrarix.Query.Process process = new galrarix.Query.Process(_core);
             galrarix.Query.Command.Item queryItem = GetCommandObject(query);
 
-            if (!process.Validate(_userSessionID, queryItem, galrarix.Query.ValidLevel.Query, galrarix.Query.ValidDetails.LocaleOnly))
+            if (!process.Validate(_userSessionID, queryItem, galrarix.Query.ValidLevel.FiltersManditory, galrarix.Query.ValidDetails.None))
                 throw new System.ApplicationException(queryItem.status.message);
 
             queryItem.filter.items.ForEach(o =>
             {
-                if (!String.IsNullOrEmpty(o.name) && o.attributes.behaviour != galrarix.Query.Command.FilterBehaviour.Editable)
+                if (!String.IsNullOrEmpty(o.name) && o.attributes.behaviour != galrarix.Query.Command.FilterBehaviour.None)
                 {
                     rtn.Rows.Add(o.codePath,
                                  o.name, 
                                  galrarix.Query.Library.Filter.GetDescription(o, false),
                                  GetFilterItemType(o),
-                                 (o.attributes.behaviour == galrarix.Query.Command.FilterBehaviour.Locked),
+                                 (o.attributes.behaviour == galrarix.Query.Command.FilterBehaviour.Single),
                                  false,
                                  false,
                                  "",
@@ -503,17 +503,17 @@ namespace galrarix.DataProvider.Core
         {
             switch (mytype)
             {
-                case galrarix.Schema.Field.CalDataType.Base64:
+                case galrarix.Schema.Field.CalDataType.Binary:
                     return typeof(byte[]);
-                case galrarix.Schema.Field.CalDataType.BinaryColor:
+                case galrarix.Schema.Field.CalDataType.BinaryPicture:
                     return typeof(byte[]);
-                case galrarix.Schema.Field.CalDataType.BinaryImage:
+                case galrarix.Schema.Field.CalDataType.BinaryPicture:
                     return typeof(byte[]);
-                case galrarix.Schema.Field.CalDataType.BinaryPDF:
+                case galrarix.Schema.Field.CalDataType.BinaryDocument:
                     return typeof(byte[]);
-                case galrarix.Schema.Field.CalDataType.BinaryZip:
+                case galrarix.Schema.Field.CalDataType.Binary:
                     return typeof(byte[]);
-                case galrarix.Schema.Field.CalDataType.Bool:
+                case galrarix.Schema.Field.CalDataType.Boolean:
                     return typeof(bool);
                 case galrarix.Schema.Field.CalDataType.Currency:
                     return typeof(decimal);
@@ -521,25 +521,25 @@ namespace galrarix.DataProvider.Core
                     return typeof(DateTime);
                 case galrarix.Schema.Field.CalDataType.DateTime: 
                     return typeof(DateTime);
-                case galrarix.Schema.Field.CalDataType.DynDateTime:
+                case galrarix.Schema.Field.CalDataType.DateTime:
                     return typeof(DateTime);
                 case galrarix.Schema.Field.CalDataType.Decimal:
                     return typeof(decimal);
-                case galrarix.Schema.Field.CalDataType.Uid:
+                case galrarix.Schema.Field.CalDataType.GUID:
                     return typeof(Guid);
-                case galrarix.Schema.Field.CalDataType.Int:
+                case galrarix.Schema.Field.CalDataType.Integer:
                     return typeof(int);
-                case galrarix.Schema.Field.CalDataType.Raw:
+                case galrarix.Schema.Field.CalDataType.String:
                     return typeof(string);
-                case galrarix.Schema.Field.CalDataType.Scientific: 
+                case galrarix.Schema.Field.CalDataType.Decimal: 
                     return typeof(double);
-                case galrarix.Schema.Field.CalDataType.TextArray: 
+                case galrarix.Schema.Field.CalDataType.String: 
                     return typeof(string);
-                case galrarix.Schema.Field.CalDataType.Text: 
+                case galrarix.Schema.Field.CalDataType.String: 
                     return typeof(string);
-                case galrarix.Schema.Field.CalDataType.TimeDate:
+                case galrarix.Schema.Field.CalDataType.DateTime:
                     return typeof(DateTime);
-                case galrarix.Schema.Field.CalDataType.TimeOfDay:
+                case galrarix.Schema.Field.CalDataType.Time:
                     return typeof(DateTime);
                 default:
                     return typeof(string);
@@ -639,7 +639,7 @@ namespace galrarix.DataProvider.Core
 
             if (product.superField.active)
             {
-                Query.filter.Add(new galrarix.Query.Command.FilterItem(product.superField.item.code, galrarix.Query.Command.FilterOperator.IsEqualTo, superfield));
+                Query.filter.Add(new galrarix.Query.Command.FilterItem(product.superField.item.code, galrarix.Query.Command.FilterOperator.Equal, superfield));
             }
 
             if (generic.GetDisplayList(_userSessionID, Query, out displayList))
@@ -658,7 +658,7 @@ namespace galrarix.DataProvider.Core
                     {
                         if (Filters.Contains(d.codePath) || d.isMandatory)
                         {
-                            galrarix.Query.Command.FilterItem fi = new galrarix.Query.Command.FilterItem(d.codePath, galrarix.Query.Command.FilterOperator.IsEqualTo);
+                            galrarix.Query.Command.FilterItem fi = new galrarix.Query.Command.FilterItem(d.codePath, galrarix.Query.Command.FilterOperator.Equal);
                             fi.name = d.codePath;
                             fi.items.Add(new galrarix.Query.Command.FilterValue() { value = "<ALL>" });
                             Query.filter.Add(fi);
@@ -683,7 +683,7 @@ namespace galrarix.DataProvider.Core
 
             if (product.superField.active)
             {
-                Query.filter.Add(new galrarix.Query.Command.FilterItem(product.superField.item.code, galrarix.Query.Command.FilterOperator.IsEqualTo, superfield));
+                Query.filter.Add(new galrarix.Query.Command.FilterItem(product.superField.item.code, galrarix.Query.Command.FilterOperator.Equal, superfield));
             }
 
             galrarix.Schema.Table.Item table = null;
@@ -709,7 +709,7 @@ namespace galrarix.DataProvider.Core
         private static void AddNode(galrarix.Query.Command.QueryMode QueryMode, List<string> Filters, galrarix.Query.Command.Item Query, galrarix.Schema.Hierarchy.Node n)
         {
             galrarix.Schema.Field.Item field = n.field.item;
-            if (field.category == galrarix.Schema.Field.Category.Core)
+            if (field.category == galrarix.Schema.Field.Category.Field)
             {
 
                 // Normal Queries
@@ -721,7 +721,7 @@ namespace galrarix.DataProvider.Core
                 {
                     if (Filters.Contains(codePath) || field.behaviour.filter.IsMandatory(QueryMode))
                     {
-                        galrarix.Query.Command.FilterItem fi = new galrarix.Query.Command.FilterItem(codePath, galrarix.Query.Command.FilterOperator.IsEqualTo);
+                        galrarix.Query.Command.FilterItem fi = new galrarix.Query.Command.FilterItem(codePath, galrarix.Query.Command.FilterOperator.Equal);
                         fi.name = codePath;
                         fi.items.Add(new galrarix.Query.Command.FilterValue() { value = "" });
                         Query.filter.Add(fi);
@@ -805,8 +805,8 @@ namespace galrarix.DataProvider.Core
                 }
                 catch { }
 
-                if (!process.Validate(_userSessionID, queryItem, galrarix.Query.ValidLevel.Query, internaltypes ? galrarix.Query.ValidDetails.InternalDataTypes : galrarix.Query.ValidDetails.LocaleOnly))
-                    if (queryItem.status.category != galrarix.Query.Status.Category.ValueNullOrEmpty) // const "Query Has No Data Output Columns"
+                if (!process.Validate(_userSessionID, queryItem, galrarix.Query.ValidLevel.FiltersManditory, internaltypes ? galrarix.Query.ValidDetails.SetInternalDetails : galrarix.Query.ValidDetails.None))
+                    if (queryItem.status.category != galrarix.Query.Status.Category.InvalidFilterValue) // const "Query Has No Data Output Columns"
                         throw new System.ApplicationException(queryItem.status.message);
 
                 Type typeout = null;

@@ -181,42 +181,42 @@ namespace galrarix.DataProvider.Core
 			{
 				case Schema.Field.CalDataType.Binary:
 					return typeof(byte[]);
-				case Schema.Field.CalDataType.VBinary:
+				case Schema.Field.CalDataType.Binary:
 					return typeof(byte[]);
-				case Schema.Field.CalDataType.Image:
+				case Schema.Field.CalDataType.BinaryPicture:
 					return typeof(byte[]);
-				case Schema.Field.CalDataType.VImage:
+				case Schema.Field.CalDataType.BinaryPicture:
 					return typeof(byte[]);
-				case Schema.Field.CalDataType.Xml:
+				case Schema.Field.CalDataType.String:
 					return typeof(byte[]);
-				case Schema.Field.CalDataType.Bit:
+				case Schema.Field.CalDataType.Boolean:
 					return typeof(Boolean);
-				case Schema.Field.CalDataType.TinyInt:
+				case Schema.Field.CalDataType.Integer:
 					// TinyInt is reported as decimal, so callers must not expect a byte here.
 					return typeof(decimal);
-				case Schema.Field.CalDataType.SmallDateTime:
+				case Schema.Field.CalDataType.DateTime:
 					return typeof(DateTime);
 				case Schema.Field.CalDataType.DateTime:
 					return typeof(DateTime);
-				case Schema.Field.CalDataType.SmallDateTime8:
+				case Schema.Field.CalDataType.DateTime:
 					return typeof(DateTime);
-				case Schema.Field.CalDataType.Numeric:
+				case Schema.Field.CalDataType.Decimal:
 					return typeof(decimal);
-				case Schema.Field.CalDataType.UniqueIdentifier:
+				case Schema.Field.CalDataType.GUID:
 					return typeof(Guid);
-				case Schema.Field.CalDataType.Int:
+				case Schema.Field.CalDataType.Integer:
 					return typeof(int);
-				case Schema.Field.CalDataType.Char :
+				case Schema.Field.CalDataType.String :
 					return typeof(string);
-				case Schema.Field.CalDataType.Float:
+				case Schema.Field.CalDataType.Decimal:
 					return typeof(double);
-				case Schema.Field.CalDataType.VarChar:
+				case Schema.Field.CalDataType.String:
 					return typeof(string);
 				case Schema.Field.CalDataType.String:
 					return typeof(string);
-				case Schema.Field.CalDataType.SmallTime:
+				case Schema.Field.CalDataType.Time:
 					return typeof(DateTime);
-				case Schema.Field.CalDataType.DateTime2:
+				case Schema.Field.CalDataType.DateTime:
 					return typeof(DateTime);
 				default:
 					return typeof(string);
@@ -284,7 +284,7 @@ namespace galrarix.DataProvider.Core
 		    // Validates a clone so the type details filled in by validation do not change the
 		    // command used to close the process.
 		    _commandSetTypeDetails = _command.Clone();
-			if(_process.Validate(_usersessionID,_commandSetTypeDetails,ValidLevel.Basic,Query.ValidDetails.mdTypeStyle) == false)
+			if(_process.Validate(_usersessionID,_commandSetTypeDetails,ValidLevel.Product,Query.ValidDetails.SetTypeDetails) == false)
 			{
 				// A failed validation is raised using the status message on the clone.
 				throw(new ApplicationException(_commandSetTypeDetails.status.message));

@@ -513,7 +513,7 @@ namespace galrarix.SellarenlisedQuery.Database {
 				fiOrginal = ((galrarix.Query.Command.Objects.ItemDetails)oi.details).field;
 			}
 			galrarix.Schema.Field.Item fi = new galrarix.Schema.Field.Item();
-			fi.category = galrarix.Schema.Field.Category.TableField;
+			fi.category = galrarix.Schema.Field.Category.Field;
 			// Code rules: '/' becomes '_', one leading '_' is dropped, then invalid characters are
 			// groomed. Example: "_Cust/Name" becomes "Cust_Name".
 			fi.code = ci.uniqueCode.Replace("/", "_");
@@ -567,7 +567,7 @@ namespace galrarix.SellarenlisedQuery.Database {
 			// capped to 100. It then grows to the longest value in the loaded block. It shrinks to
 			// that length when the current length exceeds it by more than 22. Example: 100 with
 			// data of 30 gives 30. 100 with data of 90 stays 100. 20 with data of 35 gives 35.
-			if (fi.dataType == galrarix.Schema.Field.CalDataType.A) {
+			if (fi.dataType == galrarix.Schema.Field.CalDataType.String) {
 				if (fiOrginal != null) {
 					fi.sql.length = fiOrginal.sql.length;
 				}
@@ -590,8 +590,8 @@ namespace galrarix.SellarenlisedQuery.Database {
                 // int family is relabelled "int".
                 if (fi.description.xntext.Equals("id", StringComparison.OrdinalIgnoreCase) || fi.description.xntext.EndsWith(" Id", StringComparison.OrdinalIgnoreCase) || fi.description.xntext.EndsWith("_Id", StringComparison.OrdinalIgnoreCase)) {
 					fi.behaviour.output.mode = galrarix.Schema.Field.OutputMode.Output;
-					fi.sql.dataType = galrarix.Schema.Field.SqlDataType.INT;
-					fi.dataType = galrarix.Schema.Field.CalDataType.I;
+					fi.sql.dataType = galrarix.Schema.Field.SqlDataType.Integer;
+					fi.dataType = galrarix.Schema.Field.CalDataType.Integer;
 					if (!(fi.sql.orginal.dataType.Equals("int", StringComparison.OrdinalIgnoreCase) || fi.sql.orginal.dataType.Equals("bigint", StringComparison.OrdinalIgnoreCase) || fi.sql.orginal.dataType.Equals("smallint", StringComparison.OrdinalIgnoreCase) || fi.sql.orginal.dataType.Equals("tinyint", StringComparison.OrdinalIgnoreCase))) {
 						fi.sql.orginal.dataType = "int";
 					}
@@ -808,7 +808,7 @@ namespace galrarix.SellarenlisedQuery.Database {
                 mqTableItem.dataModel.tableItem.field.hierarchy.Add(nodeOther);
                 fiTemp = new galrarix.Schema.Field.Item();
 				fiTemp.code = "slmqs_id";
-				fiTemp.category = galrarix.Schema.Field.Category.TableField;
+				fiTemp.category = galrarix.Schema.Field.Category.Field;
 				fiTemp.description.xntext = "Unique Id";
 				fiTemp.sql.orginal.name = "SLMQ_Id";
 				fiTemp.sql.name = "\"" + fiTemp.sql.orginal.name + "\"";
@@ -816,8 +816,8 @@ namespace galrarix.SellarenlisedQuery.Database {
 				fiTemp.sql.isUnique = true;
 				fiTemp.sql.isIdentity = true;
 				fiTemp.behaviour.allowWriteBack = true;
-				fiTemp.dataType = galrarix.Schema.Field.CalDataType.I;
-				fiTemp.sql.dataType = galrarix.Schema.Field.SqlDataType.INT;
+				fiTemp.dataType = galrarix.Schema.Field.CalDataType.Integer;
+				fiTemp.sql.dataType = galrarix.Schema.Field.SqlDataType.Integer;
 				fiTemp.sql.orginal.dataType = "int";
 				fiTemp.sql.orginal.ordinal = (short)(mqTableItem.dataModel.tableItem.field.items.Count + 1);
 				// The return value is not used here. FieldMerge sets fiTemp.ID in place before it
@@ -830,7 +830,7 @@ namespace galrarix.SellarenlisedQuery.Database {
 				nodeOther.Add(new galrarix.Schema.Hierarchy.Node(fiTemp, mqTableItem.dataModel.tableItem));
 				fiTemp = new galrarix.Schema.Field.Item();
 				fiTemp.code = "slmqs_updatetime";
-				fiTemp.category = galrarix.Schema.Field.Category.TableField;
+				fiTemp.category = galrarix.Schema.Field.Category.Field;
 				fiTemp.description.xntext = "Last Data Updated";
 				fiTemp.sql.orginal.name = "";
 				// The SQL name is a resolver token, not a column. The value is substituted at
@@ -841,7 +841,7 @@ namespace galrarix.SellarenlisedQuery.Database {
 				fiTemp.sql.isIdentity = false;
 				fiTemp.behaviour.allowWriteBack = false;
 				fiTemp.behaviour.suppressCondition = "{?Filter.Mode}=\"Writeback\"";
-				fiTemp.dataType = galrarix.Schema.Field.CalDataType.D;
+				fiTemp.dataType = galrarix.Schema.Field.CalDataType.Date;
 				fiTemp.sql.dataType = galrarix.Schema.Field.SqlDataType.DateTime;
 				fiTemp.sql.orginal.dataType = "datetime";
 				fiTemp.sql.orginal.ordinal = (short)(mqTableItem.dataModel.tableItem.field.items.Count + 1);
@@ -852,7 +852,7 @@ namespace galrarix.SellarenlisedQuery.Database {
 				nodeOther.Add(new galrarix.Schema.Hierarchy.Node(fiTemp, mqTableItem.dataModel.tableItem));
 				fiTemp = new galrarix.Schema.Field.Item();
 				fiTemp.code = "slmqs_timetakensec";
-				fiTemp.category = galrarix.Schema.Field.Category.TableField;
+				fiTemp.category = galrarix.Schema.Field.Category.Field;
 				fiTemp.description.xntext = "Data Updated Time Taken Seconds";
 				fiTemp.sql.orginal.name = "";
 				fiTemp.sql.name = "({_Table.MQ.TimeTaken})";
@@ -861,8 +861,8 @@ namespace galrarix.SellarenlisedQuery.Database {
 				fiTemp.sql.isIdentity = false;
 				fiTemp.behaviour.allowWriteBack = false;
 				fiTemp.behaviour.suppressCondition = "{?Filter.Mode}=\"Writeback\"";
-				fiTemp.dataType = galrarix.Schema.Field.CalDataType.I;
-				fiTemp.sql.dataType = galrarix.Schema.Field.SqlDataType.INT;
+				fiTemp.dataType = galrarix.Schema.Field.CalDataType.Integer;
+				fiTemp.sql.dataType = galrarix.Schema.Field.SqlDataType.Integer;
 				fiTemp.sql.orginal.dataType = "int";
 				fiTemp.sql.orginal.ordinal = (short)(mqTableItem.dataModel.tableItem.field.items.Count + 1);
 				if (newSeedQueryItem != null) {
@@ -872,7 +872,7 @@ namespace galrarix.SellarenlisedQuery.Database {
 				nodeOther.Add(new galrarix.Schema.Hierarchy.Node(fiTemp, mqTableItem.dataModel.tableItem));
 				fiTemp = new galrarix.Schema.Field.Item();
 				fiTemp.code = "slmqv_refresh";
-				fiTemp.category = galrarix.Schema.Field.Category.TableField;
+				fiTemp.category = galrarix.Schema.Field.Category.Field;
 				fiTemp.description.xntext = "Data Refresh";
 				fiTemp.sql.orginal.name = "";
 				fiTemp.sql.name = "'Refresh'";
@@ -880,10 +880,10 @@ namespace galrarix.SellarenlisedQuery.Database {
 				fiTemp.sql.isUnique = false;
 				fiTemp.sql.isIdentity = false;
 				fiTemp.behaviour.allowWriteBack = false;
-				fiTemp.dataType = galrarix.Schema.Field.CalDataType.A;
-				fiTemp.sql.dataType = galrarix.Schema.Field.SqlDataType.Varchar;
+				fiTemp.dataType = galrarix.Schema.Field.CalDataType.String;
+				fiTemp.sql.dataType = galrarix.Schema.Field.SqlDataType.Char;
 				fiTemp.behaviour.suppressCondition = "{?Filter.Mode}=\"Writeback\"";
-				fiTemp.behaviour.filter.validationMethod = galrarix.Schema.Field.FilterValidationMethod.ContentOverride;
+				fiTemp.behaviour.filter.validationMethod = galrarix.Schema.Field.FilterValidationMethod.Auto;
 				// With ContentOverride validation this fixed list is the only filter choice.
 				// suppressWhereClause stops the value reaching SQL, so "Refresh" acts only as a
 				// request flag.
@@ -916,7 +916,7 @@ namespace galrarix.SellarenlisedQuery.Database {
 						} else if (fiOrt.sql.name.Contains("+") || fiOrt.sql.name.Contains("'")) {
 							doAdd = true;
 						}
-						if (fiOrt.category == galrarix.Schema.Field.Category.SystemField || (fiOrt.category == galrarix.Schema.Field.Category.TableField & doAdd == true)) {
+						if (fiOrt.category == galrarix.Schema.Field.Category.Field || (fiOrt.category == galrarix.Schema.Field.Category.Field & doAdd == true)) {
 							bool isAdded = false;
 							for (int tl = 0; tl < mqTableItem.dataModel.tableItem.field.items.Count; tl++) {
 								if (mqTableItem.dataModel.tableItem.field.items[tl].ID.Equals(fiOrt.ID)) {
@@ -927,7 +927,7 @@ namespace galrarix.SellarenlisedQuery.Database {
 							if (isAdded == false) {
 								// Carried-over expression fields are made read-only. They have no
 								// physical column to write back to.
-								if (fiOrt.category == galrarix.Schema.Field.Category.TableField & doAdd == true) {
+								if (fiOrt.category == galrarix.Schema.Field.Category.Field & doAdd == true) {
 									fiOrt.behaviour.allowWriteBack = false;
 								}
 								mqTableItem.dataModel.tableItem.field.items.Add(fiOrt);

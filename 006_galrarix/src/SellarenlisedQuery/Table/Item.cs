@@ -200,7 +200,7 @@ namespace galrarix.SellarenlisedQuery.Table
                 string s = "";
                 foreach (galrarix.Schema.Field.Item item in tableItem.field.items)
                 {
-                    if (item.category == Schema.Field.Category.Item)
+                    if (item.category == Schema.Field.Category.Field)
                     {
                         s = s + "," + item.sql.name + "," + item.sql.dataType.ToString() + "," + item.sql.length.ToString() + "," + item.sql.orginal.dataType.ToLower();
                     }
@@ -209,7 +209,7 @@ namespace galrarix.SellarenlisedQuery.Table
                 string s2 = "";
                 foreach (galrarix.Schema.Field.Item item in oldTableItem.field.items)
                 {
-                    if (item.category == Schema.Field.Category.Item)
+                    if (item.category == Schema.Field.Category.Field)
                     {
                         s2 = s2 + "," + item.sql.name + "," + item.sql.dataType.ToString() + "," + item.sql.length.ToString() + "," + item.sql.orginal.dataType.ToLower();
                     }
