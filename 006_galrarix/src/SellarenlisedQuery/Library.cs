@@ -532,7 +532,6 @@ namespace galrarix.SellarenlisedQuery
                                         break;
 
                                     case Schema.Field.SqlDataType.DateTime:
-                                    case Schema.Field.SqlDataType.DateTime:
                                         if (isPostgreSQL)
                                         {
                                             fieldType = "timestamp";
@@ -543,8 +542,7 @@ namespace galrarix.SellarenlisedQuery
                                         }
 
                                         break;
-                                    case Schema.Field.SqlDataType.DateTime:
-                                    case Schema.Field.SqlDataType.DateTime:
+                                    case Schema.Field.SqlDataType.DateTimeSmall:
                                         if (isPostgreSQL)
                                         {
                                             fieldType = "timestamp";
@@ -629,7 +627,7 @@ namespace galrarix.SellarenlisedQuery
                                             }
                                         }
                                         break;
-                                    case Schema.Field.SqlDataType.Char:
+                                    case Schema.Field.SqlDataType.GUID:
                                         if (isPostgreSQL)
                                         {
                                             fieldType = "UUID";
@@ -670,17 +668,6 @@ namespace galrarix.SellarenlisedQuery
                                                     fieldType = "[binary](" + fi.sql.length.ToString() + ")";
                                                 }
                                             }
-                                        }
-
-                                        break;
-                                    case Schema.Field.SqlDataType.DateTimeSmall:
-                                        if (isPostgreSQL)
-                                        {
-                                            fieldType = "timestamp";
-                                        }
-                                        else
-                                        {
-                                            fieldType = "[datetime]";
                                         }
 
                                         break;
@@ -993,12 +980,8 @@ namespace galrarix.SellarenlisedQuery
                     fi.sql.dataType = galrarix.Schema.Field.SqlDataType.Char;
                     fi.sql.orginal.dataType = "nvarchar";
                     break;
-                case galrarix.Schema.Field.CalDataType.String:
-                    break;
                 case galrarix.Schema.Field.CalDataType.BinaryPicture:
                 case galrarix.Schema.Field.CalDataType.Binary:
-                case galrarix.Schema.Field.CalDataType.BinaryPicture:
-                case galrarix.Schema.Field.CalDataType.String:
                 case galrarix.Schema.Field.CalDataType.BinaryDocument:
                     fi.sql.dataType = galrarix.Schema.Field.SqlDataType.Binary;
                     fi.sql.orginal.dataType = "varbinary";
@@ -1023,33 +1006,17 @@ namespace galrarix.SellarenlisedQuery
                     fi.sql.orginal.dataType = "datetime";
                     break;
 
-                case galrarix.Schema.Field.CalDataType.DateTime:
-                    fi.sql.dataType = galrarix.Schema.Field.SqlDataType.DateTime;
-                    fi.sql.orginal.dataType = "datetime";
-                    break;
                 case galrarix.Schema.Field.CalDataType.Decimal:
                     fi.sql.dataType = galrarix.Schema.Field.SqlDataType.Decimal;
                     fi.sql.orginal.dataType = "decimal";
                     break;
 
-                case galrarix.Schema.Field.CalDataType.String:
-                    fi.sql.dataType = galrarix.Schema.Field.SqlDataType.Char;
+                case galrarix.Schema.Field.CalDataType.GUID:
+                    fi.sql.dataType = galrarix.Schema.Field.SqlDataType.GUID;
                     fi.sql.orginal.dataType = "uniqueidentifier";
                     fi.sql.length = 0;
                     break;
 
-                case galrarix.Schema.Field.CalDataType.String:
-                    fi.sql.dataType = galrarix.Schema.Field.SqlDataType.Char;
-                    fi.sql.orginal.dataType = "nvarchar";
-                    fi.sql.length = 0;
-                    break;
-                case galrarix.Schema.Field.CalDataType.String:
-                    fi.sql.dataType = galrarix.Schema.Field.SqlDataType.Char;
-                    fi.sql.orginal.dataType = "varchar";
-                    // Labels are fixed at 25 characters. SqlTableAlterColumnWidths widens them
-                    // when longer data arrives.
-                    fi.sql.length = 25;
-                    break;
                 case galrarix.Schema.Field.CalDataType.Integer:
                     fi.sql.dataType = galrarix.Schema.Field.SqlDataType.Integer;
                     fi.sql.orginal.dataType = "int";
@@ -1069,10 +1036,6 @@ namespace galrarix.SellarenlisedQuery
                             fi.sql.orginal.dataType = "tinyint";
                         }
                     }
-                    break;
-                case galrarix.Schema.Field.CalDataType.Decimal:
-                    fi.sql.dataType = galrarix.Schema.Field.SqlDataType.Decimal;
-                    fi.sql.orginal.dataType = "float";
                     break;
                 case galrarix.Schema.Field.CalDataType.Period:
                     fi.sql.dataType = galrarix.Schema.Field.SqlDataType.Integer;
@@ -1454,13 +1417,11 @@ namespace galrarix.SellarenlisedQuery
                                         mySqlBatch.Append(galrarix.Library.Data.SqlDate(ri.cell[column].value));
                                         break;
                                     case Schema.Field.CalDataType.DateTime:
-                                    case Schema.Field.CalDataType.DateTime:
                                         mySqlBatch.Append(galrarix.Library.Data.SqlDateTime(ri.cell[column].value));
                                         break;
                                     case Schema.Field.CalDataType.Integer:
                                         mySqlBatch.Append(galrarix.Library.Data.SqlInt(ri.cell[column].value));
                                         break;
-                                    case Schema.Field.CalDataType.Decimal:
                                     case Schema.Field.CalDataType.Decimal:
                                     case Schema.Field.CalDataType.Currency:
                                         mySqlBatch.Append(galrarix.Library.Data.SqlNum(ri.cell[column].value));
@@ -1468,27 +1429,19 @@ namespace galrarix.SellarenlisedQuery
                                     case Schema.Field.CalDataType.Period:
                                         mySqlBatch.Append(galrarix.Library.Data.SqlNum(galrarix.Library.Data.ValPeriod(ri.cell[column].value.ToString())));
                                         break;
-                                    case Schema.Field.CalDataType.String:
-                                    case Schema.Field.CalDataType.String:
-                                    case Schema.Field.CalDataType.String:
+                                    case Schema.Field.CalDataType.GUID:
                                         mySqlBatch.Append(galrarix.Library.Data.SqlChar(ri.cell[column].value));
                                         break;
                                     case Schema.Field.CalDataType.Time:
                                     case Schema.Field.CalDataType.TimeSec:
                                         mySqlBatch.Append(galrarix.Library.Data.SqlChar(ri.cell[column].value));
                                         break;
-                                    case Schema.Field.CalDataType.String:
-                                        mySqlBatch.Append(galrarix.Library.Data.SqlChar(ri.cell[column].value));
-                                        break;
                                     case Schema.Field.CalDataType.Binary:
                                     case Schema.Field.CalDataType.BinaryPicture:
-                                    case Schema.Field.CalDataType.BinaryPicture:
-                                    case Schema.Field.CalDataType.String:
                                     case Schema.Field.CalDataType.BinaryDocument:
                                         mySqlBatch.Append(galrarix.Library.Data.SqlChar(ri.cell[column].value));
                                         break;
 
-                                    case Schema.Field.CalDataType.String:
                                     default:
                                         mySqlBatch.Append(galrarix.Library.Data.SqlChar(ri.cell[column].value));
                                         break;
@@ -1567,7 +1520,6 @@ namespace galrarix.SellarenlisedQuery
                                         dataTable.Columns.Add(rsc.uniqueCode, typeof(System.DateTime));
                                         break;
                                     case Schema.Field.CalDataType.DateTime:
-                                    case Schema.Field.CalDataType.DateTime:
                                         dataTable.Columns.Add(rsc.uniqueCode, typeof(System.DateTime));
                                         break;
                                     case Schema.Field.CalDataType.Decimal:
@@ -1576,7 +1528,7 @@ namespace galrarix.SellarenlisedQuery
                                     case Schema.Field.CalDataType.Currency:
                                         dataTable.Columns.Add(rsc.uniqueCode, typeof(decimal));
                                         break;
-                                    case Schema.Field.CalDataType.String:
+                                    case Schema.Field.CalDataType.GUID:
                                         dataTable.Columns.Add(rsc.uniqueCode, (new Guid()).GetType());
                                         break;
                                     case Schema.Field.CalDataType.Integer:
@@ -1607,9 +1559,6 @@ namespace galrarix.SellarenlisedQuery
                                         rsc.showNulls = bigInt;
                                         dataTable.Columns.Add(rsc.uniqueCode, (bigInt) ? typeof(long) : (typeof(int)));
                                         break;
-                                    case Schema.Field.CalDataType.Decimal:
-                                        dataTable.Columns.Add(rsc.uniqueCode, typeof(System.Double));
-                                        break;
                                     case Schema.Field.CalDataType.Period:
                                         dataTable.Columns.Add(rsc.uniqueCode, typeof(System.Int32));
                                         break;
@@ -1621,16 +1570,10 @@ namespace galrarix.SellarenlisedQuery
 
                                     case Schema.Field.CalDataType.Binary:
                                     case Schema.Field.CalDataType.BinaryPicture:
-                                    case Schema.Field.CalDataType.BinaryPicture:
-                                    case Schema.Field.CalDataType.String:
                                     case Schema.Field.CalDataType.BinaryDocument:
                                         dataTable.Columns.Add(rsc.uniqueCode, typeof(Byte[]));
                                         break;
 
-                                    case Schema.Field.CalDataType.String:
-                                    case Schema.Field.CalDataType.String:
-                                    case Schema.Field.CalDataType.String:
-                                    case Schema.Field.CalDataType.String:
                                     case Schema.Field.CalDataType.String:
                                     default:
                                         dataTable.Columns.Add();
@@ -1690,31 +1633,18 @@ namespace galrarix.SellarenlisedQuery
                                         }
                                         break;
                                     case Schema.Field.CalDataType.Decimal:
-                                    case Schema.Field.CalDataType.Decimal:
                                     case Schema.Field.CalDataType.Currency:
                                         objArray.SetValue(galrarix.Library.Data.ValDecimal(ri.cell[a].value), column);
                                         break;
 
                                     case Schema.Field.CalDataType.Binary:
                                     case Schema.Field.CalDataType.BinaryPicture:
-                                    case Schema.Field.CalDataType.BinaryPicture:
-                                    case Schema.Field.CalDataType.String:
                                     case Schema.Field.CalDataType.BinaryDocument:
                                         objArray.SetValue(ri.cell[a].value, column);
                                         if (ri.cell[a].value is string)
                                         {
                                             objArray.SetValue(null, column);
                                         }
-                                        break;
-                                    case Schema.Field.CalDataType.String:
-                                        objArray.SetValue(ri.cell[a].value, column);
-                                        break;
-                                    case Schema.Field.CalDataType.String:
-                                        if (ri.cell[a].value.ToString().Length > mqTableItem.dataModel.tableItem.field[column].sql.length)
-                                        {
-                                            SqlTableAlterColumnWidths(mqTableItem, rs, conn, createMode);
-                                        }
-                                        objArray.SetValue(ri.cell[a].value, column);
                                         break;
                                     case Schema.Field.CalDataType.Period:
                                         //Handle 6-2021 and 6.2021
@@ -1748,7 +1678,6 @@ namespace galrarix.SellarenlisedQuery
 
                                     case Schema.Field.CalDataType.Date:
                                     case Schema.Field.CalDataType.DateTime:
-                                    case Schema.Field.CalDataType.DateTime:
                                         if (ri.cell[a].value is System.DateTime)
                                         {
                                             objArray.SetValue(ri.cell[a].value, column);
@@ -1759,8 +1688,6 @@ namespace galrarix.SellarenlisedQuery
                                         }
                                         break;
 
-                                    case Schema.Field.CalDataType.String:
-                                    case Schema.Field.CalDataType.String:
                                     default:
                                         objArray.SetValue(ri.cell[a].value, column);
                                         break;
@@ -2134,8 +2061,6 @@ namespace galrarix.SellarenlisedQuery
 
                                             switch (oi.attributes.GetCalFunction())
                                             {
-                                                case galrarix.Query.Command.OutputCalcFunc.None:
-                                                    break;
                                                 case galrarix.Query.Command.OutputCalcFunc.SubString:
                                                     int first;
                                                     int length;
@@ -2160,37 +2085,12 @@ namespace galrarix.SellarenlisedQuery
                                                 case galrarix.Query.Command.OutputCalcFunc.TimePart:
                                                     deltaOnlyFilter.attributes.SetCalFunction(galrarix.Query.Command.FilterCalcFunc.TimePart);
                                                     break;
-                                                case galrarix.Query.Command.OutputCalcFunc.TimePart:
-                                                    deltaOnlyFilter.attributes.SetCalFunction(galrarix.Query.Command.FilterCalcFunc.TimePart);
-                                                    break;
                                                 case galrarix.Query.Command.OutputCalcFunc.None:
                                                     deltaOnlyFilter.attributes.SetCalFunction(galrarix.Query.Command.FilterCalcFunc.None);
-                                                    break;
-                                                case galrarix.Query.Command.OutputCalcFunc.DateYear:
-                                                    deltaOnlyFilter.attributes.SetCalFunction(galrarix.Query.Command.FilterCalcFunc.DateYear);
                                                     break;
                                                 case galrarix.Query.Command.OutputCalcFunc.DateYearMonth:
                                                     deltaOnlyFilter.attributes.SetCalFunction(galrarix.Query.Command.FilterCalcFunc.DateYearMonth);
                                                     break;
-                                                case galrarix.Query.Command.OutputCalcFunc.None:
-                                                    deltaOnlyFilter.attributes.SetCalFunction(galrarix.Query.Command.FilterCalcFunc.None);
-                                                    break;
-                                                case galrarix.Query.Command.OutputCalcFunc.None:
-                                                    deltaOnlyFilter.attributes.SetCalFunction(galrarix.Query.Command.FilterCalcFunc.None);
-                                                    break;
-                                                case galrarix.Query.Command.OutputCalcFunc.None:
-                                                    deltaOnlyFilter.attributes.SetCalFunction(galrarix.Query.Command.FilterCalcFunc.None);
-                                                    break;
-                                                case galrarix.Query.Command.OutputCalcFunc.None:
-                                                    deltaOnlyFilter.attributes.SetCalFunction(galrarix.Query.Command.FilterCalcFunc.None);
-                                                    break;
-                                                case galrarix.Query.Command.OutputCalcFunc.None:
-                                                    deltaOnlyFilter.attributes.SetCalFunction(galrarix.Query.Command.FilterCalcFunc.None);
-                                                    break;
-                                                case galrarix.Query.Command.OutputCalcFunc.None:
-                                                    deltaOnlyFilter.attributes.SetCalFunction(galrarix.Query.Command.FilterCalcFunc.None);
-                                                    break;
-
                                             }
                                         }
 
@@ -2986,7 +2886,6 @@ namespace galrarix.SellarenlisedQuery
                                                             sqlDelete = sqlDelete + " " + op + " " + galrarix.Library.Data.ValLong(execValue).ToString(); break;
 
                                                         case Schema.Field.CalDataType.Decimal:
-                                                        case Schema.Field.CalDataType.Decimal:
                                                         case Schema.Field.CalDataType.Currency:
                                                             if (execValueFrom.Length > 0 || execValueTo.Length > 0)
                                                             {
@@ -3114,7 +3013,6 @@ namespace galrarix.SellarenlisedQuery
                                                             sqlDelete = sqlDelete + " " + op + " " + galrarix.Library.Data.SqlDate(execValue).ToString(); break;
 
                                                         case Schema.Field.CalDataType.DateTime:
-                                                        case Schema.Field.CalDataType.DateTime:
                                                             // A date with no time given deletes the whole day,
                                                             // from 00:00:00 to 23:59:59.998.
                                                             if (execValue.Contains(":") == false && execValueFrom.Length==0 && galrarix.Library.Data.IsDate(execValue))//its a date without time get full day
@@ -3221,8 +3119,6 @@ namespace galrarix.SellarenlisedQuery
                                                             }
                                                             sqlDelete = sqlDelete + " " + op + " " + galrarix.Library.Data.SqlDateTime(execValue).ToString(); break;
                                                         case Schema.Field.CalDataType.Boolean:
-                                                        case Schema.Field.CalDataType.String:
-                                                        case Schema.Field.CalDataType.String:
                                                         case Schema.Field.CalDataType.None:
                                                         default:
                                                             if (execValueFrom.Length > 0 || execValueTo.Length > 0)

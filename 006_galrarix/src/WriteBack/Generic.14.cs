@@ -138,7 +138,6 @@ namespace galrarix.WriteBack
                         {
 
                             case galrarix.Schema.Field.SqlDataType.Char:
-                            case galrarix.Schema.Field.SqlDataType.Char:
                             case galrarix.Schema.Field.SqlDataType.Text:
 
                                 // Text lengths outside 1..199 become 200. For example, length 500
@@ -173,8 +172,6 @@ namespace galrarix.WriteBack
                                 }
 
                                 break;
-                            case galrarix.Schema.Field.SqlDataType.Char:
-                            case galrarix.Schema.Field.SqlDataType.Char:
                                 // For N types a zero length keeps the raw type text as-is, without
                                 // a length suffix.
                                 if (length <= 0)
@@ -217,7 +214,6 @@ namespace galrarix.WriteBack
                                 break;
 
                             case galrarix.Schema.Field.SqlDataType.Decimal:
-                            case galrarix.Schema.Field.SqlDataType.Decimal:
                                 if (sqlDataTypeRaw.Length > 0)
                                 {
                                     dataType = sqlDataTypeRaw;
@@ -245,7 +241,6 @@ namespace galrarix.WriteBack
                                 }
                                 break;
                             case galrarix.Schema.Field.SqlDataType.Date:
-                            case galrarix.Schema.Field.SqlDataType.DateTime:
                             case galrarix.Schema.Field.SqlDataType.DateTime:
                             case galrarix.Schema.Field.SqlDataType.DateTimeUTC:
                             case galrarix.Schema.Field.SqlDataType.DateTimeSmall:
@@ -343,7 +338,6 @@ namespace galrarix.WriteBack
                                         // executed.
                                         variablesD += "/*declare " + fieldV + "=(" + di.sqlValidValueCheck.Replace("{_fieldValue}", fieldNo) + ")*/\n";
                                         break;
-                                    case galrarix.Connection.Platform.Oracle:
                                     case galrarix.Connection.Platform.Oracle:
                                         variablesD += fieldV + " " + dataType + ";\n";
 
@@ -591,7 +585,6 @@ namespace galrarix.WriteBack
                     commit += ";\n";
                     break;
                 case galrarix.Connection.Platform.Oracle:
-                case galrarix.Connection.Platform.Oracle:
                     commit += ";\n";
                     break;
                 default:
@@ -612,7 +605,6 @@ namespace galrarix.WriteBack
                 case galrarix.Connection.Platform.MySQL:
                     sqlCommitOLD += ";\n";
                     break;
-                case galrarix.Connection.Platform.Oracle:
                 case galrarix.Connection.Platform.Oracle:
                     sqlCommitOLD += ";\n";
                     break;

@@ -106,7 +106,6 @@ namespace galrarix.WriteBack
 			    switch (platform)
 			    {
 			    case Platform.MsSQL:
-			    case Platform.MsSQL:
 				    if (!sqlTransCommitSuppress && !flag2)
 				    {
 					    session = true;
@@ -359,7 +358,6 @@ namespace galrarix.WriteBack
 						    switch (displayItem.dataType)
 						    {
 						    case CalDataType.Time:
-						    case CalDataType.Time:
 							    if (displayItem.sqlValue.Length == 0 && displayItem.isNullable)
 							    {
 								    displayItem.sqlValue = "NuLL";
@@ -399,7 +397,6 @@ namespace galrarix.WriteBack
 									    switch (displayItem.sqlDataType)
 									    {
 									    case SqlDataType.Integer:
-									    case SqlDataType.Integer:
 									    case SqlDataType.Decimal:
 										    displayItem.sqlValue = Data.ValPeriodSQL(quote: false, Data.ValPeriod(displayItem.sqlValue).ToString(), displayItem.length, scaleParam2);
 										    break;
@@ -428,7 +425,6 @@ namespace galrarix.WriteBack
 								    }
 								    switch (displayItem.sqlDataType)
 								    {
-								    case SqlDataType.Integer:
 								    case SqlDataType.Integer:
 								    case SqlDataType.Decimal:
 									    displayItem.sqlValue = Data.ValPeriodSQL(quote: false, Data.ValPeriod(displayItem.sqlValue).ToString(), displayItem.length, scaleParam3);
@@ -468,7 +464,6 @@ namespace galrarix.WriteBack
 							    }
 							    break;
 						    case CalDataType.DateTime:
-						    case CalDataType.Date:
 							    if (displayItem.sqlValue.Length == 0 && displayItem.isNullable)
 							    {
 								    displayItem.sqlValue = "NuLL";
@@ -559,7 +554,6 @@ namespace galrarix.WriteBack
 									    switch (displayItem.realFieldItem.sqlDataType)
 									    {
 									    case SqlDataType.Integer:
-									    case SqlDataType.Integer:
 									    case SqlDataType.Decimal:
 										    displayItem.sqlValue = Data.ValPeriodSQL(quote: false, Data.ValPeriod(displayItem.sqlValue).ToString(), displayItem.realFieldItem.length, scaleParam4);
 										    break;
@@ -576,7 +570,7 @@ namespace galrarix.WriteBack
 						    }
 						    switch (displayItem.sqlDataType)
 						    {
-						    case SqlDataType.Char:
+						    case SqlDataType.VarChar:
 						    {
 							    if (displayItem.sqlFieldName.Contains("<WritebackEncrypt>") && displayItem.sqlValue != null && !displayItem.sqlValue.Equals("<null>") && !displayItem.sqlValue.StartsWith("__eb64:") && displayItem.sqlValue.Length > 0)
 							    {
@@ -652,7 +646,6 @@ namespace galrarix.WriteBack
 							    }
 							    break;
 						    case SqlDataType.Integer:
-						    case SqlDataType.Integer:
 						    case SqlDataType.Decimal:
 							    if (displayItem.sqlValue.TrimEnd().Length == 0 && displayItem.isNullable || displayItem.sqlValue.Equals("NuLL", StringComparison.InvariantCulture) || displayItem.sqlValue.Equals("<null>", StringComparison.InvariantCulture))
 							    {
@@ -660,7 +653,6 @@ namespace galrarix.WriteBack
 							    }
 							    displayItem.sqlValue = Strings.SqlNumberGroom(displayItem.sqlValue);
 							    break;
-						    case SqlDataType.DateTime:
 						    case SqlDataType.DateTime:
 						    case SqlDataType.DateTimeUTC:
 						    case SqlDataType.Date:
@@ -1198,7 +1190,6 @@ namespace galrarix.WriteBack
 				    switch (platform)
 				    {
 				    case Platform.MsSQL:
-				    case Platform.MsSQL:
 					    if (!(flag | flag4))
 					    {
 						    Access.ExecuteCommand(connt, "commit transaction " + transName);
@@ -1267,7 +1258,6 @@ namespace galrarix.WriteBack
 				    {
 					    switch (platform)
 					    {
-					    case Platform.MsSQL:
 					    case Platform.MsSQL:
 						    Access.ExecuteCommand(connt, "rollback transaction " + transName);
 						    break;

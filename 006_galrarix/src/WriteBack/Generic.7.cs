@@ -474,7 +474,6 @@ namespace galrarix.WriteBack
 											{
 												case SqlDataType.Integer:
 												case SqlDataType.Decimal:
-												case SqlDataType.Decimal:
 													item.sqlValue = galrarix.Library.Data.ValPeriodSQL(false, galrarix.Library.Data.ValPeriod(item.sqlValue).ToString(), item.length, scale);
 													break;
 												default:
@@ -505,7 +504,6 @@ namespace galrarix.WriteBack
 											{  
 												case SqlDataType.Integer:
 												case SqlDataType.Decimal:
-												case SqlDataType.Decimal:
 													item.sqlValue = galrarix.Library.Data.ValPeriodSQL(false, galrarix.Library.Data.ValPeriod(item.sqlValue).ToString(), item.length, scale);
 													break;
 												default:
@@ -519,31 +517,6 @@ namespace galrarix.WriteBack
 								}
 								break;
 							}
-						case CalDataType.Integer:
-							{
-								if (string.IsNullOrEmpty(item.sqlValue) && item.isNullable)
-								{
-									item.sqlValue = "NuLL";
-								}
-								else if (fieldItem.value == null)
-								{
-									item.sqlValue = "NuLL";
-								}
-								else if (item.sqlValue.IsDate(false, queryMainDetails.userSession.cultureCode))
-								{
-									item.sqlValue = Strings.FormatObject(galrarix.Library.Data.ValDateTime(item.sqlValue, false, queryMainDetails.userSession.cultureCode));
-								}
-								else
-								{
-									// If it is not a DATE, then see if it is a date calculation
-									resolver_dates.Calculate(item.sqlValue, false, queryMainDetails.userSession.cultureCode);
-									item.sqlValue = Strings.FormatObject(resolver_dates.result);
-								}
-								if (platform == Platform.MySQL || platform == Platform.MySQL)
-								{ 
-									item.sqlValue = item.sqlValue.Replace("-", "");
-								}
-								break;
 							}
 						case CalDataType.Date:
 						case CalDataType.DateTime:
@@ -644,7 +617,6 @@ namespace galrarix.WriteBack
 								break;
 							}
 						case SqlDataType.Text:
-						case SqlDataType.Text:
 							{
 								if ((string.IsNullOrEmpty(item.sqlValue) && item.isNullable) || (item.sqlValue.Equals("NuLL", StringComparison.InvariantCulture) || item.sqlValue.Equals("<null>", StringComparison.InvariantCulture)))
 								{
@@ -673,7 +645,6 @@ namespace galrarix.WriteBack
 							}
 						case SqlDataType.Integer:
 						case SqlDataType.Decimal:
-						case SqlDataType.Decimal:
 							{
 								if (item.sqlValue == null || ((item.sqlValue.TrimEnd().Length == 0 && item.isNullable) || (item.sqlValue.Equals("NuLL", StringComparison.InvariantCulture) || item.sqlValue.Equals("<null>", StringComparison.InvariantCulture))))
 								{
@@ -683,7 +654,6 @@ namespace galrarix.WriteBack
 								item.sqlValue = item.sqlValue.SqlNumberGroom();
 								break;
 							}
-						case SqlDataType.DateTime:
 						case SqlDataType.DateTime:
 						case SqlDataType.DateTimeUTC:
 						case SqlDataType.Date:
@@ -723,26 +693,6 @@ namespace galrarix.WriteBack
 								break;
 							}
 						case SqlDataType.Binary:
-							{
-								if ((string.IsNullOrEmpty(item.sqlValue) && item.isNullable) || (item.sqlValue.Equals("NuLL", StringComparison.InvariantCulture) || item.sqlValue.Equals("<null>", StringComparison.InvariantCulture)))
-								{
-									item.sqlValue = "NuLL";
-								}
-								else
-								{
-									item.sqlValue = item.sqlValue.QuoteProtect("'");
-								}
-								break;
-							}
-						case SqlDataType.Char:
-							{
-								if ((string.IsNullOrEmpty(item.sqlValue) && item.isNullable) || (item.sqlValue.Equals("NuLL", StringComparison.InvariantCulture) || item.sqlValue.Equals("<null>", StringComparison.InvariantCulture)))
-								{
-									item.sqlValue = "NuLL";
-								}
-								break;
-							}
-						case SqlDataType.Text:
 							{
 								if ((string.IsNullOrEmpty(item.sqlValue) && item.isNullable) || (item.sqlValue.Equals("NuLL", StringComparison.InvariantCulture) || item.sqlValue.Equals("<null>", StringComparison.InvariantCulture)))
 								{

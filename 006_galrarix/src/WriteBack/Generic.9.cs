@@ -195,7 +195,7 @@ namespace galrarix.WriteBack
                                 case Schema.Field.CalDataTypeBase.Binary:
                                     break;
 
-                                case Schema.Field.CalDataTypeBase.Number:
+                                case Schema.Field.CalDataTypeBase.String:
                                     if (disp.dataType == CalDataType.Period)
                                     {
                                         if (!(disp.sqlValue.Equals("<null>") || Data.IsPeriod(disp.sqlValue)))
@@ -279,27 +279,6 @@ namespace galrarix.WriteBack
                                     }
                                     break;
 
-                                case Schema.Field.CalDataTypeBase.Date:
-                                    if (disp.sqlValue.StartsWith("DATE", StringComparison.OrdinalIgnoreCase))
-                                    {
-                                        var dates = new Library.ResolverDates();
-                                        if (dates.Calculate(disp.sqlValue, true, details.userSession.cultureCode, disp.dataType == CalDataType.DateTime))
-                                            disp.sqlValue = Library.Strings.FormatObject(dates.result);
-                                    }
-
-                                    if (!disp.sqlValue.Equals("<null>"))
-                                    {
-                                        if (!Data.IsDate(disp.sqlValue, false, details.userSession.cultureCode))
-                                        {
-                                            StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, disp.description + " / " + LanguageTextGet("DateInvalid") + ": " + disp.sqlValue);
-                                        }
-
-                                        if (!Data.IsTime(disp.sqlValue, details.userSession.cultureCode))
-                                        {
-                                            StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, disp.description + " / " + LanguageTextGet("TimeInvalid") + ": " + disp.sqlValue);
-                                        }
-                                    }
-                                    break;
                             }
 
                             if (disp.sqlValidValueCheck.Length > 0)
@@ -1353,7 +1332,6 @@ namespace galrarix.WriteBack
                                                     break;
 
                                                 case CalDataType.DateTime:
-                                                case CalDataType.DateTime:
                                                     DateTime dt = Data.ValDateTime(sqlValue, false, details.userSession.cultureCode);
                                                     if (dt.Millisecond > 0 && (dataList.displayList.platform == Platform.MsSQL || dataList.displayList.platform == Platform.MySQL))
                                                     {
@@ -1648,8 +1626,6 @@ namespace galrarix.WriteBack
                                     switch (displayItem.dataType)
                                     {
                                         case CalDataType.String:
-                                        case CalDataType.String:
-                                        case CalDataType.String:
                                             if (displayItem.length > 0 && sqlValue.Length > displayItem.length)
                                             {
                                                 ValidationBasicError(dataList, displayItem, statusList, LanguageTextGet("DataValueExceedMaximumLength", displayItem.length.ToString()), recordIndex, fieldIdx, rec.tag);
@@ -1688,7 +1664,6 @@ namespace galrarix.WriteBack
                                             break;
 
                                         case CalDataType.Date:
-                                        case CalDataType.DateTime:
                                         case CalDataType.DateTime:
                                             if (displayItem.isNullable && sqlValue.Trim().Length == 0)
                                             {
@@ -1730,7 +1705,6 @@ namespace galrarix.WriteBack
                                             break;
 
                                         case CalDataType.Time:
-                                        case CalDataType.DateTime:
                                             if (!(displayItem.isNullable && sqlValue.Trim().Length == 0) && !sqlValue.StartsWith("DATE", StringComparison.OrdinalIgnoreCase) && !Data.IsTime(Library.Strings.FormatObject(sqlValue), details.userSession.cultureCode))
                                             {
                                                 ValidationBasicError(dataList, displayItem, statusList, LanguageTextGet("TimeInvalid", sqlValue), recordIndex, fieldIdx, rec.tag);

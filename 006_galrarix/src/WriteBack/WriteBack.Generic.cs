@@ -69,33 +69,6 @@ namespace galrarix.WriteBack
 
 			switch (displayItem.validationMethod)
 			{
-			 case Field.FilterValidationMethod.ValueList:
-			  {
-			   compareList = displayItem.validationBuffer;
-			  if( compareList.Trim().Length==0 )
-				   return true;
-			  // A list holding "|" is split on "|" alone, so commas may appear inside its items;
-			  // otherwise commas split it. With tabs added at both ends, "a,b" matches only "a" or
-			  // "b" exactly.
-			  if( compareList.Contains("|") )
-					 compareList = compareList.Replace("|", "\t");
-			  else
-					 compareList = compareList.Replace(",", "\t");
-			  if( ("\t" + compareList + "\t").Contains("\t" +sValue + "\t" ) )
-				  return true;
-
-			  if( sValue.Length==0 )
-				{
-					publicErrorMessage=LanguageTextGet("DataValueCannotBeLeftBlank", displayItem.description ) + "\r\n" + ValidateFilterError( sValue, LanguageTextGet("FilterValueInvalidAnyValueIn", compareList.Replace("\t<lookup>","").Replace("\t",",")), false );
-				}
-			   else
-				{
-					publicErrorMessage=LanguageTextGet("DataInvalid") + ": " + displayItem.description + "\r\n" + ValidateFilterError( sValue, LanguageTextGet("FilterValueInvalidAnyValueIn", compareList.Replace("\t<lookup>","").Replace("\t",",")), false );
-				}
-				StatusErrorAdd( dataList, statusList, StatusItem.Category.InvalidValue, publicErrorMessage, rowIndex, colIndex, tag );
-				return false;
-			  }
-
 			 case Field.FilterValidationMethod.Expression:
 			  if( displayItem.validationBuffer.Length==0 )
 				 return true;
@@ -349,30 +322,7 @@ namespace galrarix.WriteBack
 				   }
 				  break;
 
-				case Field.CalDataType.DateTime:
-				 if(  (displayItem.sqlValue.Length==0) && (displayItem.isNullable) )
-					{
-					 displayItem.sqlValue = "NuLL";
-					}
-				 else if( dataField.value == null )
-					{
-					 displayItem.sqlValue = "NuLL";
-					}
-				 else if(Data.IsDate(displayItem.sqlValue, false, queryMainDetails.userSession.cultureCode ) )
-					{
-					 displayItem.sqlValue = Strings.FormatObject( Data.ValDateTime( displayItem.sqlValue, false, queryMainDetails.userSession.cultureCode ));
-					 displayItem.tag = Data.ValDateTime(displayItem.sqlValue);
-					}
-				 else
-					{
-					 resolverDate.Calculate( displayItem.sqlValue, false, queryMainDetails.userSession.cultureCode, false );
-					 displayItem.sqlValue = Strings.FormatObject( resolverDate.result );
-					 displayItem.tag = Data.ValDateTime(displayItem.sqlValue);
-					}
-				 break;
-
 				case Field.CalDataType.Time:
-				case Field.CalDataType.DateTime:
 				 if(  (displayItem.sqlValue.Length==0) && (displayItem.isNullable) )
 					{
 					 displayItem.sqlValue = "NuLL";
@@ -436,17 +386,6 @@ namespace galrarix.WriteBack
 
 			  switch (displayItem.sqlDataType)
 			   {
-				case SqlDataType.Char:
-				 if (displayItem.dataType == Field.CalDataType.Period )
-				  {
-				  displayItem.tag	= Data.ValPeriod( displayItem.sqlValue );
-				  }
-				 else
-				  {
-				  displayItem.tag = displayItem.sqlValue;
-				  }
-				 break;
-
 				case SqlDataType.Binary:
 				case SqlDataType.Char:
 				 if( (displayItem.sqlValue.Length==0) && (displayItem.isNullable) || ( (displayItem.sqlValue.Equals("NuLL",StringComparison.InvariantCulture)) || (displayItem.sqlValue.Equals("<null>",StringComparison.InvariantCulture)) ))
@@ -501,7 +440,6 @@ namespace galrarix.WriteBack
 				case SqlDataType.DateTimeSmall:
 				case SqlDataType.Date:
 				case SqlDataType.Time:
-				case SqlDataType.DateTime:
 				 if(  (displayItem.sqlValue.Length==0) && (displayItem.isNullable) || ( (displayItem.sqlValue.Equals("NuLL",StringComparison.InvariantCulture)) || (displayItem.sqlValue.Equals("<null>",StringComparison.InvariantCulture)) ))
 					{
 					 displayItem.sqlValue = "NuLL";
@@ -518,18 +456,6 @@ namespace galrarix.WriteBack
 					 displayItem.sqlValue = "NuLL";
 					}
 				 break;
-
-				case SqlDataType.Binary:
-				 if(  (displayItem.sqlValue.Length==0) && (displayItem.isNullable) || ( (displayItem.sqlValue.Equals("NuLL",StringComparison.InvariantCulture)) || (displayItem.sqlValue.Equals("<null>",StringComparison.InvariantCulture)) ))
-					{
-					 displayItem.sqlValue = "NuLL";
-					}
-				 else
-					{
-					 displayItem.tag = displayItem.sqlValue;
-					}
-				 break;
-
 
 				case SqlDataType.GUID:
 				 if(  (displayItem.sqlValue.Length==0) && (displayItem.isNullable) || ( (displayItem.sqlValue.Equals("NuLL",StringComparison.InvariantCulture)) || (displayItem.sqlValue.Equals("<null>",StringComparison.InvariantCulture)) ))

@@ -507,11 +507,7 @@ namespace galrarix.DataProvider.Core
                     return typeof(byte[]);
                 case galrarix.Schema.Field.CalDataType.BinaryPicture:
                     return typeof(byte[]);
-                case galrarix.Schema.Field.CalDataType.BinaryPicture:
-                    return typeof(byte[]);
                 case galrarix.Schema.Field.CalDataType.BinaryDocument:
-                    return typeof(byte[]);
-                case galrarix.Schema.Field.CalDataType.Binary:
                     return typeof(byte[]);
                 case galrarix.Schema.Field.CalDataType.Boolean:
                     return typeof(bool);
@@ -521,8 +517,6 @@ namespace galrarix.DataProvider.Core
                     return typeof(DateTime);
                 case galrarix.Schema.Field.CalDataType.DateTime: 
                     return typeof(DateTime);
-                case galrarix.Schema.Field.CalDataType.DateTime:
-                    return typeof(DateTime);
                 case galrarix.Schema.Field.CalDataType.Decimal:
                     return typeof(decimal);
                 case galrarix.Schema.Field.CalDataType.GUID:
@@ -531,14 +525,6 @@ namespace galrarix.DataProvider.Core
                     return typeof(int);
                 case galrarix.Schema.Field.CalDataType.String:
                     return typeof(string);
-                case galrarix.Schema.Field.CalDataType.Decimal: 
-                    return typeof(double);
-                case galrarix.Schema.Field.CalDataType.String: 
-                    return typeof(string);
-                case galrarix.Schema.Field.CalDataType.String: 
-                    return typeof(string);
-                case galrarix.Schema.Field.CalDataType.DateTime:
-                    return typeof(DateTime);
                 case galrarix.Schema.Field.CalDataType.Time:
                     return typeof(DateTime);
                 default:

@@ -181,23 +181,10 @@ namespace galrarix.DataProvider.Core
 			{
 				case Schema.Field.CalDataType.Binary:
 					return typeof(byte[]);
-				case Schema.Field.CalDataType.Binary:
-					return typeof(byte[]);
 				case Schema.Field.CalDataType.BinaryPicture:
-					return typeof(byte[]);
-				case Schema.Field.CalDataType.BinaryPicture:
-					return typeof(byte[]);
-				case Schema.Field.CalDataType.String:
 					return typeof(byte[]);
 				case Schema.Field.CalDataType.Boolean:
 					return typeof(Boolean);
-				case Schema.Field.CalDataType.Integer:
-					// TinyInt is reported as decimal, so callers must not expect a byte here.
-					return typeof(decimal);
-				case Schema.Field.CalDataType.DateTime:
-					return typeof(DateTime);
-				case Schema.Field.CalDataType.DateTime:
-					return typeof(DateTime);
 				case Schema.Field.CalDataType.DateTime:
 					return typeof(DateTime);
 				case Schema.Field.CalDataType.Decimal:
@@ -206,17 +193,9 @@ namespace galrarix.DataProvider.Core
 					return typeof(Guid);
 				case Schema.Field.CalDataType.Integer:
 					return typeof(int);
-				case Schema.Field.CalDataType.String :
-					return typeof(string);
-				case Schema.Field.CalDataType.Decimal:
-					return typeof(double);
-				case Schema.Field.CalDataType.String:
-					return typeof(string);
 				case Schema.Field.CalDataType.String:
 					return typeof(string);
 				case Schema.Field.CalDataType.Time:
-					return typeof(DateTime);
-				case Schema.Field.CalDataType.DateTime:
 					return typeof(DateTime);
 				default:
 					return typeof(string);
