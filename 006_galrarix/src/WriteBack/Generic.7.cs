@@ -517,7 +517,6 @@ namespace galrarix.WriteBack
 								}
 								break;
 							}
-							}
 						case CalDataType.Date:
 						case CalDataType.DateTime:
 							{
