@@ -319,7 +319,7 @@ namespace galrarix.SellarenlisedQuery
                     {
                         if (fi.behaviour.allowWriteBack == true)
                         {
-                            if (fi.behaviour.output.restrict != Schema.Field.OutputRestrictions.Denied)
+                            if (fi.behaviour.output.restrict != Schema.Field.OutputRestrictions.Suppress)
                             {
 
                                 if (sqlFields.Length > 0) { sqlFields += ","; }
@@ -1990,7 +1990,7 @@ namespace galrarix.SellarenlisedQuery
                             //Delete First ??? (refresh filter)                        
                             if (mqTableItem.dataModel.updateMode.Contains("[DeltaReplace]"))
                             {
-                                galrarix.Query.Command.Item qic = new galrarix.Query.Command.Item(galrarix.Query.Command.QueryMode.Table, "MQ" + _mqDatabase.code, mqTableItem.code);
+                                galrarix.Query.Command.Item qic = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Detail, "MQ" + _mqDatabase.code, mqTableItem.code);
                                 if (firstQueryValueString.StartsWith("<<"))
                                 {
                                     qic.filter.Add(new galrarix.Query.Command.FilterItem(outputCodePath, galrarix.Query.Command.FilterOperator.Equal, firstQueryValueString));
@@ -2482,7 +2482,7 @@ namespace galrarix.SellarenlisedQuery
                                    outputValueCompact.Equals("AVG()", StringComparison.OrdinalIgnoreCase) ||
                                    outputValueCompact.Equals("AVGDISTINCT()", StringComparison.OrdinalIgnoreCase))
                                 {
-                                    if (qi.mode != Query.Command.QueryMode.Summary)
+                                    if (qi.mode != Query.QueryMode.Summary)
                                     {
                                         errorMessage = "Sellarenlised Query:" + mqTableItem.code + " Error: Output Override parameter " + overrideCriteriaTrim + " apply aggregation " + outputValue + " requires the seed Query mode to be 'Summary' but it is currently '" + qi.mode.ToString() + "'";
                                         try

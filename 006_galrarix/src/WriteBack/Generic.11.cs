@@ -7,16 +7,10 @@ using galrarix.Schema;
 using galrarix.Schema.Field;
 using galrarix.Schema.Product;
 using galrarix.Schema.Table;
-using galrarix.Schema.Module;
 using galrarix.Schema.Process;
 using galrarix.Schema.Process.Module;
 using galrarix.Schema.Hierarchy;
-using galrarix.Schema.Process.Flow;
 using galrarix.Types;
-using galrarix.Types.Library;
-using galrarix.Types.Debugging;
-using galrarix.Types.Errors;
-using galrarix.Types.Reporting;
 using galrarix.Types.Writeback;
 using galrarix.Eval;
 using galrarix.Library;
@@ -176,18 +170,18 @@ namespace galrarix.WriteBack
                 //mode
                 switch (tableWB.writeback.mode)
                 {
-                    case Table.ItemWriteback.Mode.Auto:
+                    case Schema.Table.ItemWriteback.Mode.Auto:
                     // Any unrecognised writeback mode is treated as Auto.
                     default:
                         displayList.processMode = DisplayList.ProcessMode.Auto;
                         break;
 
-                    case Table.ItemWriteback.Mode.Manual:
+                    case Schema.Table.ItemWriteback.Mode.Manual:
                         displayList.processMode = DisplayList.ProcessMode.Manual;
                         break;
 
-                    case Table.ItemWriteback.Mode.ManualWithValidation:
-                        displayList.processMode = DisplayList.ProcessMode.ManualWithValidation;
+                    case Schema.Table.ItemWriteback.Mode.ManualWithValidation:
+                        displayList.processMode = DisplayList.ProcessMode.ManualWithValidate;
                         break;
                 }
 
@@ -745,17 +739,12 @@ namespace galrarix.WriteBack
                                             }
 
                                             // A later field becomes a filter target when its
-                                            // lookup is a table lookup, or a lookup on the main or
-                                            // primary table, unless it opts out with
+                                            // lookup is a table lookup (main or primary table lookups
+                                            // included), unless it opts out with
                                             // <WritebackFilterTargetIgnore>.
                                             if (lookupAutoAdd && origField.lookup != null && !origField.comment.Contains("<WritebackFilterTargetIgnore>"))
                                             {
                                                 if (origField.lookup.category == ItemLookupCategory.Lookup)
-                                                {
-                                                    fieldItem.sqlFieldName += " /*<WritebackFilterTarget>*/";
-                                                }
-                                                else if (origField.lookup.mode == ItemLookupMode.maintable ||
-                                                    origField.lookup.mode == ItemLookupMode.primarytable)
                                                 {
                                                     fieldItem.sqlFieldName += " /*<WritebackFilterTarget>*/";
                                                 }
@@ -1491,7 +1480,7 @@ namespace galrarix.WriteBack
                             else
                             {
                                 //level 1 permission
-                                if (!productSetting.AppPermissions(Types.Product.PermissionsCat.WRITEBACK))
+                                if (!productSetting.AppPermissions(Types.Product.PermissionsCat.WriteBack))
                                 {
                                     //access, but not writeback
                                     //check adjusted below
@@ -1718,7 +1707,7 @@ namespace galrarix.WriteBack
                             Guid idGuid = Data.ValGuid(id);
                             if (idGuid.Equals(Guid.Empty)) { continue; }
 
-                            displayList.settings.security.restrictItems.Add(new SettingsSecurityRestrictItem(SettingsSecurityRestrictItem.Category.group, idGuid));
+                            displayList.settings.security.restrictItems.Add(new SettingsSecurityRestrictItem(SettingsSecurityRestrictItem.Category.UserGroup, idGuid));
                         }
                     }
                 }

@@ -301,7 +301,7 @@ namespace galrarix.WriteBack
                     {
                         // In result-view queries the "<ALL>" entry is left out of the drop-down.
                         // If _queryItem is null, the exception is swallowed and the item is kept.
-                        if ((item.code.Equals("<ALL>")) && (resolver._queryItem.mode == galrarix.Query.Command.QueryMode.Result))
+                        if ((item.code.Equals("<ALL>")) && (resolver._queryItem.mode == galrarix.Query.QueryMode.Detail))
                         {
                             continue;
                         }

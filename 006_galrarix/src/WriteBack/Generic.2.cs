@@ -1,11 +1,6 @@
 using Jint.Native.Number;
-using galrarix.Import;
-using galrarix.Internal.AWS;
 using galrarix.Query.Library;
 using galrarix.Server;
-using galrarix.Server.Auth;
-using galrarix.Server.Document;
-using galrarix.Server.Task;
 using galrarix.Types;
 using galrarix.Types.Scheduler;
 using Microsoft.Win32.SafeHandles;
@@ -15,9 +10,6 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
-using static galrarix.Connection.PublicStatic;
-using static galrarix.Connection.Type;
-using static galrarix.Library.Convert;
 
 namespace galrarix.WriteBack
 {

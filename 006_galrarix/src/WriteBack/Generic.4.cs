@@ -354,7 +354,7 @@ namespace galrarix.WriteBack
                                     ValidationBasicError(dataList, null, statusList, LanguageTextGet("UserGroups") + " / " + LanguageTextGet("ItemNotFound") + ": " + itemTrim, row, 8);
                                     continue;
                                 }
-                                role.security.restrictItems.Add(new Query.SecurityRole.SecurityRestrictItem(Query.SecurityRole.SecurityRestrictItem.Category.UserGroup, userGroupItem.ID));
+                                role.security.restrictItems.Add(new Query.SecurityRole.SecurityRestrictItem(Query.SecurityRole.SecurityRestrictItem.Category.Group, userGroupItem.ID));
                             }
                             // The stored list is normalised to "a; b" spacing after it has been
                             // parsed.

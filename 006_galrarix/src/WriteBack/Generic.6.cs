@@ -9,12 +9,10 @@ using galrarix.Library;
 using galrarix.Query.Command;
 using galrarix.Query.Command.Objects;
 using galrarix.Query.Sql;
-using galrarix.Resource.Message;
 using galrarix.Schema;
 using galrarix.Schema.Field;
 using galrarix.Schema.Process.Module;
 using galrarix.Schema.Product;
-using galrarix.Scheduler;
 using galrarix.Types.Writeback;
 
 

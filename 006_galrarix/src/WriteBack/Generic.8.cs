@@ -1,6 +1,4 @@
-using Azure.Core;
 using galrarix.Library;
-using galrarix.Library.Srvr;
 using galrarix.Types;
 using galrarix.Types.Writeback;
 using System;

@@ -7,8 +7,6 @@ using System.Data;
 using System.Data.SqlClient;
 using galrarix.Library;
 using System.Text;
-using galrarix.XLAddin.Types.core;
-using static galrarix.EngineConnectory;
 
 namespace galrarix.WriteBack
 {

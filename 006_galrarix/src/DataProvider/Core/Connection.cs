@@ -264,7 +264,7 @@ namespace galrarix.DataProvider.Core
             string _codePath = codePath;
             bool addCodePathFilter;
 
-            if (queryItem.mode == Query.Command.QueryMode.WritebackQuery)
+            if (queryItem.mode == Query.QueryMode.Writeback)
             {
                 // We need check the display list to see if our value is in fact a look up, code path or other.
                 // If we have a lookup code path, we need to be in lookup query mode
@@ -352,7 +352,7 @@ namespace galrarix.DataProvider.Core
                 }
             }
 
-            queryItem.mode = Query.Command.QueryMode.LookupQuery;
+            queryItem.mode = Query.QueryMode.Lookup;
             queryItem.output.items.Clear();
             addCodePathFilter = true;
 
@@ -614,7 +614,7 @@ namespace galrarix.DataProvider.Core
 
         public string CreateWritebackQuery(string superfield, string productCode, string tableCode, List<string> Filters, out galrarix.Query.Command.Item QueryItem)
         {
-            galrarix.Query.Command.Item Query = new galrarix.Query.Command.Item(galrarix.Query.Command.QueryMode.WritebackQuery, productCode, tableCode);
+            galrarix.Query.Command.Item Query = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Writeback, productCode, tableCode);
             galrarix.WriteBack.Generic generic = new galrarix.WriteBack.Generic(_core);
             galrarix.Types.Writeback.DisplayList displayList = new galrarix.Types.Writeback.DisplayList();
             QueryItem = null;
@@ -659,7 +659,7 @@ namespace galrarix.DataProvider.Core
             return "";
         }
 
-        private string CreateQuery(string superfield, string productCode, string tableCode, galrarix.Query.Command.QueryMode QueryMode, List<string> Filters)
+        private string CreateQuery(string superfield, string productCode, string tableCode, galrarix.Query.QueryMode QueryMode, List<string> Filters)
         {
             galrarix.Query.Command.Item Query = new galrarix.Query.Command.Item(QueryMode, productCode, tableCode);
 
@@ -692,7 +692,7 @@ namespace galrarix.DataProvider.Core
             return Query.ToString();
         }
         
-        private static void AddNode(galrarix.Query.Command.QueryMode QueryMode, List<string> Filters, galrarix.Query.Command.Item Query, galrarix.Schema.Hierarchy.Node n)
+        private static void AddNode(galrarix.Query.QueryMode QueryMode, List<string> Filters, galrarix.Query.Command.Item Query, galrarix.Schema.Hierarchy.Node n)
         {
             galrarix.Schema.Field.Item field = n.field.item;
             if (field.category == galrarix.Schema.Field.Category.Field)
@@ -754,11 +754,11 @@ namespace galrarix.DataProvider.Core
             // CreateQuery
             if (String.IsNullOrEmpty(QueryIn))
             {
-                galrarix.Query.Command.QueryMode QueryModeItem = 0;
-                try { QueryModeItem = (galrarix.Query.Command.QueryMode)Enum.Parse(typeof(galrarix.Query.Command.QueryMode), QueryMode); }
+                galrarix.Query.QueryMode QueryModeItem = 0;
+                try { QueryModeItem = (galrarix.Query.QueryMode)Enum.Parse(typeof(galrarix.Query.QueryMode), QueryMode); }
                 catch (Exception) { throw new InvalidCastException("Unable to convert " + QueryMode + " into a valid Jalranex Query Mode"); }
 
-                if (QueryModeItem == galrarix.Query.Command.QueryMode.WritebackQuery)
+                if (QueryModeItem == galrarix.Query.QueryMode.Writeback)
                 {
                     Query = CreateWritebackQuery(superfield, productCode, tableCode, Filters, out writebackQuery);
                 }
@@ -934,7 +934,7 @@ namespace galrarix.DataProvider.Core
             galrarix.Query.Command.Item queryItemPassedIn = GetCommandObject(query);
 
             // Copy queryItem and force as a WritebackQuery
-            galrarix.Query.Command.Item lookupItem = new galrarix.Query.Command.Item(galrarix.Query.Command.QueryMode.WritebackQuery, queryItemPassedIn.serviceCode, queryItemPassedIn.productCode, queryItemPassedIn.tableCode);
+            galrarix.Query.Command.Item lookupItem = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Writeback, queryItemPassedIn.serviceCode, queryItemPassedIn.productCode, queryItemPassedIn.tableCode);
             galrarix.WriteBack.Generic generic = new galrarix.WriteBack.Generic(_core);
             galrarix.Types.Writeback.DisplayList displayList = new galrarix.Types.Writeback.DisplayList();
             return (generic.GetDisplayList(_userSessionID, lookupItem, out displayList) && displayList.accessGranted);
@@ -975,7 +975,7 @@ namespace galrarix.DataProvider.Core
             galrarix.Query.Command.Item queryItemPassedIn = GetCommandObject(query);
 
             // Copy queryItem and force as a WritebackQuery
-            galrarix.Query.Command.Item lookupItem = new galrarix.Query.Command.Item(galrarix.Query.Command.QueryMode.WritebackQuery, queryItemPassedIn.serviceCode, queryItemPassedIn.productCode, queryItemPassedIn.tableCode);
+            galrarix.Query.Command.Item lookupItem = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Writeback, queryItemPassedIn.serviceCode, queryItemPassedIn.productCode, queryItemPassedIn.tableCode);
             galrarix.WriteBack.Generic generic = new galrarix.WriteBack.Generic(_core);
             galrarix.Types.Writeback.DisplayList displayList = new galrarix.Types.Writeback.DisplayList();
             if (!generic.GetDisplayList(_userSessionID, lookupItem, out displayList))

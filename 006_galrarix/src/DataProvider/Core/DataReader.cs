@@ -1,5 +1,4 @@
 using galrarix.Query;
-using galrarix.Schema.Base;
 using System;
 using System.Collections;
 using System.Collections.Generic;

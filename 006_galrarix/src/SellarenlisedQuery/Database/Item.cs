@@ -12,7 +12,6 @@ using galrarix.Connection;
 using galrarix.SellarenlisedQuery.Table;
 using galrarix.Library;
 using galrarix.Eval;
-using galrarix.Translate;
 using galrarix.Query;
 using galrarix.Query.Data;
 using galrarix.Query.Command;
@@ -589,16 +588,16 @@ namespace galrarix.SellarenlisedQuery.Database {
                 // with plain output, so they are not totalled. An original SQL type outside the
                 // int family is relabelled "int".
                 if (fi.description.xntext.Equals("id", StringComparison.OrdinalIgnoreCase) || fi.description.xntext.EndsWith(" Id", StringComparison.OrdinalIgnoreCase) || fi.description.xntext.EndsWith("_Id", StringComparison.OrdinalIgnoreCase)) {
-					fi.behaviour.output.mode = galrarix.Schema.Field.OutputMode.Output;
+					fi.behaviour.output.mode = galrarix.Schema.Field.OutputMode.None;
 					fi.sql.dataType = galrarix.Schema.Field.SqlDataType.Integer;
 					fi.dataType = galrarix.Schema.Field.CalDataType.Integer;
 					if (!(fi.sql.orginal.dataType.Equals("int", StringComparison.OrdinalIgnoreCase) || fi.sql.orginal.dataType.Equals("bigint", StringComparison.OrdinalIgnoreCase) || fi.sql.orginal.dataType.Equals("smallint", StringComparison.OrdinalIgnoreCase) || fi.sql.orginal.dataType.Equals("tinyint", StringComparison.OrdinalIgnoreCase))) {
 						fi.sql.orginal.dataType = "int";
 					}
 				} else if (fi.description.xntext.ToLower().Contains("percent") || fi.description.xntext.ToLower().Contains("%")) {
-					fi.behaviour.output.mode = galrarix.Schema.Field.OutputMode.Output;
-				} else if (ci.showTotal == galrarix.Schema.Field.OutputShowTotal.Yes) {
-					fi.behaviour.output.mode = galrarix.Schema.Field.OutputMode.OutputTotals;
+					fi.behaviour.output.mode = galrarix.Schema.Field.OutputMode.None;
+				} else if (ci.showTotal == galrarix.Schema.Field.OutputShowTotal.@true) {
+					fi.behaviour.output.mode = galrarix.Schema.Field.OutputMode.Sum;
 				}
 			}
 			// Every seed column is nullable, since the seed query can return nulls for any output.
@@ -890,7 +889,7 @@ namespace galrarix.SellarenlisedQuery.Database {
 				fiTemp.behaviour.filter.validationBuffer = "<item>\r\n  <code>Scheduled</code>\r\n  <description>Only Refresh data when scheduled to</description>\r\n</item>\r\n<item>\r\n  <code>Refresh</code>\r\n  <description>Force Data to be refreshed</description>\r\n</item>\r\n";
 				fiTemp.behaviour.filter.suppressWhereClause = true;
 				fiTemp.behaviour.filter.defaultValue1 = "Scheduled";
-				fiTemp.behaviour.output.restrict = galrarix.Schema.Field.OutputRestrictions.Yes;
+				fiTemp.behaviour.output.restrict = galrarix.Schema.Field.OutputRestrictions.Suppress;
 				fiTemp.sql.orginal.dataType = "int";
 				fiTemp.sql.orginal.ordinal = (short)(mqTableItem.dataModel.tableItem.field.items.Count + 1);
 				if (newSeedQueryItem != null) {

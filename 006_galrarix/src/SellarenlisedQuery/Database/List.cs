@@ -6,8 +6,6 @@ using galrarix.Library;
 using galrarix.Schema;
 using galrarix.Schema.Product;
 using galrarix.Schema.Process;
-using galrarix.Schema.Process.ServerSide;
-using md.Suite.Schema.Library;
 
 namespace galrarix.SellarenlisedQuery.Database
 {

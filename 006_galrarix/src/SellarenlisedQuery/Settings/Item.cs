@@ -45,7 +45,7 @@ namespace galrarix.SellarenlisedQuery.Settings
                 {
                     try
                     {
-                        o = Library.Data.DecryptTripleDES(_EncryptKey(),Library.Strings.FormatObject(_valueRaw));
+                        o = galrarix.Library.Data.DecryptTripleDES(_EncryptKey(),galrarix.Library.Strings.FormatObject(_valueRaw));
                     }
                     catch (Exception e)
                     {
@@ -62,7 +62,7 @@ namespace galrarix.SellarenlisedQuery.Settings
             {
                 if (this.encrypt)
                 {
-                    this._valueRaw = Library.Data.EncryptTripleDES(_EncryptKey(),Library.Strings.FormatObject(value));
+                    this._valueRaw = galrarix.Library.Data.EncryptTripleDES(_EncryptKey(),galrarix.Library.Strings.FormatObject(value));
                 }
                 else
                 {
@@ -124,7 +124,7 @@ namespace galrarix.SellarenlisedQuery.Settings
             foreach (Item item in this.items)
             {
                 if (item.code.Equals(code)) {
-                    return Library.Data.ValDateTime(item.value, false);                   
+                    return galrarix.Library.Data.ValDateTime(item.value, false);                   
                 }
             }
             return defaultValue;
@@ -135,7 +135,7 @@ namespace galrarix.SellarenlisedQuery.Settings
             foreach (Item item in this.items)
             {
                 if (item.code.Equals(code)) {
-                    return Library.Data.ValGuid(item.value);  
+                    return galrarix.Library.Data.ValGuid(item.value);  
                 }
             }
             return defaultValue;
@@ -147,7 +147,7 @@ namespace galrarix.SellarenlisedQuery.Settings
             foreach (Item item in this.items)
             {
                 if (item.code.Equals(code)) {
-                    return Library.Data.ValInt(item.value);
+                    return galrarix.Library.Data.ValInt(item.value);
                 }
             }
             return defaultValue;
@@ -158,7 +158,7 @@ namespace galrarix.SellarenlisedQuery.Settings
             foreach (Item item in this.items)
             {
                 if (item.code.Equals(code)) {
-                    return Library.Data.ValDecimal(item.value);
+                    return galrarix.Library.Data.ValDecimal(item.value);
                 }
             }
             return defaultValue;
@@ -169,7 +169,7 @@ namespace galrarix.SellarenlisedQuery.Settings
             foreach (Item item in this.items)
             {
                 if (item.code.Equals(code)) {
-                    return Library.Data.ValDouble(item.value);
+                    return galrarix.Library.Data.ValDouble(item.value);
                 }
             }
             return defaultValue;

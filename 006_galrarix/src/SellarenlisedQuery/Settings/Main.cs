@@ -332,75 +332,75 @@ namespace galrarix.SellarenlisedQuery.Settings
 			// reach the table through the database-qualified name from SqlTableNameFullGet.
 			if( connInstance.code.Equals("PostgreSQL") )
 				connInstance.DatabaseSet( _mqDatabase._dbName );
-			System.Data.IDbCommand cmd= galrarix.Connection.Access.ParameterStart( connInstance );
-			galrarix.Connection.Access.ParameterAdd( cmd, "@Code", "Code", xitem.code );
+			System.Data.IDbCommand cmd= galrarix.Access.ParameterStart( connInstance );
+			galrarix.Access.ParameterAdd( cmd, "@Code", "Code", xitem.code );
 
-            galrarix.Connection.Access.ParameterAdd( cmd, "@DataEncrypt", "DataEncrypt", ( xitem.encrypt==true ? 1 : 0 ), System.Data.DbType.Int16 );
+            galrarix.Access.ParameterAdd( cmd, "@DataEncrypt", "DataEncrypt", ( xitem.encrypt==true ? 1 : 0 ), System.Data.DbType.Int16 );
 			object value= xitem._valueRaw;
 			// The type tests run in order and the first match wins. A string therefore never
 			// reaches the fallback branch, and a null value reaches only the fallback, where it is
 			// stored as an empty string.
 			if( value is string ) {
 				s= (string)value;
-				galrarix.Connection.Access.ParameterAdd( cmd, "@DataTypeIs", "DataTypeIs", "string" );
+				galrarix.Access.ParameterAdd( cmd, "@DataTypeIs", "DataTypeIs", "string" );
                 // The date column is filled with the current UTC time for non-date values so that
                 // _TransferRow's cast of column 3 always succeeds. The stored value for these
                 // types lives in ValueNumeric or ValueString.
-                galrarix.Connection.Access.ParameterAdd( cmd, "@ValueDateTime", "ValueDateTime", System.DateTime.UtcNow, System.Data.DbType.DateTime );
-				galrarix.Connection.Access.ParameterAdd( cmd, "@ValueNumeric", "ValueNumeric", 0, System.Data.DbType.Decimal );
-				galrarix.Connection.Access.ParameterAdd( cmd, "@ValueString", "ValueString", s );
+                galrarix.Access.ParameterAdd( cmd, "@ValueDateTime", "ValueDateTime", System.DateTime.UtcNow, System.Data.DbType.DateTime );
+				galrarix.Access.ParameterAdd( cmd, "@ValueNumeric", "ValueNumeric", 0, System.Data.DbType.Decimal );
+				galrarix.Access.ParameterAdd( cmd, "@ValueString", "ValueString", s );
 			} else if( value is System.DateTime ) {
 				System.DateTime dt= (System.DateTime)value;
-				galrarix.Connection.Access.ParameterAdd( cmd, "@DataTypeIs", "DataTypeIs", "DateTime" );
-                galrarix.Connection.Access.ParameterAdd( cmd, "@ValueDateTime", "ValueDateTime", dt, System.Data.DbType.DateTime );
-				galrarix.Connection.Access.ParameterAdd( cmd, "@ValueNumeric", "ValueNumeric", System.Decimal.Zero, System.Data.DbType.Decimal );
-				galrarix.Connection.Access.ParameterAdd( cmd, "@ValueString", "ValueString", "", System.Data.DbType.String );
+				galrarix.Access.ParameterAdd( cmd, "@DataTypeIs", "DataTypeIs", "DateTime" );
+                galrarix.Access.ParameterAdd( cmd, "@ValueDateTime", "ValueDateTime", dt, System.Data.DbType.DateTime );
+				galrarix.Access.ParameterAdd( cmd, "@ValueNumeric", "ValueNumeric", System.Decimal.Zero, System.Data.DbType.Decimal );
+				galrarix.Access.ParameterAdd( cmd, "@ValueString", "ValueString", "", System.Data.DbType.String );
 			} else if (value is System.DateTimeOffset) {
                 System.DateTimeOffset dt = (System.DateTimeOffset)value;
-                galrarix.Connection.Access.ParameterAdd(cmd, "@DataTypeIs", "DataTypeIs", "DateTime");
-                galrarix.Connection.Access.ParameterAdd(cmd, "@ValueDateTime", "ValueDateTime", dt, System.Data.DbType.DateTimeOffset);
-                galrarix.Connection.Access.ParameterAdd(cmd, "@ValueNumeric", "ValueNumeric", System.Decimal.Zero, System.Data.DbType.Decimal);
-                galrarix.Connection.Access.ParameterAdd(cmd, "@ValueString", "ValueString", "", System.Data.DbType.String);
+                galrarix.Access.ParameterAdd(cmd, "@DataTypeIs", "DataTypeIs", "DateTime");
+                galrarix.Access.ParameterAdd(cmd, "@ValueDateTime", "ValueDateTime", dt, System.Data.DbType.DateTimeOffset);
+                galrarix.Access.ParameterAdd(cmd, "@ValueNumeric", "ValueNumeric", System.Decimal.Zero, System.Data.DbType.Decimal);
+                galrarix.Access.ParameterAdd(cmd, "@ValueString", "ValueString", "", System.Data.DbType.String);
 			} else if( value is System.Guid ) {
 				System.Guid guid= (System.Guid)value;
-				galrarix.Connection.Access.ParameterAdd( cmd, "@DataTypeIs", "DataTypeIs", "Guid" );
-                galrarix.Connection.Access.ParameterAdd( cmd, "@ValueDateTime", "ValueDateTime", System.DateTime.UtcNow, System.Data.DbType.DateTime );
-				galrarix.Connection.Access.ParameterAdd( cmd, "@ValueNumeric", "ValueNumeric", System.Decimal.Zero, System.Data.DbType.Decimal );
-				galrarix.Connection.Access.ParameterAdd( cmd, "@ValueString", "ValueString", guid.ToString() );
+				galrarix.Access.ParameterAdd( cmd, "@DataTypeIs", "DataTypeIs", "Guid" );
+                galrarix.Access.ParameterAdd( cmd, "@ValueDateTime", "ValueDateTime", System.DateTime.UtcNow, System.Data.DbType.DateTime );
+				galrarix.Access.ParameterAdd( cmd, "@ValueNumeric", "ValueNumeric", System.Decimal.Zero, System.Data.DbType.Decimal );
+				galrarix.Access.ParameterAdd( cmd, "@ValueString", "ValueString", guid.ToString() );
 			} else if( value is int ) {
 				int i= (int)value;
-				galrarix.Connection.Access.ParameterAdd( cmd, "@DataTypeIs", "DataTypeIs", "int" );
-                galrarix.Connection.Access.ParameterAdd( cmd, "@ValueDateTime", "ValueDateTime", System.DateTime.UtcNow, System.Data.DbType.DateTime );
-                galrarix.Connection.Access.ParameterAdd( cmd, "@ValueNumeric", "ValueNumeric", System.Convert.ToDecimal( i ), System.Data.DbType.Decimal );
-				galrarix.Connection.Access.ParameterAdd( cmd, "@ValueString", "ValueString", "", System.Data.DbType.String );
+				galrarix.Access.ParameterAdd( cmd, "@DataTypeIs", "DataTypeIs", "int" );
+                galrarix.Access.ParameterAdd( cmd, "@ValueDateTime", "ValueDateTime", System.DateTime.UtcNow, System.Data.DbType.DateTime );
+                galrarix.Access.ParameterAdd( cmd, "@ValueNumeric", "ValueNumeric", System.Convert.ToDecimal( i ), System.Data.DbType.Decimal );
+				galrarix.Access.ParameterAdd( cmd, "@ValueString", "ValueString", "", System.Data.DbType.String );
 			} else if( value is decimal ) {
 				decimal decimalx= (decimal)value;
-				galrarix.Connection.Access.ParameterAdd( cmd, "@DataTypeIs", "DataTypeIs", "decimal" );
-                galrarix.Connection.Access.ParameterAdd( cmd, "@ValueDateTime", "ValueDateTime", System.DateTime.UtcNow, System.Data.DbType.DateTime );
-                galrarix.Connection.Access.ParameterAdd( cmd, "@ValueNumeric", "ValueNumeric", System.Convert.ToDecimal( decimalx ), System.Data.DbType.Decimal );
-				galrarix.Connection.Access.ParameterAdd( cmd, "@ValueString", "ValueString", "", System.Data.DbType.String );
+				galrarix.Access.ParameterAdd( cmd, "@DataTypeIs", "DataTypeIs", "decimal" );
+                galrarix.Access.ParameterAdd( cmd, "@ValueDateTime", "ValueDateTime", System.DateTime.UtcNow, System.Data.DbType.DateTime );
+                galrarix.Access.ParameterAdd( cmd, "@ValueNumeric", "ValueNumeric", System.Convert.ToDecimal( decimalx ), System.Data.DbType.Decimal );
+				galrarix.Access.ParameterAdd( cmd, "@ValueString", "ValueString", "", System.Data.DbType.String );
 			} else if( value is double ) {
 				double doublex= (double)value;
-				galrarix.Connection.Access.ParameterAdd( cmd, "@DataTypeIs", "DataTypeIs", "double" );
-                galrarix.Connection.Access.ParameterAdd( cmd, "@ValueDateTime", "ValueDateTime", System.DateTime.UtcNow, System.Data.DbType.DateTime );
-                galrarix.Connection.Access.ParameterAdd( cmd, "@ValueNumeric", "ValueNumeric", System.Convert.ToDecimal( doublex ), System.Data.DbType.Decimal );
-				galrarix.Connection.Access.ParameterAdd( cmd, "@ValueString", "ValueString", "", System.Data.DbType.String );
+				galrarix.Access.ParameterAdd( cmd, "@DataTypeIs", "DataTypeIs", "double" );
+                galrarix.Access.ParameterAdd( cmd, "@ValueDateTime", "ValueDateTime", System.DateTime.UtcNow, System.Data.DbType.DateTime );
+                galrarix.Access.ParameterAdd( cmd, "@ValueNumeric", "ValueNumeric", System.Convert.ToDecimal( doublex ), System.Data.DbType.Decimal );
+				galrarix.Access.ParameterAdd( cmd, "@ValueString", "ValueString", "", System.Data.DbType.String );
 			} else if( value is System.Boolean || value is bool ) {
 				bool boolx= System.Convert.ToBoolean( value );
-				galrarix.Connection.Access.ParameterAdd( cmd, "@DataTypeIs", "DataTypeIs", "Boolean" );
-                galrarix.Connection.Access.ParameterAdd( cmd, "@ValueDateTime", "ValueDateTime", System.DateTime.UtcNow, System.Data.DbType.DateTime );
+				galrarix.Access.ParameterAdd( cmd, "@DataTypeIs", "DataTypeIs", "Boolean" );
+                galrarix.Access.ParameterAdd( cmd, "@ValueDateTime", "ValueDateTime", System.DateTime.UtcNow, System.Data.DbType.DateTime );
                 // true is stored as 1 and false as 0, which _TransferRow turns back into a bool
                 // with ValBool.
-                galrarix.Connection.Access.ParameterAdd( cmd, "@ValueNumeric", "ValueNumeric", System.Convert.ToDecimal( boolx ), System.Data.DbType.Decimal );
-				galrarix.Connection.Access.ParameterAdd( cmd, "@ValueString", "ValueString", "", System.Data.DbType.String );
+                galrarix.Access.ParameterAdd( cmd, "@ValueNumeric", "ValueNumeric", System.Convert.ToDecimal( boolx ), System.Data.DbType.Decimal );
+				galrarix.Access.ParameterAdd( cmd, "@ValueString", "ValueString", "", System.Data.DbType.String );
 			} else {
-				galrarix.Connection.Access.ParameterAdd( cmd, "@DataTypeIs", "DataTypeIs", "string" );
-                galrarix.Connection.Access.ParameterAdd( cmd, "@ValueDateTime", "ValueDateTime", System.DateTime.UtcNow, System.Data.DbType.DateTime );
-				galrarix.Connection.Access.ParameterAdd( cmd, "@ValueNumeric", "ValueNumeric", 0, System.Data.DbType.Decimal );
+				galrarix.Access.ParameterAdd( cmd, "@DataTypeIs", "DataTypeIs", "string" );
+                galrarix.Access.ParameterAdd( cmd, "@ValueDateTime", "ValueDateTime", System.DateTime.UtcNow, System.Data.DbType.DateTime );
+				galrarix.Access.ParameterAdd( cmd, "@ValueNumeric", "ValueNumeric", 0, System.Data.DbType.Decimal );
 				if( value==null )
-					galrarix.Connection.Access.ParameterAdd( cmd, "@ValueString", "ValueString", "" );
+					galrarix.Access.ParameterAdd( cmd, "@ValueString", "ValueString", "" );
 				else
-					galrarix.Connection.Access.ParameterAdd( cmd, "@ValueString", "ValueString", value.ToString() );
+					galrarix.Access.ParameterAdd( cmd, "@ValueString", "ValueString", value.ToString() );
 			}
 			return cmd;
 		}
@@ -435,7 +435,7 @@ namespace galrarix.SellarenlisedQuery.Settings
 
 				SQL= "INSERT INTO " +SqlTableNameFullGet()+ " ( \"Code\",\"DataTypeIs\",\"DataEncrypt\",\"ValueDateTime\",\"ValueNumeric\",\"ValueString\" ) \r\n";
 				SQL+="VALUES ( @Code,@DataTypeIs,@DataEncrypt,@ValueDateTime,@ValueNumeric,@ValueString ) \r\n";
-				galrarix.Connection.Access.ExecuteCommand( _ParametersSetAll( out mqConnInstance, xitem ), SQL );
+				galrarix.Access.ExecuteCommand( _ParametersSetAll( out mqConnInstance, xitem ), SQL );
 
 				return true;
 			} catch( System.Exception xe ) {
@@ -443,7 +443,7 @@ namespace galrarix.SellarenlisedQuery.Settings
 					xe.Message + "\r\nProperty Code=" + xitem.code + "\r\n" + SQL );
 				return false;
 			} finally {
-				galrarix.Connection.Access.ConnectionClose( mqConnInstance );
+				galrarix.Access.ConnectionClose( mqConnInstance );
 			}
 		}
 
@@ -483,7 +483,7 @@ namespace galrarix.SellarenlisedQuery.Settings
 				SQL+= "WHERE \"Code\"=@Code\r\n";
 				// ExecuteCommand's result is compared with 0, meaning no row had this code. In
 				// that case the item is inserted instead, so a first Update creates the row.
-				if( galrarix.Connection.Access.ExecuteCommand( _ParametersSetAll( out mqConnInstance, xitem ), SQL )==0 ) {
+				if( galrarix.Access.ExecuteCommand( _ParametersSetAll( out mqConnInstance, xitem ), SQL )==0 ) {
 					return this.Add( xitem );
 				}
 
@@ -492,7 +492,7 @@ namespace galrarix.SellarenlisedQuery.Settings
 				// When autoAddIfNoRecord is set, a failing UPDATE is retried as an INSERT. The
 				// connection is closed first because Add opens its own.
 				if( autoAddIfNoRecord ) {
-					galrarix.Connection.Access.ConnectionClose( mqConnInstance );
+					galrarix.Access.ConnectionClose( mqConnInstance );
 					return this.Add( xitem );
 				}
 
@@ -500,7 +500,7 @@ namespace galrarix.SellarenlisedQuery.Settings
 					xe.Message + "\r\nProperty Code=" + xitem.code + "\r\n" + SQL );
 				return false;
 			} finally {
-				galrarix.Connection.Access.ConnectionClose( mqConnInstance );
+				galrarix.Access.ConnectionClose( mqConnInstance );
 			}
 		}
 
@@ -531,16 +531,16 @@ namespace galrarix.SellarenlisedQuery.Settings
 				mqConnInstance = _mqDatabase._conDetails.CreateInstance();
 				mqConnInstance.DatabaseSet( _mqDatabase._dbName );
 
-				System.Data.IDbCommand xcmd= galrarix.Connection.Access.ParameterStart( mqConnInstance );
-				galrarix.Connection.Access.ParameterAdd( xcmd, "@Code", "Code", code );
-				galrarix.Connection.Access.ExecuteCommand( xcmd, SQL );
+				System.Data.IDbCommand xcmd= galrarix.Access.ParameterStart( mqConnInstance );
+				galrarix.Access.ParameterAdd( xcmd, "@Code", "Code", code );
+				galrarix.Access.ExecuteCommand( xcmd, SQL );
 				return true;
 			} catch( System.Exception xe ) {
 				galrarix.Debug.Log.ShowError( GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name,
 					xe.Message + "\r\n" + SQL );
 				return false;
 			} finally {
-				galrarix.Connection.Access.ConnectionClose( mqConnInstance );
+				galrarix.Access.ConnectionClose( mqConnInstance );
 			}
 		}
 	}

@@ -174,7 +174,7 @@ namespace galrarix.SellarenlisedQuery.Table
                 string before, between;
                 for (int k = 0; k < 20; k++)
                 {
-                    if (!Library.Strings.FindBlock("/*","*/",ref s,out between,out before)) {break;}
+                    if (!galrarix.Library.Strings.FindBlock("/*","*/",ref s,out between,out before)) {break;}
                     s = s.Replace(between, "").Trim();
                 }
             }
