@@ -3,6 +3,7 @@ using System.Linq;
 
 using galrarix.Library;
 using galrarix.Schema;
+using Field = galrarix.Schema.Field;
 
 namespace galrarix.WriteBack
 {

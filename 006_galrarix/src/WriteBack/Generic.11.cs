@@ -8,7 +8,7 @@ using galrarix.Schema.Field;
 using galrarix.Schema.Product;
 using galrarix.Schema.Table;
 using galrarix.Schema.Process;
-using galrarix.Schema.Process.Module;
+using static galrarix.Schema.Process.Module;
 using galrarix.Schema.Hierarchy;
 using galrarix.Types;
 using galrarix.Types.Writeback;
@@ -19,10 +19,18 @@ using galrarix.Query.Command;
 using galrarix.Query.Command.Objects;
 using galrarix.Debug;
 using galrarix.FormDesigner;
+using Hierarchy = galrarix.Schema.Hierarchy;
+using Item = galrarix.Schema.Field.Item;
+using Process = galrarix.Query.Process;
+using Product = galrarix.Schema.Product;
+using ProductSettings = galrarix.Server.ProductSettings;
+using Table = galrarix.Schema.Table;
+using User = galrarix.Server.User;
+using UserSession = galrarix.Server.UserSession;
 
 namespace galrarix.WriteBack
 {
-    public class Generic
+    public partial class Generic
     {
         #region	==== Functionality ====
 
@@ -96,7 +104,7 @@ namespace galrarix.WriteBack
                 if (!tableWB.processEvents.onInitialiseGlobal.initializeDone)
                 {
                     resolver.processTestMode = true;
-                    product.ProcessEventExecute(ModCategory.osp, tableWB.processEvents.onInitialiseGlobal, queryItem, resolver);
+                    product.ProcessEventExecute(ModCategory.Custom, tableWB.processEvents.onInitialiseGlobal, queryItem, resolver);
                     tableWB.CustomFieldsCheck();
                 }
 

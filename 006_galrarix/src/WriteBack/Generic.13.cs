@@ -9,6 +9,8 @@ using galrarix.Connection;
 using galrarix.Server;
 using galrarix.Query.Library;
 using galrarix.Query;
+using Field = galrarix.Schema.Field;
+using UserSession = galrarix.Server.UserSession;
 
 namespace galrarix.WriteBack {
   public partial class Generic {
@@ -39,9 +41,9 @@ namespace galrarix.WriteBack {
             if (buffer.Contains("'" + field + "'")) {
               buffer = Strings.RegExReplaceText(buffer, "'" + field + "'", Data.QuoteProtect(sValue, "'"));
             }
-            if (displayList.items[fieldIndex].dataType == Field.CalDataType.CHAR && (sValue.Equals("''") || sValue.Equals("N''"))) {
+            if (displayList.items[fieldIndex].dataType == Field.CalDataType.String && (sValue.Equals("''") || sValue.Equals("N''"))) {
               buffer = Strings.RegExReplaceText(buffer, field, sValue);
-            } else if (displayList.items[fieldIndex].dataType == Field.CalDataType.CHAR && sValue.StartsWith("'") && sValue.EndsWith("'") && displayList.platform == Platform.MsSQL && (displayList.items[fieldIndex].sqlDataTypeRaw.StartsWith("nvarchar", StringComparison.OrdinalIgnoreCase) || displayList.items[fieldIndex].sqlDataTypeRaw.StartsWith("nchar", StringComparison.OrdinalIgnoreCase))) {
+            } else if (displayList.items[fieldIndex].dataType == Field.CalDataType.String && sValue.StartsWith("'") && sValue.EndsWith("'") && displayList.platform == Platform.MsSQL && (displayList.items[fieldIndex].sqlDataTypeRaw.StartsWith("nvarchar", StringComparison.OrdinalIgnoreCase) || displayList.items[fieldIndex].sqlDataTypeRaw.StartsWith("nchar", StringComparison.OrdinalIgnoreCase))) {
               buffer = Strings.RegExReplaceText(buffer, field, "N" + sValue);
             } else {
               buffer = Strings.RegExReplaceText(buffer, field, sValue);
@@ -75,9 +77,9 @@ namespace galrarix.WriteBack {
             if (buffer.Contains("'" + field + "'")) {
               buffer = Strings.RegExReplaceText(buffer, "'" + field + "'", Data.QuoteProtect(sValue, "'"));
             } else {
-              if (displayList.items[fieldIndex].dataType == Field.CalDataType.CHAR && (sValue.Equals("''") || sValue.Equals("N''"))) {
+              if (displayList.items[fieldIndex].dataType == Field.CalDataType.String && (sValue.Equals("''") || sValue.Equals("N''"))) {
                 buffer = Strings.RegExReplaceText(buffer, field, sValue);
-              } else if (displayList.items[fieldIndex].dataType == Field.CalDataType.CHAR && sValue.StartsWith("'") && sValue.EndsWith("'") && displayList.platform == Platform.MsSQL && (displayList.items[fieldIndex].sqlDataTypeRaw.StartsWith("nvarchar", StringComparison.OrdinalIgnoreCase) || displayList.items[fieldIndex].sqlDataTypeRaw.StartsWith("nchar", StringComparison.OrdinalIgnoreCase))) {
+              } else if (displayList.items[fieldIndex].dataType == Field.CalDataType.String && sValue.StartsWith("'") && sValue.EndsWith("'") && displayList.platform == Platform.MsSQL && (displayList.items[fieldIndex].sqlDataTypeRaw.StartsWith("nvarchar", StringComparison.OrdinalIgnoreCase) || displayList.items[fieldIndex].sqlDataTypeRaw.StartsWith("nchar", StringComparison.OrdinalIgnoreCase))) {
                 buffer = Strings.RegExReplaceText(buffer, field, "N" + sValue);
               } else {
                 buffer = Strings.RegExReplaceText(buffer, field, sValue);
@@ -109,9 +111,9 @@ namespace galrarix.WriteBack {
                 if (buffer.Contains("'" + field + "'")) {
                   buffer = Strings.RegExReplaceText(buffer, "'" + field + "'", Data.QuoteProtect(sValue, "'"));
                 }
-                if (displayList.items[fieldIndex].dataType == Field.CalDataType.CHAR && (sValue.Equals("''") || sValue.Equals("N''"))) {
+                if (displayList.items[fieldIndex].dataType == Field.CalDataType.String && (sValue.Equals("''") || sValue.Equals("N''"))) {
                   buffer = Strings.RegExReplaceText(buffer, field, sValue);
-                } else if (displayList.items[fieldIndex].dataType == Field.CalDataType.CHAR && sValue.StartsWith("'") && sValue.EndsWith("'") && displayList.platform == Platform.MsSQL && (displayList.items[fieldIndex].sqlDataTypeRaw.StartsWith("nvarchar", StringComparison.OrdinalIgnoreCase) || displayList.items[fieldIndex].sqlDataTypeRaw.StartsWith("nchar", StringComparison.OrdinalIgnoreCase))) {
+                } else if (displayList.items[fieldIndex].dataType == Field.CalDataType.String && sValue.StartsWith("'") && sValue.EndsWith("'") && displayList.platform == Platform.MsSQL && (displayList.items[fieldIndex].sqlDataTypeRaw.StartsWith("nvarchar", StringComparison.OrdinalIgnoreCase) || displayList.items[fieldIndex].sqlDataTypeRaw.StartsWith("nchar", StringComparison.OrdinalIgnoreCase))) {
                   buffer = Strings.RegExReplaceText(buffer, field, "N" + sValue);
                 } else {
                   buffer = Strings.RegExReplaceText(buffer, field, sValue);
@@ -132,7 +134,7 @@ namespace galrarix.WriteBack {
         if (value == null || value.Contains("{") || value.StartsWith("_Expression"))
           return;
 
-        if (dataList.displayList.items[colIndex].dataTypeBase == Field.CalDataTypeBase.DATE_TIME) {
+        if (dataList.displayList.items[colIndex].dataTypeBase == Field.CalDataTypeBase.Date) {
           if (userSessionItem == null || userSessionItem.cultureCode.Length == 0)
             return;
           if (value.StartsWith("\"")) {
@@ -143,7 +145,7 @@ namespace galrarix.WriteBack {
           return;
         }
 
-        if (dataList.displayList.items[colIndex].dataTypeBase == Field.CalDataTypeBase.FLOAT && value.Contains(","))
+        if (dataList.displayList.items[colIndex].dataTypeBase == Field.CalDataTypeBase.Number && value.Contains(","))
           value = value.Replace(",", ".");
       }
       catch {

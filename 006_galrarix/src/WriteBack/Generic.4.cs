@@ -4,6 +4,8 @@ using System.Data;
 using System.Diagnostics;
 using System.Linq;
 using galrarix.Server;
+using User = galrarix.Server.User;
+using UserSession = galrarix.Server.UserSession;
 
 namespace galrarix.WriteBack
 {

@@ -11,7 +11,7 @@ using galrarix.Query.Command.Objects;
 using galrarix.Query.Sql;
 using galrarix.Schema;
 using galrarix.Schema.Field;
-using galrarix.Schema.Process.Module;
+using static galrarix.Schema.Process.Module;
 using galrarix.Schema.Product;
 using galrarix.Types.Writeback;
 
@@ -80,7 +80,7 @@ namespace galrarix.WriteBack
 				    }
 				    mainDetails.sqlStatement.conn = connt;
 				    resolver.processTestMode = true;
-				    mainDetails.product.ProcessEventExecute(ModCategory.Core, mainDetails.table.processEvents.onTablePreProcess, queryItem, resolver, true, false);
+				    mainDetails.product.ProcessEventExecute(ModCategory.Custom, mainDetails.table.processEvents.onTablePreProcess, queryItem, resolver, true, false);
 				    connt = mainDetails.sqlStatement.conn;
 			    }
 			    if (displayList.sqlTableName.Contains("/*ConnectionSwitch:"))

@@ -1,3 +1,5 @@
+using Product = galrarix.Schema.Product;
+
 namespace galrarix.WriteBack
 {
 	using System;

@@ -12,6 +12,7 @@ using System.Text.RegularExpressions;
 using Field = galrarix.Schema.Field;
 using ValueList = galrarix.Schema.Field.ValueList;
 using SqlDataType = galrarix.Schema.Field.SqlDataType;
+using UserSession = galrarix.Server.UserSession;
 
 namespace galrarix.WriteBack
 {
