@@ -60,7 +60,7 @@ namespace galrarix.WriteBack
                 //check for FM table sync (process)
                 if (product.IsSystem() && queryItem.tableCode.StartsWith("FM"))
                 {
-                    FormDesigner.Library.DatamodelSyncCheck(_core);
+                    FormDesigner.Library.DatamodelSyncCheck(_core, false);
                 }
 
                 Table.Item tableWB;

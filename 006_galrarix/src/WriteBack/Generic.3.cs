@@ -593,7 +593,7 @@ namespace galrarix.WriteBack
                         context.connectionInstance = null;
                         context.connectionTemplate = queryDetails.product.connectionTemplate.GetPrimaryConnection();
 
-                        queryDetails.product.ProcessEventExecute(Schema.Process.Module.ModCategory.Custom, modProcessPre, queryItem, resolver, true, context);
+                        queryDetails.product.ProcessEventExecute(Schema.Process.Module.ModCategory.Custom, modProcessPre, queryItem, resolver, true, context, true);
 
                         if (context.packet.status != null)
                         {
@@ -910,7 +910,7 @@ namespace galrarix.WriteBack
                         {
                             queryDetails.product.processServerSide.SyncTable(queryDetails.product, queryDetails.table);
                         }
-                        queryDetails.product.ProcessEventExecute(Schema.Process.Module.ModCategory.Custom, modProcessPost, queryItem, resolver, true, context);
+                        queryDetails.product.ProcessEventExecute(Schema.Process.Module.ModCategory.Custom, modProcessPost, queryItem, resolver, true, context, true);
                     }
                 }
                 

@@ -940,7 +940,7 @@ namespace galrarix.WriteBack
 						    }
 						    if (text.Contains("/*MoveSQLBlockAfterTableAliasBegin*/"))
 						    {
-							    for (int num7 = 0; num7 < 1000 && Strings.FindBlock(true, "/*MoveSQLBlockAfterTableAliasBegin*/", "/*MoveSQLBlockAfterTableAliasEnd*/", ref text, ref aliasBlock, ref aliasContent); num7++)
+							    for (int num7 = 0; num7 < 1000 && Strings.FindBlock(true, "/*MoveSQLBlockAfterTableAliasBegin*/", "/*MoveSQLBlockAfterTableAliasEnd*/", ref text, out aliasBlock, out aliasContent); num7++)
 							    {
 								    text = Strings.RegExReplaceText(text, aliasBlock, "");
 							    }

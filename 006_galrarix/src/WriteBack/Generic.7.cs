@@ -1,5 +1,3 @@
-using Product = galrarix.Schema.Product;
-
 namespace galrarix.WriteBack
 {
 	using System;
@@ -16,6 +14,8 @@ namespace galrarix.WriteBack
 	using System.Linq;
 	using galrarix.Query.Command.Objects;
 	using galrarix.Schema;
+	using Item = galrarix.Server.UserSession.Item;
+	using Product = galrarix.Schema.Product;
 
 	/// <summary>
 	/// Generic methods called by the Writeback function for Infobase,
@@ -146,7 +146,7 @@ namespace galrarix.WriteBack
 						return true;
 					}
 					string RLSkeyLevel2 = "Wb-Perm-Table:" + dataList.displayList.tableCode + ">";
-					if (productUserSessionItem.stateValues.FindIsPresentStartsWith(RLSkeyLevel2))
+					if (productUserSessionItem.stateValues.FindIsPresentStartsWith(RLSkeyLevel2, null))
 					{
 						var states = new List<galrarix.Schema.State.Item>();
 						string RLSkeyLevel = "";
@@ -406,11 +406,11 @@ namespace galrarix.WriteBack
 								}
 								if (multiList.StartsWith(","))
 								{
-									multiList = multiList.ReplaceFirst(",", "");
+									multiList = galrarix.Library.Strings.ReplaceFirst(multiList, ",", "");
 								}
 								if (multiList.EndsWith(","))
 								{
-									multiList = multiList.ReplaceLast(",", "");
+									multiList = galrarix.Library.Strings.ReplaceLast(multiList, ",", "");
 								}
 								item.sqlValue = multiList;
 							}
@@ -526,13 +526,13 @@ namespace galrarix.WriteBack
 								{
 									item.sqlValue = "NuLL";
 								}
-								else if (fieldItem.value != null && item.sqlValue.IsDate(false, queryMainDetails.userSession.cultureCode) == false)
+								else if (fieldItem.value != null && galrarix.Library.Data.IsDate(item.sqlValue, false, queryMainDetails.userSession.cultureCode) == false)
 								{
 									// all data must be stored in UTC, not local time
 									resolver_dates.Calculate(item.sqlValue, true, queryMainDetails.userSession.cultureCode, item.dataType == CalDataType.DateTime);
 									item.sqlValue = Strings.FormatObject(resolver_dates.result);
 								}
-								else if (item.sqlValue.IsDate(false, queryMainDetails.userSession.cultureCode))
+								else if (galrarix.Library.Data.IsDate(item.sqlValue, false, queryMainDetails.userSession.cultureCode))
 								{
 									DateTime local_time = galrarix.Library.Data.ValDateTime(item.sqlValue, false, queryMainDetails.userSession.cultureCode);
 									if (local_time.Millisecond > 0)
@@ -607,7 +607,7 @@ namespace galrarix.WriteBack
 								{
 									item.sqlValue = "";
 								}
-								item.sqlValue = item.sqlValue.QuoteProtect("'");
+								item.sqlValue = galrarix.Library.Data.QuoteProtect(item.sqlValue, "'");
 								if (platform == galrarix.Connection.Platform.Oracle || platform == galrarix.Connection.Platform.Other)
 								{
 									if (item.sqlValue.Equals("''") && !item.isNullable)
@@ -633,7 +633,7 @@ namespace galrarix.WriteBack
 										item.sqlValue = item.sqlValue.Replace("\n", " ");
 										item.sqlValue = item.sqlValue.Replace("\r", " ");
 									}
-									item.sqlValue = item.sqlValue.QuoteProtect("'");
+									item.sqlValue = galrarix.Library.Data.QuoteProtect(item.sqlValue, "'");
 									if (platform == galrarix.Connection.Platform.Oracle || platform == galrarix.Connection.Platform.Other)      
 									{
 										if (item.sqlValue.Equals("''") && !item.isNullable)
@@ -652,7 +652,7 @@ namespace galrarix.WriteBack
 									item.sqlValue = "NuLL";
 								}
 								// Removes commas and spaces from SQL
-								item.sqlValue = item.sqlValue.SqlNumberGroom();
+								item.sqlValue = galrarix.Library.Strings.SqlNumberGroom(item.sqlValue);
 								break;
 							}
 						case SqlDataType.DateTime:
@@ -666,7 +666,7 @@ namespace galrarix.WriteBack
 								}
 								else
 								{
-									item.sqlValue = item.sqlValue.QuoteProtect("'");
+									item.sqlValue = galrarix.Library.Data.QuoteProtect(item.sqlValue, "'");
 									if (platform == galrarix.Connection.Platform.Oracle || platform == galrarix.Connection.Platform.Other)
 									{
 										if (item.sqlValue.Contains(":"))
@@ -701,7 +701,7 @@ namespace galrarix.WriteBack
 								}
 								else
 								{
-									item.sqlValue = item.sqlValue.QuoteProtect("'");
+									item.sqlValue = galrarix.Library.Data.QuoteProtect(item.sqlValue, "'");
 								}
 								break;
 							}
@@ -744,7 +744,7 @@ namespace galrarix.WriteBack
 		/// <param name="colIndex">Index of the col.</param>
 		/// <param name="tag">The tag.</param>
 		/// <returns></returns>
-		public bool ValidationBasicError(DataList dataList, DisplayItem displayItem, StatusList statusList, string message, int rowIndex, int colIndex, object tag)
+		public bool ValidationBasicError(DataList dataList, DisplayItem displayItem, StatusList statusList, string message, int rowIndex, int colIndex = -1, object tag = null)
 		{
 			// if it is a web service or another in the pipeline processing and this field is a hidden field,
 			// do not report any error as if this field was not visible.
