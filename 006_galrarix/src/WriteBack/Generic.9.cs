@@ -77,7 +77,7 @@ namespace galrarix.WriteBack
                         details.sqlStatement.command = displayList.sqlRowCommit;
                     details.sqlStatement.conn = connDW;
                     resolver.processTestMode = true;
-                    details.product.ProcessEventExecute(ModCategory.None, details.table.processEvents.onTablePreProcess, queryItem, resolver, true, false);
+                    details.product.ProcessEventExecute(ModCategory.Custom, details.table.processEvents.onTablePreProcess, queryItem, resolver, true, false);
                     connDW = details.sqlStatement.conn;
                 }
 
@@ -811,7 +811,7 @@ namespace galrarix.WriteBack
                                                 else if (regEx.Equals("<CODE_MINUS_UNDER>"))
                                                     regEx = "^[a-zA-Z0-9---_-_]+$";
                                                 else if (regEx.StartsWith("<REG="))
-                                                    regEx = galrarix.Library.Strings.ReplaceFirst(regEx, "<REG=", "").ReplaceLast(">", "");
+                                                    regEx = galrarix.Library.Strings.ReplaceLast(galrarix.Library.Strings.ReplaceFirst(regEx, "<REG=", ""), ">", "");
                                             }
                                             if (regEx.Trim().Length > 0)
                                             {

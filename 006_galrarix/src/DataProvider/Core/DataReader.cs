@@ -299,7 +299,7 @@ namespace galrarix.DataProvider.Core
 			table.Columns.Add(new DataColumn("DataTypeName", Type.GetType("System.Boolean")));
 			for(int c1 = 0;c1  <  _commandSetTypeDetails.output.items.Count;c1++)
 			{
-				Query.Command.Field field    = _commandSetTypeDetails.output.items[c1];
+				Query.Command.OutputItem field = _commandSetTypeDetails.output.items[c1];
 				row                          = table.NewRow();
 				string column                = GetName(c1);
 				row[ "ColumnName"     ]      = column;						 

@@ -22,12 +22,12 @@ namespace galrarix.SellarenlisedQuery.DataModel
         /// </summary>
         public Library(galrarix.SellarenlisedQuery.Database.Item mqDatabase)
         {
-            galrarix.Suite.Schema.Library.Core core = new galrarix.Suite.Schema.Library.Core();
+            galrarix.Core core = new galrarix.Core();
             _mqDatabase = mqDatabase;
             _mqDatabase._core = core;
         }
 
-        public Library(galrarix.Suite.Schema.Library.Core core, galrarix.SellarenlisedQuery.Database.Item mqDatabase)
+        public Library(galrarix.Core core, galrarix.SellarenlisedQuery.Database.Item mqDatabase)
         {
             _core = core;
             _mqDatabase = mqDatabase;
@@ -48,7 +48,7 @@ namespace galrarix.SellarenlisedQuery.DataModel
             item.details.author = _mqDatabase.author;
             item.details.comment = _mqDatabase.comments;
             item.history = _mqDatabase.history;
-            item.licenceType = Product.Item.LicenceTypeInternal.Custom;
+            item.licenceType = Schema.Product.Item.LicenceTypeInternal.Custom;
             item.licence = new galrarix.Schema.Product.Licence();
             item.branding.icon = galrarix.Library.Icons.GetIcon("Processes");
             // SqlTableNameFullGet is called on library for each table below, so library must exist
@@ -222,7 +222,7 @@ namespace galrarix.SellarenlisedQuery.DataModel
             item.details.author = _mqDatabase.author;
             item.details.comment = _mqDatabase.comments;
             item.history = _mqDatabase.history;
-            item.licenceType = Product.Item.LicenceTypeInternal.Distributed;
+            item.licenceType = Schema.Product.Item.LicenceTypeInternal.Distributed;
             try
             {
                 if (productSystem.licence == null)

@@ -98,7 +98,7 @@ namespace galrarix.SellarenlisedQuery.Database {
 			}
 			_conDetails = pi.connection.GetPrimaryConnection(pi.connectionTemplate);
 			settings = new galrarix.SellarenlisedQuery.Settings.Main(_core, this);
-			library = new galrarix.SellarenlisedQuery.Database.Library(_core, this);
+			library = new galrarix.SellarenlisedQuery.Library(_core, this);
             if (tables == null) tables = new galrarix.SellarenlisedQuery.Table.List();
             if (tables.items == null) tables.items = new List<galrarix.SellarenlisedQuery.Table.Item>();
             if (createNewDbMode) {
@@ -472,7 +472,7 @@ namespace galrarix.SellarenlisedQuery.Database {
                     // the DROP result.
                     try {
                         if (tableFolders.RemoveAllObjectsWith(tableMeta.ID) == true) {
-                            galrarix.SellarenlisedQuery.Database.Library lib = new galrarix.SellarenlisedQuery.Database.Library(_core, this);
+                            galrarix.SellarenlisedQuery.Library lib = new galrarix.SellarenlisedQuery.Library(_core, this);
                             lib.SqlDatabaseUpdateDetails(false);
                         }
                         string resyncError;
@@ -716,10 +716,10 @@ namespace galrarix.SellarenlisedQuery.Database {
                 // FieldCreate and the data type copy further down match columns by these unique
                 // codes.
                 galrarix.Query.Library.Filter.UniqueNamesAutoCreate(mqTableItem.seed.queryItem);
-                galrarix.Query.Library.Output.UniqueNamesAutoCreate(mqTableItem.seed.queryItem, orginalCodeFirst: false);
+                galrarix.Query.Library.Output.UniqueNamesAutoCreate(mqTableItem.seed.queryItem, onlyIfNoneAlreadyExist: false);
 				if (isSync == true) {
                     galrarix.Query.Library.Filter.UniqueNamesAutoCreate(newSeedQueryItem);
-                    galrarix.Query.Library.Output.UniqueNamesAutoCreate(newSeedQueryItem, orginalCodeFirst: false);
+                    galrarix.Query.Library.Output.UniqueNamesAutoCreate(newSeedQueryItem, onlyIfNoneAlreadyExist: false);
                     // The original is cloned before seed.queryItem is replaced. FieldMerge and the
                     // hierarchy rebuild need the previous field IDs, types and folders.
                     mqtOrginal = mqTableItem.Clone();
@@ -1044,9 +1044,9 @@ namespace galrarix.SellarenlisedQuery.Database {
 				// seed's outputs. Outputs are matched by unique code with the original code first.
 				foreach (galrarix.Query.Command.OutputItem oi in seedItem.output.items) {
 					if (oi.hidden == true) continue;
-					string tucS = galrarix.Query.Library.Output.GetUniqueCode(oi, seedItem.output, orginalCodeFirst: true);
+					string tucS = galrarix.Query.Library.Output.GetUniqueCode(oi, seedItem.output, allowOutputNames: false);
 					foreach (galrarix.Query.Command.OutputItem oiM in mqTableItem.seed.queryItem.output.items) {
-						string tucM = galrarix.Query.Library.Output.GetUniqueCode(oiM, mqTableItem.seed.queryItem.output, orginalCodeFirst: true);
+						string tucM = galrarix.Query.Library.Output.GetUniqueCode(oiM, mqTableItem.seed.queryItem.output, allowOutputNames: false);
 						if (tucS.Equals(tucM)) {
 							oiM.dataType = oi.dataType;
 							break;

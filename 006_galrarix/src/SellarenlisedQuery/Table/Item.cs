@@ -586,7 +586,7 @@ namespace galrarix.SellarenlisedQuery.Table
         public galrarix.Schema.Response.Item _response;
 
         public ProcessAsync(
-            galrarix.Library.Core core,
+            galrarix.Core core,
             Guid userSessionID,
             Guid mqDatabaseId,
             byte[] mqTableItemStream,
@@ -641,9 +641,9 @@ namespace galrarix.SellarenlisedQuery.Table
 
     public class Process
     {
-        Library.Core _core;
+        galrarix.Core _core;
 
-        public Process(Library.Core core)
+        public Process(galrarix.Core core)
         { 
             this._core = core;
         }
