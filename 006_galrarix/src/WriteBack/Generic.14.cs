@@ -138,6 +138,7 @@ namespace galrarix.WriteBack
                         {
 
                             case galrarix.Schema.Field.SqlDataType.Char:
+                            case galrarix.Schema.Field.SqlDataType.VarChar:
                             case galrarix.Schema.Field.SqlDataType.Text:
 
                                 // Text lengths outside 1..199 become 200. For example, length 500

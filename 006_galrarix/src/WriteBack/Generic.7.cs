@@ -601,7 +601,7 @@ namespace galrarix.WriteBack
 					}
 					switch (item.sqlDataType)
 					{
-						case SqlDataType.Char:
+						case SqlDataType.VarChar:
 							{
 								if (item.sqlValue == null)
 								{
@@ -702,6 +702,14 @@ namespace galrarix.WriteBack
 								else
 								{
 									item.sqlValue = galrarix.Library.Data.QuoteProtect(item.sqlValue, "'");
+								}
+								break;
+							}
+						case SqlDataType.Char:
+							{
+								if ((string.IsNullOrEmpty(item.sqlValue) && item.isNullable) || (item.sqlValue.Equals("NuLL", StringComparison.InvariantCulture) || item.sqlValue.Equals("<null>", StringComparison.InvariantCulture)))
+								{
+									item.sqlValue = "NuLL";
 								}
 								break;
 							}

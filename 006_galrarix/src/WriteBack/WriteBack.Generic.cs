@@ -387,6 +387,17 @@ namespace galrarix.WriteBack
 
 			  switch (displayItem.sqlDataType)
 			   {
+				case SqlDataType.VarChar:
+				 if (displayItem.dataType == Field.CalDataType.Period )
+				  {
+				  displayItem.tag	= Data.ValPeriod( displayItem.sqlValue );
+				  }
+				 else
+				  {
+				  displayItem.tag = displayItem.sqlValue;
+				  }
+				 break;
+
 				case SqlDataType.Binary:
 				case SqlDataType.Char:
 				 if( (displayItem.sqlValue.Length==0) && (displayItem.isNullable) || ( (displayItem.sqlValue.Equals("NuLL",StringComparison.InvariantCulture)) || (displayItem.sqlValue.Equals("<null>",StringComparison.InvariantCulture)) ))

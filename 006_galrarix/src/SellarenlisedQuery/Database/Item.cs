@@ -880,7 +880,7 @@ namespace galrarix.SellarenlisedQuery.Database {
 				fiTemp.sql.isIdentity = false;
 				fiTemp.behaviour.allowWriteBack = false;
 				fiTemp.dataType = galrarix.Schema.Field.CalDataType.String;
-				fiTemp.sql.dataType = galrarix.Schema.Field.SqlDataType.Char;
+				fiTemp.sql.dataType = galrarix.Schema.Field.SqlDataType.VarChar;
 				fiTemp.behaviour.suppressCondition = "{?Filter.Mode}=\"Writeback\"";
 				fiTemp.behaviour.filter.validationMethod = galrarix.Schema.Field.FilterValidationMethod.Auto;
 				// With ContentOverride validation this fixed list is the only filter choice.
