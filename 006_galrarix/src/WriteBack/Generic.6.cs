@@ -396,10 +396,10 @@ namespace galrarix.WriteBack
 									    {
 									    case SqlDataType.Integer:
 									    case SqlDataType.Decimal:
-										    displayItem.sqlValue = Data.ValPeriodSQL(quote: false, Data.ValPeriod(displayItem.sqlValue).ToString(), displayItem.length, scaleParam2);
+										    displayItem.sqlValue = Data.ValPeriodSQL(isChar: false, Data.ValPeriod(displayItem.sqlValue).ToString(), displayItem.length, scaleParam2);
 										    break;
 									    default:
-										    displayItem.sqlValue = Data.ValPeriodSQL(quote: true, displayItem.sqlValue, displayItem.length, scaleParam2).Replace("'", "");
+										    displayItem.sqlValue = Data.ValPeriodSQL(isChar: true, displayItem.sqlValue, displayItem.length, scaleParam2).Replace("'", "");
 										    break;
 									    }
 								    }
@@ -425,10 +425,10 @@ namespace galrarix.WriteBack
 								    {
 								    case SqlDataType.Integer:
 								    case SqlDataType.Decimal:
-									    displayItem.sqlValue = Data.ValPeriodSQL(quote: false, Data.ValPeriod(displayItem.sqlValue).ToString(), displayItem.length, scaleParam3);
+									    displayItem.sqlValue = Data.ValPeriodSQL(isChar: false, Data.ValPeriod(displayItem.sqlValue).ToString(), displayItem.length, scaleParam3);
 									    break;
 								    default:
-									    displayItem.sqlValue = Data.ValPeriodSQL(quote: true, displayItem.sqlValue, displayItem.length, scaleParam3).Replace("'", "");
+									    displayItem.sqlValue = Data.ValPeriodSQL(isChar: true, displayItem.sqlValue, displayItem.length, scaleParam3).Replace("'", "");
 									    break;
 								    }
 							    }
@@ -553,10 +553,10 @@ namespace galrarix.WriteBack
 									    {
 									    case SqlDataType.Integer:
 									    case SqlDataType.Decimal:
-										    displayItem.sqlValue = Data.ValPeriodSQL(quote: false, Data.ValPeriod(displayItem.sqlValue).ToString(), displayItem.realFieldItem.length, scaleParam4);
+										    displayItem.sqlValue = Data.ValPeriodSQL(isChar: false, Data.ValPeriod(displayItem.sqlValue).ToString(), displayItem.realFieldItem.length, scaleParam4);
 										    break;
 									    default:
-										    displayItem.sqlValue = Data.ValPeriodSQL(quote: true, displayItem.sqlValue, displayItem.realFieldItem.length, scaleParam4).Replace("'", "");
+										    displayItem.sqlValue = Data.ValPeriodSQL(isChar: true, displayItem.sqlValue, displayItem.realFieldItem.length, scaleParam4).Replace("'", "");
 										    break;
 									    }
 								    }
