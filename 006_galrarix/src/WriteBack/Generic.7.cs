@@ -406,11 +406,11 @@ namespace galrarix.WriteBack
 								}
 								if (multiList.StartsWith(","))
 								{
-									multiList = galrarix.Library.Strings.ReplaceFirst(multiList, ",", "");
+									multiList = multiList.ReplaceFirst(",", "");
 								}
 								if (multiList.EndsWith(","))
 								{
-									multiList = galrarix.Library.Strings.ReplaceLast(multiList, ",", "");
+									multiList = multiList.ReplaceLast(",", "");
 								}
 								item.sqlValue = multiList;
 							}
@@ -526,13 +526,13 @@ namespace galrarix.WriteBack
 								{
 									item.sqlValue = "NuLL";
 								}
-								else if (fieldItem.value != null && galrarix.Library.Data.IsDate(item.sqlValue, false, queryMainDetails.userSession.cultureCode) == false)
+								else if (fieldItem.value != null && item.sqlValue.IsDate(false, queryMainDetails.userSession.cultureCode) == false)
 								{
 									// all data must be stored in UTC, not local time
 									resolver_dates.Calculate(item.sqlValue, true, queryMainDetails.userSession.cultureCode, item.dataType == CalDataType.DateTime);
 									item.sqlValue = Strings.FormatObject(resolver_dates.result);
 								}
-								else if (galrarix.Library.Data.IsDate(item.sqlValue, false, queryMainDetails.userSession.cultureCode))
+								else if (item.sqlValue.IsDate(false, queryMainDetails.userSession.cultureCode))
 								{
 									DateTime local_time = galrarix.Library.Data.ValDateTime(item.sqlValue, false, queryMainDetails.userSession.cultureCode);
 									if (local_time.Millisecond > 0)
@@ -607,7 +607,7 @@ namespace galrarix.WriteBack
 								{
 									item.sqlValue = "";
 								}
-								item.sqlValue = galrarix.Library.Data.QuoteProtect(item.sqlValue, "'");
+								item.sqlValue = item.sqlValue.QuoteProtect("'");
 								if (platform == galrarix.Connection.Platform.Oracle || platform == galrarix.Connection.Platform.Other)
 								{
 									if (item.sqlValue.Equals("''") && !item.isNullable)
@@ -633,7 +633,7 @@ namespace galrarix.WriteBack
 										item.sqlValue = item.sqlValue.Replace("\n", " ");
 										item.sqlValue = item.sqlValue.Replace("\r", " ");
 									}
-									item.sqlValue = galrarix.Library.Data.QuoteProtect(item.sqlValue, "'");
+									item.sqlValue = item.sqlValue.QuoteProtect("'");
 									if (platform == galrarix.Connection.Platform.Oracle || platform == galrarix.Connection.Platform.Other)      
 									{
 										if (item.sqlValue.Equals("''") && !item.isNullable)
@@ -652,7 +652,7 @@ namespace galrarix.WriteBack
 									item.sqlValue = "NuLL";
 								}
 								// Removes commas and spaces from SQL
-								item.sqlValue = galrarix.Library.Strings.SqlNumberGroom(item.sqlValue);
+								item.sqlValue = item.sqlValue.SqlNumberGroom();
 								break;
 							}
 						case SqlDataType.DateTime:
@@ -666,7 +666,7 @@ namespace galrarix.WriteBack
 								}
 								else
 								{
-									item.sqlValue = galrarix.Library.Data.QuoteProtect(item.sqlValue, "'");
+									item.sqlValue = item.sqlValue.QuoteProtect("'");
 									if (platform == galrarix.Connection.Platform.Oracle || platform == galrarix.Connection.Platform.Other)
 									{
 										if (item.sqlValue.Contains(":"))
@@ -701,7 +701,7 @@ namespace galrarix.WriteBack
 								}
 								else
 								{
-									item.sqlValue = galrarix.Library.Data.QuoteProtect(item.sqlValue, "'");
+									item.sqlValue = item.sqlValue.QuoteProtect("'");
 								}
 								break;
 							}

@@ -334,7 +334,7 @@ namespace galrarix.WriteBack
 
                             try
                             {
-                                if(tab.field.FindCode(galrarix.Library.Strings.MidZ(displayItem.codePath, 1, 1000), out Schema.Field.Item catalogField))
+                                if(tab.field.FindCode(displayItem.codePath.MidZ(1, 1000), out Schema.Field.Item catalogField))
                                 {
                                     if (catalogField.comment.Contains("<Writeback"))
                                     {
@@ -352,7 +352,7 @@ namespace galrarix.WriteBack
                                         }
                                     }
                                 }
-                                else if (displayItem.realFieldItem!=null && displayItem.realFieldItem.codePath.Length>0 && tab.field.FindCode(galrarix.Library.Strings.MidZ(displayItem.realFieldItem.codePath, 1, 1000), out catalogField))
+                                else if (displayItem.realFieldItem!=null && displayItem.realFieldItem.codePath.Length>0 && tab.field.FindCode(displayItem.realFieldItem.codePath.MidZ(1, 1000), out catalogField))
                                 {
                                     if (catalogField.comment.Contains("<Writeback"))
                                     {
@@ -811,7 +811,7 @@ namespace galrarix.WriteBack
                                                 else if (regEx.Equals("<CODE_MINUS_UNDER>"))
                                                     regEx = "^[a-zA-Z0-9---_-_]+$";
                                                 else if (regEx.StartsWith("<REG="))
-                                                    regEx = galrarix.Library.Strings.ReplaceLast(galrarix.Library.Strings.ReplaceFirst(regEx, "<REG=", ""), ">", "");
+                                                    regEx = regEx.ReplaceFirst("<REG=", "").ReplaceLast(">", "");
                                             }
                                             if (regEx.Trim().Length > 0)
                                             {
@@ -1107,7 +1107,7 @@ namespace galrarix.WriteBack
 
                                                                 for (int i = 0; i < sqlValue.Length; i++)
                                                                 {
-                                                                    string c = galrarix.Library.Strings.MidZ(sqlValue, i, 1);
+                                                                    string c = sqlValue.MidZ(i, 1);
                                                                     if ("0123456789".Contains(c))
                                                                         hasNumbers = 1;
                                                                     else if ((@"!@#$%^&*()_+=-`~<>?:;'/.,{}[]|\ ").Contains(c))
@@ -1254,11 +1254,11 @@ namespace galrarix.WriteBack
                                                 }
                                                 if (sqlValue.StartsWith(","))
                                                 {
-                                                    sqlValue = galrarix.Library.Strings.ReplaceFirst(sqlValue, ",", "");
+                                                    sqlValue = sqlValue.ReplaceFirst(",", "");
                                                 }
                                                 if (sqlValue.EndsWith(","))
                                                 {
-                                                    sqlValue = galrarix.Library.Strings.ReplaceLast(sqlValue, ",", "");
+                                                    sqlValue = sqlValue.ReplaceLast(",", "");
                                                 }
                                                 field.value = sqlValue;
                                             }
@@ -1470,7 +1470,7 @@ namespace galrarix.WriteBack
                                     }
 
                                     var decisionBasedOnTable = displayItem.sqlValidTableName;
-                                    if (galrarix.Library.Strings.GroomWhiteSpace(decisionBasedOnTable).StartsWith("(") && galrarix.Library.Strings.GroomWhiteSpace(decisionBasedOnTable).EndsWith(")"))
+                                    if (decisionBasedOnTable.GroomWhiteSpace().StartsWith("(") && decisionBasedOnTable.GroomWhiteSpace().EndsWith(")"))
                                     {
                                         decisionBasedOnTable += "\r\nXXX";
                                     }
