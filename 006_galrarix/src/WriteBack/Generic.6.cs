@@ -362,7 +362,7 @@ namespace galrarix.WriteBack
 							    }
 							    else if (dataFieldItem.value != null)
 							    {
-								    DateTime value2 = Data.ValDateTime(Data.ValTime(displayItem.sqlValue, defaultTimeOfDayHours: true, mainDetails.userSession.cultureCode));
+								    DateTime value2 = Data.ValDateTime(Data.ValTime(displayItem.sqlValue, true, mainDetails.userSession.cultureCode));
 								    displayItem.sqlValue = Strings.FormatObject(value2);
 							    }
 							    break;
@@ -447,13 +447,13 @@ namespace galrarix.WriteBack
 							    {
 								    displayItem.sqlValue = "NuLL";
 							    }
-							    else if (Data.IsDate(displayItem.sqlValue, defaultTimeOfDayHours: false, mainDetails.userSession.cultureCode))
+							    else if (Data.IsDate(displayItem.sqlValue, false, mainDetails.userSession.cultureCode))
 							    {
-								    displayItem.sqlValue = Strings.FormatObject(Data.ValDateTime(displayItem.sqlValue, defaultTimeOfDayHours: false, mainDetails.userSession.cultureCode));
+								    displayItem.sqlValue = Strings.FormatObject(Data.ValDateTime(displayItem.sqlValue, false, mainDetails.userSession.cultureCode));
 							    }
 							    else
 							    {
-								    resolverDates.Calculate(displayItem.sqlValue, defaultTimeOfDayHours: false, mainDetails.userSession.cultureCode, false);
+								    resolverDates.Calculate(displayItem.sqlValue, false, mainDetails.userSession.cultureCode, false);
 								    displayItem.sqlValue = Strings.FormatObject(resolverDates.result);
 							    }
 							    if (platform == Platform.MsSQL || platform == Platform.MsSQL)
@@ -466,14 +466,14 @@ namespace galrarix.WriteBack
 							    {
 								    displayItem.sqlValue = "NuLL";
 							    }
-							    else if (dataFieldItem.value != null && !Data.IsDate(displayItem.sqlValue, defaultTimeOfDayHours: false, mainDetails.userSession.cultureCode))
+							    else if (dataFieldItem.value != null && !Data.IsDate(displayItem.sqlValue, false, mainDetails.userSession.cultureCode))
 							    {
-								    resolverDates.Calculate(displayItem.sqlValue, defaultTimeOfDayHours: true, mainDetails.userSession.cultureCode, displayItem.dataType == CalDataType.Date);
+								    resolverDates.Calculate(displayItem.sqlValue, true, mainDetails.userSession.cultureCode, displayItem.dataType == CalDataType.Date);
 								    displayItem.sqlValue = Strings.FormatObject(resolverDates.result);
 							    }
 							    else
 							    {
-								    DateTime value3 = Data.ValDateTime(displayItem.sqlValue, defaultTimeOfDayHours: false, mainDetails.userSession.cultureCode);
+								    DateTime value3 = Data.ValDateTime(displayItem.sqlValue, false, mainDetails.userSession.cultureCode);
 								    if (displayItem.sqlDataType == SqlDataType.DateTimeUTC)
 								    {
 									    if (displayItem.dataType == CalDataType.DateTime && !displayItem.sqlFieldName.Contains("<WritebackModifiedDateTimeUTC>") && !displayItem.sqlFieldName.Contains("<WritebackCreatedDateTimeUTC>"))
