@@ -20,7 +20,7 @@ namespace galrarix.Library.JintExtend
                 items.Clear();
             }
         }
-        public static void Kill(string id, bool startsWithMatch)
+        public static void Kill(string id, bool startsWithMatch = false)
         {
             if (id == null || id.Length == 0) return;
             lock (items)
@@ -71,7 +71,7 @@ namespace galrarix.Library.JintExtend
             }
             catch { }
         }
-        public static void Add(string id, Jint.Engine jsEngine, int seconds)
+        public static void Add(string id, Jint.Engine jsEngine, int seconds = 0)
         {
             ExpiryCheck();
 

@@ -426,7 +426,7 @@ namespace galrarix.Library.JintExtend
     public class Setup
     {
         public Basics basics;
-        public Setup(Jint.Engine jsEngine, string defaultFolder, string restrictAccessToFolder, bool trusted, bool sqlAccessDenied, bool testMode, bool silentRunning, object logConsoleTextBox, TaskResourceList taskResourceList, SetupCallbacks setupCallbacks)
+        public Setup(Jint.Engine jsEngine, string defaultFolder, string restrictAccessToFolder, bool trusted, bool sqlAccessDenied, bool testMode, bool silentRunning, object logConsoleTextBox, TaskResourceList taskResourceList, SetupCallbacks setupCallbacks = null)
         {
             Sys_Context context = new Sys_Context(jsEngine, defaultFolder, restrictAccessToFolder, sqlAccessDenied, testMode, silentRunning, logConsoleTextBox, taskResourceList, setupCallbacks);
             if (trusted) context.TrustedSet(true);
