@@ -1,3 +1,4 @@
+using galrarix.Library.SerializeFast;
 using galrarix.Library.SerializeFast.IO;
 using galrarix.Library;
 using galrarix.Types.Writeback;
