@@ -56,7 +56,7 @@ namespace galrarix.Tests
         }
 
         [Fact]
-        public void WriteBackValidation_RegexYesNoAndExpressionRules_RejectAndFlagTheRow()
+        public void WriteBackValidation_RegexYesNoListAndExpressionRules_RejectAndFlagTheRow()
         {
             var writeBack = new galrarix.WriteBack.Generic(new galrarix.Core());
             var dataList = new DataList(new DisplayList());
@@ -78,6 +78,15 @@ namespace galrarix.Tests
             Assert.False(writeBack.GroomValuesValidationMethod(ref value, null, null, item, dataList, 0, -1, status));
             Assert.Equal(2, status.items.Count);
 
+            // A delimited list: split on "|" when it holds one, else on commas.
+            item.validationMethod = galrarix.Schema.Field.FilterValidationMethod.PipeList;
+            item.validationBuffer = "North|South, East";
+            value = "South, East";
+            Assert.True(writeBack.GroomValuesValidationMethod(ref value, null, null, item, dataList, 0, -1, status));
+            value = "East";
+            Assert.False(writeBack.GroomValuesValidationMethod(ref value, null, null, item, dataList, 0, -1, status));
+            Assert.Equal(3, status.items.Count);
+
             // A numeric expression result fails only when it is zero.
             item.validationMethod = galrarix.Schema.Field.FilterValidationMethod.Expression;
             item.validationBuffer = "2 - 1";
@@ -85,7 +94,7 @@ namespace galrarix.Tests
             Assert.True(writeBack.GroomValuesValidationMethod(ref value, null, null, item, dataList, 0, -1, status));
             item.validationBuffer = "1 - 1";
             Assert.False(writeBack.GroomValuesValidationMethod(ref value, null, null, item, dataList, 0, -1, status));
-            Assert.Equal(3, status.items.Count);
+            Assert.Equal(4, status.items.Count);
         }
     }
 }

@@ -544,7 +544,7 @@ namespace galrarix.WriteBack
                                     // and buffer stay in place.
                                     if (pipes.Length > 0)
                                     {
-                                        displayItem.validationMethod = galrarix.Schema.Field.FilterValidationMethod.ValueList;
+                                        displayItem.validationMethod = galrarix.Schema.Field.FilterValidationMethod.PipeList;
                                         displayItem.validationBuffer = pipes.ToString();
                                     }
                                 }
@@ -618,6 +618,88 @@ namespace galrarix.WriteBack
                 * 7/12/11 WL-15659*
                 * Data Write back PipeList - This is a pipe delimited string of valid input values. e.g. "1|2|3|4|5". *
                 */
+                case galrarix.Schema.Field.FilterValidationMethod.PipeList:
+                    // For nullable fields, null, empty and "<null>" all map to a SQL Null before
+                    // the list is checked.
+                    if (displayItem.isNullable)
+                    {
+                        /**
+                         * WL-61794 "<null>" passed when the display item is nullable, will set the SQL value to a SQL Null
+                         */
+                        if ((sValue == null) || (sValue.Length == 0) || (sValue.Equals("<null>")))
+                        {
+                            sValue = null;
+                            return true;
+                        }
+                    }
+
+                    string validationList = displayItem.validationBuffer;
+                    // An empty or whitespace-only list accepts any value.
+                    if (validationList.Trim().Length == 0)
+                    {
+                        return true;
+                    }
+                    // Pipes take priority as the separator. Commas split the list only when no
+                    // pipe is present, so a pipe list may contain commas inside its values.
+                    if (validationList.Contains("|"))
+                    {
+                        validationList = validationList.Replace("|", "\t");
+                    }
+                    else
+                    {
+                        validationList = validationList.Replace(",", "\t");
+                    }
+                    // Wrapping the list in tabs forces whole-token matches, and the match is
+                    // case-sensitive. For example, "1|12" becomes "\t1\t12\t", which accepts "12"
+                    // but not "2".
+                    if (("\t" + validationList + "\t").Contains("\t" + sValue + "\t"))
+                    {
+                        return true;
+                    }
+                    // The list is shortened to 50 characters plus ".." before the message is
+                    // built. This means the 1000-character cap further down never applies to a
+                    // tab-derived list.
+                    if (validationList.Length > 50)
+                    {
+                        validationList = galrarix.Library.Strings.MidZ(validationList, 0, 50) + "..";
+                    }
+
+                    //charcode 9 delimits fields in a record string.
+                    string valueList = validationList.Replace("\t", ",");
+                    if (valueList.StartsWith(","))
+                    {
+                        // A leading pipe turns into a leading comma, and that comma is dropped.
+                        // For example, "|A|B" is shown as "A,B".
+                        valueList = galrarix.Library.Strings.ReplaceFirst(valueList, ",", "");
+                    }
+                    if (valueList.Length > 1000)
+                    {
+                        valueList = galrarix.Library.Strings.MidZ(valueList, 0, 1000) + "..";
+                    }
+
+                    // During a delete, validation errors are ignored so that an invalid stored
+                    // value cannot block removing the row.
+                    if (StatusErrorIgnorAsDeleteMode(dataList, displayItem))
+                    {
+                        return true;
+                    }
+                    // A null sValue reaches this check only on a non-nullable field, where the
+                    // Length call throws.
+                    if (sValue.Length == 0)
+                    {
+                        StatusErrorAdd(dataList, statusList, galrarix.Types.Writeback.StatusItem.Category.InvalidValue, LanguageTextGet("DataValueCannotBeLeftBlankIsMandatory") + " " + LanguageTextGet("DataValidValuesAre", valueList), rowIndex, colIndex, writebackTag);
+                    }
+                    else
+                    {
+                        StatusErrorAdd(dataList, statusList, galrarix.Types.Writeback.StatusItem.Category.InvalidValue, LanguageTextGet("DataValueIsInvalid", sValue) + " " + LanguageTextGet("DataValidValuesAre", valueList), rowIndex, colIndex, writebackTag);
+                    }
+                    return false;
+                /**
+                 * 2: 
+                 * 7/12/11 WL-15659
+                 * Data Write back Expression - This is an expression that will return true or false. If false "the data value is invalid" message will be returned. e.g. 
+                 * Data Code if(value<=5)return 1
+                 * */
                 case galrarix.Schema.Field.FilterValidationMethod.Expression:
                     string expression = displayItem.validationBuffer;
 

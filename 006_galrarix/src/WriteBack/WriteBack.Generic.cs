@@ -70,6 +70,33 @@ namespace galrarix.WriteBack
 
 			switch (displayItem.validationMethod)
 			{
+			 case Field.FilterValidationMethod.PipeList:
+			  {
+			   compareList = displayItem.validationBuffer;
+			  if( compareList.Trim().Length==0 )
+				   return true;
+			  // A list holding "|" is split on "|" alone, so commas may appear inside its items;
+			  // otherwise commas split it. With tabs added at both ends, "a,b" matches only "a" or
+			  // "b" exactly.
+			  if( compareList.Contains("|") )
+					 compareList = compareList.Replace("|", "\t");
+			  else
+					 compareList = compareList.Replace(",", "\t");
+			  if( ("\t" + compareList + "\t").Contains("\t" +sValue + "\t" ) )
+				  return true;
+
+			  if( sValue.Length==0 )
+				{
+					publicErrorMessage=LanguageTextGet("DataValueCannotBeLeftBlank", displayItem.description ) + "\r\n" + ValidateFilterError( sValue, LanguageTextGet("FilterValueInvalidAnyValueIn", compareList.Replace("\t<lookup>","").Replace("\t",",")), false );
+				}
+			   else
+				{
+					publicErrorMessage=LanguageTextGet("DataInvalid") + ": " + displayItem.description + "\r\n" + ValidateFilterError( sValue, LanguageTextGet("FilterValueInvalidAnyValueIn", compareList.Replace("\t<lookup>","").Replace("\t",",")), false );
+				}
+				StatusErrorAdd( dataList, statusList, StatusItem.Category.InvalidValue, publicErrorMessage, rowIndex, colIndex, tag );
+				return false;
+			  }
+
 			 case Field.FilterValidationMethod.Expression:
 			  if( displayItem.validationBuffer.Length==0 )
 				 return true;
