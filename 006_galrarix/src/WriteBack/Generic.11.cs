@@ -1500,7 +1500,7 @@ namespace galrarix.WriteBack
                                     if (App.ID == App.AppID.WebApp)
                                     {
                                         //access, but not writeback
-                                        if (!productSetting.AppPermissions(Types.Product.PermissionsCat.WRITEBACK_WEB))
+                                        if (!productSetting.AppPermissions(Types.Product.PermissionsCat.WriteBack))
                                         {
                                             _SecurityAccessDeniedSet(displayList);
                                         }

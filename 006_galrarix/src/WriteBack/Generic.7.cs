@@ -756,7 +756,7 @@ namespace galrarix.WriteBack
 		{
 			// if it is a web service or another in the pipeline processing and this field is a hidden field,
 			// do not report any error as if this field was not visible.
-			if (displayItem != null && !displayItem.visible && dataList.displayList.processMode == DisplayList.ProcessMode.inPipelineCall)
+			if (displayItem != null && !displayItem.visible && dataList.displayList.processMode == DisplayList.ProcessMode.Auto)
 			{
 				return true;
 			}
