@@ -7,16 +7,10 @@ using galrarix.Schema;
 using galrarix.Schema.Field;
 using galrarix.Schema.Product;
 using galrarix.Schema.Table;
-using galrarix.Schema.Module;
 using galrarix.Schema.Process;
-using galrarix.Schema.Process.Module;
+using static galrarix.Schema.Process.Module;
 using galrarix.Schema.Hierarchy;
-using galrarix.Schema.Process.Flow;
 using galrarix.Types;
-using galrarix.Types.Library;
-using galrarix.Types.Debugging;
-using galrarix.Types.Errors;
-using galrarix.Types.Reporting;
 using galrarix.Types.Writeback;
 using galrarix.Eval;
 using galrarix.Library;
@@ -25,10 +19,18 @@ using galrarix.Query.Command;
 using galrarix.Query.Command.Objects;
 using galrarix.Debug;
 using galrarix.FormDesigner;
+using Hierarchy = galrarix.Schema.Hierarchy;
+using Item = galrarix.Schema.Field.Item;
+using Process = galrarix.Query.Process;
+using Product = galrarix.Schema.Product;
+using ProductSettings = galrarix.Server.ProductSettings;
+using Table = galrarix.Schema.Table;
+using User = galrarix.Server.User;
+using UserSession = galrarix.Server.UserSession;
 
 namespace galrarix.WriteBack
 {
-    public class Generic
+    public partial class Generic
     {
         #region	==== Functionality ====
 
@@ -58,7 +60,7 @@ namespace galrarix.WriteBack
                 //check for FM table sync (process)
                 if (product.IsSystem() && queryItem.tableCode.StartsWith("FM"))
                 {
-                    FormDesigner.Library.DatamodelSyncCheck(_core);
+                    FormDesigner.Library.DatamodelSyncCheck(_core, false);
                 }
 
                 Table.Item tableWB;
@@ -102,7 +104,7 @@ namespace galrarix.WriteBack
                 if (!tableWB.processEvents.onInitialiseGlobal.initializeDone)
                 {
                     resolver.processTestMode = true;
-                    product.ProcessEventExecute(ModCategory.osp, tableWB.processEvents.onInitialiseGlobal, queryItem, resolver);
+                    product.ProcessEventExecute(ModCategory.Custom, tableWB.processEvents.onInitialiseGlobal, queryItem, resolver);
                     tableWB.CustomFieldsCheck();
                 }
 
@@ -176,18 +178,18 @@ namespace galrarix.WriteBack
                 //mode
                 switch (tableWB.writeback.mode)
                 {
-                    case Table.ItemWriteback.Mode.Auto:
+                    case Schema.Table.ItemWriteback.Mode.Auto:
                     // Any unrecognised writeback mode is treated as Auto.
                     default:
                         displayList.processMode = DisplayList.ProcessMode.Auto;
                         break;
 
-                    case Table.ItemWriteback.Mode.Manual:
+                    case Schema.Table.ItemWriteback.Mode.Manual:
                         displayList.processMode = DisplayList.ProcessMode.Manual;
                         break;
 
-                    case Table.ItemWriteback.Mode.ManualWithValidation:
-                        displayList.processMode = DisplayList.ProcessMode.ManualWithValidation;
+                    case Schema.Table.ItemWriteback.Mode.ManualWithValidation:
+                        displayList.processMode = DisplayList.ProcessMode.ManualWithValidate;
                         break;
                 }
 
@@ -203,12 +205,12 @@ namespace galrarix.WriteBack
                 {
                     queryItem.options.hints += "<WritebackContext/>";
                 }
-                process.Validate(userSessionID, queryItem, ValidLevel.connected, ValidDetails.security);
+                process.Validate(userSessionID, queryItem, ValidLevel.SuperFields, ValidDetails.None);
 
                 // The platform defaults to MS SQL. It is replaced by the primary connection's
                 // platform only when the query details are MainDetails, and the Oracle sequence
                 // handling below depends on it.
-                displayList.platform = Platform.MsSql;
+                displayList.platform = Platform.MsSQL;
                 MainDetails mainDetails = queryItem.details as MainDetails;
                 if (mainDetails != null)
                 {
@@ -262,7 +264,7 @@ namespace galrarix.WriteBack
                                 default:
                                     continue;
 
-                                case galrarix.Schema.Field.Category.field:
+                                case galrarix.Schema.Field.Category.Field:
                                     Item origField = node.field.item;
                                     Item lookupField = null;
 
@@ -277,7 +279,7 @@ namespace galrarix.WriteBack
                                         // On Oracle, an identity field whose default is a
                                         // ".nextval" expression uses that expression as its
                                         // sequence, and its default is cleared.
-                                        if (displayList.platform == Platform.OracleDb || displayList.platform == Platform.OracleDbXE)
+                                        if (displayList.platform == Platform.Oracle || displayList.platform == Platform.Oracle)
                                         {
                                             if (fieldItem.defaultValue.ToString().ToLower().Contains(".nextval"))
                                             {
@@ -293,7 +295,7 @@ namespace galrarix.WriteBack
                                         // Fields whose filter is read-only go into the options
                                         // list, not the form items, and are never mandatory. None
                                         // of the lookup or comment handling below applies to them.
-                                        if (origField.behaviour.filter.mandatory == FilterMandatory.ro)
+                                        if (origField.behaviour.filter.mandatory == FilterMandatory.Never)
                                         {
                                             fieldItem.isMandatory = false;
                                             displayList.options.Add(fieldItem);
@@ -301,17 +303,17 @@ namespace galrarix.WriteBack
                                         else
                                         {
                                             //check if the field is a long string
-                                            if (origField.dataType == CalDataType.TextLarge ||
-                                                origField.sql.dataType == SqlDataType.NText ||
+                                            if (origField.dataType == CalDataType.String ||
+                                                origField.sql.dataType == SqlDataType.Text ||
                                                 origField.sql.dataType == SqlDataType.Text)
                                             {
                                                 fieldItem.isMulipleLine = true;
                                             }
-                                            else if (origField.dataTypeBase == CalDataTypeBase.Text)
+                                            else if (origField.dataTypeBase == CalDataTypeBase.String)
                                             {
                                                 if (origField.sql.length >= 500 || origField.sql.length <= 0)
                                                 {
-                                                    if (origField.behaviour.filter.validationMethod == FilterValidationMethod.none)
+                                                    if (origField.behaviour.filter.validationMethod == FilterValidationMethod.Auto)
                                                     {
                                                         fieldItem.isMulipleLine = true;
                                                     }
@@ -733,9 +735,9 @@ namespace galrarix.WriteBack
 
                                             //lookup auto add
                                             if (origField.comment.Contains("<WritebackFilterDriver>") ||
-                                                origField.behaviour.filter.mandatory == FilterMandatory.one ||
-                                                origField.behaviour.filter.mandatory == FilterMandatory.onedefault ||
-                                                origField.behaviour.filter.mandatory == FilterMandatory.onedefaultro)
+                                                origField.behaviour.filter.mandatory == FilterMandatory.Always ||
+                                                origField.behaviour.filter.mandatory == FilterMandatory.Always ||
+                                                origField.behaviour.filter.mandatory == FilterMandatory.Always)
                                             {
                                                 if (!origField.comment.Contains("<WritebackFilterDriverIgnore>"))
                                                 {
@@ -745,17 +747,12 @@ namespace galrarix.WriteBack
                                             }
 
                                             // A later field becomes a filter target when its
-                                            // lookup is a table lookup, or a lookup on the main or
-                                            // primary table, unless it opts out with
+                                            // lookup is a table lookup (main or primary table lookups
+                                            // included), unless it opts out with
                                             // <WritebackFilterTargetIgnore>.
                                             if (lookupAutoAdd && origField.lookup != null && !origField.comment.Contains("<WritebackFilterTargetIgnore>"))
                                             {
-                                                if (origField.lookup.category == ItemLookupCategory.table)
-                                                {
-                                                    fieldItem.sqlFieldName += " /*<WritebackFilterTarget>*/";
-                                                }
-                                                else if (origField.lookup.mode == ItemLookupMode.maintable ||
-                                                    origField.lookup.mode == ItemLookupMode.primarytable)
+                                                if (origField.lookup.category == ItemLookupCategory.Lookup)
                                                 {
                                                     fieldItem.sqlFieldName += " /*<WritebackFilterTarget>*/";
                                                 }
@@ -781,7 +778,7 @@ namespace galrarix.WriteBack
                                                 {
                                                     foreach (Item field in tableWB.field.items)
                                                     {
-                                                        if (field.category == galrarix.Schema.Field.Category.field)
+                                                        if (field.category == galrarix.Schema.Field.Category.Field)
                                                         {
                                                             if (!field.ID.Equals(origField.ID))
                                                             {
@@ -807,7 +804,7 @@ namespace galrarix.WriteBack
 
                                                 foreach (Item field in tableWB.field.items)
                                                 {
-                                                    if (field.category == galrarix.Schema.Field.Category.fieldLookupID)
+                                                    if (field.category == galrarix.Schema.Field.Category.Field)
                                                     {
                                                         if (!field.ID.Equals(origField.ID))
                                                         {
@@ -934,7 +931,7 @@ namespace galrarix.WriteBack
                                                             nodes[i].field.item != null && nodes[i].field.item.ID.Equals(origField.ID))
                                                         {
                                                             if (nodes[i + 1].category == Hierarchy.Category.Field && nodes[i + 1].field != null &&
-                                                                nodes[i + 1].field.item != null && nodes[i + 1].field.item.category == galrarix.Schema.Field.Category.fieldLookupID)
+                                                                nodes[i + 1].field.item != null && nodes[i + 1].field.item.category == galrarix.Schema.Field.Category.Field)
                                                             {
                                                                 lookupField = nodes[i + 1].field.item;
                                                                 if (lookupField.code.Length > 0)
@@ -946,7 +943,7 @@ namespace galrarix.WriteBack
                                                             else if ((i + 2) < nodes.Count &&
                                                                 nodes[i + 2].category == Hierarchy.Category.Field &&
                                                                 nodes[i + 2].field != null && nodes[i + 2].field.item != null &&
-                                                                nodes[i + 2].field.item.category == galrarix.Schema.Field.Category.fieldLookupID)
+                                                                nodes[i + 2].field.item.category == galrarix.Schema.Field.Category.Field)
                                                             {
                                                                 lookupField = nodes[i + 2].field.item;
                                                                 if (lookupField.code.Length > 0)
@@ -1038,14 +1035,14 @@ namespace galrarix.WriteBack
                                                     //new lookup method
                                                     lookupField = nodes[nodepos + 1].field.item;
                                                     Table.Item tableTarget;
-                                                    if (lookupField.category == galrarix.Schema.Field.Category.fieldLookupID &&
+                                                    if (lookupField.category == galrarix.Schema.Field.Category.Field &&
                                                         lookupField.behaviour.allowWriteBack &&
                                                         product.table.FindID(lookupField.linkID, out tableTarget))
                                                     {
                                                         bool targetFieldsection = false;
                                                         Guid targetFieldSection = Guid.Empty;
                                                         Item targetFieldItem;
-                                                        if (origField.lookup != null && origField.lookup.category == ItemLookupCategory.table &&
+                                                        if (origField.lookup != null && origField.lookup.category == ItemLookupCategory.Lookup &&
                                                             !origField.lookup.link2ID.Equals(Guid.Empty) &&
                                                             origField.comment.Contains("[<WritebackFieldValidate:") &&
                                                             tableTarget.field.FindID(origField.lookup.link2ID, out targetFieldItem))
@@ -1491,7 +1488,7 @@ namespace galrarix.WriteBack
                             else
                             {
                                 //level 1 permission
-                                if (!productSetting.AppPermissions(Types.Product.PermissionsCat.WRITEBACK))
+                                if (!productSetting.AppPermissions(Types.Product.PermissionsCat.WriteBack))
                                 {
                                     //access, but not writeback
                                     //check adjusted below
@@ -1500,10 +1497,10 @@ namespace galrarix.WriteBack
                                 else
                                 {
                                     // The web app also needs the WRITEBACK_WEB permission.
-                                    if (App.ID == App.AppID.writeBackWeb)
+                                    if (App.ID == App.AppID.WebApp)
                                     {
                                         //access, but not writeback
-                                        if (!productSetting.AppPermissions(Types.Product.PermissionsCat.WRITEBACK_WEB))
+                                        if (!productSetting.AppPermissions(Types.Product.PermissionsCat.WriteBack))
                                         {
                                             _SecurityAccessDeniedSet(displayList);
                                         }
@@ -1718,7 +1715,7 @@ namespace galrarix.WriteBack
                             Guid idGuid = Data.ValGuid(id);
                             if (idGuid.Equals(Guid.Empty)) { continue; }
 
-                            displayList.settings.security.restrictItems.Add(new SettingsSecurityRestrictItem(SettingsSecurityRestrictItem.Category.group, idGuid));
+                            displayList.settings.security.restrictItems.Add(new SettingsSecurityRestrictItem(SettingsSecurityRestrictItem.Category.UserGroup, idGuid));
                         }
                     }
                 }

@@ -7,8 +7,6 @@ using System.Data;
 using System.Data.SqlClient;
 using galrarix.Library;
 using System.Text;
-using galrarix.XLAddin.Types.core;
-using static galrarix.EngineConnectory;
 
 namespace galrarix.WriteBack
 {
@@ -641,7 +639,7 @@ values ( 93001,{/ReportCode},{/LineCat},{/LineNo},{/LineName},{/LineFormula},{/R
                                 }
                             }
                         }
-                        else if (item.dataTypeBase == galrarix.Schema.Field.CalDataTypeBase.Text) // base type text
+                        else if (item.dataTypeBase == galrarix.Schema.Field.CalDataTypeBase.String) // base type text
                         {
                             // Long text is cut to 200 characters and followed by ".." in the text
                             // output only. The JSON keeps the full value.
@@ -687,7 +685,7 @@ values ( 93001,{/ReportCode},{/LineCat},{/LineNo},{/LineName},{/LineFormula},{/R
                             else
                                 _scheduler.dataJSON.Append("false");
                         }
-                        else if (item.dataTypeBase == galrarix.Schema.Field.CalDataTypeBase.Numeric)
+                        else if (item.dataTypeBase == galrarix.Schema.Field.CalDataTypeBase.Number)
                         {
                             if (value.Length == 0)
                             {
@@ -710,7 +708,7 @@ values ( 93001,{/ReportCode},{/LineCat},{/LineNo},{/LineName},{/LineFormula},{/R
                             }
                         }
                         else if (item.sqlDataType == galrarix.Schema.Field.SqlDataType.Integer ||
-                            item.sqlDataType == galrarix.Schema.Field.SqlDataType.Double ||
+                            item.sqlDataType == galrarix.Schema.Field.SqlDataType.Decimal ||
                             item.sqlDataType == galrarix.Schema.Field.SqlDataType.Decimal)
                         {
                             if (value.Length == 0)
@@ -862,7 +860,7 @@ values ( 93001,{/ReportCode},{/LineCat},{/LineNo},{/LineName},{/LineFormula},{/R
                                 else
                                     _scheduler.dataJSON.Append("false");
                             }
-                            else if (item.dataTypeBase == galrarix.Schema.Field.CalDataTypeBase.Numeric)
+                            else if (item.dataTypeBase == galrarix.Schema.Field.CalDataTypeBase.Number)
                             {
                                 if (value.Length == 0)
                                 {

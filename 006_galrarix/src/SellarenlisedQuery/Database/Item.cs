@@ -12,7 +12,6 @@ using galrarix.Connection;
 using galrarix.SellarenlisedQuery.Table;
 using galrarix.Library;
 using galrarix.Eval;
-using galrarix.Translate;
 using galrarix.Query;
 using galrarix.Query.Data;
 using galrarix.Query.Command;
@@ -99,7 +98,7 @@ namespace galrarix.SellarenlisedQuery.Database {
 			}
 			_conDetails = pi.connection.GetPrimaryConnection(pi.connectionTemplate);
 			settings = new galrarix.SellarenlisedQuery.Settings.Main(_core, this);
-			library = new galrarix.SellarenlisedQuery.Database.Library(_core, this);
+			library = new galrarix.SellarenlisedQuery.Library(_core, this);
             if (tables == null) tables = new galrarix.SellarenlisedQuery.Table.List();
             if (tables.items == null) tables.items = new List<galrarix.SellarenlisedQuery.Table.Item>();
             if (createNewDbMode) {
@@ -473,7 +472,7 @@ namespace galrarix.SellarenlisedQuery.Database {
                     // the DROP result.
                     try {
                         if (tableFolders.RemoveAllObjectsWith(tableMeta.ID) == true) {
-                            galrarix.SellarenlisedQuery.Database.Library lib = new galrarix.SellarenlisedQuery.Database.Library(_core, this);
+                            galrarix.SellarenlisedQuery.Library lib = new galrarix.SellarenlisedQuery.Library(_core, this);
                             lib.SqlDatabaseUpdateDetails(false);
                         }
                         string resyncError;
@@ -513,7 +512,7 @@ namespace galrarix.SellarenlisedQuery.Database {
 				fiOrginal = ((galrarix.Query.Command.Objects.ItemDetails)oi.details).field;
 			}
 			galrarix.Schema.Field.Item fi = new galrarix.Schema.Field.Item();
-			fi.category = galrarix.Schema.Field.Category.TableField;
+			fi.category = galrarix.Schema.Field.Category.Field;
 			// Code rules: '/' becomes '_', one leading '_' is dropped, then invalid characters are
 			// groomed. Example: "_Cust/Name" becomes "Cust_Name".
 			fi.code = ci.uniqueCode.Replace("/", "_");
@@ -567,7 +566,7 @@ namespace galrarix.SellarenlisedQuery.Database {
 			// capped to 100. It then grows to the longest value in the loaded block. It shrinks to
 			// that length when the current length exceeds it by more than 22. Example: 100 with
 			// data of 30 gives 30. 100 with data of 90 stays 100. 20 with data of 35 gives 35.
-			if (fi.dataType == galrarix.Schema.Field.CalDataType.A) {
+			if (fi.dataType == galrarix.Schema.Field.CalDataType.String) {
 				if (fiOrginal != null) {
 					fi.sql.length = fiOrginal.sql.length;
 				}
@@ -589,16 +588,16 @@ namespace galrarix.SellarenlisedQuery.Database {
                 // with plain output, so they are not totalled. An original SQL type outside the
                 // int family is relabelled "int".
                 if (fi.description.xntext.Equals("id", StringComparison.OrdinalIgnoreCase) || fi.description.xntext.EndsWith(" Id", StringComparison.OrdinalIgnoreCase) || fi.description.xntext.EndsWith("_Id", StringComparison.OrdinalIgnoreCase)) {
-					fi.behaviour.output.mode = galrarix.Schema.Field.OutputMode.Output;
-					fi.sql.dataType = galrarix.Schema.Field.SqlDataType.INT;
-					fi.dataType = galrarix.Schema.Field.CalDataType.I;
+					fi.behaviour.output.mode = galrarix.Schema.Field.OutputMode.None;
+					fi.sql.dataType = galrarix.Schema.Field.SqlDataType.Integer;
+					fi.dataType = galrarix.Schema.Field.CalDataType.Integer;
 					if (!(fi.sql.orginal.dataType.Equals("int", StringComparison.OrdinalIgnoreCase) || fi.sql.orginal.dataType.Equals("bigint", StringComparison.OrdinalIgnoreCase) || fi.sql.orginal.dataType.Equals("smallint", StringComparison.OrdinalIgnoreCase) || fi.sql.orginal.dataType.Equals("tinyint", StringComparison.OrdinalIgnoreCase))) {
 						fi.sql.orginal.dataType = "int";
 					}
 				} else if (fi.description.xntext.ToLower().Contains("percent") || fi.description.xntext.ToLower().Contains("%")) {
-					fi.behaviour.output.mode = galrarix.Schema.Field.OutputMode.Output;
-				} else if (ci.showTotal == galrarix.Schema.Field.OutputShowTotal.Yes) {
-					fi.behaviour.output.mode = galrarix.Schema.Field.OutputMode.OutputTotals;
+					fi.behaviour.output.mode = galrarix.Schema.Field.OutputMode.None;
+				} else if (ci.showTotal == galrarix.Schema.Field.OutputShowTotal.@true) {
+					fi.behaviour.output.mode = galrarix.Schema.Field.OutputMode.Sum;
 				}
 			}
 			// Every seed column is nullable, since the seed query can return nulls for any output.
@@ -717,10 +716,10 @@ namespace galrarix.SellarenlisedQuery.Database {
                 // FieldCreate and the data type copy further down match columns by these unique
                 // codes.
                 galrarix.Query.Library.Filter.UniqueNamesAutoCreate(mqTableItem.seed.queryItem);
-                galrarix.Query.Library.Output.UniqueNamesAutoCreate(mqTableItem.seed.queryItem, orginalCodeFirst: false);
+                galrarix.Query.Library.Output.UniqueNamesAutoCreate(mqTableItem.seed.queryItem, onlyIfNoneAlreadyExist: false);
 				if (isSync == true) {
                     galrarix.Query.Library.Filter.UniqueNamesAutoCreate(newSeedQueryItem);
-                    galrarix.Query.Library.Output.UniqueNamesAutoCreate(newSeedQueryItem, orginalCodeFirst: false);
+                    galrarix.Query.Library.Output.UniqueNamesAutoCreate(newSeedQueryItem, onlyIfNoneAlreadyExist: false);
                     // The original is cloned before seed.queryItem is replaced. FieldMerge and the
                     // hierarchy rebuild need the previous field IDs, types and folders.
                     mqtOrginal = mqTableItem.Clone();
@@ -808,7 +807,7 @@ namespace galrarix.SellarenlisedQuery.Database {
                 mqTableItem.dataModel.tableItem.field.hierarchy.Add(nodeOther);
                 fiTemp = new galrarix.Schema.Field.Item();
 				fiTemp.code = "slmqs_id";
-				fiTemp.category = galrarix.Schema.Field.Category.TableField;
+				fiTemp.category = galrarix.Schema.Field.Category.Field;
 				fiTemp.description.xntext = "Unique Id";
 				fiTemp.sql.orginal.name = "SLMQ_Id";
 				fiTemp.sql.name = "\"" + fiTemp.sql.orginal.name + "\"";
@@ -816,8 +815,8 @@ namespace galrarix.SellarenlisedQuery.Database {
 				fiTemp.sql.isUnique = true;
 				fiTemp.sql.isIdentity = true;
 				fiTemp.behaviour.allowWriteBack = true;
-				fiTemp.dataType = galrarix.Schema.Field.CalDataType.I;
-				fiTemp.sql.dataType = galrarix.Schema.Field.SqlDataType.INT;
+				fiTemp.dataType = galrarix.Schema.Field.CalDataType.Integer;
+				fiTemp.sql.dataType = galrarix.Schema.Field.SqlDataType.Integer;
 				fiTemp.sql.orginal.dataType = "int";
 				fiTemp.sql.orginal.ordinal = (short)(mqTableItem.dataModel.tableItem.field.items.Count + 1);
 				// The return value is not used here. FieldMerge sets fiTemp.ID in place before it
@@ -830,7 +829,7 @@ namespace galrarix.SellarenlisedQuery.Database {
 				nodeOther.Add(new galrarix.Schema.Hierarchy.Node(fiTemp, mqTableItem.dataModel.tableItem));
 				fiTemp = new galrarix.Schema.Field.Item();
 				fiTemp.code = "slmqs_updatetime";
-				fiTemp.category = galrarix.Schema.Field.Category.TableField;
+				fiTemp.category = galrarix.Schema.Field.Category.Field;
 				fiTemp.description.xntext = "Last Data Updated";
 				fiTemp.sql.orginal.name = "";
 				// The SQL name is a resolver token, not a column. The value is substituted at
@@ -841,7 +840,7 @@ namespace galrarix.SellarenlisedQuery.Database {
 				fiTemp.sql.isIdentity = false;
 				fiTemp.behaviour.allowWriteBack = false;
 				fiTemp.behaviour.suppressCondition = "{?Filter.Mode}=\"Writeback\"";
-				fiTemp.dataType = galrarix.Schema.Field.CalDataType.D;
+				fiTemp.dataType = galrarix.Schema.Field.CalDataType.Date;
 				fiTemp.sql.dataType = galrarix.Schema.Field.SqlDataType.DateTime;
 				fiTemp.sql.orginal.dataType = "datetime";
 				fiTemp.sql.orginal.ordinal = (short)(mqTableItem.dataModel.tableItem.field.items.Count + 1);
@@ -852,7 +851,7 @@ namespace galrarix.SellarenlisedQuery.Database {
 				nodeOther.Add(new galrarix.Schema.Hierarchy.Node(fiTemp, mqTableItem.dataModel.tableItem));
 				fiTemp = new galrarix.Schema.Field.Item();
 				fiTemp.code = "slmqs_timetakensec";
-				fiTemp.category = galrarix.Schema.Field.Category.TableField;
+				fiTemp.category = galrarix.Schema.Field.Category.Field;
 				fiTemp.description.xntext = "Data Updated Time Taken Seconds";
 				fiTemp.sql.orginal.name = "";
 				fiTemp.sql.name = "({_Table.MQ.TimeTaken})";
@@ -861,8 +860,8 @@ namespace galrarix.SellarenlisedQuery.Database {
 				fiTemp.sql.isIdentity = false;
 				fiTemp.behaviour.allowWriteBack = false;
 				fiTemp.behaviour.suppressCondition = "{?Filter.Mode}=\"Writeback\"";
-				fiTemp.dataType = galrarix.Schema.Field.CalDataType.I;
-				fiTemp.sql.dataType = galrarix.Schema.Field.SqlDataType.INT;
+				fiTemp.dataType = galrarix.Schema.Field.CalDataType.Integer;
+				fiTemp.sql.dataType = galrarix.Schema.Field.SqlDataType.Integer;
 				fiTemp.sql.orginal.dataType = "int";
 				fiTemp.sql.orginal.ordinal = (short)(mqTableItem.dataModel.tableItem.field.items.Count + 1);
 				if (newSeedQueryItem != null) {
@@ -872,7 +871,7 @@ namespace galrarix.SellarenlisedQuery.Database {
 				nodeOther.Add(new galrarix.Schema.Hierarchy.Node(fiTemp, mqTableItem.dataModel.tableItem));
 				fiTemp = new galrarix.Schema.Field.Item();
 				fiTemp.code = "slmqv_refresh";
-				fiTemp.category = galrarix.Schema.Field.Category.TableField;
+				fiTemp.category = galrarix.Schema.Field.Category.Field;
 				fiTemp.description.xntext = "Data Refresh";
 				fiTemp.sql.orginal.name = "";
 				fiTemp.sql.name = "'Refresh'";
@@ -880,17 +879,17 @@ namespace galrarix.SellarenlisedQuery.Database {
 				fiTemp.sql.isUnique = false;
 				fiTemp.sql.isIdentity = false;
 				fiTemp.behaviour.allowWriteBack = false;
-				fiTemp.dataType = galrarix.Schema.Field.CalDataType.A;
-				fiTemp.sql.dataType = galrarix.Schema.Field.SqlDataType.Varchar;
+				fiTemp.dataType = galrarix.Schema.Field.CalDataType.String;
+				fiTemp.sql.dataType = galrarix.Schema.Field.SqlDataType.VarChar;
 				fiTemp.behaviour.suppressCondition = "{?Filter.Mode}=\"Writeback\"";
-				fiTemp.behaviour.filter.validationMethod = galrarix.Schema.Field.FilterValidationMethod.ContentOverride;
+				fiTemp.behaviour.filter.validationMethod = galrarix.Schema.Field.FilterValidationMethod.Auto;
 				// With ContentOverride validation this fixed list is the only filter choice.
 				// suppressWhereClause stops the value reaching SQL, so "Refresh" acts only as a
 				// request flag.
 				fiTemp.behaviour.filter.validationBuffer = "<item>\r\n  <code>Scheduled</code>\r\n  <description>Only Refresh data when scheduled to</description>\r\n</item>\r\n<item>\r\n  <code>Refresh</code>\r\n  <description>Force Data to be refreshed</description>\r\n</item>\r\n";
 				fiTemp.behaviour.filter.suppressWhereClause = true;
 				fiTemp.behaviour.filter.defaultValue1 = "Scheduled";
-				fiTemp.behaviour.output.restrict = galrarix.Schema.Field.OutputRestrictions.Yes;
+				fiTemp.behaviour.output.restrict = galrarix.Schema.Field.OutputRestrictions.Suppress;
 				fiTemp.sql.orginal.dataType = "int";
 				fiTemp.sql.orginal.ordinal = (short)(mqTableItem.dataModel.tableItem.field.items.Count + 1);
 				if (newSeedQueryItem != null) {
@@ -916,7 +915,7 @@ namespace galrarix.SellarenlisedQuery.Database {
 						} else if (fiOrt.sql.name.Contains("+") || fiOrt.sql.name.Contains("'")) {
 							doAdd = true;
 						}
-						if (fiOrt.category == galrarix.Schema.Field.Category.SystemField || (fiOrt.category == galrarix.Schema.Field.Category.TableField & doAdd == true)) {
+						if (fiOrt.category == galrarix.Schema.Field.Category.Field || (fiOrt.category == galrarix.Schema.Field.Category.Field & doAdd == true)) {
 							bool isAdded = false;
 							for (int tl = 0; tl < mqTableItem.dataModel.tableItem.field.items.Count; tl++) {
 								if (mqTableItem.dataModel.tableItem.field.items[tl].ID.Equals(fiOrt.ID)) {
@@ -927,7 +926,7 @@ namespace galrarix.SellarenlisedQuery.Database {
 							if (isAdded == false) {
 								// Carried-over expression fields are made read-only. They have no
 								// physical column to write back to.
-								if (fiOrt.category == galrarix.Schema.Field.Category.TableField & doAdd == true) {
+								if (fiOrt.category == galrarix.Schema.Field.Category.Field & doAdd == true) {
 									fiOrt.behaviour.allowWriteBack = false;
 								}
 								mqTableItem.dataModel.tableItem.field.items.Add(fiOrt);
@@ -1045,9 +1044,9 @@ namespace galrarix.SellarenlisedQuery.Database {
 				// seed's outputs. Outputs are matched by unique code with the original code first.
 				foreach (galrarix.Query.Command.OutputItem oi in seedItem.output.items) {
 					if (oi.hidden == true) continue;
-					string tucS = galrarix.Query.Library.Output.GetUniqueCode(oi, seedItem.output, orginalCodeFirst: true);
+					string tucS = galrarix.Query.Library.Output.GetUniqueCode(oi, seedItem.output, allowOutputNames: false);
 					foreach (galrarix.Query.Command.OutputItem oiM in mqTableItem.seed.queryItem.output.items) {
-						string tucM = galrarix.Query.Library.Output.GetUniqueCode(oiM, mqTableItem.seed.queryItem.output, orginalCodeFirst: true);
+						string tucM = galrarix.Query.Library.Output.GetUniqueCode(oiM, mqTableItem.seed.queryItem.output, allowOutputNames: false);
 						if (tucS.Equals(tucM)) {
 							oiM.dataType = oi.dataType;
 							break;

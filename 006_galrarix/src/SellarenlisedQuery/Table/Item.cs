@@ -174,7 +174,7 @@ namespace galrarix.SellarenlisedQuery.Table
                 string before, between;
                 for (int k = 0; k < 20; k++)
                 {
-                    if (!Library.Strings.FindBlock("/*","*/",ref s,out between,out before)) {break;}
+                    if (!galrarix.Library.Strings.FindBlock("/*","*/",ref s,out between,out before)) {break;}
                     s = s.Replace(between, "").Trim();
                 }
             }
@@ -200,7 +200,7 @@ namespace galrarix.SellarenlisedQuery.Table
                 string s = "";
                 foreach (galrarix.Schema.Field.Item item in tableItem.field.items)
                 {
-                    if (item.category == Schema.Field.Category.Item)
+                    if (item.category == Schema.Field.Category.Field)
                     {
                         s = s + "," + item.sql.name + "," + item.sql.dataType.ToString() + "," + item.sql.length.ToString() + "," + item.sql.orginal.dataType.ToLower();
                     }
@@ -209,7 +209,7 @@ namespace galrarix.SellarenlisedQuery.Table
                 string s2 = "";
                 foreach (galrarix.Schema.Field.Item item in oldTableItem.field.items)
                 {
-                    if (item.category == Schema.Field.Category.Item)
+                    if (item.category == Schema.Field.Category.Field)
                     {
                         s2 = s2 + "," + item.sql.name + "," + item.sql.dataType.ToString() + "," + item.sql.length.ToString() + "," + item.sql.orginal.dataType.ToLower();
                     }
@@ -586,7 +586,7 @@ namespace galrarix.SellarenlisedQuery.Table
         public galrarix.Schema.Response.Item _response;
 
         public ProcessAsync(
-            galrarix.Library.Core core,
+            galrarix.Core core,
             Guid userSessionID,
             Guid mqDatabaseId,
             byte[] mqTableItemStream,
@@ -641,9 +641,9 @@ namespace galrarix.SellarenlisedQuery.Table
 
     public class Process
     {
-        Library.Core _core;
+        galrarix.Core _core;
 
-        public Process(Library.Core core)
+        public Process(galrarix.Core core)
         { 
             this._core = core;
         }
