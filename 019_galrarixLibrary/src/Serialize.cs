@@ -808,7 +808,7 @@ namespace galrarix.Library
 
 
 
-        public static byte[] XmlBinaryWriteCached(object objToXml, bool compressData, string cacheKeyCode)
+        public static byte[] XmlBinaryWriteCached(object objToXml, bool compressData = true, string cacheKeyCode = "")
         {
             System.Text.UnicodeEncoding unicode = new UnicodeEncoding();
             byte[] byteStream = unicode.GetBytes(XmlStringWriteCached(objToXml, cacheKeyCode));

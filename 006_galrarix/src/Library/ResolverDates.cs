@@ -213,6 +213,12 @@ namespace galrarix.Library {
 			return false;
 		}
 		/// <summary>
+		/// Local clock; callers that do not name a culture or the time support get the defaults.
+		/// </summary>
+		public bool Calculate(string dateSyntaxBuffer, bool allowForTime = false, string cultureCode = "") {
+			return Calculate(dateSyntaxBuffer, allowForTime, cultureCode, false);
+		}
+		/// <summary>
 		/// The UTC choice is stored before resolving because parsing and "now" read it again.
 		/// </summary>
 		public bool Calculate(string dateSyntaxBuffer, bool allowForTime, string cultureCode, bool useUtc) {

@@ -391,7 +391,7 @@ namespace galrarix.Query
                         }
                     }
 
-                    PassThrough pt = new PassThrough(userSessionID, Server.User.List.UserTokenCreate(details.userSession, User.TokenOptions.PassThrough), itemPassThrough);
+                    PassThrough pt = new PassThrough(userSessionID, Server.User.List.UserTokenCreate(details.userSession, 60), itemPassThrough);
                     details.sqlStatement.command = galrarix.Library.Serialize.XmlStringWrite(pt);
 
                 }

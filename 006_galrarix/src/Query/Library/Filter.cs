@@ -710,6 +710,11 @@ namespace galrarix.Query.Library
         }
 
 
+        public static bool NamedFilterResolver(galrarix.Query.Command.Item queryItem, galrarix.Query.Command.FilterItem filterItem, ref string filterValue)
+        {
+            return NamedFilterResolver(queryItem, filterItem, ref filterValue, true, false, false);
+        }
+
         public static bool NamedFilterResolver(galrarix.Query.Command.Item queryItem, galrarix.Query.Command.FilterItem filterItem, ref string filterValue, bool useResolvedValues, bool useLocalFormating, bool quoteProtect)
         {
             return NamedFilterResolver(queryItem, filterItem, ref filterValue, useResolvedValues, useLocalFormating, quoteProtect, true, -1, false);

@@ -170,7 +170,7 @@ namespace galrarix.Query.Split
                         e4f.fPeriod.format = f.attributes.PeriodCustomFormatGet();
                         e4f.fPeriod.yearStart = f.attributes.PeriodCustomFormatFinYearStartGet();
 
-                        o.attributes.SetFormat(e4f);
+                        o.attributes.SetFormat(e4f, 0, "", false, "", "");
 
                     }
                     result.splitQueryItem.output.Add(o);

@@ -978,7 +978,7 @@ namespace galrarix.WebApp.QueryBlock
           }
 
           galrarix.SpireXls.Library spireLibrary = new galrarix.SpireXls.Library();
-          object workbook1 = spireLibrary.WorkbookOpen(templateFilename, ref errMess2);
+          object workbook1 = spireLibrary.WorkbookOpen(templateFilename, out errMess2);
           if (workbook1 == null) {
             ri.errMess = "Chart Spreadsheet rendering failed. Check the source Excel bookwork for unusually complex charts or corrupt (Try rebuilding or simplifying the charts and if that fails the whole workbook) :" + spObject.excel.importFileName + " " + errMess2;
             ri.result.valueType = "chart";

@@ -27,7 +27,8 @@ namespace galrarix.Schema.Field
     BooleanYesNo = 4,         // Used only when SingleValues exist (future version)
     ValueList = 5,            // Used with Commma delimited, then created hierarchy <item label="" value="">
     Hierarchy = 6,
-    PipeList = 7              // Value must be one of a "|" (or comma) delimited list, checked by writeback
+    PipeList = 7,             // Value must be one of a "|" (or comma) delimited list, checked by writeback
+    QueryInProtection = 8     // Value is an IN sub-query, written to the SQL as it stands
   } // FilterValidationMethod
   #endregion
 }
