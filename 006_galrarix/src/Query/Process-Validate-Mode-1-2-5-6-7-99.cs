@@ -1133,13 +1133,13 @@ namespace galrarix.Query {
                                         // written back. The loop then moves to the next value
                                         // without validating this one.
                                         if (filterNA.Contains("{@@")) {
-                                            if (!galrarix.Query.Library.Filter.NamedFilterResolver(queryItem, filterItem, ref filterNA)) {
+                                            if (!galrarix.Query.Library.Filter.NamedFilterResolver(queryItem, filterItem, ref filterNA, true, false, false)) {
                                                 result = false;
                                             }
                                             continue;
                                         }
                                         else {
-                                            if (galrarix.Query.Library.Filter.NamedFilterResolver(queryItem, filterItem, ref filterNA)) {
+                                            if (galrarix.Query.Library.Filter.NamedFilterResolver(queryItem, filterItem, ref filterNA, true, false, false)) {
                                                 filterValueAutoAdjusted = true;
                                                 filterValueChanged2 = true;
                                             }

@@ -245,7 +245,7 @@ namespace galrarix.Query
                             {
                                 if (itemFilterVal.value != null && itemFilterVal.value.Contains("{@"))
                                 {
-                                    Library.Filter.NamedFilterResolver(baseQueryItem, itemFilter, ref itemFilterVal.value);
+                                    Library.Filter.NamedFilterResolver(baseQueryItem, itemFilter, ref itemFilterVal.value, true, false, false);
                                 }
                             }
                         }

@@ -247,7 +247,7 @@ namespace galrarix.Query
                             // validated by evaluating them, not by format.
                             if (value.StartsWith("DATE", StringComparison.OrdinalIgnoreCase))
                             {
-                                if (!_resolverDates.Calculate(value, false, queryMainDetails.userSession.cultureCode))
+                                if (!_resolverDates.Calculate(value, false, queryMainDetails.userSession.cultureCode, false))
                                 {
                                     errorMessage = _resolverDates.errorMessage;
                                     return false;
@@ -269,7 +269,7 @@ namespace galrarix.Query
                         {
                             if (value.StartsWith("DATE", StringComparison.OrdinalIgnoreCase))
                             {
-                                if (!_resolverDates.Calculate(value, false, queryMainDetails.userSession.cultureCode))
+                                if (!_resolverDates.Calculate(value, false, queryMainDetails.userSession.cultureCode, false))
                                 {
                                     errorMessage = _resolverDates.errorMessage;
                                     return false;
@@ -298,7 +298,7 @@ namespace galrarix.Query
                             {
                                 // Year-month relative dates are evaluated with the time flag true,
                                 // while the other date parts use false.
-                                if (!_resolverDates.Calculate(value, true, queryMainDetails.userSession.cultureCode))
+                                if (!_resolverDates.Calculate(value, true, queryMainDetails.userSession.cultureCode, false))
                                 {
                                     errorMessage = _resolverDates.errorMessage;
                                     return false;
@@ -332,7 +332,7 @@ namespace galrarix.Query
                         {
                             if (value.StartsWith("DATE", StringComparison.OrdinalIgnoreCase))
                             {
-                                if (!_resolverDates.Calculate(value, false, queryMainDetails.userSession.cultureCode))
+                                if (!_resolverDates.Calculate(value, false, queryMainDetails.userSession.cultureCode, false))
                                 {
                                     errorMessage = _resolverDates.errorMessage;
                                     return false;
@@ -354,7 +354,7 @@ namespace galrarix.Query
                         {
                             if (value.StartsWith("DATE", StringComparison.OrdinalIgnoreCase))
                             {
-                                if (!_resolverDates.Calculate(value, false, queryMainDetails.userSession.cultureCode))
+                                if (!_resolverDates.Calculate(value, false, queryMainDetails.userSession.cultureCode, false))
                                 {
                                     errorMessage = _resolverDates.errorMessage;
                                     return false;
@@ -376,7 +376,7 @@ namespace galrarix.Query
                         {
                             if (value.StartsWith("DATE", StringComparison.OrdinalIgnoreCase))
                             {
-                                if (!_resolverDates.Calculate(value, false, queryMainDetails.userSession.cultureCode))
+                                if (!_resolverDates.Calculate(value, false, queryMainDetails.userSession.cultureCode, false))
                                 {
                                     errorMessage = _resolverDates.errorMessage;
                                     return false;
@@ -398,7 +398,7 @@ namespace galrarix.Query
                         {
                             if (value.StartsWith("DATE", StringComparison.OrdinalIgnoreCase))
                             {
-                                if (!_resolverDates.Calculate(value, false, queryMainDetails.userSession.cultureCode))
+                                if (!_resolverDates.Calculate(value, false, queryMainDetails.userSession.cultureCode, false))
                                 {
                                     errorMessage = _resolverDates.errorMessage;
                                     return false;
@@ -420,7 +420,7 @@ namespace galrarix.Query
                         {
                             if (value.StartsWith("DATE", StringComparison.OrdinalIgnoreCase))
                             {
-                                if (!_resolverDates.Calculate(value, false, queryMainDetails.userSession.cultureCode))
+                                if (!_resolverDates.Calculate(value, false, queryMainDetails.userSession.cultureCode, false))
                                 {
                                     errorMessage = _resolverDates.errorMessage;
                                     return false;
@@ -442,7 +442,7 @@ namespace galrarix.Query
                         {
                             if (value.StartsWith("DATE", StringComparison.OrdinalIgnoreCase))
                             {
-                                if (!_resolverDates.Calculate(value, false, queryMainDetails.userSession.cultureCode))
+                                if (!_resolverDates.Calculate(value, false, queryMainDetails.userSession.cultureCode, false))
                                 {
                                     errorMessage = _resolverDates.errorMessage;
                                     return false;
@@ -489,7 +489,7 @@ namespace galrarix.Query
                         {
                             if (value.StartsWith("DATE", StringComparison.OrdinalIgnoreCase))
                             {
-                                if (!_resolverDates.Calculate(value, false, queryMainDetails.userSession.cultureCode))
+                                if (!_resolverDates.Calculate(value, false, queryMainDetails.userSession.cultureCode, false))
                                 {
                                     errorMessage = _resolverDates.errorMessage;
                                     return false;
@@ -938,7 +938,7 @@ namespace galrarix.Query
                                 }
                             }
 
-                            if (!_resolverDates.Calculate(value, false, queryMainDetails.userSession.cultureCode))
+                            if (!_resolverDates.Calculate(value, false, queryMainDetails.userSession.cultureCode, false))
                             {
                                 // A failed evaluation is tolerated for field comparisons, and for
                                 // the second value of a list filter that holds several dates.
@@ -1201,7 +1201,7 @@ namespace galrarix.Query
                                 }
                             }
 
-                            if (!_resolverDates.Calculate(value, true, queryMainDetails.userSession.cultureCode))
+                            if (!_resolverDates.Calculate(value, true, queryMainDetails.userSession.cultureCode, false))
                             {
                                 bool throwIt = true;
 
@@ -1462,7 +1462,7 @@ namespace galrarix.Query
                         // before the expression is evaluated.
                         if ((validEval.StartsWith("DATE")) && (filterItemDetails.field.dataTypeBase == CalDataTypeBase.Date) && (_resolverDates != null))
                         {
-                            _resolverDates.Calculate(validEval, false, "");
+                            _resolverDates.Calculate(validEval, false, "", false);
                             validEval = _resolverDates.result.ToString("yyyy-MM-dd");
                         }
 

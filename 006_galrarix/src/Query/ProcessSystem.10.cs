@@ -54,7 +54,7 @@ namespace galrarix.Query
                         if (dText.StartsWith("DATE", StringComparison.OrdinalIgnoreCase))
                         {
                             galrarix.Library.ResolverDates rDate = new galrarix.Library.ResolverDates();
-                            rDate.Calculate(dText);
+                            rDate.Calculate(dText, false, "", false);
                             dataRangeDef1 = rDate.result;
                         }
                         else
@@ -68,7 +68,7 @@ namespace galrarix.Query
                         if (dText.StartsWith("DATE", StringComparison.OrdinalIgnoreCase))
                         {
                             galrarix.Library.ResolverDates rDate = new galrarix.Library.ResolverDates();
-                            rDate.Calculate(dText);
+                            rDate.Calculate(dText, false, "", false);
                             dataRangeDef2 = rDate.result;
                         }
                         else
@@ -214,7 +214,7 @@ namespace galrarix.Query
                         if (hisDateRange1.Contains("DATE"))
                         {
                             galrarix.Library.ResolverDates rDate = new galrarix.Library.ResolverDates();
-                            rDate.Calculate(hisDateRange1);
+                            rDate.Calculate(hisDateRange1, false, "", false);
                             hisDateRange1 = galrarix.Library.Strings.FormatObject(rDate.result);
                         }
                     }
@@ -225,7 +225,7 @@ namespace galrarix.Query
                         if (hisDateRange2.Contains("DATE"))
                         {
                             galrarix.Library.ResolverDates rDate = new galrarix.Library.ResolverDates();
-                            rDate.Calculate(hisDateRange2);
+                            rDate.Calculate(hisDateRange2, false, "", false);
                             hisDateRange2 = galrarix.Library.Strings.FormatObject(rDate.result);
                         }
                     }
@@ -479,7 +479,7 @@ namespace galrarix.Query
                         else if (tickerDateDef.Contains("DATE"))
                         {
                             galrarix.Library.ResolverDates rDate = new galrarix.Library.ResolverDates();
-                            rDate.Calculate(tickerDateDef);
+                            rDate.Calculate(tickerDateDef, false, "", false);
                             tickerDateDef = galrarix.Library.Strings.FormatObject(rDate.result);
                         }
                     }

@@ -734,10 +734,10 @@ namespace galrarix.Query.Sql
                     if (_seriesMode && filterItem.IsSeries())
                         continue; //skip
 
-                    if (!isHavingSection && filterItem.attributes.having != galrarix.Query.Command.FilterHaving.None)
+                    if (!isHavingSection && filterItem.attributes.having == galrarix.Query.Command.FilterHaving.Include)
                         continue; //skip
 
-                    if (isHavingSection && filterItem.attributes.having == galrarix.Query.Command.FilterHaving.None)
+                    if (isHavingSection && filterItem.attributes.having != galrarix.Query.Command.FilterHaving.Include)
                         continue; //skip
 
                     galrarix.Query.Command.Objects.ItemDetails filterDetails = (galrarix.Query.Command.Objects.ItemDetails)filterItem.details;
