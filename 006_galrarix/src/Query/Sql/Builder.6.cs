@@ -230,7 +230,7 @@ namespace galrarix.Query.Sql
 
                     _resolver._fieldSQLName = "";
 
-                    if (filterItem.op == FilterOperator.Equal)
+                    if (filterItem.op == FilterOperator.In)
                     {
                         if (filterItem.items.Count > 1 || filterItem.items[0].value.Contains(".."))
                         {
@@ -250,7 +250,7 @@ namespace galrarix.Query.Sql
                             thisValue = BuildSqlFieldWhereGroomValue(0, filterItem).Trim().ToLower();
 
                     }
-                    else if (filterItem.op == FilterOperator.NotEqual)
+                    else if (filterItem.op == FilterOperator.NotIn)
                     {
                         if (filterItem.items.Count >= 1 || filterItem.items[0].value.Contains(".."))
                         {
@@ -302,7 +302,7 @@ namespace galrarix.Query.Sql
                         bReverse = true;
                         thisValue = Strings.MidZ(thisValue, 2, thisValue.Length);
                     }
-                    else if (filterItem.op == FilterOperator.NotEqual)
+                    else if (filterItem.op == FilterOperator.NotIn)
                         bReverse = true;
 
                     char cDelim = '|';
@@ -626,7 +626,7 @@ namespace galrarix.Query.Sql
                
                 switch (filterItem.op)
                 {
-                    case FilterOperator.Between:
+                    case FilterOperator.Equal:
 
                         if (filterDetails.field.sql.dataType == SqlDataType.Date || filterDetails.field.sql.dataType == SqlDataType.DateTime ||
                             filterDetails.field.sql.dataType == SqlDataType.DateTimeSmall || filterDetails.field.sql.dataType == SqlDataType.DateTimeUTC ||
@@ -691,6 +691,68 @@ namespace galrarix.Query.Sql
 
                         return true;
 
+                    case FilterOperator.Between:
+                        if (filterItem.items[0].value.Equals("!<blank>"))
+                            fieldSQL = fieldSQL + "<>" + BuildSqlFieldWhereGroomValue(0, filterItem) + System.Environment.NewLine;
+                        else if (filterItem.items.Count == 2)
+                        {
+                            if (filterItem.items[0].value.Equals(filterItem.items[1].value))
+                            {
+                                if (filterDetails.field.sql.dataType == SqlDataType.Date || filterDetails.field.sql.dataType == SqlDataType.DateTime ||
+                                    filterDetails.field.sql.dataType == SqlDataType.DateTimeSmall || filterDetails.field.sql.dataType == SqlDataType.DateTimeUTC ||
+                                    filterDetails.field.sql.dataType == SqlDataType.Time)
+                                    fieldSQL = fieldSQL + " BETWEEN " + BuildSqlFieldWhereGroomValue(0, filterItem) + " AND " + BuildSqlFieldWhereGroomValue(1, filterItem) + System.Environment.NewLine;
+                                else
+                                {
+                                    if (filterItem.items[0].value.Equals("!<blank>"))
+                                        fieldSQL = fieldSQL + "<>" + BuildSqlFieldWhereGroomValue(0, filterItem) + System.Environment.NewLine;
+                                    else
+                                    {
+                                        if (filterDetails.field.sql.dataType == SqlDataType.Char && (filterItem.items[0].value.Equals("<blank>") || filterItem.items[0].value.Equals("<null_or_blank>")))
+                                            fieldSQL = fieldSQL + " IS NULL" + System.Environment.NewLine;
+                                        else if (filterDetails != null && filterDetails.field.comment.Contains("<WritebackMultiCheckbox>"))
+                                        {
+                                            string val = BuildSqlFieldWhereGroomValue(0, filterItem);
+                                            if (val.StartsWith("N'") && val.EndsWith("'"))
+                                            {
+                                                val = Strings.ReplaceFirst(val, "N'", "N'%");
+                                                val = Strings.ReplaceLast(val, "'", "%'");
+                                                fieldSQL = fieldSQL + " LIKE " + val;
+                                            }
+                                            else if (val.StartsWith("'") && val.EndsWith("'"))
+                                            {
+                                                val = Strings.ReplaceFirst(val, "'", "'%");
+                                                val = Strings.ReplaceLast(val, "'", "%'");
+                                                fieldSQL = fieldSQL + " LIKE " + val;
+                                            }
+                                            else
+                                            {
+                                                fieldSQL = fieldSQL + "=" + BuildSqlFieldWhereGroomValue(0, filterItem) + System.Environment.NewLine;
+                                                BuildSqlFieldWhereGroomValue(1, filterItem);
+                                            }
+                                        }
+                                        else
+                                        {
+                                            fieldSQL = fieldSQL + "=" + BuildSqlFieldWhereGroomValue(0, filterItem) + System.Environment.NewLine;
+                                            BuildSqlFieldWhereGroomValue(1, filterItem);
+                                        }
+                                    }
+                                }
+                                return true;
+                            }
+                            else if (filterItem.items[1].value.Equals("<null>"))
+                            {
+                                fieldSQL = fieldSQL + " >= " + BuildSqlFieldWhereGroomValue(0, filterItem) + System.Environment.NewLine;
+                                return true;
+                            }
+                            else
+                                fieldSQL = fieldSQL + " BETWEEN " + BuildSqlFieldWhereGroomValue(0, filterItem) + " AND " + BuildSqlFieldWhereGroomValue(1, filterItem) + System.Environment.NewLine;
+                        }
+                        else
+                            fieldSQL = fieldSQL + " BETWEEN " + BuildSqlFieldWhereGroomValue(0, filterItem) + " AND " + BuildSqlFieldWhereGroomValue(1, filterItem) + System.Environment.NewLine;
+
+                        return true;
+
                     case FilterOperator.NotBetween:
                         if (filterItem.items.Count == 2 && filterItem.items[1].value.Equals("<null>"))
                         {
@@ -701,7 +763,8 @@ namespace galrarix.Query.Sql
                             fieldSQL = fieldSQL + " NOT BETWEEN " + BuildSqlFieldWhereGroomValue(0, filterItem) + " AND " + BuildSqlFieldWhereGroomValue(1, filterItem) + System.Environment.NewLine;
                         return true;
 
-                    case FilterOperator.Equal:
+                    case FilterOperator.In:
+                    case FilterOperator.NotIn:
                         // ** this is the only case where we need to support a list of items
 
                         // Process the multi item for the IN 
@@ -780,7 +843,7 @@ namespace galrarix.Query.Sql
 
                                 if (i == 0 && filterItem.items.Count == 1 && thisVal.Equals("!!!") || thisVal.Equals("'!!!'") || thisVal.Equals(_sqlUnicodeN + "'!!!'")) // reset where clause
                                 {
-                                    if (filterItem.op == FilterOperator.NotEqual) 
+                                    if (filterItem.op == FilterOperator.NotIn) 
                                         fieldSQL = " 565 = 565 ";
                                     else 
                                         fieldSQL = " 55 = 66 ";
@@ -963,7 +1026,7 @@ namespace galrarix.Query.Sql
                         if (bInParen)
                             sbFmt.Append(")\r\n");
 
-                        if (filterItem.op == FilterOperator.NotEqual)
+                        if (filterItem.op == FilterOperator.NotIn)
                             fieldSQL = " NOT ( " + sbFmt.ToString() + ")" + System.Environment.NewLine;
                         else if (sbFmt.ToString().Contains("BETWEEN") || sbFmt.ToString().Contains("LIKE") || sbFmt.ToString().Contains("IS NULL"))
                             fieldSQL = "( " + sbFmt.ToString() + ")" + System.Environment.NewLine;
@@ -979,6 +1042,16 @@ namespace galrarix.Query.Sql
                         fieldSQL = " NOT " + fieldSQL + ">" + BuildSqlFieldWhereGroomValue(0, filterItem) + System.Environment.NewLine;
                         return true;
 
+                    case FilterOperator.GreaterEqual:
+                        if (filterItem.items[0].value.Equals("!<blank>"))
+                            fieldSQL = fieldSQL + "<>" + BuildSqlFieldWhereGroomValue(0, filterItem) + System.Environment.NewLine;
+                        else
+                            fieldSQL = fieldSQL + ">=" + BuildSqlFieldWhereGroomValue(0, filterItem) + System.Environment.NewLine;
+                        return true;
+                    case FilterOperator.NotGreaterEqual:
+                        fieldSQL = " NOT " + fieldSQL + ">=" + BuildSqlFieldWhereGroomValue(0, filterItem) + System.Environment.NewLine;
+                        return true;
+
                     case FilterOperator.Less:
                         fieldSQL = fieldSQL + "<" + BuildSqlFieldWhereGroomValue(0, filterItem) + System.Environment.NewLine;
                         return true;
@@ -986,7 +1059,14 @@ namespace galrarix.Query.Sql
                         fieldSQL = " NOT " + fieldSQL + "<" + BuildSqlFieldWhereGroomValue(0, filterItem) + System.Environment.NewLine;
                         return true;
 
-                    case FilterOperator.All:
+                    case FilterOperator.LessEqual:
+                        fieldSQL = fieldSQL + "<=" + BuildSqlFieldWhereGroomValue(0, filterItem) + System.Environment.NewLine;
+                        return true;
+                    case FilterOperator.NotLessEqual:
+                        fieldSQL = " NOT " + fieldSQL + "<=" + BuildSqlFieldWhereGroomValue(0, filterItem) + System.Environment.NewLine;
+                        return true;
+
+                    case FilterOperator.IsLike:
                         {
                             string sFl = BuildSqlFieldWhereGroomValue(0, filterItem);
 
@@ -1023,6 +1103,39 @@ namespace galrarix.Query.Sql
                             }
 
                             fieldSQL = fieldSQL + " LIKE " + sFl + System.Environment.NewLine;
+                            return true;
+                        }
+
+                    case FilterOperator.NotIsLike:
+                        {
+                            string sFl = BuildSqlFieldWhereGroomValue(0, filterItem);
+
+                            // there is probably a bug with the grooming of the where clause - these fix the user 
+                            // entering the <ALL> inadvertently in the wrong position
+                            if (sFl.Contains("<ALL>"))
+                            {
+                                sFl = sFl.Replace("<ALL>", "");
+                                if (sFl.Contains("'%'") || sFl.Contains("'%%'") || sFl.Contains("'%%%'"))
+                                {
+                                    if (sFl.Equals("'%'") || sFl.Equals("'%%'") || sFl.Equals("'%%%'") || sFl.Equals(_sqlUnicodeN + "'%'") || sFl.Equals(_sqlUnicodeN + "'%%'") || sFl.Equals(_sqlUnicodeN + "'%%%'"))
+                                    {
+                                        fieldSQL = " 7=7\r\n"; // do the same as above, no output
+                                        return true;
+                                    }
+                                }
+                            }
+
+                            if (sFl.Contains("<BLANK>") || sFl.Contains("<blank>"))
+                                sFl = sFl.Replace("<BLANK>", "").Replace("<blank>", "");
+                            else if (sFl.Contains("<IN>") || sFl.Contains("<in>"))
+                                sFl = sFl.Replace("<in>", "").Replace("<IN>", "");
+                            else if (sFl.Contains("<NULL>") || sFl.Contains("<null>"))
+                            {
+                                fieldSQL = fieldSQL + " IS NOT NULL \r\n";
+                                return true;
+                            }
+
+                            fieldSQL = fieldSQL + " NOT LIKE " + sFl + System.Environment.NewLine;
                             return true;
                         }
 
