@@ -40,6 +40,12 @@ public class SecurePacketClient
 [Serializable()]
 public class SecurePacket
 {
+    /// <summary>
+    /// Access code of the OAuth user-sync dialog: the gateway sends it as code and the service
+    /// host checks packet.code against the same text.
+    /// </summary>
+    public const string jalranexSyncAppCode = "OAUTH_SYNC_ACCESS_CODE_PLACEHOLDER";
+
     public SecurePacketWindows windows;
 
     public SecurePacketClient client = new();
