@@ -124,7 +124,7 @@ public bool CreateSchemaTableSqlGet(Schema.Table.Item ti, string indexPrefix, Co
 	// from all unique fields, so the two do not both get created.
 	bool fieldNameUniqueIndexSuppress = false; //no unique so support semantic that every unique field can be just created with unique
 	foreach (Schema.Field.Item fi in ti.field.items) {
-		if (fi.category == Schema.Field.Category.Unique) {
+		if (fi.category == Schema.Field.Category.Field) {
 			if (fi.comment.Contains("<SQL.Index.Unique[")) {
 				fieldNameUniqueIndexSuppress = true;
 				break;
@@ -158,7 +158,7 @@ public bool CreateSchemaTableSqlGet(Schema.Table.Item ti, string indexPrefix, Co
 
 	// Off SQL Server the schema is cleared, and only the first "[" and last "]" are removed, so
 	// brackets inside the name are kept.
-	if (plateform != Connection.Platform.SQLServer) {
+	if (plateform != Connection.Platform.MsSQL) {
 		schemaString = "";
 		// Platform value 999 paired with the code "SQLite" keeps the brackets.
 		if ((int)plateform == 999 && plateformCode.Equals("SQLite")) {
@@ -174,7 +174,7 @@ public bool CreateSchemaTableSqlGet(Schema.Table.Item ti, string indexPrefix, Co
 	if (ti.sql.orginal.schema.Length > 0) {
 		// The schema prefix and CREATE SCHEMA guard apply only on SQL Server; other platforms get
 		// the bare table name.
-		if (plateform == Connection.Platform.SQLServer) {
+		if (plateform == Connection.Platform.MsSQL) {
 			string schemaActual = ti.sql.orginal.schema.Trim().Replace("{_Product.Schema}", schemaString);
 			// If the placeholder substitution leaves nothing, dbo is used so the name is never
 			// built as ".[table]".
@@ -183,7 +183,7 @@ public bool CreateSchemaTableSqlGet(Schema.Table.Item ti, string indexPrefix, Co
 				}
 			// dbo always exists, so the schema-creation guard is emitted only for other schemas
 			// and is later put at the very front of the script.
-			if ((schemaActual.Equals("dbo", StringComparison.OrdinalIgnoreCase) == false) && (plateform == Connection.Platform.SQLServer)) {
+			if ((schemaActual.Equals("dbo", StringComparison.OrdinalIgnoreCase) == false) && (plateform == Connection.Platform.MsSQL)) {
 				schemaStatement = "IF NOT EXISTS (SELECT * FROM sys.schemas WHERE name = '" + schemaActual.Replace("[", "").Replace("]", "") + "') BEGIN EXEC('CREATE SCHEMA [" + schemaActual + "]') END\r\n";
 				}
 			// An unbracketed schema is bracketed and given its dot here; an already bracketed one
@@ -231,7 +231,7 @@ public bool CreateSchemaTableSqlGet(Schema.Table.Item ti, string indexPrefix, Co
 	if (extSchemaMerge) {
 		// Merge mode applies to SQL objects, and to views whose stored text is a SELECT ... FROM
 		// query or a CREATE statement.
-		if ((ti.category == Schema.Table.Category.SQL) || ((ti.category == Schema.Table.Category.View) && ((table_origTest.Contains("select") && table_origTest.Contains("from")) || (table_origTest.Contains("create table") || table_origTest.Contains("create view") || table_origTest.Contains("create or alter")) ))) {
+		if ((ti.category == Schema.Table.Category.Table) || ((ti.category == Schema.Table.Category.View) && ((table_origTest.Contains("select") && table_origTest.Contains("from")) || (table_origTest.Contains("create table") || table_origTest.Contains("create view") || table_origTest.Contains("create or alter")) ))) {
 			sqlCreateTable = (ti.sql.orginal.name) + "\r\nGO\r\n";
 			// Resource markers are expanded before the placeholders are substituted.
 			if (sqlCreateTable.Contains("/*JalraNex:Resource")) {
@@ -253,7 +253,7 @@ public bool CreateSchemaTableSqlGet(Schema.Table.Item ti, string indexPrefix, Co
 			if (extPropsEnabled) {
 				// SQL objects whose text mentions a trigger get no extended properties and fall
 				// through to the checks below.
-				if ((ti.category != Schema.Table.Category.SQL) || (sqlCreateTable.ToLower().Contains("trigger") == false)) {
+				if ((ti.category != Schema.Table.Category.Table) || (sqlCreateTable.ToLower().Contains("trigger") == false)) {
 					//add some ext - props only on views or procedure
 					extPropsSql.Clear();
 					extPropsSql.Append(ExtendedPropertySql(extPropsAddUpdate, true, schemaFirst, table_origOriginal, "TableCode", ti.code) +
@@ -273,7 +273,7 @@ public bool CreateSchemaTableSqlGet(Schema.Table.Item ti, string indexPrefix, Co
 					if (ti.category == Schema.Table.Category.View) {
 						extPropsSql = extPropsSql.Replace(",'Table',", ",'View',");
 						}
-					else if (ti.category == Schema.Table.Category.SQL) {
+					else if (ti.category == Schema.Table.Category.Table) {
 						if (sqlCreateTable.ToLower().Contains("function")) {
 							extPropsSql = extPropsSql.Replace(",'Table',", ",'FUNCTION',");
 							}
@@ -518,12 +518,6 @@ public bool CreateSchemaTableSqlGet(Schema.Table.Item ti, string indexPrefix, Co
 					sqlType = "[nvarchar](" + fi.sql.length.ToString() + ")";
 					}
 				break;
-			case Schema.Field.SqlDataType.LongText:
-				sqlType = "[text]";
-				if (fi.sql.orginal.dataType.Equals("ntext", StringComparison.OrdinalIgnoreCase)) {
-					sqlType = "[ntext]";
-					}
-				break;
 			case Schema.Field.SqlDataType.Boolean:
 				sqlType = "[bit]";
 				break;
@@ -547,7 +541,7 @@ public bool CreateSchemaTableSqlGet(Schema.Table.Item ti, string indexPrefix, Co
 				// An identity column's primary key is added by a separate ALTER TABLE after the
 				// CREATE, and its constraint name includes the schema when there is one. Only one
 				// is kept, so a later identity field overwrites the earlier one.
-				if (fi.sql.isIdentity && (plateform == Connection.Platform.SQLServer)) {
+				if (fi.sql.isIdentity && (plateform == Connection.Platform.MsSQL)) {
 					sqlType = sqlType + " IDENTITY ";
 					if (schemaString.Length > 0) {
 						tablewriteBackPK = "ALTER TABLE " + tableName + " ADD CONSTRAINT [PK_" + schemaString + "_" + ti.code + "_" + fi.sql.orginal.name + "] PRIMARY KEY ([" + fi.sql.orginal.name + "])";
@@ -564,7 +558,6 @@ public bool CreateSchemaTableSqlGet(Schema.Table.Item ti, string indexPrefix, Co
 				sqlType = "[date]";
 				break;
 			case Schema.Field.SqlDataType.DateTime:
-			case Schema.Field.SqlDataType.DateTimeGreg:
 				if (fi.sql.orginal.dataType.Equals("datetime2", StringComparison.OrdinalIgnoreCase)) {
 					sqlType = "[datetime2]";
 					}
@@ -606,7 +599,6 @@ public bool CreateSchemaTableSqlGet(Schema.Table.Item ti, string indexPrefix, Co
 					}
 				break;
 			case Schema.Field.SqlDataType.Time:
-			case Schema.Field.SqlDataType.TimeGreg:
 				sqlType = "[smalldatetime]";
 				break;
 			case Schema.Field.SqlDataType.Decimal:
@@ -718,13 +710,10 @@ public bool CreateSchemaTableSqlGet(Schema.Table.Item ti, string indexPrefix, Co
 					sqlType = "[varbinary](" + fi.sql.length.ToString() + ")";
 					}
 				break;
-			case Schema.Field.SqlDataType.TBD:
+			case Schema.Field.SqlDataType.None:
 				sqlType = "[nvarchar](max)  /*DataType unknown*/";
 				break;
-			case Schema.Field.SqlDataType.Timestamp:
-				sqlType = "[time](7)";
-				break;
-			case Schema.Field.SqlDataType.XML:
+			case Schema.Field.SqlDataType.Xml:
 				sqlType = "[xml]";
 				break;
 			default:
@@ -735,7 +724,7 @@ public bool CreateSchemaTableSqlGet(Schema.Table.Item ti, string indexPrefix, Co
 		// Off SQL Server the brackets are stripped. SQLite then gets its own type names, and the
 		// order matters: datetime is tested before date and date before time, because the later
 		// words are substrings of the earlier ones.
-		if (plateform != Connection.Platform.SQLServer) {
+		if (plateform != Connection.Platform.MsSQL) {
 			//none-SQLServer replace brackets [] with nothing just use name
 			sqlType = sqlType.Replace("[", "").Replace("]", "");
 
@@ -965,7 +954,7 @@ public bool CreateSchemaTableSqlGet(Schema.Table.Item ti, string indexPrefix, Co
 		}
 
 	//Forming CREATE TABLE
-	if (plateform == Connection.Platform.SQLServer) {
+	if (plateform == Connection.Platform.MsSQL) {
 		//only for the SQLServer case, prefix with DROP TABLE IF TABLE EXISTS
 		sql = "/*********************************************************************************" + descr + "*********************************************************************************/\r\n" +
 		"IF EXISTS (SELECT * FROM sys.objects WHERE object_id = OBJECT_ID(N'" + tableName + "') AND type in (N'U')) DROP TABLE " + tableName + "\r\nGO\r\n" +

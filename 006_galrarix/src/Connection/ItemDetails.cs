@@ -126,7 +126,7 @@ namespace galrarix.Connection
         {
             // Fabric Warehouse is identified by code under the MSSQL platform, so IsPostgreSQL and
             // IsSQLite stay false for it.
-            get { return ((platform == Platform.MSSQL) && code.Equals("FabricWarehouse")) ? true : false; }
+            get { return ((platform == Platform.MsSQL) && code.Equals("FabricWarehouse")) ? true : false; }
         }
         /// <summary>
         /// Rewrites a table script in place for Fabric Warehouse limits. Only the exact lower and
@@ -247,6 +247,7 @@ namespace galrarix.Connection
                         if (providerName.Equals("Npgsql"))
                         {
                             string loc = AppDomain.CurrentDomain.BaseDirectory + @"PostgreSQL\Npgsql.dll";
+                            if (!File.Exists(loc)) loc = AppDomain.CurrentDomain.BaseDirectory + "Npgsql.dll";
                             if (File.Exists(loc))
                             {
                                 providerDLL = loc;

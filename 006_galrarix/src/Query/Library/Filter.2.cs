@@ -6,6 +6,7 @@ using galrarix.Query.Command;
 
 namespace galrarix.Query.Library
 {
+    using Data = global::galrarix.Library.Data;
     public static partial class Filter
     {
         public static bool NamedFilterResolver(Item queryItem, FilterItem filterItem, ref string filterValue, bool useResolvedValues, bool useLocalFormating, bool quoteProtect, bool showUnresolvedErrors, int reffilterValueIndex, bool isExpression, ref int depthProtection)
@@ -132,9 +133,9 @@ namespace galrarix.Query.Library
                             // The first error replaces a successful status. Later errors are
                             // appended only if that exact message is not already present, so
                             // repeated references report once.
-                            if (queryItem.status.category == Status.Category.SUCCESS)
+                            if (queryItem.status.category == Status.Category.OK)
                             {
-                                queryItem.status = new Status.Item(Status.Category.FAILED_QUERY, filterCodePath, message, "Filter Field '" + filterCodePath + "' on Table " + queryItem.tableCode);
+                                queryItem.status = new Status.Item(Status.Category.Error, filterCodePath, message, "Filter Field '" + filterCodePath + "' on Table " + queryItem.tableCode);
                             }
                             else
                             {                            
@@ -162,7 +163,7 @@ namespace galrarix.Query.Library
                         // >) and no unresolved text, stores the operator code as the unresolved
                         // value. This mutates the shared filter item so that later lookups see the
                         // operator.
-                        if (valueIndex == 0 && xrefItem.items.Count == 1 && xrefItem.items[0].unresolvedValue == null && xrefItem.op != FilterOperator.Always && xrefItem.op != FilterOperator.Equals && xrefItem.op != FilterOperator.EqualsWithWildCards && xrefItem.op != FilterOperator.Numeric)
+                        if (valueIndex == 0 && xrefItem.items.Count == 1 && xrefItem.items[0].unresolvedValue == null && xrefItem.op != FilterOperator.All && xrefItem.op != FilterOperator.Equal && xrefItem.op != FilterOperator.Equal && xrefItem.op != FilterOperator.None)
                         {
                             //copy the unresolved value to the the unresolved xref value
                             xrefItem.items[0].unresolvedValue = GetOperatorCode(xrefItem.op);
@@ -199,7 +200,7 @@ namespace galrarix.Query.Library
                                     xrefItem.items[0].unresolvedValue = GetOperatorCode(xrefOp);
                                 }
 
-                                if (xrefOp != FilterOperator.Always && xrefOp != FilterOperator.Equals)
+                                if (xrefOp != FilterOperator.All && xrefOp != FilterOperator.Equal)
                                 {
                                     // For comparison operators the resolved value is substituted
                                     // in place of the operator text.
@@ -210,9 +211,9 @@ namespace galrarix.Query.Library
                             {
                                 message = "Named Filter Reference '" + reference + "' index position is out of bounds\r\n";
 
-                                if (queryItem.status.category == Status.Category.SUCCESS)
+                                if (queryItem.status.category == Status.Category.OK)
                                 {
-                                    queryItem.status = new Status.Item(Status.Category.FAILED_QUERY, filterCodePath, message, "Filter Field '" + filterCodePath + "' on Table " + queryItem.tableCode);
+                                    queryItem.status = new Status.Item(Status.Category.Error, filterCodePath, message, "Filter Field '" + filterCodePath + "' on Table " + queryItem.tableCode);
                                 }
                                 else
                                 {
@@ -239,9 +240,9 @@ namespace galrarix.Query.Library
 
                             message = "Named Filter Reference would cause recursion '" + reference + "'\r\n";
 
-                            if (queryItem.status.category == Status.Category.SUCCESS)
+                            if (queryItem.status.category == Status.Category.OK)
                             {
-                                queryItem.status = new Status.Item(Status.Category.FAILED_QUERY, filterCodePath, message, "Filter Field '" + filterCodePath + "' on Table " + queryItem.tableCode);
+                                queryItem.status = new Status.Item(Status.Category.Error, filterCodePath, message, "Filter Field '" + filterCodePath + "' on Table " + queryItem.tableCode);
                             }
                             else
                             {
@@ -270,9 +271,9 @@ namespace galrarix.Query.Library
                                 // filter item) whose resolved value reads as a plain equals, while
                                 // its unresolved text carries a comparison, is replaced with the
                                 // first value's resolved text.
-                                if (reffilterValueIndex == -1 && cref.EndsWith("2") && filterItem == null && opvalueIndex0 == FilterOperator.Equals && xrefItem.items.Count == 1)
+                                if (reffilterValueIndex == -1 && cref.EndsWith("2") && filterItem == null && opvalueIndex0 == FilterOperator.Equal && xrefItem.items.Count == 1)
                                 {
-                                    if (opvalueIndex == FilterOperator.EqualsWithWildCards || opvalueIndex == FilterOperator.NotEqual || opvalueIndex == FilterOperator.LessThan || opvalueIndex == FilterOperator.LessThanDate || opvalueIndex == FilterOperator.LessThanOrEqual || opvalueIndex == FilterOperator.LessThanOrEqualDate || opvalueIndex == FilterOperator.GreaterThan || opvalueIndex == FilterOperator.GreaterThanDate || opvalueIndex == FilterOperator.GreaterThanOrEqual || opvalueIndex == FilterOperator.GreaterThanOrEqualDate)
+                                    if (opvalueIndex == FilterOperator.Equal || opvalueIndex == FilterOperator.NotEqual || opvalueIndex == FilterOperator.Less || opvalueIndex == FilterOperator.Less || opvalueIndex == FilterOperator.LessEqual || opvalueIndex == FilterOperator.LessEqual || opvalueIndex == FilterOperator.Greater || opvalueIndex == FilterOperator.Greater || opvalueIndex == FilterOperator.GreaterEqual || opvalueIndex == FilterOperator.GreaterEqual)
                                     {
                                         filterValue = ReplaceFilterValRef(queryItem, filterValue, reference, xrefItem.items[0].value, quoteProtect, isExpression, ref depthProtection);
                                     }
@@ -281,7 +282,7 @@ namespace galrarix.Query.Library
                                 // Two-value range filters: reference slot 0 receives the operator
                                 // code and slot 1 receives the value. An explicit "name2"
                                 // reference in slot 0 still gets the value.
-                                if (reffilterValueIndex >= 0 && xrefItem.items.Count == 1 && filterItem != null && filterItem.items.Count == 2 && opvalueIndex != FilterOperator.Equals && opvalueIndex0 == FilterOperator.Equals)
+                                if (reffilterValueIndex >= 0 && xrefItem.items.Count == 1 && filterItem != null && filterItem.items.Count == 2 && opvalueIndex != FilterOperator.Equal && opvalueIndex0 == FilterOperator.Equal)
                                 {
 
                                     // Operator code in slot 0, except when the reference is the
@@ -297,7 +298,7 @@ namespace galrarix.Query.Library
                                     }
 
                                 }
-                                else if (reffilterValueIndex >= 0 && xrefItem.items.Count == 1 && filterItem != null && filterItem.items.Count == 2 && (xrefItem.op == FilterOperator.GreaterThan || xrefItem.op == FilterOperator.GreaterThanOrEqual || xrefItem.op == FilterOperator.LessThan || xrefItem.op == FilterOperator.LessThanOrEqual))
+                                else if (reffilterValueIndex >= 0 && xrefItem.items.Count == 1 && filterItem != null && filterItem.items.Count == 2 && (xrefItem.op == FilterOperator.Greater || xrefItem.op == FilterOperator.GreaterEqual || xrefItem.op == FilterOperator.Less || xrefItem.op == FilterOperator.LessEqual))
                                 {
                                     if (reffilterValueIndex == 0 && !(xrefItem.name + "2").Equals(cref))
                                     {
@@ -309,7 +310,7 @@ namespace galrarix.Query.Library
                                     }
 
                                 }
-                                else if (reffilterValueIndex >= 0 && xrefItem.items.Count > 1 && filterItem != null && filterItem.items.Count == 2 && (xrefItem.op == FilterOperator.InList || xrefItem.op == FilterOperator.NotInList))
+                                else if (reffilterValueIndex >= 0 && xrefItem.items.Count > 1 && filterItem != null && filterItem.items.Count == 2 && (xrefItem.op == FilterOperator.In || xrefItem.op == FilterOperator.NotIn))
                                 {
 
                                     if (reffilterValueIndex == 0 && !(xrefItem.name + "2").Equals(cref))
@@ -322,7 +323,7 @@ namespace galrarix.Query.Library
                                         // (Numeric, Equals or Always), the operator is taken from
                                         // the text of its first value.
                                         FilterOperator operatorCode = filterItem.op;
-                                        if (operatorCode == FilterOperator.Numeric || operatorCode == FilterOperator.Equals || operatorCode == FilterOperator.Always)
+                                        if (operatorCode == FilterOperator.None || operatorCode == FilterOperator.Equal || operatorCode == FilterOperator.All)
                                         {
                                             operatorCode = GetOperator(filterItem.items[0].value.FormatObject());
                                         }
@@ -330,7 +331,7 @@ namespace galrarix.Query.Library
                                         // A comparison takes only the first list value as its
                                         // bound, because a list cannot be one side of a < or >
                                         // comparison.
-                                        if (operatorCode == FilterOperator.GreaterThan || operatorCode == FilterOperator.GreaterThanOrEqual || operatorCode == FilterOperator.LessThan || operatorCode == FilterOperator.LessThanOrEqual || operatorCode == FilterOperator.NotEqual)
+                                        if (operatorCode == FilterOperator.Greater || operatorCode == FilterOperator.GreaterEqual || operatorCode == FilterOperator.Less || operatorCode == FilterOperator.LessEqual || operatorCode == FilterOperator.NotEqual)
                                         {
                                             filterValue = ReplaceFilterValRef(queryItem, filterValue, reference, xrefItem.items[0].value, quoteProtect, isExpression, ref depthProtection);
                                         }
@@ -356,7 +357,7 @@ namespace galrarix.Query.Library
                                     }
 
                                 }
-                                else if (reffilterValueIndex >= 0 && xrefItem.items.Count >= 1 && filterItem != null && filterItem.items.Count == 2 && (xrefItem.op == FilterOperator.InList || xrefItem.op == FilterOperator.NotInList) && xrefItem.items[0].value != null && (xrefItem.items[0].value.ToString().Contains("..") || xrefItem.items[0].value.ToString().Contains("<like>") || xrefItem.items[0].value.ToString().Contains("<null>")))
+                                else if (reffilterValueIndex >= 0 && xrefItem.items.Count >= 1 && filterItem != null && filterItem.items.Count == 2 && (xrefItem.op == FilterOperator.In || xrefItem.op == FilterOperator.NotIn) && xrefItem.items[0].value != null && (xrefItem.items[0].value.ToString().Contains("..") || xrefItem.items[0].value.ToString().Contains("<like>") || xrefItem.items[0].value.ToString().Contains("<null>")))
                                 {
                                     if (reffilterValueIndex == 0 && !(xrefItem.name + "2").Equals(cref))
                                     {
@@ -381,7 +382,7 @@ namespace galrarix.Query.Library
                                     }
 
                                 }
-                                else if (reffilterValueIndex >= 0 && xrefItem.items.Count == 1 && filterItem != null && filterItem.items.Count == 2 && (xrefItem.op == FilterOperator.Like || xrefItem.op == FilterOperator.NotLike))
+                                else if (reffilterValueIndex >= 0 && xrefItem.items.Count == 1 && filterItem != null && filterItem.items.Count == 2 && (xrefItem.op == FilterOperator.IsLike || xrefItem.op == FilterOperator.NotIsLike))
                                 {
 
                                     if (reffilterValueIndex == 0 && !(xrefItem.name + "2").Equals(cref))
@@ -389,7 +390,7 @@ namespace galrarix.Query.Library
 
                                         Schema.Field.CalDataTypeBase dataTypeResolved = GetDataTypeBase(xrefItem);
 
-                                        if (dataTypeResolved == Schema.Field.CalDataTypeBase.DateData || dataTypeResolved == Schema.Field.CalDataTypeBase.NumericData || dataTypeResolved == Schema.Field.CalDataTypeBase.DecimalData) //force safe for type andd for a to b statements - disable the like
+                                        if (dataTypeResolved == Schema.Field.CalDataTypeBase.Date || dataTypeResolved == Schema.Field.CalDataTypeBase.Number || dataTypeResolved == Schema.Field.CalDataTypeBase.Number) //force safe for type andd for a to b statements - disable the like
                                         {
                                             filterValue = ReplaceFilterValRef(queryItem, filterValue, reference, xrefItem.items[valueIndex].value, quoteProtect, isExpression, ref depthProtection);
                                         }
@@ -403,7 +404,7 @@ namespace galrarix.Query.Library
                                         filterValue = ReplaceFilterValRef(queryItem, filterValue, reference, xrefItem.items[valueIndex].value, quoteProtect, isExpression, ref depthProtection);
                                     }
                                 }
-                                else if (valueIndex == 0 && !xrefItem.codePath.Contains("/") && xrefItem.items.Count > 1 && xrefItem.op == FilterOperator.InList)
+                                else if (valueIndex == 0 && !xrefItem.codePath.Contains("/") && xrefItem.items.Count > 1 && xrefItem.op == FilterOperator.In)
                                 {
                                     // this is an inList - make uresolved a proper
 
@@ -485,7 +486,7 @@ namespace galrarix.Query.Library
                                     // In quote-protected expressions, lists are passed as "<<"
                                     // sets, with "<<!" for not-in. The "<in>" placeholder values
                                     // are left out.
-                                    if ((quoteProtect & isExpression) && (xrefItem.op == FilterOperator.InList || xrefItem.op == FilterOperator.NotInList))
+                                    if ((quoteProtect & isExpression) && (xrefItem.op == FilterOperator.In || xrefItem.op == FilterOperator.NotIn))
                                     {
                                         //ok to return Sql String Quote protected with all the necessary curly bracket and a true sql filter in place - need to explore the resolver within sub query to see what these stack up to there.
                                         String tabulatedSetToUse = "";
@@ -516,7 +517,7 @@ namespace galrarix.Query.Library
                                             tabulatedSetToUse = tabulatedSetToUse.Replace("\t", ",");
                                         }
 
-                                        if (xrefItem.op == FilterOperator.NotInList)
+                                        if (xrefItem.op == FilterOperator.NotIn)
                                         {
                                             tabulatedSetToUse = "<<!" + tabulatedSetToUse;
                                         }
@@ -536,7 +537,7 @@ namespace galrarix.Query.Library
                                         // Unresolved mode: the list is built from the unresolved
                                         // text of each value, so nested references and operators
                                         // stay in place for the sub-query.
-                                        if (xrefItem.op == FilterOperator.InList)
+                                        if (xrefItem.op == FilterOperator.In)
                                         {
                                             StringBuilder sb = new StringBuilder(1000);
                                             String tabulatedSetToUse;
@@ -582,7 +583,7 @@ namespace galrarix.Query.Library
 
                                             filterValue = ReplaceFilterValRef(queryItem, filterValue, reference, tabulatedSetToUse, quoteProtect, isExpression, ref depthProtection);
                                         }
-                                        else if (xrefItem.op == FilterOperator.NotInList)
+                                        else if (xrefItem.op == FilterOperator.NotIn)
                                         {
                                             StringBuilder sb = new StringBuilder(1000);
                                             String tabulatedSetToUse;
@@ -649,10 +650,10 @@ namespace galrarix.Query.Library
 
                                                 FilterOperator operatorResolved = xrefItem.op;
 
-                                                if (operatorResolved != FilterOperator.Equals && operatorResolved != FilterOperator.EqualsWithWildCards && operatorResolved != FilterOperator.Numeric)
+                                                if (operatorResolved != FilterOperator.Equal && operatorResolved != FilterOperator.Equal && operatorResolved != FilterOperator.None)
                                                 {
                                                     string operatorCode = GetOperatorCode(operatorResolved);
-                                                    if (operatorResolved == FilterOperator.Always) { operatorCode = "<ALL>"; }
+                                                    if (operatorResolved == FilterOperator.All) { operatorCode = "<ALL>"; }
                                                     filterValue = ReplaceFilterValRef(queryItem, filterValue, reference, operatorCode, quoteProtect, isExpression, ref depthProtection);
                                                 }
                                             }
@@ -678,7 +679,7 @@ namespace galrarix.Query.Library
                                     }
                                 }
                             }
-                            else if (reffilterValueIndex >= 0 && xrefItem.items.Count == 1 && filterItem != null && filterItem.items.Count == 2 && xrefItem.op != FilterOperator.Always && xrefItem.op != FilterOperator.Equals && xrefItem.op != FilterOperator.Numeric && xrefItem.op != FilterOperator.EqualsWithWildCards)
+                            else if (reffilterValueIndex >= 0 && xrefItem.items.Count == 1 && filterItem != null && filterItem.items.Count == 2 && xrefItem.op != FilterOperator.All && xrefItem.op != FilterOperator.Equal && xrefItem.op != FilterOperator.None && xrefItem.op != FilterOperator.Equal)
                             {
                                 if (reffilterValueIndex == 0)
                                 {
@@ -689,7 +690,7 @@ namespace galrarix.Query.Library
                                     filterValue = ReplaceFilterValRef(queryItem, filterValue, reference, xrefItem.items[valueIndex].value, quoteProtect, isExpression, ref depthProtection);
                                 }
                             }
-                            else if (reffilterValueIndex >= 0 && xrefItem.items.Count > 1 && filterItem != null && filterItem.items.Count == 2 && (xrefItem.op == FilterOperator.InList || xrefItem.op == FilterOperator.NotInList))
+                            else if (reffilterValueIndex >= 0 && xrefItem.items.Count > 1 && filterItem != null && filterItem.items.Count == 2 && (xrefItem.op == FilterOperator.In || xrefItem.op == FilterOperator.NotIn))
                             {
                                 if (reffilterValueIndex == 0)
                                 {
@@ -726,7 +727,7 @@ namespace galrarix.Query.Library
                                 }
 
                             }
-                            else if (reffilterValueIndex >= 0 && xrefItem.items.Count >= 2 && filterItem != null && filterItem.items.Count == 1 && (xrefItem.op == FilterOperator.InList || xrefItem.op == FilterOperator.NotInList))
+                            else if (reffilterValueIndex >= 0 && xrefItem.items.Count >= 2 && filterItem != null && filterItem.items.Count == 1 && (xrefItem.op == FilterOperator.In || xrefItem.op == FilterOperator.NotIn))
                             {
                                 StringBuilder sb = new StringBuilder(1000);
                                 for (int i3 = 0; i3 < xrefItem.items.Count; i3++)
@@ -743,7 +744,7 @@ namespace galrarix.Query.Library
 
                                 // A single-value filter taking a list gets an explicit "<<" or
                                 // "<<!" set marker in front of the substituted text.
-                                if (xrefItem.op == FilterOperator.InList)
+                                if (xrefItem.op == FilterOperator.In)
                                 {
                                     filterValue = "<<" + ReplaceFilterValRef(queryItem, filterValue, reference, sb.ToString(), quoteProtect, isExpression, ref depthProtection);
                                 }
@@ -787,7 +788,7 @@ namespace galrarix.Query.Library
                                     filterValue = outValue;
                                 }
                             }
-                            else if (valueIndex == 0 && !xrefItem.codePath.Contains("/") && xrefItem.items.Count > 1 && xrefItem.op == FilterOperator.InList)
+                            else if (valueIndex == 0 && !xrefItem.codePath.Contains("/") && xrefItem.items.Count > 1 && xrefItem.op == FilterOperator.In)
                             {
                                 //this is an for how now inList as a single element
 
@@ -852,7 +853,7 @@ namespace galrarix.Query.Library
                                     }
                                 }
                             }
-                            else if (valueIndex == 0 && xrefItem.codePath.StartsWith("/") && xrefItem.items.Count >= 1 && (xrefItem.op == FilterOperator.InList || xrefItem.op == FilterOperator.NotInList))
+                            else if (valueIndex == 0 && xrefItem.codePath.StartsWith("/") && xrefItem.items.Count >= 1 && (xrefItem.op == FilterOperator.In || xrefItem.op == FilterOperator.NotIn))
                             {
                                 if (quoteProtect & isExpression)
                                 {
@@ -884,7 +885,7 @@ namespace galrarix.Query.Library
                                         tabulatedSetToUse = tabulatedSetToUse.Replace("\t", ",");
                                     }
 
-                                    if (xrefItem.op == FilterOperator.NotInList)
+                                    if (xrefItem.op == FilterOperator.NotIn)
                                     {
                                         tabulatedSetToUse = "<<!" + tabulatedSetToUse;
                                     }
@@ -928,7 +929,7 @@ namespace galrarix.Query.Library
                             // the reference.
                             filterValue = filterValue.Replace(reference, "[@FilterColumn=" + FilterNameIndex.ToString()) + "]";
                         }
-                        else if (xrefItem.op == FilterOperator.InList || xrefItem.op == FilterOperator.NotInList)
+                        else if (xrefItem.op == FilterOperator.In || xrefItem.op == FilterOperator.NotIn)
                         {
                             String tabulatedSetToUse = "";
                             String resolveValue = "";
@@ -969,12 +970,12 @@ namespace galrarix.Query.Library
                                 switch (xrefItem.op)
                                 {
                                     case FilterOperator.NotEqual:
-                                    case FilterOperator.GreaterThan:
-                                    case FilterOperator.GreaterThanOrEqual:
-                                    case FilterOperator.LessThan:
-                                    case FilterOperator.LessThanOrEqual:
-                                    case FilterOperator.Like:
-                                    case FilterOperator.NotLike:
+                                    case FilterOperator.Greater:
+                                    case FilterOperator.GreaterEqual:
+                                    case FilterOperator.Less:
+                                    case FilterOperator.LessEqual:
+                                    case FilterOperator.IsLike:
+                                    case FilterOperator.NotIsLike:
         
                                         try
                                         {//filter value contains the reference item - only if both the item reference and the second entry in a range like semi equal > 3.26.6276 - this logic is invalid - it establishes the operator codes
@@ -994,7 +995,7 @@ namespace galrarix.Query.Library
                             // For dates inside an expression, the date text the user entered is
                             // substituted first. This takes the reference out of the value, so the
                             // resolved-value replacement below finds nothing.
-                            if ((xrefItem._dataType == Schema.Field.CalDataType.DateData) && (null != xrefItem.items[valueIndex].unresolvedValue) && xrefItem.items[valueIndex].unresolvedValue.Length>0 && xrefItem.items[valueIndex].value.Length>0 && filterValue.StartsWith("_Expression(") && Data.IsDate(xrefItem.items[valueIndex].unresolvedValue))
+                            if ((xrefItem._dataType == Schema.Field.CalDataType.Date) && (null != xrefItem.items[valueIndex].unresolvedValue) && xrefItem.items[valueIndex].unresolvedValue.Length>0 && xrefItem.items[valueIndex].value.Length>0 && filterValue.StartsWith("_Expression(") && Data.IsDate(xrefItem.items[valueIndex].unresolvedValue))
                             {
                                 filterValue = ReplaceFilterValRef(queryItem, filterValue, reference, xrefItem.items[valueIndex].unresolvedValue, quoteProtect, isExpression, ref depthProtection);
                             }

@@ -6,12 +6,7 @@ using galrarix.Query.Command;
 using galrarix.Query.Command.Objects;
 using galrarix.Query.Data;
 using galrarix.Query.Status;
-using galrarix.Query.Values;
-using galrarix.Schema.Objects;
-using galrarix.Schema.Objects.Calculation;
 using galrarix.Schema.Field;
-using galrarix.Schema.Option;
-using galrarix.Schema.XmlIO;
 using galrarix.Schema;
 
 namespace galrarix.Query.Library
@@ -104,12 +99,12 @@ namespace galrarix.Query.Library
             }
 
             CalDataType dataType = Output.GetDataType(oi);
-            if (dataType == CalDataType.Unknown)
+            if (dataType == CalDataType.None)
             { 
                 return value;
             }
         
-            if (dataType == CalDataType.Text)
+            if (dataType == CalDataType.String)
             {
                 if (value.Length == 0)
                 {
@@ -125,7 +120,7 @@ namespace galrarix.Query.Library
                 return value;
             }
         
-            if (dataType == CalDataType.Decimal || dataType == CalDataType.Long || dataType ==CalDataType.Integer || dataType == CalDataType.InitialFoldingState)
+            if (dataType == CalDataType.Decimal || dataType == CalDataType.Integer || dataType ==CalDataType.Integer || dataType == CalDataType.Integer)
             {
                 if ((value.Equals("0") || value.Length == 0))
                 {
@@ -137,7 +132,7 @@ namespace galrarix.Query.Library
                 return value;
             }
 
-            if(dataType == CalDataType.Date || dataType == CalDataType.DateTime || dataType == CalDataType.InitialFoldingStateDate)
+            if(dataType == CalDataType.Date || dataType == CalDataType.DateTime || dataType == CalDataType.Date)
             {
                 if (value.Equals("0")|| value.Length == 0)
                 {
@@ -260,9 +255,9 @@ namespace galrarix.Query.Library
                     if (blockFound == false)
                     {
                         block = "Named Output Reference can not be found '" + namedBlock + "'" + "\r\n";
-                        if (queryItem.status.category == Category.Information)
+                        if (queryItem.status.category == Status.Category.OK)
                         {
-                            queryItem.status = new galrarix.Query.Status.Item(Category.ResolverError, "", block,"Table "+ queryItem.tableCode);
+                            queryItem.status = new galrarix.Query.Status.Item(Status.Category.Error, "", block,"Table "+ queryItem.tableCode);
                         }
                         else
                         {
@@ -349,7 +344,7 @@ namespace galrarix.Query.Library
 
                                 foreach (var oi2 in queryItem.output.items)
                                 {
-                                    if (oi2.function == OutputFunction.DrillQuery)
+                                    if (oi2.function == OutputFunction.DrillLink)
                                     {
                                         i2++;
                                         //Check block. "Dimensions.Id".
@@ -389,9 +384,9 @@ namespace galrarix.Query.Library
                     if (blockFound == false)
                     {
                         block = "Named Output Reference can not be found '" + namedBlock + "'" + "\r\n";
-                        if (queryItem.status.category == Category.Information)
+                        if (queryItem.status.category == Status.Category.OK)
                         {
-                            queryItem.status = new galrarix.Query.Status.Item(Category.ResolverError, "", block,"Table "+ queryItem.tableCode);
+                            queryItem.status = new galrarix.Query.Status.Item(Status.Category.Error, "", block,"Table "+ queryItem.tableCode);
                         }
                         else
                         {
@@ -425,7 +420,7 @@ namespace galrarix.Query.Library
             // the operator-based branch.
             bool excludeFilters = true;
 
-            if (fi.op == FilterOperator.Exclude)
+            if (fi.op == FilterOperator.NotIn)
             {
                 excludeFilters = false;
             }
@@ -657,7 +652,7 @@ namespace galrarix.Query.Library
                 {
                     //Resolvable at the Database Level.
                     //Hidden - can't use.
-                    if (isFilterFieldItem.attributes.behaviour == FilterBehaviour.Hidden)
+                    if (isFilterFieldItem.attributes.behaviour == Command.FilterBehaviour.Hide)
                     {
                         filterValue = filterValue.Replace(namedBlock, namedBlock.Replace("{@", "[#@"));
                     }

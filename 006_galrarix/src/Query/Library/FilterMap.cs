@@ -51,11 +51,11 @@ namespace galrarix.Query.Library
                     {
                         if (!prod.processEvents.onStartUp.initializeDone)
                         {
-                            galrarix.Query.Command.Item qi1 = new galrarix.Query.Command.Item(galrarix.Query.Command.QueryMode.None, "System", "FilterMapping");
+                            galrarix.Query.Command.Item qi1 = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.None, "System", "FilterMapping");
                             galrarix.Library.Resolver resolver1 = new galrarix.Library.Resolver(qi1);
                             resolver1._productItem = prod;
                             resolver1._queryItem = qi1;
-                            prod.ProcessEventExecute(galrarix.Schema.Process.Module.ModCategory.ProductStartup, prod.processEvents.onStartUp, qi1, resolver1);
+                            prod.ProcessEventExecute(galrarix.Schema.Process.Module.ModCategory.SystemOnStartup, prod.processEvents.onStartUp, qi1, resolver1);
                         }
                     }
                 }
@@ -880,7 +880,7 @@ update ""mdReportRows"" SET ""LineCategory"" = {/Category}
             // For NotInList with several values, they are merged into one "<<" list. Exact
             // duplicates, blanks and "<ALL>" are skipped. "|" is used as the separator if any
             // value contains it, otherwise ",".
-            if (fi.op == Query.Command.FilterOperator.NotInList && fi.items.Count > 1)
+            if (fi.op == Query.Command.FilterOperator.NotIn && fi.items.Count > 1)
             {
                 string InListValues = "";
                 string InListDel = ",";

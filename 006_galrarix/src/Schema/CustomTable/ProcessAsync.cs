@@ -1,5 +1,4 @@
 using System;
-using System.Messaging;
 using System.Reflection;
 using System.IO;
 using System.Threading;
@@ -66,7 +65,7 @@ namespace galrarix.Schema.CustomTable
 						{
 							lock (product.processEvents.onStartUp)
 							{
-								if (product.processEvents.onStartUp.initializeDone == false) product.ProcessEventExecute(Schema.Process.Module.ModCategory.none, product.processEvents.onStartUp, null, Resolver);
+								if (product.processEvents.onStartUp.initializeDone == false) product.ProcessEventExecute(Schema.Process.Module.ModCategory.Custom, product.processEvents.onStartUp, null, Resolver);
 							}
 						}
 
@@ -95,7 +94,7 @@ namespace galrarix.Schema.CustomTable
 						itemProduct.table.Sync(itemProduct, true);
 						
 						string Contents = "";
-						Resolver._queryItem = new galrarix.Query.Command.Item(galrarix.Query.Command.QueryMode.Edit, itemProduct.code, "");
+						Resolver._queryItem = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Writeback, itemProduct.code, "");
 
 						// When a super field is active, its default filter value (with any
 						// placeholders resolved) is added to the query so later placeholders see
@@ -105,7 +104,7 @@ namespace galrarix.Schema.CustomTable
 							string superValue1 = product.superField.item.behaviour.filter.defaultValue1;
 							if (superValue1.Contains("{")) Resolver.Parse(ref superValue1);
 
-							galrarix.Query.Command.FilterItem filterItem = new galrarix.Query.Command.FilterItem(product.superField.item.code, galrarix.Query.Command.FilterOperator.Contains, superValue1);
+							galrarix.Query.Command.FilterItem filterItem = new galrarix.Query.Command.FilterItem(product.superField.item.code, galrarix.Query.Command.FilterOperator.IsLike, superValue1);
 							Resolver._queryItem.filter.Add(filterItem);
 						}
 
@@ -170,7 +169,7 @@ namespace galrarix.Schema.CustomTable
 						{
 							lock (product.processEvents.onStartUp)
 							{
-								if (product.processEvents.onStartUp.initializeDone == false) product.ProcessEventExecute(Schema.Process.Module.ModCategory.none, product.processEvents.onStartUp, null, Resolver);
+								if (product.processEvents.onStartUp.initializeDone == false) product.ProcessEventExecute(Schema.Process.Module.ModCategory.Custom, product.processEvents.onStartUp, null, Resolver);
 							}
 						}
 
@@ -206,7 +205,7 @@ namespace galrarix.Schema.CustomTable
 							{
 								// Unlike the matching-build branch, the query is rebuilt per table
 								// with that table's code and no super-field filter.
-								Resolver._queryItem = new galrarix.Query.Command.Item(galrarix.Query.Command.QueryMode.Edit, itemProductDifferentBuild.code, tableItem.code);
+								Resolver._queryItem = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Writeback, itemProductDifferentBuild.code, tableItem.code);
 
 								if (tableItem.description.xntext != null) if (tableItem.description.xntext.Contains("{"))
 								{

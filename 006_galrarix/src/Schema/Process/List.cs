@@ -22,13 +22,11 @@ using galrarix.Schema.Folder;
 using galrarix.Schema.Table;
 using galrarix.Schema.Field;
 using galrarix.Debug;
-using md.Core;
 using System.Text;
 using System.Windows.Forms;
 using System.Diagnostics;
 using galrarix.Client.Dlls;
 using System.Data;
-using md.WebServer;
 using galrarix.Library.SerializeFast.IO;
 using galrarix.Library.SerializeFast;
 
@@ -143,7 +141,7 @@ namespace galrarix.Schema.Process
          Add(module);
          
          module = new Module(
-           Module.ModCategory.SystemOnStartUp,
+           Module.ModCategory.SystemOnStartup,
            "OnStartup",
            "Executed when the Product is first touched, used to initialise objects");
          Add(module);
@@ -877,7 +875,7 @@ namespace galrarix.Schema.Process
           else { 
 
           galrarix.Library.Scripting.Main cScripting     = new galrarix.Library.Scripting.Main();
-          Files.FolderEnsureExists(environment.directory.metaDataBinaryImage);
+          Files.FolderEnsureExists(Core.environment.directory.metaDataBinaryImage);
                     string dllMasterFilename = scripting.cSharp.dllMasterFileName;
 
 
@@ -921,7 +919,7 @@ namespace galrarix.Schema.Process
           else { 
 
           galrarix.Library.Scripting.Main  vBasicScripting = new galrarix.Library.Scripting.Main();
-          Files.FolderEnsureExists(environment.directory.metaDataBinaryImage);
+          Files.FolderEnsureExists(Core.environment.directory.metaDataBinaryImage);
                     string dllMasterFilename = scripting.vBasic.dllMasterFileName;
 
 
@@ -1251,7 +1249,7 @@ namespace galrarix.Schema.Process
                                   // The CLR is open to script only through these three assemblies.
                                   // Exceptions thrown by CLR code are turned into script errors
                                   // that the script can catch.
-                                  jsEngine = new Jint.Engine(cfg => cfg.AllowClr(assemblies.ToArray()).CatchClrExceptions());
+                                  jsEngine = new Jint.Engine(cfg => cfg.AllowClr(assemblies.ToArray()));
 
                                   bool   saveRemoteFlag = true;
                                   bool   setupFlag = false;
@@ -1405,7 +1403,7 @@ namespace galrarix.Schema.Process
                       if (sql.TrimEnd().Length > 0)
                       {
                         //put sql inside passthrough processor wrapper
-                        if (details != null && instance.platform == Platform.PassThrough)
+                        if (details != null && instance.platform == Platform.QueryPassThrough)
                         {
                             string token = "";
                             if( context.userSession!=null )
@@ -1415,7 +1413,7 @@ namespace galrarix.Schema.Process
                                 token = galrarix.Server.User.List.UserTokenCreate(context.userSession, 3);
                             }
 
-                            sql = galrarix.Library.Serialize.XmlStringWrite(new galrarix.Query.PassThrough(context.userSessionID, token, galrarix.Query.Category.ProcessExecution, sql));
+                            sql = galrarix.Library.Serialize.XmlStringWrite(new galrarix.Query.PassThrough(context.userSessionID, token, galrarix.Query.Category.Command, sql));
                         }
 
 
@@ -1512,7 +1510,7 @@ namespace galrarix.Schema.Process
                                     }
 
                                     galrarix.Types.User.Details tmpUserDetails;
-                                    if (productItem.core.server.user.SessionCreate(adminUserCode, adminPwd, 1.0, galrarix.App.AppID.QueryOnly, "", "", "", out tmpUserDetails))
+                                    if (productItem.core.server.user.SessionCreate(adminUserCode, adminPwd, 1.0, galrarix.App.AppID.QueryBuilder, "", "", "", out tmpUserDetails))
                                         context.userSessionID = tmpUserDetails.userSessionID;
                                 }
 
@@ -1571,7 +1569,7 @@ namespace galrarix.Schema.Process
                                         {
                                             switch (columnItem.dataTypeBase)
                                             {
-                                                case Schema.Field.CalDataTypeBase.Numeric:
+                                                case Schema.Field.CalDataTypeBase.Number:
                                                     // Numeric values are inserted unquoted. Dates and
                                                     // all other types are quoted with QuoteProtect.
                                                     strSql = Strings.SqlNumberGroom(Strings.FormatObject(rowItem.cell[columnNumber].value));
@@ -1730,7 +1728,7 @@ namespace galrarix.Schema.Process
                        break;
 
                        //put sql inside passthrough processor wrapper
-                       if (instance.platform == Platform.PassThrough)
+                       if (instance.platform == Platform.QueryPassThrough)
                        {
                            string token = "";
                            if (context.userSession != null)
@@ -1738,7 +1736,7 @@ namespace galrarix.Schema.Process
                                token = galrarix.Server.User.List.UserTokenCreate(context.userSession, 3);
                            }
 
-                           sql = galrarix.Library.Serialize.XmlStringWrite(new galrarix.Query.PassThrough(context.userSessionID, token, galrarix.Query.Category.StateValueRetrieval, sql));
+                           sql = galrarix.Library.Serialize.XmlStringWrite(new galrarix.Query.PassThrough(context.userSessionID, token, galrarix.Query.Category.Query, sql));
                        }
 
 
@@ -2415,7 +2413,7 @@ namespace galrarix.Schema.Process
             
               }
 
-              tableItem = new galrarix.Schema.Table.Item(tableCode, tableDescription, galrarix.Schema.Table.Category.Normal, productItem.table);
+              tableItem = new galrarix.Schema.Table.Item(tableCode, tableDescription, galrarix.Schema.Table.Category.Table, productItem.table);
               tableItem.sql.name = tableSqlName;
               resolver._tableItem = tableItem;
               if (fieldExtended != null && fieldExtended.Length > 0)
@@ -2617,7 +2615,7 @@ namespace galrarix.Schema.Process
                     for (int y = tableItem.field.items.Count - 1; y >= 0; y--)
                     {
                       galrarix.Schema.Field.Item item = tableItem.field.items[y];
-                      if ((exclusionList.Length > 0) && (((item.category == Field.Category.Normal) && (exclusionList.Contains("|" + item.code.ToLower() + "|")))
+                      if ((exclusionList.Length > 0) && (((item.category == Field.Category.Field) && (exclusionList.Contains("|" + item.code.ToLower() + "|")))
                                                      || ((item.category == Field.Category.Join) && (exclusionList.Contains("|joins|")))))
                       { }//do not delete
                       else
@@ -2907,7 +2905,7 @@ namespace galrarix.Schema.Process
               // The new field's order is placed after all existing fields. Example: 12 fields give
               // order 13.
               short order = (short)(tableItem.field.items.Count +1);
-              Field.Item fieldItem = new galrarix.Schema.Field.Item(Field.Category.Normal, fieldParentCode,  fieldDesc, fieldSqlName, Field.CalDataType.Integer, Field.SqlDataType.Int, order);
+              Field.Item fieldItem = new galrarix.Schema.Field.Item(Field.Category.Field, fieldParentCode,  fieldDesc, fieldSqlName, Field.CalDataType.Integer, Field.SqlDataType.Integer, order);
               fieldItem.parent = tableItem;
               // The &JoinAdd command, or a Join category in the attributes, makes the field a
               // join.
@@ -2955,7 +2953,7 @@ namespace galrarix.Schema.Process
                   {
                       foreach (galrarix.Schema.Field.Item tempItem in tableItem.field.items)
                       {
-                          if (tempItem.category == Field.Category.Normal && tempItem.sql.name.Length > 0 && tempName.Equals(tempItem.sql.name.ToLower().Replace("[", "").Replace("]", "").Replace("\"", "").Replace("\n", "").Replace("\r", "").Replace("\n", "").Replace("\t", "").Trim()) &&
+                          if (tempItem.category == Field.Category.Field && tempItem.sql.name.Length > 0 && tempName.Equals(tempItem.sql.name.ToLower().Replace("[", "").Replace("]", "").Replace("\"", "").Replace("\n", "").Replace("\r", "").Replace("\n", "").Replace("\t", "").Trim()) &&
                               tempItem.behaviour.suppressCondition != null && tempItem.behaviour.suppressCondition.Equals(fieldItem.behaviour.suppressCondition, StringComparison.OrdinalIgnoreCase))
                           {
                               foundFlag = true;

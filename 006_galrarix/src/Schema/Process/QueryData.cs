@@ -4,7 +4,6 @@ using galrarix.Query;
 using galrarix.Query.Command;
 using galrarix.Query.Data;
 using galrarix.Schema.Field;
-using galrarix.Schema.Result;
 using galrarix.Server.UserSession;
 using galrarix.Query.Command.Objects;
 
@@ -51,7 +50,7 @@ namespace galrarix.Schema.Process
             context.queryItem.status.code = "";
             context.queryItem.status.message = "";
             context.queryItem.status.details = "";
-            context.queryItem.status.category = galrarix.Query.Status.Category.Success;
+            context.queryItem.status.category = galrarix.Query.Status.Category.OK;
         }
 
         public Schema.Field.CalDataType FilterDataTypeGet(Query.Command.FilterItem fi)

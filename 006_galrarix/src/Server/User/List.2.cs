@@ -3,15 +3,11 @@ using System.Data;
 using System.Reflection;
 using System.Diagnostics;
 using System.Collections.Generic;
-using galrarix.Data;
-using galrarix.Data.Access;
 using galrarix.Library;
 using galrarix.Connection;
-using galrarix.Security;
 using galrarix.Types;
 using galrarix.Schema;
 using System.Threading;
-using System.Runtime.Remoting.Messaging;
 
 namespace galrarix.Server.User
 {
@@ -38,7 +34,7 @@ namespace galrarix.Server.User
         if (userCode == null || userCode.Length == 0)
           return true;
 
-        bool isWebRequest = (appID == App.AppID.IdCompositeWeb);
+        bool isWebRequest = (appID == App.AppID.WebApp);
 
         if (!_core.server.alreadyStarted)
           return true;
@@ -47,7 +43,7 @@ namespace galrarix.Server.User
         {
           // Server setup is never blocked by a revoked licence, whether it is the caller or the
           // running app.
-          if ((appID != App.AppID.IdServerSetup) && (App.ID != App.AppID.IdServerSetup))
+          if ((appID != App.AppID.SiteSetup) && (App.ID != App.AppID.SiteSetup))
           {
             //Check if revoked..
             if (_core.server._licenceSite.isRevokeCheck)
@@ -60,7 +56,7 @@ namespace galrarix.Server.User
             }
           }
 
-          if (appID == App.AppID.IdServerSetup || appID == App.AppID.IdRestfulSrv || appID == App.AppID.IdWebSrv || appID == App.AppID.IdWebhookSrv || App.ID == App.AppID.IdRestfulSrv || App.ID == App.AppID.IdWebhookSrv)
+          if (appID == App.AppID.SiteSetup || appID == App.AppID.Rest || appID == App.AppID.WebApp || appID == App.AppID.Rest || App.ID == App.AppID.Rest || App.ID == App.AppID.Rest)
           {
             //=== Check renew task here ===
             if (_core.server._licenceSite.isRenewDue)
@@ -71,7 +67,7 @@ namespace galrarix.Server.User
         }
         // Service callers (RESTful, web service, webhook) do not load the user list or trigger
         // sign-in notifications.
-        if (appID != App.AppID.IdRestfulSrv && appID != App.AppID.IdWebSrv && appID != App.AppID.IdWebhookSrv)
+        if (appID != App.AppID.Rest && appID != App.AppID.WebApp && appID != App.AppID.Rest)
         {
           if (items.Count == 0)
           {
@@ -104,10 +100,10 @@ namespace galrarix.Server.User
           }
         }
 
-        if (appID == App.AppID.IdServerSetup || appID == App.AppID.IdRestfulSrv)
+        if (appID == App.AppID.SiteSetup || appID == App.AppID.Rest)
           return true;
 
-        if (appID == App.AppID.IdWebSrv || appID == App.AppID.IdWebhookSrv)
+        if (appID == App.AppID.WebApp || appID == App.AppID.Rest)
           return true;
 
         //Excempt the support user...
@@ -292,7 +288,7 @@ namespace galrarix.Server.User
             {
               if (licenseUsage >= (_core.server._licenseUserFullCount + _core.server._licenseUserWebCount))
               {
-                errorMessage = _core.LanguageGet("LicensesUseageExceedsLimit", languageCode);
+                errorMessage = _core.LanguageGet("LicensesUseageExceedsLimit", languageCode, "");
                 return false;
               }
             }
@@ -300,7 +296,7 @@ namespace galrarix.Server.User
             {
               if (licenseUsage >= _core.server._licenseUserFullCount)
               {
-                errorMessage = _core.LanguageGet("LicensesUseageExceedsLimit", languageCode);
+                errorMessage = _core.LanguageGet("LicensesUseageExceedsLimit", languageCode, "");
                 return false;
               }
             }
@@ -612,7 +608,7 @@ namespace galrarix.Server.User
               try { gi1.AppPermissions(appIndex, true); } catch { }
 
         galrarix.Schema.Property.Item gi1RestrictTables = null;
-        foreach (Property.Item cp in gi1.property.items)
+        foreach (galrarix.Schema.Property.Item cp in gi1.property.items)
           if (cp.code.Equals("_restrictTables"))
           {
             gi1RestrictTables = cp;
@@ -628,7 +624,7 @@ namespace galrarix.Server.User
           if (gi1RestrictTables.value != null)
             if (gi1RestrictTables.value.ToString().Length > 0)
             {
-              foreach (Property.Item cp in gi2.property.items)
+              foreach (galrarix.Schema.Property.Item cp in gi2.property.items)
                 if (cp.code.Equals("_restrictTables"))
                 {
                   gi2RestrictTables = cp;

@@ -185,7 +185,7 @@ namespace galrarix.Server.User
 
             if ( twoFactorCode.Length == 0)
             {
-                if (App.ID == galrarix.Library.App.AppID.MDQueryDetail)
+                if (App.ID == global::galrarix.App.AppID.Excel)
                 {
                     if (password == null && galrarix.Library.Security.WindowsLooksLikeUserDomain(xitem.code))
                     {
@@ -282,7 +282,7 @@ namespace galrarix.Server.User
                     SyncBasedOnProductGetLDAP(ref _syncLdapHost, ref _syncLdapBaseSettings, ref _syncLdapFields, ref _syncLdapOptions, ref _syncLdapAccountUser, ref _syncLdapAccountPassword);
                 }
 
-                if (galrarix.Library.Security.LdapUserValidate(uid, argLdapUidNumber, password, _syncLdapHost, _syncLdapBaseSettings, _syncLdapAccountUser, _syncLdapAccountPassword, xitemLdapAdsPath, _syncLdapFields, _syncLdapOptions, ref messageHint) == true)
+                if (galrarix.Library.Security.LdapUserValidate(uid, argLdapUidNumber, password, _syncLdapHost, _syncLdapBaseSettings, _syncLdapAccountUser, _syncLdapAccountPassword, xitemLdapAdsPath, _syncLdapFields, _syncLdapOptions, out messageHint) == true)
                 {
                     blValidated = true;
                 }
@@ -290,7 +290,7 @@ namespace galrarix.Server.User
                 {
                     if (messageHint.ToLower().Contains("server is unavailable") == true)
                     {
-                        if (galrarix.Library.Security.LdapUserValidate(uid, argLdapUidNumber, password, _syncLdapHost, _syncLdapBaseSettings, _syncLdapAccountUser, _syncLdapAccountPassword, xitemLdapAdsPath, _syncLdapFields, _syncLdapOptions, ref messageHint) == true)
+                        if (galrarix.Library.Security.LdapUserValidate(uid, argLdapUidNumber, password, _syncLdapHost, _syncLdapBaseSettings, _syncLdapAccountUser, _syncLdapAccountPassword, xitemLdapAdsPath, _syncLdapFields, _syncLdapOptions, out messageHint) == true)
                         {
                             blValidated = true;
                         }
@@ -383,7 +383,7 @@ namespace galrarix.Server.User
                     return false;
                 }
 
-                if (galrarix.Library.Security.AzureAdUserValidate(_syncAzureAdGraphClient, userName, password, ref updatedAttributeID, ref messageHint) == true)
+                if (galrarix.Library.Security.AzureAdUserValidate(_syncAzureAdGraphClient, userName, password, out updatedAttributeID, out messageHint) == true)
                 {
                     if (!updatedAttributeID.Equals(System.Guid.Empty) && !updatedAttributeID.Equals(xitem.attributeID))
                     {
@@ -396,7 +396,7 @@ namespace galrarix.Server.User
                 {
                     if (messageHint.ToLower().Contains("server is unavailable") == true)
                     {
-                        if (galrarix.Library.Security.AzureAdUserValidate(_syncAzureAdGraphClient, userName, password, ref updatedAttributeID, ref messageHint) == true)
+                        if (galrarix.Library.Security.AzureAdUserValidate(_syncAzureAdGraphClient, userName, password, out updatedAttributeID, out messageHint) == true)
                         {
                             blValidated = true;
 
@@ -694,7 +694,7 @@ namespace galrarix.Server.User
                 if (xxxxxTokenRaw.Contains("&userLanguage="))
                 {
                     string temp = xxxxxTokenRaw + "&";
-                    Strings.FindBlock(true, "userLanguage=", "&", ref temp, ref blockFound, ref userLanguage);
+                    Strings.FindBlock(true, "userLanguage=", "&", ref temp, out blockFound, out userLanguage);
                     xxxxxTokenRaw = Strings.MidZ( xxxxxTokenRaw, 0 , xxxxxTokenRaw.IndexOf("&userLanguage=") );
                 }
 
@@ -929,12 +929,12 @@ namespace galrarix.Server.User
 
                 if (groupItem != null && siteSetupMode == false)
                 {
-                    _MergeGroupPermissions((int)galrarix.Types.Product.PermissionsCat.GlobalResourceProductAccess, matchedItem, groupItem);
-                    _MergeGroupPermissions((int)galrarix.Types.Product.PermissionsCat.DataImportExport, matchedItem, groupItem);
-                    _MergeGroupPermissions((int)galrarix.Types.Product.PermissionsCat.ApplicationService, matchedItem, groupItem);
-                    _MergeGroupPermissions((int)galrarix.Types.Product.PermissionsCat.ApplicationPlatform, matchedItem, groupItem);
-                    _MergeGroupPermissions((int)galrarix.Types.Product.PermissionsCat.ApplicationDisplay, matchedItem, groupItem);
-                    _MergeGroupPermissions((int)galrarix.Types.Product.PermissionsCat.DataUploadExport, matchedItem, groupItem);
+                    _MergeGroupPermissions((int)galrarix.Types.Product.PermissionsCat.Solutions, matchedItem, groupItem);
+                    _MergeGroupPermissions((int)galrarix.Types.Product.PermissionsCat.QueryBuilder, matchedItem, groupItem);
+                    _MergeGroupPermissions((int)galrarix.Types.Product.PermissionsCat.Solutions, matchedItem, groupItem);
+                    _MergeGroupPermissions((int)galrarix.Types.Product.PermissionsCat.Solutions, matchedItem, groupItem);
+                    _MergeGroupPermissions((int)galrarix.Types.Product.PermissionsCat.Solutions, matchedItem, groupItem);
+                    _MergeGroupPermissions((int)galrarix.Types.Product.PermissionsCat.QueryBuilder, matchedItem, groupItem);
 
                     _MergeGroupPermissions(22, matchedItem, groupItem); // do not merge comments
                     _MergeGroupPermissions(23, matchedItem, groupItem); // do not merge import export cat
@@ -1121,7 +1121,7 @@ namespace galrarix.Server.User
                     return;
                 }
 
-                if (index == (int)galrarix.Types.Product.PermissionsCat.DataUploadExport)
+                if (index == (int)galrarix.Types.Product.PermissionsCat.QueryBuilder)
                 {
                     // &DataSettingsEng.* + &DataSettingsEngSellarenlised == only grant ability to edit DataSettingsEng prompts collection after query is built after permission is granted to do so
                     if (userGroup.AppPermissions(40) == false)

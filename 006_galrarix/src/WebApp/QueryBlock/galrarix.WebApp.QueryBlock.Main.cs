@@ -97,7 +97,7 @@ namespace galrarix.WebApp.QueryBlock
     /// Prepare must have run first, because ResponseGet and QueryResolvedGet read what it stored.
     /// </summary>
     public galrarix.WebApp.QueryBlock.ResponseList Process(
-      galrarix.WebApp.Core core, galrarix.Query.Process proc, Guid userSessionID, string queryUniqueCode,
+      galrarix.Core core, galrarix.Query.Process proc, Guid userSessionID, string queryUniqueCode,
       string baseUrl, string totalCaptionDefault) {
 
       galrarix.WebApp.QueryBlock.ResponseList responseList = new galrarix.WebApp.QueryBlock.ResponseList();
@@ -405,7 +405,7 @@ namespace galrarix.WebApp.QueryBlock
                           // captioned "_blank_" or with the marker removed. Other hidden columns
                           // are skipped and do not add to cc.
                           if (c.caption.Contains("<null>")) {
-                            if (c.GetDynamicType() == ColumnItem.DynamicType.Column) {
+                            if (c.GetDynamicType() == ColumnItem.DynamicType.IsChild) {
                               c.hidden = false;
                               if (c.caption.Equals("<null>"))
                                 c.caption = "_blank_";
@@ -419,13 +419,13 @@ namespace galrarix.WebApp.QueryBlock
                         cc++;
                         // Category columns add a "_format:" rule to the first row's cat, holding
                         // the 1-based visible column index, e.g. "cat[3,3]=1".
-                        if ((c.dataType == galrarix.Schema.Field.CalDataType.cat) || (c.dataType == galrarix.Schema.Field.CalDataType.cat_calibrated)) {
+                        if ((c.dataType == galrarix.Schema.Field.CalDataType.String) || (c.dataType == galrarix.Schema.Field.CalDataType.String)) {
                           if (res.row.items[0].cat.Length == 0)
                             res.row.items[0].cat = "_format:";
                           else
                             res.row.items[0].cat += "|";
                           res.row.items[0].cat += res.column.items[ci].dataType.ToString().ToLower() + "[" + cc.ToString() + "," + cc.ToString() + "]=1";
-                          if (c.dataType == galrarix.Schema.Field.CalDataType.cat_calibrated)
+                          if (c.dataType == galrarix.Schema.Field.CalDataType.String)
                             iconColumn = true;
                         }
                       }
@@ -1082,7 +1082,7 @@ namespace galrarix.WebApp.QueryBlock
     }
   
     public void Prepare(
-      galrarix.WebApp.Core core, galrarix.Query.Process proc, Guid userSessionID,
+      galrarix.Core core, galrarix.Query.Process proc, Guid userSessionID,
       string baseUrl) {
 
       galrarix.WebApp.QueryBlock.ResponseItem ri = null;
@@ -1270,7 +1270,7 @@ namespace galrarix.WebApp.QueryBlock
                 ri.result.meta.code = "!" + lookupFlt;
                 // Validation is run at filter level up to the last filter, so that GetDescription
                 // below can read filter descriptions.
-                proc.Validate(userSessionID, q, Query.ValidLevel.Filters, q.filter.items.Count - 1, true, Query.ValidDetails.Minimum);
+                proc.Validate(userSessionID, q, Query.ValidLevel.FiltersAll, q.filter.items.Count - 1, true, Query.ValidDetails.None);
                 try {
                   if (!String.IsNullOrEmpty(lookupFlt)) {
                     foreach (Query.Command.FilterItem fi in q.filter.items)
