@@ -54,11 +54,11 @@ namespace galrarix.Windows
                 string keyPath = "Software";
                 // Each parent key is created before the next is appended, building
                 // Software\projectName\UserSettings under the current user.
-                Library.WinRegistry.RegFolderCreate(Library.WinRegistry.RegCatetory.CurrentUser,keyPath, Core.environment.projectName);
+                galrarix.Library.WinRegistry.RegFolderCreate(galrarix.Library.WinRegistry.RegCatetory.CurrentUser,keyPath, Core.environment.projectName);
                 keyPath = keyPath + "\\" + Core.environment.projectName;
-                Library.WinRegistry.RegFolderCreate(Library.WinRegistry.RegCatetory.CurrentUser, keyPath, "UserSettings");
+                galrarix.Library.WinRegistry.RegFolderCreate(galrarix.Library.WinRegistry.RegCatetory.CurrentUser, keyPath, "UserSettings");
                 keyPath += "\\UserSettings";
-                Library.WinRegistry.RegCommit(Library.WinRegistry.RegCatetory.CurrentUser, keyPath, "UserLanguageCode", languageCode);
+                galrarix.Library.WinRegistry.RegCommit(galrarix.Library.WinRegistry.RegCatetory.CurrentUser, keyPath, "UserLanguageCode", languageCode);
             }
             catch
             {
@@ -69,8 +69,8 @@ namespace galrarix.Windows
             try
             {
                 string keyPath = "Software\\" + Core.environment.projectName + "\\UserSettings";
-                object userLanguageCode; Library.WinRegistry.RegFind(Library.WinRegistry.RegCatetory.CurrentUser, keyPath, "UserLanguageCode", out userLanguageCode, "");
-                return Library.Strings.FormatObject(userLanguageCode);
+                object userLanguageCode; galrarix.Library.WinRegistry.RegFind(galrarix.Library.WinRegistry.RegCatetory.CurrentUser, keyPath, "UserLanguageCode", out userLanguageCode, "");
+                return galrarix.Library.Strings.FormatObject(userLanguageCode);
             }
             catch
             {

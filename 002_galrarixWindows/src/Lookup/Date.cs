@@ -30,8 +30,8 @@ namespace galrarix.Windows.Lookup
     private string _buffer = "";
     private string _buffer2 = "";
     Localization _localization = null;
-    galrarix.Library.ResolverDates _dateResolver = new Library.ResolverDates();
-    galrarix.Library.ResolverDates _dateResolver2 = new Library.ResolverDates();
+    galrarix.Library.ResolverDates _dateResolver = new galrarix.Library.ResolverDates();
+    galrarix.Library.ResolverDates _dateResolver2 = new galrarix.Library.ResolverDates();
     /// <summary>
     /// When false, the All Dates box is hidden unless the incoming buffer is already "&lt;ALL&gt;".
     /// </summary>
@@ -512,32 +512,32 @@ namespace galrarix.Windows.Lookup
       string optionAfter = " - " + LanguageTextGet("ValueOffsetsAfter");
       string optionDeprecated = " - " + LanguageTextGet("Deprecated");
 
-      DisplayOptionAdd(cb, Library.ResolverDates.Options.None, "FunctionNone", "");
-      DisplayOptionAdd(cb, Library.ResolverDates.Options.WeekStartOfBefore, "WeekStartOf", optionBefore);
-      DisplayOptionAdd(cb, Library.ResolverDates.Options.WeekStartOfAfter, "WeekStartOf", optionAfter);
-      DisplayOptionAdd(cb, Library.ResolverDates.Options.WeekEndOfBefore, "WeekEndOf", optionBefore);
-      DisplayOptionAdd(cb, Library.ResolverDates.Options.WeekEndOfAfter, "WeekEndOf", optionAfter);
+      DisplayOptionAdd(cb, galrarix.Library.ResolverDates.Options.None, "FunctionNone", "");
+      DisplayOptionAdd(cb, galrarix.Library.ResolverDates.Options.WeekStartOfBefore, "WeekStartOf", optionBefore);
+      DisplayOptionAdd(cb, galrarix.Library.ResolverDates.Options.WeekStartOfAfter, "WeekStartOf", optionAfter);
+      DisplayOptionAdd(cb, galrarix.Library.ResolverDates.Options.WeekEndOfBefore, "WeekEndOf", optionBefore);
+      DisplayOptionAdd(cb, galrarix.Library.ResolverDates.Options.WeekEndOfAfter, "WeekEndOf", optionAfter);
 
-      DisplayOptionAdd(cb, Library.ResolverDates.Options.MonthStartOfBefore, "MonthStartOf", optionBefore);
-      DisplayOptionAdd(cb, Library.ResolverDates.Options.MonthStartOfAfter, "MonthStartOf", optionAfter);
-      DisplayOptionAdd(cb, Library.ResolverDates.Options.MonthEndOfBefore, "MonthEndOf", optionBefore);
-      DisplayOptionAdd(cb, Library.ResolverDates.Options.MonthEndOfAfter, "MonthEndOf", optionAfter);
+      DisplayOptionAdd(cb, galrarix.Library.ResolverDates.Options.MonthStartOfBefore, "MonthStartOf", optionBefore);
+      DisplayOptionAdd(cb, galrarix.Library.ResolverDates.Options.MonthStartOfAfter, "MonthStartOf", optionAfter);
+      DisplayOptionAdd(cb, galrarix.Library.ResolverDates.Options.MonthEndOfBefore, "MonthEndOf", optionBefore);
+      DisplayOptionAdd(cb, galrarix.Library.ResolverDates.Options.MonthEndOfAfter, "MonthEndOf", optionAfter);
 
-      DisplayOptionAdd(cb, Library.ResolverDates.Options.QuarterStartOfBefore, "DateQuarterStartOf", optionBefore);
-      DisplayOptionAdd(cb, Library.ResolverDates.Options.QuarterStartOfAfter, "DateQuarterStartOf", optionAfter);
-      DisplayOptionAdd(cb, Library.ResolverDates.Options.QuarterEndOfBefore, "DateQuarterEndOf", optionBefore);
-      DisplayOptionAdd(cb, Library.ResolverDates.Options.QuarterEndOfAfter, "DateQuarterEndOf", optionAfter);
+      DisplayOptionAdd(cb, galrarix.Library.ResolverDates.Options.QuarterStartOfBefore, "DateQuarterStartOf", optionBefore);
+      DisplayOptionAdd(cb, galrarix.Library.ResolverDates.Options.QuarterStartOfAfter, "DateQuarterStartOf", optionAfter);
+      DisplayOptionAdd(cb, galrarix.Library.ResolverDates.Options.QuarterEndOfBefore, "DateQuarterEndOf", optionBefore);
+      DisplayOptionAdd(cb, galrarix.Library.ResolverDates.Options.QuarterEndOfAfter, "DateQuarterEndOf", optionAfter);
 
-      DisplayOptionAdd(cb, Library.ResolverDates.Options.YearStartOfBefore, "YearStartOf", optionBefore);
-      DisplayOptionAdd(cb, Library.ResolverDates.Options.YearStartOfAfter, "YearStartOf", optionAfter);
-      DisplayOptionAdd(cb, Library.ResolverDates.Options.YearEndOfBefore, "YearEndOf", optionBefore);
-      DisplayOptionAdd(cb, Library.ResolverDates.Options.YearEndOfAfter, "YearEndOf", optionAfter);
+      DisplayOptionAdd(cb, galrarix.Library.ResolverDates.Options.YearStartOfBefore, "YearStartOf", optionBefore);
+      DisplayOptionAdd(cb, galrarix.Library.ResolverDates.Options.YearStartOfAfter, "YearStartOf", optionAfter);
+      DisplayOptionAdd(cb, galrarix.Library.ResolverDates.Options.YearEndOfBefore, "YearEndOf", optionBefore);
+      DisplayOptionAdd(cb, galrarix.Library.ResolverDates.Options.YearEndOfAfter, "YearEndOf", optionAfter);
 
       // Financial-year entries carry no before/after suffix.
-      DisplayOptionAdd(cb, Library.ResolverDates.Options.YearFinStartOfBefore, "YearFinStartOf", "");
-      DisplayOptionAdd(cb, Library.ResolverDates.Options.YearFinEndOfBefore, "YearFinEndOf", "");
-      DisplayOptionAdd(cb, Library.ResolverDates.Options.YearFinStartOfBeforeDeprecated, "YearFinStartOf", optionDeprecated);
-      DisplayOptionAdd(cb, Library.ResolverDates.Options.YearFinEndOfBeforeDeprecated, "YearFinEndOf", optionDeprecated);
+      DisplayOptionAdd(cb, galrarix.Library.ResolverDates.Options.YearFinStartOfBefore, "YearFinStartOf", "");
+      DisplayOptionAdd(cb, galrarix.Library.ResolverDates.Options.YearFinEndOfBefore, "YearFinEndOf", "");
+      DisplayOptionAdd(cb, galrarix.Library.ResolverDates.Options.YearFinStartOfBeforeDeprecated, "YearFinStartOf", optionDeprecated);
+      DisplayOptionAdd(cb, galrarix.Library.ResolverDates.Options.YearFinEndOfBeforeDeprecated, "YearFinEndOf", optionDeprecated);
 
       for (int index = 0; index < cb.Items.Count; index++)
       {
@@ -567,33 +567,33 @@ namespace galrarix.Windows.Lookup
       string optionAfter = " - " + LanguageTextGet("ValueOffsetsAfter");
       string optionQuater = " - " + LanguageTextGet("DateQuarter");
 
-      DisplayOptionTimeAdd(cb, Library.ResolverDates.OptionsTime.None, "FunctionNone", "");
-      DisplayOptionTimeAdd(cb, Library.ResolverDates.OptionsTime.DayStartOfBefore, "DayStartOf", optionBefore);
-      DisplayOptionTimeAdd(cb, Library.ResolverDates.OptionsTime.DayStartOfAfter, "DayStartOf", optionAfter);
-      DisplayOptionTimeAdd(cb, Library.ResolverDates.OptionsTime.DayEndOfBefore, "DayEndOf", optionBefore);
-      DisplayOptionTimeAdd(cb, Library.ResolverDates.OptionsTime.DayEndOfAfter, "DayEndOf", optionAfter);
+      DisplayOptionTimeAdd(cb, galrarix.Library.ResolverDates.OptionsTime.None, "FunctionNone", "");
+      DisplayOptionTimeAdd(cb, galrarix.Library.ResolverDates.OptionsTime.DayStartOfBefore, "DayStartOf", optionBefore);
+      DisplayOptionTimeAdd(cb, galrarix.Library.ResolverDates.OptionsTime.DayStartOfAfter, "DayStartOf", optionAfter);
+      DisplayOptionTimeAdd(cb, galrarix.Library.ResolverDates.OptionsTime.DayEndOfBefore, "DayEndOf", optionBefore);
+      DisplayOptionTimeAdd(cb, galrarix.Library.ResolverDates.OptionsTime.DayEndOfAfter, "DayEndOf", optionAfter);
 
-      DisplayOptionTimeAdd(cb, Library.ResolverDates.OptionsTime.HourStartOfBefore, "HourStartOf", optionBefore);
-      DisplayOptionTimeAdd(cb, Library.ResolverDates.OptionsTime.HourStartOfAfter, "HourStartOf", optionAfter);
-      DisplayOptionTimeAdd(cb, Library.ResolverDates.OptionsTime.HourEndOfBefore, "HourEndOf", optionBefore);
-      DisplayOptionTimeAdd(cb, Library.ResolverDates.OptionsTime.HourEndOfAfter, "HourEndOf", optionAfter);
+      DisplayOptionTimeAdd(cb, galrarix.Library.ResolverDates.OptionsTime.HourStartOfBefore, "HourStartOf", optionBefore);
+      DisplayOptionTimeAdd(cb, galrarix.Library.ResolverDates.OptionsTime.HourStartOfAfter, "HourStartOf", optionAfter);
+      DisplayOptionTimeAdd(cb, galrarix.Library.ResolverDates.OptionsTime.HourEndOfBefore, "HourEndOf", optionBefore);
+      DisplayOptionTimeAdd(cb, galrarix.Library.ResolverDates.OptionsTime.HourEndOfAfter, "HourEndOf", optionAfter);
 
       // Quarter-hour variants reuse the hour labels with a quarter suffix, so only the suffix
       // tells them apart.
-      DisplayOptionTimeAdd(cb, Library.ResolverDates.OptionsTime.HourQuarterStartOfBefore, "HourStartOf", optionQuater + optionBefore);
-      DisplayOptionTimeAdd(cb, Library.ResolverDates.OptionsTime.HourQuarterStartOfAfter, "HourStartOf", optionQuater + optionAfter);
-      DisplayOptionTimeAdd(cb, Library.ResolverDates.OptionsTime.HourQuarterEndOfBefore, "HourEndOf", optionQuater + optionBefore);
-      DisplayOptionTimeAdd(cb, Library.ResolverDates.OptionsTime.HourQuarterEndOfAfter, "HourEndOf", optionQuater + optionAfter);
+      DisplayOptionTimeAdd(cb, galrarix.Library.ResolverDates.OptionsTime.HourQuarterStartOfBefore, "HourStartOf", optionQuater + optionBefore);
+      DisplayOptionTimeAdd(cb, galrarix.Library.ResolverDates.OptionsTime.HourQuarterStartOfAfter, "HourStartOf", optionQuater + optionAfter);
+      DisplayOptionTimeAdd(cb, galrarix.Library.ResolverDates.OptionsTime.HourQuarterEndOfBefore, "HourEndOf", optionQuater + optionBefore);
+      DisplayOptionTimeAdd(cb, galrarix.Library.ResolverDates.OptionsTime.HourQuarterEndOfAfter, "HourEndOf", optionQuater + optionAfter);
 
-      DisplayOptionTimeAdd(cb, Library.ResolverDates.OptionsTime.MinuteStartOfBefore, "MinuteStartOf", optionBefore);
-      DisplayOptionTimeAdd(cb, Library.ResolverDates.OptionsTime.MinuteStartOfAfter, "MinuteStartOf", optionAfter);
-      DisplayOptionTimeAdd(cb, Library.ResolverDates.OptionsTime.MinuteEndOfBefore, "MinuteEndOf", optionBefore);
-      DisplayOptionTimeAdd(cb, Library.ResolverDates.OptionsTime.MinuteEndOfAfter, "MinuteEndOf", optionAfter);
+      DisplayOptionTimeAdd(cb, galrarix.Library.ResolverDates.OptionsTime.MinuteStartOfBefore, "MinuteStartOf", optionBefore);
+      DisplayOptionTimeAdd(cb, galrarix.Library.ResolverDates.OptionsTime.MinuteStartOfAfter, "MinuteStartOf", optionAfter);
+      DisplayOptionTimeAdd(cb, galrarix.Library.ResolverDates.OptionsTime.MinuteEndOfBefore, "MinuteEndOf", optionBefore);
+      DisplayOptionTimeAdd(cb, galrarix.Library.ResolverDates.OptionsTime.MinuteEndOfAfter, "MinuteEndOf", optionAfter);
 
-      DisplayOptionTimeAdd(cb, Library.ResolverDates.OptionsTime.MinuteQuarterStartOfBefore, "MinuteStartOf", optionQuater + optionBefore);
-      DisplayOptionTimeAdd(cb, Library.ResolverDates.OptionsTime.MinuteQuarterStartOfAfter, "MinuteStartOf", optionQuater + optionAfter);
-      DisplayOptionTimeAdd(cb, Library.ResolverDates.OptionsTime.MinuteQuarterEndOfBefore, "MinuteEndOf", optionQuater + optionBefore);
-      DisplayOptionTimeAdd(cb, Library.ResolverDates.OptionsTime.MinuteQuarterEndOfAfter, "MinuteEndOf", optionQuater + optionAfter);
+      DisplayOptionTimeAdd(cb, galrarix.Library.ResolverDates.OptionsTime.MinuteQuarterStartOfBefore, "MinuteStartOf", optionQuater + optionBefore);
+      DisplayOptionTimeAdd(cb, galrarix.Library.ResolverDates.OptionsTime.MinuteQuarterStartOfAfter, "MinuteStartOf", optionQuater + optionAfter);
+      DisplayOptionTimeAdd(cb, galrarix.Library.ResolverDates.OptionsTime.MinuteQuarterEndOfBefore, "MinuteEndOf", optionQuater + optionBefore);
+      DisplayOptionTimeAdd(cb, galrarix.Library.ResolverDates.OptionsTime.MinuteQuarterEndOfAfter, "MinuteEndOf", optionQuater + optionAfter);
 
       for (int index = 0; index < cb.Items.Count; index++)
       {
@@ -640,7 +640,7 @@ namespace galrarix.Windows.Lookup
         }
         
         _dateResolver.options = GetValuesOptions(cbOptions);
-        _dateResolver.optionsTime = Library.ResolverDates.OptionsTime.None;
+        _dateResolver.optionsTime = galrarix.Library.ResolverDates.OptionsTime.None;
         _dateResolver.timePortion = "";
         if (gpTime.Enabled) 
         {
@@ -672,7 +672,7 @@ namespace galrarix.Windows.Lookup
             _dateResolver2.offsetMinutes = (int)offsetMinutes2.Value; 
           }
           _dateResolver2.options = GetValuesOptions(cbOptions2);
-          _dateResolver2.optionsTime = Library.ResolverDates.OptionsTime.None;
+          _dateResolver2.optionsTime = galrarix.Library.ResolverDates.OptionsTime.None;
           _dateResolver2.timePortion = "";
           if (gpTime2.Enabled) 
           {
@@ -852,7 +852,7 @@ namespace galrarix.Windows.Lookup
     }
     private void btHelp_Click(object sender, EventArgs e)
     {
-      galrarix.Library.Help.Execute(Library.Help.Category.DateSyntax);
+      galrarix.Library.Help.Execute(galrarix.Library.Help.Category.DateSyntax);
     }
 
     private void offsetHours_ValueChanged(object sender, EventArgs e)

@@ -300,7 +300,7 @@ namespace galrarix.Windows.Query
                             return false;
                         }
 
-                        Library.KendoExcelLib e = new Library.KendoExcelLib();
+                        galrarix.Library.KendoExcelLib e = new galrarix.Library.KendoExcelLib();
 
                         string withMe = e.ProcessHtmlMainGet(); //Json to be loaded background
 
@@ -415,7 +415,7 @@ namespace galrarix.Windows.Query
                     pitem.history += author + " - " + DateTime.Now.ToString() + "\n";
                 }
 
-                Library.KendoExcelLib g = new galrarix.Library.KendoExcelLib();
+                galrarix.Library.KendoExcelLib g = new galrarix.Library.KendoExcelLib();
 
                 string withMeb = g.ProcessHtmlMainGet(); //Json to be loaded background
 

@@ -507,7 +507,7 @@ namespace galrarix.Windows.Query
         {
             try
             {
-                Library.Misc.ClipBoard(txTableBasicLink.Text);
+                galrarix.Library.Misc.ClipBoard(txTableBasicLink.Text);
             }
             catch (System.Exception ex)
             {
@@ -909,7 +909,7 @@ namespace galrarix.Windows.Query
         {
             try
             {
-                Library.Misc.ClipBoard(txRestApiAuthHeaderLink.Text);
+                galrarix.Library.Misc.ClipBoard(txRestApiAuthHeaderLink.Text);
             }
             catch (System.Exception ex)
             {

@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Reflection;
 using System.Windows.Forms;
 using galrarix.Windows.Library;
-using galrarix.Windows.Library.DataGridViewPico;
 
 namespace galrarix.Windows.UserControls
 {

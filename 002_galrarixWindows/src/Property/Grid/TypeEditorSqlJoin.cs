@@ -36,7 +36,7 @@ namespace galrarix.Windows.Property.Grid
 				
 				// Saved join text passes through the back-compat tag conversion before it is
 				// stored.
-				fieldItem.sql.join = Library.Strings.BackCompatTags(fieldItem.sql.join);
+				fieldItem.sql.join = galrarix.Library.Strings.BackCompatTags(fieldItem.sql.join);
 
                 // The incoming object is changed as well as the new one that is returned.
                 o.sqlJoin = fieldItem.sql.join;
