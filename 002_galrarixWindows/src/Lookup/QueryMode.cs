@@ -9,7 +9,7 @@ namespace galrarix.Windows.Lookup
         private Core                         _core;
         private galrarix.Gateway.Main              _gateway        = null;
         private Windows.Localization         _localization   = null;
-        private galrarix.Query.Command.QueryMode   _qeryMode       = Query.Command.QueryMode.SummaryReport;
+        private galrarix.Query.QueryMode   _qeryMode       = galrarix.Query.QueryMode.Summary;
 
         /// <summary>
         /// Read in LookupMode_Shown, so it must be set before the dialog is shown.
@@ -53,7 +53,7 @@ namespace galrarix.Windows.Lookup
         /// <summary>
         /// Set it before showing to preselect a mode, and read it after the dialog closes.
         /// </summary>
-        public galrarix.Query.Command.QueryMode qeryMode
+        public galrarix.Query.QueryMode qeryMode
         {
             get { return _qeryMode; }
             set { _qeryMode = value; }
@@ -98,31 +98,31 @@ namespace galrarix.Windows.Lookup
                 switch (_qeryMode)
                 {
                     // Detailed report mode
-                    case galrarix.Query.Command.QueryMode.DetailedReport:
+                    case galrarix.Query.QueryMode.Detail:
                         this.opDetailedReport.Checked = true;
                         opDetailedReport_CheckedChanged(null, null);
                         break;
 
                     // Summary report mode
-                    case galrarix.Query.Command.QueryMode.SummaryReport:
+                    case galrarix.Query.QueryMode.Summary:
                         this.opSummaryReport.Checked = true;
                         opSummaryReport_CheckedChanged(null, null);
                         break;
 
                     // Aggregations mode
-                    case galrarix.Query.Command.QueryMode.Aggregation:
+                    case galrarix.Query.QueryMode.Aggregation:
                         this.opAggregations.Checked = true;
                         opAggregations_CheckedChanged(null, null);
                         break;
 
                     // References mode
-                    case galrarix.Query.Command.QueryMode.Reference:
+                    case galrarix.Query.QueryMode.Reference:
                         this.opReferences.Checked = true;
                         opReferences_CheckedChanged(null, null);
                         break;
 
                     // Lookups mode
-                    case galrarix.Query.Command.QueryMode.Lookup:
+                    case galrarix.Query.QueryMode.Lookup:
                         this.opLookups.Checked = true;
                         opLookups_CheckedChanged(null, null);
                         break;
@@ -140,11 +140,11 @@ namespace galrarix.Windows.Lookup
         /// </summary>
         private void btOK_Click(object sender, EventArgs e)
         {
-            if (this.opDetailedReport.Checked) _qeryMode = galrarix.Query.Command.QueryMode.DetailedReport;
-            if (this.opSummaryReport.Checked) _qeryMode = galrarix.Query.Command.QueryMode.SummaryReport;
-            if (this.opAggregations.Checked) _qeryMode = galrarix.Query.Command.QueryMode.Aggregation;
-            if (this.opReferences.Checked) _qeryMode = galrarix.Query.Command.QueryMode.Reference;
-            if (this.opLookups.Checked) _qeryMode = galrarix.Query.Command.QueryMode.Lookup;
+            if (this.opDetailedReport.Checked) _qeryMode = galrarix.Query.QueryMode.Detail;
+            if (this.opSummaryReport.Checked) _qeryMode = galrarix.Query.QueryMode.Summary;
+            if (this.opAggregations.Checked) _qeryMode = galrarix.Query.QueryMode.Aggregation;
+            if (this.opReferences.Checked) _qeryMode = galrarix.Query.QueryMode.Reference;
+            if (this.opLookups.Checked) _qeryMode = galrarix.Query.QueryMode.Lookup;
             this.Close();
         }
 

@@ -280,7 +280,7 @@ namespace galrarix.Windows.Query
                         pitem.author = author;
                         pitem.email = email;
 
-                        Query.Command.Item queryItem = new Query.Command.Item(Query.Command.QueryMode.PivotTable, "System", "Company");
+                        Query.Command.Item queryItem = new Query.Command.Item(galrarix.Query.QueryMode.Aggregation, "System", "Company");
                         queryItem.output.Add(new Query.Command.OutputItem("/Name"));
                         pitem.queryItem = queryItem;
 

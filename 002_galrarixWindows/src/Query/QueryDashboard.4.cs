@@ -8,7 +8,7 @@ using System.Linq;
 
 using galrarix.Eval;
 using galrarix.Library;
-using galrarix.Library.QR;
+using QRCoder;
 using galrarix.Types;
 using galrarix.Windows.Misc;
 using galrarix.Windows.Lookup;
@@ -354,7 +354,7 @@ namespace galrarix.Windows.Query
 				
 				// Builds a lookup over System/Publisher, filtered to the current code, so the
 				// lookup window opens on the publisher the link already points to.
-				galrarix.Query.Command.Item item	= new galrarix.Query.Command.Item(galrarix.Query.Command.QueryMode.Query, "System", "Publisher");
+				galrarix.Query.Command.Item item	= new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Reference, "System", "Publisher");
 				item.serviceCode		= _serviceCode;
 
 				item.filter.Add(new galrarix.Query.Command.FilterItem("/UniqueCode", galrarix.Query.Command.FilterOperator.EqualTo));

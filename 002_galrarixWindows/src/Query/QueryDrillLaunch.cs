@@ -11,7 +11,7 @@ namespace galrarix.Windows.Query
         public Gateway.Main _gateway;
         public Guid _userSessionID;
         public Query.Command.Item _queryItem;
-        public Query.Command.QueryMode _mode; // Initialise once on first execution into a window 
+        public galrarix.Query.QueryMode _mode; // Initialise once on first execution into a window 
         public string _arguments = "";
         #endregion
 
@@ -29,7 +29,7 @@ namespace galrarix.Windows.Query
             _arguments = arguments;
 
         }
-        public QueryDrillLaunch(Gateway.Main gateway, Guid userSessionID, Query.Command.Item queryItem, Query.Command.QueryMode mode)
+        public QueryDrillLaunch(Gateway.Main gateway, Guid userSessionID, Query.Command.Item queryItem, galrarix.Query.QueryMode mode)
         {
             _gateway = gateway;
             _userSessionID = userSessionID;
@@ -112,7 +112,7 @@ namespace galrarix.Windows.Query
                 string filter = "";
                 if (this._queryItem.drill != null) this._queryItem.drill = null; // Remove old crap
                 if (this._queryItem.union != null) this._queryItem.union = null; // Remove old crap
-                QueryDrillownOutputsOnly drilldown = new QueryDrillownOutputsOnly(this._gateway,this._userSessionID,null, this._queryItem, filter, this._mode == Query.Command.QueryMode.Drilldown);
+                QueryDrillownOutputsOnly drilldown = new QueryDrillownOutputsOnly(this._gateway,this._userSessionID,null, this._queryItem, filter, this._mode == galrarix.Query.QueryMode.Detail);
 
                 if (drilldown.ShowDialog() != DialogResult.OK) return;
 

@@ -398,9 +398,9 @@ namespace galrarix.Windows.Query
 				var dItem = new galrarix.Query.Command.DrillItem(_parentQueryItem.Clone(), galrarix.Query.Command.DrillItem.Category.Drill, galrarix.Query.Command.DrillItem.ContentType.Query, code, LanguageTextGet("ButtonNew") + " - " + LanguageTextGet("QueryDrillThrough"));
 				dItem.openAs = "Overlay";
 
-				if (dItem.queryItem.mode == galrarix.Query.Command.QueryMode.Columnar || dItem.queryItem.mode == galrarix.Query.Command.QueryMode.Pivot || dItem.queryItem.mode == galrarix.Query.Command.QueryMode.Transpose || dItem.queryItem.mode == galrarix.Query.Command.QueryMode.RecordFormat)
+				if (dItem.queryItem.mode == galrarix.Query.QueryMode.Detail || dItem.queryItem.mode == galrarix.Query.QueryMode.Aggregation || dItem.queryItem.mode == galrarix.Query.QueryMode.Detail || dItem.queryItem.mode == galrarix.Query.QueryMode.Reference)
 				{
-					dItem.queryItem.mode = galrarix.Query.Command.QueryMode.Matrix; // Change to something else than pivot
+					dItem.queryItem.mode = galrarix.Query.QueryMode.Aggregation; // Change to something else than pivot
 				}
 
 

@@ -74,7 +74,7 @@ namespace galrarix.Windows.Query
 
                     if (fixedLinkUrl.Contains("{%"))
                     {
-                        if (_queryItem.mode == galrarix.Query.Command.QueryMode.Drillthrough || _queryItem.mode == galrarix.Query.Command.QueryMode.Drillthrough_Split)
+                        if (_queryItem.mode == galrarix.Query.QueryMode.Detail || _queryItem.mode == galrarix.Query.QueryMode.Detail)
                         {
                             isSameRestService = false;
                             if (_drillItem.linkUrlBase.StartsWith("/") || _drillItem.linkUrlBase.ToLower().Contains("http") || _drillItem.linkUrlBase.Contains("{*Service.Rest.Address}"))

@@ -85,7 +85,7 @@ namespace galrarix.Windows.Query {
             this.queryDefine1._drilldownOutputsMode = true;
 
             if (this._detailMode) {
-                this._queryItem.mode = galrarix.Query.Command.QueryMode.detail;
+                this._queryItem.mode = galrarix.Query.QueryMode.Detail;
                 foreach (galrarix.Query.Command.OutputItem item in this._queryItem.output.items) {
                     if (item.function != galrarix.Query.Command.OutputFunction.none) {
                         // Only these summary functions are cleared in detail mode; any other
@@ -105,8 +105,8 @@ namespace galrarix.Windows.Query {
                 }
             }
             else {
-                if (this._queryItem.mode != galrarix.Query.Command.QueryMode.inline) {
-                    this._queryItem.mode = galrarix.Query.Command.QueryMode.inline;
+                if (this._queryItem.mode != galrarix.Query.QueryMode.None) {
+                    this._queryItem.mode = galrarix.Query.QueryMode.None;
                 }
             }
 

@@ -780,7 +780,7 @@ namespace galrarix.Windows.Query {
     }
     private void btExport_Click(object sender, System.EventArgs e) {
       try {
-        galrarix.Query.Command.Item command = new galrarix.Query.Command.Item(galrarix.Query.Command.QueryMode.Data, this._serviceCode, "System", "FilterMapping");
+        galrarix.Query.Command.Item command = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Detail, this._serviceCode, "System", "FilterMapping");
         command.filter.Add(new galrarix.Query.Command.FilterItem("/UniqueCode", galrarix.Query.Command.FilterOperator.Equal, "<ALL>"));
         command.output.Add(new galrarix.Query.Command.OutputItem("/UniqueCode"));
         this._gateway.query.Validate(this._userSessionID, ref command, galrarix.Query.ValidLevel.Normal, galrarix.Query.ValidDetails.Table);

@@ -495,7 +495,7 @@ namespace galrarix.Windows.Query
         {
             try
             {
-                galrarix.Query.Command.Item newItem = new galrarix.Query.Command.Item(galrarix.Query.Command.QueryMode.Explore, "System", "Company");
+                galrarix.Query.Command.Item newItem = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Detail, "System", "Company");
 
                 // A new query starts as a copy of the last listed query, or as a default Explore
                 // query when the list is empty.

@@ -452,15 +452,15 @@ namespace galrarix.Windows.Query
                 {
                     // Level L is the lowest error correction and gives the smallest symbol for a
                     // long URL. Any QR failure is swallowed so the links still show.
-                    galrarix.Library.QR.QRCodeGenerator.ECCLevel eccLevel = galrarix.Library.QR.QRCodeGenerator.ECCLevel.L;
-                    using (galrarix.Library.QR.QRCodeGenerator qrGenerator = new galrarix.Library.QR.QRCodeGenerator())
+                    QRCoder.QRCodeGenerator.ECCLevel eccLevel = QRCoder.QRCodeGenerator.ECCLevel.L;
+                    using (QRCoder.QRCodeGenerator qrGenerator = new QRCoder.QRCodeGenerator())
                     {
                         // The QR code uses the report link after the token is appended, so any
                         // token is encoded in the image.
                         string url = this.txReportLink.Text;
-                        using (galrarix.Library.QR.QRCodeData qrCodeData = qrGenerator.CreateQrCode(url, eccLevel, false))
+                        using (QRCoder.QRCodeData qrCodeData = qrGenerator.CreateQrCode(url, eccLevel, false))
                         {
-                            using (galrarix.Library.QR.QRCode qrCode = new galrarix.Library.QR.QRCode(qrCodeData))
+                            using (QRCoder.QRCode qrCode = new QRCoder.QRCode(qrCodeData))
                             {
                                 this.pcReportQR.BackgroundImage = qrCode.GetGraphic(5, Color.DarkBlue, Color.White);
                                 // Adds a 5 px margin. For example, a 145 px graphic gives a 150 x

@@ -115,7 +115,7 @@ namespace galrarix.Windows.Query
 				_publishItem.version.lastModified = DateTime.Now;
 				if (_publishItem.queryItem == null)
 				{
-					_publishItem.queryItem = new galrarix.Query.Command.Item(galrarix.Query.Command.QueryMode.Verify, "", "");
+					_publishItem.queryItem = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Reference, "", "");
 				}
 				// Runtime tags are cleared from the hints before the query is stored, so they are
 				// not persisted with it.

@@ -831,7 +831,7 @@ namespace galrarix.Windows.Query
         {
             try
             {
-                galrarix.Query.Command.Item item = new galrarix.Query.Command.Item(galrarix.Query.Command.QueryMode.QueryPublishLookup, "System", "Publisher");
+                galrarix.Query.Command.Item item = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Lookup, "System", "Publisher");
                 item.serviceCode = _serviceCode;
                 // Looks up published reports whose /UniqueCode equals the text typed, and writes
                 // the chosen value back into the box.

@@ -1230,7 +1230,7 @@ namespace galrarix.Windows.Query
                 switch (_editLayoutItem.sourceType)
                 {
                     case galrarix.Query.Publish.LayoutItem.SourceType.TableReport:
-                        queryItem = new galrarix.Query.Command.Item(galrarix.Query.Command.QueryMode.Identity, "System", "Publisher");
+                        queryItem = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Reference, "System", "Publisher");
                         queryItem.serviceCode = _serviceCode;
                         // Identity query on System/Publisher filtered by /UniqueCode equal to the
                         // typed code. The chosen code comes back as the table name. Writing it to
@@ -1253,7 +1253,7 @@ namespace galrarix.Windows.Query
                         if (_editLayoutItem.SourceTypeGet().Equals("DashPage", StringComparison.OrdinalIgnoreCase))
                         {
                             // Same lookup against System/DashPage, but without a service code.
-                            queryItem = new galrarix.Query.Command.Item(galrarix.Query.Command.QueryMode.Identity, "System", "DashPage");
+                            queryItem = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Reference, "System", "DashPage");
                             queryItem.filter.Add(new galrarix.Query.Command.FilterItem("/UniqueCode", galrarix.Query.Command.FilterOperator.Equal));
                             queryItem.filter.items[0].items.Add(new galrarix.Query.Command.FilterValue(txDetailSource.Text.Trim()));
                             _gateway.query.Validate(_userSessionID, ref queryItem, galrarix.Query.ValidLevel.Strict, galrarix.Query.ValidDetails.Group1);

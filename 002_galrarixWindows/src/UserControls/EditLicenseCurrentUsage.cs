@@ -103,7 +103,7 @@ namespace galrarix.Windows.UserControls
 
         if (_gatewayMode)
         {
-          galrarix.Query.Command.Item qy = new galrarix.Query.Command.Item(galrarix.Query.Command.QueryMode.Sql, "System", "LicenceCurrentInUse");
+          galrarix.Query.Command.Item qy = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Detail, "System", "LicenceCurrentInUse");
           qy.output.Add(new galrarix.Query.Command.OutputItem("/StartTime"));
           qy.output.Add(new galrarix.Query.Command.OutputItem("/ExitTime"));
           qy.output.Add(new galrarix.Query.Command.OutputItem("/Minutes"));

@@ -300,7 +300,7 @@ namespace galrarix.Windows.UserControls
 				galrarix.Query.Command.Item queryCommandItem = null;
 				if (_gatewayMode)
 				{
-					queryCommandItem = new galrarix.Query.Command.Item(galrarix.Query.Command.QueryMode.Product, _productItemGateway.codeUnique, "");
+					queryCommandItem = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Reference, _productItemGateway.codeUnique, "");
 					queryCommandItem.filter.Add(new galrarix.Query.Command.FilterItem(_productItemGateway.superField.field.code, galrarix.Query.Command.FilterOperator.EqualTo, txSuperFieldValue.Text));
 				}
 				else
@@ -309,7 +309,7 @@ namespace galrarix.Windows.UserControls
 					{
 						return;
 					}
-					queryCommandItem = new galrarix.Query.Command.Item(galrarix.Query.Command.QueryMode.Product, _productItem.codeUnique, "");
+					queryCommandItem = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Reference, _productItem.codeUnique, "");
 					queryCommandItem.filter.Add(new galrarix.Query.Command.FilterItem(_productItem.superField.item.code, galrarix.Query.Command.FilterOperator.EqualTo, txSuperFieldValue.Text));
 				}
 				if (!new galrarix.Windows.Lookup.DynamicList(_gateway, _localization)
@@ -339,7 +339,7 @@ namespace galrarix.Windows.UserControls
 				galrarix.Query.Command.Item queryCommandItem = null;
 				if (_gatewayMode)
 				{
-					queryCommandItem = new galrarix.Query.Command.Item(galrarix.Query.Command.QueryMode.Product, _productItemGateway.serviceCode, _productItemGateway.codeUnique, "");
+					queryCommandItem = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Reference, _productItemGateway.serviceCode, _productItemGateway.codeUnique, "");
 					// The text box is visible only when the product's super field is active, so
 					// the filter is added only in that case.
 					if (txSuperFieldValue.Visible)
@@ -353,7 +353,7 @@ namespace galrarix.Windows.UserControls
 					{
 						return;
 					}
-					queryCommandItem = new galrarix.Query.Command.Item(galrarix.Query.Command.QueryMode.Product, _productItem.codeUnique, "");
+					queryCommandItem = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Reference, _productItem.codeUnique, "");
 					if (txSuperFieldValue.Visible)
 					{
 						queryCommandItem.filter.Add(new galrarix.Query.Command.FilterItem(_productItem.superField.item.code, galrarix.Query.Command.FilterOperator.EqualTo, txSuperFieldValue.Text));
@@ -622,7 +622,7 @@ namespace galrarix.Windows.UserControls
 		{
 			try
 			{
-				galrarix.Query.Command.Item queryCommandItem = new galrarix.Query.Command.Item(galrarix.Query.Command.QueryMode.Table, "System", "WritebackHistory");
+				galrarix.Query.Command.Item queryCommandItem = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Detail, "System", "WritebackHistory");
 				// Limits the report to entries whose start time falls in the last month, up to
 				// now.
 				queryCommandItem.filter.Add(new galrarix.Query.Command.FilterItem("/StartDateTime", galrarix.Query.Command.FilterOperator.Between, "DATE -1m", "DATE now"));

@@ -214,7 +214,7 @@ public class QueryDefineAdditionalModes
 [System.Xml.Serialization.XmlIgnore]
 public Types.Query.Resolver.Delegate resolverDelegate;
 
-  public Query.Command.QueryMode defaultQueryMode;
+  public galrarix.Query.QueryMode defaultQueryMode;
   public Query.Command.Item parentQueryItem;
   public bool subQueryOutput;
   public bool drillThroughMode;

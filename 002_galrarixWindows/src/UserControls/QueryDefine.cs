@@ -899,7 +899,7 @@ namespace galrarix.Windows.UserControls
                 galrarix.Query.Command.Item queryItem;
                 QueryItemGet(out queryItem, true, false);
 
-                galrarix.Query.Command.Item lookupQueryItem = new galrarix.Query.Command.Item(galrarix.Query.Command.QueryMode.Object, queryItem.serviceCode, "System", "Publisher");
+                galrarix.Query.Command.Item lookupQueryItem = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.None, queryItem.serviceCode, "System", "Publisher");
                 // A NotEquals filter on an empty unique code lists every published item that has a
                 // code.
                 lookupQueryItem.filter.Add(new galrarix.Query.Command.FilterItem("/UniqueCode", galrarix.Query.Command.FilterOperator.NotEquals));
