@@ -306,8 +306,8 @@ namespace galrarix.Windows.Query {
 			hideIcons = false;
 
 			try {
-				Command.Item _q = queryItem.Clone();
-				_q.options = new Command.Options();
+				galrarix.Query.Command.Item _q = queryItem.Clone();
+				_q.options = new galrarix.Query.Command.Options();
 				_q.options.hints = "<PublisherAppList>";
 
 				gateway.query.Validate(userSessionID, ref _q);
@@ -322,7 +322,7 @@ namespace galrarix.Windows.Query {
 					// ascending so rows come back in menu order.
 					if (field.behaviour.output.restrict != Schema.Field.OutputRestrictions.ExcludeDataSet && field.codePath.Equals("/CacheQueryMin") == false && field.codePath.Equals("/DataSet_Text") == false && field.codePath.Equals("/Header") == false) {
 						if (field.codePath.StartsWith("/T") || field.codePath.StartsWith("/C") || field.codePath.StartsWith("/N") || field.codePath.StartsWith("/U") || field.codePath.Equals("/LineNo") ) {
-							Command.OutputItem _output = new Command.OutputItem(field.codePath);
+							galrarix.Query.Command.OutputItem _output = new galrarix.Query.Command.OutputItem(field.codePath);
 							if (field.codePath.Equals("/N1")) {
 								_output.sort = 1;
 							}
@@ -366,7 +366,7 @@ namespace galrarix.Windows.Query {
 					if (_icon != -1) {
 						var _cell = _results.column.FindCellItemByCaptionContains("icon");
 						if (_cell != null) {
-							Command.OutputItem _output;
+							galrarix.Query.Command.OutputItem _output;
 							if (queryItem.output.FindCodePath(_cell.uniqueCode, out _output)) {
 								hideIcons = _output.hidden;
 							}
@@ -500,7 +500,7 @@ namespace galrarix.Windows.Query {
 
 		public bool Export( galrarix.Gateway.Main gateway, Guid userSessionID, string serviceCode, galrarix.Query.Command.Item queryItem, bool hideIcons, string userProcessAccess) {
 			try {
-				Command.Item _queryItem = queryItem.Clone();
+				galrarix.Query.Command.Item _queryItem = queryItem.Clone();
 
 				gateway.query.Validate(userSessionID, ref _queryItem);
 
@@ -511,7 +511,7 @@ namespace galrarix.Windows.Query {
 				foreach (Field.Item field in _fields.items) {
 					if (field.behaviour.output.restrict != Schema.Field.OutputRestrictions.ExcludeDataSet && field.codePath.Equals("/CacheQueryMin") == false && field.codePath.Equals("/DataSet_Text") == false && field.codePath.Equals("/Header") == false) {
 						if (field.codePath.StartsWith("/T") || field.codePath.StartsWith("/C") || field.codePath.StartsWith("/N") || field.codePath.StartsWith("/U") || field.codePath.Equals("/LineNo")) {
-							Command.OutputItem _output = new Command.OutputItem(field.codePath);
+							galrarix.Query.Command.OutputItem _output = new galrarix.Query.Command.OutputItem(field.codePath);
 							if (field.codePath.Equals("/N1")) {
 								_output.sort = 1;
 							}
@@ -559,7 +559,7 @@ namespace galrarix.Windows.Query {
 
 				// The written menu goes into a separate clone; queryItem only receives the new
 				// filter and outputs at the end, so a failure before that leaves it unchanged.
-				Command.Item _clone = queryItem.Clone();
+				galrarix.Query.Command.Item _clone = queryItem.Clone();
 				
 				// Header of the embedded dataset: each column as "Caption::Type". Optional columns
 				// appear only when some node uses them, and row values below must be added in this
@@ -730,55 +730,55 @@ namespace galrarix.Windows.Query {
 				}
 				_queryText = _queryText + "\r\n" + _rowsText;
 
-				Command.FilterItem _filter;
+				galrarix.Query.Command.FilterItem _filter;
 				// The query must already have a /DataSet_Text filter; without one the export fails
 				// and nothing is written.
 				if (!_clone.filter.FindCodePath("/DataSet_Text", out _filter)) {
 					return false;
 				}
 				_filter.items.Clear();
-				_filter.items.Add(new Command.FilterValue(_queryText));
+				_filter.items.Add(new galrarix.Query.Command.FilterValue(_queryText));
 
 				_clone.output.Clear();
 
-				Command.OutputItem _outputItem = new Command.OutputItem("/N1", Command.OutputFunction.None, 1, "Order");
+				galrarix.Query.Command.OutputItem _outputItem = new galrarix.Query.Command.OutputItem("/N1", galrarix.Query.Command.OutputFunction.None, 1, "Order");
 				_outputItem.hidden = true;
 				_clone.output.Add(_outputItem);
-				_clone.output.Add(new Command.OutputItem("/T1", Command.OutputFunction.None, 0, "Menu1"));
+				_clone.output.Add(new galrarix.Query.Command.OutputItem("/T1", galrarix.Query.Command.OutputFunction.None, 0, "Menu1"));
 				if (_maxDepth >= 2) {
-					_clone.output.Add(new Command.OutputItem("/T2", Command.OutputFunction.None, 0, "Menu2"));
+					_clone.output.Add(new galrarix.Query.Command.OutputItem("/T2", galrarix.Query.Command.OutputFunction.None, 0, "Menu2"));
 					if (_maxDepth >= 3) {
-						_clone.output.Add(new Command.OutputItem("/T3", Command.OutputFunction.None, 0, "Menu3"));
+						_clone.output.Add(new galrarix.Query.Command.OutputItem("/T3", galrarix.Query.Command.OutputFunction.None, 0, "Menu3"));
 					}
 				}
 				// Output code paths are numbered by column position in the dataset text, so the
 				// URL column follows the menu columns: with depth 3 it is /U4, the icon /C5, and
 				// so on. These numbers must stay in step with the header built above.
 				int _newIdx = 1 + _maxDepth;
-				_clone.output.Add(new Command.OutputItem("/U" + _newIdx.ToString(), Command.OutputFunction.None, 0, "URL"));
+				_clone.output.Add(new galrarix.Query.Command.OutputItem("/U" + _newIdx.ToString(), galrarix.Query.Command.OutputFunction.None, 0, "URL"));
 				_newIdx++;
 				if (_hasIcon) {
-					_outputItem = new Command.OutputItem("/C" + _newIdx.ToString(), Command.OutputFunction.None, 0, "Icon");
+					_outputItem = new galrarix.Query.Command.OutputItem("/C" + _newIdx.ToString(), galrarix.Query.Command.OutputFunction.None, 0, "Icon");
 					_outputItem.hidden = hideIcons;
 					_clone.output.Add(_outputItem);
 					_newIdx++;
 				}
 				if (_hasCss) {
-					_clone.output.Add(new Command.OutputItem("/T" + _newIdx.ToString(), Command.OutputFunction.None, 0, "CSS"));
+					_clone.output.Add(new galrarix.Query.Command.OutputItem("/T" + _newIdx.ToString(), galrarix.Query.Command.OutputFunction.None, 0, "CSS"));
 					_newIdx++;
 				}
 				if (_hasState) {
-					_clone.output.Add(new Command.OutputItem("/T" + _newIdx.ToString(), Command.OutputFunction.None, 0, "State"));
+					_clone.output.Add(new galrarix.Query.Command.OutputItem("/T" + _newIdx.ToString(), galrarix.Query.Command.OutputFunction.None, 0, "State"));
 					_newIdx++;
 				}
 				if (_hasAdmin) {
-					_outputItem = new Command.OutputItem("/T" + _newIdx.ToString(), Command.OutputFunction.None, 0, "Admin");
+					_outputItem = new galrarix.Query.Command.OutputItem("/T" + _newIdx.ToString(), galrarix.Query.Command.OutputFunction.None, 0, "Admin");
 					_newIdx++;
 					_outputItem.hidden = true;
 					_clone.output.Add(_outputItem);
 				}
 				if (_hasSecurity) {
-					_outputItem = new Command.OutputItem("/T" + _newIdx.ToString(), Command.OutputFunction.None, 0, "Security");
+					_outputItem = new galrarix.Query.Command.OutputItem("/T" + _newIdx.ToString(), galrarix.Query.Command.OutputFunction.None, 0, "Security");
 					_newIdx++;
 					_outputItem.hidden = true;
 					_clone.output.Add(_outputItem);
@@ -789,33 +789,33 @@ namespace galrarix.Windows.Query {
 				// userProcessAccess is given, it is inserted as an expression and users for whom
 				// it is true also see admin entries.
 				if (_hasAdmin && _hasSecurity == false) {
-					_outputItem = new Command.OutputItem("AdminRowSkip", Command.OutputFunction.RowSkip, 0, "RowSkip");
+					_outputItem = new galrarix.Query.Command.OutputItem("AdminRowSkip", galrarix.Query.Command.OutputFunction.RowSkip, 0, "RowSkip");
 					_outputItem.attributes.caption = "Admin Check";
 					_outputItem.hidden = true;
 					_outputItem.dataType = Schema.Field.CalDataType.Logical;
-					_outputItem.expression = new Command.Expression();
+					_outputItem.expression = new galrarix.Query.Command.Expression();
 					_outputItem.expression.buffer = "RowSkip( UserIsAdmin()=false and IsYes({%Admin}) )";
 					if (userProcessAccess.Length > 0) {
 						_outputItem.expression.buffer = "RowSkip( ( UserIsAdmin()=false and " + userProcessAccess + "=false ) and IsYes({%Admin}) )";
 					}
 					_clone.output.Add(_outputItem);
 				} else if (_hasAdmin == false && _hasSecurity == true) {
-					_outputItem = new Command.OutputItem("SecurityRowSkip", Command.OutputFunction.RowSkip, 0, "RowSkip");
+					_outputItem = new galrarix.Query.Command.OutputItem("SecurityRowSkip", galrarix.Query.Command.OutputFunction.RowSkip, 0, "RowSkip");
 					_outputItem.attributes.caption = "Security Check";
 					_outputItem.hidden = true;
 					_outputItem.dataType = Schema.Field.CalDataType.Logical;
-					_outputItem.expression = new Command.Expression();
+					_outputItem.expression = new galrarix.Query.Command.Expression();
 					_outputItem.expression.buffer = "RowSkip( {%Security}<>\"\" and UserInList({%Security})=false )";
 					if (userProcessAccess.Length > 0) {
 						_outputItem.expression.buffer = "RowSkip( {%Security}<>\"\" and UserInList({%Security})=false and " + userProcessAccess + "=false )";
 					}
 					_clone.output.Add(_outputItem);
 				} else if (_hasAdmin == true && _hasSecurity == true) {
-					_outputItem = new Command.OutputItem("AdminSecurityRowSkip", Command.OutputFunction.RowSkip, 0, "RowSkip");
+					_outputItem = new galrarix.Query.Command.OutputItem("AdminSecurityRowSkip", galrarix.Query.Command.OutputFunction.RowSkip, 0, "RowSkip");
 					_outputItem.attributes.caption = "Admin and Security Check";
 					_outputItem.hidden = true;
 					_outputItem.dataType = Schema.Field.CalDataType.Logical;
-					_outputItem.expression = new Command.Expression();
+					_outputItem.expression = new galrarix.Query.Command.Expression();
 					_outputItem.expression.buffer = "RowSkip( ( UserIsAdmin()=false and IsYes({%Admin}) )\r\n or ( {%Security}<>\"\" and UserInList({%Security})=false ) )";
 					if (userProcessAccess.Length > 0) {
 						_outputItem.expression.buffer = "RowSkip( ( (UserIsAdmin()=false and " + userProcessAccess + "=false) and IsYes({%Admin}) )\r\n or ( {%Security}<>\"\" and UserInList({%Security})=false ) )";
@@ -823,11 +823,11 @@ namespace galrarix.Windows.Query {
 					_clone.output.Add(_outputItem);
 				} else {
 					if (userProcessAccess.Length > 0) {
-						_outputItem = new Command.OutputItem("AdminRowSkip", Command.OutputFunction.RowSkip, 0, "RowSkip");
+						_outputItem = new galrarix.Query.Command.OutputItem("AdminRowSkip", galrarix.Query.Command.OutputFunction.RowSkip, 0, "RowSkip");
 						_outputItem.attributes.caption = "Product Admin Check";
 						_outputItem.hidden = true;
 						_outputItem.dataType = Schema.Field.CalDataType.Logical;
-						_outputItem.expression = new Command.Expression();
+						_outputItem.expression = new galrarix.Query.Command.Expression();
 						_outputItem.expression.buffer = "RowSkip( " + userProcessAccess + "=false  )";
 						_clone.output.Add(_outputItem);
 					}
@@ -840,7 +840,7 @@ namespace galrarix.Windows.Query {
 				// swallowed so a bad rule cannot lose the export.
 				try {
 					// add back custom validation skip rules
-					foreach (Command.OutputItem _output in queryItem.output.items) {
+					foreach (galrarix.Query.Command.OutputItem _output in queryItem.output.items) {
 						if (_output.function == Command.OutputFunction.RowSkip) {
 							string _skiptest = _output.expression.buffer.ToLower();
 							if (_skiptest.Contains("rowskip(")) {

@@ -181,17 +181,17 @@ namespace galrarix.Windows.Query
 
                 string email = _gateway.server.user.GetCurrentUserEmail(_userSessionID);
 
-                Query.Publish.Item pitem = null;
-                Query.Publish.List results = new Query.Publish.List();
+                galrarix.Query.Publish.Item pitem = null;
+                galrarix.Query.Publish.List results = new galrarix.Query.Publish.List();
 
 
-                Query.Publish.Item uitem = null;
+                galrarix.Query.Publish.Item uitem = null;
                 bool uitemUnique = true;
 
-                Query.Publish.Item uitemFile = null;
+                galrarix.Query.Publish.Item uitemFile = null;
                 bool uitemFileUnique = true;
 
-                if (_gateway.query.PublishListGet(_userSessionID, _serviceCode, out Query.Publish.List outputs, out this.errorMessage) == false)
+                if (_gateway.query.PublishListGet(_userSessionID, _serviceCode, out galrarix.Query.Publish.List outputs, out this.errorMessage) == false)
                 {
                     galrarix.Debug.Log.ShowError(System.Reflection.MethodBase.GetCurrentMethod().ReflectedType.FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name, this.errorMessage);
                     return false;
@@ -200,7 +200,7 @@ namespace galrarix.Windows.Query
                 string fileLocalFileName = System.IO.Path.GetFileName(filePath);
 
                 List<string> groupList = new List<string>();
-                foreach (Query.Publish.Item item in outputs.items)
+                foreach (galrarix.Query.Publish.Item item in outputs.items)
                 {
                     if (item.group.Length > 0)
                     {
@@ -273,20 +273,20 @@ namespace galrarix.Windows.Query
                     if (results.items.Count == 0)
                     {
                         string code = "Q" + DateTime.Now.ToString("yyMMddhhmmss");
-                        pitem = new Query.Publish.Item(Query.Publish.Category.Excel, "Excel", code);
+                        pitem = new galrarix.Query.Publish.Item(galrarix.Query.Publish.Category.Excel, "Excel", code);
                         this.publishUniqueCode = pitem.codeUnique; // To be returned to host caller when expected to produce a unique code for a hub
                         pitem.title = title.Trim();
                         if (pitem.title == "") pitem.title = System.IO.Path.GetFileNameWithoutExtension(filePath);
                         pitem.author = author;
                         pitem.email = email;
 
-                        Query.Command.Item queryItem = new Query.Command.Item(galrarix.Query.QueryMode.Aggregation, "System", "Company");
-                        queryItem.output.Add(new Query.Command.OutputItem("/Name"));
+                        galrarix.Query.Command.Item queryItem = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Aggregation, "System", "Company");
+                        queryItem.output.Add(new galrarix.Query.Command.OutputItem("/Name"));
                         pitem.queryItem = queryItem;
 
                         pitem.version = new Schema.Version(0, 0, 0, "");
                         pitem.report.DefaultTypeSet("Excel");
-                        pitem.excel = new Query.Publish.Excel();
+                        pitem.excel = new galrarix.Query.Publish.Excel();
                         pitem.excel.enable = true;
                         pitem.excel.importFileName = filePath;
                         pitem.excel.workbookId = workbookId;
@@ -340,7 +340,7 @@ namespace galrarix.Windows.Query
                         List<galrarix.Windows.Lookup.Item> itemList = new List<galrarix.Windows.Lookup.Item>();
 
                         // Frozen so user can decide - as : /Name check does NOT provide an exact match
-                        foreach (Query.Publish.Item item in results.items)
+                        foreach (galrarix.Query.Publish.Item item in results.items)
                         {
                             string symbol = "Global";
                             if (item.security.ownerLocked) symbol = "Lock";
@@ -358,7 +358,7 @@ namespace galrarix.Windows.Query
                             {
                                 if (itemList[i].selected)
                                 {
-                                    Query.Publish.Item item2 = itemList[i].tag as Query.Publish.Item;
+                                    galrarix.Query.Publish.Item item2 = itemList[i].tag as galrarix.Query.Publish.Item;
                                     if (item2 != null)
                                     {
                                         pitem = item2;

@@ -10,7 +10,7 @@ namespace galrarix.Windows.Query
         public IWin32Window parentHwnd;
         public Gateway.Main _gateway;
         public Guid _userSessionID;
-        public Query.Command.Item _queryItem;
+        public galrarix.Query.Command.Item _queryItem;
         public galrarix.Query.QueryMode _mode; // Initialise once on first execution into a window 
         public string _arguments = "";
         #endregion
@@ -29,7 +29,7 @@ namespace galrarix.Windows.Query
             _arguments = arguments;
 
         }
-        public QueryDrillLaunch(Gateway.Main gateway, Guid userSessionID, Query.Command.Item queryItem, galrarix.Query.QueryMode mode)
+        public QueryDrillLaunch(Gateway.Main gateway, Guid userSessionID, galrarix.Query.Command.Item queryItem, galrarix.Query.QueryMode mode)
         {
             _gateway = gateway;
             _userSessionID = userSessionID;
@@ -84,7 +84,7 @@ namespace galrarix.Windows.Query
 
         }
 
-        public void ExplorerLaunch(Query.Command.Item queryItem, string reportTitle, bool refreshNow, bool showDialog)
+        public void ExplorerLaunch(galrarix.Query.Command.Item queryItem, string reportTitle, bool refreshNow, bool showDialog)
         {
             try
             {
@@ -116,9 +116,9 @@ namespace galrarix.Windows.Query
 
                 if (drilldown.ShowDialog() != DialogResult.OK) return;
 
-                Query.Split.List split = new Query.Split.List();
+                galrarix.Query.Split.List split = new galrarix.Query.Split.List();
 
-                Query.Command.Item item3 = drilldown._queryItem.Clone();
+                galrarix.Query.Command.Item item3 = drilldown._queryItem.Clone();
 
                 QueryPreviewSplit window = new QueryPreviewSplit(this._gateway, this._userSessionID, item3, filter, true);
                 if (hwnd != null) window.ShowDialog(hwnd);

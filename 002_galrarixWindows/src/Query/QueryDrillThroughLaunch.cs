@@ -14,8 +14,8 @@ namespace galrarix.Windows.Query
         public bool usePreviewWindow;
         public Gateway.Main _gateway;
         public Guid _userSessionID;
-        public Query.Command.Item _queryItem;
-        public Query.Command.DrillItem _drillItem;
+        public galrarix.Query.Command.Item _queryItem;
+        public galrarix.Query.Command.DrillItem _drillItem;
         public QueryPreviewSplit _queryPreviewSplitParent;
 
         #endregion
@@ -87,7 +87,7 @@ namespace galrarix.Windows.Query
                             if (this._gateway.query.Execute(_userSessionID,_queryItem, true, out results))
                             {
                                 int q = -1;
-                                foreach (Query.Command.OutputItem item in _queryItem.output.items)
+                                foreach (galrarix.Query.Command.OutputItem item in _queryItem.output.items)
                                 {
                                     if (item.hidden) continue;
                                     q++;

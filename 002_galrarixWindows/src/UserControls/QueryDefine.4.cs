@@ -215,7 +215,7 @@ public class QueryDefineAdditionalModes
 public Types.Query.Resolver.Delegate resolverDelegate;
 
   public galrarix.Query.QueryMode defaultQueryMode;
-  public Query.Command.Item parentQueryItem;
+  public galrarix.Query.Command.Item parentQueryItem;
   public bool subQueryOutput;
   public bool drillThroughMode;
   public bool unionQuery;
