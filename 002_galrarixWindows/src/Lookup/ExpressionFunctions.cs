@@ -18,7 +18,7 @@ namespace galrarix.Windows.Lookup
   #region ExpressionFunctions
   public partial class ExpressionFunctions : Form
   {
-    public Item               _queryItem;
+    public galrarix.Query.Command.Item               _queryItem;
     public OutputItem         _outputItem;
     public string             _result = "";
 		public string             _title = "";
@@ -47,14 +47,14 @@ namespace galrarix.Windows.Lookup
     private TextBox           txExpression;
     private Label             lbExpression;
 
-    public ExpressionFunctions(Item queryItem, OutputItem outputItem)
+    public ExpressionFunctions(galrarix.Query.Command.Item queryItem, OutputItem outputItem)
     {
       InitializeComponent();
       _queryItem  = queryItem;
       _outputItem = outputItem;
     }
 
-    public ExpressionFunctions(Item queryItem, OutputItem outputItem, Localization localization)
+    public ExpressionFunctions(galrarix.Query.Command.Item queryItem, OutputItem outputItem, Localization localization)
     {
       InitializeComponent();
       _queryItem    = queryItem;
@@ -62,7 +62,7 @@ namespace galrarix.Windows.Lookup
       _localization = localization;
     }
 
-    public ExpressionFunctions(string title, string currentExpression, Item queryItem, OutputItem outputItem)
+    public ExpressionFunctions(string title, string currentExpression, galrarix.Query.Command.Item queryItem, OutputItem outputItem)
     {
       InitializeComponent();
       _queryItem  = queryItem;
@@ -71,7 +71,7 @@ namespace galrarix.Windows.Lookup
 			_title      = title;
     }
 
-    public ExpressionFunctions(string title, string currentExpression, Item queryItem, OutputItem outputItem, Localization localization)
+    public ExpressionFunctions(string title, string currentExpression, galrarix.Query.Command.Item queryItem, OutputItem outputItem, Localization localization)
     {
       InitializeComponent();
       _queryItem    = queryItem;

@@ -817,14 +817,14 @@ namespace galrarix.Windows.Query
                     return;
                 }
 
-                List<Item> items = new List<Item>();
+                List<galrarix.Windows.Lookup.Item> items = new List<galrarix.Windows.Lookup.Item>();
                 string icon = "Attribute";
                 foreach (TemplateItem item in listAll.items)
                 {
                     // Templates with a blank code are not offered for export.
                     if (item.code.Trim().Length > 0)
                     {
-                        Item newItem = new Item(item.code, item.code + ": " + item.description, icon, item);
+                        galrarix.Windows.Lookup.Item newItem = new galrarix.Windows.Lookup.Item(item.code, item.code + ": " + item.description, icon, item);
                         items.Add(newItem);
                     }
                 }
@@ -903,14 +903,14 @@ namespace galrarix.Windows.Query
                     return;
                 }
 
-                List<Item> items = new List<Item>();
+                List<galrarix.Windows.Lookup.Item> items = new List<galrarix.Windows.Lookup.Item>();
                 string icon = "Attribute";
                 foreach (TemplateItem item in list.items)
                 {
                     // Templates with a blank code in the file are not offered for import.
                     if (item.code.Trim().Length > 0)
                     {
-                        Item newItem = new Item(item.code, item.code + ": " + item.description, icon, item);
+                        galrarix.Windows.Lookup.Item newItem = new galrarix.Windows.Lookup.Item(item.code, item.code + ": " + item.description, icon, item);
                         items.Add(newItem);
                     }
                 }

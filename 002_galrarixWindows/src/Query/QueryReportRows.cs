@@ -2303,7 +2303,7 @@ namespace galrarix.Windows.Query
             {
 
                 string fromValue = txFormula.Text;
-                ExpressionFunctions formulaHelp = new ExpressionFunctions(lbFormula.Text, fromValue, (Item)null, (OutputItem)null);
+                ExpressionFunctions formulaHelp = new ExpressionFunctions(lbFormula.Text, fromValue, (galrarix.Query.Command.Item)null, (OutputItem)null);
                 formulaHelp._reportingRowsMode = true;
 
 
