@@ -127,11 +127,11 @@ namespace galrarix.Windows.Lookup
                             // Gateway items carry the category as text, so it is compared
                             // case-insensitively with the enum name. A resource group code such as
                             // ADMIN is shown as <ADMIN>.
-                            if (item.category.Equals(Server.UserGroup.Category.Resource.ToString(), StringComparison.OrdinalIgnoreCase)) code = $"<{item.code}>";
+                            if (item.category.Equals(Server.UserGroup.Category.Normal.ToString(), StringComparison.OrdinalIgnoreCase)) code = $"<{item.code}>";
 
                             ListViewItem lvItem = lvItems.Items.Add(code);
 
-                            if (item.category.Equals(Server.UserGroup.Category.Resource.ToString(), StringComparison.OrdinalIgnoreCase)) lvItem.ForeColor = Color.Blue;
+                            if (item.category.Equals(Server.UserGroup.Category.Normal.ToString(), StringComparison.OrdinalIgnoreCase)) lvItem.ForeColor = Color.Blue;
 
                             // Set after the resource colour, so a disabled resource group shows
                             // red, not blue.
@@ -156,11 +156,11 @@ namespace galrarix.Windows.Lookup
                     {
                         string code = item.code;
 
-                        if (item.category == Server.UserGroup.Category.Resource) code = $"<{item.code}>";
+                        if (item.category == Server.UserGroup.Category.Normal) code = $"<{item.code}>";
 
                         ListViewItem lvItem = lvItems.Items.Add(code);
 
-                        if (item.category == Server.UserGroup.Category.Resource) lvItem.ForeColor = Color.Blue;
+                        if (item.category == Server.UserGroup.Category.Normal) lvItem.ForeColor = Color.Blue;
 
                         if (item.disabled == true) lvItem.ForeColor = System.Drawing.Color.Red;
                         lvItem.Tag = item;

@@ -110,7 +110,7 @@ namespace galrarix.Windows.Query
                 string tableCode = "";
                 switch (_fieldTypeItem.category)
                 {
-                    case Schema.Field.Category.Data:
+                    case Schema.Field.Category.Field:
                         tableCode  = _fieldTypeItem.tableCode;
                         grField.Text = LanguageTextGet("DataModelField");
                         if (_fieldTypeItem.behaviour.other.Contains("[CusF]")) grField.Text = LanguageTextGet("DataModelCustomField");

@@ -320,7 +320,7 @@ namespace galrarix.Windows.Query {
 					// Only plain data columns (/T, /C, /N, /U and /LineNo) are read back; the
 					// embedded dataset text, header and cache columns are excluded. /N1 is sorted
 					// ascending so rows come back in menu order.
-					if (field.behaviour.output.restrict != Schema.Field.OutputRestrictions.ExcludeDataSet && field.codePath.Equals("/CacheQueryMin") == false && field.codePath.Equals("/DataSet_Text") == false && field.codePath.Equals("/Header") == false) {
+					if (field.behaviour.output.restrict != Schema.Field.OutputRestrictions.Suppress && field.codePath.Equals("/CacheQueryMin") == false && field.codePath.Equals("/DataSet_Text") == false && field.codePath.Equals("/Header") == false) {
 						if (field.codePath.StartsWith("/T") || field.codePath.StartsWith("/C") || field.codePath.StartsWith("/N") || field.codePath.StartsWith("/U") || field.codePath.Equals("/LineNo") ) {
 							galrarix.Query.Command.OutputItem _output = new galrarix.Query.Command.OutputItem(field.codePath);
 							if (field.codePath.Equals("/N1")) {
@@ -509,7 +509,7 @@ namespace galrarix.Windows.Query {
 
 				_queryItem.output.Clear();
 				foreach (Field.Item field in _fields.items) {
-					if (field.behaviour.output.restrict != Schema.Field.OutputRestrictions.ExcludeDataSet && field.codePath.Equals("/CacheQueryMin") == false && field.codePath.Equals("/DataSet_Text") == false && field.codePath.Equals("/Header") == false) {
+					if (field.behaviour.output.restrict != Schema.Field.OutputRestrictions.Suppress && field.codePath.Equals("/CacheQueryMin") == false && field.codePath.Equals("/DataSet_Text") == false && field.codePath.Equals("/Header") == false) {
 						if (field.codePath.StartsWith("/T") || field.codePath.StartsWith("/C") || field.codePath.StartsWith("/N") || field.codePath.StartsWith("/U") || field.codePath.Equals("/LineNo")) {
 							galrarix.Query.Command.OutputItem _output = new galrarix.Query.Command.OutputItem(field.codePath);
 							if (field.codePath.Equals("/N1")) {
@@ -792,7 +792,7 @@ namespace galrarix.Windows.Query {
 					_outputItem = new galrarix.Query.Command.OutputItem("AdminRowSkip", galrarix.Query.Command.OutputFunction.RowSkip, 0, "RowSkip");
 					_outputItem.attributes.caption = "Admin Check";
 					_outputItem.hidden = true;
-					_outputItem.dataType = Schema.Field.CalDataType.Logical;
+					_outputItem.dataType = Schema.Field.CalDataType.Boolean;
 					_outputItem.expression = new galrarix.Query.Command.Expression();
 					_outputItem.expression.buffer = "RowSkip( UserIsAdmin()=false and IsYes({%Admin}) )";
 					if (userProcessAccess.Length > 0) {
@@ -803,7 +803,7 @@ namespace galrarix.Windows.Query {
 					_outputItem = new galrarix.Query.Command.OutputItem("SecurityRowSkip", galrarix.Query.Command.OutputFunction.RowSkip, 0, "RowSkip");
 					_outputItem.attributes.caption = "Security Check";
 					_outputItem.hidden = true;
-					_outputItem.dataType = Schema.Field.CalDataType.Logical;
+					_outputItem.dataType = Schema.Field.CalDataType.Boolean;
 					_outputItem.expression = new galrarix.Query.Command.Expression();
 					_outputItem.expression.buffer = "RowSkip( {%Security}<>\"\" and UserInList({%Security})=false )";
 					if (userProcessAccess.Length > 0) {
@@ -814,7 +814,7 @@ namespace galrarix.Windows.Query {
 					_outputItem = new galrarix.Query.Command.OutputItem("AdminSecurityRowSkip", galrarix.Query.Command.OutputFunction.RowSkip, 0, "RowSkip");
 					_outputItem.attributes.caption = "Admin and Security Check";
 					_outputItem.hidden = true;
-					_outputItem.dataType = Schema.Field.CalDataType.Logical;
+					_outputItem.dataType = Schema.Field.CalDataType.Boolean;
 					_outputItem.expression = new galrarix.Query.Command.Expression();
 					_outputItem.expression.buffer = "RowSkip( ( UserIsAdmin()=false and IsYes({%Admin}) )\r\n or ( {%Security}<>\"\" and UserInList({%Security})=false ) )";
 					if (userProcessAccess.Length > 0) {
@@ -826,7 +826,7 @@ namespace galrarix.Windows.Query {
 						_outputItem = new galrarix.Query.Command.OutputItem("AdminRowSkip", galrarix.Query.Command.OutputFunction.RowSkip, 0, "RowSkip");
 						_outputItem.attributes.caption = "Product Admin Check";
 						_outputItem.hidden = true;
-						_outputItem.dataType = Schema.Field.CalDataType.Logical;
+						_outputItem.dataType = Schema.Field.CalDataType.Boolean;
 						_outputItem.expression = new galrarix.Query.Command.Expression();
 						_outputItem.expression.buffer = "RowSkip( " + userProcessAccess + "=false  )";
 						_clone.output.Add(_outputItem);

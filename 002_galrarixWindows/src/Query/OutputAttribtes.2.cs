@@ -49,9 +49,9 @@ namespace galrarix.Windows.Query
         bool isOk = false;
         // The ranking tab applies only to ranking calculations or to numeric calculated columns.
         // Any other column loses the tab and its controls are disabled.
-        if (_outputItem.attributes.GetCalFunction() == galrarix.Query.Command.OutputCalcFunc.Ranking) isOk = true;
+        if (_outputItem.attributes.GetCalFunction() == galrarix.Query.Command.OutputCalcFunc.Rank) isOk = true;
         if (galrarix.Query.Library.Output.GetDataTypeBase(_outputItem, true) == galrarix.Schema.Field.CalDataTypeBase.Number 
-          && _outputItem.function == galrarix.Query.Command.OutputFunction.Cal) isOk = true;
+          && _outputItem.function == galrarix.Query.Command.OutputFunction.Expression) isOk = true;
         if (!isOk)
         {
           lvRanking.Enabled = false;

@@ -459,7 +459,7 @@ namespace galrarix.Windows.Query
                             string serviceUrl = "";
                             int target = _gateway.getTarget(_serviceCode);
                             if (target != -1 && target != -99) serviceUrl = _gateway.coreRemote.items[target].externalRestUrl;
-                            string url = galrarix.Query.Library.Publish.UrlQuery(serviceUrl, galrarix.Query.Publish.OutputType.Html, pitem.codeUnique, pitem.security.accessCode);
+                            string url = galrarix.Query.Library.Publish.UrlQuery(serviceUrl, galrarix.Query.Publish.OutputType.Report, pitem.codeUnique, pitem.security.accessCode);
 
 
                             System.Diagnostics.ProcessStartInfo startinfo = new System.Diagnostics.ProcessStartInfo(url);

@@ -99,7 +99,7 @@ namespace galrarix.Windows.Query
 			int pos = _gateway.getTarget(_serviceCode);
 			// -1 and -99 mean no target was found, so the address is built with an empty target.
 			if (pos != (-1) && pos != (-99)) target = _gateway.coreRemote.items[pos].externalRestUrl;
-			string url = galrarix.Query.Library.Publish.UrlQuery(target, galrarix.Query.Publish.OutputType.HtmlNonViz, uniqueCode, "");
+			string url = galrarix.Query.Library.Publish.UrlQuery(target, galrarix.Query.Publish.OutputType.Report, uniqueCode, "");
 			// The published address keeps everything before "/Table" and then adds the dashboard
 			// page path and the encoded unique code. If "/Table" is missing, IndexOf returns -1
 			// and what MidZ returns is not shown here.

@@ -357,9 +357,9 @@ namespace galrarix.Windows.Query
 				galrarix.Query.Command.Item item	= new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Reference, "System", "Publisher");
 				item.serviceCode		= _serviceCode;
 
-				item.filter.Add(new galrarix.Query.Command.FilterItem("/UniqueCode", galrarix.Query.Command.FilterOperator.EqualTo));
+				item.filter.Add(new galrarix.Query.Command.FilterItem("/UniqueCode", galrarix.Query.Command.FilterOperator.Equal));
 				item.filter.items[0].items.Add(new galrarix.Query.Command.FilterValue(code));
-				_gateway.query.Validate(_userSessionID, ref item, galrarix.Query.ValidLevel.All, galrarix.Query.ValidDetails.Basic);
+				_gateway.query.Validate(_userSessionID, ref item, galrarix.Query.ValidLevel.All, galrarix.Query.ValidDetails.None);
 
 				galrarix.Windows.Lookup.Generic F = new galrarix.Windows.Lookup.Generic(_gateway);
 				if (F.Display(_userSessionID, item, 0, galrarix.Windows.Lookup.Generic.DisplayMode.Auto))

@@ -353,7 +353,7 @@ namespace galrarix.Windows.Query
                 // For this application ID the window is briefly made topmost, and messages are
                 // pumped in between, so that it comes to the front. It is then returned to a
                 // normal z-order.
-                if (App.ID == App.AppID.RTGPortal)
+                if (App.ID == App.AppID.WebApp)
                 {
                     TopMost = true;
                     Application.DoEvents();

@@ -395,7 +395,7 @@ namespace galrarix.Windows.Query
 
 				// The sub-query starts as a clone of the parent, so editing it leaves the parent
 				// query untouched.
-				var dItem = new galrarix.Query.Command.DrillItem(_parentQueryItem.Clone(), galrarix.Query.Command.DrillItem.Category.Drill, galrarix.Query.Command.DrillItem.ContentType.Query, code, LanguageTextGet("ButtonNew") + " - " + LanguageTextGet("QueryDrillThrough"));
+				var dItem = new galrarix.Query.Command.DrillItem(_parentQueryItem.Clone(), galrarix.Query.Command.DrillItem.Category.BindToRow, galrarix.Query.Command.DrillItem.ContentType.Query, code, LanguageTextGet("ButtonNew") + " - " + LanguageTextGet("QueryDrillThrough"));
 				dItem.openAs = "Overlay";
 
 				if (dItem.queryItem.mode == galrarix.Query.QueryMode.Detail || dItem.queryItem.mode == galrarix.Query.QueryMode.Aggregation || dItem.queryItem.mode == galrarix.Query.QueryMode.Detail || dItem.queryItem.mode == galrarix.Query.QueryMode.Reference)
@@ -438,7 +438,7 @@ namespace galrarix.Windows.Query
 
 					if (parentFilterItem.name.Length == 0)
 					{
-						galrarix.Types.Query.Resolver.Sender supersender = new galrarix.Types.Query.Resolver.Sender(galrarix.Types.Query.Resolver.Sender.Category.Transform);
+						galrarix.Types.Query.Resolver.Sender supersender = new galrarix.Types.Query.Resolver.Sender(galrarix.Types.Query.Resolver.Sender.Category.OutputExpression);
 						string superstr = "{_AssignFilterNameToSuperField}";
 						modesWin.resolverDelegate.valueDelegate(supersender, ref superstr); // evaluate the {_AssignFilterNameToSuperField} via the resolver
 						parentFilterItem.name = superstr;
@@ -540,7 +540,7 @@ namespace galrarix.Windows.Query
 				{
 					if (!filterItem.codePath.Contains("/") && filterItem.name.Length == 0)
 					{
-						galrarix.Types.Query.Resolver.Sender supersender = new galrarix.Types.Query.Resolver.Sender(galrarix.Types.Query.Resolver.Sender.Category.Transform);
+						galrarix.Types.Query.Resolver.Sender supersender = new galrarix.Types.Query.Resolver.Sender(galrarix.Types.Query.Resolver.Sender.Category.OutputExpression);
 						string superstr = "{_AssignFilterNameToSuperField}";
 						modesWin.resolverDelegate.valueDelegate(supersender, ref superstr); // evaluate the {_AssignFilterNameToSuperField} via the resolver
 						filterItem.name = superstr;
@@ -1227,7 +1227,7 @@ namespace galrarix.Windows.Query
 
 				// Identical is set first so that a failed MediaSet, or no selection, leaves the
 				// media as Identical.
-				_drillItemEdit.media = galrarix.Query.Command.DrillItem.Media.Identical;
+				_drillItemEdit.media = galrarix.Query.Command.DrillItem.Media.Default;
 				try
 				{
 					_drillItemEdit.MediaSet(cbMedia.SelectedItem.ToString());
@@ -1235,7 +1235,7 @@ namespace galrarix.Windows.Query
 				}
 				catch
 				{
-					_drillItemEdit.media = galrarix.Query.Command.DrillItem.Media.Identical;
+					_drillItemEdit.media = galrarix.Query.Command.DrillItem.Media.Default;
 				}
 
 

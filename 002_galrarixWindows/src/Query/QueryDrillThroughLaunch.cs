@@ -44,7 +44,7 @@ namespace galrarix.Windows.Query
             string fixedLinkUrl = "";
             try
             {
-                if (_drillItem.contentType == galrarix.Query.Command.DrillItem.ContentType.LinkUrl)
+                if (_drillItem.contentType == galrarix.Query.Command.DrillItem.ContentType.Link)
                 {
                     //   Type of DrillThrough
                     //   1)   Link base to another link

@@ -87,19 +87,19 @@ namespace galrarix.Windows.Query {
             if (this._detailMode) {
                 this._queryItem.mode = galrarix.Query.QueryMode.Detail;
                 foreach (galrarix.Query.Command.OutputItem item in this._queryItem.output.items) {
-                    if (item.function != galrarix.Query.Command.OutputFunction.none) {
+                    if (item.function != galrarix.Query.Command.OutputFunction.None) {
                         // Only these summary functions are cleared in detail mode; any other
                         // non-none function is kept on its column.
-                        if (item.function == galrarix.Query.Command.OutputFunction.summation ||
-                            item.function == galrarix.Query.Command.OutputFunction.average ||
-                            item.function == galrarix.Query.Command.OutputFunction.maximum ||
-                            item.function == galrarix.Query.Command.OutputFunction.minimum ||
-                            item.function == galrarix.Query.Command.OutputFunction.median ||
-                            item.function == galrarix.Query.Command.OutputFunction.medianLow ||
-                            item.function == galrarix.Query.Command.OutputFunction.medianHigh ||
-                            item.function == galrarix.Query.Command.OutputFunction.standardDeviation
+                        if (item.function == galrarix.Query.Command.OutputFunction.Sum ||
+                            item.function == galrarix.Query.Command.OutputFunction.Average ||
+                            item.function == galrarix.Query.Command.OutputFunction.Maximum ||
+                            item.function == galrarix.Query.Command.OutputFunction.Minimum ||
+                            item.function == galrarix.Query.Command.OutputFunction.Average ||
+                            item.function == galrarix.Query.Command.OutputFunction.Average ||
+                            item.function == galrarix.Query.Command.OutputFunction.Average ||
+                            item.function == galrarix.Query.Command.OutputFunction.Average
                            ) {
-                            item.function = galrarix.Query.Command.OutputFunction.none;
+                            item.function = galrarix.Query.Command.OutputFunction.None;
                         }
                     }
                 }

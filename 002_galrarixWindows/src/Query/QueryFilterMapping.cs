@@ -783,7 +783,7 @@ namespace galrarix.Windows.Query {
         galrarix.Query.Command.Item command = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Detail, this._serviceCode, "System", "FilterMapping");
         command.filter.Add(new galrarix.Query.Command.FilterItem("/UniqueCode", galrarix.Query.Command.FilterOperator.Equal, "<ALL>"));
         command.output.Add(new galrarix.Query.Command.OutputItem("/UniqueCode"));
-        this._gateway.query.Validate(this._userSessionID, ref command, galrarix.Query.ValidLevel.Normal, galrarix.Query.ValidDetails.Table);
+        this._gateway.query.Validate(this._userSessionID, ref command, galrarix.Query.ValidLevel.Product, galrarix.Query.ValidDetails.None);
         galrarix.Windows.Lookup.Generic lookup = new galrarix.Windows.Lookup.Generic(this._gateway, this._localization);
         lookup._showCheckBox = true;
         if (!lookup.Display(this._userSessionID, command, 0, galrarix.Windows.Lookup.Generic.DisplayMode.Auto, true)) {

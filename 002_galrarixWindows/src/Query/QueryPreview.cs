@@ -94,7 +94,7 @@ namespace galrarix.Windows.Query
 				queryPreview1.Enabled = false;
 				if (_queryItem != null)
 				{
-					if (_gateway.query.Validate(_userSessionID, ref _queryItem, ValidLevel.Complete) == false)
+					if (_gateway.query.Validate(_userSessionID, ref _queryItem, ValidLevel.All) == false)
 					{
 						System.Windows.Forms.MessageBox.Show(_queryItem.status.message, "Invalid Query", MessageBoxButtons.OK, MessageBoxIcon.Information);
 						return;

@@ -323,7 +323,7 @@ namespace galrarix.Windows.Query
                 galrarix.Query.Command.Item parentClone = parentQi.Clone();
                 parentClone.debug = false;
                 parentClone.filter.top = 0;
-                parentClone.output.items.ForEach(row => row.dataType = galrarix.Schema.Field.CalDataType.NotSet);
+                parentClone.output.items.ForEach(row => row.dataType = galrarix.Schema.Field.CalDataType.None);
                 parentClone.options = null;
                 string s1clone = parentClone.ToString();
 
@@ -333,7 +333,7 @@ namespace galrarix.Windows.Query
                     galrarix.Query.Command.Item clone = _splitList.items[n].queryItem.Clone();
                     clone.debug = false;
                     clone.filter.top = 0;
-                    clone.output.items.ForEach(row => row.dataType = galrarix.Schema.Field.CalDataType.NotSet);
+                    clone.output.items.ForEach(row => row.dataType = galrarix.Schema.Field.CalDataType.None);
                     clone.options = null;
                     if (clone.ToString().Equals(s1clone))
                     {

@@ -161,7 +161,7 @@ namespace galrarix.Windows.Query
 				btPageDesignerQuerySideMoveDown.ImageKey = "Navigate_Down";
 
 				// When running in the browser we are not yet supporting access the current users security profile. So disable.
-				if (App.ID == App.AppID.LightMainCore || App.ID == App.AppID.BlazorWebApp)
+				if (App.ID == App.AppID.Service || App.ID == App.AppID.WebApp)
 				{
 					lvPageDesignTemplates.Enabled = false;
 					gpPageDesigner.Enabled = false;
@@ -200,7 +200,7 @@ namespace galrarix.Windows.Query
 
 				// Keep up front for first few seconds
 				// Capacitor Admin is coming up behind when run in health check programatically.
-				if (App.ID == App.AppID.ChromiumClient)
+				if (App.ID == App.AppID.Explorer)
 				{
 					// Toggling TopMost and pumping messages brings the window to the front once,
 					// without pinning it above other windows.
@@ -393,9 +393,9 @@ namespace galrarix.Windows.Query
                 }
 
                 // Rss
-                txFeedRssLink.Text = galrarix.Query.Library.Publish.UrlQuery(externalRestUrl, galrarix.Query.Publish.OutputType.Rss, codeUnique, accessCode);
+                txFeedRssLink.Text = galrarix.Query.Library.Publish.UrlQuery(externalRestUrl, galrarix.Query.Publish.OutputType.RSS, codeUnique, accessCode);
                 // Basic
-                txReportLink.Text = galrarix.Query.Library.Publish.UrlQuery(externalRestUrl, galrarix.Query.Publish.OutputType.Html, codeUnique, accessCode);
+                txReportLink.Text = galrarix.Query.Library.Publish.UrlQuery(externalRestUrl, galrarix.Query.Publish.OutputType.Report, codeUnique, accessCode);
 				// The rtype variants reuse the report link before any token is added. Otherwise
 				// the token would be appended twice.
 				txTableLink.Text = txReportLink.Text + "&rtype=table";
@@ -416,8 +416,8 @@ namespace galrarix.Windows.Query
                 txPagePDFLink.Text = txReportLink.Text + "&rtype=pagepdf";
                 // The data URL shares its path with the pivot URL, and the path segment is
                 // switched to select the raw data source.
-                txJsonLink.Text = galrarix.Query.Library.Publish.UrlQuery(externalRestUrl, galrarix.Query.Publish.OutputType.Data, codeUnique, accessCode).Replace("/Pivot/", "/DataSource/") + "&dfmt=jsonarray&dcat=UseNames";
-                txCSVLink.Text = galrarix.Query.Library.Publish.UrlQuery(externalRestUrl, galrarix.Query.Publish.OutputType.Data, codeUnique, accessCode).Replace("/Pivot/", "/DataSource/") + "&dfmt=csv&dtitle=0";
+                txJsonLink.Text = galrarix.Query.Library.Publish.UrlQuery(externalRestUrl, galrarix.Query.Publish.OutputType.Table, codeUnique, accessCode).Replace("/Pivot/", "/DataSource/") + "&dfmt=jsonarray&dcat=UseNames";
+                txCSVLink.Text = galrarix.Query.Library.Publish.UrlQuery(externalRestUrl, galrarix.Query.Publish.OutputType.Table, codeUnique, accessCode).Replace("/Pivot/", "/DataSource/") + "&dfmt=csv&dtitle=0";
 
 				// PowerBi - facility base url
 				txPowerBiLink.Text = galrarix.Query.Library.Publish.UrlBase(externalRestUrl) + "PowerBi";

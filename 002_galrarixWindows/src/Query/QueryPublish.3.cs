@@ -263,7 +263,7 @@ namespace galrarix.Windows.Query
 						// Each output starts as a Value mapping. It takes the map type of a list
 						// row only if that row's codePath matches the output's unique code, so
 						// rows for outputs that no longer exist are dropped.
-						galrarix.Query.Publish.FeedMapItem feedMI = new galrarix.Query.Publish.FeedMapItem(galrarix.Query.Publish.FeedMapType.Value, galrarix.Query.Library.Output.GetUniqueCode(outputItmeX, _publishItem.queryItem.output, true));
+						galrarix.Query.Publish.FeedMapItem feedMI = new galrarix.Query.Publish.FeedMapItem(galrarix.Query.Publish.FeedMapType.Content, galrarix.Query.Library.Output.GetUniqueCode(outputItmeX, _publishItem.queryItem.output, true));
 						foreach (ListViewItem vI in lvFeedOutputs.Items)
 						{
 							galrarix.Query.Publish.FeedMapItem lvI = (vI.Tag as galrarix.Query.Publish.FeedMapItem);
@@ -380,41 +380,41 @@ namespace galrarix.Windows.Query
 				// cbChartType must have a selection, because a null SelectedItem throws here. That
 				// exception goes to the outer catch and aborts the whole save.
 				_publishItem.chart.chartTypeExt = _publishItem.chart.ChartTypeConvertFromCode(this.cbChartType.SelectedItem.ToString(), out _publishItem.chart.chartType);
-				_publishItem.chart.backColor = galrarix.Query.Publish.Color.white;
+				_publishItem.chart.backColor = galrarix.Query.Publish.Color.White;
 				try
 				{
 					_publishItem.chart.backColor = (galrarix.Query.Publish.Color)this.cbChartBackgroundColor.SelectedItem;
 				}
 				catch
 				{
-					_publishItem.chart.backColor = galrarix.Query.Publish.Color.white;
+					_publishItem.chart.backColor = galrarix.Query.Publish.Color.White;
 				}
-				_publishItem.chart.legendFontColor = galrarix.Query.Publish.Color.white;
+				_publishItem.chart.legendFontColor = galrarix.Query.Publish.Color.White;
 				try
 				{
 					_publishItem.chart.legendFontColor = (galrarix.Query.Publish.Color)this.cbChartLegendColor.SelectedItem;
 				}
 				catch
 				{
-					_publishItem.chart.legendFontColor = galrarix.Query.Publish.Color.white;
+					_publishItem.chart.legendFontColor = galrarix.Query.Publish.Color.White;
 				}
-				_publishItem.chart.categoryTitleColor = galrarix.Query.Publish.Color.white;
+				_publishItem.chart.categoryTitleColor = galrarix.Query.Publish.Color.White;
 				try
 				{
 					_publishItem.chart.categoryTitleColor = (galrarix.Query.Publish.Color)this.cbChartCategoryTitleColor.SelectedItem;
 				}
 				catch
 				{
-					_publishItem.chart.categoryTitleColor = galrarix.Query.Publish.Color.white;
+					_publishItem.chart.categoryTitleColor = galrarix.Query.Publish.Color.White;
 				}
-				_publishItem.chart.categoryLabelColor = galrarix.Query.Publish.Color.white;
+				_publishItem.chart.categoryLabelColor = galrarix.Query.Publish.Color.White;
 				try
 				{
 					_publishItem.chart.categoryLabelColor = (galrarix.Query.Publish.Color)this.cbChartCategoryLabelColor.SelectedItem;
 				}
 				catch
 				{
-					_publishItem.chart.categoryLabelColor = galrarix.Query.Publish.Color.white;
+					_publishItem.chart.categoryLabelColor = galrarix.Query.Publish.Color.White;
 				}
 				_publishItem.chart.dataStyle = "";
 				// Index 0 and any other unlisted index map to the empty (plain) line style.
@@ -433,51 +433,51 @@ namespace galrarix.Windows.Query
 						_publishItem.chart.dataStyle = "";
 						break;
 				}
-				_publishItem.chart.dataTitleColor = galrarix.Query.Publish.Color.white;
+				_publishItem.chart.dataTitleColor = galrarix.Query.Publish.Color.White;
 				try
 				{
 					_publishItem.chart.dataTitleColor = (galrarix.Query.Publish.Color)this.cbChartDataTitleColor.SelectedItem;
 				}
 				catch
 				{
-					_publishItem.chart.dataTitleColor = galrarix.Query.Publish.Color.white;
+					_publishItem.chart.dataTitleColor = galrarix.Query.Publish.Color.White;
 				}
-				_publishItem.chart.dataLabelColor = galrarix.Query.Publish.Color.white;
+				_publishItem.chart.dataLabelColor = galrarix.Query.Publish.Color.White;
 				try
 				{
 					_publishItem.chart.dataLabelColor = (galrarix.Query.Publish.Color)this.cbChartDataLabelColor.SelectedItem;
 				}
 				catch
 				{
-					_publishItem.chart.dataLabelColor = galrarix.Query.Publish.Color.white;
+					_publishItem.chart.dataLabelColor = galrarix.Query.Publish.Color.White;
 				}
-				_publishItem.chart.dataValueColor = galrarix.Query.Publish.Color.white;
+				_publishItem.chart.dataValueColor = galrarix.Query.Publish.Color.White;
 				try
 				{
 					_publishItem.chart.dataValueColor = (galrarix.Query.Publish.Color)this.cbChartDataAxisShowValuesColor.SelectedItem;
 				}
 				catch
 				{
-					_publishItem.chart.dataValueColor = galrarix.Query.Publish.Color.white;
+					_publishItem.chart.dataValueColor = galrarix.Query.Publish.Color.White;
 				}
-				_publishItem.chart.dataColours = galrarix.Query.Publish.ChartDataColors.chartcolorsPrimary;
+				_publishItem.chart.dataColours = galrarix.Query.Publish.ChartDataColors.Default;
 				try
 				{
 					_publishItem.chart.dataColours = (galrarix.Query.Publish.ChartDataColors)this.cbChartDataColors.SelectedItem;
 				}
 				catch
 				{
-					_publishItem.chart.dataColours = galrarix.Query.Publish.ChartDataColors.chartcolorsPrimary;
+					_publishItem.chart.dataColours = galrarix.Query.Publish.ChartDataColors.Default;
 				}
 				_publishItem.chart.customColorsEnabled = this.ckChartCustomizeColors.Checked;
-				_publishItem.chart.legendPosition = galrarix.Query.Publish.ChartLegendPosition.fromRight;
+				_publishItem.chart.legendPosition = galrarix.Query.Publish.ChartLegendPosition.Right;
 				try
 				{
 					_publishItem.chart.legendPosition = (galrarix.Query.Publish.ChartLegendPosition)this.cbChartLegendPosition.SelectedItem;
 				}
 				catch
 				{
-					_publishItem.chart.legendPosition = galrarix.Query.Publish.ChartLegendPosition.fromRight;
+					_publishItem.chart.legendPosition = galrarix.Query.Publish.ChartLegendPosition.Right;
 				}
 				_publishItem.chart.showCurrencySymbol = ckChartShowCurrencySymbol.Checked;
 				_publishItem.chart.dataCurrencySymbol = this.cbChartCurrencySymbol.Text;
@@ -560,7 +560,7 @@ namespace galrarix.Windows.Query
 				{
 					_publishItem.report.fontSize = Data.ValInt(this.spPromptFontSize.Value);
 				}
-				_publishItem.report.backcolor = galrarix.Query.Publish.Color.white;
+				_publishItem.report.backcolor = galrarix.Query.Publish.Color.White;
 				try
 				{
 					// The two colours share one catch. If the title colour cast fails, both
@@ -570,22 +570,22 @@ namespace galrarix.Windows.Query
 				}
 				catch
 				{
-					_publishItem.report.backcolor = galrarix.Query.Publish.Color.white;
-					_publishItem.report.backcolorTitle = galrarix.Query.Publish.Color.white;
+					_publishItem.report.backcolor = galrarix.Query.Publish.Color.White;
+					_publishItem.report.backcolorTitle = galrarix.Query.Publish.Color.White;
 				}
 				_publishItem.report.promptWidth = 0;
 				if (!ckPromptAutoWidth.Checked)
 				{
 					_publishItem.report.promptWidth = galrarix.Library.Data.ValInt(this.spPromptSizeWidth.Value);
 				}
-				_publishItem.report.promptScrolling = galrarix.Query.Publish.Scrolling.hidden;
+				_publishItem.report.promptScrolling = galrarix.Query.Publish.Scrolling.No;
 				try
 				{
 					_publishItem.report.promptScrolling = (galrarix.Query.Publish.Scrolling)this.cbReportPromptScrolBar.SelectedItem;
 				}
 				catch
 				{
-					_publishItem.report.promptScrolling = galrarix.Query.Publish.Scrolling.hidden;
+					_publishItem.report.promptScrolling = galrarix.Query.Publish.Scrolling.No;
 				}
 				//---PAGEDESIGNER---------------------------------------------------------
 				if (_publishItem.pageDesigner == null)
@@ -653,37 +653,37 @@ namespace galrarix.Windows.Query
 				{
 					_publishItem.table.alignContent = galrarix.Query.Publish.FormatText.Alignment.align_center;
 				}
-				_publishItem.table.style = galrarix.Query.Publish.ReportStyle.styleTransparent;
+				_publishItem.table.style = galrarix.Query.Publish.ReportStyle.Default;
 				try
 				{
 					_publishItem.table.style = (galrarix.Query.Publish.ReportStyle)this.cbTableStyle.SelectedItem;
 				}
 				catch
 				{
-					_publishItem.table.style = galrarix.Query.Publish.ReportStyle.styleTransparent;
+					_publishItem.table.style = galrarix.Query.Publish.ReportStyle.Default;
 				}
-				_publishItem.table.style2 = galrarix.Query.Publish.ReportStyle.styleTransparent;
+				_publishItem.table.style2 = galrarix.Query.Publish.ReportStyle.Default;
 				try
 				{
 					_publishItem.table.style2 = (galrarix.Query.Publish.ReportStyle)this.cbTableStyleNormal.SelectedItem;
 				}
 				catch
 				{
-					_publishItem.table.style2 = galrarix.Query.Publish.ReportStyle.styleTransparent;
+					_publishItem.table.style2 = galrarix.Query.Publish.ReportStyle.Default;
 				}
-				_publishItem.table.backcolor = galrarix.Query.Publish.Color.white;
+				_publishItem.table.backcolor = galrarix.Query.Publish.Color.White;
 				try
 				{
 					_publishItem.table.backcolor = (galrarix.Query.Publish.Color)this.cbTableBackgroundColor.SelectedItem;
 				}
 				catch { }
-				_publishItem.table.headerRowBackcolor = galrarix.Query.Publish.Color.white;
+				_publishItem.table.headerRowBackcolor = galrarix.Query.Publish.Color.White;
 				try
 				{
 					_publishItem.table.headerRowBackcolor = (galrarix.Query.Publish.Color)this.cbTableHeaderRowBackColor.SelectedItem;
 				}
 				catch { }
-				_publishItem.table.totalRowBackcolor = galrarix.Query.Publish.Color.white;
+				_publishItem.table.totalRowBackcolor = galrarix.Query.Publish.Color.White;
 				try
 				{
 					_publishItem.table.totalRowBackcolor = (galrarix.Query.Publish.Color)this.cbTableTotalRowBackColor.SelectedItem;
@@ -949,7 +949,7 @@ namespace galrarix.Windows.Query
 						}
 					}
 					_publishItem.excel.OptionsAdd("DownOutputAreaXL", optParamValue);
-					_publishItem.excel.backcolor = galrarix.Query.Publish.Color.white;
+					_publishItem.excel.backcolor = galrarix.Query.Publish.Color.White;
 					try
 					{
 						_publishItem.excel.backcolor = (galrarix.Query.Publish.Color)this.cbExcelWebBackgroundColor.SelectedItem;

@@ -96,15 +96,15 @@ namespace galrarix.Windows.Query
 				galrarix.Query.Command.Annotation annotation = _publishItem.queryItem.AnnotationsGet();
 				string anntoolTip = "";
 				// The three modes are checked separately. Any other mode leaves the tooltip empty.
-				if (annotation.mode == galrarix.Query.Command.Annotation.Mode.AlwaysDisplay)
+				if (annotation.mode == galrarix.Query.Command.Annotation.Mode.ReportLevel)
 				{
 					anntoolTip = "<" + LanguageTextGet("ReportLevel") + ">";
 				}
-				if (annotation.mode == galrarix.Query.Command.Annotation.Mode.Filter)
+				if (annotation.mode == galrarix.Query.Command.Annotation.Mode.AllFilters)
 				{
 					anntoolTip = "<" + LanguageTextGet("FilterAll") + ">";
 				}
-				if (annotation.mode == galrarix.Query.Command.Annotation.Mode.List)
+				if (annotation.mode == galrarix.Query.Command.Annotation.Mode.Selected)
 				{
 					anntoolTip = annotation.list;
 				}
@@ -728,7 +728,7 @@ namespace galrarix.Windows.Query
 				{
 					cbChartLegendPosition.Items.Add(item);
 				}
-				cbChartLegendPosition.SelectedItem = galrarix.Query.Publish.ChartLegendPosition.Default;
+				cbChartLegendPosition.SelectedItem = galrarix.Query.Publish.ChartLegendPosition.Right;
 				foreach (galrarix.Query.Publish.ChartLegendPosition item in enumGen)
 				{
 					if (item.ToString().Equals(_publishItem.chart.legendPosition.ToString(), StringComparison.OrdinalIgnoreCase))
@@ -986,7 +986,7 @@ namespace galrarix.Windows.Query
 				{
 					cbReportPromptScrolBar.Items.Add(item);
 				}
-				cbReportPromptScrolBar.SelectedItem = Scrolling.None;
+				cbReportPromptScrolBar.SelectedItem = Scrolling.Auto;
 				foreach (Scrolling item in enumGenScroll)
 				{
 					if (item.ToString().Equals(_publishItem.report.promptScrolling.ToString(), StringComparison.OrdinalIgnoreCase))
@@ -1362,7 +1362,7 @@ namespace galrarix.Windows.Query
 
 				// ========================== PRODUCT (product) ==============
 
-				if (_publishItem.category == Category.Product)
+				if (_publishItem.category == Category.ProductOwner)
 				{
 					ProductOwnedStandardReportEnable(false);
 					ckProductOwnedUnlock.Visible = true;

@@ -125,7 +125,7 @@ namespace galrarix.Windows.Query
                 if (i != -1 && i != -99) { externalRestUrl = _gateway.coreRemote.items[i].externalRestUrl; }
 
 
-                string url = galrarix.Query.Library.Publish.UrlQuery(externalRestUrl, galrarix.Query.Publish.OutputType.HtmlQueryTable, uniqueCode, accessCode);
+                string url = galrarix.Query.Library.Publish.UrlQuery(externalRestUrl, galrarix.Query.Publish.OutputType.Table, uniqueCode, accessCode);
                 // Errors are swallowed, so a failed browser launch shows nothing to the user.
                 System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(url));
             }
@@ -222,7 +222,7 @@ namespace galrarix.Windows.Query
                 galrarix.Query.Command.Item queryItem = _publishItem.queryItem.Clone();
                 // Validation fills lookups on the clone for the dialog. A failure is ignored so
                 // the editor can still open on the unvalidated query.
-                try { _gateway.query.Validate(_userSessionID, ref queryItem, galrarix.Query.ValidLevel.NextDrill, galrarix.Query.ValidDetails.Lookups, true); } catch { }
+                try { _gateway.query.Validate(_userSessionID, ref queryItem, galrarix.Query.ValidLevel.Resolve, galrarix.Query.ValidDetails.None, true); } catch { }
                 using (Annotations an = new Annotations(_gateway, _userSessionID, _serviceCode, queryItem, galrarix.Query.Library.Publish.GetUniqueCode(GetGroup(), GetCode()), _localization))
                 {
                     DialogResult dr = an.ShowDialog();
@@ -481,14 +481,14 @@ namespace galrarix.Windows.Query
                 // The colour is first set to None so that a selected item that is not a Color
                 // still leaves a defined value.
                 galrarix.Query.Publish.ChartBandItem b = _publishItem.chart.bands.items[cbChartBandColorSelector.SelectedIndex];
-                b.color = galrarix.Query.Publish.Color.None;
+                b.color = galrarix.Query.Publish.Color.Default;
                 try
                 {
                     b.color = (galrarix.Query.Publish.Color)cbChartBandColor.SelectedItem;
                 }
                 catch
                 {
-                    b.color = galrarix.Query.Publish.Color.None;
+                    b.color = galrarix.Query.Publish.Color.Default;
                 }
             }
             catch { }
@@ -837,7 +837,7 @@ namespace galrarix.Windows.Query
                 // the chosen value back into the box.
                 item.filter.Add(new galrarix.Query.Command.FilterItem("/UniqueCode", galrarix.Query.Command.FilterOperator.Equal));
                 item.filter.items[0].items.Add(new galrarix.Query.Command.FilterValue(txTableDetailsReport.Text.Trim()));
-                _gateway.query.Validate(_userSessionID, ref item, galrarix.Query.ValidLevel.Everything, galrarix.Query.ValidDetails.Lookups);
+                _gateway.query.Validate(_userSessionID, ref item, galrarix.Query.ValidLevel.All, galrarix.Query.ValidDetails.None);
                 Windows.Lookup.Generic f = new Lookup.Generic(_gateway);
                 bool r = f.Display(_userSessionID, item, 0, Lookup.Generic.DisplayMode.Auto);
                 if (r)

@@ -115,13 +115,13 @@ namespace galrarix.Windows.Query
                     {
                         switch (item.sourceType)
                         {
-                            case LayoutItem.SourceType.TableReport:
+                            case LayoutItem.SourceType.Report:
                                 MessageBox.Show(LanguageTextGet("DataValueCannotBeLeftBlank", LanguageTextGet("ReportCode")), LanguageTextGet("Error"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
                                 break;
-                            case LayoutItem.SourceType.Form:
+                            case LayoutItem.SourceType.EntryForm:
                                 MessageBox.Show(LanguageTextGet("DataValueCannotBeLeftBlank", LanguageTextGet("EntryFormCode")), LanguageTextGet("Error"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
                                 break;
-                            case LayoutItem.SourceType.HypeLink:
+                            case LayoutItem.SourceType.Other:
                                 // Dashboard pages are stored with SourceType HypeLink and told
                                 // apart from plain links through SourceTypeGet.
                                 if (item.SourceTypeGet().Equals("DashPage", StringComparison.OrdinalIgnoreCase))
@@ -142,7 +142,7 @@ namespace galrarix.Windows.Query
                         return;
                     }
                     // A title is required only in Tabs style; dashboard items may leave it blank.
-                    if (_layout.style == galrarix.Query.Publish.Layout.Style.Tabs && item.title.Trim().Length == 0)
+                    if (_layout.style == galrarix.Query.Publish.Layout.Style.Tab && item.title.Trim().Length == 0)
                     {
                         MessageBox.Show(LanguageTextGet("DataValueCannotBeLeftBlank", LanguageTextGet("TabTitle")), LanguageTextGet("Error"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
                         row.Selected = true;
@@ -158,7 +158,7 @@ namespace galrarix.Windows.Query
                     return;
                 }
 
-                _layout.backcolor = galrarix.Query.Publish.Color.Blank;
+                _layout.backcolor = galrarix.Query.Publish.Color.Default;
                 // SelectedItem is null when nothing is chosen, and unboxing null throws, so the
                 // colour falls back to Blank.
                 try
@@ -167,7 +167,7 @@ namespace galrarix.Windows.Query
                 }
                 catch
                 {
-                    _layout.backcolor = galrarix.Query.Publish.Color.Blank;
+                    _layout.backcolor = galrarix.Query.Publish.Color.Default;
                 }
 
                 // 0 stores "use the default font size".
@@ -279,7 +279,7 @@ namespace galrarix.Windows.Query
                     pcPreview.Image = DisplayPreviewGetImage();
                 }
 
-                lbTabBackColor.Visible = _layout.style == galrarix.Query.Publish.Layout.Style.Tabs;
+                lbTabBackColor.Visible = _layout.style == galrarix.Query.Publish.Layout.Style.Tab;
                 cbTabBackgroundColor.Visible = lbTabBackColor.Visible;
                 ckTabFontSize.Visible = lbTabBackColor.Visible;
                 spTabFontSize.Visible = lbTabBackColor.Visible;
@@ -474,7 +474,7 @@ namespace galrarix.Windows.Query
                     cbTabBackgroundColor.Items.Add(itm);
                 }
 
-                cbTabBackgroundColor.SelectedItem = galrarix.Query.Publish.Color.Blank;
+                cbTabBackgroundColor.SelectedItem = galrarix.Query.Publish.Color.Default;
                 foreach (galrarix.Query.Publish.Color itm in colors)
                 {
                     if (itm.ToString().Equals(_layout.backcolor.ToString(), StringComparison.OrdinalIgnoreCase))
@@ -546,11 +546,11 @@ namespace galrarix.Windows.Query
 
             switch (item.sourceType)
             {
-                case galrarix.Query.Publish.LayoutItem.SourceType.TableReport:
+                case galrarix.Query.Publish.LayoutItem.SourceType.Report:
                     row.Text = item.source;
                     switch(item.reportType)
                     {
-                        case galrarix.Query.Publish.LayoutItem.ReportType.Raw:
+                        case galrarix.Query.Publish.LayoutItem.ReportType.TableCustom:
                             row.ImageKey = "Document2";
                             if(item.ReportTypeGet(true).StartsWith("Page", StringComparison.OrdinalIgnoreCase))
                             {
@@ -566,26 +566,17 @@ namespace galrarix.Windows.Query
                         case galrarix.Query.Publish.LayoutItem.ReportType.Pivot:
                             row.ImageKey = "Pivot";
                             break;
-                        case galrarix.Query.Publish.LayoutItem.ReportType.ListHor:
+                        case galrarix.Query.Publish.LayoutItem.ReportType.TableBasic:
                             row.ImageKey = "Feeds";
-                            break;
-                        case galrarix.Query.Publish.LayoutItem.ReportType.ListVer:
-                            row.ImageKey = "Feeds";
-                            break;
-                        case galrarix.Query.Publish.LayoutItem.ReportType.TableList:
-                            row.ImageKey = "Tables";
-                            break;
-                        case galrarix.Query.Publish.LayoutItem.ReportType.HtmlInsert:
-                            row.ImageKey = "Form_Blue";
                             break;
                     }
                     
                     break;
-                case galrarix.Query.Publish.LayoutItem.SourceType.Form:
+                case galrarix.Query.Publish.LayoutItem.SourceType.EntryForm:
                     row.Text = item.source;
                     row.ImageKey = "TableWriteback";
                     break;
-                case galrarix.Query.Publish.LayoutItem.SourceType.HypeLink:
+                case galrarix.Query.Publish.LayoutItem.SourceType.Other:
                     // A dashboard page row shows its source; a plain link row shows its title.
                     if (item.SourceTypeGet().Equals("DashPage", StringComparison.OrdinalIgnoreCase))
                     {
@@ -617,9 +608,9 @@ namespace galrarix.Windows.Query
 
             switch (item.sourceType)
             {
-                case galrarix.Query.Publish.LayoutItem.SourceType.TableReport:
+                case galrarix.Query.Publish.LayoutItem.SourceType.Report:
                     text = item.ReportTypeGet(true);
-                    if (_layout.style == galrarix.Query.Publish.Layout.Style.Tabs)
+                    if (_layout.style == galrarix.Query.Publish.Layout.Style.Tab)
                     {
                         text += " / " + item.title;
                     }
@@ -644,16 +635,16 @@ namespace galrarix.Windows.Query
                         }
                     }
                     break;
-                case galrarix.Query.Publish.LayoutItem.SourceType.Form:
+                case galrarix.Query.Publish.LayoutItem.SourceType.EntryForm:
                     text += item.source;
                     break;
-                case galrarix.Query.Publish.LayoutItem.SourceType.HypeLink:
+                case galrarix.Query.Publish.LayoutItem.SourceType.Other:
                     if (item.SourceTypeGet().Equals("DashPage", StringComparison.OrdinalIgnoreCase))
                     {
                         // For a dashboard page the report type starts the text; in Tabs style it
                         // is replaced by the title.
                         text += item.reportType;
-                        if (_layout.style == galrarix.Query.Publish.Layout.Style.Tabs)
+                        if (_layout.style == galrarix.Query.Publish.Layout.Style.Tab)
                         {
                             text = item.title;
                         }
@@ -767,7 +758,7 @@ namespace galrarix.Windows.Query
                 cbDetailSourceType.Items.Clear();
                 foreach (galrarix.Query.Publish.LayoutItem.SourceType itm in sourceTypes)
                 {
-                    if(itm == galrarix.Query.Publish.LayoutItem.SourceType.HypeLink)
+                    if(itm == galrarix.Query.Publish.LayoutItem.SourceType.Other)
                     {
                         // "DashPage" is inserted as a string just before HypeLink, so the combo
                         // mixes strings and enum values. The handler therefore passes
@@ -777,23 +768,23 @@ namespace galrarix.Windows.Query
                     cbDetailSourceType.Items.Add(itm);
                 }
 
-                cbDetailSourceType.SelectedItem = galrarix.Query.Publish.LayoutItem.SourceType.TableReport;
+                cbDetailSourceType.SelectedItem = galrarix.Query.Publish.LayoutItem.SourceType.Report;
                 switch (_editLayoutItem.sourceType)
                 {
-                    case galrarix.Query.Publish.LayoutItem.SourceType.TableReport:
-                        cbDetailSourceType.SelectedItem = galrarix.Query.Publish.LayoutItem.SourceType.TableReport;
+                    case galrarix.Query.Publish.LayoutItem.SourceType.Report:
+                        cbDetailSourceType.SelectedItem = galrarix.Query.Publish.LayoutItem.SourceType.Report;
                         break;
-                    case galrarix.Query.Publish.LayoutItem.SourceType.Form:
-                        cbDetailSourceType.SelectedItem = galrarix.Query.Publish.LayoutItem.SourceType.Form;
+                    case galrarix.Query.Publish.LayoutItem.SourceType.EntryForm:
+                        cbDetailSourceType.SelectedItem = galrarix.Query.Publish.LayoutItem.SourceType.EntryForm;
                         break;
-                    case galrarix.Query.Publish.LayoutItem.SourceType.HypeLink:
+                    case galrarix.Query.Publish.LayoutItem.SourceType.Other:
                         if (_editLayoutItem.SourceTypeGet().Equals("DashPage", StringComparison.OrdinalIgnoreCase))
                         {
                             cbDetailSourceType.SelectedItem = "DashPage";
                         }
                         else
                         {
-                            cbDetailSourceType.SelectedItem = galrarix.Query.Publish.LayoutItem.SourceType.HypeLink;
+                            cbDetailSourceType.SelectedItem = galrarix.Query.Publish.LayoutItem.SourceType.Other;
                         }
                         break;
                 }
@@ -811,8 +802,8 @@ namespace galrarix.Windows.Query
                 cbDetailMediaType.SelectedItem = _editLayoutItem.ReportTypeGet(true);
                 cbDetailMediaType_SelectedIndexChanged(null, null);
 
-                lbTabTitle.Visible = _layout.style == galrarix.Query.Publish.Layout.Style.Tabs;
-                txDetailTabTitle.Visible = _layout.style == galrarix.Query.Publish.Layout.Style.Tabs;
+                lbTabTitle.Visible = _layout.style == galrarix.Query.Publish.Layout.Style.Tab;
+                txDetailTabTitle.Visible = _layout.style == galrarix.Query.Publish.Layout.Style.Tab;
 
                 // Span Columns only matters on a dashboard with more than one column.
                 ckDetailSpanColumns.Visible = _layout.style == galrarix.Query.Publish.Layout.Style.Dashboard && _layout.columnCount > 1 ;
@@ -963,8 +954,8 @@ namespace galrarix.Windows.Query
             try
             {
                 // A new item starts as a raw report pointing at this publish item's own code.
-                galrarix.Query.Publish.LayoutItem item = new galrarix.Query.Publish.LayoutItem(galrarix.Query.Publish.LayoutItem.SourceType.TableReport,
-                    galrarix.Query.Publish.LayoutItem.ReportType.Raw,
+                galrarix.Query.Publish.LayoutItem item = new galrarix.Query.Publish.LayoutItem(galrarix.Query.Publish.LayoutItem.SourceType.Report,
+                    galrarix.Query.Publish.LayoutItem.ReportType.TableCustom,
                     _publishItem.codeUnique);
 
                 ListViewItem row = new ListViewItem();
@@ -973,7 +964,7 @@ namespace galrarix.Windows.Query
                     // The first item spans all columns by default.
                     item.spanColumns = true;
                 }
-                if (_layout.style == galrarix.Query.Publish.Layout.Style.Tabs)
+                if (_layout.style == galrarix.Query.Publish.Layout.Style.Tab)
                 {
                     item.title = _publishItem.title;
                     // Tabs style requires a title at OK, so an empty one gets placeholder text.
@@ -1189,8 +1180,8 @@ namespace galrarix.Windows.Query
                 spDetailUseRowSelectToRefreshLevel.Visible = spColumns.Enabled;
                 lbDetailUseRowSelectToRefreshLevel.Visible = spColumns.Enabled;
 
-                lbTabOrientation.Visible = _layout.style == galrarix.Query.Publish.Layout.Style.Tabs;
-                cbTabOrientation.Visible = _layout.style == galrarix.Query.Publish.Layout.Style.Tabs;
+                lbTabOrientation.Visible = _layout.style == galrarix.Query.Publish.Layout.Style.Tab;
+                cbTabOrientation.Visible = _layout.style == galrarix.Query.Publish.Layout.Style.Tab;
 
                 if (lvLayoutItems.SelectedItems.Count > 0 && _editLayoutItem != null)
                 {
@@ -1229,7 +1220,7 @@ namespace galrarix.Windows.Query
 
                 switch (_editLayoutItem.sourceType)
                 {
-                    case galrarix.Query.Publish.LayoutItem.SourceType.TableReport:
+                    case galrarix.Query.Publish.LayoutItem.SourceType.Report:
                         queryItem = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Reference, "System", "Publisher");
                         queryItem.serviceCode = _serviceCode;
                         // Identity query on System/Publisher filtered by /UniqueCode equal to the
@@ -1237,7 +1228,7 @@ namespace galrarix.Windows.Query
                         // the text box raises TextChanged, which stores it on the item.
                         queryItem.filter.Add(new galrarix.Query.Command.FilterItem("/UniqueCode", galrarix.Query.Command.FilterOperator.Equal));
                         queryItem.filter.items[0].items.Add(new galrarix.Query.Command.FilterValue(txDetailSource.Text.Trim()));
-                        _gateway.query.Validate(_userSessionID, ref queryItem, galrarix.Query.ValidLevel.Strict, galrarix.Query.ValidDetails.Group1);
+                        _gateway.query.Validate(_userSessionID, ref queryItem, galrarix.Query.ValidLevel.Resolve, galrarix.Query.ValidDetails.None);
                         galrarix.Windows.Lookup.Generic lk = new galrarix.Windows.Lookup.Generic(_gateway);
                         if (lk.Display(_userSessionID, queryItem, 0, galrarix.Windows.Lookup.Generic.DisplayMode.Auto))
                         {
@@ -1249,14 +1240,14 @@ namespace galrarix.Windows.Query
                             txDetailSource.Text = tableName;
                         }
                         break;
-                    case galrarix.Query.Publish.LayoutItem.SourceType.HypeLink:
+                    case galrarix.Query.Publish.LayoutItem.SourceType.Other:
                         if (_editLayoutItem.SourceTypeGet().Equals("DashPage", StringComparison.OrdinalIgnoreCase))
                         {
                             // Same lookup against System/DashPage, but without a service code.
                             queryItem = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Reference, "System", "DashPage");
                             queryItem.filter.Add(new galrarix.Query.Command.FilterItem("/UniqueCode", galrarix.Query.Command.FilterOperator.Equal));
                             queryItem.filter.items[0].items.Add(new galrarix.Query.Command.FilterValue(txDetailSource.Text.Trim()));
-                            _gateway.query.Validate(_userSessionID, ref queryItem, galrarix.Query.ValidLevel.Strict, galrarix.Query.ValidDetails.Group1);
+                            _gateway.query.Validate(_userSessionID, ref queryItem, galrarix.Query.ValidLevel.Resolve, galrarix.Query.ValidDetails.None);
                             galrarix.Windows.Lookup.Generic lk2 = new galrarix.Windows.Lookup.Generic(_gateway);
                             if (lk2.Display(_userSessionID, queryItem, 0, galrarix.Windows.Lookup.Generic.DisplayMode.Auto))
                             {
@@ -1413,17 +1404,17 @@ namespace galrarix.Windows.Query
 
                 switch (_editLayoutItem.sourceType)
                 {
-                    case galrarix.Query.Publish.LayoutItem.SourceType.TableReport:
+                    case galrarix.Query.Publish.LayoutItem.SourceType.Report:
                         lbDetailSource.Text = LanguageTextGet("ReportCode");
                         btDetailSourceLookup.Visible = true;
                         break;
-                    case galrarix.Query.Publish.LayoutItem.SourceType.Form:
+                    case galrarix.Query.Publish.LayoutItem.SourceType.EntryForm:
                         lbDetailSource.Text = LanguageTextGet("EntryFormCode");
                         btDetailSourceLookup.Visible = true;
                         cbDetailMediaType.Visible = false;
                         lbDetailMediaType.Visible = false;
                         break;
-                    case galrarix.Query.Publish.LayoutItem.SourceType.HypeLink:
+                    case galrarix.Query.Publish.LayoutItem.SourceType.Other:
                         if (_editLayoutItem.SourceTypeGet().Equals("DashPage", StringComparison.OrdinalIgnoreCase))
                         {
                             lbDetailSource.Text = "Dashboard Page";

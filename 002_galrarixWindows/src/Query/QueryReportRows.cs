@@ -707,7 +707,7 @@ namespace galrarix.Windows.Query
 
                 _shownDone = true;
                 // HACK TO FORCE WINDOW TO THE FOREGROUND (Only do if opened as main program)
-                if (App.ID == App.AppID.SystemWizard )
+                if (App.ID == App.AppID.SiteSetup )
                 {
                     // Toggling TopMost with a message pump in between brings the window to the
                     // front. This is done only when this is the main application.

@@ -301,7 +301,7 @@ namespace galrarix.Windows.UserControls
 				if (_gatewayMode)
 				{
 					queryCommandItem = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Reference, _productItemGateway.codeUnique, "");
-					queryCommandItem.filter.Add(new galrarix.Query.Command.FilterItem(_productItemGateway.superField.field.code, galrarix.Query.Command.FilterOperator.EqualTo, txSuperFieldValue.Text));
+					queryCommandItem.filter.Add(new galrarix.Query.Command.FilterItem(_productItemGateway.superField.field.code, galrarix.Query.Command.FilterOperator.Equal, txSuperFieldValue.Text));
 				}
 				else
 				{
@@ -310,7 +310,7 @@ namespace galrarix.Windows.UserControls
 						return;
 					}
 					queryCommandItem = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Reference, _productItem.codeUnique, "");
-					queryCommandItem.filter.Add(new galrarix.Query.Command.FilterItem(_productItem.superField.item.code, galrarix.Query.Command.FilterOperator.EqualTo, txSuperFieldValue.Text));
+					queryCommandItem.filter.Add(new galrarix.Query.Command.FilterItem(_productItem.superField.item.code, galrarix.Query.Command.FilterOperator.Equal, txSuperFieldValue.Text));
 				}
 				if (!new galrarix.Windows.Lookup.DynamicList(_gateway, _localization)
 				{
@@ -344,7 +344,7 @@ namespace galrarix.Windows.UserControls
 					// the filter is added only in that case.
 					if (txSuperFieldValue.Visible)
 					{
-						queryCommandItem.filter.Add(new galrarix.Query.Command.FilterItem(_productItemGateway.superField.field.code, galrarix.Query.Command.FilterOperator.EqualTo, txSuperFieldValue.Text));
+						queryCommandItem.filter.Add(new galrarix.Query.Command.FilterItem(_productItemGateway.superField.field.code, galrarix.Query.Command.FilterOperator.Equal, txSuperFieldValue.Text));
 					}
 				}
 				else
@@ -356,7 +356,7 @@ namespace galrarix.Windows.UserControls
 					queryCommandItem = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Reference, _productItem.codeUnique, "");
 					if (txSuperFieldValue.Visible)
 					{
-						queryCommandItem.filter.Add(new galrarix.Query.Command.FilterItem(_productItem.superField.item.code, galrarix.Query.Command.FilterOperator.EqualTo, txSuperFieldValue.Text));
+						queryCommandItem.filter.Add(new galrarix.Query.Command.FilterItem(_productItem.superField.item.code, galrarix.Query.Command.FilterOperator.Equal, txSuperFieldValue.Text));
 					}
 				}
 				new galrarix.Windows.Lookup.Table(_gateway, _userSessionID, _localization, queryCommandItem)
@@ -626,7 +626,7 @@ namespace galrarix.Windows.UserControls
 				// Limits the report to entries whose start time falls in the last month, up to
 				// now.
 				queryCommandItem.filter.Add(new galrarix.Query.Command.FilterItem("/StartDateTime", galrarix.Query.Command.FilterOperator.Between, "DATE -1m", "DATE now"));
-				queryCommandItem.output.Add(new galrarix.Query.Command.OutputItem("/RowId", galrarix.Query.Command.OutputFunction.Null, -1));
+				queryCommandItem.output.Add(new galrarix.Query.Command.OutputItem("/RowId", galrarix.Query.Command.OutputFunction.None, -1));
 				queryCommandItem.output.Add(new galrarix.Query.Command.OutputItem("/Code"));
 				queryCommandItem.output.Add(new galrarix.Query.Command.OutputItem("/SequenceNo"));
 				queryCommandItem.output.Add(new galrarix.Query.Command.OutputItem("/UserName"));
@@ -646,7 +646,7 @@ namespace galrarix.Windows.UserControls
 				queryCommandItem.output.Add(new galrarix.Query.Command.OutputItem("/UniqueCode"));
 				if (_gatewayMode)
 				{
-					queryCommandItem.filter.Add(new galrarix.Query.Command.FilterItem("/ProductCode", galrarix.Query.Command.FilterOperator.EqualTo, _productItemGateway.code, _productItemGateway.code));
+					queryCommandItem.filter.Add(new galrarix.Query.Command.FilterItem("/ProductCode", galrarix.Query.Command.FilterOperator.Equal, _productItemGateway.code, _productItemGateway.code));
 					if (_gateway.query.Execute(_userSessionID, queryCommandItem, true, out galrarix.Query.Data.Results dataResults))
 					{
 						galrarix.Windows.Query.QueryPreview queryPreview = new galrarix.Windows.Query.QueryPreview(_gateway, _userSessionID, dataResults, LanguageTextGet("WritebackHistory"));
@@ -656,7 +656,7 @@ namespace galrarix.Windows.UserControls
 				else
 				{
 					// The report is also filtered to rows for this product's code only.
-					queryCommandItem.filter.Add(new galrarix.Query.Command.FilterItem("/ProductCode", galrarix.Query.Command.FilterOperator.EqualTo, _productItem.code, _productItem.code));
+					queryCommandItem.filter.Add(new galrarix.Query.Command.FilterItem("/ProductCode", galrarix.Query.Command.FilterOperator.Equal, _productItem.code, _productItem.code));
 					if (new galrarix.Query.Process(_core).Execute(_coreUserSessionID, queryCommandItem, true, out galrarix.Query.Data.Results dataResults2))
 					{
 						// In core mode the preview gets a new gateway wrapped around the local

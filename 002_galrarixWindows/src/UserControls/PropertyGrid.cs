@@ -494,9 +494,9 @@ namespace galrarix.Windows.UserControls
                 // field editor.
                 switch (((galrarix.Schema.Field.Item)item).category)
                 {
-                    case galrarix.Schema.Field.Category.join:
+                    case galrarix.Schema.Field.Category.Join:
                         return Category.FieldItemJoin;
-                    case galrarix.Schema.Field.Category.field:
+                    case galrarix.Schema.Field.Category.Field:
                     default:
                         return Category.FieldItemField;
                 }

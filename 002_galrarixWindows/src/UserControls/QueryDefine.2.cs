@@ -960,7 +960,7 @@ namespace galrarix.Windows.UserControls
 								OutputItem          itemR    = OutputTagGet(gridOutput, itemRow);
 
 								// Get the details of this item and add to the list.
-								_gateway.query.Validate(_userSessionID, ref item, ValidLevel.BackgroundAdvanced);
+								_gateway.query.Validate(_userSessionID, ref item, ValidLevel.Resolve);
 							
 								List<Lookup.Item>   outputs  = new List<Lookup.Item>();
 								foreach (OutputItem output in item.output.items)
@@ -1084,7 +1084,7 @@ namespace galrarix.Windows.UserControls
 										}
 									
 										// Format the numbers and dates
-										if (dataTypeBase == CalDataTypeBase.Numeric)
+										if (dataTypeBase == CalDataTypeBase.Number)
 										{
 											string      numFormat   = "";
 											if (output.attributes.format != null && output.attributes.format.Length > 0)
@@ -1117,7 +1117,7 @@ namespace galrarix.Windows.UserControls
 											}
 											outputName = "Format(\"" + numFormat + "\"," + outputName + ")";
 										}
-										else if (dataTypeBase == CalDataTypeBase.DtDtTm)
+										else if (dataTypeBase == CalDataTypeBase.Date)
 										{
 											string      dateFormat  = "";
 											if (output.attributes.format != null && output.attributes.format.Length > 0)
@@ -1183,7 +1183,7 @@ namespace galrarix.Windows.UserControls
 								{
 									// The caption drops the "/ Sub Query - " join text, so
 									// captions of sub query columns read cleanly.
-									OutputItem          outItem         = new OutputItem(name, CalDataType.Alpha, "", "", title.Replace("/ Sub Query - ", ""));
+									OutputItem          outItem         = new OutputItem(name, CalDataType.String, "", "", title.Replace("/ Sub Query - ", ""));
 									outItem.function                    = OutputFunction.Expression;
 									outItem.name                        = name;
 									outItem.expression.buffer           = expression;

@@ -155,15 +155,15 @@ namespace galrarix.Windows.UserControls
                         {
                             // An OutputOnly field gets no filter entry, and a FilterOnly field
                             // gets neither output entry.
-                            if (selection.field.behaviour.filter.restrict != galrarix.Schema.Field.FilterRestrictions.OutputOnly)
+                            if (selection.field.behaviour.filter.restrict != galrarix.Schema.Field.FilterRestrictions.Suppress)
                             {
                                 galrarix.Windows.Library.Menu.ItemAdd(contextMenu, "FilterAdd", _localization.GetText("Filter"), "Filter", selection);
                             }
-                            if (selection.field.behaviour.output.restrict != galrarix.Schema.Field.OutputRestrictions.FilterOnly)
+                            if (selection.field.behaviour.output.restrict != galrarix.Schema.Field.OutputRestrictions.Suppress)
                             {
                                 galrarix.Windows.Library.Menu.ItemAdd(contextMenu, "OutputAdd", _localization.GetText("Output"), "Navigate_Right", selection);
                             };
-                            if (selection.field.behaviour.output.restrict != galrarix.Schema.Field.OutputRestrictions.FilterOnly)
+                            if (selection.field.behaviour.output.restrict != galrarix.Schema.Field.OutputRestrictions.Suppress)
                             {
                                 galrarix.Windows.Library.Menu.ItemAdd(contextMenu, "OutputAddAll", _localization.GetText("OutputAll"), "Navigate_Right2", selection);
                             };
@@ -330,7 +330,7 @@ namespace galrarix.Windows.UserControls
                         // below; other outputs keep the one from GetImageKey.
                         outputItem.attributes.caption = galrarix.Query.Library.Output.GetImageKey(outputItem);
 
-                        if (outputItem.function == galrarix.Query.Command.OutputFunction.Formula || outputItem.function == galrarix.Query.Command.OutputFunction.Expression)
+                        if (outputItem.function == galrarix.Query.Command.OutputFunction.Expression || outputItem.function == galrarix.Query.Command.OutputFunction.Expression)
                         {
                             switch (galrarix.Library.Types.GetDataTypeBase(outputItem.dataType))
                             {
@@ -348,11 +348,11 @@ namespace galrarix.Windows.UserControls
                                     }
                                     break;
                                 case galrarix.Schema.Field.CalDataTypeBase.Number:
-                                    if (outputItem.dataType == galrarix.Schema.Field.CalDataType.Percent)
+                                    if (outputItem.dataType == galrarix.Schema.Field.CalDataType.Percentage)
                                     {
                                         outputItem.attributes.caption = "Field_Percent";
                                     }
-                                    else if (outputItem.dataType == galrarix.Schema.Field.CalDataType.YesNo)
+                                    else if (outputItem.dataType == galrarix.Schema.Field.CalDataType.Boolean)
                                     {
                                         outputItem.attributes.caption = "Field_YesNo";
                                     }
@@ -362,7 +362,7 @@ namespace galrarix.Windows.UserControls
                                     }
                                     break;
                                 case galrarix.Schema.Field.CalDataTypeBase.Date:
-                                    if (outputItem.dataType == galrarix.Schema.Field.CalDataType.DateTime || outputItem.dataType == galrarix.Schema.Field.CalDataType.TimeStamp)
+                                    if (outputItem.dataType == galrarix.Schema.Field.CalDataType.DateTime || outputItem.dataType == galrarix.Schema.Field.CalDataType.DateTime)
                                     {
                                         outputItem.attributes.caption = "Field_DateTime";
                                     }
@@ -473,9 +473,9 @@ namespace galrarix.Windows.UserControls
                             {
                                 if (fieldHierarchyNode.fieldItem.category == galrarix.Schema.Field.Category.Field)
                                 {
-                                    if (fieldHierarchyNode.fieldItem.behaviour.output.restrict == galrarix.Schema.Field.OutputRestrictions.FilterOnly)
+                                    if (fieldHierarchyNode.fieldItem.behaviour.output.restrict == galrarix.Schema.Field.OutputRestrictions.Suppress)
                                     {
-                                        if (fieldHierarchyNode.fieldItem.behaviour.filter.restrict == galrarix.Schema.Field.FilterRestrictions.Mandatory || fieldHierarchyNode.fieldItem.behaviour.filter.restrict == galrarix.Schema.Field.FilterRestrictions.DrillDown)
+                                        if (fieldHierarchyNode.fieldItem.behaviour.filter.restrict == galrarix.Schema.Field.FilterRestrictions.None || fieldHierarchyNode.fieldItem.behaviour.filter.restrict == galrarix.Schema.Field.FilterRestrictions.None)
                                         {
                                             if (fieldHierarchyNode.fieldItem.behaviour.filter.IsMandatory(_queryItem.mode) == true)
                                             {

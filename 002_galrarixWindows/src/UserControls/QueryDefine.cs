@@ -209,7 +209,7 @@ namespace galrarix.Windows.UserControls
                                                     // Field placeholders are first offered to the
                                                     // resolver. The item index xx is passed as the value
                                                     // position.
-                                                    galrarix.Types.Query.Resolver.Sender sender = new galrarix.Types.Query.Resolver.Sender(galrarix.Types.Query.Resolver.Sender.Category.FilterCriteria, queryFilterItem.codePath, tagPos, xx, 0);
+                                                    galrarix.Types.Query.Resolver.Sender sender = new galrarix.Types.Query.Resolver.Sender(galrarix.Types.Query.Resolver.Sender.Category.Filter, queryFilterItem.codePath, tagPos, xx, 0);
                                                     ResolveValue(sender, ref value);
                                                 }
                                                 catch
@@ -467,7 +467,7 @@ namespace galrarix.Windows.UserControls
                             {
                                 for (int valuePos = 0; valuePos < queryFilterItem.items.Count; valuePos++)
                                 {
-                                    galrarix.Types.Query.Resolver.Sender sender = new galrarix.Types.Query.Resolver.Sender(galrarix.Types.Query.Resolver.Sender.Category.FilterCriteria, queryFilterItem.codePath, tagPos, valuePos, 0);
+                                    galrarix.Types.Query.Resolver.Sender sender = new galrarix.Types.Query.Resolver.Sender(galrarix.Types.Query.Resolver.Sender.Category.Filter, queryFilterItem.codePath, tagPos, valuePos, 0);
                                     // Values in the "{Field.…}" form are left for the query to
                                     // resolve and are not sent to the resolver.
                                     if (!queryFilterItem.items[valuePos].value.StartsWith("{Field.") || !queryFilterItem.items[valuePos].value.EndsWith("}"))
@@ -536,9 +536,9 @@ namespace galrarix.Windows.UserControls
                                 // become the single value "a,b".
                                 if (!queryFilterItem.codePath.Contains("/"))
                                 {
-                                    if (queryFilterItem.op != galrarix.Query.Command.FilterOperator.PreFormatted) //PreFormatted may no longer be used so this is just as a precaution
+                                    if (queryFilterItem.op != galrarix.Query.Command.FilterOperator.None) //PreFormatted may no longer be used so this is just as a precaution
                                     {
-                                        queryFilterItem.op = galrarix.Query.Command.FilterOperator.PreFormatted;
+                                        queryFilterItem.op = galrarix.Query.Command.FilterOperator.None;
                                         string value = "";
                                         foreach (galrarix.Query.Command.FilterValue item in queryFilterItem.items)
                                         {
@@ -577,7 +577,7 @@ namespace galrarix.Windows.UserControls
                                         {
                                             string valueText = fieldValue;
                                             string referenceText = lookupReference;
-                                            galrarix.Types.Query.Resolver.Sender sender = new galrarix.Types.Query.Resolver.Sender(galrarix.Types.Query.Resolver.Sender.Category.FilterCriteria, queryFilterItem.codePath, tagPos, 0, 0);
+                                            galrarix.Types.Query.Resolver.Sender sender = new galrarix.Types.Query.Resolver.Sender(galrarix.Types.Query.Resolver.Sender.Category.Filter, queryFilterItem.codePath, tagPos, 0, 0);
                                             ResolveValue(sender, ref valueText);
                                             ResolveValue(sender, ref referenceText);
                                             // The filter becomes an external select only if
@@ -586,9 +586,9 @@ namespace galrarix.Windows.UserControls
                                             // NotSelect operator is kept as it is.
                                             if (!fieldValue.Equals(valueText) || !lookupReference.Equals(referenceText))
                                             {
-                                                if (queryFilterItem.op != galrarix.Query.Command.FilterOperator.ExternalNotSelect)
+                                                if (queryFilterItem.op != galrarix.Query.Command.FilterOperator.NotIn)
                                                 {
-                                                    queryFilterItem.op = galrarix.Query.Command.FilterOperator.ExternalSelect;
+                                                    queryFilterItem.op = galrarix.Query.Command.FilterOperator.In;
                                                 }
                                                 queryFilterItem.items.Clear();
                                                 queryFilterItem.items.Add(new galrarix.Query.Command.FilterValue(fieldValue, valueText));
@@ -606,8 +606,8 @@ namespace galrarix.Windows.UserControls
                             }
                             switch (queryFilterItem.op)
                             {
-                                case galrarix.Query.Command.FilterOperator.MultipleQueryValues:
-                                case galrarix.Query.Command.FilterOperator.MultipleQueryValuesNotLike:
+                                case galrarix.Query.Command.FilterOperator.In:
+                                case galrarix.Query.Command.FilterOperator.NotIn:
                                     galrarix.Query.Library.Filter.GetDisplayWindowValues(queryFilterItem, _queryItem.mode,
                                         out _, out _, out _, out string maxDisplay);
                                     // Values that start with "<<", that contain a placeholder
@@ -622,10 +622,10 @@ namespace galrarix.Windows.UserControls
                                         // "<<!" picks the NotLike form.
                                         if (fieldValue.StartsWith("<<") && !galrarix.Query.Library.Filter.SingleValuesOnly(queryFilterItem, _queryItem.mode))
                                         {
-                                            queryFilterItem.op = galrarix.Query.Command.FilterOperator.MultipleQueryValues;
+                                            queryFilterItem.op = galrarix.Query.Command.FilterOperator.In;
                                             if (fieldValue.StartsWith("<<!"))
                                             {
-                                                queryFilterItem.op = galrarix.Query.Command.FilterOperator.MultipleQueryValuesNotLike;
+                                                queryFilterItem.op = galrarix.Query.Command.FilterOperator.NotIn;
                                             }
                                             queryFilterItem.items.Clear();
                                             queryFilterItem.items.Add(new galrarix.Query.Command.FilterValue(fieldValue));
@@ -643,13 +643,13 @@ namespace galrarix.Windows.UserControls
                                                 {
                                                     queryFilterItem.items.Clear();
                                                     queryFilterItem.items.Add(new galrarix.Query.Command.FilterValue(fieldValue));
-                                                    queryFilterItem.op = galrarix.Query.Command.FilterOperator.PreFormatted;
+                                                    queryFilterItem.op = galrarix.Query.Command.FilterOperator.None;
                                                 }
                                                 else if (queryFilterItem.items.Count == 1 && fieldValue.StartsWith("<<"))
                                                 {
                                                     queryFilterItem.items.Clear();
                                                     queryFilterItem.items.Add(new galrarix.Query.Command.FilterValue(fieldValue));
-                                                    queryFilterItem.op = galrarix.Query.Command.FilterOperator.PreFormatted;
+                                                    queryFilterItem.op = galrarix.Query.Command.FilterOperator.None;
                                                 }
                                             }
                                         }
@@ -678,20 +678,11 @@ namespace galrarix.Windows.UserControls
                                     }
                                     queryItem.filter.Add(queryFilterItem);
                                     break;
-                                case galrarix.Query.Command.FilterOperator.PreFormatted:
-                                case galrarix.Query.Command.FilterOperator.NotPreFormatted:
-                                case galrarix.Query.Command.FilterOperator.InSubQuery:
-                                case galrarix.Query.Command.FilterOperator.NotInSubQuery:
-                                case galrarix.Query.Command.FilterOperator.SingleQueryValue:
-                                case galrarix.Query.Command.FilterOperator.SingleQueryValueNotLike:
-                                case galrarix.Query.Command.FilterOperator.FormulaValue:
-                                case galrarix.Query.Command.FilterOperator.FormulaValueNotLike:
-                                case galrarix.Query.Command.FilterOperator.ExistsSubQuery:
-                                case galrarix.Query.Command.FilterOperator.NotExistsSubQuery:
-                                case galrarix.Query.Command.FilterOperator.InList:
-                                case galrarix.Query.Command.FilterOperator.NotInList:
-                                case galrarix.Query.Command.FilterOperator.LookupValue:
-                                case galrarix.Query.Command.FilterOperator.LookupValueNotLike:
+                                case galrarix.Query.Command.FilterOperator.None:
+                                case galrarix.Query.Command.FilterOperator.In:
+                                case galrarix.Query.Command.FilterOperator.NotIn:
+                                case galrarix.Query.Command.FilterOperator.Equal:
+                                case galrarix.Query.Command.FilterOperator.NotEqual:
                                     // For these operators only the first value is set. The lookup
                                     // reference is used unless it is empty while the display value
                                     // is not.
@@ -722,9 +713,9 @@ namespace galrarix.Windows.UserControls
                                 // code paths without "/".
                                 if (!queryFilterItem.codePath.Contains("/"))
                                 {
-                                    if (queryFilterItem.op != galrarix.Query.Command.FilterOperator.PreFormatted) //PreFormatted may no longer be used so this is just as a precaution
+                                    if (queryFilterItem.op != galrarix.Query.Command.FilterOperator.None) //PreFormatted may no longer be used so this is just as a precaution
                                     {
-                                        queryFilterItem.op = galrarix.Query.Command.FilterOperator.PreFormatted;
+                                        queryFilterItem.op = galrarix.Query.Command.FilterOperator.None;
                                         string value = "";
                                         foreach (galrarix.Query.Command.FilterValue item in queryFilterItem.items)
                                         {
@@ -756,7 +747,7 @@ namespace galrarix.Windows.UserControls
                     if (fixedDescriptionsMode)
                     {
                         galrarix.Query.Command.OutputFunction outputFunction = outputFilter.function;
-                        if (outputFunction == galrarix.Query.Command.OutputFunction.ScriptingEngine || outputFunction == galrarix.Query.Command.OutputFunction.NoOutput)
+                        if (outputFunction == galrarix.Query.Command.OutputFunction.None || outputFunction == galrarix.Query.Command.OutputFunction.None)
                         {
                             continue;
                         }
@@ -777,7 +768,7 @@ namespace galrarix.Windows.UserControls
                             if (_modes.resolverDelegate.tagEmbededPrefix.Length > 0 && !fixedDescriptionsMode)
                             {
                                 galrarix.Types.Query.Resolver.Sender sender;
-                                if (outputFilter.function == galrarix.Query.Command.OutputFunction.ScriptingEngine)
+                                if (outputFilter.function == galrarix.Query.Command.OutputFunction.None)
                                 {
                                     if (outputFilter.expression.buffer.Contains(_modes.resolverDelegate.tagEmbededPrefix))
                                     {
@@ -902,9 +893,9 @@ namespace galrarix.Windows.UserControls
                 galrarix.Query.Command.Item lookupQueryItem = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.None, queryItem.serviceCode, "System", "Publisher");
                 // A NotEquals filter on an empty unique code lists every published item that has a
                 // code.
-                lookupQueryItem.filter.Add(new galrarix.Query.Command.FilterItem("/UniqueCode", galrarix.Query.Command.FilterOperator.NotEquals));
+                lookupQueryItem.filter.Add(new galrarix.Query.Command.FilterItem("/UniqueCode", galrarix.Query.Command.FilterOperator.NotEqual));
                 lookupQueryItem.filter.items[0].items.Add(new galrarix.Query.Command.FilterValue(""));
-                _gateway.query.Validate(_userSessionID, ref lookupQueryItem, galrarix.Query.ValidLevel.Basic, galrarix.Query.ValidDetails.TableAndSearchColumns);
+                _gateway.query.Validate(_userSessionID, ref lookupQueryItem, galrarix.Query.ValidLevel.Product, galrarix.Query.ValidDetails.None);
                 galrarix.Windows.Lookup.Generic lookup = new galrarix.Windows.Lookup.Generic(_gateway);
                 if (lookup.Display(_userSessionID, lookupQueryItem, 0, galrarix.Windows.Lookup.Generic.DisplayMode.Auto))
                 {
@@ -1030,12 +1021,12 @@ namespace galrarix.Windows.UserControls
                     fieldID = selectItem.field.ID;
                     if (isJoin)
                     {
-                        customFieldItem.fieldItem.category = galrarix.Schema.Field.Category.CustomJoin;
+                        customFieldItem.fieldItem.category = galrarix.Schema.Field.Category.Join;
 
                     }
                     else
                     {
-                        customFieldItem.fieldItem.category = galrarix.Schema.Field.Category.CustomNumeric;
+                        customFieldItem.fieldItem.category = galrarix.Schema.Field.Category.Field;
                     }
                 }
                 else

@@ -37,11 +37,11 @@ namespace galrarix.Windows.Property.Grid
                     return "Contains: " + this.fieldItem.behaviour.filter.validationBuffer;
                 case Schema.Field.FilterValidationMethod.Expression:
                     return "Expression: " + this.fieldItem.behaviour.filter.validationBuffer;
-                case Schema.Field.FilterValidationMethod.RegExpression:
+                case Schema.Field.FilterValidationMethod.RegularExpression:
                     return "RegExpression: " + this.fieldItem.behaviour.filter.validationBuffer;
                 case Schema.Field.FilterValidationMethod.ValueList:
                     return "ValueList: " + this.fieldItem.behaviour.filter.validationBuffer;
-                case Schema.Field.FilterValidationMethod.YesNo:
+                case Schema.Field.FilterValidationMethod.BooleanYesNo:
                     return "YesNo";
                 default:
                     // Any other method shows just its enum name.

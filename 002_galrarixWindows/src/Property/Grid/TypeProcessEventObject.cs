@@ -35,7 +35,7 @@ namespace galrarix.Windows.Property.Grid {
 			} else if ( !processEvent.ID.Equals( Guid.Empty ) && this.productItem != null ) {
 				// The first item node whose include file ID equals the event ID decides the label.
 				foreach ( galrarix.Schema.Hierarchy.Node node in productItem.includeFiles.hierarchy.GetFlatList( ) ) {
-					if ( node.category == galrarix.Schema.Hierarchy.Category.item && node.includeFile.item != null && node.includeFile.item.ID.Equals( processEvent.ID ) ) {
+					if ( node.category == galrarix.Schema.Hierarchy.Category.Field && node.includeFile.item != null && node.includeFile.item.ID.Equals( processEvent.ID ) ) {
 						// Extensions are compared in lower case, so "Sales.XLSX" gives "Excel / "
 						// plus the item code.
 						if ( node.includeFile.item.fileName.ToLower( ).EndsWith( ".xrp" ) ) {

@@ -61,15 +61,15 @@ namespace galrarix.Windows.Property.Handler
 
                 // The help text for Code depends on the category: the async suffix hints, or the
                 // '!' prefix convention for updating existing state values.
-                if (_processItem.category == galrarix.Schema.Process.Item.Category.ScriptIsAsync)
+                if (_processItem.category == galrarix.Schema.Process.Item.Category.CSharp)
                 {
                     codeDesc += " Note if ASYNC logic is required append _Async to the code. If the Process is bound to Writeback Pre-Process you can speed up execution by appending SuppressLoadValues to the Code to suppress the loading of data which may not be used by the JavaScript if any";
                 }
-                else if (_processItem.category == galrarix.Schema.Process.Item.Category.CalcStateValues)
+                else if (_processItem.category == galrarix.Schema.Process.Item.Category.SqlStateValues)
                 {
                     codeDesc = "Code will be the name of the State Value when referencing it.\r\nIf the code is MyCompany then the state value will be {=MyCompany}\r\nTo update existing values place a '!' on the front of the code e.g. !MyCompany";
                 }
-                else if (_processItem.category == galrarix.Schema.Process.Item.Category.SqlCreateOrUpdateStateValue)
+                else if (_processItem.category == galrarix.Schema.Process.Item.Category.SqlCommand)
                 {
                     codeDesc = "Enter a unique code.  For the contents the first column of the SQL results will be the State Value name. If you want to update existing values instead of creating, place a '!' on the front e.g. select '!StateValueName',1 as \"Index\",'ABC' as \"Desc\"";
                 }
@@ -104,27 +104,12 @@ namespace galrarix.Windows.Property.Handler
                         {
                             switch (_processItem.category)
                             {
-                                case galrarix.Schema.Process.Item.Category.ScriptDefault:
-                                    {
-                                        // ScriptDefault follows the grandparent's default
-                                        // scripting language. For any value other than VBasic, the
-                                        // item is shown as CSharp.
-                                        if (_processItem.parent.parent.scripting.defaultLanguage == galrarix.Types.Scripting.Language.VBasic)
-                                        {
-                                            e.Value = ScriptOnly.VBasic;
-                                        }
-                                        else
-                                        {
-                                            e.Value = ScriptOnly.CSharp;
-                                        }
-                                    }
-                                    break;
-                                case galrarix.Schema.Process.Item.Category.ScriptStandard:
+                                case galrarix.Schema.Process.Item.Category.VBasic:
                                     {
                                         e.Value = ScriptOnly.VBasic;
                                     }
                                     break;
-                                case galrarix.Schema.Process.Item.Category.ScriptIsAsync_CS:
+                                case galrarix.Schema.Process.Item.Category.CSharp:
                                     {
                                         e.Value = ScriptOnly.CSharp;
                                     }
@@ -133,12 +118,12 @@ namespace galrarix.Windows.Property.Handler
                                     if (_processItem.parent.parent.scripting.defaultLanguage == galrarix.Types.Scripting.Language.VBasic)
                                     {
                                         e.Value = ScriptOnly.VBasic;
-                                        _processItem.category = galrarix.Schema.Process.Item.Category.ScriptStandard;
+                                        _processItem.category = galrarix.Schema.Process.Item.Category.VBasic;
                                     }
                                     else
                                     {
                                         e.Value = ScriptOnly.CSharp;
-                                        _processItem.category = galrarix.Schema.Process.Item.Category.ScriptIsAsync_CS;
+                                        _processItem.category = galrarix.Schema.Process.Item.Category.CSharp;
                                     }
                                     break;
                             }
@@ -186,13 +171,13 @@ namespace galrarix.Windows.Property.Handler
                             switch ((ScriptOnly)e.Value)
                             {
                                 case ScriptOnly.VBasic:
-                                    _processItem.category = galrarix.Schema.Process.Item.Category.ScriptStandard;
+                                    _processItem.category = galrarix.Schema.Process.Item.Category.VBasic;
                                     break;
                                 case ScriptOnly.CSharp:
-                                    _processItem.category = galrarix.Schema.Process.Item.Category.ScriptIsAsync_CS;
+                                    _processItem.category = galrarix.Schema.Process.Item.Category.CSharp;
                                     break;
                                 default:
-                                    _processItem.category = galrarix.Schema.Process.Item.Category.ScriptDefault;
+                                    _processItem.category = galrarix.Schema.Process.Item.Category.CSharp;
                                     break;
                             }
                         }

@@ -107,7 +107,7 @@ namespace galrarix.Windows.Property.Handler
                         case DataType.DateTime:
                                 spec = new galrarix.Windows.Property.Grid.Spec(Description,typeof(DateTime),Group,Comment);
                             break;
-                        case DataType.ConnectionName:
+                        case DataType.MsSqlServerName:
                                 spec = new galrarix.Windows.Property.Grid.Spec(Description, typeof(string), Group, Comment, null, typeof(galrarix.Windows.Property.Grid.TypeEditorSqlServer), "");
                             break;
                         case DataType.String:
@@ -134,10 +134,8 @@ namespace galrarix.Windows.Property.Handler
                                     spec = new galrarix.Windows.Property.Grid.Spec(Description, typeof(string), Group, Comment);
                                 }
                             break;
-                        case DataType.ConnectionApi:
-                        case DataType.ConnectionDatabase:
-                        case DataType.ConnectionSsh:
-                        case DataType.ConnectionWinService:
+                        case DataType.ServerName:
+                        case DataType.DataSourceName:
                                 spec = new galrarix.Windows.Property.Grid.Spec(Description, typeof(string), Group, Comment);
                             break;
                         default:
@@ -390,11 +388,9 @@ namespace galrarix.Windows.Property.Handler
                         item.value = (DateTime)e.Value;
                         break;
                     case DataType.String:
-                    case DataType.ConnectionApi:
-                    case DataType.ConnectionDatabase:
-                    case DataType.ConnectionSsh:
-                    case DataType.ConnectionWinService:
-                    case DataType.ConnectionName:
+                    case DataType.ServerName:
+                    case DataType.DataSourceName:
+                    case DataType.MsSqlServerName:
                         item.value = ((String)e.Value);
                         break;
                     default:
