@@ -679,8 +679,6 @@ namespace galrarix.Windows.UserControls
                                     queryItem.filter.Add(queryFilterItem);
                                     break;
                                 case galrarix.Query.Command.FilterOperator.None:
-                                case galrarix.Query.Command.FilterOperator.In:
-                                case galrarix.Query.Command.FilterOperator.NotIn:
                                 case galrarix.Query.Command.FilterOperator.Equal:
                                 case galrarix.Query.Command.FilterOperator.NotEqual:
                                     // For these operators only the first value is set. The lookup

@@ -38,7 +38,10 @@ namespace galrarix.Windows.UserControls
         SuperField,
         Table,
         Mandatory,
-        Normal
+        Normal,
+        CustomField,
+        CustomCalculation,
+        Others
 
     }
     /// <summary>
