@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using System.Globalization;
 using System.Data.Odbc;
 using galrarix.Library;
-using galrarix.Library.Controls;
 
 namespace galrarix.Windows.Lookup
 {

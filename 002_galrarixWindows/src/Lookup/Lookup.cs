@@ -29,7 +29,7 @@ namespace galrarix.Windows.Lookup
         private System.ComponentModel.IContainer components = null;
         private Button btCancell;
         private Button btOK;
-        private ImageList imageListMain;
+        private System.Windows.Forms.ImageList imageListMain;
         private ListView lvItems;
 
         public UserGroups()
@@ -504,10 +504,10 @@ namespace galrarix.Windows.Lookup
         public Schema.Process.Module _processModuleSelected = new Schema.Process.Module();
 
         private System.ComponentModel.IContainer components = null;
-        public TreeView tvProcesses;
+        public System.Windows.Forms.TreeView tvProcesses;
         private Button btCancel;
         private Button btOK;
-        private ImageList imageListMain;
+        private System.Windows.Forms.ImageList imageListMain;
         private Button btRemove;
 
         public ProcessModules(galrarix.Schema.Process.List processList, Schema.Process.Event processEvent)
@@ -615,7 +615,7 @@ namespace galrarix.Windows.Lookup
         {
             try
             {
-                TreeView tv = (TreeView)sender;
+                System.Windows.Forms.TreeView tv = (System.Windows.Forms.TreeView)sender;
 
                 // Clearing first makes the assignment take effect even when the clicked node is
                 // already selected.

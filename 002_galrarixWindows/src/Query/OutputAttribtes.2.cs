@@ -9,9 +9,7 @@ using System.Windows.Forms;
 using galrarix.Query;
 using galrarix.Eval;
 using galrarix.Debug;
-using galrarix.Schema.Object;
 using galrarix.Schema;
-using galrarix.AR.Library;
 using galrarix.Types;
 using static galrarix.Query.Command.OutputItem;
 

@@ -4,7 +4,6 @@ using galrarix.Gateway;
 using galrarix.Query;
 using galrarix.Query.Data;
 using galrarix.Query.Command;
-using galrarix.Data;
 using galrarix.Debug;
 using MyTypes = galrarix.Types;
 

@@ -9,11 +9,8 @@ using galrarix.Windows.Library;
 using galrarix.Query.Command;
 using System.Data.Common;
 using System.Drawing;
-using galrarix.Query.Item;
 using galrarix.Query.Publish;
-using galrarix.Util;
 using galrarix.Windows.UserControls;
-using galrarix.Windows.Supporting;
 
 namespace galrarix.Windows.Query
 {
@@ -119,7 +116,7 @@ namespace galrarix.Windows.Query
         private TextBox txExpressionCode;
         private Label LbExpressionUniqueCode;
         private Label LbExpressionObjects;
-        private TreeView tvExpressionList;
+        private System.Windows.Forms.TreeView tvExpressionList;
         private Label lbExpressionDataType;
         private ComboBox cbExpressionDataType;
         private Button btHelp;
@@ -190,7 +187,7 @@ namespace galrarix.Windows.Query
         private Button btFindClose;
         private Label LbFind;
         private TextBox txFind;
-        private TreeView tvFind;
+        private System.Windows.Forms.TreeView tvFind;
         private Label lbCustomFormatingExcelWarning;
         private GroupBox gpGroupingOptions;
         private Button btSystemProperties;

@@ -1,5 +1,4 @@
 using galrarix.Library;
-using galrarix.AR.Library;
 using galrarix.Debug;
 using galrarix.Engine;
 using galrarix.Eval;

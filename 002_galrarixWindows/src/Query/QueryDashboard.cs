@@ -1,6 +1,5 @@
 #region Using Directives
 
-using galrarix.General;
 using galrarix.Gateway;
 using galrarix.Library;
 using galrarix.Schema;

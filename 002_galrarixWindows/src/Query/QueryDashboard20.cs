@@ -7,7 +7,6 @@ using galrarix.DataProvider;
 using galrarix.Engine;
 using galrarix.Types;
 using galrarix.Windows;
-using galrarix.Windows.Network;
 
 namespace galrarix.Windows.Query
 {

@@ -8,7 +8,6 @@ using galrarix.Query.Command;
 using galrarix.Query.Data;
 using galrarix.Debug;
 using galrarix.Windows.UserControls;
-using galrarix.Login;
 
 namespace galrarix.Windows.Query
 {

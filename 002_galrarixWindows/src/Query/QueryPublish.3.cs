@@ -17,8 +17,6 @@ namespace galrarix.Windows.Query
 	using galrarix.Types;
 	using galrarix.Library;
 	using galrarix.Gateway;
-	using galrarix.Library.Account;
-	using galrarix.Windows.Compatibility;
 
 	public partial class QueryPublish : System.Windows.Forms.Form
 	{

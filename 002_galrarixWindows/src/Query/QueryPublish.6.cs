@@ -7,7 +7,6 @@ using Microsoft.Win32;
 
 using System.Text;
 
-using galrarix.Engine.Data;
 using galrarix.Engine;
 
 namespace galrarix.Windows.Query

@@ -6,9 +6,6 @@ using System.Timers;
 using System.Windows.Forms;
 using galrarix.Query;
 using galrarix.Types;
-using galrarix.Windows.QueryAdmin;
-using galrarix.AR.Connection;
-using galrarix.AR.Icons;
 
 namespace galrarix.Windows.Query
 {

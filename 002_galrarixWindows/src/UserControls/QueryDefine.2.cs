@@ -9,42 +9,20 @@ namespace galrarix.Windows.UserControls
 
     using galrarix;
 	using galrarix.Debug;
-	using galrarix.EventLog;
 	using galrarix.Gateway;
-	using galrarix.Language;
 	using galrarix.Query.Command;
-	using galrarix.Query.Engine;
 	using galrarix.Schema.Field;
 	using galrarix.Windows.Library;
 	using galrarix.Windows.Lookup;
 	using galrarix.Windows.Query;
 	using galrarix.Windows.Misc;
-	using galrarix.Windows.SubQuery;
     using galrarix.Query;
-    using galrarix.Query.ValueList;
     using galrarix.Query.Library;
-    using galrarix.Types.Library;
-    using galrarix.WebTable;
     using galrarix.Types.Field;
     using galrarix.Library;
     using galrarix.Types;
-    using galrarix.Query.Command.Feed;
     using galrarix.Query.Editor;
-    using galrarix.DataProvider.Library;
-    using galrarix.DataLink;
-    using galrarix.DataLink.ImportSource;
     using galrarix.Eval;
-    using galrarix.Query.Command.BulkImport;
-    using galrarix.Windows.BulkImport;
-    using galrarix.Windows.AlertEmail;
-    using galrarix.Windows.FundAnalytics;
-    using galrarix.Windows.FundAnalytics.QueriesFundSecurityRoles;
-    using galrarix.Windows.FundAnalytics.TableMasterDistribution;
-    using galrarix.Windows.VaR;
-    using galrarix.Query.Command.Compare;
-    using galrarix.Windows.Misc.Language;
-	using galrarix.Windows.Query.KeyZones;
-    using galrarix.Windows.Query.DrillLinks;
     using Item = galrarix.Query.Command.Item;
 
     public partial class QueryDefine : System.Windows.Forms.UserControl
@@ -962,7 +940,7 @@ namespace galrarix.Windows.UserControls
 								// Get the details of this item and add to the list.
 								_gateway.query.Validate(_userSessionID, ref item, ValidLevel.Resolve);
 							
-								List<Lookup.Item>   outputs  = new List<Lookup.Item>();
+								List<galrarix.Windows.Lookup.Item>   outputs  = new List<galrarix.Windows.Lookup.Item>();
 								foreach (OutputItem output in item.output.items)
 								{
 									// Outputs with no name are left out, since a name is needed to
@@ -978,7 +956,7 @@ namespace galrarix.Windows.UserControls
 										// The code "{%name}" is the reference placed in the
 										// expression. The output object itself is kept as the tag
 										// so its type and format can be read later.
-										Lookup.Item outputSel      = new Lookup.Item("{%" + output.name + "}", caption, "", output);
+										galrarix.Windows.Lookup.Item outputSel      = new galrarix.Windows.Lookup.Item("{%" + output.name + "}", caption, "", output);
 										outputSel.iconKey          = Output.GetImageKey(output);
 										outputSel.other            = output.name;
 										if (itemR != null)
@@ -1017,7 +995,7 @@ namespace galrarix.Windows.UserControls
 															{
 																subOutputCaption        = subOutput.name;
 															}
-															Lookup.Item			subSql      = new Lookup.Item("{%" + output.name + "." + subOutput.name + "}", caption + " - " + subOutputCaption, "", subOutput);
+															galrarix.Windows.Lookup.Item			subSql      = new galrarix.Windows.Lookup.Item("{%" + output.name + "." + subOutput.name + "}", caption + " - " + subOutputCaption, "", subOutput);
 															subSql.iconKey          = "QueryBuilder";
 															outputs.Add(subSql);
 														}
@@ -1034,7 +1012,7 @@ namespace galrarix.Windows.UserControls
 									}
 								}
 							
-								Lookup.List         lookup      = new Lookup.List(LanguageTextGet("OutputsCombine"), outputs, null, Lookup.List.Mode.CheckList, _localization);
+								galrarix.Windows.Lookup.List         lookup      = new galrarix.Windows.Lookup.List(LanguageTextGet("OutputsCombine"), outputs, null, galrarix.Windows.Lookup.List.Mode.CheckList, _localization);
 								lookup._hideCopy                = true;
 								lookup._hideSelectAll           = true;
 								lookup._hideFind                = true;
@@ -1047,7 +1025,7 @@ namespace galrarix.Windows.UserControls
 							
 								// Build the expression.
 								string              expression  = "";
-								foreach (Lookup.Item outputD in lookup._list)
+								foreach (galrarix.Windows.Lookup.Item outputD in lookup._list)
 								{
 									if (outputD.selected)
 									{

@@ -998,7 +998,7 @@ namespace galrarix.Windows.UserControls
         {
             try
             {
-                TreeView treeView = (TreeView)sender;
+                System.Windows.Forms.TreeView treeView = (System.Windows.Forms.TreeView)sender;
                 // Right-click selects the node first, so the menu and any later action work on the
                 // clicked node.
                 if (e.Button == System.Windows.Forms.MouseButtons.Right)

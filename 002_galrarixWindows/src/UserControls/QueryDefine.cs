@@ -390,7 +390,7 @@ namespace galrarix.Windows.UserControls
                                         // display value and lookup reference. The operator is then
                                         // adjusted to match the new values.
                                         queryFilterItem.items.Clear();
-                                        queryFilterItem.op = galrarix.Query.Command.FilterOperator.Equals;
+                                        queryFilterItem.op = galrarix.Query.Command.FilterOperator.Equal;
                                         queryFilterItem.items.Add(new galrarix.Query.Command.FilterValue(fieldValue));
                                         queryFilterItem.items.Add(new galrarix.Query.Command.FilterValue(filterValueLookupReference));
 
@@ -633,7 +633,7 @@ namespace galrarix.Windows.UserControls
                                         }
                                         else
                                         {
-                                            queryFilterItem.op = galrarix.Query.Command.FilterOperator.Equals;
+                                            queryFilterItem.op = galrarix.Query.Command.FilterOperator.Equal;
                                             // When the filter takes single values only, the items
                                             // collapse to one PreFormatted value built from the
                                             // display text.
@@ -656,7 +656,7 @@ namespace galrarix.Windows.UserControls
                                     }
                                     else if (!maxDisplay.Equals(lookupReference))
                                     {
-                                        queryFilterItem.op = galrarix.Query.Command.FilterOperator.Equals;
+                                        queryFilterItem.op = galrarix.Query.Command.FilterOperator.Equal;
                                         queryFilterItem.items.Clear();
                                         queryFilterItem.items.Add(new galrarix.Query.Command.FilterValue(fieldValue));
                                         if (!galrarix.Query.Library.Filter.SingleValuesOnly(queryFilterItem, _queryItem.mode))
@@ -668,7 +668,7 @@ namespace galrarix.Windows.UserControls
                                         _modes.resolverDelegate.tagfilterPrefix.Length > 0 &&
                                         fieldValue.StartsWith(_modes.resolverDelegate.tagfilterPrefix))
                                     {
-                                        queryFilterItem.op = galrarix.Query.Command.FilterOperator.Equals;
+                                        queryFilterItem.op = galrarix.Query.Command.FilterOperator.Equal;
                                         queryFilterItem.items.Clear();
                                         queryFilterItem.items.Add(new galrarix.Query.Command.FilterValue(fieldValue));
                                         if (!galrarix.Query.Library.Filter.SingleValuesOnly(queryFilterItem, _queryItem.mode))
