@@ -61,7 +61,6 @@ namespace galrarix.Windows.Query
         private bool _resizingDone;
         private bool _totalRowColorSetSuppress;
 
-        private System.ComponentModel.IContainer components;
         private TabControl tabControl1;
         private TabPage tabGeneral;
         private TabPage tabSorting;

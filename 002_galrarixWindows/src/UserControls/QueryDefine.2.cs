@@ -904,7 +904,7 @@ namespace galrarix.Windows.UserControls
 
 					case "OutputDeleteAll"                  : OutputClear(gridOutput);                                                   break;
 
-					case "OutputAttributes"                 : OutputLookupAttributes(galrarix.Windows.Query.OutputAttribtes.Category.Auto,       gridOutput, (int)passTag); break;
+					case "OutputAttributes"                 : OutputLookupAttributes(galrarix.Windows.Query.OutputAttribtes.Category.None,       gridOutput, (int)passTag); break;
 
 					case "OutputRename"                     : OutputRename(gridOutput, (int)passTag, false);                             break;
 
@@ -918,7 +918,7 @@ namespace galrarix.Windows.UserControls
 
 					case "OutputUnobscure"                  : OutputObscure(gridOutput, (int)passTag, false);                            break;
 
-					case "OutputSorting"                    : OutputLookupAttributes(galrarix.Windows.Query.OutputAttribtes.Category.Sort, gridOutput, (int)passTag); break;
+					case "OutputSorting"                    : OutputLookupAttributes(galrarix.Windows.Query.OutputAttribtes.Category.Sorting, gridOutput, (int)passTag); break;
 
 					case "OutputMoveUp"                     : OutputMoveUp(gridOutput, gridFilter, (int)passTag);                        break;
 
@@ -1169,7 +1169,7 @@ namespace galrarix.Windows.UserControls
 									// menu was opened on. The attributes dialog then opens on that
 									// new row.
 									itemRow                             = OutputAddItem(gridOutput, outItem, itemRow + 1);
-									OutputLookupAttributes(galrarix.Windows.Query.OutputAttribtes.Category.Expression, gridOutput, itemRow);
+									OutputLookupAttributes(galrarix.Windows.Query.OutputAttribtes.Category.ExpressionList, gridOutput, itemRow);
 								}
 							}
 							catch {}
