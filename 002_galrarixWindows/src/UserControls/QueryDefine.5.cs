@@ -68,7 +68,7 @@ namespace galrarix.Windows.UserControls
 
         public void DisplayStart(galrarix.Gateway.Main gateway, Guid userSessionID, galrarix.Query.Command.Item queryItem, QueryDefineAdditionalModes modes, Localization localization)
         {
-            _localization = localization ?? _localization ?? new Localization(gateway.coreLocal, "", false);
+            _localization = localization ?? _localization ?? new Localization(gateway.server.languages.LocalizationCreate());
             _DisplayStart(gateway, userSessionID, queryItem, modes ?? new QueryDefineAdditionalModes(), gridFilter, gridOutput);
         }
 
@@ -83,7 +83,7 @@ namespace galrarix.Windows.UserControls
                 _gateway = gateway;
                 _userSessionID = userSessionID;
                 _modes = modes;
-                if (_localization == null) _localization = new Localization(gateway.coreLocal, "", false);
+                if (_localization == null) _localization = new Localization(gateway.server.languages.LocalizationCreate());
                 if (queryItem == null) return;
 
                 galrarix.Query.Command.Item item = queryItem.Clone();
