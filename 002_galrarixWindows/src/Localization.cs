@@ -121,6 +121,11 @@ namespace galrarix.Windows
             }
         }
 
+        public void TranslateWinForm(Control winForm)
+        {
+            TranslateWinForm(winForm, null);
+        }
+
         public void TranslateWinForm(Control winForm, ToolTip toolTipObject)
         {
             

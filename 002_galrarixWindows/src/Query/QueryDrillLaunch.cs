@@ -58,7 +58,7 @@ namespace galrarix.Windows.Query
                 galrarix.Types.QueryReport.ReportDetailsPack item = new galrarix.Types.QueryReport.ReportDetailsPack();
                 item.SerializeFileRead(fileName);
 
-                QueryPreviewSplit drillWindow = new QueryPreviewSplit(this._gateway, this._userSessionID, item);
+                QueryPreviewSplit drillWindow = new QueryPreviewSplit(this._gateway, this._userSessionID, item, null);
                 if (this.parentHwnd != null) drillWindow.ShowDialog(this.parentHwnd);
                 else drillWindow.ShowDialog();
             }
@@ -73,7 +73,7 @@ namespace galrarix.Windows.Query
         {
             try
             {
-                QueryPreviewSplit drillWindow = new QueryPreviewSplit(this._gateway, this._userSessionID);
+                QueryPreviewSplit drillWindow = new QueryPreviewSplit(this._gateway, this._userSessionID, (Localization)null);
                 if (this.parentHwnd != null) drillWindow.ShowDialog(this.parentHwnd);
                 else drillWindow.ShowDialog();
             }
@@ -90,7 +90,7 @@ namespace galrarix.Windows.Query
             {
                 galrarix.Query.Command.Item item = queryItem.Clone();
 
-                QueryPreviewSplit drillWindow = new QueryPreviewSplit(this._gateway, this._userSessionID, item, reportTitle, true);
+                QueryPreviewSplit drillWindow = new QueryPreviewSplit(this._gateway, this._userSessionID, item, reportTitle, true, null);
                 if (this.parentHwnd != null) drillWindow.ShowDialog(this.parentHwnd);
                 else drillWindow.ShowDialog();
             }
@@ -120,7 +120,7 @@ namespace galrarix.Windows.Query
 
                 galrarix.Query.Command.Item item3 = drilldown._queryItem.Clone();
 
-                QueryPreviewSplit window = new QueryPreviewSplit(this._gateway, this._userSessionID, item3, filter, true);
+                QueryPreviewSplit window = new QueryPreviewSplit(this._gateway, this._userSessionID, item3, filter, true, null);
                 if (hwnd != null) window.ShowDialog(hwnd);
                 else window.ShowDialog();
 

@@ -22,7 +22,7 @@ namespace galrarix.Windows.Query
 
         #region -- Constructors --
 
-        public QueryDrillThroughLaunch(Gateway.Main gateway, Guid userSessionID, Item queryItem, DrillItem drillItem, QueryPreviewSplit queryPreviewSplitParent)
+        public QueryDrillThroughLaunch(Gateway.Main gateway, Guid userSessionID, galrarix.Query.Command.Item queryItem, DrillItem drillItem, QueryPreviewSplit queryPreviewSplitParent)
         {
             _gateway = gateway;
             _userSessionID = userSessionID;
@@ -111,7 +111,7 @@ namespace galrarix.Windows.Query
                 }
                 else
                 {
-                    Item itemDrillThroughSub;
+                    galrarix.Query.Command.Item itemDrillThroughSub;
 
                     #region -- Drill Through - Preview via Split --
                     // Prepare the item and filter
@@ -133,7 +133,7 @@ namespace galrarix.Windows.Query
                         }
                         else
                         {
-                            QueryPreviewSplit queryWindow = new QueryPreviewSplit(this._gateway, this._userSessionID, itemDrillThroughSub, title, true);
+                            QueryPreviewSplit queryWindow = new QueryPreviewSplit(this._gateway, this._userSessionID, itemDrillThroughSub, title, true, null);
 
                             if (parentHwnd != null) queryWindow.Show(parentHwnd);
                             else queryWindow.Show();
@@ -150,7 +150,7 @@ namespace galrarix.Windows.Query
                     }
 
                     {
-                        QueryPreviewSplit splitThree = new QueryPreviewSplit(this._gateway, this._userSessionID, drillSplitList, title, true);
+                        QueryPreviewSplit splitThree = new QueryPreviewSplit(this._gateway, this._userSessionID, drillSplitList, title, true, null);
 
                         if (parentHwnd != null) splitThree.Show(parentHwnd);
                         else splitThree.Show();

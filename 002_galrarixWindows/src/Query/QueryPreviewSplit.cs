@@ -828,7 +828,7 @@ namespace galrarix.Windows.Query
 
                         if (_splitItem != null || lvSplitList.SelectedItems.Count > 0)
                         {
-                            galrarix.Windows.Query.InputPrompt infoInput = new galrarix.Windows.Query.InputPrompt(_localization);
+                            galrarix.Windows.InputPrompt infoInput = new galrarix.Windows.InputPrompt(_localization);
                             // The prompt edits tabHeader in place through ref. A cancelled prompt
                             // leaves the whole handler, and value is kept equal to the new title.
                             if (!infoInput.Display(LanguageTextGet("ReportTitle"), LanguageTextGet("ItemRename2"), ref _splitItem.tabHeader)) return;

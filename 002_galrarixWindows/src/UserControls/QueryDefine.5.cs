@@ -134,7 +134,7 @@ namespace galrarix.Windows.UserControls
             try
             {
                 galrarix.Windows.Library.ImageList.Load(imageListMain);
-                splitContainerMain.Panel1Collapsed = _filtersOnlyMode;
+                if (_filtersOnlyMode) splitContainerMain.Panel1Collapsed = true;
                 splitContainer1.Panel2Collapsed = _filtersOnlyMode;
                 gridFilter.ReadOnly = _filtersOnlyModeViewer;
                 if (_localization != null) tsSelection.Text = LanguageTextGet("Selection");
@@ -143,6 +143,15 @@ namespace galrarix.Windows.UserControls
             {
                 galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name, ex.Message);
             }
+        }
+
+        /// <summary>
+        /// The selection side hidden by a host leaves the whole width to the filters and outputs.
+        /// </summary>
+        private void splitContainer2_VisibleChanged(object sender, EventArgs e)
+        {
+            // Only a change made while the control is shown counts; hiding the whole window also hides it.
+            if (splitContainerMain.Visible && !splitContainerMain.Panel1Collapsed) splitContainerMain.Panel1Collapsed = !splitContainer2.Visible;
         }
 
         private void QueryDefine_Resize(object sender, EventArgs e)
