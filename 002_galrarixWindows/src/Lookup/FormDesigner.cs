@@ -1,0 +1,56 @@
+using System;
+using System.Windows.Forms;
+
+namespace galrarix.Windows.Lookup
+{
+    /// <summary>
+    /// The service's designed forms, each opened in the Windows.FormDesigner editor.
+    /// </summary>
+    public class FormDesigner : ListWindow
+    {
+        private galrarix.FormDesigner.List _list;
+
+        public FormDesigner(galrarix.Gateway.Main gateway, Guid userSessionID, string serviceCode, Localization localization)
+            : base(gateway, userSessionID, serviceCode)
+        {
+            _localization = localization ?? new Localization(gateway.server.languages.LocalizationCreate());
+        }
+
+        protected override string TitleCode { get { return "FormDesigner"; } }
+        protected override string IconKey { get { return "FormDesigner"; } }
+
+        protected override bool ItemsDisplay(out string errorMessage)
+        {
+            if (!_gateway.formDesigner.ListGet(_userSessionID, _serviceCode, false, false, false, out _list, out errorMessage)) return false;
+            foreach (galrarix.FormDesigner.FormItem item in _list.items)
+            {
+                RowAdd(item, item.code, item.title, item.description);
+            }
+            return true;
+        }
+
+        protected override bool ItemEdit(object item)
+        {
+            galrarix.FormDesigner.FormItem formItem = item as galrarix.FormDesigner.FormItem;
+            bool newMode = formItem == null;
+            if (newMode)
+            {
+                formItem = new galrarix.FormDesigner.FormItem();
+            }
+            else
+            {
+                galrarix.FormDesigner.FormItem fullItem;
+                if (_gateway.formDesigner.Find(_userSessionID, _serviceCode, formItem.id, true, false, false, out fullItem) && fullItem != null) formItem = fullItem;
+            }
+            using (galrarix.Windows.FormDesigner editor = new galrarix.Windows.FormDesigner(_gateway, _userSessionID, _serviceCode, formItem, _list, null, newMode))
+            {
+                return editor.ShowDialog(this) == DialogResult.OK;
+            }
+        }
+
+        protected override bool ItemDelete(object item, out string errorMessage)
+        {
+            return _gateway.formDesigner.Delete(_userSessionID, _serviceCode, ((galrarix.FormDesigner.FormItem)item).id, out errorMessage);
+        }
+    }
+}

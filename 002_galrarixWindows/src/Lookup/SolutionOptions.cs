@@ -1,0 +1,15 @@
+using System;
+
+namespace galrarix.Windows.Lookup
+{
+    /// <summary>
+    /// Options handed to the Solutions window by its host: xlDelegate opens a product's writeback in the host
+    /// (the Excel add-in, or the 009 solution menu).
+    /// </summary>
+    public class SolutionOptions
+    {
+        public delegate void XLDelegate(string serviceCode, string productCode);
+
+        public XLDelegate xlDelegate;
+    }
+}
