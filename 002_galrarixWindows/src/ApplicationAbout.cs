@@ -259,7 +259,7 @@ namespace galrarix.Windows {
             } catch { }
         }
         private void BtHelpClick(object sender, EventArgs e) {
-            galrarix.Library.Help.Execute(galrarix.Library.Help.Category.WebSite, "cover");
+            galrarix.Library.Help.Execute(galrarix.Library.Help.Category.Specify, "cover");
         }
         private void ApplicationAboutShown(object sender, EventArgs e) {
             try {

@@ -207,7 +207,7 @@ namespace galrarix.Windows
                 _isAdmin = _gateway.server.user.GetCurrentUserIsAdmin(_userSessionID);
                 SecurityCheckAccess();
 
-                if (App.ID == App.AppID.Desktop)
+                if (App.ID == App.AppID.Explorer)
                 {
                     // Setting TopMost and clearing it again raises the window to the front in the
                     // desktop app without leaving it always on top.
@@ -260,45 +260,45 @@ namespace galrarix.Windows
                 // changes which topic opens, and any index past 7 opens the home page.
                 if (tcMain.SelectedIndex == 0)
                 {
-                    galrarix.Library.Help.Execute(galrarix.Library.Help.Category.Help, "FormDesigner");
+                    galrarix.Library.Help.Execute(galrarix.Library.Help.Category.Specify, "FormDesigner");
                 }
                 else if (tcMain.SelectedIndex == 1)
                 {
-                    galrarix.Library.Help.Execute(galrarix.Library.Help.Category.Help, "FormDesignerFields");
+                    galrarix.Library.Help.Execute(galrarix.Library.Help.Category.Specify, "FormDesignerFields");
                 }
                 else if (tcMain.SelectedIndex == 2)
                 {
-                    galrarix.Library.Help.Execute(galrarix.Library.Help.Category.Help, "FormDesignerStyle");
+                    galrarix.Library.Help.Execute(galrarix.Library.Help.Category.Specify, "FormDesignerStyle");
                 }
                 else if (tcMain.SelectedIndex == 3)
                 {
-                    galrarix.Library.Help.Execute(galrarix.Library.Help.Category.Help, "FormDesignerScheduler");
+                    galrarix.Library.Help.Execute(galrarix.Library.Help.Category.Specify, "FormDesignerScheduler");
                 }
                 else if (tcMain.SelectedIndex == 4)
                 {
-                    galrarix.Library.Help.Execute(galrarix.Library.Help.Category.Help, "FormDesignerWorkflow");
+                    galrarix.Library.Help.Execute(galrarix.Library.Help.Category.Specify, "FormDesignerWorkflow");
                 }
                 else if (tcMain.SelectedIndex == 5)
                 {
-                    galrarix.Library.Help.Execute(galrarix.Library.Help.Category.Help, "FormDesignerSecurity");
+                    galrarix.Library.Help.Execute(galrarix.Library.Help.Category.Specify, "FormDesignerSecurity");
                 }
                 else if (tcMain.SelectedIndex == 6)
                 {
-                    galrarix.Library.Help.Execute(galrarix.Library.Help.Category.Help, "FormDesignerAdmin");
+                    galrarix.Library.Help.Execute(galrarix.Library.Help.Category.Specify, "FormDesignerAdmin");
                 }
                 else if (tcMain.SelectedIndex == 7)
                 {
-                    galrarix.Library.Help.Execute(galrarix.Library.Help.Category.Help, "FormDesignerOther");
+                    galrarix.Library.Help.Execute(galrarix.Library.Help.Category.Specify, "FormDesignerOther");
                 }
                 else
                 {
-                    galrarix.Library.Help.Execute(galrarix.Library.Help.Category.Home, "");
+                    galrarix.Library.Help.Execute(galrarix.Library.Help.Category.Specify, "");
                 }
             }
             catch
             {
                 // Any error while opening a topic falls back to the help home page.
-                galrarix.Library.Help.Execute(galrarix.Library.Help.Category.Home, "");
+                galrarix.Library.Help.Execute(galrarix.Library.Help.Category.Specify, "");
             }
         }
         /// <summary>

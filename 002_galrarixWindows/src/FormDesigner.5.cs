@@ -29,7 +29,7 @@ namespace galrarix.Windows
 
           // The default query is built only once; on later clicks the existing _queryItem is
           // reopened as is, so edits made in the builder persist until the form is reloaded.
-          _queryItem = new galrarix.Query.Command.Item(galrarix.Query.Command.QueryMode.Group, "System", _formItem.DatamodelTableCodeGet());
+          _queryItem = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Summary, "System", _formItem.DatamodelTableCodeGet());
           galrarix.Query.Command.FilterItem FilterItem = null;
           foreach (galrarix.FormDesigner.FieldItem _fldItem in _formItem.fields)
           {
@@ -71,7 +71,7 @@ namespace galrarix.Windows
               // fill in.
               if (_fldItem.lookup.filterIsSingle)
               {
-                FilterItem.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.Automated;
+                FilterItem.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.None;
               }
               FilterItem.name = _fldItem.DatamodelFieldCode(true);
               _queryItem.filter.Add(FilterItem);
@@ -85,9 +85,9 @@ namespace galrarix.Windows
           _queryItem.filter.Add(FilterItem);
 
           // Output order matters: SubID must stay first, then SubCode and SubDate.
-          _queryItem.output.Add(new galrarix.Query.Command.OutputItem("/SubID", galrarix.Query.Command.OutputFunction.Field, "SubID")); // identifier always on 1st column
-          _queryItem.output.Add(new galrarix.Query.Command.OutputItem("/SubCode", galrarix.Query.Command.OutputFunction.Field, "SubCode"));
-          _queryItem.output.Add(new galrarix.Query.Command.OutputItem("/SubCreatedDate", galrarix.Query.Command.OutputFunction.Field, "SubDate"));
+          _queryItem.output.Add(new galrarix.Query.Command.OutputItem("/SubID", galrarix.Query.Command.OutputFunction.None, "SubID")); // identifier always on 1st column
+          _queryItem.output.Add(new galrarix.Query.Command.OutputItem("/SubCode", galrarix.Query.Command.OutputFunction.None, "SubCode"));
+          _queryItem.output.Add(new galrarix.Query.Command.OutputItem("/SubCreatedDate", galrarix.Query.Command.OutputFunction.None, "SubDate"));
         }
 
         // Presentation
@@ -831,11 +831,11 @@ namespace galrarix.Windows
       {
         // The lookup starts with a single InList filter holding the current text, so an exact code
         // can resolve without showing a list.
-        galrarix.Query.Command.Item _queryItem = new galrarix.Query.Command.Item(galrarix.Query.Command.QueryMode.Publisher, "System", "Publisher");
+        galrarix.Query.Command.Item _queryItem = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Reference, "System", "Publisher");
         _queryItem.serviceCode = _serviceCode;
-        _queryItem.filter.Add(new galrarix.Query.Command.FilterItem("/UniqueCode", galrarix.Query.Command.FilterOperator.InList));
+        _queryItem.filter.Add(new galrarix.Query.Command.FilterItem("/UniqueCode", galrarix.Query.Command.FilterOperator.In));
         _queryItem.filter.items[0].items.Add(new galrarix.Query.Command.FilterValue(txFormInheritPublishedReportStyling.Text.Trim()));
-        _gateway.query.Validate(_userSessionID, ref _queryItem, galrarix.Query.ValidLevel.Required, galrarix.Query.ValidDetails.Mandatory);
+        _gateway.query.Validate(_userSessionID, ref _queryItem, galrarix.Query.ValidLevel.Product, galrarix.Query.ValidDetails.None);
 
         Lookup.Generic LookupObject = new galrarix.Windows.Lookup.Generic(_gateway);
         if (LookupObject.Display(_userSessionID, _queryItem, 0, Lookup.Generic.DisplayMode.Auto))

@@ -10,7 +10,6 @@ namespace galrarix.Windows
 
     using galrarix.Gateway;
     using galrarix.Types;
-    using galrarix.Types.Utilities;
 
     public partial class FormDesigner : Form
     {

@@ -2,8 +2,6 @@ using Microsoft.VisualBasic;
 using Microsoft.Identity.Client;
 
 using galrarix;
-using galrarix.Serializable;
-using galrarix.AR.Library;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -13,7 +11,6 @@ using System.Windows.Forms;
 using System.Xml.Serialization;
 using System.Collections.Concurrent;
 using System.Text;
-using galrarix.Gateway.Transform;
 using galrarix.Types;
 using System.ComponentModel;
 using Microsoft.VisualBasic.Logging;

@@ -518,7 +518,7 @@ namespace galrarix.Windows {
 			if (tgt != -1 && tgt != -99) externalRestUrl = _gateway.coreRemote.items[tgt].externalRestUrl;
 
 			var ret = galrarix.Query.Library.Publish.UrlQuery(externalRestUrl,
-			                                            galrarix.Query.Publish.OutputType.PostBack, datamodelTable, "");
+			                                            galrarix.Query.Publish.OutputType.Report, datamodelTable, "");
 			// The PostBack query URL is cut at "/Table" and the entry form path is appended. If
 			// "/Table" is absent, IndexOf returns -1 and the cut depends on how MidZ handles it.
 			ret = ret.MidZ(0, ret.IndexOf("/Table"))
@@ -540,7 +540,7 @@ namespace galrarix.Windows {
 			var tgt = _gateway.getTarget(_serviceCode);
 			if (tgt != -1 && tgt != -99) externalRestUrl = _gateway.coreRemote.items[tgt].externalRestUrl;
 			var ret = galrarix.Query.Library.Publish.UrlQuery(externalRestUrl,
-			                                            galrarix.Query.Publish.OutputType.DataList, "_SLSYS.FormDesignerList",
+			                                            galrarix.Query.Publish.OutputType.Table, "_SLSYS.FormDesignerList",
 			                                            "");
 			return ret;
 		}
@@ -552,7 +552,7 @@ namespace galrarix.Windows {
 			if (tgt != -1 && tgt != -99) externalRestUrl = _gateway.coreRemote.items[tgt].externalRestUrl;
 
 			var ret = galrarix.Query.Library.Publish.UrlQuery(externalRestUrl,
-			                                            galrarix.Query.Publish.OutputType.PostBack, datamodelTable, "");
+			                                            galrarix.Query.Publish.OutputType.Report, datamodelTable, "");
 			// This is the same cut as the entry form URL, but it points to the _Writeback report
 			// for this form's table.
 			ret = ret.MidZ(0, ret.IndexOf("/Table"))
@@ -583,7 +583,7 @@ namespace galrarix.Windows {
 				// The theme dialog edits a temporary publish item seeded with the form's theme.
 				// The result is copied back only when the dialog returns OK.
 				var item = new galrarix.Query.Publish.Item {customHtmlTheme = _formItem.attr.styleTheme};
-				var f = new galrarix.Windows.Query.QueryPublishTheme(item, item.customHtmlTheme, _localization);
+				var f = new Query.QueryPublishTheme(item, item.customHtmlTheme, _localization);
 				if (f.ShowDialog() == DialogResult.OK) {
 					_formItem.attr.styleTheme = f._style;
 					// The checkbox follows whether the dialog returned a non-blank theme, so an

@@ -3,10 +3,7 @@ using System.Windows.Forms;
 using System.Reflection;
 using System.Drawing;
 using galrarix.Library;
-using galrarix.Workspace;
 using galrarix.Gateway;
-using galrarix.Types.Metadata;
-using galrarix.Types.Atomic;
 
 namespace galrarix.Windows
 {
@@ -241,16 +238,16 @@ namespace galrarix.Windows
 				// DataLookup Data
 				if(_fieldItem.join.tableCode.Length > 0)
 				{
-					Query.Command.Item q = new Query.Command.Item(Query.Command.QueryMode.Row,"System","DmFields");
-					q.filter.Add(new galrarix.Query.Command.FilterItem("/ProductCode",Query.Command.FilterOperator.Equal,"System"));
-					q.filter.Add(new galrarix.Query.Command.FilterItem("/TableCode",Query.Command.FilterOperator.Equal,_fieldItem.join.tableCode));
-					q.output.Add(new Query.Command.OutputItem("/FieldCode"));
-					q.output.Add(new Query.Command.OutputItem("/FieldId"));
-					q.output.Add(new Query.Command.OutputItem("/Category"));
-					q.output.Add(new Query.Command.OutputItem("/Description"));
-					q.output.Add(new Query.Command.OutputItem("/DataType"));
-					q.output.Add(new Query.Command.OutputItem("/Visible"));
-					q.output.Add(new Query.Command.OutputItem("/SQLJoin"));
+					global::galrarix.Query.Command.Item q = new global::galrarix.Query.Command.Item(global::galrarix.Query.QueryMode.Detail,"System","DmFields");
+					q.filter.Add(new galrarix.Query.Command.FilterItem("/ProductCode",global::galrarix.Query.Command.FilterOperator.Equal,"System"));
+					q.filter.Add(new galrarix.Query.Command.FilterItem("/TableCode",global::galrarix.Query.Command.FilterOperator.Equal,_fieldItem.join.tableCode));
+					q.output.Add(new global::galrarix.Query.Command.OutputItem("/FieldCode"));
+					q.output.Add(new global::galrarix.Query.Command.OutputItem("/FieldId"));
+					q.output.Add(new global::galrarix.Query.Command.OutputItem("/Category"));
+					q.output.Add(new global::galrarix.Query.Command.OutputItem("/Description"));
+					q.output.Add(new global::galrarix.Query.Command.OutputItem("/DataType"));
+					q.output.Add(new global::galrarix.Query.Command.OutputItem("/Visible"));
+					q.output.Add(new global::galrarix.Query.Command.OutputItem("/SQLJoin"));
 					
 					try
 					{

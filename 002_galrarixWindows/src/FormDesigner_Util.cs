@@ -8,27 +8,14 @@ using galrarix.Windows.Library;
 using galrarix.Library;
 using galrarix.Windows.UserControls;
 using galrarix.Gateway;
-using galrarix.Windows.Lookup.Gateway;
-using galrarix.Gateway.Lookup;
 using galrarix.Windows.Property;
 using System.Windows.Forms;
-using galrarix.Windows.Attribute;
 using galrarix.Debug;
-using galrarix.Types.Enumerator;
 using System.Reflection;
-using galrarix.Query.Package;
 using System.ComponentModel;
 using System.Drawing;
 using galrarix.FormDesigner;
-using galrarix.Connections;
-using galrarix.Windows.Layout.Button;
-using galrarix.Windows.Layout.Field;
-using galrarix.Definition.Comms.Email;
-using galrarix.Definition.Comms.Sms;
 using galrarix.Schema.Dash;
-using galrarix.Connections.Ftp;
-using galrarix.Definition.Comms.Http;
-using galrarix.Connections.Http;
 
 namespace galrarix.Windows
 {

@@ -248,12 +248,12 @@ namespace galrarix.Windows
         {
             try
             {
-                galrarix.Query.Command.Item cmd = new galrarix.Query.Command.Item(galrarix.Query.Command.QueryMode.LookupTableQuery, "System", "UserAcc");
+                galrarix.Query.Command.Item cmd = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Lookup, "System", "UserAcc");
                 // With no table chosen yet, the dialog lists tables through the filter and output
                 // below. Otherwise it opens on the current table.
                 if (_fieldItem.join.tableCode.Length == 0)
                 {
-                    cmd.filter.Add(new galrarix.Query.Command.FilterItem("/mode", galrarix.Query.Command.FilterOperator.IsNot, "<ALL>"));
+                    cmd.filter.Add(new galrarix.Query.Command.FilterItem("/mode", galrarix.Query.Command.FilterOperator.NotEqual, "<ALL>"));
                     cmd.output.Add(new galrarix.Query.Command.OutputItem("/UseNam"));
                 }
                 else { cmd.tableCode = _fieldItem.join.tableCode; }
@@ -597,7 +597,7 @@ namespace galrarix.Windows
         {
             try
             {
-                Library.Misc.ClipBoard(this.txWebChannelUrlEntryForm.Text);
+                global::galrarix.Library.Misc.ClipBoard(this.txWebChannelUrlEntryForm.Text);
             }
             catch(Exception er)
             {
@@ -609,7 +609,7 @@ namespace galrarix.Windows
         {
             try
             {
-                Library.Misc.ClipBoard(this.txWebChannelUrlGrid.Text);
+                global::galrarix.Library.Misc.ClipBoard(this.txWebChannelUrlGrid.Text);
             }
             catch (Exception er)
             {
@@ -621,7 +621,7 @@ namespace galrarix.Windows
         {
             try
             {
-                Library.Misc.ClipBoard(this.txWebChannelUrlDashPage.Text);
+                global::galrarix.Library.Misc.ClipBoard(this.txWebChannelUrlDashPage.Text);
             }
             catch (Exception er)
             {
@@ -751,7 +751,7 @@ namespace galrarix.Windows
                 if (pos != -1 && pos != -99) { extURL = _gateway.coreRemote.items[pos].externalRestUrl; }
 
 
-                string url = galrarix.Query.Library.Publish.UrlQuery(extURL, galrarix.Query.Publish.OutputType.html, cValue, "");
+                string url = galrarix.Query.Library.Publish.UrlQuery(extURL, galrarix.Query.Publish.OutputType.Report, cValue, "");
                 // The full link keeps the published query URL up to "/Table" and appends the image
                 // path, with the form id and the image name URL-encoded.
                 url = Strings.MidZ(url, 0, url.IndexOf("/Table")) + "/FormImage/?formId=" + Data.UrlEncode(cValue) + "&code=" + Data.UrlEncode(this._formItem.attr.branding.image1.name);
@@ -759,7 +759,7 @@ namespace galrarix.Windows
                 // The clipboard gets an img tag with a relative source. The message box shows the
                 // full link.
                 string url2 = "FormImage/?formId=" + Data.UrlEncode(cValue) + "&code=" + Data.UrlEncode(this._formItem.attr.branding.image1.name);
-                Misc.ClipBoard("<img src='" + url2 + "' style='height:50px;margin-left:5px;'>");
+                global::galrarix.Library.Misc.ClipBoard("<img src='" + url2 + "' style='height:50px;margin-left:5px;'>");
                 MessageBox.Show(LanguageTextGet("ClipboardUrlCopied") + "\r\n\r\n" + url, LanguageTextGet("Link"), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 
 
@@ -784,11 +784,11 @@ namespace galrarix.Windows
                 if (pos != -1 && pos != -99) { extURL = _gateway.coreRemote.items[pos].externalRestUrl; }
 
 
-                string url = galrarix.Query.Library.Publish.UrlQuery(extURL, galrarix.Query.Publish.OutputType.html, cValue, "");
+                string url = galrarix.Query.Library.Publish.UrlQuery(extURL, galrarix.Query.Publish.OutputType.Report, cValue, "");
                 url = Strings.MidZ(url, 0, url.IndexOf("/Table")) + "/FormImage/?formId=" + Data.UrlEncode(cValue) + "&code=" + Data.UrlEncode(this._formItem.attr.branding.image2.name);
 
                 string url2 = "FormImage/?formId=" + Data.UrlEncode(cValue) + "&code=" + Data.UrlEncode(this._formItem.attr.branding.image2.name);
-                Misc.ClipBoard("<img src='" + url2 + "' style='height:50px;margin-left:5px;'>");
+                global::galrarix.Library.Misc.ClipBoard("<img src='" + url2 + "' style='height:50px;margin-left:5px;'>");
                 MessageBox.Show(LanguageTextGet("ClipboardUrlCopied") + "\r\n\r\n" + url, LanguageTextGet("Link"), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 
 

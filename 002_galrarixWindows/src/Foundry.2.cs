@@ -122,7 +122,7 @@ namespace galrarix.Windows
                     {
                         // This needs at least one table in pi. With none, the exception is caught
                         // below and only logged as a warning.
-                        Command.Item command = new Command.Item(QueryMode.OnStartUpMod, _connPi.code,pi.table.items[0].code);
+                        Command.Item command = new Command.Item(QueryMode.Reference, _connPi.code,pi.table.items[0].code);
                         galrarix.Library.Resolver resolver = new galrarix.Library.Resolver();
                         resolver._productItem = _connPi;
                         resolver._queryItem = command;
@@ -210,7 +210,7 @@ namespace galrarix.Windows
 
                         // Runtime settings with access granted let the session query and write to
                         // the new product.
-                        ProductSettings.Item usp = new ProductSettings.Item(ProductSettings.Category.Runtime,Guid.Empty,pi);
+                        ProductSettings.Item usp = new ProductSettings.Item(ProductSettings.Category.Other,Guid.Empty,pi);
                         usp.accessGranted = true;
                         usi.user.productSettings.runtime.Add(usp);
 
@@ -228,7 +228,7 @@ namespace galrarix.Windows
                             // Validation uses the first table of pi, so at least one table is
                             // needed. Otherwise the exception is swallowed.
                             Command.Item command = new Command.Item(Command.QueryMode.ValidateMod, pi.code, pi.table.items[0].code);
-                            _gateway.query.Validate(_userSessionID, ref command, ValidLevel.Log);
+                            _gateway.query.Validate(_userSessionID, ref command, ValidLevel.Resolve);
                         }
                         catch
                         {
@@ -449,11 +449,11 @@ namespace galrarix.Windows
                                                         // Non-joined unique keys depend on row, so they
                                                         // differ per row. With rowCount 10, row 1's date is
                                                         // today minus 9 days and row 10's is today.
-                                                        if (daType == galrarix.Schema.Field.CalDataTypeBase.IntegerType)
+                                                        if (daType == galrarix.Schema.Field.CalDataTypeBase.Number)
                                                             cell.value = row;
-                                                        else if (daType == galrarix.Schema.Field.CalDataTypeBase.DateType)
+                                                        else if (daType == galrarix.Schema.Field.CalDataTypeBase.Date)
                                                             cell.value = DateTime.Now.AddDays(row - rowCount);
-                                                        else if (daType == galrarix.Schema.Field.CalDataTypeBase.TimeType)
+                                                        else if (daType == galrarix.Schema.Field.CalDataTypeBase.Time)
                                                             cell.value = DateTime.Now.AddHours(row - rowCount).ToString("HH:00");
                                                         else
                                                             cell.value = tw.TestDataCodeGet(prefixCode, rnd, row);
@@ -474,7 +474,7 @@ namespace galrarix.Windows
                                                 #region  Generated automatically
                                                 else if (fw.writeback.defaultValue.Length > 0 && !fw.writeback.defaultValue.Contains("{"))
                                                 {
-                                                    rw.cell.Add(new Query.Data.CellItem(fw.writeback.defaultValue));
+                                                    rw.cell.Add(new global::galrarix.Query.Data.CellItem(fw.writeback.defaultValue));
                                                 }
                                                 else if (!fw.filter.valueListID.Equals(Guid.Empty))
                                                 {
@@ -488,20 +488,20 @@ namespace galrarix.Windows
                                                 }
                                                 else if (fw.sql.isNullable && !fw.writeback.required)
                                                 {
-                                                    rw.cell.Add(new Query.Data.CellItem(null));
+                                                    rw.cell.Add(new global::galrarix.Query.Data.CellItem(null));
                                                 }
                                                 else if (!fw.join.TableID.Equals(Guid.Empty))
                                                 { //Add dummy join value and replace later
                                                     // An empty join value is the marker that the check
                                                     // at 568 looks for to fill it in.
-                                                    rw.cell.Add(new Query.Data.CellItem(""));
+                                                    rw.cell.Add(new global::galrarix.Query.Data.CellItem(""));
                                                     testDeals += "y";
                                                 }
                                                 else if (fw.writeback.required)
                                                 {
-                                                    if (fw.dataType == Schema.Field.CalDataType.BooleanY)
-                                                        rw.cell.Add(new Query.Data.CellItem("Y"));
-                                                    else if (daType == galrarix.Schema.Field.CalDataTypeBase.IntegerType)
+                                                    if (fw.dataType == Schema.Field.CalDataType.Boolean)
+                                                        rw.cell.Add(new global::galrarix.Query.Data.CellItem("Y"));
+                                                    else if (daType == galrarix.Schema.Field.CalDataTypeBase.Number)
                                                     {
                                                         if (!fw.visible && fw.sql.isNullable)
                                                             rw.cell.Add(null);
@@ -511,7 +511,7 @@ namespace galrarix.Windows
                                                             //IF([Financial_Year] = 2016, 0, 2000)
                                                             if (fw.filter.validValueFrom.ToLower().Contains("iif(") || fw.filter.validValueFrom.ToLower().Contains("switch("))
                                                             {
-                                                                rw.cell.Add(new Query.Data.CellItem(0));
+                                                                rw.cell.Add(new global::galrarix.Query.Data.CellItem(0));
                                                             }
                                                             else
                                                             {
@@ -525,13 +525,13 @@ namespace galrarix.Windows
                                                                 int iRand = rnd.Next(min, max);
 
 
-                                                                rw.cell.Add(new Query.Data.CellItem(iRand));
+                                                                rw.cell.Add(new global::galrarix.Query.Data.CellItem(iRand));
                                                             }
                                                         }
                                                         else
-                                                            rw.cell.Add(new Query.Data.CellItem(0));
+                                                            rw.cell.Add(new global::galrarix.Query.Data.CellItem(0));
                                                     }
-                                                    else if (daType == galrarix.Schema.Field.CalDataTypeBase.DateType)
+                                                    else if (daType == galrarix.Schema.Field.CalDataTypeBase.Date)
                                                     {
                                                         if (!fw.visible && fw.sql.isNullable)
                                                             rw.cell.Add(null);
@@ -541,43 +541,43 @@ namespace galrarix.Windows
                                                             // rowCount 10, row 1 gives 2001-01-01 minus 9 months
                                                             // plus 1 day, which is 2000-04-02.
                                                             if (fw.description.StartsWith("Date of birth", StringComparison.OrdinalIgnoreCase) || fw.description.StartsWith("Birthda", StringComparison.OrdinalIgnoreCase) || fw.description.Equals("DOB", StringComparison.OrdinalIgnoreCase))
-                                                                rw.cell.Add(new Query.Data.CellItem(new DateTime(2001,1,1).AddMonths(row-rowCount).AddDays(row)));
+                                                                rw.cell.Add(new global::galrarix.Query.Data.CellItem(new DateTime(2001,1,1).AddMonths(row-rowCount).AddDays(row)));
                                                             else
-                                                                rw.cell.Add(new Query.Data.CellItem(DateTime.Now.AddDays(row - rowCount)));
+                                                                rw.cell.Add(new global::galrarix.Query.Data.CellItem(DateTime.Now.AddDays(row - rowCount)));
                                                         }
                                                     }
-                                                    else if (daType == galrarix.Schema.Field.CalDataTypeBase.TimeType)
-                                                        rw.cell.Add(new Query.Data.CellItem(DateTime.Now.AddHours(row - rowCount).ToString("HH:00")));
+                                                    else if (daType == galrarix.Schema.Field.CalDataTypeBase.Time)
+                                                        rw.cell.Add(new global::galrarix.Query.Data.CellItem(DateTime.Now.AddHours(row - rowCount).ToString("HH:00")));
                                                     else if (fw.sql.dataIsOther.Equals("ColorHtml", StringComparison.OrdinalIgnoreCase))
-                                                        rw.cell.Add(new Query.Data.CellItem("#FFCCEE"));
+                                                        rw.cell.Add(new global::galrarix.Query.Data.CellItem("#FFCCEE"));
                                                     else if (fw.sql.dataIsOther.Equals("GeoPointJson", StringComparison.OrdinalIgnoreCase))
-                                                        rw.cell.Add(new Query.Data.CellItem("{lat: 0.00, lng: 0.00}"));
+                                                        rw.cell.Add(new global::galrarix.Query.Data.CellItem("{lat: 0.00, lng: 0.00}"));
                                                     else if (fw.sql.dataIsOther.Equals("GeoLineJson", StringComparison.OrdinalIgnoreCase))
-                                                        rw.cell.Add(new Query.Data.CellItem("[{lat: 0.00, lng: 0.00},{lat: 0.00, lng: 0.00}]"));
+                                                        rw.cell.Add(new global::galrarix.Query.Data.CellItem("[{lat: 0.00, lng: 0.00},{lat: 0.00, lng: 0.00}]"));
                                                     else if (fw.sql.dataIsOther.StartsWith("Geo", StringComparison.OrdinalIgnoreCase))
-                                                        rw.cell.Add(new Query.Data.CellItem("[{lat: 0.00, lng: 0.00},{lat: 0.00, lng: 0.00}]"));
+                                                        rw.cell.Add(new global::galrarix.Query.Data.CellItem("[{lat: 0.00, lng: 0.00},{lat: 0.00, lng: 0.00}]"));
                                                     else if (fw.description.StartsWith("Description", StringComparison.OrdinalIgnoreCase))
-                                                        rw.cell.Add(new Query.Data.CellItem("Desc " + row.ToString()));
+                                                        rw.cell.Add(new global::galrarix.Query.Data.CellItem("Desc " + row.ToString()));
                                                     else if (fw.description.StartsWith("Caption", StringComparison.OrdinalIgnoreCase))
-                                                        rw.cell.Add(new Query.Data.CellItem("Cap " + row.ToString()));
+                                                        rw.cell.Add(new global::galrarix.Query.Data.CellItem("Cap " + row.ToString()));
                                                     else if (fw.description.StartsWith("Name", StringComparison.OrdinalIgnoreCase))
-                                                        rw.cell.Add(new Query.Data.CellItem("Name " + row.ToString()));
+                                                        rw.cell.Add(new global::galrarix.Query.Data.CellItem("Name " + row.ToString()));
                                                     else if (fw.description.StartsWith("First N", StringComparison.OrdinalIgnoreCase))
-                                                        rw.cell.Add(new Query.Data.CellItem("First " + row.ToString()));
+                                                        rw.cell.Add(new global::galrarix.Query.Data.CellItem("First " + row.ToString()));
                                                     else if (fw.description.StartsWith("Last N", StringComparison.OrdinalIgnoreCase))
-                                                        rw.cell.Add(new Query.Data.CellItem("Last " + row.ToString()));
+                                                        rw.cell.Add(new global::galrarix.Query.Data.CellItem("Last " + row.ToString()));
                                                     else if (fw.description.StartsWith("Family N", StringComparison.OrdinalIgnoreCase))
-                                                        rw.cell.Add(new Query.Data.CellItem("Family " + row.ToString()));
+                                                        rw.cell.Add(new global::galrarix.Query.Data.CellItem("Family " + row.ToString()));
                                                     else if (fw.description.StartsWith("Surname", StringComparison.OrdinalIgnoreCase))
-                                                        rw.cell.Add(new Query.Data.CellItem("Surname " + row.ToString()));
+                                                        rw.cell.Add(new global::galrarix.Query.Data.CellItem("Surname " + row.ToString()));
                                                     else if (fw.description.StartsWith("Mobile", StringComparison.OrdinalIgnoreCase))
-                                                        rw.cell.Add(new Query.Data.CellItem("0403 123 45" + row.ToString()));
+                                                        rw.cell.Add(new global::galrarix.Query.Data.CellItem("0403 123 45" + row.ToString()));
                                                     else if (fw.description.StartsWith("Phone", StringComparison.OrdinalIgnoreCase))
-                                                        rw.cell.Add(new Query.Data.CellItem("1234567" + row.ToString()));
+                                                        rw.cell.Add(new global::galrarix.Query.Data.CellItem("1234567" + row.ToString()));
                                                     else if (fw.description.StartsWith("Email", StringComparison.OrdinalIgnoreCase))
-                                                        rw.cell.Add(new Query.Data.CellItem("name_" + row.ToString() + "@gmail.com"));
+                                                        rw.cell.Add(new global::galrarix.Query.Data.CellItem("name_" + row.ToString() + "@gmail.com"));
                                                     else
-                                                        rw.cell.Add(new Query.Data.CellItem(galrarix.Library.Strings.MidZ(fw.description,0,1).ToUpper() + row.ToString()));
+                                                        rw.cell.Add(new global::galrarix.Query.Data.CellItem(galrarix.Library.Strings.MidZ(fw.description,0,1).ToUpper() + row.ToString()));
                                                 }
                                                 #endregion
                                                 else
@@ -589,9 +589,9 @@ namespace galrarix.Windows
                                                         //Rem as will be generated server side
                                                         continue;
                                                     }
-                                                    else if (fw.dataType == Schema.Field.CalDataType.BooleanY)
-                                                        rw.cell.Add(new Query.Data.CellItem("Y"));
-                                                    else if (daType == galrarix.Schema.Field.CalDataTypeBase.IntegerType)
+                                                    else if (fw.dataType == Schema.Field.CalDataType.Boolean)
+                                                        rw.cell.Add(new global::galrarix.Query.Data.CellItem("Y"));
+                                                    else if (daType == galrarix.Schema.Field.CalDataTypeBase.Number)
                                                     {
                                                         if (!fw.visible && fw.sql.isNullable)
                                                             rw.cell.Add(null);
@@ -601,7 +601,7 @@ namespace galrarix.Windows
                                                             //IF([Financial_Year] = 2016, 0, 2000)
                                                             if (fw.filter.validValueFrom.ToLower().Contains("iif(") || fw.filter.validValueFrom.ToLower().Contains("switch("))
                                                             {
-                                                                rw.cell.Add(new Query.Data.CellItem(0));
+                                                                rw.cell.Add(new global::galrarix.Query.Data.CellItem(0));
                                                             }
                                                             else
                                                             {
@@ -613,48 +613,48 @@ namespace galrarix.Windows
                                         
 
 
-                                                                rw.cell.Add(new Query.Data.CellItem(iRand));
+                                                                rw.cell.Add(new global::galrarix.Query.Data.CellItem(iRand));
                                                             }
                                                         }
                                                         else
-                                                            rw.cell.Add(new Query.Data.CellItem(0));
+                                                            rw.cell.Add(new global::galrarix.Query.Data.CellItem(0));
                                                     }
-                                                    else if (daType == galrarix.Schema.Field.CalDataTypeBase.DateType)
+                                                    else if (daType == galrarix.Schema.Field.CalDataTypeBase.Date)
                                                     {
                                                         if (!fw.visible && fw.sql.isNullable)
                                                             rw.cell.Add(null);
                                                         else
                                                         {
                                                             if (fw.description.StartsWith("Date of birth", StringComparison.OrdinalIgnoreCase) || fw.description.StartsWith("Birthda", StringComparison.OrdinalIgnoreCase) || fw.description.Equals("DOB", StringComparison.OrdinalIgnoreCase))
-                                                                rw.cell.Add(new Query.Data.CellItem(new DateTime(2001,1,1).AddMonths(row-rowCount).AddDays(row)));
+                                                                rw.cell.Add(new global::galrarix.Query.Data.CellItem(new DateTime(2001,1,1).AddMonths(row-rowCount).AddDays(row)));
                                                             else
-                                                                rw.cell.Add(new Query.Data.CellItem(DateTime.Now.AddDays(row - rowCount)));
+                                                                rw.cell.Add(new global::galrarix.Query.Data.CellItem(DateTime.Now.AddDays(row - rowCount)));
                                                         }
                                                     }
-                                                    else if (daType == galrarix.Schema.Field.CalDataTypeBase.TimeType)
-                                                        rw.cell.Add(new Query.Data.CellItem(DateTime.Now.AddHours(row - rowCount).ToString("HH:00")));
+                                                    else if (daType == galrarix.Schema.Field.CalDataTypeBase.Time)
+                                                        rw.cell.Add(new global::galrarix.Query.Data.CellItem(DateTime.Now.AddHours(row - rowCount).ToString("HH:00")));
                                                     else if (fw.description.StartsWith("Description", StringComparison.OrdinalIgnoreCase))
-                                                        rw.cell.Add(new Query.Data.CellItem("Desc " + row.ToString()));
+                                                        rw.cell.Add(new global::galrarix.Query.Data.CellItem("Desc " + row.ToString()));
                                                     else if (fw.description.StartsWith("Caption", StringComparison.OrdinalIgnoreCase))
-                                                        rw.cell.Add(new Query.Data.CellItem("Cap " + row.ToString()));
+                                                        rw.cell.Add(new global::galrarix.Query.Data.CellItem("Cap " + row.ToString()));
                                                     else if (fw.description.StartsWith("Name", StringComparison.OrdinalIgnoreCase))
-                                                        rw.cell.Add(new Query.Data.CellItem("Name " + row.ToString()));
+                                                        rw.cell.Add(new global::galrarix.Query.Data.CellItem("Name " + row.ToString()));
                                                     else if (fw.description.StartsWith("First N", StringComparison.OrdinalIgnoreCase))
-                                                        rw.cell.Add(new Query.Data.CellItem("First " + row.ToString()));
+                                                        rw.cell.Add(new global::galrarix.Query.Data.CellItem("First " + row.ToString()));
                                                     else if (fw.description.StartsWith("Last N", StringComparison.OrdinalIgnoreCase))
-                                                        rw.cell.Add(new Query.Data.CellItem("Last " + row.ToString()));
+                                                        rw.cell.Add(new global::galrarix.Query.Data.CellItem("Last " + row.ToString()));
                                                     else if (fw.description.StartsWith("Family N", StringComparison.OrdinalIgnoreCase))
-                                                        rw.cell.Add(new Query.Data.CellItem("Family " + row.ToString()));
+                                                        rw.cell.Add(new global::galrarix.Query.Data.CellItem("Family " + row.ToString()));
                                                     else if (fw.description.StartsWith("Surname", StringComparison.OrdinalIgnoreCase))
-                                                        rw.cell.Add(new Query.Data.CellItem("Surname " + row.ToString()));
+                                                        rw.cell.Add(new global::galrarix.Query.Data.CellItem("Surname " + row.ToString()));
                                                     else if (fw.description.StartsWith("Mobile", StringComparison.OrdinalIgnoreCase))
-                                                        rw.cell.Add(new Query.Data.CellItem("0403 123 45" + row.ToString()));
+                                                        rw.cell.Add(new global::galrarix.Query.Data.CellItem("0403 123 45" + row.ToString()));
                                                     else if (fw.description.StartsWith("Phone", StringComparison.OrdinalIgnoreCase))
-                                                        rw.cell.Add(new Query.Data.CellItem("1234567" + row.ToString()));
+                                                        rw.cell.Add(new global::galrarix.Query.Data.CellItem("1234567" + row.ToString()));
                                                     else if (fw.description.StartsWith("Email", StringComparison.OrdinalIgnoreCase))
-                                                        rw.cell.Add(new Query.Data.CellItem("name_" + row.ToString() + "@gmail.com"));
+                                                        rw.cell.Add(new global::galrarix.Query.Data.CellItem("name_" + row.ToString() + "@gmail.com"));
                                                     else
-                                                        rw.cell.Add(new Query.Data.CellItem(""));
+                                                        rw.cell.Add(new global::galrarix.Query.Data.CellItem(""));
                                                 }
 
                                                 // The last cell is the one just added for this
@@ -811,9 +811,9 @@ namespace galrarix.Windows
                                                             {
                                                                 //Primary key
                                                                 galrarix.Schema.Field.CalDataTypeBase daType = galrarix.Library.Types.GetDataTypeBase(fw.dataType);
-                                                                if (daType == galrarix.Schema.Field.CalDataTypeBase.IntegerType)
+                                                                if (daType == galrarix.Schema.Field.CalDataTypeBase.Number)
                                                                     cell.value = row;
-                                                                else if (daType == galrarix.Schema.Field.CalDataTypeBase.DateType)
+                                                                else if (daType == galrarix.Schema.Field.CalDataTypeBase.Date)
                                                                     cell.value = DateTime.Now.AddDays(row - rowCount);
                                                                 else
                                                                     cell.value = tw.TestDataCodeGet(prefixCode, rnd, row);
@@ -968,7 +968,7 @@ namespace galrarix.Windows
                                         bool foundOutput = false;
                                         for (int ri = 0; ri < results.column.items.Count; ri++)
                                         {
-                                            Query.Data.ColumnItem rci = results.column.items[ri];
+                                            global::galrarix.Query.Data.ColumnItem rci = results.column.items[ri];
                                             // Generated test-data columns use the field code as
                                             // their uniqueCode, so they match by code when
                                             // createTestData is set.
@@ -1093,7 +1093,7 @@ namespace galrarix.Windows
                                         // counts only fields that are neither disabled nor
                                         // calculated, and that position is taken to be its index
                                         // in the result cells.
-                                        if (fw.sql.isUnique && !fw.sql.isJoin && fw.sql.joinCustomSql.Length ==0 && fw.join.TableID.Equals(Guid.Empty) && fw.dataType == Schema.Field.CalDataType.String50 && fw.filter.valueListID.Equals(Guid.Empty))
+                                        if (fw.sql.isUnique && !fw.sql.isJoin && fw.sql.joinCustomSql.Length ==0 && fw.join.TableID.Equals(Guid.Empty) && fw.dataType == Schema.Field.CalDataType.String && fw.filter.valueListID.Equals(Guid.Empty))
                                         {
                                             tableGenericKey = currFieldnTW;
                                             break;
@@ -1111,7 +1111,7 @@ namespace galrarix.Windows
                                     // strings. Dependent tables loaded later draw their join
                                     // values from this list through TestDataCodeGet.
                                     System.Text.StringBuilder bulk = new System.Text.StringBuilder();
-                                    foreach (Query.Data.RowItem resultsRow in results.row.items)
+                                    foreach (global::galrarix.Query.Data.RowItem resultsRow in results.row.items)
                                     {
                                         if (resultsRow.cell[tableGenericKey].value != null)
                                         {
@@ -1131,7 +1131,7 @@ namespace galrarix.Windows
                                 #region Fields mapped
                                 try { 
                                     //Row by row but does not column by column
-                                    foreach (Query.Data.RowItem resultsRow in results.row.items)
+                                    foreach (global::galrarix.Query.Data.RowItem resultsRow in results.row.items)
                                     {
                                         wb = new DataRecordItem();
 
@@ -1158,7 +1158,7 @@ namespace galrarix.Windows
                                                     // A bit column shown as String50 gets null for blank
                                                     // values. Any other value is converted through
                                                     // IsYes.
-                                                    if (writebackData.displayList.items[row].sqlDataType == Schema.Field.SqlDataType.@bit && writebackData.displayList.items[row].dataType == Schema.Field.CalDataType.String50)
+                                                    if (writebackData.displayList.items[row].sqlDataType == Schema.Field.SqlDataType.@bit && writebackData.displayList.items[row].dataType == Schema.Field.CalDataType.String)
                                                     {
                                                         if (resultsRow.cell[matchDlIndex].value == null   )
                                                         {
@@ -1190,7 +1190,7 @@ namespace galrarix.Windows
                                                             wb.Add(galrarix.Library.Data.ValPeriod(resultsRow.cell[matchDlIndex].value.ToString()));
                                                         }
                                                     }
-                                                    else if (writebackData.displayList.items[row].dataType == Schema.Field.CalDataType.DateType)
+                                                    else if (writebackData.displayList.items[row].dataType == Schema.Field.CalDataType.Date)
                                                     {
                                                         if (resultsRow.cell[matchDlIndex].value == null)
                                                         {
@@ -1230,7 +1230,7 @@ namespace galrarix.Windows
                                                             wb.Add(galrarix.Library.Data.ValDateTime(dateTimeStr));
                                                         }
                                                     }
-                                                    else if (passwordIndex > -1 && writebackData.displayList.items[row].dataType == Schema.Field.CalDataType.String50) 
+                                                    else if (passwordIndex > -1 && writebackData.displayList.items[row].dataType == Schema.Field.CalDataType.String) 
                                                     {
                                                         try { 
                                                             if (matching.items[row].other.Equals("PWD") && resultsRow.cell[matchDlIndex].value !=null && resultsRow.cell[matchDlIndex].value.ToString().Length > 0 )
@@ -1403,7 +1403,7 @@ namespace galrarix.Windows
                                     // returns is compared with the number of records sent.
                                     Command.Item q2 = new Command.Item(Command.QueryMode.CountMod, _foundryItem.code, tp.code);
                                     q2.debug = true;
-                                    Command.OutputItem oi = new Command.OutputItem("/" + tp.field.items[0].code, OutputFunction.Group, 0);
+                                    Command.OutputItem oi = new Command.OutputItem("/" + tp.field.items[0].code, OutputFunction.None, 0);
                                     q2.output.Add(oi);
                                     // The flag is only meant to stay set during the count query.
                                     // It is cleared on every path, including the outer catch.

@@ -452,7 +452,7 @@ public partial class Foundry
 				if(ds.CreateSchemaTableSkip(ti))
 					continue;
 					
-				if(ti.category == galrarix.Schema.Table.Category.ExceptionCommon)
+				if(ti.category == galrarix.Schema.Table.Category.Table)
 					continue;
 
 				lig.Add(new galrarix.Schema.GeneralList.Item("", ti.sql.orginal.name, null));
@@ -630,7 +630,7 @@ public partial class Foundry
 				if(ds.CreateSchemaTableSkip(ti))
 					continue;
 				
-				if(ti.category == galrarix.Schema.Table.Category.ExceptionCommon)
+				if(ti.category == galrarix.Schema.Table.Category.Table)
 					continue;
 
 				try
@@ -741,7 +741,7 @@ public partial class Foundry
 						if(ds.CreateSchemaTableSkip(ti))
 							continue;
 						
-						if(ti.category == galrarix.Schema.Table.Category.ExceptionCommon)
+						if(ti.category == galrarix.Schema.Table.Category.Table)
 							continue;
 
 						action = ti.code;
@@ -928,7 +928,7 @@ public partial class Foundry
 		if(sql.Trim().Length == 0)
 			return "";
 
-		if(_connPlateform == galrarix.Connection.Platform.MicrosoftAccess)
+		if(_connPlateform == galrarix.Connection.Platform.MsAccess)
 		{
 			// Parenthesised expressions and arithmetic are returned unchanged. Plain names are
 			// stripped of brackets and quotes, then wrapped in [] for Access or in double quotes

@@ -1,9 +1,7 @@
 using System;
 using System.Windows.Forms;
 using galrarix.Schema;
-using galrarix.Gateway.MSSQL;
 using galrarix.Debug;
-using md.Panels;
 using System.Collections.Generic;
 using galrarix.Library;
 using System.Management;
@@ -218,7 +216,7 @@ namespace galrarix.Windows
                 // The buddy ID is derived from the driver field's ID, so rebuilding the same model
                 // gives the same buddy.
                 fi_joinBuddy.ID = ProductFieldIdBuddyJoin(fi.ID);
-                fi_joinBuddy.category = galrarix.Schema.Field.Category.System;
+                fi_joinBuddy.category = galrarix.Schema.Field.Category.Field;
                 fi_joinBuddy.description.xntext = "{_Join.Table.Description}";
                 fi_joinBuddy.linkID = productTableItem.ID;
                 fi_joinBuddy.sql.join = "";
@@ -232,9 +230,9 @@ namespace galrarix.Windows
                     fi_join.ID = ProductFieldIdBuddyId(fi.ID);
                     fi_join.code = fi.code + "_ID";
                     fi_join.description.xntext = fi.description.xntext + "##IF( {?Filter.Mode}<>\"Writeback\" ) ID##ENDIF";
-                    fi_join.category = galrarix.Schema.Field.Category.User;
-                    fi_join.dataType = galrarix.Schema.Field.CalDataType.List_String;
-                    fi_join.sql.dataType = galrarix.Schema.Field.SqlDataType.Int;
+                    fi_join.category = galrarix.Schema.Field.Category.Field;
+                    fi_join.dataType = galrarix.Schema.Field.CalDataType.String;
+                    fi_join.sql.dataType = galrarix.Schema.Field.SqlDataType.Integer;
                     fi_join.sql.orginal.dataType = "int";
                     fi_join.sql.orginal.ordinal = fi.sql.orginal.ordinal;
                     // The SQL name is groomed, then the original name has brackets and quotes
@@ -312,19 +310,19 @@ namespace galrarix.Windows
                     } else { if ( fdfi.writeback.suppressTabFocusCondition.Trim().Length > 0 && !fi_join.comment.Contains("<WritebackTabIndex:-1/>") ) { fi_join.comment = fi_join.comment + "<WritebackTabIndex:" + fdfi.writeback.suppressTabFocusCondition.Trim()+"/>"; } };
 
                     fi_join.behaviour.allowWriteBack = true;
-                    if (fi.behaviour.filter.validationMethod != galrarix.Schema.Field.FilterValidationMethod.None && fi.behaviour.filter.validationBuffer.Length > 0)
+                    if (fi.behaviour.filter.validationMethod != galrarix.Schema.Field.FilterValidationMethod.Auto && fi.behaviour.filter.validationBuffer.Length > 0)
                     {
                         fi_join.behaviour.filter.validationMethod = fi.behaviour.filter.validationMethod;
                         fi_join.behaviour.filter.validationBuffer = fi.behaviour.filter.validationBuffer;
                     }
                     // A mandatory driver becomes mandatory in writeback only on the ID field, so
                     // report filters are not forced.
-                    if (fi.behaviour.filter.mandatory == galrarix.Schema.Field.FilterMandatory.Yes) { fi_join.behaviour.filter.mandatory = galrarix.Schema.Field.FilterMandatory.WritebackOnly; };
+                    if (fi.behaviour.filter.mandatory == galrarix.Schema.Field.FilterMandatory.Always) { fi_join.behaviour.filter.mandatory = galrarix.Schema.Field.FilterMandatory.Writeback; };
 
                     // The lookup is copied before its category is changed so the driver field's
                     // lookup is left as it was.
                     fi_join.lookup = new galrarix.Schema.Field.ItemLookup(fi.lookup);
-                    fi_join.lookup.category = galrarix.Schema.Field.ItemLookupCategory.PrimaryKey;
+                    fi_join.lookup.category = galrarix.Schema.Field.ItemLookupCategory.Lookup;
 
                     fi_join.lookup.linkID = productTableItem.ID;
                     if (productFieldItem!= null ) { fi_join.lookup.link2ID = productFieldItem.ID; }
@@ -350,7 +348,7 @@ namespace galrarix.Windows
                             
                             // and doing this basically moves the join expression down to the key field into the static driver that simulates the SQL join.
                             fi.lookup = new galrarix.Schema.Field.ItemLookup(fi.lookup);
-                            fi.lookup.category = galrarix.Schema.Field.ItemLookupCategory.PrimaryKey;
+                            fi.lookup.category = galrarix.Schema.Field.ItemLookupCategory.Lookup;
                             fi.lookup.linkID = productTableItem.ID;
                             // productFieldItem is needed on these paths; a join that reached them
                             // without a field ID would fail here and be logged by the catch below.
@@ -371,7 +369,7 @@ namespace galrarix.Windows
                             fi.behaviour.allowWriteBack = false;
 
                             fi.lookup = new galrarix.Schema.Field.ItemLookup(fi.lookup);
-                            fi.lookup.category = galrarix.Schema.Field.ItemLookupCategory.PrimaryKey;
+                            fi.lookup.category = galrarix.Schema.Field.ItemLookupCategory.Lookup;
 
                             fi.lookup.linkID = productTableItem.ID;
                             fi.lookup.link2ID = productFieldItem.ID;
@@ -424,7 +422,7 @@ namespace galrarix.Windows
 
                                     if (fi2.ID == productFieldItem.ID)  { DispStart = true;  }
                                     else { 
-                                        if (DispStart && fi2.category != galrarix.Schema.Field.Category.System && fi2.visible && !fi2.sql.isIdentity && !fi2.sql.isUnique && fi2.dataTypeBase == galrarix.Schema.Field.CalDataTypeBase.Varying && !fi2.sql.name.Contains("{_Join.Alias}") && fi2.sql.join.Trim().Length <= 0 ) { displayField = fi2; break;};    // dynamically created fields without sql information
+                                        if (DispStart && fi2.category != galrarix.Schema.Field.Category.Field && fi2.visible && !fi2.sql.isIdentity && !fi2.sql.isUnique && fi2.dataTypeBase == galrarix.Schema.Field.CalDataTypeBase.String && !fi2.sql.name.Contains("{_Join.Alias}") && fi2.sql.join.Trim().Length <= 0 ) { displayField = fi2; break;};    // dynamically created fields without sql information
                                     }
                                 };
 
@@ -433,7 +431,7 @@ namespace galrarix.Windows
                                 {
                                     foreach (galrarix.Schema.Field.Item fi2 in productTableItem.field.items)
                                     {
-                                        if (fi2.category != galrarix.Schema.Field.Category.System && fi2.visible && !fi2.sql.isIdentity && fi2.dataTypeBase == galrarix.Schema.Field.CalDataTypeBase.Varying && !fi2.sql.name.Contains("{_Join.Alias}") && fi2.sql.join.Trim().Length <= 0 && fi2.ID != productFieldItem.ID) { displayField = fi2; break; };    // dynamically created fields without sql information
+                                        if (fi2.category != galrarix.Schema.Field.Category.Field && fi2.visible && !fi2.sql.isIdentity && fi2.dataTypeBase == galrarix.Schema.Field.CalDataTypeBase.String && !fi2.sql.name.Contains("{_Join.Alias}") && fi2.sql.join.Trim().Length <= 0 && fi2.ID != productFieldItem.ID) { displayField = fi2; break; };    // dynamically created fields without sql information
                                     }
                                 }
 
@@ -443,7 +441,7 @@ namespace galrarix.Windows
                                     // The ID is the driver ID with its first eight characters
                                     // replaced by a fixed prefix, so it stays stable for each
                                     // driver field across builds.
-                                    displayFieldItem.ID = Library.Data.ValGuid("ffeeffee" + Library.Strings.MidZ(fi.ID.ToString(), 8, 100));
+                                    displayFieldItem.ID = global::galrarix.Library.Data.ValGuid("ffeeffee" + global::galrarix.Library.Strings.MidZ(fi.ID.ToString(), 8, 100));
                                     displayFieldItem.code = fi.code +"_"+ displayField.code;
                                     displayFieldItem.behaviour.suppressCondition = "";
                                     displayFieldItem.lookup.link2ID = displayField.ID;                                      // improved on the native which was backwards
@@ -482,7 +480,7 @@ namespace galrarix.Windows
                 else
                 {
                     fi.lookup = new galrarix.Schema.Field.ItemLookup(fi.lookup);
-                    fi.lookup.category = galrarix.Schema.Field.ItemLookupCategory.PrimaryKey;
+                    fi.lookup.category = galrarix.Schema.Field.ItemLookupCategory.Lookup;
 
                     fi.lookup.linkID = productTableItem.ID;
                     if (productFieldItem == null)
@@ -534,7 +532,7 @@ namespace galrarix.Windows
                 }
                 foreach (galrarix.Schema.Field.Item fi2 in ti.@field.items)
                 {
-                    if (fi2.category == galrarix.Schema.Field.Category.System && fi2.linkID.Equals(fi_joinBuddy.linkID)) { alreadyInPlay += "[" + fi2.code + "]";  codeNo++; };
+                    if (fi2.category == galrarix.Schema.Field.Category.Field && fi2.linkID.Equals(fi_joinBuddy.linkID)) { alreadyInPlay += "[" + fi2.code + "]";  codeNo++; };
                 }
                 // A second buddy to the same table is named by its count, so two joins to one
                 // table do not share a code.
@@ -559,7 +557,7 @@ namespace galrarix.Windows
 
                 // IMPORTANT - inbuilt data types do not get added in product as they are hard-coded.
                 // v8.0.0 make sure outcome of simple join and complex join is known
-                if (fdfi.sql.isJoin || ti.category == galrarix.Schema.Table.Category.Virtual )
+                if (fdfi.sql.isJoin || ti.category == galrarix.Schema.Table.Category.View )
                 {
                     fdfi.join.runtime = fdji.runtime;
                     fdfi.join.runtime.targetTable = productTableItem;
@@ -652,7 +650,7 @@ namespace galrarix.Windows
             fdti.order = "011";
 
             // the UserName is built in the permission editor
-            galrarix.Schema.Foundry.Field fdfi = new galrarix.Schema.Foundry.Field("Perm_UserName", "", LanguageTextGet("UserName"), galrarix.Schema.Field.CalDataType.Text, 101, true, false);
+            galrarix.Schema.Foundry.Field fdfi = new galrarix.Schema.Foundry.Field("Perm_UserName", "", LanguageTextGet("UserName"), galrarix.Schema.Field.CalDataType.String, 101, true, false);
             fdfi.sql.isNullable = false;
             fdfi.sql.isUnique = true;
             fdfi.filter.defaultValue1 = "<ALL>";
@@ -664,8 +662,8 @@ namespace galrarix.Windows
             // - improved this table for the checklist - 19279 64v
             // v6.4.0 username is the primary key and we will join to the permissions_UserDetails table
             // v7.7.2 Note: foundry cannot have equal char in sql join because we split the job up.
-            galrarix.Schema.Foundry.Field fdfi_join = new galrarix.Schema.Foundry.Field("", "", "{_Join.Table.Description}", galrarix.Schema.Field.CalDataType.Default, 0);
-            fdfi_join.category = galrarix.Schema.Field.Category.System.ToString();
+            galrarix.Schema.Foundry.Field fdfi_join = new galrarix.Schema.Foundry.Field("", "", "{_Join.Table.Description}", galrarix.Schema.Field.CalDataType.None, 0);
+            fdfi_join.category = galrarix.Schema.Field.Category.Field.ToString();
             fdfi_join.sql.isJoin = true;
             fdfi_join.join.TableID = fdtiUserSiteSetup.ID;
             // The user name match ignores case and uses the database collation, so a collation
@@ -676,7 +674,7 @@ namespace galrarix.Windows
 
 
             // each of the fields that is needed beyond the product defaults eg size and islevelled etc
-            galrarix.Schema.Foundry.Field fdfi2 = new galrarix.Schema.Foundry.Field("Perm_AdminRights", "", LanguageTextGet("AdminRights"), galrarix.Schema.Field.CalDataType.Answer, 1);
+            galrarix.Schema.Foundry.Field fdfi2 = new galrarix.Schema.Foundry.Field("Perm_AdminRights", "", LanguageTextGet("AdminRights"), galrarix.Schema.Field.CalDataType.String, 1);
             fdfi2.sql.isNullable = false;
             fdfi2.sql.dataIsYesNo = true;
             fdfi2.filter.defaultValue1 = "##IF( {?Filter.Mode}=\"Writeback\" )N##ELSE<ALL>##ENDIF";
@@ -686,10 +684,10 @@ namespace galrarix.Windows
             Guid plid = FoundryPermissionsValueListAddGet();
 
             // example of writeback
-            galrarix.Schema.Foundry.Field fdfi3 = new galrarix.Schema.Foundry.Field("Perm_AccessRead", "", LanguageTextGet("ItemRead"), galrarix.Schema.Field.CalDataType.List_String, 1);
+            galrarix.Schema.Foundry.Field fdfi3 = new galrarix.Schema.Foundry.Field("Perm_AccessRead", "", LanguageTextGet("ItemRead"), galrarix.Schema.Field.CalDataType.String, 1);
             fdfi3.comments = "<WritebackRadioList>";
             fdfi3.sql.isNullable = false;
-            fdfi3.sql.sqlDataType = galrarix.Schema.Field.SqlDataType.Int;
+            fdfi3.sql.sqlDataType = galrarix.Schema.Field.SqlDataType.Integer;
             fdfi3.filter.isDropdown = true;
             fdfi3.filter.isReportFilter = true;
             fdfi3.filter.isSingleValuesOnly = true;
@@ -698,10 +696,10 @@ namespace galrarix.Windows
             fdfi3.filter.valueListID = plid;
             fdti.fields.Add(fdfi3);
 
-            galrarix.Schema.Foundry.Field fdfi4 = new galrarix.Schema.Foundry.Field("Perm_AccessCreate", "", LanguageTextGet("ItemCreate"), galrarix.Schema.Field.CalDataType.List_String, 1);
+            galrarix.Schema.Foundry.Field fdfi4 = new galrarix.Schema.Foundry.Field("Perm_AccessCreate", "", LanguageTextGet("ItemCreate"), galrarix.Schema.Field.CalDataType.String, 1);
             fdfi4.comments = "<WritebackRadioList>";
             fdfi4.sql.isNullable = false;
-            fdfi4.sql.sqlDataType = galrarix.Schema.Field.SqlDataType.Int;
+            fdfi4.sql.sqlDataType = galrarix.Schema.Field.SqlDataType.Integer;
             fdfi4.filter.isDropdown = true;
             fdfi4.filter.isReportFilter = true;
             fdfi4.filter.isSingleValuesOnly = true;
@@ -709,10 +707,10 @@ namespace galrarix.Windows
             fdfi4.filter.valueListID = plid;
             fdti.fields.Add(fdfi4);
 
-            galrarix.Schema.Foundry.Field fdfi5 = new galrarix.Schema.Foundry.Field("Perm_AccessUpdate", "", LanguageTextGet("DataUpdate"), galrarix.Schema.Field.CalDataType.List_String, 1);
+            galrarix.Schema.Foundry.Field fdfi5 = new galrarix.Schema.Foundry.Field("Perm_AccessUpdate", "", LanguageTextGet("DataUpdate"), galrarix.Schema.Field.CalDataType.String, 1);
             fdfi5.comments = "<WritebackRadioList>";
             fdfi5.sql.isNullable = false;
-            fdfi5.sql.sqlDataType = galrarix.Schema.Field.SqlDataType.Int;
+            fdfi5.sql.sqlDataType = galrarix.Schema.Field.SqlDataType.Integer;
             fdfi5.filter.isDropdown = true;
             fdfi5.filter.isReportFilter = true;
             fdfi5.filter.isSingleValuesOnly = true;
@@ -720,10 +718,10 @@ namespace galrarix.Windows
             fdfi5.filter.valueListID = plid;
             fdti.fields.Add(fdfi5);
 
-            galrarix.Schema.Foundry.Field fdfi6 = new galrarix.Schema.Foundry.Field("Perm_AccessDelete", "", LanguageTextGet("Delete"), galrarix.Schema.Field.CalDataType.List_String, 1);
+            galrarix.Schema.Foundry.Field fdfi6 = new galrarix.Schema.Foundry.Field("Perm_AccessDelete", "", LanguageTextGet("Delete"), galrarix.Schema.Field.CalDataType.String, 1);
             fdfi6.comments = "<WritebackRadioList>";
             fdfi6.sql.isNullable = false;
-            fdfi6.sql.sqlDataType = galrarix.Schema.Field.SqlDataType.Int;
+            fdfi6.sql.sqlDataType = galrarix.Schema.Field.SqlDataType.Integer;
             fdfi6.filter.isDropdown = true;
             fdfi6.filter.isReportFilter = true;
             fdfi6.filter.isSingleValuesOnly = true;
@@ -731,7 +729,7 @@ namespace galrarix.Windows
             fdfi6.filter.valueListID = plid;
             fdti.fields.Add(fdfi6);
 
-            galrarix.Schema.Foundry.Field fdfi7 = new galrarix.Schema.Foundry.Field("Perm_Active", "", LanguageTextGet("Active"), galrarix.Schema.Field.CalDataType.Answer, 1);
+            galrarix.Schema.Foundry.Field fdfi7 = new galrarix.Schema.Foundry.Field("Perm_Active", "", LanguageTextGet("Active"), galrarix.Schema.Field.CalDataType.String, 1);
             fdfi7.sql.isNullable = false;
             fdfi7.sql.dataIsYesNo = true; 
             fdfi7.filter.defaultValue1 = "##IF( {?Filter.Mode}=\"Writeback\" )Y##ELSE<ALL>##ENDIF";

@@ -12,7 +12,6 @@ using System.Diagnostics;
 using System.Security.Cryptography;
 using galrarix.Query;
 using galrarix.Query.Publish;
-using galrarix.Query.Design;
 using mdl = galrarix.Library;
 using fs = galrarix.Library.Files;
 using cfg = galrarix.Library.Config;
@@ -25,7 +24,6 @@ using Fields = galrarix.Library.Design.Settings.Fields;
 using Fields2 = galrarix.Library.Design.Settings.Fields2;
 using galrarix.DataProvider;
 using galrarix.Library;
-using galrarix.Library.CustomLookup;
 using galrarix.Schema.IncludeFile;
 
 namespace galrarix.Windows
@@ -82,14 +80,14 @@ namespace galrarix.Windows
 
         /*Branding - Icon*/
         if (pi.branding.icon == null)
-          pi.branding.icon = Library.Icons.GetIcon("Product");
+          pi.branding.icon = global::galrarix.Library.Icons.GetIcon("Product");
 
         if (_foundryItem.brandingLogo.code.Length > 0)
         {
           try
           {
             pi.branding.splashScreen = _foundryItem.branding.splashScreen;
-            String wortFolder = Library.Files.TempFolderGet(App.instance.idNo, true, "");
+            String wortFolder = global::galrarix.Library.Files.TempFolderGet(App.instance.idNo, true, "");
             FileItem fi = _foundryItem.brandingLogo.Clone();
             fi.directory = wortFolder;
             wortFolder += fi.fileName;
@@ -100,20 +98,20 @@ namespace galrarix.Windows
             foreach (Schema.Hierarchy.Node n in pi.includeFiles.hierarchy.nodes)
               if (n.code.Equals("System_BrowserContent", StringComparison.OrdinalIgnoreCase))
               { folderID = n.ID; break; }
-            pi.includeFiles.hierarchy.ObjectAdd(folderID, Schema.Hierarchy.Category.File, fi);
+            pi.includeFiles.hierarchy.ObjectAdd(folderID, Schema.Hierarchy.Category.IncludeFile, fi);
           }
           catch { }
         }
         pi.branding.copyRight = _foundryItem.branding.copyRight;
 
         //this is used to find the Database connection in the SQL table folder
-        _connPlateform = Connection.Platform.SqlServer;
+        _connPlateform = Connection.Platform.MsSQL;
 
         //remove/disable connection templates
         for (int i = pi.connectionTemplate.items.Count - 1; i >= 0; i--)
         {
           var connTemplate = pi.connectionTemplate.items[i];
-          if (connTemplate.platform == Connection.Platform.SqlServer)
+          if (connTemplate.platform == Connection.Platform.MsSQL)
           {
             connTemplate.enabled = true;
             connTemplate.visible = true;
@@ -121,7 +119,7 @@ namespace galrarix.Windows
             if (connTemplate.property.FindCode("InitialCatalog", out pit))
             { pit.valueDefault = ProductCreateDatabaseNameGet(); pit.value = ProductCreateDatabaseNameGet(); }
           }
-          else if (connTemplate.platform == Connection.Platform.AzureSqlFabric)
+          else if (connTemplate.platform == Connection.Platform.MsSQL)
           {
             connTemplate.enabled = false;
             connTemplate.visible = false;
@@ -183,7 +181,7 @@ namespace galrarix.Windows
           else
           {
             DisplayLogAdd("Datamodel", ti.code, "Table Field Count is " + ti.fields.Count, "Info", ti);
-            Schema.Table.Item t = new Schema.Table.Item(ti.code, ti.description, Schema.Table.Category.Normal, pi.table);
+            Schema.Table.Item t = new Schema.Table.Item(ti.code, ti.description, Schema.Table.Category.Table, pi.table);
             t.ID = ti.ID;
             tableName = ti.sqlTableName.Trim();
             var isSqlViewMode = false;
@@ -241,14 +239,14 @@ namespace galrarix.Windows
             if (ti.sqlWritebackPreProcess.Trim().Length > 0)
             {
               Schema.Process.Module pm = new Schema.Process.Module(Schema.Process.Module.ModCategory.NonRoot, ti.code + "WritebackPre", "");
-              Schema.Process.Item pmi = new Schema.Process.Item(Schema.Process.Item.Category.FunctionSql, "Execute", "", pm);
+              Schema.Process.Item pmi = new Schema.Process.Item(Schema.Process.Item.Category.SqlCommand, "Execute", "", pm);
               pmi.script = ti.sqlWritebackPreProcess;
               // The script type is detected from markers in its text, with the process list
               // checked first. Unmarked scripts stay as SQL functions.
               if (pmi.script.Contains("<ProcessList>") && pmi.script.Contains("</ProcessList>"))
-                pmi.CategoryExtSet(Schema.Process.ProcessCategoryExt.SqlStateValueProcessList);
+                pmi.CategoryExtSet(Schema.Process.ProcessCategoryExt.ProcessList);
               else if (pmi.script.Contains("/*SqlStateValues*/"))
-                pmi.category = Schema.Process.Item.Category.SqlSelect;
+                pmi.category = Schema.Process.Item.Category.SqlCommand;
               else if (pmi.script.Contains("/*JavaScript*/"))
                 pmi.CategoryExtSet(Schema.Process.ProcessCategoryExt.JavaScript);
               pm.hierarchy.Add(pmi);
@@ -258,12 +256,12 @@ namespace galrarix.Windows
             if (ti.sqlWritebackPostProcess.Trim().Length > 0)
             {
               Schema.Process.Module pm = new Schema.Process.Module(Schema.Process.Module.ModCategory.NonRoot, ti.code + "WritebackPost", "");
-              Schema.Process.Item pmi = new Schema.Process.Item(Schema.Process.Item.Category.FunctionSql, "Execute", "", pm);
+              Schema.Process.Item pmi = new Schema.Process.Item(Schema.Process.Item.Category.SqlCommand, "Execute", "", pm);
               pmi.script = ti.sqlWritebackPostProcess;
               if (pmi.script.Contains("<ProcessList>") && pmi.script.Contains("</ProcessList>"))
-                pmi.CategoryExtSet(Schema.Process.ProcessCategoryExt.SqlStateValueProcessList);
+                pmi.CategoryExtSet(Schema.Process.ProcessCategoryExt.ProcessList);
               else if (pmi.script.Contains("/*SqlStateValues*/"))
-                pmi.category = Schema.Process.Item.Category.SqlSelect;
+                pmi.category = Schema.Process.Item.Category.SqlCommand;
               else if (pmi.script.Contains("/*JavaScript*/"))
                 pmi.CategoryExtSet(Schema.Process.ProcessCategoryExt.JavaScript);
               pm.hierarchy.Add(pmi);
@@ -328,7 +326,7 @@ namespace galrarix.Windows
             if (isSqlViewMode || (t.category == Schema.Table.Category.View)) { fieldCounter = 0; }
             else
             {
-              f = new Schema.Field.Item(Schema.Field.Category.Normal, "Row_ID", "Row ID", "", Schema.Field.CalDataType.Number, Schema.Field.SqlDataType.Integer, 0);
+              f = new Schema.Field.Item(Schema.Field.Category.Field, "Row_ID", "Row ID", "", Schema.Field.CalDataType.Decimal, Schema.Field.SqlDataType.Integer, 0);
               f.sql.isIdentity = true;
               f.sql.isUnique = true;
               f.attributes.isUnique = true;
@@ -353,7 +351,7 @@ namespace galrarix.Windows
                   fieldDescr = fieldDescr.Replace("<=", "##IF({?Filter.Mode}=\"Writeback\")").Replace("=>", "##ENDIF");
                 if (fieldDescr.Contains("<!") && fieldDescr.Contains("!>"))
                   fieldDescr = fieldDescr.Replace("<!", "##IF({?Filter.Mode}<>\"Writeback\")").Replace("!>", "##ENDIF");
-                f = new Schema.Field.Item(Schema.Field.Category.Normal, fi.code, fieldDescr, "", fi.dataType, Schema.Field.SqlDataType.NVarChar, 0);
+                f = new Schema.Field.Item(Schema.Field.Category.Field, fi.code, fieldDescr, "", fi.dataType, Schema.Field.SqlDataType.VarChar, 0);
                 f.ID = fi.ID;
                 f.sql.orginal.ordinal = fieldCounter;
                 fieldType = "";
@@ -367,7 +365,7 @@ namespace galrarix.Windows
                 f.sql.dataType = f.sql.GetDataTypeSqlBasedOnCalDataType(fi.dataType, fieldType, out f.sql.orginal.dataType);
                 f.behaviour.output.showTotals = fi.outputShowTotal;
                 if (fi.outputSuppress)
-                  f.behaviour.output.restrict = Library.Schema.Field.OutputRestrictions.SuppressInOutput;
+                  f.behaviour.output.restrict = global::galrarix.Library.Schema.Field.OutputRestrictions.SuppressInOutput;
                 // Most flag tags are removed before being appended, so each tag occurs only once
                 // in the comment.
                 if (fi.outputShowNulls)
@@ -478,7 +476,7 @@ namespace galrarix.Windows
                 f.descriptionExt.xntext = fi.descriptionExt;
                 f.behaviour.suppressCondition = fi.hideCondition;
                 f.lookup.category = fi.filter.lookupCat;
-                if ((f.lookup.category == Schema.Field.ItemLookupCategory.LinkList) && (fi.filter.lookupList.Length > 0))
+                if ((f.lookup.category == Schema.Field.ItemLookupCategory.FieldList) && (fi.filter.lookupList.Length > 0))
                 {
                   f.lookup.linkList = new Schema.Field.ItemLookupLinkList();
                   // The lookup list holds entries of the form "[<field id>...]". Splitting on ']'
@@ -497,20 +495,20 @@ namespace galrarix.Windows
                     }
                   }
                 }
-                else if (f.lookup.category == Schema.Field.ItemLookupCategory.LinkedTable)
+                else if (f.lookup.category == Schema.Field.ItemLookupCategory.Lookup)
                 {
                   if (!fi.filter.lookupInheritTable.Equals(Guid.Empty) && !fi.filter.lookupInheritField.Equals(Guid.Empty))
                   {
                     f.lookup.linkID = fi.filter.lookupInheritTable;
                     f.lookup.link2ID = fi.filter.lookupInheritField;
-                    f.lookup.category = Schema.Field.ItemLookupCategory.LinkedTable;
+                    f.lookup.category = Schema.Field.ItemLookupCategory.Lookup;
                     f.lookup.linkList = new Schema.Field.ItemLookupLinkList();
                     // An empty link item stands in for the description taken from the inherited
                     // table.
                     f.lookup.linkList.Add(new Schema.Field.ItemLookupLinkItem());
                     f.comment += "<WritebackUseThisDescription>";
                   }
-                  else f.lookup.category = Schema.Field.ItemLookupCategory.Clear;
+                  else f.lookup.category = Schema.Field.ItemLookupCategory.None;
                 }
                 if (fi.filter.lookupRows > 0)
                   f.lookup.top = fi.filter.lookupRows;
@@ -527,8 +525,8 @@ namespace galrarix.Windows
                 // and tagged for SHA256 hashing.
                 if (fi.sql.dataIsPassword)
                 {
-                  f.dataType = Schema.Field.CalDataType.Text;
-                  f.sql.dataType = Schema.Field.SqlDataType.NVarChar; f.sql.orginal.dataType = "nvarchar"; f.sql.length = 100;
+                  f.dataType = Schema.Field.CalDataType.String;
+                  f.sql.dataType = Schema.Field.SqlDataType.VarChar; f.sql.orginal.dataType = "nvarchar"; f.sql.length = 100;
                   f.comment += "<WritebackPasswordSHA256>";
                   f.visible = true; f.behaviour.suppressCondition = "{?Filter.Mode}<>\"Writeback\"";
                   readOnly = true;
@@ -537,22 +535,22 @@ namespace galrarix.Windows
                 {
                   f.sql.orginal.dataType = "int"; f.sql.length = 7;
                 }
-                else if ((f.dataType == Schema.Field.CalDataType.DateOnly) || (f.dataType == Schema.Field.CalDataType.TimeOnly))
+                else if ((f.dataType == Schema.Field.CalDataType.Date) || (f.dataType == Schema.Field.CalDataType.Time))
                 {
                   f.sql.orginal.dataType = "time"; f.sql.length = 7;
                   f.sql.dataType = Schema.Field.SqlDataType.Time;
                 }
-                else if ((fi.dataType == Schema.Field.CalDataType.Logical) && (fi.sql.dataIsYesNo))
+                else if ((fi.dataType == Schema.Field.CalDataType.Boolean) && (fi.sql.dataIsYesNo))
                 {
-                  f.dataType = Schema.Field.CalDataType.Text;
-                  f.sql.dataType = Schema.Field.SqlDataType.TinyInt; f.sql.orginal.dataType = "tinyint";
-                  f.behaviour.filter.validationMethod = Schema.Field.FilterValidationMethod.YesNoLogical;
+                  f.dataType = Schema.Field.CalDataType.String;
+                  f.sql.dataType = Schema.Field.SqlDataType.Integer; f.sql.orginal.dataType = "tinyint";
+                  f.behaviour.filter.validationMethod = Schema.Field.FilterValidationMethod.BooleanYesNo;
                 }
                 else
                 {
                   // Float and currency fields without a special type default to precision 18 and
                   // scale 6.
-                  if (((f.dataType == Schema.Field.CalDataType.Float) || (f.dataType == Schema.Field.CalDataType.Currency)) && (fi.sql.dataIsOther.Length == 0)) { f.sql.length = 18; f.sql.scale = 6; } /*Fabric does not support decimal */
+                  if (((f.dataType == Schema.Field.CalDataType.Decimal) || (f.dataType == Schema.Field.CalDataType.Currency)) && (fi.sql.dataIsOther.Length == 0)) { f.sql.length = 18; f.sql.scale = 6; } /*Fabric does not support decimal */
                   else if (fi.sql.dataIsOther.Equals("DateTimeCreatedUTC", StringComparison.OrdinalIgnoreCase))
                   {
                     f.sql.length = 0;/*the field length is not part of the dimensions*/
@@ -596,8 +594,8 @@ namespace galrarix.Windows
                   else if (fi.sql.dataIsOther.Equals("UserModified", StringComparison.OrdinalIgnoreCase))
                   {
                     if (f.sql.length <= 0) f.sql.length = 70;
-                    f.sql.dataType = Schema.Field.SqlDataType.NVarChar; f.sql.orginal.dataType = "nvarchar";
-                    f.dataType = Schema.Field.CalDataType.Text;
+                    f.sql.dataType = Schema.Field.SqlDataType.VarChar; f.sql.orginal.dataType = "nvarchar";
+                    f.dataType = Schema.Field.CalDataType.String;
                     f.comment += "<WritebackUserModified>";
                     f.behaviour.suppressCondition = "{?Filter.Mode}=\"Writeback\"";
                     f.behaviour.allowWriteBack = true;
@@ -606,8 +604,8 @@ namespace galrarix.Windows
                   else if (fi.sql.dataIsOther.Equals("FileImage", StringComparison.OrdinalIgnoreCase))
                   {
                     f.sql.length = 0;/*the field length is not part of the dimensions*/
-                    f.sql.dataType = Schema.Field.SqlDataType.VarBinaryMax; f.sql.orginal.dataType = "varbinary";
-                    f.dataType = Schema.Field.CalDataType.File;
+                    f.sql.dataType = Schema.Field.SqlDataType.Binary; f.sql.orginal.dataType = "varbinary";
+                    f.dataType = Schema.Field.CalDataType.BinaryDocument;
                     f.comment += "<WritebackFileImage>";
                     f.behaviour.allowWriteBack = true;
                     readOnly = true;
@@ -615,8 +613,8 @@ namespace galrarix.Windows
                   else if (fi.sql.dataIsOther.Equals("FileName", StringComparison.OrdinalIgnoreCase))
                   {
                     f.sql.length = fi.sql.length;
-                    f.sql.dataType = Schema.Field.SqlDataType.NVarChar; f.sql.orginal.dataType = "nvarchar";
-                    f.dataType = Schema.Field.CalDataType.Text;
+                    f.sql.dataType = Schema.Field.SqlDataType.VarChar; f.sql.orginal.dataType = "nvarchar";
+                    f.dataType = Schema.Field.CalDataType.String;
                     f.comment += "<WritebackFileName>";
                     if (!f.visible) { f.visible = true; f.behaviour.suppressCondition = "{?Filter.Mode}=\"Writeback\""; }
                     f.behaviour.allowWriteBack = true;
@@ -625,8 +623,8 @@ namespace galrarix.Windows
                   else if (fi.sql.dataIsOther.Equals("FileType", StringComparison.OrdinalIgnoreCase))
                   {
                     f.sql.length = fi.sql.length;
-                    f.sql.dataType = Schema.Field.SqlDataType.NVarChar; f.sql.orginal.dataType = "nvarchar";
-                    f.dataType = Schema.Field.CalDataType.Text;
+                    f.sql.dataType = Schema.Field.SqlDataType.VarChar; f.sql.orginal.dataType = "nvarchar";
+                    f.dataType = Schema.Field.CalDataType.String;
                     f.comment += "<WritebackFileType>";
                     if (!f.visible) { f.visible = true; f.behaviour.suppressCondition = "{?Filter.Mode}=\"Writeback\""; }
                     f.behaviour.allowWriteBack = true;
@@ -635,7 +633,7 @@ namespace galrarix.Windows
                   else if (fi.sql.dataIsOther.Equals("FileSize", StringComparison.OrdinalIgnoreCase))
                   {
                     f.sql.dataType = Schema.Field.SqlDataType.Integer; f.sql.orginal.dataType = "int";
-                    f.dataType = Schema.Field.CalDataType.Number;
+                    f.dataType = Schema.Field.CalDataType.Decimal;
                     f.comment += "<WritebackFileSize>";
                     if (!f.visible) { f.visible = true; f.behaviour.suppressCondition = "{?Filter.Mode}=\"Writeback\""; }
                     f.behaviour.allowWriteBack = true;
@@ -644,72 +642,72 @@ namespace galrarix.Windows
                   else if (fi.sql.dataIsOther.Equals("Geography", StringComparison.OrdinalIgnoreCase))
                   {
                     f.sql.length = 0;/*the field length is not part of the dimensions*/
-                    f.sql.dataType = Schema.Field.SqlDataType.VarBinaryMax; f.sql.orginal.dataType = "geography";
-                    f.dataType = Schema.Field.CalDataType.Text;
+                    f.sql.dataType = Schema.Field.SqlDataType.Binary; f.sql.orginal.dataType = "geography";
+                    f.dataType = Schema.Field.CalDataType.String;
                     f.behaviour.allowWriteBack = true;
                     readOnly = true;
                   }
                   else if (fi.sql.dataIsOther.Equals("Geometry", StringComparison.OrdinalIgnoreCase))
                   {
                     f.sql.length = 0;/*the field length is not part of the dimensions*/
-                    f.sql.dataType = Schema.Field.SqlDataType.VarBinaryMax; f.sql.orginal.dataType = "geometry";
-                    f.dataType = Schema.Field.CalDataType.Text;
+                    f.sql.dataType = Schema.Field.SqlDataType.Binary; f.sql.orginal.dataType = "geometry";
+                    f.dataType = Schema.Field.CalDataType.String;
                     f.behaviour.allowWriteBack = true;
                     readOnly = true;
                   }
                   else if (fi.sql.dataIsOther.Equals("ColorHtml", StringComparison.OrdinalIgnoreCase))
                   {
                     f.sql.length = 10;/*the field length is not part of the dimensions*/
-                    f.sql.dataType = Schema.Field.SqlDataType.NVarChar; f.sql.orginal.dataType = "varchar";
-                    f.dataType = Schema.Field.CalDataType.Text;
+                    f.sql.dataType = Schema.Field.SqlDataType.VarChar; f.sql.orginal.dataType = "varchar";
+                    f.dataType = Schema.Field.CalDataType.String;
                     f.behaviour.allowWriteBack = true;
                     f.comment += "<WritebackColorHtml>"; readOnly = true;
                   }
                   else if (fi.sql.dataIsOther.Equals("ColorHtmlBasic", StringComparison.OrdinalIgnoreCase))
                   {
                     f.sql.length = 20;/*the field length is not part of the dimensions*/
-                    f.sql.dataType = Schema.Field.SqlDataType.NVarChar; f.sql.orginal.dataType = "varchar";
-                    f.dataType = Schema.Field.CalDataType.Text;
+                    f.sql.dataType = Schema.Field.SqlDataType.VarChar; f.sql.orginal.dataType = "varchar";
+                    f.dataType = Schema.Field.CalDataType.String;
                     f.behaviour.allowWriteBack = true;
                     f.comment += "<WritebackColorHtmlBasic>"; readOnly = true;
                   }
                   else if (fi.sql.dataIsOther.Equals("GeoPointJson", StringComparison.OrdinalIgnoreCase))
                   {
                     f.sql.length = 60;/*the field length is not part of the dimensions*/
-                    f.sql.dataType = Schema.Field.SqlDataType.NVarChar; f.sql.orginal.dataType = "varchar";
-                    f.dataType = Schema.Field.CalDataType.Text;
+                    f.sql.dataType = Schema.Field.SqlDataType.VarChar; f.sql.orginal.dataType = "varchar";
+                    f.dataType = Schema.Field.CalDataType.String;
                     f.behaviour.allowWriteBack = true;
                     f.comment += "<WritebackGeoPointJson>"; readOnly = true;
                   }
                   else if (fi.sql.dataIsOther.Equals("GeoLineJson", StringComparison.OrdinalIgnoreCase))
                   {
                     f.sql.length = 120;/*the field length is not part of the dimensions*/
-                    f.sql.dataType = Schema.Field.SqlDataType.NVarChar; f.sql.orginal.dataType = "varchar";
-                    f.dataType = Schema.Field.CalDataType.Text;
+                    f.sql.dataType = Schema.Field.SqlDataType.VarChar; f.sql.orginal.dataType = "varchar";
+                    f.dataType = Schema.Field.CalDataType.String;
                     f.behaviour.allowWriteBack = true;
                     f.comment += "<WritebackGeoLineJson>"; readOnly = true;
                   }
                   else if (fi.sql.dataIsOther.Equals("GeoPolygonJson", StringComparison.OrdinalIgnoreCase))
                   {
                     f.sql.length = 0; /*the field length is not part of the dimensions*/
-                    f.sql.dataType = Schema.Field.SqlDataType.NVarChar; f.sql.orginal.dataType = "varchar";
-                    f.dataType = Schema.Field.CalDataType.Text;
+                    f.sql.dataType = Schema.Field.SqlDataType.VarChar; f.sql.orginal.dataType = "varchar";
+                    f.dataType = Schema.Field.CalDataType.String;
                     f.behaviour.allowWriteBack = true;
                     f.comment += "<WritebackGeoPolygonJson>"; readOnly = true;
                   }
                   else if (fi.sql.dataIsOther.Equals("GeoPolylineJson", StringComparison.OrdinalIgnoreCase))
                   {
                     f.sql.length = 0; /*the field length is not part of the dimensions*/
-                    f.sql.dataType = Schema.Field.SqlDataType.NVarChar; f.sql.orginal.dataType = "varchar";
-                    f.dataType = Schema.Field.CalDataType.Text;
+                    f.sql.dataType = Schema.Field.SqlDataType.VarChar; f.sql.orginal.dataType = "varchar";
+                    f.dataType = Schema.Field.CalDataType.String;
                     f.behaviour.allowWriteBack = true;
                     f.comment += "<WritebackGeoPolylineJson>"; readOnly = true;
                   }
                   else if (fi.sql.dataIsOther.Equals("QueryBuilder", StringComparison.OrdinalIgnoreCase))
-                  { f.sql.length = -1; f.sql.dataType= Schema.Field.SqlDataType.NVarChar; f.sql.orginal.dataType = "nvarchar"; f.dataType = Schema.Field.CalDataType.Text; f.comment += "<WritebackQueryBuilder><WritebackMultipleLine>"; f.behaviour.allowWriteBack = true; readOnly = true; }
-                  else if (fi.sql.dataIsOther.StartsWith("BigInt", StringComparison.OrdinalIgnoreCase)) { f.sql.length = 18; f.sql.scale = 0; f.sql.dataType = Schema.Field.SqlDataType.Integer; f.sql.orginal.dataType = "bigint"; f.dataType = Schema.Field.CalDataType.Float; f.behaviour.allowWriteBack = true; readOnly = true; }
-                  else if (fi.sql.dataIsOther.StartsWith("Float", StringComparison.OrdinalIgnoreCase)) { f.sql.length = 18; f.sql.scale = 0; f.sql.dataType = Schema.Field.SqlDataType.Float; f.sql.orginal.dataType = "float"; f.dataType = Schema.Field.CalDataType.Float; f.behaviour.allowWriteBack = true; readOnly = true; }
-                  else if (f.dataType == Schema.Field.CalDataType.Text)
+                  { f.sql.length = -1; f.sql.dataType= Schema.Field.SqlDataType.VarChar; f.sql.orginal.dataType = "nvarchar"; f.dataType = Schema.Field.CalDataType.String; f.comment += "<WritebackQueryBuilder><WritebackMultipleLine>"; f.behaviour.allowWriteBack = true; readOnly = true; }
+                  else if (fi.sql.dataIsOther.StartsWith("BigInt", StringComparison.OrdinalIgnoreCase)) { f.sql.length = 18; f.sql.scale = 0; f.sql.dataType = Schema.Field.SqlDataType.Integer; f.sql.orginal.dataType = "bigint"; f.dataType = Schema.Field.CalDataType.Decimal; f.behaviour.allowWriteBack = true; readOnly = true; }
+                  else if (fi.sql.dataIsOther.StartsWith("Float", StringComparison.OrdinalIgnoreCase)) { f.sql.length = 18; f.sql.scale = 0; f.sql.dataType = Schema.Field.SqlDataType.Decimal; f.sql.orginal.dataType = "float"; f.dataType = Schema.Field.CalDataType.Decimal; f.behaviour.allowWriteBack = true; readOnly = true; }
+                  else if (f.dataType == Schema.Field.CalDataType.String)
                   {
                     f.sql.length = fi.sql.length;
                     // A text length of 0 means an unlimited nvarchar(max).
@@ -725,17 +723,17 @@ namespace galrarix.Windows
                 f.sql.orginal.name = tableName;
                 f.sql.name = ProductCreateSQLGroom(tableName);
 
-                f.behaviour.output.mode = Schema.Field.OutputMode.Default;
+                f.behaviour.output.mode = Schema.Field.OutputMode.Auto;
                 if (fi.outputDefault != Schema.Foundry.Field.OutputDefault.Default)
                 {
-                  if (fi.outputDefault == Schema.Foundry.Field.OutputDefault.Bar) f.behaviour.output.mode = Schema.Field.OutputMode.Bar;
-                  else if (fi.outputDefault == Schema.Foundry.Field.OutputDefault.Bubble) f.behaviour.output.mode = Schema.Field.OutputMode.Bubble;
-                  else if (fi.outputDefault == Schema.Foundry.Field.OutputDefault.Donut) f.behaviour.output.mode = Schema.Field.OutputMode.Donut;
-                  else if (fi.outputDefault == Schema.Foundry.Field.OutputDefault.Heat) f.behaviour.output.mode = Schema.Field.OutputMode.Heat;
-                  else if (fi.outputDefault == Schema.Foundry.Field.OutputDefault.Image) f.behaviour.output.mode = Schema.Field.OutputMode.Image;
-                  else if (fi.outputDefault == Schema.Foundry.Field.OutputDefault.Line) f.behaviour.output.mode = Schema.Field.OutputMode.Line;
-                  else if (fi.outputDefault == Schema.Foundry.Field.OutputDefault.Pie) f.behaviour.output.mode = Schema.Field.OutputMode.Pie;
-                  else if (fi.outputDefault == Schema.Foundry.Field.OutputDefault.Sparkline) f.behaviour.output.mode = Schema.Field.OutputMode.SparkLine;
+                  if (fi.outputDefault == Schema.Foundry.Field.OutputDefault.Bar) f.behaviour.output.mode = Schema.Field.OutputMode.Auto;
+                  else if (fi.outputDefault == Schema.Foundry.Field.OutputDefault.Bubble) f.behaviour.output.mode = Schema.Field.OutputMode.Auto;
+                  else if (fi.outputDefault == Schema.Foundry.Field.OutputDefault.Donut) f.behaviour.output.mode = Schema.Field.OutputMode.Auto;
+                  else if (fi.outputDefault == Schema.Foundry.Field.OutputDefault.Heat) f.behaviour.output.mode = Schema.Field.OutputMode.Auto;
+                  else if (fi.outputDefault == Schema.Foundry.Field.OutputDefault.Image) f.behaviour.output.mode = Schema.Field.OutputMode.Auto;
+                  else if (fi.outputDefault == Schema.Foundry.Field.OutputDefault.Line) f.behaviour.output.mode = Schema.Field.OutputMode.Auto;
+                  else if (fi.outputDefault == Schema.Foundry.Field.OutputDefault.Pie) f.behaviour.output.mode = Schema.Field.OutputMode.Auto;
+                  else if (fi.outputDefault == Schema.Foundry.Field.OutputDefault.Sparkline) f.behaviour.output.mode = Schema.Field.OutputMode.Auto;
                 }
                 // Calculated fields are not written back and are hidden in writeback unless a hide
                 // condition is set. A generated read-only type (readOnly) keeps its settings.
@@ -804,19 +802,19 @@ namespace galrarix.Windows
 
                 if (fi.filter.isMandatory)
                 {
-                  f.behaviour.filter.mandatory = Schema.Field.FilterMandatory.Yes;
+                  f.behaviour.filter.mandatory = Schema.Field.FilterMandatory.Always;
                   // A mandatory filter also makes the value required in writeback and prompts for
                   // it.
                   f.comment = f.comment.Replace("<WritebackValueRequired>", "").Replace("<WritebackFilterPrompt>", "") + "<WritebackValueRequired><WritebackFilterPrompt>";
                 }
                 if (fi.filter.isSingleValuesOnly)
                 {
-                  f.behaviour.filter.restrict = Library.Schema.Field.FilterRestrictions.OnlyOne;
+                  f.behaviour.filter.restrict = global::galrarix.Library.Schema.Field.FilterRestrictions.OnlyOne;
                   f.comment = f.comment.Replace("<WritebackFilterSingle>", "") + "<WritebackFilterSingle>";
                 }
                 if (fi.writeback.allowMultipleLines)
                   f.comment += "<WritebackMultipleLine>";
-                else if (fi.dataType == Schema.Field.CalDataType.Text)
+                else if (fi.dataType == Schema.Field.CalDataType.String)
                   f.comment += "<WritebackSingleLine>";
                 if (fi.filter.isDropdown)
                   f.comment = f.comment.Replace("<WritebackFilterDropdown>", "") + "<WritebackFilterDropdown>";
@@ -862,13 +860,13 @@ namespace galrarix.Windows
                 if (f.behaviour.filter.defaultValue2.Trim().Equals("<ALL>", StringComparison.OrdinalIgnoreCase)) { f.behaviour.filter.defaultValue2 = "##IF({?Filter.Mode}<>\"Writeback\")<ALL>##ENDIF"; }
                 if ((valueList = _foundryItem.valueLists.FindId(fi.filter.valueListID)) != null)
                 {
-                  if (f.dataTypeBase == Schema.Field.CalDataTypeBase.Text || f.dataTypeBase == Schema.Field.CalDataTypeBase.Number)
+                  if (f.dataTypeBase == Schema.Field.CalDataTypeBase.String || f.dataTypeBase == Schema.Field.CalDataTypeBase.Number)
                   {
                     f.behaviour.filter.validationMethod = Schema.Field.FilterValidationMethod.ValueList;
                     f.behaviour.filter.validationBuffer = "{=" + valueList.code + "}";
                     // Value lists validate text, so numeric fields are converted to text. The
                     // notice is not logged for permission fields.
-                    if (f.dataType != Schema.Field.CalDataType.Text) { if (!f.code.StartsWith("Perm_")) DisplayLogAdd("Field", ti.code + "." + fi.code, "Value List will auto correct data as it is not a String data type", "Info", fi); f.dataType = Schema.Field.CalDataType.Text; }
+                    if (f.dataType != Schema.Field.CalDataType.String) { if (!f.code.StartsWith("Perm_")) DisplayLogAdd("Field", ti.code + "." + fi.code, "Value List will auto correct data as it is not a String data type", "Info", fi); f.dataType = Schema.Field.CalDataType.String; }
                   }
                   else DisplayLogAdd("Field", ti.code + "." + fi.code, "Can't apply Value List to this Field Data Type " + fi.dataType.ToString(), "Error", fi);
                   if ((fi.filter.validValueFrom.Trim().Length > 0) || (fi.filter.validValueTo.Trim().Length > 0))
@@ -880,17 +878,17 @@ namespace galrarix.Windows
                   // A from-value holding its own "##IF(" is used verbatim as custom validation.
                   if (fi.filter.validValueFrom.Contains("##IF("))
                   {
-                    f.behaviour.filter.validationMethod = Schema.Field.FilterValidationMethod.Custom;
+                    f.behaviour.filter.validationMethod = Schema.Field.FilterValidationMethod.Expression;
                     f.behaviour.filter.validationBuffer = fi.filter.validValueFrom;
                   }
                   else if (fi.filter.validValueFrom.ToLower().Contains("iif(") || fi.filter.validValueFrom.ToLower().Contains("switch("))
                   {
-                    f.behaviour.filter.validationMethod = Schema.Field.FilterValidationMethod.Custom;
+                    f.behaviour.filter.validationMethod = Schema.Field.FilterValidationMethod.Expression;
                     f.behaviour.filter.validationBuffer = "##IF({?Filter.Mode}=\"Writeback\")\r\n" + fi.filter.validValueFrom + "\r\n##ENDIF";
                   }
                   else if (f.dataTypeBase == Schema.Field.CalDataTypeBase.Number)
                   {
-                    f.behaviour.filter.validationMethod = Schema.Field.FilterValidationMethod.Custom;
+                    f.behaviour.filter.validationMethod = Schema.Field.FilterValidationMethod.Expression;
                     // Example: from 1 to 10 gives "IIF( Val({Value}) >= 1 and Val({Value}) <= 10
                     // ,\"\",\"Valid values are between 1 and 10\")". An empty result string means
                     // the value is valid.
@@ -903,9 +901,9 @@ namespace galrarix.Windows
                     if (fi.filter.validWritebackOnly)
                       f.behaviour.filter.validationBuffer = "##IF({?Filter.Mode}=\"Writeback\")\r\n" + f.behaviour.filter.validationBuffer + "\r\n##ENDIF";
                   }
-                  else if (f.dataTypeBase == Schema.Field.CalDataTypeBase.Text)
+                  else if (f.dataTypeBase == Schema.Field.CalDataTypeBase.String)
                   {
-                    f.behaviour.filter.validationMethod = Schema.Field.FilterValidationMethod.Custom;
+                    f.behaviour.filter.validationMethod = Schema.Field.FilterValidationMethod.Expression;
                     f.behaviour.filter.validationBuffer = "IIF( \"{Value}\" >= \"" + fi.filter.validValueFrom + "\" and \"{Value}\" <= \"" + fi.filter.validValueTo
                                                             + "\" ,\"\",\"Valid values are between " + fi.filter.validValueFrom + " and " + fi.filter.validValueTo + "\")";
                     if ((fi.filter.validValueFrom.Length > 0) && (fi.filter.validValueTo.Trim().Length == 0))
@@ -915,9 +913,9 @@ namespace galrarix.Windows
                     if (fi.filter.validWritebackOnly)
                       f.behaviour.filter.validationBuffer = "##IF({?Filter.Mode}=\"Writeback\")\r\n" + f.behaviour.filter.validationBuffer + "\r\n##ENDIF";
                   }
-                  else if (f.dataTypeBase == Schema.Field.CalDataTypeBase.DateTime)
+                  else if (f.dataTypeBase == Schema.Field.CalDataTypeBase.Date)
                   {
-                    f.behaviour.filter.validationMethod = Schema.Field.FilterValidationMethod.Custom;
+                    f.behaviour.filter.validationMethod = Schema.Field.FilterValidationMethod.Expression;
                     if (dat.IsInteger(fi.filter.validValueFrom) || dat.IsInteger(fi.filter.validValueTo))
                     {
                       // Integer bounds are day offsets from now. Example: -7 to 0 allows dates
@@ -971,7 +969,7 @@ namespace galrarix.Windows
             if (fi.isDisabled) continue;
             Schema.Field.Item ferField = fi.FindDataModelField(ferTable);
             if (ferField == null) continue;
-            if ((ferField.category == Schema.Field.Category.Normal)  || (fi.sql.isJoin))
+            if ((ferField.category == Schema.Field.Category.Field)  || (fi.sql.isJoin))
             {
               try
               {
@@ -998,7 +996,7 @@ namespace galrarix.Windows
             if (fi.isDisabled) continue;
             Schema.Field.Item ferField = fi.FindDataModelField(ferTable);
             if (ferField == null) continue;
-            if (ferField.category == Schema.Field.Category.Normal)
+            if (ferField.category == Schema.Field.Category.Field)
             {
               if (fi.isCalculated)
               {
@@ -1043,7 +1041,7 @@ namespace galrarix.Windows
             if (fi.isDisabled) continue;
             Schema.Field.Item ferField = fi.FindDataModelField(ferTable);
             if (ferField == null) continue;
-            if ((ferField.category == Schema.Field.Category.Normal) || (fi.sql.isJoin))
+            if ((ferField.category == Schema.Field.Category.Field) || (fi.sql.isJoin))
             {
               if ((fi.join.runtime != null) && (fi.join.runtime.targetTable != null)) /*join information*/
               {
@@ -1232,10 +1230,10 @@ namespace galrarix.Windows
                 // can offer the joined description columns added below.
                 if (fi.join.runtime.targetTable.field.FindCode("Row_ID", out driverField))/*join field - just a check*/
                 {
-                  if ((driverField.lookup == null) || ((driverField.lookup.category != Schema.Field.ItemLookupCategory.LinkList) && (driverField.lookup.category != Schema.Field.ItemLookupCategory.LinkListOnLoad)))
+                  if ((driverField.lookup == null) || ((driverField.lookup.category != Schema.Field.ItemLookupCategory.FieldList) && (driverField.lookup.category != Schema.Field.ItemLookupCategory.FieldList)))
                   {
                     if (driverField.lookup == null) driverField.lookup = new Schema.Field.ItemLookup();
-                    driverField.lookup.category = Schema.Field.ItemLookupCategory.LinkList;
+                    driverField.lookup.category = Schema.Field.ItemLookupCategory.FieldList;
                     if (driverField.lookup.linkList == null) driverField.lookup.linkList = new Schema.Field.ItemLookupLinkList();
                     // A new link list starts with Row_ID itself as the first link item.
                     if (driverField.lookup.linkList.items.Count == 0) driverField.lookup.linkList.Add(new Schema.Field.ItemLookupLinkItem(driverField.ID));
@@ -1318,7 +1316,7 @@ namespace galrarix.Windows
             if (fi.isDisabled) continue;
             Schema.Field.Item ferField = fi.FindDataModelField(ferTable);
             if (ferField == null) continue;
-            if (ferField.category == Schema.Field.Category.Normal)
+            if (ferField.category == Schema.Field.Category.Field)
             {
               if ((fi.join.runtime != null) && (fi.join.runtime.targetTable != null) && (!fi.join.runtime.isMiscJoin)) /*join information*/
               {
@@ -1825,7 +1823,7 @@ namespace galrarix.Windows
             }
             foreach (Schema.Field.Item fx in t.field.items)
             {
-              if (fx.category == Schema.Field.Category.Normal)
+              if (fx.category == Schema.Field.Category.Field)
               {
                 foreach (Schema.Foundry.Field fi in tableCascading.fields)
                 {
@@ -1851,23 +1849,23 @@ namespace galrarix.Windows
                       Boolean bypassCascading = false;
                       if (fx.lookup != null)
                       {
-                        if ((fx.lookup.category == Schema.Field.ItemLookupCategory.LinkList) || (fx.lookup.category == Schema.Field.ItemLookupCategory.LinkListOnLoad))
+                        if ((fx.lookup.category == Schema.Field.ItemLookupCategory.FieldList) || (fx.lookup.category == Schema.Field.ItemLookupCategory.FieldList))
                         {
                           bypassCascading = true;
                           // A field that already has a link-list lookup keeps it. It only becomes
                           // mandatory, and a driver, when it is unique or cascading.
                           if (!fx.isUnique && !fx.isCascading) continue;
-                          fx.lookup.mode = Schema.Field.ItemLookupMode.Mandatory;
+                          fx.lookup.mode = Schema.Field.ItemLookupMode.RestrictByMandatoryFilters;
                           if (fx.comment.Contains("<WritebackFilterDriver>")) continue;
                           fx.comment += "<WritebackFilterDriver>"; continue;
                         }
                       }
-                      if ((fx.lookup != null) && (fx.lookup.category == Schema.Field.ItemLookupCategory.LinkedTable))
+                      if ((fx.lookup != null) && (fx.lookup.category == Schema.Field.ItemLookupCategory.Lookup))
                       {
                         bypassCascading = true;
                         if (fx.isUnique || fx.isCascading)
                         {
-                          fx.lookup.mode = Schema.Field.ItemLookupMode.Mandatory;
+                          fx.lookup.mode = Schema.Field.ItemLookupMode.RestrictByMandatoryFilters;
                           if (!fx.comment.Contains("<WritebackFilterDriver>")) fx.comment += "<WritebackFilterDriver>";
                         }
                       }
@@ -1877,7 +1875,7 @@ namespace galrarix.Windows
                         // parameters carry over, and its first link item is the field itself,
                         // acting as the key.
                         fx.lookup = new Schema.Field.ItemLookup(fx.lookup);
-                        fx.lookup.category = Schema.Field.ItemLookupCategory.LinkList; fx.lookup.mode = Schema.Field.ItemLookupMode.Mandatory;
+                        fx.lookup.category = Schema.Field.ItemLookupCategory.FieldList; fx.lookup.mode = Schema.Field.ItemLookupMode.RestrictByMandatoryFilters;
                         fx.lookup.linkList = new Schema.Field.ItemLookupLinkList();
                         fx.lookup.linkList.Add(new Schema.Field.ItemLookupLinkItem(fx.ID));/*the first descrption is the unique key*/
                         if (fx.isUnique || fx.isCascading) { if (!fx.comment.Contains("<WritebackFilterDriver>")) fx.comment += "<WritebackFilterDriver>"; }/*Legacy setting for search*/
@@ -1951,13 +1949,13 @@ namespace galrarix.Windows
             }
             foreach (Schema.Field.Item fx in t.field.items)
             {
-              if (fx.category == Schema.Field.Category.Normal)
+              if (fx.category == Schema.Field.Category.Field)
               {
                 var lookupTop = 0; var lookupParams = "";
                 if (fx.lookup != null) { lookupTop = fx.lookup.top;  lookupParams = fx.lookup.parmList; }
                 // Date and time fields have their lookup cleared, because a list of their values
                 // would not be a useful lookup.
-                if ((fx.dataTypeBase == Schema.Field.CalDataTypeBase.DateTime) || (fx.dataType == Schema.Field.CalDataType.Time) || (fx.dataType == Schema.Field.CalDataType.TimeOnly) || (fx.dataType == Schema.Field.CalDataType.DateOnly))
+                if ((fx.dataTypeBase == Schema.Field.CalDataTypeBase.Date) || (fx.dataType == Schema.Field.CalDataType.Time) || (fx.dataType == Schema.Field.CalDataType.Time) || (fx.dataType == Schema.Field.CalDataType.Date))
                 {
                   if (fx.lookup != null) fx.lookup = new Schema.Field.ItemLookup();/*clear as not a good candidate*/
                 }
@@ -1976,7 +1974,7 @@ namespace galrarix.Windows
                       if (pi.table.FindID(fi2.join.TableID, out t2) && t2.field.FindID(fi2.join.FieldID, out t3))
                       {
                         fx.lookup = new Schema.Field.ItemLookup(fx.lookup);
-                        fx.lookup.category = Schema.Field.ItemLookupCategory.LinkedTable;
+                        fx.lookup.category = Schema.Field.ItemLookupCategory.Lookup;
                         fx.lookup.linkID = fi2.join.TableID;
                         fx.lookup.link2ID = fi2.join.FieldID;
                         fx.lookup.linkList = new Schema.Field.ItemLookupLinkList();
@@ -2074,7 +2072,7 @@ namespace galrarix.Windows
                   // the field before it.
                   if (!mdl.Strings.FindBlock("[<WritebackFieldValidate:", ">]", ref fi.comment, out temp2, out temp1))
                   {
-                    if (fi.isUnique && !fi.sql.isIdentity && (fi.lookup.category != Schema.Field.ItemLookupCategory.LinkedTable))
+                    if (fi.isUnique && !fi.sql.isIdentity && (fi.lookup.category != Schema.Field.ItemLookupCategory.Lookup))
                     {
                       if (whereClause.Length > 0) whereClause += " and ";
                       whereClause += fi.sql.name + " = {/" + fi.code + "} ";
@@ -2085,7 +2083,7 @@ namespace galrarix.Windows
                   else if (fieldX > 0)/*joined unique candidate string*/
                   {
                     Schema.Field.Item fiParent = ferTable.field.items[fieldX - 1];
-                    if (fiParent.category == Schema.Field.Category.Normal)
+                    if (fiParent.category == Schema.Field.Category.Field)
                     {
                       if (!fiParent.lookup.linkID.Equals(Guid.Empty))
                       {
@@ -2178,7 +2176,7 @@ namespace galrarix.Windows
                         ferTable.sql.where = "1=1\r\n";
                         // Text columns treat 'N' as inactive, other types treat 0 as inactive, and
                         // only in lookup mode.
-                        if (fi.dataType == Schema.Field.CalDataType.Text)
+                        if (fi.dataType == Schema.Field.CalDataType.String)
                           ferTable.sql.where += "##IF({?Filter.Mode}=\"Lookup\") AND {_Table.Alias}.[" + fieldName + "]<>'N'##ENDIF\r\n";
                         else
                           ferTable.sql.where += "##IF({?Filter.Mode}=\"Lookup\") AND {_Table.Alias}.[" + fieldName + "]<>0##ENDIF\r\n";
@@ -2209,20 +2207,20 @@ namespace galrarix.Windows
                 f1.sql.where += "{=Perm-AppLevel-Where}\r\n";
               }
 
-            Schema.Process.Item tmpVal = new Schema.Process.Item(Schema.Process.Item.Category.SqlSelect, "SL_Database", "", pi.processEvents.onStartUp.module); /*init the root permission value */
+            Schema.Process.Item tmpVal = new Schema.Process.Item(Schema.Process.Item.Category.SqlCommand, "SL_Database", "", pi.processEvents.onStartUp.module); /*init the root permission value */
             tmpVal.description = "Get the Jalranex Database (Used in the Permissions Users Table)";
             // The first startup process reads the database name over the system connection. The
             // second switches the connection back to this product.
             tmpVal.script = "/*ConnectionSwitch:System*/\r\nselect 'SL_Database',DB_NAME()\r\n";
             pi.processEvents.onStartUp.module.hierarchy.Add(tmpVal, Guid.Empty);/*this is a root object*/
 
-            Schema.Process.Item tmpVal2 = new Schema.Process.Item(Schema.Process.Item.Category.SqlSelect, "SL_Database-Reset", "", pi.processEvents.onStartUp.module); /*init the root permission value */
+            Schema.Process.Item tmpVal2 = new Schema.Process.Item(Schema.Process.Item.Category.SqlCommand, "SL_Database-Reset", "", pi.processEvents.onStartUp.module); /*init the root permission value */
             tmpVal2.description = "switch back connection to this product";
             tmpVal2.script = "/*ConnectionSwitch:" + pi.code + "*/\r\nselect 1 where 1=2\r\n";
             pi.processEvents.onStartUp.module.hierarchy.Add(tmpVal2, Guid.Empty);/*this is a root object*/
             pi.processEvents.onStartUp.module.hierarchy.Sync(pi);
 
-            Schema.Process.Item tmpValX = new Schema.Process.Item(Schema.Process.Item.Category.SqlSelect, "Perm-AppLevel", "", pi.processEvents.onUserLogon.module); /*init the root permission value */
+            Schema.Process.Item tmpValX = new Schema.Process.Item(Schema.Process.Item.Category.SqlCommand, "Perm-AppLevel", "", pi.processEvents.onUserLogon.module); /*init the root permission value */
             tmpValX.description = "Permissions - App Admin default";
             tmpValX.script = "select 'Perm-AppLevel','1' as IsAdmin,1 as AccessRead,1 as AccessCreate,1 as AccessUpdate,1 as AccessDelete\r\n";
             pi.processEvents.onStartUp.module.hierarchy.Add(tmpValX, Guid.Empty);/*this is a root object*/
@@ -2239,7 +2237,7 @@ namespace galrarix.Windows
                   {
                     if (f1.code.Equals("Perm_UserName"))
                     {
-                      f1.lookup.category = Schema.Field.ItemLookupCategory.LinkedTable;
+                      f1.lookup.category = Schema.Field.ItemLookupCategory.Lookup;
                       f1.lookup.linkID = siteSetupTable.ID;
                       f1.lookup.link2ID = siteSetupTable.field[0].ID;
                     }
@@ -2266,9 +2264,9 @@ namespace galrarix.Windows
                       }
                       f1.sql.join = join;
                       Schema.Field.Item t3 = t2.field.items[i - 1];
-                      if (t3.category == Schema.Field.Category.Normal)
+                      if (t3.category == Schema.Field.Category.Field)
                       {
-                        t3.lookup.category = Schema.Field.ItemLookupCategory.LinkedTable;
+                        t3.lookup.category = Schema.Field.ItemLookupCategory.Lookup;
                         t3.lookup.linkID = siteSetupTable.ID;
                         t3.lookup.link2ID = siteSetupTable.field[0].ID;
                         if (!t3.comment.Contains("<WritebackUseThisDescription>"))
@@ -2304,14 +2302,14 @@ namespace galrarix.Windows
                 int joinCounter = 0;
                 foreach (Schema.Field.Item f in t1.field.items)/*find the joins to other tables for filtering and permissions*/
                 {
-                  if (f.category == Schema.Field.Category.Normal)
+                  if (f.category == Schema.Field.Category.Field)
                   {
                     // Fields from Perm_UserName onward belong to the permission record, not to the
                     // joined source, so scanning stops there.
                     if (f.code.Equals("Perm_UserName")) break;/*root joins start above here so ignore from here*/
                     if (!f.code.Equals("Row_ID"))
                       if (!f.linkID.Equals(Guid.Empty))
-                        if (f.lookup.category == Schema.Field.ItemLookupCategory.LinkedTable)
+                        if (f.lookup.category == Schema.Field.ItemLookupCategory.Lookup)
                         {
                           // joinClause collects the link field IDs as "[guid]" entries, and
                           // joinCounter counts them. A data table qualifies only when it matches
@@ -2350,7 +2348,7 @@ namespace galrarix.Windows
                 {
                   foreach (Schema.Field.Item fx1 in t1.field.items)
                   {
-                    if ((fx1.category == Schema.Field.Category.Normal) && fx1.isUnique && (fx1.dataType == Schema.Field.CalDataType.Number) && (fx1.lookup.category == Schema.Field.ItemLookupCategory.LinkedTable) && fx1.lookup.linkID.Equals(tRealPermTable.ID))
+                    if ((fx1.category == Schema.Field.Category.Field) && fx1.isUnique && (fx1.dataType == Schema.Field.CalDataType.Decimal) && (fx1.lookup.category == Schema.Field.ItemLookupCategory.Lookup) && fx1.lookup.linkID.Equals(tRealPermTable.ID))
                       if (fx1.code.EndsWith("_ID"))
                       {
                         fieldCodeJoin = fx1.sql.name;
@@ -2380,7 +2378,7 @@ namespace galrarix.Windows
                 t4.sql.name = t4.sql.name.Replace("_tableCode_", tableSurrogateName);
                 tablePermArray.Add(t4);
 
-                Schema.Process.Item tmpPermSrvr2 = new Schema.Process.Item(Schema.Process.Item.Category.SqlSelect, t4.code, "", pi.processEvents.onUserLogon.module);/*actual outcome of the single where clause needed for each table*/
+                Schema.Process.Item tmpPermSrvr2 = new Schema.Process.Item(Schema.Process.Item.Category.SqlCommand, t4.code, "", pi.processEvents.onUserLogon.module);/*actual outcome of the single where clause needed for each table*/
                 tmpPermSrvr2.description = "Permissions - " + tableSurrogateName + " / Read SQL Where clause default";
                 // The logon default for the where value is an empty string, so tables read without
                 // restriction until the read check is positive.
@@ -2430,7 +2428,7 @@ namespace galrarix.Windows
                         if (tableJoinCounter == joinCounter)
                           break;
                       }
-                      else if ((f.lookup.category == Schema.Field.ItemLookupCategory.LinkedTable) && joinClause.Contains("[" + f.lookup.link2ID.ToString() + "]") && !tableJoinClause.Contains("[" + f.lookup.link2ID.ToString() + "]"))
+                      else if ((f.lookup.category == Schema.Field.ItemLookupCategory.Lookup) && joinClause.Contains("[" + f.lookup.link2ID.ToString() + "]") && !tableJoinClause.Contains("[" + f.lookup.link2ID.ToString() + "]"))
                       {
                         tableJoinClause += "[" + f.lookup.link2ID.ToString() + "]";
                         tableJoinCounter++;
@@ -2499,7 +2497,7 @@ namespace galrarix.Windows
                           {
                             if (f.code.Equals("Perm_UserName")) break;/*root joins start above here so ignore from here*/
                             if (f.code.Equals("Row_ID")) continue;
-                            if (f.category == Schema.Field.Category.Normal)
+                            if (f.category == Schema.Field.Category.Field)
                             {
                               if (f.code.EndsWith("_ID"))
                               {
@@ -2565,7 +2563,7 @@ namespace galrarix.Windows
 
           if (_foundryItem.permissions || hasPermissions)/*root permission value process*/
           {
-            Schema.Process.Item tmpPermSrvr = new Schema.Process.Item(Schema.Process.Item.Category.SqlSelect, "Perm-App-Admin", "", pi.processEvents.onUserLogon.module);/*app admin calculated/derived value */
+            Schema.Process.Item tmpPermSrvr = new Schema.Process.Item(Schema.Process.Item.Category.SqlCommand, "Perm-App-Admin", "", pi.processEvents.onUserLogon.module);/*app admin calculated/derived value */
             tmpPermSrvr.description = "Permissions - Application Admin";
             // MAX over active rows combines all grants for the user. With no rows, the admin flag
             // is the fallback, so admins keep full access and other users get 0.
@@ -2589,7 +2587,7 @@ namespace galrarix.Windows
               if (f1.behaviour.allowWriteBack && !f1.code.StartsWith("Perm_"))
                 if ((tablePermissionsUser == null) || !tablePermissionsUser.ID.Equals(f1.ID))
                 {
-                  Schema.Process.Item tmpPermSrvr2 = new Schema.Process.Item(Schema.Process.Item.Category.SqlSelect, "Wb-Perm-Table:" + f1.code, "", pi.processEvents.onUserLogon.module); /*each table has a permission level */
+                  Schema.Process.Item tmpPermSrvr2 = new Schema.Process.Item(Schema.Process.Item.Category.SqlCommand, "Wb-Perm-Table:" + f1.code, "", pi.processEvents.onUserLogon.module); /*each table has a permission level */
                   tmpPermSrvr2.description = "Permissions - Overall Writeback Table " + f1.code;
                   tmpPermSrvr2.script =
                         "select 'Wb-Perm-Table:" + f1.code + "'\r\n"
@@ -2624,7 +2622,7 @@ namespace galrarix.Windows
                 }
             {
               /*root permission value process - where the root table IS NOT the User, but a validation with User also applies - e.g. Trip based validation on Vehicle with a User entry */
-              Schema.Process.Item tmpPermSrvrW = new Schema.Process.Item(Schema.Process.Item.Category.TextStateValue, "Perm-AppLevel-Where", "", pi.processEvents.onUserLogon.module); /*app admin calculated/derived value */
+              Schema.Process.Item tmpPermSrvrW = new Schema.Process.Item(Schema.Process.Item.Category.StateValue, "Perm-AppLevel-Where", "", pi.processEvents.onUserLogon.module); /*app admin calculated/derived value */
               tmpPermSrvrW.description = "Permissions - Overall Where Clause Table";
               // "77=99" is always false, so read level 2 denies every row of every table carrying
               // the app-level where token.
@@ -2724,11 +2722,11 @@ namespace galrarix.Windows
 
                 foreach (Schema.Table.Item t2A in tablePermArray.items)/*Save the temporary completed permission sqlserver - from client - (this was a runtime, but have moved to writeback so we can include sort order)*/
                 {
-                  Schema.Process.Item tmpPermCli = new Schema.Process.Item(Schema.Process.Item.Category.SqlSelect, t2A.code, "", pi.processEvents.onUserLogon.module); /*init the root permission value */
+                  Schema.Process.Item tmpPermCli = new Schema.Process.Item(Schema.Process.Item.Category.SqlCommand, t2A.code, "", pi.processEvents.onUserLogon.module); /*init the root permission value */
                   // View-category items hold text (the where clauses), so they become text state
                   // values instead of SQL selects.
                   if (t2A.category == Schema.Table.Category.View)
-                    tmpPermCli.category = Schema.Process.Item.Category.TextStateValue;
+                    tmpPermCli.category = Schema.Process.Item.Category.StateValue;
                   tmpPermCli.description = t2A.comment;
                   tmpPermCli.script = t2A.sql.name;
                   pi.processEvents.onUserLogon.module.hierarchy.Add(tmpPermCli, Guid.Empty);/*this is a root object*/
@@ -2757,7 +2755,7 @@ namespace galrarix.Windows
             if (f.code.Trim().Length == 0) continue;
             if (f.type.Trim().Length == 0)
             {
-              Schema.Process.Item tmpValL1 = new Schema.Process.Item(Schema.Process.Item.Category.TextStateValue, f.code, "Value List", pi.processEvents.onStartUp.module); /*init the root permission value */
+              Schema.Process.Item tmpValL1 = new Schema.Process.Item(Schema.Process.Item.Category.StateValue, f.code, "Value List", pi.processEvents.onStartUp.module); /*init the root permission value */
               tmpValL1.description = f.description;
               String tmp1 = "";
               foreach (var x in f.items)
@@ -2779,7 +2777,7 @@ namespace galrarix.Windows
             }
             else if (f.type.Equals("TextStateValue", StringComparison.OrdinalIgnoreCase))
             {
-              Schema.Process.Item tmpValL1 = new Schema.Process.Item(Schema.Process.Item.Category.TextStateValue, f.code, "", pi.processEvents.onStartUp.module); /*init the root permission value */
+              Schema.Process.Item tmpValL1 = new Schema.Process.Item(Schema.Process.Item.Category.StateValue, f.code, "", pi.processEvents.onStartUp.module); /*init the root permission value */
               tmpValL1.description = f.description;
               tmpValL1.script = f.buf;
               pi.processEvents.onStartUp.module.hierarchy.Add(tmpValL1, Guid.Empty);/*this is a root object*/
@@ -2787,7 +2785,7 @@ namespace galrarix.Windows
             }
             else if (f.type.Equals("SqlStateValue", StringComparison.OrdinalIgnoreCase))
             {
-              Schema.Process.Item tmpVal = new Schema.Process.Item(Schema.Process.Item.Category.SqlSelect, f.code, "", pi.processEvents.onStartUp.module); /*init the root permission value */
+              Schema.Process.Item tmpVal = new Schema.Process.Item(Schema.Process.Item.Category.SqlCommand, f.code, "", pi.processEvents.onStartUp.module); /*init the root permission value */
               tmpVal.description = f.description;
               tmpVal.script = f.buf;
               pi.processEvents.onStartUp.module.hierarchy.Add(tmpVal, Guid.Empty);/*this is a root object*/
@@ -2795,7 +2793,7 @@ namespace galrarix.Windows
             }
             else if (f.type.Equals("SqlStateValueUser", StringComparison.OrdinalIgnoreCase))
             {
-              Schema.Process.Item tmpVal = new Schema.Process.Item(Schema.Process.Item.Category.SqlSelect, f.code, "", pi.processEvents.onUserLogon.module); /*init the root permission value */
+              Schema.Process.Item tmpVal = new Schema.Process.Item(Schema.Process.Item.Category.SqlCommand, f.code, "", pi.processEvents.onUserLogon.module); /*init the root permission value */
               tmpVal.description = f.description;
               tmpVal.script = f.buf;
               pi.processEvents.onUserLogon.module.hierarchy.Add(tmpVal, Guid.Empty);/*this is a root object*/
@@ -2803,7 +2801,7 @@ namespace galrarix.Windows
             }
             else if (f.type.Equals("JavaScript", StringComparison.OrdinalIgnoreCase))
             {
-              Schema.Process.Item tmpVal = new Schema.Process.Item(Schema.Process.Item.Category.JavaScript, f.code, "", pi.processEvents.onStartUp.module); /*init the root permission value */
+              Schema.Process.Item tmpVal = new Schema.Process.Item(Schema.Process.Item.Category.None, f.code, "", pi.processEvents.onStartUp.module); /*init the root permission value */
               tmpVal.CategoryExtSet(Schema.Process.ProcessCategoryExt.JavaScript);
               tmpVal.description = f.description;
               tmpVal.script = f.buf;
@@ -2812,7 +2810,7 @@ namespace galrarix.Windows
             }
             else if (f.type.Equals("JavaScriptUser", StringComparison.OrdinalIgnoreCase))
             {
-              Schema.Process.Item tmpVal = new Schema.Process.Item(Schema.Process.Item.Category.JavaScript, f.code, "", pi.processEvents.onUserLogon.module); /*init the root permission value */
+              Schema.Process.Item tmpVal = new Schema.Process.Item(Schema.Process.Item.Category.None, f.code, "", pi.processEvents.onUserLogon.module); /*init the root permission value */
               tmpVal.CategoryExtSet(Schema.Process.ProcessCategoryExt.JavaScript);
               tmpVal.description = f.description;
               tmpVal.script = f.buf;
@@ -2832,7 +2830,7 @@ namespace galrarix.Windows
                 tmpProcMod = new Schema.Process.Module(Schema.Process.Module.ModCategory.NonRoot, "Process", "Foundry Process");
                 pi.processServerSide.modules.Add(tmpProcMod);
               }
-              Schema.Process.Item tmpVal = new Schema.Process.Item(Schema.Process.Item.Category.FunctionSql, f.code, "", tmpProcMod); /*init the root permission value */
+              Schema.Process.Item tmpVal = new Schema.Process.Item(Schema.Process.Item.Category.SqlCommand, f.code, "", tmpProcMod); /*init the root permission value */
               tmpVal.description = f.description;
               tmpVal.script = f.buf;
               tmpProcMod.hierarchy.Add(tmpVal, Guid.Empty);/*this is a root object*/
@@ -2849,7 +2847,7 @@ namespace galrarix.Windows
                 tmpProcMod = new Schema.Process.Module(Schema.Process.Module.ModCategory.NonRoot, "Process", "Foundry Process");
                 pi.processServerSide.modules.Add(tmpProcMod);
               }
-              Schema.Process.Item tmpVal = new Schema.Process.Item(Schema.Process.Item.Category.JavaScript, f.code, "", tmpProcMod); /*init the root permission value */
+              Schema.Process.Item tmpVal = new Schema.Process.Item(Schema.Process.Item.Category.None, f.code, "", tmpProcMod); /*init the root permission value */
               tmpVal.CategoryExtSet(Schema.Process.ProcessCategoryExt.JavaScript);
               tmpVal.description = f.description;
               tmpVal.script = f.buf;
@@ -2870,11 +2868,11 @@ namespace galrarix.Windows
           {
             foreach (Schema.Field.Item f in t.field.items)
             {
-              if((f.category == Schema.Field.Category.Normal) && (f.behaviour.filter.validationMethod == Schema.Field.FilterValidationMethod.ValueList))
+              if((f.category == Schema.Field.Category.Field) && (f.behaviour.filter.validationMethod == Schema.Field.FilterValidationMethod.ValueList))
               {
                 // A value-list validation replaces any table or column lookup, so the list alone
                 // supplies the choices.
-                if (f.lookup.category != Schema.Field.ItemLookupCategory.Clear)
+                if (f.lookup.category != Schema.Field.ItemLookupCategory.None)
                   f.lookup = new Schema.Field.ItemLookup();
               }
             }
@@ -2900,7 +2898,7 @@ namespace galrarix.Windows
                 if (!tmpSql.ToUpper().Contains("/*ON")) continue;
                 if (tmpSql.ToUpper().Contains("/*ONSTARTUP*/"))
                 {
-                  Schema.Process.Item tmpPermCli = new Schema.Process.Item(Schema.Process.Item.Category.SqlSelect, "P" + ix.ToString(), "", pi.processEvents.onStartUp.module); /*init the root permission value */
+                  Schema.Process.Item tmpPermCli = new Schema.Process.Item(Schema.Process.Item.Category.SqlCommand, "P" + ix.ToString(), "", pi.processEvents.onStartUp.module); /*init the root permission value */
                   tmpSql = tmpSql.Replace("/*ONSTARTUP*/", "").Replace("/*OnStartup*/", "");
                   tmpPermCli.script = tmpSql;
                   pi.processEvents.onStartUp.module.hierarchy.Add(new Schema.Hierarchy.Node(tmpPermCli));/*this is a root object*/
@@ -2914,42 +2912,42 @@ namespace galrarix.Windows
                     if (tmpSql.StartsWith("\r\n")) tmpSql = mdl.Strings.ReplaceFirst(tmpSql,"\r\n","");
                     String procName = mdl.Strings.GroomWhiteSpace(mdl.Strings.MidZ(temp2, temp2.IndexOf("="), 100).Replace("=", ""));
                     if (procName.Length == 0) procName = "P" + ix.ToString();
-                    Schema.Process.Item tmpPermCli = new Schema.Process.Item(Schema.Process.Item.Category.TextStateValue, procName, "", pi.processEvents.onStartUp.module); /*init the root permission value */
+                    Schema.Process.Item tmpPermCli = new Schema.Process.Item(Schema.Process.Item.Category.StateValue, procName, "", pi.processEvents.onStartUp.module); /*init the root permission value */
                     tmpPermCli.script = tmpSql;
                     pi.processEvents.onStartUp.module.hierarchy.Add(new Schema.Hierarchy.Node(tmpPermCli));/*this is a root object*/
                   }
                 }
                 else if (tmpSql.ToUpper().Contains("/*ONSHUTDOWN*/"))
                 {
-                  Schema.Process.Item tmpPermCli = new Schema.Process.Item(Schema.Process.Item.Category.FunctionSql, "P" + ix.ToString(), "", pi.processEvents.onStartUp.module); /*init the root permission value */
+                  Schema.Process.Item tmpPermCli = new Schema.Process.Item(Schema.Process.Item.Category.SqlCommand, "P" + ix.ToString(), "", pi.processEvents.onStartUp.module); /*init the root permission value */
                   tmpSql = tmpSql.Replace("/*ONSHUTDOWN*/", "").Replace("/*OnShutdown*/", "");
                   tmpPermCli.script = tmpSql;
                   pi.processEvents.onShutdown.module.hierarchy.Add(new Schema.Hierarchy.Node(tmpPermCli));/*this is a root object*/
                 }
                 else if (tmpSql.ToUpper().Contains("/*ONREFRESH*/"))
                 {
-                  Schema.Process.Item tmpPermCli = new Schema.Process.Item(Schema.Process.Item.Category.SqlSelect, "P" + ix.ToString(), "", pi.processEvents.onStartUp.module); /*init the root permission value */
+                  Schema.Process.Item tmpPermCli = new Schema.Process.Item(Schema.Process.Item.Category.SqlCommand, "P" + ix.ToString(), "", pi.processEvents.onStartUp.module); /*init the root permission value */
                   tmpSql = tmpSql.Replace("/*ONREFRESH*/", "").Replace("/*OnRefresh*/", "");
                   tmpPermCli.script = tmpSql;
                   pi.processEvents.onRefresh.module.hierarchy.Add(new Schema.Hierarchy.Node(tmpPermCli));/*this is a root object*/
                 }
                 else if (tmpSql.ToUpper().Contains("/*ONSUPERFIELD*/"))
                 {
-                  Schema.Process.Item tmpPermCli = new Schema.Process.Item(Schema.Process.Item.Category.SqlSelect, "P" + ix.ToString(), "", pi.processEvents.onStartUp.module); /*init the root permission value */
+                  Schema.Process.Item tmpPermCli = new Schema.Process.Item(Schema.Process.Item.Category.SqlCommand, "P" + ix.ToString(), "", pi.processEvents.onStartUp.module); /*init the root permission value */
                   tmpSql = tmpSql.Replace("/*ONSUPERFIELD*/", "").Replace("/*OnSuperField*/", "");
                   tmpPermCli.script = tmpSql;
                   pi.processEvents.onSuperField.module.hierarchy.Add(new Schema.Hierarchy.Node(tmpPermCli));/*this is a root object*/
                 }
                 else if (tmpSql.ToUpper().Contains("/*ONUSERLOGON*/"))
                 {
-                  Schema.Process.Item tmpPermCli = new Schema.Process.Item(Schema.Process.Item.Category.SqlSelect, "P" + ix.ToString(), "", pi.processEvents.onStartUp.module); /*init the root permission value */
+                  Schema.Process.Item tmpPermCli = new Schema.Process.Item(Schema.Process.Item.Category.SqlCommand, "P" + ix.ToString(), "", pi.processEvents.onStartUp.module); /*init the root permission value */
                   tmpSql = tmpSql.Replace("/*ONUSERLOGON*/", "").Replace("/*OnUserLogon*/", "");
                   tmpPermCli.script = tmpSql;
                   pi.processEvents.onUserLogon.module.hierarchy.Add(new Schema.Hierarchy.Node(tmpPermCli));/*this is a root object*/
                 }
                 else if (tmpSql.ToUpper().Contains("/*ONUSERLOGOFF*/"))
                 {
-                  Schema.Process.Item tmpPermCli = new Schema.Process.Item(Schema.Process.Item.Category.FunctionSql, "P" + ix.ToString(), "", pi.processEvents.onStartUp.module); /*init the root permission value */
+                  Schema.Process.Item tmpPermCli = new Schema.Process.Item(Schema.Process.Item.Category.SqlCommand, "P" + ix.ToString(), "", pi.processEvents.onStartUp.module); /*init the root permission value */
                   tmpSql = tmpSql.Replace("/*ONUSERLOGOFF*/", "").Replace("/*OnUserLogoff/", "");
                   tmpPermCli.script = tmpSql;
                   pi.processEvents.onUserLogoff.module.hierarchy.Add(new Schema.Hierarchy.Node(tmpPermCli));/*this is a root object*/
@@ -2979,7 +2977,7 @@ namespace galrarix.Windows
               Schema.IncludeFile.Item i = new Schema.IncludeFile.Item();
               String folderName = "System_BrowserContent";
               String fullFileName = r1.code;
-              String tempFolder = Library.Files.TempFolderGet(App.instance.code, true, "Foundry");
+              String tempFolder = global::galrarix.Library.Files.TempFolderGet(App.instance.code, true, "Foundry");
               String fileExt = "";
               if (r1.type.Equals("File"))
               {
@@ -2991,7 +2989,7 @@ namespace galrarix.Windows
                 fullFileName = tempFolder + r1.code + fileExt;
                 // Serialized resources are decoded from base64 and written to the temp folder
                 // under "<code><ext>", so they can be read back below like any file.
-                Query.Publish.Item pi1 = mdl.Serialize.BinaryArrayRead(Convert.FromBase64String(r1.buf), true, false) as Query.Publish.Item;
+                global::galrarix.Query.Publish.Item pi1 = mdl.Serialize.BinaryArrayRead(Convert.FromBase64String(r1.buf), true, false) as global::galrarix.Query.Publish.Item;
                 if (pi1 != null) pi1.SerializeFileWrite(fullFileName);
                 else DisplayLogAdd("Datamodel", r1.code, "Publisher: " + r1.code + " invalid format","Error",r1);
               }
@@ -3007,7 +3005,7 @@ namespace galrarix.Windows
               {
                 fileExt = ".rpr";
                 fullFileName = tempFolder + r1.code + fileExt;
-                Query.ReportRows.HeaderItem pi1 = mdl.Serialize.BinaryArrayRead(Convert.FromBase64String(r1.buf), true, false) as Query.ReportRows.HeaderItem;
+                global::galrarix.Query.ReportRows.HeaderItem pi1 = mdl.Serialize.BinaryArrayRead(Convert.FromBase64String(r1.buf), true, false) as global::galrarix.Query.ReportRows.HeaderItem;
                 if (pi1 != null) pi1.SerializeFileWrite(fullFileName);
                 else DisplayLogAdd("Datamodel", r1.code, "Reporting Rows: " + r1.code + " invalid format","Error",r1);
               }
@@ -3032,14 +3030,14 @@ namespace galrarix.Windows
                   i.code = System.IO.Path.GetFileName(fullFileName).Replace(System.IO.Path.GetExtension(fullFileName), "");
                   i.fileName = System.IO.Path.GetFileName(fullFileName);
                   i.description.xntext = i.code;
-                  i.category = Schema.IncludeFile.Category.CodeTemplates;
+                  i.category = Schema.IncludeFile.Category.Script;
                   i.lastModified = r1.modifiedDate;
                   // A file missing on disk is rebuilt from its compressed content into
                   // "<temp>File_<code>\<name>", with one folder per file so names cannot collide.
                   fullFileName = tempFolder + "File_" + i.code + @"\" + i.fileName;
-                  Library.Files.FolderEnsureExists(tempFolder + "File_" + i.code);
+                  global::galrarix.Library.Files.FolderEnsureExists(tempFolder + "File_" + i.code);
                   i.directory = System.IO.Path.GetDirectoryName(fullFileName);
-                  byte[] d = Library.Zip.DecompressMemory(Convert.FromBase64String(r1.buf));
+                  byte[] d = global::galrarix.Library.Zip.DecompressMemory(Convert.FromBase64String(r1.buf));
                   File.WriteAllBytes(fullFileName, d);
                 }
                 else if (File.Exists(fullFileName))
@@ -3048,7 +3046,7 @@ namespace galrarix.Windows
                   i.directory = System.IO.Path.GetDirectoryName(fullFileName);
                   i.fileName = System.IO.Path.GetFileName(fullFileName);
                   i.description.xntext = i.code;
-                  i.category = Schema.IncludeFile.Category.CodeTemplates;
+                  i.category = Schema.IncludeFile.Category.Script;
                   i.lastModified = System.IO.File.GetLastWriteTime(fullFileName);
                 }
                 else continue;/*just to be sure*/
@@ -3058,7 +3056,7 @@ namespace galrarix.Windows
                 if (fileExt.Equals(".pbq", StringComparison.OrdinalIgnoreCase))
                 {
                   folderName = "System_Publisher";
-                  Query.Publish.Item fs = new Query.Publish.Item().SerializeFileRead(fullFileName);
+                  global::galrarix.Query.Publish.Item fs = new global::galrarix.Query.Publish.Item().SerializeFileRead(fullFileName);
                   if ((fs.version.major == 0) && (fs.version.minor == 0) && (fs.version.build == 0)) DisplayLogAdd("Datamodel", i.fileName, "Publisher file" + VersionMessage, "Warning", r1);
                   i.code = fs.codeUnique;
                   i.description.xntext = fs.title;
@@ -3067,8 +3065,8 @@ namespace galrarix.Windows
                 else if (fileExt.Equals(".pbqlist"))
                 {
                   folderName = "System_Publisher";
-                  Query.Publish.List fs = new Query.Publish.List().SerializeFileRead(fullFileName);
-                  foreach (Query.Publish.Item fz in fs.items) if ((fz.version.major == 0) && (fz.version.minor == 0) && (fz.version.build == 0)) DisplayLogAdd("Datamodel", i.fileName, "Publisher import " + fz.codeUnique + VersionMessage, "Warning", r1);
+                  global::galrarix.Query.Publish.List fs = new global::galrarix.Query.Publish.List().SerializeFileRead(fullFileName);
+                  foreach (global::galrarix.Query.Publish.Item fz in fs.items) if ((fz.version.major == 0) && (fz.version.minor == 0) && (fz.version.build == 0)) DisplayLogAdd("Datamodel", i.fileName, "Publisher import " + fz.codeUnique + VersionMessage, "Warning", r1);
                 }
                 else if (fileExt.Equals(".task", StringComparison.OrdinalIgnoreCase))
                 {
@@ -3088,7 +3086,7 @@ namespace galrarix.Windows
                 else if (fileExt.Equals(".rpr", StringComparison.OrdinalIgnoreCase))
                 {
                   folderName = "System_Publisher";
-                  Query.ReportRows.HeaderItem fs = new Query.ReportRows.HeaderItem().SerializeFileRead(fullFileName);
+                  global::galrarix.Query.ReportRows.HeaderItem fs = new global::galrarix.Query.ReportRows.HeaderItem().SerializeFileRead(fullFileName);
                   if ((fs.version.major == 0) && (fs.version.minor == 0) && (fs.version.build == 0)) DisplayLogAdd("Datamodel", i.fileName, "Reporting Rows file" + VersionMessage, "Warning",r1);
                   i.code = fs.code;
                   i.description.xntext = fs.description;
@@ -3097,8 +3095,8 @@ namespace galrarix.Windows
                 else if (fileExt.Equals(".tasklist"))
                 {
                   folderName = "System_Publisher";
-                  Query.ReportRows.List fs = new Query.ReportRows.List().SerializeFileRead(fullFileName);
-                  foreach (Query.ReportRows.HeaderItem fz in fs.items) if ((fz.version.major == 0) && (fz.version.minor == 0) && (fz.version.build == 0)) DisplayLogAdd("Datamodel", i.fileName, "Reporting Rows import " + fz.code + VersionMessage, "Warning",r1);
+                  global::galrarix.Query.ReportRows.List fs = new global::galrarix.Query.ReportRows.List().SerializeFileRead(fullFileName);
+                  foreach (global::galrarix.Query.ReportRows.HeaderItem fz in fs.items) if ((fz.version.major == 0) && (fz.version.minor == 0) && (fz.version.build == 0)) DisplayLogAdd("Datamodel", i.fileName, "Reporting Rows import " + fz.code + VersionMessage, "Warning",r1);
                 }
                 else if (fileExt.Equals(".xml") || fileExt.Equals(".dbp"))
                 {
@@ -3125,12 +3123,12 @@ namespace galrarix.Windows
               }
               else if (r1.type.Equals("Folder"))
               {
-                if (!Library.Files.FolderExists(r1.targetFolder)) continue;
+                if (!global::galrarix.Library.Files.FolderExists(r1.targetFolder)) continue;
                 i.directory = r1.targetFolder;
                 i.code = System.IO.Path.GetFileName(System.IO.Path.GetFullPath(r1.code).TrimEnd(Path.DirectorySeparatorChar));
                 i.description.xntext = i.code;
                 i.lastModified = Directory.GetLastWriteTime(r1.targetFolder);
-                i.category = Schema.IncludeFile.Category.HtmlFolderShare;
+                i.category = Schema.IncludeFile.Category.BrowserContentFolder;
               }
              
 
@@ -3140,7 +3138,7 @@ namespace galrarix.Windows
               foreach (Schema.Hierarchy.Node n in pi.includeFiles.hierarchy.nodes)
                 if (n.code.Equals(folderName, StringComparison.OrdinalIgnoreCase))
                 { fileFolderTopLevel = n.ID; break; }
-              pi.includeFiles.hierarchy.ObjectAdd(fileFolderTopLevel, Schema.Hierarchy.Category.File, i);
+              pi.includeFiles.hierarchy.ObjectAdd(fileFolderTopLevel, Schema.Hierarchy.Category.IncludeFile, i);
             }
           }
         }
@@ -3180,8 +3178,8 @@ namespace galrarix.Windows
           }
           // Cached temp and publish folders for this model ID are removed before saving, so they
           // are not reused with the new file. Delete failures are ignored.
-          try { Library.Files.FolderDelete(Core.environment.directory.metaDataTemp + pi.ID.ToString(), true); } catch { }
-          try { Library.Files.FolderDelete(Core.environment.directory.metaDataPublish + pi.ID.ToString(), true); } catch { }
+          try { global::galrarix.Library.Files.FolderDelete(Core.environment.directory.metaDataTemp + pi.ID.ToString(), true); } catch { }
+          try { global::galrarix.Library.Files.FolderDelete(Core.environment.directory.metaDataPublish + pi.ID.ToString(), true); } catch { }
           pi.Save(fileTarget);
           DisplayLogAdd("Datamodel", _foundryItem.code, "Complete: " + fileTarget);
         }

@@ -37,7 +37,7 @@ namespace galrarix.Windows
         private string _confirmNo = "";
         private string _currentFileName = "";
         private string _originalTableDescription = "";
-        private Connection.Platform _connPlateform = Connection.Platform.MySql;
+        private Connection.Platform _connPlateform = Connection.Platform.MySQL;
         private int _loggingErrors;
         private string _productCodeOrginal = "";
         private Table _copyTableItem;

@@ -204,28 +204,28 @@ namespace galrarix.Windows
 				else if (cbFieldOutputShowTotals.SelectedIndex == 5)
 					_fdfi.outputShowTotal = galrarix.Schema.Field.OutputShowTotal.Sum;
 				else if (cbFieldOutputShowTotals.SelectedIndex == 6)
-					_fdfi.outputShowTotal = galrarix.Schema.Field.OutputShowTotal.Percentage;
+					_fdfi.outputShowTotal = galrarix.Schema.Field.OutputShowTotal.Sum;
 				else
 					_fdfi.outputShowTotal = galrarix.Schema.Field.OutputShowTotal.None;
                 // Indexes must match the order of the FilterRestrictions names added in Load.
                 if (cbFilterRestrictions.SelectedIndex == 0)
 					_fdfi.filter.restriction = galrarix.Schema.Field.FilterRestrictions.None;
 				else if (cbFilterRestrictions.SelectedIndex == 1)
-					_fdfi.filter.restriction = galrarix.Schema.Field.FilterRestrictions.Prompt;
+					_fdfi.filter.restriction = galrarix.Schema.Field.FilterRestrictions.None;
 				else if (cbFilterRestrictions.SelectedIndex == 2)
-					_fdfi.filter.restriction = galrarix.Schema.Field.FilterRestrictions.PromptOkBlank;
+					_fdfi.filter.restriction = galrarix.Schema.Field.FilterRestrictions.None;
 				else if (cbFilterRestrictions.SelectedIndex == 3)
-					_fdfi.filter.restriction = galrarix.Schema.Field.FilterRestrictions.PromptOkNull;
+					_fdfi.filter.restriction = galrarix.Schema.Field.FilterRestrictions.None;
 				else if (cbFilterRestrictions.SelectedIndex == 4)
-					_fdfi.filter.restriction = galrarix.Schema.Field.FilterRestrictions.PromptOk0;
+					_fdfi.filter.restriction = galrarix.Schema.Field.FilterRestrictions.None;
 				else if (cbFilterRestrictions.SelectedIndex == 5)
-					_fdfi.filter.restriction = galrarix.Schema.Field.FilterRestrictions.PromptNullSuppress;
+					_fdfi.filter.restriction = galrarix.Schema.Field.FilterRestrictions.Suppress;
 				else if (cbFilterRestrictions.SelectedIndex == 6)
-					_fdfi.filter.restriction = galrarix.Schema.Field.FilterRestrictions.PromptBlankSuppress;
+					_fdfi.filter.restriction = galrarix.Schema.Field.FilterRestrictions.Suppress;
 				else if (cbFilterRestrictions.SelectedIndex == 7)
-					_fdfi.filter.restriction = galrarix.Schema.Field.FilterRestrictions.PromptSuppress;
+					_fdfi.filter.restriction = galrarix.Schema.Field.FilterRestrictions.Suppress;
 				else if (cbFilterRestrictions.SelectedIndex == 8)
-					_fdfi.filter.restriction = galrarix.Schema.Field.FilterRestrictions.Mandatory;
+					_fdfi.filter.restriction = galrarix.Schema.Field.FilterRestrictions.None;
                 else
 					_fdfi.filter.restriction = galrarix.Schema.Field.FilterRestrictions.None;
 				// Only the Distinct branch rebuilds lookupList, so every other lookup type saves
@@ -238,7 +238,7 @@ namespace galrarix.Windows
 					_fdfi.filter.lookupCat = galrarix.Schema.Field.ItemLookupCategory.None;
 				else if (cbFilterLookupType.SelectedIndex == 1)
 				{
-					_fdfi.filter.lookupCat = galrarix.Schema.Field.ItemLookupCategory.Distinct;
+					_fdfi.filter.lookupCat = galrarix.Schema.Field.ItemLookupCategory.FieldList;
 					// Clean the select list before storing it in the _fdfi
 					string ll = "";
 					// Splitting on ']' yields pieces like "[id"; the trailing empty piece is
@@ -268,13 +268,13 @@ namespace galrarix.Windows
 				}
 				else if (cbFilterLookupType.SelectedIndex == 2)
 				{
-					_fdfi.filter.lookupCat = galrarix.Schema.Field.ItemLookupCategory.Inherit;
+					_fdfi.filter.lookupCat = galrarix.Schema.Field.ItemLookupCategory.Inheritance;
 					btFilterLookupInheritTable.Visible = true;
 					lbFilterLookupInheritTable.Visible = true;
 					lbFilterLookupInheritTable.Text = _fdfi.filter.lookupInheritLabel;
                 }
 				else if (cbFilterLookupType.SelectedIndex == 3)
-					_fdfi.filter.lookupCat = galrarix.Schema.Field.ItemLookupCategory.List;
+					_fdfi.filter.lookupCat = galrarix.Schema.Field.ItemLookupCategory.FieldList;
 				else
 					_fdfi.filter.lookupCat = galrarix.Schema.Field.ItemLookupCategory.None;
                 _fdfi.filter.lookupParams = txFilterLookupParams.Text.Trim();
@@ -442,7 +442,7 @@ namespace galrarix.Windows
 				cbFieldOutputShowTotals.Items.Add(galrarix.Schema.Field.OutputShowTotal.Max.ToString());
 				cbFieldOutputShowTotals.Items.Add(galrarix.Schema.Field.OutputShowTotal.Min.ToString());
 				cbFieldOutputShowTotals.Items.Add(galrarix.Schema.Field.OutputShowTotal.Sum.ToString());
-				cbFieldOutputShowTotals.Items.Add(galrarix.Schema.Field.OutputShowTotal.Percentage.ToString());
+				cbFieldOutputShowTotals.Items.Add(galrarix.Schema.Field.OutputShowTotal.Sum.ToString());
 				if (_fdfi.outputShowTotal == galrarix.Schema.Field.OutputShowTotal.None)
 					cbFieldOutputShowTotals.SelectedIndex = 0;
 				else if (_fdfi.outputShowTotal == galrarix.Schema.Field.OutputShowTotal.Average)
@@ -455,59 +455,59 @@ namespace galrarix.Windows
 					cbFieldOutputShowTotals.SelectedIndex = 4;
 				else if (_fdfi.outputShowTotal == galrarix.Schema.Field.OutputShowTotal.Sum)
 					cbFieldOutputShowTotals.SelectedIndex = 5;
-				else if (_fdfi.outputShowTotal == galrarix.Schema.Field.OutputShowTotal.Percentage)
+				else if (_fdfi.outputShowTotal == galrarix.Schema.Field.OutputShowTotal.Sum)
 					cbFieldOutputShowTotals.SelectedIndex = 6;
 				else
 					cbFieldOutputShowTotals.SelectedIndex = 0;
                 // Entries are appended without clearing first, so the index mapping assumes the
                 // combo starts empty.
                 cbFilterRestrictions.Items.Add(galrarix.Schema.Field.FilterRestrictions.None.ToString());
-                cbFilterRestrictions.Items.Add(galrarix.Schema.Field.FilterRestrictions.Prompt.ToString());
-                cbFilterRestrictions.Items.Add(galrarix.Schema.Field.FilterRestrictions.PromptOkBlank.ToString());
-                cbFilterRestrictions.Items.Add(galrarix.Schema.Field.FilterRestrictions.PromptOkNull.ToString());
-                cbFilterRestrictions.Items.Add(galrarix.Schema.Field.FilterRestrictions.PromptOk0.ToString());
-                cbFilterRestrictions.Items.Add(galrarix.Schema.Field.FilterRestrictions.PromptNullSuppress.ToString());
-                cbFilterRestrictions.Items.Add(galrarix.Schema.Field.FilterRestrictions.PromptBlankSuppress.ToString());
-                cbFilterRestrictions.Items.Add(galrarix.Schema.Field.FilterRestrictions.PromptSuppress.ToString());
-                cbFilterRestrictions.Items.Add(galrarix.Schema.Field.FilterRestrictions.Mandatory.ToString());
+                cbFilterRestrictions.Items.Add(galrarix.Schema.Field.FilterRestrictions.None.ToString());
+                cbFilterRestrictions.Items.Add(galrarix.Schema.Field.FilterRestrictions.None.ToString());
+                cbFilterRestrictions.Items.Add(galrarix.Schema.Field.FilterRestrictions.None.ToString());
+                cbFilterRestrictions.Items.Add(galrarix.Schema.Field.FilterRestrictions.None.ToString());
+                cbFilterRestrictions.Items.Add(galrarix.Schema.Field.FilterRestrictions.Suppress.ToString());
+                cbFilterRestrictions.Items.Add(galrarix.Schema.Field.FilterRestrictions.Suppress.ToString());
+                cbFilterRestrictions.Items.Add(galrarix.Schema.Field.FilterRestrictions.Suppress.ToString());
+                cbFilterRestrictions.Items.Add(galrarix.Schema.Field.FilterRestrictions.None.ToString());
 				// A restriction not listed below keeps index 0 (None).
 				cbFilterRestrictions.SelectedIndex = 0;
                 if (_fdfi.filter.restriction == Schema.Field.FilterRestrictions.None)
 					cbFilterRestrictions.SelectedIndex = 0;
-				else if (_fdfi.filter.restriction == Schema.Field.FilterRestrictions.Prompt)
+				else if (_fdfi.filter.restriction == Schema.Field.FilterRestrictions.None)
 					cbFilterRestrictions.SelectedIndex = 1;
-				else if (_fdfi.filter.restriction == Schema.Field.FilterRestrictions.PromptOkBlank)
+				else if (_fdfi.filter.restriction == Schema.Field.FilterRestrictions.None)
 					cbFilterRestrictions.SelectedIndex = 2;
-				else if (_fdfi.filter.restriction == Schema.Field.FilterRestrictions.PromptOkNull)
+				else if (_fdfi.filter.restriction == Schema.Field.FilterRestrictions.None)
 					cbFilterRestrictions.SelectedIndex = 3;
-				else if (_fdfi.filter.restriction == Schema.Field.FilterRestrictions.PromptOk0)
+				else if (_fdfi.filter.restriction == Schema.Field.FilterRestrictions.None)
 					cbFilterRestrictions.SelectedIndex = 4;
-				else if (_fdfi.filter.restriction == Schema.Field.FilterRestrictions.PromptNullSuppress)
+				else if (_fdfi.filter.restriction == Schema.Field.FilterRestrictions.Suppress)
 					cbFilterRestrictions.SelectedIndex = 5;
-				else if (_fdfi.filter.restriction == Schema.Field.FilterRestrictions.PromptBlankSuppress)
+				else if (_fdfi.filter.restriction == Schema.Field.FilterRestrictions.Suppress)
 					cbFilterRestrictions.SelectedIndex = 6;
-				else if (_fdfi.filter.restriction == Schema.Field.FilterRestrictions.PromptSuppress)
+				else if (_fdfi.filter.restriction == Schema.Field.FilterRestrictions.Suppress)
 					cbFilterRestrictions.SelectedIndex = 7;
-				else if (_fdfi.filter.restriction == Schema.Field.FilterRestrictions.Mandatory)
+				else if (_fdfi.filter.restriction == Schema.Field.FilterRestrictions.None)
 					cbFilterRestrictions.SelectedIndex = 8;
 				cbFilterLookupType.Items.Add(galrarix.Schema.Field.ItemLookupCategory.None.ToString());
-				cbFilterLookupType.Items.Add(galrarix.Schema.Field.ItemLookupCategory.Distinct.ToString());
-				cbFilterLookupType.Items.Add(galrarix.Schema.Field.ItemLookupCategory.Inherit.ToString());
-				cbFilterLookupType.Items.Add(galrarix.Schema.Field.ItemLookupCategory.List.ToString());
+				cbFilterLookupType.Items.Add(galrarix.Schema.Field.ItemLookupCategory.FieldList.ToString());
+				cbFilterLookupType.Items.Add(galrarix.Schema.Field.ItemLookupCategory.Inheritance.ToString());
+				cbFilterLookupType.Items.Add(galrarix.Schema.Field.ItemLookupCategory.FieldList.ToString());
 				btFilterLookupInheritTable.Visible = false;
 				lbFilterLookupInheritTable.Visible = false;
 				if (_fdfi.filter.lookupCat == galrarix.Schema.Field.ItemLookupCategory.None)
 					cbFilterLookupType.SelectedIndex = 0;
-				else if (_fdfi.filter.lookupCat == galrarix.Schema.Field.ItemLookupCategory.Distinct)
+				else if (_fdfi.filter.lookupCat == galrarix.Schema.Field.ItemLookupCategory.FieldList)
 					cbFilterLookupType.SelectedIndex = 1;
-				else if (_fdfi.filter.lookupCat == galrarix.Schema.Field.ItemLookupCategory.Inherit)
+				else if (_fdfi.filter.lookupCat == galrarix.Schema.Field.ItemLookupCategory.Inheritance)
 				{
 					cbFilterLookupType.SelectedIndex = 2;
 					btFilterLookupInheritTable.Visible = true;
 					lbFilterLookupInheritTable.Visible = true;
 					lbFilterLookupInheritTable.Text = _fdfi.filter.lookupInheritLabel;
                 }
-				else if (_fdfi.filter.lookupCat == galrarix.Schema.Field.ItemLookupCategory.List)
+				else if (_fdfi.filter.lookupCat == galrarix.Schema.Field.ItemLookupCategory.FieldList)
 					cbFilterLookupType.SelectedIndex = 3;
 				else
 					cbFilterLookupType.SelectedIndex = 0;
@@ -536,12 +536,12 @@ namespace galrarix.Windows
 							// _lookupSelectList until the lookup type changes.
 							if (_fdfi.filter.lookupList.Trim().Length == 0 && fddi.code.Equals(_fdfi.code, StringComparison.OrdinalIgnoreCase))
 								trn.Checked = true;    // Add itself first time
-							if (_fdfi.filter.lookupCat == galrarix.Schema.Field.ItemLookupCategory.Fields)
+							if (_fdfi.filter.lookupCat == galrarix.Schema.Field.ItemLookupCategory.FieldList)
 							{
 								if (_fdfi.filter.lookupList.Contains("[" + fddi.ID.ToString() + "]"))
 									trn.Checked = true;
 							}
-							if (_fdfi.filter.lookupCat == galrarix.Schema.Field.ItemLookupCategory.Distinct)
+							if (_fdfi.filter.lookupCat == galrarix.Schema.Field.ItemLookupCategory.FieldList)
 							{
 								if (_fdfi.filter.lookupList.Contains("[" + fddi.ID.ToString() + "]"))
 									trn.Checked = true;
@@ -550,7 +550,7 @@ namespace galrarix.Windows
 					}
 					// The working list is seeded from the stored list only for Fields or Distinct.
 					// For other types it stays empty.
-					if (_fdfi.filter.lookupCat == galrarix.Schema.Field.ItemLookupCategory.Fields || _fdfi.filter.lookupCat == galrarix.Schema.Field.ItemLookupCategory.Distinct)
+					if (_fdfi.filter.lookupCat == galrarix.Schema.Field.ItemLookupCategory.FieldList || _fdfi.filter.lookupCat == galrarix.Schema.Field.ItemLookupCategory.FieldList)
 						_lookupSelectList = _fdfi.filter.lookupList;
 				}
 				txFilterLookupParams.Text = _fdfi.filter.lookupParams;

@@ -242,7 +242,7 @@ namespace galrarix.Windows
 			{
 				galrarix.Types.Field.List list;
 				// Unlike QueryBasic, this query is built without _serviceCode.
-				galrarix.Query.Command.Item queryItem = new Query.Command.Item(Query.Command.QueryMode.Definition, "ADVW", "ProTraHis");
+				galrarix.Query.Command.Item queryItem = new global::galrarix.Query.Command.Item(global::galrarix.Query.QueryMode.Reference, "ADVW", "ProTraHis");
 
 				gateway.schema.table.field.GetList(userSessionID, queryItem, out list);
 				if(list.items.Count < 1)
@@ -286,18 +286,18 @@ namespace galrarix.Windows
 
 				// The first query runs in Data mode and returns a results grid. The second runs in
 				// Final mode and returns a single row.
-				galrarix.Query.Command.Item queryItem = new galrarix.Query.Command.Item(Query.Command.QueryMode.Data, _serviceCode, "ADVW", "ProTraHis");
+				galrarix.Query.Command.Item queryItem = new galrarix.Query.Command.Item(global::galrarix.Query.QueryMode.Detail, _serviceCode, "ADVW", "ProTraHis");
 
-				queryItem.filter.Add(new galrarix.Query.Command.FilterItem("/TraId", Query.Command.FilterOperator.Equal, 1));
-				queryItem.filter.Add(new galrarix.Query.Command.FilterItem("/TraDat", Query.Command.FilterOperator.Equal, new DateTime(2003, 12, 15)));
-				queryItem.filter.Add(new galrarix.Query.Command.FilterItem("/TraTyp", Query.Command.FilterOperator.StartsWithMultiple, "P","W"));
+				queryItem.filter.Add(new galrarix.Query.Command.FilterItem("/TraId", global::galrarix.Query.Command.FilterOperator.Equal, 1));
+				queryItem.filter.Add(new galrarix.Query.Command.FilterItem("/TraDat", global::galrarix.Query.Command.FilterOperator.Equal, new DateTime(2003, 12, 15)));
+				queryItem.filter.Add(new galrarix.Query.Command.FilterItem("/TraTyp", global::galrarix.Query.Command.FilterOperator.StartsWithMultiple, "P","W"));
 
-				queryItem.output.Add(new galrarix.Query.Command.OutputItem("/TraDat", Query.Command.OutputFunction.None, 1));
-				queryItem.output.Add(new galrarix.Query.Command.OutputItem("/TraTyp", Query.Command.OutputFunction.None));
-				queryItem.output.Add(new galrarix.Query.Command.OutputItem("/Quantity", Query.Command.OutputFunction.Summation, 0, "", "Qty"));
-				queryItem.output.Add(new galrarix.Query.Command.OutputItem("/ActCos", Query.Command.OutputFunction.Summation));
+				queryItem.output.Add(new galrarix.Query.Command.OutputItem("/TraDat", global::galrarix.Query.Command.OutputFunction.None, 1));
+				queryItem.output.Add(new galrarix.Query.Command.OutputItem("/TraTyp", global::galrarix.Query.Command.OutputFunction.None));
+				queryItem.output.Add(new galrarix.Query.Command.OutputItem("/Quantity", global::galrarix.Query.Command.OutputFunction.Summation, 0, "", "Qty"));
+				queryItem.output.Add(new galrarix.Query.Command.OutputItem("/ActCos", global::galrarix.Query.Command.OutputFunction.Summation));
 				// Calculated column example: with {Quantity:Sum} = 5, ((2 * 5) / 2) * 10 gives 50.
-				queryItem.output.Add(new galrarix.Query.Command.OutputItem("C1", galrarix.Schema.Field.CalDataType.DataDecimal, "((2 * {Quantity:Sum}) / 2)*10", "", "TestCal"));
+				queryItem.output.Add(new galrarix.Query.Command.OutputItem("C1", galrarix.Schema.Field.CalDataType.Decimal, "((2 * {Quantity:Sum}) / 2)*10", "", "TestCal"));
 
 				galrarix.Query.Data.Results queryData = null;
 				if(gateway.query.Execute(userSessionID, queryItem, out queryData) == false)
@@ -312,7 +312,7 @@ namespace galrarix.Windows
 				}
 
 				// A true return from Execute is not enough; the status category must also be Okay.
-				if(queryItem.status.category != Query.Status.Category.Okay)
+				if(queryItem.status.category != global::galrarix.Query.Status.Category.Okay)
 				{
 					return false;
 				}
@@ -340,14 +340,14 @@ namespace galrarix.Windows
 
 				// queryItem is replaced here, so the status checks below read the Final query's
 				// status and not the Data query's.
-				queryItem = new galrarix.Query.Command.Item(Query.Command.QueryMode.Final, _serviceCode, "ADVW", "ProTraHis");
+				queryItem = new galrarix.Query.Command.Item(global::galrarix.Query.QueryMode.Detail, _serviceCode, "ADVW", "ProTraHis");
 
-				queryItem.filter.Add(new galrarix.Query.Command.FilterItem("/TraId", Query.Command.FilterOperator.Equal, 1));
-				queryItem.filter.Add(new galrarix.Query.Command.FilterItem("/TraDat", Query.Command.FilterOperator.Equal, new DateTime(2003, 12, 15)));
-				queryItem.filter.Add(new galrarix.Query.Command.FilterItem("/TraTyp", Query.Command.FilterOperator.StartsWithMultiple, "P","W"));
+				queryItem.filter.Add(new galrarix.Query.Command.FilterItem("/TraId", global::galrarix.Query.Command.FilterOperator.Equal, 1));
+				queryItem.filter.Add(new galrarix.Query.Command.FilterItem("/TraDat", global::galrarix.Query.Command.FilterOperator.Equal, new DateTime(2003, 12, 15)));
+				queryItem.filter.Add(new galrarix.Query.Command.FilterItem("/TraTyp", global::galrarix.Query.Command.FilterOperator.StartsWithMultiple, "P","W"));
 
-				queryItem.output.Add(new galrarix.Query.Command.OutputItem("/Quantity", Query.Command.OutputFunction.Summation, 0, "", "Qty"));
-				queryItem.output.Add(new galrarix.Query.Command.OutputItem("/ActCos", Query.Command.OutputFunction.Summation));
+				queryItem.output.Add(new galrarix.Query.Command.OutputItem("/Quantity", global::galrarix.Query.Command.OutputFunction.Summation, 0, "", "Qty"));
+				queryItem.output.Add(new galrarix.Query.Command.OutputItem("/ActCos", global::galrarix.Query.Command.OutputFunction.Summation));
 
 				galrarix.Query.Data.RowItem finalData = null;
 				if(gateway.query.Execute(userSessionID, queryItem, out finalData) == false)
@@ -359,7 +359,7 @@ namespace galrarix.Windows
 					return false;
 				}
 
-				if(queryItem.status.category != Query.Status.Category.Okay)
+				if(queryItem.status.category != global::galrarix.Query.Status.Category.Okay)
 				{
 					return false;
 				}

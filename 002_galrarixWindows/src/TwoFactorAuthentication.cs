@@ -4,6 +4,7 @@ using galrarix.Library;
 using galrarix.Windows.Library;
 using System.Drawing;
 using galrarix.Library.QR;
+using QRCoder;
 using System.Diagnostics;
 using galrarix.Library.Security2FA;
 using System.Reflection;
@@ -401,7 +402,7 @@ namespace galrarix.Windows {
         }
 
         private void btHelp_Click(object sender, EventArgs e) {
-            galrarix.Library.Help.Execute(galrarix.Library.Help.Category.Application, "usertwofactor");
+            galrarix.Library.Help.Execute(galrarix.Library.Help.Category.Specify, "usertwofactor");
         }
 
         private void TwoFactorAuthentication_FormClosed(object sender, FormClosedEventArgs e) {

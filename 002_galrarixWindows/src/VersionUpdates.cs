@@ -369,10 +369,10 @@ namespace galrarix.Windows
 			// Variables
 			ds = null;
 
-			galrarix.Query.Command.Item queryItem = new galrarix.Query.Command.Item(galrarix.Query.Command.QueryMode.Definition, "System", "GoogleSheetTable");
+			galrarix.Query.Command.Item queryItem = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Reference, "System", "GoogleSheetTable");
 
-			queryItem.filter.Add(new galrarix.Query.Command.FilterItem("/Key",   galrarix.Query.Command.FilterOperator.Multiple, "YOUR_GOOGLE_SHEET_KEY"));
-			queryItem.filter.Add(new galrarix.Query.Command.FilterItem("/Sheet", galrarix.Query.Command.FilterOperator.Multiple, "Versions"));
+			queryItem.filter.Add(new galrarix.Query.Command.FilterItem("/Key",   galrarix.Query.Command.FilterOperator.None, "YOUR_GOOGLE_SHEET_KEY"));
+			queryItem.filter.Add(new galrarix.Query.Command.FilterItem("/Sheet", galrarix.Query.Command.FilterOperator.None, "Versions"));
 
 			// Seven columns are requested. Display reads cell 0 as the code, 2 as the version, 3
 			// as the date and 4 as the URL.
@@ -396,7 +396,7 @@ namespace galrarix.Windows
 
 			if(_core != null)
 			{
-				galrarix.Query.Process query = new Query.Process(_core);
+				galrarix.Query.Process query = new global::galrarix.Query.Process(_core);
 				if(query.Execute(_userSessionID, queryItem, out ds) == false)
 				{
 					return false;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using galrarix.AR.Library;
 using System.Reflection;
 
 namespace galrarix.Windows.CustomField
@@ -91,7 +90,7 @@ namespace galrarix.Windows.CustomField
                 // This lets the wait panel and cursor paint before the blocking server call.
                 Application.DoEvents();
 
-                if (_gateway.schema.customTable.ProductImageGet(_userSessionID, _serviceCode, productCode, out productItem, out ret) != Schema.CustomTable.Status.ok)
+                if (_gateway.schema.customTable.ProductImageGet(_userSessionID, _serviceCode, productCode, out productItem, out ret) != Schema.CustomTable.Status.None)
                 {
                     this.Cursor = Cursors.Default;
                     gpPleaseWait.Visible = false;
@@ -107,7 +106,7 @@ namespace galrarix.Windows.CustomField
                     if (ret.ToLower().Contains("System.OutOfMemoryException".ToLower()))
                     {
                         ret = "";
-                        if (_gateway.schema.customTable.ProductImageGet(_userSessionID, _serviceCode, productCode, out productItem, out ret) != Schema.CustomTable.Status.ok)
+                        if (_gateway.schema.customTable.ProductImageGet(_userSessionID, _serviceCode, productCode, out productItem, out ret) != Schema.CustomTable.Status.None)
                         {
                             if (ret.ToLower().Contains("System.OutOfMemoryException".ToLower()))
                             {
@@ -209,7 +208,7 @@ namespace galrarix.Windows.CustomField
                         }
 
                         //Setup the CustomField Item.
-                        if (_customFieldItem.fieldItem.category == Schema.Field.Category.join)
+                        if (_customFieldItem.fieldItem.category == Schema.Field.Category.Join)
                         {
                             // Joins get a templated description rather than the New Custom Field
                             // placeholder, so the placeholder check on save does not block them.
@@ -219,7 +218,7 @@ namespace galrarix.Windows.CustomField
                         else
                         {
                             Text = LanguageTextGet("DataModelCustomField") + " - " + LanguageTextGet("ItemAdd");
-                            _customFieldItem.fieldItem.category = Schema.Field.Category.field;
+                            _customFieldItem.fieldItem.category = Schema.Field.Category.Field;
                             // This placeholder description is rejected on save. That forces the
                             // user to give the new field a real description.
                             _customFieldItem.fieldItem.description.xntext = "New Custom Field";
@@ -291,7 +290,7 @@ namespace galrarix.Windows.CustomField
                     }
 
                     //Find the current Field.  This may have not changed so query can fail and we don't want to worry.
-                    if (_customFieldItem.fieldItem.category == Schema.Field.Category.field)
+                    if (_customFieldItem.fieldItem.category == Schema.Field.Category.Field)
                     {
                         this.Text = LanguageTextGet("DataModelCustomField") + " - " + LanguageTextGet("Edit");
                         if (!tableItemChanged)
@@ -425,7 +424,7 @@ namespace galrarix.Windows.CustomField
                 _customFieldItem.fieldItem.code = galrarix.Library.Strings.CodeGroomForInvalidChars(_customFieldItem.fieldItem.code);
 
                 //Specific field and join checks
-                if (_customFieldItem.fieldItem.category == Schema.Field.Category.field)
+                if (_customFieldItem.fieldItem.category == Schema.Field.Category.Field)
                 {
                     if (_customFieldItem.fieldItem.code.Trim().Length == 0)
                     {
@@ -449,7 +448,7 @@ namespace galrarix.Windows.CustomField
                         return;
                     }
 
-                    if (_customFieldItem.fieldItem.sql.dataType == Schema.Field.SqlDataType.none)
+                    if (_customFieldItem.fieldItem.sql.dataType == Schema.Field.SqlDataType.None)
                     {
                         MessageBox.Show("Please set the SQL Data Type to Char, Date or Decimal etc", LanguageTextGet("Error"),
                             MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -460,7 +459,7 @@ namespace galrarix.Windows.CustomField
                     // inferred type is shown in the grid so the user can review it and press OK
                     // again. A result of none becomes Unknown, so the next save does not ask
                     // again.
-                    if (_customFieldItem.fieldItem.dataType == Schema.Field.CalDataType.none)
+                    if (_customFieldItem.fieldItem.dataType == Schema.Field.CalDataType.None)
                     {
                         if (MessageBox.Show("The Data Type has not been set to you want to auto set it?", LanguageTextGet("Error"),
                         MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question) == DialogResult.Yes)
@@ -469,9 +468,9 @@ namespace galrarix.Windows.CustomField
                             // calculated type. The grid is redrawn afterwards to show both.
                             _customFieldItem.fieldItem.dataType = _customFieldItem.fieldItem.GetDataTypeBasedOnSqlEnumDataType(ref _customFieldItem.fieldItem.sql.dataType,
 							_customFieldItem.fieldItem.sql.orginal.dataType, _customFieldItem.fieldItem.description.getText());
-                            if(_customFieldItem.fieldItem.dataType == Schema.Field.CalDataType.none)
+                            if(_customFieldItem.fieldItem.dataType == Schema.Field.CalDataType.None)
                             {
-                                _customFieldItem.fieldItem.dataType = Schema.Field.CalDataType.Unknown;
+                                _customFieldItem.fieldItem.dataType = Schema.Field.CalDataType.None;
                             }
 
                             object propertyObject = _customFieldItem.fieldItem;
@@ -484,17 +483,17 @@ namespace galrarix.Windows.CustomField
                     //Check Datatype + SqlDatatype.
                     switch (galrarix.Library.Types.GetDataTypeBase(_customFieldItem.fieldItem.dataType))
                     {
-                        case Schema.Field.CalDataTypeBase.boolean:
-                        case Schema.Field.CalDataTypeBase.date:
-                        case Schema.Field.CalDataTypeBase.dateTime:
-                        case Schema.Field.CalDataTypeBase.time:
-                        case Schema.Field.CalDataTypeBase.unknown:
+                        case Schema.Field.CalDataTypeBase.Number:
+                        case Schema.Field.CalDataTypeBase.Date:
+                        case Schema.Field.CalDataTypeBase.Date:
+                        case Schema.Field.CalDataTypeBase.Time:
+                        case Schema.Field.CalDataTypeBase.None:
                             //Acceptable.
                             break;
-                        case Schema.Field.CalDataTypeBase.textus:
-                            if (_customFieldItem.fieldItem.sql.dataType != Schema.Field.SqlDataType.datetime
-                            && _customFieldItem.fieldItem.sql.dataType != Schema.Field.SqlDataType.digit
-                            && _customFieldItem.fieldItem.sql.dataType != Schema.Field.SqlDataType.numeric)
+                        case Schema.Field.CalDataTypeBase.String:
+                            if (_customFieldItem.fieldItem.sql.dataType != Schema.Field.SqlDataType.DateTime
+                            && _customFieldItem.fieldItem.sql.dataType != Schema.Field.SqlDataType.Integer
+                            && _customFieldItem.fieldItem.sql.dataType != Schema.Field.SqlDataType.Decimal)
                             {
                                 //Acceptable.
                                 break;
@@ -504,9 +503,9 @@ namespace galrarix.Windows.CustomField
                             if (MessageBox.Show("Check the Data Type and SQL Data Type because one is String (Text) while the other is numeric\r\n" +
                         "Do you want to continue?", "Warning", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question) != DialogResult.Yes) { return; }
                             break;
-                        case Schema.Field.CalDataTypeBase.decimalus:
-                            if (_customFieldItem.fieldItem.sql.dataType != Schema.Field.SqlDataType.char_
-                           && _customFieldItem.fieldItem.sql.dataType != Schema.Field.SqlDataType.textus)
+                        case Schema.Field.CalDataTypeBase.Number:
+                            if (_customFieldItem.fieldItem.sql.dataType != Schema.Field.SqlDataType.Char
+                           && _customFieldItem.fieldItem.sql.dataType != Schema.Field.SqlDataType.Char)
                             {
                                 //Acceptable.
                                 break;
@@ -592,13 +591,13 @@ namespace galrarix.Windows.CustomField
         {
             try
             {
-                if (_customFieldItem.fieldItem.category == Schema.Field.Category.field)
+                if (_customFieldItem.fieldItem.category == Schema.Field.Category.Field)
                 {
-                    galrarix.Library.Help.Execute(galrarix.Library.Help.Category.DataModelCustomField);
+                    galrarix.Library.Help.Execute(galrarix.Library.Help.Category.CustomField);
                 }
                 else
                 {
-                    galrarix.Library.Help.Execute(galrarix.Library.Help.Category.DataModelCustomJoin);
+                    galrarix.Library.Help.Execute(galrarix.Library.Help.Category.CustomJoin);
                 }
             }
             catch (Exception ex)

@@ -14,7 +14,7 @@ namespace galrarix.Windows.Misc
     {
         private galrarix.Gateway.Main _gateway;
         private System.Guid _userSessionID;
-        private galrarix.Windows.Misc.Localization _localization;
+        private galrarix.Windows.Localization _localization;
         private System.ComponentModel.IContainer components;
         private System.Windows.Forms.Button btClose;
         private System.Windows.Forms.Button btResetService;
@@ -30,7 +30,7 @@ namespace galrarix.Windows.Misc
         /// serviceCode must not be null. The click handlers read its Length, and a null code ends
         /// up in the catch as a logged error.
         /// </summary>
-        public Administration(galrarix.Gateway.Main gateway, string serviceCode, System.Guid userSessionID, galrarix.Windows.Misc.Localization localization)
+        public Administration(galrarix.Gateway.Main gateway, string serviceCode, System.Guid userSessionID, galrarix.Windows.Localization localization)
         {
             this.InitializeComponent();
             this._gateway = gateway;

@@ -44,7 +44,7 @@ namespace galrarix.Windows.Misc
                     {
                     return;
                     }
-                galrarix.Query.Command.Item son_id = new galrarix.Query.Command.Item(galrarix.Query.Command.QueryMode.DisplayList, _productItem.code, _instanceTable.code);
+                galrarix.Query.Command.Item son_id = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Detail, _productItem.code, _instanceTable.code);
                 galrarix.Types.Writeback.DisplayList son_dispList;
                 galrarix.Types.Writeback.DataList son_datList = new galrarix.Types.Writeback.DataList();
                 if (!_gateway.writeback.GetDisplayList(_userSessionID, son_id, out son_dispList))
@@ -626,7 +626,7 @@ namespace galrarix.Windows.Misc
                     Close();
                     return;
                     }
-                galrarix.Query.Command.Item son_reqI = new galrarix.Query.Command.Item(galrarix.Query.Command.QueryMode.DisplayList, _productItem.code, _tableSettingsTable.code);
+                galrarix.Query.Command.Item son_reqI = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Detail, _productItem.code, _tableSettingsTable.code);
                 son_reqI.output.Add(new galrarix.Query.Command.OutputItem("/TableModule"));
                 son_reqI.output.Add(new galrarix.Query.Command.OutputItem("/SqlTableName"));
                 son_reqI.output.Add(new galrarix.Query.Command.OutputItem("/TableCode"));
@@ -807,12 +807,12 @@ namespace galrarix.Windows.Misc
                         // Only normal, non-system columns with a plain SQL name are offered. A
                         // code starting with "__" or a SQL name holding "+" or "{" is excluded,
                         // since it is not a single real column.
-                        if ((son_datacolumn.category == galrarix.Schema.Field.Category.Normal) && !son_datacolumn.code.StartsWith("__") && !son_datacolumn.sql.name.Contains("+") && !son_datacolumn.sql.name.Contains("{"))
+                        if ((son_datacolumn.category == galrarix.Schema.Field.Category.Field) && !son_datacolumn.code.StartsWith("__") && !son_datacolumn.sql.name.Contains("+") && !son_datacolumn.sql.name.Contains("{"))
                             {
                             // Date/time and numeric columns can serve as a delta field or as a
                             // preserved field. Other non-text types can only be preserved, and
                             // text columns are offered for neither.
-                            if (son_datacolumn.dataTypeBase == galrarix.Schema.Field.CalDataTypeBase.DateTime)
+                            if (son_datacolumn.dataTypeBase == galrarix.Schema.Field.CalDataTypeBase.Date)
                                 {
                                 String son_suffixField = son_suffixDtm;
                                 if (son_datacolumn.sql.dataType == galrarix.Schema.Field.SqlDataType.Date)
@@ -827,7 +827,7 @@ namespace galrarix.Windows.Misc
                                     }
                                 cbTableSyncDisableField.Items.Add(son_datacolumn.sql.name + son_suffixField);
                                 }
-                            else if (son_datacolumn.dataTypeBase == galrarix.Schema.Field.CalDataTypeBase.Numeric)
+                            else if (son_datacolumn.dataTypeBase == galrarix.Schema.Field.CalDataTypeBase.Number)
                                 {
                                 cbTableSyncDeltaField.Items.Add(son_datacolumn.sql.name + son_suffixNum);
                                 if (_tableItem.apiSyncDeltaField.Length > 0 && _tableItem.apiSyncDeltaField.Equals(son_datacolumn.sql.name.Trim(), StringComparison.OrdinalIgnoreCase))
@@ -837,17 +837,17 @@ namespace galrarix.Windows.Misc
                                     }
                                 cbTableSyncDisableField.Items.Add(son_datacolumn.sql.name + son_suffixNum);
                                 }
-                            else if (son_datacolumn.dataTypeBase != galrarix.Schema.Field.CalDataTypeBase.Text)
+                            else if (son_datacolumn.dataTypeBase != galrarix.Schema.Field.CalDataTypeBase.String)
                                 {
-                                if (son_datacolumn.dataTypeBase == galrarix.Schema.Field.CalDataTypeBase.Blob)
+                                if (son_datacolumn.dataTypeBase == galrarix.Schema.Field.CalDataTypeBase.Binary)
                                     {
                                     cbTableSyncDisableField.Items.Add(son_datacolumn.sql.name + son_suffixBlb);
                                     }
-                                else if (son_datacolumn.dataType == galrarix.Schema.Field.CalDataType.Guid)
+                                else if (son_datacolumn.dataType == galrarix.Schema.Field.CalDataType.GUID)
                                     {
                                     cbTableSyncDisableField.Items.Add(son_datacolumn.sql.name + son_suffixGuid);
                                     }
-                                else if (son_datacolumn.sql.dataType == galrarix.Schema.Field.SqlDataType.Bit)
+                                else if (son_datacolumn.sql.dataType == galrarix.Schema.Field.SqlDataType.Boolean)
                                     {
                                     cbTableSyncDisableField.Items.Add(son_datacolumn.sql.name + son_suffixBol);
                                     }

@@ -241,7 +241,7 @@ namespace galrarix.Windows.Misc
                 // Only items flagged as changed are written back. The display list is fetched
                 // first because each record is built against it.
                 if (!_tableSaveData || _tableList == null) { return; }
-                galrarix.Query.Command.Item ci = new galrarix.Query.Command.Item(galrarix.Query.Command.QueryMode.modify, _productItem.code, _tableSettingsTable.code);
+                galrarix.Query.Command.Item ci = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Writeback, _productItem.code, _tableSettingsTable.code);
                 galrarix.Types.Writeback.DisplayList cdl;
                 galrarix.Types.Writeback.DataList cdtl = new galrarix.Types.Writeback.DataList();
                 if (!_gateway.writeback.GetDisplayList(_userSessionID, ci, out cdl)) { Log.ShowError("Error when saving table data can't get display list", _tableSettingsTable.code); return; }
@@ -513,11 +513,11 @@ namespace galrarix.Windows.Misc
                 // row's first cell is used.
                 if (_urlBase.Length == 0)
                 {
-                    galrarix.Query.Command.Item ci = new galrarix.Query.Command.Item(galrarix.Query.Command.QueryMode.modify, "System", "Company");
+                    galrarix.Query.Command.Item ci = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Writeback, "System", "Company");
                     galrarix.Query.Command.OutputItem oi = new galrarix.Query.Command.OutputItem("REST");
                     oi.name = "REST";
-                    oi.function = galrarix.Query.Command.OutputFunction.Value;
-                    oi.dataType = galrarix.Schema.Field.CalDataType.Text;
+                    oi.function = galrarix.Query.Command.OutputFunction.None;
+                    oi.dataType = galrarix.Schema.Field.CalDataType.String;
                     oi.expression = new galrarix.Query.Command.Expression();
                     oi.expression.buffer = "\"{_System.Rest.URL}\"";
                     ci.output.Add(oi);
@@ -556,7 +556,7 @@ namespace galrarix.Windows.Misc
                     break;
                 }
                 if (connection == null) { Log.ShowError(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, "Cannot find connection for product " + _productItem.code); return; }
-                galrarix.Schema.Process.Context cpc = new galrarix.Schema.Process.Context(galrarix.Schema.Process.Category.Csharp, _productItem, connection);
+                galrarix.Schema.Process.Context cpc = new galrarix.Schema.Process.Context(galrarix.Schema.Process.Category.Other, _productItem, connection);
 
                 // The instance under test is passed in through the context, and the event reports
                 // its result by setting errorMessage on that instance. A null or empty message

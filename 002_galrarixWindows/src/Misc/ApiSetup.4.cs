@@ -50,7 +50,7 @@ namespace galrarix.Windows.Misc
 					// trigger (switched on), and last a new daily trigger.
 					foreach (galrarix.Types.Scheduler.TaskTriggerItem trigger in _taskItem.tiggers.items)
 					{
-						if (trigger.enabled && trigger.TypeGet() == galrarix.Types.Scheduler.TaskTriggerItem.Type.Scheduled)
+						if (trigger.enabled && trigger.TypeGet() == galrarix.Types.Scheduler.TaskTriggerItem.Type.Daily)
 						{
 							_taskTriggerItem = trigger;
 							break;
@@ -61,7 +61,7 @@ namespace galrarix.Windows.Misc
 					{
 						foreach (galrarix.Types.Scheduler.TaskTriggerItem trigger in _taskItem.tiggers.items)
 						{
-							if (trigger.TypeGet() == galrarix.Types.Scheduler.TaskTriggerItem.Type.Scheduled)
+							if (trigger.TypeGet() == galrarix.Types.Scheduler.TaskTriggerItem.Type.Daily)
 							{
 								_taskTriggerItem = trigger;
 								// Turning on a disabled trigger changes the task in memory. The
@@ -80,7 +80,7 @@ namespace galrarix.Windows.Misc
 						// button is lit because the task now differs from what the server holds.
 						_taskTriggerItem = new galrarix.Types.Scheduler.TaskTriggerItem();
 						_taskTriggerItem.enabled = true;
-						_taskTriggerItem.TypeSet(galrarix.Types.Scheduler.TaskTriggerItem.Type.Scheduled.ToString());
+						_taskTriggerItem.TypeSet(galrarix.Types.Scheduler.TaskTriggerItem.Type.Daily.ToString());
 						_taskTriggerItem.timeInterval = "[Daily]";
 						_taskTriggerItem.startOn = galrarix.Library.Data.ValDateTime("2020-01-01 05:00:00");
 						_taskItem.tiggers.items.Add(_taskTriggerItem);

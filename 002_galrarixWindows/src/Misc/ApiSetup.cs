@@ -34,7 +34,7 @@ namespace galrarix.Windows.Misc
                     string userToken = galrarix.Server.User.List.UserTokenCreate(userItem.code, "", "!!!", 14398560);
                     // At this point _languageCode still holds its initial value, because it is
                     // only set from the localization further down.
-                    if (_core.server.user.SessionCreate(userToken, null, 60, App.AppID.Windows, "", "", _languageCode, out userTokenDetails))
+                    if (_core.server.user.SessionCreate(userToken, null, 60, App.AppID.Explorer, "", "", _languageCode, out userTokenDetails))
                     {
                         _userSessionID = userTokenDetails.userSessionID;
                     }
@@ -219,7 +219,7 @@ namespace galrarix.Windows.Misc
                 }
                 // The display list is requested for the instance table so that the row values can
                 // be laid out in the order the writeback expects.
-                galrarix.Query.Command.Item qCmd = new galrarix.Query.Command.Item(global::galrarix.Query.Command.QueryMode.Selection, _productItem.code, _instanceTable.code);
+                galrarix.Query.Command.Item qCmd = new galrarix.Query.Command.Item(global::galrarix.Query.QueryMode.Lookup, _productItem.code, _instanceTable.code);
                 galrarix.Types.Writeback.DisplayList dispList;
                 galrarix.Types.Writeback.DataList dataList = new global::galrarix.Types.Writeback.DataList();
                 if (!_gateway.writeback.GetDisplayList(_userSessionID, qCmd, out dispList))
@@ -285,7 +285,7 @@ namespace galrarix.Windows.Misc
                     Close();
                     return;
                 }
-                galrarix.Query.Command.Item qCmd = new galrarix.Query.Command.Item(global::galrarix.Query.Command.QueryMode.Selection, _productItem.code, _instanceTable.code);
+                galrarix.Query.Command.Item qCmd = new galrarix.Query.Command.Item(global::galrarix.Query.QueryMode.Lookup, _productItem.code, _instanceTable.code);
                 qCmd.output.Add(new galrarix.Query.Command.OutputItem("/Code"));
                 qCmd.output.Add(new galrarix.Query.Command.OutputItem("/Description"));
                 qCmd.output.Add(new galrarix.Query.Command.OutputItem("/DataUrl"));

@@ -107,7 +107,7 @@ namespace galrarix.Windows.Misc
             {
                 _localization.TranslateWinForm(this, null);
             }
-            if (_category != Lookup.Reference.Category.Undefined)
+            if (_category != Lookup.Reference.Category.None)
             {
                 btReference.Visible = true;
             }

@@ -968,7 +968,7 @@ namespace galrarix.Windows.Misc
         {
             try
             {
-                galrarix.Library.Help.Execute(galrarix.Library.Help.Category.Windows, "QueryBuilderSystemProperties", "");
+                galrarix.Library.Help.Execute(galrarix.Library.Help.Category.SystemProperties, "QueryBuilderSystemProperties", "");
             }
             catch (Exception Ex)
             {

@@ -181,7 +181,7 @@ namespace galrarix.Windows.Misc
                 // The loop below reads these outputs by position: 0 code, 1 description, 2 ID, 4
                 // type, 5 category, 6 full count, 7 web count, 8 expiry. Keep this order when
                 // adding or removing outputs.
-                Query.Command.Item commandLicenseUsageSummary = new Query.Command.Item(Query.Command.QueryMode.System, "System", "LicenseProd");
+                Query.Command.Item commandLicenseUsageSummary = new Query.Command.Item(Query.QueryMode.Reference, "System", "LicenseProd");
                 commandLicenseUsageSummary.output.Add(new Query.Command.OutputItem("/ProductCode", Query.Command.OutputFunction.None, 1));
                 commandLicenseUsageSummary.output.Add(new Query.Command.OutputItem("/ProductDescription"));
                 commandLicenseUsageSummary.output.Add(new Query.Command.OutputItem("/ProductId"));
@@ -213,7 +213,7 @@ namespace galrarix.Windows.Misc
                         // to 0 and the connection string is rebuilt before the long query.
                         if (connectionTemplate.property.FindCode("ConnectTimeout", out Schema.Property.Item propertyItem))
                         {
-                            if (Library.Data.ValInt(propertyItem.value) <= 15)
+                            if (global::galrarix.Library.Data.ValInt(propertyItem.value) <= 15)
                             {
                                 propertyItem.value = 0;
                                 connectionTemplate.MakeConnectionString();
@@ -225,7 +225,7 @@ namespace galrarix.Windows.Misc
                     process.Execute(_userSessionID, commandLicenseUsageSummary, true, out _productData);
                 }
 
-                if (commandLicenseUsageSummary.status.category != Query.Status.Category.None)
+                if (commandLicenseUsageSummary.status.category != Query.Status.Category.OK)
                 {
                     MessageBox.Show("Sorry but an error occurred, please try increasing the time out on the System Connection in Client Setup", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
                     return;
@@ -237,12 +237,12 @@ namespace galrarix.Windows.Misc
                 {
                     dt = rw.cell[0].value.ToString();
                     desc = rw.cell[1].value.ToString();
-                    productID = Library.Data.ValGuid(rw.cell[2].value);
+                    productID = global::galrarix.Library.Data.ValGuid(rw.cell[2].value);
                     lcType = (rw.cell[4].value).ToString();
                     lcCategory = (rw.cell[5].value).ToString();
-                    licenseAvailable = Library.Data.ValInt(rw.cell[6].value);
-                    licenseAvailableWeb = Library.Data.ValInt(rw.cell[7].value);
-                    expiryDate = Library.Data.ValDate(rw.cell[8].value);
+                    licenseAvailable = global::galrarix.Library.Data.ValInt(rw.cell[6].value);
+                    licenseAvailableWeb = global::galrarix.Library.Data.ValInt(rw.cell[7].value);
+                    expiryDate = global::galrarix.Library.Data.ValDate(rw.cell[8].value);
 
                     bool isDemo = false;
                     // Only the first row for each product code creates a recommendation. Later
@@ -306,17 +306,17 @@ namespace galrarix.Windows.Misc
                 }
 
 
-                Query.Command.Item commandLicenseUsage = new Query.Command.Item(Query.Command.QueryMode.System, "System", "LicenseUsage");
+                Query.Command.Item commandLicenseUsage = new Query.Command.Item(Query.QueryMode.Reference, "System", "LicenseUsage");
                 Query.Command.FilterItem filterItem;
 
                 // Select the values based on the specified selected time slots.
-                filterItem = new Query.Command.FilterItem("/TimeSlot", Query.Command.FilterOperator.IsBetween, dtFrom.Value.ToString("yyyy/MM/dd 00:00:00"), Library.Strings.FormatObject(dtTo.Value.ToString("yyyy/MM/dd 23:59:58")));
+                filterItem = new Query.Command.FilterItem("/TimeSlot", Query.Command.FilterOperator.Between, dtFrom.Value.ToString("yyyy/MM/dd 00:00:00"), global::galrarix.Library.Strings.FormatObject(dtTo.Value.ToString("yyyy/MM/dd 23:59:58")));
                 commandLicenseUsage.filter.items.Add(filterItem);
 
                 // The filter names must match the filterLink values on the two count outputs
                 // below. Each count is tied to its own named filter, so one query returns both
                 // full and web counts per slot.
-                filterItem = new Query.Command.FilterItem("/App", Query.Command.FilterOperator.DoesNotEqual, "Web Channel", "");
+                filterItem = new Query.Command.FilterItem("/App", Query.Command.FilterOperator.NotEqual, "Web Channel", "");
                 filterItem.name = "NotWeb";
                 commandLicenseUsage.filter.items.Add(filterItem);
                 filterItem = new Query.Command.FilterItem("/App", Query.Command.FilterOperator.Equals, "Web Channel", "");
@@ -349,10 +349,10 @@ namespace galrarix.Windows.Misc
                     process.Execute(_userSessionID, commandLicenseUsage, true, out _licenseData);
                 }
 
-                if (commandLicenseUsage.status.category != Query.Status.Category.None)
+                if (commandLicenseUsage.status.category != Query.Status.Category.OK)
                 {
                     // Only the first 200 characters of the status message are shown.
-                    MessageBox.Show("Sorry but an error occurred, please try increasing the time out on the System Connection in Client Setup" + "\r\n" + "\r\n" + Library.Strings.MidZ(commandLicenseUsage.status.message, 0, 200) + "..", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    MessageBox.Show("Sorry but an error occurred, please try increasing the time out on the System Connection in Client Setup" + "\r\n" + "\r\n" + global::galrarix.Library.Strings.MidZ(commandLicenseUsage.status.message, 0, 200) + "..", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
                     return;
                 }
 
@@ -375,10 +375,10 @@ namespace galrarix.Windows.Misc
                 LicenseCheckRecommendItem recommendItem = null;
                 foreach (Query.Data.RowItem rw in _licenseData.row.items)
                 {
-                    DateTime dtSlot = Library.Data.ValDateTime(rw.cell[0].value);
-                    dt = Library.Strings.FormatObject(rw.cell[1].value);
-                    licenseUsage = Library.Data.ValInt(rw.cell[2].value);
-                    licenseUsageWeb = Library.Data.ValInt(rw.cell[3].value);
+                    DateTime dtSlot = global::galrarix.Library.Data.ValDateTime(rw.cell[0].value);
+                    dt = global::galrarix.Library.Strings.FormatObject(rw.cell[1].value);
+                    licenseUsage = global::galrarix.Library.Data.ValInt(rw.cell[2].value);
+                    licenseUsageWeb = global::galrarix.Library.Data.ValInt(rw.cell[3].value);
                     // Availability defaults to 0 when the product code has no recommendation, so
                     // any usage in the slot counts as over.
                     licenseAvailable = 0;
@@ -535,7 +535,7 @@ namespace galrarix.Windows.Misc
                     if (ckShowExceptionsOnly.Checked == false || (fail || fail2))
                     {
                         newItem = new System.Windows.Forms.ListViewItem(desc);
-                        newItem.SubItems.Add(Library.Strings.FormatObject(dtSlot));
+                        newItem.SubItems.Add(global::galrarix.Library.Strings.FormatObject(dtSlot));
                         newItem.SubItems.Add(licenseUsage.ToString());
                         newItem.SubItems.Add(licenseAvailable.ToString());
                         newItem.SubItems.Add(licenseUsageWeb.ToString());
@@ -958,11 +958,11 @@ namespace galrarix.Windows.Misc
                     return;
                 }
                 string dn = saveFileDialog.FileName;
-                string folderExtract = Library.Files.TempFolderGet(App.instance.idNo, true, "SL_License");
+                string folderExtract = global::galrarix.Library.Files.TempFolderGet(App.instance.idNo, true, "SL_License");
                 string path = folderExtract + @"LicenseCheck.xml";
                 try
                 {
-                    Library.Files.FolderEnsureExists(folderExtract, true);
+                    global::galrarix.Library.Files.FolderEnsureExists(folderExtract, true);
                     // Removes any file left from an earlier export so that the zip holds only this
                     // run. Errors are ignored.
                     System.IO.File.Delete(path);
@@ -979,7 +979,7 @@ namespace galrarix.Windows.Misc
 
                     foreach (System.Windows.Forms.ColumnHeader col in lvLicenseCheck.Columns)
                     {
-                        _checkList.licenseUsage2.column.Add(new Query.Data.ColumnItem(col.Text, Library.Strings.CodeCreateUnique(col.Text, "", 15)));
+                        _checkList.licenseUsage2.column.Add(new Query.Data.ColumnItem(col.Text, global::galrarix.Library.Strings.CodeCreateUnique(col.Text, "", 15)));
                     }
 
                     foreach (System.Windows.Forms.ListViewItem li in lvLicenseCheck.Items)
@@ -1005,12 +1005,12 @@ namespace galrarix.Windows.Misc
                 {
                 }
 
-                Library.Serialize.XmlFileWrite(path, _checkList);
+                global::galrarix.Library.Serialize.XmlFileWrite(path, _checkList);
                 // The whole temp folder is zipped and then deleted.
-                Library.Zip.CompressFolder(folderExtract, dn, "", "");
+                global::galrarix.Library.Zip.CompressFolder(folderExtract, dn, "", "");
                 try
                 {
-                    Library.Files.FolderDelete(folderExtract, true);
+                    global::galrarix.Library.Files.FolderDelete(folderExtract, true);
                 }
                 catch { }
             }
@@ -1036,11 +1036,11 @@ namespace galrarix.Windows.Misc
                 }
                 string dn = openFileDialog.FileName;
                 string folderExtract = System.IO.Path.GetTempPath() + @"SL_License\";
-                Library.Zip.DecompressFolder(dn, folderExtract, "", true, true);
+                global::galrarix.Library.Zip.DecompressFolder(dn, folderExtract, "", true, true);
                 string path = folderExtract + @"LicenseCheck.xml";
 
                 LicenseCheckList obj = new LicenseCheckList();
-                _checkList = Library.Serialize.XmlFileRead(path, obj.GetType()) as LicenseCheckList;
+                _checkList = global::galrarix.Library.Serialize.XmlFileRead(path, obj.GetType()) as LicenseCheckList;
 
                 System.Text.StringBuilder copyStr = new System.Text.StringBuilder(10000);
 
@@ -1057,7 +1057,7 @@ namespace galrarix.Windows.Misc
                     lvLicenseCheck.Columns.Add("License Usage", 100, HorizontalAlignment.Right);
                     lvLicenseCheck.Columns.Add("Available Licenses", 100, HorizontalAlignment.Right);
 
-                    Library.DpiScaling.ResizeListViewColumns(this, lvLicenseCheck);
+                    global::galrarix.Library.DpiScaling.ResizeListViewColumns(this, lvLicenseCheck);
 
                     lvLicenseCheck.BeginUpdate();
                     // Clear removes both items and columns, which CheckListDisplay needs because
@@ -1073,21 +1073,21 @@ namespace galrarix.Windows.Misc
                         System.Windows.Forms.ListViewItem item = new System.Windows.Forms.ListViewItem();
                         foreach (Query.Data.RowItem rw in _checkList.licenseUsage.row.items)
                         {
-                            DateTime dt = Library.Data.ValDateTime(rw.cell[0].value);
+                            DateTime dt = global::galrarix.Library.Data.ValDateTime(rw.cell[0].value);
                             string dtprod = (rw.cell[1].value).ToString();
-                            int cnt = Library.Data.ValInt(rw.cell[2].value);
+                            int cnt = global::galrarix.Library.Data.ValInt(rw.cell[2].value);
                             int cnt2 = 0;
                             try
                             {
                                 if (rw.cell.Count > 3)
                                 {
-                                    cnt2 = Library.Data.ValInt(rw.cell[3].value);
+                                    cnt2 = global::galrarix.Library.Data.ValInt(rw.cell[3].value);
                                 }
                             }
                             catch { }
 
                             item = new System.Windows.Forms.ListViewItem(dtprod);
-                            item.SubItems.Add(Library.Strings.FormatObject(dt));
+                            item.SubItems.Add(global::galrarix.Library.Strings.FormatObject(dt));
                             item.SubItems.Add(cnt.ToString());
                             if (cnt2 > 0)
                             {
@@ -1099,11 +1099,11 @@ namespace galrarix.Windows.Misc
                             }
                             lvLicenseCheck.Items.Add(item);
 
-                            copyStr.Append(Library.Strings.FormatObject(rw.cell[0].value) + "," + (rw.cell[1].value).ToString() + "," + rw.cell[2].value.ToString() + "\r\n");
+                            copyStr.Append(global::galrarix.Library.Strings.FormatObject(rw.cell[0].value) + "," + (rw.cell[1].value).ToString() + "," + rw.cell[2].value.ToString() + "\r\n");
                         }
                         // The listed rows are also placed on the clipboard as comma-separated
                         // text.
-                        Library.Misc.ClipBoard(copyStr.ToString());
+                        global::galrarix.Library.Misc.ClipBoard(copyStr.ToString());
                     }
                     catch
                     {
@@ -1144,19 +1144,19 @@ namespace galrarix.Windows.Misc
                             {
                                 if (item == null)
                                 {
-                                    item = new System.Windows.Forms.ListViewItem(Library.Strings.FormatObject(ce.value));
+                                    item = new System.Windows.Forms.ListViewItem(global::galrarix.Library.Strings.FormatObject(ce.value));
                                 }
                                 else
                                 {
-                                    item.SubItems.Add(Library.Strings.FormatObject(Library.Strings.FormatObject(ce.value)));
+                                    item.SubItems.Add(global::galrarix.Library.Strings.FormatObject(global::galrarix.Library.Strings.FormatObject(ce.value)));
                                 }
                             }
 
                             lvLicenseCheck.Items.Add(item);
 
-                            copyStr.Append(Library.Strings.FormatObject(rw.cell[0].value) + "," + (rw.cell[1].value).ToString() + "," + rw.cell[2].value.ToString() + "\r\n");
+                            copyStr.Append(global::galrarix.Library.Strings.FormatObject(rw.cell[0].value) + "," + (rw.cell[1].value).ToString() + "," + rw.cell[2].value.ToString() + "\r\n");
                         }
-                        Library.Misc.ClipBoard(copyStr.ToString());
+                        global::galrarix.Library.Misc.ClipBoard(copyStr.ToString());
                     }
                     catch
                     {
@@ -1301,11 +1301,11 @@ namespace galrarix.Windows.Misc
                 // Column 1 holds the slot date and time in the layout built by Start.
                 string dts = lvLicenseCheck.SelectedItems[0].SubItems[1].Text;
                 // The query covers five minutes either side of the selected slot.
-                DateTime dt = Library.Data.ValDateTime(dts).AddMinutes(-5);
-                DateTime dt5 = Library.Data.ValDateTime(dts).AddMinutes(5);
+                DateTime dt = global::galrarix.Library.Data.ValDateTime(dts).AddMinutes(-5);
+                DateTime dt5 = global::galrarix.Library.Data.ValDateTime(dts).AddMinutes(5);
 
-                Query.Command.Item commandLicenseUsage = new Query.Command.Item(Query.Command.QueryMode.Data, "System", "LicenseUsage");
-                commandLicenseUsage.filter.Add(new Query.Command.FilterItem("/TimeSlot", Query.Command.FilterOperator.IsBetween, Library.Strings.FormatObject(dt, false), Library.Strings.FormatObject(dt5, false)));
+                Query.Command.Item commandLicenseUsage = new Query.Command.Item(Query.QueryMode.Detail, "System", "LicenseUsage");
+                commandLicenseUsage.filter.Add(new Query.Command.FilterItem("/TimeSlot", Query.Command.FilterOperator.Between, global::galrarix.Library.Strings.FormatObject(dt, false), global::galrarix.Library.Strings.FormatObject(dt5, false)));
                 commandLicenseUsage.output.Add(new Query.Command.OutputItem("/TimeSlot", Query.Command.OutputFunction.None));
                 commandLicenseUsage.output.Add(new Query.Command.OutputItem("/App", Query.Command.OutputFunction.None));
                 commandLicenseUsage.output.Add(new Query.Command.OutputItem("/ProductCode", Query.Command.OutputFunction.None));
@@ -1360,7 +1360,7 @@ namespace galrarix.Windows.Misc
         private void LicenseCheck_Shown(object sender, EventArgs e)
         {
             // DPI adjustment runs once the form is shown.
-            Library.DpiScaling.WindowsDPIScaleFix(this, btOK, lvRecommend);
+            global::galrarix.Library.DpiScaling.WindowsDPIScaleFix(this, btOK, lvRecommend);
         }
 
         protected override void Dispose(bool disposing)

@@ -3,8 +3,6 @@ using System.Xml.Serialization;
 using System.Collections.Generic;
 using galrarix.Query;
 using galrarix.Query.Data;
-using galrarix.Query.Persistance;
-using galrarix.Elements;
 using galrarix.Windows.UserControls;
 using Jint;
 

@@ -7,6 +7,7 @@ using galrarix.Debug;
 using galrarix.Gateway;
 using galrarix.Library;
 using galrarix.Library.QR;
+using QRCoder;
 using galrarix.Types.Security;
 
 namespace galrarix.Windows.Security
@@ -147,7 +148,7 @@ namespace galrarix.Windows.Security
             try {
                 DpiScaling.GetDPI(this);
 
-                Icon = Library.Icons.GetIcon("Key");
+                Icon = global::galrarix.Library.Icons.GetIcon("Key");
                 _localization.TranslateWinForm(this);
 
                 Text = LanguageTextGet("ClientSecret") + " / " + LanguageTextGet("AuthenticationFeedKey") + ": " + this._userName;
@@ -222,7 +223,7 @@ namespace galrarix.Windows.Security
                     // The token is rebuilt before copying so the clipboard gets the value for the
                     // current edits. Copying does not save; only OK writes to the store.
                     DisplayFeedKey();
-                    Misc.ClipBoard(_feedKey.TokenGet());
+                    global::galrarix.Library.Misc.ClipBoard(_feedKey.TokenGet());
                     MessageBox.Show(LanguageTextGet("FeedKeyTokenUseWithRestAPI") + "\r\n\r\n" + LanguageTextGet("PressOkToSave"), Text, MessageBoxButtons.OK, MessageBoxIcon.Information);
                 } catch (Exception ex) {
                     Log.ShowError(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
@@ -245,7 +246,7 @@ namespace galrarix.Windows.Security
         }
 
         private void btHelp_Click(object sender, EventArgs e) {
-            Library.Help.Execute(Library.Help.Category.User, "userfeedkey");
+            global::galrarix.Library.Help.Execute(global::galrarix.Library.Help.Category.User, "userfeedkey");
         }
 
         private void txDescription_TextChanged(object sender, EventArgs e) {

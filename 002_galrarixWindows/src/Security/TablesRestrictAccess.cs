@@ -9,14 +9,12 @@ using galrarix.Debug;
 using System.Collections.Generic;
 using System.IO;
 using System.Diagnostics;
-using galrarix.Config;
 using galrarix.Schema;
 using galrarix.Query.Data;
 using galrarix.Windows.Lookup;
 using galrarix.Server;
 using galrarix.Types;
 using galrarix.Gateway;
-using galrarix.Server.Process;
 using galrarix.Windows.Library;
 using System.Linq;
 
@@ -187,12 +185,12 @@ namespace galrarix.Windows.Security
                         SuperFieldObjectsEnable(false);
 
                         // Get the DEFAULT SUPER KEY vALUE
-                        Query.Command.Item queryCmd = new Query.Command.Item(Query.Command.QueryMode.ClearAndLookup, _productItemGateway.codeUnique, "");
+                        global::galrarix.Query.Command.Item queryCmd = new global::galrarix.Query.Command.Item(global::galrarix.Query.QueryMode.Lookup, _productItemGateway.codeUnique, "");
                         // The filter uses whatever the text box holds, which is empty on first
                         // display.
-                        queryCmd.filter.Add(new Query.Command.FilterItem(_productItemGateway.superField.field.code, Query.Command.FilterOperator.Equal, txSuperFieldValue.Text));
-                        Query.Command.Item queryCmdResult;
-                        Query.Data.Results queryData;
+                        queryCmd.filter.Add(new global::galrarix.Query.Command.FilterItem(_productItemGateway.superField.field.code, global::galrarix.Query.Command.FilterOperator.Equal, txSuperFieldValue.Text));
+                        global::galrarix.Query.Command.Item queryCmdResult;
+                        global::galrarix.Query.Data.Results queryData;
                         if (_gateway.query.lookup.Execute(_userSessionID, queryCmd, 0, out queryCmdResult, out queryData))
                         {
                             try
@@ -237,10 +235,10 @@ namespace galrarix.Windows.Security
                         SuperFieldObjectsEnable(false);
 
                         // Get the DEFAULT SUPER KEY vALUE
-                        Query.Command.Item queryCmd = new Query.Command.Item(Query.Command.QueryMode.ClearAndLookup, _productItem.codeUnique, "");
-                        queryCmd.filter.Add(new Query.Command.FilterItem(_productItem.superField.item.code, Query.Command.FilterOperator.Equal, txSuperFieldValue.Text));
-                        Query.Command.Item queryCmdResult;
-                        Query.Data.Results queryData;
+                        global::galrarix.Query.Command.Item queryCmd = new global::galrarix.Query.Command.Item(global::galrarix.Query.QueryMode.Lookup, _productItem.codeUnique, "");
+                        queryCmd.filter.Add(new global::galrarix.Query.Command.FilterItem(_productItem.superField.item.code, global::galrarix.Query.Command.FilterOperator.Equal, txSuperFieldValue.Text));
+                        global::galrarix.Query.Command.Item queryCmdResult;
+                        global::galrarix.Query.Data.Results queryData;
                         // In Core mode _gateway is null until Startup creates it, so the query
                         // needs this first.
                         if (Startup())
@@ -652,11 +650,11 @@ namespace galrarix.Windows.Security
             try
             {
                 // Do Lookup
-                Query.Command.Item queryCmd = null;
+                global::galrarix.Query.Command.Item queryCmd = null;
                 if (_gatewayMode)
                 {
-                    queryCmd = new Query.Command.Item(Query.Command.QueryMode.ClearAndLookup, _productItemGateway.codeUnique, "");
-                    queryCmd.filter.Add(new Query.Command.FilterItem(_productItemGateway.superField.field.code, Query.Command.FilterOperator.Equal, txSuperFieldValue.Text));
+                    queryCmd = new global::galrarix.Query.Command.Item(global::galrarix.Query.QueryMode.Lookup, _productItemGateway.codeUnique, "");
+                    queryCmd.filter.Add(new global::galrarix.Query.Command.FilterItem(_productItemGateway.superField.field.code, global::galrarix.Query.Command.FilterOperator.Equal, txSuperFieldValue.Text));
                 }
                 else
                 {
@@ -665,8 +663,8 @@ namespace galrarix.Windows.Security
                         return;
                     }
 
-                    queryCmd = new Query.Command.Item(Query.Command.QueryMode.ClearAndLookup, _productItem.codeUnique, "");
-                    queryCmd.filter.Add(new Query.Command.FilterItem(_productItem.superField.item.code, Query.Command.FilterOperator.Equal, txSuperFieldValue.Text));
+                    queryCmd = new global::galrarix.Query.Command.Item(global::galrarix.Query.QueryMode.Lookup, _productItem.codeUnique, "");
+                    queryCmd.filter.Add(new global::galrarix.Query.Command.FilterItem(_productItem.superField.item.code, global::galrarix.Query.Command.FilterOperator.Equal, txSuperFieldValue.Text));
                 }
 
                 DynamicList form = new galrarix.Windows.Lookup.DynamicList(_gateway);
@@ -696,15 +694,15 @@ namespace galrarix.Windows.Security
             try
             {
                 // Do TABLE Lookup
-                Query.Command.Item queryCmd = null;
+                global::galrarix.Query.Command.Item queryCmd = null;
                 if (_gatewayMode)
                 {
                     // [1] System Product Dictionary Tables
-                    queryCmd = new Query.Command.Item(Query.Command.QueryMode.Tables, _productItemGateway.codeUnique, "");
+                    queryCmd = new global::galrarix.Query.Command.Item(global::galrarix.Query.QueryMode.Detail, _productItemGateway.codeUnique, "");
                     // The table query filters on the super field value only when scoping is on.
                     if (txSuperFieldValue.Visible)
                     {
-                        queryCmd.filter.Add(new Query.Command.FilterItem(_productItemGateway.superField.field.code, Query.Command.FilterOperator.Equal, txSuperFieldValue.Text));
+                        queryCmd.filter.Add(new global::galrarix.Query.Command.FilterItem(_productItemGateway.superField.field.code, global::galrarix.Query.Command.FilterOperator.Equal, txSuperFieldValue.Text));
                     }                    
                 }
                 else
@@ -715,10 +713,10 @@ namespace galrarix.Windows.Security
                         return;
                     }
 
-                    queryCmd = new Query.Command.Item(Query.Command.QueryMode.Tables, _productItem.codeUnique, "");
+                    queryCmd = new global::galrarix.Query.Command.Item(global::galrarix.Query.QueryMode.Detail, _productItem.codeUnique, "");
                     if (txSuperFieldValue.Visible)
                     {
-                        queryCmd.filter.Add(new Query.Command.FilterItem(_productItem.superField.item.code, Query.Command.FilterOperator.Equal, txSuperFieldValue.Text));
+                        queryCmd.filter.Add(new global::galrarix.Query.Command.FilterItem(_productItem.superField.item.code, global::galrarix.Query.Command.FilterOperator.Equal, txSuperFieldValue.Text));
                     }
                 }
 

@@ -217,7 +217,7 @@ namespace galrarix.Windows.Security
 
         private void btHelp_Click(object sender, EventArgs e)
         {
-            galrarix.Library.Help.Execute(galrarix.Library.Help.Category.Page, "usertwofactor");
+            galrarix.Library.Help.Execute(galrarix.Library.Help.Category.Specify, "usertwofactor");
         }
 
         protected override void Dispose(bool disposing)

@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using galrarix.Library;
 using galrarix.Gateway;
-using galrarix.Language;
 using System.Diagnostics;
 using galrarix.Query.Command;
 
@@ -167,7 +166,7 @@ namespace galrarix.Windows.Security
         }
         private void btHelp_Click(object sender, EventArgs e)
         {
-            galrarix.Library.Help.Execute(galrarix.Library.Help.Category.LocalHostering, "whitelist");
+            galrarix.Library.Help.Execute(galrarix.Library.Help.Category.Specify, "whitelist");
         }
 
 
@@ -204,7 +203,7 @@ namespace galrarix.Windows.Security
                 q.filter.top = 20000;
                 // Limits history to logins from the last year, capped at 20000 rows by the top
                 // setting above, so very busy services show only part of that year.
-                q.filter.Add(new galrarix.Query.Command.FilterItem("/StartTime", FilterOperator.GreaterThanOrEqualTo, "DATE -1y"));
+                q.filter.Add(new galrarix.Query.Command.FilterItem("/StartTime", FilterOperator.GreaterEqual, "DATE -1y"));
                 // Rows with no machine value are excluded, since they give nothing to copy into
                 // the whitelist.
                 q.filter.Add(new galrarix.Query.Command.FilterItem("/Machine", FilterOperator.NotEqual, "<blank>"));

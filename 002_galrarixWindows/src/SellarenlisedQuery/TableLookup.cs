@@ -92,7 +92,7 @@ namespace galrarix.Windows.SellarenlisedQuery
             if (seedQueryItem == null)
             {
                 // Without a seed query, new tables start from a blank source query.
-                _seedQueryItem = new galrarix.Query.Command.Item(galrarix.Query.Command.QueryMode.Source, "", "");
+                _seedQueryItem = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Detail, "", "");
             }
             else
             {
@@ -706,7 +706,7 @@ namespace galrarix.Windows.SellarenlisedQuery
         //--------------------------------------------------------------------------------------
         private void btHelp_Click(object sender, EventArgs e)
         {
-            galrarix.Library.Help.Execute(galrarix.Library.Help.Category.SellarenlisedDataModel);
+            galrarix.Library.Help.Execute(galrarix.Library.Help.Category.SellarenlisedQuery);
         }
         //--------------------------------------------------------------------------------------
         private void btFindClose_Click(object sender, EventArgs e)
@@ -1265,7 +1265,7 @@ namespace galrarix.Windows.SellarenlisedQuery
                 if (!SecurityCheck())
                     return;
 
-                galrarix.Query.Command.Item seedQueryItem = new galrarix.Query.Command.Item(galrarix.Query.Command.QueryMode.System, "System", "MTQHistory");
+                galrarix.Query.Command.Item seedQueryItem = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Reference, "System", "MTQHistory");
                 seedQueryItem.serviceCode = _serviceCode;
 
                 // The history window runs from "DATE -5y" to "DATE 1d", written as relative date
@@ -1457,12 +1457,12 @@ namespace galrarix.Windows.SellarenlisedQuery
             {
                 // The system MTQ query, limited to this data model, lets the user tick the table
                 // codes to export.
-                galrarix.Query.Command.Item seedQueryItem = new galrarix.Query.Command.Item(galrarix.Query.Command.QueryMode.System, _serviceCode, "System", "MTQ");
+                galrarix.Query.Command.Item seedQueryItem = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Reference, _serviceCode, "System", "MTQ");
                 seedQueryItem.filter.Add(new galrarix.Query.Command.FilterItem("/MqCodeList", galrarix.Query.Command.FilterOperator.Equal, _mqDbItem.code));
                 seedQueryItem.filter.Add(new galrarix.Query.Command.FilterItem("/Code", galrarix.Query.Command.FilterOperator.All, "<ALL>"));
                 seedQueryItem.output.Add(new galrarix.Query.Command.OutputItem("/Code"));
 
-                _gateway.query.Validate(_userSessionID, ref seedQueryItem, galrarix.Query.ValidLevel.Process, galrarix.Query.ValidDetails.Last);
+                _gateway.query.Validate(_userSessionID, ref seedQueryItem, galrarix.Query.ValidLevel.Resolve, galrarix.Query.ValidDetails.None);
 
                 galrarix.Windows.Lookup.Generic query = new galrarix.Windows.Lookup.Generic(_gateway, _localization);
                 query._showCheckBox = true;

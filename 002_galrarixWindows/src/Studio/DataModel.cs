@@ -89,16 +89,16 @@ namespace galrarix.Windows.Studio
                         // only check suspect file type
                         if (file.ToLower().EndsWith(".dll") || file.ToLower().EndsWith(".bin"))
                         {
-                            Files.PermissionsCheckStatus ret = Files.FolderPermissionCheck(Core.environment.directory.metaDataBinaryImage, file, Files.PermissionsCheckMode.file);
+                            Files.PermissionsCheckStatus ret = Files.FolderPermissionCheck(Core.environment.directory.metaDataBinaryImage, file, Files.PermissionsCheckMode.ReadWrite);
 
                             switch (ret)
                             { 
-                            case Files.PermissionsCheckStatus.notAvailableInConsoleMode:
+                            case Files.PermissionsCheckStatus.FolderDoesNotExist:
                             break;
-                            case Files.PermissionsCheckStatus.isLocked:
+                            case Files.PermissionsCheckStatus.Locked:
                                 locks = true;
                             break;
-                            case Files.PermissionsCheckStatus.isNotSufficient:
+                            case Files.PermissionsCheckStatus.InsufficientPermissions:
                                 if (MessageBox.Show("It appears that your Windows Account does not have sufficient permissions to read/wrte to Product deployment folder\r\n\r\nWould you like to provide an Administrator Account details?", LanguageTextDefaultGet("ApplicationPerm", "App Permissions"), MessageBoxButtons.YesNoCancel, MessageBoxIcon.Error)
                                     == DialogResult.Yes)
                                 {
@@ -112,7 +112,7 @@ namespace galrarix.Windows.Studio
                                     }
                                 }
                             break;
-                            case Files.PermissionsCheckStatus.isSufficient:
+                            case Files.PermissionsCheckStatus.OK:
                             break;
 
                             }

@@ -12,7 +12,6 @@ using galrarix.Windows.Property.Grid;
 
 using galrarix.Eval;
 
-using galrarix.Library.SyntaxHighLighter;
 
 namespace galrarix.Windows.Studio
 {

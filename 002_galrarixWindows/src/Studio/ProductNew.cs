@@ -199,11 +199,11 @@ namespace galrarix.Windows.Studio
                 {
                     System.Windows.Forms.ListViewItem lv1 = this.lvPlatforms.Items.Add(_productItem.connectionTemplate.items[i].description.getText());
 
-                    // Platforms of type p1 are pre-checked only when a new product is being
+                    // Platforms of type None are pre-checked only when a new product is being
                     // created.
                     if (_addConnectionMode == false)
                     {
-                        if (_productItem.connectionTemplate.items[i].platform == galrarix.Connection.Platform.p1 )
+                        if (_productItem.connectionTemplate.items[i].platform == galrarix.Connection.Platform.None )
                         {
                             lv1.Checked = true;
                         }
@@ -306,7 +306,7 @@ namespace galrarix.Windows.Studio
 
         private void btHelp_Click(object sender, EventArgs e)
         {
-            galrarix.Library.Help.Execute(galrarix.Library.Help.Category.tutorials, "studiostartnewproduct");
+            galrarix.Library.Help.Execute(galrarix.Library.Help.Category.Specify, "studiostartnewproduct");
         }
 
         private void ckExtension_CheckedChanged(object sender, EventArgs e)

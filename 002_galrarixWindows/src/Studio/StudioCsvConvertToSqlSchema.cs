@@ -15,7 +15,7 @@ namespace galrarix.Windows.Studio {
         #region _Constructors
 
         private Schema.Table.Item _ti;
-        private Query.Data.Results _rs;
+        private global::galrarix.Query.Data.Results _rs;
 
         private bool _abort = false;
         private int _maxErrors = 0;
@@ -44,7 +44,7 @@ namespace galrarix.Windows.Studio {
                 txLog.Text = "";
                 _abort = false;
 
-                if (!Library.Files.FolderExists (txCsvFolder.Text.Trim())) {
+                if (!global::galrarix.Library.Files.FolderExists (txCsvFolder.Text.Trim())) {
                     MessageBox.Show ("Invalid CSV folder " + txCsvFolder.Text.Trim(), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
                     return;
                 }
@@ -55,7 +55,7 @@ namespace galrarix.Windows.Studio {
                     outputFolder = txCsvFolder.Text.Trim();
                 }
 
-                if (!Library.Files.FolderExists(outputFolder)) {
+                if (!global::galrarix.Library.Files.FolderExists(outputFolder)) {
                     MessageBox.Show ("Invalid Output folder " + outputFolder, this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
                     return;
                 }
@@ -78,11 +78,11 @@ namespace galrarix.Windows.Studio {
                     File.Delete(_outputFileSingle);
                 }
 
-                Encoding encoding = Library.Strings.EncodingGet(cbCsvEncoding.Text);
+                Encoding encoding = global::galrarix.Library.Strings.EncodingGet(cbCsvEncoding.Text);
 
                 // _maxErrors caps the log lines per stage for each file. The counters are local to
                 // each method call.
-                _maxErrors = Library.Data.ValInt (spOptionMaxErrors.Value);
+                _maxErrors = global::galrarix.Library.Data.ValInt (spOptionMaxErrors.Value);
 
                 btAbort.Visible = true;
                 // DoEvents lets the Abort click be handled. _abort is checked between each stage
@@ -91,10 +91,10 @@ namespace galrarix.Windows.Studio {
 
                 // The file filter is a SQL LIKE pattern matched against the name without its
                 // extension. For example, "Accounts%" keeps Accounts2020.csv.
-                foreach (string aFile in Library.Files.FolderGetFiles(txCsvFolder.Text.Trim(),"*." + cbFileExtension.Text.Trim(),"")) {
+                foreach (string aFile in global::galrarix.Library.Files.FolderGetFiles(txCsvFolder.Text.Trim(),"*." + cbFileExtension.Text.Trim(),"")) {
 
                     if (cbFileFilter.Text.Trim().Length > 0) {
-                        if (!Library.Data.SqlLike(cbFileFilter.Text.Trim(), Path.GetFileNameWithoutExtension(aFile))) {
+                        if (!global::galrarix.Library.Data.SqlLike(cbFileFilter.Text.Trim(), Path.GetFileNameWithoutExtension(aFile))) {
                             continue;
                         }
                     }
@@ -109,16 +109,16 @@ namespace galrarix.Windows.Studio {
 
                     // Each file gets a fresh table and result set, so fields and rows never carry
                     // over between files.
-                    _ti = new Schema.Table.Item("","",Schema.Table.Category.User,null);
+                    _ti = new Schema.Table.Item("","",Schema.Table.Category.Users,null);
                     // Characters unusable in a SQL name become "_". The double "__" replacement is
                     // applied twice so runs of up to four underscores reduce to one.
                     _ti.description.xntext = Path.GetFileNameWithoutExtension(aFile).Trim().Replace(":","_").Replace(" ","_").Replace("/","_").Replace("\\","_").Replace("[","_").Replace("]","_").Replace("-","_").Replace("__","_").Replace("__","_");
-                    _ti.code = Library.Strings.CodeGroomForInvalidChars(_ti.description.xntext);
+                    _ti.code = global::galrarix.Library.Strings.CodeGroomForInvalidChars(_ti.description.xntext);
                     _ti.sql.name = _ti.description.xntext;
                     _ti.sql.orginal.name = _ti.sql.name;
 
-                    _rs = new Query.Data.Results();
-                    _rs.row = new Query.Data.RowList();
+                    _rs = new global::galrarix.Query.Data.Results();
+                    _rs.row = new global::galrarix.Query.Data.RowList();
 
                     if (_abort) {
                         break;
@@ -235,7 +235,7 @@ namespace galrarix.Windows.Studio {
 
                         int i = 0;
 
-                        foreach (Query.Data.RowItem ri in _rs.row.items) {
+                        foreach (global::galrarix.Query.Data.RowItem ri in _rs.row.items) {
 
                             i = -1;
                             bool rowIncomplete = false;
@@ -266,31 +266,31 @@ namespace galrarix.Windows.Studio {
 
                                 // An empty cell becomes null for every type except Varchar, which
                                 // keeps an empty string ''.
-                                if (fi.dataType != Schema.Field.CalDataType.Varchar && column.Length == 0) { 
+                                if (fi.dataType != Schema.Field.CalDataType.String && column.Length == 0) { 
                                     sqlIns.Append("null");
                                     continue;
                                 }
 
-                                else if (fi.dataType == Schema.Field.CalDataType.Varchar) {
+                                else if (fi.dataType == Schema.Field.CalDataType.String) {
                                     if (column.Length == 0) {
                                         sqlIns.Append("''");
                                     } else {
-                                        sqlIns.Append(Library.Data.SqlNChar(column));
+                                        sqlIns.Append(global::galrarix.Library.Data.SqlNChar(column));
                                     }
                                 } else if (fi.dataType == Schema.Field.CalDataType.Period) {
-                                    sqlIns.Append (Library.Data.ValPeriod(column).ToString());
-                                } else if (fi.dataType == Schema.Field.CalDataType.Int) {
+                                    sqlIns.Append (global::galrarix.Library.Data.ValPeriod(column).ToString());
+                                } else if (fi.dataType == Schema.Field.CalDataType.Integer) {
                                     if (column.Equals("0")) {
                                         sqlIns.Append("0");
                                     } else if (column.Equals("1")) {
                                         sqlIns.Append("1");
                                     } else {
-                                        sqlIns.Append (Library.Data.ValInt(column).ToString());
+                                        sqlIns.Append (global::galrarix.Library.Data.ValInt(column).ToString());
                                     }
-                                } else if (fi.dataType == Schema.Field.CalDataType.Guid) {
-                                    sqlIns.Append("'" + Library.Data.ValGuid(column).ToString() + "'");
-                                } else if (fi.dataTypeBase == Schema.Field.CalDataTypeBase.Decimal) {
-                                    cellDecimal = Library.Data.ValDecimal(column);
+                                } else if (fi.dataType == Schema.Field.CalDataType.GUID) {
+                                    sqlIns.Append("'" + global::galrarix.Library.Data.ValGuid(column).ToString() + "'");
+                                } else if (fi.dataTypeBase == Schema.Field.CalDataTypeBase.Number) {
+                                    cellDecimal = global::galrarix.Library.Data.ValDecimal(column);
                                     if (cellDecimal == 0) {
                                         sqlIns.Append("0");
                                     } else if (cellDecimal == 0) {
@@ -305,20 +305,20 @@ namespace galrarix.Windows.Studio {
                                         if (column.EndsWith(".00000000")) {
                                             sqlIns.Append(column.Replace(".00000000",""));
                                         } else if (column.EndsWith("0000")) {
-                                            sqlIns.Append(Library.Strings.ReplaceLast(column,"0000",""));
+                                            sqlIns.Append(global::galrarix.Library.Strings.ReplaceLast(column,"0000",""));
                                         } else if (column.EndsWith("000")) {
-                                            sqlIns.Append(Library.Strings.ReplaceLast(column,"000",""));
+                                            sqlIns.Append(global::galrarix.Library.Strings.ReplaceLast(column,"000",""));
                                         } else {
                                             sqlIns.Append(column);
                                         }
 
                                     }
                                 } else if (fi.dataType == Schema.Field.CalDataType.Date) {
-                                    sqlIns.Append(Library.Data.SqlDate(column));
-                                } else if (fi.dataType == Schema.Field.CalDataType.DateTime || fi.dataType == Schema.Field.CalDataType.Stamp) {
-                                    sqlIns.Append(Library.Data.SqlDateTime(column));
+                                    sqlIns.Append(global::galrarix.Library.Data.SqlDate(column));
+                                } else if (fi.dataType == Schema.Field.CalDataType.DateTime || fi.dataType == Schema.Field.CalDataType.DateTime) {
+                                    sqlIns.Append(global::galrarix.Library.Data.SqlDateTime(column));
                                 } else {
-                                    sqlIns.Append (Library.Data.SqlNChar(column));
+                                    sqlIns.Append (global::galrarix.Library.Data.SqlNChar(column));
                                 }
 
 
@@ -353,15 +353,15 @@ namespace galrarix.Windows.Studio {
 
 
                 Schema.GeneralList.List dataTypeHint = new Schema.GeneralList.List();
-                if (Library.Strings.GroomWhiteSpace(txDataTypeForce.Text).Length > 0) {
+                if (global::galrarix.Library.Strings.GroomWhiteSpace(txDataTypeForce.Text).Length > 0) {
                     // CR is turned into LF and double blank lines are collapsed so Windows line
                     // endings split into one hint per line.
                     string[] hints = txDataTypeForce.Text.Replace("\r","\n").Replace("\n\n","\n").Replace("\n\n","\n").Split('\n');
                     foreach (string hint in hints) {
                         if (hint.Contains("=")) {
                             Schema.GeneralList.Item i = new Schema.GeneralList.Item();
-                            i.code = Library.Strings.MidZ(hint,0,hint.IndexOf("=")).Trim();
-                            i.description = Library.Strings.MidZ(hint,hint.IndexOf("=")+1,1000).Trim().Replace(" ","");
+                            i.code = global::galrarix.Library.Strings.MidZ(hint,0,hint.IndexOf("=")).Trim();
+                            i.description = global::galrarix.Library.Strings.MidZ(hint,hint.IndexOf("=")+1,1000).Trim().Replace(" ","");
                             if (i.code.Length > 0 && i.description.Length > 0) {
                                 dataTypeHint.Add(i);
                             }
@@ -371,15 +371,15 @@ namespace galrarix.Windows.Studio {
                 }
 
                 Schema.GeneralList.List uniqueHint = new Schema.GeneralList.List();
-                if (Library.Strings.GroomWhiteSpace(txUniqueForce.Text).Length > 0) {
+                if (global::galrarix.Library.Strings.GroomWhiteSpace(txUniqueForce.Text).Length > 0) {
                     string[] hints = txUniqueForce.Text.Replace("\r","\n").Replace("\n\n","\n").Replace("\n\n","\n").Split('\n');
                     foreach (string hint in hints) {
                         Schema.GeneralList.Item i = new Schema.GeneralList.Item();
                         if (hint.Contains("=")) {
-                            i.code = Library.Strings.MidZ(hint,0,hint.IndexOf("=")).Trim();
+                            i.code = global::galrarix.Library.Strings.MidZ(hint,0,hint.IndexOf("=")).Trim();
                             // The value is lower-cased so the "un" prefix test is
                             // case-insensitive.
-                            i.description = Library.Strings.MidZ(hint,hint.IndexOf("=")+1,1000).Trim().Replace(" ","").ToLower();
+                            i.description = global::galrarix.Library.Strings.MidZ(hint,hint.IndexOf("=")+1,1000).Trim().Replace(" ","").ToLower();
                         } else {
                             i.code = hint.Trim();
                             i.description = "index";
@@ -397,14 +397,14 @@ namespace galrarix.Windows.Studio {
                 int columnNumber = -1;
                 int logErrors = 0;
 
-                foreach (Query.Data.ColumnItem ci2 in _rs.column.items) {
+                foreach (global::galrarix.Query.Data.ColumnItem ci2 in _rs.column.items) {
 
                     columnNumber++;
 
                     Schema.Field.Item fi = new Schema.Field.Item();
-                    fi.category = Schema.Field.Category.User;
-                    fi.dataType = Schema.Field.CalDataType.Undefined;
-                    fi.sql.dataType = Schema.Field.SqlDataType.NVarchar;
+                    fi.category = Schema.Field.Category.Field;
+                    fi.dataType = Schema.Field.CalDataType.None;
+                    fi.sql.dataType = Schema.Field.SqlDataType.VarChar;
                     fi.sql.isNullable = true;
 
                     // The field is added before typing so its position matches columnNumber, which
@@ -421,11 +421,11 @@ namespace galrarix.Windows.Studio {
                             dataTypeDefaultSet = true;
                         }
 
-                        ci2.caption = Library.Strings.MidZ(ci2.caption,0,ci2.caption.IndexOf("::") - 1);
+                        ci2.caption = global::galrarix.Library.Strings.MidZ(ci2.caption,0,ci2.caption.IndexOf("::") - 1);
                     }
 
 
-                    fi.code = Library.Strings.CodeGroomForInvalidChars(ci2.caption.Trim());
+                    fi.code = global::galrarix.Library.Strings.CodeGroomForInvalidChars(ci2.caption.Trim());
                     fi.sql.name = ci2.caption.Trim().Replace(":","_").Replace(" ","_").Replace("/","_").Replace("\\","_").Replace("[","_").Replace("]","_").Replace("-","_").Replace("__","_").Replace("__","_");
                     fi.sql.orginal.name = fi.sql.name;
 
@@ -438,7 +438,7 @@ namespace galrarix.Windows.Studio {
                     if (!dataTypeDefaultSet) {
                         if (dataTypeHint.items.Count > 0) {
                             foreach (Schema.GeneralList.Item i in dataTypeHint.items) {
-                                if (Library.Data.SqlLike(i.code, ci2.caption)) {
+                                if (global::galrarix.Library.Data.SqlLike(i.code, ci2.caption)) {
                                     if (fi.DataTypeSetBasedOnHint(i.description)) {
                                         dataTypeDefaultSet = true;
                                     }
@@ -463,7 +463,7 @@ namespace galrarix.Windows.Studio {
 
                         string value;
 
-                        foreach (Query.Data.RowItem ri in _rs.row.items) {
+                        foreach (global::galrarix.Query.Data.RowItem ri in _rs.row.items) {
 
                             rowNumber++;
 
@@ -495,7 +495,7 @@ namespace galrarix.Windows.Studio {
                             // longer classified.
                             if (value.Length == 0) {
                             } else if (maxLength > 100) {
-                            } else if (cntText == 0 && cntDate == 0 && Library.Data.IsNumeric(value)) {
+                            } else if (cntText == 0 && cntDate == 0 && global::galrarix.Library.Data.IsNumeric(value)) {
 
                                 // Numbers with a leading zero, such as "007", count as text, so
                                 // codes keep their zeros instead of becoming int.
@@ -510,7 +510,7 @@ namespace galrarix.Windows.Studio {
                                     }
 
                                 }
-                            } else if (value.Length > 5 && cntNum == 0 && cntText == 0 && Library.Data.IsDate(value , false)) {
+                            } else if (value.Length > 5 && cntNum == 0 && cntText == 0 && global::galrarix.Library.Data.IsDate(value , false)) {
                                 cntDate++;
                                 if (value.Contains(":")) {
                                     cntDateTime++;
@@ -535,14 +535,14 @@ namespace galrarix.Windows.Studio {
 
                         // test to see if bool
                         if (cntText > 0 && cntText == cntBool) {
-                            fi.dataType = Schema.Field.CalDataType.Bool;
-                            fi.sql.dataType = Schema.Field.SqlDataType.Bit;
+                            fi.dataType = Schema.Field.CalDataType.Boolean;
+                            fi.sql.dataType = Schema.Field.SqlDataType.Boolean;
                             fi.sql.orginal.dataType = "tinyint";
                         }
 
                         else if (cntText > 0 || ((cntNum > 0 && cntDate > 0))) {
-                            fi.dataType = Schema.Field.CalDataType.Varchar;
-                            fi.sql.dataType = Schema.Field.SqlDataType.NVarchar;
+                            fi.dataType = Schema.Field.CalDataType.String;
+                            fi.sql.dataType = Schema.Field.SqlDataType.VarChar;
 
                             // Observed lengths are rounded up into fixed buckets. For example, 12
                             // becomes 30 and 36 becomes 40. Over 200 gives -1.
@@ -591,12 +591,12 @@ namespace galrarix.Windows.Studio {
                             // A column is Int only when no numeric value contained "."; otherwise
                             // it becomes float.
                             if (cntInt == cntNum) {
-                                fi.dataType = Schema.Field.CalDataType.Int;
-                                fi.sql.dataType = Schema.Field.SqlDataType.Int;
+                                fi.dataType = Schema.Field.CalDataType.Integer;
+                                fi.sql.dataType = Schema.Field.SqlDataType.Integer;
                                 fi.sql.orginal.dataType = "int";
                             } else {
                                 fi.dataType = Schema.Field.CalDataType.Decimal;
-                                fi.sql.dataType = Schema.Field.SqlDataType.Float;
+                                fi.sql.dataType = Schema.Field.SqlDataType.Decimal;
                                 fi.sql.orginal.dataType = "float";
                             }
                         }
@@ -619,8 +619,8 @@ namespace galrarix.Windows.Studio {
                         }
                         else {
                             fi.sql.isNullable = true;
-                            fi.dataType = Schema.Field.CalDataType.Varchar;
-                            fi.sql.dataType = Schema.Field.SqlDataType.NVarchar;
+                            fi.dataType = Schema.Field.CalDataType.String;
+                            fi.sql.dataType = Schema.Field.SqlDataType.VarChar;
                             fi.sql.length = 0;
                             fi.sql.orginal.dataType = "nvarchar";
                         }
@@ -633,7 +633,7 @@ namespace galrarix.Windows.Studio {
                     // tags a non-unique index.
                     if (uniqueHint.items.Count > 0) {
                         foreach (Schema.GeneralList.Item i in uniqueHint.items) {
-                            if (Library.Data.SqlLike(i.code, ci2.caption)) {
+                            if (global::galrarix.Library.Data.SqlLike(i.code, ci2.caption)) {
                                 if (i.description.StartsWith("un")) {
                                     fi.sql.isUnique = true;
                                 } else {
@@ -844,7 +844,7 @@ namespace galrarix.Windows.Studio {
                     inputFile = _repairFile;
                 }
 
-                Query.Data.RowItem ri2;
+                global::galrarix.Query.Data.RowItem ri2;
 
                 bool AutoRepairCsv = ckOptionAutoRepairCsv.Checked;
 
@@ -903,7 +903,7 @@ namespace galrarix.Windows.Studio {
                         // when two columns are already present.
                         if (lineNumber == 1) {
                             foreach (string cell in fields) {
-                                Query.Data.ColumnItem ci = new Query.Data.ColumnItem();
+                                global::galrarix.Query.Data.ColumnItem ci = new global::galrarix.Query.Data.ColumnItem();
                                 ci.caption = cell.Trim();
                                 if (ci.caption.Length == 0) {
                                     ci.caption = "C" + (_rs.column.items.Count + 1).ToString();
@@ -916,7 +916,7 @@ namespace galrarix.Windows.Studio {
 
                         } else {
 
-                            ri2 = new Query.Data.RowItem();
+                            ri2 = new global::galrarix.Query.Data.RowItem();
                             foreach (string cell in fields) {
                                 // A cell that is a single NUL character is loaded as null rather
                                 // than as text.

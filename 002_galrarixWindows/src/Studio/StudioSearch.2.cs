@@ -96,7 +96,7 @@ namespace galrarix.Windows.Studio
                                 found = true;
                                 if (!n.process.item.code.Equals(nB.process.item.code))
                                 {
-                                    _list.Add(new Schema.Search.Item(galrarix.Schema.Search.Main.FieldID.dbName, galrarix.Schema.Search.Main.EditType.readOnly, pA, pName + ":" + n.process.item.code, "Processes", n, null, "Process Datamodel(A)", "Process Datamodel(B) different code " + nB.process.item.code));
+                                    _list.Add(new Schema.Search.Item(galrarix.Schema.Search.Main.FieldID.FieldSqlName, galrarix.Schema.Search.Main.EditType.String, pA, pName + ":" + n.process.item.code, "Processes", n, null, "Process Datamodel(A)", "Process Datamodel(B) different code " + nB.process.item.code));
                                 }
                                 // Scripts count as equal if they match exactly or after every
                                 // newline, carriage return and space is removed, so "a = 1\r\n"
@@ -112,7 +112,7 @@ namespace galrarix.Windows.Studio
                                 }
                                 else
                                 {
-                                    _list.Add(new Schema.Search.Item(galrarix.Schema.Search.Main.FieldID.dbName, galrarix.Schema.Search.Main.EditType.readOnly, pA, pName + ":" + n.process.item.code, "Processes", n, nB, "Process Datamodel(A)", "Process Datamodel(B) different script length(A):" + n.process.item.script.Length.ToString() + " length(B):" + nB.process.item.script.Length.ToString()));
+                                    _list.Add(new Schema.Search.Item(galrarix.Schema.Search.Main.FieldID.FieldSqlName, galrarix.Schema.Search.Main.EditType.String, pA, pName + ":" + n.process.item.code, "Processes", n, nB, "Process Datamodel(A)", "Process Datamodel(B) different script length(A):" + n.process.item.script.Length.ToString() + " length(B):" + nB.process.item.script.Length.ToString()));
                                     break; //only one match by ID
                                 }
                             }
@@ -132,14 +132,14 @@ namespace galrarix.Windows.Studio
                                     found = true; 
                                     if (!n.process.item.script.Equals(nB.process.item.script) && !n.process.item.script.Replace("\n", "").Replace("\r", "").Replace(" ", "").Equals(nB.process.item.script.Replace("\n", "").Replace("\r", "").Replace(" ", "")))
                                     {
-                                        _list.Add(new Schema.Search.Item(galrarix.Schema.Search.Main.FieldID.dbName, galrarix.Schema.Search.Main.EditType.readOnly, pA, pName + ":" + n.process.item.code, "Processes", n, nB, "Process Datamodel(A)", "Process Datamodel(B) different script length(A):" + n.process.item.script.Length.ToString() + " length(B):" + nB.process.item.script.Length.ToString()));
+                                        _list.Add(new Schema.Search.Item(galrarix.Schema.Search.Main.FieldID.FieldSqlName, galrarix.Schema.Search.Main.EditType.String, pA, pName + ":" + n.process.item.code, "Processes", n, nB, "Process Datamodel(A)", "Process Datamodel(B) different script length(A):" + n.process.item.script.Length.ToString() + " length(B):" + nB.process.item.script.Length.ToString()));
                                     }
                                 }
                             }
                             // Reached only when neither ID nor code matches, so a process renamed
                             // in B but keeping its ID is reported as a code difference rather than
                             // as missing.
-                            if (!found) _list.Add(new Schema.Search.Item(galrarix.Schema.Search.Main.FieldID.dbName, galrarix.Schema.Search.Main.EditType.readOnly, pA, pName + ":" + n.process.item.code, "Processes", n, null, "Process Datamodel(A)", "Process Datamodel(B) missing " + n.process.item.code));
+                            if (!found) _list.Add(new Schema.Search.Item(galrarix.Schema.Search.Main.FieldID.FieldSqlName, galrarix.Schema.Search.Main.EditType.String, pA, pName + ":" + n.process.item.code, "Processes", n, null, "Process Datamodel(A)", "Process Datamodel(B) missing " + n.process.item.code));
                         }
                     }
                     catch
@@ -176,7 +176,7 @@ namespace galrarix.Windows.Studio
                         {
                             // Entries for processes found only in B carry a null module and a null
                             // A node. Consumers of the list must allow for either side being null.
-                            _list.Add(new Schema.Search.Item(galrarix.Schema.Search.Main.FieldID.dbName, galrarix.Schema.Search.Main.EditType.readOnly, null, pName + ":" + nB.process.item.code, "Processes", null, nB, "Process Datamodel(B)", "Process Datamodel(A) missing " + nB.process.item.code));
+                            _list.Add(new Schema.Search.Item(galrarix.Schema.Search.Main.FieldID.FieldSqlName, galrarix.Schema.Search.Main.EditType.String, null, pName + ":" + nB.process.item.code, "Processes", null, nB, "Process Datamodel(B)", "Process Datamodel(A) missing " + nB.process.item.code));
                         }
                     }
                     catch

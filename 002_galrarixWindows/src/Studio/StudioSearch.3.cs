@@ -783,7 +783,7 @@ namespace galrarix.Windows.Studio
 
                 // Only Data fields are copied; a Join or another category on the clipboard ends
                 // the command quietly.
-                if (_fieldCopy.category != Schema.Field.Category.Data)
+                if (_fieldCopy.category != Schema.Field.Category.Field)
                 {
                     return;
                 }
@@ -815,7 +815,7 @@ namespace galrarix.Windows.Studio
                             continue;
                         }
 
-                        if (_field.category != Schema.Field.Category.Data
+                        if (_field.category != Schema.Field.Category.Field
                             && _field.category != Schema.Field.Category.Join)
                         {
                             continue;
@@ -835,7 +835,7 @@ namespace galrarix.Windows.Studio
                         // same code does not count as a clash.
                         foreach (Schema.Field.Item _fld in _table.field.items)
                         {
-                            if (_fld.category != Schema.Field.Category.Data)
+                            if (_fld.category != Schema.Field.Category.Field)
                             {
                                 continue;
                             }

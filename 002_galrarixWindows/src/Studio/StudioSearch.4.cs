@@ -27,7 +27,7 @@ namespace galrarix.Windows.Studio
                 if (_fieldCopy == null) { return; }
                 // Only a button-category copy carries join details, so any other copied field is
                 // ignored without a message.
-                if (_fieldCopy.category != Category.button) { return; }
+                if (_fieldCopy.category != Category.Field) { return; }
 
                 if (MessageBox.Show("Add the Join details that were copied to the clipboard after every Field in the List?", "Add Join to Tables", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question) != DialogResult.Yes) { return; }
                 bool skipExisting = MessageBox.Show("If the Join already exists do you want to skip it?", "Add Join to Tables", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question) == DialogResult.Yes;
@@ -45,7 +45,7 @@ namespace galrarix.Windows.Studio
                         // Takes up to 100 characters after the first placeholder still left in the
                         // join. Line 56 overwrites each handled placeholder with "<done>", so on
                         // the next pass IndexOf finds the next one.
-                        string x = Library.Strings.MidZ(tempJoin, tempJoin.IndexOf(s) + s.Length, 100);
+                        string x = global::galrarix.Library.Strings.MidZ(tempJoin, tempJoin.IndexOf(s) + s.Length, 100);
                         // Works out where the column token ends. A bracketed name runs to its
                         // closing ']', and a quoted name runs to its closing quote. Any other name
                         // ends at the first space, or earlier at a tab or line break.
@@ -65,7 +65,7 @@ namespace galrarix.Windows.Studio
                             if (x.IndexOf("\n") != -1 && x.IndexOf("\n") < i2) { i2 = x.IndexOf("\n") - 1; }
                             if (x.IndexOf("\r") != -1 && x.IndexOf("\r") < i2) { i2 = x.IndexOf("\r") - 1; }
                         }
-                        string y = Library.Strings.MidZ(x, 0, i2);
+                        string y = global::galrarix.Library.Strings.MidZ(x, 0, i2);
                         // The handled text is replaced in the whole join, so every other
                         // occurrence of the same alias and column goes at once.
                         tempJoin = tempJoin.Replace(s + y, "<done>");
@@ -100,7 +100,7 @@ namespace galrarix.Windows.Studio
 
                         if (j != null)
                         {
-                            if (j.category == Category.datum)
+                            if (j.category == Category.Field)
                             {
                                 Schema.Table.Item t = j.parent;
                                 if (t != null)
@@ -113,7 +113,7 @@ namespace galrarix.Windows.Studio
                                         int codeMatch = 0;
                                         foreach (Schema.Field.Item l2 in t.field.items)
                                         {
-                                            if (l2.category == Category.button)
+                                            if (l2.category == Category.Field)
                                             {
                                                 // An existing join counts as the same when it shares
                                                 // the copied field's ID or its linkID and also has
@@ -137,7 +137,7 @@ namespace galrarix.Windows.Studio
                                                                 bool codeUsed = false;
                                                                 foreach (Schema.Field.Item l3 in t.field.items)
                                                                 {
-                                                                    if (l3.category == Category.button)
+                                                                    if (l3.category == Category.Field)
                                                                     {
                                                                         if (_fieldCopy.ID.Equals(l3.ID) || _fieldCopy.linkID.Equals(l3.linkID))
                                                                         {
@@ -177,7 +177,7 @@ namespace galrarix.Windows.Studio
                                                     {
                                                         foreach (Schema.Field.Item l2 in t.field.items)
                                                         {
-                                                            if (l2.category == Category.datum)
+                                                            if (l2.category == Category.Field)
                                                             {
                                                                 if (s2.StartsWith("\""))
                                                                 {
@@ -610,7 +610,7 @@ namespace galrarix.Windows.Studio
                                     // When the clause is blank or only whitespace, "1=1 " is put
                                     // in front so that text starting with AND still forms a valid
                                     // condition. "AND x=1" becomes "1=1 AND x=1".
-                                    if (Library.Strings.GroomWhiteSpace(l2.sql.where).Length == 0)
+                                    if (global::galrarix.Library.Strings.GroomWhiteSpace(l2.sql.where).Length == 0)
                                     {
                                         l2.sql.where += "1=1 " + replaceWith.TrimStart();
                                     }
@@ -666,7 +666,7 @@ namespace galrarix.Windows.Studio
                                 count++;
                                 if (resultAdd1Equal1 == DialogResult.Yes)
                                 {
-                                    if (Library.Strings.GroomWhiteSpace(l2.sql.whereGlobal).Length == 0)
+                                    if (global::galrarix.Library.Strings.GroomWhiteSpace(l2.sql.whereGlobal).Length == 0)
                                     {
                                         l2.sql.whereGlobal += "1=1 " + replaceWith.TrimStart();
                                     }
@@ -752,10 +752,10 @@ namespace galrarix.Windows.Studio
 
                 _fieldCopy = _mainWin._fieldCopy;
                 if (_fieldCopy == null) { return; }
-                if (_fieldCopy.category != Category.datum) { return; }
+                if (_fieldCopy.category != Category.Field) { return; }
                 // A table-category lookup refers to one table's own fields, so it cannot be moved
                 // to other tables and the action stops.
-                if (_fieldCopy.lookup.category == ItemLookupCategory.table)
+                if (_fieldCopy.lookup.category == ItemLookupCategory.Lookup)
                 {
                     MessageBox.Show("Sorry but a Field Lookup List can not be applied to other Tables as their Fields are unique and different.  Only Lookup Inheritance is supported", "Apply Lookup Details", MessageBoxButtons.OK, MessageBoxIcon.Information);
                     return;
@@ -771,14 +771,14 @@ namespace galrarix.Windows.Studio
 
                         if (l2 != null)
                         {
-                            if (l2.category == Category.datum)
+                            if (l2.category == Category.Field)
                             {
                                 // The source field itself is skipped.
                                 if (!l2.ID.Equals(_fieldCopy.ID))
                                 {
                                     // A local lookup is not applied to fields of the table it
                                     // links to.
-                                    if (_fieldCopy.lookup.category != ItemLookupCategory.local || !l2.parent.ID.Equals(_fieldCopy.lookup.linkID))
+                                    if (_fieldCopy.lookup.category != ItemLookupCategory.FieldList || !l2.parent.ID.Equals(_fieldCopy.lookup.linkID))
                                     {
                                         if (l2.parent != null)
                                         {
@@ -820,7 +820,7 @@ namespace galrarix.Windows.Studio
 
                 _fieldCopy = _mainWin._fieldCopy;
                 if (_fieldCopy == null) { return; }
-                if (_fieldCopy.category != Category.datum) { return; }
+                if (_fieldCopy.category != Category.Field) { return; }
 
                 if (MessageBox.Show("Apply the Field Display Data Type " + _fieldCopy.dataType.ToString() + " that was copied to the clipboard to every Field in the List?", "Apply Display Data Type", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question) != DialogResult.Yes) { return; }
                 int i = 0;
@@ -832,7 +832,7 @@ namespace galrarix.Windows.Studio
 
                         if (l2 != null)
                         {
-                            if (l2.category == Category.datum)
+                            if (l2.category == Category.Field)
                             {
                                 if (!l2.ID.Equals(_fieldCopy.ID))
                                 {

@@ -1,13 +1,6 @@
-using galrarix.Gateway.Application.Actions;
 using galrarix.Library;
-using galrarix.Library.Validate;
 using galrarix.Schema;
-using galrarix.Schema.Save.SQLServer;
 using galrarix.Schema.Search;
-using galrarix.Schema.Search.sql;
-using galrarix.Schema.Table.sql;
-using galrarix.Schema.Data;
-using galrarix.Schema.Application.App;
 using System;
 using System.ComponentModel;
 using System.Collections.Generic;
@@ -16,12 +9,8 @@ using System.Diagnostics;
 using System.Reflection;
 using galrarix.Schema.Table;
 using System.Linq;
-using galrarix.Schema.Query.QueryTables;
-using galrarix.Schema.Query.QueryCondition;
-using galrarix.Schema.UserSecurity;
 using galrarix.Types;
 using galrarix.Engine;
-using galrarix.AR.Library;
 
 namespace galrarix.Windows.Studio
 {
@@ -413,7 +402,7 @@ namespace galrarix.Windows.Studio
                 if (_fieldCopy == null) return;
                 // Only an ordinary field can be the source. Any other category ends the command
                 // without a prompt.
-                if (_fieldCopy.category != galrarix.Schema.Field.Category.Fields) return;
+                if (_fieldCopy.category != galrarix.Schema.Field.Category.Field) return;
 
                 DialogResult dlg = MessageBox.Show("Apply the Field Description '" + _fieldCopy.description.getText() + " that was copied to the clipboard to every Field in the List?", "Apply Description", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question);
                 if (dlg != DialogResult.Yes) return;
@@ -426,7 +415,7 @@ namespace galrarix.Windows.Studio
                         galrarix.Schema.Field.Item fi = it.parent as galrarix.Schema.Field.Item;
                         // The source field itself (same ID) and fields without a parent are never
                         // changed. Only these matches count toward the total.
-                        if (fi != null && fi.category == galrarix.Schema.Field.Category.Fields && !fi.ID.Equals(_fieldCopy.ID) && fi.parent != null)
+                        if (fi != null && fi.category == galrarix.Schema.Field.Category.Field && !fi.ID.Equals(_fieldCopy.ID) && fi.parent != null)
                         {
                             noOfRecords++;
 
@@ -490,7 +479,7 @@ namespace galrarix.Windows.Studio
                 if (_list.items.Count == 0) return;
                 _fieldCopy = _mainWin._fieldCopy;
                 if (_fieldCopy == null) return;
-                if (_fieldCopy.category != galrarix.Schema.Field.Category.Fields) return;
+                if (_fieldCopy.category != galrarix.Schema.Field.Category.Field) return;
 
                 DialogResult dlg = MessageBox.Show("Apply the Field SQL Data Length " + _fieldCopy.sql.length.ToString() + " that was copied to the clipboard to every Field in the List of the same Data Type " + _fieldCopy.sql.dataType.ToString() + "?", "Apply SQL Data Length", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question);
                 if (dlg != DialogResult.Yes) return;
@@ -503,7 +492,7 @@ namespace galrarix.Windows.Studio
                         galrarix.Schema.Field.Item fi = it.parent as galrarix.Schema.Field.Item;
                         // Only fields that already have the source's SQL data type receive the
                         // length, so a length is never moved onto a different type.
-                        if (fi != null && fi.category == galrarix.Schema.Field.Category.Fields && !fi.ID.Equals(_fieldCopy.ID) && fi.parent != null && fi.sql.dataType == _fieldCopy.sql.dataType)
+                        if (fi != null && fi.category == galrarix.Schema.Field.Category.Field && !fi.ID.Equals(_fieldCopy.ID) && fi.parent != null && fi.sql.dataType == _fieldCopy.sql.dataType)
                         {
                             noOfRecords++;
                             fi.sql.length = _fieldCopy.sql.length;
@@ -536,7 +525,7 @@ namespace galrarix.Windows.Studio
                 if (_list.items.Count == 0) return;
                 _fieldCopy = _mainWin._fieldCopy;
                 if (_fieldCopy == null) return;
-                if (_fieldCopy.category != galrarix.Schema.Field.Category.Fields) return;
+                if (_fieldCopy.category != galrarix.Schema.Field.Category.Field) return;
 
                 DialogResult dlg = MessageBox.Show("Apply the Field SQL Data Type " + _fieldCopy.sql.dataType.ToString() + " that was copied to the clipboard to every Field in the List?", "Apply SQL Data Type", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question);
                 if (dlg != DialogResult.Yes) return;
@@ -547,7 +536,7 @@ namespace galrarix.Windows.Studio
                     if (it.parent is galrarix.Schema.Field.Item)
                     {
                         galrarix.Schema.Field.Item fi = it.parent as galrarix.Schema.Field.Item;
-                        if (fi != null && fi.category == galrarix.Schema.Field.Category.Fields && !fi.ID.Equals(_fieldCopy.ID) && fi.parent != null)
+                        if (fi != null && fi.category == galrarix.Schema.Field.Category.Field && !fi.ID.Equals(_fieldCopy.ID) && fi.parent != null)
                         {
                             noOfRecords++;
                             // This changes the type of every matching field, whatever its current
@@ -583,7 +572,7 @@ namespace galrarix.Windows.Studio
                 if (_list.items.Count == 0) return;
                 _fieldCopy = _mainWin._fieldCopy;
                 if (_fieldCopy == null) return;
-                if (_fieldCopy.category != galrarix.Schema.Field.Category.Fields) return;
+                if (_fieldCopy.category != galrarix.Schema.Field.Category.Field) return;
 
                 DialogResult dlg = MessageBox.Show("Apply the Writeback Enabled " + _fieldCopy.behaviour.allowWriteBack.ToString() + " that was copied to the clipboard to every Field in the List?", "Apply Writeback Enabled", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question);
                 if (dlg != DialogResult.Yes) return;
@@ -594,7 +583,7 @@ namespace galrarix.Windows.Studio
                     if (it.parent is galrarix.Schema.Field.Item)
                     {
                         galrarix.Schema.Field.Item fi = it.parent as galrarix.Schema.Field.Item;
-                        if (fi != null && fi.category == galrarix.Schema.Field.Category.Fields && !fi.ID.Equals(_fieldCopy.ID) && fi.parent != null)
+                        if (fi != null && fi.category == galrarix.Schema.Field.Category.Field && !fi.ID.Equals(_fieldCopy.ID) && fi.parent != null)
                         {
                             noOfRecords++;
                             // The copied flag is applied as it is, whether true or false.
@@ -629,7 +618,7 @@ namespace galrarix.Windows.Studio
                 if (_list.items.Count == 0) return;
                 _fieldCopy = _mainWin._fieldCopy;
                 if (_fieldCopy == null) return;
-                if (_fieldCopy.category != galrarix.Schema.Field.Category.Fields) return;
+                if (_fieldCopy.category != galrarix.Schema.Field.Category.Field) return;
 
                 DialogResult dlg = MessageBox.Show("Apply the Hide Condition " + _fieldCopy.behaviour.suppressCondition + " that was copied to the clipboard to every Field in the List?", "Apply Hide Condition", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question);
                 if (dlg != DialogResult.Yes) return;
@@ -640,7 +629,7 @@ namespace galrarix.Windows.Studio
                     if (it.parent is galrarix.Schema.Field.Item)
                     {
                         galrarix.Schema.Field.Item fi = it.parent as galrarix.Schema.Field.Item;
-                        if (fi != null && fi.category == galrarix.Schema.Field.Category.Fields && !fi.ID.Equals(_fieldCopy.ID) && fi.parent != null)
+                        if (fi != null && fi.category == galrarix.Schema.Field.Category.Field && !fi.ID.Equals(_fieldCopy.ID) && fi.parent != null)
                         {
                             noOfRecords++;
                             // The condition text is copied as it is, including an empty condition.

@@ -193,15 +193,15 @@ namespace galrarix.Windows.Studio
                 {
                     // Copied physical fields enable the apply-field commands. Copied join fields
                     // enable only the add-join command.
-                    addFieldToAllTableContainingTheseFieldsToolStripMenuItem.Visible = _fieldCopy.category == galrarix.Schema.Field.Category.Physical;
+                    addFieldToAllTableContainingTheseFieldsToolStripMenuItem.Visible = _fieldCopy.category == galrarix.Schema.Field.Category.Field;
                     addJoinToAllTableContainingTheseFieldsToolStripMenuItem.Visible = _fieldCopy.category == galrarix.Schema.Field.Category.Join;
-                    applyFieldLookupDetailsToFieldsInListToolStripMenuItem.Visible = _fieldCopy.category == galrarix.Schema.Field.Category.Physical;
-                    applyFieldOutputDetailsToFieldsInListToolStripMenuItem.Visible = _fieldCopy.category == galrarix.Schema.Field.Category.Physical;
-                    applyFieldFilterDetailsToFieldsInListToolStripMenuItem.Visible = _fieldCopy.category == galrarix.Schema.Field.Category.Physical;
-                    applySQLDetailsToAllFieldsInListToolStripMenuItem.Visible = _fieldCopy.category == galrarix.Schema.Field.Category.Physical;
-                    applyBehaviourToAllFieldsInListToolStripMenuItem.Visible = _fieldCopy.category == galrarix.Schema.Field.Category.Physical;
-                    applyFieldCommentsReplace.Visible = _fieldCopy.category == galrarix.Schema.Field.Category.Physical;
-                    applyFieldCommentsAppend.Visible = _fieldCopy.category == galrarix.Schema.Field.Category.Physical;
+                    applyFieldLookupDetailsToFieldsInListToolStripMenuItem.Visible = _fieldCopy.category == galrarix.Schema.Field.Category.Field;
+                    applyFieldOutputDetailsToFieldsInListToolStripMenuItem.Visible = _fieldCopy.category == galrarix.Schema.Field.Category.Field;
+                    applyFieldFilterDetailsToFieldsInListToolStripMenuItem.Visible = _fieldCopy.category == galrarix.Schema.Field.Category.Field;
+                    applySQLDetailsToAllFieldsInListToolStripMenuItem.Visible = _fieldCopy.category == galrarix.Schema.Field.Category.Field;
+                    applyBehaviourToAllFieldsInListToolStripMenuItem.Visible = _fieldCopy.category == galrarix.Schema.Field.Category.Field;
+                    applyFieldCommentsReplace.Visible = _fieldCopy.category == galrarix.Schema.Field.Category.Field;
+                    applyFieldCommentsAppend.Visible = _fieldCopy.category == galrarix.Schema.Field.Category.Field;
                 }
 
                 // Any copied table enables all four table apply commands, whatever its kind.
@@ -276,12 +276,12 @@ namespace galrarix.Windows.Studio
                     if (f.description.getText().EndsWith(" uid", StringComparison.OrdinalIgnoreCase) ||
                           f.description.getText().EndsWith(" id", StringComparison.OrdinalIgnoreCase))
                     {
-                        if (f.sql.dataType == galrarix.Schema.Field.SqlDataType.Numeric ||
-                                f.dataType == galrarix.Schema.Field.CalDataType.List)
+                        if (f.sql.dataType == galrarix.Schema.Field.SqlDataType.Decimal ||
+                                f.dataType == galrarix.Schema.Field.CalDataType.String)
                         {
-                            f.dataType = galrarix.Schema.Field.CalDataType.List;
-                            f.behaviour.output.mode = galrarix.Schema.Field.OutputMode.Table;
-                            f.behaviour.output.showTotals = galrarix.Schema.Field.OutputShowTotal.ListOfDistinct;
+                            f.dataType = galrarix.Schema.Field.CalDataType.String;
+                            f.behaviour.output.mode = galrarix.Schema.Field.OutputMode.Auto;
+                            f.behaviour.output.showTotals = galrarix.Schema.Field.OutputShowTotal.Group;
 
                             i++;
                         }
@@ -335,7 +335,7 @@ namespace galrarix.Windows.Studio
                         // out of the hierarchy.
                         foreach (var ho in mo.hierarchy.GetFlatList())
                         {
-                            if (ho.category == galrarix.Schema.Hierarchy.Category.Object && ho.process != null)
+                            if (ho.category == galrarix.Schema.Hierarchy.Category.Table && ho.process != null)
                             {
                                 if (ho.process.item.enabled == false)
                                 {
@@ -621,7 +621,7 @@ namespace galrarix.Windows.Studio
                             // The code must start with "vl" but not with "vlistyes", compared in
                             // lower case. This check reads ho.process.item without the null check
                             // that the remove-disabled branch uses.
-                            if (ho.category == galrarix.Schema.Hierarchy.Category.Object && ho.process.item.category == Schema.Process.Item.Category.ValueList &&
+                            if (ho.category == galrarix.Schema.Hierarchy.Category.Table && ho.process.item.category == Schema.Process.Item.Category.SqlStateValues &&
                                 ho.process.item.code.ToLower().StartsWith("vl") && ho.process.item.code.ToLower().StartsWith("vlistyes") == false)
                             {
                                 galrarix.Schema.Process.Item pi = ho.process.item;
@@ -632,7 +632,7 @@ namespace galrarix.Windows.Studio
                                     {
                                         foreach (var f in t.field.items)
                                         {
-                                            if (f.category == Schema.Field.Category.Physical &&
+                                            if (f.category == Schema.Field.Category.Field &&
                                                 f.behaviour.filter.validationMethod == Schema.Field.FilterValidationMethod.ValueList &&
                                                 f.behaviour.filter.validationBuffer.Trim().Equals("{=" + pi.code.Trim() + "}", StringComparison.OrdinalIgnoreCase))
                                             {

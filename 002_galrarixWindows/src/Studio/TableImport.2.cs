@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using System.Text.RegularExpressions;
 
 using galrarix.Library;
-using galrarix.Library.Sql;
 using galrarix.Library.Files;
 using galrarix.Gateway;
 using galrarix.Schema;

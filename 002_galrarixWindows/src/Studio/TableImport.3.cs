@@ -29,12 +29,12 @@ namespace galrarix.Windows.Studio
                 int maxFields = 0;
                 if (this.txFieldMax.Text.Length > 0)
                 {
-                    maxFields = Library.Data.ValInt(this.txFieldMax.Text);
+                    maxFields = global::galrarix.Library.Data.ValInt(this.txFieldMax.Text);
                 }
                 // A maxDepth of zero or less turns off the user limit in the $ref branch. The hard
                 // cap of depth > 4 still applies there, and it is the only cap in the nested
                 // "properties" branch.
-                int maxDepth = Library.Data.ValInt(this.txFieldDepthMax.Text);
+                int maxDepth = global::galrarix.Library.Data.ValInt(this.txFieldDepthMax.Text);
                 // This holds a semicolon-separated list of JSON sub-paths, such as
                 // "data.items;results". The first one that resolves under the schema path is
                 // chosen as the array of records.
@@ -56,7 +56,7 @@ namespace galrarix.Windows.Studio
                     // it is whatever "type" appears first anywhere in the node, and that may
                     // belong to a nested schema. The search pattern needs the space after the
                     // colon that Newtonsoft's indented ToString produces.
-                    if (!isParameters && nodeText.Contains("\"type\":") && Library.Strings.FindBlock("\"type\": \"", "\"", ref nodeText, out rest, out found))
+                    if (!isParameters && nodeText.Contains("\"type\":") && global::galrarix.Library.Strings.FindBlock("\"type\": \"", "\"", ref nodeText, out rest, out found))
                     {
                         typeName = found;
                         // The match is a substring test, so a type name like "StringList" also
@@ -70,7 +70,7 @@ namespace galrarix.Windows.Studio
                             // The node's own type is not an array, so the text is stripped of
                             // whitespace and searched again for an array type. This covers a map
                             // whose additionalProperties hold arrays.
-                            string groomed = Library.Strings.GroomWhiteSpace(nodeText);
+                            string groomed = global::galrarix.Library.Strings.GroomWhiteSpace(nodeText);
                             if (groomed.Contains("\"type\":\"array\"") || groomed.Contains("\"type\":\"collection\"") || groomed.Contains("\"type\":\"list\""))
                             {
                                 isArray = true;
@@ -153,13 +153,13 @@ namespace galrarix.Windows.Studio
                     // When nothing else matches, a $ref is the only way left to find a schema.
                     // Without one, a single catch-all column is made and the method returns. Note
                     // that this early return skips the depth decrement at the end.
-                    if (!Library.Strings.FindBlock("\"$ref\": \"", "\"", ref nodeText, out rest, out found))
+                    if (!global::galrarix.Library.Strings.FindBlock("\"$ref\": \"", "\"", ref nodeText, out rest, out found))
                     {
                         // A response declared as a plain list of strings becomes one text column
                         // called "Code".
                         if (nodeText.Contains("\"List<String>\""))
                         {
-                            Schema.Field.Item codeItem = new Schema.Field.Item(Schema.Field.Category.response, "Code", "Code", "[Code]", Schema.Field.CalDataType.text, Schema.Field.SqlDataType.text)
+                            Schema.Field.Item codeItem = new Schema.Field.Item(Schema.Field.Category.Field, "Code", "Code", "[Code]", Schema.Field.CalDataType.String, Schema.Field.SqlDataType.Text)
                             {
                                 sql = 
                                 {
@@ -179,7 +179,7 @@ namespace galrarix.Windows.Studio
                         // both "image" and "file" gets the image column.
                         if (ti.code.ToLower().Contains("image") || ti.code.ToLower().Contains("picture") || ti.code.ToLower().Contains("photo"))
                         {
-                            Schema.Field.Item imageItem = new Schema.Field.Item(Schema.Field.Category.response, "Image", "Image", "[Image]", Schema.Field.CalDataType.fileImageOrPhoto, Schema.Field.SqlDataType.binary)
+                            Schema.Field.Item imageItem = new Schema.Field.Item(Schema.Field.Category.Field, "Image", "Image", "[Image]", Schema.Field.CalDataType.BinaryPicture, Schema.Field.SqlDataType.Binary)
                             {
                                 sql = 
                                 {
@@ -195,7 +195,7 @@ namespace galrarix.Windows.Studio
                         }
                         if (ti.code.ToLower().Contains("file") || ti.code.ToLower().Contains("document"))
                         {
-                            Schema.Field.Item fileItem = new Schema.Field.Item(Schema.Field.Category.response, "File", "File", "[File]", Schema.Field.CalDataType.fileDocument, Schema.Field.SqlDataType.binary)
+                            Schema.Field.Item fileItem = new Schema.Field.Item(Schema.Field.Category.Field, "File", "File", "[File]", Schema.Field.CalDataType.BinaryDocument, Schema.Field.SqlDataType.Binary)
                             {
                                 sql = 
                                 {
@@ -209,7 +209,7 @@ namespace galrarix.Windows.Studio
                             ti.field.Add(fileItem);
                             return;
                         }
-                        Schema.Field.Item responseItem = new Schema.Field.Item(Schema.Field.Category.response, "Response", "Response", "[Response]", Schema.Field.CalDataType.text, Schema.Field.SqlDataType.text)
+                        Schema.Field.Item responseItem = new Schema.Field.Item(Schema.Field.Category.Field, "Response", "Response", "[Response]", Schema.Field.CalDataType.String, Schema.Field.SqlDataType.Text)
                         {
                             sql = 
                             {
@@ -234,7 +234,7 @@ namespace galrarix.Windows.Studio
                 // lining up with that segment.
                 if (path.Contains("[") && !path.Contains("['"))
                 {
-                    path = Library.Strings.ReplaceLast(Library.Strings.ReplaceLast(path, ".", ".['"), "]", "]']");
+                    path = global::galrarix.Library.Strings.ReplaceLast(global::galrarix.Library.Strings.ReplaceLast(path, ".", ".['"), "]", "]']");
                 }
                 JToken token = jObj.SelectToken(path);
                 // Data paths typed by the user take priority. When none are given, a conventional
@@ -259,7 +259,7 @@ namespace galrarix.Windows.Studio
                                 // a step in the actual response JSON.
                                 if (subPath.EndsWith(".items"))
                                 {
-                                    subPath = Library.Strings.ReplaceLast(subPath, ".items", "");
+                                    subPath = global::galrarix.Library.Strings.ReplaceLast(subPath, ".items", "");
                                 }
                                 ti.comment = ti.comment + "<ApiJsonPath[$" + subPath + "]>";
                                 token = jObj.SelectToken(path);
@@ -298,10 +298,10 @@ namespace galrarix.Windows.Studio
                         // replaced by the siblings of the definition it points to. If the
                         // reference does not resolve, the call to Parent throws, and the outer
                         // catch logs the error and skips the child.
-                        if (child.ToString().Contains("$ref") && Library.Strings.GroomWhiteSpace(child.ToString()).StartsWith("{\"$ref\":"))
+                        if (child.ToString().Contains("$ref") && global::galrarix.Library.Strings.GroomWhiteSpace(child.ToString()).StartsWith("{\"$ref\":"))
                         {
                             string childRefText = child.ToString();
-                            if (Library.Strings.FindBlock("\"$ref\": \"", "\"", ref childRefText, out rest, out found))
+                            if (global::galrarix.Library.Strings.FindBlock("\"$ref\": \"", "\"", ref childRefText, out rest, out found))
                             {
                                 properties = jObj.SelectToken(found.Replace("#/", "").Replace("/", ".")).Parent.Children();
                             }
@@ -321,7 +321,7 @@ namespace galrarix.Windows.Studio
                         }
                         properties = null;
                         string childText = child.ToString();
-                        if (Library.Strings.FindBlock("\"$ref\": \"", "\"", ref childText, out rest, out found))
+                        if (global::galrarix.Library.Strings.FindBlock("\"$ref\": \"", "\"", ref childText, out rest, out found))
                         {
                             JToken refToken = jObj.SelectToken(found.Replace("#/", "").Replace("/", "."));
                             if (refToken == null)
@@ -331,8 +331,8 @@ namespace galrarix.Windows.Studio
                                 // is retried in bracket-quote form under the parent path. For
                                 // example, "#/components/schemas/a.b" becomes
                                 // "$.components.schemas['a.b']".
-                                string refName = Library.Strings.MidZ(found, found.LastIndexOf("/") + 1, 1000);
-                                string refParent = Library.Strings.MidZ(found, 0, found.LastIndexOf("/") + 1).Replace("#/", "$/").Replace("/", ".");
+                                string refName = global::galrarix.Library.Strings.MidZ(found, found.LastIndexOf("/") + 1, 1000);
+                                string refParent = global::galrarix.Library.Strings.MidZ(found, 0, found.LastIndexOf("/") + 1).Replace("#/", "$/").Replace("/", ".");
                                 if (jObj.SelectToken(refParent + "['" + refName + "']") != null)
                                 {
                                     refName = "['" + refName + "']";
@@ -390,10 +390,10 @@ namespace galrarix.Windows.Studio
                             IEnumerable<JToken> fields = property.Children();
                             // A property that is only a $ref is expanded into the siblings of its
                             // target.
-                            if (property.ToString().Contains("\"$ref\":") && Library.Strings.GroomWhiteSpace(property.ToString()).StartsWith("{\"$ref\":"))
+                            if (property.ToString().Contains("\"$ref\":") && global::galrarix.Library.Strings.GroomWhiteSpace(property.ToString()).StartsWith("{\"$ref\":"))
                             {
                                 string refText = property.ToString();
-                                if (Library.Strings.FindBlock("\"$ref\": \"", "\"", ref refText, out rest, out found))
+                                if (global::galrarix.Library.Strings.FindBlock("\"$ref\": \"", "\"", ref refText, out rest, out found))
                                 {
                                     fields = jObj.SelectToken(found.Replace("#/", "").Replace("/", ".")).Parent.Children();
                                 }
@@ -423,7 +423,7 @@ namespace galrarix.Windows.Studio
                                     catch
                                     {
                                         string allOfRefText = property[0].ToString();
-                                        if (Library.Strings.FindBlock("\"$ref\": \"", "\"", ref allOfRefText, out rest, out found))
+                                        if (global::galrarix.Library.Strings.FindBlock("\"$ref\": \"", "\"", ref allOfRefText, out rest, out found))
                                         {
                                             fields = jObj.SelectToken(found.Replace("#/", "").Replace("/", "."));
                                         }
@@ -440,7 +440,7 @@ namespace galrarix.Windows.Studio
                                 // example, "definitions.Pet.properties.id" gives "id". A parameter
                                 // token ends in an indexer instead, so it gets its name from
                                 // "name" below.
-                                string code = Library.Strings.MidZ(fieldToken.Path, fieldToken.Path.LastIndexOf(".") + 1, 1000);
+                                string code = global::galrarix.Library.Strings.MidZ(fieldToken.Path, fieldToken.Path.LastIndexOf(".") + 1, 1000);
                                 string name = "";
                                 try
                                 {
@@ -479,11 +479,11 @@ namespace galrarix.Windows.Studio
                                     else if (fieldToken["in"] != null)
                                     {
                                         paramIn = (string)fieldToken["in"];
-                                        code = "__" + paramIn + "_" + Library.Strings.CodeGroomForInvalidChars(name.Replace(" ", "_"));
+                                        code = "__" + paramIn + "_" + global::galrarix.Library.Strings.CodeGroomForInvalidChars(name.Replace(" ", "_"));
                                     }
                                     else
                                     {
-                                        code = "__param_" + Library.Strings.CodeGroomForInvalidChars(name.Replace(" ", "_"));
+                                        code = "__param_" + global::galrarix.Library.Strings.CodeGroomForInvalidChars(name.Replace(" ", "_"));
                                     }
                                 }
                                 else if (!code.StartsWith("__") && !prefixCode.StartsWith("__"))
@@ -531,7 +531,7 @@ namespace galrarix.Windows.Studio
                                         // apiPath keeps the path of the last attribute seen, with
                                         // the first "definitions." removed. It is recorded in the
                                         // comment as the field's location in the schema.
-                                        apiPath = Library.Strings.ReplaceFirst(attribute.Path, "definitions.", "");
+                                        apiPath = global::galrarix.Library.Strings.ReplaceFirst(attribute.Path, "definitions.", "");
                                         JProperty jProperty = attribute as JProperty;
                                         if (jProperty.Name.Equals("description"))
                                         {
@@ -557,13 +557,13 @@ namespace galrarix.Windows.Studio
                                         {
                                             required = jProperty.Value.ToString();
                                         }
-                                        else if (jProperty.Name.Equals("x-is-msdate") && Library.Data.IsYes(jProperty.Value.ToString()))
+                                        else if (jProperty.Name.Equals("x-is-msdate") && global::galrarix.Library.Data.IsYes(jProperty.Value.ToString()))
                                         {
                                             type = "DateTime";
                                         }
                                         else if (jProperty.Name.Equals("maxLength"))
                                         {
-                                            maxLength = Library.Data.ValInt(jProperty.Value.ToString());
+                                            maxLength = global::galrarix.Library.Data.ValInt(jProperty.Value.ToString());
                                         }
                                         else if (jProperty.Name.Equals("enum"))
                                         {
@@ -572,12 +572,12 @@ namespace galrarix.Windows.Studio
                                                 string enumValue = enumToken.ToString();
                                                 // The enum value becomes a readable description, and
                                                 // the longest description decides the column length.
-                                                string enumDescription = Library.Strings.TranformObjectNameIntoDescription(enumValue.Replace(".", " "), abbrList);
+                                                string enumDescription = global::galrarix.Library.Strings.TranformObjectNameIntoDescription(enumValue.Replace(".", " "), abbrList);
                                                 if (enumDescription.Length > length)
                                                 {
                                                     length = enumDescription.Length;
                                                 }
-                                                validationBuffer = validationBuffer + "<item>\r\n  <code>" + enumValue + "</code>\r\n  <description>" + enumDescription + "</description>\r\n  <where>{_Field.SQL.Name} = " + Library.Data.QuoteProtect(enumValue, "'") + "</where>\r\n  <value>" + enumValue + "</value>\r\n</item>\r\n";
+                                                validationBuffer = validationBuffer + "<item>\r\n  <code>" + enumValue + "</code>\r\n  <description>" + enumDescription + "</description>\r\n  <where>{_Field.SQL.Name} = " + global::galrarix.Library.Data.QuoteProtect(enumValue, "'") + "</where>\r\n  <value>" + enumValue + "</value>\r\n</item>\r\n";
                                             }
                                             // The longest description is rounded up to a bucket
                                             // with spare room. For example, a longest value of 7
@@ -636,7 +636,7 @@ namespace galrarix.Windows.Studio
                                     }
                                     else
                                     {
-                                        apiPath = Library.Strings.ReplaceFirst(attribute.Path, "definitions.", "");
+                                        apiPath = global::galrarix.Library.Strings.ReplaceFirst(attribute.Path, "definitions.", "");
                                         try
                                         {
                                             if (attribute["description"] != null)
@@ -670,7 +670,7 @@ namespace galrarix.Windows.Studio
                                                 // field.
                                                 maxLength = (int)attribute["maxLength"];
                                             }
-                                            if (attribute["x-is-msdate"] != null && Library.Data.IsYes((string)attribute["x-is-msdate"]))
+                                            if (attribute["x-is-msdate"] != null && global::galrarix.Library.Data.IsYes((string)attribute["x-is-msdate"]))
                                             {
                                                 type = "DateTime";
                                             }
@@ -690,12 +690,12 @@ namespace galrarix.Windows.Studio
                                             foreach (JToken enumToken in attribute["enum"].Children())
                                             {
                                                 string enumValue = enumToken.ToString();
-                                                string enumDescription = Library.Strings.TranformObjectNameIntoDescription(enumValue.Replace(".", " "), abbrList);
+                                                string enumDescription = global::galrarix.Library.Strings.TranformObjectNameIntoDescription(enumValue.Replace(".", " "), abbrList);
                                                 if (enumDescription.Length > length)
                                                 {
                                                     length = enumDescription.Length;
                                                 }
-                                                validationBuffer = validationBuffer + "<item>\r\n  <code>" + enumValue + "</code>\r\n  <description>" + enumDescription + "</description>\r\n  <where>{_Field.SQL.Name} = " + Library.Data.QuoteProtect(enumValue, "'") + "</where>\r\n  <value>" + enumValue + "</value>\r\n</item>\r\n";
+                                                validationBuffer = validationBuffer + "<item>\r\n  <code>" + enumValue + "</code>\r\n  <description>" + enumDescription + "</description>\r\n  <where>{_Field.SQL.Name} = " + global::galrarix.Library.Data.QuoteProtect(enumValue, "'") + "</where>\r\n  <value>" + enumValue + "</value>\r\n</item>\r\n";
                                             }
                                             // These are the same length buckets as the property
                                             // branch. For example, 12 gives 20.
@@ -791,7 +791,7 @@ namespace galrarix.Windows.Studio
                                         }
                                         else
                                         {
-                                            description = Library.Strings.TranformObjectNameIntoDescription(code.Replace("__body_", "").Replace("__query_", "").Replace("__path_", "").Replace("__header_", "").Replace("__response_", "").Replace(".", " "), abbrList);
+                                            description = global::galrarix.Library.Strings.TranformObjectNameIntoDescription(code.Replace("__body_", "").Replace("__query_", "").Replace("__path_", "").Replace("__header_", "").Replace("__response_", "").Replace(".", " "), abbrList);
                                         }
                                     }
                                     else if (description.Contains("\n") || description.Contains("\r") || description.Contains("  ") || description.Contains("_"))
@@ -815,7 +815,7 @@ namespace galrarix.Windows.Studio
                                         if (type.Length == 0 || type.Equals("object") || type.Equals("array") || fieldText.Contains("\"body\""))
                                         {
                                             string refType = "";
-                                            if (Library.Strings.FindBlock("\"$ref\": \"", "\"", ref fieldText, out rest, out found))
+                                            if (global::galrarix.Library.Strings.FindBlock("\"$ref\": \"", "\"", ref fieldText, out rest, out found))
                                             {
                                                 refType = found;
                                                 if (fieldText.Contains("\"allOf\"") && type.Length == 0)
@@ -970,7 +970,7 @@ namespace galrarix.Windows.Studio
                                             // replaced with one built from the code.
                                             if (description.ToUpper().Contains("UUID") || description.ToUpper().Contains("GUID"))
                                             {
-                                                description = Library.Strings.TranformObjectNameIntoDescription(code, abbrList);
+                                                description = global::galrarix.Library.Strings.TranformObjectNameIntoDescription(code, abbrList);
                                             }
                                         }
                                         else if (titleLower.Equals("rfc3339 datetime") || titleLower.Contains("<rfc3339 datetime>"))
@@ -980,7 +980,7 @@ namespace galrarix.Windows.Studio
                                                 format = "datetime";
                                                 if (description.Contains("3339"))
                                                 {
-                                                    description = Library.Strings.TranformObjectNameIntoDescription(code, abbrList);
+                                                    description = global::galrarix.Library.Strings.TranformObjectNameIntoDescription(code, abbrList);
                                                 }
                                             }
                                         }
@@ -989,7 +989,7 @@ namespace galrarix.Windows.Studio
                                     // type and text SQL type, and then refined from the format and
                                     // type. The description includes the parent prefix, such as
                                     // "Address - Street".
-                                    Schema.Field.Item item = new Schema.Field.Item(Schema.Field.Category.response, code, prefixDesc + description, this.ImportSqlMaxWidthCheck(sqlName, prefixDesc + description), Schema.Field.CalDataType.text, Schema.Field.SqlDataType.text)
+                                    Schema.Field.Item item = new Schema.Field.Item(Schema.Field.Category.Field, code, prefixDesc + description, this.ImportSqlMaxWidthCheck(sqlName, prefixDesc + description), Schema.Field.CalDataType.String, Schema.Field.SqlDataType.Text)
                                     {
                                         sql = 
                                         {
@@ -1035,42 +1035,42 @@ namespace galrarix.Windows.Studio
                                     // stored as text.
                                     item.sql.ConvertDotNetTypeToSqlDataType(format, ref item.sql.orginal.dataType, ref item.sql.length, ref item.sql.scale);
                                     item.sql.dataType = item.sql.GetDataTypeBasedOnSqlDataType(item.sql.orginal.dataType);
-                                    if (item.sql.dataType == Schema.Field.SqlDataType.unknown && type.Length > 0)
+                                    if (item.sql.dataType == Schema.Field.SqlDataType.None && type.Length > 0)
                                     {
                                         item.sql.ConvertDotNetTypeToSqlDataType(type, ref item.sql.orginal.dataType, ref item.sql.length, ref item.sql.scale);
                                         item.sql.dataType = item.sql.GetDataTypeBasedOnSqlDataType(item.sql.orginal.dataType);
-                                        if (item.sql.dataType == Schema.Field.SqlDataType.unknown)
+                                        if (item.sql.dataType == Schema.Field.SqlDataType.None)
                                         {
                                             item.sql.orginal.dataType = type;
                                             if (type.Equals("object", StringComparison.OrdinalIgnoreCase))
                                             {
-                                                item.sql.dataType = Schema.Field.SqlDataType.text;
-                                                item.dataType = Schema.Field.CalDataType.text;
+                                                item.sql.dataType = Schema.Field.SqlDataType.Text;
+                                                item.dataType = Schema.Field.CalDataType.String;
                                             }
                                         }
                                     }
                                     item.dataType = item.GetDataTypeBasedOnSqlEnumDataType(ref item.sql.dataType, item.sql.orginal.dataType, "");
                                     // Date-times are stored as datetime2, and time spans as time.
-                                    if (item.sql.dataType == Schema.Field.SqlDataType.dateTime)
+                                    if (item.sql.dataType == Schema.Field.SqlDataType.DateTime)
                                     {
-                                        item.sql.dataType = Schema.Field.SqlDataType.dateTime2;
+                                        item.sql.dataType = Schema.Field.SqlDataType.DateTime;
                                         item.sql.orginal.dataType = "datetime2";
                                     }
-                                    else if (item.sql.dataType == Schema.Field.SqlDataType.timeSpan)
+                                    else if (item.sql.dataType == Schema.Field.SqlDataType.Time)
                                     {
-                                        item.sql.dataType = Schema.Field.SqlDataType.time;
+                                        item.sql.dataType = Schema.Field.SqlDataType.Time;
                                     }
                                     // A boolean is shown as text with a radio filter, not as a bit
                                     // type.
                                     if (format.Equals("boolean", StringComparison.OrdinalIgnoreCase))
                                     {
-                                        item.dataType = Schema.Field.CalDataType.text;
-                                        item.behaviour.filter.validationMethod = Schema.Field.FilterValidationMethod.radio;
+                                        item.dataType = Schema.Field.CalDataType.String;
+                                        item.behaviour.filter.validationMethod = Schema.Field.FilterValidationMethod.BooleanYesNo;
                                     }
                                     else if (format.Equals("uuid"))
                                     {
-                                        item.dataType = Schema.Field.CalDataType.guid;
-                                        item.sql.dataType = Schema.Field.SqlDataType.uniqueIdentifier;
+                                        item.dataType = Schema.Field.CalDataType.GUID;
+                                        item.sql.dataType = Schema.Field.SqlDataType.GUID;
                                         // 36 is the length of a GUID in its text form with
                                         // hyphens.
                                         item.sql.length = 36;
@@ -1078,21 +1078,21 @@ namespace galrarix.Windows.Studio
                                     }
                                     else if (format.Equals("byte"))
                                     {
-                                        item.dataType = Schema.Field.CalDataType.fileImageOrPhoto;
-                                        item.sql.dataType = Schema.Field.SqlDataType.binary;
+                                        item.dataType = Schema.Field.CalDataType.BinaryPicture;
+                                        item.sql.dataType = Schema.Field.SqlDataType.Binary;
                                         item.sql.orginal.dataType = "varbinary";
                                     }
                                     if (validationBuffer.Length > 0)
                                     {
                                         item.behaviour.filter.defaultValue1 = "<ALL>";
                                         item.behaviour.filter.validationBuffer = validationBuffer;
-                                        item.behaviour.filter.validationMethod = Schema.Field.FilterValidationMethod.selection;
+                                        item.behaviour.filter.validationMethod = Schema.Field.FilterValidationMethod.ValueList;
                                     }
                                     // Fields are always nullable unless the schema's "nullable"
                                     // explicitly says otherwise.
                                     if (nullable.Length > 0)
                                     {
-                                        item.sql.isNullable = Library.Data.IsYes(nullable);
+                                        item.sql.isNullable = global::galrarix.Library.Data.IsYes(nullable);
                                     }
                                     else if (type.ToLower().Contains("nullable"))
                                     {
@@ -1117,7 +1117,7 @@ namespace galrarix.Windows.Studio
                                     {
                                         item.comment = item.comment + "<ApiPath[" + apiPath + "]>";
                                     }
-                                    if (required.Length > 0 && Library.Data.IsYes(required))
+                                    if (required.Length > 0 && global::galrarix.Library.Data.IsYes(required))
                                     {
                                         item.comment += "<WritebackValueRequired>";
                                     }
@@ -1126,7 +1126,7 @@ namespace galrarix.Windows.Studio
                                         item.behaviour.allowWriteBack = true;
                                         if (!paramIn.Equals("body"))
                                         {
-                                            item.behaviour.filter.mandatory = Schema.Field.FilterMandatory.yesInEditOnly;
+                                            item.behaviour.filter.mandatory = Schema.Field.FilterMandatory.Writeback;
                                         }
                                         // Parameters are request inputs, so they are marked to be
                                         // left out of the SQL table.
@@ -1147,19 +1147,19 @@ namespace galrarix.Windows.Studio
                                         {
                                             // Only real response columns get a JSON path, which is
                                             // worked out from the code and its separators.
-                                            item.comment = item.comment + "<ApiJsonPath[" + Library.Strings.JSONPathForSqlGroom(item.code, this._pathSep, "$.") + "]>";
+                                            item.comment = item.comment + "<ApiJsonPath[" + global::galrarix.Library.Strings.JSONPathForSqlGroom(item.code, this._pathSep, "$.") + "]>";
                                         }
                                         if (isArray && prefixCode.Length > 0)
                                         {
                                             // Fields nested under an array parent record which
                                             // array they belong to. This is the prefix without its
                                             // trailing separator.
-                                            item.comment = item.comment + "<ApiArray[" + Library.Strings.ReplaceLast(prefixCode, this._pathSep, "") + "]><SQL.Sync.Schema>";
+                                            item.comment = item.comment + "<ApiArray[" + global::galrarix.Library.Strings.ReplaceLast(prefixCode, this._pathSep, "") + "]><SQL.Sync.Schema>";
                                         }
                                         if (item.sql.orginal.dataType.Equals("null"))
                                         {
                                             item.sql.orginal.dataType = "";
-                                            if (item.sql.dataType == Schema.Field.SqlDataType.text)
+                                            if (item.sql.dataType == Schema.Field.SqlDataType.Text)
                                             {
                                                 item.sql.orginal.dataType = "nvarchar";
                                             }
@@ -1187,8 +1187,8 @@ namespace galrarix.Windows.Studio
                                                 item.description.xntext = item.description.xntext.Replace(" - One Of " + oneOfIndex, "");
                                             }
                                             item.sql.orginal.name = item.sql.name.Replace("[", "").Replace("]", "");
-                                            item.dataType = Schema.Field.CalDataType.text;
-                                            item.sql.dataType = Schema.Field.SqlDataType.text;
+                                            item.dataType = Schema.Field.CalDataType.String;
+                                            item.sql.dataType = Schema.Field.SqlDataType.Text;
                                             item.sql.orginal.dataType = "object";
                                         }
                                         // A simple array of scalars becomes a unique column for
@@ -1197,7 +1197,7 @@ namespace galrarix.Windows.Studio
                                         // within a reasonable key size.
                                         if (type.Equals("array", StringComparison.OrdinalIgnoreCase))
                                         {
-                                            if (item.dataTypeBase == Schema.Field.CalDataTypeBase._string)
+                                            if (item.dataTypeBase == Schema.Field.CalDataTypeBase.String)
                                             {
                                                 item.sql.isUnique = true;
                                                 if (item.sql.length <= 0 || item.sql.length > 200)
@@ -1212,7 +1212,7 @@ namespace galrarix.Windows.Studio
                                                     }
                                                 }
                                             }
-                                            else if (item.dataTypeBase == Schema.Field.CalDataTypeBase._int || item.dataTypeBase == Schema.Field.CalDataTypeBase._double || item.dataTypeBase == Schema.Field.CalDataTypeBase._float)
+                                            else if (item.dataTypeBase == Schema.Field.CalDataTypeBase.Number || item.dataTypeBase == Schema.Field.CalDataTypeBase.Number || item.dataTypeBase == Schema.Field.CalDataTypeBase.Number)
                                             {
                                                 item.sql.isUnique = true;
                                             }

@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using galrarix.Library;
 using galrarix.DataProvider;
 using System.Data.SqlClient;
-using Members;
 
 namespace galrarix.Windows.Studio
 {
@@ -45,7 +44,7 @@ namespace galrarix.Windows.Studio
             var fieldName = "__sysInstance";
             if (!ti.field.FindCode(fieldName))
             {
-                var fi = new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Attribute, fieldName, "System - Instance", "[" + fieldName + "]", galrarix.Schema.Field.CalDataType.Integer, galrarix.Schema.Field.SqlDataType.Int);
+                var fi = new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field, fieldName, "System - Instance", "[" + fieldName + "]", galrarix.Schema.Field.CalDataType.Integer, galrarix.Schema.Field.SqlDataType.Integer);
                 fi.sql.isUnique = true;
                 fi.sql.orginal.dataType = "int";
                 fi.sql.orginal.name = fieldName;
@@ -56,7 +55,7 @@ namespace galrarix.Windows.Studio
             fieldName = "__sysRowHash";
             if (!ti.field.FindCode(fieldName))
             {
-                var fi = new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Attribute, fieldName, "System - Row Hash", "[" + fieldName + "]", galrarix.Schema.Field.CalDataType.String, galrarix.Schema.Field.SqlDataType.NVarChar);
+                var fi = new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field, fieldName, "System - Row Hash", "[" + fieldName + "]", galrarix.Schema.Field.CalDataType.String, galrarix.Schema.Field.SqlDataType.VarChar);
                 fi.sql.orginal.dataType = "uniqueidentifier";
                 fi.sql.orginal.name = fieldName;
                 fi.sql.orginal.ordinal = 2001;
@@ -66,7 +65,7 @@ namespace galrarix.Windows.Studio
             fieldName = "__sysRowSyncDate";
             if (!ti.field.FindCode(fieldName))
             {
-                var fi = new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Attribute, fieldName, "System - Row Sync Date", "[" + fieldName + "]", galrarix.Schema.Field.CalDataType.Date, galrarix.Schema.Field.SqlDataType.DateTime);
+                var fi = new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field, fieldName, "System - Row Sync Date", "[" + fieldName + "]", galrarix.Schema.Field.CalDataType.Date, galrarix.Schema.Field.SqlDataType.DateTime);
                 fi.sql.orginal.name = fieldName;
                 fi.sql.orginal.ordinal = 2002;
                 ti.field.items.Add(fi);
@@ -75,7 +74,7 @@ namespace galrarix.Windows.Studio
             fieldName = "__sysRowID_0";
             if (!ti.field.FindCode(fieldName))
             {
-                var fi = new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Attribute, fieldName, "System - Row ID", "[" + fieldName + "]", galrarix.Schema.Field.CalDataType.String, galrarix.Schema.Field.SqlDataType.NVarChar);
+                var fi = new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field, fieldName, "System - Row ID", "[" + fieldName + "]", galrarix.Schema.Field.CalDataType.String, galrarix.Schema.Field.SqlDataType.VarChar);
                 fi.sql.orginal.dataType = "uniqueidentifier";
                 fi.sql.orginal.name = fieldName;
                 fi.sql.orginal.ordinal = 2100;
@@ -89,7 +88,7 @@ namespace galrarix.Windows.Studio
                 fieldName = "__sysRowID_1";
                 if (!ti.field.FindCode(fieldName))
                 {
-                    var fi = new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Attribute, fieldName, "System - Row ID 1", "[" + fieldName + "]", galrarix.Schema.Field.CalDataType.String, galrarix.Schema.Field.SqlDataType.NVarChar);
+                    var fi = new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field, fieldName, "System - Row ID 1", "[" + fieldName + "]", galrarix.Schema.Field.CalDataType.String, galrarix.Schema.Field.SqlDataType.VarChar);
                     fi.sql.orginal.dataType = "uniqueidentifier";
                     fi.sql.orginal.name = fieldName;
                     fi.sql.orginal.ordinal = 2101;
@@ -114,7 +113,7 @@ namespace galrarix.Windows.Studio
                 {
                     fieldRefNum++;
                     var fieldName = "__sysRowID_" + fieldRefNum.ToString();
-                    var fiParent = new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Attribute, fieldName, "System - Row ID (Parent " + fieldRefNum.ToString() + ")", "[" + fieldName + "]", galrarix.Schema.Field.CalDataType.String, galrarix.Schema.Field.SqlDataType.NVarChar);
+                    var fiParent = new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field, fieldName, "System - Row ID (Parent " + fieldRefNum.ToString() + ")", "[" + fieldName + "]", galrarix.Schema.Field.CalDataType.String, galrarix.Schema.Field.SqlDataType.VarChar);
                     fiParent.sql.orginal.dataType = "uniqueidentifier";
                     fiParent.sql.orginal.name = fieldName;
                     // Ordinals follow the 2100 base of __sysRowID_0, so parent reference n lands

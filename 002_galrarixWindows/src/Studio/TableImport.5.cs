@@ -146,7 +146,7 @@ namespace galrarix.Windows.Studio
                             // Imported columns are Calculated text-like fields. They are made
                             // nullable unless they are unique, because sample JSON cannot show
                             // which values are always present.
-                            if (fi.category == galrarix.Schema.Field.Category.Calculated && !fi.sql.isUnique)
+                            if (fi.category == galrarix.Schema.Field.Category.Field && !fi.sql.isUnique)
                                 fi.sql.isNullable = true;
                         }
 
@@ -273,7 +273,7 @@ namespace galrarix.Windows.Studio
 
                     // Tables flagged for removal by the duplicate comparison start unchecked and
                     // in red, so they are not imported unless the user re-checks them.
-                    if (ti.processStatus == ProcessStatus.Remove)
+                    if (ti.processStatus == ProcessStatus.Unused)
                     {
                         tn.Checked      = false;
                         tn.ForeColor    = System.Drawing.Color.Red;
@@ -661,11 +661,11 @@ namespace galrarix.Windows.Studio
             ordinal++;
 
             var fi = new galrarix.Schema.Field.Item
-                        ( galrarix.Schema.Field.Category.Calculated
+                        ( galrarix.Schema.Field.Category.Field
                         , code
                         , desc
                         , name2
-                        , galrarix.Schema.Field.CalDataType.XnText
+                        , galrarix.Schema.Field.CalDataType.String
                         , galrarix.Schema.Field.SqlDataType.Text
                         , ordinal
                         );
@@ -678,28 +678,28 @@ namespace galrarix.Windows.Studio
             if (prop.Value.Type == JTokenType.Integer)
             {
                 fi.sql.dataType = galrarix.Schema.Field.SqlDataType.Integer;
-                fi.dataType = galrarix.Schema.Field.CalDataType.XnNumeric;
+                fi.dataType = galrarix.Schema.Field.CalDataType.Decimal;
                 fi.sql.orginal.dataType = "bigint";
             }
             else if (prop.Value.Type == JTokenType.Float)
             {
-                fi.sql.dataType = galrarix.Schema.Field.SqlDataType.Float;
-                fi.dataType = galrarix.Schema.Field.CalDataType.XnFloat;
+                fi.sql.dataType = galrarix.Schema.Field.SqlDataType.Decimal;
+                fi.dataType = galrarix.Schema.Field.CalDataType.Decimal;
                 fi.sql.orginal.dataType = "float";
             }
             else if (prop.Value.Type == JTokenType.Date)
             {
                 fi.sql.dataType = galrarix.Schema.Field.SqlDataType.DateTime;
-                fi.dataType = galrarix.Schema.Field.CalDataType.XnDateTime;
+                fi.dataType = galrarix.Schema.Field.CalDataType.DateTime;
                 fi.sql.orginal.dataType = "datetime2";
             }
             else if (prop.Value.Type == JTokenType.Boolean)  // Is logical
             {
-                fi.sql.dataType = galrarix.Schema.Field.SqlDataType.Bit;
-                fi.dataType = galrarix.Schema.Field.CalDataType.XnBoolean;
+                fi.sql.dataType = galrarix.Schema.Field.SqlDataType.Boolean;
+                fi.dataType = galrarix.Schema.Field.CalDataType.Boolean;
                 fi.sql.orginal.dataType = "bit";
                 // Boolean columns filter on non-zero.
-                fi.behaviour.filter.validationMethod = galrarix.Schema.Field.FilterValidationMethod.NonZero;
+                fi.behaviour.filter.validationMethod = galrarix.Schema.Field.FilterValidationMethod.Auto;
             }
             else if (prop.Value.Type == JTokenType.String)
             {
@@ -710,8 +710,8 @@ namespace galrarix.Windows.Studio
                     var testForUniqueID = prop.Value.ToString();
                     if (testForUniqueID.Length - testForUniqueID.Replace("-", "").Length == 4 && galrarix.Library.Data.IsGuid(testForUniqueID))
                     {
-                        fi.sql.dataType = galrarix.Schema.Field.SqlDataType.UniqueIdentifier;
-                        fi.dataType = galrarix.Schema.Field.CalDataType.XnUniqueIdentifier;
+                        fi.sql.dataType = galrarix.Schema.Field.SqlDataType.GUID;
+                        fi.dataType = galrarix.Schema.Field.CalDataType.GUID;
                         fi.sql.orginal.dataType = "uniqueidentifier";
                     }
                 }
@@ -809,12 +809,12 @@ namespace galrarix.Windows.Studio
 
                 var iFileFolder   = galrarix.Library.Files.TempFolderGet(Schema.App.instance.idNo, true, "Studio");
                 var includeFile = new galrarix.Schema.IncludeFile.Item(this._productItem, "New", "..");
-                includeFile.category = galrarix.Schema.IncludeFile.Category.Report;
+                includeFile.category = galrarix.Schema.IncludeFile.Category.Other;
                 includeFile.code = this._productItem.code + "_SYS.pbqlist";
                 includeFile.description.xntext = "Control Panel - " + includeFile.code;
                 includeFile.comment = "";
                 includeFile.parent = this._productItem;
-                includeFile.processStatus = ProcessStatus.Create;
+                includeFile.processStatus = ProcessStatus.New;
 
                 targetFilePath = iFileFolder + includeFile.code;
                 System.IO.File.WriteAllText(targetFilePath, jsonDataPath);
@@ -833,7 +833,7 @@ namespace galrarix.Windows.Studio
                 // is visible.
                 foreach (var cn in seekHiNode.nodes)
                 {
-                    if (cn.category == galrarix.Schema.Hierarchy.Category.Children)
+                    if (cn.category == galrarix.Schema.Hierarchy.Category.Folder)
                     {
                         if (cn.includeFile != null)
                         {
@@ -880,12 +880,12 @@ namespace galrarix.Windows.Studio
                 #region create temp file
 
                 includeFile = new galrarix.Schema.IncludeFile.Item(this._productItem, "New", "..");
-                includeFile.category = galrarix.Schema.IncludeFile.Category.Report;
+                includeFile.category = galrarix.Schema.IncludeFile.Category.Other;
                 includeFile.code = this._productItem.code + "_SYS.dbplist";
                 includeFile.description.xntext = "Control Panel - " + includeFile.code;
                 includeFile.comment = "";
                 includeFile.parent = this._productItem;
-                includeFile.processStatus = ProcessStatus.Create;
+                includeFile.processStatus = ProcessStatus.New;
 
                 targetFilePath = iFileFolder + includeFile.code;
                 System.IO.File.WriteAllText(targetFilePath, jsonDataPath);
@@ -897,7 +897,7 @@ namespace galrarix.Windows.Studio
 
                 foreach (var cn in seekHiNode.nodes)
                 {
-                    if (cn.category == galrarix.Schema.Hierarchy.Category.Children)
+                    if (cn.category == galrarix.Schema.Hierarchy.Category.Folder)
                     {
                         if (cn.includeFile != null)
                         {
@@ -975,12 +975,12 @@ namespace galrarix.Windows.Studio
                 #region create temp file
 
                 includeFile = new galrarix.Schema.IncludeFile.Item(this._productItem, "New", "..");
-                includeFile.category = galrarix.Schema.IncludeFile.Category.Report;
+                includeFile.category = galrarix.Schema.IncludeFile.Category.Other;
                 includeFile.code = this._productItem.code + "_SYS.tasklist";
                 includeFile.description.xntext = "Scheduler Task";
                 includeFile.comment = "";
                 includeFile.parent = this._productItem;
-                includeFile.processStatus = ProcessStatus.Create;
+                includeFile.processStatus = ProcessStatus.New;
 
                 targetFilePath = iFileFolder + includeFile.code;
                 System.IO.File.WriteAllText(targetFilePath, jsonDataPath);
@@ -992,7 +992,7 @@ namespace galrarix.Windows.Studio
 
                 foreach (var cn in seekHiNode.nodes)
                 {
-                    if (cn.category == galrarix.Schema.Hierarchy.Category.Children)
+                    if (cn.category == galrarix.Schema.Hierarchy.Category.Folder)
                     {
                         if (cn.includeFile != null)
                         {
@@ -1028,7 +1028,7 @@ namespace galrarix.Windows.Studio
                 // entry opens the product's "_SYS.Main" report query through the REST URL.
                 if (!this._productItem.solution.FindCode("ControlPanel", out soModule))
                 {
-                    soModule = new galrarix.Schema.Solution.Module(galrarix.Schema.Solution.Module.ModCategory.Menu, "ControlPanel", "");
+                    soModule = new galrarix.Schema.Solution.Module(galrarix.Schema.Solution.Module.ModCategory.Custom, "ControlPanel", "");
                     soModule.parent = this._productItem.solution;
                     this._productItem.solution.Add(soModule);
                 }
@@ -1040,8 +1040,8 @@ namespace galrarix.Windows.Studio
                         new galrarix.Schema.Solution.Item("OpenWebChannel", "", soModule)
                         {
                             description     = { xntext = "Control Panel" },
-                            customIcon      = galrarix.Schema.Solution.Item.CustomIcon.cxIcon16_3d_html_new,
-                            hostEnvironment = galrarix.Schema.Solution.HostEnvironment.Windows32,
+                            customIcon      = galrarix.Schema.Solution.Item.CustomIcon.Document,
+                            hostEnvironment = galrarix.Schema.Solution.HostEnvironment.General,
                             UrlAddress      = "{_System.Rest.URL}/Report/?query=_" + this._productItem.code + "_SYS.Main"
                         }
                     );
@@ -1077,7 +1077,7 @@ namespace galrarix.Windows.Studio
                 #region create item
                 if (!pmProcess.FindCode("Execute", out piItem))
                 {
-                    piItem = new galrarix.Schema.Process.Item(galrarix.Schema.Process.Item.Category.Procedure, "Execute", "Used to Reset the database", pmProcess);
+                    piItem = new galrarix.Schema.Process.Item(galrarix.Schema.Process.Item.Category.SqlCommand, "Execute", "Used to Reset the database", pmProcess);
                     // The script calls the stage-table procedure in the product schema and passes
                     // the process arguments Q1, Q2 and N3 in that order.
                     piItem.script = "exec [{_Product.Schema}].[__sysApiSyncStageTableProcess] {_Process.Args.Q1},'{_Product.Schema}',{_Process.Args.Q2},{_Process.Args.N3}\r\n";

@@ -304,7 +304,7 @@ namespace galrarix.Windows.Studio
                                     // but marked <SQL.Ignor>.
                                     if (strJsonOperation.Equals("get", StringComparison.OrdinalIgnoreCase))
                                     {
-                                        tableItem.category = galrarix.Schema.Table.Category.NonUpdateableView;
+                                        tableItem.category = galrarix.Schema.Table.Category.View;
 
                                     }
                                     else if (strJsonOperation.Length > 0)
@@ -407,7 +407,7 @@ namespace galrarix.Windows.Studio
 
                             galrarix.Schema.Field.Item field = (galrarix.Schema.Field.Item)tableItem.field.items[iParam];
                             if (field.code.StartsWith("__sys") == false
-                                && field.category == galrarix.Schema.Field.Category.Normal)
+                                && field.category == galrarix.Schema.Field.Category.Field)
                             {
                                 string strArray = "";
                                 if (field.comment.Contains("<ApiArray["))
@@ -707,7 +707,7 @@ namespace galrarix.Windows.Studio
                                                 field3.code = galrarix.Library.Strings.ReplaceFirst(field3.code, "__path_", "__primary_");
                                                 field3.sql.orginal.name = ImportSqlMaxWidthCheck(field3.code.Replace(_pathSep, "_"), field3.description.xntext);
                                                 field3.sql.name = "[" + field3.sql.orginal.name + "]";
-                                                field3.behaviour.filter.mandatory = galrarix.Schema.Field.FilterMandatory.Optional;
+                                                field3.behaviour.filter.mandatory = galrarix.Schema.Field.FilterMandatory.Never;
 
 
                                                 // A Char column with no length gets 100, so the key
@@ -1004,7 +1004,7 @@ namespace galrarix.Windows.Studio
 
                                 field3.sql.orginal.name = ImportSqlMaxWidthCheck(field3.code.Replace(_pathSep, "_"), field3.description.xntext);
                                 field3.sql.name = "[" + field3.sql.orginal.name + "]";
-                                field3.behaviour.filter.mandatory = galrarix.Schema.Field.FilterMandatory.Optional;
+                                field3.behaviour.filter.mandatory = galrarix.Schema.Field.FilterMandatory.Never;
 
 
                                 if (filterValues.Length > 0) { filterValues += ", "; }
@@ -1111,7 +1111,7 @@ namespace galrarix.Windows.Studio
                             fieldIDnew.sql.name = "[" + strSuperFieldSet + "]";
                             fieldIDnew.sql.orginal.name = strSuperFieldSet;
 
-                            fieldIDnew.behaviour.filter.mandatory = galrarix.Schema.Field.FilterMandatory.Optional;
+                            fieldIDnew.behaviour.filter.mandatory = galrarix.Schema.Field.FilterMandatory.Never;
 
 
                             if (fieldIDnew.sql.length == 0 && fieldIDnew.sql.dataType == galrarix.Schema.Field.SqlDataType.Char)
@@ -1348,7 +1348,7 @@ namespace galrarix.Windows.Studio
 
                     // Tables the duplicate comparison marks inconsistent are shown in red and left
                     // unchecked, so they are not imported by default.
-                    if (tableItem.processStatus == Schema.ProcessStatus.InConsistent)
+                    if (tableItem.processStatus == Schema.ProcessStatus.NotDisplayed)
                     {
                         child.Checked = false;
                         child.ForeColor = Color.Red;

@@ -211,7 +211,7 @@ namespace galrarix.Windows.Studio
                         {
                         }
                       }
-                      Schema.Field.Item tsiAsset = new Schema.Field.Item(Schema.Field.Category.SingleLine, ts_Name, ts_description, "[" + ts_Name + "]", CalDataType.String, SqlDataType.NVarChar, 0);
+                      Schema.Field.Item tsiAsset = new Schema.Field.Item(Schema.Field.Category.Field, ts_Name, ts_description, "[" + ts_Name + "]", CalDataType.String, SqlDataType.VarChar, 0);
                       // The raw element name and XSD type are kept as markers in the comment for
                       // later lookups.
                       tsiAsset.comment += "<LinkClassName[" + ts_Name + "]>\r\n<ObjectType[" + ts_ObjectType + "]>\r\n";
@@ -230,20 +230,20 @@ namespace galrarix.Windows.Studio
                         // skip the field, unless it is a key-like name.
                         tsiAsset.sql.length = 0; // this tells the import module to not create this field in SQL
                         tsiAsset.sql.orginal.dataType = "nvarchar";
-                        tsiAsset.sql.dataType = SqlDataType.NVarChar;
+                        tsiAsset.sql.dataType = SqlDataType.VarChar;
                         tsiAsset.dataType = CalDataType.String;
                       }
                       else
                       {
                         tsiAsset.behaviour.allowWriteBack = true;
                         tsiAsset.sql.dataType = tsiAsset.sql.GetDataTypeBasedOnSqlDataType(ts_ObjectType);
-                        if (tsiAsset.sql.dataType != SqlDataType.Unknown)
+                        if (tsiAsset.sql.dataType != SqlDataType.None)
                         {
                           // This call can change sql.dataType through the ref, so the original
                           // type string is rebuilt from it only afterwards.
                           tsiAsset.dataType = tsiAsset.GetDataTypeBasedOnSqlEnumDataType(ref tsiAsset.sql.dataType, tsiAsset.sql.orginal.dataType, "");
                           tsiAsset.sql.orginal.dataType = tsiAsset.sql.dataType.ToString();
-                          if (tsiAsset.sql.dataType == SqlDataType.NVarChar)
+                          if (tsiAsset.sql.dataType == SqlDataType.VarChar)
                           {
                             tsiAsset.sql.orginal.dataType = "nvarchar";
                           }
@@ -253,7 +253,7 @@ namespace galrarix.Windows.Studio
                         {
                           // This branch runs only when the type was not recognised as a built-in
                           // SQL type. It then looks for a named type declared in the same file.
-                          if ((ts_ObjectType.Length > 0) && tsiAsset.sql.dataType == SqlDataType.Unknown)
+                          if ((ts_ObjectType.Length > 0) && tsiAsset.sql.dataType == SqlDataType.None)
                           {
                             string sSearch = ts_ObjectType;
                             if (sSearch.Contains(":"))
@@ -300,7 +300,7 @@ namespace galrarix.Windows.Studio
                               {
                                 tsiAsset.sql.length = Data.ValInt(cResult);
                                 tsiAsset.sql.orginal.dataType = "nvarchar";
-                                tsiAsset.sql.dataType = SqlDataType.NVarChar;
+                                tsiAsset.sql.dataType = SqlDataType.VarChar;
                                 tsiAsset.dataType = CalDataType.String;
                               }
                               else if (EO_XML.Contains("<" + xPathPrefix + ":" + "enumeration "))
@@ -309,7 +309,7 @@ namespace galrarix.Windows.Studio
                                 // less than 1. Values "A", "BB" and "CCC" give length 3.
                                 tsiAsset.sql.length = 1; // defaults to 1
                                 tsiAsset.sql.orginal.dataType = "nvarchar";
-                                tsiAsset.sql.dataType = SqlDataType.NVarChar;
+                                tsiAsset.sql.dataType = SqlDataType.VarChar;
                                 tsiAsset.dataType = CalDataType.String;
                                 string sWriteBackUseCode = "";
                                 // At most 99 enumeration values are read.
@@ -387,15 +387,15 @@ namespace galrarix.Windows.Studio
                                   }
                                   // These filter settings apply only when at least one enumeration
                                   // value was read.
-                                  tsiAsset.behaviour.filter.validationMethod = FilterValidationMethod.ListBufferFixed;
+                                  tsiAsset.behaviour.filter.validationMethod = FilterValidationMethod.ValueList;
                                   tsiAsset.behaviour.filter.validationBuffer = sWriteBackUseCode;
                                   tsiAsset.behaviour.filter.defaultValue1 = "<ALL>";
-                                  tsiAsset.behaviour.filter.restrict = FilterRestrictions.LiveOnly;
+                                  tsiAsset.behaviour.filter.restrict = FilterRestrictions.None;
                                 }
                               }
                               else if (Strings.FindBlock("<" + xPathPrefix + ":" + "totalDigits value=\"", "\"", ref EO_XML, out cBlock, out cResult))
                               {
-                                tsiAsset.dataType = CalDataType.Numeric;
+                                tsiAsset.dataType = CalDataType.Decimal;
                                 tsiAsset.sql.dataType = SqlDataType.Decimal;
                                 tsiAsset.sql.orginal.dataType = "float";
                                 // totalDigits becomes the precision and fractionDigits the scale.
@@ -418,8 +418,8 @@ namespace galrarix.Windows.Studio
                                 // gives decimal(12,2).
                                 if (tsiAsset.sql.scale == 0 && tsiAsset.sql.length <= 5)
                                 {
-                                  tsiAsset.dataType = CalDataType.Int;
-                                  tsiAsset.sql.dataType = SqlDataType.Int;
+                                  tsiAsset.dataType = CalDataType.Integer;
+                                  tsiAsset.sql.dataType = SqlDataType.Integer;
                                   tsiAsset.sql.orginal.dataType = "int";
                                 }
                               }
@@ -427,7 +427,7 @@ namespace galrarix.Windows.Studio
                               {
                                 tsiAsset.sql.length = 1; // defaults to 1
                                 ts_ObjectType = "String";
-                                tsiAsset.sql.dataType = SqlDataType.NVarChar;
+                                tsiAsset.sql.dataType = SqlDataType.VarChar;
                                 tsiAsset.dataType = CalDataType.String;
                                 tsiAsset.sql.orginal.dataType = "nvarchar";
                               }
@@ -435,13 +435,13 @@ namespace galrarix.Windows.Studio
                               {
                                 tsiAsset.sql.length = 256;
                                 ts_ObjectType = "String";
-                                tsiAsset.sql.dataType = SqlDataType.NVarChar;
+                                tsiAsset.sql.dataType = SqlDataType.VarChar;
                                 tsiAsset.dataType = CalDataType.String;
                                 tsiAsset.sql.orginal.dataType = "nvarchar";
                               }
                               else if (EO_XML.Contains("\"" + xPathPrefix + ":decimal\""))
                               {
-                                tsiAsset.dataType = CalDataType.Numeric;
+                                tsiAsset.dataType = CalDataType.Decimal;
                                 tsiAsset.sql.dataType = SqlDataType.Decimal;
                                 tsiAsset.sql.orginal.dataType = "float";
                                 tsiAsset.sql.length = 18;
@@ -456,7 +456,7 @@ namespace galrarix.Windows.Studio
                               else if (ts_ObjectType.EndsWith("DateTimeUTC", StringComparison.OrdinalIgnoreCase))
                               {
                                 tsiAsset.sql.dataType = SqlDataType.DateTimeUTC;
-                                tsiAsset.dataType = CalDataType.DateTimeUTC;
+                                tsiAsset.dataType = CalDataType.DateTimeUtc;
                                 tsiAsset.sql.orginal.dataType = "datetime2";
                               }
                               else if (ts_ObjectType.EndsWith("DateTime", StringComparison.OrdinalIgnoreCase))
@@ -467,7 +467,7 @@ namespace galrarix.Windows.Studio
                               }
                               else if (ts_ObjectType.EndsWith("Period", StringComparison.OrdinalIgnoreCase))
                               {
-                                tsiAsset.sql.dataType = SqlDataType.NVarChar;
+                                tsiAsset.sql.dataType = SqlDataType.VarChar;
                                 tsiAsset.dataType = CalDataType.Period;
                                 tsiAsset.sql.orginal.dataType = "char";
                                 // A period is stored as a 7-character value.
@@ -497,9 +497,9 @@ namespace galrarix.Windows.Studio
                         }
                         // In payload schemas, fields that are not date/time, period or fixed-list
                         // get free user input as their lookup.
-                        if (DBSyncDriverPayloadSpecialAttributes && tsiAsset.dataTypeBase != CalDataTypeBase.DateTime && tsiAsset.dataType != CalDataType.Period && tsiAsset.behaviour.filter.validationMethod != FilterValidationMethod.ListBufferFixed)
+                        if (DBSyncDriverPayloadSpecialAttributes && tsiAsset.dataTypeBase != CalDataTypeBase.Date && tsiAsset.dataType != CalDataType.Period && tsiAsset.behaviour.filter.validationMethod != FilterValidationMethod.ValueList)
                         {
-                          tsiAsset.lookup.category = ItemLookupCategory.UserInput;
+                          tsiAsset.lookup.category = ItemLookupCategory.FieldList;
                         }
 
                         tItem.field.Add(tsiAsset);
@@ -543,7 +543,7 @@ namespace galrarix.Windows.Studio
                 foreach (Schema.Field.Item fi_scan in tiLinkFrom.field.items)
                 {
                   // The first unique single-line field on each side becomes a join key.
-                  if (fi_scan.category == Schema.Field.Category.SingleLine && fi_scan.isUnique)
+                  if (fi_scan.category == Schema.Field.Category.Field && fi_scan.isUnique)
                   {
                     fiLinkFrom = fi_scan;
                     break;
@@ -551,7 +551,7 @@ namespace galrarix.Windows.Studio
                 }
                 foreach (Schema.Field.Item fi_scan in ti.field.items)
                 {
-                  if (fi_scan.category == Schema.Field.Category.SingleLine && fi_scan.isUnique)
+                  if (fi_scan.category == Schema.Field.Category.Field && fi_scan.isUnique)
                   {
                     fiLinkTo = fi_scan;
                     break;
@@ -612,7 +612,7 @@ namespace galrarix.Windows.Studio
           }
           // Tables whose status is still unknown after the duplicate comparison start unchecked
           // and are shown in red.
-          if (tItem.processStatus == ProcessStatus.Unknown)
+          if (tItem.processStatus == ProcessStatus.None)
           {
             TreeNode.Checked = false;
             TreeNode.ForeColor = Color.Red;
@@ -664,14 +664,14 @@ namespace galrarix.Windows.Studio
 
       foreach (Schema.Field.Item fi in ti.field.items)
       {
-        if (fi.behaviour.filter.mandatory == Schema.Field.FilterMandatory.Primary)
+        if (fi.behaviour.filter.mandatory == Schema.Field.FilterMandatory.Always)
         {
           continue;
         }
 
         // An NVarChar field of length 0 is not created in SQL and is skipped here. The exceptions
         // are Id, Code, No and Number, which are given length 100 so they can be indexed.
-        if (fi.sql.length == 0 && fi.sql.dataType == SqlDataType.NVarChar)
+        if (fi.sql.length == 0 && fi.sql.dataType == SqlDataType.VarChar)
         {
           if (fi.sql.name.Equals("[Id]", StringComparison.OrdinalIgnoreCase) ||
               fi.sql.name.Equals("[Code]", StringComparison.OrdinalIgnoreCase) ||
@@ -691,10 +691,10 @@ namespace galrarix.Windows.Studio
         // Only visible, scalar, non-numeric fields can be indexed. Quantities, amounts,
         // request-part fields and state lists are left out. So are fields that already carry any
         // index marker, so running this again adds no duplicates.
-        if (fi.visible && fi.sql.dataType != SqlDataType.Unknown && fi.sql.dataType != SqlDataType.Array && fi.sql.dataType != SqlDataType.Document && fi.sql.dataType != SqlDataType.JSON &&
+        if (fi.visible && fi.sql.dataType != SqlDataType.None && fi.sql.dataType != SqlDataType.Binary && fi.sql.dataType != SqlDataType.Text && fi.sql.dataType != SqlDataType.Text &&
             !fi.code.StartsWith("__body_") && !fi.code.StartsWith("__path_") && !fi.code.StartsWith("__header_") && !fi.code.StartsWith("__query_") &&
-            fi.dataType != CalDataType.Currency && fi.dataType != CalDataType.Numeric && !fi.code.ToLower().Contains("quantity") && !fi.code.ToLower().Contains("qty") && !fi.code.ToLower().Contains("amount") &&
-            fi.behaviour.filter.validationMethod != FilterValidationMethod.States && !fi.code.Equals("Response", StringComparison.OrdinalIgnoreCase) && !fi.comment.Contains("<SQL.Index."))
+            fi.dataType != CalDataType.Currency && fi.dataType != CalDataType.Decimal && !fi.code.ToLower().Contains("quantity") && !fi.code.ToLower().Contains("qty") && !fi.code.ToLower().Contains("amount") &&
+            fi.behaviour.filter.validationMethod != FilterValidationMethod.Auto && !fi.code.Equals("Response", StringComparison.OrdinalIgnoreCase) && !fi.comment.Contains("<SQL.Index."))
         {
           // i_Count counts eligible fields in field order. Only the first four of them qualify as
           // ordinary index candidates.
@@ -741,7 +741,7 @@ namespace galrarix.Windows.Studio
       // the first pass may have given them.
       foreach (Schema.Field.Item fi in ti.field.items)
       {
-        if (fi.behaviour.filter.mandatory == Schema.Field.FilterMandatory.Primary)
+        if (fi.behaviour.filter.mandatory == Schema.Field.FilterMandatory.Always)
         {
           continue;
         }
@@ -780,7 +780,7 @@ namespace galrarix.Windows.Studio
 
       foreach (Schema.Field.Item fi in ti.field.items)
       {
-        if (fi.behaviour.filter.mandatory == Schema.Field.FilterMandatory.Primary)
+        if (fi.behaviour.filter.mandatory == Schema.Field.FilterMandatory.Always)
         {
         }
       }

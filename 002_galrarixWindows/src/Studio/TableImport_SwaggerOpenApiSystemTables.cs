@@ -62,7 +62,7 @@ namespace galrarix.Windows.Studio
 
                 short interID = 0;
 
-                Schema.Table.Item table1 = new Schema.Table.Item(strText, "System - Sync Instances", Schema.Table.Category.standard, _productItem.table);
+                Schema.Table.Item table1 = new Schema.Table.Item(strText, "System - Sync Instances", Schema.Table.Category.Table, _productItem.table);
                 tempTable3 = table1;
                 table1.comment += "<SQL.Sync.Schema><SQL.Sync.ExtProp>";
                 table1.behaviour.allowWriteBack = true;
@@ -256,7 +256,7 @@ namespace galrarix.Windows.Studio
                 {
                     // This is a joinSql table. Its orginal.name holds the SQL that builds it
                     // rather than a plain table name.
-                    Schema.Table.Item table3 = new Schema.Table.Item(strText, "System - Column Metadata", Schema.Table.Category.joinSql, _productItem.table);
+                    Schema.Table.Item table3 = new Schema.Table.Item(strText, "System - Column Metadata", Schema.Table.Category.Table, _productItem.table);
                     tempTable = table3;
                     table3.sql.name = "[" + strText + "]";
                     table3.comment += "<SQL.Sync.Schema><SQL.Sync.ExtProp><SQL.Sync.Order[000120]>";
@@ -360,7 +360,7 @@ namespace galrarix.Windows.Studio
                 }
                 else
                 {
-                    Schema.Table.Item table2 = new Schema.Table.Item(strText, "System - Table Metadata", Schema.Table.Category.joinSql, _productItem.table);
+                    Schema.Table.Item table2 = new Schema.Table.Item(strText, "System - Table Metadata", Schema.Table.Category.Table, _productItem.table);
                     tempTable2 = table2;
 
                     table2.comment += "<SQL.Sync.Schema><SQL.Sync.ExtProp><SQL.Sync.Order[000110]>";
@@ -534,7 +534,7 @@ namespace galrarix.Windows.Studio
             {
                 short interID = 0;
 
-                Schema.Table.Item table4 = new Schema.Table.Item(strText, "System - Table Settings", Schema.Table.Category.joinSql, _productItem.table);
+                Schema.Table.Item table4 = new Schema.Table.Item(strText, "System - Table Settings", Schema.Table.Category.Table, _productItem.table);
 
                 table4.behaviour.allowWriteBack = true;
                 table4.behaviour.suppressCondition = "{?Filter.Mode}=\"Writeback\"";
@@ -754,7 +754,7 @@ namespace galrarix.Windows.Studio
             {
                 short interID = 0;
 
-                Schema.Table.Item table5 = new Schema.Table.Item(strText, "System - Sync Instances Lookup", Schema.Table.Category.joinSql, _productItem.table);
+                Schema.Table.Item table5 = new Schema.Table.Item(strText, "System - Sync Instances Lookup", Schema.Table.Category.Table, _productItem.table);
                 tempTable5 = table5;
 
                 // The lookup is a derived SQL table: a <DEFAULT> row, then every active instance.
@@ -878,7 +878,7 @@ namespace galrarix.Windows.Studio
             {
                 short interID = 0;
 
-                Schema.Table.Item table6 = new Schema.Table.Item(strText, "System - Sync Batch", Schema.Table.Category.standard, _productItem.table);
+                Schema.Table.Item table6 = new Schema.Table.Item(strText, "System - Sync Batch", Schema.Table.Category.Table, _productItem.table);
                 tempTable6 = table6;
 
                 table6.comment += "<SQL.Sync.Schema><SQL.Sync.ExtProp>";
@@ -1016,7 +1016,7 @@ namespace galrarix.Windows.Studio
             if (!_productItem.table.FindCode(strText))
             {
                 short interID = 0;
-                Schema.Table.Item table7 = new Schema.Table.Item(strText, "System - Sync Load JSON", Schema.Table.Category.standard, _productItem.table);
+                Schema.Table.Item table7 = new Schema.Table.Item(strText, "System - Sync Load JSON", Schema.Table.Category.Table, _productItem.table);
 
                 table7.comment += "<SQL.Sync.Schema><SQL.Sync.ExtProp>";
 
@@ -1220,7 +1220,7 @@ namespace galrarix.Windows.Studio
             {
                 short interID = 0;
 
-                Schema.Table.Item table8 = new Schema.Table.Item(strText, "System - Sync Load Log", Schema.Table.Category.standard, _productItem.table);
+                Schema.Table.Item table8 = new Schema.Table.Item(strText, "System - Sync Load Log", Schema.Table.Category.Table, _productItem.table);
 
                 table8.comment += "<SQL.Sync.Schema><SQL.Sync.ExtProp>";
 
@@ -1435,7 +1435,7 @@ namespace galrarix.Windows.Studio
                 else
                 {
                     short interID = 0;
-                    Schema.Table.Item table9 = new Schema.Table.Item(strText, "System - Sync Properties", Schema.Table.Category.standard, _productItem.table);
+                    Schema.Table.Item table9 = new Schema.Table.Item(strText, "System - Sync Properties", Schema.Table.Category.Table, _productItem.table);
                     // The properties table is built from its own template with {TableName} and
                     // {Schema} filled in.
                     table9.sql.orginal.name = System.IO.File.ReadAllText(fileScriptSyncProperties);
@@ -1570,7 +1570,7 @@ namespace galrarix.Windows.Studio
 
             if (!eventStartup.module.FindCode("SysApiWithNoLockGlobal", out tempProcItem))
             {
-                tempProcItem = new Schema.Process.Item(Schema.Process.Item.Category.scriptVariable, "SysApiWithNoLockGlobal", "Prevent SQL locks slowing down reporting", eventStartup.module);
+                tempProcItem = new Schema.Process.Item(Schema.Process.Item.Category.StateValue, "SysApiWithNoLockGlobal", "Prevent SQL locks slowing down reporting", eventStartup.module);
                 // The variable sets &WithNoLock to 1 at startup.
                 tempProcItem.script = "select '&WithNoLock',1";
                 eventStartup.module.hierarchy.Add(tempProcItem);
@@ -1578,7 +1578,7 @@ namespace galrarix.Windows.Studio
             }
             if (!eventStartup.module.FindCode("SysApiVersionExisting", out tempProcItem))
             {
-                tempProcItem = new Schema.Process.Item(Schema.Process.Item.Category.standardVariable, "SysApiVersionExisting", "", eventStartup.module);
+                tempProcItem = new Schema.Process.Item(Schema.Process.Item.Category.StateValue, "SysApiVersionExisting", "", eventStartup.module);
                 // The existing version starts as "0000", so it compares lower than any current
                 // version until the read below replaces it.
                 tempProcItem.script = "0000";
@@ -1587,14 +1587,14 @@ namespace galrarix.Windows.Studio
             }
             if (!eventStartup.module.FindCode("SysApiVersionCurrent", out tempProcItem))
             {
-                tempProcItem = new Schema.Process.Item(Schema.Process.Item.Category.standardVariable, "SysApiVersionCurrent", "", eventStartup.module);
+                tempProcItem = new Schema.Process.Item(Schema.Process.Item.Category.StateValue, "SysApiVersionCurrent", "", eventStartup.module);
                 tempProcItem.script = "/*JalraNex:ResourceApp=__sysVersion.txt*/";
                 eventStartup.module.hierarchy.Add(tempProcItem);
                 eventStartup.module.hierarchy.Sync(_productItem);
             }
             if (!eventStartup.module.FindCode("SysApiVersionExistingGet", out tempProcItem))
             {
-                tempProcItem = new Schema.Process.Item(Schema.Process.Item.Category.scriptVariable, "SysApiVersionExistingGet", "", eventStartup.module);
+                tempProcItem = new Schema.Process.Item(Schema.Process.Item.Category.StateValue, "SysApiVersionExistingGet", "", eventStartup.module);
                 // Errors are suppressed, so when the __sysVersion function is not there yet the
                 // existing version stays 0000 and the upgrade below runs.
                 tempProcItem.script = "/*JalraNex:SuppressErrors*/\r\nselect '!SysApiVersionExisting', [{_Product.Schema}].[__sysVersion]()\r\n";
@@ -1604,7 +1604,7 @@ namespace galrarix.Windows.Studio
 
             if (!eventStartup.module.FindCode("SysApiLibraryUpdate", out tempProcItem))
             {
-                tempProcItem = new Schema.Process.Item(Schema.Process.Item.Category.script, "SysApiLibraryUpdate", "", eventStartup.module);
+                tempProcItem = new Schema.Process.Item(Schema.Process.Item.Category.CSharp, "SysApiLibraryUpdate", "", eventStartup.module);
 
                 // Note script will only be executed for upgrade
                 tempProcItem.script = "##IF( val({=SysApiVersionCurrent}) > val({=SysApiVersionExisting}) )\r\n/*JalraNex:UseGO*/\r\n/*JalraNex:IgnoreDropErrors*/\r\n/*JalraNex:ResourceApp=__sysPackage.sql*/\r\n##ENDIF\r\n";
@@ -1623,7 +1623,7 @@ namespace galrarix.Windows.Studio
                 }
                 else
                 {
-                    tempProcItem = new Schema.Process.Item(Schema.Process.Item.Category.scriptVariable, "Instance", "", eventStartup.module);
+                    tempProcItem = new Schema.Process.Item(Schema.Process.Item.Category.StateValue, "Instance", "", eventStartup.module);
 
                     tempProcItem.script = System.IO.File.ReadAllText(fileSqlSpInstance);
                     eventStartup.module.hierarchy.Add(tempProcItem);
@@ -1633,7 +1633,7 @@ namespace galrarix.Windows.Studio
 
             if (!eventStartup.module.FindCode("InstanceValidList", out tempProcItem))
             {
-                tempProcItem = new Schema.Process.Item(Schema.Process.Item.Category.scriptVariable, "InstanceValidList", "Valid comma delimited list of instances", eventStartup.module);
+                tempProcItem = new Schema.Process.Item(Schema.Process.Item.Category.StateValue, "InstanceValidList", "Valid comma delimited list of instances", eventStartup.module);
 
                 // The list always starts with <DEFAULT> followed by active codes, e.g.
                 // "<DEFAULT>,PRIME,HRTEST".
@@ -1643,7 +1643,7 @@ namespace galrarix.Windows.Studio
             }
             if (!eventStartup.module.FindCode("InstanceWhere", out tempProcItem))
             {
-                tempProcItem = new Schema.Process.Item(Schema.Process.Item.Category.standardVariable, "InstanceWhere", "Instance User Security", eventStartup.module);
+                tempProcItem = new Schema.Process.Item(Schema.Process.Item.Category.StateValue, "InstanceWhere", "Instance User Security", eventStartup.module);
                 // Rows with a null __sysInstance always pass. Other rows must match the Row_ID of
                 // the filtered instance, and also the user's restriction list when one is set.
                 tempProcItem.script = "1=1 AND ({_Table.Alias}.[__sysInstance] IS NULL OR (  {_Table.Alias}.[__sysInstance] = {=Instance-{?Filter[1].Instance}::Row_ID}\r\n##IF( {=InstanceRestrict}<>\"\" )\r\nAND {_Table.Alias}.[__sysInstance] IN ({=InstanceRestrict} ) /*User Instance Security*/\r\n##ENDIF ))";
@@ -1655,7 +1655,7 @@ namespace galrarix.Windows.Studio
 
             if (!eventStartup.module.FindCode("InstanceRestrict", out tempProcItem))
             {
-                tempProcItem = new Schema.Process.Item(Schema.Process.Item.Category.scriptVariable, "InstanceRestrict", "Instance User restriction list in Site Setup", eventStartup.module);
+                tempProcItem = new Schema.Process.Item(Schema.Process.Item.Category.StateValue, "InstanceRestrict", "Instance User restriction list in Site Setup", eventStartup.module);
                 // At startup the restriction defaults to an empty string, meaning no restriction.
                 // The logon script can then set a per-user value.
                 tempProcItem.script = "select 'InstanceRestrict',''\r\n";
@@ -1675,7 +1675,7 @@ namespace galrarix.Windows.Studio
                 }
                 else
                 {
-                    tempProcItem = new Schema.Process.Item(Schema.Process.Item.Category.scriptVariable, "InstanceDefault", "Default instance for the user as defined in Site Setup", eventLogon.module);
+                    tempProcItem = new Schema.Process.Item(Schema.Process.Item.Category.StateValue, "InstanceDefault", "Default instance for the user as defined in Site Setup", eventLogon.module);
 
                     tempProcItem.script = System.IO.File.ReadAllText(fileSqlSpInstanceDefault);
                     eventLogon.module.hierarchy.Add(tempProcItem);
@@ -1692,7 +1692,7 @@ namespace galrarix.Windows.Studio
                 }
                 else
                 {
-                    tempProcItem = new Schema.Process.Item(Schema.Process.Item.Category.scriptVariable, "InstanceRestrict", "what instances is the user restricted to in Site Setup", eventLogon.module);
+                    tempProcItem = new Schema.Process.Item(Schema.Process.Item.Category.StateValue, "InstanceRestrict", "what instances is the user restricted to in Site Setup", eventLogon.module);
 
                     tempProcItem.script = System.IO.File.ReadAllText(fileSqlSpInstanceRestrict);
                     eventLogon.module.hierarchy.Add(tempProcItem);
@@ -1725,7 +1725,7 @@ namespace galrarix.Windows.Studio
             if (!eventTestConnection.module.FindCode("ApiConnectionTest", out tempProcItem))
             {
                 // The test item is built first but is added only when its script file exists.
-                tempProcItem = new Schema.Process.Item(Schema.Process.Item.Category.javaScript, "ApiConnectionTest", "<JavaScript/>", eventTestConnection.module);
+                tempProcItem = new Schema.Process.Item(Schema.Process.Item.Category.None, "ApiConnectionTest", "<JavaScript/>", eventTestConnection.module);
                 tempProcItem.description = "API connection test";
                 string jsCodeApiConnectionTest = assetFolder + "__sysApiConnectionTest.js";
                 if (System.IO.File.Exists(jsCodeApiConnectionTest) == false)

@@ -516,7 +516,7 @@ namespace galrarix.Windows.Writeback
                 }
 
                 //  Default item in drop down (needed at least one set)
-                cbColorStyle.SelectedItem = galrarix.Types.Writeback.Settings.ColorStyle.Normal;
+                cbColorStyle.SelectedItem = galrarix.Types.Writeback.Settings.ColorStyle.Default;
 
                 //  Selected item
                 foreach (galrarix.Types.Writeback.Settings.ColorStyle value in colorStyles)
@@ -593,7 +593,7 @@ namespace galrarix.Windows.Writeback
         /// </summary>
         private void btHelp_Click(object sender, EventArgs e)
         {
-            galrarix.Library.Help.Execute(galrarix.Library.Help.Category.TableDataSetup);
+            galrarix.Library.Help.Execute(galrarix.Library.Help.Category.Writeback);
         }
 
         private void ckTitleCustomize_CheckedChanged(object sender, EventArgs e)
@@ -960,7 +960,7 @@ namespace galrarix.Windows.Writeback
                 _tableSettings.showDelete = ckShowDelete.Checked;
 
                 //  Colour Style
-                _tableSettings.colorStyle = galrarix.Types.Writeback.Settings.ColorStyle.Normal;
+                _tableSettings.colorStyle = galrarix.Types.Writeback.Settings.ColorStyle.Default;
                 try
                 {
                     // A null selection fails the unboxing cast; the catch then keeps Normal.
@@ -968,7 +968,7 @@ namespace galrarix.Windows.Writeback
                 }
                 catch
                 {
-                    _tableSettings.colorStyle = galrarix.Types.Writeback.Settings.ColorStyle.Normal;
+                    _tableSettings.colorStyle = galrarix.Types.Writeback.Settings.ColorStyle.Default;
                 }
 
                 //  Save using Gateway interface

@@ -1,11 +1,6 @@
 using galrarix.Debug;
 using galrarix.Query;
-using galrarix.MailMerge;
-using galrarix.Studio.Data;
-using galrarix.Studio.Menu;
-using galrarix.Windows.DependencyDiagram;
 using galrarix.Windows.Misc;
-using galrarix.Windows.Print;
 using System.ComponentModel;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;

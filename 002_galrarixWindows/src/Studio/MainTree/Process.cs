@@ -107,7 +107,7 @@ namespace galrarix.Windows.Studio.MainTree
                         // Collect every include file under the folder, at any depth and in any
                         // category or tier, so that each file's folder on disk can be removed
                         // before the hierarchy entries go.
-                        _mainWin._productItem.includeFiles.GetFileByCategoryRecursive(ref fileCollection, selectedNode, Schema.IncludeFile.FolderCategory.Undefined, false, false, Schema.IncludeFile.TierLocation.Undefined);
+                        _mainWin._productItem.includeFiles.GetFileByCategoryRecursive(ref fileCollection, selectedNode, Schema.IncludeFile.FolderCategory.Undefined, false, false, Schema.IncludeFile.TierLocation.ServerSide);
 
                         if (fileCollection != null)
                         {
@@ -808,7 +808,7 @@ namespace galrarix.Windows.Studio.MainTree
 
                 // The tier decides which list owns the module. Any tier other than Client is
                 // treated as server side.
-                if (processModule.tier == galrarix.Schema.Process.Tier.Client)
+                if (processModule.tier == galrarix.Schema.Process.Tier.ClientSide)
                 {
                     _mainWin._productItem.processClientSide.modules.Remove(processModule);
                 }

@@ -2,13 +2,11 @@ using galrarix.Connection;
 using galrarix.Debug;
 using galrarix.Library;
 using galrarix.Schema;
-using galrarix.Schema.ActionCode;
 using galrarix.Schema.DatabaseSql;
 using galrarix.Schema.Field;
 using galrarix.Schema.GeneralList;
 using galrarix.Schema.Product;
 using galrarix.Schema.Table;
-using md.Studio;
 using System.Data.SqlClient;
 using System;
 using System.IO;
@@ -142,8 +140,8 @@ namespace galrarix.Windows.Studio.Menu
 
 					// Object pages are written into these subfolders, so they must exist before
 					// the table and view passes run.
-					Library.Files.FolderEnsureExists(outputDirectory + "\\Tables");
-					Library.Files.FolderEnsureExists(outputDirectory + "\\Views");
+					global::galrarix.Library.Files.FolderEnsureExists(outputDirectory + "\\Tables");
+					global::galrarix.Library.Files.FolderEnsureExists(outputDirectory + "\\Views");
 
 					StringBuilder html = new StringBuilder();
 
@@ -260,7 +258,7 @@ namespace galrarix.Windows.Studio.Menu
 						html1 = Strings.ReplaceFirst(html1, @"/*_jsonData*/", dbJson.SerializeStringWriteJson(false));
 						html1 = Strings.ReplaceFirst(html1, @"/*_DatabaseTitle*/", dbDescription);
 
-						Library.Files.FolderEnsureExists(outputDirectory + @"\Library");
+						global::galrarix.Library.Files.FolderEnsureExists(outputDirectory + @"\Library");
 						// The script is copied next to diagram.html under Library so the diagram
 						// page can load it from a relative path when opened from the output
 						// folder.
@@ -273,7 +271,7 @@ namespace galrarix.Windows.Studio.Menu
 				if (MessageBox.Show("Documentation completed.\r\nDo you want to open it?", "Complete",
 									MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
 				{
-					Library.Misc.Shell("explorer.exe", "", outputDirectory + @"\index.html", false, 0);
+					global::galrarix.Library.Misc.Shell("explorer.exe", "", outputDirectory + @"\index.html", false, 0);
 				}
 			}
 			catch (Exception ex)

@@ -8,20 +8,9 @@ using System.Data.SqlClient;
 using System.Reflection;
 using galrarix;
 using galrarix.Library;
-using galrarix.Assets;
 using galrarix.DataProvider;
 using galrarix.Schema;
-using galrarix.Exceptions;
-using galrarix.Windows.DataController;
 using galrarix.Debug;
-using galrarix.Display.Shared;
-using galrarix.Windows.Studio.Toolbar;
-using galrarix.Windows.Studio.Debug;
-using galrarix.Windows.Studio.Help;
-using galrarix.Windows.Studio.Firewall;
-using galrarix.Windows.Studio.Datamodel.Lookup;
-using galrarix.Windows.Studio.Datamodel.BuildScenarios;
-using galrarix.Windows.Studio.Datamodel.DataSources;
 using Renci.SshNet.Messages;
 using Renci.SshNet;
 using Microsoft.Identity.Client;
@@ -202,7 +191,7 @@ namespace galrarix.Windows.Studio.Menu
 						{
 							foreach (Schema.Field.Item f in tableItem.field.items)
 							{
-								if (f.category == Schema.Field.Category.JoinPlaceholder && f.code.Equals(fieldCodeOrigonal, StringComparison.OrdinalIgnoreCase))
+								if (f.category == Schema.Field.Category.Join && f.code.Equals(fieldCodeOrigonal, StringComparison.OrdinalIgnoreCase))
 								{
 									fieldItem = f;
 									break;
@@ -459,10 +448,10 @@ namespace galrarix.Windows.Studio.Menu
 										// unrestricted.
 										validationBuffer = "<item>\n   <code><ALL></code>\n   <description>All</description>\n</item>\n" + validationBuffer;
 										count++;
-										fieldLast.behaviour.filter.validationMethod = Schema.Field.FilterValidationMethod.SQLHelper;
+										fieldLast.behaviour.filter.validationMethod = Schema.Field.FilterValidationMethod.Contains;
 										fieldLast.behaviour.filter.validationBuffer = validationBuffer;
 										fieldLast.behaviour.filter.defaultValue1 = "<ALL>";
-										fieldLast.dataType = Schema.Field.CalDataType.Text;
+										fieldLast.dataType = Schema.Field.CalDataType.String;
 									}
 									validationBuffer = "";
 								}
@@ -487,10 +476,10 @@ namespace galrarix.Windows.Studio.Menu
 				{
 					validationBuffer = "<item>\n   <code><ALL></code>\n   <description>All</description>\n</item>\n" + validationBuffer;
 					count++;
-					fieldLast.behaviour.filter.validationMethod = Schema.Field.FilterValidationMethod.SQLHelper;
+					fieldLast.behaviour.filter.validationMethod = Schema.Field.FilterValidationMethod.Contains;
 					fieldLast.behaviour.filter.validationBuffer = validationBuffer;
 					fieldLast.behaviour.filter.defaultValue1 = "<ALL>";
-					fieldLast.dataType = Schema.Field.CalDataType.Text;
+					fieldLast.dataType = Schema.Field.CalDataType.String;
 				}
 				_tableImportValueLists = buf.ToString();
 				MessageBox.Show("Set " + count.ToString() + " table field value lists\r\nIf you want to see want was replaced reopen this Window", "Import", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
@@ -678,12 +667,12 @@ namespace galrarix.Windows.Studio.Menu
 					foreach (Schema.Field.Item c in t.field.items)
 					{
 						if (c.code.Length == 0) continue;
-						if (c.category == galrarix.Schema.Field.Category.JoinPlaceholder) continue;
+						if (c.category == galrarix.Schema.Field.Category.Join) continue;
 						string code = c.code;
 						// Quotes, tabs and line breaks are stripped from descriptions so each
 						// field stays one CSV row with intact cells.
 						string desc = c.description.getTextGroomed().Replace("\"", "").Replace("\t", " ").Replace("\n", " ").Replace("\r", " ").Trim().Replace("  ", " ");
-						if (c.category == galrarix.Schema.Field.Category.JoinCalculatedLink)
+						if (c.category == galrarix.Schema.Field.Category.Join)
 						{
 							// Calculated join links get a "JOIN_" prefix, and the joined table's
 							// description is put in place of the placeholder in their description,

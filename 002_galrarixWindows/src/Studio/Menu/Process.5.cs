@@ -557,7 +557,7 @@ namespace galrarix.Windows.Studio.Menu
 					{
 						// Only database columns are candidates. Names containing a placeholder are
 						// skipped because they cannot be matched literally.
-						if (field.category != Field.Category.Database) { continue; }
+						if (field.category != Field.Category.Field) { continue; }
 
 						if (field.sql.name.Contains("{")) { continue; }
 
@@ -574,7 +574,7 @@ namespace galrarix.Windows.Studio.Menu
 					{
 						foreach (Field.Item field in tableFrom.field.items)
 						{
-							if (field.category != Field.Category.Database) { continue; }
+							if (field.category != Field.Category.Field) { continue; }
 
 							if (field.sql.name.Contains("{")) { continue; }
 
@@ -598,7 +598,7 @@ namespace galrarix.Windows.Studio.Menu
 
 					foreach (Field.Item field in tableTo.field.items)
 					{
-						if (field.category != Field.Category.Database) { continue; }
+						if (field.category != Field.Category.Field) { continue; }
 
 						if (field.sql.name.Contains("{")) { continue; }
 
@@ -615,7 +615,7 @@ namespace galrarix.Windows.Studio.Menu
 					{
 						foreach (Field.Item field in tableTo.field.items)
 						{
-							if (field.category != Field.Category.Database) { continue; }
+							if (field.category != Field.Category.Field) { continue; }
 
 							if (field.sql.name.Contains("{")) { continue; }
 
@@ -643,7 +643,7 @@ namespace galrarix.Windows.Studio.Menu
 					// test, so a longer column name that contains the shorter one also counts.
 					foreach (Field.Item field in tableFrom.field.items)
 					{
-						if (field.category != Field.Category.Child) { continue; }
+						if (field.category != Field.Category.Join) { continue; }
 						if (field.sql.join.Length == 0) { continue; }
 						if (field.linkID.Equals(tableTo.ID) == false) { continue; }
 
@@ -668,7 +668,7 @@ namespace galrarix.Windows.Studio.Menu
 						newField.code = (joinCount + 1).ToString();
 					}
 
-					newField.category = Field.Category.Child;
+					newField.category = Field.Category.Join;
 					newField.linkID = tableTo.ID;
 					newField.description.xntext = "{_Join.Table.Description}";
 

@@ -1,21 +1,7 @@
 using galrarix.Debug;
-using galrarix.MailMerge;
-using galrarix.Lexicon.MsTsql;
-using galrarix.Machine;
-using galrarix.Reporting;
 using galrarix.Schema;
-using galrarix.Scripting;
-using galrarix.Studio;
-using galrarix.Studio.Data;
-using galrarix.Studio.DataLabyrinth;
-using galrarix.Studio.Menu;
 using galrarix.Windows;
-using galrarix.Windows.ConOut;
-using galrarix.Windows.Management;
 using galrarix.Windows.Misc;
-using galrarix.Windows.MSDB;
-using galrarix.Windows.Print;
-using galrarix.Windows.Tip;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -33,14 +19,11 @@ using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using System.Xml.Serialization;
 using galrarix.Windows.Lookup;
-using galrarix.Windows.Marketplace;
 using galrarix.Schema.Foundry;
-using galrarix.Windows.DependencyDiagram;
 using galrarix.Core;
 using Microsoft.Identity.Client;
 using Newtonsoft.Json;
 using System.Timers;
-using galrarix.Authenticate;
 
 namespace galrarix.Windows.Studio.Menu
 {
@@ -248,7 +231,7 @@ namespace galrarix.Windows.Studio.Menu
                     {
                         // Only Standard fields whose SQL name contains no {..} expression can take
                         // an imported description.
-                        if (item.category != Schema.Field.Category.Standard || item.sql.name.Contains("{")) continue;
+                        if (item.category != Schema.Field.Category.Field || item.sql.name.Contains("{")) continue;
                         string itemName = galrarix.Library.Strings.CodeGroomForInvalidChars(item.sql.name.Trim().ToLower()).Replace(" ", "").Replace("\"", "");
                         if (fieldNameGroom.Equals(itemName))
                         {
@@ -260,7 +243,7 @@ namespace galrarix.Windows.Studio.Menu
                     {
                         foreach (galrarix.Schema.Field.Item item in tableItem.field.items)
                         {
-                            if (item.category != Schema.Field.Category.Standard || item.sql.name.Contains("{")) continue;
+                            if (item.category != Schema.Field.Category.Field || item.sql.name.Contains("{")) continue;
                             string orginalName = galrarix.Library.Strings.CodeGroomForInvalidChars(item.sql.orginal.name.Trim().ToLower()).Replace(" ", "").Replace("\"", "");
                             if (fieldNameGroom.Equals(orginalName))
                             {

@@ -330,7 +330,7 @@ namespace galrarix.Windows.Studio.Menu
 
                 // Launches the helper that writes the master image and waits up to 30000 ms; a
                 // timeout shows up as a missing image file.
-                Misc.ApplicationsLaunchWithArgs("ExtensionImage \"" + extProductItem.extensionToProduct.Trim() + "\"", true, 30000);
+                global::galrarix.Library.Misc.ApplicationsLaunchWithArgs("ExtensionImage \"" + extProductItem.extensionToProduct.Trim() + "\"", true, 30000);
                 if (File.Exists(masterFilename) == false)
                 {
                     MessageBox.Show("Master Product Image could not be found. Please start again", "Error", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
@@ -550,7 +550,7 @@ namespace galrarix.Windows.Studio.Menu
 
                 //
                 // get platform type
-                Connection.Platform platform = Connection.Platform.MsSql;
+                Connection.Platform platform = Connection.Platform.MsSQL;
                 // If the primary connection template cannot be read, the schema is generated for
                 // MsSql.
                 try

@@ -74,7 +74,7 @@ namespace galrarix.Windows.Studio.Menu
             var results = _productItem.table.hierarchy.FindAnyObjectID(table.ID, out node, out parentNode);
             // A module is taken only from a parent that is a folder. A table sitting directly
             // under a non-folder node gets no module.
-            if (results && parentNode != null && parentNode.category == galrarix.Schema.Hierarchy.Category.folder && parentNode.folder != null)
+            if (results && parentNode != null && parentNode.category == galrarix.Schema.Hierarchy.Category.Folder && parentNode.folder != null)
             {
               datamodelModule = parentNode.folder.description.getTextGroomed();
             }
@@ -283,7 +283,7 @@ namespace galrarix.Windows.Studio.Menu
                     // Only databaseColumn fields are matched. The first match, by SQL name and
                     // then by original name, replaces the database description with the datamodel
                     // description.
-                    if (tableFieldDatamodel.category == galrarix.Schema.Field.Category.databaseColumn)
+                    if (tableFieldDatamodel.category == galrarix.Schema.Field.Category.Field)
                     {
                       if (galrarix.Library.Strings.CodeGroomForInvalidChars(tableFieldDatamodel.sql.name).Equals(colNameGroomed, StringComparison.OrdinalIgnoreCase))
                       {
@@ -360,7 +360,7 @@ namespace galrarix.Windows.Studio.Menu
                 if (tableField != null)
                 {
                   if (!tableField.visible) { attr += " <span style='background-color:#C0C080' class='sl-attr1'>Hidden</span>"; }
-                  if (tableField.behaviour.filter.validationMethod == galrarix.Schema.Field.FilterValidationMethod.list)
+                  if (tableField.behaviour.filter.validationMethod == galrarix.Schema.Field.FilterValidationMethod.ValueList)
                   {
                     hideAttribute = tableField.behaviour.filter.validationBuffer;
                     galrarix.Schema.Process.Item functionItem;
@@ -401,7 +401,7 @@ namespace galrarix.Windows.Studio.Menu
                                                                                  + value + "</span>";
                     }
                   }
-                  if (tableField.behaviour.filter.validationMethod == galrarix.Schema.Field.FilterValidationMethod.expression)
+                  if (tableField.behaviour.filter.validationMethod == galrarix.Schema.Field.FilterValidationMethod.Expression)
                   {
                     attr = attr + " <span title='" + galrarix.Library.Strings.HtmlEncode(tableField.behaviour.filter.validationBuffer, false) + "' class='sl-attr1'>Exp-Validate</span>";
                   }
@@ -512,7 +512,7 @@ namespace galrarix.Windows.Studio.Menu
           // produces no entry and no JSON join.
           foreach (galrarix.Schema.Field.Item field in table.field.items)
           {
-            if (field.category == galrarix.Schema.Field.Category.tableJoin)
+            if (field.category == galrarix.Schema.Field.Category.Join)
             {
               galrarix.Schema.Table.Item tableJoin = null;
               foreach (galrarix.Schema.Table.Item tableDatamodel in _productItem.table.items)
@@ -586,7 +586,7 @@ namespace galrarix.Windows.Studio.Menu
                 String tempTable = tableName;
                 // The link goes to the sibling Views or Tables folder, depending on the datamodel
                 // category.
-                if (tableJoin.category == galrarix.Schema.Table.Category.view)
+                if (tableJoin.category == galrarix.Schema.Table.Category.View)
                   joinTableName = "..\\Views\\" + joinTableName;
                 else
                   joinTableName = "..\\Tables\\" + joinTableName;
@@ -629,7 +629,7 @@ namespace galrarix.Windows.Studio.Menu
             // A column field counts as calculated when its SQL name contains "{", "+", "(" or ".".
             foreach (galrarix.Schema.Field.Item field in table.field.items)
             {
-              if (field.category == galrarix.Schema.Field.Category.databaseColumn)
+              if (field.category == galrarix.Schema.Field.Category.Field)
               {
                 if (field.sql.name.Contains("{") || field.sql.name.Contains("+") || field.sql.name.Contains("(") || field.sql.name.Contains("."))
                 {
