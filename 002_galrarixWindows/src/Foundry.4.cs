@@ -28,7 +28,6 @@ namespace galrarix.Windows
 {
     public partial class Foundry : Form
     {
-        public galrarix.Schema.Foundry.Item _foundryItem;                             //set when the javascript engine is in foundry.  this is the metadata language...
 
 
         /// <summary>

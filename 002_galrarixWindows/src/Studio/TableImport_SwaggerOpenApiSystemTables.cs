@@ -11,6 +11,7 @@ using System.Windows.Forms;
 
 namespace galrarix.Windows.Studio
 {
+    using Field = galrarix.Schema.Field;
     // ReSharper disable once InconsistentNaming
     public partial class TableImport : Form
     {
@@ -78,7 +79,7 @@ namespace galrarix.Windows.Studio
                 interID++;
                 // interID is the field ordinal. It starts at 1 for each table and rises by one for
                 // each field added, so the order of the Add calls sets the column order.
-                tempField = new Schema.Field.Item(Field.Category.standard, "Row_ID", "ID", "[Row_ID]", Field.CalDataType.count, Field.SqlDataType.integer, interID);
+                tempField = new Schema.Field.Item(Field.Category.Table, "Row_ID", "ID", "[Row_ID]", Field.CalDataType.count, Field.SqlDataType.integer, interID);
                 tempField.sql.isIdentity = true;
                 tempField.sql.isUnique = true;
                 tempField.sql.orginal.name = "Row_ID";
@@ -86,7 +87,7 @@ namespace galrarix.Windows.Studio
                 table1.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "Code", "Code", "[Code]", Field.CalDataType.text, Field.SqlDataType.text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Table, "Code", "Code", "[Code]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 // In writeback the code accepts only the <CODE> character set, and it must be
                 // unique and not null, so each instance row has one stable code.
                 tempField.comment = "<WritebackAllowChars:<CODE>/>";
@@ -101,7 +102,7 @@ namespace galrarix.Windows.Studio
                 table1.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "Description", "Description", "[Description]", Field.CalDataType.text, Field.SqlDataType.text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Table, "Description", "Description", "[Description]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.comment = "<WritebackSingleLine>";
                 tempField.sql.length = 300;
                 tempField.sql.isNullable = false;
@@ -112,19 +113,19 @@ namespace galrarix.Windows.Studio
                 interID++;
                 // Active, Sync and Async are tinyint flags shown as JSON booleans. Active and Sync
                 // default to Y for a new writeback row.
-                tempField = new Schema.Field.Item("Active", "Active", "tinyint", Field.CalDataType.text, Field.SqlDataType.integer, 0, interID);
+                tempField = new Schema.Field.Item("Active", "Active", "tinyint", Field.CalDataType.String, Field.SqlDataType.integer, 0, interID);
                 tempField.behaviour.filter.defaultValue1 = "##IF({?Filter.Mode}='Writeback')Y##ELSE<ALL>##ENDIF";
                 tempField.behaviour.filter.validationMethod = Field.FilterValidationMethod.JsonBoolean;
                 table1.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item("Sync", "Synchronize", "tinyint", Field.CalDataType.text, Field.SqlDataType.integer, 0, interID);
+                tempField = new Schema.Field.Item("Sync", "Synchronize", "tinyint", Field.CalDataType.String, Field.SqlDataType.integer, 0, interID);
                 tempField.behaviour.filter.defaultValue1 = "##IF({?Filter.Mode}='Writeback')Y##ELSE<ALL>##ENDIF";
                 tempField.behaviour.filter.validationMethod = Field.FilterValidationMethod.JsonBoolean;
                 table1.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "Status", "Status", "[Status]", Field.CalDataType.text, Field.SqlDataType.text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Table, "Status", "Status", "[Status]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.comment = "<WritebackSingleLine>";
                 tempField.visible = false;
                 tempField.sql.length = 300;
@@ -134,7 +135,7 @@ namespace galrarix.Windows.Studio
                 table1.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "DataUrl", "Data URL", "[DataUrl]", Field.CalDataType.text, Field.SqlDataType.text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Table, "DataUrl", "Data URL", "[DataUrl]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.comment = "<WritebackSingleLine>";
                 tempField.sql.length = 4000;
                 tempField.sql.isNullable = true;
@@ -143,7 +144,7 @@ namespace galrarix.Windows.Studio
                 table1.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "AppUrl", "App URL", "[AppUrl]", Field.CalDataType.text, Field.SqlDataType.text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Table, "AppUrl", "App URL", "[AppUrl]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.comment = "<WritebackSingleLine>";
                 tempField.sql.length = 4000;
                 tempField.sql.isNullable = true;
@@ -152,7 +153,7 @@ namespace galrarix.Windows.Studio
                 table1.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "TenantID", "Tenant ID", "[TenantID]", Field.CalDataType.text, Field.SqlDataType.text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Table, "TenantID", "Tenant ID", "[TenantID]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.comment = "<WritebackSingleLine>";
                 tempField.sql.length = 500;
                 tempField.sql.isNullable = true;
@@ -161,7 +162,7 @@ namespace galrarix.Windows.Studio
                 table1.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "ClientID", "Client ID", "[ClientID]", Field.CalDataType.text, Field.SqlDataType.text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Table, "ClientID", "Client ID", "[ClientID]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.comment = "<WritebackSingleLine>";
                 tempField.sql.isNullable = true;
                 tempField.sql.length = 500;
@@ -170,7 +171,7 @@ namespace galrarix.Windows.Studio
                 table1.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "ClientSecret", "Client Secret", "[ClientSecret]", Field.CalDataType.text, Field.SqlDataType.text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Table, "ClientSecret", "Client Secret", "[ClientSecret]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 // The secret is hidden from lookups and entered as a password field.
                 tempField.comment = "<WritebackHideLookup><WritebackPassword><WritebackSingleLine>";
                 tempField.sql.isNullable = true;
@@ -180,7 +181,7 @@ namespace galrarix.Windows.Studio
                 table1.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "UserName", "User Name", "[UserName]", Field.CalDataType.text, Field.SqlDataType.text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Table, "UserName", "User Name", "[UserName]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.comment = "<WritebackSingleLine>";
                 tempField.visible = false;
                 tempField.sql.isNullable = true;
@@ -190,7 +191,7 @@ namespace galrarix.Windows.Studio
                 table1.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "UserPassword", "User Password", "[UserPassword]", Field.CalDataType.text, Field.SqlDataType.text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Table, "UserPassword", "User Password", "[UserPassword]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.visible = false;
                 tempField.comment = "<WritebackHideLookup><WritebackPassword><WritebackSingleLine>";
                 tempField.sql.isNullable = true;
@@ -203,13 +204,13 @@ namespace galrarix.Windows.Studio
                 table1.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item("Async", "Async", "tinyint", Field.CalDataType.text, Field.SqlDataType.integer, 0, interID);
+                tempField = new Schema.Field.Item("Async", "Async", "tinyint", Field.CalDataType.String, Field.SqlDataType.integer, 0, interID);
                 tempField.behaviour.filter.defaultValue1 = "N";
                 tempField.behaviour.filter.validationMethod = Field.FilterValidationMethod.JsonBoolean;
                 table1.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "Other", "Other", "[Other]", Field.CalDataType.text, Field.SqlDataType.text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Table, "Other", "Other", "[Other]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.visible = false;
                 tempField.sql.isNullable = true;
                 tempField.sql.length = 0;
@@ -218,7 +219,7 @@ namespace galrarix.Windows.Studio
                 table1.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "Meta", "Meta", "[Meta]", Field.CalDataType.text, Field.SqlDataType.text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Table, "Meta", "Meta", "[Meta]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.visible = false;
                 tempField.sql.isNullable = true;
                 tempField.sql.length = 0;
@@ -282,18 +283,18 @@ namespace galrarix.Windows.Studio
                     table3.sql.orginal.name += System.IO.File.ReadAllText(fileScriptInsert).Replace("{TableName}", strText).Replace("{Schema}", schemaDefault);
 
                     interID++;
-                    tempField = new Schema.Field.Item("SqlSchema", "SQL Schema", "nvarchar", Field.CalDataType.text, Field.SqlDataType.text, 100, interID);
+                    tempField = new Schema.Field.Item("SqlSchema", "SQL Schema", "nvarchar", Field.CalDataType.String, Field.SqlDataType.Text, 100, interID);
                     table3.field.Add(tempField);
 
                     interID++;
-                    tempField = new Schema.Field.Item("SqlTableName", "SQL Table Name", "nvarchar", Field.CalDataType.text, Field.SqlDataType.text, 150, interID);
+                    tempField = new Schema.Field.Item("SqlTableName", "SQL Table Name", "nvarchar", Field.CalDataType.String, Field.SqlDataType.Text, 150, interID);
                     // The table name field's ID is kept so the column name lookup below can link
                     // to it.
                     Guid idSqlTableName = tempField.ID;
                     table3.field.Add(tempField);
 
                     interID++;
-                    tempField = new Schema.Field.Item("SqlColumnName", "SQL Column Name", "nvarchar", Field.CalDataType.text, Field.SqlDataType.text, 150, interID);
+                    tempField = new Schema.Field.Item("SqlColumnName", "SQL Column Name", "nvarchar", Field.CalDataType.String, Field.SqlDataType.Text, 150, interID);
                     tempField.lookup.category = Field.ItemLookupCategory.join;
                     tempField.lookup.mode = Field.ItemLookupMode.LinkedOveride;
                     // The column name lookup is a join keyed on the column name plus the table
@@ -308,24 +309,24 @@ namespace galrarix.Windows.Studio
                     table3.field.Add(tempField);
 
                     interID++;
-                    tempField = new Schema.Field.Item("SqlDataType", "SQL Data Type", "nvarchar", Field.CalDataType.text, Field.SqlDataType.text, 50, interID);
+                    tempField = new Schema.Field.Item("SqlDataType", "SQL Data Type", "nvarchar", Field.CalDataType.String, Field.SqlDataType.Text, 50, interID);
                     table3.field.Add(tempField);
 
                     interID++;
-                    tempField = new Schema.Field.Item("TableApiJsonPath", "Table JSON Path", "nvarchar", Field.CalDataType.text, Field.SqlDataType.text, 500, interID);
+                    tempField = new Schema.Field.Item("TableApiJsonPath", "Table JSON Path", "nvarchar", Field.CalDataType.String, Field.SqlDataType.Text, 500, interID);
                     table3.field.Add(tempField);
 
                     interID++;
-                    tempField = new Schema.Field.Item("ColumnApiJsonPath", "Column JSON Path", "nvarchar", Field.CalDataType.text, Field.SqlDataType.text, 500, interID);
+                    tempField = new Schema.Field.Item("ColumnApiJsonPath", "Column JSON Path", "nvarchar", Field.CalDataType.String, Field.SqlDataType.Text, 500, interID);
                     table3.field.Add(tempField);
 
                     interID++;
-                    tempField = new Schema.Field.Item("ColumnIsUnique", "Column Is Unique", "tinyint", Field.CalDataType.text, Field.SqlDataType.integer, 0, interID);
+                    tempField = new Schema.Field.Item("ColumnIsUnique", "Column Is Unique", "tinyint", Field.CalDataType.String, Field.SqlDataType.integer, 0, interID);
                     tempField.behaviour.filter.validationMethod = Field.FilterValidationMethod.JsonBoolean;
                     table3.field.Add(tempField);
 
                     interID++;
-                    tempField = new Schema.Field.Item("ColumnMeta", "Column Meta", "nvarchar", Field.CalDataType.text, Field.SqlDataType.text, 0, interID);
+                    tempField = new Schema.Field.Item("ColumnMeta", "Column Meta", "nvarchar", Field.CalDataType.String, Field.SqlDataType.Text, 0, interID);
                     table3.field.Add(tempField);
 
 
@@ -382,27 +383,27 @@ namespace galrarix.Windows.Studio
                     table2.sql.orginal.name += System.IO.File.ReadAllText(fileScriptInstanceInsert).Replace("{TableName}", strText).Replace("{Schema}", schemaDefault);
 
                     interID++;
-                    tempField = new Schema.Field.Item("SqlSchema", "SQL Schema", "nvarchar", Field.CalDataType.text, Field.SqlDataType.text, 100, interID);
+                    tempField = new Schema.Field.Item("SqlSchema", "SQL Schema", "nvarchar", Field.CalDataType.String, Field.SqlDataType.Text, 100, interID);
                     table2.field.Add(tempField);
 
                     interID++;
-                    tempField = new Schema.Field.Item("SqlTableName", "SQL Table Name", "nvarchar", Field.CalDataType.text, Field.SqlDataType.text, 150, interID);
+                    tempField = new Schema.Field.Item("SqlTableName", "SQL Table Name", "nvarchar", Field.CalDataType.String, Field.SqlDataType.Text, 150, interID);
                     table2.field.Add(tempField);
 
                     interID++;
-                    tempField = new Schema.Field.Item("TableCode", "Code", "nvarchar", Field.CalDataType.text, Field.SqlDataType.text, 100, interID);
+                    tempField = new Schema.Field.Item("TableCode", "Code", "nvarchar", Field.CalDataType.String, Field.SqlDataType.Text, 100, interID);
                     table2.field.Add(tempField);
 
                     interID++;
-                    tempField = new Schema.Field.Item("TableDescr", "Description", "nvarchar", Field.CalDataType.text, Field.SqlDataType.text, 200, interID);
+                    tempField = new Schema.Field.Item("TableDescr", "Description", "nvarchar", Field.CalDataType.String, Field.SqlDataType.Text, 200, interID);
                     table2.field.Add(tempField);
 
                     interID++;
-                    tempField = new Schema.Field.Item("TableModule", "Module", "nvarchar", Field.CalDataType.text, Field.SqlDataType.text, 200, interID);
+                    tempField = new Schema.Field.Item("TableModule", "Module", "nvarchar", Field.CalDataType.String, Field.SqlDataType.Text, 200, interID);
                     table2.field.Add(tempField);
 
                     interID++;
-                    tempField = new Schema.Field.Item("TableVersion", "Version", "nvarchar", Field.CalDataType.text, Field.SqlDataType.text, 50, interID);
+                    tempField = new Schema.Field.Item("TableVersion", "Version", "nvarchar", Field.CalDataType.String, Field.SqlDataType.Text, 50, interID);
                     table2.field.Add(tempField);
 
                     interID++;
@@ -426,7 +427,7 @@ namespace galrarix.Windows.Studio
                     // and table name. It is not writable.
                     tempField = new Schema.Field.Item();
                     tempField.sql.orginal.ordinal = interID;
-                    tempField.category = Field.Category.joinSql;
+                    tempField.category = Field.Category.Table;
                     tempField.behaviour.allowWriteBack = false;
                     tempField.description.xntext = "{_Join.Table.Description}";
 
@@ -449,7 +450,7 @@ namespace galrarix.Windows.Studio
                     // column join it allows writeback.
                     tempField = new Schema.Field.Item();
                     tempField.sql.orginal.ordinal = interID;
-                    tempField.category = Field.Category.joinSql;
+                    tempField.category = Field.Category.Table;
                     tempField.behaviour.allowWriteBack = true;
                     tempField.description.xntext = "{_Join.Table.Description}";
                     tempString234 = "LEFT OUTER JOIN {_Join.Table.SQL.Name} {_Join.Alias} ON {_Join.Alias}.[Row_ID] = {_Table.Alias}.[InstanceID]" + "\r\n";
@@ -461,16 +462,16 @@ namespace galrarix.Windows.Studio
                     table2.field.Add(tempField);
 
                     interID++;
-                    tempField = new Schema.Field.Item("TableSyncActive", "Sync Active", "tinyint", Field.CalDataType.text, Field.SqlDataType.integer, 0, interID);
+                    tempField = new Schema.Field.Item("TableSyncActive", "Sync Active", "tinyint", Field.CalDataType.String, Field.SqlDataType.integer, 0, interID);
                     tempField.behaviour.filter.validationMethod = Field.FilterValidationMethod.JsonBoolean;
                     table2.field.Add(tempField);
 
                     interID++;
-                    tempField = new Schema.Field.Item("TableMeta", "Meta", "nvarchar", Field.CalDataType.text, Field.SqlDataType.text, 0, interID);
+                    tempField = new Schema.Field.Item("TableMeta", "Meta", "nvarchar", Field.CalDataType.String, Field.SqlDataType.Text, 0, interID);
                     table2.field.Add(tempField);
 
                     interID++;
-                    tempField = new Schema.Field.Item("ApiUrl", "API URL", "nvarchar", Field.CalDataType.text, Field.SqlDataType.text, 4000, interID);
+                    tempField = new Schema.Field.Item("ApiUrl", "API URL", "nvarchar", Field.CalDataType.String, Field.SqlDataType.Text, 4000, interID);
                     table2.field.Add(tempField);
 
                     interID++;
@@ -478,7 +479,7 @@ namespace galrarix.Windows.Studio
                     table2.field.Add(tempField);
 
                     interID++;
-                    tempField = new Schema.Field.Item("ApiSyncFilters", "API Sync Filters", "nvarchar", Field.CalDataType.text, Field.SqlDataType.text, 0, interID);
+                    tempField = new Schema.Field.Item("ApiSyncFilters", "API Sync Filters", "nvarchar", Field.CalDataType.String, Field.SqlDataType.Text, 0, interID);
                     table2.field.Add(tempField);
 
                     interID++;
@@ -486,35 +487,35 @@ namespace galrarix.Windows.Studio
                     table2.field.Add(tempField);
 
                     interID++;
-                    tempField = new Schema.Field.Item("ApiMethod", "API Method", "nvarchar", Field.CalDataType.text, Field.SqlDataType.text, 50, interID);
+                    tempField = new Schema.Field.Item("ApiMethod", "API Method", "nvarchar", Field.CalDataType.String, Field.SqlDataType.Text, 50, interID);
                     table2.field.Add(tempField);
 
                     interID++;
-                    tempField = new Schema.Field.Item("ApiJsonPath", "API JSON Path", "nvarchar", Field.CalDataType.text, Field.SqlDataType.text, 2000, interID);
+                    tempField = new Schema.Field.Item("ApiJsonPath", "API JSON Path", "nvarchar", Field.CalDataType.String, Field.SqlDataType.Text, 2000, interID);
                     table2.field.Add(tempField);
 
                     interID++;
-                    tempField = new Schema.Field.Item("ApiUniqueFields", "API Unique Fields", "nvarchar", Field.CalDataType.text, Field.SqlDataType.text, 200, interID);
+                    tempField = new Schema.Field.Item("ApiUniqueFields", "API Unique Fields", "nvarchar", Field.CalDataType.String, Field.SqlDataType.Text, 200, interID);
                     table2.field.Add(tempField);
 
                     interID++;
-                    tempField = new Schema.Field.Item("ApiSyncMode", "API Sync Mode", "nvarchar", Field.CalDataType.text, Field.SqlDataType.text, 50, interID);
+                    tempField = new Schema.Field.Item("ApiSyncMode", "API Sync Mode", "nvarchar", Field.CalDataType.String, Field.SqlDataType.Text, 50, interID);
                     table2.field.Add(tempField);
 
                     interID++;
-                    tempField = new Schema.Field.Item("ApiSyncDeltaField", "API Sync Delta Field", "nvarchar", Field.CalDataType.text, Field.SqlDataType.text, 200, interID);
+                    tempField = new Schema.Field.Item("ApiSyncDeltaField", "API Sync Delta Field", "nvarchar", Field.CalDataType.String, Field.SqlDataType.Text, 200, interID);
                     table2.field.Add(tempField);
 
                     interID++;
-                    tempField = new Schema.Field.Item("ApiSyncDeltaOffset", "API Sync Delta Offset", "nvarchar", Field.CalDataType.text, Field.SqlDataType.text, 200, interID);
+                    tempField = new Schema.Field.Item("ApiSyncDeltaOffset", "API Sync Delta Offset", "nvarchar", Field.CalDataType.String, Field.SqlDataType.Text, 200, interID);
                     table2.field.Add(tempField);
 
                     interID++;
-                    tempField = new Schema.Field.Item("ApiSyncPreserveField", "API Sync Disable Field", "nvarchar", Field.CalDataType.text, Field.SqlDataType.text, 200, interID);
+                    tempField = new Schema.Field.Item("ApiSyncPreserveField", "API Sync Disable Field", "nvarchar", Field.CalDataType.String, Field.SqlDataType.Text, 200, interID);
                     table2.field.Add(tempField);
 
                     interID++;
-                    tempField = new Schema.Field.Item("ApiSyncPreserveData", "API Sync Disable Data", "nvarchar", Field.CalDataType.text, Field.SqlDataType.text, 0, interID);
+                    tempField = new Schema.Field.Item("ApiSyncPreserveData", "API Sync Disable Data", "nvarchar", Field.CalDataType.String, Field.SqlDataType.Text, 0, interID);
                     table2.field.Add(tempField);
 
 
@@ -574,25 +575,25 @@ namespace galrarix.Windows.Studio
                 }
 
                 interID++;
-                tempField = new Schema.Field.Item("TableModule", "Module", "nvarchar", Field.CalDataType.text, Field.SqlDataType.text, 200, interID);
+                tempField = new Schema.Field.Item("TableModule", "Module", "nvarchar", Field.CalDataType.String, Field.SqlDataType.Text, 200, interID);
                 // The identifying columns are read-only in writeback and serve only as filter
                 // prompts and dropdowns.
                 tempField.comment += "<WritebackReadOnly><WritebackFilterPrompt><WritebackFilterDropdown>";
                 table4.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item("SqlTableName", "SQL Table Name", "nvarchar", Field.CalDataType.text, Field.SqlDataType.text, 150, interID);
+                tempField = new Schema.Field.Item("SqlTableName", "SQL Table Name", "nvarchar", Field.CalDataType.String, Field.SqlDataType.Text, 150, interID);
                 tempField.comment += "<WritebackReadOnly><WritebackFilterPrompt><WritebackFilterDropdown><WritebackColWidth:350/>";
                 table4.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item("TableCode", "Code", "nvarchar", Field.CalDataType.text, Field.SqlDataType.text, 200, interID);
+                tempField = new Schema.Field.Item("TableCode", "Code", "nvarchar", Field.CalDataType.String, Field.SqlDataType.Text, 200, interID);
                 tempField.behaviour.suppressCondition = "{?Filter.Mode}=\"Writeback\"";
                 tempField.comment += "<WritebackReadOnly><WritebackFilterPrompt><WritebackFilterDropdown>";
                 table4.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item("TableDescr", "Description", "nvarchar", Field.CalDataType.text, Field.SqlDataType.text, 200, interID);
+                tempField = new Schema.Field.Item("TableDescr", "Description", "nvarchar", Field.CalDataType.String, Field.SqlDataType.Text, 200, interID);
                 tempField.comment += "<WritebackReadOnly><WritebackFilterPrompt><WritebackFilterDropdown>";
                 table4.field.Add(tempField);
 
@@ -615,7 +616,7 @@ namespace galrarix.Windows.Studio
                 interID++;
                 tempField = new Schema.Field.Item();
                 tempField.sql.orginal.ordinal = interID;
-                tempField.category = Field.Category.joinSql;
+                tempField.category = Field.Category.Table;
                 tempField.behaviour.allowWriteBack = true;
                 tempField.description.xntext = "{_Join.Table.Description}";
                 var tempString235 = "LEFT OUTER JOIN {_Join.Table.SQL.Name} {_Join.Alias} ON {_Join.Alias}.[Row_ID] = {_Table.Alias}.[InstanceID]" + "\r\n";
@@ -630,14 +631,14 @@ namespace galrarix.Windows.Studio
 
 
                 interID++;
-                tempField = new Schema.Field.Item("TableSyncActive", "Sync Active", "tinyint", Field.CalDataType.text, Field.SqlDataType.integer, 0, interID);
+                tempField = new Schema.Field.Item("TableSyncActive", "Sync Active", "tinyint", Field.CalDataType.String, Field.SqlDataType.integer, 0, interID);
                 tempField.behaviour.filter.validationMethod = Field.FilterValidationMethod.JsonBoolean;
                 tempField.comment += "<WritebackFilterPrompt><WritebackFilterDropdown>";
                 table4.field.Add(tempField);
 
 
                 interID++;
-                tempField = new Schema.Field.Item("ApiSyncMode", "Sync Mode", "nvarchar", Field.CalDataType.text, Field.SqlDataType.text, 100, interID);
+                tempField = new Schema.Field.Item("ApiSyncMode", "Sync Mode", "nvarchar", Field.CalDataType.String, Field.SqlDataType.Text, 100, interID);
                 tempField.comment += "<WritebackFilterPrompt><WritebackFilterDropdown>";
                 tempField.behaviour.filter.defaultValue1 = "##IF({?Filter.Mode}=\"Writeback\")FULL##ENDIF";
                 tempField.behaviour.filter.validationMethod = Field.FilterValidationMethod.JsonJoin;
@@ -648,7 +649,7 @@ namespace galrarix.Windows.Studio
 
 
                 interID++;
-                tempField = new Schema.Field.Item("ApiSyncDeltaField", "Sync Delta Field", "nvarchar", Field.CalDataType.text, Field.SqlDataType.text, 200, interID);
+                tempField = new Schema.Field.Item("ApiSyncDeltaField", "Sync Delta Field", "nvarchar", Field.CalDataType.String, Field.SqlDataType.Text, 200, interID);
                 tempField.comment = "<FilterAllowBlank><WritebackUseThisDescription>";
                 // Blank is allowed here because a full sync needs no delta field.
                 tempField.sql.isNullable = true;
@@ -680,7 +681,7 @@ namespace galrarix.Windows.Studio
                     tempField = new Schema.Field.Item();
                     tempField.code = "Delta";
                     tempField.sql.orginal.ordinal = interID;
-                    tempField.category = Field.Category.joinSql;
+                    tempField.category = Field.Category.Table;
                     tempField.behaviour.allowWriteBack = true;
                     tempField.description.xntext = "{_Join.Table.Description}";
                     // The join matches on table name and on the column named in ApiSyncDeltaField,
@@ -692,7 +693,7 @@ namespace galrarix.Windows.Studio
                 }
 
                 interID++;
-                tempField = new Schema.Field.Item("ApiSyncDeltaOffset", "Sync Delta Offset", "nvarchar", Field.CalDataType.text, Field.SqlDataType.text, 100, interID);
+                tempField = new Schema.Field.Item("ApiSyncDeltaOffset", "Sync Delta Offset", "nvarchar", Field.CalDataType.String, Field.SqlDataType.Text, 100, interID);
                 table4.field.Add(tempField);
 
 
@@ -700,7 +701,7 @@ namespace galrarix.Windows.Studio
 
 
                 interID++;
-                tempField = new Schema.Field.Item("ApiSyncPreserveField", "Sync Disable Field", "nvarchar", Field.CalDataType.text, Field.SqlDataType.text, 200, interID);
+                tempField = new Schema.Field.Item("ApiSyncPreserveField", "Sync Disable Field", "nvarchar", Field.CalDataType.String, Field.SqlDataType.Text, 200, interID);
                 tempField.comment = "<FilterAllowBlank><WritebackUseThisDescription>";
                 tempField.sql.isNullable = true;
                 // This needs the same conditions as the delta lookup. tempField22 and tempField222
@@ -724,7 +725,7 @@ namespace galrarix.Windows.Studio
 
                     tempField.code = "Preserve";
                     tempField.sql.orginal.ordinal = interID;
-                    tempField.category = Field.Category.joinSql;
+                    tempField.category = Field.Category.Table;
                     tempField.behaviour.allowWriteBack = true;
                     tempField.description.xntext = "{_Join.Table.Description}";
                     // This joins the column metadata of the column named in ApiSyncPreserveField,
@@ -735,7 +736,7 @@ namespace galrarix.Windows.Studio
                     table4.field.Add(tempField);
                 }
                 interID++;
-                tempField = new Schema.Field.Item("ApiSyncPreserveData", "Sync Disable Data", "nvarchar", Field.CalDataType.text, Field.SqlDataType.text, 4000, interID);
+                tempField = new Schema.Field.Item("ApiSyncPreserveData", "Sync Disable Data", "nvarchar", Field.CalDataType.String, Field.SqlDataType.Text, 4000, interID);
                 tempField.comment += "<WritebackSingleLine>";
                 table4.field.Add(tempField);
 
@@ -779,7 +780,7 @@ namespace galrarix.Windows.Studio
                 }
 
                 interID++;
-                Schema.Field.Item tempField3 = new Schema.Field.Item(Field.Category.standard, "Code", "Code", "[Code]", Field.CalDataType.text, Field.SqlDataType.text, interID);
+                Schema.Field.Item tempField3 = new Schema.Field.Item(Field.Category.Table, "Code", "Code", "[Code]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 // The lookup code is 20 characters long while the instances table allows 50.
                 tempField3.sql.length = 20;
                 tempField3.sql.isNullable = false;
@@ -788,7 +789,7 @@ namespace galrarix.Windows.Studio
                 table5.field.Add(tempField3);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "Description", "Description", "[Description]", Field.CalDataType.text, Field.SqlDataType.text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Table, "Description", "Description", "[Description]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.sql.length = 1000;
                 tempField.sql.isNullable = false;
                 tempField.sql.orginal.name = "Description";
@@ -814,7 +815,7 @@ namespace galrarix.Windows.Studio
                     // hidden. A visible first field is kept as it is.
                     if (_productItem.table.globalTable.field.items.Count == 0 || (_productItem.table.globalTable.field.items[0].visible == false))
                     {
-                        tempField = new Schema.Field.Item(Field.Category.standard, "Instance", "Instance", "[Instance]", Field.CalDataType.text, Field.SqlDataType.text, 0);
+                        tempField = new Schema.Field.Item(Field.Category.Table, "Instance", "Instance", "[Instance]", Field.CalDataType.String, Field.SqlDataType.Text, 0);
                         // The field has an empty SQL name, so it is a filter value only, not a
                         // column.
                         tempField.sql.name = "";
@@ -892,7 +893,7 @@ namespace galrarix.Windows.Studio
                 }
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "Row_ID", "ID", "[Row_ID]", Field.CalDataType.count, Field.SqlDataType.integer, interID);
+                tempField = new Schema.Field.Item(Field.Category.Table, "Row_ID", "ID", "[Row_ID]", Field.CalDataType.count, Field.SqlDataType.integer, interID);
                 tempField.sql.isIdentity = true;
                 tempField.sql.isUnique = true;
                 tempField.sql.orginal.name = "Row_ID";
@@ -900,7 +901,7 @@ namespace galrarix.Windows.Studio
                 table6.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "BatchID", "Batch ID", "[BatchID]", Field.CalDataType.tableRow, Field.SqlDataType.custom, interID);
+                tempField = new Schema.Field.Item(Field.Category.Table, "BatchID", "Batch ID", "[BatchID]", Field.CalDataType.tableRow, Field.SqlDataType.custom, interID);
                 // BatchID is unique per batch row. The JSON and log tables join back to it.
                 tempField.sql.isUnique = true;
                 tempField.sql.orginal.name = "BatchID";
@@ -908,7 +909,7 @@ namespace galrarix.Windows.Studio
                 table6.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "InstanceID", "Instance ID", "[InstanceID]", Field.CalDataType.count, Field.SqlDataType.integer, interID);
+                tempField = new Schema.Field.Item(Field.Category.Table, "InstanceID", "Instance ID", "[InstanceID]", Field.CalDataType.count, Field.SqlDataType.integer, interID);
                 tempField.sql.orginal.name = "InstanceID";
                 tempField.sql.orginal.dataType = "int";
                 table6.field.Add(tempField);
@@ -916,7 +917,7 @@ namespace galrarix.Windows.Studio
                 interID++;
                 tempField = new Schema.Field.Item();
                 tempField.sql.orginal.ordinal = interID;
-                tempField.category = Field.Category.joinSql;
+                tempField.category = Field.Category.Table;
                 tempField.behaviour.allowWriteBack = false;
                 tempField.description.xntext = "{_Join.Table.Description}";
                 var tempString238 = "LEFT OUTER JOIN {_Join.Table.SQL.Name} {_Join.Alias} ON {_Join.Alias}.[Row_ID] = {_Table.Alias}.[InstanceID]" + "\r\n";
@@ -928,35 +929,35 @@ namespace galrarix.Windows.Studio
                 table6.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "StartDateTime", "Start Time", "[StartDateTime]", Field.CalDataType.timeStamp, Field.SqlDataType.timeStamp, interID);
+                tempField = new Schema.Field.Item(Field.Category.Table, "StartDateTime", "Start Time", "[StartDateTime]", Field.CalDataType.timeStamp, Field.SqlDataType.timeStamp, interID);
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "StartDateTime";
                 tempField.sql.orginal.dataType = "datetime";
                 table6.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "ActiveDateTime", "Last Active", "[ActiveDateTime]", Field.CalDataType.timeStamp, Field.SqlDataType.timeStamp, interID);
+                tempField = new Schema.Field.Item(Field.Category.Table, "ActiveDateTime", "Last Active", "[ActiveDateTime]", Field.CalDataType.timeStamp, Field.SqlDataType.timeStamp, interID);
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "ActiveDateTime";
                 tempField.sql.orginal.dataType = "datetime";
                 table6.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "EndDateTime", "End Time", "[EndDateTime]", Field.CalDataType.timeStamp, Field.SqlDataType.timeStamp, interID);
+                tempField = new Schema.Field.Item(Field.Category.Table, "EndDateTime", "End Time", "[EndDateTime]", Field.CalDataType.timeStamp, Field.SqlDataType.timeStamp, interID);
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "EndDateTime";
                 tempField.sql.orginal.dataType = "datetime";
                 table6.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "TimeTakenSec", "Time Taken Sec", "[TimeTakenSec]", Field.CalDataType.count, Field.SqlDataType.integer, interID);
+                tempField = new Schema.Field.Item(Field.Category.Table, "TimeTakenSec", "Time Taken Sec", "[TimeTakenSec]", Field.CalDataType.count, Field.SqlDataType.integer, interID);
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "TimeTakenSec";
                 tempField.sql.orginal.dataType = "int";
                 table6.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "Status", "Status", "[Status]", Field.CalDataType.text, Field.SqlDataType.text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Table, "Status", "Status", "[Status]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.sql.length = 20;
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "Status";
@@ -964,21 +965,21 @@ namespace galrarix.Windows.Studio
                 table6.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "ItemCount", "Item Count", "[ItemCount]", Field.CalDataType.count, Field.SqlDataType.integer, interID);
+                tempField = new Schema.Field.Item(Field.Category.Table, "ItemCount", "Item Count", "[ItemCount]", Field.CalDataType.count, Field.SqlDataType.integer, interID);
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "ItemCount";
                 tempField.sql.orginal.dataType = "int";
                 table6.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "ErrorCount", "Error Count", "[ErrorCount]", Field.CalDataType.count, Field.SqlDataType.integer, interID);
+                tempField = new Schema.Field.Item(Field.Category.Table, "ErrorCount", "Error Count", "[ErrorCount]", Field.CalDataType.count, Field.SqlDataType.integer, interID);
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "ErrorCount";
                 tempField.sql.orginal.dataType = "int";
                 table6.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item("Abort", "Abort", "tinyint", Field.CalDataType.text, Field.SqlDataType.integer, 0, interID);
+                tempField = new Schema.Field.Item("Abort", "Abort", "tinyint", Field.CalDataType.String, Field.SqlDataType.integer, 0, interID);
                 tempField.sql.isNullable = true;
                 // Abort defaults to Y when filtered through writeback prompts.
                 tempField.behaviour.filter.defaultValue1 = "Y";
@@ -987,7 +988,7 @@ namespace galrarix.Windows.Studio
                 table6.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "Other", "Other", "[Other]", Field.CalDataType.text, Field.SqlDataType.text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Table, "Other", "Other", "[Other]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.visible = false;
                 tempField.sql.isNullable = true;
                 tempField.sql.length = 0;
@@ -996,7 +997,7 @@ namespace galrarix.Windows.Studio
                 table6.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "Meta", "Meta", "[Meta]", Field.CalDataType.text, Field.SqlDataType.text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Table, "Meta", "Meta", "[Meta]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.visible = false;
                 tempField.sql.isNullable = true;
                 tempField.sql.length = 0;
@@ -1029,7 +1030,7 @@ namespace galrarix.Windows.Studio
                 }
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "Row_ID", "ID", "[Row_ID]", Field.CalDataType.count, Field.SqlDataType.integer, interID);
+                tempField = new Schema.Field.Item(Field.Category.Table, "Row_ID", "ID", "[Row_ID]", Field.CalDataType.count, Field.SqlDataType.integer, interID);
                 tempField.sql.isIdentity = true;
                 tempField.sql.isUnique = true;
                 tempField.sql.orginal.name = "Row_ID";
@@ -1037,7 +1038,7 @@ namespace galrarix.Windows.Studio
                 table7.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "BatchID", "Batch ID", "[BatchID]", Field.CalDataType.tableRow, Field.SqlDataType.custom, interID);
+                tempField = new Schema.Field.Item(Field.Category.Table, "BatchID", "Batch ID", "[BatchID]", Field.CalDataType.tableRow, Field.SqlDataType.custom, interID);
                 tempField.sql.orginal.name = "BatchID";
                 tempField.sql.orginal.dataType = "uniqueidentifier";
                 // The tag adds a non-unique index over BatchID, Category and TableSqlName, the
@@ -1048,7 +1049,7 @@ namespace galrarix.Windows.Studio
                 interID++;
                 tempField = new Schema.Field.Item();
                 tempField.sql.orginal.ordinal = interID;
-                tempField.category = Field.Category.joinSql;
+                tempField.category = Field.Category.Table;
                 tempField.behaviour.allowWriteBack = false;
                 tempField.description.xntext = "{_Join.Table.Description}";
                 var tempString239 = "LEFT OUTER JOIN {_Join.Table.SQL.Name} {_Join.Alias} ON {_Join.Alias}.[BatchID] = {_Table.Alias}.[BatchID]" + "\r\n";
@@ -1062,13 +1063,13 @@ namespace galrarix.Windows.Studio
                 table7.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "DateTime", "Date Time", "[DateTime]", Field.CalDataType.timeStamp, Field.SqlDataType.timeStamp, interID);
+                tempField = new Schema.Field.Item(Field.Category.Table, "DateTime", "Date Time", "[DateTime]", Field.CalDataType.timeStamp, Field.SqlDataType.timeStamp, interID);
                 tempField.sql.orginal.name = "DateTime";
                 tempField.sql.orginal.dataType = "datetime";
                 table7.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "TableSqlName", "Table SQL Name", "[TableSqlName]", Field.CalDataType.text, Field.SqlDataType.text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Table, "TableSqlName", "Table SQL Name", "[TableSqlName]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.sql.length = 130;
                 tempField.sql.orginal.name = "TableSqlName";
                 tempField.sql.orginal.dataType = "nvarchar";
@@ -1077,7 +1078,7 @@ namespace galrarix.Windows.Studio
                 interID++;
                 tempField = new Schema.Field.Item();
                 tempField.sql.orginal.ordinal = interID;
-                tempField.category = Field.Category.joinSql;
+                tempField.category = Field.Category.Table;
                 tempField.behaviour.allowWriteBack = false;
                 tempField.description.xntext = "{_Join.Table.Description}";
                 var tempString240 = "LEFT OUTER JOIN {_Join.Table.SQL.Name} {_Join.Alias} ON {_Join.Alias}.[SqlTableName] = {_Table.Alias}.[TableSqlName]" + "\r\n";
@@ -1090,7 +1091,7 @@ namespace galrarix.Windows.Studio
                 table7.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "URL", "URL", "[URL]", Field.CalDataType.text, Field.SqlDataType.text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Table, "URL", "URL", "[URL]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.sql.length = 4000;
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "URL";
@@ -1098,7 +1099,7 @@ namespace galrarix.Windows.Studio
                 table7.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "Category", "Category", "[Category]", Field.CalDataType.text, Field.SqlDataType.text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Table, "Category", "Category", "[Category]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.sql.length = 20;
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "Category";
@@ -1106,7 +1107,7 @@ namespace galrarix.Windows.Studio
                 table7.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "SyncMode", "Sync Mode", "[SyncMode]", Field.CalDataType.text, Field.SqlDataType.text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Table, "SyncMode", "Sync Mode", "[SyncMode]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.sql.length = 30;
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "SyncMode";
@@ -1114,7 +1115,7 @@ namespace galrarix.Windows.Studio
                 table7.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "Status", "Status", "[Status]", Field.CalDataType.text, Field.SqlDataType.text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Table, "Status", "Status", "[Status]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.sql.length = 20;
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "Status";
@@ -1122,7 +1123,7 @@ namespace galrarix.Windows.Studio
                 table7.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "Response", "Response", "[Response]", Field.CalDataType.text, Field.SqlDataType.text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Table, "Response", "Response", "[Response]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.sql.length = 0;
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "Response";
@@ -1130,7 +1131,7 @@ namespace galrarix.Windows.Studio
                 table7.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "Process", "Process", "[Process]", Field.CalDataType.text, Field.SqlDataType.text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Table, "Process", "Process", "[Process]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.sql.length = 30;
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "Process";
@@ -1138,7 +1139,7 @@ namespace galrarix.Windows.Studio
                 table7.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "SyncFilters", "Sync Filters", "[SyncFilters]", Field.CalDataType.text, Field.SqlDataType.text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Table, "SyncFilters", "Sync Filters", "[SyncFilters]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.sql.length = 0;
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "SyncFilters";
@@ -1146,7 +1147,7 @@ namespace galrarix.Windows.Studio
                 table7.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "SyncSql", "Sync SQL", "[SyncSQL]", Field.CalDataType.text, Field.SqlDataType.text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Table, "SyncSql", "Sync SQL", "[SyncSQL]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.sql.length = 0;
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "SyncSql";
@@ -1154,7 +1155,7 @@ namespace galrarix.Windows.Studio
                 table7.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "SyncMeta", "Sync Meta", "[SyncMeta]", Field.CalDataType.text, Field.SqlDataType.text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Table, "SyncMeta", "Sync Meta", "[SyncMeta]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.sql.length = 0;
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "SyncMeta";
@@ -1166,7 +1167,7 @@ namespace galrarix.Windows.Studio
                 string strTextRowHashName = "sysRowHash";
                 string strTextRowHashDescription = "System Row Hash";
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, strTextRowHashName, strTextRowHashDescription, "[" + strTextRowHashName + "]", Field.CalDataType.tableRow, Field.SqlDataType.custom, interID);
+                tempField = new Schema.Field.Item(Field.Category.Table, strTextRowHashName, strTextRowHashDescription, "[" + strTextRowHashName + "]", Field.CalDataType.tableRow, Field.SqlDataType.custom, interID);
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = strTextRowHashName;
                 tempField.sql.orginal.dataType = "uniqueidentifier";
@@ -1179,7 +1180,7 @@ namespace galrarix.Windows.Studio
                     var tempRowIDname = "sysRowID_" + i.ToString();
                     var tempRowIDdescription = "System Row ID " + i.ToString();
                     interID++;
-                    tempField = new Schema.Field.Item(Field.Category.standard, tempRowIDname, tempRowIDdescription, "[" + tempRowIDname + "]", Field.CalDataType.tableRow, Field.SqlDataType.custom, interID);
+                    tempField = new Schema.Field.Item(Field.Category.Table, tempRowIDname, tempRowIDdescription, "[" + tempRowIDname + "]", Field.CalDataType.tableRow, Field.SqlDataType.custom, interID);
                     tempField.sql.isNullable = true;
                     tempField.sql.orginal.name = tempRowIDname;
                     tempField.sql.orginal.dataType = "uniqueidentifier";
@@ -1190,7 +1191,7 @@ namespace galrarix.Windows.Studio
 
                 interID++;
                 // The field code "Data Key" contains a space, while its SQL name is [DataKey].
-                tempField = new Schema.Field.Item(Field.Category.standard, "Data Key", "Data Key", "[DataKey]", Field.CalDataType.text, Field.SqlDataType.text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Table, "Data Key", "Data Key", "[DataKey]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.sql.length = 0;
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "Data";
@@ -1198,7 +1199,7 @@ namespace galrarix.Windows.Studio
                 table7.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "Data", "Data", "[Data]", Field.CalDataType.text, Field.SqlDataType.text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Table, "Data", "Data", "[Data]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.sql.length = 0;
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "DataKey";
@@ -1233,7 +1234,7 @@ namespace galrarix.Windows.Studio
                 }
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "Row_ID", "ID", "[Row_ID]", Field.CalDataType.count, Field.SqlDataType.integer, interID);
+                tempField = new Schema.Field.Item(Field.Category.Table, "Row_ID", "ID", "[Row_ID]", Field.CalDataType.count, Field.SqlDataType.integer, interID);
                 tempField.sql.isIdentity = true;
                 tempField.sql.isUnique = true;
                 tempField.sql.orginal.name = "Row_ID";
@@ -1241,7 +1242,7 @@ namespace galrarix.Windows.Studio
                 table8.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "BatchID", "Batch ID", "[BatchID]", Field.CalDataType.tableRow, Field.SqlDataType.custom, interID);
+                tempField = new Schema.Field.Item(Field.Category.Table, "BatchID", "Batch ID", "[BatchID]", Field.CalDataType.tableRow, Field.SqlDataType.custom, interID);
                 // BatchID, TableSqlName and Category are each flagged unique.
                 tempField.sql.isUnique = true;
                 tempField.sql.orginal.name = "BatchID";
@@ -1251,7 +1252,7 @@ namespace galrarix.Windows.Studio
                 interID++;
                 tempField = new Schema.Field.Item();
                 tempField.sql.orginal.ordinal = interID;
-                tempField.category = Field.Category.joinSql;
+                tempField.category = Field.Category.Table;
                 tempField.behaviour.allowWriteBack = false;
                 tempField.description.xntext = "{_Join.Table.Description}";
                 var tempString241 = "LEFT OUTER JOIN {_Join.Table.SQL.Name} {_Join.Alias} ON {_Join.Alias}.[BatchID] = {_Table.Alias}.[BatchID]" + "\r\n";
@@ -1263,7 +1264,7 @@ namespace galrarix.Windows.Studio
                 table8.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "TableSqlName", "Table SQL Name", "[TableSqlName]", Field.CalDataType.text, Field.SqlDataType.text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Table, "TableSqlName", "Table SQL Name", "[TableSqlName]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.sql.isUnique = true;
                 tempField.sql.length = 130;
                 tempField.sql.orginal.name = "TableSqlName";
@@ -1273,7 +1274,7 @@ namespace galrarix.Windows.Studio
                 interID++;
                 tempField = new Schema.Field.Item();
                 tempField.sql.orginal.ordinal = interID;
-                tempField.category = Field.Category.joinSql;
+                tempField.category = Field.Category.Table;
                 tempField.behaviour.allowWriteBack = false;
                 tempField.description.xntext = "{_Join.Table.Description}";
                 var tempString242 = "LEFT OUTER JOIN {_Join.Table.SQL.Name} {_Join.Alias} ON {_Join.Alias}.[SqlTableName] = {_Table.Alias}.[TableSqlName]" + "\r\n";
@@ -1285,7 +1286,7 @@ namespace galrarix.Windows.Studio
                 table8.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "Category", "Category", "[Category]", Field.CalDataType.text, Field.SqlDataType.text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Table, "Category", "Category", "[Category]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.sql.isUnique = true;
                 tempField.sql.length = 50;
                 tempField.sql.orginal.name = "Category";
@@ -1293,21 +1294,21 @@ namespace galrarix.Windows.Studio
                 table8.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "LoadTimeStart", "Load Time Start", "[LoadTimeStart]", Field.CalDataType.timeStamp, Field.SqlDataType.timeStamp, interID);
+                tempField = new Schema.Field.Item(Field.Category.Table, "LoadTimeStart", "Load Time Start", "[LoadTimeStart]", Field.CalDataType.timeStamp, Field.SqlDataType.timeStamp, interID);
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "LoadTimeStart";
                 tempField.sql.orginal.dataType = "datetime";
                 table8.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "LoadTimeEnd", "Load Time End", "[LoadTimeEnd]", Field.CalDataType.timeStamp, Field.SqlDataType.timeStamp, interID);
+                tempField = new Schema.Field.Item(Field.Category.Table, "LoadTimeEnd", "Load Time End", "[LoadTimeEnd]", Field.CalDataType.timeStamp, Field.SqlDataType.timeStamp, interID);
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "LoadTimeEnd";
                 tempField.sql.orginal.dataType = "datetime";
                 table8.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "URL", "URL", "[URL]", Field.CalDataType.text, Field.SqlDataType.text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Table, "URL", "URL", "[URL]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.sql.length = 4000;
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "URL";
@@ -1315,7 +1316,7 @@ namespace galrarix.Windows.Studio
                 table8.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "SyncMode", "Sync Mode", "[SyncMode]", Field.CalDataType.text, Field.SqlDataType.text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Table, "SyncMode", "Sync Mode", "[SyncMode]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.sql.length = 30;
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "SyncMode";
@@ -1323,7 +1324,7 @@ namespace galrarix.Windows.Studio
                 table8.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "SyncDeltaField", "Sync Delta Field", "[SyncDeltaField]", Field.CalDataType.text, Field.SqlDataType.text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Table, "SyncDeltaField", "Sync Delta Field", "[SyncDeltaField]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.sql.length = 150;
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "SyncDeltaField";
@@ -1331,7 +1332,7 @@ namespace galrarix.Windows.Studio
                 table8.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "SyncDeltaOffset", "Sync Delta Offset", "[SyncDeltaOffset]", Field.CalDataType.text, Field.SqlDataType.text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Table, "SyncDeltaOffset", "Sync Delta Offset", "[SyncDeltaOffset]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.sql.length = 100;
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "SyncDeltaOffset";
@@ -1341,7 +1342,7 @@ namespace galrarix.Windows.Studio
                 table8.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "SyncScopeSql", "Sync Scope SQL", "[SyncScopeSql]", Field.CalDataType.text, Field.SqlDataType.text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Table, "SyncScopeSql", "Sync Scope SQL", "[SyncScopeSql]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.sql.length = 0;
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "SyncScopeSql";
@@ -1350,7 +1351,7 @@ namespace galrarix.Windows.Studio
                 table8.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "Status", "Status", "[Status]", Field.CalDataType.text, Field.SqlDataType.text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Table, "Status", "Status", "[Status]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.sql.length = 20;
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "Status";
@@ -1358,7 +1359,7 @@ namespace galrarix.Windows.Studio
                 table8.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "Response", "Response", "[Response]", Field.CalDataType.text, Field.SqlDataType.text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Table, "Response", "Response", "[Response]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.sql.length = 0;
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "Response";
@@ -1366,14 +1367,14 @@ namespace galrarix.Windows.Studio
                 table8.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "StatsStaged", "Stats Staged", "[StatsStaged]", Field.CalDataType.count, Field.SqlDataType.integer, interID);
+                tempField = new Schema.Field.Item(Field.Category.Table, "StatsStaged", "Stats Staged", "[StatsStaged]", Field.CalDataType.count, Field.SqlDataType.integer, interID);
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "StatsStaged";
                 tempField.sql.orginal.dataType = "int";
                 table8.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "StatsTarget", "Stats Target", "[StatsTarget]", Field.CalDataType.count, Field.SqlDataType.integer, interID);
+                tempField = new Schema.Field.Item(Field.Category.Table, "StatsTarget", "Stats Target", "[StatsTarget]", Field.CalDataType.count, Field.SqlDataType.integer, interID);
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "StatsTarget";
                 tempField.sql.orginal.dataType = "int";
@@ -1382,28 +1383,28 @@ namespace galrarix.Windows.Studio
                 interID++;
                 // StatsFinal is computed as target + inserted - deleted with nulls read as 0, e.g.
                 // 100 + 5 - 2 = 103. Its empty orginal.name means it has no stored column.
-                tempField = new Schema.Field.Item(Field.Category.standard, "StatsFinal", "Stats Final", "(isnull({_Table.Alias}.[StatsTarget],0) + isnull({_Table.Alias}.[StatsInserted],0) - isnull({_Table.Alias}.[StatsDeleted],0))", Field.CalDataType.count, Field.SqlDataType.integer, interID);
+                tempField = new Schema.Field.Item(Field.Category.Table, "StatsFinal", "Stats Final", "(isnull({_Table.Alias}.[StatsTarget],0) + isnull({_Table.Alias}.[StatsInserted],0) - isnull({_Table.Alias}.[StatsDeleted],0))", Field.CalDataType.count, Field.SqlDataType.integer, interID);
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "";
                 tempField.sql.orginal.dataType = "int";
                 table8.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "StatsUpdated", "Stats Updated", "[StatsUpdated]", Field.CalDataType.count, Field.SqlDataType.integer, interID);
+                tempField = new Schema.Field.Item(Field.Category.Table, "StatsUpdated", "Stats Updated", "[StatsUpdated]", Field.CalDataType.count, Field.SqlDataType.integer, interID);
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "StatsUpdated";
                 tempField.sql.orginal.dataType = "int";
                 table8.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "StatsInserted", "Stats Inserted", "[StatsInserted]", Field.CalDataType.count, Field.SqlDataType.integer, interID);
+                tempField = new Schema.Field.Item(Field.Category.Table, "StatsInserted", "Stats Inserted", "[StatsInserted]", Field.CalDataType.count, Field.SqlDataType.integer, interID);
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "StatsInserted";
                 tempField.sql.orginal.dataType = "int";
                 table8.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "StatsDeleted", "Stats Deleted", "[StatsDeleted]", Field.CalDataType.count, Field.SqlDataType.integer, interID);
+                tempField = new Schema.Field.Item(Field.Category.Table, "StatsDeleted", "Stats Deleted", "[StatsDeleted]", Field.CalDataType.count, Field.SqlDataType.integer, interID);
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "StatsDeleted";
                 tempField.sql.orginal.dataType = "int";
@@ -1411,7 +1412,7 @@ namespace galrarix.Windows.Studio
 
                 interID++;
                 // Seconds are stored as float, so fractional durations are kept.
-                tempField = new Schema.Field.Item(Field.Category.standard, "StatsSeconds", "Stats Seconds", "[StatsSeconds]", Field.CalDataType.numeric, Field.SqlDataType.numeric, interID);
+                tempField = new Schema.Field.Item(Field.Category.Table, "StatsSeconds", "Stats Seconds", "[StatsSeconds]", Field.CalDataType.Decimal, Field.SqlDataType.Decimal, interID);
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "StatsSeconds";
                 tempField.sql.orginal.dataType = "float";
@@ -1458,7 +1459,7 @@ namespace galrarix.Windows.Studio
 
 
                     interID++;
-                    tempField = new Schema.Field.Item("Code", "Code", "nvarchar", Field.CalDataType.text, Field.SqlDataType.text, 100, interID);
+                    tempField = new Schema.Field.Item("Code", "Code", "nvarchar", Field.CalDataType.String, Field.SqlDataType.Text, 100, interID);
                     // The user is prompted to select a code. Codes must be unique and non-empty,
                     // with only <CODE_MINUS_UNDER> characters in writeback.
                     tempField.behaviour.filter.mandatory = Field.FilterMandatory.PromptSelection;
@@ -1468,14 +1469,14 @@ namespace galrarix.Windows.Studio
                     table9.field.Add(tempField);
 
                     interID++;
-                    tempField = new Schema.Field.Item("Description", "Description", "nvarchar", Field.CalDataType.text, Field.SqlDataType.text, 1000, interID);
+                    tempField = new Schema.Field.Item("Description", "Description", "nvarchar", Field.CalDataType.String, Field.SqlDataType.Text, 1000, interID);
                     tempField.comment += "<WritebackSingleLine>";
 
                     table9.field.Add(tempField);
 
 
                     interID++;
-                    tempField = new Schema.Field.Item("DataTypeIs", "Data Type", "nvarchar", Field.CalDataType.text, Field.SqlDataType.text, 50, interID);
+                    tempField = new Schema.Field.Item("DataTypeIs", "Data Type", "nvarchar", Field.CalDataType.String, Field.SqlDataType.Text, 50, interID);
                     tempField.behaviour.filter.defaultValue1 = "##IF({?Filter.Mode}=\"Writeback\")Text##ENDIF";
                     tempField.behaviour.filter.validationMethod = Field.FilterValidationMethod.JsonJoin;
                     // Each list entry maps a display code to a stored value, e.g. Integer is
@@ -1488,7 +1489,7 @@ namespace galrarix.Windows.Studio
                     interID++;
                     // Value is not stored. Its SQL picks the typed column that matches DataTypeIs,
                     // and writeback on it is off.
-                    tempField = new Schema.Field.Item("Value", "Value", "nvarchar", Field.CalDataType.text, Field.SqlDataType.text, -1, interID);
+                    tempField = new Schema.Field.Item("Value", "Value", "nvarchar", Field.CalDataType.String, Field.SqlDataType.Text, -1, interID);
                     tempField.behaviour.allowWriteBack = false;
                     tempField.sql.name = "case {_Table.Alias}.[DataTypeIs] \r\nwhen 'string' then {_Table.Alias}.[ValueString]" +
                                          "\r\nwhen 'Encrypt' then ##IF( {?Filter.Mode}='Writeback')'******************' ##ELSE {_Table.Alias}.[ValueString] ##ENDIF" +
@@ -1502,7 +1503,7 @@ namespace galrarix.Windows.Studio
                     table9.field.Add(tempField);
 
                     interID++;
-                    tempField = new Schema.Field.Item("ValueDateTime", "Date Time", "datetime", Field.CalDataType.timeStamp, Field.SqlDataType.dateTime, 0, interID);
+                    tempField = new Schema.Field.Item("ValueDateTime", "Date Time", "datetime", Field.CalDataType.timeStamp, Field.SqlDataType.DateTime, 0, interID);
                     tempField.visible = false;
                     tempField.sql.isNullable = true;
                     // ValueDateTime parses Value when the type starts with "date"; otherwise it
@@ -1512,7 +1513,7 @@ namespace galrarix.Windows.Studio
 
                     interID++;
                     // decimal(18,5) holds the numeric value, e.g. 12.34567.
-                    tempField = new Schema.Field.Item("ValueNumeric", "Value Numeric", "decimal", Field.CalDataType.numeric, Field.SqlDataType.numeric, 18, interID);
+                    tempField = new Schema.Field.Item("ValueNumeric", "Value Numeric", "decimal", Field.CalDataType.Decimal, Field.SqlDataType.Decimal, 18, interID);
                     tempField.sql.scale = 5;
                     tempField.sql.isNullable = true;
                     // Types starting with dec, dou or int store Value as a number. Any other type
@@ -1522,7 +1523,7 @@ namespace galrarix.Windows.Studio
                     table9.field.Add(tempField);
 
                     interID++;
-                    tempField = new Schema.Field.Item("ValueString", "Value String", "nvarchar", Field.CalDataType.text, Field.SqlDataType.text, -1, interID);
+                    tempField = new Schema.Field.Item("ValueString", "Value String", "nvarchar", Field.CalDataType.String, Field.SqlDataType.Text, -1, interID);
                     // Text stores Value as entered. Encrypt stores Value encrypted with a key made
                     // of the fixed prefix plus the row's Code, so changing a Code leaves that
                     // row's stored value under its old key. Any other type stores an empty string.
