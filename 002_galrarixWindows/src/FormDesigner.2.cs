@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Drawing;
 using System.Reflection;
-using App = galrarix.Library.App;
+using App = galrarix.App;
 using galrarix.Library;
 using System.Windows.Forms;
 using galrarix.Windows.Library;

@@ -148,7 +148,7 @@ namespace galrarix.Windows.CustomField
             if (_shownDone) return;
             _shownDone = true;
 
-            galrarix.Library.DpiScaling.WindowsDPIScaleFix(this, btCancell);
+            galrarix.Library.DpiScaling.WindowsDPIScaleFix(this, btCancell, null);
 
             //Make sure we have a Localization object.  If everything is good on the Gateway then we shall.
             if (_gateway != null)
@@ -483,8 +483,6 @@ namespace galrarix.Windows.CustomField
                     //Check Datatype + SqlDatatype.
                     switch (galrarix.Library.Types.GetDataTypeBase(_customFieldItem.fieldItem.dataType))
                     {
-                        case Schema.Field.CalDataTypeBase.Number:
-                        case Schema.Field.CalDataTypeBase.Date:
                         case Schema.Field.CalDataTypeBase.Date:
                         case Schema.Field.CalDataTypeBase.Time:
                         case Schema.Field.CalDataTypeBase.None:
@@ -505,7 +503,7 @@ namespace galrarix.Windows.CustomField
                             break;
                         case Schema.Field.CalDataTypeBase.Number:
                             if (_customFieldItem.fieldItem.sql.dataType != Schema.Field.SqlDataType.Char
-                           && _customFieldItem.fieldItem.sql.dataType != Schema.Field.SqlDataType.Char)
+                           && _customFieldItem.fieldItem.sql.dataType != Schema.Field.SqlDataType.Text)
                             {
                                 //Acceptable.
                                 break;

@@ -319,7 +319,7 @@ namespace galrarix.Windows.Misc
                 filterItem = new Query.Command.FilterItem("/App", Query.Command.FilterOperator.NotEqual, "Web Channel", "");
                 filterItem.name = "NotWeb";
                 commandLicenseUsage.filter.items.Add(filterItem);
-                filterItem = new Query.Command.FilterItem("/App", Query.Command.FilterOperator.Equals, "Web Channel", "");
+                filterItem = new Query.Command.FilterItem("/App", Query.Command.FilterOperator.Equal, "Web Channel", "");
                 filterItem.name = "Web";
                 commandLicenseUsage.filter.items.Add(filterItem);
 
@@ -423,7 +423,7 @@ namespace galrarix.Windows.Misc
                             // In core mode the licence type is an enum, compared as an int. The
                             // gateway branch below gets it as a string and compares against the
                             // enum names.
-                            if (_core.product.FindCode(dt, out Schema.Product.Item p) && ((int)p.licenceType == (int)(Schema.Product.Item.LicenceTypeInternal.DatamodelDemo) || (int)p.licenceType == (int)(Schema.Product.Item.LicenceTypeInternal.DatamodelDemo2)))
+                            if (_core.product.FindCode(dt, out Schema.Product.Item p) && ((int)p.licenceType == (int)(Schema.Product.Item.LicenceTypeInternal.Demo) || (int)p.licenceType == (int)(Schema.Product.Item.LicenceTypeInternal.Demo)))
                             {
                                 fail = false;
                                 licenseExceededBy = 0;
@@ -432,7 +432,7 @@ namespace galrarix.Windows.Misc
                         }
                         else
                         {
-                            if (_gateway.schema.product.GetItem(_userSessionID, "", dt, out Types.Product.Item productItem) && (productItem.licence.licenceType == Schema.Product.Item.LicenceTypeInternal.DatamodelDemo.ToString() || productItem.licence.licenceType == Schema.Product.Item.LicenceTypeInternal.DatamodelDemo2.ToString()))
+                            if (_gateway.schema.product.GetItem(_userSessionID, "", dt, out Types.Product.Item productItem) && (productItem.licence.licenceType == Schema.Product.Item.LicenceTypeInternal.Demo.ToString() || productItem.licence.licenceType == Schema.Product.Item.LicenceTypeInternal.Demo.ToString()))
                             {
                                 fail = false;
                                 licenseExceededBy = 0;
@@ -456,7 +456,7 @@ namespace galrarix.Windows.Misc
                         {
                             if (_core != null)
                             {
-                                if (_core.product.FindCode(dt, out Schema.Product.Item p) && ((int)p.licenceType == (int)(Schema.Product.Item.LicenceTypeInternal.DatamodelDemo) || (int)p.licenceType == (int)(Schema.Product.Item.LicenceTypeInternal.DatamodelDemo2)))
+                                if (_core.product.FindCode(dt, out Schema.Product.Item p) && ((int)p.licenceType == (int)(Schema.Product.Item.LicenceTypeInternal.Demo) || (int)p.licenceType == (int)(Schema.Product.Item.LicenceTypeInternal.Demo)))
                                 {
                                     fail2 = false;
                                     licenseExceededByWeb = 0;
@@ -465,7 +465,7 @@ namespace galrarix.Windows.Misc
                             }
                             else
                             {
-                                if (_gateway.schema.product.GetItem(_userSessionID, "", dt, out Types.Product.Item productItem) && (productItem.licence.licenceType == Schema.Product.Item.LicenceTypeInternal.DatamodelDemo.ToString() || productItem.licence.licenceType == Schema.Product.Item.LicenceTypeInternal.DatamodelDemo2.ToString()))
+                                if (_gateway.schema.product.GetItem(_userSessionID, "", dt, out Types.Product.Item productItem) && (productItem.licence.licenceType == Schema.Product.Item.LicenceTypeInternal.Demo.ToString() || productItem.licence.licenceType == Schema.Product.Item.LicenceTypeInternal.Demo.ToString()))
                                 {
                                     fail2 = false;
                                     licenseExceededByWeb = 0;

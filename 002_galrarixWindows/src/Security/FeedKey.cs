@@ -246,7 +246,7 @@ namespace galrarix.Windows.Security
         }
 
         private void btHelp_Click(object sender, EventArgs e) {
-            global::galrarix.Library.Help.Execute(global::galrarix.Library.Help.Category.User, "userfeedkey");
+            global::galrarix.Library.Help.Execute(global::galrarix.Library.Help.Category.Specify, "userfeedkey");
         }
 
         private void txDescription_TextChanged(object sender, EventArgs e) {

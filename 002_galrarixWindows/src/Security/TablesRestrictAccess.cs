@@ -1129,7 +1129,7 @@ namespace galrarix.Windows.Security
 
         private void btHelp_Click(object sender, EventArgs e)
         {
-            galrarix.Library.Help.Execute(galrarix.Library.Help.Category.Tables);
+            galrarix.Library.Help.Execute(galrarix.Library.Help.Category.SiteSetupTableAccess);
         }
 
         #region Windows Form Designer generated code

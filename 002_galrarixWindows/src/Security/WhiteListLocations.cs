@@ -189,7 +189,7 @@ namespace galrarix.Windows.Security
              
                 //load whitelist
                 string list = "";
-                if (!_gateway.server.user.WhitelistLoctionsGet("SL_WLL_#@#", _userSessionID, _serviceCode, _localization.languageCode, "", ref list, ref error))
+                if (!_gateway.server.user.WhitelistLoctionsGet("SL_WLL_#@#", _userSessionID, _serviceCode, _localization.languageCode, "", out list, out error))
                 {
                     MessageBox.Show(error, this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
                     return;
@@ -198,7 +198,7 @@ namespace galrarix.Windows.Security
                 txList.Text = Strings.GroomCrLfForTextBox(list);
 
                 //load login history
-                var q = new galrarix.Query.Command.Item(QueryMode.Browse , _serviceCode, "System", "UserLog") ;
+                var q = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Detail , _serviceCode, "System", "UserLog") ;
                 q.debug = true;
                 q.filter.top = 20000;
                 // Limits history to logins from the last year, capped at 20000 rows by the top

@@ -190,7 +190,7 @@ namespace galrarix.Windows.Studio {
                 string sqlFk;
                 // Only the table SQL decides whether anything is written. The foreign-key SQL is
                 // appended only when non-empty.
-                ds.CreateSchemaTableSqlGet(_ti, "", Connection.Platform.SQL, out sqlTable , out sqlFk);
+                ds.CreateSchemaTableSqlGet(_ti, "", Connection.Platform.MsSQL, out sqlTable , out sqlFk);
 
                 if (sqlTable.Length > 0) {
 
