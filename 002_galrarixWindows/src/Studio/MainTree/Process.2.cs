@@ -25,6 +25,14 @@ namespace galrarix.Windows.Studio.MainTree
             set { _mainWin._productItem = value; }
         }
 
+        /// <summary>Redraws the tree of the category shown, selecting the node of hID when that category shows it.</summary>
+        public void DisplayGeneric(string hID)
+        {
+            DisplayGeneric();
+            TreeNode[] found = _mainWin.tvMainTree.Nodes.Find(hID, true);
+            if (found.Length > 0) { _mainWin.tvMainTree.SelectedNode = found[0]; found[0].EnsureVisible(); }
+        }
+
         /// <summary>Redraws the tree of the category shown.</summary>
         public void DisplayGeneric()
         {
@@ -65,6 +73,19 @@ namespace galrarix.Windows.Studio.MainTree
             {
                 galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name, ex.Message);
             }
+        }
+
+        /// <summary>The product's tables, selecting the table of hID.</summary>
+        public void TableDisplayNodes(Guid hID)
+        {
+            TableDisplayNodes(hID.ToString());
+        }
+
+        public void TableDisplayNodes(string hID)
+        {
+            TableDisplayNodes();
+            TreeNode[] found = _mainWin.tvMainTree.Nodes.Find(hID, true);
+            if (found.Length > 0) { _mainWin.tvMainTree.SelectedNode = found[0]; found[0].EnsureVisible(); }
         }
 
         /// <summary>The product's tables, each node carrying its table.</summary>

@@ -139,8 +139,8 @@ namespace galrarix.Windows.Studio.Menu
 
                 switch (loadStatus)
                 {
-                    case Schema.Product.Item.LoadStatus.Success : break;
-                    case Schema.Product.Item.LoadStatus.FailPassword :
+                    case Schema.Product.Item.LoadStatus.OK : break;
+                    case Schema.Product.Item.LoadStatus.InvalidPassword :
                         {
                             bool _isOpen = false;
                             String _password = "";
@@ -164,7 +164,7 @@ namespace galrarix.Windows.Studio.Menu
                                 Schema.Product.Item.LoadStatus _status = tempProductItem.Open(filename, _password, true, out workingProductItem);
                                 Cursor.Current = Cursors.Default;
 
-                                if (_status == Schema.Product.Item.LoadStatus.Success)
+                                if (_status == Schema.Product.Item.LoadStatus.OK)
                                 {
                                     _isOpen = true;
                                     break;
@@ -183,13 +183,13 @@ namespace galrarix.Windows.Studio.Menu
                         }
 
                         break;
-                    case Schema.Product.Item.LoadStatus.FailFormat :
+                    case Schema.Product.Item.LoadStatus.InvalidFileFormat :
                         MessageBox.Show("Invalid file format\r\n" + filename, "Error", MessageBoxButtons.OK, MessageBoxIcon.Hand);
                         break;
-                    case Schema.Product.Item.LoadStatus.FailName :
+                    case Schema.Product.Item.LoadStatus.InvalidFileName :
                         MessageBox.Show("Invalid filename or directory\r\n" + filename, "Error", MessageBoxButtons.OK, MessageBoxIcon.Hand);
                         break;
-                    case Schema.Product.Item.LoadStatus.FailPermissions :
+                    case Schema.Product.Item.LoadStatus.PermissionsInsufficient :
                         {
                             if (MessageBox.Show("Your current Windows User Account doesn't have sufficient permissions to open this file or create temporary work folders and files." +
                                                 "\r\nSometimes this error occurs because files have been set as readonly by source safe." +
@@ -202,9 +202,9 @@ namespace galrarix.Windows.Studio.Menu
                                     // password, so a file that now reports a password failure is
                                     // sent back to the user to open again.
                                     Schema.Product.Item.LoadStatus _status = tempProductItem.Open(filename, "", true, out workingProductItem);
-                                    if (_status != Schema.Product.Item.LoadStatus.Success)
+                                    if (_status != Schema.Product.Item.LoadStatus.OK)
                                     {
-                                        if (_status == Schema.Product.Item.LoadStatus.FailPassword)
+                                        if (_status == Schema.Product.Item.LoadStatus.InvalidPassword)
                                         {
                                             MessageBox.Show("The file now requires a password.  Please try opening the file again.\r\n\r\n" + filename, "Failed to Open", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                                             return (false);
@@ -222,7 +222,7 @@ namespace galrarix.Windows.Studio.Menu
                             }
                             break;
                         }
-                    case Schema.Product.Item.LoadStatus.FailInternal :
+                    case Schema.Product.Item.LoadStatus.Error :
                         MessageBox.Show("Internal error when loading file\r\n" + filename, "Error", MessageBoxButtons.OK, MessageBoxIcon.Hand);
                         break;
                 }
@@ -507,7 +507,7 @@ namespace galrarix.Windows.Studio.Menu
 
         public void      ProductHelp()
         {
-            galrarix.Library.Help.Execute (galrarix.Library.Help.Category.KnowledgeBase);
+            galrarix.Library.Help.Execute (galrarix.Library.Help.Category.Studio);
         }
 
         public void      ProductCreateSqlScriptBasedOnCsvFiles()
