@@ -588,7 +588,7 @@ namespace galrarix.AR.Library
         {
             try
             {
-                galrarix.Library.Help.Execute(galrarix.Library.Help.Category.ResourcesDesign, "page");
+                galrarix.Library.Help.Execute(galrarix.Library.Help.Category.QueryPublishLayout, "page");
             }
             catch
             {

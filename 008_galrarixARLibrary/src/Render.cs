@@ -4,7 +4,6 @@ using System.Text;
 using GrapeCity.ActiveReports.Export.Pdf.Section;
 using GrapeCity.ActiveReports.Export.Word.Section;
 using GrapeCity.ActiveReports.Export.Excel.Section;
-using GrapeCity.ActiveReports.Document.Section;
 using GrapeCity.ActiveReports.Export.Pdf;
 using GrapeCity.ActiveReports.Export.Excel;
 using GrapeCity.ActiveReports.Export.Word;

@@ -6,16 +6,13 @@ using System.IO;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports;
 using GrapeCity.ActiveReports.Document;
-using GrapeCity.ActiveReports.SectionReportModel;
 using GrapeCity.ActiveReports.Export.Pdf;
 using GrapeCity.ActiveReports.Export.Pdf.Section;
-using GrapeCity.ActiveReports.Export.Image.Section;
 using GrapeCity.ActiveReports.Export.Image;
 using GrapeCity.ActiveReports.Export.Word.Section;
 
 using galrarix.Query.Command;
 using galrarix.Types;
-using galrarix.Types.DataSet;
 
 
 namespace galrarix.AR.Library
@@ -134,14 +131,14 @@ namespace galrarix.AR.Library
                 try
                 {
                     bool existsFooter = false;
-                    // The Filter entry is offered only when at least one filter item is neither a
-                    // sub-expression nor an active sub-query; a null filter or an empty item list
+                    // The Filter entry is offered only when at least one filter item is neither hidden
+                    // nor an active sub-query; a null filter or an empty item list
                     // leaves it out.
                     if (_queryItem.filter != null && _queryItem.filter.items.Count > 0)
                     {
                         foreach (FilterItem filterItem in _queryItem.filter.items)
                         {
-                            if (filterItem.attributes.behaviour != FilterBehaviour.SubExpression)
+                            if (filterItem.attributes.behaviour != FilterBehaviour.Hide)
                             if (!filterItem.attributes.SubQueryActive())
                             {
                                 existsFooter = true;
@@ -186,7 +183,9 @@ namespace galrarix.AR.Library
 
                 // The report is rebuilt from the stored definition text each time; every export
                 // below also starts from _rdlx rather than from the document on screen.
-                PageDocument document = new PageDocument(new PageReport(new StringReader(_rdlx)));
+                PageReport report = new PageReport(new StringReader(_rdlx));
+                report.ConfigurationProvider = new PrivateConfig();
+                PageDocument document = new PageDocument(report);
 
                 // Load the report into the control.
                 this.viewer1.LoadDocument(document);

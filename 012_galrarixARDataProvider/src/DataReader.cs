@@ -6,8 +6,7 @@ using GrapeCity.ActiveReports.Extensibility.Data;
 namespace galrarix.AR.DataProvider
 {
 	/// <summary>
-	/// Forwards field metadata and row reads to the wrapped reader; no value getters are shown
-	/// here.
+	/// Forwards field metadata, values and row reads to the wrapped reader.
 	/// </summary>
 	public class DataReader : GrapeCity.ActiveReports.Extensibility.Data.IDataReader, IDataRecord, IDisposable
 	{
@@ -40,6 +39,11 @@ namespace galrarix.AR.DataProvider
 		public int GetOrdinal(string fieldName)
 		{
 			return _datareader.GetOrdinal(fieldName);
+		}
+
+		public object GetValue(int fieldIndex)
+		{
+			return _datareader.GetValue(fieldIndex);
 		}
 
 		public bool Read()
