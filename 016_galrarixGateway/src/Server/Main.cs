@@ -211,6 +211,7 @@ namespace galrarix.Gateway.Server
          // Share the core
          g.coreLocal = core;
          g.localIsActive = true;
+         galrarix.DataProvider.Core.Factory.context = core;
          g.remoteIsActive = false;
          // Startup (pass in the service object)
          string errorMessage;
@@ -560,6 +561,8 @@ namespace galrarix.Gateway.Server
                   if (_gateway.coreLocal.server.Startup(out errorMessage))
                   {
                      _gateway.localIsActive = true;
+                     // in-process reports (012) read from this engine
+                     galrarix.DataProvider.Core.Factory.context = _gateway.coreLocal;
                      // Startup scripting
                      if (!StartUpClientSideScripting(ref errorMessage))
                      {
