@@ -6,8 +6,10 @@ using galrarix.Eval; // Evaluator
 using galrarix.Schema; // Field types
 using galrarix.Query.Command; 
 using galrarix.Query.Command.Objects; 
+using Field = galrarix.Schema.Field;
 
 namespace galrarix.Query.Library {
+	using Data = global::galrarix.Library.Data;
 	public static class Output {
 
 
@@ -166,12 +168,12 @@ namespace galrarix.Query.Library {
 								// The format target depends on the column type: date/time types
 								// take fmt as a date format, Week as a period format, and numbers
 								// are parsed into parts.
-								if (GetDataTypeBase(outputItem) == Field.CalDataTypeBase.DateTimeGroup) {
+								if (GetDataTypeBase(outputItem) == Field.CalDataTypeBase.Date) {
 
 									if (f.fDate == null) f.fDate = new OutputFormatDate();
 									f.fDate.format = fmt;
 
-								} else if (GetDataType(outputItem) == Field.CalDataType.Week) {
+								} else if (GetDataType(outputItem) == Field.CalDataType.Period) {
 
 									if (f.fPeriod == null) f.fPeriod = new OutputFormatPeriod();
 									f.fPeriod.format = fmt;
@@ -268,7 +270,7 @@ namespace galrarix.Query.Library {
 
 					OutputItem outputItem = outputs.items[i];
 					// Resolves the data type once and stores it, so later type switches use it.
-					if (outputItem.dataType == Field.CalDataType.Unknown && outputItem.details != null)
+					if (outputItem.dataType == Field.CalDataType.None && outputItem.details != null)
 						outputItem.dataType = GetDataType(outputItem);
 					if (!outputItem.hidden) {
 
@@ -280,7 +282,7 @@ namespace galrarix.Query.Library {
 							// width of 70 for most things
 							width = 70;
 							switch (outputItem.dataType) {
-								case Field.CalDataType.Week: width = 70; break;
+								case Field.CalDataType.Period: width = 70; break;
 								case Field.CalDataType.Date:
 									if (mustHaveWidth) width = 90;
 									else width = 70;
@@ -290,16 +292,11 @@ namespace galrarix.Query.Library {
 									if (mustHaveWidth) width = width = 145;
 									else width = 125;
 									break;
-								case Field.CalDataType.Enablement: width = 50; break;
+								case Field.CalDataType.Boolean: width = 50; break;
 								case Field.CalDataType.Time: width = 60; break;
-								case Field.CalDataType.FileExt: width = 30; break;
-								case Field.CalDataType.Gender: width = 80; break;
-								case Field.CalDataType.Numeric: width = 50; break;
 								case Field.CalDataType.Decimal: width = 80; break;
-								case Field.CalDataType.Money: width = 80; break;
-								case Field.CalDataType.Measure: width = 50; break;
-								case Field.CalDataType.GeoLocation: width = 100; break;
-								case Field.CalDataType.WebUrl: // Width taken from the expression where it is given
+								case Field.CalDataType.Currency: width = 80; break;
+								case Field.CalDataType.URL: // Width taken from the expression where it is given
 									string b; // Base URL
 									// URL columns take their width from a "width=" or "width:"
 									// inside the expression, plus 5 for padding. For example,
@@ -330,7 +327,7 @@ namespace galrarix.Query.Library {
 									} else if (mustHaveWidth) width = 100;
 									else width = 0;
 									break;
-								case Field.CalDataType.Text:
+								case Field.CalDataType.String:
 
 									// 80 default is for phones, emails, fax  etc.
 									width = 80;
@@ -343,7 +340,7 @@ namespace galrarix.Query.Library {
 									if (outputItem.details is ItemDetails) {
 										try {
 											ItemDetails deets = outputItem.details as ItemDetails;
-											if (deets.field.behaviour.filter.validationMethod == Field.FilterValidationMethod.BooleanList) {
+											if (deets.field.behaviour.filter.validationMethod == Field.FilterValidationMethod.BooleanYesNo) {
 												width = 55;
 											} else if (deets.field.comment.Contains("<WritebackColorHtml")) {
 												width = 40;
@@ -561,12 +558,12 @@ namespace galrarix.Query.Library {
 				#region " Calcs before (function) - Custom column filters "
 
 				switch (outputItem.attributes.GetCalFunction()) {
-					case OutputCalcFunc.Filter: if (outputItem.attributes.calc.Length > 0 && GetValidationMethod(outputItem) == Field.FilterValidationMethod.ValueList) {
+					case OutputCalcFunc.None: if (outputItem.attributes.calc.Length > 0 && GetValidationMethod(outputItem) == Field.FilterValidationMethod.ValueList) {
 							if (outputItem.attributes.calc.Equals("ValueListCode")) c += (localization != null ? localization.GetTextLang("UseCode", langCode) : "UseCode()");
 							if (outputItem.attributes.calc.Equals("ValueListDesc")) c += (localization != null ? localization.GetTextLang("UseDescription", langCode) : "UseDesc()");
 						}
 						break;
-					case OutputCalcFunc.Segment: int start, chars; outputItem.attributes.GetCalFuncSubStringParms(out start, out chars);
+					case OutputCalcFunc.SubString: int start, chars; outputItem.attributes.GetCalFuncSubStringParms(out start, out chars);
 						// Segment replaces, rather than appends to, anything built before it.
 						c = (localization != null ? (localization.GetTextLang("TextSegment", langCode) + "(" + start + "," + chars + ")") : c + "Segment(" + start + "," + chars + ")");
 						break;
@@ -579,7 +576,7 @@ namespace galrarix.Query.Library {
 
 								// Isolated ranking shows only the file. Other locations prefix the
 								// location name.
-								if (ranklocation[i] == OutputRankLocation.Isolated) c += files[i];
+								if (ranklocation[i] == OutputRankLocation.Default) c += files[i];
 								else c = c + ranklocation[i].ToString() + " " + files[i];
 							}
 							c += ")";
@@ -597,10 +594,10 @@ namespace galrarix.Query.Library {
 					case OutputCalcFunc.DateDay: c = localization != null ? (c + localization.GetTextLang("Day", langCode)) : (c + "Day()"); break;
 					case OutputCalcFunc.DateDayOfYear: c = localization != null ? (c + localization.GetTextLang("DayOfYear", langCode)) : (c + "DayOfYear()"); break;
 					case OutputCalcFunc.DateTime: c = localization != null ? (c + localization.GetTextLang("DateTime", langCode)) : (c + "DateTime()"); break;
-					case OutputCalcFunc.DateTimeUTC: c = localization != null ? (c + localization.GetTextLang("DateTimeUtc", langCode)) : (c + "DateTimeUTC()"); break;
-					case OutputCalcFunc.TextDatePart: c = localization != null ? (c + localization.GetTextLang("DatePart", langCode)) : (c + "DatePart()"); break;
-					case OutputCalcFunc.TextTimePart: c = localization != null ? (c + localization.GetTextLang("TimePart", langCode)) : (c + "TimePart()"); break;
-					case OutputCalcFunc.TextHourPart: c = localization != null ? (c + localization.GetTextLang("HourPart", langCode)) : (c + "HourPart()"); break;
+					case OutputCalcFunc.DateTimeUtc: c = localization != null ? (c + localization.GetTextLang("DateTimeUtc", langCode)) : (c + "DateTimeUTC()"); break;
+					case OutputCalcFunc.DatePart: c = localization != null ? (c + localization.GetTextLang("DatePart", langCode)) : (c + "DatePart()"); break;
+					case OutputCalcFunc.TimePart: c = localization != null ? (c + localization.GetTextLang("TimePart", langCode)) : (c + "TimePart()"); break;
+					case OutputCalcFunc.HourPart: c = localization != null ? (c + localization.GetTextLang("HourPart", langCode)) : (c + "HourPart()"); break;
 				}
 				// Each section ends with a single trailing space, so the next word can be appended
 				// directly.
@@ -614,14 +611,14 @@ namespace galrarix.Query.Library {
 					case OutputFunction.Sum: c = (localization != null) ? (c + localization.GetTextLang("DataSum", langCode)) : (c + "Sum"); break;
 					case OutputFunction.Count: c = (localization != null) ? (c + localization.GetTextLang("DataCount", langCode)) : (c + "Count"); break;
 					case OutputFunction.Average: c = (localization != null) ? (c + localization.GetTextLang("DataAverage", langCode)) : (c + "Average"); break;
-					case OutputFunction.DistinctSum: c = (localization != null) ? (c + localization.GetTextLang("DataDistinctSum", langCode)) : (c + "Distinct Sum"); break;
-					case OutputFunction.DistinctCount: c = (localization != null) ? (c + localization.GetTextLang("DataDistinctCount", langCode)) : (c + "Distinct Count"); break;
-					case OutputFunction.DistinctAverage: c = (localization != null) ? (c + localization.GetTextLang("DataDistinctAverage", langCode)) : (c + "Distinct Average"); break;
+					case OutputFunction.SumDistinct: c = (localization != null) ? (c + localization.GetTextLang("DataDistinctSum", langCode)) : (c + "Distinct Sum"); break;
+					case OutputFunction.CountDistinct: c = (localization != null) ? (c + localization.GetTextLang("DataDistinctCount", langCode)) : (c + "Distinct Count"); break;
+					case OutputFunction.AverageDistinct: c = (localization != null) ? (c + localization.GetTextLang("DataDistinctAverage", langCode)) : (c + "Distinct Average"); break;
 					case OutputFunction.Minimum: c = (localization != null) ? (c + localization.GetTextLang("DataMinimum", langCode)) : (c + "Minimum"); break;
 					case OutputFunction.Maximum: c = (localization != null) ? (c + localization.GetTextLang("DataMaximum", langCode)) : (c + "Maximum"); break;
 					case OutputFunction.Expression: c = (localization != null) ? (c + localization.GetTextLang("QueryExpression", langCode)) : (c + "Expression"); break;
-					case OutputFunction.CodeColumn: c = (localization != null) ? (c + localization.GetTextLang("Code", langCode)) : (c + "Code Column"); break;
-					case OutputFunction.DescriptionColumn: c = (localization != null) ? (c + localization.GetTextLang("Description", langCode)) : (c + "Description Column"); break;
+					case OutputFunction.LookupCode: c = (localization != null) ? (c + localization.GetTextLang("Code", langCode)) : (c + "Code Column"); break;
+					case OutputFunction.LookupDesc: c = (localization != null) ? (c + localization.GetTextLang("Description", langCode)) : (c + "Description Column"); break;
 					case OutputFunction.None: break;
 				}
 
@@ -773,7 +770,7 @@ namespace galrarix.Query.Library {
 
 				switch (outputItem.function) {
 					case OutputFunction.Expression:
-					case OutputFunction.QueryBuilder:
+					case OutputFunction.SubQuery:
 
 						break;
 					default:
@@ -1029,8 +1026,8 @@ namespace galrarix.Query.Library {
 
 			} else {
 
-				if (outputItem.function == OutputFunction.Expression || outputItem.function == OutputFunction.QueryBuilder ||
-					outputItem.function == OutputFunction.MetaTableColumnsOutputs) return "";
+				if (outputItem.function == OutputFunction.Expression || outputItem.function == OutputFunction.SubQuery ||
+					outputItem.function == OutputFunction.DrillLink) return "";
 
 				if (outputItem.attributes.other.Length > 0) {
 					string dynVal = outputItem.attributes.GetDynamicFilterValue();
@@ -1198,13 +1195,13 @@ namespace galrarix.Query.Library {
 							if ((outputItem.details as galrarix.Query.Editor.ItemDetails).field != null) {
 								if ((outputItem.details as galrarix.Query.Editor.ItemDetails).field.behaviour.filter.validationMethod == Field.FilterValidationMethod.ValueList)
 									return false;
-								else if ((outputItem.details as Editor.ItemDetails).field.dataTypeBase == Field.CalDataTypeBase.DateTimeGroup) return false;
+								else if ((outputItem.details as Editor.ItemDetails).field.dataTypeBase == Field.CalDataTypeBase.Date) return false;
 							}
 						} else if (outputItem.details is Command.Objects.ItemDetails) {
 							if ((outputItem.details as Command.Objects.ItemDetails).field != null) {
 								if ((outputItem.details as Command.Objects.ItemDetails).field.behaviour.filter.validationMethod == Field.FilterValidationMethod.ValueList)
 									return false;
-								else if ((outputItem.details as Command.Objects.ItemDetails).field.dataTypeBase == Field.CalDataTypeBase.DateTimeGroup) return false;
+								else if ((outputItem.details as Command.Objects.ItemDetails).field.dataTypeBase == Field.CalDataTypeBase.Date) return false;
 							}
 						}
 					}
@@ -1305,7 +1302,7 @@ namespace galrarix.Query.Library {
 											buffer = buffer.Replace(outputExpBlock, "(CurrentRow.cell(" + i2 + ").value)");
 											break;
 										} else if (ol2.codePath.StartsWith(outputItem.codePath)
-										 && ol2.function == OutputFunction.MetaTableColumnsOutputs) {
+										 && ol2.function == OutputFunction.DrillLink) {
                                             if (!buffer.Contains(outputExpBlock)) break;
 											buffer = buffer.Replace(outputExpBlock, "(CurrentRow.cell(" + i2 + ").value)");
 											break;
@@ -1337,7 +1334,7 @@ namespace galrarix.Query.Library {
 												buffer = buffer.Replace(outputExpBlock, "(CurrentRow.cell(" + i2 + ").value)");
 												break;
 											} else if (ol2.codePath.StartsWith(outputItem.codePath)
-											 && ol2.function == OutputFunction.MetaTableColumnsOutputs) {
+											 && ol2.function == OutputFunction.DrillLink) {
                                                 if (!buffer.Contains(outputExpBlock)) break;
 												buffer = buffer.Replace(outputExpBlock, "(CurrentRow.cell(" + i2 + ").value)");
 												break;
@@ -1361,7 +1358,7 @@ namespace galrarix.Query.Library {
 												buffer = buffer.Replace(outputExpBlock, "(CurrentRow.cell(" + i2 + ").value)");
 												break;
 											} else if (ol2.codePath.StartsWith(outputItem.codePath)
-											 && ol2.function == OutputFunction.MetaTableColumnsOutputs) {
+											 && ol2.function == OutputFunction.DrillLink) {
                                                 if (!buffer.Contains(outputExpBlock) ||
 												 !ol2.attributes.filterLink.Equals(outputItem.attributes.filterLink))
 													break;
@@ -1383,7 +1380,7 @@ namespace galrarix.Query.Library {
 												buffer = buffer.Replace(outputExpBlock, "(CurrentRow.cell(" + i2 + ").value)");
 												break;
 											} else if (ol2.codePath.StartsWith(outputItem.codePath)
-											 && ol2.function == OutputFunction.MetaTableColumnsOutputs) {
+											 && ol2.function == OutputFunction.DrillLink) {
                                                 if (!buffer.Contains(outputExpBlock)) break;
 												buffer = buffer.Replace(outputExpBlock, "(CurrentRow.cell(" + i2 + ").value)");
 												break;
@@ -1435,7 +1432,7 @@ namespace galrarix.Query.Library {
                             buffer = buffer.Replace(outputExpBlock, "PreviousRow.cell(" + replaceIndex + ").value");
                             found = true; break;
 
-                        } else if (outputItem.function == OutputFunction.MetaTableColumnsOutputs
+                        } else if (outputItem.function == OutputFunction.DrillLink
 							&& outputItem.attributes.subQuery != null && outputExpCall.Contains(".")) {
 
 							int cellIndex = -1;
@@ -1477,8 +1474,8 @@ namespace galrarix.Query.Library {
 					// has been set yet.
 					if (!found) {
 						string message = "Named Output Reference can not be found '" + outputExpBlock + "'\r\n";
-						if (queryItem.status.category == Status.Category.Unknown)
-							queryItem.status = new Status.Item(Status.Category.Unknown_NameOutputExpressionResolver, "", message, "Table " + queryItem.tableCode);
+						if (queryItem.status.category == Status.Category.Error)
+							queryItem.status = new Status.Item(Status.Category.Error, "", message, "Table " + queryItem.tableCode);
 						else if (!queryItem.status.message.Contains(message))
 							queryItem.status.message += "\r\n\r\n" + message;
 						return false;
@@ -1490,7 +1487,7 @@ namespace galrarix.Query.Library {
 
 		public static int GetDataLength(OutputItem outputItem) {
 			try {
-				if (GetDataType(outputItem) == Field.CalDataType.Text) {
+				if (GetDataType(outputItem) == Field.CalDataType.String) {
 					if (outputItem.details is Editor.ItemDetails) return (outputItem.details as Editor.ItemDetails).field.length;
 					else if (outputItem.details is Command.Objects.ItemDetails) return (outputItem.details as Command.Objects.ItemDetails).field.sql.length;
 				}
@@ -1531,27 +1528,26 @@ namespace galrarix.Query.Library {
 				switch (outputItem.function) {
 
 					case OutputFunction.Expression:
-					case OutputFunction.QueryBuilder:
-					case OutputFunction.MetaTableColumnsOutputs:
+					case OutputFunction.SubQuery:
+					case OutputFunction.DrillLink:
 
 						return outputItem.dataType;
 
 					case OutputFunction.Count:
-					case OutputFunction.DistinctCount: return Field.CalDataType.Numeric;
+					case OutputFunction.CountDistinct: return Field.CalDataType.Decimal;
 
 					case OutputFunction.Sum:
 					case OutputFunction.Average:
-					case OutputFunction.DistinctSum:
-					case OutputFunction.DistinctAverage: Field.CalDataType t = Field.CalDataType.Decimal;
+					case OutputFunction.SumDistinct:
+					case OutputFunction.AverageDistinct: Field.CalDataType t = Field.CalDataType.Decimal;
 						if (outputItem.details is galrarix.Query.Editor.ItemDetails)
 							t = (outputItem.details as galrarix.Query.Editor.ItemDetails).field.dataType;
 						else if (outputItem.details is galrarix.Query.Command.Objects.ItemDetails)
 							t = (outputItem.details as galrarix.Query.Command.Objects.ItemDetails).field.dataType;
 
 						switch (t) {
-							case Field.CalDataType.Numeric:
-							case Field.CalDataType.Money:
-							case Field.CalDataType.Measure: return t;
+							case Field.CalDataType.Currency:
+							case Field.CalDataType.Decimal: return t;
 						}
 						return Field.CalDataType.Decimal; // Should help graphs
 				}
@@ -1560,7 +1556,7 @@ namespace galrarix.Query.Library {
 				#region " By Output Calc Function " 
 
 				switch (outputItem.attributes.GetCalFunction()) {
-					case OutputCalcFunc.Filter: // Use underlying column attributes (drop down lists etc)
+					case OutputCalcFunc.None: // Use underlying column attributes (drop down lists etc)
 					case OutputCalcFunc.Rank:
 
 						Field.CalDataType d;
@@ -1569,29 +1565,29 @@ namespace galrarix.Query.Library {
 						else if (outputItem.details is galrarix.Query.Command.Objects.ItemDetails)
 							d = (outputItem.details as galrarix.Query.Command.Objects.ItemDetails).field.dataType;
 						else
-							d = Field.CalDataType.Text;
+							d = Field.CalDataType.String;
 
 						// Value and boolean lists display their descriptions, so they are typed as
 						// Text.
-						if (d != Field.CalDataType.Text)
+						if (d != Field.CalDataType.String)
 						{ // Lists are shown as text
 							Field.FilterValidationMethod t;
 							if (outputItem.details is galrarix.Query.Editor.ItemDetails) {
 								t = (outputItem.details as galrarix.Query.Editor.ItemDetails).field.behaviour.filter.validationMethod;
-								if (t == Field.FilterValidationMethod.BooleanList || t == Field.FilterValidationMethod.ValueList)
-									d = Field.CalDataType.Text;
+								if (t == Field.FilterValidationMethod.BooleanYesNo || t == Field.FilterValidationMethod.ValueList)
+									d = Field.CalDataType.String;
 							} else if (outputItem.details is galrarix.Query.Command.Objects.ItemDetails) {
 								t = (outputItem.details as galrarix.Query.Command.Objects.ItemDetails).field.behaviour.filter.validationMethod;
-								if (t == Field.FilterValidationMethod.BooleanList || t == Field.FilterValidationMethod.ValueList)
-									d = Field.CalDataType.Text;
+								if (t == Field.FilterValidationMethod.BooleanYesNo || t == Field.FilterValidationMethod.ValueList)
+									d = Field.CalDataType.String;
 							}
 						}
 						return d;
 
-					case OutputCalcFunc.Segment: return Field.CalDataType.Text;
+					case OutputCalcFunc.SubString: return Field.CalDataType.String;
 
 					case OutputCalcFunc.DateYearQuarter:
-					case OutputCalcFunc.DateYearMonth: return Field.CalDataType.Text;
+					case OutputCalcFunc.DateYearMonth: return Field.CalDataType.String;
 
 					case OutputCalcFunc.DateYear:
 					case OutputCalcFunc.DateQuarter:
@@ -1601,21 +1597,21 @@ namespace galrarix.Query.Library {
 					case OutputCalcFunc.DateWeekMonday:
 					case OutputCalcFunc.DateWeekDay:
 					case OutputCalcFunc.DateDay:
-					case OutputCalcFunc.DateDayOfYear: return Field.CalDataType.Numeric;
+					case OutputCalcFunc.DateDayOfYear: return Field.CalDataType.Decimal;
 
 					case OutputCalcFunc.DateTime: return Field.CalDataType.DateTime;
-					case OutputCalcFunc.DateTimeUTC: return Field.CalDataType.DateTimeUtc;
+					case OutputCalcFunc.DateTimeUtc: return Field.CalDataType.DateTimeUtc;
 
-					case OutputCalcFunc.TextDatePart: return Field.CalDataType.Date;
-					case OutputCalcFunc.TextTimePart: return Field.CalDataType.Time;
-					case OutputCalcFunc.TextHourPart: return Field.CalDataType.Text;
+					case OutputCalcFunc.DatePart: return Field.CalDataType.Date;
+					case OutputCalcFunc.TimePart: return Field.CalDataType.Time;
+					case OutputCalcFunc.HourPart: return Field.CalDataType.String;
 				}
 				#endregion
 
-				return Field.CalDataType.Unknown;
+				return Field.CalDataType.None;
 			} catch (Exception e) {
 				Log.ShowError(System.Reflection.MethodInfo.GetCurrentMethod().Name, e.Message);
-				return Field.CalDataType.Unknown;
+				return Field.CalDataType.None;
 			}
 		}
 
@@ -1628,35 +1624,35 @@ namespace galrarix.Query.Library {
 
 				switch (outputItem.function) {
 					case OutputFunction.Expression:
-					case OutputFunction.QueryBuilder:
-					case OutputFunction.MetaTableColumnsOutputs: return galrarix.Library.Types.GetDataTypeBase(outputItem.dataType);
+					case OutputFunction.SubQuery:
+					case OutputFunction.DrillLink: return galrarix.Library.Types.GetDataTypeBase(outputItem.dataType);
 					case OutputFunction.Sum:
 					case OutputFunction.Count:
 					case OutputFunction.Average:
-					case OutputFunction.DistinctSum:
-					case OutputFunction.DistinctCount:
-					case OutputFunction.DistinctAverage: return Field.CalDataTypeBase.Number;
+					case OutputFunction.SumDistinct:
+					case OutputFunction.CountDistinct:
+					case OutputFunction.AverageDistinct: return Field.CalDataTypeBase.Number;
 				}
 
 				// Filter calc, or an explicit request, reports the raw field's base type before
 				// any function changes it.
-				if (outputItem.attributes.GetCalFunction() == OutputCalcFunc.Filter || getTypeBeforeFunctionsApply) {
+				if (outputItem.attributes.GetCalFunction() == OutputCalcFunc.None || getTypeBeforeFunctionsApply) {
 
 					if (outputItem.details is ItemDetails) {
-					if ((outputItem.details as ItemDetails).field == null) return Field.CalDataTypeBase.Unknown;
+					if ((outputItem.details as ItemDetails).field == null) return Field.CalDataTypeBase.None;
 						else return (outputItem.details as ItemDetails).field.dataTypeBase;
 
 					} else if (outputItem.details is Editor.ItemDetails) {
-					if ((outputItem.details as Editor.ItemDetails).field == null) return Field.CalDataTypeBase.Unknown;
+					if ((outputItem.details as Editor.ItemDetails).field == null) return Field.CalDataTypeBase.None;
 						else return (outputItem.details as Editor.ItemDetails).field.dataTypeBase;
 
-					} else return Field.CalDataTypeBase.Unknown;
+					} else return Field.CalDataTypeBase.None;
 
 				} else return galrarix.Library.Types.GetDataTypeBase(GetDataType(outputItem));
 
 			} catch (Exception e) {
 				Log.ShowError(System.Reflection.MethodInfo.GetCurrentMethod().Name, e.Message);
-				return Field.CalDataTypeBase.Unknown;
+				return Field.CalDataTypeBase.None;
 			}
 		}
 		public static void TreeNodeSet(Item queryItem, OutputItem outputItem, System.Windows.Forms.TreeNode node) {
@@ -1689,8 +1685,8 @@ namespace galrarix.Query.Library {
 					c = outputItem.name;
 				} else {
 					switch (outputItem.attributes.GetCalFunction()) {
-						case OutputCalcFunc.Filter: break;
-	                    case OutputCalcFunc.Segment:
+						case OutputCalcFunc.None: break;
+	                    case OutputCalcFunc.SubString:
 							int s, e;
 							outputItem.attributes.GetCalFuncSubStringParms(out s, out e);
 							c = c + ":Segment(" + s + "," + e + ")";
@@ -1708,23 +1704,23 @@ namespace galrarix.Query.Library {
 						case OutputCalcFunc.DateDay: c += ":DateDay"; break;
 						case OutputCalcFunc.DateDayOfYear: c += ":DateDayOfYear"; break;
 						case OutputCalcFunc.DateTime: c += ":DateTime"; break;
-						case OutputCalcFunc.DateTimeUTC: c += ":DateTimeUTC"; break;
-						case OutputCalcFunc.TextDatePart: c += ":DatePart"; break;
-						case OutputCalcFunc.TextTimePart: c += ":TimePart"; break;
-						case OutputCalcFunc.TextHourPart: c += ":HourPart"; break;
+						case OutputCalcFunc.DateTimeUtc: c += ":DateTimeUTC"; break;
+						case OutputCalcFunc.DatePart: c += ":DatePart"; break;
+						case OutputCalcFunc.TimePart: c += ":TimePart"; break;
+						case OutputCalcFunc.HourPart: c += ":HourPart"; break;
 					}
 					switch (outputItem.function) {
 						case OutputFunction.Sum: c += ":Sum"; break;
 						case OutputFunction.Count: c += ":Cnt"; break;
 						case OutputFunction.Average: c += ":Avg"; break;
-						case OutputFunction.DistinctSum: c += ":SumDist"; break;
-						case OutputFunction.DistinctCount: c += ":CntDist"; break;
-						case OutputFunction.DistinctAverage: c += ":AvgDist"; break;
+						case OutputFunction.SumDistinct: c += ":SumDist"; break;
+						case OutputFunction.CountDistinct: c += ":CntDist"; break;
+						case OutputFunction.AverageDistinct: c += ":AvgDist"; break;
 						case OutputFunction.Minimum: c += ":Min"; break;
 						case OutputFunction.Maximum: c += ":Max"; break;
 						case OutputFunction.Expression: return c;
-						case OutputFunction.QueryBuilder: return c;
-						case OutputFunction.MetaTableColumnsOutputs: return c;
+						case OutputFunction.SubQuery: return c;
+						case OutputFunction.DrillLink: return c;
 					}
 
 					if (outputItem.attributes.scale != 0) { // Scale: is a number to multiply the data by - * by -1 will reverse the sign
@@ -1743,8 +1739,8 @@ namespace galrarix.Query.Library {
 					for (int i = 0; i < outputList.items.Count; i++) {
 
 						OutputFunction of = outputList.items[i].function;
-						if (of != OutputFunction.Expression && of != OutputFunction.QueryBuilder &&
-							of != OutputFunction.MetaTableColumnsOutputs) {
+						if (of != OutputFunction.Expression && of != OutputFunction.SubQuery &&
+							of != OutputFunction.DrillLink) {
 
 							if (outputList.items[i].details is galrarix.Query.Command.Objects.ItemDetails) {
 								if ((outputList.items[i].details as galrarix.Query.Command.Objects.ItemDetails).field != null) {
@@ -1802,8 +1798,8 @@ namespace galrarix.Query.Library {
 
 			switch (outputItem.function) {
 				case OutputFunction.Expression: return "Expression";
-				case OutputFunction.QueryBuilder: return "DrillLink";
-				case OutputFunction.MetaTableColumnsOutputs: return "QueryBuilder";
+				case OutputFunction.SubQuery: return "DrillLink";
+				case OutputFunction.DrillLink: return "QueryBuilder";
 				default:
 					if (outputItem.details is galrarix.Query.Command.Objects.ItemDetails)
 						return (outputItem.details as galrarix.Query.Command.Objects.ItemDetails).field.GetIconKey();
@@ -1815,13 +1811,13 @@ namespace galrarix.Query.Library {
 
 		public static bool UniqueNamesExist(Item queryItem) {
 			foreach (OutputItem o in queryItem.output.items)
-				if (o.function != OutputFunction.QueryBuilder && o.function != OutputFunction.MetaTableColumnsOutputs)
+				if (o.function != OutputFunction.SubQuery && o.function != OutputFunction.DrillLink)
 					if (o.name.Trim().Length > 0) return true;
 			return false;
 		}
 		public static bool UniqueNamesSomeAreBlank(Item queryItem) {
 			foreach (OutputItem o in queryItem.output.items)
-				if (o.function != OutputFunction.QueryBuilder && o.function != OutputFunction.MetaTableColumnsOutputs)
+				if (o.function != OutputFunction.SubQuery && o.function != OutputFunction.DrillLink)
 					if (o.name.Trim().Length == 0) return true;
 			return false;
 		}
@@ -1988,9 +1984,9 @@ namespace galrarix.Query.Library {
 						return true;
 					return false;
 
-				case OutputFunction.QueryBuilder: return false;
+				case OutputFunction.SubQuery: return false;
 
-				case OutputFunction.MetaTableColumnsOutputs: return false;
+				case OutputFunction.DrillLink: return false;
 			}
 			
 			// Outputs with a bracketed dynamic driver filter cannot be sorted.
@@ -1998,32 +1994,25 @@ namespace galrarix.Query.Library {
 				&& outputItem.attributes.filterLink.Contains("(")) return false;
 
 
-			Field.CalDataType dt = Field.CalDataType.Unknown;
+			Field.CalDataType dt = Field.CalDataType.None;
 			if (outputItem.details is Editor.ItemDetails) dt = (outputItem.details as Editor.ItemDetails).field.dataType;
 			else if (outputItem.details is Command.Objects.ItemDetails) dt = (outputItem.details as Command.Objects.ItemDetails).field.dataType;
 
 			switch (dt) {
-				case Field.CalDataType.Xml:
-				case Field.CalDataType.Html:
-				case Field.CalDataType.Function:
-				case Field.CalDataType.File:
-				case Field.CalDataType.Image:
-				case Field.CalDataType.WebUrl:
-				case Field.CalDataType.FileExt: return false;
+				case Field.CalDataType.String:
+				case Field.CalDataType.HTML:
+				case Field.CalDataType.BinaryDocument:
+				case Field.CalDataType.BinaryPicture:
+				case Field.CalDataType.URL: return false;
 
-				case Field.CalDataType.Unknown:
-				case Field.CalDataType.Numeric:
+				case Field.CalDataType.None:
 				case Field.CalDataType.Decimal:
-				case Field.CalDataType.Money:
+				case Field.CalDataType.Currency:
 				case Field.CalDataType.Boolean:
-				case Field.CalDataType.Measure:
 				case Field.CalDataType.Date:
 				case Field.CalDataType.DateTime:
-				case Field.CalDataType.Enablement:
 				case Field.CalDataType.Time:
-				case Field.CalDataType.Week:
-				case Field.CalDataType.Gender:
-				case Field.CalDataType.GeoLocation:
+				case Field.CalDataType.Period:
 				case Field.CalDataType.DateTimeUtc: return true;
 			}
 
@@ -2059,21 +2048,21 @@ namespace galrarix.Query.Library {
 
 		public static Field.FilterValidationMethod GetValidationMethod(OutputItem outputItem) {
 			try {
-                if (outputItem == null) return Field.FilterValidationMethod.CreateNew;
+                if (outputItem == null) return Field.FilterValidationMethod.Auto;
                 if (outputItem.details is Editor.ItemDetails) {
 
 					if ((outputItem.details as Editor.ItemDetails).field == null)
-						return Field.FilterValidationMethod.CreateNew;
+						return Field.FilterValidationMethod.Auto;
 					else return (outputItem.details as Editor.ItemDetails).field.behaviour.filter.validationMethod;
 
 				} else if (outputItem.details is Command.Objects.ItemDetails) {
 
 					if ((outputItem.details as Command.Objects.ItemDetails).field == null)
-						return Field.FilterValidationMethod.CreateNew;
+						return Field.FilterValidationMethod.Auto;
 					else return (outputItem.details as Command.Objects.ItemDetails).field.behaviour.filter.validationMethod;
 
-				} else return Field.FilterValidationMethod.CreateNew;
-			} catch (Exception e) { Log.ShowError(System.Reflection.MethodInfo.GetCurrentMethod().Name, e.Message); return Field.FilterValidationMethod.CreateNew; }
+				} else return Field.FilterValidationMethod.Auto;
+			} catch (Exception e) { Log.ShowError(System.Reflection.MethodInfo.GetCurrentMethod().Name, e.Message); return Field.FilterValidationMethod.Auto; }
 		}
 
 		// ref GetDataType for proper types for query field
@@ -2096,107 +2085,7 @@ namespace galrarix.Query.Library {
 
 			switch (mode) {
 
-				case QueryMode.GetReports: return OutputFunction.None;
-				case QueryMode.ByMeasures:
-
-					// An output mode set explicitly on the field always wins.
-					if (fieldItem.field.behaviour.output.mode != Field.OutputMode.Unknown) {
-						switch (fieldItem.field.behaviour.output.mode) {
-							case Field.OutputMode.Group: return OutputFunction.None;
-							case Field.OutputMode.Count: return OutputFunction.Count;
-							case Field.OutputMode.Sum: return OutputFunction.Sum;
-							case Field.OutputMode.Average: return OutputFunction.Average;
-							case Field.OutputMode.DistinctCount: return OutputFunction.DistinctCount;
-							case Field.OutputMode.DistinctSum: return OutputFunction.DistinctSum;
-							case Field.OutputMode.DistinctAverage: return OutputFunction.DistinctAverage;
-							case Field.OutputMode.Minimum: return OutputFunction.Minimum;
-							case Field.OutputMode.Maximum: return OutputFunction.Maximum;
-						}
-					}
-
-					if (fieldItem.field.dataType == Field.CalDataType.Boolean) return OutputFunction.None;
-					// Fills in the field's base type when it is unknown. This changes the field
-					// object used below.
-					if (fieldItem.field.dataTypeBase == Field.CalDataTypeBase.Unknown)
-						fieldItem.field.dataTypeBase = galrarix.Library.Types.GetDataTypeBase(fieldItem.field.dataType);
-					if (fieldItem.field.dataTypeBase == Field.CalDataTypeBase.Number) {
-						if (fieldItem.field.behaviour.filter.validationMethod == Field.FilterValidationMethod.BooleanList) return OutputFunction.None;
-						if (fieldItem.field.behaviour.filter.validationMethod == Field.FilterValidationMethod.ValueList) return OutputFunction.None;
-						if (fieldItem.field.attributes.isUnique && fieldItem.field.attributes.isMeasure == false) return OutputFunction.None;
-						if (fieldItem.field.dataType == Field.CalDataType.Money) return OutputFunction.Sum;
-						// By-measures mode: numbers whose description suggests a rate, limit,
-						// identifier or sequence are grouped, not summed. These words are checked
-						// before the summing words, so "max price" is not summed.
-						if (fieldItem.field.description.ToLower().Contains("%") || fieldItem.field.description.ToLower().Contains("rate") ||
-							fieldItem.field.description.ToLower().Contains("limit") || fieldItem.field.description.ToLower().Contains("max") ||
-							fieldItem.field.description.ToLower().Contains("min") || fieldItem.field.description.ToLower().Contains("sequ") || fieldItem.field.description.ToLower().Contains("frequ") ||
-							fieldItem.field.description.ToLower().Contains("perc") || fieldItem.field.description.ToLower().Contains("grade") || fieldItem.field.description.ToLower().Contains("level") ||
-							fieldItem.field.description.ToLower().Contains("uniqu") || fieldItem.field.description.ToLower().Equals("id") || fieldItem.field.description.ToLower().Contains(" id")
-							|| fieldItem.field.description.ToLower().EndsWith("number") || fieldItem.field.description.ToLower().EndsWith(" no")
-							)
-							return OutputFunction.None;
-                        // Descriptions that suggest amounts, quantities or durations are summed.
-                        // Short tokens such as "hr", "lt" and "ml" also match inside longer words.
-                        if (fieldItem.field.description.ToLower().Contains("cost") || fieldItem.field.description.ToLower().Contains("price")
-                              || fieldItem.field.description.ToLower().Contains("quantity") || fieldItem.field.description.ToLower().Contains("qty") || fieldItem.field.description.ToLower().Contains("$")
-                              || fieldItem.field.description.ToLower().Contains("revenue") || fieldItem.field.description.ToLower().Contains("charge") || fieldItem.field.description.ToLower().Contains("discount")
-                              || fieldItem.field.description.ToLower().Contains("paid") || fieldItem.field.description.ToLower().Contains("amount") || fieldItem.field.description.ToLower().Contains("amt")
-                              || fieldItem.field.description.ToLower().Contains("cantidad") || fieldItem.field.description.ToLower().Contains("量") || fieldItem.field.description.ToLower().Contains("額") 
-                              || fieldItem.field.description.ToLower().Equals("total") || fieldItem.field.description.ToLower().Equals("tax") || fieldItem.field.description.ToLower().Equals("freight")
-                              || fieldItem.field.description.ToLower().Contains("value") || fieldItem.field.description.ToLower().Contains("credit") 
-                              || fieldItem.field.description.ToLower().Contains("debit") || fieldItem.field.description.ToLower().Contains("balance") || fieldItem.field.description.ToLower().Contains("payment") 
-							  || fieldItem.field.description.ToLower().Contains("number of") || fieldItem.field.description.ToLower().Contains("no. of") || fieldItem.field.description.ToLower().Contains("no of")
-							  || fieldItem.field.description.ToLower().Contains("#") || fieldItem.field.description.ToLower().Contains("rooms") || fieldItem.field.description.ToLower().Contains("beds") 
-							  || fieldItem.field.description.ToLower().Contains("nights") || fieldItem.field.description.ToLower().Contains("days") || fieldItem.field.description.ToLower().Contains("weeks") 
-							  || fieldItem.field.description.ToLower().Contains("months") || fieldItem.field.description.ToLower().Contains("years") || fieldItem.field.description.ToLower().Contains("hr") 
-							  || fieldItem.field.description.ToLower().Contains("hours") || fieldItem.field.description.ToLower().Contains("minutes") || fieldItem.field.description.ToLower().Contains("ml") 
-							  || fieldItem.field.description.ToLower().Contains("lt") || fieldItem.field.description.ToLower().Contains("kg") || fieldItem.field.description.ToLower().Contains("tons")
-							  )
-							return OutputFunction.Sum;
-						return OutputFunction.None;
-					}
-					return OutputFunction.None;
-
-				case QueryMode.ByProfiling:
-
-					if (fieldItem.field.behaviour.output.mode != Field.OutputMode.Unknown) {
-						switch (fieldItem.field.behaviour.output.mode) {
-							// Group does not stop profiling; the type rules below choose the
-							// aggregate.
-							case Field.OutputMode.Group: break;
-							case Field.OutputMode.Count: return OutputFunction.Count;
-							case Field.OutputMode.Sum: return OutputFunction.Sum;
-							case Field.OutputMode.Average: return OutputFunction.Average;
-							case Field.OutputMode.DistinctCount: return OutputFunction.DistinctCount;
-							case Field.OutputMode.DistinctSum: return OutputFunction.DistinctSum;
-							case Field.OutputMode.DistinctAverage: return OutputFunction.DistinctAverage;
-							case Field.OutputMode.Minimum: return OutputFunction.Minimum;
-							case Field.OutputMode.Maximum: return OutputFunction.Maximum;
-						}
-					}
-
-					// Profiling mode aggregates every column: it counts non-numbers, takes the
-					// maximum of dates and weeks, and sums measures.
-					if (fieldItem.field.dataType == Field.CalDataType.Boolean) return OutputFunction.Count;
-					else if (fieldItem.field.dataType == Field.CalDataType.Week) return OutputFunction.Maximum;
-
-					switch (fieldItem.field.dataTypeBase) {
-						case Field.CalDataTypeBase.Unknown:
-						case Field.CalDataTypeBase.CharacterList: return OutputFunction.Count;
-						case Field.CalDataTypeBase.Number:
-							if (fieldItem.field.behaviour.filter.validationMethod == Field.FilterValidationMethod.BooleanList) return OutputFunction.Count;
-							else if (fieldItem.field.behaviour.filter.validationMethod == Field.FilterValidationMethod.ValueList) return OutputFunction.Count;
-							else if (fieldItem.field.attributes.isUnique && fieldItem.field.attributes.isMeasure == false) return OutputFunction.Count;
-							else return OutputFunction.Sum;
-						case Field.CalDataTypeBase.DateTimeGroup: return OutputFunction.Maximum;
-						case Field.CalDataTypeBase.MultiChoice: return OutputFunction.Count;
-					}
-					return OutputFunction.Count;
-
-				case QueryMode.ByImportMapping: return OutputFunction.None;
-				case QueryMode.ByHomeWidget: return OutputFunction.None;
-
-				case QueryMode.ByGrowQuickCreate: return OutputFunction.CodeColumn;
+				case QueryMode.Reference: return OutputFunction.None;
 			}
 			return OutputFunction.None;
 		}
@@ -2207,11 +2096,11 @@ namespace galrarix.Query.Library {
 		/// </summary>
 		public static OutputCalcFunc ConvertCalFunction(galrarix.Query.Command.FilterCalcFunc filterCalFunc) {
 			if (filterCalFunc == galrarix.Query.Command.FilterCalcFunc.None)
-                return OutputCalcFunc.Filter;
+                return OutputCalcFunc.None;
 			foreach (OutputCalcFunc c in Enum.GetValues(typeof(OutputCalcFunc)))
 				if (c.ToString().Equals(filterCalFunc.ToString(), StringComparison.OrdinalIgnoreCase))
 					return c;
-			return OutputCalcFunc.Filter;
+			return OutputCalcFunc.None;
 		}
 
 		public static bool IsPossibleToFilter(OutputItem outputItem) {
@@ -2222,23 +2111,23 @@ namespace galrarix.Query.Library {
 				case OutputFunction.Count:
 				case OutputFunction.Sum:
 				case OutputFunction.Average:
-				case OutputFunction.DistinctCount:
-				case OutputFunction.DistinctSum:
-				case OutputFunction.DistinctAverage:
+				case OutputFunction.CountDistinct:
+				case OutputFunction.SumDistinct:
+				case OutputFunction.AverageDistinct:
 
 				case OutputFunction.Expression:
-				case OutputFunction.QueryBuilder:
-				case OutputFunction.MetaTableColumnsOutputs: return false;
+				case OutputFunction.SubQuery:
+				case OutputFunction.DrillLink: return false;
 				case OutputFunction.None:
 				case OutputFunction.Minimum:
 				case OutputFunction.Maximum:
 					if (IsBinary(outputItem)) return false;
 					else if (outputItem.details is Command.Objects.ItemDetails) {
 						Command.Objects.ItemDetails di = outputItem.details as Command.Objects.ItemDetails;
-						if (di != null && di.field.behaviour.filter.restrict == Field.FilterRestrictions.OutputOnly) return false;
+						if (di != null && di.field.behaviour.filter.restrict == Field.FilterRestrictions.Suppress) return false;
 					} else {
 						Editor.ItemDetails di = outputItem.details as Editor.ItemDetails;
-						if (di != null && di.field.behaviour.filter.restrict == Field.FilterRestrictions.OutputOnly) return false;
+						if (di != null && di.field.behaviour.filter.restrict == Field.FilterRestrictions.Suppress) return false;
 					}
 					return true;
 			}
@@ -2249,7 +2138,7 @@ namespace galrarix.Query.Library {
 
 			switch (outputItem.function) {
 				case OutputFunction.Expression:
-				case OutputFunction.QueryBuilder: return false;
+				case OutputFunction.SubQuery: return false;
 			}
 			return galrarix.Library.Types.GetDataTypeBase(GetDataType(outputItem)) == Field.CalDataTypeBase.Binary;
 		}
@@ -2259,7 +2148,7 @@ namespace galrarix.Query.Library {
 		}
 
 		public static bool IsDate(OutputItem outputItem) {
-			return galrarix.Library.Types.GetDataTypeBase(GetDataType(outputItem)) == Field.CalDataTypeBase.DateTimeGroup;
+			return galrarix.Library.Types.GetDataTypeBase(GetDataType(outputItem)) == Field.CalDataTypeBase.Date;
 		}
 
 

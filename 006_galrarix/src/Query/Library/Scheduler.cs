@@ -8,9 +8,11 @@ using galrarix.Query.Command;
 using galrarix.Schema.Product;
 using galrarix.Schema.Process;
 using galrarix.Library;
+using List = galrarix.Types.Scheduler.List;
 
 namespace galrarix.Query.Library
 {
+    using Data = global::galrarix.Library.Data;
     /// <summary>
     /// Task data lives in the shared "mdReportRows" table, split by "Category": 92000 holds task
     /// definitions, 92001 holds run history rows, and 92002 holds one last-run record per task. All
@@ -51,11 +53,11 @@ namespace galrarix.Query.Library
                         //need to re-check in case someone else completed the lock
                         if (!sp.processEvents.onStartUp.initializeDone)
                         {
-                            galrarix.Query.Command.Item qryItem = new Command.Item(QueryMode.Query, "System", "ReportRowHeader");
+                            galrarix.Query.Command.Item qryItem = new Command.Item(QueryMode.Reference, "System", "ReportRowHeader");
                             Resolver resolver = new Resolver(qryItem);
                             resolver._productItem = sp;
                             resolver._queryItem = qryItem;
-                            sp.ProcessEventExecute(galrarix.Schema.Process.Module.ModCategory.Product, sp.processEvents.onStartUp, qryItem, resolver);
+                            sp.ProcessEventExecute(galrarix.Schema.Process.Module.ModCategory.SystemOnStartup, sp.processEvents.onStartUp, qryItem, resolver);
                         }
                     }
                 }
