@@ -2163,7 +2163,7 @@ namespace galrarix.FormDesigner
             if (fi.row_ID >= 0 && !fi.ArrayActive() && fi.attr.isUnique && fi.enabled)
             {
               uniqueCount = 1;
-              if (uniqueLogic.Length > 0) uniqueLogic += "+'|'+";
+              if (uniqueLogic.Length > 0) uniqueLogic += isPostgreSQL ? "||'|'||" : "+'|'+";
               if (fi.DataTypeIsNumber())
               {
                 if (isPostgreSQL)
@@ -2243,7 +2243,7 @@ namespace galrarix.FormDesigner
                 tmpSql = "/*Submission Comments: " + fi.id + "*/\r\n";
                 if (isPostgreSQL)
                 {
-                  tmpSql += "mdFormDataText :={/_SubComment};\r\nif length(COALESCE(mdFormDataText,''))>0 then\r\n  if formSub_IsNew = 1 then\r\n    update \"public\".\"mdFormSubmission\" set \"Comments\"= COALESCE(mdFormDataText,'') where \"DataCat\" = 30000 and \"Form_ID\" = form_ID and \"Row_ID\" = formSub_ID;\r\n  else\r\n    if length(COALESCE(formSub_Comment,''))>0 then formSub_Comment := formSub_Comment || char(13) || char(10) || char(13) || char(10) || mdFormDataText;\r\n    else formSub_Comment :=  mdFormDataText;\r\n    end if;    update \"public\".\"mdFormSubmission\" set \"Comments\"= formSub_Comment where \"DataCat\" = 30000 and \"Form_ID\" = form_ID and \"Row_ID\" = formSub_ID;\r\n end if;\r\nend if;\r\n";
+                  tmpSql += "mdFormDataText :={/_SubComment};\r\nif length(COALESCE(mdFormDataText,''))>0 then\r\n  if formSub_IsNew = 1 then\r\n    update \"public\".\"mdFormSubmission\" set \"Comments\"= COALESCE(mdFormDataText,'') where \"DataCat\" = 30000 and \"Form_ID\" = form_ID and \"Row_ID\" = formSub_ID;\r\n  else\r\n    if length(COALESCE(formSub_Comment,''))>0 then formSub_Comment := formSub_Comment || chr(13) || chr(10) || chr(13) || chr(10) || mdFormDataText;\r\n    else formSub_Comment :=  mdFormDataText;\r\n    end if;    update \"public\".\"mdFormSubmission\" set \"Comments\"= formSub_Comment where \"DataCat\" = 30000 and \"Form_ID\" = form_ID and \"Row_ID\" = formSub_ID;\r\n end if;\r\nend if;\r\n";
                 }
                 else
                 {
@@ -2297,7 +2297,7 @@ namespace galrarix.FormDesigner
                 tmpSql = "/*Submission Category: " + fi.id + "*/\r\n";
                 if (isPostgreSQL)
                 {
-                  tmpSql += "mdFormDataString :={/_SubCategory};\r\nupdate \"public\".\"mdFormSubmission\" set \"Category\"= mdFormDataString where \"DataCat\" = 30000 and \"Form_ID\" = form_ID and \"Row_ID\" =@formSub_ID;\r\n";
+                  tmpSql += "mdFormDataString :={/_SubCategory};\r\nupdate \"public\".\"mdFormSubmission\" set \"Category\"= mdFormDataString where \"DataCat\" = 30000 and \"Form_ID\" = form_ID and \"Row_ID\"  = formSub_ID;\r\n";
                 }
                 else
                 {
@@ -2338,7 +2338,7 @@ namespace galrarix.FormDesigner
                 if (isPostgreSQL)
                 {
                   //null out the schedule date if the driving input element is not visible - otherwise user will get cached value form the conditional 
-                  tmpSql += "mdFormDataDate :={/_SubScheduledDate};\r\nif @mdFormDataDate is null then mdFormDataDate := formSub_ScheduleDate; /*use slot date*/ end if; \r\nupdate \"public\".\"mdFormSubmission\" set \"ScheduledDate\"= mdFormDataDate where \"DataCat\" = 30000 and \"Form_ID\" = form_ID and \"Row_ID\" = formSub_ID;\r\n";
+                  tmpSql += "mdFormDataDate :={/_SubScheduledDate};\r\nif mdFormDataDate is null then mdFormDataDate := formSub_ScheduleDate; /*use slot date*/ end if; \r\nupdate \"public\".\"mdFormSubmission\" set \"ScheduledDate\"= mdFormDataDate where \"DataCat\" = 30000 and \"Form_ID\" = form_ID and \"Row_ID\" = formSub_ID;\r\n";
                 }
                 else
                 {
@@ -3163,7 +3163,7 @@ namespace galrarix.FormDesigner
                 {
                   if (isPostgreSQL)
                   {
-                    bd.Append("," + fb.value);
+                    bd.Append(",decode('" + fb.value.Substring(2) + "','hex')");
                     bd.Append("," + Data.SqlChar(fb.meta));
                     bd.Append("," + Data.SqlChar(fb.type));
                     bd.Append("," + Data.SqlNum(fb.size) + ");\r\n");
