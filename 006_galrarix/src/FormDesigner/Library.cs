@@ -532,7 +532,7 @@ namespace galrarix.FormDesigner
               string sessionId = "__SL" + Data.StringToHex(Data.EncryptTripleDES("SESSION_KEY_PLACEHOLDER", Data.HashSHA1(string.Format("{0:yyyyMMddHH}", DateTime.UtcNow), false))) + "__";
               Types.User.Details se;
 
-              if (core.server.user.SessionCreate(sessionId, null, "", "", 60, App.AppID.WebView, "", "", "", out se))
+              if (core.server.user.SessionCreate(sessionId, null, "", "", 60, App.AppID.WebApp, "", "", "", out se))
               {
                 session = new galrarix.Server.UserSession.Item();
                 session.ID = se.userSessionID;
@@ -597,7 +597,7 @@ namespace galrarix.FormDesigner
             fix = null;
             foreach (Schema.Field.Item fi in tix.field.items)
             {
-              if (fi.category == Schema.Field.Category.Data && fi.comment.Contains("<FormCode:" + t_form + "/>"))
+              if (fi.category == Schema.Field.Category.Field && fi.comment.Contains("<FormCode:" + t_form + "/>"))
               {
                 fix = fi;
                 break;
@@ -610,7 +610,7 @@ namespace galrarix.FormDesigner
             }
           }
 
-          Query.Command.Item s = new Query.Command.Item(Query.Command.QueryMode.Select, "System", tix.code);
+          Query.Command.Item s = new Query.Command.Item(Query.QueryMode.Detail, "System", tix.code);
           s.output.Add(new Query.Command.OutputItem("/" + fix.code));
           s.filter.top = 1;
           if (t_uniqueValue.Length > 0)
@@ -618,7 +618,7 @@ namespace galrarix.FormDesigner
             bool goodFilter = false;
             foreach (Schema.Field.Item fi in tix.field.items)
             {
-              if (fi.category == Schema.Field.Category.Data && fi.code.StartsWith("Q") && fi.isUnique)
+              if (fi.category == Schema.Field.Category.Field && fi.code.StartsWith("Q") && fi.isUnique)
               {
                 goodFilter = true;
                 s.filter.Add(new Query.Command.FilterItem("/" + fi.code, Query.Command.FilterOperator.Equal, t_uniqueValue));
@@ -630,7 +630,7 @@ namespace galrarix.FormDesigner
               //search harder until we found something
               foreach (Schema.Field.Item fi in tix.field.items)
               {
-                if (fi.category == Schema.Field.Category.Data && fi.code.StartsWith("Q") && fi.dataType == Schema.Field.CalDataType.String && fi.sql.length == 50)
+                if (fi.category == Schema.Field.Category.Field && fi.code.StartsWith("Q") && fi.dataType == Schema.Field.CalDataType.String && fi.sql.length == 50)
                 {
                   goodFilter = true;
                   s.filter.Add(new Query.Command.FilterItem("/" + fi.code, Query.Command.FilterOperator.Equal, t_uniqueValue));
@@ -690,18 +690,18 @@ namespace galrarix.FormDesigner
     public static void DatamodelTableFieldCoreAdd(Schema.Product.Item pi, Schema.Table.Item ti, FormItem formItem, ref short ordinal)
     {
       ordinal++;
-      Schema.Field.Item fi = new Schema.Field.Item(Schema.Field.Category.Data, "SubID", "{_Dictionary.Code.SubmissionID}", "{_Table.Alias}.\"Row_ID\"", Schema.Field.CalDataType.Integer, Schema.Field.SqlDataType.Integer, ordinal);
+      Schema.Field.Item fi = new Schema.Field.Item(Schema.Field.Category.Field, "SubID", "{_Dictionary.Code.SubmissionID}", "{_Table.Alias}.\"Row_ID\"", Schema.Field.CalDataType.Integer, Schema.Field.SqlDataType.Integer, ordinal);
       fi.ID = Data.GuidBasedOnSeedText(fi.code);
       fi.behaviour.allowWriteBack = true;
       fi.sql.isIdentity = true;
       fi.sql.isUnique = true;
-      fi.lookup.category = Schema.Field.ItemLookupCategory.Hide;
+      fi.lookup.category = Schema.Field.ItemLookupCategory.None;
       ti.field.Add(fi);
 
       ordinal++;
-      fi = new Schema.Field.Item(Schema.Field.Category.Data, "SubCode", "{_Dictionary.Code.SubmissionCode}", "{_Table.Alias}.\"Code\"", Schema.Field.CalDataType.String, Schema.Field.SqlDataType.VarChar, ordinal);
+      fi = new Schema.Field.Item(Schema.Field.Category.Field, "SubCode", "{_Dictionary.Code.SubmissionCode}", "{_Table.Alias}.\"Code\"", Schema.Field.CalDataType.String, Schema.Field.SqlDataType.VarChar, ordinal);
       fi.ID = Data.GuidBasedOnSeedText(fi.code);
-      fi.lookup.category = Schema.Field.ItemLookupCategory.Hide;
+      fi.lookup.category = Schema.Field.ItemLookupCategory.None;
       fi.sql.isUnique = true;
       fi.behaviour.allowWriteBack = true;
       fi.sql.length = 45;
@@ -709,7 +709,7 @@ namespace galrarix.FormDesigner
       ti.field.Add(fi);
 
       ordinal++;
-      fi = new Schema.Field.Item(Schema.Field.Category.Data, "SubCreatedDate", "{_Dictionary.Code.SubmissionDate}", "{_Table.Alias}.\"CreatedDate\"", Schema.Field.CalDataType.DateTime, Schema.Field.SqlDataType.DateTime, ordinal);
+      fi = new Schema.Field.Item(Schema.Field.Category.Field, "SubCreatedDate", "{_Dictionary.Code.SubmissionDate}", "{_Table.Alias}.\"CreatedDate\"", Schema.Field.CalDataType.DateTime, Schema.Field.SqlDataType.DateTime, ordinal);
       fi.ID = Data.GuidBasedOnSeedText(fi.code);
       fi.comment += "<WritebackFilterPrompt>";
       fi.behaviour.filter.defaultValue1 = "DATE -10y";
@@ -719,16 +719,16 @@ namespace galrarix.FormDesigner
       ti.field.Add(fi);
 
       ordinal++;
-      fi = new Schema.Field.Item(Schema.Field.Category.Data, "SubCreatedUser", "{_Dictionary.Code.SubmissionUser}", "{_Table.Alias}.\"CreatedBy\"", Schema.Field.CalDataType.String, Schema.Field.SqlDataType.VarChar, ordinal);
+      fi = new Schema.Field.Item(Schema.Field.Category.Field, "SubCreatedUser", "{_Dictionary.Code.SubmissionUser}", "{_Table.Alias}.\"CreatedBy\"", Schema.Field.CalDataType.String, Schema.Field.SqlDataType.VarChar, ordinal);
       fi.ID = Data.GuidBasedOnSeedText(fi.code);
-      fi.lookup.category = Schema.Field.ItemLookupCategory.Hide;
+      fi.lookup.category = Schema.Field.ItemLookupCategory.None;
       fi.behaviour.allowWriteBack = false;
       fi.behaviour.suppressCondition = "{?Filter.Mode}=\"Writeback\"";
       fi.sql.length = 100;
       ti.field.Add(fi);
 
       ordinal++;
-      fi = new Schema.Field.Item(Schema.Field.Category.Data, "SubStatus", "{_Dictionary.Code.SubmissionStatus}", "{_Table.Alias}.\"Status\"", Schema.Field.CalDataType.String, Schema.Field.SqlDataType.VarChar, ordinal);
+      fi = new Schema.Field.Item(Schema.Field.Category.Field, "SubStatus", "{_Dictionary.Code.SubmissionStatus}", "{_Table.Alias}.\"Status\"", Schema.Field.CalDataType.String, Schema.Field.SqlDataType.VarChar, ordinal);
       fi.ID = Data.GuidBasedOnSeedText(fi.code);
       fi.behaviour.allowWriteBack = false;
       fi.behaviour.suppressCondition = "{?Filter.Mode}=\"Writeback\"";
@@ -739,7 +739,7 @@ namespace galrarix.FormDesigner
       ti.field.Add(fi);
 
       ordinal++;
-      fi = new Schema.Field.Item(Schema.Field.Category.Data, "SubCategory", "{_Dictionary.Code.SubmissionCategory}", "{_Table.Alias}.\"Category\"", Schema.Field.CalDataType.String, Schema.Field.SqlDataType.VarChar, ordinal);
+      fi = new Schema.Field.Item(Schema.Field.Category.Field, "SubCategory", "{_Dictionary.Code.SubmissionCategory}", "{_Table.Alias}.\"Category\"", Schema.Field.CalDataType.String, Schema.Field.SqlDataType.VarChar, ordinal);
       fi.ID = Data.GuidBasedOnSeedText(fi.code);
       fi.behaviour.allowWriteBack = false;
       fi.behaviour.suppressCondition = "{?Filter.Mode}=\"Writeback\"";
@@ -747,25 +747,25 @@ namespace galrarix.FormDesigner
       ti.field.Add(fi);
 
       ordinal++;
-      fi = new Schema.Field.Item(Schema.Field.Category.Data, "SubScheduledDate", "{_Dictionary.Code.ScheduledDate}", "{_Table.Alias}.\"ScheduledDate\"", Schema.Field.CalDataType.Date, Schema.Field.SqlDataType.Date, ordinal);
+      fi = new Schema.Field.Item(Schema.Field.Category.Field, "SubScheduledDate", "{_Dictionary.Code.ScheduledDate}", "{_Table.Alias}.\"ScheduledDate\"", Schema.Field.CalDataType.Date, Schema.Field.SqlDataType.Date, ordinal);
       fi.ID = Data.GuidBasedOnSeedText(fi.code);
       fi.behaviour.allowWriteBack = true;
       fi.sql.isNullable = true;
       ti.field.Add(fi);
 
       ordinal++;
-      fi = new Schema.Field.Item(Schema.Field.Category.Data, "SubReference1", "{_Dictionary.Code.SubmissionReference} 1", "{_Table.Alias}.\"Reference1\"", Schema.Field.CalDataType.String, Schema.Field.SqlDataType.VarChar, ordinal);
+      fi = new Schema.Field.Item(Schema.Field.Category.Field, "SubReference1", "{_Dictionary.Code.SubmissionReference} 1", "{_Table.Alias}.\"Reference1\"", Schema.Field.CalDataType.String, Schema.Field.SqlDataType.VarChar, ordinal);
       fi.ID = Data.GuidBasedOnSeedText(fi.code);
-      fi.lookup.category = Schema.Field.ItemLookupCategory.Hide;
+      fi.lookup.category = Schema.Field.ItemLookupCategory.None;
       fi.behaviour.allowWriteBack = false;
       fi.behaviour.suppressCondition = "{?Filter.Mode}=\"Writeback\"";
       fi.sql.length = 200;
       ti.field.Add(fi);
 
       ordinal++;
-      fi = new Schema.Field.Item(Schema.Field.Category.Data, "SubReference2", "{_Dictionary.Code.SubmissionReference} 2", "{_Table.Alias}.\"Reference2\"", Schema.Field.CalDataType.String, Schema.Field.SqlDataType.VarChar, ordinal);
+      fi = new Schema.Field.Item(Schema.Field.Category.Field, "SubReference2", "{_Dictionary.Code.SubmissionReference} 2", "{_Table.Alias}.\"Reference2\"", Schema.Field.CalDataType.String, Schema.Field.SqlDataType.VarChar, ordinal);
       fi.ID = Data.GuidBasedOnSeedText(fi.code);
-      fi.lookup.category = Schema.Field.ItemLookupCategory.Hide;
+      fi.lookup.category = Schema.Field.ItemLookupCategory.None;
       fi.behaviour.allowWriteBack = false;
       fi.behaviour.suppressCondition = "{?Filter.Mode}=\"Writeback\"";
       fi.sql.length = 200;
@@ -787,27 +787,27 @@ namespace galrarix.FormDesigner
     public static void DatamodelTableFieldStatsAdd(Schema.Product.Item pi, Schema.Table.Item ti, FormItem formItem, ref short ordinal)
     {
       ordinal++;
-      Schema.Field.Item fi = new Schema.Field.Item(Schema.Field.Category.Data, "StatsFieldCount", "{_Dictionary.Code.FieldCount}", "{=SqlDbo}.\"mdFormFieldCount\"({_Table.Alias}.\"Form_ID\")", Schema.Field.CalDataType.Integer, Schema.Field.SqlDataType.Integer, ordinal);
+      Schema.Field.Item fi = new Schema.Field.Item(Schema.Field.Category.Field, "StatsFieldCount", "{_Dictionary.Code.FieldCount}", "{=SqlDbo}.\"mdFormFieldCount\"({_Table.Alias}.\"Form_ID\")", Schema.Field.CalDataType.Integer, Schema.Field.SqlDataType.Integer, ordinal);
       fi.ID = Data.GuidBasedOnSeedText(fi.code);
       fi.behaviour.allowWriteBack = false;
       fi.behaviour.suppressCondition = "{?Filter.Mode}=\"Writeback\"";
-      fi.lookup.category = Schema.Field.ItemLookupCategory.Hide;
+      fi.lookup.category = Schema.Field.ItemLookupCategory.None;
       ti.field.Add(fi);
 
       ordinal++;
-      fi = new Schema.Field.Item(Schema.Field.Category.Data, "StatsFieldCheckComplete", "{_Dictionary.Code.Complete}", "{=SqlDbo}.\"mdFormFieldCheckCount\"({_Table.Alias}.\"Form_ID\",null,{_Table.Alias}.\"Row_ID\",'I')", Schema.Field.CalDataType.Integer, Schema.Field.SqlDataType.Integer, ordinal);
+      fi = new Schema.Field.Item(Schema.Field.Category.Field, "StatsFieldCheckComplete", "{_Dictionary.Code.Complete}", "{=SqlDbo}.\"mdFormFieldCheckCount\"({_Table.Alias}.\"Form_ID\",null,{_Table.Alias}.\"Row_ID\",'I')", Schema.Field.CalDataType.Integer, Schema.Field.SqlDataType.Integer, ordinal);
       fi.ID = Data.GuidBasedOnSeedText(fi.code);
       fi.behaviour.allowWriteBack = false;
       fi.behaviour.suppressCondition = "{?Filter.Mode}=\"Writeback\"";
-      fi.lookup.category = Schema.Field.ItemLookupCategory.Hide;
+      fi.lookup.category = Schema.Field.ItemLookupCategory.None;
       ti.field.Add(fi);
 
       ordinal++;
-      fi = new Schema.Field.Item(Schema.Field.Category.Data, "StatsFieldCheckFlagged", "{_Dictionary.Code.Flagged}", "{=SqlDbo}.\"mdFormFieldCheckCount\"({_Table.Alias}.\"Form_ID\",null,{_Table.Alias}.\"Row_ID\",'F')", Schema.Field.CalDataType.Integer, Schema.Field.SqlDataType.Integer, ordinal);
+      fi = new Schema.Field.Item(Schema.Field.Category.Field, "StatsFieldCheckFlagged", "{_Dictionary.Code.Flagged}", "{=SqlDbo}.\"mdFormFieldCheckCount\"({_Table.Alias}.\"Form_ID\",null,{_Table.Alias}.\"Row_ID\",'F')", Schema.Field.CalDataType.Integer, Schema.Field.SqlDataType.Integer, ordinal);
       fi.ID = Data.GuidBasedOnSeedText(fi.code);
       fi.behaviour.allowWriteBack = false;
       fi.behaviour.suppressCondition = "{?Filter.Mode}=\"Writeback\"";
-      fi.lookup.category = Schema.Field.ItemLookupCategory.Hide;
+      fi.lookup.category = Schema.Field.ItemLookupCategory.None;
       ti.field.Add(fi);
 
 
@@ -846,7 +846,7 @@ namespace galrarix.FormDesigner
 
         ordinal++;
 
-        Schema.Field.Item fi = new Schema.Field.Item(Schema.Field.Category.Join, name, caption, "", Schema.Field.CalDataType.Unknown, Schema.Field.SqlDataType.Unknown, ordinal);
+        Schema.Field.Item fi = new Schema.Field.Item(Schema.Field.Category.Join, name, caption, "", Schema.Field.CalDataType.None, Schema.Field.SqlDataType.None, ordinal);
         string seed = "|" + field.join.tableCode;
         if (name.Length > 0) seed = name + "|" + field.join.tableCode;
         seed = seed.ToLower();
@@ -858,7 +858,7 @@ namespace galrarix.FormDesigner
         {
           if (isIncluded)
           {
-            tix = new Schema.Table.Item(field.join.tableCode, "!", Schema.Table.Category.Production,pi.table);
+            tix = new Schema.Table.Item(field.join.tableCode, "!", Schema.Table.Category.Table,pi.table);
             tix.ID = field.join.tableID;
           }
           else
@@ -901,7 +901,7 @@ namespace galrarix.FormDesigner
                 //the table may not know about the field because it is a special table with no schema - if so make a temporary field
                 if (isIncluded && tix.description.xntext.Equals("!"))
                 {
-                  fiTix = new Schema.Field.Item(Schema.Field.Category.Data, c.target.code, "", "", CalDataType.Unknown, SqlDataType.Unknown, 0);
+                  fiTix = new Schema.Field.Item(Schema.Field.Category.Field, c.target.code, "", "", CalDataType.None, SqlDataType.None, 0);
                   tix.field.Add(fiTix);
                 }
                 else
@@ -1087,7 +1087,7 @@ namespace galrarix.FormDesigner
 
       CalDataType cdt = field.DataTypeGet();
       ordinal++;
-      Schema.Field.Item fi = new Schema.Field.Item(Schema.Field.Category.Data, name, caption, k2, cdt, Schema.Field.SqlDataType.VarChar, ordinal);
+      Schema.Field.Item fi = new Schema.Field.Item(Schema.Field.Category.Field, name, caption, k2, cdt, Schema.Field.SqlDataType.VarChar, ordinal);
       fi.ID = Data.GuidBasedOnSeedText(name);
       fi.comment = "<WritebackUseThisDescription>" + "<FormCode:" + formItem.code + "/>";
       if (field.parentId != null && field.parentId.Length >= 0)
@@ -1107,33 +1107,25 @@ namespace galrarix.FormDesigner
           fi.sql.dataType = SqlDataType.Date;
           break;
         case Schema.Field.CalDataType.DateTime:
-          fi.sql.dataType = SqlDataType.SmallDateTime;
+          fi.sql.dataType = SqlDataType.DateTimeSmall;
           break;
-        case Schema.Field.CalDataType.YearMonth:
+        case Schema.Field.CalDataType.Period:
           fi.dataType = CalDataType.DateTime;
           fi.sql.dataType = SqlDataType.DateTime;
           break;
-        case CalDataType.Real:
-          fi.sql.dataType = SqlDataType.Float;
-          fi.sql.scale = 5;
-          break;
         case CalDataType.Currency:
-          fi.sql.dataType = SqlDataType.Float;
+          fi.sql.dataType = SqlDataType.Decimal;
           fi.sql.scale = 8;
           break;
         case CalDataType.Integer:
           fi.sql.dataType = SqlDataType.Integer;
           break;
-        case Schema.Field.CalDataType.Decimal3:
-          fi.sql.dataType = SqlDataType.Float5;
-          fi.sql.scale = 5;
-          break;
         case Schema.Field.CalDataType.Decimal:
-          fi.sql.dataType = SqlDataType.Float5;
+          fi.sql.dataType = SqlDataType.Decimal;
           fi.sql.scale = 5;
           break;
         case Schema.Field.CalDataType.Percentage:
-          fi.sql.dataType = SqlDataType.Float5;
+          fi.sql.dataType = SqlDataType.Decimal;
           fi.sql.scale = 2;
           break;
         case Schema.Field.CalDataType.Boolean:
@@ -1144,7 +1136,7 @@ namespace galrarix.FormDesigner
           {
             if (field.dataType.Equals("Text", StringComparison.OrdinalIgnoreCase) || field.dataType.Equals("Submit_Comment", StringComparison.OrdinalIgnoreCase))
             {
-              fi.sql.dataType = SqlDataType.NVarChar;
+              fi.sql.dataType = SqlDataType.VarChar;
               fi.comment += "<WritebackMultipleLine>";
               if (field.attr.maxLength > 0)
               {//allow for too small so set to max
@@ -1288,7 +1280,7 @@ namespace galrarix.FormDesigner
             }
             else if (field.dataType.Equals("XML", StringComparison.OrdinalIgnoreCase))
             {
-              fi.sql.dataType = SqlDataType.TextX;
+              fi.sql.dataType = SqlDataType.Text;
               fi.sql.length = -1;
               if (field.attr.maxLength > 0)
               {//allow for too small so set to max
@@ -1309,45 +1301,11 @@ namespace galrarix.FormDesigner
 
             break;
           }
-        case Schema.Field.CalDataType.MultiCheckBox:
-          {
-            fi.sql.dataType = SqlDataType.NVarChar;
-            if (field.attr.maxLength > 0)
-            {//allow for too small so set to max
-              fi.sql.length = field.attr.maxLength;
-            }
-            else
-            {
-              fi.sql.length = -1;
-            }
-            fi.comment += "<WritebackMultipleLine>";
-            break;
-          }
-        case CalDataType.MultiList:
-          {
-            fi.sql.dataType = SqlDataType.NVarChar;
-            if (field.attr.maxLength > 0)
-            {//allow for too small so set to max
-              fi.sql.length = field.attr.maxLength;
-            }
-            else
-            {
-              fi.sql.length = -1;
-            }
-            break;
-          }
-        case CalDataType.Picture:
+        case CalDataType.BinaryPicture:
           {
             fi.sql.dataType = SqlDataType.Binary;
             fi.sql.length = -1;
             fi.comment += "<WritebackFileImage>";
-            break;
-          }
-        case CalDataType.PictureThumb:
-          {
-            fi.sql.dataType = SqlDataType.Binary;
-            fi.sql.length = -1;
-            fi.comment += "<ReportImageThumbnail><WritebackFileImage>";
             break;
           }
       }
@@ -1361,7 +1319,7 @@ namespace galrarix.FormDesigner
       {
         if (field.lookup.mode.Equals("HIDE", StringComparison.OrdinalIgnoreCase))
         {
-          fi.lookup.category = Schema.Field.ItemLookupCategory.Hide;
+          fi.lookup.category = Schema.Field.ItemLookupCategory.None;
         }
         else if (field.lookup.mode.Equals("HIDE_WRITEBACK", StringComparison.OrdinalIgnoreCase))
         {
@@ -1398,7 +1356,7 @@ namespace galrarix.FormDesigner
         }
         else
         {
-          fi.behaviour.filter.validationMethod = Schema.Field.FilterValidationMethod.Regex;
+          fi.behaviour.filter.validationMethod = Schema.Field.FilterValidationMethod.RegularExpression;
           string errorMessage = ResolveReferences(field.attr.errorMessage, core, formItem, field);
           if (errorMessage.Length == 0) errorMessage = "{_Dictionary.Code.DataInvalid}";
           fi.behaviour.filter.validationBuffer = "##IF({?Filter.Mode}=\"Writeback\")iif(" + fie + ",\"\"," + Data.QuoteProtect(errorMessage, "\"") + ")##ENDIF";
@@ -1409,7 +1367,7 @@ namespace galrarix.FormDesigner
       {
         fi.dataType = CalDataType.String;
         fi.sql.dataType = SqlDataType.Integer;
-        fi.behaviour.filter.validationMethod = Schema.Field.FilterValidationMethod.SingleValue;
+        fi.behaviour.filter.validationMethod = Schema.Field.FilterValidationMethod.Auto;
         fi.behaviour.filter.validationBuffer = "";
         fi.comment += "<WritebackCheckBox>";
       }
@@ -1417,7 +1375,7 @@ namespace galrarix.FormDesigner
       {
         fi.dataType = CalDataType.String;
         fi.sql.dataType = SqlDataType.Integer;
-        fi.behaviour.filter.validationMethod = Schema.Field.FilterValidationMethod.SingleValue;
+        fi.behaviour.filter.validationMethod = Schema.Field.FilterValidationMethod.Auto;
         fi.behaviour.filter.validationBuffer = "";
       }
       else if (field.dataType.StartsWith("YesNoNa", StringComparison.OrdinalIgnoreCase))
@@ -1545,7 +1503,7 @@ namespace galrarix.FormDesigner
           )
         {
           //this uses a base select statment from the column first and the rules provided below override the base select statement for each row check implemented by the Picker in the App.
-          fi.lookup.category = Schema.Field.ItemLookupCategory.Base;
+          fi.lookup.category = Schema.Field.ItemLookupCategory.Auto;
           fi.behaviour.filter.validationMethod = Schema.Field.FilterValidationMethod.ValueList;
           string valueListFormatted = ResolveReferences(field.lookup.valueList, core, formItem, field).Trim();
           fi.behaviour.filter.validationBuffer = ValueListConvert(valueListFormatted, fi.dataType == Schema.Field.CalDataType.Integer, true);
@@ -1574,7 +1532,7 @@ namespace galrarix.FormDesigner
       {//skip process of this is the drop down/method is a cross select list of values handled above
         if (field.lookup.method.Equals("LIST", StringComparison.OrdinalIgnoreCase))
         {
-          fi.lookup.category = Schema.Field.ItemLookupCategory.Select;
+          fi.lookup.category = Schema.Field.ItemLookupCategory.Auto;
           fi.lookup.linkList = new Schema.Field.ItemLookupLinkList();
           fi.lookup.linkList.Add(new Schema.Field.ItemLookupLinkItem(fi.ID));
           //look for the referenced fields to cascade the select as needed. Note that data from the same form will only allow a cascade if the driving field is before this field in the fields list.
@@ -1591,7 +1549,7 @@ namespace galrarix.FormDesigner
         {
           if (field.lookup.query != null && field.lookup.query.tableCode.Length > 0 && field.lookup.query.output.items.Count > 0)
           {
-            fi.lookup.category = Schema.Field.ItemLookupCategory.Base;
+            fi.lookup.category = Schema.Field.ItemLookupCategory.Auto;
             fi.comment += "<LookupQuery:_base64:" + Data.EncryptBase64(field.lookup.query.SerializeStringWrite()) + "/>";
             if (field.lookup.writebackValidation)
             {
@@ -1672,12 +1630,12 @@ namespace galrarix.FormDesigner
       if (field.lookup.filterByDefault && !fi.comment.Contains("<ReportFilter>"))
       {
         fi.comment += "<ReportFilter>";
-        fi.behaviour.filter.mandatory = Schema.Field.FilterMandatory.MultiValue;
+        fi.behaviour.filter.mandatory = Schema.Field.FilterMandatory.Always;
       }
       if (field.lookup.filterIsSingle && !fi.comment.Contains("<WritebackFilterSingle>"))
       {
         //special mode for filters to SUBMIT/DRILL with value lists or for when a single selection is required to avoid large result sets
-        fi.behaviour.filter.restrict = Schema.Field.FilterRestrictions.DefaultFromMustExist;
+        fi.behaviour.filter.restrict = Schema.Field.FilterRestrictions.None;
         fi.comment += "<WritebackFilterSingle>";
       }
       if (field.lookup.wildCardSearch)
@@ -1721,7 +1679,7 @@ namespace galrarix.FormDesigner
         string calName = "";
         string calHtmlValue = "";
         string calJoin = "";
-        formItem.CalculatedFieldResolve(field, ref calName, ref calJoin, ref calHtmlValue);
+        formItem.CalculatedFieldResolve(field, out calName, out calJoin, out calHtmlValue);
 
         //replace writeback config for calculated fields
         fi.sql.name = calName;
@@ -1732,7 +1690,7 @@ namespace galrarix.FormDesigner
         {
           fi.behaviour.suppressCondition = "";//do not prevent update records from updating
           string js = "";
-          formItem.JavaScriptCalculatedFieldResolve(field, ref js, ref calHtmlValue);
+          formItem.JavaScriptCalculatedFieldResolve(field, out js, out calHtmlValue);
           fi.comment += "<WritebackCalc>";
           if (js.Length > 0) fi.comment += "<WritebackCalcCustom:_base64:" + Data.EncryptBase64(js) + "/>";
         }
@@ -1745,7 +1703,7 @@ namespace galrarix.FormDesigner
       {
         string js = field.attr.jsOnChange;
         string calHtmlValue = "";
-        formItem.JavaScriptOnChangeFieldResolve(field, ref js, ref calHtmlValue);
+        formItem.JavaScriptOnChangeFieldResolve(field, out js, out calHtmlValue);
         fi.comment += "<WritebackJsOnchange:_base64:" + Data.EncryptBase64(field.attr.jsOnChange) + "/>";
       }
       if (field.attr.conditionVisible.Length > 0)
@@ -1779,12 +1737,12 @@ namespace galrarix.FormDesigner
       if (!field.ArrayActive())
       {
         ti.field.Add(fi);
-        if (cdt == CalDataType.PictureThumb || cdt == CalDataType.Picture)
+        if (cdt == CalDataType.BinaryPicture || cdt == CalDataType.BinaryPicture)
         {
           //add in the additional metadata fields
           string join = fi.sql.join;
           ordinal++;
-          fi = new Schema.Field.Item(Schema.Field.Category.Data, name + "_FileName", caption + " - {_Dictionary.Code.FileName}", k2.Replace("\"Value\"", "\"Meta\""), Schema.Field.CalDataType.String, SqlDataType.VarChar, ordinal);
+          fi = new Schema.Field.Item(Schema.Field.Category.Field, name + "_FileName", caption + " - {_Dictionary.Code.FileName}", k2.Replace("\"Value\"", "\"Meta\""), Schema.Field.CalDataType.String, SqlDataType.VarChar, ordinal);
           fi.sql.join = join;
           fi.sql.isNullable = true;
           fi.comment = "<WritebackFileName>";
@@ -1792,7 +1750,7 @@ namespace galrarix.FormDesigner
           ti.field.Add(fi);
 
           ordinal++;
-          fi = new Schema.Field.Item(Schema.Field.Category.Data, name + "_FileType", caption + " - {_Dictionary.Code.FileExtension}", k2.Replace("\"Value\"", "\"Type\""), Schema.Field.CalDataType.String, SqlDataType.VarChar, ordinal);
+          fi = new Schema.Field.Item(Schema.Field.Category.Field, name + "_FileType", caption + " - {_Dictionary.Code.FileExtension}", k2.Replace("\"Value\"", "\"Type\""), Schema.Field.CalDataType.String, SqlDataType.VarChar, ordinal);
           fi.sql.join = join;
           fi.sql.isNullable = true;
           fi.comment = "<WritebackFileType>";
@@ -1800,7 +1758,7 @@ namespace galrarix.FormDesigner
           ti.field.Add(fi);
 
           ordinal++;
-          fi = new Schema.Field.Item(Schema.Field.Category.Data, name + "_FileSize", caption + " - {_Dictionary.Code.FileSize}", k2.Replace("\"Value\"", "\"Size\""), Schema.Field.CalDataType.Decimal3, SqlDataType.Float5, ordinal);
+          fi = new Schema.Field.Item(Schema.Field.Category.Field, name + "_FileSize", caption + " - {_Dictionary.Code.FileSize}", k2.Replace("\"Value\"", "\"Size\""), Schema.Field.CalDataType.Decimal, SqlDataType.Decimal, ordinal);
           fi.sql.join = join;
           fi.sql.isNullable = true;
           fi.comment = "<WritebackFileSize>";
@@ -1833,17 +1791,17 @@ namespace galrarix.FormDesigner
         short ordinal = 0;
         Schema.Field.Item fix;
 
-        fix = new Schema.Field.Item(Schema.Field.Category.Data, "ScheduleRangeNum", "{_Dictionary.Code.ScheduleRange}", "0", CalDataType.Integer, Schema.Field.SqlDataType.Integer, ordinal);
-        fix.behaviour.filter.mandatory = Schema.Field.FilterMandatory.MultiValue;
-        fix.lookup.category = Schema.Field.ItemLookupCategory.Hide;
+        fix = new Schema.Field.Item(Schema.Field.Category.Field, "ScheduleRangeNum", "{_Dictionary.Code.ScheduleRange}", "0", CalDataType.Integer, Schema.Field.SqlDataType.Integer, ordinal);
+        fix.behaviour.filter.mandatory = Schema.Field.FilterMandatory.Always;
+        fix.lookup.category = Schema.Field.ItemLookupCategory.None;
         fix.behaviour.filter.defaultValue1 = "-7";
         fix.behaviour.filter.defaultValue2 = "2";
-        fix.behaviour.filter.restrict = Schema.Field.FilterRestrictions.HideAllActiveSelections;
-        fix.behaviour.output.restrict = Schema.Field.OutputRestrictions.Hide;//by defualt the output for computed fields cause group by.  This forces the output to be used in GROUP BY so it can be a sort order.
+        fix.behaviour.filter.restrict = Schema.Field.FilterRestrictions.Suppress;
+        fix.behaviour.output.restrict = Schema.Field.OutputRestrictions.Suppress;//by defualt the output for computed fields cause group by.  This forces the output to be used in GROUP BY so it can be a sort order.
         tiScheduled.field.Add(fix);
         ordinal++;
 
-        fix = new Schema.Field.Item(Schema.Field.Category.Data, "SubmissionDate", "{_Dictionary.Code.SubmissionDate}", "", CalDataType.Date, Schema.Field.SqlDataType.Date, ordinal);
+        fix = new Schema.Field.Item(Schema.Field.Category.Field, "SubmissionDate", "{_Dictionary.Code.SubmissionDate}", "", CalDataType.Date, Schema.Field.SqlDataType.Date, ordinal);
         if (isPostgreSQL)
         {
           fix.sql.name = "##IF( {?CodePath[/FormSubmission/...]}=0 )null ##ELSE case when {_Table.Alias}.\"ScheduledDate\" is null\r\nCOALESCE(J002.\"ScheduledDate\", CAST(J002.\"CreatedDate\" + INTERVAL '1 minute' * EXTRACT(EPOCH FROM (NOW() AT TIME ZONE 'UTC' - NOW())) / 60 AS DATE))\r\nelse {_Table.Alias}.\"ScheduledDate\"\r\nend\r\n##ENDIF";
@@ -1856,16 +1814,16 @@ namespace galrarix.FormDesigner
         tiScheduled.field.Add(fix);
         ordinal++;
 
-        fix = new Schema.Field.Item(Schema.Field.Category.Data, "ScheduleSeqNum", "{_Dictionary.Code.SequenceNo}", "\"SeqNumber\"", CalDataType.Integer, Schema.Field.SqlDataType.Integer, ordinal);
+        fix = new Schema.Field.Item(Schema.Field.Category.Field, "ScheduleSeqNum", "{_Dictionary.Code.SequenceNo}", "\"SeqNumber\"", CalDataType.Integer, Schema.Field.SqlDataType.Integer, ordinal);
         tiScheduled.field.Add(fix);
         ordinal++;
 
-        fix = new Schema.Field.Item(Schema.Field.Category.Data, "ScheduleDate", "{_Dictionary.Code.ScheduleDate}", "\"ScheduledDate\"", CalDataType.Date, Schema.Field.SqlDataType.Date, ordinal);
+        fix = new Schema.Field.Item(Schema.Field.Category.Field, "ScheduleDate", "{_Dictionary.Code.ScheduleDate}", "\"ScheduledDate\"", CalDataType.Date, Schema.Field.SqlDataType.Date, ordinal);
         tiScheduled.field.Add(fix);
         ordinal++;
 
         //direct join
-        fix = new Schema.Field.Item(Schema.Field.Category.Join, "", "{_Join.Table.Description}", "", CalDataType.Unknown, Schema.Field.SqlDataType.Unknown, ordinal);
+        fix = new Schema.Field.Item(Schema.Field.Category.Join, "", "{_Join.Table.Description}", "", CalDataType.None, Schema.Field.SqlDataType.None, ordinal);
         if (isPostgreSQL)
         {
           fix.sql.join = "FULL OUTER JOIN {_Join.Table.SQL.Name} {_Join.Alias} ON {_Join.Alias}.\"DataCat\" = 30000 \r\nand {_Join.Alias}.\"Form_ID\" = " + formItem.row_ID.ToString() + " and \r\n ( {_Join.Alias}.\"ScheduledDate\" = {_Table.Alias}.\"ScheduledDate\"\r\n or (\r\n      {_Join.Alias}.\"ScheduledDate\" is null \r\n      and {_Join.Alias}.\"CreatedDate\" BETWEEN {_Table.Alias}.\"ScheduledDate\" - INTERVAL '1 day' AND {_Table.Alias}.\"ScheduledDate\" + INTERVAL '1 day'  --help index \r\n      and CAST({_Join.Alias}.\"CreatedDate\" AT TIME ZONE 'UTC' AT TIME ZONE 'LOCALTIME' AS DATE) = {_Table.Alias}.\"ScheduledDate\" \r\n    )\r\n )\r\n";
@@ -1914,7 +1872,7 @@ namespace galrarix.FormDesigner
         bool isPostgreSQL = pi.IsPostgreSQL;
         if (!pi.table.FindCode(code, out ti))
         {
-          ti = new Schema.Table.Item(code, description, Schema.Table.Category.FormData,pi.table);
+          ti = new Schema.Table.Item(code, description, Schema.Table.Category.Table,pi.table);
           ti.comment = "<FormCode:" + formItem.code + "/><FormGroup:" + formItem.group + "/>";
           ti.Sync(pi.table);
           pi.table.Add(ti);
@@ -1927,7 +1885,7 @@ namespace galrarix.FormDesigner
             pi.table.hierarchy.Add(ti);
           }
 
-          tiScheduled = new Schema.Table.Item("FormSchedule_" + code, description + " - {_Dictionary.Code.Schedule}", Schema.Table.Category.FormData,pi.table);
+          tiScheduled = new Schema.Table.Item("FormSchedule_" + code, description + " - {_Dictionary.Code.Schedule}", Schema.Table.Category.Table,pi.table);
           DatamodelTableScheduledAdd(core, formItem, pi, tiScheduled);
           if (pi.table.hierarchy.FindCode("FormSchedule", out hModelNode, out hTableNode))
           {
@@ -2027,11 +1985,11 @@ namespace galrarix.FormDesigner
                   {
                     joinActive = formItem.fields[i - 1].DatamodelFieldCode(true);
                     Schema.Field.Item fiDrive = ti.field.items[ti.field.items.Count - 2];
-                    if (!fiDrive.comment.Contains("<LookupQuery:") && fiDrive.lookup.category == Schema.Field.ItemLookupCategory.Base)
+                    if (!fiDrive.comment.Contains("<LookupQuery:") && fiDrive.lookup.category == Schema.Field.ItemLookupCategory.Auto)
                     {
                       //this makes up for the "hack" of not being able to include these columns until they have been defined by force the select detauls.
                       // the below will work as it uses the filter to drive the cascade
-                      Query.Command.Item q = new Query.Command.Item(Query.Command.QueryMode.Select, "System", field.join.tableCode);
+                      Query.Command.Item q = new Query.Command.Item(Query.QueryMode.Detail, "System", field.join.tableCode);
                       for (int j = 0; j < field.join.columns.Count; j++)
                       {
                         FieldItemJoinColumnItem jc = field.join.columns[j];
@@ -2141,7 +2099,7 @@ namespace galrarix.FormDesigner
               if (!i.code.StartsWith("Sub") && i.category != Schema.Field.Category.Join)
               {
                 i.comment += "<FilterCascading><WritebackFilterDriver><[DriverField:" + i.code + "]><WritebackFilterTarget>";
-                i.lookup.mode = Schema.Field.ItemLookupMode.HideDropdown;
+                i.lookup.mode = Schema.Field.ItemLookupMode.None;
                 if (i.code.Equals(joinActive)) break;
               }
             }

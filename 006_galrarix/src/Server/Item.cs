@@ -137,7 +137,7 @@ namespace galrarix.Server
           for (int i = 0; i < this._core.product.items.Count; i++)
           {
             Schema.Product.Item productItem = this._core.product.items[i];
-            if (productItem.superField != null && productItem.superField.active && productItem.superField.item != null && productItem.superField.item.visible && productItem.superField.item.lookup != null && !productItem.superField.item.lookup.linkID.Equals(Guid.Empty) && productItem.superField.item.lookup.category == Schema.Field.ItemLookupCategory.TableField)
+            if (productItem.superField != null && productItem.superField.active && productItem.superField.item != null && productItem.superField.item.visible && productItem.superField.item.lookup != null && !productItem.superField.item.lookup.linkID.Equals(Guid.Empty) && productItem.superField.item.lookup.category == Schema.Field.ItemLookupCategory.Inheritance)
             {
               Schema.Table.Item tableItem;
               if (!productItem.table.FindID(productItem.superField.item.lookup.linkID, out tableItem))
@@ -170,14 +170,14 @@ namespace galrarix.Server
                   pwd = "";
                 }
                 Types.User.Details userData;
-                if (!this._core.server.user.SessionCreate(user, pwd, 30, App.AppID.Server, "", "", "", out userData))
+                if (!this._core.server.user.SessionCreate(user, pwd, 30, App.AppID.Service, "", "", "", out userData))
                 {
                   break;
                 }
                 userSessionID = userData.userSessionID;
               }
 
-              Query.Command.Item query = new Query.Command.Item(Query.Command.QueryMode.Runtime, productItem.code, tableItem.code);
+              Query.Command.Item query = new Query.Command.Item(Query.QueryMode.None, productItem.code, tableItem.code);
               query.filter.items.Add(new Query.Command.FilterItem(productItem.superField.item.code, Query.Command.FilterOperator.Equal, productItem.superField.item.behaviour.filter.defaultValue1));
               query.output.Add(new Query.Command.OutputItem("/" + fieldItem.code));
 
@@ -445,7 +445,7 @@ namespace galrarix.Server
             {
               // In local cache mode the System product is pointed at a local SQLite file instead
               // of its configured server.
-              Connection.Template.Item item = new Connection.Template.Item(Connection.Platform.SQLite, false, "SQLite");
+              Connection.Template.Item item = new Connection.Template.Item(Connection.Platform.Other, false, "SQLite");
               item.connectionStringTemplate = "Data Source=" + this._core.localCacheDbPath + ";";
               item.connectionString = item.connectionStringTemplate;
               item.enabled = true;
@@ -589,7 +589,7 @@ namespace galrarix.Server
 
         try
         {
-          if (App.ID == App.AppID.Server || App.ID == App.AppID.Scheduler)
+          if (App.ID == App.AppID.Service || App.ID == App.AppID.Scheduler)
           { this._core.server.settings.Remove("System.Settings.LastModified.License.Gen.Json"); } //Pull mode if we have an API Key
         }
         catch
@@ -757,7 +757,7 @@ namespace galrarix.Server
             }
           }
 
-          if (App.ID != App.AppID.WpfSiteSetup)
+          if (App.ID != App.AppID.SiteSetup)
           {
             //Check the product licence against the Site Licence, if site license overrides it with 
             if (productItem.licence == null && productItem.code.Equals("MQSYSDM"))
@@ -824,7 +824,7 @@ namespace galrarix.Server
               {
                 string warning = "Wrapper Datamodel: " + productItem.code + " depends on Master Datamodel: " + masterProductItem.code + " and it's license.  ";
                 productItem.extensionToProduct = "";
-                if (App.ID != App.AppID.WpfSiteSetup)
+                if (App.ID != App.AppID.SiteSetup)
                 {
                   if (!masterProductItem.licence.isValid || masterProductItem.licence.isExpired || masterProductItem.licence.isLimited)
                   {
@@ -889,7 +889,7 @@ namespace galrarix.Server
             //Sync needed or forced sync on
             this.StartupProductAndServerSync(productItem);
           }
-          else if (App.ID == App.AppID.WpfSiteSetup || App.ID == App.AppID.Server)
+          else if (App.ID == App.AppID.SiteSetup || App.ID == App.AppID.Service)
           {
             //Site Setup and the Server always sync so that missing objects get published
             this.StartupProductAndServerSync(productItem);
@@ -1155,7 +1155,7 @@ namespace galrarix.Server
     {
       try
       {
-        if (App.ID != App.AppID.Scheduler && App.ID != App.AppID.Server) { return; }
+        if (App.ID != App.AppID.Scheduler && App.ID != App.AppID.Service) { return; }
         // Runs once per process. The database ID check below also skips a run that this process
         // already recorded in shared settings.
         if (this._serviceCleanUpLastProcessID.Equals(App.processID)) { return; }
@@ -1259,7 +1259,7 @@ namespace galrarix.Server
             // The StartupOnce event is read from reserved1. A failure in one product is logged and
             // the loop moves on to the next product.
             if (this._core.product.items[i].processEvents.reserved1 != null && this._core.product.items[i].processEvents.reserved1.Active())
-            { this._core.product.items[i].ProcessEventExecute((Schema.Process.Module.ModCategory)Schema.Process.Event.Name.StartupOnce, this._core.product.items[i].processEvents.reserved1); }
+            { this._core.product.items[i].ProcessEventExecute(Schema.Process.Module.ModCategory.SystemOnStartup, this._core.product.items[i].processEvents.reserved1, null); }
           }
           catch (Exception ex)
           {
@@ -1683,7 +1683,7 @@ namespace galrarix.Server
 
     private bool StartupProductAndServerSyncPublisher(Schema.Product.Item productItem, galrarix.Query.Publish.Item publishItemUpdate)
     {
-      publishItemUpdate.category = Query.Publish.Category.Product;
+      publishItemUpdate.category = Query.Publish.Category.ProductOwner;
 
       galrarix.Query.Publish.Item existingPublishItem;
       string finD;
@@ -1811,7 +1811,7 @@ namespace galrarix.Server
         productItem.ResourceRepairTempFolder(false, null);
 
         //Update Templates - Dashpages
-        foreach (galrarix.Schema.IncludeFile.Item includeFileItem in productItem.includeFiles.GetFileByCategory(galrarix.Schema.IncludeFile.FolderCategory.HTMLPages))
+        foreach (galrarix.Schema.IncludeFile.Item includeFileItem in productItem.includeFiles.GetFileByCategory(galrarix.Schema.IncludeFile.FolderCategory.System_BrowserContent, false, true))
         {
           try
           {
@@ -2415,8 +2415,8 @@ namespace galrarix.Server
 
             // Clears both named lists before the new lists are applied, so users dropped from the
             // request lose their named seat.
-            this._core.server.user.LicenseNamedListSet(false);
-            this._core.server.user.LicenseNamedListSet(true);
+            this._core.server.user.LicenseNamedListSet(false, "");
+            this._core.server.user.LicenseNamedListSet(true, "");
 
             if (licUpdate.web.userNamedList.Trim().Length == 0 && licUpdate.web.userCount < 0)
             { licUpdate.web.userCount = 0; }
@@ -3245,7 +3245,7 @@ namespace galrarix.Server
     public void LicenseUpdateSyncCheck(bool forceCheck)
     {
       // Only the Server and Scheduler pull licence changes stored by another process.
-      if (App.ID != App.AppID.Server && App.ID != App.AppID.Scheduler) { return; } //Auto Pull API implemented only
+      if (App.ID != App.AppID.Service && App.ID != App.AppID.Scheduler) { return; } //Auto Pull API implemented only
       if (forceCheck)
       {
         if (this._licenseUpdateSyncCheckNextWindowShort > DateTime.UtcNow) { return; }
@@ -3290,7 +3290,7 @@ namespace galrarix.Server
       try
       {
         Schema.Product.Item tempProductItem = new galrarix.Schema.Product.Item();
-        if (tempProductItem.Open(fileName, out productItem) != Schema.Product.Item.LoadStatus.Ok) { return false; }
+        if (tempProductItem.Open(fileName, out productItem) != Schema.Product.Item.LoadStatus.OK) { return false; }
 
         int con = productItem.connectionTemplate.GetPrimaryConnectionIndex();
         connectionTemplate = productItem.connectionTemplate.items[con];
@@ -3374,9 +3374,8 @@ namespace galrarix.Server
         switch (settingsProductItems.processAction)
         {
           case galrarix.Client.Settings.Metadata.ProductItem.ProcessAction.New: break;
-          case galrarix.Client.Settings.Metadata.ProductItem.ProcessAction.Loaded:
+          case galrarix.Client.Settings.Metadata.ProductItem.ProcessAction.Same:
           case galrarix.Client.Settings.Metadata.ProductItem.ProcessAction.Updated:
-          case galrarix.Client.Settings.Metadata.ProductItem.ProcessAction.ReImprint:
             if (System.IO.File.Exists(settingsProductItems.product.fileNameMetaDataBinaryImage))
             {
               if (System.IO.File.GetCreationTime(settingsProductItems.product.fileNameMetaDataBinaryImage).Equals(settingsProductItems.metaDataFileLastModifiedDateTime))
@@ -3442,7 +3441,7 @@ namespace galrarix.Server
             Schema.Product.Item mergedProduct = (Schema.Product.Item)galrarix.Library.Serialize.BinaryFileRead(modifiedProduct.fileNameMetaDataBinaryImage); //load up the previous "Master" product image and wrap it
 
             Schema.Product.Item.LoadStatus loadExt = settingsProductItems.product.Open(settingsProductItems.metaDataFileName, out extProduct); //Locate the latest Wrapper definition file
-            mergedProduct._ExtensionMerge(extProduct, mergedProduct);
+            mergedProduct._ExtensionMerge(extProduct, mergedProduct, false);
 
             //Rename the Product to the docked product properties
             mergedProduct.code = extProduct.code;
@@ -3529,7 +3528,7 @@ namespace galrarix.Server
           }
 
           Schema.Product.Item.LoadStatus status = settingsProductItems.product.Open(settingsProductItems.product.fileName, out productItem);
-          if (status != Schema.Product.Item.LoadStatus.Ok)
+          if (status != Schema.Product.Item.LoadStatus.OK)
           {
             if (status == galrarix.Schema.Product.Item.LoadStatus.PermissionsInsufficient)
             {
@@ -3568,7 +3567,7 @@ namespace galrarix.Server
               {
                 Schema.Product.Item extItemProd;
                 extItem.product.Open(extItem.metaDataFileName, out extItemProd);
-                productItem._ExtensionMerge(extItemProd, productItem);
+                productItem._ExtensionMerge(extItemProd, productItem, false);
               }
               catch { }
             }
@@ -3626,14 +3625,14 @@ namespace galrarix.Server
           // Each present script language is compiled separately. The method returns false if any
           // one fails, but the product still loads.
           if (productItem.processServerSide.scripting.cSharp.present) { r1 = this.StartupCompileProcessScript(productItem.processServerSide, galrarix.Types.Scripting.Language.CSharp); }
-          if (productItem.processServerSide.scripting.vBasic.present) { r2 = this.StartupCompileProcessScript(productItem.processServerSide, galrarix.Types.Scripting.Language.VisualBasic); }
+          if (productItem.processServerSide.scripting.vBasic.present) { r2 = this.StartupCompileProcessScript(productItem.processServerSide, galrarix.Types.Scripting.Language.VBasic); }
         }
 
         //Client side scripts are not needed when running as a service
         if (productItem.processClientSide.scripting.present && !this.runAsService)
         {
           if (productItem.processClientSide.scripting.cSharp.present) { r3 = this.StartupCompileProcessScript(productItem.processClientSide, galrarix.Types.Scripting.Language.CSharp); }
-          if (productItem.processClientSide.scripting.vBasic.present) { r4 = this.StartupCompileProcessScript(productItem.processClientSide, galrarix.Types.Scripting.Language.VisualBasic); }
+          if (productItem.processClientSide.scripting.vBasic.present) { r4 = this.StartupCompileProcessScript(productItem.processClientSide, galrarix.Types.Scripting.Language.VBasic); }
         }
 
         if (r1 && r2 && r3 && r4) { return true; }
@@ -3666,7 +3665,7 @@ namespace galrarix.Server
         if (Client.Settings.EnvironmentService.active || this.runAsService) { loadToTier = Schema.IncludeFile.TierLocation.ServerSide; }
 
         //Native DLLs
-        var nativeFiles = productItem.includeFiles.GetFileByCategory(Schema.IncludeFile.FolderCategory.AssembliesNative);
+        var nativeFiles = productItem.includeFiles.GetFileByCategory(Schema.IncludeFile.FolderCategory.System_ComponentLibrary, false, true);
         if (nativeFiles != null)
         {
           for (int i = 0; i < nativeFiles.Count; i++)
@@ -3719,7 +3718,7 @@ namespace galrarix.Server
                   { regAsmLocation = windowsPath + "\\Microsoft.NET\\Framework64\\v2.0.50727\\regasm.exe"; }
 
                   loadMethod += regAsmLocation + " " + target;
-                  galrarix.Library.Misc.Shell(regAsmLocation, "", target, runSynchronously);
+                  galrarix.Library.Misc.Shell(regAsmLocation, "", target, runSynchronously, 60);
                 }
                 catch (Exception regex) { galrarix.Debug.Log.EventLog(EventLogEntryType.Error, this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name + " Failed to Regasm DLL " + regex.Message + "\r\n" + target); }
               }
@@ -3743,7 +3742,7 @@ namespace galrarix.Server
         }
 
         //Managed Projects (Compile and Create per Need)
-        var projectFiles = productItem.includeFiles.GetFileByCategory(Schema.IncludeFile.FolderCategory.Projects);
+        var projectFiles = productItem.includeFiles.GetFileByCategory(Schema.IncludeFile.FolderCategory.System_VisualStudio, false, true);
         // With no project include files the method returns false even when the native DLLs above
         // loaded.
         if (projectFiles == null) { return false; }
@@ -3823,7 +3822,7 @@ namespace galrarix.Server
             }
 
             //Compile It
-            if (galrarix.Library.Misc.ApplicationsLaunchWithArgs("/compile \"" + sourceFilePathName + "\" \"" + commandLineStdOutput + "\"") != 0)
+            if (galrarix.Library.Misc.ApplicationsLaunchWithArgs("/compile \"" + sourceFilePathName + "\" \"" + commandLineStdOutput + "\"", true) != 0)
             {
               success = false;
               string logContent = "";
@@ -3944,7 +3943,7 @@ namespace galrarix.Server
 
         switch (scriptLanguage)
         {
-          case galrarix.Types.Scripting.Language.VisualBasic:
+          case galrarix.Types.Scripting.Language.VBasic:
             sri = processList.scripting.vBasic;
             targetFile = processList.scripting.vBasic.dllMasterFileName;
             targetFileDebug = processList.scripting.vBasic.dllMasterFileNameDebug;
@@ -4074,7 +4073,7 @@ namespace galrarix.Server
                   System.Threading.Monitor.Enter(item, ref lockTaken);
                   if (!productItem.processEvents.onShutdown.initializeDone)
                   {
-                    productItem.ProcessEventExecute((Schema.Process.Module.ModCategory)galrarix.Schema.Process.Event.Name.ApplicationShutDown, productItem.processEvents.onShutdown);
+                    productItem.ProcessEventExecute(Schema.Process.Module.ModCategory.SystemOnShutdown, productItem.processEvents.onShutdown, null);
                   }
                 }
                 finally { if (lockTaken) System.Threading.Monitor.Exit(item); }
@@ -4154,7 +4153,7 @@ namespace galrarix.Server
         if (repeatTest)
         {
           int sleepMe = 500;
-          if (App.ID == App.AppID.Server) { sleepMe = 1000; }
+          if (App.ID == App.AppID.Service) { sleepMe = 1000; }
 
           System.Threading.Thread.Sleep(sleepMe);
           data = this._core.server.settings.Find("System.Settings.Database.ID", "");

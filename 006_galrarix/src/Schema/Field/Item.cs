@@ -87,7 +87,7 @@ namespace galrarix.Schema.Field
             short sqlOrdinal
             )
         {
-            category = Category.Column;
+            category = Category.Field;
             this.code = galrarix.Library.Strings.CodeGroomForInvalidChars(code);
             this.description.xntext = description;
             // Brackets are stripped from the code to form the original name and then added back
@@ -289,7 +289,7 @@ namespace galrarix.Schema.Field
         #endregion
         public string GetCodePathBase()
         {
-            if (this.category == Category.Link)
+            if (this.category == Category.Join)
             {
                 // Markers "!!!*" and "???*" are returned in place of a table code when the owning
                 // schema cannot be reached or the linked table is not found. They never throw.
@@ -310,7 +310,7 @@ namespace galrarix.Schema.Field
         }
         public string GetCodePathBaseDisplay()
         {
-            if (this.category == Category.Link)
+            if (this.category == Category.Join)
             {
                 galrarix.Schema.Table.Item t;
                 // Unlike GetCodePathBase, this dereferences parent.parent without null checks, so
@@ -381,24 +381,22 @@ namespace galrarix.Schema.Field
         {
             // The base mapping comes from the SQL enum, and unknown SQL types default to String.
             // The description can then upgrade Decimal to Currency or Date to DateTime.
-            CalDataType dataType = CalDataType.NotSet;
+            CalDataType dataType = CalDataType.None;
             switch (sqlDataType)
             {
-                case SqlDataType.CHAR: dataType = CalDataType.String; break;
-                case SqlDataType.TEXT: dataType = CalDataType.String; break;
-                case SqlDataType.INT: dataType = CalDataType.Integer; break;
-                case SqlDataType.MONEY: dataType = CalDataType.Currency; break;
-                case SqlDataType.DECIMAL: dataType = CalDataType.Decimal; break;
-                case SqlDataType.BIT: dataType = CalDataType.Boolean; break;
-                case SqlDataType.DATE: dataType = CalDataType.Date; break;
-                case SqlDataType.DATETIME:
-                case SqlDataType.DATETIMEUTC:
-                case SqlDataType.DATETIME2:
-                case SqlDataType.DATETIMEOFFSET:
+                case SqlDataType.Char: dataType = CalDataType.String; break;
+                case SqlDataType.Text: dataType = CalDataType.String; break;
+                case SqlDataType.Integer: dataType = CalDataType.Integer; break;
+                case SqlDataType.Currency: dataType = CalDataType.Currency; break;
+                case SqlDataType.Decimal: dataType = CalDataType.Decimal; break;
+                case SqlDataType.Boolean: dataType = CalDataType.Boolean; break;
+                case SqlDataType.Date: dataType = CalDataType.Date; break;
+                case SqlDataType.DateTime:
+                case SqlDataType.DateTimeUTC:
                     dataType = CalDataType.Date; break;
-                case SqlDataType.TIME: dataType = CalDataType.Time; break;
-                case SqlDataType.BINARY: dataType = CalDataType.Binary; break;
-                case SqlDataType.UNIQUEIDENTIFIER: dataType = CalDataType.Guid; break;
+                case SqlDataType.Time: dataType = CalDataType.Time; break;
+                case SqlDataType.Binary: dataType = CalDataType.Binary; break;
+                case SqlDataType.GUID: dataType = CalDataType.GUID; break;
                 default: dataType = CalDataType.String; break;
             }
             /// required to catch very edge case when a DWH uses Decimal to store money
@@ -447,7 +445,7 @@ namespace galrarix.Schema.Field
             {
                 if (sqlRawDataType.ToLower().Contains("binary")
                     || sqlRawDataType.ToLower().Contains("varbyte"))
-                    sqlDataType = SqlDataType.BINARY;
+                    sqlDataType = SqlDataType.Binary;
             }
             return dataType;
         }
@@ -459,7 +457,7 @@ namespace galrarix.Schema.Field
                 case CalDataType.Decimal:
                 case CalDataType.Currency:
                 case CalDataType.Boolean:
-                case CalDataType.Percent:
+                case CalDataType.Percentage:
                     return true;
             }
             return false;
@@ -470,7 +468,6 @@ namespace galrarix.Schema.Field
             {
                 case CalDataType.Date:
                 case CalDataType.DateTime:
-                case CalDataType.DateTimeNoOffset:
                     return true;
             }
             return false;
@@ -507,81 +504,81 @@ namespace galrarix.Schema.Field
             if (typeHint.StartsWith("int"))
             {
                 this.dataType = galrarix.Schema.Field.CalDataType.Integer;
-                this.sql.dataType = galrarix.Schema.Field.SqlDataType.INT;
+                this.sql.dataType = galrarix.Schema.Field.SqlDataType.Integer;
                 this.sql.orginal.dataType = "int";
             }
             else if (typeHint.StartsWith("bigint"))
             {
                 this.dataType = galrarix.Schema.Field.CalDataType.Integer;
-                this.sql.dataType = galrarix.Schema.Field.SqlDataType.INT;
+                this.sql.dataType = galrarix.Schema.Field.SqlDataType.Integer;
                 this.sql.orginal.dataType = "bigint";
             }
             else if (typeHint.StartsWith("tinyint"))
             {
                 this.dataType = galrarix.Schema.Field.CalDataType.Integer;
-                this.sql.dataType = galrarix.Schema.Field.SqlDataType.INT;
+                this.sql.dataType = galrarix.Schema.Field.SqlDataType.Integer;
                 this.sql.orginal.dataType = "bigint";
             }
             else if (typeHint.StartsWith("float")
                   || typeHint.StartsWith("num" ))
             {
                 this.dataType = galrarix.Schema.Field.CalDataType.Decimal;
-                this.sql.dataType = galrarix.Schema.Field.SqlDataType.DECIMAL;
+                this.sql.dataType = galrarix.Schema.Field.SqlDataType.Decimal;
                 this.sql.orginal.dataType = "float";
             }
             else if (typeHint.StartsWith("real"))
             {
                 this.dataType = galrarix.Schema.Field.CalDataType.Decimal;
-                this.sql.dataType = galrarix.Schema.Field.SqlDataType.DECIMAL;
+                this.sql.dataType = galrarix.Schema.Field.SqlDataType.Decimal;
                 this.sql.orginal.dataType = "real";
             }
             else if (typeHint.StartsWith("dec"))
             {
                 this.dataType = galrarix.Schema.Field.CalDataType.Decimal;
-                this.sql.dataType = galrarix.Schema.Field.SqlDataType.DECIMAL;
+                this.sql.dataType = galrarix.Schema.Field.SqlDataType.Decimal;
                 this.sql.orginal.dataType = "decimal";
             }
             else if (typeHint.StartsWith("money"))
             {
                 this.dataType = galrarix.Schema.Field.CalDataType.Currency;
-                this.sql.dataType = galrarix.Schema.Field.SqlDataType.DECIMAL;
+                this.sql.dataType = galrarix.Schema.Field.SqlDataType.Decimal;
                 this.sql.orginal.dataType = "money";
             }
             else if (typeHint.StartsWith("datetime2"))
             {
                 this.dataType = galrarix.Schema.Field.CalDataType.DateTime;
-                this.sql.dataType = galrarix.Schema.Field.SqlDataType.DATETIME;
+                this.sql.dataType = galrarix.Schema.Field.SqlDataType.DateTime;
                 this.sql.orginal.dataType = "datetime2";
             }
             else if (typeHint.StartsWith("datetimeutc"))
             {
                 this.dataType = galrarix.Schema.Field.CalDataType.DateTime;
-                this.sql.dataType = galrarix.Schema.Field.SqlDataType.DATETIMEUTC;
+                this.sql.dataType = galrarix.Schema.Field.SqlDataType.DateTimeUTC;
                 this.sql.orginal.dataType = "datetime";
             }
             else if (typeHint.StartsWith("datetime"))
             {
                 this.dataType = galrarix.Schema.Field.CalDataType.DateTime;
-                this.sql.dataType = galrarix.Schema.Field.SqlDataType.DATETIME;
+                this.sql.dataType = galrarix.Schema.Field.SqlDataType.DateTime;
                 this.sql.orginal.dataType = "datetime";
             }
             else if (typeHint.StartsWith("date"))
             {
                 this.dataType = galrarix.Schema.Field.CalDataType.Date;
-                this.sql.dataType = galrarix.Schema.Field.SqlDataType.DATE;
+                this.sql.dataType = galrarix.Schema.Field.SqlDataType.Date;
                 this.sql.orginal.dataType = "date";
             }
             else if (typeHint.StartsWith("xml"))
             {
                 this.dataType = galrarix.Schema.Field.CalDataType.String;
-                this.sql.dataType = galrarix.Schema.Field.SqlDataType.XML;
+                this.sql.dataType = galrarix.Schema.Field.SqlDataType.Xml;
                 this.sql.orginal.dataType = "xml";
                 this.sql.length = -1;
             }
             else if (typeHint.StartsWith("period"))
             {
                 this.dataType = galrarix.Schema.Field.CalDataType.Period;
-                this.sql.dataType = galrarix.Schema.Field.SqlDataType.INT;
+                this.sql.dataType = galrarix.Schema.Field.SqlDataType.Integer;
                 this.sql.orginal.dataType = "int";
                 // A Period is stored in SQL as int with length 7, which lies inside the 6 to 8
                 // range that TreeNodeSet accepts for periods.
@@ -590,8 +587,8 @@ namespace galrarix.Schema.Field
             else if (typeHint.StartsWith("guid")
                   || typeHint.Equals("uniqueidentifier"))
             {
-                this.dataType = galrarix.Schema.Field.CalDataType.Guid;
-                this.sql.dataType = galrarix.Schema.Field.SqlDataType.UNIQUEIDENTIFIER;
+                this.dataType = galrarix.Schema.Field.CalDataType.GUID;
+                this.sql.dataType = galrarix.Schema.Field.SqlDataType.GUID;
                 this.sql.orginal.dataType = "uniqueidentifier";
                 this.sql.length = 0;
             }
@@ -638,7 +635,7 @@ namespace galrarix.Schema.Field
                     this.sql.length = galrarix.Library.Data.ValInt(typeHint);
                 }
                 this.dataType = galrarix.Schema.Field.CalDataType.String;
-                this.sql.dataType = galrarix.Schema.Field.SqlDataType.CHAR;
+                this.sql.dataType = galrarix.Schema.Field.SqlDataType.Char;
             }
             else
                 return false;
@@ -667,14 +664,14 @@ namespace galrarix.Schema.Field
                 if (displayMode == Schema.DisplayMode.Design)
                 {
                     node.BackColor = Color.White;
-                    if (this.category == Category.Column)
+                    if (this.category == Category.Field)
                     {
                         if (this.sql.join.Length > 0) node.ForeColor = Color.DarkGreen;
                         if (!this.linkID.Equals(System.Guid.Empty)) node.ForeColor = Color.DarkOliveGreen;
                     }
-                    if (this.behaviour.filter.mandatory != FilterMandatory.All_MightNotExist)
+                    if (this.behaviour.filter.mandatory != FilterMandatory.Always)
                     {
-                        if (this.behaviour.filter.mandatory == FilterMandatory.RequireOnlyWhereFilterCodePathIsChildOrChildDrill)
+                        if (this.behaviour.filter.mandatory == FilterMandatory.Always)
                             node.ForeColor = Color.DarkCyan;
                         else
                             node.ForeColor = Color.Blue;
@@ -692,7 +689,7 @@ namespace galrarix.Schema.Field
                     case DisplayMode.Design:
                         if (resolver == null)
                         {
-                            if (this.category == Category.Link)
+                            if (this.category == Category.Join)
                                 txt = this._GroomText(DisplayMode.Design, this.GetCodePathBase() + " \\ " + this.description.getText() + " \\ " + this.sql.join.Replace("{_Join.Alias}", "J2").Replace("{_Table.Alias}", "J1"));
                             else if (this.sql.name.Length > 100)
                                 txt = this._GroomText(DisplayMode.Design, galrarix.Library.Strings.MidZ(this.sql.name, 0, 50) + "... \\ " + this.description.getText()) + " \\ " + this.code;
@@ -713,7 +710,7 @@ namespace galrarix.Schema.Field
                             {
 
                                 txt = this.parent.parent.parent.studioOptions.fieldLabel;
-                                if (this.category == Category.Link)
+                                if (this.category == Category.Join)
                                 {
                                     //{_Code}
                                     txt = txt.Replace("{_Code}", this.GetCodePathBase());
@@ -765,7 +762,7 @@ namespace galrarix.Schema.Field
 
                             }
                         }
-                        else if (this.category == Category.Link)
+                        else if (this.category == Category.Join)
                             txt = this._GroomText(DisplayMode.Design, resolver, this.GetCodePathBase() + " \\ " + this.description.getText(resolver));
                         else
                                 txt = this._GroomText(DisplayMode.Design, resolver, this.code + " \\ " + this.description.getText(resolver));
@@ -778,12 +775,12 @@ namespace galrarix.Schema.Field
                     case DisplayMode.Resolve:
                         if (resolver == null)
                         {
-                            if (this.category == Category.Link)
+                            if (this.category == Category.Join)
                                 txt = this._GroomText(DisplayMode.Resolve, this.GetCodePathBaseDisplay() + " \\ " + this.description.getText());
                             else
                                 txt = this._GroomText(DisplayMode.Resolve, this.description.getText());
                         }
-                        else if (this.category == Category.Link)
+                        else if (this.category == Category.Join)
                             txt = this._GroomText(DisplayMode.Resolve, resolver, this.GetCodePathBaseDisplay() + " \\ " + this.description.getText(resolver));
                         else
                             txt = this._GroomText(DisplayMode.Resolve, resolver, this.description.getText(resolver));
@@ -806,7 +803,7 @@ namespace galrarix.Schema.Field
                         // this throws build compile issues and should not happen as validation
                         // prevents fields to be added
                         //
-                        if (this.category == Category.Column)
+                        if (this.category == Category.Field)
                         {
                             //
                             // this is the main check to look for white space etc that is non usable
@@ -831,7 +828,7 @@ namespace galrarix.Schema.Field
                                     // fields, skipping this one by ID. Only the first duplicate
                                     // found is reported.
                                     if (this.ID.Equals(this.parent.field.items[i].ID)) continue;
-                                    if (this.parent.field.items[i].category != Category.Column) continue;
+                                    if (this.parent.field.items[i].category != Category.Field) continue;
                                     if (!this.code.ToLower().Equals(this.parent.field.items[i].code.ToLower())) continue;
                                     node.ForeColor = Color.Red;
                                     node.Text += "  (Duplicate code)";
@@ -870,11 +867,11 @@ namespace galrarix.Schema.Field
                             //
                             if (this.dataTypeBase == CalDataTypeBase.String)
                             {
-                                if (this.sql.dataType == SqlDataType.DATE
-                                    || this.sql.dataType == SqlDataType.DATETIME
-                                    || this.sql.dataType == SqlDataType.DATETIME2
-                                    || this.sql.dataType == SqlDataType.DATETIMEOFFSET
-                                    || this.sql.dataType == SqlDataType.DATETIMEUTC
+                                if (this.sql.dataType == SqlDataType.Date
+                                    || this.sql.dataType == SqlDataType.DateTime
+                                    || this.sql.dataType == SqlDataType.DateTime
+                                    || this.sql.dataType == SqlDataType.DateTimeUTC
+                                    || this.sql.dataType == SqlDataType.DateTimeUTC
                                     )
                                 {
                                     node.ForeColor = Color.Red;
@@ -883,8 +880,8 @@ namespace galrarix.Schema.Field
                             }
                             if (this.dataType == CalDataType.Period)
                             {
-                                if(   this.sql.dataType != SqlDataType.CHAR 
-                                    && this.sql.dataType != SqlDataType.INT)
+                                if(   this.sql.dataType != SqlDataType.Char 
+                                    && this.sql.dataType != SqlDataType.Integer)
                                 {
                                     node.ForeColor = Color.Red;
                                     node.Text += "  (Data type mismatch on Period, SQL must be Char or Int)";
@@ -909,8 +906,8 @@ namespace galrarix.Schema.Field
                             }
                             // The ValueList check only runs when there is no Number or Financial
                             // to CHAR mismatch, so at most one of these two warnings appears.
-                            if ((this.dataTypeBase == CalDataTypeBase.Number || this.dataTypeBase == CalDataTypeBase.Financial)
-                                && this.sql.dataType == SqlDataType.CHAR)
+                            if ((this.dataTypeBase == CalDataTypeBase.Number || this.dataTypeBase == CalDataTypeBase.Number)
+                                && this.sql.dataType == SqlDataType.Char)
                             {
                                 node.ForeColor = Color.Red;
                                 node.Text += "  (Data type mismatch on SQL Char)";
@@ -932,7 +929,7 @@ namespace galrarix.Schema.Field
                             //
                             if (this.behaviour.filter.validationMethod == FilterValidationMethod.Hierarchy
                                   && this.lookup.category != ItemLookupCategory.Hierarchy
-                                  && this.lookup.category != ItemLookupCategory.Parent
+                                  && this.lookup.category != ItemLookupCategory.Inheritance
                                 )
                             {
                                 node.ForeColor = Color.Red;
@@ -942,13 +939,12 @@ namespace galrarix.Schema.Field
                             //
                             // data type match - SQLDataType
                             //
-                            if(this.sql.dataType == SqlDataType.NONE)
+                            if(this.sql.dataType == SqlDataType.None)
                             {
                                 switch(this.dataTypeBase)
                                 {
                                     case CalDataTypeBase.Date:
                                     case CalDataTypeBase.Number:
-                                    case CalDataTypeBase.Financial:
                                     case CalDataTypeBase.String:
                                         if(this.sql.orginal.dataType.StartsWith("collection", StringComparison.OrdinalIgnoreCase))
                                         {
@@ -998,7 +994,7 @@ namespace galrarix.Schema.Field
                         //
                         // needs a join
                         //
-                        if (this.category == Category.Link)
+                        if (this.category == Category.Join)
                         {
                             if (this.sql.join.Length == 0)
                             {
@@ -1018,7 +1014,7 @@ namespace galrarix.Schema.Field
                                 //
                                 for (int i = 0; i < this.parent.field.items.Count; i++)
                                 {
-                                    if (this.parent.field.items[i].category != Category.Link) continue;
+                                    if (this.parent.field.items[i].category != Category.Join) continue;
                                     if (this.ID.Equals(this.parent.field.items[i].ID)) continue;
                                     if (!this.linkID.Equals(this.parent.field.items[i].linkID)) continue;
                                     if (!this.code.ToLower().Equals(this.parent.field.items[i].code.ToLower())) continue;
@@ -1033,7 +1029,7 @@ namespace galrarix.Schema.Field
                         //
                         if (this.comment.Contains("<ApiSyncDeltaDriver>"))
                         {
-                            if (this.dataTypeBase == CalDataTypeBase.Number || this.dataTypeBase == CalDataTypeBase.Financial)
+                            if (this.dataTypeBase == CalDataTypeBase.Number || this.dataTypeBase == CalDataTypeBase.Number)
                             {
                                 node.BackColor = Color.PeachPuff;
                             }
@@ -1205,19 +1201,19 @@ namespace galrarix.Schema.Field
                 string i = "Field";
                 switch (this.category)
                 {
-                    case Category.Column:
+                    case Category.Field:
                         switch (this.dataType)
                         {
-                            case CalDataType.NotSet: i = "Field"; break;
+                            case CalDataType.None: i = "Field"; break;
                             case CalDataType.String:
                                 i = "Field_String";
                                 // XML and TEXT icons take precedence over YesNo and variant
                                 // detection for strings.
-                                if (this.sql.dataType == SqlDataType.XML) i = "Field_XML";
-                                else if (this.sql.dataType == SqlDataType.TEXT) i = "Field_Text";
+                                if (this.sql.dataType == SqlDataType.Xml) i = "Field_XML";
+                                else if (this.sql.dataType == SqlDataType.Text) i = "Field_Text";
                                 else
                                 {
-                                    if (this.behaviour.filter.validationMethod == FilterValidationMethod.YesNo) i = "Field_YesNo";
+                                    if (this.behaviour.filter.validationMethod == FilterValidationMethod.BooleanYesNo) i = "Field_YesNo";
                                     //
                                     // 2023-07  special icon for Variant type, lets hope this does not catch out the occasional
                                     //          object or variant types that are actually not variant
@@ -1230,31 +1226,26 @@ namespace galrarix.Schema.Field
                                 break;
                             case CalDataType.Integer:
                                 i = "Field_Number";
-                                if (this.behaviour.filter.validationMethod == FilterValidationMethod.YesNo) i = "Field_YesNo";
+                                if (this.behaviour.filter.validationMethod == FilterValidationMethod.BooleanYesNo) i = "Field_YesNo";
                                 else if (this.sql.isIdentity) i = "Field_ID";
                                 break;
                             case CalDataType.Decimal: i = "Field_Number"; break;
                             case CalDataType.Currency: i = "Field_Currency"; break;
-                            case CalDataType.Percent: i = "Field_Percent"; break;
+                            case CalDataType.Percentage: i = "Field_Percent"; break;
                             case CalDataType.Date: i = "Field_Date"; break;
                             case CalDataType.DateTime: i = "Field_DateTime"; break;
-                            case CalDataType.DateTimeNoOffset: i = "Field_DateTime"; break;
                             case CalDataType.Time: i = "Field_Time"; break;
-                            case CalDataType.TimeSpan: i = "Field_Time"; break;
                             case CalDataType.Period: i = "Field_Period"; break;
                             case CalDataType.Binary: i = "Field"; break;
-                            case CalDataType.Picture: i = "Field_Picture"; break;
-                            case CalDataType.Sound: i = "Field_Sound"; break;
-                            case CalDataType.Guid: i = "Field_ID"; break;
-                            case CalDataType.PercentComplete: i = "Global"; break;
-                            case CalDataType.Image: i = "Field_Picture"; break;
-                            case CalDataType.CalendarYearWeek: i = "VisualStudio"; break;
-                            case CalDataType.Boolean: if (this.behaviour.filter.validationMethod == FilterValidationMethod.YesNo) i = "Field_YesNo"; else i = "Field_Boolean"; break;
+                            case CalDataType.BinaryPicture: i = "Field_Picture"; break;
+                            case CalDataType.BinarySound: i = "Field_Sound"; break;
+                            case CalDataType.GUID: i = "Field_ID"; break;
+                            case CalDataType.Boolean: if (this.behaviour.filter.validationMethod == FilterValidationMethod.BooleanYesNo) i = "Field_YesNo"; else i = "Field_Boolean"; break;
                             default: i = "Field"; break;
                         };
                         break;
-                    case Category.Link: i = "Join"; break;
-                    case Category.NotSet: break;
+                    case Category.Join: i = "Join"; break;
+                    case Category.None: break;
                 }
                 return i;
             }
@@ -1361,7 +1352,7 @@ namespace galrarix.Schema.Field
                             // A Link may take an empty code, because GetCodePathBase then returns
                             // just the joined table code. A Column keeps its existing code when
                             // the groomed text is blank.
-                            if (this.category == galrarix.Schema.Field.Category.Link)
+                            if (this.category == galrarix.Schema.Field.Category.Join)
                             {
                                 this.code = temp.Trim();
                             }
@@ -1528,7 +1519,7 @@ namespace galrarix.Schema.Field
                         // is set to that Link field's own ID, not to a table ID.
                         foreach (galrarix.Schema.Field.Item f in this.parent.field.items)
                         {
-                            if (f.category != Category.Link) continue;
+                            if (f.category != Category.Join) continue;
                             if (!this.parent.parent.FindID(f.linkID, out temporaryJoinTableItem)) continue;
                             if (!joinTableCode.Equals(temporaryJoinTableItem.code)) continue;
                             if (!joinedFieldCode.Equals(f.code)) continue;
@@ -1641,7 +1632,7 @@ namespace galrarix.Schema.Field
                                             if (temp.ToLower().Equals("yesno"))
                                             {
                                                 /// issue #177 1.1.21
-                                                this.behaviour.filter.validationMethod = FilterValidationMethod.YesNo;
+                                                this.behaviour.filter.validationMethod = FilterValidationMethod.BooleanYesNo;
                                             }
                                             else
                                             {
@@ -2320,7 +2311,7 @@ namespace galrarix.Schema.Field
                 fieldTypeItem.attributes.isUnique = this.sql.isUnique;
                 // two main paths from here, Link fields default to their field description, else if
                 // a link is defined use the qualified field 
-                if (this.category == Category.Link)
+                if (this.category == Category.Join)
                 {
                     //
                     // 2024-04  allows the source table to hide the Codes part of the field in the UI

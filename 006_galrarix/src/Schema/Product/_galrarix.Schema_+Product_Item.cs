@@ -801,14 +801,14 @@ namespace galrarix.Schema.Product
                 for (int i = 0; i < thisProcessList.modules.Count; i++)
                 {
                     galrarix.Schema.Process.Module process = thisProcessList.modules[i];
-                    if (!process.isExtension && process.category == galrarix.Schema.Process.Module.ModCategory.Base && !process.code.EndsWith("_!")) { process.code = process.code + "_!"; }
+                    if (!process.isExtension && process.category == galrarix.Schema.Process.Module.ModCategory.Custom && !process.code.EndsWith("_!")) { process.code = process.code + "_!"; }
                     _ExtensionSaveHierarchy(process.hierarchy);
                     //-- sync existing to this
                     for (int j = 0; j < extProcessList.modules.Count; j++)
                     {
                         found = false;
-                        if (process.category != galrarix.Schema.Process.Module.ModCategory.Base && process.code.Equals(extProcessList.modules[j].code)) { found = true; extProcessList.modules[j] = process; break; }
-                        if (process.category == galrarix.Schema.Process.Module.ModCategory.Base && process.ID.Equals(extProcessList.modules[j].ID)) { found = true; extProcessList.modules[j] = process; break; }
+                        if (process.category != galrarix.Schema.Process.Module.ModCategory.Custom && process.code.Equals(extProcessList.modules[j].code)) { found = true; extProcessList.modules[j] = process; break; }
+                        if (process.category == galrarix.Schema.Process.Module.ModCategory.Custom && process.ID.Equals(extProcessList.modules[j].ID)) { found = true; extProcessList.modules[j] = process; break; }
                     }
                     if (!found) { extProcessList.modules.Add(process); }
                 }
@@ -1118,8 +1118,8 @@ namespace galrarix.Schema.Product
                     {
                         masterModule = masterProcessList.modules[j];
                         found = false;
-                        if (extModule.category != galrarix.Schema.Process.Module.ModCategory.Base && extModule.code.Equals(masterModule.code)) { found = true; _ExtensionMergeProcessModule(extProductItem, extModule, masterProcessList.modules[j], studioMode); break; }
-                        if (extModule.category == galrarix.Schema.Process.Module.ModCategory.Base && extModule.ID.Equals(masterModule.ID))
+                        if (extModule.category != galrarix.Schema.Process.Module.ModCategory.Custom && extModule.code.Equals(masterModule.code)) { found = true; _ExtensionMergeProcessModule(extProductItem, extModule, masterProcessList.modules[j], studioMode); break; }
+                        if (extModule.category == galrarix.Schema.Process.Module.ModCategory.Custom && extModule.ID.Equals(masterModule.ID))
                         {
                             found = true;
                             extModule.isExtension = !extModule.code.EndsWith("_!");
@@ -1131,7 +1131,7 @@ namespace galrarix.Schema.Product
                     {
                         if (!extModule.code.EndsWith("_!"))
                         {
-                            if (extModule.category == galrarix.Schema.Process.Module.ModCategory.Base)
+                            if (extModule.category == galrarix.Schema.Process.Module.ModCategory.Custom)
                             {
                                 extModule.isExtension = true;
                                 foreach (Schema.Hierarchy.Node node in extModule.hierarchy.GetFlatList()) { node.isExtension = true; }
@@ -1255,7 +1255,7 @@ namespace galrarix.Schema.Product
                 {
                     _ExtensionMergeHierarchy(extProductItem, extModule.hierarchy, masterModule.hierarchy);
                 }
-                if (extModule.category == galrarix.Schema.Process.Module.ModCategory.Base)
+                if (extModule.category == galrarix.Schema.Process.Module.ModCategory.Custom)
                 {
                     extModule.isExtension = !extModule.code.EndsWith("_!");
                     masterModule.isExtension = extModule.isExtension;
@@ -1277,8 +1277,8 @@ namespace galrarix.Schema.Product
         {
             try
             {
-                if (!processServerSide.Compile(this, galrarix.Types.Scripting.Language.CS)) { return false; }
-                if (!processServerSide.Compile(this, galrarix.Types.Scripting.Language.VB)) { return false; }
+                if (!processServerSide.Compile(this, galrarix.Types.Scripting.Language.CSharp)) { return false; }
+                if (!processServerSide.Compile(this, galrarix.Types.Scripting.Language.VBasic)) { return false; }
                 return true;
             }
             catch (Exception Ex)
@@ -1389,7 +1389,7 @@ namespace galrarix.Schema.Product
                         Library.Files.PermissionsCheckStatus permissionsCheck = galrarix.Library.Files.FolderPermissionCheck(directory, "_product.xml", Library.Files.PermissionsCheckMode.Write);
                         if (permissionsCheck != galrarix.Library.Files.PermissionsCheckStatus.OK)
                         {
-                            if (permissionsCheck == Library.Files.PermissionsCheckStatus.Denied)
+                            if (permissionsCheck == Library.Files.PermissionsCheckStatus.InsufficientPermissions)
                             {
                                 return LoadStatus.PermissionsInsufficient;
                             }
@@ -1423,7 +1423,7 @@ namespace galrarix.Schema.Product
                 {
                     product.superField.active = true;
                     product.superField.item = product.table.globalTable.field.items[0];
-                    if (!studioMode) { product.superField.item.behaviour.filter.mandatory = Schema.Field.FilterMandatory.None; }
+                    if (!studioMode) { product.superField.item.behaviour.filter.mandatory = Schema.Field.FilterMandatory.Never; }
                 }
                 //8. Common - Serialize - Connection templates
                 currentStage = "Connection Templates";
@@ -1743,9 +1743,9 @@ namespace galrarix.Schema.Product
                         {
                             if (productTypeItem.superField.field.behaviour.filter.defaultValue1.Contains("{"))
                             {
-                                galrarix.Query.Command.Item commandItem = new galrarix.Query.Command.Item(galrarix.Query.Command.QueryMode.Resolve, code, "");
+                                galrarix.Query.Command.Item commandItem = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Reference, code, "");
                                 galrarix.Query.Process qProcess = new galrarix.Query.Process(core);
-                                if (qProcess.Validate(userSessionID, commandItem, galrarix.Query.ValidLevel.Parse, galrarix.Query.ValidDetails.Default))
+                                if (qProcess.Validate(userSessionID, commandItem, galrarix.Query.ValidLevel.Resolve, galrarix.Query.ValidDetails.None))
                                 {
                                     //Resolve with SQL Engine
                                     if (resolver == null) { resolver = new galrarix.Library.Resolver(commandItem); }
@@ -2104,7 +2104,7 @@ namespace galrarix.Schema.Product
                         if (!field.visible) { stats.FieldHiddenCount += 1; }
                         if (field.category == galrarix.Schema.Field.Category.Join) { stats.JoinsCount += 1; }
                         if (field.lookup.category != galrarix.Schema.Field.ItemLookupCategory.None) { stats.FieldLookupsCount += 1; }
-                        if (field.behaviour.filter.validationMethod != galrarix.Schema.Field.FilterValidationMethod.None) { stats.FieldValidationCount += 1; }
+                        if (field.behaviour.filter.validationMethod != galrarix.Schema.Field.FilterValidationMethod.Auto) { stats.FieldValidationCount += 1; }
                     }
                     if (isExtension)
                     {
@@ -2164,7 +2164,7 @@ namespace galrarix.Schema.Product
             dataResults.row = new Query.Data.RowList();
             Schema.Table.Item specialTable = table.specialTables.users;
             //Use semantic of user table to populate most likely subset
-            galrarix.Query.Command.Item commandItem = new galrarix.Query.Command.Item(galrarix.Query.Command.QueryMode.Find, this.codeUnique, specialTable.code);
+            galrarix.Query.Command.Item commandItem = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Detail, this.codeUnique, specialTable.code);
             galrarix.Query.Process qProcess = new galrarix.Query.Process(core);
             if (specialTable.visible)
             {
@@ -2187,7 +2187,7 @@ namespace galrarix.Schema.Product
                 return true;
             }
 
-            qProcess.Validate(userSessionID, commandItem, galrarix.Query.ValidLevel.Parse);
+            qProcess.Validate(userSessionID, commandItem, galrarix.Query.ValidLevel.Resolve);
             if (this.superField.active)
             {
                 string moreFilter = this.superField.item.behaviour.filter.defaultValue1;
@@ -2196,7 +2196,7 @@ namespace galrarix.Schema.Product
                 resolver.Parse(ref moreFilter);
                 commandItem.filter.Add(new galrarix.Query.Command.FilterItem(this.superField.item.code, galrarix.Query.Command.FilterOperator.Equal, moreFilter));
             }
-            if (!qProcess.Validate(userSessionID, commandItem, galrarix.Query.ValidLevel.Execute))
+            if (!qProcess.Validate(userSessionID, commandItem, galrarix.Query.ValidLevel.Resolve))
             {
                 errMessage = commandItem.status.message + "\r\nError on User Mapping. Please just type in the user name instead"; return false;
             }
