@@ -115,7 +115,7 @@ namespace galrarix.Query
                                     queryItem.output.items[i].details = null;
                                 }
                             }
-                            else if (queryItem.output.items[i].details != null && queryItem.output.items[i].function != OutputFunction.Counter)
+                            else if (queryItem.output.items[i].details != null && queryItem.output.items[i].function != OutputFunction.None)
                             {
                                 if (queryItem.output.items[i].details is Command.Objects.ItemDetails)
                                 {
@@ -150,7 +150,7 @@ namespace galrarix.Query
                                     queryItem.output.items[i].details = queryItemDetails;
                                 }
                             }
-                            else if (queryItem.output.items[i].details == null && queryItem.output.items[i].function != OutputFunction.Counter && queryItem.output.items[i].codePath.StartsWith("/"))
+                            else if (queryItem.output.items[i].details == null && queryItem.output.items[i].function != OutputFunction.None && queryItem.output.items[i].codePath.StartsWith("/"))
                             {
                                 // Outputs that reach this branch have no details yet and start
                                 // with "/", so they must be resolved from their path. Any failure
@@ -249,7 +249,7 @@ namespace galrarix.Query
         /// Builds a localized "invalid parameter" text for value. message is appended either as a
         /// dictionary key to translate or as literal text.
         /// </summary>
-        public string ValidateFilterError(Command.Objects.MainDetails queryMainDetails, string value, string message, bool messageIsDictionKey)
+        public string ValidateFilterError(Command.Objects.MainDetails queryMainDetails, string value, string message, bool messageIsDictionKey = false)
         {
             string xResult = queryMainDetails.LanguageTextGet("FilterValueInvalidParam", value);
             if (messageIsDictionKey)

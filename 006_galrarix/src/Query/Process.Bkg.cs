@@ -6,6 +6,7 @@ using galrarix.Query.Command.Objects;
 using galrarix.Query.Data;
 using galrarix.Query.Library;
 using galrarix.Schema;
+using Field = galrarix.Schema.Field;
 
 namespace galrarix.Query;
 
@@ -72,11 +73,11 @@ public partial class Process
                 {
                     return outputItem.attributes.caption.Replace("{_Value}", "");
                 }
-                else if (outputItem.function == OutputFunction.Chart)
+                else if (outputItem.function == OutputFunction.None)
                 {
                     return outputItem.attributes.caption.Replace('\uFEFF'.ToString(), "");
                 }
-                else if (outputItem.function == OutputFunction.HtmlGraph)
+                else if (outputItem.function == OutputFunction.None)
                 {
                     return outputItem.attributes.caption.Replace('\uFEFF'.ToString(), "");
                 }
@@ -85,9 +86,7 @@ public partial class Process
 
         switch (outputItem.function)
         {
-            case OutputFunction.Chart:   // No caption
-            case OutputFunction.Chart2:
-            case OutputFunction.HtmlGraph:
+            case OutputFunction.None:   // No caption
                 return "";
         }
 
@@ -167,9 +166,7 @@ public partial class Process
 
         switch (outputItem.function)
         {
-            case OutputFunction.Chart:   // No caption
-            case OutputFunction.Chart2:
-            case OutputFunction.HtmlGraph:
+            case OutputFunction.None:   // No caption
                 return "";
         }
 
@@ -205,19 +202,19 @@ public partial class Process
                 columnItem.header = header;
                 columnItem.uniqueCode = Output.GetUniqueCode(outputItem, queryItem.output, true);
                 columnItem.dataType = Output.GetDataType(outputItem);
-                columnItem.dataTypeBase = Types.GetDataTypeBase(columnItem.dataType);
+                columnItem.dataTypeBase = galrarix.Library.Types.GetDataTypeBase(columnItem.dataType);
                 
                 // Force JSON to text
                 if (columnItem.uniqueCode.Contains("_JsonRaw"))
                 {
-                    columnItem.dataType = Field.CalDataType.Text;
-                    columnItem.dataTypeBase = Field.CalDataTypeBase.Text;
+                    columnItem.dataType = Field.CalDataType.String;
+                    columnItem.dataTypeBase = Field.CalDataTypeBase.String;
                 }
 
                 ItemDetails itemDetails;
                 // Chart and HtmlGraph items are not treated as field details here, so the unique
                 // and identity checks for totals skip them.
-                if (outputItem.details != null && outputItem.function != OutputFunction.Chart && outputItem.function != OutputFunction.HtmlGraph)
+                if (outputItem.details != null && outputItem.function != OutputFunction.None && outputItem.function != OutputFunction.None)
                 {
                     itemDetails = (ItemDetails) outputItem.details;
                 }
@@ -231,7 +228,7 @@ public partial class Process
                 if (outputItem.attributes.format.Length > 0)
                 {
                     var format = outputItem.attributes.GetFormat();
-                    if (columnItem.dataType == Field.CalDataType.YesNo)
+                    if (columnItem.dataType == Field.CalDataType.Boolean)
                     {
                         format.fDate = null;
                         format.fNumber = null;
@@ -240,8 +237,8 @@ public partial class Process
                     {
                         switch (columnItem.dataTypeBase)
                         {
-                            case Field.CalDataTypeBase.Text:
-                                if (columnItem.dataType != Field.CalDataType.Guid)
+                            case Field.CalDataTypeBase.String:
+                                if (columnItem.dataType != Field.CalDataType.GUID)
                                 {
                                     format.fDate = null;
                                     format.fNumber = null;
@@ -252,7 +249,7 @@ public partial class Process
                                 format.fDate = null;
                                 format.fPeriod = null;
                                 break;
-                            case Field.CalDataTypeBase.DateTime:
+                            case Field.CalDataTypeBase.Date:
                                 format.fNumber = null;
                                 format.fPeriod = null;
                                 break;
@@ -265,33 +262,31 @@ public partial class Process
                 columnItem.showTotal = outputItem.showTotal;
                 // Inherit modes resolve by output function. Any case not listed ends up as
                 // Exclude.
-                if (columnItem.showTotal == Field.OutputShowTotal.Inherit ||
-                    columnItem.showTotal == Field.OutputShowTotal.InheritHidden ||
-                    columnItem.showTotal == Field.OutputShowTotal.InheritExclude)
+                if (columnItem.showTotal == Field.OutputShowTotal.Auto ||
+                    columnItem.showTotal == Field.OutputShowTotal.Auto ||
+                    columnItem.showTotal == Field.OutputShowTotal.Auto)
                 {
-                    columnItem.showTotal = Field.OutputShowTotal.Exclude;
+                    columnItem.showTotal = Field.OutputShowTotal.None;
                     switch (outputItem.function)
                     {
-                        case OutputFunction.Chart2:
-                            columnItem.showTotal = Field.OutputShowTotal.Exclude;
+                        case OutputFunction.None:
+                            columnItem.showTotal = Field.OutputShowTotal.None;
                             break;
-                        case OutputFunction.ID:
-                        case OutputFunction.Chart:
                             // Number columns total by default only in Report mode, or in Editor
                             // mode for Chart but never for ID. The order matters: Currency
                             // excludes, Float averages, unique or identity fields exclude, and
                             // ID-like captions exclude only if Sum is still chosen.
                             if (columnItem.dataTypeBase == Field.CalDataTypeBase.Number &&
-                                ((outputItem.function != OutputFunction.ID && queryItem.mode == QueryMode.Editor) ||
-                                 queryItem.mode == QueryMode.Report))
+                                ((outputItem.function != OutputFunction.None && queryItem.mode == QueryMode.Writeback) ||
+                                 queryItem.mode == QueryMode.Detail))
                             {
                                 columnItem.showTotal = Field.OutputShowTotal.Sum;
                                 if (columnItem.dataType == Field.CalDataType.Currency)
                                 {
-                                    columnItem.showTotal = Field.OutputShowTotal.Exclude;
+                                    columnItem.showTotal = Field.OutputShowTotal.None;
                                 }
 
-                                if (columnItem.dataType == Field.CalDataType.Float)
+                                if (columnItem.dataType == Field.CalDataType.Decimal)
                                 {
                                     columnItem.showTotal = Field.OutputShowTotal.Average;
                                 }
@@ -299,7 +294,7 @@ public partial class Process
                                 if (itemDetails != null &&
                                     (itemDetails.field.isUnique || itemDetails.field.sql.isIdentity))
                                 {
-                                    columnItem.showTotal = Field.OutputShowTotal.Exclude;
+                                    columnItem.showTotal = Field.OutputShowTotal.None;
                                 }
 
                                 // Captions such as "Order No", "Unit Price" or "Tax %" hold values
@@ -312,28 +307,25 @@ public partial class Process
                                      columnItem.caption.EndsWith(" Order", StringComparison.OrdinalIgnoreCase) ||
                                      columnItem.caption.EndsWith("%", StringComparison.OrdinalIgnoreCase)))
                                 {
-                                    columnItem.showTotal = Field.OutputShowTotal.Exclude;
+                                    columnItem.showTotal = Field.OutputShowTotal.None;
                                 }
                             }
                             break;
-                        case OutputFunction.NotSet:
-                        case OutputFunction.Auto:
-                        case OutputFunction.Hide:
-                        case OutputFunction.Description:
+                        case OutputFunction.LookupDesc:
                             columnItem.showTotal = Field.OutputShowTotal.Sum;
                             break;
-                        case OutputFunction.Max:
-                        case OutputFunction.Min:
+                        case OutputFunction.Maximum:
+                        case OutputFunction.Minimum:
                             columnItem.showTotal = Field.OutputShowTotal.Count;
                             break;
-                        case OutputFunction.Deviation:
-                            columnItem.showTotal = Field.OutputShowTotal.Exclude;
+                        case OutputFunction.Average:
+                            columnItem.showTotal = Field.OutputShowTotal.None;
                             break;
-                        case OutputFunction.UniqueCount:
-                            columnItem.showTotal = Field.OutputShowTotal.Exclude;
+                        case OutputFunction.CountDistinct:
+                            columnItem.showTotal = Field.OutputShowTotal.None;
                             break;
                         default:
-                            columnItem.showTotal = Field.OutputShowTotal.Exclude;
+                            columnItem.showTotal = Field.OutputShowTotal.None;
                             break;
                     }
                 }
@@ -347,8 +339,7 @@ public partial class Process
                     var dynamicType = columnItem.GetDynamicType();
                     switch (dynamicType)
                     {
-                        case ColumnItem.DynamicType.Value:
-                        case ColumnItem.DynamicType.ValueHide:
+                        case ColumnItem.DynamicType.IsChild:
                             {
                                 columnItem.header = columnItem.GetDynamicFilterValue();
                                 break;
@@ -470,7 +461,7 @@ public partial class Process
         catch (Exception ex)
         {
             queryItem.status = new Status.Item(
-                Status.Category.ErrorTerminate,
+                Status.Category.Error,
                 "",
                 "ReadColumns: " + ex.Message,
                 GetType().FullName + "." + MethodBase.GetCurrentMethod().Name);
@@ -506,7 +497,7 @@ public partial class Process
                             _resolver.processTestMode = testMode;
                         }
                         queryMainDetails.product.ProcessEventExecute(
-                            galrarix.Schema.Process.Module.ModCategory.Query,
+                            galrarix.Schema.Process.Module.ModCategory.Custom,
                             queryMainDetails.table.processEvents.onTablePostProcess,
                             queryItem,
                             _resolver,
@@ -652,7 +643,7 @@ public partial class Process
 
                                 if (rowList.block == null)
                                 {
-                                    rowList.block = new Block(1);
+                                    rowList.block = new Data.Block(1);
                                 }
 
                                 // currentIndex below the last union index means more union queries
@@ -683,7 +674,7 @@ public partial class Process
                                         {
                                             if (rowList.block == null)
                                             {
-                                                rowList.block = new Block(1);
+                                                rowList.block = new Data.Block(1);
                                             }
                                         }
 
@@ -785,7 +776,7 @@ public partial class Process
                                             // still counts as the label cell, so the cat entry
                                             // below is written with the summary header even though
                                             // the cell itself shows nothing.
-                                            if (App.ID != App.AppID.Sync)
+                                            if (App.ID != App.AppID.Service)
                                             {
                                                 cellItem.value = summaryHeader;
                                             }
@@ -1048,7 +1039,7 @@ public partial class Process
                 for (var cnt = 0; cnt < 1000; cnt++)
                 {
                     if (Strings.FindBlock(true, "/*MoveSQLBlockToTopBegin*/", "/*MoveSQLBlockToTopEnd*/", ref sqlCmd,
-                            ref segment, ref sqlStatement))
+                            out segment, out sqlStatement))
                     {
                         // Each moved block goes to the very top, so when there are several blocks
                         // the one moved last ends up first.
@@ -1070,7 +1061,7 @@ public partial class Process
                 for (var cnt = 0; cnt < 1000; cnt++)
                 {
                     if (Strings.FindBlock(true, "/*MoveSQLBlockToBottomBegin*/", "/*MoveSQLBlockToBottomEnd*/",
-                            ref sqlCmd, ref segment, ref sqlStatement))
+                            ref sqlCmd, out segment, out sqlStatement))
                     {
                         // Each bottom block is appended after the remaining command, so blocks
                         // keep the order in which they are found.

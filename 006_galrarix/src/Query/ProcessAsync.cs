@@ -23,7 +23,7 @@ namespace galrarix.Query
 
         public Guid _userSessionID;
 
-        public Response.Item _response;
+        public Schema.Response.Item _response;
 
         public Process _process;
 
@@ -40,27 +40,25 @@ namespace galrarix.Query
             _preloadResults = preloadResults;
             _unionIsPresent = unionIsPresent;
 
-            Response.Item.Category responseCategory = Response.Item.Category.QueryTable;
+            Schema.Response.Item.Category responseCategory = Schema.Response.Item.Category.QueryTable;
             // Modes not listed keep the QueryTable category.
             switch (queryItem.mode)
             {
-                case QueryMode.Time:
-                case QueryMode.Total:
-                    responseCategory = Response.Item.Category.QueryAggr;
+                case QueryMode.Task:
+                case QueryMode.Summary:
+                    responseCategory = Schema.Response.Item.Category.QueryAggr;
                     break;
-                case QueryMode.Table:
-                case QueryMode.Meta:
-                case QueryMode.FullTable:
-                    responseCategory = Response.Item.Category.QueryTable;
+                case QueryMode.Detail:
+                case QueryMode.Reference:
+                    responseCategory = Schema.Response.Item.Category.QueryTable;
                     break;
-                case QueryMode.UpdateDatabase:
-                case QueryMode.UpdateMethod:
-                    responseCategory = Response.Item.Category.Writeback;
+                case QueryMode.Writeback:
+                    responseCategory = Schema.Response.Item.Category.Writeback;
                     break;
             }
 
 
-            _response = new Response.Item(id, responseCategory);
+            _response = new Schema.Response.Item(id, responseCategory);
             _process._core._threadResponse.Add(_response);
             _response.ThreadStart(Start);
             return;
@@ -79,7 +77,7 @@ namespace galrarix.Query
                 if (_response.result == false)
                 {
                     if (packet.queryItem.status == null) packet.queryItem.status = new Status.Item();
-                    if (packet.queryItem.status.category == Status.Category.None)
+                    if (packet.queryItem.status.category == Status.Category.OK)
                     {
                         packet.queryItem.status.category = Status.Category.Error;
                         packet.queryItem.status.message = "unknown";
@@ -115,7 +113,7 @@ namespace galrarix.Query
                         {
                             // Unlike the other paths, status is not null-checked here, so it must
                             // already be set at this point.
-                            if (packet.queryItem.status.category == Status.Category.None)
+                            if (packet.queryItem.status.category == Status.Category.OK)
                             {
                                 packet.queryItem.status.category = Status.Category.Error;
                                 packet.queryItem.status.message = "unknown";

@@ -7,7 +7,6 @@ using galrarix.Query.Data;
 using galrarix.Query.Status;
 using galrarix.Schema.Response;
 using Client = galrarix.Client;
-using DEBUG = galrarix.Client.Debug;
 
 namespace galrarix.Query
 {
@@ -23,7 +22,7 @@ namespace galrarix.Query
 
         public Guid _userSessionID;
 
-        public Response.Item _response;
+        public Schema.Response.Item _response;
 
         public Process _process;
 
@@ -32,8 +31,8 @@ namespace galrarix.Query
             _userSessionID = userSessionID;
             _process = process;
             _queryItem = queryItem;
-            _response = new Response.Item(id,
-                Response.Item.Category.QueryAggr);
+            _response = new Schema.Response.Item(id,
+                Schema.Response.Item.Category.QueryAggr);
             _process._core._threadResponse.Add(_response);
             _response.ThreadStart(Start);
             return;
@@ -50,7 +49,7 @@ namespace galrarix.Query
                 if (_response.result == false)
                 {
                     if (_queryItem.status == null) _queryItem.status = new Status.Item();
-                    if (_queryItem.status.category == Status.Category.None)
+                    if (_queryItem.status.category == Status.Category.OK)
                     {
                         _queryItem.status.category = Status.Category.Error;
                         _queryItem.status.message = "unknown";
@@ -64,7 +63,7 @@ namespace galrarix.Query
                     if (_queryItem.status == null) _queryItem.status = new Status.Item();
                     // A status set during a successful run, such as a warning, is passed on; a
                     // None status is left out of the packet.
-                    if (_queryItem.status.category != Status.Category.None)
+                    if (_queryItem.status.category != Status.Category.OK)
                         result.queryStatus = _queryItem.status;
                     // An empty or missing row list yields an empty RowItem instead of null; with
                     // several rows only the first is sent.

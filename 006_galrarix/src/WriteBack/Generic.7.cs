@@ -14,6 +14,8 @@ namespace galrarix.WriteBack
 	using System.Linq;
 	using galrarix.Query.Command.Objects;
 	using galrarix.Schema;
+	using Item = galrarix.Server.UserSession.Item;
+	using Product = galrarix.Schema.Product;
 
 	/// <summary>
 	/// Generic methods called by the Writeback function for Infobase,
@@ -83,7 +85,7 @@ namespace galrarix.WriteBack
 			if (!dataList.displayList.accessGranted)
 			{
 				string local_change = this._LanguageTextGet(userSessionItem, "SecurityPermissionsUserCannotAccessProd", text) + "\r\n";
-				this.StatusErrorAdd(dataList, statusList, StatusItem.Category.unauthorized, this._LanguageTextGet(userSessionItem, "UserPermissionNoWritebackFunc", "This User does not have permissions to Writeback functionality.") + "\r\n" + this._LanguageTextGet(userSessionItem, "UserPermissionChangeInSiteSetup", local_change));
+				this.StatusErrorAdd(dataList, statusList, StatusItem.Category.Permissions, this._LanguageTextGet(userSessionItem, "UserPermissionNoWritebackFunc", "This User does not have permissions to Writeback functionality.") + "\r\n" + this._LanguageTextGet(userSessionItem, "UserPermissionChangeInSiteSetup", local_change));
 				this._GeneralErrorMessageCheck(dataList.displayList, statusList, true);
 				return false;
 			}
@@ -92,7 +94,7 @@ namespace galrarix.WriteBack
 				if (!dataList.displayList.allowDelete)
 				{
 					string local_change = this._LanguageTextGet(userSessionItem, "SecurityPermissionsUserCannotAccessProd", text) + "\r\n";
-					this.StatusErrorAdd(dataList, statusList, StatusItem.Category.unauthorized, this._LanguageTextGet(userSessionItem, "UserPermissionNoDelete", "This User does not have delete permissions.") + "\r\n" + this._LanguageTextGet(userSessionItem, "UserPermissionChangeInSiteSetup", local_change));
+					this.StatusErrorAdd(dataList, statusList, StatusItem.Category.Permissions, this._LanguageTextGet(userSessionItem, "UserPermissionNoDelete", "This User does not have delete permissions.") + "\r\n" + this._LanguageTextGet(userSessionItem, "UserPermissionChangeInSiteSetup", local_change));
 					this._GeneralErrorMessageCheck(dataList.displayList, statusList, true);
 					return false;
 				}
@@ -100,7 +102,7 @@ namespace galrarix.WriteBack
 			else if (!dataList.displayList.allowUpdate && !dataList.displayList.allowInsert)
 			{
 				string local_change = this._LanguageTextGet(userSessionItem, "SecurityPermissionsUserCannotAccessProd", text) + "\r\n";
-				this.StatusErrorAdd(dataList, statusList, StatusItem.Category.unauthorized, this._LanguageTextGet(userSessionItem, "UserPermissionNoUpdateOrInsert", no_permission) + "\r\n" + this._LanguageTextGet(userSessionItem, "UserPermissionChangeInSiteSetup", local_change));
+				this.StatusErrorAdd(dataList, statusList, StatusItem.Category.Permissions, this._LanguageTextGet(userSessionItem, "UserPermissionNoUpdateOrInsert", no_permission) + "\r\n" + this._LanguageTextGet(userSessionItem, "UserPermissionChangeInSiteSetup", local_change));
 				this._GeneralErrorMessageCheck(dataList.displayList, statusList, true);
 				return false;
 			}
@@ -114,14 +116,14 @@ namespace galrarix.WriteBack
 						if (dataList.options.deleteMode)
 						{
 							string local_change = this._LanguageTextGet(userSessionItem, "SecurityPermissionsUserCannotAccessProd", text) + "\r\n";
-							this.StatusErrorAdd(dataList, statusList, StatusItem.Category.unauthorized, this._LanguageTextGet(userSessionItem, "UserPermissionNoDelete", "This User does not have delete permissions.") + "\r\n" + this._LanguageTextGet(userSessionItem, "UserPermissionChangeInSiteSetup", local_change));
+							this.StatusErrorAdd(dataList, statusList, StatusItem.Category.Permissions, this._LanguageTextGet(userSessionItem, "UserPermissionNoDelete", "This User does not have delete permissions.") + "\r\n" + this._LanguageTextGet(userSessionItem, "UserPermissionChangeInSiteSetup", local_change));
 							this._GeneralErrorMessageCheck(dataList.displayList, statusList, true);
 							return false;
 						}
 						else
 						{
 							string local_change = this._LanguageTextGet(userSessionItem, "SecurityPermissionsUserCannotAccessProd", text) + "\r\n";
-							this.StatusErrorAdd(dataList, statusList, StatusItem.Category.unauthorized, this._LanguageTextGet(userSessionItem, "UserPermissionNoUpdateOrInsert", no_permission) + "\r\n" + this._LanguageTextGet(userSessionItem, "UserPermissionChangeInSiteSetup", local_change));
+							this.StatusErrorAdd(dataList, statusList, StatusItem.Category.Permissions, this._LanguageTextGet(userSessionItem, "UserPermissionNoUpdateOrInsert", no_permission) + "\r\n" + this._LanguageTextGet(userSessionItem, "UserPermissionChangeInSiteSetup", local_change));
 							this._GeneralErrorMessageCheck(dataList.displayList, statusList, true);
 							return false;
 						}
@@ -144,7 +146,7 @@ namespace galrarix.WriteBack
 						return true;
 					}
 					string RLSkeyLevel2 = "Wb-Perm-Table:" + dataList.displayList.tableCode + ">";
-					if (productUserSessionItem.stateValues.FindIsPresentStartsWith(RLSkeyLevel2))
+					if (productUserSessionItem.stateValues.FindIsPresentStartsWith(RLSkeyLevel2, null))
 					{
 						var states = new List<galrarix.Schema.State.Item>();
 						string RLSkeyLevel = "";
@@ -206,11 +208,11 @@ namespace galrarix.WriteBack
 									{
 										if (dataList.options.deleteMode)
 										{
-											this.StatusErrorAdd(dataList, statusList, StatusItem.Category.unauthorized, this._LanguageTextGet(userSessionItem, "UserPermissionNoDeleteRecord", "This User does not have permissions to delete the record. "));
+											this.StatusErrorAdd(dataList, statusList, StatusItem.Category.Permissions, this._LanguageTextGet(userSessionItem, "UserPermissionNoDeleteRecord", "This User does not have permissions to delete the record. "));
 											this._GeneralErrorMessageCheck(dataList.displayList, statusList, true);
 											return false;
 										}
-										this.StatusErrorAdd(dataList, statusList, StatusItem.Category.unauthorized, this._LanguageTextGet(userSessionItem, "UserPermissionNoUpdateRecord", "This User does not have permissions to update records related to this data."));
+										this.StatusErrorAdd(dataList, statusList, StatusItem.Category.Permissions, this._LanguageTextGet(userSessionItem, "UserPermissionNoUpdateRecord", "This User does not have permissions to update records related to this data."));
 										this._GeneralErrorMessageCheck(dataList.displayList, statusList, true);
 										return false;
 									}
@@ -266,11 +268,11 @@ namespace galrarix.WriteBack
 										{
 											if (dataList.options.deleteMode)
 											{
-												this.StatusErrorAdd(dataList, statusList, StatusItem.Category.unauthorized, this._LanguageTextGet(userSessionItem, "UserPermissionNoDeleteRecord", "This User does not have permissions to delete the record. ") + "  " + fieldValueStr);
+												this.StatusErrorAdd(dataList, statusList, StatusItem.Category.Permissions, this._LanguageTextGet(userSessionItem, "UserPermissionNoDeleteRecord", "This User does not have permissions to delete the record. ") + "  " + fieldValueStr);
 												this._GeneralErrorMessageCheck(dataList.displayList, statusList, true);
 												return false;
 											}
-											this.StatusErrorAdd(dataList, statusList, StatusItem.Category.unauthorized, this._LanguageTextGet(userSessionItem, "UserPermissionNoUpdateRecord", "This User does not have permissions to update records related to this data.") + "  " + fieldValueStr);
+											this.StatusErrorAdd(dataList, statusList, StatusItem.Category.Permissions, this._LanguageTextGet(userSessionItem, "UserPermissionNoUpdateRecord", "This User does not have permissions to update records related to this data.") + "  " + fieldValueStr);
 											this._GeneralErrorMessageCheck(dataList.displayList, statusList, true);
 											return false;
 										}
@@ -356,14 +358,14 @@ namespace galrarix.WriteBack
 							}
 							if (itemIndex == -1)
 							{
-								StatusErrorAdd(dataList, statusList, StatusItem.Category.error, "Cannot delete based on Identity because there is no identity field in the table " + display_list.tableCode, rowIndex, -1, recordItem);
+								StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, "Cannot delete based on Identity because there is no identity field in the table " + display_list.tableCode, rowIndex, -1, recordItem);
 								return false;
 							}
 						}
 					}
 					if (itemIndex < fieldCounter)
 					{
-						StatusErrorAdd(dataList, statusList, StatusItem.Category.error, "The record item field count for unique key deleting does not match the required field count " + display_list.uniqueKeyCount.ToString(), rowIndex, -1, recordItem);
+						StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, "The record item field count for unique key deleting does not match the required field count " + display_list.uniqueKeyCount.ToString(), rowIndex, -1, recordItem);
 						return false;
 					}
 
@@ -375,7 +377,7 @@ namespace galrarix.WriteBack
 					}
 					if (item.sqlValue == null || !item.sqlValue.Equals("<!!>"))
 					{
-						if (item.validationMethod != FilterValidationMethod.none && item.validationBuffer.Length > 0)
+						if (item.validationMethod != FilterValidationMethod.Auto && item.validationBuffer.Length > 0)
 						{
 							// Multi-Checkbox support
 							if (item.sqlValue.Contains(",") && item.sqlFieldName.Contains("/*<WritebackMultiCheckbox>*/"))
@@ -430,7 +432,7 @@ namespace galrarix.WriteBack
 					switch (item.dataType)
 					{
 						case CalDataType.Time:
-						case CalDataType.TimeZone:
+						case CalDataType.String:
 							{
 								if (string.IsNullOrEmpty(item.sqlValue) && item.isNullable)
 								{
@@ -473,8 +475,7 @@ namespace galrarix.WriteBack
 											switch (item.sqlDataType)
 											{
 												case SqlDataType.Integer:
-												case SqlDataType.NumericDecimal:
-												case SqlDataType.NumericFloat:
+												case SqlDataType.Decimal:
 													item.sqlValue = galrarix.Library.Data.ValPeriodSQL(false, galrarix.Library.Data.ValPeriod(item.sqlValue).ToString(), item.length, scale);
 													break;
 												default:
@@ -504,8 +505,7 @@ namespace galrarix.WriteBack
 											switch (item.sqlDataType)
 											{  
 												case SqlDataType.Integer:
-												case SqlDataType.NumericDecimal:
-												case SqlDataType.NumericFloat:
+												case SqlDataType.Decimal:
 													item.sqlValue = galrarix.Library.Data.ValPeriodSQL(false, galrarix.Library.Data.ValPeriod(item.sqlValue).ToString(), item.length, scale);
 													break;
 												default:
@@ -516,32 +516,6 @@ namespace galrarix.WriteBack
 										catch
 										{ }
 									}
-								}
-								break;
-							}
-						case CalDataType.Year:
-							{
-								if (string.IsNullOrEmpty(item.sqlValue) && item.isNullable)
-								{
-									item.sqlValue = "NuLL";
-								}
-								else if (fieldItem.value == null)
-								{
-									item.sqlValue = "NuLL";
-								}
-								else if (item.sqlValue.IsDate(false, queryMainDetails.userSession.cultureCode))
-								{
-									item.sqlValue = Strings.FormatObject(galrarix.Library.Data.ValDateTime(item.sqlValue, false, queryMainDetails.userSession.cultureCode));
-								}
-								else
-								{
-									// If it is not a DATE, then see if it is a date calculation
-									resolver_dates.Calculate(item.sqlValue, false, queryMainDetails.userSession.cultureCode);
-									item.sqlValue = Strings.FormatObject(resolver_dates.result);
-								}
-								if (platform == Platform.MYSQL || platform == Platform.MARIA_DB)
-								{ 
-									item.sqlValue = item.sqlValue.Replace("-", "");
 								}
 								break;
 							}
@@ -563,20 +537,20 @@ namespace galrarix.WriteBack
 									DateTime local_time = galrarix.Library.Data.ValDateTime(item.sqlValue, false, queryMainDetails.userSession.cultureCode);
 									if (local_time.Millisecond > 0)
 									{
-										if (platform == galrarix.Connection.Platform.MYSQL || platform == Platform.MARIA_DB)
+										if (platform == galrarix.Connection.Platform.MySQL || platform == Platform.MySQL)
 										{ 
 											item.sqlValue = string.Format("{0:yyyy-MM-dd HH:mm:ss.fff}", local_time);
 										}
 									} 
 									item.sqlValue = Strings.FormatObject(local_time);
 								}
-								if (platform == galrarix.Connection.Platform.MYSQL || platform == Platform.MARIA_DB)
+								if (platform == galrarix.Connection.Platform.MySQL || platform == Platform.MySQL)
 								{ 
 									item.sqlValue = item.sqlValue.Replace("-", "");
 								}
 								break;
 							}
-						case CalDataType.Bool:
+						case CalDataType.Boolean:
 							{
 								if (string.IsNullOrEmpty(item.sqlValue) && item.isNullable)
 								{
@@ -619,7 +593,7 @@ namespace galrarix.WriteBack
 								}
 								break;
 							}
-						case CalDataType.Long:
+						case CalDataType.Integer:
 						default:
 							{
 								break;
@@ -634,7 +608,7 @@ namespace galrarix.WriteBack
 									item.sqlValue = "";
 								}
 								item.sqlValue = item.sqlValue.QuoteProtect("'");
-								if (platform == galrarix.Connection.Platform.ORACLE || platform == galrarix.Connection.Platform.SNOWFLAKE)
+								if (platform == galrarix.Connection.Platform.Oracle || platform == galrarix.Connection.Platform.Other)
 								{
 									if (item.sqlValue.Equals("''") && !item.isNullable)
 									{
@@ -643,7 +617,6 @@ namespace galrarix.WriteBack
 								}
 								break;
 							}
-						case SqlDataType.LongText:
 						case SqlDataType.Text:
 							{
 								if ((string.IsNullOrEmpty(item.sqlValue) && item.isNullable) || (item.sqlValue.Equals("NuLL", StringComparison.InvariantCulture) || item.sqlValue.Equals("<null>", StringComparison.InvariantCulture)))
@@ -661,7 +634,7 @@ namespace galrarix.WriteBack
 										item.sqlValue = item.sqlValue.Replace("\r", " ");
 									}
 									item.sqlValue = item.sqlValue.QuoteProtect("'");
-									if (platform == galrarix.Connection.Platform.ORACLE || platform == galrarix.Connection.Platform.SNOWFLAKE)      
+									if (platform == galrarix.Connection.Platform.Oracle || platform == galrarix.Connection.Platform.Other)      
 									{
 										if (item.sqlValue.Equals("''") && !item.isNullable)
 										{
@@ -672,8 +645,7 @@ namespace galrarix.WriteBack
 								break;
 							}
 						case SqlDataType.Integer:
-						case SqlDataType.NumericDecimal:
-						case SqlDataType.NumericFloat:
+						case SqlDataType.Decimal:
 							{
 								if (item.sqlValue == null || ((item.sqlValue.TrimEnd().Length == 0 && item.isNullable) || (item.sqlValue.Equals("NuLL", StringComparison.InvariantCulture) || item.sqlValue.Equals("<null>", StringComparison.InvariantCulture))))
 								{
@@ -683,10 +655,9 @@ namespace galrarix.WriteBack
 								item.sqlValue = item.sqlValue.SqlNumberGroom();
 								break;
 							}
-						case SqlDataType.DateTimeNoTimeZone:
-						case SqlDataType.DateTimeLocalTimeZone:
-						case SqlDataType.DateTimeUTCTimeZone:
-						case SqlDataType.DateNoTimeZone:
+						case SqlDataType.DateTime:
+						case SqlDataType.DateTimeUTC:
+						case SqlDataType.Date:
 						case SqlDataType.Time:
 							{
 								if ((string.IsNullOrEmpty(item.sqlValue) && item.isNullable) || (item.sqlValue.Equals("NuLL", StringComparison.InvariantCulture) || item.sqlValue.Equals("<null>", StringComparison.InvariantCulture)))
@@ -696,7 +667,7 @@ namespace galrarix.WriteBack
 								else
 								{
 									item.sqlValue = item.sqlValue.QuoteProtect("'");
-									if (platform == galrarix.Connection.Platform.ORACLE || platform == galrarix.Connection.Platform.SNOWFLAKE)
+									if (platform == galrarix.Connection.Platform.Oracle || platform == galrarix.Connection.Platform.Other)
 									{
 										if (item.sqlValue.Contains(":"))
 										{
@@ -708,7 +679,7 @@ namespace galrarix.WriteBack
 										}
 									}
 									// DB2's convert function is different then SQL Server. Here we must convert data types to DATE and TIMESTAMP respectively for Save
-									else if (platform == galrarix.Connection.Platform.DB2)
+									else if (platform == galrarix.Connection.Platform.Db2)
 									{
 										if (item.sqlValue.Contains(":"))
 										{
@@ -734,7 +705,7 @@ namespace galrarix.WriteBack
 								}
 								break;
 							}
-						case SqlDataType.Character:
+						case SqlDataType.Char:
 							{
 								if ((string.IsNullOrEmpty(item.sqlValue) && item.isNullable) || (item.sqlValue.Equals("NuLL", StringComparison.InvariantCulture) || item.sqlValue.Equals("<null>", StringComparison.InvariantCulture)))
 								{
@@ -742,19 +713,7 @@ namespace galrarix.WriteBack
 								}
 								break;
 							}
-						case SqlDataType.VarCharMax:
-							{
-								if ((string.IsNullOrEmpty(item.sqlValue) && item.isNullable) || (item.sqlValue.Equals("NuLL", StringComparison.InvariantCulture) || item.sqlValue.Equals("<null>", StringComparison.InvariantCulture)))
-								{
-									item.sqlValue = "NuLL";
-								}
-								else
-								{
-									item.sqlValue = item.sqlValue.QuoteProtect("'");
-								}
-								break;
-							}
-						case SqlDataType.Bool:
+						case SqlDataType.Boolean:
 							{
 								if ((string.IsNullOrEmpty(item.sqlValue) && item.isNullable) || (item.sqlValue.Equals("NuLL", StringComparison.InvariantCulture) || item.sqlValue.Equals("<null>", StringComparison.InvariantCulture)))
 								{
@@ -766,7 +725,7 @@ namespace galrarix.WriteBack
 								}
 								break;
 							}
-						case SqlDataType.Undefined:
+						case SqlDataType.None:
 						default:
 							break;
 					}
@@ -793,11 +752,11 @@ namespace galrarix.WriteBack
 		/// <param name="colIndex">Index of the col.</param>
 		/// <param name="tag">The tag.</param>
 		/// <returns></returns>
-		public bool ValidationBasicError(DataList dataList, DisplayItem displayItem, StatusList statusList, string message, int rowIndex, int colIndex, object tag)
+		public bool ValidationBasicError(DataList dataList, DisplayItem displayItem, StatusList statusList, string message, int rowIndex, int colIndex = -1, object tag = null)
 		{
 			// if it is a web service or another in the pipeline processing and this field is a hidden field,
 			// do not report any error as if this field was not visible.
-			if (displayItem != null && !displayItem.visible && dataList.displayList.processMode == DisplayList.ProcessMode.inPipelineCall)
+			if (displayItem != null && !displayItem.visible && dataList.displayList.processMode == DisplayList.ProcessMode.Auto)
 			{
 				return true;
 			}
@@ -835,7 +794,7 @@ namespace galrarix.WriteBack
 				}
 			}
 			// if displayItem is null and modeInPipeline it was an unknown error, such as colindex bad
-			this.StatusErrorAdd(dataList, statusList, StatusItem.Category.validation, message, rowIndex, colIndex, tag);
+			this.StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, message, rowIndex, colIndex, tag);
 			return false;
 		}
 	}

@@ -149,7 +149,7 @@ namespace galrarix.Query.Sql
 
                             if (columnAlias.Length == 0 && _queryMainDetails.product.superField.active == true && outputItemDetails.field.code.Equals(_queryMainDetails.product.superField.item.code) == true)
                             {
-                                columnAlias = _queryItem.filter.FindCodePathValue(_queryMainDetails.product.superField.item.code);
+                                columnAlias = _queryItem.filter.FindCodePathValue(_queryMainDetails.product.superField.item.code, 0, 0, "");
                                 columnAlias = _sqlUnicodeN + galrarix.Library.Data.QuoteProtect(columnAlias, "'");
                             }
 
@@ -226,9 +226,9 @@ namespace galrarix.Query.Sql
                         {
                             if (_queryItem.filter.top > 0)
                             {
-                                if (_queryItem.mode == galrarix.Query.Command.QueryMode.HeaderAndRows || _queryItem.mode == galrarix.Query.Command.QueryMode.Header)
+                                if (_queryItem.mode == galrarix.Query.QueryMode.Detail || _queryItem.mode == galrarix.Query.QueryMode.Detail)
                                 {
-                                    _queryItem.mode = galrarix.Query.Command.QueryMode.Grouped;
+                                    _queryItem.mode = galrarix.Query.QueryMode.Summary;
                                 }
                             }
                             else
@@ -245,9 +245,9 @@ namespace galrarix.Query.Sql
                         {
                             if (_queryItem.filter.top > 0)
                             {
-                                if (_queryItem.mode == galrarix.Query.Command.QueryMode.HeaderAndRows || _queryItem.mode == galrarix.Query.Command.QueryMode.Header)
+                                if (_queryItem.mode == galrarix.Query.QueryMode.Detail || _queryItem.mode == galrarix.Query.QueryMode.Detail)
                                 {
-                                    _queryItem.mode = galrarix.Query.Command.QueryMode.Grouped;
+                                    _queryItem.mode = galrarix.Query.QueryMode.Summary;
                                 }
                             }
                             else
@@ -323,7 +323,7 @@ namespace galrarix.Query.Sql
                 // On these platforms, when a TOP limit applies and the connection's top syntax is
                 // not "!", every column gets an FF<n> alias ("kinny mode"). This gives each one a
                 // stable, unique name.
-                if (_platform == Connection.Platform.Oracle || _platform == Connection.Platform.Kognitio || _platform == Connection.Platform.Domo)
+                if (_platform == Connection.Platform.Oracle || _platform == Connection.Platform.Other && (IsPlatformCode("Kognitio") || IsPlatformCode("Domo")))
                 {
                     forceColumnAlias = true;
                 }
@@ -341,9 +341,9 @@ namespace galrarix.Query.Sql
                     // Dimension, ForceDimension and Null outputs select a constant 1 unless they
                     // carry a SQL override. They still take a column slot, so the F<n> and FF<n>
                     // numbering stays matched to output indexes.
-                    if (outputItem.function == Command.OutputFunction.Dimension || outputItem.function == Command.OutputFunction.ForceDimension || outputItem.function == Command.OutputFunction.Null)
+                    if (outputItem.function == Command.OutputFunction.None || outputItem.function == Command.OutputFunction.None || outputItem.function == Command.OutputFunction.None)
                     {
-                        if (outputItem.function == Command.OutputFunction.Dimension && outputItem.expression != null && outputItem.expression.ContainsSqlOverride() == true)
+                        if (outputItem.function == Command.OutputFunction.None && outputItem.expression != null && outputItem.expression.ContainsSqlOverride() == true)
                         {
                             if (selectMode == SelectMode.UseAlais)
                             {
@@ -385,7 +385,7 @@ namespace galrarix.Query.Sql
                                 }
                             }
 
-                            if (outputItem.function == Command.OutputFunction.Null && outputItem.details != null)
+                            if (outputItem.function == Command.OutputFunction.None && outputItem.details != null)
                             {
                                 galrarix.Query.Command.Objects.ItemDetails filterItemDetails = outputItem.details as galrarix.Query.Command.Objects.ItemDetails;
 
@@ -452,7 +452,7 @@ namespace galrarix.Query.Sql
                             // value, taken as a quoted literal with _sqlUnicodeN in front.
                             if (columnAliasBuffer.Length == 0 && _queryMainDetails.product.superField.active == true && outputItemDetails.field.code.Equals(_queryMainDetails.product.superField.item.code) == true)
                             {
-                                columnAliasBuffer = _queryItem.filter.FindCodePathValue(_queryMainDetails.product.superField.item.code);
+                                columnAliasBuffer = _queryItem.filter.FindCodePathValue(_queryMainDetails.product.superField.item.code, 0, 0, "");
                                 columnAliasBuffer = _sqlUnicodeN + galrarix.Library.Data.QuoteProtect(columnAliasBuffer, "'");
                             }
 
@@ -617,13 +617,13 @@ namespace galrarix.Query.Sql
                                     // The series column is read from the J00X series table. Date
                                     // outputs fall back to the row's own value when SC1 is null,
                                     // using each platform's null function.
-                                    if (dataType == Schema.Field.CalDataType.Date || dataType == Schema.Field.CalDataType.DateRange)
+                                    if (dataType == Schema.Field.CalDataType.Date || dataType == Schema.Field.CalDataType.Date)
                                     {
-                                        if (_platform == Connection.Platform.MSSqlServer || _platform == Connection.Platform.MariaDB)
+                                        if (_platform == Connection.Platform.MsSQL || _platform == Connection.Platform.MySQL)
                                         {
                                             columnAliasBuffer = "ISNull(" + columnAliasBuffer + ",J00X.SC1 )";
                                         }
-                                        else if (_platform == Connection.Platform.MSAccess)
+                                        else if (_platform == Connection.Platform.MsAccess)
                                         {
                                             columnAliasBuffer = "IIF(ISNull(" + columnAliasBuffer + "),J00X.SC1 )";
                                         }
@@ -631,7 +631,7 @@ namespace galrarix.Query.Sql
                                         {
                                             columnAliasBuffer = "IFNull(" + columnAliasBuffer + ",J00X.SC1 )";
                                         }
-                                        else if (_platform == Connection.Platform.Oracle || _platform == Connection.Platform.Kognitio)
+                                        else if (_platform == Connection.Platform.Oracle || _platform == Connection.Platform.Other && IsPlatformCode("Kognitio"))
                                         {
                                             columnAliasBuffer = "NVL(" + columnAliasBuffer + ",J00X.SC1 )";
                                         }
@@ -740,8 +740,6 @@ namespace galrarix.Query.Sql
                                     case galrarix.Query.Command.OutputFunction.Average:
                                     case galrarix.Query.Command.OutputFunction.Minimum:
                                     case galrarix.Query.Command.OutputFunction.Maximum:
-                                    case galrarix.Query.Command.OutputFunction.NonZeroMinimum:
-                                    case galrarix.Query.Command.OutputFunction.NonZeroMaximum:
 
                                         if (galrarix.Library.Strings.GroomWhiteSpace(rankingOutputFilter).Length == 0)
                                         {
@@ -750,11 +748,11 @@ namespace galrarix.Query.Sql
                                         else
                                         {
 
-                                            if (_platform == galrarix.Connection.Platform.MSSqlServer)
+                                            if (_platform == galrarix.Connection.Platform.MsSQL)
                                             {
                                                 columnAliasBuffer = " CASE WHEN (" + rankingOutputFilter + ") THEN " + columnAliasBuffer + " ELSE NULL END ";
                                             }
-                                            else if (_platform == Connection.Platform.MSAccess || IsPlatformCode("Excel") == true || IsPlatformCode("CSV") == true || IsPlatformCode("FoxPro") == true)
+                                            else if (_platform == Connection.Platform.MsAccess || IsPlatformCode("Excel") == true || IsPlatformCode("CSV") == true || IsPlatformCode("FoxPro") == true)
                                             {
                                                 columnAliasBuffer = " IIF((" + rankingOutputFilter + ") , " + columnAliasBuffer + " , NULL ) ";
                                             }
@@ -768,7 +766,7 @@ namespace galrarix.Query.Sql
                                         break;
                                     default:
 
-                                        if (_queryItem.mode == galrarix.Query.Command.QueryMode.Header)
+                                        if (_queryItem.mode == galrarix.Query.QueryMode.Detail)
                                         {
 
                                             if (galrarix.Library.Strings.GroomWhiteSpace(rankingOutputFilter).Length == 0)
@@ -778,16 +776,16 @@ namespace galrarix.Query.Sql
                                             else
                                             {
                                                 string actingAsZeroValue = "NULL";
-                                                if (outputItemDetails.field.dataTypeBase == galrarix.Schema.Field.CalDataTypeBase.Numeric && outputItemDetails.field.behaviour.filter.validationMethod != Schema.Field.FilterValidationMethod.Time && outputItemDetails.field.behaviour.filter.validationMethod != Schema.Field.FilterValidationMethod.Timespan)
+                                                if (outputItemDetails.field.dataTypeBase == galrarix.Schema.Field.CalDataTypeBase.Number && outputItemDetails.field.behaviour.filter.validationMethod != Schema.Field.FilterValidationMethod.Auto && outputItemDetails.field.behaviour.filter.validationMethod != Schema.Field.FilterValidationMethod.Auto)
                                                 {
                                                     actingAsZeroValue = "0";
                                                 }
 
-                                                if (_platform == galrarix.Connection.Platform.MSSqlServer)
+                                                if (_platform == galrarix.Connection.Platform.MsSQL)
                                                 {
                                                     columnAliasBuffer = " CASE WHEN (" + rankingOutputFilter + ") THEN " + columnAliasBuffer + " ELSE " + actingAsZeroValue + " END ";
                                                 }
-                                                else if (_platform == Connection.Platform.MSAccess || IsPlatformCode("Excel") == true || IsPlatformCode("CSV") == true || IsPlatformCode("FoxPro") == true)
+                                                else if (_platform == Connection.Platform.MsAccess || IsPlatformCode("Excel") == true || IsPlatformCode("CSV") == true || IsPlatformCode("FoxPro") == true)
                                                 {
                                                     columnAliasBuffer = " IIF((" + rankingOutputFilter + ") , " + columnAliasBuffer + " , " + actingAsZeroValue + " ) ";
                                                 }
@@ -807,11 +805,11 @@ namespace galrarix.Query.Sql
                                             else
                                             {
 
-                                                if (_platform == galrarix.Connection.Platform.MSSqlServer)
+                                                if (_platform == galrarix.Connection.Platform.MsSQL)
                                                 {
                                                     columnAliasBuffer = " CASE WHEN (" + rankingOutputFilter + ") THEN " + columnAliasBuffer + " ELSE 0 END ";
                                                 }
-                                                else if (_platform == Connection.Platform.MSAccess || IsPlatformCode("Excel") == true || IsPlatformCode("CSV") == true || IsPlatformCode("FoxPro") == true)
+                                                else if (_platform == Connection.Platform.MsAccess || IsPlatformCode("Excel") == true || IsPlatformCode("CSV") == true || IsPlatformCode("FoxPro") == true)
                                                 {
                                                     columnAliasBuffer = " IIF((" + rankingOutputFilter + ") , " + columnAliasBuffer + " , 0 ) ";
                                                 }
@@ -863,7 +861,7 @@ namespace galrarix.Query.Sql
                                 string sortingOrder = "";
                                 switch (outputItemDetails.rank.location[rankingOutputOrder])
                                 {
-                                    case Command.OutputRankLocation.Normal:
+                                    case Command.OutputRankLocation.Default:
                                         sortingOrder = outputItemDetails.rank.description[rankingOutputOrder];
                                         break;
                                     case Command.OutputRankLocation.Top:
@@ -918,11 +916,11 @@ namespace galrarix.Query.Sql
                             bool rcDone = false;
                             // SQL Server varchar text columns are wrapped in collate markers,
                             // which can be swapped for a COLLATE clause later.
-                            if (_platform == galrarix.Connection.Platform.MSSqlServer)
+                            if (_platform == galrarix.Connection.Platform.MsSQL)
                             {
-                                if (outputItemDetails.field.dataType == galrarix.Schema.Field.CalDataType.CharacterVariable)
+                                if (outputItemDetails.field.dataType == galrarix.Schema.Field.CalDataType.String)
                                 {
-                                    if (outputItemDetails.field.sql.dataType == galrarix.Schema.Field.SqlDataType.Varchar)
+                                    if (outputItemDetails.field.sql.dataType == galrarix.Schema.Field.SqlDataType.VarChar)
                                     {
                                         columnAliasBuffer = "/*_FCollate_S*/ " + columnAliasBuffer + " /*_FCollate_E*/ AS F" + outputIndex.ToString();
                                         rcDone = true;
@@ -985,7 +983,7 @@ namespace galrarix.Query.Sql
                     {
                         galrarix.Query.Command.OutputItem outputItem = _queryItem.output.items[outputIndex];
 
-                        if (outputItem.function == Command.OutputFunction.Dimension || outputItem.function == Command.OutputFunction.ForceDimension || outputItem.function == Command.OutputFunction.Null)
+                        if (outputItem.function == Command.OutputFunction.None || outputItem.function == Command.OutputFunction.None || outputItem.function == Command.OutputFunction.None)
                         {
                         }
                         else

@@ -21,7 +21,7 @@ namespace galrarix.Query.Sql
                 // use the primary alias. Once substituted, no more aliasing is applied.
                 if (fieldSQL.Contains("{_Table.Alias}"))
                 {//for planner rules & other embedding, linkID created fields need the alais2
-                    if (itemDetails.field != null && itemDetails.field.category==galrarix.Schema.Field.Category.Schema && !itemDetails.field.linkID.Equals(Guid.Empty) && itemDetails.sql.alais2 != null && itemDetails.sql.alais2.Length > 0)
+                    if (itemDetails.field != null && itemDetails.field.category==galrarix.Schema.Field.Category.Field && !itemDetails.field.linkID.Equals(Guid.Empty) && itemDetails.sql.alais2 != null && itemDetails.sql.alais2.Length > 0)
                     {
                         fieldSQL = fieldSQL.Replace("{_Table.Alias}", itemDetails.sql.alais2);
                         _linkFields=true;
@@ -154,19 +154,19 @@ namespace galrarix.Query.Sql
                 FilterValidationMethod _validationMethod=itemDetails.field.behaviour.filter.validationMethod;
                 switch (_validationMethod)
                 {
-                case galrarix.Schema.Field.FilterValidationMethod.Confirm:
+                case galrarix.Schema.Field.FilterValidationMethod.BooleanYesNo:
                     // Default for platforms not handled below: stored 0/1 become No/Yes and
                     // anything else becomes null.
                     _confirmSQL = "case " + fieldSQL + " when 0 then 'No' when 1 then 'Yes' else null end"; //4678
-                    if (_platform!=galrarix.Connection.Platform.SGSQLServer)
+                    if (_platform!=galrarix.Connection.Platform.MsSQL)
                     {
-                        if (_platform==galrarix.Connection.Platform.SGCloud)
+                        if (_platform==galrarix.Connection.Platform.MsAccess)
                         {//4937
                             // The SGCloud platform uses a switch() expression instead of CASE,
                             // with true as the catch-all condition.
                             _confirmSQL = "switch( " + fieldSQL + " = 0,  'No' , " + fieldSQL + " = 1, 'Yes' ,true,null )";
                         }
-                        else if (_platform==galrarix.Connection.Platform.Custom)
+                        else if (_platform==galrarix.Connection.Platform.Other)
                         {
                             if (IsPlatformCode("PostgreSQL"))
                             {
@@ -195,40 +195,40 @@ namespace galrarix.Query.Sql
                         // Translation only applies for a non-empty language code other than "en".
                         if (!_queryMainDetails.LanguageCode().Equals("en") && _queryMainDetails.LanguageCode().Length > 0)
                         {
-                            if (_platform==galrarix.Connection.Platform.SGSQLServer || _platform==galrarix.Connection.Platform.SGAzureSQL)
+                            if (_platform==galrarix.Connection.Platform.MsSQL || _platform==galrarix.Connection.Platform.MsSQL)
                             {//4927
                                 // N-prefixed literals keep non-Latin translated text intact on SQL
                                 // Server and Azure SQL.
-                                _confirmSQL = "case " + fieldSQL + " when 0 then N'" + Library.Data.QuoteProtect(_queryMainDetails.LanguageTextGet("ConfirmNo").Trim()) + "' when 1 then N'" + Library.Data.QuoteProtect(_queryMainDetails.LanguageTextGet("ConfirmYes").Trim()) + "' else null end"; //4678
+                                _confirmSQL = "case " + fieldSQL + " when 0 then N'" + galrarix.Library.Data.QuoteProtect(_queryMainDetails.LanguageTextGet("ConfirmNo").Trim()) + "' when 1 then N'" + galrarix.Library.Data.QuoteProtect(_queryMainDetails.LanguageTextGet("ConfirmYes").Trim()) + "' else null end"; //4678
                             }
-                            else if (_platform==galrarix.Connection.Platform.Custom && IsPlatformCode("PostgreSQL"))
+                            else if (_platform==galrarix.Connection.Platform.Other && IsPlatformCode("PostgreSQL"))
                             {
                                 if (itemDetails.field.sql.orginal.dataType.Length == 0 || itemDetails.field.sql.orginal.dataType.ToLower().Contains("boolean"))
                                 {
-                                    _confirmSQL = "case " + fieldSQL + " when False then '" + Library.Data.QuoteProtect(_queryMainDetails.LanguageTextGet("ConfirmNo").Trim()) + "' when True then '" + Library.Data.QuoteProtect(_queryMainDetails.LanguageTextGet("ConfirmYes").Trim()) + "' else null end"; //4678
+                                    _confirmSQL = "case " + fieldSQL + " when False then '" + galrarix.Library.Data.QuoteProtect(_queryMainDetails.LanguageTextGet("ConfirmNo").Trim()) + "' when True then '" + galrarix.Library.Data.QuoteProtect(_queryMainDetails.LanguageTextGet("ConfirmYes").Trim()) + "' else null end"; //4678
                                 }
                                 else if (itemDetails.field.sql.orginal.dataType.StartsWith("bit",StringComparison.OrdinalIgnoreCase))
                                 {
-                                    _confirmSQL = "case " + fieldSQL + " when B'0' then '" + Library.Data.QuoteProtect(_queryMainDetails.LanguageTextGet("ConfirmNo").Trim()) + "' when B'1' then '" + Library.Data.QuoteProtect(_queryMainDetails.LanguageTextGet("ConfirmYes").Trim()) + "' else null end"; //4678
+                                    _confirmSQL = "case " + fieldSQL + " when B'0' then '" + galrarix.Library.Data.QuoteProtect(_queryMainDetails.LanguageTextGet("ConfirmNo").Trim()) + "' when B'1' then '" + galrarix.Library.Data.QuoteProtect(_queryMainDetails.LanguageTextGet("ConfirmYes").Trim()) + "' else null end"; //4678
                                 }
                                 else
                                 {
-                                    _confirmSQL = "case " + fieldSQL + " when 0 then '" + Library.Data.QuoteProtect(_queryMainDetails.LanguageTextGet("ConfirmNo").Trim()) + "' when 1 then '" + Library.Data.QuoteProtect(_queryMainDetails.LanguageTextGet("ConfirmYes").Trim()) + "' else null end"; //4678
+                                    _confirmSQL = "case " + fieldSQL + " when 0 then '" + galrarix.Library.Data.QuoteProtect(_queryMainDetails.LanguageTextGet("ConfirmNo").Trim()) + "' when 1 then '" + galrarix.Library.Data.QuoteProtect(_queryMainDetails.LanguageTextGet("ConfirmYes").Trim()) + "' else null end"; //4678
                                 }
                             }
-                            else if (_platform==galrarix.Connection.Platform.SGCloud)
+                            else if (_platform==galrarix.Connection.Platform.MsAccess)
                             {//4937
                                 // Swaps only the quoted words inside the switch() already built,
                                 // so the SGCloud structure is kept.
-                                _confirmSQL = _confirmSQL.Replace("'No'", "'" + Library.Data.QuoteProtect(_queryMainDetails.LanguageTextGet("ConfirmNo").Trim()) + "'").Replace("'Yes'", "'" + Library.Data.QuoteProtect(_queryMainDetails.LanguageTextGet("ConfirmYes").Trim()) + "'");
+                                _confirmSQL = _confirmSQL.Replace("'No'", "'" + galrarix.Library.Data.QuoteProtect(_queryMainDetails.LanguageTextGet("ConfirmNo").Trim()) + "'").Replace("'Yes'", "'" + galrarix.Library.Data.QuoteProtect(_queryMainDetails.LanguageTextGet("ConfirmYes").Trim()) + "'");
                             }
-                            else if (_platform==galrarix.Connection.Platform.Custom && (IsPlatformCode("CDataOData") || IsPlatformCode("ApacheDrill")))
+                            else if (_platform==galrarix.Connection.Platform.Other && (IsPlatformCode("CDataOData") || IsPlatformCode("ApacheDrill")))
                             {//4910
-                                _confirmSQL = "case " + fieldSQL + " when false then '" + Library.Data.QuoteProtect(_queryMainDetails.LanguageTextGet("ConfirmNo").Trim()) + "' when true then '" + Library.Data.QuoteProtect(_queryMainDetails.LanguageTextGet("ConfirmYes").Trim()) + "' else null end";
+                                _confirmSQL = "case " + fieldSQL + " when false then '" + galrarix.Library.Data.QuoteProtect(_queryMainDetails.LanguageTextGet("ConfirmNo").Trim()) + "' when true then '" + galrarix.Library.Data.QuoteProtect(_queryMainDetails.LanguageTextGet("ConfirmYes").Trim()) + "' else null end";
                             }
                             else
                             {
-                                _confirmSQL = "case " + fieldSQL + " when 0 then '" + Library.Data.QuoteProtect(_queryMainDetails.LanguageTextGet("ConfirmNo").Trim()) + "' when 1 then '" + Library.Data.QuoteProtect(_queryMainDetails.LanguageTextGet("ConfirmYes").Trim()) + "' else null end"; //4678
+                                _confirmSQL = "case " + fieldSQL + " when 0 then '" + galrarix.Library.Data.QuoteProtect(_queryMainDetails.LanguageTextGet("ConfirmNo").Trim()) + "' when 1 then '" + galrarix.Library.Data.QuoteProtect(_queryMainDetails.LanguageTextGet("ConfirmYes").Trim()) + "' else null end"; //4678
                             }
                         }
                     }
@@ -287,17 +287,17 @@ namespace galrarix.Query.Sql
                                     // Text columns need the stored value quoted unless it is null
                                     // or already a literal; a piece with a comma cannot itself be
                                     // quoted here since the split happened first.
-                                    if (_ruleSQL.ToLower().Equals("null") == false && itemDetails.field.sql.dataType == galrarix.Schema.Field.SqlDataType.CharVar && _ruleSQL.StartsWith("'") == false && _ruleSQL.StartsWith(_sqlUnicodeN + "'") == false)
+                                    if (_ruleSQL.ToLower().Equals("null") == false && itemDetails.field.sql.dataType == galrarix.Schema.Field.SqlDataType.VarChar && _ruleSQL.StartsWith("'") == false && _ruleSQL.StartsWith(_sqlUnicodeN + "'") == false)
                                     {
                                         _ruleSQL = _sqlUnicodeN + "'" + _ruleSQL + "'";
                                     }
                                     if (_valueItems.outputCodes) //4498
                                     {
-                                        _ruleCaseSQL = _ruleCaseSQL + " when " + _ruleSQL + " then " + _sqlUnicodeN + "'" + Library.Data.QuoteProtect(_valueItems.items[k].code) + "'";
+                                        _ruleCaseSQL = _ruleCaseSQL + " when " + _ruleSQL + " then " + _sqlUnicodeN + "'" + galrarix.Library.Data.QuoteProtect(_valueItems.items[k].code) + "'";
                                     }
                                     else
                                     {
-                                        _ruleCaseSQL = _ruleCaseSQL + " when " + _ruleSQL + " then " + _sqlUnicodeN + "'" + Library.Data.QuoteProtect(_valueItems.items[k].description) + "'";
+                                        _ruleCaseSQL = _ruleCaseSQL + " when " + _ruleSQL + " then " + _sqlUnicodeN + "'" + galrarix.Library.Data.QuoteProtect(_valueItems.items[k].description) + "'";
                                     }
                                 }
                             }
@@ -315,25 +315,25 @@ namespace galrarix.Query.Sql
                                     {
                                         _ruleSQL = "";
                                     }
-                                    if (itemDetails.field.sql.dataType == galrarix.Schema.Field.SqlDataType.CharVar && _ruleSQL.StartsWith("'") == false && _ruleSQL.StartsWith(_sqlUnicodeN + "'") == false)
+                                    if (itemDetails.field.sql.dataType == galrarix.Schema.Field.SqlDataType.VarChar && _ruleSQL.StartsWith("'") == false && _ruleSQL.StartsWith(_sqlUnicodeN + "'") == false)
                                     {
                                         _ruleSQL = _sqlUnicodeN + "'" + _ruleSQL + "'";
                                     }
                                 }
                                 if (_valueItems.outputCodes) //4498
                                 {
-                                    _ruleCaseSQL = _ruleCaseSQL + " when " + _ruleSQL + " then " + _sqlUnicodeN + "'" + Library.Data.QuoteProtect(_valueItems.items[k].code) + "'";
+                                    _ruleCaseSQL = _ruleCaseSQL + " when " + _ruleSQL + " then " + _sqlUnicodeN + "'" + galrarix.Library.Data.QuoteProtect(_valueItems.items[k].code) + "'";
                                 }
                                 else
                                 {
-                                    _ruleCaseSQL = _ruleCaseSQL + " when " + _ruleSQL + " then " + _sqlUnicodeN + "'" + Library.Data.QuoteProtect(_valueItems.items[k].description) + "'";
+                                    _ruleCaseSQL = _ruleCaseSQL + " when " + _ruleSQL + " then " + _sqlUnicodeN + "'" + galrarix.Library.Data.QuoteProtect(_valueItems.items[k].description) + "'";
                                 }
                             }
                         }
                     }
                     if (_ruleCaseSQL.Length>0)
                     {
-                        if (itemDetails.field.sql.dataType==galrarix.Schema.Field.SqlDataType.CharVar)
+                        if (itemDetails.field.sql.dataType==galrarix.Schema.Field.SqlDataType.VarChar)
                         {
                             if (_ruleCaseSQL.Contains(" when <null>"))
                             {
@@ -343,7 +343,7 @@ namespace galrarix.Query.Sql
                                 _ruleCaseSQL=_ruleCaseSQL.Replace(" when <null>"," when '<_is_null_>'");
                                 fieldSQL="IsNull(" + fieldSQL + ",'<_is_null_>')";
                             }
-                            if (_platform==galrarix.Connection.Platform.SGOnPremise)
+                            if (_platform==galrarix.Connection.Platform.MsSQL)
                             {
                                 // Unmatched values fall through to the raw value cast to NCHAR so
                                 // every branch returns text.
@@ -372,7 +372,7 @@ namespace galrarix.Query.Sql
                                 fieldSQL="IsNull(" + fieldSQL + ",-77077)";
                             }
                             fieldSQL="case " + fieldSQL + _ruleCaseSQL + " else cast(" + fieldSQL + " as char) end";
-                            if (_platform==galrarix.Connection.Platform.SGOnPremise)
+                            if (_platform==galrarix.Connection.Platform.MsSQL)
                             {
                                 // Plain character source types, or an unknown type, get non-N
                                 // literals; any other type keeps N literals and the fallback cast
@@ -391,13 +391,13 @@ namespace galrarix.Query.Sql
                     // Runs on whatever CASE text was built above; if no rule produced CASE text
                     // there is no "case " to rewrite and the field is changed only where the
                     // original expression text is found.
-                    if (_platform==galrarix.Connection.Platform.SGCloud)
+                    if (_platform==galrarix.Connection.Platform.MsAccess)
                     {//4933
-                        fieldSQL=Library.Strings.ReplaceFirst(fieldSQL, "case ", "switch( ");
+                        fieldSQL=galrarix.Library.Strings.ReplaceFirst(fieldSQL, "case ", "switch( ");
                         // Strips the first occurrence of the original column expression, which at
                         // this point is the one right after "switch( "; later occurrences stay
                         // because they feed the else branch.
-                        fieldSQL=Library.Strings.ReplaceFirst(fieldSQL, _fieldSQLbeforeRuleSet, "");
+                        fieldSQL=galrarix.Library.Strings.ReplaceFirst(fieldSQL, _fieldSQLbeforeRuleSet, "");
                         // Turns each "when X then Y" into ",col = X,Y" so the switch gets
                         // condition/value pairs; for example "case col when 1 then 'A' end"
                         // becomes "switch( ,col = 1,'A' )" before the leading comma is dropped.
@@ -405,22 +405,22 @@ namespace galrarix.Query.Sql
                         fieldSQL=fieldSQL.Replace(" else ",", true, ");
                         // Only the last " end" closes the switch, so an "end" inside a value
                         // description is left alone.
-                        fieldSQL=Library.Strings.ReplaceLast(fieldSQL," end"," )"); //4790
+                        fieldSQL=galrarix.Library.Strings.ReplaceLast(fieldSQL," end"," )"); //4790
                         // The first comma is the one left after "switch(" by the pair rewrite, so
                         // this must run after the when/then replacement or it would remove a real
                         // separator.
-                        fieldSQL=Library.Strings.ReplaceFirst(fieldSQL, ",", " "); //4880 removed leading comma
+                        fieldSQL=galrarix.Library.Strings.ReplaceFirst(fieldSQL, ",", " "); //4880 removed leading comma
                     }
                     return true;
                 default:
                     // Spatial columns on SQL Server and Azure SQL are cast to text for cursor or
                     // dataset queries and DISTINCT filters, and only when the expression does not
                     // already contain a cast.
-                    if (itemDetails!=null && itemDetails.field!=null && itemDetails.field.sql.dataType==galrarix.Schema.Field.SqlDataType.Geometry)
+                    if (itemDetails!=null && itemDetails.field!=null && itemDetails.field.sql.dataType==galrarix.Schema.Field.SqlDataType.Binary)
                     {
-                        if (_platform==galrarix.Connection.Platform.SGSQLServer || _platform==galrarix.Connection.Platform.SGAzureSQL)
+                        if (_platform==galrarix.Connection.Platform.MsSQL || _platform==galrarix.Connection.Platform.MsSQL)
                         {
-                            if (_queryItem.mode ==galrarix.Query.Command.QueryMode.Cursor || _queryItem.mode ==galrarix.Query.Command.QueryMode.Dataset || _queryItem.filter.distinct == true)
+                            if (_queryItem.mode ==galrarix.Query.QueryMode.Detail || _queryItem.mode ==galrarix.Query.QueryMode.Detail || _queryItem.filter.distinct == true)
                             {//4631
                                 if (itemDetails.field.sql.orginal.dataType.Equals("geography",StringComparison.OrdinalIgnoreCase) || itemDetails.field.sql.orginal.dataType.Equals("geometry",StringComparison.OrdinalIgnoreCase))
                                 {//4436

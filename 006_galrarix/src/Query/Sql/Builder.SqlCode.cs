@@ -2,21 +2,12 @@ using System;
 using System.Windows.Forms;
 using System.Linq;
 using System.Reflection;
-using EasyXls = Spire.Xls;
 using galrarix.Library;
 using galrarix.Schema;
 using galrarix.Schema.Field;
 using galrarix.Query.Command;
 using galrarix.Query.Status;
-using galrarix.Library.Resolver.Item;
 using galrarix.Query.Command.Objects;
-using galrarix.Query.Command.Output;
-using galrarix.Query.Command.Output.Field;
-using galrarix.Query.Command.Attribute;
-using galrarix.Query.Assembly;
-using galrarix.Query.Assembly.Items;
-using galrarix.Query.Tree;
-using galrarix.Types.Control;
 using galrarix.Server;
 
 namespace galrarix.Query.Sql {
@@ -29,7 +20,7 @@ namespace galrarix.Query.Sql {
             // by their expressions. An empty statement leaves _sql.groupBy untouched. Errors are
             // recorded on _queryItem.status and false is returned.
             try {
-                if (_queryItem.mode != QueryMode.aggregation) return true;
+                if (_queryItem.mode != QueryMode.Aggregation) return true;
 
                 OutputItem oi;
                 ItemDetails id;
@@ -38,38 +29,7 @@ namespace galrarix.Query.Sql {
                     oi = _queryItem.output.items[i];
 
                     switch (oi.function) {
-                        case OutputFunction.Table:
-                        case OutputFunction.SectionSub:
-                        case OutputFunction.Phantom:
-                            if (oi.function == OutputFunction.Table && oi.expression != null && oi.expression.ContainsSqlOverride()) {
-                                string overtideSql = "";
-                                // A Table item with an SQL override is grouped by its alias when
-                                // either the call or the builder-wide override asks for aliases;
-                                // otherwise the override expression is rebuilt. Table items
-                                // without an override appear only in alias mode.
-                                if (selectMode == SelectMode.UseAlais || _selectModeOverride == SelectMode.UseAlais) {
-                                    overtideSql = "F" + i.ToString();
-                                } else {
-                                    overtideSql = BuildSqlSectionSelectExpession(oi.expression.buffer, i);
-                                }
-                                if (statement.Length > 0) statement += ",";
-                                statement += overtideSql + "\r\n";
-                            } else {
-                                if (selectMode == SelectMode.UseAlais) {
-                                    if (statement.Length > 0) statement += ",";
-                                    statement += "F" + i.ToString() + "\r\n";
-                                }
-                            }
-                            break;
-
-                        case OutputFunction.Record:
                         case OutputFunction.Sum:
-                        case OutputFunction.Rate:
-                        case OutputFunction.Value:
-                        case OutputFunction.Li:
-                        case OutputFunction.Lii:
-                        case OutputFunction.Lio:
-                        case OutputFunction.Lin:
                             if (oi.details is ItemDetails && ((ItemDetails)oi.details).IsOutputFilter()) {
                                 id = (ItemDetails)oi.details;
 
@@ -119,11 +79,21 @@ namespace galrarix.Query.Sql {
                             }
                             break;
 
-                        case OutputFunction.SP:
-                            if (oi.dataType == CalDataType.TimerTrigger) {
-                                continue;
+                        case OutputFunction.None:
+                            if (oi.function == OutputFunction.None && oi.expression != null && oi.expression.ContainsSqlOverride()) {
+                                string overtideSql = "";
+                                // An item with an SQL override is grouped by its alias when
+                                // either the call or the builder-wide override asks for aliases;
+                                // otherwise the override expression is rebuilt.
+                                if (selectMode == SelectMode.UseAlais || _selectModeOverride == SelectMode.UseAlais) {
+                                    overtideSql = "F" + i.ToString();
+                                } else {
+                                    overtideSql = BuildSqlSectionSelectExpession(oi.expression.buffer, i);
+                                }
+                                if (statement.Length > 0) statement += ",";
+                                statement += overtideSql + "\r\n";
+                                break;
                             }
-
                             id = (ItemDetails)oi.details;
 
                             if (selectMode == SelectMode.UseAlais) {
@@ -202,12 +172,12 @@ namespace galrarix.Query.Sql {
                                     // On FoxPro with FoxPro platform code, grouping is by column
                                     // position. Output item i is select column i+1, so the third
                                     // item groups as "3".
-                                    if (_platform == galrarix.Connection.Platform.FoxPro && IsPlatformCode("FoxPro")) {
+                                    if (_platform == galrarix.Connection.Platform.Other && IsPlatformCode("FoxPro")) {
                                         statement += (i + 1).ToString() + "\r\n";
                                     } else {
                                         try {
-                                            if (id != null && id.field != null && id.field.sql.dataType == SqlDataType.Geographic) {
-                                                if (_platform == galrarix.Connection.Platform.SQLServer || _platform == galrarix.Connection.Platform.SQLServerLEGACY) {
+                                            if (id != null && id.field != null && id.field.sql.dataType == SqlDataType.Binary) {
+                                                if (_platform == galrarix.Connection.Platform.MsSQL) {
                                                     // SQL Server cannot compare geography or geometry
                                                     // values, so they cannot be grouped directly. They
                                                     // are cast to varchar(max) unless the expression
@@ -257,7 +227,7 @@ namespace galrarix.Query.Sql {
                 }
                 return true;
             } catch (Exception _ErrorException) {
-                _queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Failure, "", _ErrorException.Message, this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
+                _queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error, "", _ErrorException.Message, this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
                 return false;
             }
         }
@@ -265,14 +235,14 @@ namespace galrarix.Query.Sql {
         //#################################################################################################
         public bool BuildSqlSectionOrderBy() {
             try {
-                if (_queryItem.mode == QueryMode.Cube) {
+                if (_queryItem.mode == QueryMode.Aggregation) {
                     return true;    //CUBE WILL GROUPBY BY ITSELF
                 }
 
                 bool specialSort = false;
                 // A SqlServerCe provider reached through the FoxPro platform sorts by field
                 // expressions instead of ordinals.
-                if (_platform == galrarix.Connection.Platform.FoxPro) {
+                if (_platform == galrarix.Connection.Platform.Other && IsPlatformCode("FoxPro")) {
                     if (_queryMainDetails.connDetails != null && _queryMainDetails.connDetails.providerName.Contains("SqlServerCe")) {
                         specialSort = true;
                     }
@@ -282,7 +252,7 @@ namespace galrarix.Query.Sql {
                 int highestSortValue = 0;
                 OutputItem oi;
                 for (int i = 0; i < _queryItem.output.items.Count; i++) {
-                    if (_queryItem.output.items[i].function != OutputFunction.Table) {
+                    if (_queryItem.output.items[i].function != OutputFunction.None) {
                         if (_queryItem.output.items[i].sort != 0 && Math.Abs(_queryItem.output.items[i].sort) > highestSortValue) {
                             highestSortValue = Math.Abs(_queryItem.output.items[i].sort);
                         }
@@ -297,16 +267,16 @@ namespace galrarix.Query.Sql {
                     for (int i = 0; i < _queryItem.output.items.Count; i++) {
                         oi = _queryItem.output.items[i];
 
-                        if (oi.function != OutputFunction.SP) continue;
-                        if (oi.function == OutputFunction.Table) continue;
+                        if (oi.function != OutputFunction.None) continue;
+                        if (oi.function == OutputFunction.None) continue;
 
-                        if (galrarix.Query.Library.Output.GetDataTypeBase(oi) == CalDataTypeBase.Form) continue;
+                        if (galrarix.Query.Library.Output.GetDataTypeBase(oi) == CalDataTypeBase.String) continue;
 
                         ItemDetails ss = oi.details as ItemDetails;
                         if (ss != null) {
                             if (ss.field.sql.dataType.Equals(SqlDataType.Boolean)) continue;
-                            if (ss.field.sql.dataType.Equals(SqlDataType.Blob)) continue;
-                            if (ss.field.sql.dataType.Equals(SqlDataType.Geographic)) continue;
+                            if (ss.field.sql.dataType.Equals(SqlDataType.Binary)) continue;
+                            if (ss.field.sql.dataType.Equals(SqlDataType.Binary)) continue;
                         }
 
                         int orderParam = i + 1;
@@ -361,7 +331,7 @@ namespace galrarix.Query.Sql {
                         for (int i = 0; i < _queryItem.output.items.Count; i++) {
                             oi = _queryItem.output.items[i];
 
-                            if (oi.function == OutputFunction.Table) continue;
+                            if (oi.function == OutputFunction.None) continue;
 
                             if (Math.Abs(oi.sort) == sortValue) {
                                 int orderParam = i + 1;
@@ -400,7 +370,7 @@ namespace galrarix.Query.Sql {
                                         galrarix.Query.Command.Objects.ItemDetails iod = (galrarix.Query.Command.Objects.ItemDetails)oi.details;
                                         // In ascending order, geographic columns are left out
                                         // because they cannot be compared.
-                                        if (iod == null || iod.field == null || iod.field.sql.dataType != SqlDataType.Geographic) {
+                                        if (iod == null || iod.field == null || iod.field.sql.dataType != SqlDataType.Binary) {
                                             if (_sql.orderBy.EndsWith("\r\n") || _sql.orderBy.Length == 0) {
                                                 _sql.orderBy += orderParam.ToString();
                                             } else {
@@ -441,7 +411,7 @@ namespace galrarix.Query.Sql {
                 }
                 return true;
             } catch (Exception _ErrorException) {
-                _queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Failure, "", _ErrorException.Message, this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
+                _queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error, "", _ErrorException.Message, this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
                 return false;
             }
         }
@@ -720,7 +690,7 @@ namespace galrarix.Query.Sql {
                         } else {
                             // In the web application, a product without web permission gets the
                             // always-false 1=90 condition.
-                            if (App.ID == galrarix.App.AppID.xlsCentreWEBMVC && !psItem.AppPermissions(galrarix.Types.Product.PermissionsCat.WebXstreamPermitted)) {
+                            if (App.ID == galrarix.App.AppID.WebApp && !psItem.AppPermissions(galrarix.Types.Product.PermissionsCat.Browser)) {
 
                                 if (_sql.where.Length == 0) {
                                     _sql.where = "WHERE 1=90  /*Site Setup - Web Channel Access Denied*/\r\n";
@@ -764,7 +734,7 @@ namespace galrarix.Query.Sql {
 
                 return true;
             } catch (Exception _ErrorException) {
-                _queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Failure, "", _ErrorException.Message, this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
+                _queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error, "", _ErrorException.Message, this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
                 return false;
             }
         }
