@@ -6,22 +6,8 @@ using Newtonsoft.Json;
 
 namespace galrarix.Query
 {
-	public class Process
+	public partial class Process
 	{
-		//internal objects
-		public galrarix.Core _core;
-		public galrarix.Library.Resolver _resolver;
-		public Eval.opCode _evalResult;
-		public bool testMode = false;
-
-		public string _restUsid;
-
-		//expression support objects
-		public ProcessReportRows	_reportRows = null;
-		public Eval.Evaluator	_evaluator;
-
-		//expression private data objects
-		public ProcessEvalSharedObjects _evalSharedObjects;
 		private void _ReadRowsTransposeData(int colStart, Command.Item queryItem, Command.Objects.MainDetails queryMainDetails)
 		{
 			try
@@ -157,7 +143,7 @@ namespace galrarix.Query
 						}
 
 						//row category - output item 
-						Command.OutputItem _newOutputItem = new Command.OutputItem("_rowCat", Command.OutputFunction.Output, 0, "", "Row Category");
+						Command.OutputItem _newOutputItem = new Command.OutputItem("_rowCat", Command.OutputFunction.None, 0, "", "Row Category");
 						_newOutputItem.name = "_rowCat";
 
 						_newOutputItem.expression = new Command.Expression();
@@ -331,12 +317,12 @@ namespace galrarix.Query
 				//check the row logic and other row handling options
 				if (_reportRows != null)
 				{
-					if (queryItem.output.items[i].function == Command.OutputFunction.ReportRows)
+					if (queryItem.output.items[i].function == Command.OutputFunction.None)
 					{
 						//this is a row logic item expression record - do not execute this - just set the bool that it exists
 						_noExpression = true;
 					}
-					else if (queryItem.output.items[i].function == Command.OutputFunction.Output)
+					else if (queryItem.output.items[i].function == Command.OutputFunction.None)
 					{
 						if (subQueryFilterMode)
 						{
@@ -362,7 +348,7 @@ namespace galrarix.Query
 							//this is a row logic item expression record - do not execute this - just set the bool that it exists
 							_noExpression = true;
 						}
-                        else if (queryItem.output.items[i].dataType == Schema.Field.CalDataType.Int || queryItem.output.items[i].dataType == Schema.Field.CalDataType.Decimal || queryItem.output.items[i].dataType == Schema.Field.CalDataType.Double || queryItem.output.items[i].dataType == Schema.Field.CalDataType.Currency)
+                        else if (queryItem.output.items[i].dataType == Schema.Field.CalDataType.Integer || queryItem.output.items[i].dataType == Schema.Field.CalDataType.Decimal || queryItem.output.items[i].dataType == Schema.Field.CalDataType.Decimal || queryItem.output.items[i].dataType == Schema.Field.CalDataType.Currency)
                         {
                             //when we have columns from the parent query itself we push into the sub query
                             try
@@ -393,12 +379,12 @@ namespace galrarix.Query
                                         // as fed from an earlier column.
                                         for (int ii = 0; ii < i; ii++)
                                         {
-                                            if (queryItem.output.items[ii].function != Command.OutputFunction.ReportRows)
+                                            if (queryItem.output.items[ii].function != Command.OutputFunction.None)
                                             {
                                                 if (_compareResolve.Contains("{%" + queryItem.output.items[ii].name + "}"))
                                                 {
                                                     //we only handle numbers - no string concatination
-                                                    if (Query.Library.Output.GetDataTypeBase(queryItem.output.items[ii]) != Schema.Field.CalDataTypeBase.Text)
+                                                    if (Query.Library.Output.GetDataTypeBase(queryItem.output.items[ii]) != Schema.Field.CalDataTypeBase.String)
                                                     {
                                                         _noExpression = true;
                                                         queryItem.output.items[i].tag = true;
@@ -446,7 +432,7 @@ namespace galrarix.Query
 							else
 							{
 								//just get the expression for an output item
-								if (queryItem.output.items[i].function == Command.OutputFunction.Output)
+								if (queryItem.output.items[i].function == Command.OutputFunction.None)
 								{
 									//get the expression into the evel execution pipeline
 									_evalExpression = queryItem.output.items[i].expression;
@@ -461,7 +447,7 @@ namespace galrarix.Query
 					}
 					catch { }
 				}
-                else if (queryItem.output.items[i].function == Command.OutputFunction.Output)
+                else if (queryItem.output.items[i].function == Command.OutputFunction.None)
                 {
 					if (subQueryFilterMode)
 					{
@@ -508,8 +494,7 @@ namespace galrarix.Query
 							//resolve the relevant object
 							switch (queryItem.output.items[i].dataType)
 							{
-								case galrarix.Schema.Field.CalDataType.Text:
-								case galrarix.Schema.Field.CalDataType.TextMulti:
+								case galrarix.Schema.Field.CalDataType.String:
 									{
 										// Null and DBNull become null in every type branch before
 										// any conversion is tried, so the conversion helpers are
@@ -554,7 +539,7 @@ namespace galrarix.Query
 										}
 									}
 									break;
-								case galrarix.Schema.Field.CalDataType.Int:
+								case galrarix.Schema.Field.CalDataType.Integer:
 									{
 										if (null == value || value is System.DBNull)
 										{
@@ -613,7 +598,7 @@ namespace galrarix.Query
 										}
 									}
 									break;
-								case galrarix.Schema.Field.CalDataType.Bool:
+								case galrarix.Schema.Field.CalDataType.Boolean:
 									{
 										if (null == value || value is System.DBNull)
 										{
@@ -627,25 +612,6 @@ namespace galrarix.Query
 										else
 										{
 											rowItem.cell[i].value = galrarix.Library.Data.ValBool(value);
-										}
-									}
-									break;
-								case galrarix.Schema.Field.CalDataType.Double:
-									{
-										if (null == value || value is System.DBNull)
-										{
-											//handle for null directly so that parser does not do it based on expression type
-											rowItem.cell[i].value = null;
-										}
-										else if (value is double)
-										{
-											// In this double branch a double result is stored as
-											// decimal, while other values go through ValDouble.
-											rowItem.cell[i].value = Convert.ToDecimal(value);
-										}
-										else
-										{
-											rowItem.cell[i].value = galrarix.Library.Data.ValDouble(value);
 										}
 									}
 									break;
@@ -696,7 +662,7 @@ namespace galrarix.Query
 										}
 									}
 									break;
-								case galrarix.Schema.Field.CalDataType.Guid:
+								case galrarix.Schema.Field.CalDataType.GUID:
 									{
 										if (null == value || value is System.DBNull)
 										{
@@ -709,11 +675,6 @@ namespace galrarix.Query
                                         }
 									}
 									break;
-								case galrarix.Schema.Field.CalDataType.StemSet:
-								case galrarix.Schema.Field.CalDataType.StemGet:
-								case galrarix.Schema.Field.CalDataType.StemLookupRemoteRecord:
-								case galrarix.Schema.Field.CalDataType.StemLookupRecord:
-								case galrarix.Schema.Field.CalDataType.StemLookupHeirarchyDropDown:
 									{
 										if (null == value || value is System.DBNull)
 										{
@@ -726,11 +687,9 @@ namespace galrarix.Query
 										}
 									}
 									break;
-								case galrarix.Schema.Field.CalDataType.Image:
-								case galrarix.Schema.Field.CalDataType.Attachment:
-								case galrarix.Schema.Field.CalDataType.TextHtml:
-								case galrarix.Schema.Field.CalDataType.TextCss:
-								case galrarix.Schema.Field.CalDataType.TextJavascript:
+								case galrarix.Schema.Field.CalDataType.BinaryPicture:
+								case galrarix.Schema.Field.CalDataType.BinaryDocument:
+								case galrarix.Schema.Field.CalDataType.HTML:
 									{
 										if (null == value || value is System.DBNull)
 										{
@@ -1038,7 +997,7 @@ namespace galrarix.Query
 							if (sourceBuffer.Contains("{_System.Rest.Usid}"))
 							{
 								//handle raptor clustering requests 
-								if (App.ID == App.AppID.Raptor)
+								if (App.ID == App.AppID.Cache)
 								{
 									//check for rest origination scope
 									if (_restUsid != null && _restUsid.Length > 0)

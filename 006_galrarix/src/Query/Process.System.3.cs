@@ -30,7 +30,7 @@ namespace galrarix.Query
             string superField = "<ALL>";
 
             Query.Command.Item queryItemLocal = new Query.Command.Item();
-            queryItemLocal.mode = Query.Command.QueryMode.MetaWrite;
+            queryItemLocal.mode = Query.QueryMode.Reference;
             bool options = false;
 
             try
@@ -64,7 +64,7 @@ namespace galrarix.Query
                             {
                                 // The match is a right wildcard, so a partial value selects every
                                 // super field starting with it.
-                                queryItemLocal.filter.Add(new Query.Command.FilterItem(productItem.superField.item.code, Query.Command.FilterOperator.EqualWildRight, superField));
+                                queryItemLocal.filter.Add(new Query.Command.FilterItem(productItem.superField.item.code, Query.Command.FilterOperator.IsLike, superField));
                             }
                         }
                     }
@@ -81,13 +81,13 @@ namespace galrarix.Query
                             // An empty table code sets an Invalid status but does not return.
                             // Processing carries on, and the display list call below decides the
                             // outcome.
-                            queryItem.status = new Status.Item(Status.Category.Invalid, "", "Set the Table Table Filter", this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
+                            queryItem.status = new Status.Item(Status.Category.Error, "", "Set the Table Table Filter", this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
                         }
                         else queryItemLocal.tableCode = tableCode;
                     }
                     else if (filterItem.codePath.Equals("/Options"))
                     {
-                        options = Library.Data.IsYes(filterItem.items[0].value);
+                        options = galrarix.Library.Data.IsYes(filterItem.items[0].value);
                     }
                 }
 
@@ -106,7 +106,7 @@ namespace galrarix.Query
                     processExploration.writebackMode = _process.writebackMode;
                     // This check runs only when a super field filter was added, so it tests that
                     // the super field value is valid for the product.
-                    if (!processExploration.Validate(queryMainDetails.userSession.ID, queryItemLocal, Process.ValidLevel.Full, Process.ValidDetails.Full))
+                    if (!processExploration.Validate(queryMainDetails.userSession.ID, queryItemLocal, ValidLevel.All, ValidDetails.None))
                     {
                         queryItem.status = new Status.Item(Status.Category.Error, "", "Invalid Super Field Value '" + superField + "'", this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
                         return (false);
@@ -120,8 +120,8 @@ namespace galrarix.Query
                 {
                     // The inner status is kept when it names a cause. The generic message is used
                     // only when the inner call failed while still reporting Ok.
-                    if (queryItemLocal.status.category != Status.Category.Ok) queryItem.status = queryItemLocal.status;
-                    else queryItem.status = new Status.Item(Status.Category.Invalid, "", "Invalid Super Field, Table code or other details", this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
+                    if (queryItemLocal.status.category != Status.Category.OK) queryItem.status = queryItemLocal.status;
+                    else queryItem.status = new Status.Item(Status.Category.Error, "", "Invalid Super Field, Table code or other details", this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
                     return (false);
                 }
 
@@ -142,7 +142,7 @@ namespace galrarix.Query
                     // only for those.
                     if (tableDescription.Contains("{"))
                     {
-                        Library.Resolver resolver = new Library.Resolver(userSessionID, productItem, tableItem, queryItemLocal);
+                        galrarix.Library.Resolver resolver = new galrarix.Library.Resolver(userSessionID, productItem, tableItem, queryItemLocal);
 
                         Types.Table.Item tableDescriptionTransform;
                         if (tableItem.Transfer(resolver, out tableDescriptionTransform))
@@ -183,20 +183,20 @@ namespace galrarix.Query
                     fieldsList.Append("insert into @twt values(");
 
                     // 2.7
-                    fieldsList.Append("N" + Library.Data.QuoteProtect(productItem.code, "\'") + ",");
-                    fieldsList.Append("N" + Library.Data.QuoteProtect(productItem.description.getText(), "\'") + ",");
+                    fieldsList.Append("N" + galrarix.Library.Data.QuoteProtect(productItem.code, "\'") + ",");
+                    fieldsList.Append("N" + galrarix.Library.Data.QuoteProtect(productItem.description.getText(), "\'") + ",");
                     // "<ALL>" is written as an empty string, so an unfiltered super field shows
                     // blank.
-                    fieldsList.Append("N" + Library.Data.QuoteProtect(superField.Replace("<ALL>", ""), "\'") + ",");
-                    fieldsList.Append("N" + Library.Data.QuoteProtect(writebackList.tableCode, "\'") + ",");
-                    fieldsList.Append("N" + Library.Data.QuoteProtect(tableDescription, "\'") + ",");
+                    fieldsList.Append("N" + galrarix.Library.Data.QuoteProtect(superField.Replace("<ALL>", ""), "\'") + ",");
+                    fieldsList.Append("N" + galrarix.Library.Data.QuoteProtect(writebackList.tableCode, "\'") + ",");
+                    fieldsList.Append("N" + galrarix.Library.Data.QuoteProtect(tableDescription, "\'") + ",");
                     fieldsList.Append(order.ToString() + ",");
-                    fieldsList.Append("N" + Library.Data.QuoteProtect(item.codePath, "\'") + ",");
-                    fieldsList.Append("N" + Library.Data.QuoteProtect(item.description, "\'") + ",");
-                    fieldsList.Append("N" + Library.Data.QuoteProtect(item.descriptionExt, "\'") + ",");
-                    fieldsList.Append("N" + Library.Data.QuoteProtect(item.groupDescription, "\'") + ",");
-                    fieldsList.Append("N" + Library.Data.QuoteProtect(item.dataTypeBase.ToString(), "\'") + ",");
-                    fieldsList.Append("N" + Library.Data.QuoteProtect(item.dataType.ToString(), "\'") + ",");
+                    fieldsList.Append("N" + galrarix.Library.Data.QuoteProtect(item.codePath, "\'") + ",");
+                    fieldsList.Append("N" + galrarix.Library.Data.QuoteProtect(item.description, "\'") + ",");
+                    fieldsList.Append("N" + galrarix.Library.Data.QuoteProtect(item.descriptionExt, "\'") + ",");
+                    fieldsList.Append("N" + galrarix.Library.Data.QuoteProtect(item.groupDescription, "\'") + ",");
+                    fieldsList.Append("N" + galrarix.Library.Data.QuoteProtect(item.dataTypeBase.ToString(), "\'") + ",");
+                    fieldsList.Append("N" + galrarix.Library.Data.QuoteProtect(item.dataType.ToString(), "\'") + ",");
 
                     // 2.8
                     if (item.scale == 0)
@@ -215,11 +215,11 @@ namespace galrarix.Query
                     {
                         // A default of "<ALL>" means there is no real default, so it is stored
                         // empty.
-                        fieldsList.Append("N" + Library.Data.QuoteProtect("", "\'") + ",");
+                        fieldsList.Append("N" + galrarix.Library.Data.QuoteProtect("", "\'") + ",");
                     }
                     else
                     {
-                        fieldsList.Append("N" + Library.Data.QuoteProtect(item.defaultValue, "\'") + ",");
+                        fieldsList.Append("N" + galrarix.Library.Data.QuoteProtect(item.defaultValue, "\'") + ",");
                     }
 
                     // 2.10
@@ -287,7 +287,7 @@ namespace galrarix.Query
                             if (!lookupValueItem.code.Equals("<ALL>"))
                             {
                                 if (lookupValues.Length > 0) lookupValues = lookupValues + ",";
-                                lookupValues = lookupValues + "{\"code\":\"" + Library.Strings.JSONEncode(lookupValueItem.code) + "\",\"description\":\"" + Library.Strings.JSONEncode(lookupValueItem.description) + "\"}";
+                                lookupValues = lookupValues + "{\"code\":\"" + galrarix.Library.Strings.JSONEncode(lookupValueItem.code) + "\",\"description\":\"" + galrarix.Library.Strings.JSONEncode(lookupValueItem.description) + "\"}";
                             }
                         }
                         lookupValues = "[" + lookupValues + "]";
@@ -295,7 +295,7 @@ namespace galrarix.Query
 
 
                     // 2.12
-                    fieldsList.Append("N" + Library.Data.QuoteProtect(lookupValues, "\'") + ",");
+                    fieldsList.Append("N" + galrarix.Library.Data.QuoteProtect(lookupValues, "\'") + ",");
 
                     string lookupUrl = "";
 
@@ -314,8 +314,8 @@ namespace galrarix.Query
 
                     }
                     // 2.13
-                    fieldsList.Append("N" + Library.Data.QuoteProtect(lookupUrl, "\'") + ",");
-                    fieldsList.Append("N" + Library.Data.QuoteProtect(item.sqlFieldName, "\'"));
+                    fieldsList.Append("N" + galrarix.Library.Data.QuoteProtect(lookupUrl, "\'") + ",");
+                    fieldsList.Append("N" + galrarix.Library.Data.QuoteProtect(item.sqlFieldName, "\'"));
                     // Rows are separated by CRLF and joined into a single batch.
                     fieldsList.Append(")\r\n");
                 }
@@ -341,7 +341,7 @@ namespace galrarix.Query
                 _SystemFieldDescriptionStateSet("DataSet", userSessionID, queryItem, queryMainDetails, "");
                 // The table code is added to the message because it is the only filter value known
                 // at the point of failure.
-                queryItem.status = new Status.Item(Status.Category.Exception, "", ex.Message + "\r\nTable Code:" + tableCode, this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
+                queryItem.status = new Status.Item(Status.Category.Error, "", ex.Message + "\r\nTable Code:" + tableCode, this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
                 return (false);
             }
         }

@@ -8,7 +8,6 @@ using System.Web;
 using System.Web.Configuration;
 
 using galrarix.Types;
-using galrarix.Data;
 using galrarix.Schema;
 
 using System.Data;
@@ -54,7 +53,7 @@ namespace galrarix.Query
                 Command.FilterItem searchFilterItem;
                 if (!queryItem.filter.FindCodePath("/UrlLink", out searchFilterItem))
                 {
-                    queryItem.status = new Status.Item(Status.Category.ValidationReject, "", "Missing URL");
+                    queryItem.status = new Status.Item(Status.Category.InvalidFilterValue, "", "Missing URL", "");
                     return false;
                 }
                 Url = searchFilterItem.items[0].value.ToString().Trim();
@@ -73,21 +72,21 @@ namespace galrarix.Query
                 {
                     if (searchFilterItem.items[0].value.ToString().Trim().Length > 0 && !searchFilterItem.items[0].value.ToString().Trim().Equals("<ALL>"))
                     {
-                        UserDescUnprotected = Library.Misc.ProtectedContentDecode(searchFilterItem.items[0].value.ToString());
+                        UserDescUnprotected = galrarix.Library.Misc.ProtectedContentDecode(searchFilterItem.items[0].value.ToString());
                     }
                 }
                 if (queryItem.filter.FindCodePath("/PasswordDESenc", out searchFilterItem))
                 {
                     if (searchFilterItem.items[0].value.ToString().Trim().Length > 0 && !searchFilterItem.items[0].value.ToString().Trim().Equals("<ALL>"))
                     {
-                        PwdDescUnprotected = Library.Misc.ProtectedContentDecode(searchFilterItem.items[0].value.ToString());
+                        PwdDescUnprotected = galrarix.Library.Misc.ProtectedContentDecode(searchFilterItem.items[0].value.ToString());
                     }
                 }
                 if (queryItem.filter.FindCodePath("/Header", out searchFilterItem))
                 {
                     if (searchFilterItem.items[0].value.ToString().Trim().Length > 0 && !searchFilterItem.items[0].value.ToString().Trim().Equals("<ALL>"))
                     {
-                        ColumnHeader = Library.Data.IsYes(searchFilterItem.items[0].value.ToString());
+                        ColumnHeader = galrarix.Library.Data.IsYes(searchFilterItem.items[0].value.ToString());
                     }
                 }
                 if (queryItem.filter.FindCodePath("/CellStart", out searchFilterItem))
@@ -101,14 +100,14 @@ namespace galrarix.Query
                 {
                     if (searchFilterItem.items[0].value.ToString().Trim().Length > 0 && !searchFilterItem.items[0].value.ToString().Trim().Equals("<ALL>"))
                     {
-                        colOffSet = Library.Data.ValInt(searchFilterItem.items[0].value.ToString());
+                        colOffSet = galrarix.Library.Data.ValInt(searchFilterItem.items[0].value.ToString());
                     }
                 }
                 if (queryItem.filter.FindCodePath("/RowOffset", out searchFilterItem))
                 {
                     if (searchFilterItem.items[0].value.ToString().Trim().Length > 0 && !searchFilterItem.items[0].value.ToString().Trim().Equals("<ALL>"))
                     {
-                        rowOffSet = Library.Data.ValInt(searchFilterItem.items[0].value.ToString());
+                        rowOffSet = galrarix.Library.Data.ValInt(searchFilterItem.items[0].value.ToString());
                     }
                 }
                 if (queryItem.filter.FindCodePath("/ForceNumber", out searchFilterItem))
@@ -117,11 +116,11 @@ namespace galrarix.Query
                     {
                         if (searchFilterItem.items[0].value.ToString().Trim().Length > 0 && !searchFilterItem.items[0].value.ToString().Trim().Equals("<ALL>"))
                         {
-                            forceNumberStart = Library.Data.ValInt(searchFilterItem.items[0].value.ToString());
+                            forceNumberStart = galrarix.Library.Data.ValInt(searchFilterItem.items[0].value.ToString());
                         }
                         if (searchFilterItem.items.Count > 1 && searchFilterItem.items[1].value.ToString().Trim().Length > 0 && !searchFilterItem.items[1].value.ToString().Trim().Equals("<ALL>"))
                         {
-                            forceNumberEnd = Library.Data.ValInt(searchFilterItem.items[1].value.ToString());
+                            forceNumberEnd = galrarix.Library.Data.ValInt(searchFilterItem.items[1].value.ToString());
                         }
                     }
                     catch { }
@@ -136,7 +135,7 @@ namespace galrarix.Query
                     {
                         if (sdtnfi.codePath.Equals("/SetDataTypeIsNum"))
                         {
-                            string txt = Library.Strings.FormatObject(sdtnfi.items[0].value).Trim().ToLower();
+                            string txt = galrarix.Library.Strings.FormatObject(sdtnfi.items[0].value).Trim().ToLower();
                             if (txt.Length > 0 && !txt.Equals("<all>"))
                             {
                                 if (txt.Contains("|")) { txt = txt.Replace("|", "\t").Replace(" ", ""); }
@@ -153,7 +152,7 @@ namespace galrarix.Query
                     {
                         if (sdtdfi.codePath.Equals("/SetDataTypeIsDate"))
                         {
-                            string txt = Library.Strings.FormatObject(sdtdfi.items[0].value).Trim().ToLower();
+                            string txt = galrarix.Library.Strings.FormatObject(sdtdfi.items[0].value).Trim().ToLower();
                             if (txt.Length > 0 && !txt.Equals("<all>"))
                             {
                                 if (txt.Contains("|")) { txt = txt.Replace("|", "\t").Replace(" ", ""); }
@@ -182,7 +181,7 @@ namespace galrarix.Query
                 {
                     Url = "http://" + Url;
                 }
-                Library.AuthenticationTypes auth = null;
+                galrarix.Library.AuthenticationTypes auth = null;
                 if (queryItem.filter.FindCodePath("/AuthToken", out searchFilterItem))
                 {
                     if (searchFilterItem.items[0].value.ToString().Trim().Length > 0 && !searchFilterItem.items[0].value.ToString().Trim().Equals("<ALL>"))
@@ -190,14 +189,14 @@ namespace galrarix.Query
                         authSharedToken = searchFilterItem.items[0].value.ToString().Trim();
                         try
                         {
-                            auth = new Library.AuthenticationTypes();
+                            auth = new galrarix.Library.AuthenticationTypes();
                             auth = auth.TokenParse(authSharedToken);
                             if (auth.IsNamed(authSharedToken)) // the authentication id code has been used
                             {
                                 string buf1 = _core.server.settings.Find(auth.SystemKey(authSharedToken), "").ToString();
                                 if (buf1.Length == 0)
                                 {
-                                    queryItem.status = new Status.Item(Status.Category.ValidationReject, "/AuthToken", queryMainDetails.LanguageTextGet("ItemNotFound") + ": " + authSharedToken, "");
+                                    queryItem.status = new Status.Item(Status.Category.InvalidFilterValue, "/AuthToken", queryMainDetails.LanguageTextGet("ItemNotFound") + ": " + authSharedToken, "");
                                     return false;
                                 }
                                 auth = auth.SerializeReadString(buf1);
@@ -221,19 +220,19 @@ namespace galrarix.Query
 
                 bool cacheNameFileOutput = false;
                 if (queryItem.output.items.Count == 2 && queryItem.output.items[0].codePath.Equals("/Worksheet")) { cacheNameFileOutput = true; }
-                cacheNamePrefix = "Excel_" + Library.Data.HashMD5(Url + "_" + queryItem.mode + "_" + queryItem.filter.distinct + "_"  + UserDescUnprotected + "_" + PwdDescUnprotected + "_" + WorksheetDefault + "_" + ColumnHeader + "_" + cacheQueryMin + "_" + colOffSet.ToString() + "_" + rowOffSet.ToString() + "_" + maxRows.ToString() + "_" + sqlColumn + "_" + cacheNameFileOutput.ToString() + "_" + forceNumberStart.ToString() + "_" + forceNumberEnd.ToString() + "_" + authSharedToken + "_" + setDataTypeColumnNumsList + "_" + setDataTypeColumnDatesList);
+                cacheNamePrefix = "Excel_" + galrarix.Library.Data.HashMD5(Url + "_" + queryItem.mode + "_" + queryItem.filter.distinct + "_"  + UserDescUnprotected + "_" + PwdDescUnprotected + "_" + WorksheetDefault + "_" + ColumnHeader + "_" + cacheQueryMin + "_" + colOffSet.ToString() + "_" + rowOffSet.ToString() + "_" + maxRows.ToString() + "_" + sqlColumn + "_" + cacheNameFileOutput.ToString() + "_" + forceNumberStart.ToString() + "_" + forceNumberEnd.ToString() + "_" + authSharedToken + "_" + setDataTypeColumnNumsList + "_" + setDataTypeColumnDatesList);
 
                 #region url auth/setup
                 if (auth != null)
                 {
                     if (!auth.IsProtectSourceValid(Url))
                     {
-                        queryItem.status = new Status.Item(Status.Category.ExternalFailure, "", queryMainDetails.LanguageTextDefaultGet("AuthenticationFailed", "Authentication Failed") + "\r\n" + queryMainDetails.LanguageTextDefaultGet("SecurityRestrictContext", "Restrict Context") + "\r\n" + auth.protectSource, GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
+                        queryItem.status = new Status.Item(Status.Category.Error, "", queryMainDetails.LanguageTextDefaultGet("AuthenticationFailed", "Authentication Failed") + "\r\n" + queryMainDetails.LanguageTextDefaultGet("SecurityRestrictContext", "Restrict Context") + "\r\n" + auth.protectSource, GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
                         return false;
                     } // check protect source
                     if (auth.HasExpired())
                     {
-                        queryItem.status = new Status.Item(Status.Category.ExternalFailure, "", queryMainDetails.LanguageTextGet("AuthenticationFailed") + " / " + queryMainDetails.LanguageTextGet("IntervalExpired") + ": " + auth.expiresOnUtc, GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
+                        queryItem.status = new Status.Item(Status.Category.Error, "", queryMainDetails.LanguageTextGet("AuthenticationFailed") + " / " + queryMainDetails.LanguageTextGet("IntervalExpired") + ": " + auth.expiresOnUtc, GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
                         return false;
                     }
                     if (auth.protectAssignUsers.Length > 0) // is assigned
@@ -249,14 +248,14 @@ namespace galrarix.Query
                                 if (!auth.IsAssignedUsersValid(uid, gid, adminRights))
                                 {
                                     string cause = "Authentication Name Failed: The current user or user group has not been included in the Assigned Users list.  Ask the creator of the Shared Authentication Name to give access by adding the current User Account to the Assigned Users list.\r\nCurrent User: " + queryMainDetails.userSession.user.code;
-                                    queryItem.status = new Status.Item(Status.Category.ExternalFailure, "", queryMainDetails.LanguageTextGet("AuthenticationFailed") + "\r\n" + cause);
+                                    queryItem.status = new Status.Item(Status.Category.Error, "", queryMainDetails.LanguageTextGet("AuthenticationFailed") + "\r\n" + cause, "");
                                     return false;
                                 } // protect assigned user check 
                             } // do not check if admin
                         }
                         catch
                         {
-                            queryItem.status = new Status.Item(Status.Category.ExternalFailure, "", queryMainDetails.LanguageTextGet("AuthenticationFailed"));
+                            queryItem.status = new Status.Item(Status.Category.Error, "", queryMainDetails.LanguageTextGet("AuthenticationFailed"), "");
                             return false;
                         }
                     } // check assigned users
@@ -285,8 +284,8 @@ namespace galrarix.Query
                             foreach (string linex in item.buffer3.Split('\t'))
                             {
                                 if (linex.Length == 0) { continue; }
-                                string caption = Library.Strings.MidZ(linex, linex.IndexOf("_") + 1, linex.Length);
-                                string codePath = "/" + Library.Strings.MidZ(linex, 0, linex.IndexOf("_"));
+                                string caption = galrarix.Library.Strings.MidZ(linex, linex.IndexOf("_") + 1, linex.Length);
+                                string codePath = "/" + galrarix.Library.Strings.MidZ(linex, 0, linex.IndexOf("_"));
                                 foreach (Command.OutputItem keycol in queryItem.output.items)
                                 {
                                     if (keycol.attributes.caption.Length <= 0 && keycol.codePath.Equals(codePath))
@@ -308,17 +307,17 @@ namespace galrarix.Query
 
                 if (Url.StartsWith("https") && Url.Contains("sourcedoc=") && auth != null)
                 {
-                    if (auth.AuthTypeGet() == Library.AuthenticationTypes.AuthType.AzureToken || auth.AuthTypeGet() == Library.AuthenticationTypes.AuthType.GraphPermissions)
+                    if (auth.AuthTypeGet() == galrarix.Library.AuthenticationTypes.AuthType.AzureGraph || auth.AuthTypeGet() == galrarix.Library.AuthenticationTypes.AuthType.AzureGraphGlobal)
                     {
                         string buf;
                         string fileName;
-                        if (Library.Strings.FindBlock("sourcedoc=", "&", ref Url, out buf, out fileName))
+                        if (galrarix.Library.Strings.FindBlock("sourcedoc=", "&", ref Url, out buf, out fileName))
                         {
                             var fileName1 = fileName;
                             var buf1 = galrarix.Library.Security.AzureAdContentGet("https://graph.microsoft.com/v1.0/me/drive/root/search(q='" + fileName1 + "')?select=name,id,webUrl", auth);
                             if (buf1.Contains(fileName1))
                             {
-                                if (Library.Strings.FindBlock("\"id\":", ",", ref buf1, out buf, out fileName))
+                                if (galrarix.Library.Strings.FindBlock("\"id\":", ",", ref buf1, out buf, out fileName))
                                 {
                                     fileName = fileName.Replace("\"", "").Trim();
                                     Url = "https://graph.microsoft.com/v1.0/me/drive/items/" + fileName + "/content";
@@ -331,9 +330,9 @@ namespace galrarix.Query
                 {
                     int port = 22;
                     string fileName = "";
-                    string server = Library.Strings.MidZ(Url, Url.IndexOf(":"), 10000).Replace("://","").Replace("//","/").Trim();
-                    if (server.Contains("/")) { fileName = Library.Strings.MidZ(server, server.IndexOf("/"), server.Length).Trim(); server = Library.Strings.MidZ(server, 0, server.IndexOf("/")).Trim(); }
-                    if (server.Contains(":")) { port = Library.Data.ValInt(Library.Strings.MidZ(server, server.IndexOf(":") + 1, 10)); if (port <= 0) { port = 22; } server = Library.Strings.MidZ(server, 0, server.IndexOf(":")).Trim(); }
+                    string server = galrarix.Library.Strings.MidZ(Url, Url.IndexOf(":"), 10000).Replace("://","").Replace("//","/").Trim();
+                    if (server.Contains("/")) { fileName = galrarix.Library.Strings.MidZ(server, server.IndexOf("/"), server.Length).Trim(); server = galrarix.Library.Strings.MidZ(server, 0, server.IndexOf("/")).Trim(); }
+                    if (server.Contains(":")) { port = galrarix.Library.Data.ValInt(galrarix.Library.Strings.MidZ(server, server.IndexOf(":") + 1, 10)); if (port <= 0) { port = 22; } server = galrarix.Library.Strings.MidZ(server, 0, server.IndexOf(":")).Trim(); }
                     byte[] buffer = null;
                     using (var client = new Renci.SshNet.SftpClient(server, port, UserDescUnprotected, PwdDescUnprotected))
                     {
@@ -357,8 +356,8 @@ namespace galrarix.Query
 
                     if (uid.Contains(@"\") && !uid.StartsWith(@"\"))
                     {
-                        domain = Library.Strings.MidZ(uid, 0, uid.IndexOf(@"\"));
-                        uid = Library.Strings.MidZ(uid, uid.IndexOf(@"\") + 1, 1000);
+                        domain = galrarix.Library.Strings.MidZ(uid, 0, uid.IndexOf(@"\"));
+                        uid = galrarix.Library.Strings.MidZ(uid, uid.IndexOf(@"\") + 1, 1000);
                     }
                     System.Net.WebRequest webReq = System.Net.WebRequest.Create(Url);
                     if (uid.Equals("Windows"))
@@ -371,11 +370,11 @@ namespace galrarix.Query
                     {
                         webReq.Credentials = new NetworkCredential(uid, PwdDescUnprotected, domain);
                     }
-                    if(auth != null && auth.AuthTypeGet() != Library.AuthenticationTypes.AuthType.None)
+                    if(auth != null && auth.AuthTypeGet() != galrarix.Library.AuthenticationTypes.AuthType.None)
                     {
                         switch (auth.AuthTypeGet())
                         {
-                            case galrarix.Library.AuthenticationTypes.AuthType.BasicAuth:
+                            case galrarix.Library.AuthenticationTypes.AuthType.Basic:
                                 string authBasic = auth.userName.Trim();
                                 if (authBasic.Length == 0)
                                 {
@@ -388,7 +387,7 @@ namespace galrarix.Query
                                 authBasic = "Basic " + System.Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(authBasic));
                                 webReq.Headers.Add(HttpRequestHeader.Authorization, authBasic);
                                 break;
-                            case galrarix.Library.AuthenticationTypes.AuthType.NTLM:
+                            case galrarix.Library.AuthenticationTypes.AuthType.Windows:
                                 webReq.UseDefaultCredentials = true;
                                 webReq.PreAuthenticate = true;
                                 webReq.Credentials = CredentialCache.DefaultNetworkCredentials;
@@ -398,31 +397,13 @@ namespace galrarix.Query
                                     string domainNagtive2 = "";
                                     if (auth.userName.Contains(@"\"))
                                     {
-                                        domainNagtive = Library.Strings.MidZ(auth.userName, 0, auth.userName.IndexOf(@"\"));
-                                        domainNagtive2 = Library.Strings.MidZ(auth.userName, auth.userName.IndexOf(@"\") + 1, 1000);
+                                        domainNagtive = galrarix.Library.Strings.MidZ(auth.userName, 0, auth.userName.IndexOf(@"\"));
+                                        domainNagtive2 = galrarix.Library.Strings.MidZ(auth.userName, auth.userName.IndexOf(@"\") + 1, 1000);
                                     }
                                     webReq.Credentials = new NetworkCredential(domainNagtive, auth.userPwd, domainNagtive2);
                                 }
                                 break;
-                            case galrarix.Library.AuthenticationTypes.AuthType.WindowsCurrentUser:
-                                webReq.UseDefaultCredentials = true;
-                                webReq.PreAuthenticate = true;
-                                webReq.Credentials = CredentialCache.DefaultNetworkCredentials;
-                                if (auth.userName.Length > 0)
-                                {
-                                    string uidx = auth.userName;
-                                    string domain2 = "";
-                                    try
-                                    {
-                                        webReq.Credentials = new NetworkCredential(uidx, auth.userPwd, domain2);
-                                    }
-                                    catch
-                                    {
-                                        
-                                    }
-                                }
-                                break;
-                            case galrarix.Library.AuthenticationTypes.AuthType.AzureToken:
+                            case galrarix.Library.AuthenticationTypes.AuthType.AzureGraph:
                                 string authToken = "Bearer " + galrarix.Library.Security.AzureAdAccessTokenGet(auth);
                                 webReq.Headers.Add(HttpRequestHeader.Authorization, authToken);
                                 break;
@@ -461,14 +442,14 @@ namespace galrarix.Query
                     {
                         if (Url.StartsWith("file://") && System.IO.File.Exists(Url.Replace("file://", ""))) { Url = Url.Replace("file://", ""); }
                     } catch { }
-                    if (!Library.Files.FolderAccessAllowed(galrarix.App.instance.idNo, Url, galrarix.App.allowServerSideFolder) && !Library.Files.FolderAccessAllowed(galrarix.App.instance.idNo, Url, galrarix.App.allowServerSideSecureFolder))
+                    if (!galrarix.Library.Files.FolderAccessAllowed(galrarix.App.instance.idNo, Url, galrarix.App.allowServerSideFolder) && !galrarix.Library.Files.FolderAccessAllowed(galrarix.App.instance.idNo, Url, galrarix.App.allowServerSideSecureFolder))
                     {
-                        queryItem.status = new Status.Item(Status.Category.ExternalFailure, "", "Access denied to Excel file because Site Setup settings limit access to\r\nServer Side: " + galrarix.App.allowServerSideFolder + "\r\nExcel file:" + Url);
+                        queryItem.status = new Status.Item(Status.Category.Error, "", "Access denied to Excel file because Site Setup settings limit access to\r\nServer Side: " + galrarix.App.allowServerSideFolder + "\r\nExcel file:" + Url, "");
                         return false;
                     }
                     if (!System.IO.File.Exists(Url))
                     {
-                        queryItem.status = new Status.Item(Status.Category.ValidationReject, "", "Excel file not found or cannot be accessed\r\n" + Url);
+                        queryItem.status = new Status.Item(Status.Category.InvalidFilterValue, "", "Excel file not found or cannot be accessed\r\n" + Url, "");
                         return false;
                     }
                     OfficeOpenXml.ExcelPackage excelPackage = null;
@@ -486,12 +467,12 @@ namespace galrarix.Query
                         {
                             if (objs.Hidden == OfficeOpenXml.eWorkSheetHidden.Visible)
                             {
-                                workSheetAll += "insert into @twt values( N" + Library.Data.QuoteProtect(objs.Name, "'") + ",N'Worksheet')\r\n";
+                                workSheetAll += "insert into @twt values( N" + galrarix.Library.Data.QuoteProtect(objs.Name, "'") + ",N'Worksheet')\r\n";
                                 try
                                 {
                                     foreach (OfficeOpenXml.Table.ExcelTable objTable in objs.Tables)
                                     {
-                                        workSheetAll += "insert into @twt values( N" + Library.Data.QuoteProtect(objTable.Name, "'") + ", N" + Library.Data.QuoteProtect("Table: " + objs.Name + "!" + objTable.Address.Address.Replace("$", ""), "'") + " )\r\n";
+                                        workSheetAll += "insert into @twt values( N" + galrarix.Library.Data.QuoteProtect(objTable.Name, "'") + ", N" + galrarix.Library.Data.QuoteProtect("Table: " + objs.Name + "!" + objTable.Address.Address.Replace("$", ""), "'") + " )\r\n";
                                     }
                                 } catch { }
                             }
@@ -502,7 +483,7 @@ namespace galrarix.Query
                             {
                                 try
                                 {
-                                    workSheetAll += "insert into @twt values( N" + Library.Data.QuoteProtect(objs.Name, "'") + ", N" + Library.Data.QuoteProtect("Named Range: " + objs.Address.Replace("$", ""), "'") + " )\r\n";
+                                    workSheetAll += "insert into @twt values( N" + galrarix.Library.Data.QuoteProtect(objs.Name, "'") + ", N" + galrarix.Library.Data.QuoteProtect("Named Range: " + objs.Address.Replace("$", ""), "'") + " )\r\n";
                                 }
                                 catch { }
                             }
@@ -521,11 +502,11 @@ namespace galrarix.Query
                         }
                         bool buildingCacheAdded = false;
                         double cacheMinDuration = 600;
-                        if (cacheQueryMin.Length > 0 && Library.Data.ValDouble(cacheQueryMin) > 0)
+                        if (cacheQueryMin.Length > 0 && galrarix.Library.Data.ValDouble(cacheQueryMin) > 0)
                         {
-                            cacheMinDuration = Library.Data.ValDouble(cacheQueryMin) * 60;
+                            cacheMinDuration = galrarix.Library.Data.ValDouble(cacheQueryMin) * 60;
                         }
-                        _core._webPageTableCache.CleanExpired();
+                        _core._webPageTableCache.CleanExpired(false);
                         if (cacheMinDuration >= 1)
                         {
                             try
@@ -555,7 +536,7 @@ namespace galrarix.Query
                             if (!buildingCacheAdded)
                             {
                                 Schema.Cache.Item cachex = new Schema.Cache.Item(cacheNamePrefix, qcacheCreateBlock, workSheetAll, cacheAllColumns, cacheMinDuration);
-                                _core._webPageTableCache.CleanExpired();
+                                _core._webPageTableCache.CleanExpired(false);
                                 _core._webPageTableCache.Add(cachex);
                             }
                         }
@@ -633,14 +614,14 @@ namespace galrarix.Query
                     }
                     if (workSheet == null)
                     {
-                        queryItem.status = new Status.Item(Status.Category.ValidationReject, "", "Did not find worksheet or named range '" + WorksheetDefault + " in Excel input file " + Url);
+                        queryItem.status = new Status.Item(Status.Category.InvalidFilterValue, "", "Did not find worksheet or named range '" + WorksheetDefault + " in Excel input file " + Url, "");
                         return false;
                     }
                     if (sqlColumn.StartsWith("StartAt:", System.StringComparison.OrdinalIgnoreCase) || sqlColumn.StartsWith("StartAfter:", System.StringComparison.OrdinalIgnoreCase))
                     {
                         int offset = 0;
                         if (sqlColumn.StartsWith("StartAfter:", System.StringComparison.OrdinalIgnoreCase)) { offset = 1; }
-                        string matchText = Library.Strings.MidZ(sqlColumn, sqlColumn.IndexOf(":") + 1, 10000).Trim();
+                        string matchText = galrarix.Library.Strings.MidZ(sqlColumn, sqlColumn.IndexOf(":") + 1, 10000).Trim();
                         bool offsetWorkSheetFound = false;
                         for (int rowIndex = 1; rowIndex <= 1000; rowIndex++)
                         {
@@ -798,9 +779,9 @@ namespace galrarix.Query
                             else if (cell is string)
                             {
                                 addRows.Add((object)cell);
-                                if (addRows.Count <= queryResults2.column.items.Count && queryResults2.column.items[addRows.Count - 1].dataType == CalDataType.Null && cell.ToString().Length > 0)
+                                if (addRows.Count <= queryResults2.column.items.Count && queryResults2.column.items[addRows.Count - 1].dataType == CalDataType.None && cell.ToString().Length > 0)
                                 {
-                                    queryResults2.column.items[addRows.Count - 1].dataType = CalDataType.Text;
+                                    queryResults2.column.items[addRows.Count - 1].dataType = CalDataType.String;
                                 }
                             }
                             else if (cell is Double || cell is decimal || cell is Int32)
@@ -811,9 +792,9 @@ namespace galrarix.Query
                                 }
                                 catch
                                 {
-                                    addRows.Add((object)Library.Data.ValDecimal(cell));
+                                    addRows.Add((object)galrarix.Library.Data.ValDecimal(cell));
                                 }
-                                if (addRows.Count <= queryResults2.column.items.Count && queryResults2.column.items[addRows.Count - 1].dataType == CalDataType.Null)
+                                if (addRows.Count <= queryResults2.column.items.Count && queryResults2.column.items[addRows.Count - 1].dataType == CalDataType.None)
                                 {
                                     queryResults2.column.items[addRows.Count - 1].dataType = CalDataType.Decimal;
                                 }
@@ -821,14 +802,14 @@ namespace galrarix.Query
                             else if (cell is DateTime)
                             {
                                 addRows.Add((object)cell);
-                                if (addRows.Count <= queryResults2.column.items.Count && queryResults2.column.items[addRows.Count - 1].dataType == CalDataType.Null)
+                                if (addRows.Count <= queryResults2.column.items.Count && queryResults2.column.items[addRows.Count - 1].dataType == CalDataType.None)
                                 {
                                     queryResults2.column.items[addRows.Count - 1].dataType = CalDataType.DateTime;
                                 }
                             }
                             else
                             {
-                                addRows.Add((object)Library.Strings.FormatObject(cell));
+                                addRows.Add((object)galrarix.Library.Strings.FormatObject(cell));
                             }
                             #endregion
 
@@ -840,12 +821,12 @@ namespace galrarix.Query
                             foreach (object cell in addRows)
                             {
                                 if (cell == null) { break; } // no header text so goto columns known
-                                string header = Library.Strings.FormatObject(cell).Replace("\r\n", " ").Replace("\n", " ").Replace("\r", " ").Replace("\t", " ").Trim();
+                                string header = galrarix.Library.Strings.FormatObject(cell).Replace("\r\n", " ").Replace("\n", " ").Replace("\r", " ").Replace("\t", " ").Trim();
                                 header = header.Replace("  ", " ").Replace("  ", " ").Replace("  ", " ");
                                 if (header.Length == 0) { break; } // stop adding columns once a blank header is found
                                 rowColumnIndex++;
                                 galrarix.Query.Data.ColumnItem ci = new galrarix.Query.Data.ColumnItem("", "C" + rowColumnIndex.ToString());
-                                ci.dataType = CalDataType.Null;
+                                ci.dataType = CalDataType.None;
                                 if (ColumnHeader)
                                 {
                                     ci.caption = header;
@@ -865,7 +846,7 @@ namespace galrarix.Query
                         bool isEmpty = false;
                         foreach (var cell in addRows)
                         {
-                            if (cell != null && Library.Strings.FormatObject(cell).Length > 0) { rowCountBlank = 0; isEmpty = true; break; }
+                            if (cell != null && galrarix.Library.Strings.FormatObject(cell).Length > 0) { rowCountBlank = 0; isEmpty = true; break; }
                         }
                         if (!isEmpty)
                         {
@@ -888,13 +869,13 @@ namespace galrarix.Query
                     {
                         for (int colIndex = 0; colIndex < queryResults2.column.items.Count; colIndex++)
                         {
-                            if (queryResults2.column.items[colIndex].dataType == CalDataType.Null)
+                            if (queryResults2.column.items[colIndex].dataType == CalDataType.None)
                             {
                                 object cell = queryResults2.row.items[0].cell[colIndex].value;
-                                if (cell == null || cell == DBNull.Value) { queryResults2.column.items[colIndex].dataType = CalDataType.Text; continue; }
+                                if (cell == null || cell == DBNull.Value) { queryResults2.column.items[colIndex].dataType = CalDataType.String; continue; }
                                 if (cell is decimal || cell is Double || cell is Int32) { queryResults2.column.items[colIndex].dataType = CalDataType.Decimal; continue; }
                                 if (cell is DateTime) { queryResults2.column.items[colIndex].dataType = CalDataType.DateTime; continue; }
-                                queryResults2.column.items[colIndex].dataType = CalDataType.Text;
+                                queryResults2.column.items[colIndex].dataType = CalDataType.String;
                             }
                         }
                     }
@@ -936,7 +917,7 @@ namespace galrarix.Query
                         else
                         {
                             if (item.dataType == CalDataType.Decimal) { colx.DataType = typeof(decimal); }
-                            else if (item.dataType == CalDataType.DateTime || item.dataType == CalDataType.DateTimeString) { colx.DataType = typeof(DateTime); }
+                            else if (item.dataType == CalDataType.DateTime || item.dataType == CalDataType.DateTime) { colx.DataType = typeof(DateTime); }
                             else { colx.DataType = typeof(string); }
                         }
                     }
@@ -956,7 +937,7 @@ namespace galrarix.Query
                             }
                             else
                             {
-                                setCol.dataType = CalDataType.Text;
+                                setCol.dataType = CalDataType.String;
                             }
                         }
                     }
@@ -971,7 +952,7 @@ namespace galrarix.Query
                                 rowx[colIndex] = DBNull.Value;
                                 continue;
                             }
-                            if (queryResults2.column.items[colIndex].dataType == CalDataType.Text)
+                            if (queryResults2.column.items[colIndex].dataType == CalDataType.String)
                             {
                                 if (cell is string)
                                 { 
@@ -979,7 +960,7 @@ namespace galrarix.Query
                                 }
                                 else
                                 {
-                                    rowx[colIndex] = Library.Strings.FormatObject(cell);
+                                    rowx[colIndex] = galrarix.Library.Strings.FormatObject(cell);
                                 }
                                 continue;
                             }
@@ -991,12 +972,12 @@ namespace galrarix.Query
                                 }
                                 else
                                 {
-                                    rowx[colIndex] = Library.Data.ValDecimal(cell);
+                                    rowx[colIndex] = galrarix.Library.Data.ValDecimal(cell);
                                 }
                                 continue;
                             }
 
-                            if (queryResults2.column.items[colIndex].dataType == CalDataType.DateTime || queryResults2.column.items[colIndex].dataType == CalDataType.DateTimeString)
+                            if (queryResults2.column.items[colIndex].dataType == CalDataType.DateTime || queryResults2.column.items[colIndex].dataType == CalDataType.DateTime)
                             {
                                 if (cell is DateTime)
                                 {
@@ -1004,13 +985,13 @@ namespace galrarix.Query
                                 }
                                 else
                                 {
-                                    cell = Library.Data.ValDateTime(cell, true);
+                                    cell = galrarix.Library.Data.ValDateTime(cell, true);
                                     if (cell == null) { cell = DBNull.Value; }
                                     rowx[colIndex] = cell;
                                 }
                                 continue;
                             }
-                            rowx[colIndex] = Library.Strings.FormatObject(cell);
+                            rowx[colIndex] = galrarix.Library.Strings.FormatObject(cell);
                         }
                         queryAllColumns.Rows.Add(rowx);
                     }
@@ -1031,10 +1012,10 @@ namespace galrarix.Query
                         {
                             if (test3.Contains("Access denied"))
                             {
-                                queryItem.status = new Status.Item(Status.Category.ExternalFailure, "", queryMainDetails.LanguageTextGet("AuthenticationFailed") + "\r\nPlease set some user details to gain access also check Site Setup / Product Settings / trusted locations");
+                                queryItem.status = new Status.Item(Status.Category.Error, "", queryMainDetails.LanguageTextGet("AuthenticationFailed") + "\r\nPlease set some user details to gain access also check Site Setup / Product Settings / trusted locations", "");
                                 return false;
                             }
-                            queryItem.status = new Status.Item(Status.Category.OtherError, "", "Failed to get Excel workbook but instead got HTML message", test3);
+                            queryItem.status = new Status.Item(Status.Category.Error, "", "Failed to get Excel workbook but instead got HTML message", test3);
                             return false;
                         }
                     }
@@ -1075,11 +1056,11 @@ namespace galrarix.Query
                             {
                                 if (item.EndsWith("$") || item.EndsWith("$'"))
                                 {
-                                    workSheetLineAdds += "insert into @twt values( N" + Library.Data.QuoteProtect(item.Replace("$", "").Replace("'", ""), "'") + ",'Worksheet')\r\n";
+                                    workSheetLineAdds += "insert into @twt values( N" + galrarix.Library.Data.QuoteProtect(item.Replace("$", "").Replace("'", ""), "'") + ",'Worksheet')\r\n";
                                 }
                                 else
                                 {
-                                    workSheetLineAdds += "insert into @twt values( N" + Library.Data.QuoteProtect(item, "'") + ",'Named Range')\r\n";
+                                    workSheetLineAdds += "insert into @twt values( N" + galrarix.Library.Data.QuoteProtect(item, "'") + ",'Named Range')\r\n";
                                 }
                             }
                             if (WorksheetDefault.Length == 0 && !item.StartsWith("mdStorage") && item.Contains("$"))
@@ -1126,7 +1107,7 @@ namespace galrarix.Query
                     }
                     myCommand.CommandText = "Select * from [" + workSheetName + "]";
                     queryAllColumns = new DataTable();
-                    queryAllColumns.TableName = Library.Strings.CodeGroomForInvalidChars(workSheetName);
+                    queryAllColumns.TableName = galrarix.Library.Strings.CodeGroomForInvalidChars(workSheetName);
                     new System.Data.OleDb.OleDbDataAdapter() { SelectCommand = myCommand }.Fill(queryAllColumns);
                     #endregion
                 }
@@ -1274,8 +1255,8 @@ namespace galrarix.Query
                                         else
                                         {
                                             setNull = false;
-                                            d1 = Library.Data.ValDecimal(row.ItemArray[columnsRead2]);
-                                            line.Append("," + Library.Strings.FormatObject(d1));
+                                            d1 = galrarix.Library.Data.ValDecimal(row.ItemArray[columnsRead2]);
+                                            line.Append("," + galrarix.Library.Strings.FormatObject(d1));
                                         }
                                     }
                                 } 
@@ -1291,7 +1272,7 @@ namespace galrarix.Query
                                         else
                                         {
                                             setNull = false;
-                                            DateTime dt1 = Library.Data.ValDateTime(row.ItemArray[columnsRead2]);
+                                            DateTime dt1 = galrarix.Library.Data.ValDateTime(row.ItemArray[columnsRead2]);
                                             if (dt1.Year < 1753)
                                             {
                                                 if (dt1.Hour == 0 && dt1.Minute == 0 && dt1.Second == 0)
@@ -1327,8 +1308,8 @@ namespace galrarix.Query
                                         else
                                         {
                                             setNull = false;
-                                            d1 = Library.Data.ValDecimal(row.ItemArray[columnsRead2]);
-                                            line.Append("," + Library.Strings.FormatObject(d1));
+                                            d1 = galrarix.Library.Data.ValDecimal(row.ItemArray[columnsRead2]);
+                                            line.Append("," + galrarix.Library.Strings.FormatObject(d1));
                                         }
                                     }
                                 }
@@ -1344,7 +1325,7 @@ namespace galrarix.Query
                                         else
                                         {
                                             setNull = false;
-                                            line.Append(",N" + Library.Data.QuoteProtect(Library.Strings.FormatObject(row.ItemArray[columnsRead2]), "'"));
+                                            line.Append(",N" + galrarix.Library.Data.QuoteProtect(galrarix.Library.Strings.FormatObject(row.ItemArray[columnsRead2]), "'"));
                                         }
                                     }
                                 }
@@ -1360,8 +1341,8 @@ namespace galrarix.Query
                                         else
                                         {
                                             setNull = false;
-                                            d1 = Library.Data.ValDecimal(row.ItemArray[columnsRead2]);
-                                            line.Append("," + Library.Strings.FormatObject(d1));
+                                            d1 = galrarix.Library.Data.ValDecimal(row.ItemArray[columnsRead2]);
+                                            line.Append("," + galrarix.Library.Strings.FormatObject(d1));
                                         }
                                     }
                                 }
@@ -1377,7 +1358,7 @@ namespace galrarix.Query
                                         else
                                         {
                                             setNull = false;
-                                            DateTime dt1 = Library.Data.ValDateTime(row.ItemArray[columnsRead2]);
+                                            DateTime dt1 = galrarix.Library.Data.ValDateTime(row.ItemArray[columnsRead2]);
                                             if (dt1.Year < 1753)
                                             {
                                                 if (dt1.Hour == 0 && dt1.Minute == 0 && dt1.Second == 0)
@@ -1413,7 +1394,7 @@ namespace galrarix.Query
                                         else
                                         {
                                             setNull = false;
-                                            line.Append(",N" + Library.Data.QuoteProtect(Library.Strings.FormatObject(row.ItemArray[columnsRead2]), "'"));
+                                            line.Append(",N" + galrarix.Library.Data.QuoteProtect(galrarix.Library.Strings.FormatObject(row.ItemArray[columnsRead2]), "'"));
                                         }
                                     }
                                 }
@@ -1441,11 +1422,11 @@ namespace galrarix.Query
                 }
                 bool cacheAdded = false;
                 double cacheDuration = 600;
-                if (cacheQueryMin.Length > 0 && Library.Data.ValDouble(cacheQueryMin) > 0)
+                if (cacheQueryMin.Length > 0 && galrarix.Library.Data.ValDouble(cacheQueryMin) > 0)
                 {
-                    cacheDuration = Library.Data.ValDouble(cacheQueryMin) * 60;
+                    cacheDuration = galrarix.Library.Data.ValDouble(cacheQueryMin) * 60;
                 }
-                _core._webPageTableCache.CleanExpired();
+                _core._webPageTableCache.CleanExpired(false);
                 if (cacheDuration >= 1)
                 {
                     try
@@ -1475,7 +1456,7 @@ namespace galrarix.Query
                     if (!cacheAdded)
                     {
                         Schema.Cache.Item cachex = new Schema.Cache.Item(cacheNamePrefix, qcacheCreateBlock, cacheInsertBlock.ToString(), cacheAllColumns, cacheDuration);
-                        _core._webPageTableCache.CleanExpired();
+                        _core._webPageTableCache.CleanExpired(false);
                         _core._webPageTableCache.Add(cachex);
                     }
                 }
@@ -1495,11 +1476,11 @@ namespace galrarix.Query
                 if (exceptionMes.Contains("could not find the object") || exceptionMes.Contains("valid name"))
                 {
                     _core.stats.QueryStatsSet(true, 0, 0, 1);
-                    queryItem.status = new Status.Item(Status.Category.ValidationReject, "", "Invalid Worksheet or Named Range, valid values are " + workSheetNames + "\r\n\r\n" + exceptionMes, GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
+                    queryItem.status = new Status.Item(Status.Category.InvalidFilterValue, "", "Invalid Worksheet or Named Range, valid values are " + workSheetNames + "\r\n\r\n" + exceptionMes, GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
                     this._SystemFieldDescriptionStateSet("ExcelWkb", userSessionID, queryItem, queryMainDetails, "");
                     return false;
                 }
-                queryItem.status = new Status.Item(Status.Category.InputProcessing, "", exceptionMes + "\r\n" + Url, GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
+                queryItem.status = new Status.Item(Status.Category.Error, "", exceptionMes + "\r\n" + Url, GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
                 return false;
             }
             finally

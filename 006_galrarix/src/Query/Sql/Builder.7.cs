@@ -1,12 +1,7 @@
 using galrarix.Library;
 using galrarix.Query.Library;
-using galrarix.Query.Sql.Library;
-using galrarix.Query.Sql.Library.Enums;
 using galrarix.Query.Command;
-using galrarix.Query.Command.Enums;
 using galrarix.Query.Command.Objects;
-using galrarix.Query.Library.Enums;
-using galrarix.Query.Library.Objects;
 using System;
 using System.Data.SqlTypes;
 using System.Linq;
@@ -42,7 +37,7 @@ namespace galrarix.Query.Sql
                 BuildSqlFieldWhere(ref sqlClause, filterItemNew, itemDetail, false);
                 BuildSqlFieldWhereHavingLogic(ref sqlClause, filterItemNew);
                 // Contains tests wrap the other field's value in wildcards.
-                if (filterItem.op == FilterOperator.Contains || filterItem.op == FilterOperator.NotContains)
+                if (filterItem.op == FilterOperator.IsLike || filterItem.op == FilterOperator.NotIsLike)
                 {
                     BuildSyntax(Syntax.Concatenate, ref sqlClause, 0, 0, "'%'");
                 }
