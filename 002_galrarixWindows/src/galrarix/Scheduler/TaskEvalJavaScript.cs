@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace galrarix.Scheduler {
 
 public class TaskEvalJavaScript{
-	public object Execute(galrarix.Engine.Core core, Guid userSessionID, string jsBuf, string baseURL, string restrictToFolder, bool testMode){
+	public object Execute(galrarix.Core core, Guid userSessionID, string jsBuf, string baseURL, string restrictToFolder, bool testMode){
 		string newClientId = Guid.NewGuid().ToString();
 		string err = "";
 		try{
@@ -29,14 +29,14 @@ public class TaskEvalJavaScript{
 
 
 			Jint.Engine engine = new Jint.Engine(cfg =>
-				cfg.AllowClr(assemblies.ToArray()).CatchClrExceptions());
+				cfg.AllowClr(assemblies.ToArray()));
 			
 			TaskScript libRoot = new TaskScript(gateway, "", userSessionID, state, restrictToFolder, this, testMode);
 			engine.SetValue("lib_task", libRoot);
 			galrarix.Gateway.JavaScript.AppLibrary libApp = new galrarix.Gateway.JavaScript.AppLibrary(engine, gateway, "", state.userSessionID, restrictToFolder);
 			engine.SetValue("lib_app", libApp);
 
-			galrarix.Library.JintExtend.Setup stdLibrary = new galrarix.Library.JintExtend.Setup(engine, state.taskItem.folderDefault, restrictToFolder, false, false, testMode, true, state.logConsoleTextBox, state.taskItem.resources);
+			galrarix.Library.JintExtend.Setup stdLibrary = new galrarix.Library.JintExtend.Setup(engine, state.taskItem.folderDefault, restrictToFolder, false, false, testMode, true, state.logConsoleTextBox, state.taskItem.resources, new galrarix.Library.JintExtend.SetupCallbacks());
 
 			// The engine is registered in the management pool under a fresh id. Every exit path
 			// kills that id so engines do not accumulate.
@@ -47,18 +47,18 @@ public class TaskEvalJavaScript{
 			// In test mode the console output is returned. If reading it fails, the engine is
 			// killed and "" is returned.
 			if (testMode){try { return stdLibrary.basics.console.ConsoleGet();} catch {} 
-			galrarix.Library.JintExtend.ManagementPool.Kill(newClientId);
+			galrarix.Library.JintExtend.ManagementPool.Kill(newClientId, false);
 			return "";}
 
 			// A script-reported error is returned as text prefixed "ERROR: " instead of being
 			// thrown.
-			if (libRoot.errorMessage != null && libRoot.errorMessage.Length > 0) { galrarix.Library.JintExtend.ManagementPool.Kill(newClientId); return "ERROR: " + libRoot.errorMessage; }
+			if (libRoot.errorMessage != null && libRoot.errorMessage.Length > 0) { galrarix.Library.JintExtend.ManagementPool.Kill(newClientId, false); return "ERROR: " + libRoot.errorMessage; }
 		}catch(Exception ex){
 			// Only the message is kept; it is rethrown after the pool entry is killed, so the
 			// original stack trace is lost.
 			err = ex.Message;
 		}
-		galrarix.Library.JintExtend.ManagementPool.Kill(newClientId);
+		galrarix.Library.JintExtend.ManagementPool.Kill(newClientId, false);
 		if (err.Length>0){ throw new Exception(err); }
 		// A normal non-test run returns null.
 		return null;
@@ -229,7 +229,7 @@ public class TaskScript {
 				string reqCodeLocation = "Post.ID." + this.state.taskItem.codeUnique;
 				for (int i = 0; i < this.state.actionItem.parameters.items.Count; i++) { galrarix.Types.Scheduler.TaskParametersItem item = this.state.actionItem.parameters.items[i]; if (item.code.Equals("Post.ID")) { reqCodeLocation = "Post.ID." + item.value; break; } }
 				for (int i = 0; i < this.state.taskParams.items.Count; i++) { galrarix.Types.Scheduler.TaskParametersItem item = this.state.taskParams.items[i];	if (item.code.Equals("Post.ID")) { reqCodeLocation = "Post.ID." + item.value;	break;	} }
-				App._webHookList.Add(new galrarix.Schema.Cache.UrlRegisterItem(reqCodeLocation, value));
+				App._webHookList.Add(new galrarix.Schema.Cache.UrlRegisterItem(reqCodeLocation, value, null, false, false));
 			}
 		} catch { }
 		return ret;

@@ -421,7 +421,7 @@ public partial class TaskExecute
 
             _queryResult = new galrarix.Query.Data.Results();
             _queryResult.row = new galrarix.Query.Data.RowList();
-            if (!new ProcessSystem(sr)._SystemWebPageListExecuteJSON(jsonFileContent, queryItem2, _WritebackJsonStartPos, _checkHeader, _checkTrailer, _WritebackJsonSelectFields, _WritebackJsonExpandFields, _queryResult, ref errorMessage))
+            if (!new ProcessSystem(sr)._SystemWebPageListExecuteJSON(jsonFileContent, queryItem2, _WritebackJsonStartPos, _checkHeader, _checkTrailer, _WritebackJsonSelectFields, _WritebackJsonExpandFields, _queryResult, out errorMessage))
             {
                 errorMessage = "JSON format error: " + errorMessage;
                 _ExecuteWritebackStatusGeneralError(state, WritebackFileStatus, WritebackFileStatusAppend, WritebackStatusToTaskParam, errorMessage);
@@ -451,7 +451,7 @@ public partial class TaskExecute
             {
                 var _list = _gateway.server.scheduler.UserAllowSqlAccessToProductList(state.userSessionID, _serviceCode);
                 galrarix.Types.Product.List pList = null;
-                if (_gateway.schema.product.GetList(state.userSessionID, _serviceCode, ref pList, true))
+                if (_gateway.schema.product.GetList(state.userSessionID, _serviceCode, out pList, true))
                 {
                     foreach (var item in pList.items)
                     {
@@ -608,7 +608,7 @@ public partial class TaskExecute
             {
                 // A failed resource link resolution stops the step. An exception thrown during it
                 // is swallowed, and the statement is used unchanged.
-                if (!state.taskItem.resources.ResolveResourceLinks(ref _WritebackSqlStatement, ref errorMessage))
+                if (!state.taskItem.resources.ResolveResourceLinks(ref _WritebackSqlStatement, out errorMessage))
                 {
                     _ExecuteWritebackStatusGeneralError(state, WritebackFileStatus, WritebackFileStatusAppend, WritebackStatusToTaskParam, errorMessage);
                     return false;

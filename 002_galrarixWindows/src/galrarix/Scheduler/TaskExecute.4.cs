@@ -18,13 +18,7 @@ using System.Net;
 using System.Net.Mail;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
-using Glob = galrarix.Scheduler.Globals;
-using Def = galrarix.Scheduler.Definition;
 using U = galrarix.Library.Strings;
-using BU = galrarix.Library.Builders;
-using Act = galrarix.Types.Action;
-using Do = galrarix.Types.Action;
-using galrarix.AR.Library;
 
 namespace galrarix.Scheduler
 {
@@ -33,11 +27,8 @@ namespace galrarix.Scheduler
     /// Execute method returns false and fills errorMessage on failure, and returns true with
     /// errorMessage left empty on success.
     /// </summary>
-    public class TaskExecute
+    public partial class TaskExecute
     {
-
-        public galrarix.Gateway.Main _gateway;
-        public string _serviceCode = "";
 
         /// <summary>
         /// FTP/SFTP (FTP over SSH)

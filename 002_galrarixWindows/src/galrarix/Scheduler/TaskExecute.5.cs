@@ -4,24 +4,16 @@ using galrarix.Query.Library;
 using System;
 using System.Data.OleDb;
 using System.IO;
-using galrarix.Library.Common;
-using galrarix.Library.Data;
-using galrarix.Library.Commands;
 using System.Linq;
 using galrarix.Scheduler;
 using System.Security.Cryptography;
 using galrarix.Query.Data;
 using galrarix.Query.Publish;
 using galrarix.Query.Command;
-using static galrarix.DataProvider.DataConnections.OleDbConnectionAbstract;
 using System.Net.Mail;
-using galrarix.Library.Other;
 using OfficeOpenXml.Table.PivotTable;
 using galrarix.Gateway;
 using static OfficeOpenXml.ExcelErrorValue;
-using galrarix.Library.Settings;
-using static galrarix.Library.NetMonitorData;
-using galrarix.Library.Office;
 
 namespace galrarix.Scheduler
 {

@@ -10,33 +10,18 @@ using galrarix.Query.Command;
 using galrarix.Debug;
 using galrarix.Server.User;
 using galrarix.Eval;
-using galrarix.Library.Office;
-using galrarix.Reporting.Engine;
 using galrarix.Server;
 using galrarix.Types;
-using galrarix.Reporting.Library;
 using System.Net.Http;
-using galrarix.Library.Html;
-using galrarix.Publication;
-using galrarix.Email.Library;
 using System.Reflection.Emit;
 using galrarix.Engine;
-using galrarix.IM.Library;
 using System.Threading.Tasks;
-using galrarix.Shell.Library.Lib2;
 using galrarix.Query;
-using galrarix.Company.Library.Library;
-using galrarix.Viewer;
-using galrarix.LibraryWin;
-using galrarix.USB.Library;
 using galrarix.Windows.Library;
-using galrarix.Android.Library;
-using galrarix.Code.Services.File;
 using System.Linq;
 using galrarix.DataProvider;
 using Jint;
 using galrarix.Library.JintExtend;
-using galrarix.Library.Jint;
 
 namespace galrarix.Scheduler
 {
@@ -591,7 +576,7 @@ namespace galrarix.Scheduler
                         if (!_gateway.server.scheduler.UserMyMachineIsServer(state.userSessionID, _serviceCode))
                         {
                             //IF the Scheduler is setup to run Tasks on the server
-                            if (!_gateway.server.scheduler.TaskExecuteOnServer(state.userSessionID, _serviceCode, state.taskItem.codeUnique, "", "", ref errorMessage))
+                            if (!_gateway.server.scheduler.TaskExecuteOnServer(state.userSessionID, _serviceCode, state.taskItem.codeUnique, "", "", out errorMessage))
                             {
                                 if (errorMessage.Length == 0)
                                 {

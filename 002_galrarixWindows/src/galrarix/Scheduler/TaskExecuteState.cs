@@ -9,18 +9,9 @@ using Renci.SshNet;
 using System.Management;
 using galrarix.Types;
 using galrarix.Library;
-using galrarix.Reflection;
 using galrarix.Eval;
-using galrarix.Types.Data;
-using galrarix.Types.Error;
-using galrarix.Types.Form;
-using galrarix.Types.Schema;
 using galrarix.Gateway;
 using galrarix.Query;
-using galrarix.Types.Document;
-using galrarix.Db;
-using galrarix.Types.Trunsform;
-using galrarix.Types.API;
 
 namespace galrarix.Scheduler {
   /// <summary>

@@ -32,7 +32,7 @@ namespace galrarix.Scheduler
                 {
                     // Resource links are resolved before file blocks. An exception thrown here is
                     // swallowed, and only a false return stops the action.
-                    if (!state.taskItem.resources.ResolveResourceLinks(ref script, ref errorMessage))
+                    if (!state.taskItem.resources.ResolveResourceLinks(ref script, out errorMessage))
                         return false;
                 }
                 catch
@@ -139,7 +139,7 @@ namespace galrarix.Scheduler
                         string scriptNew = resourceItem.GetStringContent();
                         try
                         {
-                            if (!state.taskItem.resources.ResolveResourceLinks(ref scriptNew, ref errorMessage))
+                            if (!state.taskItem.resources.ResolveResourceLinks(ref scriptNew, out errorMessage))
                                 return false;
                         }
                         catch
@@ -219,7 +219,7 @@ namespace galrarix.Scheduler
                 bool wait = false;
                 // Node is started with the working folder as its start directory and App.js as the
                 // argument. Any text returned by ShellWithErrors is treated as failure.
-                errorMessage = Misc.ShellWithErrors("node", folder, "App.js", wait, 0);
+                errorMessage = Misc.ShellWithErrors("node", folder, "App.js", wait, 0, false, false);
                 try
                 {
                     // The working folder is removed after the run, whether the run succeeded or
@@ -257,7 +257,7 @@ namespace galrarix.Scheduler
                 //FILE REFERENCE   <file=P:\Temp\Download.json>
                 try
                 {
-                    if (!state.taskItem.resources.ResolveResourceLinks(ref script, ref errorMessage))
+                    if (!state.taskItem.resources.ResolveResourceLinks(ref script, out errorMessage))
                         return false;
                 }
                 catch
@@ -447,7 +447,7 @@ namespace galrarix.Scheduler
                 //FILE REFERENCE   <file=P:\Temp\Download.js>
                 try
                 {
-                    if (!state.taskItem.resources.ResolveResourceLinks(ref script, ref errorMessage))
+                    if (!state.taskItem.resources.ResolveResourceLinks(ref script, out errorMessage))
                         return false;
                 }
                 catch
@@ -517,9 +517,8 @@ namespace galrarix.Scheduler
                 assemblies.Add(typeof(Library.Data).Assembly);
                 assemblies.Add(typeof(Library.Strings).Assembly);
 
-                // Only these three assemblies are exposed to scripts through CLR access, and CLR
-                // exceptions are turned into script errors that the script can catch.
-                Jint.Engine jintEngine = new Jint.Engine(cfg => cfg.AllowClr(assemblies.ToArray()).CatchClrExceptions());
+                // Only these three assemblies are exposed to scripts through CLR access.
+                Jint.Engine jintEngine = new Jint.Engine(cfg => cfg.AllowClr(assemblies.ToArray()));
 
                 galrarix.Scheduler.TaskScript lib_task = new TaskScript(_gateway, _serviceCode, state.userSessionID, state, _restrictServerSideToFolder, this, testMode);
                 jintEngine.SetValue("lib_task", lib_task);
@@ -544,7 +543,7 @@ namespace galrarix.Scheduler
 
                 // The engine is registered before Execute so that it can be found by its pool id
                 // while the script is running. The catch block kills it by the same id.
-                ManagementPool.Add(managementPoolID, jintEngine);
+                ManagementPool.Add(managementPoolID, jintEngine, 0);
                 // Set before Execute, so it stays true even if the script throws.
                 javaScriptExecuted = true;
                 jintEngine.Execute(script);
@@ -758,7 +757,7 @@ namespace galrarix.Scheduler
 
                     galrarix.Types.Product.List list = null;
                     bool productValid = false;
-                    if (_gateway.schema.product.GetList(state.userSessionID, _serviceCode, ref list, true))
+                    if (_gateway.schema.product.GetList(state.userSessionID, _serviceCode, out list, true))
                     {
                         foreach (galrarix.Types.Product.Item productItem in list.items)
                         {
@@ -879,7 +878,7 @@ namespace galrarix.Scheduler
 
                 try
                 {
-                    if (!state.taskItem.resources.ResolveResourceLinks(ref script, ref errorMessage))
+                    if (!state.taskItem.resources.ResolveResourceLinks(ref script, out errorMessage))
                         return false;
                 }
                 catch

@@ -659,7 +659,7 @@ namespace galrarix.Scheduler
 				            // parameter lists. The branches below then only have to write "true"
 				            // (or file content), and a case with no match still leaves a defined
 				            // value.
-				            if(state.taskParams.Find(tExecuteParamCode, ref tTaskParamFound))
+				            if(state.taskParams.Find(tExecuteParamCode, out tTaskParamFound))
                             {
                                 tTaskParamFound.value = "false";
                             }
@@ -669,7 +669,7 @@ namespace galrarix.Scheduler
                                 state.taskParams.Add(tTaskParamFound);
                             }
 				            
-                            if(state.actionItem.parameters.Find(tExecuteParamCode, ref tActionParamFound))
+                            if(state.actionItem.parameters.Find(tExecuteParamCode, out tActionParamFound))
                             {
                                 tActionParamFound.value = "false";
                             }
