@@ -59,10 +59,9 @@ namespace galrarix.Scheduler
                         }
                     }
 
-                    // Script and Do items are never run here. They are skipped, as are disabled
+                    // Script and Do items (type None) are never run here. They are skipped, as are disabled
                     // items and items with an empty code, without any error.
-                    if (state.taskItem.actions.items[actionCount].TypeEnum != galrarix.Types.Scheduler.TaskActionItem.Type.Script
-                        && state.taskItem.actions.items[actionCount].TypeEnum != galrarix.Types.Scheduler.TaskActionItem.Type.Do)
+                    if (state.taskItem.actions.items[actionCount].TypeEnum != galrarix.Types.Scheduler.TaskActionItem.Type.None)
                     {
                         traceString = " Index:" + actionCount.ToString();
                         if (state.taskItem.actions.items[actionCount].enabled)
@@ -233,7 +232,7 @@ namespace galrarix.Scheduler
                                                 state.errorMessage = "";
                                             }
                                             break;
-                                        case (int)galrarix.Types.Scheduler.TaskActionItem.Type.SubTask:
+                                        case (int)galrarix.Types.Scheduler.TaskActionItem.Type.Process:
                                             if (!ExecuteProcess(state, out errorMessage))
                                             {
                                                 errorMessage = errorScopeIdentifier + errorMessage;
@@ -249,7 +248,7 @@ namespace galrarix.Scheduler
                                                 state.errorMessage = "";
                                             }
                                             break;
-                                        case (int)galrarix.Types.Scheduler.TaskActionItem.Type.URLPost:
+                                        case (int)galrarix.Types.Scheduler.TaskActionItem.Type.PublisherCache:
                                             if (!ExecutePublisherCache(state, out errorMessage))
                                             {
                                                 errorMessage = errorScopeIdentifier + errorMessage;
@@ -264,7 +263,7 @@ namespace galrarix.Scheduler
                                                 state.errorMessage = "";
                                             }
                                             break;
-                                        case (int)galrarix.Types.Scheduler.TaskActionItem.Type.URLPostUncached:
+                                        case (int)galrarix.Types.Scheduler.TaskActionItem.Type.PublisherSaveAs:
                                             if (!ExecutePublisher(state, out errorMessage))
                                             {
                                                 errorMessage = errorScopeIdentifier + errorMessage;
@@ -279,7 +278,7 @@ namespace galrarix.Scheduler
                                                 state.errorMessage = "";
                                             }
                                             break;
-                                        case (int)galrarix.Types.Scheduler.TaskActionItem.Type.Excel:
+                                        case (int)galrarix.Types.Scheduler.TaskActionItem.Type.ExcelSaveAs:
                                             if (!ExecuteExcel(state, out errorMessage))
                                             {
                                                 errorMessage = errorScopeIdentifier + errorMessage;
@@ -294,7 +293,7 @@ namespace galrarix.Scheduler
                                                 state.errorMessage = "";
                                             }
                                             break;
-                                        case (int)galrarix.Types.Scheduler.TaskActionItem.Type.Word:
+                                        case (int)galrarix.Types.Scheduler.TaskActionItem.Type.WordSaveAs:
                                             if (!ExecuteWord(state, out errorMessage))
                                             {
                                                 errorMessage = errorScopeIdentifier + errorMessage;
@@ -309,7 +308,7 @@ namespace galrarix.Scheduler
                                                 state.errorMessage = "";
                                             }
                                             break;
-                                        case (int)galrarix.Types.Scheduler.TaskActionItem.Type.OfficeAsServer:
+                                        case (int)galrarix.Types.Scheduler.TaskActionItem.Type.OfficeAsService:
                                             if (!ExecuteOfficeAsServer(state, out errorMessage))
                                             {
                                                 errorMessage = errorScopeIdentifier + errorMessage;
@@ -324,7 +323,7 @@ namespace galrarix.Scheduler
                                                 state.errorMessage = "";
                                             }
                                             break;
-                                        case (int)galrarix.Types.Scheduler.TaskActionItem.Type.SellarenlisedDatabase:
+                                        case (int)galrarix.Types.Scheduler.TaskActionItem.Type.SellarenlisedQueryDatabase:
                                             if (!ExecuteSellarenlisedDatabase(state, out errorMessage))
                                             {
                                                 errorMessage = errorScopeIdentifier + errorMessage;
@@ -339,7 +338,7 @@ namespace galrarix.Scheduler
                                                 state.errorMessage = "";
                                             }
                                             break;
-                                        case (int)galrarix.Types.Scheduler.TaskActionItem.Type.SellarenlisedTable:
+                                        case (int)galrarix.Types.Scheduler.TaskActionItem.Type.SellarenlisedQueryTable:
                                             if (!ExecuteSellarenlisedTable(state, out errorMessage))
                                             {
                                                 errorMessage = errorScopeIdentifier + errorMessage;
@@ -387,7 +386,7 @@ namespace galrarix.Scheduler
                                                 state.errorMessage = "";
                                             }
                                             break;
-                                        case (int)galrarix.Types.Scheduler.TaskActionItem.Type.Ftp:
+                                        case (int)galrarix.Types.Scheduler.TaskActionItem.Type.FTP:
                                             if (!ExecuteFtp(state, out errorMessage))
                                             {
                                                 errorMessage = errorScopeIdentifier + errorMessage;
@@ -402,7 +401,7 @@ namespace galrarix.Scheduler
                                                 state.errorMessage = "";
                                             }
                                             break;
-                                        case (int)galrarix.Types.Scheduler.TaskActionItem.Type.MicrosoftTeamsSendMessage:
+                                        case (int)galrarix.Types.Scheduler.TaskActionItem.Type.MicrosoftTeams:
                                             if (!ExecuteMicrosoftTeamsSendMessage(state, out errorMessage))
                                             {
                                                 errorMessage = errorScopeIdentifier + errorMessage;
@@ -682,7 +681,7 @@ namespace galrarix.Scheduler
                                                 return false;
                                             }
                                             break;
-                                        case (int)galrarix.Types.Scheduler.TaskActionItem.Type.Goto:
+                                        case (int)galrarix.Types.Scheduler.TaskActionItem.Type.GotoAction:
                                             if (!ExecuteGotoAction(state, out errorMessage))
                                             {
                                                 if (errorMessage.Equals("<EXIT>"))
@@ -738,7 +737,7 @@ namespace galrarix.Scheduler
                                                 state.errorMessage = "";
                                             }
                                             break;
-                                        case (int)galrarix.Types.Scheduler.TaskActionItem.Type.FileToTextSaveAs:
+                                        case (int)galrarix.Types.Scheduler.TaskActionItem.Type.FileToText:
                                             if (!ExecuteFileToTextSaveAs(state, out errorMessage))
                                             {
                                                 errorMessage = errorScopeIdentifier + errorMessage;
@@ -768,11 +767,11 @@ namespace galrarix.Scheduler
                                                 state.errorMessage = "";
                                             }
                                             break;
-                                        case (int)galrarix.Types.Scheduler.TaskActionItem.Type.DirectoryCreate:
-                                        case (int)galrarix.Types.Scheduler.TaskActionItem.Type.DirectoryCopy:
-                                        case (int)galrarix.Types.Scheduler.TaskActionItem.Type.DirectoryMove:
-                                        case (int)galrarix.Types.Scheduler.TaskActionItem.Type.DirectoryDelete:
-                                        case (int)galrarix.Types.Scheduler.TaskActionItem.Type.DirectorySize:
+                                        case (int)galrarix.Types.Scheduler.TaskActionItem.Type.FolderCreate:
+                                        case (int)galrarix.Types.Scheduler.TaskActionItem.Type.FolderCopy:
+                                        case (int)galrarix.Types.Scheduler.TaskActionItem.Type.FolderDelete:
+                                        case (int)galrarix.Types.Scheduler.TaskActionItem.Type.FolderZip:
+                                        case (int)galrarix.Types.Scheduler.TaskActionItem.Type.FolderUnZip:
                                             if (!ExecuteFolder(state, out errorMessage))
                                             {
                                                 errorMessage = errorScopeIdentifier + errorMessage;
@@ -787,14 +786,14 @@ namespace galrarix.Scheduler
                                                 state.errorMessage = "";
                                             }
                                             break;
-                                        case (int)galrarix.Types.Scheduler.TaskActionItem.Type.FileCreate:
-                                        case (int)galrarix.Types.Scheduler.TaskActionItem.Type.FileRead:
-                                        case (int)galrarix.Types.Scheduler.TaskActionItem.Type.FileAppend:
                                         case (int)galrarix.Types.Scheduler.TaskActionItem.Type.FileCopy:
                                         case (int)galrarix.Types.Scheduler.TaskActionItem.Type.FileMove:
                                         case (int)galrarix.Types.Scheduler.TaskActionItem.Type.FileDelete:
-                                        case (int)galrarix.Types.Scheduler.TaskActionItem.Type.FileEncrypt:
-                                        case (int)galrarix.Types.Scheduler.TaskActionItem.Type.FileDecrypt:
+                                        case (int)galrarix.Types.Scheduler.TaskActionItem.Type.FileRename:
+                                        case (int)galrarix.Types.Scheduler.TaskActionItem.Type.FileZip:
+                                        case (int)galrarix.Types.Scheduler.TaskActionItem.Type.FileUnZip:
+                                        case (int)galrarix.Types.Scheduler.TaskActionItem.Type.FileWait:
+                                        case (int)galrarix.Types.Scheduler.TaskActionItem.Type.FileExists:
                                             if (!ExecuteFile(state, out errorMessage))
                                             {
                                                 if (errorMessage.Equals("<EXIT>"))
@@ -817,7 +816,7 @@ namespace galrarix.Scheduler
                                                     // comb fill mode 3.
                                                     for (int gotoIdx = actionCount; gotoIdx >= 0; gotoIdx--)
                                                     {
-                                                        if (state.taskItem.actions.items[gotoIdx].TypeEnum == galrarix.Types.Scheduler.TaskActionItem.Type.Do)
+                                                        if (state.taskItem.actions.items[gotoIdx].TypeEnum == galrarix.Types.Scheduler.TaskActionItem.Type.None)
                                                         {
                                                             state.queryCombMode = 3;
                                                             break;

@@ -233,7 +233,7 @@ public partial class TaskExecute
 
         // Only a structure query is built here. It is used to fetch the table's display list and
         // is handed to expressions through the shared evaluator objects.
-        var queryItem = new QueryItem(QueryMode.Structure, _serviceCode, WritebackProductCode, WritebackTableCode);
+        var queryItem = new QueryItem(QueryMode.Reference, _serviceCode, WritebackProductCode, WritebackTableCode);
         if (_WritebackSuperField.Length > 0)
         {
             // The super-field filter is added only when the product has an active super field;
@@ -291,15 +291,15 @@ public partial class TaskExecute
                                     else
                                         item.value = Data.ValDate(tVal);
                                 }
-                                else if (item.dataType == galrarix.Schema.Field.CalDataType.ClarionDateTimeAsDateTime ||
-                                         item.dataType == galrarix.Schema.Field.CalDataType.ClarionLongAsDateTime)
+                                else if (item.dataType == galrarix.Schema.Field.CalDataType.DateTime ||
+                                         item.dataType == galrarix.Schema.Field.CalDataType.DateTime)
                                 {
                                     if (tVal.StartsWith("DATE", StringComparison.CurrentCultureIgnoreCase))
                                         item.value = tVal;
                                     else
                                         item.value = Data.ValDateTime(tVal);
                                 }
-                                else if (item.dataType == galrarix.Schema.Field.CalDataType.DecimalPeriod)
+                                else if (item.dataType == galrarix.Schema.Field.CalDataType.Period)
                                 {
                                     // Text starting with PERIOD is likewise passed through
                                     // unparsed.
@@ -308,13 +308,13 @@ public partial class TaskExecute
                                     else
                                         item.value = Data.ValPeriod(tVal);
                                 }
-                                else if (item.dataType == galrarix.Schema.Field.CalDataType.Int)
+                                else if (item.dataType == galrarix.Schema.Field.CalDataType.Integer)
                                     item.value = Data.ValInt(tVal);
                                 else if (item.dataType == galrarix.Schema.Field.CalDataType.Decimal || item.dataType == galrarix.Schema.Field.CalDataType.Currency)
                                     item.value = Data.ValDecimal(tVal);
-                                else if (item.dataType == galrarix.Schema.Field.CalDataType.Bool)
+                                else if (item.dataType == galrarix.Schema.Field.CalDataType.Boolean)
                                     item.value = Data.IsYes(tVal);
-                                else if (item.dataType == galrarix.Schema.Field.CalDataType.Guid)
+                                else if (item.dataType == galrarix.Schema.Field.CalDataType.GUID)
                                     item.value = Data.ValGuid(tVal);
                                 else item.value = tVal;
                             }
@@ -561,12 +561,12 @@ public partial class TaskExecute
                     {
                         if (item.other.Equals(item2.code, StringComparison.OrdinalIgnoreCase))
                         {
-                            if (item2.dataType == galrarix.Schema.Property.DataType.Bool)
+                            if (item2.dataType == galrarix.Schema.Property.DataType.Boolean)
                             {
                                 item2.value = Data.IsYes(item.value);
                                 break;
                             }
-                            if (item2.dataType == galrarix.Schema.Property.DataType.Int)
+                            if (item2.dataType == galrarix.Schema.Property.DataType.Integer)
                             {
                                 item2.value = Data.ValInt(item.value);
                                 break;
@@ -1755,7 +1755,7 @@ public partial class TaskExecute
                             if ((!dataList.displayList.items[di].isHidden))
                             {
                                 countVisible++;
-                                if (dataList.displayList.items[di].dataTypeBase == galrarix.Schema.Field.CalDataTypeBase.DateTime)
+                                if (dataList.displayList.items[di].dataTypeBase == galrarix.Schema.Field.CalDataTypeBase.Date)
                                 {
                                     if (countVisible < row.fields.Count)
                                     {
@@ -1908,7 +1908,7 @@ public partial class TaskExecute
                                 // destinations lose only trailing spaces unless trimming is on.
                                 if (item.fixedWidth > 0 && item.mapToWbIndex != -1)
                                 {
-                                    if (dataList.displayList.items[item.mapToWbIndex].dataTypeBase == galrarix.Schema.Field.CalDataTypeBase.Numeric)
+                                    if (dataList.displayList.items[item.mapToWbIndex].dataTypeBase == galrarix.Schema.Field.CalDataTypeBase.Number)
                                     {
                                         _val = lineIn.MidZ(item.fixedStartPos, item.fixedWidth).Trim();
                                     }
@@ -1996,7 +1996,7 @@ public partial class TaskExecute
                                             // Without a mapping, slices follow the header
                                             // positions, and delimiter-separated headers always
                                             // get fully trimmed values.
-                                            if (dataList.displayList.items[di].dataTypeBase == galrarix.Schema.Field.CalDataTypeBase.Numeric || _isFWSep)
+                                            if (dataList.displayList.items[di].dataTypeBase == galrarix.Schema.Field.CalDataTypeBase.Number || _isFWSep)
                                                 _val = lineIn.MidZ(_headers.items[ci].fixedPosStart, _headers.items[ci].fixedWidth).Trim();
                                             else if (WritebackMappingTrim)
                                                 _val = lineIn.MidZ(_headers.items[ci].fixedPosStart, _headers.items[ci].fixedWidth).Trim();

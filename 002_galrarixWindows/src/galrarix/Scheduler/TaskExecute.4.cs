@@ -112,7 +112,7 @@ namespace galrarix.Scheduler
                         // For the key type, the key text comes from the stored entry instead of a
                         // file. A blank secret means the key was never imported, so the step
                         // stops.
-                        if (auth.AuthTypeGet() == AuthenticationTypes.AuthType.FtpSftpKey)
+                        if (auth.AuthTypeGet() == AuthenticationTypes.AuthType.PublicKey)
                         {
                             ftpPublicKeyAuthContent = auth.secret;
                             if (ftpPublicKeyAuthContent.Length == 0)
@@ -731,8 +731,8 @@ namespace galrarix.Scheduler
                         auth = auth.SerializeReadString(authContent);
                     }
                     // Only the two Teams authentication types are accepted for channel posts.
-                    if (auth.AuthTypeGet() != AuthenticationTypes.AuthType.MsTeamsOAuth &&
-                        auth.AuthTypeGet() != AuthenticationTypes.AuthType.MsTeamsAppDelegated)
+                    if (auth.AuthTypeGet() != AuthenticationTypes.AuthType.AzureGraph &&
+                        auth.AuthTypeGet() != AuthenticationTypes.AuthType.Microsoft)
                     {
                         errorMessage = heading + "Authentication not set to Azure Graph";
                         return false;
@@ -752,7 +752,7 @@ namespace galrarix.Scheduler
                     if (!state.ResolveParmComb(ref auth.other, out errorMessage))
                         return false;
 
-                    if (auth.AuthTypeGet() == AuthenticationTypes.AuthType.MsTeamsOAuth)
+                    if (auth.AuthTypeGet() == AuthenticationTypes.AuthType.AzureGraph)
                     {
                         if (auth.clientID.Length == 0 || auth.tenantID.Length == 0)
                         {

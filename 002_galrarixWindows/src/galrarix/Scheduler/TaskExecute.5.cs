@@ -107,7 +107,7 @@ namespace galrarix.Scheduler
             tableHtmlTemplate = tableHtmlTemplate.Replace("{_alternatingRow}", publishItem.table.alternatingRow.ToString());
 
             GetColours(publishItem, publishItem.table.style.ToString(), out backgroundColorHigh, out foreColorHigh);
-            if (publishItem.table.style == galrarix.Query.Publish.ReportStyle.None)
+            if (publishItem.table.style == galrarix.Query.Publish.ReportStyle.Default)
             {
                 if (publishItem.table.alternatingRow == 1)
                 {
@@ -136,7 +136,7 @@ namespace galrarix.Scheduler
             string backgroundColorLow = "#FFFFFF";
             string foreColorLow = "#000000";
             GetColours(publishItem, publishItem.table.style2.ToString(), out backgroundColorLow, out foreColorLow);
-            if (publishItem.table.style2 == galrarix.Query.Publish.ReportStyle.None
+            if (publishItem.table.style2 == galrarix.Query.Publish.ReportStyle.Default
                 && publishItem.table.alternatingRow == 0)
             {
                 tableHtmlTemplate = tableHtmlTemplate.Replace("/*_rowNormalBackColor*/", "");
@@ -337,7 +337,7 @@ namespace galrarix.Scheduler
                 sectionHeaderRowToneSection = ".yui-skin-sam .yui-dt TH\r\n{\r\n" + sectionconfigBarStyle + "}\r\n";
                 switch (publishItem.table.headerRowBackcolor)
                 {
-                    case galrarix.Query.Publish.Color.None:
+                    case galrarix.Query.Publish.Color.Default:
                         sectionHeaderRowToneSection = "";
                         break;
 
@@ -784,7 +784,7 @@ namespace galrarix.Scheduler
                             if (dataResults.row.items.Count > 0)
                             {
                                 int count = dataResults.row.items.Count - 1;
-                                if (dataResults.row.items[count].GetCategory(false) == RowCategory.Footer)
+                                if (dataResults.row.items[count].GetCategory(false) == RowCategory.Total)
                                 {
                                     // remove the last row
                                     dataResults.row.items.RemoveAt(count);
@@ -852,7 +852,7 @@ namespace galrarix.Scheduler
                         (publishItem.table.scrollHorz ? "" : "display:flex;"));
                     break;
 
-                case galrarix.Query.Publish.FormatText.Alignment.None:
+                case galrarix.Query.Publish.FormatText.Alignment.Left:
                     break;
             }
 
@@ -879,7 +879,7 @@ namespace galrarix.Scheduler
             string rowStyleApply = "true";
 
             GetColours(publishItem, publishItem.table.style.ToString(), out backgroundColorHigh, out foreColorHigh);
-            if (publishItem.table.style == galrarix.Query.Publish.ReportStyle.None)
+            if (publishItem.table.style == galrarix.Query.Publish.ReportStyle.Default)
             {
                 if (publishItem.table.alternatingRow == 1)
                 {

@@ -542,7 +542,7 @@ namespace galrarix.Scheduler
                             {
                                 TaskActionItem sItem = state.taskItem.actions.items[s];
                                 if (!sItem.enabled) continue;
-                                if (sItem.TypeEnum == TaskActionItem.Type.POWERSHELL || sItem.TypeEnum == TaskActionItem.Type.NODEJS || sItem.TypeEnum == TaskActionItem.Type.COMMANDLINE)
+                                if (sItem.TypeEnum == TaskActionItem.Type.PowerShell || sItem.TypeEnum == TaskActionItem.Type.NodeJs || sItem.TypeEnum == TaskActionItem.Type.CommandLine)
                                 {
                                     errorMessage = _localization.GetText("UserAllowSchedulerServerSideCmdLine") + ": " + _localization.GetText("SecurityAccessDenied") + "\r\nSite Setup Permissions do not allow Scheduler Command Line, PowerShell or NodeJs actions on the server. Task: " + state.taskItem.codeUnique + "." + sItem.code;
                                     Environment.ExitCode = -3;
@@ -721,7 +721,7 @@ namespace galrarix.Scheduler
                             ///
                             /// End one Query Combinations Group
                             /// 
-                            if (xitem.TypeEnum == TaskActionItem.Type.QUERY_COMBO_END)
+                            if (xitem.TypeEnum == TaskActionItem.Type.QueryCombinationsEnd)
                             {
                                 // Only the first QUERY_COMBO_END is recorded. When no combination
                                 // has started, the start index stays -1, so this check cannot
@@ -743,14 +743,14 @@ namespace galrarix.Scheduler
                                 // actions run right away, at the first QUERY_COMBO. That way the
                                 // parameters it loads are available when the combination arguments
                                 // are resolved below.
-                                if (xitem.TypeEnum == TaskActionItem.Type.TASKPARM_FROM_RESOURCE && state.queryCombStartIndex == -1 && xitem.media.Contains("[TASKP]"))
+                                if (xitem.TypeEnum == TaskActionItem.Type.None && state.queryCombStartIndex == -1 && xitem.media.Contains("[TASKP]"))
                                 {
                                     qcRequested = true;
                                 }
                                 ///
                                 /// Start one Query Combinations Group
                                 /// 
-                                if (xitem.TypeEnum == TaskActionItem.Type.QUERY_COMBO)
+                                if (xitem.TypeEnum == TaskActionItem.Type.QueryCombinations)
                                 {
                                     // Only the first QUERY_COMBO sets the start index. Later ones
                                     // still add their results as deeper nesting levels.
@@ -804,7 +804,7 @@ namespace galrarix.Scheduler
                                             string fileWatchParm = state.taskParams.FindValue("FileWatchList", "");
                                             if (fileWatchParm.Length > 0)
                                             {
-                                                qItem.filter.items.Add(new galrarix.Query.Command.FilterItem("/FileListBuffer", galrarix.Query.Command.FilterOperator.Contains, fileWatchParm));
+                                                qItem.filter.items.Add(new galrarix.Query.Command.FilterItem("/FileListBuffer", galrarix.Query.Command.FilterOperator.IsLike, fileWatchParm));
                                             }
                                         }
 

@@ -490,7 +490,7 @@ namespace galrarix.Scheduler
                         // operator becomes NotSpecified.
                         if (v.Trim().Equals("<ALL>"))
                         {
-                            f.op = galrarix.Query.Command.FilterOperator.NotSpecified;
+                            f.op = galrarix.Query.Command.FilterOperator.None;
                         }
                     }
                 }
@@ -553,7 +553,7 @@ namespace galrarix.Scheduler
                             }
                             if (value.Trim().Equals("<ALL>"))
                             {
-                                f.op = galrarix.Query.Command.FilterOperator.NotSpecified;
+                                f.op = galrarix.Query.Command.FilterOperator.None;
                             }
                             // An empty value disables a single-value filter, or a two-value filter
                             // whose values are both empty.
@@ -563,11 +563,11 @@ namespace galrarix.Scheduler
                                 {
                                     if (f.items.Count == 1)
                                     {
-                                        f.op = galrarix.Query.Command.FilterOperator.NotSpecified;
+                                        f.op = galrarix.Query.Command.FilterOperator.None;
                                     }
                                     else if (f.items.Count == 2 && f.items[0].value.Length == 0 && f.items[1].value.Length == 0)
                                     {
-                                        f.op = galrarix.Query.Command.FilterOperator.NotSpecified;
+                                        f.op = galrarix.Query.Command.FilterOperator.None;
                                     }
                                 }
                                 catch { }
@@ -651,7 +651,7 @@ namespace galrarix.Scheduler
             //Resolve, convert all placeholders to actual values
 
 
-            if (state.actionItem.TypeEnum == TaskActionItem.Type._135APISaveInformationRevOne)
+            if (state.actionItem.TypeEnum == TaskActionItem.Type.None)
             {
                 //Special handling due to binary base64 file content
                 if (!state.ResolveParmCombBase64(ref state.actionItem.arguments, out errorMessage))

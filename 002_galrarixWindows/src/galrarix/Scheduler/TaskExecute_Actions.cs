@@ -834,27 +834,27 @@ namespace galrarix.Scheduler
                         {
                             if (parm.other.Equals(property.code, StringComparison.OrdinalIgnoreCase))
                             {
-                                if (property.dataType == galrarix.Schema.Property.DataType.LOG)
+                                if (property.dataType == galrarix.Schema.Property.DataType.Boolean)
                                 {
                                     property.value = Data.IsYes(parm.value);
                                     break;
                                 }
-                                else if (property.dataType == galrarix.Schema.Property.DataType.INT)
+                                else if (property.dataType == galrarix.Schema.Property.DataType.Integer)
                                 {
                                     property.value = Data.ValInt(parm.value);
                                     break;
                                 }
-                                else if (property.dataType == galrarix.Schema.Property.DataType.CUR)
+                                else if (property.dataType == galrarix.Schema.Property.DataType.Decimal)
                                 {
                                     property.value = Data.ValDecimal(parm.value);
                                     break;
                                 }
-                                else if (property.dataType == galrarix.Schema.Property.DataType.DATE)
+                                else if (property.dataType == galrarix.Schema.Property.DataType.Date)
                                 {
                                     property.value = Data.ValDate(parm.value);
                                     break;
                                 }
-                                else if (property.dataType == galrarix.Schema.Property.DataType.DATETIME)
+                                else if (property.dataType == galrarix.Schema.Property.DataType.DateTime)
                                 {
                                     property.value = Data.ValDateTime(parm.value);
                                     break;
@@ -967,7 +967,7 @@ namespace galrarix.Scheduler
                             // The separator in program, such as GO, splits the script into
                             // batches. Null, empty and whitespace-only batches are skipped but
                             // still counted in iBatch.
-                            string[] batches = Strings.SqlSplit(script, state.actionItem.program);
+                            string[] batches = Data.SqlSplit(script, state.actionItem.program);
                             string strSql;
                             foreach (string batch in batches)
                             {
@@ -1130,7 +1130,7 @@ namespace galrarix.Scheduler
 
                     // User name and password may themselves hold parameters, which are resolved
                     // for every type except FTP.
-                    if (auth.AuthTypeGet() != galrarix.Library.AuthenticationTypes.AuthType.FTP)
+                    if (auth.AuthTypeGet() != galrarix.Library.AuthenticationTypes.AuthType.UserAndPassword)
                     {
                         if (!state.ResolveParmComb(ref auth.userName, out errorMessage))
                             return false;

@@ -297,7 +297,7 @@ namespace galrarix.Scheduler
 				}
 				break;
 
-				case TaskActionItem.Type.FileRenameSource:
+				case TaskActionItem.Type.FileRename:
 				{
 					string fileRenameTarget = state.actionItem.arguments.Trim();
 					if (!ResolveFilePath(state, "", ref fileRenameTarget, out errorMessage))
@@ -550,7 +550,7 @@ namespace galrarix.Scheduler
 				}
 				break;
 
-				case TaskActionItem.Type.FileWaitUntilFinished:
+				case TaskActionItem.Type.FileWait:
 				try
 				{
 					// The timeout comes from arguments, the polling period from media and the
@@ -638,7 +638,7 @@ namespace galrarix.Scheduler
 				                tExecuteParamCode = Strings.MidZ(eBlock, eBlock.IndexOf(":|:") + 3, 100000);
 				                tState = state.Clone();
                                 tState.actionItem = new TaskActionItem(state.actionItem.code, "Execute Task " + tExecuteTaskCode);
-                                tState.actionItem.TypeEnum = TaskActionItem.Type.ExecuteTask;
+                                tState.actionItem.TypeEnum = TaskActionItem.Type.Task;
                                 tState.actionItem.targetCode = tExecuteTaskCode;
 				            }
 				        }

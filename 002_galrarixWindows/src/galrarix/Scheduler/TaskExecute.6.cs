@@ -1,0 +1,680 @@
+using System;
+using System.Collections;
+using System.Diagnostics;
+using System.IO;
+using System.IO.Compression;
+using System.Net;
+using System.Net.Mail;
+using System.Text;
+using System.Threading;
+using galrarix.Library;
+using galrarix.Query.Library;
+using galrarix.Types.Scheduler;
+using galrarix.Types.Writeback;
+
+namespace galrarix.Scheduler
+{
+    /// <summary>
+    /// Auto-map error modes of a writeback action; PrepareHeaderMapping receives the mode name.
+    /// </summary>
+    public enum WritebackMapMode
+    {
+        Default,
+        NameDesc,
+        IgnoreErrors
+    }
+
+    public partial class TaskExecute
+    {
+        #region Query
+        /// <summary>
+        /// Runs the action's query with the filters of its arguments and writes the result to each
+        /// file the media tags ask for ([CSV], [HTML], [JSON], [XML], [XLSX]); [TASKP] copies the
+        /// first row into task parameters named after the output columns.
+        /// </summary>
+        public bool ExecuteQuery(TaskExecuteState state, out string errorMessage)
+        {
+            errorMessage = "";
+            galrarix.Query.Command.Item queryItem = state.actionItem.queryItem;
+            if (queryItem == null)
+            {
+                errorMessage = "Query is missing";
+                return false;
+            }
+            string urlRestParams;
+            if (!ResolveQueryFilters(state, state.actionItem.arguments, queryItem, out urlRestParams, out errorMessage))
+            {
+                errorMessage = "Query Reference: " + errorMessage;
+                return false;
+            }
+            galrarix.Query.Data.Results results;
+            if (!_gateway.query.Execute(state.userSessionID, queryItem, true, out results))
+            {
+                errorMessage = "Query error " + (queryItem.status != null ? queryItem.status.message : "");
+                return false;
+            }
+            string media = state.actionItem.media.ToLower();
+            string title = state.actionItem.parameters.FindValue("_QueryReportTitle", "");
+            string description = state.actionItem.parameters.FindValue("_QueryReportDesc", "");
+            if (!state.ResolveParmComb(ref title, out errorMessage)) return false;
+            if (!state.ResolveParmComb(ref description, out errorMessage)) return false;
+
+            if (media.Contains("[csv]"))
+            {
+                string file = state.actionItem.parameters.FindValue("_QueryCsvFile", "");
+                if (!ResolveFilePath(state, "csv", ref file, out errorMessage)) return false;
+                string delimiter = state.actionItem.parameters.FindValue("_QueryCsvDelimiter", "").Trim();
+                if (delimiter.ToLower().StartsWith("tab")) delimiter = "\t";
+                else if (delimiter.ToLower().StartsWith("semicolon")) delimiter = ";";
+                else if (delimiter.ToLower().StartsWith("space")) delimiter = " ";
+                else if (delimiter.ToLower().StartsWith("pipe")) delimiter = "|";
+                else if (delimiter.Length != 1) delimiter = ",";
+                string quote = Data.IsYes(state.actionItem.parameters.FindValue("_QueryCsvQuotes", "Y")) ? "\"" : "";
+                bool header = Data.IsYes(state.actionItem.parameters.FindValue("_QueryCsvHeader", "Y"));
+                bool append = Data.IsYes(state.actionItem.parameters.FindValue("_QueryCsvAppend", "N"));
+                Encoding encoding = Strings.EncodingGet(state.actionItem.parameters.FindValue("_QueryCsvEncoding", ""));
+                // An appended file gets the header only when it is new.
+                if (append && File.Exists(file)) header = false;
+                string text = Render.ConvertDataSourceToText(results, delimiter, "\r\n", quote, ".", header, false, false, false, false);
+                if (append)
+                    File.AppendAllText(file, text, encoding);
+                else
+                    File.WriteAllText(file, text, encoding);
+            }
+            if (media.Contains("[html]"))
+            {
+                string file = state.actionItem.parameters.FindValue("_QueryHtmlFile", "");
+                if (!ResolveFilePath(state, "html", ref file, out errorMessage)) return false;
+                string html = "<html><head><meta charset=\"utf-8\"><title>" + WebUtility.HtmlEncode(title) + "</title></head><body>";
+                if (title.Length > 0) html += "<h1>" + WebUtility.HtmlEncode(title) + "</h1>";
+                if (description.Length > 0) html += "<p>" + WebUtility.HtmlEncode(description) + "</p>";
+                html += Render.ConvertDatasetToHtmlTableView(results, true) + "</body></html>";
+                File.WriteAllText(file, html, Encoding.UTF8);
+            }
+            if (media.Contains("[json]"))
+            {
+                string file = state.actionItem.parameters.FindValue("_QueryJsonFile", "");
+                if (!ResolveFilePath(state, "json", ref file, out errorMessage)) return false;
+                File.WriteAllText(file, Render.ConvertDataSourceToJson(results, true, Render.ColumnCodeMode.Default, false, ""), Encoding.UTF8);
+            }
+            if (media.Contains("[xml]"))
+            {
+                string file = state.actionItem.parameters.FindValue("_QueryXmlFile", "");
+                if (!ResolveFilePath(state, "xml", ref file, out errorMessage)) return false;
+                results.SerializeWriteFile(file);
+            }
+            if (media.Contains("[xlsx]"))
+            {
+                string file = state.actionItem.parameters.FindValue("_QueryXlsxFile", "");
+                if (!ResolveFilePath(state, "xlsx", ref file, out errorMessage)) return false;
+                bool append = Data.IsYes(state.actionItem.parameters.FindValue("_QueryXlsxAppendMode", "False"));
+                string sheetName = state.actionItem.parameters.FindValue("_QueryXlsxFileSheetName", "");
+                string pwd = state.actionItem.parameters.FindValue("_QueryReportPwd", "");
+                if (!Render.ConvertDatasetToXlsx(results, file, append, sheetName, title, description, pwd, state.taskItem.author, true, _GetBaseURL(), state.userSessionID.ToString()))
+                {
+                    errorMessage = "Query could not be saved as " + file;
+                    return false;
+                }
+            }
+            if (media.Contains("[pdf]"))
+            {
+                errorMessage = "Query PDF output is not available in this build";
+                return false;
+            }
+            if (media.Contains("[taskp]") && results.row != null && results.row.items.Count > 0)
+            {
+                for (int c = 0; c < results.column.items.Count; c++)
+                {
+                    string code = results.column.items[c].uniqueCode.Length > 0 ? results.column.items[c].uniqueCode : results.column.items[c].caption;
+                    state.taskParams.ValueSet(code, Strings.FormatObject(results.row.items[0].cell[c].value));
+                }
+            }
+            return true;
+        }
+        #endregion
+
+        #region Process, task and flow
+        /// <summary>
+        /// Runs a process of a product's process module; the arguments, one per line, are handed
+        /// to the process.
+        /// </summary>
+        public bool ExecuteProcess(TaskExecuteState state, out string errorMessage)
+        {
+            errorMessage = "";
+            string productCode = state.actionItem.targetCode.Trim();
+            string moduleCode = state.actionItem.parameters.FindValue("_ProcessModuleCode", "").Trim();
+            string processCode = state.actionItem.parameters.FindValue("_ProcessProcessCode", "").Trim();
+            string args = state.actionItem.arguments;
+            if (!state.ResolveParmComb(ref args, out errorMessage)) return false;
+            ArrayList argList = new ArrayList();
+            foreach (string line in args.Replace("\r\n", "\n").Split('\n'))
+            {
+                if (line.Trim().Length > 0) argList.Add(line);
+            }
+            galrarix.Types.Scripting.Packet.Status status = _gateway.process.Execute(state.userSessionID, _serviceCode, productCode, moduleCode, processCode, true, argList);
+            string statusFile = state.actionItem.parameters.FindValue("_ProcessFileStatus", "").Trim();
+            if (statusFile.Length > 0)
+            {
+                string ignore;
+                if (ResolveFilePath(state, "txt", ref statusFile, out ignore))
+                    File.WriteAllText(statusFile, status == null ? "" : (status.status ? "OK" : status.errorMessage));
+            }
+            if (status == null || !status.status)
+            {
+                errorMessage = "Process " + productCode + "." + moduleCode + "." + processCode + ": " + (status == null ? "no status" : status.errorMessage);
+                return false;
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Runs another scheduler task (targetCode) on a new TaskExecute; its parameters are the
+        /// action's arguments plus, when given, the task parameter named by paramCode.
+        /// </summary>
+        public bool ExecuteTask(TaskExecuteState state, string paramCode, out string errorMessage)
+        {
+            errorMessage = "";
+            string taskCode = state.actionItem.targetCode.Trim();
+            if (!state.ResolveParmComb(ref taskCode, out errorMessage)) return false;
+            if (taskCode.Equals(state.taskItem.codeUnique, StringComparison.OrdinalIgnoreCase))
+            {
+                errorMessage = "Scheduler Task " + taskCode + " is recursive. It cannot call itself";
+                return false;
+            }
+            if (state.recursiveDepth > 20)
+            {
+                errorMessage = "Scheduler Task " + taskCode + " nested too deep";
+                return false;
+            }
+            TaskItem taskItem;
+            if (!_gateway.server.scheduler.TaskFind(state.userSessionID, _serviceCode, taskCode, "", out taskItem))
+            {
+                errorMessage = "Scheduler Task " + taskCode + " not found";
+                return false;
+            }
+            string args = state.actionItem.arguments;
+            if (!state.ResolveParmComb(ref args, out errorMessage)) return false;
+            if (paramCode != null && paramCode.Length > 0)
+                args += "\n" + paramCode + "=" + state.taskParams.FindValue(paramCode, "");
+            if (args.Trim().Length > 0)
+                taskItem.Parameters = (taskItem.Parameters ?? "") + "\n" + args;
+            TaskExecute te = new TaskExecute(_gateway, _serviceCode, _localization, _runAsUser, _runAsPassword, _runAsLang, _logonFailed);
+            te.testMode = testMode;
+            TaskExecuteState subState = new TaskExecuteState(te, state.userSessionID, taskItem, te._GetBaseURL());
+            subState.manualExecute = true;
+            subState.recursiveDepth = state.recursiveDepth + 1;
+            if (!te.Execute(subState, out errorMessage))
+            {
+                errorMessage = "Scheduler Task " + taskCode + ": " + errorMessage;
+                return false;
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Jumps to the action named by targetCode when the arguments expression is blank or yes:
+        /// returns false with "&lt;GOTO&gt;index" (the 0-based index the run goes on at).
+        /// </summary>
+        public bool ExecuteGotoAction(TaskExecuteState state, out string errorMessage)
+        {
+            errorMessage = "";
+            string condition = state.actionItem.arguments.Trim();
+            if (condition.Length > 0 && !Data.IsYes(condition) && !Data.IsYes(ExpressionEval(state, condition, state.actionItem.queryItem)))
+                return true;
+            string target = state.actionItem.targetCode.Trim();
+            if (target.Equals("<EXIT>", StringComparison.OrdinalIgnoreCase) || target.Equals("<CONTINUE>", StringComparison.OrdinalIgnoreCase))
+            {
+                errorMessage = target.ToUpper();
+                return false;
+            }
+            for (int i = 0; i < state.taskItem.actions.items.Count; i++)
+            {
+                if (state.taskItem.actions.items[i].code.Equals(target, StringComparison.OrdinalIgnoreCase))
+                {
+                    state.gotoActionLoopCount++;
+                    if (state.gotoActionLoopCount > 100000)
+                    {
+                        errorMessage = "Goto Action " + target + " looped too many times";
+                        return false;
+                    }
+                    errorMessage = "<GOTO>" + i.ToString();
+                    return false;
+                }
+            }
+            errorMessage = "Goto Action " + target + " not found";
+            return false;
+        }
+
+        /// <summary>
+        /// Ends the run when the exit expression (arguments) is blank or yes; "&lt;CONTINUE&gt;"
+        /// or "&lt;GOTO&gt;n" results are passed on. False with an empty message lets the run go on.
+        /// </summary>
+        public bool ExecuteExit(TaskExecuteState state, out string errorMessage)
+        {
+            errorMessage = "";
+            string expression = state.actionItem.arguments.Trim();
+            if (expression.Length == 0) return true;
+            if (!state.ResolveParmComb(ref expression, false, true, out errorMessage)) return false;
+            string result = Strings.FormatObject(ExpressionEval(state, expression, state.actionItem.queryItem)).Trim();
+            if (result.Contains("<EXIT>") || result.Contains("<CONTINUE>") || result.StartsWith("<GOTO>"))
+            {
+                errorMessage = result;
+                return false;
+            }
+            if (Data.IsYes(result)) return true;
+            errorMessage = "";
+            return false;
+        }
+
+        /// <summary>
+        /// Writes a history entry: category targetCode, message arguments, details media.
+        /// </summary>
+        public bool ExecuteLogMessage(TaskExecuteState state, out string errorMessage)
+        {
+            errorMessage = "";
+            string category = state.actionItem.targetCode.Trim();
+            if (category.Length == 0) category = "INFO";
+            string message = state.actionItem.arguments;
+            string details = state.actionItem.media;
+            if (!state.ResolveParmComb(ref message, out errorMessage)) return false;
+            if (!state.ResolveParmComb(ref details, out errorMessage)) return false;
+            galrarix.Types.Scheduler.HistoryItem item = new galrarix.Types.Scheduler.HistoryItem(state.taskItem.group, state.taskItem.code, category, state.taskItem.runLocation, message, details, state.taskItem.author);
+            return _gateway.server.scheduler.HistoryCommit(state.userSessionID, _serviceCode, item, out errorMessage);
+        }
+        #endregion
+
+        #region Command line, web and mail
+        /// <summary>
+        /// Runs a program (targetCode) with its arguments in the start-in folder, waiting up to
+        /// the timeout; any error output is a failure.
+        /// </summary>
+        public bool ExecuteCommandLine(TaskExecuteState state, out string errorMessage)
+        {
+            errorMessage = "";
+            string program = state.actionItem.targetCode.Trim();
+            string args = state.actionItem.arguments;
+            string startIn = state.actionItem.parameters.FindValue("_CmdLineStartIn", "").Trim();
+            if (!state.ResolveParmComb(ref program, out errorMessage)) return false;
+            if (!state.ResolveParmComb(ref args, out errorMessage)) return false;
+            ResolveWindowsVars(ref program);
+            ResolveWindowsVars(ref startIn);
+            int timeout = Data.ValInt(state.actionItem.parameters.FindValue("_CmdLineTimeout", "0"));
+            if (timeout <= 0) timeout = 3600;
+            if (startIn.Length == 0) startIn = TempFolderGet(true);
+            errorMessage = Misc.ShellWithErrors(program, startIn, args.Replace("\r\n", " ").Replace("\n", " "), true, timeout, false, false);
+            return errorMessage.Length == 0;
+        }
+
+        public bool ExecuteWebHooks(TaskExecuteState state, out string errorMessage)
+        {
+            return _ExecuteHttp(state, "_Webhook", out errorMessage);
+        }
+
+        public bool ExecuteWebPageSaveAs(TaskExecuteState state, out string errorMessage)
+        {
+            return _ExecuteHttp(state, "_WebPage", out errorMessage);
+        }
+
+        /// <summary>
+        /// Calls the URL in targetCode (method, header auth and content from the parameters with
+        /// the given prefix) and saves the response to the SaveAsFile and/or task parameter.
+        /// </summary>
+        bool _ExecuteHttp(TaskExecuteState state, string prefix, out string errorMessage)
+        {
+            errorMessage = "";
+            string url = state.actionItem.targetCode.Trim();
+            string urlParams = state.actionItem.parameters.FindValue(prefix + "UrlParams", "");
+            string content = state.actionItem.arguments;
+            if (!state.ResolveParmComb(ref url, out errorMessage)) return false;
+            if (!state.ResolveParmComb(ref urlParams, out errorMessage)) return false;
+            if (!state.ResolveParmComb(ref content, out errorMessage)) return false;
+            if (urlParams.Trim().Length > 0) url += (url.Contains("?") ? "&" : "?") + urlParams.Trim();
+            string method = state.actionItem.parameters.FindValue(prefix + "Method", "").Trim().ToUpper();
+            if (method.Length == 0) method = content.Trim().Length > 0 ? "POST" : "GET";
+            try
+            {
+                using (WebClient client = new WebClient())
+                {
+                    client.Encoding = Encoding.UTF8;
+                    string auth = state.actionItem.parameters.FindValue(prefix + "HeaderAuth", "").Trim();
+                    if (auth.Length > 0) client.Headers[HttpRequestHeader.Authorization] = auth;
+                    string contentType = state.actionItem.parameters.FindValue(prefix + "HeaderContentType", "").Trim();
+                    if (contentType.Length > 0) client.Headers[HttpRequestHeader.ContentType] = contentType;
+                    string user = state.actionItem.parameters.FindValue(prefix + "UserName", "");
+                    if (user.Length > 0) client.Credentials = new NetworkCredential(user, state.actionItem.parameters.FindValue(prefix + "UserPwd", ""));
+                    string response = method.Equals("GET") ? client.DownloadString(url) : client.UploadString(url, method, content);
+                    string saveAs = state.actionItem.parameters.FindValue(prefix + "SaveAsFile", "").Trim();
+                    if (saveAs.Length > 0)
+                    {
+                        if (!ResolveFilePath(state, "", ref saveAs, out errorMessage)) return false;
+                        File.WriteAllText(saveAs, response, Encoding.UTF8);
+                    }
+                    string paramName = state.actionItem.parameters.FindValue(prefix + "TaskParamName", "").Trim();
+                    if (paramName.Length > 0) state.taskParams.ValueSet(paramName, response);
+                }
+            }
+            catch (Exception ex)
+            {
+                errorMessage = url + ": " + ex.Message;
+                return false;
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Sends a mail by SMTP: to (targetCode), subject (arguments), message and attachments
+        /// from the parameters.
+        /// </summary>
+        public bool ExecuteEmail(TaskExecuteState state, out string errorMessage)
+        {
+            errorMessage = "";
+            if (state.actionItem.parameters.FindValue("_EmailMode", "SMTP").Equals("Microsoft.Graph.API", StringComparison.OrdinalIgnoreCase))
+            {
+                errorMessage = "Email through Microsoft.Graph.API is not available in this build";
+                return false;
+            }
+            string to = state.actionItem.targetCode;
+            string subject = state.actionItem.arguments;
+            string from = state.actionItem.parameters.FindValue("_EmailFrom", "");
+            string cc = state.actionItem.parameters.FindValue("_EmailCC", "");
+            string message = state.actionItem.parameters.FindValue("_EmailMessage", "");
+            string attachments = state.actionItem.parameters.FindValue("_EmailAttachements", "");
+            if (!state.ResolveParmComb(ref to, out errorMessage)) return false;
+            if (!state.ResolveParmComb(ref subject, out errorMessage)) return false;
+            if (!state.ResolveParmComb(ref from, out errorMessage)) return false;
+            if (!state.ResolveParmComb(ref cc, out errorMessage)) return false;
+            if (!state.ResolveParmComb(ref message, Data.IsYes(state.actionItem.parameters.FindValue("_EmailIsHTML", "N")), out errorMessage)) return false;
+            if (!state.ResolveParmComb(ref attachments, out errorMessage)) return false;
+            try
+            {
+                using (MailMessage mail = new MailMessage())
+                {
+                    mail.From = new MailAddress(from.Trim());
+                    foreach (string a in to.Replace(",", ";").Split(';')) if (a.Trim().Length > 0) mail.To.Add(a.Trim());
+                    foreach (string a in cc.Replace(",", ";").Split(';')) if (a.Trim().Length > 0) mail.CC.Add(a.Trim());
+                    mail.Subject = subject;
+                    mail.Body = message;
+                    mail.IsBodyHtml = Data.IsYes(state.actionItem.parameters.FindValue("_EmailIsHTML", "N"));
+                    if (state.actionItem.parameters.FindValue("_EmailPriority", "").Trim().ToLower().StartsWith("h")) mail.Priority = MailPriority.High;
+                    foreach (string line in attachments.Replace("\r\n", "\n").Split('\n'))
+                    {
+                        string file = line.Trim();
+                        if (file.Length == 0) continue;
+                        if (!ResolveFilePath(state, "", ref file, out errorMessage)) return false;
+                        mail.Attachments.Add(new Attachment(file));
+                    }
+                    int port = Data.ValInt(state.actionItem.parameters.FindValue("_EmailPort", "25"));
+                    using (SmtpClient smtp = new SmtpClient(state.actionItem.parameters.FindValue("_EmailHost", "").Trim(), port > 0 ? port : 25))
+                    {
+                        smtp.EnableSsl = Data.IsYes(state.actionItem.parameters.FindValue("_EmailUseSSL", "N"));
+                        int timeout = Data.ValInt(state.actionItem.parameters.FindValue("_EmailTimeout", "0"));
+                        if (timeout > 0) smtp.Timeout = timeout * 1000;
+                        string user = state.actionItem.parameters.FindValue("_EmailUserName", "");
+                        if (user.Length > 0) smtp.Credentials = new NetworkCredential(user, state.actionItem.parameters.FindValue("_EmailUserPwd", ""));
+                        smtp.Send(mail);
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                errorMessage = "Email: " + ex.Message;
+                return false;
+            }
+            return true;
+        }
+        #endregion
+
+        #region Publisher
+        public bool ExecutePublisherCache(TaskExecuteState state, out string errorMessage)
+        {
+            return _ExecutePublisherUrl(state, false, out errorMessage);
+        }
+
+        public bool ExecutePublisher(TaskExecuteState state, out string errorMessage)
+        {
+            return _ExecutePublisherUrl(state, true, out errorMessage);
+        }
+
+        /// <summary>
+        /// Requests the publisher report (targetCode) from the REST service with the action's
+        /// filter arguments. The cache action only warms the cache; the save-as action writes the
+        /// page to the HTML/CSV/JSON files the media tags name.
+        /// </summary>
+        bool _ExecutePublisherUrl(TaskExecuteState state, bool saveAs, out string errorMessage)
+        {
+            errorMessage = "";
+            string reportCode = state.actionItem.targetCode.Trim();
+            string args = state.actionItem.arguments;
+            if (!state.ResolveParmComb(ref reportCode, out errorMessage)) return false;
+            if (!state.ResolveParmComb(ref args, out errorMessage)) return false;
+            string baseURL = _GetBaseURL();
+            if (baseURL.Length == 0)
+            {
+                errorMessage = "Publisher " + reportCode + ": no REST service URL";
+                return false;
+            }
+            string url = baseURL + "report/" + Uri.EscapeDataString(reportCode) + "?usid=" + state.userSessionID.ToString();
+            foreach (string line in args.Replace("\r\n", "\n").Split('\n'))
+            {
+                if (line.Trim().Length > 0) url += "&" + line.Trim();
+            }
+            string media = state.actionItem.media.ToLower();
+            string[,] outputs = { { "[html]", "_PublisherSaveAsHTML", "html", "" }, { "[csv]", "_PublisherSaveAsCSV", "csv", "&format=csv" }, { "[json]", "_PublisherSaveAsJSON", "json", "&format=json" } };
+            try
+            {
+                using (WebClient client = new WebClient())
+                {
+                    client.Encoding = Encoding.UTF8;
+                    if (!saveAs)
+                    {
+                        client.DownloadString(url);
+                        return true;
+                    }
+                    for (int i = 0; i < outputs.GetLength(0); i++)
+                    {
+                        if (!media.Contains(outputs[i, 0])) continue;
+                        string file = state.actionItem.parameters.FindValue(outputs[i, 1], "");
+                        if (!ResolveFilePath(state, outputs[i, 2], ref file, out errorMessage)) return false;
+                        File.WriteAllText(file, client.DownloadString(url + outputs[i, 3]), Encoding.UTF8);
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                errorMessage = "Publisher " + reportCode + ": " + ex.Message;
+                return false;
+            }
+            if (media.Contains("[pdf]") || media.Contains("[excel]") || media.Contains("[word]"))
+            {
+                errorMessage = "Publisher PDF, Excel and Word output is not available in this build";
+                return false;
+            }
+            return true;
+        }
+        #endregion
+
+        #region Folders
+        /// <summary>
+        /// Folder create, copy (targetCode to arguments), delete, zip (to the arguments file) and
+        /// unzip (the targetCode file into the arguments folder).
+        /// </summary>
+        public bool ExecuteFolder(TaskExecuteState state, out string errorMessage)
+        {
+            errorMessage = "";
+            string folder = state.actionItem.targetCode;
+            string folderTo = state.actionItem.arguments;
+            if (!ResolveFilePath(state, "", ref folder, out errorMessage)) return false;
+            if (folderTo.Trim().Length > 0 && !ResolveFilePath(state, "", ref folderTo, out errorMessage)) return false;
+            try
+            {
+                switch (state.actionItem.TypeEnum)
+                {
+                    case TaskActionItem.Type.FolderCreate:
+                        Directory.CreateDirectory(folder);
+                        break;
+                    case TaskActionItem.Type.FolderCopy:
+                        foreach (string dir in Directory.GetDirectories(folder, "*", SearchOption.AllDirectories))
+                            Directory.CreateDirectory(Path.Combine(folderTo, dir.Substring(folder.TrimEnd('\\', '/').Length + 1)));
+                        Directory.CreateDirectory(folderTo);
+                        foreach (string file in Directory.GetFiles(folder, "*", SearchOption.AllDirectories))
+                            File.Copy(file, Path.Combine(folderTo, file.Substring(folder.TrimEnd('\\', '/').Length + 1)), true);
+                        break;
+                    case TaskActionItem.Type.FolderDelete:
+                        if (Directory.Exists(folder)) Directory.Delete(folder, true);
+                        break;
+                    case TaskActionItem.Type.FolderZip:
+                        if (File.Exists(folderTo)) File.Delete(folderTo);
+                        ZipFile.CreateFromDirectory(folder, folderTo);
+                        break;
+                    case TaskActionItem.Type.FolderUnZip:
+                        Directory.CreateDirectory(folderTo);
+                        using (ZipArchive archive = ZipFile.OpenRead(folder))
+                        {
+                            foreach (ZipArchiveEntry entry in archive.Entries)
+                            {
+                                string target = Path.Combine(folderTo, entry.FullName);
+                                if (entry.Name.Length == 0) { Directory.CreateDirectory(target); continue; }
+                                Directory.CreateDirectory(Path.GetDirectoryName(target));
+                                entry.ExtractToFile(target, true);
+                            }
+                        }
+                        break;
+                }
+            }
+            catch (Exception ex)
+            {
+                errorMessage = folder + ": " + ex.Message;
+                return false;
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Waits (after the startup delay, polling every period ms) until the file can be opened
+        /// exclusively and its size no longer changes; false once the timeout (seconds) passes.
+        /// </summary>
+        bool _FileWaitUntilFinishedStreaming(string file, long timeOut, int startupDelay, int period)
+        {
+            if (startupDelay > 0) Thread.Sleep(startupDelay);
+            if (period <= 0) period = 1000;
+            DateTime until = DateTime.Now.AddSeconds(timeOut > 0 ? timeOut : 60);
+            long lastSize = -1;
+            while (DateTime.Now < until)
+            {
+                try
+                {
+                    if (File.Exists(file))
+                    {
+                        long size = new FileInfo(file).Length;
+                        using (FileStream fs = File.Open(file, FileMode.Open, FileAccess.Read, FileShare.None))
+                        {
+                        }
+                        if (size == lastSize) return true;
+                        lastSize = size;
+                    }
+                }
+                catch (IOException)
+                {
+                    lastSize = -1;
+                }
+                Thread.Sleep(period);
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// Expands %NAME% environment variables in a path.
+        /// </summary>
+        public void ResolveWindowsVars(ref string value)
+        {
+            if (value != null && value.Contains("%")) value = Environment.ExpandEnvironmentVariables(value);
+        }
+
+        /// <summary>
+        /// The user session a REST URL of this run uses: the run's own session.
+        /// </summary>
+        public string RestUserSessionIdGet(TaskExecuteState state, ref string cookieNamespace)
+        {
+            return state.userSessionID.ToString();
+        }
+        #endregion
+
+        #region Writeback commit
+        /// <summary>
+        /// Commits the pending rows of a writeback action: every block of blockSize rows, and the
+        /// rest at the final call. The status goes to the status file and/or task parameter.
+        /// </summary>
+        public bool ExecuteWritebackCommit(TaskExecuteState state, DataList dataList, string statusFile, bool statusFileAppend, string statusToTaskParam, bool final, int blockSize, bool blockIgnoreErrors, ref int blockCommit, out string errorMessage)
+        {
+            errorMessage = "";
+            if (!final && (blockSize <= 0 || dataList.records.Count < blockSize)) return true;
+            if (dataList.records.Count == 0 && blockCommit > 0) return true;
+            StatusList statusList;
+            bool ok = _gateway.writeback.Execute(state.userSessionID, dataList, out statusList);
+            blockCommit++;
+            StringBuilder status = new StringBuilder();
+            if (statusList != null)
+            {
+                if (statusList.errorMessageGeneral.Length > 0) status.AppendLine(statusList.errorMessageGeneral);
+                foreach (StatusItem item in statusList.items)
+                    status.AppendLine("Row " + (item.rowIndex + 1) + " " + item.fieldCode + ": " + item.category + " " + item.description);
+                if (status.Length == 0) status.AppendLine("Block " + blockCommit + ": " + statusList.recordsAffected + " records");
+                ok = ok && statusList.errorMessageGeneral.Length == 0 && statusList.items.Count == 0;
+            }
+            _ExecuteWritebackStatusWrite(state, statusFile, true, statusToTaskParam, status.ToString());
+            dataList.records.Clear();
+            if (!ok && !(blockIgnoreErrors && !final))
+            {
+                errorMessage = "Writeback failed:\r\n" + status.ToString();
+                return false;
+            }
+            return true;
+        }
+
+        public void _ExecuteWritebackStatusGeneralError(TaskExecuteState state, string statusFile, bool statusFileAppend, string statusToTaskParam, string errorMessage)
+        {
+            _ExecuteWritebackStatusWrite(state, statusFile, statusFileAppend, statusToTaskParam, errorMessage + "\r\n");
+        }
+
+        void _ExecuteWritebackStatusWrite(TaskExecuteState state, string statusFile, bool statusFileAppend, string statusToTaskParam, string text)
+        {
+            try
+            {
+                if (statusFile != null && statusFile.Length > 0)
+                {
+                    if (statusFileAppend) File.AppendAllText(statusFile, text);
+                    else File.WriteAllText(statusFile, text);
+                }
+                if (statusToTaskParam != null && statusToTaskParam.Length > 0)
+                    state.taskParams.ValueSet(statusToTaskParam, (statusFileAppend ? state.taskParams.FindValue(statusToTaskParam, "") : "") + text);
+            }
+            catch
+            {
+            }
+        }
+        #endregion
+
+        #region Actions that need programs this build does not have
+        // Office automation (Excel, Word, Office as a service), PDF merge and OCR, the MQTT
+        // broker and client, database backup, file-to-text, user sync and the cached-table
+        // (sellarenlised) rebuild have no implementation here: each reports so and fails.
+        bool _ExecuteNotAvailable(TaskExecuteState state, out string errorMessage)
+        {
+            errorMessage = "Action type " + state.actionItem.type + " is not available in this build";
+            return false;
+        }
+        public bool ExecuteExcel(TaskExecuteState state, out string errorMessage) { return _ExecuteNotAvailable(state, out errorMessage); }
+        public bool ExecuteWord(TaskExecuteState state, out string errorMessage) { return _ExecuteNotAvailable(state, out errorMessage); }
+        public bool ExecuteOfficeAsServer(TaskExecuteState state, out string errorMessage) { return _ExecuteNotAvailable(state, out errorMessage); }
+        public bool ExecuteSellarenlisedDatabase(TaskExecuteState state, out string errorMessage) { return _ExecuteNotAvailable(state, out errorMessage); }
+        public bool ExecuteSellarenlisedTable(TaskExecuteState state, out string errorMessage) { return _ExecuteNotAvailable(state, out errorMessage); }
+        public bool ExecutePdfMerge(TaskExecuteState state, out string errorMessage) { return _ExecuteNotAvailable(state, out errorMessage); }
+        public bool ExecuteBackup(TaskExecuteState state, out string errorMessage) { return _ExecuteNotAvailable(state, out errorMessage); }
+        public bool ExecuteOCR(TaskExecuteState state, out string errorMessage) { return _ExecuteNotAvailable(state, out errorMessage); }
+        public bool ExecuteMqttServer(TaskExecuteState state, out string errorMessage) { return _ExecuteNotAvailable(state, out errorMessage); }
+        public bool ExecuteMqttClient(TaskExecuteState state, out string errorMessage) { return _ExecuteNotAvailable(state, out errorMessage); }
+        public bool ExecuteFileToTextSaveAs(TaskExecuteState state, out string errorMessage) { return _ExecuteNotAvailable(state, out errorMessage); }
+        public bool ExecuteUserSync(TaskExecuteState state, out string errorMessage) { return _ExecuteNotAvailable(state, out errorMessage); }
+        #endregion
+    }
+}
