@@ -269,7 +269,7 @@ namespace galrarix.Windows.Scheduler
 
         private void btHelp_Click(object sender, EventArgs e)
         {
-            galrarix.Library.Help.Execute(galrarix.Library.Help.Category.Admin, "schedulerresources");
+            galrarix.Library.Help.Execute(galrarix.Library.Help.Category.Scheduler, "schedulerresources");
         }
 
         private void Resources_Shown(object sender, EventArgs e)

@@ -62,7 +62,7 @@ namespace galrarix.Windows.Scheduler
 
 
                     //Windows task scheduler local delete to normal local user
-                    Library.Misc.WindowsSchedulerDelete(_taskItem);
+                    global::galrarix.Library.Misc.WindowsSchedulerDelete(_taskItem);
                     if (_taskItem.runLocation.Equals("[Server]", StringComparison.OrdinalIgnoreCase) || _taskItem.runLocation.Equals(Environment.MachineName, StringComparison.OrdinalIgnoreCase))
                     {
                         //Task scheduler for this local machine
@@ -99,7 +99,7 @@ namespace galrarix.Windows.Scheduler
 
                         }
 
-                        Library.Misc.WindowsSchedulerSave(_taskItem, runWindowsTaskUsername, pwd, serviceStr);
+                        global::galrarix.Library.Misc.WindowsSchedulerSave(_taskItem, runWindowsTaskUsername, pwd, serviceStr);
                     }
                 }
                 catch

@@ -401,7 +401,7 @@ namespace galrarix.Windows.Scheduler
                 // Sample address query: the task code prefixed with its group when the group is
                 // set, a blank usid and a JSON response. For group "Sales" and code "Daily" the
                 // code part becomes "Sales.Daily" before URL encoding.
-                string uri = "task=" + Library.Data.UrlEncode(code) + "&usid=&response=json";
+                string uri = "task=" + global::galrarix.Library.Data.UrlEncode(code) + "&usid=&response=json";
 
                 string P = _restServiceURL + "SchedulerTaskPost";
 
@@ -418,25 +418,25 @@ namespace galrarix.Windows.Scheduler
                     // The password is not sent as typed; it is encrypted with the task code and
                     // then URL encoded. Changing the group or the code therefore changes this
                     // value, and the address must be rebuilt.
-                    pw = "&pwd=" + Library.Data.UrlEncode(Library.Data.EncryptTripleDES(code, this.txAllowQueryExecutePassword.Text.Trim()));
+                    pw = "&pwd=" + global::galrarix.Library.Data.UrlEncode(global::galrarix.Library.Data.EncryptTripleDES(code, this.txAllowQueryExecutePassword.Text.Trim()));
                     uri += pw;
                 }
 
                 string to = "";
                 if (_secretClientUseToken.Length > 0)
                 {
-                    to = "&userToken=" + Library.Data.UrlEncode(_secretClientUseToken);
+                    to = "&userToken=" + global::galrarix.Library.Data.UrlEncode(_secretClientUseToken);
                 }
 
                 string ps = "";
 
                 try
                 {
-                    if (Library.Strings.GroomWhiteSpace(this.txParameters.Text.Trim()).Length > 0)
+                    if (global::galrarix.Library.Strings.GroomWhiteSpace(this.txParameters.Text.Trim()).Length > 0)
                     {
                         // Parameter lines are normalised to "\n" before splitting, so Windows and
                         // bare line endings both give one entry per line.
-                        string[] lines = Library.Strings.GroomCrLfForTextBox(this.txParameters.Text).Replace("\r\n", "\n").Split('\n');
+                        string[] lines = global::galrarix.Library.Strings.GroomCrLfForTextBox(this.txParameters.Text).Replace("\r\n", "\n").Split('\n');
                         for (int l = 0; l < lines.Length; l++)
                         {
                             string v = lines[l];
@@ -451,13 +451,13 @@ namespace galrarix.Windows.Scheduler
                             int pos = v.IndexOf("=");
                             if (pos > 0)
                             {
-                                string key = Library.Strings.MidZ(v, 0, pos);
-                                string val = Library.Strings.MidZ(v, pos + 1, v.Length);
+                                string key = global::galrarix.Library.Strings.MidZ(v, 0, pos);
+                                string val = global::galrarix.Library.Strings.MidZ(v, pos + 1, v.Length);
 
                                 // Each pair is sent as pN=key:value with key and value encoded
                                 // separately. A third-line entry "Region=EU" becomes
                                 // "&p3=Region:EU".
-                                ps += "&p" + (l + 1).ToString() + "=" + Library.Data.UrlEncode(key) + ":" + Library.Data.UrlEncode(val);
+                                ps += "&p" + (l + 1).ToString() + "=" + global::galrarix.Library.Data.UrlEncode(key) + ":" + global::galrarix.Library.Data.UrlEncode(val);
                             }
                         }
                     }

@@ -233,7 +233,7 @@ namespace galrarix.Windows.Scheduler
             {
                 // The parameter name is cleaned of invalid characters and trimmed before it is
                 // saved.
-                string param = Library.Strings.CodeGroomForInvalidChars(txActionExcelResponseTaskParam.Text).Trim();
+                string param = global::galrarix.Library.Strings.CodeGroomForInvalidChars(txActionExcelResponseTaskParam.Text).Trim();
 
                 _taskActionItem.parameters.ValueSet("_ExcelWritebackStatusToTaskParam", param);
                 // Writing the cleaned text back raises TextChanged again only when it differs from
@@ -635,7 +635,7 @@ namespace galrarix.Windows.Scheduler
 
                     // The button turns green when any authentication type other than none is set,
                     // giving a visual cue that credentials exist.
-                    if (authenticationWindow._auth.AuthTypeGet() == Library.AuthenticationTypes.AuthType.NONE) { btActionOcrSourceUrlAuth.BackColor = Color.Transparent; }
+                    if (authenticationWindow._auth.AuthTypeGet() == global::galrarix.Library.AuthenticationTypes.AuthType.NONE) { btActionOcrSourceUrlAuth.BackColor = Color.Transparent; }
                     else { btActionOcrSourceUrlAuth.BackColor = Color.PaleGreen; }
                 }
             }

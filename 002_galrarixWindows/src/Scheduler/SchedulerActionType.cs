@@ -28,7 +28,7 @@ namespace galrarix.Windows.Scheduler
         /// The caller reads this after ShowDialog. It is only overwritten on OK, so after Cancel it
         /// still holds the kind passed in.
         /// </summary>
-        public galrarix.Types.Scheduler.TaskActionItem.Type _actionType = galrarix.Types.Scheduler.TaskActionItem.Type.Unknown;
+        public galrarix.Types.Scheduler.TaskActionItem.Type _actionType = galrarix.Types.Scheduler.TaskActionItem.Type.None;
 
         /// <summary>
         /// Guards the one-time layout adjustment in Shown.
@@ -160,14 +160,14 @@ namespace galrarix.Windows.Scheduler
             // Every radio button is added straight to the form, so they form one group and at most
             // one is checked. The order of the branches therefore does not matter. If none is
             // checked, _actionType keeps the value passed to the constructor.
-            if      (opActionNone.Checked)                   { _actionType = galrarix.Types.Scheduler.TaskActionItem.Type.Unknown; }
+            if      (opActionNone.Checked)                   { _actionType = galrarix.Types.Scheduler.TaskActionItem.Type.None; }
             else if (opActionFileCopy.Checked)               { _actionType = galrarix.Types.Scheduler.TaskActionItem.Type.FileCopy; }
             else if (opActionFileExists.Checked)             { _actionType = galrarix.Types.Scheduler.TaskActionItem.Type.FileExists; }
             else if (opActionFileRename.Checked)             { _actionType = galrarix.Types.Scheduler.TaskActionItem.Type.FileRename; }
             else if (opActionFileMove.Checked)               { _actionType = galrarix.Types.Scheduler.TaskActionItem.Type.FileMove; }
             else if (opActionFileDelete.Checked)             { _actionType = galrarix.Types.Scheduler.TaskActionItem.Type.FileDelete; }
-            else if (opActionFileCompress.Checked)           { _actionType = galrarix.Types.Scheduler.TaskActionItem.Type.FileCompress; }
-            else if (opActionFileDecompress.Checked)         { _actionType = galrarix.Types.Scheduler.TaskActionItem.Type.FileDecompress; }
+            else if (opActionFileCompress.Checked)           { _actionType = galrarix.Types.Scheduler.TaskActionItem.Type.FileZip; }
+            else if (opActionFileDecompress.Checked)         { _actionType = galrarix.Types.Scheduler.TaskActionItem.Type.FileUnZip; }
             else if (opActionFileWait.Checked)               { _actionType = galrarix.Types.Scheduler.TaskActionItem.Type.FileWait; }
             else if (opActionQuery.Checked)                  { _actionType = galrarix.Types.Scheduler.TaskActionItem.Type.Query; }
             else if (opActionQueryCombinations.Checked)      { _actionType = galrarix.Types.Scheduler.TaskActionItem.Type.QueryCombinations; }
@@ -179,34 +179,34 @@ namespace galrarix.Windows.Scheduler
             else if (opActionFolderDelete.Checked)           { _actionType = galrarix.Types.Scheduler.TaskActionItem.Type.FolderDelete; }
             else if (opActionFolderCreate.Checked)           { _actionType = galrarix.Types.Scheduler.TaskActionItem.Type.FolderCreate; }
             else if (opActionFolderCopy.Checked)             { _actionType = galrarix.Types.Scheduler.TaskActionItem.Type.FolderCopy; }
-            else if (opActionFolderCompress.Checked)         { _actionType = galrarix.Types.Scheduler.TaskActionItem.Type.FolderCompress; }
-            else if (opActionFolderDecompress.Checked)       { _actionType = galrarix.Types.Scheduler.TaskActionItem.Type.FolderDecompress; }
+            else if (opActionFolderCompress.Checked)         { _actionType = galrarix.Types.Scheduler.TaskActionItem.Type.FolderZip; }
+            else if (opActionFolderDecompress.Checked)       { _actionType = galrarix.Types.Scheduler.TaskActionItem.Type.FolderUnZip; }
             else if (opActionNodeJs.Checked)                 { _actionType = galrarix.Types.Scheduler.TaskActionItem.Type.NodeJs; }
             else if (opActionJavaScript.Checked)             { _actionType = galrarix.Types.Scheduler.TaskActionItem.Type.JavaScript; }
             else if (opActionPowerShell.Checked)             { _actionType = galrarix.Types.Scheduler.TaskActionItem.Type.PowerShell; }
-            else if (opActionSQL.Checked)                    { _actionType = galrarix.Types.Scheduler.TaskActionItem.Type.SQLStatement; }
-            else if (opActionCommandLine.Checked)            { _actionType = galrarix.Types.Scheduler.TaskActionItem.Type.WindowsCommandLine; }
-            else if (opActionOfficeWord.Checked)             { _actionType = galrarix.Types.Scheduler.TaskActionItem.Type.OfficeWord; }
-            else if (opActionOfficeExcel.Checked)            { _actionType = galrarix.Types.Scheduler.TaskActionItem.Type.ExcelWorkbook; }
-            else if (opActionOfficeRunAsService.Checked)     { _actionType = galrarix.Types.Scheduler.TaskActionItem.Type.OfficeRunAsService; }
+            else if (opActionSQL.Checked)                    { _actionType = galrarix.Types.Scheduler.TaskActionItem.Type.SQL; }
+            else if (opActionCommandLine.Checked)            { _actionType = galrarix.Types.Scheduler.TaskActionItem.Type.CommandLine; }
+            else if (opActionOfficeWord.Checked)             { _actionType = galrarix.Types.Scheduler.TaskActionItem.Type.WordSaveAs; }
+            else if (opActionOfficeExcel.Checked)            { _actionType = galrarix.Types.Scheduler.TaskActionItem.Type.ExcelSaveAs; }
+            else if (opActionOfficeRunAsService.Checked)     { _actionType = galrarix.Types.Scheduler.TaskActionItem.Type.OfficeAsService; }
             else if (opActionEmail.Checked)                  { _actionType = galrarix.Types.Scheduler.TaskActionItem.Type.Email; }
             else if (opActionFTP.Checked)                    { _actionType = galrarix.Types.Scheduler.TaskActionItem.Type.FTP; }
-            else if (opActionMicrosoftTeams.Checked)         { _actionType = galrarix.Types.Scheduler.TaskActionItem.Type.MsTeamsSendMessage; }
+            else if (opActionMicrosoftTeams.Checked)         { _actionType = galrarix.Types.Scheduler.TaskActionItem.Type.MicrosoftTeams; }
             else if (opActionMqttServer.Checked)             { _actionType = galrarix.Types.Scheduler.TaskActionItem.Type.MqttServer; }
             else if (opActionMqttClient.Checked)             { _actionType = galrarix.Types.Scheduler.TaskActionItem.Type.MqttClient; }
             else if (opActionWebHooks.Checked)               { _actionType = galrarix.Types.Scheduler.TaskActionItem.Type.WebHooks; }
-            else if (opActionGotoAction.Checked)             { _actionType = galrarix.Types.Scheduler.TaskActionItem.Type.ActionGoto; }
+            else if (opActionGotoAction.Checked)             { _actionType = galrarix.Types.Scheduler.TaskActionItem.Type.GotoAction; }
             else if (opActionWait.Checked)                   { _actionType = galrarix.Types.Scheduler.TaskActionItem.Type.Wait; }
-            else if (opActionTaskExecute.Checked)            { _actionType = galrarix.Types.Scheduler.TaskActionItem.Type.ScheduleTaskExecute; }
+            else if (opActionTaskExecute.Checked)            { _actionType = galrarix.Types.Scheduler.TaskActionItem.Type.Task; }
             else if (opActionLogMessage.Checked)             { _actionType = galrarix.Types.Scheduler.TaskActionItem.Type.LogMessage; }
             else if (opActionExit.Checked)                   { _actionType = galrarix.Types.Scheduler.TaskActionItem.Type.Exit; }
             else if (opActionProcess.Checked)                { _actionType = galrarix.Types.Scheduler.TaskActionItem.Type.Process; }
             else if (opActionWebPageSaveAs.Checked)          { _actionType = galrarix.Types.Scheduler.TaskActionItem.Type.WebPageSaveAs; }
-            else if (opActionPdfMerge.Checked)               { _actionType = galrarix.Types.Scheduler.TaskActionItem.Type.FormatPDFMerge; }
+            else if (opActionPdfMerge.Checked)               { _actionType = galrarix.Types.Scheduler.TaskActionItem.Type.PdfMerge; }
             else if (opActionBackup.Checked)                 { _actionType = galrarix.Types.Scheduler.TaskActionItem.Type.Backup; }
-            else if (opActionOCR.Checked)                    { _actionType = galrarix.Types.Scheduler.TaskActionItem.Type.OCRImageorPDFtoText; }
+            else if (opActionOCR.Checked)                    { _actionType = galrarix.Types.Scheduler.TaskActionItem.Type.OCR; }
             else if (opActionFileToText.Checked)             { _actionType = galrarix.Types.Scheduler.TaskActionItem.Type.FileToText; }
-            else if (opActionUserSync.Checked)               { _actionType = galrarix.Types.Scheduler.TaskActionItem.Type.UsersSynchronize; }
+            else if (opActionUserSync.Checked)               { _actionType = galrarix.Types.Scheduler.TaskActionItem.Type.UserSync; }
             else if (opActionWriteback.Checked)              { _actionType = galrarix.Types.Scheduler.TaskActionItem.Type.Writeback; }
 
             // DialogResult is set before Close so that ShowDialog returns OK. Closing by any other
@@ -243,14 +243,14 @@ namespace galrarix.Windows.Scheduler
             // a branch in btOK_Click, or reopening and pressing OK changes the step's kind.
             switch (_actionType)
             {
-                case galrarix.Types.Scheduler.TaskActionItem.Type.Unknown:                 { opActionNone.Checked = true; } break;
+                case galrarix.Types.Scheduler.TaskActionItem.Type.None:                 { opActionNone.Checked = true; } break;
                 case galrarix.Types.Scheduler.TaskActionItem.Type.FileCopy:                { opActionFileCopy.Checked = true; } break;
                 case galrarix.Types.Scheduler.TaskActionItem.Type.FileExists:              { opActionFileExists.Checked = true; } break;
                 case galrarix.Types.Scheduler.TaskActionItem.Type.FileRename:              { opActionFileRename.Checked = true; } break;
                 case galrarix.Types.Scheduler.TaskActionItem.Type.FileMove:                { opActionFileMove.Checked = true; } break;
                 case galrarix.Types.Scheduler.TaskActionItem.Type.FileDelete:              { opActionFileDelete.Checked = true; } break;
-                case galrarix.Types.Scheduler.TaskActionItem.Type.FileCompress:            { opActionFileCompress.Checked = true; } break;
-                case galrarix.Types.Scheduler.TaskActionItem.Type.FileDecompress:          { opActionFileDecompress.Checked = true; } break;
+                case galrarix.Types.Scheduler.TaskActionItem.Type.FileZip:            { opActionFileCompress.Checked = true; } break;
+                case galrarix.Types.Scheduler.TaskActionItem.Type.FileUnZip:          { opActionFileDecompress.Checked = true; } break;
                 case galrarix.Types.Scheduler.TaskActionItem.Type.FileWait:                { opActionFileWait.Checked = true; } break;
                 case galrarix.Types.Scheduler.TaskActionItem.Type.Query:                   { opActionQuery.Checked = true; } break;
                 case galrarix.Types.Scheduler.TaskActionItem.Type.QueryCombinations:       { opActionQueryCombinations.Checked = true; } break;
@@ -262,34 +262,34 @@ namespace galrarix.Windows.Scheduler
                 case galrarix.Types.Scheduler.TaskActionItem.Type.FolderDelete:            { opActionFolderDelete.Checked = true; } break;
                 case galrarix.Types.Scheduler.TaskActionItem.Type.FolderCreate:            { opActionFolderCreate.Checked = true; } break;
                 case galrarix.Types.Scheduler.TaskActionItem.Type.FolderCopy:              { opActionFolderCopy.Checked = true; } break;
-                case galrarix.Types.Scheduler.TaskActionItem.Type.FolderCompress:          { opActionFolderCompress.Checked = true; } break;
-                case galrarix.Types.Scheduler.TaskActionItem.Type.FolderDecompress:        { opActionFolderDecompress.Checked = true; } break;
+                case galrarix.Types.Scheduler.TaskActionItem.Type.FolderZip:          { opActionFolderCompress.Checked = true; } break;
+                case galrarix.Types.Scheduler.TaskActionItem.Type.FolderUnZip:        { opActionFolderDecompress.Checked = true; } break;
                 case galrarix.Types.Scheduler.TaskActionItem.Type.NodeJs:                  { opActionNodeJs.Checked = true; } break;
                 case galrarix.Types.Scheduler.TaskActionItem.Type.JavaScript:              { opActionJavaScript.Checked = true; } break;
                 case galrarix.Types.Scheduler.TaskActionItem.Type.PowerShell:              { opActionPowerShell.Checked = true; } break;
-                case galrarix.Types.Scheduler.TaskActionItem.Type.SQLStatement:            { opActionSQL.Checked = true; } break;
-                case galrarix.Types.Scheduler.TaskActionItem.Type.WindowsCommandLine:      { opActionCommandLine.Checked = true; } break;
-                case galrarix.Types.Scheduler.TaskActionItem.Type.OfficeWord:              { opActionOfficeWord.Checked = true; } break;
-                case galrarix.Types.Scheduler.TaskActionItem.Type.ExcelWorkbook:           { opActionOfficeExcel.Checked = true; } break;
-                case galrarix.Types.Scheduler.TaskActionItem.Type.OfficeRunAsService:      { opActionOfficeRunAsService.Checked = true; } break;
+                case galrarix.Types.Scheduler.TaskActionItem.Type.SQL:            { opActionSQL.Checked = true; } break;
+                case galrarix.Types.Scheduler.TaskActionItem.Type.CommandLine:      { opActionCommandLine.Checked = true; } break;
+                case galrarix.Types.Scheduler.TaskActionItem.Type.WordSaveAs:              { opActionOfficeWord.Checked = true; } break;
+                case galrarix.Types.Scheduler.TaskActionItem.Type.ExcelSaveAs:           { opActionOfficeExcel.Checked = true; } break;
+                case galrarix.Types.Scheduler.TaskActionItem.Type.OfficeAsService:      { opActionOfficeRunAsService.Checked = true; } break;
                 case galrarix.Types.Scheduler.TaskActionItem.Type.Email:                   { opActionEmail.Checked = true; } break;
                 case galrarix.Types.Scheduler.TaskActionItem.Type.FTP:                     { opActionFTP.Checked = true; } break;
-                case galrarix.Types.Scheduler.TaskActionItem.Type.MsTeamsSendMessage:      { opActionMicrosoftTeams.Checked = true; } break;
+                case galrarix.Types.Scheduler.TaskActionItem.Type.MicrosoftTeams:      { opActionMicrosoftTeams.Checked = true; } break;
                 case galrarix.Types.Scheduler.TaskActionItem.Type.MqttServer:              { opActionMqttServer.Checked = true; } break;
                 case galrarix.Types.Scheduler.TaskActionItem.Type.MqttClient:              { opActionMqttClient.Checked = true; } break;
                 case galrarix.Types.Scheduler.TaskActionItem.Type.WebHooks:                { opActionWebHooks.Checked = true; } break;
-                case galrarix.Types.Scheduler.TaskActionItem.Type.ActionGoto:              { opActionGotoAction.Checked = true; } break;
+                case galrarix.Types.Scheduler.TaskActionItem.Type.GotoAction:              { opActionGotoAction.Checked = true; } break;
                 case galrarix.Types.Scheduler.TaskActionItem.Type.Wait:                    { opActionWait.Checked = true; } break;
-                case galrarix.Types.Scheduler.TaskActionItem.Type.ScheduleTaskExecute:     { opActionTaskExecute.Checked = true; } break;
+                case galrarix.Types.Scheduler.TaskActionItem.Type.Task:     { opActionTaskExecute.Checked = true; } break;
                 case galrarix.Types.Scheduler.TaskActionItem.Type.LogMessage:              { opActionLogMessage.Checked = true; } break;
                 case galrarix.Types.Scheduler.TaskActionItem.Type.Exit:                    { opActionExit.Checked = true; } break;
                 case galrarix.Types.Scheduler.TaskActionItem.Type.Process:                 { opActionProcess.Checked = true; } break;
                 case galrarix.Types.Scheduler.TaskActionItem.Type.WebPageSaveAs:           { opActionWebPageSaveAs.Checked = true; } break;
-                case galrarix.Types.Scheduler.TaskActionItem.Type.FormatPDFMerge:          { opActionPdfMerge.Checked = true; } break;
+                case galrarix.Types.Scheduler.TaskActionItem.Type.PdfMerge:          { opActionPdfMerge.Checked = true; } break;
                 case galrarix.Types.Scheduler.TaskActionItem.Type.Backup:                  { opActionBackup.Checked = true; } break;
-                case galrarix.Types.Scheduler.TaskActionItem.Type.OCRImageorPDFtoText:     { opActionOCR.Checked = true; } break;
+                case galrarix.Types.Scheduler.TaskActionItem.Type.OCR:     { opActionOCR.Checked = true; } break;
                 case galrarix.Types.Scheduler.TaskActionItem.Type.FileToText:              { opActionFileToText.Checked = true; } break;
-                case galrarix.Types.Scheduler.TaskActionItem.Type.UsersSynchronize:        { opActionUserSync.Checked = true; } break;
+                case galrarix.Types.Scheduler.TaskActionItem.Type.UserSync:        { opActionUserSync.Checked = true; } break;
                 case galrarix.Types.Scheduler.TaskActionItem.Type.Writeback:               { opActionWriteback.Checked = true; } break;
                 // Any value without a button of its own shows None. Pressing OK then turns it into
                 // Unknown, so an added enum value needs a case here and a branch in btOK_Click.

@@ -147,28 +147,28 @@ namespace galrarix.Windows.Scheduler {
 
             if (mapItemType == galrarix.Types.Scheduler.TaskWritebackMapItem.MapType.Auto) {
                 itemView.ImageKey = "";
-            } else if (mapItemType == galrarix.Types.Scheduler.TaskWritebackMapItem.MapType.DefaultValue) {
+            } else if (mapItemType == galrarix.Types.Scheduler.TaskWritebackMapItem.MapType.UseDefaultValue) {
                 itemView.ImageKey = "Property";
                 itemView.SubItems[3].Text = opTypeUseDefaultValue.Text;
             } else if (mapItemType == galrarix.Types.Scheduler.TaskWritebackMapItem.MapType.ExcludeFromUpdate) {
                 itemView.ImageKey = "ConnDisabled";
                 itemView.SubItems[3].Text = opTypeExcludeFromUpdate.Text;
                 itemView.BackColor = System.Drawing.Color.LightGray;
-            } else if (mapItemType == galrarix.Types.Scheduler.TaskWritebackMapItem.MapType.ColumnName) {
+            } else if (mapItemType == galrarix.Types.Scheduler.TaskWritebackMapItem.MapType.MapToColumnName) {
                 if (mapUI.mapItem.mapToColumnName.Trim().Length == 0) {
                     itemView.SubItems[3].Text = opTypeColumnName.Text + ": " +  "????";
                 } else {
                     itemView.SubItems[3].Text = opTypeColumnName.Text + ": " + mapUI.mapItem.mapToColumnName;
                 }
                 itemView.ImageKey = "Field";
-            } else if (mapItemType == galrarix.Types.Scheduler.TaskWritebackMapItem.MapType.ColumnIndex) {
+            } else if (mapItemType == galrarix.Types.Scheduler.TaskWritebackMapItem.MapType.MapToColumnIndex) {
                 if (mapUI.mapItem.mapToColumnIndex > 0) {
                     itemView.SubItems[3].Text = opTypeColumnIndex.Text + ": " + mapUI.mapItem.mapToColumnIndex.ToString();
                 } else {
                     itemView.SubItems[3].Text = opTypeColumnIndex.Text + ": " + "???";
                 }
                 itemView.ImageKey = "Field_Number";
-            } else if (mapItemType == galrarix.Types.Scheduler.TaskWritebackMapItem.MapType.Mapping) {
+            } else if (mapItemType == galrarix.Types.Scheduler.TaskWritebackMapItem.MapType.MapList) {
                 if (mapUI.mapItem.mapToColumnIndex > 0) {
                     itemView.SubItems[3].Text = opTypeMapping.Text + " Col: " + mapUI.mapItem.mapToColumnIndex.ToString() + " : ";
                 } else if (mapUI.mapItem.mapToColumnName.Length > 0) {
@@ -181,7 +181,7 @@ namespace galrarix.Windows.Scheduler {
             } else if (mapItemType == galrarix.Types.Scheduler.TaskWritebackMapItem.MapType.Expression) {
                 itemView.SubItems[3].Text = opTypeExpression.Text + ": " + mapUI.mapItem.expression.Replace("\r\n", " ");
                 itemView.ImageKey = "Expression";
-            } else if (mapItemType == galrarix.Types.Scheduler.TaskWritebackMapItem.MapType.DefaultValueConstant) {
+            } else if (mapItemType == galrarix.Types.Scheduler.TaskWritebackMapItem.MapType.Constant) {
                 itemView.SubItems[3].Text = opTypeConstant.Text + ": " + mapUI.mapItem.defaultValue;
                 itemView.ImageKey = "Attribute";
             }
@@ -271,7 +271,7 @@ namespace galrarix.Windows.Scheduler {
         #endregion 
 
         private void btHelp_Click(object sender, System.EventArgs e) {
-            galrarix.Library.Help.Execute(galrarix.Library.Help.Category.MessageType, "writebackmapping");
+            galrarix.Library.Help.Execute(galrarix.Library.Help.Category.Writeback, "writebackmapping");
         }
 
         private void WritebackMapping_Shown(object sender, System.EventArgs e) {
@@ -375,7 +375,7 @@ namespace galrarix.Windows.Scheduler {
                 case  galrarix.Types.Scheduler.TaskWritebackMapItem.MapType.Auto:
                     opTypeAuto.Checked = true;
                     break;
-                case galrarix.Types.Scheduler.TaskWritebackMapItem.MapType.DefaultValueConstant:
+                case galrarix.Types.Scheduler.TaskWritebackMapItem.MapType.Constant:
                     gpDetailsFixedWidth.Visible = false;
                     this.opTypeConstant.Checked = true;
                     break;
@@ -383,16 +383,16 @@ namespace galrarix.Windows.Scheduler {
                     this.opTypeExpression.Checked = true;
                     gpDetailsFixedWidth.Visible = false;
                     break;
-                case galrarix.Types.Scheduler.TaskWritebackMapItem.MapType.Mapping:
+                case galrarix.Types.Scheduler.TaskWritebackMapItem.MapType.MapList:
                     this.opTypeMapping.Checked = true;
                     break;
-                case galrarix.Types.Scheduler.TaskWritebackMapItem.MapType.ColumnIndex:
+                case galrarix.Types.Scheduler.TaskWritebackMapItem.MapType.MapToColumnIndex:
                     this.opTypeColumnIndex.Checked = true;
                     break;
-                case galrarix.Types.Scheduler.TaskWritebackMapItem.MapType.ColumnName:
+                case galrarix.Types.Scheduler.TaskWritebackMapItem.MapType.MapToColumnName:
                     this.opTypeColumnName.Checked = true;
                     break;
-                case galrarix.Types.Scheduler.TaskWritebackMapItem.MapType.DefaultValue:
+                case galrarix.Types.Scheduler.TaskWritebackMapItem.MapType.UseDefaultValue:
                     this.opTypeUseDefaultValue.Checked = true;
                     break;
                 case galrarix.Types.Scheduler.TaskWritebackMapItem.MapType.ExcludeFromUpdate:
@@ -457,7 +457,7 @@ namespace galrarix.Windows.Scheduler {
                 _mapUIItem.mapItem.MapTypeSet(galrarix.Types.Scheduler.TaskWritebackMapItem.MapType.ExcludeFromUpdate.ToString());
                 btTypeExcludeFromUpdateApplyToAll.Visible = true;
             } else if (opTypeUseDefaultValue.Checked) {
-                _mapUIItem.mapItem.MapTypeSet(galrarix.Types.Scheduler.TaskWritebackMapItem.MapType.DefaultValue.ToString());
+                _mapUIItem.mapItem.MapTypeSet(galrarix.Types.Scheduler.TaskWritebackMapItem.MapType.UseDefaultValue.ToString());
                 btTypeExcludeFromUpdateApplyToAll.Visible = true;
             } else if (opTypeColumnIndex.Checked) {
                 lbTableColumnIndex.Visible = true;
@@ -471,13 +471,13 @@ namespace galrarix.Windows.Scheduler {
                 }
                 txDetailsColumnIndex.Top = txTopMargin;
                 
-                _mapUIItem.mapItem.MapTypeSet(galrarix.Types.Scheduler.TaskWritebackMapItem.MapType.ColumnIndex.ToString());
+                _mapUIItem.mapItem.MapTypeSet(galrarix.Types.Scheduler.TaskWritebackMapItem.MapType.MapToColumnIndex.ToString());
                 gpDetailsFixedWidth.Visible = true;
                 
             } else if (opTypeColumnName.Checked) {
                 lbDetailsTableColumnName.Visible = true;
                 txDetailsColumnName.Visible = true;
-                _mapUIItem.mapItem.MapTypeSet(galrarix.Types.Scheduler.TaskWritebackMapItem.MapType.ColumnName.ToString());
+                _mapUIItem.mapItem.MapTypeSet(galrarix.Types.Scheduler.TaskWritebackMapItem.MapType.MapToColumnName.ToString());
                 txDetailsColumnName.Text = _mapUIItem.mapItem.mapToColumnName.Trim();
                 gpDetailsFixedWidth.Visible = true;
             } else if (opTypeConstant.Checked) {
@@ -485,7 +485,7 @@ namespace galrarix.Windows.Scheduler {
                 lbDetailsDefaultValue.Top = topMargin;
 
                 txDetailsDefaultValue.Visible = true;
-                _mapUIItem.mapItem.MapTypeSet(galrarix.Types.Scheduler.TaskWritebackMapItem.MapType.DefaultValueConstant.ToString());
+                _mapUIItem.mapItem.MapTypeSet(galrarix.Types.Scheduler.TaskWritebackMapItem.MapType.Constant.ToString());
                 txDetailsDefaultValue.Text = _mapUIItem.mapItem.defaultValue;
                 txDetailsDefaultValue.Top = txTopMargin;
                 gpDetailsFixedWidth.Visible = true;
@@ -543,7 +543,7 @@ namespace galrarix.Windows.Scheduler {
                 lbDetailsMapValues.Top = topMargin + 60;
                 lbDetailsMapValues.Left = leftMargin;
                 txDetailsMapping.Visible = true;
-                _mapUIItem.mapItem.MapTypeSet(galrarix.Types.Scheduler.TaskWritebackMapItem.MapType.Mapping.ToString());
+                _mapUIItem.mapItem.MapTypeSet(galrarix.Types.Scheduler.TaskWritebackMapItem.MapType.MapList.ToString());
                 // This undoes the wrapping that txDetailsMapping_TextChanged adds. The outer
                 // newlines are stripped so that the text box does not show empty first and last
                 // lines. Editing the text box then writes the wrapped form back.
@@ -883,7 +883,7 @@ namespace galrarix.Windows.Scheduler {
                     if (mapUI != null) {
                         if (mapUI.mapItem.MapTypeGet() == galrarix.Types.Scheduler.TaskWritebackMapItem.MapType.Auto) {
                             if (opTypeUseDefaultValue.Checked) {
-                                mapUI.mapItem.MapTypeSet(galrarix.Types.Scheduler.TaskWritebackMapItem.MapType.DefaultValue.ToString());
+                                mapUI.mapItem.MapTypeSet(galrarix.Types.Scheduler.TaskWritebackMapItem.MapType.UseDefaultValue.ToString());
                             } else {
                                 // wbItem is used here without a null check. DisplayMapColumn does
                                 // allow wbItem to be null.

@@ -35,7 +35,7 @@ namespace galrarix.Windows.Scheduler
 			// Icon and translation failures are ignored so the options still get displayed.
 			try
 			{
-				Icon = Library.Icons.GetIcon("Attribute");
+				Icon = global::galrarix.Library.Icons.GetIcon("Attribute");
 				if (_localization is object)
 				{
 					_localization.TranslateWinForm(this, null);
@@ -62,75 +62,75 @@ namespace galrarix.Windows.Scheduler
 					// requires.
 					if (i.dataType == Schema.Field.CalDataType.Boolean)   // Must check first before Integer !!
 					{
-						newItem.dataType = galrarix.Schema.Property.DataType.txCheckbox;
-						newItem.value = Library.Data.IsYes(i.defaultValue);
+						newItem.dataType = galrarix.Schema.Property.DataType.Boolean;
+						newItem.value = global::galrarix.Library.Data.IsYes(i.defaultValue);
 					}
 					else if (i.dataType == Schema.Field.CalDataType.Integer)
 					{
-						newItem.dataType = galrarix.Schema.Property.DataType.txInteger;
-						newItem.value = Library.Data.ValInt(i.defaultValue);
+						newItem.dataType = galrarix.Schema.Property.DataType.Integer;
+						newItem.value = global::galrarix.Library.Data.ValInt(i.defaultValue);
 					}
-					else if (i.dataType == Schema.Field.CalDataType.Number || i.dataType == Schema.Field.CalDataType.NumberNeg)
+					else if (i.dataType == Schema.Field.CalDataType.Decimal)
 					{
-						newItem.dataType = galrarix.Schema.Property.DataType.txDecimal;
-						newItem.value = Library.Data.ValDecimal(i.defaultValue);
+						newItem.dataType = galrarix.Schema.Property.DataType.Decimal;
+						newItem.value = global::galrarix.Library.Data.ValDecimal(i.defaultValue);
 					}
 					else if (i.dataType == Schema.Field.CalDataType.Date)
 					{
-						newItem.dataType = galrarix.Schema.Property.DataType.txDate;
-						newItem.value = Library.Data.ValDate(i.defaultValue);
+						newItem.dataType = galrarix.Schema.Property.DataType.Date;
+						newItem.value = global::galrarix.Library.Data.ValDate(i.defaultValue);
 					}
-					else if (i.dataType == Schema.Field.CalDataType.DateTime || i.dataType == Schema.Field.CalDataType.ModDateTime)
+					else if (i.dataType == Schema.Field.CalDataType.DateTime)
 					{
-						newItem.dataType = galrarix.Schema.Property.DataType.txDateTime;
-						newItem.value = Library.Data.ValDate(i.defaultValue);
+						newItem.dataType = galrarix.Schema.Property.DataType.DateTime;
+						newItem.value = global::galrarix.Library.Data.ValDate(i.defaultValue);
 					}
 					else
 					{
-						newItem.dataType = galrarix.Schema.Property.DataType.txText;
-						newItem.value = Library.Strings.FormatObject(i.defaultValue);
+						newItem.dataType = galrarix.Schema.Property.DataType.String;
+						newItem.value = global::galrarix.Library.Strings.FormatObject(i.defaultValue);
 					}
 
 					// Default values starting with DATE, PERIOD or "_Expression(" are kept as raw
 					// text instead of the converted value above.
 					if (i.defaultValue.StartsWith("DATE", StringComparison.CurrentCultureIgnoreCase) || i.defaultValue.StartsWith("PERIOD", StringComparison.CurrentCultureIgnoreCase) || i.defaultValue.StartsWith("_Expression(", StringComparison.CurrentCultureIgnoreCase))
 					{
-						newItem.value = Library.Strings.FormatObject(i.defaultValue);
+						newItem.value = global::galrarix.Library.Strings.FormatObject(i.defaultValue);
 					}
 
 					// Every item ends up typed as text whatever its source type, so the typed
 					// values set above reach the grid as plain text items.
-					newItem.dataType = galrarix.Schema.Property.DataType.txText;
+					newItem.dataType = galrarix.Schema.Property.DataType.String;
 
 					// A value saved on the task under "_WritebackOpt-" plus the option code
 					// overrides the default; the same key is written back in btOK_Click.
-					if (_taskActionItem.parameters.Find("_WritebackOpt-" + i.codePath, ref t))
+					if (_taskActionItem.parameters.Find("_WritebackOpt-" + i.codePath, out t))
 					{
 						// A saved value containing "{" is kept as raw text and skips the typed
 						// conversion below.
-						if (Library.Strings.FormatObject(t.value).Contains("{"))
+						if (global::galrarix.Library.Strings.FormatObject(t.value).Contains("{"))
 						{
-							newItem.dataType = galrarix.Schema.Property.DataType.txText;
-							newItem.value = Library.Strings.FormatObject(t.value);
+							newItem.dataType = galrarix.Schema.Property.DataType.String;
+							newItem.value = global::galrarix.Library.Strings.FormatObject(t.value);
 						}
 						else if (i.dataType == Schema.Field.CalDataType.Boolean)
 						{
-							newItem.dataType = galrarix.Schema.Property.DataType.txCheckbox;
-							newItem.value = Library.Data.IsYes(t.value);
+							newItem.dataType = galrarix.Schema.Property.DataType.Boolean;
+							newItem.value = global::galrarix.Library.Data.IsYes(t.value);
 						}
 						else if (i.dataType == Schema.Field.CalDataType.Integer)
 						{
-							newItem.dataType = galrarix.Schema.Property.DataType.txInteger;
-							newItem.value = Library.Data.ValInt(t.value);
+							newItem.dataType = galrarix.Schema.Property.DataType.Integer;
+							newItem.value = global::galrarix.Library.Data.ValInt(t.value);
 						}
-						else if (i.dataType == Schema.Field.CalDataType.Number || i.dataType == Schema.Field.CalDataType.NumberNeg)
+						else if (i.dataType == Schema.Field.CalDataType.Decimal)
 						{
-							newItem.dataType = galrarix.Schema.Property.DataType.txDecimal;
-							newItem.value = Library.Data.ValDecimal(t.value);
+							newItem.dataType = galrarix.Schema.Property.DataType.Decimal;
+							newItem.value = global::galrarix.Library.Data.ValDecimal(t.value);
 						}
 						else if (i.dataType == Schema.Field.CalDataType.Date)
 						{
-							newItem.dataType = galrarix.Schema.Property.DataType.txDate;
+							newItem.dataType = galrarix.Schema.Property.DataType.Date;
 							// Saved values starting with "DATE" are kept unparsed so they are not
 							// turned into a fixed date.
 							if (t.value.StartsWith("DATE", StringComparison.CurrentCultureIgnoreCase))
@@ -139,36 +139,36 @@ namespace galrarix.Windows.Scheduler
 							}
 							else
 							{
-								newItem.value = Library.Data.ValDate(t.value);
+								newItem.value = global::galrarix.Library.Data.ValDate(t.value);
 							}
 						}
 						else if (i.dataType == Schema.Field.CalDataType.DateTime)
 						{
-							newItem.dataType = galrarix.Schema.Property.DataType.txDateTime;
+							newItem.dataType = galrarix.Schema.Property.DataType.DateTime;
 							if (t.value.StartsWith("DATE", StringComparison.CurrentCultureIgnoreCase))
 							{
 								newItem.value = t.value;
 							}
 							else
 							{
-								newItem.value = Library.Data.ValDateTime(t.value);
+								newItem.value = global::galrarix.Library.Data.ValDateTime(t.value);
 							}
 						}
-						else if (i.dataType == Schema.Field.CalDataType.ModDateTime)
+						else if (i.dataType == Schema.Field.CalDataType.DateTime)
 						{
-							newItem.dataType = galrarix.Schema.Property.DataType.txDateTime;
+							newItem.dataType = galrarix.Schema.Property.DataType.DateTime;
 							if (t.value.StartsWith("DATE", StringComparison.CurrentCultureIgnoreCase))
 							{
 								newItem.value = t.value;
 							}
 							else
 							{
-								newItem.value = Library.Data.ValDateTime(t.value);
+								newItem.value = global::galrarix.Library.Data.ValDateTime(t.value);
 							}
 						}
-						else if (i.dataType == Schema.Field.CalDataType.Text)
+						else if (i.dataType == Schema.Field.CalDataType.String)
 						{
-							newItem.dataType = galrarix.Schema.Property.DataType.txText;
+							newItem.dataType = galrarix.Schema.Property.DataType.String;
 							if (t.value.StartsWith("PERIOD", StringComparison.CurrentCultureIgnoreCase))
 							{
 								newItem.value = t.value;
@@ -180,13 +180,13 @@ namespace galrarix.Windows.Scheduler
 						}
 						else
 						{
-							newItem.dataType = galrarix.Schema.Property.DataType.txText;
+							newItem.dataType = galrarix.Schema.Property.DataType.String;
 							newItem.value = new Types.Scheduler.TaskParameters().DecodeValue(t);
 						}
 
 						// Overrides every type chosen above, so the saved value always reaches the
 						// grid as text.
-						newItem.dataType = galrarix.Schema.Property.DataType.txText;
+						newItem.dataType = galrarix.Schema.Property.DataType.String;
 					}
 
 					newItem.group.xntext = i.groupDescription;
@@ -224,7 +224,7 @@ namespace galrarix.Windows.Scheduler
 					tss = tss + i.code;
 					// Each value is stored as text under "_WritebackOpt-" plus its code, the key
 					// Display reads back.
-					_taskActionItem.parameters.ValueSet(("_WritebackOpt-" + i.code), Library.Strings.FormatObject(i.value));
+					_taskActionItem.parameters.ValueSet(("_WritebackOpt-" + i.code), global::galrarix.Library.Strings.FormatObject(i.value));
 				}
 
 				_taskActionItem.parameters.ValueSet("_WritebackOptList", tss);

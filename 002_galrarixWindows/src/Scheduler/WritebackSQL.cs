@@ -181,7 +181,7 @@ namespace galrarix.Windows.Scheduler
                 {
                     string userAllowProductDrillSql = _gateway.server.scheduler.UserAllowSqlAccessToProductList(this._userSessionID, this._serviceCode);
                     galrarix.Types.Product.List productList = null;
-                    if (this._gateway.schema.product.GetList(this._userSessionID, this._serviceCode, ref productList, true) == true)
+                    if (this._gateway.schema.product.GetList(this._userSessionID, this._serviceCode, out productList, true) == true)
                     {
                         foreach (galrarix.Types.Product.Item item in productList.items)
                         {
@@ -368,7 +368,7 @@ namespace galrarix.Windows.Scheduler
             {
                 // This defaults to a SQL Server template, so the grid always receives a property
                 // list, even for a product entry or an unmatched text.
-                galrarix.Connection.Template.Item selectedItem = new galrarix.Connection.Template.Item(galrarix.Connection.Platform.MicrosoftSQLServer, false);
+                galrarix.Connection.Template.Item selectedItem = new galrarix.Connection.Template.Item(galrarix.Connection.Platform.MsSQL, false);
                 galrarix.Connection.Template.List list = new galrarix.Connection.Template.List();
                 list.CreateStandardDefaults();
                 // The three connection values are cleared only on a user change, so reselecting
