@@ -63,6 +63,11 @@ namespace galrarix.Windows.Lookup
         {
             Text = LanguageTextGet("Scheduler");
             btOK.Visible = _canDoubleClick;
+            // New and Edit need the task editor, which is built with ScheduleTask.Open.cs.
+            bool editorAvailable = false;
+            EditorAvailable(ref editorAvailable);
+            btNew.Visible = editorAvailable;
+            btEdit.Visible = editorAvailable;
             DisplayList();
         }
 
@@ -135,6 +140,7 @@ namespace galrarix.Windows.Lookup
         /// is built together with the editor).
         /// </summary>
         partial void TaskEdit(TaskItem taskItem, bool newMode);
+        partial void EditorAvailable(ref bool available);
 
         private void btNew_Click(object sender, EventArgs e)
         {
@@ -238,7 +244,7 @@ namespace galrarix.Windows.Lookup
         {
             if (_canDoubleClick)
                 btOK_Click(sender, e);
-            else
+            else if (btEdit.Visible)
                 btEdit_Click(sender, e);
         }
     }

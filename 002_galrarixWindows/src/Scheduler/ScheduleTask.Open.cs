@@ -58,6 +58,11 @@ namespace galrarix.Windows.Lookup
 {
     public partial class Scheduler
     {
+        partial void EditorAvailable(ref bool available)
+        {
+            available = true;
+        }
+
         /// <summary>
         /// Opens the task editor. When the editor asks for admin rights (to save Windows Task
         /// Scheduler run-as details) the application restarts elevated on /scheduler with the
