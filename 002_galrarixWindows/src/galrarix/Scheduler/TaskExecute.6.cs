@@ -109,8 +109,14 @@ namespace galrarix.Scheduler
                 if (!ResolveFilePath(state, "xlsx", ref file, out errorMessage)) return false;
                 bool append = Data.IsYes(state.actionItem.parameters.FindValue("_QueryXlsxAppendMode", "False"));
                 string sheetName = state.actionItem.parameters.FindValue("_QueryXlsxFileSheetName", "");
-                string pwd = state.actionItem.parameters.FindValue("_QueryReportPwd", "");
-                if (!Render.ConvertDatasetToXlsx(results, file, append, sheetName, title, description, pwd, state.taskItem.author, true, _GetBaseURL(), state.userSessionID.ToString()))
+                // The editor stores the report password encrypted under a placeholder key, so it
+                // cannot be read back here; a protected workbook is refused rather than written open.
+                if (state.actionItem.parameters.FindValue("_QueryReportPwd", "").Length > 0)
+                {
+                    errorMessage = "Query report password cannot be read (stored under a placeholder key)";
+                    return false;
+                }
+                if (!Render.ConvertDatasetToXlsx(results, file, append, sheetName, title, description, "", state.taskItem.author, true, _GetBaseURL(), state.userSessionID.ToString()))
                 {
                     errorMessage = "Query could not be saved as " + file;
                     return false;
