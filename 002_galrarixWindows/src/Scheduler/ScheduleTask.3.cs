@@ -230,10 +230,10 @@ namespace galrarix.Windows.Scheduler
                             bool warnUser = false;
                             foreach (TaskTriggerItem item in _taskItem.tiggers.items)
                             {
-                                if (item.TypeEnum == TaskTriggerItem.Type.OnUserEventLogon ||
-                               item.TypeEnum == TaskTriggerItem.Type.OnUserEventStart ||
-                               item.TypeEnum == TaskTriggerItem.Type.OnClientEventStart ||
-                               item.TypeEnum == TaskTriggerItem.Type.OnUserEventAuthentication)
+                                if (item.TypeEnum == TaskTriggerItem.Type.WindowsEvent ||
+                               item.TypeEnum == TaskTriggerItem.Type.WindowsEvent ||
+                               item.TypeEnum == TaskTriggerItem.Type.WindowsEvent ||
+                               item.TypeEnum == TaskTriggerItem.Type.WindowsEvent)
                                 {
                                     warnUser = true;
                                     break;
@@ -403,26 +403,27 @@ namespace galrarix.Windows.Scheduler
 
                             switch (action.TypeEnum)
                             {
-                                case TaskActionItem.Type.MailMerge:
-                                    if (action.targetCode.Trim().StartsWith("\\\\"))
-                                        isUsingNetworkLocations = true;
-                                    break;
-
-                                case TaskActionItem.Type.ExecuteProgram:
-                                    if (action.targetCode.Trim().StartsWith("\\\\"))
-                                        isUsingNetworkLocations = true;
-                                    if (action.parameters.FindValue("_CmdLineStartIn", "").Trim().StartsWith("\\\\"))
-                                        isUsingNetworkLocations = true;
-                                    break;
-
                                 case TaskActionItem.Type.Email:
+                                    if (action.targetCode.Trim().StartsWith("\\\\"))
+                                        isUsingNetworkLocations = true;
                                     if (Strings.GroomCrLfForTextBox(action.parameters.FindValue("_EmailAttachements", "")).StartsWith("\\\\"))
                                         isUsingNetworkLocations = true;
                                     if (action.parameters.FindValue("_EmailMessage", "").Contains("<file=\\\\"))
                                         isUsingNetworkLocations = true;
                                     break;
 
-                                case TaskActionItem.Type.Excel:
+                                case TaskActionItem.Type.CommandLine:
+                                    if (action.targetCode.Trim().StartsWith("\\\\"))
+                                        isUsingNetworkLocations = true;
+                                    if (action.parameters.FindValue("_CmdLineStartIn", "").Trim().StartsWith("\\\\"))
+                                        isUsingNetworkLocations = true;
+                                    if (action.targetCode.Trim().StartsWith("\\\\"))
+                                        isUsingNetworkLocations = true;
+                                    if (action.arguments.Trim().StartsWith("\\\\"))
+                                        isUsingNetworkLocations = true;
+                                    break;
+
+                                case TaskActionItem.Type.ExcelSaveAs:
                                     if (action.targetCode.Trim().StartsWith("\\\\"))
                                         isUsingNetworkLocations = true;
                                     if (action.parameters.FindValue("_ExcelSaveAsPDF", "").Trim().StartsWith("\\\\"))
@@ -435,14 +436,7 @@ namespace galrarix.Windows.Scheduler
                                         isUsingNetworkLocations = true;
                                     break;
 
-                                case TaskActionItem.Type.ExecuteCmd:
-                                    if (action.targetCode.Trim().StartsWith("\\\\"))
-                                        isUsingNetworkLocations = true;
-                                    if (action.arguments.Trim().StartsWith("\\\\"))
-                                        isUsingNetworkLocations = true;
-                                    break;
-
-                                case TaskActionItem.Type.Publisher:
+                                case TaskActionItem.Type.PublisherSaveAs:
                                     if (action.parameters.FindValue("_PublisherSaveAsPDF", "").Trim().StartsWith("\\\\"))
                                         isUsingNetworkLocations = true;
                                     if (action.parameters.FindValue("_PublisherSaveAsExcel", "").Trim().StartsWith("\\\\"))
@@ -458,6 +452,8 @@ namespace galrarix.Windows.Scheduler
                                     break;
 
                                 case TaskActionItem.Type.Query:
+                                case TaskActionItem.Type.MqttClient:
+                                case TaskActionItem.Type.FileZip:
                                     if (action.parameters.FindValue("_QueryCsvFile", "").Trim().StartsWith("\\\\"))
                                         isUsingNetworkLocations = true;
                                     if (action.parameters.FindValue("_QueryHtmlFile", "").Trim().StartsWith("\\\\"))
@@ -471,16 +467,23 @@ namespace galrarix.Windows.Scheduler
 
                                     if (action.parameters.FindValue("_QueryPdfFile", "").Trim().StartsWith("\\\\"))
                                         isUsingNetworkLocations = true;
+                                    if (action.targetCode.Trim().StartsWith("\\\\"))
+                                        isUsingNetworkLocations = true;
+                                    if (action.arguments.Trim().Trim().StartsWith("\\\\"))
+                                        isUsingNetworkLocations = true;
+                                    if (action.targetCode.Trim().StartsWith("\\\\"))
+                                        isUsingNetworkLocations = true;
+                                    if (action.arguments.Trim().Trim().StartsWith("\\\\"))
+                                        isUsingNetworkLocations = true;
                                     break;
 
-                                case TaskActionItem.Type.Code_ExtenderVB:
-                                case TaskActionItem.Type.Code_ExtenderCS:
-                                case TaskActionItem.Type.Code_ExtenderEvalJS:
+                                case TaskActionItem.Type.Process:
+                                case TaskActionItem.Type.JavaScript:
                                     if (action.arguments.Trim().Contains("<file=\\\\"))
                                         isUsingNetworkLocations = true;
                                     break;
 
-                                case TaskActionItem.Type.WordProcessor:
+                                case TaskActionItem.Type.WordSaveAs:
                                     if (action.parameters.FindValue("_WordSaveAsPDF", "").Trim().StartsWith("\\\\"))
                                         isUsingNetworkLocations = true;
                                     if (action.parameters.FindValue("_WordSaveAsWord", "").Trim().StartsWith("\\\\"))
@@ -498,35 +501,14 @@ namespace galrarix.Windows.Scheduler
                                         isUsingNetworkLocations = true;
                                     break;
 
-                                case TaskActionItem.Type.Crypto:
-                                case TaskActionItem.Type.HTTP:
+                                case TaskActionItem.Type.FileCopy:
+                                case TaskActionItem.Type.WebPageSaveAs:
                                     if (action.targetCode.Trim().StartsWith("\\\\"))
                                         isUsingNetworkLocations = true;
                                     break;
 
-                                case TaskActionItem.Type.LDAP:
-                                case TaskActionItem.Type.Moss:
-                                case TaskActionItem.Type.MQ:
-                                case TaskActionItem.Type.Office365:
-                                case TaskActionItem.Type.SMS:
-                                case TaskActionItem.Type.Zip:
+                                case TaskActionItem.Type.FTP:
                                     if (action.targetCode.Trim().StartsWith("\\\\"))
-                                        isUsingNetworkLocations = true;
-                                    if (action.arguments.Trim().Trim().StartsWith("\\\\"))
-                                        isUsingNetworkLocations = true;
-                                    break;
-                                case TaskActionItem.Type.SFTP:
-                                case TaskActionItem.Type.FTPSFTPS:
-                                    if (action.targetCode.Trim().StartsWith("\\\\"))
-                                        isUsingNetworkLocations = true;
-                                    break;
-
-                                case TaskActionItem.Type.LDIF:
-                                case TaskActionItem.Type.XML:
-                                case TaskActionItem.Type.JSON:
-                                    if (action.targetCode.Trim().StartsWith("\\\\"))
-                                        isUsingNetworkLocations = true;
-                                    if (action.arguments.Trim().Trim().StartsWith("\\\\"))
                                         isUsingNetworkLocations = true;
                                     break;
 
@@ -535,23 +517,20 @@ namespace galrarix.Windows.Scheduler
                                         isUsingNetworkLocations = true;
                                     break;
 
-                                case TaskActionItem.Type.SystemTool:
+                                case TaskActionItem.Type.None:
                                     if (action.targetCode.Trim().StartsWith("\\\\"))
                                         isUsingNetworkLocations = true;
-                                    break;
-
-                                case TaskActionItem.Type.Workflow:
                                     if (action.targetCode.Trim().StartsWith("\\\\"))
                                         isUsingNetworkLocations = true;
                                     if (action.program.Trim().StartsWith("\\\\"))
                                         isUsingNetworkLocations = true;
                                     break;
 
-                                case TaskActionItem.Type.Webhook:
+                                case TaskActionItem.Type.WebHooks:
                                     if (action.parameters.FindValue("_WebhookSaveAsFile", "").Trim().StartsWith("\\\\")) isUsingNetworkLocations = true;
                                     break;
 
-                                case TaskActionItem.Type.MSTeams:
+                                case TaskActionItem.Type.MicrosoftTeams:
                                     if (action.parameters.FindValue("_MsTeamsResponseFileName", "").Trim().StartsWith("\\\\")) isUsingNetworkLocations = true;
                                     break;
                             }
@@ -610,7 +589,7 @@ namespace galrarix.Windows.Scheduler
                 {
                     foreach (TaskTriggerItem trigger in _taskItem.tiggers.items)
                     {
-                        if (trigger.enabled && trigger.TypeEnum != TaskTriggerItem.Type.OnAppServiceStartup && trigger.TypeEnum != TaskTriggerItem.Type.OnScheduleTimer)
+                        if (trigger.enabled && trigger.TypeEnum != TaskTriggerItem.Type.ServiceTimer && trigger.TypeEnum != TaskTriggerItem.Type.ServiceTimer)
                         {
                             MessageBox.Show("Only triggers of type 'Service Timer' are allowed. Please change all the Trigger types to use Service Timers.\r\n\r\nThis setting can be set in Site Setup / Product Settings / System", LanguageTextGet("SchedulerTrigger") + ": " + trigger.code, MessageBoxButtons.OK, MessageBoxIcon.Error);
                             return false;
@@ -636,9 +615,9 @@ namespace galrarix.Windows.Scheduler
                     hasTriggers = true;
                     if (trigger.enabled)
                     {
-                        if (trigger.TypeEnum != TaskTriggerItem.Type.OnAppServiceStartup)
+                        if (trigger.TypeEnum != TaskTriggerItem.Type.ServiceTimer)
                         {
-                            if (trigger.TypeEnum == TaskTriggerItem.Type.OnMessageQueuedEvent || trigger.TypeEnum == TaskTriggerItem.Type.OnScheduleTimer || trigger.TypeEnum == TaskTriggerItem.Type.OnFileSystemChangeEvent)
+                            if (trigger.TypeEnum == TaskTriggerItem.Type.MessageQueue || trigger.TypeEnum == TaskTriggerItem.Type.ServiceTimer || trigger.TypeEnum == TaskTriggerItem.Type.FileSystemChange)
                             {
                                 hasTriggerEvent = true;
                                 if (trigger.processOut)
@@ -656,7 +635,7 @@ namespace galrarix.Windows.Scheduler
                             }
 
 
-                            if (trigger.TypeEnum == TaskTriggerItem.Type.OnMessageQueuedEvent)
+                            if (trigger.TypeEnum == TaskTriggerItem.Type.MessageQueue)
                             {
                                 string cap = LanguageTextGet("Error") + ": " + gpTaskParameters.Text;
                                 if (trigger.attributes.Trim().Length == 0)
@@ -696,7 +675,7 @@ namespace galrarix.Windows.Scheduler
                                     }
                                 }
                             }
-                            else if (trigger.TypeEnum == TaskTriggerItem.Type.OnEventLog)
+                            else if (trigger.TypeEnum == TaskTriggerItem.Type.WindowsEvent)
                             {
                                 if (trigger.enabled)
                                 {
@@ -717,7 +696,7 @@ namespace galrarix.Windows.Scheduler
                                     }
                                 }
                             }
-                            else if (trigger.TypeEnum == TaskTriggerItem.Type.OnFileSystemChangeEvent)
+                            else if (trigger.TypeEnum == TaskTriggerItem.Type.FileSystemChange)
                             {
                                 if (trigger.enabled)
                                 {
@@ -756,7 +735,7 @@ namespace galrarix.Windows.Scheduler
 
                             if (trigger.expireOnEnabled && trigger.enabled)
                             {
-                                if (trigger.TypeEnum == TaskTriggerItem.Type.OnClientEventStart || trigger.TypeEnum == TaskTriggerItem.Type.OnUserEventAuthentication || trigger.TypeEnum == TaskTriggerItem.Type.OnUserEventLogon || trigger.TypeEnum == TaskTriggerItem.Type.OnUserEventStart)
+                                if (trigger.TypeEnum == TaskTriggerItem.Type.WindowsEvent || trigger.TypeEnum == TaskTriggerItem.Type.WindowsEvent || trigger.TypeEnum == TaskTriggerItem.Type.WindowsEvent || trigger.TypeEnum == TaskTriggerItem.Type.WindowsEvent)
                                 {
                                     if (trigger.expireOn.CompareTo(DateTime.Now.AddSeconds(20)) < 0)
                                     {
@@ -818,7 +797,7 @@ namespace galrarix.Windows.Scheduler
                     foreach (TaskActionItem action in _taskItem.actions.items)
                     {
                         //excel
-                        if (action.enabled && action.TypeEnum == TaskActionItem.Type.Excel)
+                        if (action.enabled && action.TypeEnum == TaskActionItem.Type.ExcelSaveAs)
                         {
                             allowRunAsService = true;
                             if (!Data.IsYes(action.parameters.FindValue("_ExcelRunAsService", "N")))
@@ -832,7 +811,7 @@ namespace galrarix.Windows.Scheduler
                         }
 
                         //word
-                        if (action.enabled && action.TypeEnum == TaskActionItem.Type.WordProcessor)
+                        if (action.enabled && action.TypeEnum == TaskActionItem.Type.WordSaveAs)
                         {
                             allowRunAsServiceWord = true;
                             if (!Data.IsYes(action.parameters.FindValue("_WordRunAsService", "N")))
@@ -889,9 +868,9 @@ namespace galrarix.Windows.Scheduler
                                     for (int i = 0; i < _taskItem.tiggers.items.Count; i++)
                                     {
                                         TaskTriggerItem tiggersItem = _taskItem.tiggers.items[i];
-                                        if (tiggersItem.enabled && tiggersItem.TypeEnum != TaskTriggerItem.Type.OnAppServiceStartup)
+                                        if (tiggersItem.enabled && tiggersItem.TypeEnum != TaskTriggerItem.Type.ServiceTimer)
                                         {
-                                            if ((tiggersItem.TypeEnum == TaskTriggerItem.Type.OnFileSystemChangeEvent || tiggersItem.TypeEnum == TaskTriggerItem.Type.OnScheduleTimer))
+                                            if ((tiggersItem.TypeEnum == TaskTriggerItem.Type.FileSystemChange || tiggersItem.TypeEnum == TaskTriggerItem.Type.ServiceTimer))
                                             {
                                                 hasTriggerOut = true;
                                                 tiggersItem.processOut = true;
@@ -915,7 +894,7 @@ namespace galrarix.Windows.Scheduler
                                     TaskActionItem actionItem = _taskItem.actions.items[i];
                                     if (actionItem.enabled)
                                     {
-                                        if (actionItem.TypeEnum == TaskActionItem.Type.Excel)
+                                        if (actionItem.TypeEnum == TaskActionItem.Type.ExcelSaveAs)
                                         {
                                             if (!Data.IsYes(actionItem.parameters.FindValue("_ExcelRunAsService", "N")))
                                             {
@@ -953,9 +932,9 @@ namespace galrarix.Windows.Scheduler
                                         for (int i = 0; i < _taskItem.tiggers.items.Count; i++)
                                         {
                                             TaskTriggerItem tiggersItem = _taskItem.tiggers.items[i];
-                                            if (tiggersItem.enabled && tiggersItem.TypeEnum != TaskTriggerItem.Type.OnAppServiceStartup)
+                                            if (tiggersItem.enabled && tiggersItem.TypeEnum != TaskTriggerItem.Type.ServiceTimer)
                                             {
-                                                if ((tiggersItem.TypeEnum == TaskTriggerItem.Type.OnFileSystemChangeEvent || tiggersItem.TypeEnum == TaskTriggerItem.Type.OnScheduleTimer))
+                                                if ((tiggersItem.TypeEnum == TaskTriggerItem.Type.FileSystemChange || tiggersItem.TypeEnum == TaskTriggerItem.Type.ServiceTimer))
                                                 {
                                                     hasTriggerOut = true;
                                                     tiggersItem.processOut = true;
@@ -1001,9 +980,9 @@ namespace galrarix.Windows.Scheduler
                                     for (int i = 0; i < _taskItem.tiggers.items.Count; i++)
                                     {
                                         TaskTriggerItem tiggersItem = _taskItem.tiggers.items[i];
-                                        if (tiggersItem.enabled && tiggersItem.TypeEnum != TaskTriggerItem.Type.OnAppServiceStartup)
+                                        if (tiggersItem.enabled && tiggersItem.TypeEnum != TaskTriggerItem.Type.ServiceTimer)
                                         {
-                                            if ((tiggersItem.TypeEnum == TaskTriggerItem.Type.OnFileSystemChangeEvent || tiggersItem.TypeEnum == TaskTriggerItem.Type.OnScheduleTimer))
+                                            if ((tiggersItem.TypeEnum == TaskTriggerItem.Type.FileSystemChange || tiggersItem.TypeEnum == TaskTriggerItem.Type.ServiceTimer))
                                             {
                                                 hasTriggerOut = true;
                                                 tiggersItem.processOut = true;
@@ -1027,7 +1006,7 @@ namespace galrarix.Windows.Scheduler
                                     TaskActionItem actionItem = _taskItem.actions.items[i];
                                     if (actionItem.enabled)
                                     {
-                                        if (actionItem.TypeEnum == TaskActionItem.Type.WordProcessor)
+                                        if (actionItem.TypeEnum == TaskActionItem.Type.WordSaveAs)
                                         {
                                             if (!Data.IsYes(actionItem.parameters.FindValue("_WordRunAsService", "N")))
                                             {
@@ -1065,9 +1044,9 @@ namespace galrarix.Windows.Scheduler
                                         for (int i = 0; i < _taskItem.tiggers.items.Count; i++)
                                         {
                                             TaskTriggerItem tiggersItem = _taskItem.tiggers.items[i];
-                                            if (tiggersItem.enabled && tiggersItem.TypeEnum != TaskTriggerItem.Type.OnAppServiceStartup)
+                                            if (tiggersItem.enabled && tiggersItem.TypeEnum != TaskTriggerItem.Type.ServiceTimer)
                                             {
-                                                if ((tiggersItem.TypeEnum == TaskTriggerItem.Type.OnFileSystemChangeEvent || tiggersItem.TypeEnum == TaskTriggerItem.Type.OnScheduleTimer))
+                                                if ((tiggersItem.TypeEnum == TaskTriggerItem.Type.FileSystemChange || tiggersItem.TypeEnum == TaskTriggerItem.Type.ServiceTimer))
                                                 {
                                                     hasTriggerOut = true;
                                                     tiggersItem.processOut = true;

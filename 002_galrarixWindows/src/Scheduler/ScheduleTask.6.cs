@@ -379,7 +379,7 @@ namespace galrarix.Windows.Scheduler
 						btActionType.Text = this.DisplayActionTypeGetLabel(_taskActionItem.TypeGet().ToString());
 
 						//A pause item starts with the retain flag set
-						if (_taskActionItem.TypeEnum == Types.Scheduler.TaskActionItem.Type.Pause)
+						if (_taskActionItem.TypeEnum == Types.Scheduler.TaskActionItem.Type.Wait)
 							{
 							_taskActionItem.program += "[Retain]";
 							}

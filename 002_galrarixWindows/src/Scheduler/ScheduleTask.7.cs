@@ -60,7 +60,7 @@ namespace galrarix.Windows.Scheduler
                     authToken = m._resultToken;
                     _taskActionItem.parameters.ValueSet("_MsTeamsAuth", authToken, true);
 
-                    if (m._auth.AuthTypeGet() != galrarix.Library.AuthenticationTypes.AuthType.AzureCode && m._auth.AuthTypeGet() != galrarix.Library.AuthenticationTypes.AuthType.AzureCodeClientSecret)
+                    if (m._auth.AuthTypeGet() != galrarix.Library.AuthenticationTypes.AuthType.AzureGraph && m._auth.AuthTypeGet() != galrarix.Library.AuthenticationTypes.AuthType.AzureGraph)
                     {
                         btActionMsTeamsAuthenication.BackColor = Color.Salmon;
                     }

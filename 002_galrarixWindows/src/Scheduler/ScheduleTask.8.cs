@@ -575,7 +575,7 @@ namespace galrarix.Windows.Scheduler
                     {
                         // Button colour shows state: transparent when undefined, green when
                         // defined, and yellow overriding green when expired.
-                        if (authNtlm._auth.AuthTypeGet() == galrarix.Library.AuthenticationTypes.AuthType.Undefined)
+                        if (authNtlm._auth.AuthTypeGet() == galrarix.Library.AuthenticationTypes.AuthType.None)
                         {
                             lookupButton.BackColor = System.Drawing.Color.Transparent;
                         }

@@ -635,7 +635,7 @@ namespace galrarix.Windows.Scheduler
 
                     // The button turns green when any authentication type other than none is set,
                     // giving a visual cue that credentials exist.
-                    if (authenticationWindow._auth.AuthTypeGet() == global::galrarix.Library.AuthenticationTypes.AuthType.NONE) { btActionOcrSourceUrlAuth.BackColor = Color.Transparent; }
+                    if (authenticationWindow._auth.AuthTypeGet() == global::galrarix.Library.AuthenticationTypes.AuthType.None) { btActionOcrSourceUrlAuth.BackColor = Color.Transparent; }
                     else { btActionOcrSourceUrlAuth.BackColor = Color.PaleGreen; }
                 }
             }

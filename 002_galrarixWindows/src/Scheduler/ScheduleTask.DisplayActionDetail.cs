@@ -90,13 +90,7 @@ namespace galrarix.Windows.Scheduler
                     }
                     catch { }
                 }
-                if (_taskActionItem.TypeEnum == TaskActionItem.Type.ReportPageNewTab)
-                {
-                    // For this type the arguments are emptied on the item itself, not just in the
-                    // form, so any arguments held before are gone once the step is displayed.
-                    _taskActionItem.arguments = "";
-                }
-                if (_taskActionItem.TypeEnum == TaskActionItem.Type.ReportPagePublisher)
+                if (_taskActionItem.TypeEnum == TaskActionItem.Type.PublisherSaveAs)
                 {
                     txActionPublisherReportCode.Text = _taskActionItem.targetCode;
                     txActionPublisherQueryParams.Text = galrarix.Library.Strings.GroomCrLfForTextBox(_taskActionItem.arguments);
@@ -130,7 +124,7 @@ namespace galrarix.Windows.Scheduler
                     { try { publisherPwd = Data.DecryptTripleDES("REPLACE_WITH_PUBLISHER_SAVE_AS_PWD_KEY", publisherPwd); } catch { } }
                     txActionPublisherQueryPwd.Text = publisherPwd;
                 }
-                if (_taskActionItem.TypeEnum == TaskActionItem.Type.ReportPageCache)
+                if (_taskActionItem.TypeEnum == TaskActionItem.Type.PublisherCache)
                 {
                     txActionPublisherCacheCode.Text = _taskActionItem.targetCode;
                     txActionPublisherCacheParams.Text = galrarix.Library.Strings.GroomCrLfForTextBox(_taskActionItem.arguments);
@@ -151,7 +145,7 @@ namespace galrarix.Windows.Scheduler
                     else
                         txActionPublisherCacheTimeoutSec.Text = _taskActionItem.other;
                 }
-                if (_taskActionItem.TypeEnum == TaskActionItem.Type.ProcessRun)
+                if (_taskActionItem.TypeEnum == TaskActionItem.Type.Process)
                 {
                     txActionProcessProductCode.Text = _taskActionItem.targetCode.Trim();
                     txActionProcessModuleCode.Text = _taskActionItem.parameters.FindValue("_ProcessModuleCode", "");
@@ -195,7 +189,7 @@ namespace galrarix.Windows.Scheduler
                         txActionOfficeAsServiceModeServiceUser.Tag = osaCredentialId;
                     }
                 }
-                if (_taskActionItem.TypeEnum == TaskActionItem.Type.OfficeExcel)
+                if (_taskActionItem.TypeEnum == TaskActionItem.Type.ExcelSaveAs)
                 {
                     lbActionExcelRequiresConfiguration.Text = LanguageTextGet("Note") + ": Excel " + LanguageTextGet("RequiresConfiguration");
                     txActionExcelFile.Text = _taskActionItem.targetCode;
@@ -275,7 +269,7 @@ namespace galrarix.Windows.Scheduler
                         txActionExcelSheetName.Enabled = true;
                     }
                 }
-                if (_taskActionItem.TypeEnum == TaskActionItem.Type.OfficeWord)
+                if (_taskActionItem.TypeEnum == TaskActionItem.Type.WordSaveAs)
                 {
                     txActionWordFile.Text = _taskActionItem.targetCode;
                     txActionWordBookmarks.Text = galrarix.Library.Strings.GroomCrLfForTextBox(_taskActionItem.arguments);
@@ -313,7 +307,7 @@ namespace galrarix.Windows.Scheduler
                         btActionWordRunAsServiceUser.Enabled = true;
                     }
                 }
-                if (_taskActionItem.TypeEnum == TaskActionItem.Type.SellarenlisedQueryDb)
+                if (_taskActionItem.TypeEnum == TaskActionItem.Type.SellarenlisedQueryDatabase)
                 {
                     txActionSellarenlisedQueryTableCode.Text = _taskActionItem.targetCode;
                     // The database mode group is placed where the table mode group sits, so both
@@ -379,16 +373,16 @@ namespace galrarix.Windows.Scheduler
                         txActionSellarenlisedQueryTableModeOutputOverride.Text = galrarix.Library.Strings.GroomCrLfForTextBox(_taskActionItem.parameters.FindValue("_MQTableOutputOverride", ""));
                     }
                 }
-                if (_taskActionItem.TypeEnum == TaskActionItem.Type.SchedulerTask)
+                if (_taskActionItem.TypeEnum == TaskActionItem.Type.Task)
                 {
                     txActionTaskCode.Text = _taskActionItem.targetCode;
                     txActionTaskParameters.Text = galrarix.Library.Strings.GroomCrLfForTextBox(_taskActionItem.arguments);
                 }
-                if (_taskActionItem.TypeEnum == TaskActionItem.Type.SchedulerExit)
+                if (_taskActionItem.TypeEnum == TaskActionItem.Type.Exit)
                 {
                     txActionExitExpression.Text = galrarix.Library.Strings.GroomCrLfForTextBox(_taskActionItem.arguments);
                 }
-                if (_taskActionItem.TypeEnum == TaskActionItem.Type.WritebackData)
+                if (_taskActionItem.TypeEnum == TaskActionItem.Type.Writeback)
                 {
                     txActionWritebackFile.Text = _taskActionItem.targetCode;
                     txActionWritebackFileStatus.Text = _taskActionItem.parameters.FindValue("_WritebackFileStatus", "");
@@ -507,7 +501,7 @@ namespace galrarix.Windows.Scheduler
                     else
                         btActionWritebackOptions.BackColor = System.Drawing.Color.Transparent;
                 }
-                if (_taskActionItem.TypeEnum == TaskActionItem.Type.AlertEmail)
+                if (_taskActionItem.TypeEnum == TaskActionItem.Type.Email)
                 {
                     txActionEmailTo.Text = _taskActionItem.targetCode;
                     txActionEmailSubject.Text = _taskActionItem.arguments;
@@ -539,7 +533,7 @@ namespace galrarix.Windows.Scheduler
                     ckActionEmailIsAttachmentsZip.Checked = Data.IsYes(_taskActionItem.parameters.FindValue("_EmailAttachementsZIP", "N"));
                     txActionEmailAttachementPassword.Text = _taskActionItem.parameters.FindValue("_EmailAttachmentPwd", "");
                 }
-                if (_taskActionItem.TypeEnum == TaskActionItem.Type.AlertMsTeam)
+                if (_taskActionItem.TypeEnum == TaskActionItem.Type.MicrosoftTeams)
                 {
                     // Webhook connections have no message priority and no authentication button;
                     // all other connections get both.
@@ -617,8 +611,8 @@ namespace galrarix.Windows.Scheduler
 
                         // Both Entra types need a client and a tenant id; other types are not
                         // checked further and always show salmon.
-                        if ((msTeamsAuthentication.AuthTypeGet() != AuthenticationTypes.AuthType.EntraId) && 
-                            (msTeamsAuthentication.AuthTypeGet() != AuthenticationTypes.AuthType.EntraDeviceCode))
+                        if ((msTeamsAuthentication.AuthTypeGet() != AuthenticationTypes.AuthType.AzureGraph) && 
+                            (msTeamsAuthentication.AuthTypeGet() != AuthenticationTypes.AuthType.Microsoft))
                         { 
                             btActionMsTeamsAuthenication.BackColor = System.Drawing.Color.Salmon; 
                         }
@@ -639,7 +633,7 @@ namespace galrarix.Windows.Scheduler
                     txActionMsTeamsResponseParamName.Text = _taskActionItem.parameters.FindValue("_MsTeamsResponseParamName", "");
                     txActionMsTeamsResponseFileName.Text = _taskActionItem.parameters.FindValue("_MsTeamsResponseFileName", "");
                 }
-                if (_taskActionItem.TypeEnum == TaskActionItem.Type.FileTransferProtocol)
+                if (_taskActionItem.TypeEnum == TaskActionItem.Type.FTP)
                 {
                     txActionFtpLink.Text = _taskActionItem.targetCode;
                     txActionFtpPublicKeyAuthFile.Text = _taskActionItem.parameters.FindValue("_FtpPublicKeyAuthPath", "");
@@ -671,11 +665,11 @@ namespace galrarix.Windows.Scheduler
                     // mode.
                     ActionFtpModeUpdate();
                 }
-                if (_taskActionItem.TypeEnum == TaskActionItem.Type.PowerShellScript)
+                if (_taskActionItem.TypeEnum == TaskActionItem.Type.PowerShell)
                 {
                     txActionPowerShellScript.Text = _taskActionItem.arguments;
                 }
-                if (_taskActionItem.TypeEnum == TaskActionItem.Type.NodeJsScript)
+                if (_taskActionItem.TypeEnum == TaskActionItem.Type.NodeJs)
                 {
                     txActionNodeJsScript._localization = _localization;
                     // The editor is reset and given its category before the buffer is set, so the
@@ -689,7 +683,7 @@ namespace galrarix.Windows.Scheduler
                     // before the load continues.
                     System.Windows.Forms.Application.DoEvents();
                 }
-                if (_taskActionItem.TypeEnum == TaskActionItem.Type.WebPageAccess)
+                if (_taskActionItem.TypeEnum == TaskActionItem.Type.WebHooks)
                 {
                     txActionWebhookURL.Text = _taskActionItem.media;
                     txActionWebhookPostData.Text = galrarix.Library.Strings.GroomCrLfForTextBox(_taskActionItem.arguments);
@@ -716,7 +710,7 @@ namespace galrarix.Windows.Scheduler
                     DisplayAuthenticationButton(_taskActionItem.parameters.FindValue("_WebhookHeaderAuth", ""), btActionWebhookHeaderAuth, false);
                     System.Windows.Forms.Application.DoEvents();
                 }
-                if (_taskActionItem.TypeEnum == TaskActionItem.Type.JavaScriptScript)
+                if (_taskActionItem.TypeEnum == TaskActionItem.Type.JavaScript)
                 {
                     txActionJavaScriptScriptHighlight._localization = _localization;
                     txActionJavaScriptScriptHighlight.ResetText();
@@ -725,7 +719,7 @@ namespace galrarix.Windows.Scheduler
                     ckActionJavaScriptScriptService.Checked = Data.IsYes(_taskActionItem.parameters.FindValue("_JavaScriptService", "N"));
                     System.Windows.Forms.Application.DoEvents();
                 }
-                if (_taskActionItem.TypeEnum == TaskActionItem.Type.SqlScript)
+                if (_taskActionItem.TypeEnum == TaskActionItem.Type.SQL)
                 {
                     txActionSQL.Text = _taskActionItem.arguments;
                     // The connection properties start disabled and are only enabled when a
@@ -869,12 +863,12 @@ namespace galrarix.Windows.Scheduler
                     txActionPdfMergePassword.Text = _taskActionItem.parameters.FindValue("_PdfMergeUserPwd", "");
                     ckActionPdfMergeProtect.Checked = Data.IsYes(_taskActionItem.parameters.FindValue("_PdfMergeProtect", "N"));
                 }
-                if (_taskActionItem.TypeEnum == TaskActionItem.Type.DataBackup)
+                if (_taskActionItem.TypeEnum == TaskActionItem.Type.Backup)
                 {
                     txActionBackupSaveAs.Text = _taskActionItem.targetCode;
                     ckActionBackupZip.Checked = Data.IsYes(_taskActionItem.parameters.FindValue("_BackupZIP", "Y"));
                 }
-                if (_taskActionItem.TypeEnum == TaskActionItem.Type.LogUserEntry)
+                if (_taskActionItem.TypeEnum == TaskActionItem.Type.LogMessage)
                 {
                     cbActionLoggingCategory.Text = _taskActionItem.targetCode;
                     txActionLoggingMessage.Text = _taskActionItem.arguments;
@@ -887,8 +881,8 @@ namespace galrarix.Windows.Scheduler
                     txActionCommandLineStartIn.Text = _taskActionItem.parameters.FindValue("_CmdLineStartIn", "");
                     txActionCommandLineTimeout.Text = _taskActionItem.parameters.FindValue("_CmdLineTimeout", "");
                 }
-                if ((_taskActionItem.TypeEnum == TaskActionItem.Type.FolderCompress) || (_taskActionItem.TypeEnum == TaskActionItem.Type.FolderExpand)
-                    || (_taskActionItem.TypeEnum == TaskActionItem.Type.FolderDelete) || (_taskActionItem.TypeEnum == TaskActionItem.Type.FolderRead) || (_taskActionItem.TypeEnum == TaskActionItem.Type.FolderCompressCreate))
+                if ((_taskActionItem.TypeEnum == TaskActionItem.Type.FolderZip) || (_taskActionItem.TypeEnum == TaskActionItem.Type.FolderUnZip)
+                    || (_taskActionItem.TypeEnum == TaskActionItem.Type.FolderDelete) || (_taskActionItem.TypeEnum == TaskActionItem.Type.FileCopy) || (_taskActionItem.TypeEnum == TaskActionItem.Type.FolderZip))
                 {
                     lbActionFolder.Text = LanguageTextGet("Folder");
                     txActionFolder.Text = _taskActionItem.targetCode;
@@ -897,12 +891,12 @@ namespace galrarix.Windows.Scheduler
                     gpActionFolderTo.Text = LanguageTextGet("DataCopyTo");
                     lbActionFolderZipPwd.Visible = false;
                     txActionFolderZipPwd.Visible = false;
-                    if (_taskActionItem.TypeEnum == TaskActionItem.Type.FolderExpand)
+                    if (_taskActionItem.TypeEnum == TaskActionItem.Type.FolderUnZip)
                     {
                         gpActionFolderTo.Visible = true;
                         lbActionFolderTo.Text = LanguageTextGet("Folder");
                     }
-                    else if (_taskActionItem.TypeEnum == TaskActionItem.Type.FolderCompress)
+                    else if (_taskActionItem.TypeEnum == TaskActionItem.Type.FolderZip)
                     {
                         gpActionFolderTo.Visible = true;
                         lbActionFolderTo.Text = LanguageTextGet("SaveAs");
@@ -911,7 +905,7 @@ namespace galrarix.Windows.Scheduler
                         txActionFolderZipPwd.Visible = true;
                         txActionFolderZipPwd.Text = _taskActionItem.parameters.FindValue("_FolderZipPwd", "");
                     }
-                    else if (_taskActionItem.TypeEnum == TaskActionItem.Type.FolderCompressCreate)
+                    else if (_taskActionItem.TypeEnum == TaskActionItem.Type.FolderZip)
                     {
                         lbActionFolder.Text = LanguageTextGet("FolderSaveTo");
                         gpActionFolderTo.Visible = true;
@@ -924,8 +918,8 @@ namespace galrarix.Windows.Scheduler
                 }
                 if ((_taskActionItem.TypeEnum == TaskActionItem.Type.FileCopy) || (_taskActionItem.TypeEnum == TaskActionItem.Type.FileRename)
                     || (_taskActionItem.TypeEnum == TaskActionItem.Type.FileMove) || (_taskActionItem.TypeEnum == TaskActionItem.Type.FileDelete)
-                    || (_taskActionItem.TypeEnum == TaskActionItem.Type.FileRead) || (_taskActionItem.TypeEnum == TaskActionItem.Type.FileWait)
-                    || (_taskActionItem.TypeEnum == TaskActionItem.Type.FileCompress) || (_taskActionItem.TypeEnum == TaskActionItem.Type.FileCompressCreate))
+                    || (_taskActionItem.TypeEnum == TaskActionItem.Type.FileCopy) || (_taskActionItem.TypeEnum == TaskActionItem.Type.FileWait)
+                    || (_taskActionItem.TypeEnum == TaskActionItem.Type.FileZip) || (_taskActionItem.TypeEnum == TaskActionItem.Type.FileZip))
                 {
                     lbActionFile.Text = LanguageTextGet("File");
                     txActionFile.Text = _taskActionItem.targetCode;
@@ -1057,7 +1051,7 @@ namespace galrarix.Windows.Scheduler
                         // default shown when unset is "ERROR".
                         try { txActionFileWaitAction.Text = _taskActionItem.parameters.FindValue("_FileWaitAction", "ERROR"); } catch {}
                     }
-                    else if (_taskActionItem.TypeEnum == TaskActionItem.Type.FileCompress)
+                    else if (_taskActionItem.TypeEnum == TaskActionItem.Type.FileZip)
                     {
                         gpActionFileTo.Visible = true;
                         lbActionCopyTo.Text = LanguageTextGet("SaveAs");
@@ -1066,7 +1060,7 @@ namespace galrarix.Windows.Scheduler
                         txActionFileZipPassword.Visible = true;
                         txActionFileZipPassword.Text = _taskActionItem.parameters.FindValue("_FileZipPwd", "");
                     }
-                    else if (_taskActionItem.TypeEnum == TaskActionItem.Type.FileCompressCreate)
+                    else if (_taskActionItem.TypeEnum == TaskActionItem.Type.FileZip)
                     {
                         gpActionFileTo.Visible = true;
                         lbActionFile.Text = LanguageTextGet("SaveAs");
@@ -1079,7 +1073,7 @@ namespace galrarix.Windows.Scheduler
                         txActionFileSpecify.Visible = true;
                         txActionFileSpecify.Text = _taskActionItem.parameters.FindValue("_FileZipSpecify", "");
                     }
-                    else if (_taskActionItem.TypeEnum == TaskActionItem.Type.FileRead)
+                    else if (_taskActionItem.TypeEnum == TaskActionItem.Type.FileCopy)
                     {
                         gpActionFileExists.Visible = true;
                         txActionFileExistsDateCompare.Enabled = false;
@@ -1170,7 +1164,7 @@ namespace galrarix.Windows.Scheduler
                         }
                     }
                 }
-                if (_taskActionItem.TypeEnum == TaskActionItem.Type.ProcessWaitStart)
+                if (_taskActionItem.TypeEnum == TaskActionItem.Type.Wait)
                 {
                     // Expressions, recognised by a brace or the "_Express" prefix, are shown as
                     // stored; anything else is normalised through a numeric parse, so "5.0" shows
@@ -1230,7 +1224,7 @@ namespace galrarix.Windows.Scheduler
                     cbActionMqttClientQOS.SelectedIndex = galrarix.Library.Data.ValInt(_taskActionItem.parameters.FindValue("_MqttClientQos", "0"));
                     txActionMqttClientContent.Text = galrarix.Library.Strings.GroomCrLfForTextBox(_taskActionItem.arguments);
                 }
-                if (_taskActionItem.TypeEnum == TaskActionItem.Type.DataOcr)
+                if (_taskActionItem.TypeEnum == TaskActionItem.Type.OCR)
                 {
                     txActionOcrSourceFileName.Text = _taskActionItem.targetCode;
                     txActionOcrSourceUrl.Text = _taskActionItem.media;
@@ -1280,7 +1274,7 @@ namespace galrarix.Windows.Scheduler
                     DisplayAuthenticationButton(_taskActionItem.parameters.FindValue("_OcrUrlAuth", ""), btActionOcrSourceUrlAuth, false);
                     System.Windows.Forms.Application.DoEvents();
                 }
-                if (_taskActionItem.TypeEnum == TaskActionItem.Type.SchedulerGotoAction)
+                if (_taskActionItem.TypeEnum == TaskActionItem.Type.GotoAction)
                 {
                     txActionGotoActionCode.Text = _taskActionItem.targetCode;
                     // When both limits are empty or both parse to zero or less, defaults of 10 and
@@ -1310,7 +1304,7 @@ namespace galrarix.Windows.Scheduler
                     txActionFileToTextMatch1.Text = _taskActionItem.parameters.FindValue("_TextFileMatch1", "");
                     txActionFileToTextMatch2.Text = _taskActionItem.parameters.FindValue("_TextFileMatch2", "");
                 }
-                if (_taskActionItem.TypeEnum == TaskActionItem.Type.WebPageNavigation)
+                if (_taskActionItem.TypeEnum == TaskActionItem.Type.WebPageSaveAs)
                 {
                     txActionWebPageURL.Text = _taskActionItem.targetCode;
                     txActionWebPageFileName.Text = _taskActionItem.arguments;

@@ -789,7 +789,7 @@ namespace galrarix.Windows.Scheduler
                 // Clear below.
                 foreach (TaskActionItem tai in tmpTask.actions.items)
                 {
-                    if (tai.enabled && tai.TypeEnum == TaskActionItem.Type.JavaScriptEcma)
+                    if (tai.enabled && tai.TypeEnum == TaskActionItem.Type.JavaScript)
                     {
                         taskActionItemConsoleLog = tai; //so we can put back in as first item for a console.log / print()
                         break;

@@ -377,7 +377,7 @@ namespace galrarix.Windows.Scheduler
                         // Only query combination actions with a query, an output collection and at
                         // least one output item add entries. Every other action type is passed
                         // over.
-                        if (ti.TypeEnum == galrarix.Types.Scheduler.TaskActionItem.Type.QueryCombination
+                        if (ti.TypeEnum == galrarix.Types.Scheduler.TaskActionItem.Type.QueryCombinations
                             && ti.queryItem != null
                             && ti.queryItem.output != null
                             && ti.queryItem.output.items.Count > 0)
