@@ -1,5 +1,4 @@
 using galrarix.Types;
-using galrarix.Windows.Properties;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

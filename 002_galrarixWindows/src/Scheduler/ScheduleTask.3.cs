@@ -1,12 +1,7 @@
 using galrarix.Debug;
-using galrarix.Evaluate;
 using galrarix.Library;
-using galrarix.Schema.Control;
 using galrarix.Schema.Language;
-using galrarix.Schema.Page;
-using galrarix.Types.Editor;
 using galrarix.Types.Field;
-using galrarix.Types.Form;
 using galrarix.Types.Scheduler;
 using System;
 using System.Collections;
@@ -686,7 +681,7 @@ namespace galrarix.Windows.Scheduler
                                     }
 
                                     TaskParametersItem triggerItem = default(TaskParametersItem);
-                                    if (trigger.parameters.Find("_EventSource", ref triggerItem))
+                                    if (trigger.parameters.Find("_EventSource", out triggerItem))
                                     {
                                         if (triggerItem.value.Trim().Length == 0)
                                         {
@@ -830,7 +825,7 @@ namespace galrarix.Windows.Scheduler
                     //out of process setting
                     string officeRunAsServiceUser = "";
                     string officeRunAsServicePassword = "";
-                    _gateway.server.settings.OfficeAsServiceGet(_userSessionID, _serviceCode, "", ref officeRunAsServiceUser, ref officeRunAsServicePassword);
+                    _gateway.server.settings.OfficeAsServiceGet(_userSessionID, _serviceCode, "", out officeRunAsServiceUser, out officeRunAsServicePassword);
 
                     //excel
                     if (allowRunAsService)

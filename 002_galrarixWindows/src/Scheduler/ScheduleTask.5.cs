@@ -1,13 +1,7 @@
 using Jint.Runtime;
-using galrarix.Gateway.Barcode;
-using galrarix.Gateway.Messaging;
 using galrarix.Library;
-using galrarix.Types.CarePartner;
-using galrarix.Types.Client;
-using galrarix.Types.Property;
 using galrarix.Types.Scheduler;
 using galrarix.Types.Service;
-using galrarix.Types.Studio;
 using galrarix.Windows.Studio;
 using System;
 using System.ComponentModel;

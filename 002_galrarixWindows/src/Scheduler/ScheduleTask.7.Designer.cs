@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using System;
 using System.Drawing;
 using galrarix.Gateway;
-using galrarix.Gateway.Library;
 using galrarix.Library;
 using System.Security.Principal;
 using galrarix.Types;

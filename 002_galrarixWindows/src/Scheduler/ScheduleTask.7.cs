@@ -6,8 +6,6 @@ using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using galrarix.Library;
-using galrarix.Library.IO;
-using galrarix.Library.Themes;
 using galrarix.Types;
 using galrarix.Types.Product;
 using galrarix.Types.Scheduler;
@@ -720,7 +718,7 @@ namespace galrarix.Windows.Scheduler
                 if (pcode.Length == 0 || tableCode.Length == 0) { return; }
 
                 //create query command to get the content of the selected table
-                galrarix.Query.Command.Item q = new galrarix.Query.Command.Item(galrarix.Query.Command.QueryMode.Table, _serviceCode, pcode, tableCode);
+                galrarix.Query.Command.Item q = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Table, _serviceCode, pcode, tableCode);
 
                 //apply supercode if neccesary
                 try

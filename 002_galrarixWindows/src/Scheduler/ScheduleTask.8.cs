@@ -4,9 +4,7 @@ using System.Windows.Forms;
 using System.Linq;
 using System.Diagnostics;
 using System.Security.Policy;
-using static galrarix.Windows.Framework.Search;
 using Microsoft.Win32;
-using galrarix.Windows.Sharepoint;
 using System.Security.Principal;
 
 namespace galrarix.Windows.Scheduler
@@ -205,7 +203,7 @@ namespace galrarix.Windows.Scheduler
                 string asServicePwd = "";
                 // The stored account and password are read before the lookup. The password read
                 // here is what is written back at the save step below.
-                _gateway.server.settings.OfficeAsServiceGet(_userSessionID, _serviceCode, "", ref asServiceAccount, ref asServicePwd);
+                _gateway.server.settings.OfficeAsServiceGet(_userSessionID, _serviceCode, "", out asServiceAccount, out asServicePwd);
 
                 // Throwaway controls are substituted for null arguments. AuthenticationLookup then
                 // takes its text box branch rather than copying the reference to the clipboard.

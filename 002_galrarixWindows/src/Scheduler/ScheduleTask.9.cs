@@ -12,24 +12,15 @@ using galrarix;
 using galrarix.Debug;
 using galrarix.Library;
 using galrarix.Types;
-using galrarix.Types.Gateway;
 using galrarix.Engine;
-using galrarix.Types.Evaluate;
-using galrarix.Encryption;
 
 using OfficeOpenXml;
 using Microsoft.VisualBasic.ApplicationServices;
 using System.Drawing;
 using Microsoft.Win32;
-using galrarix.Security;
 using System.Management;
 using Microsoft.Identity.Client;
-using galrarix.Purchase;
-using galrarix.Support;
-using galrarix.Library.View;
-using galrarix.Types.Sanction;
 
-using galrarix.AR.Library;
 
 namespace galrarix.Windows.Scheduler
 {

@@ -178,7 +178,7 @@ namespace galrarix.Windows.Scheduler
                     // The run-as account comes from the server settings for the whole service, not
                     // from this step; the credential id is kept in the Tag so it can be passed on
                     // without showing it.
-                    _gateway.server.settings.OfficeAsServiceGet(_userSessionID, _serviceCode, "", ref osaResult, ref osaCredentialId);
+                    _gateway.server.settings.OfficeAsServiceGet(_userSessionID, _serviceCode, "", out osaResult, out osaCredentialId);
                     txActionOfficeAsServiceModeServiceUser.Text = "";
                     txActionOfficeAsServiceModeServiceUser.Tag = "";
                     // When the server returns nothing, both text and Tag stay empty, so no account
@@ -219,7 +219,7 @@ namespace galrarix.Windows.Scheduler
                     ckExcelRunAsService.Checked = Data.IsYes(_taskActionItem.parameters.FindValue("_ExcelRunAsService", "N"));
                     var displayOutResult = "";
                     var displayOutCredentialId = "";
-                    _gateway.server.settings.OfficeAsServiceGet(_userSessionID, _serviceCode, "", ref displayOutResult, ref displayOutCredentialId);
+                    _gateway.server.settings.OfficeAsServiceGet(_userSessionID, _serviceCode, "", out displayOutResult, out displayOutCredentialId);
                     txExcelRunAsServiceAccount.Text = "";
                     txExcelRunAsServiceAccount.Tag = "";
                     if (displayOutResult.Length > 0)
@@ -284,7 +284,7 @@ namespace galrarix.Windows.Scheduler
                     ckActionWordRunAsService.Checked = Data.IsYes(_taskActionItem.parameters.FindValue("_WordRunAsService", "N"));
                     var wordResult = "";
                     var wordCredentialId = "";
-                    _gateway.server.settings.OfficeAsServiceGet(_userSessionID, _serviceCode, "", ref wordResult, ref wordCredentialId);
+                    _gateway.server.settings.OfficeAsServiceGet(_userSessionID, _serviceCode, "", out wordResult, out wordCredentialId);
                     txActionWordRunAsServiceUser.Text = "";
                     txActionWordRunAsServiceUser.Tag = "";
                     if (wordResult.Length > 0)
@@ -755,7 +755,7 @@ namespace galrarix.Windows.Scheduler
                         // "ab,cd" product "ab" matches and "a" does not.
                         var allowSqlAccessToProductList = _gateway.server.scheduler.UserAllowSqlAccessToProductList(_userSessionID, _serviceCode);
                         galrarix.Types.Product.List productList = null;
-                        if (_gateway.schema.product.GetList(_userSessionID, _serviceCode, ref productList, true))
+                        if (_gateway.schema.product.GetList(_userSessionID, _serviceCode, out productList, true))
                         {
                             foreach (var product in productList.items)
                             {

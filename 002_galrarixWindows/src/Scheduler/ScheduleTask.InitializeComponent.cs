@@ -5,12 +5,7 @@ using System.Drawing;
 using System.Text;
 using System.Windows.Forms;
 using System.IO;
-using galrarix.Language;
 
-using galrarix.Stateless;
-using galrarix.Stateless.ScriptEngine;
-using galrarix.Stateless.Library;
-using galrarix.Types.Pages;
 
 namespace galrarix.Windows.Scheduler
 {

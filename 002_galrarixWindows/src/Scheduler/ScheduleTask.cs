@@ -9,9 +9,6 @@ using galrarix.Gateway;
 using galrarix.Types;
 using galrarix.Engine;
 using galrarix.Scheduler;
-using galrarix.OleDb;
-using galrarix.SchedulerDll;
-using galrarix.DataProvider.PostgreSQL;
 
 namespace galrarix.Windows.Scheduler
 {

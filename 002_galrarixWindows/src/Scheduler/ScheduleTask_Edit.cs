@@ -18,10 +18,7 @@ using galrarix.Types;
 using galrarix.Types.Scheduler;
 using galrarix.Library;
 using galrarix.Debug;
-using galrarix.Database;
 using galrarix.DataProvider;
-using galrarix.DataProvider.SQLMDReflexV2;
-using galrarix.AR.Library;
 using galrarix.Eval;
 
 using galrarix.Windows.Studio;
@@ -29,7 +26,6 @@ using galrarix.Windows.UserControls;
 
 using System.Net.Http;
 
-using galrarix.Library.Scheduler;
 using galrarix.Scheduler;
 
 using Renci.SshNet;
@@ -37,7 +33,6 @@ using Jint;
 
 
 using galrarix.Windows.Property.Grid;
-using galrarix.Windows.Conversion;
 
 
 namespace galrarix.Windows.Scheduler
