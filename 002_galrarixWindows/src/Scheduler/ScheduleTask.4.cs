@@ -50,7 +50,7 @@ namespace galrarix.Windows.Scheduler {
 				string tableCode		= this.txActionWritebackTableCode.Text.Trim();
 				
 				{
-					galrarix.Query.Command.Item queryItem = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.QueryItems, _serviceCode, tableProduct, tableCode);
+					galrarix.Query.Command.Item queryItem = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Reference, _serviceCode, tableProduct, tableCode);
 
 					try{
 						galrarix.Types.Product.Item theProduct;

@@ -718,7 +718,7 @@ namespace galrarix.Windows.Scheduler
                 if (pcode.Length == 0 || tableCode.Length == 0) { return; }
 
                 //create query command to get the content of the selected table
-                galrarix.Query.Command.Item q = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Table, _serviceCode, pcode, tableCode);
+                galrarix.Query.Command.Item q = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Detail, _serviceCode, pcode, tableCode);
 
                 //apply supercode if neccesary
                 try
