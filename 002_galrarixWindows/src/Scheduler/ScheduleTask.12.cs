@@ -1,0 +1,2141 @@
+using System;
+using System.Reflection;
+using System.Windows.Forms;
+
+namespace galrarix.Windows.Scheduler
+{
+    public partial class ScheduleTask : Form
+    {
+        // Action detail handlers: each writes its control back to the action field or parameter
+        // that DisplayActionDetail shows in it.
+        private void cbActionEmailHost_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.parameters.ValueSet("_EmailHost", cbActionEmailHost.Text.Trim());
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void cbActionEmailHost_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.parameters.ValueSet("_EmailHost", cbActionEmailHost.Text.Trim());
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void cbActionPublisherCacheLanguage_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.parameters.ValueSet("_LanguageRunAs", cbActionPublisherCacheLanguage.Text.Trim());
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void cbActionPublisherCacheLanguage_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.parameters.ValueSet("_LanguageRunAs", cbActionPublisherCacheLanguage.Text.Trim());
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void cbActionPublisherSaveAsCsvDelimiter_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.parameters.ValueSet("_PublisherSaveCsvDelimiter", cbActionPublisherSaveAsCsvDelimiter.Text.Trim());
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void cbActionPublisherSaveAsCsvDelimiter_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.parameters.ValueSet("_PublisherSaveCsvDelimiter", cbActionPublisherSaveAsCsvDelimiter.Text.Trim());
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void cbActionQueryQueryCsvDelimiter_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.parameters.ValueSet("_QueryCsvDelimiter", cbActionQueryQueryCsvDelimiter.Text.Trim());
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void cbActionQueryQueryCsvDelimiter_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.parameters.ValueSet("_QueryCsvDelimiter", cbActionQueryQueryCsvDelimiter.Text.Trim());
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void cbActionWritebackComments_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.parameters.ValueSet("_WritebackFileComments", cbActionWritebackComments.Text.Trim());
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void cbActionWritebackComments_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.parameters.ValueSet("_WritebackFileComments", cbActionWritebackComments.Text.Trim());
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void cbActionWritebackCsvEncoding_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.parameters.ValueSet("_WritebackFileEncoding", cbActionWritebackCsvEncoding.Text.Trim());
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void cbActionWritebackCsvEncoding_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.parameters.ValueSet("_WritebackFileEncoding", cbActionWritebackCsvEncoding.Text.Trim());
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void cbActionWritebackDelimiter_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.parameters.ValueSet("_WritebackFileDelimiter", cbActionWritebackDelimiter.Text.Trim());
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void cbActionWritebackDelimiter_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.parameters.ValueSet("_WritebackFileDelimiter", cbActionWritebackDelimiter.Text.Trim());
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void ckActionBackupZip_CheckedChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.parameters.ValueSet("_BackupZIP", ckActionBackupZip.Checked.ToString());
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void ckActionEmailIsAttachmentsZip_CheckedChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.parameters.ValueSet("_EmailAttachementsZIP", ckActionEmailIsAttachmentsZip.Checked.ToString());
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void ckActionEmailIsHTML_CheckedChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.parameters.ValueSet("_EmailIsHTML", ckActionEmailIsHTML.Checked.ToString());
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void ckActionEmailUseSSL_CheckedChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.parameters.ValueSet("_EmailUseSSL", ckActionEmailUseSSL.Checked.ToString());
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void ckActionExcelMediaExcel_CheckedChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.media = _taskActionItem.media.Replace("[Excel]", "").Trim();
+                if (ckActionExcelMediaExcel.Checked)
+                    _taskActionItem.media += "[Excel]";
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void ckActionExcelMediaHTML_CheckedChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.media = _taskActionItem.media.Replace("[HTML]", "").Trim();
+                if (ckActionExcelMediaHTML.Checked)
+                    _taskActionItem.media += "[HTML]";
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void ckActionExcelMediaPDF_CheckedChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.media = _taskActionItem.media.Replace("[PDF]", "").Trim();
+                if (ckActionExcelMediaPDF.Checked)
+                    _taskActionItem.media += "[PDF]";
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void ckActionPdfMergeProtect_CheckedChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.parameters.ValueSet("_PdfMergeProtect", ckActionPdfMergeProtect.Checked.ToString());
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void ckActionPublisherPageMediaCSV_CheckedChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.media = _taskActionItem.media.Replace("[CSV]", "").Trim();
+                if (ckActionPublisherPageMediaCSV.Checked)
+                    _taskActionItem.media += "[CSV]";
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void ckActionPublisherPageMediaExcel_CheckedChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.media = _taskActionItem.media.Replace("[Excel]", "").Trim();
+                if (ckActionPublisherPageMediaExcel.Checked)
+                    _taskActionItem.media += "[Excel]";
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void ckActionPublisherPageMediaHTML_CheckedChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.media = _taskActionItem.media.Replace("[HTML]", "").Trim();
+                if (ckActionPublisherPageMediaHTML.Checked)
+                    _taskActionItem.media += "[HTML]";
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void ckActionPublisherPageMediaPDF_CheckedChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.media = _taskActionItem.media.Replace("[PDF]", "").Trim();
+                if (ckActionPublisherPageMediaPDF.Checked)
+                    _taskActionItem.media += "[PDF]";
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void ckActionPublisherPageMediaWord_CheckedChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.media = _taskActionItem.media.Replace("[Word]", "").Trim();
+                if (ckActionPublisherPageMediaWord.Checked)
+                    _taskActionItem.media += "[Word]";
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void ckActionPublisherSaveAsCsvHeader_CheckedChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.parameters.ValueSet("_PublisherSaveCsvHeader", ckActionPublisherSaveAsCsvHeader.Checked.ToString());
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void ckActionPublisherSaveAsCsvQuotes_CheckedChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.parameters.ValueSet("_PublisherSaveCsvQuotes", ckActionPublisherSaveAsCsvQuotes.Checked.ToString());
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void ckActionPublisherSaveAsExcelAppend_CheckedChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.parameters.ValueSet("_PublisherSaveAsExcelAppend", ckActionPublisherSaveAsExcelAppend.Checked.ToString());
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void ckActionPublisherSaveAsPDFAppend_CheckedChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.parameters.ValueSet("_PublisherSaveAsPDFAppend", ckActionPublisherSaveAsPDFAppend.Checked.ToString());
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void ckActionQueryQueryCsvFileQuotes_CheckedChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.parameters.ValueSet("_QueryCsvQuotes", ckActionQueryQueryCsvFileQuotes.Checked.ToString());
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void ckActionQueryQueryCsvFile_CheckedChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.media = _taskActionItem.media.Replace("[CSV]", "").Trim();
+                if (ckActionQueryQueryCsvFile.Checked)
+                    _taskActionItem.media += "[CSV]";
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void ckActionQueryQueryHtmlFile_CheckedChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.media = _taskActionItem.media.Replace("[HTML]", "").Trim();
+                if (ckActionQueryQueryHtmlFile.Checked)
+                    _taskActionItem.media += "[HTML]";
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void ckActionQueryQueryJSONlFile_CheckedChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.media = _taskActionItem.media.Replace("[JSON]", "").Trim();
+                if (ckActionQueryQueryJSONlFile.Checked)
+                    _taskActionItem.media += "[JSON]";
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void ckActionQueryQueryPdfFileAppend_CheckedChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.parameters.ValueSet("_QueryPdfAppendMode", ckActionQueryQueryPdfFileAppend.Checked.ToString());
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void ckActionQueryQueryXmlFile_CheckedChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.media = _taskActionItem.media.Replace("[XML]", "").Trim();
+                if (ckActionQueryQueryXmlFile.Checked)
+                    _taskActionItem.media += "[XML]";
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void ckActionWordSaveFile_CheckedChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.parameters.ValueSet("_WordSaveFile", ckActionWordSaveFile.Checked.ToString());
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void ckActionWordToHTML_CheckedChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.media = _taskActionItem.media.Replace("[HTML]", "").Trim();
+                if (ckActionWordToHTML.Checked)
+                    _taskActionItem.media += "[HTML]";
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void ckActionWordToPDF_CheckedChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.media = _taskActionItem.media.Replace("[PDF]", "").Trim();
+                if (ckActionWordToPDF.Checked)
+                    _taskActionItem.media += "[PDF]";
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void ckActionWordToWord_CheckedChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.media = _taskActionItem.media.Replace("[Word]", "").Trim();
+                if (ckActionWordToWord.Checked)
+                    _taskActionItem.media += "[Word]";
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void ckActionWritebackBreakOnFirst_CheckedChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.parameters.ValueSet("_WritebackModeBreakOnFirst", ckActionWritebackBreakOnFirst.Checked.ToString());
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void ckActionWritebackDelete_CheckedChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.parameters.ValueSet("_WritebackModeDelete", ckActionWritebackDelete.Checked.ToString());
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void ckActionWritebackFileExcelHeader_CheckedChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.parameters.ValueSet("_WritebackExcelFileHasHeader", ckActionWritebackFileExcelHeader.Checked.ToString());
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void ckActionWritebackFixedWidth_CheckedChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.parameters.ValueSet("_WritebackIsFixedWidth", ckActionWritebackFixedWidth.Checked.ToString());
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void ckActionWritebackHasHeader_CheckedChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.parameters.ValueSet("_WritebackHasHeader", ckActionWritebackHasHeader.Checked.ToString());
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void ckActionWritebackValidate_CheckedChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.parameters.ValueSet("_WritebackModeValidate", ckActionWritebackValidate.Checked.ToString());
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void ckExcelDetachJalranexFormulas_CheckedChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.parameters.ValueSet("_ExcelDetachJalranexFormulas", ckExcelDetachJalranexFormulas.Checked.ToString());
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void ckExcelRequiresJalraNexAddin_CheckedChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.parameters.ValueSet("_ExcelRequiresSLAddin", ckExcelRequiresJalraNexAddin.Checked.ToString());
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void ckExcelWorkbookRecalculate_CheckedChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.parameters.ValueSet("_ExcelRecalculate", ckExcelWorkbookRecalculate.Checked.ToString());
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void ckExcelWorkbookSaveFile_CheckedChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.parameters.ValueSet("_ExcelSaveFile", ckExcelWorkbookSaveFile.Checked.ToString());
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void opActionWritebackDeleteIdentity_CheckedChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.parameters.ValueSet("_WritebackModeDeleteIdentity", opActionWritebackDeleteIdentity.Checked.ToString());
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void opActionWritebackDeleteUnique_CheckedChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.parameters.ValueSet("_WritebackModeDeleteUnique", opActionWritebackDeleteUnique.Checked.ToString());
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void txActionCommandLineArguments_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.arguments = txActionCommandLineArguments.Text;
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void txActionCommandLineProgram_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.targetCode = txActionCommandLineProgram.Text.Trim();
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void txActionCommandLineStartIn_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.parameters.ValueSet("_CmdLineStartIn", txActionCommandLineStartIn.Text.Trim());
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void txActionCommandLineTimeout_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.parameters.ValueSet("_CmdLineTimeout", txActionCommandLineTimeout.Text.Trim());
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void txActionEmailAttachementPassword_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.parameters.ValueSet("_EmailAttachmentPwd", txActionEmailAttachementPassword.Text.Trim());
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void txActionEmailAttachments_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.parameters.ValueSet("_EmailAttachements", txActionEmailAttachments.Text);
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void txActionEmailCC_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.parameters.ValueSet("_EmailCC", txActionEmailCC.Text.Trim());
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void txActionEmailMessage_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.parameters.ValueSet("_EmailMessage", txActionEmailMessage.Text);
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void txActionEmailPassword_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.parameters.ValueSet("_EmailUserPwd", txActionEmailPassword.Text.Trim());
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void txActionEmailPort_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.parameters.ValueSet("_EmailPort", txActionEmailPort.Text.Trim());
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void txActionEmailPriority_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.parameters.ValueSet("_EmailPriority", txActionEmailPriority.Text.Trim());
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void txActionEmailSubject_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.arguments = txActionEmailSubject.Text.Trim();
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void txActionEmailTenantId_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.parameters.ValueSet("_EmailTenantId", txActionEmailTenantId.Text.Trim());
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void txActionEmailTimeout_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.parameters.ValueSet("_EmailTimeout", txActionEmailTimeout.Text.Trim());
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void txActionEmailUserName_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.parameters.ValueSet("_EmailUserName", txActionEmailUserName.Text.Trim());
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void txActionExcelFile_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.targetCode = txActionExcelFile.Text.Trim();
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void txActionExcelFilterParams_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.arguments = txActionExcelFilterParams.Text;
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void txActionExcelSaveAsExcel_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.parameters.ValueSet("_ExcelSaveAsExcel", txActionExcelSaveAsExcel.Text.Trim());
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void txActionExcelSaveAsHTML_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.parameters.ValueSet("_ExcelSaveAsHTML", txActionExcelSaveAsHTML.Text.Trim());
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void txActionExcelSaveAsPDF_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.parameters.ValueSet("_ExcelSaveAsPDF", txActionExcelSaveAsPDF.Text.Trim());
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void txActionExcelSheetName_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.parameters.ValueSet("_ExcelSheetName", txActionExcelSheetName.Text.Trim());
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void txActionFileContainsDoesNot_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.arguments = txActionFileContainsDoesNot.Text.Trim();
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void txActionFileContains_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.arguments = txActionFileContains.Text.Trim();
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void txActionFileExistsDateCompare_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.arguments = txActionFileExistsDateCompare.Text.Trim();
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void txActionFileToTextFileNameSaveAs_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.program = txActionFileToTextFileNameSaveAs.Text.Trim();
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void txActionFileToTextFileName_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.targetCode = txActionFileToTextFileName.Text.Trim();
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void txActionFileToTextMatch1_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.parameters.ValueSet("_TextFileMatch1", txActionFileToTextMatch1.Text.Trim());
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void txActionFileToTextMatch2_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.parameters.ValueSet("_TextFileMatch2", txActionFileToTextMatch2.Text.Trim());
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void txActionFileToTextTaskNameSaveAs_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.arguments = txActionFileToTextTaskNameSaveAs.Text.Trim();
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void txActionFileTo_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.arguments = txActionFileTo.Text.Trim();
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void txActionFileWaitChangeSecs_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.other = txActionFileWaitChangeSecs.Text.Trim();
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void txActionFileWaitMaxSize_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.arguments = txActionFileWaitMaxSize.Text.Trim();
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void txActionFileWaitMaxTimeoutSec_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.media = txActionFileWaitMaxTimeoutSec.Text.Trim();
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void txActionFileZipPassword_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.parameters.ValueSet("_FileZipPwd", txActionFileZipPassword.Text.Trim());
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void txActionFile_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.targetCode = txActionFile.Text.Trim();
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void txActionFolderTo_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.arguments = txActionFolderTo.Text.Trim();
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void txActionFolderZipPwd_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.parameters.ValueSet("_FolderZipPwd", txActionFolderZipPwd.Text.Trim());
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void txActionFolder_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.targetCode = txActionFolder.Text.Trim();
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void txActionPdfMergeAuthor_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.parameters.ValueSet("_PdfMergeAuthor", txActionPdfMergeAuthor.Text.Trim());
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void txActionPdfMergeFileList_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.arguments = txActionPdfMergeFileList.Text;
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void txActionPdfMergeFooter_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.parameters.ValueSet("_PdfMergeFooter", txActionPdfMergeFooter.Text.Trim());
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void txActionPdfMergePassword_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.parameters.ValueSet("_PdfMergeUserPwd", txActionPdfMergePassword.Text.Trim());
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void txActionPdfMergeSaveAs_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.targetCode = txActionPdfMergeSaveAs.Text.Trim();
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void txActionPdfMergeSubject_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.parameters.ValueSet("_PdfMergeSubject", txActionPdfMergeSubject.Text.Trim());
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void txActionPdfMergeTitle_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.parameters.ValueSet("_PdfMergeTitle", txActionPdfMergeTitle.Text.Trim());
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void txActionProcessModuleCode_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.parameters.ValueSet("_ProcessModuleCode", txActionProcessModuleCode.Text.Trim());
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void txActionProcessParams_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.arguments = txActionProcessParams.Text;
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void txActionProcessProcessCode_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.parameters.ValueSet("_ProcessProcessCode", txActionProcessProcessCode.Text.Trim());
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void txActionProcessProductCode_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.targetCode = txActionProcessProductCode.Text.Trim();
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void txActionProcessStatusFile_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.parameters.ValueSet("_ProcessFileStatus", txActionProcessStatusFile.Text.Trim());
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void txActionPublisherCacheCode_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.targetCode = txActionPublisherCacheCode.Text.Trim();
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void txActionPublisherCacheParams_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.arguments = txActionPublisherCacheParams.Text;
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void txActionPublisherCacheTimeoutSec_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.other = txActionPublisherCacheTimeoutSec.Text.Trim();
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void txActionPublisherQueryParams_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.arguments = txActionPublisherQueryParams.Text;
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void txActionPublisherReportCode_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.targetCode = txActionPublisherReportCode.Text.Trim();
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void txActionPublisherSaveAsCSV_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.parameters.ValueSet("_PublisherSaveAsCSV", txActionPublisherSaveAsCSV.Text.Trim());
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void txActionPublisherSaveAsExcelSheetName_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.parameters.ValueSet("_PublisherSaveAsExcelSheetName", txActionPublisherSaveAsExcelSheetName.Text.Trim());
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void txActionPublisherSaveAsExcel_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.parameters.ValueSet("_PublisherSaveAsExcel", txActionPublisherSaveAsExcel.Text.Trim());
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void txActionPublisherSaveAsHTML_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.parameters.ValueSet("_PublisherSaveAsHTML", txActionPublisherSaveAsHTML.Text.Trim());
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void txActionPublisherSaveAsPDF_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.parameters.ValueSet("_PublisherSaveAsPDF", txActionPublisherSaveAsPDF.Text.Trim());
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void txActionPublisherSaveAsWord_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.parameters.ValueSet("_PublisherSaveAsWord", txActionPublisherSaveAsWord.Text.Trim());
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void txActionQueryQueryCsvFile_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.parameters.ValueSet("_QueryCsvFile", txActionQueryQueryCsvFile.Text.Trim());
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void txActionQueryQueryHtmlFile_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.parameters.ValueSet("_QueryHtmlFile", txActionQueryQueryHtmlFile.Text.Trim());
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void txActionQueryQueryJSONFile_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.parameters.ValueSet("_QueryJsonFile", txActionQueryQueryJSONFile.Text.Trim());
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void txActionQueryQueryParams_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.arguments = txActionQueryQueryParams.Text;
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void txActionQueryQueryXmlFile_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.parameters.ValueSet("_QueryXmlFile", txActionQueryQueryXmlFile.Text.Trim());
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void txActionSellarenlisedQueryTableCode_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.targetCode = txActionSellarenlisedQueryTableCode.Text.Trim();
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void txActionSellarenlisedQueryTableModeDeleteDataCriteria_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.parameters.ValueSet("_MQTableDeleteCriteria", txActionSellarenlisedQueryTableModeDeleteDataCriteria.Text);
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void txActionSellarenlisedQueryTableModeOutputOverride_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.parameters.ValueSet("_MQTableOutputOverride", txActionSellarenlisedQueryTableModeOutputOverride.Text);
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void txActionSellarenlisedQueryTableModeUpdateOptionsQuery_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.other = txActionSellarenlisedQueryTableModeUpdateOptionsQuery.Text;
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void txActionTaskCode_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.targetCode = txActionTaskCode.Text.Trim();
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void txActionTaskParameters_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.arguments = txActionTaskParameters.Text;
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void txActionWordBookmarks_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.arguments = txActionWordBookmarks.Text;
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void txActionWordFile_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.targetCode = txActionWordFile.Text.Trim();
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void txActionWordToHTML_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.parameters.ValueSet("_WordSaveAsHTML", txActionWordToHTML.Text.Trim());
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void txActionWordToPDF_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.parameters.ValueSet("_WordSaveAsPDF", txActionWordToPDF.Text.Trim());
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void txActionWordToWord_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.parameters.ValueSet("_WordSaveAsWord", txActionWordToWord.Text.Trim());
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void txActionWritebackFileExcelDriver_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.parameters.ValueSet("_WritebackExcelFileDriver", txActionWritebackFileExcelDriver.Text.Trim());
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void txActionWritebackFileExcelOffset_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.parameters.ValueSet("_WritebackExcelFileCellOffset", txActionWritebackFileExcelOffset.Text.Trim());
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void txActionWritebackFileExcelSheetName_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.parameters.ValueSet("_WritebackExcelFileSheetName", txActionWritebackFileExcelSheetName.Text.Trim());
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void txActionWritebackFileExcel_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.parameters.ValueSet("_WritebackExcelFile", txActionWritebackFileExcel.Text.Trim());
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void txActionWritebackFileStatus_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.parameters.ValueSet("_WritebackFileStatus", txActionWritebackFileStatus.Text.Trim());
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void txActionWritebackFile_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.targetCode = txActionWritebackFile.Text.Trim();
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void txActionWritebackProductCode_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.parameters.ValueSet("_WritebackProductCode", txActionWritebackProductCode.Text.Trim());
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void txActionWritebackQueryParams_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.parameters.ValueSet("_WritebackQueryParams", txActionWritebackQueryParams.Text);
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void txActionWritebackSuperField_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.parameters.ValueSet("_WritebackSuperField", txActionWritebackSuperField.Text.Trim());
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void txActionWritebackTableCode_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.parameters.ValueSet("_WritebackTableCode", txActionWritebackTableCode.Text.Trim());
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+    }
+}
