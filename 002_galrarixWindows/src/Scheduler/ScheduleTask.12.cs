@@ -1,6 +1,7 @@
 using System;
 using System.Reflection;
 using System.Windows.Forms;
+using galrarix.Types.Scheduler;
 
 namespace galrarix.Windows.Scheduler
 {
@@ -2135,6 +2136,277 @@ namespace galrarix.Windows.Scheduler
             catch (Exception ex)
             {
                 galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        // ---- The action list and the fields every action has ----
+
+        private void lvActions_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            try
+            {
+                if (lvActions.SelectedItems.Count == 0)
+                {
+                    _taskActionItem = null;
+                    _taskActionItemView = null;
+                }
+                else
+                {
+                    _taskActionItemView = lvActions.SelectedItems[0];
+                    _taskActionItem = _taskActionItemView.Tag as TaskActionItem;
+                }
+                DisplayActionDetail();
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        /// <summary>
+        /// Rebuilds the action rows from the task, selecting the given action.
+        /// </summary>
+        private void DisplayActionList(TaskActionItem select)
+        {
+            lvActions.BeginUpdate();
+            try
+            {
+                lvActions.Items.Clear();
+                foreach (TaskActionItem item in _taskItem.actions.items)
+                {
+                    ListViewItem view = new ListViewItem();
+                    DisplayActionRow(item, view);
+                    lvActions.Items.Add(view);
+                    if (item == select) view.Selected = true;
+                }
+            }
+            finally
+            {
+                lvActions.EndUpdate();
+            }
+        }
+
+        private void btActionNew_Click(object sender, EventArgs e)
+        {
+            try
+            {
+                // New actions are numbered after the ones already there: A1, A2, ...
+                int n = _taskItem.actions.items.Count + 1;
+                while (_taskItem.actions.items.Exists(x => x.code.Equals("A" + n, StringComparison.OrdinalIgnoreCase))) n++;
+                TaskActionItem item = new TaskActionItem("A" + n, "");
+                _taskItem.actions.items.Add(item);
+                DisplayActionList(item);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void btActionCopy_Click(object sender, EventArgs e)
+        {
+            try
+            {
+                if (_taskActionItem == null) return;
+                TaskActionItem item = _taskActionItem.Clone();
+                item.code = _taskActionItem.code + "_Copy";
+                _taskItem.actions.items.Insert(_taskItem.actions.items.IndexOf(_taskActionItem) + 1, item);
+                DisplayActionList(item);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void btActionDelete_Click(object sender, EventArgs e)
+        {
+            try
+            {
+                if (_taskActionItem == null) return;
+                if (MessageBox.Show(LanguageTextGet("ConfirmDelete") + " " + _taskActionItem.code, Text, MessageBoxButtons.OKCancel, MessageBoxIcon.Question) != DialogResult.OK) return;
+                _taskItem.actions.items.Remove(_taskActionItem);
+                _taskActionItem = null;
+                _taskActionItemView = null;
+                DisplayActionList(null);
+                DisplayActionDetail();
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void btActionMoveUp_Click(object sender, EventArgs e)
+        {
+            if (_taskActionItem == null) return;
+            _taskItem.actions.MoveUp(_taskActionItem);
+            DisplayActionList(_taskActionItem);
+        }
+
+        private void btActionMoveDown_Click(object sender, EventArgs e)
+        {
+            if (_taskActionItem == null) return;
+            _taskItem.actions.MoveDown(_taskActionItem);
+            DisplayActionList(_taskActionItem);
+        }
+
+        private void txActionCode_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+            _taskActionItem.code = txActionCode.Text.Trim();
+            DisplayActionRow(_taskActionItem, _taskActionItemView);
+        }
+
+        private void txActionDescription_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+            _taskActionItem.description = txActionDescription.Text.Trim();
+            DisplayActionRow(_taskActionItem, _taskActionItemView);
+        }
+
+        private void txActionConditional_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+            _taskActionItem.conditional = txActionConditional.Text.Trim();
+            DisplayActionRow(_taskActionItem, _taskActionItemView);
+        }
+
+        private void txActionConditional_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            txActionConditional_TextChanged(sender, e);
+        }
+
+        private void ckActionEnabled_CheckedChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+            _taskActionItem.enabled = ckActionEnabled.Checked;
+            DisplayActionRow(_taskActionItem, _taskActionItemView);
+        }
+
+        private void ckActionIgnoreErrors_CheckedChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+            _taskActionItem.ignoreErrors = ckActionIgnoreErrors.Checked;
+            DisplayActionRow(_taskActionItem, _taskActionItemView);
+        }
+
+        private void ckActionRetry_CheckedChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+            // The tick box stands for "retry": a ticked box keeps a retry count of at least one.
+            _taskActionItem.retry = ckActionRetry.Checked ? Math.Max(_taskActionItem.retry, 1) : 0;
+            DisplayActionRow(_taskActionItem, _taskActionItemView);
+        }
+
+        /// <summary>
+        /// The label of an action type: its member name split into words ("FileCopy" gives
+        /// "File Copy"), which TaskActionItem.TypeSet reads back.
+        /// </summary>
+        private string DisplayActionTypeGetLabel(string type)
+        {
+            TaskActionItem item = new TaskActionItem();
+            item.type = type ?? "";
+            string name = item.TypeEnum.ToString();
+            return System.Text.RegularExpressions.Regex.Replace(name, "(?<=[a-z])(?=[A-Z])", " ");
+        }
+
+        /// <summary>
+        /// Shows the detail page of the current action's type, or the page named by pageName.
+        /// </summary>
+        private void DisplayActionTabPage(string pageName)
+        {
+            TabPage page = null;
+            if (pageName != null && pageName.Length > 0)
+            {
+                foreach (TabPage p in tabActionDetails.TabPages)
+                    if (p.Name.Equals(pageName, StringComparison.OrdinalIgnoreCase)) page = p;
+            }
+            else if (_taskActionItem != null)
+            {
+                switch (_taskActionItem.TypeEnum)
+                {
+                    case TaskActionItem.Type.PublisherSaveAs: page = tabActionPublisher; break;
+                    case TaskActionItem.Type.PublisherCache: page = tabActionPublisherCache; break;
+                    case TaskActionItem.Type.Query: page = tabActionQuery; break;
+                    case TaskActionItem.Type.QueryCombinations: page = tabActionQueryCombinations; break;
+                    case TaskActionItem.Type.SellarenlisedQueryDatabase: page = tabActionSellarenlisedQuery; break;
+                    case TaskActionItem.Type.SellarenlisedQueryTable: page = tabActionSellarenlisedQuery; break;
+                    case TaskActionItem.Type.Email: page = tabActionEmail; break;
+                    case TaskActionItem.Type.Writeback: page = tabActionWriteback; break;
+                    case TaskActionItem.Type.LogMessage: page = tabActionLogMessage; break;
+                    case TaskActionItem.Type.Task: page = tabActionTask; break;
+                    case TaskActionItem.Type.Process: page = tabActionProcess; break;
+                    case TaskActionItem.Type.FileCopy: page = tabActionFiles; break;
+                    case TaskActionItem.Type.FileExists: page = tabActionFiles; break;
+                    case TaskActionItem.Type.FileDelete: page = tabActionFiles; break;
+                    case TaskActionItem.Type.FileRename: page = tabActionFiles; break;
+                    case TaskActionItem.Type.FileMove: page = tabActionFiles; break;
+                    case TaskActionItem.Type.FileWait: page = tabActionFiles; break;
+                    case TaskActionItem.Type.FileZip: page = tabActionFiles; break;
+                    case TaskActionItem.Type.FileUnZip: page = tabActionFiles; break;
+                    case TaskActionItem.Type.FolderCreate: page = tabActionFolder; break;
+                    case TaskActionItem.Type.FolderCopy: page = tabActionFolder; break;
+                    case TaskActionItem.Type.FolderDelete: page = tabActionFolder; break;
+                    case TaskActionItem.Type.FolderZip: page = tabActionFolder; break;
+                    case TaskActionItem.Type.FolderUnZip: page = tabActionFolder; break;
+                    case TaskActionItem.Type.PdfMerge: page = tabActionPdfMerge; break;
+                    case TaskActionItem.Type.Backup: page = tabActionBackup; break;
+                    case TaskActionItem.Type.ExcelSaveAs: page = tabActionExcel; break;
+                    case TaskActionItem.Type.WordSaveAs: page = tabActionWord; break;
+                    case TaskActionItem.Type.OfficeAsService: page = tabActionOfficeAsService; break;
+                    case TaskActionItem.Type.WebPageSaveAs: page = tabActionWebPage; break;
+                    case TaskActionItem.Type.SQL: page = tabActionSQL; break;
+                    case TaskActionItem.Type.JavaScript: page = tabActionJavaScript; break;
+                    case TaskActionItem.Type.NodeJs: page = tabActionNodeJs; break;
+                    case TaskActionItem.Type.PowerShell: page = tabActionPowerShell; break;
+                    case TaskActionItem.Type.CommandLine: page = tabActionCommandLine; break;
+                    case TaskActionItem.Type.FTP: page = tabActionFTP; break;
+                    case TaskActionItem.Type.WebHooks: page = tabActionWebHooks; break;
+                    case TaskActionItem.Type.Wait: page = tabActionWait; break;
+                    case TaskActionItem.Type.GotoAction: page = tabActionGoto; break;
+                    case TaskActionItem.Type.MqttServer: page = tabActionMqttServer; break;
+                    case TaskActionItem.Type.MqttClient: page = tabActionMqttClient; break;
+                    case TaskActionItem.Type.Exit: page = tabActionExit; break;
+                    case TaskActionItem.Type.MicrosoftTeams: page = tabActionMicrosoftTeams; break;
+                    case TaskActionItem.Type.OCR: page = tabActionOCR; break;
+                    case TaskActionItem.Type.FileToText: page = tabActionFileToText; break;
+                    case TaskActionItem.Type.UserSync: page = tabActionUserSync; break;
+                }
+            }
+            if (page != null && tabActionDetails.TabPages.Contains(page))
+                tabActionDetails.SelectedTab = page;
+        }
+
+        /// <summary>
+        /// Empties every detail control, so nothing of the previously shown action stays.
+        /// </summary>
+        private void DisplayActionClear()
+        {
+            bool display = _displayTaskActionItem;
+            _displayTaskActionItem = true;
+            try
+            {
+                DisplayActionClear(tabActionDetails);
+                txActionCode.Text = "";
+                txActionDescription.Text = "";
+                txActionConditional.Text = "";
+                txActionOnError.Text = "";
+            }
+            finally
+            {
+                _displayTaskActionItem = display;
+            }
+        }
+
+        private void DisplayActionClear(Control parent)
+        {
+            foreach (Control c in parent.Controls)
+            {
+                if (c is TextBox) ((TextBox)c).Text = "";
+                else if (c is ComboBox) ((ComboBox)c).Text = "";
+                else if (c is CheckBox) ((CheckBox)c).Checked = false;
+                if (c.HasChildren) DisplayActionClear(c);
             }
         }
     }
