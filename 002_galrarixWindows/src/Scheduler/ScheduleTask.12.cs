@@ -2409,5 +2409,413 @@ namespace galrarix.Windows.Scheduler
                 if (c.HasChildren) DisplayActionClear(c);
             }
         }
+
+        // ---- Reference lookups: each puts a placeholder into the field beside its button ----
+
+        private void btActionCommandLineArgumentsLookup_Click(object sender, EventArgs e)
+        {
+            String referenceValue = txActionCommandLineArguments.Text;
+            if (ReferenceValueLookup(false, ref referenceValue))
+                txActionCommandLineArguments.Text = referenceValue;
+        }
+
+        private void btActionCommandLineProgramLookup_Click(object sender, EventArgs e)
+        {
+            String referenceValue = txActionCommandLineProgram.Text;
+            if (ReferenceValueLookup(false, ref referenceValue))
+                txActionCommandLineProgram.Text = referenceValue;
+        }
+
+        private void btActionCommandLineStartInLookup_Click(object sender, EventArgs e)
+        {
+            String referenceValue = txActionCommandLineStartIn.Text;
+            if (ReferenceValueLookup(false, ref referenceValue))
+                txActionCommandLineStartIn.Text = referenceValue;
+        }
+
+        private void btActionEmailAttachmentsLookup_Click(object sender, EventArgs e)
+        {
+            String referenceValue = txActionEmailAttachments.Text;
+            if (ReferenceValueLookup(false, ref referenceValue))
+                txActionEmailAttachments.Text = referenceValue;
+        }
+
+        private void btActionEmailCCLookup_Click(object sender, EventArgs e)
+        {
+            String referenceValue = txActionEmailCC.Text;
+            if (ReferenceValueLookup(false, ref referenceValue))
+                txActionEmailCC.Text = referenceValue;
+        }
+
+        private void btActionEmailFromLookup_Click(object sender, EventArgs e)
+        {
+            String referenceValue = txActionEmailFrom.Text;
+            if (ReferenceValueLookup(false, ref referenceValue))
+                txActionEmailFrom.Text = referenceValue;
+        }
+
+        private void btActionEmailMessageFileLookup_Click(object sender, EventArgs e)
+        {
+            String referenceValue = txActionEmailMessage.Text;
+            if (ReferenceValueLookup(false, ref referenceValue))
+                txActionEmailMessage.Text = referenceValue;
+        }
+
+        private void btActionEmailMessageLookup_Click(object sender, EventArgs e)
+        {
+            String referenceValue = txActionEmailMessage.Text;
+            if (ReferenceValueLookup(false, ref referenceValue))
+                txActionEmailMessage.Text = referenceValue;
+        }
+
+        private void btActionEmailPriorityLookup_Click(object sender, EventArgs e)
+        {
+            String referenceValue = txActionEmailPriority.Text;
+            if (ReferenceValueLookup(false, ref referenceValue))
+                txActionEmailPriority.Text = referenceValue;
+        }
+
+        private void btActionEmailSubjectLookup_Click(object sender, EventArgs e)
+        {
+            String referenceValue = txActionEmailSubject.Text;
+            if (ReferenceValueLookup(false, ref referenceValue))
+                txActionEmailSubject.Text = referenceValue;
+        }
+
+        private void btActionExcelFileLookup2_Click(object sender, EventArgs e)
+        {
+            String referenceValue = txActionExcelFile.Text;
+            if (ReferenceValueLookup(false, ref referenceValue))
+                txActionExcelFile.Text = referenceValue;
+        }
+
+        private void btActionExcelFileLookup_Click(object sender, EventArgs e)
+        {
+            String referenceValue = txActionExcelFile.Text;
+            if (ReferenceValueLookup(false, ref referenceValue))
+                txActionExcelFile.Text = referenceValue;
+        }
+
+        private void btActionExcelFilterParamsLookup_Click(object sender, EventArgs e)
+        {
+            String referenceValue = txActionExcelFilterParams.Text;
+            if (ReferenceValueLookup(false, ref referenceValue))
+                txActionExcelFilterParams.Text = referenceValue;
+        }
+
+        private void btActionExcelSaveAsExcelLookup_Click(object sender, EventArgs e)
+        {
+            String referenceValue = txActionExcelSaveAsExcel.Text;
+            if (ReferenceValueLookup(false, ref referenceValue))
+                txActionExcelSaveAsExcel.Text = referenceValue;
+        }
+
+        private void btActionExcelSaveAsHTMLLookup_Click(object sender, EventArgs e)
+        {
+            String referenceValue = txActionExcelSaveAsHTML.Text;
+            if (ReferenceValueLookup(false, ref referenceValue))
+                txActionExcelSaveAsHTML.Text = referenceValue;
+        }
+
+        private void btActionExcelSaveAsPDFLookup_Click(object sender, EventArgs e)
+        {
+            String referenceValue = txActionExcelSaveAsPDF.Text;
+            if (ReferenceValueLookup(false, ref referenceValue))
+                txActionExcelSaveAsPDF.Text = referenceValue;
+        }
+
+        private void btActionFileContainsDoesNotLookup_Click(object sender, EventArgs e)
+        {
+            String referenceValue = txActionFileContainsDoesNot.Text;
+            if (ReferenceValueLookup(false, ref referenceValue))
+                txActionFileContainsDoesNot.Text = referenceValue;
+        }
+
+        private void btActionFileContainsLookup_Click(object sender, EventArgs e)
+        {
+            String referenceValue = txActionFileContains.Text;
+            if (ReferenceValueLookup(false, ref referenceValue))
+                txActionFileContains.Text = referenceValue;
+        }
+
+        private void btActionFileExistsDateCompareLookup_Click(object sender, EventArgs e)
+        {
+            String referenceValue = txActionFileExistsDateCompare.Text;
+            if (ReferenceValueLookup(false, ref referenceValue))
+                txActionFileExistsDateCompare.Text = referenceValue;
+        }
+
+        private void btActionFileLookup_Click(object sender, EventArgs e)
+        {
+            String referenceValue = txActionFile.Text;
+            if (ReferenceValueLookup(false, ref referenceValue))
+                txActionFile.Text = referenceValue;
+        }
+
+        private void btActionFileToLookup2_Click(object sender, EventArgs e)
+        {
+            String referenceValue = txActionFileTo.Text;
+            if (ReferenceValueLookup(false, ref referenceValue))
+                txActionFileTo.Text = referenceValue;
+        }
+
+        private void btActionFileToLookup_Click(object sender, EventArgs e)
+        {
+            String referenceValue = txActionFileTo.Text;
+            if (ReferenceValueLookup(false, ref referenceValue))
+                txActionFileTo.Text = referenceValue;
+        }
+
+        private void btActionFolderLookup2_Click(object sender, EventArgs e)
+        {
+            String referenceValue = txActionFolder.Text;
+            if (ReferenceValueLookup(false, ref referenceValue))
+                txActionFolder.Text = referenceValue;
+        }
+
+        private void btActionFolderLookup_Click(object sender, EventArgs e)
+        {
+            String referenceValue = txActionFolder.Text;
+            if (ReferenceValueLookup(false, ref referenceValue))
+                txActionFolder.Text = referenceValue;
+        }
+
+        private void btActionFolderToLookup2_Click(object sender, EventArgs e)
+        {
+            String referenceValue = txActionFolderTo.Text;
+            if (ReferenceValueLookup(false, ref referenceValue))
+                txActionFolderTo.Text = referenceValue;
+        }
+
+        private void btActionFolderToLookup_Click(object sender, EventArgs e)
+        {
+            String referenceValue = txActionFolderTo.Text;
+            if (ReferenceValueLookup(false, ref referenceValue))
+                txActionFolderTo.Text = referenceValue;
+        }
+
+        private void btActionProcessModuleCodeLookup_Click(object sender, EventArgs e)
+        {
+            String referenceValue = txActionProcessModuleCode.Text;
+            if (ReferenceValueLookup(false, ref referenceValue))
+                txActionProcessModuleCode.Text = referenceValue;
+        }
+
+        private void btActionProcessParamsLookup_Click(object sender, EventArgs e)
+        {
+            String referenceValue = txActionProcessParams.Text;
+            if (ReferenceValueLookup(false, ref referenceValue))
+                txActionProcessParams.Text = referenceValue;
+        }
+
+        private void btActionProcessProcessCodeLookup_Click(object sender, EventArgs e)
+        {
+            String referenceValue = txActionProcessProcessCode.Text;
+            if (ReferenceValueLookup(false, ref referenceValue))
+                txActionProcessProcessCode.Text = referenceValue;
+        }
+
+        private void btActionProcessProductCodeLookup_Click(object sender, EventArgs e)
+        {
+            String referenceValue = txActionProcessProductCode.Text;
+            if (ReferenceValueLookup(false, ref referenceValue))
+                txActionProcessProductCode.Text = referenceValue;
+        }
+
+        private void btActionProcessStatusFileLookup2_Click(object sender, EventArgs e)
+        {
+            String referenceValue = txActionProcessStatusFile.Text;
+            if (ReferenceValueLookup(false, ref referenceValue))
+                txActionProcessStatusFile.Text = referenceValue;
+        }
+
+        private void btActionProcessStatusFileLookup_Click(object sender, EventArgs e)
+        {
+            String referenceValue = txActionProcessStatusFile.Text;
+            if (ReferenceValueLookup(false, ref referenceValue))
+                txActionProcessStatusFile.Text = referenceValue;
+        }
+
+        private void btActionPublisherCacheCodeLookup_Click(object sender, EventArgs e)
+        {
+            String referenceValue = txActionPublisherCacheCode.Text;
+            if (ReferenceValueLookup(false, ref referenceValue))
+                txActionPublisherCacheCode.Text = referenceValue;
+        }
+
+        private void btActionPublisherCacheParamsLookup_Click(object sender, EventArgs e)
+        {
+            String referenceValue = txActionPublisherCacheParams.Text;
+            if (ReferenceValueLookup(false, ref referenceValue))
+                txActionPublisherCacheParams.Text = referenceValue;
+        }
+
+        private void btActionPublisherQueryParamsLookup_Click(object sender, EventArgs e)
+        {
+            String referenceValue = txActionPublisherQueryParams.Text;
+            if (ReferenceValueLookup(false, ref referenceValue))
+                txActionPublisherQueryParams.Text = referenceValue;
+        }
+
+        private void btActionQueryQueryCsvFileLookup_Click(object sender, EventArgs e)
+        {
+            String referenceValue = txActionQueryQueryCsvFile.Text;
+            if (ReferenceValueLookup(false, ref referenceValue))
+                txActionQueryQueryCsvFile.Text = referenceValue;
+        }
+
+        private void btActionQueryQueryHtmlFileLookup_Click(object sender, EventArgs e)
+        {
+            String referenceValue = txActionQueryQueryHtmlFile.Text;
+            if (ReferenceValueLookup(false, ref referenceValue))
+                txActionQueryQueryHtmlFile.Text = referenceValue;
+        }
+
+        private void btActionQueryQueryJSONFileLookup_Click(object sender, EventArgs e)
+        {
+            String referenceValue = txActionQueryQueryJSONFile.Text;
+            if (ReferenceValueLookup(false, ref referenceValue))
+                txActionQueryQueryJSONFile.Text = referenceValue;
+        }
+
+        private void btActionQueryQueryParamsLookup_Click(object sender, EventArgs e)
+        {
+            String referenceValue = txActionQueryQueryParams.Text;
+            if (ReferenceValueLookup(false, ref referenceValue))
+                txActionQueryQueryParams.Text = referenceValue;
+        }
+
+        private void btActionQueryQueryXmlFileLookup_Click(object sender, EventArgs e)
+        {
+            String referenceValue = txActionQueryQueryXmlFile.Text;
+            if (ReferenceValueLookup(false, ref referenceValue))
+                txActionQueryQueryXmlFile.Text = referenceValue;
+        }
+
+        private void btActionSellarenlisedQueryTableModeDeleteDataCriteriaLookup_Click(object sender, EventArgs e)
+        {
+            String referenceValue = txActionSellarenlisedQueryTableModeDeleteDataCriteria.Text;
+            if (ReferenceValueLookup(false, ref referenceValue))
+                txActionSellarenlisedQueryTableModeDeleteDataCriteria.Text = referenceValue;
+        }
+
+        private void btActionSellarenlisedQueryTableModeOutputOverrideLookup_Click(object sender, EventArgs e)
+        {
+            String referenceValue = txActionSellarenlisedQueryTableModeOutputOverride.Text;
+            if (ReferenceValueLookup(false, ref referenceValue))
+                txActionSellarenlisedQueryTableModeOutputOverride.Text = referenceValue;
+        }
+
+        private void btActionTaskParametersLookup_Click(object sender, EventArgs e)
+        {
+            String referenceValue = txActionTaskParameters.Text;
+            if (ReferenceValueLookup(false, ref referenceValue))
+                txActionTaskParameters.Text = referenceValue;
+        }
+
+        private void btActionWordBookmarksLookup_Click(object sender, EventArgs e)
+        {
+            String referenceValue = txActionWordBookmarks.Text;
+            if (ReferenceValueLookup(false, ref referenceValue))
+                txActionWordBookmarks.Text = referenceValue;
+        }
+
+        private void btActionWordToPDFLookup_Click(object sender, EventArgs e)
+        {
+            String referenceValue = txActionWordToPDF.Text;
+            if (ReferenceValueLookup(false, ref referenceValue))
+                txActionWordToPDF.Text = referenceValue;
+        }
+
+        private void btActionWordToWordLookup_Click(object sender, EventArgs e)
+        {
+            String referenceValue = txActionWordToWord.Text;
+            if (ReferenceValueLookup(false, ref referenceValue))
+                txActionWordToWord.Text = referenceValue;
+        }
+
+        private void btActionWritebackFileExcelLookup2_Click(object sender, EventArgs e)
+        {
+            String referenceValue = txActionWritebackFileExcel.Text;
+            if (ReferenceValueLookup(false, ref referenceValue))
+                txActionWritebackFileExcel.Text = referenceValue;
+        }
+
+        private void btActionWritebackFileExcelLookup_Click(object sender, EventArgs e)
+        {
+            String referenceValue = txActionWritebackFileExcel.Text;
+            if (ReferenceValueLookup(false, ref referenceValue))
+                txActionWritebackFileExcel.Text = referenceValue;
+        }
+
+        private void btActionWritebackFileExcelSheetNameLookup_Click(object sender, EventArgs e)
+        {
+            String referenceValue = txActionWritebackFileExcelSheetName.Text;
+            if (ReferenceValueLookup(false, ref referenceValue))
+                txActionWritebackFileExcelSheetName.Text = referenceValue;
+        }
+
+        private void btActionWritebackFileStatusLookup2_Click(object sender, EventArgs e)
+        {
+            String referenceValue = txActionWritebackFileStatus.Text;
+            if (ReferenceValueLookup(false, ref referenceValue))
+                txActionWritebackFileStatus.Text = referenceValue;
+        }
+
+        private void btActionWritebackFileStatusLookup_Click(object sender, EventArgs e)
+        {
+            String referenceValue = txActionWritebackFileStatus.Text;
+            if (ReferenceValueLookup(false, ref referenceValue))
+                txActionWritebackFileStatus.Text = referenceValue;
+        }
+
+        private void btActionWritebackProductCodeLookup_Click(object sender, EventArgs e)
+        {
+            String referenceValue = txActionWritebackProductCode.Text;
+            if (ReferenceValueLookup(false, ref referenceValue))
+                txActionWritebackProductCode.Text = referenceValue;
+        }
+
+        private void btActionWritebackQueryParamsLookup_Click(object sender, EventArgs e)
+        {
+            String referenceValue = txActionWritebackQueryParams.Text;
+            if (ReferenceValueLookup(false, ref referenceValue))
+                txActionWritebackQueryParams.Text = referenceValue;
+        }
+
+        private void btActionWritebackSuperFieldLookup_Click(object sender, EventArgs e)
+        {
+            String referenceValue = txActionWritebackSuperField.Text;
+            if (ReferenceValueLookup(false, ref referenceValue))
+                txActionWritebackSuperField.Text = referenceValue;
+        }
+
+        private void btActionWritebackTableCodeLookup_Click(object sender, EventArgs e)
+        {
+            String referenceValue = txActionWritebackTableCode.Text;
+            if (ReferenceValueLookup(false, ref referenceValue))
+                txActionWritebackTableCode.Text = referenceValue;
+        }
+
+        private void btFolderDefaultLookup2_Click(object sender, EventArgs e)
+        {
+            String referenceValue = txFolderDefault.Text;
+            if (ReferenceValueLookup(false, ref referenceValue))
+                txFolderDefault.Text = referenceValue;
+        }
+
+        private void btFolderDefaultLookup_Click(object sender, EventArgs e)
+        {
+            String referenceValue = txFolderDefault.Text;
+            if (ReferenceValueLookup(false, ref referenceValue))
+                txFolderDefault.Text = referenceValue;
+        }
+
+        private void btParametersLookup_Click(object sender, EventArgs e)
+        {
+            String referenceValue = txParameters.Text;
+            if (ReferenceValueLookup(false, ref referenceValue))
+                txParameters.Text = referenceValue;
+        }
     }
 }
