@@ -165,8 +165,8 @@ namespace galrarix.Types.Scheduler
 
         /// <summary>
         /// Resolves the source columns against the source's header row (null when the source has
-        /// none): name mappings and auto mappings find their column by name, auto mappings also by
-        /// the column description. mapMode NameDesc reports an auto column without a match,
+        /// none): name mappings and auto mappings find their column by name, auto mappings by the
+        /// column code or description. mapMode NameDesc reports an auto column without a match,
         /// IgnoreErrors and Default leave it unmapped. A name mapping without a match is an error
         /// unless the mode is IgnoreErrors.
         /// </summary>
@@ -190,7 +190,8 @@ namespace galrarix.Types.Scheduler
                 }
                 else if (item.allowAutoMap && headers != null)
                 {
-                    int ix = HeaderFind(item.mapItem.code);
+                    // The column's code path ("/Customer") is matched by its last part.
+                    int ix = HeaderFind(item.mapItem.code.Substring(item.mapItem.code.LastIndexOf('/') + 1));
                     if (ix < 0) ix = HeaderFind(item.mapItem.description);
                     if (ix < 0 && mapMode.Equals("NameDesc", StringComparison.OrdinalIgnoreCase) && !item.mapItem.columnDestIsIdentity)
                     {
