@@ -4,24 +4,16 @@ using galrarix.Query.Library;
 using System;
 using System.Data.OleDb;
 using System.IO;
-using galrarix.Library.Common;
-using galrarix.Library.Data;
-using galrarix.Library.Commands;
 using System.Linq;
 using galrarix.Scheduler;
 using System.Security.Cryptography;
 using galrarix.Query.Data;
 using galrarix.Query.Publish;
 using galrarix.Query.Command;
-using static galrarix.DataProvider.DataConnections.OleDbConnectionAbstract;
 using System.Net.Mail;
-using galrarix.Library.Other;
 using OfficeOpenXml.Table.PivotTable;
 using galrarix.Gateway;
 using static OfficeOpenXml.ExcelErrorValue;
-using galrarix.Library.Settings;
-using static galrarix.Library.NetMonitorData;
-using galrarix.Library.Office;
 
 namespace galrarix.Scheduler
 {
@@ -115,7 +107,7 @@ namespace galrarix.Scheduler
             tableHtmlTemplate = tableHtmlTemplate.Replace("{_alternatingRow}", publishItem.table.alternatingRow.ToString());
 
             GetColours(publishItem, publishItem.table.style.ToString(), out backgroundColorHigh, out foreColorHigh);
-            if (publishItem.table.style == galrarix.Query.Publish.ReportStyle.None)
+            if (publishItem.table.style == galrarix.Query.Publish.ReportStyle.Default)
             {
                 if (publishItem.table.alternatingRow == 1)
                 {
@@ -144,7 +136,7 @@ namespace galrarix.Scheduler
             string backgroundColorLow = "#FFFFFF";
             string foreColorLow = "#000000";
             GetColours(publishItem, publishItem.table.style2.ToString(), out backgroundColorLow, out foreColorLow);
-            if (publishItem.table.style2 == galrarix.Query.Publish.ReportStyle.None
+            if (publishItem.table.style2 == galrarix.Query.Publish.ReportStyle.Default
                 && publishItem.table.alternatingRow == 0)
             {
                 tableHtmlTemplate = tableHtmlTemplate.Replace("/*_rowNormalBackColor*/", "");
@@ -345,7 +337,7 @@ namespace galrarix.Scheduler
                 sectionHeaderRowToneSection = ".yui-skin-sam .yui-dt TH\r\n{\r\n" + sectionconfigBarStyle + "}\r\n";
                 switch (publishItem.table.headerRowBackcolor)
                 {
-                    case galrarix.Query.Publish.Color.None:
+                    case galrarix.Query.Publish.Color.Default:
                         sectionHeaderRowToneSection = "";
                         break;
 
@@ -792,7 +784,7 @@ namespace galrarix.Scheduler
                             if (dataResults.row.items.Count > 0)
                             {
                                 int count = dataResults.row.items.Count - 1;
-                                if (dataResults.row.items[count].GetCategory(false) == RowCategory.Footer)
+                                if (dataResults.row.items[count].GetCategory(false) == RowCategory.Total)
                                 {
                                     // remove the last row
                                     dataResults.row.items.RemoveAt(count);
@@ -860,7 +852,7 @@ namespace galrarix.Scheduler
                         (publishItem.table.scrollHorz ? "" : "display:flex;"));
                     break;
 
-                case galrarix.Query.Publish.FormatText.Alignment.None:
+                case galrarix.Query.Publish.FormatText.Alignment.Left:
                     break;
             }
 
@@ -887,7 +879,7 @@ namespace galrarix.Scheduler
             string rowStyleApply = "true";
 
             GetColours(publishItem, publishItem.table.style.ToString(), out backgroundColorHigh, out foreColorHigh);
-            if (publishItem.table.style == galrarix.Query.Publish.ReportStyle.None)
+            if (publishItem.table.style == galrarix.Query.Publish.ReportStyle.Default)
             {
                 if (publishItem.table.alternatingRow == 1)
                 {

@@ -297,7 +297,7 @@ namespace galrarix.Scheduler
 				}
 				break;
 
-				case TaskActionItem.Type.FileRenameSource:
+				case TaskActionItem.Type.FileRename:
 				{
 					string fileRenameTarget = state.actionItem.arguments.Trim();
 					if (!ResolveFilePath(state, "", ref fileRenameTarget, out errorMessage))
@@ -550,7 +550,7 @@ namespace galrarix.Scheduler
 				}
 				break;
 
-				case TaskActionItem.Type.FileWaitUntilFinished:
+				case TaskActionItem.Type.FileWait:
 				try
 				{
 					// The timeout comes from arguments, the polling period from media and the
@@ -638,7 +638,7 @@ namespace galrarix.Scheduler
 				                tExecuteParamCode = Strings.MidZ(eBlock, eBlock.IndexOf(":|:") + 3, 100000);
 				                tState = state.Clone();
                                 tState.actionItem = new TaskActionItem(state.actionItem.code, "Execute Task " + tExecuteTaskCode);
-                                tState.actionItem.TypeEnum = TaskActionItem.Type.ExecuteTask;
+                                tState.actionItem.TypeEnum = TaskActionItem.Type.Task;
                                 tState.actionItem.targetCode = tExecuteTaskCode;
 				            }
 				        }
@@ -659,7 +659,7 @@ namespace galrarix.Scheduler
 				            // parameter lists. The branches below then only have to write "true"
 				            // (or file content), and a case with no match still leaves a defined
 				            // value.
-				            if(state.taskParams.Find(tExecuteParamCode, ref tTaskParamFound))
+				            if(state.taskParams.Find(tExecuteParamCode, out tTaskParamFound))
                             {
                                 tTaskParamFound.value = "false";
                             }
@@ -669,7 +669,7 @@ namespace galrarix.Scheduler
                                 state.taskParams.Add(tTaskParamFound);
                             }
 				            
-                            if(state.actionItem.parameters.Find(tExecuteParamCode, ref tActionParamFound))
+                            if(state.actionItem.parameters.Find(tExecuteParamCode, out tActionParamFound))
                             {
                                 tActionParamFound.value = "false";
                             }
