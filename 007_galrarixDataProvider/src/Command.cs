@@ -179,9 +179,9 @@ namespace galrarix.DataProvider
 
             // A usage entry is logged only when running as the report designer or server.
             // Initialise sets the server ID when it creates its own gateway.
-            if (App.ID == App.AppID.reportdesigner || App.ID == App.AppID.server)
+            if (App.ID == App.AppID.ReportingServices || App.ID == App.AppID.DataProvider)
                 {
-                StaticCore.Gateway.server.user.LogEntry(StaticCore.UserSessionID, galrarix.Server.UserLog.Item.Category.Report, Guid.NewGuid());
+                StaticCore.Gateway.server.user.LogEntry(StaticCore.UserSessionID, galrarix.Server.UserLog.Item.Category.Other, Guid.NewGuid());
                 }
             Prepare();
             // Schema-only and single-row calls cap the result at one row, so the engine does not
@@ -300,7 +300,7 @@ namespace galrarix.DataProvider
 
                             // List operators take every element of an object[] value. A single
                             // value is treated as a one-element list.
-                            if (f.op == galrarix.Query.Command.FilterOperator.IN || f.op == galrarix.Query.Command.FilterOperator.NotInList)
+                            if (f.op == galrarix.Query.Command.FilterOperator.In || f.op == galrarix.Query.Command.FilterOperator.NotIn)
                                 {
                                 object[] values = null;
                                 if (item.Value is object[])

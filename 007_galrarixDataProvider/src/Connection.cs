@@ -133,9 +133,9 @@ namespace galrarix.DataProvider
             cmd.resolve = false;
             cmd.mode = galrarix.Query.Command.QueryMode.Transfer;
             cmd.output.items.Clear();
-            cmd.output.items.Add(new galrarix.Query.Command.OutputItem(codePath, galrarix.Query.Command.OutputFunction.ListKeyFromPath));
-            cmd.output.items.Add(new galrarix.Query.Command.OutputItem(codePath, galrarix.Query.Command.OutputFunction.ListValuesFromPath));
-            galrarix.Query.Command.FilterItem filter = new galrarix.Query.Command.FilterItem(codePath, galrarix.Query.Command.FilterOperator.PATH);
+            cmd.output.items.Add(new galrarix.Query.Command.OutputItem(codePath, galrarix.Query.Command.OutputFunction.LookupCode));
+            cmd.output.items.Add(new galrarix.Query.Command.OutputItem(codePath, galrarix.Query.Command.OutputFunction.LookupDesc));
+            galrarix.Query.Command.FilterItem filter = new galrarix.Query.Command.FilterItem(codePath, galrarix.Query.Command.FilterOperator.All);
             filter.items.Add(new galrarix.Query.Command.FilterValue(""));
             cmd.filter.Add(filter);
             return cmd.SerializeStringWrite();

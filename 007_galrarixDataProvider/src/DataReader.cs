@@ -234,15 +234,15 @@ namespace galrarix.DataProvider
             calDatatype = galrarix.Query.Library.Output.GetDataType(_commandSetTypeDetails.output.items[ordinal]);
             switch(calDatatype)
                 {
-                case galrarix.Schema.Field.CalDataType.Blob:
+                case galrarix.Schema.Field.CalDataType.Binary:
                         return typeof(byte[]);
-                case galrarix.Schema.Field.CalDataType.DynamicBLOB:
+                case galrarix.Schema.Field.CalDataType.Binary:
                         return typeof(byte[]);
-                case galrarix.Schema.Field.CalDataType.ExifImage:
+                case galrarix.Schema.Field.CalDataType.BinaryPicture:
                         return typeof(byte[]);
                 case galrarix.Schema.Field.CalDataType.HTML:
                         return typeof(byte[]);
-                case galrarix.Schema.Field.CalDataType.Image:
+                case galrarix.Schema.Field.CalDataType.BinaryPicture:
                         return typeof(byte[]);
         
                 case galrarix.Schema.Field.CalDataType.Boolean:
@@ -253,23 +253,23 @@ namespace galrarix.DataProvider
                         return typeof(DateTime);
                 case galrarix.Schema.Field.CalDataType.DateTime:
                         return typeof(DateTime);
-                case galrarix.Schema.Field.CalDataType.DateTimeOffset:
+                case galrarix.Schema.Field.CalDataType.DateTime:
                     return typeof(DateTime);
                 case galrarix.Schema.Field.CalDataType.Decimal:
                         return typeof(decimal);
         
-                case galrarix.Schema.Field.CalDataType.Guid:
+                case galrarix.Schema.Field.CalDataType.GUID:
                         return typeof(Guid);
                 case galrarix.Schema.Field.CalDataType.Integer:
                         return typeof(Int32);
 
-                case galrarix.Schema.Field.CalDataType.Text:
+                case galrarix.Schema.Field.CalDataType.String:
                     return typeof(string);
 
-                case galrarix.Schema.Field.CalDataType.Float:
+                case galrarix.Schema.Field.CalDataType.Decimal:
                         return typeof(Double);
 
-                case galrarix.Schema.Field.CalDataType.FormattedText:
+                case galrarix.Schema.Field.CalDataType.String:
                         return typeof(String);
 
                 case galrarix.Schema.Field.CalDataType.String:
@@ -278,7 +278,7 @@ namespace galrarix.DataProvider
                 case galrarix.Schema.Field.CalDataType.Time:
                     return typeof(DateTime);
 
-                case galrarix.Schema.Field.CalDataType.TimeZone:
+                case galrarix.Schema.Field.CalDataType.String:
                     return typeof(DateTime);
 
 
@@ -360,7 +360,7 @@ namespace galrarix.DataProvider
         internal DataTable PopulateSchema()
             {
             _commandSetTypeDetails = _command.Clone();
-            if (!_gateway.query.Validate(_usersessionID, ref _commandSetTypeDetails, galrarix.Query.ValidLevel.All, galrarix.Query.ValidDetails.Minimal))
+            if (!_gateway.query.Validate(_usersessionID, ref _commandSetTypeDetails, galrarix.Query.ValidLevel.All, galrarix.Query.ValidDetails.None))
             {
                 throw new ApplicationException(_commandSetTypeDetails.status.message);
             }

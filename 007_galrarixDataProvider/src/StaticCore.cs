@@ -149,7 +149,7 @@ namespace galrarix.DataProvider
                     _instance = new galrarix.Gateway.Main();
                     _instance.silentRunning = true;
                     _instance.server.runAsService = true;
-                    App.ID = App.AppID.server;
+                    App.ID = App.AppID.DataProvider;
                     if (_instance.server.Startup(out str) == false)
                     { throw new Exception(str); }
 

@@ -202,7 +202,7 @@ namespace galrarix.Gateway
                 timeOutSeconds = 1800;
             }
             Security.ProtocolTypeSet();
-            if (this.channel.protocol == galrarix.Types.Channel.Protocol.NetTpc)
+            if (this.channel.protocol == galrarix.Types.Channel.Protocol.Tcp)
             {
                 NetTcpBinding binding = new NetTcpBinding(
                             System.ServiceModel.SecurityMode.None);
@@ -238,7 +238,7 @@ namespace galrarix.Gateway
                         new System.Net.Security.RemoteCertificateValidationCallback(ValidateCertificate);
                 return proxy;
             }
-            if (this.channel.protocol == galrarix.Types.Channel.Protocol.WebBasic)
+            if (this.channel.protocol == galrarix.Types.Channel.Protocol.Http)
             {
                 BasicHttpBinding binding = new BasicHttpBinding();
                 binding.MaxReceivedMessageSize = Int32.MaxValue;
@@ -263,7 +263,7 @@ namespace galrarix.Gateway
                             binding
                         , new EndpointAddress(url + "/MetadataService"));
             }
-            if (this.channel.protocol == galrarix.Types.Channel.Protocol.WebBasicSsl)
+            if (this.channel.protocol == galrarix.Types.Channel.Protocol.Https)
             {
                 BasicHttpBinding binding = new BasicHttpBinding();
                 binding.MaxReceivedMessageSize = Int32.MaxValue;

@@ -138,7 +138,7 @@ namespace galrarix.Gateway
                                 {
                                     if (!productItem.processEvents.onStartUp.initializeDone)
                                     {
-                                        productItem.ProcessEventExecute(galrarix.Schema.Process.Module.ModCategory.CustomTableOpen, productItem.processEvents.onStartUp, null, resolver);
+                                        productItem.ProcessEventExecute(galrarix.Schema.Process.Module.ModCategory.SystemOnStartup, productItem.processEvents.onStartUp, null, resolver);
                                     }
                                 }
                             }
@@ -234,11 +234,11 @@ namespace galrarix.Gateway
 
                             productItem = fishyProduct;
 
-                            return galrarix.Schema.CustomTable.Status.Completed;
+                            return galrarix.Schema.CustomTable.Status.None;
 
                         }
                         errorMessage = "Invalid Product " + productCode;
-                        return galrarix.Schema.CustomTable.Status.Invalid;
+                        return galrarix.Schema.CustomTable.Status.Error;
                     }
                     else
                     {
@@ -248,7 +248,7 @@ namespace galrarix.Gateway
 
                         galrarix.Schema.CustomTable.Status status = galrarix.Schema.CustomTable.Status.Error;
 
-                        if (_gateway.coreRemote.items[target].channel.keepAliveLevel != galrarix.Types.Channel.KeepAliveLevel.Open)
+                        if (_gateway.coreRemote.items[target].channel.keepAliveLevel != galrarix.Types.Channel.KeepAliveLevel.High)
                         {
                             Guid gwJobID = Guid.Empty;
                             try
@@ -340,7 +340,7 @@ namespace galrarix.Gateway
 
                         switch (status)
                         {
-                            case galrarix.Schema.CustomTable.Status.Completed:
+                            case galrarix.Schema.CustomTable.Status.None:
                                 try
                                 {
                                     galrarix.Schema.CustomTable.ProductDataModelItem productDataModelItem = (galrarix.Schema.CustomTable.ProductDataModelItem)Serialize.XmlBinaryRead(customTableStream, typeof(galrarix.Schema.CustomTable.ProductDataModelItem), true);
@@ -359,9 +359,9 @@ namespace galrarix.Gateway
                                     productItem.processClientSide.Sync(productItem);
                                 }
                                 catch { }
-                                return galrarix.Schema.CustomTable.Status.Completed;
+                                return galrarix.Schema.CustomTable.Status.None;
 
-                            case galrarix.Schema.CustomTable.Status.Proxied:
+                            case galrarix.Schema.CustomTable.Status.None:
 
                                 galrarix.Schema.CustomTable.ProductDataModelItem proxiedProductDataModelItem = (galrarix.Schema.CustomTable.ProductDataModelItem)Serialize.XmlBinaryRead(customTableStream, typeof(galrarix.Schema.CustomTable.ProductDataModelItem), true);
                                 productItem = proxiedProductDataModelItem.GetProductObject();
@@ -375,18 +375,18 @@ namespace galrarix.Gateway
                                     productItem.processClientSide.Sync(productItem);
                                 }
                                 catch { }
-                                return galrarix.Schema.CustomTable.Status.Completed;
+                                return galrarix.Schema.CustomTable.Status.None;
 
-                            case galrarix.Schema.CustomTable.Status.Exception:
-                                return galrarix.Schema.CustomTable.Status.Exception;
-                            case galrarix.Schema.CustomTable.Status.Invalid:
-                                return galrarix.Schema.CustomTable.Status.Invalid;
                             case galrarix.Schema.CustomTable.Status.Error:
                                 return galrarix.Schema.CustomTable.Status.Error;
-                            case galrarix.Schema.CustomTable.Status.Denied:
-                                return galrarix.Schema.CustomTable.Status.Denied;
+                            case galrarix.Schema.CustomTable.Status.Error:
+                                return galrarix.Schema.CustomTable.Status.Error;
+                            case galrarix.Schema.CustomTable.Status.Error:
+                                return galrarix.Schema.CustomTable.Status.Error;
+                            case galrarix.Schema.CustomTable.Status.InvalidSessionID:
+                                return galrarix.Schema.CustomTable.Status.InvalidSessionID;
                             default:
-                                return galrarix.Schema.CustomTable.Status.Completed;
+                                return galrarix.Schema.CustomTable.Status.None;
                         }
                     }
                 }catch(Exception ex)

@@ -80,7 +80,7 @@ namespace galrarix.Gateway
                 , "" //connectionString
                 , languageCode
                 , 120
-                , App.AppID.ServiceLayer
+                , App.AppID.Service
                 , System.Environment.UserName
                 , System.Environment.UserDomainName
                 , System.Environment.MachineName

@@ -58,25 +58,25 @@ namespace galrarix.Cube
         {
             switch (galrarix.Query.Library.Output.GetDataType(item))
             {
-                case Schema.Field.CalDataType.BinaryFile: return typeof(byte[]);
-                case Schema.Field.CalDataType.Blob: return typeof(byte[]);
-                case Schema.Field.CalDataType.Object: return typeof(byte[]);
-                case Schema.Field.CalDataType.Serialised: return typeof(byte[]);
-                case Schema.Field.CalDataType.Zip: return typeof(byte[]);
-                case Schema.Field.CalDataType.Bit: return typeof(bool);
+                case Schema.Field.CalDataType.BinaryDocument: return typeof(byte[]);
+                case Schema.Field.CalDataType.Binary: return typeof(byte[]);
+                case Schema.Field.CalDataType.Binary: return typeof(byte[]);
+                case Schema.Field.CalDataType.Binary: return typeof(byte[]);
+                case Schema.Field.CalDataType.Binary: return typeof(byte[]);
+                case Schema.Field.CalDataType.Boolean: return typeof(bool);
                 case Schema.Field.CalDataType.Currency: return typeof(decimal);
                 case Schema.Field.CalDataType.Date: return typeof(DateTime);
                 case Schema.Field.CalDataType.DateTime: return typeof(DateTime);
-                case Schema.Field.CalDataType.DateTimeOffset: return typeof(DateTime);
-                case Schema.Field.CalDataType.Float: return typeof(double);
-                case Schema.Field.CalDataType.Guid: return typeof(Guid);
+                case Schema.Field.CalDataType.DateTime: return typeof(DateTime);
+                case Schema.Field.CalDataType.Decimal: return typeof(double);
+                case Schema.Field.CalDataType.GUID: return typeof(Guid);
                 case Schema.Field.CalDataType.Integer: return typeof(int);
-                case Schema.Field.CalDataType.NChar: return typeof(string);
-                case Schema.Field.CalDataType.Number: return typeof(double);
-                case Schema.Field.CalDataType.NVarChar: return typeof(string);
-                case Schema.Field.CalDataType.SmallDateTime: return typeof(string);
+                case Schema.Field.CalDataType.String: return typeof(string);
+                case Schema.Field.CalDataType.Decimal: return typeof(double);
+                case Schema.Field.CalDataType.String: return typeof(string);
+                case Schema.Field.CalDataType.DateTime: return typeof(string);
                 case Schema.Field.CalDataType.Time: return typeof(DateTime);
-                case Schema.Field.CalDataType.Timestamp: return typeof(DateTime);
+                case Schema.Field.CalDataType.DateTime: return typeof(DateTime);
                 default: return typeof(string);
             }
         }
@@ -618,7 +618,7 @@ namespace galrarix.Cube
                     if (this.Dimension.QueryOutputItem != null)
                     {
                         if (galrarix.Query.Library.Output.GetDataType(this.Dimension.QueryOutputItem) == global::galrarix.Schema.Field.CalDataType.DateTime ||
-                            galrarix.Query.Library.Output.GetDataType(this.Dimension.QueryOutputItem) == global::galrarix.Schema.Field.CalDataType.DateTimeOffset)
+                            galrarix.Query.Library.Output.GetDataType(this.Dimension.QueryOutputItem) == global::galrarix.Schema.Field.CalDataType.DateTime)
                         {
                             return string.Format("{0:yyyy/MM/dd HH:mm:ss}", MemberValue);
                         }
@@ -651,7 +651,7 @@ namespace galrarix.Cube
                 {
                     switch (pDimension.QueryOutputItem.dataType)
                     {
-                        case global::galrarix.Schema.Field.CalDataType.Character:
+                        case global::galrarix.Schema.Field.CalDataType.String:
                             {
                                 if (pMemberValue == null)
                                 {
@@ -662,7 +662,7 @@ namespace galrarix.Cube
                                     return pMemberValue.ToString();
                                 }
                             }
-                        case global::galrarix.Schema.Field.CalDataType.NVarChar:
+                        case global::galrarix.Schema.Field.CalDataType.String:
                             {
                                 if (pMemberValue == null)
                                 {
@@ -686,7 +686,7 @@ namespace galrarix.Cube
                             }
                         // Float and Currency both become decimal. This pairs with the
                         // DecimalComparer chosen for decimal-typed dimensions.
-                        case global::galrarix.Schema.Field.CalDataType.Float:
+                        case global::galrarix.Schema.Field.CalDataType.Decimal:
                         case global::galrarix.Schema.Field.CalDataType.Currency:
                             {
                                 if (pMemberValue == null)
@@ -699,7 +699,7 @@ namespace galrarix.Cube
 
                                 }
                             }
-                        case global::galrarix.Schema.Field.CalDataType.Bit:
+                        case global::galrarix.Schema.Field.CalDataType.Boolean:
                             {
                                 if (pMemberValue == null)
                                 {
@@ -722,8 +722,8 @@ namespace galrarix.Cube
                         case global::galrarix.Schema.Field.CalDataType.Date:
                         case global::galrarix.Schema.Field.CalDataType.DateTime:
                         case global::galrarix.Schema.Field.CalDataType.Time:
-                        case global::galrarix.Schema.Field.CalDataType.Timestamp:
-                        case global::galrarix.Schema.Field.CalDataType.DateTimeOffset:
+                        case global::galrarix.Schema.Field.CalDataType.DateTime:
+                        case global::galrarix.Schema.Field.CalDataType.DateTime:
                             {
                                 if (pMemberValue is DateTime)
                                 {
@@ -735,7 +735,7 @@ namespace galrarix.Cube
                                     return galrarix.Library.Data.ValDateTime(pMemberValue);
                                 }
                             }
-                        case global::galrarix.Schema.Field.CalDataType.SmallDateTime:
+                        case global::galrarix.Schema.Field.CalDataType.DateTime:
                             {
                                 if (pMemberValue == null)
                                 {
@@ -746,7 +746,7 @@ namespace galrarix.Cube
                                     return pMemberValue.ToString();
                                 }
                             }
-                        case global::galrarix.Schema.Field.CalDataType.Object:
+                        case global::galrarix.Schema.Field.CalDataType.Binary:
                             {
                                 if (pMemberValue == null)
                                 {
@@ -757,7 +757,7 @@ namespace galrarix.Cube
                                     return pMemberValue.ToString();
                                 }
                             }
-                        case global::galrarix.Schema.Field.CalDataType.Guid:
+                        case global::galrarix.Schema.Field.CalDataType.GUID:
                             {
                                 if (pMemberValue == null)
                                 {
@@ -778,7 +778,7 @@ namespace galrarix.Cube
                             }
                         // Number values are stored as text, so they sort and compare as strings,
                         // not numerically.
-                        case global::galrarix.Schema.Field.CalDataType.Number:
+                        case global::galrarix.Schema.Field.CalDataType.Decimal:
                             {
                                 if (pMemberValue == null)
                                 {
@@ -789,7 +789,7 @@ namespace galrarix.Cube
                                     return pMemberValue.ToString();
                                 }
                             }
-                        case global::galrarix.Schema.Field.CalDataType.NChar:
+                        case global::galrarix.Schema.Field.CalDataType.String:
                             {
                                 if (pMemberValue == null)
                                 {
@@ -800,11 +800,11 @@ namespace galrarix.Cube
                                     return pMemberValue.ToString();
                                 }
                             }
-                        case global::galrarix.Schema.Field.CalDataType.Blob:
-                        case global::galrarix.Schema.Field.CalDataType.BinaryFile:
-                        case global::galrarix.Schema.Field.CalDataType.Serialised:
-                        case global::galrarix.Schema.Field.CalDataType.Zip:
-                        case global::galrarix.Schema.Field.CalDataType.Byte:
+                        case global::galrarix.Schema.Field.CalDataType.Binary:
+                        case global::galrarix.Schema.Field.CalDataType.BinaryDocument:
+                        case global::galrarix.Schema.Field.CalDataType.Binary:
+                        case global::galrarix.Schema.Field.CalDataType.Binary:
+                        case global::galrarix.Schema.Field.CalDataType.Integer:
                         case global::galrarix.Schema.Field.CalDataType.Binary:
 
                             {

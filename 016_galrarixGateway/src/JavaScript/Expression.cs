@@ -74,7 +74,7 @@ namespace galrarix.Gateway.JavaScript
         if (qi == null)
         {
           qi = new galrarix.Query.Command.Item(galrarix.Query.Command.QueryMode.Select, "System", "Company");
-          context.gateway.query.Validate(context.userSessionID, ref qi, galrarix.Query.ValidLevel.Basic);
+          context.gateway.query.Validate(context.userSessionID, ref qi, galrarix.Query.ValidLevel.Product);
         }
 
         return context.gateway.query.ExpressionExecute(context.userSessionID, context.serviceCode, buffer, qi);

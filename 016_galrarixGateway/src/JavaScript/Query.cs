@@ -211,7 +211,7 @@ namespace galrarix.Gateway.JavaScript
         if (returnXML)
           return ds.Transfer().SerializeWriteString();
 
-        string jsonRows = galrarix.Query.Library.Render.ConvertDataSourceToJson(ds, true, useOutputNames ? galrarix.Query.Library.Render.ColumnCodeMode.Name : galrarix.Query.Library.Render.ColumnCodeMode.Uid, false, jsonDateFormat, true);
+        string jsonRows = galrarix.Query.Library.Render.ConvertDataSourceToJson(ds, true, useOutputNames ? galrarix.Query.Library.Render.ColumnCodeMode.UseCodes : galrarix.Query.Library.Render.ColumnCodeMode.UseCodes, false, jsonDateFormat, true);
 
         string jsonHeader = "";
         int j = -1;

@@ -32,7 +32,7 @@ namespace galrarix.Gateway.JavaScript
       if (ds == null)
         return null;
 
-      string jsonRows = galrarix.Query.Library.Render.ConvertDataSourceToJson(ds, true, galrarix.Query.Library.Render.ColumnCodeMode.Name, false, "", true);
+      string jsonRows = galrarix.Query.Library.Render.ConvertDataSourceToJson(ds, true, galrarix.Query.Library.Render.ColumnCodeMode.UseCodes, false, "", true);
 
       string jsonHeader = "";
       int j = -1;

@@ -54,7 +54,7 @@ namespace galrarix.Gateway.Process
 
             String rdlFileName = folder + @"\" + zipComment;
             foreach (Object o in Library.Files.FolderGetFiles(folder, false)) { this.ExecuteAdjustServiceCodeFirst(o.ToString(), callProcess.serviceCode); }
-            Boolean isDesigner = (App.ID == App.AppID.JalraNexDesigner);
+            Boolean isDesigner = (App.ID == App.AppID.Solutions);
             new galrarix.Eval.Library().RdlReportViewerWindow(_gateway, callProcess.userSessionID, rdlFileName, "", isDesigner);
         }
 
@@ -153,7 +153,7 @@ namespace galrarix.Gateway.Process
                 }
                 _gateway.coreRemote.items[index].ProxyAliveCheck();
                 galrarix.Schema.Resource.Item response = (galrarix.Schema.Resource.Item)Library.Serialize.BinaryArrayRead(_gateway.coreRemote.items[index].proxy.IncludeFileGet(req), req.compressData);
-                if (response.result.status != galrarix.Schema.Resource.Status.Success)
+                if (response.result.status != galrarix.Schema.Resource.Status.OK)
                 {
                     processStatus.errorMessage = "Error on getting include file " + callProcess.processItemCode + " in Product " + callProcess.productCode + "\r\n" + response.result.message;
                     Debug.Log.ShowError("" + System.Reflection.MethodBase.GetCurrentMethod().ReflectedType.FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name, processStatus.errorMessage);
@@ -309,7 +309,7 @@ namespace galrarix.Gateway.Process
                     processEvent.processItem = processItem;
                     processEvent.module = processModule;
 
-                    galrarix.Schema.Process.Context context = new galrarix.Schema.Process.Context(galrarix.Schema.Process.Category.EventData);
+                    galrarix.Schema.Process.Context context = new galrarix.Schema.Process.Context(galrarix.Schema.Process.Category.Other);
                     context.productItem = productItem;
 
                     context.packet.data = callProcess.data;
@@ -443,7 +443,7 @@ namespace galrarix.Gateway.Process
                             processStatus.errorMessage = "Invalid Process Code '" + callProcess.processItemCode + "' in Module '" + callProcess.processModuleCode + "' in Product " + callProcess.productCode;
                             return processStatus;
                         }
-                        galrarix.Schema.Process.Context context = new galrarix.Schema.Process.Context(galrarix.Schema.Process.Category.EventData);
+                        galrarix.Schema.Process.Context context = new galrarix.Schema.Process.Context(galrarix.Schema.Process.Category.Other);
                         context.productItem = new galrarix.Schema.Product.Item(productManifestItem.code, productManifestItem.description);
                         context.productItem.ID = productManifestItem.ID;
                         context.productItem.codeSub = productManifestItem.codeSub;
@@ -499,7 +499,7 @@ namespace galrarix.Gateway.Process
             {
                 switch (processItem.category)
                 {
-                    case galrarix.Types.Process.Item.Category.Microsoft_VisualBasic:
+                    case galrarix.Types.Process.Item.Category.VBasic:
                         try
                         {
                             if (productManifestItem.clientSide.vBasicDll == null)
@@ -522,7 +522,7 @@ namespace galrarix.Gateway.Process
                             Debug.Log.ShowError("Visual Basic Runtime error in Product '" + productManifestItem.codeUnique + "' Script Process " + processItem.code, e.Message + "\r\n" + stackTrace);
                             return false;
                         }
-                    case galrarix.Types.Process.Item.Category.Microsoft_CSharp:
+                    case galrarix.Types.Process.Item.Category.CSharp:
                         try
                         {
                             if (productManifestItem.clientSide.cSharpDll == null)

@@ -681,12 +681,12 @@ namespace galrarix.Gateway.Query
 
 		public bool Validate( Guid userSessionID, ref galrarix.Query.Command.Item queryItem, galrarix.Query.ValidLevel validLevel )
 		{
-            return _Validate(userSessionID, ref queryItem, validLevel, -99, galrarix.Query.ValidDetails._0_None, null, false);
+            return _Validate(userSessionID, ref queryItem, validLevel, -99, galrarix.Query.ValidDetails.None, null, false);
 		}
 
 		public bool Validate( Guid userSessionID, ref galrarix.Query.Command.Item queryItem, galrarix.Query.ValidLevel validLevel, galrarix.Types.Query.Resolver.Delegate resolveDelegate )
 		{
-			return _Validate(userSessionID, ref queryItem, validLevel, -99, galrarix.Query.ValidDetails._0_None, resolveDelegate, false);
+			return _Validate(userSessionID, ref queryItem, validLevel, -99, galrarix.Query.ValidDetails.None, resolveDelegate, false);
 		}
 
 		public bool Validate( Guid userSessionID, ref galrarix.Query.Command.Item queryItem, galrarix.Query.ValidLevel validLevel, galrarix.Query.ValidDetails validDetails )
@@ -724,7 +724,7 @@ namespace galrarix.Gateway.Query
 				if ( queryItem==null )
 				{
 					queryItem = new galrarix.Query.Command.Item();
-					queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category._2_Error,MethodInfo.GetCurrentMethod().Name,"Query Object is null!","");
+					queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error,MethodInfo.GetCurrentMethod().Name,"Query Object is null!","");
 					return false;
 				}
 
@@ -736,15 +736,15 @@ namespace galrarix.Gateway.Query
 
 					if (queryItem.productCode.Length==0)
 					{
-						queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category._2_Error,MethodInfo.GetCurrentMethod().Name,"Product code is blank!","");
+						queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error,MethodInfo.GetCurrentMethod().Name,"Product code is blank!","");
 					}
 					else if ( queryItem.filter.FindCodePath("/__sysFldService") )
 					{
-						queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category._2_Error,MethodInfo.GetCurrentMethod().Name,"Invalid Service code " + queryItem.filter.FindCodePathValue("/__sysFldService",0,0,""),"");
+						queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error,MethodInfo.GetCurrentMethod().Name,"Invalid Service code " + queryItem.filter.FindCodePathValue("/__sysFldService",0,0,""),"");
 					}
 					else
 					{
-						queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category._2_Error,MethodInfo.GetCurrentMethod().Name,"Invalid Service Product code","");
+						queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error,MethodInfo.GetCurrentMethod().Name,"Invalid Service Product code","");
 					}
                     return false;
 				}
@@ -759,7 +759,7 @@ namespace galrarix.Gateway.Query
 					{
 						iFi +=1;
 
-						if ( item.op == galrarix.Query.Command.FilterOperator._DETAIL  || item.items.Count==0 )
+						if ( item.op == galrarix.Query.Command.FilterOperator.None  || item.items.Count==0 )
 						{
 							continue;
 						}
@@ -790,7 +790,7 @@ namespace galrarix.Gateway.Query
 							{
 								if ( sender==null )
 								{
-									sender = new galrarix.Types.Query.Resolver.Sender(galrarix.Types.Query.Resolver.Sender.Category._0_SingleValue);
+									sender = new galrarix.Types.Query.Resolver.Sender(galrarix.Types.Query.Resolver.Sender.Category.Filter);
 								}
 
 								sender.codePath = item.codePath;
@@ -812,14 +812,14 @@ namespace galrarix.Gateway.Query
 						{
 							iO +=1;
 
-							if ( outputItem.function == galrarix.Query.Command.OutputFunction._9_Expression && outputItem.expression.buffer.Contains(resolveDelegate.tagEmbededPrefix) )
+							if ( outputItem.function == galrarix.Query.Command.OutputFunction.Expression && outputItem.expression.buffer.Contains(resolveDelegate.tagEmbededPrefix) )
 							{
 								if ( sender==null )
 								{
 									sender = new galrarix.Types.Query.Resolver.Sender();
 								}
 
-								sender.category = galrarix.Types.Query.Resolver.Sender.Category._1_Expression;
+								sender.category = galrarix.Types.Query.Resolver.Sender.Category.OutputExpression;
 								sender.codePath = outputItem.codePath;
 								sender.index =iO;
 								sender.subIndex = 0;
@@ -834,7 +834,7 @@ namespace galrarix.Gateway.Query
 									sender = new galrarix.Types.Query.Resolver.Sender();
 								}
 
-								sender.category = galrarix.Types.Query.Resolver.Sender.Category._2_OutputHeader;
+								sender.category = galrarix.Types.Query.Resolver.Sender.Category.OutputHeader;
 								sender.codePath = outputItem.codePath;
 								sender.index =iO;
 								sender.subIndex = 0;
@@ -850,7 +850,7 @@ namespace galrarix.Gateway.Query
 									sender = new galrarix.Types.Query.Resolver.Sender();
 								}
 
-								sender.category = galrarix.Types.Query.Resolver.Sender.Category._3_OutputCaption;
+								sender.category = galrarix.Types.Query.Resolver.Sender.Category.OutputCaption;
 								sender.codePath = outputItem.codePath;
 								sender.index =iO;
 								sender.subIndex = 0;
@@ -878,7 +878,7 @@ namespace galrarix.Gateway.Query
 
 					_gateway.coreRemote.items[target].ProxyAliveCheck();
 
-					if ( validDetails==galrarix.Query.ValidDetails._1_All )
+					if ( validDetails==galrarix.Query.ValidDetails.SetTypeDetails )
 					{
 						byte[] ret;
 						bool ok2 = false;
@@ -906,7 +906,7 @@ namespace galrarix.Gateway.Query
 						if ( serialWrapper==null )
 						{
 
-							queryItem.status.category = galrarix.Query.Status.Category._2_Error;
+							queryItem.status.category = galrarix.Query.Status.Category.Error;
 							queryItem.status.message = "Remote call failed to validate query (null)";
 							return false;
 						}
@@ -919,7 +919,7 @@ namespace galrarix.Gateway.Query
 							((galrarix.Query.Editor.MainDetails)queryItem.details).product.serviceCode = queryItem.serviceCode;
 						}
 
-						if ( !ok2 && serialWrapper.status!=null && serialWrapper.status.category != galrarix.Query.Status.Category._0_OK )
+						if ( !ok2 && serialWrapper.status!=null && serialWrapper.status.category != galrarix.Query.Status.Category.OK )
 						{
 							queryItem.status = serialWrapper.status;
 						}
@@ -958,9 +958,9 @@ namespace galrarix.Gateway.Query
                 }
 
 
-				if ( queryItem.status.category ==  galrarix.Query.Status.Category._0_OK )
+				if ( queryItem.status.category ==  galrarix.Query.Status.Category.OK )
 				{
-					queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category._2_Error,MethodInfo.GetCurrentMethod().Name,message,"");
+					queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error,MethodInfo.GetCurrentMethod().Name,message,"");
 				}
 
 				return false;
@@ -1074,15 +1074,15 @@ namespace galrarix.Gateway.Query
                                                 queryItem.status = new galrarix.Query.Status.Item();
                                             }
 
-                                            queryItem.status.category = galrarix.Query.Status.Category.invalid;
+                                            queryItem.status.category = galrarix.Query.Status.Category.Error;
 
                                             if ( dataIntegrityMessage.ToLower().Contains(" quota ") )
                                             {
-                                                queryItem.status.category = galrarix.Query.Status.Category._10_ValidQuota ;
+                                                queryItem.status.category = galrarix.Query.Status.Category.Error ;
                                             }
                                             else if ( dataIntegrityMessage.ToLower().Contains(" sub query ") )
                                             {
-                                                queryItem.status.category = galrarix.Query.Status.Category._8_ValidSubBlocked ;
+                                                queryItem.status.category = galrarix.Query.Status.Category.Error ;
                                             }
 
                                             queryItem.status.message = dataIntegrityMessage;
@@ -1294,7 +1294,7 @@ namespace galrarix.Gateway.Query
 					if (queryItem == null)
 					{
 
-						batchList.items.Add( new galrarix.Query.Data.BatchItem(dataResults,new galrarix.Query.Status.Item(galrarix.Query.Status.Category.invalid,"","Query is null","") ) );
+						batchList.items.Add( new galrarix.Query.Data.BatchItem(dataResults,new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error,"","Query is null","") ) );
 						continue;
 
 					}
@@ -1310,7 +1310,7 @@ namespace galrarix.Gateway.Query
 
                         if (queryItem.status == null)
                         {
-                            queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.invalid, "", "Unknown", "");
+                            queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error, "", "Unknown", "");
                         }
 
                         batchList.items.Add(new galrarix.Query.Data.BatchItem(dataResults, queryItem.status ));
@@ -1381,7 +1381,7 @@ namespace galrarix.Gateway.Query
 					_gateway.coreRemote.items[target].ProxyAliveCheck();
 
 
-                    if (_gateway.coreRemote.items[target].channel.keepAliveLevel != galrarix.Types.Channel.KeepAliveLevel.timeoutPreventAsyncWorker)
+                    if (_gateway.coreRemote.items[target].channel.keepAliveLevel != galrarix.Types.Channel.KeepAliveLevel.High)
                     {
 
                         Guid jobID = Guid.Empty;
@@ -1392,7 +1392,7 @@ namespace galrarix.Gateway.Query
 
                             if (jobID == Guid.Empty)
                             {
-                                batchList.items.Add(new galrarix.Query.Data.BatchItem(new galrarix.Query.Data.Results(), new galrarix.Query.Status.Item(galrarix.Query.Status.Category._2_Error, "", "Server user session has been terminated. Try signing in again" , "")));
+                                batchList.items.Add(new galrarix.Query.Data.BatchItem(new galrarix.Query.Data.Results(), new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error, "", "Server user session has been terminated. Try signing in again" , "")));
                                 return false;
                             }
 
@@ -1417,14 +1417,14 @@ namespace galrarix.Gateway.Query
                                     }
                                     catch(Exception ex)
                                     { 
-                                        batchList.items.Add(new galrarix.Query.Data.BatchItem(new galrarix.Query.Data.Results(), new galrarix.Query.Status.Item(galrarix.Query.Status.Category._2_Error, "", "package struct error " + ex.Message, "")));
+                                        batchList.items.Add(new galrarix.Query.Data.BatchItem(new galrarix.Query.Data.Results(), new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error, "", "package struct error " + ex.Message, "")));
                                         return false;
                                     }
                                 }
 
 								if ( !poleActive )
 								{
-									batchList.items.Add( new galrarix.Query.Data.BatchItem(new galrarix.Query.Data.Results(),new galrarix.Query.Status.Item(galrarix.Query.Status.Category.invalid,"","state expired","") ) );
+									batchList.items.Add( new galrarix.Query.Data.BatchItem(new galrarix.Query.Data.Results(),new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error,"","state expired","") ) );
 									return false;
 								}
 
@@ -1461,7 +1461,7 @@ namespace galrarix.Gateway.Query
 							}
 
 
-							batchList.items.Add( new galrarix.Query.Data.BatchItem(new galrarix.Query.Data.Results(),new galrarix.Query.Status.Item(galrarix.Query.Status.Category._2_Error,"","pole timeout","") ) );
+							batchList.items.Add( new galrarix.Query.Data.BatchItem(new galrarix.Query.Data.Results(),new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error,"","pole timeout","") ) );
 
 							_gateway.coreRemote.items[target].proxy.ResponseKillJob( jobID );
 							return false;
@@ -1505,7 +1505,7 @@ namespace galrarix.Gateway.Query
                             if (queryItem == null)
                             {
 
-                                batchList.items.Add(new galrarix.Query.Data.BatchItem(dataResults, new galrarix.Query.Status.Item(galrarix.Query.Status.Category.invalid, "", "Query is null", "")));
+                                batchList.items.Add(new galrarix.Query.Data.BatchItem(dataResults, new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error, "", "Query is null", "")));
                                 continue;
 
                             }
@@ -1521,7 +1521,7 @@ namespace galrarix.Gateway.Query
 
                                 if ( queryItem.status == null )
                                 {
-                                    queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.invalid, "", "Unknown", "");
+                                    queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error, "", "Unknown", "");
                                 }
 
                                 batchList.items.Add(new galrarix.Query.Data.BatchItem(dataResults, queryItem.status ));
@@ -1619,7 +1619,7 @@ namespace galrarix.Gateway.Query
 						if (queryItem == null)
 						{
 
-							batchList.items[ii2] = new galrarix.Query.Data.BatchItem( dataResults, new galrarix.Query.Status.Item(galrarix.Query.Status.Category.invalid,"","Query is null","") ) ;
+							batchList.items[ii2] = new galrarix.Query.Data.BatchItem( dataResults, new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error,"","Query is null","") ) ;
 							continue;
 
 						}
@@ -1635,7 +1635,7 @@ namespace galrarix.Gateway.Query
 
 							if ( queryItem.status == null )
                             {
-                                queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.invalid, "", "Unknown", "");
+                                queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error, "", "Unknown", "");
                             }
 
 							batchList.items[ii2] = new galrarix.Query.Data.BatchItem( dataResults, queryItem.status ) ;
@@ -1678,7 +1678,7 @@ namespace galrarix.Gateway.Query
 								int pos1 = queryItem.options.hints.IndexOf( "Qb[" );
 								int ii2  = galrarix.Library.Data.ValInt( galrarix.Library.Strings.MidZ(queryItem.options.hints,pos1 +"Qb[".Length, 10 ).Replace("]","") );
 
-								batchList.items[ii2] = new galrarix.Query.Data.BatchItem( new galrarix.Query.Data.Results(), new galrarix.Query.Status.Item(galrarix.Query.Status.Category.invalid,"","Query Execute Batch error","") ) ;
+								batchList.items[ii2] = new galrarix.Query.Data.BatchItem( new galrarix.Query.Data.Results(), new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error,"","Query Execute Batch error","") ) ;
 
 							}
 
@@ -1719,7 +1719,7 @@ namespace galrarix.Gateway.Query
 							if (queryItem == null)
 							{
 
-								batchList.items[ii2] = new galrarix.Query.Data.BatchItem(dataResults, new galrarix.Query.Status.Item(galrarix.Query.Status.Category.invalid, "", "Query is null", ""));
+								batchList.items[ii2] = new galrarix.Query.Data.BatchItem(dataResults, new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error, "", "Query is null", ""));
 								continue;
 
 							}
@@ -1735,7 +1735,7 @@ namespace galrarix.Gateway.Query
 
 								if ( queryItem.status == null )
                                 {
-                                    queryItem.status = new galrarix.Query.Status.Item( galrarix.Query.Status.Category.invalid, "", "Unknown", "");
+                                    queryItem.status = new galrarix.Query.Status.Item( galrarix.Query.Status.Category.Error, "", "Unknown", "");
                                 }
 
                                 batchList.items[ii2] = new galrarix.Query.Data.BatchItem(dataResults, queryItem.status ) ;
@@ -1888,7 +1888,7 @@ namespace galrarix.Gateway.Query
 							TimeSpan tsTimeTaken = dateTimeEnd.Subtract(dateTimeStart);
 
 							dataResults = new galrarix.Query.Data.Results();
-							dataResults.column.Add( new galrarix.Query.Data.ColumnItem("","Time Taken (sec)",galrarix.Schema.Field.CalDataType.Decimal,galrarix.Schema.Field.CalDataTypeBase.Decimal,"TimeTakenSec") );
+							dataResults.column.Add( new galrarix.Query.Data.ColumnItem("","Time Taken (sec)",galrarix.Schema.Field.CalDataType.Decimal,galrarix.Schema.Field.CalDataTypeBase.Number,"TimeTakenSec") );
 							galrarix.Query.Data.RowItem dataRow = new galrarix.Query.Data.RowItem();
 							dataResults.row = new galrarix.Query.Data.RowList();
 							dataRow.Add( tsTimeTaken.TotalSeconds );
@@ -1966,7 +1966,7 @@ namespace galrarix.Gateway.Query
 				if ( queryItem==null )
 				{
 					queryItem = new galrarix.Query.Command.Item();
-					queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category._2_Error,"","query object is null!","");
+					queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error,"","query object is null!","");
 					return false;
 				}
 
@@ -2029,17 +2029,17 @@ namespace galrarix.Gateway.Query
 
                     if (queryItem.productCode.Length == 0)
                     {
-                        queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category._2_Error, MethodInfo.GetCurrentMethod().Name, "Product code is blank!", "");
+                        queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error, MethodInfo.GetCurrentMethod().Name, "Product code is blank!", "");
 
                     }
                     else if (queryItem.filter.FindCodePath("/__sysFldService"))
                     {
-                        queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category._2_Error, MethodInfo.GetCurrentMethod().Name, "Invalid Service code " + queryItem.filter.FindCodePathValue("/__sysFldService", 0, 0, ""), "");
+                        queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error, MethodInfo.GetCurrentMethod().Name, "Invalid Service code " + queryItem.filter.FindCodePathValue("/__sysFldService", 0, 0, ""), "");
 
                     }
                     else
                     {
-                        queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category._3_ProductNotFound, MethodInfo.GetCurrentMethod().Name, "Cannot find Product " + queryItem.productCode + ". Please check it been installed and the connection enabled.", "");
+                        queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.InvalidProduct, MethodInfo.GetCurrentMethod().Name, "Cannot find Product " + queryItem.productCode + ". Please check it been installed and the connection enabled.", "");
                     }
 
 					return false;
@@ -2060,7 +2060,7 @@ namespace galrarix.Gateway.Query
 
 					Guid jobID = Guid.Empty;
 
-                    if (_gateway.coreRemote.items[target].endpointCheck.queryExecutAsyncOk && _gateway.coreRemote.items[target].channel.keepAliveLevel != galrarix.Types.Channel.KeepAliveLevel.timeoutPreventAsyncWorker)
+                    if (_gateway.coreRemote.items[target].endpointCheck.queryExecutAsyncOk && _gateway.coreRemote.items[target].channel.keepAliveLevel != galrarix.Types.Channel.KeepAliveLevel.High)
                     {
 
 						try
@@ -2070,7 +2070,7 @@ namespace galrarix.Gateway.Query
 
                             if ( jobID == Guid.Empty )
 							{
-                                queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category._2_Error,"", "Server user session has been terminated. Try signing in again", "");
+                                queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error,"", "Server user session has been terminated. Try signing in again", "");
 								return false;	
 							}
 
@@ -2088,7 +2088,7 @@ namespace galrarix.Gateway.Query
 
 								if ( !poleActive )
 								{
-                                    queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.invalid,"", "pole state expired", "");
+                                    queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error,"", "pole state expired", "");
 									return false;	
 								}
 
@@ -2131,7 +2131,7 @@ namespace galrarix.Gateway.Query
 
                             if ( byteReturn==null )
 							{
-                                queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.invalid,"", "pole timeout", "");
+                                queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error,"", "pole timeout", "");
 								_gateway.coreRemote.items[target].proxy.ResponseKillJob( jobID );
 								return false;	
 							}
@@ -2184,7 +2184,7 @@ namespace galrarix.Gateway.Query
 
 										if ( !_gateway.coreRemote.items[target].proxy.QueryExecuteBlockNextPage( out byteRows, ID, pageNo ) )
 										{
-											queryItem.status = new galrarix.Query.Status.Item( galrarix.Query.Status.Category._2_Error, this.GetType().FullName + "." + MethodInfo.GetCurrentMethod().Name, "query get next block failed " + ID.ToString(), "" );
+											queryItem.status = new galrarix.Query.Status.Item( galrarix.Query.Status.Category.Error, this.GetType().FullName + "." + MethodInfo.GetCurrentMethod().Name, "query get next block failed " + ID.ToString(), "" );
 											return false;						
 										}
 					
@@ -2219,7 +2219,7 @@ namespace galrarix.Gateway.Query
 											if ( dataRowList.block.eof)
 											{
 												queryItem.status = statusItem;
-                                                return queryItem.status.category == galrarix.Query.Status.Category._0_OK;						
+                                                return queryItem.status.category == galrarix.Query.Status.Category.OK;						
 											}
 
 											pageNo++;
@@ -2239,7 +2239,7 @@ namespace galrarix.Gateway.Query
 											TransferClose( userSessionID, queryItem, dataResults );
 										}
 
-										queryItem.status = new galrarix.Query.Status.Item( galrarix.Query.Status.Category._2_Error, this.GetType().FullName + "." + MethodInfo.GetCurrentMethod().Name, "query get next block timed out " + ID.ToString(), "" );
+										queryItem.status = new galrarix.Query.Status.Item( galrarix.Query.Status.Category.Error, this.GetType().FullName + "." + MethodInfo.GetCurrentMethod().Name, "query get next block timed out " + ID.ToString(), "" );
 										return false;
 									}
 								}
@@ -2262,13 +2262,13 @@ namespace galrarix.Gateway.Query
 
 						if ( statusItem == null )
 						{
-							statusItem = new galrarix.Query.Status.Item( galrarix.Query.Status.Category._2_Error, this.GetType().FullName + "." + MethodInfo.GetCurrentMethod().Name, "query status is null", "" );
+							statusItem = new galrarix.Query.Status.Item( galrarix.Query.Status.Category.Error, this.GetType().FullName + "." + MethodInfo.GetCurrentMethod().Name, "query status is null", "" );
 						}
 
 
-						if ( statusItem.category == galrarix.Query.Status.Category._0_OK )
+						if ( statusItem.category == galrarix.Query.Status.Category.OK )
 						{
-							statusItem.category = galrarix.Query.Status.Category._2_Error;
+							statusItem.category = galrarix.Query.Status.Category.Error;
 
 
 						}
@@ -2276,7 +2276,7 @@ namespace galrarix.Gateway.Query
 
 					queryItem.status = statusItem;
 
-					return queryItem.status.category == galrarix.Query.Status.Category._0_OK;
+					return queryItem.status.category == galrarix.Query.Status.Category.OK;
 
 
 				}
@@ -2299,10 +2299,10 @@ namespace galrarix.Gateway.Query
                 }
 
 
-				if ( queryItem.status.category ==  galrarix.Query.Status.Category._0_OK )
+				if ( queryItem.status.category ==  galrarix.Query.Status.Category.OK )
 				{
 
-					queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category._2_Error,MethodInfo.GetCurrentMethod().Name,message, "");
+					queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error,MethodInfo.GetCurrentMethod().Name,message, "");
 
 
 				}
@@ -2383,7 +2383,7 @@ namespace galrarix.Gateway.Query
 				if ( queryItem==null )
 				{
 					queryItem = new galrarix.Query.Command.Item();
-					queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category._2_Error,"","query object is null!","");
+					queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error,"","query object is null!","");
 					return false;
 				}
 
@@ -2404,7 +2404,7 @@ namespace galrarix.Gateway.Query
 
 						if ( queryItem.filter.top !=1 )
 						{
-							queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category._2_Error,MethodInfo.GetCurrentMethod().Name,"This method can not be used in this query mode unless top 1 is used","");
+							queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error,MethodInfo.GetCurrentMethod().Name,"This method can not be used in this query mode unless top 1 is used","");
 							return false;
 						}
 						break;
@@ -2446,7 +2446,7 @@ namespace galrarix.Gateway.Query
 
 					bool ok;
 				
-					if ( _gateway.coreRemote.items[target].endpointCheck.queryExecutSingleRowAsyncOk && _gateway.coreRemote.items[target].channel.keepAliveLevel == galrarix.Types.Channel.KeepAliveLevel.timeoutPreventPole )
+					if ( _gateway.coreRemote.items[target].endpointCheck.queryExecutSingleRowAsyncOk && _gateway.coreRemote.items[target].channel.keepAliveLevel == galrarix.Types.Channel.KeepAliveLevel.High )
 					{
 
 						Guid jobID = Guid.Empty;
@@ -2457,7 +2457,7 @@ namespace galrarix.Gateway.Query
 
                             if (jobID == Guid.Empty)
                             {
-                                status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category._2_Error, "", "Server user session has been terminated. Try signing in again", "");
+                                status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error, "", "Server user session has been terminated. Try signing in again", "");
                                 return false;
                             }
 
@@ -2481,7 +2481,7 @@ namespace galrarix.Gateway.Query
                                 }
                                 catch (Exception ex)
                                 {
-                                    status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.invalid, "", "package struct error " + ex.Message, "");
+                                    status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error, "", "package struct error " + ex.Message, "");
                                     return false;
                                 }
 
@@ -2519,7 +2519,7 @@ namespace galrarix.Gateway.Query
                                     }
                                     catch( Exception ex )
                                     { 
-										status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.invalid,"","package struct error " + ex.Message,"");
+										status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error,"","package struct error " + ex.Message,"");
                                         return false;
                                     }
 
@@ -2527,7 +2527,7 @@ namespace galrarix.Gateway.Query
 
 								if ( !poleActive )
 								{
-									status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.invalid,"","state expired","");
+									status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error,"","state expired","");
 									return false;			
 								}
 
@@ -2568,7 +2568,7 @@ namespace galrarix.Gateway.Query
 
 
 							// timeout do dead job
-							 status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.invalid,"","pole timeout","");
+							 status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error,"","pole timeout","");
 							_gateway.coreRemote.items[target].proxy.ResponseKillJob( jobID );
 							return false;
 						
@@ -2621,9 +2621,9 @@ namespace galrarix.Gateway.Query
                 }
 
 
-				if ( queryItem.status.category ==  galrarix.Query.Status.Category._0_OK )
+				if ( queryItem.status.category ==  galrarix.Query.Status.Category.OK )
 				{
-					queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category._2_Error,MethodInfo.GetCurrentMethod().Name,message,"");
+					queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error,MethodInfo.GetCurrentMethod().Name,message,"");
 				}
 
                 return false;
@@ -3947,7 +3947,7 @@ namespace galrarix.Gateway.Query
 
 					byte[] byteData;
 
-                    if (_gateway.coreRemote.items[target].channel.keepAliveLevel != galrarix.Types.Channel.KeepAliveLevel.timeoutPreventAsyncWorker)
+                    if (_gateway.coreRemote.items[target].channel.keepAliveLevel != galrarix.Types.Channel.KeepAliveLevel.High)
                     {
 
                         Guid jobID = Guid.Empty;
@@ -4235,7 +4235,7 @@ namespace galrarix.Gateway.Query
 
 					Guid jobID = Guid.Empty;
 
-					if ( _gateway.coreRemote.items[target].channel.keepAliveLevel != galrarix.Types.Channel.KeepAliveLevel.timeoutPreventAsyncWorker )
+					if ( _gateway.coreRemote.items[target].channel.keepAliveLevel != galrarix.Types.Channel.KeepAliveLevel.High )
 					{
 						try
 						{
@@ -4608,7 +4608,7 @@ namespace galrarix.Gateway.Query
 						}
 
 
-						this._gateway.query.Validate( userSessionID, ref subQueryItem, galrarix.Query.ValidLevel.V888_All, galrarix.Query.ValidDetails._1_All, true );
+						this._gateway.query.Validate( userSessionID, ref subQueryItem, galrarix.Query.ValidLevel.Resolve, galrarix.Query.ValidDetails.SetTypeDetails, true );
 
 					}
 				}
@@ -5124,7 +5124,7 @@ namespace galrarix.Gateway.Query
 					return true;
 				}
 
-				if ( queryItem.details == null  && ! this._gateway.query.Validate( userSessionID, ref queryItem, galrarix.Query.ValidLevel.V999_PackageForDisplay, galrarix.Query.ValidDetails._1_All ) )
+				if ( queryItem.details == null  && ! this._gateway.query.Validate( userSessionID, ref queryItem, galrarix.Query.ValidLevel.All, galrarix.Query.ValidDetails.SetTypeDetails ) )
 				{
 					value = "";
 					return true;

@@ -665,10 +665,10 @@ namespace galrarix.Gateway.Scheduler
                         myMachineIsServer = true;
                         if (schemaItem.Transfer(userSessionID, null, true, out productItem))
                         {
-                            userAccessAllowed = productItem.Permissions(galrarix.Types.Product.Item.PROD_ACTION.PROD_ACTION_ALLOW);
-                            allowServerSide = productItem.Permissions(galrarix.Types.Product.Item.PROD_ACTION.PROD_ACTION_ALLOW_SERVER_SIDE);
-                            allowServerSideCommandLine = productItem.Permissions(galrarix.Types.Product.Item.PROD_ACTION.PROD_ACTION_ALLOW_SERVER_SIDE_COMMAND_LINE);
-                            allowServerSideSQL = productItem.Permissions(galrarix.Types.Product.Item.PROD_ACTION.PROD_ACTION_ALLOW_SERVER_SIDE_SQL);
+                            userAccessAllowed = productItem.Permissions(galrarix.Types.Product.PermissionsCat.Solutions);
+                            allowServerSide = productItem.Permissions(galrarix.Types.Product.PermissionsCat.Solutions);
+                            allowServerSideCommandLine = productItem.Permissions(galrarix.Types.Product.PermissionsCat.Solutions);
+                            allowServerSideSQL = productItem.Permissions(galrarix.Types.Product.PermissionsCat.Solutions);
                             if (productItem.licence.isExpired)
                             {
                                 licenseIsOK = false;
@@ -683,7 +683,7 @@ namespace galrarix.Gateway.Scheduler
                                 try
                                 {
                                     object val;
-                                    if (galrarix.Library.WinRegistry.RegFind(galrarix.Library.WinRegistry.RegCatetory.SOFTWARE, "Software\\" + galrarix.Gateway.Main.environment.projectName, "SchedulerOverride", out val, "N"))
+                                    if (galrarix.Library.WinRegistry.RegFind(galrarix.Library.WinRegistry.RegCatetory.SOFTWARE, "Software\\" + galrarix.Core.environment.projectName, "SchedulerOverride", out val, "N"))
                                     {
                                         oveRideSchedule = galrarix.Library.Data.IsYes(galrarix.Library.Strings.FormatObject(val).Trim());
                                     }
@@ -764,9 +764,9 @@ namespace galrarix.Gateway.Scheduler
 
                     productItem = (galrarix.Types.Product.Item)galrarix.Library.Serialize.XmlBinaryRead(ba, typeof(galrarix.Types.Product.Item), true);
 
-                    userAccessAllowed = productItem.Permissions(galrarix.Types.Product.Item.PROD_ACTION.PROD_ACTION_ALLOW);
-                    allowServerSide = productItem.Permissions(galrarix.Types.Product.Item.PROD_ACTION.PROD_ACTION_ALLOW_SERVER_SIDE);
-                    allowServerSideCommandLine = productItem.Permissions(galrarix.Types.Product.Item.PROD_ACTION.PROD_ACTION_ALLOW_SERVER_SIDE_COMMAND_LINE);
+                    userAccessAllowed = productItem.Permissions(galrarix.Types.Product.PermissionsCat.Solutions);
+                    allowServerSide = productItem.Permissions(galrarix.Types.Product.PermissionsCat.Solutions);
+                    allowServerSideCommandLine = productItem.Permissions(galrarix.Types.Product.PermissionsCat.Solutions);
 
                     if (productItem.licence.isExpired)
                     {
@@ -782,7 +782,7 @@ namespace galrarix.Gateway.Scheduler
                         try
                         {
                             object val;
-                            if (galrarix.Library.WinRegistry.RegFind(galrarix.Library.WinRegistry.RegCatetory.SOFTWARE, "Software\\" + galrarix.Gateway.Main.environment.projectName, "SchedulerOverride", out val, "N"))
+                            if (galrarix.Library.WinRegistry.RegFind(galrarix.Library.WinRegistry.RegCatetory.SOFTWARE, "Software\\" + galrarix.Core.environment.projectName, "SchedulerOverride", out val, "N"))
                             {
                                 oveRideSchedule = galrarix.Library.Data.IsYes(galrarix.Library.Strings.FormatObject(val).Trim());
                             }

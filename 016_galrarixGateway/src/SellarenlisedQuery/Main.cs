@@ -883,7 +883,7 @@ namespace galrarix.Gateway.SellarenlisedQuery
                     }
                     _gateway.coreRemote.items[target].ProxyAliveCheck();
                     //use the polling approach unless the channel keep alive level rules it out
-                    if (_gateway.coreRemote.items[target].channel.keepAliveLevel != Types.Channel.KeepAliveLevel.Polling)
+                    if (_gateway.coreRemote.items[target].channel.keepAliveLevel != Types.Channel.KeepAliveLevel.High)
                     {
                         Guid workingStateId = Guid.Empty;
                         try

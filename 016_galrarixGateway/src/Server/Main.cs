@@ -309,7 +309,7 @@ namespace galrarix.Gateway.Server
                      return false;
                   }
                   // Store the ID, version, and build so if an error is logged we have the product setting against it
-                  galrarix.Debug.Log.appID = galrarix.Core.App.ID.ToString();
+                  galrarix.Debug.Log.appID = galrarix.App.ID.ToString();
                   galrarix.Debug.Log.appVersion = _gateway.coreLocal.client.app.version.ToString();
                   galrarix.Debug.Log.appBuild = _gateway.coreLocal.client.app.versionBuild.ToString();
                }
@@ -579,7 +579,7 @@ namespace galrarix.Gateway.Server
             else
             {
                // No local connection existss
-               if (galrarix.Core.App.ID == galrarix.Core.App.AppID.siteSetup && !galrarix.Core.App.siteSetupAllowRemote) 
+               if (galrarix.App.ID == galrarix.App.AppID.SiteSetup && !galrarix.App.siteSetupAllowRemote) 
                {
                   errorMessage = "Site Setup requires a Local Connection be enabled to System.\r\nPlease use Client Setup to configure a Local Connection.";
                   return false;
@@ -588,7 +588,7 @@ namespace galrarix.Gateway.Server
             // Store the ID, version and build so if an error is logged we have the product setting against it
             try
             {
-               galrarix.Debug.Log.appID = galrarix.Core.App.ID.ToString();
+               galrarix.Debug.Log.appID = galrarix.App.ID.ToString();
                galrarix.Debug.Log.appVersion = _gateway.coreLocal.client.app.version.ToString();
                galrarix.Debug.Log.appBuild = _gateway.coreLocal.client.app.versionBuild.ToString();
             }
@@ -1160,7 +1160,7 @@ namespace galrarix.Gateway.Server
                   }
                   galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + System.Reflection.MethodInfo.GetCurrentMethod().Name, tempError);
                   // If servicecs fails to compile it is very serious 
-                  if (!galrarix.Core.App.extensionCompileProductCode.Equals(product.code, StringComparison.OrdinalIgnoreCase))
+                  if (!galrarix.App.extensionCompileProductCode.Equals(product.code, StringComparison.OrdinalIgnoreCase))
                   {
                      return false;
                   }

@@ -32,12 +32,12 @@ namespace galrarix.Gateway.Writeback
             {
                 int returnTarget = _gateway.getTarget(queryItem.serviceCode, queryItem.productCode);
 
-                if (returnTarget == (int)galrarix.Gateway.Main.Target.Local)
+                if (returnTarget == galrarix.Gateway.Main.TargetIsLocal)
                 {
                     galrarix.WriteBack.Generic fromLocal = new galrarix.WriteBack.Generic(_gateway.coreLocal);
                     return fromLocal.GetDisplayList(userSessionID, queryItem, out displayList);
                 }
-                else if(returnTarget == (int)galrarix.Gateway.Main.Target.Error)
+                else if(returnTarget == galrarix.Gateway.Main.TargetIsError)
                 {
                     return false;
                 }
@@ -163,7 +163,7 @@ namespace galrarix.Gateway.Writeback
                     { statusList = new StatusList(); }
                     statusList.Add(
                         new StatusItem(
-                            StatusItem.Category.Message,
+                            StatusItem.Category.InvalidValue,
                             "You cannot have Batch writebacks on different Remote Connections"
                         )
                     );
@@ -176,7 +176,7 @@ namespace galrarix.Gateway.Writeback
                     { statusList = new StatusList(); }
                     statusList.Add(
                         new StatusItem(
-                            StatusItem.Category.Message,
+                            StatusItem.Category.InvalidValue,
                             "You cannot have Batch writebacks with Transaction Rollback over differnt Products"
                         )
                     );
@@ -185,7 +185,7 @@ namespace galrarix.Gateway.Writeback
 
                 int returnTarget = _gateway.getTarget(serviceCode, productCode);
 
-                if (returnTarget == (int)galrarix.Gateway.Main.Target.Local)
+                if (returnTarget == galrarix.Gateway.Main.TargetIsLocal)
                 {
                     galrarix.WriteBack.Generic fromLocal = new galrarix.WriteBack.Generic(_gateway.coreLocal);
                     int totalRecordsAffected = 0;
@@ -241,11 +241,11 @@ namespace galrarix.Gateway.Writeback
                     fromLocal.BatchTransCommit(null);
                     return (statusList.items.Count == 0);
                     }
-                else if(returnTarget == (int)galrarix.Gateway.Main.Target.Error)
+                else if(returnTarget == galrarix.Gateway.Main.TargetIsError)
                 {
                     statusList.Add(
                         new StatusItem(
-                            StatusItem.Category.Error,
+                            StatusItem.Category.InvalidValue,
                             this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name + " Invalid Service Code"
                         )
                     );
@@ -330,7 +330,7 @@ namespace galrarix.Gateway.Writeback
                 { statusList = new StatusList(); }
                 statusList.Add(
                     new StatusItem(
-                        StatusItem.Category.Error,
+                        StatusItem.Category.InvalidValue,
                         this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name + " " + ErrorTimeOutMessage(ex.Message)
                     )
                 );
@@ -345,17 +345,17 @@ namespace galrarix.Gateway.Writeback
             try
             {
                 int returnTarget = _gateway.getTarget(dataList.displayList.queryItem.serviceCode, dataList.displayList.queryItem.productCode);
-                if (returnTarget == (int)galrarix.Gateway.Main.Target.Local)
+                if (returnTarget == galrarix.Gateway.Main.TargetIsLocal)
                 {
                     galrarix.WriteBack.Generic fromLocal = new galrarix.WriteBack.Generic(_gateway.coreLocal);
                     fromLocal.Execute(userSessionID, dataList, out statusList);
                     return (statusList.items.Count == 0);
                 }
-                else if(returnTarget == (int)galrarix.Gateway.Main.Target.Error)
+                else if(returnTarget == galrarix.Gateway.Main.TargetIsError)
                 {
                     statusList.Add(
                         new StatusItem(
-                            StatusItem.Category.Error,
+                            StatusItem.Category.InvalidValue,
                             this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name + " Invalid Service Code"
                         )
                     );
@@ -376,7 +376,7 @@ namespace galrarix.Gateway.Writeback
                     // writes on this connection go straight to the synchronous call.
                     if (_gateway.coreRemote.items[returnTarget].endpointCheck.writebackAyncOk == true)
                     {
-                        if (_gateway.coreRemote.items[returnTarget].channel.keepAliveLevel != galrarix.Types.Channel.KeepAliveLevel.Maintenance)
+                        if (_gateway.coreRemote.items[returnTarget].channel.keepAliveLevel != galrarix.Types.Channel.KeepAliveLevel.Default)
                         {
                             Guid jobID = Guid.Empty;
                             try
@@ -432,7 +432,7 @@ namespace galrarix.Gateway.Writeback
                                     {
                                         statusList.Add(
                                             new StatusItem(
-                                                StatusItem.Category.Error,
+                                                StatusItem.Category.InvalidValue,
                                                 this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name + " state failed, expired thread response"
                                             )
                                         );
@@ -474,7 +474,7 @@ namespace galrarix.Gateway.Writeback
                                 // remote job is killed so it does not run on unobserved.
                                 statusList.Add(
                                      new StatusItem(
-                                         StatusItem.Category.Error,
+                                         StatusItem.Category.InvalidValue,
                                          this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name + "pole timeout"
                                      )
                                  );
@@ -580,7 +580,7 @@ namespace galrarix.Gateway.Writeback
                 { statusList = new StatusList(); }
                 statusList.Add(
                     new StatusItem(
-                        StatusItem.Category.Error,
+                        StatusItem.Category.InvalidValue,
                         this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name + " " + ErrorTimeOutMessage(ex.Message)
                     )
                 );
@@ -618,7 +618,7 @@ namespace galrarix.Gateway.Writeback
             try
             {
                 int returnTarget = _gateway.getTarget(serviceCode);
-                if (returnTarget == (int)galrarix.Gateway.Main.Target.Local)
+                if (returnTarget == galrarix.Gateway.Main.TargetIsLocal)
                 {
                     galrarix.WriteBack.Generic fromLocal = new galrarix.WriteBack.Generic(_gateway.coreLocal);
                     // The service code is blanked before the local update, and only on the local
@@ -665,7 +665,7 @@ namespace galrarix.Gateway.Writeback
             {
 
                  int returnTarget = _gateway.getTarget(serviceCode);
-                if (returnTarget == (int)galrarix.Gateway.Main.Target.Local)
+                if (returnTarget == galrarix.Gateway.Main.TargetIsLocal)
                 {
                     galrarix.WriteBack.Generic fromLocal = new galrarix.WriteBack.Generic(_gateway.coreLocal);
                     

@@ -158,7 +158,7 @@ namespace galrarix.Cube.DataProvider
                         {
                             // Equality and set filters take several values: an object array fills
                             // the slots in order.
-                            if (f.op == FilterOperator.EqualTo || f.op == FilterOperator.InSet) // ie MULTIPLE VALUES
+                            if (f.op == FilterOperator.Equal || f.op == FilterOperator.In) // ie MULTIPLE VALUES
                             {
                                 //split our array
                                 object[] ps = null;

@@ -81,11 +81,6 @@ namespace galrarix.Cube.Server
                     switch (item.function)
                     {
                         case galrarix.Query.Command.OutputFunction.None:
-                        case galrarix.Query.Command.OutputFunction.Group:
-                        case galrarix.Query.Command.OutputFunction.Rank:
-                        case galrarix.Query.Command.OutputFunction.RankDesc:
-                        case galrarix.Query.Command.OutputFunction.Cohort:
-                        case galrarix.Query.Command.OutputFunction.Dupes:
                             {
                                 Dimension dim = null;
                                 if (cube.Dimensions.TryGetValue(code, out dim))
@@ -102,17 +97,13 @@ namespace galrarix.Cube.Server
                             break;
                         case galrarix.Query.Command.OutputFunction.Average:
                             break;
-                        case galrarix.Query.Command.OutputFunction.Max:
+                        case galrarix.Query.Command.OutputFunction.Maximum:
                             break;
-                        case galrarix.Query.Command.OutputFunction.Min:
+                        case galrarix.Query.Command.OutputFunction.Minimum:
                             break;
                         case galrarix.Query.Command.OutputFunction.Count:
                             break;
-                        case galrarix.Query.Command.OutputFunction.CountBig:
-                            break;
-                        case galrarix.Query.Command.OutputFunction.CountUnique:
-                            break;
-                        case galrarix.Query.Command.OutputFunction.CountUniqueBig:
+                        case galrarix.Query.Command.OutputFunction.CountDistinct:
                             break;
                     }
                 }
@@ -120,7 +111,7 @@ namespace galrarix.Cube.Server
                 int numberOfWhereFilters = 0;
                 foreach (galrarix.Query.Command.FilterItem item in PassThrough.queryItem.filter.items)
                 {
-                    if (item.op != galrarix.Query.Command.FilterOperator.Having)
+                    if (item.attributes.having == galrarix.Query.Command.FilterHaving.None)
                     {
                         numberOfWhereFilters++;
                     }
@@ -148,7 +139,7 @@ namespace galrarix.Cube.Server
                         {
                             // Filters on "<ALL>" and Having filters leave the tuple unconstrained.
                             // Each filter needs at least two values, or items[1] throws.
-                            if (item.items[0].value == "<ALL>" || item.items[1].value == "<ALL>" || item.op == galrarix.Query.Command.FilterOperator.Having)
+                            if (item.items[0].value == "<ALL>" || item.items[1].value == "<ALL>" || item.attributes.having != galrarix.Query.Command.FilterHaving.None)
                             {
                                 continue;
                             }

@@ -54,14 +54,14 @@ namespace galrarix.Cube.Server
                     if (context.productItem.core.product.items.Exists(o => o.code == publishItem.queryItem.productCode)
                         && process.Validate(context.userSessionID
                                             , publishItem.queryItem
-                                            , galrarix.Query.ValidLevel.Strict
-                                            , galrarix.Query.ValidDetails.StopOnFail))
+                                            , galrarix.Query.ValidLevel.Resolve
+                                            , galrarix.Query.ValidDetails.None))
                     {
                         Schema.Table.Item table = new Schema.Table.Item();
 
                         table.behaviour = new Schema.Table.ItemBehaviour();
 
-                        table.category = Schema.Table.Category.Folder;
+                        table.category = Schema.Table.Category.Table;
 
                         table.description = new Description(context.productItem, publishItem.title);
 
@@ -92,14 +92,14 @@ namespace galrarix.Cube.Server
 
                                 // Aggregation outputs turn into new measure fields. All other
                                 // outputs reuse the field carried in their details.
-                                if (outputItem.function == galrarix.Query.Command.OutputFunction.Aggregation)
+                                if (outputItem.function == galrarix.Query.Command.OutputFunction.Sum)
                                 {
-                                    galrarix.Schema.Field.Item aggItem = new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Aggregation
+                                    galrarix.Schema.Field.Item aggItem = new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field
                                             , fieldCode
                                             , outputItem.attributes.caption
                                             , outputItem.name
                                             , outputItem.dataType
-                                            , galrarix.Schema.Field.SqlDataType.Queryable
+                                            , galrarix.Schema.Field.SqlDataType.None
                                             , 0);
 
                                     table.field.Add(aggItem);
@@ -116,7 +116,7 @@ namespace galrarix.Cube.Server
                                     // This changes the shared field object inside the published
                                     // query, not a copy, so the restriction and the new code stay
                                     // on the query as well.
-                                    details.field.behaviour.filter.restrict = galrarix.Schema.Field.FilterRestrictions.SingleGroup;
+                                    details.field.behaviour.filter.restrict = galrarix.Schema.Field.FilterRestrictions.SingleValues;
                                     details.field.code = fieldCode;
 
                                     table.field.Add(details.field);

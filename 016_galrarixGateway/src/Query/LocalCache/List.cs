@@ -306,7 +306,7 @@ namespace galrarix.Gateway.Query.LocalCache
                 }
                 foreach (OutputItem outputItem in queryItem.output.items)
                 {
-                    if (outputItem.function == OutputFunction.CodePath)
+                    if (outputItem.function == OutputFunction.None)
                         continue;
                     //Output - SubQuery
                     if (outputItem.function == OutputFunction.SubQuery && outputItem.attributes.subQuery != null && outputItem.attributes.subQuery.queryItem != null)
@@ -588,14 +588,14 @@ namespace galrarix.Gateway.Query.LocalCache
                                 seedQueryItem.output.Add(new galrarix.Query.Command.OutputItem("/" + coreField.code));
                         }
                     }
-                    if (!this._gateway.query.Validate(userSessionID, ref seedQueryItem, galrarix.Query.ValidLevel.Full, galrarix.Query.ValidDetails.Query))
+                    if (!this._gateway.query.Validate(userSessionID, ref seedQueryItem, galrarix.Query.ValidLevel.All, galrarix.Query.ValidDetails.None))
                         return false;
                     string outputCodePathList = "";
                     fieldIndex = 0;
                     foreach (OutputItem outputItem in seedQueryItem.output.items)
                     {
                         string outputCodePath = outputItem.codePath;
-                        if (outputItem.function == OutputFunction.CodePath)
+                        if (outputItem.function == OutputFunction.None)
                             outputCodePath = outputItem.name;
                         // Duplicate code paths are skipped so the CREATE TABLE has no repeated
                         // column name.

@@ -99,7 +99,7 @@ namespace galrarix.Gateway.Query.LocalCache
             {
                 // The table modifier is the first visible plain field whose filter is mandatory in
                 // SQL; it gets the code path form "/" + code.
-                if (fi.visible && fi.category == galrarix.Schema.Field.Category.field && fi.behaviour.filter.mandatory == galrarix.Schema.Field.FilterMandatory.in_sql)
+                if (fi.visible && fi.category == galrarix.Schema.Field.Category.Field && fi.behaviour.filter.mandatory == galrarix.Schema.Field.FilterMandatory.Always)
                 {
                     this.tableModifierCode = "/" + fi.code;
                     galrarix.Query.Command.FilterItem rtnFilter;
@@ -216,7 +216,7 @@ namespace galrarix.Gateway.Query.LocalCache
                     {
                         foreach (galrarix.Query.Command.FilterItem tfi in queryItem.filter.items)
                         {
-                            if (tfi.type != galrarix.Query.Command.FilterType.freeForm)
+                            if (tfi.op != galrarix.Query.Command.FilterOperator.None)
                             {
                                 // Check Super Field
                                 // ==============================
@@ -311,11 +311,11 @@ namespace galrarix.Gateway.Query.LocalCache
                                     {
                                         // Boolean filters on both sides are accepted whatever
                                         // their values.
-                                        if (tfi.op == galrarix.Query.Command.FilterOperator.IsBoolean && chkFilterItem.op == galrarix.Query.Command.FilterOperator.IsBoolean)
+                                        if (tfi.op == galrarix.Query.Command.FilterOperator.None && chkFilterItem.op == galrarix.Query.Command.FilterOperator.None)
                                             srcOk = true;
                                         else if (tfi.op == chkFilterItem.op && queryItem.filter.FindCodePathValue(tfi.codePath).Equals(i.queryItem.filter.FindCodePathValue(tfi.codePath)))
                                             srcOk = true;
-                                        else if (galrarix.Query.Library.Output.GetOutputRestrictions(chkFilterItem) == galrarix.Schema.Field.OutputRestrictions.noMatching_outputMandatory)
+                                        else if (galrarix.Query.Library.Output.GetOutputRestrictions(chkFilterItem) == galrarix.Schema.Field.OutputRestrictions.Suppress)
                                             srcOk = true;
                                     }
                                     if (!srcOk)
@@ -356,12 +356,12 @@ namespace galrarix.Gateway.Query.LocalCache
 
                                 // Exclude Complex Outputs Expression - no query support yet
                                 // ==============================
-                                if (oi.function != galrarix.Query.Command.OutputFunction.none)
+                                if (oi.function != galrarix.Query.Command.OutputFunction.None)
                                 {
 
                                     // Exclude User Property Sets and Gets which are no-cache friendly
                                     // ==============================
-                                    if (oi.function == galrarix.Query.Command.OutputFunction.customStringExpression && oi.expression != null && oi.expression.buffer.Length > 0 )
+                                    if (oi.function == galrarix.Query.Command.OutputFunction.Expression && oi.expression != null && oi.expression.buffer.Length > 0 )
                                     {
                                         // Lower-casing makes the property get/set test
                                         // case-insensitive.
@@ -378,7 +378,7 @@ namespace galrarix.Gateway.Query.LocalCache
 
                                     // Exclude External Queries - no query support yet
                                     // ==============================
-                                    if (oi.function == galrarix.Query.Command.OutputFunction.qryExternal)
+                                    if (oi.function == galrarix.Query.Command.OutputFunction.SubQuery)
                                     {
                                         isResultOk = true;
                                         break;
@@ -512,7 +512,7 @@ namespace galrarix.Gateway.Query.LocalCache
                 p2 = null;
                 // Download Product Schema
                 // ================================================
-                if (this._gateway.schema.customTable.ProductImageGet(this.userSessionID, this.serviceCode, productCode, out p, out this.errorMessage) != galrarix.Schema.CustomTable.Status.ok)
+                if (this._gateway.schema.customTable.ProductImageGet(this.userSessionID, this.serviceCode, productCode, out p, out this.errorMessage) != galrarix.Schema.CustomTable.Status.None)
                 {
                     return false;
                 }
@@ -529,12 +529,12 @@ namespace galrarix.Gateway.Query.LocalCache
                 // Connection String & Processes
                 // ================================================
                 schemaProductConfig = this._core.product.GetSystem();
-                new galrarix.Connection.Template.Item().SetItem(galrarix.Connection.Platform.ltSQLite, true, "SQLite");
+                new galrarix.Connection.Template.Item().SetItem(galrarix.Connection.Platform.Other, true, "SQLite");
                 p2.connectionTemplate = schemaProductConfig.connectionTemplate;
                 p2.connection = schemaProductConfig.connection;
                 p2.core = this._core;
                 p2.processEvents = new galrarix.Schema.Product.ProcessEvents();
-                p2.licenceType = galrarix.Schema.Product.Item.LicenceTypeInternal.deal;
+                p2.licenceType = galrarix.Schema.Product.Item.LicenceTypeInternal.Custom;
                 p2.licence = schemaProductConfig.licence;
                 p2.core = this._core;
                 p2.table.Sync(p2);
@@ -564,7 +564,7 @@ namespace galrarix.Gateway.Query.LocalCache
                 if (p2.superField != null && p2.superField.active)
                 {
                     p2.superField.item.behaviour.filter.defaultValue1 = @"";
-                    p2.superField.item.behaviour.filter.validationMethod = galrarix.Schema.Field.FilterValidationMethod.freeEntryOnly;
+                    p2.superField.item.behaviour.filter.validationMethod = galrarix.Schema.Field.FilterValidationMethod.Auto;
                 }
 
                 // Character Table Prefix on External Tables for MQ duplicates
@@ -614,7 +614,7 @@ namespace galrarix.Gateway.Query.LocalCache
                             i.behaviour.dynamic = "";
                         if (i.comment.Length > 0)
                             i.comment = "";
-                        if (i.category == galrarix.Schema.Field.Category.field)
+                        if (i.category == galrarix.Schema.Field.Category.Field)
                         {
                             // Field Mask
                             if (mqDatasetMode)
@@ -633,14 +633,14 @@ namespace galrarix.Gateway.Query.LocalCache
                             // Reset Standard Fields logic
                             i.sql.join = "";
                             i.behaviour.suppressCondition = "";
-                            if (i.dataType == galrarix.Schema.Field.CalDataType.timeCode)
+                            if (i.dataType == galrarix.Schema.Field.CalDataType.String)
                             {
                                 // Timecodes are not supported in the SQLite, so reset them to Date data
                                 i.sql.length = 7;
-                                i.sql.dataType = galrarix.Schema.Field.SqlDataType.sqlDate;
+                                i.sql.dataType = galrarix.Schema.Field.SqlDataType.Date;
                             }
                         }
-                        else if (i.category == galrarix.Schema.Field.Category.foreign)
+                        else if (i.category == galrarix.Schema.Field.Category.Join)
                         {
                             // Reset Foreign and possibly invalid External Fields logic
                             i.behaviour.suppressCondition = "";
@@ -669,7 +669,7 @@ namespace galrarix.Gateway.Query.LocalCache
 
                 // Connect User
                 // ================================================
-                this._core.server.user.SessionCreate("admin", "", 9999, App.AppID.app_core, "", "", this.languageCode, out this._userDetails);
+                this._core.server.user.SessionCreate("admin", "", 9999, App.AppID.Service, "", "", this.languageCode, out this._userDetails);
                 if (this._userDetails == null)
                 {
                     this.startUpFailed = true;

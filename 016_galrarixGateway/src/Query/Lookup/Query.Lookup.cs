@@ -62,8 +62,8 @@ namespace galrarix.Gateway.Query.Lookup
                 galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name, ex.Message);
                 // A status already set to a non-ok category by a deeper layer is kept, so the
                 // first and more specific error wins over this generic one.
-                if(queryItem.status.category == galrarix.Query.Status.Category.ok)
-                    queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.error, System.Reflection.MethodBase.GetCurrentMethod().Name, ex.Message, "");
+                if(queryItem.status.category == galrarix.Query.Status.Category.OK)
+                    queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error, System.Reflection.MethodBase.GetCurrentMethod().Name, ex.Message, "");
                 return false;
 
             }
@@ -159,19 +159,19 @@ namespace galrarix.Gateway.Query.Lookup
                             // The rewritten query has a single filter, so the lookup target moves
                             // to index 0.
                             filterIndex = 0;
-                            seedQueryItem.filter.Add(new galrarix.Query.Command.FilterItem("/Category", galrarix.Query.Command.FilterOperator.EqualTo, ""));
+                            seedQueryItem.filter.Add(new galrarix.Query.Command.FilterItem("/Category", galrarix.Query.Command.FilterOperator.Equal, ""));
                             seedQueryItem.output.Add(new galrarix.Query.Command.OutputItem("/Category"));
                         }
                         else if (codePath.Equals("/__sysSecRolesGroup"))
                         {
                             filterIndex = 0;
-                            seedQueryItem.filter.Add(new galrarix.Query.Command.FilterItem("/Group", galrarix.Query.Command.FilterOperator.EqualTo, ""));
+                            seedQueryItem.filter.Add(new galrarix.Query.Command.FilterItem("/Group", galrarix.Query.Command.FilterOperator.Equal, ""));
                             seedQueryItem.output.Add(new galrarix.Query.Command.OutputItem("/Group"));
                         }
                         else if (codePath.Equals("/__sysSecRolesUniqueCode"))
                         {
                             filterIndex = 0;
-                            seedQueryItem.filter.Add(new galrarix.Query.Command.FilterItem("/UniqueCode", galrarix.Query.Command.FilterOperator.EqualTo, ""));
+                            seedQueryItem.filter.Add(new galrarix.Query.Command.FilterItem("/UniqueCode", galrarix.Query.Command.FilterOperator.Equal, ""));
                             seedQueryItem.output.Add(new galrarix.Query.Command.OutputItem("/UniqueCode"));
                         }
                         else { return false; }
@@ -218,7 +218,7 @@ namespace galrarix.Gateway.Query.Lookup
 
                     // Use Async Function
                     // ==================================
-                    if (_gateway.coreRemote.items[svcIndex].endpointCheck.queryLookupExecuteAsyncOk && _gateway.coreRemote.items[svcIndex].channel.keepAliveLevel != galrarix.Types.Channel.KeepAliveLevel.v9Shut)
+                    if (_gateway.coreRemote.items[svcIndex].endpointCheck.queryLookupExecuteAsyncOk && _gateway.coreRemote.items[svcIndex].channel.keepAliveLevel != galrarix.Types.Channel.KeepAliveLevel.None)
                     {
                         Guid packetID = Guid.Empty;
                         try
@@ -229,7 +229,7 @@ namespace galrarix.Gateway.Query.Lookup
                             // gone, so no polling is attempted.
                             if (packetID == Guid.Empty)
                             {
-                                queryStatus = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.requestCoreQuit, "", "Server user session has been terminated. Try signing in again", "");
+                                queryStatus = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error, "", "Server user session has been terminated. Try signing in again", "");
                                 seedQueryItem.status = queryStatus;
                                 return false;
                             }
@@ -265,7 +265,7 @@ namespace galrarix.Gateway.Query.Lookup
                                     }
                                     catch (Exception ex)
                                     {
-                                        queryStatus = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.requestCoreQuit, "", "package struct error " + ex.Message, "");
+                                        queryStatus = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error, "", "package struct error " + ex.Message, "");
                                         seedQueryItem.status = queryStatus;
                                         return false;
                                     }
@@ -275,7 +275,7 @@ namespace galrarix.Gateway.Query.Lookup
                                 // job, so further polling cannot succeed.
                                 if (!poleOk)
                                 {
-                                    queryStatus = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.requestCoreQuit, "", "state expired", "");
+                                    queryStatus = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error, "", "state expired", "");
                                     seedQueryItem.status = queryStatus;
                                     return false;
                                 }
@@ -291,7 +291,7 @@ namespace galrarix.Gateway.Query.Lookup
                                 else if (ps <= 500) System.Threading.Thread.Sleep(5000);
                                 else System.Threading.Thread.Sleep(20000);
                             }
-                            queryStatus = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.requestCoreQuit, "", "pole timeout", "");
+                            queryStatus = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error, "", "pole timeout", "");
                             seedQueryItem.status = queryStatus;
                             // On timeout the server job is cancelled so it does not go on running
                             // for a result nobody will collect.
@@ -318,9 +318,9 @@ namespace galrarix.Gateway.Query.Lookup
                     {
                         // A false or empty result under an ok status is turned into "query failed"
                         // so the caller never sees success without data.
-                        if (seedQueryItem.status.category == galrarix.Query.Status.Category.ok)
+                        if (seedQueryItem.status.category == galrarix.Query.Status.Category.OK)
                         {
-                            seedQueryItem.status.category = galrarix.Query.Status.Category.failed;
+                            seedQueryItem.status.category = galrarix.Query.Status.Category.Error;
                             seedQueryItem.status.message = "query failed";
                         }
                         return result;
@@ -343,8 +343,8 @@ namespace galrarix.Gateway.Query.Lookup
             catch (Exception ex)
             {
                 galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name, ex.Message);
-                if (seedQueryItem.status.category == galrarix.Query.Status.Category.ok)
-                    seedQueryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.error, System.Reflection.MethodBase.GetCurrentMethod().Name, ex.Message, "");
+                if (seedQueryItem.status.category == galrarix.Query.Status.Category.OK)
+                    seedQueryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error, System.Reflection.MethodBase.GetCurrentMethod().Name, ex.Message, "");
                 return false;
             }
 

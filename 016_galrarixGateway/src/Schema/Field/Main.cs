@@ -41,7 +41,7 @@ namespace galrarix.Gateway.Schema.Field
                     {
                         galrarix.Library.Resolver resolver = new galrarix.Library.Resolver(userSessionID, thisProduct, thisTable, queryItem);
                         resolver.processTestMode = true;
-                        thisProduct.ProcessEventExecute(galrarix.Schema.Process.Module.ModCategory.OnInitialiseGlobal, thisTable.processEvents.onInitialiseGlobal, queryItem, resolver);
+                        thisProduct.ProcessEventExecute(galrarix.Schema.Process.Module.ModCategory.SystemOnStartup, thisTable.processEvents.onInitialiseGlobal, queryItem, resolver);
                     }
 
                     if (thisTable.processEvents.onInitialiseUser.Active())
@@ -118,14 +118,14 @@ namespace galrarix.Gateway.Schema.Field
 
 					// For a join expansion the target table is found through the join field's
 					// linkID, not through queryItem.tableCode.
-					if ((fieldTypeItem != null) && (fieldTypeItem.category == galrarix.Schema.Field.Category.JoinVirtual)) 
+					if ((fieldTypeItem != null) && (fieldTypeItem.category == galrarix.Schema.Field.Category.Join)) 
 					{
 						if (!productSchemaItem.table.FindCode(fieldTypeItem.tableCode, out tableSchemaItem))
 							return false;
 						galrarix.Schema.Field.Item fieldSchemaItem;
 						if (!tableSchemaItem.field.FindID(fieldTypeItem.ID, out fieldSchemaItem))
 							return false;
-						if (fieldSchemaItem.category != galrarix.Schema.Field.Category.JoinVirtual)
+						if (fieldSchemaItem.category != galrarix.Schema.Field.Category.Join)
 							return false;
 						if (!productSchemaItem.table.FindID(fieldSchemaItem.linkID, out tableSchemaItem))
 							return false;
@@ -134,7 +134,7 @@ namespace galrarix.Gateway.Schema.Field
 						{
 							galrarix.Library.Resolver resolver = new galrarix.Library.Resolver(userSessionID, productSchemaItem, tableSchemaItem, queryItem);
 							resolver.processTestMode = true;
-							productSchemaItem.ProcessEventExecute(galrarix.Schema.Process.Module.ModCategory.OnInitialiseGlobal, tableSchemaItem.processEvents.onInitialiseGlobal, queryItem, resolver);
+							productSchemaItem.ProcessEventExecute(galrarix.Schema.Process.Module.ModCategory.SystemOnStartup, tableSchemaItem.processEvents.onInitialiseGlobal, queryItem, resolver);
 							//^ Ensure custom fields are calculated for tables from joins
 							tableSchemaItem.CustomFieldsCheck();
 						}
@@ -207,7 +207,7 @@ namespace galrarix.Gateway.Schema.Field
 					for (int x = 0; x < fieldHierarchy.nodes.Count; x++)
 					{
 						galrarix.Types.Field.HierarchyNode elem = fieldHierarchy.nodes[x];
-						if (elem.category == galrarix.Types.Field.HierarchyCategory.Node)
+						if (elem.category == galrarix.Types.Field.HierarchyCategory.Folder)
 						{
 							_GetHierarchyRecursive(fieldTypeItem, codePathParent, codePathDisplayParent, populateFieldDetails, ref elem.nodes);
 						}
@@ -216,7 +216,7 @@ namespace galrarix.Gateway.Schema.Field
 							elem.fieldItem.codePath = codePathParent + elem.fieldItem.codePath;
 							elem.codePath = codePathParent + elem.codePath;
 
-							if (elem.fieldItem.category == galrarix.Schema.Field.Category.JoinVirtual)
+							if (elem.fieldItem.category == galrarix.Schema.Field.Category.Join)
                                 elem.fieldItem.codePathDisplayPrefix = codePathDisplayParent + "\\" + elem.fieldItem.codePathDisplayPrefix;
 							else
                                 elem.fieldItem.codePathDisplayPrefix = codePathDisplayParent;
@@ -235,7 +235,7 @@ namespace galrarix.Gateway.Schema.Field
 					// are filled in later, when each join is expanded.
 					if (fieldTypeItem == null)
 					{
-						if (elem.category == galrarix.Types.Field.HierarchyCategory.Node)
+						if (elem.category == galrarix.Types.Field.HierarchyCategory.Folder)
 						{
 							_GetHierarchyRecursive(fieldTypeItem, "", "", populateFieldDetails, ref elem.nodes);
 							continue;
@@ -243,7 +243,7 @@ namespace galrarix.Gateway.Schema.Field
 						else
 						{
 							//^ Clear to enable fast recursion up the hierarchy tree (this is calculated later later after the top table fields, not starting from the root of the tree
-							if (elem.fieldItem.category != galrarix.Schema.Field.Category.JoinVirtual)
+							if (elem.fieldItem.category != galrarix.Schema.Field.Category.Join)
 							{
 								elem.fieldItem.codePathDisplayPrefix = "";
 							}
@@ -278,7 +278,7 @@ namespace galrarix.Gateway.Schema.Field
             for (int x = 0; x < nodeList.Count; x++)
             {
                 galrarix.Types.Field.HierarchyNode elem = nodeList[x];
-                if (elem.category == galrarix.Types.Field.HierarchyCategory.Node)
+                if (elem.category == galrarix.Types.Field.HierarchyCategory.Folder)
                 {
                     _GetHierarchyRecursive(fieldTypeItem, parentCodePath, parentCodePathDisplayPrefix, populateFieldDetails, ref elem.nodes);
                 }
@@ -289,7 +289,7 @@ namespace galrarix.Gateway.Schema.Field
 						elem.fieldItem.codePath = parentCodePath + elem.fieldItem.codePath;
 						elem.codePath = parentCodePath + elem.codePath;
 
-                        if (elem.fieldItem.category == galrarix.Schema.Field.Category.JoinVirtual)
+                        if (elem.fieldItem.category == galrarix.Schema.Field.Category.Join)
                             elem.fieldItem.codePathDisplayPrefix = parentCodePathDisplayPrefix + "\\" + elem.fieldItem.codePathDisplayPrefix;
 						else
                             elem.fieldItem.codePathDisplayPrefix = parentCodePathDisplayPrefix;
@@ -297,7 +297,7 @@ namespace galrarix.Gateway.Schema.Field
 					else
 					{
 						//^ Clear to enable fast recursion up the hierarchy tree (this is calculated later later after the top table fields, not starting from the root of the tree
-						if (elem.fieldItem.category != galrarix.Schema.Field.Category.JoinVirtual)
+						if (elem.fieldItem.category != galrarix.Schema.Field.Category.Join)
 						{
 							elem.fieldItem.codePathDisplayPrefix = "";
 						}

@@ -40,7 +40,7 @@ namespace galrarix.Gateway.Schema.Solution
             try
             {
                 int returnTarget = _gateway.getTarget(serviceCode, productCode);
-                if (returnTarget == (int)galrarix.Gateway.Main.Target.Local)
+                if (returnTarget == galrarix.Gateway.Main.TargetIsLocal)
                 {
                     if (_gateway.coreLocal.product.FindCodeUnique(productCode, out galrarix.Schema.Product.Item productItem) == false)
                     { return false; }
@@ -51,7 +51,7 @@ namespace galrarix.Gateway.Schema.Solution
                     galrarix.Schema.Solution.Module compareModule = null;
                     if (productItem.solution.modules.Count == 0)
                     {
-                        compareModule = new galrarix.Schema.Solution.Module(galrarix.Schema.Solution.Module.ModCategory.Product, "", "");
+                        compareModule = new galrarix.Schema.Solution.Module(galrarix.Schema.Solution.Module.ModCategory.SystemReporting, "", "");
                         compareModule.parent = productItem.solution;
                     }
                     else

@@ -26,7 +26,7 @@ namespace galrarix.Gateway.Schema.Table
             try
             {
                 int returnTarget = _gateway.getTarget(queryItem.serviceCode, queryItem.productCode);
-                if (returnTarget == (int)galrarix.Gateway.Main.Target.Local)
+                if (returnTarget == galrarix.Gateway.Main.TargetIsLocal)
                 {
                     if (_gateway.coreLocal.product.FindCodeUnique(queryItem.productCode, out galrarix.Schema.Product.Item productItem) == false)
                     { return false; }
@@ -81,7 +81,7 @@ namespace galrarix.Gateway.Schema.Table
             try
             {
                 int returnTarget = _gateway.getTarget(queryItem.serviceCode, queryItem.productCode);
-                if (returnTarget == (int)galrarix.Gateway.Main.Target.Local)
+                if (returnTarget == galrarix.Gateway.Main.TargetIsLocal)
                 {
                     if (_gateway.coreLocal.product.FindCodeUnique(queryItem.productCode, out galrarix.Schema.Product.Item productItem) == false)
                     { return false; }
@@ -92,8 +92,8 @@ namespace galrarix.Gateway.Schema.Table
                     if (new galrarix.Query.Process(_gateway.coreLocal)
                         .Validate(userSessionID,
                         queryItem,
-                        galrarix.Query.ValidLevel.Select,
-                        galrarix.Query.ValidDetails.Table)
+                        galrarix.Query.ValidLevel.Resolve,
+                        galrarix.Query.ValidDetails.None)
                         == true)
                     {
                         galrarix.Query.Command.Objects.MainDetails cache = queryItem.details as galrarix.Query.Command.Objects.MainDetails;
@@ -169,7 +169,7 @@ namespace galrarix.Gateway.Schema.Table
             {
                 int returnTarget = _gateway.getTarget(serviceCode, productCode);
 
-                if (returnTarget == (int)galrarix.Gateway.Main.Target.Local)
+                if (returnTarget == galrarix.Gateway.Main.TargetIsLocal)
                 {
                     if (_gateway.coreLocal.product.FindCodeUnique(productCode, out galrarix.Schema.Product.Item productItem) == false)
                     { return ""; }
@@ -238,7 +238,7 @@ namespace galrarix.Gateway.Schema.Table
             try
             {
                 int returnTarget = _gateway.getTarget(queryItem.serviceCode, queryItem.productCode);
-                if (returnTarget == (int)galrarix.Gateway.Main.Target.Local)
+                if (returnTarget == galrarix.Gateway.Main.TargetIsLocal)
                 {
                     if (_gateway.coreLocal.product.FindCodeUnique(queryItem.productCode, out galrarix.Schema.Product.Item productItem) == false)
                     { return false; }

@@ -124,12 +124,12 @@ namespace galrarix.Gateway.Server.Languages
                     {
                         string serviceUrl = _gateway.coreRemote.items[x].externalServiceUrl;
                         galrarix.Schema.Resource.ResourceRequest resourceRequest = new galrarix.Schema.Resource.ResourceRequest(
-                            galrarix.Schema.Resource.Category.Metadata_Image,
+                            galrarix.Schema.Resource.Category.Blob,
                             @"\..\Metadata\Image\System_Image.bin");
 
                         galrarix.Schema.Resource.Item item = _gateway.server.resources.FileGet(serviceUrl, resourceRequest);
 
-                        if (item.result.status != galrarix.Schema.Resource.Status.Success)
+                        if (item.result.status != galrarix.Schema.Resource.Status.OK)
                         {
                             continue;
                         }

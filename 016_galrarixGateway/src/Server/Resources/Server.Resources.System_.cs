@@ -58,7 +58,7 @@ namespace galrarix.Gateway.Server.Resources
 
                 if (iService == -99)
                 {
-                    retVal.result.status = galrarix.Schema.Resource.Status.Failed;
+                    retVal.result.status = galrarix.Schema.Resource.Status.Error;
                     retVal.result.message = "Service not found: " + serviceURL + "\r\nThis may occur if the Service URL details were changed after the report was created";
                     return retVal;
                 }

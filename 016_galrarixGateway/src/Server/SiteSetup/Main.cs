@@ -1213,7 +1213,7 @@ namespace galrarix.Gateway.Server.SiteSetup
 					item.passwordDetails.lastChanged = item.lastModified;
 					_core.server.user.Add( item );
 
-					galrarix.Server.UserLog.Item serverLogItem = new galrarix.Server.UserLog.Item( galrarix.Server.UserLog.Item.Category.UserAdd );
+					galrarix.Server.UserLog.Item serverLogItem = new galrarix.Server.UserLog.Item( galrarix.Server.UserLog.Item.Category.UserAdded );
 					serverLogItem.appID = App.ID;
 					serverLogItem.ID = userSessionID;
 					serverLogItem.userID = item.ID;
@@ -1593,7 +1593,7 @@ namespace galrarix.Gateway.Server.SiteSetup
 						{
 							try
 							{
-								galrarix.Server.UserLog.Item logItem = new galrarix.Server.UserLog.Item( galrarix.Server.UserLog.Item.Category.Unknown );
+								galrarix.Server.UserLog.Item logItem = new galrarix.Server.UserLog.Item( galrarix.Server.UserLog.Item.Category.Other );
 								logItem.appID = App.ID;
 								logItem.userID = userItem.ID;
 
@@ -1627,24 +1627,24 @@ namespace galrarix.Gateway.Server.SiteSetup
 								{
 									if ( userItem.adminRights )
 									{
-										logItem.category = galrarix.Server.UserLog.Item.Category.AdminRightsEnabled;
+										logItem.category = galrarix.Server.UserLog.Item.Category.UserAdminEnabled;
 									}
 									else
 									{
-										logItem.category = galrarix.Server.UserLog.Item.Category.AdminRightsDisabled;
+										logItem.category = galrarix.Server.UserLog.Item.Category.UserAdminDisabled;
 									}
 									logItem.WriteEntry( _core );
 								}
 
 								if ( serverUserItem.groupID != userItem.groupID )
 								{
-									logItem.category = galrarix.Server.UserLog.Item.Category.UserGroupMembershipChange;
+									logItem.category = galrarix.Server.UserLog.Item.Category.UserGroupChanged;
 									logItem.WriteEntry( _core );
 								}
 
 								if ( serverUserItem.dateExpires != userItem.dateExpires )
 								{
-									logItem.category = galrarix.Server.UserLog.Item.Category.ExpiryDateChanged;
+									logItem.category = galrarix.Server.UserLog.Item.Category.UserExpiresChagned;
 									logItem.WriteEntry( _core );
 								}
 							}
@@ -1854,7 +1854,7 @@ namespace galrarix.Gateway.Server.SiteSetup
 					userGroup.lastModified = DateTime.UtcNow;
 					_core.server.userGroup.Add( userGroup );
 
-					galrarix.Server.UserLog.Item logItem = new galrarix.Server.UserLog.Item( galrarix.Server.UserLog.Item.Category.UserGroupAdd );
+					galrarix.Server.UserLog.Item logItem = new galrarix.Server.UserLog.Item( galrarix.Server.UserLog.Item.Category.UserGroupAdded );
 					logItem.appID = App.ID;
 					logItem.userID = userGroup.ID;
 					logItem.WriteEntry( _core );

@@ -1620,7 +1620,7 @@ namespace galrarix.Gateway.Server.User
 					}
 					
 					// Update UserLog if possible
-					galrarix.Server.UserLog.Item itemUserLog = new galrarix.Server.UserLog.Item(galrarix.Server.UserLog.Item.Category.ChangePassword);
+					galrarix.Server.UserLog.Item itemUserLog = new galrarix.Server.UserLog.Item(galrarix.Server.UserLog.Item.Category.PasswordChange);
 					itemUserLog.userID = itemLocal.ID;
 					itemUserLog.WriteEntry(_gateway.coreLocal);
 				}
@@ -1815,7 +1815,7 @@ namespace galrarix.Gateway.Server.User
 			string buf = "";
 
 			// Jalranex Test Platform or Reverse Proxy or Host
-			if(appID == App.AppID.Go || appID == App.AppID.Python || appID == App.AppID.Host)
+			if(appID == App.AppID.JavaService || appID == App.AppID.JavaService || appID == App.AppID.Service)
             {
 				return true;
 			}
@@ -1848,7 +1848,7 @@ namespace galrarix.Gateway.Server.User
 			}
 
 			// We don't need to check the license or user for jalranex-util as it is already checked for jalranex admin
-			if(appID == App.AppID.UserDataUtility) 
+			if(appID == App.AppID.Process) 
 			{ 
 				errorMessage =  "" ;
 			}			
