@@ -236,15 +236,10 @@ namespace galrarix.DataProvider
                 {
                 case galrarix.Schema.Field.CalDataType.Binary:
                         return typeof(byte[]);
-                case galrarix.Schema.Field.CalDataType.Binary:
-                        return typeof(byte[]);
                 case galrarix.Schema.Field.CalDataType.BinaryPicture:
                         return typeof(byte[]);
                 case galrarix.Schema.Field.CalDataType.HTML:
                         return typeof(byte[]);
-                case galrarix.Schema.Field.CalDataType.BinaryPicture:
-                        return typeof(byte[]);
-        
                 case galrarix.Schema.Field.CalDataType.Boolean:
                         return typeof(bool);
                 case galrarix.Schema.Field.CalDataType.Currency:
@@ -253,8 +248,6 @@ namespace galrarix.DataProvider
                         return typeof(DateTime);
                 case galrarix.Schema.Field.CalDataType.DateTime:
                         return typeof(DateTime);
-                case galrarix.Schema.Field.CalDataType.DateTime:
-                    return typeof(DateTime);
                 case galrarix.Schema.Field.CalDataType.Decimal:
                         return typeof(decimal);
         
@@ -266,21 +259,8 @@ namespace galrarix.DataProvider
                 case galrarix.Schema.Field.CalDataType.String:
                     return typeof(string);
 
-                case galrarix.Schema.Field.CalDataType.Decimal:
-                        return typeof(Double);
-
-                case galrarix.Schema.Field.CalDataType.String:
-                        return typeof(String);
-
-                case galrarix.Schema.Field.CalDataType.String:
-                    return typeof(String);
-
                 case galrarix.Schema.Field.CalDataType.Time:
                     return typeof(DateTime);
-
-                case galrarix.Schema.Field.CalDataType.String:
-                    return typeof(DateTime);
-
 
                 default:
                     return typeof(string);

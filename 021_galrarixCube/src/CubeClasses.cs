@@ -51,7 +51,6 @@ namespace galrarix.Cube
 
         /// <summary>
         /// Maps a query output type to the CLR type used to pick the member key comparer.
-        /// SmallDateTime maps to string here, matching PrepareObjectValue, which stores it as text.
         /// </summary>
         private Type GetFieldType(galrarix.Query.Command.OutputItem item)
 
@@ -60,23 +59,15 @@ namespace galrarix.Cube
             {
                 case Schema.Field.CalDataType.BinaryDocument: return typeof(byte[]);
                 case Schema.Field.CalDataType.Binary: return typeof(byte[]);
-                case Schema.Field.CalDataType.Binary: return typeof(byte[]);
-                case Schema.Field.CalDataType.Binary: return typeof(byte[]);
-                case Schema.Field.CalDataType.Binary: return typeof(byte[]);
                 case Schema.Field.CalDataType.Boolean: return typeof(bool);
                 case Schema.Field.CalDataType.Currency: return typeof(decimal);
                 case Schema.Field.CalDataType.Date: return typeof(DateTime);
-                case Schema.Field.CalDataType.DateTime: return typeof(DateTime);
                 case Schema.Field.CalDataType.DateTime: return typeof(DateTime);
                 case Schema.Field.CalDataType.Decimal: return typeof(double);
                 case Schema.Field.CalDataType.GUID: return typeof(Guid);
                 case Schema.Field.CalDataType.Integer: return typeof(int);
                 case Schema.Field.CalDataType.String: return typeof(string);
-                case Schema.Field.CalDataType.Decimal: return typeof(double);
-                case Schema.Field.CalDataType.String: return typeof(string);
-                case Schema.Field.CalDataType.DateTime: return typeof(string);
                 case Schema.Field.CalDataType.Time: return typeof(DateTime);
-                case Schema.Field.CalDataType.DateTime: return typeof(DateTime);
                 default: return typeof(string);
             }
         }
@@ -662,17 +653,6 @@ namespace galrarix.Cube
                                     return pMemberValue.ToString();
                                 }
                             }
-                        case global::galrarix.Schema.Field.CalDataType.String:
-                            {
-                                if (pMemberValue == null)
-                                {
-                                    return "";
-                                }
-                                else
-                                {
-                                    return pMemberValue.ToString();
-                                }
-                            }
                         case global::galrarix.Schema.Field.CalDataType.Integer:
                             {
                                 if (pMemberValue == null)
@@ -722,8 +702,6 @@ namespace galrarix.Cube
                         case global::galrarix.Schema.Field.CalDataType.Date:
                         case global::galrarix.Schema.Field.CalDataType.DateTime:
                         case global::galrarix.Schema.Field.CalDataType.Time:
-                        case global::galrarix.Schema.Field.CalDataType.DateTime:
-                        case global::galrarix.Schema.Field.CalDataType.DateTime:
                             {
                                 if (pMemberValue is DateTime)
                                 {
@@ -733,17 +711,6 @@ namespace galrarix.Cube
                                 {
 
                                     return galrarix.Library.Data.ValDateTime(pMemberValue);
-                                }
-                            }
-                        case global::galrarix.Schema.Field.CalDataType.DateTime:
-                            {
-                                if (pMemberValue == null)
-                                {
-                                    return "0000/000";
-                                }
-                                else
-                                {
-                                    return pMemberValue.ToString();
                                 }
                             }
                         case global::galrarix.Schema.Field.CalDataType.Binary:
@@ -776,36 +743,7 @@ namespace galrarix.Cube
                                 }
 
                             }
-                        // Number values are stored as text, so they sort and compare as strings,
-                        // not numerically.
-                        case global::galrarix.Schema.Field.CalDataType.Decimal:
-                            {
-                                if (pMemberValue == null)
-                                {
-                                    return "";
-                                }
-                                else
-                                {
-                                    return pMemberValue.ToString();
-                                }
-                            }
-                        case global::galrarix.Schema.Field.CalDataType.String:
-                            {
-                                if (pMemberValue == null)
-                                {
-                                    return "";
-                                }
-                                else
-                                {
-                                    return pMemberValue.ToString();
-                                }
-                            }
-                        case global::galrarix.Schema.Field.CalDataType.Binary:
                         case global::galrarix.Schema.Field.CalDataType.BinaryDocument:
-                        case global::galrarix.Schema.Field.CalDataType.Binary:
-                        case global::galrarix.Schema.Field.CalDataType.Binary:
-                        case global::galrarix.Schema.Field.CalDataType.Integer:
-                        case global::galrarix.Schema.Field.CalDataType.Binary:
 
                             {
                                 if (pMemberValue == null)

@@ -73,7 +73,7 @@ namespace galrarix.Gateway.JavaScript
       {
         if (qi == null)
         {
-          qi = new galrarix.Query.Command.Item(galrarix.Query.Command.QueryMode.Select, "System", "Company");
+          qi = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Detail, "System", "Company");
           context.gateway.query.Validate(context.userSessionID, ref qi, galrarix.Query.ValidLevel.Product);
         }
 

@@ -1822,8 +1822,8 @@ namespace galrarix.Gateway.Query
 
 						bool useRestfulDataSet=false;
 
-						if ( queryItem.mode==galrarix.Query.Command.QueryMode._1_Multi ||
-							 queryItem.mode==galrarix.Query.Command.QueryMode._2_Single )
+						if ( queryItem.mode==galrarix.Query.QueryMode.Detail ||
+							 queryItem.mode==galrarix.Query.QueryMode.Detail )
 						{
 
 							if ( queryItem.options != null)
@@ -2328,7 +2328,7 @@ namespace galrarix.Gateway.Query
 					DateTime dateTimeEnd = DateTime.Now;
 					TimeSpan tsTimeTaken = dateTimeEnd.Subtract(dateTimeStart);
 
-					if (queryItem != null && queryItem.mode == galrarix.Query.Command.QueryMode._3_Count && dataResults != null && dataResults.row != null && dataResults.row.items.Count == 1 && dataResults.row.items[0].cell.Count >= 1)
+					if (queryItem != null && queryItem.mode == galrarix.Query.QueryMode.Aggregation && dataResults != null && dataResults.row != null && dataResults.row.items.Count == 1 && dataResults.row.items[0].cell.Count >= 1)
 					{
 						dataResults.row.items[0].cell[0].value = tsTimeTaken.TotalSeconds;
 
@@ -2391,15 +2391,12 @@ namespace galrarix.Gateway.Query
 				switch( queryItem.mode )
 				{
 					
-					case galrarix.Query.Command.QueryMode._0_Metadata :
+					case galrarix.Query.QueryMode.Reference :
 					{
 						return  false;
 					}
 
-					case galrarix.Query.Command.QueryMode._1_Multi :
-					case galrarix.Query.Command.QueryMode._2_Single :
-					case galrarix.Query.Command.QueryMode._5_SingleNamedOutputN :
-					case galrarix.Query.Command.QueryMode._6_SingleNamedOutput0 :
+					case galrarix.Query.QueryMode.Detail :
 
 
 						if ( queryItem.filter.top !=1 )
@@ -2638,7 +2635,7 @@ namespace galrarix.Gateway.Query
 					DateTime dateTimeEnd = DateTime.Now;
 					TimeSpan tsTimeTaken = dateTimeEnd.Subtract(dateTimeStart);
 
-					if (queryItem != null && queryItem.mode == galrarix.Query.Command.QueryMode._3_Count && dataRow != null && dataRow.cell != null && dataRow.cell.Count >= 1)
+					if (queryItem != null && queryItem.mode == galrarix.Query.QueryMode.Aggregation && dataRow != null && dataRow.cell != null && dataRow.cell.Count >= 1)
 					{
 						dataRow.cell[0].value = tsTimeTaken.TotalSeconds;
 

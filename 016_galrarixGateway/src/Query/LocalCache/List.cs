@@ -298,7 +298,7 @@ namespace galrarix.Gateway.Query.LocalCache
                             string parentFieldCode = xfs[l];
                             if (parentFieldCode.Contains("*"))
                                 parentFieldCode = parentFieldCode.Substring(0, parentFieldCode.IndexOf("*"));
-                            galrarix.Query.Command.Item checkQueryItem = new galrarix.Query.Command.Item(QueryMode.ExpressSellarenlise, queryItem.productCode, parentFieldCode);
+                            galrarix.Query.Command.Item checkQueryItem = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Task, queryItem.productCode, parentFieldCode);
                             if (!this.TableDataSync(lcItem, userSessionID, batchCode, checkQueryItem, false))
                                 return false;
                         }
@@ -332,7 +332,7 @@ namespace galrarix.Gateway.Query.LocalCache
                             string parentFieldCode = xfs[l];
                             if (parentFieldCode.Contains("*"))
                                 parentFieldCode = parentFieldCode.Substring(0, parentFieldCode.IndexOf("*"));
-                            galrarix.Query.Command.Item checkQueryItem = new galrarix.Query.Command.Item(QueryMode.ExpressSellarenlise, queryItem.productCode, parentFieldCode);
+                            galrarix.Query.Command.Item checkQueryItem = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Task, queryItem.productCode, parentFieldCode);
                             if (!this.TableDataSync(lcItem, userSessionID, batchCode, checkQueryItem, false))
                                 return false;
                         }
@@ -497,7 +497,7 @@ namespace galrarix.Gateway.Query.LocalCache
                     syncData.forceRefresh = false;
                 string tableSqlCreate = "";
                 string tableSqlKeys = "";
-                galrarix.Query.Command.Item queryItemSync = new galrarix.Query.Command.Item(QueryMode.ExpressSellarenlise, seedQueryItem.serviceCode, seedQueryItem.productCode, seedQueryItem.tableCode);
+                galrarix.Query.Command.Item queryItemSync = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Task, seedQueryItem.serviceCode, seedQueryItem.productCode, seedQueryItem.tableCode);
                 // This block only runs when the filter list is empty, so its loop never adds a
                 // filter and queryItemSync starts unfiltered.
                 if (seedQueryItem.filter.items.Count == 0)

@@ -152,7 +152,7 @@ namespace galrarix.Gateway.Query.Lookup
 
                         // The caller's seed query is replaced entirely, so its original filters,
                         // outputs and status do not reach the rewritten lookup.
-                        seedQueryItem = new galrarix.Query.Command.Item(galrarix.Query.Command.QueryMode.Lookup, "System", "SecurityRoles");
+                        seedQueryItem = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Lookup, "System", "SecurityRoles");
 
                         if (codePath.Equals("/__sysSecRolesCat"))
                         {

@@ -226,7 +226,7 @@ namespace galrarix.Gateway.Schema.Table
         {
             // Builds a Select query with an empty table code so the whole product hierarchy is
             // requested.
-            galrarix.Query.Command.Item queryItem = new galrarix.Query.Command.Item(galrarix.Query.Command.QueryMode.Select, serviceCode, productCode, "");
+            galrarix.Query.Command.Item queryItem = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Detail, serviceCode, productCode, "");
             return GetHierarchy(userSessionID, queryItem, out tableHierarchy, showHiddenTables);
         }
 
