@@ -35,16 +35,16 @@ namespace galrarix.Gateway.JavaScript
             if (category.Equals("Concurrent_Users", StringComparison.OrdinalIgnoreCase) ||
                 category.Equals("Concurrent", StringComparison.OrdinalIgnoreCase))
             {
-                lic.category = Schema.Product.Licence.Category.Concurrent_Users;
+                lic.category = galrarix.Schema.Product.Licence.Category.Concurrent_Users;
             }
             else if (category.Equals("Named_Users", StringComparison.OrdinalIgnoreCase) ||
                 category.Equals("Named", StringComparison.OrdinalIgnoreCase))
             {
-                lic.category = Schema.Product.Licence.Category.Named_Users;
+                lic.category = galrarix.Schema.Product.Licence.Category.Named_Users;
             }
             else if (category.Equals("Other", StringComparison.OrdinalIgnoreCase))
             {
-                lic.category = Schema.Product.Licence.Category.Other;
+                lic.category = galrarix.Schema.Product.Licence.Category.Other;
             }
 
 
@@ -79,7 +79,7 @@ namespace galrarix.Gateway.JavaScript
             //Default expiry to 7 days
             lic.expiryDate = Data.ValDate(DateTime.Now.AddDays(7));
 
-            lic.parent = new Schema.Product.Item();
+            lic.parent = new galrarix.Schema.Product.Item();
 
             return lic;
         }
@@ -100,7 +100,7 @@ namespace galrarix.Gateway.JavaScript
                 access.Equals("SL-LIC-" + string.Format("{0:yyyy-MM-dd}", DateTime.Now.AddDays(-1))))
             {
                 //Specific file in meta data directory you have to manually put in to make this work
-                if (!File.Exists(galrarix.Gateway.Core.environment.directory.metaData + @"\LicenseSystem.txt"))
+                if (!File.Exists(galrarix.Core.environment.directory.metaData + @"\LicenseSystem.txt"))
                 {
                     return false;
                 }

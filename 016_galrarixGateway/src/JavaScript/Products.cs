@@ -9,6 +9,8 @@ using galrarix.Server;
 
 namespace galrarix.Gateway.JavaScript
 {
+  using Product = galrarix.Types.Product;
+  using ProductSettings = galrarix.Server.ProductSettings;
   public class Products
   {
     AppContext context;

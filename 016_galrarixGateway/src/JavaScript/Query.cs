@@ -8,6 +8,7 @@ using Jint.Native;
 
 namespace galrarix.Gateway.JavaScript
 {
+  using Publish = galrarix.Query.Publish;
   public class Query
   {
     AppContext context;

@@ -6,6 +6,7 @@ using galrarix.Schema;
 
 namespace galrarix.Gateway.JavaScript
 {
+  using Field = galrarix.Schema.Field;
   public class QueryData
   {
     AppContext context;

@@ -5,6 +5,7 @@ using galrarix.Types;
 
 namespace galrarix.Gateway.JavaScript
 {
+  using Webhook = galrarix.Types.Webhook;
   public class Webhooks
   {
     AppContext context;

@@ -71,7 +71,7 @@ namespace galrarix.Gateway.JavaScript
 
         public string _MetaDataGet(bool responseIsXML, string serviceCode, string productCode, string superCode, string tableCode)
         {
-            Query.Command.Item queryCmd = new Query.Command.Item(Query.Command.QueryMode.Virtual, "System", "DmWritebackMeta");
+            galrarix.Query.Command.Item queryCmd = new galrarix.Query.Command.Item(galrarix.Query.Command.QueryMode.Virtual, "System", "DmWritebackMeta");
 
             if (serviceCode == null || serviceCode.Length == 0)
             {
@@ -80,47 +80,47 @@ namespace galrarix.Gateway.JavaScript
 
             //Specify definitions to get
             queryCmd.serviceCode = serviceCode;
-            queryCmd.filter.Add(new Query.Command.FilterItem("/ProductCode",
-                                                             Query.Command.FilterOperator.Equals, productCode));
+            queryCmd.filter.Add(new galrarix.Query.Command.FilterItem("/ProductCode",
+                                                             galrarix.Query.Command.FilterOperator.Equals, productCode));
 
-            queryCmd.filter.Add(new Query.Command.FilterItem("/SuperField",
-                                                             Query.Command.FilterOperator.Equals, superCode));
+            queryCmd.filter.Add(new galrarix.Query.Command.FilterItem("/SuperField",
+                                                             galrarix.Query.Command.FilterOperator.Equals, superCode));
 
-            queryCmd.filter.Add(new Query.Command.FilterItem("/TableCode",
-                                                             Query.Command.FilterOperator.Equals, tableCode));
+            queryCmd.filter.Add(new galrarix.Query.Command.FilterItem("/TableCode",
+                                                             galrarix.Query.Command.FilterOperator.Equals, tableCode));
             //Only get visible fields
-            queryCmd.filter.Add(new Query.Command.FilterItem("/IsVisible", 
-                                                                Query.Command.FilterOperator.Equals, "True"));
+            queryCmd.filter.Add(new galrarix.Query.Command.FilterItem("/IsVisible", 
+                                                                galrarix.Query.Command.FilterOperator.Equals, "True"));
 
 
-            queryCmd.output.Add(new Query.Command.OutputItem("/TableCode", Query.Command.OutputFunction._group, 1, "tableCode"));
-            queryCmd.output.Add(new Query.Command.OutputItem("/FieldNo", Query.Command.OutputFunction._group, 2, "fieldNo"));
-            queryCmd.output.Add(new Query.Command.OutputItem("/FieldCode", "fieldCode"));
-            queryCmd.output.Add(new Query.Command.OutputItem("/FieldDesc", "fieldDesc"));
-            queryCmd.output.Add(new Query.Command.OutputItem("/FieldDescExt", "fieldDescExt"));
-            queryCmd.output.Add(new Query.Command.OutputItem("/FieldGroup", "fieldGroup"));
+            queryCmd.output.Add(new galrarix.Query.Command.OutputItem("/TableCode", galrarix.Query.Command.OutputFunction._group, 1, "tableCode"));
+            queryCmd.output.Add(new galrarix.Query.Command.OutputItem("/FieldNo", galrarix.Query.Command.OutputFunction._group, 2, "fieldNo"));
+            queryCmd.output.Add(new galrarix.Query.Command.OutputItem("/FieldCode", "fieldCode"));
+            queryCmd.output.Add(new galrarix.Query.Command.OutputItem("/FieldDesc", "fieldDesc"));
+            queryCmd.output.Add(new galrarix.Query.Command.OutputItem("/FieldDescExt", "fieldDescExt"));
+            queryCmd.output.Add(new galrarix.Query.Command.OutputItem("/FieldGroup", "fieldGroup"));
 
-            queryCmd.output.Add(new Query.Command.OutputItem("/DataTypeBase", "dataTypeBase"));
-            queryCmd.output.Add(new Query.Command.OutputItem("/DataType", "dataType"));
-            queryCmd.output.Add(new Query.Command.OutputItem("/DataLength", "dataLength"));
-            queryCmd.output.Add(new Query.Command.OutputItem("/Default", "defaultValue"));
+            queryCmd.output.Add(new galrarix.Query.Command.OutputItem("/DataTypeBase", "dataTypeBase"));
+            queryCmd.output.Add(new galrarix.Query.Command.OutputItem("/DataType", "dataType"));
+            queryCmd.output.Add(new galrarix.Query.Command.OutputItem("/DataLength", "dataLength"));
+            queryCmd.output.Add(new galrarix.Query.Command.OutputItem("/Default", "defaultValue"));
 
-            queryCmd.output.Add(new Query.Command.OutputItem("/IsVisible", "visible"));
-            queryCmd.output.Add(new Query.Command.OutputItem("/AllowWriteback", "allowWriteback"));
-            queryCmd.output.Add(new Query.Command.OutputItem("/IsNullable", "isNullable"));
-            queryCmd.output.Add(new Query.Command.OutputItem("/IsIdentity", "isIdentity"));
-            queryCmd.output.Add(new Query.Command.OutputItem("/IsUnique", "isUnique"));
-            queryCmd.output.Add(new Query.Command.OutputItem("/IsMandatory", "isMandatory"));
-            queryCmd.output.Add(new Query.Command.OutputItem("/IsMultiline", "isMultiline"));
-            queryCmd.output.Add(new Query.Command.OutputItem("/IsPassword", "isPassword"));
-            queryCmd.output.Add(new Query.Command.OutputItem("/IsReadOnly", "isReadOnly"));
-            queryCmd.output.Add(new Query.Command.OutputItem("/IsLookupDriver", "isLookupDriver"));
-            queryCmd.output.Add(new Query.Command.OutputItem("/IsLookupTarget", "isLookupTarget"));
-            queryCmd.output.Add(new Query.Command.OutputItem("/ValueList", "valueList_Array"));
-            queryCmd.output.Add(new Query.Command.OutputItem("/SQLAttr", "sqlAttr"));
-            queryCmd.output.Add(new Query.Command.OutputItem("/LookupURL", "lookupURL"));
+            queryCmd.output.Add(new galrarix.Query.Command.OutputItem("/IsVisible", "visible"));
+            queryCmd.output.Add(new galrarix.Query.Command.OutputItem("/AllowWriteback", "allowWriteback"));
+            queryCmd.output.Add(new galrarix.Query.Command.OutputItem("/IsNullable", "isNullable"));
+            queryCmd.output.Add(new galrarix.Query.Command.OutputItem("/IsIdentity", "isIdentity"));
+            queryCmd.output.Add(new galrarix.Query.Command.OutputItem("/IsUnique", "isUnique"));
+            queryCmd.output.Add(new galrarix.Query.Command.OutputItem("/IsMandatory", "isMandatory"));
+            queryCmd.output.Add(new galrarix.Query.Command.OutputItem("/IsMultiline", "isMultiline"));
+            queryCmd.output.Add(new galrarix.Query.Command.OutputItem("/IsPassword", "isPassword"));
+            queryCmd.output.Add(new galrarix.Query.Command.OutputItem("/IsReadOnly", "isReadOnly"));
+            queryCmd.output.Add(new galrarix.Query.Command.OutputItem("/IsLookupDriver", "isLookupDriver"));
+            queryCmd.output.Add(new galrarix.Query.Command.OutputItem("/IsLookupTarget", "isLookupTarget"));
+            queryCmd.output.Add(new galrarix.Query.Command.OutputItem("/ValueList", "valueList_Array"));
+            queryCmd.output.Add(new galrarix.Query.Command.OutputItem("/SQLAttr", "sqlAttr"));
+            queryCmd.output.Add(new galrarix.Query.Command.OutputItem("/LookupURL", "lookupURL"));
 
-            Query.Data.Results dsTableMetaFields;
+            galrarix.Query.Data.Results dsTableMetaFields;
 
             if (!context.gateway.query.Execute(context.userSessionID, queryCmd, true, out dsTableMetaFields))
             {
@@ -130,7 +130,7 @@ namespace galrarix.Gateway.JavaScript
                 return metaStatus.ConvertResponse(responseIsXML);
             }
 
-            Query.Command.Item qEntityItem = new Query.Command.Item(Query.Command.QueryMode.Virtual, productCode, tableCode);
+            galrarix.Query.Command.Item qEntityItem = new galrarix.Query.Command.Item(galrarix.Query.Command.QueryMode.Virtual, productCode, tableCode);
             Types.Product.Item product;
             string productDesc = "";
             Types.Table.Item table;
@@ -161,7 +161,7 @@ namespace galrarix.Gateway.JavaScript
                     }
                     else
                     {
-                        qEntityItem.filter.Add(new Query.Command.FilterItem(product.superField.field.code, Query.Command.FilterOperator.Equals, superCode));
+                        qEntityItem.filter.Add(new galrarix.Query.Command.FilterItem(product.superField.field.code, galrarix.Query.Command.FilterOperator.Equals, superCode));
                     }
                 }
             }
@@ -194,15 +194,15 @@ namespace galrarix.Gateway.JavaScript
 
             jsonMeta.errorMessage = "";
 
-            foreach (Query.Data.RowItem metaRow in dsTableMetaFields.row.items)
+            foreach (galrarix.Query.Data.RowItem metaRow in dsTableMetaFields.row.items)
             {
                 WritebackColumnItem jsonColumn = new WritebackColumnItem(dsTableMetaFields, metaRow);
                 jsonMeta.columns.Add(jsonColumn);
             }
 
             //Options for this field only
-            queryCmd.filter.Add(new Query.Command.FilterItem("/Options",
-                                                             Query.Command.FilterOperator.Equals, "True"));
+            queryCmd.filter.Add(new galrarix.Query.Command.FilterItem("/Options",
+                                                             galrarix.Query.Command.FilterOperator.Equals, "True"));
             try
             {
 
@@ -214,7 +214,7 @@ namespace galrarix.Gateway.JavaScript
                     return metaStatus.ConvertResponse(responseIsXML);
                 }
 
-                foreach (Query.Data.RowItem metaRow in dsTableMetaFields.row.items)
+                foreach (galrarix.Query.Data.RowItem metaRow in dsTableMetaFields.row.items)
                 {
                     WritebackColumnItem jsonColumn = new WritebackColumnItem(dsTableMetaFields, metaRow);
                     jsonMeta.options.Add(jsonColumn);
@@ -248,7 +248,7 @@ namespace galrarix.Gateway.JavaScript
 
         public object MetadataDisplayListGet(string serviceCode, string productCode, string superCode, string tableCode)
         {
-            Query.Command.Item queryCmd = new Query.Command.Item(Query.Command.QueryMode.GetValidWritebackGridList, serviceCode, productCode, tableCode);
+            galrarix.Query.Command.Item queryCmd = new galrarix.Query.Command.Item(galrarix.Query.Command.QueryMode.GetValidWritebackGridList, serviceCode, productCode, tableCode);
 
             if (serviceCode.Length == 0)
             {
@@ -459,7 +459,7 @@ namespace galrarix.Gateway.JavaScript
                 jsonWriteback.tableCode = tableCode.Trim();
             }
 
-            Query.Command.Item queryCmd = new Query.Command.Item(Query.Command.QueryMode.GetValidWritebackGridList, serviceCode, jsonWriteback.productCode, jsonWriteback.tableCode);
+            galrarix.Query.Command.Item queryCmd = new galrarix.Query.Command.Item(galrarix.Query.Command.QueryMode.GetValidWritebackGridList, serviceCode, jsonWriteback.productCode, jsonWriteback.tableCode);
 
             if (serviceCode.Length == 0)
             {
@@ -621,7 +621,7 @@ namespace galrarix.Gateway.JavaScript
                             {
                                 dataListRecord.Add(valNull);
                             }
-                            else if (displayList.items[i].dataTypeBase == Schema.Field.CalDataTypeBase.Num)
+                            else if (displayList.items[i].dataTypeBase == galrarix.Schema.Field.CalDataTypeBase.Num)
                             {
                                 if (displayList.items[i].isIdentity == true)
                                 {
@@ -632,11 +632,11 @@ namespace galrarix.Gateway.JavaScript
                                     dataListRecord.Add(0);
                                 }
                             }
-                            else if (displayList.items[i].dataTypeBase == Schema.Field.CalDataTypeBase.Str)
+                            else if (displayList.items[i].dataTypeBase == galrarix.Schema.Field.CalDataTypeBase.Str)
                             {
                                 dataListRecord.Add("");
                             }
-                            else if (displayList.items[i].dataTypeBase == Schema.Field.CalDataTypeBase.Dte)
+                            else if (displayList.items[i].dataTypeBase == galrarix.Schema.Field.CalDataTypeBase.Dte)
                             {
                                 dataListRecord.Add("");
                             }
@@ -833,12 +833,12 @@ namespace galrarix.Gateway.JavaScript
 
         }
 
-        public WritebackColumnItem(Query.Data.Results dsTableMetaFields, Query.Data.RowItem row)
+        public WritebackColumnItem(galrarix.Query.Data.Results dsTableMetaFields, galrarix.Query.Data.RowItem row)
         {
             //Iterate through columns
             for (int j = 0; j < dsTableMetaFields.column.items.Count; j++)
             {
-                Query.Data.ColumnItem col = dsTableMetaFields.column.items[j];
+                galrarix.Query.Data.ColumnItem col = dsTableMetaFields.column.items[j];
 
                 try 
                 {

@@ -11,7 +11,6 @@ using galrarix.Server;
 using Command = galrarix.Query.Command.Item;
 using Item = galrarix.Query.Command.OutputItem;
 using Process = galrarix.Query.Process;
-using galrarix.Server.Subscription;
 
 namespace galrarix.Cube.Server
 {

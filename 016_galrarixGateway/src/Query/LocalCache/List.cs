@@ -6,26 +6,26 @@ using System.Text;
 using galrarix;
 using galrarix.Types;
 using galrarix.Schema;
-using galrarix.Schema.Definition;
 using galrarix.Query.Command;
 using galrarix.Query.Data;
 
 namespace galrarix.Gateway.Query.LocalCache
 {
+    using Field = galrarix.Schema.Field;
     /// <summary>
     /// Per-user cache registry. One Item per service code and user session, each backed by its own
     /// SQLite file in the work folder.
     /// </summary>
     public class List
     {
-        public Main _gateway;
+        public Gateway.Main _gateway;
         public Guid _userSessionID;
         public string errorMessage = null;
         public string workFolder;
         public List<Item> items = new List<Item>();
         public RegisteredQueryList registeredQueries = new RegisteredQueryList();
 
-        public List(Guid userSessionID, Main gateway)
+        public List(Guid userSessionID, Gateway.Main gateway)
         {
             _gateway = gateway;
             _userSessionID = userSessionID;

@@ -6,7 +6,6 @@ using System.Reflection;
 using JintEngine = global::Jint.Engine;
 
 using galrarix;
-using galrarix.Stdlib;
 using galrarix.Types;
 using galrarix.Query;
 

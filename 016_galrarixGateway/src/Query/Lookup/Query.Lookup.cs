@@ -2,7 +2,6 @@ using System;
 using System.Reflection;
 
 using galrarix;
-using galrarix.Stdlib;
 using galrarix.Types;
 using galrarix.Query;
 
