@@ -161,7 +161,7 @@ namespace galrarix.Gateway
 
 
                             string parsedDescription = "";
-                            resolver._queryItem = new Query.Command.Item((Query.Command.QueryMode.Select), fishyProduct.code, "");
+                            resolver._queryItem = new galrarix.Query.Command.Item((galrarix.Query.QueryMode.Detail), fishyProduct.code, "");
 
                             if (productItem.superField != null && productItem.superField.active)
                             {
@@ -170,7 +170,7 @@ namespace galrarix.Gateway
                                 {
                                     resolver.Parse(ref parsedSuperValue);
                                 }
-                                Query.Command.FilterItem filterItem = new Query.Command.FilterItem(productItem.superField.item.code, Query.Command.FilterOperator.Equal, parsedSuperValue);
+                                galrarix.Query.Command.FilterItem filterItem = new galrarix.Query.Command.FilterItem(productItem.superField.item.code, galrarix.Query.Command.FilterOperator.Equal, parsedSuperValue);
                                 resolver._queryItem.filter.Add(filterItem);
                             }
 

@@ -43,7 +43,7 @@ namespace galrarix.Gateway.FormDesigner
                 {
 
                     //local call only
-                    if (!galrarix.FormDesigner.Library.ListGet(_gateway.coreLocal, "", getFieldArrays, getStats, getData, ref list, ref errorMessage))
+                    if (!galrarix.FormDesigner.Library.ListGet(_gateway.coreLocal, "", getFieldArrays, getStats, getData, out list, out errorMessage))
                     {
                         return false;
                     }
@@ -65,7 +65,7 @@ namespace galrarix.Gateway.FormDesigner
                     {
                         // Remote replies arrive as binary XML and are read back into the same type
                         // the server wrote.
-                        list = (galrarix.FormDesigner.List)galrarix.Library.Serialize.XmlBinaryRead(buffer, typeof(galrarix.FormDesigner.List));
+                        list = (galrarix.FormDesigner.List)galrarix.Library.Serialize.XmlBinaryRead(buffer, typeof(galrarix.FormDesigner.List), true);
 
                         return true;
                     }
@@ -129,7 +129,7 @@ namespace galrarix.Gateway.FormDesigner
                 {
 
                     //local call only
-                    if (!galrarix.FormDesigner.Library.Find(_gateway.coreLocal, id, getFieldArrays, getStats, getData, ref formItem, ref errorMessage))
+                    if (!galrarix.FormDesigner.Library.Find(_gateway.coreLocal, id, getFieldArrays, getStats, getData, out formItem, out errorMessage))
                     {
                         return false;
                     }
@@ -144,7 +144,7 @@ namespace galrarix.Gateway.FormDesigner
                     byte[] buffer;
                     if (_gateway.coreRemote.items[target].proxy.FormDesignerFind(out buffer, out errorMessage, userSessionID, id, getFieldArrays, getStats, getData, ""))
                     {
-                        formItem = (galrarix.FormDesigner.FormItem)galrarix.Library.Serialize.XmlBinaryRead(buffer, typeof(galrarix.FormDesigner.FormItem));
+                        formItem = (galrarix.FormDesigner.FormItem)galrarix.Library.Serialize.XmlBinaryRead(buffer, typeof(galrarix.FormDesigner.FormItem), true);
 
                         return true;
                     }
@@ -180,7 +180,7 @@ namespace galrarix.Gateway.FormDesigner
                 {
 
                     //local call only
-                    if (!galrarix.FormDesigner.Library.Commit(_gateway.coreLocal, formItem,  options, ref errorMessage))
+                    if (!galrarix.FormDesigner.Library.Commit(_gateway.coreLocal, formItem,  options, out errorMessage))
                     {
                         return false;
                     }
@@ -194,7 +194,7 @@ namespace galrarix.Gateway.FormDesigner
               
                     // The form is written as binary XML for transport, so the remote side must
                     // read that same format.
-                    byte[] bufferFormItem = galrarix.Library.Serialize.XmlBinaryWrite(formItem);
+                    byte[] bufferFormItem = galrarix.Library.Serialize.XmlBinaryWrite(formItem, true);
                     if (_gateway.coreRemote.items[target].proxy.FormDesignerCommit(out errorMessage, userSessionID, bufferFormItem, options))
                     {
                         return true;
@@ -232,7 +232,7 @@ namespace galrarix.Gateway.FormDesigner
                 {
 
                     //local call only
-                    if (!galrarix.FormDesigner.Library.DeleteDataConditional(_gateway.coreLocal, id, dateStart, dateEnd, createdBy, submissionCode, other, ref errorMessage))
+                    if (!galrarix.FormDesigner.Library.DeleteDataConditional(_gateway.coreLocal, id, dateStart, dateEnd, createdBy, submissionCode, other, out errorMessage))
                     {
                         return false;
                     }
@@ -286,7 +286,7 @@ namespace galrarix.Gateway.FormDesigner
                 {
 
                     //local call only
-                    if (!galrarix.FormDesigner.Library.Delete(_gateway.coreLocal, id, ref errorMessage))
+                    if (!galrarix.FormDesigner.Library.Delete(_gateway.coreLocal, id, out errorMessage))
                     {
                         return false;
                     }

@@ -85,7 +85,7 @@ namespace galrarix.Gateway.JavaScript
       if (item == null    &&     !context.gateway.server.siteSetup.ProductSettingsGet(context.userSessionID, serviceCode, out item, productCode, "", ""))
         return false;
 
-      result = item.property.FindValue(codeOrName);
+      result = item.property.FindValue(codeOrName, null);
       if (result != null)
         return result;
 

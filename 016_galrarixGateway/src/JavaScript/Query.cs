@@ -98,7 +98,7 @@ namespace galrarix.Gateway.JavaScript
     }
     public string Execute(string serviceCode, string xmlQuery, string filterParams, bool returnXML, bool useOutputNames)
     {
-      galrarix.Query.Command.Item qi = new Command.Item();
+      galrarix.Query.Command.Item qi = new galrarix.Query.Command.Item();
       qi = qi.SerializeStringRead(xmlQuery);
       qi.serviceCode = serviceCode;
       return this._Execute(serviceCode, qi, filterParams, returnXML, useOutputNames, "");
@@ -119,7 +119,7 @@ namespace galrarix.Gateway.JavaScript
 
     }
 
-    public string _Execute(string serviceCode, Command.Item qi, string filterParams, bool returnXML, bool useOutputNames, string jsonDateFormat)
+    public string _Execute(string serviceCode, galrarix.Query.Command.Item qi, string filterParams, bool returnXML, bool useOutputNames, string jsonDateFormat)
     {
       // expects that the caller already has the qi in the right format and has the right serviceCode so those are not checked here
       if (serviceCode == null || serviceCode.Length == 0)

@@ -54,7 +54,7 @@ namespace galrarix.Gateway.JavaScript
 
     public Webhook.Item FindUrlPartMatch(string serviceCode, string urlPart)
     {
-      return this.context.gateway.server.webhook.Find(context.userSessionID, serviceCode, Webhook.FindMode.UrlPartMatch, urlPart);
+      return this.context.gateway.server.webhook.Find(context.userSessionID, serviceCode, Webhook.FindMode.UrlPart, urlPart);
     }
 
     public Webhook.Item FindHeader(string header)

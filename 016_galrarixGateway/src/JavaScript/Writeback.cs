@@ -71,7 +71,7 @@ namespace galrarix.Gateway.JavaScript
 
         public string _MetaDataGet(bool responseIsXML, string serviceCode, string productCode, string superCode, string tableCode)
         {
-            galrarix.Query.Command.Item queryCmd = new galrarix.Query.Command.Item(galrarix.Query.Command.QueryMode.Virtual, "System", "DmWritebackMeta");
+            galrarix.Query.Command.Item queryCmd = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.None, "System", "DmWritebackMeta");
 
             if (serviceCode == null || serviceCode.Length == 0)
             {
@@ -81,20 +81,20 @@ namespace galrarix.Gateway.JavaScript
             //Specify definitions to get
             queryCmd.serviceCode = serviceCode;
             queryCmd.filter.Add(new galrarix.Query.Command.FilterItem("/ProductCode",
-                                                             galrarix.Query.Command.FilterOperator.Equals, productCode));
+                                                             galrarix.Query.Command.FilterOperator.Equal, productCode));
 
             queryCmd.filter.Add(new galrarix.Query.Command.FilterItem("/SuperField",
-                                                             galrarix.Query.Command.FilterOperator.Equals, superCode));
+                                                             galrarix.Query.Command.FilterOperator.Equal, superCode));
 
             queryCmd.filter.Add(new galrarix.Query.Command.FilterItem("/TableCode",
-                                                             galrarix.Query.Command.FilterOperator.Equals, tableCode));
+                                                             galrarix.Query.Command.FilterOperator.Equal, tableCode));
             //Only get visible fields
             queryCmd.filter.Add(new galrarix.Query.Command.FilterItem("/IsVisible", 
-                                                                galrarix.Query.Command.FilterOperator.Equals, "True"));
+                                                                galrarix.Query.Command.FilterOperator.Equal, "True"));
 
 
-            queryCmd.output.Add(new galrarix.Query.Command.OutputItem("/TableCode", galrarix.Query.Command.OutputFunction._group, 1, "tableCode"));
-            queryCmd.output.Add(new galrarix.Query.Command.OutputItem("/FieldNo", galrarix.Query.Command.OutputFunction._group, 2, "fieldNo"));
+            queryCmd.output.Add(new galrarix.Query.Command.OutputItem("/TableCode", galrarix.Query.Command.OutputFunction.None, 1, "tableCode"));
+            queryCmd.output.Add(new galrarix.Query.Command.OutputItem("/FieldNo", galrarix.Query.Command.OutputFunction.None, 2, "fieldNo"));
             queryCmd.output.Add(new galrarix.Query.Command.OutputItem("/FieldCode", "fieldCode"));
             queryCmd.output.Add(new galrarix.Query.Command.OutputItem("/FieldDesc", "fieldDesc"));
             queryCmd.output.Add(new galrarix.Query.Command.OutputItem("/FieldDescExt", "fieldDescExt"));
@@ -130,7 +130,7 @@ namespace galrarix.Gateway.JavaScript
                 return metaStatus.ConvertResponse(responseIsXML);
             }
 
-            galrarix.Query.Command.Item qEntityItem = new galrarix.Query.Command.Item(galrarix.Query.Command.QueryMode.Virtual, productCode, tableCode);
+            galrarix.Query.Command.Item qEntityItem = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.None, productCode, tableCode);
             Types.Product.Item product;
             string productDesc = "";
             Types.Table.Item table;
@@ -161,7 +161,7 @@ namespace galrarix.Gateway.JavaScript
                     }
                     else
                     {
-                        qEntityItem.filter.Add(new galrarix.Query.Command.FilterItem(product.superField.field.code, galrarix.Query.Command.FilterOperator.Equals, superCode));
+                        qEntityItem.filter.Add(new galrarix.Query.Command.FilterItem(product.superField.field.code, galrarix.Query.Command.FilterOperator.Equal, superCode));
                     }
                 }
             }
@@ -202,7 +202,7 @@ namespace galrarix.Gateway.JavaScript
 
             //Options for this field only
             queryCmd.filter.Add(new galrarix.Query.Command.FilterItem("/Options",
-                                                             galrarix.Query.Command.FilterOperator.Equals, "True"));
+                                                             galrarix.Query.Command.FilterOperator.Equal, "True"));
             try
             {
 
@@ -248,7 +248,7 @@ namespace galrarix.Gateway.JavaScript
 
         public object MetadataDisplayListGet(string serviceCode, string productCode, string superCode, string tableCode)
         {
-            galrarix.Query.Command.Item queryCmd = new galrarix.Query.Command.Item(galrarix.Query.Command.QueryMode.GetValidWritebackGridList, serviceCode, productCode, tableCode);
+            galrarix.Query.Command.Item queryCmd = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Writeback, serviceCode, productCode, tableCode);
 
             if (serviceCode.Length == 0)
             {
@@ -459,7 +459,7 @@ namespace galrarix.Gateway.JavaScript
                 jsonWriteback.tableCode = tableCode.Trim();
             }
 
-            galrarix.Query.Command.Item queryCmd = new galrarix.Query.Command.Item(galrarix.Query.Command.QueryMode.GetValidWritebackGridList, serviceCode, jsonWriteback.productCode, jsonWriteback.tableCode);
+            galrarix.Query.Command.Item queryCmd = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Writeback, serviceCode, jsonWriteback.productCode, jsonWriteback.tableCode);
 
             if (serviceCode.Length == 0)
             {
@@ -621,7 +621,7 @@ namespace galrarix.Gateway.JavaScript
                             {
                                 dataListRecord.Add(valNull);
                             }
-                            else if (displayList.items[i].dataTypeBase == galrarix.Schema.Field.CalDataTypeBase.Num)
+                            else if (displayList.items[i].dataTypeBase == galrarix.Schema.Field.CalDataTypeBase.Number)
                             {
                                 if (displayList.items[i].isIdentity == true)
                                 {
@@ -632,11 +632,11 @@ namespace galrarix.Gateway.JavaScript
                                     dataListRecord.Add(0);
                                 }
                             }
-                            else if (displayList.items[i].dataTypeBase == galrarix.Schema.Field.CalDataTypeBase.Str)
+                            else if (displayList.items[i].dataTypeBase == galrarix.Schema.Field.CalDataTypeBase.String)
                             {
                                 dataListRecord.Add("");
                             }
-                            else if (displayList.items[i].dataTypeBase == galrarix.Schema.Field.CalDataTypeBase.Dte)
+                            else if (displayList.items[i].dataTypeBase == galrarix.Schema.Field.CalDataTypeBase.Date)
                             {
                                 dataListRecord.Add("");
                             }

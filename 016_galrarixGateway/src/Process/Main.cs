@@ -268,7 +268,7 @@ namespace galrarix.Gateway.Process
                                     }
                                     if (thisRestURL.Length == 0)
                                     {
-                                        thisRestURL = Query.Library.Publish.UrlBase("");
+                                        thisRestURL = galrarix.Query.Library.Publish.UrlBase("");
                                     }
                                     restUrl = restUrl.Replace("{_System.Rest.URL}", thisRestURL);
                                 }

@@ -93,7 +93,7 @@ namespace galrarix.Gateway.Query
 
                     }
 
-                    galrarix.Connection.Item connection = productItem.connectionTemplate.GetPrimaryConnection();
+                    galrarix.Connection.Template.Item connection = productItem.connectionTemplate.GetPrimaryConnection();
                     galrarix.Connection.ItemInstance connectionInstance = new galrarix.Connection.ItemDetails(connection).CreateInstance();
                     
 
@@ -102,7 +102,7 @@ namespace galrarix.Gateway.Query
 					try
 					{
 
-                        galrarix.Query.Library.AccessAsync accessAsync = new galrarix.Query.Library.AccessAsync();
+                        galrarix.AccessAsync accessAsync = new galrarix.AccessAsync();
 
 
 						if ( sqlGoSep.Length>0 )
@@ -124,7 +124,7 @@ namespace galrarix.Gateway.Query
                             accessAsync.ExecuteCommandAsync(connectionInstance, sqlCmd, overrideTimeout);                   							
 						}
 
-                        galrarix.Query.Library.Access.ConnectionClose(connectionInstance);
+                        galrarix.Access.ConnectionClose(connectionInstance);
 					} 
 					catch ( Exception exSql) 
 					{
@@ -137,7 +137,7 @@ namespace galrarix.Gateway.Query
                             errorMessage = "SQL Error: " + exSql.Message;
                         }
 
-                        galrarix.Query.Library.Access.ConnectionClose(connectionInstance);
+                        galrarix.Access.ConnectionClose(connectionInstance);
                         return false;
                     }
 
@@ -214,7 +214,7 @@ namespace galrarix.Gateway.Query
 
 					}
 
-                    Connection.Item connection = productItem.connectionTemplate.GetPrimaryConnection();
+                    Connection.Template.Item connection = productItem.connectionTemplate.GetPrimaryConnection();
                     Connection.ItemInstance connectionInstance = new galrarix.Connection.ItemDetails(connection).CreateInstance();
 
 					int batchSectionNo = 0;
@@ -228,17 +228,17 @@ namespace galrarix.Gateway.Query
 								batchSectionNo += 1;
                                 if (Library.Strings.GroomWhiteSpace(bufferSectionn).Length > 0)
                                 {
-                                    galrarix.Query.Library.Access.ExecuteCommand(connectionInstance, bufferSectionn);
+                                    galrarix.Access.ExecuteCommand(connectionInstance, bufferSectionn);
                                 
                                 }
 							}
 						} 
 						else 
 						{
-                            galrarix.Query.Library.Access.ExecuteCommand(connectionInstance, sqlCmd);							
+                            galrarix.Access.ExecuteCommand(connectionInstance, sqlCmd);							
 						}
 
-                        galrarix.Query.Library.Access.ConnectionClose(connectionInstance);
+                        galrarix.Access.ConnectionClose(connectionInstance);
 					} 
 					catch ( Exception exSql) 
 					{
@@ -251,7 +251,7 @@ namespace galrarix.Gateway.Query
                             errorMessage = "SQL Error: " + exSql.Message;
                         }
 
-                        galrarix.Query.Library.Access.ConnectionClose(connectionInstance);
+                        galrarix.Access.ConnectionClose(connectionInstance);
                         return false;
                     }
 
@@ -329,7 +329,7 @@ namespace galrarix.Gateway.Query
 
                     }
 
-                    Connection.Item connection = productItem.connectionTemplate.GetPrimaryConnection();
+                    Connection.Template.Item connection = productItem.connectionTemplate.GetPrimaryConnection();
                     Connection.ItemInstance connectionInstance = new galrarix.Connection.ItemDetails(connection).CreateInstance();
 
                     ArrayList dsA = new ArrayList();
@@ -338,7 +338,7 @@ namespace galrarix.Gateway.Query
 
                         ArrayList row = null;
 
-                        using (var reader = galrarix.Query.Library.Access.DataReaderOpen(connectionInstance, sqlCmd))
+                        using (var reader = galrarix.Access.DataReaderOpen(connectionInstance, sqlCmd))
                         {
 
                             while (reader.Read())
@@ -359,7 +359,7 @@ namespace galrarix.Gateway.Query
                             }
 						}
 
-                        galrarix.Query.Library.Access.ConnectionClose(connectionInstance);
+                        galrarix.Access.ConnectionClose(connectionInstance);
                         ds = dsA.ToArray();
 
                         return true;
@@ -367,7 +367,7 @@ namespace galrarix.Gateway.Query
                     catch (Exception exSql)
                     {
                         errorMessage = exSql.Message;
-                        galrarix.Query.Library.Access.ConnectionClose(connectionInstance);
+                        galrarix.Access.ConnectionClose(connectionInstance);
                         return false;
                     }
                 }
@@ -3009,7 +3009,7 @@ namespace galrarix.Gateway.Query
 
                 if ( target == -1)
                 {
-                    if (!galrarix.Query.Library.Periods.Delete( _gateway.coreLocal, uniqueCode, ref errorMessage ) )
+                    if (!galrarix.Query.Library.Periods.Delete( _gateway.coreLocal, uniqueCode, out errorMessage ) )
                     {
 						return false;
 					}
@@ -3041,7 +3041,7 @@ namespace galrarix.Gateway.Query
 
                 if ( target == -1)
                 {
-                    if (!galrarix.Query.Library.Periods.Update( _gateway.coreLocal, periodsItem, ref errorMessage ) )
+                    if (!galrarix.Query.Library.Periods.Update( _gateway.coreLocal, periodsItem, out errorMessage ) )
                     {
 						return false;
 					}
@@ -3076,7 +3076,7 @@ namespace galrarix.Gateway.Query
                 {
 
 					string errorMessage="";
-                    if (!galrarix.Query.Library.Periods.Find( _gateway.coreLocal, uniqueCode, ref periodsItem, ref errorMessage ) )
+                    if (!galrarix.Query.Library.Periods.Find( _gateway.coreLocal, uniqueCode, out periodsItem, out errorMessage ) )
                     {
 						return false;
 					}
@@ -3113,7 +3113,7 @@ namespace galrarix.Gateway.Query
                 if ( target == -1)
                 {
 
-                    if (!galrarix.Query.Library.Periods.ListGet( _gateway.coreLocal, "", ref periodsList, ref errorMessage ) )
+                    if (!galrarix.Query.Library.Periods.ListGet( _gateway.coreLocal, "", out periodsList, out errorMessage ) )
                     {
 						return false;
 					}
@@ -3160,7 +3160,7 @@ namespace galrarix.Gateway.Query
                 if ( target == -1)
                 {
 					string errorMessage="";
-                    if (!galrarix.Query.Library.PublishTemplates.Find( _gateway.coreLocal, code, ref templateItem, ref errorMessage ) )
+                    if (!galrarix.Query.Library.PublishTemplates.Find( _gateway.coreLocal, code, out templateItem, out errorMessage ) )
                     {
 						return false;
 					}
@@ -3205,7 +3205,7 @@ namespace galrarix.Gateway.Query
 
                 if ( target == -1)
                 {
-                    if (!galrarix.Query.Library.PublishTemplates.ListGet(_gateway.coreLocal, ref templatesList, ref errorMessage ) )
+                    if (!galrarix.Query.Library.PublishTemplates.ListGet(_gateway.coreLocal, out templatesList, out errorMessage ) )
                     {
 						return false;
 					}
@@ -3252,7 +3252,7 @@ namespace galrarix.Gateway.Query
 
                 if ( target == -1)
                 {
-                    if (!galrarix.Query.Library.PublishTemplates.Update( _gateway.coreLocal, templateItem, ref errorMessage ) )
+                    if (!galrarix.Query.Library.PublishTemplates.Update( _gateway.coreLocal, templateItem, out errorMessage ) )
                     {
 						return false;
 					}
@@ -3291,7 +3291,7 @@ namespace galrarix.Gateway.Query
 
                 if ( target == -1)
                 {
-                    if (!galrarix.Query.Library.PublishTemplates.Delete( _gateway.coreLocal, code, ref errorMessage ) )
+                    if (!galrarix.Query.Library.PublishTemplates.Delete( _gateway.coreLocal, code, out errorMessage ) )
                     {
 						return false;
 					}
@@ -3335,7 +3335,7 @@ namespace galrarix.Gateway.Query
 
                 if ( target == -1)
                 {
-                    if (!galrarix.Query.Library.FilterMap.Delete( _gateway.coreLocal, uniqueCode, ref errorMessage ) )
+                    if (!galrarix.Query.Library.FilterMap.Delete( _gateway.coreLocal, uniqueCode, out errorMessage ) )
                     {
 						return false;
 					}
@@ -3372,7 +3372,7 @@ namespace galrarix.Gateway.Query
 
                 if ( target == -1)
                 {
-                    if (!galrarix.Query.Library.FilterMap.Update( _gateway.coreLocal, item, ref errorMessage ) )
+                    if (!galrarix.Query.Library.FilterMap.Update( _gateway.coreLocal, item, out errorMessage ) )
                     {
 						return false;
 					}
@@ -3413,7 +3413,7 @@ namespace galrarix.Gateway.Query
                 if ( target == -1)
                 {
 
-                    if (!galrarix.Query.Library.FilterMap.Find( _gateway.coreLocal, uniqueCode, ref item, ref errorMessage ) )
+                    if (!galrarix.Query.Library.FilterMap.Find( _gateway.coreLocal, uniqueCode, out item, out errorMessage ) )
                     {
 						return false;
 					}
@@ -3458,7 +3458,7 @@ namespace galrarix.Gateway.Query
 
                 if ( target == -1)
                 {
-                    if (!galrarix.Query.Library.FilterMap.ListGet( _gateway.coreLocal, "",  ref list, ref errorMessage ) )
+                    if (!galrarix.Query.Library.FilterMap.ListGet( _gateway.coreLocal, "",  out list, out errorMessage ) )
                     {
 						return false;
 					}
@@ -3506,7 +3506,7 @@ namespace galrarix.Gateway.Query
 
                 if ( target == -1)
                 {
-                    if (!galrarix.Query.Library.FilterMap.UpdateCodePath( _gateway.coreLocal, list, codePathMatch, ref errorMessage ) )
+                    if (!galrarix.Query.Library.FilterMap.UpdateCodePath( _gateway.coreLocal, list, codePathMatch, out errorMessage ) )
                     {
 						return false;
 					}
@@ -3557,7 +3557,7 @@ namespace galrarix.Gateway.Query
 
                 if ( target == -1)
                 {
-                    if (!galrarix.Query.Library.SecurityRole.Delete( _gateway.coreLocal, uniqueCode, ref errorMessage ) )
+                    if (!galrarix.Query.Library.SecurityRole.Delete( _gateway.coreLocal, uniqueCode, out errorMessage ) )
                     {
 						return false;
 					}
@@ -3594,7 +3594,7 @@ namespace galrarix.Gateway.Query
 
                 if ( target == -1)
                 {
-                    if (!galrarix.Query.Library.SecurityRole.Update( _gateway.coreLocal, item, ref errorMessage ) )
+                    if (!galrarix.Query.Library.SecurityRole.Update( _gateway.coreLocal, item, out errorMessage ) )
                     {
 						return false;
 					}
@@ -3635,7 +3635,7 @@ namespace galrarix.Gateway.Query
                 if ( target == -1)
                 {
 
-                    if (!galrarix.Query.Library.SecurityRole.Find( _gateway.coreLocal, uniqueCode, ref item, ref errorMessage ) )
+                    if (!galrarix.Query.Library.SecurityRole.Find( _gateway.coreLocal, uniqueCode, out item, out errorMessage ) )
                     {
 						return false;
 					}
@@ -3679,7 +3679,7 @@ namespace galrarix.Gateway.Query
 
                 if ( target == -1)
                 {
-                    if (!galrarix.Query.Library.SecurityRole.ListGet( _gateway.coreLocal, "",  ref list, ref errorMessage ) )
+                    if (!galrarix.Query.Library.SecurityRole.ListGet( _gateway.coreLocal, "",  out list, out errorMessage ) )
                     {
 						return false;
 					}
@@ -3736,7 +3736,7 @@ namespace galrarix.Gateway.Query
 
                 if ( target == -1)
                 {
-                    if (!galrarix.Query.Library.SecurityRole.UpdateCodePath( _gateway.coreLocal, list, codePathMatch, ref errorMessage ) )
+                    if (!galrarix.Query.Library.SecurityRole.UpdateCodePath( _gateway.coreLocal, list, codePathMatch, out errorMessage ) )
                     {
 						return false;
 					}
@@ -3871,7 +3871,7 @@ namespace galrarix.Gateway.Query
 																	false  ,
 																	true,
                                                                     null,
-                                                                    ref publishList )
+                                                                    out publishList )
                    )
                 {
 
@@ -3930,11 +3930,11 @@ namespace galrarix.Gateway.Query
                     try
                     {
 
-						return galrarix.Query.Library.Publish.ListGet( _gateway.coreLocal, ref publishList, showHidden, true, ref errorMessage  );
+						return galrarix.Query.Library.Publish.ListGet( _gateway.coreLocal, out publishList, showHidden, true, out errorMessage  );
                     }
                     catch
                     {
-                        return galrarix.Query.Library.Publish.ListFastGet(_gateway.coreLocal, userSessionID, showHidden, ref publishList, ref errorMessage);
+                        return galrarix.Query.Library.Publish.ListFastGet(_gateway.coreLocal, userSessionID, showHidden, out publishList, out errorMessage);
                     }
 				} 
 				else 
@@ -4355,7 +4355,7 @@ namespace galrarix.Gateway.Query
 
 				if ( target == -1)
 				{
-					return _gateway.coreLocal.server.annotations.Rename( oldCodeUnique, newCodeUnique, ref errorMessage  );
+					return _gateway.coreLocal.server.annotations.Rename( oldCodeUnique, newCodeUnique, out errorMessage  );
 				}
 				else
 				{
@@ -4395,7 +4395,7 @@ namespace galrarix.Gateway.Query
 
                 if ( target == -1)
                 {
-                    if (!_gateway.coreLocal.server.annotations.Update( annotationItem, ref errorMessage ) )
+                    if (!_gateway.coreLocal.server.annotations.Update( annotationItem, out errorMessage ) )
                     {
 						return false;
 					}
@@ -4439,7 +4439,7 @@ namespace galrarix.Gateway.Query
 
                 if ( target == -1)
                 {
-                    if (!_gateway.coreLocal.server.annotations.Delete( codeUnique, previousDays, lineNo, ref errorMessage ) )
+                    if (!_gateway.coreLocal.server.annotations.Delete( codeUnique, previousDays, lineNo, out errorMessage ) )
                     {
 						return false;
 					}

@@ -108,7 +108,7 @@ namespace galrarix.Gateway.Scheduler
                 int uniqueProxyIndex = _gateway.getTarget(serviceCode);
                 if (uniqueProxyIndex == -1)
                 {
-                    if (!galrarix.Query.Library.Scheduler.DeleteHistory(_gateway.coreLocal, codeUnique, previousMinutes, ref errorMessage))
+                    if (!galrarix.Query.Library.Scheduler.DeleteHistory(_gateway.coreLocal, codeUnique, previousMinutes, out errorMessage))
                     {
                         return false;
                     }
@@ -313,7 +313,7 @@ namespace galrarix.Gateway.Scheduler
                 int uniqueProxyIndex = _gateway.getTarget(serviceCode);
                 if (uniqueProxyIndex == -1)
                 {
-                    return galrarix.Query.Library.Scheduler.TaskLastRunGet(_gateway.coreLocal, codeUnique, defaultIfNothingFound, ref runUniqueId, ref lastRunStartUtc, ref lastRunFinishUtc);
+                    return galrarix.Query.Library.Scheduler.TaskLastRunGet(_gateway.coreLocal, codeUnique, defaultIfNothingFound, out runUniqueId, out lastRunStartUtc, out lastRunFinishUtc);
                 }
                 else
                 {

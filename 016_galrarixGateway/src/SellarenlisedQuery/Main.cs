@@ -632,7 +632,7 @@ namespace galrarix.Gateway.SellarenlisedQuery
                     if (mqDbList.Find(mqDatabaseId, out mqDbItem))
                     {
                         mqDbItem.Sync(_gateway.coreLocal,false);                        
-                        return mqDbItem.TableOptionsSet(userSessionID, mqTableId, options,ref errorMessage);
+                        return mqDbItem.TableOptionsSet(userSessionID, mqTableId, options,out errorMessage);
                     }
                     else
                     {
@@ -691,7 +691,7 @@ namespace galrarix.Gateway.SellarenlisedQuery
                     if (mqDbList.Find(mqDatabaseId, out mqDbItem))
                     {
                         mqDbItem.Sync(_gateway.coreLocal, false);
-                        return mqDbItem.TableDataCleardown(userSessionID, mqTableId, ref errorMessage);
+                        return mqDbItem.TableDataCleardown(userSessionID, mqTableId, out errorMessage);
                     }
                     else
                     {
@@ -776,7 +776,7 @@ namespace galrarix.Gateway.SellarenlisedQuery
             }
         }
 
-        public bool TableUpdate(Guid userSessionID, string serviceCode, Guid mqDatabaseId, SellarenlisedQuery.Table.Item mqTableItem, Query.Command.Item newSeedQueryItem, bool newMode, bool forceDataRefresh,bool requiresReSync, out string errorMessage)
+        public bool TableUpdate(Guid userSessionID, string serviceCode, Guid mqDatabaseId, SellarenlisedQuery.Table.Item mqTableItem, galrarix.Query.Command.Item newSeedQueryItem, bool newMode, bool forceDataRefresh,bool requiresReSync, out string errorMessage)
         {
             errorMessage = "";
             int target = -99;
@@ -805,7 +805,7 @@ namespace galrarix.Gateway.SellarenlisedQuery
                         //check database is allowed i.e enabled = checkbox in edit database
                         if (mqTableItem.refresh.useInMemory )
                         {
-                            if (!dbItem.InMemorySetupOK(ref errorMessage))
+                            if (!dbItem.InMemorySetupOK(out errorMessage))
                             {
                                 return false;
                             }
@@ -844,12 +844,12 @@ namespace galrarix.Gateway.SellarenlisedQuery
                                     galrarix.Library.Strings.FindBlock("<clonedata:", ">", ref mqTableItem.author, out delTok, out cloneFromTableId);
                                     Guid cloneFromTableIdValid = Library.Data.ValGuid(cloneFromTableId);
                                     //cleardown existing table data
-                                    if (!dbItem.TableDataCleardown(userSessionID, mqTableItem.ID, ref errorMessage))
+                                    if (!dbItem.TableDataCleardown(userSessionID, mqTableItem.ID, out errorMessage))
                                     {
                                         return false;
                                     }
                                     // insert into new table select * from original table, inherits all attributes including web service updates etc
-                                    return dbItem.TableDataClone(userSessionID, mqTableItem.ID, cloneFromTableIdValid, ref errorMessage);
+                                    return dbItem.TableDataClone(userSessionID, mqTableItem.ID, cloneFromTableIdValid, out errorMessage);
                                 }
                                 else
                                 {

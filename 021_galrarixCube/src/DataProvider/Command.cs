@@ -4,6 +4,7 @@ using galrarix.Query.Command;
 using galrarix.Library;
 using galrarix.Query.Data;
 using System.Collections.Generic;
+using galrarix.DataProvider;
 
 namespace galrarix.Cube.DataProvider
 {

@@ -6,6 +6,7 @@ using galrarix.Schema.Field;
 using galrarix.Schema.Table;
 using galrarix.Schema.Process;
 using galrarix.Query.Data;
+using galrarix.DataProvider;
 
 namespace galrarix.Cube.DataProvider
 {

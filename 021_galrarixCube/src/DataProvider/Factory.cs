@@ -1,4 +1,5 @@
 using System.Data.Common;
+using galrarix.DataProvider;
 
 namespace galrarix.Cube.DataProvider
 {

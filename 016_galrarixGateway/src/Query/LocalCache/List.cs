@@ -57,7 +57,7 @@ namespace galrarix.Gateway.Query.LocalCache
                 string workFolder = WorkFolderGet();
                 if (!Directory.Exists(workFolder))
                     return;
-                string[] files = galrarix.Library.Files.FolderGetFiles(workFolder, false);
+                string[] files = (string[])galrarix.Library.Files.FolderGetFiles(workFolder, false).ToArray(typeof(string));
                 foreach (string cacheDbPath in files)
                 {
                     try
@@ -110,7 +110,7 @@ namespace galrarix.Gateway.Query.LocalCache
                 // belong to no current item.
                 try
                 {
-                    string[] files = galrarix.Library.Files.FolderGetFiles(this.workFolder, false);
+                    string[] files = (string[])galrarix.Library.Files.FolderGetFiles(this.workFolder, false).ToArray(typeof(string));
                     foreach (string cacheDbPath in files)
                     {
                         try
@@ -457,7 +457,7 @@ namespace galrarix.Gateway.Query.LocalCache
                             string refreshSQL = "select Substring([Code],8,32),[ValueDateTime] from " + dbItem.DatabaseNameGet() + ".[dbo].[mdProperties] WITH(NOLOCK) where [Code] like 'SYS-TB-%-RefreshEnd'";
                             try
                             {
-                                object[][] rows;
+                                object[] rows;
                                 if (this._gateway.query.SqlQueryToArray(this._userSessionID, seedQueryItem.serviceCode, coreProduct.code, refreshSQL, out errorMessage, out rows))
                                 {
                                     foreach (object[] row in rows)

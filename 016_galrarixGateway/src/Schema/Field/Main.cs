@@ -169,7 +169,7 @@ namespace galrarix.Gateway.Schema.Field
 						codePathParent = fieldTypeItem.codePath;
 					}
 
-					if (!tableSchemaItem.field.Transfer(userSessionID, queryItem, ref fieldHierarchy, showHiddenFields, hideMandatoryFields, codePathParent))
+					if (!tableSchemaItem.field.Transfer(userSessionID, queryItem, out fieldHierarchy, showHiddenFields, hideMandatoryFields, codePathParent))
 						return false;
 				}
 				else

@@ -6,7 +6,7 @@ namespace galrarix.Gateway.Server.SiteSetup
 	public class Main
 	{
 		private galrarix.Gateway.Main _gateway;
-		private galrarix.Engine.Core _core;
+		private galrarix.Core _core;
 		private string serviceNotRunningMes = "The Remote Service you were connected to is no longer responding.\r\nYou can try again or restart the application\r\n\r\n";
 		private string clientDatabaseDownMes = "Recommend restarting the application as there may be a problem with the connection to the System database or Service \r\n\r\n";
 

@@ -1,7 +1,7 @@
 using System.Data;
 using System.Data.Common;
 
-namespace galrarix.Cube.DataProvider
+namespace galrarix.DataProvider
 {
     /// <summary>
     /// Transaction placeholder that only records its connection and isolation level.

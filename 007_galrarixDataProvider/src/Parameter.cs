@@ -1,7 +1,7 @@
 using System.Data;
 using System.Data.Common;
 
-namespace galrarix.Cube.DataProvider
+namespace galrarix.DataProvider
 {
     /// <summary>
     /// Parameter with plain backing fields. The defaults are a String type, Input direction, and an

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Data.Common;
 
-namespace galrarix.Cube.DataProvider
+namespace galrarix.DataProvider
 {
     /// <summary>
     /// Parameter collection backed by a list. Every item is cast to this provider's Parameter, so
