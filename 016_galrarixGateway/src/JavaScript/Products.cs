@@ -11,6 +11,7 @@ namespace galrarix.Gateway.JavaScript
 {
   using Product = galrarix.Types.Product;
   using ProductSettings = galrarix.Server.ProductSettings;
+  using Property = galrarix.Schema.Property;
   public class Products
   {
     AppContext context;

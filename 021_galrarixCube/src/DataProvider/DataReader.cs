@@ -4,7 +4,6 @@ using System.Data.Common;
 using galrarix.Query.Command;
 using galrarix.Query.Data;
 using galrarix.Library;
-using Column = galrarix.Query.Data.Cell;
 using Row = galrarix.Query.Data.RowItem;
 using System.Collections.Generic;
 

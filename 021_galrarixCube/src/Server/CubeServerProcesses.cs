@@ -26,7 +26,7 @@ namespace galrarix.Cube.Server
         /// </summary>
         public static void BuildProductTables(Schema.Process.Context context)
         {
-            Settings settings = context.productItem.core.server.settings;
+            galrarix.Server.Settings.Main settings = context.productItem.core.server.settings;
 
             galrarix.Server.UserSession.Item userSession;
 

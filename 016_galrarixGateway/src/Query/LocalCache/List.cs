@@ -467,12 +467,12 @@ namespace galrarix.Gateway.Query.LocalCache
                                         // reloads them. Only the table being synced now sets the
                                         // local forceRefresh.
                                         Guid tableID = Guid.Parse(row[0].ToString());
-                                        DateTime refreshedOn = galrarix.Library.Data.ValDateTime(row[1]);
+                                        DateTime tableRefreshedOn = galrarix.Library.Data.ValDateTime(row[1]);
                                         galrarix.Schema.Table.Item refreshTable;
                                         if (coreProduct.table.FindID(tableID, out refreshTable))
                                         {
                                             TableSyncData refreshSyncData = refreshTable.LocalCacheDataSyncGet() as TableSyncData;
-                                            if (refreshSyncData != null && refreshedOn > refreshSyncData.refreshedOn)
+                                            if (refreshSyncData != null && tableRefreshedOn > refreshSyncData.refreshedOn)
                                             {
                                                 refreshSyncData.forceRefresh = true;
                                                 if (coreTable.ID.Equals(refreshTable.ID))
@@ -524,7 +524,7 @@ namespace galrarix.Gateway.Query.LocalCache
                 {
                     foreach (galrarix.Schema.Field.Item coreField in coreTable.field.items)
                     {
-                        if (!coreField.visible || coreField.category != Field.Category.Standard)
+                        if (!coreField.visible || coreField.category != Field.Category.Field)
                             continue;
                         if ((coreField.code.StartsWith("slmqs_") || coreField.code.StartsWith("slmqv_")) && !coreField.code.StartsWith("slmqs_id"))
                             continue;
@@ -532,25 +532,21 @@ namespace galrarix.Gateway.Query.LocalCache
                             tableSqlCreate += ",\r\n";
                         string fieldName = coreField.sql.name;
                         string fieldType = "TEXT";
-                        if (coreField.dataType == Field.CalDataType.BitYesNo)
+                        if (coreField.dataType == Field.CalDataType.Boolean)
                             fieldType = "INTEGER";
                         else if (coreField.dataType == Field.CalDataType.Date)
                             fieldType = "DATE";
                         else if (coreField.dataTypeBase == Field.CalDataTypeBase.Time)
                             fieldType = "DATETIME";
-                        else if (coreField.dataType == Field.CalDataType.Guid)
+                        else if (coreField.dataType == Field.CalDataType.GUID)
                             fieldType = "TEXT(36)";
-                        else if (coreField.dataType == Field.CalDataType.File)
+                        else if (coreField.dataType == Field.CalDataType.BinaryDocument)
                             fieldType = "TEXT";
-                        else if (coreField.dataType == Field.CalDataType.Locale)
-                            fieldType = "TEXT(8)";
-                        else if (coreField.dataType == Field.CalDataType.EntityLocale)
-                            fieldType = "TEXT(8)";
                         else if (coreField.dataType == Field.CalDataType.Integer)
                             fieldType = "INTEGER";
                         else if (coreField.dataTypeBase == Field.CalDataTypeBase.Number)
                             fieldType = "REAL";
-                        else if (coreField.dataType == Field.CalDataType.Text)
+                        else if (coreField.dataType == Field.CalDataType.String)
                         {
                             if (coreField.sql.length > 0 && coreField.sql.length < 4000)
                                 fieldType = "TEXT(" + coreField.sql.length.ToString() + ")";
@@ -562,7 +558,7 @@ namespace galrarix.Gateway.Query.LocalCache
                         // 1-based column positions are kept tab-delimited, e.g. "\t3\t\t7\t", so
                         // the insert loop can match a cell index exactly without "1" matching
                         // "11".
-                        if (coreField.dataType == Field.CalDataType.BitYesNo)
+                        if (coreField.dataType == Field.CalDataType.Boolean)
                         {
                             columnListInt += "\t" + fieldIndex.ToString() + "\t";
                             containsInt = true;
@@ -584,7 +580,7 @@ namespace galrarix.Gateway.Query.LocalCache
                     {
                         foreach (galrarix.Schema.Field.Item coreField in coreTable.field.items)
                         {
-                            if (coreField.visible && coreField.category == Field.Category.Standard && coreField.behaviour.output.restrict != Field.OutputRestrictions.HideAll)
+                            if (coreField.visible && coreField.category == Field.Category.Field && coreField.behaviour.output.restrict != Field.OutputRestrictions.Suppress)
                                 seedQueryItem.output.Add(new galrarix.Query.Command.OutputItem("/" + coreField.code));
                         }
                     }
@@ -606,7 +602,7 @@ namespace galrarix.Gateway.Query.LocalCache
                         Field.CalDataType fieldDataType = galrarix.Query.Library.Output.GetDataType(outputItem);
                         fieldIndex++;
                         string fieldType = "TEXT";
-                        if (fieldDataType == Field.CalDataType.BitYesNo)
+                        if (fieldDataType == Field.CalDataType.Boolean)
                         {
                             fieldType = "INTEGER";
                             columnListInt += "\t" + fieldIndex.ToString() + "\t";
@@ -620,27 +616,15 @@ namespace galrarix.Gateway.Query.LocalCache
                         }
                         else if (fieldDataType == Field.CalDataType.DateTime)
                             fieldType = "DATETIME";
-                        else if (fieldDataType == Field.CalDataType.DateTimeX)
-                            fieldType = "DATETIME";
-                        else if (fieldDataType == Field.CalDataType.Guid)
+                        else if (fieldDataType == Field.CalDataType.GUID)
                             fieldType = "TEXT(36)";
-                        else if (fieldDataType == Field.CalDataType.File)
+                        else if (fieldDataType == Field.CalDataType.BinaryDocument)
                             fieldType = "TEXT";
-                        else if (fieldDataType == Field.CalDataType.Locale)
-                            fieldType = "TEXT(8)";
-                        else if (fieldDataType == Field.CalDataType.EntityLocale)
-                            fieldType = "TEXT(8)";
                         else if (fieldDataType == Field.CalDataType.Integer)
-                            fieldType = "INTEGER";
-                        else if (fieldDataType == Field.CalDataType.DataKey)
                             fieldType = "INTEGER";
                         else if (fieldDataType == Field.CalDataType.Decimal)
                             fieldType = "REAL";
-                        else if (fieldDataType == Field.CalDataType.DecimalNullable)
-                            fieldType = "REAL";
-                        else if (fieldDataType == Field.CalDataType.Double)
-                            fieldType = "REAL";
-                        else if (fieldDataType == Field.CalDataType.Text)
+                        else if (fieldDataType == Field.CalDataType.String)
                         {
                             int fieldLength = galrarix.Query.Library.Output.GetDataLength(outputItem);
                             if (fieldLength > 0 && fieldLength < 4000)
@@ -732,10 +716,10 @@ namespace galrarix.Gateway.Query.LocalCache
                                 if (indexCount > 3 || !coreTable.field.FindCode(outputItem.name, out coreField))
                                     continue;
                                 if (coreField.sql.name.Contains("{") || coreField.sql.name.Contains("(") || coreField.sql.name.Contains("+") ||
-                                    coreField.dataType == Field.CalDataType.Decimal || coreField.dataType == Field.CalDataType.DecimalNullable || coreField.dataType == Field.CalDataType.Double ||
-                                    coreField.dataType == Field.CalDataType.Image || coreField.dataType == Field.CalDataType.File ||
-                                    coreField.dataTypeBase == Field.CalDataTypeBase.File ||
-                                    ( coreField.dataTypeBase == Field.CalDataTypeBase.Text && ( coreField.sql.length <= 0 || coreField.sql.length > 100 ) ) ||
+                                    coreField.dataType == Field.CalDataType.Decimal ||
+                                    coreField.dataType == Field.CalDataType.BinaryPicture || coreField.dataType == Field.CalDataType.BinaryDocument ||
+                                    coreField.dataTypeBase == Field.CalDataTypeBase.Binary ||
+                                    ( coreField.dataTypeBase == Field.CalDataTypeBase.String && ( coreField.sql.length <= 0 || coreField.sql.length > 100 ) ) ||
                                     columnList.Contains(coreField.sql.name)
                                 )
                                     continue;
@@ -814,10 +798,10 @@ namespace galrarix.Gateway.Query.LocalCache
                             if (indexCount > 3)
                                 break;
                             if (coreField.sql.name.Contains("{") || coreField.sql.name.Contains("(") || coreField.sql.name.Contains("+") ||
-                                coreField.dataType == Field.CalDataType.Decimal || coreField.dataType == Field.CalDataType.DecimalNullable || coreField.dataType == Field.CalDataType.Double ||
-                                coreField.dataType == Field.CalDataType.Image || coreField.dataType == Field.CalDataType.File ||
-                                coreField.dataTypeBase == Field.CalDataTypeBase.File ||
-                                ( coreField.dataTypeBase == Field.CalDataTypeBase.Text && ( coreField.sql.length <= 0 || coreField.sql.length > 100 ) ) ||
+                                coreField.dataType == Field.CalDataType.Decimal ||
+                                coreField.dataType == Field.CalDataType.BinaryPicture || coreField.dataType == Field.CalDataType.BinaryDocument ||
+                                coreField.dataTypeBase == Field.CalDataTypeBase.Binary ||
+                                ( coreField.dataTypeBase == Field.CalDataTypeBase.String && ( coreField.sql.length <= 0 || coreField.sql.length > 100 ) ) ||
                                 columnList.Contains(coreField.sql.name) ||
                                 !registeredQueryItem.outputCodePathList.Contains("[/" + coreField.code + "]")
                             )

@@ -312,7 +312,7 @@ namespace galrarix.Gateway.Query.LocalCache
                                         // their values.
                                         if (tfi.op == galrarix.Query.Command.FilterOperator.None && chkFilterItem.op == galrarix.Query.Command.FilterOperator.None)
                                             srcOk = true;
-                                        else if (tfi.op == chkFilterItem.op && queryItem.filter.FindCodePathValue(tfi.codePath).Equals(i.queryItem.filter.FindCodePathValue(tfi.codePath)))
+                                        else if (tfi.op == chkFilterItem.op && queryItem.filter.FindCodePathValue(tfi.codePath, 0, 0, "").Equals(i.queryItem.filter.FindCodePathValue(tfi.codePath, 0, 0, "")))
                                             srcOk = true;
                                         else if (galrarix.Query.Library.Output.GetOutputRestrictions(chkFilterItem) == galrarix.Schema.Field.OutputRestrictions.Suppress)
                                             srcOk = true;
@@ -523,7 +523,7 @@ namespace galrarix.Gateway.Query.LocalCache
                 catch { }
                 try { System.IO.File.Delete(tempProduct); }
                 catch { }
-                p2.table.Sync(p2);
+                p2.table.Sync(p2, true);
 
                 // Connection String & Processes
                 // ================================================
@@ -536,7 +536,7 @@ namespace galrarix.Gateway.Query.LocalCache
                 p2.licenceType = galrarix.Schema.Product.Item.LicenceTypeInternal.Custom;
                 p2.licence = schemaProductConfig.licence;
                 p2.core = this._core;
-                p2.table.Sync(p2);
+                p2.table.Sync(p2, true);
                 p2.table.hierarchy.Sync(p2);
                 p2.processServerSide.Sync(p2);
                 p2.dictionary.Sync(p2);

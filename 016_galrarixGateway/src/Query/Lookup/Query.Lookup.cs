@@ -251,14 +251,14 @@ namespace galrarix.Gateway.Query.Lookup
                                     {
                                         // A packet that fails to deserialize ends the lookup with
                                         // an error and does not fall back to the synchronous call.
-                                        galrarix.Query.Library.SerializeFastDataPacketLookup file = (galrarix.Query.Library.SerializeFastDataPacketLookup)galrarix.Library.Serialize.BinaryArrayRead(resultsByteArray, true);
-                                        lookupQueryItem = file.packet.lookupQueryItem;
-                                        dataResults = file.packet.dataResults;
+                                        galrarix.Query.Library.SerializeFastDataPacketLookup packetFile = (galrarix.Query.Library.SerializeFastDataPacketLookup)galrarix.Library.Serialize.BinaryArrayRead(resultsByteArray, true);
+                                        lookupQueryItem = packetFile.packet.lookupQueryItem;
+                                        dataResults = packetFile.packet.dataResults;
 
                                         // The status from the packet is only held in queryStatus;
                                         // seedQueryItem.status is not updated on this success
                                         // path.
-                                        queryStatus = file.packet.queryStatus;
+                                        queryStatus = packetFile.packet.queryStatus;
                                         return true;
 
                                     }
