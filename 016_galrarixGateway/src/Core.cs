@@ -223,8 +223,6 @@ namespace galrarix.Gateway
                         binding.CloseTimeout = new System.TimeSpan(0, 0, (int)timeOutSeconds);
                     }
                 }
-                // added for windows2016 broken connections on long opps
-                binding.ReliableSession.Enabled = true;
                 // introduced for child app pool mure with wrong process id chatter
                 binding.PortSharingEnabled = true;
                 // ListenBacklog is doubled from the binding's default value.
