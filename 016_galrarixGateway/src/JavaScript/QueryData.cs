@@ -6,6 +6,7 @@ using galrarix.Schema;
 
 namespace galrarix.Gateway.JavaScript
 {
+  using Field = galrarix.Schema.Field;
   public class QueryData
   {
     AppContext context;
@@ -32,7 +33,7 @@ namespace galrarix.Gateway.JavaScript
       if (ds == null)
         return null;
 
-      string jsonRows = galrarix.Query.Library.Render.ConvertDataSourceToJson(ds, true, galrarix.Query.Library.Render.ColumnCodeMode.Name, false, "", true);
+      string jsonRows = galrarix.Query.Library.Render.ConvertDataSourceToJson(ds, true, galrarix.Query.Library.Render.ColumnCodeMode.UseCodes, false, "", true);
 
       string jsonHeader = "";
       int j = -1;
