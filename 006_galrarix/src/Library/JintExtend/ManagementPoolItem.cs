@@ -26,6 +26,15 @@ namespace galrarix.Library.JintExtend
         }
 
         /// <summary>
+        /// True while the script's lib_sys context still holds work that must be killed to end it.
+        /// </summary>
+        public bool RequiresKill()
+        {
+            Sys_Lib lib = jsEngine == null ? null : jsEngine.GetValue("lib_sys").ToObject() as Sys_Lib;
+            return lib != null && lib.RequiresKill();
+        }
+
+        /// <summary>
         /// Aborts the script's lib_sys context, which closes its timers, sockets, MQTT and FTP instances.
         /// </summary>
         public void Kill()
