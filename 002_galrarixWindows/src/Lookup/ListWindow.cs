@@ -144,7 +144,7 @@ namespace galrarix.Windows.Lookup
             }
         }
 
-        private void Display()
+        protected void Display()
         {
             lvItems.BeginUpdate();
             lvItems.Items.Clear();
