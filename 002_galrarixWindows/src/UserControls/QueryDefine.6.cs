@@ -1,0 +1,155 @@
+using System;
+using System.Windows.Forms;
+
+namespace galrarix.Windows.UserControls
+{
+    public partial class QueryDefine : System.Windows.Forms.UserControl
+    {
+        #region User options
+
+        /// <summary>
+        /// save: stores the description options for the user; otherwise reads them back.
+        /// </summary>
+        private void UserOptions(bool save)
+        {
+            if (save)
+            {
+                _gateway.client.settings.user.Update("QueryBuilder", "UseFullDescriptionAsName", _useFullDescriptionAsName);
+                _gateway.client.settings.user.Update("QueryBuilder", "UseAbbreviatedDesc", _useAbbreviatedDesc);
+                return;
+            }
+            object value;
+            if (_gateway.client.settings.user.Find("QueryBuilder", "UseFullDescriptionAsName", out value, false)) _useFullDescriptionAsName = galrarix.Library.Data.ValBool(value);
+            if (_gateway.client.settings.user.Find("QueryBuilder", "UseAbbreviatedDesc", out value, false)) _useAbbreviatedDesc = galrarix.Library.Data.ValBool(value);
+        }
+
+        private void UserOptionsTableCodesHidden(bool save)
+        {
+            if (save)
+            {
+                _gateway.client.settings.user.Update("QueryBuilder", "TableCodesHidden", _tableCodesHidden);
+                return;
+            }
+            object value;
+            if (_gateway.client.settings.user.Find("QueryBuilder", "TableCodesHidden", out value, false)) _tableCodesHidden = galrarix.Library.Data.ValBool(value);
+        }
+
+        #endregion User options
+
+        #region Selection tree
+
+        /// <summary>
+        /// Selects, among the loaded nodes of the selection tree, the field with this code path.
+        /// </summary>
+        private bool SelectionLocateCodePath(string codePath, bool select, string action)
+        {
+            TreeNode node = _SelectionFind(tvSelection.Nodes, codePath);
+            if (node == null) return false;
+            if (select)
+            {
+                tvSelection.SelectedNode = node;
+                node.EnsureVisible();
+                tvSelection.Focus();
+            }
+            return true;
+        }
+
+        private TreeNode _SelectionFind(TreeNodeCollection nodes, string codePath)
+        {
+            foreach (TreeNode node in nodes)
+            {
+                SelectionItem selection = node.Tag as SelectionItem;
+                if (selection != null && codePath.Equals(selection.CodePath, StringComparison.OrdinalIgnoreCase)) return node;
+                TreeNode found = _SelectionFind(node.Nodes, codePath);
+                if (found != null) return found;
+            }
+            return null;
+        }
+
+        #endregion Selection tree
+
+        #region Query file
+
+        /// <summary>
+        /// Opens a query saved as text (from a file, or from the clipboard) in the builder.
+        /// </summary>
+        private void QueryOpenFile(bool fromClipboard)
+        {
+            string buffer = "";
+            if (fromClipboard)
+            {
+                buffer = Clipboard.GetText();
+            }
+            else
+            {
+                using (OpenFileDialog dialog = new OpenFileDialog())
+                {
+                    dialog.Filter = "Query (*.xml)|*.xml|All (*.*)|*.*";
+                    if (dialog.ShowDialog(this) != DialogResult.OK) return;
+                    buffer = System.IO.File.ReadAllText(dialog.FileName);
+                }
+            }
+            if (buffer.Trim().Length == 0) return;
+            galrarix.Query.Command.Item openQueryItem = new galrarix.Query.Command.Item().SerializeStringRead(buffer, false, false);
+            QueryOpenItemCheck(ref openQueryItem);
+            if (openQueryItem == null) return;
+            _DisplayStart(_gateway, _userSessionID, openQueryItem, _modes, gridFilter, gridOutput);
+        }
+
+        /// <summary>
+        /// Saves the query as text, to a file or to the clipboard.
+        /// </summary>
+        private void QuerySaveFile(bool toClipboard)
+        {
+            galrarix.Query.Command.Item queryItem;
+            if (!QueryItemGet(out queryItem)) return;
+            string buffer = queryItem.SerializeStringWrite();
+            if (toClipboard)
+            {
+                Clipboard.SetText(buffer);
+                return;
+            }
+            using (SaveFileDialog dialog = new SaveFileDialog())
+            {
+                dialog.Filter = "Query (*.xml)|*.xml|All (*.*)|*.*";
+                if (dialog.ShowDialog(this) != DialogResult.OK) return;
+                System.IO.File.WriteAllText(dialog.FileName, buffer);
+            }
+        }
+
+        #endregion Query file
+
+        #region Rename
+
+        /// <summary>
+        /// description: the filter's description, otherwise its name.
+        /// </summary>
+        private void FilterRename(DataGridView filterGrid, DataGridView outputGrid, System.Windows.Forms.TreeView tree, int rowIndex, bool description)
+        {
+            galrarix.Query.Command.FilterItem filterItem;
+            FilterTagGet(filterGrid, rowIndex, out filterItem);
+            if (filterItem == null) return;
+            string value = description ? filterItem.attributes.description : filterItem.name;
+            InputPrompt prompt = new InputPrompt(_localization);
+            if (!prompt.Display(LanguageTextGet(description ? "ItemRename2" : "Name"), galrarix.Library.Strings.FormatObject(filterGrid.Rows[rowIndex].Cells[(int)FilterColumn.Description].Value), ref value, false)) return;
+            if (description) filterItem.attributes.description = value; else filterItem.name = value;
+            if (value.Length > 0) filterGrid.Rows[rowIndex].Cells[(int)FilterColumn.Description].Value = value;
+        }
+
+        /// <summary>
+        /// name: the output's name, otherwise its caption.
+        /// </summary>
+        private void OutputRename(DataGridView grid, int rowIndex, bool name)
+        {
+            galrarix.Query.Command.OutputItem outputItem = OutputTagGet(grid, rowIndex);
+            if (outputItem == null) return;
+            string value = name ? outputItem.name : outputItem.attributes.caption;
+            InputPrompt prompt = new InputPrompt(_localization);
+            if (!prompt.Display(LanguageTextGet(name ? "Name" : "ItemRename2"), galrarix.Library.Strings.FormatObject(grid.Rows[rowIndex].Cells[(int)OutputColumn.Description].Value), ref value, false)) return;
+            if (name) outputItem.name = value; else outputItem.attributes.caption = value;
+            if (!name && value.Length > 0) grid.Rows[rowIndex].Cells[(int)OutputColumn.Description].Value = value;
+        }
+
+        #endregion Rename
+    }
+}
