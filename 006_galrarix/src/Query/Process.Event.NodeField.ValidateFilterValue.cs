@@ -4,9 +4,7 @@ using System.Reflection;
 using galrarix.Library;
 using galrarix.Schema.Field;
 
-using static galrarix.Schema.Field.SchemaCoreField;
-using static galrarix.Schema.Field.SchemaCore;
-using static galrarix.Query.Command;
+using galrarix.Query.Command;
 using static galrarix.Library.Data;
 using static galrarix.Library.Strings;
 using static galrarix.Query.Library.Filter;
@@ -66,7 +64,7 @@ namespace galrarix.Query
                 {
                     try
                     {
-                        value = Data.DecryptPrivate_xAll(value, galrarix.App.processID);
+                        value = galrarix.Library.Data.DecryptPrivate_xAll(value, galrarix.App.processID);
                         // If the marker is still present after decryption, the value was not fully
                         // decrypted and is rejected.
                         if (value.Contains("_@x"))
@@ -130,7 +128,7 @@ namespace galrarix.Query
 
                 // ************* check on valid LOOKUP CODE **********
 
-                if (filterItemDetails.field.behaviour.filter.validationMethod == FilterValidationMethod.filterValid_lookup)
+                if (filterItemDetails.field.behaviour.filter.validationMethod == FilterValidationMethod.Contains)
                 {
                     // A nullable lookup field accepts "<null>" without checking the code list.
                     if (filterItemDetails.field.sql.isNullable && value.Equals("<null>"))
@@ -143,14 +141,14 @@ namespace galrarix.Query
                     // Otherwise the lookup list is consulted.
                     if ((filterItemDetails.field.behaviour.filter.validationBuffer.Contains("##")) || (filterItemDetails.field.behaviour.filter.validationBuffer.Contains("{=")) || (!filterItemDetails.field.behaviour.filter.validationBuffer.Contains("<code>" + value + "</code>") && !filterItemDetails.field.behaviour.filter.validationBuffer.Contains("<description>" + value + "</description>")))
                     {
-                        ValueList.List lookupList = new ValueList.List();
+                        Schema.Field.ValueList.List lookupList = new Schema.Field.ValueList.List();
 
                         // A "code - description" display value is reduced to the code before
                         // checking. For example, "A1 - North" becomes "A1" if "A1" is a valid
                         // code.
                         if (value.Contains(" - "))
                         {
-                            string codeOnly = MidZ(value, 0, value.IndexOf(" - ")).Trim();
+                            string codeOnly = Strings.MidZ(value, 0, value.IndexOf(" - ")).Trim();
                             if (lookupList.CheckCode(filterItemDetails.field.behaviour.filter.validationBuffer, codeOnly, _resolver, out errorMessage))
                                 value = codeOnly;
                         }
@@ -179,7 +177,7 @@ namespace galrarix.Query
                             string[] codes2 = value.Split(splitter);
                             if (value.StartsWith("<>") || value.StartsWith("!="))
                             {
-                                value = MidZ(value, 2, value.Length);
+                                value = Strings.MidZ(value, 2, value.Length);
                                 codes2 = value.Split(splitter);
                             }
 
@@ -190,7 +188,7 @@ namespace galrarix.Query
                                 {
                                     // When saving as, empty entries such as the trailing part of
                                     // "A,B," are skipped instead of rejected.
-                                    if (queryItem.mode == QueryMode.save_as && v.Length == 0)
+                                    if (queryItem.mode == QueryMode.Writeback && v.Length == 0)
                                         continue;
                                     else
                                     {
@@ -200,7 +198,7 @@ namespace galrarix.Query
                                         if (errorMessage.Contains(", expecting"))
                                         {
                                             int i2 = errorMessage.IndexOf("expecting");
-                                            errorMessage = MidZ(errorMessage, i2, 1000).Replace("expecting", "").Trim();
+                                            errorMessage = Strings.MidZ(errorMessage, i2, 1000).Replace("expecting", "").Trim();
 
                                             errorMessage = ValidateFilterError(queryMainDetails, value, queryMainDetails.LanguageTextGet("FilterValueInvalidAnyValueIn", errorMessage));
                                         }
@@ -218,9 +216,9 @@ namespace galrarix.Query
                 // checks run.
                 switch (filterItem.attributes.having)
                 {
-                    case Command.FilterHaving.count:
-                    case Command.FilterHaving.countDistinct:
-                        if ((value.Length > 0) && (!value.Equals("<ALL>")) && (!value.Equals("!!!")) && (!IsInteger(value)))
+                    case Command.FilterHaving.Count:
+                    case Command.FilterHaving.CountDistinct:
+                        if ((value.Length > 0) && (!value.Equals("<ALL>")) && (!value.Equals("!!!")) && (!galrarix.Library.Data.IsInteger(value)))
                         {
                             errorMessage = ValidateFilterError(queryMainDetails, value, "FilterValueInvalidHavingCount", true);
                             return false;
@@ -235,10 +233,10 @@ namespace galrarix.Query
                 // filters.
                 switch (filterItem.attributes.GetCalFunction())
                 {
-                    case Command.FilterCalcFunc.typeList:
+                    case Command.FilterCalcFunc.None:
                         return true;
 
-                    case Command.FilterCalcFunc.year:
+                    case Command.FilterCalcFunc.DateYear:
                         if (value.StartsWith("<ALL>"))
                         {
                             value = "<ALL>";
@@ -249,20 +247,20 @@ namespace galrarix.Query
                             // validated by evaluating them, not by format.
                             if (value.StartsWith("DATE", StringComparison.OrdinalIgnoreCase))
                             {
-                                if (!_resolverDates.Calculate(value, false, queryMainDetails.userSession.cultureCode))
+                                if (!_resolverDates.Calculate(value, false, queryMainDetails.userSession.cultureCode, false))
                                 {
                                     errorMessage = _resolverDates.errorMessage;
                                     return false;
                                 }
                             }
-                            else if ((!value.Equals("<null>")) && (!value.Equals("!<null>")) && (!value.Equals("!!!")) && (!Data.IsYear(value, true, queryMainDetails.userSession.cultureCode)) && (!Library.Filter.IsFilterFieldComparison(value)))
+                            else if ((!value.Equals("<null>")) && (!value.Equals("!<null>")) && (!value.Equals("!!!")) && (!galrarix.Library.Data.IsYear(value, true, queryMainDetails.userSession.cultureCode)) && (!Library.Filter.IsFilterFieldComparison(value)))
                             {
                                 errorMessage = ValidateFilterError(queryMainDetails, value, "FilterValueInvalidYear", true);
                                 return false;
                             }
                         }
                         return true;
-                    case Command.FilterCalcFunc.yearQuarter:
+                    case Command.FilterCalcFunc.DateYearQuarter:
                         if (value.StartsWith("<ALL>"))
                         {
                             value = "<ALL>";
@@ -271,13 +269,13 @@ namespace galrarix.Query
                         {
                             if (value.StartsWith("DATE", StringComparison.OrdinalIgnoreCase))
                             {
-                                if (!_resolverDates.Calculate(value, false, queryMainDetails.userSession.cultureCode))
+                                if (!_resolverDates.Calculate(value, false, queryMainDetails.userSession.cultureCode, false))
                                 {
                                     errorMessage = _resolverDates.errorMessage;
                                     return false;
                                 }
                             }
-                            else if ((!value.Equals("<null>")) && (!value.Equals("!<null>")) && (!value.Equals("!!!")) && (!Data.IsYearQuarter(value, queryMainDetails.userSession.cultureCode)))
+                            else if ((!value.Equals("<null>")) && (!value.Equals("!<null>")) && (!value.Equals("!!!")) && (!galrarix.Library.Data.IsYearQuarter(value, queryMainDetails.userSession.cultureCode)))
                             {
                                 // A field-comparison value fails here without a message.
                                 if (!Library.Filter.IsFilterFieldComparison(value))
@@ -287,7 +285,7 @@ namespace galrarix.Query
                             }
                         }
                         return true;
-                    case Command.FilterCalcFunc.yearMonth:
+                    case Command.FilterCalcFunc.DateYearMonth:
                         if (value.StartsWith("<ALL>"))
                         {
                             value = "<ALL>";
@@ -300,7 +298,7 @@ namespace galrarix.Query
                             {
                                 // Year-month relative dates are evaluated with the time flag true,
                                 // while the other date parts use false.
-                                if (!_resolverDates.Calculate(value, true, queryMainDetails.userSession.cultureCode))
+                                if (!_resolverDates.Calculate(value, true, queryMainDetails.userSession.cultureCode, false))
                                 {
                                     errorMessage = _resolverDates.errorMessage;
                                     return false;
@@ -310,9 +308,9 @@ namespace galrarix.Query
                             {
                                 // The unresolvedValue holds the normalised year-month that the
                                 // query will use.
-                                if (Data.IsYearMonth(value, true, queryMainDetails.userSession.cultureCode))
+                                if (galrarix.Library.Data.IsYearMonth(value, true, queryMainDetails.userSession.cultureCode))
                                 {
-                                    filterItem.items[valueIndex].unresolvedValue = Data.ValYearMonth(value, true, queryMainDetails.userSession.cultureCode);
+                                    filterItem.items[valueIndex].unresolvedValue = galrarix.Library.Data.ValYearMonth(value, true, queryMainDetails.userSession.cultureCode);
                                 }
                                 else
                                 {
@@ -325,7 +323,7 @@ namespace galrarix.Query
                             }
                         }
                         return true;
-                    case Command.FilterCalcFunc.quarter:
+                    case Command.FilterCalcFunc.DateQuarter:
                         if (value.StartsWith("<ALL>"))
                         {
                             value = "<ALL>";
@@ -334,20 +332,20 @@ namespace galrarix.Query
                         {
                             if (value.StartsWith("DATE", StringComparison.OrdinalIgnoreCase))
                             {
-                                if (!_resolverDates.Calculate(value, false, queryMainDetails.userSession.cultureCode))
+                                if (!_resolverDates.Calculate(value, false, queryMainDetails.userSession.cultureCode, false))
                                 {
                                     errorMessage = _resolverDates.errorMessage;
                                     return false;
                                 }
                             }
-                            else if ((!value.Equals("<null>")) && (!value.Equals("!<null>")) && (!value.Equals("!!!")) && (!Data.IsQuarter(value, queryMainDetails.userSession.cultureCode)) && (!Library.Filter.IsFilterFieldComparison(value)))
+                            else if ((!value.Equals("<null>")) && (!value.Equals("!<null>")) && (!value.Equals("!!!")) && (!galrarix.Library.Data.IsQuarter(value, queryMainDetails.userSession.cultureCode)) && (!Library.Filter.IsFilterFieldComparison(value)))
                             {
                                 errorMessage = ValidateFilterError(queryMainDetails, value, "FilterValueInvalidQuarter", true);
                                 return false;
                             }
                         }
                         return true;
-                    case Command.FilterCalcFunc.month:
+                    case Command.FilterCalcFunc.DateMonth:
                         if (value.StartsWith("<ALL>"))
                         {
                             value = "<ALL>";
@@ -356,22 +354,20 @@ namespace galrarix.Query
                         {
                             if (value.StartsWith("DATE", StringComparison.OrdinalIgnoreCase))
                             {
-                                if (!_resolverDates.Calculate(value, false, queryMainDetails.userSession.cultureCode))
+                                if (!_resolverDates.Calculate(value, false, queryMainDetails.userSession.cultureCode, false))
                                 {
                                     errorMessage = _resolverDates.errorMessage;
                                     return false;
                                 }
                             }
-                            else if ((!value.Equals("<null>")) && (!value.Equals("!<null>")) && (!value.Equals("!!!")) && (!Data.IsMonth(value, queryMainDetails.userSession.cultureCode)) && (!Library.Filter.IsFilterFieldComparison(value)))
+                            else if ((!value.Equals("<null>")) && (!value.Equals("!<null>")) && (!value.Equals("!!!")) && (!galrarix.Library.Data.IsMonth(value, queryMainDetails.userSession.cultureCode)) && (!Library.Filter.IsFilterFieldComparison(value)))
                             {
                                 errorMessage = ValidateFilterError(queryMainDetails, value, "FilterValueInvalidMonth", true);
                                 return false;
                             }
                         }
                         return true;
-                    case Command.FilterCalcFunc.week:
-                    case Command.FilterCalcFunc.weekISO8601:
-                    case Command.FilterCalcFunc.weekOfYear:
+                    case Command.FilterCalcFunc.DateWeek:
                         if (value.StartsWith("<ALL>"))
                         {
                             value = "<ALL>";
@@ -380,20 +376,20 @@ namespace galrarix.Query
                         {
                             if (value.StartsWith("DATE", StringComparison.OrdinalIgnoreCase))
                             {
-                                if (!_resolverDates.Calculate(value, false, queryMainDetails.userSession.cultureCode))
+                                if (!_resolverDates.Calculate(value, false, queryMainDetails.userSession.cultureCode, false))
                                 {
                                     errorMessage = _resolverDates.errorMessage;
                                     return false;
                                 }
                             }
-                            else if ((!value.Equals("<null>")) && (!value.Equals("!<null>")) && (!value.Equals("!!!")) && (!Data.IsWeek(value, queryMainDetails.userSession.cultureCode)) && (!Library.Filter.IsFilterFieldComparison(value)))
+                            else if ((!value.Equals("<null>")) && (!value.Equals("!<null>")) && (!value.Equals("!!!")) && (!galrarix.Library.Data.IsWeek(value, queryMainDetails.userSession.cultureCode)) && (!Library.Filter.IsFilterFieldComparison(value)))
                             {
                                 errorMessage = ValidateFilterError(queryMainDetails, value, "FilterValueInvalidWeekOfYear", true);
                                 return false;
                             }
                         }
                         return true;
-                    case Command.FilterCalcFunc.dayOfWeek:
+                    case Command.FilterCalcFunc.DateWeekDay:
                         if (value.StartsWith("<ALL>"))
                         {
                             value = "<ALL>";
@@ -402,20 +398,20 @@ namespace galrarix.Query
                         {
                             if (value.StartsWith("DATE", StringComparison.OrdinalIgnoreCase))
                             {
-                                if (!_resolverDates.Calculate(value, false, queryMainDetails.userSession.cultureCode))
+                                if (!_resolverDates.Calculate(value, false, queryMainDetails.userSession.cultureCode, false))
                                 {
                                     errorMessage = _resolverDates.errorMessage;
                                     return false;
                                 }
                             }
-                            else if ((!value.Equals("<null>")) && (!value.Equals("!<null>")) && (!value.Equals("!!!")) && (!Data.IsDayOfWeek(value, queryMainDetails.userSession.cultureCode)) && (!Library.Filter.IsFilterFieldComparison(value)))
+                            else if ((!value.Equals("<null>")) && (!value.Equals("!<null>")) && (!value.Equals("!!!")) && (!galrarix.Library.Data.IsDayOfWeek(value, queryMainDetails.userSession.cultureCode)) && (!Library.Filter.IsFilterFieldComparison(value)))
                             {
                                 // An invalid day of week sets errorMessage but still returns true.
                                 errorMessage = ValidateFilterError(queryMainDetails, value, "FilterValueInvalidDayOfWeek", true);
                             }
                         }
                         return true;
-                    case Command.FilterCalcFunc.dayOfMonth:
+                    case Command.FilterCalcFunc.DateDay:
                         if (value.StartsWith("<ALL>"))
                         {
                             value = "<ALL>";
@@ -424,20 +420,20 @@ namespace galrarix.Query
                         {
                             if (value.StartsWith("DATE", StringComparison.OrdinalIgnoreCase))
                             {
-                                if (!_resolverDates.Calculate(value, false, queryMainDetails.userSession.cultureCode))
+                                if (!_resolverDates.Calculate(value, false, queryMainDetails.userSession.cultureCode, false))
                                 {
                                     errorMessage = _resolverDates.errorMessage;
                                     return false;
                                 }
                             }
-                            else if ((!value.Equals("<null>")) && (!value.Equals("!<null>")) && (!value.Equals("!!!")) && (!Data.IsDayOfMonth(value, queryMainDetails.userSession.cultureCode)) && (!Library.Filter.IsFilterFieldComparison(value)))
+                            else if ((!value.Equals("<null>")) && (!value.Equals("!<null>")) && (!value.Equals("!!!")) && (!galrarix.Library.Data.IsDayOfMonth(value, queryMainDetails.userSession.cultureCode)) && (!Library.Filter.IsFilterFieldComparison(value)))
                             {
                                 errorMessage = ValidateFilterError(queryMainDetails, value, "FilterValueInvalidDayOfMonth", true);
                                 return false;
                             }
                         }
                         return true;
-                    case Command.FilterCalcFunc.dayOfYear:
+                    case Command.FilterCalcFunc.DateDayOfYear:
                         if (value.StartsWith("<ALL>"))
                         {
                             value = "<ALL>";
@@ -446,22 +442,20 @@ namespace galrarix.Query
                         {
                             if (value.StartsWith("DATE", StringComparison.OrdinalIgnoreCase))
                             {
-                                if (!_resolverDates.Calculate(value, false, queryMainDetails.userSession.cultureCode))
+                                if (!_resolverDates.Calculate(value, false, queryMainDetails.userSession.cultureCode, false))
                                 {
                                     errorMessage = _resolverDates.errorMessage;
                                     return false;
                                 }
                             }
-                            else if ((!value.Equals("<null>")) && (!value.Equals("!<null>")) && (!value.Equals("!!!")) && (!Data.IsDayOfYear(value, queryMainDetails.userSession.cultureCode)) && (!Library.Filter.IsFilterFieldComparison(value)))
+                            else if ((!value.Equals("<null>")) && (!value.Equals("!<null>")) && (!value.Equals("!!!")) && (!galrarix.Library.Data.IsDayOfYear(value, queryMainDetails.userSession.cultureCode)) && (!Library.Filter.IsFilterFieldComparison(value)))
                             {
                                 errorMessage = ValidateFilterError(queryMainDetails, value, "FilterValueInvalidDayOfYear", true);
                                 return false;
                             }
                         }
                         return true;
-                    case Command.FilterCalcFunc.date:
-                    case Command.FilterCalcFunc.priorWorkday:
-                    case Command.FilterCalcFunc.nearestWorkday:
+                    case Command.FilterCalcFunc.DatePart:
                         if (value.StartsWith("<ALL>"))
                         {
                             value = "<ALL>";
@@ -472,21 +466,21 @@ namespace galrarix.Query
                             {
                                 // For priorWorkday the last argument is true. For date and
                                 // nearestWorkday it is false.
-                                if (!_resolverDates.Calculate(value, false, queryMainDetails.userSession.cultureCode, filterItem.attributes.GetCalFunction() == Command.FilterCalcFunc.priorWorkday))
+                                if (!_resolverDates.Calculate(value, false, queryMainDetails.userSession.cultureCode, filterItem.attributes.GetCalFunction() == Command.FilterCalcFunc.DateDay))
                                 {
                                     errorMessage = _resolverDates.errorMessage;
                                     return false;
                                 }
                             }
-                            else if ((!value.Equals("<null>")) && (!value.Equals("!<null>")) && (!value.Equals("!!!")) && (!Data.IsDate(value, true, queryMainDetails.userSession.cultureCode)) && (!Library.Filter.IsFilterFieldComparison(value)))
+                            else if ((!value.Equals("<null>")) && (!value.Equals("!<null>")) && (!value.Equals("!!!")) && (!galrarix.Library.Data.IsDate(value, true, queryMainDetails.userSession.cultureCode)) && (!Library.Filter.IsFilterFieldComparison(value)))
                             {
                                 errorMessage = ValidateFilterError(queryMainDetails, value, "FilterValueInvalidDate", true);
                                 return false;
                             }
                         }
                         return true;
-                    case Command.FilterCalcFunc.hour:
-                    case Command.FilterCalcFunc.minute:
+                    case Command.FilterCalcFunc.HourPart:
+                    case Command.FilterCalcFunc.TimePart:
                         if (value.StartsWith("<ALL>"))
                         {
                             value = "<ALL>";
@@ -495,13 +489,13 @@ namespace galrarix.Query
                         {
                             if (value.StartsWith("DATE", StringComparison.OrdinalIgnoreCase))
                             {
-                                if (!_resolverDates.Calculate(value, false, queryMainDetails.userSession.cultureCode))
+                                if (!_resolverDates.Calculate(value, false, queryMainDetails.userSession.cultureCode, false))
                                 {
                                     errorMessage = _resolverDates.errorMessage;
                                     return false;
                                 }
                             }
-                            else if ((!value.Equals("<null>")) && (!value.Equals("!<null>")) && (!value.Equals("!!!")) && (!Data.IsTime(value, queryMainDetails.userSession.cultureCode)) && (!Library.Filter.IsFilterFieldComparison(value)) && (value.Length > 0))
+                            else if ((!value.Equals("<null>")) && (!value.Equals("!<null>")) && (!value.Equals("!!!")) && (!galrarix.Library.Data.IsTime(value, queryMainDetails.userSession.cultureCode)) && (!Library.Filter.IsFilterFieldComparison(value)) && (value.Length > 0))
                             {
                                 errorMessage = ValidateFilterError(queryMainDetails, value, "FilterValueInvalidTime", true);
                                 return false;
@@ -514,12 +508,12 @@ namespace galrarix.Query
                 // moves on to the validation-method checks below.
                 switch (filterItem._dataType)
                 {
-                    case CalDataType.text_or_number:
+                    case CalDataType.String:
                         // A text-or-number field is checked as a number only when it has no
                         // validation method of its own and its SQL type is int or decimal.
-                        if (filterItemDetails != null && filterItemDetails.field != null && filterItemDetails.field.behaviour.filter.validationMethod == FilterValidationMethod.filterValid_none)
+                        if (filterItemDetails != null && filterItemDetails.field != null && filterItemDetails.field.behaviour.filter.validationMethod == FilterValidationMethod.Auto)
                         {
-                            if (filterItemDetails.field.sql.dataType == SqlDataType._int)
+                            if (filterItemDetails.field.sql.dataType == SqlDataType.Integer)
                             {
                                 if (value.StartsWith("<ALL>"))
                                 {
@@ -527,13 +521,13 @@ namespace galrarix.Query
                                 }
                                 if ((value.Trim().Length > 0) && (!value.Equals("<ALL>")) && (!value.Equals("!!!")) && (!value.Equals("<null_or_zero>")) && (!value.Equals("!<null_or_zero>")) && (!value.Equals("<null>")) && (!value.Equals("!<null>")))
                                 {
-                                    if (!IsInteger(value))
+                                    if (!galrarix.Library.Data.IsInteger(value))
                                     {
                                         // For list operators a value that is not a single number
                                         // is split on '|' or ','. Each part may be a range "a..b"
                                         // with both ends checked. For example, "1..5|9" checks 1,
                                         // 5 and 9.
-                                        if ((filterItem.op == FilterOperator.list) || (filterItem.op == FilterOperator.notList))
+                                        if ((filterItem.op == FilterOperator.In) || (filterItem.op == FilterOperator.NotIn))
                                         {
                                             // multiple values
                                             char splitter = ',';
@@ -545,8 +539,8 @@ namespace galrarix.Query
                                             {
                                                 if (v.Contains(".."))
                                                 {
-                                                    string v1 = MidZ(v, 0, v.IndexOf(".."));
-                                                    if (!Data.IsInteger(v1))
+                                                    string v1 = Strings.MidZ(v, 0, v.IndexOf(".."));
+                                                    if (!galrarix.Library.Data.IsInteger(v1))
                                                     {
                                                         // The whole original value is added after the
                                                         // message so the user can see which list the bad
@@ -554,8 +548,8 @@ namespace galrarix.Query
                                                         errorMessage = ValidateFilterError(queryMainDetails, v1, "FilterValueInvalidInteger", true) + "\r\n" + value;
                                                         return false;
                                                     }
-                                                    v1 = MidZ(v, v.IndexOf("..") + 2, v.Length);
-                                                    if (!Data.IsInteger(v1))
+                                                    v1 = Strings.MidZ(v, v.IndexOf("..") + 2, v.Length);
+                                                    if (!galrarix.Library.Data.IsInteger(v1))
                                                     {
                                                         errorMessage = ValidateFilterError(queryMainDetails, v1, "FilterValueInvalidInteger", true) + "\r\n" + value;
                                                         return false;
@@ -563,7 +557,7 @@ namespace galrarix.Query
                                                 }
                                                 else
                                                 {
-                                                    if (!Data.IsInteger(v))
+                                                    if (!galrarix.Library.Data.IsInteger(v))
                                                     {
                                                         errorMessage = ValidateFilterError(queryMainDetails, v, "FilterValueInvalidInteger", true) + "\r\n" + value;
                                                         return false;
@@ -582,7 +576,7 @@ namespace galrarix.Query
                                 // for decimal fields.
                                 break;
                             }
-                            if (filterItemDetails.field.sql.dataType == SqlDataType._decimal)
+                            if (filterItemDetails.field.sql.dataType == SqlDataType.Decimal)
                             {
                                 if (value.StartsWith("<ALL>"))
                                 {
@@ -592,7 +586,7 @@ namespace galrarix.Query
                                 {
                                     if (!IsDecimal(value, queryMainDetails.userSession.cultureCode))
                                     {
-                                        if ((filterItem.op == FilterOperator.list) || (filterItem.op == FilterOperator.notList))
+                                        if ((filterItem.op == FilterOperator.In) || (filterItem.op == FilterOperator.NotIn))
                                         {
                                             // multiple values
                                             char splitter = ',';
@@ -604,14 +598,14 @@ namespace galrarix.Query
                                             {
                                                 if (v.Contains(".."))
                                                 {
-                                                    string v1 = MidZ(v, 0, v.IndexOf(".."));
-                                                    if (!Data.IsDecimal(v1, queryMainDetails.userSession.cultureCode))
+                                                    string v1 = Strings.MidZ(v, 0, v.IndexOf(".."));
+                                                    if (!galrarix.Library.Data.IsDecimal(v1, queryMainDetails.userSession.cultureCode))
                                                     {
                                                         errorMessage = ValidateFilterError(queryMainDetails, v1, "FilterValueInvalidDecimal", true) + "\r\n" + value;
                                                         return false;
                                                     }
-                                                    v1 = MidZ(v, v.IndexOf("..") + 2, v.Length);
-                                                    if (!Data.IsDecimal(v1, queryMainDetails.userSession.cultureCode))
+                                                    v1 = Strings.MidZ(v, v.IndexOf("..") + 2, v.Length);
+                                                    if (!galrarix.Library.Data.IsDecimal(v1, queryMainDetails.userSession.cultureCode))
                                                     {
                                                         errorMessage = ValidateFilterError(queryMainDetails, v1, "FilterValueInvalidDecimal", true) + "\r\n" + value;
                                                         return false;
@@ -619,7 +613,7 @@ namespace galrarix.Query
                                                 }
                                                 else
                                                 {
-                                                    if (!Data.IsDecimal(v, queryMainDetails.userSession.cultureCode))
+                                                    if (!galrarix.Library.Data.IsDecimal(v, queryMainDetails.userSession.cultureCode))
                                                     {
                                                         errorMessage = ValidateFilterError(queryMainDetails, v, "FilterValueInvalidDecimal", true) + "\r\n" + value;
                                                         return false;
@@ -649,16 +643,16 @@ namespace galrarix.Query
                         }
                         break;
 
-                    case CalDataType.integer:
+                    case CalDataType.Integer:
                         if (value.StartsWith("<ALL>"))
                         {
                             value = "<ALL>";
                         }
                         if ((value.Trim().Length > 0) && (!value.Equals("<ALL>")) && (!value.Equals("!!!")) && (!value.Equals("<null_or_zero>")) && (!value.Equals("!<null_or_zero>")) && (!value.Equals("<null>")) && (!value.Equals("!<null>")))
                         {
-                            if (!IsInteger(value))
+                            if (!galrarix.Library.Data.IsInteger(value))
                             {
-                                if ((filterItem.op == FilterOperator.list) || (filterItem.op == FilterOperator.notList))
+                                if ((filterItem.op == FilterOperator.In) || (filterItem.op == FilterOperator.NotIn))
                                 {
                                     // multiple values
                                     char splitter = ',';
@@ -670,14 +664,14 @@ namespace galrarix.Query
                                     {
                                         if (v.Contains(".."))
                                         {
-                                            string v1 = MidZ(v, 0, v.IndexOf(".."));
-                                            if (!Data.IsInteger(v1))
+                                            string v1 = Strings.MidZ(v, 0, v.IndexOf(".."));
+                                            if (!galrarix.Library.Data.IsInteger(v1))
                                             {
                                                 errorMessage = ValidateFilterError(queryMainDetails, v1, "FilterValueInvalidInteger", true) + "\r\n" + value;
                                                 return false;
                                             }
-                                            v1 = MidZ(v, v.IndexOf("..") + 2, v.Length);
-                                            if (!Data.IsInteger(v1))
+                                            v1 = Strings.MidZ(v, v.IndexOf("..") + 2, v.Length);
+                                            if (!galrarix.Library.Data.IsInteger(v1))
                                             {
                                                 errorMessage = ValidateFilterError(queryMainDetails, v1, "FilterValueInvalidInteger", true) + "\r\n" + value;
                                                 return false;
@@ -685,7 +679,7 @@ namespace galrarix.Query
                                         }
                                         else
                                         {
-                                            if (!Data.IsInteger(v))
+                                            if (!galrarix.Library.Data.IsInteger(v))
                                             {
                                                 errorMessage = ValidateFilterError(queryMainDetails, v, "FilterValueInvalidInteger", true) + "\r\n" + value;
                                                 return false;
@@ -702,7 +696,7 @@ namespace galrarix.Query
                         }
                         break;
 
-                    case CalDataType.@decimal:
+                    case CalDataType.Decimal:
                         if (value.StartsWith("<ALL>"))
                         {
                             value = "<ALL>";
@@ -711,7 +705,7 @@ namespace galrarix.Query
                         {
                             if (!IsDecimal(value, queryMainDetails.userSession.cultureCode))
                             {
-                                if ((filterItem.op == FilterOperator.list) || (filterItem.op == FilterOperator.notList))
+                                if ((filterItem.op == FilterOperator.In) || (filterItem.op == FilterOperator.NotIn))
                                 {
                                     // multiple values
                                     char splitter = ',';
@@ -723,14 +717,14 @@ namespace galrarix.Query
                                     {
                                         if (v.Contains(".."))
                                         {
-                                            string v1 = MidZ(v, 0, v.IndexOf(".."));
-                                            if (!Data.IsDecimal(v1, queryMainDetails.userSession.cultureCode))
+                                            string v1 = Strings.MidZ(v, 0, v.IndexOf(".."));
+                                            if (!galrarix.Library.Data.IsDecimal(v1, queryMainDetails.userSession.cultureCode))
                                             {
                                                 errorMessage = ValidateFilterError(queryMainDetails, v1, "FilterValueInvalidDecimal", true) + "\r\n" + value;
                                                 return false;
                                             }
-                                            v1 = MidZ(v, v.IndexOf("..") + 2, v.Length);
-                                            if (!Data.IsDecimal(v1, queryMainDetails.userSession.cultureCode))
+                                            v1 = Strings.MidZ(v, v.IndexOf("..") + 2, v.Length);
+                                            if (!galrarix.Library.Data.IsDecimal(v1, queryMainDetails.userSession.cultureCode))
                                             {
                                                 errorMessage = ValidateFilterError(queryMainDetails, v1, "FilterValueInvalidDecimal", true) + "\r\n" + value;
                                                 return false;
@@ -738,7 +732,7 @@ namespace galrarix.Query
                                         }
                                         else
                                         {
-                                            if (!Data.IsDecimal(v, queryMainDetails.userSession.cultureCode))
+                                            if (!galrarix.Library.Data.IsDecimal(v, queryMainDetails.userSession.cultureCode))
                                             {
                                                 errorMessage = ValidateFilterError(queryMainDetails, v, "FilterValueInvalidDecimal", true) + "\r\n" + value;
                                                 return false;
@@ -760,7 +754,7 @@ namespace galrarix.Query
                         }
                         break;
 
-                    case CalDataType.currency:
+                    case CalDataType.Currency:
                         if (value.StartsWith("<ALL>"))
                         {
                             value = "<ALL>";
@@ -769,7 +763,7 @@ namespace galrarix.Query
                         {
                             if (!IsDecimal(value, queryMainDetails.userSession.cultureCode))
                             {
-                                if ((filterItem.op == FilterOperator.list) || (filterItem.op == FilterOperator.notList))
+                                if ((filterItem.op == FilterOperator.In) || (filterItem.op == FilterOperator.NotIn))
                                 {
                                     // multiple values
                                     char splitter = ',';
@@ -781,14 +775,14 @@ namespace galrarix.Query
                                     {
                                         if (v.Contains(".."))
                                         {
-                                            string v1 = MidZ(v, 0, v.IndexOf(".."));
-                                            if (!Data.IsDecimal(v1, queryMainDetails.userSession.cultureCode))
+                                            string v1 = Strings.MidZ(v, 0, v.IndexOf(".."));
+                                            if (!galrarix.Library.Data.IsDecimal(v1, queryMainDetails.userSession.cultureCode))
                                             {
                                                 errorMessage = ValidateFilterError(queryMainDetails, v1, "FilterValueInvalidCurrency", true) + "\r\n" + value;
                                                 return false;
                                             }
-                                            v1 = MidZ(v, v.IndexOf("..") + 2, v.Length);
-                                            if (!Data.IsDecimal(v1, queryMainDetails.userSession.cultureCode))
+                                            v1 = Strings.MidZ(v, v.IndexOf("..") + 2, v.Length);
+                                            if (!galrarix.Library.Data.IsDecimal(v1, queryMainDetails.userSession.cultureCode))
                                             {
                                                 errorMessage = ValidateFilterError(queryMainDetails, v1, "FilterValueInvalidCurrency", true) + "\r\n" + value;
                                                 return false;
@@ -796,7 +790,7 @@ namespace galrarix.Query
                                         }
                                         else
                                         {
-                                            if (!Data.IsDecimal(v, queryMainDetails.userSession.cultureCode))
+                                            if (!galrarix.Library.Data.IsDecimal(v, queryMainDetails.userSession.cultureCode))
                                             {
                                                 errorMessage = ValidateFilterError(queryMainDetails, v, "FilterValueInvalidCurrency", true) + "\r\n" + value;
                                                 return false;
@@ -818,7 +812,7 @@ namespace galrarix.Query
                         }
                         break;
 
-                    case CalDataType.percentage:
+                    case CalDataType.Percentage:
                         if (value.StartsWith("<ALL>"))
                         {
                             value = "<ALL>";
@@ -839,7 +833,7 @@ namespace galrarix.Query
                         }
                         break;
 
-                    case CalDataType.date:
+                    case CalDataType.Date:
                         if (value.StartsWith("<ALL>"))
                         {
                             value = "<ALL>";
@@ -847,7 +841,7 @@ namespace galrarix.Query
                         // At index 0 a value that starts with an operator is not validated as a
                         // date. Empty values, null/blank markers, "!!!" and field comparisons are
                         // also left unvalidated.
-                        if ((value.Trim().Length > 0) && (!value.Equals("<ALL>")) && ((valueIndex != 0) || (GetOperator(value) == FilterOperator.unknown)) && (!value.Equals("<null_or_blank>")) && (!value.Equals("!<null_or_blank>")) && (!value.Equals("!!!")) && (!IsFilterFieldComparison(value)))
+                        if ((value.Trim().Length > 0) && (!value.Equals("<ALL>")) && ((valueIndex != 0) || (GetOperator(value) == FilterOperator.None)) && (!value.Equals("<null_or_blank>")) && (!value.Equals("!<null_or_blank>")) && (!value.Equals("!!!")) && (!IsFilterFieldComparison(value)))
                         {
                             // The date resolver is shared state. Localization and language are set
                             // on every call so relative names resolve in the user's language.
@@ -857,7 +851,7 @@ namespace galrarix.Query
                             // For after/afterOrAt with several '|' dates, the earliest valid date
                             // is used. Invalid parts are ignored, and 3000-01-01 means none was
                             // valid. For example, "2020-05-01|2019-01-01" becomes 2019-01-01.
-                            if ((filterItem.op == FilterOperator.after) || (filterItem.op == FilterOperator.afterOrAt))
+                            if ((filterItem.op == FilterOperator.Greater) || (filterItem.op == FilterOperator.GreaterEqual))
                             {
                                 if (value.Contains("|"))
                                 {
@@ -865,7 +859,7 @@ namespace galrarix.Query
                                     DateTime o = new DateTime(3000, 1, 1);
                                     foreach (string dv in values)
                                     {
-                                        if ((IsDate(dv, false)) && (galrarix.Library.Data.ValDate(dv) < o))
+                                        if ((galrarix.Library.Data.IsDate(dv, false)) && (galrarix.Library.Data.ValDate(dv) < o))
                                         {
                                             o = galrarix.Library.Data.ValDate(dv);
                                         }
@@ -886,7 +880,7 @@ namespace galrarix.Query
                             }
                             // For before/beforeOrAt the latest valid date is used, with 1000-01-01
                             // meaning none was valid.
-                            if ((filterItem.op == FilterOperator.before) || (filterItem.op == FilterOperator.beforeOrAt))
+                            if ((filterItem.op == FilterOperator.Less) || (filterItem.op == FilterOperator.LessEqual))
                             {
                                 if (value.Contains("|"))
                                 {
@@ -894,7 +888,7 @@ namespace galrarix.Query
                                     DateTime o = new DateTime(1000, 1, 1);
                                     foreach (string dv in values)
                                     {
-                                        if ((IsDate(dv, false)) && (galrarix.Library.Data.ValDate(dv) > o))
+                                        if ((galrarix.Library.Data.IsDate(dv, false)) && (galrarix.Library.Data.ValDate(dv) > o))
                                         {
                                             o = galrarix.Library.Data.ValDate(dv);
                                         }
@@ -913,14 +907,14 @@ namespace galrarix.Query
                             }
                             // Like patterns with '_' or '%' wildcards are not dates, so they skip
                             // date evaluation.
-                            if ((filterItem.op == FilterOperator.like) || (filterItem.op == FilterOperator.notLike))
+                            if ((filterItem.op == FilterOperator.IsLike) || (filterItem.op == FilterOperator.NotIsLike))
                             {
                                 if (value.Contains("_"))
                                     break;
                                 if (value.Contains("%"))
                                     break;
                             }
-                            else if ((filterItem.op == FilterOperator.between) || (filterItem.op == FilterOperator.notBetween))
+                            else if ((filterItem.op == FilterOperator.Between) || (filterItem.op == FilterOperator.NotBetween))
                             {
                                 // For between, if every comma part is a DATE expression or a date,
                                 // only the first part is evaluated here. If any part is neither,
@@ -931,7 +925,7 @@ namespace galrarix.Query
                                     bool ignore = false;
                                     for (int i = 0; i < values.Length; i++)
                                     {
-                                        if (!values[i].StartsWith("DATE") && !IsDate(values[i]))
+                                        if (!values[i].StartsWith("DATE") && !galrarix.Library.Data.IsDate(values[i]))
                                         {
                                             ignore = true;
                                             break;
@@ -939,12 +933,12 @@ namespace galrarix.Query
                                     }
                                     if (!ignore)
                                     {
-                                        value = MidZ(value, 0, value.IndexOf(","));
+                                        value = Strings.MidZ(value, 0, value.IndexOf(","));
                                     }
                                 }
                             }
 
-                            if (!_resolverDates.Calculate(value, false, queryMainDetails.userSession.cultureCode))
+                            if (!_resolverDates.Calculate(value, false, queryMainDetails.userSession.cultureCode, false))
                             {
                                 // A failed evaluation is tolerated for field comparisons, and for
                                 // the second value of a list filter that holds several dates.
@@ -958,7 +952,7 @@ namespace galrarix.Query
                                     // for list filters item 0 carries the operator text.
                                     FilterOperator filterOp = GetOperator(filterItem.items[0].value);
 
-                                    if (filterOp == FilterOperator.list || filterOp == FilterOperator.notList)
+                                    if (filterOp == FilterOperator.In || filterOp == FilterOperator.NotIn)
                                     {
                                         if (value.Contains(",") || value.Contains("|"))
                                             throwIt = false;
@@ -976,7 +970,7 @@ namespace galrarix.Query
                                 filterItem.items[valueIndex].unresolvedValue = Strings.FormatObject((object)_resolverDates.result);
                                 // For user filters the resolved date also fills an empty value, so
                                 // the user sees the computed date.
-                                if ((filterItem.type == FilterType.user) && (filterItem.items[valueIndex].value.Length == 0) && (filterItem.items[valueIndex].unresolvedValue.Length > 0))
+                                if ((filterItem.type == FilterType.Prompt) && (filterItem.items[valueIndex].value.Length == 0) && (filterItem.items[valueIndex].unresolvedValue.Length > 0))
                                 {
                                     filterItem.items[valueIndex].value = Strings.FormatObject((object)_resolverDates.result);
                                 }
@@ -984,18 +978,17 @@ namespace galrarix.Query
                         }
                         break;
 
-                    case CalDataType.dateTime:
-                    case CalDataType.dateTimeOffset:
+                    case CalDataType.DateTime:
                         if (value.StartsWith("<ALL>"))
                         {
                             value = "<ALL>";
                         }
-                        if ((value.Trim().Length > 0) && (!value.Equals("<ALL>")) && ((valueIndex != 0) || (GetOperator(value) == FilterOperator.unknown)) && (!value.Equals("<null_or_blank>")) && (!value.Equals("!<null_or_blank>")) && (!value.Equals("!!!")) && (!IsFilterFieldComparison(value)))
+                        if ((value.Trim().Length > 0) && (!value.Equals("<ALL>")) && ((valueIndex != 0) || (GetOperator(value) == FilterOperator.None)) && (!value.Equals("<null_or_blank>")) && (!value.Equals("!<null_or_blank>")) && (!value.Equals("!!!")) && (!IsFilterFieldComparison(value)))
                         {
                             _resolverDates._localization = _core.localization;
                             _resolverDates._languageCode = queryMainDetails.LanguageCode();
 
-                            if ((filterItem.op == FilterOperator.after) || (filterItem.op == FilterOperator.afterOrAt))
+                            if ((filterItem.op == FilterOperator.Greater) || (filterItem.op == FilterOperator.GreaterEqual))
                             {
                                 if (value.Contains("|"))
                                 {
@@ -1003,7 +996,7 @@ namespace galrarix.Query
                                     DateTime o = new DateTime(3000, 1, 1);
                                     foreach (string dv in values)
                                     {
-                                        if ((IsDate(dv, false)) && (galrarix.Library.Data.ValDateTime(dv) < o))
+                                        if ((galrarix.Library.Data.IsDate(dv, false)) && (galrarix.Library.Data.ValDateTime(dv) < o))
                                         {
                                             o = galrarix.Library.Data.ValDateTime(dv);
                                         }
@@ -1020,7 +1013,7 @@ namespace galrarix.Query
                                     }
                                 }
                             }
-                            if ((filterItem.op == FilterOperator.before) || (filterItem.op == FilterOperator.beforeOrAt))
+                            if ((filterItem.op == FilterOperator.Less) || (filterItem.op == FilterOperator.LessEqual))
                             {
                                 if (value.Contains("|"))
                                 {
@@ -1028,7 +1021,7 @@ namespace galrarix.Query
                                     DateTime o = new DateTime(1000, 1, 1);
                                     foreach (string dv in values)
                                     {
-                                        if ((IsDate(dv, false)) && (galrarix.Library.Data.ValDateTime(dv) > o))
+                                        if ((galrarix.Library.Data.IsDate(dv, false)) && (galrarix.Library.Data.ValDateTime(dv) > o))
                                         {
                                             o = galrarix.Library.Data.ValDateTime(dv);
                                         }
@@ -1045,14 +1038,14 @@ namespace galrarix.Query
                                     }
                                 }
                             }
-                            if ((filterItem.op == FilterOperator.like) || (filterItem.op == FilterOperator.notLike))
+                            if ((filterItem.op == FilterOperator.IsLike) || (filterItem.op == FilterOperator.NotIsLike))
                             {
                                 if (value.Contains("_"))
                                     break;
                                 if (value.Contains("%"))
                                     break;
                             }
-                            else if ((filterItem.op == FilterOperator.between) || (filterItem.op == FilterOperator.notBetween))
+                            else if ((filterItem.op == FilterOperator.Between) || (filterItem.op == FilterOperator.NotBetween))
                             {
                                 if (value.Contains(","))
                                 {
@@ -1060,7 +1053,7 @@ namespace galrarix.Query
                                     bool ignore = false;
                                     for (int i = 0; i < values.Length; i++)
                                     {
-                                        if ((!values[i].StartsWith("DATE")) && (!IsDate(values[i])))
+                                        if ((!values[i].StartsWith("DATE")) && (!galrarix.Library.Data.IsDate(values[i])))
                                         {
                                             ignore = true;
                                             break;
@@ -1068,14 +1061,14 @@ namespace galrarix.Query
                                     }
                                     if (!ignore)
                                     {
-                                        value = MidZ(value, 0, value.IndexOf(","));
+                                        value = Strings.MidZ(value, 0, value.IndexOf(","));
                                     }
                                 }
                             }
 
                             // The last argument makes the resolver keep the offset for
                             // dateTimeOffset fields.
-                            if (!_resolverDates.Calculate(value, true, queryMainDetails.userSession.cultureCode, (filterItem._dataType == CalDataType.dateTimeOffset)))
+                            if (!_resolverDates.Calculate(value, true, queryMainDetails.userSession.cultureCode, (filterItem._dataType == CalDataType.DateTime)))
                             {
                                 bool throwIt = true;
 
@@ -1085,7 +1078,7 @@ namespace galrarix.Query
                                 {
                                     FilterOperator filterOp = GetOperator(filterItem.items[0].value);
 
-                                    if (filterOp == FilterOperator.list || filterOp == FilterOperator.notList)
+                                    if (filterOp == FilterOperator.In || filterOp == FilterOperator.NotIn)
                                     {
                                         if (value.Contains(",") || value.Contains("|"))
                                             throwIt = false;
@@ -1101,7 +1094,7 @@ namespace galrarix.Query
 
                             // These writes also run when evaluation failed but was tolerated
                             // above, so they store the resolver's previous result.
-                            if (filterItem.type == FilterType.user)
+                            if (filterItem.type == FilterType.Prompt)
                             {
                                 filterItem.items[valueIndex].value = Strings.FormatObject((object)_resolverDates.result);
                             }
@@ -1160,13 +1153,12 @@ namespace galrarix.Query
                         }
                         break;
 
-                    case CalDataType.timeOnly:
-                    case CalDataType.timeOnlyOffset:
+                    case CalDataType.Time:
                         if (value.StartsWith("<ALL>"))
                         {
                             value = "<ALL>";
                         }
-                        if ((value.Trim().Length > 0) && (!value.Equals("<ALL>")) && ((valueIndex != 0) || (GetOperator(value) == FilterOperator.unknown)) && (!value.Equals("<null_or_blank>")) && (!value.Equals("!<null_or_blank>")) && (!value.Equals("!!!")) && (!IsFilterFieldComparison(value)))
+                        if ((value.Trim().Length > 0) && (!value.Equals("<ALL>")) && ((valueIndex != 0) || (GetOperator(value) == FilterOperator.None)) && (!value.Equals("<null_or_blank>")) && (!value.Equals("!<null_or_blank>")) && (!value.Equals("!!!")) && (!IsFilterFieldComparison(value)))
                         {
                             _resolverDates._localization = _core.localization;
                             _resolverDates._languageCode = queryMainDetails.LanguageCode();
@@ -1174,18 +1166,18 @@ namespace galrarix.Query
                             // The '|' reduction applies only to dates. Multi-value after/before
                             // time filters skip the like and between handling and go straight to
                             // evaluation.
-                            if ((filterItem.op != FilterOperator.after) && (filterItem.op != FilterOperator.afterOrAt) || (!value.Contains("|")))
+                            if ((filterItem.op != FilterOperator.Greater) && (filterItem.op != FilterOperator.GreaterEqual) || (!value.Contains("|")))
                             {
-                                if ((filterItem.op != FilterOperator.before) && (filterItem.op != FilterOperator.beforeOrAt) || (!value.Contains("|")))
+                                if ((filterItem.op != FilterOperator.Less) && (filterItem.op != FilterOperator.LessEqual) || (!value.Contains("|")))
                                 {
-                                    if ((filterItem.op == FilterOperator.like) || (filterItem.op == FilterOperator.notLike))
+                                    if ((filterItem.op == FilterOperator.IsLike) || (filterItem.op == FilterOperator.NotIsLike))
                                     {
                                         if (value.Contains("_"))
                                             break;
                                         if (value.Contains("%"))
                                             break;
                                     }
-                                    else if ((filterItem.op == FilterOperator.between) || (filterItem.op == FilterOperator.notBetween))
+                                    else if ((filterItem.op == FilterOperator.Between) || (filterItem.op == FilterOperator.NotBetween))
                                     {
                                         if (value.Contains(","))
                                         {
@@ -1202,14 +1194,14 @@ namespace galrarix.Query
                                             }
                                             if (!ignore)
                                             {
-                                                value = MidZ(value, 0, value.IndexOf(","));
+                                                value = Strings.MidZ(value, 0, value.IndexOf(","));
                                             }
                                         }
                                     }
                                 }
                             }
 
-                            if (!_resolverDates.Calculate(value, true, queryMainDetails.userSession.cultureCode))
+                            if (!_resolverDates.Calculate(value, true, queryMainDetails.userSession.cultureCode, false))
                             {
                                 bool throwIt = true;
 
@@ -1219,7 +1211,7 @@ namespace galrarix.Query
                                 {
                                     FilterOperator filterOp = GetOperator(filterItem.items[0].value);
 
-                                    if (filterOp == FilterOperator.list || filterOp == FilterOperator.notList)
+                                    if (filterOp == FilterOperator.In || filterOp == FilterOperator.NotIn)
                                     {
                                         if (value.Contains(",") || value.Contains("|"))
                                             throwIt = false;
@@ -1237,7 +1229,7 @@ namespace galrarix.Query
                             // unresolvedValue, for every filter type.
                             string v = _resolverDates.result.ToString("HH:mm:ss");
 
-                            if (filterItem.type == FilterType.user)
+                            if (filterItem.type == FilterType.Prompt)
                             {
                                 filterItem.items[valueIndex].value = v;
                             }
@@ -1247,12 +1239,12 @@ namespace galrarix.Query
                         }
                         break;
 
-                    case CalDataType.period:
+                    case CalDataType.Period:
                         if (value.StartsWith("<ALL>"))
                         {
                             value = "<ALL>";
                         }
-                        if ((value.Trim().Length > 0) && (!value.Equals("<ALL>")) && ((valueIndex != 0) || (GetOperator(value) == FilterOperator.unknown)) && (!value.Equals("<null_or_blank>")) && (!value.Equals("!<null_or_blank>")) && (!value.Equals("!!!")) && (!IsFilterFieldComparison(value)))
+                        if ((value.Trim().Length > 0) && (!value.Equals("<ALL>")) && ((valueIndex != 0) || (GetOperator(value) == FilterOperator.None)) && (!value.Equals("<null_or_blank>")) && (!value.Equals("!<null_or_blank>")) && (!value.Equals("!!!")) && (!IsFilterFieldComparison(value)))
                         {
                             // A PERIOD expression is evaluated with the product's period
                             // overrides. The result is converted to the SQL form of the column,
@@ -1267,38 +1259,38 @@ namespace galrarix.Query
                                     errorMessage = _resolverPeriods.errorMessage;
                                     return false;
                                 }
-                                if ((filterItem.type == FilterType.user))
+                                if ((filterItem.type == FilterType.Prompt))
                                 {
                                     filterItem.items[valueIndex].value = Strings.FormatObject((object)_resolverPeriods.result);
                                 }
-                                filterItem.items[valueIndex].unresolvedValue = Data.ValPeriodSQL((filterItemDetails.field.sql.dataType == SqlDataType.numberInt), _resolverPeriods.result.ToString(), filterItemDetails.field.sql.length, filterItemDetails.field.comment).Replace("'", "");
+                                filterItem.items[valueIndex].unresolvedValue = galrarix.Library.Data.ValPeriodSQL((filterItemDetails.field.sql.dataType == SqlDataType.Integer), _resolverPeriods.result.ToString(), filterItemDetails.field.sql.length, filterItemDetails.field.comment).Replace("'", "");
                                 break;
                             }
 
                             // IsPeriod also reports a custom financial-year start month. The value
                             // is not assigned on the paths that break early.
                             string finYearCustomStartMonth;
-                            if (!Data.IsPeriod(value, out finYearCustomStartMonth))
+                            if (!galrarix.Library.Data.IsPeriod(value, out finYearCustomStartMonth))
                             {
                                 // A list range "a..b" only has its two ends checked. Each end must
                                 // be a valid period.
-                                if (((filterItem.op == FilterOperator.list) || (filterItem.op == FilterOperator.notList)) && value.Contains(".."))
+                                if (((filterItem.op == FilterOperator.In) || (filterItem.op == FilterOperator.NotIn)) && value.Contains(".."))
                                 {
-                                    string period = MidZ(value, 0, value.IndexOf(".."));
-                                    if (!Data.IsPeriod(period))
+                                    string period = Strings.MidZ(value, 0, value.IndexOf(".."));
+                                    if (!galrarix.Library.Data.IsPeriod(period))
                                     {
                                         errorMessage = ValidateFilterError(queryMainDetails, period, "FilterValueInvalidPeriod", true);
                                         return false;
                                     }
-                                    period = MidZ(value, value.IndexOf("..") + 2, value.Length);
-                                    if (!Data.IsPeriod(period))
+                                    period = Strings.MidZ(value, value.IndexOf("..") + 2, value.Length);
+                                    if (!galrarix.Library.Data.IsPeriod(period))
                                     {
                                         errorMessage = ValidateFilterError(queryMainDetails, period, "FilterValueInvalidPeriod", true);
                                         return false;
                                     }
                                     break;
                                 }
-                                else if (((filterItem.op == FilterOperator.after) || (filterItem.op == FilterOperator.afterOrAt)) && value.Contains("|"))
+                                else if (((filterItem.op == FilterOperator.Greater) || (filterItem.op == FilterOperator.GreaterEqual)) && value.Contains("|"))
                                 {
                                     string[] values = value.Split('|');
                                     // 9999001 marks that no valid period was found. With after
@@ -1306,9 +1298,9 @@ namespace galrarix.Query
                                     int lowest = 9999001;
                                     foreach (string pv in values)
                                     {
-                                        if ((Data.IsPeriod(pv)) && (Data.ValPeriod(pv) < lowest))
+                                        if ((galrarix.Library.Data.IsPeriod(pv)) && (galrarix.Library.Data.ValPeriod(pv) < lowest))
                                         {
-                                            lowest = Data.ValPeriod(pv);
+                                            lowest = galrarix.Library.Data.ValPeriod(pv);
                                         }
                                     }
                                     if (lowest != 9999001)
@@ -1320,7 +1312,7 @@ namespace galrarix.Query
                                     // not return. Validation continues with the value unchanged.
                                     errorMessage = ValidateFilterError(queryMainDetails, value, "FilterValueInvalidPeriod", true);
                                 }
-                                else if (((filterItem.op == FilterOperator.before) || (filterItem.op == FilterOperator.beforeOrAt)) && value.Contains("|"))
+                                else if (((filterItem.op == FilterOperator.Less) || (filterItem.op == FilterOperator.LessEqual)) && value.Contains("|"))
                                 {
                                     string[] values = value.Split('|');
                                     // -1 marks that no valid period was found. With before
@@ -1328,9 +1320,9 @@ namespace galrarix.Query
                                     int highest = -1;
                                     foreach (string pv in values)
                                     {
-                                        if ((Data.IsPeriod(pv)) && (Data.ValPeriod(pv) > highest))
+                                        if ((galrarix.Library.Data.IsPeriod(pv)) && (galrarix.Library.Data.ValPeriod(pv) > highest))
                                         {
-                                            highest = Data.ValPeriod(pv);
+                                            highest = galrarix.Library.Data.ValPeriod(pv);
                                         }
                                     }
                                     if (highest != -1)
@@ -1340,18 +1332,18 @@ namespace galrarix.Query
                                     }
                                     errorMessage = ValidateFilterError(queryMainDetails, value, "FilterValueInvalidPeriod", true);
                                 }
-                                else if ((filterItem.op == FilterOperator.like) || (filterItem.op == FilterOperator.notLike))
+                                else if ((filterItem.op == FilterOperator.IsLike) || (filterItem.op == FilterOperator.NotIsLike))
                                 {
                                     // Like patterns on periods are not validated.
                                     break;
                                 }
-                                else if (((filterItem.op == FilterOperator.between) || (filterItem.op == FilterOperator.notBetween)) && value.Contains(","))
+                                else if (((filterItem.op == FilterOperator.Between) || (filterItem.op == FilterOperator.NotBetween)) && value.Contains(","))
                                 {
                                     string[] values = value.Split(',');
                                     bool invalid = false;
                                     for (int i = 0; i < values.Length; i++)
                                     {
-                                        if ((!values[i].StartsWith("PERIOD")) && (!Data.IsPeriod(values[i])))
+                                        if ((!values[i].StartsWith("PERIOD")) && (!galrarix.Library.Data.IsPeriod(values[i])))
                                         {
                                             invalid = true;
                                             break;
@@ -1364,7 +1356,7 @@ namespace galrarix.Query
                                     }
                                     // For between, the first period continues on as value, after
                                     // all parts were checked as periods or PERIOD expressions.
-                                    value = MidZ(value, 0, value.IndexOf(","));
+                                    value = Strings.MidZ(value, 0, value.IndexOf(","));
                                 }
                                 else
                                 {
@@ -1383,29 +1375,29 @@ namespace galrarix.Query
 
                                 if (_resolverPeriods.Calculate(value, queryMainDetails.userSession.cultureCode))
                                 {
-                                    if ((filterItem.type == FilterType.user))
+                                    if ((filterItem.type == FilterType.Prompt))
                                     {
                                         filterItem.items[valueIndex].value = Strings.FormatObject((object)_resolverPeriods.result);
                                     }
-                                    filterItem.items[valueIndex].unresolvedValue = Data.ValPeriodSQL((filterItemDetails.field.sql.dataType == SqlDataType.numberInt), _resolverPeriods.result.ToString(), filterItemDetails.field.sql.length, filterItemDetails.field.comment).Replace("'", "");
+                                    filterItem.items[valueIndex].unresolvedValue = galrarix.Library.Data.ValPeriodSQL((filterItemDetails.field.sql.dataType == SqlDataType.Integer), _resolverPeriods.result.ToString(), filterItemDetails.field.sql.length, filterItemDetails.field.comment).Replace("'", "");
                                 }
                                 break;
                             }
 
                             // A plain period is converted into the column's SQL period format,
                             // using the filter's financial-year start.
-                            filterItem.items[valueIndex].unresolvedValue = Data.ValPeriodSQL((filterItemDetails.field.sql.dataType == SqlDataType.numberInt), (Data.ValPeriod(value, filterItem.attributes.PeriodCustomFormatFinYearStartGet())).ToString(), filterItemDetails.field.sql.length, filterItemDetails.field.comment).Replace("'", "");
+                            filterItem.items[valueIndex].unresolvedValue = galrarix.Library.Data.ValPeriodSQL((filterItemDetails.field.sql.dataType == SqlDataType.Integer), (galrarix.Library.Data.ValPeriod(value, filterItem.attributes.PeriodCustomFormatFinYearStartGet())).ToString(), filterItemDetails.field.sql.length, filterItemDetails.field.comment).Replace("'", "");
                         }
                         break;
 
-                    case CalDataType.uid:
+                    case CalDataType.GUID:
                         if (value.StartsWith("<ALL>"))
                         {
                             value = "<ALL>";
                         }
                         // A uid value must be a GUID unless it is empty, a null/blank marker,
                         // "!!!", an operator-prefixed first value, or a field comparison.
-                        if ((value.Trim().Length > 0) && (!value.Equals("<ALL>")) && (!value.Equals("<null_or_blank>")) && (!value.Equals("!<null_or_blank>")) && (!value.Equals("<blank>")) && (!value.Equals("!<blank>")) && (!value.Equals("<null>")) && (!value.Equals("!<null>")) && (!value.Equals("!!!")) && ((valueIndex != 0) || (GetOperator(value) == FilterOperator.unknown)) && ((!IsGuid(value)) && (!IsFilterFieldComparison(value))))
+                        if ((value.Trim().Length > 0) && (!value.Equals("<ALL>")) && (!value.Equals("<null_or_blank>")) && (!value.Equals("!<null_or_blank>")) && (!value.Equals("<blank>")) && (!value.Equals("!<blank>")) && (!value.Equals("<null>")) && (!value.Equals("!<null>")) && (!value.Equals("!!!")) && ((valueIndex != 0) || (GetOperator(value) == FilterOperator.None)) && ((!galrarix.Library.Data.IsGuid(value)) && (!IsFilterFieldComparison(value))))
                         {
                             errorMessage = ValidateFilterError(queryMainDetails, value, "FilterValueInvalidGUID", true);
                             return false;
@@ -1420,7 +1412,7 @@ namespace galrarix.Query
                 // the steps above.
                 switch (filterItemDetails.field.behaviour.filter.validationMethod)
                 {
-                    case FilterValidationMethod.filterValid_codeValidation:
+                    case FilterValidationMethod.Contains:
                         string validCodes = filterItemDetails.field.behaviour.filter.validationBuffer;
                         if (validCodes.Length > 0)
                         {
@@ -1464,22 +1456,22 @@ namespace galrarix.Query
                         }
                         break;
 
-                    case FilterValidationMethod.filterValid_expression:
+                    case FilterValidationMethod.Expression:
                         string validEval = value;
                         // For date-only fields a relative DATE value is turned into yyyy-MM-dd
                         // before the expression is evaluated.
-                        if ((validEval.StartsWith("DATE")) && (filterItemDetails.field.dataTypeBase == CalDataTypeBase.dateOnly) && (_resolverDates != null))
+                        if ((validEval.StartsWith("DATE")) && (filterItemDetails.field.dataTypeBase == CalDataTypeBase.Date) && (_resolverDates != null))
                         {
-                            _resolverDates.Calculate(validEval, false, "");
+                            _resolverDates.Calculate(validEval, false, "", false);
                             validEval = _resolverDates.result.ToString("yyyy-MM-dd");
                         }
 
                         // A quoted "{Value}" placeholder is filled first, with the value quoted.
                         // Only after that is a bare {Value} filled, unquoted if numeric.
-                        string validExpression = filterItemDetails.field.behaviour.filter.validationBuffer.Replace("\"{Value}\"", QuoteProtect(validEval, "\"", true));
+                        string validExpression = filterItemDetails.field.behaviour.filter.validationBuffer.Replace("\"{Value}\"", galrarix.Library.Data.QuoteProtect(validEval, "\"", true));
                         // "<ALL>" and is-null filters pass unless the expression itself mentions
                         // "<ALL>".
-                        if ((validEval.Trim().Equals("<ALL>")) || (filterItem.op == FilterOperator.is_null))
+                        if ((validEval.Trim().Equals("<ALL>")) || (filterItem.op == FilterOperator.IsNull))
                         {
                             if (!filterItemDetails.field.behaviour.filter.validationBuffer.Contains("<ALL>"))
                             {
@@ -1488,10 +1480,10 @@ namespace galrarix.Query
                         }
                         if (validExpression.Contains("{Value"))
                         {
-                            if (IsNumeric(validEval))
-                                validExpression = validExpression.Replace("{Value}", QuoteProtect(validEval, "\"", false));
+                            if (galrarix.Library.Data.IsNumeric(validEval))
+                                validExpression = validExpression.Replace("{Value}", galrarix.Library.Data.QuoteProtect(validEval, "\"", false));
                             else
-                                validExpression = validExpression.Replace("{Value}", QuoteProtect(validEval, "\"", true));
+                                validExpression = validExpression.Replace("{Value}", galrarix.Library.Data.QuoteProtect(validEval, "\"", true));
                         }
 
                         if (validExpression.Length > 0)
@@ -1519,7 +1511,7 @@ namespace galrarix.Query
                                     }
                                     else
                                     {
-                                        if (ValInt(o) == 0)
+                                        if (galrarix.Library.Data.ValInt(o) == 0)
                                         {
                                             if (editQueryMode)
                                                 return true;
@@ -1548,7 +1540,7 @@ namespace galrarix.Query
                         }
                         break;
 
-                    case FilterValidationMethod.filterValid_regexMatch:
+                    case FilterValidationMethod.RegularExpression:
                         string regexMatchPattern = filterItemDetails.field.behaviour.filter.validationBuffer;
                         if (regexMatchPattern.Length > 0)
                         {
@@ -1569,12 +1561,12 @@ namespace galrarix.Query
                         }
                         break;
 
-                    case FilterValidationMethod.filterValid_hierarchy:
+                    case FilterValidationMethod.Hierarchy:
                         // Hierarchy validation needs a table or iview-categories lookup, and only
                         // the first value is checked. Save-as skips it.
-                        if ((filterItemDetails.field.lookup.category == ItemLookupCategory.a_table) || (filterItemDetails.field.lookup.category == ItemLookupCategory.iviewCategories))
+                        if ((filterItemDetails.field.lookup.category == ItemLookupCategory.Lookup) || (filterItemDetails.field.lookup.category == ItemLookupCategory.FieldList))
                         {
-                            if ((options.level == ValidLevel.save_as) || (valueIndex > 0))
+                            if ((options.level == ValidLevel.All) || (valueIndex > 0))
                                 return true;
 
                             if ((queryMainDetails != null) && queryMainDetails.subQuerySuppress)
@@ -1596,7 +1588,7 @@ namespace galrarix.Query
 
                             // The lookup must resolve to iview categories to supply hierarchy
                             // columns for the check below.
-                            if (plugInLookup.lookupCategoryWas != ItemLookupCategory.iviewCategories)
+                            if (plugInLookup.lookupCategoryWas != ItemLookupCategory.FieldList)
                             {
                                 errorMessage = "Data Model hierarchy definition error. A hierarchy Lookup is required when using hierarchy validation on field '" + filterItemDetails.field.description.getText(_resolver) + "'\r\n";
                                 return false;
@@ -1612,7 +1604,7 @@ namespace galrarix.Query
                         }
                         break;
 
-                    case FilterValidationMethod.filterValid_none:
+                    case FilterValidationMethod.Auto:
                     default:
 
                         // Nothing Validated - Passed The Test

@@ -3,12 +3,8 @@ using System.Diagnostics;
 using System.Reflection;
 using System.Web;
 using galrarix.Library;
-using galrarix.Library.Sql;
-using galrarix.Library.Statics;
 using galrarix.Query.Command;
 using galrarix.Query.Status;
-using galrarix.Types.Data.Sql;
-using galrarix.Library.Sql.WinSql;
 using Newtonsoft.Json;
 using System.Text;
 
@@ -58,7 +54,7 @@ namespace galrarix.Query
                         if (dText.StartsWith("DATE", StringComparison.OrdinalIgnoreCase))
                         {
                             galrarix.Library.ResolverDates rDate = new galrarix.Library.ResolverDates();
-                            rDate.Calculate(dText);
+                            rDate.Calculate(dText, false, "", false);
                             dataRangeDef1 = rDate.result;
                         }
                         else
@@ -72,7 +68,7 @@ namespace galrarix.Query
                         if (dText.StartsWith("DATE", StringComparison.OrdinalIgnoreCase))
                         {
                             galrarix.Library.ResolverDates rDate = new galrarix.Library.ResolverDates();
-                            rDate.Calculate(dText);
+                            rDate.Calculate(dText, false, "", false);
                             dataRangeDef2 = rDate.result;
                         }
                         else
@@ -110,7 +106,7 @@ namespace galrarix.Query
                 urlLink = urlLink.Replace("{EndDate}", uUnixDef2);
 
                 //Table
-                Command.Item getData = new Command.Item(QueryMode.Select, "System", "WebPageTable");
+                Command.Item getData = new Command.Item(QueryMode.Detail, "System", "WebPageTable");
                 getData.filter.Add(new FilterItem("/UrlLink", FilterOperator.Equal, urlLink));
                 getData.filter.Add(new FilterItem("/CacheQueryMin", FilterOperator.Equal, cacheMin));
                 getData.filter.Add(new FilterItem("/ContentType", FilterOperator.Equal, "application/csv"));
@@ -135,20 +131,20 @@ namespace galrarix.Query
                 {
                     ((Command.Objects.MainDetails)queryItem.details).sqlStatement = queryMainDetails.sqlStatement;
                     // A success clears any earlier status category so callers see no error.
-                    queryItem.status.category = Category.None;
+                    queryItem.status.category = Status.Category.OK;
                     return true;
                 }
                 else
                 {
                     // The inner query's own status is kept when it has one. Otherwise a generic
                     // warning naming the code is set.
-                    if (getData.status.category != Category.None)
+                    if (getData.status.category != Status.Category.OK)
                     {
                         queryItem.status = getData.status;
                     }
                     else
                     {
-                        queryItem.status = new Status.Item(Category.Warning, "", tickerCodeDefault, this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name);
+                        queryItem.status = new Status.Item(Status.Category.Error, "", tickerCodeDefault, this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name);
                     }
                     return false;
                 }
@@ -157,7 +153,7 @@ namespace galrarix.Query
             {
                 // A failure is counted in the query statistics before the status is set.
                 _core.stats.QueryStatsSet(true, 0, 0, 1);
-                queryItem.status = new Status.Item(Category.Warning, "", exception.Message + "\r\n" + tickerCodeDefault, this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name);
+                queryItem.status = new Status.Item(Status.Category.Error, "", exception.Message + "\r\n" + tickerCodeDefault, this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name);
                 return false;
             }
 
@@ -185,7 +181,7 @@ namespace galrarix.Query
                 // Category is required. Without it the query stops with a syntax status.
                 if (!queryItem.filter.FindCodePath("/Category", out filter))
                 {
-                    queryItem.status = new Status.Item(Category.Syntax, "", "Missing Category", "");
+                    queryItem.status = new Status.Item(Status.Category.Error, "", "Missing Category", "");
                     return false;
                 }
                 dataCategoryDef = filter.items[0].value.ToString().Trim();
@@ -218,7 +214,7 @@ namespace galrarix.Query
                         if (hisDateRange1.Contains("DATE"))
                         {
                             galrarix.Library.ResolverDates rDate = new galrarix.Library.ResolverDates();
-                            rDate.Calculate(hisDateRange1);
+                            rDate.Calculate(hisDateRange1, false, "", false);
                             hisDateRange1 = galrarix.Library.Strings.FormatObject(rDate.result);
                         }
                     }
@@ -229,7 +225,7 @@ namespace galrarix.Query
                         if (hisDateRange2.Contains("DATE"))
                         {
                             galrarix.Library.ResolverDates rDate = new galrarix.Library.ResolverDates();
-                            rDate.Calculate(hisDateRange2);
+                            rDate.Calculate(hisDateRange2, false, "", false);
                             hisDateRange2 = galrarix.Library.Strings.FormatObject(rDate.result);
                         }
                     }
@@ -319,7 +315,7 @@ namespace galrarix.Query
                         if (buf.Contains("base_currency_access_restricted"))
                         {
                             _core.stats.QueryStatsSet(true, 0, 0, 1);
-                            queryItem.status = new Status.Item(Category.Warning, "", "Free accounts are restricted to a limited set of currencies like EURUSD. Create a BASIC or PRO account access code on the site https://manage.exchangeratesapi.io/plan\r\n" + buf + "\r\n\r\n" + urlDate, this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name);
+                            queryItem.status = new Status.Item(Status.Category.Error, "", "Free accounts are restricted to a limited set of currencies like EURUSD. Create a BASIC or PRO account access code on the site https://manage.exchangeratesapi.io/plan\r\n" + buf + "\r\n\r\n" + urlDate, this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name);
                             return false;
                         }
                         // Any single day without "success":true ends the whole query. The days
@@ -327,7 +323,7 @@ namespace galrarix.Query
                         if (!buf.Contains("\"success\":true"))
                         {
                             _core.stats.QueryStatsSet(true, 0, 0, 1);
-                            queryItem.status = new Status.Item(Category.Warning, "", "Free accounts are restricted to a limited set of currencies like EURUSD, only 1000 calls per hour and limited to one month.\r\n" + "Create a BASIC or PRO account access code on the site https://manage.exchangeratesapi.io/plan\r\n" + buf + "\r\n\r\n" + urlDate, this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name);
+                            queryItem.status = new Status.Item(Status.Category.Error, "", "Free accounts are restricted to a limited set of currencies like EURUSD, only 1000 calls per hour and limited to one month.\r\n" + "Create a BASIC or PRO account access code on the site https://manage.exchangeratesapi.io/plan\r\n" + buf + "\r\n\r\n" + urlDate, this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name);
                             return false;
                         }
 
@@ -368,13 +364,13 @@ namespace galrarix.Query
                     if (dWebCacheMin >= 1)
                     {
                         itemWeb = new galrarix.Schema.Cache.Item(urlLink, buffer, "", null, dWebCacheMin);
-                        _core._webFinanceSpotCache.CleanExpired();
+                        _core._webFinanceSpotCache.CleanExpired(false);
                         _core._webFinanceSpotCache.Add(itemWeb);
                     }
                 }
 
                 // Results
-                Command.Item getData = new Command.Item(QueryMode.Select, "System", "WebPageTable");
+                Command.Item getData = new Command.Item(QueryMode.Detail, "System", "WebPageTable");
                 // The JSON text itself goes in the /UrlLink filter, and the application/json
                 // content type tells WebPageTable to read it as data. Only date and rates are
                 // typed and output, as D1 and N1.
@@ -391,18 +387,18 @@ namespace galrarix.Query
                 //Query
                 if (_SystemWebPageListExecute(userSessionID, getData, queryMainDetails))
                 {
-                    queryItem.status.category = Category.None;
+                    queryItem.status.category = Status.Category.OK;
                     return true;
                 }
                 else
                 {
-                    if (getData.status.category != Category.None)
+                    if (getData.status.category != Status.Category.OK)
                     {
                         queryItem.status = getData.status;
                     }
                     else
                     {
-                        queryItem.status = new Status.Item(Category.Warning, "", dataCategoryDef + "/" + tickerCodeDefault, this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name);
+                        queryItem.status = new Status.Item(Status.Category.Error, "", dataCategoryDef + "/" + tickerCodeDefault, this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name);
                     }
                     return false;
                 }
@@ -411,7 +407,7 @@ namespace galrarix.Query
             catch (Exception exception)
             {
                 _core.stats.QueryStatsSet(true, 0, 0, 1);
-                queryItem.status = new Status.Item(Category.Warning, "", exception.Message + "\r\n" + dataCategoryDef + "/" + tickerCodeDefault, this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name);
+                queryItem.status = new Status.Item(Status.Category.Error, "", exception.Message + "\r\n" + dataCategoryDef + "/" + tickerCodeDefault, this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name);
                 return false;
             }
         }
@@ -441,7 +437,7 @@ namespace galrarix.Query
                 FilterItem filter;
                 if (!queryItem.filter.FindCodePath("/Category", out filter))
                 {
-                    queryItem.status = new Status.Item(Category.Syntax, "", "Missing Catetory", "");
+                    queryItem.status = new Status.Item(Status.Category.Error, "", "Missing Catetory", "");
                     return false;
                 }
                 dataCategoryDef = filter.items[0].value.ToString().Trim();
@@ -483,7 +479,7 @@ namespace galrarix.Query
                         else if (tickerDateDef.Contains("DATE"))
                         {
                             galrarix.Library.ResolverDates rDate = new galrarix.Library.ResolverDates();
-                            rDate.Calculate(tickerDateDef);
+                            rDate.Calculate(tickerDateDef, false, "", false);
                             tickerDateDef = galrarix.Library.Strings.FormatObject(rDate.result);
                         }
                     }
@@ -560,7 +556,7 @@ namespace galrarix.Query
                         if (buffer2.Contains("base_currency_access_restricted"))
                         {
                             _core.stats.QueryStatsSet(true, 0, 0, 1);
-                            queryItem.status = new Status.Item(Category.Warning, "", "Free accounts are restricted to a limited set of currencies like EURUSD. Create a BASIC or PRO account access code on the site https://manage.exchangeratesapi.io/plan\r\n" + buffer2, this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name);
+                            queryItem.status = new Status.Item(Status.Category.Error, "", "Free accounts are restricted to a limited set of currencies like EURUSD. Create a BASIC or PRO account access code on the site https://manage.exchangeratesapi.io/plan\r\n" + buffer2, this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name);
                             return false;
                         }
                         // Any other response without success is reported with the raw text and
@@ -568,7 +564,7 @@ namespace galrarix.Query
                         if (!buffer2.Contains("\"success\":true"))
                         {
                             _core.stats.QueryStatsSet(true, 0, 0, 1);
-                            queryItem.status = new Status.Item(Category.Warning, "", "Free accounts are restricted to a limited set of currencies like EURUSD and only 1000 calls per hour . Create a BASIC or PRO account access code on the site https://manage.exchangeratesapi.io/plan\r\n" + buffer2, this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name);
+                            queryItem.status = new Status.Item(Status.Category.Error, "", "Free accounts are restricted to a limited set of currencies like EURUSD and only 1000 calls per hour . Create a BASIC or PRO account access code on the site https://manage.exchangeratesapi.io/plan\r\n" + buffer2, this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name);
                             return false;
                         }
                     }
@@ -628,20 +624,20 @@ namespace galrarix.Query
                         itemWeb = new galrarix.Schema.Cache.Item(urlLink, sqlCommand, buffer2, null, dWebCacheMin);
                         // Expired entries are removed before each add so the shared cache does not
                         // keep stale links.
-                        _core._webFinanceSpotCache.CleanExpired();
+                        _core._webFinanceSpotCache.CleanExpired(false);
                         _core._webFinanceSpotCache.Add(itemWeb);
                     }
                 }
 
                 // A spot query that reaches this point succeeds, even when the price stayed 0.
-                queryItem.status.category = Category.None;
+                queryItem.status.category = Status.Category.OK;
                 return true;
 
             }
             catch (Exception exception)
             {
                 _core.stats.QueryStatsSet(true, 0, 0, 1);
-                queryItem.status = new Status.Item(Category.Warning, "", exception.Message + "\r\n" + dataCategoryDef + "/" + tickerCodeDefault, this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name);
+                queryItem.status = new Status.Item(Status.Category.Error, "", exception.Message + "\r\n" + dataCategoryDef + "/" + tickerCodeDefault, this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name);
                 return false;
             }
         }

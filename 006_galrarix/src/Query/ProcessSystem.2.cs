@@ -6,21 +6,17 @@ using System.Reflection;
 using System.Text;
 
 using galrarix.Query.Library;
-using galrarix.Query.Output;
 using galrarix.Query.Command.Objects;
 using Objects = galrarix.Query.Command.Objects;
 using galrarix.Query.Data;
 using galrarix.Query.Sql;
-using Cache = galrarix.Query.Library.App;
 
 using galrarix.Query.Publish;
-using galrarix.Query.Report;
 #endregion
 
 
 namespace galrarix.Query {
-	public class ProcessSystem {
-		public Core _core;
+	public partial class ProcessSystem {
 
 		#region Section M
 		#region 2023
@@ -72,7 +68,7 @@ namespace galrarix.Query {
 									queryMainDetails.dataResults.debug.sqlCommand = queryMainDetails.sqlStatement.command;
 								}
 
-								queryItem.status.category = Status.Category.ok;
+								queryItem.status.category = Status.Category.OK;
 
 								return true;
 							}
@@ -147,7 +143,7 @@ namespace galrarix.Query {
 							foreach (Publish.SecurityRestrictItem restrictItem in item.security.restrictItems) {
 								bool found = false;
 
-								if (restrictItem.category == Publish.SecurityRestrictItem.Category.userGroup) {
+								if (restrictItem.category == Publish.SecurityRestrictItem.Category.UserGroup) {
 									try {
 										// A restriction ID is looked up among groups first and
 										// then among users, so an ID found as a group never adds a
@@ -446,14 +442,14 @@ namespace galrarix.Query {
 					}
 				}
 
-				queryItem.status.category = Query.Status.Category.ok;
+				queryItem.status.category = Query.Status.Category.OK;
 
 				return true;
 			}
 			catch (Exception e) {
 				// Any failure is recorded as an error status with this method's full name, and
 				// false is returned.
-				queryItem.status = new Query.Status.Item(Query.Status.Category.error, "", e.Message, GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
+				queryItem.status = new Query.Status.Item(Query.Status.Category.Error, "", e.Message, GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
 
 				return false;
 			}

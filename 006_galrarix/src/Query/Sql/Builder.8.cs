@@ -7,6 +7,7 @@ using galrarix.Query.Command;
 using galrarix.Query.Command.Objects;
 using galrarix.Query.Library;
 using galrarix.Schema.Field;
+using Field = galrarix.Schema.Field;
 
 namespace galrarix.Query.Sql
 {
@@ -26,7 +27,7 @@ namespace galrarix.Query.Sql
             // On Jet, a VarChar field whose original type name is empty or has no "n" in it gets
             // no Unicode prefix. The prefix is cleared on the builder itself, not for this call
             // alone. Every later value built by this builder therefore also goes without it.
-            if (this._platform == galrarix.Connection.Platform.Jet_MDBx86 || this._platform == galrarix.Connection.Platform.Jet_MDBx64)
+            if (this._platform == galrarix.Connection.Platform.MsAccess || this._platform == galrarix.Connection.Platform.MsAccess)
             {
                 //Access like string contant comparrison screwup fix
                 ItemDetails details = filterItem.details as ItemDetails;
@@ -68,7 +69,7 @@ namespace galrarix.Query.Sql
                     // The resolver leaves "[@FilterColumn=n]". Only n is kept and used as an index
                     // into the query's filter items. For example, "[@FilterColumn=3]" gives index
                     // 3.
-                    fIntdxValue = Data.ValInt(value.Replace("[@FilterColumn=", "").Replace("]", ""));
+                    fIntdxValue = galrarix.Library.Data.ValInt(value.Replace("[@FilterColumn=", "").Replace("]", ""));
                     ItemDetails iDetails = this._queryItem.filter.items[fIntdxValue].details as ItemDetails;
                     if (iDetails == null)
                     {
@@ -146,7 +147,7 @@ namespace galrarix.Query.Sql
             int intValue;
             // Custom periods are resolved by the period resolver and always return here. A product
             // override is applied once per resolver, and only when main details exist.
-            if (filterItem._dataType == Field.CalDataType.CustomPeriod || (iDetails1 != null && iDetails1.field.dataType == Field.CalDataType.CustomPeriod))
+            if (filterItem._dataType == Field.CalDataType.Period || (iDetails1 != null && iDetails1.field.dataType == Field.CalDataType.Period))
             {
                 if(this._queryMainDetails!=null)
                 {
@@ -155,7 +156,7 @@ namespace galrarix.Query.Sql
                         this._resolverPeriods.ProductOverridesSet(this._queryItem, this._queryMainDetails.product, this._resolver, iDetails1);
                     }
                 }
-                if (filterItem.op == FilterOperator.GreaterOrEqual || filterItem.op == FilterOperator.GreaterThan)
+                if (filterItem.op == FilterOperator.GreaterEqual || filterItem.op == FilterOperator.Greater)
                 {
                     if (value.Contains("|"))
                     {
@@ -167,11 +168,11 @@ namespace galrarix.Query.Sql
                         int lowest = 9999001;
                         foreach (string period in periodList)
                         {
-                            if (Data.IsPeriod(period) == true)
+                            if (galrarix.Library.Data.IsPeriod(period) == true)
                             {
-                                if (Data.ValPeriod(period) < lowest)
+                                if (galrarix.Library.Data.ValPeriod(period) < lowest)
                                 {
-                                    lowest = Data.ValPeriod(period);
+                                    lowest = galrarix.Library.Data.ValPeriod(period);
                                 }
                             }
                         }
@@ -181,7 +182,7 @@ namespace galrarix.Query.Sql
                         }
                     }
                 }
-                if (filterItem.op == FilterOperator.LessOrEqual || filterItem.op == FilterOperator.LessThan)
+                if (filterItem.op == FilterOperator.LessEqual || filterItem.op == FilterOperator.Less)
                 {
                     if (value.Contains("|"))
                     {
@@ -192,11 +193,11 @@ namespace galrarix.Query.Sql
                         int highestest = -1;
                         foreach (string period in periodList)
                         {
-                            if (Data.IsPeriod(period) == true)
+                            if (galrarix.Library.Data.IsPeriod(period) == true)
                             {
-                                if (Data.ValPeriod(period) > highestest)
+                                if (galrarix.Library.Data.ValPeriod(period) > highestest)
                                 {
-                                    highestest = Data.ValPeriod(period);
+                                    highestest = galrarix.Library.Data.ValPeriod(period);
                                 }
                             }
                         }
@@ -206,16 +207,16 @@ namespace galrarix.Query.Sql
                         }
                     }
                 }
-                if (filterItem.op == FilterOperator.InList || filterItem.op == FilterOperator.NotInList)
+                if (filterItem.op == FilterOperator.In || filterItem.op == FilterOperator.NotIn)
                 {
                     // In a list filter, values that hold SQL LIKE wildcards are quoted as they
                     // are, with no period resolution.
                     if (value.Contains("_") || value.Contains("%"))
                     {
-                        return Data.QuoteProtect(value);
+                        return galrarix.Library.Data.QuoteProtect(value);
                     }
                 }
-                if (filterItem.op != FilterOperator.EqualTo && filterItem.op != FilterOperator.NotEqual)
+                if (filterItem.op != FilterOperator.Equal && filterItem.op != FilterOperator.NotEqual)
                 {
                     // Outside equality tests, only the first comma item is kept. For example,
                     // "202301,202302" becomes "202301".
@@ -234,35 +235,32 @@ namespace galrarix.Query.Sql
 
                 // Numeric columns get an unquoted period literal and text columns get a quoted
                 // one. Both use the column length and comment.
-                if (iDetails1.field.sql.dataType == Field.SqlDataType.Int || iDetails1.field.sql.dataType == Field.SqlDataType.Float || iDetails1.field.sql.dataType == Field.SqlDataType.Money)
+                if (iDetails1.field.sql.dataType == Field.SqlDataType.Integer || iDetails1.field.sql.dataType == Field.SqlDataType.Decimal || iDetails1.field.sql.dataType == Field.SqlDataType.Currency)
                 {
-                    return Data.ValPeriodSQL(false, filterItem.items[valueIndex].unresolvedValue, iDetails1.field.sql.length, iDetails1.field.comment);
+                    return galrarix.Library.Data.ValPeriodSQL(false, filterItem.items[valueIndex].unresolvedValue, iDetails1.field.sql.length, iDetails1.field.comment);
                 }
                 else
                 {
-                    return Data.ValPeriodSQL(true, filterItem.items[valueIndex].unresolvedValue, iDetails1.field.sql.length, iDetails1.field.comment);
+                    return galrarix.Library.Data.ValPeriodSQL(true, filterItem.items[valueIndex].unresolvedValue, iDetails1.field.sql.length, iDetails1.field.comment);
                 }
             }
-            else if (filterItem.attributes.GetCalFunction() != FilterCalcFunc.Off)
+            else if (filterItem.attributes.GetCalFunction() != FilterCalcFunc.None)
             {
                 // With a calc function, the column's SQL type is replaced by the type the function
                 // returns. Any type not listed is treated as VarChar.
                 switch (filterItem._dataType)
                 {
-                    case Field.CalDataType.Int:
-                        datatypeBackup = Field.SqlDataType.Int;
+                    case Field.CalDataType.Integer:
+                        datatypeBackup = Field.SqlDataType.Integer;
                         break;
-                    case Field.CalDataType.Dbl:
-                        datatypeBackup = Field.SqlDataType.Float;
+                    case Field.CalDataType.Currency:
+                        datatypeBackup = Field.SqlDataType.Currency;
                         break;
-                    case Field.CalDataType.Money:
-                        datatypeBackup = Field.SqlDataType.Money;
-                        break;
-                    case Field.CalDataType.Bool:
+                    case Field.CalDataType.Boolean:
                         datatypeBackup = Field.SqlDataType.Boolean;
                         break;
                     case Field.CalDataType.Decimal:
-                        datatypeBackup = Field.SqlDataType.Float;
+                        datatypeBackup = Field.SqlDataType.Decimal;
                         break;
                     case Field.CalDataType.Date:
                         datatypeBackup = Field.SqlDataType.Date;
@@ -271,7 +269,7 @@ namespace galrarix.Query.Sql
                         datatypeBackup = Field.SqlDataType.DateTime;
                         break;
                     case Field.CalDataType.DateTimeUtc:
-                        datatypeBackup = Field.SqlDataType.DateTime2;
+                        datatypeBackup = Field.SqlDataType.DateTime;
                         break;
                     default:
                         datatypeBackup = Field.SqlDataType.VarChar;
@@ -281,7 +279,7 @@ namespace galrarix.Query.Sql
                 FilterCalcFunc calFunc = filterItem.attributes.GetCalFunction();
                 switch (calFunc)
                 {
-                    case FilterCalcFunc.Off:
+                    case FilterCalcFunc.None:
                         break;
                     case FilterCalcFunc.SubString:
                         // "<null>" and "!<null>" give null tests, not literals, and the returned
@@ -306,13 +304,13 @@ namespace galrarix.Query.Sql
 
                         break;
 
-                    case FilterCalcFunc.Year:
+                    case FilterCalcFunc.DateYear:
                         // A value starting with "DATE" is a date keyword. It is resolved to a
                         // date, and only the year is kept.
                         if (value.StartsWith("DATE", StringComparison.OrdinalIgnoreCase))
                         {
                             this._resolverDates.Calculate(value, true, this._cultureCode,false);
-                            intValue = Data.ValYear(Strings.FormatObject(this._resolverDates.result, false), this._cultureCode);
+                            intValue = galrarix.Library.Data.ValYear(Strings.FormatObject(this._resolverDates.result, false), this._cultureCode);
                             value = intValue.ToString();
                         }
                         else
@@ -334,9 +332,9 @@ namespace galrarix.Query.Sql
                             }
                             // A value that is not a recognised year passes through unchanged and
                             // is handled by the type switch below.
-                            if (Data.IsYear(value, true, this._cultureCode) == true)
+                            if (galrarix.Library.Data.IsYear(value, true, this._cultureCode) == true)
                             {
-                                intValue = Data.ValYear(value, true, this._cultureCode);
+                                intValue = galrarix.Library.Data.ValYear(value, true, this._cultureCode);
                                 value = intValue.ToString();
                             }
                         }
@@ -344,14 +342,14 @@ namespace galrarix.Query.Sql
 
                         break;
 
-                    case FilterCalcFunc.YearQuarter:
+                    case FilterCalcFunc.DateYearQuarter:
                         // Year-quarter, year-month, quarter, week and the day parts follow the
                         // same pattern as year. A date keyword is reduced to that part, and a
                         // recognised value is normalised.
                         if (value.StartsWith("DATE", StringComparison.OrdinalIgnoreCase))
                         {
                             this._resolverDates.Calculate(value, true, this._cultureCode, false);
-                            value = Data.ValYearQuarter(Strings.FormatObject(this._resolverDates.result, false), this._cultureCode);
+                            value = galrarix.Library.Data.ValYearQuarter(Strings.FormatObject(this._resolverDates.result, false), this._cultureCode);
                         }
                         else
                         {
@@ -367,20 +365,20 @@ namespace galrarix.Query.Sql
                             {
                                 return "2400/01";
                             }
-                            if (Data.IsYearQuarter(value, this._cultureCode) == true)
+                            if (galrarix.Library.Data.IsYearQuarter(value, this._cultureCode) == true)
                             {
-                                value = Data.ValYearQuarter(value, this._cultureCode);
+                                value = galrarix.Library.Data.ValYearQuarter(value, this._cultureCode);
                             }
                         }
 
 
                         break;
 
-                    case FilterCalcFunc.YearMonth:
+                    case FilterCalcFunc.DateYearMonth:
                         if (value.StartsWith("DATE", StringComparison.OrdinalIgnoreCase))
                         {
                             this._resolverDates.Calculate(value, true, this._cultureCode, false);
-                            value = Data.ValYearMonth(Strings.FormatObject(this._resolverDates.result, false), this._cultureCode);
+                            value = galrarix.Library.Data.ValYearMonth(Strings.FormatObject(this._resolverDates.result, false), this._cultureCode);
                         }
                         else
                         {
@@ -396,20 +394,20 @@ namespace galrarix.Query.Sql
                             {
                                 return "2400/12";
                             }
-                            if (Data.IsYearMonth(value, true, this._cultureCode) == true)
+                            if (galrarix.Library.Data.IsYearMonth(value, true, this._cultureCode) == true)
                             {
-                                value = Data.ValYearMonth(value, true, this._cultureCode);
+                                value = galrarix.Library.Data.ValYearMonth(value, true, this._cultureCode);
                             }
                         }
 
 
                         break;
 
-                    case FilterCalcFunc.Quarter:
+                    case FilterCalcFunc.DateQuarter:
                         if (value.StartsWith("DATE", StringComparison.OrdinalIgnoreCase))
                         {
                             this._resolverDates.Calculate(value, true, this._cultureCode, false);
-                            intValue = Data.ValQuarter(Strings.FormatObject(this._resolverDates.result, false), this._cultureCode);
+                            intValue = galrarix.Library.Data.ValQuarter(Strings.FormatObject(this._resolverDates.result, false), this._cultureCode);
                             value = intValue.ToString();
                         }
                         else
@@ -426,9 +424,9 @@ namespace galrarix.Query.Sql
                             {
                                 return "9";
                             }
-                            if (Data.IsQuarter(value, this._cultureCode) == true)
+                            if (galrarix.Library.Data.IsQuarter(value, this._cultureCode) == true)
                             {
-                                intValue = Data.ValQuarter(value, this._cultureCode);
+                                intValue = galrarix.Library.Data.ValQuarter(value, this._cultureCode);
                                 value = intValue.ToString();
                             }
                         }
@@ -436,7 +434,7 @@ namespace galrarix.Query.Sql
 
                         break;
 
-                    case FilterCalcFunc.Month:
+                    case FilterCalcFunc.DateMonth:
                         if (value.StartsWith("DATE", StringComparison.OrdinalIgnoreCase))
                         {
                             this._resolverDates.Calculate(value, true, this._cultureCode, false);
@@ -457,9 +455,9 @@ namespace galrarix.Query.Sql
                             {
                                 return "99";
                             }
-                            if (Data.IsMonth(value, this._cultureCode) == true)
+                            if (galrarix.Library.Data.IsMonth(value, this._cultureCode) == true)
                             {
-                                intValue = Data.ValMonth(value, this._cultureCode);
+                                intValue = galrarix.Library.Data.ValMonth(value, this._cultureCode);
                                 value = intValue.ToString();
                             }
                         }
@@ -467,13 +465,11 @@ namespace galrarix.Query.Sql
 
                         break;
 
-                    case FilterCalcFunc.Week:
-                    case FilterCalcFunc.YearWeek:
-                    case FilterCalcFunc.YearWeek_Middle:
+                    case FilterCalcFunc.DateWeek:
                         if (value.StartsWith("DATE", StringComparison.OrdinalIgnoreCase))
                         {
                             this._resolverDates.Calculate(value, true, this._cultureCode, false);
-                            intValue = Data.ValWeek(Strings.FormatObject(this._resolverDates.result, false), this._cultureCode);
+                            intValue = galrarix.Library.Data.ValWeek(Strings.FormatObject(this._resolverDates.result, false), this._cultureCode);
                             value = intValue.ToString();
                         }
                         else
@@ -490,9 +486,9 @@ namespace galrarix.Query.Sql
                             {
                                 return "999";
                             }
-                            if (Data.IsWeek(value, this._cultureCode) == true)
+                            if (galrarix.Library.Data.IsWeek(value, this._cultureCode) == true)
                             {
-                                intValue = Data.ValWeek(value, this._cultureCode);
+                                intValue = galrarix.Library.Data.ValWeek(value, this._cultureCode);
                                 value = intValue.ToString();
                             }
                         }
@@ -500,11 +496,11 @@ namespace galrarix.Query.Sql
 
                         break;
 
-                    case FilterCalcFunc.DayOfWeek:
+                    case FilterCalcFunc.DateWeekDay:
                         if (value.StartsWith("DATE", StringComparison.OrdinalIgnoreCase))
                         {
                             this._resolverDates.Calculate(value, true, this._cultureCode, false);
-                            intValue = Data.ValDayOfWeek(Strings.FormatObject(this._resolverDates.result, false), this._cultureCode);
+                            intValue = galrarix.Library.Data.ValDayOfWeek(Strings.FormatObject(this._resolverDates.result, false), this._cultureCode);
                             value = intValue.ToString();
                         }
                         else
@@ -521,9 +517,9 @@ namespace galrarix.Query.Sql
                             {
                                 return "999";
                             }
-                            if (Data.IsDayOfWeek(value, this._cultureCode) == true)
+                            if (galrarix.Library.Data.IsDayOfWeek(value, this._cultureCode) == true)
                             {
-                                intValue = Data.ValDayOfWeek(value, this._cultureCode);
+                                intValue = galrarix.Library.Data.ValDayOfWeek(value, this._cultureCode);
                                 value = intValue.ToString();
                             }
                         }
@@ -531,11 +527,11 @@ namespace galrarix.Query.Sql
 
                         break;
 
-                    case FilterCalcFunc.DayOfMonth:
+                    case FilterCalcFunc.DateDay:
                         if (value.StartsWith("DATE", StringComparison.OrdinalIgnoreCase))
                         {
                             this._resolverDates.Calculate(value, true, this._cultureCode, false);
-                            intValue = Data.ValDayOfMonth(Strings.FormatObject(this._resolverDates.result, false), this._cultureCode);
+                            intValue = galrarix.Library.Data.ValDayOfMonth(Strings.FormatObject(this._resolverDates.result, false), this._cultureCode);
                             value = intValue.ToString();
                         }
                         else
@@ -552,9 +548,9 @@ namespace galrarix.Query.Sql
                             {
                                 return "999";
                             }
-                            if (Data.IsDayOfMonth(value, this._cultureCode) == true)
+                            if (galrarix.Library.Data.IsDayOfMonth(value, this._cultureCode) == true)
                             {
-                                intValue = Data.ValDayOfMonth(value, this._cultureCode);
+                                intValue = galrarix.Library.Data.ValDayOfMonth(value, this._cultureCode);
                                 value = intValue.ToString();
                             }
                         }
@@ -562,11 +558,11 @@ namespace galrarix.Query.Sql
 
                         break;
 
-                    case FilterCalcFunc.DayOfYear:
+                    case FilterCalcFunc.DateDayOfYear:
                         if (value.StartsWith("DATE", StringComparison.OrdinalIgnoreCase))
                         {
                             this._resolverDates.Calculate(value, true, this._cultureCode, false);
-                            intValue = Data.ValDayOfYear(Strings.FormatObject(this._resolverDates.result, false), this._cultureCode);
+                            intValue = galrarix.Library.Data.ValDayOfYear(Strings.FormatObject(this._resolverDates.result, false), this._cultureCode);
                             value = intValue.ToString();
                         }
                         else
@@ -583,9 +579,9 @@ namespace galrarix.Query.Sql
                             {
                                 return "999";
                             }
-                            if (Data.IsDayOfYear(value, this._cultureCode) == true)
+                            if (galrarix.Library.Data.IsDayOfYear(value, this._cultureCode) == true)
                             {
-                                intValue = Data.ValDayOfYear(value, this._cultureCode);
+                                intValue = galrarix.Library.Data.ValDayOfYear(value, this._cultureCode);
                                 value = intValue.ToString();
                             }
                         }
@@ -593,7 +589,7 @@ namespace galrarix.Query.Sql
 
                         break;
 
-                    case FilterCalcFunc.T:
+                    case FilterCalcFunc.TimePart:
                         if (value.StartsWith("DATE", StringComparison.OrdinalIgnoreCase))
                         {
                             // For time-of-day filters, a date keyword and "!!!" both stand for the
@@ -616,13 +612,13 @@ namespace galrarix.Query.Sql
                             }
                             else
                             {
-                                this._resolverDates.result = Data.ValDateTime(value, true, this._cultureCode);
+                                this._resolverDates.result = galrarix.Library.Data.ValDateTime(value, true, this._cultureCode);
                             }
                         }
                         // DateTime2 and DateTimeOffset columns are compared in UTC, so the local
                         // value is converted first. This conversion step appears several more
                         // times below.
-                        if(iDetails1.field.sql.dataType== Field.SqlDataType.DateTime2 || iDetails1.field.sql.dataType == Field.SqlDataType.DateTimeOffset)
+                        if(iDetails1.field.sql.dataType== Field.SqlDataType.DateTime || iDetails1.field.sql.dataType == Field.SqlDataType.DateTimeUTC)
                         {
                             this._resolverDates.result = this._resolverDates.result.ToUniversalTime();
                         }
@@ -662,9 +658,9 @@ namespace galrarix.Query.Sql
 
                         }
 
-                        return Data.QuoteProtect(value);
+                        return galrarix.Library.Data.QuoteProtect(value);
 
-                    case FilterCalcFunc.HH:
+                    case FilterCalcFunc.HourPart:
                         // A value of one or two characters is read as an hour number and
                         // zero-padded. For example, "7" becomes "07". Access-family platforms
                         // compare the hour as text, so it is quoted for them.
@@ -672,13 +668,10 @@ namespace galrarix.Query.Sql
                         {
                             switch (this._platform)
                             {
-                                case galrarix.Connection.Platform.MSAccess:
-                                case galrarix.Connection.Platform.Jet_MDBx86:
-                                case galrarix.Connection.Platform.Jet_MDBx64:
-                                case galrarix.Connection.Platform.ACE_ACCDB_OLEDB:
-                                    return Data.QuoteProtect(string.Format("{0:00}", Data.ValInt(value)));
+                                case galrarix.Connection.Platform.MsAccess:
+                                    return galrarix.Library.Data.QuoteProtect(string.Format("{0:00}", galrarix.Library.Data.ValInt(value)));
                                 default:
-                                    return string.Format("{0:00}", Data.ValInt(value));
+                                    return string.Format("{0:00}", galrarix.Library.Data.ValInt(value));
                             }
                             
                         }
@@ -701,9 +694,9 @@ namespace galrarix.Query.Sql
                             {
                                 return "99";
                             }
-                            this._resolverDates.result = Data.ValDateTime(value, true, this._cultureCode);
+                            this._resolverDates.result = galrarix.Library.Data.ValDateTime(value, true, this._cultureCode);
                         }
-                        if (iDetails1.field.sql.dataType == Field.SqlDataType.DateTime2 || iDetails1.field.sql.dataType == Field.SqlDataType.DateTimeOffset)
+                        if (iDetails1.field.sql.dataType == Field.SqlDataType.DateTime || iDetails1.field.sql.dataType == Field.SqlDataType.DateTimeUTC)
                         {
                             this._resolverDates.result = this._resolverDates.result.ToUniversalTime();
                         }
@@ -713,11 +706,8 @@ namespace galrarix.Query.Sql
                         value = string.Format("{0:HH}", this._resolverDates.result);
                         switch (this._platform)
                         {
-                            case galrarix.Connection.Platform.MSAccess:
-                            case galrarix.Connection.Platform.Jet_MDBx86:
-                            case galrarix.Connection.Platform.Jet_MDBx64:
-                            case galrarix.Connection.Platform.ACE_ACCDB_OLEDB:
-                                return Data.QuoteProtect(value);
+                            case galrarix.Connection.Platform.MsAccess:
+                                return galrarix.Library.Data.QuoteProtect(value);
                             default:
                                 return value;
                         }
@@ -738,25 +728,21 @@ namespace galrarix.Query.Sql
                 }
                 switch (Filter.GetDataTypeBase(filterItem))
                 {
-                    case Field.CalDataTypeBase.Unknown:
-                        break;
-                    case Field.CalDataTypeBase.Undefined:
-                        break;
-                    case Field.CalDataTypeBase.Null:
+                    case Field.CalDataTypeBase.None:
                         break;
                     case Field.CalDataTypeBase.String:
-                        return Data.QuoteProtect(value) + " /*Warning SQL type is None*/";
-                    case Field.CalDataTypeBase.Boolean:
-                        datatypeBackup = Field.SqlDataType.Float;
+                        return galrarix.Library.Data.QuoteProtect(value) + " /*Warning SQL type is None*/";
+                    case Field.CalDataTypeBase.Number:
+                        datatypeBackup = Field.SqlDataType.Decimal;
                         break;
                     case Field.CalDataTypeBase.Date:
                         datatypeBackup = Field.SqlDataType.DateTime;
                         break;
-                    case Field.CalDataTypeBase.Number:
+                    case Field.CalDataTypeBase.Time:
                         datatypeBackup = Field.SqlDataType.Time;
                         break;
                     default:
-                        return Data.QuoteProtect(value) + " /*Warning SQL type is None*/";
+                        return galrarix.Library.Data.QuoteProtect(value) + " /*Warning SQL type is None*/";
                 }
 
 
@@ -781,8 +767,7 @@ namespace galrarix.Query.Sql
                             // elsewhere. "<!>" always becomes a single space.
                             switch (this._platform)
                             {
-                                case galrarix.Connection.Platform.Jet_MDBx86:
-                                case galrarix.Connection.Platform.Jet_MDBx64:
+                                case galrarix.Connection.Platform.MsAccess:
                                     return "' '";
                                 default:
                                     return "''";
@@ -794,7 +779,7 @@ namespace galrarix.Query.Sql
                         }
 
                     }
-                    return Data.QuoteProtect(value);
+                    return galrarix.Library.Data.QuoteProtect(value);
                 case Field.SqlDataType.VarChar:
                     if (value.EndsWith(">"))
                     {
@@ -812,8 +797,7 @@ namespace galrarix.Query.Sql
                         {
                             switch (this._platform)
                             {
-                                case galrarix.Connection.Platform.Jet_MDBx86:
-                                case galrarix.Connection.Platform.Jet_MDBx64:
+                                case galrarix.Connection.Platform.MsAccess:
                                     return "' '";
                                 default:
                                     return "''";
@@ -835,13 +819,13 @@ namespace galrarix.Query.Sql
                             {
                                 if(value.Any(c=>c>127)==false)
                                 {
-                                    return Data.QuoteProtect(value);
+                                    return galrarix.Library.Data.QuoteProtect(value);
                                 }
                             }
                         }
                     }
 
-                    return this._sqlUnicodeN + Data.QuoteProtect(value);
+                    return this._sqlUnicodeN + galrarix.Library.Data.QuoteProtect(value);
                 case Field.SqlDataType.Text:
                     if (value.EndsWith(">"))
                     {
@@ -857,16 +841,15 @@ namespace galrarix.Query.Sql
                         {
                             switch (this._platform)
                             {
-                                case galrarix.Connection.Platform.Jet_MDBx86:
-                                case galrarix.Connection.Platform.Jet_MDBx64:
+                                case galrarix.Connection.Platform.MsAccess:
                                     return "' '";
                                 default:
                                     return "''";
                             }
                         }
                     }
-                    return this._sqlUnicodeN + Data.QuoteProtect(value);
-                case Field.SqlDataType.Int:
+                    return this._sqlUnicodeN + galrarix.Library.Data.QuoteProtect(value);
+                case Field.SqlDataType.Integer:
                     // "!!!" is replaced by a fixed value. It is 255 for byte types, -32768 for
                     // smallint, and -161803398 for other integer types.
                     if (value.Equals("!!!"))
@@ -894,7 +877,7 @@ namespace galrarix.Query.Sql
                     // Keyword-validated integers accept yes-words in several languages, plus 1,
                     // -1, on, enabled and active. Anything else, including unknown words, becomes
                     // 0.
-                    if (iDetails1.field.behaviour.filter.validationMethod == FilterValidationMethod.BooleanKeywordValidation)
+                    if (iDetails1.field.behaviour.filter.validationMethod == FilterValidationMethod.BooleanYesNo)
                     {
                         switch (value.ToLower())
                         {
@@ -929,13 +912,13 @@ namespace galrarix.Query.Sql
                                 return "0";
                         }
                     }
-                    if(iDetails1.field.dataType == Field.CalDataType.Bool)
+                    if(iDetails1.field.dataType == Field.CalDataType.Boolean)
                     {
                         // A boolean field stored as an integer maps any value not already starting
                         // with 0, 1, -1 or "<null>" to 1 or 0 through the yes test.
                         if(value.StartsWith("0")==false && value.StartsWith("1") == false && value.StartsWith("-1") == false && value.StartsWith("<null>") == false)
                         {
-                            if(Data.IsYes(value)==true)
+                            if(galrarix.Library.Data.IsYes(value)==true)
                             {
                                 value = "1";
                             }
@@ -947,7 +930,7 @@ namespace galrarix.Query.Sql
                     }
                     // In IN lists a number is quoted as text. An empty value becomes '0'. Values
                     // with wildcards are kept as they are for LIKE.
-                    if (filterItem.op == FilterOperator.InList || filterItem.op == FilterOperator.NotInList)
+                    if (filterItem.op == FilterOperator.In || filterItem.op == FilterOperator.NotIn)
                     {
                         if (value.Length == 0)
                         {
@@ -955,7 +938,7 @@ namespace galrarix.Query.Sql
                         }
                         if (value.Contains("_") || value.Contains("%"))
                         {
-                            return Data.QuoteProtect(value);
+                            return galrarix.Library.Data.QuoteProtect(value);
                         }
                         return "'" + Strings.SqlNumberGroom(value) + "'";
                     }
@@ -982,7 +965,7 @@ namespace galrarix.Query.Sql
                                 return " Is NOT NUll";
                             }
                         }
-                        if (iDetails1.field.behaviour.filter.validationMethod == FilterValidationMethod.StringCollection)
+                        if (iDetails1.field.behaviour.filter.validationMethod == FilterValidationMethod.ValueList)
                         {
                             // A value-list column keeps its "," and "|" separators, and each token
                             // is normalised on its own. For example, "1, 2|3" becomes "1,2|3".
@@ -1010,15 +993,15 @@ namespace galrarix.Query.Sql
 
                         return Strings.SqlNumberGroom(value);
                     }
-                case Field.SqlDataType.Float:
-                case Field.SqlDataType.Money:
+                case Field.SqlDataType.Decimal:
+                case Field.SqlDataType.Currency:
                     // The stored, resolved form of the value replaces the current value. This
                     // applies only when it is non-empty and holds no "<", ">" or "=".
                     if (filterItem.items[valueIndex].unresolvedValue != null && filterItem.items[valueIndex].unresolvedValue.Length > 0 && filterItem.items[valueIndex].unresolvedValue.Contains("<") == false && filterItem.items[valueIndex].unresolvedValue.Contains(">") == false && filterItem.items[valueIndex].unresolvedValue.Contains("=") == false)
                     {
                         value = filterItem.items[valueIndex].unresolvedValue;
                     }
-                    if (filterItem.op == FilterOperator.InList || filterItem.op == FilterOperator.NotInList)
+                    if (filterItem.op == FilterOperator.In || filterItem.op == FilterOperator.NotIn)
                     {
                         if (value.Length == 0)
                         {
@@ -1026,7 +1009,7 @@ namespace galrarix.Query.Sql
                         }
                         if (value.Contains("_") || value.Contains("%"))
                         {
-                            return Data.QuoteProtect(value);
+                            return galrarix.Library.Data.QuoteProtect(value);
                         }
                         return "'" + Strings.SqlNumberGroom(value) + "'";
                     }
@@ -1100,17 +1083,17 @@ namespace galrarix.Query.Sql
 
                     // In IN lists, wildcard values skip date parsing and are quoted as they are.
                     // The date-time branch does the same.
-                    if (filterItem.op == FilterOperator.InList || filterItem.op == FilterOperator.NotInList)
+                    if (filterItem.op == FilterOperator.In || filterItem.op == FilterOperator.NotIn)
                     {
                         if (value.Contains("_") || value.Contains("%"))
                         {
-                            return Data.QuoteProtect(value);
+                            return galrarix.Library.Data.QuoteProtect(value);
                         }
                     }
 
                     // Version-stamp fields compare only the time of day. A to-value is rounded up
                     // to the end of its hour, minute or second.
-                    if (iDetails1.field.dataType == Field.CalDataType.DateTimeVersion || iDetails1.field.dataType == Field.CalDataType.TimeVersion)
+                    if (iDetails1.field.dataType == Field.CalDataType.DateTime || iDetails1.field.dataType == Field.CalDataType.Time)
                     {
                         if (value.StartsWith("DATE", StringComparison.OrdinalIgnoreCase))
                         {
@@ -1118,9 +1101,9 @@ namespace galrarix.Query.Sql
                         }
                         else
                         {
-                            this._resolverDates.result = Data.ValDateTime(value, true, this._cultureCode);
+                            this._resolverDates.result = galrarix.Library.Data.ValDateTime(value, true, this._cultureCode);
                         }
-                        if (iDetails1.field.sql.dataType == Field.SqlDataType.DateTime2 || iDetails1.field.sql.dataType == Field.SqlDataType.DateTimeOffset)
+                        if (iDetails1.field.sql.dataType == Field.SqlDataType.DateTime || iDetails1.field.sql.dataType == Field.SqlDataType.DateTimeUTC)
                         {
                             this._resolverDates.result = this._resolverDates.result.ToUniversalTime();
                         }
@@ -1143,7 +1126,7 @@ namespace galrarix.Query.Sql
                         {
                             value = string.Format("{0:HH:mm:ss}", this._resolverDates.result);
                         }
-                        return Data.QuoteProtect(value);
+                        return galrarix.Library.Data.QuoteProtect(value);
                     }
 
                     this._resolverDates.Calculate(value, false, this._cultureCode, false);
@@ -1154,14 +1137,14 @@ namespace galrarix.Query.Sql
                     value = "'" + filterItem.items[valueIndex].unresolvedValue + "'";
                     // Access and ACE take the date with its hyphens removed. For example,
                     // '2024-03-05' becomes '20240305'.
-                    if (this._platform == galrarix.Connection.Platform.MSAccess || this._platform == galrarix.Connection.Platform.ACE_ACCDB_OLEDB)
+                    if (this._platform == galrarix.Connection.Platform.MsAccess || this._platform == galrarix.Connection.Platform.MsAccess)
                     {
                         value = value.Replace("-", "");
                     }
 
                     BuildSyntax(Builder.Syntax.ConvertToDate, ref value, datatypeBackup);
 
-                    if (this._platform == galrarix.Connection.Platform.Sql2008_UsingCLR)
+                    if (this._platform == galrarix.Connection.Platform.Other)
                     {
                         if (this.IsPlatformCode("Teradata"))
                         {
@@ -1181,7 +1164,7 @@ namespace galrarix.Query.Sql
                                 }
                                 else
                                 {
-                                    DateTime temp = Data.ValDateTime(value);
+                                    DateTime temp = galrarix.Library.Data.ValDateTime(value);
                                     DateTime temp2 = temp.AddDays(1);
                                     value = "'(" + value + ", " + temp2.ToString("yyyy-MM-dd") + ")'";
                                 }
@@ -1200,7 +1183,7 @@ namespace galrarix.Query.Sql
                             value = value.Replace("'", "}");
                         }
                     }
-                    else if (this._platform == galrarix.Connection.Platform.ACE_OLEDB_12AccessDataAndFormatting)
+                    else if (this._platform == galrarix.Connection.Platform.MsAccess)
                     {
                         if (this._queryMainDetails != null)
                         {
@@ -1224,9 +1207,8 @@ namespace galrarix.Query.Sql
 
                     return value;
                 case Field.SqlDataType.DateTime:
-                case Field.SqlDataType.DateTime2:
-                case Field.SqlDataType.SmallDateTime:
-                case Field.SqlDataType.DateTimeOffset:
+                case Field.SqlDataType.DateTimeSmall:
+                case Field.SqlDataType.DateTimeUTC:
 
                     if (value.EndsWith(">"))
                     {
@@ -1240,23 +1222,22 @@ namespace galrarix.Query.Sql
                         }
                     }
 
-                    if (filterItem.op == FilterOperator.InList || filterItem.op == FilterOperator.NotInList)
+                    if (filterItem.op == FilterOperator.In || filterItem.op == FilterOperator.NotIn)
                     {
                         if (value.Contains("_") || value.Contains("%"))
                         {
-                            return Data.QuoteProtect(value);
+                            return galrarix.Library.Data.QuoteProtect(value);
                         }
                     }
 
                     switch (iDetails1.field.dataType)
                     {
 
-                        case Field.CalDataType.DateTimeVersion:
-                        case Field.CalDataType.TimeVersion:
+                        case Field.CalDataType.Time:
 
                             // Outside equality tests, only the first comma item of a date value is
                             // used.
-                            if (filterItem.op != FilterOperator.EqualTo && filterItem.op != FilterOperator.NotEqual)
+                            if (filterItem.op != FilterOperator.Equal && filterItem.op != FilterOperator.NotEqual)
                             {
                                 if (value.Contains(","))
                                 {
@@ -1284,9 +1265,9 @@ namespace galrarix.Query.Sql
                             }
                             else
                             {
-                                this._resolverDates.result = Data.ValDateTime(value, true, this._cultureCode);
+                                this._resolverDates.result = galrarix.Library.Data.ValDateTime(value, true, this._cultureCode);
                             }
-                            if (iDetails1.field.sql.dataType == Field.SqlDataType.DateTime2 || iDetails1.field.sql.dataType == Field.SqlDataType.DateTimeOffset)
+                            if (iDetails1.field.sql.dataType == Field.SqlDataType.DateTime || iDetails1.field.sql.dataType == Field.SqlDataType.DateTimeUTC)
                             {
                                 this._resolverDates.result = this._resolverDates.result.ToUniversalTime();
                             }
@@ -1311,9 +1292,9 @@ namespace galrarix.Query.Sql
                             }
 
 
-                            return Data.QuoteProtect(value);
+                            return galrarix.Library.Data.QuoteProtect(value);
                         case Field.CalDataType.Date:
-                            if (filterItem.op != FilterOperator.EqualTo && filterItem.op != FilterOperator.NotEqual)
+                            if (filterItem.op != FilterOperator.Equal && filterItem.op != FilterOperator.NotEqual)
                             {
                                 if (value.Contains(","))
                                 {
@@ -1340,7 +1321,7 @@ namespace galrarix.Query.Sql
                                 }
                             }
 
-                            if (filterItem.op == FilterOperator.GreaterOrEqual || filterItem.op == FilterOperator.GreaterThan)
+                            if (filterItem.op == FilterOperator.GreaterEqual || filterItem.op == FilterOperator.Greater)
                             {
                                 if (value.Contains("|"))
                                 {
@@ -1352,11 +1333,11 @@ namespace galrarix.Query.Sql
                                     DateTime lowest = new DateTime(3000, 1, 1);
                                     foreach (string date in dateList)
                                     {
-                                        if (Data.IsDate(date, false) == true)
+                                        if (galrarix.Library.Data.IsDate(date, false) == true)
                                         {
-                                            if (Data.ValDate(date) < lowest)
+                                            if (galrarix.Library.Data.ValDate(date) < lowest)
                                             {
-                                                lowest = Data.ValDate(date);
+                                                lowest = galrarix.Library.Data.ValDate(date);
                                             }
                                         }
                                     }
@@ -1366,7 +1347,7 @@ namespace galrarix.Query.Sql
                                     }
                                 }
                             }
-                            if (filterItem.op == FilterOperator.LessOrEqual || filterItem.op == FilterOperator.LessThan)
+                            if (filterItem.op == FilterOperator.LessEqual || filterItem.op == FilterOperator.Less)
                             {
                                 if (value.Contains("|"))
                                 {
@@ -1377,11 +1358,11 @@ namespace galrarix.Query.Sql
                                     DateTime highest = new DateTime(1000, 1, 1);
                                     foreach (string date in dateList)
                                     {
-                                        if (Data.IsDate(date, false) == true)
+                                        if (galrarix.Library.Data.IsDate(date, false) == true)
                                         {
-                                            if (Data.ValDate(date) > highest)
+                                            if (galrarix.Library.Data.ValDate(date) > highest)
                                             {
-                                                highest = Data.ValDate(date);
+                                                highest = galrarix.Library.Data.ValDate(date);
                                             }
                                         }
                                     }
@@ -1394,15 +1375,15 @@ namespace galrarix.Query.Sql
 
 
                             this._resolverDates.Calculate(value, false, this._cultureCode, false);
-                            if (iDetails1.field.sql.dataType == Field.SqlDataType.DateTime2 || iDetails1.field.sql.dataType == Field.SqlDataType.DateTimeOffset)
+                            if (iDetails1.field.sql.dataType == Field.SqlDataType.DateTime || iDetails1.field.sql.dataType == Field.SqlDataType.DateTimeUTC)
                             {
                                 this._resolverDates.result = this._resolverDates.result.ToUniversalTime();
                             }
 
                             switch (filterItem.op)
                             {
-                                case FilterOperator.StrictEqualTo:
-                                case FilterOperator.StrictNotEqualTo:
+                                case FilterOperator.Equal:
+                                case FilterOperator.NotEqual:
                                     if(useAsToValue==true)
                                     {
                                         // ".998" is used instead of ".999" because SQL Server
@@ -1412,28 +1393,24 @@ namespace galrarix.Query.Sql
                                         this._resolverDates.result = Convert.ToDateTime(string.Format("{0:yyyy-MM-dd 23:59:59.998}", this._resolverDates.result));
                                     }
                                     break;
-                                case FilterOperator.NamedValue:
-                                case FilterOperator.NotNamedValue:
+                                case FilterOperator.None:
                                     if (useAsToValue == true)
                                     {
                                         this._resolverDates.result = Convert.ToDateTime(string.Format("{0:yyyy-MM-dd 23:59:59.998}", this._resolverDates.result));
                                     }
                                     break;
-                                case FilterOperator.LessOrEqual:
-                                case FilterOperator.LessThanOrEqual:
+                                case FilterOperator.LessEqual:
                                     // Less-or-equal on a date field always compares against the
                                     // last instant of that day. So "<= 2024-03-05" still matches
                                     // rows stamped late on the fifth.
                                     this._resolverDates.result = Convert.ToDateTime(string.Format("{0:yyyy-MM-dd 23:59:59.998}", this._resolverDates.result));
                                     break;
-                                case FilterOperator.GreaterOrEqual:
-                                case FilterOperator.GreaterThanOrEqual:
+                                case FilterOperator.GreaterEqual:
                                     // Greater-or-equal on a date field starts at midnight of that
                                     // day.
                                     this._resolverDates.result = Convert.ToDateTime(string.Format("{0:yyyy-MM-dd 00:00:00.000}", this._resolverDates.result));
                                     break;
-                                case FilterOperator.GreaterThan:
-                                case FilterOperator.StrictGreaterThan:
+                                case FilterOperator.Greater:
                                     // Greater-than on a date field moves to the end of the day.
                                     // The next match then starts on the following day, not later
                                     // on the same day.
@@ -1444,7 +1421,7 @@ namespace galrarix.Query.Sql
                         case Field.CalDataType.DateTime:
                         case Field.CalDataType.DateTimeUtc:
 
-                            if (filterItem.op != FilterOperator.EqualTo && filterItem.op != FilterOperator.NotEqual)
+                            if (filterItem.op != FilterOperator.Equal && filterItem.op != FilterOperator.NotEqual)
                             {
                                 if (value.Contains(","))
                                 {
@@ -1468,7 +1445,7 @@ namespace galrarix.Query.Sql
                                 }
                             }
 
-                            if (filterItem.op == FilterOperator.GreaterOrEqual || filterItem.op == FilterOperator.GreaterThan)
+                            if (filterItem.op == FilterOperator.GreaterEqual || filterItem.op == FilterOperator.Greater)
                             {
                                 if (value.Contains("|"))
                                 {
@@ -1477,11 +1454,11 @@ namespace galrarix.Query.Sql
                                     DateTime lowest = new DateTime(3000, 1, 1);
                                     foreach (string date in dateList)
                                     {
-                                        if (Data.IsDate(date, false) == true)
+                                        if (galrarix.Library.Data.IsDate(date, false) == true)
                                         {
-                                            if (Data.ValDateTime(date) < lowest)
+                                            if (galrarix.Library.Data.ValDateTime(date) < lowest)
                                             {
-                                                lowest = Data.ValDateTime(date);
+                                                lowest = galrarix.Library.Data.ValDateTime(date);
                                             }
                                         }
                                     }
@@ -1491,7 +1468,7 @@ namespace galrarix.Query.Sql
                                     }
                                 }
                             }
-                            if (filterItem.op == FilterOperator.LessOrEqual || filterItem.op == FilterOperator.LessThan)
+                            if (filterItem.op == FilterOperator.LessEqual || filterItem.op == FilterOperator.Less)
                             {
                                 if (value.Contains("|"))
                                 {
@@ -1500,11 +1477,11 @@ namespace galrarix.Query.Sql
                                     DateTime highest = new DateTime(1000, 1, 1);
                                     foreach (string date in dateList)
                                     {
-                                        if (Data.IsDate(date, false) == true)
+                                        if (galrarix.Library.Data.IsDate(date, false) == true)
                                         {
-                                            if (Data.ValDateTime(date) > highest)
+                                            if (galrarix.Library.Data.ValDateTime(date) > highest)
                                             {
-                                                highest = Data.ValDateTime(date);
+                                                highest = galrarix.Library.Data.ValDateTime(date);
                                             }
                                         }
                                     }
@@ -1522,7 +1499,7 @@ namespace galrarix.Query.Sql
                             this._resolverDates.Calculate(value, true, this._cultureCode, (filterItem._dataType == Field.CalDataType.DateTimeUtc));
 
 
-                            if (iDetails1.field.sql.dataType == Field.SqlDataType.DateTime2 || iDetails1.field.sql.dataType == Field.SqlDataType.DateTimeOffset)
+                            if (iDetails1.field.sql.dataType == Field.SqlDataType.DateTime || iDetails1.field.sql.dataType == Field.SqlDataType.DateTimeUTC)
                             {
                                 if (filterItem._dataType != Field.CalDataType.DateTimeUtc)
                                 {
@@ -1530,7 +1507,7 @@ namespace galrarix.Query.Sql
                                 }
 
                             }
-                            else if (iDetails1.field.sql.dataType == Field.SqlDataType.DateTime || iDetails1.field.sql.dataType == Field.SqlDataType.SmallDateTime)
+                            else if (iDetails1.field.sql.dataType == Field.SqlDataType.DateTime || iDetails1.field.sql.dataType == Field.SqlDataType.DateTimeSmall)
                             {
                                 if (filterItem._dataType == Field.CalDataType.DateTimeUtc)
                                 {
@@ -1552,8 +1529,7 @@ namespace galrarix.Query.Sql
 
                             switch (filterItem.op)
                             {
-                                case FilterOperator.StrictEqualTo:
-                                case FilterOperator.StrictNotEqualTo:
+                                case FilterOperator.Equal:
                                     if (useAsToValue == true)
                                     {
                                         // When seconds and milliseconds are both zero, the
@@ -1575,8 +1551,7 @@ namespace galrarix.Query.Sql
                                     }
 
                                     break;
-                                case FilterOperator.NamedValue:
-                                case FilterOperator.NotNamedValue:
+                                case FilterOperator.None:
                                     if (useAsToValue == true)
                                     {
                                         if (this._resolverDates.result.Second == 0 && this._resolverDates.result.Millisecond == 0)
@@ -1593,8 +1568,7 @@ namespace galrarix.Query.Sql
                                         }
                                     }
                                     break;
-                                case FilterOperator.GreaterOrEqual:
-                                case FilterOperator.GreaterThanOrEqual:
+                                case FilterOperator.GreaterEqual:
                                     {
                                         // A from-value is snapped to the start of its minute or
                                         // second. For example, 14:30 becomes 14:30:00.000, and an
@@ -1613,14 +1587,10 @@ namespace galrarix.Query.Sql
                                         }
                                     }
                                     break;
-                                case FilterOperator.EqualTo:
                                 case FilterOperator.NotEqual:
-                                case FilterOperator.LessOrEqual:
-                                case FilterOperator.LessThanOrEqual:
-                                case FilterOperator.LessThan:
-                                case FilterOperator.StrictLessThan:
-                                case FilterOperator.GreaterThan:
-                                case FilterOperator.StrictGreaterThan:
+                                case FilterOperator.LessEqual:
+                                case FilterOperator.Less:
+                                case FilterOperator.Greater:
                                     // Equality and the remaining comparisons widen the value to
                                     // the end of its minute or second, in the same way as a
                                     // to-value. For example, 14:30 becomes 14:30:59.998.
@@ -1645,7 +1615,7 @@ namespace galrarix.Query.Sql
                         default:
                             this._resolverDates.Calculate(value, true, this._cultureCode, (filterItem._dataType == Field.CalDataType.DateTimeUtc));
 
-                            if (iDetails1.field.sql.dataType == Field.SqlDataType.DateTime2 || iDetails1.field.sql.dataType == Field.SqlDataType.DateTimeOffset)
+                            if (iDetails1.field.sql.dataType == Field.SqlDataType.DateTime || iDetails1.field.sql.dataType == Field.SqlDataType.DateTimeUTC)
                             {
                                 if (filterItem._dataType != Field.CalDataType.DateTimeUtc)
                                 {
@@ -1656,7 +1626,7 @@ namespace galrarix.Query.Sql
                             break;
                     }
 
-                    if (filterItem.op == FilterOperator.EqualTo)
+                    if (filterItem.op == FilterOperator.Equal)
                     {
                         // For an equality test, a value at midnight or one ending in :59:59 is
                         // written as a date only. For example, 2024-03-05 23:59:59.998 is written
@@ -1669,7 +1639,7 @@ namespace galrarix.Query.Sql
                         }
                         else
                         {
-                            if (filterItem.op == FilterOperator.EqualTo && value.Contains(":"))
+                            if (filterItem.op == FilterOperator.Equal && value.Contains(":"))
                             {
                                 filterItem.items[valueIndex].unresolvedValue = string.Format("{0:yyyy-MM-dd HH:mm}", this._resolverDates.result);
                             }
@@ -1685,7 +1655,7 @@ namespace galrarix.Query.Sql
                         // Inside this else branch the operator is never EqualTo, so this test is
                         // false here. The full "yyyy-MM-dd HH:mm:ss.fff" form below is always
                         // used.
-                        if (filterItem.op == FilterOperator.EqualTo && value.Contains(":"))
+                        if (filterItem.op == FilterOperator.Equal && value.Contains(":"))
                         {
                             filterItem.items[valueIndex].unresolvedValue = string.Format("{0:yyyy-MM-dd HH:mm}", this._resolverDates.result);
                         }
@@ -1702,7 +1672,7 @@ namespace galrarix.Query.Sql
                     value = "'" + filterItem.items[valueIndex].unresolvedValue + "'";
 
 
-                    if (iDetails1.field.sql.dataType == Field.SqlDataType.SmallDateTime || iDetails1.field.sql.dataType == Field.SqlDataType.DateTimeOffset)
+                    if (iDetails1.field.sql.dataType == Field.SqlDataType.DateTimeSmall || iDetails1.field.sql.dataType == Field.SqlDataType.DateTimeUTC)
                     {
                         // SmallDateTime and DateTimeOffset columns get an end of day of
                         // "59:10.000" instead of "59:59.998". For example, '2024-03-05
@@ -1719,20 +1689,19 @@ namespace galrarix.Query.Sql
                     // does. For example, '2024-03-05 14:30:00' becomes '20240305 14:30:00'.
                     switch (this._platform)
                     {
-                        case galrarix.Connection.Platform.MSAccess:
-                        case galrarix.Connection.Platform.ACE_ACCDB_OLEDB:
+                        case galrarix.Connection.Platform.MsAccess:
                             value = value.Replace("-", "");
                             break;
                         default:
-                            if (this._platform == galrarix.Connection.Platform.Sql2008_UsingCLR && this.IsPlatformCode("TeraData") && iDetails1.field.sql.orginal.dataType.StartsWith("period(", StringComparison.OrdinalIgnoreCase) == false)
+                            if (this._platform == galrarix.Connection.Platform.Other && this.IsPlatformCode("TeraData") && iDetails1.field.sql.orginal.dataType.StartsWith("period(", StringComparison.OrdinalIgnoreCase) == false)
                             {
                                 //fractional seconds kept
                             }
-                            else if (this._platform == galrarix.Connection.Platform.Sql2008_UsingCLR && this.IsPlatformCode("PostgreSQL"))
+                            else if (this._platform == galrarix.Connection.Platform.Other && this.IsPlatformCode("PostgreSQL"))
                             {
                                 //fractional seconds kept
                             }
-                            else if (this._platform == galrarix.Connection.Platform.Sql2008_UsingCLR && this.IsPlatformCode("MongoDB DSN"))
+                            else if (this._platform == galrarix.Connection.Platform.Other && this.IsPlatformCode("MongoDB DSN"))
                             {
                                 // Most platforms lose the synthetic fractions. For example,
                                 // '2024-03-05 23:59:59.998' becomes '2024-03-05 23:59:59'.
@@ -1760,7 +1729,7 @@ namespace galrarix.Query.Sql
                     // rewrites, which work on its output.
                     BuildSyntax(Builder.Syntax.ConvertToDateTime, ref value, iDetails1.field.sql.dataType);
 
-                    if (this._platform == galrarix.Connection.Platform.Sql2008_UsingCLR)
+                    if (this._platform == galrarix.Connection.Platform.Other)
                     {
                         if (this.IsPlatformCode("Teradata"))
                         {
@@ -1798,7 +1767,7 @@ namespace galrarix.Query.Sql
                             value = value.Replace("'", "}");
                         }
                     }
-                    else if (this._platform == galrarix.Connection.Platform.ACE_OLEDB_12AccessDataAndFormatting)
+                    else if (this._platform == galrarix.Connection.Platform.MsAccess)
                     {
                         if (this._queryMainDetails != null)
                         {
@@ -1827,13 +1796,13 @@ namespace galrarix.Query.Sql
                     // A Teradata period time column gets a UTC time period with microsecond
                     // precision. A to-value runs to the end of the day. A from-value covers its
                     // own second.
-                    if (this._platform == galrarix.Connection.Platform.Sql2008_UsingCLR && this.IsPlatformCode("Teradata") && iDetails1.field.sql.orginal.dataType.StartsWith("period(", StringComparison.OrdinalIgnoreCase))
+                    if (this._platform == galrarix.Connection.Platform.Other && this.IsPlatformCode("Teradata") && iDetails1.field.sql.orginal.dataType.StartsWith("period(", StringComparison.OrdinalIgnoreCase))
                     {
                         if (value.StartsWith("'") && value.EndsWith("'"))
                         {
                             value = value.MidZ(1, value.Length - 2);
                         }
-                        DateTime temp = Data.ValDateTime(value);
+                        DateTime temp = galrarix.Library.Data.ValDateTime(value);
                         DateTime tempUtc = temp.ToUniversalTime();
                         if (useAsToValue == true)
                         {
@@ -1844,7 +1813,7 @@ namespace galrarix.Query.Sql
                             value = "(" + tempUtc.ToString("HH:mm:ss.ffffff") + ", " + tempUtc.ToString("HH:mm:ss") + ".999999)";
                         }
                     }
-                    return Data.QuoteProtect(value);
+                    return galrarix.Library.Data.QuoteProtect(value);
                 case Field.SqlDataType.Binary:
                     if (value.EndsWith(">"))
                     {
@@ -1862,7 +1831,7 @@ namespace galrarix.Query.Sql
                     // significant first. The hex is cut to the column length. For example, 258 in
                     // a 2-byte column gives "0102". A "0x" or "x" prefix is taken as hex as it is,
                     // and a non-hex digit throws.
-                    if (iDetails1.field.dataType == Field.CalDataType.Int)
+                    if (iDetails1.field.dataType == Field.CalDataType.Integer)
                     {
                         string bin = null;
                         if (value.StartsWith("0x") || value.StartsWith("x"))
@@ -1875,21 +1844,21 @@ namespace galrarix.Query.Sql
                         }
                         else
                         {
-                            byte[] rowByteShortIndex = BitConverter.GetBytes((long)Data.ValLong(value));
+                            byte[] rowByteShortIndex = BitConverter.GetBytes((long)galrarix.Library.Data.ValLong(value));
                             byte[] rowByte = new byte[8] { rowByteShortIndex[7], rowByteShortIndex[6], rowByteShortIndex[5], rowByteShortIndex[4], rowByteShortIndex[3], rowByteShortIndex[2], rowByteShortIndex[1], rowByteShortIndex[0] };
                             if (iDetails1.field.sql.length > 0)
                             {
-                                bin = Strings.Right(Data.ArrayToHex(rowByte), iDetails1.field.sql.length * 2);
+                                bin = Strings.Right(galrarix.Library.Data.ArrayToHex(rowByte), iDetails1.field.sql.length * 2);
                             }
                             else
                             {
-                                bin = Data.ArrayToHex(rowByte);
+                                bin = galrarix.Library.Data.ArrayToHex(rowByte);
                             }
                         }
 
                         // Teradata takes hex as 'hex'XB, and other platforms take 0x followed by
                         // the hex.
-                        if (this._platform == galrarix.Connection.Platform.Sql2008_UsingCLR && this.IsPlatformCode("Teradata"))
+                        if (this._platform == galrarix.Connection.Platform.Other && this.IsPlatformCode("Teradata"))
                         {
                             return "'" + bin + "'XB";
                         }
@@ -1899,19 +1868,19 @@ namespace galrarix.Query.Sql
                         }
 
                     }
-                    if (this._platform == galrarix.Connection.Platform.MSAccess ||
-                    this._platform == galrarix.Connection.Platform.ACE_ACCDB_OLEDB)
+                    if (this._platform == galrarix.Connection.Platform.MsAccess ||
+                    this._platform == galrarix.Connection.Platform.MsAccess)
                     {
                         // On Access, geography and geometry values in count, frequency or distinct
                         // queries are quoted as text, not as hex.
-                        if (this._queryItem.mode == QueryMode.Count || this._queryItem.mode == QueryMode.Frequency || this._queryItem.filter.distinct == true)
+                        if (this._queryItem.mode == QueryMode.Aggregation || this._queryItem.mode == QueryMode.Aggregation || this._queryItem.filter.distinct == true)
                         {
                             if (iDetails1.field.sql.orginal.dataType.Equals("geography", StringComparison.OrdinalIgnoreCase) == true ||
                                 iDetails1.field.sql.orginal.dataType.Equals("geometry", StringComparison.OrdinalIgnoreCase) == true)
                             {
                                 //MSAccess seems to eliminate the data when its large binary, eg images
                                 //guess we hit a registry value limit.
-                                return Data.QuoteProtect(value);
+                                return galrarix.Library.Data.QuoteProtect(value);
                             }
                         }
                     }
@@ -1930,10 +1899,10 @@ namespace galrarix.Query.Sql
                         // A non-hex value must be a number from 0 to 255, or the conversion
                         // throws. It is written as the two bytes of a short, in the machine's byte
                         // order.
-                        bin2 = Data.ArrayToHex(BitConverter.GetBytes((short)Convert.ToByte(value)));
+                        bin2 = galrarix.Library.Data.ArrayToHex(BitConverter.GetBytes((short)Convert.ToByte(value)));
                     }
 
-                    if (this._platform == galrarix.Connection.Platform.Sql2008_UsingCLR && this.IsPlatformCode("Teradata"))
+                    if (this._platform == galrarix.Connection.Platform.Other && this.IsPlatformCode("Teradata"))
                     {
                         return "'" + bin2 + "'XB";
                     }
@@ -1944,7 +1913,7 @@ namespace galrarix.Query.Sql
 
 
 
-                case Field.SqlDataType.XML:
+                case Field.SqlDataType.Xml:
                     if (value.EndsWith(">"))
                     {
                         if (value.Equals("<null>"))
@@ -1957,7 +1926,7 @@ namespace galrarix.Query.Sql
                         }
 
                     }
-                    return Data.QuoteProtect(value);
+                    return galrarix.Library.Data.QuoteProtect(value);
 
                 // Unhandled SQL types give the placeholder '???'.
                 default:

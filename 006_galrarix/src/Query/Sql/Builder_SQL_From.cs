@@ -6,13 +6,15 @@ using galrarix.Query.Command;
 using galrarix.Query.Data;
 using galrarix.Query.Command.Objects;
 using galrarix.Query.Status;
-using galrarix.Query.Status.Objects;
 using galrarix.Query.Library;
+using Field = galrarix.Schema.Field;
 
 namespace galrarix.Query.Sql
 {
 	public partial class Builder
 	{
+		// Line break between the parts of the FROM clause and of its status messages.
+		const string _Lf = "\r\n";
 
         public bool BuildSqlSectionFrom()
 		{
@@ -34,7 +36,7 @@ namespace galrarix.Query.Sql
 				_sql.tableList.Add(new TableItem(tableCount++, _queryMainDetails.table));
 				TableItem tableItemSeed = _sql.tableList.items[0];
 
-				Field.CalDataType seriesFieldDataType = Field.CalDataType.Text;
+				Field.CalDataType seriesFieldDataType = Field.CalDataType.String;
 				bool bitSeriesNumericDateTimeHack = false;
 				for (int filterIndex = 0; filterIndex < _queryItem.filter.items.Count; filterIndex++)
 				{
@@ -61,14 +63,13 @@ namespace galrarix.Query.Sql
 
 							switch(_platform)
 							{
-								case Connection.Platform.SQLServerMD:
+								case Connection.Platform.MsSQLMDF:
 									tempInput = _Lf;
 									break;
-								case Connection.Platform.OracleODBC:
-								case Connection.Platform.OracleODAC:
+								case Connection.Platform.Oracle:
 									tempInput = " from dual" + _Lf;
 									break;
-								case Connection.Platform.Enigma2:
+								case Connection.Platform.Other when IsPlatformCode("HANA"):
 									if (IsPlatformCode("HANA"))
 									{
 										tempInput = " from dummy" + _Lf;
@@ -146,7 +147,7 @@ namespace galrarix.Query.Sql
 											catch	{}
 										}
 									}
-									else if (seriesFieldDataType == Field.CalDataType.DateOnly || seriesFieldDataType == Field.CalDataType.SecretDate)
+									else if (seriesFieldDataType == Field.CalDataType.Date || seriesFieldDataType == Field.CalDataType.Date)
 									{
 										if (dataResults.column.items.Count == 1)
 										{
@@ -248,11 +249,11 @@ namespace galrarix.Query.Sql
 											{
 												sqlRow1 += sqlRowLine.SqlDate();
 											}
-											else if (seriesFieldDataType == Field.CalDataType.DateOnly)
+											else if (seriesFieldDataType == Field.CalDataType.Date)
 											{
 												sqlRow1 += sqlRowLine.SqlDateTime();
 											}
-											else if (seriesFieldDataType == Field.CalDataType.SecretDate)
+											else if (seriesFieldDataType == Field.CalDataType.Date)
 											{
 												sqlRow1 += sqlRowLine.SqlDateTime();
 											}
@@ -260,7 +261,7 @@ namespace galrarix.Query.Sql
 											{
 												sqlRow1 += sqlRowLine.SqlChar();
 											}
-											else if (seriesFieldDataType == Field.CalDataType.NumericPeriod)
+											else if (seriesFieldDataType == Field.CalDataType.Period)
 											{
 												if (_seriesFieldItemDetails.field.sql.dataType == Field.SqlDataType.Integer)
 												{
@@ -375,9 +376,9 @@ namespace galrarix.Query.Sql
 
 										if (outputFieldCodePath2.Length > 0 && outputItem.codePath.Equals(outputFieldCodePath2) && _seriesOutput2Index == -1)
 										{
-											if (Library.Output.GetDataTypeBase(outputItem) == Field.CalDataTypeBase.Numeric) //must be numeric
+											if (Library.Output.GetDataTypeBase(outputItem) == Field.CalDataTypeBase.Number) //must be numeric
 											{
-												if (outputItemDetails == null || outputItemDetails.field.behaviour.filter.validationMethod != Field.FilterValidationMethod.MakeLive)  // the must have Lookup  NOT live
+												if (outputItemDetails == null || outputItemDetails.field.behaviour.filter.validationMethod != Field.FilterValidationMethod.Contains)  // the must have Lookup  NOT live
 												{
 													_seriesOutput2Index = outputIndex;
 												}
@@ -386,9 +387,9 @@ namespace galrarix.Query.Sql
 
 										if (outputFieldCodePath3.Length > 0 && outputItem.codePath.Equals(outputFieldCodePath3) && _seriesOutput3Index == -1)
 										{
-											if (Library.Output.GetDataTypeBase(outputItem) == Field.CalDataTypeBase.Numeric) //must be numeric
+											if (Library.Output.GetDataTypeBase(outputItem) == Field.CalDataTypeBase.Number) //must be numeric
 											{
-												if (outputItemDetails == null || outputItemDetails.field.behaviour.filter.validationMethod != Field.FilterValidationMethod.MakeLive)  // the must have Lookup  NOT live
+												if (outputItemDetails == null || outputItemDetails.field.behaviour.filter.validationMethod != Field.FilterValidationMethod.Contains)  // the must have Lookup  NOT live
 												{
 													_seriesOutput3Index = outputIndex;
 													break;
@@ -420,11 +421,11 @@ namespace galrarix.Query.Sql
 
 												if (outputItemDetails != null)
 												{
-													if (_seriesFieldItemDetails.field != null && outputItemDetails.field.lookup.category == Field.ItemLookupCategory.Table && outputItemDetails.field.lookup.linkID.Equals(mainDetails.table.ID))
+													if (_seriesFieldItemDetails.field != null && outputItemDetails.field.lookup.category == Field.ItemLookupCategory.Lookup && outputItemDetails.field.lookup.linkID.Equals(mainDetails.table.ID))
 													{
-															if (_seriesOutput2Index == -1 && itemDetails2.field.sql.name.Replace("{_Table.Alias}", "").Equals(outputItemDetails.field.sql.name.Replace("{_Table.Alias}", ""), StringComparison.OrdinalIgnoreCase) && Library.Output.GetDataTypeBase(outputItem) == Field.CalDataTypeBase.Numeric) //must be numeric
+															if (_seriesOutput2Index == -1 && itemDetails2.field.sql.name.Replace("{_Table.Alias}", "").Equals(outputItemDetails.field.sql.name.Replace("{_Table.Alias}", ""), StringComparison.OrdinalIgnoreCase) && Library.Output.GetDataTypeBase(outputItem) == Field.CalDataTypeBase.Number) //must be numeric
 															{
-																if (outputItemDetails == null || outputItemDetails.field.behaviour.filter.validationMethod != Field.FilterValidationMethod.MakeLive)  // the must have Lookup  NOT live
+																if (outputItemDetails == null || outputItemDetails.field.behaviour.filter.validationMethod != Field.FilterValidationMethod.Contains)  // the must have Lookup  NOT live
 																{
 																	_seriesOutput2Index = outputIndex;
 																}
@@ -432,7 +433,7 @@ namespace galrarix.Query.Sql
 
 															if (_seriesOutput3Index == -1 && itemDetails3.field.sql.name.Replace("{_Table.Alias}", "").Equals(outputItemDetails.field.sql.name.Replace("{_Table.Alias}", ""), StringComparison.OrdinalIgnoreCase))
 															{
-																if (Library.Output.GetDataTypeBase(outputItem) == Field.CalDataTypeBase.Numeric && (outputItemDetails == null || outputItemDetails.field.behaviour.filter.validationMethod != Field.FilterValidationMethod.MakeLive))
+																if (Library.Output.GetDataTypeBase(outputItem) == Field.CalDataTypeBase.Number && (outputItemDetails == null || outputItemDetails.field.behaviour.filter.validationMethod != Field.FilterValidationMethod.Contains))
 																{ 
 																		_seriesOutput3Index = outputIndex;
 																}
@@ -453,7 +454,7 @@ namespace galrarix.Query.Sql
 
 					// Free filters and free-type filters add no joins. Every other filter makes
 					// sure its table is joined.
-					if (_queryItem.filter.items[filterIndex].op != FilterOperator.Free && _queryItem.filter.items[filterIndex].type != FilterType.Free)
+					if (_queryItem.filter.items[filterIndex].op != FilterOperator.None)
 					{
 						if (_queryItem.filter.items[filterIndex].IsApplyToJoinOnly())
 						{
@@ -471,7 +472,7 @@ namespace galrarix.Query.Sql
 							{
 								if (Filter.IsFilterFieldComparison(_queryItem.filter.items[filterIndex].items[0].value))
 								{
-									if (_queryItem.filter.items[filterIndex].op != FilterOperator.Free && _queryItem.filter.items[filterIndex].op != FilterOperator.MakeLive && _queryItem.filter.items[filterIndex].op != FilterOperator.MakeNotLive)
+									if (_queryItem.filter.items[filterIndex].op != FilterOperator.None && _queryItem.filter.items[filterIndex].op != FilterOperator.None && _queryItem.filter.items[filterIndex].op != FilterOperator.None)
 									{
 										string codePath = Filter.FilterFieldComparisonGetCodePath(_queryItem.filter.items[filterIndex].items[0].value);
 
@@ -485,7 +486,7 @@ namespace galrarix.Query.Sql
 											{
 												_queryItem.status = new galrarix.Query.Status.Item();
 											}
-											_queryItem.status.category = galrarix.Query.Status.Category.ErrorCommandInvalid;
+											_queryItem.status.category = galrarix.Query.Status.Category.InvalidMode;
 
 											if (_queryItem.status.message.Length > 0)
 											{
@@ -506,7 +507,7 @@ namespace galrarix.Query.Sql
 							{
 								if (_queryItem.filter.items[filterIndex].items[1].value != null && _queryItem.filter.items[filterIndex].items[1].value.Contains("{Field."))
 								{
-									if (Filter.IsFilterFieldComparison(_queryItem.filter.items[filterIndex].items[1].value) && _queryItem.filter.items[filterIndex].op != FilterOperator.Free && _queryItem.filter.items[filterIndex].op != FilterOperator.MakeLive && _queryItem.filter.items[filterIndex].op != FilterOperator.MakeNotLive)
+									if (Filter.IsFilterFieldComparison(_queryItem.filter.items[filterIndex].items[1].value) && _queryItem.filter.items[filterIndex].op != FilterOperator.None && _queryItem.filter.items[filterIndex].op != FilterOperator.None && _queryItem.filter.items[filterIndex].op != FilterOperator.None)
 									{
 										string codePath = Filter.FilterFieldComparisonGetCodePath(_queryItem.filter.items[filterIndex].items[1].value);
 
@@ -520,7 +521,7 @@ namespace galrarix.Query.Sql
 											{
 												_queryItem.status = new galrarix.Query.Status.Item();
 											}
-											_queryItem.status.category = galrarix.Query.Status.Category.ErrorCommandInvalid;
+											_queryItem.status.category = galrarix.Query.Status.Category.InvalidMode;
 
 											if (_queryItem.status.message.Length > 0)
 											{
@@ -547,7 +548,7 @@ namespace galrarix.Query.Sql
 
 						// External, child-block and saved-query outputs are resolved outside this
 						// SQL and need no table join.
-						if (outputFunction == Query.Command.OutputFunction.External || outputFunction == Query.Command.OutputFunction.ExternalChildBlock || outputFunction == Query.Command.OutputFunction.SavedQuery)
+						if (outputFunction == Query.Command.OutputFunction.SubQuery || outputFunction == Query.Command.OutputFunction.SubQuery || outputFunction == Query.Command.OutputFunction.SubQuery)
 						{
 							continue;
 						}
@@ -595,7 +596,7 @@ namespace galrarix.Query.Sql
 									// them.
 									if (filter.codePath.Length > 2 && filter.codePath.IndexOf("/", 1) > 0)
 									{
-										if (filter.op == galrarix.Query.Command.FilterOperator.Free || filter.items[0].value.Equals("<ALL>"))
+										if (filter.op == galrarix.Query.Command.FilterOperator.None || filter.items[0].value.Equals("<ALL>"))
 										{
 											bitRandD = true;
 											break;
@@ -657,7 +658,7 @@ namespace galrarix.Query.Sql
 					}
 					catch (Exception errSecurity)
 					{
-						_queryItem.status = new Status.Item(galrarix.Query.Status.Category.ErrorEngineInternal, "", errSecurity.Message, this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
+						_queryItem.status = new Status.Item(galrarix.Query.Status.Category.ErrorInternal, "", errSecurity.Message, this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
 						return false;
 					}
 				}
@@ -671,11 +672,11 @@ namespace galrarix.Query.Sql
 				// Bracketed joins are used for generic OLE DB and for Enigma2 connections through
 				// ACE.OLEDB. Those providers need nested join brackets when there is more than one
 				// join.
-				if (_platform == Connection.Platform.OleDBGeneric)
+				if (_platform == Connection.Platform.MsSQLMDF)
 				{
 					bitJoinBrackets = true;
 				}
-				else if(_platform == Connection.Platform.Enigma2)
+				else if(_platform == Connection.Platform.Other && IsPlatformCode("Enigma2"))
                 {
 					if(_queryMainDetails != null && _queryMainDetails.connDetails != null && _queryMainDetails.connDetails.connectionString.Contains("ACE.OLEDB"))
                     {
@@ -703,7 +704,7 @@ namespace galrarix.Query.Sql
 						}
 						sqlSeriesSection1 += " on " + sqlSeriesFirstJunk + " = J00X.SC1";
 					}
-					else if (seriesFieldDataType == Field.CalDataType.DateOnly || seriesFieldDataType == Field.CalDataType.SecretDate)
+					else if (seriesFieldDataType == Field.CalDataType.Date || seriesFieldDataType == Field.CalDataType.Date)
 					{
 						// SC2 appears only when a second column was added to the series, either an
 						// EndTime column or a second output column. That turns the match into a
@@ -774,7 +775,7 @@ namespace galrarix.Query.Sql
 						// stops a block that is never removed from looping forever.
 						for (int j = 0; j < 100; j++)
 						{
-							if (Strings.FindBlock(true, "/*MoveSQLBlockAfterTableAliasBegin*/", "/*MoveSQLBlockAfterTableAliasEnd*/", ref _sql.from, ref blockBeginString, ref blockFrom) == false)
+							if (Strings.FindBlock(true, "/*MoveSQLBlockAfterTableAliasBegin*/", "/*MoveSQLBlockAfterTableAliasEnd*/", ref _sql.from, out blockBeginString, out blockFrom) == false)
 							{
 								break;
 							}
@@ -828,7 +829,7 @@ namespace galrarix.Query.Sql
 									{
                                         FilterItem filter = _queryItem.filter.items[filterIndex];
                                        
-										if (filter.op == FilterOperator.Free || filter.type == FilterType.Free) //If Boolean.Not yet wrapped
+										if (filter.op == FilterOperator.None) //If Boolean.Not yet wrapped
 										{
 											continue;
 										}
@@ -1140,7 +1141,7 @@ namespace galrarix.Query.Sql
 
 								for (int j = 0; j < 100; j++)
 								{
-									if (Strings.FindBlock(true, "/*MoveSQLBlockAfterTableAliasBegin*/", "/*MoveSQLBlockAfterTableAliasEnd*/", ref sqlJoin, ref joinBlockBeginString, ref joinBlockFrom) == false)
+									if (Strings.FindBlock(true, "/*MoveSQLBlockAfterTableAliasBegin*/", "/*MoveSQLBlockAfterTableAliasEnd*/", ref sqlJoin, out joinBlockBeginString, out joinBlockFrom) == false)
 									{
 										break;
 									}
@@ -1237,7 +1238,7 @@ namespace galrarix.Query.Sql
 			{
 				// Any failure is reported as an internal engine error named after this method, and
 				// the build returns false.
-				_queryItem.status = new Status.Item(galrarix.Query.Status.Category.ErrorEngineInternal, "", err.Message, this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
+				_queryItem.status = new Status.Item(galrarix.Query.Status.Category.ErrorInternal, "", err.Message, this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
 				return false;
 			}
 		}
