@@ -171,6 +171,10 @@ namespace galrarix.Windows
             }
             return false;
         }
+        public bool Display(string title, string caption, ref string value)
+        {
+            return Display(title, caption, ref value, false, false);
+        }
         public bool Display(string title, string caption, ref string value, bool isPassword)
         {
             // A single-line prompt.

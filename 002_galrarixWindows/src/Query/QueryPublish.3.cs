@@ -1013,7 +1013,7 @@ namespace galrarix.Windows.Query
 						// shown to the user, and the empty catch lets the save go on.
 						if (_publishItem.queryItem.AnnotationsActive() && _publishItem.queryItem.AnnotationsGet().code.Length == 0)
 						{
-							_gateway.query.AnnotationsRename(_userSessionID, _serviceCode, _orginalCodeUnique, _publishItem.codeUnique, ref errText);
+							_gateway.query.AnnotationsRename(_userSessionID, _serviceCode, _orginalCodeUnique, _publishItem.codeUnique, out errText);
 							errText = "";
 						}
 					}

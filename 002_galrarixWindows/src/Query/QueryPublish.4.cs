@@ -1481,7 +1481,7 @@ namespace galrarix.Windows.Query
 				string serverKey = "";
 				// The service user is fetched from the gateway for this session and service. The
 				// returned key is not used in this form.
-				_gateway.server.settings.OfficeAsServiceGet(_userSessionID, _serviceCode, "Pub", ref serverName, ref serverKey);
+				_gateway.server.settings.OfficeAsServiceGet(_userSessionID, _serviceCode, "Pub", out serverName, out serverKey);
 				txExcelRunAsServiceUser.Text = serverName;
 
 				DisplayExcelFileSize();

@@ -241,7 +241,7 @@ namespace galrarix.Windows.Query
                     item1.SubItems.Add(item.version.ToString(false));
                     if (!item.enabled)
                     {
-                        item1.ForeColor = Color.Gray;
+                        item1.ForeColor = System.Drawing.Color.Gray;
                     }
                     item1.Tag = item;
                     lvList.Items.Add(item1);
@@ -582,7 +582,7 @@ namespace galrarix.Windows.Query
                 {
                     return;
                 }
-                lvList.SelectedItems[0].ForeColor = Color.Black;
+                lvList.SelectedItems[0].ForeColor = System.Drawing.Color.Black;
                 lvList.SelectedItems[0].Text = _editItem.code;
                 lvList.SelectedItems[0].SubItems[1].Text = _editItem.description;
                 lvList.SelectedItems[0].SubItems[2].Text = _editItem.scope;
@@ -590,11 +590,11 @@ namespace galrarix.Windows.Query
 
                 if (!_editItem.enabled)
                 {
-                    lvList.SelectedItems[0].ForeColor = Color.Gray;
+                    lvList.SelectedItems[0].ForeColor = System.Drawing.Color.Gray;
                 }
                 else if (_editItem.code.Length == 0)
                 {
-                    lvList.SelectedItems[0].ForeColor = Color.Red;
+                    lvList.SelectedItems[0].ForeColor = System.Drawing.Color.Red;
                 }
             }
             catch (Exception ex)
@@ -661,7 +661,7 @@ namespace galrarix.Windows.Query
             lvi.SubItems.Add(item.version.ToString(false));
             if (!item.enabled)
             {
-                lvi.ForeColor = Color.Gray;
+                lvi.ForeColor = System.Drawing.Color.Gray;
             }
             lvi.Tag = item;
         }
@@ -1651,7 +1651,7 @@ namespace galrarix.Windows.Query
                 if (fontName.Length == 0) { fontName = "Arial"; }
                 float fontSizePoints = format.fontSize;
                 if (fontSizePoints <= 3) { fontSizePoints = 12; }
-                Color fontColor = Color.Black;
+                System.Drawing.Color fontColor = System.Drawing.Color.Black;
                 if (format.foreColor.Length > 0)
                 {
                     // An unparsable stored color keeps black instead of failing.

@@ -287,7 +287,7 @@ namespace galrarix.Windows.UserControls
                         break;
                     case Category.RemoteServiceItem:
                         galrarix.Client.Settings.RemoteServers.Item remoteServiceItem = (galrarix.Client.Settings.RemoteServers.Item)item;
-                        galrarix.Windows.Property.Handler.RemoteServiceItem remoteService = new galrarix.Windows.Property.Handler.RemoteServiceItem(remoteServiceItem, nodeList, localization);
+                        galrarix.Windows.Property.Handler.RemoteServiceItem remoteService = new galrarix.Windows.Property.Handler.RemoteServiceItem(remoteServiceItem, nodeList, new galrarix.Windows.Localization(localization));
                         this.ID = remoteServiceItem.ID;
                         this.Display(LanguageTitleGet(localization, "ConnectionRemote", "Remote Connection"), remoteService._bag, nodeList);
                         break;

@@ -72,7 +72,7 @@ namespace galrarix.Windows.Property.Grid
                                                                                                 p.userSessionID,
                                                                                                 p.serviceCode,
                                                                                                 p.productItemGateway,
-                                                                                                p.localization);
+                                                                                                new galrarix.Windows.Localization(p.localization));
 
 						// ToString returns buffer, so the dialog starts from the current mapping
 						// text.
@@ -94,7 +94,7 @@ namespace galrarix.Windows.Property.Grid
 						galrarix.Windows.Lookup.UserMapping frm = new galrarix.Windows.Lookup.UserMapping(p.userSessionID,
                                                                                               p.core,
                                                                                               p.productItem,
-                                                                                              p.localization);
+                                                                                              new galrarix.Windows.Localization(p.localization));
 
 						string sourceCode = value.ToString();
 						if (frm.Display("", ref sourceCode) == true)

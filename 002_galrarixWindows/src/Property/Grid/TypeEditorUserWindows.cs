@@ -45,7 +45,7 @@ namespace galrarix.Windows.Property.Grid
 				{
 					TypeEditorUserWindowsEdit p = (TypeEditorUserWindowsEdit)value;
 
-					galrarix.Windows.Lookup.UserWindows frm = new galrarix.Windows.Lookup.UserWindows(p.mode, "", p.user, p.localization);
+					galrarix.Windows.Lookup.UserWindows frm = new galrarix.Windows.Lookup.UserWindows(p.mode, "", p.user, new galrarix.Windows.Localization(p.localization));
 					if (frm.ShowDialog() == DialogResult.OK)
 					{
 						// A new wrapper object is returned so the grid sees a changed reference.
