@@ -119,6 +119,49 @@ namespace galrarix.Windows.UserControls
 
         #endregion Query file
 
+        #region System filters
+
+        /// <summary>
+        /// Puts a system filter (key "__sysTopNo", "__sysFldYear", ...) in the filter grid at the row the menu was
+        /// opened on (or at the end): single-value for the switches, with the date part function for the date
+        /// part filters, as the web query builder adds them.
+        /// </summary>
+        private void FilterLookupTableParam(DataGridView filterGrid, DataGridView outputGrid, System.Windows.Forms.TreeView tree, int rowIndex, string key)
+        {
+            galrarix.Query.Command.FilterItem filterItem = new galrarix.Query.Command.FilterItem("/" + key, galrarix.Query.Command.FilterOperator.Equal);
+            switch (key)
+            {
+                case "__sysTopNo": filterItem.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.Single; filterItem.name = "Top"; break;
+                case "__sysSupZeroRows": filterItem.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.Single; filterItem.name = "SupZeroRows"; break;
+                case "__sysSecRolesApply": filterItem.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.Single; filterItem.name = "SecurityRoles"; break;
+                case "__sysSupRepCols": filterItem.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.Single; filterItem.name = "SupRepCols"; break;
+                case "__sysFldTableRedirect": filterItem.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.Single; filterItem.name = "TableRedirect"; break;
+                case "__sysFldPublisherRedirect": filterItem.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.Single; filterItem.name = "PublisherRedirect"; break;
+                case "__sysFldService": filterItem.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.Single; filterItem.name = "ServiceCode"; break;
+                case "__sysFldYear": filterItem.attributes.SetCalFunction(galrarix.Query.Command.FilterCalcFunc.DateYear); break;
+                case "__sysFldYearMonth": filterItem.attributes.SetCalFunction(galrarix.Query.Command.FilterCalcFunc.DateYearMonth); break;
+                case "__sysFldMonth": filterItem.attributes.SetCalFunction(galrarix.Query.Command.FilterCalcFunc.DateMonth); break;
+                case "__sysFldDayOfMonth": filterItem.attributes.SetCalFunction(galrarix.Query.Command.FilterCalcFunc.DateDay); break;
+                case "__sysFldWeekday": filterItem.attributes.SetCalFunction(galrarix.Query.Command.FilterCalcFunc.DateWeekDay); break;
+                case "__sysFldTime": filterItem.attributes.SetCalFunction(galrarix.Query.Command.FilterCalcFunc.TimePart); break;
+            }
+            filterItem.items.Add(new galrarix.Query.Command.FilterValue(""));
+            if (filterItem.attributes.behaviour != galrarix.Query.Command.FilterBehaviour.Single)
+            {
+                filterItem.items.Add(new galrarix.Query.Command.FilterValue(""));
+            }
+            string description = filterItem.name.Length > 0 ? LanguageTextGet(filterItem.name) : key;
+            _FilterRowAdd(filterGrid, FilterCategory.CustomCalculation, filterItem, description, "", "");
+            if (rowIndex >= 0 && rowIndex < filterGrid.RowCount - 1)
+            {
+                DataGridViewRow row = filterGrid.Rows[filterGrid.RowCount - 1];
+                filterGrid.Rows.Remove(row);
+                filterGrid.Rows.Insert(rowIndex, row);
+            }
+        }
+
+        #endregion System filters
+
         #region Rename
 
         /// <summary>
