@@ -162,6 +162,42 @@ namespace galrarix.Windows.UserControls
 
         #endregion System filters
 
+        #region Add all and hide
+
+        /// <summary>
+        /// Adds every field under the selected folder (its loaded child nodes) that is not an output yet.
+        /// </summary>
+        private void OutputAddAll(SelectionItem selectionItem)
+        {
+            if (selectionItem == null || selectionItem.treeNode == null) return;
+            foreach (TreeNode node in selectionItem.treeNode.Nodes)
+            {
+                SelectionItem child = node.Tag as SelectionItem;
+                if (child == null || !OutputAddCheck(child, false)) continue;
+                bool alreadyHave = false;
+                for (int j = 0; j < gridOutput.RowCount; j++)
+                {
+                    if (OutputTagGet(gridOutput, j).codePath.Equals(child.CodePath)) { alreadyHave = true; break; }
+                }
+                if (!alreadyHave) OutputAddItem(gridOutput, child);
+            }
+        }
+
+        /// <summary>
+        /// A hidden filter still applies but is not offered to the report's user.
+        /// </summary>
+        private void FilterHideShow(DataGridView filterGrid, DataGridView outputGrid, System.Windows.Forms.TreeView tree, int rowIndex, bool hide)
+        {
+            galrarix.Query.Command.FilterItem filterItem;
+            FilterTagGet(filterGrid, rowIndex, out filterItem);
+            if (filterItem == null) return;
+            if (hide) filterItem.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.Hide;
+            else if (filterItem.attributes.behaviour == galrarix.Query.Command.FilterBehaviour.Hide) filterItem.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.None;
+            filterGrid.Rows[rowIndex].DefaultCellStyle.ForeColor = hide ? System.Drawing.Color.Gray : System.Drawing.SystemColors.ControlText;
+        }
+
+        #endregion Add all and hide
+
         #region Rename
 
         /// <summary>
