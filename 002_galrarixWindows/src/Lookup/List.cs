@@ -29,6 +29,7 @@ namespace galrarix.Windows.Lookup
         public bool _hideCopy;
         public bool _hideSelectAll;
         public bool _hideFind;
+        public bool _singleSelect;
         private Mode _mode;
         private Localization _localization;
 
@@ -54,6 +55,14 @@ namespace galrarix.Windows.Lookup
             if (currentItem != null) _currentCode = currentItem.code;
             _mode = mode;
             _localization = localization;
+        }
+
+        /// <summary>
+        /// A single pick (Mode.None).
+        /// </summary>
+        public List(string title, List<Item> items, Item currentItem, Localization localization)
+            : this(title, items, currentItem, Mode.None, localization)
+        {
         }
 
         /// <summary>
@@ -91,6 +100,7 @@ namespace galrarix.Windows.Lookup
             this.lvItems.Columns.Add("", 560);
             this.lvItems.SmallImageList = this.imageListMain;
             this.lvItems.DoubleClick += new EventHandler(this.lvItems_DoubleClick);
+            this.lvItems.ItemChecked += new ItemCheckedEventHandler(this.lvItems_ItemChecked);
 
             this.txFind.Dock = DockStyle.Top;
             this.txFind.TextChanged += new EventHandler(this.txFind_TextChanged);
@@ -214,6 +224,18 @@ namespace galrarix.Windows.Lookup
             System.Text.StringBuilder text = new System.Text.StringBuilder();
             foreach (ListViewItem row in lvItems.Items) text.AppendLine(row.Text);
             if (text.Length > 0) Clipboard.SetText(text.ToString());
+        }
+
+        /// <summary>
+        /// _singleSelect: ticking an entry unticks the others.
+        /// </summary>
+        private void lvItems_ItemChecked(object sender, ItemCheckedEventArgs e)
+        {
+            if (!_singleSelect || !e.Item.Checked) return;
+            foreach (ListViewItem row in lvItems.Items)
+            {
+                if (row != e.Item && row.Checked) row.Checked = false;
+            }
         }
 
         private void lvItems_DoubleClick(object sender, EventArgs e)

@@ -541,7 +541,7 @@ namespace galrarix.Windows.UserControls
                 {
                     // Favourites are stored per user, keyed by "product:table", as a run of
                     // "<codePath>" entries.
-                    _gateway.client.settings.user.Find("QueryFavoritesFields", _queryItem.productCode + ":" + _queryItem.tableCode, out _favoritesList);
+                    _gateway.client.settings.user.Find("QueryFavoritesFields", _queryItem.productCode + ":" + _queryItem.tableCode, out _favoritesList, "");
                     if (_favoritesList.Length > 0 && _queryItem.tableCode.Length > 0)
                     {
                         // Splitting on '>' and then removing '<' gives the code paths. Example:
