@@ -8,7 +8,6 @@ using galrarix.Query.Command;
 using galrarix.Query.Data;
 using galrarix.Debug;
 using galrarix.Windows.UserControls;
-using galrarix.Login;
 
 namespace galrarix.Windows.Query
 {
@@ -94,7 +93,7 @@ namespace galrarix.Windows.Query
 				queryPreview1.Enabled = false;
 				if (_queryItem != null)
 				{
-					if (_gateway.query.Validate(_userSessionID, ref _queryItem, ValidLevel.Complete) == false)
+					if (_gateway.query.Validate(_userSessionID, ref _queryItem, ValidLevel.All) == false)
 					{
 						System.Windows.Forms.MessageBox.Show(_queryItem.status.message, "Invalid Query", MessageBoxButtons.OK, MessageBoxIcon.Information);
 						return;

@@ -323,7 +323,7 @@ namespace galrarix.Windows.Query
                 galrarix.Query.Command.Item parentClone = parentQi.Clone();
                 parentClone.debug = false;
                 parentClone.filter.top = 0;
-                parentClone.output.items.ForEach(row => row.dataType = galrarix.Schema.Field.CalDataType.NotSet);
+                parentClone.output.items.ForEach(row => row.dataType = galrarix.Schema.Field.CalDataType.None);
                 parentClone.options = null;
                 string s1clone = parentClone.ToString();
 
@@ -333,7 +333,7 @@ namespace galrarix.Windows.Query
                     galrarix.Query.Command.Item clone = _splitList.items[n].queryItem.Clone();
                     clone.debug = false;
                     clone.filter.top = 0;
-                    clone.output.items.ForEach(row => row.dataType = galrarix.Schema.Field.CalDataType.NotSet);
+                    clone.output.items.ForEach(row => row.dataType = galrarix.Schema.Field.CalDataType.None);
                     clone.options = null;
                     if (clone.ToString().Equals(s1clone))
                     {
@@ -495,7 +495,7 @@ namespace galrarix.Windows.Query
         {
             try
             {
-                galrarix.Query.Command.Item newItem = new galrarix.Query.Command.Item(galrarix.Query.Command.QueryMode.Explore, "System", "Company");
+                galrarix.Query.Command.Item newItem = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Detail, "System", "Company");
 
                 // A new query starts as a copy of the last listed query, or as a default Explore
                 // query when the list is empty.
@@ -828,7 +828,7 @@ namespace galrarix.Windows.Query
 
                         if (_splitItem != null || lvSplitList.SelectedItems.Count > 0)
                         {
-                            galrarix.Windows.Query.InputPrompt infoInput = new galrarix.Windows.Query.InputPrompt(_localization);
+                            galrarix.Windows.InputPrompt infoInput = new galrarix.Windows.InputPrompt(_localization);
                             // The prompt edits tabHeader in place through ref. A cancelled prompt
                             // leaves the whole handler, and value is kept equal to the new title.
                             if (!infoInput.Display(LanguageTextGet("ReportTitle"), LanguageTextGet("ItemRename2"), ref _splitItem.tabHeader)) return;
