@@ -1,0 +1,25 @@
+using System;
+using galrarix.Library;
+using Xunit;
+
+namespace galrarix.Tests
+{
+    public class ResolverTests
+    {
+        [Fact]
+        public void IfBlocksPickTheirBranchAndSystemDatesAreFilledIn()
+        {
+            string buffer = "a##IF(2 > 1)yes##ELSEno##ENDIFb|##IF(1 = 2)x##ELSEy##ENDIF|{_Date.Now.Short}";
+            new Resolver().Parse(ref buffer, false);
+            Assert.Equal("ayesb|y|" + string.Format("{0:d}", DateTime.Now), buffer);
+        }
+
+        [Fact]
+        public void IfWithoutEndIfIsReported()
+        {
+            string buffer = "##IF(1=1)x";
+            var error = Assert.ThrowsAny<Exception>(() => new Resolver().ParseIfBlock(ref buffer, false));
+            Assert.Contains("no closing ##ENDIF", error.Message);
+        }
+    }
+}
