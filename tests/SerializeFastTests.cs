@@ -85,6 +85,22 @@ namespace galrarix.Tests
         }
 
         [Fact]
+        public void SingleRowPacketRoundTripsAsTheServerWritesAndTheGatewayReadsIt()
+        {
+            galrarix.Query.Library.SerializeFastDataPacketSingleRow.SerializeFastRegister();
+            var row = new galrarix.Query.Data.RowItem { cat = "D" };
+            row.Add("North"); row.Add(42); row.Add(DBNull.Value);
+            var packet = new galrarix.Query.Data.PacketSingleRow { rowResults = row, queryStatus = new galrarix.Query.Status.Item { code = "OK", message = "1 row", details = "" } };
+
+            byte[] bytes = Serialize.BinaryArrayWrite(new galrarix.Query.Library.SerializeFastDataPacketSingleRow(packet), true);
+            var copy = ((galrarix.Query.Library.SerializeFastDataPacketSingleRow)Serialize.BinaryArrayRead(bytes, true)).packet;
+
+            Assert.Equal("D", copy.rowResults.cat);
+            Assert.Equal(new object[] { "North", 42, DBNull.Value }, copy.rowResults.cell.ConvertAll(c => c.value));
+            Assert.Equal("1 row", copy.queryStatus.message);
+        }
+
+        [Fact]
         public void FastBinaryArrayReadOfTruncatedDataFails()
         {
             var node = new Node { ID = Guid.NewGuid(), code = "cut", value = "some text" };
