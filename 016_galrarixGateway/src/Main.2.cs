@@ -138,7 +138,7 @@ namespace galrarix.Gateway
                                 {
                                     if (!productItem.processEvents.onStartUp.initializeDone)
                                     {
-                                        productItem.ProcessEventExecute(galrarix.Schema.Process.Module.ModCategory.CustomTableOpen, productItem.processEvents.onStartUp, null, resolver);
+                                        productItem.ProcessEventExecute(galrarix.Schema.Process.Module.ModCategory.SystemOnStartup, productItem.processEvents.onStartUp, null, resolver);
                                     }
                                 }
                             }
@@ -161,7 +161,7 @@ namespace galrarix.Gateway
 
 
                             string parsedDescription = "";
-                            resolver._queryItem = new Query.Command.Item((Query.Command.QueryMode.Select), fishyProduct.code, "");
+                            resolver._queryItem = new galrarix.Query.Command.Item((galrarix.Query.QueryMode.Detail), fishyProduct.code, "");
 
                             if (productItem.superField != null && productItem.superField.active)
                             {
@@ -170,7 +170,7 @@ namespace galrarix.Gateway
                                 {
                                     resolver.Parse(ref parsedSuperValue);
                                 }
-                                Query.Command.FilterItem filterItem = new Query.Command.FilterItem(productItem.superField.item.code, Query.Command.FilterOperator.Equal, parsedSuperValue);
+                                galrarix.Query.Command.FilterItem filterItem = new galrarix.Query.Command.FilterItem(productItem.superField.item.code, galrarix.Query.Command.FilterOperator.Equal, parsedSuperValue);
                                 resolver._queryItem.filter.Add(filterItem);
                             }
 
@@ -234,11 +234,11 @@ namespace galrarix.Gateway
 
                             productItem = fishyProduct;
 
-                            return galrarix.Schema.CustomTable.Status.Completed;
+                            return galrarix.Schema.CustomTable.Status.None;
 
                         }
                         errorMessage = "Invalid Product " + productCode;
-                        return galrarix.Schema.CustomTable.Status.Invalid;
+                        return galrarix.Schema.CustomTable.Status.Error;
                     }
                     else
                     {
@@ -248,7 +248,7 @@ namespace galrarix.Gateway
 
                         galrarix.Schema.CustomTable.Status status = galrarix.Schema.CustomTable.Status.Error;
 
-                        if (_gateway.coreRemote.items[target].channel.keepAliveLevel != galrarix.Types.Channel.KeepAliveLevel.Open)
+                        if (_gateway.coreRemote.items[target].channel.keepAliveLevel != galrarix.Types.Channel.KeepAliveLevel.High)
                         {
                             Guid gwJobID = Guid.Empty;
                             try
@@ -340,7 +340,7 @@ namespace galrarix.Gateway
 
                         switch (status)
                         {
-                            case galrarix.Schema.CustomTable.Status.Completed:
+                            case galrarix.Schema.CustomTable.Status.None:
                                 try
                                 {
                                     galrarix.Schema.CustomTable.ProductDataModelItem productDataModelItem = (galrarix.Schema.CustomTable.ProductDataModelItem)Serialize.XmlBinaryRead(customTableStream, typeof(galrarix.Schema.CustomTable.ProductDataModelItem), true);
@@ -359,34 +359,14 @@ namespace galrarix.Gateway
                                     productItem.processClientSide.Sync(productItem);
                                 }
                                 catch { }
-                                return galrarix.Schema.CustomTable.Status.Completed;
+                                return galrarix.Schema.CustomTable.Status.None;
 
-                            case galrarix.Schema.CustomTable.Status.Proxied:
-
-                                galrarix.Schema.CustomTable.ProductDataModelItem proxiedProductDataModelItem = (galrarix.Schema.CustomTable.ProductDataModelItem)Serialize.XmlBinaryRead(customTableStream, typeof(galrarix.Schema.CustomTable.ProductDataModelItem), true);
-                                productItem = proxiedProductDataModelItem.GetProductObject();
-
-
-                                try
-                                {
-                                    productItem.table.Sync(productItem, true);
-                                    productItem.dictionary.Sync(productItem);
-                                    productItem.processServerSide.Sync(productItem);
-                                    productItem.processClientSide.Sync(productItem);
-                                }
-                                catch { }
-                                return galrarix.Schema.CustomTable.Status.Completed;
-
-                            case galrarix.Schema.CustomTable.Status.Exception:
-                                return galrarix.Schema.CustomTable.Status.Exception;
-                            case galrarix.Schema.CustomTable.Status.Invalid:
-                                return galrarix.Schema.CustomTable.Status.Invalid;
                             case galrarix.Schema.CustomTable.Status.Error:
                                 return galrarix.Schema.CustomTable.Status.Error;
-                            case galrarix.Schema.CustomTable.Status.Denied:
-                                return galrarix.Schema.CustomTable.Status.Denied;
+                            case galrarix.Schema.CustomTable.Status.InvalidSessionID:
+                                return galrarix.Schema.CustomTable.Status.InvalidSessionID;
                             default:
-                                return galrarix.Schema.CustomTable.Status.Completed;
+                                return galrarix.Schema.CustomTable.Status.None;
                         }
                     }
                 }catch(Exception ex)

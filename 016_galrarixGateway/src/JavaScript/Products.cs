@@ -9,6 +9,9 @@ using galrarix.Server;
 
 namespace galrarix.Gateway.JavaScript
 {
+  using Product = galrarix.Types.Product;
+  using ProductSettings = galrarix.Server.ProductSettings;
+  using Property = galrarix.Schema.Property;
   public class Products
   {
     AppContext context;
@@ -83,7 +86,7 @@ namespace galrarix.Gateway.JavaScript
       if (item == null    &&     !context.gateway.server.siteSetup.ProductSettingsGet(context.userSessionID, serviceCode, out item, productCode, "", ""))
         return false;
 
-      result = item.property.FindValue(codeOrName);
+      result = item.property.FindValue(codeOrName, null);
       if (result != null)
         return result;
 

@@ -211,6 +211,7 @@ namespace galrarix.Gateway.Server
          // Share the core
          g.coreLocal = core;
          g.localIsActive = true;
+         galrarix.DataProvider.Core.Factory.context = core;
          g.remoteIsActive = false;
          // Startup (pass in the service object)
          string errorMessage;
@@ -308,7 +309,7 @@ namespace galrarix.Gateway.Server
                      return false;
                   }
                   // Store the ID, version, and build so if an error is logged we have the product setting against it
-                  galrarix.Debug.Log.appID = galrarix.Core.App.ID.ToString();
+                  galrarix.Debug.Log.appID = galrarix.App.ID.ToString();
                   galrarix.Debug.Log.appVersion = _gateway.coreLocal.client.app.version.ToString();
                   galrarix.Debug.Log.appBuild = _gateway.coreLocal.client.app.versionBuild.ToString();
                }
@@ -560,6 +561,8 @@ namespace galrarix.Gateway.Server
                   if (_gateway.coreLocal.server.Startup(out errorMessage))
                   {
                      _gateway.localIsActive = true;
+                     // in-process reports (012) read from this engine
+                     galrarix.DataProvider.Core.Factory.context = _gateway.coreLocal;
                      // Startup scripting
                      if (!StartUpClientSideScripting(ref errorMessage))
                      {
@@ -576,7 +579,7 @@ namespace galrarix.Gateway.Server
             else
             {
                // No local connection existss
-               if (galrarix.Core.App.ID == galrarix.Core.App.AppID.siteSetup && !galrarix.Core.App.siteSetupAllowRemote) 
+               if (galrarix.App.ID == galrarix.App.AppID.SiteSetup && !galrarix.App.siteSetupAllowRemote) 
                {
                   errorMessage = "Site Setup requires a Local Connection be enabled to System.\r\nPlease use Client Setup to configure a Local Connection.";
                   return false;
@@ -585,7 +588,7 @@ namespace galrarix.Gateway.Server
             // Store the ID, version and build so if an error is logged we have the product setting against it
             try
             {
-               galrarix.Debug.Log.appID = galrarix.Core.App.ID.ToString();
+               galrarix.Debug.Log.appID = galrarix.App.ID.ToString();
                galrarix.Debug.Log.appVersion = _gateway.coreLocal.client.app.version.ToString();
                galrarix.Debug.Log.appBuild = _gateway.coreLocal.client.app.versionBuild.ToString();
             }
@@ -1157,7 +1160,7 @@ namespace galrarix.Gateway.Server
                   }
                   galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + System.Reflection.MethodInfo.GetCurrentMethod().Name, tempError);
                   // If servicecs fails to compile it is very serious 
-                  if (!galrarix.Core.App.extensionCompileProductCode.Equals(product.code, StringComparison.OrdinalIgnoreCase))
+                  if (!galrarix.App.extensionCompileProductCode.Equals(product.code, StringComparison.OrdinalIgnoreCase))
                   {
                      return false;
                   }
