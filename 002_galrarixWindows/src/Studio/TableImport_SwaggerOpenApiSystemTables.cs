@@ -79,7 +79,7 @@ namespace galrarix.Windows.Studio
                 interID++;
                 // interID is the field ordinal. It starts at 1 for each table and rises by one for
                 // each field added, so the order of the Add calls sets the column order.
-                tempField = new Schema.Field.Item(Field.Category.Table, "Row_ID", "ID", "[Row_ID]", Field.CalDataType.count, Field.SqlDataType.integer, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "Row_ID", "ID", "[Row_ID]", Field.CalDataType.count, Field.SqlDataType.integer, interID);
                 tempField.sql.isIdentity = true;
                 tempField.sql.isUnique = true;
                 tempField.sql.orginal.name = "Row_ID";
@@ -87,7 +87,7 @@ namespace galrarix.Windows.Studio
                 table1.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.Table, "Code", "Code", "[Code]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "Code", "Code", "[Code]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 // In writeback the code accepts only the <CODE> character set, and it must be
                 // unique and not null, so each instance row has one stable code.
                 tempField.comment = "<WritebackAllowChars:<CODE>/>";
@@ -102,7 +102,7 @@ namespace galrarix.Windows.Studio
                 table1.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.Table, "Description", "Description", "[Description]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "Description", "Description", "[Description]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.comment = "<WritebackSingleLine>";
                 tempField.sql.length = 300;
                 tempField.sql.isNullable = false;
@@ -125,7 +125,7 @@ namespace galrarix.Windows.Studio
                 table1.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.Table, "Status", "Status", "[Status]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "Status", "Status", "[Status]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.comment = "<WritebackSingleLine>";
                 tempField.visible = false;
                 tempField.sql.length = 300;
@@ -135,7 +135,7 @@ namespace galrarix.Windows.Studio
                 table1.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.Table, "DataUrl", "Data URL", "[DataUrl]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "DataUrl", "Data URL", "[DataUrl]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.comment = "<WritebackSingleLine>";
                 tempField.sql.length = 4000;
                 tempField.sql.isNullable = true;
@@ -144,7 +144,7 @@ namespace galrarix.Windows.Studio
                 table1.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.Table, "AppUrl", "App URL", "[AppUrl]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "AppUrl", "App URL", "[AppUrl]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.comment = "<WritebackSingleLine>";
                 tempField.sql.length = 4000;
                 tempField.sql.isNullable = true;
@@ -153,7 +153,7 @@ namespace galrarix.Windows.Studio
                 table1.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.Table, "TenantID", "Tenant ID", "[TenantID]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "TenantID", "Tenant ID", "[TenantID]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.comment = "<WritebackSingleLine>";
                 tempField.sql.length = 500;
                 tempField.sql.isNullable = true;
@@ -162,7 +162,7 @@ namespace galrarix.Windows.Studio
                 table1.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.Table, "ClientID", "Client ID", "[ClientID]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "ClientID", "Client ID", "[ClientID]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.comment = "<WritebackSingleLine>";
                 tempField.sql.isNullable = true;
                 tempField.sql.length = 500;
@@ -171,7 +171,7 @@ namespace galrarix.Windows.Studio
                 table1.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.Table, "ClientSecret", "Client Secret", "[ClientSecret]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "ClientSecret", "Client Secret", "[ClientSecret]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 // The secret is hidden from lookups and entered as a password field.
                 tempField.comment = "<WritebackHideLookup><WritebackPassword><WritebackSingleLine>";
                 tempField.sql.isNullable = true;
@@ -181,7 +181,7 @@ namespace galrarix.Windows.Studio
                 table1.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.Table, "UserName", "User Name", "[UserName]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "UserName", "User Name", "[UserName]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.comment = "<WritebackSingleLine>";
                 tempField.visible = false;
                 tempField.sql.isNullable = true;
@@ -191,7 +191,7 @@ namespace galrarix.Windows.Studio
                 table1.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.Table, "UserPassword", "User Password", "[UserPassword]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "UserPassword", "User Password", "[UserPassword]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.visible = false;
                 tempField.comment = "<WritebackHideLookup><WritebackPassword><WritebackSingleLine>";
                 tempField.sql.isNullable = true;
@@ -210,7 +210,7 @@ namespace galrarix.Windows.Studio
                 table1.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.Table, "Other", "Other", "[Other]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "Other", "Other", "[Other]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.visible = false;
                 tempField.sql.isNullable = true;
                 tempField.sql.length = 0;
@@ -219,7 +219,7 @@ namespace galrarix.Windows.Studio
                 table1.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.Table, "Meta", "Meta", "[Meta]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "Meta", "Meta", "[Meta]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.visible = false;
                 tempField.sql.isNullable = true;
                 tempField.sql.length = 0;
@@ -427,7 +427,7 @@ namespace galrarix.Windows.Studio
                     // and table name. It is not writable.
                     tempField = new Schema.Field.Item();
                     tempField.sql.orginal.ordinal = interID;
-                    tempField.category = Field.Category.Table;
+                    tempField.category = Field.Category.Field;
                     tempField.behaviour.allowWriteBack = false;
                     tempField.description.xntext = "{_Join.Table.Description}";
 
@@ -450,7 +450,7 @@ namespace galrarix.Windows.Studio
                     // column join it allows writeback.
                     tempField = new Schema.Field.Item();
                     tempField.sql.orginal.ordinal = interID;
-                    tempField.category = Field.Category.Table;
+                    tempField.category = Field.Category.Field;
                     tempField.behaviour.allowWriteBack = true;
                     tempField.description.xntext = "{_Join.Table.Description}";
                     tempString234 = "LEFT OUTER JOIN {_Join.Table.SQL.Name} {_Join.Alias} ON {_Join.Alias}.[Row_ID] = {_Table.Alias}.[InstanceID]" + "\r\n";
@@ -616,7 +616,7 @@ namespace galrarix.Windows.Studio
                 interID++;
                 tempField = new Schema.Field.Item();
                 tempField.sql.orginal.ordinal = interID;
-                tempField.category = Field.Category.Table;
+                tempField.category = Field.Category.Field;
                 tempField.behaviour.allowWriteBack = true;
                 tempField.description.xntext = "{_Join.Table.Description}";
                 var tempString235 = "LEFT OUTER JOIN {_Join.Table.SQL.Name} {_Join.Alias} ON {_Join.Alias}.[Row_ID] = {_Table.Alias}.[InstanceID]" + "\r\n";
@@ -681,7 +681,7 @@ namespace galrarix.Windows.Studio
                     tempField = new Schema.Field.Item();
                     tempField.code = "Delta";
                     tempField.sql.orginal.ordinal = interID;
-                    tempField.category = Field.Category.Table;
+                    tempField.category = Field.Category.Field;
                     tempField.behaviour.allowWriteBack = true;
                     tempField.description.xntext = "{_Join.Table.Description}";
                     // The join matches on table name and on the column named in ApiSyncDeltaField,
@@ -725,7 +725,7 @@ namespace galrarix.Windows.Studio
 
                     tempField.code = "Preserve";
                     tempField.sql.orginal.ordinal = interID;
-                    tempField.category = Field.Category.Table;
+                    tempField.category = Field.Category.Field;
                     tempField.behaviour.allowWriteBack = true;
                     tempField.description.xntext = "{_Join.Table.Description}";
                     // This joins the column metadata of the column named in ApiSyncPreserveField,
@@ -780,7 +780,7 @@ namespace galrarix.Windows.Studio
                 }
 
                 interID++;
-                Schema.Field.Item tempField3 = new Schema.Field.Item(Field.Category.Table, "Code", "Code", "[Code]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
+                Schema.Field.Item tempField3 = new Schema.Field.Item(Field.Category.Field, "Code", "Code", "[Code]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 // The lookup code is 20 characters long while the instances table allows 50.
                 tempField3.sql.length = 20;
                 tempField3.sql.isNullable = false;
@@ -789,7 +789,7 @@ namespace galrarix.Windows.Studio
                 table5.field.Add(tempField3);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.Table, "Description", "Description", "[Description]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "Description", "Description", "[Description]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.sql.length = 1000;
                 tempField.sql.isNullable = false;
                 tempField.sql.orginal.name = "Description";
@@ -815,7 +815,7 @@ namespace galrarix.Windows.Studio
                     // hidden. A visible first field is kept as it is.
                     if (_productItem.table.globalTable.field.items.Count == 0 || (_productItem.table.globalTable.field.items[0].visible == false))
                     {
-                        tempField = new Schema.Field.Item(Field.Category.Table, "Instance", "Instance", "[Instance]", Field.CalDataType.String, Field.SqlDataType.Text, 0);
+                        tempField = new Schema.Field.Item(Field.Category.Field, "Instance", "Instance", "[Instance]", Field.CalDataType.String, Field.SqlDataType.Text, 0);
                         // The field has an empty SQL name, so it is a filter value only, not a
                         // column.
                         tempField.sql.name = "";
@@ -893,7 +893,7 @@ namespace galrarix.Windows.Studio
                 }
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.Table, "Row_ID", "ID", "[Row_ID]", Field.CalDataType.count, Field.SqlDataType.integer, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "Row_ID", "ID", "[Row_ID]", Field.CalDataType.count, Field.SqlDataType.integer, interID);
                 tempField.sql.isIdentity = true;
                 tempField.sql.isUnique = true;
                 tempField.sql.orginal.name = "Row_ID";
@@ -901,7 +901,7 @@ namespace galrarix.Windows.Studio
                 table6.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.Table, "BatchID", "Batch ID", "[BatchID]", Field.CalDataType.tableRow, Field.SqlDataType.custom, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "BatchID", "Batch ID", "[BatchID]", Field.CalDataType.tableRow, Field.SqlDataType.custom, interID);
                 // BatchID is unique per batch row. The JSON and log tables join back to it.
                 tempField.sql.isUnique = true;
                 tempField.sql.orginal.name = "BatchID";
@@ -909,7 +909,7 @@ namespace galrarix.Windows.Studio
                 table6.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.Table, "InstanceID", "Instance ID", "[InstanceID]", Field.CalDataType.count, Field.SqlDataType.integer, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "InstanceID", "Instance ID", "[InstanceID]", Field.CalDataType.count, Field.SqlDataType.integer, interID);
                 tempField.sql.orginal.name = "InstanceID";
                 tempField.sql.orginal.dataType = "int";
                 table6.field.Add(tempField);
@@ -917,7 +917,7 @@ namespace galrarix.Windows.Studio
                 interID++;
                 tempField = new Schema.Field.Item();
                 tempField.sql.orginal.ordinal = interID;
-                tempField.category = Field.Category.Table;
+                tempField.category = Field.Category.Field;
                 tempField.behaviour.allowWriteBack = false;
                 tempField.description.xntext = "{_Join.Table.Description}";
                 var tempString238 = "LEFT OUTER JOIN {_Join.Table.SQL.Name} {_Join.Alias} ON {_Join.Alias}.[Row_ID] = {_Table.Alias}.[InstanceID]" + "\r\n";
@@ -929,35 +929,35 @@ namespace galrarix.Windows.Studio
                 table6.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.Table, "StartDateTime", "Start Time", "[StartDateTime]", Field.CalDataType.timeStamp, Field.SqlDataType.timeStamp, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "StartDateTime", "Start Time", "[StartDateTime]", Field.CalDataType.timeStamp, Field.SqlDataType.timeStamp, interID);
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "StartDateTime";
                 tempField.sql.orginal.dataType = "datetime";
                 table6.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.Table, "ActiveDateTime", "Last Active", "[ActiveDateTime]", Field.CalDataType.timeStamp, Field.SqlDataType.timeStamp, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "ActiveDateTime", "Last Active", "[ActiveDateTime]", Field.CalDataType.timeStamp, Field.SqlDataType.timeStamp, interID);
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "ActiveDateTime";
                 tempField.sql.orginal.dataType = "datetime";
                 table6.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.Table, "EndDateTime", "End Time", "[EndDateTime]", Field.CalDataType.timeStamp, Field.SqlDataType.timeStamp, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "EndDateTime", "End Time", "[EndDateTime]", Field.CalDataType.timeStamp, Field.SqlDataType.timeStamp, interID);
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "EndDateTime";
                 tempField.sql.orginal.dataType = "datetime";
                 table6.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.Table, "TimeTakenSec", "Time Taken Sec", "[TimeTakenSec]", Field.CalDataType.count, Field.SqlDataType.integer, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "TimeTakenSec", "Time Taken Sec", "[TimeTakenSec]", Field.CalDataType.count, Field.SqlDataType.integer, interID);
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "TimeTakenSec";
                 tempField.sql.orginal.dataType = "int";
                 table6.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.Table, "Status", "Status", "[Status]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "Status", "Status", "[Status]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.sql.length = 20;
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "Status";
@@ -965,14 +965,14 @@ namespace galrarix.Windows.Studio
                 table6.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.Table, "ItemCount", "Item Count", "[ItemCount]", Field.CalDataType.count, Field.SqlDataType.integer, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "ItemCount", "Item Count", "[ItemCount]", Field.CalDataType.count, Field.SqlDataType.integer, interID);
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "ItemCount";
                 tempField.sql.orginal.dataType = "int";
                 table6.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.Table, "ErrorCount", "Error Count", "[ErrorCount]", Field.CalDataType.count, Field.SqlDataType.integer, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "ErrorCount", "Error Count", "[ErrorCount]", Field.CalDataType.count, Field.SqlDataType.integer, interID);
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "ErrorCount";
                 tempField.sql.orginal.dataType = "int";
@@ -988,7 +988,7 @@ namespace galrarix.Windows.Studio
                 table6.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.Table, "Other", "Other", "[Other]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "Other", "Other", "[Other]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.visible = false;
                 tempField.sql.isNullable = true;
                 tempField.sql.length = 0;
@@ -997,7 +997,7 @@ namespace galrarix.Windows.Studio
                 table6.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.Table, "Meta", "Meta", "[Meta]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "Meta", "Meta", "[Meta]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.visible = false;
                 tempField.sql.isNullable = true;
                 tempField.sql.length = 0;
@@ -1030,7 +1030,7 @@ namespace galrarix.Windows.Studio
                 }
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.Table, "Row_ID", "ID", "[Row_ID]", Field.CalDataType.count, Field.SqlDataType.integer, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "Row_ID", "ID", "[Row_ID]", Field.CalDataType.count, Field.SqlDataType.integer, interID);
                 tempField.sql.isIdentity = true;
                 tempField.sql.isUnique = true;
                 tempField.sql.orginal.name = "Row_ID";
@@ -1038,7 +1038,7 @@ namespace galrarix.Windows.Studio
                 table7.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.Table, "BatchID", "Batch ID", "[BatchID]", Field.CalDataType.tableRow, Field.SqlDataType.custom, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "BatchID", "Batch ID", "[BatchID]", Field.CalDataType.tableRow, Field.SqlDataType.custom, interID);
                 tempField.sql.orginal.name = "BatchID";
                 tempField.sql.orginal.dataType = "uniqueidentifier";
                 // The tag adds a non-unique index over BatchID, Category and TableSqlName, the
@@ -1049,7 +1049,7 @@ namespace galrarix.Windows.Studio
                 interID++;
                 tempField = new Schema.Field.Item();
                 tempField.sql.orginal.ordinal = interID;
-                tempField.category = Field.Category.Table;
+                tempField.category = Field.Category.Field;
                 tempField.behaviour.allowWriteBack = false;
                 tempField.description.xntext = "{_Join.Table.Description}";
                 var tempString239 = "LEFT OUTER JOIN {_Join.Table.SQL.Name} {_Join.Alias} ON {_Join.Alias}.[BatchID] = {_Table.Alias}.[BatchID]" + "\r\n";
@@ -1063,13 +1063,13 @@ namespace galrarix.Windows.Studio
                 table7.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.Table, "DateTime", "Date Time", "[DateTime]", Field.CalDataType.timeStamp, Field.SqlDataType.timeStamp, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "DateTime", "Date Time", "[DateTime]", Field.CalDataType.timeStamp, Field.SqlDataType.timeStamp, interID);
                 tempField.sql.orginal.name = "DateTime";
                 tempField.sql.orginal.dataType = "datetime";
                 table7.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.Table, "TableSqlName", "Table SQL Name", "[TableSqlName]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "TableSqlName", "Table SQL Name", "[TableSqlName]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.sql.length = 130;
                 tempField.sql.orginal.name = "TableSqlName";
                 tempField.sql.orginal.dataType = "nvarchar";
@@ -1078,7 +1078,7 @@ namespace galrarix.Windows.Studio
                 interID++;
                 tempField = new Schema.Field.Item();
                 tempField.sql.orginal.ordinal = interID;
-                tempField.category = Field.Category.Table;
+                tempField.category = Field.Category.Field;
                 tempField.behaviour.allowWriteBack = false;
                 tempField.description.xntext = "{_Join.Table.Description}";
                 var tempString240 = "LEFT OUTER JOIN {_Join.Table.SQL.Name} {_Join.Alias} ON {_Join.Alias}.[SqlTableName] = {_Table.Alias}.[TableSqlName]" + "\r\n";
@@ -1091,7 +1091,7 @@ namespace galrarix.Windows.Studio
                 table7.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.Table, "URL", "URL", "[URL]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "URL", "URL", "[URL]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.sql.length = 4000;
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "URL";
@@ -1099,7 +1099,7 @@ namespace galrarix.Windows.Studio
                 table7.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.Table, "Category", "Category", "[Category]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "Category", "Category", "[Category]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.sql.length = 20;
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "Category";
@@ -1107,7 +1107,7 @@ namespace galrarix.Windows.Studio
                 table7.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.Table, "SyncMode", "Sync Mode", "[SyncMode]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "SyncMode", "Sync Mode", "[SyncMode]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.sql.length = 30;
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "SyncMode";
@@ -1115,7 +1115,7 @@ namespace galrarix.Windows.Studio
                 table7.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.Table, "Status", "Status", "[Status]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "Status", "Status", "[Status]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.sql.length = 20;
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "Status";
@@ -1123,7 +1123,7 @@ namespace galrarix.Windows.Studio
                 table7.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.Table, "Response", "Response", "[Response]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "Response", "Response", "[Response]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.sql.length = 0;
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "Response";
@@ -1131,7 +1131,7 @@ namespace galrarix.Windows.Studio
                 table7.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.Table, "Process", "Process", "[Process]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "Process", "Process", "[Process]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.sql.length = 30;
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "Process";
@@ -1139,7 +1139,7 @@ namespace galrarix.Windows.Studio
                 table7.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.Table, "SyncFilters", "Sync Filters", "[SyncFilters]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "SyncFilters", "Sync Filters", "[SyncFilters]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.sql.length = 0;
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "SyncFilters";
@@ -1147,7 +1147,7 @@ namespace galrarix.Windows.Studio
                 table7.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.Table, "SyncSql", "Sync SQL", "[SyncSQL]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "SyncSql", "Sync SQL", "[SyncSQL]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.sql.length = 0;
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "SyncSql";
@@ -1155,7 +1155,7 @@ namespace galrarix.Windows.Studio
                 table7.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.Table, "SyncMeta", "Sync Meta", "[SyncMeta]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "SyncMeta", "Sync Meta", "[SyncMeta]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.sql.length = 0;
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "SyncMeta";
@@ -1167,7 +1167,7 @@ namespace galrarix.Windows.Studio
                 string strTextRowHashName = "sysRowHash";
                 string strTextRowHashDescription = "System Row Hash";
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.Table, strTextRowHashName, strTextRowHashDescription, "[" + strTextRowHashName + "]", Field.CalDataType.tableRow, Field.SqlDataType.custom, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, strTextRowHashName, strTextRowHashDescription, "[" + strTextRowHashName + "]", Field.CalDataType.tableRow, Field.SqlDataType.custom, interID);
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = strTextRowHashName;
                 tempField.sql.orginal.dataType = "uniqueidentifier";
@@ -1180,7 +1180,7 @@ namespace galrarix.Windows.Studio
                     var tempRowIDname = "sysRowID_" + i.ToString();
                     var tempRowIDdescription = "System Row ID " + i.ToString();
                     interID++;
-                    tempField = new Schema.Field.Item(Field.Category.Table, tempRowIDname, tempRowIDdescription, "[" + tempRowIDname + "]", Field.CalDataType.tableRow, Field.SqlDataType.custom, interID);
+                    tempField = new Schema.Field.Item(Field.Category.Field, tempRowIDname, tempRowIDdescription, "[" + tempRowIDname + "]", Field.CalDataType.tableRow, Field.SqlDataType.custom, interID);
                     tempField.sql.isNullable = true;
                     tempField.sql.orginal.name = tempRowIDname;
                     tempField.sql.orginal.dataType = "uniqueidentifier";
@@ -1191,7 +1191,7 @@ namespace galrarix.Windows.Studio
 
                 interID++;
                 // The field code "Data Key" contains a space, while its SQL name is [DataKey].
-                tempField = new Schema.Field.Item(Field.Category.Table, "Data Key", "Data Key", "[DataKey]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "Data Key", "Data Key", "[DataKey]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.sql.length = 0;
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "Data";
@@ -1199,7 +1199,7 @@ namespace galrarix.Windows.Studio
                 table7.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.Table, "Data", "Data", "[Data]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "Data", "Data", "[Data]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.sql.length = 0;
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "DataKey";
@@ -1234,7 +1234,7 @@ namespace galrarix.Windows.Studio
                 }
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.Table, "Row_ID", "ID", "[Row_ID]", Field.CalDataType.count, Field.SqlDataType.integer, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "Row_ID", "ID", "[Row_ID]", Field.CalDataType.count, Field.SqlDataType.integer, interID);
                 tempField.sql.isIdentity = true;
                 tempField.sql.isUnique = true;
                 tempField.sql.orginal.name = "Row_ID";
@@ -1242,7 +1242,7 @@ namespace galrarix.Windows.Studio
                 table8.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.Table, "BatchID", "Batch ID", "[BatchID]", Field.CalDataType.tableRow, Field.SqlDataType.custom, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "BatchID", "Batch ID", "[BatchID]", Field.CalDataType.tableRow, Field.SqlDataType.custom, interID);
                 // BatchID, TableSqlName and Category are each flagged unique.
                 tempField.sql.isUnique = true;
                 tempField.sql.orginal.name = "BatchID";
@@ -1252,7 +1252,7 @@ namespace galrarix.Windows.Studio
                 interID++;
                 tempField = new Schema.Field.Item();
                 tempField.sql.orginal.ordinal = interID;
-                tempField.category = Field.Category.Table;
+                tempField.category = Field.Category.Field;
                 tempField.behaviour.allowWriteBack = false;
                 tempField.description.xntext = "{_Join.Table.Description}";
                 var tempString241 = "LEFT OUTER JOIN {_Join.Table.SQL.Name} {_Join.Alias} ON {_Join.Alias}.[BatchID] = {_Table.Alias}.[BatchID]" + "\r\n";
@@ -1264,7 +1264,7 @@ namespace galrarix.Windows.Studio
                 table8.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.Table, "TableSqlName", "Table SQL Name", "[TableSqlName]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "TableSqlName", "Table SQL Name", "[TableSqlName]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.sql.isUnique = true;
                 tempField.sql.length = 130;
                 tempField.sql.orginal.name = "TableSqlName";
@@ -1274,7 +1274,7 @@ namespace galrarix.Windows.Studio
                 interID++;
                 tempField = new Schema.Field.Item();
                 tempField.sql.orginal.ordinal = interID;
-                tempField.category = Field.Category.Table;
+                tempField.category = Field.Category.Field;
                 tempField.behaviour.allowWriteBack = false;
                 tempField.description.xntext = "{_Join.Table.Description}";
                 var tempString242 = "LEFT OUTER JOIN {_Join.Table.SQL.Name} {_Join.Alias} ON {_Join.Alias}.[SqlTableName] = {_Table.Alias}.[TableSqlName]" + "\r\n";
@@ -1286,7 +1286,7 @@ namespace galrarix.Windows.Studio
                 table8.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.Table, "Category", "Category", "[Category]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "Category", "Category", "[Category]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.sql.isUnique = true;
                 tempField.sql.length = 50;
                 tempField.sql.orginal.name = "Category";
@@ -1294,21 +1294,21 @@ namespace galrarix.Windows.Studio
                 table8.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.Table, "LoadTimeStart", "Load Time Start", "[LoadTimeStart]", Field.CalDataType.timeStamp, Field.SqlDataType.timeStamp, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "LoadTimeStart", "Load Time Start", "[LoadTimeStart]", Field.CalDataType.timeStamp, Field.SqlDataType.timeStamp, interID);
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "LoadTimeStart";
                 tempField.sql.orginal.dataType = "datetime";
                 table8.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.Table, "LoadTimeEnd", "Load Time End", "[LoadTimeEnd]", Field.CalDataType.timeStamp, Field.SqlDataType.timeStamp, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "LoadTimeEnd", "Load Time End", "[LoadTimeEnd]", Field.CalDataType.timeStamp, Field.SqlDataType.timeStamp, interID);
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "LoadTimeEnd";
                 tempField.sql.orginal.dataType = "datetime";
                 table8.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.Table, "URL", "URL", "[URL]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "URL", "URL", "[URL]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.sql.length = 4000;
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "URL";
@@ -1316,7 +1316,7 @@ namespace galrarix.Windows.Studio
                 table8.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.Table, "SyncMode", "Sync Mode", "[SyncMode]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "SyncMode", "Sync Mode", "[SyncMode]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.sql.length = 30;
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "SyncMode";
@@ -1324,7 +1324,7 @@ namespace galrarix.Windows.Studio
                 table8.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.Table, "SyncDeltaField", "Sync Delta Field", "[SyncDeltaField]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "SyncDeltaField", "Sync Delta Field", "[SyncDeltaField]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.sql.length = 150;
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "SyncDeltaField";
@@ -1332,7 +1332,7 @@ namespace galrarix.Windows.Studio
                 table8.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.Table, "SyncDeltaOffset", "Sync Delta Offset", "[SyncDeltaOffset]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "SyncDeltaOffset", "Sync Delta Offset", "[SyncDeltaOffset]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.sql.length = 100;
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "SyncDeltaOffset";
@@ -1342,7 +1342,7 @@ namespace galrarix.Windows.Studio
                 table8.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.Table, "SyncScopeSql", "Sync Scope SQL", "[SyncScopeSql]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "SyncScopeSql", "Sync Scope SQL", "[SyncScopeSql]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.sql.length = 0;
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "SyncScopeSql";
@@ -1351,7 +1351,7 @@ namespace galrarix.Windows.Studio
                 table8.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.Table, "Status", "Status", "[Status]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "Status", "Status", "[Status]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.sql.length = 20;
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "Status";
@@ -1359,7 +1359,7 @@ namespace galrarix.Windows.Studio
                 table8.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.Table, "Response", "Response", "[Response]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "Response", "Response", "[Response]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.sql.length = 0;
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "Response";
@@ -1367,14 +1367,14 @@ namespace galrarix.Windows.Studio
                 table8.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.Table, "StatsStaged", "Stats Staged", "[StatsStaged]", Field.CalDataType.count, Field.SqlDataType.integer, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "StatsStaged", "Stats Staged", "[StatsStaged]", Field.CalDataType.count, Field.SqlDataType.integer, interID);
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "StatsStaged";
                 tempField.sql.orginal.dataType = "int";
                 table8.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.Table, "StatsTarget", "Stats Target", "[StatsTarget]", Field.CalDataType.count, Field.SqlDataType.integer, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "StatsTarget", "Stats Target", "[StatsTarget]", Field.CalDataType.count, Field.SqlDataType.integer, interID);
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "StatsTarget";
                 tempField.sql.orginal.dataType = "int";
@@ -1383,28 +1383,28 @@ namespace galrarix.Windows.Studio
                 interID++;
                 // StatsFinal is computed as target + inserted - deleted with nulls read as 0, e.g.
                 // 100 + 5 - 2 = 103. Its empty orginal.name means it has no stored column.
-                tempField = new Schema.Field.Item(Field.Category.Table, "StatsFinal", "Stats Final", "(isnull({_Table.Alias}.[StatsTarget],0) + isnull({_Table.Alias}.[StatsInserted],0) - isnull({_Table.Alias}.[StatsDeleted],0))", Field.CalDataType.count, Field.SqlDataType.integer, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "StatsFinal", "Stats Final", "(isnull({_Table.Alias}.[StatsTarget],0) + isnull({_Table.Alias}.[StatsInserted],0) - isnull({_Table.Alias}.[StatsDeleted],0))", Field.CalDataType.count, Field.SqlDataType.integer, interID);
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "";
                 tempField.sql.orginal.dataType = "int";
                 table8.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.Table, "StatsUpdated", "Stats Updated", "[StatsUpdated]", Field.CalDataType.count, Field.SqlDataType.integer, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "StatsUpdated", "Stats Updated", "[StatsUpdated]", Field.CalDataType.count, Field.SqlDataType.integer, interID);
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "StatsUpdated";
                 tempField.sql.orginal.dataType = "int";
                 table8.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.Table, "StatsInserted", "Stats Inserted", "[StatsInserted]", Field.CalDataType.count, Field.SqlDataType.integer, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "StatsInserted", "Stats Inserted", "[StatsInserted]", Field.CalDataType.count, Field.SqlDataType.integer, interID);
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "StatsInserted";
                 tempField.sql.orginal.dataType = "int";
                 table8.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.Table, "StatsDeleted", "Stats Deleted", "[StatsDeleted]", Field.CalDataType.count, Field.SqlDataType.integer, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "StatsDeleted", "Stats Deleted", "[StatsDeleted]", Field.CalDataType.count, Field.SqlDataType.integer, interID);
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "StatsDeleted";
                 tempField.sql.orginal.dataType = "int";
@@ -1412,7 +1412,7 @@ namespace galrarix.Windows.Studio
 
                 interID++;
                 // Seconds are stored as float, so fractional durations are kept.
-                tempField = new Schema.Field.Item(Field.Category.Table, "StatsSeconds", "Stats Seconds", "[StatsSeconds]", Field.CalDataType.Decimal, Field.SqlDataType.Decimal, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "StatsSeconds", "Stats Seconds", "[StatsSeconds]", Field.CalDataType.Decimal, Field.SqlDataType.Decimal, interID);
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "StatsSeconds";
                 tempField.sql.orginal.dataType = "float";
