@@ -1,0 +1,62 @@
+using System;
+using System.IO;
+using galrarix.Query.Data;
+using galrarix.Schema.Field;
+using Xunit;
+
+namespace galrarix.Tests
+{
+    /// <summary>A query result rendered by Query.Library.Render (HTML, JSON, .xlsx) and the Resolver's value tags.</summary>
+    public class QueryRenderTests
+    {
+        // As the engine fills a result: the columns, then a row of cells per record.
+        static Results Sales()
+        {
+            var results = new Results { row = new RowList() };
+            results.column.Add(new ColumnItem("", "Region", CalDataType.String, CalDataTypeBase.String, "/Sales/Region"));
+            results.column.Add(new ColumnItem("", "Amount", CalDataType.Decimal, CalDataTypeBase.Number, "/Sales/Amount"));
+            foreach (var pair in new[] { Tuple.Create("North & East", 1250.5m), Tuple.Create("South", -30m) })
+            {
+                var row = new RowItem();
+                row.Add(pair.Item1);
+                row.Add(pair.Item2);
+                results.row.Add(row);
+            }
+            return results;
+        }
+
+        [Fact]
+        public void ResultRendersToHtmlJsonAndXlsx()
+        {
+            string html = galrarix.Query.Library.Render.ConvertDatasetToHtmlTableView(Sales(), false);
+            Assert.Contains("North &amp; East", html);
+            Assert.Contains("South", html);
+
+            string json = galrarix.Query.Library.Render.ConvertDataSourceToJson(Sales(), true, galrarix.Query.Library.Render.ColumnCodeMode.UseCodes, false, "ISO8601", true);
+            var rows = Newtonsoft.Json.Linq.JArray.Parse(json);
+            Assert.Equal(2, rows.Count);
+            Assert.Equal("North & East", (string)rows[0]["/Sales/Region"]);
+            Assert.Equal(-30m, (decimal)rows[1]["/Sales/Amount"]);
+
+            string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xlsx");
+            try
+            {
+                Assert.True(galrarix.Query.Library.Render.ConvertDatasetToXlsx(Sales(), file, "Sales", "Sales by region", "", "", "test", true, "", ""));
+                using (var package = new OfficeOpenXml.ExcelPackage(new FileInfo(file)))
+                {
+                    var sheet = package.Workbook.Worksheets["Sales"];
+                    Assert.NotNull(sheet);
+                    var cells = sheet.Cells[sheet.Dimension.Address];
+                    var found = new System.Collections.Generic.List<object>();
+                    foreach (var cell in cells) found.Add(cell.Value);
+                    Assert.Contains("Sales by region", found);
+                    Assert.Contains("Region", found);
+                    Assert.Contains("North & East", found);
+                    Assert.Contains(found, v => v is double && (double)v == 1250.5);
+                    Assert.Contains(found, v => v is double && (double)v == -30);
+                }
+            }
+            finally { File.Delete(file); }
+        }
+    }
+}
