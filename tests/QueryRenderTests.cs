@@ -58,5 +58,24 @@ namespace galrarix.Tests
             }
             finally { File.Delete(file); }
         }
-    }
+            [Fact]
+        public void ResolverFillsStateAndFilterValues_PeriodsShiftAcrossTheYear()
+        {
+            var product = new galrarix.Schema.Product.Item("SALES", "Sales");
+            product.stateValues.Add(new galrarix.Schema.State.Item("Region", "North"));
+            var query = new galrarix.Query.Command.Item();
+            query.filter.Add(new galrarix.Query.Command.FilterItem("/Sales/Year", galrarix.Query.Command.FilterOperator.Equal, "2024"));
+            string buffer = "WHERE Region = '{=Region}' AND Year = {?Filter[1]./Sales/Year}";
+            new galrarix.Library.Resolver(null, product, query).Parse(ref buffer, false);
+            Assert.Equal("WHERE Region = 'North' AND Year = 2024", buffer);
+
+            // As Filter's period display uses it: the product's current period, then a relative expression.
+            var periods = new galrarix.Library.ResolverPeriods(null, "");
+            periods.ProductOverridesSet(2024002, 12, false);
+            Assert.True(periods.Calculate("PERIOD -3p", ""));
+            Assert.Equal(2023011, periods.result);
+            Assert.False(periods.Calculate("PERIOD -3x", ""));
+            Assert.Contains("-3x", periods.errorMessage);
+        }
+}
 }
