@@ -58,7 +58,8 @@ namespace galrarix.Tests
             }
             finally { File.Delete(file); }
         }
-            [Fact]
+
+        [Fact]
         public void ResolverFillsStateAndFilterValues_PeriodsShiftAcrossTheYear()
         {
             var product = new galrarix.Schema.Product.Item("SALES", "Sales");
