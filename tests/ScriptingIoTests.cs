@@ -1,0 +1,78 @@
+using System;
+using System.IO;
+using Npgsql;
+using Xunit;
+
+namespace galrarix.Tests
+{
+    /// <summary>Scripts run by the JintExtend host (006 Library/JintExtend) through its file, SQL and MQTT objects.</summary>
+    public class ScriptingIoTests
+    {
+        // As the scheduler's TaskEvalJavaScript builds it, with server-side SQL allowed and access kept to one folder.
+        static Jint.Engine ScriptHost(string folder)
+        {
+            var engine = new Jint.Engine(cfg => cfg.AllowClr(typeof(galrarix.Library.Data).Assembly));
+            new galrarix.Library.JintExtend.Setup(engine, folder, folder, false, false, false, true, null, null, new galrarix.Library.JintExtend.SetupCallbacks());
+            return engine;
+        }
+
+        // The engine looks for Npgsql.dll beside the program (its base directory); under the test runner that is the
+        // runner's folder, so the engine's driver cache is given the one beside the tests.
+        static void NpgsqlBesideTheProgram()
+        {
+            string dll = typeof(NpgsqlConnection).Assembly.Location;
+            galrarix.App.driverCache.active = true;
+            if (!galrarix.App.driverCache.Find(galrarix.Connection.Platform.Other, "Npgsql"))
+                galrarix.App.driverCache.Add(new galrarix.DriverItem(galrarix.Connection.Platform.Other, "Npgsql", "Npgsql.NpgsqlConnection", dll, dll));
+        }
+
+        static string ConnectionString()
+        {
+            return Environment.GetEnvironmentVariable("JALRANEX_PG") ?? "Host=127.0.0.1;Port=5432;Database=jalranex_test;Username=jalranex;Password=jalranex";
+        }
+
+        [Fact]
+        public void ScriptWritesAndReadsAFileAndQueriesPostgreSql()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "jint" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            string table = "jint_" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            using (var conn = new NpgsqlConnection(ConnectionString()))
+            {
+                conn.Open();
+                new NpgsqlCommand("CREATE TABLE " + table + " (code varchar(10), amount numeric(10,2))", conn).ExecuteNonQuery();
+                try
+                {
+                    NpgsqlBesideTheProgram();
+                    var engine = ScriptHost(folder);
+                    engine.SetValue("folder", folder);
+                    engine.SetValue("connectionString", ConnectionString());
+                    engine.SetValue("table", table);
+                    string result = engine.Execute(@"
+                        var io = lib_sys.io;
+                        var file = folder + '\\codes.txt';
+                        io.file.WriteAllText(file, 'A1,10.5\nB2,20');
+                        var conn = io.sql.ConnectionOpen('PostgreSQL (Npgsql)', connectionString);
+                        var lines = io.file.ReadAllText(file).split('\n');
+                        for (var i = 0; i < lines.length; i++) {
+                            var f = lines[i].split(',');
+                            io.sql.ExecuteSQL(conn, ""INSERT INTO "" + table + "" (code, amount) VALUES ('"" + f[0] + ""', "" + f[1] + "")"");
+                        }
+                        var rows = io.sql.ExecuteSQLToArray(conn, 'SELECT code, amount FROM ' + table + ' ORDER BY code');
+                        io.sql.ConnectionClose(conn);
+                        rows.length + ':' + rows[0][0] + '=' + rows[0][1] + ';' + rows[1][0] + '=' + rows[1][1];").GetCompletionValue().AsString();
+                    Assert.Equal("2:A1=10.5;B2=20", result);
+                    Assert.Equal(2L, new NpgsqlCommand("SELECT count(*) FROM " + table, conn).ExecuteScalar());
+
+                    // A path outside the task's folder is refused.
+                    Assert.ThrowsAny<Exception>(() => engine.Execute("lib_sys.io.file.ReadAllText('/etc/hostname')"));
+                }
+                finally
+                {
+                    new NpgsqlCommand("DROP TABLE " + table, conn).ExecuteNonQuery();
+                    Directory.Delete(folder, true);
+                }
+            }
+        }
+    }
+}
