@@ -74,5 +74,48 @@ namespace galrarix.Tests
                 }
             }
         }
-    }
+            [Fact]
+        public void MqttPublishReachesASubscriberThroughTheScriptsBrokerOnLoopback()
+        {
+            var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+
+            string folder = Path.GetTempPath();
+            var engine = ScriptHost(folder);
+            engine.SetValue("port", port);
+            try
+            {
+                engine.Execute(@"
+                    var mqtt = lib_sys.io.mqtt, received = [], subscribed = false, errors = [];
+                    var broker = mqtt.server.Create('test', 'tcp', port);
+                    mqtt.server.OnError(broker, function (h, e) { errors.push(e); });
+                    mqtt.server.Open(broker);
+                    var sub = mqtt.client.Create('127.0.0.1:' + port + '/tcp', 'plant/+/temp', 'sub1');
+                    mqtt.client.OnOpen(sub, function (h) { subscribed = true; });
+                    mqtt.client.OnError(sub, function (h, e) { errors.push(e); });
+                    mqtt.client.OnMessage(sub, function (h, message, clientId, topic, qos, retain) { received.push(topic + '=' + message); });
+                    mqtt.client.Open(sub, 5000);");
+                Wait(engine, "subscribed || errors.length > 0");
+                engine.Execute(@"
+                    var pub = mqtt.client.Create('127.0.0.1:' + port + '/tcp', 'plant/out', 'pub1');
+                    mqtt.client.Open(pub, 5000);
+                    mqtt.client.SendText(pub, '21.5', 'plant/7/temp', 1);");
+                Wait(engine, "received.length > 0 || errors.length > 0");
+                Assert.Equal("", engine.Execute("errors.join('; ')").GetCompletionValue().AsString());
+                Assert.Equal("plant/7/temp=21.5", engine.Execute("received.join('|')").GetCompletionValue().AsString());
+            }
+            finally
+            {
+                engine.Execute("mqtt.client.Close(); mqtt.server.Close();");
+            }
+        }
+
+        static void Wait(Jint.Engine engine, string condition)
+        {
+            for (int i = 0; i < 100 && !engine.Execute(condition).GetCompletionValue().AsBoolean(); i++)
+                System.Threading.Thread.Sleep(100);
+        }
+}
 }
