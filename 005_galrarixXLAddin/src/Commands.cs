@@ -986,7 +986,7 @@ namespace galrarix.XLAddin
 
                         galrarix.Query.Command.Item _querySelect = null;
 
-                        _querySelect = new galrarix.Query.Command.Item(galrarix.Query.Command.QueryMode.Get, servicecode, target.codeUnique, "");
+                        _querySelect = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Get, servicecode, target.codeUnique, "");
 
                       
                         if (target.superField.active)
@@ -1160,7 +1160,7 @@ namespace galrarix.XLAddin
                     return;
                 }
 
-                _wbQuery.mode = galrarix.Query.Command.QueryMode.GetWriteback;
+                _wbQuery.mode = galrarix.Query.QueryMode.GetWriteback;
 
 
                 galrarix.Types.Writeback.DisplayList returnObj;

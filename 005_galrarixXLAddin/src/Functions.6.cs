@@ -26,7 +26,7 @@ namespace galrarix.XLAddin
         /// own drilldown was opened, -1 when a drill window was launched or the cell has no table,
         /// sheet query or list around it, and 0 when no command was found or any step threw.
         /// </summary>
-        static int mdDrillonTableRow(galrarix.Query.Command.QueryMode QueryMode)
+        static int mdDrillonTableRow(galrarix.Query.QueryMode QueryMode)
         {
             try
             {

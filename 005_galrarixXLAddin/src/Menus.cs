@@ -69,7 +69,7 @@ namespace galrarix.XLAddin
                     QueryDialogueStatic.QueryName = "";
                     QueryDialogueStatic.NamedObject = "";
                     QueryDialogueStatic.Command = null;
-                    Form form = QueryDialogueStatic.QueryDialogueForm(new galrarix.Types.Query.Resolver.Delegate(galrarix.XLAddin.ExcelReferenceResolver.ResolveValues, "=", "'=", "{="), galrarix.Query.Command.QueryMode.ComputeValue);
+                    Form form = QueryDialogueStatic.QueryDialogueForm(new galrarix.Types.Query.Resolver.Delegate(galrarix.XLAddin.ExcelReferenceResolver.ResolveValues, "=", "'=", "{="), galrarix.Query.QueryMode.ComputeValue);
                     if (form != null)
                     {
                         form.Show(StaticCore.ExcelIWin32Window);
@@ -96,7 +96,7 @@ namespace galrarix.XLAddin
                     QueryDialogueStatic.QueryName = "";
                     QueryDialogueStatic.NamedObject = "";
                     QueryDialogueStatic.Command = null;
-                    Form form = QueryDialogueStatic.QueryDialogueForm(new galrarix.Types.Query.Resolver.Delegate(galrarix.XLAddin.ExcelReferenceResolver.ResolveValues, "=", "'=", "{="), galrarix.Query.Command.QueryMode.ComputeEnhance);
+                    Form form = QueryDialogueStatic.QueryDialogueForm(new galrarix.Types.Query.Resolver.Delegate(galrarix.XLAddin.ExcelReferenceResolver.ResolveValues, "=", "'=", "{="), galrarix.Query.QueryMode.ComputeEnhance);
                     if (form != null)
                     {
                         form.Show(StaticCore.ExcelIWin32Window);
@@ -139,7 +139,7 @@ namespace galrarix.XLAddin
                     QueryDialogueStatic.QueryName = "";
                     QueryDialogueStatic.NamedObject = "";
                     QueryDialogueStatic.TargetCell = r;
-                    Form form = QueryDialogueStatic.QueryDialogueForm(new galrarix.Types.Query.Resolver.Delegate(galrarix.XLAddin.ExcelReferenceResolver.ResolveValues, "=", "'=", "{="), galrarix.Query.Command.QueryMode.ComputeEnhance);
+                    Form form = QueryDialogueStatic.QueryDialogueForm(new galrarix.Types.Query.Resolver.Delegate(galrarix.XLAddin.ExcelReferenceResolver.ResolveValues, "=", "'=", "{="), galrarix.Query.QueryMode.ComputeEnhance);
 
                     if (form != null)
                     {
@@ -172,7 +172,7 @@ namespace galrarix.XLAddin
                     QueryDialogueStatic.TargetCell = new Range(StaticCore.Excel.Selection);
 
 
-                    Form form = QueryDialogueStatic.QueryDialogueForm(new galrarix.Types.Query.Resolver.Delegate(galrarix.XLAddin.ExcelReferenceResolver.ResolveValues, "=", "'=", "{="), galrarix.Query.Command.QueryMode.ComputeEnhance);
+                    Form form = QueryDialogueStatic.QueryDialogueForm(new galrarix.Types.Query.Resolver.Delegate(galrarix.XLAddin.ExcelReferenceResolver.ResolveValues, "=", "'=", "{="), galrarix.Query.QueryMode.ComputeEnhance);
                     if (form != null)
                     {
                         form.Show(StaticCore.ExcelIWin32Window);
@@ -201,7 +201,7 @@ namespace galrarix.XLAddin
 
 
                     // The extra true argument is the only difference from the table formula path.
-                    Form form = QueryDialogueStatic.QueryDialogueForm(new galrarix.Types.Query.Resolver.Delegate(galrarix.XLAddin.ExcelReferenceResolver.ResolveValues, "=", "'=", "{="), galrarix.Query.Command.QueryMode.ComputeEnhance,true);
+                    Form form = QueryDialogueStatic.QueryDialogueForm(new galrarix.Types.Query.Resolver.Delegate(galrarix.XLAddin.ExcelReferenceResolver.ResolveValues, "=", "'=", "{="), galrarix.Query.QueryMode.ComputeEnhance,true);
                     if (form != null)
                     {
                         form.Show(StaticCore.ExcelIWin32Window);
@@ -925,13 +925,13 @@ namespace galrarix.XLAddin
                 {
                     if (drillCommand == null )
                     {
-                        new WQ.QueryDrillLaunch(StaticCore.Gateway(true), StaticCore.UserSessionID, null,galrarix.Query.Command.QueryMode.ComputeEnhance).Show(StaticCore.ExcelIWin32Window);
+                        new WQ.QueryDrillLaunch(StaticCore.Gateway(true), StaticCore.UserSessionID, null,galrarix.Query.QueryMode.ComputeEnhance).Show(StaticCore.ExcelIWin32Window);
 
                     }
                     else
                     {
                         ExcelReferenceResolver.ResolveFilterExcelReferences(ref drillCommand);
-                        new WQ.QueryDrillLaunch(StaticCore.Gateway(true), StaticCore.UserSessionID, drillCommand,galrarix.Query.Command.QueryMode.ComputeEnhance).Show(StaticCore.ExcelIWin32Window);
+                        new WQ.QueryDrillLaunch(StaticCore.Gateway(true), StaticCore.UserSessionID, drillCommand,galrarix.Query.QueryMode.ComputeEnhance).Show(StaticCore.ExcelIWin32Window);
                     }
                 }
             }
@@ -977,12 +977,12 @@ namespace galrarix.XLAddin
                 {
                     if (drillCommand == null )
                     {
-                        new WQ.QueryDrillLaunch(StaticCore.Gateway(true), StaticCore.UserSessionID, null,galrarix.Query.Command.QueryMode.Compute).Show(StaticCore.ExcelIWin32Window);
+                        new WQ.QueryDrillLaunch(StaticCore.Gateway(true), StaticCore.UserSessionID, null,galrarix.Query.QueryMode.Compute).Show(StaticCore.ExcelIWin32Window);
                     }
                     else
                     {
                         ExcelReferenceResolver.ResolveFilterExcelReferences(ref drillCommand);
-                        new WQ.QueryDrillLaunch(StaticCore.Gateway(true), StaticCore.UserSessionID, drillCommand,galrarix.Query.Command.QueryMode.Compute).Show(StaticCore.ExcelIWin32Window);
+                        new WQ.QueryDrillLaunch(StaticCore.Gateway(true), StaticCore.UserSessionID, drillCommand,galrarix.Query.QueryMode.Compute).Show(StaticCore.ExcelIWin32Window);
                     }
                 }
             }

@@ -183,11 +183,11 @@ namespace galrarix.XLAddin
         {
             if (QueryDialogueStatic.FormIsNull)
             {
-                EditQueryCommand(galrarix.Query.Command.QueryMode.Grid);
+                EditQueryCommand(galrarix.Query.QueryMode.Grid);
             }
         }
 
-        public void EditQueryCommand(galrarix.Query.Command.QueryMode queryMode)
+        public void EditQueryCommand(galrarix.Query.QueryMode queryMode)
         {
             if (_wbk.Name == null) return;
             if (StaticCore.Gateway(true) == null) return;

@@ -110,7 +110,7 @@ namespace galrarix.XLAddin
                         TargetCell = range;
                         // new non-modal dialogue box with value resolver
                         (QueryDialogueForm(new galrarix.Types.Query.Resolver.Delegate(new galrarix.Types.Query.Resolver.Delegate.ValueDelegate(ExcelReferenceResolver.ResolveValues), "=", "'=", "{=")
-                            , Query.Command.QueryMode.Plain)
+                            , Query.QueryMode.Plain)
                         ).Show(StaticCore.ExcelIWin32Window);
                         // The table register is cleared only after the dialogue has been shown or
                         // the named query handed off.
@@ -199,7 +199,7 @@ namespace galrarix.XLAddin
 
                 if ((_formulaType == galrarix.Windows.UserControls.FormulaBuilder.FormulaType.mdValue)
                     || (_formulaType == galrarix.Windows.UserControls.FormulaBuilder.FormulaType.mdValueDL)
-                    || (_command.mode == Query.Command.QueryMode.Distinct))
+                    || (_command.mode == Query.QueryMode.Distinct))
                 {
                     workingQueryName = (_command.output.items[0].details as galrarix.Query.Editor.ItemDetails).field.description;
                 }
@@ -545,11 +545,11 @@ namespace galrarix.XLAddin
         /// Returns the existing form while one is open. The arguments only take effect when a new
         /// form is created.
         /// </summary>
-        public static galrarix.Windows.Query.QueryMain QueryDialogueForm(galrarix.Types.Query.Resolver.Delegate ValueResolver, galrarix.Query.Command.QueryMode queryMode)
+        public static galrarix.Windows.Query.QueryMain QueryDialogueForm(galrarix.Types.Query.Resolver.Delegate ValueResolver, galrarix.Query.QueryMode queryMode)
         {
             return QueryDialogueForm(ValueResolver, queryMode, false);
         }
-        public static galrarix.Windows.Query.QueryMain QueryDialogueForm(galrarix.Types.Query.Resolver.Delegate ValueResolver, galrarix.Query.Command.QueryMode queryMode, bool isLocalDataset)
+        public static galrarix.Windows.Query.QueryMain QueryDialogueForm(galrarix.Types.Query.Resolver.Delegate ValueResolver, galrarix.Query.QueryMode queryMode, bool isLocalDataset)
         {
             if (_frm == null)
             {

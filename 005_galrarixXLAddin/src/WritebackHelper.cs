@@ -207,7 +207,7 @@ namespace galrarix.XLAddin
             if (localization == null)
                 localization = new Localization(StaticCore.Gateway().server.languages.LocalizationCreate());
 
-            query = new Query.Command.Item(galrarix.Query.Command.QueryMode.TableDataExtendedFormatted, serviceCode, wb.ProductCode, wb.Table);
+            query = new Query.Command.Item(galrarix.Query.QueryMode.TableDataExtendedFormatted, serviceCode, wb.ProductCode, wb.Table);
 
             //apply filter to query.
             if (productTypeItem.superField.active)

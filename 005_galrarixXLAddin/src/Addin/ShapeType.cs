@@ -5,6 +5,7 @@ namespace galrarix.XLAddin.Addin
     /// </summary>
     public enum ShapeType
     {
+        none = 0x0,
         defaultShape = 0x5,
         LeftArrow = 0x22,
         RightArrow = 0x21,

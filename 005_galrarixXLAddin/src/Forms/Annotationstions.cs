@@ -105,7 +105,7 @@ namespace galrarix.XLAddin.Forms
 
                 galrarix.Query.Command.Annotation annotation = command.AnnotationsGet();
 
-                annotationCommand = new galrarix.Query.Command.Item(galrarix.Query.Command.QueryMode.recordset, "System", "PublAnnotations");
+                annotationCommand = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.recordset, "System", "PublAnnotations");
                 annotationCommand.filter.Add(new galrarix.Query.Command.FilterItem("/Category", galrarix.Query.Command.FilterOperator.equal, "PUB"));
                 annotationCommand.filter.Add(new galrarix.Query.Command.FilterItem("/UniqueCode", galrarix.Query.Command.FilterOperator.equal, annotation.code));
 

@@ -482,7 +482,7 @@ namespace galrarix.XLAddin.Forms
                     _service_code = _productTypeItem.serviceCode;
                 }
 
-               _query_new = new Command.Item(Query.Command.QueryMode.SelectionList, _service_code, _productTypeItem.codeUnique);
+               _query_new = new Command.Item(Query.QueryMode.SelectionList, _service_code, _productTypeItem.codeUnique);
 
                 Command.FilterItem _filter;
 
