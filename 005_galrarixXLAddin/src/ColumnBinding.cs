@@ -1,5 +1,4 @@
 using System;
-using galrarix.Types.Global;
 
 namespace galrarix.XLAddin
 {

@@ -15,13 +15,9 @@ using galrarix.Schema.Field;
 using galrarix.XLAddin.Addin;
 using galrarix.Windows;
 using galrarix.Windows.Lookup;
-using galrarix.Library.Extension;
 using galrarix.Query.Data;
 using galrarix.XLAddin.Types;
 using galrarix.XLAddin;
-using galrarix.Automation.Api;
-using galrarix.Encrypt;
-using galrarix.Schema.Server.Language;
 
 
 namespace galrarix.XLAddin

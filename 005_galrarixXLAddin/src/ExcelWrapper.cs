@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
-using galrarix.Types.Maths;
 using System.Globalization;
 
 using ExcelDna.Integration;

@@ -2,7 +2,6 @@ using System;
 
 using ExcelDna.Integration;
 
-using galrarix.Types.StaticCore.Functions;
 
 namespace galrarix.XLAddin
 {

@@ -7,17 +7,10 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
 using ExcelDna.Integration;
-using galrarix.monitor;
 using galrarix.Query.Command;
-using galrarix.Query.Definition;
-using galrarix.Query.Message;
-using galrarix.Query.Metadata;
 using galrarix.Query.Status;
 using galrarix.XLAddin;
 using galrarix.XLAddin.Addin;
-using galrarix.XLAddin.Code;
-using galrarix.XLAddin.Dialogs;
-using galrarix.XLAddin.Dialogs.taskpane;
 using cml = galrarix.Query.Command;
 
 namespace galrarix.XLAddin

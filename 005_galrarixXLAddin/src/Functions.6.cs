@@ -11,9 +11,7 @@ using galrarix.Query.Split;
 using galrarix.Library;
 
 using Microsoft.VisualBasic;
-using EXCEPTION = galrarix.Library.Exceptions;
 using Strings = galrarix.Library.Strings;
-using MethodOfInvocation = galrarix.Library.Reflection.MethodOfInvocation;
 using Operators = Microsoft.VisualBasic.CompilerServices.Operators;
 using galrarix.Query.Library;
 

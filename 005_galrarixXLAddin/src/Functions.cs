@@ -2,14 +2,9 @@ using System;
 using System.Linq;
 using ExcelDna.Integration;
 using galrarix.Query.Command;
-using Loc = md.Locale.Localization;
 using System.Windows.Forms;
 using System.Collections.Generic;
-using md.CSharp.Encryption;
-using md.Languages;
 using System.Dynamic;
-using md.Reflection.Extensions;
-using md.Reflection;
 
 namespace galrarix.XLAddin
 {

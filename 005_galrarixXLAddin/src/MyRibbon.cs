@@ -4,12 +4,10 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using ExcelDna.Integration;
 using ExcelDna.Integration.CustomUI;
-using ExcelDna.Integration.Rtd;
 
 using galrarix.Library;
 using galrarix.Query;
 using galrarix.Types;
-using galrarix.Library.ExtensionMethods;
 using galrarix.Query.Command;
 
 using galrarix.XLAddin.Forms;

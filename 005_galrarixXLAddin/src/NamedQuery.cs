@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Windows.Forms;
 using galrarix.Query.Command;
-using galrarix.Types.Global;
-using galrarix.Types.Logger;
 
 namespace galrarix.XLAddin
 {

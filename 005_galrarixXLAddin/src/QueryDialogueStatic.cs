@@ -10,8 +10,6 @@ using galrarix.Windows.UserControls;
 using galrarix.Types.Query.Resolver;
 using galrarix.Types;
 using ExcelDna.Integration;
-using ExcelWrapper;
-using galrarix.Query.CommandProcessing;
 using Microsoft.VisualBasic;
 
 namespace galrarix.XLAddin

@@ -8,7 +8,6 @@ using System.Runtime.Serialization.Formatters.Binary;
 using System.Windows.Forms;
 using ExcelDna.Integration;
 using galrarix.Query;
-using ExcelDna.Integration.Rtd;
 
 namespace galrarix.XLAddin
 {

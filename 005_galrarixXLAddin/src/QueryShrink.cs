@@ -2,10 +2,10 @@ using System;
 using System.Linq;
 using System.Text;
 using galrarix.Library;
-using galrarix.SharpZipLib;
+using ICSharpCode.SharpZipLib;
 using System.IO;
-using galrarix.SharpZipLib.Zip.Compression;
-using galrarix.SharpZipLib.Zip.Compression.Streams;
+using ICSharpCode.SharpZipLib.Zip.Compression;
+using ICSharpCode.SharpZipLib.Zip.Compression.Streams;
 
 namespace galrarix.XLAddin
 {

@@ -1,5 +1,4 @@
 using ExcelDna.Integration;
-using galrarix.Data;
 using galrarix.Library;
 using galrarix.Schema.Field;
 using Microsoft.Win32;

@@ -1,6 +1,5 @@
 using System;
 using System.Reflection;
-using CursorBG;
 #pragma warning disable 1591
 namespace galrarix.XLAddin
 {

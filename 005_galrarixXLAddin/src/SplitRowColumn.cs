@@ -6,7 +6,6 @@ using System.Drawing;
 using System.Linq;
 using System.Security;
 using System.Windows.Forms;
-using galrarix.Engine.SheetConstruct;
 using galrarix.Query;
 
 namespace galrarix.XLAddin

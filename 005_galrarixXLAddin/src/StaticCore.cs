@@ -7,7 +7,6 @@ using System.Runtime.InteropServices;
 using ExcelDna.Integration.CustomUI;
 
 
-using galrarix.Static;
 
 using galrarix.Server;
 using galrarix.Schema;

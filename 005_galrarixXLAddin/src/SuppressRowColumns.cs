@@ -3,9 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using ExcelDna.Integration;
-using CellErrorEnum = galrarix.XLAddin.Types.CellErrorType;
 
-using galrarix.XLAddin.Ribbon;
 
 
 namespace galrarix.XLAddin

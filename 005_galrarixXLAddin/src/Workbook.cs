@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.InteropServices;
-using CursorBG;
 using System.IO;
 using System.Windows.Forms;
 using galrarix.Types;

@@ -11,7 +11,6 @@ using ExcelDna.Integration;
 using System.Reflection;
 using galrarix.Types;
 using galrarix.Engine;
-using ExcelDna.Integration.Rtd;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.IO;
 

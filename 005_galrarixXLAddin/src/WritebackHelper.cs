@@ -5,7 +5,6 @@ namespace galrarix.XLAddin
     using galrarix.Query.Command;
     using galrarix.Schema.Field;
     using galrarix.Types;
-    using galrarix.Types.Influence;
     using galrarix.Types.Process;
     using galrarix.Types.Product;
     using galrarix.Types.Table;

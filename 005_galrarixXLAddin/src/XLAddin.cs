@@ -11,27 +11,18 @@ using System.Runtime.ConstrainedExecution;
 using System.Runtime.Versioning;
 using System.Security.Permissions;
 
-using galrarix.Types.Global;
 using galrarix.XLAddin;
-using galrarix.CommonTypes;
 using ExcelDna.Integration;
 using ExcelDna.Integration.CustomUI;
 using galrarix.Gateway;
-using galrarix.Types.Request;
 using galrarix.Debug;
-using galrarix.Types.Response;
 using galrarix.XLAddin.Types;
-using galrarix.Types.BaseObjects;
-using galrarix.Validation;
-using galrarix.Messages;
 using galrarix.Types;
 using System.Runtime.Serialization.Formatters;
-using galrarix.XLAddin.Ribbon;
 using galrarix.Library;
 using galrarix.Query;
 using galrarix.Query.Command;
 using galrarix.Engine;
-using galrarix.XLAddin.dlg;
 
 
 using Action = System.Action;

@@ -4,10 +4,8 @@ using System.Reflection;
 using System.Windows.Forms;
 using System.Linq;
 using galrarix;
-using galrarix.Gateway.Notify;
 using galrarix.Query.Command;
 using galrarix.XLAddin;
-using galrarix.Excel.Gateway;
 
 namespace galrarix.XLAddin.Forms
 {

@@ -1,5 +1,4 @@
 using galrarix.Library;
-using galrarix.Query.Drilldown;
 using galrarix.XLAddin.Types;
 using System;
 using System.ComponentModel;
