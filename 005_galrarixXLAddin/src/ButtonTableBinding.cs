@@ -8,6 +8,7 @@ using System.IO;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Windows.Forms;
+using Button = System.Windows.Forms.Button;
 
 namespace galrarix.XLAddin
 {

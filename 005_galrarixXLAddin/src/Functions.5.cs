@@ -416,7 +416,7 @@ namespace galrarix.XLAddin
 
                         // An optional wboLoggingCell process option redirects log output to a
                         // sheet range. A reference that cannot be resolved falls back to null.
-                        XLAddin.Types.WriteBackColumnBinding cre = xw.ProcessOptions.Where(o => o.fieldCode == @"wboLoggingCell").FirstOrDefault();
+                        galrarix.XLAddin.Types.WriteBackColumnBinding cre = xw.ProcessOptions.Where(o => o.fieldCode == @"wboLoggingCell").FirstOrDefault();
                         Range LoggingRange = null;
                         if (cre  != null)
                         {

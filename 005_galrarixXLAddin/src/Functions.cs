@@ -14,30 +14,6 @@ namespace galrarix.XLAddin
         #region Criteria Sum functions
 
 
-        /// <summary>
-        /// Cache of criteria-range cell values, keyed by the range reference's hash code; entries
-        /// are only ever added here, so a range keeps the values it had when first read.
-        /// </summary>
-        internal static Dictionary<int, object[,]> mdSum_CriteriaRangeCache = new Dictionary<int, object[,]>();
-        /// <summary>
-        /// Per criteria range (by reference hash code), maps a criteria string to the zero-based
-        /// cell positions that matched it; filled by getIndexFromCriteria.
-        /// </summary>
-        internal static Dictionary<int, Dictionary<string, List<int>>> mdSum_CriteriaCache = new Dictionary<int, Dictionary<string, List<int>>>();
-        /// <summary>
-        /// Parsed criteria keyed by the criteria object itself, not by the range, so the first
-        /// range seen for a criteria decides the type conversion used by every later range with
-        /// that criteria.
-        /// </summary>
-        static Dictionary<object, List<criteriaToken>> mdSum_ReusableCriteriaTokens = new Dictionary<object, List<criteriaToken>>();
-        static readonly object mdSum_ReusableCriteriaTokens_locker = new object();
-        static readonly object mdSum_CriteriaRangeCache_locker = new object();
-        static readonly object mdSum_CriteriaCache_locker = new object();
-        /// <summary>
-        /// While true, mdSheet and mdSheetDL return "" at once without building or registering a
-        /// query table.
-        /// </summary>
-        public static bool InWorksheetCopyMode = false;
 
         /// <summary>
         /// Converts a criteria text to the type of a sample cell so CompareTo compares like with

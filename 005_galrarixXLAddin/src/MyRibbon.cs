@@ -135,12 +135,12 @@ namespace galrarix.XLAddin
         {
             public string Method { get; set; }
             public System.Reflection.MethodInfo MethodInfo { get; set; }
-            public XLAddin.Addin.ButtonAttribute ButtonDetails { get; set; }
+            public galrarix.XLAddin.Addin.ButtonAttribute ButtonDetails { get; set; }
         }
         public class FunctionInfo
         {
             public string Method { get; set; }
-            public XLAddin.Addin.MenuFunctionAttribute Details { get; set; }
+            public galrarix.XLAddin.Addin.MenuFunctionAttribute Details { get; set; }
             public ExcelDna.Integration.ExcelFunctionAttribute FunctionDetails { get; set; }
         }
 
@@ -159,16 +159,16 @@ namespace galrarix.XLAddin
 
                 foreach (var item in methods)
                 {
-                    var attributes = item.GetCustomAttributes(typeof(XLAddin.Addin.ButtonAttribute), false);
+                    var attributes = item.GetCustomAttributes(typeof(galrarix.XLAddin.Addin.ButtonAttribute), false);
                     if (attributes.Length > 0)
                     {
-                        var ex = attributes[0] as XLAddin.Addin.ButtonAttribute;
+                        var ex = attributes[0] as galrarix.XLAddin.Addin.ButtonAttribute;
 
                         // A ShapeType of none is replaced with defaultShape. The change is made on
                         // the attribute instance itself, so later reads of ButtonDetails see
                         // defaultShape.
-                        if (ex.ShapeType == XLAddin.Addin.ShapeType.none)
-                            ex.ShapeType = XLAddin.Addin.ShapeType.defaultShape;
+                        if (ex.ShapeType == galrarix.XLAddin.Addin.ShapeType.none)
+                            ex.ShapeType = galrarix.XLAddin.Addin.ShapeType.defaultShape;
 
                         _MacroButtons.Add(new ButtonInfo() { Method = item.Name, MethodInfo = item, ButtonDetails = ex });
                     }
@@ -177,7 +177,7 @@ namespace galrarix.XLAddin
                 var result = "<menu id='mnuButtons' getLabel='GetLabel' getSupertip='GetSuperTip'  > ";
                 int index = 0;
 
-                XLAddin.Addin.ButtonType cat = XLAddin.Addin.ButtonType.Other;
+                galrarix.XLAddin.Addin.ButtonType cat = galrarix.XLAddin.Addin.ButtonType.Other;
                 // The two OrderBy calls act as one sort, because LINQ ordering is stable. The
                 // second key (ButtonType) groups the buttons, and inside each group they keep the
                 // Description order from the first sort. For example, Writeback "B", Other "A" and
@@ -193,7 +193,7 @@ namespace galrarix.XLAddin
                         cat = item.ButtonDetails.ButtonType;
                         // A None type opens no submenu. Its buttons are added wherever the output
                         // currently is.
-                        if (cat != XLAddin.Addin.ButtonType.None)
+                        if (cat != galrarix.XLAddin.Addin.ButtonType.None)
                         {
                             // The previous submenu is closed before the next one opens. index
                             // counts the submenus opened so far, which keeps the ids unique
@@ -245,7 +245,7 @@ namespace galrarix.XLAddin
                     // and the supertip text.
                     if (attributes.Length > 0 && attributesEx.Length > 0)
                     {
-                        var ex = attributes[0] as XLAddin.Addin.MenuFunctionAttribute;
+                        var ex = attributes[0] as galrarix.XLAddin.Addin.MenuFunctionAttribute;
                         var fun = attributesEx[0] as ExcelDna.Integration.ExcelFunctionAttribute;
 
                         _MenuFunctions.Add(new FunctionInfo() { Method = item.Name, Details = ex, FunctionDetails = fun });
@@ -356,8 +356,8 @@ namespace galrarix.XLAddin
                             writeback = "_" + writeback;
                     }
 
-                    XLAddin.Addin.ShapeType st = XLAddin.Addin.ShapeType.defaultShape;
-                    if (M.ButtonDetails.ShapeType != XLAddin.Addin.ShapeType.defaultShape)
+                    galrarix.XLAddin.Addin.ShapeType st = galrarix.XLAddin.Addin.ShapeType.defaultShape;
+                    if (M.ButtonDetails.ShapeType != galrarix.XLAddin.Addin.ShapeType.defaultShape)
                         st = M.ButtonDetails.ShapeType; 
 
                     string name = "";
@@ -366,7 +366,7 @@ namespace galrarix.XLAddin
                     if (control.Tag != null)
                         name = LanguageGetBasedOnCaption(control.Tag.ToString());
 
-                    XLAddin.Addin.ButtonAttribute.CreateShape(sheet, name, writeback, control.Id, st);
+                    galrarix.XLAddin.Addin.ButtonAttribute.CreateShape(sheet, name, writeback, control.Id, st);
                 }
                 
             }
@@ -859,25 +859,25 @@ namespace galrarix.XLAddin
                 // the ButtonType name written by GetButtonMacros.
                 if (control.Id.StartsWith("mnuButtons"))
                 {
-                    if (control.Tag == XLAddin.Addin.ButtonType.Other.ToString())
+                    if (control.Tag == galrarix.XLAddin.Addin.ButtonType.Other.ToString())
                         return LanguageTextDefGet("Other", "Other");
 
-                    if (control.Tag == XLAddin.Addin.ButtonType.Protection.ToString())
+                    if (control.Tag == galrarix.XLAddin.Addin.ButtonType.Protection.ToString())
                         return LanguageTextDefGet("Protection", "Protection");
 
-                    if (control.Tag == XLAddin.Addin.ButtonType.Cache.ToString())
+                    if (control.Tag == galrarix.XLAddin.Addin.ButtonType.Cache.ToString())
                         return LanguageTextDefGet("Cache", "Cache");
 
-                    if (control.Tag == XLAddin.Addin.ButtonType.Navigation.ToString())
+                    if (control.Tag == galrarix.XLAddin.Addin.ButtonType.Navigation.ToString())
                         return LanguageTextDefGet("Navigation", "Navigation");
 
-                    if (control.Tag == XLAddin.Addin.ButtonType.None.ToString())
+                    if (control.Tag == galrarix.XLAddin.Addin.ButtonType.None.ToString())
                         return LanguageTextDefGet("FunctionNone", "None");
 
-                    if (control.Tag == XLAddin.Addin.ButtonType.Recalculate.ToString())
+                    if (control.Tag == galrarix.XLAddin.Addin.ButtonType.Recalculate.ToString())
                         return LanguageTextDefGet("ExcelRecalc", "Recalculate");
 
-                    if (control.Tag == XLAddin.Addin.ButtonType.Writeback.ToString())
+                    if (control.Tag == galrarix.XLAddin.Addin.ButtonType.Writeback.ToString())
                         return LanguageTextDefGet("Writeback", "Writeback");
                 }
 
@@ -885,22 +885,22 @@ namespace galrarix.XLAddin
                 // the FunctionCategory name written by GetFunctionMenu.
                 if (control.Id.StartsWith("mnuFunctions"))
                 {
-                    if (control.Tag == XLAddin.Addin.MenuFunctionAttribute.FunctionCategory.Other.ToString())
+                    if (control.Tag == galrarix.XLAddin.Addin.MenuFunctionAttribute.FunctionCategory.Other.ToString())
                         return LanguageTextDefGet("Other", "Other");
 
-                    if (control.Tag == XLAddin.Addin.MenuFunctionAttribute.FunctionCategory.Action.ToString())
+                    if (control.Tag == galrarix.XLAddin.Addin.MenuFunctionAttribute.FunctionCategory.Action.ToString())
                         return LanguageTextDefGet("SchedulerAction", "Action");
 
-                    if (control.Tag == XLAddin.Addin.MenuFunctionAttribute.FunctionCategory.MTQ.ToString())
+                    if (control.Tag == galrarix.XLAddin.Addin.MenuFunctionAttribute.FunctionCategory.MTQ.ToString())
                         return LanguageTextDefGet("SellarenlisedQueries", "Sellarenlised Queries");
 
-                    if (control.Tag == XLAddin.Addin.MenuFunctionAttribute.FunctionCategory.None.ToString())
+                    if (control.Tag == galrarix.XLAddin.Addin.MenuFunctionAttribute.FunctionCategory.None.ToString())
                         return LanguageTextDefGet("FunctionNone", "None");
 
-                    if (control.Tag == XLAddin.Addin.MenuFunctionAttribute.FunctionCategory.Save.ToString())
+                    if (control.Tag == galrarix.XLAddin.Addin.MenuFunctionAttribute.FunctionCategory.Save.ToString())
                         return LanguageTextDefGet("Save", "Save");
 
-                    if (control.Tag == XLAddin.Addin.MenuFunctionAttribute.FunctionCategory.Writeback.ToString())
+                    if (control.Tag == galrarix.XLAddin.Addin.MenuFunctionAttribute.FunctionCategory.Writeback.ToString())
                         return LanguageTextDefGet("Writeback", "Writeback");
 
 

@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Windows.Forms;
+using Button = System.Windows.Forms.Button;
 
 namespace galrarix.XLAddin
 {

@@ -714,6 +714,10 @@ namespace galrarix.XLAddin
         /// Pass true to trigger the one-time startup first. The result may be null after a
         /// cancelled or failed logon.
         /// </summary>
+        public static galrarix.Gateway.Main Gateway()
+        {
+            return Gateway(true);
+        }
         public static galrarix.Gateway.Main Gateway(bool initialise)
         {
             if (initialise)

@@ -71,6 +71,10 @@ namespace galrarix.XLAddin.Types
             ReferenceValue = "";
         }
 
+        public Reference(string referenceValue) : this(referenceValue, false)
+        {
+        }
+
         public Reference(string referenceValue, bool driver)
         {
             this.driver = driver;

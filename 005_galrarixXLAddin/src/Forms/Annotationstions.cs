@@ -5,6 +5,7 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
+using Button = System.Windows.Forms.Button;
 
 namespace galrarix.XLAddin.Forms
 {

@@ -1,5 +1,6 @@
 using System;
 using System.Windows.Forms;
+using Button = System.Windows.Forms.Button;
 
 namespace galrarix.XLAddin.Forms
 {

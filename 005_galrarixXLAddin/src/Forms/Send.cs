@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
+using Button = System.Windows.Forms.Button;
 
 namespace galrarix.XLAddin.Forms
 {

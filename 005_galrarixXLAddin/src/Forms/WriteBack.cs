@@ -49,7 +49,7 @@ namespace galrarix.XLAddin.Forms
         public WriteBack()
         {
             InitializeComponent();
-            _writeback = new XLAddin.Types.Writeback();      
+            _writeback = new galrarix.XLAddin.Types.Writeback();      
 
             // Removed again in OnFormClosed; otherwise the closed form would keep receiving
             // double-clicks from the sheet.
@@ -381,7 +381,7 @@ namespace galrarix.XLAddin.Forms
                     this._productTypeItem = _f.productTypeItem;
 
                     // set product code and service code
-                    _writeback = new XLAddin.Types.Writeback();
+                    _writeback = new galrarix.XLAddin.Types.Writeback();
                     _writeback.ProductCode = _productTypeItem.code;
                     _writeback.ServiceCode = _productTypeItem.serviceCode;
                     
