@@ -8,7 +8,6 @@ using System.IO;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Windows.Forms;
-using Button = System.Windows.Forms.Button;
 
 namespace galrarix.XLAddin
 {
@@ -402,9 +401,9 @@ namespace galrarix.XLAddin
         private System.Windows.Forms.ComboBox cmbButtonName;
         private System.Windows.Forms.ToolTip toolTip1;
         private System.Windows.Forms.ComboBox cmbTableName;
-        private Button btnCreateButton;
+        private System.Windows.Forms.Button btnCreateButton;
         private Label label4;
-        private Button btHelp;
+        private System.Windows.Forms.Button btHelp;
 
         protected override void Dispose(bool disposing)
         {
@@ -425,15 +424,15 @@ namespace galrarix.XLAddin
             txtDefaultDestination = new TextBox();
             label2 = new Label();
             cmbQueryNames = new ComboBox();
-            btnOK = new Button();
-            btnCancel = new Button();
+            btnOK = new System.Windows.Forms.Button();
+            btnCancel = new System.Windows.Forms.Button();
             pgParameters = new PropertyGrid();
             cmbButtonName = new ComboBox();
             toolTip1 = new ToolTip(components);
             cmbTableName = new ComboBox();
-            btnCreateButton = new Button();
+            btnCreateButton = new System.Windows.Forms.Button();
             label4 = new Label();
-            btHelp = new Button();
+            btHelp = new System.Windows.Forms.Button();
             SuspendLayout();
             // 
             // label1

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using galrarix.Query.Library;
 using ExcelDna.Integration;
-using Excel = Microsoft.Office.Interop.Excel;
 using System.Globalization;
 using System.Threading;
 namespace galrarix.XLAddin
@@ -22,12 +21,12 @@ namespace galrarix.XLAddin
         /// </summary>
         public enum FormulaType { mdValue, mdTable, mdSetShapePicture, mdDrilldown, mdPivot, mdValueRTD, mdValueWB, mdSheet, mdSplitSheet, mdSplitRow, mdSplitColumn, mdSuppressRows, mdSuppressColumns, mdGetWorkbookDetails, mdCustomData, mdEmail, mdMessage, mdFilter, mdLookup, mdValueDL, mdTableDL, mdSheetDL, mdList, mdListDL, mdSum,mdSumDL,mdLocalDataset,mdLocalDatasetDL}
 
-        public static string buildTable(FormulaType formulaType, string QueryName, string NamedObject, string XMLBuffer, List<object> parameters, Excel.Worksheet wks)
+        public static string buildTable(FormulaType formulaType, string QueryName, string NamedObject, string XMLBuffer, List<object> parameters, Worksheet wks)
         {
             return buildTable(formulaType, QueryName, NamedObject, XMLBuffer, parameters, wks, false);
         }
 
-        public static string buildTable(FormulaType formulaType, string QueryName, string NamedObject, string XMLBuffer, List<object> parameters, Excel.Worksheet wks, bool UseRegsionalSeparator)
+        public static string buildTable(FormulaType formulaType, string QueryName, string NamedObject, string XMLBuffer, List<object> parameters, Worksheet wks, bool UseRegsionalSeparator)
         {
 
             // With no table name given, one is generated from the query name; only this path

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Excel = Microsoft.Office.Interop.Excel;
-using Microsoft.Office.Interop.Excel;
 using galrarix.Query.Library;
 using galrarix.Query.Command;
 using System.Linq;
@@ -34,7 +32,7 @@ namespace galrarix.XLAddin
         /// <summary>
         /// the kind of excel Range  - eg. a cell
         /// </summary>
-        public Excel.Range Reference;
+        public Range Reference;
 
         /// <summary>
         /// This command is a Filter Candidate - but it is not the ONE
@@ -60,7 +58,7 @@ namespace galrarix.XLAddin
             Windows.Lookup.Generic.DisplayMode displayMode = Windows.Lookup.Generic.DisplayMode.Value;
 
             // Find the index of the filer this reference is part of
-            List<string> ps = ExcelFormulaDeParse.GetParameters(OriginalFormula, Reference.Worksheet);
+            List<string> ps = ExcelFormulaDeParse.GetParameters(OriginalFormula, Reference.Parent);
             // Stays -1 when no parameter of the original formula resolves to the referenced cell.
             int skip = -1;
             
@@ -70,19 +68,19 @@ namespace galrarix.XLAddin
                 {
                     // A parameter may be a workbook-level name or a plain address; names are tried
                     // first.
-                    Excel.Name n = Reference.Worksheet.Parent.Names.Item(ps[i]);
+                    Name n = Reference.Parent.Parent.Names.Item(ps[i]);
                     if (n!=null)
                     {
                         // Both sides are compared as relative A1 addresses, so a reference to the
                         // same cell on another sheet also matches.
-                        if (n.RefersToRange.Address[false, false,Excel.XlReferenceStyle.xlA1] == Reference.Address[false, false, Excel.XlReferenceStyle.xlA1])
+                        if (n.RefersToRange.Address(false, false, false) == Reference.Address(false, false, false))
                         {
                             skip = i;
                             break;
                         }
 
                     }
-                    else if (Reference.Worksheet.Range[ps[i]].Address[false, false, Excel.XlReferenceStyle.xlA1] == Reference.Address[false, false, Excel.XlReferenceStyle.xlA1])
+                    else if (Reference.Parent.Range(ps[i]).Address(false, false, false) == Reference.Address(false, false, false))
                     {
                         skip = i;
                         break;

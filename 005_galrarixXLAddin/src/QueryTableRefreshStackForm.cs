@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.Windows.Forms;
-using Button = System.Windows.Forms.Button;
 
 namespace galrarix.XLAddin
 {
@@ -15,11 +14,11 @@ namespace galrarix.XLAddin
 
         private SplitContainer _splitcontainer;
         private ListView _listview;
-        private Button btnClear;
-        private Button btnRefresh;
+        private System.Windows.Forms.Button btnClear;
+        private System.Windows.Forms.Button btnRefresh;
         private ColumnHeader chTableName;
         private ColumnHeader chAddress;
-        private Button btnExecute;
+        private System.Windows.Forms.Button btnExecute;
 
         public QueryTableRefreshStackForm()
         {

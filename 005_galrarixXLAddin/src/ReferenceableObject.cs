@@ -1,5 +1,4 @@
 using System;
-using Excel = Microsoft.Office.Interop.Excel;
 
 namespace galrarix.XLAddin
 {
@@ -67,15 +66,15 @@ namespace galrarix.XLAddin
     /// </summary>
     internal class RangeRefObject : ReferenceableObject
     {
-        public RangeRefObject(Excel.Range pObj) : base(pObj)
+        public RangeRefObject(Range pObj) : base(pObj)
         {
         }
 
         public override void GotoReference()
         {
-            if (obj is Excel.Range)
+            if (obj is Range)
             {
-                Excel.Range c = obj as Excel.Range;
+                Range c = obj as Range;
                 // The parent sheet is activated first because a range can only be selected on the
                 // active sheet.
                 c.Parent.Activate();
@@ -86,8 +85,8 @@ namespace galrarix.XLAddin
 
         public override string ToString()
         {
-            if (obj is Excel.Range)
-                return (obj as Excel.Range).Parent.Name + "!" + (obj as Excel.Range).Address;
+            if (obj is Range)
+                return (obj as Range).Parent.Name + "!" + (obj as Range).Address(true, true, false);
 
             return "";
         }
@@ -98,7 +97,7 @@ namespace galrarix.XLAddin
             {
                 // The key holds no sheet name, so the same address on two sheets gives equal keys.
                 // Any failure yields "".
-                return (obj as Excel.Range).Address[true, true, Excel.XlReferenceStyle.xlA1];
+                return (obj as Range).Address(true, true, false);
             }
             catch
             {

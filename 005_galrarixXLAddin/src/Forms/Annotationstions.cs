@@ -5,7 +5,6 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
-using Button = System.Windows.Forms.Button;
 
 namespace galrarix.XLAddin.Forms
 {
@@ -40,8 +39,8 @@ namespace galrarix.XLAddin.Forms
         private Panel panelSend;
         private TextBox textBox1;
         private SplitContainer splitContainer1;
-        private Button btnSend;
-        private Button btnRefresh;
+        private System.Windows.Forms.Button btnSend;
+        private System.Windows.Forms.Button btnRefresh;
         private ToolTip toolTip1;
 
         public Annotationstions()

@@ -5,7 +5,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using Button = System.Windows.Forms.Button;
 
 namespace galrarix.XLAddin.Forms
 {
@@ -17,7 +16,7 @@ namespace galrarix.XLAddin.Forms
     {
         private IContainer components;
 
-        private Button btnCreateTemplate;
+        private System.Windows.Forms.Button btnCreateTemplate;
 
         private PropertyGrid pgPlanner;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Forms;
-using Button = System.Windows.Forms.Button;
 
 namespace galrarix.XLAddin.Forms
 {
@@ -79,8 +78,8 @@ namespace galrarix.XLAddin.Forms
 
         }
 
-        private Button cmdOK;
-        private Button cmdCancel;
+        private System.Windows.Forms.Button cmdOK;
+        private System.Windows.Forms.Button cmdCancel;
         public QueryParameters(System.Collections.Generic.IDictionary<string,object> dictionary)
         {
             InitializeComponent();

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
-using Button = System.Windows.Forms.Button;
 
 namespace galrarix.XLAddin.Forms
 {
@@ -13,8 +12,8 @@ namespace galrarix.XLAddin.Forms
     public class Send : UserControl
     {
         private IContainer components;
-        private Button button1;
-        private Button btnSelectAll;
+        private System.Windows.Forms.Button button1;
+        private System.Windows.Forms.Button btnSelectAll;
         private SplitContainer splitContainer1;
         private ListView lvSend;
         private ColumnHeader Address;
@@ -22,7 +21,7 @@ namespace galrarix.XLAddin.Forms
         private ColumnHeader Subject;
         private ColumnHeader ContentReference;
         private TextBox txtLog;
-        private Button btnClear;
+        private System.Windows.Forms.Button btnClear;
 
         /// <summary>
         /// -1 means no column is sorted yet, so the first click on any column sorts ascending.
