@@ -374,7 +374,7 @@ namespace galrarix.XLAddin
         /// </summary>
         private void btHelp_Click(object sender, EventArgs e)
         {
-            galrarix.Library.Help.Execute(galrarix.Library.Help.Category.EXCEL_BUTTON_BINDING);
+            galrarix.Library.Help.Execute(galrarix.Library.Help.Category.XLButtonBinding);
         }
 
         #endregion GUI

@@ -3,6 +3,7 @@ namespace galrarix.XLAddin
     using ExcelDna.Integration;
     using galrarix.Library;
     using galrarix.Query;
+    using Command = galrarix.Query.Command;
     using stdole;
     using System;
     using System.Collections.Generic;
@@ -367,7 +368,7 @@ namespace galrarix.XLAddin
                                 SetCommandControlPicture("DrillThroughLink", obj5);
                                 break;
 
-                            case Command.DrillItem.ContentType.Data:
+                            case Command.DrillItem.ContentType.Query:
                                 if (j == 0)
                                 {
                                     SetCommandControlPicture("DrillThrough", obj5);
@@ -425,7 +426,7 @@ namespace galrarix.XLAddin
                 case Command.OutputFunction.DrillLink:
                     return "DrillLink";
 
-                case Command.OutputFunction.QueryBuilder:
+                case Command.OutputFunction.SubQuery:
                     return "QueryBuilder";
             }
             if ((outputItem.details is Command.Objects.ItemDetails))

@@ -964,7 +964,7 @@ namespace galrarix.XLAddin
                     galrarix.Schema.CustomTable.Status statusProd = g.schema.customTable.ProductImageGet(StaticCore.UserSessionID,servicecode, ProductUniqueCode, out target, out errorMsg);
                     // A product image served from the sidecar cache is used the same way as a
                     // fresh one.
-                    if (statusProd == galrarix.Schema.CustomTable.Status.Success || statusProd == galrarix.Schema.CustomTable.Status.SidecarCache)
+                    if (statusProd == galrarix.Schema.CustomTable.Status.None || statusProd == galrarix.Schema.CustomTable.Status.None)
                     {
 
 
@@ -982,7 +982,7 @@ namespace galrarix.XLAddin
 
                         galrarix.Query.Command.Item _querySelect = null;
 
-                        _querySelect = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Get, servicecode, target.codeUnique, "");
+                        _querySelect = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Detail, servicecode, target.codeUnique, "");
 
                       
                         if (target.superField.active)
@@ -994,7 +994,7 @@ namespace galrarix.XLAddin
                                 // items[0].items[0] on that assumption.
                                 galrarix.Query.Command.FilterItem superFieldItem = new galrarix.Query.Command.FilterItem(
                                     target.superField.item.code,
-                                    galrarix.Query.Command.FilterOperator.EqualTo,
+                                    galrarix.Query.Command.FilterOperator.Equal,
                                     target.superField.item.behaviour.filter.defaultValue1);
 
                                 _querySelect.filter.Add(superFieldItem);
@@ -1011,7 +1011,7 @@ namespace galrarix.XLAddin
                             hasSuperField = true;
                         }
 
-                        if (!g.query.Validate(StaticCore.UserSessionID, ref _querySelect, galrarix.Query.ValidLevel.Schema)) //check schema is valid
+                        if (!g.query.Validate(StaticCore.UserSessionID, ref _querySelect, galrarix.Query.ValidLevel.Table)) //check schema is valid
                         {
                             //Validate failed to return a valid command with the right schema objects
                             return;
@@ -1150,13 +1150,13 @@ namespace galrarix.XLAddin
                     return;
                 }
 
-                if (!StaticCore.Gateway(true).query.Validate(StaticCore.UserSessionID, ref _wbQuery, galrarix.Query.ValidLevel.All, galrarix.Query.ValidDetails.Full))
+                if (!StaticCore.Gateway(true).query.Validate(StaticCore.UserSessionID, ref _wbQuery, galrarix.Query.ValidLevel.All, galrarix.Query.ValidDetails.SetTypeDetails))
                 {
                     //Validate() failed to return a valid command with the right schema objects
                     return;
                 }
 
-                _wbQuery.mode = galrarix.Query.QueryMode.GetWriteback;
+                _wbQuery.mode = galrarix.Query.QueryMode.Writeback;
 
 
                 galrarix.Types.Writeback.DisplayList returnObj;
@@ -1184,7 +1184,7 @@ namespace galrarix.XLAddin
                     Boolean firstConcat = false;
                     foreach (galrarix.Types.Writeback.DisplayItem item in returnObj.items)
                     {
-                        if (item.category == galrarix.Types.Writeback.DisplayItem.Category.field)
+                        if (item.category == galrarix.Types.Writeback.DisplayItem.Category.Field)
                         {
                             bool writebackItem = item.isWritebackField;
                             if (item.realFieldItem != null && writebackItem == false)
@@ -1302,7 +1302,7 @@ namespace galrarix.XLAddin
                     }
                     foreach (galrarix.Types.Writeback.DisplayItem item in returnObj.options)
                     {
-                        if (item.category == galrarix.Types.Writeback.DisplayItem.Category.field)
+                        if (item.category == galrarix.Types.Writeback.DisplayItem.Category.Field)
                         {
                             wb.OptionBindings.Add(new WriteBackColumnBinding() { fieldCode = item.codePath, bindingReference = new Reference(item.defaultValue), displayItem = item });
                         }
@@ -1384,27 +1384,27 @@ namespace galrarix.XLAddin
                 int uniqueCount = 0;
                 foreach (galrarix.Schema.Hierarchy.Node relItem in descHeirarchy)
                 {
-                    if (relItem.category == galrarix.Schema.Hierarchy.Category.field)
+                    if (relItem.category == galrarix.Schema.Hierarchy.Category.Field)
                     {
                         // Fields suppressed at root level, with suppressed filters, or restricted
                         // to writeback only are left out of the export.
                         if ((relItem.field != null
                             && !(relItem.field.item.behaviour.suppressAtRootLevel)
                             && (!(relItem.field.item.behaviour.filter.mandatory == galrarix.Schema.Field.FilterMandatoryOptions.Suppress))
-                            && (!(relItem.field.item.behaviour.filter.restrict == galrarix.Schema.Field.FilterRestrictions.writebackOnly))))
+                            && (!(relItem.field.item.behaviour.filter.restrict == galrarix.Schema.Field.FilterRestrictions.None))))
                         {
                             galrarix.Schema.Field.Item field = relItem.field.item;
-                            if ((!(field == null) && field.category == galrarix.Schema.Field.Category.Node))
+                            if ((!(field == null) && field.category == galrarix.Schema.Field.Category.Join))
                             {
                                 // Formula fields that carry a DriverField marker are skipped.
-                                if (!(field.dataType == galrarix.Schema.Field.CalDataType.mdFormula && field.comment.Contains("<[DriverField:")))
+                                if (!(field.dataType == galrarix.Schema.Field.CalDataType.String && field.comment.Contains("<[DriverField:")))
                                 {
                                     if (field.isUnique || field.sql.isUnique)
                                     {
                                         uniqueCount = uniqueCount + 1;
                                     }
 
-                                    output = new Query.Command.OutputItem("/" + field.code, Query.Command.OutputFunction.NONE);
+                                    output = new Query.Command.OutputItem("/" + field.code, Query.Command.OutputFunction.None);
                                     output.name = field.code;
                                     if (!(field.visible))
                                     {
@@ -1418,7 +1418,7 @@ namespace galrarix.XLAddin
 
                                         if (!(field.visible))
                                         {
-                                            filterItem.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.hidden;
+                                            filterItem.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.Hide;
                                         }
 
                                         string defaultValue1 = field.behaviour.filter.defaultValue1;
@@ -1449,7 +1449,7 @@ namespace galrarix.XLAddin
                                         // bounds of the Between range are set.
                                         if ((field.behaviour.filter.IsSingleValuesOnly(_newQuery.mode) || field.comment.Contains("<WritebackFilterSingle>")))
                                         {
-                                            filterItem.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.defaultDollarOnly;
+                                            filterItem.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.None;
                                             filterItem.items.Add(new Query.Command.FilterValue( defaultValue1));
                                         }
                                         else
@@ -1488,7 +1488,7 @@ namespace galrarix.XLAddin
 
                 // The serialised query is stored under the same key that the mdTableDL formula
                 // below is built with, so the formula can find its command in workbook storage.
-                wks.Parent.Storage.SetValue(table_ext + shortGguid, _newQuery.SerializeStringWrite(), false, galrarix.XLAddin.Types.StorageType.QueryCommand);
+                wks.Parent.Storage.SetValue(table_ext + shortGguid, _newQuery.SerializeStringWrite(), false, galrarix.XLAddin.StorageType.QueryCommand);
 
 
                 string strFormula = FormulaBuilder.build(FormulaBuilder.FormulaType.mdTableDL, table_ext + shortGguid, table_ext + shortGguid, _newQuery.ToString());

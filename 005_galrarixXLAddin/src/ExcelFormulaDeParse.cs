@@ -140,7 +140,7 @@ namespace galrarix.XLAddin
 				foreach(galrarix.Query.Command.OutputItem outputItem in command.output.items)
 				{
 					List<string> strList = new List<string>{ outputItem.attributes.caption, outputItem.attributes.header };
-					if (outputItem.function == galrarix.Query.Command.OutputFunction.eb)
+					if (outputItem.function == galrarix.Query.Command.OutputFunction.Expression)
 					{
 						strList.Add(outputItem.expression.buffer);
 					}
@@ -292,7 +292,7 @@ namespace galrarix.XLAddin
 					}
 					outputItem.attributes.header = outputItem.attributes.header.Replace(match.Value, _val);
 				}
-				if (outputItem.function == galrarix.Query.Command.OutputFunction.eb)
+				if (outputItem.function == galrarix.Query.Command.OutputFunction.Expression)
 				{
 					//buffer
 					foreach (Match match in ExcelReferenceResolver.GetReferenceMatches(outputItem.expression.buffer))

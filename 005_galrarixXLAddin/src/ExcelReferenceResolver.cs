@@ -50,12 +50,12 @@ namespace galrarix.XLAddin
 
             switch (sender.category)
             {
-                case Sender.Category.DEFAULTVALUE:
+                case Sender.Category.Filter:
                     ResolvedThisValue = ResolveReference(StaticCore.Excel.ActiveCell.Parent, ResolvedThisValue, IsCustomDataSet, false);
                     break;
-                case Sender.Category.ENTERPRISE:
-                case Sender.Category.LIVETRACK:
-                case Sender.Category.SFTP:
+                case Sender.Category.OutputExpression:
+                case Sender.Category.OutputHeader:
+                case Sender.Category.OutputCaption:
                     foreach (Match m in GetReferenceMatches(ResolvedThisValue))
                     {
                         // Replace swaps every occurrence, so a reference repeated in the value is
@@ -322,7 +322,7 @@ namespace galrarix.XLAddin
 
             foreach (OutputItem output in command.output.items)
             {
-                foreach (string expression in new string[] { output.attributes.caption, output.attributes.header, (output.function == OutputFunction.CONCAT)?output.expression.buffer:"" })
+                foreach (string expression in new string[] { output.attributes.caption, output.attributes.header, (output.function == OutputFunction.Expression)?output.expression.buffer:"" })
                 {
                     foreach (Match m in GetReferenceMatches(expression))
                     {

@@ -17,6 +17,16 @@ namespace galrarix.XLAddin
 	/// </summary>
 	internal class ExcelWrapper : IDisposable
 	{
+		/// <summary>
+		/// Worksheet.Visible values (Excel XlSheetVisibility).
+		/// </summary>
+		internal static class XlSheetVisibility
+		{
+			internal const int xlSheetVisible = -1;
+			internal const int xlSheetHidden = 0;
+			internal const int xlSheetVeryHidden = 2;
+		}
+
 		#region Member Variables
 
 		/// <summary>

@@ -111,7 +111,7 @@ namespace galrarix.XLAddin
             {
                 // Validation may update isQItem through the ref argument before the table is
                 // registered.
-                StaticCore.Gateway(false).query.Validate(StaticCore.UserSessionID, ref isQItem, ValidLevel.subDetailsLevel1Dynamic, ValidDetails.None); 
+                StaticCore.Gateway(false).query.Validate(StaticCore.UserSessionID, ref isQItem, ValidLevel.Product, ValidDetails.None); 
                 QueryTable myReg = new QueryTable(FormulaBuilder.FormulaType.mdTable, TableName, myRange.Parent, myRange, isQItem );
                 StaticCore.QueryTableRegister.Add(myReg);
 

@@ -610,7 +610,7 @@ namespace galrarix.XLAddin
                             {
                                 // With no command built, the log entry is an invalid-input status
                                 // carrying the command text.
-                                Logging.AddLogMessage(new galrarix.Query.Status.Item(galrarix.Query.Status.Category.InvalidInput, "", commandText.ToString(), ""), new RangeRefObject(Caller));
+                                Logging.AddLogMessage(new galrarix.Query.Status.Item(galrarix.Query.Status.Category.InvalidFilterValue, "", commandText.ToString(), ""), new RangeRefObject(Caller));
                             }
                             
                             return ExcelError.ExcelErrorValue;

@@ -92,7 +92,7 @@ namespace galrarix.XLAddin
                 }
                 else
                 {
-                    Logging.AddLogMessage(new galrarix.Query.Status.Item(galrarix.Query.Status.Category._7_API, "", Formula.ToString(), ""), new RangeRefObject(caller));
+                    Logging.AddLogMessage(new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error, "", Formula.ToString(), ""), new RangeRefObject(caller));
                 }
                 // A command that cannot be prepared shows #VALUE!; when no command object exists,
                 // the formula text is logged instead of a status.
@@ -258,7 +258,7 @@ namespace galrarix.XLAddin
                 }
                 else
                 {
-                    Logging.AddLogMessage(new galrarix.Query.Status.Item(galrarix.Query.Status.Category._7_API, "", Formula.ToString(), ""), new RangeRefObject(caller));
+                    Logging.AddLogMessage(new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error, "", Formula.ToString(), ""), new RangeRefObject(caller));
                 }
                 return ExcelError.ExcelErrorValue;
             }
@@ -387,7 +387,7 @@ namespace galrarix.XLAddin
                 // The key is built from the active sheet rather than the calling cell's sheet; if
                 // the sheet wrapper cannot be built, wksid stays empty and the call falls through
                 // as a miss.
-                galrarix.Engine.Worksheet worksheet = new galrarix.Engine.Worksheet(StaticCore.Excel.ActiveSheet);
+                galrarix.XLAddin.Worksheet worksheet = new galrarix.XLAddin.Worksheet(StaticCore.Excel.ActiveSheet);
                 wksid = worksheet.RootGUID;
                 grootid = worksheet.Parent.GUID;
             }
@@ -461,7 +461,7 @@ namespace galrarix.XLAddin
                 {
                     if (command == null)
                     {
-                        Logging.AddLogMessage(new galrarix.Query.Status.Item(galrarix.Query.Status.Category._7_API, "", "Invalid Query", ""), new RangeRefObject(caller));
+                        Logging.AddLogMessage(new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error, "", "Invalid Query", ""), new RangeRefObject(caller));
                     }
                     else
                     {
@@ -483,7 +483,7 @@ namespace galrarix.XLAddin
                 {
                     if (command == null)
                     {
-                        Logging.AddLogMessage(new galrarix.Query.Status.Item(galrarix.Query.Status.Category._7_API, "", "Invalid Query", ""), caller);
+                        Logging.AddLogMessage(new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error, "", "Invalid Query", ""), caller);
                     }
                     else
                     {
@@ -665,8 +665,8 @@ namespace galrarix.XLAddin
             {
 
                 object Caller = StaticCore.Excel.Caller();
-                galrarix.Engine.Worksheet InitialWorksheet = new galrarix.Engine.Worksheet(StaticCore.Excel.ActiveSheet);
-                galrarix.Engine.Workbook InitialWorkbook = InitialWorksheet.Parent;
+                galrarix.XLAddin.Worksheet InitialWorksheet = new galrarix.XLAddin.Worksheet(StaticCore.Excel.ActiveSheet);
+                galrarix.XLAddin.Workbook InitialWorkbook = InitialWorksheet.Parent;
                 var buttonName = Caller.ToString();
                 if (buttonName == "")
                 {
@@ -855,7 +855,7 @@ namespace galrarix.XLAddin
                     // Both the workbook and the sheet are activated because recalculation and
                     // writeback act on the active workbook and sheet.
                     targetWorkbook.Activate();
-                    galrarix.Engine.Worksheet targetWorksheet;
+                    galrarix.XLAddin.Worksheet targetWorksheet;
                     // A row with a blank worksheet name does nothing beyond opening the workbook,
                     // and no elapsed time is written for it.
                     if (!string.IsNullOrEmpty(Worksheet))
@@ -895,10 +895,10 @@ namespace galrarix.XLAddin
                                 // The writeback definition is read from the active workbook's
                                 // storage, which is the target workbook after the Activate call
                                 // above.
-                                var wb = galrarix.Engine.WritebackHelper.Deserialise(StaticCore.Excel.ActiveWorkbook.Storage, Writeback.ToString());
+                                var wb = galrarix.XLAddin.WritebackHelper.Deserialise(StaticCore.Excel.ActiveWorkbook.Storage, Writeback.ToString());
                                 StatusList result = new StatusList();
                                 int WBErrorColumnIndex = -1;
-                                var processed = galrarix.Engine.WritebackHelper.Process(wb, targetWorksheet, false, out skiprows, out outlist, localization, out result,out WBErrorColumnIndex);
+                                var processed = galrarix.XLAddin.WritebackHelper.Process(wb, targetWorksheet, false, out skiprows, out outlist, localization, out result,out WBErrorColumnIndex);
                                 tasktable.DataBodyRange.Cells(rowIndex - 1, SuccessColumnIndex - 1).Value = processed;
                                 // Only one message is reported per row, in this order: a general
                                 // error, a status message, per-column item errors, and otherwise a

@@ -604,7 +604,7 @@ namespace galrarix.XLAddin
                             errorstatus.errorMessageGeneral = "Worksheet not found: " + sheetName;
 
                         if (errorstatus.items.Count == 0)
-                            errorstatus.Add(new galrarix.Types.Writeback.StatusItem(galrarix.Types.Writeback.StatusItem.Category.Error, errorstatus.errorMessageGeneral));
+                            errorstatus.Add(new galrarix.Types.Writeback.StatusItem(galrarix.Types.Writeback.StatusItem.Category.InvalidValue, errorstatus.errorMessageGeneral));
 
                         return errorstatus.SerializeStringWriteJson(true);
                     }
@@ -630,7 +630,7 @@ namespace galrarix.XLAddin
 
                     // Every failure JSON carries at least one error item.
                     if (statuslist.items.Count == 0)
-                        statuslist.Add(new galrarix.Types.Writeback.StatusItem(galrarix.Types.Writeback.StatusItem.Category.Error, statuslist.errorMessageGeneral));
+                        statuslist.Add(new galrarix.Types.Writeback.StatusItem(galrarix.Types.Writeback.StatusItem.Category.InvalidValue, statuslist.errorMessageGeneral));
                     
                     return statuslist.SerializeStringWriteJson(true);
                 
@@ -644,7 +644,7 @@ namespace galrarix.XLAddin
                 // Exceptions overwrite any general message with the location and the exception
                 // text.
                 errorstatus.errorMessageGeneral = location + "  " + ec.Message;
-                errorstatus.items.Add(new galrarix.Types.Writeback.StatusItem(galrarix.Types.Writeback.StatusItem.Category.Error, errorstatus.errorMessageGeneral));
+                errorstatus.items.Add(new galrarix.Types.Writeback.StatusItem(galrarix.Types.Writeback.StatusItem.Category.InvalidValue, errorstatus.errorMessageGeneral));
                 return errorstatus.SerializeStringWriteJson(true);
             }
 

@@ -653,7 +653,7 @@ IsVolatile = false, IsMacroType = false)]
                 {
                     return;
                 }
-                StaticCore.Gateway().query.Validate(StaticCore.UserSessionID, ref drillQueryItem, galrarix.Query.ValidLevel.ColumnsAndFilters, galrarix.Query.ValidDetails.ListReferenceTables);
+                StaticCore.Gateway().query.Validate(StaticCore.UserSessionID, ref drillQueryItem, galrarix.Query.ValidLevel.FiltersAll, galrarix.Query.ValidDetails.None);
                 _mdSheet.ParentGUID = _wks.GUID;
                 _mdSheet.TabColor = ColorTranslator.ToOle(Color.FromName("Yellow"));
                 // The parameter block starts at row 2, with labels in column 2 and values in
@@ -673,10 +673,10 @@ IsVolatile = false, IsMacroType = false)]
                 foreach (galrarix.Query.Command.FilterItem fi in drillQueryItem.filter.items)
                 {
                     // Select filters get no parameter cell and keep their values in the query.
-                    if (fi.attributes.behaviour != galrarix.Query.Command.FilterBehaviour.Select)
+                    if (fi.attributes.behaviour != galrarix.Query.Command.FilterBehaviour.None)
                     {
                         bool isRange = false;
-                        if (fi.attributes.behaviour != galrarix.Query.Command.FilterBehaviour.SingleSelect)
+                        if (fi.attributes.behaviour != galrarix.Query.Command.FilterBehaviour.Single)
                         {
                             // A filter that is neither Select nor SingleSelect and has more than
                             // one item becomes a From/To pair on two rows. Otherwise only its

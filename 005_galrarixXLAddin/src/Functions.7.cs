@@ -14,6 +14,7 @@ using galrarix.Client.Settings;
 using galrarix.XLAddin.Types;
 using galrarix.Types;
 using galrarix.Query;
+using Command = galrarix.Query.Command;
 using galrarix.XLAddin.Addin;
 
 namespace galrarix.XLAddin
@@ -634,7 +635,7 @@ namespace galrarix.XLAddin
 
             if (StaticCore.LookupWindow.ShowLookupWindow)
             {
-                StaticCore.Gateway(true).query.Validate(StaticCore.UserSessionID, ref queryCommand, ValidLevel.Normal, ValidDetails.rebuild);
+                StaticCore.Gateway(true).query.Validate(StaticCore.UserSessionID, ref queryCommand, ValidLevel.Product, ValidDetails.None);
                 StaticCore.LookupWindow._command = queryCommand;
                 StaticCore.LookupWindow._queryParameters = parameters;
             }

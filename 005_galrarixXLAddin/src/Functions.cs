@@ -856,7 +856,7 @@ namespace galrarix.XLAddin
                 Range tr = new Range(StaticCore.Excel.Caller());
                 if (tr == null || tr._Address == null)
                 {
-                    Logging.AddLogMessage(new Query.Status.Item(Query.Status.Category.System, "", "Target address cannot be determined.", ""), new NullQueryRefObject());
+                    Logging.AddLogMessage(new Query.Status.Item(Query.Status.Category.Error, "", "Target address cannot be determined.", ""), new NullQueryRefObject());
                     return ExcelError.ExcelErrorValue;
                 }
 
@@ -985,7 +985,7 @@ namespace galrarix.XLAddin
                 Range tr = new Range(StaticCore.Excel.Caller());
                 if (tr == null || tr._Address == null)
                 {
-                    Logging.AddLogMessage(new Query.Status.Item(Query.Status.Category.System, "", "Target address cannot be determined.", ""), new NullQueryRefObject());
+                    Logging.AddLogMessage(new Query.Status.Item(Query.Status.Category.Error, "", "Target address cannot be determined.", ""), new NullQueryRefObject());
                     return ExcelError.ExcelErrorValue;
                 }
 
@@ -1110,7 +1110,7 @@ namespace galrarix.XLAddin
             }
             if (tr == null || tr._Address == null)
             {
-                Logging.AddLogMessage(new Query.Status.Item(Query.Status.Category.System, "", "Invalid Destination address", DestinationRef), new NullQueryRefObject());
+                Logging.AddLogMessage(new Query.Status.Item(Query.Status.Category.Error, "", "Invalid Destination address", DestinationRef), new NullQueryRefObject());
                 return ExcelError.ExcelErrorValue;
             }
 

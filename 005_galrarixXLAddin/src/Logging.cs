@@ -16,6 +16,11 @@ namespace galrarix.XLAddin
                 Messages.Add(new LogMessage(message, details, reference));
         }
 
+        public static void AddLogMessage(string message, string details)
+        {
+            AddLogMessage(message, details, new NullQueryRefObject());
+        }
+
         public static void ClearLog()
         {
             lock (Messages)

@@ -69,7 +69,7 @@ namespace galrarix.XLAddin
                     QueryDialogueStatic.QueryName = "";
                     QueryDialogueStatic.NamedObject = "";
                     QueryDialogueStatic.Command = null;
-                    Form form = QueryDialogueStatic.QueryDialogueForm(new galrarix.Types.Query.Resolver.Delegate(galrarix.XLAddin.ExcelReferenceResolver.ResolveValues, "=", "'=", "{="), galrarix.Query.QueryMode.ComputeValue);
+                    Form form = QueryDialogueStatic.QueryDialogueForm(new galrarix.Types.Query.Resolver.Delegate(galrarix.XLAddin.ExcelReferenceResolver.ResolveValues, "=", "'=", "{="), galrarix.Query.QueryMode.Aggregation);
                     if (form != null)
                     {
                         form.Show(StaticCore.ExcelIWin32Window);
@@ -96,7 +96,7 @@ namespace galrarix.XLAddin
                     QueryDialogueStatic.QueryName = "";
                     QueryDialogueStatic.NamedObject = "";
                     QueryDialogueStatic.Command = null;
-                    Form form = QueryDialogueStatic.QueryDialogueForm(new galrarix.Types.Query.Resolver.Delegate(galrarix.XLAddin.ExcelReferenceResolver.ResolveValues, "=", "'=", "{="), galrarix.Query.QueryMode.ComputeEnhance);
+                    Form form = QueryDialogueStatic.QueryDialogueForm(new galrarix.Types.Query.Resolver.Delegate(galrarix.XLAddin.ExcelReferenceResolver.ResolveValues, "=", "'=", "{="), galrarix.Query.QueryMode.Detail);
                     if (form != null)
                     {
                         form.Show(StaticCore.ExcelIWin32Window);
@@ -139,7 +139,7 @@ namespace galrarix.XLAddin
                     QueryDialogueStatic.QueryName = "";
                     QueryDialogueStatic.NamedObject = "";
                     QueryDialogueStatic.TargetCell = r;
-                    Form form = QueryDialogueStatic.QueryDialogueForm(new galrarix.Types.Query.Resolver.Delegate(galrarix.XLAddin.ExcelReferenceResolver.ResolveValues, "=", "'=", "{="), galrarix.Query.QueryMode.ComputeEnhance);
+                    Form form = QueryDialogueStatic.QueryDialogueForm(new galrarix.Types.Query.Resolver.Delegate(galrarix.XLAddin.ExcelReferenceResolver.ResolveValues, "=", "'=", "{="), galrarix.Query.QueryMode.Detail);
 
                     if (form != null)
                     {
@@ -172,7 +172,7 @@ namespace galrarix.XLAddin
                     QueryDialogueStatic.TargetCell = new Range(StaticCore.Excel.Selection);
 
 
-                    Form form = QueryDialogueStatic.QueryDialogueForm(new galrarix.Types.Query.Resolver.Delegate(galrarix.XLAddin.ExcelReferenceResolver.ResolveValues, "=", "'=", "{="), galrarix.Query.QueryMode.ComputeEnhance);
+                    Form form = QueryDialogueStatic.QueryDialogueForm(new galrarix.Types.Query.Resolver.Delegate(galrarix.XLAddin.ExcelReferenceResolver.ResolveValues, "=", "'=", "{="), galrarix.Query.QueryMode.Detail);
                     if (form != null)
                     {
                         form.Show(StaticCore.ExcelIWin32Window);
@@ -201,7 +201,7 @@ namespace galrarix.XLAddin
 
 
                     // The extra true argument is the only difference from the table formula path.
-                    Form form = QueryDialogueStatic.QueryDialogueForm(new galrarix.Types.Query.Resolver.Delegate(galrarix.XLAddin.ExcelReferenceResolver.ResolveValues, "=", "'=", "{="), galrarix.Query.QueryMode.ComputeEnhance,true);
+                    Form form = QueryDialogueStatic.QueryDialogueForm(new galrarix.Types.Query.Resolver.Delegate(galrarix.XLAddin.ExcelReferenceResolver.ResolveValues, "=", "'=", "{="), galrarix.Query.QueryMode.Detail,true);
                     if (form != null)
                     {
                         form.Show(StaticCore.ExcelIWin32Window);
@@ -790,7 +790,7 @@ namespace galrarix.XLAddin
                             // Each drill item gets two entries, an in-place drill and a "[To
                             // Sheet]" variant, except link-only items, which get only the first.
                             int loopCount = 2;
-                            if (drillMenuItem.contentType == MQC.DrillItem.ContentType.DrillThroughLinkOnly)
+                            if (drillMenuItem.contentType == MQC.DrillItem.ContentType.Link)
                                 loopCount = 1;
                             for (int filterNameIndex = 0; filterNameIndex < loopCount; filterNameIndex++)
                             {
@@ -807,7 +807,7 @@ namespace galrarix.XLAddin
 
                                 switch (drillMenuItem.contentType)
                                 {
-                                    case MQC.DrillItem.ContentType.DrillThroughReportAndLinkCombination:
+                                    case MQC.DrillItem.ContentType.Query:
                                         {
                                             if (filterNameIndex == 0)
                                                 CommandBarHelper.SetCommandControlPicture("DrillThrough", newMenu);
@@ -815,7 +815,7 @@ namespace galrarix.XLAddin
                                                 CommandBarHelper.SetCommandControlPicture("TableWriteback", newMenu);
                                             break;
                                         }
-                                    case MQC.DrillItem.ContentType.DrillThroughLinkOnly:
+                                    case MQC.DrillItem.ContentType.Link:
                                         {
                                             if (filterNameIndex == 0)
                                                 CommandBarHelper.SetCommandControlPicture("DrillThroughLink", newMenu);
@@ -925,13 +925,13 @@ namespace galrarix.XLAddin
                 {
                     if (drillCommand == null )
                     {
-                        new WQ.QueryDrillLaunch(StaticCore.Gateway(true), StaticCore.UserSessionID, null,galrarix.Query.QueryMode.ComputeEnhance).Show(StaticCore.ExcelIWin32Window);
+                        new WQ.QueryDrillLaunch(StaticCore.Gateway(true), StaticCore.UserSessionID, null,galrarix.Query.QueryMode.Detail).Show(StaticCore.ExcelIWin32Window);
 
                     }
                     else
                     {
                         ExcelReferenceResolver.ResolveFilterExcelReferences(ref drillCommand);
-                        new WQ.QueryDrillLaunch(StaticCore.Gateway(true), StaticCore.UserSessionID, drillCommand,galrarix.Query.QueryMode.ComputeEnhance).Show(StaticCore.ExcelIWin32Window);
+                        new WQ.QueryDrillLaunch(StaticCore.Gateway(true), StaticCore.UserSessionID, drillCommand,galrarix.Query.QueryMode.Detail).Show(StaticCore.ExcelIWin32Window);
                     }
                 }
             }
@@ -977,12 +977,12 @@ namespace galrarix.XLAddin
                 {
                     if (drillCommand == null )
                     {
-                        new WQ.QueryDrillLaunch(StaticCore.Gateway(true), StaticCore.UserSessionID, null,galrarix.Query.QueryMode.Compute).Show(StaticCore.ExcelIWin32Window);
+                        new WQ.QueryDrillLaunch(StaticCore.Gateway(true), StaticCore.UserSessionID, null,galrarix.Query.QueryMode.Summary).Show(StaticCore.ExcelIWin32Window);
                     }
                     else
                     {
                         ExcelReferenceResolver.ResolveFilterExcelReferences(ref drillCommand);
-                        new WQ.QueryDrillLaunch(StaticCore.Gateway(true), StaticCore.UserSessionID, drillCommand,galrarix.Query.QueryMode.Compute).Show(StaticCore.ExcelIWin32Window);
+                        new WQ.QueryDrillLaunch(StaticCore.Gateway(true), StaticCore.UserSessionID, drillCommand,galrarix.Query.QueryMode.Summary).Show(StaticCore.ExcelIWin32Window);
                     }
                 }
             }

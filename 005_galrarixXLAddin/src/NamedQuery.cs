@@ -29,7 +29,7 @@ namespace galrarix.XLAddin
     /// </summary>
     class NamedQuery : IDisposable
     {
-        private ExcelWrapper.Workbook _wbk;
+        private Workbook _wbk;
         private Dictionary<string, object> _parameterValues;
         private string _storageName = "";
         private galrarix.Query.Command.Item _command;
@@ -39,14 +39,14 @@ namespace galrarix.XLAddin
             return _wbk.Name + ":" + _storageName;
         }
 
-        public NamedQuery(ExcelWrapper.Workbook wbk, string StorageName)
+        public NamedQuery(Workbook wbk, string StorageName)
         {
             _wbk = wbk;
             _storageName = StorageName;
             QueryDialogueStatic.CommandChanged += new QueryDialogueStatic.CommandChangeHandler(QueryDialogueStatic_CommandChanged);
         }
 
-        public NamedQuery(ExcelWrapper.Workbook wbk, string StorageName, galrarix.Query.Command.Item command)
+        public NamedQuery(Workbook wbk, string StorageName, galrarix.Query.Command.Item command)
         {
             _wbk = wbk;
             _storageName = StorageName;
@@ -54,7 +54,7 @@ namespace galrarix.XLAddin
             QueryDialogueStatic.CommandChanged += new QueryDialogueStatic.CommandChangeHandler(QueryDialogueStatic_CommandChanged);
         }
 
-        public static void SaveStoredParameters(Dictionary<string, object> parameterValues, ExcelWrapper.Workbook wbk, string storageName)
+        public static void SaveStoredParameters(Dictionary<string, object> parameterValues, Workbook wbk, string storageName)
         {
             // With no values nothing is written, so an entry saved earlier is left as it was
             // rather than cleared.
@@ -65,18 +65,18 @@ namespace galrarix.XLAddin
             buffer.Position = 0;
             // The parameters live under the query's storage name plus ":Parameters", the key
             // LoadStoredParameters reads back.
-            wbk.Storage.SetBinaryData(storageName + ":Parameters", buffer, false, ExcelWrapper.StorageType.ParameterDefaultValues);
+            wbk.Storage.SetBinaryData(storageName + ":Parameters", buffer, false, StorageType.ParameterDefaultValues);
             buffer.Close();
         }
 
-        public static Dictionary<string, object> LoadStoredParameters(ExcelWrapper.Workbook wbk, string storageName)
+        public static Dictionary<string, object> LoadStoredParameters(Workbook wbk, string storageName)
         {
             MemoryStream buffer = new MemoryStream();
             System.Runtime.Serialization.Formatters.Binary.BinaryFormatter formatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
             formatter.Binder = new StoredParametersBinder();
             Dictionary<string, object> parameterValues = null;
             buffer.Position = 0;
-            if (wbk.Storage.TryGetBinaryData(storageName + ":Parameters", ExcelWrapper.StorageType.ParameterDefaultValues, buffer))
+            if (wbk.Storage.TryGetBinaryData(storageName + ":Parameters", StorageType.ParameterDefaultValues, buffer))
             {
                 // An empty stored entry gives null, just as a missing one does.
                 if (buffer.Length > 0)
@@ -121,7 +121,7 @@ namespace galrarix.XLAddin
         {
             galrarix.Query.Command.Item command = new Query.Command.Item();
             string commandbuffer = "";
-            if (_wbk.Storage.TryGetValue(_storageName, ExcelWrapper.StorageType.QueryCommand, out commandbuffer)) 
+            if (_wbk.Storage.TryGetValue(_storageName, StorageType.QueryCommand, out commandbuffer)) 
             {
                 return command.SerializeStringRead(commandbuffer);
             }
@@ -137,7 +137,7 @@ namespace galrarix.XLAddin
             // Parameters are only asked for when stored values exist. With none (null or empty)
             // the query opens straight away, and its "@" values are not prompted.
             if (_parameterValues == null || _parameterValues.Count == 0) return true;
-            StaticCore.Gateway(true).query.Validate(StaticCore.UserSessionID, ref command, galrarix.Query.ValidLevel.Full, galrarix.Query.ValidDetails.Paths);
+            StaticCore.Gateway(true).query.Validate(StaticCore.UserSessionID, ref command, galrarix.Query.ValidLevel.All, galrarix.Query.ValidDetails.None);
             Dictionary<string, object> parameters = new Dictionary<string, object>();
             object defaultValue = "";
             foreach (galrarix.Query.Command.FilterItem fi in command.filter.items)
@@ -181,7 +181,7 @@ namespace galrarix.XLAddin
         {
             if (QueryDialogueStatic.FormIsNull)
             {
-                EditQueryCommand(galrarix.Query.QueryMode.Grid);
+                EditQueryCommand(galrarix.Query.QueryMode.Detail);
             }
         }
 
@@ -258,7 +258,7 @@ namespace galrarix.XLAddin
                 // cache key below is still built from _storageName.
                 if (StorageName != null) storageName = StorageName;
 
-                _wbk.Storage.SetValue(storageName, _command.SerializeStringWrite(), false, ExcelWrapper.StorageType.QueryCommand);
+                _wbk.Storage.SetValue(storageName, _command.SerializeStringWrite(), false, StorageType.QueryCommand);
 
                 if (StaticCore.NamedCommands.ContainsKey(storageName))
                 {

@@ -108,7 +108,7 @@ namespace galrarix.XLAddin
                         TargetCell = range;
                         // new non-modal dialogue box with value resolver
                         (QueryDialogueForm(new galrarix.Types.Query.Resolver.Delegate(new galrarix.Types.Query.Resolver.Delegate.ValueDelegate(ExcelReferenceResolver.ResolveValues), "=", "'=", "{=")
-                            , Query.QueryMode.Plain)
+                            , Query.QueryMode.Detail)
                         ).Show(StaticCore.ExcelIWin32Window);
                         // The table register is cleared only after the dialogue has been shown or
                         // the named query handed off.
@@ -192,12 +192,12 @@ namespace galrarix.XLAddin
         {
             try
             {
-                System.Collections.Generic.List<string> list = TargetCell.Parent.Parent.Storage.GetStorageNames(galrarix.Types.StorageType.QueryCommand);
+                System.Collections.Generic.List<string> list = TargetCell.Parent.Parent.Storage.GetStorageNames(galrarix.XLAddin.StorageType.QueryCommand);
                 string workingQueryName = (_command.details as galrarix.Query.Editor.MainDetails).table.description;
 
                 if ((_formulaType == galrarix.Windows.UserControls.FormulaBuilder.FormulaType.mdValue)
                     || (_formulaType == galrarix.Windows.UserControls.FormulaBuilder.FormulaType.mdValueDL)
-                    || (_command.mode == Query.QueryMode.Distinct))
+                    || (_command.mode == Query.QueryMode.Lookup))
                 {
                     workingQueryName = (_command.output.items[0].details as galrarix.Query.Editor.ItemDetails).field.description;
                 }
@@ -385,7 +385,7 @@ namespace galrarix.XLAddin
                         else
                         {
                             Storage storage = TargetCell.Parent.Parent.Storage;
-                            System.Collections.Generic.List<string> list = storage.GetStorageNames(galrarix.Types.StorageType.QueryCommand);
+                            System.Collections.Generic.List<string> list = storage.GetStorageNames(galrarix.XLAddin.StorageType.QueryCommand);
                             string DefaultQueryName = GetDefaultQueryName(TargetCell);
 
                             string queryName = Microsoft.VisualBasic.Interaction.InputBox("", StaticCore.LanguageTextDefGet("QueryName", "Query Name"), DefaultQueryName);
@@ -562,12 +562,12 @@ namespace galrarix.XLAddin
                     _modes = new QueryDefineAdditionalModes(ValueResolver);
                     _modes.isLocalQueryDatasetMode = isLocalDataset;
 
-                    System.Collections.Generic.List<string> storageNames = StaticCore.Excel.ActiveWorkbook.Storage.GetStorageNames(galrarix.Types.StorageType.QueryCommand);
+                    System.Collections.Generic.List<string> storageNames = StaticCore.Excel.ActiveWorkbook.Storage.GetStorageNames(galrarix.XLAddin.StorageType.QueryCommand);
                     System.Collections.Generic.List<string> localQueryDataset = new System.Collections.Generic.List<string>();
                     foreach (string storageName in storageNames)
                     {
                         string value = "";
-                        if (StaticCore.Excel.ActiveWorkbook.Storage.TryGetValue(storageName, galrarix.Types.StorageType.QueryCommand, out value))
+                        if (StaticCore.Excel.ActiveWorkbook.Storage.TryGetValue(storageName, galrarix.XLAddin.StorageType.QueryCommand, out value))
                         {
                             galrarix.Query.Command.Item c = new Item().SerializeStringRead(value);
                             string value1, value2;

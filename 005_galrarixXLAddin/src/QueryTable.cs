@@ -149,7 +149,7 @@ namespace galrarix.XLAddin
                     ListObject = ListObject2;
                 }
 
-                if (!StaticCore.Gateway(true).query.Validate(StaticCore.UserSessionID, ref _command, galrarix.Query.ValidLevel.Full | galrarix.Query.ValidLevel.Local, galrarix.Query.ValidDetails.Normal))
+                if (!StaticCore.Gateway(true).query.Validate(StaticCore.UserSessionID, ref _command, galrarix.Query.ValidLevel.All | galrarix.Query.ValidLevel.Product, galrarix.Query.ValidDetails.None))
                 {
                     Logging.AddLogMessage(_command.status, new RangeRefObject(_CallerRange));
                     return;
@@ -174,7 +174,7 @@ namespace galrarix.XLAddin
                 // A second validation on a copy asks for code paths without changing the command
                 // that was executed; the code paths then drive the column bindings.
                 _commandSetTypeDetails = _command.Clone();
-                if (!StaticCore.Gateway(true).query.Validate(StaticCore.UserSessionID, ref _commandSetTypeDetails, galrarix.Query.ValidLevel.Full | galrarix.Query.ValidLevel.Local, galrarix.Query.ValidDetails.CodePath))
+                if (!StaticCore.Gateway(true).query.Validate(StaticCore.UserSessionID, ref _commandSetTypeDetails, galrarix.Query.ValidLevel.All | galrarix.Query.ValidLevel.Product, galrarix.Query.ValidDetails.None))
                 {
                     Logging.AddLogMessage(_command.status, new RangeRefObject(_CallerRange));
                     return;
@@ -575,7 +575,7 @@ namespace galrarix.XLAddin
                 case galrarix.Query.Data.RowCategory.Total:
                     rowrange.BackColor = System.Drawing.Color.Beige;
                     break;
-                case galrarix.Query.Data.RowCategory.Folder:
+                case galrarix.Query.Data.RowCategory.SubTotal:
                     {
                         var backcolour = System.Drawing.Color.LightCyan;
 
@@ -625,7 +625,7 @@ namespace galrarix.XLAddin
                     switch (ColumnBindings[i].DataType)
                     {
                         case galrarix.Schema.Field.CalDataType.Boolean:
-                        case galrarix.Schema.Field.CalDataType.Char:
+                        case galrarix.Schema.Field.CalDataType.String:
                             // A text-like column whose first value starts with "=" keeps General,
                             // so formulas are evaluated instead of shown as text.
                             if (_values[0, i] != null)
@@ -639,13 +639,13 @@ namespace galrarix.XLAddin
                                 eCell.NumberFormat = "@";
                             break;
                         case galrarix.Schema.Field.CalDataType.String:
-                        case galrarix.Schema.Field.CalDataType.Member:
+                        case galrarix.Schema.Field.CalDataType.String:
                             eCell.NumberFormat = "General";
                             break;
                         case galrarix.Schema.Field.CalDataType.Decimal:
                         case galrarix.Schema.Field.CalDataType.Integer:
-                        case galrarix.Schema.Field.CalDataType.Long:
-                        case galrarix.Schema.Field.CalDataType.Numeric:
+                        case galrarix.Schema.Field.CalDataType.Integer:
+                        case galrarix.Schema.Field.CalDataType.Decimal:
                             {
                                 if (column.format != null && column.format.fNumber != null && column.format.fNumber.Active())
                                 {
@@ -725,7 +725,7 @@ namespace galrarix.XLAddin
                                     switch (ColumnBindings[i].DataType)
                                     {
                                         case galrarix.Schema.Field.CalDataType.Integer:
-                                        case galrarix.Schema.Field.CalDataType.Long:
+                                        case galrarix.Schema.Field.CalDataType.Integer:
                                             eCell.NumberFormat = "General";
                                             break;
                                         case galrarix.Schema.Field.CalDataType.Decimal:
@@ -741,8 +741,8 @@ namespace galrarix.XLAddin
                         case galrarix.Schema.Field.CalDataType.Time:
                         case galrarix.Schema.Field.CalDataType.DateTime:
                         case galrarix.Schema.Field.CalDataType.Date:
-                        case galrarix.Schema.Field.CalDataType.DateType:
-                        case galrarix.Schema.Field.CalDataType.DateOffset:
+                        case galrarix.Schema.Field.CalDataType.Date:
+                        case galrarix.Schema.Field.CalDataType.DateTime:
                             {
                                 //From the Backend call
                                 if (column.format != null && column.format.fDate != null && column.format.fDate.Active())
@@ -757,10 +757,10 @@ namespace galrarix.XLAddin
                                             eCell.NumberFormat = "yyyy/MM/dd";
                                             break;
                                         case galrarix.Schema.Field.CalDataType.DateTime:
-                                        case galrarix.Schema.Field.CalDataType.DateOffset:
+                                        case galrarix.Schema.Field.CalDataType.DateTime:
                                             eCell.NumberFormat = "yyyy/MM/dd h:mm AM/PM";
                                             break;
-                                        case galrarix.Schema.Field.CalDataType.DateType:
+                                        case galrarix.Schema.Field.CalDataType.Date:
                                             eCell.NumberFormat = "h:mm AM/PM";
                                             break;
                                         case galrarix.Schema.Field.CalDataType.Date:
@@ -786,7 +786,7 @@ namespace galrarix.XLAddin
         /// </summary>
         private static void SetRowFormat(Range rowrange, DatasetRowFormat RowFormat, int MaxCols)
         {
-            if (RowFormat.RowCategory == galrarix.Query.Data.RowCategory.If)
+            if (RowFormat.RowCategory == galrarix.Query.Data.RowCategory.Format)
             {
                 foreach (galrarix.Query.Data.FormatItem rowFormat in RowFormat.FormatList.items)
                 {
@@ -795,7 +795,7 @@ namespace galrarix.XLAddin
 
                     switch (rowFormat.category)
                     {
-                        case galrarix.Query.Data.FormatItem.Category.Font:
+                        case galrarix.Query.Data.FormatItem.Category.ForeColor:
                             {
                                 if (rowFormat.foreColor.Length > 0)
                                 {
@@ -900,7 +900,7 @@ namespace galrarix.XLAddin
                                 }
                                 break;
                             }
-                        case galrarix.Query.Data.FormatItem.Category.Text:
+                        case galrarix.Query.Data.FormatItem.Category.ColumnText:
                             {
                                 for (int i = rowFormat.colIndex; i <= rowFormat.colIndex2; i++)
                                 {
@@ -910,7 +910,7 @@ namespace galrarix.XLAddin
                                 }
                                 break;
                             }
-                        case galrarix.Query.Data.FormatItem.Category.Background:
+                        case galrarix.Query.Data.FormatItem.Category.BackColor:
                             {
                                 System.Drawing.Color fore = rowFormat.ConvertToDrawingColor(rowFormat.backColor, false);
 
@@ -930,7 +930,7 @@ namespace galrarix.XLAddin
                                 }
                                 break;
                             }
-                        case galrarix.Query.Data.FormatItem.Category.Hide:
+                        case galrarix.Query.Data.FormatItem.Category.ColumnVisible:
                             {
                                 for (int i = rowFormat.colIndex; i <= rowFormat.colIndex2; i++)
                                 {
@@ -940,12 +940,12 @@ namespace galrarix.XLAddin
                                 }
                                 break;
                             }
-                        case galrarix.Query.Data.FormatItem.Category.Collapse:
+                        case galrarix.Query.Data.FormatItem.Category.RowVisible:
                             {
                                 rowrange.RowHeight = 0;
                                 break;
                             }
-                        case galrarix.Query.Data.FormatItem.Category.ColHide:
+                        case galrarix.Query.Data.FormatItem.Category.ColumnVisible:
                             {
                                 for (int i = rowFormat.colIndex; i <= rowFormat.colIndex2; i++)
                                 {

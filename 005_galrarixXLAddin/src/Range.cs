@@ -1292,14 +1292,14 @@ namespace galrarix.XLAddin
                     switch (ColumnBindings[i].DataType)
                     {
                         case CalDataType.String:
-                        case CalDataType.Xml:
-                        case CalDataType.Json:
+                        case CalDataType.String:
+                        case CalDataType.String:
                             t.ListColumns.Item(i).Range.NumberFormat = "@";
                             break;
                         case CalDataType.Date:
                             t.ListColumns.Item(i).Range.NumberFormat = ci.DateTimeFormat.ShortDatePattern;
                             break;
-                        case CalDataType.DateAndTime:
+                        case CalDataType.DateTime:
                         case CalDataType.DateTime:
                             // The first general ('g') date-time pattern has "tt" replaced by "ss",
                             // so a 12-hour AM/PM pattern shows seconds instead of the marker.
@@ -1308,14 +1308,14 @@ namespace galrarix.XLAddin
                         case CalDataType.Time:
                             t.ListColumns.Item(i).Range.NumberFormat = ci.DateTimeFormat.ShortTimePattern.Replace("tt", "ss");
                             break;
-                        case CalDataType.Month:
+                        case CalDataType.Integer:
                             t.ListColumns.Item(i).Range.NumberFormat = ci.DateTimeFormat.ShortTimePattern;
                             break;
-                        case CalDataType.Double:
+                        case CalDataType.Decimal:
                         case CalDataType.Decimal:
                         case CalDataType.Integer:
-                        case CalDataType.Long:
-                        case CalDataType.Short:
+                        case CalDataType.Integer:
+                        case CalDataType.Integer:
                             break;
                         default:
                             break;
@@ -1342,8 +1342,8 @@ namespace galrarix.XLAddin
                             case OutputShowTotal.Min:
                                 t.ListColumns.Item(i).TotalsCalculation = ListColumn.XlTotalsCalculation.Min;
                                 break;
-                            case OutputShowTotal.No:
-                            case OutputShowTotal.Default:
+                            case OutputShowTotal.None:
+                            case OutputShowTotal.Auto:
                                 t.ListColumns.Item(i).TotalsCalculation = ListColumn.XlTotalsCalculation.None;
                                 break;
                             default:

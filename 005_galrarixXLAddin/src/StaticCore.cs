@@ -361,7 +361,7 @@ namespace galrarix.XLAddin
                     // A new gateway is built on every start attempt, so nothing from a previous
                     // failed attempt is reused.
                     _gateway = new galrarix.Gateway.Main();
-                    App.ID = App.AppID.excel;
+                    App.ID = App.AppID.Excel;
 
                     // Without a visible Excel there is nobody to answer prompts, so the gateway is
                     // told to run silently.

@@ -639,7 +639,7 @@ class SuppressRowColumns
 							filtervalue.value = ExcelReferenceResolver.ResolveReference(wrksheet, filtervalue.value);
 
 
-					if (StaticCore.Gateway(true).query.Validate(StaticCore.UserSessionID, ref rsp, galrarix.Query.ValidLevel.Default, galrarix.Query.ValidDetails.valueform) == true)
+					if (StaticCore.Gateway(true).query.Validate(StaticCore.UserSessionID, ref rsp, galrarix.Query.ValidLevel.Product, galrarix.Query.ValidDetails.None) == true)
                         return rsp;
 
                     // A command that fails validation is logged and null is returned.

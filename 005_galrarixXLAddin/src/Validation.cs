@@ -16,6 +16,7 @@ namespace galrarix.XLAddin
         internal enum XlDVType
         {
             xlValidateInputOnly = 0,
+        xlValidateWholeNumber = 1,
             xlValidateDecimal = 2,
             xlValidateList = 3,
             xlValidateDate = 4,

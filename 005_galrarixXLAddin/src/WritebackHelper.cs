@@ -206,7 +206,7 @@ namespace galrarix.XLAddin
             if (localization == null)
                 localization = new Localization(StaticCore.Gateway().server.languages.LocalizationCreate());
 
-            query = new Query.Command.Item(galrarix.Query.QueryMode.TableDataExtendedFormatted, serviceCode, wb.ProductCode, wb.Table);
+            query = new Query.Command.Item(galrarix.Query.QueryMode.Detail, serviceCode, wb.ProductCode, wb.Table);
 
             //apply filter to query.
             if (productTypeItem.superField.active)
@@ -219,13 +219,13 @@ namespace galrarix.XLAddin
                 }
 
                 FilterItem filterItem = new FilterItem(productTypeItem.superField.field.code
-                            , FilterOperator.EqualTo, superFieldValue);
+                            , FilterOperator.Equal, superFieldValue);
                     
                 query.filter.Add(filterItem);
             }
 
             if (!StaticCore.Gateway().query.Validate(StaticCore.UserSessionID, ref query
-                    , galrarix.Query.ValidLevel.Table, ValidDetails.Strict))
+                    , galrarix.Query.ValidLevel.Table, ValidDetails.None))
             {
                 errorMessage = query.status.message;
                 return false;
@@ -429,7 +429,7 @@ namespace galrarix.XLAddin
             {
                 codePath = "wboCSVFileName"
                 , description = "CSV " + LanguageTextDefGet(localization, "FileName", "Filename")
-                , dataType = CalDataType.Character
+                , dataType = CalDataType.String
                 , groupDescription = LanguageTextDefGet(localization, "FileOutputOptions", "File Output Options")
                 , defaultValue = ""
             };
@@ -448,7 +448,7 @@ namespace galrarix.XLAddin
                 codePath = "wboCSVDelimiter"
                 , description = LanguageTextDefGet(localization, "FormatCSVDelimiter", "CSV Delimiter")
                 , descriptionExt = "Default is , if blank otherwise specify e.g. , or ~ or | or the keyword Tab"
-                , dataType = CalDataType.Character
+                , dataType = CalDataType.String
                 , groupDescription = LanguageTextDefGet(localization, "FileOutputOptions", "File Output Options")
                 , defaultValue = ""
             };
@@ -484,7 +484,7 @@ namespace galrarix.XLAddin
             {
                 codePath = "wboNDFFileName"
                 , description = LanguageTextDefGet(localization, "FixedWidth", "Fixed Width") + " - " + LanguageTextDefGet(localization, "FileName", "Filename")
-                , dataType = CalDataType.Character
+                , dataType = CalDataType.String
                 , groupDescription = LanguageTextDefGet(localization, "FileOutputOptions", "File Output Options")
                 , defaultValue = ""
             };
@@ -502,7 +502,7 @@ namespace galrarix.XLAddin
             {
                 codePath = "wboLoggingCell"
                 , description = LanguageTextDefGet(localization, "DataLoggingCell", "Logging Cell")
-                , dataType = CalDataType.Character
+                , dataType = CalDataType.String
                 , groupDescription = LanguageTextDefGet(localization, "DataLogging", "Logging")
                 , defaultValue = ""
             };
@@ -520,7 +520,7 @@ namespace galrarix.XLAddin
             {
                 codePath = "wboValidationCell"
                 , description = LanguageTextDefGet(localization, "ValidationCell", "Validation Cell")
-                , dataType = CalDataType.Character
+                , dataType = CalDataType.String
                 , groupDescription = LanguageTextDefGet(localization, "Validation", "Validation")
                 , defaultValue = ""
             };
@@ -538,7 +538,7 @@ namespace galrarix.XLAddin
             {
                 codePath = "wboRowsAffectedCell"
                 , description = LanguageTextDefGet(localization, "RowsAffectedCell", "Rows Affected Cell")
-                , dataType = CalDataType.Character
+                , dataType = CalDataType.String
                 , groupDescription = LanguageTextDefGet(localization, "DataLogging", "Logging")
                 , defaultValue = ""
             };
@@ -556,7 +556,7 @@ namespace galrarix.XLAddin
             {
                 codePath = "wboSuccessCell"
                 , description = LanguageTextDefGet(localization, "SuccessCell", "Success Cell")
-                , dataType = CalDataType.Character
+                , dataType = CalDataType.String
                 , groupDescription = LanguageTextDefGet(localization, "DataLogging", "Logging")
                 , defaultValue = ""
             };
@@ -575,7 +575,7 @@ namespace galrarix.XLAddin
             {
                 codePath = "wboSkipZeroValues"
                 , description = LanguageTextDefGet(localization, "SkipZeroValuesMatrix", "Skip Zero values for Matrix Writeback")
-                , dataType = CalDataType.Character
+                , dataType = CalDataType.String
                 , groupDescription = " " + LanguageTextDefGet(localization, "ProcessingOptions", " Processing options")
                 , defaultValue = "False"
             };
@@ -593,7 +593,7 @@ namespace galrarix.XLAddin
             {
                 codePath = "wboAddValidationErrorsToTemplate"
                 , description = LanguageTextDefGet(localization, "AppendValidationErrors", "Append Validation Errors to Template")
-                , dataType = CalDataType.Character
+                , dataType = CalDataType.String
                 , groupDescription = LanguageTextDefGet(localization, "Validation", "Validation")
                 , defaultValue = "False"
             };
@@ -611,7 +611,7 @@ namespace galrarix.XLAddin
             {
                 codePath = "wboRecalcBeforeWriteback"
                 , description = LanguageTextDefGet(localization, "RecalculateBeforeWriteback", "Recalculate before writeback")
-                , dataType = CalDataType.Character
+                , dataType = CalDataType.String
                 , groupDescription = " " + LanguageTextDefGet(localization, "ProcessingOptions", " Processing options")
                 , defaultValue = "False"
             };
@@ -925,11 +925,11 @@ namespace galrarix.XLAddin
                 if (writebackLookupitems != null)
                 {
                     List<string> _descFieldsRight = writebackLookupitems.items
-                                .Where(o => o.DescriptionLocation == LookupItemDescriptionLocation.FieldId)
+                                .Where(o => o.DescriptionLocation == LookupItemDescriptionLocation.Right)
                                 .Select(o => o.FieldCode).ToList();
 
                     List<string> _descFieldsBelow = writebackLookupitems.items
-                                .Where(o => o.DescriptionLocation == LookupItemDescriptionLocation.BelowFieldId)
+                                .Where(o => o.DescriptionLocation == LookupItemDescriptionLocation.Below)
                                 .Select(o => o.FieldCode).ToList();
                     //clear responses.
                     foreach (RangeCoords rc in rangesWB.Where(o => _descFieldsRight.Contains(o.ColumnBinding.fieldCode)))
@@ -2135,7 +2135,7 @@ namespace galrarix.XLAddin
                                 {
                                     CalDataType calDataType = dataList.displayList.items[_outCol].dataType;
 
-                                    if (calDataType == CalDataType.Character
+                                    if (calDataType == CalDataType.String
                                             || calDataType == CalDataType.Date
                                             || calDataType == CalDataType.DateTime)
                                     {
@@ -2232,7 +2232,7 @@ namespace galrarix.XLAddin
                     SqlDataType sqlDataType = dataList.displayList.items[_outCol].sqlDataType;
                     switch (sqlDataType)
                     {
-                        case SqlDataType.Character: // String
+                        case SqlDataType.Char: // String
                             if (dri[_outCol].value == null)
                             {
                                 fileOut[fileOutIndex] += new string(' ', fieldLength);
@@ -2242,7 +2242,7 @@ namespace galrarix.XLAddin
                                 fileOut[fileOutIndex] += dri[_outCol].value.ToString().PadRight(fieldLength);
                             }
                             break;
-                        case SqlDataType.Numeric: // Number
+                        case SqlDataType.Decimal: // Number
                         case SqlDataType.Time:
                         case SqlDataType.Date:
 

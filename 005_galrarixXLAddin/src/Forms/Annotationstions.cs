@@ -105,14 +105,14 @@ namespace galrarix.XLAddin.Forms
 
                 galrarix.Query.Command.Annotation annotation = command.AnnotationsGet();
 
-                annotationCommand = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.recordset, "System", "PublAnnotations");
-                annotationCommand.filter.Add(new galrarix.Query.Command.FilterItem("/Category", galrarix.Query.Command.FilterOperator.equal, "PUB"));
-                annotationCommand.filter.Add(new galrarix.Query.Command.FilterItem("/UniqueCode", galrarix.Query.Command.FilterOperator.equal, annotation.code));
+                annotationCommand = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Detail, "System", "PublAnnotations");
+                annotationCommand.filter.Add(new galrarix.Query.Command.FilterItem("/Category", galrarix.Query.Command.FilterOperator.Equal, "PUB"));
+                annotationCommand.filter.Add(new galrarix.Query.Command.FilterItem("/UniqueCode", galrarix.Query.Command.FilterOperator.Equal, annotation.code));
 
-                if (annotation.mode == galrarix.Query.Command.Annotation.Mode.selected || annotation.mode == galrarix.Query.Command.Annotation.Mode.add)
+                if (annotation.mode == galrarix.Query.Command.Annotation.Mode.Selected || annotation.mode == galrarix.Query.Command.Annotation.Mode.AllFilters)
                 {
                     var s = annotation.list.Split(',');
-                    if (annotation.mode == galrarix.Query.Command.Annotation.Mode.add)
+                    if (annotation.mode == galrarix.Query.Command.Annotation.Mode.AllFilters)
                     {
                         // In add mode the list is replaced by the names of the table query's own
                         // filters.
@@ -158,7 +158,7 @@ namespace galrarix.XLAddin.Forms
                             if (v != null)
                             {
                                 // A bounds filter becomes "low...high", e.g. "1...10".
-                                if (v.op == galrarix.Query.Command.FilterOperator.bounds)
+                                if (v.op == galrarix.Query.Command.FilterOperator.Between)
                                     xv = v.items[0].value + "..." + v.items[1].value;
                                 else
                                     xv = v.items[0].value;
@@ -190,7 +190,7 @@ namespace galrarix.XLAddin.Forms
                             }
                             else
                             {
-                                annotationCommand.filter.Add(new galrarix.Query.Command.FilterItem(xf, galrarix.Query.Command.FilterOperator.equal, xv));
+                                annotationCommand.filter.Add(new galrarix.Query.Command.FilterItem(xf, galrarix.Query.Command.FilterOperator.Equal, xv));
                             }
                         }
                         critU++;

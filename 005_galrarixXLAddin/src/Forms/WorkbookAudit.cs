@@ -184,7 +184,7 @@ namespace galrarix.XLAddin.Forms
                 AuditTreeNodeAuto.AddChildren(tvAudit.Nodes, StaticCore.LanguageTextDefGet("ExcelAllNonJalranexFormula", "All Non Jalranex Formula"), ExcelBasedFunctions, 6);
                 TreeNode AuditCheckRoot = tvAudit.Nodes.Add(StaticCore.LanguageTextDefGet("AuditPossibleIssues", "Possible Issues"));
 
-                var mdValueSummaryDetail = allquerylist.Where(o => o.Command.mode != Query.QueryMode.Summary && o.Command.mode != Query.QueryMode.Focus).ToList();
+                var mdValueSummaryDetail = allquerylist.Where(o => o.Command.mode != Query.QueryMode.Summary && o.Command.mode != Query.QueryMode.Detail).ToList();
                 var allmdvalue = allformulas.Where(o => o.Method != null).Where(o => o.Method.Name == "mdValue").ToList();
                 List<mdAuditorRange> allsummarydetailmdvalue = new List<mdAuditorRange>();
                 foreach (mdAuditorRange ar in allmdvalue)

@@ -479,7 +479,7 @@ namespace galrarix.XLAddin.Forms
                     _service_code = _productTypeItem.serviceCode;
                 }
 
-               _query_new = new Command.Item(Query.QueryMode.SelectionList, _service_code, _productTypeItem.codeUnique);
+               _query_new = new Command.Item(Query.QueryMode.Lookup, _service_code, _productTypeItem.codeUnique);
 
                 Command.FilterItem _filter;
 
@@ -521,7 +521,7 @@ namespace galrarix.XLAddin.Forms
 
             Command.Item _query_new;
 
-            _query_new = new Command.Item(QueryMode.SelectionList, _service_code, _productTypeItem.codeUnique);
+            _query_new = new Command.Item(QueryMode.Lookup, _service_code, _productTypeItem.codeUnique);
 
             if (_productTypeItem.superField.active)
             {
@@ -532,7 +532,7 @@ namespace galrarix.XLAddin.Forms
             }
 
 
-            if (!StaticCore.Gateway().query.Validate(StaticCore.UserSessionID, ref _query_new, galrarix.Query.ValidLevel.Schema))
+            if (!StaticCore.Gateway().query.Validate(StaticCore.UserSessionID, ref _query_new, galrarix.Query.ValidLevel.Table))
             {
                 return;
             }
@@ -874,7 +874,7 @@ namespace galrarix.XLAddin.Forms
                 _querytemp.output.Clear();
                 _filteridialog = _querytemp.filter.items.Count-1;
 
-                if (!StaticCore.Gateway().query.Validate(StaticCore.UserSessionID, ref _querytemp, galrarix.Query.ValidLevel.Data, galrarix.Query.ValidDetails.OutputValueOnly))
+                if (!StaticCore.Gateway().query.Validate(StaticCore.UserSessionID, ref _querytemp, galrarix.Query.ValidLevel.FiltersAll, galrarix.Query.ValidDetails.None))
                 {
                     System.Windows.Forms.MessageBox.Show(_localquery.status.message);
                     return;
@@ -1008,7 +1008,7 @@ namespace galrarix.XLAddin.Forms
 
         private void btnHelp_Click(object sender, EventArgs e)
         {
-            galrarix.Library.Help.Execute(galrarix.Library.Help.Category.Others);
+            galrarix.Library.Help.Execute(galrarix.Library.Help.Category.XL);
         }
 
         private void btnValidate_Click(object sender, EventArgs e)
