@@ -14,6 +14,15 @@ namespace galrarix.XLAddin
 		[DllImport("user32.dll", CharSet = CharSet.Auto)]
 		public static extern IntPtr SetActiveWindow(IntPtr hWnd);
 
+		/// <summary>
+		/// Gives the Excel window the focus back, after a dialog; user32 exists on Windows only.
+		/// </summary>
+		public void SetActiveWindow()
+		{
+			if (Environment.OSVersion.Platform == PlatformID.Win32NT)
+				SetActiveWindow(Handle);
+		}
+
 		#region IWin32Window Members
 
 		public IntPtr Handle

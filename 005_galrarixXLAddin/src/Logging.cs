@@ -21,6 +21,11 @@ namespace galrarix.XLAddin
             AddLogMessage(message, details, new NullQueryRefObject());
         }
 
+        public static void AddLogMessage(galrarix.Query.Status.Item status, ReferenceableObject reference)
+        {
+            AddLogMessage(status.message, status.details, reference);
+        }
+
         public static void ClearLog()
         {
             lock (Messages)

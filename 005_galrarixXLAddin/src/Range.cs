@@ -607,26 +607,26 @@ namespace galrarix.XLAddin
             }
         }
         [DebuggerStepThrough()]
-        internal Range Resize(object row, object col)
+        internal Range Resize(object rowSize = null, object columnSize = null)
         {
             try
             {
                 object[] np = new object[2];
-                if (row == null || row == Missing.Value)
+                if (rowSize == null || rowSize == Missing.Value)
                     np[0] = Missing.Value;
                 else
-                    np[0] = row;
-                if (col == null || col == Missing.Value)
+                    np[0] = rowSize;
+                if (columnSize == null || columnSize == Missing.Value)
                     np[1] = Missing.Value;
                 else
-                    np[1] = col;
+                    np[1] = columnSize;
                 return new Range(_rangeType.InvokeMember("Resize", BindingFlags.GetProperty, null, _range, np, StaticCore.Excel.CultureInfo));
             }
             catch (Exception)
             { return null; }
         }
         [DebuggerStepThrough()]
-        internal Range Offset(object row, object col)
+        internal Range Offset(object row, object col = null)
         {
             try
             {
