@@ -638,14 +638,8 @@ namespace galrarix.XLAddin
                             else
                                 eCell.NumberFormat = "@";
                             break;
-                        case galrarix.Schema.Field.CalDataType.String:
-                        case galrarix.Schema.Field.CalDataType.String:
-                            eCell.NumberFormat = "General";
-                            break;
                         case galrarix.Schema.Field.CalDataType.Decimal:
                         case galrarix.Schema.Field.CalDataType.Integer:
-                        case galrarix.Schema.Field.CalDataType.Integer:
-                        case galrarix.Schema.Field.CalDataType.Decimal:
                             {
                                 if (column.format != null && column.format.fNumber != null && column.format.fNumber.Active())
                                 {
@@ -725,7 +719,6 @@ namespace galrarix.XLAddin
                                     switch (ColumnBindings[i].DataType)
                                     {
                                         case galrarix.Schema.Field.CalDataType.Integer:
-                                        case galrarix.Schema.Field.CalDataType.Integer:
                                             eCell.NumberFormat = "General";
                                             break;
                                         case galrarix.Schema.Field.CalDataType.Decimal:
@@ -741,8 +734,6 @@ namespace galrarix.XLAddin
                         case galrarix.Schema.Field.CalDataType.Time:
                         case galrarix.Schema.Field.CalDataType.DateTime:
                         case galrarix.Schema.Field.CalDataType.Date:
-                        case galrarix.Schema.Field.CalDataType.Date:
-                        case galrarix.Schema.Field.CalDataType.DateTime:
                             {
                                 //From the Backend call
                                 if (column.format != null && column.format.fDate != null && column.format.fDate.Active())
@@ -757,14 +748,10 @@ namespace galrarix.XLAddin
                                             eCell.NumberFormat = "yyyy/MM/dd";
                                             break;
                                         case galrarix.Schema.Field.CalDataType.DateTime:
-                                        case galrarix.Schema.Field.CalDataType.DateTime:
                                             eCell.NumberFormat = "yyyy/MM/dd h:mm AM/PM";
                                             break;
                                         case galrarix.Schema.Field.CalDataType.Date:
                                             eCell.NumberFormat = "h:mm AM/PM";
-                                            break;
-                                        case galrarix.Schema.Field.CalDataType.Date:
-                                            eCell.NumberFormat = @"h:mm:ss AM/PM";
                                             break;
                                     }
                                 }
@@ -920,15 +907,6 @@ namespace galrarix.XLAddin
                                 }
                                 break;
                             }
-                        case galrarix.Query.Data.FormatItem.Category.ForeColor:
-                            {
-                                System.Drawing.Color fore = rowFormat.ConvertToDrawingColor(rowFormat.foreColor, false);
-
-                                for (int i = rowFormat.colIndex; i <= rowFormat.colIndex2; i++)
-                                {
-                                    rowrange.Offset(null, i - 1).Resize(1, 1).Font.Color = fore;
-                                }
-                                break;
                             }
                         case galrarix.Query.Data.FormatItem.Category.ColumnVisible:
                             {
@@ -945,13 +923,6 @@ namespace galrarix.XLAddin
                                 rowrange.RowHeight = 0;
                                 break;
                             }
-                        case galrarix.Query.Data.FormatItem.Category.ColumnVisible:
-                            {
-                                for (int i = rowFormat.colIndex; i <= rowFormat.colIndex2; i++)
-                                {
-                                    rowrange.Offset(null, i - 1).Resize(1, 1).EntireColumn.Width = 0;
-                                }
-                                break;
                             }
                     }
                 }

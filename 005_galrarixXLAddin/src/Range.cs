@@ -1292,14 +1292,11 @@ namespace galrarix.XLAddin
                     switch (ColumnBindings[i].DataType)
                     {
                         case CalDataType.String:
-                        case CalDataType.String:
-                        case CalDataType.String:
                             t.ListColumns.Item(i).Range.NumberFormat = "@";
                             break;
                         case CalDataType.Date:
                             t.ListColumns.Item(i).Range.NumberFormat = ci.DateTimeFormat.ShortDatePattern;
                             break;
-                        case CalDataType.DateTime:
                         case CalDataType.DateTime:
                             // The first general ('g') date-time pattern has "tt" replaced by "ss",
                             // so a 12-hour AM/PM pattern shows seconds instead of the marker.
@@ -1312,10 +1309,6 @@ namespace galrarix.XLAddin
                             t.ListColumns.Item(i).Range.NumberFormat = ci.DateTimeFormat.ShortTimePattern;
                             break;
                         case CalDataType.Decimal:
-                        case CalDataType.Decimal:
-                        case CalDataType.Integer:
-                        case CalDataType.Integer:
-                        case CalDataType.Integer:
                             break;
                         default:
                             break;
