@@ -782,7 +782,7 @@ namespace galrarix.XLAddin
 
                     switch (rowFormat.category)
                     {
-                        case galrarix.Query.Data.FormatItem.Category.ForeColor:
+                        case galrarix.Query.Data.FormatItem.Category.ColumnText:
                             {
                                 if (rowFormat.foreColor.Length > 0)
                                 {
@@ -887,16 +887,6 @@ namespace galrarix.XLAddin
                                 }
                                 break;
                             }
-                        case galrarix.Query.Data.FormatItem.Category.ColumnText:
-                            {
-                                for (int i = rowFormat.colIndex; i <= rowFormat.colIndex2; i++)
-                                {
-                                    // Text colour is set to the background colour, so the value is
-                                    // still in the cell but cannot be seen.
-                                    rowrange.Offset(null, i - 1).Resize(1, 1).Font.Color = rowrange.Offset(null, i - 1).Resize(1, 1).BackColor;
-                                }
-                                break;
-                            }
                         case galrarix.Query.Data.FormatItem.Category.BackColor:
                             {
                                 System.Drawing.Color fore = rowFormat.ConvertToDrawingColor(rowFormat.backColor, false);
@@ -907,14 +897,13 @@ namespace galrarix.XLAddin
                                 }
                                 break;
                             }
-                            }
-                        case galrarix.Query.Data.FormatItem.Category.ColumnVisible:
+                        case galrarix.Query.Data.FormatItem.Category.ForeColor:
                             {
+                                System.Drawing.Color fore = rowFormat.ConvertToDrawingColor(rowFormat.foreColor, false);
+
                                 for (int i = rowFormat.colIndex; i <= rowFormat.colIndex2; i++)
                                 {
-                                    // The leading apostrophe makes Excel store the replacement
-                                    // value as text.
-                                    rowrange.Offset(null, i - 1).Resize(1, 1).Value = "'" + rowFormat.value;
+                                    rowrange.Offset(null, i - 1).Resize(1, 1).Font.Color = fore;
                                 }
                                 break;
                             }
@@ -923,6 +912,13 @@ namespace galrarix.XLAddin
                                 rowrange.RowHeight = 0;
                                 break;
                             }
+                        case galrarix.Query.Data.FormatItem.Category.ColumnVisible:
+                            {
+                                for (int i = rowFormat.colIndex; i <= rowFormat.colIndex2; i++)
+                                {
+                                    rowrange.Offset(null, i - 1).Resize(1, 1).EntireColumn.Width = 0;
+                                }
+                                break;
                             }
                     }
                 }
