@@ -119,7 +119,7 @@ namespace galrarix.XLAddin
                     //Set Width
                     string s = "";
                     galrarix.Library.WinRegistry.RegFind(galrarix.Library.WinRegistry.RegCatetory.HKEY_CURRENT_USER, @"Software\Jalranex\",
-                                "SlicerCTPUserControl_Width", ref  s, "200");
+                                "SlicerCTPUserControl_Width", out s, "200");
                     // The width comes from the registry with a default of 200; a value that does
                     // not fit in a short throws here, before the pane is registered.
                     ctpSlicer.Width = System.Convert.ToInt16(s);

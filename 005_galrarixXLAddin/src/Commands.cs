@@ -136,7 +136,7 @@ namespace galrarix.XLAddin
                 Worksheet wks = new Worksheet(StaticCore.Excel.ActiveSheet);
 
                 // A missing writeback only shows a message; the form still opens.
-                galrarix.Types.Writeback.Writeback test = WritebackHelper.Deserialise(wks.Parent.Storage, shapeString);
+                galrarix.XLAddin.Types.Writeback test = WritebackHelper.Deserialise(wks.Parent.Storage, shapeString);
                 if (test == null) { System.Windows.Forms.MessageBox.Show(shapeString + " does not exist."); }
                 frmLookup = new galrarix.XLAddin.Forms.WritebackLookup(shapeString, wks, singleRow, DataEntryOnly);
 
@@ -1386,12 +1386,11 @@ namespace galrarix.XLAddin
                 {
                     if (relItem.category == galrarix.Schema.Hierarchy.Category.Field)
                     {
-                        // Fields suppressed at root level, with suppressed filters, or restricted
-                        // to writeback only are left out of the export.
+                        // Fields suppressed at root level or with suppressed filters are left out of
+                        // the export.
                         if ((relItem.field != null
                             && !(relItem.field.item.behaviour.suppressAtRootLevel)
-                            && (!(relItem.field.item.behaviour.filter.mandatory == galrarix.Schema.Field.FilterMandatoryOptions.Suppress))
-                            && (!(relItem.field.item.behaviour.filter.restrict == galrarix.Schema.Field.FilterRestrictions.None))))
+                            && (!(relItem.field.item.behaviour.filter.restrict == galrarix.Schema.Field.FilterRestrictions.Suppress))))
                         {
                             galrarix.Schema.Field.Item field = relItem.field.item;
                             if ((!(field == null) && field.category == galrarix.Schema.Field.Category.Join))

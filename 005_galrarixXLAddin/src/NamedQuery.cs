@@ -212,7 +212,7 @@ namespace galrarix.XLAddin
                 QueryDialogueStatic.TargetCell = null; //Must be null as dialogue has dependacy on validity of range object, also should not be commit out
                 QueryDialogueStatic.Command = _command;
 
-                Types.Query.Resolver.Delegate resolver = new Types.Query.Resolver.Delegate(ExcelReferenceResolver.ResolveValues, "=", "'=", "{=");
+                galrarix.Types.Query.Resolver.Delegate resolver = new galrarix.Types.Query.Resolver.Delegate(ExcelReferenceResolver.ResolveValues, "=", "'=", "{=");
 
                 bool UseLocalDataset = false;
                 if (Functions._UseLocalDataset 

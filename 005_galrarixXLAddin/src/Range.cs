@@ -1788,7 +1788,7 @@ namespace galrarix.XLAddin
         /// The argument order matches the Excel Address call: row absolute, column absolute, 1 for
         /// A1 reference style, external. With External true the workbook and sheet are included.
         /// </summary>
-        internal string Address(bool RowAbsolute, bool ColAbsolute, bool External)
+        internal string Address(bool RowAbsolute, bool ColAbsolute, bool External = false)
         {
             try
             {

@@ -85,7 +85,7 @@ namespace galrarix.XLAddin
         {
             try
             {
-                string regPath = @"Software\" + galrarix.XLAddin.Core.environment.projectName + @"\UserSettings";  // Saved under this registry key.
+                string regPath = @"Software\" + galrarix.Core.environment.projectName + @"\UserSettings";  // Saved under this registry key.
                 object regValue;
                 galrarix.Library.WinRegistry.RegFind(galrarix.Library.WinRegistry.RegCatetory.HKCU, 
                                                     regPath, 
@@ -126,12 +126,12 @@ namespace galrarix.XLAddin
                             // The saved language code is read before LoadSettings and Startup run,
                             // and it is applied to the new localization afterwards.
                             string currentlangCode = StaticCore.LanguageClientDefaultGet();
-                            galrarix.XLAddin.Core.environment.LoadSettings();
+                            galrarix.Core.environment.LoadSettings();
                             //Client
-                            galrarix.XLAddin.Core mdCore = new galrarix.XLAddin.Core();
+                            galrarix.Core mdCore = new galrarix.Core();
                             string launcomponentInformation = "";
                             mdCore.client.Startup(true /*include new components*/, out launcomponentInformation /*Out: information message relating to new components installed*/);
-                            _localization = new galrarix.Windows.Localization(new galrarix.XLAddin.Localization(mdCore, true));
+                            _localization = new galrarix.Windows.Localization(new galrarix.Localization(mdCore, true));
                             _localization.languageCode = currentlangCode;
                         }
                     }
@@ -505,7 +505,7 @@ namespace galrarix.XLAddin
                     {
                         _gateway.process.applicationObject = Excel.ApplicationObject;
                         _gateway.process.applicationParentWin = _ExcelIWin32Window;
-                        _gateway.schema.solution.hostEnvironment = Solution.HostEnvironment.XL;
+                        _gateway.schema.solution.hostEnvironment = galrarix.Schema.Solution.HostEnvironment.OfficeExcel;
                     }
                     if (ExcelRibbon != null)
                     {

@@ -583,7 +583,7 @@ namespace galrarix.XLAddin
             }
         }
 
-        public void Copy(object WorksheetBefore, object WorksheetAfter)
+        public void Copy(object WorksheetBefore, object WorksheetAfter = null)
         {
             lock (CopyLock)
             {

@@ -229,7 +229,7 @@ namespace galrarix.XLAddin.Forms
         /// Adds one section node with a child per group and returns it even when it was removed for
         /// being empty, so the caller's later insert goes to a detached node.
         /// </summary>
-        public static TreeNode  AddChildren(TreeNodeCollection Nodes, string Text, IEnumerable<IGrouping<string,mdAuditorRange>> collection, int ImageIndex, Dictionary<string,List<object>> attributes = null)
+        public static TreeNode  AddChildren(TreeNodeCollection Nodes, string Text, IEnumerable<IGrouping<string,mdAuditorRange>> collection, int ImageIndex = 0, Dictionary<string,List<object>> attributes = null)
         {
             var cnt = collection.Count();
             TreeNode TN = Nodes.Add(Text + (cnt < 1 ? "" : " : " + cnt.ToString()));
