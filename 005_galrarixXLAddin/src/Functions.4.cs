@@ -102,7 +102,7 @@ namespace galrarix.XLAddin
             CheckLicense(command);
             try
             {
-                result = galrarix.Engine.PrepareData.prepareDataForExcel(ref command);
+                result = PrepareData.prepareDataForExcel(ref command);
 
             }
             catch (Exception)
@@ -474,7 +474,7 @@ namespace galrarix.XLAddin
             byte[] image = null;
             try
             {
-                image = (byte[])galrarix.Engine.PrepareData.prepareDataForExcel(ref command);
+                image = (byte[])PrepareData.prepareDataForExcel(ref command);
 
             }
             catch (Exception)
