@@ -376,7 +376,7 @@ namespace galrarix.XLAddin.Forms
             // The box is cleared before the commit, and the thread is reloaded afterwards to show
             // the new note.
             textBox1.Text = "";
-            StaticCore.Gateway(true).query.AnnotationsCommit(StaticCore.UserSessionID, "", _newAnnotationAction, ref o);
+            StaticCore.Gateway(true).query.AnnotationsCommit(StaticCore.UserSessionID, "", _newAnnotationAction, out o);
             RefreshAnnotions();
         }
 
