@@ -310,19 +310,19 @@ namespace galrarix.XLAddin
                 // A mode with no case leaves the Edit Query item without a picture.
                 switch (command.mode)
                 {
-                    case Command.QueryMode.DetailedReport:
+                    case QueryMode.Detail:
                         SetCommandControlPicture("QueryModeDetailedReport", obj5);
                         break;
 
-                    case Command.QueryMode.SummaryReport:
+                    case QueryMode.Summary:
                         SetCommandControlPicture("QueryModeSummaryReport", obj5);
                         break;
 
-                    case Command.QueryMode.Aggregation:
+                    case QueryMode.Aggregation:
                         SetCommandControlPicture("QueryModeAggregation", obj5);
                         break;
 
-                    case Command.QueryMode.Reference:
+                    case QueryMode.Reference:
                         SetCommandControlPicture("QueryModeReference", obj5);
                         break;
                 }

@@ -1023,7 +1023,7 @@ namespace galrarix.XLAddin
                         {
                             // Table codes are processed in the reverse of the given or server load
                             // order.
-                            tableStr = tables.Split(',').Reverse().ToArray();
+                            tableStr = Enumerable.Reverse(tables.Split(',')).ToArray();
                         }
                         else
                         {
@@ -1037,7 +1037,7 @@ namespace galrarix.XLAddin
                                 // order. Empty entries from that list are skipped in the loop
                                 // below.
                                 string __tables = g.schema.table.GetLoadDataOrder(StaticCore.UserSessionID, servicecode, ProductUniqueCode, objTable._allowMultipleSelectList, false);
-                                tableStr = __tables.Split(',').Reverse().ToArray();
+                                tableStr = Enumerable.Reverse(__tables.Split(',')).ToArray();
                             }
 
                         }

@@ -886,11 +886,11 @@ namespace galrarix.XLAddin
 
                                 DataList outlist = new DataList();
                                 int skiprows = 0;
-                                Localization localization = null;
+                                galrarix.Windows.Localization localization = null;
                                 var gx = StaticCore.Gateway(false);
                                 if (gx != null)
                                 {
-                                    localization = new Localization(gx.server.languages.LocalizationCreate());
+                                    localization = new galrarix.Windows.Localization(gx.server.languages.LocalizationCreate());
                                 }
                                 // The writeback definition is read from the active workbook's
                                 // storage, which is the target workbook after the Activate call

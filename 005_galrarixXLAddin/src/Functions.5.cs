@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Globalization;
 using System.Linq;
-using Excel = Microsoft.Office.Interop.Excel;
 using galrarix.Types;
 using Microsoft.VisualBasic;
 using xll=ExcelDna.Integration.XlCall;
@@ -1078,13 +1077,13 @@ namespace galrarix.XLAddin
 
         public static int mdDrillonTableRowSummary()
         {
-            return mdDrillonTableRow(QueryMode.SELECT);
+            return mdDrillonTableRow(galrarix.Query.QueryMode.Summary);
         }
 
         public static int mdDrillonTableRowDetail()
 
         {
-            return mdDrillonTableRow(QueryMode.SELDETAIL);
+            return mdDrillonTableRow(galrarix.Query.QueryMode.Detail);
         }
 
         private sealed class ButtonBindingsBinder : System.Runtime.Serialization.SerializationBinder

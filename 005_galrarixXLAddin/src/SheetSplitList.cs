@@ -359,7 +359,7 @@ namespace galrarix.XLAddin
                         {
                             try
                             {
-                                if (StaticCore.Gateway(true).query.FilterMapFind(StaticCore.UserSessionID, "", sheetName, ref fmi))
+                                if (StaticCore.Gateway(true).query.FilterMapFind(StaticCore.UserSessionID, "", sheetName, out fmi))
                                 {
 
                                     if (fmi.description.Length > 0)

@@ -204,7 +204,7 @@ namespace galrarix.XLAddin
             }
 
             if (localization == null)
-                localization = new Localization(StaticCore.Gateway().server.languages.LocalizationCreate());
+                localization = new galrarix.Windows.Localization(StaticCore.Gateway().server.languages.LocalizationCreate());
 
             query = new Query.Command.Item(galrarix.Query.QueryMode.Detail, serviceCode, wb.ProductCode, wb.Table);
 

@@ -113,7 +113,7 @@ namespace galrarix.XLAddin.Forms
                                 string tableDescription = null;
                                 if (!dicTableName.TryGetValue(qi.Command.ToString(), out tableDescription))
                                 {
-                                    galrarix.Schema.Table.Item table;
+                                    galrarix.Types.Table.Item table;
                                     var tableresult = StaticCore.Gateway(true).schema.table.GetItem(StaticCore.UserSessionID, qi.Command, out table);
                                     if (tableresult == true)
                                     {

@@ -1,6 +1,6 @@
 using System.Windows.Forms;
 
-namespace galrarix.XLAddin.Forms
+namespace galrarix.XLAddin
 {
     /// <summary>
     /// Lists the named queries stored in the active workbook.

@@ -1,6 +1,6 @@
 using System.Windows.Forms;
 
-namespace galrarix.XLAddin.Forms
+namespace galrarix.XLAddin
 {
     /// <summary>
     /// Shows the properties of the selected cell's add-in object (query, table, split) in a
