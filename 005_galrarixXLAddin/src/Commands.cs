@@ -1490,7 +1490,7 @@ namespace galrarix.XLAddin
                 wks.Parent.Storage.SetValue(table_ext + shortGguid, _newQuery.SerializeStringWrite(), false, galrarix.XLAddin.StorageType.QueryCommand);
 
 
-                string strFormula = FormulaBuilder.build(FormulaBuilder.FormulaType.mdTableDL, table_ext + shortGguid, table_ext + shortGguid, _newQuery.ToString());
+                string strFormula = FormulaBuilder.build(FormulaBuilder.FormulaType.mdTableDL, table_ext + shortGguid, table_ext + shortGguid, _newQuery.ToString(), null);
                 string sheetCaption = table.description.ToString();
                 if (!String.IsNullOrEmpty(superFieldValue))
                     sheetCaption = superFieldValue + " "+ sheetCaption;

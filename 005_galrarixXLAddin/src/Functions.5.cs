@@ -483,7 +483,7 @@ namespace galrarix.XLAddin
                         {
                             // The localised success text receives the affected-record count, and
                             // the count also appears in the fallback text.
-                            object g = StaticCore.LanguageTextDefGet("WritebackRecordsWereAffected",statuslist.recordsAffected.ToString(),statuslist.recordsAffected.ToString() + " records were affected");
+                            string g = StaticCore.LanguageTextDefGet("WritebackRecordsWereAffected",statuslist.recordsAffected.ToString(),statuslist.recordsAffected.ToString() + " records were affected");
                             double s = 0;
                             try
                             {

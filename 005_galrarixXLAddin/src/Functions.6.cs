@@ -33,7 +33,7 @@ namespace galrarix.XLAddin
                 // table, sheet and list lookups below.
                 if (StaticCore.Excel.ActiveCell.Formula.ToString().StartsWith("="))
                 {
-                    command = galrarix.Query.Library.Drilldown.GetCommandFromRange(StaticCore.Excel.ActiveCell);
+                    command = Drilldown.GetCommandFromRange(StaticCore.Excel.ActiveCell);
                     if (command != null)
                     {
                         galrarix.XLAddin.Menus.mdDrilldown();
@@ -74,7 +74,7 @@ namespace galrarix.XLAddin
                             if (rlist.Column <= _Range.Column && rlist.Column + wide >= _Range.Column && rlist.Row <= _Range.Row && rlist.Row + high >= _Range.Row)
                             {
                                 ListR1 = rlist;
-                                command = galrarix.Query.Library.Drilldown.GetCommandFromRange(rlist);
+                                command = Drilldown.GetCommandFromRange(rlist);
                             }
                         }
                         catch
@@ -185,7 +185,7 @@ namespace galrarix.XLAddin
                         }
                     }
                 }
-                new galrarix.Query.Command.Objects.DrillLinkDetails(commandClone).ResolveSeedQuery(commandClone);
+                new galrarix.Query.Command.Objects.DrillLinkDetails(commandClone, false).ResolveSeedQuery(commandClone);
                 new galrarix.Windows.Query.QueryDrillLaunch(StaticCore.Gateway(true), StaticCore.UserSessionID, commandClone, QueryMode).Show(StaticCore.ExcelIWin32Window);
                 return -1;
 
@@ -421,7 +421,7 @@ IsVolatile = false, IsMacroType = false)]
                             if (rlist.Column <= reng.Column && rlist.Column + wide >= reng.Column && rlist.Row <= reng.Row && rlist.Row + high >= reng.Row)
                             {
                                 ListR1 = rlist;
-                                command = galrarix.Query.Library.Drilldown.GetCommandFromRange(rlist);
+                                command = Drilldown.GetCommandFromRange(rlist);
                             }
                         }
                         catch
@@ -435,7 +435,7 @@ IsVolatile = false, IsMacroType = false)]
                 {
                     if (StaticCore.Excel.ActiveCell.Formula.ToString().StartsWith("="))
                     {
-                        command = galrarix.Query.Library.Drilldown.GetCommandFromRange(StaticCore.Excel.ActiveCell);
+                        command = Drilldown.GetCommandFromRange(StaticCore.Excel.ActiveCell);
                     }
                     if (StaticCore.Gateway() != null)
                     {

@@ -538,7 +538,7 @@ namespace galrarix.XLAddin
         /// <summary>
         /// Exposes Excel's enumerator. It is null if the range cannot be enumerated.
         /// </summary>
-        internal IEnumerator GetEnumerator()
+        public IEnumerator GetEnumerator()
         {
             return (IEnumerator)_GetEnum();
         }
@@ -607,14 +607,6 @@ namespace galrarix.XLAddin
             }
         }
         [DebuggerStepThrough()]
-        /// <summary>
-        /// The cells of the range, one Range per cell (Excel's _NewEnum), so a foreach walks them.
-        /// </summary>
-        public System.Collections.IEnumerator GetEnumerator()
-        {
-            return (System.Collections.IEnumerator)_rangeType.InvokeMember("_NewEnum", BindingFlags.InvokeMethod, null, _range, null, StaticCore.Excel.CultureInfo);
-        }
-
         internal Range Resize(object rowSize = null, object columnSize = null)
         {
             try

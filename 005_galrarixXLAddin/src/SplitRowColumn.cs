@@ -258,7 +258,7 @@ namespace galrarix.XLAddin
         /// </summary>
         private void GetLookupValues(Worksheet ParentWorksheet, Range rng, string formula, string filterName)
         {
-            ParseableParameters _formulaparams;
+            List<string> _formulaparams;
 
             // This flag must be set before activating the cell, because getActiveCellQueryName
             // then fills LookupWindow's command and parameters. It is reset straight after.
@@ -271,8 +271,8 @@ namespace galrarix.XLAddin
             catch { }
             StaticCore.LookupWindow.ShowLookupWindow = false;
             galrarix.Query.Command.Item _command = StaticCore.LookupWindow._command;
-            Dictionary<string, List<string>> _queryParameters = StaticCore.LookupWindow._queryParameters;
-            List<string> _unresolvedCommand = StaticCore.LookupWindow.UnresolvedCommand;
+            var _queryParameters = StaticCore.LookupWindow._queryParameters;
+            var _unresolvedCommand = StaticCore.LookupWindow.UnresolvedCommand;
             _formulaparams = ExcelFormulaDeParse.GetParameters(formula, ParentWorksheet);
             int filterNo = -1;
             for (int i = 0; i < _command.filter.items.Count; i++)
