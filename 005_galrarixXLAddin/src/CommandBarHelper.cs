@@ -433,9 +433,9 @@ namespace galrarix.XLAddin
             {
                 return ((Command.Objects.ItemDetails)outputItem.details).field.GetIconKey();
             }
-            if ((outputItem.details is Editor.ItemDetails))
+            if ((outputItem.details is galrarix.Query.Editor.ItemDetails))
             {
-                return ((Editor.ItemDetails)outputItem.details).field.iconKey;
+                return ((galrarix.Query.Editor.ItemDetails)outputItem.details).field.iconKey;
             }
             return "";
         }

@@ -15,6 +15,7 @@ using galrarix.Schema.Field;
 using galrarix.XLAddin.Addin;
 using galrarix.Windows;
 using galrarix.Windows.Lookup;
+using Reference = galrarix.XLAddin.Types.Reference;
 using galrarix.Query.Data;
 using galrarix.XLAddin.Types;
 using galrarix.XLAddin;

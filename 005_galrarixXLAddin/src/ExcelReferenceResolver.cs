@@ -1,7 +1,7 @@
 using ExcelDna.Integration;
 using galrarix.Query.Command;
 using galrarix.Types.Query.Resolver;
-using galrarix.Windows.Lookup.Generic;
+using static galrarix.Windows.Lookup.Generic;
 using System.Collections.Generic;
 using System.Text;
 using System.Text.RegularExpressions;

@@ -19,6 +19,9 @@ using galrarix.XLAddin.Forms;
 using galrarix.XLAddin.Types;
 using Command = galrarix.Query.Command;
 using Lookup = galrarix.Windows.Lookup;
+using List = galrarix.Windows.Lookup.List;
+using QueryMode = galrarix.Query.QueryMode;
+using Reference = galrarix.XLAddin.Types.Reference;
 
 namespace galrarix.XLAddin.Forms
 {
@@ -709,7 +712,7 @@ namespace galrarix.XLAddin.Forms
                                     // The lookup query reuses the first filter of _query as the
                                     // super-field filter, cut down to a single empty value with
                                     // the Equal operator.
-                                    Command.Item _queryTemp = new Command.Item(QueryMode.Lookup, this._query.productCode);
+                                    Command.Item _queryTemp = new Command.Item(QueryMode.Lookup, this._query.serviceCode, this._query.productCode, "");
                                     _queryTemp.filter.Add(_query.filter.items[0]);
                                     _queryTemp.filter.items[0].items.Clear();
 
@@ -717,7 +720,7 @@ namespace galrarix.XLAddin.Forms
                                     _queryTemp.filter.items[0].items.Add(new Query.Command.FilterValue(""));
                                     if (_lookupListView.Display(StaticCore.UserSessionID, _queryTemp,0,Generic.DisplayMode.Normal))
                                     {
-                                        this._query.filter.items[0] = _queryTemp.filter.items[0].Clone();
+                                        this._query.filter.items[0] = _queryTemp.filter.items[0].Clone(true);
                                         this._writeback.SuperFieldValue = _queryTemp.filter.items[0].items[0].value;
                                         // Retries validation with the chosen company. No, Cancel,
                                         // a cancelled lookup or an exception all end the load
