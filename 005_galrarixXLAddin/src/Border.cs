@@ -98,7 +98,7 @@ namespace galrarix.XLAddin
             if (!this.disposed)
             {
                 if (_border != null)
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(_border);
+                    Disposable.Release(_border);
 
                 _border = null;
 

@@ -71,7 +71,7 @@ namespace galrarix.XLAddin
                 // Releases the COM reference once; after disposal the getters and setters fail
                 // because the wrapped object is null.
                 if (_BuiltInProperty != null)
-                    Marshal.ReleaseComObject(_BuiltInProperty);
+                    Disposable.Release(_BuiltInProperty);
                 _BuiltInProperty = null;
                 disposed = true;
             }

@@ -83,7 +83,7 @@ namespace galrarix.XLAddin
         {
             // Release the COM object.
                 if (_Button != null)
-                    Marshal.ReleaseComObject(_Button);
+                    Disposable.Release(_Button);
 
                 _Button = null;
             // Note that this is not thread safe.

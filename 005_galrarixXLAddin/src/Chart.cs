@@ -45,7 +45,7 @@ namespace galrarix.XLAddin
         void IDisposable.Dispose()
         {
             if (_chart != null)
-                Marshal.ReleaseComObject(_chart);
+                Disposable.Release(_chart);
         }
 
         internal string Name

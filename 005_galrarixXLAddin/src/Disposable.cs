@@ -22,6 +22,15 @@ namespace galrarix.XLAddin
 
         #endregion
 
+        /// <summary>
+        /// Releases a COM reference; a managed object (no runtime callable wrapper) has nothing to release.
+        /// </summary>
+        internal static void Release(object obj)
+        {
+            if (obj != null && Marshal.IsComObject(obj))
+                Marshal.ReleaseComObject(obj);
+        }
+
         #region IDisposable Members
 
         public void Dispose()

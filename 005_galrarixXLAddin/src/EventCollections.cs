@@ -875,7 +875,7 @@ namespace galrarix.XLAddin
                     _list = null;
                 }
                 if (_baseCollection != null)
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(_baseCollection);
+                    Disposable.Release(_baseCollection);
 
                 _baseCollection = null;
 

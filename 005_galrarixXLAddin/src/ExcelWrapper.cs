@@ -758,7 +758,7 @@ namespace galrarix.XLAddin
 				sink.Dispose();
 
 				if (excelApplicationObject != null)
-					Marshal.ReleaseComObject(this.excelApplicationObject);
+					Disposable.Release(this.excelApplicationObject);
 
 				this.excelApplicationObject = null;
 

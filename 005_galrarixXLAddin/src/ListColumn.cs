@@ -199,7 +199,7 @@ namespace galrarix.XLAddin
                 {
                     // Once this runs, every member on this wrapper throws or falls back to its
                     // failure value.
-                    Marshal.ReleaseComObject(_ListColumn);
+                    Disposable.Release(_ListColumn);
                 }
                 _ListColumn = null;
                 disposed = true;

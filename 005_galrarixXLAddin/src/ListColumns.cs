@@ -80,7 +80,7 @@ namespace galrarix.XLAddin
             {
                 if (_ListColumns != null)
                 {
-                    Marshal.ReleaseComObject(_ListColumns);
+                    Disposable.Release(_ListColumns);
                 }
                 _ListColumns = null;
                 disposed = true;

@@ -557,7 +557,7 @@ namespace galrarix.XLAddin
             {
                 if (_ListObject != null)
                 {
-                    Marshal.ReleaseComObject(_ListObject);
+                    Disposable.Release(_ListObject);
                 }
                 _ListObject = null;
                 disposed = true;

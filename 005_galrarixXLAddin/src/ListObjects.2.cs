@@ -93,7 +93,7 @@ namespace galrarix.XLAddin
             {
                 if (this.m_ListObjects != null)
                 {
-                    Marshal.ReleaseComObject(this.m_ListObjects);
+                    Disposable.Release(this.m_ListObjects);
                 }
                 this.m_ListObjects = null;
                 this.disposed = true;

@@ -45,7 +45,7 @@ namespace galrarix.XLAddin
             {
                 if (this.m_Name != null)
                 {
-                    Marshal.ReleaseComObject(this.m_Name);
+                    Disposable.Release(this.m_Name);
                 }
                 this.m_Name = null;
                 this.disposed = true;

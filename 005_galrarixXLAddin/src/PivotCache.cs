@@ -71,7 +71,7 @@ namespace galrarix.XLAddin
             {
                 // Release everything
                 if (_pivotCache != null)
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(_pivotCache);
+                    Disposable.Release(_pivotCache);
                 _pivotCache = null;
                 disposed = true;
             }

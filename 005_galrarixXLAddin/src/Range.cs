@@ -2024,7 +2024,7 @@ namespace galrarix.XLAddin
                 // integer outlives the call.
                 object areas = _rangeType.InvokeMember("Areas", BindingFlags.GetProperty, null, _range, null, StaticCore.Excel.CultureInfo);
                 object val = areas.GetType().InvokeMember("Count", BindingFlags.GetProperty, null, areas, null, StaticCore.Excel.CultureInfo);
-                Marshal.ReleaseComObject(areas);
+                Disposable.Release(areas);
                 return (int)val;
             }
         }
@@ -2243,9 +2243,9 @@ namespace galrarix.XLAddin
             if (!disposed)
             {
                 if (_range != null)
-                    Marshal.ReleaseComObject(_range);
+                    Disposable.Release(_range);
                 if (_wks != null)
-                    Marshal.ReleaseComObject(_wks);
+                    Disposable.Release(_wks);
                 _rangeType = null;
                 _range = null;
                 _wks = null;

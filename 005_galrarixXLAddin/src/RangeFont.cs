@@ -166,7 +166,7 @@ namespace galrarix.XLAddin
             if (!this.disposed)
             {
                 if (_font != null)
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(_font);
+                    Disposable.Release(_font);
 
                 _font = null;
 

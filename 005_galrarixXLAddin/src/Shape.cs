@@ -152,7 +152,7 @@ namespace galrarix.XLAddin
         {
             if (!this.disposed)
             {
-                if (this._shape != null) System.Runtime.InteropServices.Marshal.ReleaseComObject(this._shape);
+                if (this._shape != null) Disposable.Release(this._shape);
                 _shape = null;
                 this.disposed = true;
             }

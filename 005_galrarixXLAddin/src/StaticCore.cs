@@ -829,7 +829,7 @@ namespace galrarix.XLAddin
 
                 if (ExcelRibbon != null)
                 {
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(ExcelRibbon);
+                    Disposable.Release(ExcelRibbon);
                 }
                 if (_excelWrapper != null)
                 {

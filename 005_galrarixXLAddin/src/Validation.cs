@@ -109,7 +109,7 @@ namespace galrarix.XLAddin
         {
             if (!this.disposed)
             {
-                if (_validation != null) System.Runtime.InteropServices.Marshal.ReleaseComObject(_validation);
+                if (_validation != null) Disposable.Release(_validation);
                 _validation = null;
                 this.disposed = true;
             }

@@ -79,7 +79,7 @@ namespace galrarix.XLAddin
                             }
                             // Each item is released inside the loop so references don't pile up on
                             // large slicers.
-                            Marshal.ReleaseComObject(row);
+                            Disposable.Release(row);
                             row = null;
                         }
                     }
@@ -92,12 +92,12 @@ namespace galrarix.XLAddin
             }
             if (slc != null)
             {
-                Marshal.ReleaseComObject(slc);
+                Disposable.Release(slc);
                 slc = null;
             }
             if (slis != null)
             {
-                Marshal.ReleaseComObject(slis);
+                Disposable.Release(slis);
                 slis = null;
             }
 
@@ -453,7 +453,7 @@ namespace galrarix.XLAddin
                 }
                 // Only the workbook reference is released. The static type cache and the storage
                 // object stay as they are.
-                if (this._workbook != null) System.Runtime.InteropServices.Marshal.ReleaseComObject(this._workbook);
+                if (this._workbook != null) Disposable.Release(this._workbook);
                 _workbook = null;
                 this.disposed = true;
             }

@@ -1045,7 +1045,7 @@ namespace galrarix.XLAddin
             {
                 if (_worksheet != null)
                 {
-                    Marshal.ReleaseComObject(_worksheet);
+                    Disposable.Release(_worksheet);
                     
 
                 }

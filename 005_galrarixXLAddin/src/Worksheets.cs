@@ -145,7 +145,7 @@ namespace galrarix.XLAddin
 				// Call the appropriate methods to clean up unmanaged resources here.
 				// release the COm Ref Object
 				if (_worksheets != null)
-					Marshal.ReleaseComObject(_worksheets);
+					Disposable.Release(_worksheets);
 				// Clearing the field after release keeps a second Dispose from releasing the same
 				// COM reference twice.
 				_worksheets = null;
