@@ -214,8 +214,8 @@ public class QueryDefineAdditionalModes
 [System.Xml.Serialization.XmlIgnore]
 public Types.Query.Resolver.Delegate resolverDelegate;
 
-  public Query.Command.QueryMode defaultQueryMode;
-  public Query.Command.Item parentQueryItem;
+  public galrarix.Query.QueryMode defaultQueryMode;
+  public galrarix.Query.Command.Item parentQueryItem;
   public bool subQueryOutput;
   public bool drillThroughMode;
   public bool unionQuery;
