@@ -82,11 +82,12 @@ namespace ExcelDna.Integration.CustomUI
 
     public delegate Bitmap GetImageDelegate(string imageName);
 
+    /// <summary>An Office command bar control; text properties read "" when not set, as Office's do.</summary>
     public class CommandBarControl
     {
-        public string Caption { get; set; }
-        public string Tag { get; set; }
-        public string OnAction { get; set; }
+        public string Caption { get; set; } = "";
+        public string Tag { get; set; } = "";
+        public string OnAction { get; set; } = "";
         public bool BeginGroup { get; set; }
         public int Style { get; set; }
         public object Picture { get; set; }
@@ -158,9 +159,9 @@ namespace ExcelDna.Integration.CustomUI
                 if (e.Name.LocalName == "popup") c = new CommandBarPopup();
                 else if (e.Name.LocalName == "button") c = new CommandBarControl();
                 else continue;
-                c.Caption = (string)e.Attribute("caption");
-                c.Tag = (string)e.Attribute("tag");
-                c.OnAction = (string)e.Attribute("onAction");
+                c.Caption = (string)e.Attribute("caption") ?? "";
+                c.Tag = (string)e.Attribute("tag") ?? "";
+                c.OnAction = (string)e.Attribute("onAction") ?? "";
                 c.BeginGroup = (string)e.Attribute("beginGroup") == "true";
                 into.Add(c);
                 _loaded.Add(c);
