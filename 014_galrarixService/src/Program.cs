@@ -14,7 +14,6 @@ using galrarix.Debug;
 using galrarix.Types;
 using galrarix.Client.Settings;
 using galrarix.Library;
-using galrarix.Extensions;
 using galrarix.Service.Contract;
 
 namespace galrarix.Service

@@ -5,17 +5,12 @@ using System.Collections.Generic;
 using System.Collections.Concurrent;
 using galrarix.Library;
 using galrarix.AR.Library;
-using galrarix.Engine.Notices;
 using galrarix.Debug;
-using galrarix.QuickResult;
 using galrarix.Types;
 using galrarix.Types.Writeback;
 using galrarix.Types.User;
-using galrarix.Menu;
 using galrarix.WriteBack;
-using galrarix.Reporter.Generic;
 using galrarix.Server;
-using App;
 using galrarix.Server.UserGroup;
 using Microsoft.Win32;
 

@@ -1,11 +1,9 @@
 using galrarix.Engine;
-using galrarix.Engine.Interface;
 using galrarix.FormDesigner;
 using galrarix.Library;
 using galrarix.SellarenlisedQuery.Database;
 using galrarix.SellarenlisedQuery.Table;
 using galrarix.Schema;
-using galrarix.Schema.Client;
 using galrarix.Schema.CustomField;
 using galrarix.Schema.CustomTable;
 using galrarix.Schema.Language;

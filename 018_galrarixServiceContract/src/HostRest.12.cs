@@ -16,16 +16,9 @@ using System.Web.Script.Serialization;
 using System.Web.UI;
 using galrarix.Engine;
 using galrarix.Types;
-using galrarix.Types.BaseClasses;
-using galrarix.Types.Core;
-using galrarix.Types.DataProvider;
 using galrarix.Library;
-using galrarix.Library.Compare;
 using galrarix.Connection;
-using galrarix.LanguageHandler;
 using galrarix.Eval;
-using galrarix.Eval.Objects;
-using galrarix.Eval.Parser;
 using galrarix.Cube;
 
 

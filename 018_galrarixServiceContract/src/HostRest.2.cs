@@ -18,7 +18,6 @@ namespace galrarix.Service.Contract
     using galrarix.Library;
     using galrarix.Query.Data;
     using galrarix.Query;
-    using galrarix.Library.Serialize;
 
     public partial class HostRest : IDisposable
     {

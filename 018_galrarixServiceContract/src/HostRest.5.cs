@@ -15,15 +15,8 @@ using galrarix.Types;
 using galrarix.Library;
 using galrarix.Eval;
 using galrarix.Cube;
-using galrarix.DateLib;
-using galrarix.Eval.FnBool;
-using galrarix.Eval.FnT;
-using galrarix.Eval.FnUniverse;
-using galrarix.Eval.FnX;
 using galrarix.AR.Library;
 using Newtonsoft.Json;
-using galrarix.Eval.Json;
-using galrarix.Service.Library;
 
 namespace galrarix.Service.Contract {
     public partial class HostRest : IDisposable {

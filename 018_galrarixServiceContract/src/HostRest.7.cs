@@ -11,7 +11,6 @@ using System.ServiceModel.Channels;
 using System.Text;
 using System.Xml;
 using System.Xml.Serialization;
-using wcfSME;
 using System.Linq.Expressions;
 using Query = galrarix.Library.Query;
 using Newtonsoft.Json;

@@ -11,10 +11,7 @@ using galrarix.Query.Command;
 using galrarix.Query.Library;
 using galrarix.Query.Publish;
 using galrarix.Query.Status;
-using galrarix.Service.Contract.Restful;
-using galrarix.Service.Contract.Soap;
 using galrarix.Types;
-using galrarix.Types.Core;
 using Newtonsoft.Json;
 using System.IO.Compression;
 using System.ServiceModel;
@@ -23,7 +20,6 @@ using System.ServiceModel.Web;
 using System.Xml.Linq;
 using System.Data.SqlClient;
 using  System.Data;
-using galrarix.Eval.Client;
 
 
 namespace galrarix.Service.Contract

@@ -18,38 +18,12 @@ using System.Data.Common;
 
 using galrarix.Engine;
 
-using galrarix.Library.Authentication;
-using galrarix.Connect;
 using galrarix.Types;
 
-using galrarix.Type.JSons.Auditlogs;
-using galrarix.Type.JSons.Connectors;
-using galrarix.Type.JSons.Dashboards;
-using galrarix.Type.JSons.Dimensions;
-using galrarix.Type.JSons.Eseds;
-using galrarix.Type.JSons.Fact;
-using galrarix.Type.JSons.Fact_Comments;
-using galrarix.Type.JSons.Files;
-using galrarix.Type.JSons.FilterLists;
-using galrarix.Type.JSons.Folders;
-using galrarix.Type.JSons.Forms;
-using galrarix.Type.JSons.Imports;
-using galrarix.Type.JSons.Menus;
-using galrarix.Type.JSons.Messages;
-using galrarix.Type.JSons.Processes;
-using galrarix.Type.JSons.Reports;
-using galrarix.Type.JSons.Scorecards;
-using galrarix.Type.JSons.SharePoints;
-using galrarix.Type.JSons.Stages;
-using galrarix.Type.JSons.Templates;
-using galrarix.Type.JSons.Users;
-using galrarix.Type.JSons.Workspaces;
 
 
 using galrarix.Client;
-using galrarix.Client.Services;
 
-using galrarix.Startup;
 using Newtonsoft.Json;
 
 namespace galrarix.Service.Contract

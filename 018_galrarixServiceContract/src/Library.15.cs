@@ -17,12 +17,8 @@ using galrarix.Types;
 using galrarix.Service.Contract;
 using galrarix.Library;
 using galrarix.Query;
-using galrarix.Query.Design.API;
 using galrarix.Server;
-using galrarix.Sheet;
 using galrarix.Client.Settings;
-using galrarix.Sheet.Logic;
-using galrarix.Connect;
 
 namespace galrarix.Service.Contract
 {

@@ -12,13 +12,10 @@ using System.ServiceModel.Activation;
 using Newtonsoft.Json;
 
 using galrarix.Library;
-using galrarix.Library.Xml;
 using galrarix.Query;
 using galrarix.Query.Command;
-using galrarix.Query.Schema;
 using galrarix.Query.Publish;
 using galrarix.Query.Library;
-using galrarix.Query.Clx;
 
 namespace galrarix.Service.Contract
 {

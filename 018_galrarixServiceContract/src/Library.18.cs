@@ -4,16 +4,13 @@ using System.Collections.Generic;
 using galrarix.AR.Library;
 
 using galrarix.Cube;
-using galrarix.Cube.Analysis;
 
 using galrarix.Engine;
 using galrarix.Eval;
 
 using galrarix.Library;
-using galrarix.Librarys;
 using galrarix.Schema.Field;
 
-using galrarix.Query.Analysis;
 using galrarix.Query.Command;
 using galrarix.Query.Data;
 using galrarix.Query.Library;

@@ -19,7 +19,6 @@ using galrarix.Engine;
 using galrarix.Library;
 using galrarix.Types.Writeback;
 
-using galrarix.AR.BA1Code.Models;
 
 namespace galrarix.Service.Contract
 {

@@ -7,11 +7,9 @@ using System.Threading;
 using System.Web;
 using System.Xml.Serialization;
 
-using galrarix.Data;
 using galrarix.Eval;
 using galrarix.Library;
 using galrarix.Schema;
-using galrarix.Server.Library;
 
 namespace galrarix.Service.Contract
 {

@@ -1,7 +1,6 @@
 using galrarix.Library;
 using galrarix.Query;
 using galrarix.Types;
-using galrarix.Types.Filter;
 using galrarix.Types.Security;
 using galrarix.Query.Command;
 using galrarix.Query.Publish;

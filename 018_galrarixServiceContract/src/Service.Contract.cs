@@ -6,8 +6,6 @@ using galrarix.Query.Command;
 using galrarix.Query.Publish;
 using galrarix.Schema.Field;
 using galrarix.Schema.GeneralList;
-using galrarix.Service.Contract.Messages;
-using galrarix.Types.RulesImplementation;
 namespace galrarix.Service.Contract
 { 
 

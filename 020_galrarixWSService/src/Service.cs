@@ -11,13 +11,9 @@ using System.Reflection.Emit;
 
 using galrarix.Service.Contract;
 using galrarix.Types;
-using galrarix.Types.Desktop;
-using galrarix.UI;
 using galrarix.Client.Settings;
 using galrarix.Library;
-using galrarix.Services.Contract;
 using galrarix.Debug;
-using galrarix.Common;
 using galrarix.Client;
 using galrarix.Server.Instance;
 
