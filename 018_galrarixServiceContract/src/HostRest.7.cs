@@ -86,32 +86,32 @@ namespace galrarix.Service.Contract
 			try
 			{
 
-				string _pt = wcfSME.Library.UrlParamValueGet("type", "").Trim().ToLower();
+				string _pt = Library.UrlParamValueGet("type", "").Trim().ToLower();
 
 				RestQueryDetails _rd = new RestQueryDetails(this._sessionList);
 
 				if (_pt.Equals("gauge2"))
-					_html = wcfSME.Library.ResourceGetText("Dash-GoogleGauges.htm");
+					_html = Library.ResourceGetText("Dash-GoogleGauges.htm");
 				else if (_pt.Equals("gauge3"))
-					_html = wcfSME.Library.ResourceGetText("Dash-KendoGauge.htm");
+					_html = Library.ResourceGetText("Dash-KendoGauge.htm");
 				else if (_pt.Equals("gauge4") || _pt.Equals("gauge5"))
-					_html = wcfSME.Library.ResourceGetText("Dash-KendoGaugeLinear.htm");
+					_html = Library.ResourceGetText("Dash-KendoGaugeLinear.htm");
 				else if (_pt.Equals("gauge6") || _pt.Equals("gauge7"))
-					_html = wcfSME.Library.ResourceGetText("Dash-JqueryGaugeA.htm");
+					_html = Library.ResourceGetText("Dash-JqueryGaugeA.htm");
 				else if (_pt.StartsWith("spark"))
-					_html = wcfSME.Library.ResourceGetText("Dash-KendoSparkline.htm");
+					_html = Library.ResourceGetText("Dash-KendoSparkline.htm");
 				else if (_pt.Equals("gauge8"))
-					_html = wcfSME.Library.ResourceGetText("Dash-KendoProgress.htm");
+					_html = Library.ResourceGetText("Dash-KendoProgress.htm");
 				else if (_pt.Equals("qr"))
-					_html = wcfSME.Library.ResourceGetText("Dash-KendoQRCode.htm");
+					_html = Library.ResourceGetText("Dash-KendoQRCode.htm");
 				else
-					_html = wcfSME.Library.ResourceGetText("Dash-OpenGauge.htm");
+					_html = Library.ResourceGetText("Dash-OpenGauge.htm");
 
-				_html = _html.Replace("{_baseURL}", wcfSME.Library.UrlRootGet());
+				_html = _html.Replace("{_baseURL}", Library.UrlRootGet());
 
 				// css
 
-				string _css = wcfSME.Library.UrlParamValueGet("css", "", true);
+				string _css = Library.UrlParamValueGet("css", "", true);
 				if (_css.Length > 0)
 				{
 					if (_css.ToLower().Contains("<script") || _css.Contains("</"))
@@ -120,41 +120,41 @@ namespace galrarix.Service.Contract
 						_css = "<style type=\"text/css\">" + _css + "</style>\r\n";
 				}
 
-				_html = _html.Replace("/*_customCSS*/", wcfSME.Library.CustomCssIncludeCheck(wcfSME.Library.CustomCssCategory.Dash, null, "", _css.Length > 0, _css));
-				wcfSME.Library.CustomCssFont(wcfSME.Library.UrlParamValueGet("style", "").Trim().ToLower(), ref _html, false, true, false);
+				_html = _html.Replace("/*_customCSS*/", Library.CustomCssIncludeCheck(Library.CustomCssCategory.Dash, null, "", _css.Length > 0, _css));
+				Library.CustomCssFont(Library.UrlParamValueGet("style", "").Trim().ToLower(), ref _html, false, true, false);
 
 				// parameters
 
-				string _value = wcfSME.Library.UrlParamValueGet("value", "0", true).Trim();
-				string _value2 = wcfSME.Library.UrlParamValueGet("value2", "", true).Trim();
-				string _min = wcfSME.Library.UrlParamValueGet("min", "0", true).Trim();
-				string _max = wcfSME.Library.UrlParamValueGet("max", "100", true).Trim();
-				string _ticks = wcfSME.Library.UrlParamValueGet("ticks", "", true).Trim();
-				string _tickFormat = wcfSME.Library.UrlParamValueGet("tickFormat", "", false).Trim();
-				string _title = wcfSME.Library.UrlParamValueGet("title", "", false).Trim();
-				string _titleColor = ColourText(wcfSME.Library.UrlParamValueGet("titleColor", "", true).Trim());
-				float _titleSize = galrarix.Library.Data.ValFloat(wcfSME.Library.UrlParamValueGet("titleSize", "0", true));
-				string _title2 = wcfSME.Library.UrlParamValueGet("title2", "", false).Trim();
-				string _title2Color = ColourText(wcfSME.Library.UrlParamValueGet("title2Color", "", true).Trim());
-				float _title2Size = galrarix.Library.Data.ValFloat(wcfSME.Library.UrlParamValueGet("title2Size", "0", true));
-				string _height = SizeText(wcfSME.Library.UrlParamValueGet("height", "", true).Trim());
-				string _width = SizeText(wcfSME.Library.UrlParamValueGet("width", "", true).Trim());
-				string _yellowZone = wcfSME.Library.UrlParamValueGet("yellowzone", wcfSME.Library.UrlParamValueGet("yellowZone", "", true), true).Trim();
-				string _greyZoneColor = ColourText(wcfSME.Library.UrlParamValueGet("greyZoneColor", "", true).Trim());
-				string _yellowZoneColor = ColourText(wcfSME.Library.UrlParamValueGet("yellowZoneColor", "", true).Trim());
-				string _redZone = wcfSME.Library.UrlParamValueGet("redzone", wcfSME.Library.UrlParamValueGet("redZone", "", true), true).Trim();
-				string _redZoneColor = ColourText(wcfSME.Library.UrlParamValueGet("redZoneColor", "", true).Trim());
-				string _pointerColor = ColourText(wcfSME.Library.UrlParamValueGet("pointerColor", "", true).Trim());
-				string _backColor = ColourText(wcfSME.Library.UrlParamValueGet("backColor", "", true).Trim());
-				string _color = ColourText(wcfSME.Library.UrlParamValueGet("color", "", true).Trim());
-				int _size = galrarix.Library.Data.ValInt(wcfSME.Library.UrlParamValueGet("size", "", true).Replace("px", "").Trim());
-				string _pointerType = wcfSME.Library.UrlParamValueGet("pointerType", "", true).Trim();
-				string _orientation = wcfSME.Library.UrlParamValueGet("orientation", "", true).Trim();
+				string _value = Library.UrlParamValueGet("value", "0", true).Trim();
+				string _value2 = Library.UrlParamValueGet("value2", "", true).Trim();
+				string _min = Library.UrlParamValueGet("min", "0", true).Trim();
+				string _max = Library.UrlParamValueGet("max", "100", true).Trim();
+				string _ticks = Library.UrlParamValueGet("ticks", "", true).Trim();
+				string _tickFormat = Library.UrlParamValueGet("tickFormat", "", false).Trim();
+				string _title = Library.UrlParamValueGet("title", "", false).Trim();
+				string _titleColor = ColourText(Library.UrlParamValueGet("titleColor", "", true).Trim());
+				float _titleSize = galrarix.Library.Data.ValFloat(Library.UrlParamValueGet("titleSize", "0", true));
+				string _title2 = Library.UrlParamValueGet("title2", "", false).Trim();
+				string _title2Color = ColourText(Library.UrlParamValueGet("title2Color", "", true).Trim());
+				float _title2Size = galrarix.Library.Data.ValFloat(Library.UrlParamValueGet("title2Size", "0", true));
+				string _height = SizeText(Library.UrlParamValueGet("height", "", true).Trim());
+				string _width = SizeText(Library.UrlParamValueGet("width", "", true).Trim());
+				string _yellowZone = Library.UrlParamValueGet("yellowzone", Library.UrlParamValueGet("yellowZone", "", true), true).Trim();
+				string _greyZoneColor = ColourText(Library.UrlParamValueGet("greyZoneColor", "", true).Trim());
+				string _yellowZoneColor = ColourText(Library.UrlParamValueGet("yellowZoneColor", "", true).Trim());
+				string _redZone = Library.UrlParamValueGet("redzone", Library.UrlParamValueGet("redZone", "", true), true).Trim();
+				string _redZoneColor = ColourText(Library.UrlParamValueGet("redZoneColor", "", true).Trim());
+				string _pointerColor = ColourText(Library.UrlParamValueGet("pointerColor", "", true).Trim());
+				string _backColor = ColourText(Library.UrlParamValueGet("backColor", "", true).Trim());
+				string _color = ColourText(Library.UrlParamValueGet("color", "", true).Trim());
+				int _size = galrarix.Library.Data.ValInt(Library.UrlParamValueGet("size", "", true).Replace("px", "").Trim());
+				string _pointerType = Library.UrlParamValueGet("pointerType", "", true).Trim();
+				string _orientation = Library.UrlParamValueGet("orientation", "", true).Trim();
 
-				bool _reverse = galrarix.Library.Data.IsYes(wcfSME.Library.UrlParamValueGet("reverse", "false", true).Trim());
+				bool _reverse = galrarix.Library.Data.IsYes(Library.UrlParamValueGet("reverse", "false", true).Trim());
 				string _reverseS = _reverse.ToString().ToLower();
-				string _fontSize = SizeText(wcfSME.Library.UrlParamValueGet("fontSize", "", true).Trim().Replace("px", ""));
-				string _fontColor = ColourText(wcfSME.Library.UrlParamValueGet("fontColor", "", true).Trim());
+				string _fontSize = SizeText(Library.UrlParamValueGet("fontSize", "", true).Trim().Replace("px", ""));
+				string _fontColor = ColourText(Library.UrlParamValueGet("fontColor", "", true).Trim());
 
 				double _maxD = galrarix.Library.Data.ValDouble(_max),
 						_minD = galrarix.Library.Data.ValDouble(_min),
@@ -188,43 +188,43 @@ namespace galrarix.Service.Contract
 
 				if (_redZoneColor.Length > 0)
 				{
-					wcfSME.Library.ColoursGet(_rd, _redZoneColor, out _script, out _script2);
+					Library.ColoursGet(_rd, _redZoneColor, out _script, out _script2);
 					if (_script.Length > 0) _redZoneColor = _script;
 				}
 
 				if (_yellowZoneColor.Length > 0)
 				{
-					wcfSME.Library.ColoursGet(_rd, _yellowZoneColor, out _script, out _script2);
+					Library.ColoursGet(_rd, _yellowZoneColor, out _script, out _script2);
 					if (_script.Length > 0) _yellowZoneColor = _script;
 				}
 
 				if (_greyZoneColor.Length > 0)
 				{
-					wcfSME.Library.ColoursGet(_rd, _greyZoneColor, out _script, out _script2);
+					Library.ColoursGet(_rd, _greyZoneColor, out _script, out _script2);
 					if (_script.Length > 0) _greyZoneColor = _script;
 				}
 
 				if (_pointerColor.Length > 0)
 				{
-					wcfSME.Library.ColoursGet(_rd, _pointerColor, out _script, out _script2);
+					Library.ColoursGet(_rd, _pointerColor, out _script, out _script2);
 					if (_script.Length > 0) _pointerColor = _script;
 				}
 
 				if (_backColor.Length > 0)
 				{
-					wcfSME.Library.ColoursGet(_rd, _backColor, out _script, out _script2);
+					Library.ColoursGet(_rd, _backColor, out _script, out _script2);
 					if (_script.Length > 0) _backColor = _script;
 				}
 
 				if (_titleColor.Length > 0)
 				{
-					wcfSME.Library.ColoursGet(_rd, _titleColor, out _script, out _script2);
+					Library.ColoursGet(_rd, _titleColor, out _script, out _script2);
 					if (_script.Length > 0) _titleColor = _script;
 				}
 
 				if (_title2Color.Length > 0)
 				{
-					wcfSME.Library.ColoursGet(_rd, _title2Color, out _script, out _script2);
+					Library.ColoursGet(_rd, _title2Color, out _script, out _script2);
 					if (_script.Length > 0) _title2Color = _script;
 				}
 
@@ -262,8 +262,8 @@ namespace galrarix.Service.Contract
 					int _width2 = galrarix.Library.Data.ValInt(_width);
 					int _height2 = galrarix.Library.Data.ValInt(_height);
 
-					string _labelBottomLeft = wcfSME.Library.UrlParamValueGet("labelBottomLeft", "", true).Trim();
-					string _labelBottomRight = wcfSME.Library.UrlParamValueGet("labelBottomRight", "", true).Trim();
+					string _labelBottomLeft = Library.UrlParamValueGet("labelBottomLeft", "", true).Trim();
+					string _labelBottomRight = Library.UrlParamValueGet("labelBottomRight", "", true).Trim();
 
 					MemoryStream _m = _ig.DonutPercent(_useRAG, _valueD, _minD, _maxD, _width2, _height2, _title2, _title2Color, _title2Size,
 						_title, _titleColor, _titleSize, _size, _pointerColor, _greyZoneColor, _backColor, _labelBottomLeft, _labelBottomRight);
@@ -283,8 +283,8 @@ namespace galrarix.Service.Contract
 						double _f1 = _maxD - _minD;
 						double _f2 = _minD + (_f1 * 0.7);
 						double _f3 = _minD + (_f1 * 0.9);
-						_yellowZone = wcfSME.Library.UrlParamValueGet("yellowzone", galrarix.Library.Strings.FormatObject(_f2), true).Trim();
-						_redZone = wcfSME.Library.UrlParamValueGet("redzone", galrarix.Library.Strings.FormatObject(_f3), true).Trim();
+						_yellowZone = Library.UrlParamValueGet("yellowzone", galrarix.Library.Strings.FormatObject(_f2), true).Trim();
+						_redZone = Library.UrlParamValueGet("redzone", galrarix.Library.Strings.FormatObject(_f3), true).Trim();
 						if (_ticks.Length == 0) _ticks = galrarix.Library.Strings.FormatObject(_f1 / 10);
 					}
 				}
@@ -315,7 +315,7 @@ namespace galrarix.Service.Contract
 
 						if (_color.Length > 0)
 						{
-							wcfSME.Library.ColoursGet(_rd, _color, out _script, out _script2);
+							Library.ColoursGet(_rd, _color, out _script, out _script2);
 							if (_script.Length > 0)
 								_html = _html.Replace("/*_gaugeColor*/", _script);
 						}
@@ -324,7 +324,7 @@ namespace galrarix.Service.Contract
 
 						if (_backColor.Length > 0)
 						{
-							wcfSME.Library.ColoursGet(_rd, _backColor, out _script, out _script2);
+							Library.ColoursGet(_rd, _backColor, out _script, out _script2);
 							if (_script.Length > 0)
 								_html = _html.Replace("/*_gaugeBackColor*/", _script);
 						}
@@ -334,14 +334,14 @@ namespace galrarix.Service.Contract
 						if (_size <= 5) _size = 120;
 						_html = _html.Replace("/*_gaugeSize*/", _size.ToString());
 
-						string _cx = galrarix.Library.Strings.MidZ(wcfSME.Library.UrlParamValueGet("correction", "", true).Trim().ToUpper(), 0, 1);
+						string _cx = galrarix.Library.Strings.MidZ(Library.UrlParamValueGet("correction", "", true).Trim().ToUpper(), 0, 1);
 
 						if (_cx.Length == 0) _cx = "M";
 						if ("LMQH".Contains(_cx) == false) _cx = "M";
 
 						_html = _html.Replace("/*_gaugeCorrection*/", _cx.ToString());
 
-						int _border = galrarix.Library.Data.ValInt(wcfSME.Library.UrlParamValueGet("borderWidth", "2", true).Trim().Replace("px", ""));
+						int _border = galrarix.Library.Data.ValInt(Library.UrlParamValueGet("borderWidth", "2", true).Trim().Replace("px", ""));
 						if (_border <= 0) _border = 0;
 
 						_html = _html.Replace("/*_gaugeBorderWidth*/", _border.ToString());
@@ -368,7 +368,7 @@ namespace galrarix.Service.Contract
 
 						if (_fontColor.Length > 0)
 						{
-							wcfSME.Library.ColoursGet(_rd, _fontColor, out _script, out _script2);
+							Library.ColoursGet(_rd, _fontColor, out _script, out _script2);
 							_html = _html.Replace("/*_fontColor*/", "color:'" + _script + "',");
 						}
 						else
@@ -376,7 +376,7 @@ namespace galrarix.Service.Contract
 
 						if (_pointerColor.Length > 0)
 						{
-							wcfSME.Library.ColoursGet(_rd, _pointerColor, out _script, out _script2);
+							Library.ColoursGet(_rd, _pointerColor, out _script, out _script2);
 							if (_script.Length > 0)
 							{
 								string _new = "color:'" + _script + "',";
@@ -462,7 +462,7 @@ namespace galrarix.Service.Contract
 
 						if (_pointerColor.Length > 0)
 						{
-							wcfSME.Library.ColoursGet(_rd, _pointerColor, out _script, out _script2);
+							Library.ColoursGet(_rd, _pointerColor, out _script, out _script2);
 							if (_script.Length > 0)
 								_html = _html.Replace("/*_pointerColor*/", _script);
 						}
@@ -471,7 +471,7 @@ namespace galrarix.Service.Contract
 
 						if (_backColor.Length > 0)
 						{
-							wcfSME.Library.ColoursGet(_rd, _backColor, out _script, out _script2);
+							Library.ColoursGet(_rd, _backColor, out _script, out _script2);
 							if (_script.Length > 0)
 							{
 								_html = _html.Replace("/*_gaugeColor*/", _script);
@@ -546,10 +546,10 @@ namespace galrarix.Service.Contract
 
 					_html = _html.Replace("{_reverse}", _reverseS);
 
-					string _color2 = ColourText(wcfSME.Library.UrlParamValueGet("seriesColor", "#29A3CC", true).Trim());
+					string _color2 = ColourText(Library.UrlParamValueGet("seriesColor", "#29A3CC", true).Trim());
 					if (_color2.Length > 0)
 					{
-						wcfSME.Library.ColoursGet(_rd, _color2, out _script, out _script2);
+						Library.ColoursGet(_rd, _color2, out _script, out _script2);
 						if (_script.Length > 0)
 						{
 							string _new = "color:'" + _script + "',";
@@ -557,10 +557,10 @@ namespace galrarix.Service.Contract
 						}
 					}
 
-					_color2 = ColourText(wcfSME.Library.UrlParamValueGet("seriesNegColor", "#CC2211", true).Trim());
+					_color2 = ColourText(Library.UrlParamValueGet("seriesNegColor", "#CC2211", true).Trim());
 					if (_color2.Length > 0)
 					{
-						wcfSME.Library.ColoursGet(_rd, _color2, out _script, out _script2);
+						Library.ColoursGet(_rd, _color2, out _script, out _script2);
 						if (_script.Length > 0)
 						{
 							string _new = "negativeColor:'" + _script + "',";
@@ -582,12 +582,12 @@ namespace galrarix.Service.Contract
 					_html = _html.Replace("{_seriesBackFrom}", EncJS(_min));
 					_html = _html.Replace("{_seriesBackTo}", EncJS(_max));
 
-					string _backColor2 = ColourText(wcfSME.Library.UrlParamValueGet("seriesBackcolor", "", true).Trim());
+					string _backColor2 = ColourText(Library.UrlParamValueGet("seriesBackcolor", "", true).Trim());
 					if (_backColor2.Length > 0)
 					{
 						_html = _html.Replace("{_seriesBackFrom}", EncJS(_min));
 						_html = _html.Replace("{_seriesBackTo}", EncJS(_max));
-						wcfSME.Library.ColoursGet(_rd, _backColor2, out _script, out _script2);
+						Library.ColoursGet(_rd, _backColor2, out _script, out _script2);
 						_html = _html.Replace("{_seriesBackColor}", _script);
 					}
 					else
@@ -597,7 +597,7 @@ namespace galrarix.Service.Contract
 						_html = _html.Replace("{_seriesBackColor}", "");
 					}
 
-					if (wcfSME.Library.UrlParamValueGet("yellowzone", "").Length == 0)
+					if (Library.UrlParamValueGet("yellowzone", "").Length == 0)
 					{
 						_html = _html.Replace("{_yellowValueFrom}", EncJS((_max + 1).ToString()));
 						_html = _html.Replace("{_yellowValueTo}", EncJS((_max + 1).ToString()));
@@ -608,7 +608,7 @@ namespace galrarix.Service.Contract
 						_html = _html.Replace("{_yellowValueTo}", EncJS(_redZone));
 					}
 
-					if (wcfSME.Library.UrlParamValueGet("redzone", "").Length == 0)
+					if (Library.UrlParamValueGet("redzone", "").Length == 0)
 					{
 						_html = _html.Replace("{_redValueFrom}", EncJS((_max + 10).ToString()));
 						_html = _html.Replace("{_redValueTo}", EncJS((_max + 10).ToString()));
@@ -642,20 +642,20 @@ namespace galrarix.Service.Contract
 				_html = _html.Replace("{_ticks}", EncJS(_ticks));
 
 				if (_greyZoneColor.Length == 0) _greyZoneColor = "#dddddd";
-				wcfSME.Library.ColoursGet(_rd, _greyZoneColor, out _script, out _script2);
+				Library.ColoursGet(_rd, _greyZoneColor, out _script, out _script2);
 				_html = _html.Replace("{_greyZoneColor}", _script);
 
 				if (_yellowZoneColor.Length == 0) _yellowZoneColor = "#ffc700";
-				wcfSME.Library.ColoursGet(_rd, _yellowZoneColor, out _script, out _script2);
+				Library.ColoursGet(_rd, _yellowZoneColor, out _script, out _script2);
 				_html = _html.Replace("{_yellowZoneColor}", _script);
 
 				if (_redZoneColor.Length == 0) _redZoneColor = "#c20000";
-				wcfSME.Library.ColoursGet(_rd, _redZoneColor, out _script, out _script2);
+				Library.ColoursGet(_rd, _redZoneColor, out _script, out _script2);
 				_html = _html.Replace("{_redZoneColor}", _script);
 
 				// body background
 
-				string _bcolor = ColourText(wcfSME.Library.UrlParamValueGet("bcolor", "", true).Trim());
+				string _bcolor = ColourText(Library.UrlParamValueGet("bcolor", "", true).Trim());
 				if (_bcolor.Length == 0)
 				{
 					_html = _html.Replace("/*_bodyBackgroundColor*/", "");
@@ -665,7 +665,7 @@ namespace galrarix.Service.Contract
 				}
 				else
 				{
-					wcfSME.Library.ColoursGet(_rd, _bcolor, out _script, out _script2);
+					Library.ColoursGet(_rd, _bcolor, out _script, out _script2);
 					if (_script2.Length == 0) _script2 = "#000000";
 					_html = _html.Replace("/*_bodyBackgroundColor*/", "background-color:" + _script + ";");
 					_html = _html.Replace("/*_bodyForeColor*/", "color:" + _script2 + ";");
@@ -674,7 +674,7 @@ namespace galrarix.Service.Contract
 					_html = _html.Replace("{_foreColor2}", _script2);
 				}
 
-				wcfSME.Library.ResourceRedirect(ref _html);
+				Library.ResourceRedirect(ref _html);
 
 				return WebPageConvertToStream(_html);
 

@@ -6,11 +6,7 @@ using System;
 using System.IO;
 using System.ServiceModel.Web;
 using System.Web.Script.Serialization;
-using static galrarix.Query.Library.Basic;
 using static galrarix.Query.Library.Filter;
-using static galrarix.Query.Library.Login;
-using static galrarix.Query.Library.Query;
-using static galrarix.Service.Contract.WebData;
 
 namespace galrarix.Service.Contract
 {
