@@ -99,7 +99,7 @@ namespace galrarix.Service.Contract
                         // with the caller's group.
                         foreach (Query.Publish.SecurityRestrictItem j in i.security.restrictItems)
                         {
-                            if (j.category == md.Query.Publish.SecurityRestrictItem.Category.securityGroup)
+                            if (j.category == galrarix.Query.Publish.SecurityRestrictItem.Category.securityGroup)
                             {
                                 if (j.ID.Equals(qdt.security.sessionItem.userGroupID))
                                 {
@@ -139,7 +139,7 @@ namespace galrarix.Service.Contract
                     fullCode = i.group + "_" + fullCode;
                 }
 
-                md.Query.Data.RowItem r = new Query.Data.RowItem();
+                galrarix.Query.Data.RowItem r = new Query.Data.RowItem();
                 r.cat = "";
 
                 if (i.security.requiresLogon)
@@ -374,7 +374,7 @@ namespace galrarix.Service.Contract
                     fullCode = i.group + "_" + fullCode;
                 }
 
-                md.Query.Data.RowItem r = new Query.Data.RowItem();
+                galrarix.Query.Data.RowItem r = new Query.Data.RowItem();
                 r.cat = "";
 
                 if (i.security.requiresLogon)
@@ -427,7 +427,7 @@ namespace galrarix.Service.Contract
             RestQueryDetails qdt
             )
         {
-            var wbl = new md.WriteBack.Generic(core).SettingsList(System.Guid.Empty, "");
+            var wbl = new galrarix.WriteBack.Generic(core).SettingsList(System.Guid.Empty, "");
 
             Results dataResults = new Query.Data.Results();
             dataResults.column.Add(new Query.Data.ColumnItem("", core.localization.GetTextLang("Code", qdt.languageCode), Schema.Field.CalDataType.Link, Schema.Field.CalDataTypeBase.String, "fCode"));
@@ -444,17 +444,17 @@ namespace galrarix.Service.Contract
             // table codes and the resolver's items are reset before the table description is
             // resolved.
             Query.Command.Item ci = new Query.Command.Item(Query.Command.QueryMode.select, "System", "");
-            md.Library.Resolver resolver = new md.Library.Resolver(ci);
-            Query.Process process = new md.Query.Process(core);
+            galrarix.Library.Resolver resolver = new galrarix.Library.Resolver(ci);
+            Query.Process process = new galrarix.Query.Process(core);
 
             //product
-            foreach (md.Schema.Product.Item p in core.product.items)
+            foreach (galrarix.Schema.Product.Item p in core.product.items)
             {
-                md.Query.Data.Results dataResults1 = new Query.Data.Results();
+                galrarix.Query.Data.Results dataResults1 = new Query.Data.Results();
                 dataResults1.row = new Query.Data.RowList();
                 // A single empty row stands in for "no super value", so a product without a super
                 // field still runs the table loop once, with superCode "".
-                md.Query.Data.RowItem emptyRow = new Query.Data.RowItem();
+                galrarix.Query.Data.RowItem emptyRow = new Query.Data.RowItem();
                 emptyRow.Add("");
                 dataResults1.row.Add(emptyRow);
 
@@ -488,7 +488,7 @@ namespace galrarix.Service.Contract
 
                         if (lookup.Execute(qdt.security.userDetails.userSessionID, ci, 0, true, out ci2))
                         {
-                            var md = ci2.details as md.Query.Command.Objects.MainDetails;
+                            var md = ci2.details as galrarix.Query.Command.Objects.MainDetails;
 
                             if ((md != null) && (md.dataResults != null) && (md.dataResults.row != null) && (md.dataResults.row.items.Count > 0))
                             {
@@ -516,10 +516,10 @@ namespace galrarix.Service.Contract
                 }
 
 
-                foreach (md.Query.Data.RowItem p1 in dataResults1.row.items)
+                foreach (galrarix.Query.Data.RowItem p1 in dataResults1.row.items)
                 {
 
-                    foreach (md.Schema.Table.Item t in p.table.items)
+                    foreach (galrarix.Schema.Table.Item t in p.table.items)
                     {
                         ci.productCode = p.codeUnique;
                         ci.tableCode = t.code;
@@ -528,7 +528,7 @@ namespace galrarix.Service.Contract
                         if (!t.behaviour.allowWriteBack) continue;
                         if (!t.visible) continue;
 
-                        md.Types.Writeback.Settings wbs = wbl.Find(p.codeUnique, t.code);
+                        galrarix.Types.Writeback.Settings wbs = wbl.Find(p.codeUnique, t.code);
 
                         // A table with no stored writeback settings falls back to default
                         // settings, and those settings still decide the visibility checks below.
@@ -581,9 +581,9 @@ namespace galrarix.Service.Contract
                             }
                             else
                             {
-                                foreach (md.Types.Writeback.SettingsSecurityRestrictItem j in wbs.security.restrictItems)
+                                foreach (galrarix.Types.Writeback.SettingsSecurityRestrictItem j in wbs.security.restrictItems)
                                 {
-                                    if (j.category == md.Types.Writeback.SettingsSecurityRestrictItem.Category.securityGroup)
+                                    if (j.category == galrarix.Types.Writeback.SettingsSecurityRestrictItem.Category.securityGroup)
                                     {
                                         if (j.ID.Equals(qdt.security.sessionItem.userGroupID))
                                         {
@@ -600,13 +600,13 @@ namespace galrarix.Service.Contract
 
                         // Each part is URL-encoded and the super code is left out when blank,
                         // giving for example "productcode=P&supercode=S&tablecode=T".
-                        string p1Code = "productcode=" + md.Library.Strings.UrlEncode(p.codeUnique);
+                        string p1Code = "productcode=" + galrarix.Library.Strings.UrlEncode(p.codeUnique);
                         if (superCode.Trim().Length > 0)
                         {
-                            p1Code += "&supercode=" + md.Library.Strings.UrlEncode(superCode);
+                            p1Code += "&supercode=" + galrarix.Library.Strings.UrlEncode(superCode);
                         }
 
-                        p1Code += "&tablecode=" + md.Library.Strings.UrlEncode(t.code);
+                        p1Code += "&tablecode=" + galrarix.Library.Strings.UrlEncode(t.code);
                         string f = RedirectBaseURL(qdt.baseURL, "EntryForm", p1Code, true);
 
                         // Edit grid
@@ -669,12 +669,12 @@ namespace galrarix.Service.Contract
         /// <summary>
         /// Adds a two-cell row holding a property name and its formatted value.
         /// </summary>
-        private static void _DataResultAddProp(md.Query.Data.Results rs, string code, object value)
+        private static void _DataResultAddProp(galrarix.Query.Data.Results rs, string code, object value)
         {
-            md.Query.Data.RowItem r = new Query.Data.RowItem();
+            galrarix.Query.Data.RowItem r = new Query.Data.RowItem();
             r.Add(code);
 
-            string s = md.Library.Strings.FormatObject(value);
+            string s = galrarix.Library.Strings.FormatObject(value);
             // Boolean text is lowered, so formatted "True" and "False" become "true" and "false".
             if (s.Equals("False")) { s = "false"; }
             else if (s.Equals("True")) { s = "true"; }
@@ -686,7 +686,7 @@ namespace galrarix.Service.Contract
         /// Adds two property rows for a colour. Code "Header" gives "HeaderBackColor" and
         /// "HeaderForeColor".
         /// </summary>
-        private static void _DataResultAddPropColor(RestQueryDetails qdt, md.Query.Data.Results rs, string code, md.Query.Publish.Color color)
+        private static void _DataResultAddPropColor(RestQueryDetails qdt, galrarix.Query.Data.Results rs, string code, galrarix.Query.Publish.Color color)
         {
             string backColor, foreColor;
             ColoursGet(qdt, color.ToString(), out backColor, out foreColor);
@@ -698,7 +698,7 @@ namespace galrarix.Service.Contract
         /// Works the same as the overload above, taking a report style and using its name to look
         /// up the colours.
         /// </summary>
-        private static void _DataResultAddPropColor(RestQueryDetails qdt, md.Query.Data.Results rs, string code, md.Query.Publish.ReportStyle color)
+        private static void _DataResultAddPropColor(RestQueryDetails qdt, galrarix.Query.Data.Results rs, string code, galrarix.Query.Publish.ReportStyle color)
         {
             string backColor, foreColor;
             ColoursGet(qdt, color.ToString(), out backColor, out foreColor);

@@ -39,7 +39,7 @@ namespace galrarix.Service.Contract
 				}
 
 				// Get the licence
-				types.Product.Licence reqItem = (types.Product.Licence)Library.Serialize.XmlBinaryRead(dataStream, typeof(types.Product.Licence), true);
+				types.Product.Licence reqItem = (types.Product.Licence)galrarix.Library.Serialize.XmlBinaryRead(dataStream, typeof(types.Product.Licence), true);
 
 				// If a 'system' licence type
 				if (reqItem.licenceType.Equals("System", StringComparison.OrdinalIgnoreCase))
@@ -142,7 +142,7 @@ namespace galrarix.Service.Contract
 				schema.Company.Item responseItem = this._core.server.company.item;
 
 				// Serialize
-				dataStream = Library.Serialize.XmlBinaryWrite(responseItem, true);
+				dataStream = galrarix.Library.Serialize.XmlBinaryWrite(responseItem, true);
 
 				// If we get this far, all good
 				return true;
@@ -188,7 +188,7 @@ namespace galrarix.Service.Contract
 				}
 
 				// Get the company details to save
-				schema.Company.Item reqItem = (schema.Company.Item)Library.Serialize.XmlBinaryRead(dataStream, typeof(schema.Company.Item), true);
+				schema.Company.Item reqItem = (schema.Company.Item)galrarix.Library.Serialize.XmlBinaryRead(dataStream, typeof(schema.Company.Item), true);
 
 				// Check item
 				if (reqItem != null)
@@ -294,7 +294,7 @@ namespace galrarix.Service.Contract
 				this._core.server.user.SyncBasedOnProductGetLDAP(ref reqResponse.ldap.host, ref reqResponse.ldap.baseSettings, ref reqResponse.ldap.fields, ref reqResponse.ldap.options, ref reqResponse.ldap.accountUser, ref reqResponse.ldap.accountPassword);
 
 				// Serialize
-				dataStream = Library.Serialize.XmlBinaryWrite(reqResponse, true);
+				dataStream = galrarix.Library.Serialize.XmlBinaryWrite(reqResponse, true);
 
 				// If we get this far, all good
 				return true;
@@ -340,7 +340,7 @@ namespace galrarix.Service.Contract
 				}
 
 				// Get the type
-				types.SiteSetup.UserSyncProductItem reqItem = (types.SiteSetup.UserSyncProductItem)Library.Serialize.XmlBinaryRead(dataStream, typeof(types.SiteSetup.UserSyncProductItem), true);
+				types.SiteSetup.UserSyncProductItem reqItem = (types.SiteSetup.UserSyncProductItem)galrarix.Library.Serialize.XmlBinaryRead(dataStream, typeof(types.SiteSetup.UserSyncProductItem), true);
 
 				// Check
 				if (reqItem != null)
@@ -420,7 +420,7 @@ namespace galrarix.Service.Contract
 				types.UserGroup.Item reqResponse = reqUserGroup.Transfer();
 
 				// Serialize
-				dataStream = Library.Serialize.XmlBinaryWrite(reqResponse, true);
+				dataStream = galrarix.Library.Serialize.XmlBinaryWrite(reqResponse, true);
 
 				// If we get this far, all good
 				return true;
@@ -470,7 +470,7 @@ namespace galrarix.Service.Contract
 				}
 
 				// Get the user group to save
-				types.UserGroup.Item reqItem = (types.UserGroup.Item)Library.Serialize.XmlBinaryRead(dataStream, typeof(types.UserGroup.Item), true);
+				types.UserGroup.Item reqItem = (types.UserGroup.Item)galrarix.Library.Serialize.XmlBinaryRead(dataStream, typeof(types.UserGroup.Item), true);
 
 				// Load items
 				if (this._core.server.userGroup.items.Count == 0)
@@ -558,7 +558,7 @@ namespace galrarix.Service.Contract
 				}
 
 				// Get the user group to save
-				types.UserGroup.Item reqItem = (types.UserGroup.Item)Library.Serialize.XmlBinaryRead(dataStream, typeof(types.UserGroup.Item), true);
+				types.UserGroup.Item reqItem = (types.UserGroup.Item)galrarix.Library.Serialize.XmlBinaryRead(dataStream, typeof(types.UserGroup.Item), true);
 
 				// Find the required user group
 				galrarix.Server.UserGroup.Item fndItem;
@@ -758,7 +758,7 @@ namespace galrarix.Service.Contract
 				types.User.List responseItem = this._core.server.user.Transfer(true);
 
 				// Serialize
-				dataStream = Library.Serialize.XmlBinaryWrite(responseItem, true);
+				dataStream = galrarix.Library.Serialize.XmlBinaryWrite(responseItem, true);
 
 				// If we get this far, all good
 				return true;
@@ -824,7 +824,7 @@ namespace galrarix.Service.Contract
 				types.User.Item reqResponse = reqUser.Transfer(true);
 
 				// Serialize
-				dataStream = Library.Serialize.XmlBinaryWrite(reqResponse, true);
+				dataStream = galrarix.Library.Serialize.XmlBinaryWrite(reqResponse, true);
 
 				// If we get this far, all good
 				return true;
@@ -933,7 +933,7 @@ namespace galrarix.Service.Contract
 				}
 
 				// Get the user data
-				types.User.Item reqItem = (types.User.Item)Library.Serialize.XmlBinaryRead(dataStream, typeof(types.User.Item), true);
+				types.User.Item reqItem = (types.User.Item)galrarix.Library.Serialize.XmlBinaryRead(dataStream, typeof(types.User.Item), true);
 
 				// Create the user item
 				galrarix.Server.User.Item fndItem = new galrarix.Server.User.Item();
@@ -1146,7 +1146,7 @@ namespace galrarix.Service.Contract
 				}
 
 				// Get the user to save
-				types.User.Item reqItem = (types.User.Item)Library.Serialize.XmlBinaryRead(dataStream, typeof(types.User.Item), true);
+				types.User.Item reqItem = (types.User.Item)galrarix.Library.Serialize.XmlBinaryRead(dataStream, typeof(types.User.Item), true);
 
 				// Find the required user
 				galrarix.Server.User.Item fndItem;
@@ -1409,7 +1409,7 @@ namespace galrarix.Service.Contract
 				{
 
 					// Serialize
-					dataStreamProductSettings = Library.Serialize.XmlBinaryWrite(reqProductSettings, true);
+					dataStreamProductSettings = galrarix.Library.Serialize.XmlBinaryWrite(reqProductSettings, true);
 
 				}
 
@@ -1418,7 +1418,7 @@ namespace galrarix.Service.Contract
 				{
 
 					// Serialize
-					dataStreamUserGroup = Library.Serialize.XmlBinaryWrite(reqUserGroup, true);
+					dataStreamUserGroup = galrarix.Library.Serialize.XmlBinaryWrite(reqUserGroup, true);
 
 				}
 
@@ -1618,7 +1618,7 @@ namespace galrarix.Service.Contract
 				}
 
 				// Get the licence
-				types.Product.Licence reqLic = (types.Product.Licence)Library.Serialize.XmlBinaryRead(dataStreamLic, typeof(types.Product.Licence), true);
+				types.Product.Licence reqLic = (types.Product.Licence)galrarix.Library.Serialize.XmlBinaryRead(dataStreamLic, typeof(types.Product.Licence), true);
 
 				// Create the response (node)
 				galrarix.Schema.Product.Licence responseNodeLic = new galrarix.Schema.Product.Licence();
@@ -1670,7 +1670,7 @@ namespace galrarix.Service.Contract
 				responseTypeLic.productID = responseNodeLic.productID;
 
 				// Serialize
-				dataStream = Library.Serialize.XmlBinaryWrite(responseTypeLic, true);
+				dataStream = galrarix.Library.Serialize.XmlBinaryWrite(responseTypeLic, true);
 
 				// If we get this far, all good
 				return true;
@@ -1719,7 +1719,7 @@ namespace galrarix.Service.Contract
 				}
 
 				// Get the licence
-				types.Product.Licence reqLic = (types.Product.Licence)Library.Serialize.XmlBinaryRead(dataStream, typeof(types.Product.Licence), true);
+				types.Product.Licence reqLic = (types.Product.Licence)galrarix.Library.Serialize.XmlBinaryRead(dataStream, typeof(types.Product.Licence), true);
 
 				// Create the licence (node)
 				galrarix.Schema.Product.Licence licNode = new galrarix.Schema.Product.Licence();
@@ -1808,7 +1808,7 @@ namespace galrarix.Service.Contract
 				}
 
 				// Get the product settings to save
-				Server.ProductSettings.Item reqItem = (Server.ProductSettings.Item)Library.Serialize.XmlBinaryRead(dataStream, typeof(Server.ProductSettings.Item), true);
+				Server.ProductSettings.Item reqItem = (Server.ProductSettings.Item)galrarix.Library.Serialize.XmlBinaryRead(dataStream, typeof(Server.ProductSettings.Item), true);
 
 				// Find the product
 				galrarix.Schema.Product.Item fndProduct;
@@ -1888,7 +1888,7 @@ namespace galrarix.Service.Contract
 				}
 
 				// Get the product settings to remove
-				Server.ProductSettings.Item reqItem = (Server.ProductSettings.Item)Library.Serialize.XmlBinaryRead(dataStream, typeof(Server.ProductSettings.Item), true);
+				Server.ProductSettings.Item reqItem = (Server.ProductSettings.Item)galrarix.Library.Serialize.XmlBinaryRead(dataStream, typeof(Server.ProductSettings.Item), true);
 
 				// Find the product
 				galrarix.Schema.Product.Item fndProduct;

@@ -54,12 +54,12 @@ namespace galrarix.Service.Contract
 
                 // The payload arrives as XML-in-binary. A malformed stream throws here and ends in
                 // the catch below, which returns false with the exception text.
-                var parms = (CreateTableItem)Library.Serialize.XmlBinaryRead(parmsStream, typeof(CreateTableItem), true);
+                var parms = (CreateTableItem)galrarix.Library.Serialize.XmlBinaryRead(parmsStream, typeof(CreateTableItem), true);
                 if (new Schema.CustomTable.Main(_core).CreateBase(parms, out var item, out errorMessage))
                 {
                     // The item is only serialised back when CreateBase succeeds. On failure
                     // tableItemStream stays null and the caller gets errorMessage instead.
-                    tableItemStream = Library.Serialize.XmlBinaryWrite(item);
+                    tableItemStream = galrarix.Library.Serialize.XmlBinaryWrite(item);
                     return true;
                 }
                 return false;
@@ -88,7 +88,7 @@ namespace galrarix.Service.Contract
                 {
                     return false;
                 }
-                var item = (Schema.CustomTable.Item)Library.Serialize.XmlBinaryRead(customTableItemStream, typeof(Schema.CustomTable.Item), true);
+                var item = (Schema.CustomTable.Item)galrarix.Library.Serialize.XmlBinaryRead(customTableItemStream, typeof(Schema.CustomTable.Item), true);
                 // The local result is captured first and returned after the replication post. A
                 // failed post can therefore never change what the caller sees.
                 bool ret = new Schema.CustomTable.Main(_core).Update(item);
@@ -134,7 +134,7 @@ namespace galrarix.Service.Contract
                 {
                     return false;
                 }
-                var item = (Schema.CustomField.Item)Library.Serialize.XmlBinaryRead(customFieldItemStream, typeof(Schema.CustomField.Item), true);
+                var item = (Schema.CustomField.Item)galrarix.Library.Serialize.XmlBinaryRead(customFieldItemStream, typeof(Schema.CustomField.Item), true);
                 // As with custom tables, the result is kept aside so the best-effort post below
                 // cannot affect it.
                 bool ret = new Schema.CustomField.Main(_core).Update(item);
@@ -173,7 +173,7 @@ namespace galrarix.Service.Contract
                 {
                     return false;
                 }
-                var item = (Schema.CustomTable.Item)Library.Serialize.XmlBinaryRead(customTableItemStream, typeof(Schema.CustomTable.Item), true);
+                var item = (Schema.CustomTable.Item)galrarix.Library.Serialize.XmlBinaryRead(customTableItemStream, typeof(Schema.CustomTable.Item), true);
                 // Remove is replicated regardless of its result, using the same request bytes the
                 // client sent.
                 bool ret = new Schema.CustomTable.Main(_core).Remove(item);
@@ -211,7 +211,7 @@ namespace galrarix.Service.Contract
                 {
                     return false;
                 }
-                var item = (Schema.CustomField.Item)Library.Serialize.XmlBinaryRead(customFieldItemStream, typeof(Schema.CustomField.Item), true);
+                var item = (Schema.CustomField.Item)galrarix.Library.Serialize.XmlBinaryRead(customFieldItemStream, typeof(Schema.CustomField.Item), true);
                 // The delete is forwarded even when Remove returns false. The linked environment
                 // applies its own outcome.
                 bool ret = new Schema.CustomField.Main(_core).Remove(item);
@@ -293,7 +293,7 @@ namespace galrarix.Service.Contract
                     return Status.authenticationError;
                 }
 
-                var item = (Schema.CustomTable.Item)Library.Serialize.XmlBinaryRead(customTableItemStream, typeof(Schema.CustomTable.Item), true);
+                var item = (Schema.CustomTable.Item)galrarix.Library.Serialize.XmlBinaryRead(customTableItemStream, typeof(Schema.CustomTable.Item), true);
                 // removeMode switches between dropping the data columns and the rename/add/alter
                 // sequence described in the summary above.
                 var stat = new Schema.CustomTable.Main(_core).RuntimeTableUpdate(item, removeMode, out errorMessage);
@@ -422,17 +422,17 @@ namespace galrarix.Service.Contract
                 {
                     // An empty list is sent rather than null, while the false return and
                     // errorMessage still report the failure.
-                    customTableListStream = Library.Serialize.XmlBinaryWrite(new Schema.CustomTable.List());
+                    customTableListStream = galrarix.Library.Serialize.XmlBinaryWrite(new Schema.CustomTable.List());
                     return false;
                 }
-                customTableListStream = Library.Serialize.XmlBinaryWrite(item);
+                customTableListStream = galrarix.Library.Serialize.XmlBinaryWrite(item);
                 return true;
             }
             catch (Exception ex)
             {
                 Debug.Log.ShowError(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
                 // The catch applies the same empty-list rule as the failure branch above.
-                customTableListStream = Library.Serialize.XmlBinaryWrite(new Schema.CustomTable.List());
+                customTableListStream = galrarix.Library.Serialize.XmlBinaryWrite(new Schema.CustomTable.List());
                 errorMessage = ex.Message;
                 return false;
             }
@@ -457,16 +457,16 @@ namespace galrarix.Service.Contract
 
                 if (!new Schema.CustomField.Main(_core).ListGet(productCode, tableCode, out var item, out errorMessage))
                 {
-                    customFieldListStream = Library.Serialize.XmlBinaryWrite(new Schema.CustomField.List());
+                    customFieldListStream = galrarix.Library.Serialize.XmlBinaryWrite(new Schema.CustomField.List());
                     return false;
                 }
-                customFieldListStream = Library.Serialize.XmlBinaryWrite(item);
+                customFieldListStream = galrarix.Library.Serialize.XmlBinaryWrite(item);
                 return true;
             }
             catch (Exception ex)
             {
                 Debug.Log.ShowError(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
-                customFieldListStream = Library.Serialize.XmlBinaryWrite(new Schema.CustomField.List());
+                customFieldListStream = galrarix.Library.Serialize.XmlBinaryWrite(new Schema.CustomField.List());
                 errorMessage = ex.Message;
                 return false;
             }
@@ -538,7 +538,7 @@ namespace galrarix.Service.Contract
                     errorMessage = "invalid session id";
                     return false;
                 }
-                var item = (galrarix.FormDesigner.FormItem)Library.Serialize.XmlBinaryRead(itemStream, typeof(galrarix.FormDesigner.FormItem), true);
+                var item = (galrarix.FormDesigner.FormItem)galrarix.Library.Serialize.XmlBinaryRead(itemStream, typeof(galrarix.FormDesigner.FormItem), true);
                 return galrarix.FormDesigner.Library.Commit(_core, item, options, out errorMessage);
             }
             catch (Exception ex)
@@ -561,7 +561,7 @@ namespace galrarix.Service.Contract
                 }
                 // When Find fails, itemStream stays null and errorMessage carries the reason.
                 if (!galrarix.FormDesigner.Library.Find(_core, idUnique, getFieldArrays, getStats, getData, out var item, out errorMessage)) return false;
-                itemStream = Library.Serialize.XmlBinaryWrite(item);
+                itemStream = galrarix.Library.Serialize.XmlBinaryWrite(item);
                 return true;
             }
             catch (Exception ex)
@@ -584,7 +584,7 @@ namespace galrarix.Service.Contract
                 }
                 // The empty string is passed as the filter argument to ListGet.
                 if (!galrarix.FormDesigner.Library.ListGet(_core, "", getFieldArrays, getStats, getData, out var item, out errorMessage)) return false;
-                listStream = Library.Serialize.XmlBinaryWrite(item);
+                listStream = galrarix.Library.Serialize.XmlBinaryWrite(item);
                 return true;
             }
             catch (Exception ex)
@@ -668,7 +668,7 @@ namespace galrarix.Service.Contract
                     return false;
                 }
 
-                updateDbItem = (galrarix.SellarenlisedQuery.Database.Item)Library.Serialize.XmlBinaryRead(updateDbItemStream, typeof(galrarix.SellarenlisedQuery.Database.Item), true);
+                updateDbItem = (galrarix.SellarenlisedQuery.Database.Item)galrarix.Library.Serialize.XmlBinaryRead(updateDbItemStream, typeof(galrarix.SellarenlisedQuery.Database.Item), true);
                 var list = new galrarix.SellarenlisedQuery.Database.List(_core);
                 if (!list.SqlDatabaseListLoad(out errorMessage))
                 {
@@ -690,8 +690,8 @@ namespace galrarix.Service.Contract
                     bool refreshData = false;
                     try
                     {
-                        var newFolders = Library.Serialize.XmlStringWrite(updateDbItem.tableFolders);
-                        var oldFolders = Library.Serialize.XmlStringWrite(oldItem.tableFolders);
+                        var newFolders = galrarix.Library.Serialize.XmlStringWrite(updateDbItem.tableFolders);
+                        var oldFolders = galrarix.Library.Serialize.XmlStringWrite(oldItem.tableFolders);
                         if (!newFolders.Equals(oldFolders))
                         {
                             refreshData = true;
@@ -814,7 +814,7 @@ namespace galrarix.Service.Contract
                     return false;
                 }
 
-                newDbItem = (galrarix.SellarenlisedQuery.Database.Item)Library.Serialize.XmlBinaryRead(newDbItemStream, typeof(galrarix.SellarenlisedQuery.Database.Item), true);
+                newDbItem = (galrarix.SellarenlisedQuery.Database.Item)galrarix.Library.Serialize.XmlBinaryRead(newDbItemStream, typeof(galrarix.SellarenlisedQuery.Database.Item), true);
                 var list = new galrarix.SellarenlisedQuery.Database.List(_core);
                 if (!list.SqlDatabaseListLoad(out errorMessage))
                 {
@@ -983,7 +983,7 @@ namespace galrarix.Service.Contract
                     return false;
                 }
                 // The whole list object is serialised, with every database loaded above.
-                dbListStream = Library.Serialize.XmlBinaryWrite(list);
+                dbListStream = galrarix.Library.Serialize.XmlBinaryWrite(list);
                 return true;
             }
             catch (Exception ex)
@@ -1035,7 +1035,7 @@ namespace galrarix.Service.Contract
                 {
                     return false;
                 }
-                mqDbItemStream = Library.Serialize.XmlBinaryWrite(item);
+                mqDbItemStream = galrarix.Library.Serialize.XmlBinaryWrite(item);
                 return true;
             }
             catch (Exception ex)

@@ -68,13 +68,7 @@ namespace galrarix.Service.Contract
 			return Newtonsoft.Json.JsonConvert.ToString(value).Trim('"');
 		}
 
-		/// <summary>A database value as the text a JSON response carries.</summary>
-		private static string FormatObject(object value)
-		{
-			if (value == null || value == DBNull.Value) return "";
-			if (value is DateTime) return ((DateTime)value).ToString("s");
-			return Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture);
-		}
+		private static string FormatObject(object value) { return galrarix.Library.Strings.FormatObject(value); }
 
 		/// <summary>An html page as the response stream.</summary>
 		private Stream WebPageConvertToStream(string html)

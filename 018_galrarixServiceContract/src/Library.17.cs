@@ -983,7 +983,7 @@ namespace galrarix.Service.Contract
           App.devWebCacheDebugInitialized = true;
 
           string devWebCacheDebug;
-          if (galrarix.Library.WinRegistry.RegFind(galrarix.Library.WinRegistry.RegCatetory.LocalMachine, @"Software\" + Engine.Core.environment.projectName
+          if (galrarix.Library.WinRegistry.RegFind(galrarix.Library.WinRegistry.RegCatetory.LocalMachine, @"Software\" + galrarix.Core.environment.projectName
             , "DevWebCacheDebug", out devWebCacheDebug, "N") == true)
           {
             App.devWebCacheDebug = galrarix.Library.Data.IsYes(devWebCacheDebug);

@@ -24,7 +24,7 @@ namespace galrarix.Service.Contract
 {
 	public partial class Library
 	{
-        public static QueryDetailsStatus EntryDetailsGet(MetaData.Core core, RestEntryDetails edt, Boolean closeSession, Boolean isProcess, Boolean isDataGrid, Boolean isSecurityOnly)
+        public static QueryDetailsStatus EntryDetailsGet(galrarix.Core core, RestEntryDetails edt, Boolean closeSession, Boolean isProcess, Boolean isDataGrid, Boolean isSecurityOnly)
         {
             // Batch index 0 marks the primary entry; further entries start at 2.
             QueryDetailsStatus returnCode = _EntryDetailsGet(core, edt, closeSession, isProcess, isDataGrid, isSecurityOnly, 0, false);

@@ -18,7 +18,7 @@ namespace galrarix.Service.Contract
         /// This procedure is called when the component is first loaded. It allows us to override queries from the external portal. A base query can be load
         /// and our code can add additional filters.
         /// </summary>
-        public static bool QueryBaseCommandsGet(galrarix.Engine.Core core, RestQueryDetails qdt)
+        public static bool QueryBaseCommandsGet(galrarix.Core core, RestQueryDetails qdt)
         {
             qdt.baseURL = UrlBaseAddressGet();
             // Requests routed to the REST index page are redirected to the home report. The
