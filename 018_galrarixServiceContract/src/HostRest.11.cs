@@ -144,8 +144,6 @@ namespace galrarix.Service.Contract
         /// Index pages
         /// </summary>
         #region Stream Index()
-        [OperationContractAttribute]
-        [WebGet(UriTemplate = "*", BodyStyle = WebMessageBodyStyle.Bare)]
         public Stream Index()
         {
             #if (!DEBUG)
@@ -235,8 +233,6 @@ namespace galrarix.Service.Contract
         /// Test
         /// </summary>
         #region string Test()
-        [OperationContract]
-        [WebGet(UriTemplate = "/Test", BodyStyle = WebMessageBodyStyle.Bare)]
         public string Test()
         {
             WebOperationContext.Current.OutgoingResponse.ContentType = "text/html";
@@ -249,8 +245,6 @@ namespace galrarix.Service.Contract
         /// Ping
         /// </summary>
         #region string Ping()
-        [OperationContract]
-        [WebGet(UriTemplate = "/Ping", BodyStyle = WebMessageBodyStyle.Bare)]
         public Stream Ping()
         {
             return MessageInfo("Ping", Library.UrlParamValueGet("buffer", DateTime.Now.ToString()), "");
@@ -262,8 +256,6 @@ namespace galrarix.Service.Contract
         /// Dummy
         /// </summary>
         #region string Dummy()
-        [OperationContract]
-        [WebGet(UriTemplate = "/Dummy/", BodyStyle = WebMessageBodyStyle.Bare)]
         public string Dummy()
         {
             WebOperationContext.Current.OutgoingResponse.ContentType = "text/html";
@@ -276,8 +268,6 @@ namespace galrarix.Service.Contract
         /// PageEcho
         /// </summary>
         #region Stream PageEcho()
-        [OperationContract]
-        [WebGet(UriTemplate = "/PageEcho/", BodyStyle = WebMessageBodyStyle.Bare)]
         public Stream PageEcho()
         {
             WebOperationContext.Current.OutgoingResponse.ContentType = "text/html";
@@ -304,8 +294,6 @@ namespace galrarix.Service.Contract
         /// </summary>
         #region Stream InstallClient2()
         // Client Install page v2
-        [OperationContract]
-        [WebGet(UriTemplate = "/InstallClient", BodyStyle = WebMessageBodyStyle.Bare)]
         public Stream InstallClient2()
         {
             return InstallClient();
@@ -317,8 +305,6 @@ namespace galrarix.Service.Contract
         /// InstallClient v2
         /// </summary>
         #region Stream InstallClient()
-        [OperationContract]
-        [WebGet(UriTemplate = "/InstallClient/*", BodyStyle = WebMessageBodyStyle.Bare)]
         public Stream InstallClient()
         {
             #if (!DEBUG)
@@ -412,8 +398,6 @@ namespace galrarix.Service.Contract
         /// This handles command packets
         /// </summary>
         #region Stream CommandPacket(Stream postData)
-        [OperationContract]
-        [WebInvoke(UriTemplate = "/CommandPacket", Method = "POST", BodyStyle = WebMessageBodyStyle.Bare, RequestFormat = WebMessageFormat.Xml)]
         public Stream CommandPacket(Stream postData)
         {
             #region variables
@@ -641,8 +625,6 @@ namespace galrarix.Service.Contract
         /// </summary>
         #region Stream ConvertToPDF2()
         // Prince v2
-        [OperationContract]
-        [WebGet(UriTemplate = "/ConvertToPDF/", BodyStyle = WebMessageBodyStyle.Bare)]
         public Stream ConvertToPDF2()
         {
             return ConvertToPDF();
@@ -650,8 +632,6 @@ namespace galrarix.Service.Contract
         #endregion
 
         #region Stream ConvertToPDF()
-        [OperationContract]
-        [WebGet(UriTemplate = "/ConvertToPDF", BodyStyle = WebMessageBodyStyle.Bare)]
         public Stream ConvertToPDF()
         {
             #region variables

@@ -12,15 +12,11 @@ namespace galrarix.Service.Contract
         /// <summary>
         /// This route without the trailing slash gives the same result as the "/TableExcel/" route.
         /// </summary>
-        [OperationContract]
-        [WebGet(UriTemplate = "/TableExcel", BodyStyle = WebMessageBodyStyle.Bare)]
         public Stream TableExcel2()
         {
             return TableExcel();
         }
 
-        [OperationContract]
-        [WebGet(UriTemplate = "/TableExcel/", BodyStyle = WebMessageBodyStyle.Bare)]
         public Stream TableExcel()
         {
             RestQueryDetails restQueryDetails = new RestQueryDetails(_sessionList);

@@ -12,8 +12,6 @@ namespace galrarix.Service.Contract
 {
     public partial class HostRest
     {
-        [OperationContract]
-        [WebGet(UriTemplate = "/TableSilverlight/", BodyStyle = WebMessageBodyStyle.Bare)]
         public Stream TableSilverlight()
         {
             RestQueryDetails restQueryDetails = new RestQueryDetails(_sessionList);

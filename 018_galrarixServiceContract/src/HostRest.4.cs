@@ -12,8 +12,6 @@ public partial class HostRest:IDisposable {
 /// Return report query table view
 /// </summary>
 /// <returns></returns>
-[OperationContract]
-[WebGet(BodyStyle = WebMessageBodyStyle.Bare, UriTemplate = "/Table/")]
 public Stream Table() {
 	string xml;
 	string sPromptAreaFilter="";

@@ -25,8 +25,6 @@ namespace galrarix.Service.Contract {
         /// because a WCF UriTemplate treats them as distinct templates. A change to one must be
         /// made to the other.
         /// </summary>
-        [OperationContract]
-        [WebGet(UriTemplate = "/TableGrid", BodyStyle = WebMessageBodyStyle.Bare)]
         public Stream TableGrid2() {
             string Errors;
             // Empty first argument and null second ask for the default grid. The Errors text is
@@ -34,8 +32,6 @@ namespace galrarix.Service.Contract {
             return TableGridLogic("", null, out Errors);
 
         }
-        [OperationContract]
-        [WebGet(UriTemplate = "/TableGrid/", BodyStyle = WebMessageBodyStyle.Bare)]
         public Stream TableGrid() {
             string Errors;
             return TableGridLogic("", null, out Errors);

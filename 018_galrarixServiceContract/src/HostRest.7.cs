@@ -71,9 +71,6 @@ namespace galrarix.Service.Contract
 		///	&fontColor=#FFFFFF	
 		/// </summary>
 
-		[OperationContract()]
-		[WebGet(UriTemplate = "/Dashboard/", BodyStyle = WebMessageBodyStyle.Bare)]
-
 		public Stream Dashboard()
 		{
 
@@ -740,8 +737,6 @@ namespace galrarix.Service.Contract
 
 		#region PowerBi
 
-		[OperationContract()]
-		[WebGet(UriTemplate = "/PowerBi", BodyStyle = WebMessageBodyStyle.Bare)]
 		public System.IO.Stream PowerBi()
 		{
 			MemoryStream stream = new MemoryStream(Encoding.UTF8.GetBytes("?query=_SLSYS.PowerBiGrp&dfmt=jsonarray&dcat=UseNames"));
@@ -755,8 +750,6 @@ namespace galrarix.Service.Contract
 		/// <summary>
 		/// DataSource POST with data
 		/// </summary>
-		[OperationContract()]
-		[WebInvoke(UriTemplate = "/DataSourcePost", Method = "POST", BodyStyle = WebMessageBodyStyle.Bare, RequestFormat = WebMessageFormat.Xml)]
 		public Stream DataSourcePost2(System.IO.Stream postData)
 		{
 			return this.DataSourcePost(postData);
@@ -765,8 +758,6 @@ namespace galrarix.Service.Contract
 		/// <summary>
 		/// DataSource POST with data
 		/// </summary>
-		[OperationContract()]
-		[WebInvoke(UriTemplate = "/DataSourcePost/", Method = "POST", BodyStyle = WebMessageBodyStyle.Bare, RequestFormat = WebMessageFormat.Xml)]
 		public Stream DataSourcePost(System.IO.Stream postData)
 		{
 			return _DataSource(CopyStream(postData));
@@ -779,8 +770,6 @@ namespace galrarix.Service.Contract
 		/// <summary>
 		/// DataSource
 		/// </summary>
-		[OperationContract()]
-		[WebGet(UriTemplate = "/DataSource", BodyStyle = WebMessageBodyStyle.Bare)]
 		public Stream DataSource2()
 		{
 			return _DataSource(null);
@@ -789,8 +778,6 @@ namespace galrarix.Service.Contract
 		/// <summary>
 		/// DataSource
 		/// </summary>
-		[OperationContract()]
-		[WebGet(UriTemplate = "/DataSource/", BodyStyle = WebMessageBodyStyle.Bare)]
 		public Stream DataSource()
 		{
 			return _DataSource(null);

@@ -31,8 +31,6 @@ namespace galrarix.Service.Contract
         //pivot report page - user selects dimension slicers and axis, measure and calculation
         //on other hand the Process report is a plain grid only with slicers preset to the values selected at the time. 
         //note the excel addin will use Process as the report type specified url.addin=1 can be passed in post to cause workbookname to be populated for excel
-        [OperationContract]
-        [WebGet(UriTemplate = "/Pivot/", BodyStyle = WebMessageBodyStyle.Bare)]
         public Stream Pivot()
         {
             //translate to base class
@@ -837,15 +835,11 @@ namespace galrarix.Service.Contract
         //Handled POST request is called the "Process Report"
         //The processed output from the query will render in a table without any slicing axis to switch columns and rows. 
         //JIT User customisation of the axis only occurs in a Pivot html report hence why the page pivot is used as a default in many options such as print.
-        [OperationContract]
-        [WebInvoke(UriTemplate = "/ProcessPost", Method = "POST", BodyStyle = WebMessageBodyStyle.Bare, RequestFormat = WebMessageFormat.Xml)]
         public Stream ProcessPost2(Stream postData)
         {
             return ProcessPost(postData);
         }
 
-        [OperationContract]
-        [WebInvoke(UriTemplate = "/ProcessPost/", Method = "POST", BodyStyle = WebMessageBodyStyle.Bare, RequestFormat = WebMessageFormat.Xml)]
         public Stream ProcessPost(Stream postData)
         {
             // The POST body is copied before processing. The GET variants pass null and have no
@@ -853,15 +847,11 @@ namespace galrarix.Service.Contract
             return _Process(CopyStream(postData));
         }
 
-        [OperationContract]
-        [WebGet(UriTemplate = "/Process", BodyStyle = WebMessageBodyStyle.Bare)]
         public Stream Process2()
         {
             return _Process(null);
         }
 
-        [OperationContract]
-        [WebGet(UriTemplate = "/Process/", BodyStyle = WebMessageBodyStyle.Bare)]
         public Stream Process()
         {
             return _Process(null);

@@ -25,8 +25,6 @@ namespace galrarix.Service.Contract
 		/// <param name="code">文件内容作为WEB直接提供</param>
 		/// <param name="isBinary">是否二进制文件</param>
 		/// <param name="contentDisposition">自定义远程浏览器打开本地文件或保存的行为</param>
-		[OperationContract]
-		[WebGet(UriTemplate = "/ResourceGet/", BodyStyle = WebMessageBodyStyle.Bare)]
 		public Stream ResourceGet()
 		{
 			WebOperationContext.Current.OutgoingResponse.ContentType = "text/html";

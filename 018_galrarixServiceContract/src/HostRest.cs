@@ -351,15 +351,11 @@ namespace galrarix.Service.Contract
 		/// Registered both with and without the trailing slash so either URL reaches the same
 		/// handler.
 		/// </summary>
-		[OperationContract]
-		[WebInvoke(Method = "POST", UriTemplate = "/ChartPost", BodyStyle = WebMessageBodyStyle.Bare, RequestFormat = WebMessageFormat.Xml)]
 		public Stream ChartPost2(Stream postData)
 		{
 			return ChartPost(postData);
 		}
 
-		[OperationContract]
-		[WebInvoke(Method = "POST", UriTemplate = "/ChartPost/", BodyStyle = WebMessageBodyStyle.Bare, RequestFormat = WebMessageFormat.Xml)]
 		public Stream ChartPost(Stream postData)
 		{
 			// The posted body is turned into URL parameters so Chart can read the request the same
@@ -368,8 +364,6 @@ namespace galrarix.Service.Contract
 			return this.Chart();
 		}
 
-		[OperationContract]
-		[WebGet(UriTemplate = "/Chart", BodyStyle = WebMessageBodyStyle.Bare)]
 		public Stream Chart2()
 		{
 			return Chart();

@@ -66,10 +66,6 @@ namespace galrarix.Service.Contract
 
 		/// <summary>Deletes a history item for Writeback</summary>
 		/// <returns>A Stream.</returns>
-		[System.ServiceModel.OperationContract]
-		[System.ServiceModel.Web.WebGet(
-			UriTemplate = "/EntryFormHistoryDelete/",
-			BodyStyle = System.ServiceModel.Web.WebMessageBodyStyle.Bare)]
 		public System.IO.Stream EntryFormHistoryDelete2()
 		{
 			return EntryFormHistoryDelete();
@@ -77,10 +73,6 @@ namespace galrarix.Service.Contract
 
 		/// <summary>Deletes a history item for Writeback</summary>
 		/// <returns>A Stream.</returns>
-		[System.ServiceModel.OperationContract]
-		[System.ServiceModel.Web.WebGet(
-			UriTemplate = "/EntryFormHistoryDelete",
-			BodyStyle = System.ServiceModel.Web.WebMessageBodyStyle.Bare)]
 		public System.IO.Stream EntryFormHistoryDelete()
 		{
 			galrarix.Service.Contract.RestEntryDetails edt = null;
@@ -121,10 +113,6 @@ namespace galrarix.Service.Contract
 
 		/// <summary>Gets details of a history item for Writeback</summary>
 		/// <returns>A Stream.</returns>
-		[System.ServiceModel.OperationContract]
-		[System.ServiceModel.Web.WebGet(
-			UriTemplate = "/EntryFormHistory/",
-			BodyStyle = System.ServiceModel.Web.WebMessageBodyStyle.Bare)]
 		public System.IO.Stream EntryFormHistory2()
 		{
 			return EntryFormHistory();
@@ -132,10 +120,6 @@ namespace galrarix.Service.Contract
 
 		/// <summary>Gets details of a history item for Writeback</summary>
 		/// <returns>A Stream.</returns>
-		[System.ServiceModel.OperationContract]
-		[System.ServiceModel.Web.WebGet(
-			UriTemplate = "/EntryFormHistory",
-			BodyStyle = System.ServiceModel.Web.WebMessageBodyStyle.Bare)]
 		public System.IO.Stream EntryFormHistory()
 		{
 			galrarix.Service.Contract.RestEntryDetails edt = null;
@@ -279,11 +263,6 @@ namespace galrarix.Service.Contract
 		/// <param name="postData">The data.</param>
 		/// <returns>The response json</returns>
 		///.......................................................
-		[System.ServiceModel.OperationContract]
-		[System.ServiceModel.Web.WebInvoke(UriTemplate = "/EntryFormHistoryPost/",
-			Method = "POST",
-			BodyStyle = System.ServiceModel.Web.WebMessageBodyStyle.Bare,
-			RequestFormat = System.ServiceModel.Web.WebMessageFormat.Xml)]
 		public System.IO.Stream EntryFormHistoryPost2(System.IO.Stream postData)
 		{
 			return EntryFormHistoryPost(postData);
@@ -292,11 +271,6 @@ namespace galrarix.Service.Contract
 		/// <param name="postData">The data.</param>
 		/// <returns>The response json</returns>
 		///.......................................................
-		[System.ServiceModel.OperationContract]
-		[System.ServiceModel.Web.WebInvoke(UriTemplate = "/EntryFormHistoryPost",
-			Method = "POST",
-			BodyStyle = System.ServiceModel.Web.WebMessageBodyStyle.Bare,
-			RequestFormat = System.ServiceModel.Web.WebMessageFormat.Xml)]
 		public System.IO.Stream EntryFormHistoryPost(System.IO.Stream postData)
 		{
 			galrarix.Service.Contract.RestEntryDetails edt = null;
@@ -363,40 +337,24 @@ namespace galrarix.Service.Contract
 		/// <param name="postData">The data.</param>
 		/// <returns>The response html</returns>
 		///.............................................................
-		[System.ServiceModel.OperationContract]
-		[System.ServiceModel.Web.WebInvoke(UriTemplate = "/EntryFormPost",
-			Method = "POST",
-			BodyStyle = System.ServiceModel.Web.WebMessageBodyStyle.Bare,
-			RequestFormat = System.ServiceModel.Web.WebMessageFormat.Json)]
 		public System.IO.Stream EntryFormPost2(System.IO.Stream postData)
 		{
 			return this._EntryFormPost(postData, EntryFormPostMode.Post);
 		}
 
 		/// <summary>EntryFormPost.</summary>
-		[System.ServiceModel.OperationContract]
-		[System.ServiceModel.Web.WebInvoke(UriTemplate = "/EntryFormPost/",
-			Method = "POST",
-			BodyStyle = System.ServiceModel.Web.WebMessageBodyStyle.Bare,
-			RequestFormat = System.ServiceModel.Web.WebMessageFormat.Json)]
 		public System.IO.Stream EntryFormPost(System.IO.Stream postData)
 		{
 			return this._EntryFormPost(postData, EntryFormPostMode.Post);
 		}
 
 		/// <summary>EntryFormSimpleUpdate.</summary>
-		[System.ServiceModel.OperationContract]
-		[System.ServiceModel.Web.WebGet(UriTemplate = "/EntryFormSimpleUpdate",
-		 BodyStyle = System.ServiceModel.Web.WebMessageBodyStyle.Bare)]
 		public System.IO.Stream EntryFormSimpleUpdate2()
 		{
 			return this.EntryFormSimpleUpdate();
 		}
 
 		/// <summary>EntryFormSimpleUpdate.</summary>
-		[System.ServiceModel.OperationContract]
-		[System.ServiceModel.Web.WebGet(UriTemplate = "/EntryFormSimpleUpdate/",
-			BodyStyle = System.ServiceModel.Web.WebMessageBodyStyle.Bare)]
 		public System.IO.Stream EntryFormSimpleUpdate()
 		{
 			System.IO.Stream rawResponse = null;
@@ -492,11 +450,6 @@ namespace galrarix.Service.Contract
 		/// <param name="postData">The data.</param>
 		/// <returns>The response html</returns>
 		///.........................................................
-		[System.ServiceModel.OperationContract]
-		[System.ServiceModel.Web.WebInvoke(UriTemplate = "/EntryFormDelete",
-			Method = "POST",
-			BodyStyle = System.ServiceModel.Web.WebMessageBodyStyle.Bare,
-			RequestFormat = System.ServiceModel.Web.WebMessageFormat.Xml)]
 		public System.IO.Stream EntryFormDelete2(System.IO.Stream postData)
 		{
 			return this._EntryFormPost(postData, EntryFormPostMode.Delete);
@@ -505,11 +458,6 @@ namespace galrarix.Service.Contract
 		/// <param name="postData">The data.</param>
 		/// <returns>The response html</returns>
 		///.........................................................
-		[System.ServiceModel.OperationContract]
-		[System.ServiceModel.Web.WebInvoke(UriTemplate = "/EntryFormDeletePost",
-			Method = "POST",
-			BodyStyle = System.ServiceModel.Web.WebMessageBodyStyle.Bare,
-			RequestFormat = System.ServiceModel.Web.WebMessageFormat.Xml)]
 		public System.IO.Stream EntryFormDeletePost2(System.IO.Stream postData)
 		{
 			return this._EntryFormPost(postData, EntryFormPostMode.Delete);
@@ -518,11 +466,6 @@ namespace galrarix.Service.Contract
 		/// <param name="postData">The data.</param>
 		/// <returns>The response html</returns>
 		///.........................................................
-		[System.ServiceModel.OperationContract]
-		[System.ServiceModel.Web.WebInvoke(UriTemplate = "/EntryFormDeletePost/",
-			Method = "POST",
-			BodyStyle = System.ServiceModel.Web.WebMessageBodyStyle.Bare,
-			RequestFormat = System.ServiceModel.Web.WebMessageFormat.Xml)]
 		public System.IO.Stream EntryFormDeletePost(System.IO.Stream postData)
 		{
 			return this._EntryFormPost(postData, EntryFormPostMode.Delete);
@@ -531,11 +474,6 @@ namespace galrarix.Service.Contract
 		/// <param name="postData">The data.</param>
 		/// <returns>The response html</returns>
 		///........................................................
-		[System.ServiceModel.OperationContract]
-		[System.ServiceModel.Web.WebInvoke(UriTemplate = "/EntryFormDelete/",
-			Method = "POST",
-			BodyStyle = System.ServiceModel.Web.WebMessageBodyStyle.Bare,
-			RequestFormat = System.ServiceModel.Web.WebMessageFormat.Xml)]
 		public System.IO.Stream EntryFormDelete(System.IO.Stream postData)
 		{
 			return this._EntryFormPost(postData, EntryFormPostMode.Delete);
@@ -547,11 +485,6 @@ namespace galrarix.Service.Contract
 		/// <param name="postData">The data.</param>
 		/// <returns>The response html</returns>
 		///.............................................................
-		[System.ServiceModel.OperationContract]
-		[System.ServiceModel.Web.WebInvoke(UriTemplate = "/EntryFormDeleteKey",
-			Method = "POST",
-			BodyStyle = System.ServiceModel.Web.WebMessageBodyStyle.Bare,
-			RequestFormat = System.ServiceModel.Web.WebMessageFormat.Xml)]
 		public System.IO.Stream EntryFormDeleteKey2(System.IO.Stream postData)
 		{
 			return this._EntryFormPost(postData, EntryFormPostMode.DeleteKey);
@@ -560,11 +493,6 @@ namespace galrarix.Service.Contract
 		/// <param name="postData">The data.</param>
 		/// <returns>The response html</returns>
 		///.............................................................
-		[System.ServiceModel.OperationContract]
-		[System.ServiceModel.Web.WebInvoke(UriTemplate = "/EntryFormDeleteKeyPost",
-			Method = "POST",
-			BodyStyle = System.ServiceModel.Web.WebMessageBodyStyle.Bare,
-			RequestFormat = System.ServiceModel.Web.WebMessageFormat.Xml)]
 		public System.IO.Stream EntryFormDeleteKeyPost2(System.IO.Stream postData)
 		{
 			return this._EntryFormPost(postData, EntryFormPostMode.DeleteKey);
@@ -573,11 +501,6 @@ namespace galrarix.Service.Contract
 		/// <param name="postData">The data.</param>
 		/// <returns>The response html</returns>
 		///.............................................................
-		[System.ServiceModel.OperationContract]
-		[System.ServiceModel.Web.WebInvoke(UriTemplate = "/EntryFormDeleteKeyPost/",
-			Method = "POST",
-			BodyStyle = System.ServiceModel.Web.WebMessageBodyStyle.Bare,
-			RequestFormat = System.ServiceModel.Web.WebMessageFormat.Xml)]
 		public System.IO.Stream EntryFormDeleteKeyPost(System.IO.Stream postData)
 		{
 			return this._EntryFormPost(postData, EntryFormPostMode.DeleteKey);
@@ -586,29 +509,18 @@ namespace galrarix.Service.Contract
 		/// <param name="postData">The data.</param>
 		/// <returns>The response html</returns>
 		///.............................................................
-		[System.ServiceModel.OperationContract]
-		[System.ServiceModel.Web.WebInvoke(UriTemplate = "/EntryFormDeleteKey/",
-			Method = "POST",
-			BodyStyle = System.ServiceModel.Web.WebMessageBodyStyle.Bare,
-			RequestFormat = System.ServiceModel.Web.WebMessageFormat.Xml)]
 		public System.IO.Stream EntryFormDeleteKey(System.IO.Stream postData)
 		{
 			return this._EntryFormPost(postData, EntryFormPostMode.DeleteKey);
 		}
 
 		/// <summary>EntryFormSimpleDeleteKey.</summary>
-		[System.ServiceModel.OperationContract]
-		[System.ServiceModel.Web.WebGet(UriTemplate = "/EntryFormSimpleDeleteKey",
-		 BodyStyle = System.ServiceModel.Web.WebMessageBodyStyle.Bare)]
 		public System.IO.Stream EntryFormSimpleDeleteKey2()
 		{
 			return this.EntryFormSimpleDeleteKey();
 		}
 
 		/// <summary>EntryFormSimpleDeleteKey.</summary>
-		[System.ServiceModel.OperationContract]
-		[System.ServiceModel.Web.WebGet(UriTemplate = "/EntryFormSimpleDeleteKey/",
-			BodyStyle = System.ServiceModel.Web.WebMessageBodyStyle.Bare)]
 		public System.IO.Stream EntryFormSimpleDeleteKey()
 		{
 			System.IO.Stream rawResponse = null;

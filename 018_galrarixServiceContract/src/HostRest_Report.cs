@@ -20,7 +20,6 @@ namespace galrarix.Service.Contract
         /// <summary>
         /// Run a Report
         /// </summary>
-        [OperationContract, WebGet(UriTemplate = "/Report/", BodyStyle = WebMessageBodyStyle.Bare)]
         //.............................................
         public System.IO.Stream Report()
             {
