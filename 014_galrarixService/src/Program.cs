@@ -162,7 +162,7 @@ namespace galrarix.Service
                 serviceItem.Resolve();
                 galrarix.Library.Security.ProtocolTypeSet();
 
-                if (serviceItem.channel.protocol == Channel.Protocol.TCP)
+                if (serviceItem.channel.protocol == Types.Channel.Protocol.Tcp)
                 {
                     header = "API Service TCP";
                     if (serviceItem.channel.port.Trim().Length <= 1)
@@ -196,13 +196,12 @@ namespace galrarix.Service
                     tcpb.ReaderQuotas.MaxBytesPerRead = int.MaxValue;
                     tcpb.ReaderQuotas.MaxNameTableCharCount = int.MaxValue;
                     tcpb.PortSharingEnabled = true;
-                    tcpb.ReliableSession.Enabled = true;
                     tcpb.ListenBacklog = tcpb.ListenBacklog * 2;
 
                     srv.AddServiceEndpoint(typeof(galrarix.Service.Contract.Host), tcpb, serviceItem.apiServiceURL);
                     if ((App.instance.Active() == false) || (App.instance.webChannelEnableApiService==true)) { srv.Open(); }
                 }
-                else if (serviceItem.channel.protocol == Channel.Protocol.HTTP)
+                else if (serviceItem.channel.protocol == Types.Channel.Protocol.Http)
                 {
                     header = "API Service HTTP";
                     srv = new ServiceHost(type, new Uri(serviceItem.apiServiceURL));
@@ -234,7 +233,7 @@ namespace galrarix.Service
                     ServiceEndpoint ep = srv.AddServiceEndpoint(typeof(IMetadataExchange), httpB, serviceItem.channel.url(true, "MEX"));
                     if ((App.instance.Active() == false) || (App.instance.webChannelEnableApiService == true)) { srv.Open(); }
                 }
-                else if (serviceItem.channel.protocol == Channel.Protocol.HTTPS)
+                else if (serviceItem.channel.protocol == Types.Channel.Protocol.Https)
                 {
                     header = "API Service HTTPS using SSL Certificate";
                     srv = new ServiceHost(type, new Uri(serviceItem.apiServiceURL));
@@ -283,7 +282,7 @@ namespace galrarix.Service
                         restBinding.ReaderQuotas.MaxStringContentLength = int.MaxValue;
                         restBinding.ReaderQuotas.MaxBytesPerRead = int.MaxValue;
                         restBinding.ReaderQuotas.MaxNameTableCharCount = int.MaxValue;
-                        if (serviceItem.channel.protocol == Channel.Protocol.HTTPS)
+                        if (serviceItem.channel.protocol == Types.Channel.Protocol.Https)
                         {
                             restBinding.Security.Mode = WebHttpSecurityMode.Transport;
                         }
@@ -302,31 +301,31 @@ namespace galrarix.Service
                         App.windowsAuth = false;
                         switch (serviceItem.channel.authentication)
                         {
-                            case galrarix.Types.Channel.Item.Authentication.Basic:
+                            case Types.Channel.Item.Authentication.Basic:
                                 // based on Credentials with Users
-                                if (serviceItem.channel.protocol != Channel.Protocol.HTTPS) {restBinding.Security.Mode = WebHttpSecurityMode.TransportCredentialOnly; }
+                                if (serviceItem.channel.protocol != Types.Channel.Protocol.Https) {restBinding.Security.Mode = WebHttpSecurityMode.TransportCredentialOnly; }
                                 restBinding.Security.Transport.ClientCredentialType = HttpClientCredentialType.Basic;
                                 App.windowsAuth = true;
                                 break;
-                            case galrarix.Types.Channel.Item.Authentication.NTLM:
+                            case Types.Channel.Item.Authentication.NTLM:
                                 // based on Windows User
-                                if (serviceItem.channel.protocol != Channel.Protocol.HTTPS) { restBinding.Security.Mode = WebHttpSecurityMode.TransportCredentialOnly; }
+                                if (serviceItem.channel.protocol != Types.Channel.Protocol.Https) { restBinding.Security.Mode = WebHttpSecurityMode.TransportCredentialOnly; }
                                 restBinding.Security.Transport.ClientCredentialType = HttpClientCredentialType.Ntlm;
                                 App.windowsAuth = true;
                                 break;
-                            case galrarix.Types.Channel.Item.Authentication.Windows:
+                            case Types.Channel.Item.Authentication.Windows:
                                 // based on Windows User
-                                if (serviceItem.channel.protocol != Channel.Protocol.HTTPS) { restBinding.Security.Mode = WebHttpSecurityMode.TransportCredentialOnly; }
+                                if (serviceItem.channel.protocol != Types.Channel.Protocol.Https) { restBinding.Security.Mode = WebHttpSecurityMode.TransportCredentialOnly; }
                                 restBinding.Security.Transport.ClientCredentialType = HttpClientCredentialType.Windows;
                                 App.windowsAuth = true;
                                 break;
-                            case galrarix.Types.Channel.Item.Authentication.Negotiate:
+                            case Types.Channel.Item.Authentication.Kerberos:
                                 // based on Windows User
-                                if (serviceItem.channel.protocol != Channel.Protocol.HTTPS) { restBinding.Security.Mode = WebHttpSecurityMode.TransportCredentialOnly; }
+                                if (serviceItem.channel.protocol != Types.Channel.Protocol.Https) { restBinding.Security.Mode = WebHttpSecurityMode.TransportCredentialOnly; }
                                 restBinding.Security.Transport.ClientCredentialType = HttpClientCredentialType.Windows;
                                 App.windowsAuth = true;
                                 break;
-                            case galrarix.Types.Channel.Item.Authentication.None:
+                            case Types.Channel.Item.Authentication.Default:
                                 // no Credentials
                                 break;
                         }
@@ -345,7 +344,7 @@ namespace galrarix.Service
                 try
                 {
                     object value = null;
-                    if (WinRegistry.RegFind(WinRegistry.RegCatetory.CurrentUser, @"Software\" + galrarix.Extensions.Core.environment.projectName, "ServiceWebChannelSecurityLevelMin", ref value, 0) == true)
+                    if (WinRegistry.RegFind(WinRegistry.RegCatetory.CurrentUser, @"Software\" + galrarix.Core.environment.projectName, "ServiceWebChannelSecurityLevelMin", ref value, 0) == true)
                     {
                         if (Data.ValInt(value) > App.webSecurityLevel) { App.webSecurityLevel = Data.ValInt(value); }
                         if(App.webSecurityLevel > 3) {App.webSecurityLevel =3;}
@@ -357,22 +356,21 @@ namespace galrarix.Service
 
                 type = typeof(galrarix.Service.Contract.HostRest);
                 srv = new ServiceHost(type, new Uri(hostDescription));
-                if (serviceItem.channel.authentication == Channel.Item.Authentication.Negotiate)
+                if (serviceItem.channel.authentication == Types.Channel.Item.Authentication.Kerberos)
                 {
-                    ServiceAuthenticationBehavior serviceBehavior = srv.Description.Behaviors.Find<ServiceAuthenticationBehavior>();
-                    serviceBehavior.AuthenticationSchemes = AuthenticationSchemes.Negotiate;
+                    AuthenticationNegotiateSet(srv);
 
                     ServiceMetadataBehavior smd = new ServiceMetadataBehavior();
                     smd.HttpGetEnabled = true;
                     srv.Description.Behaviors.Add(smd);
                 }
-                if (serviceItem.channel.protocol == Channel.Protocol.HTTPS)
+                if (serviceItem.channel.protocol == Types.Channel.Protocol.Https)
                 {
-                    srv.AddServiceEndpoint(type, restBinding, hostDescription).Behaviors.Add(new WebHttpBehavior());
+                    srv.AddServiceEndpoint(typeof(galrarix.Service.Contract.IHostRest), restBinding, hostDescription).Behaviors.Add(new WebHttpBehavior());
                 }
                 else
                 {
-                    srv.AddServiceEndpoint(type, restBinding, "").Behaviors.Add(new WebHttpBehavior());
+                    srv.AddServiceEndpoint(typeof(galrarix.Service.Contract.IHostRest), restBinding, "").Behaviors.Add(new WebHttpBehavior());
                 }
                 if ((App.instance.Active() == false) || (App.instance.webChannelEnableRestService == true))
                 {
@@ -400,7 +398,7 @@ namespace galrarix.Service
                         restBindingWebhook.ReaderQuotas.MaxStringContentLength = int.MaxValue;
                         restBindingWebhook.ReaderQuotas.MaxBytesPerRead = int.MaxValue;
                         restBindingWebhook.ReaderQuotas.MaxNameTableCharCount = int.MaxValue;
-                        if (serviceItem.channel.protocol == Channel.Protocol.HTTPS)
+                        if (serviceItem.channel.protocol == Types.Channel.Protocol.Https)
                         {
                             restBindingWebhook.Security.Mode = WebHttpSecurityMode.Transport;
                         }
@@ -416,13 +414,13 @@ namespace galrarix.Service
                         }
 
 
-                        if (serviceItem.channel.protocol == Channel.Protocol.HTTPS)
+                        if (serviceItem.channel.protocol == Types.Channel.Protocol.Https)
                         {
-                            srvWebhook.AddServiceEndpoint(typeWebhook, restBindingWebhook, addressWebhook).Behaviors.Add(new WebHttpBehavior());
+                            srvWebhook.AddServiceEndpoint(typeof(galrarix.Service.Contract.IHostRestWebhook), restBindingWebhook, addressWebhook).Behaviors.Add(new WebHttpBehavior());
                         }
                         else
                         {
-                            srvWebhook.AddServiceEndpoint(typeWebhook, restBindingWebhook, "").Behaviors.Add(new WebHttpBehavior());
+                            srvWebhook.AddServiceEndpoint(typeof(galrarix.Service.Contract.IHostRestWebhook), restBindingWebhook, "").Behaviors.Add(new WebHttpBehavior());
                         }
                         srvWebhook.Open();
                     }
@@ -497,6 +495,16 @@ namespace galrarix.Service
 
             }
 
+        }
+
+        /// <summary>
+        /// Negotiate sign-in on the REST host. Kept in its own method: Mono has no ServiceAuthenticationBehavior, and a
+        /// method that names it fails to load as a whole.
+        /// </summary>
+        static void AuthenticationNegotiateSet(ServiceHost srv)
+        {
+            ServiceAuthenticationBehavior serviceBehavior = srv.Description.Behaviors.Find<ServiceAuthenticationBehavior>();
+            serviceBehavior.AuthenticationSchemes = AuthenticationSchemes.Negotiate;
         }
     }
 }

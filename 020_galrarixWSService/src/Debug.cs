@@ -13,6 +13,8 @@ namespace galrarix.WS.Service
             Service service = new Service();
 
             service.StartService(args);
+            // The hosts live as long as the process: wait for Enter.
+            System.Console.ReadLine();
         }
     }
 }

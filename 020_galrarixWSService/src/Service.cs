@@ -170,6 +170,16 @@ namespace galrarix.WS.Service
         }
 
         /// <summary>
+        /// Negotiate sign-in on the REST host. Kept in its own method: Mono has no ServiceAuthenticationBehavior, and a
+        /// method that names it fails to load as a whole.
+        /// </summary>
+        private static void AuthenticationNegotiateSet(ServiceHost restHost)
+        {
+            // Find returns null if the host has no ServiceAuthenticationBehavior.
+            restHost.Description.Behaviors.Find<ServiceAuthenticationBehavior>().AuthenticationSchemes = System.Net.AuthenticationSchemes.Negotiate;
+        }
+
+        /// <summary>
         /// Order matters. First the instance is chosen, then the service entry, then the SOAP host,
         /// REST host and webhook host are opened, and finally the service is published and the API
         /// woken. Any exception ends in the catch, which maps it to a hint.
@@ -189,7 +199,7 @@ namespace galrarix.WS.Service
 
             try
             {
-                App.ID = App.AppID.WindowsService;
+                App.ID = App.AppID.Service;
                 App.windowsService = true;
                 DomainAssembly.EventHandlerAdd();
 
@@ -353,7 +363,7 @@ namespace galrarix.WS.Service
                 
                 if (timeoutSeconds == 0) timeoutSeconds = 1800;  // 30mins is the WCF default.  Only set non-zero values.
 
-                if (service.channel.protocol == Channel.Protocol.TCP)
+                if (service.channel.protocol == Types.Channel.Protocol.Tcp)
                 {
                     // Ports shorter than two characters are rejected, so "8" fails and "80"
                     // passes.
@@ -390,8 +400,6 @@ namespace galrarix.WS.Service
                     netTcpBinding.MaxBufferSize = int.MaxValue;
                     netTcpBinding.ReaderQuotas.MaxArrayLength = int.MaxValue;
                     netTcpBinding.ReaderQuotas.MaxStringContentLength = int.MaxValue;
-                    // Clients must also enable reliable sessions, or the bindings will not match.
-                    netTcpBinding.ReliableSession.Enabled = true;
                     // Port sharing needs the Net.Tcp Port Sharing Service to be running. That is
                     // why the catch suggests starting it.
                     netTcpBinding.PortSharingEnabled = true;
@@ -408,7 +416,7 @@ namespace galrarix.WS.Service
                     if (!(App.instance.Active() && !App.instance.webChannelEnableApiService))
                         host.Open();
                 }
-                else if (service.channel.protocol == Channel.Protocol.HTTP)
+                else if (service.channel.protocol == Types.Channel.Protocol.Http)
                 {
                     host = new ServiceHost(t, new Uri(service.apiServiceURL));
 
@@ -446,7 +454,7 @@ namespace galrarix.WS.Service
                     if (!(App.instance.Active() && !App.instance.webChannelEnableApiService))
                         host.Open();
                 }
-                else if (service.channel.protocol == Channel.Protocol.HTTPS)
+                else if (service.channel.protocol == Types.Channel.Protocol.Https)
                 {
                     host = new ServiceHost(t, new Uri(service.apiServiceURL));
 
@@ -523,7 +531,7 @@ namespace galrarix.WS.Service
                 binding.ReaderQuotas.MaxArrayLength = int.MaxValue;
                 binding.ReaderQuotas.MaxStringContentLength = int.MaxValue;
 
-                if (service.channel.protocol == Channel.Protocol.HTTPS)
+                if (service.channel.protocol == Types.Channel.Protocol.Https)
                     binding.Security.Mode = WebHttpSecurityMode.Transport;
 
 
@@ -547,24 +555,24 @@ namespace galrarix.WS.Service
                 App.windowsAuth = false;
                 switch (service.channel.authentication)
                 {
-                    case Channel.Item.Authentication.Password:
+                    case Types.Types.Channel.Item.Authentication.Basic:
                         // Without HTTPS, TransportCredentialOnly is needed, because in None mode
                         // WCF ignores the client credential type.
-                        if (service.channel.protocol != Channel.Protocol.HTTPS)
+                        if (service.channel.protocol != Types.Channel.Protocol.Https)
                             binding.Security.Mode = WebHttpSecurityMode.TransportCredentialOnly;
                         binding.Security.Transport.ClientCredentialType = HttpClientCredentialType.Basic;
                         App.windowsAuth = true;
                         break;
 
-                    case Channel.Item.Authentication.NTLM:
-                        if (service.channel.protocol != Channel.Protocol.HTTPS)
+                    case Types.Channel.Item.Authentication.NTLM:
+                        if (service.channel.protocol != Types.Channel.Protocol.Https)
                             binding.Security.Mode = WebHttpSecurityMode.TransportCredentialOnly;
                         binding.Security.Transport.ClientCredentialType = HttpClientCredentialType.Ntlm;
                         App.windowsAuth = true;
                         break;
 
-                    case Channel.Item.Authentication.Windows:
-                        if (service.channel.protocol != Channel.Protocol.HTTPS)
+                    case Types.Channel.Item.Authentication.Windows:
+                        if (service.channel.protocol != Types.Channel.Protocol.Https)
                             binding.Security.Mode = WebHttpSecurityMode.TransportCredentialOnly;
 
                         binding.Security.Transport.ClientCredentialType = HttpClientCredentialType.Windows;
@@ -573,14 +581,14 @@ namespace galrarix.WS.Service
 
                     // Uses the Windows credential type. The Negotiate scheme is set on the REST
                     // host further down.
-                    case Channel.Item.Authentication.ActiveDirectory:
-                        if (service.channel.protocol != Channel.Protocol.HTTPS)
+                    case Types.Channel.Item.Authentication.Kerberos:
+                        if (service.channel.protocol != Types.Channel.Protocol.Https)
                             binding.Security.Mode = WebHttpSecurityMode.TransportCredentialOnly;
                         binding.Security.Transport.ClientCredentialType = HttpClientCredentialType.Windows;
                         App.windowsAuth = true;
                         break;
 
-                    case Channel.Item.Authentication.None:
+                    case Types.Channel.Item.Authentication.Default:
                         break;
 
                     default:
@@ -618,10 +626,9 @@ namespace galrarix.WS.Service
                 t2 = typeof(HostRest);
                 restHost = new ServiceHost(t2, new Uri(restServiceEndpointURL));
 
-                if (service.channel.authentication == Channel.Item.Authentication.ActiveDirectory)
+                if (service.channel.authentication == Types.Channel.Item.Authentication.Kerberos)
                 {
-                    // Find returns null if the host has no ServiceAuthenticationBehavior.
-                    restHost.Description.Behaviors.Find<ServiceAuthenticationBehavior>().AuthenticationSchemes = System.Net.AuthenticationSchemes.Negotiate;
+                    AuthenticationNegotiateSet(restHost);
                     ServiceMetadataBehavior mySmb = new ServiceMetadataBehavior();
                     mySmb.HttpGetEnabled = true;
                     restHost.Description.Behaviors.Add(mySmb);
@@ -629,10 +636,10 @@ namespace galrarix.WS.Service
 
                 // With HTTPS the endpoint gets the full URL. With HTTP it gets "", which is the
                 // base address itself.
-                if (service.channel.protocol == Channel.Protocol.HTTPS)
-                    restHost.AddServiceEndpoint(t2, binding, restServiceEndpointURL).Behaviors.Add(new WebHttpBehavior());
+                if (service.channel.protocol == Types.Channel.Protocol.Https)
+                    restHost.AddServiceEndpoint(typeof(IHostRest), binding, restServiceEndpointURL).Behaviors.Add(new WebHttpBehavior());
                 else
-                    restHost.AddServiceEndpoint(t2, binding, "").Behaviors.Add(new WebHttpBehavior());
+                    restHost.AddServiceEndpoint(typeof(IHostRest), binding, "").Behaviors.Add(new WebHttpBehavior());
 
                 // The REST host is opened unless an active instance disables REST. The proxy URL
                 // is applied only when REST opens.
@@ -668,7 +675,7 @@ namespace galrarix.WS.Service
                         binding2.ReaderQuotas.MaxBytesPerRead = int.MaxValue;
                         binding2.ReaderQuotas.MaxNameTableCharCount = int.MaxValue;
 
-                        if (service.channel.protocol == Channel.Protocol.HTTPS)
+                        if (service.channel.protocol == Types.Channel.Protocol.Https)
                             binding2.Security.Mode = WebHttpSecurityMode.Transport;
 
                         // Set timeout's only if not zero
@@ -686,10 +693,10 @@ namespace galrarix.WS.Service
                             }
 
                         }
-                        if (service.channel.protocol == Channel.Protocol.HTTPS)
-                            host2.AddServiceEndpoint(t3, binding2, webhookServiceEndpointURL).Behaviors.Add(new WebHttpBehavior());
+                        if (service.channel.protocol == Types.Channel.Protocol.Https)
+                            host2.AddServiceEndpoint(typeof(IHostRestWebhook), binding2, webhookServiceEndpointURL).Behaviors.Add(new WebHttpBehavior());
                         else
-                            host2.AddServiceEndpoint(t3, binding2, "").Behaviors.Add(new WebHttpBehavior());
+                            host2.AddServiceEndpoint(typeof(IHostRestWebhook), binding2, "").Behaviors.Add(new WebHttpBehavior());
 
                         host2.Open();
                     }
