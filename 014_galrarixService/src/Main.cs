@@ -96,7 +96,7 @@ namespace galrarix.Service
 		}
 		private void btHelp_Click(object sender, System.EventArgs e)
 		{
-			galrarix.Library.Help.Execute(galrarix.Library.Help.Category.ServiceManager);
+			galrarix.Library.Help.Execute(galrarix.Library.Help.Category.Service);
 		}
 
 		/// <summary>

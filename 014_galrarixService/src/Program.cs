@@ -344,7 +344,7 @@ namespace galrarix.Service
                 try
                 {
                     object value = null;
-                    if (WinRegistry.RegFind(WinRegistry.RegCatetory.CurrentUser, @"Software\" + galrarix.Core.environment.projectName, "ServiceWebChannelSecurityLevelMin", ref value, 0) == true)
+                    if (WinRegistry.RegFind(WinRegistry.RegCatetory.CurrentUser, @"Software\" + galrarix.Core.environment.projectName, "ServiceWebChannelSecurityLevelMin", out value, 0) == true)
                     {
                         if (Data.ValInt(value) > App.webSecurityLevel) { App.webSecurityLevel = Data.ValInt(value); }
                         if(App.webSecurityLevel > 3) {App.webSecurityLevel =3;}

@@ -555,7 +555,7 @@ namespace galrarix.WS.Service
                 App.windowsAuth = false;
                 switch (service.channel.authentication)
                 {
-                    case Types.Types.Channel.Item.Authentication.Basic:
+                    case Types.Channel.Item.Authentication.Basic:
                         // Without HTTPS, TransportCredentialOnly is needed, because in None mode
                         // WCF ignores the client credential type.
                         if (service.channel.protocol != Types.Channel.Protocol.Https)
@@ -613,7 +613,7 @@ namespace galrarix.WS.Service
                     // example, a config of 1 and a registry value of 2 gives 2, and a registry
                     // value of 5 gives 3. Without the value, nothing is capped, and failures are
                     // ignored.
-                    if (WinRegistry.RegFind(WinRegistry.RegCatetory.HKEY_LOCAL_MACHINE, @"Software\" + Core.environment.projectName, "ServiceWebChannelSecurityLevelMin", ref regValue, 0))
+                    if (WinRegistry.RegFind(WinRegistry.RegCatetory.HKEY_LOCAL_MACHINE, @"Software\" + Core.environment.projectName, "ServiceWebChannelSecurityLevelMin", out regValue, 0))
                     {
                         if (Data.ValInt(regValue) > App.webSecurityLevel) App.webSecurityLevel = Data.ValInt(regValue);
                         if (App.webSecurityLevel > 3) App.webSecurityLevel = 3;
