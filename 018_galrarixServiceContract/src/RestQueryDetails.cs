@@ -93,7 +93,8 @@ namespace galrarix.Service.Contract
 		public SessionItem sessionItem;
 		public galrarix.Types.User.Details userDetails;
 		public string userSessionId = "";
-		public bool userSignOnRequired, userSignOnInvalidSessionId;
+		public bool userSignOnRequired, userSignOnInvalidSessionId, isCustomHeader;
+		public string headerHost, userLanguageCode = "";
 		public string headerAuthorization = "", addressIP = "", userClientHash = "", userToken = "", cultureCode = "";
 	}
 }

@@ -13,20 +13,27 @@ namespace galrarix.Service.Contract
 		public galrarix.Types.User.Details userDetails;
 		public string userCode = "", userPassword = "", languageCode = "";
 		public Guid userID, userGroupID;
-		public bool isAdmin, isPublic, isShortLived, deadWood = true;
-		public string headerAuthorization = "", addressIP = "", userClientHash = "";
+		public bool isAdmin, isPublic, isShortLived, isSyncUser, deadWood;
+		public string userDescription = "", userAuthenHeader = "", headerAuthorization = "", addressIP = "", userClientHash = "";
 		public DateTime lastAccess = DateTime.Now;
 		public string securityRolesUniqueList = "", securityRolesCodeList = "", securityRolesGroupList = "";
 		public string securityRolesUniqueListX = "", securityRolesCodeListX = "", securityRolesGroupListX = "";
-		public bool securityRolesPublisherActive;
+		public bool securityRolesPublisherActive, securityRolesPublisherActiveX, securityRolesPublisherSetupDone;
 
 		public SessionItem(galrarix.Types.User.Details userDetails, string headerAuthorization, string addressIP, string userClientHash)
 			: this(headerAuthorization, addressIP, userClientHash)
 		{
+			if (userDetails != null && userDetails.userSessionID != Guid.Empty) id = userDetails.userSessionID.ToString();
+			Transfer(userDetails);
+		}
+
+		/// <summary>Takes the user of an engine session that was signed in for this item.</summary>
+		public void Transfer(galrarix.Types.User.Details userDetails)
+		{
 			this.userDetails = userDetails;
 			if (userDetails == null) return;
-			if (userDetails.userSessionID != Guid.Empty) id = userDetails.userSessionID.ToString();
 			userCode = userDetails.userCode; userPassword = userDetails.password; languageCode = userDetails.languageCode;
+			userDescription = userDetails.description;
 			userID = userDetails.userID; userGroupID = userDetails.groupID; isAdmin = userDetails.isAdmin;
 		}
 
@@ -34,12 +41,13 @@ namespace galrarix.Service.Contract
 			: this(headerAuthorization, addressIP, userClientHash)
 		{
 			userCode = user.code; userPassword = user.password; languageCode = user.languageCode;
+			userDescription = user.description ?? "";
 			userID = user.ID; userGroupID = user.groupID; isAdmin = user.adminRights;
 		}
 
 		private SessionItem(string headerAuthorization, string addressIP, string userClientHash)
 		{
-			this.headerAuthorization = headerAuthorization ?? "";
+			this.headerAuthorization = this.userAuthenHeader = headerAuthorization ?? "";
 			this.addressIP = addressIP ?? "";
 			this.userClientHash = userClientHash ?? "";
 		}
@@ -64,6 +72,11 @@ namespace galrarix.Service.Contract
 				_items.RemoveAll(i => i.id == item.id);
 				_items.Add(item);
 			}
+		}
+
+		public void Remove(SessionItem item)
+		{
+			lock (_items) _items.Remove(item);
 		}
 
 		public bool FindId(string id, out SessionItem item)
@@ -103,13 +116,13 @@ namespace galrarix.Service.Contract
 			return true;
 		}
 
-		/// <summary>Removes the given session (if an id is given) and every session that has timed out.</summary>
-		public void CleanUp(string userSessionId)
+		/// <summary>Removes the sessions marked dead and those that have timed out, except the one given (in use now).</summary>
+		public void CleanUp(string keepUserSessionId)
 		{
 			DateTime now = DateTime.Now;
 			lock (_items)
-				_items.RemoveAll(i => (userSessionId != null && i.id == userSessionId)
-					|| now - i.lastAccess > TimeSpan.FromMinutes(i.isShortLived ? _shortLivedMinutes : Math.Max(1, Library._sessionTimeOutMinutes.secureAccess)));
+				_items.RemoveAll(i => i.id != keepUserSessionId && (i.deadWood
+					|| now - i.lastAccess > TimeSpan.FromMinutes(i.isShortLived ? _shortLivedMinutes : Math.Max(1, Library._sessionTimeOutMinutes.secureAccess))));
 		}
 	}
 
