@@ -66,7 +66,7 @@ namespace galrarix.Service.Contract
 					catch { }
 				}
 
-				dataStream = galrarix.galrarix.Library.Serialize.XmlBinaryWrite(productSettingsItem, true);
+				dataStream = galrarix.Library.Serialize.XmlBinaryWrite(productSettingsItem, true);
 				return true;
 			}
 			catch (Exception exception)
@@ -101,7 +101,7 @@ namespace galrarix.Service.Contract
 				{
 					return false;
 				}
-				dataStream = galrarix.galrarix.Library.Serialize.XmlBinaryWrite(dataResults, true);
+				dataStream = galrarix.Library.Serialize.XmlBinaryWrite(dataResults, true);
 				return true;
 			}
 			catch (Exception exception)
@@ -129,7 +129,7 @@ namespace galrarix.Service.Contract
 					{
 						productTypeList.items[i].serviceCode = serviceCode;
 					}
-					dataStream = galrarix.galrarix.Library.Serialize.XmlBinaryWrite(productTypeList, true);
+					dataStream = galrarix.Library.Serialize.XmlBinaryWrite(productTypeList, true);
 					return true;
 				}
 				return false;
@@ -526,7 +526,7 @@ namespace galrarix.Service.Contract
 
 				if (tableItem.field.Transfer(fieldID.ToString(), out fieldTechInfoItem))
 				{
-					fieldTechInfoItemStream = galrarix.galrarix.Library.Serialize.XmlBinaryWrite(fieldTechInfoItem, true);
+					fieldTechInfoItemStream = galrarix.Library.Serialize.XmlBinaryWrite(fieldTechInfoItem, true);
 					return true;
 				}
 				else // Check if the fieldID is at the parent level
@@ -542,7 +542,7 @@ namespace galrarix.Service.Contract
 								{
 									if (parentTableItem.field.Transfer(fieldID.ToString(), out fieldTechInfoItem))
 									{
-										fieldTechInfoItemStream = galrarix.galrarix.Library.Serialize.XmlBinaryWrite(fieldTechInfoItem, true);
+										fieldTechInfoItemStream = galrarix.Library.Serialize.XmlBinaryWrite(fieldTechInfoItem, true);
 										return true;
 									}
 								}
@@ -568,7 +568,7 @@ namespace galrarix.Service.Contract
 			{
 				galrarix.Types.Field.Item fieldTypeItem;
 				if (!this.FieldItemGet(productCode, tableCode, fieldCode, out fieldTypeItem)) { return false; }
-				fieldItemStream = galrarix.galrarix.Library.Serialize.BinaryArrayWrite(fieldTypeItem, true);
+				fieldItemStream = galrarix.Library.Serialize.BinaryArrayWrite(fieldTypeItem, true);
 				return true;
 			}
 			catch (Exception exception)
@@ -604,10 +604,10 @@ namespace galrarix.Service.Contract
 			fieldListStream = null;
 			try
 			{
-				galrarix.Query.Command.Item queryItem = (galrarix.Query.Command.Item)galrarix.galrarix.Library.Serialize.XmlBinaryRead(queryItemStream, typeof(galrarix.Query.Command.Item), true);
+				galrarix.Query.Command.Item queryItem = (galrarix.Query.Command.Item)galrarix.Library.Serialize.XmlBinaryRead(queryItemStream, typeof(galrarix.Query.Command.Item), true);
 				galrarix.Types.Field.List fieldList;
 				if (!this.FieldListGet(userSessionID, queryItem, out fieldList, showHiddenFields, mandatoryFilters, isRootTable)) { return false; }
-				fieldListStream = galrarix.galrarix.Library.Serialize.XmlBinaryWrite(fieldList, true);
+				fieldListStream = galrarix.Library.Serialize.XmlBinaryWrite(fieldList, true);
 				return true;
 			}
 			catch (Exception exception)
@@ -664,7 +664,7 @@ namespace galrarix.Service.Contract
 			fieldHierarchyStream = null;
 			try
 			{
-				galrarix.Query.Command.Item queryItem = (galrarix.Query.Command.Item)galrarix.galrarix.Library.Serialize.XmlBinaryRead(queryItemStream, typeof(galrarix.Query.Command.Item), true);
+				galrarix.Query.Command.Item queryItem = (galrarix.Query.Command.Item)galrarix.Library.Serialize.XmlBinaryRead(queryItemStream, typeof(galrarix.Query.Command.Item), true);
 				galrarix.Schema.Product.Item productItem;
 				if (!this._core.product.FindCodeUnique(queryItem.productCode, out productItem)) { return false; }
 				galrarix.Schema.Table.Item tableItem;
@@ -720,7 +720,7 @@ namespace galrarix.Service.Contract
 						fieldHierarchy.nodes[i].fieldItem = null;
 					}
 				}
-				fieldHierarchyStream = galrarix.galrarix.Library.Serialize.XmlBinaryWrite(fieldHierarchy, true);
+				fieldHierarchyStream = galrarix.Library.Serialize.XmlBinaryWrite(fieldHierarchy, true);
 				return true;
 			}
 			catch (Exception exception)
@@ -736,7 +736,7 @@ namespace galrarix.Service.Contract
 			fieldHierarchyStream = null;
 			try
 			{
-				galrarix.Query.Command.Item queryItem = (galrarix.Query.Command.Item)galrarix.galrarix.Library.Serialize.XmlBinaryRead(queryItemStream, typeof(galrarix.Query.Command.Item), true);
+				galrarix.Query.Command.Item queryItem = (galrarix.Query.Command.Item)galrarix.Library.Serialize.XmlBinaryRead(queryItemStream, typeof(galrarix.Query.Command.Item), true);
 				galrarix.Schema.Product.Item productItem;
 				if (!this._core.product.FindCodeUnique(queryItem.productCode, out productItem)) { return false; }
 				galrarix.Schema.Table.Item tableItem;
@@ -768,7 +768,7 @@ namespace galrarix.Service.Contract
 						fieldHierarchy.nodes[i].fieldItem = null;
 					}
 				}
-				fieldHierarchyStream = galrarix.galrarix.Library.Serialize.XmlBinaryWrite(fieldHierarchy, true);
+				fieldHierarchyStream = galrarix.Library.Serialize.XmlBinaryWrite(fieldHierarchy, true);
 				return true;
 			}
 			catch (Exception exception)
@@ -877,7 +877,7 @@ namespace galrarix.Service.Contract
 			try
 			{
 				processStatusStream = null;
-				Ps.CallProcess callProcess = (Ps.CallProcess)galrarix.galrarix.Library.Serialize.BinaryArrayRead(callProcessStream, true);
+				Ps.CallProcess callProcess = (Ps.CallProcess)galrarix.Library.Serialize.BinaryArrayRead(callProcessStream, true);
 
 				galrarix.Schema.Product.Item productItem;
 				if (!this._core.product.FindCodeUnique(callProcess.productCode, out productItem))
@@ -937,7 +937,7 @@ namespace galrarix.Service.Contract
 			}
 			finally
 			{
-				processStatusStream = galrarix.galrarix.Library.Serialize.BinaryArrayWrite(processStatus, true);
+				processStatusStream = galrarix.Library.Serialize.BinaryArrayWrite(processStatus, true);
 			}
 		}
 		#endregion
@@ -996,7 +996,7 @@ namespace galrarix.Service.Contract
 			{
 				galrarix.Types.Product.Item productTypeItem;
 				if (!this.ProductItemGet(userSessionID, productCode, out productTypeItem)) { return false; }
-				productTypeItemStream = galrarix.galrarix.Library.Serialize.XmlBinaryWrite(productTypeItem, true);
+				productTypeItemStream = galrarix.Library.Serialize.XmlBinaryWrite(productTypeItem, true);
 				return true;
 			}
 			catch (Exception exception)

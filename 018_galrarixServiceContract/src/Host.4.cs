@@ -560,7 +560,7 @@ namespace galrarix.Service.Contract
                 galrarix.Server.User.SyncClientOAuthDetails result;
                 if (_core.server.user.SyncBasedOnOAuthDialog(out result))
                 {
-                    dataStream = galrarix.galrarix.Library.Serialize.XmlBinaryWrite(result);
+                    dataStream = galrarix.Library.Serialize.XmlBinaryWrite(result);
                     return (true);
                 }
                 return false;
@@ -643,7 +643,7 @@ namespace galrarix.Service.Contract
             try
             {
                 galrarix.Types.User.List userList = _core.server.user.Transfer(false);
-                listStream = galrarix.galrarix.Library.Serialize.XmlBinaryWrite(userList);
+                listStream = galrarix.Library.Serialize.XmlBinaryWrite(userList);
                 return (true);
             }
             catch (Exception ex)
@@ -660,7 +660,7 @@ namespace galrarix.Service.Contract
             try
             {
                 galrarix.Types.UserGroup.List userList = new galrarix.Server.UserGroup.List(_core).Transfer();
-                listStream = galrarix.galrarix.Library.Serialize.XmlBinaryWrite(userList);
+                listStream = galrarix.Library.Serialize.XmlBinaryWrite(userList);
                 return (true);
             }
             catch (Exception ex)
@@ -781,12 +781,12 @@ namespace galrarix.Service.Contract
             try
             {
                 DisplayList displayList;
-                Query.Command.Item qi = (Query.Command.Item) galrarix.galrarix.Library.Serialize.XmlBinaryRead(queryItemStream, typeof(Query.Command.Item));
+                Query.Command.Item qi = (Query.Command.Item) galrarix.Library.Serialize.XmlBinaryRead(queryItemStream, typeof(Query.Command.Item));
                 if (!new Generic(_core).GetDisplayList(userSessionID, qi, out displayList))
                 {
                     return false;
                 }
-                displayListStream = galrarix.galrarix.Library.Serialize.XmlBinaryWrite(displayList);
+                displayListStream = galrarix.Library.Serialize.XmlBinaryWrite(displayList);
                 return (true);
             }
             catch (Exception ex)
@@ -803,7 +803,7 @@ namespace galrarix.Service.Contract
             try
             {
                 DisplayList displayList;
-                Query.Command.Item qi = (Query.Command.Item) galrarix.galrarix.Library.Serialize.XmlBinaryRead(queryItemStream, typeof(Query.Command.Item));
+                Query.Command.Item qi = (Query.Command.Item) galrarix.Library.Serialize.XmlBinaryRead(queryItemStream, typeof(Query.Command.Item));
                 if (!new Generic(_core).GetDisplayList(userSessionID, qi, out displayList))
                 {
                     return false;
@@ -825,10 +825,10 @@ namespace galrarix.Service.Contract
             StatusList statusList = new StatusList();
             try
             {
-                DataListRemoting dataListRemoting = (DataListRemoting) galrarix.galrarix.Library.Serialize.BinaryArrayRead(dataListStream); 
+                DataListRemoting dataListRemoting = (DataListRemoting) galrarix.Library.Serialize.BinaryArrayRead(dataListStream); 
                 DataList dataList = dataListRemoting.GetDataList();
                 new Generic(_core).Execute(userSessionID, dataList, out statusList);
-                statusListStream = galrarix.galrarix.Library.Serialize.XmlBinaryWrite(statusList);
+                statusListStream = galrarix.Library.Serialize.XmlBinaryWrite(statusList);
                 return (true);
             }
             catch (Exception ex)
@@ -839,7 +839,7 @@ namespace galrarix.Service.Contract
                     statusList = new StatusList();
                 }
                 statusList.Add(new StatusItem(StatusItem.Category.Failed, "service execute " + ex.Message));
-                statusListStream = galrarix.galrarix.Library.Serialize.XmlBinaryWrite(statusList);
+                statusListStream = galrarix.Library.Serialize.XmlBinaryWrite(statusList);
                 return (false);
             }
         }
@@ -850,7 +850,7 @@ namespace galrarix.Service.Contract
             try
             {
                 byte[] uncompressed = Zip.NetUnzip(dataListStream);
-                DataListRemoting dataListRemoting = (DataListRemoting) galrarix.galrarix.Library.Serialize.XmlStringRead(uncompressed, typeof(DataListRemoting));
+                DataListRemoting dataListRemoting = (DataListRemoting) galrarix.Library.Serialize.XmlStringRead(uncompressed, typeof(DataListRemoting));
                 DataList dataList = dataListRemoting.GetDataList();
                 GnericAsync wa = new GnericAsync(_core, dataList, userSessionID);
                 return (wa.id);
@@ -870,10 +870,10 @@ namespace galrarix.Service.Contract
             try
             {
                 byte[] uncompressed = Zip.NetUnzip(dataListStream);
-                DataListRemoting dataListRemoting = (DataListRemoting) galrarix.galrarix.Library.Serialize.XmlStringRead(uncompressed, typeof(DataListRemoting));
+                DataListRemoting dataListRemoting = (DataListRemoting) galrarix.Library.Serialize.XmlStringRead(uncompressed, typeof(DataListRemoting));
                 DataList dataList = dataListRemoting.GetDataList();
                 new Generic(_core).Execute(userSessionID, dataList, out statusList);
-                statusListStream = Zip.NetZip(galrarix.galrarix.Library.Serialize.XmlStringWrite(statusList));
+                statusListStream = Zip.NetZip(galrarix.Library.Serialize.XmlStringWrite(statusList));
                 return (true);
             }
             catch (Exception ex)
@@ -884,7 +884,7 @@ namespace galrarix.Service.Contract
                     statusList = new StatusList();
                 }
                 statusList.Add(new StatusItem(StatusItem.Category.Failed, "service execute2  " + ex.Message));
-                statusListStream = Zip.NetZip(galrarix.galrarix.Library.Serialize.XmlStringWrite(statusList));
+                statusListStream = Zip.NetZip(galrarix.Library.Serialize.XmlStringWrite(statusList));
                 return (false);
             }
         }
@@ -896,7 +896,7 @@ namespace galrarix.Service.Contract
             StatusList statusList = new StatusList();
             try
             {
-                DataBatchRemoting dataListBatchRemoting = (DataBatchRemoting) galrarix.galrarix.Library.Serialize.BinaryArrayRead(dataListStream);
+                DataBatchRemoting dataListBatchRemoting = (DataBatchRemoting) galrarix.Library.Serialize.BinaryArrayRead(dataListStream);
                 Generic gp = new Generic(_core);
                 int totalRecordsAffected = 0;
                 for (int i = 0; i<dataListBatchRemoting.items.Count;i++) {
@@ -928,7 +928,7 @@ namespace galrarix.Service.Contract
                     if (!gp.Execute(userSessionID, dataList, out statusList)) {
                         gp.BatchTransRollback(null); // null occu a direct writebakc TM1/ACCESSS etc
                         statusList.batchIndex = i;
-                        statusBatchListStream = galrarix.galrarix.Library.Serialize.XmlBinaryWrite(statusList);
+                        statusBatchListStream = galrarix.Library.Serialize.XmlBinaryWrite(statusList);
                         return false;
                     }
                     totalRecordsAffected += statusList.recordsAffected;
@@ -938,7 +938,7 @@ namespace galrarix.Service.Contract
                     statusList = new StatusList();
                 }
                 statusList.recordsAffected = totalRecordsAffected;
-                statusBatchListStream = galrarix.galrarix.Library.Serialize.XmlBinaryWrite(statusList);
+                statusBatchListStream = galrarix.Library.Serialize.XmlBinaryWrite(statusList);
                 return (true);
             }
             catch (Exception ex)
@@ -949,7 +949,7 @@ namespace galrarix.Service.Contract
                     statusList = new StatusList();
                 }
                 statusList.Add(new StatusItem(StatusItem.Category.Failed, "service execute " + ex.Message));
-                statusBatchListStream =  galrarix.galrarix.Library.Serialize.XmlBinaryWrite(statusList);
+                statusBatchListStream =  galrarix.Library.Serialize.XmlBinaryWrite(statusList);
                 return false;
             }
         }

@@ -22,7 +22,7 @@ namespace galrarix.Service.Contract
         /// <summary>
         /// Pass 1 - Get the base information from the Web Service call
         /// </summary>
-        public static bool EntryBaseCommandsGet(galrarix.Library.Core core, RestEntryDetails edt, bool isProcess, bool isSecurityOnly)
+        public static bool EntryBaseCommandsGet(galrarix.Core core, RestEntryDetails edt, bool isProcess, bool isSecurityOnly)
 		{
             edt.baseURL = UrlBaseAddressGet();
             if (edt.postCollectionOverride != null)

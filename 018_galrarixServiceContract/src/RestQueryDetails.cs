@@ -23,7 +23,7 @@ namespace galrarix.Service.Contract
 		public galrarix.Core core;
 		public QMode qmode = QMode.Report;
 		public DataCategory dataCategory = DataCategory.Undefined;
-		public DataFormat dataFormat = DataFormat.Cache;
+		public DataFormat dataFormat = DataFormat.XML;
 		public DataShowHeader dataShowHeader = DataShowHeader.Yes;
 		public DataShowHeader dataShowTitleInExport = DataShowHeader.No;
 		public DataShowTotals dataShowTotals = DataShowTotals.Yes;

@@ -1,0 +1,276 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.ServiceModel.Web;
+using System.Text;
+
+namespace galrarix.Service.Contract
+{
+	/// <summary>
+	/// The report pages that the report dispatcher (Report/) and the split and media-type options send a request to,
+	/// and the pieces the other pages share (titles, tags, redirects). Pages whose renderer cannot be had (Kendo,
+	/// the page-report engine) show the report's rows in a plain HTML table.
+	/// </summary>
+	public partial class HostRest
+	{
+		private Stream MessageError(string title, string message, bool detail)
+		{
+			return MessagePage(title, message, "", true);
+		}
+
+		/// <summary>The service's description from its settings entry.</summary>
+		private string GetServiceDesc()
+		{
+			galrarix.Client.Settings.Service.Item serviceItem = galrarix.Client.Settings.EnvironmentService.serviceItem;
+			return serviceItem == null || string.IsNullOrEmpty(serviceItem.description) ? "JalraNex Service" : serviceItem.description;
+		}
+
+		/// <summary>The page to go to after a post: the redirect parameter, plain or as made by Library.EncRedirectUrl.</summary>
+		private string RedirectUrlGet()
+		{
+			return RedirectUrlGet("redirect");
+		}
+
+		private string RedirectUrlGet(string parmName)
+		{
+			string value = Library.UrlParamValueGet(parmName, "");
+			if (value.Length == 0 || value.Contains("/")) return value;
+			try
+			{
+				return Encoding.UTF8.GetString(galrarix.Library.Zip.DecompressMemory(Convert.FromBase64String(value)));
+			}
+			catch
+			{
+				return value;
+			}
+		}
+
+		/// <summary>
+		/// Runs the query of the request and hands the details (with the data) to the page builder; sign-in, access
+		/// code and error answers as the other report pages give them.
+		/// </summary>
+		private Stream _QueryPage(Func<RestQueryDetails, Stream> page)
+		{
+			RestQueryDetails d = new RestQueryDetails(_sessionList);
+			try
+			{
+				string errorMessage;
+				if (!Library.Startup(_core, out errorMessage)) return MessageError("Failed to Connect", errorMessage);
+				switch (Library.QueryDetailsGet(_core, d, true, true))
+				{
+					case Library.QueryDetailsStatus.SignInRequired:
+						return UserSessionCheck(_core, d.baseURL, d.security);
+					case Library.QueryDetailsStatus.AccessCodeRequired:
+						return _UserAccessCode(d.languageCode, false, d.publishItem.title);
+					case Library.QueryDetailsStatus.TwoFactorCodeRequired:
+						return _UserAccessCode(d.languageCode, true, d.publishItem.title);
+					case Library.QueryDetailsStatus.Ok:
+						break;
+					default:
+						return MessageError(d.errorMessage, "");
+				}
+				if (!Library.QueryDataGet(_core, d)) return MessageError(d.errorMessage, "");
+				return page(d);
+			}
+			catch (Exception ex)
+			{
+				return MessageError("Report failed", ex.Message);
+			}
+		}
+
+		/// <summary>The report's rows as an HTML table (visible columns, captions as headers).</summary>
+		private static string _DataTableHtml(galrarix.Query.Data.Results data)
+		{
+			StringBuilder sb = new StringBuilder("<table class=\"report\"><thead><tr>");
+			List<int> cols = new List<int>();
+			for (int c = 0; c < data.column.items.Count; c++)
+			{
+				if (data.column.items[c].hidden) continue;
+				cols.Add(c);
+				sb.Append("<th>").Append(Library.EncHtml(data.column.items[c].caption)).Append("</th>");
+			}
+			sb.Append("</tr></thead><tbody>");
+			foreach (galrarix.Query.Data.RowItem row in data.row.items)
+			{
+				sb.Append("<tr>");
+				foreach (int c in cols)
+					sb.Append("<td>").Append(c < row.cell.Count ? Library.EncHtml(galrarix.Library.Strings.FormatObject(row.cell[c].value)) : "").Append("</td>");
+				sb.Append("</tr>");
+			}
+			return sb.Append("</tbody></table>").ToString();
+		}
+
+		private Stream _TablePage(RestQueryDetails d, string contentType)
+		{
+			_ReportTagsTitlesSet(d);
+			string title = d.overrideTitle.Length > 0 ? d.overrideTitle : d.publishItem.title;
+			string html = "<!DOCTYPE html><html><head><meta charset=\"utf-8\"><title>" + EncHtml(title) + "</title></head><body><h2>" + EncHtml(title) + "</h2>"
+				+ _DataTableHtml(d.dataResults) + "</body></html>";
+			html = RefreshPageRateSet(d, html, d.publishItem.table.refreshSeconds);
+			WebOperationContext.Current.OutgoingResponse.ContentType = contentType;
+			return new MemoryStream(Encoding.UTF8.GetBytes(html));
+		}
+
+		/// <summary>The report as a plain HTML table (also the page a PDF is made from).</summary>
+		public Stream TableBasic()
+		{
+			return _QueryPage(d => _TablePage(d, "text/html; charset=utf-8"));
+		}
+
+		/// <summary>A report with its own HTML: that HTML (report tags filled) above the report's table.</summary>
+		public Stream TableCustom()
+		{
+			return _QueryPage(d =>
+			{
+				if (d.publishItem.customHtml.Trim().Length == 0) return _TablePage(d, "text/html; charset=utf-8");
+				string html = d.publishItem.customHtml;
+				_ReportTagsReplaceResolve(d, ref html);
+				return WebPageConvertToStream(html + _DataTableHtml(d.dataResults));
+			});
+		}
+
+		/// <summary>The chart page: Google Charts over the report's rows.</summary>
+		public Stream Chart()
+		{
+			return _QueryPage(d => ChartGoogleMotion(d, Library.ResourceGetText("ReportChartGoogle.htm")));
+		}
+
+		public Stream FilterPane()
+		{
+			return _FilterPane(false);
+		}
+
+		public Stream FilterPaneRight()
+		{
+			return _FilterPane(true);
+		}
+
+		// Page reports: the page-report renderer is not rebuilt; each format carries the report's table.
+		public Stream Page() { return TableBasic(); }
+		public Stream PageHtml() { return TableBasic(); }
+		public Stream PageImage() { return TableBasic(); }
+		public Stream PageExcel() { return TableExcel(); }
+		public Stream PageWord()
+		{
+			return _QueryPage(d =>
+			{
+				WebOperationContext.Current.OutgoingResponse.Headers.Add("Content-Disposition", "attachment; filename=\"" + d.queryCode + ".doc\"");
+				return _TablePage(d, "application/msword");
+			});
+		}
+
+		/// <summary>The PDF of the report: the basic table page through ConvertToPDF.</summary>
+		public Stream PagePdf()
+		{
+			string source = Library.UrlBaseAddressGet().Replace("/Report/", "/TableBasic/").Replace("/PagePdf/", "/TableBasic/");
+			WebOperationContext.Current.OutgoingResponse.StatusCode = HttpStatusCode.Redirect;
+			WebOperationContext.Current.OutgoingResponse.Location = Library.UrlRootGet() + "ConvertToPDF/?sourceUrl=" + EncUrl(source);
+			return new MemoryStream(new byte[0]);
+		}
+
+		/// <summary>
+		/// A menu report: each row is an entry, its first column the caption and the first column holding a link (or a
+		/// published report code) where it goes. The style names the layout the page's stylesheet gives the list.
+		/// </summary>
+		private Stream _Menu(string style)
+		{
+			return _QueryPage(d =>
+			{
+				StringBuilder sb = new StringBuilder("<!DOCTYPE html><html><head><meta charset=\"utf-8\"><title>" + EncHtml(d.publishItem.title) + "</title></head><body><nav class=\"menu " + style + "\"><ul>");
+				foreach (galrarix.Query.Data.RowItem row in d.dataResults.row.items)
+				{
+					if (row.cell.Count == 0) continue;
+					string caption = galrarix.Library.Strings.FormatObject(row.cell[0].value), link = "";
+					for (int c = 1; c < row.cell.Count && link.Length == 0; c++)
+					{
+						string v = galrarix.Library.Strings.FormatObject(row.cell[c].value);
+						if (v.Contains("://") || v.StartsWith("/")) link = v;
+						else if (v.Contains(".") && !v.Contains(" ")) link = Library.UrlRootGet() + "Report/?query=" + EncUrl(v);
+					}
+					sb.Append("<li>").Append(link.Length > 0 ? "<a href=\"" + EncHtml(link) + "\">" + EncHtml(caption) + "</a>" : EncHtml(caption)).Append("</li>");
+				}
+				return WebPageConvertToStream(sb.Append("</ul></nav></body></html>").ToString());
+			});
+		}
+
+		public Stream MenuTree() { return _Menu("tree"); }
+		public Stream MenuHorizontal() { return _Menu("horizontal"); }
+		public Stream MenuVertical() { return _Menu("vertical"); }
+		public Stream MenuPanel() { return _Menu("panel"); }
+		public Stream MenuTreeSlide() { return _Menu("tree slide"); }
+		public Stream MenuHorizontalSlide() { return _Menu("horizontal slide"); }
+		public Stream MenuVerticalSlide() { return _Menu("vertical slide"); }
+		public Stream MenuPanelSlide() { return _Menu("panel slide"); }
+		public Stream MenuScrollView() { return _Menu("scrollview"); }
+		public Stream MenuTabTop() { return _Menu("tab top"); }
+		public Stream MenuTabLeft() { return _Menu("tab left"); }
+		public Stream MenuTabRight() { return _Menu("tab right"); }
+		public Stream MenuTabBottom() { return _Menu("tab bottom"); }
+		public Stream MenuNavigationStyling() { return _Menu("navigation"); }
+
+		/// <summary>The page the filter's media-type option (fltMediaType) asks for instead of the current one.</summary>
+		private Stream _ReportMediaTypeOverrideSteam(RestQueryDetails d, string currentLocation)
+		{
+			switch (Library.FilterMediaTypeOverrideGet(d, currentLocation))
+			{
+				case "tablebasic": return TableBasic();
+				case "tablegrid": return TableGrid();
+				case "menutree": return MenuTree();
+				case "filterpaneright": return FilterPaneRight();
+				case "filterpaneleft":
+				case "filterpane": return FilterPane();
+				case "chart": return Chart();
+				case "pivot": return Pivot();
+				default: return Table();
+			}
+		}
+
+		/// <summary>
+		/// Splits the report on a filter: one section per value of the filter, each the same report with only that
+		/// value (splitMn=1 stops the sections splitting again). False when the filter has fewer than two values.
+		/// </summary>
+		private bool TableSplit(RestQueryDetails d, string filterName, string location, bool basedOnLookup, out Stream content)
+		{
+			content = null;
+			galrarix.Query.Command.FilterItem filter = d.publishItem.queryItem.filter.items.Find(f => f.name.Equals(filterName, StringComparison.OrdinalIgnoreCase));
+			if (filter == null) return false;
+			List<string> values = new List<string>();
+			foreach (galrarix.Query.Command.FilterValue v in filter.items)
+				foreach (string s in (v.value ?? "").Split(','))
+					if (s.Trim().Length > 0 && !values.Contains(s.Trim())) values.Add(s.Trim());
+			if (values.Count < 2) return false;
+			StringBuilder sb = new StringBuilder("<!DOCTYPE html><html><head><meta charset=\"utf-8\"><title>" + EncHtml(d.publishItem.title) + "</title></head><body>");
+			string url = Library.UrlParamRemove(d.baseURL, filterName);
+			foreach (string value in values)
+				sb.Append("<h3>").Append(EncHtml(value)).Append("</h3><iframe style=\"width:100%;height:400px;border:0\" src=\"")
+					.Append(EncHtml(url + (url.Contains("?") ? "&" : "?") + EncUrl(filterName) + "=" + EncUrl(value) + "&splitMn=1")).Append("\"></iframe>");
+			content = WebPageConvertToStream(sb.Append("</body></html>").ToString());
+			return true;
+		}
+
+		/// <summary>Applies the title and description given on the URL to the report.</summary>
+		private void _ReportTagsTitlesSet(RestQueryDetails d)
+		{
+			if (d.overrideTitle.Length > 0) d.publishItem.title = d.overrideTitle;
+			if (d.overrideDescription.Length > 0) d.publishItem.description = d.overrideDescription;
+		}
+
+		/// <summary>Replaces a tag in the page with the value (html encoded when asked), its special tags resolved.</summary>
+		private void _ReportTagsReplace(ref string buffer, RestQueryDetails d, string tag, bool encode, string value)
+		{
+			if (buffer == null || !buffer.Contains(tag)) return;
+			value = Library.ReportTitleSpecialTags(_core, d, value ?? "", false);
+			buffer = buffer.Replace(tag, encode ? EncHtml(value) : value);
+		}
+
+		/// <summary>Resolves the report tags in a custom header, footer or style.</summary>
+		private void _ReportTagsReplaceResolve(RestQueryDetails d, ref string buffer)
+		{
+			if (string.IsNullOrEmpty(buffer)) return;
+			_ReportTagsReplace(ref buffer, d, "{_reportTitle}", true, d.publishItem.title);
+			_ReportTagsReplace(ref buffer, d, "{_reportDesc}", true, d.publishItem.description);
+			buffer = Library.ReportTitleSpecialTags(_core, d, buffer, false);
+		}
+	}
+}
