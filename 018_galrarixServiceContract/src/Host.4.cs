@@ -16,7 +16,6 @@ using Microsoft.Win32;
 
 namespace galrarix.Service.Contract
 {
-	[ServiceContract, ServiceBehavior ( ConcurrencyMode = ConcurrencyMode.Multiple, InstanceContextMode = InstanceContextMode.Single )]
 	public partial class Host : IDisposable
 	{
         [OperationContract(Name="UserTwoFactorActive")]

@@ -337,7 +337,7 @@ namespace galrarix.Service.Contract
         {
             // No session check happens here. The session id is handed to ProcessAsync, and only
             // the generated process id is returned for the client to poll.
-            return (new ProcessAsync(_core, userSessionID, productCode, clientVersionBuild)).id;
+            return (new galrarix.Schema.CustomTable.ProcessAsync(_core, userSessionID, productCode, clientVersionBuild)).id;
         }
 
         /// <summary>

@@ -258,7 +258,7 @@ namespace galrarix.Service.Contract
     /// For example, ".../Report/?query=x" with newLocation "UserLogoff" becomes
     /// ".../UserLogoff/?query=x".
     /// </summary>
-    public static string RedirectBaseURL(string baseURL, string newLocation, string additionParms, bool takeBackToRoot)
+    public static string RedirectBaseURL(string baseURL, string newLocation, string additionParms = "", bool takeBackToRoot = false)
     {
       string url = baseURL;
 

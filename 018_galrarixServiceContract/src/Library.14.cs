@@ -321,7 +321,7 @@ namespace galrarix.Service.Contract
 			return ret;
 		}
 
-		public static string UrlParamValueGet(string name, NameValueCollection pc, string defaultValue)
+		public static string UrlParamValueGet(string name, NameValueCollection pc, string defaultValue = "")
 		{
 			return Library.UrlParamValueGet2(name, pc, defaultValue, false);
 		}
@@ -523,7 +523,7 @@ namespace galrarix.Service.Contract
 			pc.Add(name, value);
 		}
 
-		public static string UrlParamValueGet(string name, string defaultValue)
+		public static string UrlParamValueGet(string name, string defaultValue = "")
 		{
 			string ret = "";
 			if (name.Length == 0) { ret = WebOperationContext.Current.IncomingRequest.UriTemplateMatch.QueryParameters.AllKeys[0].ToString(); }

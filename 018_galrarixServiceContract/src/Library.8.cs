@@ -23,10 +23,6 @@ namespace galrarix.Service.Contract
 	/// </summary>
 	public partial class Library
 	{
-        /// <summary>
-        /// Global font and color system customization for use by any profile code (of particular interest to multi-tenant systems)
-        /// </summary>
-        public static List _globalCust = null;
 
 
         /// <summary>

@@ -421,6 +421,9 @@ namespace galrarix.Service.Contract
 		/// </summary>
 		public static int _webAspAuthorizationOffset = (25 * 2) + 1;
 
+		/// <summary>
+		/// Global font and color system customization for use by any profile code (of particular interest to multi-tenant systems)
+		/// </summary>
 		public static List _globalCust = new List();
 
 		private class TupleColumns
@@ -706,7 +709,6 @@ namespace galrarix.Service.Contract
 
 		private static bool _useHttps = false;
 
-		public static System.Reflection.Assembly _assembly = null;
 
 		#endregion
 
