@@ -16,6 +16,8 @@ using Microsoft.Win32;
 
 namespace galrarix.Service.Contract
 {
+	using UserSession = galrarix.Server.UserSession;
+	using UserLog = galrarix.Server.UserLog;
 	public partial class Host : IDisposable
 	{
         [OperationContract(Name="UserTwoFactorActive")]
@@ -746,7 +748,7 @@ namespace galrarix.Service.Contract
             try
             {
                 _core.server.LicenseUpdateSyncCheck(true);
-                if (!_core.server.user.LicenseCheck(userCode, languageCode, appID, winUserName, winDomainName, machineName, false, ref errorMessage, ref warningMessage))
+                if (!_core.server.user.LicenseCheck(userCode, languageCode, appID, winUserName, winDomainName, machineName, false, out errorMessage, out warningMessage))
                 {
                     return false;
                 }

@@ -1119,7 +1119,7 @@ namespace galrarix.Service.Contract
                     sqlDb.Sync(_core, false);
                     // errorMessage is passed by ref here, not out, so TableDataCleardown may keep
                     // or add to the empty value set above.
-                    return sqlDb.TableDataCleardown(userSessionID, mqTableId, ref errorMessage);
+                    return sqlDb.TableDataCleardown(userSessionID, mqTableId, out errorMessage);
 
                 }
                 // Unlike table delete, a data cleardown is not posted to the linked environment.

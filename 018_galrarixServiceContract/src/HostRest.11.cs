@@ -20,6 +20,7 @@ using galrarix.Types.Table;
 
 namespace galrarix.Service.Contract
 {
+	using User = galrarix.Types.User;
     public partial class HostRest : IDisposable
     {
         #region Stream _IndexOld(string errorMessage)

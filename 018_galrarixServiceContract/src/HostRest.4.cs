@@ -235,7 +235,7 @@ public Stream Table() {
 						fnum+=1;
 
 						if (columns.Length>0) columns+=",\r\n";
-						string name=galrarix.Query.Library.Output.GetDescription(queryItem,outp,false,null,ref splitHead2,ref headerStackStyle);
+						string name=galrarix.Query.Library.Output.GetDescription(queryItem,outp,false,null,out splitHead2,out headerStackStyle);
 						if (outp.function==OutputFunction.Table) name="";
 						//Local table filter specific 
 						if (name.Contains("{_System.Rest.URL}")) name=name.Replace("{_System.Rest.URL}",Library.UrlRootGet());
@@ -688,7 +688,7 @@ public Stream Table() {
 				try {
 					galrarix.Query.Command.Objects.MainDetails dd=d.publishItem.queryItem.details as galrarix.Query.Command.Objects.MainDetails;
 					string msg3="";
-					if (dd is object && dd.product is object && !dd.product.ResourceImportResolve(ref ret,ref msg3,false)) return MessageError("Table Grid: "+d.queryCode,msg3);
+					if (dd is object && dd.product is object && !dd.product.ResourceImportResolve(ref ret,out msg3,false)) return MessageError("Table Grid: "+d.queryCode,msg3);
 				} catch { 
 				}
 			}

@@ -514,7 +514,7 @@ namespace galrarix.Service.Contract
                     allColumns = allColumns + ",\r\n";
                   }
                   // Ok .. lets get the column name
-                  string outputName = Query.Library.Output.GetDescription(d.publishItem.queryItem, outputItem, false, null, ref subHeader, ref alignOutput);
+                  string outputName = Query.Library.Output.GetDescription(d.publishItem.queryItem, outputItem, false, null, out subHeader, out alignOutput);
 
                   if (outputItem.function == OutputFunction.NewRowOrPage)
                   {
@@ -1404,7 +1404,7 @@ namespace galrarix.Service.Contract
 
                       if (sOnChange.Length > 0)
                       {
-                        if (sOnChange.Contains("<ResourceImport=") && d.displayList != null && d.displayList.queryItem != null && d.displayList.queryItem.details != null && !((Query.Command.Objects.MainDetails)d.displayList.queryItem.details).product.ResourceImportResolve(ref sOnChange, ref msg, false))
+                        if (sOnChange.Contains("<ResourceImport=") && d.displayList != null && d.displayList.queryItem != null && d.displayList.queryItem.details != null && !((Query.Command.Objects.MainDetails)d.displayList.queryItem.details).product.ResourceImportResolve(ref sOnChange, out msg, false))
                         {
                           return MessageError("Table Grid: " + d.tableCode, msg);
                         }
@@ -1487,7 +1487,7 @@ namespace galrarix.Service.Contract
                       {
                         sOnCalc = "";
                       }
-                      if (sOnCalc.Contains("<ResourceImport=") && d.displayList != null && d.displayList.queryItem != null && d.displayList.queryItem.details != null && !((Query.Command.Objects.MainDetails)d.displayList.queryItem.details).product.ResourceImportResolve(ref sOnCalc, ref msg, false))
+                      if (sOnCalc.Contains("<ResourceImport=") && d.displayList != null && d.displayList.queryItem != null && d.displayList.queryItem.details != null && !((Query.Command.Objects.MainDetails)d.displayList.queryItem.details).product.ResourceImportResolve(ref sOnCalc, out msg, false))
                       {
                         return MessageError("Table Grid: " + d.tableCode, msg);
                       }
@@ -2149,7 +2149,7 @@ namespace galrarix.Service.Contract
               {
 
                 Query.Command.Objects.MainDetails mainDetail = d.publishItem.queryItem.details as Query.Command.Objects.MainDetails;
-                if (mainDetail != null && mainDetail.product != null && !mainDetail.product.ResourceImportResolve(ref s, ref msg, false))
+                if (mainDetail != null && mainDetail.product != null && !mainDetail.product.ResourceImportResolve(ref s, out msg, false))
                 {
                   return MessageError("Table Grid: " + d.queryCode, msg);
                 }
@@ -2508,7 +2508,7 @@ namespace galrarix.Service.Contract
                   string customBuf = tabs.TagGet("<WritebackJsLibrary:","/>", true);
                   if (customBuf.Length > 0)
                   {
-                    if (customBuf.Contains("<ResourceImport=") && d.displayList != null && d.displayList.queryItem != null && d.displayList.queryItem.details != null && !((Query.Command.Objects.MainDetails)d.displayList.queryItem.details).product.ResourceImportResolve(ref customBuf, ref msg, false))
+                    if (customBuf.Contains("<ResourceImport=") && d.displayList != null && d.displayList.queryItem != null && d.displayList.queryItem.details != null && !((Query.Command.Objects.MainDetails)d.displayList.queryItem.details).product.ResourceImportResolve(ref customBuf, out msg, false))
                     {
                       return MessageError("Table Grid: " + d.tableCode, msg);
                     }
@@ -2524,7 +2524,7 @@ namespace galrarix.Service.Contract
                   customBuf = tabs.TagGet("<WritebackJsSetup:","/>", true);
                   if (customBuf.Length > 0)
                   {
-                    if (customBuf.Contains("<ResourceImport=") && d.displayList != null && d.displayList.queryItem != null && d.displayList.queryItem.details != null && !((Query.Command.Objects.MainDetails)d.displayList.queryItem.details).product.ResourceImportResolve(ref customBuf, ref msg, false))
+                    if (customBuf.Contains("<ResourceImport=") && d.displayList != null && d.displayList.queryItem != null && d.displayList.queryItem.details != null && !((Query.Command.Objects.MainDetails)d.displayList.queryItem.details).product.ResourceImportResolve(ref customBuf, out msg, false))
                     {
                       return MessageError("Table Grid: " + d.tableCode, msg);
                     }
@@ -2541,7 +2541,7 @@ namespace galrarix.Service.Contract
                   customBuf = tabs.TagGet("<WritebackJsSubmit:","/>", true);
                   if (customBuf.Length > 0)
                   {
-                    if (customBuf.Contains("<ResourceImport=") && d.displayList != null && d.displayList.queryItem != null && d.displayList.queryItem.details != null && !((Query.Command.Objects.MainDetails)d.displayList.queryItem.details).product.ResourceImportResolve(ref customBuf, ref msg, false))
+                    if (customBuf.Contains("<ResourceImport=") && d.displayList != null && d.displayList.queryItem != null && d.displayList.queryItem.details != null && !((Query.Command.Objects.MainDetails)d.displayList.queryItem.details).product.ResourceImportResolve(ref customBuf, out msg, false))
                     {
                       return MessageError("Table Grid: " + d.tableCode, msg);
                     }
@@ -2561,7 +2561,7 @@ namespace galrarix.Service.Contract
                   customBuf = tabs.TagGet("<WritebackJsSubmitComplete:","/>", true);
                   if (customBuf.Length > 0)
                   {
-                    if (customBuf.Contains("<ResourceImport=") && d.displayList != null && d.displayList.queryItem != null && d.displayList.queryItem.details != null && !((Query.Command.Objects.MainDetails)d.displayList.queryItem.details).product.ResourceImportResolve(ref customBuf, ref msg, false))
+                    if (customBuf.Contains("<ResourceImport=") && d.displayList != null && d.displayList.queryItem != null && d.displayList.queryItem.details != null && !((Query.Command.Objects.MainDetails)d.displayList.queryItem.details).product.ResourceImportResolve(ref customBuf, out msg, false))
                     {
                       return MessageError("Table Grid: " + d.tableCode, msg);
                     }

@@ -12,7 +12,6 @@ using System.Text;
 using System.Xml;
 using System.Xml.Serialization;
 using System.Linq.Expressions;
-using Query = galrarix.Library.Query;
 using Newtonsoft.Json;
 
 namespace galrarix.Service.Contract

@@ -50,9 +50,10 @@ namespace galrarix.Service.Contract
 		/// Runs the query of the request and hands the details (with the data) to the page builder; sign-in, access
 		/// code and error answers as the other report pages give them.
 		/// </summary>
-		private Stream _QueryPage(Func<RestQueryDetails, Stream> page)
+		private Stream _QueryPage(Func<RestQueryDetails, Stream> page, Stream postData = null)
 		{
 			RestQueryDetails d = new RestQueryDetails(_sessionList);
+			d.postData = postData;
 			try
 			{
 				string errorMessage;
@@ -207,7 +208,6 @@ namespace galrarix.Service.Contract
 		public Stream MenuTabLeft() { return _Menu("tab left"); }
 		public Stream MenuTabRight() { return _Menu("tab right"); }
 		public Stream MenuTabBottom() { return _Menu("tab bottom"); }
-		public Stream MenuNavigationStyling() { return _Menu("navigation"); }
 
 		/// <summary>The page the filter's media-type option (fltMediaType) asks for instead of the current one.</summary>
 		private Stream _ReportMediaTypeOverrideSteam(RestQueryDetails d, string currentLocation)
@@ -271,6 +271,164 @@ namespace galrarix.Service.Contract
 			_ReportTagsReplace(ref buffer, d, "{_reportTitle}", true, d.publishItem.title);
 			_ReportTagsReplace(ref buffer, d, "{_reportDesc}", true, d.publishItem.description);
 			buffer = Library.ReportTitleSpecialTags(_core, d, buffer, false);
+		}
+
+		/// <summary>Keeps a page's navigation menu above the report content (the given stacking level).</summary>
+		private void MenuNavigationStyling(RestQueryDetails d, ref string page, int zIndex)
+		{
+			string style = "<style>nav.menu,.k-menu{position:relative;z-index:" + zIndex + "}</style>";
+			int i = page.IndexOf("</head>", StringComparison.OrdinalIgnoreCase);
+			page = i >= 0 ? page.Insert(i, style) : style + page;
+		}
+
+		/// <summary>An action link given on the URL (actionLink) replaces where the prompt page submits to.</summary>
+		private void _ReportActionLink(RestQueryDetails d, ref string reconnectURL, ref string promptSchema)
+		{
+			string actionLink = Library.UrlParamValueGet("actionLink", d.postCollection, "", true);
+			if (actionLink.Length > 0) reconnectURL = actionLink;
+		}
+
+		/// <summary>Fills the {*Url.Include.File:PRODUCT>>FILE} tags with the product's browser content file.</summary>
+		private string _ResourceIncludeFileGet(string buffer, string contentType)
+		{
+			const string tag = "{*Url.Include.File:";
+			int start;
+			while ((start = buffer.IndexOf(tag, StringComparison.OrdinalIgnoreCase)) >= 0)
+			{
+				int end = buffer.IndexOf('}', start);
+				if (end < 0) break;
+				string spec = buffer.Substring(start + tag.Length, end - start - tag.Length);
+				string productCode = "", file = spec, content = "";
+				if (spec.Contains(">>"))
+				{
+					productCode = spec.Substring(0, spec.IndexOf(">>")).Trim();
+					file = spec.Substring(spec.IndexOf(">>") + 2).Trim();
+				}
+				_ResourceGet(ResourceCategory.ProductBrowserContentFileRaw, file, productCode, out content);
+				buffer = buffer.Substring(0, start) + (content ?? "") + buffer.Substring(end + 1);
+			}
+			if (WebOperationContext.Current != null) WebOperationContext.Current.OutgoingResponse.ContentType = contentType;
+			return buffer;
+		}
+
+		/// <summary>The report for Excel: its table as an .xls download (Excel opens HTML tables).</summary>
+		private Stream _TableExcelLegacy(RestQueryDetails d)
+		{
+			if (!Library.QueryDataGet(_core, d)) return MessageError(d.errorMessage, "");
+			string html = "<html><head><meta charset=\"utf-8\"></head><body>" + _DataTableHtml(d.dataResults) + "</body></html>";
+			Library.TableExeclGroom(ref html, d.dataShowTitleInExport == RestQueryDetails.DataShowHeader.Yes);
+			WebOperationContext.Current.OutgoingResponse.ContentType = "application/vnd.ms-excel";
+			WebOperationContext.Current.OutgoingResponse.Headers.Add("Content-Disposition", "attachment; filename=\"" + (d.queryCode.Length > 0 ? d.queryCode : "report") + ".xls\"");
+			return new MemoryStream(Encoding.UTF8.GetBytes(html));
+		}
+
+		/// <summary>The spreadsheet view needs the Kendo spreadsheet, which cannot be had: the Excel download instead.</summary>
+		private Stream _TableSpreadsheet(RestQueryDetails d)
+		{
+			return _TableExcelLegacy(d);
+		}
+
+		/// <summary>Signs the REST session out (engine session and sign-in) and goes to the sign-in page.</summary>
+		public Stream UserLogoff()
+		{
+			string usid = Library.UrlParamValueGet("usid", "");
+			SessionItem item;
+			if (usid.Length > 0 && _sessionList.FindId(usid, out item))
+			{
+				_sessionList.Remove(item);
+				Guid id;
+				if (Guid.TryParse(usid, out id)) _core.server.user.SessionClose(id);
+			}
+			WebOperationContext.Current.OutgoingResponse.StatusCode = HttpStatusCode.Redirect;
+			WebOperationContext.Current.OutgoingResponse.Location = Library.UrlRootGet() + "UserLogon";
+			return MessageInfo("Signed out", "", "");
+		}
+
+		/// <summary>The "process report": the query run with the posted parameters, shown as a plain table.</summary>
+		private Stream _Process(Stream postData)
+		{
+			return _QueryPage(d => _TablePage(d, "text/html; charset=utf-8"), postData);
+		}
+
+		/// <summary>The data feed: the report's rows in the format the dfmt parameter names (XML by default).</summary>
+		private Stream _DataSource(Stream postData)
+		{
+			return _QueryPage(d =>
+			{
+				galrarix.Query.Data.Results data = d.dataResults;
+				List<int> cols = new List<int>();
+				for (int c = 0; c < data.column.items.Count; c++)
+					if (!data.column.items[c].hidden) cols.Add(c);
+				Func<galrarix.Query.Data.RowItem, int, object> cell = (r, c) => c < r.cell.Count ? r.cell[c].value : null;
+				string body, contentType = "application/json";
+				Encoding encoding = new UTF8Encoding(false);
+				switch (d.dataFormat)
+				{
+					case RestQueryDetails.DataFormat.JSON:
+					case RestQueryDetails.DataFormat.JSONP:
+					case RestQueryDetails.DataFormat.JSON_HIERARCHY:
+						var objects = new List<Dictionary<string, object>>();
+						foreach (galrarix.Query.Data.RowItem r in data.row.items)
+						{
+							var o = new Dictionary<string, object>();
+							foreach (int c in cols) o[data.column.items[c].caption] = cell(r, c);
+							objects.Add(o);
+						}
+						body = Newtonsoft.Json.JsonConvert.SerializeObject(objects);
+						if (d.dataFormat == RestQueryDetails.DataFormat.JSONP)
+						{
+							body = Library.UrlParamValueGet("callback", d.postCollection, "callback", true) + "(" + body + ");";
+							contentType = "application/javascript";
+						}
+						break;
+					case RestQueryDetails.DataFormat.JSON_ARRAY:
+					case RestQueryDetails.DataFormat.JSON_COLUMNS:
+						var rows = new List<object[]>();
+						foreach (galrarix.Query.Data.RowItem r in data.row.items) rows.Add(cols.ConvertAll(c => cell(r, c)).ToArray());
+						var captions = cols.ConvertAll(c => data.column.items[c].caption);
+						if (d.dataFormat == RestQueryDetails.DataFormat.JSON_COLUMNS)
+							body = Newtonsoft.Json.JsonConvert.SerializeObject(new { columns = captions, rows = rows });
+						else
+						{
+							rows.Insert(0, captions.ToArray());
+							body = Newtonsoft.Json.JsonConvert.SerializeObject(rows);
+						}
+						break;
+					case RestQueryDetails.DataFormat.CSV:
+					case RestQueryDetails.DataFormat.CSV_ANSI:
+					case RestQueryDetails.DataFormat.CSV_BOM:
+					case RestQueryDetails.DataFormat.TEXT:
+					case RestQueryDetails.DataFormat.TEXT2:
+						bool csv = d.dataFormat.ToString().StartsWith("CSV");
+						string sep = csv ? "," : "\t";
+						Func<object, string> field = v =>
+						{
+							string t = galrarix.Library.Strings.FormatObject(v);
+							return csv && (t.Contains(",") || t.Contains("\"") || t.Contains("\n")) ? "\"" + t.Replace("\"", "\"\"") + "\"" : t;
+						};
+						StringBuilder sb = new StringBuilder();
+						if (d.dataShowHeader == RestQueryDetails.DataShowHeader.Yes)
+							sb.Append(string.Join(sep, cols.ConvertAll(c => field(data.column.items[c].caption)))).Append("\r\n");
+						foreach (galrarix.Query.Data.RowItem r in data.row.items)
+							sb.Append(string.Join(sep, cols.ConvertAll(c => field(cell(r, c))))).Append("\r\n");
+						body = sb.ToString();
+						contentType = csv ? "text/csv" : "text/plain";
+						if (d.dataFormat == RestQueryDetails.DataFormat.CSV_ANSI) encoding = Encoding.Default;
+						if (d.dataFormat == RestQueryDetails.DataFormat.CSV_BOM) encoding = new UTF8Encoding(true);
+						break;
+					default:
+						body = galrarix.Library.Serialize.XmlStringWrite(data);
+						contentType = "text/xml";
+						break;
+				}
+				WebOperationContext.Current.OutgoingResponse.ContentType = contentType + "; charset=" + encoding.WebName;
+				byte[] preamble = encoding.GetPreamble(), bytes = encoding.GetBytes(body);
+				MemoryStream ms = new MemoryStream();
+				ms.Write(preamble, 0, preamble.Length);
+				ms.Write(bytes, 0, bytes.Length);
+				ms.Position = 0;
+				return ms;
+			}, postData);
 		}
 	}
 }

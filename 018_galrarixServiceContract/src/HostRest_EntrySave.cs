@@ -95,7 +95,7 @@ namespace galrarix.Service.Contract
 					default:
 						return Strings.ConvertToStream(_EntryFormResponse(edt, jsonResponse, edt.errorMessage));
 				}
-				Int32 historyId = ValInt(Library.UrlParamValueGet("historyId", edt.postCollection, "-1", true));
+				Int32 historyId = Data.ValInt(Library.UrlParamValueGet("historyId", edt.postCollection, "-1", true));
 				connX = new ItemDetails(_core.product.GetSystem().connectionTemplate.GetPrimaryConnection()).CreateInstance();
 				string sqlDeleteHistoryRows = "DELETE FROM " + (connX.IsPostgreSQL ? "\"public\"" : "") + ".\"mdReportRows\" WHERE \"ID\" =" + historyId.ToString() + " AND \"Category\" = 93001";
 				Access.Open(connX);
@@ -158,7 +158,7 @@ namespace galrarix.Service.Contract
 					default:
 						return Strings.ConvertToStream(_EntryFormResponse(edt, jsonResponse, edt.errorMessage));
 				}
-				Int32 historyId = ValInt(Library.UrlParamValueGet("historyId", edt.postCollection, "-1", true));
+				Int32 historyId = Data.ValInt(Library.UrlParamValueGet("historyId", edt.postCollection, "-1", true));
 				sqlRow = "";
 				connX = new ItemDetails(_core.product.GetSystem().connectionTemplate.GetPrimaryConnection()).CreateInstance();
 				if (connX.IsPostgreSQL)
@@ -207,7 +207,7 @@ namespace galrarix.Service.Contract
 					if (rsRow.Read())
 					{
 						int _i = 0; rowFound = true;
-						_EntryFormHistoryParam(ref jsonResponse, "historyId", ValInt(rsRow.GetValue(_i++)).ToString());
+						_EntryFormHistoryParam(ref jsonResponse, "historyId", Data.ValInt(rsRow.GetValue(_i++)).ToString());
 						_EntryFormHistoryParam(ref jsonResponse, "status", FormatObject(rsRow.GetValue(_i++)));
 						_EntryFormHistoryParam(ref jsonResponse, "mode", FormatObject(rsRow.GetValue(_i++)));
 						_EntryFormHistoryParam(ref jsonResponse, "productCode", FormatObject(rsRow.GetValue(_i++)));
@@ -216,9 +216,9 @@ namespace galrarix.Service.Contract
 						_EntryFormHistoryParam(ref jsonResponse, "batchId", FormatObject(rsRow.GetValue(_i++)));
 						_EntryFormHistoryParam(ref jsonResponse, "startDateTimeUtc", SqlDateTimeUtc(rsRow.GetValue(_i++), true).Replace("'", "\""));
 						_EntryFormHistoryParam(ref jsonResponse, "finishDateTimeUtc", SqlDateTimeUtc(rsRow.GetValue(_i++), true).Replace("'", "\""));
-						_EntryFormHistoryParam(ref jsonResponse, "seconds", ValInt(rsRow.GetValue(_i++)).ToString());
-						_EntryFormHistoryParam(ref jsonResponse, "recordCount", ValInt(rsRow.GetValue(_i++)).ToString());
-						_EntryFormHistoryParam(ref jsonResponse, "recordsAffected", ValInt(rsRow.GetValue(_i++)).ToString());
+						_EntryFormHistoryParam(ref jsonResponse, "seconds", Data.ValInt(rsRow.GetValue(_i++)).ToString());
+						_EntryFormHistoryParam(ref jsonResponse, "recordCount", Data.ValInt(rsRow.GetValue(_i++)).ToString());
+						_EntryFormHistoryParam(ref jsonResponse, "recordsAffected", Data.ValInt(rsRow.GetValue(_i++)).ToString());
 						_EntryFormHistoryParam(ref jsonResponse, "uniqueId", FormatObject(rsRow.GetValue(_i++)));
 						_EntryFormHistoryParam(ref jsonResponse, "userName", FormatObject(rsRow.GetValue(_i++)));
 						string tempVal = FormatObject(rsRow.GetValue(_i++));
@@ -312,7 +312,7 @@ namespace galrarix.Service.Contract
 				wb.HistoryConfigGet("ASYNC_WAIT");
 				wb.HistoryStart(h);
 				redirectUrl = edt.baseURL.Replace("/EntryFormHistoryPost", "/EntryFormPost");
-				redirectUrl = redirectUrl + "&serviceAsync=" + galrarix.Constants.App.processID.ToString(); //cheeky self auth
+				redirectUrl = redirectUrl + "&serviceAsync=" + galrarix.App.processID.ToString(); //cheeky self auth
 				redirectUrl = redirectUrl + "&historyId=" + h.rowID.ToString();
 				jsonResponse = jsonResponse.Replace(":-1", ":" + h.rowID.ToString());
 				try

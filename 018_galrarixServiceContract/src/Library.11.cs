@@ -5,7 +5,6 @@ using System.Linq;
 using System.ServiceModel;
 using System.Web;
 using System.Security;
-using static galrarix.AR.Security;
 
 namespace galrarix.Service.Contract
 {

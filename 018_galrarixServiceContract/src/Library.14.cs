@@ -673,7 +673,7 @@ namespace galrarix.Service.Contract
 				bool firstOccurence = true;
 				if (ret.Contains("&" + parmName + "=")) //Any param except the first one
 				{
-					if (galrarix.Library.Strings.FindBlock(true, "&" + parmName + "=", "&", ref ret, ref block, ref value))
+					if (galrarix.Library.Strings.FindBlock(true, "&" + parmName + "=", "&", ref ret, out block, out value))
 					{
 						ret = ret.Replace(block, "&");
 						firstOccurence = false;
@@ -689,7 +689,7 @@ namespace galrarix.Service.Contract
 
 				if (ret.Contains("?" + parmName + "=")) //First param
 				{
-					if (galrarix.Library.Strings.FindBlock(true, "?" + parmName + "=", "&", ref ret, ref block, ref value))
+					if (galrarix.Library.Strings.FindBlock(true, "?" + parmName + "=", "&", ref ret, out block, out value))
 					{
 						ret = ret.Replace(block, "?");
 						firstOccurence = false;

@@ -22,6 +22,7 @@ using galrarix.Client.Settings;
 
 namespace galrarix.Service.Contract
 {
+	using User = galrarix.Server.User;
     public partial class Library
     {
         public static string ReportLayoutResolve(Core core, RestQueryDetails qdt, string buffer, bool doHtmlEncode, bool allowRecursive)

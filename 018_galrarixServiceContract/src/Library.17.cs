@@ -609,7 +609,7 @@ namespace galrarix.Service.Contract
 
       htmlBuffer = htmlBuffer.Replace("{_userLogoffUrl}", logoffBtn);
       htmlBuffer = htmlBuffer.Replace("{_showSignOut}", (qdt.baseURL.Contains("usid=") ? "true" : "false"));
-      htmlBuffer = htmlBuffer.Replace("{_winAuthen}", galrarix.Service.Contract.App.windowsAuth.ToString().ToLower());
+      htmlBuffer = htmlBuffer.Replace("{_winAuthen}", galrarix.App.windowsAuth.ToString().ToLower());
 
       //Show nav menu (everything off except filter)
       if (galrarix.Library.Data.IsYes(Library.UrlParamValueGet("showMenuDrillOnly", "no", true)))

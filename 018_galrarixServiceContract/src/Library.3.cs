@@ -153,7 +153,7 @@ public partial class Library
                                                 string hashBuffer = userHash + "&";
                                                 string languageBlock = "";
                                                 string languageRemaining = "";
-                                                if (galrarix.Library.Strings.FindBlock(true, "&userLanguage=", "&", ref hashBuffer, ref languageBlock, ref languageRemaining) == true) {
+                                                if (galrarix.Library.Strings.FindBlock(true, "&userLanguage=", "&", ref hashBuffer, out languageBlock, out languageRemaining) == true) {
                                                     languageBlock = galrarix.Library.Strings.ReplaceLast(languageBlock, "&", "");
                                                     userHash = userHash.Replace(languageBlock, "");
                                                 }

@@ -215,7 +215,7 @@ namespace galrarix.Service.Contract
                                                 {
                                                     string urlTemp = userHashParam + "&";
                                                     string resa = "", resb = "";
-                                                    if (galrarix.Library.Strings.FindBlock(true, "&userLanguage=", "&", ref urlTemp, ref resb, ref resa))
+                                                    if (galrarix.Library.Strings.FindBlock(true, "&userLanguage=", "&", ref urlTemp, out resb, out resa))
                                                     {
                                                         resb = galrarix.Library.Strings.ReplaceLast(resb, "&", "");
                                                         userHashParam = userHashParam.Replace(resb, "");
@@ -400,7 +400,7 @@ namespace galrarix.Service.Contract
                             // Decryption is keyed on the running process ID, so only an encrypted
                             // packet made for this process decrypts. Trailing padding is trimmed
                             // before parsing.
-                            qdt.postBuffer = galrarix.Library.Data.DecryptTripleDES_SL(galrarix.Globals.App.processID, qdt.postBuffer, "").TrimEnd();
+                            qdt.postBuffer = galrarix.Library.Data.DecryptTripleDES_SL(galrarix.App.processID, qdt.postBuffer, "").TrimEnd();
                         }
                         catch (Exception rex)
                         {

@@ -403,7 +403,7 @@ namespace galrarix.Service.Contract
                                                     string xCookieCode = xUserHash + "&";
                                                     string xReplacement = null;
                                                     string xRemainder = null;
-                                                    if (galrarix.Library.Strings.FindBlock(true, "&userLanguage=", "&", ref xCookieCode, ref xReplacement, ref xRemainder))
+                                                    if (galrarix.Library.Strings.FindBlock(true, "&userLanguage=", "&", ref xCookieCode, out xReplacement, out xRemainder))
                                                     {
                                                         xReplacement = galrarix.Library.Strings.ReplaceLast(xReplacement, "&", "");
                                                         xUserHash = xUserHash.Replace(xReplacement, "");

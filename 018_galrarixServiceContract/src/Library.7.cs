@@ -4,6 +4,8 @@ using System.Text;
 
 namespace galrarix.Service.Contract
 {
+	using Field = galrarix.Schema.Field;
+	using Table = galrarix.Schema.Table;
     //======
     // LIBRARY : <S.3141(wtb).fe(1).be>/Service.Contract/Library/Queries/Table/Get/WriteBackGetTable.cs
     //==========================================================================================
@@ -16,7 +18,7 @@ namespace galrarix.Service.Contract
         //##############
         //##############################################################################
 
-        public static Library.QueryDetailsStatus WriteBackTableDetailsGet(galrarix.Database.Core core, RestQueryDetails qdt, bool sourceIsWriteBackTable)
+        public static Library.QueryDetailsStatus WriteBackTableDetailsGet(galrarix.Core core, RestQueryDetails qdt, bool sourceIsWriteBackTable)
         {
 
             qdt.errorMessage = "";

@@ -141,7 +141,7 @@ namespace galrarix.Service.Contract
                             else if (qdt.code.StartsWith("_QB_"))
                             {
                                 galrarix.WebApp.QueryBuilder.Main item1 = null;
-                                if (galrarix.Query.Library.WebQueryBuilder.CacheGet(qdt.code.MidZ("_QB_".Length, qdt.code.Length).ValGuid(), ref item1, null))
+                                if (galrarix.Query.Library.WebQueryBuilder.CacheGet(qdt.code.MidZ("_QB_".Length, qdt.code.Length).ValGuid(), out item1, null))
                                 {
                                     qdt.publishItem.queryItem = item1.query;
                                     if (item1.session != null && item1.session.title.Length > 0)
@@ -1615,7 +1615,7 @@ namespace galrarix.Service.Contract
                 {
                     setting.editQueryMode = true;
                     galrarix.WebApp.QueryBuilder.Main item = null;
-                    if (galrarix.Query.Library.WebQueryBuilder.CacheGet(qdt.code.MidZ("_QB_".Length, qdt.code.Length).ValGuid(), ref item, null))
+                    if (galrarix.Query.Library.WebQueryBuilder.CacheGet(qdt.code.MidZ("_QB_".Length, qdt.code.Length).ValGuid(), out item, null))
                     {
                         if (item.mode.isSubQuery)
                         {

@@ -379,7 +379,7 @@ namespace galrarix.Service.Contract
 
       for (int tries = 0; tries <= 1000; tries++)
       {
-        if (!Strings.FindBlock(true, "{_DictHtml", "}", ref buffer, ref bkRef, ref p1))
+        if (!Strings.FindBlock(true, "{_DictHtml", "}", ref buffer, out bkRef, out p1))
           break;
 
         string str1 = localization.GetTextLang(p1, languageCode);
@@ -388,7 +388,7 @@ namespace galrarix.Service.Contract
 
       for (int tries = 0; tries <= 1000; tries++)
       {
-        if (!Strings.FindBlock(true, "{_DictJs", "}", ref buffer, ref bkRef, ref p1))
+        if (!Strings.FindBlock(true, "{_DictJs", "}", ref buffer, out bkRef, out p1))
           break;
 
         string str1 = localization.GetTextLang(p1, languageCode);
@@ -542,7 +542,7 @@ namespace galrarix.Service.Contract
       if (customFontName.StartsWith("fn") || customFontName.Contains("-fn"))
       {
         //Font Selectable by End-users from a custom General Type in design studio
-        if (!galrarix.Query.Publish.Item.ThemeFontGet(customFontName, ref customFontName))
+        if (!galrarix.Query.Publish.Item.ThemeFontGet(customFontName, out customFontName))
           return;
       }
 

@@ -94,7 +94,7 @@ namespace galrarix.Service.Contract
                             if (customPublishItem.customHtmlHeader.Contains("<ResourceImport="))
                             {
                                 RestQueryDetails resourceQdt = new RestQueryDetails(qdt.sessionList) { publishItem = customPublishItem, security = qdt.security, baseURL = qdt.baseURL };
-                                resourceQdt.publishItem.resources.ResolveResourceLinks(ref customPublishItem.customHtmlHeader, ref customUrlImageDefault);
+                                resourceQdt.publishItem.resources.ResolveResourceLinks(ref customPublishItem.customHtmlHeader, out customUrlImageDefault);
                             }
                             qdt.publishItem.customHtmlHeaderEnabled = true;
                             qdt.publishItem.customHtmlHeader = customPublishItem.customHtmlHeader;
@@ -104,7 +104,7 @@ namespace galrarix.Service.Contract
                             if (customPublishItem.customHtmlFooter.Contains("<ResourceImport="))
                             {
                                 RestQueryDetails resourceQdt = new RestQueryDetails(qdt.sessionList) { publishItem = customPublishItem, security = qdt.security, baseURL = qdt.baseURL };
-                                resourceQdt.publishItem.resources.ResolveResourceLinks(ref customPublishItem.customHtmlFooter, ref customUrlImageDefault);
+                                resourceQdt.publishItem.resources.ResolveResourceLinks(ref customPublishItem.customHtmlFooter, out customUrlImageDefault);
                             }
                             qdt.publishItem.customHtmlFooterEnabled = true;
                             qdt.publishItem.customHtmlFooter = customPublishItem.customHtmlFooter;
@@ -114,7 +114,7 @@ namespace galrarix.Service.Contract
                             if (customPublishItem.customHtmlStyle.Contains("<ResourceImport="))
                             {
                                 RestQueryDetails resourceQdt = new RestQueryDetails(qdt.sessionList) { publishItem = customPublishItem, security = qdt.security, baseURL = qdt.baseURL };
-                                resourceQdt.publishItem.resources.ResolveResourceLinks(ref customPublishItem.customHtmlStyle, ref customUrlImageDefault);
+                                resourceQdt.publishItem.resources.ResolveResourceLinks(ref customPublishItem.customHtmlStyle, out customUrlImageDefault);
                             }
                             qdt.publishItem.customHtmlStyleEnabled = true;
                             qdt.publishItem.customHtmlStyle = customPublishItem.customHtmlStyle;
@@ -148,7 +148,7 @@ namespace galrarix.Service.Contract
                         //Replace Resources.
                         if (customHeaderResolved.Contains("<Resource"))
                         {
-                            qdt.publishItem.resources.ResolveResourceLinks(ref customHeaderResolved, ref headerBuffer);
+                            qdt.publishItem.resources.ResolveResourceLinks(ref customHeaderResolved, out headerBuffer);
                         }
                         // The layout and title placeholders are resolved only when a `{*` or `{_`
                         // tag is present, which saves two full passes over plain headers.
@@ -179,7 +179,7 @@ namespace galrarix.Service.Contract
                     string customHtmlHeader = qdt.publishItem.customHtmlHeader;
                     if (customHtmlHeader.Contains("<Resource"))
                     {
-                        qdt.publishItem.resources.ResolveResourceLinks(ref customHtmlHeader, ref headerBuffer);
+                        qdt.publishItem.resources.ResolveResourceLinks(ref customHtmlHeader, out headerBuffer);
                     }
                     if (qdt.publishItem.customHtmlHeaderEnabled && customHtmlHeader.Contains("<!--ReportContentSectionBegin-->"))
                     {
@@ -211,7 +211,7 @@ namespace galrarix.Service.Contract
                         //Replace Resources.
                         if (customFooterResolved.Contains("<Resource"))
                         {
-                            qdt.publishItem.resources.ResolveResourceLinks(ref customFooterResolved, ref footerBuffer);
+                            qdt.publishItem.resources.ResolveResourceLinks(ref customFooterResolved, out footerBuffer);
                         }
                         if (customFooterResolved.Contains("{*") || customFooterResolved.Contains("{_"))
                         {
@@ -233,7 +233,7 @@ namespace galrarix.Service.Contract
                     string customHtmlFooter = qdt.publishItem.customHtmlFooter;
                     if (customHtmlFooter.Contains("<Resource"))
                     {
-                        qdt.publishItem.resources.ResolveResourceLinks(ref customHtmlFooter, ref footerBuffer);
+                        qdt.publishItem.resources.ResolveResourceLinks(ref customHtmlFooter, out footerBuffer);
                     }
                     if (qdt.publishItem.customHtmlFooterEnabled && customHtmlFooter.Contains("<!--ReportContentSectionBegin-->"))
                     {
@@ -255,7 +255,7 @@ namespace galrarix.Service.Contract
                 //Final resource replace.
                 if (htmlBuffer.Contains("<Resource"))
                 {
-                    qdt.publishItem.resources.ResolveResourceLinks(ref htmlBuffer, ref miscMergedBuffer);
+                    qdt.publishItem.resources.ResolveResourceLinks(ref htmlBuffer, out miscMergedBuffer);
                     htmlBuffer = htmlBuffer.Replace("{*Url.Root}", UrlRootGet());
                 }
 
