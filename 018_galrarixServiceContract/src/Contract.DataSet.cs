@@ -443,7 +443,7 @@ namespace galrarix.Service.Contract
             // ci and resolver are shared by all products. Inside the table loop, ci's product and
             // table codes and the resolver's items are reset before the table description is
             // resolved.
-            Query.Command.Item ci = new Query.Command.Item(Query.Command.QueryMode.select, "System", "");
+            Query.Command.Item ci = new Query.Command.Item(galrarix.Query.QueryMode.Detail, "System", "");
             galrarix.Library.Resolver resolver = new galrarix.Library.Resolver(ci);
             Query.Process process = new galrarix.Query.Process(core);
 
@@ -477,7 +477,7 @@ namespace galrarix.Service.Contract
 
 
                         bool isOk = false;
-                        ci = new Query.Command.Item(Query.Command.QueryMode.select, p.codeUnique, "");
+                        ci = new Query.Command.Item(galrarix.Query.QueryMode.Detail, p.codeUnique, "");
                         // The lookup runs against the product itself, with an empty equality
                         // filter on the super field, to fetch that field's values.
                         ci.filter.Add(new Query.Command.FilterItem(p.superField.item.code, Query.Command.FilterOperator.equals, ""));

@@ -65,7 +65,7 @@ namespace galrarix.Service.Contract
                         output = RefreshPageRateSet(restQueryDetails, output, restQueryDetails.publishItem.table.refreshSeconds);
 
                         //license message
-                        Item item = restQueryDetails.publishItem.queryItem;
+                        galrarix.Query.Command.Item item = restQueryDetails.publishItem.queryItem;
                         if (item.details is MainDetails)
                         {
                             MainDetails mainDetails = item.details as MainDetails;

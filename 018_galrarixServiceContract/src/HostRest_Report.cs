@@ -1522,7 +1522,7 @@ namespace galrarix.Service.Contract
                                                 // -- Save Logic --
                                                 galrarix.Query.Command.Item saveFilter = restQueryDetails.publishItem.queryItem.Clone();
 
-                                                saveFilter.mode = galrarix.Query.Command.QueryMode.Lookup;
+                                                saveFilter.mode = galrarix.Query.QueryMode.Lookup;
 
                                                 saveFilter.output.Clear();
 
@@ -1824,7 +1824,7 @@ namespace galrarix.Service.Contract
                                                     // -- Save Logic --
                                                     galrarix.Query.Command.Item saveFilter = restQueryDetails.publishItem.queryItem.Clone();
 
-                                                    saveFilter.mode = galrarix.Query.Command.QueryMode.Lookup;
+                                                    saveFilter.mode = galrarix.Query.QueryMode.Lookup;
 
                                                     saveFilter.output.Clear();
 

@@ -26,7 +26,7 @@ namespace galrarix.Service.Contract
         public static string ReportLayoutHtmlGet(Core core, RestQueryDetails qdt, bool cached, bool showHeaderSection, bool showFooterSection,
                                                  string device, bool isTouch, bool isApple) {
 
-            Item publishItem = qdt.publishItem;
+            galrarix.Query.Publish.Item publishItem = qdt.publishItem;
             //-------------------------
             string template = ResourceGetText("ReportBasicTemplate.htm");
             //-------------------------

@@ -30,7 +30,7 @@ public partial class Library
                 }
 
                 edt.superFieldPresent = edt.productItem.superField.active;
-                edt.queryItem = new galrarix.Query.Command.Item(galrarix.Query.Command.QueryMode.Fill, edt.productCode, edt.tableCode);
+                edt.queryItem = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Task, edt.productCode, edt.tableCode);
 
                 if (edt.superFieldPresent == true) {
                     if (edt.superFieldValue.Length == 0) {
@@ -531,7 +531,7 @@ public partial class Library
             if (isFromS3 == true || isFromMQS == true) {
                 try {
                     // Make sure we have a unique identifier from SQL
-                    galrarix.Query.Command.Item idFindQry = new Query.Command.Item(galrarix.Query.Command.QueryMode.Fill, edt.queryItem.productCode, edt.queryItem.tableCode);
+                    galrarix.Query.Command.Item idFindQry = new Query.Command.Item(galrarix.Query.QueryMode.Task, edt.queryItem.productCode, edt.queryItem.tableCode);
                     bool idPresent = false;
                     foreach (galrarix.Types.Writeback.DisplayItem x in edt.displayList.items) {
                         if (x.visible == true) {
@@ -672,7 +672,7 @@ public partial class Library
 
                 if (foundId == true || foundKey == true) {
                     findItem.filter.top = 1;
-                    findItem.mode = Query.Command.QueryMode.SchemaData;
+                    findItem.mode = galrarix.Query.QueryMode.Reference;
                     findItem.debug = true;
                     if (findItem.options == null) {
                         findItem.options = new Query.Command.Options();

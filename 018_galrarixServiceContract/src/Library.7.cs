@@ -104,7 +104,7 @@ namespace galrarix.Service.Contract
                     qdt.publishItem.queryItem = new galrarix.Query.Command.Item();
 
                     qdt.publishItem.code = "_Writeback";
-                    qdt.publishItem.queryItem.mode = galrarix.Query.Command.QueryMode.Into;
+                    qdt.publishItem.queryItem.mode = galrarix.Query.QueryMode.Detail;
                     qdt.publishItem.queryItem.productCode = editDetails.productCode;
                     qdt.publishItem.queryItem.tableCode = editDetails.tableCode;
                     qdt.publishItem.title = qdt.publishItem.queryItem.tableCode;

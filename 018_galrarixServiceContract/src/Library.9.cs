@@ -99,7 +99,7 @@ namespace galrarix.Service.Contract
                             }
                             else if (qdt.code.StartsWith("_QM_"))
                             {
-                                qdt.publishItem.queryItem.mode = Query.Command.QueryMode.Module;
+                                qdt.publishItem.queryItem.mode = galrarix.Query.QueryMode.Reference;
                                 qdt.publishItem.queryItem.productCode = "System";
                                 qdt.publishItem.queryItem.tableCode = "Company";
                                 qdt.publishItem.table.showTitle = false;
@@ -123,7 +123,7 @@ namespace galrarix.Service.Contract
 
                                     if (qdt.publishItem.queryItem.productCode.Length == 0)
                                     {
-                                        qdt.publishItem.queryItem.mode = Query.Command.QueryMode.Module;
+                                        qdt.publishItem.queryItem.mode = galrarix.Query.QueryMode.Reference;
                                         qdt.publishItem.queryItem.productCode = "System";
                                         qdt.publishItem.queryItem.tableCode = "Company";
                                     }
@@ -1198,7 +1198,7 @@ namespace galrarix.Service.Contract
                         return QueryDetailsStatus.SignInRequired;
                     }
 
-                    qdt.publishItem.queryItem = new galrarix.Query.Command.Item(galrarix.Query.Command.QueryMode.Table, "System", "Company");
+                    qdt.publishItem.queryItem = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Detail, "System", "Company");
                     qdt.publishItem.queryItem.output.Add(new galrarix.Query.Command.OutputItem("/Phone"));
                 }
 

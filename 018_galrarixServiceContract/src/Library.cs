@@ -13,6 +13,7 @@ using galrarix.Schema;
 
 namespace galrarix.Service.Contract
 {
+  using Field = galrarix.Schema.Field;
   public partial class Library
   {
     public static void ServiceApiWakeupByTouching(galrarix.Client.Settings.Service.Item serviceItem)

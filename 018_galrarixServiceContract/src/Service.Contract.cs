@@ -424,7 +424,7 @@ namespace galrarix.Service.Contract
 		/// <summary>
 		/// Global font and color system customization for use by any profile code (of particular interest to multi-tenant systems)
 		/// </summary>
-		public static List _globalCust = new List();
+		public static galrarix.Schema.GeneralList.List _globalCust = new galrarix.Schema.GeneralList.List();
 
 		private class TupleColumns
 		{

@@ -45,6 +45,13 @@ namespace galrarix.Service.Contract
 			userID = user.ID; userGroupID = user.groupID; isAdmin = user.adminRights;
 		}
 
+		/// <summary>A sign-in by user code (or authorization header) whose engine session is made later.</summary>
+		public SessionItem(string userCode, string headerAuthorization, string addressIP, string userClientHash)
+			: this(headerAuthorization, addressIP, userClientHash)
+		{
+			this.userCode = userCode ?? "";
+		}
+
 		private SessionItem(string headerAuthorization, string addressIP, string userClientHash)
 		{
 			this.headerAuthorization = this.userAuthenHeader = headerAuthorization ?? "";
