@@ -57,7 +57,7 @@ namespace galrarix.Service.Contract
             // see that caller's group and user ID instead of treating them as a guest.
             if ((qdt.security.sessionItem == null) && App.windowsAuth)
             {
-                if (core.server.user.SessionCreate(qdt.security.headerAuthorization, "", qdt.languageCode, qdt.security.cultureCode, 3, App.AppID.Report, "", qdt.security.addressIP, qdt.security.userSessionId, out qdt.security.userDetails))
+                if (core.server.user.SessionCreate(qdt.security.headerAuthorization, "", qdt.languageCode, qdt.security.cultureCode, 3, App.AppID.ReportingServices, "", qdt.security.addressIP, qdt.security.userSessionId, out qdt.security.userDetails))
                 {
                     qdt.security.userSignOnInvalidSessionId = false;
                     qdt.security.sessionItem = new SessionItem(qdt.security.userDetails, qdt.security.headerAuthorization, qdt.security.addressIP, qdt.security.userClientHash);
@@ -325,7 +325,7 @@ namespace galrarix.Service.Contract
             // same reason as in the report listing.
             if ((qdt.security.sessionItem == null) && App.windowsAuth)
             {
-                if (core.server.user.SessionCreate(qdt.security.headerAuthorization, "", qdt.languageCode, qdt.security.cultureCode, 3, App.AppID.Report, "", qdt.security.addressIP, qdt.security.userSessionId, out qdt.security.userDetails))
+                if (core.server.user.SessionCreate(qdt.security.headerAuthorization, "", qdt.languageCode, qdt.security.cultureCode, 3, App.AppID.ReportingServices, "", qdt.security.addressIP, qdt.security.userSessionId, out qdt.security.userDetails))
                 {
                     qdt.security.userSignOnInvalidSessionId = false;
                     qdt.security.sessionItem = new SessionItem(qdt.security.userDetails, qdt.security.headerAuthorization, qdt.security.addressIP, qdt.security.userClientHash);
@@ -434,8 +434,8 @@ namespace galrarix.Service.Contract
             dataResults.column.Add(new Query.Data.ColumnItem("", core.localization.GetTextLang("DataModelProduct", qdt.languageCode), Schema.Field.CalDataType.String, Schema.Field.CalDataTypeBase.String, "fProduct"));
             dataResults.column.Add(new Query.Data.ColumnItem("", core.localization.GetTextLang("Value", qdt.languageCode), Schema.Field.CalDataType.String, Schema.Field.CalDataTypeBase.String, "fValue"));
             dataResults.column.Add(new Query.Data.ColumnItem("", core.localization.GetTextLang("Title", qdt.languageCode), Schema.Field.CalDataType.String, Schema.Field.CalDataTypeBase.String, "fTitle"));
-            dataResults.column.Add(new Query.Data.ColumnItem("", "EditForm", Schema.Field.CalDataType.Image, Schema.Field.CalDataTypeBase.String, "fEditForm"));
-            dataResults.column.Add(new Query.Data.ColumnItem("", "EditGrid", Schema.Field.CalDataType.Image, Schema.Field.CalDataTypeBase.String, "fEditGrid"));
+            dataResults.column.Add(new Query.Data.ColumnItem("", "EditForm", Schema.Field.CalDataType.BinaryPicture, Schema.Field.CalDataTypeBase.String, "fEditForm"));
+            dataResults.column.Add(new Query.Data.ColumnItem("", "EditGrid", Schema.Field.CalDataType.BinaryPicture, Schema.Field.CalDataTypeBase.String, "fEditGrid"));
 
             dataResults.row = new Query.Data.RowList();
             dataResults.debug = new Query.Data.Debug();
@@ -470,7 +470,7 @@ namespace galrarix.Service.Contract
 
                         // A session is created from the stored sign-on details only when user
                         // details are not loaded yet. If that fails, the product is skipped.
-                        if ((qdt.security.userDetails == null) && !core.server.user.SessionCreate(qdt.security.sessionItem.userCode, qdt.security.sessionItem.userPassword, qdt.languageCode, qdt.security.cultureCode, _sessionTimeOutMinutes.writebackMode, App.AppID.Report, "", qdt.security.addressIP, qdt.security.userSessionId, out qdt.security.userDetails))
+                        if ((qdt.security.userDetails == null) && !core.server.user.SessionCreate(qdt.security.sessionItem.userCode, qdt.security.sessionItem.userPassword, qdt.languageCode, qdt.security.cultureCode, _sessionTimeOutMinutes.writebackMode, App.AppID.ReportingServices, "", qdt.security.addressIP, qdt.security.userSessionId, out qdt.security.userDetails))
                         {
                             continue;
                         }
@@ -480,7 +480,7 @@ namespace galrarix.Service.Contract
                         ci = new Query.Command.Item(galrarix.Query.QueryMode.Detail, p.codeUnique, "");
                         // The lookup runs against the product itself, with an empty equality
                         // filter on the super field, to fetch that field's values.
-                        ci.filter.Add(new Query.Command.FilterItem(p.superField.item.code, Query.Command.FilterOperator.equals, ""));
+                        ci.filter.Add(new Query.Command.FilterItem(p.superField.item.code, Query.Command.FilterOperator.Equal, ""));
                         Query.Lookup lookup = new Query.Lookup(core);
                         lookup._lookupSuperFieldValuesGet = true;
 

@@ -1186,7 +1186,7 @@ namespace galrarix.Service.Contract
 						{
 
 							// Create a log entry
-							galrarix.Server.UserLog.Item logItem = new galrarix.Server.UserLog.Item(galrarix.Server.UserLog.Item.Category.Unknown);
+							galrarix.Server.UserLog.Item logItem = new galrarix.Server.UserLog.Item(galrarix.Server.UserLog.Item.Category.Other);
 							logItem.appID = App.ID;
 							logItem.userID = reqItem.ID;
 

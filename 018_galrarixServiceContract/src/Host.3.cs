@@ -453,7 +453,7 @@ namespace galrarix.Service.Contract
 			{
 				for (int col = 0; col < rowItem.cell.Count; col++)
 				{
-					if (dataResults.column.items[col].dataType == galrarix.Schema.Field.CalDataType.YesNo)
+					if (dataResults.column.items[col].dataType == galrarix.Schema.Field.CalDataType.Boolean)
 					{
 						textData.Append(breakCharStr + galrarix.Library.Data.ValBool(rowItem.cell[col].value).ToString());
 					}
@@ -474,9 +474,9 @@ namespace galrarix.Service.Contract
 		{
 			if (this._core.server.alreadyStarted) { return true; }
 			string errorMessage = "";
-			if (App.ID == App.AppID.Undefined)
+			if (App.ID == App.AppID.Unknown)
 			{
-				App.ID = App.AppID.ServerAPI;
+				App.ID = App.AppID.Rest;
 			}
 			if (!this._core.server.Startup(out errorMessage)) { return false; }
 			return true;
@@ -495,7 +495,7 @@ namespace galrarix.Service.Contract
 
 				string user		= userItem.code;
 				string password = userItem.password;
-				if (!this._core.server.user.SessionCreate(user, password, 0, App.AppID.JavaAPI, "", "", "", out userDetails)) { return ""; };
+				if (!this._core.server.user.SessionCreate(user, password, 0, App.AppID.JavaService, "", "", "", out userDetails)) { return ""; };
 				return userDetails.userSessionID.ToString();
 			}
 			catch (Exception exception)
@@ -907,7 +907,7 @@ namespace galrarix.Service.Contract
 				processEvent.processItem              = processItem;
 				processEvent.module                   = processModuleItem;
 
-				galrarix.Schema.Process.Context processContext = new galrarix.Schema.Process.Context(galrarix.Schema.Process.Category.Server);
+				galrarix.Schema.Process.Context processContext = new galrarix.Schema.Process.Context(galrarix.Schema.Process.Category.ErrorConnection);
 				processContext.productItem = productItem;
 				processContext.packet.data = callProcess.data;
 				processContext.packet.userSessionID = callProcess.userSessionID; // Just for completeness

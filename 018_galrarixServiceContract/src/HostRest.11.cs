@@ -559,7 +559,7 @@ namespace galrarix.Service.Contract
                             userPassword = "";
                         }
 
-                        if (this._core.server.user.SessionCreate(userCode, userPassword, 15, App.AppID.ConnCloud_SellarenlisedQuery, "", "", "", out userAccount))
+                        if (this._core.server.user.SessionCreate(userCode, userPassword, 15, App.AppID.CacheDataProvider, "", "", "", out userAccount))
                         {
                             userSessionId = userAccount.userSessionID;
                         }
@@ -793,7 +793,7 @@ namespace galrarix.Service.Contract
                     {
                     }
 
-                    if ((Client.Settings.EnvironmentService.serviceItem.channel.authentication == galrarix.Types.Channel.Item.Authentication.Kerberos) || (Client.Settings.EnvironmentService.serviceItem.channel.authentication == galrarix.Types.Channel.Item.Authentication.Ntlm) || (Client.Settings.EnvironmentService.serviceItem.channel.authentication == galrarix.Types.Channel.Item.Authentication.Windows))
+                    if ((Client.Settings.EnvironmentService.serviceItem.channel.authentication == galrarix.Types.Channel.Item.Authentication.Kerberos) || (Client.Settings.EnvironmentService.serviceItem.channel.authentication == galrarix.Types.Channel.Item.Authentication.NTLM) || (Client.Settings.EnvironmentService.serviceItem.channel.authentication == galrarix.Types.Channel.Item.Authentication.Windows))
                     {
                         return MessageError("ConvertToPDF", "The PDF output can not be used with NTLM, Kerberos or Windows authentication, change to Default or Basic in Client Setup");
                     }

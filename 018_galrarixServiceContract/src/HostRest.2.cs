@@ -311,11 +311,11 @@ namespace galrarix.Service.Contract
                                     url = column.uniqueCode.ToLower().Trim();
                                     // icon, url, state and format match anywhere in the name. All
                                     // other roles must match at the start of the name.
-                                    if ((filterPaneList.map.icon == -1) && ((column.dataType == Schema.Field.CalDataType.Image) || (labelComponentId.Contains("icon") || url.Contains("icon"))))
+                                    if ((filterPaneList.map.icon == -1) && ((column.dataType == Schema.Field.CalDataType.BinaryPicture) || (labelComponentId.Contains("icon") || url.Contains("icon"))))
                                     {
                                         filterPaneList.map.icon = filterPaneDefaultWidth;
                                     }
-                                    else if ((filterPaneList.map.url == -1) && ((column.dataType == Schema.Field.CalDataType.Url) || (labelComponentId.Contains("url") || url.Contains("url"))))
+                                    else if ((filterPaneList.map.url == -1) && ((column.dataType == Schema.Field.CalDataType.URL) || (labelComponentId.Contains("url") || url.Contains("url"))))
                                     {
                                         filterPaneList.map.url = filterPaneDefaultWidth;
                                     }
@@ -457,7 +457,7 @@ namespace galrarix.Service.Contract
                                 // Hidden filters still get an item, rendered later as an invisible
                                 // text input. Hidden items can take part in reference lists and
                                 // keep their values in the form.
-                                if ((filterItem.attributes != null) && (filterItem.attributes.behaviour == Query.Command.FilterBehaviour.Hidden))
+                                if ((filterItem.attributes != null) && (filterItem.attributes.behaviour == Query.Command.FilterBehaviour.Hide))
                                 {
                                     filterPaneItem.hidden = true;
                                 }
@@ -639,11 +639,11 @@ namespace galrarix.Service.Contract
                                     // boolean yes/no choice and get a typed input.
                                     if (!Query.Library.Filter.HasLookup(filterItem) || (filterItem.attributes.having != Query.Command.FilterHaving.None))
                                     {
-                                        if ((filterItem.codePath.Equals("/__sysFldTime") || (dataType == Schema.Field.CalDataType.Time)) || (dataType == Schema.Field.CalDataType.Timestamp))
+                                        if ((filterItem.codePath.Equals("/__sysFldTime") || (dataType == Schema.Field.CalDataType.Time)) || (dataType == Schema.Field.CalDataType.DateTime))
                                         {
                                             filterPaneItem.component = "clock";
                                         }
-                                        else if (dataTypeBase == Schema.Field.CalDataTypeBase.Numeric)
+                                        else if (dataTypeBase == Schema.Field.CalDataTypeBase.Number)
                                         {
                                             if (dataType == Schema.Field.CalDataType.Period)
                                             {
@@ -660,7 +660,7 @@ namespace galrarix.Service.Contract
                                         }
                                         else
                                         {
-                                            if (dataTypeBase != Schema.Field.CalDataTypeBase.DateTime)
+                                            if (dataTypeBase != Schema.Field.CalDataTypeBase.Date)
                                             {
                                                 continue;
                                             }
@@ -692,11 +692,11 @@ namespace galrarix.Service.Contract
                                     }
                                     else
                                     {
-                                        if ((filterItem.codePath.Equals("/__sysFldTime") || (dataType == Schema.Field.CalDataType.Time)) || (dataType == Schema.Field.CalDataType.Timestamp))
+                                        if ((filterItem.codePath.Equals("/__sysFldTime") || (dataType == Schema.Field.CalDataType.Time)) || (dataType == Schema.Field.CalDataType.DateTime))
                                         {
                                             filterPaneItem.component = "clock";
                                         }
-                                        else if (dataTypeBase == Schema.Field.CalDataTypeBase.Numeric)
+                                        else if (dataTypeBase == Schema.Field.CalDataTypeBase.Number)
                                         {
                                             if (dataType == Schema.Field.CalDataType.Period)
                                             {
@@ -713,7 +713,7 @@ namespace galrarix.Service.Contract
                                         }
                                         else
                                         {
-                                            if (dataTypeBase != Schema.Field.CalDataTypeBase.DateTime)
+                                            if (dataTypeBase != Schema.Field.CalDataTypeBase.Date)
                                             {
                                                 continue;
                                             }

@@ -474,7 +474,7 @@ namespace galrarix.Service.Contract
                                                     case DrillItem.Media.ChartLine: urlParams = urlParams + "rtype=chart&ctype=line" + mode; break;
                                                     case DrillItem.Media.ChartStacked: urlParams = urlParams + "rtype=chart&ctype=barhorz-stacked" + mode; break;
                                                     case DrillItem.Media.ChartArea: urlParams = urlParams + "rtype=chart&ctype=area" + mode; break;
-                                                    case DrillItem.Media.ChartTimeline: urlParams = urlParams + "rtype=chart&ctype=timeline" + mode; break;
+                                                    case DrillItem.Media.ChartTimeLine: urlParams = urlParams + "rtype=chart&ctype=timeline" + mode; break;
                                                     case DrillItem.Media.ChartMotion: urlParams = urlParams + "rtype=chart&ctype=motion" + mode; break;
                                                 }
                                             }

@@ -202,7 +202,7 @@ public Stream Table() {
 			if (d.qmode==RestQueryDetails.QMode.Lookup) {
 				queryItem=d.lookupQueryItem;
 				if (queryItem.output.items.Count==0) {
-					OutputItem col=new OutputItem("",OutputFunction.Value);
+					OutputItem col=new OutputItem("",OutputFunction.None);
 					col.attributes.caption="..";
 					queryItem.output.Add(col);
 				}
@@ -236,7 +236,7 @@ public Stream Table() {
 
 						if (columns.Length>0) columns+=",\r\n";
 						string name=galrarix.Query.Library.Output.GetDescription(queryItem,outp,false,null,out splitHead2,out headerStackStyle);
-						if (outp.function==OutputFunction.Table) name="";
+						if (outp.function==OutputFunction.None) name="";
 						//Local table filter specific 
 						if (name.Contains("{_System.Rest.URL}")) name=name.Replace("{_System.Rest.URL}",Library.UrlRootGet());
 						if (splitHead2.Length>0) {
@@ -293,13 +293,13 @@ public Stream Table() {
 						}
 
 						switch (galrarix.Query.Library.Output.GetDataType(outp)) {
-							case CalDataType.Text:
+							case CalDataType.String:
 								columns+=",formatter:myCellFormaterText"+horzHeader;
 								if (horzHeader.Length>0) columns+=horzHeader;
 								sortorder=",sortOptions:{sortFunction:SortText"+key.ToString()+"}";
 								sortFunctions+="function SortText"+key.ToString()+"(a, b, desc) { return SortText(a,b,desc,\""+key+"\"); }\r\n";
 								break;
-							case CalDataType.Bitmap:
+							case CalDataType.BinaryPicture:
 								//Treat as text , default sorter works, use format to add image and sizing subs string dump test length
 								columns+=",formatter:myCellFormaterIcon,className:'align-center'";
 								if (horzHeader.Length>0) columns+=horzHeader;
@@ -402,8 +402,8 @@ public Stream Table() {
 								sortorder=",sortOptions:{sortFunction:SortText"+key.ToString()+"}";
 								sortFunctions+="function SortText"+key.ToString()+"(a, b, desc) { return SortText(a,b,desc,\""+key+"\"); }\r\n";
 								break;
-							case CalDataType.Url:
-								if (outp.function==OutputFunction.Table) {
+							case CalDataType.URL:
+								if (outp.function==OutputFunction.None) {
 									columns+=",formatter:myCellFormaterDrillLink";
 								} else {
 									columns+=",formatter:myCellFormaterUrl";
@@ -413,13 +413,13 @@ public Stream Table() {
 								sortorder=",sortOptions:{sortFunction:SortText"+key.ToString()+"}";
 								sortFunctions+="function SortText"+key.ToString()+"(a, b, desc) { return SortText(a,b,desc,\""+key+"\"); }\r\n";
 								break;
-							case CalDataType.Html:
+							case CalDataType.HTML:
 								columns+=",formatter:myCellFormaterHtml";
 								if (horzHeader.Length>0) columns+=horzHeader;
 								sortorder=",sortOptions:{sortFunction:SortText"+key.ToString()+"}";
 								sortFunctions+="function SortText"+key.ToString()+"(a, b, desc) { return SortText(a,b,desc,\""+key+"\"); }\r\n";
 								break;
-							case CalDataType.Unknown:
+							case CalDataType.None:
 								break;
 						}
 						if (outp.attributes.GetFormatColumnHeaderAlign().Length>0) {

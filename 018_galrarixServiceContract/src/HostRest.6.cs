@@ -198,7 +198,7 @@ namespace galrarix.Service.Contract
 
             // Set various titles .. these must be done BEFORE the ReportTitle setup / substitution
             _ReportTagsTitlesSet(d);
-            s = Library.ReportTitle(_core, d, s, Query.Publish.OutputType.Html, false);
+            s = Library.ReportTitle(_core, d, s, Query.Publish.OutputType.Report, false);
 
             s = EncHtmlSub(s, "{_pageSize}", Library.UrlParamValueGet("pageSize", d.postCollection, d.publishItem.table.pageSize.ToString()));
             s = EncHtmlSub(s, "{_lookupCode}", "");
@@ -362,7 +362,7 @@ namespace galrarix.Service.Contract
                             isMatchedWithOutputTest = true;
                             if (items.field.behaviour.output.showTotals != Schema.Field.OutputShowTotal.None)
                             {
-                              if (cal.dataTypeBase == Schema.Field.CalDataTypeBase.Numeric)
+                              if (cal.dataTypeBase == Schema.Field.CalDataTypeBase.Number)
                               {
                                 showTotalRow = true;
                                 break;
@@ -377,12 +377,12 @@ namespace galrarix.Service.Contract
                         }
                       }
                       if (isMatchedWithOutputTest) continue;
-                      if (cal.dataTypeBase != Schema.Field.CalDataTypeBase.Numeric) continue;
+                      if (cal.dataTypeBase != Schema.Field.CalDataTypeBase.Number) continue;
                       showTotalRow = true;
                       break;
 
                     }
-                    else if (cal.dataTypeBase == Schema.Field.CalDataTypeBase.Numeric)
+                    else if (cal.dataTypeBase == Schema.Field.CalDataTypeBase.Number)
                     {
                       showTotalRow = true;
                       break;
@@ -687,10 +687,10 @@ namespace galrarix.Service.Contract
                   Schema.Field.OutputShowTotal showTotal = outputItem.showTotal;
                   switch (dataTypeSqlOutput)
                   {
-                    case Schema.Field.CalDataType.Memo:
+                    case Schema.Field.CalDataType.String:
                       allColDataSchema = allColDataSchema + "\"string\"";
                       break;
-                    case Schema.Field.CalDataType.Text:
+                    case Schema.Field.CalDataType.String:
                     case Schema.Field.CalDataType.FormulaNumeric:
                     case Schema.Field.CalDataType.FormulaDate:
                     case Schema.Field.CalDataType.FormulaDateTime:
@@ -706,7 +706,7 @@ namespace galrarix.Service.Contract
 
                       allColumns = allColumns + ",filterable: true";
 
-                      if (dataTypeSqlOutput == Schema.Field.CalDataType.Text && outputItem.function == OutputFunction.ExpressionEval && outputItem.expression != null && outputItem.expression.buffer.Contains(" - "))
+                      if (dataTypeSqlOutput == Schema.Field.CalDataType.String && outputItem.function == OutputFunction.ExpressionEval && outputItem.expression != null && outputItem.expression.buffer.Contains(" - "))
                       {
                         allColDataSchema = allColDataSchema + ",typeExt:\"CodeAndDescription\"";
                       }
@@ -803,7 +803,7 @@ namespace galrarix.Service.Contract
                         else if (dataTypeSqlOutput != Schema.Field.CalDataType.FormulaDate && dataTypeSqlOutput != Schema.Field.CalDataType.FormulaDateTime)
                         {
 
-                          if (dataTypeSqlOutput == Schema.Field.CalDataType.Text )
+                          if (dataTypeSqlOutput == Schema.Field.CalDataType.String )
                           {
                             if (display != null)
                             {
@@ -935,7 +935,7 @@ namespace galrarix.Service.Contract
                       break;
                     case Schema.Field.CalDataType.CalculatedCounter:
                     case Schema.Field.CalDataType.CalculatedNumeric:
-                    case Schema.Field.CalDataType.Numeric:
+                    case Schema.Field.CalDataType.Decimal:
                     case Schema.Field.CalDataType.CalculatedPercent:
 
                       allColDataSchema = allColDataSchema + "\"number\"";
@@ -975,7 +975,7 @@ namespace galrarix.Service.Contract
                           allColumns = allColumns + ",encoded:true,template: '#=FormatNumCustom(" + showTotalDone + ",\"" + fmt2 + "\"," + fmt.fNumber.showNegAsRed.ToString().ToLower() + "," + fmt.fNumber.showZeros.ToString().ToLower() + ")#'";
                         }
                       }
-                      else if (dataTypeSqlOutput == Schema.Field.CalDataType.Numeric)
+                      else if (dataTypeSqlOutput == Schema.Field.CalDataType.Decimal)
                       {
                         format = "n0";
                       }
@@ -997,7 +997,7 @@ namespace galrarix.Service.Contract
 
                       if (!isReadOnly)
                       {
-                        if (dataTypeSqlOutput == Schema.Field.CalDataType.Numeric)
+                        if (dataTypeSqlOutput == Schema.Field.CalDataType.Decimal)
                         {
                           if (display != null && display.hasLookup)
                           {
@@ -1154,7 +1154,7 @@ namespace galrarix.Service.Contract
                       }
                       break;
 
-                    case Schema.Field.CalDataType.Html:
+                    case Schema.Field.CalDataType.HTML:
                       allColDataSchema = allColDataSchema + "\"string\"";
                       allColumns = allColumns + ",encoded:false";
                       Library.BuildGridAggr(d.publishItem.queryItem, outputItem, showTotalDone, "n", showTotalCaption, showTotalRow, alignHeader, ref aggregatesPresent, ref allColumns, ref aggregates, ref aggrColSum);
@@ -1884,7 +1884,7 @@ namespace galrarix.Service.Contract
 
                         Schema.Field.Item fd2 = tableDetails.field.items[idxD - 1];
                         if (fd2.category != Schema.Field.Category.MainTable) continue;
-                        if (fd2.dataType != Schema.Field.CalDataType.Numeric ) continue;
+                        if (fd2.dataType != Schema.Field.CalDataType.Decimal ) continue;
                         if (!fd2.lookup.linkID.Equals(tableMain.ID)) continue;
 
                         // found a win in the previous ...
@@ -1900,7 +1900,7 @@ namespace galrarix.Service.Contract
                         {
                           if (fd3.sql.isIdentity) continue;
                           if (fd3.category != Schema.Field.Category.MainTable) continue;
-                          if (fd3.dataType != Schema.Field.CalDataType.Numeric ) continue;
+                          if (fd3.dataType != Schema.Field.CalDataType.Decimal ) continue;
                           if (!fd3.lookup.linkID.Equals(tableMain.ID)) continue;
 
                           fieldJoin = fd3;

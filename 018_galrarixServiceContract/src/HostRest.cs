@@ -34,7 +34,7 @@ namespace galrarix.Service.Contract
 				{
 					switch (c.dataType)
 					{
-						case Schema.Field.CalDataType.Null:
+						case Schema.Field.CalDataType.None:
 						case Schema.Field.CalDataType.Date:
 						case Schema.Field.CalDataType.DateDropDown:
 						case Schema.Field.CalDataType.DateAndTime:
@@ -45,7 +45,7 @@ namespace galrarix.Service.Contract
 							c.hidden = true;
 							break;
 					}
-					if (c.dataTypeBase == Schema.Field.CalDataTypeBase.DateTime)
+					if (c.dataTypeBase == Schema.Field.CalDataTypeBase.Date)
 						c.hidden = true;
 				}
 				// Categories
@@ -63,7 +63,7 @@ namespace galrarix.Service.Contract
 								if (output != null && output.attributes != null)
 									switch(output.attributes.GetCalFunction())
 									{
-										case galrarix.Query.Command.OutputCalcFunc.Year:
+										case galrarix.Query.Command.OutputCalcFunc.DateYear:
 										case galrarix.Query.Command.OutputCalcFunc.CalendarMonthFirstDay:
 										case galrarix.Query.Command.OutputCalcFunc.CalendarQuarterFirstDay:
 										case galrarix.Query.Command.OutputCalcFunc.CalendarQuarterKey:
@@ -104,23 +104,23 @@ namespace galrarix.Service.Contract
 										switch(output.attributes.GetCalFunction())
 										{
 											// These are calculated date fields, add to the driver
-											case galrarix.Query.Command.OutputCalcFunc.Year:
+											case galrarix.Query.Command.OutputCalcFunc.DateYear:
 												// Year keeps its existing base type but still
 												// becomes the date driver with its attr set.
 												break;
 											case galrarix.Query.Command.OutputCalcFunc.CalendarMonthFirstDay:
-												c.dataTypeBase = Schema.Field.CalDataTypeBase.DateTime;
+												c.dataTypeBase = Schema.Field.CalDataTypeBase.Date;
 												break;
 											case galrarix.Query.Command.OutputCalcFunc.CalendarQuarterFirstDay:
 												c.dataTypeBase = Schema.Field.CalDataTypeBase.Date;
 												break;
 											case galrarix.Query.Command.OutputCalcFunc.CalendarQuarterKey:
-												c.dataTypeBase = Schema.Field.CalDataTypeBase.DateTime;
+												c.dataTypeBase = Schema.Field.CalDataTypeBase.Date;
 												break;
 											case galrarix.Query.Command.OutputCalcFunc.WeekNumber:
 											case galrarix.Query.Command.OutputCalcFunc.YearWeekFirstDay:
 											case galrarix.Query.Command.OutputCalcFunc.YearWeekLastDay:
-												c.dataTypeBase = Schema.Field.CalDataTypeBase.DateTime;
+												c.dataTypeBase = Schema.Field.CalDataTypeBase.Date;
 												break;
 											case galrarix.Query.Command.OutputCalcFunc.CalendarMonthKey:
 											case galrarix.Query.Command.OutputCalcFunc.CalendarYearFirstDay:
@@ -187,7 +187,7 @@ namespace galrarix.Service.Contract
 						{
 							switch (c.dataType)
 							{
-								case Schema.Field.CalDataType.Null:
+								case Schema.Field.CalDataType.None:
 								case Schema.Field.CalDataType.Date:
 								case Schema.Field.CalDataType.DateDropDown:
 								case Schema.Field.CalDataType.DateAndTime:
@@ -208,7 +208,7 @@ namespace galrarix.Service.Contract
 								case galrarix.Schema.Field.CalDataTypeBase.String:
 								// DateTime base columns are declared as strings because calculated
 								// dates are written as quoted keys in the rows.
-								case galrarix.Schema.Field.CalDataTypeBase.DateTime:
+								case galrarix.Schema.Field.CalDataTypeBase.Date:
 									addColumnList = addColumnList + s.Replace("%%1", "string");
 									continue;
 								case galrarix.Schema.Field.CalDataTypeBase.Number:
@@ -266,7 +266,7 @@ namespace galrarix.Service.Contract
 										// as new Date(y,3,d); JavaScript counts months from zero.
 										tmpLine.Append("new Date(" + td.Year.ToString() + "," + td.Month.ToString() + "," + td.Day.ToString() + ")");
 										continue;
-									case galrarix.Schema.Field.CalDataTypeBase.DateTime:
+									case galrarix.Schema.Field.CalDataTypeBase.Date:
 										if (tmpLine.Length > 0) tmpLine.Append(",");
 										// attr empty means a plain DateTime column rather than a
 										// calculated one.
@@ -282,7 +282,7 @@ namespace galrarix.Service.Contract
 											continue;
 										}
 										// for calced dates, just make a string b/c the columns are not in an order appropriate for the driver
-										if (c.attr.Equals(galrarix.Query.Command.OutputCalcFunc.Year.ToString()))
+										if (c.attr.Equals(galrarix.Query.Command.OutputCalcFunc.DateYear.ToString()))
 										{
 											tmpLine.Append("\"" + EncJS(r.cell[cnt].value.ToString()) + "\"");
 											continue;

@@ -733,7 +733,7 @@ background-image: url();
 					String fldCode = "flt" + flt.name;
 					String fld2Code = "flt" + flt.name + "_2";
 					//if this is a hidden _Lock query then never on the URL
-					if (!flt.name.EndsWith("_Lock") || flt.attributes.behaviour != galrarix.Query.Command.FilterBehaviour.hidden) {
+					if (!flt.name.EndsWith("_Lock") || flt.attributes.behaviour != galrarix.Query.Command.FilterBehaviour.Hide) {
 						if (qdt.qmode == RestQueryDetails.QMode.Lookup && qdt.lookupCode.StartsWith("ipf")) {
 							//because fltType codePaths mainly
 							if (flt.name.StartsWith("ipf") || flt.name.Length == 0) {
@@ -744,7 +744,7 @@ background-image: url();
 						// Hidden filters take a posted value only when one is present. Visible
 						// filters always go through the reads below, which keep the preset when
 						// nothing is posted.
-						if (!UrlParamValueGet(fldCode, qdt.postCollection, "<NOTFOUND>").Equals("<NOTFOUND>")|| flt.attributes.behaviour != galrarix.Query.Command.FilterBehaviour.hidden) {
+						if (!UrlParamValueGet(fldCode, qdt.postCollection, "<NOTFOUND>").Equals("<NOTFOUND>")|| flt.attributes.behaviour != galrarix.Query.Command.FilterBehaviour.Hide) {
 							// In a split drill with a drill query item, posted values are not read
 							// and the presets are kept.
 							if (qdt.drillId.Length <= 0 || !qdt.baseURL.Contains("&splitDr=1") || drillQueryItem == null) {
@@ -858,32 +858,32 @@ background-image: url();
 					{
 						if (qdt.lookupCode.Equals(opt.codePath))
 						{
-							FilterItem newFlt = new FilterItem(opt.codePath, FilterOperator.greaterThanOrEqualTo);
-							newFlt.attributes.logic = Logic.and;
+							FilterItem newFlt = new FilterItem(opt.codePath, FilterOperator.GreaterEqual);
+							newFlt.attributes.logic = Logic.And;
 							qdt.publishItem.queryItem.filter.Add(newFlt);
 							qdt.lookupFilterIndex = qdt.publishItem.queryItem.filter.items.Count - 1;
 							break;
 						}
 						else if (qdt.lookupCode.Equals(opt.codePath + "_2"))
 						{
-							FilterItem newFlt = new FilterItem(opt.codePath, FilterOperator.greaterThanOrEqualTo);
-							newFlt.attributes.logic = Logic.and;
+							FilterItem newFlt = new FilterItem(opt.codePath, FilterOperator.GreaterEqual);
+							newFlt.attributes.logic = Logic.And;
 							qdt.publishItem.queryItem.filter.Add(newFlt);
 							qdt.lookupFilterIndex = qdt.publishItem.queryItem.filter.items.Count - 1;
 							break;
 						}
 						else if (qdt.lookupCode.Equals(opt.name))
 						{
-							FilterItem newFlt = new FilterItem(opt.codePath, FilterOperator.greaterThanOrEqualTo);
-							newFlt.attributes.logic = Logic.and;
+							FilterItem newFlt = new FilterItem(opt.codePath, FilterOperator.GreaterEqual);
+							newFlt.attributes.logic = Logic.And;
 							qdt.publishItem.queryItem.filter.Add(newFlt);
 							qdt.lookupFilterIndex = qdt.publishItem.queryItem.filter.items.Count - 1;
 							break;
 						}
 						else if (qdt.lookupCode.Equals(opt.name + "_2"))
 						{
-							FilterItem newFlt = new FilterItem(opt.codePath, FilterOperator.greaterThanOrEqualTo);
-							newFlt.attributes.logic = Logic.and;
+							FilterItem newFlt = new FilterItem(opt.codePath, FilterOperator.GreaterEqual);
+							newFlt.attributes.logic = Logic.And;
 							qdt.publishItem.queryItem.filter.Add(newFlt);
 							qdt.lookupFilterIndex = qdt.publishItem.queryItem.filter.items.Count - 1;
 							break;

@@ -441,8 +441,8 @@ namespace galrarix.Service.Contract
 								case galrarix.Schema.Field.CalDataTypeBase.List:
 								case galrarix.Schema.Field.CalDataTypeBase.LongText:
 								case galrarix.Schema.Field.CalDataTypeBase.Memo:
-								case galrarix.Schema.Field.CalDataTypeBase.Timestamp:
-								case galrarix.Schema.Field.CalDataTypeBase.Unknown:
+								case galrarix.Schema.Field.CalDataTypeBase.Date:
+								case galrarix.Schema.Field.CalDataTypeBase.None:
 									break;
 								case galrarix.Schema.Field.CalDataTypeBase.Number:
 									if ( _column.format.fNumber.Active() )
@@ -683,7 +683,7 @@ namespace galrarix.Service.Contract
 										sLookup = RedirectBaseURL( sLookup, "LookupDate" );					// same as usual lookup but with a date calendar as the default
 										break;
 									case galrarix.Schema.Field.CalDataType.DateTime:
-									case galrarix.Schema.Field.CalDataType.DateTimeOffset:
+									case galrarix.Schema.Field.CalDataType.DateTime:
 										sLookup = RedirectBaseURL( sLookup, "LookupDate" );				    // same as usual lookup but with a date calendar as the default
 										break;
 								}

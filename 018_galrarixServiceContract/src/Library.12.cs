@@ -19,7 +19,7 @@ namespace galrarix.Service.Contract
 					string lookupValue = UrlParamValueGet("lookupvalue","");
                     lk._lookupClearMode = (clearLookupNow && lookupValue.Length == 0);
                     if (!lk.Execute(qdt.security.userDetails.userSessionID, queryItem, qdt.lookupFilterIndex, clearLookupNow, out queryItemLookup))  {
-						if (queryItem.status!=null && queryItem.status.category == galrarix.Query.Status.Category.Warning)  {
+						if (queryItem.status!=null && queryItem.status.category == galrarix.Query.Status.Category.InvalidValue)  {
 							qdt.errorMessage = queryItem.status.message;
 						} else {
 							qdt.errorMessage = "Query '"+qdt.queryCode + "' Lookup Error: " + queryItem.status.message;
@@ -32,7 +32,7 @@ namespace galrarix.Service.Contract
 					queryProcess.testMode = true;
 					if (!queryProcess.Execute(qdt.security.userDetails.userSessionID, queryItem, out rsQuery)) {
 						queryProcess.testMode = testModeNow;
-						if (qdt.publishItem.queryItem.status!=null && qdt.publishItem.queryItem.status.category == galrarix.Query.Status.Category.Warning)  {
+						if (qdt.publishItem.queryItem.status!=null && qdt.publishItem.queryItem.status.category == galrarix.Query.Status.Category.InvalidValue)  {
 							qdt.errorMessage = qdt.publishItem.queryItem.status.message;
 						} else {
 							qdt.errorMessage = core.localization.GetTextLang("Query", qdt.languageCode) + ": " + qdt.queryCode + " " + core.localization.GetTextLang("Error", qdt.languageCode) + ": " + (qdt.publishItem.queryItem.status.message);
@@ -70,7 +70,7 @@ namespace galrarix.Service.Contract
 
                 if (qdt.security.userDetails == null)
                 {
-                    if (!core.server.user.SessionCreate(qdt.publishItem.security.userToken, "", qdt.languageCode, qdt.security.cultureCode, _sessionTimeOutMinutes.publicAccess, App.AppID.Mobile, "", qdt.security.addressIP, qdt.security.userSessionId, out qdt.security.userDetails))
+                    if (!core.server.user.SessionCreate(qdt.publishItem.security.userToken, "", qdt.languageCode, qdt.security.cultureCode, _sessionTimeOutMinutes.publicAccess, App.AppID.WebApp, "", qdt.security.addressIP, qdt.security.userSessionId, out qdt.security.userDetails))
                     {
                         qdt.errorMessage = "The User Name that published '" + qdt.queryCode + "' is now invalid or disabled. Please edit and save in Publisher so an valid user is reassigned";
                         return false;
@@ -117,7 +117,7 @@ namespace galrarix.Service.Contract
 											string fltVal=UrlParamValueGet(tagFlt, qdt.postCollection, "", true);
 											if (fltVal.Length == 0) fltVal=UrlParamValueGet(tagFltDescr, qdt.postCollection, "", true);
 											if (fltVal.Trim().Length == 0) continue;
-											if (fld.dataTypeBase==galrarix.Schema.Field.CalDataTypeBase.Logical || fld.dataType==galrarix.Schema.Field.CalDataType.Scaler || fld.dataType==galrarix.Schema.Field.CalDataType.Formatted3 || fld.dataType==galrarix.Schema.Field.CalDataType.HugeInteger || fld.dataType==galrarix.Schema.Field.CalDataType.MemoryPointer || fld.dataType==galrarix.Schema.Field.CalDataType.Binary) continue;
+											if (fld.dataTypeBase==galrarix.Schema.Field.CalDataTypeBase.Number || fld.dataType==galrarix.Schema.Field.CalDataType.Scaler || fld.dataType==galrarix.Schema.Field.CalDataType.Formatted3 || fld.dataType==galrarix.Schema.Field.CalDataType.HugeInteger || fld.dataType==galrarix.Schema.Field.CalDataType.MemoryPointer || fld.dataType==galrarix.Schema.Field.CalDataType.Binary) continue;
 											if (fld.dataType==galrarix.Schema.Field.CalDataType.Period) {
 												bool isPeriod=galrarix.Library.Data.IsPeriod(fltVal) || fltVal.StartsWith("PERIOD");
 												if (!isPeriod) continue;
@@ -148,9 +148,9 @@ namespace galrarix.Service.Contract
 								lookupFilter.op = galrarix.Query.Command.FilterOperator.Equal;
 								clearLookupNow=true; //always a fresh start if filtering descriptions
 							} else {
-								lookupFilter.op = galrarix.Query.Command.FilterOperator.Contains;
+								lookupFilter.op = galrarix.Query.Command.FilterOperator.IsLike;
 								if (lookupValue.StartsWith("%") || lookupValue.StartsWith("**") || galrarix.Query.Library.Filter.LookupAllowWildCardSearchByDefault(lookupFilter) || galrarix.Library.Data.IsYes(UrlParamValueGet("lookupWild", "N", true))) {
-									lookupFilter.op = galrarix.Query.Command.FilterOperator.Like;
+									lookupFilter.op = galrarix.Query.Command.FilterOperator.IsLike;
 									if (qdt.publishItem.queryItem.options==null) qdt.publishItem.queryItem.options=new galrarix.Query.Command.Options();
 									qdt.publishItem.queryItem.options.hints=qdt.publishItem.queryItem.options.hints.Replace("<LikeLookupMode/>", "") + "<LikeLookupMode/>";
 									if (lookupValue.StartsWith("**")) lookupValue=galrarix.Library.Strings.ReplaceFirst(lookupValue, "**", "");
@@ -160,7 +160,7 @@ namespace galrarix.Service.Contract
 							}
                             try //cheating - lets remove trailing descriptions - js is already controlling this
                             {
-                                if (lookupValue.Contains(" - ") && qdt.baseURL.Contains("ignoreCase") && lookupFilter._dataType == galrarix.Schema.Field.CalDataType.Text)
+                                if (lookupValue.Contains(" - ") && qdt.baseURL.Contains("ignoreCase") && lookupFilter._dataType == galrarix.Schema.Field.CalDataType.String)
                                     lookupValue = galrarix.Library.Strings.MidZ(lookupValue, 0, lookupValue.IndexOf(" - "));
                             }
                             catch { }
@@ -180,7 +180,7 @@ namespace galrarix.Service.Contract
 					//at an external source, where the source may carry all the properties instead of only the standard ones
 					lk._lookupUrl=qdt.baseURL;
 					if (!lk.Execute(qdt.security.userDetails.userSessionID, qdt.publishItem.queryItem, qdt.lookupFilterIndex, clearLookupNow, out galrarix.Query.Command.Item queryItemLookup)) {
-						if (qdt.publishItem.queryItem.status!=null && qdt.publishItem.queryItem.status.category == galrarix.Query.Status.Category.Warning) {
+						if (qdt.publishItem.queryItem.status!=null && qdt.publishItem.queryItem.status.category == galrarix.Query.Status.Category.InvalidValue) {
 							qdt.errorMessage = qdt.publishItem.queryItem.status.message;
 						} else if (queryItemLookup!=null && queryItemLookup.status != null && queryItemLookup.status.category != galrarix.Query.Status.Category.GoodNews) {
 							qdt.errorMessage = queryItemLookup.status.message;
@@ -194,7 +194,7 @@ namespace galrarix.Service.Contract
 						string firstField="";
 						if (qdt.dataResults.row.items.Count>=1) {
 							firstField = galrarix.Library.Strings.FormatObject(qdt.dataResults.row.items[0].cell[0].value);
-							if (firstField.Length == 0 && qdt.dataResults.column.items[0].dataTypeBase==galrarix.Schema.Field.CalDataTypeBase.Text)
+							if (firstField.Length == 0 && qdt.dataResults.column.items[0].dataTypeBase==galrarix.Schema.Field.CalDataTypeBase.String)
 								qdt.dataResults.row.items[0].cell[0].value="<blank>"; //have to have something other wise tabulator shoots flames through the keyboard...
 						}
 						if (!firstField.Equals("<ALL>") && !lk._isSuperFieldLookup && !lk.filterWasFixedLookup && lk.lookupCategoryWas!=galrarix.Schema.Field.ItemLookupCategory.keysfixed) {
@@ -209,7 +209,7 @@ namespace galrarix.Service.Contract
                                 newRow.Add("<ALL>");
 								if (qdt.dataResults.column.items.Count>1) {
 									for(int colIx=1; colIx<qdt.dataResults.column.items.Count; colIx++) {
-										if (qdt.dataResults.column.items[colIx].dataTypeBase==galrarix.Schema.Field.CalDataTypeBase.Text) {
+										if (qdt.dataResults.column.items[colIx].dataTypeBase==galrarix.Schema.Field.CalDataTypeBase.String) {
 											if (colIx==1)
 												newRow.Add(core.localization.GetTextLang("FilterValuesAll",qdt.languageCode)); //sets to (All) i.e. no filter
 											else
@@ -273,7 +273,7 @@ namespace galrarix.Service.Contract
                         qdt.publishItem.queryItem.AnnotationTransferFromOldPublisherVersion(qdt.publishItem.annotations);
 
 					if (!suppressExecute && !queryProcess.Execute(qdt.security.userDetails.userSessionID, qdt.publishItem.queryItem, true, out qdt.dataResults)) {
-						if (qdt.publishItem.queryItem.status != null && qdt.publishItem.queryItem.status.category == galrarix.Query.Status.Category.Warning) {
+						if (qdt.publishItem.queryItem.status != null && qdt.publishItem.queryItem.status.category == galrarix.Query.Status.Category.InvalidValue) {
 							qdt.errorMessage = qdt.publishItem.queryItem.status.message;
 						} else {
 							qdt.errorMessage = core.localization.GetTextLang("Query", qdt.languageCode) + ": " + qdt.queryCode + " " + core.localization.GetTextLang("Error", qdt.languageCode) + ": " + (qdt.publishItem.queryItem.status.message);

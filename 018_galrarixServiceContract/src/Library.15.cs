@@ -584,7 +584,7 @@ namespace galrarix.Service.Contract
                         urlCurrent = urlCurrent + "}";
                     }
                     break;
-                case galrarix.Query.Publish.LayoutItem.SourceType.Form:
+                case galrarix.Query.Publish.LayoutItem.SourceType.EntryForm:
                     if (layoutItem.source.Equals(publishItem.codeUnique, StringComparison.OrdinalIgnoreCase))
                     {
                         urlCurrent = "{*Url.Current.Report}";

@@ -421,9 +421,9 @@ namespace galrarix.Service.Contract
             string backColor = "", foreColor = "";
             if (outputType == Query.Publish.OutputType.Chart)
             {
-              if (qdt.publishItem.chart.backColor == Query.Publish.Color.none)
+              if (qdt.publishItem.chart.backColor == Query.Publish.Color.Default)
               {
-                if (qdt.publishItem.report.backcolor == Query.Publish.Color.none)
+                if (qdt.publishItem.report.backcolor == Query.Publish.Color.Default)
                 {
                   Library.ColoursGet(qdt, qdt.publishItem.table.style.ToString(), out backColor, out foreColor);
                 }
@@ -439,9 +439,9 @@ namespace galrarix.Service.Contract
             }
             else
             {
-              if (qdt.publishItem.table.backcolor == Query.Publish.Color.none)
+              if (qdt.publishItem.table.backcolor == Query.Publish.Color.Default)
               {
-                if (qdt.publishItem.report.backcolor == Query.Publish.Color.none)
+                if (qdt.publishItem.report.backcolor == Query.Publish.Color.Default)
                 {
                   Library.ColoursGet(qdt, qdt.publishItem.table.style.ToString(), out backColor, out foreColor);
                 }

@@ -86,7 +86,7 @@ namespace galrarix.Service.Contract {
         }
       } else {
         // Money columns with no explicit total setting default to an average instead of a sum.
-        if( (dataType==CalDataType.Money) && (oi.showTotal==OutputShowTotal.Default) && (showTotalItem==OutputShowTotal.Default) ) {
+        if( (dataType==CalDataType.Currency) && (oi.showTotal==OutputShowTotal.Default) && (showTotalItem==OutputShowTotal.Default) ) {
           showTotalItem = OutputShowTotal.Average;
         }
         try {
@@ -188,7 +188,7 @@ namespace galrarix.Service.Contract {
             }
             if( aggreDefs.Length>0 ) { aggreDefs = aggreDefs+","; }
             aggreDefs = aggreDefs+"{ field:\""+colKey+"\", aggregate: \""+minMax+"\" }";
-          } else if( dataTypeBase==CalDataTypeBase.DateTime ) {
+          } else if( dataTypeBase==CalDataTypeBase.Date ) {
             aggf = ",aggregates:[\""+minMax+"\"],groupFooterTemplate: \"#:kendo.format('{0:"+format2+"}', "+minMax+")#\"";
             if( cssAlgn.Length>0 ) {
               aggf += ",footerAttributes: {\"class\": \"table-footer-cell "+cssAlgn+"\"}";
@@ -393,7 +393,7 @@ namespace galrarix.Service.Contract {
           if( fmt.fNumber.showNegAsRed ) { js += "    if( sData<0 ) { elCell.style.color=\"#dd0033\";}\r\n"; }
           js += "};\r\n";
         } }
-        if( galrarix.Query.Library.Output.GetDataTypeBase(outputItem)==CalDataTypeBase.DateTime ) { if( fmt.fDate!=null && fmt.fDate.Active() ) {
+        if( galrarix.Query.Library.Output.GetDataTypeBase(outputItem)==CalDataTypeBase.Date ) { if( fmt.fDate!=null && fmt.fDate.Active() ) {
           js = "var myCellFormaterF"+fIndex.ToString()+"= function(elCell, oRecord, oColumn, sData) {\r\n    try {\r\n    if(sData==null || sData.substr(0,1)==\"<\") {elCell.innerHTML = \"\";return;}\r\n    var d=new Date(sData);\r\n    if( d==null || isNaN(d) ) {elCell.innerHTML=sData;return;}\r\n    elCell.innerHTML=YAHOO.util.Date.format(d,{format:\""+fmt.fDate.ConvertToYahooFormat()+"\" });\r\n    } catch(err) {elCell.innerHTML=sData;}\r\n};\r\n";
         } }
       }
@@ -449,7 +449,7 @@ namespace galrarix.Service.Contract {
             if( i==0 ) {
               // An InList prompt always starts out as <ALL> with an empty second slot, whatever
               // values the filter holds.
-              if( fi.op==FilterOperator.InList ) {
+              if( fi.op==FilterOperator.In ) {
                 prom[cnt] = fi.name+"=<ALL>";     cnt++;
                 prom[cnt] = fi.name+"2=";         cnt++;
                 continue;
@@ -541,7 +541,7 @@ namespace galrarix.Service.Contract {
           }
           break;
 
-        case CalDataType.Integer: case CalDataType.Smallint: case CalDataType.Real: case CalDataType.Money:
+        case CalDataType.Integer: case CalDataType.Smallint: case CalDataType.Decimal: case CalDataType.Currency:
           if( col.format!=null && col.format.fNumber!=null && col.format.fNumber.Active() ) {
             if( m.MemberValue is string ) { string v = m.MemberValue.ToString();
               if( Data.IsNumeric(v)==false ) { return v; }
@@ -554,7 +554,7 @@ namespace galrarix.Service.Contract {
           }
           break;
 
-        case CalDataType.Image:
+        case CalDataType.BinaryPicture:
           // An expression output whose member starts with "_icon:" becomes a 16px image tag. The
           // icon name is HTML-encoded, and the {_imageUrl} placeholder is left for later
           // substitution.

@@ -46,7 +46,7 @@ public partial class Library
                         } catch {
                         }
                     }
-                    edt.queryItem.filter.Add(new galrarix.Query.Command.FilterItem(edt.productItem.superField.item.code, galrarix.Query.Command.FilterOperator.EqualTo, edt.superFieldValue));
+                    edt.queryItem.filter.Add(new galrarix.Query.Command.FilterItem(edt.productItem.superField.item.code, galrarix.Query.Command.FilterOperator.Equal, edt.superFieldValue));
                 }
             }
 
@@ -101,7 +101,7 @@ public partial class Library
                     } else if (edt.security.headerAuthorization.Length > 0 && core.server.user.ValidateUser(edt.security.headerAuthorization, "") == true) {
                         // Sign on with the header authorization
                         if (edt.sessionList.Find(edt.security.userSessionId, edt.security.headerAuthorization, "", edt.security, edt.languageCode) == false &&
-                            core.server.user.SessionCreate(edt.security.headerAuthorization, "", edt.languageCode, edt.security.cultureCode, (double)_sessionTimeOutMinutes.writebackMode, App.AppID.ExternalService, "", edt.security.addressIP, edt.security.userSessionId, out edt.security.userDetails) == true) {
+                            core.server.user.SessionCreate(edt.security.headerAuthorization, "", edt.languageCode, edt.security.cultureCode, (double)_sessionTimeOutMinutes.writebackMode, App.AppID.Rest, "", edt.security.addressIP, edt.security.userSessionId, out edt.security.userDetails) == true) {
                             edt.security.userSignOnInvalidSessionId = false;
                             edt.security.sessionItem = new SessionItem(edt.security.userDetails, edt.security.headerAuthorization, edt.security.addressIP, edt.security.userClientHash);
                             edt.security.sessionItem.deadWood = false;
@@ -206,7 +206,7 @@ public partial class Library
                 if (App.windowsAuth == true && edt.security.headerAuthorization.Length > 0) {
                     if (core.server.user.ValidateUser(edt.security.headerAuthorization, "")) {
 
-                        if (core.server.user.SessionCreate(edt.security.headerAuthorization, "", (double)_sessionTimeOutMinutes.extendSession, App.AppID.ExternalService, "", edt.security.addressIP, "", out edt.security.userDetails)) {
+                        if (core.server.user.SessionCreate(edt.security.headerAuthorization, "", (double)_sessionTimeOutMinutes.extendSession, App.AppID.Rest, "", edt.security.addressIP, "", out edt.security.userDetails)) {
 
                             edt.security.userSignOnInvalidSessionId = false;
                             edt.security.sessionItem = new SessionItem(edt.security.userDetails, edt.security.headerAuthorization, edt.security.addressIP, edt.security.userClientHash);
@@ -274,10 +274,10 @@ public partial class Library
                     userCode = edt.security.sessionItem.userDescription;
                 }
 
-                if (core.server.user.SessionCreate(userCode, edt.security.sessionItem.userPassword, edt.languageCode, edt.security.cultureCode, (double)sessionTimeOutWriteback, App.AppID.ExternalService, "", edt.security.addressIP, edt.security.userSessionId, out edt.security.userDetails) == false) {
+                if (core.server.user.SessionCreate(userCode, edt.security.sessionItem.userPassword, edt.languageCode, edt.security.cultureCode, (double)sessionTimeOutWriteback, App.AppID.Rest, "", edt.security.addressIP, edt.security.userSessionId, out edt.security.userDetails) == false) {
                     bool sessionCreated = false;
                     if (core.server.user.isWebAuthenticationHeader(edt.security.sessionItem.userAuthenHeader) == true) {
-                        sessionCreated = core.server.user.SessionCreate(edt.security.sessionItem.userAuthenHeader, (string)null, edt.languageCode, edt.security.cultureCode, (double)sessionTimeOutWriteback, App.AppID.ExternalService, "", edt.security.addressIP, edt.security.userSessionId, out edt.security.userDetails);
+                        sessionCreated = core.server.user.SessionCreate(edt.security.sessionItem.userAuthenHeader, (string)null, edt.languageCode, edt.security.cultureCode, (double)sessionTimeOutWriteback, App.AppID.Rest, "", edt.security.addressIP, edt.security.userSessionId, out edt.security.userDetails);
                     }
                     if (sessionCreated == false) {
                         edt.security.userSignOnRequired = true;
@@ -321,7 +321,7 @@ public partial class Library
                 return QueryDetailsStatus.Ok;
             }
 
-            if (process.Validate(edt.security.userDetails.userSessionID, edt.queryItem, galrarix.Query.ValidLevel.Best, galrarix.Query.ValidDetails.Standard) == false) {
+            if (process.Validate(edt.security.userDetails.userSessionID, edt.queryItem, galrarix.Query.ValidLevel.Best, galrarix.Query.ValidDetails.None) == false) {
                 edt.errorMessage = "Invalid details on Entry Form: " + edt.queryItem.status.message;
                 return QueryDetailsStatus.InvalidQuery;
             }
@@ -401,9 +401,9 @@ public partial class Library
                                         if (fltValue.Length > 0 && fltValue.Equals("<ALL>") == false) {
                                             changesMade = true;
                                             if (isRealField == true) {
-                                                qryTemp.filter.Add(new galrarix.Query.Command.FilterItem(di.realFieldItem.codePath, galrarix.Query.Command.FilterOperator.EqualTo, fltValue));
+                                                qryTemp.filter.Add(new galrarix.Query.Command.FilterItem(di.realFieldItem.codePath, galrarix.Query.Command.FilterOperator.Equal, fltValue));
                                             } else {
-                                                qryTemp.filter.Add(new galrarix.Query.Command.FilterItem(di.codePath, galrarix.Query.Command.FilterOperator.EqualTo, fltValue));
+                                                qryTemp.filter.Add(new galrarix.Query.Command.FilterItem(di.codePath, galrarix.Query.Command.FilterOperator.Equal, fltValue));
                                             }
                                         }
                                     } else {
@@ -423,7 +423,7 @@ public partial class Library
                     }
 
                     if (changesMade == true) {
-                        if (process.Validate(edt.security.userDetails.userSessionID, qryTemp, galrarix.Query.ValidLevel.Best, galrarix.Query.ValidDetails.Standard) == true) {
+                        if (process.Validate(edt.security.userDetails.userSessionID, qryTemp, galrarix.Query.ValidLevel.Best, galrarix.Query.ValidDetails.None) == true) {
                             galrarix.Types.Writeback.DisplayList displayListTemp;
 
                             if (edt.writeback.GetDisplayList(edt.security.userDetails.userSessionID, qryTemp, out displayListTemp) == true) {
@@ -544,11 +544,11 @@ public partial class Library
                                     if ((isFromS3 == true && x.codePath.Equals("/SubID") == true) || (isFromMQS == true && x.codePath.Equals("/slmqs_id") == true)) {
                                         if (galrarix.Library.Data.ValInt(tempValue) > 0) {
                                             idFindQry.filter.Clear();
-                                            idFindQry.filter.Add(new Query.Command.FilterItem(x.codePath, galrarix.Query.Command.FilterOperator.EqualTo, tempValue));
+                                            idFindQry.filter.Add(new Query.Command.FilterItem(x.codePath, galrarix.Query.Command.FilterOperator.Equal, tempValue));
                                             idPresent = true;
                                         }
                                     } else if (tempValue != null && tempValue.Length > 0) {
-                                        idFindQry.filter.Add(new Query.Command.FilterItem(x.codePath, galrarix.Query.Command.FilterOperator.EqualTo, tempValue));
+                                        idFindQry.filter.Add(new Query.Command.FilterItem(x.codePath, galrarix.Query.Command.FilterOperator.Equal, tempValue));
                                     }
                                 }
                             }
@@ -593,7 +593,7 @@ public partial class Library
                 foreach (galrarix.Types.Writeback.DisplayItem x in edt.displayList.items) {
                     string temp2 = x.codePath;
                     if (x.isIdentity == true && edt.editId.Length > 0 && foundId == false) {
-                        findItem.filter.Add(new Query.Command.FilterItem(temp2, galrarix.Query.Command.FilterOperator.EqualTo, edt.editId));
+                        findItem.filter.Add(new Query.Command.FilterItem(temp2, galrarix.Query.Command.FilterOperator.Equal, edt.editId));
                         foundId = true;
                         x.defaultValue = edt.editId;
                     } else if (x.isUnique == true && edt.editKey.Length > 0 && x.isIdentity == false) {
@@ -601,7 +601,7 @@ public partial class Library
                         string[] found = edt.editKey.Split( '|' );
                         if (foundUniqueCount + 1 <= found.Length) {
                             foundKey = true;
-                            findItem.filter.Add(new Query.Command.FilterItem(temp2, galrarix.Query.Command.FilterOperator.EqualTo, found[foundUniqueCount]));
+                            findItem.filter.Add(new Query.Command.FilterItem(temp2, galrarix.Query.Command.FilterOperator.Equal, found[foundUniqueCount]));
                             if (found[foundUniqueCount].Equals("<null>") == true) {
                                 x.defaultValue = "";
                             } else {
@@ -620,7 +620,7 @@ public partial class Library
                             if (temp2.Contains("*") == false) {
                                 // Child Table 
                                 foreach (galrarix.Schema.Field.Item xx in edt.tableItem.field.items) {
-                                    if (xx.category == galrarix.Schema.Field.Category.Child) {
+                                    if (xx.category == galrarix.Schema.Field.Category.Join) {
                                         galrarix.Schema.Table.Item tempTableItem;
                                         if (edt.productItem.table.FindID(xx.linkID, out tempTableItem) == true) {
                                             if (temp2.StartsWith("/" + tempTableItem.code + "/") == true) {
@@ -642,7 +642,7 @@ public partial class Library
                                             tempState = 1;
                                         } else if (tempState != 0) {
                                             tempState++;
-                                            if (x2.field.item.category == Schema.Field.Category.Child) {
+                                            if (x2.field.item.category == Schema.Field.Category.Join) {
                                                 galrarix.Schema.Table.Item tempTableItem;
                                                 if (edt.productItem.table.FindID(x2.field.item.linkID, out tempTableItem) == true) {
                                                     if (temp2.StartsWith("/" + tempTableItem.code + "*") == true) {
@@ -661,7 +661,7 @@ public partial class Library
 
                         }
                         galrarix.Query.Command.OutputItem tempOutput = new Query.Command.OutputItem(temp2);
-                        if (x.dataTypeBase == Schema.Field.CalDataTypeBase.Text) {
+                        if (x.dataTypeBase == Schema.Field.CalDataTypeBase.String) {
                             tempOutput.attributes.nulls = true;
                         } else if (x.dataTypeBase == Schema.Field.CalDataTypeBase.NumberInteger) {
                             tempOutput.attributes.nulls = true;
@@ -735,7 +735,7 @@ public partial class Library
                             } else {
                                 findItem.options.hints = findItem.options.hints.Replace("<WritebackEntryForm/>", "");
                                 edt.errorMessage = "Failed to get record details Product Code=" + edt.productCode + " Table Code=" + edt.tableCode;
-                                if (findItemTemp.status != null && findItemTemp.status.category != galrarix.Query.Status.Category.Ok) {
+                                if (findItemTemp.status != null && findItemTemp.status.category != galrarix.Query.Status.Category.OK) {
                                     edt.errorMessage += "\r\n" + findItemTemp.status.message + "\r\n";
                                     return QueryDetailsStatus.Error;
                                 }
@@ -832,7 +832,7 @@ public partial class Library
                     } else {
                         findItem.options.hints = findItem.options.hints.Replace("<WritebackEntryForm/>", "");
                         edt.errorMessage = "Failed to get record details Product Code=" + edt.productCode + " Table Code=" + edt.tableCode;
-                        if (findItem.status != null && findItem.status.category != galrarix.Query.Status.Category.Ok) {
+                        if (findItem.status != null && findItem.status.category != galrarix.Query.Status.Category.OK) {
                             edt.errorMessage += "\r\n" + findItem.status.message + "\r\n";
                             return QueryDetailsStatus.Error;
                         }

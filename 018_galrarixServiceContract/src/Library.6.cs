@@ -505,7 +505,7 @@ namespace galrarix.Service.Contract
 
                                                     if (!edt.sessionList.Find(edt.security.userSessionId, edt.security.headerAuthorization, "", edt.security, edt.languageCode))
                                                     {
-                                                        if (core.server.user.SessionCreate(edt.security.headerAuthorization, "", edt.languageCode, edt.security.cultureCode, _sessionTimeOutMinutes.writebackMode, App.AppID.Feed, "", edt.security.addressIP, edt.security.userSessionId, out edt.security.userDetails))
+                                                        if (core.server.user.SessionCreate(edt.security.headerAuthorization, "", edt.languageCode, edt.security.cultureCode, _sessionTimeOutMinutes.writebackMode, App.AppID.Rest, "", edt.security.addressIP, edt.security.userSessionId, out edt.security.userDetails))
                                                         {
                                                             edt.security.userSignOnInvalidSessionId = false;
                                                             edt.security.sessionItem = new SessionItem(edt.security.userDetails, edt.security.headerAuthorization, edt.security.addressIP, edt.security.userClientHash);

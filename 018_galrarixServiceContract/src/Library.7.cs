@@ -243,7 +243,7 @@ namespace galrarix.Service.Contract
 
                 if (UrlParamValueGet("rtype", "", true).ToLower().Contains("silver"))
                 {
-                    qdt.publishItem.report.defaultType = galrarix.Query.Publish.Report.DefaultType.silverlight;
+                    qdt.publishItem.report.defaultType = galrarix.Query.Publish.Report.DefaultType.SilverLight;
                     qdt.publishItem.report.defaultTypeExt = "";
                 }
                 else

@@ -586,7 +586,7 @@ namespace galrarix.Service.Contract
                     Query.ValidateOptions setting1 = new Query.ValidateOptions();
                     setting1.level = Query.ValidLevel.LevelFive;
                     setting1.setDynamicOutputs = true;
-                    setting1.details = Query.ValidDetails.Normal;
+                    setting1.details = Query.ValidDetails.Product;
                     drillThroughItem = qdt.publishItem.queryItem.Clone();
                     process._ignorMandatoryFilters = true;
                     if (!process.Validate(qdt.security.userDetails.userSessionID, qdt.publishItem.queryItem, setting1))
@@ -1598,7 +1598,7 @@ namespace galrarix.Service.Contract
 
                 setting.level = Query.ValidLevel.LevelNineNineNine;
                 setting.setDynamicOutputs = true;
-                setting.details = Query.ValidDetails.Normal;
+                setting.details = Query.ValidDetails.Product;
 
                 if (qdt.qmode == RestQueryDetails.QMode.Lookup)
                 {
@@ -1641,7 +1641,7 @@ namespace galrarix.Service.Contract
                 }
                 if (!process2.Validate(qdt.security.userDetails.userSessionID, qdt.publishItem.queryItem, setting) && !qdt.queryCode.StartsWith("_QB_"))
                 {
-                    if (qdt.publishItem.queryItem.status.category == galrarix.Query.Status.Category.InternalError)
+                    if (qdt.publishItem.queryItem.status.category == galrarix.Query.Status.Category.ErrorInternal)
                     {
                         qdt.errorMessage = qdt.publishItem.queryItem.status.message;
                     }
@@ -1858,7 +1858,7 @@ namespace galrarix.Service.Contract
                                                 fv.unresolvedValue = val;
                                                 v2.items.Add(fv);
                                             }
-                                            v2.op = galrarix.Query.Command.FilterOperator.InList;
+                                            v2.op = galrarix.Query.Command.FilterOperator.In;
                                         }
                                         else if (fevalue.StartsWith(v.items[0].value + "|"))
                                         {
@@ -1869,7 +1869,7 @@ namespace galrarix.Service.Contract
                                                 fv.unresolvedValue = val;
                                                 v2.items.Add(fv);
                                             }
-                                            v2.op = galrarix.Query.Command.FilterOperator.InList;
+                                            v2.op = galrarix.Query.Command.FilterOperator.In;
                                         }
                                     }
                                 }
@@ -1947,7 +1947,7 @@ namespace galrarix.Service.Contract
                     {
                         if (!process2.Validate(qdt.security.userDetails.userSessionID, qdt.publishItem.queryItem, setting))
                         {
-                            if (qdt.publishItem.queryItem.status.category == galrarix.Query.Status.Category.InternalError)
+                            if (qdt.publishItem.queryItem.status.category == galrarix.Query.Status.Category.ErrorInternal)
                             {
                                 qdt.errorMessage = qdt.publishItem.queryItem.status.message;
                             }
@@ -2171,7 +2171,7 @@ namespace galrarix.Service.Contract
                             }
                             else
                             {
-                                lookupFilterItem.op = galrarix.Query.Command.FilterOperator.EqualTo;
+                                lookupFilterItem.op = galrarix.Query.Command.FilterOperator.Equal;
                                 if (galrarix.Query.Library.Filter.SingleValuesOnly(lookupFilterItem, qdt.publishItem.queryItem.mode))
                                 {
                                     galrarix.Query.Editor.ItemDetails _det = lookupFilterItem.details as galrarix.Query.Editor.ItemDetails;
@@ -2188,7 +2188,7 @@ namespace galrarix.Service.Contract
                                 lookupFilterItem.items.Clear();
                                 if (galrarix.Library.Data.IsYes(UrlParamValueGet("lookupWild", qdt.postCollection, "")))
                                 {
-                                    lookupFilterItem.op = galrarix.Query.Command.FilterOperator.Like;
+                                    lookupFilterItem.op = galrarix.Query.Command.FilterOperator.IsLike;
                                     if (!qdt.lookupValue.Contains("%") && !qdt.lookupValue.Contains("_"))
                                     {
                                         qdt.lookupValue = "%" + qdt.lookupValue + "%";
@@ -2324,7 +2324,7 @@ namespace galrarix.Service.Contract
                             lkp._lookupUrl = qdt.baseURL;
                             if (!lkp.Validate(qdt.security.userDetails.userSessionID, qdt.publishItem.queryItem, qdt.lookupFilterIndex, out qdt.lookupQueryItem))
                             {
-                                if (qdt.publishItem.queryItem.status != null && qdt.publishItem.queryItem.status.category == galrarix.Query.Status.Category.InternalError)
+                                if (qdt.publishItem.queryItem.status != null && qdt.publishItem.queryItem.status.category == galrarix.Query.Status.Category.ErrorInternal)
                                 {
                                     qdt.errorMessage = qdt.publishItem.queryItem.status.message;
                                 }
@@ -2347,7 +2347,7 @@ namespace galrarix.Service.Contract
                         }
                         if (!process2.Validate(qdt.security.userDetails.userSessionID, qdt.publishItem.queryItem, Query.ValidLevel.ForPortal, Query.ValidDetails.Filter))
                         {
-                            if (qdt.publishItem.queryItem.status != null && qdt.publishItem.queryItem.status.category == galrarix.Query.Status.Category.InternalError)
+                            if (qdt.publishItem.queryItem.status != null && qdt.publishItem.queryItem.status.category == galrarix.Query.Status.Category.ErrorInternal)
                             {
                                 qdt.errorMessage = qdt.publishItem.queryItem.status.message;
                             }
@@ -2370,7 +2370,7 @@ namespace galrarix.Service.Contract
                                 int outCountC = 0;
                                 foreach (galrarix.Schema.Field.Item fiL in det.table.field.items)
                                 {
-                                    if (fiL.category == galrarix.Schema.Field.Category.Database && fiL.attributes.isUnique && !fiL.sql.isIdentity && fiL.visible)
+                                    if (fiL.category == galrarix.Schema.Field.Category.Field && fiL.attributes.isUnique && !fiL.sql.isIdentity && fiL.visible)
                                     {
                                         keyTableCountC++;
                                     }
@@ -2382,7 +2382,7 @@ namespace galrarix.Service.Contract
                                         outCountC++;
                                         string tokenF = "f" + outCountC;
                                         galrarix.Query.Command.OutputFunction of = oi.function;
-                                        if (of == galrarix.Query.Command.OutputFunction.Group || of == galrarix.Query.Command.OutputFunction.GroupWithDelimiter || of == galrarix.Query.Command.OutputFunction.GroupWithDelimiterAndRepeat)
+                                        if (of == galrarix.Query.Command.OutputFunction.None || of == galrarix.Query.Command.OutputFunction.GroupWithDelimiter || of == galrarix.Query.Command.OutputFunction.GroupWithDelimiterAndRepeat)
                                         {
                                             continue;
                                         }
@@ -2391,7 +2391,7 @@ namespace galrarix.Service.Contract
                                             galrarix.Query.Command.Objects.ItemDetails de = oi.details as galrarix.Query.Command.Objects.ItemDetails;
                                             if (de != null && de.field != null)
                                             {
-                                                if (de.field.category == galrarix.Schema.Field.Category.Database)
+                                                if (de.field.category == galrarix.Schema.Field.Category.Field)
                                                 {
                                                     if (de.field.sql.isIdentity)
                                                     {

@@ -400,7 +400,7 @@ namespace galrarix.Service.Contract
                     {
                         // For a total row the Total prefix is used, so total values only go into
                         // {*Row.Total..} tags and never into detail row tags.
-                        if (category == RowCategory.total)
+                        if (category == RowCategory.Total)
                         {
                             columnUCode = "{*Row.Total." + column.uniqueCode;
                             columnCaption = "{*Row.Total." + column.caption;
@@ -435,7 +435,7 @@ namespace galrarix.Service.Contract
                                 }
                                 else if (column.format.fDate != null &&
                                     column.format.fDate.Active() &&
-                                    column.dataTypeBase == galrarix.Schema.Field.CalDataTypeBase.dateTime)
+                                    column.dataTypeBase == galrarix.Schema.Field.CalDataTypeBase.Date)
                                 {
                                     cell = column.format.fDate.GetText(row.cell[col].value);
                                 }

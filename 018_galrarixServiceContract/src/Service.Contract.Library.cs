@@ -794,7 +794,7 @@ namespace galrarix.Service.Contract
                                         case DrillItem.Media.Chart:
                                             drillUrl += "rtype=chart" + qmodeRedirect;
                                             break;
-                                        case DrillItem.Media.ChartColumn:
+                                        case DrillItem.Media.ChartBar:
                                             drillUrl += "rtype=chart&ctype=column" + qmodeRedirect;
                                             break;
                                         case DrillItem.Media.ChartPie:
@@ -809,7 +809,7 @@ namespace galrarix.Service.Contract
                                         case DrillItem.Media.ChartArea:
                                             drillUrl += "rtype=chart&ctype=area" + qmodeRedirect;
                                             break;
-                                        case DrillItem.Media.ChartTimeline:
+                                        case DrillItem.Media.ChartTimeLine:
                                             drillUrl += "rtype=chart&ctype=timeline" + qmodeRedirect;
                                             break;
                                         case DrillItem.Media.ChartMotion:

@@ -530,8 +530,8 @@ namespace galrarix.Service.Contract
 								switch (this.member.Dimension.ColumnItem.dataType)
 								{
 									case CalDataType.IconUri:
-									case CalDataType.Url:
-									case CalDataType.Html:
+									case CalDataType.URL:
+									case CalDataType.HTML:
 										break;
 									default:
 										{ v = System.Web.HttpUtility.HtmlEncode(v); break; }
@@ -565,8 +565,8 @@ namespace galrarix.Service.Contract
 							switch (this.member.Dimension.ColumnItem.dataType)
 							{
 								case CalDataType.IconUri:
-								case CalDataType.Url:
-								case CalDataType.Html:
+								case CalDataType.URL:
+								case CalDataType.HTML:
 									break;
 								default:
 									{ caption = System.Web.HttpUtility.HtmlEncode(caption); break; }
@@ -613,7 +613,7 @@ namespace galrarix.Service.Contract
 
 				if (periodFormat == false)
 				{
-					if (galrarix.Query.Library.Output.GetDataTypeBase(outputItem) == CalDataTypeBase.Integer && format.fNumber != null && format.fNumber.Active())
+					if (galrarix.Query.Library.Output.GetDataTypeBase(outputItem) == CalDataTypeBase.Number && format.fNumber != null && format.fNumber.Active())
 						{ useCustomFormat = true; }
 					else if (galrarix.Query.Library.Output.GetDataTypeBase(outputItem) == CalDataTypeBase.Date && format.fDate != null && format.fDate.Active())
 						{ useCustomFormat = true; }
@@ -624,10 +624,10 @@ namespace galrarix.Service.Contract
 					case CalDataType.IconUri:
 						formatter = ",formatter: myCellFormaterIcon";
 						break;
-					case CalDataType.Html:
+					case CalDataType.HTML:
 						formatter = ",formatter: myCellFormaterHtml";
 						break;
-					case CalDataType.Text:
+					case CalDataType.String:
 						formatter = ",formatter: myCellFormaterText";
 						break;
 					case CalDataType.Integer:
@@ -651,7 +651,7 @@ namespace galrarix.Service.Contract
 							{ formatter = ",formatter:myCellFormaterCurrency"; }
 						classname = ",className:'align-right'";
 						break;
-					case CalDataType.Double:
+					case CalDataType.Decimal:
 						if (useCustomFormat)
 							{ formatter = ",formatter: myCellFormaterF" + index.ToString(); }
 						else
@@ -665,13 +665,13 @@ namespace galrarix.Service.Contract
 							{ formatter = ",formatter:YAHOO.widget.DataTable.formatDate"; }
 						break;
 					case CalDataType.DateTime:
-					case CalDataType.Timestamp:
+					case CalDataType.DateTime:
 						if (useCustomFormat)
 							{ formatter = ",formatter: myCellFormaterF" + index.ToString(); }
 						else
 							{ formatter = ",formatter:YAHOO.widget.DataTable.formatDate"; }
 						break;
-					case CalDataType.Url:
+					case CalDataType.URL:
 						if (outputItem.function == OutputFunction.DrillLink)
 							{ formatter = ",formatter: myCellFormaterDrillLink"; }
 						else
