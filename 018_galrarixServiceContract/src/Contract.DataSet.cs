@@ -35,19 +35,19 @@ namespace galrarix.Service.Contract
             dataResults.column.Add(new Query.Data.ColumnItem("", core.localization.GetTextLang("Code", qdt.languageCode), Schema.Field.CalDataType.String, Schema.Field.CalDataTypeBase.String, "fCode"));
             dataResults.column.Add(new Query.Data.ColumnItem("", core.localization.GetTextLang("Title", qdt.languageCode), Schema.Field.CalDataType.String, Schema.Field.CalDataTypeBase.String, "fTitle"));
             dataResults.column.Add(new Query.Data.ColumnItem("", core.localization.GetTextLang("Author", qdt.languageCode), Schema.Field.CalDataType.String, Schema.Field.CalDataTypeBase.String, "fAuthor"));
-            dataResults.column.Add(new Query.Data.ColumnItem("", core.localization.GetTextLang("Report", qdt.languageCode), Schema.Field.CalDataType.Link, Schema.Field.CalDataTypeBase.String, "fReport"));
-            dataResults.column.Add(new Query.Data.ColumnItem("", core.localization.GetTextLang("TableReport", qdt.languageCode), Schema.Field.CalDataType.Link, Schema.Field.CalDataTypeBase.String, "fTable"));
-            dataResults.column.Add(new Query.Data.ColumnItem("", core.localization.GetTextLang("Page", qdt.languageCode), Schema.Field.CalDataType.Link, Schema.Field.CalDataTypeBase.String, "fPage"));
-            dataResults.column.Add(new Query.Data.ColumnItem("", core.localization.GetTextLang("FormatPDF", qdt.languageCode), Schema.Field.CalDataType.Link, Schema.Field.CalDataTypeBase.String, "fPDF"));
-            dataResults.column.Add(new Query.Data.ColumnItem("", core.localization.GetTextLang("OfficeWord", qdt.languageCode), Schema.Field.CalDataType.Link, Schema.Field.CalDataTypeBase.String, "fWord"));
-            dataResults.column.Add(new Query.Data.ColumnItem("", core.localization.GetTextLang("DataImagesPictures", qdt.languageCode), Schema.Field.CalDataType.Link, Schema.Field.CalDataTypeBase.String, "fImage"));
-            dataResults.column.Add(new Query.Data.ColumnItem("", core.localization.GetTextLang("SilverLight", qdt.languageCode), Schema.Field.CalDataType.Link, Schema.Field.CalDataTypeBase.String, "fSilverlight"));
-            dataResults.column.Add(new Query.Data.ColumnItem("", core.localization.GetTextLang("Chart", qdt.languageCode), Schema.Field.CalDataType.Link, Schema.Field.CalDataTypeBase.String, "fChart"));
-            dataResults.column.Add(new Query.Data.ColumnItem("", core.localization.GetTextLang("Pivot", qdt.languageCode), Schema.Field.CalDataType.Link, Schema.Field.CalDataTypeBase.String, "fPivot"));
-            dataResults.column.Add(new Query.Data.ColumnItem("", core.localization.GetTextLang("FormatHTML", qdt.languageCode), Schema.Field.CalDataType.Link, Schema.Field.CalDataTypeBase.String, "fHtml"));
-            dataResults.column.Add(new Query.Data.ColumnItem("", core.localization.GetTextLang("Excel", qdt.languageCode), Schema.Field.CalDataType.Link, Schema.Field.CalDataTypeBase.String, "fExcel"));
-            dataResults.column.Add(new Query.Data.ColumnItem("", "RSS", Schema.Field.CalDataType.Link, Schema.Field.CalDataTypeBase.String, "fRss"));
-            dataResults.column.Add(new Query.Data.ColumnItem("", "Atom", Schema.Field.CalDataType.Link, Schema.Field.CalDataTypeBase.String, "fAtom"));
+            dataResults.column.Add(new Query.Data.ColumnItem("", core.localization.GetTextLang("Report", qdt.languageCode), Schema.Field.CalDataType.URL, Schema.Field.CalDataTypeBase.String, "fReport"));
+            dataResults.column.Add(new Query.Data.ColumnItem("", core.localization.GetTextLang("TableReport", qdt.languageCode), Schema.Field.CalDataType.URL, Schema.Field.CalDataTypeBase.String, "fTable"));
+            dataResults.column.Add(new Query.Data.ColumnItem("", core.localization.GetTextLang("Page", qdt.languageCode), Schema.Field.CalDataType.URL, Schema.Field.CalDataTypeBase.String, "fPage"));
+            dataResults.column.Add(new Query.Data.ColumnItem("", core.localization.GetTextLang("FormatPDF", qdt.languageCode), Schema.Field.CalDataType.URL, Schema.Field.CalDataTypeBase.String, "fPDF"));
+            dataResults.column.Add(new Query.Data.ColumnItem("", core.localization.GetTextLang("OfficeWord", qdt.languageCode), Schema.Field.CalDataType.URL, Schema.Field.CalDataTypeBase.String, "fWord"));
+            dataResults.column.Add(new Query.Data.ColumnItem("", core.localization.GetTextLang("DataImagesPictures", qdt.languageCode), Schema.Field.CalDataType.URL, Schema.Field.CalDataTypeBase.String, "fImage"));
+            dataResults.column.Add(new Query.Data.ColumnItem("", core.localization.GetTextLang("SilverLight", qdt.languageCode), Schema.Field.CalDataType.URL, Schema.Field.CalDataTypeBase.String, "fSilverlight"));
+            dataResults.column.Add(new Query.Data.ColumnItem("", core.localization.GetTextLang("Chart", qdt.languageCode), Schema.Field.CalDataType.URL, Schema.Field.CalDataTypeBase.String, "fChart"));
+            dataResults.column.Add(new Query.Data.ColumnItem("", core.localization.GetTextLang("Pivot", qdt.languageCode), Schema.Field.CalDataType.URL, Schema.Field.CalDataTypeBase.String, "fPivot"));
+            dataResults.column.Add(new Query.Data.ColumnItem("", core.localization.GetTextLang("FormatHTML", qdt.languageCode), Schema.Field.CalDataType.URL, Schema.Field.CalDataTypeBase.String, "fHtml"));
+            dataResults.column.Add(new Query.Data.ColumnItem("", core.localization.GetTextLang("Excel", qdt.languageCode), Schema.Field.CalDataType.URL, Schema.Field.CalDataTypeBase.String, "fExcel"));
+            dataResults.column.Add(new Query.Data.ColumnItem("", "RSS", Schema.Field.CalDataType.URL, Schema.Field.CalDataTypeBase.String, "fRss"));
+            dataResults.column.Add(new Query.Data.ColumnItem("", "Atom", Schema.Field.CalDataType.URL, Schema.Field.CalDataTypeBase.String, "fAtom"));
 
             dataResults.row = new Query.Data.RowList();
             dataResults.debug = new Query.Data.Debug();
@@ -99,7 +99,7 @@ namespace galrarix.Service.Contract
                         // with the caller's group.
                         foreach (Query.Publish.SecurityRestrictItem j in i.security.restrictItems)
                         {
-                            if (j.category == galrarix.Query.Publish.SecurityRestrictItem.Category.securityGroup)
+                            if (j.category == galrarix.Query.Publish.SecurityRestrictItem.Category.UserGroup)
                             {
                                 if (j.ID.Equals(qdt.security.sessionItem.userGroupID))
                                 {
@@ -352,7 +352,7 @@ namespace galrarix.Service.Contract
                     {
                         foreach (Query.Publish.SecurityRestrictItem j in i.security.restrictItems)
                         {
-                            if (j.category == Query.Publish.SecurityRestrictItem.Category.securityGroup)
+                            if (j.category == Query.Publish.SecurityRestrictItem.Category.UserGroup)
                             {
                                 if (j.ID.Equals(qdt.security.sessionItem.userGroupID))
                                 {
@@ -430,7 +430,7 @@ namespace galrarix.Service.Contract
             var wbl = new galrarix.WriteBack.Generic(core).SettingsList(System.Guid.Empty, "");
 
             Results dataResults = new Query.Data.Results();
-            dataResults.column.Add(new Query.Data.ColumnItem("", core.localization.GetTextLang("Code", qdt.languageCode), Schema.Field.CalDataType.Link, Schema.Field.CalDataTypeBase.String, "fCode"));
+            dataResults.column.Add(new Query.Data.ColumnItem("", core.localization.GetTextLang("Code", qdt.languageCode), Schema.Field.CalDataType.URL, Schema.Field.CalDataTypeBase.String, "fCode"));
             dataResults.column.Add(new Query.Data.ColumnItem("", core.localization.GetTextLang("DataModelProduct", qdt.languageCode), Schema.Field.CalDataType.String, Schema.Field.CalDataTypeBase.String, "fProduct"));
             dataResults.column.Add(new Query.Data.ColumnItem("", core.localization.GetTextLang("Value", qdt.languageCode), Schema.Field.CalDataType.String, Schema.Field.CalDataTypeBase.String, "fValue"));
             dataResults.column.Add(new Query.Data.ColumnItem("", core.localization.GetTextLang("Title", qdt.languageCode), Schema.Field.CalDataType.String, Schema.Field.CalDataTypeBase.String, "fTitle"));
@@ -583,7 +583,7 @@ namespace galrarix.Service.Contract
                             {
                                 foreach (galrarix.Types.Writeback.SettingsSecurityRestrictItem j in wbs.security.restrictItems)
                                 {
-                                    if (j.category == galrarix.Types.Writeback.SettingsSecurityRestrictItem.Category.securityGroup)
+                                    if (j.category == galrarix.Types.Writeback.SettingsSecurityRestrictItem.Category.UserGroup)
                                     {
                                         if (j.ID.Equals(qdt.security.sessionItem.userGroupID))
                                         {

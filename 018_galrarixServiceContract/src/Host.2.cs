@@ -586,7 +586,7 @@ namespace galrarix.Service.Contract
 				this._core.server.userGroup.Add(fndItem);
 
 				// Create a log entry
-				galrarix.Server.UserLog.Item logItem = new galrarix.Server.UserLog.Item(galrarix.Server.UserLog.Item.Category.SiteSetupUserGroupAdd);
+				galrarix.Server.UserLog.Item logItem = new galrarix.Server.UserLog.Item(galrarix.Server.UserLog.Item.Category.UserGroupAdded);
 				logItem.appID = App.ID;
 				logItem.ID = userSessionID;
 				logItem.userID = fndItem.ID;
@@ -980,7 +980,7 @@ namespace galrarix.Service.Contract
 				this._core.server.user.Add(fndItem);
 
 				// Create a log entry
-				galrarix.Server.UserLog.Item logItem = new galrarix.Server.UserLog.Item(galrarix.Server.UserLog.Item.Category.SiteSetupUserAdd);
+				galrarix.Server.UserLog.Item logItem = new galrarix.Server.UserLog.Item(galrarix.Server.UserLog.Item.Category.UserAdded);
 				logItem.appID = App.ID;
 				logItem.ID = userSessionID;
 				logItem.userID = fndItem.ID;
@@ -1202,13 +1202,13 @@ namespace galrarix.Service.Contract
 									if (reqItem.pwdDetails.complexity)
 									{
 
-										logItem.category = galrarix.Server.UserLog.Item.Category.SiteSetupUserPasswordComplexityEnabled;
+										logItem.category = galrarix.Server.UserLog.Item.Category.PasswordComplexityEnabled;
 
 									}
 									else
 									{
 
-										logItem.category = galrarix.Server.UserLog.Item.Category.SiteSetupUserPasswordComplexityDisabled;
+										logItem.category = galrarix.Server.UserLog.Item.Category.PasswordComplexityDisabled;
 
 									}
 
@@ -1227,13 +1227,13 @@ namespace galrarix.Service.Contract
 								if (reqItem.disabled)
 								{
 
-									logItem.category = galrarix.Server.UserLog.Item.Category.SiteSetupUserDisabled;
+									logItem.category = galrarix.Server.UserLog.Item.Category.UserDisabled;
 
 								}
 								else
 								{
 
-									logItem.category = galrarix.Server.UserLog.Item.Category.SiteSetupUserEnabled;
+									logItem.category = galrarix.Server.UserLog.Item.Category.UserEnabled;
 
 								}
 
@@ -1250,13 +1250,13 @@ namespace galrarix.Service.Contract
 								if (reqItem.adminRights)
 								{
 
-									logItem.category = galrarix.Server.UserLog.Item.Category.SiteSetupUserAdministratorEnabled;
+									logItem.category = galrarix.Server.UserLog.Item.Category.UserAdminEnabled;
 
 								}
 								else
 								{
 
-									logItem.category = galrarix.Server.UserLog.Item.Category.SiteSetupUserAdministratorDisabled;
+									logItem.category = galrarix.Server.UserLog.Item.Category.UserAdminDisabled;
 
 								}
 
@@ -1270,7 +1270,7 @@ namespace galrarix.Service.Contract
 							{
 
 								// Set category
-								logItem.category = galrarix.Server.UserLog.Item.Category.SiteSetupUserGroupChanged;
+								logItem.category = galrarix.Server.UserLog.Item.Category.UserGroupChanged;
 
 								// Write
 								logItem.WriteEntry(this._core);
@@ -1282,7 +1282,7 @@ namespace galrarix.Service.Contract
 							{
 
 								// Set category
-								logItem.category = galrarix.Server.UserLog.Item.Category.SiteSetupUserExpiryDate;
+								logItem.category = galrarix.Server.UserLog.Item.Category.UserExpiresChagned;
 
 								// Write
 								logItem.WriteEntry(this._core);

@@ -630,7 +630,7 @@ namespace galrarix.Service.Contract
 				// Now the sophiscated part of onInitialiseGlobal execution !! Done First, only The Table Item Level (NOT the field level) !! So this also applies to File uploads
 				if (!tableItem.processEvents.onInitialiseGlobal.initializeDone)
 				{
-					productItem.ProcessEventExecute(galrarix.Schema.Process.Module.ModCategory.Undefined, tableItem.processEvents.onInitialiseGlobal, queryItem);
+					productItem.ProcessEventExecute(galrarix.Schema.Process.Module.ModCategory.Custom, tableItem.processEvents.onInitialiseGlobal, queryItem);
 					tableItem.CustomFieldsCheck(); // In case there was some clean out !!
 				}
 				if (tableItem.processEvents.onInitialiseUser.Active())
@@ -685,7 +685,7 @@ namespace galrarix.Service.Contract
 					{
 						galrarix.Library.Resolver resolver = new galrarix.Library.Resolver(userSessionID, productItem, tableItem, queryItem);
 						resolver.processTestMode = true; // Server side
-						productItem.ProcessEventExecute(galrarix.Schema.Process.Module.ModCategory.Undefined, tableItem.processEvents.onInitialiseGlobal, queryItem, resolver);
+						productItem.ProcessEventExecute(galrarix.Schema.Process.Module.ModCategory.Custom, tableItem.processEvents.onInitialiseGlobal, queryItem, resolver);
 						tableItem.CustomFieldsCheck(); // In case there was some clean out !!
 					}
 					if (tableItem.processEvents.onInitialiseUser.Active())

@@ -287,7 +287,7 @@ namespace galrarix.Service.Contract
                             _core.server.user.WhitelistLocationsGet(); // placed after class config is expired
                             if (!_core.server.user.WhitelistLocationsUserAllowed(machineName, ipAddress)) {
                                 try {
-                                    UserLog.Item userLog = new UserLog.Item(UserLog.Item.Category.IpAddressBlocked);
+                                    UserLog.Item userLog = new UserLog.Item(UserLog.Item.Category.SecurityWarning);
                                     userLog.other = "IP Blocked";
                                     userLog.machine = machineName;
                                     userLog.account = packet.client.userAccount;
@@ -469,7 +469,7 @@ namespace galrarix.Service.Contract
                     return (true); // they are already using the new password, so forget about it silently!
                 }
                 UserLog.Item userLog;
-                userLog = new UserLog.Item(UserLog.Item.Category.UserPasswordChanged, packet);
+                userLog = new UserLog.Item(UserLog.Item.Category.PasswordChange, packet);
                 userLog.userID = userItem.ID;
                 userLog.WriteEntry(_core); 
                 userItem.password = packet.newPassword;
@@ -615,7 +615,7 @@ namespace galrarix.Service.Contract
                 userLog = session.userLog;
                 DateTime start = userLog.startTime;
                 DateTime end = userLog.exitTime;
-                if (category == UserLog.Item.Category.UserLogin) {
+                if (category == UserLog.Item.Category.Login) {
                     userLog.category = category;
                     userLog.other = details;
                     userLog.WriteLoginEntry(_core, customID);

@@ -301,7 +301,7 @@ namespace galrarix.Service.Contract
                 // Only a successful runtime table change is replicated, so a linked environment
                 // never replays a change that failed here. This differs from the commit and delete
                 // operations, which post regardless of their result.
-                if (stat == Status.OK)
+                if (stat == Status.None)
                 {
                     try
                     {
@@ -378,7 +378,7 @@ namespace galrarix.Service.Contract
                     // The cached writer is used because this image is requested at every login and
                     // after each table change.
                     productItemStream = Serialize.XmlBinaryWriteCached(dataModelItem, true);
-                    return Status.OK;
+                    return Status.None;
                 }
                 // The datamodels do not match, so the custom tables may have changed.
                 // We can return the received productItemStream for transport back to the client, 

@@ -262,7 +262,7 @@ namespace galrarix.Service.Contract
                     {
                         Library.SectionCustomFooter(ref page, "", true);
                     }
-                    page = Library.ReportTitle(_core, restDetails, page, Query.Publish.OutputType.PivotTable, false);
+                    page = Library.ReportTitle(_core, restDetails, page, Query.Publish.OutputType.Pivot, false);
                     page = page.Replace("/*_customCSS*/", Library.CustomCssIncludeCheck(Library.CustomCssCategory.Chart, restDetails.postCollection, restDetails.queryCode, restDetails.publishItem.customHtmlStyleEnabled, restDetails.publishItem.customHtmlStyle));
                     page = this.RefreshPageRateSet(restDetails, page, restDetails.publishItem.table.refreshSeconds);
                     Library.LanguageKeysResolve(ref page, _core.localization, restDetails.languageCode);
@@ -304,7 +304,7 @@ namespace galrarix.Service.Contract
                         {
                             if (!column.hidden)
                             {
-                                if (((column.attr == null) || !column.attr.Contains("<cObscured:1/>")) && (column.dataTypeBase != Schema.Field.CalDataTypeBase.Geography))
+                                if (((column.attr == null) || !column.attr.Contains("<cObscured:1/>")) && (column.dataTypeBase != Schema.Field.CalDataTypeBase.Other))
                                 {
                                     filterPaneDefaultWidth = restDetails.dataResults.column.items.IndexOf(column);
                                     labelComponentId = column.caption.ToLower().Trim();
@@ -664,7 +664,7 @@ namespace galrarix.Service.Contract
                                             {
                                                 continue;
                                             }
-                                            if (dataType == Schema.Field.CalDataType.UnixDateTime)
+                                            if (dataType == Schema.Field.CalDataType.DateTime)
                                             {
                                                 filterPaneItem.component = "datetime";
                                             }
@@ -717,7 +717,7 @@ namespace galrarix.Service.Contract
                                             {
                                                 continue;
                                             }
-                                            if ((dataType == Schema.Field.CalDataType.DateTime) || (dataType == Schema.Field.CalDataType.UnixDateTime))
+                                            if ((dataType == Schema.Field.CalDataType.DateTime) || (dataType == Schema.Field.CalDataType.DateTime))
                                             {
                                                 filterPaneItem.component = "datetime";
                                             }

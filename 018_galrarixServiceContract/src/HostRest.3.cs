@@ -135,7 +135,7 @@ namespace galrarix.Service.Contract
                                     output = output.Replace("/*_marginBodyLeft*/", zeroWidthString);
                                 }
                                 break;
-                            case FormatText.Alignment.Centre:
+                            case FormatText.Alignment.Center:
                                 // The container class is switched by replacing the quoted class
                                 // name, so the template has to contain exactly
                                 // "SilverLightObjectLeft" in quotes for this to match.
@@ -452,7 +452,7 @@ namespace galrarix.Service.Contract
                                     }
                                     switch (di.contentType)
                                     {
-                                        case DrillItem.ContentType.Report:
+                                        case DrillItem.ContentType.Query:
                                             string urlParams = di.linkUrlParams.Trim();
                                             if (urlParams.Length > 0) { urlParams = galrarix.Query.Library.Filter.DrillThroughResolve(urlParams, restQueryDetails.publishItem.queryItem, di, linkBase, false); }
                                             if (di.media != DrillItem.Media.Default)
@@ -466,7 +466,7 @@ namespace galrarix.Service.Contract
                                                     case DrillItem.Media.Pivot: urlParams = urlParams + "rtype=pivot" + mode; break;
                                                     case DrillItem.Media.Table: urlParams = urlParams + "rtype=table" + mode; break;
                                                     case DrillItem.Media.TableBasic: urlParams = urlParams + "rtype=tablebasic" + mode; break;
-                                                    case DrillItem.Media.TableSilverLight: urlParams = urlParams + "rtype=tablesilverlight" + mode; break;
+                                                    case DrillItem.Media.Silverlight: urlParams = urlParams + "rtype=tablesilverlight" + mode; break;
 
                                                     case DrillItem.Media.Chart: urlParams = urlParams + "rtype=chart" + mode; break;
                                                     case DrillItem.Media.ChartBar: urlParams = urlParams + "rtype=chart&ctype=column" + mode; break;
@@ -492,7 +492,7 @@ namespace galrarix.Service.Contract
 
                                             initp = initp + ",DrillUrl" + drillMenus.ToString() + "=" + EncUrl(reportUrl);
                                             break;
-                                        case DrillItem.ContentType.Url:
+                                        case DrillItem.ContentType.Link:
                                             string urlData = galrarix.Query.Library.Filter.PrepareForDrillThroughLink(restQueryDetails.publishItem.queryItem, di, linkBase, true);
 
                                             // #7388: use backend, like any other url building

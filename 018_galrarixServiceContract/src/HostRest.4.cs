@@ -393,10 +393,6 @@ public Stream Table() {
 								sortFunctions+="function SortDate"+key.ToString()+"(a, b, desc) { return SortDate(a,b,desc,\""+key+"\"); }\r\n";
 								break;
 
-							case CalDataType.KeyHidden:
-							case CalDataType.KeyPrimary:
-							case CalDataType.KeyForeign:
-							case CalDataType.KeyPrimaryBare:
 								//sortable by default on string
 								if (horzHeader.Length>0) columns+=horzHeader;
 								sortorder=",sortOptions:{sortFunction:SortText"+key.ToString()+"}";
@@ -613,7 +609,7 @@ public Stream Table() {
 					ret=ret.Replace("\"contentAlignLeft\"","\"contentAlignRight\"");
 					ret=ret.Replace("/*_displayFlex*/",d.publishItem.table.scrollHorz?"":"display:flex;");
 					break;
-				case FormatText.Alignment.Auto:
+				case FormatText.Alignment.Left:
 					break;
 			}
 			int xwidth=galrarix.Library.Data.ValInt(Library.UrlParamValueGet("tableWidth",d.postCollection,d.publishItem.table.width.ToString(),true).Replace("px",""));

@@ -367,7 +367,7 @@ namespace galrarix.Service.Contract
                                 showTotalRow = true;
                                 break;
                               }
-                              else if (!(items.field.behaviour.output.showTotals == Schema.Field.OutputShowTotal.Default && items.field.behaviour.output.mode == Schema.Field.OutputMode.Enabled))
+                              else if (!(items.field.behaviour.output.showTotals == Schema.Field.OutputShowTotal.Auto && items.field.behaviour.output.mode == Schema.Field.OutputMode.Auto))
                               {
                                 showTotalRow = true;
                                 break;
@@ -417,7 +417,7 @@ namespace galrarix.Service.Contract
                   OutputItem wbLive = d.publishItem.queryItem.output.items[idxR];
 
                   if (wbLive.hidden) continue;
-                  if (wbLive.function != OutputFunction.ExpressionEval) continue;
+                  if (wbLive.function != OutputFunction.Expression) continue;
                   if (!(wbLive.expression.buffer.Contains("WritebackFieldValue(") || wbLive.expression.buffer.Contains("writebackMode") && wbLive.expression.buffer.Contains("productcode") && wbLive.expression.buffer.Contains("tablecode"))) continue;
 
                   idx = 0;
@@ -461,7 +461,7 @@ namespace galrarix.Service.Contract
                             OutputItem out2 = d.publishItem.queryItem.output.items[idxOut2];
                             if (out2.hidden) continue;
                             idx3++;
-                            if (out2.function == OutputFunction.ExpressionEval && Strings.GroomWhiteSpace(out2.expression.buffer).Equals("{%" + wbLiveNext.name + "}"))
+                            if (out2.function == OutputFunction.Expression && Strings.GroomWhiteSpace(out2.expression.buffer).Equals("{%" + wbLiveNext.name + "}"))
                             {
                               liveCopyCol = "f" + idx3.ToString();
                             }
@@ -516,7 +516,7 @@ namespace galrarix.Service.Contract
                   // Ok .. lets get the column name
                   string outputName = Query.Library.Output.GetDescription(d.publishItem.queryItem, outputItem, false, null, out subHeader, out alignOutput);
 
-                  if (outputItem.function == OutputFunction.NewRowOrPage)
+                  if (outputItem.function == OutputFunction.None)
                   {
                     outputName = "";
                   }
@@ -690,11 +690,9 @@ namespace galrarix.Service.Contract
                     case Schema.Field.CalDataType.String:
                       allColDataSchema = allColDataSchema + "\"string\"";
                       break;
-                    case Schema.Field.CalDataType.String:
-                    case Schema.Field.CalDataType.FormulaNumeric:
-                    case Schema.Field.CalDataType.FormulaDate:
-                    case Schema.Field.CalDataType.FormulaDateTime:
-                    case Schema.Field.CalDataType.FormulaString:
+                    case Schema.Field.CalDataType.Decimal:
+                    case Schema.Field.CalDataType.Date:
+                    case Schema.Field.CalDataType.DateTime:
 
                       allColDataSchema = allColDataSchema + "\"string\"";
 
@@ -706,7 +704,7 @@ namespace galrarix.Service.Contract
 
                       allColumns = allColumns + ",filterable: true";
 
-                      if (dataTypeSqlOutput == Schema.Field.CalDataType.String && outputItem.function == OutputFunction.ExpressionEval && outputItem.expression != null && outputItem.expression.buffer.Contains(" - "))
+                      if (dataTypeSqlOutput == Schema.Field.CalDataType.String && outputItem.function == OutputFunction.Expression && outputItem.expression != null && outputItem.expression.buffer.Contains(" - "))
                       {
                         allColDataSchema = allColDataSchema + ",typeExt:\"CodeAndDescription\"";
                       }
@@ -716,7 +714,7 @@ namespace galrarix.Service.Contract
                       {
                         Schema.Field.FilterValidationMethod colVal = Query.Library.Output.GetValidationMethod(outputItem);
 
-                        if (colVal == Schema.Field.FilterValidationMethod.YesNoChecked)
+                        if (colVal == Schema.Field.FilterValidationMethod.BooleanYesNo)
                         {
                           if (Query.Library.Output.IsNullable(outputItem))
                           {
@@ -731,7 +729,7 @@ namespace galrarix.Service.Contract
                             allColumns = allColumns + ",editor: RowEditorYesNo ";
                           }
                         }
-                        else if (colVal == Schema.Field.FilterValidationMethod.LimitedOrAll)
+                        else if (colVal == Schema.Field.FilterValidationMethod.ValueList)
                         {
                           if (wbLiveProducts.Length>0 && wbLiveProductsTableCols.Contains("[" + showTotalDone + ":") && outputItem.details != null)
                           {
@@ -800,7 +798,7 @@ namespace galrarix.Service.Contract
                             allColumns = allColumns + ",editor: RowEditorText ";
                           }
                         }
-                        else if (dataTypeSqlOutput != Schema.Field.CalDataType.FormulaDate && dataTypeSqlOutput != Schema.Field.CalDataType.FormulaDateTime)
+                        else if (dataTypeSqlOutput != Schema.Field.CalDataType.Date && dataTypeSqlOutput != Schema.Field.CalDataType.DateTime)
                         {
 
                           if (dataTypeSqlOutput == Schema.Field.CalDataType.String )
@@ -867,7 +865,7 @@ namespace galrarix.Service.Contract
                                 int idxWb = d.publishItem.queryItem.output.items.IndexOf(outputItem);
                                 OutputItem outputItemSelectType = d.publishItem.queryItem.output.items[idxWb - 1];
 
-                                if (outputItemSelectType.function == OutputFunction.ExpressionEval)
+                                if (outputItemSelectType.function == OutputFunction.Expression)
                                 {
                                   string wbTypeLine = outputItemSelectType.expression.buffer.ToLower();
 
@@ -922,7 +920,7 @@ namespace galrarix.Service.Contract
                       }
 
                       break;
-                    case Schema.Field.CalDataType.CalculatedIcon:
+                    case Schema.Field.CalDataType.Icon:
                       allColDataSchema = allColDataSchema + "\"string\"";
                       if (alignHeader.Length == 0)
                       {
@@ -933,10 +931,8 @@ namespace galrarix.Service.Contract
                       allColumns = allColumns + ",filterable: { multi: true }";
                       Library.BuildGridAggr(d.publishItem.queryItem, outputItem, showTotalDone, "n", showTotalCaption, showTotalRow, alignHeader, ref aggregatesPresent, ref allColumns, ref aggregates, ref aggrColSum);
                       break;
-                    case Schema.Field.CalDataType.CalculatedCounter:
-                    case Schema.Field.CalDataType.CalculatedNumeric:
-                    case Schema.Field.CalDataType.Decimal:
-                    case Schema.Field.CalDataType.CalculatedPercent:
+                    case Schema.Field.CalDataType.Integer:
+                    case Schema.Field.CalDataType.Percentage:
 
                       allColDataSchema = allColDataSchema + "\"number\"";
 
@@ -979,7 +975,7 @@ namespace galrarix.Service.Contract
                       {
                         format = "n0";
                       }
-                      else if (dataTypeSqlOutput == Schema.Field.CalDataType.CalculatedPercent)
+                      else if (dataTypeSqlOutput == Schema.Field.CalDataType.Percentage)
                       {
                         format = "p1";
                       }
@@ -988,7 +984,7 @@ namespace galrarix.Service.Contract
                         format = "n";
                       }
 
-                      if (format.Equals("0") && dataTypeSqlOutput == Schema.Field.CalDataType.CalculatedPercent)
+                      if (format.Equals("0") && dataTypeSqlOutput == Schema.Field.CalDataType.Percentage)
                       {
                         format = "p1";
                       }
@@ -1042,7 +1038,7 @@ namespace galrarix.Service.Contract
 
                       break;
 
-                    case Schema.Field.CalDataType.CalculatedLogic:
+                    case Schema.Field.CalDataType.Boolean:
                       allColDataSchema = allColDataSchema + "\"boolean\"";
                       Library.BuildGridAggr(d.publishItem.queryItem, outputItem, showTotalDone, "n", showTotalCaption, showTotalRow, alignHeader, ref aggregatesPresent, ref allColumns, ref aggregates, ref aggrColSum);
                       if (display != null && display.sqlFieldName != null && display.sqlFieldName.Contains("/*<WritebackCheckBox>*/"))
@@ -1056,9 +1052,6 @@ namespace galrarix.Service.Contract
 
                       break;
 
-                    case Schema.Field.CalDataType.CalculatedDate:
-                    case Schema.Field.CalDataType.CalculatedDateTime:
-                    case Schema.Field.CalDataType.DateTime:
                       allColDataSchema = allColDataSchema + "\"date\"";
 
                       string mask = "";
@@ -1067,7 +1060,7 @@ namespace galrarix.Service.Contract
                         mask = fmt.fDate.format;
                         allColumns = allColumns + ",format: \"{0:" + mask + "}\"";
                       }
-                      else if (dataTypeSqlOutput == Schema.Field.CalDataType.DateTime || dataTypeSqlOutput == Schema.Field.CalDataType.CalculatedDateTime)
+                      else if (dataTypeSqlOutput == Schema.Field.CalDataType.DateTime || dataTypeSqlOutput == Schema.Field.CalDataType.DateTime)
                       {
                         mask = "g";
                         allColumns = allColumns + ",format: \"{0:g}\"";
@@ -1078,7 +1071,7 @@ namespace galrarix.Service.Contract
                         allColumns = allColumns + ",format: \"{0:d}\"";
                       }
 
-                      if (dataTypeSqlOutput == Schema.Field.CalDataType.DateTime || dataTypeSqlOutput == Schema.Field.CalDataType.CalculatedDateTime)
+                      if (dataTypeSqlOutput == Schema.Field.CalDataType.DateTime || dataTypeSqlOutput == Schema.Field.CalDataType.DateTime)
                       {
                         allColDataSchema = allColDataSchema + ",typeExt:\"datetime\"";
                       }
@@ -1086,7 +1079,7 @@ namespace galrarix.Service.Contract
                       allColumns = allColumns + ",filterable: { ui: \"datetimepicker\" } ";
                       if (!isReadOnly)
                       {
-                        if (dataTypeSqlOutput == Schema.Field.CalDataType.DateTime || dataTypeSqlOutput == Schema.Field.CalDataType.CalculatedDateTime)
+                        if (dataTypeSqlOutput == Schema.Field.CalDataType.DateTime || dataTypeSqlOutput == Schema.Field.CalDataType.DateTime)
                         {
                           allColumns = allColumns + ",editor: RowEditorDateTime ";
 
@@ -1097,7 +1090,7 @@ namespace galrarix.Service.Contract
                         }
                       }
 
-                      if (showTotal == Schema.Field.OutputShowTotal.Minimum || showTotal == Schema.Field.OutputShowTotal.Maximum)
+                      if (showTotal == Schema.Field.OutputShowTotal.Min || showTotal == Schema.Field.OutputShowTotal.Max)
                       {
                         if (mask.Length == 0) mask = "d";
                       }
@@ -1115,11 +1108,7 @@ namespace galrarix.Service.Contract
                       alignText = alignText + "text-align:" + alignHeader;
                       break;
 
-                    case Schema.Field.CalDataType.AttachmentContentType:
-                    case Schema.Field.CalDataType.AttachmentExtension:
-                    case Schema.Field.CalDataType.AttachmentName:
-                    case Schema.Field.CalDataType.AttachmentSize:
-                    case Schema.Field.CalDataType.AttachmentThumbnail:
+                    case Schema.Field.CalDataType.BinaryPicture:
                       allColDataSchema = allColDataSchema + "\"string\"";
 
                       Library.BuildGridAggr(d.publishItem.queryItem, outputItem, showTotalDone, "n", showTotalCaption, showTotalRow, alignHeader, ref aggregatesPresent, ref allColumns, ref aggregates, ref aggrColSum);
@@ -1135,8 +1124,7 @@ namespace galrarix.Service.Contract
                       }
                       break;
 
-                    case Schema.Field.CalDataType.AttachmentImage:
-                      if (outputItem.function == OutputFunction.NewRowOrPage)
+                      if (outputItem.function == OutputFunction.None)
                       {
                         allColDataSchema = allColDataSchema + "\"string\"";
                         if (alignHeader.Length == 0)
@@ -1182,7 +1170,7 @@ namespace galrarix.Service.Contract
                     {
                       allColumns = allColumns + ",width:" + outputItem.attributes.GetFormatWidth().ToString();
                     }
-                    else if (outputItem.function == OutputFunction.NewRowOrPage)
+                    else if (outputItem.function == OutputFunction.None)
                     {
                       allColumns = allColumns + ",width:30";
                     }
@@ -1190,7 +1178,7 @@ namespace galrarix.Service.Contract
                     {
                       allColumns = allColumns + ",width:128";
                     }
-                    else if (dataTypeSqlOutput == Schema.Field.CalDataType.AttachmentImage)
+                    else if (dataTypeSqlOutput == Schema.Field.CalDataType.BinaryPicture)
                     {
                       allColumns = allColumns + ",width:128";
                     }
@@ -1331,7 +1319,7 @@ namespace galrarix.Service.Contract
                       {
                         if (!outputItem.IsObscured() || !outputItem.hidden)
                         {
-                          if (defVal.StartsWith("DATE") && (dataTypeSqlOutput == Schema.Field.CalDataType.CalculatedDate || dataTypeSqlOutput == Schema.Field.CalDataType.CalculatedDateTime || dataTypeSqlOutput == Schema.Field.CalDataType.DateTime))
+                          if (defVal.StartsWith("DATE") && (dataTypeSqlOutput == Schema.Field.CalDataType.Date || dataTypeSqlOutput == Schema.Field.CalDataType.DateTime || dataTypeSqlOutput == Schema.Field.CalDataType.DateTime))
                           {
                             var resolveDef = new ResolverDates();
                             string expr = defVal;
@@ -1640,7 +1628,7 @@ namespace galrarix.Service.Contract
                             allColDataSchema = allColDataSchema + " ,slValMax:" + max.ToString();
                           }
                         }
-                        else if (display.dataType == Schema.Field.CalDataType.CalculatedPercent)
+                        else if (display.dataType == Schema.Field.CalDataType.Percentage)
                         {
                           allColDataSchema = allColDataSchema + " ,slValMin:0,slValMax:1";
                         }

@@ -76,7 +76,7 @@ namespace galrarix.Service.Contract
                         bool useQueryDefinition = false;
                         foreach (PivotMapItem item in details.publishItem.pivot.items)
                         {
-                            if (item.category != PivotMapItem.PivotMapCat.Ignore)
+                            if (item.category != PivotMapItem.PivotMapCat.Slicer)
                             {
                                 useQueryDefinition = true;
                                 break;
@@ -138,7 +138,7 @@ namespace galrarix.Service.Contract
                         bool codeFound = true;
                         // Ignore items keep codeFound true, but their category matches no case in
                         // the switch below, so they add nothing to any axis.
-                        if (item.category != PivotMapItem.PivotMapCat.Ignore)
+                        if (item.category != PivotMapItem.PivotMapCat.Slicer)
                         {
                             codeFound = false;
                             foreach (galrarix.Query.Command.OutputItem outputItem in details.publishItem.queryItem.output.items)
@@ -161,7 +161,7 @@ namespace galrarix.Service.Contract
                             {
                                 foreach (galrarix.Query.Command.OutputItem outputItem in details.publishItem.queryItem.output.items)
                                 {
-                                    if (outputItem.function == galrarix.Query.Command.OutputFunction.DynamicSlicer && outputItem.codePath.Equals(item.codePath, StringComparison.OrdinalIgnoreCase))
+                                    if (outputItem.function == galrarix.Query.Command.OutputFunction.None && outputItem.codePath.Equals(item.codePath, StringComparison.OrdinalIgnoreCase))
                                     {
                                         if (outputItem.hidden == true)
                                             break;
@@ -181,10 +181,10 @@ namespace galrarix.Service.Contract
                             string captionCode = item.codePath.Replace("#", "_");
                             switch (item.category)
                             {
-                                case PivotMapItem.PivotMapCat.Column:
+                                case PivotMapItem.PivotMapCat.Columns:
                                     axisColumn += captionCode + "|";
                                     break;
-                                case PivotMapItem.PivotMapCat.Row:
+                                case PivotMapItem.PivotMapCat.Rows:
                                     axisRow += captionCode + "|";
                                     break;
                                 case PivotMapItem.PivotMapCat.Measure:
@@ -741,7 +741,7 @@ namespace galrarix.Service.Contract
                 //table alignment
                 switch (details.publishItem.table.alignContent)
                 {
-                    case FormatText.Alignment.Centre:
+                    case FormatText.Alignment.Center:
                         content = content.Replace("\"contentAlignLeft\"", "\"contentAlignCenter\"");
                         // Flex centring is skipped when horizontal scroll is enabled.
                         content = content.Replace("/*_displayFlex*/", ((details.publishItem.table.scrollHorz) ? "" : "display:flex;"));

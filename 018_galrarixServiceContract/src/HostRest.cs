@@ -36,12 +36,7 @@ namespace galrarix.Service.Contract
 					{
 						case Schema.Field.CalDataType.None:
 						case Schema.Field.CalDataType.Date:
-						case Schema.Field.CalDataType.DateDropDown:
-						case Schema.Field.CalDataType.DateAndTime:
-						case Schema.Field.CalDataType.DateAndTimeDropDown:
-						case Schema.Field.CalDataType.DateFromToDropDown:
 						case Schema.Field.CalDataType.DateTime:
-						case Schema.Field.CalDataType.DateTimeDropDown:
 							c.hidden = true;
 							break;
 					}
@@ -64,16 +59,10 @@ namespace galrarix.Service.Contract
 									switch(output.attributes.GetCalFunction())
 									{
 										case galrarix.Query.Command.OutputCalcFunc.DateYear:
-										case galrarix.Query.Command.OutputCalcFunc.CalendarMonthFirstDay:
-										case galrarix.Query.Command.OutputCalcFunc.CalendarQuarterFirstDay:
-										case galrarix.Query.Command.OutputCalcFunc.CalendarQuarterKey:
-										case galrarix.Query.Command.OutputCalcFunc.YearWeekKey:   
-										case galrarix.Query.Command.OutputCalcFunc.WeekNumber:
-										case galrarix.Query.Command.OutputCalcFunc.YearWeekFirstDay:
-										case galrarix.Query.Command.OutputCalcFunc.YearWeekLastDay:
-										case galrarix.Query.Command.OutputCalcFunc.CalendarMonthKey:
-										case galrarix.Query.Command.OutputCalcFunc.CalendarYearFirstDay:
-										case galrarix.Query.Command.OutputCalcFunc.WeekStartDate:
+										case galrarix.Query.Command.OutputCalcFunc.DateYearMonth:
+										case galrarix.Query.Command.OutputCalcFunc.DateYearQuarter:
+										case galrarix.Query.Command.OutputCalcFunc.DateWeek:   
+										case galrarix.Query.Command.OutputCalcFunc.DateWeekMonday:
 											continue;
 									}
 								// Name the first entity field the x axis
@@ -108,23 +97,18 @@ namespace galrarix.Service.Contract
 												// Year keeps its existing base type but still
 												// becomes the date driver with its attr set.
 												break;
-											case galrarix.Query.Command.OutputCalcFunc.CalendarMonthFirstDay:
+											case galrarix.Query.Command.OutputCalcFunc.DateYearMonth:
 												c.dataTypeBase = Schema.Field.CalDataTypeBase.Date;
 												break;
-											case galrarix.Query.Command.OutputCalcFunc.CalendarQuarterFirstDay:
+											case galrarix.Query.Command.OutputCalcFunc.DateYearQuarter:
 												c.dataTypeBase = Schema.Field.CalDataTypeBase.Date;
 												break;
-											case galrarix.Query.Command.OutputCalcFunc.CalendarQuarterKey:
 												c.dataTypeBase = Schema.Field.CalDataTypeBase.Date;
 												break;
-											case galrarix.Query.Command.OutputCalcFunc.WeekNumber:
-											case galrarix.Query.Command.OutputCalcFunc.YearWeekFirstDay:
-											case galrarix.Query.Command.OutputCalcFunc.YearWeekLastDay:
+											case galrarix.Query.Command.OutputCalcFunc.DateWeek:
 												c.dataTypeBase = Schema.Field.CalDataTypeBase.Date;
 												break;
-											case galrarix.Query.Command.OutputCalcFunc.CalendarMonthKey:
-											case galrarix.Query.Command.OutputCalcFunc.CalendarYearFirstDay:
-											case galrarix.Query.Command.OutputCalcFunc.WeekStartDate:
+											case galrarix.Query.Command.OutputCalcFunc.DateWeekMonday:
 												c.dataTypeBase = Schema.Field.CalDataTypeBase.Date;
 												break;
 											default:
@@ -189,12 +173,7 @@ namespace galrarix.Service.Contract
 							{
 								case Schema.Field.CalDataType.None:
 								case Schema.Field.CalDataType.Date:
-								case Schema.Field.CalDataType.DateDropDown:
-								case Schema.Field.CalDataType.DateAndTime:
-								case Schema.Field.CalDataType.DateAndTimeDropDown:
-								case Schema.Field.CalDataType.DateFromToDropDown:
 								case Schema.Field.CalDataType.DateTime:
-								case Schema.Field.CalDataType.DateTimeDropDown:
 									// A column still carrying a raw date data type is dropped
 									// here, even if a pass above picked it.
 									c.hidden = true;
@@ -214,10 +193,8 @@ namespace galrarix.Service.Contract
 								case galrarix.Schema.Field.CalDataTypeBase.Number:
 									addColumnList = addColumnList + s.Replace("%%1", "number");
 									continue;
-								case galrarix.Schema.Field.CalDataTypeBase.Date:
 									addColumnList = addColumnList + s.Replace("%%1", "date");
 									continue;
-								case galrarix.Schema.Field.CalDataTypeBase.Bool:
 									addColumnList = addColumnList + s.Replace("%%1", "string");
 									continue;
 							}
@@ -266,7 +243,6 @@ namespace galrarix.Service.Contract
 										// as new Date(y,3,d); JavaScript counts months from zero.
 										tmpLine.Append("new Date(" + td.Year.ToString() + "," + td.Month.ToString() + "," + td.Day.ToString() + ")");
 										continue;
-									case galrarix.Schema.Field.CalDataTypeBase.Date:
 										if (tmpLine.Length > 0) tmpLine.Append(",");
 										// attr empty means a plain DateTime column rather than a
 										// calculated one.
@@ -287,30 +263,30 @@ namespace galrarix.Service.Contract
 											tmpLine.Append("\"" + EncJS(r.cell[cnt].value.ToString()) + "\"");
 											continue;
 										}
-										if (c.attr.Equals(galrarix.Query.Command.OutputCalcFunc.CalendarMonthFirstDay.ToString()))
+										if (c.attr.Equals(galrarix.Query.Command.OutputCalcFunc.DateYearMonth.ToString()))
 										{
 											// For example a value "2020/3" is written as "2020Q3".
 											tmpLine.Append("\"" + EncJS(r.cell[cnt].value.ToString().Replace("/", "Q")) + "\"");
 											continue;
 										}
-										if (c.attr.Equals(galrarix.Query.Command.OutputCalcFunc.WeekNumber.ToString()))
+										if (c.attr.Equals(galrarix.Query.Command.OutputCalcFunc.DateWeek.ToString()))
 										{
 											// A week number such as 7 is written as "1900W07",
 											// padded to two digits by the {0:00} format.
 											tmpLine.Append("\"" + EncJS("1900W" + string.Format("{0:00}", r.cell[cnt].value)) + "\"");
 											continue;
 										}
-										if (c.attr.Equals(galrarix.Query.Command.OutputCalcFunc.YearWeekFirstDay.ToString()))
+										if (c.attr.Equals(galrarix.Query.Command.OutputCalcFunc.DateWeek.ToString()))
 										{
 											tmpLine.Append("\"" + EncJS("1900W" + string.Format("{0:00}", r.cell[cnt].value)) + "\"");
 											continue;
 										}
-										if (c.attr.Equals(galrarix.Query.Command.OutputCalcFunc.YearWeekLastDay.ToString()))
+										if (c.attr.Equals(galrarix.Query.Command.OutputCalcFunc.DateWeek.ToString()))
 										{
 											tmpLine.Append("\"" + EncJS("1900W" + string.Format("{0:00}", r.cell[cnt].value)) + "\"");
 											continue;
 										}
-										if (c.attr.Equals(galrarix.Query.Command.OutputCalcFunc.CalendarQuarterKey.ToString()))
+										if (c.attr.Equals(galrarix.Query.Command.OutputCalcFunc.DateYearQuarter.ToString()))
 										{
 											// A quarter key value v is written as "0000Qv".
 											tmpLine.Append("\"" + EncJS("0000Q" + r.cell[cnt].value) + "\"");
@@ -318,7 +294,6 @@ namespace galrarix.Service.Contract
 										}
 										else
 											continue;
-									case galrarix.Schema.Field.CalDataTypeBase.Bool:
 										if (tmpLine.Length > 0) tmpLine.Append(",");
 										tmpLine.Append(galrarix.Library.Strings.FormatObject(r.cell[cnt].value));
 										continue;

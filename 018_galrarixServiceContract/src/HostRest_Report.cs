@@ -152,7 +152,7 @@ namespace galrarix.Service.Contract
                         galrarix.Query.Publish.Report.DefaultType reportType = restQueryDetails.publishItem.report.defaultType;
 
                         // Cant perform a Writeback when in GridBasedExcel so force the type and log the type forced in the defaultTypeExt
-                        if (restQueryDetails.isWriteBackMode && reportType != galrarix.Query.Publish.Report.DefaultType.SilvelightExcel)
+                        if (restQueryDetails.isWriteBackMode && reportType != galrarix.Query.Publish.Report.DefaultType.SilverLight)
                         {
                             reportType = galrarix.Query.Publish.Report.DefaultType.Table;
                             restQueryDetails.publishItem.report.defaultTypeExt = "TableGrid";
@@ -226,11 +226,11 @@ namespace galrarix.Service.Contract
                             switch (rtype.ToLower().Trim())
                                 {
                                 case "silverlight":
-                                    reportType = galrarix.Query.Publish.Report.DefaultType.SilvelightExcel;
+                                    reportType = galrarix.Query.Publish.Report.DefaultType.SilverLight;
                                     break;
 
                                 case "tablesilverlight":
-                                    reportType = galrarix.Query.Publish.Report.DefaultType.SilvelightExcel;
+                                    reportType = galrarix.Query.Publish.Report.DefaultType.SilverLight;
                                     break;
 
                                 case "excel":
@@ -535,7 +535,7 @@ namespace galrarix.Service.Contract
 
                         if (Library.UrlParamValueGet("prepareAs", restQueryDetails.postCollection, "", true).Contains("PDF"))
                             {
-                            if (!typeIsCustomHtmlReport && reportType == galrarix.Query.Publish.Report.DefaultType.Table || reportType == galrarix.Query.Publish.Report.DefaultType.SilvelightExcel)
+                            if (!typeIsCustomHtmlReport && reportType == galrarix.Query.Publish.Report.DefaultType.Table || reportType == galrarix.Query.Publish.Report.DefaultType.SilverLight)
                                 {
                                 reportType = galrarix.Query.Publish.Report.DefaultType.TableBasic;
                                 }
@@ -691,7 +691,7 @@ namespace galrarix.Service.Contract
                                 reconnectURL = Library.RedirectBaseURL(restQueryDetails.baseURL, "Pivot", "query=" + EncUrl(restQueryDetails.queryCode), true);
                                 break;
                                 }
-                            case galrarix.Query.Publish.Report.DefaultType.SilvelightExcel:
+                            case galrarix.Query.Publish.Report.DefaultType.SilverLight:
                                 {
                                 reconnectURL = Library.RedirectBaseURL(restQueryDetails.baseURL, "TableSilverlight", "query=" + EncUrl(restQueryDetails.queryCode), true);
                                 break;
@@ -771,7 +771,7 @@ namespace galrarix.Service.Contract
                                                        tableTitle +
                                                        "</table>\r\n";
                                     }
-                                else if (restQueryDetails.overrideBackgroundColor.Length == 0 && restQueryDetails.publishItem.report.backcolorTitle == galrarix.Query.Publish.Color.Default && restQueryDetails.publishItem.report.backcolor == galrarix.Query.Publish.Color.BackTransparent)
+                                else if (restQueryDetails.overrideBackgroundColor.Length == 0 && restQueryDetails.publishItem.report.backcolorTitle == galrarix.Query.Publish.Color.Default && restQueryDetails.publishItem.report.backcolor == galrarix.Query.Publish.Color.Default)
                                     {
                                     promptTitleLabel = "<table id='promptTitleSection' class=\"prompt_title\" width='" + promptWidth + "' style=\"margin: {_topMargin} 0 0 0; border-style:none;\">\r\n" +
                                                        tableTitle +
@@ -864,7 +864,7 @@ namespace galrarix.Service.Contract
                                     }
                                 }
 
-                            if (restQueryDetails.publishItem.report.backcolor == galrarix.Query.Publish.Color.Default || restQueryDetails.publishItem.report.backcolor == galrarix.Query.Publish.Color.ReportDefault)
+                            if (restQueryDetails.publishItem.report.backcolor == galrarix.Query.Publish.Color.Default || restQueryDetails.publishItem.report.backcolor == galrarix.Query.Publish.Color.Default)
                                 {
                                 prompts += "<form class=\"" + customPromptClass + "\" id=\"promptForm\" autocomplete='off' style=\"" + customPromptStyle + "background:#F7F7F7;" + customPromptStyle + "\" data-role='scroller' data-elastic='false' >\r\n";
                                 }
@@ -901,7 +901,7 @@ namespace galrarix.Service.Contract
                                 if (filterItem.name.Length != 0 )
                                     {
 
-                                    if (filterItem.attributes.behaviour == galrarix.Query.Command.FilterBehaviour.ShowHidePrompts)
+                                    if (filterItem.attributes.behaviour == galrarix.Query.Command.FilterBehaviour.None)
                                         { 
                                         hideFilterPrompt = true;
 
@@ -1024,7 +1024,7 @@ namespace galrarix.Service.Contract
                                         filterValue2 = galrarix.Query.Library.Filter.ResolveRelativeDatesAndPeriods(filterItem, filterValue2, restQueryDetails.security.cultureCode);
                                         }
 
-                                    if (filterItem.attributes.behaviour != Query.Command.FilterBehaviour.ShowHidePrompts)
+                                    if (filterItem.attributes.behaviour != Query.Command.FilterBehaviour.None)
                                         {
                                         if (filterValue.Contains("{@") && filterValue.Contains("}"))
                                             {
@@ -2405,7 +2405,7 @@ namespace galrarix.Service.Contract
                             reportPromptSchema = reportPromptSchema.Replace("/*_promptCollapseByDefault*/", "PromptsExpandCollapse();");
                             }
 
-                        if (reportType == galrarix.Query.Publish.Report.DefaultType.SilvelightExcel)
+                        if (reportType == galrarix.Query.Publish.Report.DefaultType.SilverLight)
                             {
                             reportPromptSchema = reportPromptSchema.Replace("{_silverlightMode}", "true");
                             }
@@ -2459,7 +2459,7 @@ namespace galrarix.Service.Contract
                             {
                             case galrarix.Query.Publish.Report.DefaultType.Table:
                             case galrarix.Query.Publish.Report.DefaultType.TableBasic:
-                            case galrarix.Query.Publish.Report.DefaultType.SilvelightExcel:
+                            case galrarix.Query.Publish.Report.DefaultType.SilverLight:
                                 {
                                 if (!restQueryDetails.publishItem.report.showPrompts)
                                     { 
@@ -2685,7 +2685,7 @@ namespace galrarix.Service.Contract
                                 reportPromptSchema = reportPromptSchema.Replace("{_promptHeight}", reportAreaHeight);
                                 break;
                                 }
-                            case galrarix.Query.Publish.Report.DefaultType.SilvelightExcel:
+                            case galrarix.Query.Publish.Report.DefaultType.SilverLight:
                                 {
                                 if (restQueryDetails.publishItem.silverLight.height > 0 && restQueryDetails.overrideHeight.Length == 0)
                                     {
@@ -2828,7 +2828,7 @@ namespace galrarix.Service.Contract
                                 case galrarix.Query.Publish.Report.DefaultType.Atom:
                                     return MessageError("Atom not supported with prompts yet", "");
 
-                                case galrarix.Query.Publish.Report.DefaultType.SilvelightExcel:
+                                case galrarix.Query.Publish.Report.DefaultType.SilverLight:
                                     return TableSilverlight();
                                 }
 

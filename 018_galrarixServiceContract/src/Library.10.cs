@@ -316,13 +316,13 @@ namespace galrarix.Service.Contract
 			Library.ColoursGet(qdt, qdt.publishItem.table.style.ToString(), out backCol, out foreCol);
 			// Plain style with alternating rows turns off the row style in the template's script
 			// flag.
-			if (qdt.publishItem.table.style == galrarix.Query.Publish.ReportStyle.plain && qdt.publishItem.table.alternatingRow == 1)
+			if (qdt.publishItem.table.style == galrarix.Query.Publish.ReportStyle.Default && qdt.publishItem.table.alternatingRow == 1)
 			{
 				rowSytleApply = "false";
 			}
 
 			//grey-solid7
-			if (qdt.publishItem.table.headerRowBackcolor == Color.grey6 && qdt.baseURL.Contains("&style=") && qdt.baseURL.Contains("grey") && qdt.baseURL.Contains("-solid7"))
+			if (qdt.publishItem.table.headerRowBackcolor == Color.Grey && qdt.baseURL.Contains("&style=") && qdt.baseURL.Contains("grey") && qdt.baseURL.Contains("-solid7"))
 			{
 				backCol = "#707070";
 				foreCol = "#FFFFFF";
@@ -355,7 +355,7 @@ namespace galrarix.Service.Contract
 			Library.ColoursGet(qdt, qdt.publishItem.table.style2.ToString(), out backCol2, out foreCol2);
 
 			//grey-solid7
-			if (qdt.publishItem.table.headerRowBackcolor == Color.grey6 && qdt.baseURL.Contains("&style=") && qdt.baseURL.Contains("grey") && qdt.baseURL.Contains("-solid7"))
+			if (qdt.publishItem.table.headerRowBackcolor == Color.Grey && qdt.baseURL.Contains("&style=") && qdt.baseURL.Contains("grey") && qdt.baseURL.Contains("-solid7"))
 			{
 				backCol2 = "#606060";
 				foreCol2 = "#FFFFFF";
@@ -363,7 +363,7 @@ namespace galrarix.Service.Contract
 
 			// Plain style2 without alternating rows clears the normal-row placeholders, whatever
 			// colours ColoursGet returned.
-			if (qdt.publishItem.table.style2 == galrarix.Query.Publish.ReportStyle.plain && qdt.publishItem.table.alternatingRow == 0)
+			if (qdt.publishItem.table.style2 == galrarix.Query.Publish.ReportStyle.Default && qdt.publishItem.table.alternatingRow == 0)
 			{
 				tableHtmlTemplate = tableHtmlTemplate.Replace("/*_rowNormalBackColor*/", "");
 				//Note used for highlight colours when isTable === false
@@ -464,7 +464,7 @@ namespace galrarix.Service.Contract
 
 			// Dark total rows, and white9, get light top and bottom borders so the lines stay
 			// visible. Other colours clear these placeholders.
-			if (qdt.publishItem.table.totalRowBackcolor.ToString().Contains("Dark") || qdt.publishItem.table.totalRowBackcolor == Color.white9)
+			if (qdt.publishItem.table.totalRowBackcolor.ToString().Contains("Dark") || qdt.publishItem.table.totalRowBackcolor == Color.White)
 			{
 				tableHtmlTemplate = tableHtmlTemplate.Replace("/*_totalRowLineTopColor*/", "border-top-color:#F6F6F6;");
 				tableHtmlTemplate = tableHtmlTemplate.Replace("/*_totalRowLineBotColor*/", "border-bottom-color:#F6F6F6;");
@@ -532,7 +532,7 @@ namespace galrarix.Service.Contract
 			ColoursGet(qdt, qdt.publishItem.table.headerRowBackcolor.ToString(), out backColBody, out foreColBody);
 
 			//white-solid7
-			if (qdt.publishItem.table.headerRowBackcolor == Color.grey1 && qdt.baseURL.Contains("&style="))
+			if (qdt.publishItem.table.headerRowBackcolor == Color.Grey && qdt.baseURL.Contains("&style="))
 			{
 				if (qdt.baseURL.Contains("white") && qdt.baseURL.Contains("-solid7") || qdt.baseURL.Contains("tmp2"))
 				{
@@ -568,20 +568,13 @@ background-position: 0px 0px;
 				// configBarStyle Replace after the switch no longer finds the placeholder.
 				switch (qdt.publishItem.table.headerRowBackcolor)
 				{
-					case galrarix.Query.Publish.Color.invisible:
+					case galrarix.Query.Publish.Color.Default:
 						{
 							headerRowToneSection = "";
 						}
 						break;
-					case galrarix.Query.Publish.Color.white1:
-					case galrarix.Query.Publish.Color.white2:
-					case galrarix.Query.Publish.Color.white3:
-					case galrarix.Query.Publish.Color.white4:
-					case galrarix.Query.Publish.Color.white5:
-					case galrarix.Query.Publish.Color.white6:
-					case galrarix.Query.Publish.Color.white7:
-					case galrarix.Query.Publish.Color.white8:
-					case galrarix.Query.Publish.Color.grey1:
+					case galrarix.Query.Publish.Color.White:
+					case galrarix.Query.Publish.Color.Grey:
 						{
 							headerRowStyle = "background-color:" + backColBody + @";
 color:" + foreColBody + @";

@@ -150,7 +150,7 @@ namespace galrarix.Service.Contract
 					// Check that there are some filters before we enable the tab
 					foreach ( galrarix.Query.Command.FilterItem _filtItem in queryCommand.filter.items )
 					{
-						if ( _filtItem.attributes.behaviour != galrarix.Query.Command.FilterBehaviour.AlwaysHideNeverPrompt) // Skip mandatory hidden filters
+						if ( _filtItem.attributes.behaviour != galrarix.Query.Command.FilterBehaviour.Hide) // Skip mandatory hidden filters
 						{
 							if ( _filtItem.name.Length == 0)
 							{
@@ -166,7 +166,7 @@ namespace galrarix.Service.Contract
 								// name.
 								_filtItem.name = _lookupCode.Replace("flt","");
 							}
-							if ( _filtItem.attributes.behaviour != galrarix.Query.Command.FilterBehaviour.AlwaysHideNeverPrompt)
+							if ( _filtItem.attributes.behaviour != galrarix.Query.Command.FilterBehaviour.Hide)
 							{
 								// A filter counts only if it has no subquery, or its subquery is
 								// for lookup or restricts lookup values. Keep this rule identical
@@ -437,10 +437,7 @@ namespace galrarix.Service.Contract
 						{
 							switch ( _column.dataTypeBase )
 							{
-								case galrarix.Schema.Field.CalDataTypeBase.Char:
-								case galrarix.Schema.Field.CalDataTypeBase.List:
-								case galrarix.Schema.Field.CalDataTypeBase.LongText:
-								case galrarix.Schema.Field.CalDataTypeBase.Memo:
+								case galrarix.Schema.Field.CalDataTypeBase.String:
 								case galrarix.Schema.Field.CalDataTypeBase.Date:
 								case galrarix.Schema.Field.CalDataTypeBase.None:
 									break;
@@ -465,7 +462,6 @@ namespace galrarix.Service.Contract
 										}
 									}
 									break;
-								case galrarix.Schema.Field.CalDataTypeBase.Date:
 									if ( _column.format.fDate.Active() )
 									{
 										// A .NET composite format such as "{0:dd/MM/yyyy}" is
@@ -587,7 +583,7 @@ namespace galrarix.Service.Contract
 				rs.column.Add( new galrarix.Query.Data.ColumnItem( "urlLookupDataSourceJsonArray", "urlLookupDataSourceJsonArray" ) );
 				foreach ( galrarix.Query.Command.FilterItem _filter in queryCommand.filter.items )
 				{
-					if ( _filter.attributes.behaviour != galrarix.Query.Command.FilterBehaviour.AlwaysHideNeverPrompt )
+					if ( _filter.attributes.behaviour != galrarix.Query.Command.FilterBehaviour.Hide )
 					{
 						if (_filter.name.Length == 0)
 						{
@@ -599,7 +595,7 @@ namespace galrarix.Service.Contract
 							string _lookupCode = UrlParamValueGet( "lookupcode", "" );
 							_filter.name = _lookupCode.Replace( "flt", "" );
 						}
-						if ( _filter.attributes.behaviour != galrarix.Query.Command.FilterBehaviour.AlwaysHideNeverPrompt)
+						if ( _filter.attributes.behaviour != galrarix.Query.Command.FilterBehaviour.Hide)
 						{
 							if ( !_filter.attributes.SubQueryActive() || _filter.attributes.SubQueryIsForLookup() || _filter.attributes.SubQueryIsRestrictsLookupValues() ) // Skip filters with a subquery that is only for data lookup
 							{
@@ -682,7 +678,6 @@ namespace galrarix.Service.Contract
 									case galrarix.Schema.Field.CalDataType.Date:
 										sLookup = RedirectBaseURL( sLookup, "LookupDate" );					// same as usual lookup but with a date calendar as the default
 										break;
-									case galrarix.Schema.Field.CalDataType.DateTime:
 									case galrarix.Schema.Field.CalDataType.DateTime:
 										sLookup = RedirectBaseURL( sLookup, "LookupDate" );				    // same as usual lookup but with a date calendar as the default
 										break;

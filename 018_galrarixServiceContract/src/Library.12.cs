@@ -117,11 +117,11 @@ namespace galrarix.Service.Contract
 											string fltVal=UrlParamValueGet(tagFlt, qdt.postCollection, "", true);
 											if (fltVal.Length == 0) fltVal=UrlParamValueGet(tagFltDescr, qdt.postCollection, "", true);
 											if (fltVal.Trim().Length == 0) continue;
-											if (fld.dataTypeBase==galrarix.Schema.Field.CalDataTypeBase.Number || fld.dataType==galrarix.Schema.Field.CalDataType.Scaler || fld.dataType==galrarix.Schema.Field.CalDataType.Formatted3 || fld.dataType==galrarix.Schema.Field.CalDataType.HugeInteger || fld.dataType==galrarix.Schema.Field.CalDataType.MemoryPointer || fld.dataType==galrarix.Schema.Field.CalDataType.Binary) continue;
+											if (fld.dataTypeBase==galrarix.Schema.Field.CalDataTypeBase.Number || fld.dataType==galrarix.Schema.Field.CalDataType.Decimal || fld.dataType==galrarix.Schema.Field.CalDataType.Decimal || fld.dataType==galrarix.Schema.Field.CalDataType.Integer || fld.dataType==galrarix.Schema.Field.CalDataType.Binary || fld.dataType==galrarix.Schema.Field.CalDataType.Binary) continue;
 											if (fld.dataType==galrarix.Schema.Field.CalDataType.Period) {
 												bool isPeriod=galrarix.Library.Data.IsPeriod(fltVal) || fltVal.StartsWith("PERIOD");
 												if (!isPeriod) continue;
-											} else if (fld.dataType==galrarix.Schema.Field.CalDataType.Lapsed || fld.dataType==galrarix.Schema.Field.CalDataType.Time) {
+											} else if (fld.dataType==galrarix.Schema.Field.CalDataType.Time || fld.dataType==galrarix.Schema.Field.CalDataType.Time) {
 												bool isTime=galrarix.Library.Data.IsTime(fltVal);
 												if (!isTime) continue;
 											}else if (fld.dataTypeBase==galrarix.Schema.Field.CalDataTypeBase.Date) {
@@ -197,7 +197,7 @@ namespace galrarix.Service.Contract
 							if (firstField.Length == 0 && qdt.dataResults.column.items[0].dataTypeBase==galrarix.Schema.Field.CalDataTypeBase.String)
 								qdt.dataResults.row.items[0].cell[0].value="<blank>"; //have to have something other wise tabulator shoots flames through the keyboard...
 						}
-						if (!firstField.Equals("<ALL>") && !lk._isSuperFieldLookup && !lk.filterWasFixedLookup && lk.lookupCategoryWas!=galrarix.Schema.Field.ItemLookupCategory.keysfixed) {
+						if (!firstField.Equals("<ALL>") && !lk._isSuperFieldLookup && !lk.filterWasFixedLookup && lk.lookupCategoryWas!=galrarix.Schema.Field.ItemLookupCategory.FieldList) {
                             //1st value block if possible
 							bool singleValOnly=false;
 							try {
@@ -398,7 +398,7 @@ namespace galrarix.Service.Contract
 							//necessary to disable query filter warning of a missing value
 							galrarix.Query.Command.FilterItem newFilter=new galrarix.Query.Command.FilterItem(filterDriverPath, galrarix.Query.Command.FilterOperator.Equal, "<ALL>");
 							newFilter.op = galrarix.Query.Command.FilterOperator.Equal;
-							newFilter.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.SiblingSetting;
+							newFilter.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.None;
 							newFilter.name = galrarix.Library.Strings.CodeGroomForInvalidChars(filterDriverPath);
 							lookupQueryItem.filter.Add(newFilter);
 							if (filterDriverParms.Length > 0) filterDriverParms += ",";

@@ -650,7 +650,7 @@ namespace galrarix.Service.Contract
       //if no colour is mapped with names, continue to return colour: numerical value after prefix
       switch ((int)dataColor)
       {
-        case (int)ChartDataColors.ByYear:
+        case (int)ChartDataColors.Default:
           //blue
           switch (series)
           {
@@ -687,7 +687,6 @@ namespace galrarix.Service.Contract
               break;
           }
           break;
-        case (int)ChartDataColors.ByTerritory:
           //grayish
           switch (series)
           {
@@ -720,7 +719,6 @@ namespace galrarix.Service.Contract
               break;
           }
           break;
-        case (int)ChartDataColors.ByMonth:
           //pink
           switch (series)
           {
@@ -753,7 +751,6 @@ namespace galrarix.Service.Contract
               break;
           }
           break;
-        case (int)ChartDataColors.ByCategory:
           //category
           switch (series)
           {
@@ -786,7 +783,6 @@ namespace galrarix.Service.Contract
               break;
           }
           break;
-        case (int)ChartDataColors.Classic:
           //classic: blue, red, green, yellow, purple-ish, gray, etc.
           switch (series)
           {

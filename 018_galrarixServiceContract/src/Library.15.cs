@@ -453,7 +453,7 @@ namespace galrarix.Service.Contract
                     }
                     switch (layoutItem.reportType)
                     {
-                        case galrarix.Query.Publish.LayoutItem.ReportType.Auto:
+                        case galrarix.Query.Publish.LayoutItem.ReportType.Default:
                             string reportType = layoutItem.ReportTypeGet(false);
                             if (reportType.Equals("PageHTML", StringComparison.OrdinalIgnoreCase))
                             {
@@ -565,10 +565,10 @@ namespace galrarix.Service.Contract
                         case galrarix.Query.Publish.LayoutItem.ReportType.TableCustom:
                             urlCurrent += "TableCustom";
                             break;
-                        case galrarix.Query.Publish.LayoutItem.ReportType.TableSilverlight:
+                        case galrarix.Query.Publish.LayoutItem.ReportType.SilverLight:
                             urlCurrent += "TableSilverlight";
                             break;
-                        case galrarix.Query.Publish.LayoutItem.ReportType.TableExcel:
+                        case galrarix.Query.Publish.LayoutItem.ReportType.Excel:
                             urlCurrent += "TableExcel";
                             break;
                         default:
@@ -594,7 +594,7 @@ namespace galrarix.Service.Contract
                         urlCurrent = "{*Url.Entry.Form:" + layoutItem.source + "}";
                     }
                     break;
-                case galrarix.Query.Publish.LayoutItem.SourceType.Html:
+                case galrarix.Query.Publish.LayoutItem.SourceType.Other:
                     if (layoutItem.SourceTypeGet().Equals("DashPage", StringComparison.OrdinalIgnoreCase))
                     {
                         urlCurrent = "{*Url.DashPage:" + layoutItem.source.Trim() + "}";

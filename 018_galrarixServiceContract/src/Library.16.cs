@@ -138,7 +138,7 @@ namespace galrarix.Service.Contract
             //-------------------------
             string prepareAs = UrlParamValueGet("prepareAs", qdt.postCollection, "", true);
             //-------------------------
-            if (publishItem.layout.style == Layout.Style.Section)
+            if (publishItem.layout.style == Layout.Style.Dashboard)
             {
                 //Code to build
                 string showOverlayForm = "";
@@ -205,8 +205,8 @@ namespace galrarix.Service.Contract
                             }
                             else
                             {
-                                if (sectionIndex == 0 && !layoutItem.onSubmit && !layoutItem.refreshOnSubmit && layoutItem.reportType == LayoutItem.ReportType.Detail
-                                       && layoutItem.sourceType == LayoutItem.SourceType.Query && layoutItem.source.Equals(qdt.queryCode))
+                                if (sectionIndex == 0 && !layoutItem.onSubmit && !layoutItem.refreshOnSubmit && layoutItem.reportType == LayoutItem.ReportType.Table
+                                       && layoutItem.sourceType == LayoutItem.SourceType.Report && layoutItem.source.Equals(qdt.queryCode))
                                 {
                                     layoutItem.height = 1;
                                 }
@@ -320,7 +320,7 @@ namespace galrarix.Service.Contract
                             layoutItem.height = 0;
                             layoutItem.showScrollBars = false;
 
-                            if (!setCustomCss && layoutItem.sourceType == LayoutItem.SourceType.Query && layoutItem.reportType == LayoutItem.ReportType.Detail)
+                            if (!setCustomCss && layoutItem.sourceType == LayoutItem.SourceType.Report && layoutItem.reportType == LayoutItem.ReportType.Table)
                             {
                                 setCustomCss = true;
 
@@ -547,7 +547,7 @@ namespace galrarix.Service.Contract
                     body = body + "IFramePoling();\r\n";
                 }
                 body = body + ResourceGetText("iFrameResizeDashboard.js");
-                if (publishItem.layout.style == Layout.Style.Section)
+                if (publishItem.layout.style == Layout.Style.Dashboard)
                 {
                     //Section layout ensure width resize works with Kendo resize
                     string kendoResize = "\r\ntry {\r\n    window.addEventListener('resize',ScreenResize);\r\n    window.addEventListener('orientationchange',ScreenResize);\r\n    ScreenResize();\r\n}\r\ncatch(err) {console.log('xxx');}\r\nfunction ScreenWidthGet() {\r\n    var docWidth =  parseInt(window.innerWidth || document.documentElement.clientWidth || document.body.clientWidth);\r\n    if( /*_apple*/ ) { //Apple orientation width stuffed\r\n        var ori=window.orientation;var width=0;\r\n        if( ori==90 || ori==-90) { if( screen.width > screen.height ) {width= screen.width;} }\r\n        else { if( screen.width < screen.height ) {width= screen.width;} } \r\n        if( width>0 && width<docWidth) return width;\r\n    }\r\n    return docWidth;\r\n}\r\nfunction ScreenResize() {\r\n    try {\r\n        var docWidth = ScreenWidthGet();\r\n\r\n        if( docWidth>0 && docWidth<=800 ) {\r\n            $('td[sl-role=^cell^]').css('display','block');\r\n            //$('body').css('background-color','yellow');\r\n        }\r\n        else {\r\n            $('td[sl-role=^cell^]').css('display','');\r\n        }\r\n    }\r\n    catch(err) {}\r\n}\r\n".Replace("^", "\"");
@@ -660,7 +660,7 @@ namespace galrarix.Service.Contract
                     layoutTab = layoutTab.Replace("/*_overrideTabFontSize*/", "font-size: " + publishItem.layout.fontSize.ToString() + "px;");
                 }
 
-                if (publishItem.layout.backcolor != Color.Empty) //If cusomer color override
+                if (publishItem.layout.backcolor != Color.Default) //If cusomer color override
                 {
                     ColoursGet(qdt, qdt.publishItem.layout.backcolor, out backColor, out foreColor);
                     if (backColor.Length > 0)

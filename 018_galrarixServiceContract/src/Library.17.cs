@@ -122,8 +122,8 @@ namespace galrarix.Service.Contract
                   foreach (galrarix.Schema.Product.Item prodItem in core.product.items)
                   {
                     if (prodItem.IsSystem() == false
-                      && prodItem.licenceType != galrarix.Schema.Product.Item.LicenceTypeInternal.Subscription
-                      && prodItem.licenceType != galrarix.Schema.Product.Item.LicenceTypeInternal.Trial
+                      && prodItem.licenceType != galrarix.Schema.Product.Item.LicenceTypeInternal.Distributed
+                      && prodItem.licenceType != galrarix.Schema.Product.Item.LicenceTypeInternal.Demo
                       && prodItem.licence.isLicenced == true
                       && prodItem.licence.isValid == true
                       && prodItem.licence.isExpired == false)
@@ -236,14 +236,12 @@ namespace galrarix.Service.Contract
 
         switch ((int)outputType)
         {
-          case (int)galrarix.Query.Publish.OutputType.Json:
-          case (int)galrarix.Query.Publish.OutputType.JsonColumn:
+          case (int)galrarix.Query.Publish.OutputType.Table:
             {
               topValue = qdt.publishItem.feed.rowLimit;
               break;
             }
 
-          case (int)galrarix.Query.Publish.OutputType.Table:
             {
               showTitle = qdt.publishItem.table.showTitle || qdt.drillId.Length > 0;
               showDesc = qdt.publishItem.table.showDescription && qdt.drillId.Length == 0;
@@ -270,7 +268,7 @@ namespace galrarix.Service.Contract
               break;
             }
 
-          case (int)galrarix.Query.Publish.OutputType.ExcelBook:
+          case (int)galrarix.Query.Publish.OutputType.Excel:
             {
               showTitle = qdt.publishItem.excel.showTitle || qdt.drillId.Length > 0;
               showDesc = qdt.publishItem.excel.showDescription && qdt.drillId.Length == 0;

@@ -81,22 +81,22 @@ namespace galrarix.Service.Contract {
       // prefer-all-total requests fall back to Summarise. Summarise matches no case below and
       // emits no aggregate.
       if( dataTypeBase!=CalDataTypeBase.Number ) {
-        if( (showTotalItem==OutputShowTotal.Default) || (showTotalItem==OutputShowTotal.OnFooter) || (showTotalItem==OutputShowTotal.Average) || (showTotalItem==OutputShowTotal.PreferAllTotal) ) {
-          showTotalItem = OutputShowTotal.Summarise;
+        if( (showTotalItem==OutputShowTotal.Auto) || (showTotalItem==OutputShowTotal.@true) || (showTotalItem==OutputShowTotal.Average) || (showTotalItem==OutputShowTotal.Auto) ) {
+          showTotalItem = OutputShowTotal.Sum;
         }
       } else {
         // Money columns with no explicit total setting default to an average instead of a sum.
-        if( (dataType==CalDataType.Currency) && (oi.showTotal==OutputShowTotal.Default) && (showTotalItem==OutputShowTotal.Default) ) {
+        if( (dataType==CalDataType.Currency) && (oi.showTotal==OutputShowTotal.Auto) && (showTotalItem==OutputShowTotal.Auto) ) {
           showTotalItem = OutputShowTotal.Average;
         }
         try {
-          if( showTotalItem==OutputShowTotal.Default ) {
+          if( showTotalItem==OutputShowTotal.Auto ) {
             string coldisplayname = galrarix.Query.Library.Output.GetCaption(queryItem, oi);
             if( coldisplayname.Length>0 ) {
               // Numeric columns whose caption looks like an identifier, number, price or
               // percentage are not summed by default, since a total of such values means nothing.
               if( coldisplayname.EndsWith(" ID", StringComparison.OrdinalIgnoreCase) || coldisplayname.EndsWith(" No.", StringComparison.OrdinalIgnoreCase) || coldisplayname.EndsWith(" No", StringComparison.OrdinalIgnoreCase) || coldisplayname.EndsWith("Price", StringComparison.OrdinalIgnoreCase) || coldisplayname.EndsWith("%", StringComparison.OrdinalIgnoreCase) ) {
-                showTotalItem = OutputShowTotal.Summarise;
+                showTotalItem = OutputShowTotal.Sum;
               }
             }
           }
@@ -125,7 +125,7 @@ namespace galrarix.Service.Contract {
           aggreDefs = aggreDefs+"{ field:\""+colKey+"\", aggregate: \"count\" }";
           break;
 
-        case OutputShowTotal.Default: case OutputShowTotal.OnFooter: case OutputShowTotal.PreferAllTotal:
+        case OutputShowTotal.Auto: case OutputShowTotal.@true: 
           aggf = ",aggregates:[\"sum\"],groupFooterTemplate: \"#:kendo.format('{0:"+format2+"}', sum)#\"";
           if( cssAlgn.Length>0 ) {
             aggf += ",footerAttributes: {\"class\": \"table-footer-cell "+cssAlgn+"\"}";
@@ -541,7 +541,7 @@ namespace galrarix.Service.Contract {
           }
           break;
 
-        case CalDataType.Integer: case CalDataType.Smallint: case CalDataType.Decimal: case CalDataType.Currency:
+        case CalDataType.Integer: case CalDataType.Decimal: case CalDataType.Currency:
           if( col.format!=null && col.format.fNumber!=null && col.format.fNumber.Active() ) {
             if( m.MemberValue is string ) { string v = m.MemberValue.ToString();
               if( Data.IsNumeric(v)==false ) { return v; }

@@ -28,7 +28,7 @@ namespace galrarix.Service.Contract
         {
             // Batch index 0 marks the primary entry; further entries start at 2.
             QueryDetailsStatus returnCode = _EntryDetailsGet(core, edt, closeSession, isProcess, isDataGrid, isSecurityOnly, 0, false);
-            if (returnCode == QueryDetailsStatus.ok)
+            if (returnCode == QueryDetailsStatus.Ok)
             {
                 if (edt.postBufferBatchOther.Length > 0)
                 { // there are more batch entries to be serviced, process them. postBufferBatchOther
@@ -75,7 +75,7 @@ namespace galrarix.Service.Contract
                         }
 
                         QueryDetailsStatus returnCode2 = _EntryDetailsGet(core, edt_batch, closeSession, isProcess, isDataGrid, isSecurityOnly, batchIndex, false);
-                        if (returnCode2 != QueryDetailsStatus.ok)
+                        if (returnCode2 != QueryDetailsStatus.Ok)
                         {
                             // The first failing entry ends the batch with its status; items
                             // already added stay in dataBatch.

@@ -321,7 +321,7 @@ public partial class Library
                 return QueryDetailsStatus.Ok;
             }
 
-            if (process.Validate(edt.security.userDetails.userSessionID, edt.queryItem, galrarix.Query.ValidLevel.Best, galrarix.Query.ValidDetails.None) == false) {
+            if (process.Validate(edt.security.userDetails.userSessionID, edt.queryItem, galrarix.Query.ValidLevel.All, galrarix.Query.ValidDetails.None) == false) {
                 edt.errorMessage = "Invalid details on Entry Form: " + edt.queryItem.status.message;
                 return QueryDetailsStatus.InvalidQuery;
             }
@@ -423,7 +423,7 @@ public partial class Library
                     }
 
                     if (changesMade == true) {
-                        if (process.Validate(edt.security.userDetails.userSessionID, qryTemp, galrarix.Query.ValidLevel.Best, galrarix.Query.ValidDetails.None) == true) {
+                        if (process.Validate(edt.security.userDetails.userSessionID, qryTemp, galrarix.Query.ValidLevel.All, galrarix.Query.ValidDetails.None) == true) {
                             galrarix.Types.Writeback.DisplayList displayListTemp;
 
                             if (edt.writeback.GetDisplayList(edt.security.userDetails.userSessionID, qryTemp, out displayListTemp) == true) {
@@ -493,7 +493,7 @@ public partial class Library
                                 tempValue = "";
                                 if (x.defaultValue.Length > 0) {
                                     tempValue = x.defaultValue;
-                                } else if (x.isNullable == false && x.dataTypeBase == Schema.Field.CalDataTypeBase.NumberInteger) {
+                                } else if (x.isNullable == false && x.dataTypeBase == Schema.Field.CalDataTypeBase.Number) {
                                     if (x.isIdentity == true) {
                                         // If the PK is alway make it -1
                                         tempValue = "-1";
@@ -567,7 +567,7 @@ public partial class Library
                                     } else {
                                         // For new records set the default value
                                         string defaultValue = x.defaultValue;
-                                        if (defaultValue.Length == 0 && x.isNullable == false && x.dataTypeBase == Schema.Field.CalDataTypeBase.NumberInteger) {
+                                        if (defaultValue.Length == 0 && x.isNullable == false && x.dataTypeBase == Schema.Field.CalDataTypeBase.Number) {
                                             defaultValue = "0";
                                         }
                                         record.fields[findCell].value = defaultValue;
@@ -663,7 +663,7 @@ public partial class Library
                         galrarix.Query.Command.OutputItem tempOutput = new Query.Command.OutputItem(temp2);
                         if (x.dataTypeBase == Schema.Field.CalDataTypeBase.String) {
                             tempOutput.attributes.nulls = true;
-                        } else if (x.dataTypeBase == Schema.Field.CalDataTypeBase.NumberInteger) {
+                        } else if (x.dataTypeBase == Schema.Field.CalDataTypeBase.Number) {
                             tempOutput.attributes.nulls = true;
                         }
                         findItem.output.Add( tempOutput );
@@ -779,7 +779,7 @@ public partial class Library
                                                         findCell++;
                                                         tempFind = "{" + x.codePath + "}";
                                                         if (writebackRecLockExpression.Contains(tempFind) == true) {
-                                                            if (writebackRecLockExpression.Contains("\"" + tempFind + "\"") == false && writebackRecLockExpression.Contains("'" + tempFind + "'") == false && x.dataTypeBase != Schema.Field.CalDataTypeBase.NumberInteger) {
+                                                            if (writebackRecLockExpression.Contains("\"" + tempFind + "\"") == false && writebackRecLockExpression.Contains("'" + tempFind + "'") == false && x.dataTypeBase != Schema.Field.CalDataTypeBase.Number) {
                                                                 writebackRecLockExpression = writebackRecLockExpression.Replace(tempFind, "\"" + x.defaultValue + "\"");
                                                             } else {
                                                                 writebackRecLockExpression = writebackRecLockExpression.Replace(tempFind, x.defaultValue);
@@ -797,7 +797,7 @@ public partial class Library
                                                             findCell++;
                                                             tempFind = "{/" + x.description + "}";
                                                             if (writebackRecLockExpression.Contains(tempFind) == true) {
-                                                                if (writebackRecLockExpression.Contains("\"" + tempFind + "\"") == false && writebackRecLockExpression.Contains("'" + tempFind + "'") == false && x.dataTypeBase != Schema.Field.CalDataTypeBase.NumberInteger) {
+                                                                if (writebackRecLockExpression.Contains("\"" + tempFind + "\"") == false && writebackRecLockExpression.Contains("'" + tempFind + "'") == false && x.dataTypeBase != Schema.Field.CalDataTypeBase.Number) {
                                                                     writebackRecLockExpression = writebackRecLockExpression.Replace(tempFind, "\"" + x.defaultValue + "\"");
                                                                 } else {
                                                                     writebackRecLockExpression = writebackRecLockExpression.Replace(tempFind, x.defaultValue);

@@ -840,17 +840,17 @@ namespace galrarix.Service.Contract
                 if (_kendoLibraryActive)
                 {
                     if ( chartType.Equals ( "bar" ) ) {
-                        qdt.chartType = galrarix.Query.Publish.ChartType.Column;
+                        qdt.chartType = galrarix.Query.Publish.ChartType.Bar;
                         qdt.chartTypeExtended = "column";
                         qdt.chartIsKendo = true;
                         qdt.chartTypeSet = true;
                     } else if ( chartType.Equals ( "column" ) ) {
-                        qdt.chartType = galrarix.Query.Publish.ChartType.Column;
+                        qdt.chartType = galrarix.Query.Publish.ChartType.Bar;
                         qdt.chartTypeExtended = "column";
                         qdt.chartIsKendo = true;
                         qdt.chartTypeSet = true;
                     } else if ( chartType.Equals ( "column-stacked" ) ) {
-                        qdt.chartType = galrarix.Query.Publish.ChartType.Column;
+                        qdt.chartType = galrarix.Query.Publish.ChartType.Bar;
                         qdt.chartTypeExtended = "column-stacked";
                         qdt.chartIsKendo = true;
                         qdt.chartTypeSet = true;
@@ -905,37 +905,37 @@ namespace galrarix.Service.Contract
                     || chartType.Equals("bar-stacked")
                     || chartType.Equals("barstacked")
                     ) {
-                        qdt.chartType = galrarix.Query.Publish.ChartType.BarHorz;
+                        qdt.chartType = galrarix.Query.Publish.ChartType.Bar;
                         qdt.chartTypeExtended = "barhorz-stacked";
                         qdt.chartIsKendo = true;
                         qdt.chartTypeSet = true;
                     } else if (chartType.Equals("barhorz")) {
-                        qdt.chartType = galrarix.Query.Publish.ChartType.BarHorz;
+                        qdt.chartType = galrarix.Query.Publish.ChartType.Bar;
                         qdt.chartTypeExtended = "bar";
                         qdt.chartIsKendo = true;
                         qdt.chartTypeSet = true;
                     } else if (chartType.Equals("bar-horz")) {
-                        qdt.chartType = galrarix.Query.Publish.ChartType.BarHorz;
+                        qdt.chartType = galrarix.Query.Publish.ChartType.Bar;
                         qdt.chartTypeExtended = "bar";
                         qdt.chartIsKendo = true;
                         qdt.chartTypeSet = true;
                     } else if (chartType.Equals("scatter")) {
-                        qdt.chartType = galrarix.Query.Publish.ChartType.Column;
+                        qdt.chartType = galrarix.Query.Publish.ChartType.Bar;
                         qdt.chartTypeExtended = "scatter";
                         qdt.chartIsKendo = true;
                         qdt.chartTypeSet = true;
                     } else if (chartType.Equals("scatter-line")) {
-                        qdt.chartType = galrarix.Query.Publish.ChartType.Column;
+                        qdt.chartType = galrarix.Query.Publish.ChartType.Bar;
                         qdt.chartTypeExtended = "scatter-line";
                         qdt.chartIsKendo = true;
                         qdt.chartTypeSet = true;
                     } else if (chartType.Equals("scatterline")) {
-                        qdt.chartType = galrarix.Query.Publish.ChartType.Column;
+                        qdt.chartType = galrarix.Query.Publish.ChartType.Bar;
                         qdt.chartTypeExtended = "scatter-line";
                         qdt.chartIsKendo = true;
                         qdt.chartTypeSet = true;
                     } else if (chartType.Equals("bubble")) {
-                        qdt.chartType = galrarix.Query.Publish.ChartType.Column;
+                        qdt.chartType = galrarix.Query.Publish.ChartType.Bar;
                         qdt.chartTypeExtended = "bubble";
                         qdt.chartIsKendo = true;
                         qdt.chartTypeSet = true;
@@ -955,97 +955,97 @@ namespace galrarix.Service.Contract
                         qdt.chartIsKendo = true;
                         qdt.chartTypeSet = true;
                     }  else if (chartType.Equals("candlestick")) {
-                        qdt.chartType = galrarix.Query.Publish.ChartType.Column;
+                        qdt.chartType = galrarix.Query.Publish.ChartType.Bar;
                         qdt.chartTypeExtended = "candlestick";
                         qdt.chartIsKendo = true;
                         qdt.chartTypeSet = true;
                     } else if (chartType.Equals("radar")) {
-                        qdt.chartType = galrarix.Query.Publish.ChartType.Column;
+                        qdt.chartType = galrarix.Query.Publish.ChartType.Bar;
                         qdt.chartTypeExtended = "radar-line";
                         qdt.chartIsKendo = true;
                         qdt.chartTypeSet = true;
                     } else if (chartType.Equals("radarline")) {
-                        qdt.chartType = galrarix.Query.Publish.ChartType.Column;
+                        qdt.chartType = galrarix.Query.Publish.ChartType.Bar;
                         qdt.chartTypeExtended = "radar-line";
                         qdt.chartIsKendo = true;
                         qdt.chartTypeSet = true;
                     } else if ( chartType.Equals ( "radar-line" ) ) {
-                        qdt.chartType = galrarix.Query.Publish.ChartType.Column;
+                        qdt.chartType = galrarix.Query.Publish.ChartType.Bar;
                         qdt.chartTypeExtended = "radar-line";
                         qdt.chartIsKendo = true;
                         qdt.chartTypeSet = true;
                     } else if (chartType.Equals("radararea")) {
-                        qdt.chartType = galrarix.Query.Publish.ChartType.Column;
+                        qdt.chartType = galrarix.Query.Publish.ChartType.Bar;
                         qdt.chartTypeExtended = "radar-area";
                         qdt.chartIsKendo = true;
                         qdt.chartTypeSet = true;
                     } else if ( chartType.Equals ( "radar-area" ) ) {
-                        qdt.chartType = galrarix.Query.Publish.ChartType.Column;
+                        qdt.chartType = galrarix.Query.Publish.ChartType.Bar;
                         qdt.chartTypeExtended = "radar-area";
                         qdt.chartIsKendo = true;
                         qdt.chartTypeSet = true;
                     } else if (chartType.Equals("polar")) {
-                        qdt.chartType = galrarix.Query.Publish.ChartType.Column;
+                        qdt.chartType = galrarix.Query.Publish.ChartType.Bar;
                         qdt.chartTypeExtended = "polar";
                         qdt.chartIsKendo = true;
                         qdt.chartTypeSet = true;
                     } else if (chartType.Equals("polar-line")) {
-                        qdt.chartType = galrarix.Query.Publish.ChartType.Column;
+                        qdt.chartType = galrarix.Query.Publish.ChartType.Bar;
                         qdt.chartTypeExtended = "polar-line";
                         qdt.chartIsKendo = true;
                         qdt.chartTypeSet = true;
                     } else if (chartType.Equals("polarline")) {
-                        qdt.chartType = galrarix.Query.Publish.ChartType.Column;
+                        qdt.chartType = galrarix.Query.Publish.ChartType.Bar;
                         qdt.chartTypeExtended = "polar-line";
                         qdt.chartIsKendo = true;
                         qdt.chartTypeSet = true;
                     } else if (chartType.Equals("polar-area")) {
-                        qdt.chartType = galrarix.Query.Publish.ChartType.Column;
+                        qdt.chartType = galrarix.Query.Publish.ChartType.Bar;
                         qdt.chartTypeExtended = "polar-area";
                         qdt.chartIsKendo = true;
                         qdt.chartTypeSet = true;
                     } else if (chartType.Equals("polararea")) {
-                        qdt.chartType = galrarix.Query.Publish.ChartType.Column;
+                        qdt.chartType = galrarix.Query.Publish.ChartType.Bar;
                         qdt.chartTypeExtended = "polar-area";
                         qdt.chartIsKendo = true;
                         qdt.chartTypeSet = true;
                     } else if (chartType.Equals("funnel")) {
-                        qdt.chartType = galrarix.Query.Publish.ChartType.Column;
+                        qdt.chartType = galrarix.Query.Publish.ChartType.Bar;
                         qdt.chartTypeExtended = "funnel";
                         qdt.chartIsKendo = true;
                         qdt.chartTypeSet = true;
                     } else if (chartType.Equals("column-range")) {
-                        qdt.chartType = galrarix.Query.Publish.ChartType.Column;
+                        qdt.chartType = galrarix.Query.Publish.ChartType.Bar;
                         qdt.chartTypeExtended = "column-range";
                         qdt.chartIsKendo = true;
                         qdt.chartTypeSet = true;
                     } else if (chartType.Equals("columnrange")) {
-                        qdt.chartType = galrarix.Query.Publish.ChartType.Column;
+                        qdt.chartType = galrarix.Query.Publish.ChartType.Bar;
                         qdt.chartTypeExtended = "column-range";
                         qdt.chartIsKendo = true;
                         qdt.chartTypeSet = true;
                     } else if ( chartType.Equals ( "waterfall" ) ) {
-                        qdt.chartType = galrarix.Query.Publish.ChartType.Column;
+                        qdt.chartType = galrarix.Query.Publish.ChartType.Bar;
                         qdt.chartTypeExtended = "waterfall";
                         qdt.chartIsKendo = true;
                         qdt.chartTypeSet = true;
                     } else if ( chartType.Equals ( "waterfallhorz" ) ) {
-                        qdt.chartType = galrarix.Query.Publish.ChartType.BarHorz;
+                        qdt.chartType = galrarix.Query.Publish.ChartType.Bar;
                         qdt.chartTypeExtended = "waterfall-horz";
                         qdt.chartIsKendo = true;
                         qdt.chartTypeSet = true;
                     } else if (chartType.Equals("waterfall-horz")) {
-                        qdt.chartType = galrarix.Query.Publish.ChartType.BarHorz;
+                        qdt.chartType = galrarix.Query.Publish.ChartType.Bar;
                         qdt.chartTypeExtended = "waterfall-horz";
                         qdt.chartIsKendo = true;
                         qdt.chartTypeSet = true;
                     } else if (chartType.Equals("gantt")) {
-                        qdt.chartType = galrarix.Query.Publish.ChartType.Column;
+                        qdt.chartType = galrarix.Query.Publish.ChartType.Bar;
                         qdt.chartTypeExtended = "gantt";
                         qdt.chartIsKendo = true;
                         qdt.chartTypeSet = true;
                     } else if (chartType.Equals("bar2") || chartType.Equals("column2")){
-                    qdt.chartType = galrarix.Query.Publish.ChartType.Column;
+                    qdt.chartType = galrarix.Query.Publish.ChartType.Bar;
                     qdt.chartTypeExtended = "bar";
                     qdt.chartIsKendo = false;
                     qdt.chartTypeSet = true;
@@ -1070,7 +1070,7 @@ namespace galrarix.Service.Contract
                         || chartType.Equals ( "bar2stacked" )
                         )
                     {
-                        qdt.chartType = galrarix.Query.Publish.ChartType.BarHorz;
+                        qdt.chartType = galrarix.Query.Publish.ChartType.Bar;
                         qdt.chartTypeExtended = "stacked";
                         qdt.chartIsKendo = false;
                         qdt.chartTypeSet = true;
@@ -1279,7 +1279,7 @@ namespace galrarix.Service.Contract
                 }
                 else if (chartType.Equals("bar"))
                 {
-                    qdt.chartType = galrarix.Query.Publish.ChartType.Column;
+                    qdt.chartType = galrarix.Query.Publish.ChartType.Bar;
                     qdt.chartTypeExtended = "bar";
                     qdt.chartTypeSet = true;
                 }
@@ -1309,7 +1309,7 @@ namespace galrarix.Service.Contract
                 }
                 else if (chartType.Equals("stacked"))
                 {
-                    qdt.chartType = galrarix.Query.Publish.ChartType.BarHorz;
+                    qdt.chartType = galrarix.Query.Publish.ChartType.Bar;
                     qdt.chartTypeExtended = "stacked";
                     qdt.chartTypeSet = true;
                 }
@@ -1369,14 +1369,14 @@ namespace galrarix.Service.Contract
                 } 
                 else if (chartType.Equals("bar2"))
                 {
-                    qdt.chartType = galrarix.Query.Publish.ChartType.Column;
+                    qdt.chartType = galrarix.Query.Publish.ChartType.Bar;
                     qdt.chartTypeExtended = "column";
                     qdt.chartIsKendo = true;
                     qdt.chartTypeSet = true;                                    
                 }
                 else if (chartType.Equals("column-stacked"))
                 {
-                    qdt.chartType = galrarix.Query.Publish.ChartType.Column;
+                    qdt.chartType = galrarix.Query.Publish.ChartType.Bar;
                     qdt.chartTypeExtended = "column-stacked";
                     qdt.chartIsKendo = true;
                     qdt.chartTypeSet = true;
@@ -1404,42 +1404,42 @@ namespace galrarix.Service.Contract
                 }
                 else if (chartType.Equals("stacked2"))
                 {
-                    qdt.chartType = galrarix.Query.Publish.ChartType.BarHorz;
+                    qdt.chartType = galrarix.Query.Publish.ChartType.Bar;
                     qdt.chartTypeExtended = "bar-stacked";
                     qdt.chartIsKendo = true;
                     qdt.chartTypeSet = true;
                 }
                 else if (chartType.Equals("barhorz"))
                 {
-                    qdt.chartType = galrarix.Query.Publish.ChartType.BarHorz;
+                    qdt.chartType = galrarix.Query.Publish.ChartType.Bar;
                     qdt.chartTypeExtended = "bar";
                     qdt.chartIsKendo = true;
                     qdt.chartTypeSet = true;
                 }
                 else if (chartType.Equals("scatter"))
                 {
-                    qdt.chartType = galrarix.Query.Publish.ChartType.Column;
+                    qdt.chartType = galrarix.Query.Publish.ChartType.Bar;
                     qdt.chartTypeExtended = "scatter";
                     qdt.chartIsKendo = true;
                     qdt.chartTypeSet = true;
                 }
                 else if (chartType.Equals("scatter-line"))
                 {
-                    qdt.chartType = galrarix.Query.Publish.ChartType.Column;
+                    qdt.chartType = galrarix.Query.Publish.ChartType.Bar;
                     qdt.chartTypeExtended = "scatter-line";
                     qdt.chartIsKendo = true;
                     qdt.chartTypeSet = true;
                 }
                 else if (chartType.Equals("scatterline"))
                 {
-                    qdt.chartType = galrarix.Query.Publish.ChartType.Column;
+                    qdt.chartType = galrarix.Query.Publish.ChartType.Bar;
                     qdt.chartTypeExtended = "scatter-line";
                     qdt.chartIsKendo = true;
                     qdt.chartTypeSet = true;
                 }
                 else if (chartType.Equals("bubble"))
                 {
-                    qdt.chartType = galrarix.Query.Publish.ChartType.Column;
+                    qdt.chartType = galrarix.Query.Publish.ChartType.Bar;
                     qdt.chartTypeExtended = "bubble";
                     qdt.chartIsKendo = true;
                     qdt.chartTypeSet = true;

@@ -248,7 +248,7 @@ namespace galrarix.Service.Contract
                 }
                 else
                 {
-                    qdt.publishItem.report.defaultType = galrarix.Query.Publish.Report.DefaultType.datagrid;
+                    qdt.publishItem.report.defaultType = galrarix.Query.Publish.Report.DefaultType.Table;
                     qdt.publishItem.report.defaultTypeExt = "Grid";
 
                     qdt.displayList = editDetails.displayList;
@@ -482,7 +482,7 @@ namespace galrarix.Service.Contract
 
                             if (obf.Length > 0)
                             {
-                                if (dispi.dataType == Field.CalDataType.fPeriod)
+                                if (dispi.dataType == Field.CalDataType.Period)
                                 {
                                     galrarix.Query.Command.OutputFormat oif = new Query.Command.OutputFormat();
 
@@ -699,7 +699,7 @@ namespace galrarix.Service.Contract
                                         if (dispi.sqlFieldName.Contains("/*<WritebackFilterSingle>*/"))
                                         {
                                             fli = new galrarix.Query.Command.FilterItem(dispi.codePath, galrarix.Query.Command.FilterOperator.Equal, "", "");
-                                            fli.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.Parameter_Single;
+                                            fli.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.Single;
                                         }
                                         else
                                         {
@@ -745,7 +745,7 @@ namespace galrarix.Service.Contract
                                                         //---------
                                                         //- SYSCMD - Overwrite select from the Library Header Entry above in to the child table via osmosis
                                                         //---------
-                                                        fli.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.Parameter_Single;
+                                                        fli.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.Single;
                                                         dropDownMulti = false;
 
                                                     }
@@ -946,7 +946,7 @@ namespace galrarix.Service.Contract
                             if (dispi.realFieldItem.sqlFieldName.Contains("/*<WritebackFilterSingle>*/"))
                             {
                                 fli = new galrarix.Query.Command.FilterItem(dispi.codePath, galrarix.Query.Command.FilterOperator.Equal, "", "");
-                                fli.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.Parameter_Single;
+                                fli.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.Single;
                             }
                             else
                             {
@@ -1212,7 +1212,7 @@ namespace galrarix.Service.Contract
                                 {
                                     foreach (Field.Item ts in teTmp.field.items)
                                     {
-                                        if (ts.visible && ts.dataType == Field.CalDataType.fString && ts.category == Field.Category.Basic)
+                                        if (ts.visible && ts.dataType == Field.CalDataType.String && ts.category == Field.Category.Basic)
                                         {
                                             if (ts.code.Equals("Name", StringComparison.OrdinalIgnoreCase) || ts.code.Equals("Description", StringComparison.OrdinalIgnoreCase) || ts.code.Equals("Label", StringComparison.OrdinalIgnoreCase) || ts.code.Equals("Caption", StringComparison.OrdinalIgnoreCase))
                                             {
@@ -1264,11 +1264,11 @@ namespace galrarix.Service.Contract
                                     //----------
 
 
-                                    galrarix.Query.Command.OutputItem oiALT2 = new galrarix.Query.Command.OutputItem("", galrarix.Query.Command.OutputFunction.ExtPair, 0);
+                                    galrarix.Query.Command.OutputItem oiALT2 = new galrarix.Query.Command.OutputItem("", galrarix.Query.Command.OutputFunction.None, 0);
                                     oiALT2.codePath = oi.codePath;
                                     oiALT2.expression = new galrarix.Query.Command.Expression();
                                     oiALT2.attributes = oi.attributes;
-                                    oiALT2.dataType = Schema.Field.CalDataType.fString;
+                                    oiALT2.dataType = Schema.Field.CalDataType.String;
                                     oiALT2.expression.buffer = "IIF( IsNullOrBlank({%" + oi.name + "})=True,\"\",IfNull({%" + oi.name + "},'') + \" - \" + IfNull({%" + oiALT.name + "},\"\") )";
 
                                     qdt.publishItem.queryItem.output.Add(oiALT2);

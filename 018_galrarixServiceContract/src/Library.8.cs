@@ -598,7 +598,7 @@ namespace galrarix.Service.Contract
                 galrarix.Query.Process p = new galrarix.Query.Process(core);
                 galrarix.Query.ValidateOptions v = new galrarix.Query.ValidateOptions();
 
-                v.level = galrarix.Query.ValidLevel.Critical;
+                v.level = galrarix.Query.ValidLevel.Product;
                 v.setDynamicOutputs = true;
 
                 bool isValid = p.Validate(qdt.security.userDetails.userSessionID, hostQi, v);

@@ -584,7 +584,7 @@ namespace galrarix.Service.Contract
 
                     Query.Process process = new Query.Process(core);
                     Query.ValidateOptions setting1 = new Query.ValidateOptions();
-                    setting1.level = Query.ValidLevel.LevelFive;
+                    setting1.level = Query.ValidLevel.FiltersAll;
                     setting1.setDynamicOutputs = true;
                     setting1.details = Query.ValidDetails.Product;
                     drillThroughItem = qdt.publishItem.queryItem.Clone();
@@ -1596,13 +1596,13 @@ namespace galrarix.Service.Contract
 
                 Query.ValidateOptions setting = new Query.ValidateOptions();
 
-                setting.level = Query.ValidLevel.LevelNineNineNine;
+                setting.level = Query.ValidLevel.All;
                 setting.setDynamicOutputs = true;
                 setting.details = Query.ValidDetails.Product;
 
                 if (qdt.qmode == RestQueryDetails.QMode.Lookup)
                 {
-                    setting.level = Query.ValidLevel.LevelSix;
+                    setting.level = Query.ValidLevel.Lookup;
                 }
 
                 galrarix.Query.Command.Item exportDataForValidation = qdt.publishItem.queryItem.Clone();
@@ -1977,7 +1977,7 @@ namespace galrarix.Service.Contract
                                     {
                                         continue;
                                     }
-                                    else if (exportDataForValidation.filter.items[i].attributes.Active() && exportDataForValidation.filter.items[i].attributes.behaviour == galrarix.Query.Command.FilterBehaviour.Local)
+                                    else if (exportDataForValidation.filter.items[i].attributes.Active() && exportDataForValidation.filter.items[i].attributes.behaviour == galrarix.Query.Command.FilterBehaviour.None)
                                     {
                                         if (exportDataForValidation.filter.items[i].attributes.Active() && exportDataForValidation.filter.items[i].attributes.SubQueryActive() && !exportDataForValidation.filter.items[i].attributes.SubQueryIsForLookup() && !exportDataForValidation.filter.items[i].attributes.SubQueryIsRestrictsLookupValues())
                                         {
@@ -1988,7 +1988,7 @@ namespace galrarix.Service.Contract
                                             }
 
                                             galrarix.Query.Command.FilterItem filter = exportDataForValidation.filter.items[i];
-                                            if (filter.attributes.behaviour == galrarix.Query.Command.FilterBehaviour.Local)
+                                            if (filter.attributes.behaviour == galrarix.Query.Command.FilterBehaviour.None)
                                             {
                                                 try
                                                 {
@@ -1997,7 +1997,7 @@ namespace galrarix.Service.Contract
                                                     for (int i2 = 0; i2 < i; i2++)
                                                     {
                                                         galrarix.Query.Command.FilterItem ff = exportDataForValidation.filter.items[i2];
-                                                        if (ff.attributes.behaviour != galrarix.Query.Command.FilterBehaviour.Local && _x.Contains("{@" + ff.name + "}"))
+                                                        if (ff.attributes.behaviour != galrarix.Query.Command.FilterBehaviour.None && _x.Contains("{@" + ff.name + "}"))
                                                         {
                                                             _lFoundParentInComplexPathPlaceHolder = true;
                                                             break;
@@ -2010,7 +2010,7 @@ namespace galrarix.Service.Contract
                                                             galrarix.Query.Command.FilterItem ff
                                                             = exportDataForValidation.filter.items[i3];
                                                             string _y = ff.ToString();
-                                                            if (ff.attributes.behaviour != galrarix.Query.Command.FilterBehaviour.Local && _y.Contains("{@" + filter.name + "}"))
+                                                            if (ff.attributes.behaviour != galrarix.Query.Command.FilterBehaviour.None && _y.Contains("{@" + filter.name + "}"))
                                                             {
                                                                 filterCheckPassed = true;
                                                                 break;
@@ -2066,14 +2066,14 @@ namespace galrarix.Service.Contract
                                                     {
                                                         if (value.StartsWith("_Expression("))
                                                         {
-                                                            if (qdt.publishItem.queryItem.filter.items[i].attributes.behaviour != galrarix.Query.Command.FilterBehaviour.Local)
+                                                            if (qdt.publishItem.queryItem.filter.items[i].attributes.behaviour != galrarix.Query.Command.FilterBehaviour.None)
                                                             {
                                                                 filterCheckPassed = true;
                                                             }
                                                         }
                                                         else if (value.Contains("{@") && value.Contains("}"))
                                                         {
-                                                            if (qdt.publishItem.queryItem.filter.items[i].attributes.behaviour != galrarix.Query.Command.FilterBehaviour.Local)
+                                                            if (qdt.publishItem.queryItem.filter.items[i].attributes.behaviour != galrarix.Query.Command.FilterBehaviour.None)
                                                             {
                                                                 filterCheckPassed = true;
                                                             }
@@ -2178,7 +2178,7 @@ namespace galrarix.Service.Contract
                                     if (_det != null && _det.field != null)
                                     {
                                         galrarix.Schema.Field.FilterRestrictions _fr = _det.field.behaviour.filter.restrict;
-                                        if (_fr == galrarix.Schema.Field.FilterRestrictions.NamesOnly || _fr == galrarix.Schema.Field.FilterRestrictions.NamesOnlyMultiple)
+                                        if (_fr == galrarix.Schema.Field.FilterRestrictions.None || _fr == galrarix.Schema.Field.FilterRestrictions.None)
                                         {
                                             lookupFilterItem.op = galrarix.Query.Command.FilterOperator.EqualName;
                                         }
@@ -2221,7 +2221,7 @@ namespace galrarix.Service.Contract
                             else if (drillThroughDrillItem.SplitOnFilterNameGet().Length > 0)
                             {
                                 qdt.publishItem.layout = new galrarix.Query.Publish.Layout();
-                                qdt.publishItem.layout.style = galrarix.Query.Publish.Layout.Style.Columns;
+                                qdt.publishItem.layout.style = galrarix.Query.Publish.Layout.Style.Dashboard;
                                 qdt.publishItem.layout.enable = true;
                                 string _specialLogic = "";
                                 if (qdt.publishItem.layout.splitBasedOnLookup)
@@ -2254,7 +2254,7 @@ namespace galrarix.Service.Contract
                                 }
                                 foreach (galrarix.Query.Split.Item _vvSI in vvS.items)
                                 {
-                                    galrarix.Query.Publish.LayoutItem layoutItem = new galrarix.Query.Publish.LayoutItem(galrarix.Query.Publish.LayoutItem.SourceType.Publish, galrarix.Query.Publish.LayoutItem.ReportType.ResourcePackage, "");
+                                    galrarix.Query.Publish.LayoutItem layoutItem = new galrarix.Query.Publish.LayoutItem(galrarix.Query.Publish.LayoutItem.SourceType.Report, galrarix.Query.Publish.LayoutItem.ReportType.Default, "");
                                     layoutItem.title = _vvSI.header;
                                     string src = qdt.baseURL;
                                     src = UrlParamRemove(src, "flt" + drillThroughDrillItem.SplitOnFilterNameGet());
@@ -2263,7 +2263,7 @@ namespace galrarix.Service.Contract
                                     src += "&flt" + drillThroughDrillItem.SplitOnFilterNameGet() + "=" + (_vvSI.value.UrlEncode());
                                     src += "&flt" + drillThroughDrillItem.SplitOnFilterNameGet() + "_2=" + (_vvSI.value.UrlEncode());
                                     layoutItem.source = src + "&splitDr=1";
-                                    layoutItem.sourceType = galrarix.Query.Publish.LayoutItem.SourceType.URL;
+                                    layoutItem.sourceType = galrarix.Query.Publish.LayoutItem.SourceType.Other;
                                     qdt.publishItem.layout.items.Add(layoutItem);
                                 }
 
@@ -2345,7 +2345,7 @@ namespace galrarix.Service.Contract
 
                             return QueryDetailsStatus.Ok;
                         }
-                        if (!process2.Validate(qdt.security.userDetails.userSessionID, qdt.publishItem.queryItem, Query.ValidLevel.ForPortal, Query.ValidDetails.Filter))
+                        if (!process2.Validate(qdt.security.userDetails.userSessionID, qdt.publishItem.queryItem, Query.ValidLevel.Resolve, Query.ValidDetails.None))
                         {
                             if (qdt.publishItem.queryItem.status != null && qdt.publishItem.queryItem.status.category == galrarix.Query.Status.Category.ErrorInternal)
                             {
@@ -2382,7 +2382,7 @@ namespace galrarix.Service.Contract
                                         outCountC++;
                                         string tokenF = "f" + outCountC;
                                         galrarix.Query.Command.OutputFunction of = oi.function;
-                                        if (of == galrarix.Query.Command.OutputFunction.None || of == galrarix.Query.Command.OutputFunction.GroupWithDelimiter || of == galrarix.Query.Command.OutputFunction.GroupWithDelimiterAndRepeat)
+                                        if (of == galrarix.Query.Command.OutputFunction.None || of == galrarix.Query.Command.OutputFunction.None || of == galrarix.Query.Command.OutputFunction.None)
                                         {
                                             continue;
                                         }
@@ -2476,7 +2476,7 @@ namespace galrarix.Service.Contract
                                             try
                                             {
                                                 preVQuery = qdt.publishItem.queryItem.Clone(true);
-                                                process2.Validate(qdt.security.userDetails.userSessionID, qdt.publishItem.queryItem, galrarix.Query.ValidLevel.ForPortal, galrarix.Query.ValidDetails.Filter);
+                                                process2.Validate(qdt.security.userDetails.userSessionID, qdt.publishItem.queryItem, galrarix.Query.ValidLevel.Resolve, galrarix.Query.ValidDetails.None);
                                             }
                                             catch
                                             {

@@ -93,7 +93,7 @@ namespace galrarix.Service.Contract
         return true;
       }
 
-      App.ID = App.AppID.RestAPI; //Override current galrarix.Server application ID with this program identification
+      App.ID = App.AppID.Rest; //Override current galrarix.Server application ID with this program identification
       core.appType = "RestAPI";
 
       galrarix.Library.DomainAssembly.EventHandlerAdd();
@@ -717,7 +717,7 @@ namespace galrarix.Service.Contract
             case Field.CalDataTypeBase.String:
               defValue = "''";
               break;
-            case Field.CalDataTypeBase.Numeric:
+            case Field.CalDataTypeBase.Number:
               defValue = "0";
               valFunction = "GridValNumGet";
               break;
@@ -774,7 +774,7 @@ namespace galrarix.Service.Contract
             case Field.CalDataTypeBase.String:
               inputFunction = "InputTextGet";
               break;
-            case Field.CalDataTypeBase.Numeric:
+            case Field.CalDataTypeBase.Number:
               inputFunction = "InputNumGet";
               break;
             case Field.CalDataTypeBase.Date:

@@ -198,7 +198,7 @@ namespace galrarix.Service.Contract
                                     galrarix.Query.Library.Render.ConvertDataSourceToJson(
                                         qdt.dataResults,
                                         jsonColumns: true,
-                                        columnCodeMode: ColumnCodeMode.uniqueCode,
+                                        columnCodeMode: ColumnCodeMode.UseCodes,
                                         justDataRows: false,
                                         dateFormat: "ISO8601", true));
                             }
@@ -219,7 +219,7 @@ namespace galrarix.Service.Contract
                                     galrarix.Query.Library.Render.ConvertDataSourceToJson(
                                         qdt.dataResults,
                                         jsonColumns: true,
-                                        columnCodeMode: ColumnCodeMode.caption,
+                                        columnCodeMode: ColumnCodeMode.UserDescriptions,
                                         justDataRows: false,
                                         dateFormat: "ISO8601", true));
                             }
@@ -240,7 +240,7 @@ namespace galrarix.Service.Contract
                                     galrarix.Query.Library.Render.ConvertDataSourceToJson(
                                         qdt.dataResults,
                                         jsonColumns: true,
-                                        columnCodeMode: ColumnCodeMode.description,
+                                        columnCodeMode: ColumnCodeMode.UserDescriptions,
                                         justDataRows: false,
                                         dateFormat: "ISO8601", true));
                             }
@@ -280,7 +280,7 @@ namespace galrarix.Service.Contract
                                     galrarix.Query.Library.Render.ConvertDataSourceToJson(
                                         dataSourceDetail,
                                         jsonColumns: true,
-                                        columnCodeMode: ColumnCodeMode.caption,
+                                        columnCodeMode: ColumnCodeMode.UserDescriptions,
                                         justDataRows: false,
                                         dateFormat: "ISO8601", true));
                                 }
@@ -304,7 +304,7 @@ namespace galrarix.Service.Contract
                                     galrarix.Query.Library.Render.ConvertDataSourceToJson(
                                         dataSourceDetail,
                                         jsonColumns: true,
-                                        columnCodeMode: ColumnCodeMode.caption,
+                                        columnCodeMode: ColumnCodeMode.UserDescriptions,
                                         justDataRows: false,
                                         dateFormat: "ISO8601", true));
                                 }
@@ -328,7 +328,7 @@ namespace galrarix.Service.Contract
                                     galrarix.Query.Library.Render.ConvertDataSourceToJson(
                                         dataSourceDetail,
                                         jsonColumns: true,
-                                        columnCodeMode: ColumnCodeMode.caption,
+                                        columnCodeMode: ColumnCodeMode.UserDescriptions,
                                         justDataRows: false,
                                         dateFormat: "ISO8601", true));
                                 }
@@ -352,7 +352,7 @@ namespace galrarix.Service.Contract
                                     galrarix.Query.Library.Render.ConvertDataSourceToJson(
                                         dataSourceDetail,
                                         jsonColumns: true,
-                                        columnCodeMode: ColumnCodeMode.caption,
+                                        columnCodeMode: ColumnCodeMode.UserDescriptions,
                                         justDataRows: false,
                                         dateFormat: "ISO8601", true));
                                 }
@@ -423,13 +423,13 @@ namespace galrarix.Service.Contract
                             {
                                 if (column.format.fPeriod != null &&
                                     column.format.fPeriod.Active() &&
-                                    column.dataType == galrarix.Schema.Field.CalDataType.periodID)
+                                    column.dataType == galrarix.Schema.Field.CalDataType.Period)
                                 {
                                     cell = column.format.fPeriod.GetText(row.cell[col].value);
                                 }
                                 else if (column.format.fNumber != null &&
                                     column.format.fNumber.active &&
-                                    column.dataTypeBase == galrarix.Schema.Field.CalDataTypeBase.number)
+                                    column.dataTypeBase == galrarix.Schema.Field.CalDataTypeBase.Number)
                                 {
                                     cell = column.format.fNumber.GetText(row.cell[col].value);
                                 }

@@ -43,7 +43,7 @@ namespace galrarix.Service.Contract
                     {
                         foreach (galrarix.Query.Command.FilterItem filterItem in qdt.publishItem.queryItem.filter.items)
                         {
-                            if (filterItem.attributes.behaviour != FilterBehaviour.ControlsPromptsAreHidden && filterItem.name.Length > 0)
+                            if (filterItem.attributes.behaviour != FilterBehaviour.Hide && filterItem.name.Length > 0)
                             {
                                 showBothSections = false;
                                 break;
@@ -162,7 +162,7 @@ namespace galrarix.Service.Contract
                         customHeaderResolved = SectionCustomGroom(customHeaderResolved, reportMode);
 
                         //Add Wrapper when style=single-table - this keeps the header/footer contained in the correct width table/column.
-                        bool wrapInDiv = qdt.publishItem.layout != null && qdt.publishItem.layout.style == Layout.Style.SingleTable;
+                        bool wrapInDiv = qdt.publishItem.layout != null && qdt.publishItem.layout.style == Layout.Style.Dashboard;
                         SectionCustomHeader(ref htmlBuffer, customHeaderResolved, wrapInDiv);
                     }
                     else
@@ -391,7 +391,7 @@ namespace galrarix.Service.Contract
                 }
 
                 Annotation annotation = qdt.publishItem.queryItem.AnnotationsGet();
-                if (annotation.mode == Annotation.Mode.Disabled)
+                if (annotation.mode == Annotation.Mode.None)
                 {
                     return "";
                 }
@@ -514,7 +514,7 @@ namespace galrarix.Service.Contract
 
 
                             //Drill Link - report (embeded area).
-                            if (drillItem.contentType == galrarix.Query.Command.DrillItem.ContentType.DrillThroughLink)
+                            if (drillItem.contentType == galrarix.Query.Command.DrillItem.ContentType.Link)
                             {
                                 drillUrl = drillItem.linkUrlParams.Trim();
                                 if (drillUrl.Length > 0)
@@ -788,7 +788,7 @@ namespace galrarix.Service.Contract
                                         case DrillItem.Media.TableBasic:
                                             drillUrl += "rtype=tablebasic" + qmodeRedirect;
                                             break;
-                                        case DrillItem.Media.TableSilverlight:
+                                        case DrillItem.Media.Silverlight:
                                             drillUrl += "rtype=tablesilverlight" + qmodeRedirect;
                                             break;
                                         case DrillItem.Media.Chart:
@@ -905,7 +905,7 @@ namespace galrarix.Service.Contract
 
 
                             //Drill Link - a drill-down for pivot - ONLY way to revert to original link.
-                            if (drillItem.contentType == galrarix.Query.Command.DrillItem.ContentType.DrillThroughPivot)
+                            if (drillItem.contentType == galrarix.Query.Command.DrillItem.ContentType.Query)
                             {
                                 drillUrl = galrarix.Query.Library.Filter.PrepareForDrillThroughLink(qdt.publishItem.queryItem, drillItem, baseURL, true, true);
 

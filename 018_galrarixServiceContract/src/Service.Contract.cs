@@ -363,8 +363,8 @@ namespace galrarix.Service.Contract
 					query.Validate(
 						userSessionId,
 						qi,
-						ValidLevel.ValidBasic,
-						ValidDetails.KeepOutputList);
+						ValidLevel.Product,
+						ValidDetails.None);
 				}
 
 				return true;
@@ -529,7 +529,7 @@ namespace galrarix.Service.Contract
 							{
 								switch (this.member.Dimension.ColumnItem.dataType)
 								{
-									case CalDataType.IconUri:
+									case CalDataType.Icon:
 									case CalDataType.URL:
 									case CalDataType.HTML:
 										break;
@@ -564,7 +564,7 @@ namespace galrarix.Service.Contract
 						{
 							switch (this.member.Dimension.ColumnItem.dataType)
 							{
-								case CalDataType.IconUri:
+								case CalDataType.Icon:
 								case CalDataType.URL:
 								case CalDataType.HTML:
 									break;
@@ -621,7 +621,7 @@ namespace galrarix.Service.Contract
 
 				switch (galrarix.Query.Library.Output.GetDataType(outputItem))
 				{
-					case CalDataType.IconUri:
+					case CalDataType.Icon:
 						formatter = ",formatter: myCellFormaterIcon";
 						break;
 					case CalDataType.HTML:
@@ -651,7 +651,6 @@ namespace galrarix.Service.Contract
 							{ formatter = ",formatter:myCellFormaterCurrency"; }
 						classname = ",className:'align-right'";
 						break;
-					case CalDataType.Decimal:
 						if (useCustomFormat)
 							{ formatter = ",formatter: myCellFormaterF" + index.ToString(); }
 						else
@@ -664,7 +663,6 @@ namespace galrarix.Service.Contract
 						else
 							{ formatter = ",formatter:YAHOO.widget.DataTable.formatDate"; }
 						break;
-					case CalDataType.DateTime:
 					case CalDataType.DateTime:
 						if (useCustomFormat)
 							{ formatter = ",formatter: myCellFormaterF" + index.ToString(); }
