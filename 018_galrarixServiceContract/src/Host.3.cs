@@ -535,7 +535,7 @@ namespace galrarix.Service.Contract
 					{
 						foreach (galrarix.Schema.Field.Item parentFieldItem in tableItem.field.items)
 						{
-							if (parentFieldItem.category == galrarix.Schema.Field.Category.Lookup && !parentFieldItem.linkID.Equals(Guid.Empty))
+							if (parentFieldItem.category == galrarix.Schema.Field.Category.Join && !parentFieldItem.linkID.Equals(Guid.Empty))
 							{
 								galrarix.Schema.Table.Item parentTableItem;
 								if (productItem.table.FindID(parentFieldItem.linkID, out parentTableItem))
@@ -673,12 +673,12 @@ namespace galrarix.Service.Contract
 				// Now the sophiscated part of onInitialiseGlobal execution !! Done First, only The Table Item Level (NOT the field level) !! So this also applies to File uploads
 				// In Case of a Join, do this for the Join table NOT the base table
 				bool isRootTable = fieldTypeItem == null;
-				if (fieldTypeItem != null && fieldTypeItem.category == galrarix.Schema.Field.Category.Lookup)
+				if (fieldTypeItem != null && fieldTypeItem.category == galrarix.Schema.Field.Category.Join)
 				{
 					if (!productItem.table.FindCode(fieldTypeItem.tableCode, out tableItem)) { return false; }
 					galrarix.Schema.Field.Item fieldItem;
 					if (!tableItem.field.FindID(fieldTypeItem.ID, out fieldItem)) { return false; }
-					if (fieldItem.category != galrarix.Schema.Field.Category.Lookup) { return false; } // Must be lookup, we are already populated at the root table level
+					if (fieldItem.category != galrarix.Schema.Field.Category.Join) { return false; } // Must be lookup, we are already populated at the root table level
 					if (!productItem.table.FindID(fieldItem.linkID, out tableItem)) { return false; }
 
 					if (!tableItem.processEvents.onInitialiseGlobal.initializeDone)
@@ -907,7 +907,7 @@ namespace galrarix.Service.Contract
 				processEvent.processItem              = processItem;
 				processEvent.module                   = processModuleItem;
 
-				galrarix.Schema.Process.Context processContext = new galrarix.Schema.Process.Context(galrarix.Schema.Process.Category.ErrorConnection);
+				galrarix.Schema.Process.Context processContext = new galrarix.Schema.Process.Context(galrarix.Schema.Process.Category.Other);
 				processContext.productItem = productItem;
 				processContext.packet.data = callProcess.data;
 				processContext.packet.userSessionID = callProcess.userSessionID; // Just for completeness

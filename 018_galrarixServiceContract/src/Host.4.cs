@@ -839,7 +839,7 @@ namespace galrarix.Service.Contract
                 {
                     statusList = new StatusList();
                 }
-                statusList.Add(new StatusItem(StatusItem.Category.Failed, "service execute " + ex.Message));
+                statusList.Add(new StatusItem(StatusItem.Category.InternalError, "service execute " + ex.Message));
                 statusListStream = galrarix.Library.Serialize.XmlBinaryWrite(statusList);
                 return (false);
             }
@@ -884,7 +884,7 @@ namespace galrarix.Service.Contract
                 {
                     statusList = new StatusList();
                 }
-                statusList.Add(new StatusItem(StatusItem.Category.Failed, "service execute2  " + ex.Message));
+                statusList.Add(new StatusItem(StatusItem.Category.InternalError, "service execute2  " + ex.Message));
                 statusListStream = Zip.NetZip(galrarix.Library.Serialize.XmlStringWrite(statusList));
                 return (false);
             }
@@ -949,7 +949,7 @@ namespace galrarix.Service.Contract
                 {
                     statusList = new StatusList();
                 }
-                statusList.Add(new StatusItem(StatusItem.Category.Failed, "service execute " + ex.Message));
+                statusList.Add(new StatusItem(StatusItem.Category.InternalError, "service execute " + ex.Message));
                 statusBatchListStream =  galrarix.Library.Serialize.XmlBinaryWrite(statusList);
                 return false;
             }

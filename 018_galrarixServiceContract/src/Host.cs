@@ -250,7 +250,7 @@ namespace galrarix.Service.Contract
                 if (!_core.server.userSession.FindID(userSessionID))
                 {
                     errorMessage = "invalid session id";
-                    return Status.authenticationError;
+                    return Status.InvalidSessionID;
                 }
                 // This passes errorMessage straight through from Validate, replacing the empty
                 // value set above.
@@ -260,7 +260,7 @@ namespace galrarix.Service.Contract
             {
                 Debug.Log.ShowError(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
                 errorMessage = ex.Message;
-                return Status.fatalError;
+                return Status.Error;
             }
         }
 
@@ -290,7 +290,7 @@ namespace galrarix.Service.Contract
                 if (!_core.server.userSession.FindID(userSessionID))
                 {
                     errorMessage = "invalid session id";
-                    return Status.authenticationError;
+                    return Status.InvalidSessionID;
                 }
 
                 var item = (Schema.CustomTable.Item)galrarix.Library.Serialize.XmlBinaryRead(customTableItemStream, typeof(Schema.CustomTable.Item), true);
@@ -320,7 +320,7 @@ namespace galrarix.Service.Contract
             {
                 Debug.Log.ShowError(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
                 errorMessage = ex.Message;
-                return Status.fatalError;
+                return Status.Error;
             }
         }
 
@@ -361,14 +361,14 @@ namespace galrarix.Service.Contract
                 if (!_core.server.userSession.FindID(userSessionID))
                 {
                     errorMessage = "invalid session id";
-                    return Status.authenticationError;
+                    return Status.InvalidSessionID;
                 }
                 // Matching is fuzzy, so the code sent by the client need not match the stored
                 // product code exactly.
                 if (!_core.product.FindCodeFuzzy(productCode, out item))
                 {
                     errorMessage = "Product not found " + productCode;
-                    return Status.productNotFound;
+                    return Status.InvalidProduct;
                 }
                 // The client's build string is compared to the server build's ToString() text. Any
                 // difference, including formatting, counts as out of sync.
@@ -387,7 +387,7 @@ namespace galrarix.Service.Contract
                 // The payload is identical to the in-sync branch. Only the returned status tells
                 // the client that its build differs.
                 productItemStream = Serialize.XmlBinaryWriteCached(dataModelItem2, true);
-                return Status.clientOutOfSync;
+                return Status.IsDifferentVersionBuild;
 
             }
             catch (Exception ex)
@@ -397,7 +397,7 @@ namespace galrarix.Service.Contract
                 // A full collection is forced after a failure, since a failure here may leave a
                 // large partly built data model behind.
                 GC.Collect();
-                return Status.fatalError;
+                return Status.Error;
             }
         }
 

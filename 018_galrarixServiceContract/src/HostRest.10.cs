@@ -502,7 +502,7 @@ namespace galrarix.Service.Contract
                 if (!_core.product.FindCodeFuzzy(productCode, out productItem))
                   return MessageError($"Product Code '{productCode}' not found during Content Get", targetFile);
 
-                List<galrarix.Schema.IncludeFile.Item> contentItems = productItem.includeFiles.GetFileByCategory(galrarix.Schema.IncludeFile.FolderCategory.ContentBrowser, false);
+                List<galrarix.Schema.IncludeFile.Item> contentItems = productItem.includeFiles.GetFileByCategory(galrarix.Schema.IncludeFile.FolderCategory.None, false);
 
                 bool doneIt = false;
 
@@ -895,7 +895,7 @@ namespace galrarix.Service.Contract
             if (!Library.QueryDataGet(_core, restQueryDetails))
             {
               // Is it a filter validation error - should echo a valid user message to inform of bad user filter setting
-              if (restQueryDetails.publishItem.queryItem.status != null && restQueryDetails.publishItem.queryItem.status.category == galrarix.Query.Status.Category.FilterValidation)
+              if (restQueryDetails.publishItem.queryItem.status != null && restQueryDetails.publishItem.queryItem.status.category == galrarix.Query.Status.Category.InvalidFilterValue)
                 return MessageInfo(_core.localization.GetTextLang("FilterValueInvalid", restQueryDetails.languageCode), restQueryDetails.errorMessage, "");
 
               return MessageError(restQueryDetails.errorMessage, "");

@@ -494,7 +494,7 @@ namespace galrarix.Service.Contract
                                 {
                                     galrarix.SellarenlisedQuery.Table.Item fullTable = tableItem.SellarenlisedTableGet() as galrarix.SellarenlisedQuery.Table.Item;
 
-                                    if (!mqDatabaseItem.TableResyncCoreMemory(fullTable: fullTable, forceFail: true, errorMessage: out errorMessage))
+                                    if (!mqDatabaseItem.TableResyncCoreMemory(fullTable, true, out errorMessage))
                                     {
                                         return MessageError(errorMessage, "");
                                     }
@@ -502,7 +502,7 @@ namespace galrarix.Service.Contract
                             }
                             else
                             {
-                                if (!mqDatabaseItem.TableResyncCoreMemory(fullTable: syncPacket.mqTableItem, forceFail: false, errorMessage: out errorMessage))
+                                if (!mqDatabaseItem.TableResyncCoreMemory(syncPacket.mqTableItem, false, out errorMessage))
                                 {
                                     return MessageError(errorMessage, "");
                                 }
@@ -600,7 +600,7 @@ namespace galrarix.Service.Contract
                         {
                         }
 
-                        if (!mqDictionaryItem.DatabaseResyncCoreMemory(loginSessionId: userSessionId, addingDatabase: Create, deletingDatabase: dbDelete, hasChangeToTables: changesToTables, errorMessage: out errorMessage))
+                        if (!mqDictionaryItem.DatabaseResyncCoreMemory(userSessionId, Create, dbDelete, changesToTables, out errorMessage))
                         {
                             return MessageError(errorMessage, "");
                         }

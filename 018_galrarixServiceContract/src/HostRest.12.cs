@@ -33,6 +33,7 @@ namespace galrarix.Service.Contract
             ResouceFile = 1,
             ProductBrowserContentFile = 2,
             ProductBrowserContentFileRaw = 3,
+            StaticFile = 4,
         }
 
         private enum EntryFormPostMode

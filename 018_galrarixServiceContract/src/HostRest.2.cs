@@ -1572,7 +1572,7 @@ namespace galrarix.Service.Contract
                 }
                 // A failed data load caused by a filter value shows an info message asking for a
                 // valid value. Other failures show an error.
-                if ((restDetails.publishItem.queryItem.status != null) && (restDetails.publishItem.queryItem.status.category == Query.Status.Category.Filter))
+                if ((restDetails.publishItem.queryItem.status != null) && (restDetails.publishItem.queryItem.status.category == Query.Status.Category.InvalidFilterValue))
                 {
                     return MessageInfo(_core.localization.GetTextLang("FilterValueInvalid", restDetails.languageCode), restDetails.errorMessage, "");
                 }

@@ -1771,7 +1771,7 @@ namespace galrarix.Service.Contract
 
                   foreach (Schema.Field.Item fm in tableMain.field.items)
                   {
-                    if (fm.category != Schema.Field.Category.MainTable) continue;
+                    if (fm.category != Schema.Field.Category.Field) continue;
                     // Test for identity
                     if (fm.sql.isIdentity)
                     {
@@ -1793,7 +1793,7 @@ namespace galrarix.Service.Contract
                   {
                     foreach (Schema.Field.Item fm in tableMain.field.items)
                     {
-                      if (fm.category != Schema.Field.Category.MainTable) continue;
+                      if (fm.category != Schema.Field.Category.Field) continue;
                       if (fm.sql.isUnique && fieldMain == null)
                       {
                         fieldMain = fm;
@@ -1808,7 +1808,7 @@ namespace galrarix.Service.Contract
                       if (fm.comment.Contains("<WritebackTableDetails>"))
                       {
                         Guid fLink = fm.linkID;
-                        if (fm.category != Schema.Field.Category.Detail ) fLink = fm.lookup.linkID;
+                        if (fm.category != Schema.Field.Category.Field ) fLink = fm.lookup.linkID;
 
                         if ( prodMain.table.FindID(fLink,out tableDetails) )
                         {
@@ -1823,7 +1823,7 @@ namespace galrarix.Service.Contract
 
                       foreach (Schema.Field.Item fm in tableMain.field.items)
                       {
-                        if (fm.category != Schema.Field.Category.MainTable) continue;
+                        if (fm.category != Schema.Field.Category.Field) continue;
                         if (! fm.lookup.linkID.Equals(Guid.Empty))
                         {
                           found = found + "[" + fm.lookup.linkID.ToString() + "]";
@@ -1831,7 +1831,7 @@ namespace galrarix.Service.Contract
                       }
                       foreach (Schema.Field.Item fm in tableMain.field.items)
                       {
-                        if (fm.category != Schema.Field.Category.Detail) continue;
+                        if (fm.category != Schema.Field.Category.Field) continue;
                         if (! found.Contains("[" + fm.linkID.ToString() + "]") && prodMain.table.FindID(fm.linkID, out tableDetails))
                         {
                           break;
@@ -1867,11 +1867,11 @@ namespace galrarix.Service.Contract
                       {
                         Schema.Field.Item fd = tableDetails.field.items[idxD];
                         if (fd.sql.isIdentity) continue;
-                        if (fd.category != Schema.Field.Category.Detail ) continue;
+                        if (fd.category != Schema.Field.Category.Field ) continue;
                         if (!fd.linkID.Equals(tableMain.ID)) continue;
 
                         Schema.Field.Item fd2 = tableDetails.field.items[idxD - 1];
-                        if (fd2.category != Schema.Field.Category.MainTable) continue;
+                        if (fd2.category != Schema.Field.Category.Field) continue;
                         if (fd2.dataType != Schema.Field.CalDataType.Decimal ) continue;
                         if (!fd2.lookup.linkID.Equals(tableMain.ID)) continue;
 
@@ -1887,7 +1887,7 @@ namespace galrarix.Service.Contract
                         foreach (Schema.Field.Item fd3 in tableDetails.field.items)
                         {
                           if (fd3.sql.isIdentity) continue;
-                          if (fd3.category != Schema.Field.Category.MainTable) continue;
+                          if (fd3.category != Schema.Field.Category.Field) continue;
                           if (fd3.dataType != Schema.Field.CalDataType.Decimal ) continue;
                           if (!fd3.lookup.linkID.Equals(tableMain.ID)) continue;
 
@@ -1905,7 +1905,7 @@ namespace galrarix.Service.Contract
                         foreach (Schema.Field.Item fd4 in tableDetails.field.items)
                         {
                           if (fd4.sql.isIdentity) continue;
-                          if (fd4.category != Schema.Field.Category.MainTable) continue;
+                          if (fd4.category != Schema.Field.Category.Field) continue;
                           if (!fd4.sql.isUnique) continue;
                           if (!fd4.lookup.linkID.Equals(tableMain.ID)) continue;
 

@@ -352,7 +352,7 @@ namespace galrarix.Service.Contract
                     //if the page the user is on is not the one with data then just get the data required for the current page
                     if (!(Library.QueryDataGet(_core, details)))
                     {
-                        if (details.publishItem.queryItem.status != null && details.publishItem.queryItem.status.category == galrarix.Query.Status.Category.GuiInvalid)
+                        if (details.publishItem.queryItem.status != null && details.publishItem.queryItem.status.category == galrarix.Query.Status.Category.Error)
                             return MessageInfo(_core.localization.GetTextLang("FilterValueInvalid", details.languageCode), details.errorMessage, "");
                         return MessageError(details.errorMessage, "");
                     }

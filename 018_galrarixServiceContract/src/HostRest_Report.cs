@@ -1094,7 +1094,7 @@ namespace galrarix.Service.Contract
                                     galrarix.Schema.Field.CalDataType dataType = galrarix.Query.Library.Filter.GetDataType(filterItem);
                                     switch (dataType)
                                         {
-                                        case Library.Caldatatypedate:
+                                        case galrarix.Schema.Field.CalDataType.Date:
                                             if (!filterItem.attributes.SubQueryActive())
                                                 {
                                                 link = Library.RedirectBaseURL(reconnectURL, "LookupDate", "", false);
@@ -1107,8 +1107,7 @@ namespace galrarix.Service.Contract
                                                 }
                                             break;
 
-                                        case Library.Caldatatypedatetime:
-                                        case Library.Caldatatypedatetimetick:
+                                        case galrarix.Schema.Field.CalDataType.DateTime:
                                             if (!filterItem.attributes.SubQueryActive())
                                                 {
                                                 link = Library.RedirectBaseURL(reconnectURL, "LookupDate", "", false);
@@ -2842,7 +2841,7 @@ namespace galrarix.Service.Contract
                                 {
                                 if (!Library.QueryDataGet(_core, restQueryDetails, true, false))
                                     {
-                                    if (restQueryDetails.publishItem.queryItem.status != null && restQueryDetails.publishItem.queryItem.status.category == galrarix.Query.Status.Category.InvalidArgument)
+                                    if (restQueryDetails.publishItem.queryItem.status != null && restQueryDetails.publishItem.queryItem.status.category == galrarix.Query.Status.Category.InvalidFilterValue)
                                         {
                                         return MessageInfo(_core.localization.GetTextLang("FilterValueInvalid", restQueryDetails.languageCode), restQueryDetails.errorMessage, "");
                                         }

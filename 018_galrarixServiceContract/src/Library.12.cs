@@ -19,7 +19,7 @@ namespace galrarix.Service.Contract
 					string lookupValue = UrlParamValueGet("lookupvalue","");
                     lk._lookupClearMode = (clearLookupNow && lookupValue.Length == 0);
                     if (!lk.Execute(qdt.security.userDetails.userSessionID, queryItem, qdt.lookupFilterIndex, clearLookupNow, out queryItemLookup))  {
-						if (queryItem.status!=null && queryItem.status.category == galrarix.Query.Status.Category.InvalidValue)  {
+						if (queryItem.status!=null && queryItem.status.category == galrarix.Query.Status.Category.InvalidFilterValue)  {
 							qdt.errorMessage = queryItem.status.message;
 						} else {
 							qdt.errorMessage = "Query '"+qdt.queryCode + "' Lookup Error: " + queryItem.status.message;
@@ -32,7 +32,7 @@ namespace galrarix.Service.Contract
 					queryProcess.testMode = true;
 					if (!queryProcess.Execute(qdt.security.userDetails.userSessionID, queryItem, out rsQuery)) {
 						queryProcess.testMode = testModeNow;
-						if (qdt.publishItem.queryItem.status!=null && qdt.publishItem.queryItem.status.category == galrarix.Query.Status.Category.InvalidValue)  {
+						if (qdt.publishItem.queryItem.status!=null && qdt.publishItem.queryItem.status.category == galrarix.Query.Status.Category.InvalidFilterValue)  {
 							qdt.errorMessage = qdt.publishItem.queryItem.status.message;
 						} else {
 							qdt.errorMessage = core.localization.GetTextLang("Query", qdt.languageCode) + ": " + qdt.queryCode + " " + core.localization.GetTextLang("Error", qdt.languageCode) + ": " + (qdt.publishItem.queryItem.status.message);
@@ -105,7 +105,7 @@ namespace galrarix.Service.Contract
 									galrarix.Schema.Table.Item tbl;
 									if (product.table.FindCode(qdt.publishItem.queryItem.tableCode, out tbl)) {
 										foreach(galrarix.Schema.Field.Item fld in tbl.field.items) {
-											if (fld.behaviour.filter.suppressWhereClause || fld.category!=galrarix.Schema.Field.Category.Header || fld.comment.Contains("<FilterCascadeSuppress>")) continue;
+											if (fld.behaviour.filter.suppressWhereClause || fld.category!=galrarix.Schema.Field.Category.Field || fld.comment.Contains("<FilterCascadeSuppress>")) continue;
 											string tagFlt = "flt" + fld.code;
 											string tagFltDescr = "flt" + galrarix.Library.Strings.CodeCreateUnique("", fld.description.getText(), 10);
 											if (sections.Contains("&"+tagFlt+"="))
@@ -180,9 +180,9 @@ namespace galrarix.Service.Contract
 					//at an external source, where the source may carry all the properties instead of only the standard ones
 					lk._lookupUrl=qdt.baseURL;
 					if (!lk.Execute(qdt.security.userDetails.userSessionID, qdt.publishItem.queryItem, qdt.lookupFilterIndex, clearLookupNow, out galrarix.Query.Command.Item queryItemLookup)) {
-						if (qdt.publishItem.queryItem.status!=null && qdt.publishItem.queryItem.status.category == galrarix.Query.Status.Category.InvalidValue) {
+						if (qdt.publishItem.queryItem.status!=null && qdt.publishItem.queryItem.status.category == galrarix.Query.Status.Category.InvalidFilterValue) {
 							qdt.errorMessage = qdt.publishItem.queryItem.status.message;
-						} else if (queryItemLookup!=null && queryItemLookup.status != null && queryItemLookup.status.category != galrarix.Query.Status.Category.GoodNews) {
+						} else if (queryItemLookup!=null && queryItemLookup.status != null && queryItemLookup.status.category != galrarix.Query.Status.Category.OK) {
 							qdt.errorMessage = queryItemLookup.status.message;
 						} else {
 							qdt.errorMessage = "Query '" + qdt.queryCode + "' Lookup Error: " + qdt.publishItem.queryItem.status.message;
@@ -273,7 +273,7 @@ namespace galrarix.Service.Contract
                         qdt.publishItem.queryItem.AnnotationTransferFromOldPublisherVersion(qdt.publishItem.annotations);
 
 					if (!suppressExecute && !queryProcess.Execute(qdt.security.userDetails.userSessionID, qdt.publishItem.queryItem, true, out qdt.dataResults)) {
-						if (qdt.publishItem.queryItem.status != null && qdt.publishItem.queryItem.status.category == galrarix.Query.Status.Category.InvalidValue) {
+						if (qdt.publishItem.queryItem.status != null && qdt.publishItem.queryItem.status.category == galrarix.Query.Status.Category.InvalidFilterValue) {
 							qdt.errorMessage = qdt.publishItem.queryItem.status.message;
 						} else {
 							qdt.errorMessage = core.localization.GetTextLang("Query", qdt.languageCode) + ": " + qdt.queryCode + " " + core.localization.GetTextLang("Error", qdt.languageCode) + ": " + (qdt.publishItem.queryItem.status.message);
@@ -372,7 +372,7 @@ namespace galrarix.Service.Contract
 							if (filterDriverPath.Length==0 || !productItem.table.FindCode(lookupQueryItem.tableCode, out galrarix.Schema.Table.Item tableFilter)) break;
 							bool filterDriverAtSameLevel=false;
 							foreach(galrarix.Schema.Field.Item field in tableFilter.field.items) {
-								if (field.category!=galrarix.Schema.Field.Category.Link) continue;
+								if (field.category!=galrarix.Schema.Field.Category.Join) continue;
                                 if (productItem.table.FindID(field.linkID, out galrarix.Schema.Table.Item fieldTable))
                                 {
                                     if (sqlFieldFilter.codePath.StartsWith("/" + fieldTable.code + "/")) {
@@ -412,7 +412,7 @@ namespace galrarix.Service.Contract
 										int count=0;
 										galrarix.Schema.Field.Item firstMultiMatch=null;
 										foreach(galrarix.Schema.Field.Item field in tableFilter.field.items) {
-											if (field.category!=galrarix.Schema.Field.Category.Link || !field.linkID.Equals(tableMultiPath.ID)) continue;
+											if (field.category!=galrarix.Schema.Field.Category.Join || !field.linkID.Equals(tableMultiPath.ID)) continue;
 											count++;
 											if (firstMultiMatch==null) firstMultiMatch=field;
 										}

@@ -453,19 +453,19 @@ namespace galrarix.Service.Contract {
                 prom[cnt] = fi.name+"=<ALL>";     cnt++;
                 prom[cnt] = fi.name+"2=";         cnt++;
                 continue;
-              } else if( fi.op==FilterOperator.Range ) {
+              } else if( fi.op==FilterOperator.Between ) {
                 prom[cnt] = PromptFiltersGroomValue(fi, i, "");   cnt++;
                 prom[cnt] = PromptFiltersGroomValue(fi, i, "2");  cnt++;
                 continue;
-              } else if( fi.op==FilterOperator.From && galrarix.Query.Library.Filter.GetFilterValue(fi,i,false).Length>0 ) {
+              } else if( fi.op==FilterOperator.GreaterEqual && galrarix.Query.Library.Filter.GetFilterValue(fi,i,false).Length>0 ) {
                 prom[cnt] = PromptFiltersGroomValue(fi, i, "");   cnt++;
                 prom[cnt] = fi.name+"2=";  cnt++;
                 continue;
-              } else if( fi.op==FilterOperator.UpTo && galrarix.Query.Library.Filter.GetFilterValue(fi, i, false).Length>0 ) {
+              } else if( fi.op==FilterOperator.LessEqual && galrarix.Query.Library.Filter.GetFilterValue(fi, i, false).Length>0 ) {
                 prom[cnt] = fi.name+"=";  cnt++;
                 prom[cnt] = PromptFiltersGroomValue(fi, i, "2");  cnt++;
                 continue;
-              } else if( fi.op==FilterOperator.StartingWith || fi.op==FilterOperator.NotStartingWith ) {
+              } else if( fi.op==FilterOperator.IsLike || fi.op==FilterOperator.NotIsLike ) {
                 // When the operator can be adjusted from its values, all values go into one entry
                 // joined by commas, or by | if a value already contains a comma. "<<" marks
                 // starts-with and "<<!" marks not-starts-with. The break skips the rest of this
@@ -477,7 +477,7 @@ namespace galrarix.Service.Contract {
                   }
                   if( f.Contains("|") ) {
                     if( f.Contains(",")==false ) { f=f.Replace("|", ","); }
-                    string op = "<<"; if( fi.op==FilterOperator.NotStartingWith ) { op = "<<!"; }
+                    string op = "<<"; if( fi.op==FilterOperator.NotIsLike ) { op = "<<!"; }
                     prom[cnt] = fi.name+"="+op+f; cnt++;
                     prom[cnt] = fi.name+"2="; cnt++;
                   } else {

@@ -368,7 +368,7 @@ namespace galrarix.Service.Contract
                                 {
                                     foreach (Schema.Field.Item itm in tableDetails.field.items)
                                     {
-                                        if (itm.category == Schema.Field.Category.Linked)
+                                        if (itm.category == Schema.Field.Category.Join)
                                         {
                                             if (itm.linkID.Equals(oTableDetails.ID))
                                             {
@@ -1212,7 +1212,7 @@ namespace galrarix.Service.Contract
                                 {
                                     foreach (Field.Item ts in teTmp.field.items)
                                     {
-                                        if (ts.visible && ts.dataType == Field.CalDataType.String && ts.category == Field.Category.Basic)
+                                        if (ts.visible && ts.dataType == Field.CalDataType.String && ts.category == Field.Category.Field)
                                         {
                                             if (ts.code.Equals("Name", StringComparison.OrdinalIgnoreCase) || ts.code.Equals("Description", StringComparison.OrdinalIgnoreCase) || ts.code.Equals("Label", StringComparison.OrdinalIgnoreCase) || ts.code.Equals("Caption", StringComparison.OrdinalIgnoreCase))
                                             {

@@ -608,7 +608,7 @@ namespace galrarix.Service.Contract
                     // An organisation-permission failure shows its message alone; other failures
                     // are prefixed with the query code. Both read the status of the run query, not
                     // the cascade item.
-                    if (qdt.publishItem.queryItem.status != null && qdt.publishItem.queryItem.status.category == galrarix.Query.Status.Category.FailedValidateOrganizationAccessPermissions)
+                    if (qdt.publishItem.queryItem.status != null && qdt.publishItem.queryItem.status.category == galrarix.Query.Status.Category.AccessDenied)
                         qdt.errorMessage = qdt.publishItem.queryItem.status.message;
                     else
                         qdt.errorMessage = "Query '" + qdt.queryCode + "' Error: " + qdt.publishItem.queryItem.status.message;

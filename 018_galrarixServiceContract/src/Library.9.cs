@@ -586,7 +586,7 @@ namespace galrarix.Service.Contract
                     Query.ValidateOptions setting1 = new Query.ValidateOptions();
                     setting1.level = Query.ValidLevel.FiltersAll;
                     setting1.setDynamicOutputs = true;
-                    setting1.details = Query.ValidDetails.Product;
+                    setting1.details = Query.ValidDetails.None;
                     drillThroughItem = qdt.publishItem.queryItem.Clone();
                     process._ignorMandatoryFilters = true;
                     if (!process.Validate(qdt.security.userDetails.userSessionID, qdt.publishItem.queryItem, setting1))
@@ -1051,7 +1051,7 @@ namespace galrarix.Service.Contract
                         bool bFoundRestriction = false;
                         foreach (galrarix.Query.Publish.SecurityRestrictItem res in qdt.publishItem.security.restrictItems)
                         {
-                            if (res.category == Query.Publish.SecurityRestrictItem.Category.Group && res.ID.Equals("" + qdt.security.sessionItem.userGroupID))
+                            if (res.category == Query.Publish.SecurityRestrictItem.Category.UserGroup && res.ID.Equals("" + qdt.security.sessionItem.userGroupID))
                             {
                                 bFoundRestriction = true;
                                 break;
@@ -1529,7 +1529,7 @@ namespace galrarix.Service.Contract
                     SessionItem si = qdt.security.sessionItem;
                     if ((object)qdt.publishItem == null)
                     {
-                        qdt.publishItem = new galrarix.Query.Publish.Item(galrarix.Query.Publish.Category.System, qdt.group, qdt.code, "", "");
+                        qdt.publishItem = new galrarix.Query.Publish.Item(galrarix.Query.Publish.Category.None, qdt.group, qdt.code, "", "");
                     }
                     if (!qdt.security.sessionItem.securityRolesPublisherActiveX)
                     {
@@ -1598,7 +1598,7 @@ namespace galrarix.Service.Contract
 
                 setting.level = Query.ValidLevel.All;
                 setting.setDynamicOutputs = true;
-                setting.details = Query.ValidDetails.Product;
+                setting.details = Query.ValidDetails.None;
 
                 if (qdt.qmode == RestQueryDetails.QMode.Lookup)
                 {
@@ -2180,7 +2180,7 @@ namespace galrarix.Service.Contract
                                         galrarix.Schema.Field.FilterRestrictions _fr = _det.field.behaviour.filter.restrict;
                                         if (_fr == galrarix.Schema.Field.FilterRestrictions.None || _fr == galrarix.Schema.Field.FilterRestrictions.None)
                                         {
-                                            lookupFilterItem.op = galrarix.Query.Command.FilterOperator.EqualName;
+                                            lookupFilterItem.op = galrarix.Query.Command.FilterOperator.Equal;
                                         }
                                     }
                                 }

@@ -62,7 +62,7 @@ namespace galrarix.Service.Contract
                     // An invalid filter value gets a localized prefix so the user sees which kind
                     // of error occurred; any other failure passes on the query's own message.
                     if (qdt.publishItem.queryItem.status != null &&
-                        qdt.publishItem.queryItem.status.category == Query.Status.Category.filterInvalid)
+                        qdt.publishItem.queryItem.status.category == Query.Status.Category.InvalidFilterValue)
                     {
                         errorMessage = core.localization.GetTextLang(
                             "FilterValueInvalid", qdt.languageCode) + ": " + qdt.errorMessage;
@@ -197,10 +197,10 @@ namespace galrarix.Service.Contract
                                     "{*Data.JSON}",
                                     galrarix.Query.Library.Render.ConvertDataSourceToJson(
                                         qdt.dataResults,
-                                        jsonColumns: true,
-                                        columnCodeMode: ColumnCodeMode.UseCodes,
-                                        justDataRows: false,
-                                        dateFormat: "ISO8601", true));
+                                        true,
+                                        ColumnCodeMode.UseCodes,
+                                        false,
+                                        "ISO8601", true));
                             }
                         }
 
@@ -218,10 +218,10 @@ namespace galrarix.Service.Contract
                                     "{*Data.JSON.UseNames}",
                                     galrarix.Query.Library.Render.ConvertDataSourceToJson(
                                         qdt.dataResults,
-                                        jsonColumns: true,
-                                        columnCodeMode: ColumnCodeMode.UserDescriptions,
-                                        justDataRows: false,
-                                        dateFormat: "ISO8601", true));
+                                        true,
+                                        ColumnCodeMode.UserDescriptions,
+                                        false,
+                                        "ISO8601", true));
                             }
                         }
 
@@ -239,10 +239,10 @@ namespace galrarix.Service.Contract
                                     "{*Data.JSON.UseDescriptions}",
                                     galrarix.Query.Library.Render.ConvertDataSourceToJson(
                                         qdt.dataResults,
-                                        jsonColumns: true,
-                                        columnCodeMode: ColumnCodeMode.UserDescriptions,
-                                        justDataRows: false,
-                                        dateFormat: "ISO8601", true));
+                                        true,
+                                        ColumnCodeMode.UserDescriptions,
+                                        false,
+                                        "ISO8601", true));
                             }
                         }
 
@@ -279,10 +279,10 @@ namespace galrarix.Service.Contract
                                     "{*Data.JSON.PublishProperties}",
                                     galrarix.Query.Library.Render.ConvertDataSourceToJson(
                                         dataSourceDetail,
-                                        jsonColumns: true,
-                                        columnCodeMode: ColumnCodeMode.UserDescriptions,
-                                        justDataRows: false,
-                                        dateFormat: "ISO8601", true));
+                                        true,
+                                        ColumnCodeMode.UserDescriptions,
+                                        false,
+                                        "ISO8601", true));
                                 }
                             }
 
@@ -303,10 +303,10 @@ namespace galrarix.Service.Contract
                                     "{*Data.JSON.QueryFilters}",
                                     galrarix.Query.Library.Render.ConvertDataSourceToJson(
                                         dataSourceDetail,
-                                        jsonColumns: true,
-                                        columnCodeMode: ColumnCodeMode.UserDescriptions,
-                                        justDataRows: false,
-                                        dateFormat: "ISO8601", true));
+                                        true,
+                                        ColumnCodeMode.UserDescriptions,
+                                        false,
+                                        "ISO8601", true));
                                 }
                             }
 
@@ -327,10 +327,10 @@ namespace galrarix.Service.Contract
                                     "{*Data.JSON.QueryOutputs}",
                                     galrarix.Query.Library.Render.ConvertDataSourceToJson(
                                         dataSourceDetail,
-                                        jsonColumns: true,
-                                        columnCodeMode: ColumnCodeMode.UserDescriptions,
-                                        justDataRows: false,
-                                        dateFormat: "ISO8601", true));
+                                        true,
+                                        ColumnCodeMode.UserDescriptions,
+                                        false,
+                                        "ISO8601", true));
                                 }
                             }
 
@@ -351,10 +351,10 @@ namespace galrarix.Service.Contract
                                     "{*Data.JSON.QueryDrillThroughs}",
                                     galrarix.Query.Library.Render.ConvertDataSourceToJson(
                                         dataSourceDetail,
-                                        jsonColumns: true,
-                                        columnCodeMode: ColumnCodeMode.UserDescriptions,
-                                        justDataRows: false,
-                                        dateFormat: "ISO8601", true));
+                                        true,
+                                        ColumnCodeMode.UserDescriptions,
+                                        false,
+                                        "ISO8601", true));
                                 }
                             }
                         }
