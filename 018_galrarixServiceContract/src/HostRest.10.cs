@@ -502,7 +502,7 @@ namespace galrarix.Service.Contract
                 if (!_core.product.FindCodeFuzzy(productCode, out productItem))
                   return MessageError($"Product Code '{productCode}' not found during Content Get", targetFile);
 
-                List<galrarix.Schema.IncludeFile.Item> contentItems = productItem.includeFiles.GetFileByCategory(galrarix.Schema.IncludeFile.FolderCategory.None, false);
+                List<galrarix.Schema.IncludeFile.Item> contentItems = productItem.includeFiles.GetFileByCategory(galrarix.Schema.IncludeFile.FolderCategory.None, false, true);
 
                 bool doneIt = false;
 

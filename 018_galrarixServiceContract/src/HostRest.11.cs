@@ -116,7 +116,7 @@ namespace galrarix.Service.Contract
                     if (!App.windowsAuth && !serviceFailedStart && Library.UrlBaseAddressGet().StartsWith("https://", StringComparison.OrdinalIgnoreCase))
                     {
                         RestEntryDetails entryDetails = new RestEntryDetails(this._sessionList);
-                        Library.QueryDetailsStatus entryDetailsStatus = Library.EntryDetailsGet(_core: _core, details: entryDetails, forceFail: false, allowAccessCode: false, allowTwoFactorCode: false, ignorePromptSuppressSetting: true);
+                        Library.QueryDetailsStatus entryDetailsStatus = Library.EntryDetailsGet(_core, entryDetails, false, false, false, true);
                         switch (entryDetailsStatus)
                         {
                             case Library.QueryDetailsStatus.SignInRequired: return UserSessionCheck(this._core, Library.UrlBaseAddressGet(), entryDetails.security);
@@ -908,7 +908,7 @@ namespace galrarix.Service.Contract
 
             // Validate
             RestEntryDetails entryDetails = new RestEntryDetails(this._sessionList);
-            var queryDetailsStatus = Library.EntryDetailsGet(this._core, entryDetails, forceFail: false, allowAccessCode: false, allowTwoFactorCode: false, ignorePromptSuppressSetting: true);
+            var queryDetailsStatus = Library.EntryDetailsGet(this._core, entryDetails, false, false, false, true);
             switch (queryDetailsStatus)
             {
                 case Library.QueryDetailsStatus.SignInRequired: return UserSessionCheck(this._core, entryDetails.baseURL, entryDetails.security);

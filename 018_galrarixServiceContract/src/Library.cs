@@ -892,16 +892,6 @@ namespace galrarix.Service.Contract
       return EntryDetailsGet(core, edt, closeSession, false, false);
     }
 
-    /// <summary>
-    /// The entry details (user session and security) for a page that reads an entry request; forceFail answers Error
-    /// without looking. The access-code and prompt options belong to reports and leave the entry checks as they are.
-    /// </summary>
-    public static QueryDetailsStatus EntryDetailsGet(Core _core, RestEntryDetails details, bool forceFail, bool allowAccessCode, bool allowTwoFactorCode, bool ignorePromptSuppressSetting)
-    {
-      if (forceFail) return QueryDetailsStatus.Error;
-      return EntryDetailsGet(_core, details, false);
-    }
-
     public static QueryDetailsStatus EntryDetailsGet(Core core, RestEntryDetails edt, bool closeSession, bool isProcess, bool isDataGrid)
     {
       return EntryDetailsGet(core, edt, closeSession, isProcess, isDataGrid, false);
