@@ -76,9 +76,9 @@ namespace galrarix.Service.Contract
                                 break;
                             }
                             if (xMultiPart.Length == 0)
-                                xMultiPart = "p" + k.ToString() + "=" + galrarix.Library.EncUrl(xData);
+                                xMultiPart = "p" + k.ToString() + "=" + EncUrl(xData);
                             else
-                                xMultiPart = xMultiPart + "&p" + k.ToString() + "=" + galrarix.Library.EncUrl(xData);
+                                xMultiPart = xMultiPart + "&p" + k.ToString() + "=" + EncUrl(xData);
                         }
                         edt.postCollection = HttpUtility.ParseQueryString(xMultiPart);
                     }
