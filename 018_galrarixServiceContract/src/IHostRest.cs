@@ -165,6 +165,87 @@ namespace galrarix.Service.Contract
 		[OperationContract, WebGet(UriTemplate = "/Report/", BodyStyle = WebMessageBodyStyle.Bare)]
 		Stream Report();
 		[OperationContract]
+		[WebGet(UriTemplate = "/UserLogon/", BodyStyle = WebMessageBodyStyle.Bare)]
+		Stream UserLogon();
+		[OperationContract]
+		[WebGet(UriTemplate = "/UserLogoff/", BodyStyle = WebMessageBodyStyle.Bare)]
+		Stream UserLogoff();
+		[OperationContract]
+		[WebGet(UriTemplate = "/ServiceWakeUp/", BodyStyle = WebMessageBodyStyle.Bare)]
+		Stream ServiceWakeUp();
+		[OperationContract]
+		[WebGet(UriTemplate = "/ServiceThreadShutdown/", BodyStyle = WebMessageBodyStyle.Bare)]
+		Stream ServiceThreadShutdown();
+		[OperationContract]
+		[WebGet(UriTemplate = "/TableBasic/", BodyStyle = WebMessageBodyStyle.Bare)]
+		Stream TableBasic();
+		[OperationContract]
+		[WebGet(UriTemplate = "/TableCustom/", BodyStyle = WebMessageBodyStyle.Bare)]
+		Stream TableCustom();
+		[OperationContract]
+		[WebGet(UriTemplate = "/FilterPane/", BodyStyle = WebMessageBodyStyle.Bare)]
+		Stream FilterPane();
+		[OperationContract]
+		[WebGet(UriTemplate = "/FilterPaneRight/", BodyStyle = WebMessageBodyStyle.Bare)]
+		Stream FilterPaneRight();
+		[OperationContract]
+		[WebGet(UriTemplate = "/Page/", BodyStyle = WebMessageBodyStyle.Bare)]
+		Stream Page();
+		[OperationContract]
+		[WebGet(UriTemplate = "/PageHtml/", BodyStyle = WebMessageBodyStyle.Bare)]
+		Stream PageHtml();
+		[OperationContract]
+		[WebGet(UriTemplate = "/PagePdf/", BodyStyle = WebMessageBodyStyle.Bare)]
+		Stream PagePdf();
+		[OperationContract]
+		[WebGet(UriTemplate = "/PageWord/", BodyStyle = WebMessageBodyStyle.Bare)]
+		Stream PageWord();
+		[OperationContract]
+		[WebGet(UriTemplate = "/PageExcel/", BodyStyle = WebMessageBodyStyle.Bare)]
+		Stream PageExcel();
+		[OperationContract]
+		[WebGet(UriTemplate = "/PageImage/", BodyStyle = WebMessageBodyStyle.Bare)]
+		Stream PageImage();
+		[OperationContract]
+		[WebGet(UriTemplate = "/MenuTree/", BodyStyle = WebMessageBodyStyle.Bare)]
+		Stream MenuTree();
+		[OperationContract]
+		[WebGet(UriTemplate = "/MenuHorizontal/", BodyStyle = WebMessageBodyStyle.Bare)]
+		Stream MenuHorizontal();
+		[OperationContract]
+		[WebGet(UriTemplate = "/MenuVertical/", BodyStyle = WebMessageBodyStyle.Bare)]
+		Stream MenuVertical();
+		[OperationContract]
+		[WebGet(UriTemplate = "/MenuPanel/", BodyStyle = WebMessageBodyStyle.Bare)]
+		Stream MenuPanel();
+		[OperationContract]
+		[WebGet(UriTemplate = "/MenuTreeSlide/", BodyStyle = WebMessageBodyStyle.Bare)]
+		Stream MenuTreeSlide();
+		[OperationContract]
+		[WebGet(UriTemplate = "/MenuHorizontalSlide/", BodyStyle = WebMessageBodyStyle.Bare)]
+		Stream MenuHorizontalSlide();
+		[OperationContract]
+		[WebGet(UriTemplate = "/MenuVerticalSlide/", BodyStyle = WebMessageBodyStyle.Bare)]
+		Stream MenuVerticalSlide();
+		[OperationContract]
+		[WebGet(UriTemplate = "/MenuPanelSlide/", BodyStyle = WebMessageBodyStyle.Bare)]
+		Stream MenuPanelSlide();
+		[OperationContract]
+		[WebGet(UriTemplate = "/MenuScrollView/", BodyStyle = WebMessageBodyStyle.Bare)]
+		Stream MenuScrollView();
+		[OperationContract]
+		[WebGet(UriTemplate = "/MenuTabTop/", BodyStyle = WebMessageBodyStyle.Bare)]
+		Stream MenuTabTop();
+		[OperationContract]
+		[WebGet(UriTemplate = "/MenuTabLeft/", BodyStyle = WebMessageBodyStyle.Bare)]
+		Stream MenuTabLeft();
+		[OperationContract]
+		[WebGet(UriTemplate = "/MenuTabRight/", BodyStyle = WebMessageBodyStyle.Bare)]
+		Stream MenuTabRight();
+		[OperationContract]
+		[WebGet(UriTemplate = "/MenuTabBottom/", BodyStyle = WebMessageBodyStyle.Bare)]
+		Stream MenuTabBottom();
+		[OperationContract]
 		[WebGet(UriTemplate = "*", BodyStyle = WebMessageBodyStyle.Bare)]
 		Stream Index();
 	}

@@ -1,0 +1,62 @@
+using System;
+using System.IO;
+using System.Net;
+using System.ServiceModel.Web;
+
+namespace galrarix.Service.Contract
+{
+	/// <summary>The REST service's own control and sign-in pages.</summary>
+	public partial class HostRest
+	{
+		/// <summary>Starts the engine now (System Database, products) so the first user does not wait; 014/020 call it after start.</summary>
+		public Stream ServiceWakeUp()
+		{
+			string errorMessage;
+			bool started = Library.Startup(_core, out errorMessage);
+			WebOperationContext.Current.OutgoingResponse.ContentType = "text/plain";
+			return WebPageConvertToStream(started ? "Started " + _serviceStartTime.ToString("s") + " products " + _core.product.items.Count : "Failed " + errorMessage);
+		}
+
+		/// <summary>Stops the engine's threads (task polling, product shutdown events) before the host program ends (014/020 Stop).</summary>
+		public Stream ServiceThreadShutdown()
+		{
+			bool stopped = !_core.server.alreadyStarted || _core.server.Shutdown();
+			WebOperationContext.Current.OutgoingResponse.ContentType = "text/plain";
+			return WebPageConvertToStream(stopped ? "Stopped" : "Failed");
+		}
+
+		/// <summary>
+		/// The sign-in page: asks for user and password, signs in with the engine and goes back to the page that sent
+		/// the user here (redirect) with the new session (usid).
+		/// </summary>
+		public Stream UserLogon()
+		{
+			string user = Library.UrlParamValueGet("user", ""), password = Library.UrlParamValueGet("password", "");
+			string redirect = RedirectUrlGet(), errorMessage = "";
+			if (user.Length > 0)
+			{
+				if (!Library.Startup(_core, out errorMessage)) return MessageError("Failed to Connect", errorMessage);
+				galrarix.Types.User.Details details;
+				string addressIP = Library.AdddressIpGet();
+				if (_core.server.user.SessionCreate(user, password, "", "", Library._sessionTimeOutMinutes.secureAccess, App.AppID.Rest, "", addressIP, "", out details))
+				{
+					SessionItem item = new SessionItem(details, "", addressIP, "");
+					item.deadWood = false;
+					_sessionList.Add(item);
+					if (redirect.Length == 0) redirect = Library.UrlRootGet();
+					WebOperationContext.Current.OutgoingResponse.StatusCode = HttpStatusCode.Redirect;
+					WebOperationContext.Current.OutgoingResponse.Location = redirect + (redirect.Contains("?") ? "&" : "?") + "usid=" + EncUrl(item.id);
+					return MessageInfo("Signed in", user, "");
+				}
+				errorMessage = "The user or password is not valid";
+			}
+			string html = "<!DOCTYPE html><html><head><meta charset=\"utf-8\"><title>Sign In</title></head><body><h2>" + EncHtml(GetServiceDesc()) + "</h2>"
+				+ (errorMessage.Length > 0 ? "<p style=\"color:#b00\">" + EncHtml(errorMessage) + "</p>" : "")
+				+ "<form method=\"get\"><input type=\"hidden\" name=\"redirect\" value=\"" + EncHtml(redirect) + "\">"
+				+ "<p><label>User <input name=\"user\" value=\"" + EncHtml(user) + "\" autofocus></label></p>"
+				+ "<p><label>Password <input type=\"password\" name=\"password\"></label></p>"
+				+ "<p><input type=\"submit\" value=\"Sign In\"></p></form></body></html>";
+			return WebPageConvertToStream(html);
+		}
+	}
+}
