@@ -850,7 +850,7 @@ namespace galrarix.Service.Contract
         {
             try
             {
-                byte[] uncompressed = Zip.NetUnzip(dataListStream);
+                string uncompressed = Zip.NetUnzip(dataListStream);
                 DataListRemoting dataListRemoting = (DataListRemoting) galrarix.Library.Serialize.XmlStringRead(uncompressed, typeof(DataListRemoting));
                 DataList dataList = dataListRemoting.GetDataList();
                 GnericAsync wa = new GnericAsync(_core, dataList, userSessionID);
@@ -870,7 +870,7 @@ namespace galrarix.Service.Contract
             StatusList statusList = new StatusList();
             try
             {
-                byte[] uncompressed = Zip.NetUnzip(dataListStream);
+                string uncompressed = Zip.NetUnzip(dataListStream);
                 DataListRemoting dataListRemoting = (DataListRemoting) galrarix.Library.Serialize.XmlStringRead(uncompressed, typeof(DataListRemoting));
                 DataList dataList = dataListRemoting.GetDataList();
                 new Generic(_core).Execute(userSessionID, dataList, out statusList);

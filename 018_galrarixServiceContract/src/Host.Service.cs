@@ -1,0 +1,112 @@
+using System;
+using System.ServiceModel;
+
+namespace galrarix.Service.Contract
+{
+	/// <summary>
+	/// The start-up handshake the Gateway makes with a remote service (ServiceDetailsGet, ServiceAuthentication,
+	/// ServiceStartup, ServiceManifestGet), Ping, and the polling of asynchronous jobs (ResponsePole, ResponseKillJob).
+	/// </summary>
+	public partial class Host : IDisposable
+	{
+		private galrarix.Client.Settings.Service.Item _ServiceItem()
+		{
+			return galrarix.Client.Settings.EnvironmentService.serviceItem;
+		}
+
+		/// <summary>The service's description, with the engine's version and build.</summary>
+		[OperationContract]
+		public string ServiceDetailsGet(out string version, out string versionBuild)
+		{
+			version = this._core.client.app.version.ToString();
+			versionBuild = this._core.client.app.versionBuild.ToString();
+			return _ServiceItem() == null ? "" : _ServiceItem().description;
+		}
+
+		[OperationContract]
+		public string Ping(string buffer)
+		{
+			return buffer;
+		}
+
+		[OperationContract]
+		public string Ping2(out string version, out string versionBuild)
+		{
+			return ServiceDetailsGet(out version, out versionBuild);
+		}
+
+		/// <summary>Checks the client's service password (a secure packet) against the channel's; "" when it matches.</summary>
+		[OperationContract]
+		public string ServiceAuthentication(byte[] buffer)
+		{
+			try
+			{
+				galrarix.Types.Security.RemoteServiceAuthentication packet = galrarix.Types.Security.Library.UnwrapSecureServiceAuthPacket(buffer);
+				string password = _ServiceItem() == null ? "" : _ServiceItem().channel.password;
+				return (packet.password ?? "") == (password ?? "") ? "" : "The service password is not valid";
+			}
+			catch (Exception ex)
+			{
+				return "Service authentication failed: " + ex.Message;
+			}
+		}
+
+		/// <summary>Starts the engine (System Database, products) and hands back the service's external addresses.</summary>
+		[OperationContract]
+		public bool ServiceStartup(out string errorMessage, out string externalServiceUrl, out string externalApplicationUrl, out string externalRestUrl)
+		{
+			galrarix.Client.Settings.Service.Item serviceItem = _ServiceItem();
+			externalServiceUrl = serviceItem == null ? "" : serviceItem.apiServiceExternalURL;
+			externalApplicationUrl = serviceItem == null ? "" : serviceItem.applicationServiceExternalURL;
+			externalRestUrl = serviceItem == null ? "" : serviceItem.restServiceExternalURL;
+			errorMessage = "";
+			if (this._core.server.alreadyStarted) return true;
+			return this._core.server.Startup(out errorMessage);
+		}
+
+		/// <summary>The manifest of the service's products (XmlBinary, compressed).</summary>
+		[OperationContract]
+		public bool ServiceManifestGet(out byte[] manifestStream)
+		{
+			galrarix.Schema.Manifest.ProductList manifest;
+			bool ok = new galrarix.Schema.Manifest.Main(this._core).GetManifest(out manifest);
+			manifestStream = galrarix.Library.Serialize.XmlBinaryWrite(manifest, true);
+			return ok;
+		}
+
+		/// <summary>
+		/// The state of an asynchronous job: false once the job is unknown (expired); its result and data (the job's
+		/// output as zipped XML) once it has completed, data null while it runs.
+		/// </summary>
+		[OperationContract]
+		public bool ResponsePole(out bool result, out byte[] data, Guid id)
+		{
+			result = false;
+			data = null;
+			galrarix.Schema.Response.Item response = this._core._threadResponse.FindID(id);
+			if (response == null) return false;
+			if (response.complete)
+			{
+				result = response.result;
+				data = galrarix.Library.Zip.NetZip(response.tag == null ? "" : galrarix.Library.Serialize.XmlStringWrite(response.tag));
+				this._core._threadResponse.FreeID(id);
+			}
+			return true;
+		}
+
+		/// <summary>Stops an asynchronous job and forgets it.</summary>
+		[OperationContract]
+		public bool ResponseKillJob(Guid id)
+		{
+			galrarix.Schema.Response.Item response = this._core._threadResponse.FindID(id);
+			if (response == null) return false;
+			try
+			{
+				if (response.thread != null && response.thread.IsAlive) response.thread.Abort();
+			}
+			catch { }
+			this._core._threadResponse.FreeID(id);
+			return true;
+		}
+	}
+}
