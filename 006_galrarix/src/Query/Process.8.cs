@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using galrarix.Query.Command.Objects;
 using galrarix.Query.Data;
 using galrarix.Schema;
+using Field = galrarix.Schema.Field;
 
 namespace galrarix.Query
 {
@@ -151,21 +152,21 @@ private void _ReadRowsOptions(Query.Command.Item queryItem, MainDetails queryMai
                 outputListIndex ++;
 
                 // Total, Average, Minimum, Maximum
-                queryMainDetails.rowTotals.rowItem.Add(Library.Types.GetNullDefaultValue(field.dataType));
+                queryMainDetails.rowTotals.rowItem.Add(galrarix.Library.Types.GetNullDefaultValue(field.dataType));
                 // Decimal-based columns start at 0 so that sums begin from a number instead of the
                 // type's null default.
-                if (field.dataTypeBase == Field.CalDataTypeBase.Decimal)
+                if (field.dataTypeBase == Field.CalDataTypeBase.Number)
                 {
                     queryMainDetails.rowTotals.rowItem.cell[outputListIndex].value = 0m;
                 }
                 // Min and Max start from the extreme value of their type, so the first real value
                 // always replaces them. Decimal uses decimal.MaxValue and MinValue. Dates use
                 // 2100-01-01 and 1901-01-01, so only dates inside that range can win.
-                if (field.showTotal == Field.OutputShowTotal.Min && field.dataTypeBase == Field.CalDataTypeBase.Decimal)
+                if (field.showTotal == Field.OutputShowTotal.Min && field.dataTypeBase == Field.CalDataTypeBase.Number)
                 {
                     queryMainDetails.rowTotals.rowItem.cell[outputListIndex].value = decimal.MaxValue;
                 }
-                else if (field.showTotal == Field.OutputShowTotal.Min && field.dataTypeBase == Field.CalDataTypeBase.DateTime)
+                else if (field.showTotal == Field.OutputShowTotal.Min && field.dataTypeBase == Field.CalDataTypeBase.Date)
                 {
                     queryMainDetails.rowTotals.rowItem.cell[outputListIndex].value = new DateTime(2100,1,1);
                 }
@@ -173,11 +174,11 @@ private void _ReadRowsOptions(Query.Command.Item queryItem, MainDetails queryMai
                 {
                     queryMainDetails.rowTotals.rowItem.cell[outputListIndex].value = Char.ConvertFromUtf32(340813);
                 }
-                else if (field.showTotal == Field.OutputShowTotal.Max && field.dataTypeBase == Field.CalDataTypeBase.Decimal)
+                else if (field.showTotal == Field.OutputShowTotal.Max && field.dataTypeBase == Field.CalDataTypeBase.Number)
                 {
                     queryMainDetails.rowTotals.rowItem.cell[outputListIndex].value = decimal.MinValue;
                 }
-                else if (field.showTotal == Field.OutputShowTotal.Max && field.dataTypeBase == Field.CalDataTypeBase.DateTime)
+                else if (field.showTotal == Field.OutputShowTotal.Max && field.dataTypeBase == Field.CalDataTypeBase.Date)
                 {
                     queryMainDetails.rowTotals.rowItem.cell[outputListIndex].value = new DateTime(1901, 1, 1);
                 }
@@ -206,7 +207,7 @@ private void _ReadRowsOptions(Query.Command.Item queryItem, MainDetails queryMai
 
 
             }
-            else if (App.ID == App.AppID.MDOLAPOFFLINE || App.ID == App.AppID.MDOLAPINTEGRATOR || App.ID == App.AppID.MDOLAPINTERACT || App.ID == App.AppID.MDOLAPWEB)
+            else if (App.ID == App.AppID.Excel || App.ID == App.AppID.Excel || App.ID == App.AppID.Excel || App.ID == App.AppID.Excel)
             {
                 queryMainDetails.rowTotals.rowItem.cat += "_format:fweight[0,0]=bold";
             }
@@ -225,22 +226,22 @@ private void _ReadRowsOptions(Query.Command.Item queryItem, MainDetails queryMai
 
                 // Positions in queryItem.output.items are assumed to line up one to one with
                 // dataResults.column.items.
-                if (queryMainDetails.dataResults.column.items[outputListIndex].showTotal != Field.OutputShowTotal.Hide)
+                if (queryMainDetails.dataResults.column.items[outputListIndex].showTotal != Field.OutputShowTotal.None)
                 {
                     var showTotal = queryMainDetails.dataResults.column.items[outputListIndex].showTotal;
 
                     // Same fallback as for subtotals: Default and Weighted on a non-decimal output
                     // become a plain Total.
-                    if(showTotal == Field.OutputShowTotal.Default || showTotal == Field.OutputShowTotal.Weighted)
+                    if(showTotal == Field.OutputShowTotal.Auto || showTotal == Field.OutputShowTotal.Average)
                     {
                         if (item.dataType != Field.CalDataType.Decimal)
                         {
-                            showTotal = Field.OutputShowTotal.Total;
+                            showTotal = Field.OutputShowTotal.Sum;
                         }
                     }
                     switch (showTotal)
                     {
-                        case Field.OutputShowTotal.Total:
+                        case Field.OutputShowTotal.Sum:
                         case Field.OutputShowTotal.Average:
                             if (rowItem.cell[outputListIndex].value != null)
                             {
@@ -448,11 +449,11 @@ private void _ReadRowsOptions(Query.Command.Item queryItem, MainDetails queryMai
                     // Only visible decimal-based columns are checked. Integer columns count only
                     // when they show a total other than Hide or Default, so plain ID-like integers
                     // do not keep a row alive.
-                    if (queryMainDetails.dataResults.column.items[newColumnsIndex].dataTypeBase == Field.CalDataTypeBase.Decimal)
+                    if (queryMainDetails.dataResults.column.items[newColumnsIndex].dataTypeBase == Field.CalDataTypeBase.Number)
                     {
                         if (!queryMainDetails.dataResults.column.items[newColumnsIndex].hidden)
                         {
-                            if (queryMainDetails.dataResults.column.items[newColumnsIndex].dataType != Field.CalDataType.Integer || (queryMainDetails.dataResults.column.items[newColumnsIndex].showTotal != Field.OutputShowTotal.Hide && queryMainDetails.dataResults.column.items[newColumnsIndex].showTotal != Field.OutputShowTotal.Default))
+                            if (queryMainDetails.dataResults.column.items[newColumnsIndex].dataType != Field.CalDataType.Integer || (queryMainDetails.dataResults.column.items[newColumnsIndex].showTotal != Field.OutputShowTotal.None && queryMainDetails.dataResults.column.items[newColumnsIndex].showTotal != Field.OutputShowTotal.Auto))
                             {
                                 hasNumeric = true;
                                 // Values are rounded to 4 decimal places, so 0.00004 counts as
@@ -483,7 +484,7 @@ private void _ReadRowsOptions(Query.Command.Item queryItem, MainDetails queryMai
                         foreach (var item in queryItem.output.items)
                         {
                             outputListIndex++;
-                            if (queryMainDetails.dataResults.column.items[outputListIndex].showTotal != Field.OutputShowTotal.Hide)
+                            if (queryMainDetails.dataResults.column.items[outputListIndex].showTotal != Field.OutputShowTotal.None)
                             {
                                 // Only the Count and Average counters are reduced, and never below
                                 // zero. Sums are not reduced, since an all-zero row added nothing
@@ -559,8 +560,8 @@ private void _ReadRowsOptions(Query.Command.Item queryItem, MainDetails queryMai
                                 outputListIndex++;
 
                                 // Total, Average, Minimum, Maximum
-                                newRowToal.rowItem.Add(Library.Types.GetNullDefaultValue(field.dataType));
-                                if (field.dataTypeBase == Field.CalDataTypeBase.Decimal)
+                                newRowToal.rowItem.Add(galrarix.Library.Types.GetNullDefaultValue(field.dataType));
+                                if (field.dataTypeBase == Field.CalDataTypeBase.Number)
                                 {
                                     // Integer decimal-based columns start at int 0 and others at
                                     // 0m. Only the 0m cells are reset between groups.
@@ -586,34 +587,34 @@ private void _ReadRowsOptions(Query.Command.Item queryItem, MainDetails queryMai
                                 if (Math.Abs(sSort) == 1)
                                 {
                                     colorLevel = "#FBEBDA";
-                                    level = Command.OutputFormatTotalRowItem.Level.Subtotal1;
+                                    level = Command.OutputFormatTotalRowItem.Level.SubTotal1;
                                 }
                                 else if (Math.Abs(sSort) == 2)
                                 {
                                     colorLevel = "#FFFFC4";
-                                    level = Command.OutputFormatTotalRowItem.Level.Subtotal2;
+                                    level = Command.OutputFormatTotalRowItem.Level.SubTotal2;
                                 }
                                 else if (Math.Abs(sSort) == 3)
                                 {
                                     colorLevel = "#C4FFFF";
-                                    level = Command.OutputFormatTotalRowItem.Level.Subtotal3;
+                                    level = Command.OutputFormatTotalRowItem.Level.SubTotal3;
 
                                 }
                                 else if (Math.Abs(sSort) == 4)
                                 {
                                     colorLevel = "#AFFCCB";
-                                    level = Command.OutputFormatTotalRowItem.Level.Subtotal4;
+                                    level = Command.OutputFormatTotalRowItem.Level.SubTotal4;
 
                                 }
                                 else if (Math.Abs(sSort) == 5)
                                 {
                                     colorLevel = "#EFD7FD";
-                                    level = Command.OutputFormatTotalRowItem.Level.Subtotal5;
+                                    level = Command.OutputFormatTotalRowItem.Level.SubTotal5;
                                 }
                                 else
                                 {
                                     colorLevel = "#F4F4CF";
-                                    level = Command.OutputFormatTotalRowItem.Level.Subtotal1;
+                                    level = Command.OutputFormatTotalRowItem.Level.SubTotal1;
                                 }
 
                                 // Tags the row as a subtotal of this level, for example "{S:2}".
@@ -624,7 +625,7 @@ private void _ReadRowsOptions(Query.Command.Item queryItem, MainDetails queryMai
                                     queryItem.output.CustomTotalRowFormattingCatMetaSet(level, ref newRowToal.rowItem.cat);
 
                                 }
-                                else if (App.ID == App.AppID.MDOLAPOFFLINE || App.ID == App.AppID.MDOLAPINTEGRATOR || App.ID == App.AppID.MDOLAPINTERACT || App.ID == App.AppID.MDOLAPWEB)
+                                else if (App.ID == App.AppID.Excel || App.ID == App.AppID.Excel || App.ID == App.AppID.Excel || App.ID == App.AppID.Excel)
                                 {
                                     newRowToal.rowItem.cat += "_format:fcolor[0,0]=black|fweight[0,0]=bold|bcolor[0,0]=" + colorLevel;
                                 }
@@ -674,7 +675,7 @@ private void _ReadRowsOptions(Query.Command.Item queryItem, MainDetails queryMai
                     {
                         var formmattedValue = rowItem.cell[subTotalItem.outputListIndex[c]].value;
 
-                        compare += Library.Strings.FormatObject(formmattedValue) + "\t";
+                        compare += galrarix.Library.Strings.FormatObject(formmattedValue) + "\t";
                     }
 
                     // The last index in the list is the highest output position whose sort level
@@ -739,23 +740,23 @@ private void _ReadRowsOptions(Query.Command.Item queryItem, MainDetails queryMai
                     {
                         outputListIndex++;
 
-                        if (queryMainDetails.dataResults.column.items[outputListIndex].showTotal != Field.OutputShowTotal.Hide)
+                        if (queryMainDetails.dataResults.column.items[outputListIndex].showTotal != Field.OutputShowTotal.None)
                         {
                             var showTotal = queryMainDetails.dataResults.column.items[outputListIndex].showTotal;
 
                             // Default and Weighted only keep their meaning for decimal outputs.
                             // Any other data type falls back to a plain running total.
-                            if (showTotal == Field.OutputShowTotal.Default || showTotal == Field.OutputShowTotal.Weighted)
+                            if (showTotal == Field.OutputShowTotal.Auto || showTotal == Field.OutputShowTotal.Average)
                             {
                                 if (field.dataType != Field.CalDataType.Decimal)
                                 {
-                                    showTotal = Field.OutputShowTotal.Total;
+                                    showTotal = Field.OutputShowTotal.Sum;
                                 }
                             }
 
                             switch (showTotal)
                             {
-                                case Field.OutputShowTotal.Total:
+                                case Field.OutputShowTotal.Sum:
                                 case Field.OutputShowTotal.Average:
                                     if (rowItem.cell[outputListIndex].value != null)
                                     {

@@ -39,10 +39,10 @@ namespace galrarix.Query
           serviceCode = filterItem.items[0].value.ToString().Trim();
           }
 
-        if (queryItem.filter.FindCodePath("/Topic", out filterItem) && (filterItem.type != Command.FilterType.Exp) && (filterItem.op != Command.FilterOperator.Not) && !filterItem.items[0].value.ToString().Trim().Equals("<ALL>"))
+        if (queryItem.filter.FindCodePath("/Topic", out filterItem) && (filterItem.type != Command.FilterType.Exp) && (filterItem.op != Command.FilterOperator.None) && !filterItem.items[0].value.ToString().Trim().Equals("<ALL>"))
           {
           topic = filterItem.items[0].value.ToString().Trim();
-          if (filterItem.op == Command.FilterOperator.Like &&
+          if (filterItem.op == Command.FilterOperator.IsLike &&
             (topic.Length > 0))
             {
             // Only a trailing % makes a prefix filter; every % is removed, so "sensor/%" matches
@@ -71,7 +71,7 @@ namespace galrarix.Query
 
         // The cache key hashes every filter value that shapes the result, so queries with the same
         // filters share one entry and any change makes a new one.
-        cacheCode = "Mqtt_" + Library.Data.HashMD5(serviceCode + "_" + queryMin + "_" + topic + "_" + topicLike + "_" + topicFrom + "_" + topicTo);
+        cacheCode = "Mqtt_" + galrarix.Library.Data.HashMD5(serviceCode + "_" + queryMin + "_" + topic + "_" + topicLike + "_" + topicFrom + "_" + topicTo);
 
         try
           {
@@ -103,8 +103,8 @@ namespace galrarix.Query
                   {
                   if (token.Length > 0)
                     {
-                    var tokenName = Library.Strings.MidZ(token, token.IndexOf("_") + 1, token.Length);
-                    var tokenCodePath = "/" + Library.Strings.MidZ(token, 0, token.IndexOf("_"));
+                    var tokenName = galrarix.Library.Strings.MidZ(token, token.IndexOf("_") + 1, token.Length);
+                    var tokenCodePath = "/" + galrarix.Library.Strings.MidZ(token, 0, token.IndexOf("_"));
                     foreach (Command.OutputItem outputItem in queryItem.output.items)
                       {
                       // A caption already set on an output item is kept.
@@ -117,7 +117,7 @@ namespace galrarix.Query
                   }
 
                 _SystemFieldDescriptionStateSet("MqttSrv", userSessionID, queryItem, queryMainDetails, checkItem.buffer3);
-                queryItem.status.category = Query.Status.Category.Information;
+                queryItem.status.category = Query.Status.Category.OK;
                 return true;
                 }
               }
@@ -143,11 +143,11 @@ namespace galrarix.Query
           }
 
         Data.Results results2 = new Data.Results();
-        results2.column.Add(new Data.ColumnItem("", "Line No", Schema.Field.CalDataType.Number, Schema.Field.CalDataTypeBase.Number, "LineNo"));
-        results2.column.Add(new Data.ColumnItem("", "Service Code", Schema.Field.CalDataType.Text, Schema.Field.CalDataTypeBase.Text, "ServiceCode"));
-        results2.column.Add(new Data.ColumnItem("", "Topic", Schema.Field.CalDataType.Text, Schema.Field.CalDataTypeBase.Text, "Topic"));
-        results2.column.Add(new Data.ColumnItem("", "Data Type", Schema.Field.CalDataType.Text, Schema.Field.CalDataTypeBase.Text, "DataType"));
-        results2.column.Add(new Data.ColumnItem("", "Data", Schema.Field.CalDataType.Text, Schema.Field.CalDataTypeBase.Text, "Data"));
+        results2.column.Add(new Data.ColumnItem("", "Line No", Schema.Field.CalDataType.Decimal, Schema.Field.CalDataTypeBase.Number, "LineNo"));
+        results2.column.Add(new Data.ColumnItem("", "Service Code", Schema.Field.CalDataType.String, Schema.Field.CalDataTypeBase.String, "ServiceCode"));
+        results2.column.Add(new Data.ColumnItem("", "Topic", Schema.Field.CalDataType.String, Schema.Field.CalDataTypeBase.String, "Topic"));
+        results2.column.Add(new Data.ColumnItem("", "Data Type", Schema.Field.CalDataType.String, Schema.Field.CalDataTypeBase.String, "DataType"));
+        results2.column.Add(new Data.ColumnItem("", "Data", Schema.Field.CalDataType.String, Schema.Field.CalDataTypeBase.String, "Data"));
 
         int colCntT = 0;
         int colCntN = 5;
@@ -163,7 +163,7 @@ namespace galrarix.Query
 
         for (int counter = 1; counter <= colCntD; counter++)
           {
-          results2.column.Add(new Data.ColumnItem("", "T" + counter.ToString(), Schema.Field.CalDataType.Text, Schema.Field.CalDataTypeBase.Text, "T" + counter.ToString()));
+          results2.column.Add(new Data.ColumnItem("", "T" + counter.ToString(), Schema.Field.CalDataType.String, Schema.Field.CalDataTypeBase.String, "T" + counter.ToString()));
           }
 
         for (int counter = 1; counter <= colCntD; counter++)
@@ -173,7 +173,7 @@ namespace galrarix.Query
 
         for (int counter = 1; counter <= colCntD; counter++)
           {
-          results2.column.Add(new Data.ColumnItem("", "D" + counter.ToString(), Schema.Field.CalDataType.Timestamp, Schema.Field.CalDataTypeBase.Timestamp, "D" + counter.ToString()));
+          results2.column.Add(new Data.ColumnItem("", "D" + counter.ToString(), Schema.Field.CalDataType.DateTime, Schema.Field.CalDataTypeBase.Date, "D" + counter.ToString()));
           }
 
         results2.row = new Data.RowList();
@@ -253,7 +253,7 @@ namespace galrarix.Query
                     if (colCntDd < 10)
                       {
                       colCntDd++;
-                      rowItem.cell[colNumOffset + colCntDd].value = Library.Data.ValDecimal(jp.Value);
+                      rowItem.cell[colNumOffset + colCntDd].value = galrarix.Library.Data.ValDecimal(jp.Value);
                       if (!results2.column.items[colNumOffset + colCntDd].caption.Contains(jp.Name))
                         {
                         results2.column.items[colNumOffset + colCntDd].caption += " / " + jp.Name;
@@ -321,7 +321,7 @@ namespace galrarix.Query
           if (colCnt > colCntN)
             {
             string colCaption = columnItem.caption;
-            if (columnItem.dataTypeBase == Schema.Field.CalDataTypeBase.Text)
+            if (columnItem.dataTypeBase == Schema.Field.CalDataTypeBase.String)
               {
               colTotT++;
               // With 10 slots of each kind the 201-column limit is never reached by this table.
@@ -333,7 +333,7 @@ namespace galrarix.Query
                 resultFieldDefList += "T" + colTotT.ToString() + "_" + colCaption + "\t";
                 }
               }
-            else if (columnItem.dataTypeBase == Schema.Field.CalDataTypeBase.Timestamp)
+            else if (columnItem.dataTypeBase == Schema.Field.CalDataTypeBase.Date)
               {
               colTotD++;
               if (colTotD <= maxCol)
@@ -404,7 +404,7 @@ namespace galrarix.Query
               {
               stringBuilder.Append("null");
               }
-            else if (column.dataTypeBase == Schema.Field.CalDataTypeBase.Text)
+            else if (column.dataTypeBase == Schema.Field.CalDataTypeBase.String)
               {
               // Text is quoted as a Unicode literal with single quotes escaped by QuoteProtect.
               stringBuilder.Append("N" + galrarix.Library.Data.QuoteProtect(galrarix.Library.Strings.FormatObject(row.cell[colCnt].value), "'"));
@@ -413,9 +413,9 @@ namespace galrarix.Query
               {
               stringBuilder.Append(galrarix.Library.Strings.FormatObject(row.cell[colCnt].value));
               }
-            else if (column.dataTypeBase == Schema.Field.CalDataTypeBase.Timestamp)
+            else if (column.dataTypeBase == Schema.Field.CalDataTypeBase.Date)
               {
-              DateTime queryValueDateTime = Library.Data.ValDateTime(row.cell[colCnt].value);
+              DateTime queryValueDateTime = galrarix.Library.Data.ValDateTime(row.cell[colCnt].value);
               // SQL Server datetime starts at 1753, so earlier dates keep month, day and time but
               // take the year 1900.
               if (queryValueDateTime.Year < 1753)
@@ -465,9 +465,9 @@ namespace galrarix.Query
         // The cache lifetime is counted in seconds: CacheQueryMin of 10 gives 600 seconds, and 600
         // is also used when the value is missing or not positive.
         double minutesBuff = 600;
-        if (queryMin.Length > 0 && Library.Data.ValDouble(queryMin) > 0)
+        if (queryMin.Length > 0 && galrarix.Library.Data.ValDouble(queryMin) > 0)
           {
-          minutesBuff = (Library.Data.ValDouble(queryMin) * 60);
+          minutesBuff = (galrarix.Library.Data.ValDouble(queryMin) * 60);
           }
 
         _core._webPageTableCache.CleanExpired(false);
@@ -508,7 +508,7 @@ namespace galrarix.Query
           }
 
         _SystemFieldDescriptionStateSet("MqttSvr", userSessionID, queryItem, queryMainDetails, resultFieldDefList);
-        queryItem.status.category = Query.Status.Category.Information;
+        queryItem.status.category = Query.Status.Category.OK;
         return true;
         }
       catch (Exception caughtException)
@@ -518,7 +518,7 @@ namespace galrarix.Query
         _core.stats.QueryStatsSet(true, 0, 0, 1);
         _SystemFieldDescriptionStateSet("MqttSvr", userSessionID, queryItem, queryMainDetails, "");
         string exceptionMessage = caughtException.Message;
-        queryItem.status = new Status.Item(Query.Status.Category.NonResolvable, "", exceptionMessage + "\r\n" + serviceCode, GetType().FullName + "." + MethodInfo.GetCurrentMethod().Name);
+        queryItem.status = new Status.Item(Query.Status.Category.InvalidCodePath, "", exceptionMessage + "\r\n" + serviceCode, GetType().FullName + "." + MethodInfo.GetCurrentMethod().Name);
         return false;
         }
       }

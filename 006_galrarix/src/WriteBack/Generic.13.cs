@@ -9,6 +9,8 @@ using galrarix.Connection;
 using galrarix.Server;
 using galrarix.Query.Library;
 using galrarix.Query;
+using Field = galrarix.Schema.Field;
+using UserSession = galrarix.Server.UserSession;
 
 namespace galrarix.WriteBack {
   public partial class Generic {
@@ -26,7 +28,7 @@ namespace galrarix.WriteBack {
             sValue = displayList.items[fieldIndex].sqlValue;
 
             if (sValue.Contains(field)) {
-              StatusErrorAdd(dataList, statusList, StatusItem.Category.DATA_INVALID, "SQL template is recursive referencing itself " + sValue, rowIndex, fieldIndex, dataList.records[rowIndex].tag);
+              StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, "SQL template is recursive referencing itself " + sValue, rowIndex, fieldIndex, dataList.records[rowIndex].tag);
               return false;
             }
 
@@ -39,9 +41,9 @@ namespace galrarix.WriteBack {
             if (buffer.Contains("'" + field + "'")) {
               buffer = Strings.RegExReplaceText(buffer, "'" + field + "'", Data.QuoteProtect(sValue, "'"));
             }
-            if (displayList.items[fieldIndex].dataType == Field.CalDataType.CHAR && (sValue.Equals("''") || sValue.Equals("N''"))) {
+            if (displayList.items[fieldIndex].dataType == Field.CalDataType.String && (sValue.Equals("''") || sValue.Equals("N''"))) {
               buffer = Strings.RegExReplaceText(buffer, field, sValue);
-            } else if (displayList.items[fieldIndex].dataType == Field.CalDataType.CHAR && sValue.StartsWith("'") && sValue.EndsWith("'") && displayList.platform == Platform.MSSQL && (displayList.items[fieldIndex].sqlDataTypeRaw.StartsWith("nvarchar", StringComparison.OrdinalIgnoreCase) || displayList.items[fieldIndex].sqlDataTypeRaw.StartsWith("nchar", StringComparison.OrdinalIgnoreCase))) {
+            } else if (displayList.items[fieldIndex].dataType == Field.CalDataType.String && sValue.StartsWith("'") && sValue.EndsWith("'") && displayList.platform == Platform.MsSQL && (displayList.items[fieldIndex].sqlDataTypeRaw.StartsWith("nvarchar", StringComparison.OrdinalIgnoreCase) || displayList.items[fieldIndex].sqlDataTypeRaw.StartsWith("nchar", StringComparison.OrdinalIgnoreCase))) {
               buffer = Strings.RegExReplaceText(buffer, field, "N" + sValue);
             } else {
               buffer = Strings.RegExReplaceText(buffer, field, sValue);
@@ -61,7 +63,7 @@ namespace galrarix.WriteBack {
           if (buffer.Contains(field)) {
             sValue = displayList.items[fieldIndex].sqlValue;
             if (sValue.Contains(field)) {
-              StatusErrorAdd(dataList, statusList, StatusItem.Category.DATA_INVALID, "SQL template is recursive referencing itself " + sValue, rowIndex, fieldIndex, dataList.records[rowIndex].tag);
+              StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, "SQL template is recursive referencing itself " + sValue, rowIndex, fieldIndex, dataList.records[rowIndex].tag);
               return false;
             }
             if (sValue.StartsWith("_Expression(")) {
@@ -75,9 +77,9 @@ namespace galrarix.WriteBack {
             if (buffer.Contains("'" + field + "'")) {
               buffer = Strings.RegExReplaceText(buffer, "'" + field + "'", Data.QuoteProtect(sValue, "'"));
             } else {
-              if (displayList.items[fieldIndex].dataType == Field.CalDataType.CHAR && (sValue.Equals("''") || sValue.Equals("N''"))) {
+              if (displayList.items[fieldIndex].dataType == Field.CalDataType.String && (sValue.Equals("''") || sValue.Equals("N''"))) {
                 buffer = Strings.RegExReplaceText(buffer, field, sValue);
-              } else if (displayList.items[fieldIndex].dataType == Field.CalDataType.CHAR && sValue.StartsWith("'") && sValue.EndsWith("'") && displayList.platform == Platform.MSSQL && (displayList.items[fieldIndex].sqlDataTypeRaw.StartsWith("nvarchar", StringComparison.OrdinalIgnoreCase) || displayList.items[fieldIndex].sqlDataTypeRaw.StartsWith("nchar", StringComparison.OrdinalIgnoreCase))) {
+              } else if (displayList.items[fieldIndex].dataType == Field.CalDataType.String && sValue.StartsWith("'") && sValue.EndsWith("'") && displayList.platform == Platform.MsSQL && (displayList.items[fieldIndex].sqlDataTypeRaw.StartsWith("nvarchar", StringComparison.OrdinalIgnoreCase) || displayList.items[fieldIndex].sqlDataTypeRaw.StartsWith("nchar", StringComparison.OrdinalIgnoreCase))) {
                 buffer = Strings.RegExReplaceText(buffer, field, "N" + sValue);
               } else {
                 buffer = Strings.RegExReplaceText(buffer, field, sValue);
@@ -95,7 +97,7 @@ namespace galrarix.WriteBack {
               if (buffer.Contains(field)) {
                 sValue = displayList.items[fieldIndex].sqlValue;
                 if (sValue.Contains(field)) {
-                  StatusErrorAdd(dataList, statusList, StatusItem.Category.DATA_INVALID, "SQL template is recursive referencing itself " + sValue, rowIndex, fieldIndex, dataList.records[rowIndex].tag);
+                  StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, "SQL template is recursive referencing itself " + sValue, rowIndex, fieldIndex, dataList.records[rowIndex].tag);
                   return false;
                 }
                 if (sValue.StartsWith("_Expression(")) {
@@ -109,9 +111,9 @@ namespace galrarix.WriteBack {
                 if (buffer.Contains("'" + field + "'")) {
                   buffer = Strings.RegExReplaceText(buffer, "'" + field + "'", Data.QuoteProtect(sValue, "'"));
                 }
-                if (displayList.items[fieldIndex].dataType == Field.CalDataType.CHAR && (sValue.Equals("''") || sValue.Equals("N''"))) {
+                if (displayList.items[fieldIndex].dataType == Field.CalDataType.String && (sValue.Equals("''") || sValue.Equals("N''"))) {
                   buffer = Strings.RegExReplaceText(buffer, field, sValue);
-                } else if (displayList.items[fieldIndex].dataType == Field.CalDataType.CHAR && sValue.StartsWith("'") && sValue.EndsWith("'") && displayList.platform == Platform.MSSQL && (displayList.items[fieldIndex].sqlDataTypeRaw.StartsWith("nvarchar", StringComparison.OrdinalIgnoreCase) || displayList.items[fieldIndex].sqlDataTypeRaw.StartsWith("nchar", StringComparison.OrdinalIgnoreCase))) {
+                } else if (displayList.items[fieldIndex].dataType == Field.CalDataType.String && sValue.StartsWith("'") && sValue.EndsWith("'") && displayList.platform == Platform.MsSQL && (displayList.items[fieldIndex].sqlDataTypeRaw.StartsWith("nvarchar", StringComparison.OrdinalIgnoreCase) || displayList.items[fieldIndex].sqlDataTypeRaw.StartsWith("nchar", StringComparison.OrdinalIgnoreCase))) {
                   buffer = Strings.RegExReplaceText(buffer, field, "N" + sValue);
                 } else {
                   buffer = Strings.RegExReplaceText(buffer, field, sValue);
@@ -132,7 +134,7 @@ namespace galrarix.WriteBack {
         if (value == null || value.Contains("{") || value.StartsWith("_Expression"))
           return;
 
-        if (dataList.displayList.items[colIndex].dataTypeBase == Field.CalDataTypeBase.DATE_TIME) {
+        if (dataList.displayList.items[colIndex].dataTypeBase == Field.CalDataTypeBase.Date) {
           if (userSessionItem == null || userSessionItem.cultureCode.Length == 0)
             return;
           if (value.StartsWith("\"")) {
@@ -143,7 +145,7 @@ namespace galrarix.WriteBack {
           return;
         }
 
-        if (dataList.displayList.items[colIndex].dataTypeBase == Field.CalDataTypeBase.FLOAT && value.Contains(","))
+        if (dataList.displayList.items[colIndex].dataTypeBase == Field.CalDataTypeBase.Number && value.Contains(","))
           value = value.Replace(",", ".");
       }
       catch {
@@ -192,7 +194,7 @@ namespace galrarix.WriteBack {
           if (buffer.Contains(str2)) {
             str = Strings.FormatObject(dataList.records[rowIndex].fields[i].value);
             if (str.Contains(str2)) {
-              this.StatusErrorAdd(dataList, statusList, StatusItem.Category.DATA_INVALID, "Expression is recursive referencing itself '" + sValue + "'", rowIndex, colIndex, dataList.records[rowIndex].tag);
+              this.StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, "Expression is recursive referencing itself '" + sValue + "'", rowIndex, colIndex, dataList.records[rowIndex].tag);
               return false;
             }
             if (str.StartsWith("_Expression(") && !this._ResolveExpression(ref str, resolver, userSessionItem, dataList, rowIndex, i, statusList, ref recursiveDepth)) {
@@ -213,7 +215,7 @@ namespace galrarix.WriteBack {
               str = Strings.FormatObject(galrarix.Library.Types.GetNullDefaultValue(dataList.displayList.items[i].dataType));
             }
             if (str.Contains(str2)) {
-              this.StatusErrorAdd(dataList, statusList, StatusItem.Category.DATA_INVALID, "Expression is recursive referencing itself '" + sValue + "'", rowIndex, colIndex, dataList.records[rowIndex].tag);
+              this.StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, "Expression is recursive referencing itself '" + sValue + "'", rowIndex, colIndex, dataList.records[rowIndex].tag);
               return false;
             }
             if (str.StartsWith("_Expression(") && !this._ResolveExpression(ref str, resolver, userSessionItem, dataList, rowIndex, i, statusList, ref recursiveDepth)) {
@@ -238,7 +240,7 @@ namespace galrarix.WriteBack {
           if (buffer.Contains(oldValue + "}")) {
             str = Strings.FormatObject(dataList.records[rowIndex].fields[j].value);
             if (str.Contains(oldValue + "}")) {
-              this.StatusErrorAdd(dataList, statusList, StatusItem.Category.DATA_INVALID, "Expression is recursive referencing itself '" + sValue + "'", rowIndex, colIndex, dataList.records[rowIndex].tag);
+              this.StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, "Expression is recursive referencing itself '" + sValue + "'", rowIndex, colIndex, dataList.records[rowIndex].tag);
               return false;
             }
             if (str.StartsWith("_Expression(") && !this._ResolveExpression(ref str, resolver, userSessionItem, dataList, rowIndex, j, statusList, ref recursiveDepth)) {
@@ -258,7 +260,7 @@ namespace galrarix.WriteBack {
                 str = Strings.FormatObject(galrarix.Library.Types.GetNullDefaultValue(dataList.displayList.items[j].dataType));
               }
               if (str.Contains(oldValue + ".Previous}")) {
-                this.StatusErrorAdd(dataList, statusList, StatusItem.Category.DATA_INVALID, "Expression is recursive referencing itself '" + sValue + "'", rowIndex, colIndex, dataList.records[rowIndex].tag);
+                this.StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, "Expression is recursive referencing itself '" + sValue + "'", rowIndex, colIndex, dataList.records[rowIndex].tag);
                 return false;
               }
               if (str.StartsWith("_Expression(") && !this._ResolveExpression(ref str, resolver, userSessionItem, dataList, rowIndex, j, statusList, ref recursiveDepth)) {
@@ -312,7 +314,7 @@ namespace galrarix.WriteBack {
             if (buffer.Contains(old + "}")) {
               str = Strings.FormatObject(dataList.records[rowIndex].fields[k].value);
               if (str.Contains(old + "}")) {
-                this.StatusErrorAdd(dataList, statusList, StatusItem.Category.DATA_INVALID, "Expression is recursive referencing itself '" + sValue + "'", rowIndex, colIndex, dataList.records[rowIndex].tag);
+                this.StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, "Expression is recursive referencing itself '" + sValue + "'", rowIndex, colIndex, dataList.records[rowIndex].tag);
                 return false;
               }
               if (str.StartsWith("_Expression(") && !this._ResolveExpression(ref str, resolver, userSessionItem, dataList, rowIndex, k, statusList, ref recursiveDepth)) {
@@ -338,7 +340,7 @@ namespace galrarix.WriteBack {
       recursiveDepth++;
       if (recursiveDepth > 4) {
         if (statusList != null) {
-          StatusErrorAdd(dataList, statusList, StatusItem.Category.DATA_CHECK, "Expression is recursive beyond 4 levels '" + sValue + "'", rowIndex, colIndex, dataList.records[rowIndex].tag);
+          StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, "Expression is recursive beyond 4 levels '" + sValue + "'", rowIndex, colIndex, dataList.records[rowIndex].tag);
         } else {
           sValue = "Recursive Expression '" + sValue + "' ";
         }
@@ -356,7 +358,7 @@ namespace galrarix.WriteBack {
           str = Strings.MidZ(str, 0, length);
         } else {
           if (statusList != null) {
-            StatusErrorAdd(dataList, statusList, StatusItem.Category.DATA_INVALID, "Invalid Expression missing closing bracket '" + sValue + "'", rowIndex, colIndex, dataList.records[rowIndex].tag);
+            StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, "Invalid Expression missing closing bracket '" + sValue + "'", rowIndex, colIndex, dataList.records[rowIndex].tag);
           } else {
             sValue = "Invalid Expression missing closing bracket '" + sValue + "' ";
           }
@@ -376,7 +378,7 @@ namespace galrarix.WriteBack {
           this._evalResult = this._evaluator.Parse(str);
         } catch (Exception exception) {
           if (statusList != null) {
-            StatusErrorAdd(dataList, statusList, StatusItem.Category.DATA_INVALID, "Invalid Expression '" + sValue + "' " + exception.Message, rowIndex, colIndex, dataList.records[rowIndex].tag);
+            StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, "Invalid Expression '" + sValue + "' " + exception.Message, rowIndex, colIndex, dataList.records[rowIndex].tag);
           } else {
             sValue = "Invalid Expression '" + sValue + "' " + exception.Message;
           }

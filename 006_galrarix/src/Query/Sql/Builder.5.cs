@@ -104,7 +104,7 @@ namespace galrarix.Query.Sql
                         stopPos = pos;
                         break;     // exceeded current buffer 
                     }
-                    if (filterItem.attributes.logic != Query.Command.Logic.AND)
+                    if (filterItem.attributes.logic != Query.Command.Logic.And)
                     {
                         stopPos = pos;
                         break;    // can only handle and/and/and... or / and/ and ( or / and ) or / and  or..    can not do: and / or
@@ -120,7 +120,7 @@ namespace galrarix.Query.Sql
                     {
                         break;
                     }
-                    if (filterItem.op == Query.Command.FilterOperator.Freeform)
+                    if (filterItem.op == Query.Command.FilterOperator.None)
                     {
                         continue;
                     }
@@ -136,7 +136,7 @@ namespace galrarix.Query.Sql
                     {
                         continue;
                     }
-                    if ((filterItem.attributes.having != Query.Command.FilterHaving.None) || (filterItem.attributes.GetCalFunction() != Query.Command.FilterCalcFunc.None) || (filterItem.type == Query.Command.FilterType.Having))
+                    if ((filterItem.attributes.having != Query.Command.FilterHaving.None) || (filterItem.attributes.GetCalFunction() != Query.Command.FilterCalcFunc.None) || (filterItem.attributes.having != Query.Command.FilterHaving.None))
                     {
                         continue;   // not sure if this is right or needed?
                     }
@@ -153,11 +153,11 @@ namespace galrarix.Query.Sql
                     string hintFilter = "";
                     // items[0] is read without a count check, so a filter with no items throws,
                     // which the catch turns into an error status and the unchanged query.
-                    string hintColumn = Library.Data.QuoteProtect(filterItem.items[0].value, "\"");
+                    string hintColumn = galrarix.Library.Data.QuoteProtect(filterItem.items[0].value, "\"");
                     string hintColumn2 = "";
                     if (filterItem.items.Count == 2) 
                     {
-                        hintColumn2 = Library.Data.QuoteProtect(filterItem.items[1].value, "\"");               // between needs 2 columns
+                        hintColumn2 = galrarix.Library.Data.QuoteProtect(filterItem.items[1].value, "\"");               // between needs 2 columns
                     }
                     if(filterItem.attributes.ignorCase)
                     {
@@ -170,20 +170,18 @@ namespace galrarix.Query.Sql
                     if (itemDetail.field.dataTypeBase == galrarix.Schema.Field.CalDataTypeBase.Date)
                     {
                         filterMdxColumnBase = "CDate(" + filterMdxColumnBase + ")";
-                        hintColumn = "CDate(" + Library.Data.QuoteProtect(filterItem.items[0].unresolvedValue, "\"") + ")";
+                        hintColumn = "CDate(" + galrarix.Library.Data.QuoteProtect(filterItem.items[0].unresolvedValue, "\"") + ")";
                         if (filterItem.items.Count == 2)
                         {
-                            hintColumn2 = "CDate(" + Library.Data.QuoteProtect(filterItem.items[1].unresolvedValue, "\"") + ")";    // between needs 2 columns
+                            hintColumn2 = "CDate(" + galrarix.Library.Data.QuoteProtect(filterItem.items[1].unresolvedValue, "\"") + ")";    // between needs 2 columns
                         }
                     }
 
                     hintFilter = "filter( " + queryMdxColumnName + "," + filterMdxColumnBase;
                     switch (filterItem.op)
                     {
-                        case Query.Command.FilterOperator.Freeform:
+                        case Query.Command.FilterOperator.None:
                             continue;
-                        case Query.Command.FilterOperator.OpenGroup:
-                        case Query.Command.FilterOperator.CloseGroup:
                             continue;
                         case Query.Command.FilterOperator.Equal:
                             hintFilter = hintFilter + " = " + hintColumn + ")";
@@ -247,10 +245,10 @@ namespace galrarix.Query.Sql
                                 {
                                     for (int i = 0; i < filterItem.items.Count; i++)
                                     {
-                                        string tempHintColumn = Library.Data.QuoteProtect(filterItem.items[i].value, "\""); // So we can apply a correct datatype conversion if a DATE.. this way date range still works
+                                        string tempHintColumn = galrarix.Library.Data.QuoteProtect(filterItem.items[i].value, "\""); // So we can apply a correct datatype conversion if a DATE.. this way date range still works
                                         if (itemDetail.field.dataTypeBase == galrarix.Schema.Field.CalDataTypeBase.Date)
                                         {
-                                            tempHintColumn = "CDate(" + Library.Data.QuoteProtect(filterItem.items[i].unresolvedValue, "\"") + ")";
+                                            tempHintColumn = "CDate(" + galrarix.Library.Data.QuoteProtect(filterItem.items[i].unresolvedValue, "\"") + ")";
                                         }
                                         if(filterItem.attributes.ignorCase)
                                         {
@@ -286,7 +284,7 @@ namespace galrarix.Query.Sql
                                         string tempHintColumn = filterItem.items[i].value; // So we can apply a correct datatype conversion if a DATE.. this way date range still works
                                         if (itemDetail.field.dataTypeBase == galrarix.Schema.Field.CalDataTypeBase.Date)
                                         {
-                                            tempHintColumn = "CDate(" + Library.Data.QuoteProtect(filterItem.items[i].unresolvedValue, "\"") + ")";
+                                            tempHintColumn = "CDate(" + galrarix.Library.Data.QuoteProtect(filterItem.items[i].unresolvedValue, "\"") + ")";
                                         }
                                         if (filterItem.attributes.ignorCase)
                                         {
@@ -300,8 +298,8 @@ namespace galrarix.Query.Sql
                                             }
                                             // Splits "low..high" at the first "..", e.g. "10..20"
                                             // gives "10" and "20", which become ">= 10 AND <= 20".
-                                            string tempHintColumn1 = Library.Data.QuoteProtect(Strings.MidZ(tempHintColumn, 0, tempHintColumn.IndexOf("..")), "\"");
-                                            string tempHintColumn2 = Library.Data.QuoteProtect(Strings.MidZ(tempHintColumn, tempHintColumn.IndexOf("..")+2, tempHintColumn.Length), "\"");
+                                            string tempHintColumn1 = galrarix.Library.Data.QuoteProtect(Strings.MidZ(tempHintColumn, 0, tempHintColumn.IndexOf("..")), "\"");
+                                            string tempHintColumn2 = galrarix.Library.Data.QuoteProtect(Strings.MidZ(tempHintColumn, tempHintColumn.IndexOf("..")+2, tempHintColumn.Length), "\"");
 
                                             equalsList = equalsList + "(" + filterMdxColumnBase + " >= " + tempHintColumn1 + " AND " + filterMdxColumnBase + " <= " + tempHintColumn2 + ")\r\n";
                                         } 
@@ -311,7 +309,7 @@ namespace galrarix.Query.Sql
                                             {
                                                 equalsList = equalsList + " OR ";
                                             }
-                                            equalsList = equalsList + filterMdxColumnBase + " = " + Library.Data.QuoteProtect(tempHintColumn,"\"") + "\r\n";
+                                            equalsList = equalsList + filterMdxColumnBase + " = " + galrarix.Library.Data.QuoteProtect(tempHintColumn,"\"") + "\r\n";
                                         }
                                     }
                                     // The range form restarts hintFilter because each entry
@@ -330,18 +328,6 @@ namespace galrarix.Query.Sql
                                 }
                             }
                             break;
-                        case Query.Command.FilterOperator.GreaterThan:
-                            hintFilter = hintFilter + " > " + hintColumn + ")";
-                            break;
-                        case Query.Command.FilterOperator.LessThanEqual:
-                            hintFilter = hintFilter + " <= " + hintColumn + ")";
-                            break;
-                        case Query.Command.FilterOperator.GreaterThanEqual:
-                            hintFilter = hintFilter + " >= " + hintColumn + ")";
-                            break;
-                        case Query.Command.FilterOperator.LessThan:
-                            hintFilter = hintFilter + " < " + hintColumn + ")";
-                            break;
                         case Query.Command.FilterOperator.Greater:
                             hintFilter = hintFilter + " < " + hintColumn + ")";
                             break;
@@ -354,7 +340,7 @@ namespace galrarix.Query.Sql
                         case Query.Command.FilterOperator.Less:
                             hintFilter = hintFilter + " > " + hintColumn + ")";
                             break;
-                        case Query.Command.FilterOperator.Like:
+                        case Query.Command.FilterOperator.IsLike:
                             // A bare "%" matches everything, so no hint is added.
                             if(hintColumn.Equals("\"%\""))
                             {
@@ -387,7 +373,7 @@ namespace galrarix.Query.Sql
                                 hintFilter = hintFilter + " = " + hintColumn + ")";
                             }
                             break;
-                        case Query.Command.FilterOperator.NotLike:
+                        case Query.Command.FilterOperator.NotIsLike:
                             if (hintColumn.Equals("\"%\""))
                             {
                                 continue;           //filter for not like "%" does nothing
@@ -441,7 +427,7 @@ namespace galrarix.Query.Sql
                     {
                         if (filterItem.codePath.Equals("/" + fieldPhysical.code))
                         {
-                            if(filterItem.op != Query.Command.FilterOperator.Freeform && filterItem.type != Query.Command.FilterType.Having)
+                            if(filterItem.op != Query.Command.FilterOperator.None && filterItem.attributes.having == Query.Command.FilterHaving.None)
                             {
                                 isFieldRef = true;
                                 break; 
@@ -664,14 +650,14 @@ namespace galrarix.Query.Sql
                     fieldSQL = "SUM(" + fieldSQL + ")";
                     break;
                 case Query.Command.FilterHaving.Count: // Default  Count(*)
-                    filterItem._dataType = Schema.Field.CalDataType.Int32;
+                    filterItem._dataType = Schema.Field.CalDataType.Integer;
                     fieldSQL = "COUNT(" + fieldSQL + ")";
                     break;
                 case Query.Command.FilterHaving.Average: // Default  AVG(*)
                     filterItem._dataType = Schema.Field.CalDataType.Decimal;
                     // && binds tighter than ||, so the MDX platform rounds even when
                     // _queryMainDetails is null.
-                    if(this._queryMainDetails != null && _platform == Connection.Platform.Mecrosoft_SQL || _platform == Connection.Platform.Mecrosoft_MDX)
+                    if(this._queryMainDetails != null && _platform == Connection.Platform.MsSQL || _platform == Connection.Platform.MsSQL)
                     {
                         // Rounds averages to 4 places, e.g. 2.333333 becomes 2.3333.
                         fieldSQL = "ROUND(AVG(" + fieldSQL + "),4)";      // added because of aggragate type changes for the charts in vis3 - float (as decimal is a flot type).. so float
@@ -681,16 +667,16 @@ namespace galrarix.Query.Sql
                         fieldSQL = "AVG(" + fieldSQL + ")";
                     }
                     break;
-                case Query.Command.FilterHaving.DistinctSum: // Default  Sum(*)
+                case Query.Command.FilterHaving.SumDistinct: // Default  Sum(*)
                     fieldSQL = "SUM(DISTINCT " + fieldSQL + ")";
                     break;
-                case Query.Command.FilterHaving.DistinctCount: // Default  Count(*)
-                    filterItem._dataType = Schema.Field.CalDataType.Int32;
+                case Query.Command.FilterHaving.CountDistinct: // Default  Count(*)
+                    filterItem._dataType = Schema.Field.CalDataType.Integer;
                     fieldSQL = "COUNT(DISTINCT " + fieldSQL + ")";
                     break;
-                case Query.Command.FilterHaving.DistinctAverage: // Default  AVG(*)
+                case Query.Command.FilterHaving.AverageDistinct: // Default  AVG(*)
                     filterItem._dataType = Schema.Field.CalDataType.Decimal;
-                    if (this._queryMainDetails != null && _platform == Connection.Platform.Mecrosoft_SQL || _platform == Connection.Platform.Mecrosoft_MDX)
+                    if (this._queryMainDetails != null && _platform == Connection.Platform.MsSQL || _platform == Connection.Platform.MsSQL)
                     {
                         fieldSQL = "ROUND(AVG(DISTINCT " + fieldSQL + "),4)";    // fix for float/decimal round issues.. really need to address general number handling the for the database future reports (may go both but for now..
                     }
@@ -699,10 +685,10 @@ namespace galrarix.Query.Sql
                         fieldSQL = "AVG(DISTINCT " + fieldSQL + ")";
                     }
                     break;
-                case Query.Command.FilterHaving.Minimum: // Default  Min(*)
+                case Query.Command.FilterHaving.Min: // Default  Min(*)
                     fieldSQL = "MIN(" + fieldSQL + ")";
                     break;
-                case Query.Command.FilterHaving.Maxium: // Default  Max(*)
+                case Query.Command.FilterHaving.Max: // Default  Max(*)
                     fieldSQL = "MAX(" + fieldSQL + ")";
                     break;
                 default:
@@ -752,7 +738,7 @@ namespace galrarix.Query.Sql
                         // attempt to build condition .. = 
                         if (valueList.items[i].outputValue.Length > 0)
                         {
-                            if (filterDetails.field.sql.dataType == Schema.Field.SqlDataType.STRING)
+                            if (filterDetails.field.sql.dataType == Schema.Field.SqlDataType.VarChar)
                             {
                                 // String fields get a quoted literal with the Unicode prefix;
                                 // other types are written as they are.
@@ -811,7 +797,7 @@ namespace galrarix.Query.Sql
                         // attempt to build condition .. = 
                         if (valueList.items[i].outputValue.Length > 0)
                         {
-                            if (filterDetails.field.sql.dataType == Schema.Field.SqlDataType.STRING)
+                            if (filterDetails.field.sql.dataType == Schema.Field.SqlDataType.VarChar)
                             {
                                 fieldSQL = fieldSQL + "=" + this._sqlUnicodeN + "'" + valueList.items[i].outputValue + "'";
                             }
@@ -825,7 +811,7 @@ namespace galrarix.Query.Sql
                         // other types with 0 or null.
                         if (valueList.items[i].outputValue.Length == 0 && valueList.items[i].code.Length == 0 && valueList.items[i].description.Length > 0)       // what's this does ?   ""= ""
                         {
-                            if (filterDetails.field.sql.dataType == Schema.Field.SqlDataType.STRING)
+                            if (filterDetails.field.sql.dataType == Schema.Field.SqlDataType.VarChar)
                             {
                                 fieldSQL = fieldSQL + "=" + this._sqlUnicodeN + "''";
                             }
@@ -883,7 +869,7 @@ namespace galrarix.Query.Sql
                         // attempt to build condition .. = 
                         if (valueList.items[i].outputValue.Length > 0)
                         {
-                            if (filterDetails.field.sql.dataType == Schema.Field.SqlDataType.STRING)
+                            if (filterDetails.field.sql.dataType == Schema.Field.SqlDataType.VarChar)
                             {
                                 fieldSQL = fieldSQL + "=" + this._sqlUnicodeN + "'" + valueList.items[i].outputValue + "'";
                             }
@@ -925,7 +911,7 @@ namespace galrarix.Query.Sql
                         // attempt to build condition .. = 
                         if (valueList.items[i].outputValue.Length > 0)
                         {
-                            if (filterDetails.field.sql.dataType == Schema.Field.SqlDataType.STRING)
+                            if (filterDetails.field.sql.dataType == Schema.Field.SqlDataType.VarChar)
                             {
                                 fieldSQL = fieldSQL + "=" + this._sqlUnicodeN + "'" + valueList.items[i].outputValue + "'";
                             }
