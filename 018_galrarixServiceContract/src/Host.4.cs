@@ -561,7 +561,7 @@ namespace galrarix.Service.Contract
                 galrarix.Server.User.SyncClientOAuthDetails result;
                 if (_core.server.user.SyncBasedOnOAuthDialog(out result))
                 {
-                    dataStream = galrarix.Library.Serialize.XmlBinaryWrite(result);
+                    dataStream = galrarix.Library.Serialize.XmlBinaryWrite(result, true);
                     return (true);
                 }
                 return false;
@@ -644,7 +644,7 @@ namespace galrarix.Service.Contract
             try
             {
                 galrarix.Types.User.List userList = _core.server.user.Transfer(false);
-                listStream = galrarix.Library.Serialize.XmlBinaryWrite(userList);
+                listStream = galrarix.Library.Serialize.XmlBinaryWrite(userList, true);
                 return (true);
             }
             catch (Exception ex)
@@ -661,7 +661,7 @@ namespace galrarix.Service.Contract
             try
             {
                 galrarix.Types.UserGroup.List userList = new galrarix.Server.UserGroup.List(_core).Transfer();
-                listStream = galrarix.Library.Serialize.XmlBinaryWrite(userList);
+                listStream = galrarix.Library.Serialize.XmlBinaryWrite(userList, true);
                 return (true);
             }
             catch (Exception ex)
@@ -782,12 +782,12 @@ namespace galrarix.Service.Contract
             try
             {
                 DisplayList displayList;
-                Query.Command.Item qi = (Query.Command.Item) galrarix.Library.Serialize.XmlBinaryRead(queryItemStream, typeof(Query.Command.Item));
+                Query.Command.Item qi = (Query.Command.Item) galrarix.Library.Serialize.XmlBinaryRead(queryItemStream, typeof(Query.Command.Item), true);
                 if (!new Generic(_core).GetDisplayList(userSessionID, qi, out displayList))
                 {
                     return false;
                 }
-                displayListStream = galrarix.Library.Serialize.XmlBinaryWrite(displayList);
+                displayListStream = galrarix.Library.Serialize.XmlBinaryWrite(displayList, true);
                 return (true);
             }
             catch (Exception ex)
@@ -804,7 +804,7 @@ namespace galrarix.Service.Contract
             try
             {
                 DisplayList displayList;
-                Query.Command.Item qi = (Query.Command.Item) galrarix.Library.Serialize.XmlBinaryRead(queryItemStream, typeof(Query.Command.Item));
+                Query.Command.Item qi = (Query.Command.Item) galrarix.Library.Serialize.XmlBinaryRead(queryItemStream, typeof(Query.Command.Item), true);
                 if (!new Generic(_core).GetDisplayList(userSessionID, qi, out displayList))
                 {
                     return false;
@@ -826,10 +826,10 @@ namespace galrarix.Service.Contract
             StatusList statusList = new StatusList();
             try
             {
-                DataListRemoting dataListRemoting = (DataListRemoting) galrarix.Library.Serialize.BinaryArrayRead(dataListStream); 
+                DataListRemoting dataListRemoting = (DataListRemoting) galrarix.Library.Serialize.BinaryArrayRead(dataListStream, true, true); 
                 DataList dataList = dataListRemoting.GetDataList();
                 new Generic(_core).Execute(userSessionID, dataList, out statusList);
-                statusListStream = galrarix.Library.Serialize.XmlBinaryWrite(statusList);
+                statusListStream = galrarix.Library.Serialize.XmlBinaryWrite(statusList, true);
                 return (true);
             }
             catch (Exception ex)
@@ -840,7 +840,7 @@ namespace galrarix.Service.Contract
                     statusList = new StatusList();
                 }
                 statusList.Add(new StatusItem(StatusItem.Category.InternalError, "service execute " + ex.Message));
-                statusListStream = galrarix.Library.Serialize.XmlBinaryWrite(statusList);
+                statusListStream = galrarix.Library.Serialize.XmlBinaryWrite(statusList, true);
                 return (false);
             }
         }
@@ -897,7 +897,7 @@ namespace galrarix.Service.Contract
             StatusList statusList = new StatusList();
             try
             {
-                DataBatchRemoting dataListBatchRemoting = (DataBatchRemoting) galrarix.Library.Serialize.BinaryArrayRead(dataListStream);
+                DataBatchRemoting dataListBatchRemoting = (DataBatchRemoting) galrarix.Library.Serialize.BinaryArrayRead(dataListStream, true, true);
                 Generic gp = new Generic(_core);
                 int totalRecordsAffected = 0;
                 for (int i = 0; i<dataListBatchRemoting.items.Count;i++) {
@@ -929,7 +929,7 @@ namespace galrarix.Service.Contract
                     if (!gp.Execute(userSessionID, dataList, out statusList)) {
                         gp.BatchTransRollback(null); // null occu a direct writebakc TM1/ACCESSS etc
                         statusList.batchIndex = i;
-                        statusBatchListStream = galrarix.Library.Serialize.XmlBinaryWrite(statusList);
+                        statusBatchListStream = galrarix.Library.Serialize.XmlBinaryWrite(statusList, true);
                         return false;
                     }
                     totalRecordsAffected += statusList.recordsAffected;
@@ -939,7 +939,7 @@ namespace galrarix.Service.Contract
                     statusList = new StatusList();
                 }
                 statusList.recordsAffected = totalRecordsAffected;
-                statusBatchListStream = galrarix.Library.Serialize.XmlBinaryWrite(statusList);
+                statusBatchListStream = galrarix.Library.Serialize.XmlBinaryWrite(statusList, true);
                 return (true);
             }
             catch (Exception ex)
@@ -950,7 +950,7 @@ namespace galrarix.Service.Contract
                     statusList = new StatusList();
                 }
                 statusList.Add(new StatusItem(StatusItem.Category.InternalError, "service execute " + ex.Message));
-                statusBatchListStream =  galrarix.Library.Serialize.XmlBinaryWrite(statusList);
+                statusBatchListStream =  galrarix.Library.Serialize.XmlBinaryWrite(statusList, true);
                 return false;
             }
         }

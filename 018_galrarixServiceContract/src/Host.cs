@@ -59,7 +59,7 @@ namespace galrarix.Service.Contract
                 {
                     // The item is only serialised back when CreateBase succeeds. On failure
                     // tableItemStream stays null and the caller gets errorMessage instead.
-                    tableItemStream = galrarix.Library.Serialize.XmlBinaryWrite(item);
+                    tableItemStream = galrarix.Library.Serialize.XmlBinaryWrite(item, true);
                     return true;
                 }
                 return false;
@@ -105,7 +105,7 @@ namespace galrarix.Service.Contract
                     // are forwarded unchanged inside the command packet.
                     string url = Client.Settings.EnvironmentService.restUrl + "/CommandPacket";
                     var cPacket = new Schema.CommandPacket.Item("CustomTableCommit", 0, "", customTableItemStream);                    
-                    Misc.WebPagePost(url, "", "", "", Serialize.XmlBinaryWrite(cPacket), true);
+                    Misc.WebPagePost(url, "", "", "", Serialize.XmlBinaryWrite(cPacket, true), true);
                 }
                 catch { }
 
@@ -144,7 +144,7 @@ namespace galrarix.Service.Contract
                 {
                     string url = Client.Settings.EnvironmentService.restUrl + "/CommandPacket";
                     var cPacket = new Schema.CommandPacket.Item("CustomFieldCommit", 0, "", customFieldItemStream);
-                    Misc.WebPagePost(url, "", "", "", Serialize.XmlBinaryWrite(cPacket), true);
+                    Misc.WebPagePost(url, "", "", "", Serialize.XmlBinaryWrite(cPacket, true), true);
                 }
                 catch { }
 
@@ -182,7 +182,7 @@ namespace galrarix.Service.Contract
                 {
                     string url = Client.Settings.EnvironmentService.restUrl + "/CommandPacket";
                     var cPacket = new Schema.CommandPacket.Item("CustomTableDelete", 0, "", customTableItemStream);
-                    Misc.WebPagePost(url, "", "", "", Serialize.XmlBinaryWrite(cPacket), true);
+                    Misc.WebPagePost(url, "", "", "", Serialize.XmlBinaryWrite(cPacket, true), true);
                 }
                 catch { }
 
@@ -219,7 +219,7 @@ namespace galrarix.Service.Contract
                 {
                     string url = Client.Settings.EnvironmentService.restUrl + "/CommandPacket";
                     var cPacket = new Schema.CommandPacket.Item("CustomFieldDelete", 0, "", customFieldItemStream);
-                    Misc.WebPagePost(url, "", "", "", Serialize.XmlBinaryWrite(cPacket), true);
+                    Misc.WebPagePost(url, "", "", "", Serialize.XmlBinaryWrite(cPacket, true), true);
                 }
                 catch { }
 
@@ -309,7 +309,7 @@ namespace galrarix.Service.Contract
                         // removeMode travels as the packet's text argument ("True" or "False" from
                         // bool.ToString()). The receiver has to parse it back in the same form.
                         var cPacket = new Schema.CommandPacket.Item("CustomTableRuntimeTableUpdate", 0, removeMode.ToString(), customTableItemStream);
-                        Misc.WebPagePost(url, "", "", "", Serialize.XmlBinaryWrite(cPacket), true);
+                        Misc.WebPagePost(url, "", "", "", Serialize.XmlBinaryWrite(cPacket, true), true);
                     }
                     catch { }
                 }
@@ -422,17 +422,17 @@ namespace galrarix.Service.Contract
                 {
                     // An empty list is sent rather than null, while the false return and
                     // errorMessage still report the failure.
-                    customTableListStream = galrarix.Library.Serialize.XmlBinaryWrite(new Schema.CustomTable.List());
+                    customTableListStream = galrarix.Library.Serialize.XmlBinaryWrite(new Schema.CustomTable.List(), true);
                     return false;
                 }
-                customTableListStream = galrarix.Library.Serialize.XmlBinaryWrite(item);
+                customTableListStream = galrarix.Library.Serialize.XmlBinaryWrite(item, true);
                 return true;
             }
             catch (Exception ex)
             {
                 Debug.Log.ShowError(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
                 // The catch applies the same empty-list rule as the failure branch above.
-                customTableListStream = galrarix.Library.Serialize.XmlBinaryWrite(new Schema.CustomTable.List());
+                customTableListStream = galrarix.Library.Serialize.XmlBinaryWrite(new Schema.CustomTable.List(), true);
                 errorMessage = ex.Message;
                 return false;
             }
@@ -457,16 +457,16 @@ namespace galrarix.Service.Contract
 
                 if (!new Schema.CustomField.Main(_core).ListGet(productCode, tableCode, out var item, out errorMessage))
                 {
-                    customFieldListStream = galrarix.Library.Serialize.XmlBinaryWrite(new Schema.CustomField.List());
+                    customFieldListStream = galrarix.Library.Serialize.XmlBinaryWrite(new Schema.CustomField.List(), true);
                     return false;
                 }
-                customFieldListStream = galrarix.Library.Serialize.XmlBinaryWrite(item);
+                customFieldListStream = galrarix.Library.Serialize.XmlBinaryWrite(item, true);
                 return true;
             }
             catch (Exception ex)
             {
                 Debug.Log.ShowError(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
-                customFieldListStream = galrarix.Library.Serialize.XmlBinaryWrite(new Schema.CustomField.List());
+                customFieldListStream = galrarix.Library.Serialize.XmlBinaryWrite(new Schema.CustomField.List(), true);
                 errorMessage = ex.Message;
                 return false;
             }
@@ -561,7 +561,7 @@ namespace galrarix.Service.Contract
                 }
                 // When Find fails, itemStream stays null and errorMessage carries the reason.
                 if (!galrarix.FormDesigner.Library.Find(_core, idUnique, getFieldArrays, getStats, getData, out var item, out errorMessage)) return false;
-                itemStream = galrarix.Library.Serialize.XmlBinaryWrite(item);
+                itemStream = galrarix.Library.Serialize.XmlBinaryWrite(item, true);
                 return true;
             }
             catch (Exception ex)
@@ -584,7 +584,7 @@ namespace galrarix.Service.Contract
                 }
                 // The empty string is passed as the filter argument to ListGet.
                 if (!galrarix.FormDesigner.Library.ListGet(_core, "", getFieldArrays, getStats, getData, out var item, out errorMessage)) return false;
-                listStream = galrarix.Library.Serialize.XmlBinaryWrite(item);
+                listStream = galrarix.Library.Serialize.XmlBinaryWrite(item, true);
                 return true;
             }
             catch (Exception ex)
@@ -728,9 +728,9 @@ namespace galrarix.Service.Contract
                 try
                 {
                     string url = Client.Settings.EnvironmentService.restUrl + "/CommandPacket";
-                    var p = Serialize.XmlBinaryWrite(updateDbItem);
+                    var p = Serialize.XmlBinaryWrite(updateDbItem, true);
                     var cPacket = new Schema.CommandPacket.Item("MqDatabaseUpdate", 0, "", p);
-                    Misc.WebPagePost(url, "", "", "", Serialize.XmlBinaryWrite(cPacket), true);
+                    Misc.WebPagePost(url, "", "", "", Serialize.XmlBinaryWrite(cPacket, true), true);
                 } catch { }
             }
         }
@@ -854,9 +854,9 @@ namespace galrarix.Service.Contract
                     // Posted in finally, so a rejected or duplicate create is also sent to the
                     // linked environment. Send errors are ignored.
                     string url = Client.Settings.EnvironmentService.restUrl + "/CommandPacket";
-                    var p = Serialize.XmlBinaryWrite(newDbItem);
+                    var p = Serialize.XmlBinaryWrite(newDbItem, true);
                     var cPacket = new Schema.CommandPacket.Item("MqDatabaseCreate", 0, "", p);
-                    Misc.WebPagePost(url, "", "", "", Serialize.XmlBinaryWrite(cPacket), true);
+                    Misc.WebPagePost(url, "", "", "", Serialize.XmlBinaryWrite(cPacket, true), true);
                 }
                 catch { }
             }
@@ -922,9 +922,9 @@ namespace galrarix.Service.Contract
                 try
                 {
                     string url = Client.Settings.EnvironmentService.restUrl + "/CommandPacket";
-                    var p = Serialize.XmlBinaryWrite(oldDbItem);
+                    var p = Serialize.XmlBinaryWrite(oldDbItem, true);
                     var cPacket = new Schema.CommandPacket.Item("MqDatabaseDelete", 0, "", p);
-                    Misc.WebPagePost(url, "", "", "", Serialize.XmlBinaryWrite(cPacket), true);
+                    Misc.WebPagePost(url, "", "", "", Serialize.XmlBinaryWrite(cPacket, true), true);
                 }
                 catch { }
             }
@@ -983,7 +983,7 @@ namespace galrarix.Service.Contract
                     return false;
                 }
                 // The whole list object is serialised, with every database loaded above.
-                dbListStream = galrarix.Library.Serialize.XmlBinaryWrite(list);
+                dbListStream = galrarix.Library.Serialize.XmlBinaryWrite(list, true);
                 return true;
             }
             catch (Exception ex)
@@ -1035,7 +1035,7 @@ namespace galrarix.Service.Contract
                 {
                     return false;
                 }
-                mqDbItemStream = galrarix.Library.Serialize.XmlBinaryWrite(item);
+                mqDbItemStream = galrarix.Library.Serialize.XmlBinaryWrite(item, true);
                 return true;
             }
             catch (Exception ex)
@@ -1088,9 +1088,9 @@ namespace galrarix.Service.Contract
                     // Only the two ids are replicated, wrapped in a SyncPacket, instead of a
                     // serialised table. The packet is posted from finally, whatever the outcome
                     // here.
-                    var p = Serialize.XmlBinaryWrite(new SyncPacket { mqTableId = mqTableId, mqDatabaseId = mqDatabaseId });
+                    var p = Serialize.XmlBinaryWrite(new SyncPacket { mqTableId = mqTableId, mqDatabaseId = mqDatabaseId }, true);
                     var cPacket = new Schema.CommandPacket.Item("MqTableDelete", 0, "", p);
-                    Misc.WebPagePost(url, "", "", "", Serialize.XmlBinaryWrite(cPacket), true);
+                    Misc.WebPagePost(url, "", "", "", Serialize.XmlBinaryWrite(cPacket, true), true);
                 }
                 catch { }
             }
