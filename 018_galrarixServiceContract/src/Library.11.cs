@@ -511,7 +511,7 @@ namespace galrarix.Service.Contract
 						{
 							if ( _column.caption.ToLower().Contains( "|style=" ) )
 							{
-								_capt = _column.CaptionGroom(true );
+								_capt = _column.CaptionGroom(true, true);
 							}
 							else
 							{

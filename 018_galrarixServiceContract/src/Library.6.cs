@@ -286,7 +286,7 @@ namespace galrarix.Service.Contract
                             string xCustomSSO = WebHeaderAuthorizationCustomCheck(xWebAuthorization);
                             if (xCustomSSO.Length > 0)
                             {
-                                edt.security.headerAuthorization = galrarix.Server.User.List.UserTokenCreate(xCustomSSO, "", "!!!");
+                                edt.security.headerAuthorization = galrarix.Server.User.List.UserTokenCreate(xCustomSSO, "", "!!!", _sessionTimeOutMinutes.secureAccess);
                             }
                         }
                         else if (xWebAuthorization.StartsWith("JalraNex:"))
@@ -321,7 +321,7 @@ namespace galrarix.Service.Contract
 									xWebAuthorization = FormsAuthentication_OnAuthenticate(xWebAuthorization);
 									if (xWebAuthorization.Length > 0)
 									{
-                                        edt.security.headerAuthorization = galrarix.Server.User.List.UserTokenCreate(xWebAuthorization, "", "!!!");
+                                        edt.security.headerAuthorization = galrarix.Server.User.List.UserTokenCreate(xWebAuthorization, "", "!!!", _sessionTimeOutMinutes.secureAccess);
                                     }
 								}
 							}
@@ -354,7 +354,7 @@ namespace galrarix.Service.Contract
 								string xCustomSSO = WebHeaderAuthorizationCustomCheck(xWebAuthorization);
 								if (xCustomSSO.Length > 0)
 								{
-                                    edt.security.headerAuthorization = galrarix.Server.User.List.UserTokenCreate(xCustomSSO, "", "!!!");
+                                    edt.security.headerAuthorization = galrarix.Server.User.List.UserTokenCreate(xCustomSSO, "", "!!!", _sessionTimeOutMinutes.secureAccess);
                                 }
 							}
 						}
@@ -479,7 +479,7 @@ namespace galrarix.Service.Contract
                         if (feedKeyList.TokenIsValid(edt.security.userToken))
                         {
                             Guid guidUserId = feedKeyList.TokenToUserId(edt.security.userToken);
-                            string xBufferFeedKeyList = core.server.settings.Find(feedKeyList.SettingsKeyIdGet(guidUserId));
+                            string xBufferFeedKeyList = core.server.settings.Find(feedKeyList.SettingsKeyIdGet(guidUserId), "");
                             if (xBufferFeedKeyList.Length > 0)
                             {
                                 try
