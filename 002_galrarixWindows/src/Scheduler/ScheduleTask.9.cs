@@ -12,24 +12,15 @@ using galrarix;
 using galrarix.Debug;
 using galrarix.Library;
 using galrarix.Types;
-using galrarix.Types.Gateway;
 using galrarix.Engine;
-using galrarix.Types.Evaluate;
-using galrarix.Encryption;
 
 using OfficeOpenXml;
 using Microsoft.VisualBasic.ApplicationServices;
 using System.Drawing;
 using Microsoft.Win32;
-using galrarix.Security;
 using System.Management;
 using Microsoft.Identity.Client;
-using galrarix.Purchase;
-using galrarix.Support;
-using galrarix.Library.View;
-using galrarix.Types.Sanction;
 
-using galrarix.AR.Library;
 
 namespace galrarix.Windows.Scheduler
 {
@@ -233,7 +224,7 @@ namespace galrarix.Windows.Scheduler
             {
                 // The parameter name is cleaned of invalid characters and trimmed before it is
                 // saved.
-                string param = Library.Strings.CodeGroomForInvalidChars(txActionExcelResponseTaskParam.Text).Trim();
+                string param = global::galrarix.Library.Strings.CodeGroomForInvalidChars(txActionExcelResponseTaskParam.Text).Trim();
 
                 _taskActionItem.parameters.ValueSet("_ExcelWritebackStatusToTaskParam", param);
                 // Writing the cleaned text back raises TextChanged again only when it differs from
@@ -635,7 +626,7 @@ namespace galrarix.Windows.Scheduler
 
                     // The button turns green when any authentication type other than none is set,
                     // giving a visual cue that credentials exist.
-                    if (authenticationWindow._auth.AuthTypeGet() == Library.AuthenticationTypes.AuthType.NONE) { btActionOcrSourceUrlAuth.BackColor = Color.Transparent; }
+                    if (authenticationWindow._auth.AuthTypeGet() == global::galrarix.Library.AuthenticationTypes.AuthType.None) { btActionOcrSourceUrlAuth.BackColor = Color.Transparent; }
                     else { btActionOcrSourceUrlAuth.BackColor = Color.PaleGreen; }
                 }
             }
