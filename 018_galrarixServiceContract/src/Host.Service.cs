@@ -108,5 +108,17 @@ namespace galrarix.Service.Contract
 			this._core._threadResponse.FreeID(id);
 			return true;
 		}
+
+		/// <summary>A webhook the service received (HostRestWebhook), for a signed-in user; XmlBinary, uncompressed, as the Gateway reads it.</summary>
+		[OperationContract]
+		public bool ServerWebhookFind(out byte[] itemStream, Guid userSessionID, string findThis, string findMode, string options)
+		{
+			itemStream = null;
+			if (!this._core.server.userSession.FindID(userSessionID)) return false;
+			galrarix.Types.Webhook.Item item = HostRestWebhook.FindItem(findMode, findThis);
+			if (item == null) return false;
+			itemStream = galrarix.Library.Serialize.XmlBinaryWrite(item, false);
+			return true;
+		}
 	}
 }
