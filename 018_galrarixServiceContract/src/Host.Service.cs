@@ -120,5 +120,50 @@ namespace galrarix.Service.Contract
 			itemStream = galrarix.Library.Serialize.XmlBinaryWrite(item, false);
 			return true;
 		}
+
+		/// <summary>A server setting by its key, for a signed-in user (XmlBinary, compressed).</summary>
+		[OperationContract]
+		public bool ServerSettingsFind(out byte[] itemStream, Guid userSessionID, string code)
+		{
+			itemStream = null;
+			if (!ServerSettingsCheckUserSessionId(userSessionID)) return false;
+			galrarix.Server.Settings.Item item;
+			if (!this._core.server.settings.Find(code, out item)) return false;
+			itemStream = galrarix.Library.Serialize.XmlBinaryWrite(item, true);
+			return true;
+		}
+
+		/// <summary>
+		/// Runs a query (a Query.Command.Packet: session and query) and answers its status and results with all rows
+		/// (no row blocks, so the Gateway needs no further pages).
+		/// </summary>
+		[OperationContract]
+		public bool QueryExecuteByBlock(out byte[] resultPacketStream, byte[] queryPacketStream)
+		{
+			galrarix.Query.Command.Packet request = (galrarix.Query.Command.Packet)galrarix.Library.Serialize.XmlBinaryRead(queryPacketStream, typeof(galrarix.Query.Command.Packet), true);
+			galrarix.Query.Data.Packet packet = new galrarix.Query.Data.Packet();
+			if (!this._core.server.userSession.FindID(request.userSessionID))
+				packet.queryStatus = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.AccessDenied, "", "Server user session has been terminated. Try signing in again", "");
+			else
+			{
+				new galrarix.Query.Process(this._core).Execute(request.userSessionID, request.queryItem, true, out packet.dataResults);
+				if (request.queryItem.status != null) packet.queryStatus = request.queryItem.status;
+			}
+			resultPacketStream = galrarix.Library.Serialize.BinaryArrayWrite(new galrarix.Query.Library.SerializeFastDataPacket(packet), true);
+			return true;
+		}
+
+		/// <summary>The answers carry all rows, so there is never a further page.</summary>
+		[OperationContract]
+		public bool QueryExecuteBlockNextPage(out byte[] rowListStream, Guid blockID, int pageNo)
+		{
+			rowListStream = null;
+			return false;
+		}
+
+		[OperationContract]
+		public void QueryExecuteBlockClose(Guid blockID)
+		{
+		}
 	}
 }
