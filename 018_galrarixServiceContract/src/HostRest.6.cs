@@ -198,7 +198,7 @@ namespace galrarix.Service.Contract
 
             // Set various titles .. these must be done BEFORE the ReportTitle setup / substitution
             _ReportTagsTitlesSet(d);
-            s = Library.ReportTitle(_core, d, s, Query.Publish.OutputType.Html, false);
+            s = Library.ReportTitle(_core, d, s, Query.Publish.OutputType.Report, false);
 
             s = EncHtmlSub(s, "{_pageSize}", Library.UrlParamValueGet("pageSize", d.postCollection, d.publishItem.table.pageSize.ToString()));
             s = EncHtmlSub(s, "{_lookupCode}", "");
@@ -362,12 +362,12 @@ namespace galrarix.Service.Contract
                             isMatchedWithOutputTest = true;
                             if (items.field.behaviour.output.showTotals != Schema.Field.OutputShowTotal.None)
                             {
-                              if (cal.dataTypeBase == Schema.Field.CalDataTypeBase.Numeric)
+                              if (cal.dataTypeBase == Schema.Field.CalDataTypeBase.Number)
                               {
                                 showTotalRow = true;
                                 break;
                               }
-                              else if (!(items.field.behaviour.output.showTotals == Schema.Field.OutputShowTotal.Default && items.field.behaviour.output.mode == Schema.Field.OutputMode.Enabled))
+                              else if (!(items.field.behaviour.output.showTotals == Schema.Field.OutputShowTotal.Auto && items.field.behaviour.output.mode == Schema.Field.OutputMode.Auto))
                               {
                                 showTotalRow = true;
                                 break;
@@ -377,12 +377,12 @@ namespace galrarix.Service.Contract
                         }
                       }
                       if (isMatchedWithOutputTest) continue;
-                      if (cal.dataTypeBase != Schema.Field.CalDataTypeBase.Numeric) continue;
+                      if (cal.dataTypeBase != Schema.Field.CalDataTypeBase.Number) continue;
                       showTotalRow = true;
                       break;
 
                     }
-                    else if (cal.dataTypeBase == Schema.Field.CalDataTypeBase.Numeric)
+                    else if (cal.dataTypeBase == Schema.Field.CalDataTypeBase.Number)
                     {
                       showTotalRow = true;
                       break;
@@ -417,7 +417,7 @@ namespace galrarix.Service.Contract
                   OutputItem wbLive = d.publishItem.queryItem.output.items[idxR];
 
                   if (wbLive.hidden) continue;
-                  if (wbLive.function != OutputFunction.ExpressionEval) continue;
+                  if (wbLive.function != OutputFunction.Expression) continue;
                   if (!(wbLive.expression.buffer.Contains("WritebackFieldValue(") || wbLive.expression.buffer.Contains("writebackMode") && wbLive.expression.buffer.Contains("productcode") && wbLive.expression.buffer.Contains("tablecode"))) continue;
 
                   idx = 0;
@@ -461,7 +461,7 @@ namespace galrarix.Service.Contract
                             OutputItem out2 = d.publishItem.queryItem.output.items[idxOut2];
                             if (out2.hidden) continue;
                             idx3++;
-                            if (out2.function == OutputFunction.ExpressionEval && Strings.GroomWhiteSpace(out2.expression.buffer).Equals("{%" + wbLiveNext.name + "}"))
+                            if (out2.function == OutputFunction.Expression && Strings.GroomWhiteSpace(out2.expression.buffer).Equals("{%" + wbLiveNext.name + "}"))
                             {
                               liveCopyCol = "f" + idx3.ToString();
                             }
@@ -514,9 +514,9 @@ namespace galrarix.Service.Contract
                     allColumns = allColumns + ",\r\n";
                   }
                   // Ok .. lets get the column name
-                  string outputName = Query.Library.Output.GetDescription(d.publishItem.queryItem, outputItem, false, null, ref subHeader, ref alignOutput);
+                  string outputName = Query.Library.Output.GetDescription(d.publishItem.queryItem, outputItem, false, null, out subHeader, out alignOutput);
 
-                  if (outputItem.function == OutputFunction.NewRowOrPage)
+                  if (outputItem.function == OutputFunction.None)
                   {
                     outputName = "";
                   }
@@ -687,14 +687,12 @@ namespace galrarix.Service.Contract
                   Schema.Field.OutputShowTotal showTotal = outputItem.showTotal;
                   switch (dataTypeSqlOutput)
                   {
-                    case Schema.Field.CalDataType.Memo:
+                    case Schema.Field.CalDataType.String:
                       allColDataSchema = allColDataSchema + "\"string\"";
                       break;
-                    case Schema.Field.CalDataType.Text:
-                    case Schema.Field.CalDataType.FormulaNumeric:
-                    case Schema.Field.CalDataType.FormulaDate:
-                    case Schema.Field.CalDataType.FormulaDateTime:
-                    case Schema.Field.CalDataType.FormulaString:
+                    case Schema.Field.CalDataType.Decimal:
+                    case Schema.Field.CalDataType.Date:
+                    case Schema.Field.CalDataType.DateTime:
 
                       allColDataSchema = allColDataSchema + "\"string\"";
 
@@ -706,7 +704,7 @@ namespace galrarix.Service.Contract
 
                       allColumns = allColumns + ",filterable: true";
 
-                      if (dataTypeSqlOutput == Schema.Field.CalDataType.Text && outputItem.function == OutputFunction.ExpressionEval && outputItem.expression != null && outputItem.expression.buffer.Contains(" - "))
+                      if (dataTypeSqlOutput == Schema.Field.CalDataType.String && outputItem.function == OutputFunction.Expression && outputItem.expression != null && outputItem.expression.buffer.Contains(" - "))
                       {
                         allColDataSchema = allColDataSchema + ",typeExt:\"CodeAndDescription\"";
                       }
@@ -716,7 +714,7 @@ namespace galrarix.Service.Contract
                       {
                         Schema.Field.FilterValidationMethod colVal = Query.Library.Output.GetValidationMethod(outputItem);
 
-                        if (colVal == Schema.Field.FilterValidationMethod.YesNoChecked)
+                        if (colVal == Schema.Field.FilterValidationMethod.BooleanYesNo)
                         {
                           if (Query.Library.Output.IsNullable(outputItem))
                           {
@@ -731,7 +729,7 @@ namespace galrarix.Service.Contract
                             allColumns = allColumns + ",editor: RowEditorYesNo ";
                           }
                         }
-                        else if (colVal == Schema.Field.FilterValidationMethod.LimitedOrAll)
+                        else if (colVal == Schema.Field.FilterValidationMethod.ValueList)
                         {
                           if (wbLiveProducts.Length>0 && wbLiveProductsTableCols.Contains("[" + showTotalDone + ":") && outputItem.details != null)
                           {
@@ -800,10 +798,10 @@ namespace galrarix.Service.Contract
                             allColumns = allColumns + ",editor: RowEditorText ";
                           }
                         }
-                        else if (dataTypeSqlOutput != Schema.Field.CalDataType.FormulaDate && dataTypeSqlOutput != Schema.Field.CalDataType.FormulaDateTime)
+                        else if (dataTypeSqlOutput != Schema.Field.CalDataType.Date && dataTypeSqlOutput != Schema.Field.CalDataType.DateTime)
                         {
 
-                          if (dataTypeSqlOutput == Schema.Field.CalDataType.Text )
+                          if (dataTypeSqlOutput == Schema.Field.CalDataType.String )
                           {
                             if (display != null)
                             {
@@ -867,7 +865,7 @@ namespace galrarix.Service.Contract
                                 int idxWb = d.publishItem.queryItem.output.items.IndexOf(outputItem);
                                 OutputItem outputItemSelectType = d.publishItem.queryItem.output.items[idxWb - 1];
 
-                                if (outputItemSelectType.function == OutputFunction.ExpressionEval)
+                                if (outputItemSelectType.function == OutputFunction.Expression)
                                 {
                                   string wbTypeLine = outputItemSelectType.expression.buffer.ToLower();
 
@@ -922,7 +920,7 @@ namespace galrarix.Service.Contract
                       }
 
                       break;
-                    case Schema.Field.CalDataType.CalculatedIcon:
+                    case Schema.Field.CalDataType.Icon:
                       allColDataSchema = allColDataSchema + "\"string\"";
                       if (alignHeader.Length == 0)
                       {
@@ -933,10 +931,8 @@ namespace galrarix.Service.Contract
                       allColumns = allColumns + ",filterable: { multi: true }";
                       Library.BuildGridAggr(d.publishItem.queryItem, outputItem, showTotalDone, "n", showTotalCaption, showTotalRow, alignHeader, ref aggregatesPresent, ref allColumns, ref aggregates, ref aggrColSum);
                       break;
-                    case Schema.Field.CalDataType.CalculatedCounter:
-                    case Schema.Field.CalDataType.CalculatedNumeric:
-                    case Schema.Field.CalDataType.Numeric:
-                    case Schema.Field.CalDataType.CalculatedPercent:
+                    case Schema.Field.CalDataType.Integer:
+                    case Schema.Field.CalDataType.Percentage:
 
                       allColDataSchema = allColDataSchema + "\"number\"";
 
@@ -975,11 +971,11 @@ namespace galrarix.Service.Contract
                           allColumns = allColumns + ",encoded:true,template: '#=FormatNumCustom(" + showTotalDone + ",\"" + fmt2 + "\"," + fmt.fNumber.showNegAsRed.ToString().ToLower() + "," + fmt.fNumber.showZeros.ToString().ToLower() + ")#'";
                         }
                       }
-                      else if (dataTypeSqlOutput == Schema.Field.CalDataType.Numeric)
+                      else if (dataTypeSqlOutput == Schema.Field.CalDataType.Decimal)
                       {
                         format = "n0";
                       }
-                      else if (dataTypeSqlOutput == Schema.Field.CalDataType.CalculatedPercent)
+                      else if (dataTypeSqlOutput == Schema.Field.CalDataType.Percentage)
                       {
                         format = "p1";
                       }
@@ -988,7 +984,7 @@ namespace galrarix.Service.Contract
                         format = "n";
                       }
 
-                      if (format.Equals("0") && dataTypeSqlOutput == Schema.Field.CalDataType.CalculatedPercent)
+                      if (format.Equals("0") && dataTypeSqlOutput == Schema.Field.CalDataType.Percentage)
                       {
                         format = "p1";
                       }
@@ -997,7 +993,7 @@ namespace galrarix.Service.Contract
 
                       if (!isReadOnly)
                       {
-                        if (dataTypeSqlOutput == Schema.Field.CalDataType.Numeric)
+                        if (dataTypeSqlOutput == Schema.Field.CalDataType.Decimal)
                         {
                           if (display != null && display.hasLookup)
                           {
@@ -1042,7 +1038,7 @@ namespace galrarix.Service.Contract
 
                       break;
 
-                    case Schema.Field.CalDataType.CalculatedLogic:
+                    case Schema.Field.CalDataType.Boolean:
                       allColDataSchema = allColDataSchema + "\"boolean\"";
                       Library.BuildGridAggr(d.publishItem.queryItem, outputItem, showTotalDone, "n", showTotalCaption, showTotalRow, alignHeader, ref aggregatesPresent, ref allColumns, ref aggregates, ref aggrColSum);
                       if (display != null && display.sqlFieldName != null && display.sqlFieldName.Contains("/*<WritebackCheckBox>*/"))
@@ -1056,9 +1052,6 @@ namespace galrarix.Service.Contract
 
                       break;
 
-                    case Schema.Field.CalDataType.CalculatedDate:
-                    case Schema.Field.CalDataType.CalculatedDateTime:
-                    case Schema.Field.CalDataType.DateTime:
                       allColDataSchema = allColDataSchema + "\"date\"";
 
                       string mask = "";
@@ -1067,7 +1060,7 @@ namespace galrarix.Service.Contract
                         mask = fmt.fDate.format;
                         allColumns = allColumns + ",format: \"{0:" + mask + "}\"";
                       }
-                      else if (dataTypeSqlOutput == Schema.Field.CalDataType.DateTime || dataTypeSqlOutput == Schema.Field.CalDataType.CalculatedDateTime)
+                      else if (dataTypeSqlOutput == Schema.Field.CalDataType.DateTime || dataTypeSqlOutput == Schema.Field.CalDataType.DateTime)
                       {
                         mask = "g";
                         allColumns = allColumns + ",format: \"{0:g}\"";
@@ -1078,7 +1071,7 @@ namespace galrarix.Service.Contract
                         allColumns = allColumns + ",format: \"{0:d}\"";
                       }
 
-                      if (dataTypeSqlOutput == Schema.Field.CalDataType.DateTime || dataTypeSqlOutput == Schema.Field.CalDataType.CalculatedDateTime)
+                      if (dataTypeSqlOutput == Schema.Field.CalDataType.DateTime || dataTypeSqlOutput == Schema.Field.CalDataType.DateTime)
                       {
                         allColDataSchema = allColDataSchema + ",typeExt:\"datetime\"";
                       }
@@ -1086,7 +1079,7 @@ namespace galrarix.Service.Contract
                       allColumns = allColumns + ",filterable: { ui: \"datetimepicker\" } ";
                       if (!isReadOnly)
                       {
-                        if (dataTypeSqlOutput == Schema.Field.CalDataType.DateTime || dataTypeSqlOutput == Schema.Field.CalDataType.CalculatedDateTime)
+                        if (dataTypeSqlOutput == Schema.Field.CalDataType.DateTime || dataTypeSqlOutput == Schema.Field.CalDataType.DateTime)
                         {
                           allColumns = allColumns + ",editor: RowEditorDateTime ";
 
@@ -1097,7 +1090,7 @@ namespace galrarix.Service.Contract
                         }
                       }
 
-                      if (showTotal == Schema.Field.OutputShowTotal.Minimum || showTotal == Schema.Field.OutputShowTotal.Maximum)
+                      if (showTotal == Schema.Field.OutputShowTotal.Min || showTotal == Schema.Field.OutputShowTotal.Max)
                       {
                         if (mask.Length == 0) mask = "d";
                       }
@@ -1115,11 +1108,7 @@ namespace galrarix.Service.Contract
                       alignText = alignText + "text-align:" + alignHeader;
                       break;
 
-                    case Schema.Field.CalDataType.AttachmentContentType:
-                    case Schema.Field.CalDataType.AttachmentExtension:
-                    case Schema.Field.CalDataType.AttachmentName:
-                    case Schema.Field.CalDataType.AttachmentSize:
-                    case Schema.Field.CalDataType.AttachmentThumbnail:
+                    case Schema.Field.CalDataType.BinaryPicture:
                       allColDataSchema = allColDataSchema + "\"string\"";
 
                       Library.BuildGridAggr(d.publishItem.queryItem, outputItem, showTotalDone, "n", showTotalCaption, showTotalRow, alignHeader, ref aggregatesPresent, ref allColumns, ref aggregates, ref aggrColSum);
@@ -1135,8 +1124,7 @@ namespace galrarix.Service.Contract
                       }
                       break;
 
-                    case Schema.Field.CalDataType.AttachmentImage:
-                      if (outputItem.function == OutputFunction.NewRowOrPage)
+                      if (outputItem.function == OutputFunction.None)
                       {
                         allColDataSchema = allColDataSchema + "\"string\"";
                         if (alignHeader.Length == 0)
@@ -1154,7 +1142,7 @@ namespace galrarix.Service.Contract
                       }
                       break;
 
-                    case Schema.Field.CalDataType.Html:
+                    case Schema.Field.CalDataType.HTML:
                       allColDataSchema = allColDataSchema + "\"string\"";
                       allColumns = allColumns + ",encoded:false";
                       Library.BuildGridAggr(d.publishItem.queryItem, outputItem, showTotalDone, "n", showTotalCaption, showTotalRow, alignHeader, ref aggregatesPresent, ref allColumns, ref aggregates, ref aggrColSum);
@@ -1182,7 +1170,7 @@ namespace galrarix.Service.Contract
                     {
                       allColumns = allColumns + ",width:" + outputItem.attributes.GetFormatWidth().ToString();
                     }
-                    else if (outputItem.function == OutputFunction.NewRowOrPage)
+                    else if (outputItem.function == OutputFunction.None)
                     {
                       allColumns = allColumns + ",width:30";
                     }
@@ -1190,7 +1178,7 @@ namespace galrarix.Service.Contract
                     {
                       allColumns = allColumns + ",width:128";
                     }
-                    else if (dataTypeSqlOutput == Schema.Field.CalDataType.AttachmentImage)
+                    else if (dataTypeSqlOutput == Schema.Field.CalDataType.BinaryPicture)
                     {
                       allColumns = allColumns + ",width:128";
                     }
@@ -1331,7 +1319,7 @@ namespace galrarix.Service.Contract
                       {
                         if (!outputItem.IsObscured() || !outputItem.hidden)
                         {
-                          if (defVal.StartsWith("DATE") && (dataTypeSqlOutput == Schema.Field.CalDataType.CalculatedDate || dataTypeSqlOutput == Schema.Field.CalDataType.CalculatedDateTime || dataTypeSqlOutput == Schema.Field.CalDataType.DateTime))
+                          if (defVal.StartsWith("DATE") && (dataTypeSqlOutput == Schema.Field.CalDataType.Date || dataTypeSqlOutput == Schema.Field.CalDataType.DateTime || dataTypeSqlOutput == Schema.Field.CalDataType.DateTime))
                           {
                             var resolveDef = new ResolverDates();
                             string expr = defVal;
@@ -1404,7 +1392,7 @@ namespace galrarix.Service.Contract
 
                       if (sOnChange.Length > 0)
                       {
-                        if (sOnChange.Contains("<ResourceImport=") && d.displayList != null && d.displayList.queryItem != null && d.displayList.queryItem.details != null && !((Query.Command.Objects.MainDetails)d.displayList.queryItem.details).product.ResourceImportResolve(ref sOnChange, ref msg, false))
+                        if (sOnChange.Contains("<ResourceImport=") && d.displayList != null && d.displayList.queryItem != null && d.displayList.queryItem.details != null && !((Query.Command.Objects.MainDetails)d.displayList.queryItem.details).product.ResourceImportResolve(ref sOnChange, out msg, false))
                         {
                           return MessageError("Table Grid: " + d.tableCode, msg);
                         }
@@ -1487,7 +1475,7 @@ namespace galrarix.Service.Contract
                       {
                         sOnCalc = "";
                       }
-                      if (sOnCalc.Contains("<ResourceImport=") && d.displayList != null && d.displayList.queryItem != null && d.displayList.queryItem.details != null && !((Query.Command.Objects.MainDetails)d.displayList.queryItem.details).product.ResourceImportResolve(ref sOnCalc, ref msg, false))
+                      if (sOnCalc.Contains("<ResourceImport=") && d.displayList != null && d.displayList.queryItem != null && d.displayList.queryItem.details != null && !((Query.Command.Objects.MainDetails)d.displayList.queryItem.details).product.ResourceImportResolve(ref sOnCalc, out msg, false))
                       {
                         return MessageError("Table Grid: " + d.tableCode, msg);
                       }
@@ -1640,7 +1628,7 @@ namespace galrarix.Service.Contract
                             allColDataSchema = allColDataSchema + " ,slValMax:" + max.ToString();
                           }
                         }
-                        else if (display.dataType == Schema.Field.CalDataType.CalculatedPercent)
+                        else if (display.dataType == Schema.Field.CalDataType.Percentage)
                         {
                           allColDataSchema = allColDataSchema + " ,slValMin:0,slValMax:1";
                         }
@@ -1783,7 +1771,7 @@ namespace galrarix.Service.Contract
 
                   foreach (Schema.Field.Item fm in tableMain.field.items)
                   {
-                    if (fm.category != Schema.Field.Category.MainTable) continue;
+                    if (fm.category != Schema.Field.Category.Field) continue;
                     // Test for identity
                     if (fm.sql.isIdentity)
                     {
@@ -1805,7 +1793,7 @@ namespace galrarix.Service.Contract
                   {
                     foreach (Schema.Field.Item fm in tableMain.field.items)
                     {
-                      if (fm.category != Schema.Field.Category.MainTable) continue;
+                      if (fm.category != Schema.Field.Category.Field) continue;
                       if (fm.sql.isUnique && fieldMain == null)
                       {
                         fieldMain = fm;
@@ -1820,7 +1808,7 @@ namespace galrarix.Service.Contract
                       if (fm.comment.Contains("<WritebackTableDetails>"))
                       {
                         Guid fLink = fm.linkID;
-                        if (fm.category != Schema.Field.Category.Detail ) fLink = fm.lookup.linkID;
+                        if (fm.category != Schema.Field.Category.Field ) fLink = fm.lookup.linkID;
 
                         if ( prodMain.table.FindID(fLink,out tableDetails) )
                         {
@@ -1835,7 +1823,7 @@ namespace galrarix.Service.Contract
 
                       foreach (Schema.Field.Item fm in tableMain.field.items)
                       {
-                        if (fm.category != Schema.Field.Category.MainTable) continue;
+                        if (fm.category != Schema.Field.Category.Field) continue;
                         if (! fm.lookup.linkID.Equals(Guid.Empty))
                         {
                           found = found + "[" + fm.lookup.linkID.ToString() + "]";
@@ -1843,7 +1831,7 @@ namespace galrarix.Service.Contract
                       }
                       foreach (Schema.Field.Item fm in tableMain.field.items)
                       {
-                        if (fm.category != Schema.Field.Category.Detail) continue;
+                        if (fm.category != Schema.Field.Category.Field) continue;
                         if (! found.Contains("[" + fm.linkID.ToString() + "]") && prodMain.table.FindID(fm.linkID, out tableDetails))
                         {
                           break;
@@ -1879,12 +1867,12 @@ namespace galrarix.Service.Contract
                       {
                         Schema.Field.Item fd = tableDetails.field.items[idxD];
                         if (fd.sql.isIdentity) continue;
-                        if (fd.category != Schema.Field.Category.Detail ) continue;
+                        if (fd.category != Schema.Field.Category.Field ) continue;
                         if (!fd.linkID.Equals(tableMain.ID)) continue;
 
                         Schema.Field.Item fd2 = tableDetails.field.items[idxD - 1];
-                        if (fd2.category != Schema.Field.Category.MainTable) continue;
-                        if (fd2.dataType != Schema.Field.CalDataType.Numeric ) continue;
+                        if (fd2.category != Schema.Field.Category.Field) continue;
+                        if (fd2.dataType != Schema.Field.CalDataType.Decimal ) continue;
                         if (!fd2.lookup.linkID.Equals(tableMain.ID)) continue;
 
                         // found a win in the previous ...
@@ -1899,8 +1887,8 @@ namespace galrarix.Service.Contract
                         foreach (Schema.Field.Item fd3 in tableDetails.field.items)
                         {
                           if (fd3.sql.isIdentity) continue;
-                          if (fd3.category != Schema.Field.Category.MainTable) continue;
-                          if (fd3.dataType != Schema.Field.CalDataType.Numeric ) continue;
+                          if (fd3.category != Schema.Field.Category.Field) continue;
+                          if (fd3.dataType != Schema.Field.CalDataType.Decimal ) continue;
                           if (!fd3.lookup.linkID.Equals(tableMain.ID)) continue;
 
                           fieldJoin = fd3;
@@ -1917,7 +1905,7 @@ namespace galrarix.Service.Contract
                         foreach (Schema.Field.Item fd4 in tableDetails.field.items)
                         {
                           if (fd4.sql.isIdentity) continue;
-                          if (fd4.category != Schema.Field.Category.MainTable) continue;
+                          if (fd4.category != Schema.Field.Category.Field) continue;
                           if (!fd4.sql.isUnique) continue;
                           if (!fd4.lookup.linkID.Equals(tableMain.ID)) continue;
 
@@ -2149,7 +2137,7 @@ namespace galrarix.Service.Contract
               {
 
                 Query.Command.Objects.MainDetails mainDetail = d.publishItem.queryItem.details as Query.Command.Objects.MainDetails;
-                if (mainDetail != null && mainDetail.product != null && !mainDetail.product.ResourceImportResolve(ref s, ref msg, false))
+                if (mainDetail != null && mainDetail.product != null && !mainDetail.product.ResourceImportResolve(ref s, out msg, false))
                 {
                   return MessageError("Table Grid: " + d.queryCode, msg);
                 }
@@ -2508,7 +2496,7 @@ namespace galrarix.Service.Contract
                   string customBuf = tabs.TagGet("<WritebackJsLibrary:","/>", true);
                   if (customBuf.Length > 0)
                   {
-                    if (customBuf.Contains("<ResourceImport=") && d.displayList != null && d.displayList.queryItem != null && d.displayList.queryItem.details != null && !((Query.Command.Objects.MainDetails)d.displayList.queryItem.details).product.ResourceImportResolve(ref customBuf, ref msg, false))
+                    if (customBuf.Contains("<ResourceImport=") && d.displayList != null && d.displayList.queryItem != null && d.displayList.queryItem.details != null && !((Query.Command.Objects.MainDetails)d.displayList.queryItem.details).product.ResourceImportResolve(ref customBuf, out msg, false))
                     {
                       return MessageError("Table Grid: " + d.tableCode, msg);
                     }
@@ -2524,7 +2512,7 @@ namespace galrarix.Service.Contract
                   customBuf = tabs.TagGet("<WritebackJsSetup:","/>", true);
                   if (customBuf.Length > 0)
                   {
-                    if (customBuf.Contains("<ResourceImport=") && d.displayList != null && d.displayList.queryItem != null && d.displayList.queryItem.details != null && !((Query.Command.Objects.MainDetails)d.displayList.queryItem.details).product.ResourceImportResolve(ref customBuf, ref msg, false))
+                    if (customBuf.Contains("<ResourceImport=") && d.displayList != null && d.displayList.queryItem != null && d.displayList.queryItem.details != null && !((Query.Command.Objects.MainDetails)d.displayList.queryItem.details).product.ResourceImportResolve(ref customBuf, out msg, false))
                     {
                       return MessageError("Table Grid: " + d.tableCode, msg);
                     }
@@ -2541,7 +2529,7 @@ namespace galrarix.Service.Contract
                   customBuf = tabs.TagGet("<WritebackJsSubmit:","/>", true);
                   if (customBuf.Length > 0)
                   {
-                    if (customBuf.Contains("<ResourceImport=") && d.displayList != null && d.displayList.queryItem != null && d.displayList.queryItem.details != null && !((Query.Command.Objects.MainDetails)d.displayList.queryItem.details).product.ResourceImportResolve(ref customBuf, ref msg, false))
+                    if (customBuf.Contains("<ResourceImport=") && d.displayList != null && d.displayList.queryItem != null && d.displayList.queryItem.details != null && !((Query.Command.Objects.MainDetails)d.displayList.queryItem.details).product.ResourceImportResolve(ref customBuf, out msg, false))
                     {
                       return MessageError("Table Grid: " + d.tableCode, msg);
                     }
@@ -2561,7 +2549,7 @@ namespace galrarix.Service.Contract
                   customBuf = tabs.TagGet("<WritebackJsSubmitComplete:","/>", true);
                   if (customBuf.Length > 0)
                   {
-                    if (customBuf.Contains("<ResourceImport=") && d.displayList != null && d.displayList.queryItem != null && d.displayList.queryItem.details != null && !((Query.Command.Objects.MainDetails)d.displayList.queryItem.details).product.ResourceImportResolve(ref customBuf, ref msg, false))
+                    if (customBuf.Contains("<ResourceImport=") && d.displayList != null && d.displayList.queryItem != null && d.displayList.queryItem.details != null && !((Query.Command.Objects.MainDetails)d.displayList.queryItem.details).product.ResourceImportResolve(ref customBuf, out msg, false))
                     {
                       return MessageError("Table Grid: " + d.tableCode, msg);
                     }

@@ -9,19 +9,9 @@ using dbg = System.Diagnostics;
 using SD = System.Drawing;
 using galrarix.Library;
 using galrarix.Query.Command;
-using galrarix.Query.Chart;
-using galrarix.Query.Custom;
 using galrarix.Query.Publish;
-using galrarix.Schema.Security;
-using md.Web;
-using galrarix.Library.Json;
-using md.Mail;
-using md.Table;
 using galrarix.Query.Library;
-using md.AccessRights;
 using galrarix.Types;
-using md.Layout;
-using galrarix.Types.Index;
 using galrarix.Schema;
 using System.Runtime.InteropServices.ComTypes;
 
@@ -326,13 +316,13 @@ namespace galrarix.Service.Contract
 			Library.ColoursGet(qdt, qdt.publishItem.table.style.ToString(), out backCol, out foreCol);
 			// Plain style with alternating rows turns off the row style in the template's script
 			// flag.
-			if (qdt.publishItem.table.style == galrarix.Query.Publish.ReportStyle.plain && qdt.publishItem.table.alternatingRow == 1)
+			if (qdt.publishItem.table.style == galrarix.Query.Publish.ReportStyle.Default && qdt.publishItem.table.alternatingRow == 1)
 			{
 				rowSytleApply = "false";
 			}
 
 			//grey-solid7
-			if (qdt.publishItem.table.headerRowBackcolor == Color.grey6 && qdt.baseURL.Contains("&style=") && qdt.baseURL.Contains("grey") && qdt.baseURL.Contains("-solid7"))
+			if (qdt.publishItem.table.headerRowBackcolor == Color.Grey && qdt.baseURL.Contains("&style=") && qdt.baseURL.Contains("grey") && qdt.baseURL.Contains("-solid7"))
 			{
 				backCol = "#707070";
 				foreCol = "#FFFFFF";
@@ -365,7 +355,7 @@ namespace galrarix.Service.Contract
 			Library.ColoursGet(qdt, qdt.publishItem.table.style2.ToString(), out backCol2, out foreCol2);
 
 			//grey-solid7
-			if (qdt.publishItem.table.headerRowBackcolor == Color.grey6 && qdt.baseURL.Contains("&style=") && qdt.baseURL.Contains("grey") && qdt.baseURL.Contains("-solid7"))
+			if (qdt.publishItem.table.headerRowBackcolor == Color.Grey && qdt.baseURL.Contains("&style=") && qdt.baseURL.Contains("grey") && qdt.baseURL.Contains("-solid7"))
 			{
 				backCol2 = "#606060";
 				foreCol2 = "#FFFFFF";
@@ -373,7 +363,7 @@ namespace galrarix.Service.Contract
 
 			// Plain style2 without alternating rows clears the normal-row placeholders, whatever
 			// colours ColoursGet returned.
-			if (qdt.publishItem.table.style2 == galrarix.Query.Publish.ReportStyle.plain && qdt.publishItem.table.alternatingRow == 0)
+			if (qdt.publishItem.table.style2 == galrarix.Query.Publish.ReportStyle.Default && qdt.publishItem.table.alternatingRow == 0)
 			{
 				tableHtmlTemplate = tableHtmlTemplate.Replace("/*_rowNormalBackColor*/", "");
 				//Note used for highlight colours when isTable === false
@@ -474,7 +464,7 @@ namespace galrarix.Service.Contract
 
 			// Dark total rows, and white9, get light top and bottom borders so the lines stay
 			// visible. Other colours clear these placeholders.
-			if (qdt.publishItem.table.totalRowBackcolor.ToString().Contains("Dark") || qdt.publishItem.table.totalRowBackcolor == Color.white9)
+			if (qdt.publishItem.table.totalRowBackcolor.ToString().Contains("Dark") || qdt.publishItem.table.totalRowBackcolor == Color.White)
 			{
 				tableHtmlTemplate = tableHtmlTemplate.Replace("/*_totalRowLineTopColor*/", "border-top-color:#F6F6F6;");
 				tableHtmlTemplate = tableHtmlTemplate.Replace("/*_totalRowLineBotColor*/", "border-bottom-color:#F6F6F6;");
@@ -542,7 +532,7 @@ namespace galrarix.Service.Contract
 			ColoursGet(qdt, qdt.publishItem.table.headerRowBackcolor.ToString(), out backColBody, out foreColBody);
 
 			//white-solid7
-			if (qdt.publishItem.table.headerRowBackcolor == Color.grey1 && qdt.baseURL.Contains("&style="))
+			if (qdt.publishItem.table.headerRowBackcolor == Color.Grey && qdt.baseURL.Contains("&style="))
 			{
 				if (qdt.baseURL.Contains("white") && qdt.baseURL.Contains("-solid7") || qdt.baseURL.Contains("tmp2"))
 				{
@@ -578,20 +568,13 @@ background-position: 0px 0px;
 				// configBarStyle Replace after the switch no longer finds the placeholder.
 				switch (qdt.publishItem.table.headerRowBackcolor)
 				{
-					case galrarix.Query.Publish.Color.invisible:
+					case galrarix.Query.Publish.Color.Default:
 						{
 							headerRowToneSection = "";
 						}
 						break;
-					case galrarix.Query.Publish.Color.white1:
-					case galrarix.Query.Publish.Color.white2:
-					case galrarix.Query.Publish.Color.white3:
-					case galrarix.Query.Publish.Color.white4:
-					case galrarix.Query.Publish.Color.white5:
-					case galrarix.Query.Publish.Color.white6:
-					case galrarix.Query.Publish.Color.white7:
-					case galrarix.Query.Publish.Color.white8:
-					case galrarix.Query.Publish.Color.grey1:
+					case galrarix.Query.Publish.Color.White:
+					case galrarix.Query.Publish.Color.Grey:
 						{
 							headerRowStyle = "background-color:" + backColBody + @";
 color:" + foreColBody + @";
@@ -743,7 +726,7 @@ background-image: url();
 					String fldCode = "flt" + flt.name;
 					String fld2Code = "flt" + flt.name + "_2";
 					//if this is a hidden _Lock query then never on the URL
-					if (!flt.name.EndsWith("_Lock") || flt.attributes.behaviour != galrarix.Query.Command.FilterBehaviour.hidden) {
+					if (!flt.name.EndsWith("_Lock") || flt.attributes.behaviour != galrarix.Query.Command.FilterBehaviour.Hide) {
 						if (qdt.qmode == RestQueryDetails.QMode.Lookup && qdt.lookupCode.StartsWith("ipf")) {
 							//because fltType codePaths mainly
 							if (flt.name.StartsWith("ipf") || flt.name.Length == 0) {
@@ -754,7 +737,7 @@ background-image: url();
 						// Hidden filters take a posted value only when one is present. Visible
 						// filters always go through the reads below, which keep the preset when
 						// nothing is posted.
-						if (!UrlParamValueGet(fldCode, qdt.postCollection, "<NOTFOUND>").Equals("<NOTFOUND>")|| flt.attributes.behaviour != galrarix.Query.Command.FilterBehaviour.hidden) {
+						if (!UrlParamValueGet(fldCode, qdt.postCollection, "<NOTFOUND>").Equals("<NOTFOUND>")|| flt.attributes.behaviour != galrarix.Query.Command.FilterBehaviour.Hide) {
 							// In a split drill with a drill query item, posted values are not read
 							// and the presets are kept.
 							if (qdt.drillId.Length <= 0 || !qdt.baseURL.Contains("&splitDr=1") || drillQueryItem == null) {
@@ -868,32 +851,32 @@ background-image: url();
 					{
 						if (qdt.lookupCode.Equals(opt.codePath))
 						{
-							FilterItem newFlt = new FilterItem(opt.codePath, FilterOperator.greaterThanOrEqualTo);
-							newFlt.attributes.logic = Logic.and;
+							FilterItem newFlt = new FilterItem(opt.codePath, FilterOperator.GreaterEqual);
+							newFlt.attributes.logic = Logic.And;
 							qdt.publishItem.queryItem.filter.Add(newFlt);
 							qdt.lookupFilterIndex = qdt.publishItem.queryItem.filter.items.Count - 1;
 							break;
 						}
 						else if (qdt.lookupCode.Equals(opt.codePath + "_2"))
 						{
-							FilterItem newFlt = new FilterItem(opt.codePath, FilterOperator.greaterThanOrEqualTo);
-							newFlt.attributes.logic = Logic.and;
+							FilterItem newFlt = new FilterItem(opt.codePath, FilterOperator.GreaterEqual);
+							newFlt.attributes.logic = Logic.And;
 							qdt.publishItem.queryItem.filter.Add(newFlt);
 							qdt.lookupFilterIndex = qdt.publishItem.queryItem.filter.items.Count - 1;
 							break;
 						}
 						else if (qdt.lookupCode.Equals(opt.name))
 						{
-							FilterItem newFlt = new FilterItem(opt.codePath, FilterOperator.greaterThanOrEqualTo);
-							newFlt.attributes.logic = Logic.and;
+							FilterItem newFlt = new FilterItem(opt.codePath, FilterOperator.GreaterEqual);
+							newFlt.attributes.logic = Logic.And;
 							qdt.publishItem.queryItem.filter.Add(newFlt);
 							qdt.lookupFilterIndex = qdt.publishItem.queryItem.filter.items.Count - 1;
 							break;
 						}
 						else if (qdt.lookupCode.Equals(opt.name + "_2"))
 						{
-							FilterItem newFlt = new FilterItem(opt.codePath, FilterOperator.greaterThanOrEqualTo);
-							newFlt.attributes.logic = Logic.and;
+							FilterItem newFlt = new FilterItem(opt.codePath, FilterOperator.GreaterEqual);
+							newFlt.attributes.logic = Logic.And;
 							qdt.publishItem.queryItem.filter.Add(newFlt);
 							qdt.lookupFilterIndex = qdt.publishItem.queryItem.filter.items.Count - 1;
 							break;

@@ -6,11 +6,7 @@ using System;
 using System.IO;
 using System.ServiceModel.Web;
 using System.Web.Script.Serialization;
-using static galrarix.Query.Library.Basic;
 using static galrarix.Query.Library.Filter;
-using static galrarix.Query.Library.Login;
-using static galrarix.Query.Library.Query;
-using static galrarix.Service.Contract.WebData;
 
 namespace galrarix.Service.Contract
 {
@@ -262,7 +258,7 @@ namespace galrarix.Service.Contract
     /// For example, ".../Report/?query=x" with newLocation "UserLogoff" becomes
     /// ".../UserLogoff/?query=x".
     /// </summary>
-    public static string RedirectBaseURL(string baseURL, string newLocation, string additionParms, bool takeBackToRoot)
+    public static string RedirectBaseURL(string baseURL, string newLocation, string additionParms = "", bool takeBackToRoot = false)
     {
       string url = baseURL;
 
@@ -654,7 +650,7 @@ namespace galrarix.Service.Contract
       //if no colour is mapped with names, continue to return colour: numerical value after prefix
       switch ((int)dataColor)
       {
-        case (int)ChartDataColors.ByYear:
+        case (int)ChartDataColors.Default:
           //blue
           switch (series)
           {
@@ -691,7 +687,6 @@ namespace galrarix.Service.Contract
               break;
           }
           break;
-        case (int)ChartDataColors.ByTerritory:
           //grayish
           switch (series)
           {
@@ -724,7 +719,6 @@ namespace galrarix.Service.Contract
               break;
           }
           break;
-        case (int)ChartDataColors.ByMonth:
           //pink
           switch (series)
           {
@@ -757,7 +751,6 @@ namespace galrarix.Service.Contract
               break;
           }
           break;
-        case (int)ChartDataColors.ByCategory:
           //category
           switch (series)
           {
@@ -790,7 +783,6 @@ namespace galrarix.Service.Contract
               break;
           }
           break;
-        case (int)ChartDataColors.Classic:
           //classic: blue, red, green, yellow, purple-ish, gray, etc.
           switch (series)
           {
