@@ -577,6 +577,10 @@ namespace galrarix.Cube
         public List<Record> Values;
         public AggregationType AggregationType;
 
+        public Member(object pMemberValue) : this(pMemberValue, null)
+        {
+        }
+
         public Member(object pMemberValue, Dimension pDimension)
         {
             MemberValue = pMemberValue;

@@ -40,14 +40,23 @@ namespace galrarix.Library.Security2FA
         /// </summary>
         public static bool IsValidBuf(string buf, string twoFactorCode)
         {
-            if (twoFactorCode == null) return false;
-            string code = twoFactorCode.Replace(" ", "").Trim();
-            if (code.Length != _digits) return false;
             string trustedDevices;
             bool adminLocked;
-            byte[] key = _Base32Decode(TwoFASecretGet(_access, buf, out trustedDevices, out adminLocked));
+            return IsValidSecret(TwoFASecretGet(_access, buf, out trustedDevices, out adminLocked), twoFactorCode);
+        }
+
+        /// <summary>
+        /// Same check against a plain base32 secret (published queries keep theirs unencrypted),
+        /// with the time step in seconds.
+        /// </summary>
+        public static bool IsValidSecret(string secret, string twoFactorCode, int stepSeconds = _stepSeconds)
+        {
+            if (twoFactorCode == null || secret == null) return false;
+            string code = twoFactorCode.Replace(" ", "").Trim();
+            if (code.Length != _digits) return false;
+            byte[] key = _Base32Decode(secret);
             if (key == null || key.Length == 0) return false;
-            long step = (long)Math.Floor((DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds / _stepSeconds);
+            long step = (long)Math.Floor((DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds / stepSeconds);
             for (long s = step - 1; s <= step + 1; s++)
             {
                 if (_Code(key, s) == code) return true;
