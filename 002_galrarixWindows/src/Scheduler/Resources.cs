@@ -344,7 +344,7 @@ namespace galrarix.Windows.Scheduler
                 lvDetails.MultiSelect = false;
                 lvDetails.FullRowSelect = true;
                 lvDetails.SmallImageList = imageListMain;
-                DpiScaling.ResizeListViewColumns(this, lvDetails);
+                galrarix.Library.DpiScaling.ResizeListViewColumns(this, lvDetails);
 
                 ListViewItem lvi = null;
 

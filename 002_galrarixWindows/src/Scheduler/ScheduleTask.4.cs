@@ -58,7 +58,7 @@ namespace galrarix.Windows.Scheduler {
 						// product lookup succeeds and the product's super field is active.
 						// Otherwise the query has no filter.
 						if (tableProduct.Length > 0 && tableCode.Length > 0 && _gateway.schema.product.GetItem(_userSessionID, _serviceCode, tableProduct, out theProduct) && theProduct.superField.active) {
-							galrarix.Query.Command.FilterItem fi = new galrarix.Query.Command.FilterItem(theProduct.superField.field.code, galrarix.Query.Command.FilterOperator.Equals, tableSuperField);
+							galrarix.Query.Command.FilterItem fi = new galrarix.Query.Command.FilterItem(theProduct.superField.field.code, galrarix.Query.Command.FilterOperator.Equal, tableSuperField);
 							queryItem.filter.Add(fi);
 						}
 					} catch {

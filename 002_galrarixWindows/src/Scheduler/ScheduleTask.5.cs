@@ -248,7 +248,7 @@ namespace galrarix.Windows.Scheduler
             {
                 // The password is saved with cmEncrypt set, so the parameter is stored encrypted
                 // rather than as typed text.
-                _taskActionItem.parameters.ValueSet("_MqttServerUserSpecifyUserPwd", txActionMqttServerRequireSignOnUseSpecifyUserPassword.Text.Trim(), cmEncrypt: true);
+                _taskActionItem.parameters.ValueSet("_MqttServerUserSpecifyUserPwd", txActionMqttServerRequireSignOnUseSpecifyUserPassword.Text.Trim(), encrypt: true);
                 DisplayActionRow(_taskActionItem, _taskActionItemView);
             }
             catch (Exception ex)
@@ -397,7 +397,7 @@ namespace galrarix.Windows.Scheduler
                 if (_taskItem.resources == null) _taskItem.resources = new TaskResourceList();
                 if (_taskItem.resources.items.Count > 0)
                 {
-                    Resources resourceList = new Resources(_gateway, _userSessionID, _taskItem, _localization, selectMode: true);
+                    Resources resourceList = new Resources(_gateway, _userSessionID, _taskItem, _localization, lookupMode: true);
                     if (resourceList.ShowDialog() == DialogResult.OK && resourceList._taskResourceItem != null)
                     {
                         // The folder is stored as a reference tag to the resource code, not as a
@@ -560,7 +560,7 @@ namespace galrarix.Windows.Scheduler
 
             try
             {
-                _taskActionItem.parameters.ValueSet("_MqttClientUserSpecifyUserPwd", txActionMqttClientAuthUserPassword.Text.Trim(), cmEncrypt: true);
+                _taskActionItem.parameters.ValueSet("_MqttClientUserSpecifyUserPwd", txActionMqttClientAuthUserPassword.Text.Trim(), encrypt: true);
                 DisplayActionRow(_taskActionItem, _taskActionItemView);
             }
             catch (Exception ex)
@@ -1036,7 +1036,7 @@ namespace galrarix.Windows.Scheduler
             {
                 // The zip specification is stored encrypted and untrimmed, unlike most other text
                 // fields.
-                _taskActionItem.parameters.ValueSet("_FileZipSpecify", txActionFileSpecify.Text, cmEncrypt: true);
+                _taskActionItem.parameters.ValueSet("_FileZipSpecify", txActionFileSpecify.Text, encrypt: true);
                 DisplayActionRow(_taskActionItem, _taskActionItemView);
             }
             catch (Exception ex)

@@ -720,7 +720,7 @@ namespace galrarix.Windows.Scheduler
 			if (_taskActionItemView == null) { return; }
 			try
 				{
-				galrarix.Library.AuthenticationTypes workingBasic = new Library.AuthenticationTypes();
+				galrarix.Library.AuthenticationTypes workingBasic = new galrarix.Library.AuthenticationTypes();
 				string user = _gateway.server.user.GetCurrentUserCode(_userSessionID);
 				bool admin = _gateway.server.user.GetCurrentUserIsAdmin(_userSessionID);
 				string token = "";

@@ -9,7 +9,6 @@ using galrarix.Library;
 using galrarix.Types;
 using galrarix.Types.Product;
 using galrarix.Types.Scheduler;
-using sy = galrarix.Types.System;
 
 namespace galrarix.Windows.Scheduler
 {

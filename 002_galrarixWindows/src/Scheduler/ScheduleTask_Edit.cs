@@ -10,7 +10,6 @@ using Microsoft.VisualBasic.FileIO;
 using System.Diagnostics;
 using System.Security.Principal;
 using System.ServiceProcess;
-using System.Configuration.Install;
 
 
 using galrarix.Gateway;

@@ -21,8 +21,6 @@ using galrarix.Eval;
 using galrarix.Engine;
 using galrarix.Types;
 using galrarix.Library;
-using LC = galrarix.Library.Helpers.LibraryClient;
-using grpc = galrarix.Gateway.Grpc;
 using System.Net.Http;
 using galrarix.DataProvider;
 using System.Net.Http.Headers;

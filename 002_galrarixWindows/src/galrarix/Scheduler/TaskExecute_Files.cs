@@ -1,5 +1,4 @@
 using System;
-using System.Configuration.Install;
 using System.Xml.Serialization;
 using System.IO;
 using System.Threading;
