@@ -61,16 +61,8 @@ namespace galrarix.Windows.Scheduler
                     lvTriggers.Columns.Add(LanguageTextGet("Start"), 200);
                     lvTriggers.Columns.Add(LanguageTextGet("Expires"), 200);
                 }
-                lvTriggers.Items.Clear();
-                if (_taskItem.tiggers != null)
-                {
-                    foreach (TaskTriggerItem trigger in _taskItem.tiggers.items)
-                    {
-                        ListViewItem view = new ListViewItem(trigger.code);
-                        DisplayTriggerRow(trigger, view);
-                        lvTriggers.Items.Add(view);
-                    }
-                }
+                TriggerListsFill();
+                DisplayTriggerList(null);
                 DisplayActionList(null);
                 Text = LanguageTextGet("SchedulerTask") + ": " + _taskItem.codeUnique;
             }
@@ -746,6 +738,7 @@ namespace galrarix.Windows.Scheduler
             {
                 _taskTriggerItem.TypeSet(cbTriggerType.Text);
                 DisplayTriggerRow(_taskTriggerItem, _taskTriggerItemView);
+                DisplayTriggerDetail();
             }
             catch (Exception ex)
             {

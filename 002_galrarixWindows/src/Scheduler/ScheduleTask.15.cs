@@ -1549,6 +1549,7 @@ namespace galrarix.Windows.Scheduler
             this.btTriggerDelete.TabIndex = 0;
             this.btTriggerDelete.Text = "X";
             this.btTriggerDelete.UseVisualStyleBackColor = true;
+            this.btTriggerDelete.Click += new System.EventHandler(this.btTriggerDelete_Click);
             // 
             // btTriggerNew
             // 
@@ -1558,6 +1559,7 @@ namespace galrarix.Windows.Scheduler
             this.btTriggerNew.TabIndex = 1;
             this.btTriggerNew.Text = "+";
             this.btTriggerNew.UseVisualStyleBackColor = true;
+            this.btTriggerNew.Click += new System.EventHandler(this.btTriggerNew_Click);
             // 
             // lvTriggers
             // 
@@ -1569,6 +1571,7 @@ namespace galrarix.Windows.Scheduler
             this.lvTriggers.HideSelection = false;
             this.lvTriggers.UseCompatibleStateImageBehavior = false;
             this.lvTriggers.View = System.Windows.Forms.View.Details;
+            this.lvTriggers.SelectedIndexChanged += new System.EventHandler(this.lvTriggers_SelectedIndexChanged);
             this.tabSecurity.Controls.Add(this.groupBox34);
             this.tabSecurity.Controls.Add(this.gpAllowQueryExecute);
             this.tabSecurity.Controls.Add(this.gpRunWinTaskAs);
