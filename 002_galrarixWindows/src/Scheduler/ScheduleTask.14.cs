@@ -153,6 +153,21 @@ namespace galrarix.Windows.Scheduler
         }
 
         /// <summary>
+        /// Clears the task's run history on the server (0 minutes: all of it).
+        /// </summary>
+        private void btHistoryDelete_Click(object sender, EventArgs e)
+        {
+            if (MessageBox.Show(LanguageTextGet("ConfirmDelete") + " " + tabHistory.Text, tabHistory.Text, MessageBoxButtons.OKCancel, MessageBoxIcon.Question) != DialogResult.OK) return;
+            string errorMessage;
+            if (!_gateway.server.scheduler.HistoryDelete(_userSessionID, _serviceCode, _taskItem.codeUnique, 0, out errorMessage))
+            {
+                MessageBox.Show(errorMessage, LanguageTextGet("Error"), MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return;
+            }
+            lvHistory.Items.Clear();
+        }
+
+        /// <summary>
         /// Shows the selected history row, every column on its own line.
         /// </summary>
         private void lvHistory_MouseDoubleClick(object sender, MouseEventArgs e)

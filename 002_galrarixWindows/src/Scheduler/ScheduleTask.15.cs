@@ -2378,6 +2378,7 @@ namespace galrarix.Windows.Scheduler
             this.btHistoryDelete.TabIndex = 80;
             this.btHistoryDelete.Text = "History Delete";
             this.btHistoryDelete.UseVisualStyleBackColor = true;
+            this.btHistoryDelete.Click += new System.EventHandler(this.btHistoryDelete_Click);
             // 
             // btHistoryRefresh
             // 
