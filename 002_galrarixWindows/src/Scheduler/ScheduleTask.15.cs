@@ -892,7 +892,7 @@ namespace galrarix.Windows.Scheduler
             // ckActionSQLIgnoreErrors
             // 
             this.ckActionSQLIgnoreErrors.AutoSize = true;
-            this.ckActionSQLIgnoreErrors.Location = new System.Drawing.Point(10, 10);
+            this.ckActionSQLIgnoreErrors.Location = new System.Drawing.Point(480, 10);
             this.ckActionSQLIgnoreErrors.Name = "ckActionSQLIgnoreErrors";
             this.ckActionSQLIgnoreErrors.Size = new System.Drawing.Size(300, 21);
             this.ckActionSQLIgnoreErrors.TabIndex = 9;
@@ -901,7 +901,7 @@ namespace galrarix.Windows.Scheduler
             // 
             // btActionSQLAuthentication
             // 
-            this.btActionSQLAuthentication.Location = new System.Drawing.Point(10, 36);
+            this.btActionSQLAuthentication.Location = new System.Drawing.Point(480, 36);
             this.btActionSQLAuthentication.Name = "btActionSQLAuthentication";
             this.btActionSQLAuthentication.Size = new System.Drawing.Size(150, 28);
             this.btActionSQLAuthentication.TabIndex = 10;
@@ -910,7 +910,7 @@ namespace galrarix.Windows.Scheduler
             // 
             // btActionSQLPopoutEdit
             // 
-            this.btActionSQLPopoutEdit.Location = new System.Drawing.Point(10, 70);
+            this.btActionSQLPopoutEdit.Location = new System.Drawing.Point(480, 70);
             this.btActionSQLPopoutEdit.Name = "btActionSQLPopoutEdit";
             this.btActionSQLPopoutEdit.Size = new System.Drawing.Size(150, 28);
             this.btActionSQLPopoutEdit.TabIndex = 11;
@@ -919,7 +919,7 @@ namespace galrarix.Windows.Scheduler
             // 
             // btActionSQLLookupFile
             // 
-            this.btActionSQLLookupFile.Location = new System.Drawing.Point(396, 104);
+            this.btActionSQLLookupFile.Location = new System.Drawing.Point(856, 104);
             this.btActionSQLLookupFile.Name = "btActionSQLLookupFile";
             this.btActionSQLLookupFile.Size = new System.Drawing.Size(37, 25);
             this.btActionSQLLookupFile.TabIndex = 12;
@@ -928,15 +928,15 @@ namespace galrarix.Windows.Scheduler
             // 
             // txActionSQLBatchSep
             // 
-            this.txActionSQLBatchSep.Location = new System.Drawing.Point(10, 104);
+            this.txActionSQLBatchSep.Location = new System.Drawing.Point(480, 104);
             this.txActionSQLBatchSep.Name = "txActionSQLBatchSep";
-            this.txActionSQLBatchSep.Size = new System.Drawing.Size(380, 22);
+            this.txActionSQLBatchSep.Size = new System.Drawing.Size(370, 22);
             this.txActionSQLBatchSep.TabIndex = 13;
             // 
             // ckActionSQLBatchEnabled
             // 
             this.ckActionSQLBatchEnabled.AutoSize = true;
-            this.ckActionSQLBatchEnabled.Location = new System.Drawing.Point(10, 134);
+            this.ckActionSQLBatchEnabled.Location = new System.Drawing.Point(480, 134);
             this.ckActionSQLBatchEnabled.Name = "ckActionSQLBatchEnabled";
             this.ckActionSQLBatchEnabled.Size = new System.Drawing.Size(300, 21);
             this.ckActionSQLBatchEnabled.TabIndex = 14;
@@ -946,7 +946,7 @@ namespace galrarix.Windows.Scheduler
             // lbSQLStatement
             // 
             this.lbSQLStatement.AutoSize = true;
-            this.lbSQLStatement.Location = new System.Drawing.Point(10, 160);
+            this.lbSQLStatement.Location = new System.Drawing.Point(480, 160);
             this.lbSQLStatement.Name = "lbSQLStatement";
             this.lbSQLStatement.Size = new System.Drawing.Size(200, 17);
             this.lbSQLStatement.TabIndex = 15;
@@ -954,14 +954,14 @@ namespace galrarix.Windows.Scheduler
             // 
             // cbActionSQLType
             // 
-            this.cbActionSQLType.Location = new System.Drawing.Point(10, 180);
+            this.cbActionSQLType.Location = new System.Drawing.Point(480, 180);
             this.cbActionSQLType.Name = "cbActionSQLType";
-            this.cbActionSQLType.Size = new System.Drawing.Size(380, 24);
+            this.cbActionSQLType.Size = new System.Drawing.Size(370, 24);
             this.cbActionSQLType.TabIndex = 16;
             // 
             // btActionSQLLookup
             // 
-            this.btActionSQLLookup.Location = new System.Drawing.Point(396, 212);
+            this.btActionSQLLookup.Location = new System.Drawing.Point(856, 212);
             this.btActionSQLLookup.Name = "btActionSQLLookup";
             this.btActionSQLLookup.Size = new System.Drawing.Size(37, 25);
             this.btActionSQLLookup.TabIndex = 17;
@@ -972,15 +972,15 @@ namespace galrarix.Windows.Scheduler
             // 
             this.txActionSQL.Multiline = true;
             this.txActionSQL.ScrollBars = System.Windows.Forms.ScrollBars.Vertical;
-            this.txActionSQL.Location = new System.Drawing.Point(10, 212);
+            this.txActionSQL.Location = new System.Drawing.Point(480, 212);
             this.txActionSQL.Name = "txActionSQL";
-            this.txActionSQL.Size = new System.Drawing.Size(380, 80);
+            this.txActionSQL.Size = new System.Drawing.Size(370, 80);
             this.txActionSQL.TabIndex = 18;
             // 
             // lbSQLConnection
             // 
             this.lbSQLConnection.AutoSize = true;
-            this.lbSQLConnection.Location = new System.Drawing.Point(10, 300);
+            this.lbSQLConnection.Location = new System.Drawing.Point(480, 300);
             this.lbSQLConnection.Name = "lbSQLConnection";
             this.lbSQLConnection.Size = new System.Drawing.Size(200, 17);
             this.lbSQLConnection.TabIndex = 19;
@@ -1063,6 +1063,11 @@ namespace galrarix.Windows.Scheduler
             this.tabActionJavaScript.Controls.Add(this.btActionJavaScriptScriptAbort);
             this.tabActionJavaScript.Controls.Add(this.btActionJavaScriptScriptShowConsole);
             this.tabActionJavaScript.Controls.Add(this.gpActionJavaScriptLogging);
+            this.tabActionJavaScript.Controls.Add(this.btActionJavaScriptScriptTest);
+            this.tabActionJavaScript.Controls.Add(this.btActionJavaScriptScriptPopOut);
+            this.tabActionJavaScript.Controls.Add(this.label87);
+            this.tabActionJavaScript.Controls.Add(this.brActionJavaScriptScriptLookupFile);
+            this.tabActionJavaScript.Controls.Add(this.brActionJavaScriptScriptLookup);
             // 
             // tabActionJavaScript
             // 
@@ -1075,9 +1080,9 @@ namespace galrarix.Windows.Scheduler
             // 
             // btActionJavaScriptScriptAuthentication
             // 
-            this.btActionJavaScriptScriptAuthentication.Location = new System.Drawing.Point(10, 10);
+            this.btActionJavaScriptScriptAuthentication.Location = new System.Drawing.Point(8, 8);
             this.btActionJavaScriptScriptAuthentication.Name = "btActionJavaScriptScriptAuthentication";
-            this.btActionJavaScriptScriptAuthentication.Size = new System.Drawing.Size(150, 28);
+            this.btActionJavaScriptScriptAuthentication.Size = new System.Drawing.Size(110, 25);
             this.btActionJavaScriptScriptAuthentication.TabIndex = 26;
             this.btActionJavaScriptScriptAuthentication.Text = "Java Script Script Authentication";
             this.btActionJavaScriptScriptAuthentication.UseVisualStyleBackColor = true;
@@ -1086,9 +1091,9 @@ namespace galrarix.Windows.Scheduler
             // ckActionJavaScriptScriptService
             // 
             this.ckActionJavaScriptScriptService.AutoSize = true;
-            this.ckActionJavaScriptScriptService.Location = new System.Drawing.Point(10, 44);
+            this.ckActionJavaScriptScriptService.Location = new System.Drawing.Point(124, 8);
             this.ckActionJavaScriptScriptService.Name = "ckActionJavaScriptScriptService";
-            this.ckActionJavaScriptScriptService.Size = new System.Drawing.Size(300, 21);
+            this.ckActionJavaScriptScriptService.Size = new System.Drawing.Size(160, 22);
             this.ckActionJavaScriptScriptService.TabIndex = 27;
             this.ckActionJavaScriptScriptService.Text = "Java Script Script Service";
             this.ckActionJavaScriptScriptService.UseVisualStyleBackColor = true;
@@ -1096,9 +1101,9 @@ namespace galrarix.Windows.Scheduler
             // 
             // btActionJavaScriptScriptAbort
             // 
-            this.btActionJavaScriptScriptAbort.Location = new System.Drawing.Point(10, 70);
+            this.btActionJavaScriptScriptAbort.Location = new System.Drawing.Point(290, 8);
             this.btActionJavaScriptScriptAbort.Name = "btActionJavaScriptScriptAbort";
-            this.btActionJavaScriptScriptAbort.Size = new System.Drawing.Size(150, 28);
+            this.btActionJavaScriptScriptAbort.Size = new System.Drawing.Size(110, 25);
             this.btActionJavaScriptScriptAbort.TabIndex = 28;
             this.btActionJavaScriptScriptAbort.Text = "Java Script Script Abort";
             this.btActionJavaScriptScriptAbort.UseVisualStyleBackColor = true;
@@ -1106,61 +1111,54 @@ namespace galrarix.Windows.Scheduler
             // 
             // btActionJavaScriptScriptShowConsole
             // 
-            this.btActionJavaScriptScriptShowConsole.Location = new System.Drawing.Point(10, 104);
+            this.btActionJavaScriptScriptShowConsole.Location = new System.Drawing.Point(406, 8);
             this.btActionJavaScriptScriptShowConsole.Name = "btActionJavaScriptScriptShowConsole";
-            this.btActionJavaScriptScriptShowConsole.Size = new System.Drawing.Size(150, 28);
+            this.btActionJavaScriptScriptShowConsole.Size = new System.Drawing.Size(110, 25);
             this.btActionJavaScriptScriptShowConsole.TabIndex = 29;
             this.btActionJavaScriptScriptShowConsole.Text = "Java Script Script Show Console";
             this.btActionJavaScriptScriptShowConsole.UseVisualStyleBackColor = true;
             this.gpActionJavaScriptLogging.Controls.Add(this.btActionJavaScriptLoggingExpandCollapse);
             this.gpActionJavaScriptLogging.Controls.Add(this.btActionJavaScriptLoggingClose);
             this.gpActionJavaScriptLogging.Controls.Add(this.txActionJavaScriptConsoleLog);
-            this.gpActionJavaScriptLogging.Controls.Add(this.btActionJavaScriptScriptTest);
-            this.gpActionJavaScriptLogging.Controls.Add(this.btActionJavaScriptScriptPopOut);
-            this.gpActionJavaScriptLogging.Controls.Add(this.label87);
-            this.gpActionJavaScriptLogging.Controls.Add(this.brActionJavaScriptScriptLookupFile);
-            this.gpActionJavaScriptLogging.Controls.Add(this.brActionJavaScriptScriptLookup);
             // 
             // gpActionJavaScriptLogging
             // 
-            this.gpActionJavaScriptLogging.Location = new System.Drawing.Point(10, 138);
+            this.gpActionJavaScriptLogging.Location = new System.Drawing.Point(5, 42);
             this.gpActionJavaScriptLogging.Name = "gpActionJavaScriptLogging";
-            this.gpActionJavaScriptLogging.Size = new System.Drawing.Size(920, 274);
+            this.gpActionJavaScriptLogging.Size = new System.Drawing.Size(895, 405);
             this.gpActionJavaScriptLogging.TabIndex = 30;
             this.gpActionJavaScriptLogging.Text = "Java Script Logging";
             // 
             // btActionJavaScriptLoggingExpandCollapse
             // 
-            this.btActionJavaScriptLoggingExpandCollapse.Location = new System.Drawing.Point(10, 22);
+            this.btActionJavaScriptLoggingExpandCollapse.Location = new System.Drawing.Point(8, 8);
             this.btActionJavaScriptLoggingExpandCollapse.Name = "btActionJavaScriptLoggingExpandCollapse";
-            this.btActionJavaScriptLoggingExpandCollapse.Size = new System.Drawing.Size(150, 28);
+            this.btActionJavaScriptLoggingExpandCollapse.Size = new System.Drawing.Size(110, 25);
             this.btActionJavaScriptLoggingExpandCollapse.TabIndex = 31;
             this.btActionJavaScriptLoggingExpandCollapse.Text = "Java Script Logging Expand Collapse";
             this.btActionJavaScriptLoggingExpandCollapse.UseVisualStyleBackColor = true;
             // 
             // btActionJavaScriptLoggingClose
             // 
-            this.btActionJavaScriptLoggingClose.Location = new System.Drawing.Point(10, 56);
+            this.btActionJavaScriptLoggingClose.Location = new System.Drawing.Point(124, 8);
             this.btActionJavaScriptLoggingClose.Name = "btActionJavaScriptLoggingClose";
-            this.btActionJavaScriptLoggingClose.Size = new System.Drawing.Size(150, 28);
+            this.btActionJavaScriptLoggingClose.Size = new System.Drawing.Size(110, 25);
             this.btActionJavaScriptLoggingClose.TabIndex = 32;
             this.btActionJavaScriptLoggingClose.Text = "Java Script Logging Close";
             this.btActionJavaScriptLoggingClose.UseVisualStyleBackColor = true;
             // 
             // txActionJavaScriptConsoleLog
             // 
-            this.txActionJavaScriptConsoleLog.Multiline = true;
-            this.txActionJavaScriptConsoleLog.ScrollBars = System.Windows.Forms.ScrollBars.Vertical;
-            this.txActionJavaScriptConsoleLog.Location = new System.Drawing.Point(10, 90);
+            this.txActionJavaScriptConsoleLog.Location = new System.Drawing.Point(240, 8);
             this.txActionJavaScriptConsoleLog.Name = "txActionJavaScriptConsoleLog";
-            this.txActionJavaScriptConsoleLog.Size = new System.Drawing.Size(380, 80);
+            this.txActionJavaScriptConsoleLog.Size = new System.Drawing.Size(300, 22);
             this.txActionJavaScriptConsoleLog.TabIndex = 33;
             // 
             // btActionJavaScriptScriptTest
             // 
-            this.btActionJavaScriptScriptTest.Location = new System.Drawing.Point(10, 178);
+            this.btActionJavaScriptScriptTest.Location = new System.Drawing.Point(522, 8);
             this.btActionJavaScriptScriptTest.Name = "btActionJavaScriptScriptTest";
-            this.btActionJavaScriptScriptTest.Size = new System.Drawing.Size(150, 28);
+            this.btActionJavaScriptScriptTest.Size = new System.Drawing.Size(110, 25);
             this.btActionJavaScriptScriptTest.TabIndex = 34;
             this.btActionJavaScriptScriptTest.Text = "Java Script Script Test";
             this.btActionJavaScriptScriptTest.UseVisualStyleBackColor = true;
@@ -1168,9 +1166,9 @@ namespace galrarix.Windows.Scheduler
             // 
             // btActionJavaScriptScriptPopOut
             // 
-            this.btActionJavaScriptScriptPopOut.Location = new System.Drawing.Point(10, 212);
+            this.btActionJavaScriptScriptPopOut.Location = new System.Drawing.Point(638, 8);
             this.btActionJavaScriptScriptPopOut.Name = "btActionJavaScriptScriptPopOut";
-            this.btActionJavaScriptScriptPopOut.Size = new System.Drawing.Size(150, 28);
+            this.btActionJavaScriptScriptPopOut.Size = new System.Drawing.Size(110, 25);
             this.btActionJavaScriptScriptPopOut.TabIndex = 35;
             this.btActionJavaScriptScriptPopOut.Text = "Java Script Script Pop Out";
             this.btActionJavaScriptScriptPopOut.UseVisualStyleBackColor = true;
@@ -1179,15 +1177,15 @@ namespace galrarix.Windows.Scheduler
             // label87
             // 
             this.label87.AutoSize = true;
-            this.label87.Location = new System.Drawing.Point(10, 246);
+            this.label87.Location = new System.Drawing.Point(754, 8);
             this.label87.Name = "label87";
-            this.label87.Size = new System.Drawing.Size(200, 17);
+            this.label87.Size = new System.Drawing.Size(120, 17);
             this.label87.TabIndex = 36;
             this.label87.Text = "Java Script Script Lookup File";
             // 
             // brActionJavaScriptScriptLookupFile
             // 
-            this.brActionJavaScriptScriptLookupFile.Location = new System.Drawing.Point(396, 90);
+            this.brActionJavaScriptScriptLookupFile.Location = new System.Drawing.Point(8, 40);
             this.brActionJavaScriptScriptLookupFile.Name = "brActionJavaScriptScriptLookupFile";
             this.brActionJavaScriptScriptLookupFile.Size = new System.Drawing.Size(37, 25);
             this.brActionJavaScriptScriptLookupFile.TabIndex = 37;
@@ -1197,7 +1195,7 @@ namespace galrarix.Windows.Scheduler
             // 
             // brActionJavaScriptScriptLookup
             // 
-            this.brActionJavaScriptScriptLookup.Location = new System.Drawing.Point(439, 90);
+            this.brActionJavaScriptScriptLookup.Location = new System.Drawing.Point(51, 40);
             this.brActionJavaScriptScriptLookup.Name = "brActionJavaScriptScriptLookup";
             this.brActionJavaScriptScriptLookup.Size = new System.Drawing.Size(37, 25);
             this.brActionJavaScriptScriptLookup.TabIndex = 38;
@@ -1224,7 +1222,7 @@ namespace galrarix.Windows.Scheduler
             // 
             // btActionNodeJsFolderLookup
             // 
-            this.btActionNodeJsFolderLookup.Location = new System.Drawing.Point(396, 30);
+            this.btActionNodeJsFolderLookup.Location = new System.Drawing.Point(8, 8);
             this.btActionNodeJsFolderLookup.Name = "btActionNodeJsFolderLookup";
             this.btActionNodeJsFolderLookup.Size = new System.Drawing.Size(37, 25);
             this.btActionNodeJsFolderLookup.TabIndex = 39;
@@ -1235,26 +1233,26 @@ namespace galrarix.Windows.Scheduler
             // label130
             // 
             this.label130.AutoSize = true;
-            this.label130.Location = new System.Drawing.Point(10, 10);
+            this.label130.Location = new System.Drawing.Point(51, 8);
             this.label130.Name = "label130";
-            this.label130.Size = new System.Drawing.Size(200, 17);
+            this.label130.Size = new System.Drawing.Size(120, 17);
             this.label130.TabIndex = 40;
             this.label130.Text = "Node Js Folder";
             // 
             // txActionNodeJsFolder
             // 
-            this.txActionNodeJsFolder.Location = new System.Drawing.Point(10, 30);
+            this.txActionNodeJsFolder.Location = new System.Drawing.Point(177, 8);
             this.txActionNodeJsFolder.Name = "txActionNodeJsFolder";
-            this.txActionNodeJsFolder.Size = new System.Drawing.Size(380, 22);
+            this.txActionNodeJsFolder.Size = new System.Drawing.Size(300, 22);
             this.txActionNodeJsFolder.TabIndex = 41;
             this.txActionNodeJsFolder.TextChanged += new System.EventHandler(this.txActionNodeJsFolder_TextChanged);
             // 
             // ckActionNodeJsIsService
             // 
             this.ckActionNodeJsIsService.AutoSize = true;
-            this.ckActionNodeJsIsService.Location = new System.Drawing.Point(10, 60);
+            this.ckActionNodeJsIsService.Location = new System.Drawing.Point(483, 8);
             this.ckActionNodeJsIsService.Name = "ckActionNodeJsIsService";
-            this.ckActionNodeJsIsService.Size = new System.Drawing.Size(300, 21);
+            this.ckActionNodeJsIsService.Size = new System.Drawing.Size(160, 22);
             this.ckActionNodeJsIsService.TabIndex = 42;
             this.ckActionNodeJsIsService.Text = "Node Js Is Service";
             this.ckActionNodeJsIsService.UseVisualStyleBackColor = true;
@@ -1262,9 +1260,9 @@ namespace galrarix.Windows.Scheduler
             // 
             // btActionNodeJsPopOut
             // 
-            this.btActionNodeJsPopOut.Location = new System.Drawing.Point(10, 86);
+            this.btActionNodeJsPopOut.Location = new System.Drawing.Point(649, 8);
             this.btActionNodeJsPopOut.Name = "btActionNodeJsPopOut";
-            this.btActionNodeJsPopOut.Size = new System.Drawing.Size(150, 28);
+            this.btActionNodeJsPopOut.Size = new System.Drawing.Size(110, 25);
             this.btActionNodeJsPopOut.TabIndex = 43;
             this.btActionNodeJsPopOut.Text = "Node Js Pop Out";
             this.btActionNodeJsPopOut.UseVisualStyleBackColor = true;
@@ -1273,24 +1271,24 @@ namespace galrarix.Windows.Scheduler
             // label129
             // 
             this.label129.AutoSize = true;
-            this.label129.Location = new System.Drawing.Point(10, 120);
+            this.label129.Location = new System.Drawing.Point(8, 40);
             this.label129.Name = "label129";
-            this.label129.Size = new System.Drawing.Size(200, 17);
+            this.label129.Size = new System.Drawing.Size(120, 17);
             this.label129.TabIndex = 44;
             this.label129.Text = "button";
             // 
             // button6
             // 
-            this.button6.Location = new System.Drawing.Point(10, 140);
+            this.button6.Location = new System.Drawing.Point(134, 40);
             this.button6.Name = "button6";
-            this.button6.Size = new System.Drawing.Size(150, 28);
+            this.button6.Size = new System.Drawing.Size(110, 25);
             this.button6.TabIndex = 45;
             this.button6.Text = "button";
             this.button6.UseVisualStyleBackColor = true;
             // 
             // btActionNodeJsLookup
             // 
-            this.btActionNodeJsLookup.Location = new System.Drawing.Point(439, 30);
+            this.btActionNodeJsLookup.Location = new System.Drawing.Point(250, 40);
             this.btActionNodeJsLookup.Name = "btActionNodeJsLookup";
             this.btActionNodeJsLookup.Size = new System.Drawing.Size(37, 25);
             this.btActionNodeJsLookup.TabIndex = 46;
@@ -1536,6 +1534,11 @@ namespace galrarix.Windows.Scheduler
             this.txActionWebhookURL.Name = "txActionWebhookURL";
             this.txActionWebhookURL.Size = new System.Drawing.Size(380, 22);
             this.txActionWebhookURL.TabIndex = 69;
+            this.tabActionJavaScript.Controls.Add(this.txActionJavaScriptScriptHighlight);
+            this.tabActionNodeJs.Controls.Add(this.txActionNodeJsScript);
+            this.tabActionSQL.Controls.Add(this.prActionConnection);
+            this.gpActionJavaScriptLogging.Visible = false;
+            this.gpActionJavaScriptLogging.BringToFront();
         }
 
         private void InitializeComponentPart16()
