@@ -58,6 +58,7 @@ namespace galrarix.Windows.Scheduler
             // 
             // tabActionQueryCombinations
             // 
+            this.tabActionQueryCombinations.AutoScroll = true;
             this.tabActionQueryCombinations.Location = new System.Drawing.Point(4, 25);
             this.tabActionQueryCombinations.Name = "tabActionQueryCombinations";
             this.tabActionQueryCombinations.Padding = new System.Windows.Forms.Padding(3);
@@ -122,6 +123,7 @@ namespace galrarix.Windows.Scheduler
             // 
             // tabActionWait
             // 
+            this.tabActionWait.AutoScroll = true;
             this.tabActionWait.Location = new System.Drawing.Point(4, 25);
             this.tabActionWait.Name = "tabActionWait";
             this.tabActionWait.Padding = new System.Windows.Forms.Padding(3);
@@ -162,6 +164,7 @@ namespace galrarix.Windows.Scheduler
             // 
             // tabActionWebPage
             // 
+            this.tabActionWebPage.AutoScroll = true;
             this.tabActionWebPage.Location = new System.Drawing.Point(4, 25);
             this.tabActionWebPage.Name = "tabActionWebPage";
             this.tabActionWebPage.Padding = new System.Windows.Forms.Padding(3);
@@ -175,6 +178,8 @@ namespace galrarix.Windows.Scheduler
             this.gpActionWebPageChromeHeadless.Controls.Add(this.gpActionWebPageChromeTypeImageOptions);
             this.gpActionWebPageChromeHeadless.Controls.Add(this.opActionWebPageChromeTypeImage);
             this.gpActionWebPageChromeHeadless.Controls.Add(this.opActionWebPageChromeTypePDF);
+            this.gpActionWebPageChromeHeadless.Controls.Add(this.txActionWebPageChromeArgs);
+            this.gpActionWebPageChromeHeadless.Controls.Add(this.label45);
             // 
             // gpActionWebPageChromeHeadless
             // 
@@ -324,14 +329,12 @@ namespace galrarix.Windows.Scheduler
             this.gpActionWebPageChromeTypeImageOptions.Controls.Add(this.txActionWebPageChromePageSizeWidth);
             this.gpActionWebPageChromeTypeImageOptions.Controls.Add(this.label93);
             this.gpActionWebPageChromeTypeImageOptions.Controls.Add(this.label94);
-            this.gpActionWebPageChromeTypeImageOptions.Controls.Add(this.txActionWebPageChromeArgs);
-            this.gpActionWebPageChromeTypeImageOptions.Controls.Add(this.label45);
             // 
             // gpActionWebPageChromeTypeImageOptions
             // 
             this.gpActionWebPageChromeTypeImageOptions.Location = new System.Drawing.Point(10, 474);
             this.gpActionWebPageChromeTypeImageOptions.Name = "gpActionWebPageChromeTypeImageOptions";
-            this.gpActionWebPageChromeTypeImageOptions.Size = new System.Drawing.Size(900, 180);
+            this.gpActionWebPageChromeTypeImageOptions.Size = new System.Drawing.Size(900, 130);
             this.gpActionWebPageChromeTypeImageOptions.TabIndex = 30;
             this.gpActionWebPageChromeTypeImageOptions.Text = "Web Page Chrome Type Image Options";
             // 
@@ -356,7 +359,7 @@ namespace galrarix.Windows.Scheduler
             this.label93.Name = "label93";
             this.label93.Size = new System.Drawing.Size(200, 17);
             this.label93.TabIndex = 33;
-            this.label93.Text = "Web Page Chrome Args";
+            this.label93.Text = "";
             // 
             // label94
             // 
@@ -365,12 +368,12 @@ namespace galrarix.Windows.Scheduler
             this.label94.Name = "label94";
             this.label94.Size = new System.Drawing.Size(200, 17);
             this.label94.TabIndex = 34;
-            this.label94.Text = "Web Page Chrome Args";
+            this.label94.Text = "";
             // 
             // opActionWebPageChromeTypeImage
             // 
             this.opActionWebPageChromeTypeImage.AutoSize = true;
-            this.opActionWebPageChromeTypeImage.Location = new System.Drawing.Point(10, 662);
+            this.opActionWebPageChromeTypeImage.Location = new System.Drawing.Point(10, 612);
             this.opActionWebPageChromeTypeImage.Name = "opActionWebPageChromeTypeImage";
             this.opActionWebPageChromeTypeImage.Size = new System.Drawing.Size(300, 21);
             this.opActionWebPageChromeTypeImage.TabIndex = 35;
@@ -381,7 +384,7 @@ namespace galrarix.Windows.Scheduler
             // opActionWebPageChromeTypePDF
             // 
             this.opActionWebPageChromeTypePDF.AutoSize = true;
-            this.opActionWebPageChromeTypePDF.Location = new System.Drawing.Point(10, 688);
+            this.opActionWebPageChromeTypePDF.Location = new System.Drawing.Point(10, 638);
             this.opActionWebPageChromeTypePDF.Name = "opActionWebPageChromeTypePDF";
             this.opActionWebPageChromeTypePDF.Size = new System.Drawing.Size(300, 21);
             this.opActionWebPageChromeTypePDF.TabIndex = 36;
@@ -390,7 +393,7 @@ namespace galrarix.Windows.Scheduler
             // 
             // txActionWebPageChromeArgs
             // 
-            this.txActionWebPageChromeArgs.Location = new System.Drawing.Point(10, 122);
+            this.txActionWebPageChromeArgs.Location = new System.Drawing.Point(10, 664);
             this.txActionWebPageChromeArgs.Name = "txActionWebPageChromeArgs";
             this.txActionWebPageChromeArgs.Size = new System.Drawing.Size(380, 22);
             this.txActionWebPageChromeArgs.TabIndex = 37;
@@ -398,7 +401,7 @@ namespace galrarix.Windows.Scheduler
             // label45
             // 
             this.label45.AutoSize = true;
-            this.label45.Location = new System.Drawing.Point(10, 152);
+            this.label45.Location = new System.Drawing.Point(10, 694);
             this.label45.Name = "label45";
             this.label45.Size = new System.Drawing.Size(200, 17);
             this.label45.TabIndex = 38;
@@ -682,6 +685,7 @@ namespace galrarix.Windows.Scheduler
             // 
             // tabActionQuery
             // 
+            this.tabActionQuery.AutoScroll = true;
             this.tabActionQuery.Location = new System.Drawing.Point(4, 25);
             this.tabActionQuery.Name = "tabActionQuery";
             this.tabActionQuery.Padding = new System.Windows.Forms.Padding(3);
@@ -792,6 +796,7 @@ namespace galrarix.Windows.Scheduler
             // 
             // tabActionLogMessage
             // 
+            this.tabActionLogMessage.AutoScroll = true;
             this.tabActionLogMessage.Location = new System.Drawing.Point(4, 25);
             this.tabActionLogMessage.Name = "tabActionLogMessage";
             this.tabActionLogMessage.Padding = new System.Windows.Forms.Padding(3);
@@ -882,6 +887,7 @@ namespace galrarix.Windows.Scheduler
             // 
             // tabActionSQL
             // 
+            this.tabActionSQL.AutoScroll = true;
             this.tabActionSQL.Location = new System.Drawing.Point(4, 25);
             this.tabActionSQL.Name = "tabActionSQL";
             this.tabActionSQL.Padding = new System.Windows.Forms.Padding(3);
@@ -994,6 +1000,7 @@ namespace galrarix.Windows.Scheduler
             // 
             // tabActionPowerShell
             // 
+            this.tabActionPowerShell.AutoScroll = true;
             this.tabActionPowerShell.Location = new System.Drawing.Point(4, 25);
             this.tabActionPowerShell.Name = "tabActionPowerShell";
             this.tabActionPowerShell.Padding = new System.Windows.Forms.Padding(3);
@@ -1071,6 +1078,7 @@ namespace galrarix.Windows.Scheduler
             // 
             // tabActionJavaScript
             // 
+            this.tabActionJavaScript.AutoScroll = true;
             this.tabActionJavaScript.Location = new System.Drawing.Point(4, 25);
             this.tabActionJavaScript.Name = "tabActionJavaScript";
             this.tabActionJavaScript.Padding = new System.Windows.Forms.Padding(3);
@@ -1213,6 +1221,7 @@ namespace galrarix.Windows.Scheduler
             // 
             // tabActionNodeJs
             // 
+            this.tabActionNodeJs.AutoScroll = true;
             this.tabActionNodeJs.Location = new System.Drawing.Point(4, 25);
             this.tabActionNodeJs.Name = "tabActionNodeJs";
             this.tabActionNodeJs.Padding = new System.Windows.Forms.Padding(3);
@@ -1300,6 +1309,7 @@ namespace galrarix.Windows.Scheduler
             // 
             // tabActionWebHooks
             // 
+            this.tabActionWebHooks.AutoScroll = true;
             this.tabActionWebHooks.Location = new System.Drawing.Point(4, 25);
             this.tabActionWebHooks.Name = "tabActionWebHooks";
             this.tabActionWebHooks.Padding = new System.Windows.Forms.Padding(3);
@@ -1584,6 +1594,7 @@ namespace galrarix.Windows.Scheduler
             // 
             // tabSecurity
             // 
+            this.tabSecurity.AutoScroll = true;
             this.tabSecurity.Location = new System.Drawing.Point(4, 25);
             this.tabSecurity.Name = "tabSecurity";
             this.tabSecurity.Padding = new System.Windows.Forms.Padding(3);
@@ -1906,6 +1917,7 @@ namespace galrarix.Windows.Scheduler
             // 
             // tabDevelopers
             // 
+            this.tabDevelopers.AutoScroll = true;
             this.tabDevelopers.Location = new System.Drawing.Point(4, 25);
             this.tabDevelopers.Name = "tabDevelopers";
             this.tabDevelopers.Padding = new System.Windows.Forms.Padding(3);
@@ -2209,6 +2221,7 @@ namespace galrarix.Windows.Scheduler
             // 
             // tabHistory
             // 
+            this.tabHistory.AutoScroll = true;
             this.tabHistory.Location = new System.Drawing.Point(4, 25);
             this.tabHistory.Name = "tabHistory";
             this.tabHistory.Padding = new System.Windows.Forms.Padding(3);
