@@ -1,7 +1,7 @@
 using ExcelDna.Integration;
 using galrarix.Query.Command;
 using galrarix.Types.Query.Resolver;
-using galrarix.Windows.Lookup.Generic;
+using static galrarix.Windows.Lookup.Generic;
 using System.Collections.Generic;
 using System.Text;
 using System.Text.RegularExpressions;
@@ -50,12 +50,12 @@ namespace galrarix.XLAddin
 
             switch (sender.category)
             {
-                case Sender.Category.DEFAULTVALUE:
+                case Sender.Category.Filter:
                     ResolvedThisValue = ResolveReference(StaticCore.Excel.ActiveCell.Parent, ResolvedThisValue, IsCustomDataSet, false);
                     break;
-                case Sender.Category.ENTERPRISE:
-                case Sender.Category.LIVETRACK:
-                case Sender.Category.SFTP:
+                case Sender.Category.OutputExpression:
+                case Sender.Category.OutputHeader:
+                case Sender.Category.OutputCaption:
                     foreach (Match m in GetReferenceMatches(ResolvedThisValue))
                     {
                         // Replace swaps every occurrence, so a reference repeated in the value is
@@ -322,7 +322,7 @@ namespace galrarix.XLAddin
 
             foreach (OutputItem output in command.output.items)
             {
-                foreach (string expression in new string[] { output.attributes.caption, output.attributes.header, (output.function == OutputFunction.CONCAT)?output.expression.buffer:"" })
+                foreach (string expression in new string[] { output.attributes.caption, output.attributes.header, (output.function == OutputFunction.Expression)?output.expression.buffer:"" })
                 {
                     foreach (Match m in GetReferenceMatches(expression))
                     {

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
-using galrarix.Types.Maths;
 using System.Globalization;
 
 using ExcelDna.Integration;
@@ -18,6 +17,16 @@ namespace galrarix.XLAddin
 	/// </summary>
 	internal class ExcelWrapper : IDisposable
 	{
+		/// <summary>
+		/// Worksheet.Visible values (Excel XlSheetVisibility).
+		/// </summary>
+		internal static class XlSheetVisibility
+		{
+			internal const int xlSheetVisible = -1;
+			internal const int xlSheetHidden = 0;
+			internal const int xlSheetVeryHidden = 2;
+		}
+
 		#region Member Variables
 
 		/// <summary>
@@ -749,7 +758,7 @@ namespace galrarix.XLAddin
 				sink.Dispose();
 
 				if (excelApplicationObject != null)
-					Marshal.ReleaseComObject(this.excelApplicationObject);
+					Disposable.Release(this.excelApplicationObject);
 
 				this.excelApplicationObject = null;
 

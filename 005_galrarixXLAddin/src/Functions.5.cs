@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Globalization;
 using System.Linq;
-using Excel = Microsoft.Office.Interop.Excel;
 using galrarix.Types;
 using Microsoft.VisualBasic;
 using xll=ExcelDna.Integration.XlCall;
@@ -416,7 +415,7 @@ namespace galrarix.XLAddin
 
                         // An optional wboLoggingCell process option redirects log output to a
                         // sheet range. A reference that cannot be resolved falls back to null.
-                        XLAddin.Types.WriteBackColumnBinding cre = xw.ProcessOptions.Where(o => o.fieldCode == @"wboLoggingCell").FirstOrDefault();
+                        galrarix.XLAddin.Types.WriteBackColumnBinding cre = xw.ProcessOptions.Where(o => o.fieldCode == @"wboLoggingCell").FirstOrDefault();
                         Range LoggingRange = null;
                         if (cre  != null)
                         {
@@ -484,7 +483,7 @@ namespace galrarix.XLAddin
                         {
                             // The localised success text receives the affected-record count, and
                             // the count also appears in the fallback text.
-                            object g = StaticCore.LanguageTextDefGet("WritebackRecordsWereAffected",statuslist.recordsAffected.ToString(),statuslist.recordsAffected.ToString() + " records were affected");
+                            string g = StaticCore.LanguageTextDefGet("WritebackRecordsWereAffected",statuslist.recordsAffected.ToString(),statuslist.recordsAffected.ToString() + " records were affected");
                             double s = 0;
                             try
                             {
@@ -604,7 +603,7 @@ namespace galrarix.XLAddin
                             errorstatus.errorMessageGeneral = "Worksheet not found: " + sheetName;
 
                         if (errorstatus.items.Count == 0)
-                            errorstatus.Add(new galrarix.Types.Writeback.StatusItem(galrarix.Types.Writeback.StatusItem.Category.Error, errorstatus.errorMessageGeneral));
+                            errorstatus.Add(new galrarix.Types.Writeback.StatusItem(galrarix.Types.Writeback.StatusItem.Category.InvalidValue, errorstatus.errorMessageGeneral));
 
                         return errorstatus.SerializeStringWriteJson(true);
                     }
@@ -630,7 +629,7 @@ namespace galrarix.XLAddin
 
                     // Every failure JSON carries at least one error item.
                     if (statuslist.items.Count == 0)
-                        statuslist.Add(new galrarix.Types.Writeback.StatusItem(galrarix.Types.Writeback.StatusItem.Category.Error, statuslist.errorMessageGeneral));
+                        statuslist.Add(new galrarix.Types.Writeback.StatusItem(galrarix.Types.Writeback.StatusItem.Category.InvalidValue, statuslist.errorMessageGeneral));
                     
                     return statuslist.SerializeStringWriteJson(true);
                 
@@ -644,7 +643,7 @@ namespace galrarix.XLAddin
                 // Exceptions overwrite any general message with the location and the exception
                 // text.
                 errorstatus.errorMessageGeneral = location + "  " + ec.Message;
-                errorstatus.items.Add(new galrarix.Types.Writeback.StatusItem(galrarix.Types.Writeback.StatusItem.Category.Error, errorstatus.errorMessageGeneral));
+                errorstatus.items.Add(new galrarix.Types.Writeback.StatusItem(galrarix.Types.Writeback.StatusItem.Category.InvalidValue, errorstatus.errorMessageGeneral));
                 return errorstatus.SerializeStringWriteJson(true);
             }
 
@@ -1078,13 +1077,13 @@ namespace galrarix.XLAddin
 
         public static int mdDrillonTableRowSummary()
         {
-            return mdDrillonTableRow(QueryMode.SELECT);
+            return mdDrillonTableRow(galrarix.Query.QueryMode.Summary);
         }
 
         public static int mdDrillonTableRowDetail()
 
         {
-            return mdDrillonTableRow(QueryMode.SELDETAIL);
+            return mdDrillonTableRow(galrarix.Query.QueryMode.Detail);
         }
 
         private sealed class ButtonBindingsBinder : System.Runtime.Serialization.SerializationBinder

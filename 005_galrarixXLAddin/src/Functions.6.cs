@@ -11,9 +11,7 @@ using galrarix.Query.Split;
 using galrarix.Library;
 
 using Microsoft.VisualBasic;
-using EXCEPTION = galrarix.Library.Exceptions;
 using Strings = galrarix.Library.Strings;
-using MethodOfInvocation = galrarix.Library.Reflection.MethodOfInvocation;
 using Operators = Microsoft.VisualBasic.CompilerServices.Operators;
 using galrarix.Query.Library;
 
@@ -26,7 +24,7 @@ namespace galrarix.XLAddin
         /// own drilldown was opened, -1 when a drill window was launched or the cell has no table,
         /// sheet query or list around it, and 0 when no command was found or any step threw.
         /// </summary>
-        static int mdDrillonTableRow(galrarix.Query.Command.QueryMode QueryMode)
+        static int mdDrillonTableRow(galrarix.Query.QueryMode QueryMode)
         {
             try
             {
@@ -35,7 +33,7 @@ namespace galrarix.XLAddin
                 // table, sheet and list lookups below.
                 if (StaticCore.Excel.ActiveCell.Formula.ToString().StartsWith("="))
                 {
-                    command = galrarix.Query.Library.Drilldown.GetCommandFromRange(StaticCore.Excel.ActiveCell);
+                    command = Drilldown.GetCommandFromRange(StaticCore.Excel.ActiveCell);
                     if (command != null)
                     {
                         galrarix.XLAddin.Menus.mdDrilldown();
@@ -76,7 +74,7 @@ namespace galrarix.XLAddin
                             if (rlist.Column <= _Range.Column && rlist.Column + wide >= _Range.Column && rlist.Row <= _Range.Row && rlist.Row + high >= _Range.Row)
                             {
                                 ListR1 = rlist;
-                                command = galrarix.Query.Library.Drilldown.GetCommandFromRange(rlist);
+                                command = Drilldown.GetCommandFromRange(rlist);
                             }
                         }
                         catch
@@ -187,7 +185,7 @@ namespace galrarix.XLAddin
                         }
                     }
                 }
-                new galrarix.Query.Command.Objects.DrillLinkDetails(commandClone).ResolveSeedQuery(commandClone);
+                new galrarix.Query.Command.Objects.DrillLinkDetails(commandClone, false).ResolveSeedQuery(commandClone);
                 new galrarix.Windows.Query.QueryDrillLaunch(StaticCore.Gateway(true), StaticCore.UserSessionID, commandClone, QueryMode).Show(StaticCore.ExcelIWin32Window);
                 return -1;
 
@@ -423,7 +421,7 @@ IsVolatile = false, IsMacroType = false)]
                             if (rlist.Column <= reng.Column && rlist.Column + wide >= reng.Column && rlist.Row <= reng.Row && rlist.Row + high >= reng.Row)
                             {
                                 ListR1 = rlist;
-                                command = galrarix.Query.Library.Drilldown.GetCommandFromRange(rlist);
+                                command = Drilldown.GetCommandFromRange(rlist);
                             }
                         }
                         catch
@@ -437,7 +435,7 @@ IsVolatile = false, IsMacroType = false)]
                 {
                     if (StaticCore.Excel.ActiveCell.Formula.ToString().StartsWith("="))
                     {
-                        command = galrarix.Query.Library.Drilldown.GetCommandFromRange(StaticCore.Excel.ActiveCell);
+                        command = Drilldown.GetCommandFromRange(StaticCore.Excel.ActiveCell);
                     }
                     if (StaticCore.Gateway() != null)
                     {
@@ -655,7 +653,7 @@ IsVolatile = false, IsMacroType = false)]
                 {
                     return;
                 }
-                StaticCore.Gateway().query.Validate(StaticCore.UserSessionID, ref drillQueryItem, galrarix.Query.ValidLevel.ColumnsAndFilters, galrarix.Query.ValidDetails.ListReferenceTables);
+                StaticCore.Gateway().query.Validate(StaticCore.UserSessionID, ref drillQueryItem, galrarix.Query.ValidLevel.FiltersAll, galrarix.Query.ValidDetails.None);
                 _mdSheet.ParentGUID = _wks.GUID;
                 _mdSheet.TabColor = ColorTranslator.ToOle(Color.FromName("Yellow"));
                 // The parameter block starts at row 2, with labels in column 2 and values in
@@ -675,10 +673,10 @@ IsVolatile = false, IsMacroType = false)]
                 foreach (galrarix.Query.Command.FilterItem fi in drillQueryItem.filter.items)
                 {
                     // Select filters get no parameter cell and keep their values in the query.
-                    if (fi.attributes.behaviour != galrarix.Query.Command.FilterBehaviour.Select)
+                    if (fi.attributes.behaviour != galrarix.Query.Command.FilterBehaviour.None)
                     {
                         bool isRange = false;
-                        if (fi.attributes.behaviour != galrarix.Query.Command.FilterBehaviour.SingleSelect)
+                        if (fi.attributes.behaviour != galrarix.Query.Command.FilterBehaviour.Single)
                         {
                             // A filter that is neither Select nor SingleSelect and has more than
                             // one item becomes a From/To pair on two rows. Otherwise only its

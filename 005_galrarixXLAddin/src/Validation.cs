@@ -16,6 +16,7 @@ namespace galrarix.XLAddin
         internal enum XlDVType
         {
             xlValidateInputOnly = 0,
+        xlValidateWholeNumber = 1,
             xlValidateDecimal = 2,
             xlValidateList = 3,
             xlValidateDate = 4,
@@ -108,7 +109,7 @@ namespace galrarix.XLAddin
         {
             if (!this.disposed)
             {
-                if (_validation != null) System.Runtime.InteropServices.Marshal.ReleaseComObject(_validation);
+                if (_validation != null) Disposable.Release(_validation);
                 _validation = null;
                 this.disposed = true;
             }

@@ -11,7 +11,6 @@ using ExcelDna.Integration;
 using System.Reflection;
 using galrarix.Types;
 using galrarix.Engine;
-using ExcelDna.Integration.Rtd;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.IO;
 
@@ -584,7 +583,7 @@ namespace galrarix.XLAddin
             }
         }
 
-        public void Copy(object WorksheetBefore, object WorksheetAfter)
+        public void Copy(object WorksheetBefore, object WorksheetAfter = null)
         {
             lock (CopyLock)
             {
@@ -1046,7 +1045,7 @@ namespace galrarix.XLAddin
             {
                 if (_worksheet != null)
                 {
-                    Marshal.ReleaseComObject(_worksheet);
+                    Disposable.Release(_worksheet);
                     
 
                 }

@@ -5,23 +5,19 @@ using System.Collections.Generic;
 using System.Collections.Concurrent;
 using galrarix.Library;
 using galrarix.AR.Library;
-using galrarix.Engine.Notices;
 using galrarix.Debug;
-using galrarix.QuickResult;
 using galrarix.Types;
 using galrarix.Types.Writeback;
 using galrarix.Types.User;
-using galrarix.Menu;
 using galrarix.WriteBack;
-using galrarix.Reporter.Generic;
 using galrarix.Server;
-using App;
 using galrarix.Server.UserGroup;
 using Microsoft.Win32;
 
 namespace galrarix.Service.Contract
 {
-	[ServiceContract, ServiceBehavior ( ConcurrencyMode = ConcurrencyMode.Multiple, InstanceContextMode = InstanceContextMode.Single )]
+	using UserSession = galrarix.Server.UserSession;
+	using UserLog = galrarix.Server.UserLog;
 	public partial class Host : IDisposable
 	{
         [OperationContract(Name="UserTwoFactorActive")]
@@ -291,7 +287,7 @@ namespace galrarix.Service.Contract
                             _core.server.user.WhitelistLocationsGet(); // placed after class config is expired
                             if (!_core.server.user.WhitelistLocationsUserAllowed(machineName, ipAddress)) {
                                 try {
-                                    UserLog.Item userLog = new UserLog.Item(UserLog.Item.Category.IpAddressBlocked);
+                                    UserLog.Item userLog = new UserLog.Item(UserLog.Item.Category.SecurityWarning);
                                     userLog.other = "IP Blocked";
                                     userLog.machine = machineName;
                                     userLog.account = packet.client.userAccount;
@@ -473,7 +469,7 @@ namespace galrarix.Service.Contract
                     return (true); // they are already using the new password, so forget about it silently!
                 }
                 UserLog.Item userLog;
-                userLog = new UserLog.Item(UserLog.Item.Category.UserPasswordChanged, packet);
+                userLog = new UserLog.Item(UserLog.Item.Category.PasswordChange, packet);
                 userLog.userID = userItem.ID;
                 userLog.WriteEntry(_core); 
                 userItem.password = packet.newPassword;
@@ -565,7 +561,7 @@ namespace galrarix.Service.Contract
                 galrarix.Server.User.SyncClientOAuthDetails result;
                 if (_core.server.user.SyncBasedOnOAuthDialog(out result))
                 {
-                    dataStream = galrarix.Library.Serialize.XmlBinaryWrite(result);
+                    dataStream = galrarix.Library.Serialize.XmlBinaryWrite(result, true);
                     return (true);
                 }
                 return false;
@@ -619,7 +615,7 @@ namespace galrarix.Service.Contract
                 userLog = session.userLog;
                 DateTime start = userLog.startTime;
                 DateTime end = userLog.exitTime;
-                if (category == UserLog.Item.Category.UserLogin) {
+                if (category == UserLog.Item.Category.Login) {
                     userLog.category = category;
                     userLog.other = details;
                     userLog.WriteLoginEntry(_core, customID);
@@ -648,7 +644,7 @@ namespace galrarix.Service.Contract
             try
             {
                 galrarix.Types.User.List userList = _core.server.user.Transfer(false);
-                listStream = galrarix.Library.Serialize.XmlBinaryWrite(userList);
+                listStream = galrarix.Library.Serialize.XmlBinaryWrite(userList, true);
                 return (true);
             }
             catch (Exception ex)
@@ -665,7 +661,7 @@ namespace galrarix.Service.Contract
             try
             {
                 galrarix.Types.UserGroup.List userList = new galrarix.Server.UserGroup.List(_core).Transfer();
-                listStream = galrarix.Library.Serialize.XmlBinaryWrite(userList);
+                listStream = galrarix.Library.Serialize.XmlBinaryWrite(userList, true);
                 return (true);
             }
             catch (Exception ex)
@@ -752,7 +748,7 @@ namespace galrarix.Service.Contract
             try
             {
                 _core.server.LicenseUpdateSyncCheck(true);
-                if (!_core.server.user.LicenseCheck(userCode, languageCode, appID, winUserName, winDomainName, machineName, false, ref errorMessage, ref warningMessage))
+                if (!_core.server.user.LicenseCheck(userCode, languageCode, appID, winUserName, winDomainName, machineName, false, out errorMessage, out warningMessage))
                 {
                     return false;
                 }
@@ -786,12 +782,12 @@ namespace galrarix.Service.Contract
             try
             {
                 DisplayList displayList;
-                Query.Command.Item qi = (Query.Command.Item) galrarix.Library.Serialize.XmlBinaryRead(queryItemStream, typeof(Query.Command.Item));
+                Query.Command.Item qi = (Query.Command.Item) galrarix.Library.Serialize.XmlBinaryRead(queryItemStream, typeof(Query.Command.Item), true);
                 if (!new Generic(_core).GetDisplayList(userSessionID, qi, out displayList))
                 {
                     return false;
                 }
-                displayListStream = galrarix.Library.Serialize.XmlBinaryWrite(displayList);
+                displayListStream = galrarix.Library.Serialize.XmlBinaryWrite(displayList, true);
                 return (true);
             }
             catch (Exception ex)
@@ -808,7 +804,7 @@ namespace galrarix.Service.Contract
             try
             {
                 DisplayList displayList;
-                Query.Command.Item qi = (Query.Command.Item) galrarix.Library.Serialize.XmlBinaryRead(queryItemStream, typeof(Query.Command.Item));
+                Query.Command.Item qi = (Query.Command.Item) galrarix.Library.Serialize.XmlBinaryRead(queryItemStream, typeof(Query.Command.Item), true);
                 if (!new Generic(_core).GetDisplayList(userSessionID, qi, out displayList))
                 {
                     return false;
@@ -830,10 +826,10 @@ namespace galrarix.Service.Contract
             StatusList statusList = new StatusList();
             try
             {
-                DataListRemoting dataListRemoting = (DataListRemoting) galrarix.Library.Serialize.BinaryArrayRead(dataListStream); 
+                DataListRemoting dataListRemoting = (DataListRemoting) galrarix.Library.Serialize.BinaryArrayRead(dataListStream, true, true); 
                 DataList dataList = dataListRemoting.GetDataList();
                 new Generic(_core).Execute(userSessionID, dataList, out statusList);
-                statusListStream = galrarix.Library.Serialize.XmlBinaryWrite(statusList);
+                statusListStream = galrarix.Library.Serialize.XmlBinaryWrite(statusList, true);
                 return (true);
             }
             catch (Exception ex)
@@ -843,8 +839,8 @@ namespace galrarix.Service.Contract
                 {
                     statusList = new StatusList();
                 }
-                statusList.Add(new StatusItem(StatusItem.Category.Failed, "service execute " + ex.Message));
-                statusListStream = galrarix.Library.Serialize.XmlBinaryWrite(statusList);
+                statusList.Add(new StatusItem(StatusItem.Category.InternalError, "service execute " + ex.Message));
+                statusListStream = galrarix.Library.Serialize.XmlBinaryWrite(statusList, true);
                 return (false);
             }
         }
@@ -854,7 +850,7 @@ namespace galrarix.Service.Contract
         {
             try
             {
-                byte[] uncompressed = Zip.NetUnzip(dataListStream);
+                string uncompressed = Zip.NetUnzip(dataListStream);
                 DataListRemoting dataListRemoting = (DataListRemoting) galrarix.Library.Serialize.XmlStringRead(uncompressed, typeof(DataListRemoting));
                 DataList dataList = dataListRemoting.GetDataList();
                 GnericAsync wa = new GnericAsync(_core, dataList, userSessionID);
@@ -874,7 +870,7 @@ namespace galrarix.Service.Contract
             StatusList statusList = new StatusList();
             try
             {
-                byte[] uncompressed = Zip.NetUnzip(dataListStream);
+                string uncompressed = Zip.NetUnzip(dataListStream);
                 DataListRemoting dataListRemoting = (DataListRemoting) galrarix.Library.Serialize.XmlStringRead(uncompressed, typeof(DataListRemoting));
                 DataList dataList = dataListRemoting.GetDataList();
                 new Generic(_core).Execute(userSessionID, dataList, out statusList);
@@ -888,7 +884,7 @@ namespace galrarix.Service.Contract
                 {
                     statusList = new StatusList();
                 }
-                statusList.Add(new StatusItem(StatusItem.Category.Failed, "service execute2  " + ex.Message));
+                statusList.Add(new StatusItem(StatusItem.Category.InternalError, "service execute2  " + ex.Message));
                 statusListStream = Zip.NetZip(galrarix.Library.Serialize.XmlStringWrite(statusList));
                 return (false);
             }
@@ -901,7 +897,7 @@ namespace galrarix.Service.Contract
             StatusList statusList = new StatusList();
             try
             {
-                DataBatchRemoting dataListBatchRemoting = (DataBatchRemoting) galrarix.Library.Serialize.BinaryArrayRead(dataListStream);
+                DataBatchRemoting dataListBatchRemoting = (DataBatchRemoting) galrarix.Library.Serialize.BinaryArrayRead(dataListStream, true, true);
                 Generic gp = new Generic(_core);
                 int totalRecordsAffected = 0;
                 for (int i = 0; i<dataListBatchRemoting.items.Count;i++) {
@@ -933,7 +929,7 @@ namespace galrarix.Service.Contract
                     if (!gp.Execute(userSessionID, dataList, out statusList)) {
                         gp.BatchTransRollback(null); // null occu a direct writebakc TM1/ACCESSS etc
                         statusList.batchIndex = i;
-                        statusBatchListStream = galrarix.Library.Serialize.XmlBinaryWrite(statusList);
+                        statusBatchListStream = galrarix.Library.Serialize.XmlBinaryWrite(statusList, true);
                         return false;
                     }
                     totalRecordsAffected += statusList.recordsAffected;
@@ -943,7 +939,7 @@ namespace galrarix.Service.Contract
                     statusList = new StatusList();
                 }
                 statusList.recordsAffected = totalRecordsAffected;
-                statusBatchListStream = galrarix.Library.Serialize.XmlBinaryWrite(statusList);
+                statusBatchListStream = galrarix.Library.Serialize.XmlBinaryWrite(statusList, true);
                 return (true);
             }
             catch (Exception ex)
@@ -953,8 +949,8 @@ namespace galrarix.Service.Contract
                 {
                     statusList = new StatusList();
                 }
-                statusList.Add(new StatusItem(StatusItem.Category.Failed, "service execute " + ex.Message));
-                statusBatchListStream =  galrarix.Library.Serialize.XmlBinaryWrite(statusList);
+                statusList.Add(new StatusItem(StatusItem.Category.InternalError, "service execute " + ex.Message));
+                statusBatchListStream =  galrarix.Library.Serialize.XmlBinaryWrite(statusList, true);
                 return false;
             }
         }

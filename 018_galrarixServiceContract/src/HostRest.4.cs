@@ -12,8 +12,6 @@ public partial class HostRest:IDisposable {
 /// Return report query table view
 /// </summary>
 /// <returns></returns>
-[OperationContract]
-[WebGet(BodyStyle = WebMessageBodyStyle.Bare, UriTemplate = "/Table/")]
 public Stream Table() {
 	string xml;
 	string sPromptAreaFilter="";
@@ -204,7 +202,7 @@ public Stream Table() {
 			if (d.qmode==RestQueryDetails.QMode.Lookup) {
 				queryItem=d.lookupQueryItem;
 				if (queryItem.output.items.Count==0) {
-					OutputItem col=new OutputItem("",OutputFunction.Value);
+					OutputItem col=new OutputItem("",OutputFunction.None);
 					col.attributes.caption="..";
 					queryItem.output.Add(col);
 				}
@@ -237,8 +235,8 @@ public Stream Table() {
 						fnum+=1;
 
 						if (columns.Length>0) columns+=",\r\n";
-						string name=galrarix.Query.Library.Output.GetDescription(queryItem,outp,false,null,ref splitHead2,ref headerStackStyle);
-						if (outp.function==OutputFunction.Table) name="";
+						string name=galrarix.Query.Library.Output.GetDescription(queryItem,outp,false,null,out splitHead2,out headerStackStyle);
+						if (outp.function==OutputFunction.None) name="";
 						//Local table filter specific 
 						if (name.Contains("{_System.Rest.URL}")) name=name.Replace("{_System.Rest.URL}",Library.UrlRootGet());
 						if (splitHead2.Length>0) {
@@ -295,13 +293,13 @@ public Stream Table() {
 						}
 
 						switch (galrarix.Query.Library.Output.GetDataType(outp)) {
-							case CalDataType.Text:
+							case CalDataType.String:
 								columns+=",formatter:myCellFormaterText"+horzHeader;
 								if (horzHeader.Length>0) columns+=horzHeader;
 								sortorder=",sortOptions:{sortFunction:SortText"+key.ToString()+"}";
 								sortFunctions+="function SortText"+key.ToString()+"(a, b, desc) { return SortText(a,b,desc,\""+key+"\"); }\r\n";
 								break;
-							case CalDataType.Bitmap:
+							case CalDataType.BinaryPicture:
 								//Treat as text , default sorter works, use format to add image and sizing subs string dump test length
 								columns+=",formatter:myCellFormaterIcon,className:'align-center'";
 								if (horzHeader.Length>0) columns+=horzHeader;
@@ -395,17 +393,13 @@ public Stream Table() {
 								sortFunctions+="function SortDate"+key.ToString()+"(a, b, desc) { return SortDate(a,b,desc,\""+key+"\"); }\r\n";
 								break;
 
-							case CalDataType.KeyHidden:
-							case CalDataType.KeyPrimary:
-							case CalDataType.KeyForeign:
-							case CalDataType.KeyPrimaryBare:
 								//sortable by default on string
 								if (horzHeader.Length>0) columns+=horzHeader;
 								sortorder=",sortOptions:{sortFunction:SortText"+key.ToString()+"}";
 								sortFunctions+="function SortText"+key.ToString()+"(a, b, desc) { return SortText(a,b,desc,\""+key+"\"); }\r\n";
 								break;
-							case CalDataType.Url:
-								if (outp.function==OutputFunction.Table) {
+							case CalDataType.URL:
+								if (outp.function==OutputFunction.None) {
 									columns+=",formatter:myCellFormaterDrillLink";
 								} else {
 									columns+=",formatter:myCellFormaterUrl";
@@ -415,13 +409,13 @@ public Stream Table() {
 								sortorder=",sortOptions:{sortFunction:SortText"+key.ToString()+"}";
 								sortFunctions+="function SortText"+key.ToString()+"(a, b, desc) { return SortText(a,b,desc,\""+key+"\"); }\r\n";
 								break;
-							case CalDataType.Html:
+							case CalDataType.HTML:
 								columns+=",formatter:myCellFormaterHtml";
 								if (horzHeader.Length>0) columns+=horzHeader;
 								sortorder=",sortOptions:{sortFunction:SortText"+key.ToString()+"}";
 								sortFunctions+="function SortText"+key.ToString()+"(a, b, desc) { return SortText(a,b,desc,\""+key+"\"); }\r\n";
 								break;
-							case CalDataType.Unknown:
+							case CalDataType.None:
 								break;
 						}
 						if (outp.attributes.GetFormatColumnHeaderAlign().Length>0) {
@@ -615,7 +609,7 @@ public Stream Table() {
 					ret=ret.Replace("\"contentAlignLeft\"","\"contentAlignRight\"");
 					ret=ret.Replace("/*_displayFlex*/",d.publishItem.table.scrollHorz?"":"display:flex;");
 					break;
-				case FormatText.Alignment.Auto:
+				case FormatText.Alignment.Left:
 					break;
 			}
 			int xwidth=galrarix.Library.Data.ValInt(Library.UrlParamValueGet("tableWidth",d.postCollection,d.publishItem.table.width.ToString(),true).Replace("px",""));
@@ -690,7 +684,7 @@ public Stream Table() {
 				try {
 					galrarix.Query.Command.Objects.MainDetails dd=d.publishItem.queryItem.details as galrarix.Query.Command.Objects.MainDetails;
 					string msg3="";
-					if (dd is object && dd.product is object && !dd.product.ResourceImportResolve(ref ret,ref msg3,false)) return MessageError("Table Grid: "+d.queryCode,msg3);
+					if (dd is object && dd.product is object && !dd.product.ResourceImportResolve(ref ret,out msg3,false)) return MessageError("Table Grid: "+d.queryCode,msg3);
 				} catch { 
 				}
 			}

@@ -22,7 +22,7 @@ namespace galrarix.Service.Contract
         /// <summary>
         /// Pass 1 - Get the base information from the Web Service call
         /// </summary>
-        public static bool EntryBaseCommandsGet(galrarix.Library.Core core, RestEntryDetails edt, bool isProcess, bool isSecurityOnly)
+        public static bool EntryBaseCommandsGet(galrarix.Core core, RestEntryDetails edt, bool isProcess, bool isSecurityOnly)
 		{
             edt.baseURL = UrlBaseAddressGet();
             if (edt.postCollectionOverride != null)
@@ -76,9 +76,9 @@ namespace galrarix.Service.Contract
                                 break;
                             }
                             if (xMultiPart.Length == 0)
-                                xMultiPart = "p" + k.ToString() + "=" + galrarix.Library.Strings.EncUrl(xData);
+                                xMultiPart = "p" + k.ToString() + "=" + EncUrl(xData);
                             else
-                                xMultiPart = xMultiPart + "&p" + k.ToString() + "=" + galrarix.Library.Strings.EncUrl(xData);
+                                xMultiPart = xMultiPart + "&p" + k.ToString() + "=" + EncUrl(xData);
                         }
                         edt.postCollection = HttpUtility.ParseQueryString(xMultiPart);
                     }
@@ -286,7 +286,7 @@ namespace galrarix.Service.Contract
                             string xCustomSSO = WebHeaderAuthorizationCustomCheck(xWebAuthorization);
                             if (xCustomSSO.Length > 0)
                             {
-                                edt.security.headerAuthorization = galrarix.Server.User.List.UserTokenCreate(xCustomSSO, "", "!!!");
+                                edt.security.headerAuthorization = galrarix.Server.User.List.UserTokenCreate(xCustomSSO, "", "!!!", _sessionTimeOutMinutes.secureAccess);
                             }
                         }
                         else if (xWebAuthorization.StartsWith("JalraNex:"))
@@ -321,7 +321,7 @@ namespace galrarix.Service.Contract
 									xWebAuthorization = FormsAuthentication_OnAuthenticate(xWebAuthorization);
 									if (xWebAuthorization.Length > 0)
 									{
-                                        edt.security.headerAuthorization = galrarix.Server.User.List.UserTokenCreate(xWebAuthorization, "", "!!!");
+                                        edt.security.headerAuthorization = galrarix.Server.User.List.UserTokenCreate(xWebAuthorization, "", "!!!", _sessionTimeOutMinutes.secureAccess);
                                     }
 								}
 							}
@@ -354,7 +354,7 @@ namespace galrarix.Service.Contract
 								string xCustomSSO = WebHeaderAuthorizationCustomCheck(xWebAuthorization);
 								if (xCustomSSO.Length > 0)
 								{
-                                    edt.security.headerAuthorization = galrarix.Server.User.List.UserTokenCreate(xCustomSSO, "", "!!!");
+                                    edt.security.headerAuthorization = galrarix.Server.User.List.UserTokenCreate(xCustomSSO, "", "!!!", _sessionTimeOutMinutes.secureAccess);
                                 }
 							}
 						}
@@ -403,7 +403,7 @@ namespace galrarix.Service.Contract
                                                     string xCookieCode = xUserHash + "&";
                                                     string xReplacement = null;
                                                     string xRemainder = null;
-                                                    if (galrarix.Library.Strings.FindBlock(true, "&userLanguage=", "&", ref xCookieCode, ref xReplacement, ref xRemainder))
+                                                    if (galrarix.Library.Strings.FindBlock(true, "&userLanguage=", "&", ref xCookieCode, out xReplacement, out xRemainder))
                                                     {
                                                         xReplacement = galrarix.Library.Strings.ReplaceLast(xReplacement, "&", "");
                                                         xUserHash = xUserHash.Replace(xReplacement, "");
@@ -479,7 +479,7 @@ namespace galrarix.Service.Contract
                         if (feedKeyList.TokenIsValid(edt.security.userToken))
                         {
                             Guid guidUserId = feedKeyList.TokenToUserId(edt.security.userToken);
-                            string xBufferFeedKeyList = core.server.settings.Find(feedKeyList.SettingsKeyIdGet(guidUserId));
+                            string xBufferFeedKeyList = core.server.settings.Find(feedKeyList.SettingsKeyIdGet(guidUserId), "");
                             if (xBufferFeedKeyList.Length > 0)
                             {
                                 try
@@ -505,7 +505,7 @@ namespace galrarix.Service.Contract
 
                                                     if (!edt.sessionList.Find(edt.security.userSessionId, edt.security.headerAuthorization, "", edt.security, edt.languageCode))
                                                     {
-                                                        if (core.server.user.SessionCreate(edt.security.headerAuthorization, "", edt.languageCode, edt.security.cultureCode, _sessionTimeOutMinutes.writebackMode, App.AppID.Feed, "", edt.security.addressIP, edt.security.userSessionId, out edt.security.userDetails))
+                                                        if (core.server.user.SessionCreate(edt.security.headerAuthorization, "", edt.languageCode, edt.security.cultureCode, _sessionTimeOutMinutes.writebackMode, App.AppID.Rest, "", edt.security.addressIP, edt.security.userSessionId, out edt.security.userDetails))
                                                         {
                                                             edt.security.userSignOnInvalidSessionId = false;
                                                             edt.security.sessionItem = new SessionItem(edt.security.userDetails, edt.security.headerAuthorization, edt.security.addressIP, edt.security.userClientHash);

@@ -10,12 +10,8 @@ using galrarix.Schema.GeneralList;
 using galrarix.Library;
 using System.Security.Principal;
 using System.Security.Cryptography.X509Certificates;
-using galrarix.Query.Command.Utility;
-using galrarix.Process;
 using galrarix.Query;
 using galrarix.Query.Command;
-using galrarix.Builder;
-using galrarix.Cache;
 using System.Net;
 using galrarix.Schema;
 using galrarix.Types;
@@ -27,10 +23,6 @@ namespace galrarix.Service.Contract
 	/// </summary>
 	public partial class Library
 	{
-        /// <summary>
-        /// Global font and color system customization for use by any profile code (of particular interest to multi-tenant systems)
-        /// </summary>
-        public static List _globalCust = null;
 
 
         /// <summary>
@@ -606,7 +598,7 @@ namespace galrarix.Service.Contract
                 galrarix.Query.Process p = new galrarix.Query.Process(core);
                 galrarix.Query.ValidateOptions v = new galrarix.Query.ValidateOptions();
 
-                v.level = galrarix.Query.ValidLevel.Critical;
+                v.level = galrarix.Query.ValidLevel.Product;
                 v.setDynamicOutputs = true;
 
                 bool isValid = p.Validate(qdt.security.userDetails.userSessionID, hostQi, v);
@@ -616,7 +608,7 @@ namespace galrarix.Service.Contract
                     // An organisation-permission failure shows its message alone; other failures
                     // are prefixed with the query code. Both read the status of the run query, not
                     // the cascade item.
-                    if (qdt.publishItem.queryItem.status != null && qdt.publishItem.queryItem.status.category == galrarix.Query.Status.Category.FailedValidateOrganizationAccessPermissions)
+                    if (qdt.publishItem.queryItem.status != null && qdt.publishItem.queryItem.status.category == galrarix.Query.Status.Category.AccessDenied)
                         qdt.errorMessage = qdt.publishItem.queryItem.status.message;
                     else
                         qdt.errorMessage = "Query '" + qdt.queryCode + "' Error: " + qdt.publishItem.queryItem.status.message;

@@ -7,14 +7,13 @@ using System.Threading;
 using System.Web;
 using System.Xml.Serialization;
 
-using galrarix.Data;
 using galrarix.Eval;
 using galrarix.Library;
 using galrarix.Schema;
-using galrarix.Server.Library;
 
 namespace galrarix.Service.Contract
 {
+  using Field = galrarix.Schema.Field;
   public partial class Library
   {
     public static void ServiceApiWakeupByTouching(galrarix.Client.Settings.Service.Item serviceItem)
@@ -94,7 +93,7 @@ namespace galrarix.Service.Contract
         return true;
       }
 
-      App.ID = App.AppID.RestAPI; //Override current galrarix.Server application ID with this program identification
+      App.ID = App.AppID.Rest; //Override current galrarix.Server application ID with this program identification
       core.appType = "RestAPI";
 
       galrarix.Library.DomainAssembly.EventHandlerAdd();
@@ -381,7 +380,7 @@ namespace galrarix.Service.Contract
 
       for (int tries = 0; tries <= 1000; tries++)
       {
-        if (!Strings.FindBlock(true, "{_DictHtml", "}", ref buffer, ref bkRef, ref p1))
+        if (!Strings.FindBlock(true, "{_DictHtml", "}", ref buffer, out bkRef, out p1))
           break;
 
         string str1 = localization.GetTextLang(p1, languageCode);
@@ -390,7 +389,7 @@ namespace galrarix.Service.Contract
 
       for (int tries = 0; tries <= 1000; tries++)
       {
-        if (!Strings.FindBlock(true, "{_DictJs", "}", ref buffer, ref bkRef, ref p1))
+        if (!Strings.FindBlock(true, "{_DictJs", "}", ref buffer, out bkRef, out p1))
           break;
 
         string str1 = localization.GetTextLang(p1, languageCode);
@@ -544,7 +543,7 @@ namespace galrarix.Service.Contract
       if (customFontName.StartsWith("fn") || customFontName.Contains("-fn"))
       {
         //Font Selectable by End-users from a custom General Type in design studio
-        if (!galrarix.Query.Publish.Item.ThemeFontGet(customFontName, ref customFontName))
+        if (!galrarix.Query.Publish.Item.ThemeFontGet(customFontName, out customFontName))
           return;
       }
 
@@ -718,7 +717,7 @@ namespace galrarix.Service.Contract
             case Field.CalDataTypeBase.String:
               defValue = "''";
               break;
-            case Field.CalDataTypeBase.Numeric:
+            case Field.CalDataTypeBase.Number:
               defValue = "0";
               valFunction = "GridValNumGet";
               break;
@@ -775,7 +774,7 @@ namespace galrarix.Service.Contract
             case Field.CalDataTypeBase.String:
               inputFunction = "InputTextGet";
               break;
-            case Field.CalDataTypeBase.Numeric:
+            case Field.CalDataTypeBase.Number:
               inputFunction = "InputNumGet";
               break;
             case Field.CalDataTypeBase.Date:

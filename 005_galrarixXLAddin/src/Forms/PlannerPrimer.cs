@@ -1,5 +1,4 @@
 using galrarix.Library;
-using galrarix.Query.Drilldown;
 using galrarix.XLAddin.Types;
 using System;
 using System.ComponentModel;
@@ -17,7 +16,7 @@ namespace galrarix.XLAddin.Forms
     {
         private IContainer components;
 
-        private Button btnCreateTemplate;
+        private System.Windows.Forms.Button btnCreateTemplate;
 
         private PropertyGrid pgPlanner;
 

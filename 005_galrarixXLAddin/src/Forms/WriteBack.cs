@@ -8,20 +8,20 @@ using System.Drawing.Drawing2D;
 using System.Linq;
 using System.Windows.Forms;
 using System.Reflection;
-using galrarix.GlobalSettings;
 using galrarix.Library;
 using galrarix.Windows.Lookup;
 using galrarix.Types.Writeback;
 using galrarix.Query;
 using galrarix.Query.Command;
 using galrarix.Server;
-using galrarix.Menus;
-using galrarix.Types.Message;
 using galrarix.XLAddin;
 using galrarix.XLAddin.Forms;
 using galrarix.XLAddin.Types;
 using Command = galrarix.Query.Command;
 using Lookup = galrarix.Windows.Lookup;
+using List = galrarix.Windows.Lookup.List;
+using QueryMode = galrarix.Query.QueryMode;
+using Reference = galrarix.XLAddin.Types.Reference;
 
 namespace galrarix.XLAddin.Forms
 {
@@ -52,7 +52,7 @@ namespace galrarix.XLAddin.Forms
         public WriteBack()
         {
             InitializeComponent();
-            _writeback = new XLAddin.Types.Writeback();      
+            _writeback = new galrarix.XLAddin.Types.Writeback();      
 
             // Removed again in OnFormClosed; otherwise the closed form would keep receiving
             // double-clicks from the sheet.
@@ -384,7 +384,7 @@ namespace galrarix.XLAddin.Forms
                     this._productTypeItem = _f.productTypeItem;
 
                     // set product code and service code
-                    _writeback = new XLAddin.Types.Writeback();
+                    _writeback = new galrarix.XLAddin.Types.Writeback();
                     _writeback.ProductCode = _productTypeItem.code;
                     _writeback.ServiceCode = _productTypeItem.serviceCode;
                     
@@ -482,7 +482,7 @@ namespace galrarix.XLAddin.Forms
                     _service_code = _productTypeItem.serviceCode;
                 }
 
-               _query_new = new Command.Item(Query.Command.QueryMode.SelectionList, _service_code, _productTypeItem.codeUnique);
+               _query_new = new Command.Item(Query.QueryMode.Lookup, _service_code, _productTypeItem.codeUnique);
 
                 Command.FilterItem _filter;
 
@@ -524,7 +524,7 @@ namespace galrarix.XLAddin.Forms
 
             Command.Item _query_new;
 
-            _query_new = new Command.Item(QueryMode.SelectionList, _service_code, _productTypeItem.codeUnique);
+            _query_new = new Command.Item(QueryMode.Lookup, _service_code, _productTypeItem.codeUnique);
 
             if (_productTypeItem.superField.active)
             {
@@ -535,7 +535,7 @@ namespace galrarix.XLAddin.Forms
             }
 
 
-            if (!StaticCore.Gateway().query.Validate(StaticCore.UserSessionID, ref _query_new, galrarix.Query.ValidLevel.Schema))
+            if (!StaticCore.Gateway().query.Validate(StaticCore.UserSessionID, ref _query_new, galrarix.Query.ValidLevel.Table))
             {
                 return;
             }
@@ -712,7 +712,7 @@ namespace galrarix.XLAddin.Forms
                                     // The lookup query reuses the first filter of _query as the
                                     // super-field filter, cut down to a single empty value with
                                     // the Equal operator.
-                                    Command.Item _queryTemp = new Command.Item(QueryMode.Lookup, this._query.productCode);
+                                    Command.Item _queryTemp = new Command.Item(QueryMode.Lookup, this._query.serviceCode, this._query.productCode, "");
                                     _queryTemp.filter.Add(_query.filter.items[0]);
                                     _queryTemp.filter.items[0].items.Clear();
 
@@ -720,7 +720,7 @@ namespace galrarix.XLAddin.Forms
                                     _queryTemp.filter.items[0].items.Add(new Query.Command.FilterValue(""));
                                     if (_lookupListView.Display(StaticCore.UserSessionID, _queryTemp,0,Generic.DisplayMode.Normal))
                                     {
-                                        this._query.filter.items[0] = _queryTemp.filter.items[0].Clone();
+                                        this._query.filter.items[0] = _queryTemp.filter.items[0].Clone(true);
                                         this._writeback.SuperFieldValue = _queryTemp.filter.items[0].items[0].value;
                                         // Retries validation with the chosen company. No, Cancel,
                                         // a cancelled lookup or an exception all end the load
@@ -877,7 +877,7 @@ namespace galrarix.XLAddin.Forms
                 _querytemp.output.Clear();
                 _filteridialog = _querytemp.filter.items.Count-1;
 
-                if (!StaticCore.Gateway().query.Validate(StaticCore.UserSessionID, ref _querytemp, galrarix.Query.ValidLevel.Data, galrarix.Query.ValidDetails.OutputValueOnly))
+                if (!StaticCore.Gateway().query.Validate(StaticCore.UserSessionID, ref _querytemp, galrarix.Query.ValidLevel.FiltersAll, galrarix.Query.ValidDetails.None))
                 {
                     System.Windows.Forms.MessageBox.Show(_localquery.status.message);
                     return;
@@ -1011,7 +1011,7 @@ namespace galrarix.XLAddin.Forms
 
         private void btnHelp_Click(object sender, EventArgs e)
         {
-            galrarix.Library.Help.Execute(galrarix.Library.Help.Category.Others);
+            galrarix.Library.Help.Execute(galrarix.Library.Help.Category.XL);
         }
 
         private void btnValidate_Click(object sender, EventArgs e)
