@@ -55,6 +55,14 @@ namespace galrarix.Tests
                     Assert.Contains(found, v => v is double && (double)v == 1250.5);
                     Assert.Contains(found, v => v is double && (double)v == -30);
                 }
+
+                // The web spreadsheet viewer (KendoExcelLib) opens the same book and lays its sheets out as Kendo JSON.
+                var kendo = new galrarix.Library.KendoExcelLib();
+                Assert.True(kendo.BookOpen(file, "", "sales"), kendo._errors);
+                string sheets = kendo.SheetsToJson();
+                Assert.Contains("name:\"Sales\"", sheets);
+                Assert.Contains("{index:0,value:\"North & East\"", sheets);
+                Assert.Contains("format:_fc1,value:1250.5", sheets);
             }
             finally { File.Delete(file); }
         }

@@ -328,6 +328,7 @@ namespace galrarix.Library {
 
         try {
           string result = Zip.DecompressTargetOneFileAsText(_fileName, _filePwd, path, encoding);
+          if (result == null) return "";
           xmlItem = new galrarix.Schema.GeneralList.Item(path, result);
           _xmlFileCache.Add(xmlItem);
           return xmlItem.other;
