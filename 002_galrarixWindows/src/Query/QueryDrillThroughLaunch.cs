@@ -14,15 +14,15 @@ namespace galrarix.Windows.Query
         public bool usePreviewWindow;
         public Gateway.Main _gateway;
         public Guid _userSessionID;
-        public Query.Command.Item _queryItem;
-        public Query.Command.DrillItem _drillItem;
+        public galrarix.Query.Command.Item _queryItem;
+        public galrarix.Query.Command.DrillItem _drillItem;
         public QueryPreviewSplit _queryPreviewSplitParent;
 
         #endregion
 
         #region -- Constructors --
 
-        public QueryDrillThroughLaunch(Gateway.Main gateway, Guid userSessionID, Item queryItem, DrillItem drillItem, QueryPreviewSplit queryPreviewSplitParent)
+        public QueryDrillThroughLaunch(Gateway.Main gateway, Guid userSessionID, galrarix.Query.Command.Item queryItem, DrillItem drillItem, QueryPreviewSplit queryPreviewSplitParent)
         {
             _gateway = gateway;
             _userSessionID = userSessionID;
@@ -44,7 +44,7 @@ namespace galrarix.Windows.Query
             string fixedLinkUrl = "";
             try
             {
-                if (_drillItem.contentType == galrarix.Query.Command.DrillItem.ContentType.LinkUrl)
+                if (_drillItem.contentType == galrarix.Query.Command.DrillItem.ContentType.Link)
                 {
                     //   Type of DrillThrough
                     //   1)   Link base to another link
@@ -74,7 +74,7 @@ namespace galrarix.Windows.Query
 
                     if (fixedLinkUrl.Contains("{%"))
                     {
-                        if (_queryItem.mode == galrarix.Query.Command.QueryMode.Drillthrough || _queryItem.mode == galrarix.Query.Command.QueryMode.Drillthrough_Split)
+                        if (_queryItem.mode == galrarix.Query.QueryMode.Detail || _queryItem.mode == galrarix.Query.QueryMode.Detail)
                         {
                             isSameRestService = false;
                             if (_drillItem.linkUrlBase.StartsWith("/") || _drillItem.linkUrlBase.ToLower().Contains("http") || _drillItem.linkUrlBase.Contains("{*Service.Rest.Address}"))
@@ -87,7 +87,7 @@ namespace galrarix.Windows.Query
                             if (this._gateway.query.Execute(_userSessionID,_queryItem, true, out results))
                             {
                                 int q = -1;
-                                foreach (Query.Command.OutputItem item in _queryItem.output.items)
+                                foreach (galrarix.Query.Command.OutputItem item in _queryItem.output.items)
                                 {
                                     if (item.hidden) continue;
                                     q++;
@@ -111,7 +111,7 @@ namespace galrarix.Windows.Query
                 }
                 else
                 {
-                    Item itemDrillThroughSub;
+                    galrarix.Query.Command.Item itemDrillThroughSub;
 
                     #region -- Drill Through - Preview via Split --
                     // Prepare the item and filter
@@ -133,7 +133,7 @@ namespace galrarix.Windows.Query
                         }
                         else
                         {
-                            QueryPreviewSplit queryWindow = new QueryPreviewSplit(this._gateway, this._userSessionID, itemDrillThroughSub, title, true);
+                            QueryPreviewSplit queryWindow = new QueryPreviewSplit(this._gateway, this._userSessionID, itemDrillThroughSub, title, true, null);
 
                             if (parentHwnd != null) queryWindow.Show(parentHwnd);
                             else queryWindow.Show();
@@ -150,7 +150,7 @@ namespace galrarix.Windows.Query
                     }
 
                     {
-                        QueryPreviewSplit splitThree = new QueryPreviewSplit(this._gateway, this._userSessionID, drillSplitList, title, true);
+                        QueryPreviewSplit splitThree = new QueryPreviewSplit(this._gateway, this._userSessionID, drillSplitList, title, true, null);
 
                         if (parentHwnd != null) splitThree.Show(parentHwnd);
                         else splitThree.Show();
