@@ -29,7 +29,7 @@ namespace galrarix.Applications
             try
             {
                 sub = "Software\\" + Core.environment.projectName + "\\UserSettings";
-                if (galrarix.Library.WinRegistry.RegFind(galrarix.Library.WinRegistry.RegCatetory.HKEY_CURRENT_USER, sub, "InstanceCode", ref VAL, "") == true)
+                if (galrarix.Library.WinRegistry.RegFind(galrarix.Library.WinRegistry.RegCatetory.HKEY_CURRENT_USER, sub, "InstanceCode", out VAL, "") == true)
                 {
                     value = Strings.FormatObject(VAL).Trim();
                     extracted = new galrarix.Server.Instance.List();

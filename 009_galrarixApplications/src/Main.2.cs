@@ -36,7 +36,7 @@ namespace galrarix.Applications
             {
                 Query.Command.Item queryItem = new Query.Command.Item();
 
-                App.ID = App.AppID.cmdline;
+                App.ID = App.AppID.Process;
                 // STARTUP - MAIN SERVICE
                 _gateway = new Gateway.Main();
                 _gateway.silentRunning = true;
@@ -150,17 +150,17 @@ namespace galrarix.Applications
                                 filterItemNo = cmdFilter.items.Count - 1;
                             }
                             cmdFilter.items[filterItemNo].value = filterVal2;
-                            if (cmdFilter.op == Query.Command.FilterOperator.and)
+                            if (cmdFilter.op == Query.Command.FilterOperator.None)
                             {
                                 if (!filterVal2.Equals("<ALL>") && filterVal2.Length > 0)
                                 {
                                     if (cmdFilter.items.Count == 1)
                                     {
-                                        cmdFilter.op = Query.Command.FilterOperator.equal;
+                                        cmdFilter.op = Query.Command.FilterOperator.Equal;
                                     }
                                     else
                                     {
-                                        cmdFilter.op = Query.Command.FilterOperator.fixedSelection;
+                                        cmdFilter.op = Query.Command.FilterOperator.None;
                                     }
                                 }
                             }
@@ -181,17 +181,17 @@ namespace galrarix.Applications
                                     filterItemNo = cmdFilter.items.Count - 1;
                                 }
                                 cmdFilter.items[filterItemNo].value = filterVal2;
-                                if (cmdFilter.op == Query.Command.FilterOperator.and)
+                                if (cmdFilter.op == Query.Command.FilterOperator.None)
                                 {
                                     if (!filterVal2.Equals("<ALL>") && filterVal2.Length > 0)
                                     {
                                         if (cmdFilter.items.Count == 1)
                                         {
-                                            cmdFilter.op = Query.Command.FilterOperator.equal;
+                                            cmdFilter.op = Query.Command.FilterOperator.Equal;
                                         }
                                         else
                                         {
-                                            cmdFilter.op = Query.Command.FilterOperator.fixedSelection;
+                                            cmdFilter.op = Query.Command.FilterOperator.None;
                                         }
                                     }
                                 }
@@ -235,7 +235,7 @@ namespace galrarix.Applications
                     // in the temp folder which has no access key to then export to pdf, doc, or tiff
                     if (publishRecord == null)
                     {
-                        publishRecord = new Query.Publish.Item(Query.Publish.Category.File, "", "Temp", reportTitle, "");
+                        publishRecord = new Query.Publish.Item(Query.Publish.Category.None, "", "Temp", reportTitle, "");
                         publishRecord.queryItem = queryItem;
                     }
 
@@ -383,7 +383,7 @@ namespace galrarix.Applications
                             using (System.IO.TextWriter tw = new System.IO.StreamWriter(outputFile))
                             {
                                                                 // (dataSet, compressFormat, columnCodeMode, ignoreBlanks, datetimeMode, removeTimeZeroFormat)
-                                tw.Write(galrarix.Query.Library.Render.ConvertDataSourceToJson(dataSet, true, Query.Library.Render.ColumnCodeMode.UseCodePathOrNameOrATag, false, "ISO8601", true));
+                                tw.Write(galrarix.Query.Library.Render.ConvertDataSourceToJson(dataSet, true, Query.Library.Render.ColumnCodeMode.UseCodes, false, "ISO8601", true));
                                 tw.Close();
                             }
                         }
@@ -501,7 +501,7 @@ namespace galrarix.Applications
 
             try
             {
-                App.ID = App.AppID.cmdlineAdmin;
+                App.ID = App.AppID.SiteSetup;
 
                 // STARTUP
                 _gateway = new Gateway.Main();
@@ -572,7 +572,7 @@ namespace galrarix.Applications
 
             try
             {
-                App.ID = App.AppID.cmdlineAdmin;
+                App.ID = App.AppID.SiteSetup;
 
                 userName = userName.Replace("  ", " ").Trim();
                 if (userName.Length == 0)
@@ -968,7 +968,7 @@ namespace galrarix.Applications
             {
                 inputFile = FileNameResolve(inputFile);
 
-                App.ID = App.AppID.cmdlineAdmin;
+                App.ID = App.AppID.SiteSetup;
 
                 if (inputFile.Length == 0)
                 {

@@ -78,7 +78,7 @@ namespace galrarix.Applications
                             // Only run-as names with the "AuthRef:" prefix are looked up as shared
                             // authentications. A name that resolves there is kept as it is,
                             // without checking its token.
-                            if(taskToSave.security.runAsUserName.StartsWith("AuthRef:") && _gateway.query.AuthenticationParseGet(_userSessionID, serviceCode, taskToSave.security.runAsUserName, ref authenticationType, ref authenticationRef))
+                            if(taskToSave.security.runAsUserName.StartsWith("AuthRef:") && _gateway.query.AuthenticationParseGet(_userSessionID, serviceCode, taskToSave.security.runAsUserName, out authenticationType, out authenticationRef))
                             {
                                 onFind = true;
                             }
@@ -117,7 +117,7 @@ namespace galrarix.Applications
                         // A task whose Windows run user names a shared authentication that does
                         // not resolve stops the whole import. Items committed earlier in this loop
                         // stay on the server.
-                        if (taskToSave.security.runWinTaskUser.StartsWith("AuthRef:") && !_gateway.query.AuthenticationParseGet(_userSessionID, serviceCode, taskToSave.security.runWinTaskUser, ref winTaskAuthenticationType, ref winTaskAuthenticationRef))
+                        if (taskToSave.security.runWinTaskUser.StartsWith("AuthRef:") && !_gateway.query.AuthenticationParseGet(_userSessionID, serviceCode, taskToSave.security.runWinTaskUser, out winTaskAuthenticationType, out winTaskAuthenticationRef))
                         {
                             Environment.ExitCode = -5;
                             CmdLineLog(galrarix.Applications.Main.LogLevel.Error, func, "Invalid Sharred Authentication: " + taskToSave.security.runWinTaskUser + information);
@@ -282,7 +282,7 @@ namespace galrarix.Applications
                 items = items.SerializeFileRead(inputFile);
 
                 FormDesigner.List existingList = null;
-                if (!_gateway.formDesigner.ListGet(_userSessionID, serviceCode, false, false, false, ref existingList, ref errorMessage))
+                if (!_gateway.formDesigner.ListGet(_userSessionID, serviceCode, false, false, false, out existingList, out errorMessage))
                 {
                     Environment.ExitCode = -5;
                     CmdLineLog(galrarix.Applications.Main.LogLevel.Error, func, "Failed to get Form Designer list from server " + errorMessage + information);
@@ -292,11 +292,11 @@ namespace galrarix.Applications
                 foreach (FormDesigner.FormItem item in items.items)
                 {
                     FormDesigner.FormItem existingItem = null;
-                    if (!existingList.Find(item.id, ref existingItem) || mode.Equals("replace") || (item.version.CompareTo(existingItem.version, true) < 0))
+                    if (!existingList.Find(item.id, out existingItem) || mode.Equals("replace") || (item.version.CompareTo(existingItem.version, true) < 0))
                     {
                         FormDesigner.FormItem toSave = item;
 
-                        if (!_gateway.formDesigner.Commit(_userSessionID, serviceCode, toSave, "", ref errorMessage))
+                        if (!_gateway.formDesigner.Commit(_userSessionID, serviceCode, toSave, "", out errorMessage))
                         {
                             CmdLineLog(galrarix.Applications.Main.LogLevel.Error, func, "Failed to commit Form Designer:" + toSave.id + " / " + errorMessage + information);
                             Environment.ExitCode = -5;
@@ -328,7 +328,7 @@ namespace galrarix.Applications
                 if (!licence.isValid)
                 {
                     string errorMsg = null;
-                    if (!licence.RestrictionsAreVaild(ref errorMsg))
+                    if (!licence.RestrictionsAreVaild(out errorMsg))
                     {
                         CmdLineLog(galrarix.Applications.Main.LogLevel.Error, func, errorMsg);                        
                     }
@@ -474,7 +474,7 @@ namespace galrarix.Applications
             {
                 // The application ID is set before the gateway is created, and the gateway runs
                 // silently so that no dialogs block a command-line run.
-                App.ID = App.AppID.Tools;
+                App.ID = App.AppID.Process;
                 _gateway = new galrarix.Gateway.Main();
                 _gateway.silentRunning = true;
 
@@ -547,7 +547,7 @@ namespace galrarix.Applications
                     }
                 }
 
-                queryItem = new Query.Command.Item(Query.Command.QueryMode.Writeback, serviceCode, productCode, tableCode);
+                queryItem = new Query.Command.Item(Query.QueryMode.Writeback, serviceCode, productCode, tableCode);
 
                 // The super field filter is only added when the product has an active super field.
                 // Otherwise superFieldValue is accepted and has no effect on the query.
@@ -558,7 +558,7 @@ namespace galrarix.Applications
 
                     if (fromProduct.superField.active)
                     {
-                        queryItem.filter.Add(new Query.Command.FilterItem(fromProduct.superField.field.code, Query.Command.FilterOperator.EqualTo, superFieldValue));
+                        queryItem.filter.Add(new Query.Command.FilterItem(fromProduct.superField.field.code, Query.Command.FilterOperator.Equal, superFieldValue));
                     }
                 }
 
@@ -753,12 +753,12 @@ namespace galrarix.Applications
         public void QueryTest()
         {
             galrarix.Query.Command.Item item = new galrarix.Query.Command.Item();
-            item = new galrarix.Query.Command.Item(galrarix.Query.Command.QueryMode.List, "ADVW", "HumResShi");
+            item = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Detail, "ADVW", "HumResShi");
 
             item.output.items.Add(new galrarix.Query.Command.OutputItem("/StaTim"));
-            item.filter.items.Add(new galrarix.Query.Command.FilterItem("/StaTim", galrarix.Query.Command.FilterOperator.EqualTo, "37051"));
+            item.filter.items.Add(new galrarix.Query.Command.FilterItem("/StaTim", galrarix.Query.Command.FilterOperator.Equal, "37051"));
 
-            galrarix.Query.Command.FilterItem item1 = new galrarix.Query.Command.FilterItem("/StaTim", galrarix.Query.Command.FilterOperator.InListOf, (double)1);
+            galrarix.Query.Command.FilterItem item1 = new galrarix.Query.Command.FilterItem("/StaTim", galrarix.Query.Command.FilterOperator.In, (double)1);
             item1.items.Add(new galrarix.Query.Command.FilterValue((double)37051));
 
             item.filter.Add(item1);
@@ -781,7 +781,7 @@ namespace galrarix.Applications
         {
             try
             {
-                App.ID = App.AppID.Query;
+                App.ID = App.AppID.QueryBuilder;
 
                 if (!StartUp()) return false;
 
@@ -832,7 +832,7 @@ namespace galrarix.Applications
                                     // builder still opens.
                                     if(!_gateway.query.Validate(_userSessionID, ref queryItem, galrarix.Query.ValidLevel.Product))
                                     {                                     
-                                        queryItem = new galrarix.Query.Command.Item(galrarix.Query.Command.QueryMode.List, "System", "Company");
+                                        queryItem = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Detail, "System", "Company");
                                     }
                                 }
                             }
@@ -855,7 +855,7 @@ namespace galrarix.Applications
                                 // When an extension product code is set, OK writes that product's
                                 // binary image as an Image.ext file next to its Image.bin, and the
                                 // last query is not saved.
-                                if (galrarix.Applications.App.extensionCompileProductCode.Length > 0)
+                                if (galrarix.App.extensionCompileProductCode.Length > 0)
                                 {
                                     if (!_gateway.localIsActive)
                                     {
@@ -864,7 +864,7 @@ namespace galrarix.Applications
                                     else
                                     {
                                         galrarix.Schema.Product.Item findProduct;
-                                        if (!_gateway.coreLocal.product.FindCodeFuzzy(galrarix.Applications.App.extensionCompileProductCode, out findProduct))
+                                        if (!_gateway.coreLocal.product.FindCodeFuzzy(galrarix.App.extensionCompileProductCode, out findProduct))
                                         {
                                             MessageBox.Show("Can not find Product " + findProduct + "!!", "Please use Datamodel Installer", MessageBoxButtons.OK, MessageBoxIcon.Information);
                                         }
@@ -934,7 +934,7 @@ namespace galrarix.Applications
         {
             try
             {
-                App.ID = App.AppID.Query;
+                App.ID = App.AppID.QueryBuilder;
 
                 if (!StartUp()) return false;
 
@@ -965,7 +965,7 @@ namespace galrarix.Applications
         {
             try
             {
-                App.ID = App.AppID.Query;
+                App.ID = App.AppID.QueryBuilder;
 
                 if (!StartUp()) return false;
 
@@ -1002,7 +1002,7 @@ namespace galrarix.Applications
         {
             try
             {
-                App.ID = App.AppID.Query;
+                App.ID = App.AppID.QueryBuilder;
 
                 if (!StartUp()) return false;
 
@@ -1061,7 +1061,7 @@ namespace galrarix.Applications
         {
             try
             {
-                App.ID = App.AppID.Query;
+                App.ID = App.AppID.QueryBuilder;
 
                 if (!StartUp()) return false;
 
@@ -1107,7 +1107,7 @@ namespace galrarix.Applications
         {
             try
             {
-                App.ID = App.AppID.Query;
+                App.ID = App.AppID.QueryBuilder;
 
                 if (!StartUp()) return false;
 

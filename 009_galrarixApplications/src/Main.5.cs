@@ -32,7 +32,7 @@ namespace galrarix.Applications
             var parmFile = "";
             var instanceID = "";
 
-            App.ID = App.AppID.ServiceNew;
+            App.ID = App.AppID.Service;
             _instanceStatusFile = "";
 
             try
@@ -472,7 +472,7 @@ namespace galrarix.Applications
                     if (servWebChannelAuth.Equals("default"))
                         svcOverWrite.channel.authentication = galrarix.Types.Channel.Item.Authentication.Default;
                     else if (servWebChannelAuth.Equals("ntlm"))
-                        svcOverWrite.channel.authentication = galrarix.Types.Channel.Item.Authentication.Ntlm;
+                        svcOverWrite.channel.authentication = galrarix.Types.Channel.Item.Authentication.NTLM;
                     else if (servWebChannelAuth.Equals("windows"))
                         svcOverWrite.channel.authentication = galrarix.Types.Channel.Item.Authentication.Windows;
                     else if (servWebChannelAuth.Equals("basic"))
@@ -620,15 +620,15 @@ namespace galrarix.Applications
                                     firstDatabaseCode = s;
                                 // The text value is converted to the property's declared data
                                 // type. Any type not listed here is stored as the raw string.
-                                if (i2.property.items[attribute].dataType == galrarix.Schema.Property.DataType.bit)
+                                if (i2.property.items[attribute].dataType == galrarix.Schema.Property.DataType.Boolean)
                                     i2.property.items[attribute].value = Data.IsYes(s);
-                                else if (i2.property.items[attribute].dataType == galrarix.Schema.Property.DataType.int32)
+                                else if (i2.property.items[attribute].dataType == galrarix.Schema.Property.DataType.Integer)
                                     i2.property.items[attribute].value = Data.ValInt(s);
-                                else if (i2.property.items[attribute].dataType == galrarix.Schema.Property.DataType.@decimal)
+                                else if (i2.property.items[attribute].dataType == galrarix.Schema.Property.DataType.Decimal)
                                     i2.property.items[attribute].value = Data.ValDecimal(s);
-                                else if (i2.property.items[attribute].dataType == galrarix.Schema.Property.DataType.date)
+                                else if (i2.property.items[attribute].dataType == galrarix.Schema.Property.DataType.Date)
                                     i2.property.items[attribute].value = Data.ValDate(s);
-                                else if (i2.property.items[attribute].dataType == galrarix.Schema.Property.DataType.dateTime)
+                                else if (i2.property.items[attribute].dataType == galrarix.Schema.Property.DataType.DateTime)
                                     i2.property.items[attribute].value = Data.ValDateTime(s);
                                 else
                                     i2.property.items[attribute].value = s;
@@ -775,15 +775,15 @@ namespace galrarix.Applications
                                 // The product settings are saved back only when at least one
                                 // property key matched this product.
                                 saveAgain = true;
-                                if (appSettings.property.items[i].dataType == galrarix.Schema.Property.DataType.bit)
+                                if (appSettings.property.items[i].dataType == galrarix.Schema.Property.DataType.Boolean)
                                     appSettings.property.items[i].value = Data.IsYes(s);
-                                else if (appSettings.property.items[i].dataType == galrarix.Schema.Property.DataType.int32)
+                                else if (appSettings.property.items[i].dataType == galrarix.Schema.Property.DataType.Integer)
                                     appSettings.property.items[i].value = Data.ValInt(s);
-                                else if (appSettings.property.items[i].dataType == galrarix.Schema.Property.DataType.@decimal)
+                                else if (appSettings.property.items[i].dataType == galrarix.Schema.Property.DataType.Decimal)
                                     appSettings.property.items[i].value = Data.ValDecimal(s);
-                                else if (appSettings.property.items[i].dataType == galrarix.Schema.Property.DataType.date)
+                                else if (appSettings.property.items[i].dataType == galrarix.Schema.Property.DataType.Date)
                                     appSettings.property.items[i].value = Data.ValDate(s);
-                                else if (appSettings.property.items[i].dataType == galrarix.Schema.Property.DataType.dateTime)
+                                else if (appSettings.property.items[i].dataType == galrarix.Schema.Property.DataType.DateTime)
                                     appSettings.property.items[i].value = Data.ValDateTime(s);
                                 else
                                     appSettings.property.items[i].value = s;
@@ -940,7 +940,7 @@ namespace galrarix.Applications
                     if (s.Length > 0)
                     {
                         saveAgain = true;
-                        item.AppPermissions(Types.Product.PermissionsCat.QueryBuilderWeb, Data.IsYes(s));
+                        item.AppPermissions(Types.Product.PermissionsCat.QueryBuilder, Data.IsYes(s));
                     }
                     s = parms.FindCodeAndOtherDefault(varPrefix + "Allow Publisher", "").Trim();
                     if (s.Length > 0)
@@ -952,31 +952,31 @@ namespace galrarix.Applications
                     if (s.Length > 0)
                     {
                         saveAgain = true;
-                        item.AppPermissions(Types.Product.PermissionsCat.PublishWeb, Data.IsYes(s));
+                        item.AppPermissions(Types.Product.PermissionsCat.Publish, Data.IsYes(s));
                     }
                     s = parms.FindCodeAndOtherDefault(varPrefix + "Allow Security Roles", "").Trim();
                     if (s.Length > 0)
                     {
                         saveAgain = true;
-                        item.AppPermissions(Types.Product.PermissionsCat.SecurityRoles, Data.IsYes(s));
+                        item.AppPermissions(Types.Product.PermissionsCat.Solutions, Data.IsYes(s));
                     }
                     s = parms.FindCodeAndOtherDefault(varPrefix + "Allow Form Designer", "").Trim();
                     if (s.Length > 0)
                     {
                         saveAgain = true;
-                        item.AppPermissions(Types.Product.PermissionsCat.WebForms, Data.IsYes(s));
+                        item.AppPermissions(Types.Product.PermissionsCat.WriteBack, Data.IsYes(s));
                     }
                     s = parms.FindCodeAndOtherDefault(varPrefix + "Allow Feed Key", "").Trim();
                     if (s.Length > 0)
                     {
                         saveAgain = true;
-                        item.AppPermissions(Types.Product.PermissionsCat.WebFeedKey, Data.IsYes(s));
+                        item.AppPermissions(Types.Product.PermissionsCat.Publish, Data.IsYes(s));
                     }
                     s = parms.FindCodeAndOtherDefault(varPrefix + "Allow Writeback", "").Trim();
                     if (s.Length > 0)
                     {
                         saveAgain = true;
-                        item.AppPermissions(Types.Product.PermissionsCat.Writeback, Data.IsYes(s));
+                        item.AppPermissions(Types.Product.PermissionsCat.WriteBack, Data.IsYes(s));
                     }
                     s = parms.FindCodeAndOtherDefault(varPrefix + "Allow Solutions", "").Trim();
                     if (s.Length > 0)
@@ -988,91 +988,91 @@ namespace galrarix.Applications
                     if (s.Length > 0)
                     {
                         saveAgain = true;
-                        item.AppPermissions(Types.Product.PermissionsCat.WebPortal, Data.IsYes(s));
+                        item.AppPermissions(Types.Product.PermissionsCat.Browser, Data.IsYes(s));
                     }
                     s = parms.FindCodeAndOtherDefault(varPrefix + "Allow Custom Tables", "").Trim();
                     if (s.Length > 0)
                     {
                         saveAgain = true;
-                        item.AppPermissions(Types.Product.PermissionsCat.DataSource, Data.IsYes(s));
+                        item.AppPermissions(Types.Product.PermissionsCat.QueryBuilder, Data.IsYes(s));
                     }
                     s = parms.FindCodeAndOtherDefault(varPrefix + "Allow Custom Fields And Joins", "").Trim();
                     if (s.Length > 0)
                     {
                         saveAgain = true;
-                        item.AppPermissions(Types.Product.PermissionsCat.DataSourceCF, Data.IsYes(s));
+                        item.AppPermissions(Types.Product.PermissionsCat.QueryBuilder, Data.IsYes(s));
                     }
                     s = parms.FindCodeAndOtherDefault(varPrefix + "Allow Debug Information", "").Trim();
                     if (s.Length > 0)
                     {
                         saveAgain = true;
-                        item.AppPermissions(Types.Product.PermissionsCat.DataDebug, Data.IsYes(s));
+                        item.AppPermissions(Types.Product.PermissionsCat.QueryBuilder, Data.IsYes(s));
                     }
                     s = parms.FindCodeAndOtherDefault(varPrefix + "Allow Scheduler", "").Trim();
                     if (s.Length > 0)
                     {
                         saveAgain = true;
-                        item.AppPermissions(Types.Product.PermissionsCat.SchedulerJobs, Data.IsYes(s));
+                        item.AppPermissions(Types.Product.PermissionsCat.Solutions, Data.IsYes(s));
                     }
                     s = parms.FindCodeAndOtherDefault(varPrefix + "Allow Filter Mapping", "").Trim();
                     if (s.Length > 0)
                     {
                         saveAgain = true;
-                        item.AppPermissions(Types.Product.PermissionsCat.FilterMapping, Data.IsYes(s));
+                        item.AppPermissions(Types.Product.PermissionsCat.QueryBuilder, Data.IsYes(s));
                     }
                     s = parms.FindCodeAndOtherDefault(varPrefix + "Allow Publisher - Table", "").Trim();
                     if (s.Length > 0)
                     {
                         saveAgain = true;
-                        item.AppPermissions(Types.Product.PermissionsCat.Pub_Table, Data.IsYes(s));
+                        item.AppPermissions(Types.Product.PermissionsCat.Publish, Data.IsYes(s));
                     }
                     s = parms.FindCodeAndOtherDefault(varPrefix + "Allow Publisher - Grid", "").Trim();
                     if (s.Length > 0)
                     {
                         saveAgain = true;
-                        item.AppPermissions(Types.Product.PermissionsCat.Pub_Grid, Data.IsYes(s));
+                        item.AppPermissions(Types.Product.PermissionsCat.Publish, Data.IsYes(s));
                     }
                     s = parms.FindCodeAndOtherDefault(varPrefix + "Allow Publisher - Page", "").Trim();
                     if (s.Length > 0)
                     {
                         saveAgain = true;
-                        item.AppPermissions(Types.Product.PermissionsCat.Pub_Page, Data.IsYes(s));
+                        item.AppPermissions(Types.Product.PermissionsCat.Publish, Data.IsYes(s));
                     }
                     s = parms.FindCodeAndOtherDefault(varPrefix + "Allow Publisher - Chart", "").Trim();
                     if (s.Length > 0)
                     {
                         saveAgain = true;
-                        item.AppPermissions(Types.Product.PermissionsCat.Pub_Chart, Data.IsYes(s));
+                        item.AppPermissions(Types.Product.PermissionsCat.Publish, Data.IsYes(s));
                     }
                     s = parms.FindCodeAndOtherDefault(varPrefix + "Allow Publisher - Pivot", "").Trim();
                     if (s.Length > 0)
                     {
                         saveAgain = true;
-                        item.AppPermissions(Types.Product.PermissionsCat.Pub_Pivot, Data.IsYes(s));
+                        item.AppPermissions(Types.Product.PermissionsCat.Publish, Data.IsYes(s));
                     }
                     s = parms.FindCodeAndOtherDefault(varPrefix + "Allow Publisher - Silverlight", "").Trim();
                     if (s.Length > 0)
                     {
                         saveAgain = true;
-                        item.AppPermissions(Types.Product.PermissionsCat.Pub_Slight, Data.IsYes(s));
+                        item.AppPermissions(Types.Product.PermissionsCat.Publish, Data.IsYes(s));
                     }
                     s = parms.FindCodeAndOtherDefault(varPrefix + "Allow Publisher - Feed", "").Trim();
                     if (s.Length > 0)
                     {
                         saveAgain = true;
-                        item.AppPermissions(Types.Product.PermissionsCat.Pub_Feed, Data.IsYes(s));
+                        item.AppPermissions(Types.Product.PermissionsCat.Publish, Data.IsYes(s));
                     }
                     s = parms.FindCodeAndOtherDefault(varPrefix + "Allow Publisher - Excel", "").Trim();
                     if (s.Length > 0)
                     {
                         saveAgain = true;
-                        item.AppPermissions(Types.Product.PermissionsCat.Pub_Excel, Data.IsYes(s));
+                        item.AppPermissions(Types.Product.PermissionsCat.Publish, Data.IsYes(s));
                     }
                     s = parms.FindCodeAndOtherDefault(varPrefix + "Allow Publisher - Spreadsheet", "").Trim();
                     if (s.Length > 0)
                     {
                         saveAgain = true;
-                        item.AppPermissions(Types.Product.PermissionsCat.Pub_Excel, Data.IsYes(s));
+                        item.AppPermissions(Types.Product.PermissionsCat.Publish, Data.IsYes(s));
                     }
 
                     //save the item
@@ -1169,7 +1169,7 @@ namespace galrarix.Applications
                         saveAgain = true;
                         // A group named here must already exist, either before this run or from
                         // the Site.Setup.Group keys above. Otherwise the whole run stops.
-                        if (groupList.FindCode(s, ref foundGroup))
+                        if (groupList.FindCode(s, out foundGroup))
                             item.groupID = foundGroup.ID;
                         else
                             return InstanceNewError(instanceID, -1537, "Site Setup - User Group not found " + varPrefix + "Group=" + s);

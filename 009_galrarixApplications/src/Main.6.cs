@@ -71,7 +71,7 @@ namespace galrarix.Applications
         {
             try
             {
-                galrarix.Applications.App.ID = galrarix.Applications.App.AppID.windowsDesktop;
+                galrarix.App.ID = galrarix.App.AppID.Explorer;
                 Library.Install.JalranexPowerBi();
                 App.siteSetupAllowRemote = true;
                 // siteSetupAllowRemote must be set before StartUp so that startup can use a remote
@@ -166,7 +166,7 @@ namespace galrarix.Applications
             try
             {
                 Core core = new Core();
-                galrarix.Applications.App.ID = galrarix.Applications.App.AppID.windowsDesktop;
+                galrarix.App.ID = galrarix.App.AppID.Explorer;
                 galrarix.Windows.ApplicationAbout ab = new galrarix.Windows.ApplicationAbout(core, localization);
 
                 ab.ShowDialog();
@@ -186,7 +186,7 @@ namespace galrarix.Applications
                     return;
                 }
                 Core core = new Core();
-                galrarix.Applications.App.ID = galrarix.Applications.App.AppID.windowsDesktop;
+                galrarix.App.ID = galrarix.App.AppID.Explorer;
                 ClientSetup setup = new galrarix.Windows.ClientSetup(core,false,true);
                 setup.ShowDialog();
             }
@@ -225,7 +225,7 @@ namespace galrarix.Applications
         {
             try
             {
-                galrarix.Applications.App.ID = galrarix.Applications.App.AppID.solution;
+                galrarix.App.ID = galrarix.App.AppID.Solutions;
                 if (!StartUp()) { return; }
                 if (!Logon(false)) { return; }
                 galrarix.Windows.Lookup.SolutionOptions solutionOptions = new galrarix.Windows.Lookup.SolutionOptions();
@@ -247,7 +247,7 @@ namespace galrarix.Applications
         {
             try
             {
-                galrarix.Applications.App.ID = galrarix.Applications.App.AppID.administration;
+                galrarix.App.ID = galrarix.App.AppID.SiteSetup;
 
                 if (!StartUp()) { return; }
                 if (Logon(true))
@@ -314,7 +314,7 @@ namespace galrarix.Applications
         {
             try
             {
-                App.ID = App.AppID.windowsDesktop;
+                App.ID = App.AppID.Explorer;
 
                 if (!HashNETLibraryCheck())
                 {
@@ -409,7 +409,7 @@ namespace galrarix.Applications
             string me = "CompileAll";
             Log.Information(me, "Start", 3141);
 
-            App.ID = App.AppID.console;
+            App.ID = App.AppID.Process;
 
             try
             {
@@ -483,7 +483,7 @@ namespace galrarix.Applications
         {
             try
             {
-                galrarix.Applications.App.ID = galrarix.Applications.App.AppID.solution;
+                galrarix.App.ID = galrarix.App.AppID.Solutions;
 
                 if (!StartUp(false)) { return false; }
 
@@ -510,7 +510,7 @@ namespace galrarix.Applications
         {
             try
             {
-                galrarix.Applications.App.ID = galrarix.Applications.App.AppID.performance;
+                galrarix.App.ID = galrarix.App.AppID.PerformanceTester;
 
                 if (!StartUp(false)) { return false; }
 
@@ -538,7 +538,7 @@ namespace galrarix.Applications
             try
             {
 
-                galrarix.Applications.App.ID = galrarix.Applications.App.AppID.solution;
+                galrarix.App.ID = galrarix.App.AppID.Solutions;
                 if (!StartUp(false)) { return false; }
                 if (!Logon(false)) { return false; }
 
@@ -587,14 +587,14 @@ namespace galrarix.Applications
                 mItem.Transfer(_userSessionID, null, true, out product);  //Dirty Read
                 if (product != null)
                 {
-                    if (!product.Permissions(galrarix.Types.Product.PermissionsCat.solutionExecute))
+                    if (!product.Permissions(galrarix.Types.Product.PermissionsCat.Solutions))
                     {
                         Log.ShowError(GetType().FullName + "." + MethodInfo.GetCurrentMethod().Name, "Require permissions to Solution " + solutionItem.code + " in Product " + mItem.descriptionUnique);
                         return false;
                     }
                 }
 
-                var context = new galrarix.Schema.Process.Context(galrarix.Schema.Process.Category.clientSide, mItem, mItem.connectionTemplate.GetPrimaryConnection());
+                var context = new galrarix.Schema.Process.Context(galrarix.Schema.Process.Category.Other, mItem, mItem.connectionTemplate.GetPrimaryConnection());
                 context.userSessionID = _userSessionID;
 
                 return mItem.processClientSide.Execute(solutionItem.processEvents.onExecute, mItem, null, context);
@@ -615,7 +615,7 @@ namespace galrarix.Applications
             string logText = "serviceCode:" + serviceCode + " productCode:" + productCode + " processModuleCode:" + processModuleCode + " processItemCode:" + processItemCode;
             try
             {
-                galrarix.Applications.App.ID = galrarix.Applications.App.AppID.console;
+                galrarix.App.ID = galrarix.App.AppID.Process;
                 if (!StartUp(false,false,true)) {
                     CmdLineLog(LogLevel.Error, "ProcessExecute", logText + "\r\nStartup Failed");
                     return false;
@@ -748,7 +748,7 @@ namespace galrarix.Applications
                     }
                     else
                     {
-                        galrarix.Schema.Property.Item iParm = new galrarix.Schema.Property.Item(parmName, "", parmValue, "", false, false, galrarix.Schema.Property.DataType.text);
+                        galrarix.Schema.Property.Item iParm = new galrarix.Schema.Property.Item(parmName, "", parmValue, "", false, false, galrarix.Schema.Property.DataType.String);
                         newParms.Add(iParm);
                     }
                 }
@@ -892,27 +892,27 @@ namespace galrarix.Applications
                             // bad text rather than raising an error.
                             switch (prop.dataType)
                             {
-                                case galrarix.Schema.Property.DataType.integer:
+                                case galrarix.Schema.Property.DataType.Integer:
                                     {
                                         prop.value = galrarix.Library.Data.ValInt(parm.value);
                                     }
                                     break;
-                                case galrarix.Schema.Property.DataType.real:
+                                case galrarix.Schema.Property.DataType.Decimal:
                                     {
                                         prop.value = (decimal)galrarix.Library.Data.ValDouble(parm.value);
                                     }
                                     break;
-                                case galrarix.Schema.Property.DataType.boolean:
+                                case galrarix.Schema.Property.DataType.Boolean:
                                     {
                                         prop.value = galrarix.Library.Data.ValBool(parm.value);
                                     }
                                     break;
-                                case galrarix.Schema.Property.DataType.date:
+                                case galrarix.Schema.Property.DataType.Date:
                                     {
                                         prop.value = galrarix.Library.Data.ValDate(parm.value);
                                     }
                                     break;
-                                case galrarix.Schema.Property.DataType.dateTime:
+                                case galrarix.Schema.Property.DataType.DateTime:
                                     {
                                         prop.value = galrarix.Library.Data.ValDateTime(parm.value);
                                     }

@@ -345,7 +345,7 @@ namespace galrarix.Applications
             // uses it.
             connectionTemplate.MakeConnectionString();
 
-            if (core.server.SystemDatabaseLowLevelCheck(connectionTemplate, true, out errMsg) != Server.Item.SystemDatabaseStatus.OK)
+            if (core.server.SystemDatabaseLowLevelCheck(connectionTemplate, true, out errMsg) != Server.Item.SystemDatabaseStatus.Ok)
             {
               this.CmdLineLog(Main.LogLevel.Error, task, "Check " + errMsg);
               Environment.ExitCode = -1;
@@ -461,7 +461,7 @@ namespace galrarix.Applications
         task += "ServiceStartup ";
         // Only this call decides the exit code. A failed client startup above is only logged, and
         // the wake-up still goes on against the local service channel.
-        if (remoteService.proxy.ServiceStartup(ref errMsg, ref remoteService.externalServiceUrl, ref remoteService.externalApplicationUrl, ref remoteService.externalRestUrl))
+        if (remoteService.proxy.ServiceStartup(out errMsg, out remoteService.externalServiceUrl, out remoteService.externalApplicationUrl, out remoteService.externalRestUrl))
         {
           Environment.ExitCode = 0;
           galrarix.Debug.Log.Information(logMsg + " - Done\r\n" + task);
@@ -627,7 +627,7 @@ namespace galrarix.Applications
     {
       try
       {
-        App.ID = App.AppID.ReportPack;
+        App.ID = App.AppID.ReportingServices;
 
         // StartUp shows the client setup dialog on failure, and Logon shows the logon window.
         if (this.StartUp() == false) { return false; };
@@ -687,7 +687,7 @@ namespace galrarix.Applications
 
       try
       {
-        App.ID = App.AppID.Serve;
+        App.ID = App.AppID.Service;
         this._gateway = new galrarix.Gateway.Main();
         this._gateway.silentRunning = true;
 
@@ -753,7 +753,7 @@ namespace galrarix.Applications
 
         // A System/Company browse query is validated and passed to the evaluator as its query
         // item, because UrlContentGet runs in the context of a query.
-        galrarix.Query.Command.Item queryCommand = new galrarix.Query.Command.Item(galrarix.Query.Command.QueryMode.Browse, "System", "Company");
+        galrarix.Query.Command.Item queryCommand = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Detail, "System", "Company");
         queryCommand.output.Add(new Query.Command.OutputItem("/Name"));
         this._gateway.query.Validate(this._userSessionID, ref queryCommand, ValidLevel.System);
 

@@ -143,7 +143,7 @@ namespace galrarix.Applications
             string pwd = "";
             string instanceID = "";
 
-            App.ID = App.AppID.FormOpen;
+            App.ID = App.AppID.FormDesigner;
             _instanceStatusFile = "";
 
             try
@@ -210,9 +210,9 @@ namespace galrarix.Applications
                 galrarix.Server.Instance.Item item = null;
                 
                 list.Load();
-                if (list.FindIdNo(instanceID,ref item) == false) return InstanceDeleteError(instanceID,-5004,"Failed as instance ID " + instanceID + " does not exists.");
+                if (list.FindIdNo(instanceID,out item) == false) return InstanceDeleteError(instanceID,-5004,"Failed as instance ID " + instanceID + " does not exists.");
 
-                Library.Install.JalranexServiceInstaller(instanceID,Library.Install.JalranexInstallerMode.Delete,false);
+                Library.Install.JalranexServiceInstaller(instanceID,Library.Install.JalranexInstallerMode.Uninstall,false);
                 list.Delete(item);
                 list.UpdateAll();
 
@@ -308,7 +308,7 @@ namespace galrarix.Applications
 
             try
             {
-                App.ID = App.AppID.FormOpen;
+                App.ID = App.AppID.FormDesigner;
 
                 if (StartUp(false,false,true) == false) 
                 {
@@ -337,7 +337,7 @@ namespace galrarix.Applications
                             string tokenUser = null;
                             string tokenPwd = null;
                             bool tokenImpersonating = false;
-                            Server.User.List.UserTokenDeparse(userCode,ref tokenRef,ref tokenUser,ref tokenPwd,ref tokenImpersonating);
+                            Server.User.List.UserTokenDeparse(userCode,out tokenRef,out tokenUser,out tokenPwd,out tokenImpersonating);
 
                             if (tokenRef.StartsWith("AuthRef:"))
                             {
@@ -346,7 +346,7 @@ namespace galrarix.Applications
                                     Library.AuthenticationTypes authData = null;
                                     string authMess = null;
 
-                                    if (_gateway.query.AuthenticationParseGet(Guid.Empty,serviceCode,tokenRef,ref authData,ref authMess) == true)
+                                    if (_gateway.query.AuthenticationParseGet(Guid.Empty,serviceCode,tokenRef,out authData,out authMess) == true)
                                     {
 
                                         if (authData.HasExpired() == true)
@@ -550,7 +550,7 @@ namespace galrarix.Applications
         {
             try
             {
-                App.ID = App.AppID.FilterMapping;
+                App.ID = App.AppID.QueryBuilder;
 
                 if (StartUp() == false) return false; 
                 if (Logon() == false) return false;
@@ -591,7 +591,7 @@ namespace galrarix.Applications
         {
             try
             {
-                App.ID = App.AppID.Test;
+                App.ID = App.AppID.PerformanceTester;
 
                 if (StartUp() == false) return false; 
                 if (Logon() == false) return false;
@@ -611,9 +611,9 @@ namespace galrarix.Applications
                 }
                 
                 //Build a test query
-                Query.Command.Item query = new Query.Command.Item(Query.Command.QueryMode.DrillOn,"ADVW","SalSalOrdHea");
+                Query.Command.Item query = new Query.Command.Item(Query.QueryMode.Detail,"ADVW","SalSalOrdHea");
 
-                query.output.items.Add(new Query.Command.OutputItem("/AccNum",Query.Command.OutputFunction.NoFunction));
+                query.output.items.Add(new Query.Command.OutputItem("/AccNum",Query.Command.OutputFunction.None));
                 query.output.items.Add(new Query.Command.OutputItem("/TotDue",Query.Command.OutputFunction.Sum));
 
                 
@@ -637,7 +637,7 @@ namespace galrarix.Applications
         {
             try
             {
-                App.ID = App.AppID.Test;
+                App.ID = App.AppID.PerformanceTester;
 
                 if (StartUp() == false) return false; 
                 if (Logon() == false) return false;
@@ -677,7 +677,7 @@ namespace galrarix.Applications
         {
             try
             {
-                App.ID = App.AppID.FilterMapping;
+                App.ID = App.AppID.QueryBuilder;
 
                 if (StartUp() == false) return false; 
                 if (Logon() == false) return false;
@@ -718,7 +718,7 @@ namespace galrarix.Applications
         {
             try
             {
-                App.ID = App.AppID.FilterMapping;
+                App.ID = App.AppID.QueryBuilder;
 
                 if (StartUp() == false) return false; 
                 if (Logon() == false) return false;
@@ -764,7 +764,7 @@ namespace galrarix.Applications
 
             try
             {
-                App.ID = App.AppID.FilterMapping;
+                App.ID = App.AppID.QueryBuilder;
 
                 if (StartUp(false,false,true) == false) 
                 {
@@ -846,7 +846,7 @@ namespace galrarix.Applications
 
             try
             {
-                App.ID = App.AppID.FilterMapping;
+                App.ID = App.AppID.QueryBuilder;
 
                 if (StartUp(false,false,true) == false) 
                 {
@@ -970,7 +970,7 @@ namespace galrarix.Applications
             //The default parameter values
             switch (sender.category)
             {
-                case galrarix.Types.Query.Resolver.Sender.Category.NotSet:
+                case galrarix.Types.Query.Resolver.Sender.Category.Filter:
                     if (resolveThisValue.StartsWith("=Test_") == true)
                     {
                         resolveThisValue = Library.Strings.MidZ(resolveThisValue,"=Test_".Length,resolveThisValue.Length);
@@ -980,15 +980,7 @@ namespace galrarix.Applications
                     break;
 
 
-                case galrarix.Types.Query.Resolver.Sender.Category.FormFilterValue:
-                case galrarix.Types.Query.Resolver.Sender.Category.FormRowFilterValue:
-                    
-                    break;
-
-                case galrarix.Types.Query.Resolver.Sender.Category.FormCalcValue:
-                case galrarix.Types.Query.Resolver.Sender.Category.FormValidationValue:
-                case galrarix.Types.Query.Resolver.Sender.Category.FormRowCalcValue:
-                case galrarix.Types.Query.Resolver.Sender.Category.FormRowValidationValue:
+                case galrarix.Types.Query.Resolver.Sender.Category.OutputExpression:
                     
                     break;
             }

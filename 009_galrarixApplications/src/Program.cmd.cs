@@ -580,15 +580,15 @@ namespace galrarix.Applications
                 // ignoring case. Any other value stops the run with nothing saved.
                 if (pAuth.Equals(unusedParm) == false)
                 {
-                    sConnect.channel.authentication = Types.Channel.Item.Authentication.AsDefault;
+                    sConnect.channel.authentication = Types.Channel.Item.Authentication.Default;
                     if (pAuth.Length == 0 || pAuth.Equals("Default", StringComparison.OrdinalIgnoreCase))
-                        sConnect.channel.authentication = Types.Channel.Item.Authentication.AsDefault;
+                        sConnect.channel.authentication = Types.Channel.Item.Authentication.Default;
                     else if (pAuth.Equals("Basic", StringComparison.OrdinalIgnoreCase))
                         sConnect.channel.authentication = Types.Channel.Item.Authentication.Basic;
                     else if (pAuth.Equals("Kerberos", StringComparison.OrdinalIgnoreCase))
                         sConnect.channel.authentication = Types.Channel.Item.Authentication.Kerberos;
                     else if (pAuth.Equals("NTLM", StringComparison.OrdinalIgnoreCase))
-                        sConnect.channel.authentication = Types.Channel.Item.Authentication.Ntlm;
+                        sConnect.channel.authentication = Types.Channel.Item.Authentication.NTLM;
                     else if (pAuth.Equals("Windows", StringComparison.OrdinalIgnoreCase))
                         sConnect.channel.authentication = Types.Channel.Item.Authentication.Windows;
                     else
@@ -839,7 +839,7 @@ namespace galrarix.Applications
                 }
 
                 // The application ID is set before the gateway is created.
-                App.ID = App.AppID.DetailsRemote;
+                App.ID = App.AppID.DataProvider;
                 _gateway = new Gateway.Main();
                 _gateway.silentRunning = true;
 
@@ -910,7 +910,7 @@ namespace galrarix.Applications
                                 j.value = galrarix.Library.Data.ValDateTime(i.value);
                             else if (j.dataType == galrarix.Schema.Property.DataType.Date)
                                 j.value = galrarix.Library.Data.ValDate(i.value);
-                            else if (j.dataType == galrarix.Schema.Property.DataType.Number)
+                            else if (j.dataType == galrarix.Schema.Property.DataType.Decimal)
                                 j.value = galrarix.Library.Data.ValInt(i.value);
                             else if (j.dataType == galrarix.Schema.Property.DataType.Decimal)
                                 j.value = galrarix.Library.Data.ValDecimal(i.value);
