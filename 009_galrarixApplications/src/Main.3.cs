@@ -973,7 +973,7 @@ namespace galrarix.Applications
                 string serviceCode = "";
                 if (Logon())
                 {
-                    Localization localization = new Localization(_gateway.server.languages.LocalizationCreate());
+                    galrarix.Windows.Localization localization = new galrarix.Windows.Localization(_gateway.server.languages.LocalizationCreate());
                     PageReportViewer displayQuery = new PageReportViewer(_gateway, _userSessionID, serviceCode, localization);
 
                     Query.Publish.Item queryPublishItem = new Query.Publish.Item();
@@ -1073,7 +1073,7 @@ namespace galrarix.Applications
                     if (_gateway.MultipleSourcesActive())
                     {
                         galrarix.Windows.Lookup.Service serviceRequest = new galrarix.Windows.Lookup.Service(_gateway, _userSessionID, serviceCode, _localization);
-                        Localization localization = new Localization(_gateway.server.languages.LocalizationCreate());
+                        galrarix.Windows.Localization localization = new galrarix.Windows.Localization(_gateway.server.languages.LocalizationCreate());
                         serviceRequest.Text = localization.GetText("ServiceConnectionSelect");
 
                         if (serviceRequest.ShowDialog() != DialogResult.OK)
@@ -1119,7 +1119,7 @@ namespace galrarix.Applications
                     if (_gateway.MultipleSourcesActive())
                     {
                         galrarix.Windows.Lookup.Service serviceRequest = new galrarix.Windows.Lookup.Service(_gateway, _userSessionID, serviceCode, _localization);
-                        Localization localization = new Localization(_gateway.server.languages.LocalizationCreate());
+                        galrarix.Windows.Localization localization = new galrarix.Windows.Localization(_gateway.server.languages.LocalizationCreate());
                         serviceRequest.Text = localization.GetText("ServiceConnectionSelect");
 
                         if (serviceRequest.ShowDialog() != DialogResult.OK)

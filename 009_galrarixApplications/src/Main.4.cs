@@ -7,10 +7,8 @@ using galrarix.Windows;
 using System.Reflection;
 using System.ServiceProcess;
 
-using galrarix.Engine.Scheduler;
 using galrarix.Scheduler;
 
-using Gob = galrarix.Global.Objects;
 using galrarix.Types.Scheduler;
 
 namespace galrarix.Applications

@@ -1,17 +1,14 @@
 using Microsoft.VisualBasic;
-using galrarix.Types.Json;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.ServiceProcess;
 using System.Windows.Forms;
-using util = galrarix.Library.Util;
 using files = galrarix.Library.Files;
 using stringsClass = galrarix.Library.Strings;
 using galrarix.Types;
 using galrarix.Library;
 using galrarix.Debug;
-using galrarix.Types.Engine;
 
 namespace galrarix.Applications
 {
@@ -155,7 +152,7 @@ namespace galrarix.Applications
                             // '='. For example, "A=b=c" gives key "A" and value "b=c".
                             var v = stringsClass.MidZ(item, item.IndexOf("=") + 1, 100000).Trim();
 
-                            galrarix.Schema.GeneralList.Item i2 = new galrarix.Schema.GeneralList.Item(k, i);
+                            galrarix.Schema.GeneralList.Item i2 = new galrarix.Schema.GeneralList.Item(k, i, null);
                             i2.other = v;
                             parms.Add(i2);
                         }
@@ -231,7 +228,7 @@ namespace galrarix.Applications
                     serviceFileFolder = fileInstList.GetInstanceProgramDataIdFolder(newInstItem.IdNo) + "ClientSettings";
 
                 //install service
-                Install.JalranexServiceInstaller(newInstItem.IdNo);
+                Install.JalranexServiceInstaller(newInstItem.IdNo, Install.JalranexInstallerMode.Install, false);
 
                 //save in file may need to delete it first
                 try {

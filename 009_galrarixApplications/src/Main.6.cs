@@ -29,7 +29,7 @@ namespace galrarix.Applications
                 if (_gateway.MultipleSourcesActive())
                 {
                     galrarix.Windows.Lookup.Service service = new galrarix.Windows.Lookup.Service(_gateway, _userSessionID, serviceCode, _localization);
-                    Localization localization = new galrarix.Windows.Localization(_gateway.server.languages.LocalizationCreate());
+                    galrarix.Windows.Localization localization = new galrarix.Windows.Localization(_gateway.server.languages.LocalizationCreate());
                     service.Text = localization.GetText("ServiceConnectionSelect");
                     if (service.ShowDialog() != DialogResult.OK) { return; }
                     serviceCode = service.serviceCode;
@@ -76,11 +76,11 @@ namespace galrarix.Applications
                 App.siteSetupAllowRemote = true;
                 // siteSetupAllowRemote must be set before StartUp so that startup can use a remote
                 // connection.
-                if (!StartUp(true, false)) { return; }
+                if (!StartUp(true, false, false)) { return; }
                 if (Logon(true))
                 {
                     string serviceCode = "";
-                    Localization localization = new galrarix.Windows.Localization(_gateway.server.languages.LocalizationCreate());
+                    galrarix.Windows.Localization localization = new galrarix.Windows.Localization(_gateway.server.languages.LocalizationCreate());
                     if (_gateway.MultipleSourcesActive())
                     {
                         galrarix.Windows.Lookup.Service service = new galrarix.Windows.Lookup.Service(_gateway, _userSessionID, serviceCode, localization);
@@ -103,7 +103,7 @@ namespace galrarix.Applications
                         // again as text only to show it in the message.
                         if (Library.Data.ValDouble(_gateway.server.siteSetup.VersionGet(_userSessionID, serviceCode, true)) < 1)
                         {
-                            string v = _gateway.server.siteSetup.VersionGet(_userSessionID, serviceCode);
+                            string v = _gateway.server.siteSetup.VersionGet(_userSessionID, serviceCode, true);
                             MessageBox.Show(LanguageTextGet("VersionRemoteServiceNotSupported", "The Remote Service version doesn't support this functionality.") + "\r\n\r\n" + LanguageTextGet("Version", "Version") + ": " + v, LanguageTextGet("VersionHigherReq", "Higher version required"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
                             return;
                         }
@@ -120,10 +120,10 @@ namespace galrarix.Applications
                         if (WindowsSetupSetupTestMode() == false && sscn.Length > 0 && ssip.Length > 0 && sscn.Equals(myName, StringComparison.OrdinalIgnoreCase) && ssip.Equals(myip, StringComparison.OrdinalIgnoreCase) && ssId.Equals(myId, StringComparison.OrdinalIgnoreCase))
                         {
                             //The service is on this computer, so reconnect locally with the current user
-                            string username = _gateway.server.user.GetCurrentUserToken(_userSessionID);
+                            string username = _gateway.server.user.GetCurrentUserToken(_userSessionID, 20);
                             Shutdown();
                             string message = "Site Setup is trying to remote connect to a service on the same computer but something went wrong.\r\nTry disabling the Remote Connection and enable the Local Connection in Client Setup and try again.";
-                            if (!StartUp(true, true))
+                            if (!StartUp(true, true, false))
                             {
                                 MessageBox.Show(message, "Site Setup Connection error", MessageBoxButtons.OK, MessageBoxIcon.Error);
                                 return;
@@ -253,7 +253,7 @@ namespace galrarix.Applications
                 if (Logon(true))
                 {
                     string serviceCode = "";
-                    Localization localization = new galrarix.Windows.Localization(_gateway.server.languages.LocalizationCreate());
+                    galrarix.Windows.Localization localization = new galrarix.Windows.Localization(_gateway.server.languages.LocalizationCreate());
                     if (_gateway.MultipleSourcesActive())
                     {
                         galrarix.Windows.Lookup.Service service = new galrarix.Windows.Lookup.Service(_gateway, _userSessionID, serviceCode, localization);
@@ -340,7 +340,7 @@ namespace galrarix.Applications
                             {
                                 return;
                             }
-                            Library.Misc.ApplicationsLaunchWithArgs("", "", "/instancemanagement /runas");
+                            Library.Misc.ApplicationsLaunchWithArgs("", "", "/instancemanagement /runas", false, 0, true);
                             return;
                         }
 
@@ -491,7 +491,7 @@ namespace galrarix.Applications
                 if (!libraryTester.All()) { return false; }
 
                 galrarix.Windows.Tester windowTester = new galrarix.Windows.Tester();
-                if (!windowTester.All()) { return false; }
+                if (!windowTester.All(false)) { return false; }
 
                 return true;
             }
@@ -516,7 +516,7 @@ namespace galrarix.Applications
 
                 if (Logon())
                 {
-                    galrarix.Applications.Windows.PerformanceTesting perf = new galrarix.Applications.Windows.PerformanceTesting(_gateway, _userSessionID);
+                    PerformanceTesting perf = new PerformanceTesting(_gateway, _userSessionID);
                     perf.ShowDialog();
                 }
 
@@ -673,7 +673,7 @@ namespace galrarix.Applications
                 // args must hold at least two entries. A shorter array throws and is reported
                 // through the catch with exit code -1.
                 string productCode = args[1].Trim();
-                galrarix.Gateway.Core coreLocal = new galrarix.Gateway.Core();
+                galrarix.Core coreLocal = new galrarix.Core();
                 coreLocal.silentRunning = true;
                 string resultSettings;
                 if (!coreLocal.client.Startup(out resultSettings))
@@ -761,7 +761,7 @@ namespace galrarix.Applications
                 }
 
 
-                galrarix.Gateway.Core coreLocal = new galrarix.Gateway.Core();
+                galrarix.Core coreLocal = new galrarix.Core();
                 coreLocal.silentRunning = true;
                 string resultSettings;
                 if (!coreLocal.client.Startup(out resultSettings))

@@ -946,7 +946,7 @@ namespace galrarix.Applications
             }
         }
 
-        public bool ResolveValues(galrarix.Types.Query.Resolver.Sender sender,ref string resolveThisValue)
+        public static bool ResolveValues(galrarix.Types.Query.Resolver.Sender sender,ref string resolveThisValue)
         {
             if (resolveThisValue.Length == 0) return false;
 
