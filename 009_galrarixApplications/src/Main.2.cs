@@ -683,23 +683,23 @@ namespace galrarix.Applications
                 }
 
                 // load up user including an existing user if edit existing
-                User.Item userItem = null;
-                if (_gateway.server.siteSetup.UserListGet(_userSessionID, serviceCode, out User.List userList))
+                Types.User.Item userItem = null;
+                if (_gateway.server.siteSetup.UserListGet(_userSessionID, serviceCode, out Types.User.List userList))
                 {
-                    if (!userList.FindCode(userName, ref userItem))
+                    if (!userList.FindCode(userName, out userItem))
                     {
                         userItem = null;
                     }
                 }
 
                 // load up group and also an existing group if not skipped
-                UserGroup.List userGroupList = null;
-                UserGroup.Item groupItem = null;
+                Types.UserGroup.List userGroupList = null;
+                Types.UserGroup.Item groupItem = null;
                 if (_gateway.server.userGroups.GetList(_userSessionID, serviceCode, out userGroupList))
                 {
                     if (!userGroup.Equals(skipVal))
                     {
-                        if (!userGroupList.FindCode(userGroup, ref groupItem))
+                        if (!userGroupList.FindCode(userGroup, out groupItem))
                         {
                             if (userGroup.Length == 0 || userGroup.Equals("<default>", StringComparison.OrdinalIgnoreCase))
                             {
@@ -725,7 +725,7 @@ namespace galrarix.Applications
                         return false;
                     }
 
-                    userItem = new User.Item(Guid.NewGuid(), userName, "", Guid.Empty, false);
+                    userItem = new Types.User.Item(Guid.NewGuid(), userName, "", Guid.Empty, false);
                     if (groupItem != null)
                     {
                         userItem.groupID = groupItem.ID;
