@@ -431,7 +431,7 @@ namespace galrarix.Applications
 
                         if (App.instance.idNo.Length > 0) instanceInfo =  "/instance:" + App.instance.idNo + " ";
 
-                        System.Diagnostics.Process[] myProcesses = System.Diagnostics.Process.GetProcessesByName("md.Applications");
+                        System.Diagnostics.Process[] myProcesses = System.Diagnostics.Process.GetProcessesByName("galrarix.Applications");
 
                         if (myProcesses.Length > 0)
                         {
