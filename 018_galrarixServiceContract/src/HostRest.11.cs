@@ -20,6 +20,7 @@ using galrarix.Types.Table;
 
 namespace galrarix.Service.Contract
 {
+	using User = galrarix.Types.User;
     public partial class HostRest : IDisposable
     {
         #region Stream _IndexOld(string errorMessage)
@@ -115,7 +116,7 @@ namespace galrarix.Service.Contract
                     if (!App.windowsAuth && !serviceFailedStart && Library.UrlBaseAddressGet().StartsWith("https://", StringComparison.OrdinalIgnoreCase))
                     {
                         RestEntryDetails entryDetails = new RestEntryDetails(this._sessionList);
-                        Library.QueryDetailsStatus entryDetailsStatus = Library.EntryDetailsGet(_core: _core, details: entryDetails, forceFail: false, allowAccessCode: false, allowTwoFactorCode: false, ignorePromptSuppressSetting: true);
+                        Library.QueryDetailsStatus entryDetailsStatus = Library.EntryDetailsGet(_core, entryDetails, false, false, false, true);
                         switch (entryDetailsStatus)
                         {
                             case Library.QueryDetailsStatus.SignInRequired: return UserSessionCheck(this._core, Library.UrlBaseAddressGet(), entryDetails.security);
@@ -144,8 +145,6 @@ namespace galrarix.Service.Contract
         /// Index pages
         /// </summary>
         #region Stream Index()
-        [OperationContractAttribute]
-        [WebGet(UriTemplate = "*", BodyStyle = WebMessageBodyStyle.Bare)]
         public Stream Index()
         {
             #if (!DEBUG)
@@ -235,8 +234,6 @@ namespace galrarix.Service.Contract
         /// Test
         /// </summary>
         #region string Test()
-        [OperationContract]
-        [WebGet(UriTemplate = "/Test", BodyStyle = WebMessageBodyStyle.Bare)]
         public string Test()
         {
             WebOperationContext.Current.OutgoingResponse.ContentType = "text/html";
@@ -249,8 +246,6 @@ namespace galrarix.Service.Contract
         /// Ping
         /// </summary>
         #region string Ping()
-        [OperationContract]
-        [WebGet(UriTemplate = "/Ping", BodyStyle = WebMessageBodyStyle.Bare)]
         public Stream Ping()
         {
             return MessageInfo("Ping", Library.UrlParamValueGet("buffer", DateTime.Now.ToString()), "");
@@ -262,8 +257,6 @@ namespace galrarix.Service.Contract
         /// Dummy
         /// </summary>
         #region string Dummy()
-        [OperationContract]
-        [WebGet(UriTemplate = "/Dummy/", BodyStyle = WebMessageBodyStyle.Bare)]
         public string Dummy()
         {
             WebOperationContext.Current.OutgoingResponse.ContentType = "text/html";
@@ -276,8 +269,6 @@ namespace galrarix.Service.Contract
         /// PageEcho
         /// </summary>
         #region Stream PageEcho()
-        [OperationContract]
-        [WebGet(UriTemplate = "/PageEcho/", BodyStyle = WebMessageBodyStyle.Bare)]
         public Stream PageEcho()
         {
             WebOperationContext.Current.OutgoingResponse.ContentType = "text/html";
@@ -304,8 +295,6 @@ namespace galrarix.Service.Contract
         /// </summary>
         #region Stream InstallClient2()
         // Client Install page v2
-        [OperationContract]
-        [WebGet(UriTemplate = "/InstallClient", BodyStyle = WebMessageBodyStyle.Bare)]
         public Stream InstallClient2()
         {
             return InstallClient();
@@ -317,8 +306,6 @@ namespace galrarix.Service.Contract
         /// InstallClient v2
         /// </summary>
         #region Stream InstallClient()
-        [OperationContract]
-        [WebGet(UriTemplate = "/InstallClient/*", BodyStyle = WebMessageBodyStyle.Bare)]
         public Stream InstallClient()
         {
             #if (!DEBUG)
@@ -412,8 +399,6 @@ namespace galrarix.Service.Contract
         /// This handles command packets
         /// </summary>
         #region Stream CommandPacket(Stream postData)
-        [OperationContract]
-        [WebInvoke(UriTemplate = "/CommandPacket", Method = "POST", BodyStyle = WebMessageBodyStyle.Bare, RequestFormat = WebMessageFormat.Xml)]
         public Stream CommandPacket(Stream postData)
         {
             #region variables
@@ -509,7 +494,7 @@ namespace galrarix.Service.Contract
                                 {
                                     galrarix.SellarenlisedQuery.Table.Item fullTable = tableItem.SellarenlisedTableGet() as galrarix.SellarenlisedQuery.Table.Item;
 
-                                    if (!mqDatabaseItem.TableResyncCoreMemory(fullTable: fullTable, forceFail: true, errorMessage: out errorMessage))
+                                    if (!mqDatabaseItem.TableResyncCoreMemory(fullTable, true, out errorMessage))
                                     {
                                         return MessageError(errorMessage, "");
                                     }
@@ -517,7 +502,7 @@ namespace galrarix.Service.Contract
                             }
                             else
                             {
-                                if (!mqDatabaseItem.TableResyncCoreMemory(fullTable: syncPacket.mqTableItem, forceFail: false, errorMessage: out errorMessage))
+                                if (!mqDatabaseItem.TableResyncCoreMemory(syncPacket.mqTableItem, false, out errorMessage))
                                 {
                                     return MessageError(errorMessage, "");
                                 }
@@ -574,7 +559,7 @@ namespace galrarix.Service.Contract
                             userPassword = "";
                         }
 
-                        if (this._core.server.user.SessionCreate(userCode, userPassword, 15, App.AppID.ConnCloud_SellarenlisedQuery, "", "", "", out userAccount))
+                        if (this._core.server.user.SessionCreate(userCode, userPassword, 15, App.AppID.CacheDataProvider, "", "", "", out userAccount))
                         {
                             userSessionId = userAccount.userSessionID;
                         }
@@ -615,7 +600,7 @@ namespace galrarix.Service.Contract
                         {
                         }
 
-                        if (!mqDictionaryItem.DatabaseResyncCoreMemory(loginSessionId: userSessionId, addingDatabase: Create, deletingDatabase: dbDelete, hasChangeToTables: changesToTables, errorMessage: out errorMessage))
+                        if (!mqDictionaryItem.DatabaseResyncCoreMemory(userSessionId, Create, dbDelete, changesToTables, out errorMessage))
                         {
                             return MessageError(errorMessage, "");
                         }
@@ -641,8 +626,6 @@ namespace galrarix.Service.Contract
         /// </summary>
         #region Stream ConvertToPDF2()
         // Prince v2
-        [OperationContract]
-        [WebGet(UriTemplate = "/ConvertToPDF/", BodyStyle = WebMessageBodyStyle.Bare)]
         public Stream ConvertToPDF2()
         {
             return ConvertToPDF();
@@ -650,8 +633,6 @@ namespace galrarix.Service.Contract
         #endregion
 
         #region Stream ConvertToPDF()
-        [OperationContract]
-        [WebGet(UriTemplate = "/ConvertToPDF", BodyStyle = WebMessageBodyStyle.Bare)]
         public Stream ConvertToPDF()
         {
             #region variables
@@ -812,7 +793,7 @@ namespace galrarix.Service.Contract
                     {
                     }
 
-                    if ((Client.Settings.EnvironmentService.serviceItem.channel.authentication == galrarix.Types.Channel.Item.Authentication.Kerberos) || (Client.Settings.EnvironmentService.serviceItem.channel.authentication == galrarix.Types.Channel.Item.Authentication.Ntlm) || (Client.Settings.EnvironmentService.serviceItem.channel.authentication == galrarix.Types.Channel.Item.Authentication.Windows))
+                    if ((Client.Settings.EnvironmentService.serviceItem.channel.authentication == galrarix.Types.Channel.Item.Authentication.Kerberos) || (Client.Settings.EnvironmentService.serviceItem.channel.authentication == galrarix.Types.Channel.Item.Authentication.NTLM) || (Client.Settings.EnvironmentService.serviceItem.channel.authentication == galrarix.Types.Channel.Item.Authentication.Windows))
                     {
                         return MessageError("ConvertToPDF", "The PDF output can not be used with NTLM, Kerberos or Windows authentication, change to Default or Basic in Client Setup");
                     }
@@ -927,7 +908,7 @@ namespace galrarix.Service.Contract
 
             // Validate
             RestEntryDetails entryDetails = new RestEntryDetails(this._sessionList);
-            var queryDetailsStatus = Library.EntryDetailsGet(this._core, entryDetails, forceFail: false, allowAccessCode: false, allowTwoFactorCode: false, ignorePromptSuppressSetting: true);
+            var queryDetailsStatus = Library.EntryDetailsGet(this._core, entryDetails, false, false, false, true);
             switch (queryDetailsStatus)
             {
                 case Library.QueryDetailsStatus.SignInRequired: return UserSessionCheck(this._core, entryDetails.baseURL, entryDetails.security);

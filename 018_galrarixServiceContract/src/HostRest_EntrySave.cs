@@ -66,10 +66,6 @@ namespace galrarix.Service.Contract
 
 		/// <summary>Deletes a history item for Writeback</summary>
 		/// <returns>A Stream.</returns>
-		[System.ServiceModel.OperationContract]
-		[System.ServiceModel.Web.WebGet(
-			UriTemplate = "/EntryFormHistoryDelete/",
-			BodyStyle = System.ServiceModel.Web.WebMessageBodyStyle.Bare)]
 		public System.IO.Stream EntryFormHistoryDelete2()
 		{
 			return EntryFormHistoryDelete();
@@ -77,10 +73,6 @@ namespace galrarix.Service.Contract
 
 		/// <summary>Deletes a history item for Writeback</summary>
 		/// <returns>A Stream.</returns>
-		[System.ServiceModel.OperationContract]
-		[System.ServiceModel.Web.WebGet(
-			UriTemplate = "/EntryFormHistoryDelete",
-			BodyStyle = System.ServiceModel.Web.WebMessageBodyStyle.Bare)]
 		public System.IO.Stream EntryFormHistoryDelete()
 		{
 			galrarix.Service.Contract.RestEntryDetails edt = null;
@@ -103,7 +95,7 @@ namespace galrarix.Service.Contract
 					default:
 						return Strings.ConvertToStream(_EntryFormResponse(edt, jsonResponse, edt.errorMessage));
 				}
-				Int32 historyId = ValInt(Library.UrlParamValueGet("historyId", edt.postCollection, "-1", true));
+				Int32 historyId = Data.ValInt(Library.UrlParamValueGet("historyId", edt.postCollection, "-1", true));
 				connX = new ItemDetails(_core.product.GetSystem().connectionTemplate.GetPrimaryConnection()).CreateInstance();
 				string sqlDeleteHistoryRows = "DELETE FROM " + (connX.IsPostgreSQL ? "\"public\"" : "") + ".\"mdReportRows\" WHERE \"ID\" =" + historyId.ToString() + " AND \"Category\" = 93001";
 				Access.Open(connX);
@@ -121,10 +113,6 @@ namespace galrarix.Service.Contract
 
 		/// <summary>Gets details of a history item for Writeback</summary>
 		/// <returns>A Stream.</returns>
-		[System.ServiceModel.OperationContract]
-		[System.ServiceModel.Web.WebGet(
-			UriTemplate = "/EntryFormHistory/",
-			BodyStyle = System.ServiceModel.Web.WebMessageBodyStyle.Bare)]
 		public System.IO.Stream EntryFormHistory2()
 		{
 			return EntryFormHistory();
@@ -132,10 +120,6 @@ namespace galrarix.Service.Contract
 
 		/// <summary>Gets details of a history item for Writeback</summary>
 		/// <returns>A Stream.</returns>
-		[System.ServiceModel.OperationContract]
-		[System.ServiceModel.Web.WebGet(
-			UriTemplate = "/EntryFormHistory",
-			BodyStyle = System.ServiceModel.Web.WebMessageBodyStyle.Bare)]
 		public System.IO.Stream EntryFormHistory()
 		{
 			galrarix.Service.Contract.RestEntryDetails edt = null;
@@ -174,7 +158,7 @@ namespace galrarix.Service.Contract
 					default:
 						return Strings.ConvertToStream(_EntryFormResponse(edt, jsonResponse, edt.errorMessage));
 				}
-				Int32 historyId = ValInt(Library.UrlParamValueGet("historyId", edt.postCollection, "-1", true));
+				Int32 historyId = Data.ValInt(Library.UrlParamValueGet("historyId", edt.postCollection, "-1", true));
 				sqlRow = "";
 				connX = new ItemDetails(_core.product.GetSystem().connectionTemplate.GetPrimaryConnection()).CreateInstance();
 				if (connX.IsPostgreSQL)
@@ -223,7 +207,7 @@ namespace galrarix.Service.Contract
 					if (rsRow.Read())
 					{
 						int _i = 0; rowFound = true;
-						_EntryFormHistoryParam(ref jsonResponse, "historyId", ValInt(rsRow.GetValue(_i++)).ToString());
+						_EntryFormHistoryParam(ref jsonResponse, "historyId", Data.ValInt(rsRow.GetValue(_i++)).ToString());
 						_EntryFormHistoryParam(ref jsonResponse, "status", FormatObject(rsRow.GetValue(_i++)));
 						_EntryFormHistoryParam(ref jsonResponse, "mode", FormatObject(rsRow.GetValue(_i++)));
 						_EntryFormHistoryParam(ref jsonResponse, "productCode", FormatObject(rsRow.GetValue(_i++)));
@@ -232,9 +216,9 @@ namespace galrarix.Service.Contract
 						_EntryFormHistoryParam(ref jsonResponse, "batchId", FormatObject(rsRow.GetValue(_i++)));
 						_EntryFormHistoryParam(ref jsonResponse, "startDateTimeUtc", SqlDateTimeUtc(rsRow.GetValue(_i++), true).Replace("'", "\""));
 						_EntryFormHistoryParam(ref jsonResponse, "finishDateTimeUtc", SqlDateTimeUtc(rsRow.GetValue(_i++), true).Replace("'", "\""));
-						_EntryFormHistoryParam(ref jsonResponse, "seconds", ValInt(rsRow.GetValue(_i++)).ToString());
-						_EntryFormHistoryParam(ref jsonResponse, "recordCount", ValInt(rsRow.GetValue(_i++)).ToString());
-						_EntryFormHistoryParam(ref jsonResponse, "recordsAffected", ValInt(rsRow.GetValue(_i++)).ToString());
+						_EntryFormHistoryParam(ref jsonResponse, "seconds", Data.ValInt(rsRow.GetValue(_i++)).ToString());
+						_EntryFormHistoryParam(ref jsonResponse, "recordCount", Data.ValInt(rsRow.GetValue(_i++)).ToString());
+						_EntryFormHistoryParam(ref jsonResponse, "recordsAffected", Data.ValInt(rsRow.GetValue(_i++)).ToString());
 						_EntryFormHistoryParam(ref jsonResponse, "uniqueId", FormatObject(rsRow.GetValue(_i++)));
 						_EntryFormHistoryParam(ref jsonResponse, "userName", FormatObject(rsRow.GetValue(_i++)));
 						string tempVal = FormatObject(rsRow.GetValue(_i++));
@@ -279,11 +263,6 @@ namespace galrarix.Service.Contract
 		/// <param name="postData">The data.</param>
 		/// <returns>The response json</returns>
 		///.......................................................
-		[System.ServiceModel.OperationContract]
-		[System.ServiceModel.Web.WebInvoke(UriTemplate = "/EntryFormHistoryPost/",
-			Method = "POST",
-			BodyStyle = System.ServiceModel.Web.WebMessageBodyStyle.Bare,
-			RequestFormat = System.ServiceModel.Web.WebMessageFormat.Xml)]
 		public System.IO.Stream EntryFormHistoryPost2(System.IO.Stream postData)
 		{
 			return EntryFormHistoryPost(postData);
@@ -292,11 +271,6 @@ namespace galrarix.Service.Contract
 		/// <param name="postData">The data.</param>
 		/// <returns>The response json</returns>
 		///.......................................................
-		[System.ServiceModel.OperationContract]
-		[System.ServiceModel.Web.WebInvoke(UriTemplate = "/EntryFormHistoryPost",
-			Method = "POST",
-			BodyStyle = System.ServiceModel.Web.WebMessageBodyStyle.Bare,
-			RequestFormat = System.ServiceModel.Web.WebMessageFormat.Xml)]
 		public System.IO.Stream EntryFormHistoryPost(System.IO.Stream postData)
 		{
 			galrarix.Service.Contract.RestEntryDetails edt = null;
@@ -338,7 +312,7 @@ namespace galrarix.Service.Contract
 				wb.HistoryConfigGet("ASYNC_WAIT");
 				wb.HistoryStart(h);
 				redirectUrl = edt.baseURL.Replace("/EntryFormHistoryPost", "/EntryFormPost");
-				redirectUrl = redirectUrl + "&serviceAsync=" + galrarix.Constants.App.processID.ToString(); //cheeky self auth
+				redirectUrl = redirectUrl + "&serviceAsync=" + galrarix.App.processID.ToString(); //cheeky self auth
 				redirectUrl = redirectUrl + "&historyId=" + h.rowID.ToString();
 				jsonResponse = jsonResponse.Replace(":-1", ":" + h.rowID.ToString());
 				try
@@ -363,40 +337,24 @@ namespace galrarix.Service.Contract
 		/// <param name="postData">The data.</param>
 		/// <returns>The response html</returns>
 		///.............................................................
-		[System.ServiceModel.OperationContract]
-		[System.ServiceModel.Web.WebInvoke(UriTemplate = "/EntryFormPost",
-			Method = "POST",
-			BodyStyle = System.ServiceModel.Web.WebMessageBodyStyle.Bare,
-			RequestFormat = System.ServiceModel.Web.WebMessageFormat.Json)]
 		public System.IO.Stream EntryFormPost2(System.IO.Stream postData)
 		{
 			return this._EntryFormPost(postData, EntryFormPostMode.Post);
 		}
 
 		/// <summary>EntryFormPost.</summary>
-		[System.ServiceModel.OperationContract]
-		[System.ServiceModel.Web.WebInvoke(UriTemplate = "/EntryFormPost/",
-			Method = "POST",
-			BodyStyle = System.ServiceModel.Web.WebMessageBodyStyle.Bare,
-			RequestFormat = System.ServiceModel.Web.WebMessageFormat.Json)]
 		public System.IO.Stream EntryFormPost(System.IO.Stream postData)
 		{
 			return this._EntryFormPost(postData, EntryFormPostMode.Post);
 		}
 
 		/// <summary>EntryFormSimpleUpdate.</summary>
-		[System.ServiceModel.OperationContract]
-		[System.ServiceModel.Web.WebGet(UriTemplate = "/EntryFormSimpleUpdate",
-		 BodyStyle = System.ServiceModel.Web.WebMessageBodyStyle.Bare)]
 		public System.IO.Stream EntryFormSimpleUpdate2()
 		{
 			return this.EntryFormSimpleUpdate();
 		}
 
 		/// <summary>EntryFormSimpleUpdate.</summary>
-		[System.ServiceModel.OperationContract]
-		[System.ServiceModel.Web.WebGet(UriTemplate = "/EntryFormSimpleUpdate/",
-			BodyStyle = System.ServiceModel.Web.WebMessageBodyStyle.Bare)]
 		public System.IO.Stream EntryFormSimpleUpdate()
 		{
 			System.IO.Stream rawResponse = null;
@@ -492,11 +450,6 @@ namespace galrarix.Service.Contract
 		/// <param name="postData">The data.</param>
 		/// <returns>The response html</returns>
 		///.........................................................
-		[System.ServiceModel.OperationContract]
-		[System.ServiceModel.Web.WebInvoke(UriTemplate = "/EntryFormDelete",
-			Method = "POST",
-			BodyStyle = System.ServiceModel.Web.WebMessageBodyStyle.Bare,
-			RequestFormat = System.ServiceModel.Web.WebMessageFormat.Xml)]
 		public System.IO.Stream EntryFormDelete2(System.IO.Stream postData)
 		{
 			return this._EntryFormPost(postData, EntryFormPostMode.Delete);
@@ -505,11 +458,6 @@ namespace galrarix.Service.Contract
 		/// <param name="postData">The data.</param>
 		/// <returns>The response html</returns>
 		///.........................................................
-		[System.ServiceModel.OperationContract]
-		[System.ServiceModel.Web.WebInvoke(UriTemplate = "/EntryFormDeletePost",
-			Method = "POST",
-			BodyStyle = System.ServiceModel.Web.WebMessageBodyStyle.Bare,
-			RequestFormat = System.ServiceModel.Web.WebMessageFormat.Xml)]
 		public System.IO.Stream EntryFormDeletePost2(System.IO.Stream postData)
 		{
 			return this._EntryFormPost(postData, EntryFormPostMode.Delete);
@@ -518,11 +466,6 @@ namespace galrarix.Service.Contract
 		/// <param name="postData">The data.</param>
 		/// <returns>The response html</returns>
 		///.........................................................
-		[System.ServiceModel.OperationContract]
-		[System.ServiceModel.Web.WebInvoke(UriTemplate = "/EntryFormDeletePost/",
-			Method = "POST",
-			BodyStyle = System.ServiceModel.Web.WebMessageBodyStyle.Bare,
-			RequestFormat = System.ServiceModel.Web.WebMessageFormat.Xml)]
 		public System.IO.Stream EntryFormDeletePost(System.IO.Stream postData)
 		{
 			return this._EntryFormPost(postData, EntryFormPostMode.Delete);
@@ -531,11 +474,6 @@ namespace galrarix.Service.Contract
 		/// <param name="postData">The data.</param>
 		/// <returns>The response html</returns>
 		///........................................................
-		[System.ServiceModel.OperationContract]
-		[System.ServiceModel.Web.WebInvoke(UriTemplate = "/EntryFormDelete/",
-			Method = "POST",
-			BodyStyle = System.ServiceModel.Web.WebMessageBodyStyle.Bare,
-			RequestFormat = System.ServiceModel.Web.WebMessageFormat.Xml)]
 		public System.IO.Stream EntryFormDelete(System.IO.Stream postData)
 		{
 			return this._EntryFormPost(postData, EntryFormPostMode.Delete);
@@ -547,11 +485,6 @@ namespace galrarix.Service.Contract
 		/// <param name="postData">The data.</param>
 		/// <returns>The response html</returns>
 		///.............................................................
-		[System.ServiceModel.OperationContract]
-		[System.ServiceModel.Web.WebInvoke(UriTemplate = "/EntryFormDeleteKey",
-			Method = "POST",
-			BodyStyle = System.ServiceModel.Web.WebMessageBodyStyle.Bare,
-			RequestFormat = System.ServiceModel.Web.WebMessageFormat.Xml)]
 		public System.IO.Stream EntryFormDeleteKey2(System.IO.Stream postData)
 		{
 			return this._EntryFormPost(postData, EntryFormPostMode.DeleteKey);
@@ -560,11 +493,6 @@ namespace galrarix.Service.Contract
 		/// <param name="postData">The data.</param>
 		/// <returns>The response html</returns>
 		///.............................................................
-		[System.ServiceModel.OperationContract]
-		[System.ServiceModel.Web.WebInvoke(UriTemplate = "/EntryFormDeleteKeyPost",
-			Method = "POST",
-			BodyStyle = System.ServiceModel.Web.WebMessageBodyStyle.Bare,
-			RequestFormat = System.ServiceModel.Web.WebMessageFormat.Xml)]
 		public System.IO.Stream EntryFormDeleteKeyPost2(System.IO.Stream postData)
 		{
 			return this._EntryFormPost(postData, EntryFormPostMode.DeleteKey);
@@ -573,11 +501,6 @@ namespace galrarix.Service.Contract
 		/// <param name="postData">The data.</param>
 		/// <returns>The response html</returns>
 		///.............................................................
-		[System.ServiceModel.OperationContract]
-		[System.ServiceModel.Web.WebInvoke(UriTemplate = "/EntryFormDeleteKeyPost/",
-			Method = "POST",
-			BodyStyle = System.ServiceModel.Web.WebMessageBodyStyle.Bare,
-			RequestFormat = System.ServiceModel.Web.WebMessageFormat.Xml)]
 		public System.IO.Stream EntryFormDeleteKeyPost(System.IO.Stream postData)
 		{
 			return this._EntryFormPost(postData, EntryFormPostMode.DeleteKey);
@@ -586,29 +509,18 @@ namespace galrarix.Service.Contract
 		/// <param name="postData">The data.</param>
 		/// <returns>The response html</returns>
 		///.............................................................
-		[System.ServiceModel.OperationContract]
-		[System.ServiceModel.Web.WebInvoke(UriTemplate = "/EntryFormDeleteKey/",
-			Method = "POST",
-			BodyStyle = System.ServiceModel.Web.WebMessageBodyStyle.Bare,
-			RequestFormat = System.ServiceModel.Web.WebMessageFormat.Xml)]
 		public System.IO.Stream EntryFormDeleteKey(System.IO.Stream postData)
 		{
 			return this._EntryFormPost(postData, EntryFormPostMode.DeleteKey);
 		}
 
 		/// <summary>EntryFormSimpleDeleteKey.</summary>
-		[System.ServiceModel.OperationContract]
-		[System.ServiceModel.Web.WebGet(UriTemplate = "/EntryFormSimpleDeleteKey",
-		 BodyStyle = System.ServiceModel.Web.WebMessageBodyStyle.Bare)]
 		public System.IO.Stream EntryFormSimpleDeleteKey2()
 		{
 			return this.EntryFormSimpleDeleteKey();
 		}
 
 		/// <summary>EntryFormSimpleDeleteKey.</summary>
-		[System.ServiceModel.OperationContract]
-		[System.ServiceModel.Web.WebGet(UriTemplate = "/EntryFormSimpleDeleteKey/",
-			BodyStyle = System.ServiceModel.Web.WebMessageBodyStyle.Bare)]
 		public System.IO.Stream EntryFormSimpleDeleteKey()
 		{
 			System.IO.Stream rawResponse = null;

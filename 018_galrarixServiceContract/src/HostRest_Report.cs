@@ -20,7 +20,6 @@ namespace galrarix.Service.Contract
         /// <summary>
         /// Run a Report
         /// </summary>
-        [OperationContract, WebGet(UriTemplate = "/Report/", BodyStyle = WebMessageBodyStyle.Bare)]
         //.............................................
         public System.IO.Stream Report()
             {
@@ -153,7 +152,7 @@ namespace galrarix.Service.Contract
                         galrarix.Query.Publish.Report.DefaultType reportType = restQueryDetails.publishItem.report.defaultType;
 
                         // Cant perform a Writeback when in GridBasedExcel so force the type and log the type forced in the defaultTypeExt
-                        if (restQueryDetails.isWriteBackMode && reportType != galrarix.Query.Publish.Report.DefaultType.SilvelightExcel)
+                        if (restQueryDetails.isWriteBackMode && reportType != galrarix.Query.Publish.Report.DefaultType.SilverLight)
                         {
                             reportType = galrarix.Query.Publish.Report.DefaultType.Table;
                             restQueryDetails.publishItem.report.defaultTypeExt = "TableGrid";
@@ -227,11 +226,11 @@ namespace galrarix.Service.Contract
                             switch (rtype.ToLower().Trim())
                                 {
                                 case "silverlight":
-                                    reportType = galrarix.Query.Publish.Report.DefaultType.SilvelightExcel;
+                                    reportType = galrarix.Query.Publish.Report.DefaultType.SilverLight;
                                     break;
 
                                 case "tablesilverlight":
-                                    reportType = galrarix.Query.Publish.Report.DefaultType.SilvelightExcel;
+                                    reportType = galrarix.Query.Publish.Report.DefaultType.SilverLight;
                                     break;
 
                                 case "excel":
@@ -536,7 +535,7 @@ namespace galrarix.Service.Contract
 
                         if (Library.UrlParamValueGet("prepareAs", restQueryDetails.postCollection, "", true).Contains("PDF"))
                             {
-                            if (!typeIsCustomHtmlReport && reportType == galrarix.Query.Publish.Report.DefaultType.Table || reportType == galrarix.Query.Publish.Report.DefaultType.SilvelightExcel)
+                            if (!typeIsCustomHtmlReport && reportType == galrarix.Query.Publish.Report.DefaultType.Table || reportType == galrarix.Query.Publish.Report.DefaultType.SilverLight)
                                 {
                                 reportType = galrarix.Query.Publish.Report.DefaultType.TableBasic;
                                 }
@@ -692,7 +691,7 @@ namespace galrarix.Service.Contract
                                 reconnectURL = Library.RedirectBaseURL(restQueryDetails.baseURL, "Pivot", "query=" + EncUrl(restQueryDetails.queryCode), true);
                                 break;
                                 }
-                            case galrarix.Query.Publish.Report.DefaultType.SilvelightExcel:
+                            case galrarix.Query.Publish.Report.DefaultType.SilverLight:
                                 {
                                 reconnectURL = Library.RedirectBaseURL(restQueryDetails.baseURL, "TableSilverlight", "query=" + EncUrl(restQueryDetails.queryCode), true);
                                 break;
@@ -772,7 +771,7 @@ namespace galrarix.Service.Contract
                                                        tableTitle +
                                                        "</table>\r\n";
                                     }
-                                else if (restQueryDetails.overrideBackgroundColor.Length == 0 && restQueryDetails.publishItem.report.backcolorTitle == galrarix.Query.Publish.Color.Default && restQueryDetails.publishItem.report.backcolor == galrarix.Query.Publish.Color.BackTransparent)
+                                else if (restQueryDetails.overrideBackgroundColor.Length == 0 && restQueryDetails.publishItem.report.backcolorTitle == galrarix.Query.Publish.Color.Default && restQueryDetails.publishItem.report.backcolor == galrarix.Query.Publish.Color.Default)
                                     {
                                     promptTitleLabel = "<table id='promptTitleSection' class=\"prompt_title\" width='" + promptWidth + "' style=\"margin: {_topMargin} 0 0 0; border-style:none;\">\r\n" +
                                                        tableTitle +
@@ -865,7 +864,7 @@ namespace galrarix.Service.Contract
                                     }
                                 }
 
-                            if (restQueryDetails.publishItem.report.backcolor == galrarix.Query.Publish.Color.Default || restQueryDetails.publishItem.report.backcolor == galrarix.Query.Publish.Color.ReportDefault)
+                            if (restQueryDetails.publishItem.report.backcolor == galrarix.Query.Publish.Color.Default || restQueryDetails.publishItem.report.backcolor == galrarix.Query.Publish.Color.Default)
                                 {
                                 prompts += "<form class=\"" + customPromptClass + "\" id=\"promptForm\" autocomplete='off' style=\"" + customPromptStyle + "background:#F7F7F7;" + customPromptStyle + "\" data-role='scroller' data-elastic='false' >\r\n";
                                 }
@@ -902,7 +901,7 @@ namespace galrarix.Service.Contract
                                 if (filterItem.name.Length != 0 )
                                     {
 
-                                    if (filterItem.attributes.behaviour == galrarix.Query.Command.FilterBehaviour.ShowHidePrompts)
+                                    if (filterItem.attributes.behaviour == galrarix.Query.Command.FilterBehaviour.None)
                                         { 
                                         hideFilterPrompt = true;
 
@@ -1025,7 +1024,7 @@ namespace galrarix.Service.Contract
                                         filterValue2 = galrarix.Query.Library.Filter.ResolveRelativeDatesAndPeriods(filterItem, filterValue2, restQueryDetails.security.cultureCode);
                                         }
 
-                                    if (filterItem.attributes.behaviour != Query.Command.FilterBehaviour.ShowHidePrompts)
+                                    if (filterItem.attributes.behaviour != Query.Command.FilterBehaviour.None)
                                         {
                                         if (filterValue.Contains("{@") && filterValue.Contains("}"))
                                             {
@@ -1095,7 +1094,7 @@ namespace galrarix.Service.Contract
                                     galrarix.Schema.Field.CalDataType dataType = galrarix.Query.Library.Filter.GetDataType(filterItem);
                                     switch (dataType)
                                         {
-                                        case Library.Caldatatypedate:
+                                        case galrarix.Schema.Field.CalDataType.Date:
                                             if (!filterItem.attributes.SubQueryActive())
                                                 {
                                                 link = Library.RedirectBaseURL(reconnectURL, "LookupDate", "", false);
@@ -1108,8 +1107,7 @@ namespace galrarix.Service.Contract
                                                 }
                                             break;
 
-                                        case Library.Caldatatypedatetime:
-                                        case Library.Caldatatypedatetimetick:
+                                        case galrarix.Schema.Field.CalDataType.DateTime:
                                             if (!filterItem.attributes.SubQueryActive())
                                                 {
                                                 link = Library.RedirectBaseURL(reconnectURL, "LookupDate", "", false);
@@ -1523,7 +1521,7 @@ namespace galrarix.Service.Contract
                                                 // -- Save Logic --
                                                 galrarix.Query.Command.Item saveFilter = restQueryDetails.publishItem.queryItem.Clone();
 
-                                                saveFilter.mode = galrarix.Query.Command.QueryMode.Lookup;
+                                                saveFilter.mode = galrarix.Query.QueryMode.Lookup;
 
                                                 saveFilter.output.Clear();
 
@@ -1825,7 +1823,7 @@ namespace galrarix.Service.Contract
                                                     // -- Save Logic --
                                                     galrarix.Query.Command.Item saveFilter = restQueryDetails.publishItem.queryItem.Clone();
 
-                                                    saveFilter.mode = galrarix.Query.Command.QueryMode.Lookup;
+                                                    saveFilter.mode = galrarix.Query.QueryMode.Lookup;
 
                                                     saveFilter.output.Clear();
 
@@ -2406,7 +2404,7 @@ namespace galrarix.Service.Contract
                             reportPromptSchema = reportPromptSchema.Replace("/*_promptCollapseByDefault*/", "PromptsExpandCollapse();");
                             }
 
-                        if (reportType == galrarix.Query.Publish.Report.DefaultType.SilvelightExcel)
+                        if (reportType == galrarix.Query.Publish.Report.DefaultType.SilverLight)
                             {
                             reportPromptSchema = reportPromptSchema.Replace("{_silverlightMode}", "true");
                             }
@@ -2460,7 +2458,7 @@ namespace galrarix.Service.Contract
                             {
                             case galrarix.Query.Publish.Report.DefaultType.Table:
                             case galrarix.Query.Publish.Report.DefaultType.TableBasic:
-                            case galrarix.Query.Publish.Report.DefaultType.SilvelightExcel:
+                            case galrarix.Query.Publish.Report.DefaultType.SilverLight:
                                 {
                                 if (!restQueryDetails.publishItem.report.showPrompts)
                                     { 
@@ -2686,7 +2684,7 @@ namespace galrarix.Service.Contract
                                 reportPromptSchema = reportPromptSchema.Replace("{_promptHeight}", reportAreaHeight);
                                 break;
                                 }
-                            case galrarix.Query.Publish.Report.DefaultType.SilvelightExcel:
+                            case galrarix.Query.Publish.Report.DefaultType.SilverLight:
                                 {
                                 if (restQueryDetails.publishItem.silverLight.height > 0 && restQueryDetails.overrideHeight.Length == 0)
                                     {
@@ -2829,7 +2827,7 @@ namespace galrarix.Service.Contract
                                 case galrarix.Query.Publish.Report.DefaultType.Atom:
                                     return MessageError("Atom not supported with prompts yet", "");
 
-                                case galrarix.Query.Publish.Report.DefaultType.SilvelightExcel:
+                                case galrarix.Query.Publish.Report.DefaultType.SilverLight:
                                     return TableSilverlight();
                                 }
 
@@ -2843,7 +2841,7 @@ namespace galrarix.Service.Contract
                                 {
                                 if (!Library.QueryDataGet(_core, restQueryDetails, true, false))
                                     {
-                                    if (restQueryDetails.publishItem.queryItem.status != null && restQueryDetails.publishItem.queryItem.status.category == galrarix.Query.Status.Category.InvalidArgument)
+                                    if (restQueryDetails.publishItem.queryItem.status != null && restQueryDetails.publishItem.queryItem.status.category == galrarix.Query.Status.Category.InvalidFilterValue)
                                         {
                                         return MessageInfo(_core.localization.GetTextLang("FilterValueInvalid", restQueryDetails.languageCode), restQueryDetails.errorMessage, "");
                                         }

@@ -19,7 +19,7 @@ namespace galrarix.Service.Contract
 					string lookupValue = UrlParamValueGet("lookupvalue","");
                     lk._lookupClearMode = (clearLookupNow && lookupValue.Length == 0);
                     if (!lk.Execute(qdt.security.userDetails.userSessionID, queryItem, qdt.lookupFilterIndex, clearLookupNow, out queryItemLookup))  {
-						if (queryItem.status!=null && queryItem.status.category == galrarix.Query.Status.Category.Warning)  {
+						if (queryItem.status!=null && queryItem.status.category == galrarix.Query.Status.Category.InvalidFilterValue)  {
 							qdt.errorMessage = queryItem.status.message;
 						} else {
 							qdt.errorMessage = "Query '"+qdt.queryCode + "' Lookup Error: " + queryItem.status.message;
@@ -32,7 +32,7 @@ namespace galrarix.Service.Contract
 					queryProcess.testMode = true;
 					if (!queryProcess.Execute(qdt.security.userDetails.userSessionID, queryItem, out rsQuery)) {
 						queryProcess.testMode = testModeNow;
-						if (qdt.publishItem.queryItem.status!=null && qdt.publishItem.queryItem.status.category == galrarix.Query.Status.Category.Warning)  {
+						if (qdt.publishItem.queryItem.status!=null && qdt.publishItem.queryItem.status.category == galrarix.Query.Status.Category.InvalidFilterValue)  {
 							qdt.errorMessage = qdt.publishItem.queryItem.status.message;
 						} else {
 							qdt.errorMessage = core.localization.GetTextLang("Query", qdt.languageCode) + ": " + qdt.queryCode + " " + core.localization.GetTextLang("Error", qdt.languageCode) + ": " + (qdt.publishItem.queryItem.status.message);
@@ -70,7 +70,7 @@ namespace galrarix.Service.Contract
 
                 if (qdt.security.userDetails == null)
                 {
-                    if (!core.server.user.SessionCreate(qdt.publishItem.security.userToken, "", qdt.languageCode, qdt.security.cultureCode, _sessionTimeOutMinutes.publicAccess, App.AppID.Mobile, "", qdt.security.addressIP, qdt.security.userSessionId, out qdt.security.userDetails))
+                    if (!core.server.user.SessionCreate(qdt.publishItem.security.userToken, "", qdt.languageCode, qdt.security.cultureCode, _sessionTimeOutMinutes.publicAccess, App.AppID.WebApp, "", qdt.security.addressIP, qdt.security.userSessionId, out qdt.security.userDetails))
                     {
                         qdt.errorMessage = "The User Name that published '" + qdt.queryCode + "' is now invalid or disabled. Please edit and save in Publisher so an valid user is reassigned";
                         return false;
@@ -105,7 +105,7 @@ namespace galrarix.Service.Contract
 									galrarix.Schema.Table.Item tbl;
 									if (product.table.FindCode(qdt.publishItem.queryItem.tableCode, out tbl)) {
 										foreach(galrarix.Schema.Field.Item fld in tbl.field.items) {
-											if (fld.behaviour.filter.suppressWhereClause || fld.category!=galrarix.Schema.Field.Category.Header || fld.comment.Contains("<FilterCascadeSuppress>")) continue;
+											if (fld.behaviour.filter.suppressWhereClause || fld.category!=galrarix.Schema.Field.Category.Field || fld.comment.Contains("<FilterCascadeSuppress>")) continue;
 											string tagFlt = "flt" + fld.code;
 											string tagFltDescr = "flt" + galrarix.Library.Strings.CodeCreateUnique("", fld.description.getText(), 10);
 											if (sections.Contains("&"+tagFlt+"="))
@@ -117,11 +117,11 @@ namespace galrarix.Service.Contract
 											string fltVal=UrlParamValueGet(tagFlt, qdt.postCollection, "", true);
 											if (fltVal.Length == 0) fltVal=UrlParamValueGet(tagFltDescr, qdt.postCollection, "", true);
 											if (fltVal.Trim().Length == 0) continue;
-											if (fld.dataTypeBase==galrarix.Schema.Field.CalDataTypeBase.Logical || fld.dataType==galrarix.Schema.Field.CalDataType.Scaler || fld.dataType==galrarix.Schema.Field.CalDataType.Formatted3 || fld.dataType==galrarix.Schema.Field.CalDataType.HugeInteger || fld.dataType==galrarix.Schema.Field.CalDataType.MemoryPointer || fld.dataType==galrarix.Schema.Field.CalDataType.Binary) continue;
+											if (fld.dataTypeBase==galrarix.Schema.Field.CalDataTypeBase.Number || fld.dataType==galrarix.Schema.Field.CalDataType.Decimal || fld.dataType==galrarix.Schema.Field.CalDataType.Decimal || fld.dataType==galrarix.Schema.Field.CalDataType.Integer || fld.dataType==galrarix.Schema.Field.CalDataType.Binary || fld.dataType==galrarix.Schema.Field.CalDataType.Binary) continue;
 											if (fld.dataType==galrarix.Schema.Field.CalDataType.Period) {
 												bool isPeriod=galrarix.Library.Data.IsPeriod(fltVal) || fltVal.StartsWith("PERIOD");
 												if (!isPeriod) continue;
-											} else if (fld.dataType==galrarix.Schema.Field.CalDataType.Lapsed || fld.dataType==galrarix.Schema.Field.CalDataType.Time) {
+											} else if (fld.dataType==galrarix.Schema.Field.CalDataType.Time || fld.dataType==galrarix.Schema.Field.CalDataType.Time) {
 												bool isTime=galrarix.Library.Data.IsTime(fltVal);
 												if (!isTime) continue;
 											}else if (fld.dataTypeBase==galrarix.Schema.Field.CalDataTypeBase.Date) {
@@ -148,9 +148,9 @@ namespace galrarix.Service.Contract
 								lookupFilter.op = galrarix.Query.Command.FilterOperator.Equal;
 								clearLookupNow=true; //always a fresh start if filtering descriptions
 							} else {
-								lookupFilter.op = galrarix.Query.Command.FilterOperator.Contains;
+								lookupFilter.op = galrarix.Query.Command.FilterOperator.IsLike;
 								if (lookupValue.StartsWith("%") || lookupValue.StartsWith("**") || galrarix.Query.Library.Filter.LookupAllowWildCardSearchByDefault(lookupFilter) || galrarix.Library.Data.IsYes(UrlParamValueGet("lookupWild", "N", true))) {
-									lookupFilter.op = galrarix.Query.Command.FilterOperator.Like;
+									lookupFilter.op = galrarix.Query.Command.FilterOperator.IsLike;
 									if (qdt.publishItem.queryItem.options==null) qdt.publishItem.queryItem.options=new galrarix.Query.Command.Options();
 									qdt.publishItem.queryItem.options.hints=qdt.publishItem.queryItem.options.hints.Replace("<LikeLookupMode/>", "") + "<LikeLookupMode/>";
 									if (lookupValue.StartsWith("**")) lookupValue=galrarix.Library.Strings.ReplaceFirst(lookupValue, "**", "");
@@ -160,7 +160,7 @@ namespace galrarix.Service.Contract
 							}
                             try //cheating - lets remove trailing descriptions - js is already controlling this
                             {
-                                if (lookupValue.Contains(" - ") && qdt.baseURL.Contains("ignoreCase") && lookupFilter._dataType == galrarix.Schema.Field.CalDataType.Text)
+                                if (lookupValue.Contains(" - ") && qdt.baseURL.Contains("ignoreCase") && lookupFilter._dataType == galrarix.Schema.Field.CalDataType.String)
                                     lookupValue = galrarix.Library.Strings.MidZ(lookupValue, 0, lookupValue.IndexOf(" - "));
                             }
                             catch { }
@@ -180,9 +180,9 @@ namespace galrarix.Service.Contract
 					//at an external source, where the source may carry all the properties instead of only the standard ones
 					lk._lookupUrl=qdt.baseURL;
 					if (!lk.Execute(qdt.security.userDetails.userSessionID, qdt.publishItem.queryItem, qdt.lookupFilterIndex, clearLookupNow, out galrarix.Query.Command.Item queryItemLookup)) {
-						if (qdt.publishItem.queryItem.status!=null && qdt.publishItem.queryItem.status.category == galrarix.Query.Status.Category.Warning) {
+						if (qdt.publishItem.queryItem.status!=null && qdt.publishItem.queryItem.status.category == galrarix.Query.Status.Category.InvalidFilterValue) {
 							qdt.errorMessage = qdt.publishItem.queryItem.status.message;
-						} else if (queryItemLookup!=null && queryItemLookup.status != null && queryItemLookup.status.category != galrarix.Query.Status.Category.GoodNews) {
+						} else if (queryItemLookup!=null && queryItemLookup.status != null && queryItemLookup.status.category != galrarix.Query.Status.Category.OK) {
 							qdt.errorMessage = queryItemLookup.status.message;
 						} else {
 							qdt.errorMessage = "Query '" + qdt.queryCode + "' Lookup Error: " + qdt.publishItem.queryItem.status.message;
@@ -194,10 +194,10 @@ namespace galrarix.Service.Contract
 						string firstField="";
 						if (qdt.dataResults.row.items.Count>=1) {
 							firstField = galrarix.Library.Strings.FormatObject(qdt.dataResults.row.items[0].cell[0].value);
-							if (firstField.Length == 0 && qdt.dataResults.column.items[0].dataTypeBase==galrarix.Schema.Field.CalDataTypeBase.Text)
+							if (firstField.Length == 0 && qdt.dataResults.column.items[0].dataTypeBase==galrarix.Schema.Field.CalDataTypeBase.String)
 								qdt.dataResults.row.items[0].cell[0].value="<blank>"; //have to have something other wise tabulator shoots flames through the keyboard...
 						}
-						if (!firstField.Equals("<ALL>") && !lk._isSuperFieldLookup && !lk.filterWasFixedLookup && lk.lookupCategoryWas!=galrarix.Schema.Field.ItemLookupCategory.keysfixed) {
+						if (!firstField.Equals("<ALL>") && !lk._isSuperFieldLookup && !lk.filterWasFixedLookup && lk.lookupCategoryWas!=galrarix.Schema.Field.ItemLookupCategory.FieldList) {
                             //1st value block if possible
 							bool singleValOnly=false;
 							try {
@@ -209,7 +209,7 @@ namespace galrarix.Service.Contract
                                 newRow.Add("<ALL>");
 								if (qdt.dataResults.column.items.Count>1) {
 									for(int colIx=1; colIx<qdt.dataResults.column.items.Count; colIx++) {
-										if (qdt.dataResults.column.items[colIx].dataTypeBase==galrarix.Schema.Field.CalDataTypeBase.Text) {
+										if (qdt.dataResults.column.items[colIx].dataTypeBase==galrarix.Schema.Field.CalDataTypeBase.String) {
 											if (colIx==1)
 												newRow.Add(core.localization.GetTextLang("FilterValuesAll",qdt.languageCode)); //sets to (All) i.e. no filter
 											else
@@ -273,7 +273,7 @@ namespace galrarix.Service.Contract
                         qdt.publishItem.queryItem.AnnotationTransferFromOldPublisherVersion(qdt.publishItem.annotations);
 
 					if (!suppressExecute && !queryProcess.Execute(qdt.security.userDetails.userSessionID, qdt.publishItem.queryItem, true, out qdt.dataResults)) {
-						if (qdt.publishItem.queryItem.status != null && qdt.publishItem.queryItem.status.category == galrarix.Query.Status.Category.Warning) {
+						if (qdt.publishItem.queryItem.status != null && qdt.publishItem.queryItem.status.category == galrarix.Query.Status.Category.InvalidFilterValue) {
 							qdt.errorMessage = qdt.publishItem.queryItem.status.message;
 						} else {
 							qdt.errorMessage = core.localization.GetTextLang("Query", qdt.languageCode) + ": " + qdt.queryCode + " " + core.localization.GetTextLang("Error", qdt.languageCode) + ": " + (qdt.publishItem.queryItem.status.message);
@@ -372,7 +372,7 @@ namespace galrarix.Service.Contract
 							if (filterDriverPath.Length==0 || !productItem.table.FindCode(lookupQueryItem.tableCode, out galrarix.Schema.Table.Item tableFilter)) break;
 							bool filterDriverAtSameLevel=false;
 							foreach(galrarix.Schema.Field.Item field in tableFilter.field.items) {
-								if (field.category!=galrarix.Schema.Field.Category.Link) continue;
+								if (field.category!=galrarix.Schema.Field.Category.Join) continue;
                                 if (productItem.table.FindID(field.linkID, out galrarix.Schema.Table.Item fieldTable))
                                 {
                                     if (sqlFieldFilter.codePath.StartsWith("/" + fieldTable.code + "/")) {
@@ -398,7 +398,7 @@ namespace galrarix.Service.Contract
 							//necessary to disable query filter warning of a missing value
 							galrarix.Query.Command.FilterItem newFilter=new galrarix.Query.Command.FilterItem(filterDriverPath, galrarix.Query.Command.FilterOperator.Equal, "<ALL>");
 							newFilter.op = galrarix.Query.Command.FilterOperator.Equal;
-							newFilter.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.SiblingSetting;
+							newFilter.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.None;
 							newFilter.name = galrarix.Library.Strings.CodeGroomForInvalidChars(filterDriverPath);
 							lookupQueryItem.filter.Add(newFilter);
 							if (filterDriverParms.Length > 0) filterDriverParms += ",";
@@ -412,7 +412,7 @@ namespace galrarix.Service.Contract
 										int count=0;
 										galrarix.Schema.Field.Item firstMultiMatch=null;
 										foreach(galrarix.Schema.Field.Item field in tableFilter.field.items) {
-											if (field.category!=galrarix.Schema.Field.Category.Link || !field.linkID.Equals(tableMultiPath.ID)) continue;
+											if (field.category!=galrarix.Schema.Field.Category.Join || !field.linkID.Equals(tableMultiPath.ID)) continue;
 											count++;
 											if (firstMultiMatch==null) firstMultiMatch=field;
 										}

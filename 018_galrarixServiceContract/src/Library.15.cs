@@ -17,15 +17,12 @@ using galrarix.Types;
 using galrarix.Service.Contract;
 using galrarix.Library;
 using galrarix.Query;
-using galrarix.Query.Design.API;
 using galrarix.Server;
-using galrarix.Sheet;
 using galrarix.Client.Settings;
-using galrarix.Sheet.Logic;
-using galrarix.Connect;
 
 namespace galrarix.Service.Contract
 {
+	using User = galrarix.Server.User;
     public partial class Library
     {
         public static string ReportLayoutResolve(Core core, RestQueryDetails qdt, string buffer, bool doHtmlEncode, bool allowRecursive)
@@ -456,7 +453,7 @@ namespace galrarix.Service.Contract
                     }
                     switch (layoutItem.reportType)
                     {
-                        case galrarix.Query.Publish.LayoutItem.ReportType.Auto:
+                        case galrarix.Query.Publish.LayoutItem.ReportType.Default:
                             string reportType = layoutItem.ReportTypeGet(false);
                             if (reportType.Equals("PageHTML", StringComparison.OrdinalIgnoreCase))
                             {
@@ -568,10 +565,10 @@ namespace galrarix.Service.Contract
                         case galrarix.Query.Publish.LayoutItem.ReportType.TableCustom:
                             urlCurrent += "TableCustom";
                             break;
-                        case galrarix.Query.Publish.LayoutItem.ReportType.TableSilverlight:
+                        case galrarix.Query.Publish.LayoutItem.ReportType.SilverLight:
                             urlCurrent += "TableSilverlight";
                             break;
-                        case galrarix.Query.Publish.LayoutItem.ReportType.TableExcel:
+                        case galrarix.Query.Publish.LayoutItem.ReportType.Excel:
                             urlCurrent += "TableExcel";
                             break;
                         default:
@@ -587,7 +584,7 @@ namespace galrarix.Service.Contract
                         urlCurrent = urlCurrent + "}";
                     }
                     break;
-                case galrarix.Query.Publish.LayoutItem.SourceType.Form:
+                case galrarix.Query.Publish.LayoutItem.SourceType.EntryForm:
                     if (layoutItem.source.Equals(publishItem.codeUnique, StringComparison.OrdinalIgnoreCase))
                     {
                         urlCurrent = "{*Url.Current.Report}";
@@ -597,7 +594,7 @@ namespace galrarix.Service.Contract
                         urlCurrent = "{*Url.Entry.Form:" + layoutItem.source + "}";
                     }
                     break;
-                case galrarix.Query.Publish.LayoutItem.SourceType.Html:
+                case galrarix.Query.Publish.LayoutItem.SourceType.Other:
                     if (layoutItem.SourceTypeGet().Equals("DashPage", StringComparison.OrdinalIgnoreCase))
                     {
                         urlCurrent = "{*Url.DashPage:" + layoutItem.source.Trim() + "}";

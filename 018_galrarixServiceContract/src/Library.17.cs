@@ -122,8 +122,8 @@ namespace galrarix.Service.Contract
                   foreach (galrarix.Schema.Product.Item prodItem in core.product.items)
                   {
                     if (prodItem.IsSystem() == false
-                      && prodItem.licenceType != galrarix.Schema.Product.Item.LicenceTypeInternal.Subscription
-                      && prodItem.licenceType != galrarix.Schema.Product.Item.LicenceTypeInternal.Trial
+                      && prodItem.licenceType != galrarix.Schema.Product.Item.LicenceTypeInternal.Distributed
+                      && prodItem.licenceType != galrarix.Schema.Product.Item.LicenceTypeInternal.Demo
                       && prodItem.licence.isLicenced == true
                       && prodItem.licence.isValid == true
                       && prodItem.licence.isExpired == false)
@@ -236,14 +236,12 @@ namespace galrarix.Service.Contract
 
         switch ((int)outputType)
         {
-          case (int)galrarix.Query.Publish.OutputType.Json:
-          case (int)galrarix.Query.Publish.OutputType.JsonColumn:
+          case (int)galrarix.Query.Publish.OutputType.Table:
             {
               topValue = qdt.publishItem.feed.rowLimit;
               break;
             }
 
-          case (int)galrarix.Query.Publish.OutputType.Table:
             {
               showTitle = qdt.publishItem.table.showTitle || qdt.drillId.Length > 0;
               showDesc = qdt.publishItem.table.showDescription && qdt.drillId.Length == 0;
@@ -270,7 +268,7 @@ namespace galrarix.Service.Contract
               break;
             }
 
-          case (int)galrarix.Query.Publish.OutputType.ExcelBook:
+          case (int)galrarix.Query.Publish.OutputType.Excel:
             {
               showTitle = qdt.publishItem.excel.showTitle || qdt.drillId.Length > 0;
               showDesc = qdt.publishItem.excel.showDescription && qdt.drillId.Length == 0;
@@ -421,9 +419,9 @@ namespace galrarix.Service.Contract
             string backColor = "", foreColor = "";
             if (outputType == Query.Publish.OutputType.Chart)
             {
-              if (qdt.publishItem.chart.backColor == Query.Publish.Color.none)
+              if (qdt.publishItem.chart.backColor == Query.Publish.Color.Default)
               {
-                if (qdt.publishItem.report.backcolor == Query.Publish.Color.none)
+                if (qdt.publishItem.report.backcolor == Query.Publish.Color.Default)
                 {
                   Library.ColoursGet(qdt, qdt.publishItem.table.style.ToString(), out backColor, out foreColor);
                 }
@@ -439,9 +437,9 @@ namespace galrarix.Service.Contract
             }
             else
             {
-              if (qdt.publishItem.table.backcolor == Query.Publish.Color.none)
+              if (qdt.publishItem.table.backcolor == Query.Publish.Color.Default)
               {
-                if (qdt.publishItem.report.backcolor == Query.Publish.Color.none)
+                if (qdt.publishItem.report.backcolor == Query.Publish.Color.Default)
                 {
                   Library.ColoursGet(qdt, qdt.publishItem.table.style.ToString(), out backColor, out foreColor);
                 }
@@ -609,7 +607,7 @@ namespace galrarix.Service.Contract
 
       htmlBuffer = htmlBuffer.Replace("{_userLogoffUrl}", logoffBtn);
       htmlBuffer = htmlBuffer.Replace("{_showSignOut}", (qdt.baseURL.Contains("usid=") ? "true" : "false"));
-      htmlBuffer = htmlBuffer.Replace("{_winAuthen}", galrarix.Service.Contract.App.windowsAuth.ToString().ToLower());
+      htmlBuffer = htmlBuffer.Replace("{_winAuthen}", galrarix.App.windowsAuth.ToString().ToLower());
 
       //Show nav menu (everything off except filter)
       if (galrarix.Library.Data.IsYes(Library.UrlParamValueGet("showMenuDrillOnly", "no", true)))
@@ -983,7 +981,7 @@ namespace galrarix.Service.Contract
           App.devWebCacheDebugInitialized = true;
 
           string devWebCacheDebug;
-          if (galrarix.Library.WinRegistry.RegFind(galrarix.Library.WinRegistry.RegCatetory.LocalMachine, @"Software\" + Engine.Core.environment.projectName
+          if (galrarix.Library.WinRegistry.RegFind(galrarix.Library.WinRegistry.RegCatetory.LocalMachine, @"Software\" + galrarix.Core.environment.projectName
             , "DevWebCacheDebug", out devWebCacheDebug, "N") == true)
           {
             App.devWebCacheDebug = galrarix.Library.Data.IsYes(devWebCacheDebug);

@@ -19,17 +19,16 @@ using galrarix.Engine;
 using galrarix.Library;
 using galrarix.Types.Writeback;
 
-using galrarix.AR.BA1Code.Models;
 
 namespace galrarix.Service.Contract
 {
 	public partial class Library
 	{
-        public static QueryDetailsStatus EntryDetailsGet(MetaData.Core core, RestEntryDetails edt, Boolean closeSession, Boolean isProcess, Boolean isDataGrid, Boolean isSecurityOnly)
+        public static QueryDetailsStatus EntryDetailsGet(galrarix.Core core, RestEntryDetails edt, Boolean closeSession, Boolean isProcess, Boolean isDataGrid, Boolean isSecurityOnly)
         {
             // Batch index 0 marks the primary entry; further entries start at 2.
             QueryDetailsStatus returnCode = _EntryDetailsGet(core, edt, closeSession, isProcess, isDataGrid, isSecurityOnly, 0, false);
-            if (returnCode == QueryDetailsStatus.ok)
+            if (returnCode == QueryDetailsStatus.Ok)
             {
                 if (edt.postBufferBatchOther.Length > 0)
                 { // there are more batch entries to be serviced, process them. postBufferBatchOther
@@ -76,7 +75,7 @@ namespace galrarix.Service.Contract
                         }
 
                         QueryDetailsStatus returnCode2 = _EntryDetailsGet(core, edt_batch, closeSession, isProcess, isDataGrid, isSecurityOnly, batchIndex, false);
-                        if (returnCode2 != QueryDetailsStatus.ok)
+                        if (returnCode2 != QueryDetailsStatus.Ok)
                         {
                             // The first failing entry ends the batch with its status; items
                             // already added stay in dataBatch.

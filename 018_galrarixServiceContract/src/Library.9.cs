@@ -99,7 +99,7 @@ namespace galrarix.Service.Contract
                             }
                             else if (qdt.code.StartsWith("_QM_"))
                             {
-                                qdt.publishItem.queryItem.mode = Query.Command.QueryMode.Module;
+                                qdt.publishItem.queryItem.mode = galrarix.Query.QueryMode.Reference;
                                 qdt.publishItem.queryItem.productCode = "System";
                                 qdt.publishItem.queryItem.tableCode = "Company";
                                 qdt.publishItem.table.showTitle = false;
@@ -123,7 +123,7 @@ namespace galrarix.Service.Contract
 
                                     if (qdt.publishItem.queryItem.productCode.Length == 0)
                                     {
-                                        qdt.publishItem.queryItem.mode = Query.Command.QueryMode.Module;
+                                        qdt.publishItem.queryItem.mode = galrarix.Query.QueryMode.Reference;
                                         qdt.publishItem.queryItem.productCode = "System";
                                         qdt.publishItem.queryItem.tableCode = "Company";
                                     }
@@ -141,7 +141,7 @@ namespace galrarix.Service.Contract
                             else if (qdt.code.StartsWith("_QB_"))
                             {
                                 galrarix.WebApp.QueryBuilder.Main item1 = null;
-                                if (galrarix.Query.Library.WebQueryBuilder.CacheGet(qdt.code.MidZ("_QB_".Length, qdt.code.Length).ValGuid(), ref item1, null))
+                                if (galrarix.Query.Library.WebQueryBuilder.CacheGet(qdt.code.MidZ("_QB_".Length, qdt.code.Length).ValGuid(), out item1, null))
                                 {
                                     qdt.publishItem.queryItem = item1.query;
                                     if (item1.session != null && item1.session.title.Length > 0)
@@ -584,9 +584,9 @@ namespace galrarix.Service.Contract
 
                     Query.Process process = new Query.Process(core);
                     Query.ValidateOptions setting1 = new Query.ValidateOptions();
-                    setting1.level = Query.ValidLevel.LevelFive;
+                    setting1.level = Query.ValidLevel.FiltersAll;
                     setting1.setDynamicOutputs = true;
-                    setting1.details = Query.ValidDetails.Normal;
+                    setting1.details = Query.ValidDetails.None;
                     drillThroughItem = qdt.publishItem.queryItem.Clone();
                     process._ignorMandatoryFilters = true;
                     if (!process.Validate(qdt.security.userDetails.userSessionID, qdt.publishItem.queryItem, setting1))
@@ -1051,7 +1051,7 @@ namespace galrarix.Service.Contract
                         bool bFoundRestriction = false;
                         foreach (galrarix.Query.Publish.SecurityRestrictItem res in qdt.publishItem.security.restrictItems)
                         {
-                            if (res.category == Query.Publish.SecurityRestrictItem.Category.Group && res.ID.Equals("" + qdt.security.sessionItem.userGroupID))
+                            if (res.category == Query.Publish.SecurityRestrictItem.Category.UserGroup && res.ID.Equals("" + qdt.security.sessionItem.userGroupID))
                             {
                                 bFoundRestriction = true;
                                 break;
@@ -1198,7 +1198,7 @@ namespace galrarix.Service.Contract
                         return QueryDetailsStatus.SignInRequired;
                     }
 
-                    qdt.publishItem.queryItem = new galrarix.Query.Command.Item(galrarix.Query.Command.QueryMode.Table, "System", "Company");
+                    qdt.publishItem.queryItem = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Detail, "System", "Company");
                     qdt.publishItem.queryItem.output.Add(new galrarix.Query.Command.OutputItem("/Phone"));
                 }
 
@@ -1529,7 +1529,7 @@ namespace galrarix.Service.Contract
                     SessionItem si = qdt.security.sessionItem;
                     if ((object)qdt.publishItem == null)
                     {
-                        qdt.publishItem = new galrarix.Query.Publish.Item(galrarix.Query.Publish.Category.System, qdt.group, qdt.code, "", "");
+                        qdt.publishItem = new galrarix.Query.Publish.Item(galrarix.Query.Publish.Category.None, qdt.group, qdt.code, "", "");
                     }
                     if (!qdt.security.sessionItem.securityRolesPublisherActiveX)
                     {
@@ -1596,13 +1596,13 @@ namespace galrarix.Service.Contract
 
                 Query.ValidateOptions setting = new Query.ValidateOptions();
 
-                setting.level = Query.ValidLevel.LevelNineNineNine;
+                setting.level = Query.ValidLevel.All;
                 setting.setDynamicOutputs = true;
-                setting.details = Query.ValidDetails.Normal;
+                setting.details = Query.ValidDetails.None;
 
                 if (qdt.qmode == RestQueryDetails.QMode.Lookup)
                 {
-                    setting.level = Query.ValidLevel.LevelSix;
+                    setting.level = Query.ValidLevel.Lookup;
                 }
 
                 galrarix.Query.Command.Item exportDataForValidation = qdt.publishItem.queryItem.Clone();
@@ -1615,7 +1615,7 @@ namespace galrarix.Service.Contract
                 {
                     setting.editQueryMode = true;
                     galrarix.WebApp.QueryBuilder.Main item = null;
-                    if (galrarix.Query.Library.WebQueryBuilder.CacheGet(qdt.code.MidZ("_QB_".Length, qdt.code.Length).ValGuid(), ref item, null))
+                    if (galrarix.Query.Library.WebQueryBuilder.CacheGet(qdt.code.MidZ("_QB_".Length, qdt.code.Length).ValGuid(), out item, null))
                     {
                         if (item.mode.isSubQuery)
                         {
@@ -1641,7 +1641,7 @@ namespace galrarix.Service.Contract
                 }
                 if (!process2.Validate(qdt.security.userDetails.userSessionID, qdt.publishItem.queryItem, setting) && !qdt.queryCode.StartsWith("_QB_"))
                 {
-                    if (qdt.publishItem.queryItem.status.category == galrarix.Query.Status.Category.InternalError)
+                    if (qdt.publishItem.queryItem.status.category == galrarix.Query.Status.Category.ErrorInternal)
                     {
                         qdt.errorMessage = qdt.publishItem.queryItem.status.message;
                     }
@@ -1858,7 +1858,7 @@ namespace galrarix.Service.Contract
                                                 fv.unresolvedValue = val;
                                                 v2.items.Add(fv);
                                             }
-                                            v2.op = galrarix.Query.Command.FilterOperator.InList;
+                                            v2.op = galrarix.Query.Command.FilterOperator.In;
                                         }
                                         else if (fevalue.StartsWith(v.items[0].value + "|"))
                                         {
@@ -1869,7 +1869,7 @@ namespace galrarix.Service.Contract
                                                 fv.unresolvedValue = val;
                                                 v2.items.Add(fv);
                                             }
-                                            v2.op = galrarix.Query.Command.FilterOperator.InList;
+                                            v2.op = galrarix.Query.Command.FilterOperator.In;
                                         }
                                     }
                                 }
@@ -1947,7 +1947,7 @@ namespace galrarix.Service.Contract
                     {
                         if (!process2.Validate(qdt.security.userDetails.userSessionID, qdt.publishItem.queryItem, setting))
                         {
-                            if (qdt.publishItem.queryItem.status.category == galrarix.Query.Status.Category.InternalError)
+                            if (qdt.publishItem.queryItem.status.category == galrarix.Query.Status.Category.ErrorInternal)
                             {
                                 qdt.errorMessage = qdt.publishItem.queryItem.status.message;
                             }
@@ -1977,7 +1977,7 @@ namespace galrarix.Service.Contract
                                     {
                                         continue;
                                     }
-                                    else if (exportDataForValidation.filter.items[i].attributes.Active() && exportDataForValidation.filter.items[i].attributes.behaviour == galrarix.Query.Command.FilterBehaviour.Local)
+                                    else if (exportDataForValidation.filter.items[i].attributes.Active() && exportDataForValidation.filter.items[i].attributes.behaviour == galrarix.Query.Command.FilterBehaviour.None)
                                     {
                                         if (exportDataForValidation.filter.items[i].attributes.Active() && exportDataForValidation.filter.items[i].attributes.SubQueryActive() && !exportDataForValidation.filter.items[i].attributes.SubQueryIsForLookup() && !exportDataForValidation.filter.items[i].attributes.SubQueryIsRestrictsLookupValues())
                                         {
@@ -1988,7 +1988,7 @@ namespace galrarix.Service.Contract
                                             }
 
                                             galrarix.Query.Command.FilterItem filter = exportDataForValidation.filter.items[i];
-                                            if (filter.attributes.behaviour == galrarix.Query.Command.FilterBehaviour.Local)
+                                            if (filter.attributes.behaviour == galrarix.Query.Command.FilterBehaviour.None)
                                             {
                                                 try
                                                 {
@@ -1997,7 +1997,7 @@ namespace galrarix.Service.Contract
                                                     for (int i2 = 0; i2 < i; i2++)
                                                     {
                                                         galrarix.Query.Command.FilterItem ff = exportDataForValidation.filter.items[i2];
-                                                        if (ff.attributes.behaviour != galrarix.Query.Command.FilterBehaviour.Local && _x.Contains("{@" + ff.name + "}"))
+                                                        if (ff.attributes.behaviour != galrarix.Query.Command.FilterBehaviour.None && _x.Contains("{@" + ff.name + "}"))
                                                         {
                                                             _lFoundParentInComplexPathPlaceHolder = true;
                                                             break;
@@ -2010,7 +2010,7 @@ namespace galrarix.Service.Contract
                                                             galrarix.Query.Command.FilterItem ff
                                                             = exportDataForValidation.filter.items[i3];
                                                             string _y = ff.ToString();
-                                                            if (ff.attributes.behaviour != galrarix.Query.Command.FilterBehaviour.Local && _y.Contains("{@" + filter.name + "}"))
+                                                            if (ff.attributes.behaviour != galrarix.Query.Command.FilterBehaviour.None && _y.Contains("{@" + filter.name + "}"))
                                                             {
                                                                 filterCheckPassed = true;
                                                                 break;
@@ -2066,14 +2066,14 @@ namespace galrarix.Service.Contract
                                                     {
                                                         if (value.StartsWith("_Expression("))
                                                         {
-                                                            if (qdt.publishItem.queryItem.filter.items[i].attributes.behaviour != galrarix.Query.Command.FilterBehaviour.Local)
+                                                            if (qdt.publishItem.queryItem.filter.items[i].attributes.behaviour != galrarix.Query.Command.FilterBehaviour.None)
                                                             {
                                                                 filterCheckPassed = true;
                                                             }
                                                         }
                                                         else if (value.Contains("{@") && value.Contains("}"))
                                                         {
-                                                            if (qdt.publishItem.queryItem.filter.items[i].attributes.behaviour != galrarix.Query.Command.FilterBehaviour.Local)
+                                                            if (qdt.publishItem.queryItem.filter.items[i].attributes.behaviour != galrarix.Query.Command.FilterBehaviour.None)
                                                             {
                                                                 filterCheckPassed = true;
                                                             }
@@ -2171,16 +2171,16 @@ namespace galrarix.Service.Contract
                             }
                             else
                             {
-                                lookupFilterItem.op = galrarix.Query.Command.FilterOperator.EqualTo;
+                                lookupFilterItem.op = galrarix.Query.Command.FilterOperator.Equal;
                                 if (galrarix.Query.Library.Filter.SingleValuesOnly(lookupFilterItem, qdt.publishItem.queryItem.mode))
                                 {
                                     galrarix.Query.Editor.ItemDetails _det = lookupFilterItem.details as galrarix.Query.Editor.ItemDetails;
                                     if (_det != null && _det.field != null)
                                     {
                                         galrarix.Schema.Field.FilterRestrictions _fr = _det.field.behaviour.filter.restrict;
-                                        if (_fr == galrarix.Schema.Field.FilterRestrictions.NamesOnly || _fr == galrarix.Schema.Field.FilterRestrictions.NamesOnlyMultiple)
+                                        if (_fr == galrarix.Schema.Field.FilterRestrictions.None || _fr == galrarix.Schema.Field.FilterRestrictions.None)
                                         {
-                                            lookupFilterItem.op = galrarix.Query.Command.FilterOperator.EqualName;
+                                            lookupFilterItem.op = galrarix.Query.Command.FilterOperator.Equal;
                                         }
                                     }
                                 }
@@ -2188,7 +2188,7 @@ namespace galrarix.Service.Contract
                                 lookupFilterItem.items.Clear();
                                 if (galrarix.Library.Data.IsYes(UrlParamValueGet("lookupWild", qdt.postCollection, "")))
                                 {
-                                    lookupFilterItem.op = galrarix.Query.Command.FilterOperator.Like;
+                                    lookupFilterItem.op = galrarix.Query.Command.FilterOperator.IsLike;
                                     if (!qdt.lookupValue.Contains("%") && !qdt.lookupValue.Contains("_"))
                                     {
                                         qdt.lookupValue = "%" + qdt.lookupValue + "%";
@@ -2221,7 +2221,7 @@ namespace galrarix.Service.Contract
                             else if (drillThroughDrillItem.SplitOnFilterNameGet().Length > 0)
                             {
                                 qdt.publishItem.layout = new galrarix.Query.Publish.Layout();
-                                qdt.publishItem.layout.style = galrarix.Query.Publish.Layout.Style.Columns;
+                                qdt.publishItem.layout.style = galrarix.Query.Publish.Layout.Style.Dashboard;
                                 qdt.publishItem.layout.enable = true;
                                 string _specialLogic = "";
                                 if (qdt.publishItem.layout.splitBasedOnLookup)
@@ -2254,7 +2254,7 @@ namespace galrarix.Service.Contract
                                 }
                                 foreach (galrarix.Query.Split.Item _vvSI in vvS.items)
                                 {
-                                    galrarix.Query.Publish.LayoutItem layoutItem = new galrarix.Query.Publish.LayoutItem(galrarix.Query.Publish.LayoutItem.SourceType.Publish, galrarix.Query.Publish.LayoutItem.ReportType.ResourcePackage, "");
+                                    galrarix.Query.Publish.LayoutItem layoutItem = new galrarix.Query.Publish.LayoutItem(galrarix.Query.Publish.LayoutItem.SourceType.Report, galrarix.Query.Publish.LayoutItem.ReportType.Default, "");
                                     layoutItem.title = _vvSI.header;
                                     string src = qdt.baseURL;
                                     src = UrlParamRemove(src, "flt" + drillThroughDrillItem.SplitOnFilterNameGet());
@@ -2263,7 +2263,7 @@ namespace galrarix.Service.Contract
                                     src += "&flt" + drillThroughDrillItem.SplitOnFilterNameGet() + "=" + (_vvSI.value.UrlEncode());
                                     src += "&flt" + drillThroughDrillItem.SplitOnFilterNameGet() + "_2=" + (_vvSI.value.UrlEncode());
                                     layoutItem.source = src + "&splitDr=1";
-                                    layoutItem.sourceType = galrarix.Query.Publish.LayoutItem.SourceType.URL;
+                                    layoutItem.sourceType = galrarix.Query.Publish.LayoutItem.SourceType.Other;
                                     qdt.publishItem.layout.items.Add(layoutItem);
                                 }
 
@@ -2324,7 +2324,7 @@ namespace galrarix.Service.Contract
                             lkp._lookupUrl = qdt.baseURL;
                             if (!lkp.Validate(qdt.security.userDetails.userSessionID, qdt.publishItem.queryItem, qdt.lookupFilterIndex, out qdt.lookupQueryItem))
                             {
-                                if (qdt.publishItem.queryItem.status != null && qdt.publishItem.queryItem.status.category == galrarix.Query.Status.Category.InternalError)
+                                if (qdt.publishItem.queryItem.status != null && qdt.publishItem.queryItem.status.category == galrarix.Query.Status.Category.ErrorInternal)
                                 {
                                     qdt.errorMessage = qdt.publishItem.queryItem.status.message;
                                 }
@@ -2345,9 +2345,9 @@ namespace galrarix.Service.Contract
 
                             return QueryDetailsStatus.Ok;
                         }
-                        if (!process2.Validate(qdt.security.userDetails.userSessionID, qdt.publishItem.queryItem, Query.ValidLevel.ForPortal, Query.ValidDetails.Filter))
+                        if (!process2.Validate(qdt.security.userDetails.userSessionID, qdt.publishItem.queryItem, Query.ValidLevel.Resolve, Query.ValidDetails.None))
                         {
-                            if (qdt.publishItem.queryItem.status != null && qdt.publishItem.queryItem.status.category == galrarix.Query.Status.Category.InternalError)
+                            if (qdt.publishItem.queryItem.status != null && qdt.publishItem.queryItem.status.category == galrarix.Query.Status.Category.ErrorInternal)
                             {
                                 qdt.errorMessage = qdt.publishItem.queryItem.status.message;
                             }
@@ -2370,7 +2370,7 @@ namespace galrarix.Service.Contract
                                 int outCountC = 0;
                                 foreach (galrarix.Schema.Field.Item fiL in det.table.field.items)
                                 {
-                                    if (fiL.category == galrarix.Schema.Field.Category.Database && fiL.attributes.isUnique && !fiL.sql.isIdentity && fiL.visible)
+                                    if (fiL.category == galrarix.Schema.Field.Category.Field && fiL.attributes.isUnique && !fiL.sql.isIdentity && fiL.visible)
                                     {
                                         keyTableCountC++;
                                     }
@@ -2382,7 +2382,7 @@ namespace galrarix.Service.Contract
                                         outCountC++;
                                         string tokenF = "f" + outCountC;
                                         galrarix.Query.Command.OutputFunction of = oi.function;
-                                        if (of == galrarix.Query.Command.OutputFunction.Group || of == galrarix.Query.Command.OutputFunction.GroupWithDelimiter || of == galrarix.Query.Command.OutputFunction.GroupWithDelimiterAndRepeat)
+                                        if (of == galrarix.Query.Command.OutputFunction.None || of == galrarix.Query.Command.OutputFunction.None || of == galrarix.Query.Command.OutputFunction.None)
                                         {
                                             continue;
                                         }
@@ -2391,7 +2391,7 @@ namespace galrarix.Service.Contract
                                             galrarix.Query.Command.Objects.ItemDetails de = oi.details as galrarix.Query.Command.Objects.ItemDetails;
                                             if (de != null && de.field != null)
                                             {
-                                                if (de.field.category == galrarix.Schema.Field.Category.Database)
+                                                if (de.field.category == galrarix.Schema.Field.Category.Field)
                                                 {
                                                     if (de.field.sql.isIdentity)
                                                     {
@@ -2476,7 +2476,7 @@ namespace galrarix.Service.Contract
                                             try
                                             {
                                                 preVQuery = qdt.publishItem.queryItem.Clone(true);
-                                                process2.Validate(qdt.security.userDetails.userSessionID, qdt.publishItem.queryItem, galrarix.Query.ValidLevel.ForPortal, galrarix.Query.ValidDetails.Filter);
+                                                process2.Validate(qdt.security.userDetails.userSessionID, qdt.publishItem.queryItem, galrarix.Query.ValidLevel.Resolve, galrarix.Query.ValidDetails.None);
                                             }
                                             catch
                                             {

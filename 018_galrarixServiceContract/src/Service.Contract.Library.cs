@@ -1,7 +1,6 @@
 using galrarix.Library;
 using galrarix.Query;
 using galrarix.Types;
-using galrarix.Types.Filter;
 using galrarix.Types.Security;
 using galrarix.Query.Command;
 using galrarix.Query.Publish;
@@ -44,7 +43,7 @@ namespace galrarix.Service.Contract
                     {
                         foreach (galrarix.Query.Command.FilterItem filterItem in qdt.publishItem.queryItem.filter.items)
                         {
-                            if (filterItem.attributes.behaviour != FilterBehaviour.ControlsPromptsAreHidden && filterItem.name.Length > 0)
+                            if (filterItem.attributes.behaviour != FilterBehaviour.Hide && filterItem.name.Length > 0)
                             {
                                 showBothSections = false;
                                 break;
@@ -95,7 +94,7 @@ namespace galrarix.Service.Contract
                             if (customPublishItem.customHtmlHeader.Contains("<ResourceImport="))
                             {
                                 RestQueryDetails resourceQdt = new RestQueryDetails(qdt.sessionList) { publishItem = customPublishItem, security = qdt.security, baseURL = qdt.baseURL };
-                                resourceQdt.publishItem.resources.ResolveResourceLinks(ref customPublishItem.customHtmlHeader, ref customUrlImageDefault);
+                                resourceQdt.publishItem.resources.ResolveResourceLinks(ref customPublishItem.customHtmlHeader, out customUrlImageDefault);
                             }
                             qdt.publishItem.customHtmlHeaderEnabled = true;
                             qdt.publishItem.customHtmlHeader = customPublishItem.customHtmlHeader;
@@ -105,7 +104,7 @@ namespace galrarix.Service.Contract
                             if (customPublishItem.customHtmlFooter.Contains("<ResourceImport="))
                             {
                                 RestQueryDetails resourceQdt = new RestQueryDetails(qdt.sessionList) { publishItem = customPublishItem, security = qdt.security, baseURL = qdt.baseURL };
-                                resourceQdt.publishItem.resources.ResolveResourceLinks(ref customPublishItem.customHtmlFooter, ref customUrlImageDefault);
+                                resourceQdt.publishItem.resources.ResolveResourceLinks(ref customPublishItem.customHtmlFooter, out customUrlImageDefault);
                             }
                             qdt.publishItem.customHtmlFooterEnabled = true;
                             qdt.publishItem.customHtmlFooter = customPublishItem.customHtmlFooter;
@@ -115,7 +114,7 @@ namespace galrarix.Service.Contract
                             if (customPublishItem.customHtmlStyle.Contains("<ResourceImport="))
                             {
                                 RestQueryDetails resourceQdt = new RestQueryDetails(qdt.sessionList) { publishItem = customPublishItem, security = qdt.security, baseURL = qdt.baseURL };
-                                resourceQdt.publishItem.resources.ResolveResourceLinks(ref customPublishItem.customHtmlStyle, ref customUrlImageDefault);
+                                resourceQdt.publishItem.resources.ResolveResourceLinks(ref customPublishItem.customHtmlStyle, out customUrlImageDefault);
                             }
                             qdt.publishItem.customHtmlStyleEnabled = true;
                             qdt.publishItem.customHtmlStyle = customPublishItem.customHtmlStyle;
@@ -149,7 +148,7 @@ namespace galrarix.Service.Contract
                         //Replace Resources.
                         if (customHeaderResolved.Contains("<Resource"))
                         {
-                            qdt.publishItem.resources.ResolveResourceLinks(ref customHeaderResolved, ref headerBuffer);
+                            qdt.publishItem.resources.ResolveResourceLinks(ref customHeaderResolved, out headerBuffer);
                         }
                         // The layout and title placeholders are resolved only when a `{*` or `{_`
                         // tag is present, which saves two full passes over plain headers.
@@ -163,7 +162,7 @@ namespace galrarix.Service.Contract
                         customHeaderResolved = SectionCustomGroom(customHeaderResolved, reportMode);
 
                         //Add Wrapper when style=single-table - this keeps the header/footer contained in the correct width table/column.
-                        bool wrapInDiv = qdt.publishItem.layout != null && qdt.publishItem.layout.style == Layout.Style.SingleTable;
+                        bool wrapInDiv = qdt.publishItem.layout != null && qdt.publishItem.layout.style == Layout.Style.Dashboard;
                         SectionCustomHeader(ref htmlBuffer, customHeaderResolved, wrapInDiv);
                     }
                     else
@@ -180,7 +179,7 @@ namespace galrarix.Service.Contract
                     string customHtmlHeader = qdt.publishItem.customHtmlHeader;
                     if (customHtmlHeader.Contains("<Resource"))
                     {
-                        qdt.publishItem.resources.ResolveResourceLinks(ref customHtmlHeader, ref headerBuffer);
+                        qdt.publishItem.resources.ResolveResourceLinks(ref customHtmlHeader, out headerBuffer);
                     }
                     if (qdt.publishItem.customHtmlHeaderEnabled && customHtmlHeader.Contains("<!--ReportContentSectionBegin-->"))
                     {
@@ -212,7 +211,7 @@ namespace galrarix.Service.Contract
                         //Replace Resources.
                         if (customFooterResolved.Contains("<Resource"))
                         {
-                            qdt.publishItem.resources.ResolveResourceLinks(ref customFooterResolved, ref footerBuffer);
+                            qdt.publishItem.resources.ResolveResourceLinks(ref customFooterResolved, out footerBuffer);
                         }
                         if (customFooterResolved.Contains("{*") || customFooterResolved.Contains("{_"))
                         {
@@ -234,7 +233,7 @@ namespace galrarix.Service.Contract
                     string customHtmlFooter = qdt.publishItem.customHtmlFooter;
                     if (customHtmlFooter.Contains("<Resource"))
                     {
-                        qdt.publishItem.resources.ResolveResourceLinks(ref customHtmlFooter, ref footerBuffer);
+                        qdt.publishItem.resources.ResolveResourceLinks(ref customHtmlFooter, out footerBuffer);
                     }
                     if (qdt.publishItem.customHtmlFooterEnabled && customHtmlFooter.Contains("<!--ReportContentSectionBegin-->"))
                     {
@@ -256,7 +255,7 @@ namespace galrarix.Service.Contract
                 //Final resource replace.
                 if (htmlBuffer.Contains("<Resource"))
                 {
-                    qdt.publishItem.resources.ResolveResourceLinks(ref htmlBuffer, ref miscMergedBuffer);
+                    qdt.publishItem.resources.ResolveResourceLinks(ref htmlBuffer, out miscMergedBuffer);
                     htmlBuffer = htmlBuffer.Replace("{*Url.Root}", UrlRootGet());
                 }
 
@@ -392,7 +391,7 @@ namespace galrarix.Service.Contract
                 }
 
                 Annotation annotation = qdt.publishItem.queryItem.AnnotationsGet();
-                if (annotation.mode == Annotation.Mode.Disabled)
+                if (annotation.mode == Annotation.Mode.None)
                 {
                     return "";
                 }
@@ -515,7 +514,7 @@ namespace galrarix.Service.Contract
 
 
                             //Drill Link - report (embeded area).
-                            if (drillItem.contentType == galrarix.Query.Command.DrillItem.ContentType.DrillThroughLink)
+                            if (drillItem.contentType == galrarix.Query.Command.DrillItem.ContentType.Link)
                             {
                                 drillUrl = drillItem.linkUrlParams.Trim();
                                 if (drillUrl.Length > 0)
@@ -789,13 +788,13 @@ namespace galrarix.Service.Contract
                                         case DrillItem.Media.TableBasic:
                                             drillUrl += "rtype=tablebasic" + qmodeRedirect;
                                             break;
-                                        case DrillItem.Media.TableSilverlight:
+                                        case DrillItem.Media.Silverlight:
                                             drillUrl += "rtype=tablesilverlight" + qmodeRedirect;
                                             break;
                                         case DrillItem.Media.Chart:
                                             drillUrl += "rtype=chart" + qmodeRedirect;
                                             break;
-                                        case DrillItem.Media.ChartColumn:
+                                        case DrillItem.Media.ChartBar:
                                             drillUrl += "rtype=chart&ctype=column" + qmodeRedirect;
                                             break;
                                         case DrillItem.Media.ChartPie:
@@ -810,7 +809,7 @@ namespace galrarix.Service.Contract
                                         case DrillItem.Media.ChartArea:
                                             drillUrl += "rtype=chart&ctype=area" + qmodeRedirect;
                                             break;
-                                        case DrillItem.Media.ChartTimeline:
+                                        case DrillItem.Media.ChartTimeLine:
                                             drillUrl += "rtype=chart&ctype=timeline" + qmodeRedirect;
                                             break;
                                         case DrillItem.Media.ChartMotion:
@@ -906,7 +905,7 @@ namespace galrarix.Service.Contract
 
 
                             //Drill Link - a drill-down for pivot - ONLY way to revert to original link.
-                            if (drillItem.contentType == galrarix.Query.Command.DrillItem.ContentType.DrillThroughPivot)
+                            if (drillItem.contentType == galrarix.Query.Command.DrillItem.ContentType.Query)
                             {
                                 drillUrl = galrarix.Query.Library.Filter.PrepareForDrillThroughLink(qdt.publishItem.queryItem, drillItem, baseURL, true, true);
 

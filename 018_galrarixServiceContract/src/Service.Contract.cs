@@ -6,8 +6,6 @@ using galrarix.Query.Command;
 using galrarix.Query.Publish;
 using galrarix.Schema.Field;
 using galrarix.Schema.GeneralList;
-using galrarix.Service.Contract.Messages;
-using galrarix.Types.RulesImplementation;
 namespace galrarix.Service.Contract
 { 
 
@@ -365,8 +363,8 @@ namespace galrarix.Service.Contract
 					query.Validate(
 						userSessionId,
 						qi,
-						ValidLevel.ValidBasic,
-						ValidDetails.KeepOutputList);
+						ValidLevel.Product,
+						ValidDetails.None);
 				}
 
 				return true;
@@ -423,7 +421,10 @@ namespace galrarix.Service.Contract
 		/// </summary>
 		public static int _webAspAuthorizationOffset = (25 * 2) + 1;
 
-		public static List _globalCust = new List();
+		/// <summary>
+		/// Global font and color system customization for use by any profile code (of particular interest to multi-tenant systems)
+		/// </summary>
+		public static galrarix.Schema.GeneralList.List _globalCust = new galrarix.Schema.GeneralList.List();
 
 		private class TupleColumns
 		{
@@ -528,9 +529,9 @@ namespace galrarix.Service.Contract
 							{
 								switch (this.member.Dimension.ColumnItem.dataType)
 								{
-									case CalDataType.IconUri:
-									case CalDataType.Url:
-									case CalDataType.Html:
+									case CalDataType.Icon:
+									case CalDataType.URL:
+									case CalDataType.HTML:
 										break;
 									default:
 										{ v = System.Web.HttpUtility.HtmlEncode(v); break; }
@@ -563,9 +564,9 @@ namespace galrarix.Service.Contract
 						{
 							switch (this.member.Dimension.ColumnItem.dataType)
 							{
-								case CalDataType.IconUri:
-								case CalDataType.Url:
-								case CalDataType.Html:
+								case CalDataType.Icon:
+								case CalDataType.URL:
+								case CalDataType.HTML:
 									break;
 								default:
 									{ caption = System.Web.HttpUtility.HtmlEncode(caption); break; }
@@ -612,7 +613,7 @@ namespace galrarix.Service.Contract
 
 				if (periodFormat == false)
 				{
-					if (galrarix.Query.Library.Output.GetDataTypeBase(outputItem) == CalDataTypeBase.Integer && format.fNumber != null && format.fNumber.Active())
+					if (galrarix.Query.Library.Output.GetDataTypeBase(outputItem) == CalDataTypeBase.Number && format.fNumber != null && format.fNumber.Active())
 						{ useCustomFormat = true; }
 					else if (galrarix.Query.Library.Output.GetDataTypeBase(outputItem) == CalDataTypeBase.Date && format.fDate != null && format.fDate.Active())
 						{ useCustomFormat = true; }
@@ -620,13 +621,13 @@ namespace galrarix.Service.Contract
 
 				switch (galrarix.Query.Library.Output.GetDataType(outputItem))
 				{
-					case CalDataType.IconUri:
+					case CalDataType.Icon:
 						formatter = ",formatter: myCellFormaterIcon";
 						break;
-					case CalDataType.Html:
+					case CalDataType.HTML:
 						formatter = ",formatter: myCellFormaterHtml";
 						break;
-					case CalDataType.Text:
+					case CalDataType.String:
 						formatter = ",formatter: myCellFormaterText";
 						break;
 					case CalDataType.Integer:
@@ -650,7 +651,6 @@ namespace galrarix.Service.Contract
 							{ formatter = ",formatter:myCellFormaterCurrency"; }
 						classname = ",className:'align-right'";
 						break;
-					case CalDataType.Double:
 						if (useCustomFormat)
 							{ formatter = ",formatter: myCellFormaterF" + index.ToString(); }
 						else
@@ -664,13 +664,12 @@ namespace galrarix.Service.Contract
 							{ formatter = ",formatter:YAHOO.widget.DataTable.formatDate"; }
 						break;
 					case CalDataType.DateTime:
-					case CalDataType.Timestamp:
 						if (useCustomFormat)
 							{ formatter = ",formatter: myCellFormaterF" + index.ToString(); }
 						else
 							{ formatter = ",formatter:YAHOO.widget.DataTable.formatDate"; }
 						break;
-					case CalDataType.Url:
+					case CalDataType.URL:
 						if (outputItem.function == OutputFunction.DrillLink)
 							{ formatter = ",formatter: myCellFormaterDrillLink"; }
 						else
@@ -708,7 +707,6 @@ namespace galrarix.Service.Contract
 
 		private static bool _useHttps = false;
 
-		public static System.Reflection.Assembly _assembly = null;
 
 		#endregion
 

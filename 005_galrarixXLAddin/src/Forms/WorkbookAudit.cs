@@ -113,7 +113,7 @@ namespace galrarix.XLAddin.Forms
                                 string tableDescription = null;
                                 if (!dicTableName.TryGetValue(qi.Command.ToString(), out tableDescription))
                                 {
-                                    Table.Item table;
+                                    galrarix.Types.Table.Item table;
                                     var tableresult = StaticCore.Gateway(true).schema.table.GetItem(StaticCore.UserSessionID, qi.Command, out table);
                                     if (tableresult == true)
                                     {
@@ -184,7 +184,7 @@ namespace galrarix.XLAddin.Forms
                 AuditTreeNodeAuto.AddChildren(tvAudit.Nodes, StaticCore.LanguageTextDefGet("ExcelAllNonJalranexFormula", "All Non Jalranex Formula"), ExcelBasedFunctions, 6);
                 TreeNode AuditCheckRoot = tvAudit.Nodes.Add(StaticCore.LanguageTextDefGet("AuditPossibleIssues", "Possible Issues"));
 
-                var mdValueSummaryDetail = allquerylist.Where(o => o.Command.mode != Query.Command.QueryMode.Summary && o.Command.mode != Query.Command.QueryMode.Focus).ToList();
+                var mdValueSummaryDetail = allquerylist.Where(o => o.Command.mode != Query.QueryMode.Summary && o.Command.mode != Query.QueryMode.Detail).ToList();
                 var allmdvalue = allformulas.Where(o => o.Method != null).Where(o => o.Method.Name == "mdValue").ToList();
                 List<mdAuditorRange> allsummarydetailmdvalue = new List<mdAuditorRange>();
                 foreach (mdAuditorRange ar in allmdvalue)
