@@ -512,31 +512,31 @@ namespace galrarix.Windows.Lookup
       string optionDeprecated = " - " + LanguageTextGet("Deprecated");
 
       DisplayOptionAdd(cb, galrarix.Library.ResolverDates.Options.None, "FunctionNone", "");
-      DisplayOptionAdd(cb, galrarix.Library.ResolverDates.Options.WeekStartOfBefore, "WeekStartOf", optionBefore);
-      DisplayOptionAdd(cb, galrarix.Library.ResolverDates.Options.WeekStartOfAfter, "WeekStartOf", optionAfter);
-      DisplayOptionAdd(cb, galrarix.Library.ResolverDates.Options.WeekEndOfBefore, "WeekEndOf", optionBefore);
-      DisplayOptionAdd(cb, galrarix.Library.ResolverDates.Options.WeekEndOfAfter, "WeekEndOf", optionAfter);
+      DisplayOptionAdd(cb, galrarix.Library.ResolverDates.Options.WeekStart, "WeekStartOf", optionBefore);
+      DisplayOptionAdd(cb, galrarix.Library.ResolverDates.Options.WeekStartAfter, "WeekStartOf", optionAfter);
+      DisplayOptionAdd(cb, galrarix.Library.ResolverDates.Options.WeekEnd, "WeekEndOf", optionBefore);
+      DisplayOptionAdd(cb, galrarix.Library.ResolverDates.Options.WeekEndAfter, "WeekEndOf", optionAfter);
 
-      DisplayOptionAdd(cb, galrarix.Library.ResolverDates.Options.MonthStartOfBefore, "MonthStartOf", optionBefore);
-      DisplayOptionAdd(cb, galrarix.Library.ResolverDates.Options.MonthStartOfAfter, "MonthStartOf", optionAfter);
-      DisplayOptionAdd(cb, galrarix.Library.ResolverDates.Options.MonthEndOfBefore, "MonthEndOf", optionBefore);
-      DisplayOptionAdd(cb, galrarix.Library.ResolverDates.Options.MonthEndOfAfter, "MonthEndOf", optionAfter);
+      DisplayOptionAdd(cb, galrarix.Library.ResolverDates.Options.MonthStart, "MonthStartOf", optionBefore);
+      DisplayOptionAdd(cb, galrarix.Library.ResolverDates.Options.MonthStartAfter, "MonthStartOf", optionAfter);
+      DisplayOptionAdd(cb, galrarix.Library.ResolverDates.Options.MonthEnd, "MonthEndOf", optionBefore);
+      DisplayOptionAdd(cb, galrarix.Library.ResolverDates.Options.MonthEndAfter, "MonthEndOf", optionAfter);
 
-      DisplayOptionAdd(cb, galrarix.Library.ResolverDates.Options.QuarterStartOfBefore, "DateQuarterStartOf", optionBefore);
-      DisplayOptionAdd(cb, galrarix.Library.ResolverDates.Options.QuarterStartOfAfter, "DateQuarterStartOf", optionAfter);
-      DisplayOptionAdd(cb, galrarix.Library.ResolverDates.Options.QuarterEndOfBefore, "DateQuarterEndOf", optionBefore);
-      DisplayOptionAdd(cb, galrarix.Library.ResolverDates.Options.QuarterEndOfAfter, "DateQuarterEndOf", optionAfter);
+      DisplayOptionAdd(cb, galrarix.Library.ResolverDates.Options.QuarterStart, "DateQuarterStartOf", optionBefore);
+      DisplayOptionAdd(cb, galrarix.Library.ResolverDates.Options.QuarterStartAfter, "DateQuarterStartOf", optionAfter);
+      DisplayOptionAdd(cb, galrarix.Library.ResolverDates.Options.QuarterEnd, "DateQuarterEndOf", optionBefore);
+      DisplayOptionAdd(cb, galrarix.Library.ResolverDates.Options.QuarterEndAfter, "DateQuarterEndOf", optionAfter);
 
-      DisplayOptionAdd(cb, galrarix.Library.ResolverDates.Options.YearStartOfBefore, "YearStartOf", optionBefore);
-      DisplayOptionAdd(cb, galrarix.Library.ResolverDates.Options.YearStartOfAfter, "YearStartOf", optionAfter);
-      DisplayOptionAdd(cb, galrarix.Library.ResolverDates.Options.YearEndOfBefore, "YearEndOf", optionBefore);
-      DisplayOptionAdd(cb, galrarix.Library.ResolverDates.Options.YearEndOfAfter, "YearEndOf", optionAfter);
+      DisplayOptionAdd(cb, galrarix.Library.ResolverDates.Options.YearStart, "YearStartOf", optionBefore);
+      DisplayOptionAdd(cb, galrarix.Library.ResolverDates.Options.YearStartAfter, "YearStartOf", optionAfter);
+      DisplayOptionAdd(cb, galrarix.Library.ResolverDates.Options.YearEnd, "YearEndOf", optionBefore);
+      DisplayOptionAdd(cb, galrarix.Library.ResolverDates.Options.YearEndAfter, "YearEndOf", optionAfter);
 
       // Financial-year entries carry no before/after suffix.
-      DisplayOptionAdd(cb, galrarix.Library.ResolverDates.Options.YearFinStartOfBefore, "YearFinStartOf", "");
-      DisplayOptionAdd(cb, galrarix.Library.ResolverDates.Options.YearFinEndOfBefore, "YearFinEndOf", "");
-      DisplayOptionAdd(cb, galrarix.Library.ResolverDates.Options.YearFinStartOfBeforeDeprecated, "YearFinStartOf", optionDeprecated);
-      DisplayOptionAdd(cb, galrarix.Library.ResolverDates.Options.YearFinEndOfBeforeDeprecated, "YearFinEndOf", optionDeprecated);
+      DisplayOptionAdd(cb, galrarix.Library.ResolverDates.Options.YearFinStart, "YearFinStartOf", "");
+      DisplayOptionAdd(cb, galrarix.Library.ResolverDates.Options.YearFinEnd, "YearFinEndOf", "");
+      DisplayOptionAdd(cb, galrarix.Library.ResolverDates.Options.YearFinStartAfter, "YearFinStartOf", optionDeprecated);
+      DisplayOptionAdd(cb, galrarix.Library.ResolverDates.Options.YearFinEndAfter, "YearFinEndOf", optionDeprecated);
 
       for (int index = 0; index < cb.Items.Count; index++)
       {
@@ -567,32 +567,32 @@ namespace galrarix.Windows.Lookup
       string optionQuater = " - " + LanguageTextGet("DateQuarter");
 
       DisplayOptionTimeAdd(cb, galrarix.Library.ResolverDates.OptionsTime.None, "FunctionNone", "");
-      DisplayOptionTimeAdd(cb, galrarix.Library.ResolverDates.OptionsTime.DayStartOfBefore, "DayStartOf", optionBefore);
-      DisplayOptionTimeAdd(cb, galrarix.Library.ResolverDates.OptionsTime.DayStartOfAfter, "DayStartOf", optionAfter);
-      DisplayOptionTimeAdd(cb, galrarix.Library.ResolverDates.OptionsTime.DayEndOfBefore, "DayEndOf", optionBefore);
-      DisplayOptionTimeAdd(cb, galrarix.Library.ResolverDates.OptionsTime.DayEndOfAfter, "DayEndOf", optionAfter);
+      DisplayOptionTimeAdd(cb, galrarix.Library.ResolverDates.OptionsTime.DayStart, "DayStartOf", optionBefore);
+      DisplayOptionTimeAdd(cb, galrarix.Library.ResolverDates.OptionsTime.DayStartAfter, "DayStartOf", optionAfter);
+      DisplayOptionTimeAdd(cb, galrarix.Library.ResolverDates.OptionsTime.DayEnd, "DayEndOf", optionBefore);
+      DisplayOptionTimeAdd(cb, galrarix.Library.ResolverDates.OptionsTime.DayEndAfter, "DayEndOf", optionAfter);
 
-      DisplayOptionTimeAdd(cb, galrarix.Library.ResolverDates.OptionsTime.HourStartOfBefore, "HourStartOf", optionBefore);
-      DisplayOptionTimeAdd(cb, galrarix.Library.ResolverDates.OptionsTime.HourStartOfAfter, "HourStartOf", optionAfter);
-      DisplayOptionTimeAdd(cb, galrarix.Library.ResolverDates.OptionsTime.HourEndOfBefore, "HourEndOf", optionBefore);
-      DisplayOptionTimeAdd(cb, galrarix.Library.ResolverDates.OptionsTime.HourEndOfAfter, "HourEndOf", optionAfter);
+      DisplayOptionTimeAdd(cb, galrarix.Library.ResolverDates.OptionsTime.HourStart, "HourStartOf", optionBefore);
+      DisplayOptionTimeAdd(cb, galrarix.Library.ResolverDates.OptionsTime.HourStartAfter, "HourStartOf", optionAfter);
+      DisplayOptionTimeAdd(cb, galrarix.Library.ResolverDates.OptionsTime.HourEnd, "HourEndOf", optionBefore);
+      DisplayOptionTimeAdd(cb, galrarix.Library.ResolverDates.OptionsTime.HourEndAfter, "HourEndOf", optionAfter);
 
       // Quarter-hour variants reuse the hour labels with a quarter suffix, so only the suffix
       // tells them apart.
-      DisplayOptionTimeAdd(cb, galrarix.Library.ResolverDates.OptionsTime.HourQuarterStartOfBefore, "HourStartOf", optionQuater + optionBefore);
-      DisplayOptionTimeAdd(cb, galrarix.Library.ResolverDates.OptionsTime.HourQuarterStartOfAfter, "HourStartOf", optionQuater + optionAfter);
-      DisplayOptionTimeAdd(cb, galrarix.Library.ResolverDates.OptionsTime.HourQuarterEndOfBefore, "HourEndOf", optionQuater + optionBefore);
-      DisplayOptionTimeAdd(cb, galrarix.Library.ResolverDates.OptionsTime.HourQuarterEndOfAfter, "HourEndOf", optionQuater + optionAfter);
+      DisplayOptionTimeAdd(cb, galrarix.Library.ResolverDates.OptionsTime.HourQuarterStart, "HourStartOf", optionQuater + optionBefore);
+      DisplayOptionTimeAdd(cb, galrarix.Library.ResolverDates.OptionsTime.HourQuarterStartAfter, "HourStartOf", optionQuater + optionAfter);
+      DisplayOptionTimeAdd(cb, galrarix.Library.ResolverDates.OptionsTime.HourQuarterEnd, "HourEndOf", optionQuater + optionBefore);
+      DisplayOptionTimeAdd(cb, galrarix.Library.ResolverDates.OptionsTime.HourQuarterEndAfter, "HourEndOf", optionQuater + optionAfter);
 
-      DisplayOptionTimeAdd(cb, galrarix.Library.ResolverDates.OptionsTime.MinuteStartOfBefore, "MinuteStartOf", optionBefore);
-      DisplayOptionTimeAdd(cb, galrarix.Library.ResolverDates.OptionsTime.MinuteStartOfAfter, "MinuteStartOf", optionAfter);
-      DisplayOptionTimeAdd(cb, galrarix.Library.ResolverDates.OptionsTime.MinuteEndOfBefore, "MinuteEndOf", optionBefore);
-      DisplayOptionTimeAdd(cb, galrarix.Library.ResolverDates.OptionsTime.MinuteEndOfAfter, "MinuteEndOf", optionAfter);
+      DisplayOptionTimeAdd(cb, galrarix.Library.ResolverDates.OptionsTime.MinuteStart, "MinuteStartOf", optionBefore);
+      DisplayOptionTimeAdd(cb, galrarix.Library.ResolverDates.OptionsTime.MinuteStartAfter, "MinuteStartOf", optionAfter);
+      DisplayOptionTimeAdd(cb, galrarix.Library.ResolverDates.OptionsTime.MinuteEnd, "MinuteEndOf", optionBefore);
+      DisplayOptionTimeAdd(cb, galrarix.Library.ResolverDates.OptionsTime.MinuteEndAfter, "MinuteEndOf", optionAfter);
 
-      DisplayOptionTimeAdd(cb, galrarix.Library.ResolverDates.OptionsTime.MinuteQuarterStartOfBefore, "MinuteStartOf", optionQuater + optionBefore);
-      DisplayOptionTimeAdd(cb, galrarix.Library.ResolverDates.OptionsTime.MinuteQuarterStartOfAfter, "MinuteStartOf", optionQuater + optionAfter);
-      DisplayOptionTimeAdd(cb, galrarix.Library.ResolverDates.OptionsTime.MinuteQuarterEndOfBefore, "MinuteEndOf", optionQuater + optionBefore);
-      DisplayOptionTimeAdd(cb, galrarix.Library.ResolverDates.OptionsTime.MinuteQuarterEndOfAfter, "MinuteEndOf", optionQuater + optionAfter);
+      DisplayOptionTimeAdd(cb, galrarix.Library.ResolverDates.OptionsTime.MinuteQuarterStart, "MinuteStartOf", optionQuater + optionBefore);
+      DisplayOptionTimeAdd(cb, galrarix.Library.ResolverDates.OptionsTime.MinuteQuarterStartAfter, "MinuteStartOf", optionQuater + optionAfter);
+      DisplayOptionTimeAdd(cb, galrarix.Library.ResolverDates.OptionsTime.MinuteQuarterEnd, "MinuteEndOf", optionQuater + optionBefore);
+      DisplayOptionTimeAdd(cb, galrarix.Library.ResolverDates.OptionsTime.MinuteQuarterEndAfter, "MinuteEndOf", optionQuater + optionAfter);
 
       for (int index = 0; index < cb.Items.Count; index++)
       {
@@ -851,7 +851,7 @@ namespace galrarix.Windows.Lookup
     }
     private void btHelp_Click(object sender, EventArgs e)
     {
-      galrarix.Library.Help.Execute(galrarix.Library.Help.Category.DateSyntax);
+      galrarix.Library.Help.Execute(galrarix.Library.Help.Category.FilterDates);
     }
 
     private void offsetHours_ValueChanged(object sender, EventArgs e)
