@@ -69,6 +69,7 @@ namespace galrarix.Tests
                 }
                 finally
                 {
+                    galrarix.App.driverCache.active = false;
                     new NpgsqlCommand("DROP TABLE " + table, conn).ExecuteNonQuery();
                     Directory.Delete(folder, true);
                 }
