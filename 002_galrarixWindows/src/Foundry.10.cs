@@ -9,9 +9,11 @@ namespace galrarix.Windows
 
         /// <summary>
         /// Adds a line to the Logging tab: the step, the object it concerns, the message and its level
-        /// ("Info", "Warning" or "Error", also the row's icon). Errors are counted in the tab's label.
+        /// ("Info", "Warning" or "Error", also the row's icon; "Info" when not given). Errors are counted in
+        /// the tab's label. The Datamodel steps also hand in the table or field the line concerns; the jump
+        /// to it goes by its code ("Table" or "Table.Field").
         /// </summary>
-        private void DisplayLogAdd(string section, string code, string message, string level)
+        private void DisplayLogAdd(string section, string code, string message, string level = "Info", object item = null)
         {
             try
             {
@@ -57,6 +59,7 @@ namespace galrarix.Windows
         {
             if (lvLogging.SelectedItems.Count == 0) return;
             string code = (string)lvLogging.SelectedItems[0].Tag;
+            if (code.IndexOf('.') > 0) code = code.Substring(0, code.IndexOf('.'));
             foreach (ListViewItem row in lvTables.Items)
             {
                 if (row.Text.Equals(code, StringComparison.OrdinalIgnoreCase))

@@ -97,16 +97,16 @@ namespace galrarix.Windows
                 {
                     // Virtual source tables mark the join as misc but not as main-field logic, so
                     // the writeback ID field can still be built for them.
-                    if (fdti.category == galrarix.Schema.Foundry.TableCategory.Virtual) { fdji.runtime.isMiscJoin = true; };
+                    if (fdti.category == galrarix.Schema.Foundry.TableCategory.TableSql) { fdji.runtime.isMiscJoin = true; };
                     if (fdti.category == galrarix.Schema.Foundry.TableCategory.List)
                     {
-                        if (fdti2.category == galrarix.Schema.Foundry.TableCategory.AuditTrail || fdti2.category == galrarix.Schema.Foundry.TableCategory.Virtual)
+                        if (fdti2.category == galrarix.Schema.Foundry.TableCategory.AuditTrail || fdti2.category == galrarix.Schema.Foundry.TableCategory.TableSql)
                         {
                             fdji.runtime.isMiscJoin = true;
                             fdji.runtime.detectedMiscLogicOnMainField = true;
                         };
                     }
-                    if (fdti.category == galrarix.Schema.Foundry.TableCategory.AuditTrail && fdti2.category == galrarix.Schema.Foundry.TableCategory.Virtual)
+                    if (fdti.category == galrarix.Schema.Foundry.TableCategory.AuditTrail && fdti2.category == galrarix.Schema.Foundry.TableCategory.TableSql)
                     {
                         fdji.runtime.isMiscJoin = true;
                         fdji.runtime.detectedMiscLogicOnMainField = true;
@@ -180,7 +180,7 @@ namespace galrarix.Windows
                     galrarix.Schema.Foundry.Table fdjt = _foundryItem.TableFindId(productTableItem.ID);
                     if (fdjt != null && fdti.category == galrarix.Schema.Foundry.TableCategory.List)
                     {
-                        if (fdjt.category == galrarix.Schema.Foundry.TableCategory.AuditTrail || fdjt.category == galrarix.Schema.Foundry.TableCategory.Virtual)
+                        if (fdjt.category == galrarix.Schema.Foundry.TableCategory.AuditTrail || fdjt.category == galrarix.Schema.Foundry.TableCategory.TableSql)
                         {
                             fdji.runtime.isMiscJoin = true;
                             fdji.runtime.detectedMiscLogicOnMainField = true;

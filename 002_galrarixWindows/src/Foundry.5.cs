@@ -188,7 +188,7 @@ namespace galrarix.Windows
             // A SQL name starting with "(" is a subquery, so the table becomes a view keyed on
             // that SQL, with no physical name or schema.
             if ((tableName.Length > 0) && mdl.Strings.GroomWhiteSpace(tableName).StartsWith("(")) { isSqlViewMode = true; t.sql.name = tableName; t.sql.orginal.name = ""; t.sql.orginal.schema = ""; t.category = Schema.Table.Category.View; }
-            else if (ti.category == Schema.Foundry.TableCategory.TableView) { isSqlViewMode = true; t.sql.orginal.name = ProductCreateSQLGroom(tableName); t.sql.orginal.schema = "dbo"; t.category = Schema.Table.Category.View; }
+            else if (ti.category == Schema.Foundry.TableCategory.View) { isSqlViewMode = true; t.sql.orginal.name = ProductCreateSQLGroom(tableName); t.sql.orginal.schema = "dbo"; t.category = Schema.Table.Category.View; }
             else
             {
               if (tableName.Length == 0) tableName = ti.code;

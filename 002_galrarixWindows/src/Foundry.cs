@@ -550,35 +550,35 @@ namespace galrarix.Windows
                 // with no tab selected, falls to the last branch.
                 if (tcMain.SelectedIndex == 0)
                 {
-                   galrarix.Library.Help.Execute(galrarix.Library.Help.Category.Definition_Product);
+                   galrarix.Library.Help.Execute(galrarix.Library.Help.Category.FoundryProduct);
                 }
                 else if (tcMain.SelectedIndex == 1)
                 {
-                    galrarix.Library.Help.Execute(galrarix.Library.Help.Category.Definition_Tables);
+                    galrarix.Library.Help.Execute(galrarix.Library.Help.Category.FoundryTables);
                 }
                 else if (tcMain.SelectedIndex == 2)
                 {
-                    galrarix.Library.Help.Execute(galrarix.Library.Help.Category.Definition_Fields);
+                    galrarix.Library.Help.Execute(galrarix.Library.Help.Category.FoundryFields);
                 }
                 else if (tcMain.SelectedIndex == 3 )
                 {
-                    galrarix.Library.Help.Execute(galrarix.Library.Help.Category.Definition_Tables_Relationships);
+                    galrarix.Library.Help.Execute(galrarix.Library.Help.Category.FoundryRelationships);
                 }
                 else if (tcMain.SelectedIndex == 4 )
                 {
-                    galrarix.Library.Help.Execute(galrarix.Library.Help.Category.Definition_ValueLists);
+                    galrarix.Library.Help.Execute(galrarix.Library.Help.Category.FoundryValueLists);
                 }
                 else if (tcMain.SelectedIndex == 5)
                 {
-                    galrarix.Library.Help.Execute(galrarix.Library.Help.Category.Definition_Product_Resources);
+                    galrarix.Library.Help.Execute(galrarix.Library.Help.Category.FoundryResources);
                 }
                 else if (tcMain.SelectedIndex == 6)
                 {
-                    galrarix.Library.Help.Execute(galrarix.Library.Help.Category.Definition_Product_Logging);
+                    galrarix.Library.Help.Execute(galrarix.Library.Help.Category.FoundryLogging);
                 }
                 else
                 {
-                    galrarix.Library.Help.Execute(galrarix.Library.Help.Category.MyNewPal);
+                    galrarix.Library.Help.Execute(galrarix.Library.Help.Category.Foundry);
                 }
             }
             catch

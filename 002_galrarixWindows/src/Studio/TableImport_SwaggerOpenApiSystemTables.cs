@@ -79,7 +79,7 @@ namespace galrarix.Windows.Studio
                 interID++;
                 // interID is the field ordinal. It starts at 1 for each table and rises by one for
                 // each field added, so the order of the Add calls sets the column order.
-                tempField = new Schema.Field.Item(Field.Category.Field, "Row_ID", "ID", "[Row_ID]", Field.CalDataType.count, Field.SqlDataType.integer, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "Row_ID", "ID", "[Row_ID]", Field.CalDataType.Integer, Field.SqlDataType.Integer, interID);
                 tempField.sql.isIdentity = true;
                 tempField.sql.isUnique = true;
                 tempField.sql.orginal.name = "Row_ID";
@@ -113,15 +113,15 @@ namespace galrarix.Windows.Studio
                 interID++;
                 // Active, Sync and Async are tinyint flags shown as JSON booleans. Active and Sync
                 // default to Y for a new writeback row.
-                tempField = new Schema.Field.Item("Active", "Active", "tinyint", Field.CalDataType.String, Field.SqlDataType.integer, 0, interID);
+                tempField = new Schema.Field.Item("Active", "Active", "tinyint", Field.CalDataType.String, Field.SqlDataType.Integer, 0, interID);
                 tempField.behaviour.filter.defaultValue1 = "##IF({?Filter.Mode}='Writeback')Y##ELSE<ALL>##ENDIF";
-                tempField.behaviour.filter.validationMethod = Field.FilterValidationMethod.JsonBoolean;
+                tempField.behaviour.filter.validationMethod = Field.FilterValidationMethod.BooleanYesNo;
                 table1.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item("Sync", "Synchronize", "tinyint", Field.CalDataType.String, Field.SqlDataType.integer, 0, interID);
+                tempField = new Schema.Field.Item("Sync", "Synchronize", "tinyint", Field.CalDataType.String, Field.SqlDataType.Integer, 0, interID);
                 tempField.behaviour.filter.defaultValue1 = "##IF({?Filter.Mode}='Writeback')Y##ELSE<ALL>##ENDIF";
-                tempField.behaviour.filter.validationMethod = Field.FilterValidationMethod.JsonBoolean;
+                tempField.behaviour.filter.validationMethod = Field.FilterValidationMethod.BooleanYesNo;
                 table1.field.Add(tempField);
 
                 interID++;
@@ -197,16 +197,16 @@ namespace galrarix.Windows.Studio
                 tempField.sql.isNullable = true;
                 // The password field overrides the lookup category so its values are not offered
                 // as a lookup list.
-                tempField.lookup.mode = Field.ItemLookupMode.CategoryOveride;
+                tempField.lookup.mode = Field.ItemLookupMode.None;
                 tempField.sql.length = 500;
                 tempField.sql.orginal.name = "UserPassword";
                 tempField.sql.orginal.dataType = "nvarchar";
                 table1.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item("Async", "Async", "tinyint", Field.CalDataType.String, Field.SqlDataType.integer, 0, interID);
+                tempField = new Schema.Field.Item("Async", "Async", "tinyint", Field.CalDataType.String, Field.SqlDataType.Integer, 0, interID);
                 tempField.behaviour.filter.defaultValue1 = "N";
-                tempField.behaviour.filter.validationMethod = Field.FilterValidationMethod.JsonBoolean;
+                tempField.behaviour.filter.validationMethod = Field.FilterValidationMethod.BooleanYesNo;
                 table1.field.Add(tempField);
 
                 interID++;
@@ -295,8 +295,8 @@ namespace galrarix.Windows.Studio
 
                     interID++;
                     tempField = new Schema.Field.Item("SqlColumnName", "SQL Column Name", "nvarchar", Field.CalDataType.String, Field.SqlDataType.Text, 150, interID);
-                    tempField.lookup.category = Field.ItemLookupCategory.join;
-                    tempField.lookup.mode = Field.ItemLookupMode.LinkedOveride;
+                    tempField.lookup.category = Field.ItemLookupCategory.Lookup;
+                    tempField.lookup.mode = Field.ItemLookupMode.None;
                     // The column name lookup is a join keyed on the column name plus the table
                     // name, so a column is looked up within its own table.
                     tempField.lookup.linkList = new Schema.Field.ItemLookupLinkList();
@@ -305,7 +305,7 @@ namespace galrarix.Windows.Studio
                     table3.field.Add(tempField);
 
                     interID++;
-                    tempField = new Schema.Field.Item("SqlColumnOrdinal", "SQL Column Ordinal", "tinyint", Field.CalDataType.count, Field.SqlDataType.integer, 0, interID);
+                    tempField = new Schema.Field.Item("SqlColumnOrdinal", "SQL Column Ordinal", "tinyint", Field.CalDataType.Integer, Field.SqlDataType.Integer, 0, interID);
                     table3.field.Add(tempField);
 
                     interID++;
@@ -321,8 +321,8 @@ namespace galrarix.Windows.Studio
                     table3.field.Add(tempField);
 
                     interID++;
-                    tempField = new Schema.Field.Item("ColumnIsUnique", "Column Is Unique", "tinyint", Field.CalDataType.String, Field.SqlDataType.integer, 0, interID);
-                    tempField.behaviour.filter.validationMethod = Field.FilterValidationMethod.JsonBoolean;
+                    tempField = new Schema.Field.Item("ColumnIsUnique", "Column Is Unique", "tinyint", Field.CalDataType.String, Field.SqlDataType.Integer, 0, interID);
+                    tempField.behaviour.filter.validationMethod = Field.FilterValidationMethod.BooleanYesNo;
                     table3.field.Add(tempField);
 
                     interID++;
@@ -407,19 +407,19 @@ namespace galrarix.Windows.Studio
                     table2.field.Add(tempField);
 
                     interID++;
-                    tempField = new Schema.Field.Item("TableID", "ID", "uniqueidentifier", Field.CalDataType.tableRow, Field.SqlDataType.custom, 0, interID);
+                    tempField = new Schema.Field.Item("TableID", "ID", "uniqueidentifier", Field.CalDataType.GUID, Field.SqlDataType.GUID, 0, interID);
                     table2.field.Add(tempField);
 
                     interID++;
-                    tempField = new Schema.Field.Item("TableRootID", "Root ID", "uniqueidentifier", Field.CalDataType.tableRow, Field.SqlDataType.custom, 0, interID);
+                    tempField = new Schema.Field.Item("TableRootID", "Root ID", "uniqueidentifier", Field.CalDataType.GUID, Field.SqlDataType.GUID, 0, interID);
                     table2.field.Add(tempField);
 
                     interID++;
-                    tempField = new Schema.Field.Item("TableParentID", "Parent ID", "uniqueidentifier", Field.CalDataType.tableRow, Field.SqlDataType.custom, 0, interID);
+                    tempField = new Schema.Field.Item("TableParentID", "Parent ID", "uniqueidentifier", Field.CalDataType.GUID, Field.SqlDataType.GUID, 0, interID);
                     table2.field.Add(tempField);
 
                     interID++;
-                    tempField = new Schema.Field.Item("TableLevel", "Level", "tinyint", Field.CalDataType.count, Field.SqlDataType.integer, 0, interID);
+                    tempField = new Schema.Field.Item("TableLevel", "Level", "tinyint", Field.CalDataType.Integer, Field.SqlDataType.Integer, 0, interID);
                     table2.field.Add(tempField);
 
                     interID++;
@@ -442,7 +442,7 @@ namespace galrarix.Windows.Studio
                     table2.field.Add(tempField);
 
                     interID++;
-                    tempField = new Schema.Field.Item("InstanceID", "Instance ID", "int", Field.CalDataType.count, Field.SqlDataType.integer, 0, interID);
+                    tempField = new Schema.Field.Item("InstanceID", "Instance ID", "int", Field.CalDataType.Integer, Field.SqlDataType.Integer, 0, interID);
                     table2.field.Add(tempField);
 
                     interID++;
@@ -462,8 +462,8 @@ namespace galrarix.Windows.Studio
                     table2.field.Add(tempField);
 
                     interID++;
-                    tempField = new Schema.Field.Item("TableSyncActive", "Sync Active", "tinyint", Field.CalDataType.String, Field.SqlDataType.integer, 0, interID);
-                    tempField.behaviour.filter.validationMethod = Field.FilterValidationMethod.JsonBoolean;
+                    tempField = new Schema.Field.Item("TableSyncActive", "Sync Active", "tinyint", Field.CalDataType.String, Field.SqlDataType.Integer, 0, interID);
+                    tempField.behaviour.filter.validationMethod = Field.FilterValidationMethod.BooleanYesNo;
                     table2.field.Add(tempField);
 
                     interID++;
@@ -475,7 +475,7 @@ namespace galrarix.Windows.Studio
                     table2.field.Add(tempField);
 
                     interID++;
-                    tempField = new Schema.Field.Item("ApiPaging", "API Page Size", "int", Field.CalDataType.count, Field.SqlDataType.integer, 0, interID);
+                    tempField = new Schema.Field.Item("ApiPaging", "API Page Size", "int", Field.CalDataType.Integer, Field.SqlDataType.Integer, 0, interID);
                     table2.field.Add(tempField);
 
                     interID++;
@@ -483,7 +483,7 @@ namespace galrarix.Windows.Studio
                     table2.field.Add(tempField);
 
                     interID++;
-                    tempField = new Schema.Field.Item("ApiPathLevel", "API Path Level", "tinyint", Field.CalDataType.count, Field.SqlDataType.integer, 0, interID);
+                    tempField = new Schema.Field.Item("ApiPathLevel", "API Path Level", "tinyint", Field.CalDataType.Integer, Field.SqlDataType.Integer, 0, interID);
                     table2.field.Add(tempField);
 
                     interID++;
@@ -598,7 +598,7 @@ namespace galrarix.Windows.Studio
                 table4.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item("TableLevel", "Level", "tinyint", Field.CalDataType.count, Field.SqlDataType.integer, 0, interID);
+                tempField = new Schema.Field.Item("TableLevel", "Level", "tinyint", Field.CalDataType.Integer, Field.SqlDataType.Integer, 0, interID);
                 tempField.comment += "<WritebackReadOnly><WritebackFilterPrompt><WritebackFilterDropdown>";
                 table4.field.Add(tempField);
 
@@ -606,7 +606,7 @@ namespace galrarix.Windows.Studio
                 interID++;
                 // The label is "Instance" in writeback and "Instance ID" otherwise, because the
                 // ##IF adds " ID" only outside writeback.
-                tempField = new Schema.Field.Item("InstanceID", "Instance" + "##IF( {?Filter.Mode}<>\"Writeback\" ) ID##ENDIF", "int", Field.CalDataType.count, Field.SqlDataType.integer, 0, interID);
+                tempField = new Schema.Field.Item("InstanceID", "Instance" + "##IF( {?Filter.Mode}<>\"Writeback\" ) ID##ENDIF", "int", Field.CalDataType.Integer, Field.SqlDataType.Integer, 0, interID);
                 // The raw InstanceID is suppressed outside writeback mode.
                 tempField.behaviour.suppressCondition = "{?Filter.Mode}<>\"Writeback\"";
                 tempField.comment += "<WritebackReadOnly><WritebackFilterPrompt><WritebackFilterDropdown><WritebackUseThisDescription>";
@@ -631,8 +631,8 @@ namespace galrarix.Windows.Studio
 
 
                 interID++;
-                tempField = new Schema.Field.Item("TableSyncActive", "Sync Active", "tinyint", Field.CalDataType.String, Field.SqlDataType.integer, 0, interID);
-                tempField.behaviour.filter.validationMethod = Field.FilterValidationMethod.JsonBoolean;
+                tempField = new Schema.Field.Item("TableSyncActive", "Sync Active", "tinyint", Field.CalDataType.String, Field.SqlDataType.Integer, 0, interID);
+                tempField.behaviour.filter.validationMethod = Field.FilterValidationMethod.BooleanYesNo;
                 tempField.comment += "<WritebackFilterPrompt><WritebackFilterDropdown>";
                 table4.field.Add(tempField);
 
@@ -641,7 +641,7 @@ namespace galrarix.Windows.Studio
                 tempField = new Schema.Field.Item("ApiSyncMode", "Sync Mode", "nvarchar", Field.CalDataType.String, Field.SqlDataType.Text, 100, interID);
                 tempField.comment += "<WritebackFilterPrompt><WritebackFilterDropdown>";
                 tempField.behaviour.filter.defaultValue1 = "##IF({?Filter.Mode}=\"Writeback\")FULL##ENDIF";
-                tempField.behaviour.filter.validationMethod = Field.FilterValidationMethod.JsonJoin;
+                tempField.behaviour.filter.validationMethod = Field.FilterValidationMethod.ValueList;
                 // The sync mode list offers FULL and DELTA. An <ALL> entry appears only outside
                 // writeback, so a written row always gets a concrete mode, FULL by default.
                 tempField.behaviour.filter.validationBuffer = "\r\n##IF({?Filter.Mode}<>'Writeback')\r\n<item>\r\n  <code><ALL></code>\r\n  <description>All</description>\r\n</item>\r\n##ENDIF\r\n<item>\r\n  <code>FULL</code>\r\n  <description>Full</description>\r\n  <where>{_Field.SQL.Name}='FULL'</where>\r\n  <value>FULL</value>\r\n</item>\r\n<item>\r\n  <code>DELTA</code>\r\n  <description>Delta</description>\r\n  <where>{_Field.SQL.Name}='DELTA'</where>\r\n  <value>DELTA</value>\r\n</item>\r\n";
@@ -663,7 +663,7 @@ namespace galrarix.Windows.Studio
                     tempField.lookup.linkID = tempTable.ID;
                     // Values are looked up on the column table's SqlColumnName.
                     tempField.lookup.link2ID = tempField22.ID;
-                    tempField.lookup.category = Field.ItemLookupCategory.similar;
+                    tempField.lookup.category = Field.ItemLookupCategory.Lookup;
                     tempField.lookup.linkList = new Schema.Field.ItemLookupLinkList();
                     // The first link item is empty. The second ties the lookup to SqlTableName, so
                     // candidate columns come only from the row's own table.
@@ -710,7 +710,7 @@ namespace galrarix.Windows.Studio
                 {
                     tempField.lookup.linkID = tempTable.ID;
                     tempField.lookup.link2ID = tempField22.ID;
-                    tempField.lookup.category = Field.ItemLookupCategory.similar;
+                    tempField.lookup.category = Field.ItemLookupCategory.Lookup;
                     tempField.lookup.linkList = new Schema.Field.ItemLookupLinkList();
                     tempField.lookup.linkList.Add(new Schema.Field.ItemLookupLinkItem());
                     tempField.lookup.linkList.Add(new Schema.Field.ItemLookupLinkItem(tempField222.ID));
@@ -798,7 +798,7 @@ namespace galrarix.Windows.Studio
 
                 // The lookup is set after both fields are added so it can reference the
                 // Description field's ID. The join is keyed on Code and Description.
-                tempField3.lookup.category = Field.ItemLookupCategory.join;
+                tempField3.lookup.category = Field.ItemLookupCategory.Lookup;
                 tempField3.lookup.linkList = new Schema.Field.ItemLookupLinkList();
                 tempField3.lookup.linkList.Add(new Schema.Field.ItemLookupLinkItem(tempField3.ID));
                 tempField3.lookup.linkList.Add(new Schema.Field.ItemLookupLinkItem(tempField.ID));
@@ -819,8 +819,8 @@ namespace galrarix.Windows.Studio
                         // The field has an empty SQL name, so it is a filter value only, not a
                         // column.
                         tempField.sql.name = "";
-                        tempField.behaviour.filter.restrict = Field.FilterRestrictions.NoRestrictions;
-                        tempField.behaviour.filter.validationMethod = Field.FilterValidationMethod.List;
+                        tempField.behaviour.filter.restrict = Field.FilterRestrictions.None;
+                        tempField.behaviour.filter.validationMethod = Field.FilterValidationMethod.ValueList;
                         // Valid values come from the InstanceValidList startup variable. The
                         // default is <DEFAULT>, which the logon InstanceDefault script maps to an
                         // instance.
@@ -829,7 +829,7 @@ namespace galrarix.Windows.Studio
 
 
 
-                        tempField.lookup.category = Field.ItemLookupCategory.similar;
+                        tempField.lookup.category = Field.ItemLookupCategory.Lookup;
                         tempField.lookup.linkID = tempTable5.ID;
                         // FindItemByCode("Code") finds the Code field added above, so ID is
                         // available.
@@ -893,7 +893,7 @@ namespace galrarix.Windows.Studio
                 }
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.Field, "Row_ID", "ID", "[Row_ID]", Field.CalDataType.count, Field.SqlDataType.integer, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "Row_ID", "ID", "[Row_ID]", Field.CalDataType.Integer, Field.SqlDataType.Integer, interID);
                 tempField.sql.isIdentity = true;
                 tempField.sql.isUnique = true;
                 tempField.sql.orginal.name = "Row_ID";
@@ -901,7 +901,7 @@ namespace galrarix.Windows.Studio
                 table6.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.Field, "BatchID", "Batch ID", "[BatchID]", Field.CalDataType.tableRow, Field.SqlDataType.custom, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "BatchID", "Batch ID", "[BatchID]", Field.CalDataType.GUID, Field.SqlDataType.GUID, interID);
                 // BatchID is unique per batch row. The JSON and log tables join back to it.
                 tempField.sql.isUnique = true;
                 tempField.sql.orginal.name = "BatchID";
@@ -909,7 +909,7 @@ namespace galrarix.Windows.Studio
                 table6.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.Field, "InstanceID", "Instance ID", "[InstanceID]", Field.CalDataType.count, Field.SqlDataType.integer, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "InstanceID", "Instance ID", "[InstanceID]", Field.CalDataType.Integer, Field.SqlDataType.Integer, interID);
                 tempField.sql.orginal.name = "InstanceID";
                 tempField.sql.orginal.dataType = "int";
                 table6.field.Add(tempField);
@@ -929,28 +929,28 @@ namespace galrarix.Windows.Studio
                 table6.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.Field, "StartDateTime", "Start Time", "[StartDateTime]", Field.CalDataType.timeStamp, Field.SqlDataType.timeStamp, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "StartDateTime", "Start Time", "[StartDateTime]", Field.CalDataType.DateTime, Field.SqlDataType.DateTime, interID);
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "StartDateTime";
                 tempField.sql.orginal.dataType = "datetime";
                 table6.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.Field, "ActiveDateTime", "Last Active", "[ActiveDateTime]", Field.CalDataType.timeStamp, Field.SqlDataType.timeStamp, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "ActiveDateTime", "Last Active", "[ActiveDateTime]", Field.CalDataType.DateTime, Field.SqlDataType.DateTime, interID);
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "ActiveDateTime";
                 tempField.sql.orginal.dataType = "datetime";
                 table6.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.Field, "EndDateTime", "End Time", "[EndDateTime]", Field.CalDataType.timeStamp, Field.SqlDataType.timeStamp, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "EndDateTime", "End Time", "[EndDateTime]", Field.CalDataType.DateTime, Field.SqlDataType.DateTime, interID);
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "EndDateTime";
                 tempField.sql.orginal.dataType = "datetime";
                 table6.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.Field, "TimeTakenSec", "Time Taken Sec", "[TimeTakenSec]", Field.CalDataType.count, Field.SqlDataType.integer, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "TimeTakenSec", "Time Taken Sec", "[TimeTakenSec]", Field.CalDataType.Integer, Field.SqlDataType.Integer, interID);
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "TimeTakenSec";
                 tempField.sql.orginal.dataType = "int";
@@ -965,25 +965,25 @@ namespace galrarix.Windows.Studio
                 table6.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.Field, "ItemCount", "Item Count", "[ItemCount]", Field.CalDataType.count, Field.SqlDataType.integer, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "ItemCount", "Item Count", "[ItemCount]", Field.CalDataType.Integer, Field.SqlDataType.Integer, interID);
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "ItemCount";
                 tempField.sql.orginal.dataType = "int";
                 table6.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.Field, "ErrorCount", "Error Count", "[ErrorCount]", Field.CalDataType.count, Field.SqlDataType.integer, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "ErrorCount", "Error Count", "[ErrorCount]", Field.CalDataType.Integer, Field.SqlDataType.Integer, interID);
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "ErrorCount";
                 tempField.sql.orginal.dataType = "int";
                 table6.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item("Abort", "Abort", "tinyint", Field.CalDataType.String, Field.SqlDataType.integer, 0, interID);
+                tempField = new Schema.Field.Item("Abort", "Abort", "tinyint", Field.CalDataType.String, Field.SqlDataType.Integer, 0, interID);
                 tempField.sql.isNullable = true;
                 // Abort defaults to Y when filtered through writeback prompts.
                 tempField.behaviour.filter.defaultValue1 = "Y";
-                tempField.behaviour.filter.validationMethod = Field.FilterValidationMethod.JsonBoolean;
+                tempField.behaviour.filter.validationMethod = Field.FilterValidationMethod.BooleanYesNo;
                 tempField.comment += "<WritebackFilterPrompt><WritebackFilterDropdown>";
                 table6.field.Add(tempField);
 
@@ -1030,7 +1030,7 @@ namespace galrarix.Windows.Studio
                 }
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.Field, "Row_ID", "ID", "[Row_ID]", Field.CalDataType.count, Field.SqlDataType.integer, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "Row_ID", "ID", "[Row_ID]", Field.CalDataType.Integer, Field.SqlDataType.Integer, interID);
                 tempField.sql.isIdentity = true;
                 tempField.sql.isUnique = true;
                 tempField.sql.orginal.name = "Row_ID";
@@ -1038,7 +1038,7 @@ namespace galrarix.Windows.Studio
                 table7.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.Field, "BatchID", "Batch ID", "[BatchID]", Field.CalDataType.tableRow, Field.SqlDataType.custom, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "BatchID", "Batch ID", "[BatchID]", Field.CalDataType.GUID, Field.SqlDataType.GUID, interID);
                 tempField.sql.orginal.name = "BatchID";
                 tempField.sql.orginal.dataType = "uniqueidentifier";
                 // The tag adds a non-unique index over BatchID, Category and TableSqlName, the
@@ -1063,7 +1063,7 @@ namespace galrarix.Windows.Studio
                 table7.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.Field, "DateTime", "Date Time", "[DateTime]", Field.CalDataType.timeStamp, Field.SqlDataType.timeStamp, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "DateTime", "Date Time", "[DateTime]", Field.CalDataType.DateTime, Field.SqlDataType.DateTime, interID);
                 tempField.sql.orginal.name = "DateTime";
                 tempField.sql.orginal.dataType = "datetime";
                 table7.field.Add(tempField);
@@ -1167,7 +1167,7 @@ namespace galrarix.Windows.Studio
                 string strTextRowHashName = "sysRowHash";
                 string strTextRowHashDescription = "System Row Hash";
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.Field, strTextRowHashName, strTextRowHashDescription, "[" + strTextRowHashName + "]", Field.CalDataType.tableRow, Field.SqlDataType.custom, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, strTextRowHashName, strTextRowHashDescription, "[" + strTextRowHashName + "]", Field.CalDataType.GUID, Field.SqlDataType.GUID, interID);
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = strTextRowHashName;
                 tempField.sql.orginal.dataType = "uniqueidentifier";
@@ -1180,7 +1180,7 @@ namespace galrarix.Windows.Studio
                     var tempRowIDname = "sysRowID_" + i.ToString();
                     var tempRowIDdescription = "System Row ID " + i.ToString();
                     interID++;
-                    tempField = new Schema.Field.Item(Field.Category.Field, tempRowIDname, tempRowIDdescription, "[" + tempRowIDname + "]", Field.CalDataType.tableRow, Field.SqlDataType.custom, interID);
+                    tempField = new Schema.Field.Item(Field.Category.Field, tempRowIDname, tempRowIDdescription, "[" + tempRowIDname + "]", Field.CalDataType.GUID, Field.SqlDataType.GUID, interID);
                     tempField.sql.isNullable = true;
                     tempField.sql.orginal.name = tempRowIDname;
                     tempField.sql.orginal.dataType = "uniqueidentifier";
@@ -1234,7 +1234,7 @@ namespace galrarix.Windows.Studio
                 }
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.Field, "Row_ID", "ID", "[Row_ID]", Field.CalDataType.count, Field.SqlDataType.integer, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "Row_ID", "ID", "[Row_ID]", Field.CalDataType.Integer, Field.SqlDataType.Integer, interID);
                 tempField.sql.isIdentity = true;
                 tempField.sql.isUnique = true;
                 tempField.sql.orginal.name = "Row_ID";
@@ -1242,7 +1242,7 @@ namespace galrarix.Windows.Studio
                 table8.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.Field, "BatchID", "Batch ID", "[BatchID]", Field.CalDataType.tableRow, Field.SqlDataType.custom, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "BatchID", "Batch ID", "[BatchID]", Field.CalDataType.GUID, Field.SqlDataType.GUID, interID);
                 // BatchID, TableSqlName and Category are each flagged unique.
                 tempField.sql.isUnique = true;
                 tempField.sql.orginal.name = "BatchID";
@@ -1294,14 +1294,14 @@ namespace galrarix.Windows.Studio
                 table8.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.Field, "LoadTimeStart", "Load Time Start", "[LoadTimeStart]", Field.CalDataType.timeStamp, Field.SqlDataType.timeStamp, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "LoadTimeStart", "Load Time Start", "[LoadTimeStart]", Field.CalDataType.DateTime, Field.SqlDataType.DateTime, interID);
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "LoadTimeStart";
                 tempField.sql.orginal.dataType = "datetime";
                 table8.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.Field, "LoadTimeEnd", "Load Time End", "[LoadTimeEnd]", Field.CalDataType.timeStamp, Field.SqlDataType.timeStamp, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "LoadTimeEnd", "Load Time End", "[LoadTimeEnd]", Field.CalDataType.DateTime, Field.SqlDataType.DateTime, interID);
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "LoadTimeEnd";
                 tempField.sql.orginal.dataType = "datetime";
@@ -1367,14 +1367,14 @@ namespace galrarix.Windows.Studio
                 table8.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.Field, "StatsStaged", "Stats Staged", "[StatsStaged]", Field.CalDataType.count, Field.SqlDataType.integer, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "StatsStaged", "Stats Staged", "[StatsStaged]", Field.CalDataType.Integer, Field.SqlDataType.Integer, interID);
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "StatsStaged";
                 tempField.sql.orginal.dataType = "int";
                 table8.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.Field, "StatsTarget", "Stats Target", "[StatsTarget]", Field.CalDataType.count, Field.SqlDataType.integer, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "StatsTarget", "Stats Target", "[StatsTarget]", Field.CalDataType.Integer, Field.SqlDataType.Integer, interID);
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "StatsTarget";
                 tempField.sql.orginal.dataType = "int";
@@ -1383,28 +1383,28 @@ namespace galrarix.Windows.Studio
                 interID++;
                 // StatsFinal is computed as target + inserted - deleted with nulls read as 0, e.g.
                 // 100 + 5 - 2 = 103. Its empty orginal.name means it has no stored column.
-                tempField = new Schema.Field.Item(Field.Category.Field, "StatsFinal", "Stats Final", "(isnull({_Table.Alias}.[StatsTarget],0) + isnull({_Table.Alias}.[StatsInserted],0) - isnull({_Table.Alias}.[StatsDeleted],0))", Field.CalDataType.count, Field.SqlDataType.integer, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "StatsFinal", "Stats Final", "(isnull({_Table.Alias}.[StatsTarget],0) + isnull({_Table.Alias}.[StatsInserted],0) - isnull({_Table.Alias}.[StatsDeleted],0))", Field.CalDataType.Integer, Field.SqlDataType.Integer, interID);
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "";
                 tempField.sql.orginal.dataType = "int";
                 table8.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.Field, "StatsUpdated", "Stats Updated", "[StatsUpdated]", Field.CalDataType.count, Field.SqlDataType.integer, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "StatsUpdated", "Stats Updated", "[StatsUpdated]", Field.CalDataType.Integer, Field.SqlDataType.Integer, interID);
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "StatsUpdated";
                 tempField.sql.orginal.dataType = "int";
                 table8.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.Field, "StatsInserted", "Stats Inserted", "[StatsInserted]", Field.CalDataType.count, Field.SqlDataType.integer, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "StatsInserted", "Stats Inserted", "[StatsInserted]", Field.CalDataType.Integer, Field.SqlDataType.Integer, interID);
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "StatsInserted";
                 tempField.sql.orginal.dataType = "int";
                 table8.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.Field, "StatsDeleted", "Stats Deleted", "[StatsDeleted]", Field.CalDataType.count, Field.SqlDataType.integer, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "StatsDeleted", "Stats Deleted", "[StatsDeleted]", Field.CalDataType.Integer, Field.SqlDataType.Integer, interID);
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "StatsDeleted";
                 tempField.sql.orginal.dataType = "int";
@@ -1462,7 +1462,7 @@ namespace galrarix.Windows.Studio
                     tempField = new Schema.Field.Item("Code", "Code", "nvarchar", Field.CalDataType.String, Field.SqlDataType.Text, 100, interID);
                     // The user is prompted to select a code. Codes must be unique and non-empty,
                     // with only <CODE_MINUS_UNDER> characters in writeback.
-                    tempField.behaviour.filter.mandatory = Field.FilterMandatory.PromptSelection;
+                    tempField.behaviour.filter.mandatory = Field.FilterMandatory.Always;
                     tempField.behaviour.filter.defaultValue1 = "<ALL>";
                     tempField.sql.isUnique = true;
                     tempField.comment += "<WritebackValueRequired><WritebackAllowChars:<CODE_MINUS_UNDER>/>";
@@ -1478,7 +1478,7 @@ namespace galrarix.Windows.Studio
                     interID++;
                     tempField = new Schema.Field.Item("DataTypeIs", "Data Type", "nvarchar", Field.CalDataType.String, Field.SqlDataType.Text, 50, interID);
                     tempField.behaviour.filter.defaultValue1 = "##IF({?Filter.Mode}=\"Writeback\")Text##ENDIF";
-                    tempField.behaviour.filter.validationMethod = Field.FilterValidationMethod.JsonJoin;
+                    tempField.behaviour.filter.validationMethod = Field.FilterValidationMethod.ValueList;
                     // Each list entry maps a display code to a stored value, e.g. Integer is
                     // stored as 'int' and Text as 'string'. DataTypeIs is read-only in writeback.
                     tempField.behaviour.filter.validationBuffer = "<item>\r\n  <code>Text</code>\r\n  <description>Text</description>\r\n  <where>{_Table.Alias}.[DataTypeIs]='string'</where>\r\n  <value>string</value>\r\n</item>\r\n<item>\r\n  <code>Integer</code>\r\n  <description>Integer</description>\r\n  <where>{_Table.Alias}.[DataTypeIs]='int'</where>\r\n  <value>int</value>\r\n</item>\r\n<item>\r\n  <code>Decimal</code>\r\n  <description>Decimal</description>\r\n  <where>{_Table.Alias}.[DataTypeIs]='decimal'</where>\r\n  <value>decimal</value>\r\n</item>\r\n<item>\r\n  <code>DateTime</code>\r\n  <description>Date Time</description>\r\n  <where>{_Table.Alias}.[DataTypeIs]='DateTime'</where>\r\n  <value>DateTime</value>\r\n</item>\r\n<item>\r\n  <code>GUID</code>\r\n  <description>Guid</description>\r\n  <where>{_Table.Alias}.[DataTypeIs]='Guid'</where>\r\n  <value>Guid</value>\r\n</item>\r\n<item>\r\n  <code>Encrypt</code>\r\n  <description>Encrypt</description>\r\n  <where>{_Table.Alias}.[DataTypeIs]='Encrypt'</where>\r\n  <value>Encrypt</value>\r\n</item>\r\n";
@@ -1503,7 +1503,7 @@ namespace galrarix.Windows.Studio
                     table9.field.Add(tempField);
 
                     interID++;
-                    tempField = new Schema.Field.Item("ValueDateTime", "Date Time", "datetime", Field.CalDataType.timeStamp, Field.SqlDataType.DateTime, 0, interID);
+                    tempField = new Schema.Field.Item("ValueDateTime", "Date Time", "datetime", Field.CalDataType.DateTime, Field.SqlDataType.DateTime, 0, interID);
                     tempField.visible = false;
                     tempField.sql.isNullable = true;
                     // ValueDateTime parses Value when the type starts with "date"; otherwise it
@@ -1552,15 +1552,15 @@ namespace galrarix.Windows.Studio
             {
                 foreach (Schema.Process.Module tempModule2 in _productItem.processServerSide.modules)
                 {
-                    if (tempModule2.category == Schema.Process.Module.ModCategory.Startup)
+                    if (tempModule2.category == Schema.Process.Module.ModCategory.SystemOnStartup)
                     {
                         eventStartup.ID = tempModule2.ID;
                     }
-                    if (tempModule2.category == Schema.Process.Module.ModCategory.UserLogon)
+                    if (tempModule2.category == Schema.Process.Module.ModCategory.SystemOnUserLogon)
                     {
                         eventLogon.ID = tempModule2.ID;
                     }
-                    if (tempModule2.category == Schema.Process.Module.ModCategory.TestConnection)
+                    if (tempModule2.category == Schema.Process.Module.ModCategory.SystemOnTestConnection)
                     {
                         eventTestConnection.ID = tempModule2.ID;
                     }

@@ -17,6 +17,16 @@ namespace galrarix.Schema.Foundry
         Other2,
         Other3,
         Other4,
-        View
+        View,
+        // The Foundry's own kinds (002 Foundry: SQL-defined tables, value lists, audit trails, the
+        // permission tables, and the security order Login > Group > Person, Exception).
+        TableSql,
+        List,
+        AuditTrail,
+        Permissions,
+        Exception,
+        Group,
+        Login,
+        Person
     }
 }
