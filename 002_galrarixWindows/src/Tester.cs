@@ -244,7 +244,7 @@ namespace galrarix.Windows
 				// Unlike QueryBasic, this query is built without _serviceCode.
 				galrarix.Query.Command.Item queryItem = new global::galrarix.Query.Command.Item(global::galrarix.Query.QueryMode.Reference, "ADVW", "ProTraHis");
 
-				gateway.schema.table.field.GetList(userSessionID, queryItem, out list);
+				gateway.schema.table.field.GetList(userSessionID, queryItem, out list, false, false, true);
 				if(list.items.Count < 1)
 				{
 					return false;
@@ -257,7 +257,7 @@ namespace galrarix.Windows
 
 				// hierarchy
 				galrarix.Types.Field.Hierarchy fieldTree;
-				gateway.schema.table.field.GetHierarchy(userSessionID, queryItem, out fieldTree);
+				gateway.schema.table.field.GetHierarchy(userSessionID, queryItem, out fieldTree, false, true);
 				if(fieldTree.nodes.Count < 1)
 				{
 					return false;
@@ -290,12 +290,12 @@ namespace galrarix.Windows
 
 				queryItem.filter.Add(new galrarix.Query.Command.FilterItem("/TraId", global::galrarix.Query.Command.FilterOperator.Equal, 1));
 				queryItem.filter.Add(new galrarix.Query.Command.FilterItem("/TraDat", global::galrarix.Query.Command.FilterOperator.Equal, new DateTime(2003, 12, 15)));
-				queryItem.filter.Add(new galrarix.Query.Command.FilterItem("/TraTyp", global::galrarix.Query.Command.FilterOperator.StartsWithMultiple, "P","W"));
+				queryItem.filter.Add(new galrarix.Query.Command.FilterItem("/TraTyp", global::galrarix.Query.Command.FilterOperator.IsLike, "P","W"));
 
 				queryItem.output.Add(new galrarix.Query.Command.OutputItem("/TraDat", global::galrarix.Query.Command.OutputFunction.None, 1));
 				queryItem.output.Add(new galrarix.Query.Command.OutputItem("/TraTyp", global::galrarix.Query.Command.OutputFunction.None));
-				queryItem.output.Add(new galrarix.Query.Command.OutputItem("/Quantity", global::galrarix.Query.Command.OutputFunction.Summation, 0, "", "Qty"));
-				queryItem.output.Add(new galrarix.Query.Command.OutputItem("/ActCos", global::galrarix.Query.Command.OutputFunction.Summation));
+				queryItem.output.Add(new galrarix.Query.Command.OutputItem("/Quantity", global::galrarix.Query.Command.OutputFunction.Sum, 0, "", "Qty"));
+				queryItem.output.Add(new galrarix.Query.Command.OutputItem("/ActCos", global::galrarix.Query.Command.OutputFunction.Sum));
 				// Calculated column example: with {Quantity:Sum} = 5, ((2 * 5) / 2) * 10 gives 50.
 				queryItem.output.Add(new galrarix.Query.Command.OutputItem("C1", galrarix.Schema.Field.CalDataType.Decimal, "((2 * {Quantity:Sum}) / 2)*10", "", "TestCal"));
 
@@ -312,7 +312,7 @@ namespace galrarix.Windows
 				}
 
 				// A true return from Execute is not enough; the status category must also be Okay.
-				if(queryItem.status.category != global::galrarix.Query.Status.Category.Okay)
+				if(queryItem.status.category != global::galrarix.Query.Status.Category.OK)
 				{
 					return false;
 				}
@@ -344,10 +344,10 @@ namespace galrarix.Windows
 
 				queryItem.filter.Add(new galrarix.Query.Command.FilterItem("/TraId", global::galrarix.Query.Command.FilterOperator.Equal, 1));
 				queryItem.filter.Add(new galrarix.Query.Command.FilterItem("/TraDat", global::galrarix.Query.Command.FilterOperator.Equal, new DateTime(2003, 12, 15)));
-				queryItem.filter.Add(new galrarix.Query.Command.FilterItem("/TraTyp", global::galrarix.Query.Command.FilterOperator.StartsWithMultiple, "P","W"));
+				queryItem.filter.Add(new galrarix.Query.Command.FilterItem("/TraTyp", global::galrarix.Query.Command.FilterOperator.IsLike, "P","W"));
 
-				queryItem.output.Add(new galrarix.Query.Command.OutputItem("/Quantity", global::galrarix.Query.Command.OutputFunction.Summation, 0, "", "Qty"));
-				queryItem.output.Add(new galrarix.Query.Command.OutputItem("/ActCos", global::galrarix.Query.Command.OutputFunction.Summation));
+				queryItem.output.Add(new galrarix.Query.Command.OutputItem("/Quantity", global::galrarix.Query.Command.OutputFunction.Sum, 0, "", "Qty"));
+				queryItem.output.Add(new galrarix.Query.Command.OutputItem("/ActCos", global::galrarix.Query.Command.OutputFunction.Sum));
 
 				galrarix.Query.Data.RowItem finalData = null;
 				if(gateway.query.Execute(userSessionID, queryItem, out finalData) == false)
@@ -359,7 +359,7 @@ namespace galrarix.Windows
 					return false;
 				}
 
-				if(queryItem.status.category != global::galrarix.Query.Status.Category.Okay)
+				if(queryItem.status.category != global::galrarix.Query.Status.Category.OK)
 				{
 					return false;
 				}

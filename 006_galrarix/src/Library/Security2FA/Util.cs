@@ -40,19 +40,42 @@ namespace galrarix.Library.Security2FA
         /// </summary>
         public static bool IsValidBuf(string buf, string twoFactorCode)
         {
-            if (twoFactorCode == null) return false;
-            string code = twoFactorCode.Replace(" ", "").Trim();
-            if (code.Length != _digits) return false;
             string trustedDevices;
             bool adminLocked;
-            byte[] key = _Base32Decode(TwoFASecretGet(_access, buf, out trustedDevices, out adminLocked));
+            return IsValidSecret(TwoFASecretGet(_access, buf, out trustedDevices, out adminLocked), twoFactorCode);
+        }
+
+        /// <summary>
+        /// True when the code is the one the base32 secret gives for the current time step of
+        /// stepSeconds, or for the step before or after (allowing for clock drift). Published
+        /// reports use longer steps (their twoFASec).
+        /// </summary>
+        public static bool IsValidSecret(string secret, string twoFactorCode, int stepSeconds = _stepSeconds)
+        {
+            if (twoFactorCode == null || secret == null || stepSeconds <= 0) return false;
+            string code = twoFactorCode.Replace(" ", "").Trim();
+            if (code.Length != _digits) return false;
+            byte[] key = _Base32Decode(secret);
             if (key == null || key.Length == 0) return false;
-            long step = (long)Math.Floor((DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds / _stepSeconds);
+            long step = _Step(stepSeconds);
             for (long s = step - 1; s <= step + 1; s++)
             {
                 if (_Code(key, s) == code) return true;
             }
             return false;
+        }
+
+        /// <summary>The code the secret gives now ("" for a secret that is not base32).</summary>
+        public static string Preview(string secret)
+        {
+            byte[] key = _Base32Decode(secret ?? "");
+            if (key == null || key.Length == 0) return "";
+            return _Code(key, _Step(_stepSeconds));
+        }
+
+        private static long _Step(int stepSeconds)
+        {
+            return (long)Math.Floor((DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds / stepSeconds);
         }
 
         private static string _Code(byte[] key, long step)
