@@ -126,7 +126,7 @@ namespace galrarix.Windows
                         galrarix.Library.Resolver resolver = new galrarix.Library.Resolver();
                         resolver._productItem = _connPi;
                         resolver._queryItem = command;
-                        _connPi.ProcessEventExecute(Schema.Process.Module.ModCategory.OnStartUp, _connPi.processEvents.onStartUp, command, resolver);
+                        _connPi.ProcessEventExecute(Schema.Process.Module.ModCategory.SystemOnStartup, _connPi.processEvents.onStartUp, command, resolver);
                         // initializeDone is set only when the start-up event ran without throwing.
                         _connPi.processEvents.onStartUp.initializeDone = true;
                     }
@@ -227,7 +227,7 @@ namespace galrarix.Windows
 
                             // Validation uses the first table of pi, so at least one table is
                             // needed. Otherwise the exception is swallowed.
-                            Command.Item command = new Command.Item(Command.QueryMode.ValidateMod, pi.code, pi.table.items[0].code);
+                            Command.Item command = new Command.Item(global::galrarix.Query.QueryMode.Reference, pi.code, pi.table.items[0].code);
                             _gateway.query.Validate(_userSessionID, ref command, ValidLevel.Resolve);
                         }
                         catch
@@ -944,7 +944,7 @@ namespace galrarix.Windows
                             {
                                 DisplayLogAdd("Data Load", tp.code, "Table Query Record Count: " + results.row.items.Count.ToString(), "Info",tw);
 
-                                Command.Item command = new Command.Item(Command.QueryMode.DisplayMod, _foundryItem.code, tp.code);
+                                Command.Item command = new Command.Item(global::galrarix.Query.QueryMode.Detail, _foundryItem.code, tp.code);
                                 
                                 DisplayList list;
                                 // The return value is not checked. The display list is used as
@@ -1158,7 +1158,7 @@ namespace galrarix.Windows
                                                     // A bit column shown as String50 gets null for blank
                                                     // values. Any other value is converted through
                                                     // IsYes.
-                                                    if (writebackData.displayList.items[row].sqlDataType == Schema.Field.SqlDataType.@bit && writebackData.displayList.items[row].dataType == Schema.Field.CalDataType.String)
+                                                    if (writebackData.displayList.items[row].sqlDataType == Schema.Field.SqlDataType.Boolean && writebackData.displayList.items[row].dataType == Schema.Field.CalDataType.String)
                                                     {
                                                         if (resultsRow.cell[matchDlIndex].value == null   )
                                                         {
@@ -1401,7 +1401,7 @@ namespace galrarix.Windows
                                 {
                                     // The count query groups on the first field. The count it
                                     // returns is compared with the number of records sent.
-                                    Command.Item q2 = new Command.Item(Command.QueryMode.CountMod, _foundryItem.code, tp.code);
+                                    Command.Item q2 = new Command.Item(global::galrarix.Query.QueryMode.Aggregation, _foundryItem.code, tp.code);
                                     q2.debug = true;
                                     Command.OutputItem oi = new Command.OutputItem("/" + tp.field.items[0].code, OutputFunction.None, 0);
                                     q2.output.Add(oi);

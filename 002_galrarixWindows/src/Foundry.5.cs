@@ -14,14 +14,7 @@ using galrarix.Query;
 using galrarix.Query.Publish;
 using mdl = galrarix.Library;
 using fs = galrarix.Library.Files;
-using cfg = galrarix.Library.Config;
-using cont = galrarix.Library.Container;
 using dat = galrarix.Library.Data;
-using mde = galrarix.Library.Design;
-using keys = galrarix.Library.Design.Settings.Keys;
-using dsn = galrarix.Library.Design.Settings;
-using Fields = galrarix.Library.Design.Settings.Fields;
-using Fields2 = galrarix.Library.Design.Settings.Fields2;
 using galrarix.DataProvider;
 using galrarix.Library;
 using galrarix.Schema.IncludeFile;
@@ -88,7 +81,7 @@ namespace galrarix.Windows
           {
             pi.branding.splashScreen = _foundryItem.branding.splashScreen;
             String wortFolder = global::galrarix.Library.Files.TempFolderGet(App.instance.idNo, true, "");
-            FileItem fi = _foundryItem.brandingLogo.Clone();
+            galrarix.Schema.IncludeFile.Item fi = _foundryItem.brandingLogo.Clone();
             fi.directory = wortFolder;
             wortFolder += fi.fileName;
             pi.branding.splashScreen.Save(wortFolder);
@@ -238,7 +231,7 @@ namespace galrarix.Windows
 
             if (ti.sqlWritebackPreProcess.Trim().Length > 0)
             {
-              Schema.Process.Module pm = new Schema.Process.Module(Schema.Process.Module.ModCategory.NonRoot, ti.code + "WritebackPre", "");
+              Schema.Process.Module pm = new Schema.Process.Module(Schema.Process.Module.ModCategory.Custom, ti.code + "WritebackPre", "");
               Schema.Process.Item pmi = new Schema.Process.Item(Schema.Process.Item.Category.SqlCommand, "Execute", "", pm);
               pmi.script = ti.sqlWritebackPreProcess;
               // The script type is detected from markers in its text, with the process list
@@ -255,7 +248,7 @@ namespace galrarix.Windows
             }
             if (ti.sqlWritebackPostProcess.Trim().Length > 0)
             {
-              Schema.Process.Module pm = new Schema.Process.Module(Schema.Process.Module.ModCategory.NonRoot, ti.code + "WritebackPost", "");
+              Schema.Process.Module pm = new Schema.Process.Module(Schema.Process.Module.ModCategory.Custom, ti.code + "WritebackPost", "");
               Schema.Process.Item pmi = new Schema.Process.Item(Schema.Process.Item.Category.SqlCommand, "Execute", "", pm);
               pmi.script = ti.sqlWritebackPostProcess;
               if (pmi.script.Contains("<ProcessList>") && pmi.script.Contains("</ProcessList>"))
@@ -335,7 +328,7 @@ namespace galrarix.Windows
               f.sql.orginal.name = "Row_ID";
               f.behaviour.suppressCondition = "";
               f.behaviour.allowWriteBack = true;
-              f.sql.orginal.ordinal = fieldCounter;
+              f.sql.orginal.ordinal = (short)fieldCounter;
               t.field.Add(f);
             }
             fieldCounter++;
@@ -353,7 +346,7 @@ namespace galrarix.Windows
                   fieldDescr = fieldDescr.Replace("<!", "##IF({?Filter.Mode}<>\"Writeback\")").Replace("!>", "##ENDIF");
                 f = new Schema.Field.Item(Schema.Field.Category.Field, fi.code, fieldDescr, "", fi.dataType, Schema.Field.SqlDataType.VarChar, 0);
                 f.ID = fi.ID;
-                f.sql.orginal.ordinal = fieldCounter;
+                f.sql.orginal.ordinal = (short)fieldCounter;
                 fieldType = "";
                 if (fi.sql.dataIsUtcTime) fieldType = "UTC";
                 else if (fi.sql.dataIsXML) fieldType = "xml";
@@ -365,7 +358,7 @@ namespace galrarix.Windows
                 f.sql.dataType = f.sql.GetDataTypeSqlBasedOnCalDataType(fi.dataType, fieldType, out f.sql.orginal.dataType);
                 f.behaviour.output.showTotals = fi.outputShowTotal;
                 if (fi.outputSuppress)
-                  f.behaviour.output.restrict = global::galrarix.Library.Schema.Field.OutputRestrictions.SuppressInOutput;
+                  f.behaviour.output.restrict = galrarix.Schema.Field.OutputRestrictions.Suppress;
                 // Most flag tags are removed before being appended, so each tag occurs only once
                 // in the comment.
                 if (fi.outputShowNulls)
@@ -724,7 +717,7 @@ namespace galrarix.Windows
                 f.sql.name = ProductCreateSQLGroom(tableName);
 
                 f.behaviour.output.mode = Schema.Field.OutputMode.Auto;
-                if (fi.outputDefault != Schema.Foundry.Field.OutputDefault.Default)
+                if (fi.outputDefault != Schema.Foundry.Field.OutputDefault.Auto)
                 {
                   if (fi.outputDefault == Schema.Foundry.Field.OutputDefault.Bar) f.behaviour.output.mode = Schema.Field.OutputMode.Auto;
                   else if (fi.outputDefault == Schema.Foundry.Field.OutputDefault.Bubble) f.behaviour.output.mode = Schema.Field.OutputMode.Auto;
@@ -809,7 +802,7 @@ namespace galrarix.Windows
                 }
                 if (fi.filter.isSingleValuesOnly)
                 {
-                  f.behaviour.filter.restrict = global::galrarix.Library.Schema.Field.FilterRestrictions.OnlyOne;
+                  f.behaviour.filter.restrict = galrarix.Schema.Field.FilterRestrictions.SingleValuesOnlyOnce;
                   f.comment = f.comment.Replace("<WritebackFilterSingle>", "") + "<WritebackFilterSingle>";
                 }
                 if (fi.writeback.allowMultipleLines)
@@ -1442,7 +1435,7 @@ namespace galrarix.Windows
                                 for (int i2 = 1; i2 < i; i2++)
                                 {
                                   Schema.Foundry.FieldJoinMatching fim2 = fi.join.runtime.fieldIds[i2];
-                                  if (parentTable.field.FindSqlNameOrginal(fim2.toColumn.Replace("[", "").Replace("]", "").Replace("\"", ""), ref ei))
+                                  if (parentTable.field.FindSqlNameOrginal(fim2.toColumn.Replace("[", "").Replace("]", "").Replace("\"", ""), out ei))
                                     sql2 = sql2 + "  " + fim2.validateSql;
                                 }
                               }
@@ -2823,11 +2816,11 @@ namespace galrarix.Windows
               // SQL and JavaScript processes share one non-root module coded "Process", created on
               // first use.
               for (int i = 0; i < pi.processServerSide.modules.Count; i++)
-                if ((pi.processServerSide.modules[i].category == Schema.Process.Module.ModCategory.NonRoot) && pi.processServerSide.modules[i].code.Equals("Process", StringComparison.OrdinalIgnoreCase))
+                if ((pi.processServerSide.modules[i].category == Schema.Process.Module.ModCategory.Custom) && pi.processServerSide.modules[i].code.Equals("Process", StringComparison.OrdinalIgnoreCase))
                 { tmpProcMod = pi.processServerSide.modules[i]; break; }
               if (tmpProcMod == null)
               {
-                tmpProcMod = new Schema.Process.Module(Schema.Process.Module.ModCategory.NonRoot, "Process", "Foundry Process");
+                tmpProcMod = new Schema.Process.Module(Schema.Process.Module.ModCategory.Custom, "Process", "Foundry Process");
                 pi.processServerSide.modules.Add(tmpProcMod);
               }
               Schema.Process.Item tmpVal = new Schema.Process.Item(Schema.Process.Item.Category.SqlCommand, f.code, "", tmpProcMod); /*init the root permission value */
@@ -2840,11 +2833,11 @@ namespace galrarix.Windows
             {
               Schema.Process.Module tmpProcMod = null;
               for (int i = 0; i < pi.processServerSide.modules.Count; i++)
-                if ((pi.processServerSide.modules[i].category == Schema.Process.Module.ModCategory.NonRoot) && pi.processServerSide.modules[i].code.Equals("Process", StringComparison.OrdinalIgnoreCase))
+                if ((pi.processServerSide.modules[i].category == Schema.Process.Module.ModCategory.Custom) && pi.processServerSide.modules[i].code.Equals("Process", StringComparison.OrdinalIgnoreCase))
                 { tmpProcMod = pi.processServerSide.modules[i]; break; }
               if (tmpProcMod == null)
               {
-                tmpProcMod = new Schema.Process.Module(Schema.Process.Module.ModCategory.NonRoot, "Process", "Foundry Process");
+                tmpProcMod = new Schema.Process.Module(Schema.Process.Module.ModCategory.Custom, "Process", "Foundry Process");
                 pi.processServerSide.modules.Add(tmpProcMod);
               }
               Schema.Process.Item tmpVal = new Schema.Process.Item(Schema.Process.Item.Category.None, f.code, "", tmpProcMod); /*init the root permission value */

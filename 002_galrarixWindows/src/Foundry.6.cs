@@ -349,7 +349,7 @@ namespace galrarix.Windows
                                     ri.version = pubItem.version;
                                     ri.modifiedDate = pubItem.version.lastModified;
                                     ri.status = "OK";
-                                    var buf = galrarix.Library.Zip.CompressMemory(galrarix.Library.Serialize.BinaryArrayWrite(pubItem));
+                                    var buf = galrarix.Library.Zip.CompressMemory(galrarix.Library.Serialize.BinaryArrayWrite(pubItem, false));
                                     ri.buf = Convert.ToBase64String(buf);
                                     ri.size = ri.buf.Length;
                                     ri.status = " " + LanguageTextGet("VersionNew");
@@ -378,7 +378,7 @@ namespace galrarix.Windows
                                     ri.version = pageItem.version;
                                     ri.modifiedDate = pageItem.version.lastModified;
                                     ri.status = "OK";
-                                    var buf = galrarix.Library.Zip.CompressMemory(galrarix.Library.Serialize.BinaryArrayWrite(pageItem));
+                                    var buf = galrarix.Library.Zip.CompressMemory(galrarix.Library.Serialize.BinaryArrayWrite(pageItem, false));
                                     ri.buf = Convert.ToBase64String(buf);
                                     ri.size = ri.buf.Length;
                                     ri.status = " " + LanguageTextGet("VersionNew");
@@ -407,7 +407,7 @@ namespace galrarix.Windows
                                     ri.version = item.version;
                                     ri.modifiedDate = item.version.lastModified;
                                     ri.status = "OK";
-                                    var buf = galrarix.Library.Zip.CompressMemory(galrarix.Library.Serialize.BinaryArrayWrite(item));
+                                    var buf = galrarix.Library.Zip.CompressMemory(galrarix.Library.Serialize.BinaryArrayWrite(item, false));
                                     ri.buf = Convert.ToBase64String(buf);
                                     ri.size = ri.buf.Length;
                                     ri.status = " " + LanguageTextGet("VersionNew");
@@ -436,7 +436,7 @@ namespace galrarix.Windows
                                     ri.version = item.version;
                                     ri.modifiedDate = item.version.lastModified;
                                     ri.status = "OK";
-                                    var buf = galrarix.Library.Zip.CompressMemory(galrarix.Library.Serialize.BinaryArrayWrite(item));
+                                    var buf = galrarix.Library.Zip.CompressMemory(galrarix.Library.Serialize.BinaryArrayWrite(item, false));
                                     ri.buf = Convert.ToBase64String(buf);
                                     ri.size = ri.buf.Length;
                                     ri.status = " " + LanguageTextGet("VersionNew");

@@ -634,7 +634,16 @@ namespace galrarix.Schema.Foundry
             Maximum,
             SumDistinct,
             CountDistinct,
-            AverageDistinct
+            AverageDistinct,
+            // Chart kinds the Foundry offers as a field's default output (002 Foundry.5.cs).
+            Bar,
+            Bubble,
+            Donut,
+            Heat,
+            Image,
+            Line,
+            Pie,
+            Sparkline
         }
     }
 
