@@ -448,6 +448,7 @@ namespace galrarix.Windows
                 txFieldFilterDefault2.Text = fi.filter.defaultValue2;
                 ckFieldFlag.Checked = fi.isFlagged;
                 ckFieldDisable.Checked = fi.isDisabled;
+                DisplayFieldJoin(fi);
             }
             finally
             {
