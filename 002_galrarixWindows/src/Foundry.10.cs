@@ -5,8 +5,6 @@ namespace galrarix.Windows
 {
     public partial class Foundry : Form
     {
-        private int _logErrorCount;
-
         /// <summary>
         /// Adds a line to the Logging tab: the step, the object it concerns, the message and its level
         /// ("Info", "Warning" or "Error", also the row's icon; "Info" when not given). Errors are counted in
@@ -15,6 +13,12 @@ namespace galrarix.Windows
         /// </summary>
         private void DisplayLogAdd(string section, string code, string message, string level = "Info", object item = null)
         {
+            // Silent while a sample product is built for the SQL editor; a line repeating the last one is not added again.
+            if (_logSilentMode) return;
+            if (section == _logLastTask && code == _logLastCode && message == _logLastDesc) return;
+            _logLastTask = section;
+            _logLastCode = code;
+            _logLastDesc = message;
             try
             {
                 if (lvLogging.Columns.Count == 0)
@@ -32,8 +36,8 @@ namespace galrarix.Windows
                 row.EnsureVisible();
                 if (level == "Error")
                 {
-                    _logErrorCount++;
-                    lbLoggingErrors.Text = "Errors: " + _logErrorCount;
+                    _loggingErrors++;
+                    lbLoggingErrors.Text = _loggingErrorsLabel + _loggingErrors;
                     lbLoggingErrors.Visible = true;
                 }
                 Application.DoEvents();
