@@ -22,6 +22,7 @@ namespace galrarix.Windows.Studio
         public string _openFile = "";
         public MainTree.Process _studioMainTree;
         public Menu.Process _studioMenu;
+        public StudioLibrary _studioLibrary;
 
         public System.Windows.Forms.TreeView tvMainTree;
         public System.Windows.Forms.TreeView tvFind;
@@ -49,6 +50,7 @@ namespace galrarix.Windows.Studio
             _connDetails = connDetails;
             _studioMainTree = new MainTree.Process(this);
             _studioMenu = new Menu.Process(this);
+            _studioLibrary = new StudioLibrary(this);
         }
 
         #endregion Constructors
