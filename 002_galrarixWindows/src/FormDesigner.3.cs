@@ -172,11 +172,11 @@ namespace galrarix.Windows {
                 // this line after that one.
                 this.gpFormSubmissionPending.Enabled = _formItem.workflow.pending.enable;
 
-                this.spFormWorkflowPendingSoon.Value = _formItem.workflow.pending.days1;
-                this.spFormWorkflowPendingDue.Value = _formItem.workflow.pending.days2;
-                this.spFormWorkflowPendingOverdue.Value = _formItem.workflow.pending.days3;
-                this.spFormWorkflowPendingLate.Value = _formItem.workflow.pending.days4;
-                this.spFormWorkflowPendingExpired.Value = _formItem.workflow.pending.days5;
+                this.spFormWorkflowPendingSoon.Value = (decimal)_formItem.workflow.pending.days1;
+                this.spFormWorkflowPendingDue.Value = (decimal)_formItem.workflow.pending.days2;
+                this.spFormWorkflowPendingOverdue.Value = (decimal)_formItem.workflow.pending.days3;
+                this.spFormWorkflowPendingLate.Value = (decimal)_formItem.workflow.pending.days4;
+                this.spFormWorkflowPendingExpired.Value = (decimal)_formItem.workflow.pending.days5;
 
                 this.spFormWorkflowRangeFrom.Value = _formItem.workflow.range.slotsFrom;
                 this.spFormWorkflowRangeTo.Value = _formItem.workflow.range.slotsTo;
@@ -187,11 +187,11 @@ namespace galrarix.Windows {
                 // workflow flag. The finalisation group ends up following its own enable flag.
                 this.gpFormSubmissionFinalization.Enabled = _formItem.workflow.finalise.enable;
 
-                this.spFormWorkflowFinalSoon.Value = _formItem.workflow.finalise.days1;
-                this.spFormWorkflowFinalDue.Value = _formItem.workflow.finalise.days2;
-                this.spFormWorkflowFinalOverdue.Value = _formItem.workflow.finalise.days3;
-                this.spFormWorkflowFinalLate.Value = _formItem.workflow.finalise.days4;
-                this.spFormWorkflowFinalExpired.Value = _formItem.workflow.finalise.days5;
+                this.spFormWorkflowFinalSoon.Value = (decimal)_formItem.workflow.finalise.days1;
+                this.spFormWorkflowFinalDue.Value = (decimal)_formItem.workflow.finalise.days2;
+                this.spFormWorkflowFinalOverdue.Value = (decimal)_formItem.workflow.finalise.days3;
+                this.spFormWorkflowFinalLate.Value = (decimal)_formItem.workflow.finalise.days4;
+                this.spFormWorkflowFinalExpired.Value = (decimal)_formItem.workflow.finalise.days5;
                 this.txFormWorkflowFinalStatusList.Text = _formItem.workflow.finalise.statusList;
 
                 // Submission Workflow - Other
@@ -640,7 +640,7 @@ namespace galrarix.Windows {
                         // A group match needs both the same ID and the user group category. The
                         // user match below checks the ID only.
                         if (securityRestrictItem.ID.Equals(listItem.ID) &&
-                            securityRestrictItem.category == galrarix.FormDesigner.SecurityRestrictItem.Category.CatUserGroup) {
+                            securityRestrictItem.category == galrarix.FormDesigner.SecurityRestrictItem.Category.Group) {
                             htmlFound = true;
                             nameDescription = listItem.GetNodeDescription();
                             keyImage = "UserGroup";

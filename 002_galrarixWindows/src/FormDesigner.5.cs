@@ -314,14 +314,14 @@ namespace galrarix.Windows
 
         // A node is either a group or a user; duplicate groups are matched by ID together with the
         // UserGroup category.
-        if (tvSecurityList.SelectedNode.Tag is UserGroup.Item)
+        if (tvSecurityList.SelectedNode.Tag is Types.UserGroup.Item)
         {
-          UserGroup.Item userGroupItem = (UserGroup.Item)tvSecurityList.SelectedNode.Tag;
+          Types.UserGroup.Item userGroupItem = (Types.UserGroup.Item)tvSecurityList.SelectedNode.Tag;
 
           foreach (ListViewItem lvItem in lvSecurityRestrict.Items)
           {
             galrarix.FormDesigner.SecurityRestrictItem securityRestrictItem = lvItem.Tag as galrarix.FormDesigner.SecurityRestrictItem;
-            if (securityRestrictItem != null && securityRestrictItem.ID.Equals(userGroupItem.ID) && securityRestrictItem.category == galrarix.FormDesigner.SecurityRestrictItem.Category.UserGroup)
+            if (securityRestrictItem != null && securityRestrictItem.ID.Equals(userGroupItem.ID) && securityRestrictItem.category == galrarix.FormDesigner.SecurityRestrictItem.Category.Group)
             {
               // Already exists
               return;
@@ -330,13 +330,13 @@ namespace galrarix.Windows
 
           // New one
           ListViewItem NewElement = lvSecurityRestrict.Items.Add(userGroupItem.GetNodeDescription());
-          NewElement.Tag = new galrarix.FormDesigner.SecurityRestrictItem(galrarix.FormDesigner.SecurityRestrictItem.Category.UserGroup, userGroupItem.ID);
+          NewElement.Tag = new galrarix.FormDesigner.SecurityRestrictItem(galrarix.FormDesigner.SecurityRestrictItem.Category.Group, userGroupItem.ID);
           NewElement.ImageKey = "UserGroup";
         }
 
-        if (tvSecurityList.SelectedNode.Tag is User.Item)
+        if (tvSecurityList.SelectedNode.Tag is Types.User.Item)
         {
-          User.Item UserItem = (User.Item)tvSecurityList.SelectedNode.Tag;
+          Types.User.Item UserItem = (Types.User.Item)tvSecurityList.SelectedNode.Tag;
 
           foreach (ListViewItem lvItem in lvSecurityRestrict.Items)
           {
@@ -401,7 +401,7 @@ namespace galrarix.Windows
           {
             sItem = galrarix.Library.Strings.MidZ(sItem, 0, sItem.IndexOf(" / ")).Trim();
           }
-          if (securityRestrictItem.category == galrarix.FormDesigner.SecurityRestrictItem.Category.UserGroup)
+          if (securityRestrictItem.category == galrarix.FormDesigner.SecurityRestrictItem.Category.Group)
           {
             if (_securityGroup.groupDisplayList.Length == 0)
             {

@@ -3,12 +3,13 @@ using System.Windows.Forms;
 using System.Text.RegularExpressions;
 
 using galrarix.Library;
-using galrarix.Library.Files;
+using static galrarix.Library.Files;
 using galrarix.Gateway;
 using galrarix.Schema;
 
 namespace galrarix.Windows.Studio
 {
+    using Field = galrarix.Schema.Field;
 	public partial class TableImport : System.Windows.Forms.Form
     {
         /// <summary>
@@ -34,7 +35,7 @@ namespace galrarix.Windows.Studio
             {
                 // Pointer fields and columns whose source type contains "uui" get 2000 instead of
                 // 100, in this rule and in each rule below that repeats this check.
-                if (fi.dataType == Field.CalDataType.XPointer || fi.sql.orginal.dataType.Contains("uui"))
+                if (fi.dataType == Field.CalDataType.GUID || fi.sql.orginal.dataType.Contains("uui"))
                     fi.sql.length = 2000;
                 else
                     fi.sql.length = 100;
@@ -43,7 +44,7 @@ namespace galrarix.Windows.Studio
 
             if (Strings.MatchFoundInList(fic, true, new string[] { "key", "status" }))
             {
-                if (fi.dataType == Field.CalDataType.XPointer || fi.sql.orginal.dataType.Contains("uui"))
+                if (fi.dataType == Field.CalDataType.GUID || fi.sql.orginal.dataType.Contains("uui"))
                     fi.sql.length = 2000;
                 else
                     fi.sql.length = 100;
@@ -115,7 +116,7 @@ namespace galrarix.Windows.Studio
             // used for exact "id" names above.
             if (fi.code.EndsWith("Id") || fi.code.EndsWith("_Id", StringComparison.OrdinalIgnoreCase) || fi.code.EndsWith("Ids") || fi.code.EndsWith("_ids", StringComparison.OrdinalIgnoreCase))
             {
-                if (fi.dataType == Field.CalDataType.XPointer || fi.sql.orginal.dataType.Contains("uui"))
+                if (fi.dataType == Field.CalDataType.GUID || fi.sql.orginal.dataType.Contains("uui"))
                     fi.sql.length = 2000;
                 else
                     fi.sql.length = 300;
@@ -221,7 +222,7 @@ namespace galrarix.Windows.Studio
             // need to be at the end, otherwise there will be too many override the existing value
             if (fi.code.EndsWith("_code", StringComparison.OrdinalIgnoreCase) || fi.code.EndsWith("_no", StringComparison.OrdinalIgnoreCase) || fi.code.EndsWith("_number") || fi.code.EndsWith("_ref", StringComparison.OrdinalIgnoreCase) || fi.code.EndsWith("_reference", StringComparison.OrdinalIgnoreCase))
             {
-                if (fi.dataType == Field.CalDataType.XPointer || fi.sql.orginal.dataType.Contains("uui"))
+                if (fi.dataType == Field.CalDataType.GUID || fi.sql.orginal.dataType.Contains("uui"))
                     fi.sql.length = 2000;
                 else
                     fi.sql.length = 100;

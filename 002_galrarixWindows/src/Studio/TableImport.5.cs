@@ -807,7 +807,7 @@ namespace galrarix.Windows.Studio
 
                 #region create temp file
 
-                var iFileFolder   = galrarix.Library.Files.TempFolderGet(Schema.App.instance.idNo, true, "Studio");
+                var iFileFolder   = galrarix.Library.Files.TempFolderGet(galrarix.App.instance.idNo, true, "Studio");
                 var includeFile = new galrarix.Schema.IncludeFile.Item(this._productItem, "New", "..");
                 includeFile.category = galrarix.Schema.IncludeFile.Category.Other;
                 includeFile.code = this._productItem.code + "_SYS.pbqlist";
@@ -1066,7 +1066,7 @@ namespace galrarix.Windows.Studio
                 if (!this._productItem.processServerSide.FindCode("ControlPanelCmd", out pmProcess))
                 {
                     pmProcess = this._productItem.processServerSide.CreateBlankTemplate();
-                    pmProcess.category = galrarix.Schema.Process.Module.ModCategory.Process;
+                    pmProcess.category = galrarix.Schema.Process.Module.ModCategory.Custom;
                     pmProcess.code = "ControlPanelCmd";
                     pmProcess.parent = this._productItem.processServerSide;
                     this._productItem.processServerSide.Add(pmProcess);

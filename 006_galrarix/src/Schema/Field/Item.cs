@@ -77,6 +77,11 @@ namespace galrarix.Schema.Field
             this.sql.orginal.ordinal = sqlOrdinal;
             this.dataType = dataType;
         }
+        /// <summary>As the constructor below, with SQL ordinal 0 (Studio's table import and system tables).</summary>
+        public Item(Schema.Field.Category category, string code, string description, string sqlName, CalDataType dataType, SqlDataType sqlDataType)
+            : this(category, code, description, sqlName, dataType, sqlDataType, 0)
+        {
+        }
         public Item(
             string code,
             string description,
