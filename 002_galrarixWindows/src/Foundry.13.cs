@@ -105,6 +105,8 @@ namespace galrarix.Windows
                 cbProductPermissionsUserTable.Items.Clear();
                 foreach (Table t in p.tables) cbProductPermissionsUserTable.Items.Add(t.code);
                 cbProductPermissionsUserTable.Text = p.permissionsUserTableCode;
+                pcProductImage.Image = p.branding.splashScreen;
+                pcProductIcon.Image = p.branding.icon == null ? null : p.branding.icon.ToBitmap();
                 btProductCustomSQL.BackColor = p.customSQL.Trim().Length > 0 ? System.Drawing.Color.PaleGreen : System.Drawing.Color.White;
                 btProductCustomSQLPreprocess.BackColor = p.customSQLBefore.Trim().Length > 0 ? System.Drawing.Color.PaleGreen : System.Drawing.Color.White;
             }
