@@ -29,7 +29,7 @@ namespace galrarix.Applications
                 if (_gateway.MultipleSourcesActive())
                 {
                     galrarix.Windows.Lookup.Service service = new galrarix.Windows.Lookup.Service(_gateway, _userSessionID, serviceCode, _localization);
-                    Localization localization = new galrarix.Windows.Localization(_gateway.server.languages.LocalizationCreate());
+                    galrarix.Windows.Localization localization = new galrarix.Windows.Localization(_gateway.server.languages.LocalizationCreate());
                     service.Text = localization.GetText("ServiceConnectionSelect");
                     if (service.ShowDialog() != DialogResult.OK) { return; }
                     serviceCode = service.serviceCode;
@@ -71,16 +71,16 @@ namespace galrarix.Applications
         {
             try
             {
-                galrarix.Applications.App.ID = galrarix.Applications.App.AppID.windowsDesktop;
+                galrarix.App.ID = galrarix.App.AppID.Explorer;
                 Library.Install.JalranexPowerBi();
                 App.siteSetupAllowRemote = true;
                 // siteSetupAllowRemote must be set before StartUp so that startup can use a remote
                 // connection.
-                if (!StartUp(true, false)) { return; }
+                if (!StartUp(true, false, false)) { return; }
                 if (Logon(true))
                 {
                     string serviceCode = "";
-                    Localization localization = new galrarix.Windows.Localization(_gateway.server.languages.LocalizationCreate());
+                    galrarix.Windows.Localization localization = new galrarix.Windows.Localization(_gateway.server.languages.LocalizationCreate());
                     if (_gateway.MultipleSourcesActive())
                     {
                         galrarix.Windows.Lookup.Service service = new galrarix.Windows.Lookup.Service(_gateway, _userSessionID, serviceCode, localization);
@@ -103,7 +103,7 @@ namespace galrarix.Applications
                         // again as text only to show it in the message.
                         if (Library.Data.ValDouble(_gateway.server.siteSetup.VersionGet(_userSessionID, serviceCode, true)) < 1)
                         {
-                            string v = _gateway.server.siteSetup.VersionGet(_userSessionID, serviceCode);
+                            string v = _gateway.server.siteSetup.VersionGet(_userSessionID, serviceCode, true);
                             MessageBox.Show(LanguageTextGet("VersionRemoteServiceNotSupported", "The Remote Service version doesn't support this functionality.") + "\r\n\r\n" + LanguageTextGet("Version", "Version") + ": " + v, LanguageTextGet("VersionHigherReq", "Higher version required"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
                             return;
                         }
@@ -120,10 +120,10 @@ namespace galrarix.Applications
                         if (WindowsSetupSetupTestMode() == false && sscn.Length > 0 && ssip.Length > 0 && sscn.Equals(myName, StringComparison.OrdinalIgnoreCase) && ssip.Equals(myip, StringComparison.OrdinalIgnoreCase) && ssId.Equals(myId, StringComparison.OrdinalIgnoreCase))
                         {
                             //The service is on this computer, so reconnect locally with the current user
-                            string username = _gateway.server.user.GetCurrentUserToken(_userSessionID);
+                            string username = _gateway.server.user.GetCurrentUserToken(_userSessionID, 20);
                             Shutdown();
                             string message = "Site Setup is trying to remote connect to a service on the same computer but something went wrong.\r\nTry disabling the Remote Connection and enable the Local Connection in Client Setup and try again.";
-                            if (!StartUp(true, true))
+                            if (!StartUp(true, true, false))
                             {
                                 MessageBox.Show(message, "Site Setup Connection error", MessageBoxButtons.OK, MessageBoxIcon.Error);
                                 return;
@@ -166,7 +166,7 @@ namespace galrarix.Applications
             try
             {
                 Core core = new Core();
-                galrarix.Applications.App.ID = galrarix.Applications.App.AppID.windowsDesktop;
+                galrarix.App.ID = galrarix.App.AppID.Explorer;
                 galrarix.Windows.ApplicationAbout ab = new galrarix.Windows.ApplicationAbout(core, localization);
 
                 ab.ShowDialog();
@@ -186,7 +186,7 @@ namespace galrarix.Applications
                     return;
                 }
                 Core core = new Core();
-                galrarix.Applications.App.ID = galrarix.Applications.App.AppID.windowsDesktop;
+                galrarix.App.ID = galrarix.App.AppID.Explorer;
                 ClientSetup setup = new galrarix.Windows.ClientSetup(core,false,true);
                 setup.ShowDialog();
             }
@@ -225,7 +225,7 @@ namespace galrarix.Applications
         {
             try
             {
-                galrarix.Applications.App.ID = galrarix.Applications.App.AppID.solution;
+                galrarix.App.ID = galrarix.App.AppID.Solutions;
                 if (!StartUp()) { return; }
                 if (!Logon(false)) { return; }
                 galrarix.Windows.Lookup.SolutionOptions solutionOptions = new galrarix.Windows.Lookup.SolutionOptions();
@@ -247,13 +247,13 @@ namespace galrarix.Applications
         {
             try
             {
-                galrarix.Applications.App.ID = galrarix.Applications.App.AppID.administration;
+                galrarix.App.ID = galrarix.App.AppID.SiteSetup;
 
                 if (!StartUp()) { return; }
                 if (Logon(true))
                 {
                     string serviceCode = "";
-                    Localization localization = new galrarix.Windows.Localization(_gateway.server.languages.LocalizationCreate());
+                    galrarix.Windows.Localization localization = new galrarix.Windows.Localization(_gateway.server.languages.LocalizationCreate());
                     if (_gateway.MultipleSourcesActive())
                     {
                         galrarix.Windows.Lookup.Service service = new galrarix.Windows.Lookup.Service(_gateway, _userSessionID, serviceCode, localization);
@@ -314,7 +314,7 @@ namespace galrarix.Applications
         {
             try
             {
-                App.ID = App.AppID.windowsDesktop;
+                App.ID = App.AppID.Explorer;
 
                 if (!HashNETLibraryCheck())
                 {
@@ -340,7 +340,7 @@ namespace galrarix.Applications
                             {
                                 return;
                             }
-                            Library.Misc.ApplicationsLaunchWithArgs("", "", "/instancemanagement /runas");
+                            Library.Misc.ApplicationsLaunchWithArgs("", "", "/instancemanagement /runas", false, 0, true);
                             return;
                         }
 
@@ -409,7 +409,7 @@ namespace galrarix.Applications
             string me = "CompileAll";
             Log.Information(me, "Start", 3141);
 
-            App.ID = App.AppID.console;
+            App.ID = App.AppID.Process;
 
             try
             {
@@ -483,7 +483,7 @@ namespace galrarix.Applications
         {
             try
             {
-                galrarix.Applications.App.ID = galrarix.Applications.App.AppID.solution;
+                galrarix.App.ID = galrarix.App.AppID.Solutions;
 
                 if (!StartUp(false)) { return false; }
 
@@ -491,7 +491,7 @@ namespace galrarix.Applications
                 if (!libraryTester.All()) { return false; }
 
                 galrarix.Windows.Tester windowTester = new galrarix.Windows.Tester();
-                if (!windowTester.All()) { return false; }
+                if (!windowTester.All(false)) { return false; }
 
                 return true;
             }
@@ -510,13 +510,13 @@ namespace galrarix.Applications
         {
             try
             {
-                galrarix.Applications.App.ID = galrarix.Applications.App.AppID.performance;
+                galrarix.App.ID = galrarix.App.AppID.PerformanceTester;
 
                 if (!StartUp(false)) { return false; }
 
                 if (Logon())
                 {
-                    galrarix.Applications.Windows.PerformanceTesting perf = new galrarix.Applications.Windows.PerformanceTesting(_gateway, _userSessionID);
+                    PerformanceTesting perf = new PerformanceTesting(_gateway, _userSessionID);
                     perf.ShowDialog();
                 }
 
@@ -538,7 +538,7 @@ namespace galrarix.Applications
             try
             {
 
-                galrarix.Applications.App.ID = galrarix.Applications.App.AppID.solution;
+                galrarix.App.ID = galrarix.App.AppID.Solutions;
                 if (!StartUp(false)) { return false; }
                 if (!Logon(false)) { return false; }
 
@@ -587,14 +587,14 @@ namespace galrarix.Applications
                 mItem.Transfer(_userSessionID, null, true, out product);  //Dirty Read
                 if (product != null)
                 {
-                    if (!product.Permissions(galrarix.Types.Product.PermissionsCat.solutionExecute))
+                    if (!product.Permissions(galrarix.Types.Product.PermissionsCat.Solutions))
                     {
                         Log.ShowError(GetType().FullName + "." + MethodInfo.GetCurrentMethod().Name, "Require permissions to Solution " + solutionItem.code + " in Product " + mItem.descriptionUnique);
                         return false;
                     }
                 }
 
-                var context = new galrarix.Schema.Process.Context(galrarix.Schema.Process.Category.clientSide, mItem, mItem.connectionTemplate.GetPrimaryConnection());
+                var context = new galrarix.Schema.Process.Context(galrarix.Schema.Process.Category.Other, mItem, mItem.connectionTemplate.GetPrimaryConnection());
                 context.userSessionID = _userSessionID;
 
                 return mItem.processClientSide.Execute(solutionItem.processEvents.onExecute, mItem, null, context);
@@ -615,7 +615,7 @@ namespace galrarix.Applications
             string logText = "serviceCode:" + serviceCode + " productCode:" + productCode + " processModuleCode:" + processModuleCode + " processItemCode:" + processItemCode;
             try
             {
-                galrarix.Applications.App.ID = galrarix.Applications.App.AppID.console;
+                galrarix.App.ID = galrarix.App.AppID.Process;
                 if (!StartUp(false,false,true)) {
                     CmdLineLog(LogLevel.Error, "ProcessExecute", logText + "\r\nStartup Failed");
                     return false;
@@ -673,7 +673,7 @@ namespace galrarix.Applications
                 // args must hold at least two entries. A shorter array throws and is reported
                 // through the catch with exit code -1.
                 string productCode = args[1].Trim();
-                galrarix.Gateway.Core coreLocal = new galrarix.Gateway.Core();
+                galrarix.Core coreLocal = new galrarix.Core();
                 coreLocal.silentRunning = true;
                 string resultSettings;
                 if (!coreLocal.client.Startup(out resultSettings))
@@ -748,7 +748,7 @@ namespace galrarix.Applications
                     }
                     else
                     {
-                        galrarix.Schema.Property.Item iParm = new galrarix.Schema.Property.Item(parmName, "", parmValue, "", false, false, galrarix.Schema.Property.DataType.text);
+                        galrarix.Schema.Property.Item iParm = new galrarix.Schema.Property.Item(parmName, "", parmValue, "", false, false, galrarix.Schema.Property.DataType.String);
                         newParms.Add(iParm);
                     }
                 }
@@ -761,7 +761,7 @@ namespace galrarix.Applications
                 }
 
 
-                galrarix.Gateway.Core coreLocal = new galrarix.Gateway.Core();
+                galrarix.Core coreLocal = new galrarix.Core();
                 coreLocal.silentRunning = true;
                 string resultSettings;
                 if (!coreLocal.client.Startup(out resultSettings))
@@ -892,27 +892,27 @@ namespace galrarix.Applications
                             // bad text rather than raising an error.
                             switch (prop.dataType)
                             {
-                                case galrarix.Schema.Property.DataType.integer:
+                                case galrarix.Schema.Property.DataType.Integer:
                                     {
                                         prop.value = galrarix.Library.Data.ValInt(parm.value);
                                     }
                                     break;
-                                case galrarix.Schema.Property.DataType.real:
+                                case galrarix.Schema.Property.DataType.Decimal:
                                     {
                                         prop.value = (decimal)galrarix.Library.Data.ValDouble(parm.value);
                                     }
                                     break;
-                                case galrarix.Schema.Property.DataType.boolean:
+                                case galrarix.Schema.Property.DataType.Boolean:
                                     {
                                         prop.value = galrarix.Library.Data.ValBool(parm.value);
                                     }
                                     break;
-                                case galrarix.Schema.Property.DataType.date:
+                                case galrarix.Schema.Property.DataType.Date:
                                     {
                                         prop.value = galrarix.Library.Data.ValDate(parm.value);
                                     }
                                     break;
-                                case galrarix.Schema.Property.DataType.dateTime:
+                                case galrarix.Schema.Property.DataType.DateTime:
                                     {
                                         prop.value = galrarix.Library.Data.ValDateTime(parm.value);
                                     }

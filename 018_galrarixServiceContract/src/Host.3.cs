@@ -453,7 +453,7 @@ namespace galrarix.Service.Contract
 			{
 				for (int col = 0; col < rowItem.cell.Count; col++)
 				{
-					if (dataResults.column.items[col].dataType == galrarix.Schema.Field.CalDataType.YesNo)
+					if (dataResults.column.items[col].dataType == galrarix.Schema.Field.CalDataType.Boolean)
 					{
 						textData.Append(breakCharStr + galrarix.Library.Data.ValBool(rowItem.cell[col].value).ToString());
 					}
@@ -474,9 +474,9 @@ namespace galrarix.Service.Contract
 		{
 			if (this._core.server.alreadyStarted) { return true; }
 			string errorMessage = "";
-			if (App.ID == App.AppID.Undefined)
+			if (App.ID == App.AppID.Unknown)
 			{
-				App.ID = App.AppID.ServerAPI;
+				App.ID = App.AppID.Rest;
 			}
 			if (!this._core.server.Startup(out errorMessage)) { return false; }
 			return true;
@@ -495,7 +495,7 @@ namespace galrarix.Service.Contract
 
 				string user		= userItem.code;
 				string password = userItem.password;
-				if (!this._core.server.user.SessionCreate(user, password, 0, App.AppID.JavaAPI, "", "", "", out userDetails)) { return ""; };
+				if (!this._core.server.user.SessionCreate(user, password, 0, App.AppID.JavaService, "", "", "", out userDetails)) { return ""; };
 				return userDetails.userSessionID.ToString();
 			}
 			catch (Exception exception)
@@ -535,7 +535,7 @@ namespace galrarix.Service.Contract
 					{
 						foreach (galrarix.Schema.Field.Item parentFieldItem in tableItem.field.items)
 						{
-							if (parentFieldItem.category == galrarix.Schema.Field.Category.Lookup && !parentFieldItem.linkID.Equals(Guid.Empty))
+							if (parentFieldItem.category == galrarix.Schema.Field.Category.Join && !parentFieldItem.linkID.Equals(Guid.Empty))
 							{
 								galrarix.Schema.Table.Item parentTableItem;
 								if (productItem.table.FindID(parentFieldItem.linkID, out parentTableItem))
@@ -630,7 +630,7 @@ namespace galrarix.Service.Contract
 				// Now the sophiscated part of onInitialiseGlobal execution !! Done First, only The Table Item Level (NOT the field level) !! So this also applies to File uploads
 				if (!tableItem.processEvents.onInitialiseGlobal.initializeDone)
 				{
-					productItem.ProcessEventExecute(galrarix.Schema.Process.Module.ModCategory.Undefined, tableItem.processEvents.onInitialiseGlobal, queryItem);
+					productItem.ProcessEventExecute(galrarix.Schema.Process.Module.ModCategory.Custom, tableItem.processEvents.onInitialiseGlobal, queryItem);
 					tableItem.CustomFieldsCheck(); // In case there was some clean out !!
 				}
 				if (tableItem.processEvents.onInitialiseUser.Active())
@@ -673,19 +673,19 @@ namespace galrarix.Service.Contract
 				// Now the sophiscated part of onInitialiseGlobal execution !! Done First, only The Table Item Level (NOT the field level) !! So this also applies to File uploads
 				// In Case of a Join, do this for the Join table NOT the base table
 				bool isRootTable = fieldTypeItem == null;
-				if (fieldTypeItem != null && fieldTypeItem.category == galrarix.Schema.Field.Category.Lookup)
+				if (fieldTypeItem != null && fieldTypeItem.category == galrarix.Schema.Field.Category.Join)
 				{
 					if (!productItem.table.FindCode(fieldTypeItem.tableCode, out tableItem)) { return false; }
 					galrarix.Schema.Field.Item fieldItem;
 					if (!tableItem.field.FindID(fieldTypeItem.ID, out fieldItem)) { return false; }
-					if (fieldItem.category != galrarix.Schema.Field.Category.Lookup) { return false; } // Must be lookup, we are already populated at the root table level
+					if (fieldItem.category != galrarix.Schema.Field.Category.Join) { return false; } // Must be lookup, we are already populated at the root table level
 					if (!productItem.table.FindID(fieldItem.linkID, out tableItem)) { return false; }
 
 					if (!tableItem.processEvents.onInitialiseGlobal.initializeDone)
 					{
 						galrarix.Library.Resolver resolver = new galrarix.Library.Resolver(userSessionID, productItem, tableItem, queryItem);
 						resolver.processTestMode = true; // Server side
-						productItem.ProcessEventExecute(galrarix.Schema.Process.Module.ModCategory.Undefined, tableItem.processEvents.onInitialiseGlobal, queryItem, resolver);
+						productItem.ProcessEventExecute(galrarix.Schema.Process.Module.ModCategory.Custom, tableItem.processEvents.onInitialiseGlobal, queryItem, resolver);
 						tableItem.CustomFieldsCheck(); // In case there was some clean out !!
 					}
 					if (tableItem.processEvents.onInitialiseUser.Active())
@@ -907,7 +907,7 @@ namespace galrarix.Service.Contract
 				processEvent.processItem              = processItem;
 				processEvent.module                   = processModuleItem;
 
-				galrarix.Schema.Process.Context processContext = new galrarix.Schema.Process.Context(galrarix.Schema.Process.Category.Server);
+				galrarix.Schema.Process.Context processContext = new galrarix.Schema.Process.Context(galrarix.Schema.Process.Category.Other);
 				processContext.productItem = productItem;
 				processContext.packet.data = callProcess.data;
 				processContext.packet.userSessionID = callProcess.userSessionID; // Just for completeness

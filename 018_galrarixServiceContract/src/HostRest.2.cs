@@ -18,7 +18,6 @@ namespace galrarix.Service.Contract
     using galrarix.Library;
     using galrarix.Query.Data;
     using galrarix.Query;
-    using galrarix.Library.Serialize;
 
     public partial class HostRest : IDisposable
     {
@@ -263,7 +262,7 @@ namespace galrarix.Service.Contract
                     {
                         Library.SectionCustomFooter(ref page, "", true);
                     }
-                    page = Library.ReportTitle(_core, restDetails, page, Query.Publish.OutputType.PivotTable, false);
+                    page = Library.ReportTitle(_core, restDetails, page, Query.Publish.OutputType.Pivot, false);
                     page = page.Replace("/*_customCSS*/", Library.CustomCssIncludeCheck(Library.CustomCssCategory.Chart, restDetails.postCollection, restDetails.queryCode, restDetails.publishItem.customHtmlStyleEnabled, restDetails.publishItem.customHtmlStyle));
                     page = this.RefreshPageRateSet(restDetails, page, restDetails.publishItem.table.refreshSeconds);
                     Library.LanguageKeysResolve(ref page, _core.localization, restDetails.languageCode);
@@ -305,18 +304,18 @@ namespace galrarix.Service.Contract
                         {
                             if (!column.hidden)
                             {
-                                if (((column.attr == null) || !column.attr.Contains("<cObscured:1/>")) && (column.dataTypeBase != Schema.Field.CalDataTypeBase.Geography))
+                                if (((column.attr == null) || !column.attr.Contains("<cObscured:1/>")) && (column.dataTypeBase != Schema.Field.CalDataTypeBase.Other))
                                 {
                                     filterPaneDefaultWidth = restDetails.dataResults.column.items.IndexOf(column);
                                     labelComponentId = column.caption.ToLower().Trim();
                                     url = column.uniqueCode.ToLower().Trim();
                                     // icon, url, state and format match anywhere in the name. All
                                     // other roles must match at the start of the name.
-                                    if ((filterPaneList.map.icon == -1) && ((column.dataType == Schema.Field.CalDataType.Image) || (labelComponentId.Contains("icon") || url.Contains("icon"))))
+                                    if ((filterPaneList.map.icon == -1) && ((column.dataType == Schema.Field.CalDataType.BinaryPicture) || (labelComponentId.Contains("icon") || url.Contains("icon"))))
                                     {
                                         filterPaneList.map.icon = filterPaneDefaultWidth;
                                     }
-                                    else if ((filterPaneList.map.url == -1) && ((column.dataType == Schema.Field.CalDataType.Url) || (labelComponentId.Contains("url") || url.Contains("url"))))
+                                    else if ((filterPaneList.map.url == -1) && ((column.dataType == Schema.Field.CalDataType.URL) || (labelComponentId.Contains("url") || url.Contains("url"))))
                                     {
                                         filterPaneList.map.url = filterPaneDefaultWidth;
                                     }
@@ -458,7 +457,7 @@ namespace galrarix.Service.Contract
                                 // Hidden filters still get an item, rendered later as an invisible
                                 // text input. Hidden items can take part in reference lists and
                                 // keep their values in the form.
-                                if ((filterItem.attributes != null) && (filterItem.attributes.behaviour == Query.Command.FilterBehaviour.Hidden))
+                                if ((filterItem.attributes != null) && (filterItem.attributes.behaviour == Query.Command.FilterBehaviour.Hide))
                                 {
                                     filterPaneItem.hidden = true;
                                 }
@@ -640,11 +639,11 @@ namespace galrarix.Service.Contract
                                     // boolean yes/no choice and get a typed input.
                                     if (!Query.Library.Filter.HasLookup(filterItem) || (filterItem.attributes.having != Query.Command.FilterHaving.None))
                                     {
-                                        if ((filterItem.codePath.Equals("/__sysFldTime") || (dataType == Schema.Field.CalDataType.Time)) || (dataType == Schema.Field.CalDataType.Timestamp))
+                                        if ((filterItem.codePath.Equals("/__sysFldTime") || (dataType == Schema.Field.CalDataType.Time)) || (dataType == Schema.Field.CalDataType.DateTime))
                                         {
                                             filterPaneItem.component = "clock";
                                         }
-                                        else if (dataTypeBase == Schema.Field.CalDataTypeBase.Numeric)
+                                        else if (dataTypeBase == Schema.Field.CalDataTypeBase.Number)
                                         {
                                             if (dataType == Schema.Field.CalDataType.Period)
                                             {
@@ -661,11 +660,11 @@ namespace galrarix.Service.Contract
                                         }
                                         else
                                         {
-                                            if (dataTypeBase != Schema.Field.CalDataTypeBase.DateTime)
+                                            if (dataTypeBase != Schema.Field.CalDataTypeBase.Date)
                                             {
                                                 continue;
                                             }
-                                            if (dataType == Schema.Field.CalDataType.UnixDateTime)
+                                            if (dataType == Schema.Field.CalDataType.DateTime)
                                             {
                                                 filterPaneItem.component = "datetime";
                                             }
@@ -693,11 +692,11 @@ namespace galrarix.Service.Contract
                                     }
                                     else
                                     {
-                                        if ((filterItem.codePath.Equals("/__sysFldTime") || (dataType == Schema.Field.CalDataType.Time)) || (dataType == Schema.Field.CalDataType.Timestamp))
+                                        if ((filterItem.codePath.Equals("/__sysFldTime") || (dataType == Schema.Field.CalDataType.Time)) || (dataType == Schema.Field.CalDataType.DateTime))
                                         {
                                             filterPaneItem.component = "clock";
                                         }
-                                        else if (dataTypeBase == Schema.Field.CalDataTypeBase.Numeric)
+                                        else if (dataTypeBase == Schema.Field.CalDataTypeBase.Number)
                                         {
                                             if (dataType == Schema.Field.CalDataType.Period)
                                             {
@@ -714,11 +713,11 @@ namespace galrarix.Service.Contract
                                         }
                                         else
                                         {
-                                            if (dataTypeBase != Schema.Field.CalDataTypeBase.DateTime)
+                                            if (dataTypeBase != Schema.Field.CalDataTypeBase.Date)
                                             {
                                                 continue;
                                             }
-                                            if ((dataType == Schema.Field.CalDataType.DateTime) || (dataType == Schema.Field.CalDataType.UnixDateTime))
+                                            if ((dataType == Schema.Field.CalDataType.DateTime) || (dataType == Schema.Field.CalDataType.DateTime))
                                             {
                                                 filterPaneItem.component = "datetime";
                                             }
@@ -1573,7 +1572,7 @@ namespace galrarix.Service.Contract
                 }
                 // A failed data load caused by a filter value shows an info message asking for a
                 // valid value. Other failures show an error.
-                if ((restDetails.publishItem.queryItem.status != null) && (restDetails.publishItem.queryItem.status.category == Query.Status.Category.Filter))
+                if ((restDetails.publishItem.queryItem.status != null) && (restDetails.publishItem.queryItem.status.category == Query.Status.Category.InvalidFilterValue))
                 {
                     return MessageInfo(_core.localization.GetTextLang("FilterValueInvalid", restDetails.languageCode), restDetails.errorMessage, "");
                 }

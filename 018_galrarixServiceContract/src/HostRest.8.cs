@@ -11,10 +11,7 @@ using galrarix.Query.Command;
 using galrarix.Query.Library;
 using galrarix.Query.Publish;
 using galrarix.Query.Status;
-using galrarix.Service.Contract.Restful;
-using galrarix.Service.Contract.Soap;
 using galrarix.Types;
-using galrarix.Types.Core;
 using Newtonsoft.Json;
 using System.IO.Compression;
 using System.ServiceModel;
@@ -23,7 +20,6 @@ using System.ServiceModel.Web;
 using System.Xml.Linq;
 using System.Data.SqlClient;
 using  System.Data;
-using galrarix.Eval.Client;
 
 
 namespace galrarix.Service.Contract
@@ -35,8 +31,6 @@ namespace galrarix.Service.Contract
         //pivot report page - user selects dimension slicers and axis, measure and calculation
         //on other hand the Process report is a plain grid only with slicers preset to the values selected at the time. 
         //note the excel addin will use Process as the report type specified url.addin=1 can be passed in post to cause workbookname to be populated for excel
-        [OperationContract]
-        [WebGet(UriTemplate = "/Pivot/", BodyStyle = WebMessageBodyStyle.Bare)]
         public Stream Pivot()
         {
             //translate to base class
@@ -82,7 +76,7 @@ namespace galrarix.Service.Contract
                         bool useQueryDefinition = false;
                         foreach (PivotMapItem item in details.publishItem.pivot.items)
                         {
-                            if (item.category != PivotMapItem.PivotMapCat.Ignore)
+                            if (item.category != PivotMapItem.PivotMapCat.Slicer)
                             {
                                 useQueryDefinition = true;
                                 break;
@@ -144,7 +138,7 @@ namespace galrarix.Service.Contract
                         bool codeFound = true;
                         // Ignore items keep codeFound true, but their category matches no case in
                         // the switch below, so they add nothing to any axis.
-                        if (item.category != PivotMapItem.PivotMapCat.Ignore)
+                        if (item.category != PivotMapItem.PivotMapCat.Slicer)
                         {
                             codeFound = false;
                             foreach (galrarix.Query.Command.OutputItem outputItem in details.publishItem.queryItem.output.items)
@@ -167,7 +161,7 @@ namespace galrarix.Service.Contract
                             {
                                 foreach (galrarix.Query.Command.OutputItem outputItem in details.publishItem.queryItem.output.items)
                                 {
-                                    if (outputItem.function == galrarix.Query.Command.OutputFunction.DynamicSlicer && outputItem.codePath.Equals(item.codePath, StringComparison.OrdinalIgnoreCase))
+                                    if (outputItem.function == galrarix.Query.Command.OutputFunction.None && outputItem.codePath.Equals(item.codePath, StringComparison.OrdinalIgnoreCase))
                                     {
                                         if (outputItem.hidden == true)
                                             break;
@@ -187,10 +181,10 @@ namespace galrarix.Service.Contract
                             string captionCode = item.codePath.Replace("#", "_");
                             switch (item.category)
                             {
-                                case PivotMapItem.PivotMapCat.Column:
+                                case PivotMapItem.PivotMapCat.Columns:
                                     axisColumn += captionCode + "|";
                                     break;
-                                case PivotMapItem.PivotMapCat.Row:
+                                case PivotMapItem.PivotMapCat.Rows:
                                     axisRow += captionCode + "|";
                                     break;
                                 case PivotMapItem.PivotMapCat.Measure:
@@ -358,7 +352,7 @@ namespace galrarix.Service.Contract
                     //if the page the user is on is not the one with data then just get the data required for the current page
                     if (!(Library.QueryDataGet(_core, details)))
                     {
-                        if (details.publishItem.queryItem.status != null && details.publishItem.queryItem.status.category == galrarix.Query.Status.Category.GuiInvalid)
+                        if (details.publishItem.queryItem.status != null && details.publishItem.queryItem.status.category == galrarix.Query.Status.Category.Error)
                             return MessageInfo(_core.localization.GetTextLang("FilterValueInvalid", details.languageCode), details.errorMessage, "");
                         return MessageError(details.errorMessage, "");
                     }
@@ -747,7 +741,7 @@ namespace galrarix.Service.Contract
                 //table alignment
                 switch (details.publishItem.table.alignContent)
                 {
-                    case FormatText.Alignment.Centre:
+                    case FormatText.Alignment.Center:
                         content = content.Replace("\"contentAlignLeft\"", "\"contentAlignCenter\"");
                         // Flex centring is skipped when horizontal scroll is enabled.
                         content = content.Replace("/*_displayFlex*/", ((details.publishItem.table.scrollHorz) ? "" : "display:flex;"));
@@ -841,15 +835,11 @@ namespace galrarix.Service.Contract
         //Handled POST request is called the "Process Report"
         //The processed output from the query will render in a table without any slicing axis to switch columns and rows. 
         //JIT User customisation of the axis only occurs in a Pivot html report hence why the page pivot is used as a default in many options such as print.
-        [OperationContract]
-        [WebInvoke(UriTemplate = "/ProcessPost", Method = "POST", BodyStyle = WebMessageBodyStyle.Bare, RequestFormat = WebMessageFormat.Xml)]
         public Stream ProcessPost2(Stream postData)
         {
             return ProcessPost(postData);
         }
 
-        [OperationContract]
-        [WebInvoke(UriTemplate = "/ProcessPost/", Method = "POST", BodyStyle = WebMessageBodyStyle.Bare, RequestFormat = WebMessageFormat.Xml)]
         public Stream ProcessPost(Stream postData)
         {
             // The POST body is copied before processing. The GET variants pass null and have no
@@ -857,15 +847,11 @@ namespace galrarix.Service.Contract
             return _Process(CopyStream(postData));
         }
 
-        [OperationContract]
-        [WebGet(UriTemplate = "/Process", BodyStyle = WebMessageBodyStyle.Bare)]
         public Stream Process2()
         {
             return _Process(null);
         }
 
-        [OperationContract]
-        [WebGet(UriTemplate = "/Process/", BodyStyle = WebMessageBodyStyle.Bare)]
         public Stream Process()
         {
             return _Process(null);

@@ -46,18 +46,17 @@ namespace galrarix.Library.Security2FA
         }
 
         /// <summary>
-        /// True when the code is the one the base32 secret gives for the current time step of
-        /// stepSeconds, or for the step before or after (allowing for clock drift). Published
-        /// reports use longer steps (their twoFASec).
+        /// Same check against a plain base32 secret (published queries keep theirs unencrypted),
+        /// with the time step in seconds.
         /// </summary>
         public static bool IsValidSecret(string secret, string twoFactorCode, int stepSeconds = _stepSeconds)
         {
-            if (twoFactorCode == null || secret == null || stepSeconds <= 0) return false;
+            if (twoFactorCode == null || secret == null) return false;
             string code = twoFactorCode.Replace(" ", "").Trim();
             if (code.Length != _digits) return false;
             byte[] key = _Base32Decode(secret);
             if (key == null || key.Length == 0) return false;
-            long step = _Step(stepSeconds);
+            long step = (long)Math.Floor((DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds / stepSeconds);
             for (long s = step - 1; s <= step + 1; s++)
             {
                 if (_Code(key, s) == code) return true;
@@ -70,12 +69,7 @@ namespace galrarix.Library.Security2FA
         {
             byte[] key = _Base32Decode(secret ?? "");
             if (key == null || key.Length == 0) return "";
-            return _Code(key, _Step(_stepSeconds));
-        }
-
-        private static long _Step(int stepSeconds)
-        {
-            return (long)Math.Floor((DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds / stepSeconds);
+            return _Code(key, (long)Math.Floor((DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds / _stepSeconds));
         }
 
         private static string _Code(byte[] key, long step)
