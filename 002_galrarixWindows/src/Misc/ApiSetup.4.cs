@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 using System.Reflection;
+using galrarix.Windows.Scheduler;
 
 namespace galrarix.Windows.Misc
 {
