@@ -275,6 +275,10 @@ namespace galrarix.Windows
                     _displayField = false;
                     DisplayFieldsAll(Guid.Empty);
                 }
+                else if (tcMain.SelectedTab == tabRelationships)
+                {
+                    DisplayRelationships();
+                }
                 else if (tcMain.SelectedTab == tabProduct)
                 {
                     bool saveRequired = _saveRequired;
