@@ -451,7 +451,7 @@ namespace galrarix.Windows {
 				// service is expected to hold.
 				if (!_gateway.formDesigner.DeleteDataConditional(_userSessionID, _serviceCode, _formItem.id,
 				                                                 new DateTime(1901, 01, 01), new DateTime(2100, 01, 01), "", "", "",
-				                                                 ref rm)) {
+				                                                 out rm)) {
 					MessageBox.Show(rm, LanguageTextGet("Error"),
 					                MessageBoxButtons.OK, MessageBoxIcon.Error);
 				} else {
@@ -497,7 +497,7 @@ namespace galrarix.Windows {
 					txDeleteDataUserCreator.Text.Trim(),
 					txDeleteDataSubmissionCode.Text.Trim(),
 					"",
-					ref rm)) {
+					out rm)) {
 					MessageBox.Show(rm, LanguageTextGet("Error"),
 					                MessageBoxButtons.OK, MessageBoxIcon.Error);
 				} else {

@@ -29,7 +29,7 @@ namespace galrarix.Windows
         {
             try
             {
-                Scheduler dialog = new Scheduler(_gateway, _userSessionID, _serviceCode, true, false);
+                Lookup.Scheduler dialog = new Lookup.Scheduler(_gateway, _userSessionID, _serviceCode, true, false);
                 if (dialog.ShowDialog() == DialogResult.OK)
                 {
                     // Wrapping the list and the code in commas makes this a whole-token match:
