@@ -17,6 +17,10 @@ using System.Xml.Serialization;
 
 namespace galrarix.Windows.Studio.Menu
 {
+	using DatabaseSql = galrarix.Schema.DatabaseSql;
+	using GeneralList = galrarix.Schema.GeneralList;
+	using Field = galrarix.Schema.Field;
+	using Table = galrarix.Schema.Table;
 	public partial class Process
 	{
 		public bool ProductConnection()
@@ -182,7 +186,7 @@ namespace galrarix.Windows.Studio.Menu
 						foreach (Schema.Table.Item item in _productItem.table.items)
 						{
 							// Count the tables or Views
-							if (item.category == Table.Category.view)
+							if (item.category == Table.Category.View)
 							{
 								viewCount++;
 							}
@@ -196,7 +200,7 @@ namespace galrarix.Windows.Studio.Menu
 							foreach (Field.Item subItem in item.field.items)
 							{
 								// Count the tables joins
-								if (subItem.category == Field.Category.join)
+								if (subItem.category == Field.Category.Join)
 								{
 									joinCount++;
 								}

@@ -187,7 +187,7 @@ namespace galrarix.Windows.Studio.Menu
 						// The field is looked up by SQL name first, then by code, then by original
 						// SQL name; a join placeholder is only matched by its code as a last
 						// resort, because it has no SQL column to match against.
-						if ((tableItem.field.FindSqlName(fieldCodeOrigonal, out fieldItem) == false) && (tableItem.field.FindCode(fieldCodeOrigonal, out fieldItem) == false) && (tableItem.field.FindSqlNameOrginal(fieldCodeOrigonal, ref fieldItem) == false))
+						if ((tableItem.field.FindSqlName(fieldCodeOrigonal, out fieldItem) == false) && (tableItem.field.FindCode(fieldCodeOrigonal, out fieldItem) == false) && (tableItem.field.FindSqlNameOrginal(fieldCodeOrigonal, out fieldItem) == false))
 						{
 							foreach (Schema.Field.Item f in tableItem.field.items)
 							{
@@ -405,7 +405,7 @@ namespace galrarix.Windows.Studio.Menu
 					}
 					else
 					{
-						if ((tableItem.field.FindSqlName(fieldCodeOrigonal, out fieldItem) == false) && (tableItem.field.FindCode(fieldCodeOrigonal, out fieldItem) == false) && (tableItem.field.FindSqlNameOrginal(fieldCodeOrigonal, ref fieldItem) == false))
+						if ((tableItem.field.FindSqlName(fieldCodeOrigonal, out fieldItem) == false) && (tableItem.field.FindCode(fieldCodeOrigonal, out fieldItem) == false) && (tableItem.field.FindSqlNameOrginal(fieldCodeOrigonal, out fieldItem) == false))
 						{
 							foreach (Schema.Field.Item f in tableItem.field.items)
 							{
