@@ -290,10 +290,10 @@ namespace galrarix.Windows
 				// write back. Without this guard, loading a field would overwrite its own
 				// mappings.
 				if(this._fieldItem == null || this._displayFieldJoin) { return; }
-				GeneralList.Item fromItem = null;
-				if(from.SelectedItem != null) { fromItem = from.SelectedItem as GeneralList.Item; }
-				GeneralList.Item toItem = null;
-				if(to.SelectedItem != null) { toItem = to.SelectedItem as GeneralList.Item; }
+				Schema.GeneralList.Item fromItem = null;
+				if(from.SelectedItem != null) { fromItem = from.SelectedItem as Schema.GeneralList.Item; }
+				Schema.GeneralList.Item toItem = null;
+				if(to.SelectedItem != null) { toItem = to.SelectedItem as Schema.GeneralList.Item; }
 
 				// A row with nothing chosen in the source combo is left as it is. Choosing only a
 				// target never creates a mapping.
