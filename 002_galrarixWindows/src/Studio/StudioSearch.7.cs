@@ -97,6 +97,13 @@ namespace galrarix.Windows.Studio
             ApplyToTablesInList("Apply SQL Join", "SQL Join", (from, to) => to.sql.join = from.sql.join);
         }
 
+        /// <summary>Each listed table gets its own copy of the copied table's behaviour (an XML round trip).</summary>
+        private void applyBehaviourDetailsToAllTablesInListToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            ApplyToTablesInList("Apply Behaviour", "Behaviour details", (from, to) =>
+                to.behaviour = (Schema.Table.ItemBehaviour)galrarix.Library.Serialize.XmlStringRead(galrarix.Library.Serialize.XmlStringWrite(from.behaviour), typeof(Schema.Table.ItemBehaviour)));
+        }
+
         /// <summary>Deletes every table in the list from its product, after two confirmations.</summary>
         private void deleteAllTablesInListToolStripMenuItem_Click(object sender, EventArgs e)
         {
