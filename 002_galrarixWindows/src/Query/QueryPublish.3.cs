@@ -59,14 +59,14 @@ namespace galrarix.Windows.Query
 				// The default is set before the cast because a null or non-enum SelectedItem
 				// throws. The catch then falls back to the same default. This pattern repeats for
 				// every enum combo box below.
-				_publishItem.titleReportFormat.align = galrarix.Query.Publish.FormatText.Alignment.align_center;
+				_publishItem.titleReportFormat.align = galrarix.Query.Publish.FormatText.Alignment.Center;
 				try
 				{
 					_publishItem.titleReportFormat.align = (galrarix.Query.Publish.FormatText.Alignment)this.cbTitleAlign.SelectedItem;
 				}
 				catch
 				{
-					_publishItem.titleReportFormat.align = galrarix.Query.Publish.FormatText.Alignment.align_center;
+					_publishItem.titleReportFormat.align = galrarix.Query.Publish.FormatText.Alignment.Center;
 				}
 				_publishItem.layout.splitBasedOnLookup = this.ckSplitFilterBasedOnLookup.Checked;
 				_publishItem.description = this.txDescription.Text.Trim();
@@ -642,14 +642,14 @@ namespace galrarix.Windows.Query
 				_publishItem.table.scrollVert = this.ckTableScrollVert.Checked;
 				// The catch uses align_center, not the align_left set above. A failed cast
 				// therefore centres the content.
-				_publishItem.table.alignContent = galrarix.Query.Publish.FormatText.Alignment.align_left;
+				_publishItem.table.alignContent = galrarix.Query.Publish.FormatText.Alignment.Left;
 				try
 				{
 					_publishItem.table.alignContent = (galrarix.Query.Publish.FormatText.Alignment)this.cbTableAlignment.SelectedItem;
 				}
 				catch
 				{
-					_publishItem.table.alignContent = galrarix.Query.Publish.FormatText.Alignment.align_center;
+					_publishItem.table.alignContent = galrarix.Query.Publish.FormatText.Alignment.Center;
 				}
 				_publishItem.table.style = galrarix.Query.Publish.ReportStyle.Default;
 				try

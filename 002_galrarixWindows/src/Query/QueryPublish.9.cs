@@ -92,6 +92,7 @@ namespace galrarix.Windows.Query
         private void cbSplitFilter_SelectedIndexChanged(object sender, EventArgs e)
         {
             ckSplitFilterBasedOnLookup.Enabled = cbSplitFilter.SelectedIndex > 0;
+            cbSplitFilter_TextCommit();
         }
 
         #endregion
