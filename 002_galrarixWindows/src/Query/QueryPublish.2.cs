@@ -462,7 +462,7 @@ namespace galrarix.Windows.Query
                         {
                             using (QRCoder.QRCode qrCode = new QRCoder.QRCode(qrCodeData))
                             {
-                                this.pcReportQR.BackgroundImage = qrCode.GetGraphic(5, Color.DarkBlue, Color.White);
+                                this.pcReportQR.BackgroundImage = qrCode.GetGraphic(5, Color.DarkBlue, Color.White, true);
                                 // Adds a 5 px margin. For example, a 145 px graphic gives a 150 x
                                 // 150 box with the image centered.
                                 this.pcReportQR.Size = new Size(this.pcReportQR.BackgroundImage.Height + 5, this.pcReportQR.BackgroundImage.Width + 5);

@@ -872,7 +872,7 @@ namespace galrarix.Windows.Query
 					}
 					// The extra arguments are the permitted values. The radio buttons produce 0
 					// for defaults, 1 for formula, 2 for report mode and 9 for everything.
-					_publishItem.excel.OptionsAdd("Lock", optParamValue, "0", "1", "2", "3", "4", "5", "6", "7", "8", "9");
+					_publishItem.excel.OptionsAdd("Lock", optParamValue, new string[] { "0", "1", "2", "3", "4", "5", "6", "7", "8", "9" });
 					_publishItem.excel.OptionsAdd("LockAllowCellSelect", opExcelWebLockAllowSelection.Checked.ToString());
 					if (this.txExcelActiveSheetSpecifiedSheetName.Text.Trim().Length == 0)
 					{

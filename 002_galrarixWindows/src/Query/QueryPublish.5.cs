@@ -604,7 +604,7 @@ namespace galrarix.Windows.Query
                     {
                         // Button colour gives the state: transparent when the type is unknown,
                         // green when set, yellow when expired.
-                        if (wha._auth.AuthTypeGet() == AuthenticationTypes.AuthType.unknown)
+                        if (wha._auth.AuthTypeGet() == AuthenticationTypes.AuthType.None)
                         {
                             lookupButton.BackColor = System.Drawing.Color.Transparent;
                         }

@@ -79,7 +79,7 @@ namespace galrarix.Windows.Query
 
         private void btHelp_Click(object sender, EventArgs e)
         {
-            galrarix.Library.Help.Execute(galrarix.Library.Help.Category.Books, "publisherlayout");
+            galrarix.Library.Help.Execute(galrarix.Library.Help.Category.QueryPublishLayout, "publisherlayout");
         }
 
         private void btCancel_Click(object sender, EventArgs e)

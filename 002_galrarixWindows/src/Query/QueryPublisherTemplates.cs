@@ -464,7 +464,7 @@ namespace galrarix.Windows.Query
                     {
                         cbDetailsHeaderTextAlign.SelectedIndex = 0;
                     }
-                    else if (_editItem.sectionHeader.format.align == TemplateItemFormatText.Alignment.Centre)
+                    else if (_editItem.sectionHeader.format.align == TemplateItemFormatText.Alignment.Center)
                     {
                         cbDetailsHeaderTextAlign.SelectedIndex = 1;
                     }
@@ -476,7 +476,7 @@ namespace galrarix.Windows.Query
                     {
                         cbDetailsHeaderImageAlign.SelectedIndex = 0;
                     }
-                    else if (_editItem.sectionHeader.image.align == TemplateItemImage.AlignImage.Centre)
+                    else if (_editItem.sectionHeader.image.align == TemplateItemImage.AlignImage.Center)
                     {
                         cbDetailsHeaderImageAlign.SelectedIndex = 1;
                     }
@@ -514,7 +514,7 @@ namespace galrarix.Windows.Query
                     {
                         cbDetailsFooterTextAlign.SelectedIndex = 0;
                     }
-                    else if (_editItem.sectionFooter.format.align == TemplateItemFormatText.Alignment.Centre)
+                    else if (_editItem.sectionFooter.format.align == TemplateItemFormatText.Alignment.Center)
                     {
                         cbDetailsFooterTextAlign.SelectedIndex = 1;
                     }
@@ -526,7 +526,7 @@ namespace galrarix.Windows.Query
                     {
                         cbDetailsFooterImageAlign.SelectedIndex = 0;
                     }
-                    else if (_editItem.sectionFooter.image.align == TemplateItemImage.AlignImage.Centre)
+                    else if (_editItem.sectionFooter.image.align == TemplateItemImage.AlignImage.Center)
                     {
                         cbDetailsFooterImageAlign.SelectedIndex = 1;
                     }
@@ -789,7 +789,7 @@ namespace galrarix.Windows.Query
         {
             try
             {
-                galrarix.Library.Help.Execute(galrarix.Library.Help.Category.Help, "PublishTemplates", "");
+                galrarix.Library.Help.Execute(galrarix.Library.Help.Category.QueryPublish, "PublishTemplates", "");
             }
             catch (Exception ex)
             {
@@ -1353,7 +1353,7 @@ namespace galrarix.Windows.Query
                 }
                 else if (cbDetailsHeaderTextAlign.SelectedIndex == 1)
                 {
-                    _editItem.sectionHeader.format.align = TemplateItemFormatText.Alignment.Centre;
+                    _editItem.sectionHeader.format.align = TemplateItemFormatText.Alignment.Center;
                 }
                 else if (cbDetailsHeaderTextAlign.SelectedIndex == 2)
                 {
@@ -1378,7 +1378,7 @@ namespace galrarix.Windows.Query
                 }
                 else if (cbDetailsHeaderImageAlign.SelectedIndex == 1)
                 {
-                    _editItem.sectionHeader.image.align = TemplateItemImage.AlignImage.Centre;
+                    _editItem.sectionHeader.image.align = TemplateItemImage.AlignImage.Center;
                 }
                 else if (cbDetailsHeaderImageAlign.SelectedIndex == 2)
                 {
@@ -1425,7 +1425,7 @@ namespace galrarix.Windows.Query
                 }
                 else if (cbDetailsFooterTextAlign.SelectedIndex == 1)
                 {
-                    _editItem.sectionFooter.format.align = TemplateItemFormatText.Alignment.Centre;
+                    _editItem.sectionFooter.format.align = TemplateItemFormatText.Alignment.Center;
                 }
                 else if (cbDetailsFooterTextAlign.SelectedIndex == 2)
                 {
@@ -1574,7 +1574,7 @@ namespace galrarix.Windows.Query
                 }
                 else if (cbDetailsFooterImageAlign.SelectedIndex == 1)
                 {
-                    _editItem.sectionFooter.image.align = TemplateItemImage.AlignImage.Centre;
+                    _editItem.sectionFooter.image.align = TemplateItemImage.AlignImage.Center;
                 }
                 else if (cbDetailsFooterImageAlign.SelectedIndex == 2)
                 {
