@@ -13,6 +13,7 @@ namespace galrarix.Windows.Lookup
         public string iconKey = "";
         public object tag = null;
         public bool selected = false;
+        public string other = "";
 
         public Item(string code, string description, string iconKey, object tag)
         {

@@ -562,7 +562,7 @@ namespace galrarix.Windows.UserControls
 							
 							try
 							{
-								Types.Field.ItemTechInfo        itemTechInfo;
+								galrarix.Types.Field.ItemTechInfo        itemTechInfo;
 								// Asks for the stored security role code paths at query level,
 								// passing empty GUIDs. Any failure is swallowed so the dialog can
 								// still open with the fallback path below.
@@ -620,7 +620,7 @@ namespace galrarix.Windows.UserControls
 										queryItem.tableCode = selectionItem.field.tableCode;
 									}
 
-									Types.Field.ItemTechInfo        itemTechInfo;
+									galrarix.Types.Field.ItemTechInfo        itemTechInfo;
 									if (_gateway.schema.table.field.GetTechInfo(_userSessionID, queryItem, Guid.Empty, selectionItem.field.ID, out itemTechInfo))
 									{
 										securityRole._defaultCodePath = itemTechInfo.securityRolesCodePaths;
@@ -1217,7 +1217,7 @@ namespace galrarix.Windows.UserControls
 						{
 							Item                item;
 							QueryItemGet(out item, false, false);
-							Scheduler           scheduler              = new Scheduler(_gateway, _userSessionID, item.serviceCode, false, false);
+							galrarix.Windows.Lookup.Scheduler scheduler = new galrarix.Windows.Lookup.Scheduler(_gateway, _userSessionID, item.serviceCode, false, false);
 							scheduler.ShowDialog();
 							GC.Collect();
 						}

@@ -230,5 +230,46 @@ namespace galrarix.Windows.UserControls
         }
 
         #endregion Rename
+
+        #region Output row actions
+
+        /// <summary>
+        /// Adds an output row for the item and moves it to rowIndex (or leaves it at the end);
+        /// returns the row index it stands at.
+        /// </summary>
+        private int OutputAddItem(DataGridView grid, galrarix.Query.Command.OutputItem outputItem, int rowIndex)
+        {
+            _OutputRowAdd(grid, outputItem, galrarix.Query.Library.Output.GetDescription(_queryItem, outputItem));
+            int last = grid.RowCount - 1;
+            if (rowIndex < 0 || rowIndex >= last) return last;
+            DataGridViewRow row = grid.Rows[last];
+            grid.Rows.Remove(row);
+            grid.Rows.Insert(rowIndex, row);
+            return rowIndex;
+        }
+
+        /// <summary>
+        /// Obscures the output's values (the obscured format flag) or shows them again.
+        /// </summary>
+        private void OutputObscure(DataGridView grid, int rowIndex, bool obscure)
+        {
+            galrarix.Query.Command.OutputItem outputItem = OutputTagGet(grid, rowIndex);
+            if (outputItem == null) return;
+            outputItem.IsObscured(obscure);
+            grid.Rows[rowIndex].Cells[(int)OutputColumn.Attributes].Value = outputItem.hidden ? LanguageTextGet("Hidden") : obscure ? LanguageTextGet("Obscured") : "";
+        }
+
+        /// <summary>
+        /// A value-list column shows its code ("Code") or its description ("Desc"); the marker
+        /// is the calc value ValueListCode / ValueListDesc that SetCalFunction(None) keeps.
+        /// </summary>
+        private void OutputValueListSet(DataGridView grid, int rowIndex, string mode)
+        {
+            galrarix.Query.Command.OutputItem outputItem = OutputTagGet(grid, rowIndex);
+            if (outputItem == null) return;
+            outputItem.attributes.calc = "ValueList" + mode;
+        }
+
+        #endregion Output row actions
     }
 }
