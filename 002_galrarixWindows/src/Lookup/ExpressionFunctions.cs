@@ -10,8 +10,6 @@ using galrarix.Gateway;
 using galrarix.Windows.Library;
 using galrarix.Library;
 
-using ML = galrarix.Library.PreDefined.XPath;
-using J = galrarix.JavaScript;
 
 namespace galrarix.Windows.Lookup
 {
