@@ -272,7 +272,7 @@ namespace galrarix.Windows.Lookup
 
         private void btHelp_Click(object sender, EventArgs e)
         {
-            galrarix.Library.Help.Execute(galrarix.Library.Help.Category.dialogs, "modefilter");
+            galrarix.Library.Help.Execute(galrarix.Library.Help.Category.QueryBuilder, "modefilter");
         }
         #endregion
     }

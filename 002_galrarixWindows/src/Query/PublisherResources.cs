@@ -247,7 +247,7 @@ namespace galrarix.Windows.Query
         #region Form Navigation
         private void btHelp_Click(object sender, System.EventArgs e)
         {
-            galrarix.Library.Help.Execute(galrarix.Library.Help.Category.Query, "publisherResources");
+            galrarix.Library.Help.Execute(galrarix.Library.Help.Category.QueryPublish, "publisherResources");
         }
 
         private void Resources_Shown(object sender, System.EventArgs e)

@@ -181,13 +181,13 @@ namespace galrarix.Windows.Query
 			try
 			{
 				if (tcMain.SelectedIndex == 0)
-					galrarix.Library.Help.Execute(galrarix.Library.Help.Category.Dashboard, "DashboardPage");
+					galrarix.Library.Help.Execute(galrarix.Library.Help.Category.DashboardPage, "DashboardPage");
 				else
-					galrarix.Library.Help.Execute(galrarix.Library.Help.Category.Dashboard, "DashboardPageDetails");
+					galrarix.Library.Help.Execute(galrarix.Library.Help.Category.DashboardPage, "DashboardPageDetails");
 			}
 			catch
 			{
-				galrarix.Library.Help.Execute(galrarix.Library.Help.Category.Tool, "");
+				galrarix.Library.Help.Execute(galrarix.Library.Help.Category.DashboardPage, "");
 			}//catch
 		}
 

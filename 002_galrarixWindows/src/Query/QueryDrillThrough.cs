@@ -469,7 +469,7 @@ namespace galrarix.Windows.Query
 
 		private void btHelp_Click(object sender, EventArgs e)
 		{
-			galrarix.Library.Help.Execute(galrarix.Library.Help.Category.Tag, "querybuilderdrillthrough");
+			galrarix.Library.Help.Execute(galrarix.Library.Help.Category.QueryDrillThrough, "querybuilderdrillthrough");
 		}
 
 		/// <summary>

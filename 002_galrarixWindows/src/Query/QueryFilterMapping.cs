@@ -74,7 +74,7 @@ namespace galrarix.Windows.Query {
       }
     }
     private void btHelp_Click(object sender, System.EventArgs e) {
-      galrarix.Library.Help.Execute(galrarix.Library.Help.Category.UserInterface, "querybuilderfiltermapping");
+      galrarix.Library.Help.Execute(galrarix.Library.Help.Category.QueryFilterMapping, "querybuilderfiltermapping");
     }
     #endregion
 

@@ -698,7 +698,7 @@ namespace galrarix.Windows.Query
         {
             try
             {
-                galrarix.Library.Help.Execute(galrarix.Library.Help.Category.Function, "Periods", "");
+                galrarix.Library.Help.Execute(galrarix.Library.Help.Category.FilterPeriods, "Periods", "");
             }
             catch (Exception ex)
             {

@@ -302,16 +302,16 @@ namespace galrarix.Windows.Query
             {
                 if (tcMain.SelectedIndex == 0)
                 {
-                    galrarix.Library.Help.Execute(galrarix.Library.Help.Category.System, "ReportRowsHeader");
+                    galrarix.Library.Help.Execute(galrarix.Library.Help.Category.ReportRows, "ReportRowsHeader");
                 }
                 else
                 {
-                    galrarix.Library.Help.Execute(galrarix.Library.Help.Category.System, "ReportRowsDetails");
+                    galrarix.Library.Help.Execute(galrarix.Library.Help.Category.ReportRows, "ReportRowsDetails");
                 }
             }
             catch
             {
-                galrarix.Library.Help.Execute(galrarix.Library.Help.Category.Query, "");
+                galrarix.Library.Help.Execute(galrarix.Library.Help.Category.ReportRows, "");
             }
         }
 

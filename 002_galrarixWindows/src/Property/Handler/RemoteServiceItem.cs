@@ -10,6 +10,8 @@ using galrarix.Windows.Property.Grid;
 
 namespace galrarix.Windows.Property.Handler
 {
+    using Item = galrarix.Client.Settings.RemoteServers.Item;
+
     public class RemoteServiceItem
     {
         public Bag _bag = null;
