@@ -312,11 +312,11 @@ namespace galrarix.Windows.Query {
 
 				gateway.query.Validate(userSessionID, ref _q);
 
-				Field.List _fields;
+				galrarix.Types.Field.List _fields;
 				gateway.schema.table.field.GetList(userSessionID, _q, out _fields, true);
 
 				_q.output.Clear();
-				foreach (Field.Item field in _fields.items) {
+				foreach (galrarix.Types.Field.Item field in _fields.items) {
 					// Only plain data columns (/T, /C, /N, /U and /LineNo) are read back; the
 					// embedded dataset text, header and cache columns are excluded. /N1 is sorted
 					// ascending so rows come back in menu order.
@@ -504,11 +504,11 @@ namespace galrarix.Windows.Query {
 
 				gateway.query.Validate(userSessionID, ref _queryItem);
 
-				Field.List _fields;
+				galrarix.Types.Field.List _fields;
 				gateway.schema.table.field.GetList(userSessionID, _queryItem, out _fields, true);
 
 				_queryItem.output.Clear();
-				foreach (Field.Item field in _fields.items) {
+				foreach (galrarix.Types.Field.Item field in _fields.items) {
 					if (field.behaviour.output.restrict != Schema.Field.OutputRestrictions.Suppress && field.codePath.Equals("/CacheQueryMin") == false && field.codePath.Equals("/DataSet_Text") == false && field.codePath.Equals("/Header") == false) {
 						if (field.codePath.StartsWith("/T") || field.codePath.StartsWith("/C") || field.codePath.StartsWith("/N") || field.codePath.StartsWith("/U") || field.codePath.Equals("/LineNo")) {
 							galrarix.Query.Command.OutputItem _output = new galrarix.Query.Command.OutputItem(field.codePath);
@@ -789,7 +789,7 @@ namespace galrarix.Windows.Query {
 				// userProcessAccess is given, it is inserted as an expression and users for whom
 				// it is true also see admin entries.
 				if (_hasAdmin && _hasSecurity == false) {
-					_outputItem = new galrarix.Query.Command.OutputItem("AdminRowSkip", galrarix.Query.Command.OutputFunction.RowSkip, 0, "RowSkip");
+					_outputItem = new galrarix.Query.Command.OutputItem("AdminRowSkip", galrarix.Query.Command.OutputFunction.Expression, 0, "RowSkip");
 					_outputItem.attributes.caption = "Admin Check";
 					_outputItem.hidden = true;
 					_outputItem.dataType = Schema.Field.CalDataType.Boolean;
@@ -800,7 +800,7 @@ namespace galrarix.Windows.Query {
 					}
 					_clone.output.Add(_outputItem);
 				} else if (_hasAdmin == false && _hasSecurity == true) {
-					_outputItem = new galrarix.Query.Command.OutputItem("SecurityRowSkip", galrarix.Query.Command.OutputFunction.RowSkip, 0, "RowSkip");
+					_outputItem = new galrarix.Query.Command.OutputItem("SecurityRowSkip", galrarix.Query.Command.OutputFunction.Expression, 0, "RowSkip");
 					_outputItem.attributes.caption = "Security Check";
 					_outputItem.hidden = true;
 					_outputItem.dataType = Schema.Field.CalDataType.Boolean;
@@ -811,7 +811,7 @@ namespace galrarix.Windows.Query {
 					}
 					_clone.output.Add(_outputItem);
 				} else if (_hasAdmin == true && _hasSecurity == true) {
-					_outputItem = new galrarix.Query.Command.OutputItem("AdminSecurityRowSkip", galrarix.Query.Command.OutputFunction.RowSkip, 0, "RowSkip");
+					_outputItem = new galrarix.Query.Command.OutputItem("AdminSecurityRowSkip", galrarix.Query.Command.OutputFunction.Expression, 0, "RowSkip");
 					_outputItem.attributes.caption = "Admin and Security Check";
 					_outputItem.hidden = true;
 					_outputItem.dataType = Schema.Field.CalDataType.Boolean;
@@ -823,7 +823,7 @@ namespace galrarix.Windows.Query {
 					_clone.output.Add(_outputItem);
 				} else {
 					if (userProcessAccess.Length > 0) {
-						_outputItem = new galrarix.Query.Command.OutputItem("AdminRowSkip", galrarix.Query.Command.OutputFunction.RowSkip, 0, "RowSkip");
+						_outputItem = new galrarix.Query.Command.OutputItem("AdminRowSkip", galrarix.Query.Command.OutputFunction.Expression, 0, "RowSkip");
 						_outputItem.attributes.caption = "Product Admin Check";
 						_outputItem.hidden = true;
 						_outputItem.dataType = Schema.Field.CalDataType.Boolean;
@@ -841,7 +841,7 @@ namespace galrarix.Windows.Query {
 				try {
 					// add back custom validation skip rules
 					foreach (galrarix.Query.Command.OutputItem _output in queryItem.output.items) {
-						if (_output.function == Command.OutputFunction.RowSkip) {
+						if (_output.function == galrarix.Query.Command.OutputFunction.Expression) {
 							string _skiptest = _output.expression.buffer.ToLower();
 							if (_skiptest.Contains("rowskip(")) {
 								if (_skiptest.Contains("UserIsAdmin".ToLower()) == true || _skiptest.Contains("UserProductAccess".ToLower()) == true || _skiptest.Contains("UserInList(".ToLower()) == true) {

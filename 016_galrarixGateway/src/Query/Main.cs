@@ -679,6 +679,14 @@ namespace galrarix.Gateway.Query
 
 		#region "Validate"
 
+		/// <summary>
+		/// Full validation (ValidLevel.All), as the 002 windows call it.
+		/// </summary>
+		public bool Validate( Guid userSessionID, ref galrarix.Query.Command.Item queryItem )
+		{
+			return Validate(userSessionID, ref queryItem, galrarix.Query.ValidLevel.All);
+		}
+
 		public bool Validate( Guid userSessionID, ref galrarix.Query.Command.Item queryItem, galrarix.Query.ValidLevel validLevel )
 		{
             return _Validate(userSessionID, ref queryItem, validLevel, -99, galrarix.Query.ValidDetails.None, null, false);

@@ -17,6 +17,15 @@ namespace galrarix.Gateway.Schema.Field
         }
 
         /// <summary>
+        /// The fields of the query's own table (002 menu editor and tester): hidden fields as asked,
+        /// no mandatory-filter fields.
+        /// </summary>
+        public bool GetList(Guid userSessionID, galrarix.Query.Command.Item queryItem, out galrarix.Types.Field.List fieldList, bool showHiddenFields = false)
+        {
+            return GetList(userSessionID, queryItem, out fieldList, showHiddenFields, false, true);
+        }
+
+        /// <summary>
         /// For local tables the initialise events must run before fields are transferred, because
         /// they may define or change fields.
         /// </summary>
