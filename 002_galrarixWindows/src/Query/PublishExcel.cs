@@ -19,7 +19,7 @@ namespace galrarix.Windows.Query
         private Localization _localization = null;
         public string publishUniqueCode = "";
         public string errorMessage = "";
-        private Product.Item _userPermissionsSystemProductTypeItem;
+        private galrarix.Types.Product.Item _userPermissionsSystemProductTypeItem;
 
         #endregion
 
@@ -273,7 +273,7 @@ namespace galrarix.Windows.Query
                     if (results.items.Count == 0)
                     {
                         string code = "Q" + DateTime.Now.ToString("yyMMddhhmmss");
-                        pitem = new galrarix.Query.Publish.Item(galrarix.Query.Publish.Category.Excel, "Excel", code);
+                        pitem = new galrarix.Query.Publish.Item(galrarix.Query.Publish.Category.None, "Excel", code, "", "");
                         this.publishUniqueCode = pitem.codeUnique; // To be returned to host caller when expected to produce a unique code for a hub
                         pitem.title = title.Trim();
                         if (pitem.title == "") pitem.title = System.IO.Path.GetFileNameWithoutExtension(filePath);

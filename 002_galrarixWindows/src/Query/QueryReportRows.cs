@@ -1554,7 +1554,7 @@ namespace galrarix.Windows.Query
 
                 if (cbAmtOverrideFormat.Text.Trim().Length > 0)
                 {
-                    string tx = cbAmtOverrideFormat.Text.RemoveComments().Trim();
+                    string tx = galrarix.Library.Strings.RemoveComments(cbAmtOverrideFormat.Text).Trim();
                     if (tx.Length > 0)
                     {
                         styleAmt += ",AFMT_" + galrarix.Library.Data.StringToHex(tx) + "_";

@@ -384,7 +384,7 @@ namespace galrarix.Windows.UserControls
                 }
 
                 // Get Final Field Types
-                if (!_gateway.schema.table.field.GetHierarchy(_userSessionID, _queryItem, out fieldHierarchy))
+                if (!_gateway.schema.table.field.GetHierarchy(_userSessionID, _queryItem, out fieldHierarchy, false, true))
                 {
                     // Error
                     galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name, "Get field root hierarchy list failed!\r\nPlease check the filter values are valid.");
@@ -743,7 +743,7 @@ namespace galrarix.Windows.UserControls
                 QueryItemGet(out queryItem);
 
                 // Get Final Field Types
-                if (!_gateway.schema.table.field.GetHierarchy(details.userSessionID, queryItem, out fieldHierarchy, join: selection.field))
+                if (!_gateway.schema.table.field.GetHierarchy(details.userSessionID, queryItem, out fieldHierarchy, false, true, selection.field))
                 {
                     // Error
                     treeParentNode.Collapse();
