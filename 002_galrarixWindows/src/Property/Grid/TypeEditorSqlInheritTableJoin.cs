@@ -24,7 +24,7 @@ namespace galrarix.Windows.Property.Grid
 
                 Schema.Field.DetailsEditSqlInheritTableJoin original = (Schema.Field.DetailsEditSqlInheritTableJoin)value;
                 // This field item is built but is not passed to the dialog.
-                Schema.Field.Item fieldItem = new Field.Item();
+                Schema.Field.Item fieldItem = new Schema.Field.Item();
                 fieldItem.linkID = original.linkID;
 
                 Windows.Studio.TableInheritJoin frm = new Studio.TableInheritJoin(original);
@@ -35,7 +35,7 @@ namespace galrarix.Windows.Property.Grid
 				
 				// The result copies the original's values, so changes only take effect if the
 				// dialog mutated the original.
-				Schema.Field.DetailsEditSqlInheritTableJoin result = new Field.DetailsEditSqlInheritTableJoin(original.productItem,
+				Schema.Field.DetailsEditSqlInheritTableJoin result = new Schema.Field.DetailsEditSqlInheritTableJoin(original.productItem,
                                                                                                                 original.tableItem,
                                                                                                                 original.linkID);
 
