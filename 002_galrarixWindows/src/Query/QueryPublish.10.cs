@@ -305,25 +305,13 @@ namespace galrarix.Windows.Query
         }
 
         /// <summary>
-        /// The command line that refreshes this report's cache: the task runner with the
-        /// publisher cache action, copied to the clipboard.
+        /// The cache is refreshed by a scheduler task with a publisher-cache action naming this
+        /// report: the command-line button copies the report's unique code for that action, the
+        /// task-scheduler button opens the scheduler list.
         /// </summary>
-        private string CacheCommandLine()
-        {
-            return "\"" + System.Reflection.Assembly.GetEntryAssembly()?.Location + "\" /task /service:" + _serviceCode + " /publishercache:" + galrarix.Query.Library.Publish.GetUniqueCode(GetGroup(), GetCode());
-        }
+        private void btCacheCommandLine_Click(object sender, EventArgs e) { LinkCopy(galrarix.Query.Library.Publish.GetUniqueCode(GetGroup(), GetCode())); }
 
-        private void btCacheCommandLine_Click(object sender, EventArgs e) { LinkCopy(CacheCommandLine()); }
-
-        private void btCacheStartWinTaskSched_Click(object sender, EventArgs e)
-        {
-            try
-            {
-                LinkCopy(CacheCommandLine());
-                System.Diagnostics.Process.Start("taskschd.msc");
-            }
-            catch (Exception ex) { galrarix.Debug.Log.ShowError(GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name, ex.Message); }
-        }
+        private void btCacheStartWinTaskSched_Click(object sender, EventArgs e) { btSchedulerNew_Click(sender, e); }
 
         private void btSchedulerNew_Click(object sender, EventArgs e)
         {
