@@ -5,14 +5,20 @@ namespace galrarix.Windows
 {
     public partial class Foundry : Form
     {
-        private int _logErrorCount;
-
         /// <summary>
         /// Adds a line to the Logging tab: the step, the object it concerns, the message and its level
-        /// ("Info", "Warning" or "Error", also the row's icon). Errors are counted in the tab's label.
+        /// ("Info", "Warning" or "Error", also the row's icon; "Info" when not given). Errors are counted in
+        /// the tab's label. The Datamodel steps also hand in the table or field the line concerns; the jump
+        /// to it goes by its code ("Table" or "Table.Field").
         /// </summary>
-        private void DisplayLogAdd(string section, string code, string message, string level)
+        private void DisplayLogAdd(string section, string code, string message, string level = "Info", object item = null)
         {
+            // Silent while a sample product is built for the SQL editor; a line repeating the last one is not added again.
+            if (_logSilentMode) return;
+            if (section == _logLastTask && code == _logLastCode && message == _logLastDesc) return;
+            _logLastTask = section;
+            _logLastCode = code;
+            _logLastDesc = message;
             try
             {
                 if (lvLogging.Columns.Count == 0)
@@ -30,8 +36,8 @@ namespace galrarix.Windows
                 row.EnsureVisible();
                 if (level == "Error")
                 {
-                    _logErrorCount++;
-                    lbLoggingErrors.Text = "Errors: " + _logErrorCount;
+                    _loggingErrors++;
+                    lbLoggingErrors.Text = _loggingErrorsLabel + _loggingErrors;
                     lbLoggingErrors.Visible = true;
                 }
                 Application.DoEvents();
@@ -57,6 +63,7 @@ namespace galrarix.Windows
         {
             if (lvLogging.SelectedItems.Count == 0) return;
             string code = (string)lvLogging.SelectedItems[0].Tag;
+            if (code.IndexOf('.') > 0) code = code.Substring(0, code.IndexOf('.'));
             foreach (ListViewItem row in lvTables.Items)
             {
                 if (row.Text.Equals(code, StringComparison.OrdinalIgnoreCase))

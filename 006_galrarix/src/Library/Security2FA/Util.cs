@@ -64,6 +64,14 @@ namespace galrarix.Library.Security2FA
             return false;
         }
 
+        /// <summary>The code the secret gives now ("" for a secret that is not base32).</summary>
+        public static string Preview(string secret)
+        {
+            byte[] key = _Base32Decode(secret ?? "");
+            if (key == null || key.Length == 0) return "";
+            return _Code(key, (long)Math.Floor((DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds / _stepSeconds));
+        }
+
         private static string _Code(byte[] key, long step)
         {
             byte[] counter = BitConverter.GetBytes(step);
