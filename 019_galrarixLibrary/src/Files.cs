@@ -1070,7 +1070,8 @@ namespace galrarix.Library
                 {
                     if (fn.Length > 0)
                     {
-                        folder = folder + @"\" + fn;
+                        // A rooted Unix path (Mono) starts with its own "/" and takes no leading separator.
+                        folder = (folder.Length == 0 && fn.StartsWith("/")) ? fn : folder + @"\" + fn;
 
                         if (!FolderExists(folder))
                             Directory.CreateDirectory(folder);

@@ -1,0 +1,123 @@
+using System;
+using System.IO;
+using galrarix.Library;
+using Npgsql;
+using Xunit;
+
+namespace galrarix.Tests
+{
+    /// <summary>
+    /// A host's setup for the engine: HKCU Software\JalraNex folder keys pointing at temp folders, a PostgreSQL database
+    /// of its own (JALRANEX_PG server), and a System product whose connection is set the way /connectionlocalset sets it.
+    /// </summary>
+    static class EngineHost
+    {
+        public static string ConnectionString(string database)
+        {
+            var b = new NpgsqlConnectionStringBuilder(Environment.GetEnvironmentVariable("JALRANEX_PG") ?? "Host=127.0.0.1;Port=5432;Database=jalranex_test;Username=jalranex;Password=jalranex") { Pooling = false };
+            if (database != null) b.Database = database;
+            return b.ConnectionString;
+        }
+
+        public static void CreateDatabase(string name, params string[] sql)
+        {
+            using (var admin = new NpgsqlConnection(ConnectionString(null)))
+            {
+                admin.Open();
+                new NpgsqlCommand("DROP DATABASE IF EXISTS " + name, admin).ExecuteNonQuery();
+                new NpgsqlCommand("CREATE DATABASE " + name, admin).ExecuteNonQuery();
+            }
+            using (var conn = new NpgsqlConnection(ConnectionString(name)))
+            {
+                conn.Open();
+                foreach (string s in sql) new NpgsqlCommand(s, conn).ExecuteNonQuery();
+            }
+        }
+
+        /// <summary>Folders and registry keys as the installer leaves them; returns the metadata folder.</summary>
+        public static string Folders(string name)
+        {
+            galrarix.Debug.Log.mode = galrarix.Debug.Mode.Console;   // as a console host: errors are written, not shown
+            string root = Path.Combine(Path.GetTempPath(), "galrarix_" + name + "_" + Guid.NewGuid().ToString("N")) + "/";
+            string app = Path.GetDirectoryName(typeof(galrarix.Core).Assembly.Location) + "/";
+            foreach (string d in new[] { "ClientSettings", "MetaData", "Base" }) Directory.CreateDirectory(root + d);
+            const string key = @"Software\JalraNex";
+            WinRegistry.RegCommit(WinRegistry.RegCatetory.User, key, "ClientSettingsDirectory", root + "ClientSettings");
+            WinRegistry.RegCommit(WinRegistry.RegCatetory.User, key, "MetaDataDirectory", root + "MetaData");
+            WinRegistry.RegCommit(WinRegistry.RegCatetory.User, key, "BaseDirectory", root + "Base");
+            WinRegistry.RegCommit(WinRegistry.RegCatetory.User, key, "AppDirectory", app);
+            WinRegistry.RegCommit(WinRegistry.RegCatetory.User, key, "ResourcesDirectory", "");
+            galrarix.Core.environment.LoadSettings();
+            return galrarix.Core.environment.directory.metaData;
+        }
+
+        /// <summary>Sets the product's PostgreSQL connection in the client settings, as /connectionlocalset does.</summary>
+        public static void ConnectionLocalSet(string productCode, string database)
+        {
+            var b = new NpgsqlConnectionStringBuilder(ConnectionString(database));
+            var core = new galrarix.Core();
+            core.silentRunning = true;
+            Assert.True(core.client.Startup(out string err), err);
+            var product = core.client.settings.metadata.product.items.Find(p => !p.IsHidden() && p.product.codeUnique.Equals(productCode, StringComparison.OrdinalIgnoreCase));
+            Assert.NotNull(product);
+            foreach (var t in product.connectionTemplate.items)
+            {
+                t.enabled = t.code == "PostgreSQL" && t.providerName == "Npgsql";
+                if (!t.enabled) continue;
+                foreach (var p in t.property.items)
+                {
+                    if (p.code == "ServerName") p.value = b.Host;
+                    if (p.code == "Database") p.value = b.Database;
+                    if (p.code == "Port") p.value = b.Port;
+                    if (p.code == "UserID") p.value = b.Username;
+                    if (p.code == "Password") p.value = b.Password;
+                }
+            }
+            core.client.settings.metadata.SerializeWrite();
+        }
+
+        /// <summary>A new product as the studio makes it, saved as a .meta file in the metadata folder.</summary>
+        public static galrarix.Schema.Product.Item ProductSave(string metaData, string code, galrarix.Schema.Product.Item.LicenceTypeInternal licenceType)
+        {
+            var product = new galrarix.Schema.Product.Item(code, code);
+            product.licenceType = licenceType;
+            product.Save(metaData + code + ".meta");
+            return product;
+        }
+    }
+
+    /// <summary>Server start-up creates the System Database on PostgreSQL; a user is created and signs in against it.</summary>
+    public class EngineServerStartupTests
+    {
+        [Fact]
+        public void ServerStartup_CreatesTheSystemDatabase_ThenAStoredUserSignsInAndAWrongPasswordIsRefused()
+        {
+            string metaData = EngineHost.Folders("server");
+            EngineHost.CreateDatabase("jalranex_engine_server");
+            EngineHost.ProductSave(metaData, "System", galrarix.Schema.Product.Item.LicenceTypeInternal.System);
+            EngineHost.ConnectionLocalSet("System", "jalranex_engine_server");
+
+            var core = new galrarix.Core();
+            galrarix.Core.environment.LoadSettings();
+            core.server.silentRunning = true;
+            Assert.True(core.server.Startup(out string err), err);
+
+            using (var conn = new NpgsqlConnection(EngineHost.ConnectionString("jalranex_engine_server")))
+            {
+                conn.Open();
+                Assert.True(Convert.ToInt32(new NpgsqlCommand("SELECT \"mdVersionTables\"()", conn).ExecuteScalar()) >= 1000);
+            }
+
+            var user = new galrarix.Server.User.Item("jo", "Jo", false);
+            user.password = "s3cret-Pass";
+            Assert.True(core.server.user.Add(user));
+
+            var signIn = new galrarix.Core();
+            signIn.server.silentRunning = true;
+            Assert.True(signIn.server.Startup(out err), err);
+            Assert.True(signIn.server.user.SessionCreate("jo", "s3cret-Pass", 30, App.AppID.Service, "", "", "", out galrarix.Types.User.Details details));
+            Assert.NotEqual(Guid.Empty, details.userSessionID);
+            Assert.False(signIn.server.user.SessionCreate("jo", "wrong", 30, App.AppID.Service, "", "", "", out details));
+        }
+    }
+}
