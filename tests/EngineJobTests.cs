@@ -47,6 +47,10 @@ namespace galrarix.Tests
             WinRegistry.RegCommit(WinRegistry.RegCatetory.User, key, "BaseDirectory", root + "Base");
             WinRegistry.RegCommit(WinRegistry.RegCatetory.User, key, "AppDirectory", app);
             WinRegistry.RegCommit(WinRegistry.RegCatetory.User, key, "ResourcesDirectory", "");
+            // The install layout the Npgsql lookup knows: <AppDirectory>\PostgreSQL\Npgsql.dll, AppDirectory under HKLM.
+            Directory.CreateDirectory(root + "App/PostgreSQL");
+            File.Copy(typeof(NpgsqlConnection).Assembly.Location, root + "App/PostgreSQL/Npgsql.dll");
+            WinRegistry.RegCommit(WinRegistry.RegCatetory.LocalMachine, @"Software\Jalranex", "AppDirectory", root + "App");
             galrarix.Core.environment.LoadSettings();
             return galrarix.Core.environment.directory.metaData;
         }
@@ -100,7 +104,9 @@ namespace galrarix.Tests
             var core = new galrarix.Core();
             galrarix.Core.environment.LoadSettings();
             core.server.silentRunning = true;
-            Assert.True(core.server.Startup(out string err), err);
+            bool started = core.server.Startup(out string err);
+            WinRegistry.RegFind(WinRegistry.RegCatetory.LocalMachine, @"Software\Jalranex", "AppDirectory", out string appDir);
+            Assert.True(started, err + " | AppDirectory=" + appDir + " | base=" + AppDomain.CurrentDomain.BaseDirectory);
 
             using (var conn = new NpgsqlConnection(EngineHost.ConnectionString("jalranex_engine_server")))
             {
