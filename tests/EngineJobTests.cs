@@ -50,9 +50,15 @@ namespace galrarix.Tests
             // The install layout the Npgsql lookup knows: <AppDirectory>\PostgreSQL\Npgsql.dll, AppDirectory under HKLM.
             Directory.CreateDirectory(root + "App/PostgreSQL");
             File.Copy(typeof(NpgsqlConnection).Assembly.Location, root + "App/PostgreSQL/Npgsql.dll");
-            WinRegistry.RegCommit(WinRegistry.RegCatetory.LocalMachine, @"Software\Jalranex", "AppDirectory", root + "App");
             galrarix.Core.environment.LoadSettings();
             return galrarix.Core.environment.directory.metaData;
+        }
+
+        /// <summary>HKLM AppDirectory as the installer writes it (shared by every test run on the machine: set just before use).</summary>
+        public static void AppDirectorySet()
+        {
+            string metaData = galrarix.Core.environment.directory.metaData;
+            WinRegistry.RegCommit(WinRegistry.RegCatetory.LocalMachine, @"Software\Jalranex", "AppDirectory", Path.GetDirectoryName(metaData.TrimEnd('/', '\\')) + "/App");
         }
 
         /// <summary>Sets the product's PostgreSQL connection in the client settings, as /connectionlocalset does.</summary>
@@ -78,6 +84,8 @@ namespace galrarix.Tests
                 }
             }
             core.client.settings.metadata.SerializeWrite();
+            core.client.settings.remoteServers.SerializeWrite();   // Client Setup saves these beside the product list
+            core.client.settings.services.SerializeWrite();
         }
 
         /// <summary>A new product as the studio makes it, saved as a .meta file in the metadata folder.</summary>
@@ -104,6 +112,7 @@ namespace galrarix.Tests
             var core = new galrarix.Core();
             galrarix.Core.environment.LoadSettings();
             core.server.silentRunning = true;
+            EngineHost.AppDirectorySet();
             bool started = core.server.Startup(out string err);
             WinRegistry.RegFind(WinRegistry.RegCatetory.LocalMachine, @"Software\Jalranex", "AppDirectory", out string appDir);
             Assert.True(started, err + " | AppDirectory=" + appDir + " | base=" + AppDomain.CurrentDomain.BaseDirectory);
@@ -120,6 +129,7 @@ namespace galrarix.Tests
 
             var signIn = new galrarix.Core();
             signIn.server.silentRunning = true;
+            EngineHost.AppDirectorySet();
             Assert.True(signIn.server.Startup(out err), err);
             Assert.True(signIn.server.user.SessionCreate("jo", "s3cret-Pass", 30, App.AppID.Service, "", "", "", out galrarix.Types.User.Details details));
             Assert.NotEqual(Guid.Empty, details.userSessionID);
