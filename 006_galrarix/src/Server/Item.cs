@@ -4250,11 +4250,8 @@ namespace galrarix.Server
 
         try
         {
-          string sql = galrarix.Library.Resources.GetText("InstallSystemTablesCheck.sql");
-          if (conn.IsPostgreSQL)
-          { sql = galrarix.Library.Resources.GetText("InstallSystemTablesCheckPostgreSQL.sql"); }
-          else if (conn.IsSQLite)
-          { sql = galrarix.Library.Resources.GetText("InstallSystemTablesCheckSQLite.sql"); }
+          // The script is chosen by platform before it is read: each platform ships only its own scripts.
+          string sql = galrarix.Library.Resources.GetText(conn.IsPostgreSQL ? "InstallSystemTablesCheckPostgreSQL.sql" : conn.IsSQLite ? "InstallSystemTablesCheckSQLite.sql" : "InstallSystemTablesCheck.sql");
           Access.ExecuteCommand(conn, sql);
         }
         catch (System.Exception ex)
@@ -4310,12 +4307,8 @@ namespace galrarix.Server
         }
         else if (!anyMissing || !conn.IsPostgreSQL)
         {
-          string sql = galrarix.Library.Resources.GetText("InstallSystemTables.sql");
-
-          if (conn.IsPostgreSQL)
-          { sql = galrarix.Library.Resources.GetText("InstallSystemTablesPostgreSQL.sql"); }
-          else if (conn.IsSQLite)
-          { sql = galrarix.Library.Resources.GetText("InstallSystemTablesSQLite.sql"); }
+          // The script is chosen by platform before it is read: each platform ships only its own scripts.
+          string sql = galrarix.Library.Resources.GetText(conn.IsPostgreSQL ? "InstallSystemTablesPostgreSQL.sql" : conn.IsSQLite ? "InstallSystemTablesSQLite.sql" : "InstallSystemTables.sql");
 
           // Interactive runs ask before installing. When running silently the install goes ahead
           // without asking.
