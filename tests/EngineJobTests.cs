@@ -137,3 +137,24 @@ namespace galrarix.Tests
         }
     }
 }
+
+namespace galrarix.Tests
+{
+    /// <summary>A product's .meta file written and read back (issue 8).</summary>
+    public class EngineProductMetaTests
+    {
+        [Fact]
+        public void ProductMeta_WrittenAndReadBackWithItsLicenceTypeAndConnectionTemplates()
+        {
+            string metaData = EngineHost.Folders("meta");
+            var saved = EngineHost.ProductSave(metaData, "SALES", galrarix.Schema.Product.Item.LicenceTypeInternal.Demo);
+
+            Assert.Equal(galrarix.Schema.Product.Item.LoadStatus.OK, new galrarix.Schema.Product.Item().Open(metaData + "SALES.meta", out var read));
+            Assert.Equal("SALES", read.code);
+            Assert.Equal(saved.ID, read.ID);
+            Assert.Equal(galrarix.Schema.Product.Item.LicenceTypeInternal.Demo, read.licenceType);
+            Assert.True(read.connectionTemplate.FindCode("PostgreSQL", out var postgres));
+            Assert.Equal(galrarix.Connection.Platform.Other, postgres.platform);
+        }
+    }
+}
