@@ -29,7 +29,7 @@ namespace galrarix.Windows
 
           // The default query is built only once; on later clicks the existing _queryItem is
           // reopened as is, so edits made in the builder persist until the form is reloaded.
-          _queryItem = new galrarix.Query.Command.Item(galrarix.Query.Command.QueryMode.Group, "System", _formItem.DatamodelTableCodeGet());
+          _queryItem = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Summary, "System", _formItem.DatamodelTableCodeGet());
           galrarix.Query.Command.FilterItem FilterItem = null;
           foreach (galrarix.FormDesigner.FieldItem _fldItem in _formItem.fields)
           {
@@ -71,7 +71,7 @@ namespace galrarix.Windows
               // fill in.
               if (_fldItem.lookup.filterIsSingle)
               {
-                FilterItem.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.Automated;
+                FilterItem.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.None;
               }
               FilterItem.name = _fldItem.DatamodelFieldCode(true);
               _queryItem.filter.Add(FilterItem);
@@ -85,9 +85,9 @@ namespace galrarix.Windows
           _queryItem.filter.Add(FilterItem);
 
           // Output order matters: SubID must stay first, then SubCode and SubDate.
-          _queryItem.output.Add(new galrarix.Query.Command.OutputItem("/SubID", galrarix.Query.Command.OutputFunction.Field, "SubID")); // identifier always on 1st column
-          _queryItem.output.Add(new galrarix.Query.Command.OutputItem("/SubCode", galrarix.Query.Command.OutputFunction.Field, "SubCode"));
-          _queryItem.output.Add(new galrarix.Query.Command.OutputItem("/SubCreatedDate", galrarix.Query.Command.OutputFunction.Field, "SubDate"));
+          _queryItem.output.Add(new galrarix.Query.Command.OutputItem("/SubID", galrarix.Query.Command.OutputFunction.None, "SubID")); // identifier always on 1st column
+          _queryItem.output.Add(new galrarix.Query.Command.OutputItem("/SubCode", galrarix.Query.Command.OutputFunction.None, "SubCode"));
+          _queryItem.output.Add(new galrarix.Query.Command.OutputItem("/SubCreatedDate", galrarix.Query.Command.OutputFunction.None, "SubDate"));
         }
 
         // Presentation
@@ -314,14 +314,14 @@ namespace galrarix.Windows
 
         // A node is either a group or a user; duplicate groups are matched by ID together with the
         // UserGroup category.
-        if (tvSecurityList.SelectedNode.Tag is UserGroup.Item)
+        if (tvSecurityList.SelectedNode.Tag is Types.UserGroup.Item)
         {
-          UserGroup.Item userGroupItem = (UserGroup.Item)tvSecurityList.SelectedNode.Tag;
+          Types.UserGroup.Item userGroupItem = (Types.UserGroup.Item)tvSecurityList.SelectedNode.Tag;
 
           foreach (ListViewItem lvItem in lvSecurityRestrict.Items)
           {
             galrarix.FormDesigner.SecurityRestrictItem securityRestrictItem = lvItem.Tag as galrarix.FormDesigner.SecurityRestrictItem;
-            if (securityRestrictItem != null && securityRestrictItem.ID.Equals(userGroupItem.ID) && securityRestrictItem.category == galrarix.FormDesigner.SecurityRestrictItem.Category.UserGroup)
+            if (securityRestrictItem != null && securityRestrictItem.ID.Equals(userGroupItem.ID) && securityRestrictItem.category == galrarix.FormDesigner.SecurityRestrictItem.Category.Group)
             {
               // Already exists
               return;
@@ -330,13 +330,13 @@ namespace galrarix.Windows
 
           // New one
           ListViewItem NewElement = lvSecurityRestrict.Items.Add(userGroupItem.GetNodeDescription());
-          NewElement.Tag = new galrarix.FormDesigner.SecurityRestrictItem(galrarix.FormDesigner.SecurityRestrictItem.Category.UserGroup, userGroupItem.ID);
+          NewElement.Tag = new galrarix.FormDesigner.SecurityRestrictItem(galrarix.FormDesigner.SecurityRestrictItem.Category.Group, userGroupItem.ID);
           NewElement.ImageKey = "UserGroup";
         }
 
-        if (tvSecurityList.SelectedNode.Tag is User.Item)
+        if (tvSecurityList.SelectedNode.Tag is Types.User.Item)
         {
-          User.Item UserItem = (User.Item)tvSecurityList.SelectedNode.Tag;
+          Types.User.Item UserItem = (Types.User.Item)tvSecurityList.SelectedNode.Tag;
 
           foreach (ListViewItem lvItem in lvSecurityRestrict.Items)
           {
@@ -401,7 +401,7 @@ namespace galrarix.Windows
           {
             sItem = galrarix.Library.Strings.MidZ(sItem, 0, sItem.IndexOf(" / ")).Trim();
           }
-          if (securityRestrictItem.category == galrarix.FormDesigner.SecurityRestrictItem.Category.UserGroup)
+          if (securityRestrictItem.category == galrarix.FormDesigner.SecurityRestrictItem.Category.Group)
           {
             if (_securityGroup.groupDisplayList.Length == 0)
             {
@@ -831,11 +831,11 @@ namespace galrarix.Windows
       {
         // The lookup starts with a single InList filter holding the current text, so an exact code
         // can resolve without showing a list.
-        galrarix.Query.Command.Item _queryItem = new galrarix.Query.Command.Item(galrarix.Query.Command.QueryMode.Publisher, "System", "Publisher");
+        galrarix.Query.Command.Item _queryItem = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Reference, "System", "Publisher");
         _queryItem.serviceCode = _serviceCode;
-        _queryItem.filter.Add(new galrarix.Query.Command.FilterItem("/UniqueCode", galrarix.Query.Command.FilterOperator.InList));
+        _queryItem.filter.Add(new galrarix.Query.Command.FilterItem("/UniqueCode", galrarix.Query.Command.FilterOperator.In));
         _queryItem.filter.items[0].items.Add(new galrarix.Query.Command.FilterValue(txFormInheritPublishedReportStyling.Text.Trim()));
-        _gateway.query.Validate(_userSessionID, ref _queryItem, galrarix.Query.ValidLevel.Required, galrarix.Query.ValidDetails.Mandatory);
+        _gateway.query.Validate(_userSessionID, ref _queryItem, galrarix.Query.ValidLevel.Product, galrarix.Query.ValidDetails.None);
 
         Lookup.Generic LookupObject = new galrarix.Windows.Lookup.Generic(_gateway);
         if (LookupObject.Display(_userSessionID, _queryItem, 0, Lookup.Generic.DisplayMode.Auto))

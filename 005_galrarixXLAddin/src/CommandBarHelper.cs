@@ -3,6 +3,7 @@ namespace galrarix.XLAddin
     using ExcelDna.Integration;
     using galrarix.Library;
     using galrarix.Query;
+    using Command = galrarix.Query.Command;
     using stdole;
     using System;
     using System.Collections.Generic;
@@ -309,19 +310,19 @@ namespace galrarix.XLAddin
                 // A mode with no case leaves the Edit Query item without a picture.
                 switch (command.mode)
                 {
-                    case Command.QueryMode.DetailedReport:
+                    case QueryMode.Detail:
                         SetCommandControlPicture("QueryModeDetailedReport", obj5);
                         break;
 
-                    case Command.QueryMode.SummaryReport:
+                    case QueryMode.Summary:
                         SetCommandControlPicture("QueryModeSummaryReport", obj5);
                         break;
 
-                    case Command.QueryMode.Aggregation:
+                    case QueryMode.Aggregation:
                         SetCommandControlPicture("QueryModeAggregation", obj5);
                         break;
 
-                    case Command.QueryMode.Reference:
+                    case QueryMode.Reference:
                         SetCommandControlPicture("QueryModeReference", obj5);
                         break;
                 }
@@ -367,7 +368,7 @@ namespace galrarix.XLAddin
                                 SetCommandControlPicture("DrillThroughLink", obj5);
                                 break;
 
-                            case Command.DrillItem.ContentType.Data:
+                            case Command.DrillItem.ContentType.Query:
                                 if (j == 0)
                                 {
                                     SetCommandControlPicture("DrillThrough", obj5);
@@ -425,16 +426,16 @@ namespace galrarix.XLAddin
                 case Command.OutputFunction.DrillLink:
                     return "DrillLink";
 
-                case Command.OutputFunction.QueryBuilder:
+                case Command.OutputFunction.SubQuery:
                     return "QueryBuilder";
             }
             if ((outputItem.details is Command.Objects.ItemDetails))
             {
                 return ((Command.Objects.ItemDetails)outputItem.details).field.GetIconKey();
             }
-            if ((outputItem.details is Editor.ItemDetails))
+            if ((outputItem.details is galrarix.Query.Editor.ItemDetails))
             {
-                return ((Editor.ItemDetails)outputItem.details).field.iconKey;
+                return ((galrarix.Query.Editor.ItemDetails)outputItem.details).field.iconKey;
             }
             return "";
         }

@@ -7,17 +7,10 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
 using ExcelDna.Integration;
-using galrarix.monitor;
 using galrarix.Query.Command;
-using galrarix.Query.Definition;
-using galrarix.Query.Message;
-using galrarix.Query.Metadata;
 using galrarix.Query.Status;
 using galrarix.XLAddin;
 using galrarix.XLAddin.Addin;
-using galrarix.XLAddin.Code;
-using galrarix.XLAddin.Dialogs;
-using galrarix.XLAddin.Dialogs.taskpane;
 using cml = galrarix.Query.Command;
 
 namespace galrarix.XLAddin
@@ -617,7 +610,7 @@ namespace galrarix.XLAddin
                             {
                                 // With no command built, the log entry is an invalid-input status
                                 // carrying the command text.
-                                Logging.AddLogMessage(new galrarix.Query.Status.Item(galrarix.Query.Status.Category.InvalidInput, "", commandText.ToString(), ""), new RangeRefObject(Caller));
+                                Logging.AddLogMessage(new galrarix.Query.Status.Item(galrarix.Query.Status.Category.InvalidFilterValue, "", commandText.ToString(), ""), new RangeRefObject(Caller));
                             }
                             
                             return ExcelError.ExcelErrorValue;

@@ -149,7 +149,7 @@ namespace galrarix.XLAddin
                     ListObject = ListObject2;
                 }
 
-                if (!StaticCore.Gateway(true).query.Validate(StaticCore.UserSessionID, ref _command, galrarix.Query.ValidLevel.Full | galrarix.Query.ValidLevel.Local, galrarix.Query.ValidDetails.Normal))
+                if (!StaticCore.Gateway(true).query.Validate(StaticCore.UserSessionID, ref _command, galrarix.Query.ValidLevel.All | galrarix.Query.ValidLevel.Product, galrarix.Query.ValidDetails.None))
                 {
                     Logging.AddLogMessage(_command.status, new RangeRefObject(_CallerRange));
                     return;
@@ -174,7 +174,7 @@ namespace galrarix.XLAddin
                 // A second validation on a copy asks for code paths without changing the command
                 // that was executed; the code paths then drive the column bindings.
                 _commandSetTypeDetails = _command.Clone();
-                if (!StaticCore.Gateway(true).query.Validate(StaticCore.UserSessionID, ref _commandSetTypeDetails, galrarix.Query.ValidLevel.Full | galrarix.Query.ValidLevel.Local, galrarix.Query.ValidDetails.CodePath))
+                if (!StaticCore.Gateway(true).query.Validate(StaticCore.UserSessionID, ref _commandSetTypeDetails, galrarix.Query.ValidLevel.All | galrarix.Query.ValidLevel.Product, galrarix.Query.ValidDetails.None))
                 {
                     Logging.AddLogMessage(_command.status, new RangeRefObject(_CallerRange));
                     return;
@@ -575,7 +575,7 @@ namespace galrarix.XLAddin
                 case galrarix.Query.Data.RowCategory.Total:
                     rowrange.BackColor = System.Drawing.Color.Beige;
                     break;
-                case galrarix.Query.Data.RowCategory.Folder:
+                case galrarix.Query.Data.RowCategory.SubTotal:
                     {
                         var backcolour = System.Drawing.Color.LightCyan;
 
@@ -625,7 +625,7 @@ namespace galrarix.XLAddin
                     switch (ColumnBindings[i].DataType)
                     {
                         case galrarix.Schema.Field.CalDataType.Boolean:
-                        case galrarix.Schema.Field.CalDataType.Char:
+                        case galrarix.Schema.Field.CalDataType.String:
                             // A text-like column whose first value starts with "=" keeps General,
                             // so formulas are evaluated instead of shown as text.
                             if (_values[0, i] != null)
@@ -638,14 +638,8 @@ namespace galrarix.XLAddin
                             else
                                 eCell.NumberFormat = "@";
                             break;
-                        case galrarix.Schema.Field.CalDataType.String:
-                        case galrarix.Schema.Field.CalDataType.Member:
-                            eCell.NumberFormat = "General";
-                            break;
                         case galrarix.Schema.Field.CalDataType.Decimal:
                         case galrarix.Schema.Field.CalDataType.Integer:
-                        case galrarix.Schema.Field.CalDataType.Long:
-                        case galrarix.Schema.Field.CalDataType.Numeric:
                             {
                                 if (column.format != null && column.format.fNumber != null && column.format.fNumber.Active())
                                 {
@@ -725,7 +719,6 @@ namespace galrarix.XLAddin
                                     switch (ColumnBindings[i].DataType)
                                     {
                                         case galrarix.Schema.Field.CalDataType.Integer:
-                                        case galrarix.Schema.Field.CalDataType.Long:
                                             eCell.NumberFormat = "General";
                                             break;
                                         case galrarix.Schema.Field.CalDataType.Decimal:
@@ -741,8 +734,6 @@ namespace galrarix.XLAddin
                         case galrarix.Schema.Field.CalDataType.Time:
                         case galrarix.Schema.Field.CalDataType.DateTime:
                         case galrarix.Schema.Field.CalDataType.Date:
-                        case galrarix.Schema.Field.CalDataType.DateType:
-                        case galrarix.Schema.Field.CalDataType.DateOffset:
                             {
                                 //From the Backend call
                                 if (column.format != null && column.format.fDate != null && column.format.fDate.Active())
@@ -757,14 +748,10 @@ namespace galrarix.XLAddin
                                             eCell.NumberFormat = "yyyy/MM/dd";
                                             break;
                                         case galrarix.Schema.Field.CalDataType.DateTime:
-                                        case galrarix.Schema.Field.CalDataType.DateOffset:
                                             eCell.NumberFormat = "yyyy/MM/dd h:mm AM/PM";
                                             break;
-                                        case galrarix.Schema.Field.CalDataType.DateType:
-                                            eCell.NumberFormat = "h:mm AM/PM";
-                                            break;
                                         case galrarix.Schema.Field.CalDataType.Date:
-                                            eCell.NumberFormat = @"h:mm:ss AM/PM";
+                                            eCell.NumberFormat = "h:mm AM/PM";
                                             break;
                                     }
                                 }
@@ -786,7 +773,7 @@ namespace galrarix.XLAddin
         /// </summary>
         private static void SetRowFormat(Range rowrange, DatasetRowFormat RowFormat, int MaxCols)
         {
-            if (RowFormat.RowCategory == galrarix.Query.Data.RowCategory.If)
+            if (RowFormat.RowCategory == galrarix.Query.Data.RowCategory.Format)
             {
                 foreach (galrarix.Query.Data.FormatItem rowFormat in RowFormat.FormatList.items)
                 {
@@ -795,7 +782,7 @@ namespace galrarix.XLAddin
 
                     switch (rowFormat.category)
                     {
-                        case galrarix.Query.Data.FormatItem.Category.Font:
+                        case galrarix.Query.Data.FormatItem.Category.ColumnText:
                             {
                                 if (rowFormat.foreColor.Length > 0)
                                 {
@@ -900,17 +887,7 @@ namespace galrarix.XLAddin
                                 }
                                 break;
                             }
-                        case galrarix.Query.Data.FormatItem.Category.Text:
-                            {
-                                for (int i = rowFormat.colIndex; i <= rowFormat.colIndex2; i++)
-                                {
-                                    // Text colour is set to the background colour, so the value is
-                                    // still in the cell but cannot be seen.
-                                    rowrange.Offset(null, i - 1).Resize(1, 1).Font.Color = rowrange.Offset(null, i - 1).Resize(1, 1).BackColor;
-                                }
-                                break;
-                            }
-                        case galrarix.Query.Data.FormatItem.Category.Background:
+                        case galrarix.Query.Data.FormatItem.Category.BackColor:
                             {
                                 System.Drawing.Color fore = rowFormat.ConvertToDrawingColor(rowFormat.backColor, false);
 
@@ -930,22 +907,12 @@ namespace galrarix.XLAddin
                                 }
                                 break;
                             }
-                        case galrarix.Query.Data.FormatItem.Category.Hide:
-                            {
-                                for (int i = rowFormat.colIndex; i <= rowFormat.colIndex2; i++)
-                                {
-                                    // The leading apostrophe makes Excel store the replacement
-                                    // value as text.
-                                    rowrange.Offset(null, i - 1).Resize(1, 1).Value = "'" + rowFormat.value;
-                                }
-                                break;
-                            }
-                        case galrarix.Query.Data.FormatItem.Category.Collapse:
+                        case galrarix.Query.Data.FormatItem.Category.RowVisible:
                             {
                                 rowrange.RowHeight = 0;
                                 break;
                             }
-                        case galrarix.Query.Data.FormatItem.Category.ColHide:
+                        case galrarix.Query.Data.FormatItem.Category.ColumnVisible:
                             {
                                 for (int i = rowFormat.colIndex; i <= rowFormat.colIndex2; i++)
                                 {

@@ -1,5 +1,4 @@
 using ExcelDna.Integration;
-using galrarix.Data;
 using galrarix.Library;
 using galrarix.Schema.Field;
 using Microsoft.Win32;
@@ -539,7 +538,7 @@ namespace galrarix.XLAddin
         /// <summary>
         /// Exposes Excel's enumerator. It is null if the range cannot be enumerated.
         /// </summary>
-        internal IEnumerator GetEnumerator()
+        public IEnumerator GetEnumerator()
         {
             return (IEnumerator)_GetEnum();
         }
@@ -608,26 +607,26 @@ namespace galrarix.XLAddin
             }
         }
         [DebuggerStepThrough()]
-        internal Range Resize(object row, object col)
+        internal Range Resize(object rowSize = null, object columnSize = null)
         {
             try
             {
                 object[] np = new object[2];
-                if (row == null || row == Missing.Value)
+                if (rowSize == null || rowSize == Missing.Value)
                     np[0] = Missing.Value;
                 else
-                    np[0] = row;
-                if (col == null || col == Missing.Value)
+                    np[0] = rowSize;
+                if (columnSize == null || columnSize == Missing.Value)
                     np[1] = Missing.Value;
                 else
-                    np[1] = col;
+                    np[1] = columnSize;
                 return new Range(_rangeType.InvokeMember("Resize", BindingFlags.GetProperty, null, _range, np, StaticCore.Excel.CultureInfo));
             }
             catch (Exception)
             { return null; }
         }
         [DebuggerStepThrough()]
-        internal Range Offset(object row, object col)
+        internal Range Offset(object row, object col = null)
         {
             try
             {
@@ -1293,14 +1292,11 @@ namespace galrarix.XLAddin
                     switch (ColumnBindings[i].DataType)
                     {
                         case CalDataType.String:
-                        case CalDataType.Xml:
-                        case CalDataType.Json:
                             t.ListColumns.Item(i).Range.NumberFormat = "@";
                             break;
                         case CalDataType.Date:
                             t.ListColumns.Item(i).Range.NumberFormat = ci.DateTimeFormat.ShortDatePattern;
                             break;
-                        case CalDataType.DateAndTime:
                         case CalDataType.DateTime:
                             // The first general ('g') date-time pattern has "tt" replaced by "ss",
                             // so a 12-hour AM/PM pattern shows seconds instead of the marker.
@@ -1309,14 +1305,10 @@ namespace galrarix.XLAddin
                         case CalDataType.Time:
                             t.ListColumns.Item(i).Range.NumberFormat = ci.DateTimeFormat.ShortTimePattern.Replace("tt", "ss");
                             break;
-                        case CalDataType.Month:
+                        case CalDataType.Integer:
                             t.ListColumns.Item(i).Range.NumberFormat = ci.DateTimeFormat.ShortTimePattern;
                             break;
-                        case CalDataType.Double:
                         case CalDataType.Decimal:
-                        case CalDataType.Integer:
-                        case CalDataType.Long:
-                        case CalDataType.Short:
                             break;
                         default:
                             break;
@@ -1343,8 +1335,8 @@ namespace galrarix.XLAddin
                             case OutputShowTotal.Min:
                                 t.ListColumns.Item(i).TotalsCalculation = ListColumn.XlTotalsCalculation.Min;
                                 break;
-                            case OutputShowTotal.No:
-                            case OutputShowTotal.Default:
+                            case OutputShowTotal.None:
+                            case OutputShowTotal.Auto:
                                 t.ListColumns.Item(i).TotalsCalculation = ListColumn.XlTotalsCalculation.None;
                                 break;
                             default:
@@ -1796,7 +1788,7 @@ namespace galrarix.XLAddin
         /// The argument order matches the Excel Address call: row absolute, column absolute, 1 for
         /// A1 reference style, external. With External true the workbook and sheet are included.
         /// </summary>
-        internal string Address(bool RowAbsolute, bool ColAbsolute, bool External)
+        internal string Address(bool RowAbsolute, bool ColAbsolute, bool External = false)
         {
             try
             {
@@ -2032,7 +2024,7 @@ namespace galrarix.XLAddin
                 // integer outlives the call.
                 object areas = _rangeType.InvokeMember("Areas", BindingFlags.GetProperty, null, _range, null, StaticCore.Excel.CultureInfo);
                 object val = areas.GetType().InvokeMember("Count", BindingFlags.GetProperty, null, areas, null, StaticCore.Excel.CultureInfo);
-                Marshal.ReleaseComObject(areas);
+                Disposable.Release(areas);
                 return (int)val;
             }
         }
@@ -2251,9 +2243,9 @@ namespace galrarix.XLAddin
             if (!disposed)
             {
                 if (_range != null)
-                    Marshal.ReleaseComObject(_range);
+                    Disposable.Release(_range);
                 if (_wks != null)
-                    Marshal.ReleaseComObject(_wks);
+                    Disposable.Release(_wks);
                 _rangeType = null;
                 _range = null;
                 _wks = null;

@@ -7,7 +7,6 @@ using System.Runtime.InteropServices;
 using ExcelDna.Integration.CustomUI;
 
 
-using galrarix.Static;
 
 using galrarix.Server;
 using galrarix.Schema;
@@ -86,7 +85,7 @@ namespace galrarix.XLAddin
         {
             try
             {
-                string regPath = @"Software\" + galrarix.XLAddin.Core.environment.projectName + @"\UserSettings";  // Saved under this registry key.
+                string regPath = @"Software\" + galrarix.Core.environment.projectName + @"\UserSettings";  // Saved under this registry key.
                 object regValue;
                 galrarix.Library.WinRegistry.RegFind(galrarix.Library.WinRegistry.RegCatetory.HKCU, 
                                                     regPath, 
@@ -127,12 +126,12 @@ namespace galrarix.XLAddin
                             // The saved language code is read before LoadSettings and Startup run,
                             // and it is applied to the new localization afterwards.
                             string currentlangCode = StaticCore.LanguageClientDefaultGet();
-                            galrarix.XLAddin.Core.environment.LoadSettings();
+                            galrarix.Core.environment.LoadSettings();
                             //Client
-                            galrarix.XLAddin.Core mdCore = new galrarix.XLAddin.Core();
+                            galrarix.Core mdCore = new galrarix.Core();
                             string launcomponentInformation = "";
                             mdCore.client.Startup(true /*include new components*/, out launcomponentInformation /*Out: information message relating to new components installed*/);
-                            _localization = new galrarix.Windows.Localization(new galrarix.XLAddin.Localization(mdCore, true));
+                            _localization = new galrarix.Windows.Localization(new galrarix.Localization(mdCore, true));
                             _localization.languageCode = currentlangCode;
                         }
                     }
@@ -362,7 +361,7 @@ namespace galrarix.XLAddin
                     // A new gateway is built on every start attempt, so nothing from a previous
                     // failed attempt is reused.
                     _gateway = new galrarix.Gateway.Main();
-                    App.ID = App.AppID.excel;
+                    App.ID = App.AppID.Excel;
 
                     // Without a visible Excel there is nobody to answer prompts, so the gateway is
                     // told to run silently.
@@ -506,7 +505,7 @@ namespace galrarix.XLAddin
                     {
                         _gateway.process.applicationObject = Excel.ApplicationObject;
                         _gateway.process.applicationParentWin = _ExcelIWin32Window;
-                        _gateway.schema.solution.hostEnvironment = Solution.HostEnvironment.XL;
+                        _gateway.schema.solution.hostEnvironment = galrarix.Schema.Solution.HostEnvironment.OfficeExcel;
                     }
                     if (ExcelRibbon != null)
                     {
@@ -715,6 +714,10 @@ namespace galrarix.XLAddin
         /// Pass true to trigger the one-time startup first. The result may be null after a
         /// cancelled or failed logon.
         /// </summary>
+        public static galrarix.Gateway.Main Gateway()
+        {
+            return Gateway(true);
+        }
         public static galrarix.Gateway.Main Gateway(bool initialise)
         {
             if (initialise)
@@ -826,7 +829,7 @@ namespace galrarix.XLAddin
 
                 if (ExcelRibbon != null)
                 {
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(ExcelRibbon);
+                    Disposable.Release(ExcelRibbon);
                 }
                 if (_excelWrapper != null)
                 {

@@ -1,11 +1,9 @@
 using galrarix.Engine;
-using galrarix.Engine.Interface;
 using galrarix.FormDesigner;
 using galrarix.Library;
 using galrarix.SellarenlisedQuery.Database;
 using galrarix.SellarenlisedQuery.Table;
 using galrarix.Schema;
-using galrarix.Schema.Client;
 using galrarix.Schema.CustomField;
 using galrarix.Schema.CustomTable;
 using galrarix.Schema.Language;
@@ -56,12 +54,12 @@ namespace galrarix.Service.Contract
 
                 // The payload arrives as XML-in-binary. A malformed stream throws here and ends in
                 // the catch below, which returns false with the exception text.
-                var parms = (CreateTableItem)Library.Serialize.XmlBinaryRead(parmsStream, typeof(CreateTableItem), true);
+                var parms = (CreateTableItem)galrarix.Library.Serialize.XmlBinaryRead(parmsStream, typeof(CreateTableItem), true);
                 if (new Schema.CustomTable.Main(_core).CreateBase(parms, out var item, out errorMessage))
                 {
                     // The item is only serialised back when CreateBase succeeds. On failure
                     // tableItemStream stays null and the caller gets errorMessage instead.
-                    tableItemStream = Library.Serialize.XmlBinaryWrite(item);
+                    tableItemStream = galrarix.Library.Serialize.XmlBinaryWrite(item, true);
                     return true;
                 }
                 return false;
@@ -90,7 +88,7 @@ namespace galrarix.Service.Contract
                 {
                     return false;
                 }
-                var item = (Schema.CustomTable.Item)Library.Serialize.XmlBinaryRead(customTableItemStream, typeof(Schema.CustomTable.Item), true);
+                var item = (Schema.CustomTable.Item)galrarix.Library.Serialize.XmlBinaryRead(customTableItemStream, typeof(Schema.CustomTable.Item), true);
                 // The local result is captured first and returned after the replication post. A
                 // failed post can therefore never change what the caller sees.
                 bool ret = new Schema.CustomTable.Main(_core).Update(item);
@@ -107,7 +105,7 @@ namespace galrarix.Service.Contract
                     // are forwarded unchanged inside the command packet.
                     string url = Client.Settings.EnvironmentService.restUrl + "/CommandPacket";
                     var cPacket = new Schema.CommandPacket.Item("CustomTableCommit", 0, "", customTableItemStream);                    
-                    Misc.WebPagePost(url, "", "", "", Serialize.XmlBinaryWrite(cPacket), true);
+                    Misc.WebPagePost(url, "", "", "", Serialize.XmlBinaryWrite(cPacket, true), true);
                 }
                 catch { }
 
@@ -136,7 +134,7 @@ namespace galrarix.Service.Contract
                 {
                     return false;
                 }
-                var item = (Schema.CustomField.Item)Library.Serialize.XmlBinaryRead(customFieldItemStream, typeof(Schema.CustomField.Item), true);
+                var item = (Schema.CustomField.Item)galrarix.Library.Serialize.XmlBinaryRead(customFieldItemStream, typeof(Schema.CustomField.Item), true);
                 // As with custom tables, the result is kept aside so the best-effort post below
                 // cannot affect it.
                 bool ret = new Schema.CustomField.Main(_core).Update(item);
@@ -146,7 +144,7 @@ namespace galrarix.Service.Contract
                 {
                     string url = Client.Settings.EnvironmentService.restUrl + "/CommandPacket";
                     var cPacket = new Schema.CommandPacket.Item("CustomFieldCommit", 0, "", customFieldItemStream);
-                    Misc.WebPagePost(url, "", "", "", Serialize.XmlBinaryWrite(cPacket), true);
+                    Misc.WebPagePost(url, "", "", "", Serialize.XmlBinaryWrite(cPacket, true), true);
                 }
                 catch { }
 
@@ -175,7 +173,7 @@ namespace galrarix.Service.Contract
                 {
                     return false;
                 }
-                var item = (Schema.CustomTable.Item)Library.Serialize.XmlBinaryRead(customTableItemStream, typeof(Schema.CustomTable.Item), true);
+                var item = (Schema.CustomTable.Item)galrarix.Library.Serialize.XmlBinaryRead(customTableItemStream, typeof(Schema.CustomTable.Item), true);
                 // Remove is replicated regardless of its result, using the same request bytes the
                 // client sent.
                 bool ret = new Schema.CustomTable.Main(_core).Remove(item);
@@ -184,7 +182,7 @@ namespace galrarix.Service.Contract
                 {
                     string url = Client.Settings.EnvironmentService.restUrl + "/CommandPacket";
                     var cPacket = new Schema.CommandPacket.Item("CustomTableDelete", 0, "", customTableItemStream);
-                    Misc.WebPagePost(url, "", "", "", Serialize.XmlBinaryWrite(cPacket), true);
+                    Misc.WebPagePost(url, "", "", "", Serialize.XmlBinaryWrite(cPacket, true), true);
                 }
                 catch { }
 
@@ -213,7 +211,7 @@ namespace galrarix.Service.Contract
                 {
                     return false;
                 }
-                var item = (Schema.CustomField.Item)Library.Serialize.XmlBinaryRead(customFieldItemStream, typeof(Schema.CustomField.Item), true);
+                var item = (Schema.CustomField.Item)galrarix.Library.Serialize.XmlBinaryRead(customFieldItemStream, typeof(Schema.CustomField.Item), true);
                 // The delete is forwarded even when Remove returns false. The linked environment
                 // applies its own outcome.
                 bool ret = new Schema.CustomField.Main(_core).Remove(item);
@@ -221,7 +219,7 @@ namespace galrarix.Service.Contract
                 {
                     string url = Client.Settings.EnvironmentService.restUrl + "/CommandPacket";
                     var cPacket = new Schema.CommandPacket.Item("CustomFieldDelete", 0, "", customFieldItemStream);
-                    Misc.WebPagePost(url, "", "", "", Serialize.XmlBinaryWrite(cPacket), true);
+                    Misc.WebPagePost(url, "", "", "", Serialize.XmlBinaryWrite(cPacket, true), true);
                 }
                 catch { }
 
@@ -252,7 +250,7 @@ namespace galrarix.Service.Contract
                 if (!_core.server.userSession.FindID(userSessionID))
                 {
                     errorMessage = "invalid session id";
-                    return Status.authenticationError;
+                    return Status.InvalidSessionID;
                 }
                 // This passes errorMessage straight through from Validate, replacing the empty
                 // value set above.
@@ -262,7 +260,7 @@ namespace galrarix.Service.Contract
             {
                 Debug.Log.ShowError(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
                 errorMessage = ex.Message;
-                return Status.fatalError;
+                return Status.Error;
             }
         }
 
@@ -292,10 +290,10 @@ namespace galrarix.Service.Contract
                 if (!_core.server.userSession.FindID(userSessionID))
                 {
                     errorMessage = "invalid session id";
-                    return Status.authenticationError;
+                    return Status.InvalidSessionID;
                 }
 
-                var item = (Schema.CustomTable.Item)Library.Serialize.XmlBinaryRead(customTableItemStream, typeof(Schema.CustomTable.Item), true);
+                var item = (Schema.CustomTable.Item)galrarix.Library.Serialize.XmlBinaryRead(customTableItemStream, typeof(Schema.CustomTable.Item), true);
                 // removeMode switches between dropping the data columns and the rename/add/alter
                 // sequence described in the summary above.
                 var stat = new Schema.CustomTable.Main(_core).RuntimeTableUpdate(item, removeMode, out errorMessage);
@@ -303,7 +301,7 @@ namespace galrarix.Service.Contract
                 // Only a successful runtime table change is replicated, so a linked environment
                 // never replays a change that failed here. This differs from the commit and delete
                 // operations, which post regardless of their result.
-                if (stat == Status.success)
+                if (stat == Status.None)
                 {
                     try
                     {
@@ -311,7 +309,7 @@ namespace galrarix.Service.Contract
                         // removeMode travels as the packet's text argument ("True" or "False" from
                         // bool.ToString()). The receiver has to parse it back in the same form.
                         var cPacket = new Schema.CommandPacket.Item("CustomTableRuntimeTableUpdate", 0, removeMode.ToString(), customTableItemStream);
-                        Misc.WebPagePost(url, "", "", "", Serialize.XmlBinaryWrite(cPacket), true);
+                        Misc.WebPagePost(url, "", "", "", Serialize.XmlBinaryWrite(cPacket, true), true);
                     }
                     catch { }
                 }
@@ -322,7 +320,7 @@ namespace galrarix.Service.Contract
             {
                 Debug.Log.ShowError(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
                 errorMessage = ex.Message;
-                return Status.fatalError;
+                return Status.Error;
             }
         }
 
@@ -339,7 +337,7 @@ namespace galrarix.Service.Contract
         {
             // No session check happens here. The session id is handed to ProcessAsync, and only
             // the generated process id is returned for the client to poll.
-            return (new ProcessAsync(_core, userSessionID, productCode, clientVersionBuild)).id;
+            return (new galrarix.Schema.CustomTable.ProcessAsync(_core, userSessionID, productCode, clientVersionBuild)).id;
         }
 
         /// <summary>
@@ -363,14 +361,14 @@ namespace galrarix.Service.Contract
                 if (!_core.server.userSession.FindID(userSessionID))
                 {
                     errorMessage = "invalid session id";
-                    return Status.authenticationError;
+                    return Status.InvalidSessionID;
                 }
                 // Matching is fuzzy, so the code sent by the client need not match the stored
                 // product code exactly.
                 if (!_core.product.FindCodeFuzzy(productCode, out item))
                 {
                     errorMessage = "Product not found " + productCode;
-                    return Status.productNotFound;
+                    return Status.InvalidProduct;
                 }
                 // The client's build string is compared to the server build's ToString() text. Any
                 // difference, including formatting, counts as out of sync.
@@ -380,7 +378,7 @@ namespace galrarix.Service.Contract
                     // The cached writer is used because this image is requested at every login and
                     // after each table change.
                     productItemStream = Serialize.XmlBinaryWriteCached(dataModelItem, true);
-                    return Status.success;
+                    return Status.None;
                 }
                 // The datamodels do not match, so the custom tables may have changed.
                 // We can return the received productItemStream for transport back to the client, 
@@ -389,7 +387,7 @@ namespace galrarix.Service.Contract
                 // The payload is identical to the in-sync branch. Only the returned status tells
                 // the client that its build differs.
                 productItemStream = Serialize.XmlBinaryWriteCached(dataModelItem2, true);
-                return Status.clientOutOfSync;
+                return Status.IsDifferentVersionBuild;
 
             }
             catch (Exception ex)
@@ -399,7 +397,7 @@ namespace galrarix.Service.Contract
                 // A full collection is forced after a failure, since a failure here may leave a
                 // large partly built data model behind.
                 GC.Collect();
-                return Status.fatalError;
+                return Status.Error;
             }
         }
 
@@ -424,17 +422,17 @@ namespace galrarix.Service.Contract
                 {
                     // An empty list is sent rather than null, while the false return and
                     // errorMessage still report the failure.
-                    customTableListStream = Library.Serialize.XmlBinaryWrite(new Schema.CustomTable.List());
+                    customTableListStream = galrarix.Library.Serialize.XmlBinaryWrite(new Schema.CustomTable.List(), true);
                     return false;
                 }
-                customTableListStream = Library.Serialize.XmlBinaryWrite(item);
+                customTableListStream = galrarix.Library.Serialize.XmlBinaryWrite(item, true);
                 return true;
             }
             catch (Exception ex)
             {
                 Debug.Log.ShowError(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
                 // The catch applies the same empty-list rule as the failure branch above.
-                customTableListStream = Library.Serialize.XmlBinaryWrite(new Schema.CustomTable.List());
+                customTableListStream = galrarix.Library.Serialize.XmlBinaryWrite(new Schema.CustomTable.List(), true);
                 errorMessage = ex.Message;
                 return false;
             }
@@ -459,16 +457,16 @@ namespace galrarix.Service.Contract
 
                 if (!new Schema.CustomField.Main(_core).ListGet(productCode, tableCode, out var item, out errorMessage))
                 {
-                    customFieldListStream = Library.Serialize.XmlBinaryWrite(new Schema.CustomField.List());
+                    customFieldListStream = galrarix.Library.Serialize.XmlBinaryWrite(new Schema.CustomField.List(), true);
                     return false;
                 }
-                customFieldListStream = Library.Serialize.XmlBinaryWrite(item);
+                customFieldListStream = galrarix.Library.Serialize.XmlBinaryWrite(item, true);
                 return true;
             }
             catch (Exception ex)
             {
                 Debug.Log.ShowError(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
-                customFieldListStream = Library.Serialize.XmlBinaryWrite(new Schema.CustomField.List());
+                customFieldListStream = galrarix.Library.Serialize.XmlBinaryWrite(new Schema.CustomField.List(), true);
                 errorMessage = ex.Message;
                 return false;
             }
@@ -540,7 +538,7 @@ namespace galrarix.Service.Contract
                     errorMessage = "invalid session id";
                     return false;
                 }
-                var item = (galrarix.FormDesigner.FormItem)Library.Serialize.XmlBinaryRead(itemStream, typeof(galrarix.FormDesigner.FormItem), true);
+                var item = (galrarix.FormDesigner.FormItem)galrarix.Library.Serialize.XmlBinaryRead(itemStream, typeof(galrarix.FormDesigner.FormItem), true);
                 return galrarix.FormDesigner.Library.Commit(_core, item, options, out errorMessage);
             }
             catch (Exception ex)
@@ -563,7 +561,7 @@ namespace galrarix.Service.Contract
                 }
                 // When Find fails, itemStream stays null and errorMessage carries the reason.
                 if (!galrarix.FormDesigner.Library.Find(_core, idUnique, getFieldArrays, getStats, getData, out var item, out errorMessage)) return false;
-                itemStream = Library.Serialize.XmlBinaryWrite(item);
+                itemStream = galrarix.Library.Serialize.XmlBinaryWrite(item, true);
                 return true;
             }
             catch (Exception ex)
@@ -586,7 +584,7 @@ namespace galrarix.Service.Contract
                 }
                 // The empty string is passed as the filter argument to ListGet.
                 if (!galrarix.FormDesigner.Library.ListGet(_core, "", getFieldArrays, getStats, getData, out var item, out errorMessage)) return false;
-                listStream = Library.Serialize.XmlBinaryWrite(item);
+                listStream = galrarix.Library.Serialize.XmlBinaryWrite(item, true);
                 return true;
             }
             catch (Exception ex)
@@ -670,7 +668,7 @@ namespace galrarix.Service.Contract
                     return false;
                 }
 
-                updateDbItem = (galrarix.SellarenlisedQuery.Database.Item)Library.Serialize.XmlBinaryRead(updateDbItemStream, typeof(galrarix.SellarenlisedQuery.Database.Item), true);
+                updateDbItem = (galrarix.SellarenlisedQuery.Database.Item)galrarix.Library.Serialize.XmlBinaryRead(updateDbItemStream, typeof(galrarix.SellarenlisedQuery.Database.Item), true);
                 var list = new galrarix.SellarenlisedQuery.Database.List(_core);
                 if (!list.SqlDatabaseListLoad(out errorMessage))
                 {
@@ -692,8 +690,8 @@ namespace galrarix.Service.Contract
                     bool refreshData = false;
                     try
                     {
-                        var newFolders = Library.Serialize.XmlStringWrite(updateDbItem.tableFolders);
-                        var oldFolders = Library.Serialize.XmlStringWrite(oldItem.tableFolders);
+                        var newFolders = galrarix.Library.Serialize.XmlStringWrite(updateDbItem.tableFolders);
+                        var oldFolders = galrarix.Library.Serialize.XmlStringWrite(oldItem.tableFolders);
                         if (!newFolders.Equals(oldFolders))
                         {
                             refreshData = true;
@@ -730,9 +728,9 @@ namespace galrarix.Service.Contract
                 try
                 {
                     string url = Client.Settings.EnvironmentService.restUrl + "/CommandPacket";
-                    var p = Serialize.XmlBinaryWrite(updateDbItem);
+                    var p = Serialize.XmlBinaryWrite(updateDbItem, true);
                     var cPacket = new Schema.CommandPacket.Item("MqDatabaseUpdate", 0, "", p);
-                    Misc.WebPagePost(url, "", "", "", Serialize.XmlBinaryWrite(cPacket), true);
+                    Misc.WebPagePost(url, "", "", "", Serialize.XmlBinaryWrite(cPacket, true), true);
                 } catch { }
             }
         }
@@ -816,7 +814,7 @@ namespace galrarix.Service.Contract
                     return false;
                 }
 
-                newDbItem = (galrarix.SellarenlisedQuery.Database.Item)Library.Serialize.XmlBinaryRead(newDbItemStream, typeof(galrarix.SellarenlisedQuery.Database.Item), true);
+                newDbItem = (galrarix.SellarenlisedQuery.Database.Item)galrarix.Library.Serialize.XmlBinaryRead(newDbItemStream, typeof(galrarix.SellarenlisedQuery.Database.Item), true);
                 var list = new galrarix.SellarenlisedQuery.Database.List(_core);
                 if (!list.SqlDatabaseListLoad(out errorMessage))
                 {
@@ -856,9 +854,9 @@ namespace galrarix.Service.Contract
                     // Posted in finally, so a rejected or duplicate create is also sent to the
                     // linked environment. Send errors are ignored.
                     string url = Client.Settings.EnvironmentService.restUrl + "/CommandPacket";
-                    var p = Serialize.XmlBinaryWrite(newDbItem);
+                    var p = Serialize.XmlBinaryWrite(newDbItem, true);
                     var cPacket = new Schema.CommandPacket.Item("MqDatabaseCreate", 0, "", p);
-                    Misc.WebPagePost(url, "", "", "", Serialize.XmlBinaryWrite(cPacket), true);
+                    Misc.WebPagePost(url, "", "", "", Serialize.XmlBinaryWrite(cPacket, true), true);
                 }
                 catch { }
             }
@@ -924,9 +922,9 @@ namespace galrarix.Service.Contract
                 try
                 {
                     string url = Client.Settings.EnvironmentService.restUrl + "/CommandPacket";
-                    var p = Serialize.XmlBinaryWrite(oldDbItem);
+                    var p = Serialize.XmlBinaryWrite(oldDbItem, true);
                     var cPacket = new Schema.CommandPacket.Item("MqDatabaseDelete", 0, "", p);
-                    Misc.WebPagePost(url, "", "", "", Serialize.XmlBinaryWrite(cPacket), true);
+                    Misc.WebPagePost(url, "", "", "", Serialize.XmlBinaryWrite(cPacket, true), true);
                 }
                 catch { }
             }
@@ -985,7 +983,7 @@ namespace galrarix.Service.Contract
                     return false;
                 }
                 // The whole list object is serialised, with every database loaded above.
-                dbListStream = Library.Serialize.XmlBinaryWrite(list);
+                dbListStream = galrarix.Library.Serialize.XmlBinaryWrite(list, true);
                 return true;
             }
             catch (Exception ex)
@@ -1037,7 +1035,7 @@ namespace galrarix.Service.Contract
                 {
                     return false;
                 }
-                mqDbItemStream = Library.Serialize.XmlBinaryWrite(item);
+                mqDbItemStream = galrarix.Library.Serialize.XmlBinaryWrite(item, true);
                 return true;
             }
             catch (Exception ex)
@@ -1090,9 +1088,9 @@ namespace galrarix.Service.Contract
                     // Only the two ids are replicated, wrapped in a SyncPacket, instead of a
                     // serialised table. The packet is posted from finally, whatever the outcome
                     // here.
-                    var p = Serialize.XmlBinaryWrite(new SyncPacket { mqTableId = mqTableId, mqDatabaseId = mqDatabaseId });
+                    var p = Serialize.XmlBinaryWrite(new SyncPacket { mqTableId = mqTableId, mqDatabaseId = mqDatabaseId }, true);
                     var cPacket = new Schema.CommandPacket.Item("MqTableDelete", 0, "", p);
-                    Misc.WebPagePost(url, "", "", "", Serialize.XmlBinaryWrite(cPacket), true);
+                    Misc.WebPagePost(url, "", "", "", Serialize.XmlBinaryWrite(cPacket, true), true);
                 }
                 catch { }
             }
@@ -1121,7 +1119,7 @@ namespace galrarix.Service.Contract
                     sqlDb.Sync(_core, false);
                     // errorMessage is passed by ref here, not out, so TableDataCleardown may keep
                     // or add to the empty value set above.
-                    return sqlDb.TableDataCleardown(userSessionID, mqTableId, ref errorMessage);
+                    return sqlDb.TableDataCleardown(userSessionID, mqTableId, out errorMessage);
 
                 }
                 // Unlike table delete, a data cleardown is not posted to the linked environment.

@@ -15,15 +15,8 @@ using galrarix.Types;
 using galrarix.Library;
 using galrarix.Eval;
 using galrarix.Cube;
-using galrarix.DateLib;
-using galrarix.Eval.FnBool;
-using galrarix.Eval.FnT;
-using galrarix.Eval.FnUniverse;
-using galrarix.Eval.FnX;
 using galrarix.AR.Library;
 using Newtonsoft.Json;
-using galrarix.Eval.Json;
-using galrarix.Service.Library;
 
 namespace galrarix.Service.Contract {
     public partial class HostRest : IDisposable {
@@ -32,8 +25,6 @@ namespace galrarix.Service.Contract {
         /// because a WCF UriTemplate treats them as distinct templates. A change to one must be
         /// made to the other.
         /// </summary>
-        [OperationContract]
-        [WebGet(UriTemplate = "/TableGrid", BodyStyle = WebMessageBodyStyle.Bare)]
         public Stream TableGrid2() {
             string Errors;
             // Empty first argument and null second ask for the default grid. The Errors text is
@@ -41,8 +32,6 @@ namespace galrarix.Service.Contract {
             return TableGridLogic("", null, out Errors);
 
         }
-        [OperationContract]
-        [WebGet(UriTemplate = "/TableGrid/", BodyStyle = WebMessageBodyStyle.Bare)]
         public Stream TableGrid() {
             string Errors;
             return TableGridLogic("", null, out Errors);

@@ -34,18 +34,13 @@ namespace galrarix.Service.Contract
 				{
 					switch (c.dataType)
 					{
-						case Schema.Field.CalDataType.Null:
+						case Schema.Field.CalDataType.None:
 						case Schema.Field.CalDataType.Date:
-						case Schema.Field.CalDataType.DateDropDown:
-						case Schema.Field.CalDataType.DateAndTime:
-						case Schema.Field.CalDataType.DateAndTimeDropDown:
-						case Schema.Field.CalDataType.DateFromToDropDown:
 						case Schema.Field.CalDataType.DateTime:
-						case Schema.Field.CalDataType.DateTimeDropDown:
 							c.hidden = true;
 							break;
 					}
-					if (c.dataTypeBase == Schema.Field.CalDataTypeBase.DateTime)
+					if (c.dataTypeBase == Schema.Field.CalDataTypeBase.Date)
 						c.hidden = true;
 				}
 				// Categories
@@ -63,17 +58,11 @@ namespace galrarix.Service.Contract
 								if (output != null && output.attributes != null)
 									switch(output.attributes.GetCalFunction())
 									{
-										case galrarix.Query.Command.OutputCalcFunc.Year:
-										case galrarix.Query.Command.OutputCalcFunc.CalendarMonthFirstDay:
-										case galrarix.Query.Command.OutputCalcFunc.CalendarQuarterFirstDay:
-										case galrarix.Query.Command.OutputCalcFunc.CalendarQuarterKey:
-										case galrarix.Query.Command.OutputCalcFunc.YearWeekKey:   
-										case galrarix.Query.Command.OutputCalcFunc.WeekNumber:
-										case galrarix.Query.Command.OutputCalcFunc.YearWeekFirstDay:
-										case galrarix.Query.Command.OutputCalcFunc.YearWeekLastDay:
-										case galrarix.Query.Command.OutputCalcFunc.CalendarMonthKey:
-										case galrarix.Query.Command.OutputCalcFunc.CalendarYearFirstDay:
-										case galrarix.Query.Command.OutputCalcFunc.WeekStartDate:
+										case galrarix.Query.Command.OutputCalcFunc.DateYear:
+										case galrarix.Query.Command.OutputCalcFunc.DateYearMonth:
+										case galrarix.Query.Command.OutputCalcFunc.DateYearQuarter:
+										case galrarix.Query.Command.OutputCalcFunc.DateWeek:   
+										case galrarix.Query.Command.OutputCalcFunc.DateWeekMonday:
 											continue;
 									}
 								// Name the first entity field the x axis
@@ -104,27 +93,22 @@ namespace galrarix.Service.Contract
 										switch(output.attributes.GetCalFunction())
 										{
 											// These are calculated date fields, add to the driver
-											case galrarix.Query.Command.OutputCalcFunc.Year:
+											case galrarix.Query.Command.OutputCalcFunc.DateYear:
 												// Year keeps its existing base type but still
 												// becomes the date driver with its attr set.
 												break;
-											case galrarix.Query.Command.OutputCalcFunc.CalendarMonthFirstDay:
-												c.dataTypeBase = Schema.Field.CalDataTypeBase.DateTime;
-												break;
-											case galrarix.Query.Command.OutputCalcFunc.CalendarQuarterFirstDay:
+											case galrarix.Query.Command.OutputCalcFunc.DateYearMonth:
 												c.dataTypeBase = Schema.Field.CalDataTypeBase.Date;
 												break;
-											case galrarix.Query.Command.OutputCalcFunc.CalendarQuarterKey:
-												c.dataTypeBase = Schema.Field.CalDataTypeBase.DateTime;
+											case galrarix.Query.Command.OutputCalcFunc.DateYearQuarter:
+												c.dataTypeBase = Schema.Field.CalDataTypeBase.Date;
 												break;
-											case galrarix.Query.Command.OutputCalcFunc.WeekNumber:
-											case galrarix.Query.Command.OutputCalcFunc.YearWeekFirstDay:
-											case galrarix.Query.Command.OutputCalcFunc.YearWeekLastDay:
-												c.dataTypeBase = Schema.Field.CalDataTypeBase.DateTime;
+												c.dataTypeBase = Schema.Field.CalDataTypeBase.Date;
 												break;
-											case galrarix.Query.Command.OutputCalcFunc.CalendarMonthKey:
-											case galrarix.Query.Command.OutputCalcFunc.CalendarYearFirstDay:
-											case galrarix.Query.Command.OutputCalcFunc.WeekStartDate:
+											case galrarix.Query.Command.OutputCalcFunc.DateWeek:
+												c.dataTypeBase = Schema.Field.CalDataTypeBase.Date;
+												break;
+											case galrarix.Query.Command.OutputCalcFunc.DateWeekMonday:
 												c.dataTypeBase = Schema.Field.CalDataTypeBase.Date;
 												break;
 											default:
@@ -187,14 +171,9 @@ namespace galrarix.Service.Contract
 						{
 							switch (c.dataType)
 							{
-								case Schema.Field.CalDataType.Null:
+								case Schema.Field.CalDataType.None:
 								case Schema.Field.CalDataType.Date:
-								case Schema.Field.CalDataType.DateDropDown:
-								case Schema.Field.CalDataType.DateAndTime:
-								case Schema.Field.CalDataType.DateAndTimeDropDown:
-								case Schema.Field.CalDataType.DateFromToDropDown:
 								case Schema.Field.CalDataType.DateTime:
-								case Schema.Field.CalDataType.DateTimeDropDown:
 									// A column still carrying a raw date data type is dropped
 									// here, even if a pass above picked it.
 									c.hidden = true;
@@ -208,16 +187,14 @@ namespace galrarix.Service.Contract
 								case galrarix.Schema.Field.CalDataTypeBase.String:
 								// DateTime base columns are declared as strings because calculated
 								// dates are written as quoted keys in the rows.
-								case galrarix.Schema.Field.CalDataTypeBase.DateTime:
+								case galrarix.Schema.Field.CalDataTypeBase.Date:
 									addColumnList = addColumnList + s.Replace("%%1", "string");
 									continue;
 								case galrarix.Schema.Field.CalDataTypeBase.Number:
 									addColumnList = addColumnList + s.Replace("%%1", "number");
 									continue;
-								case galrarix.Schema.Field.CalDataTypeBase.Date:
 									addColumnList = addColumnList + s.Replace("%%1", "date");
 									continue;
-								case galrarix.Schema.Field.CalDataTypeBase.Bool:
 									addColumnList = addColumnList + s.Replace("%%1", "string");
 									continue;
 							}
@@ -266,7 +243,6 @@ namespace galrarix.Service.Contract
 										// as new Date(y,3,d); JavaScript counts months from zero.
 										tmpLine.Append("new Date(" + td.Year.ToString() + "," + td.Month.ToString() + "," + td.Day.ToString() + ")");
 										continue;
-									case galrarix.Schema.Field.CalDataTypeBase.DateTime:
 										if (tmpLine.Length > 0) tmpLine.Append(",");
 										// attr empty means a plain DateTime column rather than a
 										// calculated one.
@@ -282,35 +258,35 @@ namespace galrarix.Service.Contract
 											continue;
 										}
 										// for calced dates, just make a string b/c the columns are not in an order appropriate for the driver
-										if (c.attr.Equals(galrarix.Query.Command.OutputCalcFunc.Year.ToString()))
+										if (c.attr.Equals(galrarix.Query.Command.OutputCalcFunc.DateYear.ToString()))
 										{
 											tmpLine.Append("\"" + EncJS(r.cell[cnt].value.ToString()) + "\"");
 											continue;
 										}
-										if (c.attr.Equals(galrarix.Query.Command.OutputCalcFunc.CalendarMonthFirstDay.ToString()))
+										if (c.attr.Equals(galrarix.Query.Command.OutputCalcFunc.DateYearMonth.ToString()))
 										{
 											// For example a value "2020/3" is written as "2020Q3".
 											tmpLine.Append("\"" + EncJS(r.cell[cnt].value.ToString().Replace("/", "Q")) + "\"");
 											continue;
 										}
-										if (c.attr.Equals(galrarix.Query.Command.OutputCalcFunc.WeekNumber.ToString()))
+										if (c.attr.Equals(galrarix.Query.Command.OutputCalcFunc.DateWeek.ToString()))
 										{
 											// A week number such as 7 is written as "1900W07",
 											// padded to two digits by the {0:00} format.
 											tmpLine.Append("\"" + EncJS("1900W" + string.Format("{0:00}", r.cell[cnt].value)) + "\"");
 											continue;
 										}
-										if (c.attr.Equals(galrarix.Query.Command.OutputCalcFunc.YearWeekFirstDay.ToString()))
+										if (c.attr.Equals(galrarix.Query.Command.OutputCalcFunc.DateWeek.ToString()))
 										{
 											tmpLine.Append("\"" + EncJS("1900W" + string.Format("{0:00}", r.cell[cnt].value)) + "\"");
 											continue;
 										}
-										if (c.attr.Equals(galrarix.Query.Command.OutputCalcFunc.YearWeekLastDay.ToString()))
+										if (c.attr.Equals(galrarix.Query.Command.OutputCalcFunc.DateWeek.ToString()))
 										{
 											tmpLine.Append("\"" + EncJS("1900W" + string.Format("{0:00}", r.cell[cnt].value)) + "\"");
 											continue;
 										}
-										if (c.attr.Equals(galrarix.Query.Command.OutputCalcFunc.CalendarQuarterKey.ToString()))
+										if (c.attr.Equals(galrarix.Query.Command.OutputCalcFunc.DateYearQuarter.ToString()))
 										{
 											// A quarter key value v is written as "0000Qv".
 											tmpLine.Append("\"" + EncJS("0000Q" + r.cell[cnt].value) + "\"");
@@ -318,7 +294,6 @@ namespace galrarix.Service.Contract
 										}
 										else
 											continue;
-									case galrarix.Schema.Field.CalDataTypeBase.Bool:
 										if (tmpLine.Length > 0) tmpLine.Append(",");
 										tmpLine.Append(galrarix.Library.Strings.FormatObject(r.cell[cnt].value));
 										continue;
@@ -351,15 +326,11 @@ namespace galrarix.Service.Contract
 		/// Registered both with and without the trailing slash so either URL reaches the same
 		/// handler.
 		/// </summary>
-		[OperationContract]
-		[WebInvoke(Method = "POST", UriTemplate = "/ChartPost", BodyStyle = WebMessageBodyStyle.Bare, RequestFormat = WebMessageFormat.Xml)]
 		public Stream ChartPost2(Stream postData)
 		{
 			return ChartPost(postData);
 		}
 
-		[OperationContract]
-		[WebInvoke(Method = "POST", UriTemplate = "/ChartPost/", BodyStyle = WebMessageBodyStyle.Bare, RequestFormat = WebMessageFormat.Xml)]
 		public Stream ChartPost(Stream postData)
 		{
 			// The posted body is turned into URL parameters so Chart can read the request the same
@@ -368,8 +339,6 @@ namespace galrarix.Service.Contract
 			return this.Chart();
 		}
 
-		[OperationContract]
-		[WebGet(UriTemplate = "/Chart", BodyStyle = WebMessageBodyStyle.Bare)]
 		public Stream Chart2()
 		{
 			return Chart();

@@ -18,38 +18,12 @@ using System.Data.Common;
 
 using galrarix.Engine;
 
-using galrarix.Library.Authentication;
-using galrarix.Connect;
 using galrarix.Types;
 
-using galrarix.Type.JSons.Auditlogs;
-using galrarix.Type.JSons.Connectors;
-using galrarix.Type.JSons.Dashboards;
-using galrarix.Type.JSons.Dimensions;
-using galrarix.Type.JSons.Eseds;
-using galrarix.Type.JSons.Fact;
-using galrarix.Type.JSons.Fact_Comments;
-using galrarix.Type.JSons.Files;
-using galrarix.Type.JSons.FilterLists;
-using galrarix.Type.JSons.Folders;
-using galrarix.Type.JSons.Forms;
-using galrarix.Type.JSons.Imports;
-using galrarix.Type.JSons.Menus;
-using galrarix.Type.JSons.Messages;
-using galrarix.Type.JSons.Processes;
-using galrarix.Type.JSons.Reports;
-using galrarix.Type.JSons.Scorecards;
-using galrarix.Type.JSons.SharePoints;
-using galrarix.Type.JSons.Stages;
-using galrarix.Type.JSons.Templates;
-using galrarix.Type.JSons.Users;
-using galrarix.Type.JSons.Workspaces;
 
 
 using galrarix.Client;
-using galrarix.Client.Services;
 
-using galrarix.Startup;
 using Newtonsoft.Json;
 
 namespace galrarix.Service.Contract
@@ -347,7 +321,7 @@ namespace galrarix.Service.Contract
 			return ret;
 		}
 
-		public static string UrlParamValueGet(string name, NameValueCollection pc, string defaultValue)
+		public static string UrlParamValueGet(string name, NameValueCollection pc, string defaultValue = "")
 		{
 			return Library.UrlParamValueGet2(name, pc, defaultValue, false);
 		}
@@ -549,7 +523,7 @@ namespace galrarix.Service.Contract
 			pc.Add(name, value);
 		}
 
-		public static string UrlParamValueGet(string name, string defaultValue)
+		public static string UrlParamValueGet(string name, string defaultValue = "")
 		{
 			string ret = "";
 			if (name.Length == 0) { ret = WebOperationContext.Current.IncomingRequest.UriTemplateMatch.QueryParameters.AllKeys[0].ToString(); }
@@ -699,7 +673,7 @@ namespace galrarix.Service.Contract
 				bool firstOccurence = true;
 				if (ret.Contains("&" + parmName + "=")) //Any param except the first one
 				{
-					if (galrarix.Library.Strings.FindBlock(true, "&" + parmName + "=", "&", ref ret, ref block, ref value))
+					if (galrarix.Library.Strings.FindBlock(true, "&" + parmName + "=", "&", ref ret, out block, out value))
 					{
 						ret = ret.Replace(block, "&");
 						firstOccurence = false;
@@ -715,7 +689,7 @@ namespace galrarix.Service.Contract
 
 				if (ret.Contains("?" + parmName + "=")) //First param
 				{
-					if (galrarix.Library.Strings.FindBlock(true, "?" + parmName + "=", "&", ref ret, ref block, ref value))
+					if (galrarix.Library.Strings.FindBlock(true, "?" + parmName + "=", "&", ref ret, out block, out value))
 					{
 						ret = ret.Replace(block, "?");
 						firstOccurence = false;

@@ -4,16 +4,13 @@ using System.Collections.Generic;
 using galrarix.AR.Library;
 
 using galrarix.Cube;
-using galrarix.Cube.Analysis;
 
 using galrarix.Engine;
 using galrarix.Eval;
 
 using galrarix.Library;
-using galrarix.Librarys;
 using galrarix.Schema.Field;
 
-using galrarix.Query.Analysis;
 using galrarix.Query.Command;
 using galrarix.Query.Data;
 using galrarix.Query.Library;
@@ -84,22 +81,22 @@ namespace galrarix.Service.Contract {
       // prefer-all-total requests fall back to Summarise. Summarise matches no case below and
       // emits no aggregate.
       if( dataTypeBase!=CalDataTypeBase.Number ) {
-        if( (showTotalItem==OutputShowTotal.Default) || (showTotalItem==OutputShowTotal.OnFooter) || (showTotalItem==OutputShowTotal.Average) || (showTotalItem==OutputShowTotal.PreferAllTotal) ) {
-          showTotalItem = OutputShowTotal.Summarise;
+        if( (showTotalItem==OutputShowTotal.Auto) || (showTotalItem==OutputShowTotal.@true) || (showTotalItem==OutputShowTotal.Average) || (showTotalItem==OutputShowTotal.Auto) ) {
+          showTotalItem = OutputShowTotal.Sum;
         }
       } else {
         // Money columns with no explicit total setting default to an average instead of a sum.
-        if( (dataType==CalDataType.Money) && (oi.showTotal==OutputShowTotal.Default) && (showTotalItem==OutputShowTotal.Default) ) {
+        if( (dataType==CalDataType.Currency) && (oi.showTotal==OutputShowTotal.Auto) && (showTotalItem==OutputShowTotal.Auto) ) {
           showTotalItem = OutputShowTotal.Average;
         }
         try {
-          if( showTotalItem==OutputShowTotal.Default ) {
+          if( showTotalItem==OutputShowTotal.Auto ) {
             string coldisplayname = galrarix.Query.Library.Output.GetCaption(queryItem, oi);
             if( coldisplayname.Length>0 ) {
               // Numeric columns whose caption looks like an identifier, number, price or
               // percentage are not summed by default, since a total of such values means nothing.
               if( coldisplayname.EndsWith(" ID", StringComparison.OrdinalIgnoreCase) || coldisplayname.EndsWith(" No.", StringComparison.OrdinalIgnoreCase) || coldisplayname.EndsWith(" No", StringComparison.OrdinalIgnoreCase) || coldisplayname.EndsWith("Price", StringComparison.OrdinalIgnoreCase) || coldisplayname.EndsWith("%", StringComparison.OrdinalIgnoreCase) ) {
-                showTotalItem = OutputShowTotal.Summarise;
+                showTotalItem = OutputShowTotal.Sum;
               }
             }
           }
@@ -128,7 +125,7 @@ namespace galrarix.Service.Contract {
           aggreDefs = aggreDefs+"{ field:\""+colKey+"\", aggregate: \"count\" }";
           break;
 
-        case OutputShowTotal.Default: case OutputShowTotal.OnFooter: case OutputShowTotal.PreferAllTotal:
+        case OutputShowTotal.Auto: case OutputShowTotal.@true: 
           aggf = ",aggregates:[\"sum\"],groupFooterTemplate: \"#:kendo.format('{0:"+format2+"}', sum)#\"";
           if( cssAlgn.Length>0 ) {
             aggf += ",footerAttributes: {\"class\": \"table-footer-cell "+cssAlgn+"\"}";
@@ -191,7 +188,7 @@ namespace galrarix.Service.Contract {
             }
             if( aggreDefs.Length>0 ) { aggreDefs = aggreDefs+","; }
             aggreDefs = aggreDefs+"{ field:\""+colKey+"\", aggregate: \""+minMax+"\" }";
-          } else if( dataTypeBase==CalDataTypeBase.DateTime ) {
+          } else if( dataTypeBase==CalDataTypeBase.Date ) {
             aggf = ",aggregates:[\""+minMax+"\"],groupFooterTemplate: \"#:kendo.format('{0:"+format2+"}', "+minMax+")#\"";
             if( cssAlgn.Length>0 ) {
               aggf += ",footerAttributes: {\"class\": \"table-footer-cell "+cssAlgn+"\"}";
@@ -396,7 +393,7 @@ namespace galrarix.Service.Contract {
           if( fmt.fNumber.showNegAsRed ) { js += "    if( sData<0 ) { elCell.style.color=\"#dd0033\";}\r\n"; }
           js += "};\r\n";
         } }
-        if( galrarix.Query.Library.Output.GetDataTypeBase(outputItem)==CalDataTypeBase.DateTime ) { if( fmt.fDate!=null && fmt.fDate.Active() ) {
+        if( galrarix.Query.Library.Output.GetDataTypeBase(outputItem)==CalDataTypeBase.Date ) { if( fmt.fDate!=null && fmt.fDate.Active() ) {
           js = "var myCellFormaterF"+fIndex.ToString()+"= function(elCell, oRecord, oColumn, sData) {\r\n    try {\r\n    if(sData==null || sData.substr(0,1)==\"<\") {elCell.innerHTML = \"\";return;}\r\n    var d=new Date(sData);\r\n    if( d==null || isNaN(d) ) {elCell.innerHTML=sData;return;}\r\n    elCell.innerHTML=YAHOO.util.Date.format(d,{format:\""+fmt.fDate.ConvertToYahooFormat()+"\" });\r\n    } catch(err) {elCell.innerHTML=sData;}\r\n};\r\n";
         } }
       }
@@ -452,23 +449,23 @@ namespace galrarix.Service.Contract {
             if( i==0 ) {
               // An InList prompt always starts out as <ALL> with an empty second slot, whatever
               // values the filter holds.
-              if( fi.op==FilterOperator.InList ) {
+              if( fi.op==FilterOperator.In ) {
                 prom[cnt] = fi.name+"=<ALL>";     cnt++;
                 prom[cnt] = fi.name+"2=";         cnt++;
                 continue;
-              } else if( fi.op==FilterOperator.Range ) {
+              } else if( fi.op==FilterOperator.Between ) {
                 prom[cnt] = PromptFiltersGroomValue(fi, i, "");   cnt++;
                 prom[cnt] = PromptFiltersGroomValue(fi, i, "2");  cnt++;
                 continue;
-              } else if( fi.op==FilterOperator.From && galrarix.Query.Library.Filter.GetFilterValue(fi,i,false).Length>0 ) {
+              } else if( fi.op==FilterOperator.GreaterEqual && galrarix.Query.Library.Filter.GetFilterValue(fi,i,false).Length>0 ) {
                 prom[cnt] = PromptFiltersGroomValue(fi, i, "");   cnt++;
                 prom[cnt] = fi.name+"2=";  cnt++;
                 continue;
-              } else if( fi.op==FilterOperator.UpTo && galrarix.Query.Library.Filter.GetFilterValue(fi, i, false).Length>0 ) {
+              } else if( fi.op==FilterOperator.LessEqual && galrarix.Query.Library.Filter.GetFilterValue(fi, i, false).Length>0 ) {
                 prom[cnt] = fi.name+"=";  cnt++;
                 prom[cnt] = PromptFiltersGroomValue(fi, i, "2");  cnt++;
                 continue;
-              } else if( fi.op==FilterOperator.StartingWith || fi.op==FilterOperator.NotStartingWith ) {
+              } else if( fi.op==FilterOperator.IsLike || fi.op==FilterOperator.NotIsLike ) {
                 // When the operator can be adjusted from its values, all values go into one entry
                 // joined by commas, or by | if a value already contains a comma. "<<" marks
                 // starts-with and "<<!" marks not-starts-with. The break skips the rest of this
@@ -480,7 +477,7 @@ namespace galrarix.Service.Contract {
                   }
                   if( f.Contains("|") ) {
                     if( f.Contains(",")==false ) { f=f.Replace("|", ","); }
-                    string op = "<<"; if( fi.op==FilterOperator.NotStartingWith ) { op = "<<!"; }
+                    string op = "<<"; if( fi.op==FilterOperator.NotIsLike ) { op = "<<!"; }
                     prom[cnt] = fi.name+"="+op+f; cnt++;
                     prom[cnt] = fi.name+"2="; cnt++;
                   } else {
@@ -544,7 +541,7 @@ namespace galrarix.Service.Contract {
           }
           break;
 
-        case CalDataType.Integer: case CalDataType.Smallint: case CalDataType.Real: case CalDataType.Money:
+        case CalDataType.Integer: case CalDataType.Decimal: case CalDataType.Currency:
           if( col.format!=null && col.format.fNumber!=null && col.format.fNumber.Active() ) {
             if( m.MemberValue is string ) { string v = m.MemberValue.ToString();
               if( Data.IsNumeric(v)==false ) { return v; }
@@ -557,7 +554,7 @@ namespace galrarix.Service.Contract {
           }
           break;
 
-        case CalDataType.Image:
+        case CalDataType.BinaryPicture:
           // An expression output whose member starts with "_icon:" becomes a 16px image tag. The
           // icon name is HTML-encoded, and the {_imageUrl} placeholder is left for later
           // substitution.

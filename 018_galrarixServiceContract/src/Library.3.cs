@@ -30,7 +30,7 @@ public partial class Library
                 }
 
                 edt.superFieldPresent = edt.productItem.superField.active;
-                edt.queryItem = new galrarix.Query.Command.Item(galrarix.Query.Command.QueryMode.Fill, edt.productCode, edt.tableCode);
+                edt.queryItem = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Task, edt.productCode, edt.tableCode);
 
                 if (edt.superFieldPresent == true) {
                     if (edt.superFieldValue.Length == 0) {
@@ -46,7 +46,7 @@ public partial class Library
                         } catch {
                         }
                     }
-                    edt.queryItem.filter.Add(new galrarix.Query.Command.FilterItem(edt.productItem.superField.item.code, galrarix.Query.Command.FilterOperator.EqualTo, edt.superFieldValue));
+                    edt.queryItem.filter.Add(new galrarix.Query.Command.FilterItem(edt.productItem.superField.item.code, galrarix.Query.Command.FilterOperator.Equal, edt.superFieldValue));
                 }
             }
 
@@ -101,7 +101,7 @@ public partial class Library
                     } else if (edt.security.headerAuthorization.Length > 0 && core.server.user.ValidateUser(edt.security.headerAuthorization, "") == true) {
                         // Sign on with the header authorization
                         if (edt.sessionList.Find(edt.security.userSessionId, edt.security.headerAuthorization, "", edt.security, edt.languageCode) == false &&
-                            core.server.user.SessionCreate(edt.security.headerAuthorization, "", edt.languageCode, edt.security.cultureCode, (double)_sessionTimeOutMinutes.writebackMode, App.AppID.ExternalService, "", edt.security.addressIP, edt.security.userSessionId, out edt.security.userDetails) == true) {
+                            core.server.user.SessionCreate(edt.security.headerAuthorization, "", edt.languageCode, edt.security.cultureCode, (double)_sessionTimeOutMinutes.writebackMode, App.AppID.Rest, "", edt.security.addressIP, edt.security.userSessionId, out edt.security.userDetails) == true) {
                             edt.security.userSignOnInvalidSessionId = false;
                             edt.security.sessionItem = new SessionItem(edt.security.userDetails, edt.security.headerAuthorization, edt.security.addressIP, edt.security.userClientHash);
                             edt.security.sessionItem.deadWood = false;
@@ -153,7 +153,7 @@ public partial class Library
                                                 string hashBuffer = userHash + "&";
                                                 string languageBlock = "";
                                                 string languageRemaining = "";
-                                                if (galrarix.Library.Strings.FindBlock(true, "&userLanguage=", "&", ref hashBuffer, ref languageBlock, ref languageRemaining) == true) {
+                                                if (galrarix.Library.Strings.FindBlock(true, "&userLanguage=", "&", ref hashBuffer, out languageBlock, out languageRemaining) == true) {
                                                     languageBlock = galrarix.Library.Strings.ReplaceLast(languageBlock, "&", "");
                                                     userHash = userHash.Replace(languageBlock, "");
                                                 }
@@ -206,7 +206,7 @@ public partial class Library
                 if (App.windowsAuth == true && edt.security.headerAuthorization.Length > 0) {
                     if (core.server.user.ValidateUser(edt.security.headerAuthorization, "")) {
 
-                        if (core.server.user.SessionCreate(edt.security.headerAuthorization, "", (double)_sessionTimeOutMinutes.extendSession, App.AppID.ExternalService, "", edt.security.addressIP, "", out edt.security.userDetails)) {
+                        if (core.server.user.SessionCreate(edt.security.headerAuthorization, "", (double)_sessionTimeOutMinutes.extendSession, App.AppID.Rest, "", edt.security.addressIP, "", out edt.security.userDetails)) {
 
                             edt.security.userSignOnInvalidSessionId = false;
                             edt.security.sessionItem = new SessionItem(edt.security.userDetails, edt.security.headerAuthorization, edt.security.addressIP, edt.security.userClientHash);
@@ -274,10 +274,10 @@ public partial class Library
                     userCode = edt.security.sessionItem.userDescription;
                 }
 
-                if (core.server.user.SessionCreate(userCode, edt.security.sessionItem.userPassword, edt.languageCode, edt.security.cultureCode, (double)sessionTimeOutWriteback, App.AppID.ExternalService, "", edt.security.addressIP, edt.security.userSessionId, out edt.security.userDetails) == false) {
+                if (core.server.user.SessionCreate(userCode, edt.security.sessionItem.userPassword, edt.languageCode, edt.security.cultureCode, (double)sessionTimeOutWriteback, App.AppID.Rest, "", edt.security.addressIP, edt.security.userSessionId, out edt.security.userDetails) == false) {
                     bool sessionCreated = false;
                     if (core.server.user.isWebAuthenticationHeader(edt.security.sessionItem.userAuthenHeader) == true) {
-                        sessionCreated = core.server.user.SessionCreate(edt.security.sessionItem.userAuthenHeader, (string)null, edt.languageCode, edt.security.cultureCode, (double)sessionTimeOutWriteback, App.AppID.ExternalService, "", edt.security.addressIP, edt.security.userSessionId, out edt.security.userDetails);
+                        sessionCreated = core.server.user.SessionCreate(edt.security.sessionItem.userAuthenHeader, (string)null, edt.languageCode, edt.security.cultureCode, (double)sessionTimeOutWriteback, App.AppID.Rest, "", edt.security.addressIP, edt.security.userSessionId, out edt.security.userDetails);
                     }
                     if (sessionCreated == false) {
                         edt.security.userSignOnRequired = true;
@@ -321,7 +321,7 @@ public partial class Library
                 return QueryDetailsStatus.Ok;
             }
 
-            if (process.Validate(edt.security.userDetails.userSessionID, edt.queryItem, galrarix.Query.ValidLevel.Best, galrarix.Query.ValidDetails.Standard) == false) {
+            if (process.Validate(edt.security.userDetails.userSessionID, edt.queryItem, galrarix.Query.ValidLevel.All, galrarix.Query.ValidDetails.None) == false) {
                 edt.errorMessage = "Invalid details on Entry Form: " + edt.queryItem.status.message;
                 return QueryDetailsStatus.InvalidQuery;
             }
@@ -401,9 +401,9 @@ public partial class Library
                                         if (fltValue.Length > 0 && fltValue.Equals("<ALL>") == false) {
                                             changesMade = true;
                                             if (isRealField == true) {
-                                                qryTemp.filter.Add(new galrarix.Query.Command.FilterItem(di.realFieldItem.codePath, galrarix.Query.Command.FilterOperator.EqualTo, fltValue));
+                                                qryTemp.filter.Add(new galrarix.Query.Command.FilterItem(di.realFieldItem.codePath, galrarix.Query.Command.FilterOperator.Equal, fltValue));
                                             } else {
-                                                qryTemp.filter.Add(new galrarix.Query.Command.FilterItem(di.codePath, galrarix.Query.Command.FilterOperator.EqualTo, fltValue));
+                                                qryTemp.filter.Add(new galrarix.Query.Command.FilterItem(di.codePath, galrarix.Query.Command.FilterOperator.Equal, fltValue));
                                             }
                                         }
                                     } else {
@@ -423,7 +423,7 @@ public partial class Library
                     }
 
                     if (changesMade == true) {
-                        if (process.Validate(edt.security.userDetails.userSessionID, qryTemp, galrarix.Query.ValidLevel.Best, galrarix.Query.ValidDetails.Standard) == true) {
+                        if (process.Validate(edt.security.userDetails.userSessionID, qryTemp, galrarix.Query.ValidLevel.All, galrarix.Query.ValidDetails.None) == true) {
                             galrarix.Types.Writeback.DisplayList displayListTemp;
 
                             if (edt.writeback.GetDisplayList(edt.security.userDetails.userSessionID, qryTemp, out displayListTemp) == true) {
@@ -493,7 +493,7 @@ public partial class Library
                                 tempValue = "";
                                 if (x.defaultValue.Length > 0) {
                                     tempValue = x.defaultValue;
-                                } else if (x.isNullable == false && x.dataTypeBase == Schema.Field.CalDataTypeBase.NumberInteger) {
+                                } else if (x.isNullable == false && x.dataTypeBase == Schema.Field.CalDataTypeBase.Number) {
                                     if (x.isIdentity == true) {
                                         // If the PK is alway make it -1
                                         tempValue = "-1";
@@ -531,7 +531,7 @@ public partial class Library
             if (isFromS3 == true || isFromMQS == true) {
                 try {
                     // Make sure we have a unique identifier from SQL
-                    galrarix.Query.Command.Item idFindQry = new Query.Command.Item(galrarix.Query.Command.QueryMode.Fill, edt.queryItem.productCode, edt.queryItem.tableCode);
+                    galrarix.Query.Command.Item idFindQry = new Query.Command.Item(galrarix.Query.QueryMode.Task, edt.queryItem.productCode, edt.queryItem.tableCode);
                     bool idPresent = false;
                     foreach (galrarix.Types.Writeback.DisplayItem x in edt.displayList.items) {
                         if (x.visible == true) {
@@ -544,11 +544,11 @@ public partial class Library
                                     if ((isFromS3 == true && x.codePath.Equals("/SubID") == true) || (isFromMQS == true && x.codePath.Equals("/slmqs_id") == true)) {
                                         if (galrarix.Library.Data.ValInt(tempValue) > 0) {
                                             idFindQry.filter.Clear();
-                                            idFindQry.filter.Add(new Query.Command.FilterItem(x.codePath, galrarix.Query.Command.FilterOperator.EqualTo, tempValue));
+                                            idFindQry.filter.Add(new Query.Command.FilterItem(x.codePath, galrarix.Query.Command.FilterOperator.Equal, tempValue));
                                             idPresent = true;
                                         }
                                     } else if (tempValue != null && tempValue.Length > 0) {
-                                        idFindQry.filter.Add(new Query.Command.FilterItem(x.codePath, galrarix.Query.Command.FilterOperator.EqualTo, tempValue));
+                                        idFindQry.filter.Add(new Query.Command.FilterItem(x.codePath, galrarix.Query.Command.FilterOperator.Equal, tempValue));
                                     }
                                 }
                             }
@@ -567,7 +567,7 @@ public partial class Library
                                     } else {
                                         // For new records set the default value
                                         string defaultValue = x.defaultValue;
-                                        if (defaultValue.Length == 0 && x.isNullable == false && x.dataTypeBase == Schema.Field.CalDataTypeBase.NumberInteger) {
+                                        if (defaultValue.Length == 0 && x.isNullable == false && x.dataTypeBase == Schema.Field.CalDataTypeBase.Number) {
                                             defaultValue = "0";
                                         }
                                         record.fields[findCell].value = defaultValue;
@@ -593,7 +593,7 @@ public partial class Library
                 foreach (galrarix.Types.Writeback.DisplayItem x in edt.displayList.items) {
                     string temp2 = x.codePath;
                     if (x.isIdentity == true && edt.editId.Length > 0 && foundId == false) {
-                        findItem.filter.Add(new Query.Command.FilterItem(temp2, galrarix.Query.Command.FilterOperator.EqualTo, edt.editId));
+                        findItem.filter.Add(new Query.Command.FilterItem(temp2, galrarix.Query.Command.FilterOperator.Equal, edt.editId));
                         foundId = true;
                         x.defaultValue = edt.editId;
                     } else if (x.isUnique == true && edt.editKey.Length > 0 && x.isIdentity == false) {
@@ -601,7 +601,7 @@ public partial class Library
                         string[] found = edt.editKey.Split( '|' );
                         if (foundUniqueCount + 1 <= found.Length) {
                             foundKey = true;
-                            findItem.filter.Add(new Query.Command.FilterItem(temp2, galrarix.Query.Command.FilterOperator.EqualTo, found[foundUniqueCount]));
+                            findItem.filter.Add(new Query.Command.FilterItem(temp2, galrarix.Query.Command.FilterOperator.Equal, found[foundUniqueCount]));
                             if (found[foundUniqueCount].Equals("<null>") == true) {
                                 x.defaultValue = "";
                             } else {
@@ -620,7 +620,7 @@ public partial class Library
                             if (temp2.Contains("*") == false) {
                                 // Child Table 
                                 foreach (galrarix.Schema.Field.Item xx in edt.tableItem.field.items) {
-                                    if (xx.category == galrarix.Schema.Field.Category.Child) {
+                                    if (xx.category == galrarix.Schema.Field.Category.Join) {
                                         galrarix.Schema.Table.Item tempTableItem;
                                         if (edt.productItem.table.FindID(xx.linkID, out tempTableItem) == true) {
                                             if (temp2.StartsWith("/" + tempTableItem.code + "/") == true) {
@@ -642,7 +642,7 @@ public partial class Library
                                             tempState = 1;
                                         } else if (tempState != 0) {
                                             tempState++;
-                                            if (x2.field.item.category == Schema.Field.Category.Child) {
+                                            if (x2.field.item.category == Schema.Field.Category.Join) {
                                                 galrarix.Schema.Table.Item tempTableItem;
                                                 if (edt.productItem.table.FindID(x2.field.item.linkID, out tempTableItem) == true) {
                                                     if (temp2.StartsWith("/" + tempTableItem.code + "*") == true) {
@@ -661,9 +661,9 @@ public partial class Library
 
                         }
                         galrarix.Query.Command.OutputItem tempOutput = new Query.Command.OutputItem(temp2);
-                        if (x.dataTypeBase == Schema.Field.CalDataTypeBase.Text) {
+                        if (x.dataTypeBase == Schema.Field.CalDataTypeBase.String) {
                             tempOutput.attributes.nulls = true;
-                        } else if (x.dataTypeBase == Schema.Field.CalDataTypeBase.NumberInteger) {
+                        } else if (x.dataTypeBase == Schema.Field.CalDataTypeBase.Number) {
                             tempOutput.attributes.nulls = true;
                         }
                         findItem.output.Add( tempOutput );
@@ -672,7 +672,7 @@ public partial class Library
 
                 if (foundId == true || foundKey == true) {
                     findItem.filter.top = 1;
-                    findItem.mode = Query.Command.QueryMode.SchemaData;
+                    findItem.mode = galrarix.Query.QueryMode.Reference;
                     findItem.debug = true;
                     if (findItem.options == null) {
                         findItem.options = new Query.Command.Options();
@@ -735,7 +735,7 @@ public partial class Library
                             } else {
                                 findItem.options.hints = findItem.options.hints.Replace("<WritebackEntryForm/>", "");
                                 edt.errorMessage = "Failed to get record details Product Code=" + edt.productCode + " Table Code=" + edt.tableCode;
-                                if (findItemTemp.status != null && findItemTemp.status.category != galrarix.Query.Status.Category.Ok) {
+                                if (findItemTemp.status != null && findItemTemp.status.category != galrarix.Query.Status.Category.OK) {
                                     edt.errorMessage += "\r\n" + findItemTemp.status.message + "\r\n";
                                     return QueryDetailsStatus.Error;
                                 }
@@ -779,7 +779,7 @@ public partial class Library
                                                         findCell++;
                                                         tempFind = "{" + x.codePath + "}";
                                                         if (writebackRecLockExpression.Contains(tempFind) == true) {
-                                                            if (writebackRecLockExpression.Contains("\"" + tempFind + "\"") == false && writebackRecLockExpression.Contains("'" + tempFind + "'") == false && x.dataTypeBase != Schema.Field.CalDataTypeBase.NumberInteger) {
+                                                            if (writebackRecLockExpression.Contains("\"" + tempFind + "\"") == false && writebackRecLockExpression.Contains("'" + tempFind + "'") == false && x.dataTypeBase != Schema.Field.CalDataTypeBase.Number) {
                                                                 writebackRecLockExpression = writebackRecLockExpression.Replace(tempFind, "\"" + x.defaultValue + "\"");
                                                             } else {
                                                                 writebackRecLockExpression = writebackRecLockExpression.Replace(tempFind, x.defaultValue);
@@ -797,7 +797,7 @@ public partial class Library
                                                             findCell++;
                                                             tempFind = "{/" + x.description + "}";
                                                             if (writebackRecLockExpression.Contains(tempFind) == true) {
-                                                                if (writebackRecLockExpression.Contains("\"" + tempFind + "\"") == false && writebackRecLockExpression.Contains("'" + tempFind + "'") == false && x.dataTypeBase != Schema.Field.CalDataTypeBase.NumberInteger) {
+                                                                if (writebackRecLockExpression.Contains("\"" + tempFind + "\"") == false && writebackRecLockExpression.Contains("'" + tempFind + "'") == false && x.dataTypeBase != Schema.Field.CalDataTypeBase.Number) {
                                                                     writebackRecLockExpression = writebackRecLockExpression.Replace(tempFind, "\"" + x.defaultValue + "\"");
                                                                 } else {
                                                                     writebackRecLockExpression = writebackRecLockExpression.Replace(tempFind, x.defaultValue);
@@ -832,7 +832,7 @@ public partial class Library
                     } else {
                         findItem.options.hints = findItem.options.hints.Replace("<WritebackEntryForm/>", "");
                         edt.errorMessage = "Failed to get record details Product Code=" + edt.productCode + " Table Code=" + edt.tableCode;
-                        if (findItem.status != null && findItem.status.category != galrarix.Query.Status.Category.Ok) {
+                        if (findItem.status != null && findItem.status.category != galrarix.Query.Status.Category.OK) {
                             edt.errorMessage += "\r\n" + findItem.status.message + "\r\n";
                             return QueryDetailsStatus.Error;
                         }

@@ -4,6 +4,8 @@ using System.Text;
 
 namespace galrarix.Service.Contract
 {
+	using Field = galrarix.Schema.Field;
+	using Table = galrarix.Schema.Table;
     //======
     // LIBRARY : <S.3141(wtb).fe(1).be>/Service.Contract/Library/Queries/Table/Get/WriteBackGetTable.cs
     //==========================================================================================
@@ -16,7 +18,7 @@ namespace galrarix.Service.Contract
         //##############
         //##############################################################################
 
-        public static Library.QueryDetailsStatus WriteBackTableDetailsGet(galrarix.Database.Core core, RestQueryDetails qdt, bool sourceIsWriteBackTable)
+        public static Library.QueryDetailsStatus WriteBackTableDetailsGet(galrarix.Core core, RestQueryDetails qdt, bool sourceIsWriteBackTable)
         {
 
             qdt.errorMessage = "";
@@ -102,7 +104,7 @@ namespace galrarix.Service.Contract
                     qdt.publishItem.queryItem = new galrarix.Query.Command.Item();
 
                     qdt.publishItem.code = "_Writeback";
-                    qdt.publishItem.queryItem.mode = galrarix.Query.Command.QueryMode.Into;
+                    qdt.publishItem.queryItem.mode = galrarix.Query.QueryMode.Detail;
                     qdt.publishItem.queryItem.productCode = editDetails.productCode;
                     qdt.publishItem.queryItem.tableCode = editDetails.tableCode;
                     qdt.publishItem.title = qdt.publishItem.queryItem.tableCode;
@@ -241,12 +243,12 @@ namespace galrarix.Service.Contract
 
                 if (UrlParamValueGet("rtype", "", true).ToLower().Contains("silver"))
                 {
-                    qdt.publishItem.report.defaultType = galrarix.Query.Publish.Report.DefaultType.silverlight;
+                    qdt.publishItem.report.defaultType = galrarix.Query.Publish.Report.DefaultType.SilverLight;
                     qdt.publishItem.report.defaultTypeExt = "";
                 }
                 else
                 {
-                    qdt.publishItem.report.defaultType = galrarix.Query.Publish.Report.DefaultType.datagrid;
+                    qdt.publishItem.report.defaultType = galrarix.Query.Publish.Report.DefaultType.Table;
                     qdt.publishItem.report.defaultTypeExt = "Grid";
 
                     qdt.displayList = editDetails.displayList;
@@ -366,7 +368,7 @@ namespace galrarix.Service.Contract
                                 {
                                     foreach (Schema.Field.Item itm in tableDetails.field.items)
                                     {
-                                        if (itm.category == Schema.Field.Category.Linked)
+                                        if (itm.category == Schema.Field.Category.Join)
                                         {
                                             if (itm.linkID.Equals(oTableDetails.ID))
                                             {
@@ -480,7 +482,7 @@ namespace galrarix.Service.Contract
 
                             if (obf.Length > 0)
                             {
-                                if (dispi.dataType == Field.CalDataType.fPeriod)
+                                if (dispi.dataType == Field.CalDataType.Period)
                                 {
                                     galrarix.Query.Command.OutputFormat oif = new Query.Command.OutputFormat();
 
@@ -697,7 +699,7 @@ namespace galrarix.Service.Contract
                                         if (dispi.sqlFieldName.Contains("/*<WritebackFilterSingle>*/"))
                                         {
                                             fli = new galrarix.Query.Command.FilterItem(dispi.codePath, galrarix.Query.Command.FilterOperator.Equal, "", "");
-                                            fli.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.Parameter_Single;
+                                            fli.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.Single;
                                         }
                                         else
                                         {
@@ -743,7 +745,7 @@ namespace galrarix.Service.Contract
                                                         //---------
                                                         //- SYSCMD - Overwrite select from the Library Header Entry above in to the child table via osmosis
                                                         //---------
-                                                        fli.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.Parameter_Single;
+                                                        fli.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.Single;
                                                         dropDownMulti = false;
 
                                                     }
@@ -944,7 +946,7 @@ namespace galrarix.Service.Contract
                             if (dispi.realFieldItem.sqlFieldName.Contains("/*<WritebackFilterSingle>*/"))
                             {
                                 fli = new galrarix.Query.Command.FilterItem(dispi.codePath, galrarix.Query.Command.FilterOperator.Equal, "", "");
-                                fli.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.Parameter_Single;
+                                fli.attributes.behaviour = galrarix.Query.Command.FilterBehaviour.Single;
                             }
                             else
                             {
@@ -1210,7 +1212,7 @@ namespace galrarix.Service.Contract
                                 {
                                     foreach (Field.Item ts in teTmp.field.items)
                                     {
-                                        if (ts.visible && ts.dataType == Field.CalDataType.fString && ts.category == Field.Category.Basic)
+                                        if (ts.visible && ts.dataType == Field.CalDataType.String && ts.category == Field.Category.Field)
                                         {
                                             if (ts.code.Equals("Name", StringComparison.OrdinalIgnoreCase) || ts.code.Equals("Description", StringComparison.OrdinalIgnoreCase) || ts.code.Equals("Label", StringComparison.OrdinalIgnoreCase) || ts.code.Equals("Caption", StringComparison.OrdinalIgnoreCase))
                                             {
@@ -1262,11 +1264,11 @@ namespace galrarix.Service.Contract
                                     //----------
 
 
-                                    galrarix.Query.Command.OutputItem oiALT2 = new galrarix.Query.Command.OutputItem("", galrarix.Query.Command.OutputFunction.ExtPair, 0);
+                                    galrarix.Query.Command.OutputItem oiALT2 = new galrarix.Query.Command.OutputItem("", galrarix.Query.Command.OutputFunction.None, 0);
                                     oiALT2.codePath = oi.codePath;
                                     oiALT2.expression = new galrarix.Query.Command.Expression();
                                     oiALT2.attributes = oi.attributes;
-                                    oiALT2.dataType = Schema.Field.CalDataType.fString;
+                                    oiALT2.dataType = Schema.Field.CalDataType.String;
                                     oiALT2.expression.buffer = "IIF( IsNullOrBlank({%" + oi.name + "})=True,\"\",IfNull({%" + oi.name + "},'') + \" - \" + IfNull({%" + oiALT.name + "},\"\") )";
 
                                     qdt.publishItem.queryItem.output.Add(oiALT2);

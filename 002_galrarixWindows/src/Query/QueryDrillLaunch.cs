@@ -10,8 +10,8 @@ namespace galrarix.Windows.Query
         public IWin32Window parentHwnd;
         public Gateway.Main _gateway;
         public Guid _userSessionID;
-        public Query.Command.Item _queryItem;
-        public Query.Command.QueryMode _mode; // Initialise once on first execution into a window 
+        public galrarix.Query.Command.Item _queryItem;
+        public galrarix.Query.QueryMode _mode; // Initialise once on first execution into a window 
         public string _arguments = "";
         #endregion
 
@@ -29,7 +29,7 @@ namespace galrarix.Windows.Query
             _arguments = arguments;
 
         }
-        public QueryDrillLaunch(Gateway.Main gateway, Guid userSessionID, Query.Command.Item queryItem, Query.Command.QueryMode mode)
+        public QueryDrillLaunch(Gateway.Main gateway, Guid userSessionID, galrarix.Query.Command.Item queryItem, galrarix.Query.QueryMode mode)
         {
             _gateway = gateway;
             _userSessionID = userSessionID;
@@ -58,7 +58,7 @@ namespace galrarix.Windows.Query
                 galrarix.Types.QueryReport.ReportDetailsPack item = new galrarix.Types.QueryReport.ReportDetailsPack();
                 item.SerializeFileRead(fileName);
 
-                QueryPreviewSplit drillWindow = new QueryPreviewSplit(this._gateway, this._userSessionID, item);
+                QueryPreviewSplit drillWindow = new QueryPreviewSplit(this._gateway, this._userSessionID, item, null);
                 if (this.parentHwnd != null) drillWindow.ShowDialog(this.parentHwnd);
                 else drillWindow.ShowDialog();
             }
@@ -73,7 +73,7 @@ namespace galrarix.Windows.Query
         {
             try
             {
-                QueryPreviewSplit drillWindow = new QueryPreviewSplit(this._gateway, this._userSessionID);
+                QueryPreviewSplit drillWindow = new QueryPreviewSplit(this._gateway, this._userSessionID, (Localization)null);
                 if (this.parentHwnd != null) drillWindow.ShowDialog(this.parentHwnd);
                 else drillWindow.ShowDialog();
             }
@@ -84,13 +84,13 @@ namespace galrarix.Windows.Query
 
         }
 
-        public void ExplorerLaunch(Query.Command.Item queryItem, string reportTitle, bool refreshNow, bool showDialog)
+        public void ExplorerLaunch(galrarix.Query.Command.Item queryItem, string reportTitle, bool refreshNow, bool showDialog)
         {
             try
             {
                 galrarix.Query.Command.Item item = queryItem.Clone();
 
-                QueryPreviewSplit drillWindow = new QueryPreviewSplit(this._gateway, this._userSessionID, item, reportTitle, true);
+                QueryPreviewSplit drillWindow = new QueryPreviewSplit(this._gateway, this._userSessionID, item, reportTitle, true, null);
                 if (this.parentHwnd != null) drillWindow.ShowDialog(this.parentHwnd);
                 else drillWindow.ShowDialog();
             }
@@ -112,15 +112,15 @@ namespace galrarix.Windows.Query
                 string filter = "";
                 if (this._queryItem.drill != null) this._queryItem.drill = null; // Remove old crap
                 if (this._queryItem.union != null) this._queryItem.union = null; // Remove old crap
-                QueryDrillownOutputsOnly drilldown = new QueryDrillownOutputsOnly(this._gateway,this._userSessionID,null, this._queryItem, filter, this._mode == Query.Command.QueryMode.Drilldown);
+                QueryDrillownOutputsOnly drilldown = new QueryDrillownOutputsOnly(this._gateway,this._userSessionID,null, this._queryItem, filter, this._mode == galrarix.Query.QueryMode.Detail);
 
                 if (drilldown.ShowDialog() != DialogResult.OK) return;
 
-                Query.Split.List split = new Query.Split.List();
+                galrarix.Query.Split.List split = new galrarix.Query.Split.List();
 
-                Query.Command.Item item3 = drilldown._queryItem.Clone();
+                galrarix.Query.Command.Item item3 = drilldown._queryItem.Clone();
 
-                QueryPreviewSplit window = new QueryPreviewSplit(this._gateway, this._userSessionID, item3, filter, true);
+                QueryPreviewSplit window = new QueryPreviewSplit(this._gateway, this._userSessionID, item3, filter, true, null);
                 if (hwnd != null) window.ShowDialog(hwnd);
                 else window.ShowDialog();
 

@@ -302,16 +302,16 @@ namespace galrarix.Windows.Query
             {
                 if (tcMain.SelectedIndex == 0)
                 {
-                    galrarix.Library.Help.Execute(galrarix.Library.Help.Category.System, "ReportRowsHeader");
+                    galrarix.Library.Help.Execute(galrarix.Library.Help.Category.ReportRows, "ReportRowsHeader");
                 }
                 else
                 {
-                    galrarix.Library.Help.Execute(galrarix.Library.Help.Category.System, "ReportRowsDetails");
+                    galrarix.Library.Help.Execute(galrarix.Library.Help.Category.ReportRows, "ReportRowsDetails");
                 }
             }
             catch
             {
-                galrarix.Library.Help.Execute(galrarix.Library.Help.Category.Query, "");
+                galrarix.Library.Help.Execute(galrarix.Library.Help.Category.ReportRows, "");
             }
         }
 
@@ -707,7 +707,7 @@ namespace galrarix.Windows.Query
 
                 _shownDone = true;
                 // HACK TO FORCE WINDOW TO THE FOREGROUND (Only do if opened as main program)
-                if (App.ID == App.AppID.SystemWizard )
+                if (App.ID == App.AppID.SiteSetup )
                 {
                     // Toggling TopMost with a message pump in between brings the window to the
                     // front. This is done only when this is the main application.
@@ -1554,7 +1554,7 @@ namespace galrarix.Windows.Query
 
                 if (cbAmtOverrideFormat.Text.Trim().Length > 0)
                 {
-                    string tx = cbAmtOverrideFormat.Text.RemoveComments().Trim();
+                    string tx = galrarix.Library.Strings.RemoveComments(cbAmtOverrideFormat.Text).Trim();
                     if (tx.Length > 0)
                     {
                         styleAmt += ",AFMT_" + galrarix.Library.Data.StringToHex(tx) + "_";
@@ -2303,7 +2303,7 @@ namespace galrarix.Windows.Query
             {
 
                 string fromValue = txFormula.Text;
-                ExpressionFunctions formulaHelp = new ExpressionFunctions(lbFormula.Text, fromValue, (Item)null, (OutputItem)null);
+                ExpressionFunctions formulaHelp = new ExpressionFunctions(lbFormula.Text, fromValue, (galrarix.Query.Command.Item)null, (OutputItem)null);
                 formulaHelp._reportingRowsMode = true;
 
 

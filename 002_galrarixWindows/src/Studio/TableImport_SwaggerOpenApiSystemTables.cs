@@ -11,6 +11,7 @@ using System.Windows.Forms;
 
 namespace galrarix.Windows.Studio
 {
+    using Field = galrarix.Schema.Field;
     // ReSharper disable once InconsistentNaming
     public partial class TableImport : Form
     {
@@ -62,7 +63,7 @@ namespace galrarix.Windows.Studio
 
                 short interID = 0;
 
-                Schema.Table.Item table1 = new Schema.Table.Item(strText, "System - Sync Instances", Schema.Table.Category.standard, _productItem.table);
+                Schema.Table.Item table1 = new Schema.Table.Item(strText, "System - Sync Instances", Schema.Table.Category.Table, _productItem.table);
                 tempTable3 = table1;
                 table1.comment += "<SQL.Sync.Schema><SQL.Sync.ExtProp>";
                 table1.behaviour.allowWriteBack = true;
@@ -78,7 +79,7 @@ namespace galrarix.Windows.Studio
                 interID++;
                 // interID is the field ordinal. It starts at 1 for each table and rises by one for
                 // each field added, so the order of the Add calls sets the column order.
-                tempField = new Schema.Field.Item(Field.Category.standard, "Row_ID", "ID", "[Row_ID]", Field.CalDataType.count, Field.SqlDataType.integer, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "Row_ID", "ID", "[Row_ID]", Field.CalDataType.Integer, Field.SqlDataType.Integer, interID);
                 tempField.sql.isIdentity = true;
                 tempField.sql.isUnique = true;
                 tempField.sql.orginal.name = "Row_ID";
@@ -86,7 +87,7 @@ namespace galrarix.Windows.Studio
                 table1.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "Code", "Code", "[Code]", Field.CalDataType.text, Field.SqlDataType.text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "Code", "Code", "[Code]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 // In writeback the code accepts only the <CODE> character set, and it must be
                 // unique and not null, so each instance row has one stable code.
                 tempField.comment = "<WritebackAllowChars:<CODE>/>";
@@ -101,7 +102,7 @@ namespace galrarix.Windows.Studio
                 table1.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "Description", "Description", "[Description]", Field.CalDataType.text, Field.SqlDataType.text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "Description", "Description", "[Description]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.comment = "<WritebackSingleLine>";
                 tempField.sql.length = 300;
                 tempField.sql.isNullable = false;
@@ -112,19 +113,19 @@ namespace galrarix.Windows.Studio
                 interID++;
                 // Active, Sync and Async are tinyint flags shown as JSON booleans. Active and Sync
                 // default to Y for a new writeback row.
-                tempField = new Schema.Field.Item("Active", "Active", "tinyint", Field.CalDataType.text, Field.SqlDataType.integer, 0, interID);
+                tempField = new Schema.Field.Item("Active", "Active", "tinyint", Field.CalDataType.String, Field.SqlDataType.Integer, 0, interID);
                 tempField.behaviour.filter.defaultValue1 = "##IF({?Filter.Mode}='Writeback')Y##ELSE<ALL>##ENDIF";
-                tempField.behaviour.filter.validationMethod = Field.FilterValidationMethod.JsonBoolean;
+                tempField.behaviour.filter.validationMethod = Field.FilterValidationMethod.BooleanYesNo;
                 table1.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item("Sync", "Synchronize", "tinyint", Field.CalDataType.text, Field.SqlDataType.integer, 0, interID);
+                tempField = new Schema.Field.Item("Sync", "Synchronize", "tinyint", Field.CalDataType.String, Field.SqlDataType.Integer, 0, interID);
                 tempField.behaviour.filter.defaultValue1 = "##IF({?Filter.Mode}='Writeback')Y##ELSE<ALL>##ENDIF";
-                tempField.behaviour.filter.validationMethod = Field.FilterValidationMethod.JsonBoolean;
+                tempField.behaviour.filter.validationMethod = Field.FilterValidationMethod.BooleanYesNo;
                 table1.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "Status", "Status", "[Status]", Field.CalDataType.text, Field.SqlDataType.text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "Status", "Status", "[Status]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.comment = "<WritebackSingleLine>";
                 tempField.visible = false;
                 tempField.sql.length = 300;
@@ -134,7 +135,7 @@ namespace galrarix.Windows.Studio
                 table1.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "DataUrl", "Data URL", "[DataUrl]", Field.CalDataType.text, Field.SqlDataType.text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "DataUrl", "Data URL", "[DataUrl]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.comment = "<WritebackSingleLine>";
                 tempField.sql.length = 4000;
                 tempField.sql.isNullable = true;
@@ -143,7 +144,7 @@ namespace galrarix.Windows.Studio
                 table1.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "AppUrl", "App URL", "[AppUrl]", Field.CalDataType.text, Field.SqlDataType.text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "AppUrl", "App URL", "[AppUrl]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.comment = "<WritebackSingleLine>";
                 tempField.sql.length = 4000;
                 tempField.sql.isNullable = true;
@@ -152,7 +153,7 @@ namespace galrarix.Windows.Studio
                 table1.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "TenantID", "Tenant ID", "[TenantID]", Field.CalDataType.text, Field.SqlDataType.text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "TenantID", "Tenant ID", "[TenantID]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.comment = "<WritebackSingleLine>";
                 tempField.sql.length = 500;
                 tempField.sql.isNullable = true;
@@ -161,7 +162,7 @@ namespace galrarix.Windows.Studio
                 table1.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "ClientID", "Client ID", "[ClientID]", Field.CalDataType.text, Field.SqlDataType.text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "ClientID", "Client ID", "[ClientID]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.comment = "<WritebackSingleLine>";
                 tempField.sql.isNullable = true;
                 tempField.sql.length = 500;
@@ -170,7 +171,7 @@ namespace galrarix.Windows.Studio
                 table1.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "ClientSecret", "Client Secret", "[ClientSecret]", Field.CalDataType.text, Field.SqlDataType.text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "ClientSecret", "Client Secret", "[ClientSecret]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 // The secret is hidden from lookups and entered as a password field.
                 tempField.comment = "<WritebackHideLookup><WritebackPassword><WritebackSingleLine>";
                 tempField.sql.isNullable = true;
@@ -180,7 +181,7 @@ namespace galrarix.Windows.Studio
                 table1.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "UserName", "User Name", "[UserName]", Field.CalDataType.text, Field.SqlDataType.text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "UserName", "User Name", "[UserName]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.comment = "<WritebackSingleLine>";
                 tempField.visible = false;
                 tempField.sql.isNullable = true;
@@ -190,26 +191,26 @@ namespace galrarix.Windows.Studio
                 table1.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "UserPassword", "User Password", "[UserPassword]", Field.CalDataType.text, Field.SqlDataType.text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "UserPassword", "User Password", "[UserPassword]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.visible = false;
                 tempField.comment = "<WritebackHideLookup><WritebackPassword><WritebackSingleLine>";
                 tempField.sql.isNullable = true;
                 // The password field overrides the lookup category so its values are not offered
                 // as a lookup list.
-                tempField.lookup.mode = Field.ItemLookupMode.CategoryOveride;
+                tempField.lookup.mode = Field.ItemLookupMode.None;
                 tempField.sql.length = 500;
                 tempField.sql.orginal.name = "UserPassword";
                 tempField.sql.orginal.dataType = "nvarchar";
                 table1.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item("Async", "Async", "tinyint", Field.CalDataType.text, Field.SqlDataType.integer, 0, interID);
+                tempField = new Schema.Field.Item("Async", "Async", "tinyint", Field.CalDataType.String, Field.SqlDataType.Integer, 0, interID);
                 tempField.behaviour.filter.defaultValue1 = "N";
-                tempField.behaviour.filter.validationMethod = Field.FilterValidationMethod.JsonBoolean;
+                tempField.behaviour.filter.validationMethod = Field.FilterValidationMethod.BooleanYesNo;
                 table1.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "Other", "Other", "[Other]", Field.CalDataType.text, Field.SqlDataType.text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "Other", "Other", "[Other]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.visible = false;
                 tempField.sql.isNullable = true;
                 tempField.sql.length = 0;
@@ -218,7 +219,7 @@ namespace galrarix.Windows.Studio
                 table1.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "Meta", "Meta", "[Meta]", Field.CalDataType.text, Field.SqlDataType.text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "Meta", "Meta", "[Meta]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.visible = false;
                 tempField.sql.isNullable = true;
                 tempField.sql.length = 0;
@@ -256,7 +257,7 @@ namespace galrarix.Windows.Studio
                 {
                     // This is a joinSql table. Its orginal.name holds the SQL that builds it
                     // rather than a plain table name.
-                    Schema.Table.Item table3 = new Schema.Table.Item(strText, "System - Column Metadata", Schema.Table.Category.joinSql, _productItem.table);
+                    Schema.Table.Item table3 = new Schema.Table.Item(strText, "System - Column Metadata", Schema.Table.Category.Table, _productItem.table);
                     tempTable = table3;
                     table3.sql.name = "[" + strText + "]";
                     table3.comment += "<SQL.Sync.Schema><SQL.Sync.ExtProp><SQL.Sync.Order[000120]>";
@@ -282,20 +283,20 @@ namespace galrarix.Windows.Studio
                     table3.sql.orginal.name += System.IO.File.ReadAllText(fileScriptInsert).Replace("{TableName}", strText).Replace("{Schema}", schemaDefault);
 
                     interID++;
-                    tempField = new Schema.Field.Item("SqlSchema", "SQL Schema", "nvarchar", Field.CalDataType.text, Field.SqlDataType.text, 100, interID);
+                    tempField = new Schema.Field.Item("SqlSchema", "SQL Schema", "nvarchar", Field.CalDataType.String, Field.SqlDataType.Text, 100, interID);
                     table3.field.Add(tempField);
 
                     interID++;
-                    tempField = new Schema.Field.Item("SqlTableName", "SQL Table Name", "nvarchar", Field.CalDataType.text, Field.SqlDataType.text, 150, interID);
+                    tempField = new Schema.Field.Item("SqlTableName", "SQL Table Name", "nvarchar", Field.CalDataType.String, Field.SqlDataType.Text, 150, interID);
                     // The table name field's ID is kept so the column name lookup below can link
                     // to it.
                     Guid idSqlTableName = tempField.ID;
                     table3.field.Add(tempField);
 
                     interID++;
-                    tempField = new Schema.Field.Item("SqlColumnName", "SQL Column Name", "nvarchar", Field.CalDataType.text, Field.SqlDataType.text, 150, interID);
-                    tempField.lookup.category = Field.ItemLookupCategory.join;
-                    tempField.lookup.mode = Field.ItemLookupMode.LinkedOveride;
+                    tempField = new Schema.Field.Item("SqlColumnName", "SQL Column Name", "nvarchar", Field.CalDataType.String, Field.SqlDataType.Text, 150, interID);
+                    tempField.lookup.category = Field.ItemLookupCategory.Lookup;
+                    tempField.lookup.mode = Field.ItemLookupMode.None;
                     // The column name lookup is a join keyed on the column name plus the table
                     // name, so a column is looked up within its own table.
                     tempField.lookup.linkList = new Schema.Field.ItemLookupLinkList();
@@ -304,28 +305,28 @@ namespace galrarix.Windows.Studio
                     table3.field.Add(tempField);
 
                     interID++;
-                    tempField = new Schema.Field.Item("SqlColumnOrdinal", "SQL Column Ordinal", "tinyint", Field.CalDataType.count, Field.SqlDataType.integer, 0, interID);
+                    tempField = new Schema.Field.Item("SqlColumnOrdinal", "SQL Column Ordinal", "tinyint", Field.CalDataType.Integer, Field.SqlDataType.Integer, 0, interID);
                     table3.field.Add(tempField);
 
                     interID++;
-                    tempField = new Schema.Field.Item("SqlDataType", "SQL Data Type", "nvarchar", Field.CalDataType.text, Field.SqlDataType.text, 50, interID);
+                    tempField = new Schema.Field.Item("SqlDataType", "SQL Data Type", "nvarchar", Field.CalDataType.String, Field.SqlDataType.Text, 50, interID);
                     table3.field.Add(tempField);
 
                     interID++;
-                    tempField = new Schema.Field.Item("TableApiJsonPath", "Table JSON Path", "nvarchar", Field.CalDataType.text, Field.SqlDataType.text, 500, interID);
+                    tempField = new Schema.Field.Item("TableApiJsonPath", "Table JSON Path", "nvarchar", Field.CalDataType.String, Field.SqlDataType.Text, 500, interID);
                     table3.field.Add(tempField);
 
                     interID++;
-                    tempField = new Schema.Field.Item("ColumnApiJsonPath", "Column JSON Path", "nvarchar", Field.CalDataType.text, Field.SqlDataType.text, 500, interID);
+                    tempField = new Schema.Field.Item("ColumnApiJsonPath", "Column JSON Path", "nvarchar", Field.CalDataType.String, Field.SqlDataType.Text, 500, interID);
                     table3.field.Add(tempField);
 
                     interID++;
-                    tempField = new Schema.Field.Item("ColumnIsUnique", "Column Is Unique", "tinyint", Field.CalDataType.text, Field.SqlDataType.integer, 0, interID);
-                    tempField.behaviour.filter.validationMethod = Field.FilterValidationMethod.JsonBoolean;
+                    tempField = new Schema.Field.Item("ColumnIsUnique", "Column Is Unique", "tinyint", Field.CalDataType.String, Field.SqlDataType.Integer, 0, interID);
+                    tempField.behaviour.filter.validationMethod = Field.FilterValidationMethod.BooleanYesNo;
                     table3.field.Add(tempField);
 
                     interID++;
-                    tempField = new Schema.Field.Item("ColumnMeta", "Column Meta", "nvarchar", Field.CalDataType.text, Field.SqlDataType.text, 0, interID);
+                    tempField = new Schema.Field.Item("ColumnMeta", "Column Meta", "nvarchar", Field.CalDataType.String, Field.SqlDataType.Text, 0, interID);
                     table3.field.Add(tempField);
 
 
@@ -360,7 +361,7 @@ namespace galrarix.Windows.Studio
                 }
                 else
                 {
-                    Schema.Table.Item table2 = new Schema.Table.Item(strText, "System - Table Metadata", Schema.Table.Category.joinSql, _productItem.table);
+                    Schema.Table.Item table2 = new Schema.Table.Item(strText, "System - Table Metadata", Schema.Table.Category.Table, _productItem.table);
                     tempTable2 = table2;
 
                     table2.comment += "<SQL.Sync.Schema><SQL.Sync.ExtProp><SQL.Sync.Order[000110]>";
@@ -382,43 +383,43 @@ namespace galrarix.Windows.Studio
                     table2.sql.orginal.name += System.IO.File.ReadAllText(fileScriptInstanceInsert).Replace("{TableName}", strText).Replace("{Schema}", schemaDefault);
 
                     interID++;
-                    tempField = new Schema.Field.Item("SqlSchema", "SQL Schema", "nvarchar", Field.CalDataType.text, Field.SqlDataType.text, 100, interID);
+                    tempField = new Schema.Field.Item("SqlSchema", "SQL Schema", "nvarchar", Field.CalDataType.String, Field.SqlDataType.Text, 100, interID);
                     table2.field.Add(tempField);
 
                     interID++;
-                    tempField = new Schema.Field.Item("SqlTableName", "SQL Table Name", "nvarchar", Field.CalDataType.text, Field.SqlDataType.text, 150, interID);
+                    tempField = new Schema.Field.Item("SqlTableName", "SQL Table Name", "nvarchar", Field.CalDataType.String, Field.SqlDataType.Text, 150, interID);
                     table2.field.Add(tempField);
 
                     interID++;
-                    tempField = new Schema.Field.Item("TableCode", "Code", "nvarchar", Field.CalDataType.text, Field.SqlDataType.text, 100, interID);
+                    tempField = new Schema.Field.Item("TableCode", "Code", "nvarchar", Field.CalDataType.String, Field.SqlDataType.Text, 100, interID);
                     table2.field.Add(tempField);
 
                     interID++;
-                    tempField = new Schema.Field.Item("TableDescr", "Description", "nvarchar", Field.CalDataType.text, Field.SqlDataType.text, 200, interID);
+                    tempField = new Schema.Field.Item("TableDescr", "Description", "nvarchar", Field.CalDataType.String, Field.SqlDataType.Text, 200, interID);
                     table2.field.Add(tempField);
 
                     interID++;
-                    tempField = new Schema.Field.Item("TableModule", "Module", "nvarchar", Field.CalDataType.text, Field.SqlDataType.text, 200, interID);
+                    tempField = new Schema.Field.Item("TableModule", "Module", "nvarchar", Field.CalDataType.String, Field.SqlDataType.Text, 200, interID);
                     table2.field.Add(tempField);
 
                     interID++;
-                    tempField = new Schema.Field.Item("TableVersion", "Version", "nvarchar", Field.CalDataType.text, Field.SqlDataType.text, 50, interID);
+                    tempField = new Schema.Field.Item("TableVersion", "Version", "nvarchar", Field.CalDataType.String, Field.SqlDataType.Text, 50, interID);
                     table2.field.Add(tempField);
 
                     interID++;
-                    tempField = new Schema.Field.Item("TableID", "ID", "uniqueidentifier", Field.CalDataType.tableRow, Field.SqlDataType.custom, 0, interID);
+                    tempField = new Schema.Field.Item("TableID", "ID", "uniqueidentifier", Field.CalDataType.GUID, Field.SqlDataType.GUID, 0, interID);
                     table2.field.Add(tempField);
 
                     interID++;
-                    tempField = new Schema.Field.Item("TableRootID", "Root ID", "uniqueidentifier", Field.CalDataType.tableRow, Field.SqlDataType.custom, 0, interID);
+                    tempField = new Schema.Field.Item("TableRootID", "Root ID", "uniqueidentifier", Field.CalDataType.GUID, Field.SqlDataType.GUID, 0, interID);
                     table2.field.Add(tempField);
 
                     interID++;
-                    tempField = new Schema.Field.Item("TableParentID", "Parent ID", "uniqueidentifier", Field.CalDataType.tableRow, Field.SqlDataType.custom, 0, interID);
+                    tempField = new Schema.Field.Item("TableParentID", "Parent ID", "uniqueidentifier", Field.CalDataType.GUID, Field.SqlDataType.GUID, 0, interID);
                     table2.field.Add(tempField);
 
                     interID++;
-                    tempField = new Schema.Field.Item("TableLevel", "Level", "tinyint", Field.CalDataType.count, Field.SqlDataType.integer, 0, interID);
+                    tempField = new Schema.Field.Item("TableLevel", "Level", "tinyint", Field.CalDataType.Integer, Field.SqlDataType.Integer, 0, interID);
                     table2.field.Add(tempField);
 
                     interID++;
@@ -426,7 +427,7 @@ namespace galrarix.Windows.Studio
                     // and table name. It is not writable.
                     tempField = new Schema.Field.Item();
                     tempField.sql.orginal.ordinal = interID;
-                    tempField.category = Field.Category.joinSql;
+                    tempField.category = Field.Category.Field;
                     tempField.behaviour.allowWriteBack = false;
                     tempField.description.xntext = "{_Join.Table.Description}";
 
@@ -441,7 +442,7 @@ namespace galrarix.Windows.Studio
                     table2.field.Add(tempField);
 
                     interID++;
-                    tempField = new Schema.Field.Item("InstanceID", "Instance ID", "int", Field.CalDataType.count, Field.SqlDataType.integer, 0, interID);
+                    tempField = new Schema.Field.Item("InstanceID", "Instance ID", "int", Field.CalDataType.Integer, Field.SqlDataType.Integer, 0, interID);
                     table2.field.Add(tempField);
 
                     interID++;
@@ -449,7 +450,7 @@ namespace galrarix.Windows.Studio
                     // column join it allows writeback.
                     tempField = new Schema.Field.Item();
                     tempField.sql.orginal.ordinal = interID;
-                    tempField.category = Field.Category.joinSql;
+                    tempField.category = Field.Category.Field;
                     tempField.behaviour.allowWriteBack = true;
                     tempField.description.xntext = "{_Join.Table.Description}";
                     tempString234 = "LEFT OUTER JOIN {_Join.Table.SQL.Name} {_Join.Alias} ON {_Join.Alias}.[Row_ID] = {_Table.Alias}.[InstanceID]" + "\r\n";
@@ -461,60 +462,60 @@ namespace galrarix.Windows.Studio
                     table2.field.Add(tempField);
 
                     interID++;
-                    tempField = new Schema.Field.Item("TableSyncActive", "Sync Active", "tinyint", Field.CalDataType.text, Field.SqlDataType.integer, 0, interID);
-                    tempField.behaviour.filter.validationMethod = Field.FilterValidationMethod.JsonBoolean;
+                    tempField = new Schema.Field.Item("TableSyncActive", "Sync Active", "tinyint", Field.CalDataType.String, Field.SqlDataType.Integer, 0, interID);
+                    tempField.behaviour.filter.validationMethod = Field.FilterValidationMethod.BooleanYesNo;
                     table2.field.Add(tempField);
 
                     interID++;
-                    tempField = new Schema.Field.Item("TableMeta", "Meta", "nvarchar", Field.CalDataType.text, Field.SqlDataType.text, 0, interID);
+                    tempField = new Schema.Field.Item("TableMeta", "Meta", "nvarchar", Field.CalDataType.String, Field.SqlDataType.Text, 0, interID);
                     table2.field.Add(tempField);
 
                     interID++;
-                    tempField = new Schema.Field.Item("ApiUrl", "API URL", "nvarchar", Field.CalDataType.text, Field.SqlDataType.text, 4000, interID);
+                    tempField = new Schema.Field.Item("ApiUrl", "API URL", "nvarchar", Field.CalDataType.String, Field.SqlDataType.Text, 4000, interID);
                     table2.field.Add(tempField);
 
                     interID++;
-                    tempField = new Schema.Field.Item("ApiPaging", "API Page Size", "int", Field.CalDataType.count, Field.SqlDataType.integer, 0, interID);
+                    tempField = new Schema.Field.Item("ApiPaging", "API Page Size", "int", Field.CalDataType.Integer, Field.SqlDataType.Integer, 0, interID);
                     table2.field.Add(tempField);
 
                     interID++;
-                    tempField = new Schema.Field.Item("ApiSyncFilters", "API Sync Filters", "nvarchar", Field.CalDataType.text, Field.SqlDataType.text, 0, interID);
+                    tempField = new Schema.Field.Item("ApiSyncFilters", "API Sync Filters", "nvarchar", Field.CalDataType.String, Field.SqlDataType.Text, 0, interID);
                     table2.field.Add(tempField);
 
                     interID++;
-                    tempField = new Schema.Field.Item("ApiPathLevel", "API Path Level", "tinyint", Field.CalDataType.count, Field.SqlDataType.integer, 0, interID);
+                    tempField = new Schema.Field.Item("ApiPathLevel", "API Path Level", "tinyint", Field.CalDataType.Integer, Field.SqlDataType.Integer, 0, interID);
                     table2.field.Add(tempField);
 
                     interID++;
-                    tempField = new Schema.Field.Item("ApiMethod", "API Method", "nvarchar", Field.CalDataType.text, Field.SqlDataType.text, 50, interID);
+                    tempField = new Schema.Field.Item("ApiMethod", "API Method", "nvarchar", Field.CalDataType.String, Field.SqlDataType.Text, 50, interID);
                     table2.field.Add(tempField);
 
                     interID++;
-                    tempField = new Schema.Field.Item("ApiJsonPath", "API JSON Path", "nvarchar", Field.CalDataType.text, Field.SqlDataType.text, 2000, interID);
+                    tempField = new Schema.Field.Item("ApiJsonPath", "API JSON Path", "nvarchar", Field.CalDataType.String, Field.SqlDataType.Text, 2000, interID);
                     table2.field.Add(tempField);
 
                     interID++;
-                    tempField = new Schema.Field.Item("ApiUniqueFields", "API Unique Fields", "nvarchar", Field.CalDataType.text, Field.SqlDataType.text, 200, interID);
+                    tempField = new Schema.Field.Item("ApiUniqueFields", "API Unique Fields", "nvarchar", Field.CalDataType.String, Field.SqlDataType.Text, 200, interID);
                     table2.field.Add(tempField);
 
                     interID++;
-                    tempField = new Schema.Field.Item("ApiSyncMode", "API Sync Mode", "nvarchar", Field.CalDataType.text, Field.SqlDataType.text, 50, interID);
+                    tempField = new Schema.Field.Item("ApiSyncMode", "API Sync Mode", "nvarchar", Field.CalDataType.String, Field.SqlDataType.Text, 50, interID);
                     table2.field.Add(tempField);
 
                     interID++;
-                    tempField = new Schema.Field.Item("ApiSyncDeltaField", "API Sync Delta Field", "nvarchar", Field.CalDataType.text, Field.SqlDataType.text, 200, interID);
+                    tempField = new Schema.Field.Item("ApiSyncDeltaField", "API Sync Delta Field", "nvarchar", Field.CalDataType.String, Field.SqlDataType.Text, 200, interID);
                     table2.field.Add(tempField);
 
                     interID++;
-                    tempField = new Schema.Field.Item("ApiSyncDeltaOffset", "API Sync Delta Offset", "nvarchar", Field.CalDataType.text, Field.SqlDataType.text, 200, interID);
+                    tempField = new Schema.Field.Item("ApiSyncDeltaOffset", "API Sync Delta Offset", "nvarchar", Field.CalDataType.String, Field.SqlDataType.Text, 200, interID);
                     table2.field.Add(tempField);
 
                     interID++;
-                    tempField = new Schema.Field.Item("ApiSyncPreserveField", "API Sync Disable Field", "nvarchar", Field.CalDataType.text, Field.SqlDataType.text, 200, interID);
+                    tempField = new Schema.Field.Item("ApiSyncPreserveField", "API Sync Disable Field", "nvarchar", Field.CalDataType.String, Field.SqlDataType.Text, 200, interID);
                     table2.field.Add(tempField);
 
                     interID++;
-                    tempField = new Schema.Field.Item("ApiSyncPreserveData", "API Sync Disable Data", "nvarchar", Field.CalDataType.text, Field.SqlDataType.text, 0, interID);
+                    tempField = new Schema.Field.Item("ApiSyncPreserveData", "API Sync Disable Data", "nvarchar", Field.CalDataType.String, Field.SqlDataType.Text, 0, interID);
                     table2.field.Add(tempField);
 
 
@@ -534,7 +535,7 @@ namespace galrarix.Windows.Studio
             {
                 short interID = 0;
 
-                Schema.Table.Item table4 = new Schema.Table.Item(strText, "System - Table Settings", Schema.Table.Category.joinSql, _productItem.table);
+                Schema.Table.Item table4 = new Schema.Table.Item(strText, "System - Table Settings", Schema.Table.Category.Table, _productItem.table);
 
                 table4.behaviour.allowWriteBack = true;
                 table4.behaviour.suppressCondition = "{?Filter.Mode}=\"Writeback\"";
@@ -574,30 +575,30 @@ namespace galrarix.Windows.Studio
                 }
 
                 interID++;
-                tempField = new Schema.Field.Item("TableModule", "Module", "nvarchar", Field.CalDataType.text, Field.SqlDataType.text, 200, interID);
+                tempField = new Schema.Field.Item("TableModule", "Module", "nvarchar", Field.CalDataType.String, Field.SqlDataType.Text, 200, interID);
                 // The identifying columns are read-only in writeback and serve only as filter
                 // prompts and dropdowns.
                 tempField.comment += "<WritebackReadOnly><WritebackFilterPrompt><WritebackFilterDropdown>";
                 table4.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item("SqlTableName", "SQL Table Name", "nvarchar", Field.CalDataType.text, Field.SqlDataType.text, 150, interID);
+                tempField = new Schema.Field.Item("SqlTableName", "SQL Table Name", "nvarchar", Field.CalDataType.String, Field.SqlDataType.Text, 150, interID);
                 tempField.comment += "<WritebackReadOnly><WritebackFilterPrompt><WritebackFilterDropdown><WritebackColWidth:350/>";
                 table4.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item("TableCode", "Code", "nvarchar", Field.CalDataType.text, Field.SqlDataType.text, 200, interID);
+                tempField = new Schema.Field.Item("TableCode", "Code", "nvarchar", Field.CalDataType.String, Field.SqlDataType.Text, 200, interID);
                 tempField.behaviour.suppressCondition = "{?Filter.Mode}=\"Writeback\"";
                 tempField.comment += "<WritebackReadOnly><WritebackFilterPrompt><WritebackFilterDropdown>";
                 table4.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item("TableDescr", "Description", "nvarchar", Field.CalDataType.text, Field.SqlDataType.text, 200, interID);
+                tempField = new Schema.Field.Item("TableDescr", "Description", "nvarchar", Field.CalDataType.String, Field.SqlDataType.Text, 200, interID);
                 tempField.comment += "<WritebackReadOnly><WritebackFilterPrompt><WritebackFilterDropdown>";
                 table4.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item("TableLevel", "Level", "tinyint", Field.CalDataType.count, Field.SqlDataType.integer, 0, interID);
+                tempField = new Schema.Field.Item("TableLevel", "Level", "tinyint", Field.CalDataType.Integer, Field.SqlDataType.Integer, 0, interID);
                 tempField.comment += "<WritebackReadOnly><WritebackFilterPrompt><WritebackFilterDropdown>";
                 table4.field.Add(tempField);
 
@@ -605,7 +606,7 @@ namespace galrarix.Windows.Studio
                 interID++;
                 // The label is "Instance" in writeback and "Instance ID" otherwise, because the
                 // ##IF adds " ID" only outside writeback.
-                tempField = new Schema.Field.Item("InstanceID", "Instance" + "##IF( {?Filter.Mode}<>\"Writeback\" ) ID##ENDIF", "int", Field.CalDataType.count, Field.SqlDataType.integer, 0, interID);
+                tempField = new Schema.Field.Item("InstanceID", "Instance" + "##IF( {?Filter.Mode}<>\"Writeback\" ) ID##ENDIF", "int", Field.CalDataType.Integer, Field.SqlDataType.Integer, 0, interID);
                 // The raw InstanceID is suppressed outside writeback mode.
                 tempField.behaviour.suppressCondition = "{?Filter.Mode}<>\"Writeback\"";
                 tempField.comment += "<WritebackReadOnly><WritebackFilterPrompt><WritebackFilterDropdown><WritebackUseThisDescription>";
@@ -615,7 +616,7 @@ namespace galrarix.Windows.Studio
                 interID++;
                 tempField = new Schema.Field.Item();
                 tempField.sql.orginal.ordinal = interID;
-                tempField.category = Field.Category.joinSql;
+                tempField.category = Field.Category.Field;
                 tempField.behaviour.allowWriteBack = true;
                 tempField.description.xntext = "{_Join.Table.Description}";
                 var tempString235 = "LEFT OUTER JOIN {_Join.Table.SQL.Name} {_Join.Alias} ON {_Join.Alias}.[Row_ID] = {_Table.Alias}.[InstanceID]" + "\r\n";
@@ -630,17 +631,17 @@ namespace galrarix.Windows.Studio
 
 
                 interID++;
-                tempField = new Schema.Field.Item("TableSyncActive", "Sync Active", "tinyint", Field.CalDataType.text, Field.SqlDataType.integer, 0, interID);
-                tempField.behaviour.filter.validationMethod = Field.FilterValidationMethod.JsonBoolean;
+                tempField = new Schema.Field.Item("TableSyncActive", "Sync Active", "tinyint", Field.CalDataType.String, Field.SqlDataType.Integer, 0, interID);
+                tempField.behaviour.filter.validationMethod = Field.FilterValidationMethod.BooleanYesNo;
                 tempField.comment += "<WritebackFilterPrompt><WritebackFilterDropdown>";
                 table4.field.Add(tempField);
 
 
                 interID++;
-                tempField = new Schema.Field.Item("ApiSyncMode", "Sync Mode", "nvarchar", Field.CalDataType.text, Field.SqlDataType.text, 100, interID);
+                tempField = new Schema.Field.Item("ApiSyncMode", "Sync Mode", "nvarchar", Field.CalDataType.String, Field.SqlDataType.Text, 100, interID);
                 tempField.comment += "<WritebackFilterPrompt><WritebackFilterDropdown>";
                 tempField.behaviour.filter.defaultValue1 = "##IF({?Filter.Mode}=\"Writeback\")FULL##ENDIF";
-                tempField.behaviour.filter.validationMethod = Field.FilterValidationMethod.JsonJoin;
+                tempField.behaviour.filter.validationMethod = Field.FilterValidationMethod.ValueList;
                 // The sync mode list offers FULL and DELTA. An <ALL> entry appears only outside
                 // writeback, so a written row always gets a concrete mode, FULL by default.
                 tempField.behaviour.filter.validationBuffer = "\r\n##IF({?Filter.Mode}<>'Writeback')\r\n<item>\r\n  <code><ALL></code>\r\n  <description>All</description>\r\n</item>\r\n##ENDIF\r\n<item>\r\n  <code>FULL</code>\r\n  <description>Full</description>\r\n  <where>{_Field.SQL.Name}='FULL'</where>\r\n  <value>FULL</value>\r\n</item>\r\n<item>\r\n  <code>DELTA</code>\r\n  <description>Delta</description>\r\n  <where>{_Field.SQL.Name}='DELTA'</where>\r\n  <value>DELTA</value>\r\n</item>\r\n";
@@ -648,7 +649,7 @@ namespace galrarix.Windows.Studio
 
 
                 interID++;
-                tempField = new Schema.Field.Item("ApiSyncDeltaField", "Sync Delta Field", "nvarchar", Field.CalDataType.text, Field.SqlDataType.text, 200, interID);
+                tempField = new Schema.Field.Item("ApiSyncDeltaField", "Sync Delta Field", "nvarchar", Field.CalDataType.String, Field.SqlDataType.Text, 200, interID);
                 tempField.comment = "<FilterAllowBlank><WritebackUseThisDescription>";
                 // Blank is allowed here because a full sync needs no delta field.
                 tempField.sql.isNullable = true;
@@ -662,7 +663,7 @@ namespace galrarix.Windows.Studio
                     tempField.lookup.linkID = tempTable.ID;
                     // Values are looked up on the column table's SqlColumnName.
                     tempField.lookup.link2ID = tempField22.ID;
-                    tempField.lookup.category = Field.ItemLookupCategory.similar;
+                    tempField.lookup.category = Field.ItemLookupCategory.Lookup;
                     tempField.lookup.linkList = new Schema.Field.ItemLookupLinkList();
                     // The first link item is empty. The second ties the lookup to SqlTableName, so
                     // candidate columns come only from the row's own table.
@@ -680,7 +681,7 @@ namespace galrarix.Windows.Studio
                     tempField = new Schema.Field.Item();
                     tempField.code = "Delta";
                     tempField.sql.orginal.ordinal = interID;
-                    tempField.category = Field.Category.joinSql;
+                    tempField.category = Field.Category.Field;
                     tempField.behaviour.allowWriteBack = true;
                     tempField.description.xntext = "{_Join.Table.Description}";
                     // The join matches on table name and on the column named in ApiSyncDeltaField,
@@ -692,7 +693,7 @@ namespace galrarix.Windows.Studio
                 }
 
                 interID++;
-                tempField = new Schema.Field.Item("ApiSyncDeltaOffset", "Sync Delta Offset", "nvarchar", Field.CalDataType.text, Field.SqlDataType.text, 100, interID);
+                tempField = new Schema.Field.Item("ApiSyncDeltaOffset", "Sync Delta Offset", "nvarchar", Field.CalDataType.String, Field.SqlDataType.Text, 100, interID);
                 table4.field.Add(tempField);
 
 
@@ -700,7 +701,7 @@ namespace galrarix.Windows.Studio
 
 
                 interID++;
-                tempField = new Schema.Field.Item("ApiSyncPreserveField", "Sync Disable Field", "nvarchar", Field.CalDataType.text, Field.SqlDataType.text, 200, interID);
+                tempField = new Schema.Field.Item("ApiSyncPreserveField", "Sync Disable Field", "nvarchar", Field.CalDataType.String, Field.SqlDataType.Text, 200, interID);
                 tempField.comment = "<FilterAllowBlank><WritebackUseThisDescription>";
                 tempField.sql.isNullable = true;
                 // This needs the same conditions as the delta lookup. tempField22 and tempField222
@@ -709,7 +710,7 @@ namespace galrarix.Windows.Studio
                 {
                     tempField.lookup.linkID = tempTable.ID;
                     tempField.lookup.link2ID = tempField22.ID;
-                    tempField.lookup.category = Field.ItemLookupCategory.similar;
+                    tempField.lookup.category = Field.ItemLookupCategory.Lookup;
                     tempField.lookup.linkList = new Schema.Field.ItemLookupLinkList();
                     tempField.lookup.linkList.Add(new Schema.Field.ItemLookupLinkItem());
                     tempField.lookup.linkList.Add(new Schema.Field.ItemLookupLinkItem(tempField222.ID));
@@ -724,7 +725,7 @@ namespace galrarix.Windows.Studio
 
                     tempField.code = "Preserve";
                     tempField.sql.orginal.ordinal = interID;
-                    tempField.category = Field.Category.joinSql;
+                    tempField.category = Field.Category.Field;
                     tempField.behaviour.allowWriteBack = true;
                     tempField.description.xntext = "{_Join.Table.Description}";
                     // This joins the column metadata of the column named in ApiSyncPreserveField,
@@ -735,7 +736,7 @@ namespace galrarix.Windows.Studio
                     table4.field.Add(tempField);
                 }
                 interID++;
-                tempField = new Schema.Field.Item("ApiSyncPreserveData", "Sync Disable Data", "nvarchar", Field.CalDataType.text, Field.SqlDataType.text, 4000, interID);
+                tempField = new Schema.Field.Item("ApiSyncPreserveData", "Sync Disable Data", "nvarchar", Field.CalDataType.String, Field.SqlDataType.Text, 4000, interID);
                 tempField.comment += "<WritebackSingleLine>";
                 table4.field.Add(tempField);
 
@@ -754,7 +755,7 @@ namespace galrarix.Windows.Studio
             {
                 short interID = 0;
 
-                Schema.Table.Item table5 = new Schema.Table.Item(strText, "System - Sync Instances Lookup", Schema.Table.Category.joinSql, _productItem.table);
+                Schema.Table.Item table5 = new Schema.Table.Item(strText, "System - Sync Instances Lookup", Schema.Table.Category.Table, _productItem.table);
                 tempTable5 = table5;
 
                 // The lookup is a derived SQL table: a <DEFAULT> row, then every active instance.
@@ -779,7 +780,7 @@ namespace galrarix.Windows.Studio
                 }
 
                 interID++;
-                Schema.Field.Item tempField3 = new Schema.Field.Item(Field.Category.standard, "Code", "Code", "[Code]", Field.CalDataType.text, Field.SqlDataType.text, interID);
+                Schema.Field.Item tempField3 = new Schema.Field.Item(Field.Category.Field, "Code", "Code", "[Code]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 // The lookup code is 20 characters long while the instances table allows 50.
                 tempField3.sql.length = 20;
                 tempField3.sql.isNullable = false;
@@ -788,7 +789,7 @@ namespace galrarix.Windows.Studio
                 table5.field.Add(tempField3);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "Description", "Description", "[Description]", Field.CalDataType.text, Field.SqlDataType.text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "Description", "Description", "[Description]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.sql.length = 1000;
                 tempField.sql.isNullable = false;
                 tempField.sql.orginal.name = "Description";
@@ -797,7 +798,7 @@ namespace galrarix.Windows.Studio
 
                 // The lookup is set after both fields are added so it can reference the
                 // Description field's ID. The join is keyed on Code and Description.
-                tempField3.lookup.category = Field.ItemLookupCategory.join;
+                tempField3.lookup.category = Field.ItemLookupCategory.Lookup;
                 tempField3.lookup.linkList = new Schema.Field.ItemLookupLinkList();
                 tempField3.lookup.linkList.Add(new Schema.Field.ItemLookupLinkItem(tempField3.ID));
                 tempField3.lookup.linkList.Add(new Schema.Field.ItemLookupLinkItem(tempField.ID));
@@ -814,12 +815,12 @@ namespace galrarix.Windows.Studio
                     // hidden. A visible first field is kept as it is.
                     if (_productItem.table.globalTable.field.items.Count == 0 || (_productItem.table.globalTable.field.items[0].visible == false))
                     {
-                        tempField = new Schema.Field.Item(Field.Category.standard, "Instance", "Instance", "[Instance]", Field.CalDataType.text, Field.SqlDataType.text, 0);
+                        tempField = new Schema.Field.Item(Field.Category.Field, "Instance", "Instance", "[Instance]", Field.CalDataType.String, Field.SqlDataType.Text, 0);
                         // The field has an empty SQL name, so it is a filter value only, not a
                         // column.
                         tempField.sql.name = "";
-                        tempField.behaviour.filter.restrict = Field.FilterRestrictions.NoRestrictions;
-                        tempField.behaviour.filter.validationMethod = Field.FilterValidationMethod.List;
+                        tempField.behaviour.filter.restrict = Field.FilterRestrictions.None;
+                        tempField.behaviour.filter.validationMethod = Field.FilterValidationMethod.ValueList;
                         // Valid values come from the InstanceValidList startup variable. The
                         // default is <DEFAULT>, which the logon InstanceDefault script maps to an
                         // instance.
@@ -828,7 +829,7 @@ namespace galrarix.Windows.Studio
 
 
 
-                        tempField.lookup.category = Field.ItemLookupCategory.similar;
+                        tempField.lookup.category = Field.ItemLookupCategory.Lookup;
                         tempField.lookup.linkID = tempTable5.ID;
                         // FindItemByCode("Code") finds the Code field added above, so ID is
                         // available.
@@ -878,7 +879,7 @@ namespace galrarix.Windows.Studio
             {
                 short interID = 0;
 
-                Schema.Table.Item table6 = new Schema.Table.Item(strText, "System - Sync Batch", Schema.Table.Category.standard, _productItem.table);
+                Schema.Table.Item table6 = new Schema.Table.Item(strText, "System - Sync Batch", Schema.Table.Category.Table, _productItem.table);
                 tempTable6 = table6;
 
                 table6.comment += "<SQL.Sync.Schema><SQL.Sync.ExtProp>";
@@ -892,7 +893,7 @@ namespace galrarix.Windows.Studio
                 }
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "Row_ID", "ID", "[Row_ID]", Field.CalDataType.count, Field.SqlDataType.integer, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "Row_ID", "ID", "[Row_ID]", Field.CalDataType.Integer, Field.SqlDataType.Integer, interID);
                 tempField.sql.isIdentity = true;
                 tempField.sql.isUnique = true;
                 tempField.sql.orginal.name = "Row_ID";
@@ -900,7 +901,7 @@ namespace galrarix.Windows.Studio
                 table6.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "BatchID", "Batch ID", "[BatchID]", Field.CalDataType.tableRow, Field.SqlDataType.custom, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "BatchID", "Batch ID", "[BatchID]", Field.CalDataType.GUID, Field.SqlDataType.GUID, interID);
                 // BatchID is unique per batch row. The JSON and log tables join back to it.
                 tempField.sql.isUnique = true;
                 tempField.sql.orginal.name = "BatchID";
@@ -908,7 +909,7 @@ namespace galrarix.Windows.Studio
                 table6.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "InstanceID", "Instance ID", "[InstanceID]", Field.CalDataType.count, Field.SqlDataType.integer, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "InstanceID", "Instance ID", "[InstanceID]", Field.CalDataType.Integer, Field.SqlDataType.Integer, interID);
                 tempField.sql.orginal.name = "InstanceID";
                 tempField.sql.orginal.dataType = "int";
                 table6.field.Add(tempField);
@@ -916,7 +917,7 @@ namespace galrarix.Windows.Studio
                 interID++;
                 tempField = new Schema.Field.Item();
                 tempField.sql.orginal.ordinal = interID;
-                tempField.category = Field.Category.joinSql;
+                tempField.category = Field.Category.Field;
                 tempField.behaviour.allowWriteBack = false;
                 tempField.description.xntext = "{_Join.Table.Description}";
                 var tempString238 = "LEFT OUTER JOIN {_Join.Table.SQL.Name} {_Join.Alias} ON {_Join.Alias}.[Row_ID] = {_Table.Alias}.[InstanceID]" + "\r\n";
@@ -928,35 +929,35 @@ namespace galrarix.Windows.Studio
                 table6.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "StartDateTime", "Start Time", "[StartDateTime]", Field.CalDataType.timeStamp, Field.SqlDataType.timeStamp, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "StartDateTime", "Start Time", "[StartDateTime]", Field.CalDataType.DateTime, Field.SqlDataType.DateTime, interID);
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "StartDateTime";
                 tempField.sql.orginal.dataType = "datetime";
                 table6.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "ActiveDateTime", "Last Active", "[ActiveDateTime]", Field.CalDataType.timeStamp, Field.SqlDataType.timeStamp, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "ActiveDateTime", "Last Active", "[ActiveDateTime]", Field.CalDataType.DateTime, Field.SqlDataType.DateTime, interID);
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "ActiveDateTime";
                 tempField.sql.orginal.dataType = "datetime";
                 table6.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "EndDateTime", "End Time", "[EndDateTime]", Field.CalDataType.timeStamp, Field.SqlDataType.timeStamp, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "EndDateTime", "End Time", "[EndDateTime]", Field.CalDataType.DateTime, Field.SqlDataType.DateTime, interID);
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "EndDateTime";
                 tempField.sql.orginal.dataType = "datetime";
                 table6.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "TimeTakenSec", "Time Taken Sec", "[TimeTakenSec]", Field.CalDataType.count, Field.SqlDataType.integer, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "TimeTakenSec", "Time Taken Sec", "[TimeTakenSec]", Field.CalDataType.Integer, Field.SqlDataType.Integer, interID);
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "TimeTakenSec";
                 tempField.sql.orginal.dataType = "int";
                 table6.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "Status", "Status", "[Status]", Field.CalDataType.text, Field.SqlDataType.text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "Status", "Status", "[Status]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.sql.length = 20;
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "Status";
@@ -964,30 +965,30 @@ namespace galrarix.Windows.Studio
                 table6.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "ItemCount", "Item Count", "[ItemCount]", Field.CalDataType.count, Field.SqlDataType.integer, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "ItemCount", "Item Count", "[ItemCount]", Field.CalDataType.Integer, Field.SqlDataType.Integer, interID);
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "ItemCount";
                 tempField.sql.orginal.dataType = "int";
                 table6.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "ErrorCount", "Error Count", "[ErrorCount]", Field.CalDataType.count, Field.SqlDataType.integer, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "ErrorCount", "Error Count", "[ErrorCount]", Field.CalDataType.Integer, Field.SqlDataType.Integer, interID);
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "ErrorCount";
                 tempField.sql.orginal.dataType = "int";
                 table6.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item("Abort", "Abort", "tinyint", Field.CalDataType.text, Field.SqlDataType.integer, 0, interID);
+                tempField = new Schema.Field.Item("Abort", "Abort", "tinyint", Field.CalDataType.String, Field.SqlDataType.Integer, 0, interID);
                 tempField.sql.isNullable = true;
                 // Abort defaults to Y when filtered through writeback prompts.
                 tempField.behaviour.filter.defaultValue1 = "Y";
-                tempField.behaviour.filter.validationMethod = Field.FilterValidationMethod.JsonBoolean;
+                tempField.behaviour.filter.validationMethod = Field.FilterValidationMethod.BooleanYesNo;
                 tempField.comment += "<WritebackFilterPrompt><WritebackFilterDropdown>";
                 table6.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "Other", "Other", "[Other]", Field.CalDataType.text, Field.SqlDataType.text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "Other", "Other", "[Other]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.visible = false;
                 tempField.sql.isNullable = true;
                 tempField.sql.length = 0;
@@ -996,7 +997,7 @@ namespace galrarix.Windows.Studio
                 table6.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "Meta", "Meta", "[Meta]", Field.CalDataType.text, Field.SqlDataType.text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "Meta", "Meta", "[Meta]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.visible = false;
                 tempField.sql.isNullable = true;
                 tempField.sql.length = 0;
@@ -1016,7 +1017,7 @@ namespace galrarix.Windows.Studio
             if (!_productItem.table.FindCode(strText))
             {
                 short interID = 0;
-                Schema.Table.Item table7 = new Schema.Table.Item(strText, "System - Sync Load JSON", Schema.Table.Category.standard, _productItem.table);
+                Schema.Table.Item table7 = new Schema.Table.Item(strText, "System - Sync Load JSON", Schema.Table.Category.Table, _productItem.table);
 
                 table7.comment += "<SQL.Sync.Schema><SQL.Sync.ExtProp>";
 
@@ -1029,7 +1030,7 @@ namespace galrarix.Windows.Studio
                 }
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "Row_ID", "ID", "[Row_ID]", Field.CalDataType.count, Field.SqlDataType.integer, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "Row_ID", "ID", "[Row_ID]", Field.CalDataType.Integer, Field.SqlDataType.Integer, interID);
                 tempField.sql.isIdentity = true;
                 tempField.sql.isUnique = true;
                 tempField.sql.orginal.name = "Row_ID";
@@ -1037,7 +1038,7 @@ namespace galrarix.Windows.Studio
                 table7.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "BatchID", "Batch ID", "[BatchID]", Field.CalDataType.tableRow, Field.SqlDataType.custom, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "BatchID", "Batch ID", "[BatchID]", Field.CalDataType.GUID, Field.SqlDataType.GUID, interID);
                 tempField.sql.orginal.name = "BatchID";
                 tempField.sql.orginal.dataType = "uniqueidentifier";
                 // The tag adds a non-unique index over BatchID, Category and TableSqlName, the
@@ -1048,7 +1049,7 @@ namespace galrarix.Windows.Studio
                 interID++;
                 tempField = new Schema.Field.Item();
                 tempField.sql.orginal.ordinal = interID;
-                tempField.category = Field.Category.joinSql;
+                tempField.category = Field.Category.Field;
                 tempField.behaviour.allowWriteBack = false;
                 tempField.description.xntext = "{_Join.Table.Description}";
                 var tempString239 = "LEFT OUTER JOIN {_Join.Table.SQL.Name} {_Join.Alias} ON {_Join.Alias}.[BatchID] = {_Table.Alias}.[BatchID]" + "\r\n";
@@ -1062,13 +1063,13 @@ namespace galrarix.Windows.Studio
                 table7.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "DateTime", "Date Time", "[DateTime]", Field.CalDataType.timeStamp, Field.SqlDataType.timeStamp, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "DateTime", "Date Time", "[DateTime]", Field.CalDataType.DateTime, Field.SqlDataType.DateTime, interID);
                 tempField.sql.orginal.name = "DateTime";
                 tempField.sql.orginal.dataType = "datetime";
                 table7.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "TableSqlName", "Table SQL Name", "[TableSqlName]", Field.CalDataType.text, Field.SqlDataType.text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "TableSqlName", "Table SQL Name", "[TableSqlName]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.sql.length = 130;
                 tempField.sql.orginal.name = "TableSqlName";
                 tempField.sql.orginal.dataType = "nvarchar";
@@ -1077,7 +1078,7 @@ namespace galrarix.Windows.Studio
                 interID++;
                 tempField = new Schema.Field.Item();
                 tempField.sql.orginal.ordinal = interID;
-                tempField.category = Field.Category.joinSql;
+                tempField.category = Field.Category.Field;
                 tempField.behaviour.allowWriteBack = false;
                 tempField.description.xntext = "{_Join.Table.Description}";
                 var tempString240 = "LEFT OUTER JOIN {_Join.Table.SQL.Name} {_Join.Alias} ON {_Join.Alias}.[SqlTableName] = {_Table.Alias}.[TableSqlName]" + "\r\n";
@@ -1090,7 +1091,7 @@ namespace galrarix.Windows.Studio
                 table7.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "URL", "URL", "[URL]", Field.CalDataType.text, Field.SqlDataType.text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "URL", "URL", "[URL]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.sql.length = 4000;
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "URL";
@@ -1098,7 +1099,7 @@ namespace galrarix.Windows.Studio
                 table7.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "Category", "Category", "[Category]", Field.CalDataType.text, Field.SqlDataType.text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "Category", "Category", "[Category]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.sql.length = 20;
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "Category";
@@ -1106,7 +1107,7 @@ namespace galrarix.Windows.Studio
                 table7.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "SyncMode", "Sync Mode", "[SyncMode]", Field.CalDataType.text, Field.SqlDataType.text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "SyncMode", "Sync Mode", "[SyncMode]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.sql.length = 30;
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "SyncMode";
@@ -1114,7 +1115,7 @@ namespace galrarix.Windows.Studio
                 table7.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "Status", "Status", "[Status]", Field.CalDataType.text, Field.SqlDataType.text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "Status", "Status", "[Status]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.sql.length = 20;
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "Status";
@@ -1122,7 +1123,7 @@ namespace galrarix.Windows.Studio
                 table7.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "Response", "Response", "[Response]", Field.CalDataType.text, Field.SqlDataType.text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "Response", "Response", "[Response]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.sql.length = 0;
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "Response";
@@ -1130,7 +1131,7 @@ namespace galrarix.Windows.Studio
                 table7.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "Process", "Process", "[Process]", Field.CalDataType.text, Field.SqlDataType.text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "Process", "Process", "[Process]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.sql.length = 30;
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "Process";
@@ -1138,7 +1139,7 @@ namespace galrarix.Windows.Studio
                 table7.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "SyncFilters", "Sync Filters", "[SyncFilters]", Field.CalDataType.text, Field.SqlDataType.text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "SyncFilters", "Sync Filters", "[SyncFilters]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.sql.length = 0;
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "SyncFilters";
@@ -1146,7 +1147,7 @@ namespace galrarix.Windows.Studio
                 table7.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "SyncSql", "Sync SQL", "[SyncSQL]", Field.CalDataType.text, Field.SqlDataType.text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "SyncSql", "Sync SQL", "[SyncSQL]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.sql.length = 0;
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "SyncSql";
@@ -1154,7 +1155,7 @@ namespace galrarix.Windows.Studio
                 table7.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "SyncMeta", "Sync Meta", "[SyncMeta]", Field.CalDataType.text, Field.SqlDataType.text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "SyncMeta", "Sync Meta", "[SyncMeta]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.sql.length = 0;
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "SyncMeta";
@@ -1166,7 +1167,7 @@ namespace galrarix.Windows.Studio
                 string strTextRowHashName = "sysRowHash";
                 string strTextRowHashDescription = "System Row Hash";
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, strTextRowHashName, strTextRowHashDescription, "[" + strTextRowHashName + "]", Field.CalDataType.tableRow, Field.SqlDataType.custom, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, strTextRowHashName, strTextRowHashDescription, "[" + strTextRowHashName + "]", Field.CalDataType.GUID, Field.SqlDataType.GUID, interID);
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = strTextRowHashName;
                 tempField.sql.orginal.dataType = "uniqueidentifier";
@@ -1179,7 +1180,7 @@ namespace galrarix.Windows.Studio
                     var tempRowIDname = "sysRowID_" + i.ToString();
                     var tempRowIDdescription = "System Row ID " + i.ToString();
                     interID++;
-                    tempField = new Schema.Field.Item(Field.Category.standard, tempRowIDname, tempRowIDdescription, "[" + tempRowIDname + "]", Field.CalDataType.tableRow, Field.SqlDataType.custom, interID);
+                    tempField = new Schema.Field.Item(Field.Category.Field, tempRowIDname, tempRowIDdescription, "[" + tempRowIDname + "]", Field.CalDataType.GUID, Field.SqlDataType.GUID, interID);
                     tempField.sql.isNullable = true;
                     tempField.sql.orginal.name = tempRowIDname;
                     tempField.sql.orginal.dataType = "uniqueidentifier";
@@ -1190,7 +1191,7 @@ namespace galrarix.Windows.Studio
 
                 interID++;
                 // The field code "Data Key" contains a space, while its SQL name is [DataKey].
-                tempField = new Schema.Field.Item(Field.Category.standard, "Data Key", "Data Key", "[DataKey]", Field.CalDataType.text, Field.SqlDataType.text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "Data Key", "Data Key", "[DataKey]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.sql.length = 0;
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "Data";
@@ -1198,7 +1199,7 @@ namespace galrarix.Windows.Studio
                 table7.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "Data", "Data", "[Data]", Field.CalDataType.text, Field.SqlDataType.text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "Data", "Data", "[Data]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.sql.length = 0;
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "DataKey";
@@ -1220,7 +1221,7 @@ namespace galrarix.Windows.Studio
             {
                 short interID = 0;
 
-                Schema.Table.Item table8 = new Schema.Table.Item(strText, "System - Sync Load Log", Schema.Table.Category.standard, _productItem.table);
+                Schema.Table.Item table8 = new Schema.Table.Item(strText, "System - Sync Load Log", Schema.Table.Category.Table, _productItem.table);
 
                 table8.comment += "<SQL.Sync.Schema><SQL.Sync.ExtProp>";
 
@@ -1233,7 +1234,7 @@ namespace galrarix.Windows.Studio
                 }
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "Row_ID", "ID", "[Row_ID]", Field.CalDataType.count, Field.SqlDataType.integer, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "Row_ID", "ID", "[Row_ID]", Field.CalDataType.Integer, Field.SqlDataType.Integer, interID);
                 tempField.sql.isIdentity = true;
                 tempField.sql.isUnique = true;
                 tempField.sql.orginal.name = "Row_ID";
@@ -1241,7 +1242,7 @@ namespace galrarix.Windows.Studio
                 table8.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "BatchID", "Batch ID", "[BatchID]", Field.CalDataType.tableRow, Field.SqlDataType.custom, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "BatchID", "Batch ID", "[BatchID]", Field.CalDataType.GUID, Field.SqlDataType.GUID, interID);
                 // BatchID, TableSqlName and Category are each flagged unique.
                 tempField.sql.isUnique = true;
                 tempField.sql.orginal.name = "BatchID";
@@ -1251,7 +1252,7 @@ namespace galrarix.Windows.Studio
                 interID++;
                 tempField = new Schema.Field.Item();
                 tempField.sql.orginal.ordinal = interID;
-                tempField.category = Field.Category.joinSql;
+                tempField.category = Field.Category.Field;
                 tempField.behaviour.allowWriteBack = false;
                 tempField.description.xntext = "{_Join.Table.Description}";
                 var tempString241 = "LEFT OUTER JOIN {_Join.Table.SQL.Name} {_Join.Alias} ON {_Join.Alias}.[BatchID] = {_Table.Alias}.[BatchID]" + "\r\n";
@@ -1263,7 +1264,7 @@ namespace galrarix.Windows.Studio
                 table8.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "TableSqlName", "Table SQL Name", "[TableSqlName]", Field.CalDataType.text, Field.SqlDataType.text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "TableSqlName", "Table SQL Name", "[TableSqlName]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.sql.isUnique = true;
                 tempField.sql.length = 130;
                 tempField.sql.orginal.name = "TableSqlName";
@@ -1273,7 +1274,7 @@ namespace galrarix.Windows.Studio
                 interID++;
                 tempField = new Schema.Field.Item();
                 tempField.sql.orginal.ordinal = interID;
-                tempField.category = Field.Category.joinSql;
+                tempField.category = Field.Category.Field;
                 tempField.behaviour.allowWriteBack = false;
                 tempField.description.xntext = "{_Join.Table.Description}";
                 var tempString242 = "LEFT OUTER JOIN {_Join.Table.SQL.Name} {_Join.Alias} ON {_Join.Alias}.[SqlTableName] = {_Table.Alias}.[TableSqlName]" + "\r\n";
@@ -1285,7 +1286,7 @@ namespace galrarix.Windows.Studio
                 table8.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "Category", "Category", "[Category]", Field.CalDataType.text, Field.SqlDataType.text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "Category", "Category", "[Category]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.sql.isUnique = true;
                 tempField.sql.length = 50;
                 tempField.sql.orginal.name = "Category";
@@ -1293,21 +1294,21 @@ namespace galrarix.Windows.Studio
                 table8.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "LoadTimeStart", "Load Time Start", "[LoadTimeStart]", Field.CalDataType.timeStamp, Field.SqlDataType.timeStamp, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "LoadTimeStart", "Load Time Start", "[LoadTimeStart]", Field.CalDataType.DateTime, Field.SqlDataType.DateTime, interID);
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "LoadTimeStart";
                 tempField.sql.orginal.dataType = "datetime";
                 table8.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "LoadTimeEnd", "Load Time End", "[LoadTimeEnd]", Field.CalDataType.timeStamp, Field.SqlDataType.timeStamp, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "LoadTimeEnd", "Load Time End", "[LoadTimeEnd]", Field.CalDataType.DateTime, Field.SqlDataType.DateTime, interID);
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "LoadTimeEnd";
                 tempField.sql.orginal.dataType = "datetime";
                 table8.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "URL", "URL", "[URL]", Field.CalDataType.text, Field.SqlDataType.text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "URL", "URL", "[URL]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.sql.length = 4000;
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "URL";
@@ -1315,7 +1316,7 @@ namespace galrarix.Windows.Studio
                 table8.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "SyncMode", "Sync Mode", "[SyncMode]", Field.CalDataType.text, Field.SqlDataType.text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "SyncMode", "Sync Mode", "[SyncMode]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.sql.length = 30;
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "SyncMode";
@@ -1323,7 +1324,7 @@ namespace galrarix.Windows.Studio
                 table8.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "SyncDeltaField", "Sync Delta Field", "[SyncDeltaField]", Field.CalDataType.text, Field.SqlDataType.text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "SyncDeltaField", "Sync Delta Field", "[SyncDeltaField]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.sql.length = 150;
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "SyncDeltaField";
@@ -1331,7 +1332,7 @@ namespace galrarix.Windows.Studio
                 table8.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "SyncDeltaOffset", "Sync Delta Offset", "[SyncDeltaOffset]", Field.CalDataType.text, Field.SqlDataType.text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "SyncDeltaOffset", "Sync Delta Offset", "[SyncDeltaOffset]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.sql.length = 100;
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "SyncDeltaOffset";
@@ -1341,7 +1342,7 @@ namespace galrarix.Windows.Studio
                 table8.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "SyncScopeSql", "Sync Scope SQL", "[SyncScopeSql]", Field.CalDataType.text, Field.SqlDataType.text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "SyncScopeSql", "Sync Scope SQL", "[SyncScopeSql]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.sql.length = 0;
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "SyncScopeSql";
@@ -1350,7 +1351,7 @@ namespace galrarix.Windows.Studio
                 table8.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "Status", "Status", "[Status]", Field.CalDataType.text, Field.SqlDataType.text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "Status", "Status", "[Status]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.sql.length = 20;
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "Status";
@@ -1358,7 +1359,7 @@ namespace galrarix.Windows.Studio
                 table8.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "Response", "Response", "[Response]", Field.CalDataType.text, Field.SqlDataType.text, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "Response", "Response", "[Response]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.sql.length = 0;
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "Response";
@@ -1366,14 +1367,14 @@ namespace galrarix.Windows.Studio
                 table8.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "StatsStaged", "Stats Staged", "[StatsStaged]", Field.CalDataType.count, Field.SqlDataType.integer, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "StatsStaged", "Stats Staged", "[StatsStaged]", Field.CalDataType.Integer, Field.SqlDataType.Integer, interID);
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "StatsStaged";
                 tempField.sql.orginal.dataType = "int";
                 table8.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "StatsTarget", "Stats Target", "[StatsTarget]", Field.CalDataType.count, Field.SqlDataType.integer, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "StatsTarget", "Stats Target", "[StatsTarget]", Field.CalDataType.Integer, Field.SqlDataType.Integer, interID);
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "StatsTarget";
                 tempField.sql.orginal.dataType = "int";
@@ -1382,28 +1383,28 @@ namespace galrarix.Windows.Studio
                 interID++;
                 // StatsFinal is computed as target + inserted - deleted with nulls read as 0, e.g.
                 // 100 + 5 - 2 = 103. Its empty orginal.name means it has no stored column.
-                tempField = new Schema.Field.Item(Field.Category.standard, "StatsFinal", "Stats Final", "(isnull({_Table.Alias}.[StatsTarget],0) + isnull({_Table.Alias}.[StatsInserted],0) - isnull({_Table.Alias}.[StatsDeleted],0))", Field.CalDataType.count, Field.SqlDataType.integer, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "StatsFinal", "Stats Final", "(isnull({_Table.Alias}.[StatsTarget],0) + isnull({_Table.Alias}.[StatsInserted],0) - isnull({_Table.Alias}.[StatsDeleted],0))", Field.CalDataType.Integer, Field.SqlDataType.Integer, interID);
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "";
                 tempField.sql.orginal.dataType = "int";
                 table8.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "StatsUpdated", "Stats Updated", "[StatsUpdated]", Field.CalDataType.count, Field.SqlDataType.integer, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "StatsUpdated", "Stats Updated", "[StatsUpdated]", Field.CalDataType.Integer, Field.SqlDataType.Integer, interID);
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "StatsUpdated";
                 tempField.sql.orginal.dataType = "int";
                 table8.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "StatsInserted", "Stats Inserted", "[StatsInserted]", Field.CalDataType.count, Field.SqlDataType.integer, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "StatsInserted", "Stats Inserted", "[StatsInserted]", Field.CalDataType.Integer, Field.SqlDataType.Integer, interID);
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "StatsInserted";
                 tempField.sql.orginal.dataType = "int";
                 table8.field.Add(tempField);
 
                 interID++;
-                tempField = new Schema.Field.Item(Field.Category.standard, "StatsDeleted", "Stats Deleted", "[StatsDeleted]", Field.CalDataType.count, Field.SqlDataType.integer, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "StatsDeleted", "Stats Deleted", "[StatsDeleted]", Field.CalDataType.Integer, Field.SqlDataType.Integer, interID);
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "StatsDeleted";
                 tempField.sql.orginal.dataType = "int";
@@ -1411,7 +1412,7 @@ namespace galrarix.Windows.Studio
 
                 interID++;
                 // Seconds are stored as float, so fractional durations are kept.
-                tempField = new Schema.Field.Item(Field.Category.standard, "StatsSeconds", "Stats Seconds", "[StatsSeconds]", Field.CalDataType.numeric, Field.SqlDataType.numeric, interID);
+                tempField = new Schema.Field.Item(Field.Category.Field, "StatsSeconds", "Stats Seconds", "[StatsSeconds]", Field.CalDataType.Decimal, Field.SqlDataType.Decimal, interID);
                 tempField.sql.isNullable = true;
                 tempField.sql.orginal.name = "StatsSeconds";
                 tempField.sql.orginal.dataType = "float";
@@ -1435,7 +1436,7 @@ namespace galrarix.Windows.Studio
                 else
                 {
                     short interID = 0;
-                    Schema.Table.Item table9 = new Schema.Table.Item(strText, "System - Sync Properties", Schema.Table.Category.standard, _productItem.table);
+                    Schema.Table.Item table9 = new Schema.Table.Item(strText, "System - Sync Properties", Schema.Table.Category.Table, _productItem.table);
                     // The properties table is built from its own template with {TableName} and
                     // {Schema} filled in.
                     table9.sql.orginal.name = System.IO.File.ReadAllText(fileScriptSyncProperties);
@@ -1458,26 +1459,26 @@ namespace galrarix.Windows.Studio
 
 
                     interID++;
-                    tempField = new Schema.Field.Item("Code", "Code", "nvarchar", Field.CalDataType.text, Field.SqlDataType.text, 100, interID);
+                    tempField = new Schema.Field.Item("Code", "Code", "nvarchar", Field.CalDataType.String, Field.SqlDataType.Text, 100, interID);
                     // The user is prompted to select a code. Codes must be unique and non-empty,
                     // with only <CODE_MINUS_UNDER> characters in writeback.
-                    tempField.behaviour.filter.mandatory = Field.FilterMandatory.PromptSelection;
+                    tempField.behaviour.filter.mandatory = Field.FilterMandatory.Always;
                     tempField.behaviour.filter.defaultValue1 = "<ALL>";
                     tempField.sql.isUnique = true;
                     tempField.comment += "<WritebackValueRequired><WritebackAllowChars:<CODE_MINUS_UNDER>/>";
                     table9.field.Add(tempField);
 
                     interID++;
-                    tempField = new Schema.Field.Item("Description", "Description", "nvarchar", Field.CalDataType.text, Field.SqlDataType.text, 1000, interID);
+                    tempField = new Schema.Field.Item("Description", "Description", "nvarchar", Field.CalDataType.String, Field.SqlDataType.Text, 1000, interID);
                     tempField.comment += "<WritebackSingleLine>";
 
                     table9.field.Add(tempField);
 
 
                     interID++;
-                    tempField = new Schema.Field.Item("DataTypeIs", "Data Type", "nvarchar", Field.CalDataType.text, Field.SqlDataType.text, 50, interID);
+                    tempField = new Schema.Field.Item("DataTypeIs", "Data Type", "nvarchar", Field.CalDataType.String, Field.SqlDataType.Text, 50, interID);
                     tempField.behaviour.filter.defaultValue1 = "##IF({?Filter.Mode}=\"Writeback\")Text##ENDIF";
-                    tempField.behaviour.filter.validationMethod = Field.FilterValidationMethod.JsonJoin;
+                    tempField.behaviour.filter.validationMethod = Field.FilterValidationMethod.ValueList;
                     // Each list entry maps a display code to a stored value, e.g. Integer is
                     // stored as 'int' and Text as 'string'. DataTypeIs is read-only in writeback.
                     tempField.behaviour.filter.validationBuffer = "<item>\r\n  <code>Text</code>\r\n  <description>Text</description>\r\n  <where>{_Table.Alias}.[DataTypeIs]='string'</where>\r\n  <value>string</value>\r\n</item>\r\n<item>\r\n  <code>Integer</code>\r\n  <description>Integer</description>\r\n  <where>{_Table.Alias}.[DataTypeIs]='int'</where>\r\n  <value>int</value>\r\n</item>\r\n<item>\r\n  <code>Decimal</code>\r\n  <description>Decimal</description>\r\n  <where>{_Table.Alias}.[DataTypeIs]='decimal'</where>\r\n  <value>decimal</value>\r\n</item>\r\n<item>\r\n  <code>DateTime</code>\r\n  <description>Date Time</description>\r\n  <where>{_Table.Alias}.[DataTypeIs]='DateTime'</where>\r\n  <value>DateTime</value>\r\n</item>\r\n<item>\r\n  <code>GUID</code>\r\n  <description>Guid</description>\r\n  <where>{_Table.Alias}.[DataTypeIs]='Guid'</where>\r\n  <value>Guid</value>\r\n</item>\r\n<item>\r\n  <code>Encrypt</code>\r\n  <description>Encrypt</description>\r\n  <where>{_Table.Alias}.[DataTypeIs]='Encrypt'</where>\r\n  <value>Encrypt</value>\r\n</item>\r\n";
@@ -1488,7 +1489,7 @@ namespace galrarix.Windows.Studio
                     interID++;
                     // Value is not stored. Its SQL picks the typed column that matches DataTypeIs,
                     // and writeback on it is off.
-                    tempField = new Schema.Field.Item("Value", "Value", "nvarchar", Field.CalDataType.text, Field.SqlDataType.text, -1, interID);
+                    tempField = new Schema.Field.Item("Value", "Value", "nvarchar", Field.CalDataType.String, Field.SqlDataType.Text, -1, interID);
                     tempField.behaviour.allowWriteBack = false;
                     tempField.sql.name = "case {_Table.Alias}.[DataTypeIs] \r\nwhen 'string' then {_Table.Alias}.[ValueString]" +
                                          "\r\nwhen 'Encrypt' then ##IF( {?Filter.Mode}='Writeback')'******************' ##ELSE {_Table.Alias}.[ValueString] ##ENDIF" +
@@ -1502,7 +1503,7 @@ namespace galrarix.Windows.Studio
                     table9.field.Add(tempField);
 
                     interID++;
-                    tempField = new Schema.Field.Item("ValueDateTime", "Date Time", "datetime", Field.CalDataType.timeStamp, Field.SqlDataType.dateTime, 0, interID);
+                    tempField = new Schema.Field.Item("ValueDateTime", "Date Time", "datetime", Field.CalDataType.DateTime, Field.SqlDataType.DateTime, 0, interID);
                     tempField.visible = false;
                     tempField.sql.isNullable = true;
                     // ValueDateTime parses Value when the type starts with "date"; otherwise it
@@ -1512,7 +1513,7 @@ namespace galrarix.Windows.Studio
 
                     interID++;
                     // decimal(18,5) holds the numeric value, e.g. 12.34567.
-                    tempField = new Schema.Field.Item("ValueNumeric", "Value Numeric", "decimal", Field.CalDataType.numeric, Field.SqlDataType.numeric, 18, interID);
+                    tempField = new Schema.Field.Item("ValueNumeric", "Value Numeric", "decimal", Field.CalDataType.Decimal, Field.SqlDataType.Decimal, 18, interID);
                     tempField.sql.scale = 5;
                     tempField.sql.isNullable = true;
                     // Types starting with dec, dou or int store Value as a number. Any other type
@@ -1522,7 +1523,7 @@ namespace galrarix.Windows.Studio
                     table9.field.Add(tempField);
 
                     interID++;
-                    tempField = new Schema.Field.Item("ValueString", "Value String", "nvarchar", Field.CalDataType.text, Field.SqlDataType.text, -1, interID);
+                    tempField = new Schema.Field.Item("ValueString", "Value String", "nvarchar", Field.CalDataType.String, Field.SqlDataType.Text, -1, interID);
                     // Text stores Value as entered. Encrypt stores Value encrypted with a key made
                     // of the fixed prefix plus the row's Code, so changing a Code leaves that
                     // row's stored value under its old key. Any other type stores an empty string.
@@ -1551,15 +1552,15 @@ namespace galrarix.Windows.Studio
             {
                 foreach (Schema.Process.Module tempModule2 in _productItem.processServerSide.modules)
                 {
-                    if (tempModule2.category == Schema.Process.Module.ModCategory.Startup)
+                    if (tempModule2.category == Schema.Process.Module.ModCategory.SystemOnStartup)
                     {
                         eventStartup.ID = tempModule2.ID;
                     }
-                    if (tempModule2.category == Schema.Process.Module.ModCategory.UserLogon)
+                    if (tempModule2.category == Schema.Process.Module.ModCategory.SystemOnUserLogon)
                     {
                         eventLogon.ID = tempModule2.ID;
                     }
-                    if (tempModule2.category == Schema.Process.Module.ModCategory.TestConnection)
+                    if (tempModule2.category == Schema.Process.Module.ModCategory.SystemOnTestConnection)
                     {
                         eventTestConnection.ID = tempModule2.ID;
                     }
@@ -1570,7 +1571,7 @@ namespace galrarix.Windows.Studio
 
             if (!eventStartup.module.FindCode("SysApiWithNoLockGlobal", out tempProcItem))
             {
-                tempProcItem = new Schema.Process.Item(Schema.Process.Item.Category.scriptVariable, "SysApiWithNoLockGlobal", "Prevent SQL locks slowing down reporting", eventStartup.module);
+                tempProcItem = new Schema.Process.Item(Schema.Process.Item.Category.StateValue, "SysApiWithNoLockGlobal", "Prevent SQL locks slowing down reporting", eventStartup.module);
                 // The variable sets &WithNoLock to 1 at startup.
                 tempProcItem.script = "select '&WithNoLock',1";
                 eventStartup.module.hierarchy.Add(tempProcItem);
@@ -1578,7 +1579,7 @@ namespace galrarix.Windows.Studio
             }
             if (!eventStartup.module.FindCode("SysApiVersionExisting", out tempProcItem))
             {
-                tempProcItem = new Schema.Process.Item(Schema.Process.Item.Category.standardVariable, "SysApiVersionExisting", "", eventStartup.module);
+                tempProcItem = new Schema.Process.Item(Schema.Process.Item.Category.StateValue, "SysApiVersionExisting", "", eventStartup.module);
                 // The existing version starts as "0000", so it compares lower than any current
                 // version until the read below replaces it.
                 tempProcItem.script = "0000";
@@ -1587,14 +1588,14 @@ namespace galrarix.Windows.Studio
             }
             if (!eventStartup.module.FindCode("SysApiVersionCurrent", out tempProcItem))
             {
-                tempProcItem = new Schema.Process.Item(Schema.Process.Item.Category.standardVariable, "SysApiVersionCurrent", "", eventStartup.module);
+                tempProcItem = new Schema.Process.Item(Schema.Process.Item.Category.StateValue, "SysApiVersionCurrent", "", eventStartup.module);
                 tempProcItem.script = "/*JalraNex:ResourceApp=__sysVersion.txt*/";
                 eventStartup.module.hierarchy.Add(tempProcItem);
                 eventStartup.module.hierarchy.Sync(_productItem);
             }
             if (!eventStartup.module.FindCode("SysApiVersionExistingGet", out tempProcItem))
             {
-                tempProcItem = new Schema.Process.Item(Schema.Process.Item.Category.scriptVariable, "SysApiVersionExistingGet", "", eventStartup.module);
+                tempProcItem = new Schema.Process.Item(Schema.Process.Item.Category.StateValue, "SysApiVersionExistingGet", "", eventStartup.module);
                 // Errors are suppressed, so when the __sysVersion function is not there yet the
                 // existing version stays 0000 and the upgrade below runs.
                 tempProcItem.script = "/*JalraNex:SuppressErrors*/\r\nselect '!SysApiVersionExisting', [{_Product.Schema}].[__sysVersion]()\r\n";
@@ -1604,7 +1605,7 @@ namespace galrarix.Windows.Studio
 
             if (!eventStartup.module.FindCode("SysApiLibraryUpdate", out tempProcItem))
             {
-                tempProcItem = new Schema.Process.Item(Schema.Process.Item.Category.script, "SysApiLibraryUpdate", "", eventStartup.module);
+                tempProcItem = new Schema.Process.Item(Schema.Process.Item.Category.CSharp, "SysApiLibraryUpdate", "", eventStartup.module);
 
                 // Note script will only be executed for upgrade
                 tempProcItem.script = "##IF( val({=SysApiVersionCurrent}) > val({=SysApiVersionExisting}) )\r\n/*JalraNex:UseGO*/\r\n/*JalraNex:IgnoreDropErrors*/\r\n/*JalraNex:ResourceApp=__sysPackage.sql*/\r\n##ENDIF\r\n";
@@ -1623,7 +1624,7 @@ namespace galrarix.Windows.Studio
                 }
                 else
                 {
-                    tempProcItem = new Schema.Process.Item(Schema.Process.Item.Category.scriptVariable, "Instance", "", eventStartup.module);
+                    tempProcItem = new Schema.Process.Item(Schema.Process.Item.Category.StateValue, "Instance", "", eventStartup.module);
 
                     tempProcItem.script = System.IO.File.ReadAllText(fileSqlSpInstance);
                     eventStartup.module.hierarchy.Add(tempProcItem);
@@ -1633,7 +1634,7 @@ namespace galrarix.Windows.Studio
 
             if (!eventStartup.module.FindCode("InstanceValidList", out tempProcItem))
             {
-                tempProcItem = new Schema.Process.Item(Schema.Process.Item.Category.scriptVariable, "InstanceValidList", "Valid comma delimited list of instances", eventStartup.module);
+                tempProcItem = new Schema.Process.Item(Schema.Process.Item.Category.StateValue, "InstanceValidList", "Valid comma delimited list of instances", eventStartup.module);
 
                 // The list always starts with <DEFAULT> followed by active codes, e.g.
                 // "<DEFAULT>,PRIME,HRTEST".
@@ -1643,7 +1644,7 @@ namespace galrarix.Windows.Studio
             }
             if (!eventStartup.module.FindCode("InstanceWhere", out tempProcItem))
             {
-                tempProcItem = new Schema.Process.Item(Schema.Process.Item.Category.standardVariable, "InstanceWhere", "Instance User Security", eventStartup.module);
+                tempProcItem = new Schema.Process.Item(Schema.Process.Item.Category.StateValue, "InstanceWhere", "Instance User Security", eventStartup.module);
                 // Rows with a null __sysInstance always pass. Other rows must match the Row_ID of
                 // the filtered instance, and also the user's restriction list when one is set.
                 tempProcItem.script = "1=1 AND ({_Table.Alias}.[__sysInstance] IS NULL OR (  {_Table.Alias}.[__sysInstance] = {=Instance-{?Filter[1].Instance}::Row_ID}\r\n##IF( {=InstanceRestrict}<>\"\" )\r\nAND {_Table.Alias}.[__sysInstance] IN ({=InstanceRestrict} ) /*User Instance Security*/\r\n##ENDIF ))";
@@ -1655,7 +1656,7 @@ namespace galrarix.Windows.Studio
 
             if (!eventStartup.module.FindCode("InstanceRestrict", out tempProcItem))
             {
-                tempProcItem = new Schema.Process.Item(Schema.Process.Item.Category.scriptVariable, "InstanceRestrict", "Instance User restriction list in Site Setup", eventStartup.module);
+                tempProcItem = new Schema.Process.Item(Schema.Process.Item.Category.StateValue, "InstanceRestrict", "Instance User restriction list in Site Setup", eventStartup.module);
                 // At startup the restriction defaults to an empty string, meaning no restriction.
                 // The logon script can then set a per-user value.
                 tempProcItem.script = "select 'InstanceRestrict',''\r\n";
@@ -1675,7 +1676,7 @@ namespace galrarix.Windows.Studio
                 }
                 else
                 {
-                    tempProcItem = new Schema.Process.Item(Schema.Process.Item.Category.scriptVariable, "InstanceDefault", "Default instance for the user as defined in Site Setup", eventLogon.module);
+                    tempProcItem = new Schema.Process.Item(Schema.Process.Item.Category.StateValue, "InstanceDefault", "Default instance for the user as defined in Site Setup", eventLogon.module);
 
                     tempProcItem.script = System.IO.File.ReadAllText(fileSqlSpInstanceDefault);
                     eventLogon.module.hierarchy.Add(tempProcItem);
@@ -1692,7 +1693,7 @@ namespace galrarix.Windows.Studio
                 }
                 else
                 {
-                    tempProcItem = new Schema.Process.Item(Schema.Process.Item.Category.scriptVariable, "InstanceRestrict", "what instances is the user restricted to in Site Setup", eventLogon.module);
+                    tempProcItem = new Schema.Process.Item(Schema.Process.Item.Category.StateValue, "InstanceRestrict", "what instances is the user restricted to in Site Setup", eventLogon.module);
 
                     tempProcItem.script = System.IO.File.ReadAllText(fileSqlSpInstanceRestrict);
                     eventLogon.module.hierarchy.Add(tempProcItem);
@@ -1725,7 +1726,7 @@ namespace galrarix.Windows.Studio
             if (!eventTestConnection.module.FindCode("ApiConnectionTest", out tempProcItem))
             {
                 // The test item is built first but is added only when its script file exists.
-                tempProcItem = new Schema.Process.Item(Schema.Process.Item.Category.javaScript, "ApiConnectionTest", "<JavaScript/>", eventTestConnection.module);
+                tempProcItem = new Schema.Process.Item(Schema.Process.Item.Category.None, "ApiConnectionTest", "<JavaScript/>", eventTestConnection.module);
                 tempProcItem.description = "API connection test";
                 string jsCodeApiConnectionTest = assetFolder + "__sysApiConnectionTest.js";
                 if (System.IO.File.Exists(jsCodeApiConnectionTest) == false)

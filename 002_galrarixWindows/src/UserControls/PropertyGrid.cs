@@ -287,7 +287,7 @@ namespace galrarix.Windows.UserControls
                         break;
                     case Category.RemoteServiceItem:
                         galrarix.Client.Settings.RemoteServers.Item remoteServiceItem = (galrarix.Client.Settings.RemoteServers.Item)item;
-                        galrarix.Windows.Property.Handler.RemoteServiceItem remoteService = new galrarix.Windows.Property.Handler.RemoteServiceItem(remoteServiceItem, nodeList, localization);
+                        galrarix.Windows.Property.Handler.RemoteServiceItem remoteService = new galrarix.Windows.Property.Handler.RemoteServiceItem(remoteServiceItem, nodeList, new galrarix.Windows.Localization(localization));
                         this.ID = remoteServiceItem.ID;
                         this.Display(LanguageTitleGet(localization, "ConnectionRemote", "Remote Connection"), remoteService._bag, nodeList);
                         break;
@@ -494,9 +494,9 @@ namespace galrarix.Windows.UserControls
                 // field editor.
                 switch (((galrarix.Schema.Field.Item)item).category)
                 {
-                    case galrarix.Schema.Field.Category.join:
+                    case galrarix.Schema.Field.Category.Join:
                         return Category.FieldItemJoin;
-                    case galrarix.Schema.Field.Category.field:
+                    case galrarix.Schema.Field.Category.Field:
                     default:
                         return Category.FieldItemField;
                 }

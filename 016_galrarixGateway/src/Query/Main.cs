@@ -93,7 +93,7 @@ namespace galrarix.Gateway.Query
 
                     }
 
-                    galrarix.Connection.Item connection = productItem.connectionTemplate.GetPrimaryConnection();
+                    galrarix.Connection.Template.Item connection = productItem.connectionTemplate.GetPrimaryConnection();
                     galrarix.Connection.ItemInstance connectionInstance = new galrarix.Connection.ItemDetails(connection).CreateInstance();
                     
 
@@ -102,7 +102,7 @@ namespace galrarix.Gateway.Query
 					try
 					{
 
-                        galrarix.Query.Library.AccessAsync accessAsync = new galrarix.Query.Library.AccessAsync();
+                        galrarix.AccessAsync accessAsync = new galrarix.AccessAsync();
 
 
 						if ( sqlGoSep.Length>0 )
@@ -124,7 +124,7 @@ namespace galrarix.Gateway.Query
                             accessAsync.ExecuteCommandAsync(connectionInstance, sqlCmd, overrideTimeout);                   							
 						}
 
-                        galrarix.Query.Library.Access.ConnectionClose(connectionInstance);
+                        galrarix.Access.ConnectionClose(connectionInstance);
 					} 
 					catch ( Exception exSql) 
 					{
@@ -137,7 +137,7 @@ namespace galrarix.Gateway.Query
                             errorMessage = "SQL Error: " + exSql.Message;
                         }
 
-                        galrarix.Query.Library.Access.ConnectionClose(connectionInstance);
+                        galrarix.Access.ConnectionClose(connectionInstance);
                         return false;
                     }
 
@@ -214,7 +214,7 @@ namespace galrarix.Gateway.Query
 
 					}
 
-                    Connection.Item connection = productItem.connectionTemplate.GetPrimaryConnection();
+                    Connection.Template.Item connection = productItem.connectionTemplate.GetPrimaryConnection();
                     Connection.ItemInstance connectionInstance = new galrarix.Connection.ItemDetails(connection).CreateInstance();
 
 					int batchSectionNo = 0;
@@ -228,17 +228,17 @@ namespace galrarix.Gateway.Query
 								batchSectionNo += 1;
                                 if (Library.Strings.GroomWhiteSpace(bufferSectionn).Length > 0)
                                 {
-                                    galrarix.Query.Library.Access.ExecuteCommand(connectionInstance, bufferSectionn);
+                                    galrarix.Access.ExecuteCommand(connectionInstance, bufferSectionn);
                                 
                                 }
 							}
 						} 
 						else 
 						{
-                            galrarix.Query.Library.Access.ExecuteCommand(connectionInstance, sqlCmd);							
+                            galrarix.Access.ExecuteCommand(connectionInstance, sqlCmd);							
 						}
 
-                        galrarix.Query.Library.Access.ConnectionClose(connectionInstance);
+                        galrarix.Access.ConnectionClose(connectionInstance);
 					} 
 					catch ( Exception exSql) 
 					{
@@ -251,7 +251,7 @@ namespace galrarix.Gateway.Query
                             errorMessage = "SQL Error: " + exSql.Message;
                         }
 
-                        galrarix.Query.Library.Access.ConnectionClose(connectionInstance);
+                        galrarix.Access.ConnectionClose(connectionInstance);
                         return false;
                     }
 
@@ -329,7 +329,7 @@ namespace galrarix.Gateway.Query
 
                     }
 
-                    Connection.Item connection = productItem.connectionTemplate.GetPrimaryConnection();
+                    Connection.Template.Item connection = productItem.connectionTemplate.GetPrimaryConnection();
                     Connection.ItemInstance connectionInstance = new galrarix.Connection.ItemDetails(connection).CreateInstance();
 
                     ArrayList dsA = new ArrayList();
@@ -338,7 +338,7 @@ namespace galrarix.Gateway.Query
 
                         ArrayList row = null;
 
-                        using (var reader = galrarix.Query.Library.Access.DataReaderOpen(connectionInstance, sqlCmd))
+                        using (var reader = galrarix.Access.DataReaderOpen(connectionInstance, sqlCmd))
                         {
 
                             while (reader.Read())
@@ -359,7 +359,7 @@ namespace galrarix.Gateway.Query
                             }
 						}
 
-                        galrarix.Query.Library.Access.ConnectionClose(connectionInstance);
+                        galrarix.Access.ConnectionClose(connectionInstance);
                         ds = dsA.ToArray();
 
                         return true;
@@ -367,7 +367,7 @@ namespace galrarix.Gateway.Query
                     catch (Exception exSql)
                     {
                         errorMessage = exSql.Message;
-                        galrarix.Query.Library.Access.ConnectionClose(connectionInstance);
+                        galrarix.Access.ConnectionClose(connectionInstance);
                         return false;
                     }
                 }
@@ -679,14 +679,22 @@ namespace galrarix.Gateway.Query
 
 		#region "Validate"
 
+		/// <summary>
+		/// Full validation (ValidLevel.All), as the 002 windows call it.
+		/// </summary>
+		public bool Validate( Guid userSessionID, ref galrarix.Query.Command.Item queryItem )
+		{
+			return Validate(userSessionID, ref queryItem, galrarix.Query.ValidLevel.All);
+		}
+
 		public bool Validate( Guid userSessionID, ref galrarix.Query.Command.Item queryItem, galrarix.Query.ValidLevel validLevel )
 		{
-            return _Validate(userSessionID, ref queryItem, validLevel, -99, galrarix.Query.ValidDetails._0_None, null, false);
+            return _Validate(userSessionID, ref queryItem, validLevel, -99, galrarix.Query.ValidDetails.None, null, false);
 		}
 
 		public bool Validate( Guid userSessionID, ref galrarix.Query.Command.Item queryItem, galrarix.Query.ValidLevel validLevel, galrarix.Types.Query.Resolver.Delegate resolveDelegate )
 		{
-			return _Validate(userSessionID, ref queryItem, validLevel, -99, galrarix.Query.ValidDetails._0_None, resolveDelegate, false);
+			return _Validate(userSessionID, ref queryItem, validLevel, -99, galrarix.Query.ValidDetails.None, resolveDelegate, false);
 		}
 
 		public bool Validate( Guid userSessionID, ref galrarix.Query.Command.Item queryItem, galrarix.Query.ValidLevel validLevel, galrarix.Query.ValidDetails validDetails )
@@ -724,7 +732,7 @@ namespace galrarix.Gateway.Query
 				if ( queryItem==null )
 				{
 					queryItem = new galrarix.Query.Command.Item();
-					queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category._2_Error,MethodInfo.GetCurrentMethod().Name,"Query Object is null!","");
+					queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error,MethodInfo.GetCurrentMethod().Name,"Query Object is null!","");
 					return false;
 				}
 
@@ -736,15 +744,15 @@ namespace galrarix.Gateway.Query
 
 					if (queryItem.productCode.Length==0)
 					{
-						queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category._2_Error,MethodInfo.GetCurrentMethod().Name,"Product code is blank!","");
+						queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error,MethodInfo.GetCurrentMethod().Name,"Product code is blank!","");
 					}
 					else if ( queryItem.filter.FindCodePath("/__sysFldService") )
 					{
-						queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category._2_Error,MethodInfo.GetCurrentMethod().Name,"Invalid Service code " + queryItem.filter.FindCodePathValue("/__sysFldService",0,0,""),"");
+						queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error,MethodInfo.GetCurrentMethod().Name,"Invalid Service code " + queryItem.filter.FindCodePathValue("/__sysFldService",0,0,""),"");
 					}
 					else
 					{
-						queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category._2_Error,MethodInfo.GetCurrentMethod().Name,"Invalid Service Product code","");
+						queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error,MethodInfo.GetCurrentMethod().Name,"Invalid Service Product code","");
 					}
                     return false;
 				}
@@ -759,7 +767,7 @@ namespace galrarix.Gateway.Query
 					{
 						iFi +=1;
 
-						if ( item.op == galrarix.Query.Command.FilterOperator._DETAIL  || item.items.Count==0 )
+						if ( item.op == galrarix.Query.Command.FilterOperator.None  || item.items.Count==0 )
 						{
 							continue;
 						}
@@ -790,7 +798,7 @@ namespace galrarix.Gateway.Query
 							{
 								if ( sender==null )
 								{
-									sender = new galrarix.Types.Query.Resolver.Sender(galrarix.Types.Query.Resolver.Sender.Category._0_SingleValue);
+									sender = new galrarix.Types.Query.Resolver.Sender(galrarix.Types.Query.Resolver.Sender.Category.Filter);
 								}
 
 								sender.codePath = item.codePath;
@@ -812,14 +820,14 @@ namespace galrarix.Gateway.Query
 						{
 							iO +=1;
 
-							if ( outputItem.function == galrarix.Query.Command.OutputFunction._9_Expression && outputItem.expression.buffer.Contains(resolveDelegate.tagEmbededPrefix) )
+							if ( outputItem.function == galrarix.Query.Command.OutputFunction.Expression && outputItem.expression.buffer.Contains(resolveDelegate.tagEmbededPrefix) )
 							{
 								if ( sender==null )
 								{
 									sender = new galrarix.Types.Query.Resolver.Sender();
 								}
 
-								sender.category = galrarix.Types.Query.Resolver.Sender.Category._1_Expression;
+								sender.category = galrarix.Types.Query.Resolver.Sender.Category.OutputExpression;
 								sender.codePath = outputItem.codePath;
 								sender.index =iO;
 								sender.subIndex = 0;
@@ -834,7 +842,7 @@ namespace galrarix.Gateway.Query
 									sender = new galrarix.Types.Query.Resolver.Sender();
 								}
 
-								sender.category = galrarix.Types.Query.Resolver.Sender.Category._2_OutputHeader;
+								sender.category = galrarix.Types.Query.Resolver.Sender.Category.OutputHeader;
 								sender.codePath = outputItem.codePath;
 								sender.index =iO;
 								sender.subIndex = 0;
@@ -850,7 +858,7 @@ namespace galrarix.Gateway.Query
 									sender = new galrarix.Types.Query.Resolver.Sender();
 								}
 
-								sender.category = galrarix.Types.Query.Resolver.Sender.Category._3_OutputCaption;
+								sender.category = galrarix.Types.Query.Resolver.Sender.Category.OutputCaption;
 								sender.codePath = outputItem.codePath;
 								sender.index =iO;
 								sender.subIndex = 0;
@@ -878,7 +886,7 @@ namespace galrarix.Gateway.Query
 
 					_gateway.coreRemote.items[target].ProxyAliveCheck();
 
-					if ( validDetails==galrarix.Query.ValidDetails._1_All )
+					if ( validDetails==galrarix.Query.ValidDetails.SetTypeDetails )
 					{
 						byte[] ret;
 						bool ok2 = false;
@@ -906,7 +914,7 @@ namespace galrarix.Gateway.Query
 						if ( serialWrapper==null )
 						{
 
-							queryItem.status.category = galrarix.Query.Status.Category._2_Error;
+							queryItem.status.category = galrarix.Query.Status.Category.Error;
 							queryItem.status.message = "Remote call failed to validate query (null)";
 							return false;
 						}
@@ -919,7 +927,7 @@ namespace galrarix.Gateway.Query
 							((galrarix.Query.Editor.MainDetails)queryItem.details).product.serviceCode = queryItem.serviceCode;
 						}
 
-						if ( !ok2 && serialWrapper.status!=null && serialWrapper.status.category != galrarix.Query.Status.Category._0_OK )
+						if ( !ok2 && serialWrapper.status!=null && serialWrapper.status.category != galrarix.Query.Status.Category.OK )
 						{
 							queryItem.status = serialWrapper.status;
 						}
@@ -958,9 +966,9 @@ namespace galrarix.Gateway.Query
                 }
 
 
-				if ( queryItem.status.category ==  galrarix.Query.Status.Category._0_OK )
+				if ( queryItem.status.category ==  galrarix.Query.Status.Category.OK )
 				{
-					queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category._2_Error,MethodInfo.GetCurrentMethod().Name,message,"");
+					queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error,MethodInfo.GetCurrentMethod().Name,message,"");
 				}
 
 				return false;
@@ -1074,15 +1082,15 @@ namespace galrarix.Gateway.Query
                                                 queryItem.status = new galrarix.Query.Status.Item();
                                             }
 
-                                            queryItem.status.category = galrarix.Query.Status.Category.invalid;
+                                            queryItem.status.category = galrarix.Query.Status.Category.Error;
 
                                             if ( dataIntegrityMessage.ToLower().Contains(" quota ") )
                                             {
-                                                queryItem.status.category = galrarix.Query.Status.Category._10_ValidQuota ;
+                                                queryItem.status.category = galrarix.Query.Status.Category.Error ;
                                             }
                                             else if ( dataIntegrityMessage.ToLower().Contains(" sub query ") )
                                             {
-                                                queryItem.status.category = galrarix.Query.Status.Category._8_ValidSubBlocked ;
+                                                queryItem.status.category = galrarix.Query.Status.Category.Error ;
                                             }
 
                                             queryItem.status.message = dataIntegrityMessage;
@@ -1294,7 +1302,7 @@ namespace galrarix.Gateway.Query
 					if (queryItem == null)
 					{
 
-						batchList.items.Add( new galrarix.Query.Data.BatchItem(dataResults,new galrarix.Query.Status.Item(galrarix.Query.Status.Category.invalid,"","Query is null","") ) );
+						batchList.items.Add( new galrarix.Query.Data.BatchItem(dataResults,new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error,"","Query is null","") ) );
 						continue;
 
 					}
@@ -1310,7 +1318,7 @@ namespace galrarix.Gateway.Query
 
                         if (queryItem.status == null)
                         {
-                            queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.invalid, "", "Unknown", "");
+                            queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error, "", "Unknown", "");
                         }
 
                         batchList.items.Add(new galrarix.Query.Data.BatchItem(dataResults, queryItem.status ));
@@ -1381,7 +1389,7 @@ namespace galrarix.Gateway.Query
 					_gateway.coreRemote.items[target].ProxyAliveCheck();
 
 
-                    if (_gateway.coreRemote.items[target].channel.keepAliveLevel != galrarix.Types.Channel.KeepAliveLevel.timeoutPreventAsyncWorker)
+                    if (_gateway.coreRemote.items[target].channel.keepAliveLevel != galrarix.Types.Channel.KeepAliveLevel.High)
                     {
 
                         Guid jobID = Guid.Empty;
@@ -1392,7 +1400,7 @@ namespace galrarix.Gateway.Query
 
                             if (jobID == Guid.Empty)
                             {
-                                batchList.items.Add(new galrarix.Query.Data.BatchItem(new galrarix.Query.Data.Results(), new galrarix.Query.Status.Item(galrarix.Query.Status.Category._2_Error, "", "Server user session has been terminated. Try signing in again" , "")));
+                                batchList.items.Add(new galrarix.Query.Data.BatchItem(new galrarix.Query.Data.Results(), new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error, "", "Server user session has been terminated. Try signing in again" , "")));
                                 return false;
                             }
 
@@ -1417,14 +1425,14 @@ namespace galrarix.Gateway.Query
                                     }
                                     catch(Exception ex)
                                     { 
-                                        batchList.items.Add(new galrarix.Query.Data.BatchItem(new galrarix.Query.Data.Results(), new galrarix.Query.Status.Item(galrarix.Query.Status.Category._2_Error, "", "package struct error " + ex.Message, "")));
+                                        batchList.items.Add(new galrarix.Query.Data.BatchItem(new galrarix.Query.Data.Results(), new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error, "", "package struct error " + ex.Message, "")));
                                         return false;
                                     }
                                 }
 
 								if ( !poleActive )
 								{
-									batchList.items.Add( new galrarix.Query.Data.BatchItem(new galrarix.Query.Data.Results(),new galrarix.Query.Status.Item(galrarix.Query.Status.Category.invalid,"","state expired","") ) );
+									batchList.items.Add( new galrarix.Query.Data.BatchItem(new galrarix.Query.Data.Results(),new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error,"","state expired","") ) );
 									return false;
 								}
 
@@ -1461,7 +1469,7 @@ namespace galrarix.Gateway.Query
 							}
 
 
-							batchList.items.Add( new galrarix.Query.Data.BatchItem(new galrarix.Query.Data.Results(),new galrarix.Query.Status.Item(galrarix.Query.Status.Category._2_Error,"","pole timeout","") ) );
+							batchList.items.Add( new galrarix.Query.Data.BatchItem(new galrarix.Query.Data.Results(),new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error,"","pole timeout","") ) );
 
 							_gateway.coreRemote.items[target].proxy.ResponseKillJob( jobID );
 							return false;
@@ -1505,7 +1513,7 @@ namespace galrarix.Gateway.Query
                             if (queryItem == null)
                             {
 
-                                batchList.items.Add(new galrarix.Query.Data.BatchItem(dataResults, new galrarix.Query.Status.Item(galrarix.Query.Status.Category.invalid, "", "Query is null", "")));
+                                batchList.items.Add(new galrarix.Query.Data.BatchItem(dataResults, new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error, "", "Query is null", "")));
                                 continue;
 
                             }
@@ -1521,7 +1529,7 @@ namespace galrarix.Gateway.Query
 
                                 if ( queryItem.status == null )
                                 {
-                                    queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.invalid, "", "Unknown", "");
+                                    queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error, "", "Unknown", "");
                                 }
 
                                 batchList.items.Add(new galrarix.Query.Data.BatchItem(dataResults, queryItem.status ));
@@ -1619,7 +1627,7 @@ namespace galrarix.Gateway.Query
 						if (queryItem == null)
 						{
 
-							batchList.items[ii2] = new galrarix.Query.Data.BatchItem( dataResults, new galrarix.Query.Status.Item(galrarix.Query.Status.Category.invalid,"","Query is null","") ) ;
+							batchList.items[ii2] = new galrarix.Query.Data.BatchItem( dataResults, new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error,"","Query is null","") ) ;
 							continue;
 
 						}
@@ -1635,7 +1643,7 @@ namespace galrarix.Gateway.Query
 
 							if ( queryItem.status == null )
                             {
-                                queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.invalid, "", "Unknown", "");
+                                queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error, "", "Unknown", "");
                             }
 
 							batchList.items[ii2] = new galrarix.Query.Data.BatchItem( dataResults, queryItem.status ) ;
@@ -1678,7 +1686,7 @@ namespace galrarix.Gateway.Query
 								int pos1 = queryItem.options.hints.IndexOf( "Qb[" );
 								int ii2  = galrarix.Library.Data.ValInt( galrarix.Library.Strings.MidZ(queryItem.options.hints,pos1 +"Qb[".Length, 10 ).Replace("]","") );
 
-								batchList.items[ii2] = new galrarix.Query.Data.BatchItem( new galrarix.Query.Data.Results(), new galrarix.Query.Status.Item(galrarix.Query.Status.Category.invalid,"","Query Execute Batch error","") ) ;
+								batchList.items[ii2] = new galrarix.Query.Data.BatchItem( new galrarix.Query.Data.Results(), new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error,"","Query Execute Batch error","") ) ;
 
 							}
 
@@ -1719,7 +1727,7 @@ namespace galrarix.Gateway.Query
 							if (queryItem == null)
 							{
 
-								batchList.items[ii2] = new galrarix.Query.Data.BatchItem(dataResults, new galrarix.Query.Status.Item(galrarix.Query.Status.Category.invalid, "", "Query is null", ""));
+								batchList.items[ii2] = new galrarix.Query.Data.BatchItem(dataResults, new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error, "", "Query is null", ""));
 								continue;
 
 							}
@@ -1735,7 +1743,7 @@ namespace galrarix.Gateway.Query
 
 								if ( queryItem.status == null )
                                 {
-                                    queryItem.status = new galrarix.Query.Status.Item( galrarix.Query.Status.Category.invalid, "", "Unknown", "");
+                                    queryItem.status = new galrarix.Query.Status.Item( galrarix.Query.Status.Category.Error, "", "Unknown", "");
                                 }
 
                                 batchList.items[ii2] = new galrarix.Query.Data.BatchItem(dataResults, queryItem.status ) ;
@@ -1822,8 +1830,8 @@ namespace galrarix.Gateway.Query
 
 						bool useRestfulDataSet=false;
 
-						if ( queryItem.mode==galrarix.Query.Command.QueryMode._1_Multi ||
-							 queryItem.mode==galrarix.Query.Command.QueryMode._2_Single )
+						if ( queryItem.mode==galrarix.Query.QueryMode.Detail ||
+							 queryItem.mode==galrarix.Query.QueryMode.Detail )
 						{
 
 							if ( queryItem.options != null)
@@ -1888,7 +1896,7 @@ namespace galrarix.Gateway.Query
 							TimeSpan tsTimeTaken = dateTimeEnd.Subtract(dateTimeStart);
 
 							dataResults = new galrarix.Query.Data.Results();
-							dataResults.column.Add( new galrarix.Query.Data.ColumnItem("","Time Taken (sec)",galrarix.Schema.Field.CalDataType.Decimal,galrarix.Schema.Field.CalDataTypeBase.Decimal,"TimeTakenSec") );
+							dataResults.column.Add( new galrarix.Query.Data.ColumnItem("","Time Taken (sec)",galrarix.Schema.Field.CalDataType.Decimal,galrarix.Schema.Field.CalDataTypeBase.Number,"TimeTakenSec") );
 							galrarix.Query.Data.RowItem dataRow = new galrarix.Query.Data.RowItem();
 							dataResults.row = new galrarix.Query.Data.RowList();
 							dataRow.Add( tsTimeTaken.TotalSeconds );
@@ -1966,7 +1974,7 @@ namespace galrarix.Gateway.Query
 				if ( queryItem==null )
 				{
 					queryItem = new galrarix.Query.Command.Item();
-					queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category._2_Error,"","query object is null!","");
+					queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error,"","query object is null!","");
 					return false;
 				}
 
@@ -2029,17 +2037,17 @@ namespace galrarix.Gateway.Query
 
                     if (queryItem.productCode.Length == 0)
                     {
-                        queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category._2_Error, MethodInfo.GetCurrentMethod().Name, "Product code is blank!", "");
+                        queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error, MethodInfo.GetCurrentMethod().Name, "Product code is blank!", "");
 
                     }
                     else if (queryItem.filter.FindCodePath("/__sysFldService"))
                     {
-                        queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category._2_Error, MethodInfo.GetCurrentMethod().Name, "Invalid Service code " + queryItem.filter.FindCodePathValue("/__sysFldService", 0, 0, ""), "");
+                        queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error, MethodInfo.GetCurrentMethod().Name, "Invalid Service code " + queryItem.filter.FindCodePathValue("/__sysFldService", 0, 0, ""), "");
 
                     }
                     else
                     {
-                        queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category._3_ProductNotFound, MethodInfo.GetCurrentMethod().Name, "Cannot find Product " + queryItem.productCode + ". Please check it been installed and the connection enabled.", "");
+                        queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.InvalidProduct, MethodInfo.GetCurrentMethod().Name, "Cannot find Product " + queryItem.productCode + ". Please check it been installed and the connection enabled.", "");
                     }
 
 					return false;
@@ -2060,7 +2068,7 @@ namespace galrarix.Gateway.Query
 
 					Guid jobID = Guid.Empty;
 
-                    if (_gateway.coreRemote.items[target].endpointCheck.queryExecutAsyncOk && _gateway.coreRemote.items[target].channel.keepAliveLevel != galrarix.Types.Channel.KeepAliveLevel.timeoutPreventAsyncWorker)
+                    if (_gateway.coreRemote.items[target].endpointCheck.queryExecutAsyncOk && _gateway.coreRemote.items[target].channel.keepAliveLevel != galrarix.Types.Channel.KeepAliveLevel.High)
                     {
 
 						try
@@ -2070,7 +2078,7 @@ namespace galrarix.Gateway.Query
 
                             if ( jobID == Guid.Empty )
 							{
-                                queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category._2_Error,"", "Server user session has been terminated. Try signing in again", "");
+                                queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error,"", "Server user session has been terminated. Try signing in again", "");
 								return false;	
 							}
 
@@ -2088,7 +2096,7 @@ namespace galrarix.Gateway.Query
 
 								if ( !poleActive )
 								{
-                                    queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.invalid,"", "pole state expired", "");
+                                    queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error,"", "pole state expired", "");
 									return false;	
 								}
 
@@ -2131,7 +2139,7 @@ namespace galrarix.Gateway.Query
 
                             if ( byteReturn==null )
 							{
-                                queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.invalid,"", "pole timeout", "");
+                                queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error,"", "pole timeout", "");
 								_gateway.coreRemote.items[target].proxy.ResponseKillJob( jobID );
 								return false;	
 							}
@@ -2184,7 +2192,7 @@ namespace galrarix.Gateway.Query
 
 										if ( !_gateway.coreRemote.items[target].proxy.QueryExecuteBlockNextPage( out byteRows, ID, pageNo ) )
 										{
-											queryItem.status = new galrarix.Query.Status.Item( galrarix.Query.Status.Category._2_Error, this.GetType().FullName + "." + MethodInfo.GetCurrentMethod().Name, "query get next block failed " + ID.ToString(), "" );
+											queryItem.status = new galrarix.Query.Status.Item( galrarix.Query.Status.Category.Error, this.GetType().FullName + "." + MethodInfo.GetCurrentMethod().Name, "query get next block failed " + ID.ToString(), "" );
 											return false;						
 										}
 					
@@ -2219,7 +2227,7 @@ namespace galrarix.Gateway.Query
 											if ( dataRowList.block.eof)
 											{
 												queryItem.status = statusItem;
-                                                return queryItem.status.category == galrarix.Query.Status.Category._0_OK;						
+                                                return queryItem.status.category == galrarix.Query.Status.Category.OK;						
 											}
 
 											pageNo++;
@@ -2239,7 +2247,7 @@ namespace galrarix.Gateway.Query
 											TransferClose( userSessionID, queryItem, dataResults );
 										}
 
-										queryItem.status = new galrarix.Query.Status.Item( galrarix.Query.Status.Category._2_Error, this.GetType().FullName + "." + MethodInfo.GetCurrentMethod().Name, "query get next block timed out " + ID.ToString(), "" );
+										queryItem.status = new galrarix.Query.Status.Item( galrarix.Query.Status.Category.Error, this.GetType().FullName + "." + MethodInfo.GetCurrentMethod().Name, "query get next block timed out " + ID.ToString(), "" );
 										return false;
 									}
 								}
@@ -2262,13 +2270,13 @@ namespace galrarix.Gateway.Query
 
 						if ( statusItem == null )
 						{
-							statusItem = new galrarix.Query.Status.Item( galrarix.Query.Status.Category._2_Error, this.GetType().FullName + "." + MethodInfo.GetCurrentMethod().Name, "query status is null", "" );
+							statusItem = new galrarix.Query.Status.Item( galrarix.Query.Status.Category.Error, this.GetType().FullName + "." + MethodInfo.GetCurrentMethod().Name, "query status is null", "" );
 						}
 
 
-						if ( statusItem.category == galrarix.Query.Status.Category._0_OK )
+						if ( statusItem.category == galrarix.Query.Status.Category.OK )
 						{
-							statusItem.category = galrarix.Query.Status.Category._2_Error;
+							statusItem.category = galrarix.Query.Status.Category.Error;
 
 
 						}
@@ -2276,7 +2284,7 @@ namespace galrarix.Gateway.Query
 
 					queryItem.status = statusItem;
 
-					return queryItem.status.category == galrarix.Query.Status.Category._0_OK;
+					return queryItem.status.category == galrarix.Query.Status.Category.OK;
 
 
 				}
@@ -2299,10 +2307,10 @@ namespace galrarix.Gateway.Query
                 }
 
 
-				if ( queryItem.status.category ==  galrarix.Query.Status.Category._0_OK )
+				if ( queryItem.status.category ==  galrarix.Query.Status.Category.OK )
 				{
 
-					queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category._2_Error,MethodInfo.GetCurrentMethod().Name,message, "");
+					queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error,MethodInfo.GetCurrentMethod().Name,message, "");
 
 
 				}
@@ -2328,7 +2336,7 @@ namespace galrarix.Gateway.Query
 					DateTime dateTimeEnd = DateTime.Now;
 					TimeSpan tsTimeTaken = dateTimeEnd.Subtract(dateTimeStart);
 
-					if (queryItem != null && queryItem.mode == galrarix.Query.Command.QueryMode._3_Count && dataResults != null && dataResults.row != null && dataResults.row.items.Count == 1 && dataResults.row.items[0].cell.Count >= 1)
+					if (queryItem != null && queryItem.mode == galrarix.Query.QueryMode.Aggregation && dataResults != null && dataResults.row != null && dataResults.row.items.Count == 1 && dataResults.row.items[0].cell.Count >= 1)
 					{
 						dataResults.row.items[0].cell[0].value = tsTimeTaken.TotalSeconds;
 
@@ -2383,7 +2391,7 @@ namespace galrarix.Gateway.Query
 				if ( queryItem==null )
 				{
 					queryItem = new galrarix.Query.Command.Item();
-					queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category._2_Error,"","query object is null!","");
+					queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error,"","query object is null!","");
 					return false;
 				}
 
@@ -2391,20 +2399,17 @@ namespace galrarix.Gateway.Query
 				switch( queryItem.mode )
 				{
 					
-					case galrarix.Query.Command.QueryMode._0_Metadata :
+					case galrarix.Query.QueryMode.Reference :
 					{
 						return  false;
 					}
 
-					case galrarix.Query.Command.QueryMode._1_Multi :
-					case galrarix.Query.Command.QueryMode._2_Single :
-					case galrarix.Query.Command.QueryMode._5_SingleNamedOutputN :
-					case galrarix.Query.Command.QueryMode._6_SingleNamedOutput0 :
+					case galrarix.Query.QueryMode.Detail :
 
 
 						if ( queryItem.filter.top !=1 )
 						{
-							queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category._2_Error,MethodInfo.GetCurrentMethod().Name,"This method can not be used in this query mode unless top 1 is used","");
+							queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error,MethodInfo.GetCurrentMethod().Name,"This method can not be used in this query mode unless top 1 is used","");
 							return false;
 						}
 						break;
@@ -2446,7 +2451,7 @@ namespace galrarix.Gateway.Query
 
 					bool ok;
 				
-					if ( _gateway.coreRemote.items[target].endpointCheck.queryExecutSingleRowAsyncOk && _gateway.coreRemote.items[target].channel.keepAliveLevel == galrarix.Types.Channel.KeepAliveLevel.timeoutPreventPole )
+					if ( _gateway.coreRemote.items[target].endpointCheck.queryExecutSingleRowAsyncOk && _gateway.coreRemote.items[target].channel.keepAliveLevel == galrarix.Types.Channel.KeepAliveLevel.High )
 					{
 
 						Guid jobID = Guid.Empty;
@@ -2457,7 +2462,7 @@ namespace galrarix.Gateway.Query
 
                             if (jobID == Guid.Empty)
                             {
-                                status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category._2_Error, "", "Server user session has been terminated. Try signing in again", "");
+                                status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error, "", "Server user session has been terminated. Try signing in again", "");
                                 return false;
                             }
 
@@ -2481,7 +2486,7 @@ namespace galrarix.Gateway.Query
                                 }
                                 catch (Exception ex)
                                 {
-                                    status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.invalid, "", "package struct error " + ex.Message, "");
+                                    status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error, "", "package struct error " + ex.Message, "");
                                     return false;
                                 }
 
@@ -2519,7 +2524,7 @@ namespace galrarix.Gateway.Query
                                     }
                                     catch( Exception ex )
                                     { 
-										status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.invalid,"","package struct error " + ex.Message,"");
+										status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error,"","package struct error " + ex.Message,"");
                                         return false;
                                     }
 
@@ -2527,7 +2532,7 @@ namespace galrarix.Gateway.Query
 
 								if ( !poleActive )
 								{
-									status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.invalid,"","state expired","");
+									status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error,"","state expired","");
 									return false;			
 								}
 
@@ -2568,7 +2573,7 @@ namespace galrarix.Gateway.Query
 
 
 							// timeout do dead job
-							 status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.invalid,"","pole timeout","");
+							 status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error,"","pole timeout","");
 							_gateway.coreRemote.items[target].proxy.ResponseKillJob( jobID );
 							return false;
 						
@@ -2621,9 +2626,9 @@ namespace galrarix.Gateway.Query
                 }
 
 
-				if ( queryItem.status.category ==  galrarix.Query.Status.Category._0_OK )
+				if ( queryItem.status.category ==  galrarix.Query.Status.Category.OK )
 				{
-					queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category._2_Error,MethodInfo.GetCurrentMethod().Name,message,"");
+					queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error,MethodInfo.GetCurrentMethod().Name,message,"");
 				}
 
                 return false;
@@ -2638,7 +2643,7 @@ namespace galrarix.Gateway.Query
 					DateTime dateTimeEnd = DateTime.Now;
 					TimeSpan tsTimeTaken = dateTimeEnd.Subtract(dateTimeStart);
 
-					if (queryItem != null && queryItem.mode == galrarix.Query.Command.QueryMode._3_Count && dataRow != null && dataRow.cell != null && dataRow.cell.Count >= 1)
+					if (queryItem != null && queryItem.mode == galrarix.Query.QueryMode.Aggregation && dataRow != null && dataRow.cell != null && dataRow.cell.Count >= 1)
 					{
 						dataRow.cell[0].value = tsTimeTaken.TotalSeconds;
 
@@ -3012,7 +3017,7 @@ namespace galrarix.Gateway.Query
 
                 if ( target == -1)
                 {
-                    if (!galrarix.Query.Library.Periods.Delete( _gateway.coreLocal, uniqueCode, ref errorMessage ) )
+                    if (!galrarix.Query.Library.Periods.Delete( _gateway.coreLocal, uniqueCode, out errorMessage ) )
                     {
 						return false;
 					}
@@ -3044,7 +3049,7 @@ namespace galrarix.Gateway.Query
 
                 if ( target == -1)
                 {
-                    if (!galrarix.Query.Library.Periods.Update( _gateway.coreLocal, periodsItem, ref errorMessage ) )
+                    if (!galrarix.Query.Library.Periods.Update( _gateway.coreLocal, periodsItem, out errorMessage ) )
                     {
 						return false;
 					}
@@ -3079,7 +3084,7 @@ namespace galrarix.Gateway.Query
                 {
 
 					string errorMessage="";
-                    if (!galrarix.Query.Library.Periods.Find( _gateway.coreLocal, uniqueCode, ref periodsItem, ref errorMessage ) )
+                    if (!galrarix.Query.Library.Periods.Find( _gateway.coreLocal, uniqueCode, out periodsItem, out errorMessage ) )
                     {
 						return false;
 					}
@@ -3116,7 +3121,7 @@ namespace galrarix.Gateway.Query
                 if ( target == -1)
                 {
 
-                    if (!galrarix.Query.Library.Periods.ListGet( _gateway.coreLocal, "", ref periodsList, ref errorMessage ) )
+                    if (!galrarix.Query.Library.Periods.ListGet( _gateway.coreLocal, "", out periodsList, out errorMessage ) )
                     {
 						return false;
 					}
@@ -3163,7 +3168,7 @@ namespace galrarix.Gateway.Query
                 if ( target == -1)
                 {
 					string errorMessage="";
-                    if (!galrarix.Query.Library.PublishTemplates.Find( _gateway.coreLocal, code, ref templateItem, ref errorMessage ) )
+                    if (!galrarix.Query.Library.PublishTemplates.Find( _gateway.coreLocal, code, out templateItem, out errorMessage ) )
                     {
 						return false;
 					}
@@ -3208,7 +3213,7 @@ namespace galrarix.Gateway.Query
 
                 if ( target == -1)
                 {
-                    if (!galrarix.Query.Library.PublishTemplates.ListGet(_gateway.coreLocal, ref templatesList, ref errorMessage ) )
+                    if (!galrarix.Query.Library.PublishTemplates.ListGet(_gateway.coreLocal, out templatesList, out errorMessage ) )
                     {
 						return false;
 					}
@@ -3255,7 +3260,7 @@ namespace galrarix.Gateway.Query
 
                 if ( target == -1)
                 {
-                    if (!galrarix.Query.Library.PublishTemplates.Update( _gateway.coreLocal, templateItem, ref errorMessage ) )
+                    if (!galrarix.Query.Library.PublishTemplates.Update( _gateway.coreLocal, templateItem, out errorMessage ) )
                     {
 						return false;
 					}
@@ -3294,7 +3299,7 @@ namespace galrarix.Gateway.Query
 
                 if ( target == -1)
                 {
-                    if (!galrarix.Query.Library.PublishTemplates.Delete( _gateway.coreLocal, code, ref errorMessage ) )
+                    if (!galrarix.Query.Library.PublishTemplates.Delete( _gateway.coreLocal, code, out errorMessage ) )
                     {
 						return false;
 					}
@@ -3338,7 +3343,7 @@ namespace galrarix.Gateway.Query
 
                 if ( target == -1)
                 {
-                    if (!galrarix.Query.Library.FilterMap.Delete( _gateway.coreLocal, uniqueCode, ref errorMessage ) )
+                    if (!galrarix.Query.Library.FilterMap.Delete( _gateway.coreLocal, uniqueCode, out errorMessage ) )
                     {
 						return false;
 					}
@@ -3375,7 +3380,7 @@ namespace galrarix.Gateway.Query
 
                 if ( target == -1)
                 {
-                    if (!galrarix.Query.Library.FilterMap.Update( _gateway.coreLocal, item, ref errorMessage ) )
+                    if (!galrarix.Query.Library.FilterMap.Update( _gateway.coreLocal, item, out errorMessage ) )
                     {
 						return false;
 					}
@@ -3416,7 +3421,7 @@ namespace galrarix.Gateway.Query
                 if ( target == -1)
                 {
 
-                    if (!galrarix.Query.Library.FilterMap.Find( _gateway.coreLocal, uniqueCode, ref item, ref errorMessage ) )
+                    if (!galrarix.Query.Library.FilterMap.Find( _gateway.coreLocal, uniqueCode, out item, out errorMessage ) )
                     {
 						return false;
 					}
@@ -3461,7 +3466,7 @@ namespace galrarix.Gateway.Query
 
                 if ( target == -1)
                 {
-                    if (!galrarix.Query.Library.FilterMap.ListGet( _gateway.coreLocal, "",  ref list, ref errorMessage ) )
+                    if (!galrarix.Query.Library.FilterMap.ListGet( _gateway.coreLocal, "",  out list, out errorMessage ) )
                     {
 						return false;
 					}
@@ -3509,7 +3514,7 @@ namespace galrarix.Gateway.Query
 
                 if ( target == -1)
                 {
-                    if (!galrarix.Query.Library.FilterMap.UpdateCodePath( _gateway.coreLocal, list, codePathMatch, ref errorMessage ) )
+                    if (!galrarix.Query.Library.FilterMap.UpdateCodePath( _gateway.coreLocal, list, codePathMatch, out errorMessage ) )
                     {
 						return false;
 					}
@@ -3560,7 +3565,7 @@ namespace galrarix.Gateway.Query
 
                 if ( target == -1)
                 {
-                    if (!galrarix.Query.Library.SecurityRole.Delete( _gateway.coreLocal, uniqueCode, ref errorMessage ) )
+                    if (!galrarix.Query.Library.SecurityRole.Delete( _gateway.coreLocal, uniqueCode, out errorMessage ) )
                     {
 						return false;
 					}
@@ -3597,7 +3602,7 @@ namespace galrarix.Gateway.Query
 
                 if ( target == -1)
                 {
-                    if (!galrarix.Query.Library.SecurityRole.Update( _gateway.coreLocal, item, ref errorMessage ) )
+                    if (!galrarix.Query.Library.SecurityRole.Update( _gateway.coreLocal, item, out errorMessage ) )
                     {
 						return false;
 					}
@@ -3638,7 +3643,7 @@ namespace galrarix.Gateway.Query
                 if ( target == -1)
                 {
 
-                    if (!galrarix.Query.Library.SecurityRole.Find( _gateway.coreLocal, uniqueCode, ref item, ref errorMessage ) )
+                    if (!galrarix.Query.Library.SecurityRole.Find( _gateway.coreLocal, uniqueCode, out item, out errorMessage ) )
                     {
 						return false;
 					}
@@ -3682,7 +3687,7 @@ namespace galrarix.Gateway.Query
 
                 if ( target == -1)
                 {
-                    if (!galrarix.Query.Library.SecurityRole.ListGet( _gateway.coreLocal, "",  ref list, ref errorMessage ) )
+                    if (!galrarix.Query.Library.SecurityRole.ListGet( _gateway.coreLocal, "",  out list, out errorMessage ) )
                     {
 						return false;
 					}
@@ -3739,7 +3744,7 @@ namespace galrarix.Gateway.Query
 
                 if ( target == -1)
                 {
-                    if (!galrarix.Query.Library.SecurityRole.UpdateCodePath( _gateway.coreLocal, list, codePathMatch, ref errorMessage ) )
+                    if (!galrarix.Query.Library.SecurityRole.UpdateCodePath( _gateway.coreLocal, list, codePathMatch, out errorMessage ) )
                     {
 						return false;
 					}
@@ -3874,7 +3879,7 @@ namespace galrarix.Gateway.Query
 																	false  ,
 																	true,
                                                                     null,
-                                                                    ref publishList )
+                                                                    out publishList )
                    )
                 {
 
@@ -3933,11 +3938,11 @@ namespace galrarix.Gateway.Query
                     try
                     {
 
-						return galrarix.Query.Library.Publish.ListGet( _gateway.coreLocal, ref publishList, showHidden, true, ref errorMessage  );
+						return galrarix.Query.Library.Publish.ListGet( _gateway.coreLocal, out publishList, showHidden, true, out errorMessage  );
                     }
                     catch
                     {
-                        return galrarix.Query.Library.Publish.ListFastGet(_gateway.coreLocal, userSessionID, showHidden, ref publishList, ref errorMessage);
+                        return galrarix.Query.Library.Publish.ListFastGet(_gateway.coreLocal, userSessionID, showHidden, out publishList, out errorMessage);
                     }
 				} 
 				else 
@@ -3947,7 +3952,7 @@ namespace galrarix.Gateway.Query
 
 					byte[] byteData;
 
-                    if (_gateway.coreRemote.items[target].channel.keepAliveLevel != galrarix.Types.Channel.KeepAliveLevel.timeoutPreventAsyncWorker)
+                    if (_gateway.coreRemote.items[target].channel.keepAliveLevel != galrarix.Types.Channel.KeepAliveLevel.High)
                     {
 
                         Guid jobID = Guid.Empty;
@@ -4235,7 +4240,7 @@ namespace galrarix.Gateway.Query
 
 					Guid jobID = Guid.Empty;
 
-					if ( _gateway.coreRemote.items[target].channel.keepAliveLevel != galrarix.Types.Channel.KeepAliveLevel.timeoutPreventAsyncWorker )
+					if ( _gateway.coreRemote.items[target].channel.keepAliveLevel != galrarix.Types.Channel.KeepAliveLevel.High )
 					{
 						try
 						{
@@ -4358,7 +4363,7 @@ namespace galrarix.Gateway.Query
 
 				if ( target == -1)
 				{
-					return _gateway.coreLocal.server.annotations.Rename( oldCodeUnique, newCodeUnique, ref errorMessage  );
+					return _gateway.coreLocal.server.annotations.Rename( oldCodeUnique, newCodeUnique, out errorMessage  );
 				}
 				else
 				{
@@ -4398,7 +4403,7 @@ namespace galrarix.Gateway.Query
 
                 if ( target == -1)
                 {
-                    if (!_gateway.coreLocal.server.annotations.Update( annotationItem, ref errorMessage ) )
+                    if (!_gateway.coreLocal.server.annotations.Update( annotationItem, out errorMessage ) )
                     {
 						return false;
 					}
@@ -4442,7 +4447,7 @@ namespace galrarix.Gateway.Query
 
                 if ( target == -1)
                 {
-                    if (!_gateway.coreLocal.server.annotations.Delete( codeUnique, previousDays, lineNo, ref errorMessage ) )
+                    if (!_gateway.coreLocal.server.annotations.Delete( codeUnique, previousDays, lineNo, out errorMessage ) )
                     {
 						return false;
 					}
@@ -4608,7 +4613,7 @@ namespace galrarix.Gateway.Query
 						}
 
 
-						this._gateway.query.Validate( userSessionID, ref subQueryItem, galrarix.Query.ValidLevel.V888_All, galrarix.Query.ValidDetails._1_All, true );
+						this._gateway.query.Validate( userSessionID, ref subQueryItem, galrarix.Query.ValidLevel.Resolve, galrarix.Query.ValidDetails.SetTypeDetails, true );
 
 					}
 				}
@@ -5124,7 +5129,7 @@ namespace galrarix.Gateway.Query
 					return true;
 				}
 
-				if ( queryItem.details == null  && ! this._gateway.query.Validate( userSessionID, ref queryItem, galrarix.Query.ValidLevel.V999_PackageForDisplay, galrarix.Query.ValidDetails._1_All ) )
+				if ( queryItem.details == null  && ! this._gateway.query.Validate( userSessionID, ref queryItem, galrarix.Query.ValidLevel.All, galrarix.Query.ValidDetails.SetTypeDetails ) )
 				{
 					value = "";
 					return true;

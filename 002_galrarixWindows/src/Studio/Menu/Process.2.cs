@@ -2,13 +2,11 @@ using galrarix.Connection;
 using galrarix.Debug;
 using galrarix.Library;
 using galrarix.Schema;
-using galrarix.Schema.ActionCode;
 using galrarix.Schema.DatabaseSql;
 using galrarix.Schema.Field;
 using galrarix.Schema.GeneralList;
 using galrarix.Schema.Product;
 using galrarix.Schema.Table;
-using md.Studio;
 using System.Data.SqlClient;
 using System;
 using System.IO;
@@ -19,6 +17,10 @@ using System.Xml.Serialization;
 
 namespace galrarix.Windows.Studio.Menu
 {
+	using DatabaseSql = galrarix.Schema.DatabaseSql;
+	using GeneralList = galrarix.Schema.GeneralList;
+	using Field = galrarix.Schema.Field;
+	using Table = galrarix.Schema.Table;
 	public partial class Process
 	{
 		public bool ProductConnection()
@@ -142,8 +144,8 @@ namespace galrarix.Windows.Studio.Menu
 
 					// Object pages are written into these subfolders, so they must exist before
 					// the table and view passes run.
-					Library.Files.FolderEnsureExists(outputDirectory + "\\Tables");
-					Library.Files.FolderEnsureExists(outputDirectory + "\\Views");
+					global::galrarix.Library.Files.FolderEnsureExists(outputDirectory + "\\Tables");
+					global::galrarix.Library.Files.FolderEnsureExists(outputDirectory + "\\Views");
 
 					StringBuilder html = new StringBuilder();
 
@@ -184,7 +186,7 @@ namespace galrarix.Windows.Studio.Menu
 						foreach (Schema.Table.Item item in _productItem.table.items)
 						{
 							// Count the tables or Views
-							if (item.category == Table.Category.view)
+							if (item.category == Table.Category.View)
 							{
 								viewCount++;
 							}
@@ -198,7 +200,7 @@ namespace galrarix.Windows.Studio.Menu
 							foreach (Field.Item subItem in item.field.items)
 							{
 								// Count the tables joins
-								if (subItem.category == Field.Category.join)
+								if (subItem.category == Field.Category.Join)
 								{
 									joinCount++;
 								}
@@ -260,7 +262,7 @@ namespace galrarix.Windows.Studio.Menu
 						html1 = Strings.ReplaceFirst(html1, @"/*_jsonData*/", dbJson.SerializeStringWriteJson(false));
 						html1 = Strings.ReplaceFirst(html1, @"/*_DatabaseTitle*/", dbDescription);
 
-						Library.Files.FolderEnsureExists(outputDirectory + @"\Library");
+						global::galrarix.Library.Files.FolderEnsureExists(outputDirectory + @"\Library");
 						// The script is copied next to diagram.html under Library so the diagram
 						// page can load it from a relative path when opened from the output
 						// folder.
@@ -273,7 +275,7 @@ namespace galrarix.Windows.Studio.Menu
 				if (MessageBox.Show("Documentation completed.\r\nDo you want to open it?", "Complete",
 									MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
 				{
-					Library.Misc.Shell("explorer.exe", "", outputDirectory + @"\index.html", false, 0);
+					global::galrarix.Library.Misc.Shell("explorer.exe", "", outputDirectory + @"\index.html", false, 0);
 				}
 			}
 			catch (Exception ex)
