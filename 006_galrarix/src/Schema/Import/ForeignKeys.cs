@@ -165,10 +165,10 @@ namespace galrarix.Schema.Import
             newChild2.ordinal = (short)column2ordinal;
             newItem.table2.Add(newChild2);
           }
-
-          //For now last one is assumed to be the last edition
-          newList.Add(newItem);
         }
+        // The last constraint is added once its rows run out.
+        if (newItem != null)
+          newList.Add(newItem);
 
         return newList;
       }
