@@ -42,7 +42,16 @@ namespace galrarix.Windows
 
         public bool Display(string message, string userCode, bool adminMode, out Guid userSessionID)
         {
-            _adminMode = adminMode;
+            return Display(message, userCode, adminMode, false, out userSessionID);
+        }
+
+        /// <summary>
+        /// adminRequired: the account signed on here must be an administrator (a proof of admin rights
+        /// asked for by a window running under a general user's session).
+        /// </summary>
+        public bool Display(string message, string userCode, bool adminMode, bool adminRequired, out Guid userSessionID)
+        {
+            _adminMode = adminMode || adminRequired;
             lbMessage.Text = message ?? "";
             txUser.Text = userCode ?? "";
             userSessionID = Guid.Empty;

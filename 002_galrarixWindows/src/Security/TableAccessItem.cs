@@ -17,10 +17,10 @@ namespace galrarix.Windows.Security
     {        
 
         /// <summary>
-        /// Set from Global.appNumber on construction. A deserialized item takes the stored value
+        /// Set from the application version (App.version) on construction. A deserialized item takes the stored value
         /// instead when the XML has one.
         /// </summary>
-        public string version = Global.appNumber;
+        public string version = galrarix.App.version;
         public string productCode = null;
         public string productDescription = null;
         public string superFieldValue = null;
@@ -59,11 +59,11 @@ namespace galrarix.Windows.Security
                 sw.Close();
 
                 // ZIP
-                Compression.FileCompress(filePath + ".tmp", filePath);
+                string zipped = Zip.NetZipToBase64(File.ReadAllText(filePath + ".tmp"));
                 File.Delete(filePath + ".tmp");
 
                 // Encrypt
-                Cryptography.CryptoFileKey(filePath);
+                File.WriteAllText(filePath, Data.EncryptPrivate(zipped));
             }
             catch (Exception error)
             {
@@ -76,31 +76,25 @@ namespace galrarix.Windows.Security
         }
 
         /// <summary>
-        /// Runs the steps of SerializeFileWrite in reverse: decrypt, decompress to a temporary
-        /// file, deserialize, delete. It returns a new item rather than filling this one. On
+        /// Runs the steps of SerializeFileWrite in reverse: decrypt, decompress, deserialize. It returns a new item rather than filling this one. On
         /// failure it returns the unfilled item, with null productCode, and never null.
         /// </summary>
         public TableAccessItem SerializeFileRead(string filePath)
         {
             TableAccessItem item = new TableAccessItem();
-            string fileTemp;
 
             try
             {
                 // Decrypt
-                Cryptography.DecryptFileKey(filePath);
+                string zipped = Data.DecryptPrivate(File.ReadAllText(filePath));
 
                 // XML
                 XmlSerializer serializer = new XmlSerializer(item.GetType());
 
                 //UnZip
-                fileTemp = Compression.FileDeCompress(filePath);
-                StreamReader sr = new StreamReader(fileTemp);
+                StringReader sr = new StringReader(Zip.NetUnZipFromBase64(zipped));
                 item = (TableAccessItem)serializer.Deserialize(sr);
                 sr.Close();
-
-                //Delete
-                File.Delete(fileTemp);
 
                 return item;
             }
@@ -136,10 +130,10 @@ namespace galrarix.Windows.Security
 
                 // ZIP
                 xml =  Encoding.Unicode.GetString(ms.ToArray());
-                xmlResult = Compression.StringCompress(xml);
+                xmlResult = Zip.NetZipToBase64(xml);
 
                 // Encrypt
-                Cryptography.CryptoStringKey(ref xmlResult);
+                xmlResult = Data.EncryptPrivate(xmlResult);
                  
                 // return
                 return xmlResult;
@@ -174,10 +168,10 @@ namespace galrarix.Windows.Security
             try
             {
                 // Decrypt
-                Cryptography.DecryptStringKey(out xml, stringEncoded);
+                xml = Data.DecryptPrivate(stringEncoded);
                 
                 // UnZip
-                xml = Compression.StringDecompress(xml);
+                xml = Zip.NetUnZipFromBase64(xml);
 
                 // XML
                 ms = new MemoryStream(Encoding.Unicode.GetBytes(xml));
