@@ -48,7 +48,8 @@ namespace galrarix.Scheduler
                 return false;
             }
             galrarix.Query.Data.Results results;
-            if (!_gateway.query.Execute(state.userSessionID, queryItem, true, out results))
+            // Validated against the product as it is now, as the query builder and preview do before a run.
+            if (!_gateway.query.Validate(state.userSessionID, ref queryItem) || !_gateway.query.Execute(state.userSessionID, queryItem, true, out results))
             {
                 errorMessage = "Query error " + (queryItem.status != null ? queryItem.status.message : "");
                 return false;

@@ -1,0 +1,115 @@
+using System;
+using System.IO;
+using galrarix.Query.Command;
+using galrarix.Schema.Field;
+using galrarix.Types.Scheduler;
+using Xunit;
+
+namespace galrarix.Tests
+{
+    /// <summary>
+    /// Scheduler tasks run as `galrarix.Applications /task` runs them (009 MainWindows.SchedulerTask): a started gateway,
+    /// a signed-in user, the task found by its unique code, then galrarix.Scheduler.TaskExecute.Execute (002).
+    /// </summary>
+    public class SchedulerTaskTests
+    {
+        static readonly object _lock = new object();
+        static galrarix.Gateway.Main _gateway;
+        static Guid _session;
+        static string _folder;
+
+        // A task of the Tests group: a query action writing the product's sales to a CSV file, then a script reading it.
+        static TaskItem ExportTask(string code)
+        {
+            // Paths as the editor takes them on Windows (backslashes; MONO_IOMAP maps them here).
+            string folder = _folder.Replace('/', '\\');
+            var task = new TaskItem("Tests", code, "Sales export");
+            task.folderDefault = folder;
+            var query = new TaskActionItem("Q1", "Sales to CSV") { type = TaskActionItem.Type.Query.ToString(), media = "[CSV]" };
+            query.queryItem = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Detail, "", "SALES", "Sales");
+            query.queryItem.output.Add(new OutputItem("/Region"));
+            query.queryItem.output.Add(new OutputItem("/Amount"));
+            query.parameters.ValueSet("_QueryCsvFile", code + ".csv");
+            task.actions.items.Add(query);
+            var script = new TaskActionItem("J1", "Count rows") { type = TaskActionItem.Type.JavaScript.ToString() };
+            string path = (folder + "\\" + code).Replace("\\", "\\\\");
+            script.arguments = "var io = lib_sys.io; var lines = io.file.ReadAllText('" + path + ".csv').trim().split('\\n');"
+                + " io.file.WriteAllText('" + path + ".txt', lines.length + ':' + lines[1]);";
+            task.actions.items.Add(script);
+            return task;
+        }
+
+        // The System Database, a SALES data model whose include files ship the Export task, and a started gateway (009 StartUp).
+        static galrarix.Gateway.Main Gateway()
+        {
+            lock (_lock)
+            {
+                if (_gateway != null) return _gateway;
+                App.ID = App.AppID.FormDesigner;   // as SchedulerTask sets it
+                string metaData = EngineHost.Folders("task");
+                _folder = Path.Combine(Path.GetTempPath(), "task" + Guid.NewGuid().ToString("N"));
+                Directory.CreateDirectory(_folder);
+                EngineHost.CreateDatabase("jalranex_task_sys");
+                EngineHost.ProductSave(metaData, "System", galrarix.Schema.Product.Item.LicenceTypeInternal.System);
+                EngineHost.ConnectionLocalSet("System", "jalranex_task_sys");
+                EngineHost.CreateDatabase("jalranex_task_data",
+                    "CREATE TABLE sales (region varchar(20), amount numeric(12,2))",
+                    "INSERT INTO sales VALUES ('North', 120.50), ('South', 80.00)");
+                var product = new galrarix.Schema.Product.Item("SALES", "SALES");
+                product.licenceType = galrarix.Schema.Product.Item.LicenceTypeInternal.Demo;
+                var table = product.table.Add("Sales", "Sales", galrarix.Schema.Table.Category.Table, product.table);
+                table.sql.name = "sales";
+                table.field.Add(new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field, "Region", "Region", "region", CalDataType.String, SqlDataType.Char));
+                table.field.Add(new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field, "Amount", "Amount", "amount", CalDataType.Decimal, SqlDataType.Decimal));
+                // As the Studio includes a task file in the data model's Browser Content folder.
+                ExportTask("Deployed").SerializeFileWrite(Path.Combine(_folder, "Deployed.task"));
+                var include = new galrarix.Schema.IncludeFile.Item(product, "Deployed", "Deployed task") { category = galrarix.Schema.IncludeFile.Category.File, fileName = "Deployed.task" };
+                include.DirectorySet(_folder);
+                Assert.True(product.includeFiles.hierarchy.FindCode(galrarix.Schema.IncludeFile.FolderCategory.System_BrowserContent.ToString(), out var content, out _));
+                content.nodes.Add(new galrarix.Schema.Hierarchy.Node(include));
+                product.Save(metaData + "SALES.meta");
+                EngineHost.ConnectionLocalSet("SALES", "jalranex_task_data");
+
+                var gateway = new galrarix.Gateway.Main();
+                gateway.silentRunning = true;
+                EngineHost.AppDirectorySet();
+                Assert.True(gateway.server.Startup(out string err), err);
+                var user = new galrarix.Server.User.Item("ana", "Ana", true);
+                user.password = "s3cret-Pass";
+                Assert.True(gateway.coreLocal.server.user.Add(user));
+                Assert.True(gateway.server.user.SessionCreate("ana", "s3cret-Pass", "", 30, out _session));
+                return _gateway = gateway;
+            }
+        }
+
+        static bool Run(string codeUnique, out string error)
+        {
+            var gateway = Gateway();
+            Assert.True(gateway.server.scheduler.TaskFind(_session, "", codeUnique, "", out TaskItem task), codeUnique);
+            var localization = new galrarix.Windows.Localization(gateway.server.languages.LocalizationCreate());
+            var taskExecute = new galrarix.Scheduler.TaskExecute(gateway, "", localization, "ana", "s3cret-Pass", gateway.server.user.GetCurrentUserLanguageCode(_session), false);
+            var state = new galrarix.Scheduler.TaskExecuteState(taskExecute, _session, task, taskExecute._GetBaseURL());
+            return taskExecute.Execute(state, out error);
+        }
+
+        [Fact]
+        public void DeployedTask_QueryActionWritesItsCsvFile_ThenItsScriptReadsIt()
+        {
+            Assert.True(Run("Tests.Deployed", out string error), error);
+            string csv = File.ReadAllText(Path.Combine(_folder, "Deployed.csv"));
+            Assert.Contains("North", csv);
+            Assert.Contains("80", csv);
+            Assert.StartsWith("3:", File.ReadAllText(Path.Combine(_folder, "Deployed.txt")));
+        }
+
+        [Fact]
+        public void TaskSavedByAUser_IsRefusedWithoutASchedulerLicence()
+        {
+            var gateway = Gateway();
+            Assert.True(gateway.server.scheduler.TaskCommit(_session, "", ExportTask("Saved"), "", out string error), error);
+            Assert.False(Run("Tests.Saved", out error));
+            Assert.Contains("licenses", error);
+            Assert.False(File.Exists(Path.Combine(_folder, "Saved.csv")));
+        }
+    }
+}
