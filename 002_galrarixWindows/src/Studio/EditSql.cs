@@ -38,7 +38,7 @@ namespace galrarix.Windows.Studio
         private string _buffer = "";
 
         public galrarix.Windows.UserControls.EditSql.Category _scriptCategory = galrarix.Windows.UserControls.EditSql.Category.Sql;
-        private SyntaxRichTextBox _highLighter = new SyntaxRichTextBox();
+        private galrarix.Windows.Syntax.HighlightRichTextBox _highLighter = new galrarix.Windows.Syntax.HighlightRichTextBox();
 
         public EditSql()
         {
