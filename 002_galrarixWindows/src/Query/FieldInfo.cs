@@ -248,7 +248,7 @@ namespace galrarix.Windows.Query
         {
             try
             {
-                Misc.ClipBoard(txSecurityRoleCodePath.Text.Trim());
+                galrarix.Library.Misc.ClipBoard(txSecurityRoleCodePath.Text.Trim());
                 // The green colour is set only when the copy did not throw.
                 btSecurityRolesCopyToClipboard.BackColor = Color.LightGreen;
             }

@@ -273,6 +273,27 @@ namespace galrarix.Windows.Query
 
         private void lvSecurityRestrict_DoubleClick(object sender, EventArgs e) { btSecurityRestrictRemove_Click(sender, e); }
 
+        /// <summary>
+        /// Sets up the report's second sign-in factor: the authenticator-app window makes a secret and checks
+        /// a code from it; the secret is kept on the report when that is done.
+        /// </summary>
+        private void btSecurityTwoFactorActivate_Click(object sender, EventArgs e)
+        {
+            try
+            {
+                TwoFactorAuthentication window = new TwoFactorAuthentication(_userSessionID, _serviceCode, GetUniqueCode(), false, false, _gateway, _localization);
+                if (!window.Display() || window._twoFactorSecretKeyUsed.Length == 0) return;
+                _publishItem.security.twoFactorSecretKey = window._twoFactorSecretKeyUsed;
+                btSecurityTwoFactorActivate.Enabled = false;
+                btSecurityTwoFactorDeactivate.Enabled = true;
+                HighlightButtonDisplay();
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
         private void btSecurityTwoFactorDeactivate_Click(object sender, EventArgs e)
         {
             if (MessageBox.Show(LanguageTextGet("TwoFactorDeactivateConfirm"), Text, MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes) return;

@@ -150,7 +150,7 @@ namespace galrarix.Windows.UserControls
 
 									if (hNode.isExtension == true)
 									{
-										Misc.ExtensionNodeSet(node);
+										galrarix.Library.Misc.ExtensionNodeSet(node);
 									}
 
 									break;
@@ -162,7 +162,7 @@ namespace galrarix.Windows.UserControls
 
 									if (hNode.isExtension == true)
 									{
-										Misc.ExtensionNodeSet(node);
+										galrarix.Library.Misc.ExtensionNodeSet(node);
 									}
 									break;
 								}
@@ -224,7 +224,7 @@ namespace galrarix.Windows.UserControls
 
 									if (hNode.isExtension == true)
 									{
-										Misc.ExtensionNodeSet(node);
+										galrarix.Library.Misc.ExtensionNodeSet(node);
 									}
 
 									break;
@@ -236,7 +236,7 @@ namespace galrarix.Windows.UserControls
 
 									if (hNode.isExtension == true)
 									{
-										Misc.ExtensionNodeSet(node);
+										galrarix.Library.Misc.ExtensionNodeSet(node);
 									}
 									break;
 								}
@@ -756,7 +756,7 @@ namespace galrarix.Windows.UserControls
 
 				// Arguments are "/Solution localhost", then the product's codeUnique, then the
 				// item ID, separated by spaces.
-				Misc.ApplicationsLaunchWithArgs("/Solution localhost" + " " + _productItem.codeUnique + " " + solutionItem.ID.ToString(), false);
+				galrarix.Library.Misc.ApplicationsLaunchWithArgs("/Solution localhost" + " " + _productItem.codeUnique + " " + solutionItem.ID.ToString(), false);
 			}
 			catch (Exception ex)
 			{

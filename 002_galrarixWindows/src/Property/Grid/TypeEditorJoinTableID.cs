@@ -26,7 +26,7 @@ namespace galrarix.Windows.Property.Grid
                 Schema.Field.DetailsEditJoinTableID o = (Schema.Field.DetailsEditJoinTableID)value;
                 // A temporary table item holding only the current link ID preselects it in the
                 // lookup.
-                Schema.Table.Item tableItem = new Table.Item();
+                Schema.Table.Item tableItem = new Schema.Table.Item();
                 tableItem.ID = o.linkID;
 
 				galrarix.Windows.Lookup.Table frm = new galrarix.Windows.Lookup.Table(o.productItem, tableItem, true);
