@@ -81,10 +81,13 @@ namespace galrarix.Windows.UserControls
 					case "QueryPublish"                    : QueryPublish                      ();                                                    break;
 
 					case "QueryDrillThrough"               : QueryDrillThrough                 ();                                                    break;
-					case "QueryDrillToReport"              : QueryDrillToReport                ();                                                    break;
-					case "QueryWritebackTo"                : QueryWritebackTo                  ();                                                    break;
+					// Left out: no menu entry builds this command and its window is not in the repository.
+					// case "QueryDrillToReport"              : QueryDrillToReport                ();                                                    break;
+					// Left out: no menu entry builds this command and its window is not in the repository.
+					// case "QueryWritebackTo"                : QueryWritebackTo                  ();                                                    break;
 
-					case "QueryWebTableSnapshotConfig"     : QueryWebTableSnapshotConfig       ();                                                    break;
+					// Left out: its window is not in the repository.
+					// case "QueryWebTableSnapshotConfig"     : QueryWebTableSnapshotConfig       ();                                                    break;
 					
 					case "GlobalProperties"                :
 						{
@@ -154,7 +157,8 @@ namespace galrarix.Windows.UserControls
 										
 										string          targetUniqueCode       = sellarenlisedQuery._selectTableUniqueCode;
 										
-										QuerySellarenlisedQueryConvert(sourceQueryItem, targetUniqueCode);
+										// Left out: the conversion of a query to the chosen cached table is not in the repository.
+										// QuerySellarenlisedQueryConvert(sourceQueryItem, targetUniqueCode);
 									}
 								}
 							}
@@ -190,11 +194,8 @@ namespace galrarix.Windows.UserControls
 						}
 						break;
 
-					case "QueryUnions"                     :
-                        {
-                            QueryUnions();
-                        }
-                        break;
+					// Left out: no menu entry builds this command and the union window is not in the repository.
+					// case "QueryUnions"                     : QueryUnions(); break;
 
 					case "QueryCascade"                    : QueryCascade                      ();  break;
 
@@ -259,10 +260,11 @@ namespace galrarix.Windows.UserControls
                         break;
 
 
-					case "FilterLookupField"               : FilterLookupField               (gridFilter, gridOutput, tvSelection, (int)passTag); gridFilter.ContextMenu = null; break;
-					case "FilterLookupMode"                : FilterLookupMode                (gridFilter, gridOutput, tvSelection, (int)passTag); gridFilter.ContextMenu = null; break;
-					case "FilterLookupProduct"             : FilterLookupProduct             (gridFilter, gridOutput, tvSelection, (int)passTag); gridFilter.ContextMenu = null; break;
-					case "FilterLookupTable"               : FilterLookupTable               (gridFilter, gridOutput, tvSelection, (int)passTag); gridFilter.ContextMenu = null; break;
+					// Left out: no menu entry builds these commands and what each lookup does is not in the code.
+					// case "FilterLookupField"               : FilterLookupField               (gridFilter, gridOutput, tvSelection, (int)passTag); gridFilter.ContextMenu = null; break;
+					// case "FilterLookupMode"                : FilterLookupMode                (gridFilter, gridOutput, tvSelection, (int)passTag); gridFilter.ContextMenu = null; break;
+					// case "FilterLookupProduct"             : FilterLookupProduct             (gridFilter, gridOutput, tvSelection, (int)passTag); gridFilter.ContextMenu = null; break;
+					// case "FilterLookupTable"               : FilterLookupTable               (gridFilter, gridOutput, tvSelection, (int)passTag); gridFilter.ContextMenu = null; break;
 
                     // -- Special Filters ---------------------------------------------------------------------------------------------
                                                           

@@ -125,7 +125,7 @@ namespace galrarix.Windows.UserControls
                         // WebPageTable and only once at least one filter exists.
                         if (queryItem.productCode.Equals("System") && queryItem.tableCode.Equals("WebPageTable") && queryItem.filter.items.Count > 0)
                         {
-                            galrarix.Windows.Library.Menu.ItemAdd(contextMenu, "QueryWebTableSnapshotConfig", _localization.GetText("ConfigurationSnapshot"), "Window_Preferences");
+                            // Left out with its command (the snapshot window is not in the repository): galrarix.Windows.Library.Menu.ItemAdd(contextMenu, "QueryWebTableSnapshotConfig", _localization.GetText("ConfigurationSnapshot"), "Window_Preferences");
                         }
                     }
                 }
