@@ -80,13 +80,54 @@ namespace galrarix.Windows.Studio
             this.tsFile.Text = "File";
             this.tsFile.DropDownItems.Add("Open", null, new EventHandler(this.tsOpen_Click));
             this.tsFile.DropDownItems.Add("Close", null, new EventHandler(this.tsClose_Click));
+            this.tsFile.DropDownItems.Add("New", null, (s, e) => { if (_studioMenu.ProductNew()) _studioMainTree.ProductDisplayNodes(); });
+            this.tsFile.DropDownItems.Add("Save", null, (s, e) => _studioMenu.ProductSave());
+            this.tsFile.DropDownItems.Add("Save As", null, (s, e) => _studioMenu.ProductSaveAs(false));
+            this.tsFile.DropDownItems.Add("Save a Copy", null, (s, e) => _studioMenu.ProductSaveAs(true));
+            this.tsFile.DropDownItems.Add("Connection", null, (s, e) => _studioMenu.ProductConnection());
             this.tsFile.DropDownItems.Add("Exit", null, new EventHandler(this.tsExit_Click));
             this.msMain.Items.Add(this.tsFile);
+            // The product's views, and the product menu's jobs (Menu.Process).
+            ToolStripMenuItem tsView = new ToolStripMenuItem("View");
+            tsView.DropDownItems.Add("Product", null, (s, e) => _studioMainTree.ProductDisplayNodes());
+            tsView.DropDownItems.Add("Tables", null, (s, e) => _studioMainTree.TableDisplayNodes());
+            tsView.DropDownItems.Add("Processes", null, (s, e) => _studioMainTree.ProcessDisplayNodes());
+            tsView.DropDownItems.Add("Solution", null, (s, e) => _studioMainTree.SolutionDisplayNodes(Guid.Empty));
+            tsView.DropDownItems.Add("Include Files", null, (s, e) => _studioMainTree.IncludeFilesDisplayNodes());
+            this.msMain.Items.Add(tsView);
+            ToolStripMenuItem tsProduct = new ToolStripMenuItem("Product");
+            tsProduct.DropDownItems.Add("Search", null, (s, e) => _studioMenu.ProductSearch());
+            tsProduct.DropDownItems.Add("Import Tables", null, (s, e) => _studioMenu.TableImport());
+            tsProduct.DropDownItems.Add("Create Virtual Table", null, (s, e) => _studioMenu.TableCreateVirtual());
+            tsProduct.DropDownItems.Add("Detect Joins", null, (s, e) => _studioMenu.TableJoinDetect());
+            tsProduct.DropDownItems.Add("Import Joins", null, (s, e) => _studioMenu.ImportJoins());
+            tsProduct.DropDownItems.Add("Import Table Dictionary", null, (s, e) => _studioMenu.ImportTableDictionary());
+            tsProduct.DropDownItems.Add("Import Field Dictionary", null, (s, e) => _studioMenu.ImportFieldDictionary(false));
+            tsProduct.DropDownItems.Add("Import Field Comments", null, (s, e) => _studioMenu.ImportFieldDictionary(true));
+            tsProduct.DropDownItems.Add("Import Value Lists", null, (s, e) => _studioMenu.ImportValueLists());
+            tsProduct.DropDownItems.Add("Import Field Remove List", null, (s, e) => _studioMenu.ImportFieldRemoveList());
+            tsProduct.DropDownItems.Add("Import Table API URLs", null, (s, e) => _studioMenu.ImportTableApiUrl());
+            tsProduct.DropDownItems.Add("Export Table Folders", null, (s, e) => _studioMenu.TableFolderExport());
+            tsProduct.DropDownItems.Add("Import Table Folders", null, (s, e) => _studioMenu.TableFolderImport());
+            tsProduct.DropDownItems.Add("Export Code Mapping", null, (s, e) => _studioMenu.TableCodeMappingExport());
+            tsProduct.DropDownItems.Add("Import Code Mapping", null, (s, e) => _studioMenu.TableCodeMappingImport());
+            tsProduct.DropDownItems.Add("Create Schema", null, (s, e) => _studioMenu.ProductCreateSchema());
+            tsProduct.DropDownItems.Add("Create SQL Script from CSV Files", null, (s, e) => _studioMenu.ProductCreateSqlScriptBasedOnCsvFiles());
+            tsProduct.DropDownItems.Add("Database Documentation", null, (s, e) => _studioMenu.DocSchemaDatabaseSchema());
+            tsProduct.DropDownItems.Add("Publisher Report Pack", null, (s, e) => _studioMenu.ProductPublisherReportPack());
+            tsProduct.DropDownItems.Add("Compare", null, (s, e) => _studioMenu.ProductCompare());
+            tsProduct.DropDownItems.Add("Foundry", null, (s, e) => _studioMenu.ProductFoundry());
+            tsProduct.DropDownItems.Add("Help", null, (s, e) => _studioMenu.ProductHelp());
+            this.msMain.Items.Add(tsProduct);
 
             this.tvMainTree.Dock = DockStyle.Fill;
             this.tvMainTree.HideSelection = false;
             this.tvMainTree.ImageList = this.imageListMain;
             this.tvMainTree.MouseDoubleClick += new MouseEventHandler(this.tvMainTree_MouseDoubleClick);
+            this.tvMainTree.MouseUp += new MouseEventHandler(this.tvMainTree_MouseUp);
+            this.tvMainTree.AfterExpand += new TreeViewEventHandler(galrarix.Windows.Library.TreeView._AfterExpand);
+            this.tvMainTree.AfterCollapse += new TreeViewEventHandler(galrarix.Windows.Library.TreeView._AfterCollapse);
+            this.tvFind.NodeMouseDoubleClick += new TreeNodeMouseClickEventHandler(this.tvFind_NodeMouseDoubleClick);
             this.tvFind.Dock = DockStyle.Fill;
             this.tvFind.HideSelection = false;
             this.splitTree.Dock = DockStyle.Fill;
@@ -147,6 +188,30 @@ namespace galrarix.Windows.Studio
         private void tvMainTree_MouseDoubleClick(object sender, MouseEventArgs e)
         {
             _studioMainTree.MainTree_MouseDoubleClick(sender, e);
+        }
+
+        /// <summary>A right click selects the node under the mouse and fills the tree's context menu, which the tree then shows.</summary>
+        private void tvMainTree_MouseUp(object sender, MouseEventArgs e)
+        {
+            if (e.Button != MouseButtons.Right) return;
+            TreeNode node = tvMainTree.GetNodeAt(e.X, e.Y);
+            if (node != null) tvMainTree.SelectedNode = node;
+            _studioMainTree.ContextMenuTreeNodeOpen(tvMainTree, node);
+        }
+
+        /// <summary>A found node selects its source node in the tree.</summary>
+        private void tvFind_NodeMouseDoubleClick(object sender, TreeNodeMouseClickEventArgs e)
+        {
+            TreeNode source = e.Node.Tag as TreeNode;
+            if (source == null || source.TreeView != tvMainTree) return;
+            tvMainTree.SelectedNode = source;
+            source.EnsureVisible();
+        }
+
+        /// <summary>Shows the find results below the tree.</summary>
+        public void FindShow()
+        {
+            splitTree.Panel2Collapsed = false;
         }
 
         private void tsOpen_Click(object sender, EventArgs e)

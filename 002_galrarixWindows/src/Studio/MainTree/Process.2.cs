@@ -25,12 +25,11 @@ namespace galrarix.Windows.Studio.MainTree
             set { _mainWin._productItem = value; }
         }
 
-        /// <summary>Redraws the tree of the category shown, selecting the node of hID when that category shows it.</summary>
+        /// <summary>Redraws the tree of the category shown, selecting the node of hID (a node or object ID).</summary>
         public void DisplayGeneric(string hID)
         {
             DisplayGeneric();
-            TreeNode[] found = _mainWin.tvMainTree.Nodes.Find(hID, true);
-            if (found.Length > 0) { _mainWin.tvMainTree.SelectedNode = found[0]; found[0].EnsureVisible(); }
+            _NodeSelect(hID);
         }
 
         /// <summary>Redraws the tree of the category shown.</summary>
@@ -40,12 +39,15 @@ namespace galrarix.Windows.Studio.MainTree
             {
                 case Category.Table: TableDisplayNodes(); break;
                 case Category.Process: ProcessDisplayNodes(); break;
+                case Category.IncludeFiles: IncludeFilesDisplayNodes(); break;
+                case Category.Solution: SolutionDisplayNodes(Guid.Empty); break;
                 default: ProductDisplayNodes(); break;
             }
         }
 
         /// <summary>
-        /// The product root with one node per category; opening a category node shows that category's tree.
+        /// The product root with its connection templates (and their properties), its global and user settings,
+        /// and one node per category; opening a category node shows that category's tree.
         /// </summary>
         public void ProductDisplayNodes()
         {
@@ -60,12 +62,24 @@ namespace galrarix.Windows.Studio.MainTree
                 nodeRoot.Name = "_product";
                 nodeRoot.Tag = _mainWin._productItem;
                 galrarix.Windows.Library.TreeView.NodeIconSet(nodeRoot, "Product");
-                foreach (Category category in new Category[] { Category.Table, Category.Process })
+
+                TreeNode group = _GroupNodeAdd(nodeRoot, "_connectionTemplates", "Connections", _mainWin._productItem.connectionTemplate);
+                foreach (galrarix.Connection.Template.Item template in _mainWin._productItem.connectionTemplate.items)
                 {
-                    TreeNode node = nodeRoot.Nodes.Add(category.ToString());
-                    node.Name = "_" + category.ToString();
-                    node.Tag = category;
-                    galrarix.Windows.Library.TreeView.NodeIconSet(node, "FolderOpen");
+                    TreeNode node = group.Nodes.Add("");
+                    template.TreeNodeSet(node, false);
+                    node.Name = template.ID.ToString();
+                    node.Tag = template;
+                    foreach (galrarix.Schema.Property.Item property in template.property.items) _PropertyNodeAdd(node, property);
+                }
+                group = _GroupNodeAdd(nodeRoot, "_settingsGlobal", "Global Settings", _mainWin._productItem.properties.global);
+                foreach (galrarix.Schema.Property.Item property in _mainWin._productItem.properties.global.items) _PropertyNodeAdd(group, property);
+                group = _GroupNodeAdd(nodeRoot, "_settingsUser", "User Settings", _mainWin._productItem.properties.user);
+                foreach (galrarix.Schema.Property.Item property in _mainWin._productItem.properties.user.items) _PropertyNodeAdd(group, property);
+
+                foreach (Category category in new Category[] { Category.Table, Category.Process, Category.Solution, Category.IncludeFiles })
+                {
+                    _GroupNodeAdd(nodeRoot, "_" + category.ToString(), category.ToString(), category);
                 }
                 nodeRoot.Expand();
             }
@@ -75,7 +89,23 @@ namespace galrarix.Windows.Studio.MainTree
             }
         }
 
-        /// <summary>The product's tables, selecting the table of hID.</summary>
+        private TreeNode _GroupNodeAdd(TreeNode parent, string name, string text, object tag)
+        {
+            TreeNode node = parent.Nodes.Add(text);
+            node.Name = name;
+            node.Tag = tag;
+            galrarix.Windows.Library.TreeView.NodeIconSet(node, "FolderOpen");
+            return node;
+        }
+
+        private void _PropertyNodeAdd(TreeNode parent, galrarix.Schema.Property.Item property)
+        {
+            TreeNode node = parent.Nodes.Add("");
+            property.TreeNodeSet(node);
+            node.Name = property.ID.ToString();
+        }
+
+        /// <summary>The product's table folders and tables, selecting the node of hID (a hierarchy node or table ID).</summary>
         public void TableDisplayNodes(Guid hID)
         {
             TableDisplayNodes(hID.ToString());
@@ -84,36 +114,35 @@ namespace galrarix.Windows.Studio.MainTree
         public void TableDisplayNodes(string hID)
         {
             TableDisplayNodes();
-            TreeNode[] found = _mainWin.tvMainTree.Nodes.Find(hID, true);
-            if (found.Length > 0) { _mainWin.tvMainTree.SelectedNode = found[0]; found[0].EnsureVisible(); }
+            _NodeSelect(hID);
         }
 
-        /// <summary>The product's tables, each node carrying its table.</summary>
+        /// <summary>The product's table hierarchy: folders and tables, each node named after its hierarchy node and carrying its folder or table.</summary>
         public void TableDisplayNodes()
         {
             try
             {
                 _category = Category.Table;
+                _mainWin.tvMainTree.BeginUpdate();
                 _mainWin.tvMainTree.Nodes.Clear();
                 _mainWin.tvMainTree.ImageList = _mainWin.imageListMain;
                 if (_mainWin._productItem == null) { return; }
 
+                // Opening the root goes back to the product view.
                 TreeNode nodeRoot = _mainWin.tvMainTree.Nodes.Add("Tables");
                 nodeRoot.Name = "_tables";
                 nodeRoot.Tag = Category.Product;
                 galrarix.Windows.Library.TreeView.NodeIconSet(nodeRoot, "FolderOpen");
-                foreach (galrarix.Schema.Table.Item item in _mainWin._productItem.table.items)
-                {
-                    TreeNode node = nodeRoot.Nodes.Add(item.code);
-                    node.Name = item.ID.ToString();
-                    node.Tag = item;
-                    galrarix.Windows.Library.TreeView.NodeIconSet(node, "Table");
-                }
+                foreach (galrarix.Schema.Hierarchy.Node hn in _mainWin._productItem.table.hierarchy.nodes) _HierarchyNodeAdd(nodeRoot.Nodes, hn);
                 nodeRoot.Expand();
             }
             catch (Exception ex)
             {
                 galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+            finally
+            {
+                _mainWin.tvMainTree.EndUpdate();
             }
         }
 

@@ -107,7 +107,7 @@ namespace galrarix.Windows.Studio.MainTree
                         // Collect every include file under the folder, at any depth and in any
                         // category or tier, so that each file's folder on disk can be removed
                         // before the hierarchy entries go.
-                        _mainWin._productItem.includeFiles.GetFileByCategoryRecursive(ref fileCollection, selectedNode, Schema.IncludeFile.FolderCategory.Undefined, false, false, Schema.IncludeFile.TierLocation.ServerSide);
+                        _mainWin._productItem.includeFiles.GetFileByCategoryRecursive(ref fileCollection, selectedNode, Schema.IncludeFile.FolderCategory.None, false, false, Schema.IncludeFile.TierLocation.ServerSide);
 
                         if (fileCollection != null)
                         {
