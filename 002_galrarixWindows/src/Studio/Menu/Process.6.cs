@@ -20,7 +20,6 @@ using System.Windows.Forms;
 using System.Xml.Serialization;
 using galrarix.Windows.Lookup;
 using galrarix.Schema.Foundry;
-using galrarix.Core;
 using Microsoft.Identity.Client;
 using Newtonsoft.Json;
 using System.Timers;

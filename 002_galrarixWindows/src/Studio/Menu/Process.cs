@@ -212,7 +212,7 @@ namespace galrarix.Windows.Studio.Menu
 
                                         // Impersonation is undone before reporting the second
                                         // failure; on the success path it is left in place.
-                                        Security.WindowsImpersonateUndoNow();
+                                        galrarix.Library.Security.WindowsImpersonateUndoNow();
                                         MessageBox.Show("The file still failed to open. This may because your account permissions are still insufficient to access all the required files." +
                                                         "\r\nTry running this application using the right click 'Run as Administrator' option." +
                                                         "\r\n\r\n" + filename, "Failed to Open", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
