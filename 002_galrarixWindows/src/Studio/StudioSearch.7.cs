@@ -87,6 +87,18 @@ namespace galrarix.Windows.Studio
             ApplyToFieldsInList("Append Comments", "Comments", (from, to) => { if (!to.comment.Contains(from.comment)) to.comment += from.comment; });
         }
 
+        /// <summary>Each listed field gets a copy of the copied field's SQL details; its own SQL name and original column stay.</summary>
+        private void applySQLDetailsToAllFieldsInListToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            ApplyToFieldsInList("Apply SQL Details", "SQL details", (from, to) =>
+            {
+                Schema.Field.ItemSql sql = (Schema.Field.ItemSql)galrarix.Library.Serialize.XmlStringRead(galrarix.Library.Serialize.XmlStringWrite(from.sql), typeof(Schema.Field.ItemSql));
+                sql.name = to.sql.name;
+                sql.orginal = to.sql.orginal;
+                to.sql = sql;
+            });
+        }
+
         private void applySQLWhereDetailsToAllTablesInListToolStripMenuItem_Click(object sender, EventArgs e)
         {
             ApplyToTablesInList("Apply SQL Where", "SQL Where clause", (from, to) => to.sql.where = from.sql.where);
@@ -102,6 +114,13 @@ namespace galrarix.Windows.Studio
         {
             ApplyToTablesInList("Apply Behaviour", "Behaviour details", (from, to) =>
                 to.behaviour = (Schema.Table.ItemBehaviour)galrarix.Library.Serialize.XmlStringRead(galrarix.Library.Serialize.XmlStringWrite(from.behaviour), typeof(Schema.Table.ItemBehaviour)));
+        }
+
+        /// <summary>Each listed table gets its own copy of the copied table's process events.</summary>
+        private void applyEventDetailsToAllTablesInListToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            ApplyToTablesInList("Apply Events", "Event details", (from, to) =>
+                to.processEvents = (Schema.Table.ProcessEvents)galrarix.Library.Serialize.XmlStringRead(galrarix.Library.Serialize.XmlStringWrite(from.processEvents), typeof(Schema.Table.ProcessEvents)));
         }
 
         /// <summary>Deletes every table in the list from its product, after two confirmations.</summary>
