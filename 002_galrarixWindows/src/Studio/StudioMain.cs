@@ -165,6 +165,8 @@ namespace galrarix.Windows.Studio
             try
             {
                 galrarix.Windows.Library.ImageList.Load(imageListMain);
+                // The content tabs take the room between the tree and the property panel.
+                splitContent.SplitterDistance = Math.Max(splitContent.Panel1MinSize, splitContent.Width - 340);
                 this.Icon = galrarix.Library.Icons.GetIcon("Studio");
                 if (_productItem == null && _openFile.Length > 0)
                 {

@@ -11,9 +11,6 @@ using galrarix.Library;
 using galrarix.DataProvider;
 using galrarix.Schema;
 using galrarix.Debug;
-using Renci.SshNet.Messages;
-using Renci.SshNet;
-using Microsoft.Identity.Client;
 
 namespace galrarix.Windows.Studio.Menu
 {

@@ -6,7 +6,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Diagnostics;
-using System.DirectoryServices.AccountManagement;
 using System.Drawing.Printing;
 using System.Linq;
 using System.Net.Http;
@@ -20,7 +19,6 @@ using System.Windows.Forms;
 using System.Xml.Serialization;
 using galrarix.Windows.Lookup;
 using galrarix.Schema.Foundry;
-using Microsoft.Identity.Client;
 using Newtonsoft.Json;
 using System.Timers;
 
