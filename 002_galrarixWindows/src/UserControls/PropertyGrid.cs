@@ -234,12 +234,8 @@ namespace galrarix.Windows.UserControls
                         this.ID = tableItem.ID;
                         this.Display("Table", table._bag, nodeList, tableItem.GetIconKey());
                         break;
-                    case Category.LookupItem:
-                        galrarix.Schema.Lookup.Item lookupItem = (galrarix.Schema.Lookup.Item)item;
-                        galrarix.Windows.Property.Handler.Lookup lookup = new galrarix.Windows.Property.Handler.Lookup(lookupItem, nodeList);
-                        this.ID = lookupItem.ID;
-                        this.Display("Lookup", lookup._bag, nodeList);
-                        break;
+                    // LookupItem is left out: the data model has no lookup item class (Schema.Lookup holds only its
+                    // rows, columns and SQL), so no such object reaches the grid.
                     case Category.LookupRowItem:
                         galrarix.Schema.Lookup.RowItem lookupRowItem = (galrarix.Schema.Lookup.RowItem)item;
                         galrarix.Windows.Property.Handler.LookupRowItem lookupRow = new galrarix.Windows.Property.Handler.LookupRowItem(lookupRowItem, nodeList);
@@ -471,10 +467,6 @@ namespace galrarix.Windows.UserControls
             else if (item is galrarix.Schema.Table.Item)
             {
                 return Category.TableItem;
-            }
-            else if (item is galrarix.Schema.Lookup.Item)
-            {
-                return Category.LookupItem;
             }
             else if (item is galrarix.Schema.Lookup.RowItem)
             {

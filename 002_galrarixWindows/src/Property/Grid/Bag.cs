@@ -15,6 +15,13 @@ namespace galrarix.Windows.Property.Grid {
         public event SpecEventHandler GetValue;
         public event SpecEventHandler SetValue;
 
+        /// <summary>
+        /// Set by handlers whose object is stored on its own: the grid calls it when focus leaves it with
+        /// saveRequired set (an edit since the last save).
+        /// </summary>
+        public EventHandler SaveValues;
+        public bool saveRequired;
+
         private List<Spec> properties = new List<Spec>();
 
         public List<Spec> Properties {
