@@ -153,6 +153,7 @@ namespace galrarix.Windows.Studio
             this.StartPosition = FormStartPosition.CenterScreen;
             this.Text = "Studio";
             this.Load += new EventHandler(this.StudioMain_Load);
+            this.FormClosing += new FormClosingEventHandler(this.StudioMain_FormClosing);
             this.splitMain.Panel1.ResumeLayout(false);
             this.splitMain.Panel2.ResumeLayout(false);
             this.splitMain.ResumeLayout(false);
@@ -185,6 +186,12 @@ namespace galrarix.Windows.Studio
             {
                 galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name, ex.Message);
             }
+        }
+
+        /// <summary>Leaving Studio closes the product, offering to save it; cancelling keeps the window open.</summary>
+        private void StudioMain_FormClosing(object sender, FormClosingEventArgs e)
+        {
+            if (_productItem != null && !_studioMenu.ProductClose()) e.Cancel = true;
         }
 
         private void tvMainTree_MouseDoubleClick(object sender, MouseEventArgs e)
