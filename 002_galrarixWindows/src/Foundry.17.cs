@@ -32,7 +32,7 @@ namespace galrarix.Windows
                 Cursor = Cursors.WaitCursor;
                 Application.DoEvents();
 
-                FoundryConnectionOpen();
+                FoundryConnectionOpen(true);
                 if (!ProductCreateDependencyOrder()) return;
                 if (!ProductCreateDatamodel(out galrarix.Schema.Product.Item pi) || pi == null)
                 {
@@ -87,9 +87,10 @@ namespace galrarix.Windows
         /// <summary>
         /// The connection the build runs through: the product of the same code when the local core has it
         /// (it is then rebuilt in place), else the System product, whose primary connection reaches the
-        /// database server. Without an open connection the build only writes files.
+        /// database server. Without an open connection the build only writes files; for the build
+        /// (sqlServerOnly) that is also so when the connection is not SQL Server's, whose scripts it writes.
         /// </summary>
-        private void FoundryConnectionOpen()
+        private void FoundryConnectionOpen(bool sqlServerOnly)
         {
             _conn = null;
             _connPi = null;
@@ -100,9 +101,16 @@ namespace galrarix.Windows
                 DisplayLogAdd("Connection", _foundryItem.code, "No product to connect through", "Error");
                 return;
             }
+            var primary = _connPi.connectionTemplate.GetPrimaryConnection();
+            if (sqlServerOnly && primary.platform != galrarix.Connection.Platform.MsSQL)
+            {
+                // The database scripts the build writes are SQL Server's (see ProductCreateDatabase).
+                DisplayLogAdd("Connection", _connPi.code, "The database scripts are for SQL Server, this connection is " + primary.platform + ": files only", "Warning");
+                return;
+            }
             try
             {
-                _conn = new galrarix.Connection.ItemDetails(_connPi.connectionTemplate.GetPrimaryConnection()).CreateInstance();
+                _conn = new galrarix.Connection.ItemDetails(primary).CreateInstance();
                 Access.Open(_conn);
                 DisplayLogAdd("Connection", _connPi.code, "Open", "Info");
             }
@@ -246,7 +254,7 @@ namespace galrarix.Windows
         private void DatabaseNamePick(TextBox target, string title, string sql, string tableName)
         {
             var items = new List<Lookup.Item>();
-            FoundryConnectionOpen();
+            FoundryConnectionOpen(false);
             if (_conn == null) return;
             try
             {
