@@ -7,12 +7,14 @@ namespace galrarix.Windows
     /// <summary>
     /// Viewer of a published page report: Display runs the report's query and shows its rows (UserControls.QueryPreview).
     /// Execute runs the query without a window and hands back the report's page definition (the page designer's
-    /// rdl), which the caller renders into its export format; on failure report holds the query's message.
+    /// rdl), which the caller renders into its export format; on failure report holds the query's message. The
+    /// subreports the page names are written to _subReportTempDir (the caller deletes it) and the page points at them.
     /// </summary>
     public class PageReportViewer : System.Windows.Forms.Form
     {
         #region Fields
 
+        public string _subReportTempDir = "";
         private galrarix.Gateway.Main _gateway;
         private Guid _userSessionID;
         private string _serviceCode = "";
@@ -80,6 +82,7 @@ namespace galrarix.Windows
                     if (!silentMode) MessageBox.Show(report, this.Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                     return false;
                 }
+                SubReportsPrepare(publishItem, 0);
                 report = publishItem.pageDesigner.details.rdlBuffer;
                 return true;
             }
@@ -89,6 +92,34 @@ namespace galrarix.Windows
                 if (!silentMode) galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name, ex.Message);
                 return false;
             }
+        }
+
+        /// <summary>
+        /// Each subreport of the page (a published query, "group.code") is written as its own page, its
+        /// subreports first (four levels at most), and the page is pointed at those files.
+        /// </summary>
+        private void SubReportsPrepare(galrarix.Query.Publish.Item publishItem, int level)
+        {
+            string rdlx = publishItem.pageDesigner.details.rdlBuffer;
+            if (rdlx.Length == 0 || level > 4) return;
+            var rdlxLib = new galrarix.AR.Library.Rdlx(_userSessionID, publishItem, publishItem.queryItem, "", "", "", "");
+            galrarix.Schema.GeneralList.List subreports = rdlxLib.SubReportsGet(rdlx);
+            if (subreports.items.Count == 0) return;
+            if (_subReportTempDir.Length == 0) _subReportTempDir = galrarix.Library.Files.TempFolderGet(App.instance.idNo, true, "SubReports" + Guid.NewGuid().ToString("N"));
+            galrarix.Library.Files.FolderGroomWithSlash(ref _subReportTempDir);
+            foreach (galrarix.Schema.GeneralList.Item subreport in subreports.items)
+            {
+                if (subreport.description.Length == 0) continue;
+                if (!_gateway.query.PublishFind(_userSessionID, _serviceCode, galrarix.Query.Library.Publish.GetGroup(subreport.description), galrarix.Query.Library.Publish.GetCode(subreport.description), out galrarix.Query.Publish.Item subItem)) continue;
+                subItem.pageDesigner.BufferGet();
+                SubReportsPrepare(subItem, level + 1);
+                string subRdlx = subItem.pageDesigner.details.rdlBuffer;
+                if (subRdlx.Length == 0) subRdlx = new galrarix.AR.Library.Rdlx(_userSessionID, subItem, subItem.queryItem, "", "", "", "").ReportNewGet();
+                string fileName = _subReportTempDir + subItem.codeUnique + ".rdlx";
+                System.IO.File.WriteAllText(fileName, subRdlx);
+                subreport.tag = fileName;
+            }
+            publishItem.pageDesigner.details.rdlBuffer = rdlxLib.SubReportsUpdate(rdlx, subreports);
         }
 
         #endregion Methods
