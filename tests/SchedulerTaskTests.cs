@@ -103,6 +103,36 @@ namespace galrarix.Tests
         }
 
         [Fact]
+        public void SchedulerWindow_OpensTheEditorOnTheTaskItWasStartedFor()
+        {
+            // /scheduler "task:Tests.Deployed": the task list opens the editor on that task once shown.
+            var list = new galrarix.Windows.Lookup.Scheduler(Gateway(), _session, "", false, false);
+            list._runAsTaskUniqueCode = "Tests.Deployed";
+            System.Windows.Forms.Form editor = null;
+            string code = null, actions = null;
+            int ticks = 0;
+            var timer = new System.Windows.Forms.Timer { Interval = 500 };
+            timer.Tick += (sender, e) =>
+            {
+                foreach (System.Windows.Forms.Form form in System.Windows.Forms.Application.OpenForms)
+                    if (form is galrarix.Windows.Scheduler.ScheduleTask && form.Visible && editor == null)
+                    {
+                        editor = form;
+                        code = form.Controls.Find("txCode", true)[0].Text;
+                        actions = ((System.Windows.Forms.ListView)form.Controls.Find("lvActions", true)[0]).Items.Count.ToString();
+                        form.Close();
+                        return;
+                    }
+                if (editor != null || ++ticks > 120) { timer.Stop(); list.Close(); }
+            };
+            timer.Start();
+            list.ShowDialog();
+            Assert.NotNull(editor);
+            Assert.Equal("Deployed", code);
+            Assert.Equal("2", actions);
+        }
+
+        [Fact]
         public void TaskSavedByAUser_IsRefusedWithoutASchedulerLicence()
         {
             var gateway = Gateway();
