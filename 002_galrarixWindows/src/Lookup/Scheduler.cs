@@ -63,11 +63,6 @@ namespace galrarix.Windows.Lookup
         {
             Text = LanguageTextGet("Scheduler");
             btOK.Visible = _canDoubleClick;
-            // New and Edit need the task editor, which is built with ScheduleTask.Open.cs.
-            bool editorAvailable = false;
-            EditorAvailable(ref editorAvailable);
-            btNew.Visible = editorAvailable;
-            btEdit.Visible = editorAvailable;
             DisplayList();
         }
 
@@ -136,11 +131,27 @@ namespace galrarix.Windows.Lookup
         }
 
         /// <summary>
-        /// Opens the task editor (ScheduleTask.Open.cs, beside the editor in src/Scheduler, which
-        /// is built together with the editor).
+        /// Opens the task editor. When the editor asks for admin rights (to save Windows Task
+        /// Scheduler run-as details) the application restarts elevated on /scheduler with the
+        /// task, and this window closes.
         /// </summary>
-        partial void TaskEdit(TaskItem taskItem, bool newMode);
-        partial void EditorAvailable(ref bool available);
+        private void TaskEdit(TaskItem taskItem, bool newMode)
+        {
+            galrarix.Windows.Scheduler.ScheduleTask editor = new galrarix.Windows.Scheduler.ScheduleTask(_gateway, _userSessionID, _serviceCode, taskItem, newMode);
+            editor._runAsAdmin = _runAsAdmin;
+            editor._runAsSetNoLogon = _runAsSetNoLogon;
+            editor.ShowDialog();
+            if (editor._runAsAdmin && !_runAsAdmin && editor._runAsTaskUniqueCode.Length > 0)
+            {
+                string appName, appDir;
+                galrarix.Library.Misc.ApplicationsGetLocation(out appName, out appDir);
+                galrarix.Library.Misc.ApplicationsLaunchWithArgs(appName, "/scheduler \"service:" + _serviceCode + "\" \"task:" + editor._runAsTaskUniqueCode + "\" runasadmin:true setnologon:" + editor._runAsSetNoLogon.ToString(), true);
+                Close();
+                return;
+            }
+            _runAsTaskUniqueCode = "";
+            DisplayList();
+        }
 
         private void btNew_Click(object sender, EventArgs e)
         {

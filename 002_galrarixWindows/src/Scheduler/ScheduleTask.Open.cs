@@ -162,38 +162,3 @@ namespace galrarix.Windows.Scheduler
         }
     }
 }
-
-namespace galrarix.Windows.Lookup
-{
-    public partial class Scheduler
-    {
-        partial void EditorAvailable(ref bool available)
-        {
-            available = true;
-        }
-
-        /// <summary>
-        /// Opens the task editor. When the editor asks for admin rights (to save Windows Task
-        /// Scheduler run-as details) the application restarts elevated on /scheduler with the
-        /// task, and this window closes.
-        /// </summary>
-        partial void TaskEdit(TaskItem taskItem, bool newMode)
-        {
-            galrarix.Windows.Scheduler.ScheduleTask editor = new galrarix.Windows.Scheduler.ScheduleTask(_gateway, _userSessionID, _serviceCode, taskItem, newMode);
-            editor._runAsAdmin = _runAsAdmin;
-            editor._runAsSetNoLogon = _runAsSetNoLogon;
-            editor.ShowDialog();
-            if (editor._runAsAdmin && !_runAsAdmin && editor._runAsTaskUniqueCode.Length > 0)
-            {
-                string appName, appDir;
-                galrarix.Library.Misc.ApplicationsGetLocation(out appName, out appDir);
-                galrarix.Library.Misc.ApplicationsLaunchWithArgs(appName, "/scheduler \"service:" + _serviceCode + "\" \"task:" + editor._runAsTaskUniqueCode + "\" runasadmin:true setnologon:" + editor._runAsSetNoLogon.ToString(), true);
-                Close();
-                return;
-            }
-            _runAsTaskUniqueCode = "";
-            DisplayList();
-        }
-
-    }
-}
