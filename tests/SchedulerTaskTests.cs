@@ -103,6 +103,17 @@ namespace galrarix.Tests
         }
 
         [Fact]
+        public void ServerLateBoundRun_ExecutesTheDeployedTask()
+        {
+            // As the server's task polling runs it: 004 late-binds galrarix.Scheduler.TaskExecute from galrarix.Windows.
+            var gateway = Gateway();
+            Assert.True(gateway.server.scheduler.TaskFind(_session, "", "Tests.Deployed", "", out TaskItem task));
+            File.Delete(Path.Combine(_folder, "Deployed.txt"));
+            Assert.True(galrarix.Eval.Library.GatewaySchedulerTaskExecute(gateway, typeof(galrarix.Scheduler.TaskExecute).Assembly, "", _session, "ana", "s3cret-Pass", "", task, true, ""));
+            Assert.StartsWith("3:", File.ReadAllText(Path.Combine(_folder, "Deployed.txt")));
+        }
+
+        [Fact]
         public void SchedulerWindow_OpensTheEditorOnTheTaskItWasStartedFor()
         {
             // /scheduler "task:Tests.Deployed": the task list opens the editor on that task once shown.

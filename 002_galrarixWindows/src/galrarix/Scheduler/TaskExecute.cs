@@ -446,6 +446,9 @@ namespace galrarix.Scheduler
                 /// 
                 if (!state.taskItem.enabled) return true;
 
+                // The server late-binds the parameterless constructor (004 GatewaySchedulerTaskExecute) and sets no localization.
+                if (_localization == null) _localization = new galrarix.Windows.Localization(_gateway.server.languages.LocalizationCreate());
+
                 ///
                 /// Extract Query Combinations
                 /// 
