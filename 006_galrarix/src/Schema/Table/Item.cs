@@ -326,8 +326,6 @@ namespace galrarix.Schema.Table
         public bool IsSystemTable()
         {
             if (category == Category.Users) { return true; }
-            if (category == Category.Table) { return true; }
-            if (category == Category.None) { return true; }
 
             return false;
         }
