@@ -321,7 +321,7 @@ namespace galrarix.Schema.Table
         }
 
         /// <summary>
-        /// Only User, Identify and Auto count as system categories.
+        /// Only the Users category counts as a system category (this version has no Identify or Auto).
         /// </summary>
         public bool IsSystemTable()
         {
