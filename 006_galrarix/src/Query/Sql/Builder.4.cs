@@ -338,10 +338,9 @@ namespace galrarix.Query.Sql
                 {
                     galrarix.Query.Command.OutputItem outputItem = _queryItem.output.items[outputIndex];
 
-                    // Dimension, ForceDimension and Null outputs select a constant 1 unless they
-                    // carry a SQL override. They still take a column slot, so the F<n> and FF<n>
-                    // numbering stays matched to output indexes.
-                    if (outputItem.function == Command.OutputFunction.None || outputItem.function == Command.OutputFunction.None || outputItem.function == Command.OutputFunction.None)
+                    // An output with a SQL override selects its expression; a plain column takes the
+                    // field section below. (Dimension, ForceDimension and Null are plain outputs now.)
+                    if (outputItem.function == Command.OutputFunction.None && outputItem.expression != null && outputItem.expression.ContainsSqlOverride() == true)
                     {
                         if (outputItem.function == Command.OutputFunction.None && outputItem.expression != null && outputItem.expression.ContainsSqlOverride() == true)
                         {

@@ -1,0 +1,171 @@
+using System;
+using System.Data;
+using System.Data.Common;
+using System.IO;
+using System.Linq;
+using galrarix.Query.Command;
+using Item = galrarix.Query.Command.Item;
+using galrarix.Schema.Field;
+using Xunit;
+
+namespace galrarix.Tests
+{
+    /// <summary>
+    /// The client libraries over one local engine: a SALES product whose table is on PostgreSQL, read through the
+    /// gateway (016), its ADO.NET provider (007), a cube (021) and a page report (008 with 012) (issues 10 and 17).
+    /// </summary>
+    static class ClientHost
+    {
+        public const string User = "cara", Password = "s3cret-Pass";
+        static galrarix.Gateway.Main _gateway;
+        static Guid _session;
+
+        /// <summary>The gateway as a program starts it with a local connection, and a signed-in user's session.</summary>
+        public static galrarix.Gateway.Main Gateway(out Guid session)
+        {
+            lock (typeof(ClientHost))
+            {
+                if (_gateway == null)
+                {
+                    string metaData = EngineHost.Folders("client");
+                    EngineHost.CreateDatabase("jalranex_client_sys");
+                    EngineHost.ProductSave(metaData, "System", galrarix.Schema.Product.Item.LicenceTypeInternal.System);
+                    EngineHost.ConnectionLocalSet("System", "jalranex_client_sys");
+                    EngineHost.CreateDatabase("jalranex_client",
+                        "CREATE TABLE sales (region varchar(20), amount numeric(12,2))",
+                        "INSERT INTO sales VALUES ('North', 120.50), ('South', 80.00), ('East', 42.25)");
+                    var product = new galrarix.Schema.Product.Item("SALES", "SALES");
+                    product.licenceType = galrarix.Schema.Product.Item.LicenceTypeInternal.Demo;
+                    var table = product.table.Add("Sales", "Sales", galrarix.Schema.Table.Category.Table, product.table);
+                    table.sql.name = "sales";
+                    table.field.Add(new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field, "Region", "Region", "region", CalDataType.String, SqlDataType.Char));
+                    table.field.Add(new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field, "Amount", "Amount", "amount", CalDataType.Decimal, SqlDataType.Decimal));
+                    product.Save(metaData + "SALES.meta");
+                    EngineHost.ConnectionLocalSet("SALES", "jalranex_client");
+
+                    var gateway = new galrarix.Gateway.Main();
+                    gateway.silentRunning = true;
+                    galrarix.Core.environment.LoadSettings();
+                    EngineHost.AppDirectorySet();
+                    Assert.True(gateway.server.Startup(false, out string err), err);
+                    Assert.True(gateway.localIsActive);
+                    // The user as Site Setup adds it to the local engine.
+                    var user = new galrarix.Server.User.Item(User, "Cara", true);
+                    user.password = Password;
+                    Assert.True(gateway.coreLocal.server.user.Add(user));
+                    Assert.True(gateway.server.user.SessionCreate(User, Password, 30, out _session));
+                    _gateway = gateway;
+                }
+                session = _session;
+                return _gateway;
+            }
+        }
+
+        /// <summary>A detail query on the SALES table, as the query builder stores it.</summary>
+        public static Item SalesQuery()
+        {
+            var query = new Item(galrarix.Query.QueryMode.Detail, "", "SALES", "Sales");
+            query.output.Add(new OutputItem("/Region", "Region"));
+            query.output.Add(new OutputItem("/Amount", "Amount"));
+            return query;
+        }
+    }
+
+    public class GatewayQueryTests
+    {
+        [Fact]
+        public void LocalGateway_RunsAQueryOverTheProductTable()
+        {
+            var gateway = ClientHost.Gateway(out Guid session);
+            var query = ClientHost.SalesQuery();
+            Assert.True(gateway.query.Execute(session, query, out galrarix.Query.Data.Results results), query.status.message + " " + query.status.details);
+            var rows = results.row.items.Select(r => Convert.ToString(r.cell[0].value).Trim() + "=" + Convert.ToDecimal(r.cell[1].value)).OrderBy(s => s);
+            Assert.Equal(new[] { "East=42.25", "North=120.50", "South=80.00" }, rows);
+        }
+    }
+
+    public class DataProviderTests
+    {
+        [Fact]
+        public void AdoNetCaller_ReadsTheQueryRowsThroughTheRegisteredProvider()
+        {
+            ClientHost.Gateway(out Guid _);   // the product, its data and the user
+            // The provider row as the installer registers it under system.data/DbProviderFactories.
+            DataTable registered = DbProviderFactories.GetFactoryClasses();
+            DataRow row = registered.Rows.Add("JalraNex Data Provider", "JalraNex Data Provider", "galrarix.DataProvider", "galrarix.DataProvider.Factory, galrarix.DataProvider");
+            DbProviderFactory factory = DbProviderFactories.GetFactory(row);
+            using (DbConnection connection = factory.CreateConnection())
+            {
+                connection.ConnectionString = "User ID=" + ClientHost.User + ";Password=" + ClientHost.Password;
+                connection.Open();
+                DbCommand command = connection.CreateCommand();
+                command.CommandText = ClientHost.SalesQuery().SerializeStringWrite();
+                var rows = new System.Collections.Generic.List<string>();
+                using (DbDataReader reader = command.ExecuteReader())
+                {
+                    Assert.Equal("Region", reader.GetName(0));
+                    while (reader.Read()) rows.Add(Convert.ToString(reader.GetValue(0)).Trim() + "=" + Convert.ToDecimal(reader.GetValue(reader.GetOrdinal("Amount"))));
+                }
+                Assert.Equal(new[] { "East=42.25", "North=120.50", "South=80.00" }, rows.OrderBy(r => r));
+            }
+        }
+    }
+
+    public class CubeTests
+    {
+        [Fact]
+        public void CubeBuiltFromQueryRows_AnswersASumThroughTheCubeProvider()
+        {
+            var gateway = ClientHost.Gateway(out Guid session);
+            var query = ClientHost.SalesQuery();
+            Assert.True(gateway.query.Execute(session, query, out galrarix.Query.Data.Results results), query.status.message);
+            // As CubeServerProcesses.LoadCube caches the cube of a published query under its table code.
+            var cube = new galrarix.Cube.Cube("SalesCube");
+            cube.Initialise(query, results);
+            cube.Load(query, results);
+            galrarix.Cube.Server.CubeServer.Cubes.Add(new galrarix.Cube.Server.CacheInstance("SalesCube", cube, session));
+
+            // The pass-through query the engine writes for a table on a cube connection.
+            var total = new Item(galrarix.Query.QueryMode.Detail, "", "SALES", "SalesCube");
+            total.output.Add(new OutputItem("/Amount", "Amount"));
+            using (DbConnection connection = galrarix.Cube.DataProvider.Factory.Instance.CreateConnection())
+            {
+                connection.Open();
+                DbCommand command = connection.CreateCommand();
+                command.CommandText = galrarix.Library.Serialize.XmlStringWrite(new galrarix.Query.PassThrough(session, "", total));
+                using (DbDataReader reader = command.ExecuteReader())
+                {
+                    Assert.True(reader.Read());
+                    Assert.Equal(242.75m, Convert.ToDecimal(reader.GetValue(0)));
+                }
+            }
+        }
+    }
+
+    public class PageReportTests
+    {
+        [Fact]
+        public void ReportRenderedToPdf_HoldsTheRowsOfItsQuery()
+        {
+            ClientHost.Gateway(out Guid _);
+            string rdlx = "<Report xmlns=\"http://schemas.microsoft.com/sqlserver/reporting/2005/01/reportdefinition\">"
+                + "<DataSources><DataSource Name=\"Jalranex\"><ConnectionProperties><DataProvider>Jalranex</DataProvider>"
+                + "<ConnectString>User ID=" + ClientHost.User + ";Password=" + ClientHost.Password + "</ConnectString></ConnectionProperties></DataSource></DataSources>"
+                + "<DataSets><DataSet Name=\"Q001\"><Query><DataSourceName>Jalranex</DataSourceName><CommandText>"
+                + System.Security.SecurityElement.Escape(ClientHost.SalesQuery().SerializeStringWrite()) + "</CommandText></Query>"
+                + "<Fields><Field Name=\"Region\"><DataField>Region</DataField></Field><Field Name=\"Amount\"><DataField>Amount</DataField></Field></Fields></DataSet></DataSets>"
+                + "<Body><ReportItems><Table Name=\"Table1\"><DataSetName>Q001</DataSetName><Details><TableRows><TableRow><TableCells>"
+                + "<TableCell><ReportItems><Textbox Name=\"T1\"><Value>=Fields!Region.Value</Value></Textbox></ReportItems></TableCell>"
+                + "<TableCell><ReportItems><Textbox Name=\"T2\"><Value>=Fields!Amount.Value</Value></Textbox></ReportItems></TableCell>"
+                + "</TableCells></TableRow></TableRows></Details></Table></ReportItems></Body></Report>";
+            string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".pdf");
+            try
+            {
+                new galrarix.AR.Library.Render().ConvertToPdfAsFile(rdlx, "Sales", "test", "", "", file);
+                string text = File.ReadAllText(file);
+                foreach (string value in new[] { "North", "120.5", "South", "80", "East", "42.25" }) Assert.Contains(value, text);
+            }
+            finally { File.Delete(file); }
+        }
+    }
+}
