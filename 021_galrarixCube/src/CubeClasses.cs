@@ -586,6 +586,8 @@ namespace galrarix.Cube
             MemberValue = pMemberValue;
             this.Dimension = pDimension;
             Values = new List<Record>();
+            // A cube's own member filters the records in GetValue (the enum's default, None, would make it pick the measure).
+            AggregationType = AggregationType.Auto;
         }
 
         /// <summary>
