@@ -71,7 +71,8 @@ namespace galrarix.Tests
         }
     }
 
-    public class GatewayQueryTests
+    /// <summary>One class, so that its tests run together on the host's folders (other classes point them elsewhere).</summary>
+    public class ClientLibsTests
     {
         [Fact]
         public void LocalGateway_RunsAQueryOverTheProductTable()
@@ -82,10 +83,7 @@ namespace galrarix.Tests
             var rows = results.row.items.Select(r => Convert.ToString(r.cell[0].value).Trim() + "=" + Convert.ToDecimal(r.cell[1].value)).OrderBy(s => s);
             Assert.Equal(new[] { "East=42.25", "North=120.50", "South=80.00" }, rows);
         }
-    }
 
-    public class DataProviderTests
-    {
         [Fact]
         public void AdoNetCaller_ReadsTheQueryRowsThroughTheRegisteredProvider()
         {
@@ -109,10 +107,7 @@ namespace galrarix.Tests
                 Assert.Equal(new[] { "East=42.25", "North=120.50", "South=80.00" }, rows.OrderBy(r => r));
             }
         }
-    }
 
-    public class CubeTests
-    {
         [Fact]
         public void CubeBuiltFromQueryRows_AnswersASumThroughTheCubeProvider()
         {
@@ -140,10 +135,7 @@ namespace galrarix.Tests
                 }
             }
         }
-    }
 
-    public class PageReportTests
-    {
         [Fact]
         public void ReportRenderedToPdf_HoldsTheRowsOfItsQuery()
         {
