@@ -85,6 +85,7 @@ namespace galrarix.Windows.Lookup
             this.SuspendLayout();
 
             this.lvItems.Dock = DockStyle.Fill;
+            this.lvItems.Name = "lvItems";
             this.lvItems.View = View.Details;
             this.lvItems.FullRowSelect = true;
             this.lvItems.HideSelection = false;
@@ -97,10 +98,12 @@ namespace galrarix.Windows.Lookup
 
             Button[] buttons = { btNew, btEdit, btDelete, btRefresh };
             string[] texts = { "New", "Edit", "Delete", "Refresh" };
+            string[] names = { "btNew", "btEdit", "btDelete", "btRefresh" };
             EventHandler[] handlers = { btNew_Click, btEdit_Click, btDelete_Click, btRefresh_Click };
             for (int i = 0; i < buttons.Length; i++)
             {
                 buttons[i].Text = texts[i];
+                buttons[i].Name = names[i];
                 buttons[i].Location = new Point(8 + i * 80, 8);
                 buttons[i].Click += handlers[i];
                 this.pnBottom.Controls.Add(buttons[i]);

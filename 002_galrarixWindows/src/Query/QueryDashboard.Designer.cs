@@ -325,7 +325,7 @@ namespace galrarix.Windows.Query
             this.tabTiles.Name = "tabTiles";
             this.tabTiles.Text = "Tiles";
             this.tabTiles.UseVisualStyleBackColor = true;
-            this.tabTiles.Controls.AddRange(new System.Windows.Forms.Control[] { this.btSideMoveUp, this.btSideMoveDown, this.btSideRefresh, this.btSideDelete, this.btSideNew, this.lvRows, this.gpLineDetails, this.pcPreview, this.lbRefreshHint, this.btPreviewAlign, this.btSideSort, this.ckPreviewSnapToGrid, this.btPreviewPack });
+            this.tabTiles.Controls.AddRange(new System.Windows.Forms.Control[] { this.btSideMoveUp, this.btSideMoveDown, this.btSideRefresh, this.btSideDelete, this.btSideNew, this.lvRows, this.gpLineDetails, this.pcPreview, this.btPreviewAlign, this.btSideSort, this.ckPreviewSnapToGrid, this.btPreviewPack });
             // 
             // btSideMoveUp
             // 
@@ -739,8 +739,10 @@ namespace galrarix.Windows.Query
             // 
             // lbRefreshHint
             // 
-            this.lbRefreshHint.Location = new System.Drawing.Point(8, 640);
-            this.lbRefreshHint.Size = new System.Drawing.Size(392, 22);
+            this.lbRefreshHint.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
+            this.lbRefreshHint.AutoSize = true;
+            this.lbRefreshHint.Location = new System.Drawing.Point(112, 756);
+            this.lbRefreshHint.Visible = false;
             this.lbRefreshHint.Name = "lbRefreshHint";
             this.lbRefreshHint.Text = "";
             // 
@@ -1284,7 +1286,7 @@ namespace galrarix.Windows.Query
             // QueryDashboard
             // 
             this.ClientSize = new System.Drawing.Size(884, 816);
-            this.Controls.AddRange(new System.Windows.Forms.Control[] { this.tcMain, this.btHelp, this.btView, this.btApply, this.btSave, this.btCancel });
+            this.Controls.AddRange(new System.Windows.Forms.Control[] { this.lbRefreshHint, this.tcMain, this.btHelp, this.btView, this.btApply, this.btSave, this.btCancel });
             this.Name = "QueryDashboard";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = "Dashboard Page";
