@@ -338,12 +338,13 @@ namespace galrarix.Query.Sql
                 {
                     galrarix.Query.Command.OutputItem outputItem = _queryItem.output.items[outputIndex];
 
-                    // Dimension, ForceDimension and Null outputs select a constant 1 unless they
-                    // carry a SQL override. They still take a column slot, so the F<n> and FF<n>
+                    // Expression, DrillLink and SubQuery outputs (no field of their own; _ReadRow
+                    // fills them later) select a constant 1 unless an expression carries a SQL
+                    // override. They still take a column slot, so the F<n> and FF<n>
                     // numbering stays matched to output indexes.
-                    if (outputItem.function == Command.OutputFunction.None || outputItem.function == Command.OutputFunction.None || outputItem.function == Command.OutputFunction.None)
+                    if (outputItem.function == Command.OutputFunction.Expression || outputItem.function == Command.OutputFunction.DrillLink || outputItem.function == Command.OutputFunction.SubQuery)
                     {
-                        if (outputItem.function == Command.OutputFunction.None && outputItem.expression != null && outputItem.expression.ContainsSqlOverride() == true)
+                        if (outputItem.function == Command.OutputFunction.Expression && outputItem.expression != null && outputItem.expression.ContainsSqlOverride() == true)
                         {
                             if (selectMode == SelectMode.UseAlais)
                             {
@@ -385,7 +386,7 @@ namespace galrarix.Query.Sql
                                 }
                             }
 
-                            if (outputItem.function == Command.OutputFunction.None && outputItem.details != null)
+                            if (outputItem.function == Command.OutputFunction.SubQuery && outputItem.details != null)
                             {
                                 galrarix.Query.Command.Objects.ItemDetails filterItemDetails = outputItem.details as galrarix.Query.Command.Objects.ItemDetails;
 

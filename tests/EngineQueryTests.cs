@@ -1,0 +1,86 @@
+using System;
+using System.Linq;
+using galrarix.Query;
+using galrarix.Query.Command;
+using galrarix.Schema.Field;
+using Xunit;
+
+namespace galrarix.Tests
+{
+    /// <summary>A product with a table in its .meta, its data in a PostgreSQL database: a query validated and run as the gateway's local mode does (issue 6).</summary>
+    public class EngineQueryTests
+    {
+        static readonly object _lock = new object();
+        static galrarix.Core _core;
+        static Guid _session;
+
+        static galrarix.Core Core()
+        {
+            lock (_lock)
+            {
+                if (_core != null) return _core;
+                string metaData = EngineHost.Folders("query");
+                EngineHost.CreateDatabase("jalranex_engine_qsys");
+                EngineHost.ProductSave(metaData, "System", galrarix.Schema.Product.Item.LicenceTypeInternal.System);
+                EngineHost.ConnectionLocalSet("System", "jalranex_engine_qsys");
+                EngineHost.CreateDatabase("jalranex_engine_query",
+                    "CREATE TABLE sales (region varchar(20), amount numeric(12,2), units integer)",
+                    "INSERT INTO sales VALUES ('North', 120.50, 3), ('South', 80.00, 1), ('East', 42.25, 7)");
+                var product = new galrarix.Schema.Product.Item("SALES", "SALES");
+                product.licenceType = galrarix.Schema.Product.Item.LicenceTypeInternal.Demo;
+                // As the Studio's table import leaves it: the table and its fields with their SQL names.
+                var table = product.table.Add("Sales", "Sales", galrarix.Schema.Table.Category.Table, product.table);
+                table.sql.name = "sales";
+                table.field.Add(new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field, "Region", "Region", "region", CalDataType.String, SqlDataType.Char));
+                table.field.Add(new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field, "Amount", "Amount", "amount", CalDataType.Decimal, SqlDataType.Decimal));
+                table.field.Add(new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field, "Units", "Units", "units", CalDataType.Integer, SqlDataType.Integer));
+                product.Save(metaData + "SALES.meta");
+                EngineHost.ConnectionLocalSet("SALES", "jalranex_engine_query");
+
+                // The gateway's local core: a started server and a signed-in user's session.
+                var core = new galrarix.Core();
+                galrarix.Core.environment.LoadSettings();
+                core.server.silentRunning = true;
+                EngineHost.AppDirectorySet();
+                Assert.True(core.server.Startup(out string err), err);
+                var user = new galrarix.Server.User.Item("ana", "Ana", true);
+                user.password = "s3cret-Pass";
+                Assert.True(core.server.user.Add(user));
+                Assert.True(core.server.user.SessionCreate("ana", "s3cret-Pass", 30, App.AppID.Service, "", "", "", out galrarix.Types.User.Details details));
+                _session = details.userSessionID;
+                return _core = core;
+            }
+        }
+
+        // As the query builder stores it: a detail query on the product's table with outputs by code path.
+        static galrarix.Query.Command.Item SalesQuery(params string[] codePaths)
+        {
+            var query = new galrarix.Query.Command.Item(QueryMode.Detail, "", "SALES", "Sales");
+            foreach (string codePath in codePaths) query.output.Add(new OutputItem(codePath));
+            return query;
+        }
+
+        [Fact]
+        public void Query_ValidatedAndRun_ReadsTheTableRows()
+        {
+            var core = Core();
+            var query = SalesQuery("/Region", "/Amount", "/Units");
+            bool valid = new Process(core).Validate(_session, query, ValidLevel.All);
+            Assert.True(valid, query.status.message + " " + query.status.details);
+
+            Assert.True(new Process(core).Execute(_session, query, true, out galrarix.Query.Data.Results results), query.status.message + " " + query.status.details);
+            var rows = results.row.items.Select(r => Tuple.Create(Convert.ToString(r.cell[0].value).Trim(), Convert.ToDecimal(r.cell[1].value), Convert.ToInt32(r.cell[2].value))).OrderBy(t => t.Item1).ToList();
+            Assert.Equal(new[] { Tuple.Create("East", 42.25m, 7), Tuple.Create("North", 120.50m, 3), Tuple.Create("South", 80.00m, 1) }, rows);
+        }
+
+        [Fact]
+        public void Query_WithAnOutputOnAMissingField_IsRejected()
+        {
+            var core = Core();
+            var query = SalesQuery("/Region", "/Discount");
+            Assert.False(new Process(core).Validate(_session, query, ValidLevel.All));
+            Assert.NotEqual(galrarix.Query.Status.Category.OK, query.status.category);
+            Assert.Contains("Discount", query.status.message + query.status.details);
+        }
+    }
+}
