@@ -13,8 +13,9 @@ namespace galrarix.Tests
         static readonly object _lock = new object();
         static galrarix.Core _core;
         static Guid _session;
+        internal static Guid Session;
 
-        static galrarix.Core Core()
+        internal static galrarix.Core Core()
         {
             lock (_lock)
             {
@@ -25,7 +26,9 @@ namespace galrarix.Tests
                 EngineHost.ConnectionLocalSet("System", "jalranex_engine_qsys");
                 EngineHost.CreateDatabase("jalranex_engine_query",
                     "CREATE TABLE sales (region varchar(20), amount numeric(12,2), units integer)",
-                    "INSERT INTO sales VALUES ('North', 120.50, 3), ('South', 80.00, 1), ('East', 42.25, 7)");
+                    "INSERT INTO sales VALUES ('North', 120.50, 3), ('South', 80.00, 1), ('East', 42.25, 7)",
+                    "CREATE TABLE targets (region varchar(20) PRIMARY KEY, target integer)",
+                    "INSERT INTO targets VALUES ('North', 100)");
                 var product = new galrarix.Schema.Product.Item("SALES", "SALES");
                 product.licenceType = galrarix.Schema.Product.Item.LicenceTypeInternal.Demo;
                 // As the Studio's table import leaves it: the table and its fields with their SQL names.
@@ -34,6 +37,15 @@ namespace galrarix.Tests
                 table.field.Add(new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field, "Region", "Region", "region", CalDataType.String, SqlDataType.Char));
                 table.field.Add(new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field, "Amount", "Amount", "amount", CalDataType.Decimal, SqlDataType.Decimal));
                 table.field.Add(new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field, "Units", "Units", "units", CalDataType.Integer, SqlDataType.Integer));
+                // A writeback table: its key field is unique (issue 9, EngineWriteBackTests).
+                var targets = product.table.Add("Targets", "Targets", galrarix.Schema.Table.Category.Table, product.table);
+                targets.sql.name = "targets";
+                foreach (var f in new[] { new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field, "Region", "Region", "region", CalDataType.String, SqlDataType.Char) { isUnique = true },
+                    new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field, "Target", "Target", "target", CalDataType.Integer, SqlDataType.Integer) })
+                {
+                    targets.field.Add(f);
+                    targets.field.hierarchy.Add(f, targets);   // the field node the Studio shows under the table
+                }
                 product.Save(metaData + "SALES.meta");
                 EngineHost.ConnectionLocalSet("SALES", "jalranex_engine_query");
 
@@ -48,6 +60,7 @@ namespace galrarix.Tests
                 Assert.True(core.server.user.Add(user));
                 Assert.True(core.server.user.SessionCreate("ana", "s3cret-Pass", 30, App.AppID.Service, "", "", "", out galrarix.Types.User.Details details));
                 _session = details.userSessionID;
+                Session = _session;
                 return _core = core;
             }
         }

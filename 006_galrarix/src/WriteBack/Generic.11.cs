@@ -292,10 +292,10 @@ namespace galrarix.WriteBack
                                     //add display item
                                     if (fieldItem.visible || fieldItem.isWritebackField)
                                     {
-                                        // Fields whose filter is read-only go into the options
+                                        // Fields marked as writeback options go into the options
                                         // list, not the form items, and are never mandatory. None
                                         // of the lookup or comment handling below applies to them.
-                                        if (origField.behaviour.filter.mandatory == FilterMandatory.Never)
+                                        if (origField.behaviour.filter.mandatory == FilterMandatory.WritebackOption)
                                         {
                                             fieldItem.isMandatory = false;
                                             displayList.options.Add(fieldItem);
