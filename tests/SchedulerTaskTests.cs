@@ -114,33 +114,42 @@ namespace galrarix.Tests
         }
 
         [Fact]
-        public void SchedulerWindow_OpensTheEditorOnTheTaskItWasStartedFor()
+        public void SchedulerWindow_OpensTheEditorOnTheTaskItWasStartedFor_AndSavesTheEdit()
         {
             // /scheduler "task:Tests.Deployed": the task list opens the editor on that task once shown.
-            var list = new galrarix.Windows.Lookup.Scheduler(Gateway(), _session, "", false, false);
+            var gateway = Gateway();
+            var list = new galrarix.Windows.Lookup.Scheduler(gateway, _session, "", false, false);
             list._runAsTaskUniqueCode = "Tests.Deployed";
             System.Windows.Forms.Form editor = null;
-            string code = null, actions = null;
+            string code = null, actions = null, other = null;
             int ticks = 0;
             var timer = new System.Windows.Forms.Timer { Interval = 500 };
             timer.Tick += (sender, e) =>
             {
                 foreach (System.Windows.Forms.Form form in System.Windows.Forms.Application.OpenForms)
+                {
                     if (form is galrarix.Windows.Scheduler.ScheduleTask && form.Visible && editor == null)
                     {
                         editor = form;
                         code = form.Controls.Find("txCode", true)[0].Text;
                         actions = ((System.Windows.Forms.ListView)form.Controls.Find("lvActions", true)[0]).Items.Count.ToString();
-                        form.Close();
+                        form.Controls.Find("txDescription", true)[0].Text = "Sales export, edited";
+                        ((System.Windows.Forms.Button)form.Controls.Find("btSave", true)[0]).PerformClick();
                         return;
                     }
-                if (editor != null || ++ticks > 120) { timer.Stop(); list.Close(); }
+                    if (!(form is galrarix.Windows.Scheduler.ScheduleTask) && form != list && form.Visible) { other = form.Text; form.Close(); }
+                }
+                if ((editor != null && !editor.Visible) || ++ticks > 120) { timer.Stop(); list.Close(); }
             };
             timer.Start();
             list.ShowDialog();
+            Assert.Null(other);
             Assert.NotNull(editor);
             Assert.Equal("Deployed", code);
             Assert.Equal("2", actions);
+            Assert.True(gateway.server.scheduler.TaskFind(_session, "", "Tests.Deployed", "", out TaskItem saved));
+            Assert.Equal("Sales export, edited", saved.description);
+            Assert.Equal(2, saved.actions.items.Count);
         }
 
         [Fact]
