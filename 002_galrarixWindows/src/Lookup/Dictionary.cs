@@ -57,6 +57,7 @@ namespace galrarix.Windows.Lookup
             this.btCancel = new Button();
             this.btFreeText = new Button();
             this.pnBottom.SuspendLayout();
+            this.pnBottom.Size = new System.Drawing.Size(480, 40);
             this.SuspendLayout();
 
             this.lvEntries.Dock = DockStyle.Fill;

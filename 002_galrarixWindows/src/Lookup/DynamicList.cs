@@ -94,6 +94,7 @@ namespace galrarix.Windows.Lookup
             this.btOK = new Button();
             this.btCancel = new Button();
             this.pnBottom.SuspendLayout();
+            this.pnBottom.Size = new System.Drawing.Size(400, 40);
             this.SuspendLayout();
 
             this.lvValues.Dock = DockStyle.Fill;

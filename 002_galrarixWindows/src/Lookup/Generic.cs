@@ -141,6 +141,7 @@ namespace galrarix.Windows.Lookup
             this.btOK = new Button();
             this.btCancel = new Button();
             this.pnBottom.SuspendLayout();
+            this.pnBottom.Size = new System.Drawing.Size(588, 40);
             this.SuspendLayout();
 
             this.lvRows.Dock = DockStyle.Fill;

@@ -89,6 +89,7 @@ namespace galrarix.Windows.Lookup
             this.btCopy = new Button();
             this.txFind = new TextBox();
             this.pnBottom.SuspendLayout();
+            this.pnBottom.Size = new System.Drawing.Size(588, 40);
             this.SuspendLayout();
 
             this.lvItems.Dock = DockStyle.Fill;

@@ -82,6 +82,7 @@ namespace galrarix.Windows.Lookup
             this.btRefresh = new Button();
             this.btClose = new Button();
             this.pnBottom.SuspendLayout();
+            this.pnBottom.Size = new System.Drawing.Size(732, 40);
             this.SuspendLayout();
 
             this.lvItems.Dock = DockStyle.Fill;

@@ -37,6 +37,7 @@ namespace galrarix.Windows.Lookup
             this.btOK = new Button();
             this.btCancel = new Button();
             this.pnBottom.SuspendLayout();
+            this.pnBottom.Size = new System.Drawing.Size(420, 40);
             this.SuspendLayout();
 
             this.tvProducts.Dock = DockStyle.Fill;

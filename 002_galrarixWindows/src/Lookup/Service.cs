@@ -48,6 +48,7 @@ namespace galrarix.Windows.Lookup
             this.btOK = new Button();
             this.btCancel = new Button();
             this.pnBottom.SuspendLayout();
+            this.pnBottom.Size = new System.Drawing.Size(440, 40);
             this.SuspendLayout();
 
             this.lvServices.Dock = DockStyle.Fill;

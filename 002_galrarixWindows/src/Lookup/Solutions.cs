@@ -48,6 +48,7 @@ namespace galrarix.Windows.Lookup
             this.btOpen = new Button();
             this.btClose = new Button();
             this.pnBottom.SuspendLayout();
+            this.pnBottom.Size = new System.Drawing.Size(360, 40);
             this.SuspendLayout();
 
             this.tvSolutions.Dock = DockStyle.Fill;

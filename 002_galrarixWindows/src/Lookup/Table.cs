@@ -88,6 +88,7 @@ namespace galrarix.Windows.Lookup
             this.btOK = new Button();
             this.btCancel = new Button();
             this.pnBottom.SuspendLayout();
+            this.pnBottom.Size = new System.Drawing.Size(420, 40);
             this.SuspendLayout();
 
             this.tvTables.Dock = DockStyle.Fill;

@@ -22,6 +22,7 @@ namespace galrarix.Windows.Query
             _list = list;
             this.tlItems = new TableLayoutPanel();
             this.pnBottom = new Panel();
+            this.pnBottom.Size = new System.Drawing.Size(400, 40);
             this.btOK = new Button();
             this.btCancel = new Button();
             this.SuspendLayout();

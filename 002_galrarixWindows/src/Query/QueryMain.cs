@@ -55,6 +55,7 @@ namespace galrarix.Windows.Query
             this.btOK = new Button();
             this.btCancel = new Button();
             this.pnBottom.SuspendLayout();
+            this.pnBottom.Size = new System.Drawing.Size(780, 40);
             this.SuspendLayout();
 
             this.queryDefine1.Dock = DockStyle.Fill;

@@ -42,6 +42,7 @@ namespace galrarix.Windows.Query
             this.btOK = new Button();
             this.btCancel = new Button();
             this.pnBottom.SuspendLayout();
+            this.pnBottom.Size = new System.Drawing.Size(660, 40);
             this.SuspendLayout();
 
             this.txStyle.Dock = DockStyle.Fill;

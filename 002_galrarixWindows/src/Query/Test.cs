@@ -47,6 +47,7 @@ namespace galrarix.Windows.Query
             this.splitMain.Panel2.SuspendLayout();
             this.splitMain.SuspendLayout();
             this.pnBottom.SuspendLayout();
+            this.pnBottom.Size = new System.Drawing.Size(780, 40);
             this.SuspendLayout();
 
             this.splitMain.Dock = DockStyle.Fill;
