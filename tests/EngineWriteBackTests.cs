@@ -26,6 +26,10 @@ namespace galrarix.Tests
             var query = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Detail, "SALES", "Targets");
             Assert.True(writeBack.GetDisplayList(EngineQueryTests.Session, query, out DisplayList display));
 
+            var d0 = new DataList(display);
+            d0.records.Add(Row("South", "5"));
+            bool ok0 = writeBack.Execute(EngineQueryTests.Session, d0, out StatusList s0);
+            Assert.True(ok0, string.Join("\n", s0.items.Select(i => i.category + "|" + i.rowIndex + "|" + i.colIndex + "|" + i.description)));
             var data = new DataList(display);
             data.records.Add(Row("North", "150"));
             data.records.Add(Row("West", "75"));
@@ -33,10 +37,11 @@ namespace galrarix.Tests
             data.options.other = "<SkipErrorsAndCommit/>";
             Assert.False(writeBack.Execute(EngineQueryTests.Session, data, out StatusList status));
             string dbg = display.sqlRowCommit + "\n---\n" + string.Join("\n", status.items.Select(i => i.category + "|" + i.rowIndex + "|" + i.colIndex + "|" + i.description)) + "\nitems=" + string.Join(",", display.items.Select(d => d.codePath + ":" + d.visible + ":" + d.isUnique)) + " opts=" + display.options.Count + " aff=" + status.recordsAffected;
-            Assert.True(false, dbg);
             Assert.Equal(new[] { false, false, true }, data.records.Select(r => r.hasError).ToArray());
             Assert.Contains("lots", string.Join(" ", status.items.Select(i => i.description)));
-            Assert.Equal(2, status.recordsAffected);
+            var conn0 = new NpgsqlConnection(EngineHost.ConnectionString("jalranex_engine_query")); conn0.Open();
+            var r0 = new NpgsqlCommand("SELECT string_agg(region || '=' || target, ',' ORDER BY region) FROM targets", conn0).ExecuteScalar();
+            Assert.True(status.recordsAffected == 2, dbg + " db=" + r0 + " aff=" + status.recordsAffected + " hist=" + status.historyId + " msg=" + status.message + " gen=" + status.errorMessageGeneral);
 
             using (var conn = new NpgsqlConnection(EngineHost.ConnectionString("jalranex_engine_query")))
             {

@@ -609,11 +609,11 @@ namespace galrarix.WriteBack
 							    }
 							    if (displayItem.sqlDataTypeRaw != null && (displayItem.sqlDataTypeRaw.StartsWith("varchar", StringComparison.OrdinalIgnoreCase) || displayItem.sqlDataTypeRaw.StartsWith("char", StringComparison.OrdinalIgnoreCase)))
 							    {
-								    displayItem.sqlValue = Data.QuoteProtect(displayItem.sqlValue);
+								    displayItem.sqlValue = Data.QuoteProtect(displayItem.sqlValue, "'");
 							    }
 							    else
 							    {
-								    displayItem.sqlValue = text2 + Data.QuoteProtect(displayItem.sqlValue);
+								    displayItem.sqlValue = text2 + Data.QuoteProtect(displayItem.sqlValue, "'");
 							    }
 							    if ((platform == Platform.Oracle || platform == Platform.Other) && displayItem.sqlValue.Equals("''") && !displayItem.isNullable)
 							    {
@@ -636,7 +636,7 @@ namespace galrarix.WriteBack
 									    displayItem.sqlValue = displayItem.sqlValue.Replace("\n", " ");
 									    displayItem.sqlValue = displayItem.sqlValue.Replace("\r", " ");
 								    }
-								    displayItem.sqlValue = text2 + Data.QuoteProtect(displayItem.sqlValue);
+								    displayItem.sqlValue = text2 + Data.QuoteProtect(displayItem.sqlValue, "'");
 								    if ((platform == Platform.Oracle || platform == Platform.Other) && displayItem.sqlValue.Equals("''") && !displayItem.isNullable)
 								    {
 									    displayItem.sqlValue = "' '";
@@ -661,7 +661,7 @@ namespace galrarix.WriteBack
 							    }
 							    else
 							    {
-								    displayItem.sqlValue = Data.QuoteProtect(displayItem.sqlValue);
+								    displayItem.sqlValue = Data.QuoteProtect(displayItem.sqlValue, "'");
 								    if (platform == Platform.Oracle || platform == Platform.Other)
 								    {
 									    if (displayItem.sqlValue.Contains(":"))
@@ -693,7 +693,7 @@ namespace galrarix.WriteBack
 							    }
 							    else
 							    {
-								    displayItem.sqlValue = Data.QuoteProtect(displayItem.sqlValue);
+								    displayItem.sqlValue = Data.QuoteProtect(displayItem.sqlValue, "'");
 							    }
 							    break;
 						    case SqlDataType.Binary:
@@ -801,7 +801,7 @@ namespace galrarix.WriteBack
 								    {
 									    displayItem.sqlValue = "POINT EMPTY";
 								    }
-								    displayItem.sqlValue = "geography::STGeomFromText(" + Data.QuoteProtect(Strings.FormatObject(displayItem.sqlValue)) + ",4326)";
+								    displayItem.sqlValue = "geography::STGeomFromText(" + Data.QuoteProtect(Strings.FormatObject(displayItem.sqlValue), "'") + ",4326)";
 							    }
 							    else if (displayItem.sqlDataType == SqlDataType.Binary && displayItem.sqlDataTypeRaw.Equals("geometry", StringComparison.OrdinalIgnoreCase))
 							    {
@@ -809,7 +809,7 @@ namespace galrarix.WriteBack
 								    {
 									    displayItem.sqlValue = "POINT EMPTY";
 								    }
-								    displayItem.sqlValue = "geometry::STGeomFromText(" + Data.QuoteProtect(Strings.FormatObject(displayItem.sqlValue)) + ",0)";
+								    displayItem.sqlValue = "geometry::STGeomFromText(" + Data.QuoteProtect(Strings.FormatObject(displayItem.sqlValue), "'") + ",0)";
 							    }
 							    break;
 						    case SqlDataType.GUID:
@@ -819,7 +819,7 @@ namespace galrarix.WriteBack
 							    }
 							    else
 							    {
-								    displayItem.sqlValue = Data.QuoteProtect(displayItem.sqlValue);
+								    displayItem.sqlValue = Data.QuoteProtect(displayItem.sqlValue, "'");
 							    }
 							    break;
 						    case SqlDataType.Boolean:
