@@ -12,7 +12,6 @@ namespace galrarix.Tests
     {
         static readonly object _lock = new object();
         static galrarix.Core _core;
-        static Guid _session;
         internal static Guid Session;
 
         internal static galrarix.Core Core()
@@ -59,8 +58,7 @@ namespace galrarix.Tests
                 user.password = "s3cret-Pass";
                 Assert.True(core.server.user.Add(user));
                 Assert.True(core.server.user.SessionCreate("ana", "s3cret-Pass", 30, App.AppID.Service, "", "", "", out galrarix.Types.User.Details details));
-                _session = details.userSessionID;
-                Session = _session;
+                Session = details.userSessionID;
                 return _core = core;
             }
         }
@@ -78,10 +76,10 @@ namespace galrarix.Tests
         {
             var core = Core();
             var query = SalesQuery("/Region", "/Amount", "/Units");
-            bool valid = new Process(core).Validate(_session, query, ValidLevel.All);
+            bool valid = new Process(core).Validate(Session, query, ValidLevel.All);
             Assert.True(valid, query.status.message + " " + query.status.details);
 
-            Assert.True(new Process(core).Execute(_session, query, true, out galrarix.Query.Data.Results results), query.status.message + " " + query.status.details);
+            Assert.True(new Process(core).Execute(Session, query, true, out galrarix.Query.Data.Results results), query.status.message + " " + query.status.details);
             var rows = results.row.items.Select(r => Tuple.Create(Convert.ToString(r.cell[0].value).Trim(), Convert.ToDecimal(r.cell[1].value), Convert.ToInt32(r.cell[2].value))).OrderBy(t => t.Item1).ToList();
             Assert.Equal(new[] { Tuple.Create("East", 42.25m, 7), Tuple.Create("North", 120.50m, 3), Tuple.Create("South", 80.00m, 1) }, rows);
         }
@@ -91,7 +89,7 @@ namespace galrarix.Tests
         {
             var core = Core();
             var query = SalesQuery("/Region", "/Discount");
-            Assert.False(new Process(core).Validate(_session, query, ValidLevel.All));
+            Assert.False(new Process(core).Validate(Session, query, ValidLevel.All));
             Assert.NotEqual(galrarix.Query.Status.Category.OK, query.status.category);
             Assert.Contains("Discount", query.status.message + query.status.details);
         }

@@ -17,7 +17,7 @@ namespace galrarix.Tests
         }
 
         [Fact]
-        public void WriteBack_UpdatesAndInsertsTheValidRows_RejectsTheBadOne_AndKeepsHistory()
+        public void WriteBack_UpdatesAndInsertsTheValidRows_SkipsTheRejectedOne_AndKeepsHistory()
         {
             var core = EngineQueryTests.Core();
             // History level as the product's writeback settings page saves it.
@@ -26,28 +26,21 @@ namespace galrarix.Tests
             var query = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Detail, "SALES", "Targets");
             Assert.True(writeBack.GetDisplayList(EngineQueryTests.Session, query, out DisplayList display));
 
-            var d0 = new DataList(display);
-            d0.records.Add(Row("South", "5"));
-            bool ok0 = writeBack.Execute(EngineQueryTests.Session, d0, out StatusList s0);
-            Assert.True(ok0, string.Join("\n", s0.items.Select(i => i.category + "|" + i.rowIndex + "|" + i.colIndex + "|" + i.description)));
             var data = new DataList(display);
-            data.records.Add(Row("North", "150"));
-            data.records.Add(Row("West", "75"));
-            data.records.Add(Row("East", "lots"));
+            data.records.Add(Row("North", "150"));   // existing key: updated
+            data.records.Add(Row("West", "75"));     // new key: inserted
+            data.records.Add(Row("East", "lots"));   // not a number: rejected
             data.options.other = "<SkipErrorsAndCommit/>";
             Assert.False(writeBack.Execute(EngineQueryTests.Session, data, out StatusList status));
-            string dbg = display.sqlRowCommit + "\n---\n" + string.Join("\n", status.items.Select(i => i.category + "|" + i.rowIndex + "|" + i.colIndex + "|" + i.description)) + "\nitems=" + string.Join(",", display.items.Select(d => d.codePath + ":" + d.visible + ":" + d.isUnique)) + " opts=" + display.options.Count + " aff=" + status.recordsAffected;
             Assert.Equal(new[] { false, false, true }, data.records.Select(r => r.hasError).ToArray());
-            Assert.Contains("lots", string.Join(" ", status.items.Select(i => i.description)));
-            var conn0 = new NpgsqlConnection(EngineHost.ConnectionString("jalranex_engine_query")); conn0.Open();
-            var r0 = new NpgsqlCommand("SELECT string_agg(region || '=' || target, ',' ORDER BY region) FROM targets", conn0).ExecuteScalar();
-            Assert.True(status.recordsAffected == 2, dbg + " db=" + r0 + " aff=" + status.recordsAffected + " hist=" + status.historyId + " msg=" + status.message + " gen=" + status.errorMessageGeneral);
+            Assert.Equal(2, status.items.Single().rowIndex);
+            Assert.Contains("lots", status.items[0].description);
+            Assert.Equal(2, status.recordsAffected);
 
             using (var conn = new NpgsqlConnection(EngineHost.ConnectionString("jalranex_engine_query")))
             {
                 conn.Open();
-                var rows = new NpgsqlCommand("SELECT region || '=' || target FROM targets ORDER BY region", conn).ExecuteReader();
-                Assert.Equal(new[] { "North=150", "West=75" }, Enumerable.Range(0, 3).Select(_ => rows.Read() ? rows.GetString(0) : null).Where(v => v != null).ToArray());
+                Assert.Equal("North=150,West=75", new NpgsqlCommand("SELECT string_agg(region || '=' || target, ',' ORDER BY region) FROM targets", conn).ExecuteScalar());
             }
             // The history row in the System Database: product, table, status 9 (errors), 3 rows sent, 2 written (negative on error).
             using (var conn = new NpgsqlConnection(EngineHost.ConnectionString("jalranex_engine_qsys")))
