@@ -72,16 +72,17 @@ namespace galrarix.Tests
         }
 
         [Fact]
-        public void Query_ValidatedAndRun_ReadsTheTableRows()
+        public void Query_ValidatedAndRun_ReadsTheFilteredTableRows()
         {
             var core = Core();
             var query = SalesQuery("/Region", "/Amount", "/Units");
+            query.filter.Add(new FilterItem("/Region", FilterOperator.NotEqual, "South"));
             bool valid = new Process(core).Validate(Session, query, ValidLevel.All);
             Assert.True(valid, query.status.message + " " + query.status.details);
 
             Assert.True(new Process(core).Execute(Session, query, true, out galrarix.Query.Data.Results results), query.status.message + " " + query.status.details);
             var rows = results.row.items.Select(r => Tuple.Create(Convert.ToString(r.cell[0].value).Trim(), Convert.ToDecimal(r.cell[1].value), Convert.ToInt32(r.cell[2].value))).OrderBy(t => t.Item1).ToList();
-            Assert.Equal(new[] { Tuple.Create("East", 42.25m, 7), Tuple.Create("North", 120.50m, 3), Tuple.Create("South", 80.00m, 1) }, rows);
+            Assert.Equal(new[] { Tuple.Create("East", 42.25m, 7), Tuple.Create("North", 120.50m, 3) }, rows);
         }
 
         [Fact]

@@ -213,7 +213,7 @@ namespace galrarix.Query.Sql
                     // are, with no period resolution.
                     if (value.Contains("_") || value.Contains("%"))
                     {
-                        return galrarix.Library.Data.QuoteProtect(value);
+                        return galrarix.Library.Data.QuoteProtect(value, "'");
                     }
                 }
                 if (filterItem.op != FilterOperator.Equal && filterItem.op != FilterOperator.NotEqual)
@@ -658,7 +658,7 @@ namespace galrarix.Query.Sql
 
                         }
 
-                        return galrarix.Library.Data.QuoteProtect(value);
+                        return galrarix.Library.Data.QuoteProtect(value, "'");
 
                     case FilterCalcFunc.HourPart:
                         // A value of one or two characters is read as an hour number and
@@ -669,7 +669,7 @@ namespace galrarix.Query.Sql
                             switch (this._platform)
                             {
                                 case galrarix.Connection.Platform.MsAccess:
-                                    return galrarix.Library.Data.QuoteProtect(string.Format("{0:00}", galrarix.Library.Data.ValInt(value)));
+                                    return galrarix.Library.Data.QuoteProtect(string.Format("{0:00}", galrarix.Library.Data.ValInt(value)), "'");
                                 default:
                                     return string.Format("{0:00}", galrarix.Library.Data.ValInt(value));
                             }
@@ -707,7 +707,7 @@ namespace galrarix.Query.Sql
                         switch (this._platform)
                         {
                             case galrarix.Connection.Platform.MsAccess:
-                                return galrarix.Library.Data.QuoteProtect(value);
+                                return galrarix.Library.Data.QuoteProtect(value, "'");
                             default:
                                 return value;
                         }
@@ -731,7 +731,7 @@ namespace galrarix.Query.Sql
                     case Field.CalDataTypeBase.None:
                         break;
                     case Field.CalDataTypeBase.String:
-                        return galrarix.Library.Data.QuoteProtect(value) + " /*Warning SQL type is None*/";
+                        return galrarix.Library.Data.QuoteProtect(value, "'") + " /*Warning SQL type is None*/";
                     case Field.CalDataTypeBase.Number:
                         datatypeBackup = Field.SqlDataType.Decimal;
                         break;
@@ -742,7 +742,7 @@ namespace galrarix.Query.Sql
                         datatypeBackup = Field.SqlDataType.Time;
                         break;
                     default:
-                        return galrarix.Library.Data.QuoteProtect(value) + " /*Warning SQL type is None*/";
+                        return galrarix.Library.Data.QuoteProtect(value, "'") + " /*Warning SQL type is None*/";
                 }
 
 
@@ -779,7 +779,7 @@ namespace galrarix.Query.Sql
                         }
 
                     }
-                    return galrarix.Library.Data.QuoteProtect(value);
+                    return galrarix.Library.Data.QuoteProtect(value, "'");
                 case Field.SqlDataType.VarChar:
                     if (value.EndsWith(">"))
                     {
@@ -819,13 +819,13 @@ namespace galrarix.Query.Sql
                             {
                                 if(value.Any(c=>c>127)==false)
                                 {
-                                    return galrarix.Library.Data.QuoteProtect(value);
+                                    return galrarix.Library.Data.QuoteProtect(value, "'");
                                 }
                             }
                         }
                     }
 
-                    return this._sqlUnicodeN + galrarix.Library.Data.QuoteProtect(value);
+                    return this._sqlUnicodeN + galrarix.Library.Data.QuoteProtect(value, "'");
                 case Field.SqlDataType.Text:
                     if (value.EndsWith(">"))
                     {
@@ -848,7 +848,7 @@ namespace galrarix.Query.Sql
                             }
                         }
                     }
-                    return this._sqlUnicodeN + galrarix.Library.Data.QuoteProtect(value);
+                    return this._sqlUnicodeN + galrarix.Library.Data.QuoteProtect(value, "'");
                 case Field.SqlDataType.Integer:
                     // "!!!" is replaced by a fixed value. It is 255 for byte types, -32768 for
                     // smallint, and -161803398 for other integer types.
@@ -938,7 +938,7 @@ namespace galrarix.Query.Sql
                         }
                         if (value.Contains("_") || value.Contains("%"))
                         {
-                            return galrarix.Library.Data.QuoteProtect(value);
+                            return galrarix.Library.Data.QuoteProtect(value, "'");
                         }
                         return "'" + Strings.SqlNumberGroom(value) + "'";
                     }
@@ -1009,7 +1009,7 @@ namespace galrarix.Query.Sql
                         }
                         if (value.Contains("_") || value.Contains("%"))
                         {
-                            return galrarix.Library.Data.QuoteProtect(value);
+                            return galrarix.Library.Data.QuoteProtect(value, "'");
                         }
                         return "'" + Strings.SqlNumberGroom(value) + "'";
                     }
@@ -1087,7 +1087,7 @@ namespace galrarix.Query.Sql
                     {
                         if (value.Contains("_") || value.Contains("%"))
                         {
-                            return galrarix.Library.Data.QuoteProtect(value);
+                            return galrarix.Library.Data.QuoteProtect(value, "'");
                         }
                     }
 
@@ -1126,7 +1126,7 @@ namespace galrarix.Query.Sql
                         {
                             value = string.Format("{0:HH:mm:ss}", this._resolverDates.result);
                         }
-                        return galrarix.Library.Data.QuoteProtect(value);
+                        return galrarix.Library.Data.QuoteProtect(value, "'");
                     }
 
                     this._resolverDates.Calculate(value, false, this._cultureCode, false);
@@ -1226,7 +1226,7 @@ namespace galrarix.Query.Sql
                     {
                         if (value.Contains("_") || value.Contains("%"))
                         {
-                            return galrarix.Library.Data.QuoteProtect(value);
+                            return galrarix.Library.Data.QuoteProtect(value, "'");
                         }
                     }
 
@@ -1292,7 +1292,7 @@ namespace galrarix.Query.Sql
                             }
 
 
-                            return galrarix.Library.Data.QuoteProtect(value);
+                            return galrarix.Library.Data.QuoteProtect(value, "'");
                         case Field.CalDataType.Date:
                             if (filterItem.op != FilterOperator.Equal && filterItem.op != FilterOperator.NotEqual)
                             {
@@ -1813,7 +1813,7 @@ namespace galrarix.Query.Sql
                             value = "(" + tempUtc.ToString("HH:mm:ss.ffffff") + ", " + tempUtc.ToString("HH:mm:ss") + ".999999)";
                         }
                     }
-                    return galrarix.Library.Data.QuoteProtect(value);
+                    return galrarix.Library.Data.QuoteProtect(value, "'");
                 case Field.SqlDataType.Binary:
                     if (value.EndsWith(">"))
                     {
@@ -1880,7 +1880,7 @@ namespace galrarix.Query.Sql
                             {
                                 //MSAccess seems to eliminate the data when its large binary, eg images
                                 //guess we hit a registry value limit.
-                                return galrarix.Library.Data.QuoteProtect(value);
+                                return galrarix.Library.Data.QuoteProtect(value, "'");
                             }
                         }
                     }
@@ -1926,7 +1926,7 @@ namespace galrarix.Query.Sql
                         }
 
                     }
-                    return galrarix.Library.Data.QuoteProtect(value);
+                    return galrarix.Library.Data.QuoteProtect(value, "'");
 
                 // Unhandled SQL types give the placeholder '???'.
                 default:
