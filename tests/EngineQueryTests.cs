@@ -8,6 +8,7 @@ using Xunit;
 namespace galrarix.Tests
 {
     /// <summary>A product with a table in its .meta, its data in a PostgreSQL database: a query validated and run as the gateway's local mode does (issue 6).</summary>
+    [Collection("SALES engine")]   // with EngineWriteBackTests: no other class repoints the folders between them
     public class EngineQueryTests
     {
         static readonly object _lock = new object();
