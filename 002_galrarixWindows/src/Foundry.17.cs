@@ -16,7 +16,7 @@ namespace galrarix.Windows
         // ========================================================================================
 
         /// <summary>
-        /// Builds the product: data model, database and its SQL file, the product file in the metadata folder,
+        /// Builds the product: data model (its file in the metadata folder), database and its SQL file,
         /// data load, report pack, Excel workbook and resources. Each step logs to the Logging tab.
         /// </summary>
         private void btProductExcute_Click(object sender, EventArgs e)
@@ -40,11 +40,6 @@ namespace galrarix.Windows
                     return;
                 }
                 if (!ProductCreateDatabase(pi)) return;
-
-                string metaFile = Core.environment.directory.metaData + pi.code + ".meta";
-                pi.Save(metaFile);
-                DisplayLogAdd("Datamodel", pi.code, "Complete: " + metaFile, "Info");
-
                 if (!ProductCreateDataLoad(pi)) return;
 
                 string attributes = (_foundryItem.publisherImport ? "<Publisher>" : "") + (_foundryItem.allowQueryBuilder ? "<AllowQueryBuilder>" : "")
@@ -424,7 +419,7 @@ namespace galrarix.Windows
         }
 
         /// <summary>
-        /// A table with permissions gets its permission table Perm_&lt;code&gt; (&lt;SQL name&gt;_Permissions): a join to
+        /// A table with permissions gets its permission table Perm_&lt;code&gt; (&lt;SQL name&gt;_Permissions): a lookup of
         /// the table's rows, the user name and the read, create, update, delete and active flags per user.
         /// True when the table has permissions.
         /// </summary>
@@ -435,12 +430,12 @@ namespace galrarix.Windows
             string sqlName = (ti.sqlTableName.Trim().Length > 0 ? ti.sqlTableName.Trim() : ti.code).Replace("[", "").Replace("]", "");
             Table fdti = FoundryPermissionsTableGet("Perm_" + ti.code, ti.description, sqlName + "_Permissions", "013");
 
-            Field fdfiSource = new Field(ti.code + "_ID", "", ti.description, galrarix.Schema.Field.CalDataType.Integer, 0);
+            // The table's rows as a lookup field: the build gives it its _ID column joined to the table's Row_ID.
+            Field key = ti.fields.Find(f => f.sql.isUnique && !f.sql.isIdentity && !f.sql.isJoin) ?? ti.FindFieldCode("Row_ID");
+            Field fdfiSource = new Field(ti.code, "", ti.description, key == null ? galrarix.Schema.Field.CalDataType.String : key.dataType, key == null ? 50 : key.sql.length);
             fdfiSource.sql.isNullable = false;
-            fdfiSource.sql.isJoin = true;
             fdfiSource.join.TableID = ti.ID;
-            Field rowID = ti.FindFieldCode("Row_ID");
-            if (rowID != null) fdfiSource.join.FieldID = rowID.ID;
+            if (key != null) fdfiSource.join.FieldID = key.ID;
             fdti.fields.Add(fdfiSource);
             FoundryPermissionsUserNameAdd(fdti);
 
