@@ -674,7 +674,7 @@ namespace galrarix.Applications
                 // through the catch with exit code -1.
                 string productCode = args[1].Trim();
                 galrarix.Core coreLocal = new galrarix.Core();
-                coreLocal.silentRunning = true;
+                coreLocal.server.silentRunning = true;
                 string resultSettings;
                 if (!coreLocal.client.Startup(out resultSettings))
                 {
@@ -762,7 +762,7 @@ namespace galrarix.Applications
 
 
                 galrarix.Core coreLocal = new galrarix.Core();
-                coreLocal.silentRunning = true;
+                coreLocal.server.silentRunning = true;
                 string resultSettings;
                 if (!coreLocal.client.Startup(out resultSettings))
                 {

@@ -326,7 +326,7 @@ namespace galrarix.Applications
       try
       {
         Core core = new Core();
-        core.silentRunning = true;
+        core.server.silentRunning = true;
         if (core.client.Startup(out errMsg) == false)
         {
           this.CmdLineLog(Main.LogLevel.Error, task, "Startup " + errMsg);
@@ -386,7 +386,7 @@ namespace galrarix.Applications
 
 
         Core core = new Core();
-        core.silentRunning = true;
+        core.server.silentRunning = true;
 
         task += "clientStartUp ";
         string errMsg;
@@ -491,7 +491,7 @@ namespace galrarix.Applications
       try
       {
         Core core = new Core();
-        core.silentRunning = true;
+        core.server.silentRunning = true;
         string errMsg;
         core.client.Startup(out errMsg);
 

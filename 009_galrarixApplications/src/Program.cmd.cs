@@ -124,7 +124,7 @@ namespace galrarix.Applications
 
                 var core = new Core();
                 // Set before Startup so the core runs without interactive output.
-                core.silentRunning = true;
+                core.server.silentRunning = true;
 
                 var errMsg = "";
                 if (core.client.Startup(out errMsg) == false)
@@ -463,7 +463,7 @@ namespace galrarix.Applications
                 }
 
                 var core = new Core();
-                core.silentRunning = true;
+                core.server.silentRunning = true;
 
                 var errMsg = "";
                 if (core.client.Startup(out errMsg) == false)
