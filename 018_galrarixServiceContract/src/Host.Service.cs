@@ -30,6 +30,7 @@ namespace galrarix.Service.Contract
 		}
 
 		[OperationContract]
+		[return: MessageParameter(Name = "description")]
 		public string Ping2(out string version, out string versionBuild)
 		{
 			return ServiceDetailsGet(out version, out versionBuild);
@@ -75,8 +76,9 @@ namespace galrarix.Service.Contract
 		}
 
 		/// <summary>
-		/// The state of an asynchronous job: false once the job is unknown (expired); its result and data (the job's
-		/// output as zipped XML) once it has completed, data null while it runs.
+		/// The state of an asynchronous job: false once the job is unknown (expired); its result and data once it has
+		/// completed, data null while it runs. The data is the job's answer in the form its starting operation gives it
+		/// (already serialized, a query packet as QueryExecuteByBlock answers it, else the output as zipped XML).
 		/// </summary>
 		[OperationContract]
 		public bool ResponsePole(out bool result, out byte[] data, Guid id)
@@ -88,7 +90,9 @@ namespace galrarix.Service.Contract
 			if (response.complete)
 			{
 				result = response.result;
-				data = galrarix.Library.Zip.NetZip(response.tag == null ? "" : galrarix.Library.Serialize.XmlStringWrite(response.tag));
+				if (response.tag is byte[]) data = (byte[])response.tag;
+				else if (response.tag is galrarix.Query.Data.Packet) data = galrarix.Library.Serialize.BinaryArrayWrite(new galrarix.Query.Library.SerializeFastDataPacket((galrarix.Query.Data.Packet)response.tag), true);
+				else data = galrarix.Library.Zip.NetZip(response.tag == null ? "" : galrarix.Library.Serialize.XmlStringWrite(response.tag));
 				this._core._threadResponse.FreeID(id);
 			}
 			return true;
@@ -151,19 +155,6 @@ namespace galrarix.Service.Contract
 			}
 			resultPacketStream = galrarix.Library.Serialize.BinaryArrayWrite(new galrarix.Query.Library.SerializeFastDataPacket(packet), true);
 			return true;
-		}
-
-		/// <summary>The answers carry all rows, so there is never a further page.</summary>
-		[OperationContract]
-		public bool QueryExecuteBlockNextPage(out byte[] rowListStream, Guid blockID, int pageNo)
-		{
-			rowListStream = null;
-			return false;
-		}
-
-		[OperationContract]
-		public void QueryExecuteBlockClose(Guid blockID)
-		{
 		}
 	}
 }
