@@ -58,5 +58,18 @@ namespace galrarix.Service.Contract
 				+ "<p><input type=\"submit\" value=\"Sign In\"></p></form></body></html>";
 			return WebPageConvertToStream(html);
 		}
+
+		/// <summary>The lists the status page links to (published reports, dashboard pages, entry forms): the report pages with the list as their query.</summary>
+		private Stream _List(string listCode)
+		{
+			string query = WebOperationContext.Current.IncomingRequest.UriTemplateMatch.QueryParameters.ToString();
+			WebOperationContext.Current.OutgoingResponse.StatusCode = HttpStatusCode.Redirect;
+			WebOperationContext.Current.OutgoingResponse.Location = Library.UrlRootGet() + "Report/?query=" + listCode + (query.Length > 0 ? "&" + query : "");
+			return MessageInfo(listCode, "", "");
+		}
+
+		public Stream List() { return _List("publishlist"); }
+		public Stream ListDashPage() { return _List("dashpagelist"); }
+		public Stream ListEntryForms() { return _List("entrylist"); }
 	}
 }

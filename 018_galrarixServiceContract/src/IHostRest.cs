@@ -246,6 +246,15 @@ namespace galrarix.Service.Contract
 		[WebGet(UriTemplate = "/MenuTabBottom/", BodyStyle = WebMessageBodyStyle.Bare)]
 		Stream MenuTabBottom();
 		[OperationContract]
+		[WebGet(UriTemplate = "/List/", BodyStyle = WebMessageBodyStyle.Bare)]
+		Stream List();
+		[OperationContract]
+		[WebGet(UriTemplate = "/ListDashPage/", BodyStyle = WebMessageBodyStyle.Bare)]
+		Stream ListDashPage();
+		[OperationContract]
+		[WebGet(UriTemplate = "/ListEntryForms/", BodyStyle = WebMessageBodyStyle.Bare)]
+		Stream ListEntryForms();
+		[OperationContract]
 		[WebGet(UriTemplate = "*", BodyStyle = WebMessageBodyStyle.Bare)]
 		Stream Index();
 	}
