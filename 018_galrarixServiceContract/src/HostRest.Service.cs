@@ -1,7 +1,9 @@
 using System;
 using System.IO;
+using System.Collections.Specialized;
 using System.Net;
 using System.ServiceModel.Web;
+using System.Text;
 
 namespace galrarix.Service.Contract
 {
@@ -71,5 +73,43 @@ namespace galrarix.Service.Contract
 		public Stream List() { return _List("publishlist"); }
 		public Stream ListDashPage() { return _List("dashpagelist"); }
 		public Stream ListEntryForms() { return _List("entrylist"); }
+
+		/// <summary>
+		/// The entry form of a product table (productcode, tablecode, editid/editkey for a record): the table's
+		/// writeback fields as inputs (ipf0, ipf1, ... as EntryFormPost reads them), posted to EntryFormPost.
+		/// </summary>
+		public Stream EntryForm()
+		{
+			RestEntryDetails edt = new RestEntryDetails(_sessionList);
+			NameValueCollection query = WebOperationContext.Current.IncomingRequest.UriTemplateMatch.QueryParameters;
+			edt.postData = galrarix.Library.Strings.ConvertToStream(query.ToString());
+			string errorMessage;
+			if (!Library.Startup(_core, out errorMessage)) return MessageError("Failed to Connect", errorMessage);
+			switch (Library.EntryDetailsGet(_core, edt, false))
+			{
+				case Library.QueryDetailsStatus.Ok:
+					break;
+				case Library.QueryDetailsStatus.SignInRequired:
+					return UserSessionCheck(_core, edt.baseURL, edt.security);
+				default:
+					return MessageError(edt.errorMessage, "");
+			}
+			string title = edt.tableItem == null ? edt.tableCode : edt.tableItem.description.getText();
+			StringBuilder sb = new StringBuilder("<!DOCTYPE html><html><head><meta charset=\"utf-8\"><title>" + EncHtml(title) + "</title></head><body><h2>" + EncHtml(title) + "</h2>");
+			sb.Append("<form method=\"post\" action=\"" + EncHtml(Library.UrlRootGet() + "EntryFormPost/?" + query.ToString()) + "\">");
+			for (int z = 0; z < edt.displayList.items.Count; z++)
+			{
+				galrarix.Types.Writeback.DisplayItem item = edt.displayList.items[z];
+				string value = galrarix.Library.Strings.FormatObject(item.value ?? item.defaultValue);
+				if (item.isHidden || !item.visible)
+				{
+					sb.Append("<input type=\"hidden\" name=\"ipf" + z + "\" value=\"" + EncHtml(value) + "\">");
+					continue;
+				}
+				sb.Append("<p><label>" + EncHtml(item.description) + (item.isMandatory ? " *" : "") + " <input name=\"ipf" + z + "\" value=\"" + EncHtml(value) + "\"" + (item.isReadyOnly || item.isLocked || item.isIdentity ? " readonly" : "") + "></label></p>");
+			}
+			sb.Append("<p><input type=\"submit\" value=\"Save\"></p></form></body></html>");
+			return WebPageConvertToStream(sb.ToString());
+		}
 	}
 }

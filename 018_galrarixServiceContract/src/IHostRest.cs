@@ -255,6 +255,9 @@ namespace galrarix.Service.Contract
 		[WebGet(UriTemplate = "/ListEntryForms/", BodyStyle = WebMessageBodyStyle.Bare)]
 		Stream ListEntryForms();
 		[OperationContract]
+		[WebGet(UriTemplate = "/EntryForm/", BodyStyle = WebMessageBodyStyle.Bare)]
+		Stream EntryForm();
+		[OperationContract]
 		[WebGet(UriTemplate = "*", BodyStyle = WebMessageBodyStyle.Bare)]
 		Stream Index();
 	}
