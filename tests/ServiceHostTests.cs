@@ -16,7 +16,7 @@ namespace galrarix.Tests
     /// </summary>
     public class ServiceHostTests
     {
-        static int FreePort()
+        internal static int FreePort()
         {
             var l = new TcpListener(IPAddress.Loopback, 0);
             l.Start();
@@ -25,7 +25,7 @@ namespace galrarix.Tests
             return port;
         }
 
-        static string Get(string url)
+        internal static string Get(string url)
         {
             var request = (HttpWebRequest)WebRequest.Create(url);
             request.Timeout = 10000;
@@ -34,7 +34,7 @@ namespace galrarix.Tests
         }
 
         /// <summary>galrarix.Service.exe /code=CODE, as the README starts it; waits until its REST Ping answers (the page, null if never).</summary>
-        static Process Start(galrarix.Client.Settings.Service.Item item, string token, out string page)
+        internal static Process Start(galrarix.Client.Settings.Service.Item item, string token, out string page)
         {
             string exe = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(typeof(ServiceHostTests).Assembly.Location), "../../../bin/Release/galrarix.Service.exe"));
             var start = new ProcessStartInfo("mono", "\"" + exe + "\" /code=" + item.code) { UseShellExecute = false, WorkingDirectory = Path.GetDirectoryName(exe) };
@@ -92,14 +92,24 @@ namespace galrarix.Tests
                 }
             }
         }
+    }
+}
 
-        /// <summary>
-        /// A client whose only connection is the remote service on this machine (as /connectionremoteset leaves the
-        /// settings): the Gateway starts up through the service's handshake, signs in and runs a query on a product
-        /// table that the service reads from PostgreSQL.
-        /// </summary>
-        [Fact]
-        public void RemoteGateway_StartsUpSignsInAndRunsAQueryThroughTheService()
+namespace galrarix.Tests
+{
+    /// <summary>
+    /// The service on this machine with a SALES product on PostgreSQL and a user, and a client whose only connection is
+    /// that service (as /connectionremoteset leaves the settings): its Gateway started up and signed in.
+    /// </summary>
+    public sealed class RemoteService : IDisposable
+    {
+        public const string User = "remi", Password = "s3cret-Pass";
+        public readonly galrarix.Client.Settings.Service.Item Item;
+        public readonly galrarix.Gateway.Main Gateway;
+        public readonly Guid Session;
+        readonly Process _service;
+
+        public RemoteService()
         {
             string metaData = EngineHost.Folders("remote");
             EngineHost.CreateDatabase("jalranex_remote_sys");
@@ -121,22 +131,22 @@ namespace galrarix.Tests
             site.server.silentRunning = true;
             EngineHost.AppDirectorySet();
             Assert.True(site.server.Startup(out string err), err);
-            var user = new galrarix.Server.User.Item("rémi", "Rémi", false);
-            user.password = "s3cret-Pass";
+            var user = new galrarix.Server.User.Item(User, "Remi", false);
+            user.password = Password;
             Assert.True(site.server.user.Add(user));
 
-            var item = new galrarix.Client.Settings.Service.Item { enabled = true, code = "002", description = "Remote" };
-            item.channel.protocol = galrarix.Types.Channel.Protocol.Tcp;
-            item.channel.port = FreePort().ToString();
-            item.channel.port2 = FreePort().ToString();
-            item.channel.serviceCode = "svcr";
+            Item = new galrarix.Client.Settings.Service.Item { enabled = true, code = "002", description = "Remote" };
+            Item.channel.protocol = galrarix.Types.Channel.Protocol.Tcp;
+            Item.channel.port = ServiceHostTests.FreePort().ToString();
+            Item.channel.port2 = ServiceHostTests.FreePort().ToString();
+            Item.channel.serviceCode = "svcr";
             var services = new galrarix.Client.Settings.Service.List();
-            services.Add(item);
+            services.Add(Item);
             services.SerializeWrite(galrarix.Core.environment.directory.clientSettings);
             var client = new galrarix.Core();
             Assert.True(client.client.Startup(out err), err);
             var remote = new galrarix.Client.Settings.RemoteServers.Item { enabled = true, code = "R1", description = "Service on this machine" };
-            remote.channel.urlParse(item.channel.url(true, "Api"));
+            remote.channel.urlParse(Item.channel.url(true, "Api"));
             client.client.settings.remoteServers.items.Clear();
             client.client.settings.remoteServers.Add(remote);
             client.client.settings.remoteServers.enabled = true;
@@ -144,29 +154,63 @@ namespace galrarix.Tests
             client.client.settings.metadata.SerializeWrite();
             client.client.settings.remoteServers.SerializeWrite();
 
-            using (Process service = Start(item, "up", out _))
-            {
-                try
-                {
-                    var gateway = new galrarix.Gateway.Main();
-                    gateway.silentRunning = true;
-                    Assert.True(gateway.server.Startup(false, out err), err);
-                    Assert.True(gateway.remoteIsActive && !gateway.localIsActive);
-                    Assert.False(gateway.server.user.SessionCreate("rémi", "wrong", 30, out Guid session));
-                    Assert.True(gateway.server.user.SessionCreate("rémi", "s3cret-Pass", 30, out session));
+            _service = ServiceHostTests.Start(Item, "up", out _);
+            Gateway = new galrarix.Gateway.Main();
+            Gateway.silentRunning = true;
+            Assert.True(Gateway.server.Startup(false, out err), err);
+            Assert.True(Gateway.remoteIsActive && !Gateway.localIsActive);
+            Assert.True(Gateway.server.user.SessionCreate(User, Password, 30, out Session));
+        }
 
-                    var query = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Detail, "", "SALES", "Sales");
-                    query.output.Add(new galrarix.Query.Command.OutputItem("/Region"));
-                    query.output.Add(new galrarix.Query.Command.OutputItem("/Amount"));
-                    Assert.True(gateway.query.Execute(session, query, out galrarix.Query.Data.Results results), query.status.message + " " + query.status.details);
-                    Assert.Equal(new[] { "North=120.50", "South=80.00" }, results.row.items.Select(r => Convert.ToString(r.cell[0].value).Trim() + "=" + Convert.ToDecimal(r.cell[1].value)).OrderBy(x => x));
-                }
-                finally
-                {
-                    if (!service.HasExited) service.Kill();
-                    service.WaitForExit(10000);
-                }
-            }
+        /// <summary>A detail query on the SALES table, as the query builder stores it.</summary>
+        public static galrarix.Query.Command.Item SalesQuery()
+        {
+            var query = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Detail, "", "SALES", "Sales");
+            query.output.Add(new galrarix.Query.Command.OutputItem("/Region"));
+            query.output.Add(new galrarix.Query.Command.OutputItem("/Amount"));
+            return query;
+        }
+
+        public void Dispose()
+        {
+            if (!_service.HasExited) _service.Kill();
+            _service.WaitForExit(10000);
+        }
+    }
+
+    /// <summary>The Gateway in remote mode and the REST pages, against galrarix.Service.exe on this machine.</summary>
+    public class RemoteServiceTests : IClassFixture<RemoteService>
+    {
+        readonly RemoteService _remote;
+
+        public RemoteServiceTests(RemoteService remote)
+        {
+            _remote = remote;
+        }
+
+        [Fact]
+        public void RemoteGateway_SignsInThroughTheServiceAndRunsAQueryOnItsProduct()
+        {
+            Assert.False(_remote.Gateway.server.user.SessionCreate(RemoteService.User, "wrong", 30, out _));
+            var query = RemoteService.SalesQuery();
+            Assert.True(_remote.Gateway.query.Execute(_remote.Session, query, out galrarix.Query.Data.Results results), query.status.message + " " + query.status.details);
+            Assert.Equal(new[] { "North=120.50", "South=80.00" }, results.row.items.Select(r => Convert.ToString(r.cell[0].value).Trim() + "=" + Convert.ToDecimal(r.cell[1].value)).OrderBy(x => x));
+        }
+
+        /// <summary>A report published from the remote client, signed in on the REST sign-in page and shown as a menu.</summary>
+        [Fact]
+        public void RestLogon_GoesToTheMenuOfAReportPublishedRemotely()
+        {
+            var publish = new galrarix.Query.Publish.Item(galrarix.Query.Publish.Category.ProductOwner, "Sales", "Regions", "Regions", "") { queryItem = RemoteService.SalesQuery() };
+            Assert.True(_remote.Gateway.query.PublishCommit(_remote.Session, "R1", publish, out string err), err);
+
+            string menu = _remote.Item.restServiceURL + "MenuVertical/?query=Sales.Regions";
+            Assert.Contains("Sign In", ServiceHostTests.Get(menu));
+            Assert.Contains("not valid", ServiceHostTests.Get(_remote.Item.restServiceURL + "UserLogon/?user=" + RemoteService.User + "&password=wrong"));
+            string page = ServiceHostTests.Get(_remote.Item.restServiceURL + "UserLogon/?user=" + RemoteService.User + "&password=" + RemoteService.Password + "&redirect=" + Uri.EscapeDataString(menu));
+            Assert.Contains("<nav class=\"menu vertical\">", page);
+            Assert.Contains(">North<", page);
+            Assert.Contains(">South<", page);
         }
     }
 }
