@@ -146,6 +146,61 @@ namespace galrarix.Service.Contract
 			return errorMessage.Length == 0;
 		}
 
+		/// <summary>Whether a product's licence allows the scheduler: a site licence of five users, or one naming [SCHEDULER] (or the registry override); a valid licence of no site is the demo.</summary>
+		private static bool _SchedulerLicenceIsOK(galrarix.Types.Product.Item productItem, ref bool licenseIsDemo)
+		{
+			if (productItem.licence.isExpired) return false;
+			if (productItem.licence.userCount >= 5 && productItem.licence.isValid) return true;
+			bool overRideSchedule = false;
+			object value;
+			if (galrarix.Library.WinRegistry.RegFind(galrarix.Library.WinRegistry.RegCatetory.SOFTWARE, "Software\\" + galrarix.Core.environment.projectName, "SchedulerOverride", out value, "N"))
+				overRideSchedule = galrarix.Library.Data.IsYes(galrarix.Library.Strings.FormatObject(value).Trim());
+			if (productItem.licence.userCount >= 1 && productItem.licence.isValid && productItem.licence.featuresKey.ToUpper().Contains("[SCHEDULER]") | overRideSchedule) return true;
+			if (productItem.licence.isValid && productItem.licence.siteCode.Length == 0) licenseIsDemo = true;
+			return false;
+		}
+
+		/// <summary>
+		/// The scheduler's licence and the user's server-side permissions from the System product, as the Gateway works
+		/// them out locally; other carries the SQL restrictions ([_allowServerSideSQL:false], [_allowSqlAccessToProducts:LIST_]).
+		/// </summary>
+		[OperationContract]
+		public bool SchedulerTaskPermissions(out bool licenseIsOK, out bool licenseIsDemo, out bool myMachineIsServer, out bool allowServerSide, out bool allowServerSideCommandLine, out string allowServerSideFolder, out string other, Guid userSessionID, string myMachineName)
+		{
+			licenseIsOK = true;
+			licenseIsDemo = false;
+			myMachineIsServer = string.Equals(myMachineName, Environment.MachineName, StringComparison.OrdinalIgnoreCase);
+			allowServerSide = allowServerSideCommandLine = true;
+			allowServerSideFolder = other = "";
+			galrarix.Schema.Product.Item schemaItem;
+			if (!this._core.server.userSession.FindID(userSessionID) || !this._core.product.FindCode("System", out schemaItem)) return false;
+			object value;
+			if (schemaItem.stateValues.FindCode("AllowSchedulerServerSideFolder", out value)) allowServerSideFolder = galrarix.Library.Strings.FormatObject(value).Trim();
+			if (schemaItem.stateValues.FindCode("ServerSideSecureFolders", out value) && galrarix.Library.Strings.FormatObject(value).Trim().Length > 0)
+				allowServerSideFolder += (allowServerSideFolder.Length > 0 ? "|" : "") + galrarix.Library.Strings.FormatObject(value).Trim();
+			if (schemaItem.stateValues.FindCode("AllowSchedulerSQLAccessToProducts", out value)) other += "[_allowSqlAccessToProducts:" + galrarix.Library.Strings.FormatObject(value).Trim().Replace(" ", "") + "_]";
+			galrarix.Types.Product.Item productItem;
+			if (schemaItem.Transfer(userSessionID, null, true, out productItem))
+			{
+				allowServerSide = allowServerSideCommandLine = productItem.Permissions(galrarix.Types.Product.PermissionsCat.Solutions);
+				if (!allowServerSide) other += "[_allowServerSideSQL:false]";
+				licenseIsOK = _SchedulerLicenceIsOK(productItem, ref licenseIsDemo);
+			}
+			if (!licenseIsOK)
+			{
+				foreach (galrarix.Schema.Product.Item item in this._core.product.items)
+				{
+					if (item.Transfer(userSessionID, null, true, out productItem) && productItem.licence.isValid && !productItem.licence.isExpired && (productItem.licence.userCount >= 5 || (productItem.licence.userCount >= 1 && productItem.licence.featuresKey.ToUpper().Contains("[SCHEDULER]"))))
+					{
+						licenseIsDemo = false;
+						licenseIsOK = true;
+						break;
+					}
+				}
+			}
+			return true;
+		}
+
 		[OperationContract]
 		public bool SecurityRoleListGet(out byte[] listStream, out string errorMessage, Guid userSessionID, string options)
 		{
