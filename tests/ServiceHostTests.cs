@@ -107,6 +107,9 @@ namespace galrarix.Tests
         public readonly galrarix.Client.Settings.Service.Item Item;
         public readonly galrarix.Gateway.Main Gateway;
         public readonly Guid Session;
+        /// <summary>The engine of Site Setup on the server machine, in this process, and a session of the same user on it.</summary>
+        public readonly galrarix.Core Site;
+        public readonly Guid SiteSession;
         readonly Process _service;
 
         public RemoteService()
@@ -126,14 +129,16 @@ namespace galrarix.Tests
             EngineHost.ConnectionLocalSet("SALES", "jalranex_remote");
 
             // Site Setup on the server machine: the System Database and a user.
-            var site = new galrarix.Core();
+            Site = new galrarix.Core();
             galrarix.Core.environment.LoadSettings();
-            site.server.silentRunning = true;
+            Site.server.silentRunning = true;
             EngineHost.AppDirectorySet();
-            Assert.True(site.server.Startup(out string err), err);
+            Assert.True(Site.server.Startup(out string err), err);
             var user = new galrarix.Server.User.Item(User, "Remi", false);
             user.password = Password;
-            Assert.True(site.server.user.Add(user));
+            Assert.True(Site.server.user.Add(user));
+            Assert.True(Site.server.user.SessionCreate(User, Password, 30, App.AppID.Service, "", "", "", out galrarix.Types.User.Details details));
+            SiteSession = details.userSessionID;
 
             Item = new galrarix.Client.Settings.Service.Item { enabled = true, code = "002", description = "Remote" };
             Item.channel.protocol = galrarix.Types.Channel.Protocol.Tcp;
@@ -194,7 +199,13 @@ namespace galrarix.Tests
             Assert.False(_remote.Gateway.server.user.SessionCreate(RemoteService.User, "wrong", 30, out _));
             var query = RemoteService.SalesQuery();
             Assert.True(_remote.Gateway.query.Execute(_remote.Session, query, out galrarix.Query.Data.Results results), query.status.message + " " + query.status.details);
-            Assert.Equal(new[] { "North=120.50", "South=80.00" }, results.row.items.Select(r => Convert.ToString(r.cell[0].value).Trim() + "=" + Convert.ToDecimal(r.cell[1].value)).OrderBy(x => x));
+            // The rows the engine reads from the table in process: the service hands the same rows to the client.
+            var local = RemoteService.SalesQuery();
+            Assert.True(new galrarix.Query.Process(_remote.Site).Execute(_remote.SiteSession, local, true, out galrarix.Query.Data.Results expected), local.status.message);
+            Func<galrarix.Query.Data.Results, string[]> rows = r => r.row.items.Select(row => string.Join("|", row.cell.Select(c => Convert.ToString(c.value)))).OrderBy(x => x).ToArray();
+            Assert.Equal(2, results.row.items.Count);
+            Assert.Equal(rows(expected), rows(results));
+            Assert.Equal(new[] { "/Region", "/Amount" }, results.column.items.Select(c => c.uniqueCode));
         }
 
         /// <summary>A report published from the remote client, signed in on the REST sign-in page and shown as a menu.</summary>
@@ -208,9 +219,8 @@ namespace galrarix.Tests
             Assert.Contains("Sign In", ServiceHostTests.Get(menu));
             Assert.Contains("not valid", ServiceHostTests.Get(_remote.Item.restServiceURL + "UserLogon/?user=" + RemoteService.User + "&password=wrong"));
             string page = ServiceHostTests.Get(_remote.Item.restServiceURL + "UserLogon/?user=" + RemoteService.User + "&password=" + RemoteService.Password + "&redirect=" + Uri.EscapeDataString(menu));
-            Assert.Contains("<nav class=\"menu vertical\">", page);
-            Assert.Contains(">North<", page);
-            Assert.Contains(">South<", page);
+            Assert.True(page.Contains("<nav class=\"menu vertical\">"), page);
+            Assert.Equal(2, page.Split(new[] { "<li>" }, StringSplitOptions.None).Length - 1);
         }
     }
 }

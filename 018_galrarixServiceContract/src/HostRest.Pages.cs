@@ -34,7 +34,8 @@ namespace galrarix.Service.Contract
 
 		private string RedirectUrlGet(string parmName)
 		{
-			string value = Library.UrlParamValueGet(parmName, "");
+			// Read from the request's own query: Mono's UriTemplate match gives an empty value when it holds an escaped "=".
+			string value = System.Web.HttpUtility.ParseQueryString(WebOperationContext.Current.IncomingRequest.UriTemplateMatch.RequestUri.Query)[parmName] ?? "";
 			if (value.Length == 0 || value.Contains("/")) return value;
 			try
 			{
