@@ -160,11 +160,19 @@ namespace galrarix.Tests
             client.client.settings.remoteServers.SerializeWrite();
 
             _service = ServiceHostTests.Start(Item, "up", out _);
-            Gateway = new galrarix.Gateway.Main();
-            Gateway.silentRunning = true;
-            Assert.True(Gateway.server.Startup(false, out err), err);
-            Assert.True(Gateway.remoteIsActive && !Gateway.localIsActive);
-            Assert.True(Gateway.server.user.SessionCreate(User, Password, 30, out Session));
+            try
+            {
+                Gateway = new galrarix.Gateway.Main();
+                Gateway.silentRunning = true;
+                Assert.True(Gateway.server.Startup(false, out err), err);
+                Assert.True(Gateway.remoteIsActive && !Gateway.localIsActive);
+                Assert.True(Gateway.server.user.SessionCreate(User, Password, 30, out Session));
+            }
+            catch
+            {
+                Dispose();
+                throw;
+            }
         }
 
         /// <summary>A detail query on the SALES table, as the query builder stores it.</summary>
