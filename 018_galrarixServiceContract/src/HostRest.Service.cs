@@ -111,5 +111,21 @@ namespace galrarix.Service.Contract
 			sb.Append("<p><input type=\"submit\" value=\"Save\"></p></form></body></html>");
 			return WebPageConvertToStream(sb.ToString());
 		}
+
+		/// <summary>An application icon by its key (icode), as PNG: the status and report pages' images.</summary>
+		public Stream Image()
+		{
+			System.Drawing.Image image = galrarix.Library.Icons.GetImage(Library.UrlParamValueGet("icode", ""));
+			if (image == null)
+			{
+				WebOperationContext.Current.OutgoingResponse.StatusCode = HttpStatusCode.NotFound;
+				return new MemoryStream(new byte[0]);
+			}
+			MemoryStream png = new MemoryStream();
+			image.Save(png, System.Drawing.Imaging.ImageFormat.Png);
+			png.Position = 0;
+			WebOperationContext.Current.OutgoingResponse.ContentType = "image/png";
+			return png;
+		}
 	}
 }

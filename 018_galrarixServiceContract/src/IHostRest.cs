@@ -258,6 +258,9 @@ namespace galrarix.Service.Contract
 		[WebGet(UriTemplate = "/EntryForm/", BodyStyle = WebMessageBodyStyle.Bare)]
 		Stream EntryForm();
 		[OperationContract]
+		[WebGet(UriTemplate = "/Image/", BodyStyle = WebMessageBodyStyle.Bare)]
+		Stream Image();
+		[OperationContract]
 		[WebGet(UriTemplate = "*", BodyStyle = WebMessageBodyStyle.Bare)]
 		Stream Index();
 	}
