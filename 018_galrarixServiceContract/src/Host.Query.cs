@@ -336,6 +336,7 @@ namespace galrarix.Service.Contract
 
 		/// <summary>The rows of a SQL query on a product's database, each an array of its values (null for NULL).</summary>
 		[OperationContract]
+		[ServiceKnownType(typeof(object[]))]
 		public bool QuerySqlQueryToArray(out string errorMessage, out object[] ds, Guid userSessionID, string serviceCode, string productCode, string sqlCmd)
 		{
 			ds = null;
@@ -380,6 +381,7 @@ namespace galrarix.Service.Contract
 
 		/// <summary>Evaluates an expression with the query's and the engine's functions, as the Gateway's local mode does.</summary>
 		[OperationContract]
+		[ServiceKnownType(typeof(object[]))]
 		public object ExpressionExecute(Guid userSessionID, string buffer, byte[] queryItemStream, string options)
 		{
 			if (!this._core.server.userSession.FindID(userSessionID)) return null;
