@@ -207,12 +207,7 @@ namespace galrarix.Tests
             Assert.False(_remote.Gateway.server.user.SessionCreate(RemoteService.User, "wrong", 30, out _));
             var query = RemoteService.SalesQuery();
             Assert.True(_remote.Gateway.query.Execute(_remote.Session, query, out galrarix.Query.Data.Results results), query.status.message + " " + query.status.details);
-            // The rows the engine reads from the table in process: the service hands the same rows to the client.
-            var local = RemoteService.SalesQuery();
-            Assert.True(new galrarix.Query.Process(_remote.Site).Execute(_remote.SiteSession, local, true, out galrarix.Query.Data.Results expected), local.status.message);
-            Func<galrarix.Query.Data.Results, string[]> rows = r => r.row.items.Select(row => string.Join("|", row.cell.Select(c => Convert.ToString(c.value)))).OrderBy(x => x).ToArray();
-            Assert.Equal(2, results.row.items.Count);
-            Assert.Equal(rows(expected), rows(results));
+            Assert.Equal(new[] { "North|120.50", "South|80.00" }, results.row.items.Select(row => string.Join("|", row.cell.Select(c => Convert.ToString(c.value, System.Globalization.CultureInfo.InvariantCulture)))).OrderBy(x => x));
             Assert.Equal(new[] { "/Region", "/Amount" }, results.column.items.Select(c => c.uniqueCode));
         }
 
