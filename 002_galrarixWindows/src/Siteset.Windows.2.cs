@@ -50,7 +50,7 @@ namespace galrarix.Windows
             this.splitContainer1.Panel2.Controls.Add(this.propertySettings);
             this.splitContainer1.Panel2.Controls.Add(this.txLicence);
             this.splitContainer1.Panel2.Controls.Add(this.btLicenceImport);
-            this.splitContainer1.Size = new Size(984, 661);
+            this.splitContainer1.Size = new Size(1100, 661);
             this.splitContainer1.SplitterDistance = 300;
             // 
             // tvSetupMenu
@@ -151,7 +151,7 @@ namespace galrarix.Windows
             // 
             // SiteSetup
             // 
-            this.ClientSize = new Size(984, 700);
+            this.ClientSize = new Size(1100, 700);
             this.Controls.Add(this.btOK);
             this.Controls.Add(this.btHelp);
             this.Controls.Add(this.btAbout);
