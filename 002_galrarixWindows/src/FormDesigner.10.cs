@@ -244,6 +244,7 @@ namespace galrarix.Windows
             control.Location = new Point(x, y);
             control.Size = new Size(width, height);
             control.TabIndex = tabIndex;
+            if (control is Label) ((Label)control).AutoSize = true;
         }
     }
 }
