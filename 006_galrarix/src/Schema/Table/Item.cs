@@ -321,13 +321,11 @@ namespace galrarix.Schema.Table
         }
 
         /// <summary>
-        /// Only User, Identify and Auto count as system categories.
+        /// Only the Users category counts as a system category (this version has no Identify or Auto).
         /// </summary>
         public bool IsSystemTable()
         {
             if (category == Category.Users) { return true; }
-            if (category == Category.Table) { return true; }
-            if (category == Category.None) { return true; }
 
             return false;
         }
