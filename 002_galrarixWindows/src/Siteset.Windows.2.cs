@@ -363,7 +363,10 @@ namespace galrarix.Windows
             btLicenceImport.BringToFront();
         }
 
-        /// <summary>A licence file (a ProductLicence) handed to the service, which checks it before it is kept.</summary>
+        /// <summary>
+        /// A licence file (a ProductLicence) handed to the service to keep; its key is checked whenever the licence is
+        /// loaded, and the page shows the result.
+        /// </summary>
         private void btLicenceImport_Click(object sender, EventArgs e)
         {
             try
@@ -376,7 +379,7 @@ namespace galrarix.Windows
                 var licence = new galrarix.Types.Product.Licence();
                 fileLicence.Transfer(licence);
                 if (!_gateway.server.siteSetup.LicenseSet(_userSessionID, _serviceCode, licence, ""))
-                    MessageBox.Show(LanguageTextGet("LicenseInvalid"), LanguageTextGet("LicenseFileImport"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                    MessageBox.Show(LanguageTextGet("DataSaveFailed"), LanguageTextGet("LicenseFileImport"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 _serviceRestartRequired = true;
                 DisplayLicence((galrarix.Types.Product.Licence)node.Tag);
             }
