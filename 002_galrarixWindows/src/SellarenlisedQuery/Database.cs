@@ -21,7 +21,7 @@ namespace galrarix.Windows.SellarenlisedQuery
         }
 
         protected override string TitleCode { get { return "SellarenlisedQuery"; } }
-        protected override string IconKey { get { return "SellarenlisedQuery"; } }
+        protected override string IconKey { get { return "Processes"; } }
 
         protected override bool ItemsDisplay(out string errorMessage)
         {
