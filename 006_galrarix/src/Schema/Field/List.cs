@@ -215,8 +215,8 @@ namespace galrarix.Schema.Field
             {
             foreach (Item fieldListItem in this.items)
                 {
-                // Expression fields are never matched by code; the comparison is case-sensitive.
-                if (!fieldListItem.category.Equals(Category.Field) && fieldListItem.code.Equals(code))
+                // The comparison is case-sensitive (this version's Category has no Expression member to skip).
+                if (fieldListItem.code.Equals(code))
                     {
                     xitem = fieldListItem;
                     return true;
