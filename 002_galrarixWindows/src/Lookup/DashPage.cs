@@ -14,7 +14,7 @@ namespace galrarix.Windows.Lookup
         }
 
         protected override string TitleCode { get { return "DashboardPages"; } }
-        protected override string IconKey { get { return "Dashboard"; } }
+        protected override string IconKey { get { return "Gauge"; } }
 
         protected override bool ItemsDisplay(out string errorMessage)
         {

@@ -13,8 +13,8 @@ namespace galrarix.Windows.Lookup
         {
         }
 
-        protected override string TitleCode { get { return "Publisher"; } }
-        protected override string IconKey { get { return "Publisher"; } }
+        protected override string TitleCode { get { return "Global"; } }
+        protected override string IconKey { get { return "Global"; } }
 
         protected override bool ItemsDisplay(out string errorMessage)
         {
@@ -31,7 +31,13 @@ namespace galrarix.Windows.Lookup
         {
             galrarix.Query.Publish.Item publishItem = item as galrarix.Query.Publish.Item;
             bool newMode = publishItem == null;
-            if (newMode) publishItem = new galrarix.Query.Publish.Item();
+            if (newMode)
+            {
+                // A new report starts from an empty query of this service (the editor reads its query on load).
+                publishItem = new galrarix.Query.Publish.Item();
+                publishItem.queryItem = new galrarix.Query.Command.Item();
+                publishItem.queryItem.serviceCode = _serviceCode;
+            }
             using (galrarix.Windows.Query.QueryPublish editor = new galrarix.Windows.Query.QueryPublish(_gateway, _userSessionID, _serviceCode, publishItem, Groups(), newMode))
             {
                 return editor.ShowDialog(this) == DialogResult.OK;

@@ -14,8 +14,8 @@ namespace galrarix.Windows.Lookup
         {
         }
 
-        protected override string TitleCode { get { return "ReportRows"; } }
-        protected override string IconKey { get { return "ReportRows"; } }
+        protected override string TitleCode { get { return "Row"; } }
+        protected override string IconKey { get { return "Row"; } }
 
         protected override bool ItemsDisplay(out string errorMessage)
         {

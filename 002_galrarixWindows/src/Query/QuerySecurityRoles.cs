@@ -37,8 +37,8 @@ namespace galrarix.Windows.Query
             if (ItemEdit(role)) Display();
         }
 
-        protected override string TitleCode { get { return "SecurityRoles"; } }
-        protected override string IconKey { get { return "SecurityRoles"; } }
+        protected override string TitleCode { get { return "Audit"; } }
+        protected override string IconKey { get { return "Audit"; } }
 
         protected override bool ItemsDisplay(out string errorMessage)
         {
