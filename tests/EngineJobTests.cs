@@ -24,7 +24,7 @@ namespace galrarix.Tests
             using (var admin = new NpgsqlConnection(ConnectionString(null)))
             {
                 admin.Open();
-                new NpgsqlCommand("DROP DATABASE IF EXISTS " + name, admin).ExecuteNonQuery();
+                new NpgsqlCommand("DROP DATABASE IF EXISTS " + name + " WITH (FORCE)", admin).ExecuteNonQuery();
                 new NpgsqlCommand("CREATE DATABASE " + name, admin).ExecuteNonQuery();
             }
             using (var conn = new NpgsqlConnection(ConnectionString(name)))
