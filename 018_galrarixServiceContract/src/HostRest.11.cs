@@ -647,7 +647,7 @@ namespace galrarix.Service.Contract
                 {
             #endif
                     // Prepare the report source Url
-                    string sourceUrl = Library.UrlParamValueGet("sourceUrl", "");
+                    string sourceUrl = System.Web.HttpUtility.ParseQueryString(WebOperationContext.Current.IncomingRequest.UriTemplateMatch.RequestUri.Query)["sourceUrl"] ?? "";   // the raw query: Mono gives an empty value when it holds an escaped "="
                     string profile = Library.UrlParamValueGet("options", "");
                     int timeout = galrarix.Library.Data.ValInt(Library.UrlParamValueGet("timeout", "-1"));
 

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Net;
 using System.ServiceModel.Web;
@@ -110,6 +111,66 @@ namespace galrarix.Service.Contract
 			}
 			sb.Append("<p><input type=\"submit\" value=\"Save\"></p></form></body></html>");
 			return WebPageConvertToStream(sb.ToString());
+		}
+
+		/// <summary>The status page's Help link: the online help of the service, the topic the Service Manager's Help button opens (Help.Category.Service).</summary>
+		public Stream Help()
+		{
+			WebOperationContext.Current.OutgoingResponse.StatusCode = HttpStatusCode.Redirect;
+			WebOperationContext.Current.OutgoingResponse.Location = galrarix.Library.Help.urlOnline + "service.htm";
+			return new MemoryStream(new byte[0]);
+		}
+
+		/// <summary>A date filter's lookup (the prompt's calendar button): the same lookup of the filter's values as the Table page gives.</summary>
+		public Stream LookupDate()
+		{
+			return Table();
+		}
+
+		/// <summary>The report's rows as an RSS 2.0 feed.</summary>
+		public Stream Rss()
+		{
+			return _QueryPage(d => _Feed(d, new System.ServiceModel.Syndication.Rss20FeedFormatter(_FeedGet(d)), "application/rss+xml"));
+		}
+
+		/// <summary>The report's rows as an Atom 1.0 feed.</summary>
+		public Stream Atom()
+		{
+			return _QueryPage(d => _Feed(d, new System.ServiceModel.Syndication.Atom10FeedFormatter(_FeedGet(d)), "application/atom+xml"));
+		}
+
+		/// <summary>A feed of the report: one item a row, its title the first visible column, its content the row's columns.</summary>
+		private System.ServiceModel.Syndication.SyndicationFeed _FeedGet(RestQueryDetails d)
+		{
+			_ReportTagsTitlesSet(d);
+			string title = d.overrideTitle.Length > 0 ? d.overrideTitle : d.publishItem.title;
+			Uri link = new Uri(Library.RedirectBaseURL(d.baseURL, "Report", "query=" + EncUrl(d.queryCode), true));
+			List<System.ServiceModel.Syndication.SyndicationItem> items = new List<System.ServiceModel.Syndication.SyndicationItem>();
+			galrarix.Query.Data.Results data = d.dataResults;
+			for (int r = 0; r < data.row.items.Count; r++)
+			{
+				StringBuilder content = new StringBuilder();
+				string itemTitle = null;
+				for (int c = 0; c < data.column.items.Count && c < data.row.items[r].cell.Count; c++)
+				{
+					if (data.column.items[c].hidden) continue;
+					string value = galrarix.Library.Strings.FormatObject(data.row.items[r].cell[c].value);
+					if (itemTitle == null) itemTitle = value;
+					content.Append(EncHtml(data.column.items[c].caption)).Append(": ").Append(EncHtml(value)).Append("<br/>");
+				}
+				items.Add(new System.ServiceModel.Syndication.SyndicationItem(itemTitle ?? "", content.ToString(), link, d.queryCode + "/" + r, DateTimeOffset.Now));
+			}
+			return new System.ServiceModel.Syndication.SyndicationFeed(title, GetServiceDesc(), link, items);
+		}
+
+		private Stream _Feed(RestQueryDetails d, System.ServiceModel.Syndication.SyndicationFeedFormatter formatter, string contentType)
+		{
+			MemoryStream stream = new MemoryStream();
+			using (System.Xml.XmlWriter writer = System.Xml.XmlWriter.Create(stream, new System.Xml.XmlWriterSettings { Encoding = new UTF8Encoding(false) }))
+				formatter.WriteTo(writer);
+			stream.Position = 0;
+			WebOperationContext.Current.OutgoingResponse.ContentType = contentType + "; charset=utf-8";
+			return stream;
 		}
 
 		/// <summary>An application icon by its key (icode), as PNG: the status and report pages' images.</summary>

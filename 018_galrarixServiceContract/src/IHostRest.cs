@@ -261,6 +261,18 @@ namespace galrarix.Service.Contract
 		[WebGet(UriTemplate = "/Image/", BodyStyle = WebMessageBodyStyle.Bare)]
 		Stream Image();
 		[OperationContract]
+		[WebGet(UriTemplate = "/Help", BodyStyle = WebMessageBodyStyle.Bare)]
+		Stream Help();
+		[OperationContract]
+		[WebGet(UriTemplate = "/LookupDate/", BodyStyle = WebMessageBodyStyle.Bare)]
+		Stream LookupDate();
+		[OperationContract]
+		[WebGet(UriTemplate = "/Rss/", BodyStyle = WebMessageBodyStyle.Bare)]
+		Stream Rss();
+		[OperationContract]
+		[WebGet(UriTemplate = "/Atom/", BodyStyle = WebMessageBodyStyle.Bare)]
+		Stream Atom();
+		[OperationContract]
 		[WebGet(UriTemplate = "*", BodyStyle = WebMessageBodyStyle.Bare)]
 		Stream Index();
 	}

@@ -13,6 +13,8 @@ namespace galrarix.Library
     /// </summary>
     public static class Help
     {
+        /// <summary>The online help's address; a page name (e.g. "service.htm") or search codes follow the "?".</summary>
+        public const string urlOnline = "https://www.vendor.example/help/index.html?";
 
         public enum Category
         {
@@ -163,7 +165,7 @@ namespace galrarix.Library
 
                 // Every branch that reaches online help appends to this query string, so it must
                 // end with "?".
-                string httpUrl = "https://www.vendor.example/help/index.html?";
+                string httpUrl = urlOnline;
 
                 string codes = "";
                 string code = "";
