@@ -86,6 +86,17 @@ namespace galrarix.Tests
             Assert.Equal(new[] { Tuple.Create("East", 42.25m, 7), Tuple.Create("North", 120.50m, 3) }, rows);
         }
 
+        // The gateway's single-row query (Excel functions, the service's QueryExecuteSingleRowByStream): top 1 on PostgreSQL is a LIMIT.
+        [Fact]
+        public void SingleRowQuery_OnPostgreSQL_ReadsOneRow()
+        {
+            var core = Core();
+            var query = SalesQuery("/Region", "/Units");
+            query.filter.top = 1;
+            Assert.True(new Process(core).Execute(Session, query, true, out galrarix.Query.Data.Results results), query.status.message + " " + query.status.details);
+            Assert.Single(results.row.items);
+        }
+
         [Fact]
         public void Query_WithAnOutputOnAMissingField_IsRejected()
         {

@@ -189,7 +189,7 @@ namespace galrarix.Query.Sql
                                 // gets FETCH FIRST.
                                 if (_queryMainDetails.connDetails == null || _queryMainDetails.connDetails.providerName.ToLower().Contains("IBM.Data.DB2.iSeries".ToLower()) == false)
                                 {
-                                    _sql.command = "select * from (\r\n" + sql.command + " )\r\n" + "FETCH FIRST " + _queryItem.filter.top.ToString() + " ROWS ONLY\r\n";
+                                    _sql.command = "select * from (\r\n" + sql.command + " ) XX\r\n" + "FETCH FIRST " + _queryItem.filter.top.ToString() + " ROWS ONLY\r\n";
                                 }
                                 break;
                         }
