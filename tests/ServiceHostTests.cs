@@ -225,5 +225,15 @@ namespace galrarix.Tests
             Assert.True(page.Contains("<nav class=\"menu vertical\">"), page);
             Assert.Equal(2, page.Split(new[] { "<li>" }, StringSplitOptions.None).Length - 1);
         }
+
+        /// <summary>The RSS feed a report page links to: one item a row of the report.</summary>
+        [Fact]
+        public void RssFeed_HasAnItemForEachRowOfTheReport()
+        {
+            var publish = new galrarix.Query.Publish.Item(galrarix.Query.Publish.Category.ProductOwner, "Sales", "Feed", "Feed", "") { queryItem = RemoteService.SalesQuery() };
+            Assert.True(_remote.Gateway.query.PublishCommit(_remote.Session, "R1", publish, out string err), err);
+            string feed = ServiceHostTests.Get(_remote.Item.restServiceURL + "UserLogon/?user=" + RemoteService.User + "&password=" + RemoteService.Password + "&redirect=" + Uri.EscapeDataString(_remote.Item.restServiceURL + "Rss/?query=Sales.Feed"));
+            Assert.True(feed.Contains("<rss") && feed.Contains("<title>North</title>") && feed.Contains("<title>South</title>"), feed);
+        }
     }
 }

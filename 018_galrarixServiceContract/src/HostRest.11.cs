@@ -89,8 +89,8 @@ namespace galrarix.Service.Contract
 
                     html = EncHtmlSub(html, "{_installClient}", urlRoot + "InstallClient/");
                     html = EncHtmlSub(html, "{_restHelp}", urlRoot + "Help");
-                    html = EncHtmlSub(html, "{_userLogon}", urlRoot + "UserLogon");
-                    html = EncHtmlSub(html, "{_userLogoff}", urlRoot + "UserLogoff");
+                    html = EncHtmlSub(html, "{_userLogon}", urlRoot + "UserLogon/");
+                    html = EncHtmlSub(html, "{_userLogoff}", urlRoot + "UserLogoff/");
 
                     string serviceStatus = "Connections were OK on startup";
                     string serviceStatusImg = "<img src='{_imageUrl}ConnEnabled' />";

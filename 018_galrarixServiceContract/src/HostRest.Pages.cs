@@ -329,7 +329,7 @@ namespace galrarix.Service.Contract
 			return _TableExcelLegacy(d);
 		}
 
-		/// <summary>Signs the REST session out (engine session and sign-in) and goes to the sign-in page.</summary>
+		/// <summary>Signs the REST session out (engine session and sign-in) and goes to the sign-in page, which leads back to the page of the redirect.</summary>
 		public Stream UserLogoff()
 		{
 			string usid = Library.UrlParamValueGet("usid", "");
@@ -341,7 +341,8 @@ namespace galrarix.Service.Contract
 				if (Guid.TryParse(usid, out id)) _core.server.user.SessionClose(id);
 			}
 			WebOperationContext.Current.OutgoingResponse.StatusCode = HttpStatusCode.Redirect;
-			WebOperationContext.Current.OutgoingResponse.Location = Library.UrlRootGet() + "UserLogon";
+			string redirect = RedirectUrlGet();
+			WebOperationContext.Current.OutgoingResponse.Location = Library.UrlRootGet() + "UserLogon/" + (redirect.Length > 0 ? "?redirect=" + EncUrl(redirect) : "");
 			return MessageInfo("Signed out", "", "");
 		}
 

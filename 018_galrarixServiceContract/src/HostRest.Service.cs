@@ -156,7 +156,7 @@ namespace galrarix.Service.Contract
 					if (data.column.items[c].hidden) continue;
 					string value = galrarix.Library.Strings.FormatObject(data.row.items[r].cell[c].value);
 					if (itemTitle == null) itemTitle = value;
-					content.Append(EncHtml(data.column.items[c].caption)).Append(": ").Append(EncHtml(value)).Append("<br/>");
+					content.Append(data.column.items[c].caption.Length > 0 ? EncHtml(data.column.items[c].caption) + ": " : "").Append(EncHtml(value)).Append("<br/>");
 				}
 				items.Add(new System.ServiceModel.Syndication.SyndicationItem(itemTitle ?? "", content.ToString(), link, d.queryCode + "/" + r, DateTimeOffset.Now));
 			}
