@@ -2821,7 +2821,7 @@ namespace galrarix.Library
 					if (statPromptOnly)
 					{
 						value = 0;
-						if (item.type == Query.Command.FilterType.None)
+						if (item.type == Query.Command.FilterType.Prompt)
 						{
 							value = 1;
 						}
@@ -2994,7 +2994,7 @@ namespace galrarix.Library
 					else if (textOption.Length > 0)
 					{
 						// Build the sql where clause for this filter
-						if (item.type == Query.Command.FilterType.None || item.op == Query.Command.FilterOperator.All)
+						if (item.type == Query.Command.FilterType.Prompt || item.op == Query.Command.FilterOperator.All)
 						{
 							value = "7=7";
 							return true;
@@ -3024,20 +3024,12 @@ namespace galrarix.Library
 						value = "<ALL>";
 						try
 						{
-							if (item.type == Query.Command.FilterType.None)
+							if (item.type == Query.Command.FilterType.Prompt)
 							{
 								return true;
 							}
 							// Handles IN and OUT 
 							if (item.op == Query.Command.FilterOperator.In || item.op == Query.Command.FilterOperator.NotIn)
-							{
-								return true;
-							}
-							if (item.op == Query.Command.FilterOperator.None || item.op == Query.Command.FilterOperator.None)
-							{
-								return true;
-							}
-							if (item.op == Query.Command.FilterOperator.None || item.op == Query.Command.FilterOperator.None)
 							{
 								return true;
 							}
@@ -3201,7 +3193,7 @@ namespace galrarix.Library
 							else if (statPromptOnly)
 							{
 								value = 0;
-								if (item.type == Query.Command.FilterType.None)
+								if (item.type == Query.Command.FilterType.Prompt)
 								{
 									value = 1;
 								}

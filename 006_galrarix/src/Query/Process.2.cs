@@ -326,7 +326,7 @@ namespace galrarix.Query
                 if (o.attributes.filterLink.Length > 0)
                 {
                     itemDetails = o.details as ItemDetails;
-                    if (o.function == OutputFunction.None)
+                    if (o.function == OutputFunction.SubQuery)
                     {
                         // Dynamic-function outputs without details get empty ItemDetails so they
                         // can be inspected below.
@@ -787,7 +787,7 @@ namespace galrarix.Query
                                                             // Later values get a clone that carries its own
                                                             // dynamic index, group and value.
                                                             subOutput = o.Clone(true);
-                                                            if (subOutput.function == OutputFunction.None)
+                                                            if (subOutput.function == OutputFunction.SubQuery)
                                                             {
                                                                 try
                                                                 {
@@ -886,7 +886,7 @@ namespace galrarix.Query
                                                         //EXAMPLE:    IL(Total) sum(Invoice)))), L%))
                                                         try
                                                         {
-                                                            if (o.function == OutputFunction.None)
+                                                            if (o.function == OutputFunction.SubQuery)
                                                             {
                                                                 bool isParentColumn = false;
 

@@ -115,7 +115,7 @@ namespace galrarix.Query
                                     queryItem.output.items[i].details = null;
                                 }
                             }
-                            else if (queryItem.output.items[i].details != null && queryItem.output.items[i].function != OutputFunction.None)
+                            else if (queryItem.output.items[i].details != null)
                             {
                                 if (queryItem.output.items[i].details is Command.Objects.ItemDetails)
                                 {
@@ -150,7 +150,7 @@ namespace galrarix.Query
                                     queryItem.output.items[i].details = queryItemDetails;
                                 }
                             }
-                            else if (queryItem.output.items[i].details == null && queryItem.output.items[i].function != OutputFunction.None && queryItem.output.items[i].codePath.StartsWith("/"))
+                            else if (queryItem.output.items[i].details == null && queryItem.output.items[i].codePath.StartsWith("/"))
                             {
                                 // Outputs that reach this branch have no details yet and start
                                 // with "/", so they must be resolved from their path. Any failure

@@ -67,27 +67,13 @@ public partial class Process
                         return outputItem.attributes.caption.Replace("{_Value!}", "");
                     }
                 }
-                // If the filter value is empty, or the caption has no placeholder, captions other
-                // than Chart or HtmlGraph fall through to the field path below.
+                // If the filter value is empty, or the caption has no placeholder, the caption
+                // falls through to the field path below.
                 if (outputItem.attributes.caption.Contains("{_Value}"))
                 {
                     return outputItem.attributes.caption.Replace("{_Value}", "");
                 }
-                else if (outputItem.function == OutputFunction.None)
-                {
-                    return outputItem.attributes.caption.Replace('\uFEFF'.ToString(), "");
-                }
-                else if (outputItem.function == OutputFunction.None)
-                {
-                    return outputItem.attributes.caption.Replace('\uFEFF'.ToString(), "");
-                }
             }
-        }
-
-        switch (outputItem.function)
-        {
-            case OutputFunction.None:   // No caption
-                return "";
         }
 
         // An explicit caption still overrides the field path. The path is built first because
@@ -164,12 +150,6 @@ public partial class Process
             return outputItem.attributes.header;
         }
 
-        switch (outputItem.function)
-        {
-            case OutputFunction.None:   // No caption
-                return "";
-        }
-
         if (outputItem.details is ItemDetails details)
         {
             return details.table.description.getText(_resolver);
@@ -212,9 +192,7 @@ public partial class Process
                 }
 
                 ItemDetails itemDetails;
-                // Chart and HtmlGraph items are not treated as field details here, so the unique
-                // and identity checks for totals skip them.
-                if (outputItem.details != null && outputItem.function != OutputFunction.None && outputItem.function != OutputFunction.None)
+                if (outputItem.details != null)
                 {
                     itemDetails = (ItemDetails) outputItem.details;
                 }
@@ -270,10 +248,7 @@ public partial class Process
                     switch (outputItem.function)
                     {
                         case OutputFunction.None:
-                            columnItem.showTotal = Field.OutputShowTotal.None;
-                            break;
-                            // Number columns total by default only in Report mode, or in Editor
-                            // mode for Chart but never for ID. The order matters: Currency
+                            // Number columns total by default only in Detail mode. The order matters: Currency
                             // excludes, Float averages, unique or identity fields exclude, and
                             // ID-like captions exclude only if Sum is still chosen.
                             if (columnItem.dataTypeBase == Field.CalDataTypeBase.Number &&

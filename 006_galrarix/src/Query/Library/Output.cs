@@ -2085,7 +2085,106 @@ namespace galrarix.Query.Library {
 
 			switch (mode) {
 
+				case QueryMode.Detail: return OutputFunction.None;
+				case QueryMode.Summary:
+
+					// An output mode set explicitly on the field always wins.
+					if (fieldItem.field.behaviour.output.mode != Field.OutputMode.Auto) {
+						switch (fieldItem.field.behaviour.output.mode) {
+							case Field.OutputMode.None: return OutputFunction.None;
+							case Field.OutputMode.Count: return OutputFunction.Count;
+							case Field.OutputMode.Sum: return OutputFunction.Sum;
+							case Field.OutputMode.Average: return OutputFunction.Average;
+							case Field.OutputMode.CountDistinct: return OutputFunction.CountDistinct;
+							case Field.OutputMode.SumDistinct: return OutputFunction.SumDistinct;
+							case Field.OutputMode.AverageDistinct: return OutputFunction.AverageDistinct;
+							case Field.OutputMode.Minimum: return OutputFunction.Minimum;
+							case Field.OutputMode.Maximum: return OutputFunction.Maximum;
+						}
+					}
+
+					if (fieldItem.field.dataType == Field.CalDataType.Boolean) return OutputFunction.None;
+					// Fills in the field's base type when it is unknown. This changes the field
+					// object used below.
+					if (fieldItem.field.dataTypeBase == Field.CalDataTypeBase.None)
+						fieldItem.field.dataTypeBase = galrarix.Library.Types.GetDataTypeBase(fieldItem.field.dataType);
+					if (fieldItem.field.dataTypeBase == Field.CalDataTypeBase.Number) {
+						if (fieldItem.field.behaviour.filter.validationMethod == Field.FilterValidationMethod.BooleanYesNo) return OutputFunction.None;
+						if (fieldItem.field.behaviour.filter.validationMethod == Field.FilterValidationMethod.ValueList) return OutputFunction.None;
+						if (fieldItem.field.attributes.isUnique && fieldItem.field.attributes.isMeasure == false) return OutputFunction.None;
+						if (fieldItem.field.dataType == Field.CalDataType.Currency) return OutputFunction.Sum;
+						// By-measures mode: numbers whose description suggests a rate, limit,
+						// identifier or sequence are grouped, not summed. These words are checked
+						// before the summing words, so "max price" is not summed.
+						if (fieldItem.field.description.ToLower().Contains("%") || fieldItem.field.description.ToLower().Contains("rate") ||
+							fieldItem.field.description.ToLower().Contains("limit") || fieldItem.field.description.ToLower().Contains("max") ||
+							fieldItem.field.description.ToLower().Contains("min") || fieldItem.field.description.ToLower().Contains("sequ") || fieldItem.field.description.ToLower().Contains("frequ") ||
+							fieldItem.field.description.ToLower().Contains("perc") || fieldItem.field.description.ToLower().Contains("grade") || fieldItem.field.description.ToLower().Contains("level") ||
+							fieldItem.field.description.ToLower().Contains("uniqu") || fieldItem.field.description.ToLower().Equals("id") || fieldItem.field.description.ToLower().Contains(" id")
+							|| fieldItem.field.description.ToLower().EndsWith("number") || fieldItem.field.description.ToLower().EndsWith(" no")
+							)
+							return OutputFunction.None;
+                        // Descriptions that suggest amounts, quantities or durations are summed.
+                        // Short tokens such as "hr", "lt" and "ml" also match inside longer words.
+                        if (fieldItem.field.description.ToLower().Contains("cost") || fieldItem.field.description.ToLower().Contains("price")
+                              || fieldItem.field.description.ToLower().Contains("quantity") || fieldItem.field.description.ToLower().Contains("qty") || fieldItem.field.description.ToLower().Contains("$")
+                              || fieldItem.field.description.ToLower().Contains("revenue") || fieldItem.field.description.ToLower().Contains("charge") || fieldItem.field.description.ToLower().Contains("discount")
+                              || fieldItem.field.description.ToLower().Contains("paid") || fieldItem.field.description.ToLower().Contains("amount") || fieldItem.field.description.ToLower().Contains("amt")
+                              || fieldItem.field.description.ToLower().Contains("cantidad") || fieldItem.field.description.ToLower().Contains("量") || fieldItem.field.description.ToLower().Contains("額") 
+                              || fieldItem.field.description.ToLower().Equals("total") || fieldItem.field.description.ToLower().Equals("tax") || fieldItem.field.description.ToLower().Equals("freight")
+                              || fieldItem.field.description.ToLower().Contains("value") || fieldItem.field.description.ToLower().Contains("credit") 
+                              || fieldItem.field.description.ToLower().Contains("debit") || fieldItem.field.description.ToLower().Contains("balance") || fieldItem.field.description.ToLower().Contains("payment") 
+							  || fieldItem.field.description.ToLower().Contains("number of") || fieldItem.field.description.ToLower().Contains("no. of") || fieldItem.field.description.ToLower().Contains("no of")
+							  || fieldItem.field.description.ToLower().Contains("#") || fieldItem.field.description.ToLower().Contains("rooms") || fieldItem.field.description.ToLower().Contains("beds") 
+							  || fieldItem.field.description.ToLower().Contains("nights") || fieldItem.field.description.ToLower().Contains("days") || fieldItem.field.description.ToLower().Contains("weeks") 
+							  || fieldItem.field.description.ToLower().Contains("months") || fieldItem.field.description.ToLower().Contains("years") || fieldItem.field.description.ToLower().Contains("hr") 
+							  || fieldItem.field.description.ToLower().Contains("hours") || fieldItem.field.description.ToLower().Contains("minutes") || fieldItem.field.description.ToLower().Contains("ml") 
+							  || fieldItem.field.description.ToLower().Contains("lt") || fieldItem.field.description.ToLower().Contains("kg") || fieldItem.field.description.ToLower().Contains("tons")
+							  )
+							return OutputFunction.Sum;
+						return OutputFunction.None;
+					}
+					return OutputFunction.None;
+
+				case QueryMode.Aggregation:
+
+					if (fieldItem.field.behaviour.output.mode != Field.OutputMode.Auto) {
+						switch (fieldItem.field.behaviour.output.mode) {
+							// Group does not stop profiling; the type rules below choose the
+							// aggregate.
+							case Field.OutputMode.None: break;
+							case Field.OutputMode.Count: return OutputFunction.Count;
+							case Field.OutputMode.Sum: return OutputFunction.Sum;
+							case Field.OutputMode.Average: return OutputFunction.Average;
+							case Field.OutputMode.CountDistinct: return OutputFunction.CountDistinct;
+							case Field.OutputMode.SumDistinct: return OutputFunction.SumDistinct;
+							case Field.OutputMode.AverageDistinct: return OutputFunction.AverageDistinct;
+							case Field.OutputMode.Minimum: return OutputFunction.Minimum;
+							case Field.OutputMode.Maximum: return OutputFunction.Maximum;
+						}
+					}
+
+					// Profiling mode aggregates every column: it counts non-numbers, takes the
+					// maximum of dates and weeks, and sums measures.
+					if (fieldItem.field.dataType == Field.CalDataType.Boolean) return OutputFunction.Count;
+					else if (fieldItem.field.dataType == Field.CalDataType.Period) return OutputFunction.Maximum;
+
+					switch (fieldItem.field.dataTypeBase) {
+						case Field.CalDataTypeBase.None:
+						case Field.CalDataTypeBase.String: return OutputFunction.Count;
+						case Field.CalDataTypeBase.Number:
+							if (fieldItem.field.behaviour.filter.validationMethod == Field.FilterValidationMethod.BooleanYesNo) return OutputFunction.Count;
+							else if (fieldItem.field.behaviour.filter.validationMethod == Field.FilterValidationMethod.ValueList) return OutputFunction.Count;
+							else if (fieldItem.field.attributes.isUnique && fieldItem.field.attributes.isMeasure == false) return OutputFunction.Count;
+							else return OutputFunction.Sum;
+						case Field.CalDataTypeBase.Date: return OutputFunction.Maximum;
+					}
+					return OutputFunction.Count;
+
+				case QueryMode.Writeback: return OutputFunction.None;
 				case QueryMode.Reference: return OutputFunction.None;
+
+				case QueryMode.Lookup: return OutputFunction.LookupCode;
 			}
 			return OutputFunction.None;
 		}

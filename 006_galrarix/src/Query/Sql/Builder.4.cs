@@ -985,7 +985,7 @@ namespace galrarix.Query.Sql
                     {
                         galrarix.Query.Command.OutputItem outputItem = _queryItem.output.items[outputIndex];
 
-                        if (outputItem.function == Command.OutputFunction.None || outputItem.function == Command.OutputFunction.None || outputItem.function == Command.OutputFunction.None)
+                        if (outputItem.function == Command.OutputFunction.Expression || outputItem.function == Command.OutputFunction.DrillLink || outputItem.function == Command.OutputFunction.SubQuery)
                         {
                         }
                         else

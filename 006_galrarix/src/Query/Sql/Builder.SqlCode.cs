@@ -235,10 +235,6 @@ namespace galrarix.Query.Sql {
         //#################################################################################################
         public bool BuildSqlSectionOrderBy() {
             try {
-                if (_queryItem.mode == QueryMode.Aggregation) {
-                    return true;    //CUBE WILL GROUPBY BY ITSELF
-                }
-
                 bool specialSort = false;
                 // A SqlServerCe provider reached through the FoxPro platform sorts by field
                 // expressions instead of ordinals.
@@ -252,15 +248,13 @@ namespace galrarix.Query.Sql {
                 int highestSortValue = 0;
                 OutputItem oi;
                 for (int i = 0; i < _queryItem.output.items.Count; i++) {
-                    if (_queryItem.output.items[i].function != OutputFunction.None) {
-                        if (_queryItem.output.items[i].sort != 0 && Math.Abs(_queryItem.output.items[i].sort) > highestSortValue) {
-                            highestSortValue = Math.Abs(_queryItem.output.items[i].sort);
-                        }
+                    if (_queryItem.output.items[i].sort != 0 && Math.Abs(_queryItem.output.items[i].sort) > highestSortValue) {
+                        highestSortValue = Math.Abs(_queryItem.output.items[i].sort);
                     }
                 }
 
-                // Default sort: at most the first three SP columns that can be compared.
-                // Form-based, boolean, blob and geographic columns are skipped. Output filters
+                // Default sort: at most the first three plain columns that can be compared.
+                // Boolean, blob and geographic columns are skipped. Output filters
                 // count only when ranked.
                 if (highestSortValue == 0) {
                     int sortCount = 0;
@@ -268,9 +262,6 @@ namespace galrarix.Query.Sql {
                         oi = _queryItem.output.items[i];
 
                         if (oi.function != OutputFunction.None) continue;
-                        if (oi.function == OutputFunction.None) continue;
-
-                        if (galrarix.Query.Library.Output.GetDataTypeBase(oi) == CalDataTypeBase.String) continue;
 
                         ItemDetails ss = oi.details as ItemDetails;
                         if (ss != null) {
@@ -330,8 +321,6 @@ namespace galrarix.Query.Sql {
                     for (int sortValue = 1; sortValue <= highestSortValue; sortValue++) {
                         for (int i = 0; i < _queryItem.output.items.Count; i++) {
                             oi = _queryItem.output.items[i];
-
-                            if (oi.function == OutputFunction.None) continue;
 
                             if (Math.Abs(oi.sort) == sortValue) {
                                 int orderParam = i + 1;
