@@ -2525,7 +2525,7 @@ namespace galrarix.Query
                                     }
                                     if (searchCounter != -1)
                                     {
-                                        if (n - searchCounter > 5 || sField.category == galrarix.Schema.Field.Category.Field)
+                                        if (n - searchCounter > 5)
                                         {
                                             break;
                                         }

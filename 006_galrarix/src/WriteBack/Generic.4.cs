@@ -146,12 +146,10 @@ namespace galrarix.WriteBack
                 if (instanceIDs.Length == 0) return false;
 
                 // Tables are walked from last to first, which deletes dependent tables before the
-                // tables they hang off when the list is kept in dependency order. Base tables are
-                // never touched.
+                // tables they hang off when the list is kept in dependency order.
                 for (int v = prodItem.table.items.Count - 1; v >= 0; v--)
                 {
                     Schema.Table.Item tItem = prodItem.table[v];
-                    if (tItem.category == Schema.Table.Category.Table) continue;
                     if (tItem.code.StartsWith("__sysSync"))
                     {
                         // A __sysSync table is cleared by InstanceID only when it has no BatchID
@@ -193,7 +191,7 @@ namespace galrarix.WriteBack
                         for (int v = prodItem.table.items.Count - 1; v >= 0; v--)
                         {
                             Schema.Table.Item tItem2 = prodItem.table[v];
-                            if (tItem2.category != Schema.Table.Category.Table && tItem2.code.StartsWith("__sysSync") && !tItem2.code.Equals("__sysSyncLoadBatch") && tItem2.field.FindCode("BatchID", out fItem2))
+                            if (tItem2.code.StartsWith("__sysSync") && !tItem2.code.Equals("__sysSyncLoadBatch") && tItem2.field.FindCode("BatchID", out fItem2))
                             {
                                 // getIds is put in as a subquery, so these deletes must finish
                                 // before delIds removes the rows the subquery selects.

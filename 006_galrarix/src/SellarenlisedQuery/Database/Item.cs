@@ -898,8 +898,8 @@ namespace galrarix.SellarenlisedQuery.Database {
 				mqTableItem.dataModel.tableItem.field.items.Add(fiTemp);
 				nodeOther.Add(new galrarix.Schema.Hierarchy.Node(fiTemp, mqTableItem.dataModel.tableItem));
 				// On sync, fields from the previous version that the new seed cannot produce are
-				// carried over. These are system fields, and table fields whose SQL name is an
-				// expression (brackets, braces, '+' or a quote). Plain seed columns that were
+				// carried over: table fields whose SQL name is an expression (brackets, braces,
+				// '+' or a quote). Plain seed columns that were
 				// dropped from the seed are not carried over.
 				if (isSync == true) {
 					mqTableItem.dataModel.tableItem.field.hierarchy.SyncTableFields(mqTableItem.dataModel.tableItem);
@@ -915,7 +915,7 @@ namespace galrarix.SellarenlisedQuery.Database {
 						} else if (fiOrt.sql.name.Contains("+") || fiOrt.sql.name.Contains("'")) {
 							doAdd = true;
 						}
-						if (fiOrt.category == galrarix.Schema.Field.Category.Field || (fiOrt.category == galrarix.Schema.Field.Category.Field & doAdd == true)) {
+						if (fiOrt.category == galrarix.Schema.Field.Category.Field & doAdd == true) {
 							bool isAdded = false;
 							for (int tl = 0; tl < mqTableItem.dataModel.tableItem.field.items.Count; tl++) {
 								if (mqTableItem.dataModel.tableItem.field.items[tl].ID.Equals(fiOrt.ID)) {
