@@ -86,6 +86,33 @@ namespace galrarix.Tests
             Assert.Equal(new[] { Tuple.Create("East", 42.25m, 7), Tuple.Create("North", 120.50m, 3) }, rows);
         }
 
+        // Issue 9: a reporting database made as the gateway's local DatabaseCreate and TableUpdate (new table) make it.
+        [Fact]
+        public void ReportingDatabase_BuiltFromAQuery_HoldsItsRows()
+        {
+            var core = Core();
+            var db = new galrarix.SellarenlisedQuery.Database.Item("RPT" + Guid.NewGuid().ToString("N").Substring(0, 8), "Sales reporting");   // the server loads earlier runs' databases
+            db.Sync(core, true);
+            Assert.True(db.library.SqlDatabaseCreate(out string err), err);
+            Assert.True(db.DatabaseResyncCoreMemory(Session, true, false, false, out err), err);
+            var list = new galrarix.SellarenlisedQuery.Database.List(core);
+            Assert.True(list.SqlDatabaseListLoad(out err), err);
+            Assert.True(list.Find(db.ID, out db));
+            db.Sync(core, false);
+            var table = new galrarix.SellarenlisedQuery.Table.Item("SalesCopy", "Sales copy");
+            table.seed.queryItem = SalesQuery("/Region", "/Units");
+            Assert.True(db.TableCreate(Session, table, out err), err);
+            using (var conn = new Npgsql.NpgsqlConnection(EngineHost.ConnectionString(db.DatabaseNameGet())))
+            {
+                conn.Open();
+                string sqlTable = db.library.SqlTableNameGet(table, true, false, "");
+                var r = new Npgsql.NpgsqlCommand("SELECT * FROM " + sqlTable + " ORDER BY 1", conn).ExecuteReader();
+                var rows = new System.Collections.Generic.List<string>();
+                while (r.Read()) rows.Add(r.GetString(0).Trim() + "=" + r.GetInt32(1));
+                Assert.Equal(new[] { "East=7", "North=3", "South=1" }, rows);
+            }
+        }
+
         [Fact]
         public void Query_WithAnOutputOnAMissingField_IsRejected()
         {

@@ -366,23 +366,9 @@ namespace galrarix.SellarenlisedQuery
                                             }
                                             // A length of 0 or less, or above the 4000 nvarchar
                                             // limit, cannot be declared as a sized column, so it
-                                            // falls back to an unbounded text type. Option-based
-                                            // fields become a datetime instead.
+                                            // falls back to an unbounded text type.
                                             if (fi.sql.length <= 0 || fi.sql.length > 4000)
                                             {
-                                                if (fi.dataTypeBase == Schema.Field.CalDataTypeBase.String)
-                                                {
-                                                    if (isPostgreSQL)
-                                                    {
-                                                        fieldType = "timestamp";
-                                                    }
-                                                    else
-                                                    {
-                                                        fieldType = "[datetime]";
-                                                    }
-
-                                                }
-                                                else
                                                 {
                                                     if (isPostgreSQL)
                                                     {
@@ -2567,15 +2553,6 @@ namespace galrarix.SellarenlisedQuery
                                     }
                                     else if (dt == Schema.Field.CalDataTypeBase.String)
                                     {
-                                        if (outputValue.Length == 0)
-                                        {
-                                            outputValue = "Null()";
-                                        }
-                                        if (!outputValue.StartsWith("\"") || !outputValue.EndsWith("\"")) { outputValue = galrarix.Library.Data.QuoteProtect(outputValue, "\""); }
-
-                                    }
-                                    else if (dt == Schema.Field.CalDataTypeBase.String)
-                                    {
                                         if (!outputValue.StartsWith("\"") || !outputValue.EndsWith("\"")) { outputValue = galrarix.Library.Data.QuoteProtect(outputValue, "\""); }
                                     }
                                     //fallthru - it must be a valid expression then!  Outputvalue is what we pass from the passed clause
@@ -3883,7 +3860,8 @@ namespace galrarix.SellarenlisedQuery
             try
             {
                 conn = _mqDatabase._conDetails.CreateInstance();
-                conn.DatabaseSet(_mqDatabase._dbName);
+                // PostgreSQL has no server default database: the system database's own is kept.
+                if (!conn.IsPostgreSQL) conn.DatabaseSet(_mqDatabase._dbName);
                 try
                 {
                     SqlDatabaseDrop(out errorMessage);
