@@ -86,6 +86,17 @@ namespace galrarix.Tests
             Assert.Equal(new[] { Tuple.Create("East", 42.25m, 7), Tuple.Create("North", 120.50m, 3) }, rows);
         }
 
+        [Fact]
+        public void Query_SortedOnAColumn_ReadsTheRowsInThatOrder()
+        {
+            var core = Core();
+            var query = SalesQuery("/Region");
+            query.output.Add(new OutputItem("/Amount", OutputFunction.None, 1));   // ascending: not the rows' stored order
+            Assert.True(new Process(core).Validate(Session, query, ValidLevel.All), query.status.message);
+            Assert.True(new Process(core).Execute(Session, query, true, out galrarix.Query.Data.Results results), query.status.message + " " + query.status.details);
+            Assert.Equal(new[] { "East", "South", "North" }, results.row.items.Select(r => Convert.ToString(r.cell[0].value).Trim()));
+        }
+
         // Issue 9: a reporting database made as the gateway's local DatabaseCreate and TableUpdate (new table) make it.
         [Fact]
         public void ReportingDatabase_BuiltFromAQuery_HoldsItsRows()

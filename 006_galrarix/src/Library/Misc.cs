@@ -494,7 +494,7 @@ namespace galrarix.Library
 			{
 				if (!trigger.enabled || trigger.code.Length == 0)
 					continue;
-				if (trigger.TypeGet() == TaskTriggerItem.Type.WindowsEvent || trigger.TypeGet() == TaskTriggerItem.Type.None || trigger.TypeGet() == TaskTriggerItem.Type.WindowsEvent)
+				if (trigger.TypeGet() == TaskTriggerItem.Type.None)
 					continue;
 
 				string taskCode = TaskCodeUniqueWithInstance(taskItem)+ "." + trigger.code;
