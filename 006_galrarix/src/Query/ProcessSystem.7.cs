@@ -1301,7 +1301,7 @@ namespace galrarix.Query
                     var adjustedOutputPaths = false;
                     foreach (var nextOutputItem in queryItem.output.items)
                     {
-                        if (nextOutputItem.function == Query.Command.OutputFunction.None) continue;
+                        if (nextOutputItem.function == Query.Command.OutputFunction.Expression || nextOutputItem.function == Query.Command.OutputFunction.DrillLink || nextOutputItem.function == Query.Command.OutputFunction.SubQuery) continue;
                         foreach (var nextColumnItem in dataResults.column.items)
                         {
                             if (nextColumnItem.caption.Equals(nextOutputItem.name, StringComparison.OrdinalIgnoreCase) ||
