@@ -98,6 +98,44 @@ namespace galrarix.Tests
         }
 
         [Fact]
+        public void Query_SortedOnAColumn_ReadsTheRowsInThatOrder()
+        {
+            var core = Core();
+            var query = SalesQuery("/Region");
+            query.output.Add(new OutputItem("/Amount", OutputFunction.None, 1));   // ascending: not the rows' stored order
+            Assert.True(new Process(core).Validate(Session, query, ValidLevel.All), query.status.message);
+            Assert.True(new Process(core).Execute(Session, query, true, out galrarix.Query.Data.Results results), query.status.message + " " + query.status.details);
+            Assert.Equal(new[] { "East", "South", "North" }, results.row.items.Select(r => Convert.ToString(r.cell[0].value).Trim()));
+        }
+
+        // Issue 9: a reporting database made as the gateway's local DatabaseCreate and TableUpdate (new table) make it.
+        [Fact]
+        public void ReportingDatabase_BuiltFromAQuery_HoldsItsRows()
+        {
+            var core = Core();
+            var db = new galrarix.SellarenlisedQuery.Database.Item("RPT" + Guid.NewGuid().ToString("N").Substring(0, 8), "Sales reporting");   // the server loads earlier runs' databases
+            db.Sync(core, true);
+            Assert.True(db.library.SqlDatabaseCreate(out string err), err);
+            Assert.True(db.DatabaseResyncCoreMemory(Session, true, false, false, out err), err);
+            var list = new galrarix.SellarenlisedQuery.Database.List(core);
+            Assert.True(list.SqlDatabaseListLoad(out err), err);
+            Assert.True(list.Find(db.ID, out db));
+            db.Sync(core, false);
+            var table = new galrarix.SellarenlisedQuery.Table.Item("SalesCopy", "Sales copy");
+            table.seed.queryItem = SalesQuery("/Region", "/Units");
+            Assert.True(db.TableCreate(Session, table, out err), err);
+            using (var conn = new Npgsql.NpgsqlConnection(EngineHost.ConnectionString(db.DatabaseNameGet())))
+            {
+                conn.Open();
+                string sqlTable = db.library.SqlTableNameGet(table, true, false, "");
+                var r = new Npgsql.NpgsqlCommand("SELECT * FROM " + sqlTable + " ORDER BY 1", conn).ExecuteReader();
+                var rows = new System.Collections.Generic.List<string>();
+                while (r.Read()) rows.Add(r.GetString(0).Trim() + "=" + r.GetInt32(1));
+                Assert.Equal(new[] { "East=7", "North=3", "South=1" }, rows);
+            }
+        }
+
+        [Fact]
         public void Query_WithAnOutputOnAMissingField_IsRejected()
         {
             var core = Core();
