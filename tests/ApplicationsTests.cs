@@ -1,7 +1,9 @@
 using System;
 using System.IO;
+using System.Windows.Forms;
 using galrarix.Applications;
 using Microsoft.Win32;
+using Npgsql;
 using Xunit;
 
 namespace galrarix.Tests
@@ -59,6 +61,36 @@ namespace galrarix.Tests
                 key.Close();
                 galrarix.Core.environment.directory.clientSettings = "";
             }
+        }
+
+        /// <summary>
+        /// First start as the README sets it up: the System product made in Studio's New Product window, its
+        /// PostgreSQL connection set by /connectionlocalset, the System Database created by the server start of
+        /// /user, which stores a user; that user then signs in (a failed sign-in would answer -3).
+        /// </summary>
+        [Fact]
+        public void FirstStartCreatesTheSystemDatabaseAndAStoredUserSignsIn()
+        {
+            string metaData = EngineHost.Folders("app");
+            EngineHost.CreateDatabase("jalranex_app_start");
+            galrarix.Schema.Product.Item product;
+            using (var dlg = new galrarix.Windows.Studio.ProductNew(out product, false))
+            {
+                dlg.Shown += (s, e) =>
+                {
+                    dlg.Controls.Find("TxProductDescription", true)[0].Text = "System";
+                    dlg.Controls.Find("txCode", true)[0].Text = "System";
+                    foreach (ListViewItem item in ((ListView)dlg.Controls.Find("lvPlatforms", true)[0]).Items) item.Checked = item.Text == "PostgreSQL (Npgsql)";
+                    ((Button)dlg.Controls.Find("btOK", true)[0]).PerformClick();
+                };
+                Assert.Equal(DialogResult.OK, dlg.ShowDialog());
+            }
+            product.Save(metaData + "System.meta");   // Studio's File > Save As
+            var pg = new NpgsqlConnectionStringBuilder(EngineHost.ConnectionString("jalranex_app_start"));
+            Assert.Equal(0, Run("/connectionlocalset", "System", "ServerName:" + pg.Host, "Port:" + pg.Port, "Database:" + pg.Database, "UserID:" + pg.Username, "Password:" + pg.Password));
+            EngineHost.AppDirectorySet();
+            Assert.Equal(0, Run("/user", "mode:add", "user:jo", "password:Secret-1", "adminuser:admin", "adminpassword:"));
+            Assert.Equal(-5, Run("/user", "mode:none", "user:jo", "adminuser:jo", "adminpassword:Secret-1"));   // signed in, then the mode is refused
         }
     }
 }
