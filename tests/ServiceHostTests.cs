@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -15,7 +16,7 @@ namespace galrarix.Tests
     /// </summary>
     public class ServiceHostTests
     {
-        static int FreePort()
+        internal static int FreePort()
         {
             var l = new TcpListener(IPAddress.Loopback, 0);
             l.Start();
@@ -24,12 +25,30 @@ namespace galrarix.Tests
             return port;
         }
 
-        static string Get(string url)
+        internal static string Get(string url)
         {
             var request = (HttpWebRequest)WebRequest.Create(url);
             request.Timeout = 10000;
             using (var response = request.GetResponse())
             using (var reader = new StreamReader(response.GetResponseStream())) return reader.ReadToEnd();
+        }
+
+        /// <summary>galrarix.Service.exe /code=CODE, as the README starts it; waits until its REST Ping answers (the page, null if never).</summary>
+        internal static Process Start(galrarix.Client.Settings.Service.Item item, string token, out string page)
+        {
+            string exe = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(typeof(ServiceHostTests).Assembly.Location), "../../../bin/Release/galrarix.Service.exe"));
+            var start = new ProcessStartInfo("mono", "\"" + exe + "\" /code=" + item.code) { UseShellExecute = false, WorkingDirectory = Path.GetDirectoryName(exe) };
+            start.EnvironmentVariables["MONO_IOMAP"] = "all";
+            Process service = Process.Start(start);
+            page = null;
+            for (var watch = Stopwatch.StartNew(); page == null && watch.Elapsed < TimeSpan.FromSeconds(60) && !service.HasExited; )
+            {
+                try { page = Get(item.restServiceURL + "Ping?buffer=" + token); }
+                catch (WebException) { Thread.Sleep(500); }
+            }
+            if (page == null && !service.HasExited) service.Kill();
+            Assert.NotNull(page);
+            return service;
         }
 
         [Fact]
@@ -46,21 +65,11 @@ namespace galrarix.Tests
             list.Add(item);
             list.SerializeWrite(galrarix.Core.environment.directory.clientSettings);
 
-            string exe = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(typeof(ServiceHostTests).Assembly.Location), "../../../bin/Release/galrarix.Service.exe"));
-            var start = new ProcessStartInfo("mono", "\"" + exe + "\" /code=001") { UseShellExecute = false, WorkingDirectory = Path.GetDirectoryName(exe) };
-            start.EnvironmentVariables["MONO_IOMAP"] = "all";
-            using (Process service = Process.Start(start))
+            string token = Guid.NewGuid().ToString("N");
+            using (Process service = Start(item, token, out string page))
             {
                 try
                 {
-                    string token = Guid.NewGuid().ToString("N");
-                    string page = null;
-                    for (var watch = Stopwatch.StartNew(); page == null && watch.Elapsed < TimeSpan.FromSeconds(60) && !service.HasExited; )
-                    {
-                        try { page = Get(item.restServiceURL + "Ping?buffer=" + token); }
-                        catch (WebException) { Thread.Sleep(500); }
-                    }
-                    Assert.NotNull(page);
                     Assert.Contains(token, page);
 
                     // A SOAP 1.1 call to the API's basicHttp endpoint with the contract's action.
@@ -82,6 +91,139 @@ namespace galrarix.Tests
                     service.WaitForExit(10000);
                 }
             }
+        }
+    }
+}
+
+namespace galrarix.Tests
+{
+    /// <summary>
+    /// The service on this machine with a SALES product on PostgreSQL and a user, and a client whose only connection is
+    /// that service (as /connectionremoteset leaves the settings): its Gateway started up and signed in.
+    /// </summary>
+    public sealed class RemoteService : IDisposable
+    {
+        public const string User = "remi", Password = "s3cret-Pass";
+        public readonly galrarix.Client.Settings.Service.Item Item;
+        public readonly galrarix.Gateway.Main Gateway;
+        public readonly Guid Session;
+        /// <summary>The engine of Site Setup on the server machine, in this process, and a session of the same user on it.</summary>
+        public readonly galrarix.Core Site;
+        public readonly Guid SiteSession;
+        readonly Process _service;
+
+        public RemoteService()
+        {
+            string metaData = EngineHost.Folders("remote");
+            EngineHost.CreateDatabase("jalranex_remote_sys");
+            EngineHost.ProductSave(metaData, "System", galrarix.Schema.Product.Item.LicenceTypeInternal.System);
+            EngineHost.ConnectionLocalSet("System", "jalranex_remote_sys");
+            EngineHost.CreateDatabase("jalranex_remote", "CREATE TABLE sales (region varchar(20), amount numeric(12,2))", "INSERT INTO sales VALUES ('North', 120.50), ('South', 80.00)");
+            var product = new galrarix.Schema.Product.Item("SALES", "SALES");
+            product.licenceType = galrarix.Schema.Product.Item.LicenceTypeInternal.Demo;
+            var table = product.table.Add("Sales", "Sales", galrarix.Schema.Table.Category.Table, product.table);
+            table.sql.name = "sales";
+            table.field.Add(new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field, "Region", "Region", "region", galrarix.Schema.Field.CalDataType.String, galrarix.Schema.Field.SqlDataType.Char));
+            table.field.Add(new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field, "Amount", "Amount", "amount", galrarix.Schema.Field.CalDataType.Decimal, galrarix.Schema.Field.SqlDataType.Decimal));
+            product.Save(metaData + "SALES.meta");
+            EngineHost.ConnectionLocalSet("SALES", "jalranex_remote");
+
+            // Site Setup on the server machine: the System Database and a user.
+            Site = new galrarix.Core();
+            galrarix.Core.environment.LoadSettings();
+            Site.server.silentRunning = true;
+            EngineHost.AppDirectorySet();
+            Assert.True(Site.server.Startup(out string err), err);
+            var user = new galrarix.Server.User.Item(User, "Remi", false);
+            user.password = Password;
+            Assert.True(Site.server.user.Add(user));
+            Assert.True(Site.server.user.SessionCreate(User, Password, 30, App.AppID.Service, "", "", "", out galrarix.Types.User.Details details));
+            SiteSession = details.userSessionID;
+
+            Item = new galrarix.Client.Settings.Service.Item { enabled = true, code = "002", description = "Remote" };
+            Item.channel.protocol = galrarix.Types.Channel.Protocol.Tcp;
+            Item.channel.port = ServiceHostTests.FreePort().ToString();
+            Item.channel.port2 = ServiceHostTests.FreePort().ToString();
+            Item.channel.serviceCode = "svcr";
+            var services = new galrarix.Client.Settings.Service.List();
+            services.Add(Item);
+            services.SerializeWrite(galrarix.Core.environment.directory.clientSettings);
+            var client = new galrarix.Core();
+            Assert.True(client.client.Startup(out err), err);
+            var remote = new galrarix.Client.Settings.RemoteServers.Item { enabled = true, code = "R1", description = "Service on this machine" };
+            remote.channel.urlParse(Item.channel.url(true, "Api"));
+            client.client.settings.remoteServers.items.Clear();
+            client.client.settings.remoteServers.Add(remote);
+            client.client.settings.remoteServers.enabled = true;
+            client.client.settings.metadata.product.enabled = false;
+            client.client.settings.metadata.SerializeWrite();
+            client.client.settings.remoteServers.SerializeWrite();
+
+            _service = ServiceHostTests.Start(Item, "up", out _);
+            try
+            {
+                Gateway = new galrarix.Gateway.Main();
+                Gateway.silentRunning = true;
+                Assert.True(Gateway.server.Startup(false, out err), err);
+                Assert.True(Gateway.remoteIsActive && !Gateway.localIsActive);
+                Assert.True(Gateway.server.user.SessionCreate(User, Password, 30, out Session));
+            }
+            catch
+            {
+                Dispose();
+                throw;
+            }
+        }
+
+        /// <summary>A detail query on the SALES table, as the query builder stores it.</summary>
+        public static galrarix.Query.Command.Item SalesQuery()
+        {
+            var query = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Detail, "", "SALES", "Sales");
+            query.output.Add(new galrarix.Query.Command.OutputItem("/Region"));
+            query.output.Add(new galrarix.Query.Command.OutputItem("/Amount"));
+            return query;
+        }
+
+        public void Dispose()
+        {
+            if (!_service.HasExited) _service.Kill();
+            _service.WaitForExit(10000);
+        }
+    }
+
+    /// <summary>The Gateway in remote mode and the REST pages, against galrarix.Service.exe on this machine.</summary>
+    public class RemoteServiceTests : IClassFixture<RemoteService>
+    {
+        readonly RemoteService _remote;
+
+        public RemoteServiceTests(RemoteService remote)
+        {
+            _remote = remote;
+        }
+
+        [Fact]
+        public void RemoteGateway_SignsInThroughTheServiceAndRunsAQueryOnItsProduct()
+        {
+            Assert.False(_remote.Gateway.server.user.SessionCreate(RemoteService.User, "wrong", 30, out _));
+            var query = RemoteService.SalesQuery();
+            Assert.True(_remote.Gateway.query.Execute(_remote.Session, query, out galrarix.Query.Data.Results results), query.status.message + " " + query.status.details);
+            Assert.Equal(new[] { "North|120.50", "South|80.00" }, results.row.items.Select(row => string.Join("|", row.cell.Select(c => Convert.ToString(c.value, System.Globalization.CultureInfo.InvariantCulture)))).OrderBy(x => x));
+            Assert.Equal(new[] { "/Region", "/Amount" }, results.column.items.Select(c => c.uniqueCode));
+        }
+
+        /// <summary>A report published from the remote client, signed in on the REST sign-in page and shown as a menu.</summary>
+        [Fact]
+        public void RestLogon_GoesToTheMenuOfAReportPublishedRemotely()
+        {
+            var publish = new galrarix.Query.Publish.Item(galrarix.Query.Publish.Category.ProductOwner, "Sales", "Regions", "Regions", "") { queryItem = RemoteService.SalesQuery() };
+            Assert.True(_remote.Gateway.query.PublishCommit(_remote.Session, "R1", publish, out string err), err);
+
+            string menu = _remote.Item.restServiceURL + "MenuVertical/?query=Sales.Regions";
+            Assert.Contains("Sign In", ServiceHostTests.Get(menu));
+            Assert.Contains("not valid", ServiceHostTests.Get(_remote.Item.restServiceURL + "UserLogon/?user=" + RemoteService.User + "&password=wrong"));
+            string page = ServiceHostTests.Get(_remote.Item.restServiceURL + "UserLogon/?user=" + RemoteService.User + "&password=" + RemoteService.Password + "&redirect=" + Uri.EscapeDataString(menu));
+            Assert.True(page.Contains("<nav class=\"menu vertical\">"), page);
+            Assert.Equal(2, page.Split(new[] { "<li>" }, StringSplitOptions.None).Length - 1);
         }
     }
 }

@@ -338,11 +338,14 @@ namespace galrarix.Query.Sql
                 {
                     galrarix.Query.Command.OutputItem outputItem = _queryItem.output.items[outputIndex];
 
-                    // An output with a SQL override selects its expression; a plain column takes the
-                    // field section below. (Dimension, ForceDimension and Null are plain outputs now.)
-                    if (outputItem.function == Command.OutputFunction.None && outputItem.expression != null && outputItem.expression.ContainsSqlOverride() == true)
+                    // Expression, DrillLink and SubQuery outputs (no field of their own; _ReadRow
+                    // fills them later) select a constant 1, and an output with a SQL override
+                    // selects its expression. They still take a column slot, so the F<n> and FF<n>
+                    // numbering stays matched to output indexes. A plain column takes the field
+                    // section below.
+                    if (outputItem.function == Command.OutputFunction.Expression || outputItem.function == Command.OutputFunction.DrillLink || outputItem.function == Command.OutputFunction.SubQuery || (outputItem.function == Command.OutputFunction.None && outputItem.expression != null && outputItem.expression.ContainsSqlOverride() == true))
                     {
-                        if (outputItem.function == Command.OutputFunction.None && outputItem.expression != null && outputItem.expression.ContainsSqlOverride() == true)
+                        if ((outputItem.function == Command.OutputFunction.Expression || outputItem.function == Command.OutputFunction.None) && outputItem.expression != null && outputItem.expression.ContainsSqlOverride() == true)
                         {
                             if (selectMode == SelectMode.UseAlais)
                             {
@@ -384,7 +387,7 @@ namespace galrarix.Query.Sql
                                 }
                             }
 
-                            if (outputItem.function == Command.OutputFunction.None && outputItem.details != null)
+                            if (outputItem.function == Command.OutputFunction.SubQuery && outputItem.details != null)
                             {
                                 galrarix.Query.Command.Objects.ItemDetails filterItemDetails = outputItem.details as galrarix.Query.Command.Objects.ItemDetails;
 
