@@ -62,7 +62,7 @@ namespace ExcelDna.Integration
             ParameterInfo[] ps = m.GetParameters();
             object[] values = new object[ps.Length];
             for (int i = 0; i < ps.Length; i++)
-                values[i] = Marshal(i < args.Length ? args[i] : ExcelMissing.Value, ps[i].ParameterType);
+                values[i] = Marshal(i < args.Length ? args[i] : ExcelMissing.Value, ps[i]);
             try
             {
                 return m.Invoke(null, values);
@@ -73,8 +73,13 @@ namespace ExcelDna.Integration
             }
         }
 
-        static object Marshal(object value, Type type)
+        static object Marshal(object value, ParameterInfo p)
         {
+            Type type = p.ParameterType;
+            // A reference reaches the function as its value unless the argument allows references.
+            var a = p.GetCustomAttribute<ExcelArgumentAttribute>();
+            if (value is ExcelReference && !(type == typeof(object) && a != null && a.AllowReference))
+                value = ((ExcelReference)value).GetValue();
             if (type == typeof(object))
                 return value ?? ExcelEmpty.Value;
             if (value is ExcelMissing || value is ExcelEmpty || value == null)

@@ -50,3 +50,14 @@ namespace ExcelDna.Integration
         }
     }
 }
+
+namespace Excel
+{
+    /// <summary>Excel matches COM member names in any case, and the add-in spells Workbook.WorkSheets beside Worksheets;
+    /// the VB.NET object model (stubs/ExcelDna/Excel) cannot declare both names, so this base holds the second spelling.</summary>
+    public abstract class WorkbookBase
+    {
+        public object WorkSheets { get { return SheetsObject(); } }
+        protected abstract object SheetsObject();
+    }
+}

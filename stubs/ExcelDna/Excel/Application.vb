@@ -1,0 +1,311 @@
+' Stand-in for the Excel Application object that galrarix.XLAddin reaches late-bound (ExcelDnaUtil.Application): workbooks,
+' the active sheet/cell/selection, Caller, calculation (raising AfterCalculate to the add-in's event sinks through the
+' connection point {00024413-...}), Run/OnTime for macros, command bars, the XLL callbacks (xlfCaller, xlCoerce,
+' xlfReftext, xlcMessage). Only the member names the add-in calls, spelled as it spells them.
+Imports System.Collections.Generic
+Imports System.Reflection
+Imports System.Runtime.InteropServices.ComTypes
+Imports ExcelDna.Integration
+Imports ExcelDna.Integration.CustomUI
+
+Namespace Excel
+
+    Public Class Application
+        Implements IConnectionPointContainer
+
+        Public Const xlCalculationAutomatic As Integer = -4105
+        Public Const xlCalculationManual As Integer = -4135
+
+        Private ReadOnly _events As New EventPoint(Me)
+        Private ReadOnly _pending As New List(Of String)
+        Private _depth As Integer
+        Friend ReadOnly SheetsById As New Dictionary(Of Integer, Worksheet)
+        Friend Selected As Range
+
+        Public ReadOnly Property Loader As New AddinLoader()
+        Public ReadOnly Property Workbooks As Workbooks
+        Public Property Caller As Object
+        Public Property Calculation As Integer = xlCalculationAutomatic
+        Public ReadOnly Property CalculationVersion As Integer = 1
+        Public Property CutCopyMode As Object = False
+        Public Property DisplayAlerts As Boolean = True
+        Public Property Interactive As Boolean = True
+        Public Property ScreenUpdating As Boolean = True
+        Public Property Visible As Boolean = True
+        Public Property StatusBar As Object = False
+        Public ReadOnly Property Left As Double = 0
+        Public ReadOnly Property Top As Double = 0
+        Public ReadOnly Property ActiveWindow As New Window(Me)
+        Public ReadOnly Property Windows As New WindowList(ActiveWindow)
+
+        ''' <summary>Becomes the host's root object: ExcelDnaUtil.Application, XlCall and Application.Run answer through it.</summary>
+        Public Sub New()
+            Workbooks = New Workbooks(Me)
+            Host.Application = Me
+            Host.Xll = AddressOf Xll
+        End Sub
+
+        Public ReadOnly Property ActiveWorkbook As Workbook
+            Get
+                Return If(ActiveSheet Is Nothing, Nothing, ActiveSheet.Parent)
+            End Get
+        End Property
+
+        Public ReadOnly Property ActiveSheet As Worksheet
+            Get
+                Return If(Selected Is Nothing, Nothing, Selected.Sheet)
+            End Get
+        End Property
+
+        Public ReadOnly Property ActiveCell As Range
+            Get
+                Return If(Selected Is Nothing, Nothing, Selected.Cell(1, 1))
+            End Get
+        End Property
+
+        Public ReadOnly Property Selection As Range
+            Get
+                Return Selected
+            End Get
+        End Property
+
+        ''' <summary>An address on the active sheet, or a sheet-qualified one.</summary>
+        Public ReadOnly Property Range(address As Object) As Range
+            Get
+                Return ActiveSheet.Range(address)
+            End Get
+        End Property
+
+        Public ReadOnly Property CommandBars As CommandBars
+            Get
+                Return ExcelCommandBarUtil.GetCommandBars()
+            End Get
+        End Property
+
+        Public ReadOnly Property CommandBars(name As Object) As CommandBar
+            Get
+                Dim bar As CommandBar = ExcelCommandBarUtil.GetCommandBars()(CStr(name))
+                If bar Is Nothing Then Throw New ArgumentException("No command bar " & CStr(name))
+                Return bar
+            End Get
+        End Property
+
+        Public ReadOnly Property Dialogs(id As Object) As Dialog
+            Get
+                Return New Dialog()
+            End Get
+        End Property
+
+        ''' <summary>The overlap of two ranges on one sheet, or Nothing.</summary>
+        Public ReadOnly Property Intersect(arg1 As Object, arg2 As Object) As Range
+            Get
+                Dim a = TryCast(arg1, Range), b = TryCast(arg2, Range)
+                If a Is Nothing OrElse b Is Nothing OrElse a.Sheet IsNot b.Sheet Then Return Nothing
+                Dim r1 = Math.Max(a.R1, b.R1), c1 = Math.Max(a.C1, b.C1), r2 = Math.Min(a.R2, b.R2), c2 = Math.Min(a.C2, b.C2)
+                If r1 > r2 OrElse c1 > c2 Then Return Nothing
+                Return New Range(a.Sheet, r1, c1, r2, c2)
+            End Get
+        End Property
+
+        ''' <summary>Runs a macro of the add-in by name with its arguments.</summary>
+        Public Function Run(macro As Object, ParamArray args() As Object) As Object
+            _depth += 1
+            Try
+                Return Loader.Call(CStr(macro), args)
+            Finally
+                _depth -= 1
+                RunPending()
+            End Try
+        End Function
+
+        ''' <summary>Schedules a macro; it runs once the current macro or recalculation is done.</summary>
+        Public Sub OnTime(earliestTime As Object, procedure As Object, Optional latestTime As Object = Nothing, Optional schedule As Object = Nothing)
+            If schedule Is Nothing OrElse TypeOf schedule Is Missing OrElse CBool(schedule) Then
+                _pending.Add(CStr(procedure))
+            Else
+                _pending.Remove(CStr(procedure))
+            End If
+            If _depth = 0 Then RunPending()
+        End Sub
+
+        Private Sub RunPending()
+            If _depth > 0 Then Return
+            While _pending.Count > 0
+                Dim m = _pending(0)
+                _pending.RemoveAt(0)
+                Run(m)
+            End While
+        End Sub
+
+        Public Sub UnDo()
+        End Sub
+
+        Public Sub Calculate()
+            Recalculate(Nothing)
+        End Sub
+
+        Public Sub CalculateFullRebuild()
+            Recalculate(Nothing)
+        End Sub
+
+        ''' <summary>Evaluates the formula cells (all of them, or those of one range), then raises AfterCalculate.</summary>
+        Friend Sub Recalculate(only As Range)
+            _depth += 1
+            Try
+                For Each wb As Workbook In Workbooks.Items
+                    For Each ws As Worksheet In wb.Worksheets.Items
+                        For Each key In ws.FormulaKeys()
+                            Dim c = ws.CellAt(key)
+                            If only Is Nothing OrElse only.Contains(ws, c.Row, c.Col) Then ws.Evaluate(c)
+                        Next
+                    Next
+                Next
+            Finally
+                _depth -= 1
+            End Try
+            If _depth = 0 Then
+                RaiseHostEvent("AfterCalculate")
+                RunPending()
+            End If
+        End Sub
+
+        ''' <summary>Calls the event method of that name on every advised sink; returns the arguments as the sinks left them (ref Cancel).</summary>
+        Friend Function RaiseHostEvent(name As String, ParamArray args() As Object) As Object()
+            For Each sink In New List(Of Object)(_events.Sinks.Values)
+                Dim m = sink.GetType().GetMethod(name, BindingFlags.Public Or BindingFlags.Instance)
+                If m IsNot Nothing Then m.Invoke(sink, args)
+            Next
+            Return args
+        End Function
+
+        ''' <summary>The XLL callbacks the add-in makes through XlCall.</summary>
+        Private Function Xll(fn As Integer, args As Object()) As Object
+            Select Case fn
+                Case XlCall.xlfCaller
+                    Dim r = TryCast(Caller, Range)
+                    If r Is Nothing Then Throw New InvalidOperationException("Not called from a cell")
+                    Return r.Reference()
+                Case XlCall.xlCoerce
+                    Dim ref = DirectCast(args(0), ExcelReference)
+                    Return RangeOf(ref).CoercedValue()
+                Case XlCall.xlfReftext
+                    Return RangeOf(DirectCast(args(0), ExcelReference)).Address(True, True, 1, True)
+                Case XlCall.xlcMessage
+                    StatusBar = If(CBool(args(0)) AndAlso args.Length > 1, args(1), False)
+                    Return True
+            End Select
+            Throw New NotSupportedException("XLL function " & fn)
+        End Function
+
+        Friend Function RangeOf(ref As ExcelReference) As Range
+            Return New Range(SheetsById(ref.SheetId.ToInt32()), ref.RowFirst + 1, ref.ColumnFirst + 1, ref.RowLast + 1, ref.ColumnLast + 1)
+        End Function
+
+        Friend Sub Activated(ws As Worksheet)
+            If Selected IsNot Nothing AndAlso Selected.Sheet Is ws Then Return
+            Selected = New Range(ws, 1, 1, 1, 1)
+            RaiseHostEvent("SheetActivate", ws)
+        End Sub
+
+        Public Sub EnumConnectionPoints(ByRef ppEnum As IEnumConnectionPoints) Implements IConnectionPointContainer.EnumConnectionPoints
+            Throw New NotImplementedException()
+        End Sub
+
+        Public Sub FindConnectionPoint(ByRef riid As Guid, ByRef ppCP As IConnectionPoint) Implements IConnectionPointContainer.FindConnectionPoint
+            If riid <> EventPoint.AppEvents Then Throw New ArgumentException("No connection point " & riid.ToString())
+            ppCP = _events
+        End Sub
+    End Class
+
+    ''' <summary>The AppEvents connection point: keeps the advised sinks.</summary>
+    Friend Class EventPoint
+        Implements IConnectionPoint
+
+        Public Shared ReadOnly AppEvents As New Guid("00024413-0000-0000-C000-000000000046")
+        Private ReadOnly _app As Application
+        Private _next As Integer
+        Friend ReadOnly Sinks As New Dictionary(Of Integer, Object)
+
+        Friend Sub New(app As Application)
+            _app = app
+        End Sub
+
+        Public Sub GetConnectionInterface(ByRef pIID As Guid) Implements IConnectionPoint.GetConnectionInterface
+            pIID = AppEvents
+        End Sub
+
+        Public Sub GetConnectionPointContainer(ByRef ppCPC As IConnectionPointContainer) Implements IConnectionPoint.GetConnectionPointContainer
+            ppCPC = _app
+        End Sub
+
+        Public Sub Advise(pUnkSink As Object, ByRef pdwCookie As Integer) Implements IConnectionPoint.Advise
+            _next += 1
+            Sinks.Add(_next, pUnkSink)
+            pdwCookie = _next
+        End Sub
+
+        Public Sub Unadvise(dwCookie As Integer) Implements IConnectionPoint.Unadvise
+            Sinks.Remove(dwCookie)
+        End Sub
+
+        Public Sub EnumConnections(ByRef ppEnum As IEnumConnections) Implements IConnectionPoint.EnumConnections
+            Throw New NotImplementedException()
+        End Sub
+    End Class
+
+    Public Class Window
+        Private ReadOnly _app As Application
+
+        Friend Sub New(app As Application)
+            _app = app
+        End Sub
+
+        Public ReadOnly Property Hwnd As Integer = 0
+        Public ReadOnly Property Top As Double = 0
+        Public ReadOnly Property Left As Double = 0
+
+        ''' <summary>No screen: the whole used area of the active sheet counts as visible.</summary>
+        Public ReadOnly Property VisibleRange As Range
+            Get
+                Return _app.ActiveSheet.UsedRange
+            End Get
+        End Property
+
+        Public ReadOnly Property SelectedSheets As Object
+            Get
+                Return _app.ActiveSheet
+            End Get
+        End Property
+
+        Public Function PointsToScreenPixelsX(points As Object) As Integer
+            Return CInt(points)
+        End Function
+
+        Public Function PointsToScreenPixelsY(points As Object) As Integer
+            Return CInt(points)
+        End Function
+    End Class
+
+    Public Class WindowList
+        Private ReadOnly _window As Window
+
+        Friend Sub New(window As Window)
+            _window = window
+        End Sub
+
+        Public ReadOnly Property Item(index As Object) As Window
+            Get
+                If CInt(index) <> 1 Then Throw New ArgumentOutOfRangeException("index")
+                Return _window
+            End Get
+        End Property
+    End Class
+
+    ''' <summary>A built-in dialog (the add-in opens the Function Wizard, 450): there is no screen, so Show returns at once.</summary>
+    Public Class Dialog
+        Public Function Show(ParamArray args() As Object) As Boolean
+            Return False
+        End Function
+    End Class
+
+End Namespace
