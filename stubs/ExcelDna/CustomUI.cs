@@ -109,6 +109,8 @@ namespace ExcelDna.Integration.CustomUI
         /// <summary>1-based, as Office collections are.</summary>
         public CommandBarControl this[int index] { get { return _items[index - 1]; } }
         internal CommandBarControl Add(CommandBarControl c) { c.Owner = this; _items.Add(c); return c; }
+        /// <summary>A new control at the end: msoControlPopup (10) or a button.</summary>
+        public CommandBarControl Add(object type) { return Add(Convert.ToInt32(type) == 10 ? new CommandBarPopup() : new CommandBarControl()); }
         internal void Remove(CommandBarControl c) { _items.Remove(c); }
     }
 
@@ -128,6 +130,14 @@ namespace ExcelDna.Integration.CustomUI
         /// <summary>1-based, as Office collections are.</summary>
         public CommandBar this[int index] { get { return _bars[index - 1]; } }
         public CommandBar this[string name] { get { return _bars.Find(b => b.Name == name); } }
+        /// <summary>A new bar; a name already in use is refused, as Office does.</summary>
+        public CommandBar Add(string name)
+        {
+            if (this[name] != null) throw new ArgumentException("A command bar named " + name + " exists");
+            var bar = new CommandBar { Name = name };
+            _bars.Add(bar);
+            return bar;
+        }
     }
 
     public static class ExcelCommandBarUtil

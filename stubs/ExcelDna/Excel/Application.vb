@@ -41,6 +41,10 @@ Namespace Excel
         ''' <summary>Becomes the host's root object: ExcelDnaUtil.Application, XlCall and Application.Run answer through it.</summary>
         Public Sub New()
             Workbooks = New Workbooks(Me)
+            ' Excel's own context menus that the add-in extends.
+            For Each bar In {"Cell", "List Range Popup", "Excel Control"}
+                If ExcelCommandBarUtil.GetCommandBars()(bar) Is Nothing Then ExcelCommandBarUtil.GetCommandBars().Add(bar)
+            Next
             Host.Application = Me
             Host.Xll = AddressOf Xll
         End Sub
@@ -76,17 +80,17 @@ Namespace Excel
             End Get
         End Property
 
-        Public ReadOnly Property CommandBars As CommandBars
+        Public ReadOnly Property CommandBars As OfficeBars
             Get
-                Return ExcelCommandBarUtil.GetCommandBars()
+                Return New OfficeBars()
             End Get
         End Property
 
-        Public ReadOnly Property CommandBars(name As Object) As CommandBar
+        Public ReadOnly Property CommandBars(name As Object) As OfficeBar
             Get
                 Dim bar As CommandBar = ExcelCommandBarUtil.GetCommandBars()(CStr(name))
                 If bar Is Nothing Then Throw New ArgumentException("No command bar " & CStr(name))
-                Return bar
+                Return New OfficeBar(bar)
             End Get
         End Property
 
