@@ -1,0 +1,103 @@
+using System;
+using System.Linq;
+using galrarix.Query;
+using galrarix.Query.Command;
+using galrarix.Schema.Field;
+using Xunit;
+
+namespace galrarix.Tests
+{
+    /// <summary>
+    /// The Excel add-in (005) in the stand-in host (stubs/ExcelDna): loaded with AutoOpen and its ribbon, a table formula over a
+    /// product on PostgreSQL entered in a cell and recalculated, AfterCalculate writing the table, and a menu macro run.
+    /// </summary>
+    public class XLAddinTests
+    {
+        static readonly object _lock = new object();
+        static Excel.Application _app;
+
+        static Excel.Application Host()
+        {
+            lock (_lock)
+            {
+                if (_app != null) return _app;
+                string metaData = EngineHost.Folders("xladdin");
+                EngineHost.CreateDatabase("jalranex_xl_sys");
+                EngineHost.ProductSave(metaData, "System", galrarix.Schema.Product.Item.LicenceTypeInternal.System);
+                EngineHost.ConnectionLocalSet("System", "jalranex_xl_sys");
+                EngineHost.CreateDatabase("jalranex_xl_sales",
+                    "CREATE TABLE sales (region varchar(20), amount numeric(12,2))",
+                    "INSERT INTO sales VALUES ('North', 120.50), ('South', 80.00), ('East', 42.25)");
+                var product = new galrarix.Schema.Product.Item("SALES", "SALES");
+                product.licenceType = galrarix.Schema.Product.Item.LicenceTypeInternal.Demo;
+                var table = product.table.Add("Sales", "Sales", galrarix.Schema.Table.Category.Table, product.table);
+                table.sql.name = "sales";
+                table.field.Add(new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field, "Region", "Region", "region", CalDataType.String, SqlDataType.Char));
+                table.field.Add(new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field, "Amount", "Amount", "amount", CalDataType.Decimal, SqlDataType.Decimal));
+                product.Save(metaData + "SALES.meta");
+                EngineHost.ConnectionLocalSet("SALES", "jalranex_xl_sales");
+
+                // The user the add-in signs in as (the server's start-up creates the System Database).
+                var core = new galrarix.Core();
+                galrarix.Core.environment.LoadSettings();
+                core.server.silentRunning = true;
+                EngineHost.AppDirectorySet();
+                Assert.True(core.server.Startup(out string err), err);
+                var user = new galrarix.Server.User.Item("ana", "Ana", true);
+                user.password = "s3cret-Pass";
+                Assert.True(core.server.user.Add(user));
+
+                // Excel with a new workbook loads the add-in; no one is at the screen, so the gateway runs silently.
+                var app = new Excel.Application { Interactive = false };
+                app.Workbooks.Add();
+                app.Loader.Load(typeof(galrarix.XLAddin.Functions).Assembly);
+                Assert.Equal(true, app.Run("mdSetLogonDetails", "ana", "s3cret-Pass"));
+                return _app = app;
+            }
+        }
+
+        [Fact]
+        public void AutoOpen_PutsTheAddinMenuOnExcelsCellMenu()
+        {
+            Host();
+            var cell = ExcelDna.Integration.CustomUI.ExcelCommandBarUtil.GetCommandBars()["Cell"];
+            var popup = Enumerable.Range(1, cell.Controls.Count()).Select(i => cell.Controls[i]).OfType<ExcelDna.Integration.CustomUI.CommandBarPopup>().Single(p => p.Caption == "Jalranex");
+            Assert.Contains(Enumerable.Range(1, popup.Controls.Count()), i => popup.Controls[i].OnAction == "mdRecalcActiveWorksheet");
+        }
+
+        [Fact]
+        public void TableFormula_Recalculated_AfterCalculateWritesTheQueryRowsAsATable()
+        {
+            var app = Host();
+            var sheet = app.ActiveWorkbook.Worksheets.Add();
+            var query = new galrarix.Query.Command.Item(QueryMode.Detail, "", "SALES", "Sales");
+            query.output.Add(new OutputItem("/Region"));
+            query.output.Add(new OutputItem("/Amount"));
+            sheet.get_Range("B2").Formula = "=mdTable(\"" + query.SerializeStringWrite(true, true) + "\",\"SalesTable\")";
+
+            var table = sheet.ListObjects.get_Item("SalesTable");
+            Assert.Equal("$B$3:$C$6", table.Range.get_Address());
+            var rows = (object[,])table.DataBodyRange.Value;
+            var found = Enumerable.Range(1, 3).Select(r => Convert.ToString(rows[r, 1]).Trim() + "=" + Convert.ToDecimal(rows[r, 2])).OrderBy(s => s);
+            Assert.Equal(new[] { "East=42.25", "North=120.50", "South=80.00" }, found);
+
+            // A new row in the database reaches the sheet through the ribbon's Recalculate Worksheet.
+            using (var conn = new Npgsql.NpgsqlConnection(EngineHost.ConnectionString("jalranex_xl_sales")))
+            {
+                conn.Open();
+                new Npgsql.NpgsqlCommand("INSERT INTO sales VALUES ('West', 7.00)", conn).ExecuteNonQuery();
+            }
+            app.Loader.ClickRibbon("mdRecalcWorksheet");
+            Assert.Equal("$B$3:$C$7", sheet.ListObjects.get_Item("SalesTable").Range.get_Address());
+        }
+
+        [Fact]
+        public void ValueFormula_OnAQueryNameTheWorkbookDoesNotHold_GivesValueError()
+        {
+            var app = Host();
+            var sheet = app.ActiveWorkbook.Worksheets.Add();
+            sheet.get_Range("A1").Formula = "=mdValue(\"NoSuchQuery\")";
+            Assert.Equal(ExcelDna.Integration.ExcelErrorUtil.ToComError(ExcelDna.Integration.ExcelError.ExcelErrorValue), sheet.get_Range("A1").Value);
+        }
+    }
+}
