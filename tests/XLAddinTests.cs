@@ -73,7 +73,11 @@ namespace galrarix.Tests
             var query = new galrarix.Query.Command.Item(QueryMode.Detail, "", "SALES", "Sales");
             query.output.Add(new OutputItem("/Region"));
             query.output.Add(new OutputItem("/Amount"));
-            sheet.get_Range("B2").Formula = "=mdTable(\"" + query.SerializeStringWrite(true, true) + "\",\"SalesTable\")";
+            // As the query builder leaves it: the query in the workbook's storage, a table formula naming it.
+            var book = (galrarix.XLAddin.Workbook)Activator.CreateInstance(typeof(galrarix.XLAddin.Workbook), System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance, null, new object[] { app.ActiveWorkbook }, null);
+            Assert.True(book.Storage.SetValue("SalesQuery", query.SerializeStringWrite(), false, galrarix.XLAddin.StorageType.QueryCommand));
+            sheet.Activate();
+            sheet.get_Range("B2").Formula = "=mdTable(\"SalesQuery\",\"SalesTable\")";
 
             var table = sheet.ListObjects.get_Item("SalesTable");
             Assert.Equal("$B$3:$C$6", table.Range.get_Address());

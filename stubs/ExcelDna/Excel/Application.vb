@@ -25,7 +25,7 @@ Namespace Excel
         Public ReadOnly Property Loader As New AddinLoader()
         Public ReadOnly Property Workbooks As Workbooks
         Public Property Caller As Object
-        Public Property Calculation As Integer = xlCalculationAutomatic
+        Private _calculation As Integer = xlCalculationAutomatic
         Public ReadOnly Property CalculationVersion As Integer = 1
         Public Property CutCopyMode As Object = False
         Public Property DisplayAlerts As Boolean = True
@@ -37,6 +37,16 @@ Namespace Excel
         Public ReadOnly Property Top As Double = 0
         Public ReadOnly Property ActiveWindow As New Window(Me)
         Public ReadOnly Property Windows As New WindowList(ActiveWindow)
+
+        ''' <summary>xlCalculationAutomatic or xlCalculationManual (the add-in sets its own enum values).</summary>
+        Public Property Calculation As Object
+            Get
+                Return _calculation
+            End Get
+            Set(v As Object)
+                _calculation = CInt(v)
+            End Set
+        End Property
 
         ''' <summary>Becomes the host's root object: ExcelDnaUtil.Application, XlCall and Application.Run answer through it.</summary>
         Public Sub New()
@@ -122,13 +132,9 @@ Namespace Excel
             End Try
         End Function
 
-        ''' <summary>Schedules a macro; it runs once the current macro or recalculation is done.</summary>
-        Public Sub OnTime(earliestTime As Object, procedure As Object, Optional latestTime As Object = Nothing, Optional schedule As Object = Nothing)
-            If schedule Is Nothing OrElse TypeOf schedule Is Missing OrElse CBool(schedule) Then
-                _pending.Add(CStr(procedure))
-            Else
-                _pending.Remove(CStr(procedure))
-            End If
+        ''' <summary>Schedules a macro (EarliestTime, Procedure, LatestTime); it runs once the current macro or recalculation is done.</summary>
+        Public Sub OnTime(earliestTime As Object, procedure As Object, latestTime As Object)
+            _pending.Add(CStr(procedure))
             If _depth = 0 Then RunPending()
         End Sub
 

@@ -60,10 +60,10 @@ Namespace Excel
             End Get
         End Property
 
-        ''' <summary>A UDF result as the cell keeps it: strings, doubles, booleans, dates, errors; ExcelEmpty/ExcelMissing as empty.</summary>
+        ''' <summary>A value as the cell keeps it: strings, doubles (numbers and enum values), booleans, dates, errors; ExcelEmpty/ExcelMissing as empty.</summary>
         Friend Shared Function FromUdf(v As Object) As Object
             If v Is Nothing OrElse TypeOf v Is ExcelEmpty OrElse TypeOf v Is ExcelMissing Then Return Nothing
-            If TypeOf v Is Integer OrElse TypeOf v Is Long OrElse TypeOf v Is Single OrElse TypeOf v Is Decimal OrElse TypeOf v Is Short Then Return Convert.ToDouble(v)
+            If TypeOf v Is [Enum] OrElse TypeOf v Is Integer OrElse TypeOf v Is Long OrElse TypeOf v Is Single OrElse TypeOf v Is Decimal OrElse TypeOf v Is Short Then Return Convert.ToDouble(v)
             Return v
         End Function
 
@@ -173,7 +173,7 @@ Namespace Excel
 
         ''' <summary>In automatic calculation a newly entered formula is evaluated at once, then AfterCalculate is raised.</summary>
         Private Sub Entered(cells As List(Of Cell))
-            If cells.Count = 0 OrElse Sheet.Parent.App.Calculation <> Application.xlCalculationAutomatic Then Return
+            If cells.Count = 0 OrElse CInt(Sheet.Parent.App.Calculation) <> Application.xlCalculationAutomatic Then Return
             Sheet.Parent.App.Recalculate(Me)
         End Sub
 
@@ -276,17 +276,20 @@ Namespace Excel
         End Property
 
         ''' <summary>Item(i) of a Rows/Columns collection is that row or column; Item(r, c) a cell, relative to the top left.</summary>
-        Public ReadOnly Property Item(rowIndex As Object, Optional columnIndex As Object = Nothing) As Range
+        Public ReadOnly Property Item(index As Object) As Range
             Get
-                Dim i = CInt(rowIndex)
-                If columnIndex Is Nothing OrElse TypeOf columnIndex Is Missing Then
-                    If _picked IsNot Nothing Then Return _picked(i - 1)
-                    If _kind = "r"c Then Return New Range(Sheet, R1 + i - 1, C1, R1 + i - 1, C2)
-                    If _kind = "k"c Then Return New Range(Sheet, R1, C1 + i - 1, R2, C1 + i - 1)
-                    Dim w = C2 - C1 + 1
-                    Return Cell((i - 1) \ w + 1, (i - 1) Mod w + 1)
-                End If
-                Return Cell(i, CInt(columnIndex))
+                Dim i = CInt(index)
+                If _picked IsNot Nothing Then Return _picked(i - 1)
+                If _kind = "r"c Then Return New Range(Sheet, R1 + i - 1, C1, R1 + i - 1, C2)
+                If _kind = "k"c Then Return New Range(Sheet, R1, C1 + i - 1, R2, C1 + i - 1)
+                Dim w = C2 - C1 + 1
+                Return Cell((i - 1) \ w + 1, (i - 1) Mod w + 1)
+            End Get
+        End Property
+
+        Public ReadOnly Property Item(rowIndex As Object, columnIndex As Object) As Range
+            Get
+                Return Cell(CInt(rowIndex), CInt(columnIndex))
             End Get
         End Property
 
@@ -354,7 +357,13 @@ Namespace Excel
         End Function
 
         ''' <summary>Address(RowAbsolute, ColumnAbsolute, ReferenceStyle, External, RelativeTo): "$A$1:$B$2"; external gives "[Book]Sheet!$A$1".</summary>
-        Public ReadOnly Property Address(Optional rowAbsolute As Object = Nothing, Optional columnAbsolute As Object = Nothing, Optional referenceStyle As Object = Nothing, Optional external As Object = Nothing, Optional relativeTo As Object = Nothing) As String
+        Public ReadOnly Property Address As String
+            Get
+                Return Address(True, True)
+            End Get
+        End Property
+
+        Public ReadOnly Property Address(rowAbsolute As Object, columnAbsolute As Object, Optional referenceStyle As Object = Nothing, Optional external As Object = Nothing, Optional relativeTo As Object = Nothing) As String
             Get
                 Dim ra = rowAbsolute Is Nothing OrElse TypeOf rowAbsolute Is Missing OrElse CBool(rowAbsolute)
                 Dim ca = columnAbsolute Is Nothing OrElse TypeOf columnAbsolute Is Missing OrElse CBool(columnAbsolute)
@@ -477,7 +486,7 @@ Namespace Excel
         End Sub
 
         ''' <summary>xlCellTypeFormulas (-4123), xlCellTypeConstants (2) or xlCellTypeBlanks (4) among these cells.</summary>
-        Public Function SpecialCells(type As Object, Optional value As Object = Nothing) As Range
+        Public Function SpecialCells(type As Object) As Range
             Dim t = CInt(type)
             Dim picked = AllCells().Where(Function(r)
                                           Dim c = r.First
@@ -630,14 +639,13 @@ Namespace Excel
             Next
         End Sub
 
-        ''' <summary>Add(Type, AlertStyle, Operator, Formula1, Formula2).</summary>
-        Public Sub Add(type As Object, Optional alertStyle As Object = Nothing, Optional [operator] As Object = Nothing, Optional formula1 As Object = Nothing, Optional formula2 As Object = Nothing)
+        ''' <summary>Add(Type, AlertStyle, Operator).</summary>
+        Public Sub Add(type As Object, alertStyle As Object, [operator] As Object)
             For Each c In _range.CellsForFormat()
                 If c.Validation IsNot Nothing Then Throw New InvalidOperationException("The cell has a validation already")
                 c.Validation = New Validation(New Range(_range.Sheet, c.Row, c.Col, c.Row, c.Col))
                 c.Validation._values("Type") = CInt(type)
                 c.Validation._values("ErrorMessage") = ""
-                If formula1 IsNot Nothing AndAlso TypeOf formula1 IsNot Missing Then c.Validation._values("Formula1") = formula1
             Next
         End Sub
 

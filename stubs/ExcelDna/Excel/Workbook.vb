@@ -125,7 +125,7 @@ Namespace Excel
             Return n
         End Function
 
-        Public Function LinkSources(Optional type As Object = Nothing) As Object
+        Public Function LinkSources() As Object
             Return Nothing
         End Function
 
@@ -265,7 +265,7 @@ Namespace Excel
             End Get
         End Property
 
-        Public Function Item(index As Object, Optional indexLocal As Object = Nothing, Optional refersTo As Object = Nothing) As Name
+        Public Function Item(index As Object) As Name
             If TypeOf index Is String Then
                 Dim n = Items.Find(Function(x) String.Equals(x.Name, CStr(index), StringComparison.OrdinalIgnoreCase))
                 If n Is Nothing Then Throw New ArgumentException("No name " & CStr(index))
@@ -319,7 +319,7 @@ Namespace Excel
             End Get
             Set(value As Object)
                 Dim r = TryCast(value, Range)
-                _refersTo = If(r IsNot Nothing, "=" & r.Address(True, True, 1, True), CStr(value))
+                _refersTo = If(r IsNot Nothing, "=" & r.Sheet.Name & "!" & r.Address(True, True), CStr(value))
             End Set
         End Property
 
