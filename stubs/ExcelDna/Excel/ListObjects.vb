@@ -36,7 +36,7 @@ Namespace Excel
         End Function
 
         ''' <summary>Add(SourceType, Source, LinkSource, XlListObjectHasHeaders): a table over the source range, its first row the headers.</summary>
-        Public Function Add(sourceType As Object, source As Object, linkSource As Object, hasHeaders As Object) As ListObject
+        Public Function Add(sourceType As Object, source As Object, Optional linkSource As Object = Nothing, Optional hasHeaders As Object = Nothing) As ListObject
             Dim r = DirectCast(source, Range)
             If Items.Any(Function(x) x.Overlaps(r)) Then Throw New InvalidOperationException("A table cannot overlap another table.")
             Dim n = Items.Count + 1

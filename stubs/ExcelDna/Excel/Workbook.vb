@@ -173,12 +173,9 @@ Namespace Excel
             Return New List(Of Worksheet)(Items).GetEnumerator()
         End Function
 
-        Public Function Add() As Worksheet
-            Return Add(Nothing, Nothing, Nothing, Nothing)
-        End Function
-
-        ''' <summary>A new sheet before or after the given one (at the end by default), made active.</summary>
-        Public Function Add(before As Object, after As Object, count As Object, type As Object) As Worksheet
+        ''' <summary>Add([Before], [After], [Count], [Type]): a new sheet before or after the given one (at the end by default), made active.</summary>
+        Public Function Add(ParamArray args() As Object) As Worksheet
+            Dim before = If(args.Length > 0, args(0), Nothing), after = If(args.Length > 1, args(1), Nothing)
             Dim n = Items.Count + 1
             While Items.Exists(Function(s) s.Name = "Sheet" & n)
                 n += 1
