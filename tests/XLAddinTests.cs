@@ -82,8 +82,8 @@ namespace galrarix.Tests
             var table = sheet.ListObjects.get_Item("SalesTable");
             Assert.Equal("$B$3:$C$6", table.Range.Address);
             var rows = (object[,])table.DataBodyRange.Value;
-            var found = Enumerable.Range(1, 3).Select(r => Convert.ToString(rows[r, 1]).Trim() + "=" + Convert.ToDecimal(rows[r, 2])).OrderBy(s => s);
-            Assert.Equal(new[] { "East=42.25", "North=120.50", "South=80.00" }, found);
+            var found = Enumerable.Range(1, 3).Select(r => Convert.ToString(rows[r, 1]).Trim() + "=" + Convert.ToDouble(rows[r, 2]).ToString(System.Globalization.CultureInfo.InvariantCulture)).OrderBy(s => s);
+            Assert.Equal(new[] { "East=42.25", "North=120.5", "South=80" }, found);
 
             // A new row in the database reaches the sheet through the ribbon's Recalculate Worksheet.
             using (var conn = new Npgsql.NpgsqlConnection(EngineHost.ConnectionString("jalranex_xl_sales")))

@@ -349,9 +349,8 @@ namespace galrarix.XLAddin
 				try
 				{
 					object Window = excelType.InvokeMember("ActiveWindow", BindingFlags.GetProperty, null, excelApplicationObject, null, CultureInfo);
-					// VisibleRange is read through the application's type rather than the window's
-					// type. Any failure gives null.
-					return new Range(excelType.InvokeMember("VisibleRange", BindingFlags.GetProperty, null, Window, null, CultureInfo));
+					// Any failure gives null.
+					return new Range(Window.GetType().InvokeMember("VisibleRange", BindingFlags.GetProperty, null, Window, null, CultureInfo));
 				}
 				catch (Exception) { }
 				return null;
