@@ -80,7 +80,7 @@ namespace galrarix.Tests
             sheet.get_Range("B2").Formula = "=mdTable(\"SalesQuery\",\"SalesTable\")";
 
             var table = sheet.ListObjects.get_Item("SalesTable");
-            Assert.Equal("$B$3:$C$6", table.Range.Address);
+            Assert.Equal("$B$3:$C$7", table.Range.Address);   // headers, three rows, totals
             var rows = (object[,])table.DataBodyRange.Value;
             var found = Enumerable.Range(1, 3).Select(r => Convert.ToString(rows[r, 1]).Trim() + "=" + Convert.ToDouble(rows[r, 2]).ToString(System.Globalization.CultureInfo.InvariantCulture)).OrderBy(s => s);
             Assert.Equal(new[] { "East=42.25", "North=120.5", "South=80" }, found);
@@ -92,7 +92,7 @@ namespace galrarix.Tests
                 new Npgsql.NpgsqlCommand("INSERT INTO sales VALUES ('West', 7.00)", conn).ExecuteNonQuery();
             }
             app.Loader.ClickRibbon("mdRecalcWorksheet");
-            Assert.Equal("$B$3:$C$7", sheet.ListObjects.get_Item("SalesTable").Range.Address);
+            Assert.Equal("$B$3:$C$8", sheet.ListObjects.get_Item("SalesTable").Range.Address);
         }
 
         [Fact]

@@ -63,6 +63,7 @@ Namespace Excel
         ''' <summary>A value as the cell keeps it: strings, doubles (numbers and enum values), booleans, dates, errors; ExcelEmpty/ExcelMissing as empty.</summary>
         Friend Shared Function FromUdf(v As Object) As Object
             If v Is Nothing OrElse TypeOf v Is ExcelEmpty OrElse TypeOf v Is ExcelMissing Then Return Nothing
+            If TypeOf v Is ExcelError Then Return v
             If TypeOf v Is [Enum] OrElse TypeOf v Is Integer OrElse TypeOf v Is Long OrElse TypeOf v Is Single OrElse TypeOf v Is Decimal OrElse TypeOf v Is Short Then Return Convert.ToDouble(v)
             Return v
         End Function
