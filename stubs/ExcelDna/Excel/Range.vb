@@ -224,7 +224,9 @@ Namespace Excel
             Next
         End Sub
 
+        ''' <summary>Marks the formulas for recalculation: in automatic calculation they are recalculated at once.</summary>
         Public Sub Dirty()
+            If CInt(Sheet.Parent.App.Calculation) = Application.xlCalculationAutomatic Then Sheet.Parent.App.Recalculate(Me)
         End Sub
 
         Public Sub Calculate()
