@@ -103,6 +103,56 @@ namespace galrarix.Tests
         }
 
         [Fact]
+        public void ServerLateBoundRun_ExecutesTheDeployedTask()
+        {
+            // As the server's task polling runs it: 004 late-binds galrarix.Scheduler.TaskExecute from galrarix.Windows.
+            var gateway = Gateway();
+            Assert.True(gateway.server.scheduler.TaskFind(_session, "", "Tests.Deployed", "", out TaskItem task));
+            File.Delete(Path.Combine(_folder, "Deployed.txt"));
+            Assert.True(galrarix.Eval.Library.GatewaySchedulerTaskExecute(gateway, typeof(galrarix.Scheduler.TaskExecute).Assembly, "", _session, "ana", "s3cret-Pass", "", task, true, ""));
+            Assert.StartsWith("3:", File.ReadAllText(Path.Combine(_folder, "Deployed.txt")));
+        }
+
+        [Fact]
+        public void SchedulerWindow_OpensTheEditorOnTheTaskItWasStartedFor_AndSavesTheEdit()
+        {
+            // /scheduler "task:Tests.Deployed": the task list opens the editor on that task once shown.
+            var gateway = Gateway();
+            var list = new galrarix.Windows.Lookup.Scheduler(gateway, _session, "", false, false);
+            list._runAsTaskUniqueCode = "Tests.Deployed";
+            System.Windows.Forms.Form editor = null;
+            string code = null, actions = null, other = null;
+            int ticks = 0;
+            var timer = new System.Windows.Forms.Timer { Interval = 500 };
+            timer.Tick += (sender, e) =>
+            {
+                foreach (System.Windows.Forms.Form form in System.Windows.Forms.Application.OpenForms)
+                {
+                    if (form is galrarix.Windows.Scheduler.ScheduleTask && form.Visible && editor == null)
+                    {
+                        editor = form;
+                        code = form.Controls.Find("txCode", true)[0].Text;
+                        actions = ((System.Windows.Forms.ListView)form.Controls.Find("lvActions", true)[0]).Items.Count.ToString();
+                        form.Controls.Find("txDescription", true)[0].Text = "Sales export, edited";
+                        ((System.Windows.Forms.Button)form.Controls.Find("btSave", true)[0]).PerformClick();
+                        return;
+                    }
+                    if (!(form is galrarix.Windows.Scheduler.ScheduleTask) && form != list && form.Visible) { other = form.Text; form.Close(); }
+                }
+                if ((editor != null && !editor.Visible) || ++ticks > 120) { timer.Stop(); list.Close(); }
+            };
+            timer.Start();
+            list.ShowDialog();
+            Assert.Null(other);
+            Assert.NotNull(editor);
+            Assert.Equal("Deployed", code);
+            Assert.Equal("2", actions);
+            Assert.True(gateway.server.scheduler.TaskFind(_session, "", "Tests.Deployed", "", out TaskItem saved));
+            Assert.Equal("Sales export, edited", saved.description);
+            Assert.Equal(2, saved.actions.items.Count);
+        }
+
+        [Fact]
         public void TaskSavedByAUser_IsRefusedWithoutASchedulerLicence()
         {
             var gateway = Gateway();
