@@ -56,6 +56,13 @@ namespace galrarix.Tests
             }
         }
 
+        // As the query builder leaves a named query: in the workbook's storage, for formulas that name it.
+        static void Store(Excel.Application app, string name, galrarix.Query.Command.Item query)
+        {
+            var book = (galrarix.XLAddin.Workbook)Activator.CreateInstance(typeof(galrarix.XLAddin.Workbook), System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance, null, new object[] { app.ActiveWorkbook }, null);
+            Assert.True(book.Storage.SetValue(name, query.SerializeStringWrite(), false, galrarix.XLAddin.StorageType.QueryCommand));
+        }
+
         [Fact]
         public void AutoOpen_PutsTheAddinMenuOnExcelsCellMenu()
         {
@@ -73,9 +80,7 @@ namespace galrarix.Tests
             var query = new galrarix.Query.Command.Item(QueryMode.Detail, "", "SALES", "Sales");
             query.output.Add(new OutputItem("/Region"));
             query.output.Add(new OutputItem("/Amount"));
-            // As the query builder leaves it: the query in the workbook's storage, a table formula naming it.
-            var book = (galrarix.XLAddin.Workbook)Activator.CreateInstance(typeof(galrarix.XLAddin.Workbook), System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance, null, new object[] { app.ActiveWorkbook }, null);
-            Assert.True(book.Storage.SetValue("SalesQuery", query.SerializeStringWrite(), false, galrarix.XLAddin.StorageType.QueryCommand));
+            Store(app, "SalesQuery", query);
             sheet.Activate();
             sheet.get_Range("B2").Formula = "=mdTable(\"SalesQuery\",\"SalesTable\")";
 
@@ -96,12 +101,20 @@ namespace galrarix.Tests
         }
 
         [Fact]
-        public void ValueFormula_OnAQueryNameTheWorkbookDoesNotHold_GivesValueError()
+        public void ValueFormula_GivesTheQueryValue_AndOnAQueryNameTheWorkbookDoesNotHold_ValueError()
         {
             var app = Host();
             var sheet = app.ActiveWorkbook.Worksheets.Add();
-            sheet.get_Range("A1").Formula = "=mdValue(\"NoSuchQuery\")";
-            Assert.Equal(ExcelDna.Integration.ExcelErrorUtil.ToComError(ExcelDna.Integration.ExcelError.ExcelErrorValue), sheet.get_Range("A1").Value);
+            var query = new galrarix.Query.Command.Item(QueryMode.Detail, "", "SALES", "Sales");
+            query.output.Add(new OutputItem("/Amount"));
+            query.filter.Add(new FilterItem("/Region", FilterOperator.Equal, "North"));
+            Store(app, "NorthAmount", query);
+            sheet.Activate();
+            sheet.get_Range("A1").Formula = "=mdValue(\"NorthAmount\")";
+            Assert.Equal(120.5, Convert.ToDouble(sheet.get_Range("A1").Value));
+
+            sheet.get_Range("A2").Formula = "=mdValue(\"NoSuchQuery\")";
+            Assert.Equal(ExcelDna.Integration.ExcelErrorUtil.ToComError(ExcelDna.Integration.ExcelError.ExcelErrorValue), sheet.get_Range("A2").Value);
         }
     }
 }
