@@ -106,12 +106,12 @@ namespace galrarix.Tests
             var app = Host();
             var sheet = app.ActiveWorkbook.Worksheets.Add();
             var query = new galrarix.Query.Command.Item(QueryMode.Detail, "", "SALES", "Sales");
-            query.output.Add(new OutputItem("/Amount"));
-            query.filter.Add(new FilterItem("/Region", FilterOperator.Equal, "North"));
-            Store(app, "NorthAmount", query);
+            query.output.Add(new OutputItem("/Region"));
+            query.filter.Add(new FilterItem("/Amount", FilterOperator.Equal, "120.50"));
+            Store(app, "RegionOfAmount", query);
             sheet.Activate();
-            sheet.get_Range("A1").Formula = "=mdValue(\"NorthAmount\")";
-            Assert.Equal(120.5, Convert.ToDouble(sheet.get_Range("A1").Value));
+            sheet.get_Range("A1").Formula = "=mdValue(\"RegionOfAmount\")";
+            Assert.Equal("North", Convert.ToString(sheet.get_Range("A1").Value).Trim());
 
             sheet.get_Range("A2").Formula = "=mdValue(\"NoSuchQuery\")";
             Assert.Equal(ExcelDna.Integration.ExcelErrorUtil.ToComError(ExcelDna.Integration.ExcelError.ExcelErrorValue), sheet.get_Range("A2").Value);
