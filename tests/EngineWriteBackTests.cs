@@ -7,6 +7,7 @@ using Xunit;
 namespace galrarix.Tests
 {
     /// <summary>Edited rows written back to the product's PostgreSQL table through WriteBack.Generic, as List.Sync does it (issue 9).</summary>
+    [Collection("SALES engine")]   // shares EngineQueryTests.Core()
     public class EngineWriteBackTests
     {
         static DataRecordItem Row(params object[] values)
@@ -17,7 +18,7 @@ namespace galrarix.Tests
         }
 
         [Fact]
-        public void WriteBack_UpdatesAndInsertsTheValidRows_RejectsTheBadOne_AndKeepsHistory()
+        public void WriteBack_UpdatesAndInsertsTheValidRows_SkipsTheRejectedOne_AndKeepsHistory()
         {
             var core = EngineQueryTests.Core();
             // History level as the product's writeback settings page saves it.
@@ -27,22 +28,20 @@ namespace galrarix.Tests
             Assert.True(writeBack.GetDisplayList(EngineQueryTests.Session, query, out DisplayList display));
 
             var data = new DataList(display);
-            data.records.Add(Row("North", "150"));
-            data.records.Add(Row("West", "75"));
-            data.records.Add(Row("East", "lots"));
+            data.records.Add(Row("North", "150"));   // existing key: updated
+            data.records.Add(Row("West", "75"));     // new key: inserted
+            data.records.Add(Row("East", "lots"));   // not a number: rejected
             data.options.other = "<SkipErrorsAndCommit/>";
             Assert.False(writeBack.Execute(EngineQueryTests.Session, data, out StatusList status));
-            string dbg = display.sqlRowCommit + "\n---\n" + string.Join("\n", status.items.Select(i => i.category + "|" + i.rowIndex + "|" + i.colIndex + "|" + i.description)) + "\nitems=" + string.Join(",", display.items.Select(d => d.codePath + ":" + d.visible + ":" + d.isUnique)) + " opts=" + display.options.Count + " aff=" + status.recordsAffected;
-            Assert.True(false, dbg);
             Assert.Equal(new[] { false, false, true }, data.records.Select(r => r.hasError).ToArray());
-            Assert.Contains("lots", string.Join(" ", status.items.Select(i => i.description)));
+            Assert.Equal(2, status.items.Single().rowIndex);
+            Assert.Contains("lots", status.items[0].description);
             Assert.Equal(2, status.recordsAffected);
 
             using (var conn = new NpgsqlConnection(EngineHost.ConnectionString("jalranex_engine_query")))
             {
                 conn.Open();
-                var rows = new NpgsqlCommand("SELECT region || '=' || target FROM targets ORDER BY region", conn).ExecuteReader();
-                Assert.Equal(new[] { "North=150", "West=75" }, Enumerable.Range(0, 3).Select(_ => rows.Read() ? rows.GetString(0) : null).Where(v => v != null).ToArray());
+                Assert.Equal("North=150,West=75", new NpgsqlCommand("SELECT string_agg(region || '=' || target, ',' ORDER BY region) FROM targets", conn).ExecuteScalar());
             }
             // The history row in the System Database: product, table, status 9 (errors), 3 rows sent, 2 written (negative on error).
             using (var conn = new NpgsqlConnection(EngineHost.ConnectionString("jalranex_engine_qsys")))
