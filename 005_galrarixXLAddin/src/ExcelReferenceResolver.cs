@@ -240,14 +240,9 @@ namespace galrarix.XLAddin
                                 if (UniqueParameterIndex == values.Count - 1)
                                 {
                                     FilterIndex = filterItemCounter;
-                                    // The first value of an item selects the exclude list and the
-                                    // second the include list. Items whose codePath does not start
-                                    // with "/" always get OUTPUT.
-                                    dynamicListMode = (valueCounter == 0) ? DisplayMode.FILTER_EXCLUDE : DisplayMode.FILTER_INCLUDE;
-                                    if (!filterItem.codePath.StartsWith("/"))
-                                    {
-                                        dynamicListMode = DisplayMode.OUTPUT;
-                                    }
+                                    // The lookup window takes the filter's own operator, whichever
+                                    // value of the item (from or to, filter or output field) it is.
+                                    dynamicListMode = DisplayMode.Auto;
                                     return;
                                 }
                             }
@@ -265,11 +260,7 @@ namespace galrarix.XLAddin
                                     if (UniqueParameterIndex == values.Count - 1)
                                     {
                                         FilterIndex = filterItemCounter;
-                                        dynamicListMode = (valueCounter == 0) ? DisplayMode.FILTER_EXCLUDE : DisplayMode.FILTER_INCLUDE;
-                                        if (!filterItem.codePath.StartsWith("/"))
-                                        {
-                                            dynamicListMode = DisplayMode.OUTPUT;
-                                        }
+                                        dynamicListMode = DisplayMode.Auto;
                                         return;
                                     }
                                 }

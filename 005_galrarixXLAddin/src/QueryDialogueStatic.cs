@@ -60,7 +60,7 @@ namespace galrarix.XLAddin
                 object[] attributes = m.GetCustomAttributes(typeof(ExtendedExcelCommandControlAttributes), false);
                 if (attributes.Length > 0)
                 {
-                    galrarix.Windows.UserControls.FormulaBuilder.FormulaType ft = (attributes[0] as ExtendedExcelCommandControlAttributes).FormulaType;
+                    FormulaBuilder.FormulaType ft = (attributes[0] as ExtendedExcelCommandControlAttributes).FormulaType;
                     if ((attributes[0] as ExtendedExcelCommandControlAttributes).UseQueryBuilder == true)
                     {
                         parsableFormulas.Add(new ParseableFormula(ft, m.Name.ToLower() + "("));
@@ -152,12 +152,12 @@ namespace galrarix.XLAddin
             set { _originalFormula = value; }
         }
 
-        internal static galrarix.Windows.UserControls.FormulaBuilder.FormulaType FormulaType
+        internal static FormulaBuilder.FormulaType FormulaType
         {
             get { return _formulaType; }
             set { _formulaType = value; }
         }
-        private static galrarix.Windows.UserControls.FormulaBuilder.FormulaType _formulaType;
+        private static FormulaBuilder.FormulaType _formulaType;
         internal static galrarix.Windows.UserControls.QueryDefineReferenceObjectsPushEvent ReferenceObjectPushEvent
         {
             get { return _referenceObjectPushEvent; }
@@ -195,8 +195,8 @@ namespace galrarix.XLAddin
                 System.Collections.Generic.List<string> list = TargetCell.Parent.Parent.Storage.GetStorageNames(galrarix.XLAddin.StorageType.QueryCommand);
                 string workingQueryName = (_command.details as galrarix.Query.Editor.MainDetails).table.description;
 
-                if ((_formulaType == galrarix.Windows.UserControls.FormulaBuilder.FormulaType.mdValue)
-                    || (_formulaType == galrarix.Windows.UserControls.FormulaBuilder.FormulaType.mdValueDL)
+                if ((_formulaType == FormulaBuilder.FormulaType.mdValue)
+                    || (_formulaType == FormulaBuilder.FormulaType.mdValueDL)
                     || (_command.mode == Query.QueryMode.Lookup))
                 {
                     workingQueryName = (_command.output.items[0].details as galrarix.Query.Editor.ItemDetails).field.description;
@@ -251,8 +251,8 @@ namespace galrarix.XLAddin
                 // form's query, because it is later compared with the edited outputs to decide
                 // whether to offer a table rebuild.
                 string sortOrder = "";
-                if (_formulaType == galrarix.Windows.UserControls.FormulaBuilder.FormulaType.mdTable
-                    || _formulaType == galrarix.Windows.UserControls.FormulaBuilder.FormulaType.mdTableDL)
+                if (_formulaType == FormulaBuilder.FormulaType.mdTable
+                    || _formulaType == FormulaBuilder.FormulaType.mdTableDL)
                 {
                     if (_command != null && _command.output != null)
                     {
@@ -264,8 +264,8 @@ namespace galrarix.XLAddin
                 }
 
                 _command = _frm._queryItem;
-                if (_formulaType == galrarix.Windows.UserControls.FormulaBuilder.FormulaType.mdValue
-                    || _formulaType == galrarix.Windows.UserControls.FormulaBuilder.FormulaType.mdValueDL)
+                if (_formulaType == FormulaBuilder.FormulaType.mdValue
+                    || _formulaType == FormulaBuilder.FormulaType.mdValueDL)
                 {
                     // The rename prompt applies only to value formulas that already refer to a
                     // named query, because other formulas sharing that stored query would see the
@@ -377,8 +377,8 @@ namespace galrarix.XLAddin
                     // storage under a name first.
                     if (_QueryName == null || _QueryName.Equals(string.Empty))
                     {
-                        if (_formulaType == galrarix.Windows.UserControls.FormulaBuilder.FormulaType.mdSheet
-                            || _formulaType == galrarix.Windows.UserControls.FormulaBuilder.FormulaType.mdSheetDL)
+                        if (_formulaType == FormulaBuilder.FormulaType.mdSheet
+                            || _formulaType == FormulaBuilder.FormulaType.mdSheetDL)
                         {
                             TargetCell.Parent.SetCustomProperty("mdSheetQuery", _command.SerializeStringWrite());
                         }
@@ -441,16 +441,16 @@ namespace galrarix.XLAddin
                             // the replacement formula are rebuilt afterwards because the earlier
                             // versions were built without a name.
                             QueryName = storageName;
-                            if (_formulaType == galrarix.Windows.UserControls.FormulaBuilder.FormulaType.mdLocalDataset
-                                || _formulaType == galrarix.Windows.UserControls.FormulaBuilder.FormulaType.mdLocalDatasetDL)
+                            if (_formulaType == FormulaBuilder.FormulaType.mdLocalDataset
+                                || _formulaType == FormulaBuilder.FormulaType.mdLocalDatasetDL)
                             {
                                 if (_command.options == null) { _command.options = new Query.Command.Options(); }
                                 _command.options.hints = "<LqDsName:" + QueryName + "/>";
                             }
 
                             if (
-                                _formulaType == galrarix.Windows.UserControls.FormulaBuilder.FormulaType.mdTable 
-                                || _formulaType == galrarix.Windows.UserControls.FormulaBuilder.FormulaType.mdTableDL
+                                _formulaType == FormulaBuilder.FormulaType.mdTable 
+                                || _formulaType == FormulaBuilder.FormulaType.mdTableDL
                                 )
                             {
                                 replacementFormula = FormulaBuilder.buildTable(_formulaType, _QueryName, _NamedObject, _command.SerializeStringWrite(true, true), parameters, StaticCore.Excel.ActiveCell.Parent);
@@ -496,8 +496,8 @@ namespace galrarix.XLAddin
                     // An explicit recalculation is needed when Excel is on manual calculation, and
                     // always for the DL value and table types.
                     if (StaticCore.Excel.Calculation == ExcelWrapper.XLCalculation.xlCalculationManual
-                        || _formulaType == galrarix.Windows.UserControls.FormulaBuilder.FormulaType.mdValueDL
-                     || _formulaType == galrarix.Windows.UserControls.FormulaBuilder.FormulaType.mdTableDL
+                        || _formulaType == FormulaBuilder.FormulaType.mdValueDL
+                     || _formulaType == FormulaBuilder.FormulaType.mdTableDL
                         )
                     {
                         Menus._mdRecalcSelectionRange(targetCell);

@@ -718,7 +718,7 @@ namespace galrarix.XLAddin.Forms
 
                                     _queryTemp.filter.items[0].op = Query.Command.FilterOperator.Equal;
                                     _queryTemp.filter.items[0].items.Add(new Query.Command.FilterValue(""));
-                                    if (_lookupListView.Display(StaticCore.UserSessionID, _queryTemp,0,Generic.DisplayMode.Normal))
+                                    if (_lookupListView.Display(StaticCore.UserSessionID, _queryTemp,0,Generic.DisplayMode.Auto))
                                     {
                                         this._query.filter.items[0] = _queryTemp.filter.items[0].Clone(true);
                                         this._writeback.SuperFieldValue = _queryTemp.filter.items[0].items[0].value;
@@ -883,7 +883,7 @@ namespace galrarix.XLAddin.Forms
                     return;
                 }
 
-                if (_lookupListView.Display(StaticCore.UserSessionID, _querytemp, _filteridialog, Generic.DisplayMode.Writeback, false))
+                if (_lookupListView.Display(StaticCore.UserSessionID, _querytemp, _filteridialog, Generic.DisplayMode.Value, false))
                 {
                     string _uidialog, _groupidaialog, _valuedialog, _valuedisplaydialog;
                     galrarix.Query.Library.Filter.GetDisplayWindowValues(_querytemp.filter.items[_filteridialog], _querytemp.mode, out _uidialog, out _groupidaialog, out _valuedialog, out _valuedisplaydialog);
