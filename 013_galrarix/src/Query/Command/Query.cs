@@ -323,6 +323,7 @@ namespace galrarix.Query.Command {
 						if (!outputItem.attributes.Active()) outputItem.attributes = null;
 					}
 					var buffer = Serialize.XmlStringWrite(this);
+					buffer = System.Text.RegularExpressions.Regex.Replace(buffer, @"^<\?xml[^>]*\?>\r?\n", ""); // the header line ends in \n, not \r\n, under Mono
 					var bufferLen = buffer.Length;
 					int max = _compressTags.Length / 2;
 					for (int c = 0; c < max; c ++) buffer = buffer.Replace(_compressTags[c, 0], _compressTags[c, 1]);
