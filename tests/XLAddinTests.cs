@@ -101,7 +101,7 @@ namespace galrarix.Tests
         }
 
         [Fact]
-        public void ValueFormula_GivesTheQueryValue_AndOnAQueryNameTheWorkbookDoesNotHold_ValueError()
+        public void ValueFormula_ByNameOrInline_GivesTheQueryValue_AndOnAQueryNameTheWorkbookDoesNotHold_ValueError()
         {
             var app = Host();
             var sheet = app.ActiveWorkbook.Worksheets.Add();
@@ -112,6 +112,11 @@ namespace galrarix.Tests
             sheet.Activate();
             sheet.get_Range("A1").Formula = "=mdValue(\"RegionOfAmount\")";
             Assert.Equal("North", Convert.ToString(sheet.get_Range("A1").Value).Trim());
+
+            // The query builder's inline form: the compressed query itself, split into the formula's string arguments.
+            var build = typeof(galrarix.XLAddin.Functions).Assembly.GetType("galrarix.XLAddin.FormulaBuilder").GetMethods().Single(m => m.Name == "build" && m.GetParameters().Length == 5);
+            sheet.get_Range("A3").Formula = build.Invoke(null, new object[] { Enum.Parse(build.GetParameters()[0].ParameterType, "mdValue"), "", "", query.SerializeStringWrite(true, true), null }) as string;
+            Assert.Equal("North", Convert.ToString(sheet.get_Range("A3").Value).Trim());
 
             sheet.get_Range("A2").Formula = "=mdValue(\"NoSuchQuery\")";
             Assert.Equal(ExcelDna.Integration.ExcelErrorUtil.ToComError(ExcelDna.Integration.ExcelError.ExcelErrorValue), sheet.get_Range("A2").Value);

@@ -376,7 +376,8 @@ namespace galrarix.XLAddin
 			try
 			{
 				XMLBuffer = "";
-				// start marks the argument that opens the XML buffer (~W' or ~Q'), and end marks
+				// start marks the argument that opens the XML buffer (~W', ~Q', or the open tag when
+				// Qmode leads its attributes), and end marks
 				// the one closing it (~q). Arguments in between are concatenated into XMLBuffer.
 				int start = -1, end = args.Length;
 				string currentSheetID = null, currentWorkbookKey = null, currentRange = null;
@@ -427,7 +428,7 @@ namespace galrarix.XLAddin
 						{
 							start = i;
 						}
-						if (args[i].ToString().StartsWith("~Q'"))
+						if (args[i].ToString().StartsWith("~Q'") || args[i].ToString().StartsWith("<QueryCommandItem~M"))
 						{
 							start = i;
 						}
