@@ -89,8 +89,8 @@ namespace galrarix.Service.Contract
 
                     html = EncHtmlSub(html, "{_installClient}", urlRoot + "InstallClient/");
                     html = EncHtmlSub(html, "{_restHelp}", urlRoot + "Help");
-                    html = EncHtmlSub(html, "{_userLogon}", urlRoot + "UserLogon");
-                    html = EncHtmlSub(html, "{_userLogoff}", urlRoot + "UserLogoff");
+                    html = EncHtmlSub(html, "{_userLogon}", urlRoot + "UserLogon/");
+                    html = EncHtmlSub(html, "{_userLogoff}", urlRoot + "UserLogoff/");
 
                     string serviceStatus = "Connections were OK on startup";
                     string serviceStatusImg = "<img src='{_imageUrl}ConnEnabled' />";
@@ -647,7 +647,7 @@ namespace galrarix.Service.Contract
                 {
             #endif
                     // Prepare the report source Url
-                    string sourceUrl = Library.UrlParamValueGet("sourceUrl", "");
+                    string sourceUrl = System.Web.HttpUtility.ParseQueryString(WebOperationContext.Current.IncomingRequest.UriTemplateMatch.RequestUri.Query)["sourceUrl"] ?? "";   // the raw query: Mono gives an empty value when it holds an escaped "="
                     string profile = Library.UrlParamValueGet("options", "");
                     int timeout = galrarix.Library.Data.ValInt(Library.UrlParamValueGet("timeout", "-1"));
 
