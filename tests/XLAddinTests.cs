@@ -1,0 +1,125 @@
+using System;
+using System.Linq;
+using galrarix.Query;
+using galrarix.Query.Command;
+using galrarix.Schema.Field;
+using Xunit;
+
+namespace galrarix.Tests
+{
+    /// <summary>
+    /// The Excel add-in (005) in the stand-in host (stubs/ExcelDna): loaded with AutoOpen and its ribbon, a table formula over a
+    /// product on PostgreSQL entered in a cell and recalculated, AfterCalculate writing the table, and a menu macro run.
+    /// </summary>
+    public class XLAddinTests
+    {
+        static readonly object _lock = new object();
+        static Excel.Application _app;
+
+        static Excel.Application Host()
+        {
+            lock (_lock)
+            {
+                if (_app != null) return _app;
+                string metaData = EngineHost.Folders("xladdin");
+                EngineHost.CreateDatabase("jalranex_xl_sys");
+                EngineHost.ProductSave(metaData, "System", galrarix.Schema.Product.Item.LicenceTypeInternal.System);
+                EngineHost.ConnectionLocalSet("System", "jalranex_xl_sys");
+                EngineHost.CreateDatabase("jalranex_xl_sales",
+                    "CREATE TABLE sales (region varchar(20), amount numeric(12,2))",
+                    "INSERT INTO sales VALUES ('North', 120.50), ('South', 80.00), ('East', 42.25)");
+                var product = new galrarix.Schema.Product.Item("SALES", "SALES");
+                product.licenceType = galrarix.Schema.Product.Item.LicenceTypeInternal.Demo;
+                var table = product.table.Add("Sales", "Sales", galrarix.Schema.Table.Category.Table, product.table);
+                table.sql.name = "sales";
+                table.field.Add(new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field, "Region", "Region", "region", CalDataType.String, SqlDataType.Char));
+                table.field.Add(new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field, "Amount", "Amount", "amount", CalDataType.Decimal, SqlDataType.Decimal));
+                product.Save(metaData + "SALES.meta");
+                EngineHost.ConnectionLocalSet("SALES", "jalranex_xl_sales");
+
+                // The user the add-in signs in as (the server's start-up creates the System Database).
+                var core = new galrarix.Core();
+                galrarix.Core.environment.LoadSettings();
+                core.server.silentRunning = true;
+                EngineHost.AppDirectorySet();
+                Assert.True(core.server.Startup(out string err), err);
+                var user = new galrarix.Server.User.Item("ana", "Ana", true);
+                user.password = "s3cret-Pass";
+                Assert.True(core.server.user.Add(user));
+
+                // Excel with a new workbook loads the add-in; no one is at the screen, so the gateway runs silently.
+                var app = new Excel.Application { Interactive = false };
+                app.Workbooks.Add();
+                app.Loader.Load(typeof(galrarix.XLAddin.Functions).Assembly);
+                Assert.Equal(true, app.Run("mdSetLogonDetails", "ana", "s3cret-Pass"));
+                return _app = app;
+            }
+        }
+
+        // As the query builder leaves a named query: in the workbook's storage, for formulas that name it.
+        static void Store(Excel.Application app, string name, galrarix.Query.Command.Item query)
+        {
+            var book = (galrarix.XLAddin.Workbook)Activator.CreateInstance(typeof(galrarix.XLAddin.Workbook), System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance, null, new object[] { app.ActiveWorkbook }, null);
+            Assert.True(book.Storage.SetValue(name, query.SerializeStringWrite(), false, galrarix.XLAddin.StorageType.QueryCommand));
+        }
+
+        [Fact]
+        public void AutoOpen_PutsTheAddinMenuOnExcelsCellMenu()
+        {
+            Host();
+            var cell = ExcelDna.Integration.CustomUI.ExcelCommandBarUtil.GetCommandBars()["Cell"];
+            var popup = Enumerable.Range(1, cell.Controls.Count()).Select(i => cell.Controls[i]).OfType<ExcelDna.Integration.CustomUI.CommandBarPopup>().Single(p => p.Caption == "Jalranex");
+            Assert.Contains(Enumerable.Range(1, popup.Controls.Count()), i => popup.Controls[i].OnAction == "mdRecalcActiveWorksheet");
+        }
+
+        [Fact]
+        public void TableFormula_Recalculated_AfterCalculateWritesTheQueryRowsAsATable()
+        {
+            var app = Host();
+            var sheet = app.ActiveWorkbook.Worksheets.Add();
+            var query = new galrarix.Query.Command.Item(QueryMode.Detail, "", "SALES", "Sales");
+            query.output.Add(new OutputItem("/Region"));
+            query.output.Add(new OutputItem("/Amount"));
+            Store(app, "SalesQuery", query);
+            sheet.Activate();
+            sheet.get_Range("B2").Formula = "=mdTable(\"SalesQuery\",\"SalesTable\")";
+
+            var table = sheet.ListObjects.get_Item("SalesTable");
+            Assert.Equal("$B$3:$C$7", table.Range.Address);   // headers, three rows, totals
+            var rows = (object[,])table.DataBodyRange.Value;
+            var found = Enumerable.Range(1, 3).Select(r => Convert.ToString(rows[r, 1]).Trim() + "=" + Convert.ToDouble(rows[r, 2]).ToString(System.Globalization.CultureInfo.InvariantCulture)).OrderBy(s => s);
+            Assert.Equal(new[] { "East=42.25", "North=120.5", "South=80" }, found);
+
+            // A new row in the database reaches the sheet through the ribbon's Recalculate Worksheet.
+            using (var conn = new Npgsql.NpgsqlConnection(EngineHost.ConnectionString("jalranex_xl_sales")))
+            {
+                conn.Open();
+                new Npgsql.NpgsqlCommand("INSERT INTO sales VALUES ('West', 7.00)", conn).ExecuteNonQuery();
+            }
+            app.Loader.ClickRibbon("mdRecalcWorksheet");
+            Assert.Equal("$B$3:$C$8", sheet.ListObjects.get_Item("SalesTable").Range.Address);
+        }
+
+        [Fact]
+        public void ValueFormula_ByNameOrInline_GivesTheQueryValue_AndOnAQueryNameTheWorkbookDoesNotHold_ValueError()
+        {
+            var app = Host();
+            var sheet = app.ActiveWorkbook.Worksheets.Add();
+            var query = new galrarix.Query.Command.Item(QueryMode.Detail, "", "SALES", "Sales");
+            query.output.Add(new OutputItem("/Region"));
+            query.filter.Add(new FilterItem("/Amount", FilterOperator.Equal, "120.50"));
+            Store(app, "RegionOfAmount", query);
+            sheet.Activate();
+            sheet.get_Range("A1").Formula = "=mdValue(\"RegionOfAmount\")";
+            Assert.Equal("North", Convert.ToString(sheet.get_Range("A1").Value).Trim());
+
+            // The query builder's inline form: the compressed query itself, split into the formula's string arguments.
+            var build = typeof(galrarix.XLAddin.Functions).Assembly.GetType("galrarix.XLAddin.FormulaBuilder").GetMethods().Single(m => m.Name == "build" && m.GetParameters().Length == 5);
+            sheet.get_Range("A3").Formula = build.Invoke(null, new object[] { Enum.Parse(build.GetParameters()[0].ParameterType, "mdValue"), "", "", query.SerializeStringWrite(true, true), null }) as string;
+            Assert.Equal("North", Convert.ToString(sheet.get_Range("A3").Value).Trim());
+
+            sheet.get_Range("A2").Formula = "=mdValue(\"NoSuchQuery\")";
+            Assert.Equal(ExcelDna.Integration.ExcelErrorUtil.ToComError(ExcelDna.Integration.ExcelError.ExcelErrorValue), sheet.get_Range("A2").Value);
+        }
+    }
+}
