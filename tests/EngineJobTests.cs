@@ -50,6 +50,18 @@ namespace galrarix.Tests
             // The install layout the Npgsql lookup knows: <AppDirectory>\PostgreSQL\Npgsql.dll, AppDirectory under HKLM.
             Directory.CreateDirectory(root + "App/PostgreSQL");
             File.Copy(typeof(NpgsqlConnection).Assembly.Location, root + "App/PostgreSQL/Npgsql.dll");
+            // The settings files a first start falls back on when they are missing (each missing one is retried ~24 s).
+            string settings = root + "ClientSettings/";
+            new galrarix.Client.Settings.Metadata.ProductList().SerializeWrite(settings);
+            new galrarix.Schema.Property.List().SerializeWrite(settings, "_settingsProperties.xml");
+            var remote = new galrarix.Client.Settings.RemoteServers.List();
+            remote.CreateDefaults();
+            remote.SerializeWrite(settings);
+            var services = new galrarix.Client.Settings.Service.List();
+            services.CreateDefaults();
+            services.SerializeWrite(settings);
+            // An earlier test's WCF client can leave an ambient transaction on the runner's thread, which Npgsql would join.
+            System.Transactions.Transaction.Current = null;
             galrarix.Core.environment.LoadSettings();
             return galrarix.Core.environment.directory.metaData;
         }
