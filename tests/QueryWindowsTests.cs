@@ -132,5 +132,41 @@ namespace galrarix.Tests
             });
             Assert.True(listed);
         }
+
+        [Fact]
+        public void SystemProperties_SignInRefusesAWrongPasswordThenOpens()
+        {
+            // /systemproperties: the switch starts its own gateway and signs in through UserLogon; a wrong password
+            // leaves the window up with a message, the right one opens the system properties window.
+            Gateway();
+            galrarix.Debug.Log.mode = galrarix.Debug.Mode.Console;
+            string refused = null;
+            bool opened = false;
+            int ticks = 0;
+            var timer = new Timer { Interval = 500 };
+            timer.Tick += (sender, e) =>
+            {
+                var logon = Open<galrarix.Windows.UserLogon>();
+                if (Open<galrarix.Windows.Misc.GlobalProperties>() != null || ++ticks > 240)
+                {
+                    opened = ticks <= 240;
+                    timer.Stop();
+                    for (int i = Application.OpenForms.Count - 1; i >= 0; i--) Application.OpenForms[i].Close();
+                    return;
+                }
+                if (logon == null) return;
+                var boxes = new System.Collections.Generic.List<TextBox>();
+                foreach (Control c in logon.Controls) if (c is TextBox) boxes.Add((TextBox)c);
+                if (refused == null && logon.Controls[0].Text.Length > 0) refused = logon.Controls[0].Text;
+                boxes[0].Text = "eva";
+                boxes[1].Text = refused == null ? "wrong" : "s3cret-Pass";
+                logon.BeginInvoke((Action)((Button)logon.AcceptButton).PerformClick);
+            };
+            timer.Start();
+            Environment.ExitCode = 0;
+            new galrarix.Applications.Commands().Execute(new[] { "/systemproperties" });
+            Assert.Equal("Invalid user or password", refused);
+            Assert.True(opened);
+        }
     }
 }
