@@ -14,7 +14,7 @@ namespace galrarix.Tests
     /// </summary>
     public class ApplicationsTests
     {
-        static int Run(params string[] args)
+        internal static int Run(params string[] args)
         {
             galrarix.Debug.Log.mode = galrarix.Debug.Mode.Console;
             Environment.ExitCode = 0;
@@ -91,6 +91,26 @@ namespace galrarix.Tests
             EngineHost.AppDirectorySet();
             Assert.Equal(0, Run("/user", "mode:add", "user:jo", "password:Secret-1", "adminuser:admin", "adminpassword:"));
             Assert.Equal(-5, Run("/user", "mode:none", "user:jo", "adminuser:jo", "adminpassword:Secret-1"));   // signed in, then the mode is refused
+        }
+    }
+
+    /// <summary>/queryexecute from the program's start: a query saved as the query builder saves it, run on the SALES product's PostgreSQL table into a text file.</summary>
+    [Collection("SALES engine")]
+    public class ApplicationsQueryTests
+    {
+        [Fact]
+        public void QueryExecuteWritesTheRowsToTheOutputFile()
+        {
+            EngineQueryTests.Core();
+            string dir = galrarix.Core.environment.directory.metaData;
+            var query = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Detail, "", "SALES", "Sales");
+            foreach (string codePath in new[] { "/Region", "/Units" }) query.output.Add(new galrarix.Query.Command.OutputItem(codePath));
+            query.SerializeFileWrite(dir + "sales.qry");
+            EngineHost.AppDirectorySet();
+            Assert.Equal(0, ApplicationsTests.Run("/queryexecute", dir + "sales.qry", dir + "sales.txt", "user:ana", "password:s3cret-Pass"));
+            string text = File.ReadAllText(dir + "sales.txt");
+            Assert.Contains("North", text);
+            Assert.Contains("East", text);
         }
     }
 }
