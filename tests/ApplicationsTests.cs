@@ -105,7 +105,7 @@ namespace galrarix.Tests
             string dir = galrarix.Core.environment.directory.metaData;
             var query = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Detail, "", "SALES", "Sales");
             foreach (string codePath in new[] { "/Region", "/Units" }) query.output.Add(new galrarix.Query.Command.OutputItem(codePath));
-            query.SerializeFileWrite(dir + "sales.qry");
+            File.WriteAllText(dir + "sales.qry", query.SerializeStringWrite());   // the query builder's Save (QueryDefine QuerySaveFile)
             EngineHost.AppDirectorySet();
             Assert.Equal(0, ApplicationsTests.Run("/queryexecute", dir + "sales.qry", dir + "sales.txt", "user:ana", "password:s3cret-Pass"));
             string text = File.ReadAllText(dir + "sales.txt");
