@@ -112,5 +112,23 @@ namespace galrarix.Tests
             Assert.Contains("North", text);
             Assert.Contains("East", text);
         }
+
+        /// <summary>/import of a publisher list (.pbqlist, as Studio exports it): its report then runs by its code through /queryexecute publisher:group.code.</summary>
+        [Fact]
+        public void ImportedPublisherReportRunsByItsCode()
+        {
+            EngineQueryTests.Core();
+            string dir = galrarix.Core.environment.directory.metaData;
+            var report = new galrarix.Query.Publish.Item(galrarix.Query.Publish.Category.None, "Sales", "ByRegion", "By region", "");
+            report.queryItem = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Detail, "", "SALES", "Sales");
+            report.queryItem.output.Add(new galrarix.Query.Command.OutputItem("/Region"));
+            var list = new galrarix.Query.Publish.List();
+            list.items.Add(report);
+            list.SerializeFileWrite(dir + "sales.pbqlist");
+            EngineHost.AppDirectorySet();
+            Assert.Equal(0, ApplicationsTests.Run("/import", "file:" + dir + "sales.pbqlist", "user:ana", "password:s3cret-Pass"));
+            Assert.Equal(0, ApplicationsTests.Run("/queryexecute", "publisher:Sales.ByRegion", dir + "report.txt", "user:ana", "password:s3cret-Pass"));
+            Assert.Contains("South", File.ReadAllText(dir + "report.txt"));
+        }
     }
 }
