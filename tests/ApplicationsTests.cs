@@ -14,7 +14,7 @@ namespace galrarix.Tests
     /// </summary>
     public class ApplicationsTests
     {
-        static int Run(params string[] args)
+        internal static int Run(params string[] args)
         {
             galrarix.Debug.Log.mode = galrarix.Debug.Mode.Console;
             Environment.ExitCode = 0;
@@ -91,6 +91,44 @@ namespace galrarix.Tests
             EngineHost.AppDirectorySet();
             Assert.Equal(0, Run("/user", "mode:add", "user:jo", "password:Secret-1", "adminuser:admin", "adminpassword:"));
             Assert.Equal(-5, Run("/user", "mode:none", "user:jo", "adminuser:jo", "adminpassword:Secret-1"));   // signed in, then the mode is refused
+        }
+    }
+
+    /// <summary>/queryexecute from the program's start: a query saved as the query builder saves it, run on the SALES product's PostgreSQL table into a text file.</summary>
+    [Collection("SALES engine")]
+    public class ApplicationsQueryTests
+    {
+        [Fact]
+        public void QueryExecuteWritesTheRowsToTheOutputFile()
+        {
+            EngineQueryTests.Core();
+            string dir = galrarix.Core.environment.directory.metaData;
+            var query = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Detail, "", "SALES", "Sales");
+            foreach (string codePath in new[] { "/Region", "/Units" }) query.output.Add(new galrarix.Query.Command.OutputItem(codePath));
+            File.WriteAllText(dir + "sales.qry", query.SerializeStringWrite());   // the query builder's Save (QueryDefine QuerySaveFile)
+            EngineHost.AppDirectorySet();
+            Assert.Equal(0, ApplicationsTests.Run("/queryexecute", dir + "sales.qry", dir + "sales.txt", "user:ana", "password:s3cret-Pass"));
+            string text = File.ReadAllText(dir + "sales.txt");
+            Assert.Contains("North", text);
+            Assert.Contains("East", text);
+        }
+
+        /// <summary>/import of a publisher list (.pbqlist, as Studio exports it): its report then runs by its code through /queryexecute publisher:group.code.</summary>
+        [Fact]
+        public void ImportedPublisherReportRunsByItsCode()
+        {
+            EngineQueryTests.Core();
+            string dir = galrarix.Core.environment.directory.metaData;
+            var report = new galrarix.Query.Publish.Item(galrarix.Query.Publish.Category.None, "Sales", "ByRegion", "By region", "");
+            report.queryItem = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Detail, "", "SALES", "Sales");
+            report.queryItem.output.Add(new galrarix.Query.Command.OutputItem("/Region"));
+            var list = new galrarix.Query.Publish.List();
+            list.items.Add(report);
+            list.SerializeFileWrite(dir + "sales.pbqlist");
+            EngineHost.AppDirectorySet();
+            Assert.Equal(0, ApplicationsTests.Run("/import", "file:" + dir + "sales.pbqlist", "user:ana", "password:s3cret-Pass"));
+            Assert.Equal(0, ApplicationsTests.Run("/queryexecute", "publisher:Sales.ByRegion", dir + "report.txt", "user:ana", "password:s3cret-Pass"));
+            Assert.Contains("South", File.ReadAllText(dir + "report.txt"));
         }
     }
 }
