@@ -9,7 +9,8 @@ namespace galrarix.Tests
 {
     /// <summary>
     /// The Excel add-in (005) in the stand-in host (stubs/ExcelDna): loaded with AutoOpen and its ribbon, a table formula over a
-    /// product on PostgreSQL entered in a cell and recalculated, AfterCalculate writing the table, and a menu macro run.
+    /// product on PostgreSQL entered in a cell and recalculated, AfterCalculate writing the table, a menu macro run,
+    /// and a named writeback saving a sheet's rows.
     /// </summary>
     public class XLAddinTests
     {
@@ -27,13 +28,23 @@ namespace galrarix.Tests
                 EngineHost.ConnectionLocalSet("System", "jalranex_xl_sys");
                 EngineHost.CreateDatabase("jalranex_xl_sales",
                     "CREATE TABLE sales (region varchar(20), amount numeric(12,2))",
-                    "INSERT INTO sales VALUES ('North', 120.50), ('South', 80.00), ('East', 42.25)");
+                    "INSERT INTO sales VALUES ('North', 120.50), ('South', 80.00), ('East', 42.25)",
+                    "CREATE TABLE targets (region varchar(20) PRIMARY KEY, target integer)");
                 var product = new galrarix.Schema.Product.Item("SALES", "SALES");
                 product.licenceType = galrarix.Schema.Product.Item.LicenceTypeInternal.Demo;
                 var table = product.table.Add("Sales", "Sales", galrarix.Schema.Table.Category.Table, product.table);
                 table.sql.name = "sales";
                 table.field.Add(new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field, "Region", "Region", "region", CalDataType.String, SqlDataType.Char));
                 table.field.Add(new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field, "Amount", "Amount", "amount", CalDataType.Decimal, SqlDataType.Decimal));
+                // A writeback table, as in EngineQueryTests: its key field is unique.
+                var targets = product.table.Add("Targets", "Targets", galrarix.Schema.Table.Category.Table, product.table);
+                targets.sql.name = "targets";
+                foreach (var f in new[] { new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field, "Region", "Region", "region", CalDataType.String, SqlDataType.Char) { isUnique = true },
+                    new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field, "Target", "Target", "target", CalDataType.Integer, SqlDataType.Integer) })
+                {
+                    targets.field.Add(f);
+                    targets.field.hierarchy.Add(f, targets);
+                }
                 product.Save(metaData + "SALES.meta");
                 EngineHost.ConnectionLocalSet("SALES", "jalranex_xl_sales");
 
@@ -59,8 +70,35 @@ namespace galrarix.Tests
         // As the query builder leaves a named query: in the workbook's storage, for formulas that name it.
         static void Store(Excel.Application app, string name, galrarix.Query.Command.Item query)
         {
-            var book = (galrarix.XLAddin.Workbook)Activator.CreateInstance(typeof(galrarix.XLAddin.Workbook), System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance, null, new object[] { app.ActiveWorkbook }, null);
-            Assert.True(book.Storage.SetValue(name, query.SerializeStringWrite(), false, galrarix.XLAddin.StorageType.QueryCommand));
+            Assert.True(Book(app).Storage.SetValue(name, query.SerializeStringWrite(), false, galrarix.XLAddin.StorageType.QueryCommand));
+        }
+
+        static galrarix.XLAddin.Workbook Book(Excel.Application app)
+        {
+            return (galrarix.XLAddin.Workbook)Activator.CreateInstance(typeof(galrarix.XLAddin.Workbook), System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance, null, new object[] { app.ActiveWorkbook }, null);
+        }
+
+        [Fact]
+        public void WriteBackNamed_SavesTheSheetsRowsToTheProductTable()
+        {
+            var app = Host();
+            var sheet = app.ActiveWorkbook.Worksheets.Add();
+            sheet.Activate();
+            sheet.get_Range("A1").Value = "North"; sheet.get_Range("B1").Value = 150;
+            sheet.get_Range("A2").Value = "West"; sheet.get_Range("B2").Value = 75;
+            // As the writeback form saves it: the product table and each field bound to a column of the sheet.
+            var wb = new galrarix.XLAddin.Types.Writeback { ProductCode = "SALES", Table = "Targets" };
+            wb.ColumnBindings.Add(new galrarix.XLAddin.Types.WriteBackColumnBinding { fieldCode = "/Region", bindingReference = new galrarix.XLAddin.Types.Reference("=$A$1:$A$2", true) });
+            wb.ColumnBindings.Add(new galrarix.XLAddin.Types.WriteBackColumnBinding { fieldCode = "/Target", bindingReference = new galrarix.XLAddin.Types.Reference("=$B$1:$B$2") });
+            typeof(galrarix.XLAddin.Functions).Assembly.GetType("galrarix.XLAddin.WritebackHelper").GetMethod("Serialise").Invoke(null, new object[] { Book(app).Storage, "Targets", wb });
+
+            // The named writeback run as a macro: "" when the rows are saved, else the status list.
+            Assert.Equal("", app.Run("mdWriteBackNamedWithStatus", "Targets", ""));
+            using (var conn = new Npgsql.NpgsqlConnection(EngineHost.ConnectionString("jalranex_xl_sales")))
+            {
+                conn.Open();
+                Assert.Equal("North=150,West=75", new Npgsql.NpgsqlCommand("SELECT string_agg(region || '=' || target, ',' ORDER BY region) FROM targets", conn).ExecuteScalar());
+            }
         }
 
         [Fact]

@@ -111,6 +111,7 @@ Namespace Excel
             c.Formula = Nothing
             c.ArrayArea = Nothing
             If TypeOf v Is String AndAlso CStr(v) = "" Then v = Nothing
+            If TypeOf v Is String AndAlso CStr(v).StartsWith("'") Then v = CStr(v).Substring(1)   ' Excel's text prefix: not part of the value
             c.Value = FromUdf(v)
         End Sub
 
