@@ -15,7 +15,7 @@ namespace galrarix.Eval {
 			}
 			Assembly projectAssembly = null;
 			// Engine locations are tried in order 4.6.1, then 4.0, then 3.5; the 3.5 path is
-			// loaded without an existence check, so a missing file throws here.
+			// loaded without an existence check, so a missing file throws here on Windows.
 			String engineLocation = "C:\\Program Files (x86)\\Reference Assemblies\\Microsoft\\Framework\\.NETFramework\\v4.6.1\\Microsoft.Build.Engine.dll";
 			if (System.IO.File.Exists(engineLocation)) {
 				projectAssembly = Assembly.LoadFrom(engineLocation);
@@ -25,16 +25,21 @@ namespace galrarix.Eval {
 					projectAssembly = Assembly.LoadFrom(engineLocation);
 				} else {
 					engineLocation = "C:\\Program Files (x86)\\Reference Assemblies\\Microsoft\\Framework\\v3.5\\Microsoft.Build.Engine.dll";
-					projectAssembly = Assembly.LoadFrom(engineLocation);
+					if (Environment.OSVersion.Platform == PlatformID.Unix && !System.IO.File.Exists(engineLocation)) {
+						// Off Windows the engine is the runtime's own (Mono's xbuild), in its GAC.
+						projectAssembly = Assembly.Load("Microsoft.Build.Engine, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a");
+					} else {
+						projectAssembly = Assembly.LoadFrom(engineLocation);
+					}
 				}
 			}
 			Object engineObject = projectAssembly.CreateInstance("Microsoft.Build.BuildEngine.Engine");
 			Object fileLogger = projectAssembly.CreateInstance("Microsoft.Build.BuildEngine.FileLogger");
 			// A null or blank logFile leaves the logger parameters unset, but the logger is still
-			// registered.
+			// registered. Mono's logger reads the name "LogFile" case-sensitively.
 			if (logFile != null && logFile.Trim().Length > 0) {
 				NewLateBinding.LateSet(fileLogger, null, "Parameters", new Object[] {
-					"logfile=" + logFile
+					"LogFile=" + logFile
 				}, null, null);
 			}
 			// Late-bound calls copy each argument back through args when its callBypass slot stays
