@@ -40,5 +40,48 @@ namespace galrarix.Tests
             Assert.Equal(-7, ApplicationsTests.Run("/compile", folder + "Sales.csproj", folder + "compile.log"));
             Assert.Contains("CS0029", File.ReadAllText(folder + "compile.log"));
         }
+
+        /// <summary>
+        /// /compilecheck (as the service starts it): the server's start in compile-check mode builds a data model's Visual
+        /// Studio project through a /compile child process into the image folder; /compileall then clears that folder and
+        /// parses the data models again.
+        /// </summary>
+        [Fact]
+        public void CompileCheckBuildsTheDataModelProject_CompileAllClearsIt()
+        {
+            string metaData = EngineHost.Folders("vs");
+            new galrarix.Client.Settings.App.Branding().SerializeWrite();   // else a first start waits ~24 s for each
+            new galrarix.Client.Settings.App.General().SerializeWrite();
+            string folder = Project("namespace Sales { public class Script { } }");
+            // As Studio's "Add Visual Studio project" adds it to the data model's Visual Studio folder.
+            var product = new galrarix.Schema.Product.Item("VSP", "VSP");
+            var include = new galrarix.Schema.IncludeFile.Item(product, "Sales.csproj", "Sales.csproj") { category = galrarix.Schema.IncludeFile.Category.CSharpProject, fileName = "Sales.csproj" };
+            include.DirectorySet(folder);
+            include.lastModified = File.GetLastWriteTime(folder + "Sales.csproj");
+            Assert.True(product.includeFiles.hierarchy.FindCode(galrarix.Schema.IncludeFile.FolderCategory.System_VisualStudio.ToString(), out var vs, out _));
+            vs.nodes.Add(new galrarix.Schema.Hierarchy.Node(include));
+            product.Save(metaData + "VSP.meta");
+            EngineHost.ConnectionLocalSet("VSP", "jalranex_vs");   // enabled; the check stops before any database access
+            string image = galrarix.Core.environment.directory.metaDataBinaryImage;
+            Assert.Equal(0, ApplicationsTests.Run("/compilecheck"));
+            Assert.True(File.Exists(image + "VSP_Sales.dll"));
+            Assert.Equal(0, ApplicationsTests.Run("/compileall"));
+            Assert.False(File.Exists(image + "VSP_Sales.dll"));
+            Assert.True(File.Exists(image + "VSP_Image.bin"));
+        }
+    }
+
+    /// <summary>/task from the program's start on the SALES data model's deployed task: sign-in, TaskFind, the double-run guard, the run.</summary>
+    public partial class SchedulerTaskTests
+    {
+        [Fact]
+        public void TaskSwitch_RunsTheDeployedTask()
+        {
+            Gateway();
+            File.Delete(Path.Combine(_folder, "Deployed.txt"));
+            EngineHost.AppDirectorySet();
+            Assert.Equal(0, ApplicationsTests.Run("/task", "Tests.Deployed", "user:ana", "password:s3cret-Pass"));
+            Assert.StartsWith("3:", File.ReadAllText(Path.Combine(_folder, "Deployed.txt")));
+        }
     }
 }

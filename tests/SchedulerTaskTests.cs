@@ -11,7 +11,7 @@ namespace galrarix.Tests
     /// Scheduler tasks run as `galrarix.Applications /task` runs them (009 MainWindows.SchedulerTask): a started gateway,
     /// a signed-in user, the task found by its unique code, then galrarix.Scheduler.TaskExecute.Execute (002).
     /// </summary>
-    public class SchedulerTaskTests
+    public partial class SchedulerTaskTests
     {
         static readonly object _lock = new object();
         static galrarix.Gateway.Main _gateway;

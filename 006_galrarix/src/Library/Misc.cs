@@ -1012,6 +1012,13 @@ namespace galrarix.Library
 			Process process = new Process();
 			if (apps.Length == 0 && appsDir.Length == 0)
 				ApplicationsGetLocation(out apps, out appsDir);
+			// Mono starts the program natively: the folder needs its Unix form (no backslashes), and a bare program
+			// name is looked for in the PATH only, not in the working directory as on Windows.
+			if (Environment.OSVersion.Platform == PlatformID.Unix)
+			{
+				appsDir = appsDir.Replace('\\', '/');
+				if (!Path.IsPathRooted(apps)) apps = Path.Combine(appsDir, apps);
+			}
 			process.StartInfo.FileName = apps;
 			process.StartInfo.WorkingDirectory = appsDir;
 			if (apps.Contains("galrarix.Applications") || apps.Contains("galrarix.Service") || apps.Contains("galrarix.WS.Service") || apps.Contains("galrarix.Wpf.Applications"))
