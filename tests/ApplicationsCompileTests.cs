@@ -71,7 +71,7 @@ namespace galrarix.Tests
         }
     }
 
-    /// <summary>/task from the program's start on the SALES data model's deployed task: sign-in, TaskFind, the double-run guard, the run.</summary>
+    /// <summary>/task from the program's start on the SALES data model's deployed task: the switch's sign-in, TaskFind, the run and its exit code.</summary>
     public partial class SchedulerTaskTests
     {
         [Fact]
