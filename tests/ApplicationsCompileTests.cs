@@ -42,12 +42,12 @@ namespace galrarix.Tests
         }
 
         /// <summary>
-        /// /compilecheck (as the service starts it): the server's start in compile-check mode builds a data model's Visual
-        /// Studio project through a /compile child process into the image folder; /compileall then clears that folder and
-        /// parses the data models again.
+        /// /compileall clears the image folder of an earlier build and parses the data models again; /compilecheck (as the
+        /// service starts it) then builds the data model's Visual Studio project there, its server start in compile-check
+        /// mode running /compile as a child process.
         /// </summary>
         [Fact]
-        public void CompileCheckBuildsTheDataModelProject_CompileAllClearsIt()
+        public void CompileAllClearsTheImageFolder_CompileCheckBuildsTheDataModelProject()
         {
             string metaData = EngineHost.Folders("vs");
             new galrarix.Client.Settings.App.Branding().SerializeWrite();   // else a first start waits ~24 s for each
@@ -63,11 +63,13 @@ namespace galrarix.Tests
             product.Save(metaData + "VSP.meta");
             EngineHost.ConnectionLocalSet("VSP", "jalranex_vs");   // enabled; the check stops before any database access
             string image = galrarix.Core.environment.directory.metaDataBinaryImage;
-            Assert.Equal(0, ApplicationsTests.Run("/compilecheck"));
-            Assert.True(File.Exists(image + "VSP_Sales.dll"));
+            Directory.CreateDirectory(image);
+            File.WriteAllText(image + "VSP_Sales.dll", "");   // a build left by an earlier version
             Assert.Equal(0, ApplicationsTests.Run("/compileall"));
             Assert.False(File.Exists(image + "VSP_Sales.dll"));
             Assert.True(File.Exists(image + "VSP_Image.bin"));
+            Assert.Equal(0, ApplicationsTests.Run("/compilecheck"));
+            Assert.Equal("Sales", System.Reflection.AssemblyName.GetAssemblyName(image + "VSP_Sales.dll").Name);
         }
     }
 
