@@ -18,7 +18,9 @@ namespace galrarix.Tests
         {
             galrarix.Debug.Log.mode = galrarix.Debug.Mode.Console;
             Environment.ExitCode = 0;
+            var appId = galrarix.App.ID;   // a switch sets the program's kind for its own run only (e.g. /import: Site Setup)
             new Commands().Execute(args);
+            galrarix.App.ID = appId;
             int rc = Environment.ExitCode;
             Environment.ExitCode = 0;
             return rc;
