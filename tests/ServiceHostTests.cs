@@ -192,7 +192,7 @@ namespace galrarix.Tests
     }
 
     /// <summary>The Gateway in remote mode and the REST pages, against galrarix.Service.exe on this machine.</summary>
-    public class RemoteServiceTests : IClassFixture<RemoteService>
+    public partial class RemoteServiceTests : IClassFixture<RemoteService>
     {
         readonly RemoteService _remote;
 

@@ -428,7 +428,8 @@ namespace galrarix.Service.Contract
                     else
                     {
                         //http://localhost:5222/rest/report/?query=02.001&time1=10%2F28%2F2010
-                        qdt.postBuffer = WebOperationContext.Current.IncomingRequest.UriTemplateMatch.QueryParameters.ToString();
+                        // The request's own query: under Mono QueryParameters.ToString() gives the type name.
+                        qdt.postBuffer = WebOperationContext.Current.IncomingRequest.UriTemplateMatch.RequestUri.Query.TrimStart('?');
                         qdt.postCollection = System.Web.HttpUtility.ParseQueryString(qdt.postBuffer);
                     }
                 }

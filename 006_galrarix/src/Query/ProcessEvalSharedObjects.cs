@@ -249,10 +249,18 @@ namespace galrarix.Query
             }
         }
 
-        /// <summary>Fetches url signed in as the holder of userToken (the product's userToken= parameter).</summary>
+        /// <summary>
+        /// Fetches url signed in as the holder of userToken, sent in the Authorization header as the REST service reads
+        /// it: a feed key (SLCS_) as it is, a user token after "JalraNex:".
+        /// </summary>
         public string UrlContentGet(string url, string userToken)
         {
-            return UrlContentGet(url + (url.Contains("?") ? "&" : "?") + "userToken=" + Uri.EscapeDataString(userToken));
+            using (WebClient client = new WebClient())
+            {
+                client.Encoding = System.Text.Encoding.UTF8;
+                client.Headers[HttpRequestHeader.Authorization] = userToken.StartsWith("SLCS_") ? userToken : "JalraNex:" + userToken;
+                return client.DownloadString(url);
+            }
         }
 
         /// <summary>

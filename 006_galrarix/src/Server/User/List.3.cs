@@ -506,6 +506,12 @@ namespace galrarix.Server.User
             xitem = null;
             try
             {
+                /* A user token that has not expired (the web cookie login above) signs in as the user it names */
+                string tokenUser = "";
+                bool userToken = UserTokenCheck(code) && UserTokenDeparse(code, out tokenUser, out _, out _, out _);
+                if (userToken)
+                    code = tokenUser;
+
                 bool found;
                 if (userCachedList)
                     found = (code.Length == 0) ? FindID(userID, out xitem) : FindCode(code, out xitem);
@@ -526,6 +532,8 @@ namespace galrarix.Server.User
                 }
                 if (xitem.disabled)
                     return false;
+                if (userToken)
+                    return true;
 
                 /* Windows integrated sign-in: the host has already authenticated the Windows account */
                 if (password == null)
