@@ -23,7 +23,7 @@ namespace galrarix.Tests
 
             Assert.Equal(0, ApplicationsTests.Run("/getwebpage", url, file, token));
             string xml = File.ReadAllText(file);
-            Assert.True(xml.Contains("North") && xml.Contains("South"), xml);
+            Assert.True(xml.StartsWith("<?xml") && xml.Contains("North") && xml.Contains("South"), xml);
 
             // The fetch stored the report's cache; /publishercache (dfmt=cache) runs the query again and rewrites it.
             string cache = galrarix.Query.Library.Publish.CacheFileNameBase("Sales", "Web");

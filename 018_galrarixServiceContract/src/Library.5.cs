@@ -428,8 +428,7 @@ namespace galrarix.Service.Contract
                     else
                     {
                         //http://localhost:5222/rest/report/?query=02.001&time1=10%2F28%2F2010
-                        // The request's own query: under Mono QueryParameters.ToString() gives the type name.
-                        qdt.postBuffer = WebOperationContext.Current.IncomingRequest.UriTemplateMatch.RequestUri.Query.TrimStart('?');
+                        qdt.postBuffer = WebOperationContext.Current.IncomingRequest.UriTemplateMatch.QueryParameters.ToString();
                         qdt.postCollection = System.Web.HttpUtility.ParseQueryString(qdt.postBuffer);
                     }
                 }
