@@ -9,7 +9,7 @@ namespace galrarix.Tests
     public class ApplicationsWritebackTests
     {
         [Fact]
-        public void WritebackLoadsTheCsvRowsIntoTheTable()
+        public void WritebackLoadsTheCsvRowsIntoTheTable_AndListsARejectedRowInTheStatusFile()
         {
             EngineQueryTests.Core();
             string dir = galrarix.Core.environment.directory.metaData;
@@ -17,6 +17,10 @@ namespace galrarix.Tests
             EngineHost.AppDirectorySet();
             Assert.Equal(0, ApplicationsTests.Run("/writeback", "inputfile:" + dir + "targets.csv", "outputfile:" + dir + "targets.txt", "product:SALES", "table:Targets", "user:ana", "password:s3cret-Pass"));
             Assert.Equal("OK", File.ReadAllText(dir + "targets.txt"));
+            // A value the column cannot take: nothing is written, the status file names its row and column.
+            File.WriteAllText(dir + "targets.csv", "Region,Target\r\nEast,lots\r\n");
+            Assert.Equal(-5, ApplicationsTests.Run("/writeback", "inputfile:" + dir + "targets.csv", "outputfile:" + dir + "targets.txt", "product:SALES", "table:Targets", "user:ana", "password:s3cret-Pass"));
+            Assert.StartsWith("Row: 0 Col: 1 Error: ", File.ReadAllText(dir + "targets.txt"));
             using (var conn = new NpgsqlConnection(EngineHost.ConnectionString("jalranex_engine_query")))
             {
                 conn.Open();
