@@ -52,7 +52,7 @@ namespace galrarix.Windows.Misc
             this.btClose.Location = new Point(433, 8);
             this.btClose.DialogResult = DialogResult.Cancel;
             this.pnBottom.Dock = DockStyle.Bottom;
-            this.pnBottom.Height = 40;
+            this.pnBottom.Size = new Size(520, 40);
             this.pnBottom.Controls.Add(this.btCheck);
             this.pnBottom.Controls.Add(this.btClose);
 
@@ -75,7 +75,7 @@ namespace galrarix.Windows.Misc
                 this.Cursor = Cursors.WaitCursor;
                 txResult.Text = "Checking...";
                 Application.DoEvents();
-                server = new galrarix.Server.Item(new galrarix.Core());
+                server = new galrarix.Core().server;
                 string result = server.ServiceHealthCheck();
                 txResult.Text = result.Length == 0 ? "OK" : result;
             }
