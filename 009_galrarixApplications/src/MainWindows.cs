@@ -13,8 +13,8 @@ namespace galrarix.Applications
 
             try
             {
-                //Get a list of services
-                ServiceController[] serviceList = ServiceController.GetServices(System.Environment.MachineName);
+                //Get a list of services (Mono on Linux has no service control manager, so none is registered there)
+                ServiceController[] serviceList = System.Environment.OSVersion.Platform == PlatformID.Unix ? new ServiceController[0] : ServiceController.GetServices(System.Environment.MachineName);
 
                 foreach (ServiceController sc in serviceList)
                 {

@@ -184,7 +184,7 @@ namespace galrarix.Library
         public static string JalranexServicePath()
         {
             // The service executable is expected next to the running application.
-            return System.IO.Path.GetDirectoryName(Misc.ApplicationsGetLocation()) + "\\md.WS.Service.exe";
+            return System.IO.Path.GetDirectoryName(Misc.ApplicationsGetLocation()) + "\\galrarix.WS.Service.exe";
         }
         /// <summary>
         /// Runs the repair pass once per machine: the flag is written to HKEY_LOCAL_MACHINE before
