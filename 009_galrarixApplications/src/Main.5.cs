@@ -220,7 +220,10 @@ namespace galrarix.Applications
                 if (serviceFileFolder.Length > 0)
                 {
                     if (files.FolderExists(serviceFileFolder))
-                        newInstItem.metaDataDirectory = serviceFileFolder;
+                    {
+                        newInstItem.clientSettingsDirectoryOverride = true;
+                        newInstItem.clientSettingsDirectory = serviceFileFolder;
+                    }
                     else
                         return InstanceNewError(instanceID, -912, i3 + "Instance.Client.Settings.Folder.Override= folder does not exit " + serviceFileFolder);
                 }
