@@ -50,8 +50,6 @@ namespace galrarix.Tests
         public void CompileAllClearsTheImageFolder_CompileCheckBuildsTheDataModelProject()
         {
             string metaData = EngineHost.Folders("vs");
-            new galrarix.Client.Settings.App.Branding().SerializeWrite();   // else a first start waits ~24 s for each
-            new galrarix.Client.Settings.App.General().SerializeWrite();
             string folder = Project("namespace Sales { public class Script { } }");
             // As Studio's "Add Visual Studio project" adds it to the data model's Visual Studio folder.
             var product = new galrarix.Schema.Product.Item("VSP", "VSP");

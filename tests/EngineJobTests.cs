@@ -63,6 +63,8 @@ namespace galrarix.Tests
             // An earlier test's WCF client can leave an ambient transaction on the runner's thread, which Npgsql would join.
             System.Transactions.Transaction.Current = null;
             galrarix.Core.environment.LoadSettings();
+            new galrarix.Client.Settings.App.Branding().SerializeWrite();
+            new galrarix.Client.Settings.App.General().SerializeWrite();
             return galrarix.Core.environment.directory.metaData;
         }
 
