@@ -74,7 +74,7 @@ namespace galrarix.Windows.Misc
             this.btCancel.Location = new Point(433, 8);
             this.btCancel.DialogResult = DialogResult.Cancel;
             this.pnBottom.Dock = DockStyle.Bottom;
-            this.pnBottom.Height = 40;
+            this.pnBottom.Size = new Size(520, 40);
             this.pnBottom.Controls.Add(this.btNew);
             this.pnBottom.Controls.Add(this.btDelete);
             this.pnBottom.Controls.Add(this.btOK);

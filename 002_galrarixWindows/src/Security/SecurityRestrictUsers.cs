@@ -70,7 +70,7 @@ namespace galrarix.Windows.Security
             this.btCancel.Location = new Point(356, 8);
             this.btCancel.DialogResult = DialogResult.Cancel;
             this.pnBottom.Dock = DockStyle.Bottom;
-            this.pnBottom.Height = 40;
+            this.pnBottom.Size = new Size(440, 40);
             this.pnBottom.Controls.Add(this.btOK);
             this.pnBottom.Controls.Add(this.btCancel);
 
