@@ -35,6 +35,10 @@ namespace galrarix.Tests
                 Assert.Same(audit, table.writeback.onPreProcess.module);
                 Assert.Contains("Customer_Audit", foundry._foundryItem.customGeneratedSQL);
                 Assert.True(System.IO.File.Exists(System.IO.Path.Combine(metaData, "SHOP.meta")));
+
+                // Execute's next step: the report pack, its web title from the library's header template.
+                Assert.True(galrarix.Library.Publisher.ProductCreateReportPack(pi, item.version, pi.code, "Shop", "", "", "", "", null, false, true, item.resources, out galrarix.Query.Publish.List pubList));
+                Assert.NotEmpty(pubList.items);
             }
             // The permission tables are the build's own: the Foundry definition is left as it was.
             Assert.Single(item.tables);

@@ -67,6 +67,15 @@ namespace galrarix.Tests
                 include.DirectorySet(_folder);
                 Assert.True(product.includeFiles.hierarchy.FindCode(galrarix.Schema.IncludeFile.FolderCategory.System_BrowserContent.ToString(), out var content, out _));
                 content.nodes.Add(new galrarix.Schema.Hierarchy.Node(include));
+                // A second deployed task saves the published report Sales.Regions as its HTML page.
+                var report = new TaskItem("Tests", "Report", "Sales report page") { folderDefault = _folder.Replace('/', '\\') };
+                var saveAs = new TaskActionItem("P1", "Regions page") { type = TaskActionItem.Type.PublisherSaveAs.ToString(), media = "[HTML]", targetCode = "Sales.Regions" };
+                saveAs.parameters.ValueSet("_PublisherSaveAsHTML", "Regions.html");
+                report.actions.items.Add(saveAs);
+                report.SerializeFileWrite(Path.Combine(_folder, "Report.task"));
+                var reportInclude = new galrarix.Schema.IncludeFile.Item(product, "Report", "Report task") { category = galrarix.Schema.IncludeFile.Category.File, fileName = "Report.task" };
+                reportInclude.DirectorySet(_folder);
+                content.nodes.Add(new galrarix.Schema.Hierarchy.Node(reportInclude));
                 product.Save(metaData + "SALES.meta");
                 EngineHost.ConnectionLocalSet("SALES", "jalranex_task_data");
 
@@ -100,6 +109,23 @@ namespace galrarix.Tests
             Assert.Contains("North", csv);
             Assert.Contains("80", csv);
             Assert.StartsWith("3:", File.ReadAllText(Path.Combine(_folder, "Deployed.txt")));
+        }
+
+        [Fact]
+        public void DeployedTask_SavesAPublishedReportAsItsHtmlTablePage()
+        {
+            var gateway = Gateway();
+            var published = new galrarix.Query.Publish.Item(galrarix.Query.Publish.Category.None, "Sales", "Regions", "Sales by region", "");
+            published.queryItem = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Detail, "", "SALES", "Sales");
+            published.queryItem.output.Add(new OutputItem("/Region"));
+            published.queryItem.output.Add(new OutputItem("/Amount"));
+            Assert.True(gateway.query.PublishCommit(_session, "", published, out string error), error);
+            Assert.True(Run("Tests.Report", out error), error);
+            string html = File.ReadAllText(Path.Combine(_folder, "Regions.html"));
+            Assert.Contains("Sales by region", html);
+            Assert.Contains("North", html);
+            Assert.Contains("South", html);
+            Assert.DoesNotContain("{_tableContent}", html);
         }
 
         [Fact]

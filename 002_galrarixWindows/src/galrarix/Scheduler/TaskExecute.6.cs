@@ -482,7 +482,8 @@ namespace galrarix.Scheduler
                         if (!media.Contains(outputs[i, 0])) continue;
                         string file = state.actionItem.parameters.FindValue(outputs[i, 1], "");
                         if (!ResolveFilePath(state, outputs[i, 2], ref file, out errorMessage)) return false;
-                        File.WriteAllText(file, client.DownloadString(url + outputs[i, 3]), Encoding.UTF8);
+                        // HTML is the basic table page of the published query's rows (ExecutePublisherTableBasic).
+                        File.WriteAllText(file, i == 0 ? _ExecutePublisherHtml(state, reportCode, args) : client.DownloadString(url + outputs[i, 3]), Encoding.UTF8);
                     }
                 }
             }
@@ -497,6 +498,22 @@ namespace galrarix.Scheduler
                 return false;
             }
             return true;
+        }
+
+        /// The published report's query, run with the action's filter arguments, as a basic HTML table page.
+        string _ExecutePublisherHtml(TaskExecuteState state, string reportCode, string args)
+        {
+            galrarix.Query.Publish.Item publishItem;
+            if (!_gateway.query.PublishFind(state.userSessionID, _serviceCode, galrarix.Query.Library.Publish.GetGroup(reportCode), galrarix.Query.Library.Publish.GetCode(reportCode), out publishItem) || publishItem.queryItem == null)
+                throw new Exception("report not found");
+            galrarix.Query.Command.Item queryItem = publishItem.queryItem;
+            string errorMessage;
+            if (!ResolveQueryFilters(state, args, queryItem, out _, out errorMessage)) throw new Exception(errorMessage);
+            galrarix.Query.Data.Results results;
+            if (!_gateway.query.Validate(state.userSessionID, ref queryItem) || !_gateway.query.Execute(state.userSessionID, queryItem, true, out results))
+                throw new Exception("Query error " + (queryItem.status != null ? queryItem.status.message : ""));
+            publishItem.queryItem = queryItem;
+            return ExecutePublisherTableBasic(state, publishItem, results);
         }
         #endregion
 
