@@ -38,6 +38,12 @@ namespace galrarix.Tests
         {
             string exe = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(typeof(ServiceHostTests).Assembly.Location), "../../../bin/Release/galrarix.Service.exe"));
             var start = new ProcessStartInfo("mono", "\"" + exe + "\" /code=" + item.code) { UseShellExecute = false, WorkingDirectory = Path.GetDirectoryName(exe) };
+            return Start(start, item, token, out page);
+        }
+
+        /// <summary>Starts the service program and waits until its REST Ping answers (the page, null if never).</summary>
+        internal static Process Start(ProcessStartInfo start, galrarix.Client.Settings.Service.Item item, string token, out string page)
+        {
             start.EnvironmentVariables["MONO_IOMAP"] = "all";
             Process service = Process.Start(start);
             page = null;
@@ -112,13 +118,18 @@ namespace galrarix.Tests
         public readonly Guid SiteSession;
         readonly Process _service;
 
-        public RemoteService()
+        public RemoteService() : this("remote", item => ServiceHostTests.Start(item, "up", out _))
         {
-            string metaData = EngineHost.Folders("remote");
-            EngineHost.CreateDatabase("jalranex_remote_sys");
+        }
+
+        /// <summary>The same setup on databases named after <paramref name="name"/>, with the service started by <paramref name="start"/>.</summary>
+        internal RemoteService(string name, Func<galrarix.Client.Settings.Service.Item, Process> start)
+        {
+            string metaData = EngineHost.Folders(name);
+            EngineHost.CreateDatabase("jalranex_" + name + "_sys");
             EngineHost.ProductSave(metaData, "System", galrarix.Schema.Product.Item.LicenceTypeInternal.System);
-            EngineHost.ConnectionLocalSet("System", "jalranex_remote_sys");
-            EngineHost.CreateDatabase("jalranex_remote", "CREATE TABLE sales (region varchar(20), amount numeric(12,2))", "INSERT INTO sales VALUES ('North', 120.50), ('South', 80.00)");
+            EngineHost.ConnectionLocalSet("System", "jalranex_" + name + "_sys");
+            EngineHost.CreateDatabase("jalranex_" + name, "CREATE TABLE sales (region varchar(20), amount numeric(12,2))", "INSERT INTO sales VALUES ('North', 120.50), ('South', 80.00)");
             var product = new galrarix.Schema.Product.Item("SALES", "SALES");
             product.licenceType = galrarix.Schema.Product.Item.LicenceTypeInternal.Demo;
             var table = product.table.Add("Sales", "Sales", galrarix.Schema.Table.Category.Table, product.table);
@@ -126,7 +137,7 @@ namespace galrarix.Tests
             table.field.Add(new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field, "Region", "Region", "region", galrarix.Schema.Field.CalDataType.String, galrarix.Schema.Field.SqlDataType.Char));
             table.field.Add(new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field, "Amount", "Amount", "amount", galrarix.Schema.Field.CalDataType.Decimal, galrarix.Schema.Field.SqlDataType.Decimal));
             product.Save(metaData + "SALES.meta");
-            EngineHost.ConnectionLocalSet("SALES", "jalranex_remote");
+            EngineHost.ConnectionLocalSet("SALES", "jalranex_" + name);
 
             // Site Setup on the server machine: the System Database and a user.
             Site = new galrarix.Core();
@@ -159,7 +170,7 @@ namespace galrarix.Tests
             client.client.settings.metadata.SerializeWrite();
             client.client.settings.remoteServers.SerializeWrite();
 
-            _service = ServiceHostTests.Start(Item, "up", out _);
+            _service = start(Item);
             try
             {
                 Gateway = new galrarix.Gateway.Main();
@@ -234,6 +245,27 @@ namespace galrarix.Tests
             Assert.True(_remote.Gateway.query.PublishCommit(_remote.Session, "R1", publish, out string err), err);
             string feed = ServiceHostTests.Get(_remote.Item.restServiceURL + "UserLogon/?user=" + RemoteService.User + "&password=" + RemoteService.Password + "&redirect=" + Uri.EscapeDataString(_remote.Item.restServiceURL + "Rss/?query=Sales.Feed"));
             Assert.True(feed.Contains("<rss") && feed.Contains("<title>North</title>") && feed.Contains("<title>South</title>"), feed);
+        }
+    }
+
+    /// <summary>020 (galrarix.WS.Service.exe) run by mono-service as the README starts it, for a client whose remote connection names it.</summary>
+    public class WindowsServiceTests
+    {
+        [Fact]
+        public void MonoService_StartsTheEngineAndARemoteClientsQueryExecuteReturnsTheRows()
+        {
+            string lockFile = Path.Combine(Path.GetTempPath(), "galrarix_ws_" + Guid.NewGuid().ToString("N") + ".lock");
+            string root = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(typeof(ServiceHostTests).Assembly.Location), "../../.."));
+            var start = new ProcessStartInfo("mono-service", "--no-daemon -l:" + lockFile + " -d:bin/Release galrarix.WS.Service.exe") { UseShellExecute = false, WorkingDirectory = root };
+            using (new RemoteService("wsservice", item => ServiceHostTests.Start(start, item, "up", out _)))
+            {
+                string dir = galrarix.Core.environment.directory.metaData;
+                File.WriteAllText(dir + "sales.qry", RemoteService.SalesQuery().SerializeStringWrite());
+                Assert.Equal(0, ApplicationsTests.Run("/queryexecute", dir + "sales.qry", dir + "sales.txt", "user:" + RemoteService.User, "password:" + RemoteService.Password));
+                string text = File.ReadAllText(dir + "sales.txt");
+                Assert.True(text.Contains("North") && text.Contains("South"), text);
+            }
+            File.Delete(lockFile);
         }
     }
 }
