@@ -132,5 +132,22 @@ namespace galrarix.Tests
             Assert.Equal(0, ApplicationsTests.Run("/queryexecute", "publisher:Sales.ByRegion", dir + "report.txt", "user:ana", "password:s3cret-Pass"));
             Assert.Contains("South", File.ReadAllText(dir + "report.txt"));
         }
+
+        /// <summary>/productsettingsset converts each value to its setting's data type: a decimal setting keeps its fraction (issue 31).</summary>
+        [Fact]
+        public void ProductSettingsSetStoresADecimalSettingWithItsFraction()
+        {
+            var core = EngineQueryTests.Core();
+            string dir = galrarix.Core.environment.directory.metaData;
+            Assert.Equal(galrarix.Schema.Product.Item.LoadStatus.OK, new galrarix.Schema.Product.Item().Open(dir + "SALES.meta", out var product));
+            if (!product.properties.global.FindCode("Rate"))   // a product setting as the Studio's product properties add it
+                product.properties.global.Add(new galrarix.Schema.Property.Item("Rate", "Rate", 0m, "", false, false, galrarix.Schema.Property.DataType.Decimal));
+            product.Save(dir + "SALES.meta");
+            EngineHost.AppDirectorySet();
+            Assert.Equal(0, ApplicationsTests.Run("/productsettingsset", "Product:SALES", "Rate:12.5", "AdminUser:ana", "AdminPassword:s3cret-Pass"));
+            Assert.True(new galrarix.Server.ProductSettings.List(core).GetFullDetails(product.ID, true, galrarix.Server.ProductSettings.Category.Global, out var settings));
+            Assert.True(settings.property.FindCode("Rate", out var rate));
+            Assert.Equal(12.5m, Convert.ToDecimal(rate.value));
+        }
     }
 }

@@ -910,7 +910,7 @@ namespace galrarix.Applications
                                 j.value = galrarix.Library.Data.ValDateTime(i.value);
                             else if (j.dataType == galrarix.Schema.Property.DataType.Date)
                                 j.value = galrarix.Library.Data.ValDate(i.value);
-                            else if (j.dataType == galrarix.Schema.Property.DataType.Decimal)
+                            else if (j.dataType == galrarix.Schema.Property.DataType.Integer)
                                 j.value = galrarix.Library.Data.ValInt(i.value);
                             else if (j.dataType == galrarix.Schema.Property.DataType.Decimal)
                                 j.value = galrarix.Library.Data.ValDecimal(i.value);

@@ -918,7 +918,7 @@ namespace galrarix.Windows.Scheduler
                 }
                 if ((_taskActionItem.TypeEnum == TaskActionItem.Type.FileCopy) || (_taskActionItem.TypeEnum == TaskActionItem.Type.FileRename)
                     || (_taskActionItem.TypeEnum == TaskActionItem.Type.FileMove) || (_taskActionItem.TypeEnum == TaskActionItem.Type.FileDelete)
-                    || (_taskActionItem.TypeEnum == TaskActionItem.Type.FileCopy) || (_taskActionItem.TypeEnum == TaskActionItem.Type.FileWait)
+                    || (_taskActionItem.TypeEnum == TaskActionItem.Type.FileExists) || (_taskActionItem.TypeEnum == TaskActionItem.Type.FileWait)
                     || (_taskActionItem.TypeEnum == TaskActionItem.Type.FileZip) || (_taskActionItem.TypeEnum == TaskActionItem.Type.FileZip))
                 {
                     lbActionFile.Text = LanguageTextGet("File");
@@ -1073,7 +1073,7 @@ namespace galrarix.Windows.Scheduler
                         txActionFileSpecify.Visible = true;
                         txActionFileSpecify.Text = _taskActionItem.parameters.FindValue("_FileZipSpecify", "");
                     }
-                    else if (_taskActionItem.TypeEnum == TaskActionItem.Type.FileCopy)
+                    else if (_taskActionItem.TypeEnum == TaskActionItem.Type.FileExists)
                     {
                         gpActionFileExists.Visible = true;
                         txActionFileExistsDateCompare.Enabled = false;

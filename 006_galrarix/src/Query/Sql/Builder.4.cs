@@ -621,7 +621,7 @@ namespace galrarix.Query.Sql
                                     // using each platform's null function.
                                     if (dataType == Schema.Field.CalDataType.Date || dataType == Schema.Field.CalDataType.Date)
                                     {
-                                        if (_platform == Connection.Platform.MsSQL || _platform == Connection.Platform.MySQL)
+                                        if (_platform == Connection.Platform.MsSQL || _platform == Connection.Platform.Other && IsPlatformCode("MariaDB"))
                                         {
                                             columnAliasBuffer = "ISNull(" + columnAliasBuffer + ",J00X.SC1 )";
                                         }
