@@ -153,6 +153,42 @@ namespace galrarix.Tests
         }
 
         [Fact]
+        public void SchedulerWindow_ReopensASavedFolderCopyAction_WithItsFolders()
+        {
+            // Issue 34: the editor shows a saved folder action's folder (and the folder it copies to) again.
+            var gateway = Gateway();
+            var task = new TaskItem("Tests", "Folders", "Folder copy");
+            task.actions.items.Add(new TaskActionItem("F1", "Copy the exports") { type = TaskActionItem.Type.FolderCopy.ToString(), targetCode = "C:\\Exports", arguments = "C:\\Exports\\Copy" });
+            Assert.True(gateway.server.scheduler.TaskCommit(_session, "", task, "", out string error), error);
+            var list = new galrarix.Windows.Lookup.Scheduler(gateway, _session, "", false, false);
+            list._runAsTaskUniqueCode = "Tests.Folders";
+            System.Windows.Forms.Form editor = null;
+            string folder = null, folderTo = null;
+            int ticks = 0;
+            var timer = new System.Windows.Forms.Timer { Interval = 500 };
+            timer.Tick += (sender, e) =>
+            {
+                foreach (System.Windows.Forms.Form form in System.Windows.Forms.Application.OpenForms)
+                    if (form is galrarix.Windows.Scheduler.ScheduleTask && form.Visible && editor == null)
+                    {
+                        editor = form;
+                        ((System.Windows.Forms.TabControl)form.Controls.Find("tcMain", true)[0]).SelectedIndex = 1;   // Actions, then its row
+                        ((System.Windows.Forms.ListView)form.Controls.Find("lvActions", true)[0]).Items[0].Selected = true;
+                        folder = form.Controls.Find("txActionFolder", true)[0].Text;
+                        folderTo = form.Controls.Find("txActionFolderTo", true)[0].Text;
+                        ((System.Windows.Forms.Button)form.Controls.Find("btCancel", true)[0]).PerformClick();
+                        return;
+                    }
+                if ((editor != null && !editor.Visible) || ++ticks > 120) { timer.Stop(); list.Close(); }
+            };
+            timer.Start();
+            list.ShowDialog();
+            Assert.NotNull(editor);
+            Assert.Equal("C:\\Exports", folder);
+            Assert.Equal("C:\\Exports\\Copy", folderTo);
+        }
+
+        [Fact]
         public void TaskSavedByAUser_IsRefusedWithoutASchedulerLicence()
         {
             var gateway = Gateway();

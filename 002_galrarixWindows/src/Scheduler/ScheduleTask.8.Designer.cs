@@ -13,6 +13,8 @@ namespace galrarix.Windows.Scheduler
 			// 
 			// btSystemPropertiesLookup
 			// 
+			this.btSystemPropertiesLookup.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
+			this.btSystemPropertiesLookup.Location = new System.Drawing.Point(291, 806);
 			this.btSystemPropertiesLookup.Margin = new Padding(2);
 			this.btSystemPropertiesLookup.Name = "btSystemPropertiesLookup";
 			this.btSystemPropertiesLookup.Size = new System.Drawing.Size(157, 33);

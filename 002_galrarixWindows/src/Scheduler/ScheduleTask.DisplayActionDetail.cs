@@ -882,7 +882,7 @@ namespace galrarix.Windows.Scheduler
                     txActionCommandLineTimeout.Text = _taskActionItem.parameters.FindValue("_CmdLineTimeout", "");
                 }
                 if ((_taskActionItem.TypeEnum == TaskActionItem.Type.FolderZip) || (_taskActionItem.TypeEnum == TaskActionItem.Type.FolderUnZip)
-                    || (_taskActionItem.TypeEnum == TaskActionItem.Type.FolderDelete) || (_taskActionItem.TypeEnum == TaskActionItem.Type.FileCopy) || (_taskActionItem.TypeEnum == TaskActionItem.Type.FolderZip))
+                    || (_taskActionItem.TypeEnum == TaskActionItem.Type.FolderDelete) || (_taskActionItem.TypeEnum == TaskActionItem.Type.FolderCreate) || (_taskActionItem.TypeEnum == TaskActionItem.Type.FolderCopy))
                 {
                     lbActionFolder.Text = LanguageTextGet("Folder");
                     txActionFolder.Text = _taskActionItem.targetCode;
@@ -891,7 +891,7 @@ namespace galrarix.Windows.Scheduler
                     gpActionFolderTo.Text = LanguageTextGet("DataCopyTo");
                     lbActionFolderZipPwd.Visible = false;
                     txActionFolderZipPwd.Visible = false;
-                    if (_taskActionItem.TypeEnum == TaskActionItem.Type.FolderUnZip)
+                    if (_taskActionItem.TypeEnum == TaskActionItem.Type.FolderUnZip || _taskActionItem.TypeEnum == TaskActionItem.Type.FolderCopy)
                     {
                         gpActionFolderTo.Visible = true;
                         lbActionFolderTo.Text = LanguageTextGet("Folder");
