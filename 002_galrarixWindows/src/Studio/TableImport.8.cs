@@ -68,8 +68,6 @@ namespace galrarix.Windows.Studio
         private System.Windows.Forms.GroupBox gpConfig;
         private System.Windows.Forms.OpenFileDialog openFileDialog;
         private System.Windows.Forms.FolderBrowserDialog folderBrowserDialog1;
-        private System.Drawing.SizeF AutoScaleDimensions;
-        private System.Drawing.Size ClientSize;
 
         private galrarix.Core _core;
         private galrarix.Schema.Product.Item _productItem;
