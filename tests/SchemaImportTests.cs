@@ -1,5 +1,7 @@
 using System;
+using System.ComponentModel;
 using System.Linq;
+using System.Windows.Forms;
 using Npgsql;
 using Xunit;
 
@@ -36,6 +38,68 @@ namespace galrarix.Tests
             Assert.Equal("Customer", keys.items[0].table2.name);
             Assert.Equal(new[] { "customer_id", "customer_region" }, keys.items[1].table1.items.Select(c => c.name).ToArray());
             Assert.Equal(new[] { "id", "region" }, keys.items[1].table2.items.Select(c => c.name).ToArray());
+        }
+
+        /// <summary>
+        /// Studio (issue 25): a new product's PostgreSQL connection entered in the property grid's connection template,
+        /// then Product > Import Tables: Get Tables lists the database's table and OK adds it with its fields (Xvfb).
+        /// </summary>
+        [Fact]
+        public void StudioImportTables_ConnectsWithTheGridValues_AndAddsTheTableWithItsFields()
+        {
+            EngineHost.Folders("studioimport");
+            EngineHost.CreateDatabase("jalranex_studio_import", "CREATE TABLE sales (region varchar(20), amount numeric(12,2), units integer)");
+            EngineHost.AppDirectorySet();
+            galrarix.Schema.Product.Item product;
+            using (var dlg = new galrarix.Windows.Studio.ProductNew(out product, false))   // File > New
+            {
+                dlg.Shown += (s, e) =>
+                {
+                    dlg.Controls.Find("TxProductDescription", true)[0].Text = "SALES";
+                    dlg.Controls.Find("txCode", true)[0].Text = "SALES";
+                    foreach (ListViewItem item in ((ListView)dlg.Controls.Find("lvPlatforms", true)[0]).Items) item.Checked = item.Text == "PostgreSQL (Npgsql)";
+                    ((Button)dlg.Controls.Find("btOK", true)[0]).PerformClick();
+                };
+                Assert.Equal(DialogResult.OK, dlg.ShowDialog());
+            }
+            // As File > New leaves the Studio: its primary connection made from the template's defaults.
+            var studio = new galrarix.Windows.Studio.StudioMain(new galrarix.Core(), product, product.connection.GetPrimaryConnection(product.connectionTemplate));
+            // Connections > PostgreSQL (Npgsql): the values typed into the property grid.
+            var bag = new galrarix.Windows.Property.Handler.ConnectionTemplate(Assert.Single(product.connectionTemplate.items), null)._bag;
+            var rows = TypeDescriptor.GetProperties(bag);
+            var pg = new NpgsqlConnectionStringBuilder(EngineHost.ConnectionString("jalranex_studio_import"));
+            rows["ServerName"].SetValue(bag, pg.Host);
+            rows["Port"].SetValue(bag, pg.Port);
+            rows["Database"].SetValue(bag, pg.Database);
+            rows["UserID"].SetValue(bag, pg.Username);
+            rows["Password"].SetValue(bag, pg.Password);
+
+            // Product > Import Tables: Get Tables, then OK with the listed table checked; the import's message is closed.
+            bool listed = false, inside = false, clicked = false;
+            int ticks = 0;
+            var timer = new Timer { Interval = 500 };
+            timer.Tick += (s, e) =>
+            {
+                foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f.Visible).ToArray())
+                {
+                    if (!(form is galrarix.Windows.Studio.TableImport)) { form.Close(); continue; }
+                    var tree = (TreeView)form.Controls.Find("tvImportObjects", true)[0];
+                    var ok = (Button)form.Controls.Find("btOK", true)[0];
+                    inside = form.ClientRectangle.Contains(ok.Left + ok.Width / 2, ok.Top + ok.Height / 2);
+                    if (++ticks > 60) form.Close();
+                    else if (tree.Nodes.Count == 0 && !clicked) { clicked = true; form.BeginInvoke((Action)((Button)form.Controls.Find("btGetTables", true)[0]).PerformClick); }
+                    else if (tree.Nodes.Count > 0 && !listed) { listed = true; form.BeginInvoke((Action)ok.PerformClick); }
+                }
+            };
+            timer.Start();
+            Assert.True(studio._studioMenu.TableImport());
+            timer.Stop();
+            Assert.True(inside, "OK lies outside the Import Objects window");
+            Assert.True(listed, "Get Tables listed no table");
+            var table = product.table.items.Single(t => t.sql.orginal.name == "sales");
+            var fields = table.field.items.Where(f => f.category == galrarix.Schema.Field.Category.Field).ToList();
+            Assert.Equal(new[] { "region", "amount", "units" }, fields.Select(f => f.sql.orginal.name).ToArray());
+            Assert.Equal(new[] { "Region", "Amount", "Units" }, fields.Select(f => f.description.xntext).ToArray());
         }
     }
 }

@@ -2,7 +2,7 @@
 SELECT c.column_name,
        '"' || c.column_name || '"',
        c.column_name,
-       col_description(('"' || c.table_schema || '"."' || c.table_name || '"')::regclass, c.ordinal_position::int),
+       COALESCE(col_description(('"' || c.table_schema || '"."' || c.table_name || '"')::regclass, c.ordinal_position::int), ''),
        '',
        CASE c.data_type WHEN 'character varying' THEN 'varchar' ELSE c.data_type END,
        COALESCE(c.character_maximum_length, c.numeric_precision, 0),

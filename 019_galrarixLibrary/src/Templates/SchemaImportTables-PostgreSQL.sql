@@ -2,7 +2,7 @@
 SELECT t.table_type, t.table_schema, t.table_name,
        '"' || t.table_schema || '"."' || t.table_name || '"',
        t.table_name,
-       obj_description(('"' || t.table_schema || '"."' || t.table_name || '"')::regclass, 'pg_class'),
+       COALESCE(obj_description(('"' || t.table_schema || '"."' || t.table_name || '"')::regclass, 'pg_class'), ''),
        ''
 FROM information_schema.tables t
 WHERE t.table_schema NOT IN ('pg_catalog', 'information_schema')

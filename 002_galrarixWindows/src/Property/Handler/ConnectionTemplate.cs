@@ -5,7 +5,7 @@ using System.Windows.Forms;
 namespace galrarix.Windows.Property.Handler
 {
     /// <summary>
-    /// Grid adapter of a connection template: ID, code, description, enabled, platform, provider, connection string template, test SQL and comments.
+    /// Grid adapter of a connection template: ID, code, description, enabled, platform, provider, connection string template, test SQL and comments, and the values of its properties.
     /// </summary>
     public class ConnectionTemplate : Rows
     {
@@ -27,6 +27,14 @@ namespace galrarix.Windows.Property.Handler
             Row("Provider", "Pooling", typeof(bool), "Connections are pooled.", () => _item.providerPooling, v => _item.providerPooling = (bool)v);
             Row("Connection", "ConnectionStringTemplate", typeof(string), "Connection string with the template's property tags", () => _item.connectionStringTemplate, v => _item.connectionStringTemplate = v.ToString(), typeof(galrarix.Windows.Property.Grid.TypeEditorText));
             Row("Connection", "TestConnectionSql", typeof(galrarix.Windows.Property.Grid.TypeEditorSqlParms), "SQL run to test the connection", () => new galrarix.Windows.Property.Grid.TypeEditorSqlParms(_item.testConnectionSql), v => _item.testConnectionSql = ((galrarix.Windows.Property.Grid.TypeEditorSqlParms)v).sqlCommand, typeof(galrarix.Windows.Property.Grid.TypeEditorSql));
+            // The template's property values (server, database, user, password ...) that its connection string is
+            // made from; an edit clears the string built before, so the next GetConnectionString uses it.
+            foreach (galrarix.Schema.Property.Item property in _item.property.items)
+            {
+                galrarix.Schema.Property.Item p = property;
+                Row("Values", p.code, p.GetDotNetDataType(), p.descriptionPropertyGrid + ": " + p.comment.getText(), () => p.value, v => { p.value = v; _item.connectionString = ""; }, p.protect ? typeof(galrarix.Windows.Property.Grid.TypeEditorPassword) : null);
+                if (p.protect) _bag.Properties[_bag.Properties.Count - 1].Attributes = new Attribute[] { System.ComponentModel.PasswordPropertyTextAttribute.Yes };
+            }
         }
     }
 }
