@@ -7,7 +7,7 @@ namespace galrarix.Windows.Query
 {
     /// <summary>
     /// The query builder window: the QueryDefine control (fields, filters, outputs) with Preview, OK and Cancel.
-    /// OK leaves the built query in _queryItem.
+    /// OK (or Close, where it is the only button) leaves the built query in _queryItem.
     /// </summary>
     public class QueryMain : System.Windows.Forms.Form
     {
@@ -106,6 +106,8 @@ namespace galrarix.Windows.Query
                 btOK.Text = _localization.GetText("OK");
                 btCancel.Text = _localization.GetText(_modes.showOnlyCloseButton ? "Close" : "Cancel");
                 btOK.Visible = !_modes.showOnlyCloseButton;
+                // Close is then the only way out: it keeps the query as OK does (009 stores it as the last query).
+                if (_modes.showOnlyCloseButton) btCancel.Click += new EventHandler(this.btOK_Click);
                 queryDefine1.DisplayStart(_gateway, _userSessionID, _queryItem, _modes, _localization);
             }
             catch (Exception ex)

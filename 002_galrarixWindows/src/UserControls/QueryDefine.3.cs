@@ -1035,6 +1035,13 @@ namespace galrarix.Windows.UserControls
                     return;
                 }
 
+                // A table of the products tree (builder opened without a query) starts a new query on it.
+                if (this.tvSelection.SelectedNode.Tag is galrarix.Query.Command.Item)
+                {
+                    _DisplayStart(_gateway, _userSessionID, (galrarix.Query.Command.Item)tvSelection.SelectedNode.Tag, _modes, gridFilter, gridOutput);
+                    return;
+                }
+
                 if (this.tvSelection.SelectedNode.Tag is SelectionItem)
                 {
                     SelectionItem selection = (SelectionItem)tvSelection.SelectedNode.Tag;

@@ -74,7 +74,8 @@ namespace galrarix.Windows.UserControls
 
         /// <summary>
         /// Validates the query for the editor (types and table details), builds the selection tree from its
-        /// table and fills the filter and output grids from its items.
+        /// table and fills the filter and output grids from its items. Without a query (or its product) the tree
+        /// offers the user's products and their tables instead.
         /// </summary>
         private void _DisplayStart(galrarix.Gateway.Main gateway, Guid userSessionID, galrarix.Query.Command.Item queryItem, QueryDefineAdditionalModes modes, DataGridView filterGrid, DataGridView outputGrid)
         {
@@ -84,7 +85,11 @@ namespace galrarix.Windows.UserControls
                 _userSessionID = userSessionID;
                 _modes = modes;
                 if (_localization == null) _localization = new Localization(gateway.server.languages.LocalizationCreate());
-                if (queryItem == null) return;
+                if (queryItem == null || queryItem.productCode.Length == 0)
+                {
+                    SelectionTreeDisplayProducts();
+                    return;
+                }
 
                 galrarix.Query.Command.Item item = queryItem.Clone();
                 if (!_gateway.query.Validate(_userSessionID, ref item, galrarix.Query.ValidLevel.Table, galrarix.Query.ValidDetails.SetTypeDetails))
@@ -138,6 +143,10 @@ namespace galrarix.Windows.UserControls
                 splitContainer1.Panel2Collapsed = _filtersOnlyMode;
                 gridFilter.ReadOnly = _filtersOnlyModeViewer;
                 if (_localization != null) tsSelection.Text = LanguageTextGet("Selection");
+                foreach (string command in new[] { "QueryOpenFile", "QueryOpenClipboard", "QueryOpenPublisher", "QuerySaveFile", "QuerySaveClipboard" })
+                {
+                    tsQuery.DropDownItems.Add(LanguageTextGet(command), null, ContextSubMenu_ItemClicked).Name = command;
+                }
             }
             catch (Exception ex)
             {

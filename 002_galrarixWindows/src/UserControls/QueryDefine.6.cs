@@ -66,6 +66,43 @@ namespace galrarix.Windows.UserControls
             return null;
         }
 
+        /// <summary>
+        /// The user's products with their tables, for a builder opened without a query: a table picked in the tree
+        /// (double-click) starts a new query on it, and the tree then shows that table's fields.
+        /// </summary>
+        private void SelectionTreeDisplayProducts()
+        {
+            tvSelection.Nodes.Clear();
+            tvSelection.ImageList = imageListMain;
+            galrarix.Types.Service.List serviceList;
+            if (!_gateway.schema.product.GetList(_userSessionID, out serviceList, true)) return;
+            foreach (galrarix.Types.Service.Item serviceItem in serviceList.items)
+            {
+                foreach (galrarix.Types.Product.Item productItem in serviceItem.product.items)
+                {
+                    galrarix.Types.Table.Hierarchy tableHierarchy;
+                    if (!productItem.accessGranted || !_gateway.schema.table.GetHierarchy(_userSessionID, productItem.serviceCode, productItem.codeUnique, out tableHierarchy)) continue;
+                    TreeNode productNode = tvSelection.Nodes.Add(productItem.codeUnique, productItem.description, "Product", "Product");
+                    _SelectionTablesAdd(productNode.Nodes, tableHierarchy.nodes, productItem);
+                }
+            }
+        }
+
+        private void _SelectionTablesAdd(TreeNodeCollection nodes, System.Collections.Generic.List<galrarix.Types.Table.HierarchyNode> hierarchyNodes, galrarix.Types.Product.Item productItem)
+        {
+            foreach (galrarix.Types.Table.HierarchyNode item in hierarchyNodes)
+            {
+                if (!item.visible || item.accessDenied) continue;
+                string iconKey = item.iconKey.Length > 0 ? item.iconKey : (item.category == galrarix.Types.Table.HierarchyCategory.Folder ? "FolderClosed" : "Table");
+                TreeNode node = nodes.Add(item.code, item.description, iconKey, iconKey);
+                if (item.category == galrarix.Types.Table.HierarchyCategory.Table)
+                {
+                    node.Tag = new galrarix.Query.Command.Item(_modes.defaultQueryMode == galrarix.Query.QueryMode.None ? galrarix.Query.QueryMode.Detail : _modes.defaultQueryMode, productItem.serviceCode, productItem.codeUnique, item.code);
+                }
+                _SelectionTablesAdd(node.Nodes, item.nodes, productItem);
+            }
+        }
+
         #endregion Selection tree
 
         #region Query file
@@ -84,7 +121,7 @@ namespace galrarix.Windows.UserControls
             {
                 using (OpenFileDialog dialog = new OpenFileDialog())
                 {
-                    dialog.Filter = "Query (*.xml)|*.xml|All (*.*)|*.*";
+                    dialog.Filter = "Query (*.qry;*.xml)|*.qry;*.xml|All (*.*)|*.*";
                     if (dialog.ShowDialog(this) != DialogResult.OK) return;
                     buffer = System.IO.File.ReadAllText(dialog.FileName);
                 }
@@ -111,7 +148,7 @@ namespace galrarix.Windows.UserControls
             }
             using (SaveFileDialog dialog = new SaveFileDialog())
             {
-                dialog.Filter = "Query (*.xml)|*.xml|All (*.*)|*.*";
+                dialog.Filter = "Query (*.qry)|*.qry|All (*.*)|*.*";
                 if (dialog.ShowDialog(this) != DialogResult.OK) return;
                 System.IO.File.WriteAllText(dialog.FileName, buffer);
             }

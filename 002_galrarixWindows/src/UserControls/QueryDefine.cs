@@ -766,7 +766,7 @@ namespace galrarix.Windows.UserControls
                             if (_modes.resolverDelegate.tagEmbededPrefix.Length > 0 && !fixedDescriptionsMode)
                             {
                                 galrarix.Types.Query.Resolver.Sender sender;
-                                if (outputFilter.function == galrarix.Query.Command.OutputFunction.None)
+                                if (outputFilter.function == galrarix.Query.Command.OutputFunction.Expression)
                                 {
                                     if (outputFilter.expression.buffer.Contains(_modes.resolverDelegate.tagEmbededPrefix))
                                     {

@@ -97,7 +97,7 @@ namespace galrarix.Windows.UserControls
             gridPreview.Columns.Clear();
             foreach (galrarix.Query.Data.ColumnItem column in _dataResults.column.items)
             {
-                int index = gridPreview.Columns.Add("c" + gridPreview.Columns.Count, column.header.Length > 0 ? column.header : column.caption);
+                int index = gridPreview.Columns.Add("c" + gridPreview.Columns.Count, column.caption.Length > 0 ? column.caption : column.header);
                 gridPreview.Columns[index].Visible = !column.hidden;
             }
             int rows = 0;
