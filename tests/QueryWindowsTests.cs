@@ -1,4 +1,7 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
 using System.Windows.Forms;
 using galrarix.Query.Command;
 using galrarix.Schema.Field;
@@ -32,8 +35,14 @@ namespace galrarix.Tests
                 product.licenceType = galrarix.Schema.Product.Item.LicenceTypeInternal.Demo;
                 var table = product.table.Add("Sales", "Sales", galrarix.Schema.Table.Category.Table, product.table);
                 table.sql.name = "sales";
-                table.field.Add(new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field, "Region", "Region", "region", CalDataType.String, SqlDataType.Char));
-                table.field.Add(new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field, "Amount", "Amount", "amount", CalDataType.Decimal, SqlDataType.Decimal));
+                product.table.hierarchy.Add(table);   // the table and its fields in the product's trees, as Studio adds them
+                foreach (var field in new[] {
+                    new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field, "Region", "Region", "region", CalDataType.String, SqlDataType.Char),
+                    new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field, "Amount", "Amount", "amount", CalDataType.Decimal, SqlDataType.Decimal) })
+                {
+                    table.field.Add(field);
+                    table.field.hierarchy.Add(field, table);
+                }
                 product.Save(metaData + "SALES.meta");
                 EngineHost.ConnectionLocalSet("SALES", "jalranex_qwin_data");
 
@@ -80,30 +89,77 @@ namespace galrarix.Tests
             return null;
         }
 
-        [Fact]
-        public void QueryBuilder_PreviewRunsTheQueryAndShowsItsRows()
+        // A tree node double-clicked, as the user does: selected, then the tree's double-click event.
+        static void DoubleClick(TreeView tree, TreeNode node)
         {
-            // /query: the builder opens on the query; Preview runs what the builder holds.
-            var query = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Detail, "", "SALES", "Sales");
-            query.output.Add(new OutputItem("/Region"));
-            query.output.Add(new OutputItem("/Amount"));
-            var builder = new galrarix.Windows.Query.QueryMain(Gateway(), _session, query);
-            int rows = -1;
-            bool clicked = false;
-            Drive(builder, () =>
+            tree.SelectedNode = node;
+            typeof(TreeView).GetMethod("OnNodeMouseDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(tree, new object[] { new TreeNodeMouseClickEventArgs(node, MouseButtons.Left, 2, 0, 0) });
+        }
+
+        static TreeNode Node(TreeNodeCollection nodes, Func<TreeNode, bool> match)
+        {
+            foreach (TreeNode node in nodes)
             {
+                if (match(node)) return node;
+                TreeNode found = Node(node.Nodes, match);
+                if (found != null) return found;
+            }
+            return null;
+        }
+
+        [Fact]
+        public void QueryBuilder_TableAndFieldsPickedInTheTree_PreviewShowsTheRowsAndCloseKeepsTheQuery()
+        {
+            // /query as 009 opens it (WindowQuery: signed in through UserLogon, its modes with the resolver, no
+            // query): the tree offers the products' tables; SALES/Sales picked, then Region and Amount, Preview runs
+            // the built query; Close keeps it as the last query.
+            Gateway();
+            galrarix.Debug.Log.mode = galrarix.Debug.Mode.Console;
+            string lastQuery = galrarix.Library.Files.TempFolderGet(galrarix.App.instance.idNo, true, "") + "md_lastQuery.xml";
+            File.Delete(lastQuery);
+            var rows = new List<string>();
+            bool previewClicked = false;
+            int ticks = 0;
+            var timer = new Timer { Interval = 500 };
+            timer.Tick += (sender, e) =>
+            {
+                var logon = Open<galrarix.Windows.UserLogon>();
+                var builder = Open<galrarix.Windows.Query.QueryMain>();
                 var preview = Open<galrarix.Windows.Query.QueryPreview>();
-                if (preview == null)
+                if (++ticks > 240) { timer.Stop(); for (int i = Application.OpenForms.Count - 1; i >= 0; i--) Application.OpenForms[i].Close(); return; }
+                if (logon != null)
                 {
-                    if (!clicked) { clicked = true; Click(builder, "btPreview"); }
-                    return false;
+                    var boxes = new List<TextBox>();
+                    foreach (Control c in logon.Controls) if (c is TextBox) boxes.Add((TextBox)c);
+                    boxes[0].Text = "eva";
+                    boxes[1].Text = "s3cret-Pass";
+                    logon.BeginInvoke((Action)((Button)logon.AcceptButton).PerformClick);
+                    return;
                 }
-                var grid = (DataGridView)preview.Controls.Find("gridPreview", true)[0];
-                if (grid.Rows.Count == 0) return false;
-                rows = grid.Rows.Count;
-                return true;
-            });
-            Assert.Equal(2, rows);
+                if (preview != null)
+                {
+                    var grid = (DataGridView)preview.Controls.Find("gridPreview", true)[0];
+                    if (grid.Rows.Count == 0) return;
+                    foreach (DataGridViewRow row in grid.Rows) rows.Add(row.Cells[0].Value + " " + row.Cells[1].Value);
+                    preview.Close();
+                    return;
+                }
+                if (builder == null) return;
+                if (previewClicked) { timer.Stop(); Click(builder, "btCancel"); return; }
+                var tree = (TreeView)builder.Controls.Find("tvSelection", true)[0];
+                TreeNode table = Node(tree.Nodes, n => n.Tag is galrarix.Query.Command.Item && ((galrarix.Query.Command.Item)n.Tag).tableCode == "Sales");
+                if (table != null) { DoubleClick(tree, table); return; }
+                foreach (string field in new[] { "Region", "Amount" }) DoubleClick(tree, Node(tree.Nodes, n => n.Text == field));
+                previewClicked = true;
+                Click(builder, "btPreview");
+            };
+            timer.Start();
+            new galrarix.Applications.Commands().Execute(new[] { "/query" });
+            Assert.Equal(new[] { "North 120.50", "South 80.00" }, rows);
+            var kept = new galrarix.Query.Command.Item().SerializeFileRead(lastQuery);
+            Assert.Equal("Sales", kept.tableCode);
+            Assert.Equal(new[] { "/Region", "/Amount" }, kept.output.items.ConvertAll(o => o.codePath));
         }
 
         [Fact]
