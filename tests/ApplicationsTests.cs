@@ -115,6 +115,21 @@ namespace galrarix.Tests
             Assert.Contains("East", text);
         }
 
+        /// <summary>/queryexecute of a query file to .pdf: the page built over the query (ActiveReports stand-in) holds its rows.</summary>
+        [Fact]
+        public void QueryExecuteToPdfRendersTheQueryRowsOnAPage()
+        {
+            EngineQueryTests.Core();
+            string dir = galrarix.Core.environment.directory.metaData;
+            var query = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Detail, "", "SALES", "Sales");
+            foreach (string codePath in new[] { "/Region", "/Units" }) query.output.Add(new galrarix.Query.Command.OutputItem(codePath));
+            File.WriteAllText(dir + "units.qry", query.SerializeStringWrite());
+            EngineHost.AppDirectorySet();
+            Assert.Equal(0, ApplicationsTests.Run("/queryexecute", dir + "units.qry", dir + "units.pdf", "user:ana", "password:s3cret-Pass"));
+            string text = File.ReadAllText(dir + "units.pdf");
+            foreach (string row in new[] { "<td>North</td><td>3</td>", "<td>South</td><td>1</td>", "<td>East</td><td>7</td>" }) Assert.Contains(row, text);
+        }
+
         /// <summary>/import of a publisher list (.pbqlist, as Studio exports it): its report then runs by its code through /queryexecute publisher:group.code.</summary>
         [Fact]
         public void ImportedPublisherReportRunsByItsCode()

@@ -7,7 +7,8 @@ namespace galrarix.Windows
     /// <summary>
     /// Viewer of a published page report: Display runs the report's query and shows its rows (UserControls.QueryPreview).
     /// Execute runs the query without a window and hands back the report's page definition (the page designer's
-    /// rdl), which the caller renders into its export format; on failure report holds the query's message. The
+    /// rdl, or a new page over the query where there is none), which the caller renders into its export format;
+    /// on failure report holds the query's message. The
     /// subreports the page names are written to _subReportTempDir (the caller deletes it) and the page points at them.
     /// </summary>
     public class PageReportViewer : System.Windows.Forms.Form
@@ -81,6 +82,13 @@ namespace galrarix.Windows
                     report = queryItem.status != null ? queryItem.status.message : exportFormat + " report failed";
                     if (!silentMode) MessageBox.Show(report, this.Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                     return false;
+                }
+                publishItem.pageDesigner.BufferGet();
+                if (publishItem.pageDesigner.details.rdlBuffer.Length == 0)
+                {
+                    // no page design (e.g. a query file's Temp record): a new page over the query
+                    var rdlxLib = new galrarix.AR.Library.Rdlx(_userSessionID, publishItem, queryItem, "", "", "", "");
+                    publishItem.pageDesigner.details.rdlBuffer = rdlxLib.UpdateVariousDetails(rdlxLib.ReportNewGet());
                 }
                 SubReportsPrepare(publishItem, 0);
                 report = publishItem.pageDesigner.details.rdlBuffer;

@@ -78,12 +78,14 @@ namespace galrarix.AR.Library {
 		}
 
 		/// <summary>
-		/// A new layout over the query: the Jalranex data source, data set Q001 reading the
-		/// published query, and a table with a caption row and a detail row of its shown outputs.
+		/// A new layout over the query: the Jalranex data source signed in as the user's session,
+		/// data set Q001 reading the query, and a table with a caption row and a detail row of its
+		/// shown outputs.
 		/// </summary>
 		public string ReportNewGet() {
 			galrarix.Query.Command.OutputItem[] outputs = _queryItem.output.items.Where(o => !o.hidden).ToArray();
-			string commandText = _publishItem.group.Length > 0 ? _publishItem.group + "." + _publishItem.code : _publishItem.code;
+			string commandText = _queryItem.SerializeStringWrite();
+			string connectString = "User ID=" + galrarix.Library.Data.EncryptCustomUS(_userSessionId, 1) + ";Password=" + galrarix.Library.Data.EncryptCustomUS(_userSessionId, 2);
 			string style = (_backgroundColor.Length > 0 ? "<BackgroundColor>" + _backgroundColor + "</BackgroundColor>" : "") + (_foregroundColor.Length > 0 ? "<Color>" + _foregroundColor + "</Color>" : "");
 			StringBuilder fields = new StringBuilder(), header = new StringBuilder(), detail = new StringBuilder(), columns = new StringBuilder();
 			foreach (galrarix.Query.Command.OutputItem output in outputs) {
@@ -98,7 +100,7 @@ namespace galrarix.AR.Library {
 				+ "<Header><TableRows><TableRow><Height>0.25in</Height><TableCells>" + header + "</TableCells></TableRow></TableRows></Header>\r\n"
 				+ "<Details><TableRows><TableRow><Height>0.25in</Height><TableCells>" + detail + "</TableCells></TableRow></TableRows></Details>\r\n"
 				+ "</Table>\r\n</ReportItems>\r\n</Body>\r\n"
-				+ "<DataSources>\r\n<DataSource Name=\"Jalranex\"><ConnectionProperties><DataProvider>Jalranex</DataProvider><ConnectString /></ConnectionProperties></DataSource>\r\n</DataSources>\r\n"
+				+ "<DataSources>\r\n<DataSource Name=\"Jalranex\"><ConnectionProperties><DataProvider>Jalranex</DataProvider><ConnectString>" + connectString + "</ConnectString></ConnectionProperties></DataSource>\r\n</DataSources>\r\n"
 				+ "<DataSets>\r\n<DataSet Name=\"Q001\"><Query><DataSourceName>Jalranex</DataSourceName><CommandText>" + HttpUtility.HtmlEncode(commandText) + "</CommandText></Query>\r\n<Fields>\r\n" + fields + "</Fields></DataSet>\r\n</DataSets>\r\n"
 				+ "</Report>";
 		}
