@@ -108,6 +108,19 @@ namespace galrarix.Tests
             Assert.Equal(new[] { "East", "South", "North" }, results.row.items.Select(r => Convert.ToString(r.cell[0].value).Trim()));
         }
 
+        // Issue 31: an expression output is evaluated for each row (Execute as the gateway's local mode runs it for /queryexecute).
+        [Fact]
+        public void Query_WithAnExpressionOutput_EvaluatesItOnEachRow()
+        {
+            var core = Core();
+            var query = SalesQuery("/Region");
+            query.output.Add(new OutputItem("/Amount", "Amount"));   // named as the output attributes window names it
+            query.output.Add(new OutputItem("Double", CalDataType.Decimal, "{%Amount}*2", "", "Double") { name = "Double" });
+            Assert.True(new Process(core).Execute(Session, query, true, out galrarix.Query.Data.Results results), query.status.message + " " + query.status.details);
+            var doubled = results.row.items.OrderBy(r => Convert.ToString(r.cell[0].value).Trim()).Select(r => Convert.ToDecimal(r.cell[2].value));
+            Assert.Equal(new[] { 84.5m, 241m, 160m }, doubled);
+        }
+
         // Issue 9: a reporting database made as the gateway's local DatabaseCreate and TableUpdate (new table) make it.
         [Fact]
         public void ReportingDatabase_BuiltFromAQuery_HoldsItsRows()

@@ -126,7 +126,7 @@ namespace galrarix.Query
 
                 ValidateOptions validOptions = new ValidateOptions();
                 validOptions.setDynamicOutputs = true;
-                validOptions.details = ValidDetails.None;
+                validOptions.details = ValidDetails.SetInternalDetails;
                 validOptions.level = ValidLevel.All;
 
                 writebackMode = false;

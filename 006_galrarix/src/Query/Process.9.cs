@@ -143,7 +143,7 @@ namespace galrarix.Query
 						}
 
 						//row category - output item 
-						Command.OutputItem _newOutputItem = new Command.OutputItem("_rowCat", Command.OutputFunction.None, 0, "", "Row Category");
+						Command.OutputItem _newOutputItem = new Command.OutputItem("_rowCat", Command.OutputFunction.Expression, 0, "", "Row Category");
 						_newOutputItem.name = "_rowCat";
 
 						_newOutputItem.expression = new Command.Expression();
@@ -317,12 +317,7 @@ namespace galrarix.Query
 				//check the row logic and other row handling options
 				if (_reportRows != null)
 				{
-					if (queryItem.output.items[i].function == Command.OutputFunction.None)
-					{
-						//this is a row logic item expression record - do not execute this - just set the bool that it exists
-						_noExpression = true;
-					}
-					else if (queryItem.output.items[i].function == Command.OutputFunction.None)
+					if (queryItem.output.items[i].function == Command.OutputFunction.Expression)
 					{
 						if (subQueryFilterMode)
 						{
@@ -379,7 +374,6 @@ namespace galrarix.Query
                                         // as fed from an earlier column.
                                         for (int ii = 0; ii < i; ii++)
                                         {
-                                            if (queryItem.output.items[ii].function != Command.OutputFunction.None)
                                             {
                                                 if (_compareResolve.Contains("{%" + queryItem.output.items[ii].name + "}"))
                                                 {
@@ -432,7 +426,7 @@ namespace galrarix.Query
 							else
 							{
 								//just get the expression for an output item
-								if (queryItem.output.items[i].function == Command.OutputFunction.None)
+								if (queryItem.output.items[i].function == Command.OutputFunction.Expression)
 								{
 									//get the expression into the evel execution pipeline
 									_evalExpression = queryItem.output.items[i].expression;
@@ -447,7 +441,7 @@ namespace galrarix.Query
 					}
 					catch { }
 				}
-                else if (queryItem.output.items[i].function == Command.OutputFunction.None)
+                else if (queryItem.output.items[i].function == Command.OutputFunction.Expression)
                 {
 					if (subQueryFilterMode)
 					{

@@ -546,9 +546,9 @@ namespace galrarix.Query.Sql
 
 						Query.Command.OutputFunction outputFunction = outputItem.function;
 
-						// External, child-block and saved-query outputs are resolved outside this
+						// Expression, drill-link and sub-query outputs are resolved outside this
 						// SQL and need no table join.
-						if (outputFunction == Query.Command.OutputFunction.SubQuery || outputFunction == Query.Command.OutputFunction.SubQuery || outputFunction == Query.Command.OutputFunction.SubQuery)
+						if (outputFunction == Query.Command.OutputFunction.Expression || outputFunction == Query.Command.OutputFunction.DrillLink || outputFunction == Query.Command.OutputFunction.SubQuery)
 						{
 							continue;
 						}
