@@ -59,7 +59,8 @@ namespace galrarix.Client.Settings
                     if (Library.WinRegistry.RegFind(Library.WinRegistry.RegCatetory.User, keyName, "BaseDirectory", out str) && str.Trim().Length > 0)
                         {
                         str = str.Trim();
-                        if(str.EndsWith(@"\") == false) { str = str + @"\"; }
+                        // a folder given with the platform's own separator at its end (/ under Mono) takes no second one
+                        if(str.EndsWith(@"\") == false && str.EndsWith("/") == false) { str = str + @"\"; }
                         if(Library.Files.FolderExists(str))
                             {
                             baseDirectory = str;
