@@ -37,6 +37,8 @@ namespace galrarix.Tests
             string folder = Path.Combine(Path.GetTempPath(), "jint" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
             string table = "jint_" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            // An earlier test's WCF client can leave an ambient transaction on the runner's thread: the table would stay uncommitted.
+            System.Transactions.Transaction.Current = null;
             using (var conn = new NpgsqlConnection(ConnectionString()))
             {
                 conn.Open();
