@@ -3581,7 +3581,7 @@ namespace galrarix.Server
             {
               if (System.IO.File.Exists(customDictFileName))
               {
-                galrarix.Schema.Dictionary.List dict = productItem.dictionary.SerializeRead(customDictFileName);
+                galrarix.Schema.Dictionary.List dict = productItem.dictionary.SerializeRead(customDictFileName, true);
                 productItem.dictionary.MergeCustomDictionary(dict);
               }
             }

@@ -451,6 +451,9 @@ public class List : galrarix.Library.SerializeFast.INxSerializable
 					}
 					if (xitem == null)
 					{
+						// A key the model does not hold yet comes in whole, with its text and translations.
+						Add(item);
+						num++;
 						continue;
 					}
 					foreach (LanguageItem language3 in newDictList.languages)
