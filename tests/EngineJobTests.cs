@@ -172,3 +172,31 @@ namespace galrarix.Tests
         }
     }
 }
+
+namespace galrarix.Tests
+{
+    /// <summary>The shipped System dictionary beside System.meta gives the windows their texts (issue 30).</summary>
+    public class EngineSystemDictionaryTests
+    {
+        [Fact]
+        public void ServerStartup_MergesSystemDictionaryFile_LocalizationAnswersTextsNotKeys()
+        {
+            string metaData = EngineHost.Folders("dictionary");
+            EngineHost.CreateDatabase("jalranex_engine_dictionary");
+            EngineHost.ProductSave(metaData, "System", galrarix.Schema.Product.Item.LicenceTypeInternal.System);
+            File.Copy(Path.GetDirectoryName(typeof(galrarix.Core).Assembly.Location) + "/Resources/System_Dictionary.xml", metaData + "System_Dictionary.xml");
+            EngineHost.ConnectionLocalSet("System", "jalranex_engine_dictionary");
+
+            var core = new galrarix.Core();
+            core.server.silentRunning = true;
+            EngineHost.AppDirectorySet();
+            Assert.True(core.server.Startup(out string err), err);
+
+            var localization = new galrarix.Localization(core, false);
+            Assert.Equal("New", localization.GetText("ItemNew"));
+            Assert.Equal("Dashboard Pages", localization.GetText("DashboardPages"));
+            Assert.Equal("Code is blank", localization.GetText("DataValueCannotBeLeftBlank", "Code"));
+            Assert.Equal("!!NoSuchKey", localization.GetText("NoSuchKey"));
+        }
+    }
+}
