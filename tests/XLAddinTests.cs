@@ -22,41 +22,7 @@ namespace galrarix.Tests
             lock (_lock)
             {
                 if (_app != null) return _app;
-                string metaData = EngineHost.Folders("xladdin");
-                EngineHost.CreateDatabase("jalranex_xl_sys");
-                EngineHost.ProductSave(metaData, "System", galrarix.Schema.Product.Item.LicenceTypeInternal.System);
-                EngineHost.ConnectionLocalSet("System", "jalranex_xl_sys");
-                EngineHost.CreateDatabase("jalranex_xl_sales",
-                    "CREATE TABLE sales (region varchar(20), amount numeric(12,2))",
-                    "INSERT INTO sales VALUES ('North', 120.50), ('South', 80.00), ('East', 42.25)",
-                    "CREATE TABLE targets (region varchar(20) PRIMARY KEY, target integer)");
-                var product = new galrarix.Schema.Product.Item("SALES", "SALES");
-                product.licenceType = galrarix.Schema.Product.Item.LicenceTypeInternal.Demo;
-                var table = product.table.Add("Sales", "Sales", galrarix.Schema.Table.Category.Table, product.table);
-                table.sql.name = "sales";
-                table.field.Add(new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field, "Region", "Region", "region", CalDataType.String, SqlDataType.Char));
-                table.field.Add(new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field, "Amount", "Amount", "amount", CalDataType.Decimal, SqlDataType.Decimal));
-                // A writeback table, as in EngineQueryTests: its key field is unique.
-                var targets = product.table.Add("Targets", "Targets", galrarix.Schema.Table.Category.Table, product.table);
-                targets.sql.name = "targets";
-                foreach (var f in new[] { new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field, "Region", "Region", "region", CalDataType.String, SqlDataType.Char) { isUnique = true },
-                    new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field, "Target", "Target", "target", CalDataType.Integer, SqlDataType.Integer) })
-                {
-                    targets.field.Add(f);
-                    targets.field.hierarchy.Add(f, targets);
-                }
-                product.Save(metaData + "SALES.meta");
-                EngineHost.ConnectionLocalSet("SALES", "jalranex_xl_sales");
-
-                // The user the add-in signs in as (the server's start-up creates the System Database).
-                var core = new galrarix.Core();
-                galrarix.Core.environment.LoadSettings();
-                core.server.silentRunning = true;
-                EngineHost.AppDirectorySet();
-                Assert.True(core.server.Startup(out string err), err);
-                var user = new galrarix.Server.User.Item("ana", "Ana", true);
-                user.password = "s3cret-Pass";
-                Assert.True(core.server.user.Add(user));
+                Product("xl");
 
                 // Excel with a new workbook loads the add-in; no one is at the screen, so the gateway runs silently.
                 var app = new Excel.Application { Interactive = false };
@@ -65,6 +31,46 @@ namespace galrarix.Tests
                 Assert.Equal(true, app.Run("mdSetLogonDetails", "ana", "s3cret-Pass"));
                 return _app = app;
             }
+        }
+
+        /// <summary>Folders, a System Database and the SALES product on PostgreSQL (databases jalranex_NAME_sys and _sales), and the user ana.</summary>
+        internal static void Product(string name)
+        {
+            string metaData = EngineHost.Folders(name);
+            EngineHost.CreateDatabase("jalranex_" + name + "_sys");
+            EngineHost.ProductSave(metaData, "System", galrarix.Schema.Product.Item.LicenceTypeInternal.System);
+            EngineHost.ConnectionLocalSet("System", "jalranex_" + name + "_sys");
+            EngineHost.CreateDatabase("jalranex_" + name + "_sales",
+                "CREATE TABLE sales (region varchar(20), amount numeric(12,2))",
+                "INSERT INTO sales VALUES ('North', 120.50), ('South', 80.00), ('East', 42.25)",
+                "CREATE TABLE targets (region varchar(20) PRIMARY KEY, target integer)");
+            var product = new galrarix.Schema.Product.Item("SALES", "SALES");
+            product.licenceType = galrarix.Schema.Product.Item.LicenceTypeInternal.Demo;
+            var table = product.table.Add("Sales", "Sales", galrarix.Schema.Table.Category.Table, product.table);
+            table.sql.name = "sales";
+            table.field.Add(new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field, "Region", "Region", "region", CalDataType.String, SqlDataType.Char));
+            table.field.Add(new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field, "Amount", "Amount", "amount", CalDataType.Decimal, SqlDataType.Decimal));
+            // A writeback table, as in EngineQueryTests: its key field is unique.
+            var targets = product.table.Add("Targets", "Targets", galrarix.Schema.Table.Category.Table, product.table);
+            targets.sql.name = "targets";
+            foreach (var f in new[] { new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field, "Region", "Region", "region", CalDataType.String, SqlDataType.Char) { isUnique = true },
+                new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field, "Target", "Target", "target", CalDataType.Integer, SqlDataType.Integer) })
+            {
+                targets.field.Add(f);
+                targets.field.hierarchy.Add(f, targets);
+            }
+            product.Save(metaData + "SALES.meta");
+            EngineHost.ConnectionLocalSet("SALES", "jalranex_" + name + "_sales");
+
+            // The user the add-in signs in as (the server's start-up creates the System Database).
+            var core = new galrarix.Core();
+            galrarix.Core.environment.LoadSettings();
+            core.server.silentRunning = true;
+            EngineHost.AppDirectorySet();
+            Assert.True(core.server.Startup(out string err), err);
+            var user = new galrarix.Server.User.Item("ana", "Ana", true);
+            user.password = "s3cret-Pass";
+            Assert.True(core.server.user.Add(user));
         }
 
         // As the query builder leaves a named query: in the workbook's storage, for formulas that name it.
@@ -158,6 +164,48 @@ namespace galrarix.Tests
 
             sheet.get_Range("A2").Formula = "=mdValue(\"NoSuchQuery\")";
             Assert.Equal(ExcelDna.Integration.ExcelErrorUtil.ToComError(ExcelDna.Integration.ExcelError.ExcelErrorValue), sheet.get_Range("A2").Value);
+        }
+    }
+
+    /// <summary>
+    /// /excelexport from the program's start: 004 drives the stand-in Excel late-bound, the add-in signs in and recalculates the
+    /// template's =mdValue cell, and the workbook is saved; a template that is not there fails the switch. The switch runs in an
+    /// AppDomain of its own, as the program runs in a process of its own: the add-in binds to the first Excel of its domain.
+    /// </summary>
+    public class ExcelExportTests
+    {
+        [Fact]
+        public void ExcelExport_SavesTheTemplateWithTheQueryValue_AndAMissingTemplateFails()
+        {
+            string tests = typeof(ExcelExportTests).Assembly.Location;
+            AppDomain domain = AppDomain.CreateDomain("excelexport", null, new AppDomainSetup { ApplicationBase = System.IO.Path.GetDirectoryName(tests), ConfigurationFile = tests + ".config" });
+            domain.DoCallBack(Export);
+            Assert.Equal(-1, (int)domain.GetData("missing"));
+            Assert.Equal(0, (int)domain.GetData("rc"));
+            using (var book = new OfficeOpenXml.ExcelPackage(new System.IO.FileInfo((string)domain.GetData("out"))))
+                Assert.Equal("North", Convert.ToString(book.Workbook.Worksheets["Sheet1"].Cells["A1"].Value).Trim());
+        }
+
+        static void Export()
+        {
+            XLAddinTests.Product("xlexport");
+            string dir = galrarix.Core.environment.directory.metaData;
+            var query = new galrarix.Query.Command.Item(QueryMode.Detail, "", "SALES", "Sales");
+            query.output.Add(new OutputItem("/Region"));
+            query.filter.Add(new FilterItem("/Amount", FilterOperator.Equal, "120.50"));
+            using (var template = new OfficeOpenXml.ExcelPackage())
+            {
+                template.Workbook.Worksheets.Add("Sheet1").Cells["A1"].Formula = "mdValue(\"RegionOfAmount\")";
+                // The named query as the add-in stores it: a very hidden sheet's row of key, type, lock flag and query.
+                var storage = template.Workbook.Worksheets.Add("mdStorage");
+                storage.Hidden = OfficeOpenXml.eWorkSheetHidden.VeryHidden;
+                storage.Cells["A1"].LoadFromArrays(new[] { new object[] { "RegionOfAmount", (int)galrarix.XLAddin.StorageType.QueryCommand, false, query.SerializeStringWrite() } });
+                template.SaveAs(new System.IO.FileInfo(dir + "template.xlsx"));
+            }
+            EngineHost.AppDirectorySet();
+            AppDomain.CurrentDomain.SetData("missing", ApplicationsTests.Run("/excelexport", dir + "none.xlsx", dir + "out.xlsx", "Sheet1", "ana", "s3cret-Pass"));
+            AppDomain.CurrentDomain.SetData("rc", ApplicationsTests.Run("/excelexport", dir + "template.xlsx", dir + "out.xlsx", "Sheet1", "ana", "s3cret-Pass"));
+            AppDomain.CurrentDomain.SetData("out", dir + "out.xlsx");
         }
     }
 }

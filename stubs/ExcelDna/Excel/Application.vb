@@ -1,9 +1,13 @@
 ' Stand-in for the Excel Application object that galrarix.XLAddin reaches late-bound (ExcelDnaUtil.Application): workbooks,
 ' the active sheet/cell/selection, Caller, calculation (raising AfterCalculate to the add-in's event sinks through the
 ' connection point {00024413-...}), Run/OnTime for macros, command bars, the XLL callbacks (xlfCaller, xlCoerce,
-' xlfReftext, xlcMessage). Only the member names the add-in calls, spelled as it spells them.
+' xlfReftext, xlcMessage). Only the member names the add-in calls, spelled as it spells them. It is also the
+' "Excel.Application" that 004's export creates (CreateObject finds it by its type name): AddIns (the add-ins listed
+' by the .dna files beside the host, loaded when Installed), Sheets, Goto and Quit.
 Imports System.Collections.Generic
+Imports System.Linq
 Imports System.Reflection
+Imports System.Xml.Linq
 Imports System.Runtime.InteropServices.ComTypes
 Imports ExcelDna.Integration
 Imports ExcelDna.Integration.CustomUI
@@ -21,6 +25,7 @@ Namespace Excel
         Private _depth As Integer
         Friend ReadOnly SheetsById As New Dictionary(Of Integer, Worksheet)
         Friend Selected As Range
+        Private ReadOnly _addIns As New AddIns(Me)
 
         Public ReadOnly Property Loader As New AddinLoader()
         Public ReadOnly Property Workbooks As Workbooks
@@ -33,6 +38,10 @@ Namespace Excel
         Public Property ScreenUpdating As Boolean = True
         Public Property Visible As Boolean = True
         Public Property StatusBar As Object = False
+        Public Property UserControl As Boolean = True
+        Public Property PrintCommunication As Boolean = True
+        Public Property AlertBeforeOverwriting As Boolean = True
+        Public Property IgnoreRemoteRequests As Boolean
         Public ReadOnly Property Left As Double = 0
         Public ReadOnly Property Top As Double = 0
         Public ReadOnly Property ActiveWindow As New Window(Me)
@@ -89,6 +98,38 @@ Namespace Excel
                 Return ActiveSheet.Range(address)
             End Get
         End Property
+
+        ''' <summary>A sheet of the active workbook, by name or 1-based index.</summary>
+        Public ReadOnly Property Sheets(index As Object) As Worksheet
+            Get
+                Return ActiveWorkbook.Worksheets.Item(index)
+            End Get
+        End Property
+
+        ''' <summary>Selects an address or defined name of the active sheet.</summary>
+        Public Sub [Goto](reference As Object)
+            Range(reference).Select()
+        End Sub
+
+        Public ReadOnly Property AddIns As AddIns
+            Get
+                Return _addIns
+            End Get
+        End Property
+
+        Public ReadOnly Property AddIns(index As Object) As AddIn
+            Get
+                Return _addIns.Item(index)
+            End Get
+        End Property
+
+        ''' <summary>Closes the workbooks without saving, then unloads the add-ins (AutoClose).</summary>
+        Public Sub Quit()
+            For Each wb In Workbooks.Items.ToList()
+                wb.Close(False)
+            Next
+            Loader.Unload()
+        End Sub
 
         Public ReadOnly Property CommandBars As OfficeBars
             Get
@@ -261,6 +302,67 @@ Namespace Excel
         Public Sub EnumConnections(ByRef ppEnum As IEnumConnections) Implements IConnectionPoint.EnumConnections
             Throw New NotImplementedException()
         End Sub
+    End Class
+
+    ''' <summary>The add-ins Excel knows: here the Excel-DNA add-in files (.dna) in the host's folder.</summary>
+    Public Class AddIns
+        Private ReadOnly _items As New List(Of AddIn)
+
+        Friend Sub New(app As Application)
+            For Each file In IO.Directory.GetFiles(IO.Path.GetDirectoryName(GetType(AddIns).Assembly.Location), "*.dna").OrderBy(Function(f) f)
+                _items.Add(New AddIn(app, file))
+            Next
+        End Sub
+
+        Public ReadOnly Property Count As Integer
+            Get
+                Return _items.Count
+            End Get
+        End Property
+
+        ''' <summary>By 1-based index.</summary>
+        Public ReadOnly Property Item(index As Object) As AddIn
+            Get
+                Return _items(CInt(index) - 1)
+            End Get
+        End Property
+    End Class
+
+    ''' <summary>One add-in: Installed = True loads the .dna's ExternalLibrary assemblies (AutoOpen, ribbon), False unloads them.</summary>
+    Public Class AddIn
+        Private ReadOnly _app As Application
+        Private ReadOnly _file As String
+        Private _installed As Boolean
+
+        Friend Sub New(app As Application, file As String)
+            _app = app
+            _file = file
+        End Sub
+
+        Public ReadOnly Property Name As String
+            Get
+                Return IO.Path.GetFileName(_file)
+            End Get
+        End Property
+
+        Public Property Installed As Boolean
+            Get
+                Return _installed
+            End Get
+            Set(v As Boolean)
+                If v = _installed Then Return
+                If v Then
+                    Dim dna = XElement.Load(_file)
+                    If dna.Attribute("Name") IsNot Nothing Then Host.Library.Name = dna.Attribute("Name").Value
+                    For Each library In dna.Elements("ExternalLibrary")
+                        _app.Loader.Load(Assembly.LoadFrom(IO.Path.Combine(IO.Path.GetDirectoryName(_file), library.Attribute("Path").Value)))
+                    Next
+                Else
+                    _app.Loader.Unload()
+                End If
+                _installed = v
+            End Set
+        End Property
     End Class
 
     Public Class Window

@@ -1,10 +1,15 @@
 ' Stand-in for Excel's workbooks, worksheets, document/sheet custom properties and defined names, kept in memory, with the
 ' member names galrarix.XLAddin calls late-bound (Item/Add/_NewEnum as methods or properties as the add-in invokes them).
+' Files: Open reads an .xlsx/.xlsm with EPPlus (sheets, visibility, values, formulas, number formats, defined names); SaveAs
+' writes one from the sheets' cells (formulas with their last values), or the active sheet as CSV/Unicode text, or the
+' HTML export; ExportAsFixedFormat (PDF/XPS) writes the visible sheets as HTML tables, not laid out (no renderer).
 Imports System.Collections
 Imports System.Collections.Generic
 Imports System.Linq
 Imports System.Reflection
 Imports System.Text.RegularExpressions
+Imports ExcelDna.Integration
+Imports OfficeOpenXml
 
 Namespace Excel
 
@@ -40,12 +45,23 @@ Namespace Excel
             wb.Worksheets.Add()
             Return wb
         End Function
+
+        ''' <summary>Open(Filename, [UpdateLinks], [ReadOnly], [Format], [Password]): the file's workbook, made active.</summary>
+        Public Function Open(filename As Object, ParamArray args() As Object) As Workbook
+            Dim wb As New Workbook(_app, IO.Path.GetFileName(CStr(filename)))
+            wb.Load(IO.Path.GetFullPath(CStr(filename)), If(args.Length > 3 AndAlso TypeOf args(3) Is String, CStr(args(3)), ""))
+            Items.Add(wb)
+            wb.Activate()
+            _app.RaiseHostEvent("WorkbookOpen", wb)
+            Return wb
+        End Function
     End Class
 
     Public Class Workbook
         Inherits WorkbookBase
         Friend ReadOnly App As Application
         Private _worksheets As Worksheets
+        Private _shown As Worksheet
 
         Friend Sub New(app As Application, name As String)
             Me.App = app
@@ -63,7 +79,20 @@ Namespace Excel
 
         Public ReadOnly Property FullName As String
             Get
-                Return Name
+                Return If(Path = "", Name, IO.Path.Combine(Path, Name))
+            End Get
+        End Property
+
+        ''' <summary>The active sheet, or for a workbook that is not active the one it was saved with.</summary>
+        Public ReadOnly Property ActiveSheet As Worksheet
+            Get
+                Return If(App.ActiveWorkbook Is Me, App.ActiveSheet, If(_shown, _worksheets.Items(0)))
+            End Get
+        End Property
+
+        Public ReadOnly Property Sheets(index As Object) As Worksheet
+            Get
+                Return _worksheets.Item(index)
             End Get
         End Property
 
@@ -90,7 +119,106 @@ Namespace Excel
         End Function
 
         Public Sub Activate()
-            App.Activated(_worksheets.Items(0))
+            App.Activated(If(_shown, _worksheets.Items(0)))
+        End Sub
+
+        Friend Sub Load(file As String, password As String)
+            Using p = If(password = "", New ExcelPackage(New IO.FileInfo(file)), New ExcelPackage(New IO.FileInfo(file), password))
+                For Each x In p.Workbook.Worksheets
+                    Dim ws As New Worksheet(Me, x.Name) With {.Visible = If(x.Hidden = eWorkSheetHidden.Visible, -1, If(x.Hidden = eWorkSheetHidden.Hidden, 0, 2))}
+                    _worksheets.Items.Add(ws)
+                    For Each c In x.Cells
+                        Dim cell = ws.GetCell(c.Start.Row, c.Start.Column, True)
+                        Dim e = TryCast(c.Value, ExcelErrorValue)
+                        cell.Value = If(e Is Nothing, Range.FromUdf(c.Value), [Enum].GetValues(GetType(ExcelError)).Cast(Of ExcelError)().First(Function(k) Range.ErrorText(k) = e.ToString()))
+                        If c.Formula <> "" Then cell.Formula = "=" & c.Formula
+                        If c.Style.Numberformat.Format <> "General" Then cell.Formats("NumberFormat") = c.Style.Numberformat.Format
+                    Next
+                    For Each n In x.Names
+                        ws.Names.Add(n.Name, "=" & n.FullAddressAbsolute)
+                    Next
+                Next
+                For Each n In p.Workbook.Names
+                    Names.Add(n.Name, "=" & n.FullAddressAbsolute)
+                Next
+                _shown = _worksheets.Items(p.Workbook.View.ActiveTab)
+            End Using
+            _Path = IO.Path.GetDirectoryName(file)
+        End Sub
+
+        ''' <summary>SaveAs(Filename, [FileFormat], [Password], ...): 51/52 .xlsx/.xlsm, 6 CSV, 42 Unicode text, 44 HTML; the workbook then bears the file's name.</summary>
+        Public Sub SaveAs(ParamArray args() As Object)
+            Dim file = IO.Path.GetFullPath(CStr(args(0)))
+            Dim format = If(args.Length > 1 AndAlso IsNumeric(args(1)), CInt(args(1)), 51)
+            If CBool(App.RaiseHostEvent("WorkbookBeforeSave", Me, False, False)(2)) Then Return
+            Select Case format
+                Case 51, 52
+                    WritePackage(file, If(args.Length > 2 AndAlso TypeOf args(2) Is String, CStr(args(2)), ""), format = 52)
+                Case 6
+                    IO.File.WriteAllLines(file, Rows(ActiveSheet).Select(Function(r) String.Join(",", r.Select(Function(t) If(t.IndexOfAny({","c, """"c, ControlChars.Lf}) < 0, t, """" & t.Replace("""", """""") & """")))))
+                Case 42
+                    IO.File.WriteAllLines(file, Rows(ActiveSheet).Select(Function(r) String.Join(ControlChars.Tab, r)), Text.Encoding.Unicode)
+                Case 44
+                    WriteHtml(file)
+                Case Else
+                    Throw New NotSupportedException("File format " & format)
+            End Select
+            Name = IO.Path.GetFileName(file)
+            _Path = IO.Path.GetDirectoryName(file)
+            Saved = True
+        End Sub
+
+        ''' <summary>ExportAsFixedFormat(Type, Filename, ...): PDF (0) or XPS (1), written as the visible sheets' HTML tables.</summary>
+        Public Sub ExportAsFixedFormat(type As Object, filename As Object, ParamArray rest() As Object)
+            WriteHtml(IO.Path.GetFullPath(CStr(filename)))
+        End Sub
+
+        Private Sub WritePackage(file As String, password As String, macroEnabled As Boolean)
+            Using p As New ExcelPackage()
+                If macroEnabled Then p.Workbook.CreateVBAProject()
+                For Each ws In _worksheets.Items
+                    Dim x = p.Workbook.Worksheets.Add(ws.Name)
+                    x.Hidden = If(CInt(ws.Visible) = 2, eWorkSheetHidden.VeryHidden, If(CInt(ws.Visible) = 0, eWorkSheetHidden.Hidden, eWorkSheetHidden.Visible))
+                    For Each c In ws.Store.Values
+                        If c.Formula IsNot Nothing Then x.Cells(c.Row, c.Col).Formula = c.Formula.Substring(1)
+                        x.SetValue(c.Row, c.Col, If(TypeOf c.Value Is ExcelError, Range.ErrorText(DirectCast(c.Value, ExcelError)), c.Value))
+                        Dim f As Object = Nothing
+                        If c.Formats.TryGetValue("NumberFormat", f) Then x.Cells(c.Row, c.Col).Style.Numberformat.Format = CStr(f)
+                    Next
+                Next
+                Dim add = Sub(names As ExcelNamedRangeCollection, n As Name)
+                              Dim r = n.RefersToRange
+                              If r IsNot Nothing Then names.Add(n.Name, p.Workbook.Worksheets(r.Sheet.Name).Cells(r.R1, r.C1, r.R2, r.C2))
+                          End Sub
+                For Each ws In _worksheets.Items
+                    For Each n In ws.Names.Items
+                        add(p.Workbook.Worksheets(ws.Name).Names, n)
+                    Next
+                Next
+                For Each n In Names.Items
+                    add(p.Workbook.Names, n)
+                Next
+                p.Workbook.View.ActiveTab = ActiveSheet.Index - 1
+                If password = "" Then p.SaveAs(New IO.FileInfo(file)) Else p.SaveAs(New IO.FileInfo(file), password)
+            End Using
+        End Sub
+
+        ''' <summary>The used block of a sheet, row by row, as the cells' text.</summary>
+        Private Shared Function Rows(ws As Worksheet) As IEnumerable(Of String())
+            Dim u = ws.UsedRange
+            Return Enumerable.Range(u.R1, u.R2 - u.R1 + 1).Select(Function(r) Enumerable.Range(u.C1, u.C2 - u.C1 + 1).Select(Function(c) CStr(ws.Cells(r, c).Text)).ToArray())
+        End Function
+
+        Private Sub WriteHtml(file As String)
+            Dim html As New Text.StringBuilder("<html><body>")
+            For Each ws In _worksheets.Items.Where(Function(s) CInt(s.Visible) = -1)
+                html.Append("<h2>" & Net.WebUtility.HtmlEncode(ws.Name) & "</h2><table>")
+                For Each row In Rows(ws)
+                    html.Append("<tr>" & String.Concat(row.Select(Function(t) "<td>" & Net.WebUtility.HtmlEncode(t) & "</td>")) & "</tr>")
+                Next
+                html.Append("</table>")
+            Next
+            IO.File.WriteAllText(file, html.Append("</body></html>").ToString())
         End Sub
 
         Private Shared ReadOnly A1 As New Regex("^\$?([A-Za-z]{1,3})\$?(\d+)(?::\$?([A-Za-z]{1,3})\$?(\d+))?$")
