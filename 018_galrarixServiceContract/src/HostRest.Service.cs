@@ -65,7 +65,7 @@ namespace galrarix.Service.Contract
 		/// <summary>The lists the status page links to (published reports, dashboard pages, entry forms): the report pages with the list as their query.</summary>
 		private Stream _List(string listCode)
 		{
-			string query = WebOperationContext.Current.IncomingRequest.UriTemplateMatch.QueryParameters.ToString();
+			string query = WebOperationContext.Current.IncomingRequest.UriTemplateMatch.RequestUri.Query.TrimStart('?');
 			WebOperationContext.Current.OutgoingResponse.StatusCode = HttpStatusCode.Redirect;
 			WebOperationContext.Current.OutgoingResponse.Location = Library.UrlRootGet() + "Report/?query=" + listCode + (query.Length > 0 ? "&" + query : "");
 			return MessageInfo(listCode, "", "");
@@ -82,8 +82,9 @@ namespace galrarix.Service.Contract
 		public Stream EntryForm()
 		{
 			RestEntryDetails edt = new RestEntryDetails(_sessionList);
-			NameValueCollection query = WebOperationContext.Current.IncomingRequest.UriTemplateMatch.QueryParameters;
-			edt.postData = galrarix.Library.Strings.ConvertToStream(query.ToString());
+			// The request's own query (Mono's QueryParameters.ToString() gives the collection's type name).
+			string query = WebOperationContext.Current.IncomingRequest.UriTemplateMatch.RequestUri.Query.TrimStart('?');
+			edt.postData = galrarix.Library.Strings.ConvertToStream(query);
 			string errorMessage;
 			if (!Library.Startup(_core, out errorMessage)) return MessageError("Failed to Connect", errorMessage);
 			switch (Library.EntryDetailsGet(_core, edt, false))
@@ -97,7 +98,7 @@ namespace galrarix.Service.Contract
 			}
 			string title = edt.tableItem == null ? edt.tableCode : edt.tableItem.description.getText();
 			StringBuilder sb = new StringBuilder("<!DOCTYPE html><html><head><meta charset=\"utf-8\"><title>" + EncHtml(title) + "</title></head><body><h2>" + EncHtml(title) + "</h2>");
-			sb.Append("<form method=\"post\" action=\"" + EncHtml(Library.UrlRootGet() + "EntryFormPost/?" + query.ToString()) + "\">");
+			sb.Append("<form method=\"post\" action=\"" + EncHtml(Library.UrlRootGet() + "EntryFormPost/?" + query) + "\">");
 			for (int z = 0; z < edt.displayList.items.Count; z++)
 			{
 				galrarix.Types.Writeback.DisplayItem item = edt.displayList.items[z];

@@ -29,7 +29,7 @@ namespace galrarix.Service.Contract
 		public DataShowTotals dataShowTotals = DataShowTotals.Yes;
 		public DataAddRowCat dataShowRowCat = DataAddRowCat.No;
 
-		public galrarix.Query.Publish.Item publishItem;
+		public galrarix.Query.Publish.Item publishItem = new galrarix.Query.Publish.Item();
 		public galrarix.Schema.Dash.PageItem dashPageItem;
 		public galrarix.Query.Data.Results dataResults;
 		public galrarix.Types.Writeback.DisplayList displayList;
@@ -66,7 +66,7 @@ namespace galrarix.Service.Contract
 		public Stream postData;
 		public string postBuffer = "", postBufferBatchOther = "", postBufferTransID = "";
 		public bool postBufferTransPresent;
-		public int postBatchIndex = -1;
+		public int postBatchIndex;
 		public NameValueCollection postCollection = new NameValueCollection();
 		public NameValueCollection postCollectionOverride;
 		public string baseURL = "", languageCode = "", overrideLanguage = "", errorMessage = "";
