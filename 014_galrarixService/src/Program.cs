@@ -282,6 +282,7 @@ namespace galrarix.Service
                         restBinding.ReaderQuotas.MaxStringContentLength = int.MaxValue;
                         restBinding.ReaderQuotas.MaxBytesPerRead = int.MaxValue;
                         restBinding.ReaderQuotas.MaxNameTableCharCount = int.MaxValue;
+                        restBinding.ContentTypeMapper = new galrarix.Service.Contract.RawContentTypeMapper();
                         if (serviceItem.channel.protocol == Types.Channel.Protocol.Https)
                         {
                             restBinding.Security.Mode = WebHttpSecurityMode.Transport;
@@ -398,6 +399,7 @@ namespace galrarix.Service
                         restBindingWebhook.ReaderQuotas.MaxStringContentLength = int.MaxValue;
                         restBindingWebhook.ReaderQuotas.MaxBytesPerRead = int.MaxValue;
                         restBindingWebhook.ReaderQuotas.MaxNameTableCharCount = int.MaxValue;
+                        restBindingWebhook.ContentTypeMapper = new galrarix.Service.Contract.RawContentTypeMapper();
                         if (serviceItem.channel.protocol == Types.Channel.Protocol.Https)
                         {
                             restBindingWebhook.Security.Mode = WebHttpSecurityMode.Transport;

@@ -57,7 +57,8 @@ namespace galrarix.Service.Contract
 		/// <summary>The stored webhook as XML; the caller proves itself with the SHA-256 of the current UTC minute.</summary>
 		public Stream Find()
 		{
-			var query = WebOperationContext.Current.IncomingRequest.UriTemplateMatch.QueryParameters;
+			// Read from the request's own query: Mono's UriTemplate match empties a value holding an escaped "=" (the pass ends in one).
+			var query = System.Web.HttpUtility.ParseQueryString(WebOperationContext.Current.IncomingRequest.UriTemplateMatch.RequestUri.Query);
 			string pass = query["pass"] ?? "";
 			DateTime now = DateTime.UtcNow;
 			if (pass != galrarix.Library.Data.HashSHA256(now.ToString("yyyy-MM-dd HH:mm")) && pass != galrarix.Library.Data.HashSHA256(now.AddMinutes(-1).ToString("yyyy-MM-dd HH:mm")))

@@ -530,6 +530,7 @@ namespace galrarix.WS.Service
                 binding.MaxBufferSize = int.MaxValue;
                 binding.ReaderQuotas.MaxArrayLength = int.MaxValue;
                 binding.ReaderQuotas.MaxStringContentLength = int.MaxValue;
+                binding.ContentTypeMapper = new RawContentTypeMapper();
 
                 if (service.channel.protocol == Types.Channel.Protocol.Https)
                     binding.Security.Mode = WebHttpSecurityMode.Transport;
@@ -674,6 +675,7 @@ namespace galrarix.WS.Service
                         // MaxNameTableCharCount, which the REST binding does not.
                         binding2.ReaderQuotas.MaxBytesPerRead = int.MaxValue;
                         binding2.ReaderQuotas.MaxNameTableCharCount = int.MaxValue;
+                        binding2.ContentTypeMapper = new RawContentTypeMapper();
 
                         if (service.channel.protocol == Types.Channel.Protocol.Https)
                             binding2.Security.Mode = WebHttpSecurityMode.Transport;
