@@ -116,15 +116,28 @@ namespace galrarix.Tests
         {
             string metaData = EngineHost.Folders("remote");
             EngineHost.CreateDatabase("jalranex_remote_sys");
-            EngineHost.ProductSave(metaData, "System", galrarix.Schema.Product.Item.LicenceTypeInternal.System);
+            var system = EngineHost.ProductSave(metaData, "System", galrarix.Schema.Product.Item.LicenceTypeInternal.System);
+            // The System data model's Company table: the REST lists check the user's access with a query on it.
+            system.table.Add("Company", "Company", galrarix.Schema.Table.Category.Table, system.table).field.Add(new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field, "Phone", "Phone", "phone", galrarix.Schema.Field.CalDataType.String, galrarix.Schema.Field.SqlDataType.Char));
+            system.Save(metaData + "System.meta");
             EngineHost.ConnectionLocalSet("System", "jalranex_remote_sys");
-            EngineHost.CreateDatabase("jalranex_remote", "CREATE TABLE sales (region varchar(20), amount numeric(12,2))", "INSERT INTO sales VALUES ('North', 120.50), ('South', 80.00)");
+            EngineHost.CreateDatabase("jalranex_remote", "CREATE TABLE sales (region varchar(20), amount numeric(12,2))", "INSERT INTO sales VALUES ('North', 120.50), ('South', 80.00)", "CREATE TABLE targets (region varchar(20), target integer)");
             var product = new galrarix.Schema.Product.Item("SALES", "SALES");
             product.licenceType = galrarix.Schema.Product.Item.LicenceTypeInternal.Demo;
             var table = product.table.Add("Sales", "Sales", galrarix.Schema.Table.Category.Table, product.table);
             table.sql.name = "sales";
             table.field.Add(new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field, "Region", "Region", "region", galrarix.Schema.Field.CalDataType.String, galrarix.Schema.Field.SqlDataType.Char));
             table.field.Add(new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field, "Amount", "Amount", "amount", galrarix.Schema.Field.CalDataType.Decimal, galrarix.Schema.Field.SqlDataType.Decimal));
+            // A table open to data entry: the REST entry forms.
+            var targets = product.table.Add("Targets", "Targets", galrarix.Schema.Table.Category.Table, product.table);
+            targets.sql.name = "targets";
+            targets.behaviour.allowWriteBack = true;
+            foreach (var f in new[] { new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field, "Region", "Region", "region", galrarix.Schema.Field.CalDataType.String, galrarix.Schema.Field.SqlDataType.Char) { isUnique = true },
+                new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field, "Target", "Target", "target", galrarix.Schema.Field.CalDataType.Integer, galrarix.Schema.Field.SqlDataType.Integer) })
+            {
+                targets.field.Add(f);
+                targets.field.hierarchy.Add(f, targets);
+            }
             product.Save(metaData + "SALES.meta");
             EngineHost.ConnectionLocalSet("SALES", "jalranex_remote");
 
@@ -234,6 +247,89 @@ namespace galrarix.Tests
             Assert.True(_remote.Gateway.query.PublishCommit(_remote.Session, "R1", publish, out string err), err);
             string feed = ServiceHostTests.Get(_remote.Item.restServiceURL + "UserLogon/?user=" + RemoteService.User + "&password=" + RemoteService.Password + "&redirect=" + Uri.EscapeDataString(_remote.Item.restServiceURL + "Rss/?query=Sales.Feed"));
             Assert.True(feed.Contains("<rss") && feed.Contains("<title>North</title>") && feed.Contains("<title>South</title>"), feed);
+        }
+    }
+}
+
+namespace galrarix.Tests
+{
+    /// <summary>The REST report, list and entry form pages and the webhook host of galrarix.Service.exe, as a browser and a third party use them.</summary>
+    public partial class RemoteServiceTests
+    {
+        /// <summary>A page signed in through UserLogon, as the sign-in page's redirect leaves the browser on it.</summary>
+        string PageSignedIn(string page)
+        {
+            return ServiceHostTests.Get(_remote.Item.restServiceURL + "UserLogon/?user=" + RemoteService.User + "&password=" + RemoteService.Password + "&redirect=" + Uri.EscapeDataString(_remote.Item.restServiceURL + page));
+        }
+
+        /// <summary>The rows a table page loads from its data source, as its script asks for them.</summary>
+        static string TableRows(string page)
+        {
+            var source = System.Text.RegularExpressions.Regex.Match(page, "<script src=\"([^\"]*/DataSource/[^\"]*)\"");
+            Assert.True(source.Success, page);
+            return ServiceHostTests.Get(source.Groups[1].Value);
+        }
+
+        static string Post(string url, string contentType, string body)
+        {
+            var request = (HttpWebRequest)WebRequest.Create(url);
+            request.Method = "POST";
+            request.Timeout = 20000;
+            request.ContentType = contentType;
+            byte[] bytes = Encoding.UTF8.GetBytes(body);
+            using (Stream s = request.GetRequestStream()) s.Write(bytes, 0, bytes.Length);
+            using (var response = request.GetResponse())
+            using (var reader = new StreamReader(response.GetResponseStream())) return reader.ReadToEnd();
+        }
+
+        [Fact]
+        public void ReportPage_ShowsTheRowsOfThePublishedQuery()
+        {
+            var publish = new galrarix.Query.Publish.Item(galrarix.Query.Publish.Category.ProductOwner, "Sales", "Rows", "Rows", "") { queryItem = RemoteService.SalesQuery() };
+            Assert.True(_remote.Gateway.query.PublishCommit(_remote.Session, "R1", publish, out string err), err);
+            string rows = TableRows(PageSignedIn("Report/?query=Sales.Rows"));
+            Assert.True(rows.Contains("\"Region\":\"North\"") && rows.Contains("\"Region\":\"South\""), rows);
+        }
+
+        [Fact]
+        public void ListPage_KeepsTheSessionAndListsThePublishedReports()
+        {
+            var publish = new galrarix.Query.Publish.Item(galrarix.Query.Publish.Category.ProductOwner, "Sales", "Listed", "Listed report", "") { queryItem = RemoteService.SalesQuery() };
+            Assert.True(_remote.Gateway.query.PublishCommit(_remote.Session, "R1", publish, out string err), err);
+            string rows = TableRows(PageSignedIn("List/"));
+            Assert.True(rows.Contains("Listed report") && rows.Contains("Report/?query=Sales.Listed&usid="), rows);
+        }
+
+        /// <summary>A browser's post of the entry form (its form body) inserts the row it holds.</summary>
+        [Fact]
+        public void EntryFormPost_InsertsThePostedValues()
+        {
+            string form = PageSignedIn("EntryForm/?productcode=SALES&tablecode=Targets");
+            var action = System.Text.RegularExpressions.Regex.Match(form, "<form method=\"post\" action=\"([^\"]*)\"");
+            Assert.True(action.Success, form);
+            string region = "R" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            string answer = Post(System.Net.WebUtility.HtmlDecode(action.Groups[1].Value), "application/x-www-form-urlencoded", "ipf0=" + region + "&ipf1=75");
+            Assert.Contains("\"recordsAffected\":1", answer);
+            using (var conn = new Npgsql.NpgsqlConnection(EngineHost.ConnectionString("jalranex_remote")))
+            {
+                conn.Open();
+                var select = new Npgsql.NpgsqlCommand("SELECT target FROM targets WHERE region = @region", conn);
+                select.Parameters.AddWithValue("region", region);
+                Assert.Equal(75, Convert.ToInt32(select.ExecuteScalar()));
+            }
+        }
+
+        /// <summary>A JSON webhook is kept raw and found again with the pass the Gateway's Webhook.Find builds; the service keeps running.</summary>
+        [Fact]
+        public void Webhook_JsonBodyIsStoredAndFoundWithThePass()
+        {
+            string webhook = _remote.Item.restServiceURL.Replace("Rest/", "Webhook/"), id = Guid.NewGuid().ToString("N");
+            Assert.Contains(id, Post(webhook + "Add?id=" + id + "&category=orders", "application/json", "{\"order\":42}"));
+            string pass = galrarix.Library.Data.UrlEncode(galrarix.Library.Data.HashSHA256(DateTime.UtcNow.ToString("yyyy-MM-dd HH:mm")));
+            var item = new galrarix.Types.Webhook.Item().SerializeStringRead(ServiceHostTests.Get(webhook + "Find?mode=Id&pass=" + pass + "&code=" + id));
+            Assert.Equal("orders", item.category);
+            Assert.Equal("{\"order\":42}", Encoding.UTF8.GetString(Convert.FromBase64String(item.postData)));
+            Assert.Contains("up", ServiceHostTests.Get(_remote.Item.restServiceURL + "Ping?buffer=up"));
         }
     }
 }
