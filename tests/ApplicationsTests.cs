@@ -2,6 +2,8 @@ using System;
 using System.IO;
 using System.Windows.Forms;
 using galrarix.Applications;
+using galrarix.Query;
+using galrarix.Query.Command;
 using Microsoft.Win32;
 using Npgsql;
 using Xunit;
@@ -113,6 +115,54 @@ namespace galrarix.Tests
             string text = File.ReadAllText(dir + "sales.txt");
             Assert.Contains("North", text);
             Assert.Contains("East", text);
+        }
+
+        // A query on the Orders table saved as the query builder saves it, run by /queryexecute with the given filter prompts; the output file's text.
+        static string QueryExecute(QueryMode mode, OutputItem[] outputs, FilterItem[] filters, string file, params string[] prompts)
+        {
+            EngineQueryTests.Core();
+            string dir = galrarix.Core.environment.directory.metaData;
+            var query = new galrarix.Query.Command.Item(mode, "", "SALES", "Orders");
+            foreach (var output in outputs) query.output.Add(output);
+            foreach (var filter in filters) query.filter.Add(filter);
+            File.WriteAllText(dir + file + ".qry", query.SerializeStringWrite());
+            EngineHost.AppDirectorySet();
+            string[] args = { "/queryexecute", dir + file + ".qry", dir + file, "user:ana", "password:s3cret-Pass" };
+            Assert.Equal(0, ApplicationsTests.Run(System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Concat(args, prompts))));
+            return File.ReadAllText(dir + file);
+        }
+
+        static string[] Rows(string text) => System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Skip(text.Replace("\"", "").Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries), 1));
+
+        /// <summary>
+        /// Issue 37: a summary report groups by its text column; a Between range keeps both values, NotIsLike is NOT LIKE, a prompt
+        /// given &lt;ALL&gt; drops its filter and IsNull tests for null (the rows of the SQL in each comment).
+        /// </summary>
+        [Fact]
+        public void QueryExecuteSummaryAndFilterOperatorsGiveTheRowsOfTheirSql()
+        {
+            // SELECT region, SUM(amount), COUNT(DISTINCT item) FROM orders GROUP BY region ORDER BY 2 DESC
+            Assert.Equal(new[] { "North\t60.5\t2", "South\t20.25\t2", "East\t7.75\t1" }, Rows(QueryExecute(QueryMode.Summary,
+                new[] { new OutputItem("/region"), new OutputItem("/amount", OutputFunction.Sum, -1), new OutputItem("/item", OutputFunction.CountDistinct) }, new FilterItem[0], "summary.txt")));
+            // SELECT id FROM orders WHERE amount BETWEEN 10 AND 20.5 AND item NOT LIKE 'A%' ORDER BY id
+            var id = new[] { new OutputItem("/id", OutputFunction.None, 1) };
+            Assert.Equal(new[] { "2", "5" }, Rows(QueryExecute(QueryMode.Detail, id, new[] { new FilterItem("/region", FilterOperator.Equal, "North") { name = "Region" },
+                new FilterItem("/amount", FilterOperator.Between, "10", "20.5"), new FilterItem("/item", FilterOperator.NotIsLike, "A%") }, "ranged.txt", "filter:@Region=<ALL>")));
+            // SELECT id FROM orders WHERE region = 'North' AND note IS NULL
+            Assert.Equal(new[] { "2" }, Rows(QueryExecute(QueryMode.Detail, id, new[] { new FilterItem("/region", FilterOperator.Equal, "South") { name = "Region" },
+                new FilterItem("/note", FilterOperator.IsNull, "<null>") }, "nulls.txt", "filter:@Region=North")));
+        }
+
+        /// <summary>Issue 37: the total row of an .html export holds each Sum column's total, and a lookup query lists an order item's codes with their Items names.</summary>
+        [Fact]
+        public void QueryExecuteTotalRowAndLookupCodesWithDescriptions()
+        {
+            // SELECT SUM(amount) FROM orders
+            Assert.Contains("<td class='Num Total'>88.50</td>", QueryExecute(QueryMode.Detail,
+                new[] { new OutputItem("/region"), new OutputItem("/amount") { showTotal = galrarix.Schema.Field.OutputShowTotal.Sum } }, new FilterItem[0], "totals.html"));
+            // SELECT code, name FROM items ORDER BY code
+            Assert.Equal(new[] { "Apple\tGreen apple", "Pear\tConference pear", "Plum\tRed plum" }, Rows(QueryExecute(QueryMode.Lookup,
+                new[] { new OutputItem("/item", OutputFunction.LookupCode), new OutputItem("/item", OutputFunction.LookupDesc) }, new[] { new FilterItem("/item", FilterOperator.All, "") }, "lookup.txt")));
         }
 
         /// <summary>/queryexecute of a query file to .pdf: the page built over the query (ActiveReports stand-in) holds its rows.</summary>

@@ -28,7 +28,11 @@ namespace galrarix.Tests
                     "CREATE TABLE sales (region varchar(20), amount numeric(12,2), units integer)",
                     "INSERT INTO sales VALUES ('North', 120.50, 3), ('South', 80.00, 1), ('East', 42.25, 7)",
                     "CREATE TABLE targets (region varchar(20) PRIMARY KEY, target integer)",
-                    "INSERT INTO targets VALUES ('North', 100)");
+                    "INSERT INTO targets VALUES ('North', 100)",
+                    "CREATE TABLE orders (id integer, region varchar(20), item varchar(20), amount numeric(12,2), note varchar(40))",
+                    "INSERT INTO orders VALUES (1,'North','Apple',10.00,'a'), (2,'North','Pear',20.50,NULL), (3,'North','Apple',30.00,'b'), (4,'South','Apple',5.25,NULL), (5,'South','Plum',15.00,'c'), (6,'East','Pear',7.75,'d')",
+                    "CREATE TABLE items (code varchar(20) PRIMARY KEY, name varchar(40))",
+                    "INSERT INTO items VALUES ('Apple','Green apple'), ('Pear','Conference pear'), ('Plum','Red plum')");
                 var product = new galrarix.Schema.Product.Item("SALES", "SALES");
                 product.licenceType = galrarix.Schema.Product.Item.LicenceTypeInternal.Demo;
                 // As the Studio's table import leaves it: the table and its fields with their SQL names.
@@ -46,6 +50,23 @@ namespace galrarix.Tests
                     targets.field.Add(f);
                     targets.field.hierarchy.Add(f, targets);   // the field node the Studio shows under the table
                 }
+                // Orders and Items as Table Import reads them; an order's item looks up the Items code (Studio's Lookup window: Inheritance, Items, code).
+                var templates = new galrarix.Connection.Template.List();
+                templates.CreateStandardDefaults();
+                Assert.True(templates.FindCode("PostgreSQL", out var postgres));
+                var conn = new galrarix.Connection.ItemDetails(postgres) { connectionString = EngineHost.ConnectionString("jalranex_engine_query"), providerLocation = typeof(Npgsql.NpgsqlConnection).Assembly.Location };
+                var imported = new[] { "Orders", "Items" }.Select(code => product.table.Add(code, code, galrarix.Schema.Table.Category.Table, product.table)).ToArray();
+                foreach (var t in imported)
+                {
+                    t.sql.name = t.code.ToLower();
+                    foreach (var f in new galrarix.Schema.Import.Fields().Read(conn, "", "public", t.sql.name, true).items) { t.field.Add(f); t.field.hierarchy.Add(f, t); }
+                }
+                Assert.True(imported[0].field.FindCode("item", out var item));
+                Assert.True(imported[1].field.FindCode("code", out var itemCode));
+                itemCode.lookup.category = galrarix.Schema.Field.ItemLookupCategory.None;   // its values come from its own table
+                item.lookup.category = galrarix.Schema.Field.ItemLookupCategory.Inheritance;
+                item.lookup.linkID = imported[1].ID;
+                item.lookup.link2ID = itemCode.ID;
                 product.Save(metaData + "SALES.meta");
                 EngineHost.ConnectionLocalSet("SALES", "jalranex_engine_query");
 

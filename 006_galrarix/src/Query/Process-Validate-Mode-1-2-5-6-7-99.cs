@@ -1566,11 +1566,11 @@ namespace galrarix.Query {
                     }
                     foreach (galrarix.Query.Command.OutputItem outputItem in queryItem.output.items) {
                         if (outputItem.codePath.Length > 0) {
-                            // Every expand row output in a lookup must share one code path, and a
-                            // filter on that same path must exist. Without expand outputs
+                            // Every code or description output in a lookup must share one code path, and a
+                            // filter on that same path must exist. Without such outputs
                             // pass1Field stays empty, and the check then needs a filter with an
                             // empty code path.
-                            if (outputItem.function == OutputFunction.DrillLink || outputItem.function == OutputFunction.DrillLink) { // Table.Type Lookup Syntax
+                            if (outputItem.function == OutputFunction.LookupCode || outputItem.function == OutputFunction.LookupDesc) { // Table.Type Lookup Syntax
                                 if (pass1Field.Length > 0 && !pass1Field.Equals(outputItem.codePath)) {
                                     result = false; resultsMessage = "Lookups can only have up to 20 Outputs, Code and Description and these must to be on the same Field. Remove the Fields that are different.";
                                     if (queryItem.status.category == Status.Category.OK) { queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.InvalidOutput, "", resultsMessage, ""); }

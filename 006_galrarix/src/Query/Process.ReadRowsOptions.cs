@@ -335,7 +335,7 @@ namespace galrarix.Query
                             queryMainDetails.rowTotals.rowItemBeforeAverage.cell[s].value = totalItem.rowItem.cell[s].value;
                         }
                         continue;
-                    case OutputShowTotal.Sum:
+                    case OutputShowTotal.None:
                         tfShow = true;
                         if (uu < 0)
                         {
@@ -348,7 +348,7 @@ namespace galrarix.Query
                         else
                         if (totalItem.rowItem.cat.StartsWith("{T:"))
                         {
-                            // On the grand total row, only the first Sum or First column handled
+                            // On the grand total row, only the first column without a total
                             // may carry the caption. It gets coltext with the caption, or clear
                             // when no caption is set. Later ones are cleared.
                             if (first)
@@ -443,7 +443,7 @@ namespace galrarix.Query
                                 }
                             }
                         }
-                        // When tfShow stays true, the Sum or First value itself is nulled and only
+                        // When tfShow stays true, the value of a column without a total is nulled and only
                         // the format entries remain.
                         resItem.cat = tf;
                         if (tfShow)
@@ -624,13 +624,13 @@ namespace galrarix.Query
                             }
                         }
                         continue;
-                    case OutputShowTotal.None:
+                    case OutputShowTotal.Sum:
                         break;
                     default:
                         continue;
                 }
 
-                // Reached only for columns whose total mode is None. Columns that can be summed
+                // Reached only for columns whose total mode is Sum. Columns that can be summed
                 // keep their value. Others are blanked, except non-empty text on subtotal rows,
                 // which is kept.
                 tfShow = false;

@@ -162,7 +162,7 @@ namespace galrarix.Query.Library
                     if (resetOpsMode || filterItem.op == FilterOperator.None)
                     {
                         // A value starting with "<<" is a list; any other value in this mode
-                        // starts out as LIKE and is then refined by the switch below.
+                        // starts out as a range (Between) and is then refined by the switch below.
                         if (filterItem.items[0].value != null && filterItem.items[0].value.StartsWith("<<"))
                         {
                             arrayFlag = true;
@@ -177,7 +177,7 @@ namespace galrarix.Query.Library
                         }
                         else
                         {
-                            filterItem.op = FilterOperator.IsLike;
+                            filterItem.op = FilterOperator.Between;
                         }
                     }
                     // arrayFlag marks the cases whose values still need the list, range or blank
@@ -190,13 +190,13 @@ namespace galrarix.Query.Library
                                 arrayFlag = true;
                             }
                             break;
-                        case FilterOperator.IsLike:
-                        case FilterOperator.NotIsLike:
+                        case FilterOperator.Between:
+                        case FilterOperator.NotBetween:
                             arrayFlag = true;
                             break;
                         case FilterOperator.All:
                             // A leftover ALL whose value is no longer ALL means the user typed
-                            // something: two values become a LIKE range on the first drill down, a
+                            // something: two values become a Between range on the first drill down, a
                             // single value becomes EQ, NULL or NULL_not.
                             if (!filterItem.items[0].value.Equals(ALL))
                             {
@@ -204,18 +204,18 @@ namespace galrarix.Query.Library
                                 {
                                     if (filterItem.items[0].value.Length > 0 || filterItem.items[1].value.Length > 0)
                                     { //remove ALL operator upon first drill down
-                                        filterItem.op = FilterOperator.IsLike;
+                                        filterItem.op = FilterOperator.Between;
                                         arrayFlag = true;
                                     }
                                 }
                                 else if (filterItem.items[0].value.Length > 0)
                                 {
                                     // A single value carrying both "{" and "}" is a tag to resolve
-                                    // later, so it becomes LIKE with the value duplicated as the
+                                    // later, so it becomes Between with the value duplicated as the
                                     // second item instead of an EQ match.
                                     if (!singleValsOnly && filterItem.items.Count == 1 && filterItem.items[0].value.Contains("{") && filterItem.items[0].value.Contains("}"))
                                     { //allow for templateUI drills and server table join tags
-                                        filterItem.op = FilterOperator.IsLike;
+                                        filterItem.op = FilterOperator.Between;
                                         filterItem.items.Add(new FilterValue(filterItem.items[0].value));
                                     }
                                     else
@@ -700,13 +700,13 @@ EndProc:
                     }
                 }
 
-                // Only the list-style operators (LIKE, IN and their negations) keep more than one
+                // Only the list-style operators (Between, IN and their negations) keep more than one
                 // item; every other operator is cut down to items[0], so a second value that was
                 // copied into items[0] above is the only one that survives.
                 switch (filterItem.op)
                 {
-                    case FilterOperator.IsLike:
-                    case FilterOperator.NotIsLike:
+                    case FilterOperator.Between:
+                    case FilterOperator.NotBetween:
                     case FilterOperator.In:
                     case FilterOperator.NotIn:
                         break;
@@ -723,7 +723,7 @@ EndProc:
                         }
 
                         // A NULL operator whose value does not contain the null code was set from
-                        // something else, so it becomes EQ for a single value or LIKE for several.
+                        // something else, so it becomes EQ for a single value or Between for several.
                         if (filterItem.items.Count >= 1 && !filterItem.items[0].value.Contains(cNULL))
                         {
                             if (filterItem.items.Count == 1)
@@ -732,13 +732,13 @@ EndProc:
                             }
                             else
                             {
-                                filterItem.op = FilterOperator.IsLike;
+                                filterItem.op = FilterOperator.Between;
                             }
                         }
 
                         // A NULL filter that became EQ keeps just its first value, while one that
-                        // became LIKE keeps the whole list.
-                        if (filterItem.items.Count > 1 && filterItem.op != FilterOperator.IsLike)
+                        // became Between keeps the whole list.
+                        if (filterItem.items.Count > 1 && filterItem.op != FilterOperator.Between)
                         {
                             // Items are removed from the end toward index 1 so the indexes still
                             // to be visited do not shift.

@@ -15,12 +15,12 @@ namespace galrarix.Query.Sql {
 
         //#################################################################################################
         public bool BuildSqlSectionGroupBy(SelectMode selectMode) {
-            // Builds _sql.groupBy from the output items; only aggregation queries group. In alias
+            // Builds _sql.groupBy from the output items; only summary and aggregation queries group. In alias
             // mode, columns are referenced as F{i}, where i is the output item index, instead of
             // by their expressions. An empty statement leaves _sql.groupBy untouched. Errors are
             // recorded on _queryItem.status and false is returned.
             try {
-                if (_queryItem.mode != QueryMode.Aggregation) return true;
+                if (_queryItem.mode != QueryMode.Aggregation && _queryItem.mode != QueryMode.Summary) return true;
 
                 OutputItem oi;
                 ItemDetails id;

@@ -953,7 +953,7 @@ namespace galrarix.Query.Sql
                                 {
                                     switch (filterItem.op)
                                     {
-                                        case galrarix.Query.Command.FilterOperator.IsNull:
+                                        case galrarix.Query.Command.FilterOperator.All:
                                             target = " 1=1 ";
                                             break;
                                         case galrarix.Query.Command.FilterOperator.IsLike:
