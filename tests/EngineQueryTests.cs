@@ -25,7 +25,7 @@ namespace galrarix.Tests
                 EngineHost.ProductSave(metaData, "System", galrarix.Schema.Product.Item.LicenceTypeInternal.System);
                 EngineHost.ConnectionLocalSet("System", "jalranex_engine_qsys");
                 EngineHost.CreateDatabase("jalranex_engine_query",
-                    "CREATE TABLE sales (region varchar(20), amount numeric(12,2), units integer)",
+                    "CREATE TABLE sales (region varchar(20), amount numeric(12,2), units integer, sold timestamptz)",
                     "INSERT INTO sales VALUES ('North', 120.50, 3), ('South', 80.00, 1), ('East', 42.25, 7)",
                     "CREATE TABLE targets (region varchar(20) PRIMARY KEY, target integer)",
                     "INSERT INTO targets VALUES ('North', 100)");
@@ -37,6 +37,7 @@ namespace galrarix.Tests
                 table.field.Add(new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field, "Region", "Region", "region", CalDataType.String, SqlDataType.Char));
                 table.field.Add(new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field, "Amount", "Amount", "amount", CalDataType.Decimal, SqlDataType.Decimal));
                 table.field.Add(new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field, "Units", "Units", "units", CalDataType.Integer, SqlDataType.Integer));
+                table.field.Add(new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field, "Sold", "Sold", "sold", CalDataType.DateTimeUtc, SqlDataType.DateTimeUTC));
                 // A writeback table: its key field is unique (issue 9, EngineWriteBackTests).
                 var targets = product.table.Add("Targets", "Targets", galrarix.Schema.Table.Category.Table, product.table);
                 targets.sql.name = "targets";
@@ -116,9 +117,11 @@ namespace galrarix.Tests
             var query = SalesQuery("/Region");
             query.output.Add(new OutputItem("/Amount", "Amount"));   // named as the output attributes window names it
             query.output.Add(new OutputItem("Double", CalDataType.Decimal, "{%Amount}*2", "", "Double") { name = "Double" });
+            query.output.Add(new OutputItem("Share", CalDataType.Percentage, "\"0.25\"", "", "Share") { name = "Share" });   // issue 36: a percentage is a number
             Assert.True(new Process(core).Execute(Session, query, true, out galrarix.Query.Data.Results results), query.status.message + " " + query.status.details);
             var doubled = results.row.items.OrderBy(r => Convert.ToString(r.cell[0].value).Trim()).Select(r => Convert.ToDecimal(r.cell[2].value));
             Assert.Equal(new[] { 84.5m, 241m, 160m }, doubled);
+            Assert.Equal(0.25, results.row.items[0].cell[3].value);
         }
 
         // Issue 9: a reporting database made as the gateway's local DatabaseCreate and TableUpdate (new table) make it.
@@ -146,6 +149,31 @@ namespace galrarix.Tests
                 while (r.Read()) rows.Add(r.GetString(0).Trim() + "=" + r.GetInt32(1));
                 Assert.Equal(new[] { "East=7", "North=3", "South=1" }, rows);
             }
+        }
+
+        // Issue 36: in a detail query a text output linked to a filter is refused with the hint for text (Count, Min or Max).
+        [Fact]
+        public void Query_WithATextOutputLinkedToAFilter_IsRejectedWithTheTextHint()
+        {
+            var core = Core();
+            var query = SalesQuery("/Amount");
+            var region = new OutputItem("/Region");
+            region.attributes.filterLink = "North";
+            query.output.Add(region);
+            query.filter.Add(new FilterItem("/Region", FilterOperator.Equal, "North") { name = "North" });
+            Assert.False(new Process(core).Validate(Session, query, ValidLevel.All));
+            Assert.Contains("'North' to a text output ensure it also has an Aggregation applied, such as Count, Min or Max", query.status.message + " " + query.status.details);
+        }
+
+        // Issue 36: a filter on a UTC date-time field is checked as a date filter: relative date syntax it cannot read is refused.
+        [Fact]
+        public void Query_FilteredOnAUtcDateTimeFieldWithUnreadableRelativeDate_IsRejected()
+        {
+            var core = Core();
+            var query = SalesQuery("/Region");
+            query.filter.Add(new FilterItem("/Sold", FilterOperator.GreaterEqual, "DATE +zz"));
+            Assert.False(new Process(core).Validate(Session, query, ValidLevel.All));
+            Assert.Contains("DATE +zz", query.status.message);
         }
 
         [Fact]

@@ -101,5 +101,34 @@ namespace galrarix.Tests
             Assert.Equal(new[] { "region", "amount", "units" }, fields.Select(f => f.sql.orginal.name).ToArray());
             Assert.Equal(new[] { "Region", "Amount", "Units" }, fields.Select(f => f.description.xntext).ToArray());
         }
+
+        /// <summary>
+        /// Studio's Process > Create SQL Script from CSV Files (issue 36): a text column of the file is a sized nvarchar
+        /// column of the table's script, not one of unknown type (Xvfb).
+        /// </summary>
+        [Fact]
+        public void StudioCsvToSqlScript_WritesTextColumnsAsSizedNvarchar()
+        {
+            string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "jalranex-csv-" + Guid.NewGuid().ToString("N"));
+            System.IO.Directory.CreateDirectory(folder);
+            System.IO.File.WriteAllText(System.IO.Path.Combine(folder, "orders.CSV"), "Code,Amount\r\nA17,12.5\r\nB2,3\r\n");
+            string log = "";
+            using (var dlg = new galrarix.Windows.Studio.StudioCsvConvertToSqlSchema())
+            {
+                dlg.Shown += (s, e) =>
+                {
+                    dlg.Controls.Find("txCsvFolder", true)[0].Text = folder;
+                    dlg.Controls.Find("cbCsvDelimiter", true)[0].Text = "Comma";
+                    ((Button)dlg.Controls.Find("bExecute", true)[0]).PerformClick();
+                    log = dlg.Controls.Find("txLog", true)[0].Text;
+                    dlg.Close();
+                };
+                dlg.ShowDialog();
+            }
+            Assert.True(System.IO.File.Exists(System.IO.Path.Combine(folder, "orders.sql")), log);
+            string sql = System.IO.File.ReadAllText(System.IO.Path.Combine(folder, "orders.sql"));
+            Assert.Matches(@"\[Code\] \[nvarchar\]\(\d+\)", sql);
+            Assert.DoesNotContain("unknown", sql);
+        }
     }
 }

@@ -237,6 +237,38 @@ namespace galrarix.Tests
             Assert.Equal(2, page.Split(new[] { "<li>" }, StringSplitOptions.None).Length - 1);
         }
 
+        /// <summary>
+        /// Issue 36: the product image the custom field window and the add-in load from the service. A client of another
+        /// build still gets the service's product; over a high keep-alive channel (no polling) a product the service does
+        /// not hold is refused.
+        /// </summary>
+        [Fact]
+        public void ProductImage_AClientOfAnotherBuildGetsTheProduct_AndAProductTheServiceLacksIsRefused()
+        {
+            var customTable = _remote.Gateway.schema.customTable;
+            var app = _remote.Gateway.coreLocal.client.app;
+            var build = app.versionBuild;
+            var channel = _remote.Gateway.coreRemote.items[0].channel;
+            var keepAlive = channel.keepAliveLevel;
+            try
+            {
+                app.versionBuild = new galrarix.Schema.Version(1, 0, 0, "0");
+                Assert.Equal(galrarix.Schema.CustomTable.Status.None, customTable.ProductImageGet(_remote.Session, "R1", "SALES", out galrarix.Schema.Product.Item product, out string err));
+                Assert.NotNull(product);
+                Assert.True(product.table.FindCode("Sales", out _), err);
+
+                app.versionBuild = build;
+                channel.keepAliveLevel = galrarix.Types.Channel.KeepAliveLevel.High;
+                Assert.Equal(galrarix.Schema.CustomTable.Status.InvalidProduct, customTable.ProductImageGet(_remote.Session, "R1", "NOSUCH", out product, out err));
+                Assert.Null(product);
+            }
+            finally
+            {
+                app.versionBuild = build;
+                channel.keepAliveLevel = keepAlive;
+            }
+        }
+
         /// <summary>The RSS feed a report page links to: one item a row of the report.</summary>
         [Fact]
         public void RssFeed_HasAnItemForEachRowOfTheReport()

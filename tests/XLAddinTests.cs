@@ -29,7 +29,9 @@ namespace galrarix.Tests
                 EngineHost.CreateDatabase("jalranex_xl_sales",
                     "CREATE TABLE sales (region varchar(20), amount numeric(12,2))",
                     "INSERT INTO sales VALUES ('North', 120.50), ('South', 80.00), ('East', 42.25)",
-                    "CREATE TABLE targets (region varchar(20) PRIMARY KEY, target integer)");
+                    "CREATE TABLE targets (region varchar(20) PRIMARY KEY, target integer)",
+                    "CREATE TABLE shipments (region varchar(20), shipped date, boxes integer, cost numeric(12,2))",
+                    "INSERT INTO shipments VALUES ('North', '2024-03-05', 4, 9.50)");
                 var product = new galrarix.Schema.Product.Item("SALES", "SALES");
                 product.licenceType = galrarix.Schema.Product.Item.LicenceTypeInternal.Demo;
                 var table = product.table.Add("Sales", "Sales", galrarix.Schema.Table.Category.Table, product.table);
@@ -45,6 +47,12 @@ namespace galrarix.Tests
                     targets.field.Add(f);
                     targets.field.hierarchy.Add(f, targets);
                 }
+                var shipments = product.table.Add("Shipments", "Shipments", galrarix.Schema.Table.Category.Table, product.table);
+                shipments.sql.name = "shipments";
+                shipments.field.Add(new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field, "Region", "Region", "region", CalDataType.String, SqlDataType.Char));
+                shipments.field.Add(new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field, "Shipped", "Shipped", "shipped", CalDataType.Date, SqlDataType.Date));
+                shipments.field.Add(new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field, "Boxes", "Boxes", "boxes", CalDataType.Integer, SqlDataType.Integer));
+                shipments.field.Add(new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field, "Cost", "Cost", "cost", CalDataType.Currency, SqlDataType.Currency));
                 product.Save(metaData + "SALES.meta");
                 EngineHost.ConnectionLocalSet("SALES", "jalranex_xl_sales");
 
@@ -136,6 +144,40 @@ namespace galrarix.Tests
             }
             app.Loader.ClickRibbon("mdRecalcWorksheet");
             Assert.Equal("$B$3:$C$8", sheet.ListObjects.get_Item("SalesTable").Range.Address);
+        }
+
+        // Issue 36: a list formula gives a date column a date format and a currency column its output's currency format,
+        // and applies the format instructions an expression output gives a row (font weight, replacement text, cleared
+        // text); a table formula leaves an integer column a number.
+        [Fact]
+        public void ListAndTableFormulas_FormatDateAndIntegerColumns_AndApplyTheRowsFormatInstructions()
+        {
+            var app = Host();
+            var query = new galrarix.Query.Command.Item(QueryMode.Detail, "", "SALES", "Shipments");
+            query.output.Add(new OutputItem("/Region"));
+            query.output.Add(new OutputItem("/Shipped"));
+            query.output.Add(new OutputItem("/Boxes"));
+            var cost = new OutputItem("/Cost");
+            cost.attributes.format = "curr=$";
+            query.output.Add(cost);
+            query.output.Add(new OutputItem("Format", CalDataType.String, "\"_format:fweight[1,1]=bold|coltext[3,3]=n/a|clear[1,1]\"", "", "Format") { name = "Format" });
+            Store(app, "ShipmentsQuery", query);
+
+            var sheet = app.ActiveWorkbook.Worksheets.Add();
+            sheet.Activate();
+            sheet.get_Range("B2").Formula = "=mdList(\"ShipmentsQuery\")";
+            Assert.Equal("North", sheet.get_Range("B4").Value);
+            Assert.Equal("yyyy/MM/dd", sheet.get_Range("C4").NumberFormat);
+            Assert.Contains("$", (string)sheet.get_Range("E4").NumberFormat);
+            Assert.Equal(true, sheet.get_Range("B4").Font.Bold);
+            Assert.Equal(Convert.ToInt32(sheet.get_Range("B4").Interior.Color), Convert.ToInt32(sheet.get_Range("B4").Font.Color));
+            Assert.Equal("n/a", sheet.get_Range("D4").Value);
+
+            var tableSheet = app.ActiveWorkbook.Worksheets.Add();
+            tableSheet.Activate();
+            tableSheet.get_Range("B2").Formula = "=mdTable(\"ShipmentsQuery\",\"ShipmentsTable\")";
+            Assert.Equal(4.0, Convert.ToDouble(tableSheet.get_Range("D4").Value));
+            Assert.NotEqual(System.Globalization.CultureInfo.CurrentCulture.DateTimeFormat.ShortTimePattern, tableSheet.get_Range("D4").NumberFormat);
         }
 
         [Fact]

@@ -640,6 +640,7 @@ namespace galrarix.XLAddin
                             break;
                         case galrarix.Schema.Field.CalDataType.Decimal:
                         case galrarix.Schema.Field.CalDataType.Integer:
+                        case galrarix.Schema.Field.CalDataType.Currency:
                             {
                                 if (column.format != null && column.format.fNumber != null && column.format.fNumber.Active())
                                 {
@@ -734,6 +735,8 @@ namespace galrarix.XLAddin
                         case galrarix.Schema.Field.CalDataType.Time:
                         case galrarix.Schema.Field.CalDataType.DateTime:
                         case galrarix.Schema.Field.CalDataType.Date:
+                        case galrarix.Schema.Field.CalDataType.TimeSec:
+                        case galrarix.Schema.Field.CalDataType.DateTimeUtc:
                             {
                                 //From the Backend call
                                 if (column.format != null && column.format.fDate != null && column.format.fDate.Active())
@@ -744,14 +747,18 @@ namespace galrarix.XLAddin
                                 {
                                     switch (ColumnBindings[i].DataType)
                                     {
-                                        case galrarix.Schema.Field.CalDataType.Time:
+                                        case galrarix.Schema.Field.CalDataType.Date:
                                             eCell.NumberFormat = "yyyy/MM/dd";
                                             break;
                                         case galrarix.Schema.Field.CalDataType.DateTime:
+                                        case galrarix.Schema.Field.CalDataType.DateTimeUtc:
                                             eCell.NumberFormat = "yyyy/MM/dd h:mm AM/PM";
                                             break;
-                                        case galrarix.Schema.Field.CalDataType.Date:
+                                        case galrarix.Schema.Field.CalDataType.Time:
                                             eCell.NumberFormat = "h:mm AM/PM";
+                                            break;
+                                        case galrarix.Schema.Field.CalDataType.TimeSec:
+                                            eCell.NumberFormat = @"h:mm:ss AM/PM";
                                             break;
                                     }
                                 }
@@ -782,7 +789,7 @@ namespace galrarix.XLAddin
 
                     switch (rowFormat.category)
                     {
-                        case galrarix.Query.Data.FormatItem.Category.ColumnText:
+                        case galrarix.Query.Data.FormatItem.Category.None:
                             {
                                 if (rowFormat.foreColor.Length > 0)
                                 {
@@ -887,6 +894,16 @@ namespace galrarix.XLAddin
                                 }
                                 break;
                             }
+                        case galrarix.Query.Data.FormatItem.Category.Clear:
+                            {
+                                for (int i = rowFormat.colIndex; i <= rowFormat.colIndex2; i++)
+                                {
+                                    // Text colour is set to the background colour, so the value is
+                                    // still in the cell but cannot be seen.
+                                    rowrange.Offset(null, i - 1).Resize(1, 1).Font.Color = rowrange.Offset(null, i - 1).Resize(1, 1).BackColor;
+                                }
+                                break;
+                            }
                         case galrarix.Query.Data.FormatItem.Category.BackColor:
                             {
                                 System.Drawing.Color fore = rowFormat.ConvertToDrawingColor(rowFormat.backColor, false);
@@ -904,6 +921,16 @@ namespace galrarix.XLAddin
                                 for (int i = rowFormat.colIndex; i <= rowFormat.colIndex2; i++)
                                 {
                                     rowrange.Offset(null, i - 1).Resize(1, 1).Font.Color = fore;
+                                }
+                                break;
+                            }
+                        case galrarix.Query.Data.FormatItem.Category.ColumnText:
+                            {
+                                for (int i = rowFormat.colIndex; i <= rowFormat.colIndex2; i++)
+                                {
+                                    // The leading apostrophe makes Excel store the replacement
+                                    // value as text.
+                                    rowrange.Offset(null, i - 1).Resize(1, 1).Value = "'" + rowFormat.value;
                                 }
                                 break;
                             }

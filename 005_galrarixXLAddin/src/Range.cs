@@ -1305,10 +1305,11 @@ namespace galrarix.XLAddin
                         case CalDataType.Time:
                             t.ListColumns.Item(i).Range.NumberFormat = ci.DateTimeFormat.ShortTimePattern.Replace("tt", "ss");
                             break;
-                        case CalDataType.Integer:
+                        case CalDataType.Period:
                             t.ListColumns.Item(i).Range.NumberFormat = ci.DateTimeFormat.ShortTimePattern;
                             break;
                         case CalDataType.Decimal:
+                        case CalDataType.Integer:
                             break;
                         default:
                             break;

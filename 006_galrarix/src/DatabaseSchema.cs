@@ -494,7 +494,8 @@ public bool CreateSchemaTableSqlGet(Schema.Table.Item ti, string indexPrefix, Co
 		// The original type is the starting value; most branches below overwrite it.
 		sqlType = fi.sql.orginal.dataType; //in case type conflicts
 		switch (fi.sql.dataType) {
-			case Schema.Field.SqlDataType.Text:
+			case Schema.Field.SqlDataType.Char:
+			case Schema.Field.SqlDataType.VarChar:
 				sqlType = "[nvarchar](" + fi.sql.length.ToString() + ")";
 				// A length of 0 or less, or above 4000, becomes nvarchar(max), since 4000 is the
 				// nvarchar(n) limit. Otherwise the original type family decides, and varchar2 maps
@@ -516,6 +517,12 @@ public bool CreateSchemaTableSqlGet(Schema.Table.Item ti, string indexPrefix, Co
 					}
 				else if (fi.sql.orginal.dataType.Equals("varchar2", StringComparison.OrdinalIgnoreCase)) {
 					sqlType = "[nvarchar](" + fi.sql.length.ToString() + ")";
+					}
+				break;
+			case Schema.Field.SqlDataType.Text:
+				sqlType = "[text]";
+				if (fi.sql.orginal.dataType.Equals("ntext", StringComparison.OrdinalIgnoreCase)) {
+					sqlType = "[ntext]";
 					}
 				break;
 			case Schema.Field.SqlDataType.Boolean:
@@ -558,6 +565,7 @@ public bool CreateSchemaTableSqlGet(Schema.Table.Item ti, string indexPrefix, Co
 				sqlType = "[date]";
 				break;
 			case Schema.Field.SqlDataType.DateTime:
+			case Schema.Field.SqlDataType.DateTimeUTC:
 				if (fi.sql.orginal.dataType.Equals("datetime2", StringComparison.OrdinalIgnoreCase)) {
 					sqlType = "[datetime2]";
 					}
@@ -598,7 +606,8 @@ public bool CreateSchemaTableSqlGet(Schema.Table.Item ti, string indexPrefix, Co
 					createSyncDateIndexSql = "CREATE INDEX [" + IndexName + "] ON " + tableName + "(" + idx_expr + ")";
 					}
 				break;
-			case Schema.Field.SqlDataType.Time:
+			case Schema.Field.SqlDataType.DateTimeSmall:
+			case Schema.Field.SqlDataType.DateTimeSmallUTC:
 				sqlType = "[smalldatetime]";
 				break;
 			case Schema.Field.SqlDataType.Decimal:
@@ -712,6 +721,9 @@ public bool CreateSchemaTableSqlGet(Schema.Table.Item ti, string indexPrefix, Co
 				break;
 			case Schema.Field.SqlDataType.None:
 				sqlType = "[nvarchar](max)  /*DataType unknown*/";
+				break;
+			case Schema.Field.SqlDataType.Time:
+				sqlType = "[time](7)";
 				break;
 			case Schema.Field.SqlDataType.Xml:
 				sqlType = "[xml]";

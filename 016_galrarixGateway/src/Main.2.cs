@@ -361,6 +361,24 @@ namespace galrarix.Gateway
                                 catch { }
                                 return galrarix.Schema.CustomTable.Status.None;
 
+                            case galrarix.Schema.CustomTable.Status.IsDifferentVersionBuild:
+
+                                galrarix.Schema.CustomTable.ProductDataModelItem proxiedProductDataModelItem = (galrarix.Schema.CustomTable.ProductDataModelItem)Serialize.XmlBinaryRead(customTableStream, typeof(galrarix.Schema.CustomTable.ProductDataModelItem), true);
+                                productItem = proxiedProductDataModelItem.GetProductObject();
+
+
+                                try
+                                {
+                                    productItem.table.Sync(productItem, true);
+                                    productItem.dictionary.Sync(productItem);
+                                    productItem.processServerSide.Sync(productItem);
+                                    productItem.processClientSide.Sync(productItem);
+                                }
+                                catch { }
+                                return galrarix.Schema.CustomTable.Status.None;
+
+                            case galrarix.Schema.CustomTable.Status.InvalidProduct:
+                                return galrarix.Schema.CustomTable.Status.InvalidProduct;
                             case galrarix.Schema.CustomTable.Status.Error:
                                 return galrarix.Schema.CustomTable.Status.Error;
                             case galrarix.Schema.CustomTable.Status.InvalidSessionID:

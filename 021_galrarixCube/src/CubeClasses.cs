@@ -63,11 +63,13 @@ namespace galrarix.Cube
                 case Schema.Field.CalDataType.Currency: return typeof(decimal);
                 case Schema.Field.CalDataType.Date: return typeof(DateTime);
                 case Schema.Field.CalDataType.DateTime: return typeof(DateTime);
+                case Schema.Field.CalDataType.DateTimeUtc: return typeof(DateTime);
                 case Schema.Field.CalDataType.Decimal: return typeof(double);
                 case Schema.Field.CalDataType.GUID: return typeof(Guid);
                 case Schema.Field.CalDataType.Integer: return typeof(int);
                 case Schema.Field.CalDataType.String: return typeof(string);
                 case Schema.Field.CalDataType.Time: return typeof(DateTime);
+                case Schema.Field.CalDataType.TimeSec: return typeof(DateTime);
                 default: return typeof(string);
             }
         }
@@ -708,6 +710,8 @@ namespace galrarix.Cube
                         case global::galrarix.Schema.Field.CalDataType.Date:
                         case global::galrarix.Schema.Field.CalDataType.DateTime:
                         case global::galrarix.Schema.Field.CalDataType.Time:
+                        case global::galrarix.Schema.Field.CalDataType.TimeSec:
+                        case global::galrarix.Schema.Field.CalDataType.DateTimeUtc:
                             {
                                 if (pMemberValue is DateTime)
                                 {
@@ -717,6 +721,17 @@ namespace galrarix.Cube
                                 {
 
                                     return galrarix.Library.Data.ValDateTime(pMemberValue);
+                                }
+                            }
+                        case global::galrarix.Schema.Field.CalDataType.Period:
+                            {
+                                if (pMemberValue == null)
+                                {
+                                    return "0000/000";
+                                }
+                                else
+                                {
+                                    return pMemberValue.ToString();
                                 }
                             }
                         case global::galrarix.Schema.Field.CalDataType.Binary:

@@ -548,7 +548,7 @@ namespace galrarix.Windows.Query
                     row.Text = item.source;
                     switch(item.reportType)
                     {
-                        case galrarix.Query.Publish.LayoutItem.ReportType.TableCustom:
+                        case galrarix.Query.Publish.LayoutItem.ReportType.Default:
                             row.ImageKey = "Document2";
                             if(item.ReportTypeGet(true).StartsWith("Page", StringComparison.OrdinalIgnoreCase))
                             {
@@ -564,8 +564,17 @@ namespace galrarix.Windows.Query
                         case galrarix.Query.Publish.LayoutItem.ReportType.Pivot:
                             row.ImageKey = "Pivot";
                             break;
-                        case galrarix.Query.Publish.LayoutItem.ReportType.TableBasic:
+                        case galrarix.Query.Publish.LayoutItem.ReportType.Rss:
                             row.ImageKey = "Feeds";
+                            break;
+                        case galrarix.Query.Publish.LayoutItem.ReportType.Atom:
+                            row.ImageKey = "Feeds";
+                            break;
+                        case galrarix.Query.Publish.LayoutItem.ReportType.TableBasic:
+                            row.ImageKey = "Tables";
+                            break;
+                        case galrarix.Query.Publish.LayoutItem.ReportType.SilverLight:
+                            row.ImageKey = "Form_Blue";
                             break;
                     }
                     
@@ -953,7 +962,7 @@ namespace galrarix.Windows.Query
             {
                 // A new item starts as a raw report pointing at this publish item's own code.
                 galrarix.Query.Publish.LayoutItem item = new galrarix.Query.Publish.LayoutItem(galrarix.Query.Publish.LayoutItem.SourceType.Report,
-                    galrarix.Query.Publish.LayoutItem.ReportType.TableCustom,
+                    galrarix.Query.Publish.LayoutItem.ReportType.Default,
                     _publishItem.codeUnique);
 
                 ListViewItem row = new ListViewItem();

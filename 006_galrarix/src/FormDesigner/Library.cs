@@ -1301,11 +1301,18 @@ namespace galrarix.FormDesigner
 
             break;
           }
-        case CalDataType.BinaryPicture:
+        case CalDataType.BinaryDocument:
           {
             fi.sql.dataType = SqlDataType.Binary;
             fi.sql.length = -1;
             fi.comment += "<WritebackFileImage>";
+            break;
+          }
+        case CalDataType.BinaryPicture:
+          {
+            fi.sql.dataType = SqlDataType.Binary;
+            fi.sql.length = -1;
+            fi.comment += "<ReportImageThumbnail><WritebackFileImage>";
             break;
           }
       }
@@ -1737,7 +1744,7 @@ namespace galrarix.FormDesigner
       if (!field.ArrayActive())
       {
         ti.field.Add(fi);
-        if (cdt == CalDataType.BinaryPicture || cdt == CalDataType.BinaryPicture)
+        if (cdt == CalDataType.BinaryPicture || cdt == CalDataType.BinaryDocument)
         {
           //add in the additional metadata fields
           string join = fi.sql.join;

@@ -1490,6 +1490,7 @@ namespace galrarix.Query {
                                     string outputLinkName = outputItem.attributes.filterLink.Replace("(", "@").Replace(")", "");
                                     resultsMessage = "When applying Filters '" + outputLinkName + "' to ";
                                     switch (galrarix.Query.Library.Output.GetDataTypeBase(outputItem)) {
+                                        case Schema.Field.CalDataTypeBase.String: resultsMessage += "a text output ensure it also has an Aggregation applied, such as Count, Min or Max etc"; break;
                                         case Schema.Field.CalDataTypeBase.Number: resultsMessage += "a numeric output ensure it also has an Aggregation applied, such as Sum, Count, Average etc"; break;
                                         case Schema.Field.CalDataTypeBase.Date: resultsMessage += "a date output ensure it also has an Aggregation applied, such as Count, Min or Max etc"; break;
                                         case Schema.Field.CalDataTypeBase.Binary: break;

@@ -609,6 +609,25 @@ namespace galrarix.Query
 										}
 									}
 									break;
+								case galrarix.Schema.Field.CalDataType.Percentage:
+									{
+										if (null == value || value is System.DBNull)
+										{
+											//handle for null directly so that parser does not do it based on expression type
+											rowItem.cell[i].value = null;
+										}
+										else if (value is double)
+										{
+											// In this double branch a double result is stored as
+											// decimal, while other values go through ValDouble.
+											rowItem.cell[i].value = Convert.ToDecimal(value);
+										}
+										else
+										{
+											rowItem.cell[i].value = galrarix.Library.Data.ValDouble(value);
+										}
+									}
+									break;
 								case galrarix.Schema.Field.CalDataType.Date:
 									{
 										if (null == value || value is System.DBNull)

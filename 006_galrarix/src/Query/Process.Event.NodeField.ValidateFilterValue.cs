@@ -233,7 +233,7 @@ namespace galrarix.Query
                 // filters.
                 switch (filterItem.attributes.GetCalFunction())
                 {
-                    case Command.FilterCalcFunc.None:
+                    case Command.FilterCalcFunc.SubString:
                         return true;
 
                     case Command.FilterCalcFunc.DateYear:
@@ -979,6 +979,7 @@ namespace galrarix.Query
                         break;
 
                     case CalDataType.DateTime:
+                    case CalDataType.DateTimeUtc:
                         if (value.StartsWith("<ALL>"))
                         {
                             value = "<ALL>";
@@ -1068,7 +1069,7 @@ namespace galrarix.Query
 
                             // The last argument makes the resolver keep the offset for
                             // dateTimeOffset fields.
-                            if (!_resolverDates.Calculate(value, true, queryMainDetails.userSession.cultureCode, (filterItem._dataType == CalDataType.DateTime)))
+                            if (!_resolverDates.Calculate(value, true, queryMainDetails.userSession.cultureCode, (filterItem._dataType == CalDataType.DateTimeUtc)))
                             {
                                 bool throwIt = true;
 
@@ -1154,6 +1155,7 @@ namespace galrarix.Query
                         break;
 
                     case CalDataType.Time:
+                    case CalDataType.TimeSec:
                         if (value.StartsWith("<ALL>"))
                         {
                             value = "<ALL>";

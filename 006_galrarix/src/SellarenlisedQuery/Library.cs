@@ -969,6 +969,8 @@ namespace galrarix.SellarenlisedQuery
                 case galrarix.Schema.Field.CalDataType.BinaryPicture:
                 case galrarix.Schema.Field.CalDataType.Binary:
                 case galrarix.Schema.Field.CalDataType.BinaryDocument:
+                case galrarix.Schema.Field.CalDataType.BinarySound:
+                case galrarix.Schema.Field.CalDataType.BinaryVideo:
                     fi.sql.dataType = galrarix.Schema.Field.SqlDataType.Binary;
                     fi.sql.orginal.dataType = "varbinary";
                     fi.behaviour.filter.restrict = galrarix.Schema.Field.FilterRestrictions.None;
@@ -1022,6 +1024,10 @@ namespace galrarix.SellarenlisedQuery
                             fi.sql.orginal.dataType = "tinyint";
                         }
                     }
+                    break;
+                case galrarix.Schema.Field.CalDataType.Percentage:
+                    fi.sql.dataType = galrarix.Schema.Field.SqlDataType.Decimal;
+                    fi.sql.orginal.dataType = "float";
                     break;
                 case galrarix.Schema.Field.CalDataType.Period:
                     fi.sql.dataType = galrarix.Schema.Field.SqlDataType.Integer;

@@ -356,6 +356,7 @@ namespace galrarix.WriteBack
 						    switch (displayItem.dataType)
 						    {
 						    case CalDataType.Time:
+						    case CalDataType.TimeSec:
 							    if (displayItem.sqlValue.Length == 0 && displayItem.isNullable)
 							    {
 								    displayItem.sqlValue = "NuLL";
@@ -462,13 +463,14 @@ namespace galrarix.WriteBack
 							    }
 							    break;
 						    case CalDataType.DateTime:
+						    case CalDataType.DateTimeUtc:
 							    if (displayItem.sqlValue.Length == 0 && displayItem.isNullable)
 							    {
 								    displayItem.sqlValue = "NuLL";
 							    }
 							    else if (dataFieldItem.value != null && !Data.IsDate(displayItem.sqlValue, false, mainDetails.userSession.cultureCode))
 							    {
-								    resolverDates.Calculate(displayItem.sqlValue, true, mainDetails.userSession.cultureCode, displayItem.dataType == CalDataType.Date);
+								    resolverDates.Calculate(displayItem.sqlValue, true, mainDetails.userSession.cultureCode, displayItem.dataType == CalDataType.DateTimeUtc);
 								    displayItem.sqlValue = Strings.FormatObject(resolverDates.result);
 							    }
 							    else

@@ -264,13 +264,35 @@ namespace galrarix.WriteBack
                                     if (disp.sqlValue.StartsWith("DATE", StringComparison.OrdinalIgnoreCase))
                                     {
                                         var dates = new Library.ResolverDates();
-                                        if (dates.Calculate(disp.sqlValue, disp.dataType == CalDataType.DateTime || disp.dataType == CalDataType.DateTime, details.userSession.cultureCode, disp.dataType == CalDataType.DateTime))
+                                        if (dates.Calculate(disp.sqlValue, disp.dataType == CalDataType.DateTime || disp.dataType == CalDataType.DateTimeUtc, details.userSession.cultureCode, disp.dataType == CalDataType.DateTimeUtc))
                                             disp.sqlValue = Library.Strings.FormatObject(dates.result);
                                     }
 
                                     if (!disp.sqlValue.Equals("<null>") && !Data.IsDate(disp.sqlValue, false, details.userSession.cultureCode))
                                     {
                                         StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, disp.description + " / " + LanguageTextGet("DateInvalid") + ": " + disp.sqlValue);
+                                    }
+                                    break;
+
+                                case Schema.Field.CalDataTypeBase.Time:
+                                    if (disp.sqlValue.StartsWith("DATE", StringComparison.OrdinalIgnoreCase))
+                                    {
+                                        var dates = new Library.ResolverDates();
+                                        if (dates.Calculate(disp.sqlValue, true, details.userSession.cultureCode, disp.dataType == CalDataType.DateTimeUtc))
+                                            disp.sqlValue = Library.Strings.FormatObject(dates.result);
+                                    }
+
+                                    if (!disp.sqlValue.Equals("<null>"))
+                                    {
+                                        if (!Data.IsDate(disp.sqlValue, false, details.userSession.cultureCode))
+                                        {
+                                            StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, disp.description + " / " + LanguageTextGet("DateInvalid") + ": " + disp.sqlValue);
+                                        }
+
+                                        if (!Data.IsTime(disp.sqlValue, details.userSession.cultureCode))
+                                        {
+                                            StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, disp.description + " / " + LanguageTextGet("TimeInvalid") + ": " + disp.sqlValue);
+                                        }
                                     }
                                     break;
 

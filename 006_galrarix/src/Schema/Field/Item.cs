@@ -1239,12 +1239,15 @@ namespace galrarix.Schema.Field
                             case CalDataType.Percentage: i = "Field_Percent"; break;
                             case CalDataType.Date: i = "Field_Date"; break;
                             case CalDataType.DateTime: i = "Field_DateTime"; break;
+                            case CalDataType.DateTimeUtc: i = "Field_DateTime"; break;
                             case CalDataType.Time: i = "Field_Time"; break;
+                            case CalDataType.TimeSec: i = "Field_Time"; break;
                             case CalDataType.Period: i = "Field_Period"; break;
                             case CalDataType.Binary: i = "Field"; break;
                             case CalDataType.BinaryPicture: i = "Field_Picture"; break;
                             case CalDataType.BinarySound: i = "Field_Sound"; break;
                             case CalDataType.GUID: i = "Field_ID"; break;
+                            case CalDataType.URL: i = "Global"; break;
                             case CalDataType.Boolean: if (this.behaviour.filter.validationMethod == FilterValidationMethod.BooleanYesNo) i = "Field_YesNo"; else i = "Field_Boolean"; break;
                             default: i = "Field"; break;
                         };

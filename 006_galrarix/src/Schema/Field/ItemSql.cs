@@ -464,6 +464,14 @@ namespace galrarix.Schema.Field
                         return SqlDataType.Decimal;
                     }
 
+                case CalDataType.Percentage:
+                    {
+                        rawDataType = "decimal";
+                        // The raw name stays "decimal" while the logical kind is the one float
+                        // gives, so the two outputs differ for this case.
+                        return SqlDataType.Decimal;
+                    }
+
 
                 case CalDataType.Currency:
                     {
@@ -515,6 +523,8 @@ namespace galrarix.Schema.Field
                 case CalDataType.BinaryPicture:
                 case CalDataType.Binary:
                 case CalDataType.BinaryDocument:
+                case CalDataType.BinarySound:
+                case CalDataType.BinaryVideo:
                     {
                         rawDataType = "varbinary(max)";
                         return SqlDataType.Binary;
