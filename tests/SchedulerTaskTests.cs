@@ -39,6 +39,61 @@ namespace galrarix.Tests
             return task;
         }
 
+        // As the Studio includes a task file in the data model's Browser Content folder.
+        static void Deploy(galrarix.Schema.Product.Item product, galrarix.Schema.Hierarchy.Node content, TaskItem task)
+        {
+            task.SerializeFileWrite(Path.Combine(_folder, task.code + ".task"));
+            var include = new galrarix.Schema.IncludeFile.Item(product, task.code, task.description) { category = galrarix.Schema.IncludeFile.Category.File, fileName = task.code + ".task" };
+            include.DirectorySet(_folder);
+            content.nodes.Add(new galrarix.Schema.Hierarchy.Node(include));
+        }
+
+        static TaskActionItem Action(string code, TaskActionItem.Type type, string targetCode, string arguments)
+        {
+            return new TaskActionItem(code, code) { type = type.ToString(), targetCode = targetCode, arguments = arguments };
+        }
+
+        // Chained as a user sets them in the editor, in the task folder "chain" (in.txt holds "hello"): the sales to
+        // JSON, a folder zipped with a password and one file of it unzipped, then a wait for that file to reach 6 bytes
+        // within a second, which ends the task (Exit Action) before the last copy.
+        static TaskItem FileChainTask()
+        {
+            var task = new TaskItem("Tests", "Files", "File chain") { folderDefault = Path.Combine(_folder, "chain").Replace('/', '\\') };
+            var query = Action("Q1", TaskActionItem.Type.Query, "", "");
+            query.media = "[JSON]";
+            query.queryItem = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Detail, "", "SALES", "Sales");
+            query.queryItem.output.Add(new OutputItem("/Region"));
+            query.parameters.ValueSet("_QueryJsonFile", "sales.json");
+            task.actions.items.Add(query);
+            task.actions.items.Add(Action("F1", TaskActionItem.Type.FolderCreate, "docs", ""));
+            task.actions.items.Add(Action("C1", TaskActionItem.Type.FileCopy, "in.txt", "docs\\a.txt"));
+            var zip = Action("Z1", TaskActionItem.Type.FolderZip, "docs", "docs.zip");
+            zip.parameters.ValueSet("_FolderZipPwd", "pw");
+            task.actions.items.Add(zip);
+            var unzip = Action("U1", TaskActionItem.Type.FileUnZip, "fromzip.txt", "docs.zip");
+            unzip.parameters.ValueSet("_FileZipPwd", "pw");
+            unzip.parameters.ValueSet("_FileZipSpecify", "a.txt");
+            task.actions.items.Add(unzip);
+            var wait = Action("W1", TaskActionItem.Type.FileWait, "fromzip.txt", "6");   // minimum size
+            wait.media = "1";   // timeout in seconds
+            wait.parameters.ValueSet("_FileWaitAction", "EXIT");
+            task.actions.items.Add(wait);
+            task.actions.items.Add(Action("C2", TaskActionItem.Type.FileCopy, "in.txt", "afterwait.txt"));
+            return task;
+        }
+
+        // A script counting in a task parameter and a goto back to it while the count is under 5, limited to 2 jumps.
+        static TaskItem LoopTask()
+        {
+            var task = new TaskItem("Tests", "Loop", "Goto loop") { folderDefault = _folder.Replace('/', '\\'), Parameters = "N=0" };
+            string file = Path.Combine(_folder, "loop.txt").Replace('/', '\\').Replace("\\", "\\\\");
+            task.actions.items.Add(Action("J1", TaskActionItem.Type.JavaScript, "", "lib_task.ParamSet('N', String(Number(lib_task.ParamGet('N')) + 1)); lib_sys.io.file.AppendAllText('" + file + "', 'x');"));
+            var jump = Action("G1", TaskActionItem.Type.GotoAction, "J1", "{_Task.Param.N} < 5");
+            jump.program = "2";   // counter
+            task.actions.items.Add(jump);
+            return task;
+        }
+
         // The System Database, a SALES data model whose include files ship the Export task, and a started gateway (009 StartUp).
         static galrarix.Gateway.Main Gateway()
         {
@@ -76,6 +131,8 @@ namespace galrarix.Tests
                 var reportInclude = new galrarix.Schema.IncludeFile.Item(product, "Report", "Report task") { category = galrarix.Schema.IncludeFile.Category.File, fileName = "Report.task" };
                 reportInclude.DirectorySet(_folder);
                 content.nodes.Add(new galrarix.Schema.Hierarchy.Node(reportInclude));
+                Deploy(product, content, FileChainTask());
+                Deploy(product, content, LoopTask());
                 product.Save(metaData + "SALES.meta");
                 EngineHost.ConnectionLocalSet("SALES", "jalranex_task_data");
 
@@ -140,6 +197,30 @@ namespace galrarix.Tests
         }
 
         [Fact]
+        public void DeployedFileChain_UnzipsBesideTheArchive_ProtectsTheFolderZip_WaitsForTheMinimumSize()
+        {
+            Gateway();
+            string chain = Path.Combine(_folder, "chain");
+            Directory.CreateDirectory(chain);
+            File.WriteAllText(Path.Combine(chain, "in.txt"), "hello");
+            Assert.True(Run("Tests.Files", out string error), error);
+            var rows = Newtonsoft.Json.Linq.JArray.Parse(File.ReadAllText(Path.Combine(chain, "sales.json")));
+            Assert.Equal(2, rows.Count);
+            Assert.NotNull(rows[0]["/Region"]);   // keyed by the output codes
+            Assert.Equal(1, File.ReadAllBytes(Path.Combine(chain, "docs.zip"))[6] & 1);   // entries encrypted
+            Assert.Equal("hello", File.ReadAllText(Path.Combine(chain, "fromzip.txt")));
+            Assert.False(File.Exists(Path.Combine(chain, "afterwait.txt")));
+        }
+
+        [Fact]
+        public void DeployedGotoLoop_StopsAtItsCounterLimit()
+        {
+            Assert.False(Run("Tests.Loop", out string error));
+            Assert.Contains("limit of 2 jumps", error);
+            Assert.Equal("xxx", File.ReadAllText(Path.Combine(_folder, "loop.txt")));
+        }
+
+        [Fact]
         public void SchedulerWindow_OpensTheEditorOnTheTaskItWasStartedFor_AndSavesTheEdit()
         {
             // /scheduler "task:Tests.Deployed": the task list opens the editor on that task once shown.
@@ -179,17 +260,21 @@ namespace galrarix.Tests
         }
 
         [Fact]
-        public void SchedulerWindow_ReopensASavedFolderCopyAction_WithItsFolders()
+        public void SchedulerWindow_ReopensSavedFolderCopyAndFileDecompressActions_WithTheirPaths()
         {
-            // Issue 34: the editor shows a saved folder action's folder (and the folder it copies to) again.
+            // Issue 34: the editor shows a saved folder action's folder (and the folder it copies to) again; so it does
+            // a file decompress action's file, archive and entry.
             var gateway = Gateway();
             var task = new TaskItem("Tests", "Folders", "Folder copy");
             task.actions.items.Add(new TaskActionItem("F1", "Copy the exports") { type = TaskActionItem.Type.FolderCopy.ToString(), targetCode = "C:\\Exports", arguments = "C:\\Exports\\Copy" });
+            var unzip = new TaskActionItem("U1", "Unzip the sales") { type = TaskActionItem.Type.FileUnZip.ToString(), targetCode = "C:\\Exports\\Sales.csv", arguments = "C:\\Exports\\Sales.zip" };
+            unzip.parameters.ValueSet("_FileZipSpecify", "Sales.csv");
+            task.actions.items.Add(unzip);
             Assert.True(gateway.server.scheduler.TaskCommit(_session, "", task, "", out string error), error);
             var list = new galrarix.Windows.Lookup.Scheduler(gateway, _session, "", false, false);
             list._runAsTaskUniqueCode = "Tests.Folders";
             System.Windows.Forms.Form editor = null;
-            string folder = null, folderTo = null;
+            string folder = null, folderTo = null, file = null, fileTo = null, entry = null;
             int ticks = 0;
             var timer = new System.Windows.Forms.Timer { Interval = 500 };
             timer.Tick += (sender, e) =>
@@ -202,6 +287,11 @@ namespace galrarix.Tests
                         ((System.Windows.Forms.ListView)form.Controls.Find("lvActions", true)[0]).Items[0].Selected = true;
                         folder = form.Controls.Find("txActionFolder", true)[0].Text;
                         folderTo = form.Controls.Find("txActionFolderTo", true)[0].Text;
+                        ((System.Windows.Forms.ListView)form.Controls.Find("lvActions", true)[0]).Items[0].Selected = false;
+                        ((System.Windows.Forms.ListView)form.Controls.Find("lvActions", true)[0]).Items[1].Selected = true;
+                        file = form.Controls.Find("txActionFile", true)[0].Text;
+                        fileTo = form.Controls.Find("txActionFileTo", true)[0].Text;
+                        entry = form.Controls.Find("txActionFileSpecify", true)[0].Text;
                         ((System.Windows.Forms.Button)form.Controls.Find("btCancel", true)[0]).PerformClick();
                         return;
                     }
@@ -212,6 +302,9 @@ namespace galrarix.Tests
             Assert.NotNull(editor);
             Assert.Equal("C:\\Exports", folder);
             Assert.Equal("C:\\Exports\\Copy", folderTo);
+            Assert.Equal("C:\\Exports\\Sales.csv", file);
+            Assert.Equal("C:\\Exports\\Sales.zip", fileTo);
+            Assert.Equal("Sales.csv", entry);
         }
 
         [Fact]

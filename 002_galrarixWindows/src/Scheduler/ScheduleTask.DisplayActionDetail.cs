@@ -919,7 +919,7 @@ namespace galrarix.Windows.Scheduler
                 if ((_taskActionItem.TypeEnum == TaskActionItem.Type.FileCopy) || (_taskActionItem.TypeEnum == TaskActionItem.Type.FileRename)
                     || (_taskActionItem.TypeEnum == TaskActionItem.Type.FileMove) || (_taskActionItem.TypeEnum == TaskActionItem.Type.FileDelete)
                     || (_taskActionItem.TypeEnum == TaskActionItem.Type.FileExists) || (_taskActionItem.TypeEnum == TaskActionItem.Type.FileWait)
-                    || (_taskActionItem.TypeEnum == TaskActionItem.Type.FileZip) || (_taskActionItem.TypeEnum == TaskActionItem.Type.FileZip))
+                    || (_taskActionItem.TypeEnum == TaskActionItem.Type.FileZip) || (_taskActionItem.TypeEnum == TaskActionItem.Type.FileUnZip))
                 {
                     lbActionFile.Text = LanguageTextGet("File");
                     txActionFile.Text = _taskActionItem.targetCode;
@@ -1060,7 +1060,7 @@ namespace galrarix.Windows.Scheduler
                         txActionFileZipPassword.Visible = true;
                         txActionFileZipPassword.Text = _taskActionItem.parameters.FindValue("_FileZipPwd", "");
                     }
-                    else if (_taskActionItem.TypeEnum == TaskActionItem.Type.FileZip)
+                    else if (_taskActionItem.TypeEnum == TaskActionItem.Type.FileUnZip)
                     {
                         gpActionFileTo.Visible = true;
                         lbActionFile.Text = LanguageTextGet("SaveAs");

@@ -96,7 +96,7 @@ namespace galrarix.Scheduler
             {
                 string file = state.actionItem.parameters.FindValue("_QueryJsonFile", "");
                 if (!ResolveFilePath(state, "json", ref file, out errorMessage)) return false;
-                File.WriteAllText(file, Render.ConvertDataSourceToJson(results, true, Render.ColumnCodeMode.Default, false, ""), Encoding.UTF8);
+                File.WriteAllText(file, Render.ConvertDataSourceToJson(results, true, Render.ColumnCodeMode.UseCodes, false, ""), Encoding.UTF8);
             }
             if (media.Contains("[xml]"))
             {
@@ -220,7 +220,9 @@ namespace galrarix.Scheduler
 
         /// <summary>
         /// Jumps to the action named by targetCode when the arguments expression is blank or yes:
-        /// returns false with "&lt;GOTO&gt;index" (the 0-based index the run goes on at).
+        /// returns false with "&lt;GOTO&gt;index" (the 0-based index the run goes on at). The
+        /// editor's limits abort the run: program jumps (counter) or media minutes since the task
+        /// started, 10 and 5 when neither is set.
         /// </summary>
         public bool ExecuteGotoAction(TaskExecuteState state, out string errorMessage)
         {
@@ -238,10 +240,12 @@ namespace galrarix.Scheduler
             {
                 if (state.taskItem.actions.items[i].code.Equals(target, StringComparison.OrdinalIgnoreCase))
                 {
+                    int limit = Data.ValInt(state.actionItem.program), minutes = Data.ValInt(state.actionItem.media);
+                    if (limit <= 0 && minutes <= 0) { limit = 10; minutes = 5; }
                     state.gotoActionLoopCount++;
-                    if (state.gotoActionLoopCount > 100000)
+                    if ((limit > 0 && state.gotoActionLoopCount > limit) || (minutes > 0 && DateTime.Now > state.startTime.AddMinutes(minutes)))
                     {
-                        errorMessage = "Goto Action " + target + " looped too many times";
+                        errorMessage = "Goto Action " + target + " has exceeded its limit of " + limit + " jumps or " + minutes + " minutes";
                         return false;
                     }
                     errorMessage = "<GOTO>" + i.ToString();
@@ -548,7 +552,8 @@ namespace galrarix.Scheduler
                         break;
                     case TaskActionItem.Type.FolderZip:
                         if (File.Exists(folderTo)) File.Delete(folderTo);
-                        ZipFile.CreateFromDirectory(folder, folderTo);
+                        // With the password the editor stores, as the file zip action does.
+                        Zip.CompressFolder(folder, folderTo, state.actionItem.parameters.FindValue("_FolderZipPwd", ""), "JalraNex");
                         break;
                     case TaskActionItem.Type.FolderUnZip:
                         Directory.CreateDirectory(folderTo);
@@ -574,16 +579,17 @@ namespace galrarix.Scheduler
         }
 
         /// <summary>
-        /// Waits (after the startup delay, polling every period ms) until the file can be opened
-        /// exclusively and its size no longer changes; false once the timeout (seconds) passes.
+        /// Waits until the file can be opened exclusively, holds at least minimumSize bytes
+        /// (default 1) and has kept its size for sizeChangeSeconds; false once timeOutSeconds
+        /// (default 120) pass. The editor stores them in arguments, other and media.
         /// </summary>
-        bool _FileWaitUntilFinishedStreaming(string file, long timeOut, int startupDelay, int period)
+        bool _FileWaitUntilFinishedStreaming(string file, long minimumSize, int sizeChangeSeconds, int timeOutSeconds)
         {
-            if (startupDelay > 0) Thread.Sleep(startupDelay);
-            if (period <= 0) period = 1000;
-            DateTime until = DateTime.Now.AddSeconds(timeOut > 0 ? timeOut : 60);
+            if (minimumSize <= 0) minimumSize = 1;
+            DateTime until = DateTime.Now.AddSeconds(timeOutSeconds > 0 ? timeOutSeconds : 120);
             long lastSize = -1;
-            while (DateTime.Now < until)
+            DateTime sizeSince = DateTime.Now;
+            while (true)
             {
                 try
                 {
@@ -593,17 +599,21 @@ namespace galrarix.Scheduler
                         using (FileStream fs = File.Open(file, FileMode.Open, FileAccess.Read, FileShare.None))
                         {
                         }
-                        if (size == lastSize) return true;
-                        lastSize = size;
+                        if (size != lastSize)
+                        {
+                            lastSize = size;
+                            sizeSince = DateTime.Now;
+                        }
+                        if (size >= minimumSize && (DateTime.Now - sizeSince).TotalSeconds >= sizeChangeSeconds) return true;
                     }
                 }
                 catch (IOException)
                 {
                     lastSize = -1;
                 }
-                Thread.Sleep(period);
+                if (DateTime.Now >= until) return false;
+                Thread.Sleep(250);
             }
-            return false;
         }
 
         /// <summary>

@@ -321,8 +321,9 @@ namespace galrarix.Scheduler
                 else
                 {
                     // A "%"-prefixed or "\"-prefixed path without a drive colon or "\\" is treated
-                    // like a bare name. The default folder is prepended.
-                    if (!filePath.Contains(":") && !filePath.Contains(@"\\"))
+                    // like a bare name. The default folder is prepended, unless the path (resolved
+                    // before, as Mono's drive-less paths are) already starts with it.
+                    if (!filePath.Contains(":") && !filePath.Contains(@"\\") && !filePath.StartsWith(defaultFolder, StringComparison.OrdinalIgnoreCase))
                     {
                         doVerifyPath = true;
 

@@ -552,8 +552,9 @@ namespace galrarix.Scheduler
 				case TaskActionItem.Type.FileWait:
 				try
 				{
-					// The timeout comes from arguments, the polling period from media and the
-					// startup delay from other. Non-numeric text becomes whatever Data.ValLong or
+					// As the editor stores them, arguments holds the minimum size, media the
+					// timeout in seconds and other the seconds the size must hold (whatever the
+					// names below say). Non-numeric text becomes whatever Data.ValLong or
 					// Data.ValInt returns.
 					long timeOut = Data.ValLong(state.actionItem.arguments.Trim());
 					int period = Data.ValInt(state.actionItem.media.Trim());
