@@ -165,6 +165,44 @@ namespace galrarix.Tests
                 new[] { new OutputItem("/item", OutputFunction.LookupCode), new OutputItem("/item", OutputFunction.LookupDesc) }, new[] { new FilterItem("/item", FilterOperator.All, "") }, "lookup.txt")));
         }
 
+        /// <summary>
+        /// Report rows saved as the /reportrows window saves them, run by /queryexecute of a query on their ReportRow table to
+        /// .html: a detail line holds its sub-query's sum (reversed, and in its description's {%Amt}), a text line's amounts are
+        /// cleared (its clear format had settled on ColumnVisible), styles reach the cells and a hidden line is left out.
+        /// </summary>
+        [Fact]
+        public void QueryExecuteOfReportRows_DetailTextAndHiddenLines()
+        {
+            var core = EngineQueryTests.Core();
+            var header = new galrarix.Query.ReportRows.HeaderItem("PL", "Profit", "ana", "");
+            header.rows.AddRange(new[] { new galrarix.Query.ReportRows.RowItem(1000, "By region") { lineCategory = "TEXT", styleDescription = "ITALIC" },
+                new galrarix.Query.ReportRows.RowItem(1020, "North") { filterCriteriaA = "North", styleAmounts = "FONT_RED" },
+                new galrarix.Query.ReportRows.RowItem(1040, "South {%Amt}") { filterCriteriaA = "South", reverseSign = true },
+                new galrarix.Query.ReportRows.RowItem(1060, "East") { lineCategory = "HIDDEN", filterCriteriaA = "East" } });
+            Assert.True(galrarix.Query.Library.ReportRows.Update(core, header, false, out string err), err);   // the gateway's ReportRowsCommit
+            // SELECT SUM(amount) FROM orders WHERE region = <the line's criteria>, shown through an expression of it
+            var sum = new Item(QueryMode.Summary, "", "SALES", "Orders");
+            sum.output.Add(new OutputItem("/amount", OutputFunction.Sum));
+            sum.filter.Add(new FilterItem("/region", FilterOperator.Equal, "{%CritA}"));
+            var query = new Item(QueryMode.Detail, "", "System", "ReportRow");
+            query.filter.Add(new FilterItem("/ReportCode", FilterOperator.Equal, "PL"));
+            query.output.Add(new OutputItem("/LineNo", OutputFunction.None, 1) { hidden = true });
+            query.output.Add(new OutputItem("/Description"));
+            query.output.Add(new OutputItem("/ReportLogic") { hidden = true });
+            query.output.Add(new OutputItem("/FilterCritA", "CritA") { hidden = true });
+            query.output.Add(new OutputItem { function = OutputFunction.SubQuery, name = "Amt", hidden = true, attributes = { subQuery = new OutputSubQuery { queryItem = sum } } });
+            query.output.Add(new OutputItem("Amount", galrarix.Schema.Field.CalDataType.Decimal, "{%Amt}", "", "Amount") { name = "Amount" });
+            string dir = galrarix.Core.environment.directory.metaData;
+            File.WriteAllText(dir + "rows.qry", query.SerializeStringWrite());
+            EngineHost.AppDirectorySet();
+            Assert.Equal(0, ApplicationsTests.Run("/queryexecute", dir + "rows.qry", dir + "rows.html", "user:ana", "password:s3cret-Pass"));
+            string html = File.ReadAllText(dir + "rows.html");
+            Assert.Contains("<td style='font-style:italic;'>By region</td><td class='Num'></td>", html);
+            Assert.Contains("<td>North</td><td class='Num' style='color:red;'>60.50</td>", html);
+            Assert.Contains("<td>South -20.25</td><td class='Num'>-20.25</td>", html);
+            Assert.DoesNotContain("East", html);
+        }
+
         /// <summary>/queryexecute of a query file to .pdf: the page built over the query (ActiveReports stand-in) holds its rows.</summary>
         [Fact]
         public void QueryExecuteToPdfRendersTheQueryRowsOnAPage()

@@ -349,6 +349,17 @@ namespace galrarix.Tests
             Assert.True(rows.Contains("Listed report") && rows.Contains("Report/?query=Sales.Listed&usid="), rows);
         }
 
+        /// <summary>A dashboard page committed as the page editor commits it (/dashboardpage) is listed on the ListDashPage page.</summary>
+        [Fact]
+        public void ListDashPage_ListsACommittedDashboardPage()
+        {
+            var page = new galrarix.Schema.Dash.PageItem { group = "Sales", code = "Board1", title = "Sales board", enabled = true };
+            page.items.Add(new galrarix.Schema.Dash.TileItem());
+            Assert.True(_remote.Gateway.query.DashPageCommit(_remote.Session, "R1", page, out string err), err);
+            string rows = TableRows(PageSignedIn("ListDashPage/"));
+            Assert.True(rows.Contains("Sales board") && rows.Contains("Report/?query=Sales.Board1&usid="), rows);
+        }
+
         /// <summary>A browser's post of the entry form (its form body) inserts the row it holds.</summary>
         [Fact]
         public void EntryFormPost_InsertsThePostedValues()

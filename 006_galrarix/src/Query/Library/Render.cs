@@ -3771,7 +3771,7 @@ namespace galrarix.Query.Library
                                             }
                                         }
                                         break;
-                                    case FormatItem.Category.ColumnVisible:
+                                    case FormatItem.Category.Clear:
                                         for (int n = format.colIndex; n <= format.colIndex2; n++)
                                         {
                                             ws.SetValue(currentRowIndex, n, "");
@@ -4670,7 +4670,7 @@ namespace galrarix.Query.Library
                                                 }
 
                                                 break;
-                                            case FormatItem.Category.ColumnVisible:
+                                            case FormatItem.Category.Clear:
                                                 for (int n = format.colIndex; n <= format.colIndex2; n++)
                                                 {
                                                     if (n == (includedFieldCols + 1))
