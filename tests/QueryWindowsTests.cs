@@ -140,7 +140,7 @@ namespace galrarix.Tests
                 if (preview != null)
                 {
                     var grid = (DataGridView)preview.Controls.Find("gridPreview", true)[0];
-                    if (grid.Rows.Count == 0) return;
+                    if (grid.Rows.Count < 2) return;   // the preview's rows may still be coming in
                     foreach (DataGridViewRow row in grid.Rows) rows.Add(row.Cells[0].Value + " " + row.Cells[1].Value);
                     preview.Close();
                     return;
@@ -150,7 +150,10 @@ namespace galrarix.Tests
                 var tree = (TreeView)builder.Controls.Find("tvSelection", true)[0];
                 TreeNode table = Node(tree.Nodes, n => n.Tag is galrarix.Query.Command.Item && ((galrarix.Query.Command.Item)n.Tag).tableCode == "Sales");
                 if (table != null) { DoubleClick(tree, table); return; }
-                foreach (string field in new[] { "Region", "Amount" }) DoubleClick(tree, Node(tree.Nodes, n => n.Text == field));
+                TreeNode region = Node(tree.Nodes, n => n.Text == "Region"), amount = Node(tree.Nodes, n => n.Text == "Amount");
+                if (region == null || amount == null) return;   // the table's fields not listed yet
+                DoubleClick(tree, region);
+                DoubleClick(tree, amount);
                 previewClicked = true;
                 Click(builder, "btPreview");
             };
