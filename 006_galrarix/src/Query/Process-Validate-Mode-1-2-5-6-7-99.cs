@@ -1109,14 +1109,14 @@ namespace galrarix.Query {
                                 if (filterNA.StartsWith("<~")) { filterNA = galrarix.Library.Strings.MidZ(filterNA, 2, filterNA.Length); /* for non valid yellow checking but exclude from processing */ }
                                 else if (filterItem.items[nv].value.Contains("#[")) { // Filter Mapping
                                     // In split mode mapping is left unresolved. "<<" list values
-                                    // under IN with a single value, or under NotIn, are changed to
+                                    // under NotEqual with a single value, or under NotIn, are changed to
                                     // "<<!" before the operator is recomputed.
                                     if (queryItem.options == null || !queryItem.options.hints.Contains("<SplitMode/>")) {
                                         if (!galrarix.Query.Library.FilterMap.FilterResolve(_core, queryItem, filterItem, out resultsMessage)) {
                                             if (!queryItem.status.message.Contains(resultsMessage)) { queryItem.status.message += "\r\n\r\n" + resultsMessage; }
                                             result = false;
                                         }
-                                        if (filterItem.op == FilterOperator.In && filterItem.items.Count == 1 && filterItem.items[nv].value.StartsWith("<<") && !filterItem.items[nv].value.StartsWith("<<!")) {
+                                        if (filterItem.op == FilterOperator.NotEqual && filterItem.items.Count == 1 && filterItem.items[nv].value.StartsWith("<<") && !filterItem.items[nv].value.StartsWith("<<!")) {
                                             filterItem.items[nv].value = galrarix.Library.Strings.ReplaceFirst(filterItem.items[nv].value, "<<", "<<!");
                                         }
                                         else if (filterItem.op == FilterOperator.NotIn && filterItem.items[nv].value.StartsWith("<<") && !filterItem.items[nv].value.StartsWith("<<!")) {

@@ -214,11 +214,11 @@ namespace galrarix.Query.Library {
 
 			if(parseValue.StartsWith("<<")) {
 				if(parseValue.StartsWith("<<!")) {
-					filterItem.op = Query.Command.FilterOperator.None;
+					filterItem.op = Query.Command.FilterOperator.NotIn;
 					parseValue = galrarix.Library.Strings.ReplaceFirst(parseValue, "<<!", "");
 				}
 				else {
-					filterItem.op = Query.Command.FilterOperator.None;
+					filterItem.op = Query.Command.FilterOperator.In;
 					parseValue = galrarix.Library.Strings.ReplaceFirst(parseValue, "<<", "");
 				}
 			}
