@@ -5,7 +5,7 @@ using System.Windows.Forms;
 namespace galrarix.Windows.Query
 {
     /// <summary>
-    /// The service's security roles. A role opens in a plain property editor and is saved on the service;
+    /// The service's security roles. A role opens in a property editor (its users and groups in the security window) and is saved on the service;
     /// a new role starts on _defaultCodePath, and the role whose code paths hold _startWithCodePath is selected.
     /// </summary>
     public class QuerySecurityRoles : galrarix.Windows.Lookup.ListWindow
@@ -64,12 +64,18 @@ namespace galrarix.Windows.Query
             {
                 PropertyGrid grid = new PropertyGrid();
                 grid.Dock = DockStyle.Fill;
-                grid.SelectedObject = role;
+                grid.SelectedObject = new galrarix.Windows.Property.Handler.SecurityRole(role, null)._bag;
+                Button btUsers = new Button();
+                btUsers.Name = "btUsers";
+                btUsers.Text = _localization.GetText("Security");
+                btUsers.Dock = DockStyle.Bottom;
+                btUsers.Click += (sender, e) => RestrictItemsEdit(role);
                 Button btOK = new Button();
                 btOK.Text = _localization.GetText("OK");
                 btOK.Dock = DockStyle.Bottom;
                 btOK.DialogResult = DialogResult.OK;
                 editor.Controls.Add(grid);
+                editor.Controls.Add(btUsers);
                 editor.Controls.Add(btOK);
                 editor.AcceptButton = btOK;
                 editor.Text = role.codeUnique;
@@ -84,6 +90,27 @@ namespace galrarix.Windows.Query
                 return false;
             }
             return true;
+        }
+
+        /// <summary>
+        /// The users and groups the role applies to, picked in the security window (a picked ID of a group is a group).
+        /// </summary>
+        private void RestrictItemsEdit(galrarix.Query.SecurityRole.Item role)
+        {
+            string list = "";
+            foreach (galrarix.Query.SecurityRole.SecurityRestrictItem restrictItem in role.security.restrictItems) list += (list.Length > 0 ? "," : "") + restrictItem.ID.ToString();
+            using (galrarix.Windows.Security.SecurityRestrictUsers dlg = new galrarix.Windows.Security.SecurityRestrictUsers(_gateway, _userSessionID, _serviceCode, list, _localization, false))
+            {
+                if (dlg.ShowDialog(this) != DialogResult.OK) return;
+                galrarix.Types.UserGroup.List groups;
+                if (!_gateway.server.userGroups.GetList(_userSessionID, _serviceCode, out groups)) groups = new galrarix.Types.UserGroup.List();
+                role.security.restrictItems.Clear();
+                foreach (string id in dlg._secureList.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
+                {
+                    Guid restrictID = new Guid(id);
+                    role.security.restrictItems.Add(new galrarix.Query.SecurityRole.SecurityRestrictItem(groups.items.Exists(g => g.ID.Equals(restrictID)) ? galrarix.Query.SecurityRole.SecurityRestrictItem.Category.Group : galrarix.Query.SecurityRole.SecurityRestrictItem.Category.User, restrictID));
+                }
+            }
         }
 
         protected override bool ItemDelete(object item, out string errorMessage)
