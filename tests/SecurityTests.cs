@@ -1,0 +1,156 @@
+using System;
+using System.ComponentModel;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using galrarix.Query;
+using galrarix.Query.Command;
+using Xunit;
+
+namespace galrarix.Tests
+{
+    /// <summary>
+    /// Row and table security as the administrator ana sets it up (saved as the windows save it) and a user without
+    /// administrator rights then queries through /queryexecute, on the SALES product of EngineQueryTests.Core.
+    /// </summary>
+    [Collection("SALES engine")]
+    public class SecurityTests
+    {
+        // A user without administrator rights, added by /user as the administrator.
+        static galrarix.Server.User.Item User(galrarix.Core core, string code)
+        {
+            EngineHost.AppDirectorySet();
+            core.server.user.Load();
+            if (!core.server.user.FindCode(code, out galrarix.Server.User.Item user))
+            {
+                Assert.Equal(0, ApplicationsTests.Run("/user", "mode:add", "user:" + code, "password:s3cret-Pass", "adminuser:ana", "adminpassword:s3cret-Pass"));
+                core.server.user.Load();
+                Assert.True(core.server.user.FindCode(code, out user));
+            }
+            Assert.False(user.adminRights);
+            return user;
+        }
+
+        // The rows /queryexecute writes for the user's query on the table (given filter prompts), without the header.
+        static string[] Rows(string user, string table, string file, FilterItem[] filters, string[] prompts, params string[] outputs)
+        {
+            string dir = galrarix.Core.environment.directory.metaData;
+            var query = new galrarix.Query.Command.Item(QueryMode.Detail, "", "SALES", table);
+            foreach (string output in outputs) query.output.Add(new OutputItem(output, OutputFunction.None, 1));
+            foreach (var filter in filters) query.filter.Add(filter);
+            File.WriteAllText(dir + file + ".qry", query.SerializeStringWrite());
+            EngineHost.AppDirectorySet();
+            Assert.Equal(0, ApplicationsTests.Run(new[] { "/queryexecute", dir + file + ".qry", dir + file, "user:" + user, "password:s3cret-Pass" }.Concat(prompts).ToArray()));
+            return File.ReadAllText(dir + file).Replace("\"", "").Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries).Skip(1).ToArray();
+        }
+
+        static galrarix.Gateway.Main Gateway(galrarix.Core core)
+        {
+            var gateway = new galrarix.Gateway.Main();
+            gateway.coreLocal = core;
+            gateway.localIsActive = true;
+            return gateway;
+        }
+
+        /// <summary>
+        /// A role made in the /securityroles window (New, its rows in the editor, the user ticked in its security window)
+        /// limits that user's rows to the role's mapping (its IN list had no operator); the administrator sees every row.
+        /// </summary>
+        [Fact]
+        public void SecurityRoleMadeInItsWindowLimitsTheUsersRowsToItsMapping()
+        {
+            var core = EngineQueryTests.Core();
+            var bo = User(core, "bo");
+            var gateway = Gateway(core);
+            try
+            {
+                using (var window = new galrarix.Windows.Query.QuerySecurityRoles(EngineQueryTests.Session, "", gateway, null))
+                {
+                    int step = 0;
+                    var timer = new Timer { Interval = 500 };
+                    timer.Tick += (sender, e) =>
+                    {
+                        Form editor = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Controls.OfType<PropertyGrid>().Any());
+                        var users = Application.OpenForms.OfType<galrarix.Windows.Security.SecurityRestrictUsers>().FirstOrDefault();
+                        if (step == 0 && window.Visible) { step++; window.BeginInvoke((Action)((Button)window.Controls.Find("btNew", true)[0]).PerformClick); }
+                        else if (step == 1 && editor != null)
+                        {
+                            step++;
+                            object bag = editor.Controls.OfType<PropertyGrid>().First().SelectedObject;
+                            var rows = TypeDescriptor.GetProperties(bag);   // as the grid sets an edited row
+                            rows["Code"].SetValue(bag, "NorthOnly");
+                            rows["CodePaths"].SetValue(bag, "[SALES,Sales,Region]");
+                            rows["Mapping"].SetValue(bag, "North");
+                            editor.BeginInvoke((Action)((Button)editor.Controls.Find("btUsers", true)[0]).PerformClick);
+                        }
+                        else if (step == 2 && users != null)
+                        {
+                            step++;
+                            foreach (ListViewItem row in ((ListView)users.Controls[0]).Items) row.Checked = row.Text == "bo";
+                            users.BeginInvoke((Action)((Button)users.AcceptButton).PerformClick);
+                        }
+                        else if (step == 3 && users == null && editor != null) { step++; editor.BeginInvoke((Action)((Button)editor.AcceptButton).PerformClick); }
+                        else if (step == 4 && editor == null) { timer.Stop(); window.Close(); }
+                    };
+                    timer.Start();
+                    window.ShowDialog();
+                }
+                Assert.Equal(new[] { "North\t3" }, Rows("bo", "Sales", "role.txt", new FilterItem[0], new string[0], "/Region", "/Units"));
+                Assert.Equal(3, Rows("ana", "Sales", "role.txt", new FilterItem[0], new string[0], "/Region", "/Units").Length);
+            }
+            finally
+            {
+                gateway.query.SecurityRoleDelete(EngineQueryTests.Session, "", "NorthOnly", out string err);
+            }
+        }
+
+        /// <summary>
+        /// A filter mapping saved as the /filtermapping window saves it: the user's prompt given the mapping keeps the
+        /// mapped values' rows, and a not-equal filter on it keeps the others (it had been turned into the list itself).
+        /// </summary>
+        [Fact]
+        public void FilterMappingGivenToAUsersFiltersKeepsOrExcludesItsValues()
+        {
+            var core = EngineQueryTests.Core();
+            User(core, "bo");
+            var gateway = Gateway(core);
+            Assert.True(gateway.query.FilterMapCommit(EngineQueryTests.Session, "", new galrarix.Query.FilterMap.Item { group = "Sales", code = "NE", mapping = "North,East" }, out string err), err);
+            try
+            {
+                // SELECT id FROM orders WHERE region IN ('North', 'East')
+                Assert.Equal(new[] { "1", "2", "3", "6" }, Rows("bo", "Orders", "mapped.txt",
+                    new[] { new FilterItem("/region", FilterOperator.Equal, "South") { name = "Region" } }, new[] { "filter:@Region=#[Sales.NE]" }, "/id"));
+                // SELECT id FROM orders WHERE region NOT IN ('North', 'East')
+                Assert.Equal(new[] { "4", "5" }, Rows("bo", "Orders", "unmapped.txt",
+                    new[] { new FilterItem("/region", FilterOperator.NotEqual, "#[Sales.NE]") }, new string[0], "/id"));
+            }
+            finally
+            {
+                gateway.query.FilterMapDelete(EngineQueryTests.Session, "", "Sales.NE", out err);
+            }
+        }
+
+        /// <summary>A table restricted in the user's product settings (as Site Setup stores them) gives the user no rows; other tables stay open.</summary>
+        [Fact]
+        public void TableRestrictedInTheUsersProductSettingsGivesNoRows()
+        {
+            var core = EngineQueryTests.Core();
+            var bo = User(core, "bo");
+            Assert.True(core.product.FindCode("SALES", out galrarix.Schema.Product.Item sales));
+            var settings = new galrarix.Server.ProductSettings.Item(galrarix.Server.ProductSettings.Category.User, bo.ID, sales);
+            var restrict = new galrarix.Schema.Property.Item("_restrictTables", "_restrictTables", "", "", false, false, galrarix.Schema.Property.DataType.String) { value = ",Orders," };
+            settings.property.Add(restrict);
+            Assert.True(new galrarix.Server.ProductSettings.List(core).AddOrUpdate(settings, true));
+            try
+            {
+                Assert.Empty(Rows("bo", "Orders", "denied.txt", new FilterItem[0], new string[0], "/id"));
+                Assert.Equal(3, Rows("bo", "Sales", "open.txt", new FilterItem[0], new string[0], "/Region").Length);
+            }
+            finally
+            {
+                restrict.value = "";
+                new galrarix.Server.ProductSettings.List(core).AddOrUpdate(settings, true);
+            }
+        }
+    }
+}
