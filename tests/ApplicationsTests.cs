@@ -165,6 +165,15 @@ namespace galrarix.Tests
                 new[] { new OutputItem("/item", OutputFunction.LookupCode), new OutputItem("/item", OutputFunction.LookupDesc) }, new[] { new FilterItem("/item", FilterOperator.All, "") }, "lookup.txt")));
         }
 
+        /// <summary>An output-selection filter keeps only the outputs it names: a lookup description column left out of it is not added back.</summary>
+        [Fact]
+        public void QueryExecuteOutputSelectionLeavesOutAnUnchosenLookupColumn()
+        {
+            // SELECT id, region FROM orders ORDER BY id
+            Assert.Equal("Id\tRegion", QueryExecute(QueryMode.Detail, new[] { new OutputItem("/id", OutputFunction.None, 1), new OutputItem("/region"), new OutputItem("/item", OutputFunction.LookupDesc) },
+                new[] { new FilterItem("/__sysFldOutputSelected", FilterOperator.Equal, "id,region") }, "selected.txt").Replace("\"", "").Split('\n')[0]);
+        }
+
         /// <summary>/queryexecute of a query file to .pdf: the page built over the query (ActiveReports stand-in) holds its rows.</summary>
         [Fact]
         public void QueryExecuteToPdfRendersTheQueryRowsOnAPage()

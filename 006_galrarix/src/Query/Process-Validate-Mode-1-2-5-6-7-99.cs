@@ -856,13 +856,13 @@ namespace galrarix.Query {
                                                     }
                                                 }
                                             }
-                                            // Non-text, non-expand outputs are appended after the
+                                            // Outputs other than plain and lookup columns are appended after the
                                             // selection, except for expressions that are not
                                             // images. They stay because other columns and filters
                                             // may depend on them.
                                             if (outputItemList.items.Count > 0) {
                                                 foreach (galrarix.Query.Command.OutputItem item in queryItem.output.items) {
-                                                    if (item.function != OutputFunction.None && item.function != OutputFunction.DrillLink && item.function != OutputFunction.DrillLink) {
+                                                    if (item.function != OutputFunction.None && item.function != OutputFunction.LookupCode && item.function != OutputFunction.LookupDesc) {
                                                         if (item.function != OutputFunction.Expression || item.dataType == galrarix.Schema.Field.CalDataType.BinaryPicture || item.dataType == galrarix.Schema.Field.CalDataType.BinaryPicture) { outputItemList.items.Add(item); }
                                                     }
                                                 }
