@@ -33,13 +33,27 @@ namespace galrarix.Tests
                     EngineHost.ConnectionLocalSet("System", "jalranex_client_sys");
                     EngineHost.CreateDatabase("jalranex_client",
                         "CREATE TABLE sales (region varchar(20), amount numeric(12,2))",
-                        "INSERT INTO sales VALUES ('North', 120.50), ('South', 80.00), ('East', 42.25)");
+                        "INSERT INTO sales VALUES ('North', 120.50), ('South', 80.00), ('East', 42.25)",
+                        "CREATE TABLE regions (code varchar(20) PRIMARY KEY, name varchar(40))",
+                        "INSERT INTO regions VALUES ('North', 'Northern'), ('South', 'Southern'), ('East', 'Eastern')");
                     var product = new galrarix.Schema.Product.Item("SALES", "SALES");
                     product.licenceType = galrarix.Schema.Product.Item.LicenceTypeInternal.Demo;
                     var table = product.table.Add("Sales", "Sales", galrarix.Schema.Table.Category.Table, product.table);
                     table.sql.name = "sales";
-                    table.field.Add(new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field, "Region", "Region", "region", CalDataType.String, SqlDataType.Char));
+                    var region = new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field, "Region", "Region", "region", CalDataType.String, SqlDataType.Char);
+                    table.field.Add(region);
                     table.field.Add(new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field, "Amount", "Amount", "amount", CalDataType.Decimal, SqlDataType.Decimal));
+                    // A region looks up its name in Regions (Studio's Lookup window: Inheritance, Regions, Code).
+                    var regions = product.table.Add("Regions", "Regions", galrarix.Schema.Table.Category.Table, product.table);
+                    regions.sql.name = "regions";
+                    var code = new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field, "Code", "Code", "code", CalDataType.String, SqlDataType.Char);
+                    code.lookup.category = ItemLookupCategory.None;
+                    code.isUnique = true;   // its primary key, as Table Import reads it
+                    regions.field.Add(code);
+                    regions.field.Add(new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field, "Name", "Name", "name", CalDataType.String, SqlDataType.Char));
+                    region.lookup.category = ItemLookupCategory.Inheritance;
+                    region.lookup.linkID = regions.ID;
+                    region.lookup.link2ID = code.ID;
                     product.Save(metaData + "SALES.meta");
                     EngineHost.ConnectionLocalSet("SALES", "jalranex_client");
 
@@ -105,6 +119,25 @@ namespace galrarix.Tests
                     while (reader.Read()) rows.Add(Convert.ToString(reader.GetValue(0)).Trim() + "=" + Convert.ToDecimal(reader.GetValue(reader.GetOrdinal("Amount"))));
                 }
                 Assert.Equal(new[] { "East=42.25", "North=120.50", "South=80.00" }, rows.OrderBy(r => r));
+            }
+        }
+
+        [Fact]
+        public void AdoNetCaller_LookupQueryListsTheCodesWithTheirDescriptions()
+        {
+            ClientHost.Gateway(out Guid _);
+            DataRow row = DbProviderFactories.GetFactoryClasses().Rows.Add("JalraNex Data Provider", "JalraNex Data Provider", "galrarix.DataProvider", "galrarix.DataProvider.Factory, galrarix.DataProvider");
+            using (DbConnection connection = DbProviderFactories.GetFactory(row).CreateConnection())
+            {
+                connection.ConnectionString = "User ID=" + ClientHost.User + ";Password=" + ClientHost.Password;
+                connection.Open();
+                // The provider's lookup of a query's field, run as its command (SELECT code, name FROM regions)
+                DbCommand command = connection.CreateCommand();
+                command.CommandText = ((galrarix.DataProvider.Connection)connection).ConvertToLookupQuery(ClientHost.SalesQuery().SerializeStringWrite(), "/Region");
+                var rows = new System.Collections.Generic.List<string>();
+                using (DbDataReader reader = command.ExecuteReader())
+                    while (reader.Read()) rows.Add(Convert.ToString(reader.GetValue(0)).Trim() + "=" + Convert.ToString(reader.GetValue(1)).Trim());
+                Assert.Equal(new[] { "East=Eastern", "North=Northern", "South=Southern" }, rows);
             }
         }
 

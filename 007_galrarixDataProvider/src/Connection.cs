@@ -131,7 +131,7 @@ namespace galrarix.DataProvider
             {
             galrarix.Query.Command.Item cmd = new galrarix.Query.Command.Item().SerializeStringRead(query);
             cmd.resolve = false;
-            cmd.mode = galrarix.Query.QueryMode.Task;
+            cmd.mode = galrarix.Query.QueryMode.Lookup;
             cmd.output.items.Clear();
             cmd.output.items.Add(new galrarix.Query.Command.OutputItem(codePath, galrarix.Query.Command.OutputFunction.LookupCode));
             cmd.output.items.Add(new galrarix.Query.Command.OutputItem(codePath, galrarix.Query.Command.OutputFunction.LookupDesc));
