@@ -163,6 +163,63 @@ namespace galrarix.Tests
         }
 
         [Fact]
+        public void QueryBuilder_NullAndAllOperatorsSetInTheFilterAttributes_KeepTheirCodes()
+        {
+            // /query reopens the last query (Region where Amount = 80.00); the filter row's Attributes (the row menu's
+            // command) switches its operator to IsNull or All and OK; Close keeps the query, whose rows are those of
+            // SELECT region FROM sales WHERE amount IS NULL (none) and of the query without the filter (both).
+            var gateway = Gateway();
+            galrarix.Debug.Log.mode = galrarix.Debug.Mode.Console;
+            string lastQuery = galrarix.Library.Files.TempFolderGet(galrarix.App.instance.idNo, true, "") + "md_lastQuery.xml";
+            foreach (var op in new[] { FilterOperator.IsNull, FilterOperator.All })
+            {
+                var query = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Detail, "", "SALES", "Sales");
+                query.output.Add(new OutputItem("/Region"));
+                query.filter.Add(new FilterItem("/Amount", FilterOperator.Equal, "80.00"));
+                query.SerializeFileWrite(lastQuery);
+                bool opened = false, set = false;
+                var timer = new Timer { Interval = 500 };
+                timer.Tick += (sender, e) =>
+                {
+                    var logon = Open<galrarix.Windows.UserLogon>();
+                    var builder = Open<galrarix.Windows.Query.QueryMain>();
+                    var attributes = Open<galrarix.Windows.Query.FilterAttributes>();
+                    if (logon != null)
+                    {
+                        var boxes = new List<TextBox>();
+                        foreach (Control c in logon.Controls) if (c is TextBox) boxes.Add((TextBox)c);
+                        boxes[0].Text = "eva";
+                        boxes[1].Text = "s3cret-Pass";
+                        logon.BeginInvoke((Action)((Button)logon.AcceptButton).PerformClick);
+                    }
+                    else if (attributes != null)
+                    {
+                        ((ComboBox)attributes.Controls.Find("cbOperators", true)[0]).SelectedItem = op;
+                        Click(attributes, "btOK");
+                        set = true;
+                    }
+                    else if (builder != null && !opened)
+                    {
+                        opened = true;
+                        var define = builder.Controls.Find("queryDefine1", true)[0];
+                        MethodInfo execute = define.GetType().GetMethod("ContextMenuExecute", BindingFlags.NonPublic | BindingFlags.Instance);
+                        builder.BeginInvoke((Action)(() => execute.Invoke(define, new object[] { "FilterOptions", 0 })));
+                    }
+                    else if (builder != null && set)
+                    {
+                        timer.Stop();
+                        Click(builder, "btCancel");
+                    }
+                };
+                timer.Start();
+                new galrarix.Applications.Commands().Execute(new[] { "/query" });
+                var kept = new galrarix.Query.Command.Item().SerializeFileRead(lastQuery);
+                Assert.True(gateway.query.Execute(_session, kept, out galrarix.Query.Data.Results results), kept.status.message);
+                Assert.Equal(op == FilterOperator.IsNull ? new string[0] : new[] { "North", "South" }, results.row.items.ConvertAll(r => Convert.ToString(r.cell[0].value).Trim()));
+            }
+        }
+
+        [Fact]
         public void DashboardPages_NewPageSavedInTheEditor_IsListed()
         {
             // /dashboard: the page list's New opens the page editor; Save stores the page and the list shows it.

@@ -344,7 +344,8 @@ namespace galrarix.Windows.Query
 
             if (cbOperators.SelectedItem is FilterOperator op) _filterItem.op = op;
             while (_filterItem.items.Count < 2) _filterItem.items.Add(new FilterValue(""));
-            _filterItem.items[0].value = txValue1.Text;
+            // An operator without a value (its box is disabled) stores the code the engine reads for it.
+            _filterItem.items[0].value = _filterItem.op == FilterOperator.All ? galrarix.Query.Library.Filter.ALL : _filterItem.op == FilterOperator.IsNull || _filterItem.op == FilterOperator.NotIsNull ? galrarix.Query.Library.Filter.GetOperatorCode(_filterItem.op) : txValue1.Text;
             _filterItem.items[1].value = txValue2.Text;
             if (!(_filterItem.op == FilterOperator.Between || _filterItem.op == FilterOperator.NotBetween) && txValue2.Text.Length == 0)
                 _filterItem.items.RemoveAt(1);

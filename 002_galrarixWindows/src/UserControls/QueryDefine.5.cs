@@ -272,7 +272,7 @@ namespace galrarix.Windows.UserControls
         {
             if (e.Button != MouseButtons.Right || e.RowIndex < 0 || _filtersOnlyModeViewer) return;
             ContextMenuStrip contextMenu = _GridContextMenu();
-            galrarix.Windows.Library.Menu.ItemAdd(contextMenu, "FilterAttributes", LanguageTextGet("Attributes"), "Attribute", e.RowIndex);
+            galrarix.Windows.Library.Menu.ItemAdd(contextMenu, "FilterOptions", LanguageTextGet("Attributes"), "Attribute", e.RowIndex);
             galrarix.Windows.Library.Menu.ItemAdd(contextMenu, "", "--");
             galrarix.Windows.Library.Menu.ItemAdd(contextMenu, "FilterDelete", LanguageTextGet("Delete"), "Delete", e.RowIndex);
             contextMenu.Show(gridFilter, gridFilter.PointToClient(Cursor.Position));
@@ -291,6 +291,9 @@ namespace galrarix.Windows.UserControls
             if (attributes.Display(_userSessionID, _gateway, queryItem, queryItemResolved, filterItem, _modes, this, _localization) == DialogResult.OK)
             {
                 filterGrid.Rows[rowIndex].Cells[(int)FilterColumn.Lookup].Value = filterItem.op.ToString();
+                // The query is built from the row's values, so they show what the window stored.
+                filterGrid.Rows[rowIndex].Cells[(int)FilterColumn.Value1].Value = filterItem.items.Count > 0 ? filterItem.items[0].value : "";
+                filterGrid.Rows[rowIndex].Cells[(int)FilterColumn.Value2].Value = filterItem.items.Count > 1 ? filterItem.items[1].value : "";
             }
         }
 
