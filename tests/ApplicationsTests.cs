@@ -168,7 +168,9 @@ namespace galrarix.Tests
         /// <summary>
         /// Report rows saved as the /reportrows window saves them, run by /queryexecute of a query on their ReportRow table to
         /// .html: a detail line holds its sub-query's sum (reversed, and in its description's {%Amt}), a text line's amounts are
-        /// cleared (its clear format had settled on ColumnVisible), styles reach the cells and a hidden line is left out.
+        /// cleared (its clear format had settled on ColumnVisible), styles reach the cells, hidden lines are left out and a total
+        /// line holds its formula over the lines above by name and number, hidden ones included (RowLogicTotalRange; a hidden
+        /// line with a formula, RowLogicHiddenRange).
         /// </summary>
         [Fact]
         public void QueryExecuteOfReportRows_DetailTextAndHiddenLines()
@@ -176,9 +178,11 @@ namespace galrarix.Tests
             var core = EngineQueryTests.Core();
             var header = new galrarix.Query.ReportRows.HeaderItem("PL", "Profit", "ana", "");
             header.rows.AddRange(new[] { new galrarix.Query.ReportRows.RowItem(1000, "By region") { lineCategory = "TEXT", styleDescription = "ITALIC" },
-                new galrarix.Query.ReportRows.RowItem(1020, "North") { filterCriteriaA = "North", styleAmounts = "FONT_RED" },
+                new galrarix.Query.ReportRows.RowItem(1020, "North") { lineName = "NORTH", filterCriteriaA = "North", styleAmounts = "FONT_RED" },
                 new galrarix.Query.ReportRows.RowItem(1040, "South {%Amt}") { filterCriteriaA = "South", reverseSign = true },
-                new galrarix.Query.ReportRows.RowItem(1060, "East") { lineCategory = "HIDDEN", filterCriteriaA = "East" } });
+                new galrarix.Query.ReportRows.RowItem(1060, "East") { lineCategory = "HIDDEN", filterCriteriaA = "East" },
+                new galrarix.Query.ReportRows.RowItem(1070, "North and South") { lineCategory = "HIDDEN", lineName = "NS", lineFormula = "NORTH+1040" },
+                new galrarix.Query.ReportRows.RowItem(1080, "Total") { lineCategory = "TOTAL", lineFormula = "NS+1060" } });
             Assert.True(galrarix.Query.Library.ReportRows.Update(core, header, false, out string err), err);   // the gateway's ReportRowsCommit
             // SELECT SUM(amount) FROM orders WHERE region = <the line's criteria>, shown through an expression of it
             var sum = new Item(QueryMode.Summary, "", "SALES", "Orders");
@@ -190,8 +194,9 @@ namespace galrarix.Tests
             query.output.Add(new OutputItem("/Description"));
             query.output.Add(new OutputItem("/ReportLogic") { hidden = true });
             query.output.Add(new OutputItem("/FilterCritA", "CritA") { hidden = true });
-            query.output.Add(new OutputItem { function = OutputFunction.SubQuery, name = "Amt", hidden = true, attributes = { subQuery = new OutputSubQuery { queryItem = sum } } });
+            query.output.Add(new OutputItem { function = OutputFunction.SubQuery, name = "Amt", dataType = galrarix.Schema.Field.CalDataType.Decimal, hidden = true, attributes = { subQuery = new OutputSubQuery { queryItem = sum } } });
             query.output.Add(new OutputItem("Amount", galrarix.Schema.Field.CalDataType.Decimal, "{%Amt}", "", "Amount") { name = "Amount" });
+            query.output.Add(new OutputItem("/LineName") { hidden = true });
             string dir = galrarix.Core.environment.directory.metaData;
             File.WriteAllText(dir + "rows.qry", query.SerializeStringWrite());
             EngineHost.AppDirectorySet();
@@ -201,6 +206,8 @@ namespace galrarix.Tests
             Assert.Contains("<td>North</td><td class='Num' style='color:red;'>60.50</td>", html);
             Assert.Contains("<td>South -20.25</td><td class='Num'>-20.25</td>", html);
             Assert.DoesNotContain("East", html);
+            Assert.DoesNotContain("North and South", html);
+            Assert.Contains("<td>Total</td><td class='Num'>48.00</td>", html);   // (60.50 - 20.25) + 7.75
         }
 
         /// <summary>/queryexecute of a query file to .pdf: the page built over the query (ActiveReports stand-in) holds its rows.</summary>

@@ -24,13 +24,13 @@ namespace galrarix.Tests
                 EngineHost.CreateDatabase("jalranex_engine_qsys");
                 var system = EngineHost.ProductSave(metaData, "System", galrarix.Schema.Product.Item.LicenceTypeInternal.System);
                 // The System data model's ReportRow table: the report lines (category 90000) of mdReportRows, their row logic
-                // (line category, reverse sign, label and amount styles) in one field as ProcessReportRows reads it.
+                // (line category, reverse sign, label and amount styles, line formula) in one field as ProcessReportRows reads it.
                 var reportRow = system.table.Add("ReportRow", "Report Rows", galrarix.Schema.Table.Category.Table, system.table);
                 reportRow.sql.name = "\"mdReportRows\"";
                 reportRow.sql.where = "{_Table.Alias}.\"Category\"=90000";
                 string Tag(string tag, string column) => " || case when coalesce({_Table.Alias}.\"" + column + "\",'')<>'' then '<" + tag + ":' || {_Table.Alias}.\"" + column + "\" || '_>' else '' end";
-                string logic = "'<CT:' || coalesce({_Table.Alias}.\"LineCategory\",'') || '_>' || case when {_Table.Alias}.\"ReverseSign\"=1 then '<RS:1_>' else '' end" + Tag("SD", "StyleDescription") + Tag("SA", "StyleAmounts");
-                foreach (var f in new[] { Tuple.Create("ReportCode", "\"ReportCode\""), Tuple.Create("LineNo", "\"LineNo\""), Tuple.Create("Description", "\"Description\""), Tuple.Create("FilterCritA", "\"FilterCriteriaA\""), Tuple.Create("ReportLogic", logic) })
+                string logic = "'<CT:' || coalesce({_Table.Alias}.\"LineCategory\",'') || '_>' || case when {_Table.Alias}.\"ReverseSign\"=1 then '<RS:1_>' else '' end" + Tag("SD", "StyleDescription") + Tag("SA", "StyleAmounts") + Tag("LF", "LineFormula");
+                foreach (var f in new[] { Tuple.Create("ReportCode", "\"ReportCode\""), Tuple.Create("LineNo", "\"LineNo\""), Tuple.Create("LineName", "\"LineName\""), Tuple.Create("Description", "\"Description\""), Tuple.Create("FilterCritA", "\"FilterCriteriaA\""), Tuple.Create("ReportLogic", logic) })
                     reportRow.field.Add(new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field, f.Item1, f.Item1, f.Item2, f.Item1 == "LineNo" ? CalDataType.Integer : CalDataType.String, f.Item1 == "LineNo" ? SqlDataType.Integer : SqlDataType.Char));
                 system.Save(metaData + "System.meta");
                 EngineHost.ConnectionLocalSet("System", "jalranex_engine_qsys");
@@ -39,8 +39,8 @@ namespace galrarix.Tests
                     "INSERT INTO sales VALUES ('North', 120.50, 3), ('South', 80.00, 1), ('East', 42.25, 7)",
                     "CREATE TABLE targets (region varchar(20) PRIMARY KEY, target integer)",
                     "INSERT INTO targets VALUES ('North', 100)",
-                    "CREATE TABLE orders (id integer, region varchar(20), item varchar(20), amount numeric(12,2), note varchar(40))",
-                    "INSERT INTO orders VALUES (1,'North','Apple',10.00,'a'), (2,'North','Pear',20.50,NULL), (3,'North','Apple',30.00,'b'), (4,'South','Apple',5.25,NULL), (5,'South','Plum',15.00,'c'), (6,'East','Pear',7.75,'d')",
+                    "CREATE TABLE orders (id integer, region varchar(20), item varchar(20), amount numeric(12,2), note varchar(40), doc bytea)",
+                    "INSERT INTO orders VALUES (1,'North','Apple',10.00,'a',decode('25504446','hex')), (2,'North','Pear',20.50,NULL,NULL), (3,'North','Apple',30.00,'b',NULL), (4,'South','Apple',5.25,NULL,NULL), (5,'South','Plum',15.00,'c',NULL), (6,'East','Pear',7.75,'d',NULL)",
                     "CREATE TABLE items (code varchar(20) PRIMARY KEY, name varchar(40))",
                     "INSERT INTO items VALUES ('Apple','Green apple'), ('Pear','Conference pear'), ('Plum','Red plum')");
                 var product = new galrarix.Schema.Product.Item("SALES", "SALES");
@@ -56,7 +56,9 @@ namespace galrarix.Tests
                 var targets = product.table.Add("Targets", "Targets", galrarix.Schema.Table.Category.Table, product.table);
                 targets.sql.name = "targets";
                 foreach (var f in new[] { new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field, "Region", "Region", "region", CalDataType.String, SqlDataType.Char) { isUnique = true },
-                    new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field, "Target", "Target", "target", CalDataType.Integer, SqlDataType.Integer) })
+                    new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field, "Target", "Target", "target", CalDataType.Integer, SqlDataType.Integer)
+                        // the Studio's validation expression: writeback puts a field's quotes in as Chr(34) (issue 42)
+                        { behaviour = { filter = { validationMethod = FilterValidationMethod.Expression, validationBuffer = "IIF( Len(\"{/Region}\") > 12, \"A target needs a short region\", \"\" )" } } } })
                 {
                     targets.field.Add(f);
                     targets.field.hierarchy.Add(f, targets);   // the field node the Studio shows under the table
@@ -72,6 +74,8 @@ namespace galrarix.Tests
                     t.sql.name = t.code.ToLower();
                     foreach (var f in new galrarix.Schema.Import.Fields().Read(conn, "", "public", t.sql.name, true).items) { t.field.Add(f); t.field.hierarchy.Add(f, t); }
                 }
+                Assert.True(imported[0].field.FindCode("doc", out var doc));
+                doc.dataType = CalDataType.BinaryDocument;   // an order's file, as the Studio's field type sets it
                 Assert.True(imported[0].field.FindCode("item", out var item));
                 Assert.True(imported[1].field.FindCode("code", out var itemCode));
                 itemCode.lookup.category = galrarix.Schema.Field.ItemLookupCategory.None;   // its values come from its own table
@@ -205,6 +209,39 @@ namespace galrarix.Tests
             query.filter.Add(new FilterItem("/Sold", FilterOperator.GreaterEqual, "DATE +zz"));
             Assert.False(new Process(core).Validate(Session, query, ValidLevel.All));
             Assert.Contains("DATE +zz", query.status.message);
+        }
+
+        /// <summary>
+        /// Foundry's report pack step (Publisher.ProductCreateReportPack) over SALES with writeback on Targets and a file column on
+        /// Orders, its grids run as the REST report pages run them (issue 42): Targets' edit column fills its stored link template
+        /// with the row's key (Replace, UrlEncode, JSONEncode) and Orders' view column registers the row's file for the Content
+        /// page (UrlRegisterId), named by its field code in quotes. The fields are the grids' columns again (their output
+        /// restriction had settled on None).
+        /// </summary>
+        [Fact]
+        public void ReportPack_GridsFillTheirEditAndViewLinks()
+        {
+            var core = Core();
+            Assert.Equal(galrarix.Schema.Product.Item.LoadStatus.OK, new galrarix.Schema.Product.Item().Open(galrarix.Core.environment.directory.metaData + "SALES.meta", out var pack));
+            Assert.True(pack.table.FindCode("Targets", out var targets));
+            targets.behaviour.allowWriteBack = true;   // as Foundry's tables have it
+            Assert.True(pack.table.FindCode("Orders", out var orders));
+            orders.field.items.Single(f => f.code == "doc").comment = "<WritebackFileImage>";
+            Assert.True(galrarix.Library.Publisher.ProductCreateReportPack(pack, pack.version, "SALES", "Sales", "", "", "", "", null, false, true, null, out var pubList));
+
+            var grid = pubList.items.Single(r => r.code == "Targets").queryItem;
+            Assert.True(new Process(core).Execute(Session, grid, true, out galrarix.Query.Data.Results rows), grid.status.message);
+            int region = grid.output.items.FindIndex(o => o.name == "Region");
+            Assert.Contains("onclick=\"FormEditWinShow('Targets','&editkey=North');\"", (string)rows.row.items.Single(r => (string)r.cell[region].value == "North").cell[0].value);
+
+            grid = pubList.items.Single(r => r.code == "Orders").queryItem;
+            Assert.True(new Process(core).Execute(Session, grid, true, out rows), grid.status.message);
+            int id = grid.output.items.FindIndex(o => o.name == "id"), view = grid.output.items.FindIndex(o => o.function == OutputFunction.Expression);
+            string link = (string)rows.row.items.Single(r => Convert.ToInt32(r.cell[id].value) == 1).cell[view].value;
+            var registered = System.Text.RegularExpressions.Regex.Match(link, "urlRegId=([^&]+)&fileName=doc&");
+            Assert.True(registered.Success, link);
+            Assert.True(core._urlResisterList.Find(registered.Groups[1].Value, out var file));
+            Assert.Equal(new byte[] { 0x25, 0x50, 0x44, 0x46 }, file.bufBinary ?? Convert.FromBase64String(file.buffer));   // what the Content page serves
         }
 
         [Fact]

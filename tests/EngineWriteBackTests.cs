@@ -31,25 +31,26 @@ namespace galrarix.Tests
             data.records.Add(Row("North", "150"));   // existing key: updated
             data.records.Add(Row("West", "75"));     // new key: inserted
             data.records.Add(Row("East", "lots"));   // not a number: rejected
+            data.records.Add(Row("The \"Hub\"", "5"));   // its quotes reach the validation expression as Chr(34): inserted
             data.options.other = "<SkipErrorsAndCommit/>";
             Assert.False(writeBack.Execute(EngineQueryTests.Session, data, out StatusList status));
-            Assert.Equal(new[] { false, false, true }, data.records.Select(r => r.hasError).ToArray());
+            Assert.Equal(new[] { false, false, true, false }, data.records.Select(r => r.hasError).ToArray());
             Assert.Equal(2, status.items.Single().rowIndex);
             Assert.Contains("lots", status.items[0].description);
-            Assert.Equal(2, status.recordsAffected);
+            Assert.Equal(3, status.recordsAffected);
 
             using (var conn = new NpgsqlConnection(EngineHost.ConnectionString("jalranex_engine_query")))
             {
                 conn.Open();
-                Assert.Equal("North=150,West=75", new NpgsqlCommand("SELECT string_agg(region || '=' || target, ',' ORDER BY region) FROM targets", conn).ExecuteScalar());
+                Assert.Equal("North=150,The \"Hub\"=5,West=75", new NpgsqlCommand("SELECT string_agg(region || '=' || target, ',' ORDER BY region) FROM targets", conn).ExecuteScalar());
             }
-            // The history row in the System Database: product, table, status 9 (errors), 3 rows sent, 2 written (negative on error).
+            // The history row in the System Database: product, table, status 9 (errors), 4 rows sent, 3 written (negative on error).
             using (var conn = new NpgsqlConnection(EngineHost.ConnectionString("jalranex_engine_qsys")))
             {
                 conn.Open();
                 var h = new NpgsqlCommand("SELECT \"LineCategory\", \"LineName\", \"ReverseSign\", \"FutureNum1\", \"FutureNum2\" FROM \"mdReportRows\" WHERE \"ID\" = " + status.historyId, conn).ExecuteReader();
                 Assert.True(h.Read());
-                Assert.Equal(new object[] { "SALES", "Targets", 9, 3, -2 }, new object[] { h.GetString(0), h.GetString(1), Convert.ToInt32(h[2]), Convert.ToInt32(h[3]), Convert.ToInt32(h[4]) });
+                Assert.Equal(new object[] { "SALES", "Targets", 9, 4, -3 }, new object[] { h.GetString(0), h.GetString(1), Convert.ToInt32(h[2]), Convert.ToInt32(h[3]), Convert.ToInt32(h[4]) });
             }
         }
     }

@@ -10,7 +10,7 @@ namespace galrarix.Eval
     /// <summary>
     /// Evaluates the product's expression text (see eParserSyntax for the accepted spellings).
     /// Literals: numbers, "text" or 'text' (a doubled quote stands for itself), true, false,
-    /// null/nothing. Operators, lowest first: or/||, and/&amp;&amp;, not/!, comparisons
+    /// null/nothing (also written Null()). Operators, lowest first: or/||, and/&amp;&amp;, not/!, comparisons
     /// (= == &lt;&gt; != &lt; &gt; &lt;= &gt;=), &amp; (join), + - (+ joins when a side is text),
     /// * / \ mod %, unary -, ^. IIF/IF(condition, whenTrue, whenFalse) evaluates one branch.
     /// Any other name is a public method, property or field of the objects handed to
@@ -432,6 +432,11 @@ namespace galrarix.Eval
                         }
                         if (lower == "null" || lower == "nothing")
                         {
+                            // Null() as the program writes it (writeback's empty values, output overrides).
+                            if (IsOp("(") && _tokens[_i + 1].kind == Tk.Op && _tokens[_i + 1].text == ")")
+                            {
+                                _i += 2;
+                            }
                             return new Constant(null);
                         }
                         if (IsOp("("))

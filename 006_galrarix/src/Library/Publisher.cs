@@ -437,7 +437,7 @@ namespace galrarix.Library
                                                                 // when one is known. Otherwise ".png" is used; the
                                                                 // generic replacement below falls back to "pdf".
                                                                 if (fileTypeCode.Length > 0) { viewButton = viewButton.Replace("{%FileType}", fileTypeCode); }
-                                                                else { viewButton = viewButton.Replace("{%FileType}", Data.QuoteProtect(".png")); }
+                                                                else { viewButton = viewButton.Replace("{%FileType}", Data.QuoteProtect(".png", "\"")); }
                                                             }
                                                             // The placeholders are replaced with field
                                                             // references. Absent metadata falls back to the
@@ -446,9 +446,9 @@ namespace galrarix.Library
                                                             viewButton = viewButton.Replace("MyViewButton", "MyViewButton" + cInline.ToString());
                                                             viewButton = viewButton.Replace("{%FileImage}", "{%" + fid.code + "}");
                                                             if (fileNameCode.Length > 0) { viewButton = viewButton.Replace("{%FileName}", fileNameCode); }
-                                                            else { viewButton = viewButton.Replace("{%FileName}", Data.QuoteProtect(fid.code)); }
+                                                            else { viewButton = viewButton.Replace("{%FileName}", Data.QuoteProtect(fid.code, "\"")); }
                                                             if (fileTypeCode.Length > 0) { viewButton = viewButton.Replace("{%FileType}", fileTypeCode); }
-                                                            else { viewButton = viewButton.Replace("{%FileType}", Data.QuoteProtect("pdf")); }
+                                                            else { viewButton = viewButton.Replace("{%FileType}", Data.QuoteProtect("pdf", "\"")); }
                                                             if (fileSizeCode.Length > 0) { viewButton = viewButton.Replace("{%FileSize}", fileSizeCode); }
                                                             else { viewButton = viewButton.Replace("{%FileSize}", "-1"); }
                                                             oi.attributes.caption = fid.description.getTextGroomed();
@@ -554,12 +554,12 @@ namespace galrarix.Library
                                                             }
                                                             catch { }
                                                         }
-                                                        // Fields whose output restriction is Never are
+                                                        // Fields whose output restriction is Suppress are
                                                         // processed for sort and caption but not added as
                                                         // columns. A colour or image field with this
                                                         // restriction still has its hidden raw column added
                                                         // above.
-                                                        if (fid.behaviour.output.restrict != galrarix.Schema.Field.OutputRestrictions.None) {
+                                                        if (fid.behaviour.output.restrict != galrarix.Schema.Field.OutputRestrictions.Suppress) {
                                                             // Captions are word-wrapped at about 10 characters
                                                             // only when the product has no dictionary. With a
                                                             // dictionary, captions are expected to be

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Net;
+using System.Text.RegularExpressions;
 
 namespace galrarix.Query
 {
@@ -78,6 +79,52 @@ namespace galrarix.Query
         {
             _rowSkip = LibData.IsYes(condition);
             return _rowSkip;
+        }
+
+        //------------------------------------------
+        // REPORT ROWS
+        //------------------------------------------
+        /// <summary>
+        /// The value in output outputIndex of a report rows total line (TOTAL, SUBTOTAL): its line formula, an
+        /// expression in which the line number or line name of a line above stands for that line's value in the same
+        /// output (the /reportrows window's formula lookup offers the lines above, by name). The formula is the one
+        /// given, else the line's own from its report logic cell (&lt;LF:..._&gt;); a line without one has no value.
+        /// The lines above are the rows read so far, hidden ones included (ReadRows drops them at the end).
+        /// </summary>
+        public object RowLogicTotalRange(int outputIndex, string formula)
+        {
+            if (formula.Length == 0)
+            {
+                string logic = LibStrings.FormatObject(CurrentRow.cell[queryItem.output.items.FindIndex(o => o.codePath.Equals("/ReportLogic"))].value);
+                if (!LibStrings.FindBlock("<LF:", "_>", ref logic, out _, out formula) || formula.Trim().Length == 0)
+                {
+                    return null;
+                }
+            }
+            int lineNoIndex = queryItem.output.items.FindIndex(o => o.codePath.Equals("/LineNo"));
+            int lineNameIndex = queryItem.output.items.FindIndex(o => o.codePath.Equals("/LineName"));
+            formula = Regex.Replace(formula, @"[A-Za-z_]\w*|\d+(\.\d+)?", m =>
+            {
+                for (int r = 0; r < dataResults.row.items.Count; r++)
+                {
+                    Data.RowItem line = dataResults.row.items[r];
+                    if ((lineNoIndex >= 0 && LibStrings.FormatObject(line.cell[lineNoIndex].value).Equals(m.Value))
+                        || (lineNameIndex >= 0 && LibStrings.FormatObject(line.cell[lineNameIndex].value).Equals(m.Value, StringComparison.OrdinalIgnoreCase)))
+                    {
+                        return "dataResults.row.items(" + r + ").cell(" + outputIndex + ").value";
+                    }
+                }
+                return m.Value;
+            });
+            galrarix.Eval.Evaluator evaluator = new galrarix.Eval.Evaluator();
+            evaluator.AddEnvironmentFunctions(this);
+            return evaluator.Parse(formula).value;
+        }
+
+        /// <summary>A HIDDEN line with a line formula counts as a total line (ProcessReportRows): its value is found the same way.</summary>
+        public object RowLogicHiddenRange(int outputIndex, string formula)
+        {
+            return RowLogicTotalRange(outputIndex, formula);
         }
 
         public void ValueStoreSet(string code, object value)
@@ -163,6 +210,47 @@ namespace galrarix.Query
             return System.Guid.NewGuid().ToString();
         }
 
+        /// <summary>The character of code, e.g. Chr(34) for the double quote that writeback puts in field values.</summary>
+        public string Chr(int code)
+        {
+            return ((char)code).ToString();
+        }
+
+        public string Replace(string text, string find, string replacement)
+        {
+            return text.Replace(find, replacement);
+        }
+
+        public string ChQuote()
+        {
+            return "\"";
+        }
+
+        /// <summary>The text of buffer between the first start and the end that follows it, else defaultValue.</summary>
+        public string FindSection(string buffer, string start, string end, string defaultValue)
+        {
+            int from = buffer.IndexOf(start);
+            int to = from < 0 ? -1 : buffer.IndexOf(end, from + start.Length);
+            return to < 0 ? defaultValue : buffer.Substring(from + start.Length, to - from - start.Length);
+        }
+
+        /// <summary>The value of the member called name of a JSON object's text, "" when it has none.</summary>
+        public string JSONNamedValue(string json, string name)
+        {
+            Newtonsoft.Json.Linq.JToken value = Newtonsoft.Json.Linq.JObject.Parse(json)[name];
+            return value == null ? "" : value.Type == Newtonsoft.Json.Linq.JTokenType.String ? (string)value : value.ToString(Newtonsoft.Json.Formatting.None);
+        }
+
+        public string UrlEncode(string value)
+        {
+            return LibStrings.UrlEncode(value);
+        }
+
+        public string JSONEncode(string value)
+        {
+            return LibStrings.JSONEncode(value);
+        }
+
         //------------------------------------------
         // DATES
         //------------------------------------------
@@ -186,13 +274,24 @@ namespace galrarix.Query
             return LibData.ValDateTime(value);
         }
 
-        /// <summary>A relative date phrase ("DATE..." syntax of ResolverDates) or a plain date value.</summary>
+        /// <summary>A relative date phrase ("DATE..." syntax of ResolverDates) or a plain date value; the phrase gives a date.</summary>
         public DateTime DateRelative(string value)
+        {
+            return DateRelative(value, false);
+        }
+
+        /// <summary>As DateRelative, the phrase keeping its time of day (date-time fields and outputs).</summary>
+        public DateTime DateTimeRelative(string value)
+        {
+            return DateRelative(value, true);
+        }
+
+        private DateTime DateRelative(string value, bool allowForTime)
         {
             galrarix.Library.ResolverDates dates = new galrarix.Library.ResolverDates();
             if (dates._isRelativeDate(value))
             {
-                if (!dates.Calculate(value, true, "", false))
+                if (!dates.Calculate(value, allowForTime, "", false))
                 {
                     throw new Exception(dates.errorMessage);
                 }
@@ -237,6 +336,27 @@ namespace galrarix.Query
             return CurrentUser().adminRights;
         }
 
+        /// <summary>
+        /// Whether the user's product settings grant access to the product coded productCode, as the sign-in's
+        /// product log and the SQL builder read them: a product without settings for the user is granted.
+        /// </summary>
+        public bool UserProductAccess(string productCode)
+        {
+            galrarix.Schema.Product.Item product;
+            if (!core.product.FindCode(productCode, out product))
+            {
+                return false;
+            }
+            foreach (galrarix.Server.ProductSettings.Item settings in CurrentUser().productSettings.runtime.items)
+            {
+                if (product.ID.Equals(settings.productID) && product.codeSub.Equals(settings.codeSub))
+                {
+                    return settings.accessGranted;
+                }
+            }
+            return true;
+        }
+
         //------------------------------------------
         // WEB AND MAIL
         //------------------------------------------
@@ -261,6 +381,17 @@ namespace galrarix.Query
                 client.Headers[HttpRequestHeader.Authorization] = userToken.StartsWith("SLCS_") ? userToken : "JalraNex:" + userToken;
                 return client.DownloadString(url);
             }
+        }
+
+        /// <summary>
+        /// Registers content (a file's bytes, or their Base64 text) under id for the REST service's Content page
+        /// (Content/?urlRegId=id), and returns id.
+        /// </summary>
+        public string UrlRegisterId(string id, object content)
+        {
+            byte[] binary = content as byte[];
+            core._urlResisterList.Add(new Schema.Cache.UrlRegisterItem(id, binary == null ? LibStrings.FormatObject(content) : "", binary, false, false));
+            return id;
         }
 
         /// <summary>
