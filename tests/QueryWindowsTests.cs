@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using galrarix.Query.Command;
@@ -95,6 +96,11 @@ namespace galrarix.Tests
             tree.SelectedNode = node;
             typeof(TreeView).GetMethod("OnNodeMouseDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance)
                 .Invoke(tree, new object[] { new TreeNodeMouseClickEventArgs(node, MouseButtons.Left, 2, 0, 0) });
+        }
+
+        static IEnumerable<Control> AllControls(Control parent)
+        {
+            foreach (Control c in parent.Controls) { yield return c; foreach (Control d in AllControls(c)) yield return d; }
         }
 
         static TreeNode Node(TreeNodeCollection nodes, Func<TreeNode, bool> match)
@@ -220,6 +226,105 @@ namespace galrarix.Tests
                 Assert.True(gateway.query.Execute(_session, kept, out galrarix.Query.Data.Results results), kept.status.message);
                 Assert.Equal(op == FilterOperator.IsNull ? new string[0] : new[] { "North", "South" }, results.row.items.ConvertAll(r => Convert.ToString(r.cell[0].value).Trim()));
             }
+        }
+
+        [Fact]
+        public void QueryBuilder_FiltersAddedInTheBuilder_PreviewSaveReopenCloseAndQueryExecuteKeepThem()
+        {
+            // /query on the last query (Region and Amount of Sales): a filter added on Region from the field tree's menu,
+            // North typed in its value cell, Preview; a filter added on Amount, Greater than 100 set in its Attributes,
+            // Preview; the query saved to a file and opened again; Close keeps it, and /queryexecute of the file runs it.
+            Gateway();
+            galrarix.Debug.Log.mode = galrarix.Debug.Mode.Console;
+            string lastQuery = galrarix.Library.Files.TempFolderGet(galrarix.App.instance.idNo, true, "") + "md_lastQuery.xml";
+            string file = Path.Combine(Path.GetTempPath(), "jxqf_" + Guid.NewGuid().ToString("N") + ".qry");
+            var query = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Detail, "", "SALES", "Sales");
+            query.output.Add(new OutputItem("/Region"));
+            query.output.Add(new OutputItem("/Amount"));
+            query.SerializeFileWrite(lastQuery);
+            var previews = new List<string>();
+            var reopened = new List<string>();
+            string added = null;
+            int step = 0, ticks = 0;
+            var timer = new Timer { Interval = 500 };
+            timer.Tick += (sender, e) =>
+            {
+                var logon = Open<galrarix.Windows.UserLogon>();
+                var builder = Open<galrarix.Windows.Query.QueryMain>();
+                var preview = Open<galrarix.Windows.Query.QueryPreview>();
+                var attributes = Open<galrarix.Windows.Query.FilterAttributes>();
+                Form fileDialog = null;
+                foreach (Form form in Application.OpenForms) if (form.GetType().Name == "DialogForm" && form.Visible) fileDialog = form;
+                if (++ticks > 240) { timer.Stop(); for (int i = Application.OpenForms.Count - 1; i >= 0; i--) Application.OpenForms[i].Close(); return; }
+                if (logon != null)
+                {
+                    var boxes = new List<TextBox>();
+                    foreach (Control c in logon.Controls) if (c is TextBox) boxes.Add((TextBox)c);
+                    boxes[0].Text = "eva";
+                    boxes[1].Text = "s3cret-Pass";
+                    logon.BeginInvoke((Action)((Button)logon.AcceptButton).PerformClick);
+                    return;
+                }
+                if (preview != null)
+                {
+                    var status = preview.Controls.Find("lbStatus", true)[0].Text;
+                    if (!status.EndsWith(" rows")) return;   // the preview's rows may still be coming in
+                    var rows = new List<string>();
+                    foreach (DataGridViewRow row in ((DataGridView)preview.Controls.Find("gridPreview", true)[0]).Rows) rows.Add(row.Cells[0].Value + " " + row.Cells[1].Value);
+                    previews.Add(string.Join(", ", rows));
+                    preview.Close();
+                    return;
+                }
+                if (attributes != null)
+                {
+                    ((ComboBox)attributes.Controls.Find("cbOperators", true)[0]).SelectedItem = FilterOperator.Greater;
+                    attributes.Controls.Find("txValue1", true)[0].Text = "100";
+                    Click(attributes, "btOK");
+                    return;
+                }
+                if (fileDialog != null)   // Mono's file dialog: the file name, then Save or Open
+                {
+                    foreach (ComboBox box in AllControls(fileDialog).OfType<ComboBox>()) if (box.DropDownStyle == ComboBoxStyle.DropDown) box.Text = file;
+                    var accept = AllControls(fileDialog).OfType<Button>().First(b => b.Text.Replace("&", "") == "Save" || b.Text.Replace("&", "") == "Open");
+                    fileDialog.BeginInvoke((Action)accept.PerformClick);
+                    return;
+                }
+                if (builder == null) return;
+                var define = builder.Controls.Find("queryDefine1", true)[0];
+                var filters = (DataGridView)builder.Controls.Find("gridFilter", true)[0];
+                var tree = (TreeView)builder.Controls.Find("tvSelection", true)[0];
+                Action<string, object> execute = (command, tag) => builder.BeginInvoke((Action)(() =>
+                    define.GetType().GetMethod("ContextMenuExecute", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(define, new[] { command, tag })));
+                TreeNode field = Node(tree.Nodes, n => n.Text == (step == 0 ? "Region" : "Amount"));
+                switch (step++)
+                {
+                    case 0: if (field == null) { step--; return; } execute("FilterAdd", field.Tag); break;   // the tree's Filter item
+                    case 1: if (filters.CurrentCell == null) { step--; return; } added = filters.Rows[0].Cells[2].Value + ""; filters.CurrentCell.Value = "North"; Click(builder, "btPreview"); break;   // typed in the new row's value
+                    case 2: execute("FilterAdd", field.Tag); break;
+                    case 3: execute("FilterOptions", 1); break;                                               // the row's Attributes
+                    case 4: Click(builder, "btPreview"); break;
+                    case 5: execute("QuerySaveFile", null); break;
+                    case 6: execute("FilterDelete", 1); execute("FilterDelete", 0); execute("QueryOpenFile", null); break;   // the rows deleted, the file opened
+                    case 7:
+                        foreach (DataGridViewRow row in filters.Rows) reopened.Add(row.Cells[1].Value + " " + row.Cells[2].Value + " " + row.Cells[3].Value);
+                        timer.Stop();
+                        Click(builder, "btCancel");
+                        break;
+                }
+            };
+            timer.Start();
+            new galrarix.Applications.Commands().Execute(new[] { "/query" });
+            Assert.Equal("Equal", added);   // the new filter as added, before any value
+            Assert.Equal(new[] { "North 120.50", "North 120.50" }, previews);
+            Assert.Equal(new[] { "Region Equal North", "Amount Greater 100" }, reopened);
+            foreach (var kept in new[] { new galrarix.Query.Command.Item().SerializeFileRead(lastQuery), new galrarix.Query.Command.Item().SerializeStringRead(File.ReadAllText(file), false, false) })
+            {
+                Assert.Equal(new[] { "/Region Equal North", "/Amount Greater 100" }, kept.filter.items.ConvertAll(f => f.codePath + " " + f.op + " " + f.items[0].value));
+            }
+            string output = file + ".txt";
+            Assert.Equal(0, ApplicationsTests.Run("/queryexecute", file, output, "user:eva", "password:s3cret-Pass"));
+            Assert.Contains("North", File.ReadAllText(output));
+            Assert.DoesNotContain("South", File.ReadAllText(output));
         }
 
         [Fact]

@@ -121,7 +121,8 @@ namespace galrarix.Windows.Query
             try
             {
                 galrarix.Query.Command.Item queryItem;
-                if (!queryDefine1.QueryItemGet(out queryItem, true, true, true)) return;
+                // The filters first take the values typed in the grid (the unresolved build writes them), then resolve.
+                if (!queryDefine1.QueryItemGet(out queryItem) || !queryDefine1.QueryItemGet(out queryItem, true, true, true)) return;
                 using (QueryPreview preview = new QueryPreview(_gateway, _userSessionID, queryItem, false, this.Text))
                 {
                     preview.ShowDialog(this);

@@ -92,9 +92,17 @@ namespace galrarix.Windows.UserControls
                 }
 
                 galrarix.Query.Command.Item item = queryItem.Clone();
-                if (!_gateway.query.Validate(_userSessionID, ref item, galrarix.Query.ValidLevel.Table, galrarix.Query.ValidDetails.SetTypeDetails))
+                // Validated up to its filters (as the editor: blank values pass), so each filter gets its details too.
+                if (!_gateway.query.Validate(_userSessionID, ref item, galrarix.Query.ValidLevel.FiltersAll, galrarix.Query.ValidDetails.SetTypeDetails, true))
                 {
                     MessageBox.Show(item.status.message, LanguageTextGet("QueryBuilder"), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                }
+                // The filters stay as loaded, with those details (the validation adjusts them: a blank Equal becomes All).
+                for (int i = 0; i < queryItem.filter.items.Count; i++)
+                {
+                    object details = item.filter.items[i].details;
+                    item.filter.items[i] = queryItem.filter.items[i].Clone(false);
+                    item.filter.items[i].details = details;
                 }
                 _queryItem = item;
                 _favoritesList = "";
@@ -253,8 +261,13 @@ namespace galrarix.Windows.UserControls
         /// </summary>
         private int FilterAddItem(DataGridView grid, FilterCategory category, SelectionItem selectionItem)
         {
-            galrarix.Query.Command.FilterItem filterItem = new galrarix.Query.Command.FilterItem(selectionItem.CodePath, galrarix.Query.Command.FilterOperator.Equal);
+            galrarix.Query.Command.FilterItem filterItem = new galrarix.Query.Command.FilterItem(selectionItem.CodePath, galrarix.Query.Command.FilterOperator.Equal, "");
             filterItem._dataType = selectionItem.field.dataType;
+            // The engine's validation of a query on a copy of this filter gives it its details, as a loaded filter gets them.
+            galrarix.Query.Command.Item item = new galrarix.Query.Command.Item(_queryItem.mode, _queryItem.serviceCode, _queryItem.productCode, _queryItem.tableCode);
+            item.filter.Add(filterItem.Clone(false));
+            _gateway.query.Validate(_userSessionID, ref item, galrarix.Query.ValidLevel.FiltersAll, galrarix.Query.ValidDetails.SetTypeDetails, true);
+            filterItem.details = item.filter.items[0].details;
             string description = selectionItem.treeNode != null ? selectionItem.treeNode.Text : selectionItem.field.description;
             filterItem.name = description;
             if (category == FilterCategory.Normal) category = FilterCategory.CustomField;
