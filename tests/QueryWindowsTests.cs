@@ -59,24 +59,6 @@ namespace galrarix.Tests
             }
         }
 
-        // Runs step on each tick while window is shown (step returns true when done), then closes what is open.
-        static void Drive(Form window, Func<bool> step)
-        {
-            int ticks = 0;
-            var timer = new Timer { Interval = 500 };
-            timer.Tick += (sender, e) =>
-            {
-                if (!window.Visible) return;
-                if (step() || ++ticks > 120)
-                {
-                    timer.Stop();
-                    for (int i = Application.OpenForms.Count - 1; i >= 0; i--) Application.OpenForms[i].Close();
-                }
-            };
-            timer.Start();
-            window.ShowDialog();
-        }
-
         // Clicks from the message loop, not from inside the tick, so that the timer keeps ticking in the dialog it opens.
         static void Click(Form form, string button)
         {
@@ -328,30 +310,82 @@ namespace galrarix.Tests
         }
 
         [Fact]
-        public void DashboardPages_NewPageSavedInTheEditor_IsListed()
+        public void DashboardPages_PageWithTwoTilesSaved_EditReopensItsTilesWhereTheyWerePlaced()
         {
-            // /dashboard: the page list's New opens the page editor; Save stores the page and the list shows it.
-            var list = new galrarix.Windows.Lookup.DashPage(Gateway(), _session, "");
-            bool opened = false, saved = false, listed = false;
-            Drive(list, () =>
+            // /dashpage: the page list's New opens the page editor; a page with two tiles (URL, left, top, width and
+            // height typed in the Tiles tab) is saved and listed; Edit reopens it with its code, title and tiles, the
+            // first tile shown as the editor selects it, the second once picked.
+            Gateway();
+            galrarix.Debug.Log.mode = galrarix.Debug.Mode.Console;
+            var tiles = new[] { new object[] { "/Report/?query=Sales.Orders", 20, 30, 400, 200 }, new object[] { "/Report/?query=Sales.Regions", 440, 35, 300, 180 } };
+            var reopened = new List<string>();
+            int step = 0, ticks = 0;
+            var timer = new Timer { Interval = 500 };
+            timer.Tick += (sender, e) =>
             {
+                var logon = Open<galrarix.Windows.UserLogon>();
+                var list = Open<galrarix.Windows.Lookup.DashPage>();
                 var editor = Open<galrarix.Windows.Query.QueryDashboard>();
-                var rows = (ListView)list.Controls.Find("lvItems", true)[0];
-                if (!opened) { opened = true; Click(list, "btNew"); return false; }
-                if (!saved && editor == null) return false;
-                if (!saved)
+                if (++ticks > 240 || step == 9) { timer.Stop(); for (int i = Application.OpenForms.Count - 1; i >= 0; i--) Application.OpenForms[i].Close(); return; }
+                if (logon != null)
                 {
-                    editor.Controls.Find("txPageCode", true)[0].Text = "Sales1";
-                    editor.Controls.Find("txPageTitle", true)[0].Text = "Sales";
-                    Click(editor, "btSave");
-                    saved = true;
-                    return false;
+                    var boxes = new List<TextBox>();
+                    foreach (Control c in logon.Controls) if (c is TextBox) boxes.Add((TextBox)c);
+                    boxes[0].Text = "eva";
+                    boxes[1].Text = "s3cret-Pass";
+                    logon.BeginInvoke((Action)((Button)logon.AcceptButton).PerformClick);
+                    return;
                 }
-                if (editor != null) return false;
-                foreach (ListViewItem row in rows.Items) listed |= row.Text.EndsWith("Sales1");
-                return true;
-            });
-            Assert.True(listed);
+                if (list == null) return;
+                Func<string, Control> find = name => editor.Controls.Find(name, true)[0];
+                Func<string, decimal> spin = name => ((NumericUpDown)find(name)).Value;
+                var rows = editor == null ? null : (ListView)find("lvRows");
+                switch (step)
+                {
+                    case 0: Click(list, "btNew"); step++; break;
+                    case 1:
+                        if (editor == null) return;
+                        find("cbPageGroup").Text = "DGRP";
+                        find("txPageCode").Text = "DPW2";
+                        find("txPageTitle").Text = "Sales dash";
+                        ((TabControl)find("tcMain")).SelectedIndex = 1;
+                        Click(editor, "btSideNew");
+                        step++;
+                        break;
+                    case 2:
+                    case 3:
+                        object[] tile = tiles[step - 2];
+                        find("txRowContentUrl").Text = (string)tile[0];
+                        ((NumericUpDown)find("spRowLocationLeft")).Value = (int)tile[1];
+                        ((NumericUpDown)find("spRowLocationTop")).Value = (int)tile[2];
+                        ((NumericUpDown)find("spRowLocationWidth")).Value = (int)tile[3];
+                        ((NumericUpDown)find("spRowLocationHeight")).Value = (int)tile[4];
+                        Click(editor, step == 2 ? "btSideNew" : "btSave");
+                        step++;
+                        break;
+                    case 4:
+                        if (editor != null) return;
+                        var items = (ListView)list.Controls.Find("lvItems", true)[0];
+                        foreach (ListViewItem row in items.Items) if (row.Text == "DGRP.DPW2") row.Selected = true;
+                        Click(list, "btEdit");
+                        step++;
+                        break;
+                    case 5:
+                        if (editor == null) return;
+                        reopened.Add(find("txPageCode").Text + " " + find("txPageTitle").Text + " " + rows.Items.Count);
+                        ((TabControl)find("tcMain")).SelectedIndex = 1;
+                        for (int i = 0; i < rows.Items.Count; i++)
+                        {
+                            if (i > 0) rows.Items[i].Selected = true;
+                            reopened.Add(find("txRowCode").Text + " " + find("txRowContentUrl").Text + " " + spin("spRowLocationLeft") + " " + spin("spRowLocationTop") + " " + spin("spRowLocationWidth") + " " + spin("spRowLocationHeight"));
+                        }
+                        step = 9;
+                        break;
+                }
+            };
+            timer.Start();
+            new galrarix.Applications.Commands().Execute(new[] { "/dashpage" });
+            Assert.Equal(new[] { "DPW2 Sales dash 2", "T1 /Report/?query=Sales.Orders 20 30 400 200", "T2 /Report/?query=Sales.Regions 440 35 300 180" }, reopened);
         }
 
         [Fact]

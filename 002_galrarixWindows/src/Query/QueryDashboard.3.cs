@@ -533,10 +533,10 @@ namespace galrarix.Windows.Query
 				_tileItem = null;
 				_tileViewItem = null;
 
-				if (lvRows.SelectedItems.Count >= 1)
+				if (e.IsSelected)
 				{
-					_tileItem = lvRows.SelectedItems[0].Tag as galrarix.Schema.Dash.TileItem;
-					_tileViewItem = lvRows.SelectedItems[0] as ListViewItem;
+					_tileItem = e.Item.Tag as galrarix.Schema.Dash.TileItem;
+					_tileViewItem = e.Item;
 
 					DisplayTileDetails();
 					PreviewRefresh(false);

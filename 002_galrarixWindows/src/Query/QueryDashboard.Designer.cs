@@ -188,16 +188,17 @@ namespace galrarix.Windows.Query
             this.lbPageZoom.Location = new System.Drawing.Point(10, 20);
             this.lbPageZoom.Size = new System.Drawing.Size(110, 22);
             this.lbPageZoom.Name = "lbPageZoom";
-            this.lbPageZoom.Text = "Zoom %";
+            this.lbPageZoom.Text = "Zoom";
             // 
             // spPageZoom
             // 
             this.spPageZoom.Location = new System.Drawing.Point(126, 20);
             this.spPageZoom.Size = new System.Drawing.Size(70, 22);
             this.spPageZoom.Name = "spPageZoom";
-            this.spPageZoom.Maximum = new decimal(new int[] { 1000, 0, 0, 0 });
-            this.spPageZoom.Minimum = new decimal(new int[] { 10, 0, 0, 0 });
-            this.spPageZoom.Value = new decimal(new int[] { 100, 0, 0, 0 });
+            this.spPageZoom.DecimalPlaces = 2;
+            this.spPageZoom.Increment = new decimal(new int[] { 1, 0, 0, 65536 });
+            this.spPageZoom.Maximum = new decimal(new int[] { 10, 0, 0, 0 });
+            this.spPageZoom.Value = new decimal(new int[] { 1, 0, 0, 0 });
             // 
             // gpVersion
             // 
@@ -511,6 +512,7 @@ namespace galrarix.Windows.Query
             this.pcPreview.Location = new System.Drawing.Point(8, 374);
             this.pcPreview.Size = new System.Drawing.Size(392, 260);
             this.pcPreview.Name = "pcPreview";
+            this.pcPreview.Click += new System.EventHandler(this.pcPreview_Click);
             this.pcPreview.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
             this.pcPreview.SizeMode = System.Windows.Forms.PictureBoxSizeMode.Normal;
             this.pcPreview.MouseMove += new System.Windows.Forms.MouseEventHandler(this.pcPreview_MouseMove);
@@ -586,6 +588,7 @@ namespace galrarix.Windows.Query
             this.spPageSpacingTop.Size = new System.Drawing.Size(70, 22);
             this.spPageSpacingTop.Name = "spPageSpacingTop";
             this.spPageSpacingTop.Maximum = new decimal(new int[] { 10000, 0, 0, 0 });
+            this.spPageSpacingTop.Minimum = new decimal(new int[] { 1000, 0, 0, -2147483648 });
             // 
             // label19
             // 
@@ -600,6 +603,7 @@ namespace galrarix.Windows.Query
             this.spPageSpacingLeft.Size = new System.Drawing.Size(70, 22);
             this.spPageSpacingLeft.Name = "spPageSpacingLeft";
             this.spPageSpacingLeft.Maximum = new decimal(new int[] { 10000, 0, 0, 0 });
+            this.spPageSpacingLeft.Minimum = new decimal(new int[] { 1000, 0, 0, -2147483648 });
             // 
             // label18
             // 
@@ -903,6 +907,7 @@ namespace galrarix.Windows.Query
             this.cbRowBorders.Location = new System.Drawing.Point(126, 20);
             this.cbRowBorders.Size = new System.Drawing.Size(180, 22);
             this.cbRowBorders.Name = "cbRowBorders";
+            this.cbRowBorders.SelectedIndexChanged += new System.EventHandler(this.cbRowBorders_SelectedIndexChanged);
             this.cbRowBorders.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
             this.cbRowBorders.Items.AddRange(new object[] { "Default", "Shadow", "Thin", "Medium", "Thick", "None" });
             // 
@@ -918,6 +923,7 @@ namespace galrarix.Windows.Query
             this.spRowRowSelectorLevel.Location = new System.Drawing.Point(126, 50);
             this.spRowRowSelectorLevel.Size = new System.Drawing.Size(70, 22);
             this.spRowRowSelectorLevel.Name = "spRowRowSelectorLevel";
+            this.spRowRowSelectorLevel.ValueChanged += new System.EventHandler(this.spRowRowSelectorLevel_ValueChanged);
             this.spRowRowSelectorLevel.Maximum = new decimal(new int[] { 10000, 0, 0, 0 });
             // 
             // label7
@@ -925,22 +931,25 @@ namespace galrarix.Windows.Query
             this.label7.Location = new System.Drawing.Point(10, 80);
             this.label7.Size = new System.Drawing.Size(110, 22);
             this.label7.Name = "label7";
-            this.label7.Text = "Zoom %";
+            this.label7.Text = "Zoom";
             // 
             // spRowZoom
             // 
             this.spRowZoom.Location = new System.Drawing.Point(126, 80);
             this.spRowZoom.Size = new System.Drawing.Size(70, 22);
             this.spRowZoom.Name = "spRowZoom";
-            this.spRowZoom.Maximum = new decimal(new int[] { 1000, 0, 0, 0 });
-            this.spRowZoom.Minimum = new decimal(new int[] { 10, 0, 0, 0 });
-            this.spRowZoom.Value = new decimal(new int[] { 100, 0, 0, 0 });
+            this.spRowZoom.ValueChanged += new System.EventHandler(this.spRowZoom_ValueChanged);
+            this.spRowZoom.DecimalPlaces = 2;
+            this.spRowZoom.Increment = new decimal(new int[] { 1, 0, 0, 65536 });
+            this.spRowZoom.Maximum = new decimal(new int[] { 10, 0, 0, 0 });
+            this.spRowZoom.Value = new decimal(new int[] { 1, 0, 0, 0 });
             // 
             // ckRowAlwaysOnTop
             // 
             this.ckRowAlwaysOnTop.Location = new System.Drawing.Point(10, 110);
             this.ckRowAlwaysOnTop.Size = new System.Drawing.Size(200, 22);
             this.ckRowAlwaysOnTop.Name = "ckRowAlwaysOnTop";
+            this.ckRowAlwaysOnTop.CheckedChanged += new System.EventHandler(this.ckRowAlwaysOnTop_CheckedChanged);
             this.ckRowAlwaysOnTop.Text = "Always On Top";
             // 
             // ckRowScrollBarsShow
@@ -948,6 +957,7 @@ namespace galrarix.Windows.Query
             this.ckRowScrollBarsShow.Location = new System.Drawing.Point(216, 110);
             this.ckRowScrollBarsShow.Size = new System.Drawing.Size(200, 22);
             this.ckRowScrollBarsShow.Name = "ckRowScrollBarsShow";
+            this.ckRowScrollBarsShow.CheckedChanged += new System.EventHandler(this.ckRowScrollBarsShow_CheckedChanged);
             this.ckRowScrollBarsShow.Text = "Scroll Bars";
             // 
             // ckRowAutoFit
@@ -955,6 +965,7 @@ namespace galrarix.Windows.Query
             this.ckRowAutoFit.Location = new System.Drawing.Point(10, 140);
             this.ckRowAutoFit.Size = new System.Drawing.Size(200, 22);
             this.ckRowAutoFit.Name = "ckRowAutoFit";
+            this.ckRowAutoFit.CheckedChanged += new System.EventHandler(this.ckRowAutoFit_CheckedChanged);
             this.ckRowAutoFit.Text = "Auto Fit";
             // 
             // ckRowTitleFontColor
@@ -993,6 +1004,7 @@ namespace galrarix.Windows.Query
             this.spRowLocationHeight.Location = new System.Drawing.Point(318, 50);
             this.spRowLocationHeight.Size = new System.Drawing.Size(70, 22);
             this.spRowLocationHeight.Name = "spRowLocationHeight";
+            this.spRowLocationHeight.ValueChanged += new System.EventHandler(this.spRowLocationHeight_ValueChanged);
             this.spRowLocationHeight.Maximum = new decimal(new int[] { 10000, 0, 0, 0 });
             // 
             // label14
@@ -1007,6 +1019,7 @@ namespace galrarix.Windows.Query
             this.spRowLocationWidth.Location = new System.Drawing.Point(126, 50);
             this.spRowLocationWidth.Size = new System.Drawing.Size(70, 22);
             this.spRowLocationWidth.Name = "spRowLocationWidth";
+            this.spRowLocationWidth.ValueChanged += new System.EventHandler(this.spRowLocationWidth_ValueChanged);
             this.spRowLocationWidth.Maximum = new decimal(new int[] { 10000, 0, 0, 0 });
             // 
             // label10
@@ -1021,7 +1034,9 @@ namespace galrarix.Windows.Query
             this.spRowLocationTop.Location = new System.Drawing.Point(318, 20);
             this.spRowLocationTop.Size = new System.Drawing.Size(70, 22);
             this.spRowLocationTop.Name = "spRowLocationTop";
+            this.spRowLocationTop.ValueChanged += new System.EventHandler(this.spRowLocationTop_ValueChanged);
             this.spRowLocationTop.Maximum = new decimal(new int[] { 10000, 0, 0, 0 });
+            this.spRowLocationTop.Minimum = new decimal(new int[] { 1000, 0, 0, -2147483648 });
             // 
             // label8
             // 
@@ -1035,7 +1050,9 @@ namespace galrarix.Windows.Query
             this.spRowLocationLeft.Location = new System.Drawing.Point(126, 20);
             this.spRowLocationLeft.Size = new System.Drawing.Size(70, 22);
             this.spRowLocationLeft.Name = "spRowLocationLeft";
+            this.spRowLocationLeft.ValueChanged += new System.EventHandler(this.spRowLocationLeft_ValueChanged);
             this.spRowLocationLeft.Maximum = new decimal(new int[] { 10000, 0, 0, 0 });
+            this.spRowLocationLeft.Minimum = new decimal(new int[] { 1000, 0, 0, -2147483648 });
             // 
             // ckRowTileBackColor
             // 
@@ -1107,6 +1124,7 @@ namespace galrarix.Windows.Query
             // tabLinks
             // 
             this.tabLinks.Name = "tabLinks";
+            this.tabLinks.Click += new System.EventHandler(this.tabLinks_Click);
             this.tabLinks.Text = "Links";
             this.tabLinks.UseVisualStyleBackColor = true;
             this.tabLinks.Controls.AddRange(new System.Windows.Forms.Control[] { this.label16, this.label11, this.pcReportQR, this.txReportLink, this.btReportLink, this.lbReportLink, this.txReportLinkLocked, this.btReportLinkLocked, this.label25 });
@@ -1116,6 +1134,7 @@ namespace galrarix.Windows.Query
             this.btRowContentCustomHtml.Location = new System.Drawing.Point(10, 200);
             this.btRowContentCustomHtml.Size = new System.Drawing.Size(90, 24);
             this.btRowContentCustomHtml.Name = "btRowContentCustomHtml";
+            this.btRowContentCustomHtml.Click += new System.EventHandler(this.btRowContentCustomHtml_Click);
             this.btRowContentCustomHtml.Text = "Custom HTML";
             // 
             // label16
@@ -1145,6 +1164,7 @@ namespace galrarix.Windows.Query
             this.txReportLink.Location = new System.Drawing.Point(124, 12);
             this.txReportLink.Size = new System.Drawing.Size(520, 22);
             this.txReportLink.Name = "txReportLink";
+            this.txReportLink.TextChanged += new System.EventHandler(this.txReportLink_TextChanged);
             this.txReportLink.ReadOnly = true;
             // 
             // btReportLink
@@ -1152,6 +1172,7 @@ namespace galrarix.Windows.Query
             this.btReportLink.Location = new System.Drawing.Point(650, 12);
             this.btReportLink.Size = new System.Drawing.Size(90, 24);
             this.btReportLink.Name = "btReportLink";
+            this.btReportLink.Click += new System.EventHandler(this.btReportLink_Click);
             this.btReportLink.Text = "Copy";
             // 
             // lbReportLink
@@ -1173,6 +1194,7 @@ namespace galrarix.Windows.Query
             this.btReportLinkLocked.Location = new System.Drawing.Point(650, 42);
             this.btReportLinkLocked.Size = new System.Drawing.Size(90, 24);
             this.btReportLinkLocked.Name = "btReportLinkLocked";
+            this.btReportLinkLocked.Click += new System.EventHandler(this.btReportLinkLocked_Click);
             this.btReportLinkLocked.Text = "Copy";
             // 
             // label25
@@ -1187,6 +1209,7 @@ namespace galrarix.Windows.Query
             this.btRowContentExpandedUrl.Location = new System.Drawing.Point(352, 140);
             this.btRowContentExpandedUrl.Size = new System.Drawing.Size(28, 24);
             this.btRowContentExpandedUrl.Name = "btRowContentExpandedUrl";
+            this.btRowContentExpandedUrl.Click += new System.EventHandler(this.btRowContentExpandedUrl_Click);
             this.btRowContentExpandedUrl.Text = "...";
             // 
             // btRowContentUrl
@@ -1194,6 +1217,7 @@ namespace galrarix.Windows.Query
             this.btRowContentUrl.Location = new System.Drawing.Point(352, 110);
             this.btRowContentUrl.Size = new System.Drawing.Size(28, 24);
             this.btRowContentUrl.Name = "btRowContentUrl";
+            this.btRowContentUrl.Click += new System.EventHandler(this.btRowContentUrl_Click);
             this.btRowContentUrl.Text = "...";
             // 
             // btRowContentExpandedUrlMedia
@@ -1201,6 +1225,7 @@ namespace galrarix.Windows.Query
             this.btRowContentExpandedUrlMedia.Location = new System.Drawing.Point(386, 140);
             this.btRowContentExpandedUrlMedia.Size = new System.Drawing.Size(60, 24);
             this.btRowContentExpandedUrlMedia.Name = "btRowContentExpandedUrlMedia";
+            this.btRowContentExpandedUrlMedia.Click += new System.EventHandler(this.btRowContentExpandedUrlMedia_Click);
             this.btRowContentExpandedUrlMedia.Text = "Media";
             // 
             // btRowContentUrlMedia
@@ -1208,6 +1233,7 @@ namespace galrarix.Windows.Query
             this.btRowContentUrlMedia.Location = new System.Drawing.Point(386, 110);
             this.btRowContentUrlMedia.Size = new System.Drawing.Size(60, 24);
             this.btRowContentUrlMedia.Name = "btRowContentUrlMedia";
+            this.btRowContentUrlMedia.Click += new System.EventHandler(this.btRowContentUrlMedia_Click);
             this.btRowContentUrlMedia.Text = "Media";
             // 
             // btPreviewAlign
@@ -1215,6 +1241,7 @@ namespace galrarix.Windows.Query
             this.btPreviewAlign.Location = new System.Drawing.Point(8, 344);
             this.btPreviewAlign.Size = new System.Drawing.Size(90, 24);
             this.btPreviewAlign.Name = "btPreviewAlign";
+            this.btPreviewAlign.Click += new System.EventHandler(this.btPreviewAlign_Click);
             this.btPreviewAlign.Text = "Align";
             // 
             // btSideSort
@@ -1230,6 +1257,7 @@ namespace galrarix.Windows.Query
             this.btRowPreviewAlign.Location = new System.Drawing.Point(10, 80);
             this.btRowPreviewAlign.Size = new System.Drawing.Size(90, 24);
             this.btRowPreviewAlign.Name = "btRowPreviewAlign";
+            this.btRowPreviewAlign.Click += new System.EventHandler(this.btRowPreviewAlign_Click);
             this.btRowPreviewAlign.Text = "Align";
             // 
             // ckPreviewSnapToGrid
@@ -1244,6 +1272,7 @@ namespace galrarix.Windows.Query
             this.btRowPreviewPack.Location = new System.Drawing.Point(106, 80);
             this.btRowPreviewPack.Size = new System.Drawing.Size(90, 24);
             this.btRowPreviewPack.Name = "btRowPreviewPack";
+            this.btRowPreviewPack.Click += new System.EventHandler(this.btRowPreviewPack_Click);
             this.btRowPreviewPack.Text = "Pack";
             // 
             // btPreviewPack
@@ -1251,6 +1280,7 @@ namespace galrarix.Windows.Query
             this.btPreviewPack.Location = new System.Drawing.Point(104, 344);
             this.btPreviewPack.Size = new System.Drawing.Size(90, 24);
             this.btPreviewPack.Name = "btPreviewPack";
+            this.btPreviewPack.Click += new System.EventHandler(this.btPreviewPack_Click);
             this.btPreviewPack.Text = "Pack";
             // 
             // ckPageRequiresLogon
@@ -1265,6 +1295,7 @@ namespace galrarix.Windows.Query
             this.ckRowHeaderFreeze.Location = new System.Drawing.Point(216, 140);
             this.ckRowHeaderFreeze.Size = new System.Drawing.Size(200, 22);
             this.ckRowHeaderFreeze.Name = "ckRowHeaderFreeze";
+            this.ckRowHeaderFreeze.CheckedChanged += new System.EventHandler(this.ckRowHeaderFreeze_CheckedChanged);
             this.ckRowHeaderFreeze.Text = "Freeze Header";
             // 
             // tcMain
@@ -1291,6 +1322,14 @@ namespace galrarix.Windows.Query
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = "Dashboard Page";
             this.Load += new System.EventHandler(this.QueryDashboard_Load);
+            this.Shown += new System.EventHandler(this.QueryDashboard_Shown);
+            this.Resize += new System.EventHandler(this.QueryDashboard_Resize);
+            this.ResizeEnd += new System.EventHandler(this.QueryDashboard_ResizeEnd);
+            this.AutoSizeChanged += new System.EventHandler(this.QueryDashboard_AutoSizeChanged);
+            this.MaximizedBoundsChanged += new System.EventHandler(this.QueryDashboard_MaximizedBoundsChanged);
+            this.MaximumSizeChanged += new System.EventHandler(this.QueryDashboard_MaximumSizeChanged);
+            this.MinimumSizeChanged += new System.EventHandler(this.QueryDashboard_MinimumSizeChanged);
+            this.DockChanged += new System.EventHandler(this.QueryDashboard_DockChanged);
             this.tcMain.ResumeLayout(false);
             this.ResumeLayout(false);
         }
