@@ -355,6 +355,58 @@ namespace galrarix.Tests
         }
 
         [Fact]
+        public void FormDesigner_FormFileOpensInTheEditor_SavedWithItsFieldsListedAndDeleted()
+        {
+            // /formdesigner from a .fds given as args[0]: the list window opens the form in the editor, whose View address
+            // is the service's entry form of the form's table; Save stores it and the list shows it; the list's Delete
+            // (the gateway call below) removes it again on PostgreSQL.
+            var gateway = Gateway();
+            var form = new galrarix.FormDesigner.FormItem { code = "Trips", title = "Field trips" };
+            form.fields.Add(new galrarix.FormDesigner.FieldItem("Integer") { code = "Pupils", caption = "Pupils", order = 1 });
+            string file = Path.Combine(Path.GetTempPath(), "trips" + Guid.NewGuid().ToString("N") + ".fds");
+            form.SerializeFileWrite(file);
+            galrarix.Debug.Log.mode = galrarix.Debug.Mode.Console;
+            string url = null;
+            bool listed = false;
+            int ticks = 0;
+            var timer = new Timer { Interval = 500 };
+            timer.Tick += (sender, e) =>
+            {
+                var logon = Open<galrarix.Windows.UserLogon>();
+                var editor = Open<galrarix.Windows.FormDesigner>();
+                var list = Open<galrarix.Windows.Lookup.FormDesigner>();
+                if (logon != null)
+                {
+                    var boxes = logon.Controls.OfType<TextBox>().ToList();
+                    boxes[0].Text = "eva";
+                    boxes[1].Text = "s3cret-Pass";
+                    logon.BeginInvoke((Action)((Button)logon.AcceptButton).PerformClick);
+                }
+                else if (editor != null && url == null)
+                {
+                    url = editor.UrlEntryFormGet();
+                    Click(editor, "btSave");
+                }
+                else if ((list != null && url != null && editor == null) || ++ticks > 240)
+                {
+                    if (list != null) foreach (ListViewItem row in ((ListView)list.Controls.Find("lvItems", true)[0]).Items) listed |= row.Text == "Trips";
+                    timer.Stop();
+                    for (int i = Application.OpenForms.Count - 1; i >= 0; i--) Application.OpenForms[i].Close();
+                }
+            };
+            timer.Start();
+            Environment.ExitCode = 0;
+            new galrarix.Applications.Commands().Execute(new[] { file });
+            Assert.True(listed);
+            Assert.Matches("^https?://[^/]+/.*/EntryForm/\\?productcode=System&tablecode=FM" + form.id + "&", url);
+            Assert.True(gateway.formDesigner.Find(_session, "", form.id, true, false, false, out var stored));
+            Assert.Equal("Pupils", stored.fields.Single().code);
+            Assert.True(gateway.formDesigner.Delete(_session, "", form.id, out string err), err);
+            Assert.True(gateway.formDesigner.ListGet(_session, "", false, false, false, out var forms, out err), err);
+            Assert.DoesNotContain(forms.items, f => f.id == form.id);
+        }
+
+        [Fact]
         public void SystemProperties_SignInRefusesAWrongPasswordThenOpens()
         {
             // /systemproperties: the switch starts its own gateway and signs in through UserLogon; a wrong password

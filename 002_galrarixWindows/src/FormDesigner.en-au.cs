@@ -518,7 +518,7 @@ namespace galrarix.Windows {
 			if (tgt != -1 && tgt != -99) externalRestUrl = _gateway.coreRemote.items[tgt].externalRestUrl;
 
 			var ret = galrarix.Query.Library.Publish.UrlQuery(externalRestUrl,
-			                                            galrarix.Query.Publish.OutputType.Report, datamodelTable, "");
+			                                            galrarix.Query.Publish.OutputType.Table, datamodelTable, "");
 			// The PostBack query URL is cut at "/Table" and the entry form path is appended. If
 			// "/Table" is absent, IndexOf returns -1 and the cut depends on how MidZ handles it.
 			ret = ret.MidZ(0, ret.IndexOf("/Table"))
@@ -552,7 +552,7 @@ namespace galrarix.Windows {
 			if (tgt != -1 && tgt != -99) externalRestUrl = _gateway.coreRemote.items[tgt].externalRestUrl;
 
 			var ret = galrarix.Query.Library.Publish.UrlQuery(externalRestUrl,
-			                                            galrarix.Query.Publish.OutputType.Report, datamodelTable, "");
+			                                            galrarix.Query.Publish.OutputType.Table, datamodelTable, "");
 			// This is the same cut as the entry form URL, but it points to the _Writeback report
 			// for this form's table.
 			ret = ret.MidZ(0, ret.IndexOf("/Table"))

@@ -2838,7 +2838,8 @@ namespace galrarix.FormDesigner
         {
           return true;
         }
-        string w = " where \"Form_ID\"=" + form_ID.ToString() + "\r\n";
+        string suffix = conn.IsPostgreSQL ? ";" : "";
+        string w = " where \"Form_ID\"=" + form_ID.ToString() + suffix + "\r\n";
         sql = "delete from \"mdFormDataInteger\"" + w
           + "delete from \"mdFormDataNumber\"" + w
           + "delete from \"mdFormDataCurrency\"" + w
@@ -2848,9 +2849,9 @@ namespace galrarix.FormDesigner
           + "delete from \"mdFormDataString\"" + w
           + "delete from \"mdFormDataText\"" + w
           + "delete from \"mdFormDataBinary\"" + w
-          + "delete from \"mdFormSubmission\" where \"DataCat\" = 30000 and \"Form_ID\"=" + form_ID.ToString() + ""
-          + "\r\ndelete from \"mdFormField\" where \"DataCat\" = 30000 and \"Form_ID\"=" + form_ID.ToString() + ""
-          + "\r\ndelete from \"mdFormList\" where \"DataCat\" = 30000 and \"Row_ID\"=" + form_ID.ToString() + "\r\n";
+          + "delete from \"mdFormSubmission\" where \"DataCat\" = 30000 and \"Form_ID\"=" + form_ID.ToString() + suffix
+          + "\r\ndelete from \"mdFormField\" where \"DataCat\" = 30000 and \"Form_ID\"=" + form_ID.ToString() + suffix
+          + "\r\ndelete from \"mdFormList\" where \"DataCat\" = 30000 and \"Row_ID\"=" + form_ID.ToString() + suffix + "\r\n";
 
         Access.ExecuteCommand(conn, sql);
         SystemLastModifiedSet(core);
