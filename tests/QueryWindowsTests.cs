@@ -389,5 +389,123 @@ namespace galrarix.Tests
             Assert.Equal("Invalid user or password", refused);
             Assert.True(opened);
         }
+
+        // Runs the program on args: signs eva in, then hands step the custom tables list and its open dialog (the item editor or
+        // a message box, else null) on each tick until step returns true.
+        static void CustomTablesRun(string args, Func<galrarix.Windows.Lookup.CustomTables, Form, bool> step)
+        {
+            galrarix.Debug.Log.mode = galrarix.Debug.Mode.Console;
+            int ticks = 0;
+            var timer = new Timer { Interval = 500 };
+            timer.Tick += (sender, e) =>
+            {
+                var logon = Open<galrarix.Windows.UserLogon>();
+                var list = Open<galrarix.Windows.Lookup.CustomTables>();
+                Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && f.Modal && f != list && f != logon);
+                if (++ticks > 240 || (list != null && step(list, dialog)))
+                {
+                    timer.Stop();
+                    for (int i = Application.OpenForms.Count - 1; i >= 0; i--) Application.OpenForms[i].Close();
+                }
+                else if (logon != null)
+                {
+                    var boxes = AllControls(logon).OfType<TextBox>().ToList();
+                    boxes[0].Text = "eva";
+                    boxes[1].Text = "s3cret-Pass";
+                    logon.BeginInvoke((Action)((Button)logon.AcceptButton).PerformClick);
+                }
+            };
+            timer.Start();
+            new galrarix.Applications.Commands().Execute(new[] { args });
+        }
+
+        // The item editor's boxes filled (null leaves one as it is) and OK.
+        static void EditorOK(Form editor, params string[] values)
+        {
+            var boxes = AllControls(editor).OfType<TextBox>().ToList();
+            for (int i = 0; i < values.Length; i++) if (values[i] != null) boxes[i].Text = values[i];
+            editor.BeginInvoke((Action)((Button)editor.AcceptButton).PerformClick);
+        }
+
+        static List<string> Rows(Form list)
+        {
+            return ((ListView)list.Controls.Find("lvItems", true)[0]).Items.Cast<ListViewItem>().Select(r => r.Text + " " + r.SubItems[1].Text).ToList();
+        }
+
+        [Fact]
+        public void CustomTables_TableMadeFromSql_IsListedQueriedAndDeleted()
+        {
+            // /customtables: New asks for the product, code, description and SQL; OK makes the table from the SQL's columns and
+            // stores it, and the list shows it; a query on it gives the SQL's rows; opened again, Delete (Yes) removes it.
+            Gateway();
+            int step = 0;
+            List<string> made = null, left = null;
+            CustomTablesRun("/customtables", (list, dialog) =>
+            {
+                if (step == 0) { step++; Click(list, "btNew"); }
+                else if (step == 1 && dialog != null) { step++; EditorOK(dialog, "SALES", "NorthSales", "North sales", "select region, amount from sales where region = 'North'"); }
+                else if (step == 2 && dialog == null) { made = Rows(list); return true; }
+                return false;
+            });
+            Assert.Contains("SALES.NorthSales North sales", made);
+            string file = Path.Combine(Path.GetTempPath(), "jxct_" + Guid.NewGuid().ToString("N") + ".qry");
+            var query = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Detail, "", "SALES", "NorthSales");
+            query.output.Add(new OutputItem("/Region"));
+            query.output.Add(new OutputItem("/Amount"));
+            query.SerializeFileWrite(file);
+            Assert.Equal(0, ApplicationsTests.Run("/queryexecute", file, file + ".txt", "user:eva", "password:s3cret-Pass"));
+            Assert.Contains("\"North\"\t120.5", File.ReadAllText(file + ".txt"));
+            step = 0;
+            CustomTablesRun("/customtables", (list, dialog) =>
+            {
+                var rows = (ListView)list.Controls.Find("lvItems", true)[0];
+                if (step == 0 && rows.Items.Count > 0)
+                {
+                    step++;
+                    rows.Items.Cast<ListViewItem>().First(r => r.Text == "SALES.NorthSales").Selected = true;
+                    Click(list, "btDelete");
+                }
+                else if (step == 1 && dialog != null) { step++; dialog.BeginInvoke((Action)(() => dialog.DialogResult = DialogResult.Yes)); }
+                else if (step == 2 && dialog == null) { left = Rows(list); return true; }
+                return false;
+            });
+            Assert.DoesNotContain("SALES.NorthSales North sales", left);
+        }
+
+        [Fact]
+        public void CustomTables_OpenedFromAFile_TakesItsSqlKeepsOneRecordOnANewOrderAndRefusesItsCodeAgain()
+        {
+            // A .ctb file opens /customtables with its table in the editor, its SQL included; the table made, New with the same code
+            // is refused (it had overwritten the stored table until the engine restarted); Edit to dependency order 3 keeps one
+            // record (the order is part of the record's key: the old one had stayed beside it).
+            var gateway = Gateway();
+            string file = Path.Combine(Path.GetTempPath(), "jxct_" + Guid.NewGuid().ToString("N") + ".ctb");
+            var item = new galrarix.Schema.CustomTable.Item("SouthSales", "SouthSales", "South sales", "SALES", "");
+            item.tableItem.sql.name = "(\r\nselect region, amount from sales where region = 'South'\r\n)";
+            galrarix.Library.Serialize.XmlFileWrite(file, item);
+            string sql = null;
+            int step = 0;
+            CustomTablesRun(file, (list, dialog) =>
+            {
+                if (step == 0 && dialog != null) { step++; sql = AllControls(dialog).OfType<TextBox>().ToList()[3].Text; EditorOK(dialog); }
+                else if (step == 1 && dialog == null) { step++; Click(list, "btNew"); }
+                else if (step == 2 && dialog != null) { step++; EditorOK(dialog, "SALES", "SouthSales", "Again", "select region from sales"); }
+                else if (step == 3 && dialog != null && !AllControls(dialog).OfType<TextBox>().Any()) { step++; dialog.BeginInvoke((Action)(() => dialog.Close())); }
+                else if (step == 4 && dialog == null)
+                {
+                    step++;
+                    ((ListView)list.Controls.Find("lvItems", true)[0]).Items.Cast<ListViewItem>().First(r => r.Text == "SALES.SouthSales").Selected = true;
+                    Click(list, "btEdit");
+                }
+                else if (step == 5 && dialog != null) { step++; EditorOK(dialog, null, null, "3"); }
+                else if (step == 6 && dialog == null) return true;
+                return false;
+            });
+            Assert.Equal("select region, amount from sales where region = 'South'", sql);
+            Assert.True(gateway.schema.customTable.ListGet(_session, "", out galrarix.Schema.CustomTable.List stored, out string err), err);
+            var south = stored.items.Where(t => t.code == "SouthSales").ToList();
+            Assert.Equal(new[] { "3 South sales" }, south.Select(t => t.dependencyOrder + " " + t.tableItem.description.getText()));
+            Assert.True(gateway.schema.customTable.Delete(_session, "", south[0], out err), err);
+        }
     }
 }

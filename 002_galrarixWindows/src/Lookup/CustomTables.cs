@@ -51,7 +51,7 @@ namespace galrarix.Windows.Lookup
                 ? new string[] { "Product", "Code", "Description", "SqlCommand", "Comments" }
                 : new string[] { "Description", "Comments", "DependencyOrder", "Enabled" };
             string[] values = newMode
-                ? new string[] { item.productCode, item.code, item.tableItem.description.getText(), "", item.comments }
+                ? new string[] { item.productCode, item.code, item.tableItem.description.getText(), System.Text.RegularExpressions.Regex.Replace(item.tableItem.sql.name, @"^\(\r?\n([\s\S]*)\r?\n\)$", "$1"), item.comments }
                 : new string[] { item.tableItem.description.getText(), item.comments, item.dependencyOrder.ToString(), item.enabled.ToString() };
             if (!FieldsEdit(labels, values)) return false;
 
@@ -75,6 +75,12 @@ namespace galrarix.Windows.Lookup
             }
             else
             {
+                // The record's key holds the dependency order: a new order is stored under a new key, so the old one goes.
+                if (galrarix.Library.Data.ValInt(values[2]) != item.dependencyOrder && !ItemDelete(item, out errorMessage))
+                {
+                    MessageBox.Show(errorMessage, this.Text, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                    return false;
+                }
                 item.tableItem.description.xntext = values[0];
                 item.comments = values[1];
                 item.dependencyOrder = galrarix.Library.Data.ValInt(values[2]);
@@ -85,6 +91,7 @@ namespace galrarix.Windows.Lookup
                 MessageBox.Show(errorMessage, this.Text, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                 return false;
             }
+            _gateway.schema.customTable.RuntimeTableUpdate(_userSessionID, _serviceCode, item, false, out errorMessage);
             return true;
         }
 
