@@ -102,6 +102,12 @@ namespace galrarix.Tests
             core.client.settings.services.SerializeWrite();
         }
 
+        /// <summary>The System product's data model the program ships (Resources/System.meta), copied as README's first start copies it.</summary>
+        public static void SystemProductShipped(string metaData)
+        {
+            File.Copy(Path.GetDirectoryName(typeof(galrarix.Core).Assembly.Location) + "/Resources/System.meta", metaData + "System.meta");
+        }
+
         /// <summary>A new product as the studio makes it, saved as a .meta file in the metadata folder.</summary>
         public static galrarix.Schema.Product.Item ProductSave(string metaData, string code, galrarix.Schema.Product.Item.LicenceTypeInternal licenceType)
         {

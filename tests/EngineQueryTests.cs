@@ -22,17 +22,7 @@ namespace galrarix.Tests
                 if (_core != null) return _core;
                 string metaData = EngineHost.Folders("query");
                 EngineHost.CreateDatabase("jalranex_engine_qsys");
-                var system = EngineHost.ProductSave(metaData, "System", galrarix.Schema.Product.Item.LicenceTypeInternal.System);
-                // The System data model's ReportRow table: the report lines (category 90000) of mdReportRows, their row logic
-                // (line category, reverse sign, label and amount styles, line formula) in one field as ProcessReportRows reads it.
-                var reportRow = system.table.Add("ReportRow", "Report Rows", galrarix.Schema.Table.Category.Table, system.table);
-                reportRow.sql.name = "\"mdReportRows\"";
-                reportRow.sql.where = "{_Table.Alias}.\"Category\"=90000";
-                string Tag(string tag, string column) => " || case when coalesce({_Table.Alias}.\"" + column + "\",'')<>'' then '<" + tag + ":' || {_Table.Alias}.\"" + column + "\" || '_>' else '' end";
-                string logic = "'<CT:' || coalesce({_Table.Alias}.\"LineCategory\",'') || '_>' || case when {_Table.Alias}.\"ReverseSign\"=1 then '<RS:1_>' else '' end" + Tag("SD", "StyleDescription") + Tag("SA", "StyleAmounts") + Tag("LF", "LineFormula");
-                foreach (var f in new[] { Tuple.Create("ReportCode", "\"ReportCode\""), Tuple.Create("LineNo", "\"LineNo\""), Tuple.Create("LineName", "\"LineName\""), Tuple.Create("Description", "\"Description\""), Tuple.Create("FilterCritA", "\"FilterCriteriaA\""), Tuple.Create("ReportLogic", logic) })
-                    reportRow.field.Add(new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field, f.Item1, f.Item1, f.Item2, f.Item1 == "LineNo" ? CalDataType.Integer : CalDataType.String, f.Item1 == "LineNo" ? SqlDataType.Integer : SqlDataType.Char));
-                system.Save(metaData + "System.meta");
+                EngineHost.SystemProductShipped(metaData);   // its ReportRow table: the report lines (90000) of mdReportRows
                 EngineHost.ConnectionLocalSet("System", "jalranex_engine_qsys");
                 EngineHost.CreateDatabase("jalranex_engine_query",
                     "CREATE TABLE sales (region varchar(20), amount numeric(12,2), units integer, sold timestamptz)",

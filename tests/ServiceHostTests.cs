@@ -143,10 +143,7 @@ namespace galrarix.Tests
         {
             string metaData = EngineHost.Folders(name);
             EngineHost.CreateDatabase("jalranex_" + name + "_sys");
-            var system = EngineHost.ProductSave(metaData, "System", galrarix.Schema.Product.Item.LicenceTypeInternal.System);
-            // The System data model's Company table: the REST lists check the user's access with a query on it.
-            system.table.Add("Company", "Company", galrarix.Schema.Table.Category.Table, system.table).field.Add(new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field, "Phone", "Phone", "phone", galrarix.Schema.Field.CalDataType.String, galrarix.Schema.Field.SqlDataType.Char));
-            system.Save(metaData + "System.meta");
+            EngineHost.SystemProductShipped(metaData);   // its Company table: the REST lists check the user's access with a query on it
             EngineHost.ConnectionLocalSet("System", "jalranex_" + name + "_sys");
             EngineHost.CreateDatabase("jalranex_" + name, "CREATE TABLE sales (region varchar(20), amount numeric(12,2))", "INSERT INTO sales VALUES ('North', 120.50), ('South', 80.00)", "CREATE TABLE targets (region varchar(20), target integer)");
             var product = new galrarix.Schema.Product.Item("SALES", "SALES");
