@@ -392,6 +392,41 @@ namespace galrarix.Tests
             Assert.True(rows.Contains("Sales board") && rows.Contains("Report/?query=Sales.Board1&usid="), rows);
         }
 
+        /// <summary>
+        /// Issue 38: a page saved as the page editor saves it (a tile whose content is a report link) asks for a sign-in,
+        /// then shows its title and the tile's report, signed in, in a frame at the tile's position and size.
+        /// </summary>
+        [Fact]
+        public void DashPage_ShowsEachTilesContentInAFrameAtItsPlace()
+        {
+            var publish = new galrarix.Query.Publish.Item(galrarix.Query.Publish.Category.ProductOwner, "Sales", "Tile", "Tile", "") { queryItem = RemoteService.SalesQuery() };
+            Assert.True(_remote.Gateway.query.PublishCommit(_remote.Session, "R1", publish, out string err), err);
+            var page = new galrarix.Schema.Dash.PageItem { group = "Bars", code = "Board", title = "Bars board", enabled = true };
+            var tile = new galrarix.Schema.Dash.TileItem { title = "Regions" };
+            tile.content.url = "/Report/?query=Sales.Tile";
+            tile.position.initTop = 20; tile.position.initLeft = 30; tile.position.initWidth = 400; tile.position.initHeight = 300;
+            page.items.Add(tile);
+            Assert.True(_remote.Gateway.query.DashPageCommit(_remote.Session, "R1", page, out err), err);
+
+            Assert.Contains("Sign In", ServiceHostTests.Get(_remote.Item.restServiceURL + "DashPage/?query=Bars.Board"));
+            string html = PageSignedIn("DashPage/?query=Bars.Board");
+            Assert.True(html.Contains("<h2>Bars board</h2>") && html.Contains("top:20px;left:30px;width:400px;height:300px") && html.Contains("<div>Regions</div>"), html);
+            var frame = System.Text.RegularExpressions.Regex.Match(html, "<iframe src=\"([^\"]*)\"");
+            string src = System.Net.WebUtility.HtmlDecode(frame.Groups[1].Value);
+            Assert.StartsWith(_remote.Item.restServiceURL + "Report/?query=Sales.Tile&usid=", src);
+            Assert.Contains("\"Region\":\"North\"", TableRows(ServiceHostTests.Get(src)));
+        }
+
+        /// <summary>Issue 38: a gauge of the Dashboard page shows its value within its range and its title; the dial gauge is drawn as an image.</summary>
+        [Fact]
+        public void Dashboard_GaugeShowsTheValueWithinItsRangeAndItsTitle()
+        {
+            string html = ServiceHostTests.Get(_remote.Item.restServiceURL + "Dashboard/?type=gauge2&value=42&min=0&max=100&title=Units");
+            Assert.True(html.Contains("gauge.min = parseFloat(\"0\"); gauge.max = parseFloat(\"100\"); gauge.value = parseFloat(\"42\");") && html.Contains("textContent = \"Units\"") && !html.Contains("{_"), html);
+            var request = WebRequest.Create(_remote.Item.restServiceURL + "Dashboard/?type=gauge&value=42&min=0&max=100&title=Units");
+            using (var response = request.GetResponse()) Assert.Equal("image/png", response.ContentType);
+        }
+
         /// <summary>A browser's post of the entry form (its form body) inserts the row it holds.</summary>
         [Fact]
         public void EntryFormPost_InsertsThePostedValues()

@@ -76,6 +76,42 @@ namespace galrarix.Service.Contract
 		public Stream ListEntryForms() { return _List("entrylist"); }
 
 		/// <summary>
+		/// A dashboard page (DashPage/?query=group.code, the address the page editor gives): signed in as the page's
+		/// security asks (the dashboard loader of QueryDetailsGet), then its title and each tile's title and content in a
+		/// frame at the tile's position and size.
+		/// </summary>
+		public Stream DashPage()
+		{
+			RestQueryDetails d = new RestQueryDetails(_sessionList);
+			string errorMessage;
+			if (!Library.Startup(_core, out errorMessage)) return MessageError("Failed to Connect", errorMessage);
+			switch (Library.QueryDetailsGet(_core, d, true, true))
+			{
+				case Library.QueryDetailsStatus.Ok:
+					break;
+				case Library.QueryDetailsStatus.SignInRequired:
+					return UserSessionCheck(_core, d.baseURL, d.security);
+				default:
+					return MessageError(d.errorMessage, "");
+			}
+			string root = Library.UrlRootGet();
+			galrarix.Schema.Dash.PageItemJson page = new galrarix.Schema.Dash.PageItemJson();
+			page.TransferImport(root, d.dashPageItem);
+			StringBuilder sb = new StringBuilder("<!DOCTYPE html><html><head><meta charset=\"utf-8\"><title>" + EncHtml(page.title) + "</title></head><body style=\"margin:0\"><h2>" + EncHtml(page.title) + "</h2><div style=\"position:relative\">");
+			foreach (galrarix.Schema.Dash.TileItemJson tile in page.tileList)
+			{
+				// Links into this service are kept relative to its root ("/Report/?query=..."): made whole and given the session.
+				string url = tile.contentUrl ?? "";
+				if (url.Length > 0 && !url.Contains("://")) url = root + (url.StartsWith("/") ? url.Substring(1) : url);
+				if (url.StartsWith(root, StringComparison.OrdinalIgnoreCase)) url = Library.ResolveSystemRestUsid(url, d.security);
+				sb.Append("<div style=\"position:absolute;top:" + tile.initTop + "px;left:" + tile.initLeft + "px;width:" + tile.initWidth + "px;height:" + tile.initHeight + "px;display:flex;flex-direction:column\">");
+				if (!tile.titleHide) sb.Append("<div>" + EncHtml(tile.title) + "</div>");
+				sb.Append("<iframe src=\"" + EncHtml(url) + "\" style=\"flex:1;border:1px solid #ccc\"></iframe></div>");
+			}
+			return WebPageConvertToStream(sb.Append("</div></body></html>").ToString());
+		}
+
+		/// <summary>
 		/// The entry form of a product table (productcode, tablecode, editid/editkey for a record): the table's
 		/// writeback fields as inputs (ipf0, ipf1, ... as EntryFormPost reads them), posted to EntryFormPost.
 		/// </summary>

@@ -255,6 +255,9 @@ namespace galrarix.Service.Contract
 		[WebGet(UriTemplate = "/ListEntryForms/", BodyStyle = WebMessageBodyStyle.Bare)]
 		Stream ListEntryForms();
 		[OperationContract]
+		[WebGet(UriTemplate = "/DashPage/", BodyStyle = WebMessageBodyStyle.Bare)]
+		Stream DashPage();
+		[OperationContract]
 		[WebGet(UriTemplate = "/EntryForm/", BodyStyle = WebMessageBodyStyle.Bare)]
 		Stream EntryForm();
 		[OperationContract]
