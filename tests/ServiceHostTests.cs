@@ -389,7 +389,7 @@ namespace galrarix.Tests
             page.items.Add(new galrarix.Schema.Dash.TileItem());
             Assert.True(_remote.Gateway.query.DashPageCommit(_remote.Session, "R1", page, out string err), err);
             string rows = TableRows(PageSignedIn("ListDashPage/"));
-            Assert.True(rows.Contains("Sales board") && rows.Contains("Report/?query=Sales.Board1&usid="), rows);
+            Assert.True(rows.Contains("Sales board") && rows.Contains("DashPage/?query=Sales.Board1&usid="), rows);
         }
 
         /// <summary>

@@ -392,7 +392,7 @@ namespace galrarix.Service.Contract
                 // otherwise.
                 if (i.enabled)
                 {
-                    url += "|" + RedirectBaseURL(qdt.baseURL, "Report", resolvedRedirect, true);	// Report html
+                    url += "|" + RedirectBaseURL(qdt.baseURL, "DashPage", resolvedRedirect, true);	// Dashboard page
                 }
                 r.cell.Add(new CellItem(url));
                 r.cell.Add(new CellItem(i.title));
@@ -401,7 +401,7 @@ namespace galrarix.Service.Contract
 
                 if (i.enabled)
                 {
-                    HtmlPopUp = RedirectBaseURL(qdt.baseURL, "Report", resolvedRedirect, true); ;    // Report html
+                    HtmlPopUp = RedirectBaseURL(qdt.baseURL, "DashPage", resolvedRedirect, true); ;    // Dashboard page
                     HtmlPopUp = "Report" + "|" + "Document2" + "|" + fullCode + "Report" + "|" + HtmlPopUp;
                 }
 
