@@ -3387,7 +3387,7 @@ namespace galrarix.Server
                   // A binary image is reused only when its creation time equals the metadata
                   // file's modified time. That timestamp is written by the image save further
                   // down.
-                  productItem = (Schema.Product.Item)galrarix.Library.Serialize.BinaryFileRead(settingsProductItems.product.fileNameMetaDataBinaryImage);
+                  productItem = (Schema.Product.Item)galrarix.Library.Serialize.BinaryFileRead(settingsProductItems.product.fileNameMetaDataBinaryImage, true);
                   sw.Stop();
                   double duration = sw.Elapsed.TotalMilliseconds;
 
@@ -3438,7 +3438,7 @@ namespace galrarix.Server
             Schema.Product.Item extProduct = new galrarix.Schema.Product.Item();
             // The master's saved image is the base. The wrapper's definition is merged into it,
             // and then the wrapper's identity and licence are applied.
-            Schema.Product.Item mergedProduct = (Schema.Product.Item)galrarix.Library.Serialize.BinaryFileRead(modifiedProduct.fileNameMetaDataBinaryImage); //load up the previous "Master" product image and wrap it
+            Schema.Product.Item mergedProduct = (Schema.Product.Item)galrarix.Library.Serialize.BinaryFileRead(modifiedProduct.fileNameMetaDataBinaryImage, true); //load up the previous "Master" product image and wrap it
 
             Schema.Product.Item.LoadStatus loadExt = settingsProductItems.product.Open(settingsProductItems.metaDataFileName, out extProduct); //Locate the latest Wrapper definition file
             mergedProduct._ExtensionMerge(extProduct, mergedProduct, false);
@@ -3487,7 +3487,7 @@ namespace galrarix.Server
             productItem.mountID = Guid.NewGuid();
             productItem.serverSyncRequired = true;
             productItem.extensionToProduct = modifiedProduct.code;
-            galrarix.Library.Serialize.BinaryFileWrite(productItem.fileNameMetaDataBinaryImage, productItem);
+            galrarix.Library.Serialize.BinaryFileWrite(productItem.fileNameMetaDataBinaryImage, productItem, true);
             // Stamps the creation time with the metadata time, so the next start treats this image
             // as current.
             System.IO.File.SetCreationTime(productItem.fileNameMetaDataBinaryImage, settingsProductItems.metaDataFileLastModifiedDateTime);
@@ -3592,7 +3592,7 @@ namespace galrarix.Server
           }
           catch { }
 
-          galrarix.Library.Serialize.BinaryFileWrite(productItem.fileNameMetaDataBinaryImage, productItem);
+          galrarix.Library.Serialize.BinaryFileWrite(productItem.fileNameMetaDataBinaryImage, productItem, true);
           System.IO.File.SetCreationTime(productItem.fileNameMetaDataBinaryImage, settingsProductItems.metaDataFileLastModifiedDateTime);
           if (settingsProductItems.processAction == galrarix.Client.Settings.Metadata.ProductItem.ProcessAction.New || settingsProductItems.processAction == galrarix.Client.Settings.Metadata.ProductItem.ProcessAction.Updated)
           {

@@ -113,7 +113,7 @@ namespace galrarix.Client.Settings.Metadata
                 settingsProductList.Add(settingsProductItem);
 
 
-                galrarix.Library.Serialize.BinaryFileWrite(productItem.fileNameMetaDataBinaryImage, productItem);
+                galrarix.Library.Serialize.BinaryFileWrite(productItem.fileNameMetaDataBinaryImage, productItem, true);
                 // The image's creation time is set to the model's write time; the load routine
                 // compares these two times to decide whether the image is stale.
                 File.SetCreationTime(productItem.fileNameMetaDataBinaryImage, settingsProductItem.metaDataFileLastModifiedDateTime);
