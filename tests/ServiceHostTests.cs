@@ -147,6 +147,7 @@ namespace galrarix.Tests
             // The System data model's Company table: the REST lists check the user's access with a query on it.
             system.table.Add("Company", "Company", galrarix.Schema.Table.Category.Table, system.table).field.Add(new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field, "Phone", "Phone", "phone", galrarix.Schema.Field.CalDataType.String, galrarix.Schema.Field.SqlDataType.Char));
             system.Save(metaData + "System.meta");
+            File.Copy(Path.GetDirectoryName(typeof(galrarix.Core).Assembly.Location) + "/Resources/System_Dictionary.xml", metaData + "System_Dictionary.xml");
             EngineHost.ConnectionLocalSet("System", "jalranex_" + name + "_sys");
             EngineHost.CreateDatabase("jalranex_" + name, "CREATE TABLE sales (region varchar(20), amount numeric(12,2))", "INSERT INTO sales VALUES ('North', 120.50), ('South', 80.00)", "CREATE TABLE targets (region varchar(20), target integer)");
             var product = new galrarix.Schema.Product.Item("SALES", "SALES");
@@ -296,6 +297,31 @@ namespace galrarix.Tests
             {
                 app.versionBuild = build;
                 channel.keepAliveLevel = keepAlive;
+            }
+        }
+
+        /// <summary>
+        /// Issue 40: a client whose window texts are still empty pulls the service's System image (its
+        /// Metadata\Image\System_Image.bin, through ResourceFileGet) and reads it in the format the service wrote it.
+        /// </summary>
+        [Fact]
+        public void Localization_ReadsTheSystemImageTheServiceServes()
+        {
+            var languages = _remote.Gateway.server.languages;
+            var directory = galrarix.Core.environment.directory;
+            string serviceResources = directory.serviceResources;
+            try
+            {
+                // A client machine holds no service resources and no downloaded image yet.
+                directory.serviceResources = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N")) + "/";
+                File.Delete(galrarix.Library.Files.TempFolderGet(App.instance.idNo, true, "") + "JalraNexXbapSandBoxSystem.bin");
+                languages._localization = new galrarix.Localization(new galrarix.Schema.Dictionary.List(), "", false);
+                Assert.Equal("Preview", languages.LocalizationCreate().GetText("Preview"));
+            }
+            finally
+            {
+                directory.serviceResources = serviceResources;
+                languages._localization = null;
             }
         }
 

@@ -66,13 +66,16 @@ namespace galrarix.Service.Contract
 			return true;
 		}
 
-		/// <summary>A file of the service's resources folder (Schema.Resource.Item, binary).</summary>
+		/// <summary>
+		/// A file under the service's data folder, named from its resources folder (Schema.Resource.Item, binary): the
+		/// gateway asks for the System image as \..\Metadata\Image\System_Image.bin.
+		/// </summary>
 		[OperationContract]
 		public byte[] ResourceFileGet(galrarix.Schema.Resource.ResourceRequest resourceRequest)
 		{
 			galrarix.Schema.Resource.Item item = new galrarix.Schema.Resource.Item(resourceRequest);
-			string folder = Path.GetFullPath(galrarix.Core.environment.directory.serviceResources);
-			string file = Path.GetFullPath(folder + resourceRequest.code);
+			string folder = Path.GetFullPath(galrarix.Core.environment.directory.applicationData);
+			string file = Path.GetFullPath(galrarix.Core.environment.directory.serviceResources + resourceRequest.code);
 			if (!file.StartsWith(folder, StringComparison.OrdinalIgnoreCase) || !File.Exists(file))
 			{
 				item.result.status = galrarix.Schema.Resource.Status.NotFound;
