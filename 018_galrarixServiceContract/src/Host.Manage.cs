@@ -67,16 +67,17 @@ namespace galrarix.Service.Contract
 		}
 
 		/// <summary>
-		/// A file under the service's data folder, named from its resources folder (Schema.Resource.Item, binary): the
-		/// gateway asks for the System image as \..\Metadata\Image\System_Image.bin.
+		/// A file of the service's resources folder, or the System image (Schema.Resource.Item, binary), named from the
+		/// resources folder: the gateway asks for the System image as \..\Metadata\Image\System_Image.bin.
 		/// </summary>
 		[OperationContract]
 		public byte[] ResourceFileGet(galrarix.Schema.Resource.ResourceRequest resourceRequest)
 		{
 			galrarix.Schema.Resource.Item item = new galrarix.Schema.Resource.Item(resourceRequest);
-			string folder = Path.GetFullPath(galrarix.Core.environment.directory.applicationData);
+			string folder = Path.GetFullPath(galrarix.Core.environment.directory.serviceResources);
 			string file = Path.GetFullPath(galrarix.Core.environment.directory.serviceResources + resourceRequest.code);
-			if (!file.StartsWith(folder, StringComparison.OrdinalIgnoreCase) || !File.Exists(file))
+			bool systemImage = file.Equals(Path.GetFullPath(galrarix.Core.environment.directory.metaDataBinaryImage + "System_Image.bin"), StringComparison.OrdinalIgnoreCase);
+			if ((!file.StartsWith(folder, StringComparison.OrdinalIgnoreCase) && !systemImage) || !File.Exists(file))
 			{
 				item.result.status = galrarix.Schema.Resource.Status.NotFound;
 				item.result.message = "Resource not found: " + resourceRequest.code;
