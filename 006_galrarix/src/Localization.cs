@@ -56,7 +56,8 @@ namespace galrarix
 				galrarix.Schema.Product.Item baseItem = null;
 				galrarix.Schema.Product.Item baseDefinition = new galrarix.Schema.Product.Item("System","");
 				try {
-					baseItem = (galrarix.Schema.Product.Item) galrarix.Library.Serialize.BinaryFileRead(baseDefinition.fileNameMetaDataBinaryImage, true); 
+					if (System.IO.File.Exists(baseDefinition.fileNameMetaDataBinaryImage))   // a remote client has none: no retries on a missing file
+						baseItem = (galrarix.Schema.Product.Item) galrarix.Library.Serialize.BinaryFileRead(baseDefinition.fileNameMetaDataBinaryImage, true); 
 				} catch {}
 				if (baseItem == null || baseItem.dictionary == null){
 					try {

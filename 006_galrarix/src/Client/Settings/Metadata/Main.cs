@@ -385,7 +385,9 @@ namespace galrarix.Client.Settings.Metadata
 
                 if (invalid)
                 {
+                    bool productsEnabled = oProductSettingstList == null || oProductSettingstList.enabled;   // a remote client's setting
                     oProductSettingstList = new Metadata.ProductList();
+                    oProductSettingstList.enabled = productsEnabled;
                     for (int m = 0; m < metaFiles.Count; m++)
                     {
                         if (oMDConnItem.Open(metaFiles[m].ToString(), out oPI) == galrarix.Schema.Product.Item.LoadStatus.OK)
