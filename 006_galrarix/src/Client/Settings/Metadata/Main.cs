@@ -113,7 +113,7 @@ namespace galrarix.Client.Settings.Metadata
                 settingsProductList.Add(settingsProductItem);
 
 
-                galrarix.Library.Serialize.BinaryFileWrite(productItem.fileNameMetaDataBinaryImage, productItem);
+                galrarix.Library.Serialize.BinaryFileWrite(productItem.fileNameMetaDataBinaryImage, productItem, true);
                 // The image's creation time is set to the model's write time; the load routine
                 // compares these two times to decide whether the image is stale.
                 File.SetCreationTime(productItem.fileNameMetaDataBinaryImage, settingsProductItem.metaDataFileLastModifiedDateTime);
@@ -385,7 +385,9 @@ namespace galrarix.Client.Settings.Metadata
 
                 if (invalid)
                 {
+                    bool productsEnabled = oProductSettingstList == null || oProductSettingstList.enabled;   // a remote client's setting
                     oProductSettingstList = new Metadata.ProductList();
+                    oProductSettingstList.enabled = productsEnabled;
                     for (int m = 0; m < metaFiles.Count; m++)
                     {
                         if (oMDConnItem.Open(metaFiles[m].ToString(), out oPI) == galrarix.Schema.Product.Item.LoadStatus.OK)
