@@ -44,6 +44,7 @@ namespace galrarix.Tests
                     table.field.Add(field);
                     table.field.hierarchy.Add(field, table);
                 }
+                product.solution.Add(product.solution.CreateBlankTemplate());   // a solution module with Studio's blank solution
                 product.Save(metaData + "SALES.meta");
                 EngineHost.ConnectionLocalSet("SALES", "jalranex_qwin_data");
 
@@ -592,6 +593,154 @@ namespace galrarix.Tests
             var south = stored.items.Where(t => t.code == "SouthSales").ToList();
             Assert.Equal(new[] { "3 South sales" }, south.Select(t => t.dependencyOrder + " " + t.tableItem.description.getText()));
             Assert.True(gateway.schema.customTable.Delete(_session, "", south[0], out err), err);
+        }
+
+        // A switch run as the program runs it, signed in as eva, with the user's steps taken on a timer until step says done.
+        static void Run(Func<bool> step, params string[] args)
+        {
+            galrarix.Debug.Log.mode = galrarix.Debug.Mode.Console;
+            int ticks = 0;
+            var timer = new Timer { Interval = 500 };
+            timer.Tick += (sender, e) =>
+            {
+                var logon = Open<galrarix.Windows.UserLogon>();
+                if (++ticks > 240 || (logon == null && step()))
+                {
+                    timer.Stop();
+                    for (int i = Application.OpenForms.Count - 1; i >= 0; i--) Application.OpenForms[i].Close();
+                }
+                else if (logon != null)
+                {
+                    var boxes = AllControls(logon).OfType<TextBox>().ToList();
+                    boxes[0].Text = "eva";
+                    boxes[1].Text = "s3cret-Pass";
+                    logon.BeginInvoke((Action)((Button)logon.AcceptButton).PerformClick);
+                }
+            };
+            timer.Start();
+            new galrarix.Applications.Commands().Execute(args);
+        }
+
+        [Fact]
+        public void MainMenu_QueryBuilderButton_OpensTheBuilderThenTheMenuAgain()
+        {
+            // No switch opens the main menu (WindowMenu); its Query Builder button signs in and opens the builder, whose
+            // Close brings the menu back.
+            Gateway();
+            bool built = false, clicked = false;
+            Run(() =>
+            {
+                var menu = Open<galrarix.Applications.SelectMenu>();
+                var builder = Open<galrarix.Windows.Query.QueryMain>();
+                if (builder != null && !built) { built = true; Click(builder, "btCancel"); }
+                if (menu == null || clicked) return menu != null && built;
+                clicked = true;
+                var button = AllControls(menu).OfType<Button>().First(b => b.Text == "Query Builder");
+                menu.BeginInvoke((Action)button.PerformClick);
+                return false;
+            });
+            Assert.True(built);
+        }
+
+        // A report pack of two SALES queries (all rows, North only) as the explorer saves it.
+        static string PackFile()
+        {
+            var pack = new galrarix.Types.QueryReport.ReportDetailsPack();
+            foreach (string region in new[] { "", "North" })
+            {
+                var query = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Detail, "", "SALES", "Sales");
+                query.output.Add(new OutputItem("/Region"));
+                query.output.Add(new OutputItem("/Amount"));
+                if (region.Length > 0) query.filter.Add(new FilterItem("/Region", FilterOperator.Equal, region));
+                var item = new galrarix.Types.QueryReport.ReportDetailsItem { tabHeader = region.Length > 0 ? region : "All", queryItem = query };
+                item.settings.extractMode = galrarix.Types.QueryReport.ReportDetailsSettings.ExtractMode.Auto;
+                pack.items.Add(item);
+            }
+            string file = Path.Combine(Path.GetTempPath(), "jxpack" + Guid.NewGuid().ToString("N") + ".xrp");
+            pack.SerializeFileWrite(file);
+            return file;
+        }
+
+        // The explorer's tabs and the rows of the one it previews, once they are in.
+        static string Explorer(Form explorer)
+        {
+            if (explorer == null || !explorer.Controls.Find("lbStatus", true)[0].Text.EndsWith(" rows")) return null;
+            var tabs = (ListView)explorer.Controls.Find("lvSplitList", true)[0];
+            var grid = (DataGridView)explorer.Controls.Find("gridPreview", true)[0];
+            return string.Join(", ", tabs.Items.Cast<ListViewItem>().Select(i => i.Text)) + ": "
+                + string.Join(", ", grid.Rows.Cast<DataGridViewRow>().Select(r => string.Join(" ", r.Cells.Cast<DataGridViewCell>().Select(c => c.Value))));
+        }
+
+        [Fact]
+        public void ReportPackFile_PackOfTwoQueries_ListsItsTabsAndShowsTheRowsOfEach()
+        {
+            // /reportpackfile <file>: the explorer lists the pack's tabs and previews the first one's rows; the second tab
+            // (North only) shows its own once picked.
+            Gateway();
+            var seen = new List<string>();
+            Run(() =>
+            {
+                var explorer = Open<galrarix.Windows.Query.QueryPreviewSplit>();
+                if (Explorer(explorer) == null) return false;
+                seen.Add(Explorer(explorer));
+                ((ListView)explorer.Controls.Find("lvSplitList", true)[0]).Items[1].Selected = true;
+                seen.Add(Explorer(explorer));
+                return true;
+            }, "/reportpackfile", PackFile());
+            Assert.Equal(new[] { "All, North: North 120.50, South 80.00", "All, North: North 120.50" }, seen);
+        }
+
+        [Fact]
+        public void Explorer_PackOpenedFromTheEmptyExplorer_IsListedAndPreviewed()
+        {
+            // /explorer opens an empty explorer; its Open takes a saved report pack through the file dialog, lists its tabs
+            // and previews the first.
+            Gateway();
+            string file = PackFile(), seen = null, empty = null;
+            Run(() =>
+            {
+                var explorer = Open<galrarix.Windows.Query.QueryPreviewSplit>();
+                Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "DialogForm" && f.Visible);
+                if (dialog != null)   // Mono's file dialog: the file name, then Open
+                {
+                    foreach (ComboBox box in AllControls(dialog).OfType<ComboBox>()) if (box.DropDownStyle == ComboBoxStyle.DropDown) box.Text = file;
+                    dialog.BeginInvoke((Action)AllControls(dialog).OfType<Button>().First(b => b.Text.Replace("&", "") == "Open").PerformClick);
+                }
+                else if (explorer != null && empty == null)
+                {
+                    empty = ((ListView)explorer.Controls.Find("lvSplitList", true)[0]).Items.Count + " tabs";
+                    Click(explorer, "btFileOpen");
+                }
+                else seen = Explorer(explorer);
+                return seen != null;
+            }, "/explorer");
+            Assert.Equal("0 tabs", empty);
+            Assert.Equal("All, North: North 120.50, South 80.00", seen);
+        }
+
+        [Fact]
+        public void SolutionWindow_ProductSolution_IsListedAndOpenHandsItToTheHost()
+        {
+            // /solutionwindow lists each product with its solutions (SALES: Studio's blank one, run on this machine); Open on
+            // it calls the host's delegate, which 009 answers with its Test message.
+            Gateway();
+            string listed = null, host = null;
+            Run(() =>
+            {
+                var window = Open<galrarix.Windows.Lookup.Solutions>();
+                Form message = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.Text == "Test");
+                if (message != null) { host = message.Text; return true; }
+                if (window == null || listed != null) return false;
+                var tree = AllControls(window).OfType<TreeView>().First();
+                TreeNode sales = tree.Nodes.Cast<TreeNode>().First(n => n.Text == "SALES");
+                var process = (galrarix.Types.Solution.Process)sales.Nodes[0].Tag;
+                listed = sales.Nodes.Count + " " + sales.Nodes[0].Text + " " + process.serviceCode + " " + process.productCode;
+                tree.SelectedNode = sales.Nodes[0];
+                window.BeginInvoke((Action)AllControls(window).OfType<Button>().First(b => b.Text == "Open").PerformClick);
+                return false;
+            }, "/solutionwindow");
+            Assert.Equal("1 New Solution localhost SALES", listed);
+            Assert.Equal("Test", host);
         }
     }
 }
