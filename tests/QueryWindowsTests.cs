@@ -476,9 +476,11 @@ namespace galrarix.Tests
             Assert.True(opened);
         }
 
-        // Runs the program on args: signs eva in, then hands step the custom tables list and its open dialog (the item editor or
+        static void CustomTablesRun(string args, Func<galrarix.Windows.Lookup.CustomTables, Form, bool> step) { WindowRun(args, step); }
+
+        // Runs the program on args: signs eva in, then hands step the switch's window T and its open dialog (the item editor or
         // a message box, else null) on each tick until step returns true.
-        static void CustomTablesRun(string args, Func<galrarix.Windows.Lookup.CustomTables, Form, bool> step)
+        static void WindowRun<T>(string args, Func<T, Form, bool> step) where T : Form
         {
             galrarix.Debug.Log.mode = galrarix.Debug.Mode.Console;
             int ticks = 0;
@@ -486,7 +488,7 @@ namespace galrarix.Tests
             timer.Tick += (sender, e) =>
             {
                 var logon = Open<galrarix.Windows.UserLogon>();
-                var list = Open<galrarix.Windows.Lookup.CustomTables>();
+                var list = Open<T>();
                 Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && f.Modal && f != list && f != logon);
                 if (++ticks > 240 || (list != null && step(list, dialog)))
                 {
@@ -592,6 +594,26 @@ namespace galrarix.Tests
             var south = stored.items.Where(t => t.code == "SouthSales").ToList();
             Assert.Equal(new[] { "3 South sales" }, south.Select(t => t.dependencyOrder + " " + t.tableItem.description.getText()));
             Assert.True(gateway.schema.customTable.Delete(_session, "", south[0], out err), err);
+        }
+
+        [Fact]
+        public void QueryTester_QueryTextExecuted_ShowsItsRows()
+        {
+            // /querytester as 009 opens it (WindowQueryTest: signed in through UserLogon): a query's text pasted in the
+            // tester and Execute shows its rows.
+            Gateway();
+            var query = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Detail, "", "SALES", "Sales");
+            query.output.Add(new OutputItem("/Region"));
+            query.output.Add(new OutputItem("/Amount"));
+            var rows = new List<string>();
+            WindowRun<galrarix.Windows.Query.Test>("/querytester", (tester, dialog) =>
+            {
+                var grid = (DataGridView)tester.Controls.Find("gridPreview", true)[0];
+                if (grid.Rows.Count == 0) { tester.Controls.Find("txQuery", true)[0].Text = query.SerializeStringWrite(); Click(tester, "btRun"); return false; }
+                foreach (DataGridViewRow row in grid.Rows) rows.Add(row.Cells[0].Value + " " + row.Cells[1].Value);
+                return true;
+            });
+            Assert.Equal(new[] { "North 120.50", "South 80.00" }, rows);
         }
     }
 }
