@@ -530,6 +530,8 @@ namespace galrarix.Applications
 
                 //Execute
                 taskExecute.Execute(TaskExecuteState,out string errMess);
+                //The broker of an MQTT Server action serves, and the task runs on, until the process is stopped
+                while (taskExecute.ThreadedTasksStillActive(taskItem.codeUnique)) System.Threading.Thread.Sleep(1000);
 
         
                 return false;

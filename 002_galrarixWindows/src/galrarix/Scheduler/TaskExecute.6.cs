@@ -705,8 +705,6 @@ namespace galrarix.Scheduler
         public bool ExecutePdfMerge(TaskExecuteState state, out string errorMessage) { return _ExecuteNotAvailable(state, out errorMessage); }
         public bool ExecuteBackup(TaskExecuteState state, out string errorMessage) { return _ExecuteNotAvailable(state, out errorMessage); }
         public bool ExecuteOCR(TaskExecuteState state, out string errorMessage) { return _ExecuteNotAvailable(state, out errorMessage); }
-        public bool ExecuteMqttServer(TaskExecuteState state, out string errorMessage) { return _ExecuteNotAvailable(state, out errorMessage); }
-        public bool ExecuteMqttClient(TaskExecuteState state, out string errorMessage) { return _ExecuteNotAvailable(state, out errorMessage); }
         public bool ExecuteFileToTextSaveAs(TaskExecuteState state, out string errorMessage) { return _ExecuteNotAvailable(state, out errorMessage); }
         public bool ExecuteUserSync(TaskExecuteState state, out string errorMessage) { return _ExecuteNotAvailable(state, out errorMessage); }
         #endregion
