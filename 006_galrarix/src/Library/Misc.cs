@@ -857,6 +857,9 @@ namespace galrarix.Library
 				//	Method belokw will create the 2 office client side desktop folders if they are not there
 				//	which is needed for 32 and 64 bit systems as offices need it
 				string windowsFolder = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Windows);
+				//	No Windows folder (Mono off Windows): no system profile for Office
+				if (windowsFolder.Length == 0)
+					return true;
 				string folderPath = "";
 				folderPath = windowsFolder+"\\SysWOW64\\config\\systemprofile\\Desktop";
 				if (!Directory.Exists(folderPath))
@@ -914,6 +917,9 @@ namespace galrarix.Library
 		{
 			Process process = new Process();
 			process.StartInfo.FileName = apps;
+			//	The shell finds a bare program name in the working directory on Windows; Mono looks only in the current directory and PATH
+			if (!string.IsNullOrEmpty(appsDir) && !Path.IsPathRooted(apps) && File.Exists(Path.Combine(appsDir, apps + ".exe")))
+				process.StartInfo.FileName = Path.Combine(appsDir, apps + ".exe");
 			process.StartInfo.WorkingDirectory = appsDir;
 			process.StartInfo.Arguments = arguments;
 			process.StartInfo.CreateNoWindow = !visible;

@@ -381,8 +381,7 @@ namespace galrarix.Scheduler
             errorMessage = "";
             if (state.actionItem.parameters.FindValue("_EmailMode", "SMTP").Equals("Microsoft.Graph.API", StringComparison.OrdinalIgnoreCase))
             {
-                errorMessage = "Email through Microsoft.Graph.API is not available in this build";
-                return false;
+                return ExecuteEmailGraph(state, out errorMessage);
             }
             string to = state.actionItem.targetCode;
             string subject = state.actionItem.arguments;
@@ -699,12 +698,10 @@ namespace galrarix.Scheduler
         }
         public bool ExecuteExcel(TaskExecuteState state, out string errorMessage) { return _ExecuteNotAvailable(state, out errorMessage); }
         public bool ExecuteWord(TaskExecuteState state, out string errorMessage) { return _ExecuteNotAvailable(state, out errorMessage); }
-        public bool ExecuteOfficeAsServer(TaskExecuteState state, out string errorMessage) { return _ExecuteNotAvailable(state, out errorMessage); }
         public bool ExecuteSellarenlisedDatabase(TaskExecuteState state, out string errorMessage) { return _ExecuteNotAvailable(state, out errorMessage); }
         public bool ExecuteSellarenlisedTable(TaskExecuteState state, out string errorMessage) { return _ExecuteNotAvailable(state, out errorMessage); }
         public bool ExecutePdfMerge(TaskExecuteState state, out string errorMessage) { return _ExecuteNotAvailable(state, out errorMessage); }
         public bool ExecuteBackup(TaskExecuteState state, out string errorMessage) { return _ExecuteNotAvailable(state, out errorMessage); }
-        public bool ExecuteOCR(TaskExecuteState state, out string errorMessage) { return _ExecuteNotAvailable(state, out errorMessage); }
         public bool ExecuteMqttServer(TaskExecuteState state, out string errorMessage) { return _ExecuteNotAvailable(state, out errorMessage); }
         public bool ExecuteMqttClient(TaskExecuteState state, out string errorMessage) { return _ExecuteNotAvailable(state, out errorMessage); }
         public bool ExecuteFileToTextSaveAs(TaskExecuteState state, out string errorMessage) { return _ExecuteNotAvailable(state, out errorMessage); }
