@@ -135,6 +135,7 @@ namespace galrarix.Tests
                 Deploy(product, content, LoopTask());
                 Deploy(product, content, MqttServerTask());
                 Deploy(product, content, MqttClientTask());
+                DeployServiceTasks(product, content);
                 product.Save(metaData + "SALES.meta");
                 EngineHost.ConnectionLocalSet("SALES", "jalranex_task_data");
 
