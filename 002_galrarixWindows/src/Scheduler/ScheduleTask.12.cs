@@ -999,6 +999,36 @@ namespace galrarix.Windows.Scheduler
             }
         }
 
+        private void txActionEmailTo_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.targetCode = txActionEmailTo.Text.Trim();
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
+        private void txActionEmailFrom_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.parameters.ValueSet("_EmailFrom", txActionEmailFrom.Text.Trim());
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
         private void txActionEmailSubject_TextChanged(object sender, EventArgs e)
         {
             if (_displayTaskActionItem || _taskActionItemView == null) return;

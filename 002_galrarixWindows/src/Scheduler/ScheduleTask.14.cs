@@ -495,6 +495,33 @@ namespace galrarix.Windows.Scheduler
             }
         }
 
+        /// <summary>
+        /// The web page's URL (targetCode), file name (arguments), URL parameters, header, sign-in and Chrome
+        /// headless boxes, stored as the action detail shows them.
+        /// </summary>
+        private void txActionWebPage_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.targetCode = txActionWebPageURL.Text.Trim();
+                _taskActionItem.arguments = txActionWebPageFileName.Text.Trim();
+                _taskActionItem.parameters.ValueSet("_WebPageUrlParams", txActionWebPageUrlParams.Text);
+                _taskActionItem.parameters.ValueSet("_WebPageHeaderContent", txActionWebPageHeaderContent.Text);
+                _taskActionItem.parameters.ValueSet("_WebPageUserName", txActionWebPageUserName.Text.Trim());
+                _taskActionItem.parameters.ValueSet("_WebPageUserPwd", txActionWebPagePassword.Text);
+                _taskActionItem.parameters.ValueSet("_WebPageChromeWaitSeconds", txActionWebPageChromeWaitSeconds.Text.Trim());
+                _taskActionItem.parameters.ValueSet("_WebPageFileChromeZoom", txActionWebPageChromeZoom.Text.Trim());
+                _taskActionItem.parameters.ValueSet("_WebPageChromeArgs", txActionWebPageChromeArgs.Text.Trim());
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
         private void opActionWebPageChromeTypeImage_CheckedChanged(object sender, EventArgs e)
         {
             if (_displayTaskActionItem || _taskActionItemView == null) return;

@@ -24,6 +24,7 @@ namespace galrarix.Windows.Scheduler
             this.txActionEmailFrom.Name = "txActionEmailFrom";
             this.txActionEmailFrom.Size = new System.Drawing.Size(381, 22);
             this.txActionEmailFrom.TabIndex = 1;
+            this.txActionEmailFrom.TextChanged += new System.EventHandler(this.txActionEmailFrom_TextChanged);
             // 
             // btActionEmailToLookup
             // 
@@ -49,6 +50,7 @@ namespace galrarix.Windows.Scheduler
             this.txActionEmailTo.Name = "txActionEmailTo";
             this.txActionEmailTo.Size = new System.Drawing.Size(381, 22);
             this.txActionEmailTo.TabIndex = 4;
+            this.txActionEmailTo.TextChanged += new System.EventHandler(this.txActionEmailTo_TextChanged);
             this.tabActionQueryCombinations.Controls.Add(this.label63);
             this.tabActionQueryCombinations.Controls.Add(this.txActionQueryCombinationsMax);
             this.tabActionQueryCombinations.Controls.Add(this.btActionQueryCombinationsParamsLookup);
@@ -195,6 +197,7 @@ namespace galrarix.Windows.Scheduler
             this.txActionWebPageChromeWaitSeconds.Name = "txActionWebPageChromeWaitSeconds";
             this.txActionWebPageChromeWaitSeconds.Size = new System.Drawing.Size(380, 22);
             this.txActionWebPageChromeWaitSeconds.TabIndex = 15;
+            this.txActionWebPageChromeWaitSeconds.TextChanged += new System.EventHandler(this.txActionWebPage_TextChanged);
             // 
             // txActionWebPageChromeZoom
             // 
@@ -202,6 +205,7 @@ namespace galrarix.Windows.Scheduler
             this.txActionWebPageChromeZoom.Name = "txActionWebPageChromeZoom";
             this.txActionWebPageChromeZoom.Size = new System.Drawing.Size(380, 22);
             this.txActionWebPageChromeZoom.TabIndex = 16;
+            this.txActionWebPageChromeZoom.TextChanged += new System.EventHandler(this.txActionWebPage_TextChanged);
             // 
             // label103
             // 
@@ -397,6 +401,7 @@ namespace galrarix.Windows.Scheduler
             this.txActionWebPageChromeArgs.Name = "txActionWebPageChromeArgs";
             this.txActionWebPageChromeArgs.Size = new System.Drawing.Size(380, 22);
             this.txActionWebPageChromeArgs.TabIndex = 37;
+            this.txActionWebPageChromeArgs.TextChanged += new System.EventHandler(this.txActionWebPage_TextChanged);
             // 
             // label45
             // 
@@ -426,6 +431,7 @@ namespace galrarix.Windows.Scheduler
             this.txActionWebPageUserName.Name = "txActionWebPageUserName";
             this.txActionWebPageUserName.Size = new System.Drawing.Size(380, 22);
             this.txActionWebPageUserName.TabIndex = 40;
+            this.txActionWebPageUserName.TextChanged += new System.EventHandler(this.txActionWebPage_TextChanged);
             // 
             // label43
             // 
@@ -451,6 +457,7 @@ namespace galrarix.Windows.Scheduler
             this.txActionWebPagePassword.Name = "txActionWebPagePassword";
             this.txActionWebPagePassword.Size = new System.Drawing.Size(380, 22);
             this.txActionWebPagePassword.TabIndex = 43;
+            this.txActionWebPagePassword.TextChanged += new System.EventHandler(this.txActionWebPage_TextChanged);
             // 
             // label42
             // 
@@ -479,6 +486,7 @@ namespace galrarix.Windows.Scheduler
             this.txActionWebPageUrlParams.Name = "txActionWebPageUrlParams";
             this.txActionWebPageUrlParams.Size = new System.Drawing.Size(380, 80);
             this.txActionWebPageUrlParams.TabIndex = 46;
+            this.txActionWebPageUrlParams.TextChanged += new System.EventHandler(this.txActionWebPage_TextChanged);
             // 
             // btActionWebPageUrlParamsLookups
             // 
@@ -526,6 +534,7 @@ namespace galrarix.Windows.Scheduler
             this.txActionWebPageFileName.Name = "txActionWebPageFileName";
             this.txActionWebPageFileName.Size = new System.Drawing.Size(380, 22);
             this.txActionWebPageFileName.TabIndex = 51;
+            this.txActionWebPageFileName.TextChanged += new System.EventHandler(this.txActionWebPage_TextChanged);
             // 
             // btActionWebPageFileNameLookup
             // 
@@ -573,6 +582,7 @@ namespace galrarix.Windows.Scheduler
             this.cbActionWebPageHeaderContentType.Size = new System.Drawing.Size(380, 24);
             this.cbActionWebPageHeaderContentType.TabIndex = 56;
             this.cbActionWebPageHeaderContentType.SelectedIndexChanged += new System.EventHandler(this.cbActionWebPageHeaderContentType_SelectedIndexChanged);
+            this.cbActionWebPageHeaderContentType.TextChanged += new System.EventHandler(this.cbActionWebPageHeaderContentType_SelectedIndexChanged);
             // 
             // btActionWebPageHeaderAuthentication
             // 
@@ -592,6 +602,7 @@ namespace galrarix.Windows.Scheduler
             this.txActionWebPageHeaderContent.Name = "txActionWebPageHeaderContent";
             this.txActionWebPageHeaderContent.Size = new System.Drawing.Size(380, 80);
             this.txActionWebPageHeaderContent.TabIndex = 58;
+            this.txActionWebPageHeaderContent.TextChanged += new System.EventHandler(this.txActionWebPage_TextChanged);
             // 
             // btActionWebPageHeaderContentLookup
             // 
@@ -670,6 +681,7 @@ namespace galrarix.Windows.Scheduler
             this.txActionWebPageURL.Name = "txActionWebPageURL";
             this.txActionWebPageURL.Size = new System.Drawing.Size(380, 22);
             this.txActionWebPageURL.TabIndex = 66;
+            this.txActionWebPageURL.TextChanged += new System.EventHandler(this.txActionWebPage_TextChanged);
             this.tabActionQuery.Controls.Add(this.groupBox4);
             this.tabActionQuery.Controls.Add(this.txActionQueryQueryReportTitleLookyp);
             this.tabActionQuery.Controls.Add(this.txActionQueryQueryReportDescriptionLookup);
@@ -1350,6 +1362,7 @@ namespace galrarix.Windows.Scheduler
             this.txActionWebhookContentType.Size = new System.Drawing.Size(380, 24);
             this.txActionWebhookContentType.TabIndex = 49;
             this.txActionWebhookContentType.SelectedIndexChanged += new System.EventHandler(this.txActionWebhookContentType_SelectedIndexChanged);
+            this.txActionWebhookContentType.TextChanged += new System.EventHandler(this.txActionWebhookContentType_SelectedIndexChanged);
             // 
             // label133
             // 
@@ -1366,6 +1379,8 @@ namespace galrarix.Windows.Scheduler
             this.cbActionWebhookMethod.Name = "cbActionWebhookMethod";
             this.cbActionWebhookMethod.Size = new System.Drawing.Size(380, 24);
             this.cbActionWebhookMethod.TabIndex = 51;
+            this.cbActionWebhookMethod.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
+            this.cbActionWebhookMethod.Items.AddRange(new object[] { "POST", "GET", "PUT", "PATCH", "DELETE" });
             this.cbActionWebhookMethod.SelectedIndexChanged += new System.EventHandler(this.cbActionWebhookMethod_SelectedIndexChanged);
             // 
             // label9
