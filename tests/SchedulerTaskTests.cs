@@ -133,6 +133,7 @@ namespace galrarix.Tests
                 content.nodes.Add(new galrarix.Schema.Hierarchy.Node(reportInclude));
                 Deploy(product, content, FileChainTask());
                 Deploy(product, content, LoopTask());
+                foreach (TaskItem task in new[] { HookTask(), PageTask(), MailTask(), ZipRefTask(), CsvTask() }) Deploy(product, content, task);
                 product.Save(metaData + "SALES.meta");
                 EngineHost.ConnectionLocalSet("SALES", "jalranex_task_data");
 

@@ -1299,7 +1299,7 @@ namespace galrarix.Library
 								authHeader = auth.userPwd;
 							else
 								authHeader = authHeader + ":" + auth.userPwd;
-							authHeader = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(authHeader));
+							authHeader = "Basic " + Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(authHeader));
 							request.Headers.Add(HttpRequestHeader.Authorization, authHeader);
 							break;
 						case AuthenticationTypes.AuthType.Windows:
@@ -2060,7 +2060,7 @@ namespace galrarix.Library
 								authHeader = auth.userPwd;
 							else
 								authHeader = authHeader + ":" + auth.userPwd;
-							authHeader = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(authHeader));
+							authHeader = "Basic " + Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(authHeader));
 							request.Headers.Add(HttpRequestHeader.Authorization, authHeader);
 							break;
 						case AuthenticationTypes.AuthType.UserAndPassword:

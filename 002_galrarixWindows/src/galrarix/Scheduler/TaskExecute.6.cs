@@ -327,42 +327,45 @@ namespace galrarix.Scheduler
         }
 
         /// <summary>
-        /// Calls the URL in targetCode (method, header auth and content from the parameters with
-        /// the given prefix) and saves the response to the SaveAsFile and/or task parameter.
+        /// Calls the URL where the editor keeps it (a webhook's in media with its content type in other, its header in
+        /// program and its body in arguments; a web page's in targetCode, saved to the file in arguments) through
+        /// Misc.WebPageMethod, with the header authentication resolved as a named authentication or token, and saves
+        /// the response to the save-as file and/or task parameter. The Chrome Headless method saves the page through
+        /// Chrome headless instead.
         /// </summary>
         bool _ExecuteHttp(TaskExecuteState state, string prefix, out string errorMessage)
         {
             errorMessage = "";
-            string url = state.actionItem.targetCode.Trim();
+            bool webhook = prefix == "_Webhook";
+            string url = (webhook ? state.actionItem.media : state.actionItem.targetCode).Trim();
             string urlParams = state.actionItem.parameters.FindValue(prefix + "UrlParams", "");
-            string content = state.actionItem.arguments;
+            string content = webhook ? state.actionItem.arguments : "";
+            string contentType = webhook ? state.actionItem.other : state.actionItem.parameters.FindValue(prefix + "HeaderContentType", "");
+            string header = webhook ? state.actionItem.program : state.actionItem.parameters.FindValue(prefix + "HeaderContent", "");
+            string saveAs = webhook ? state.actionItem.parameters.FindValue(prefix + "SaveAsFile", "") : state.actionItem.arguments;
             if (!state.ResolveParmComb(ref url, out errorMessage)) return false;
             if (!state.ResolveParmComb(ref urlParams, out errorMessage)) return false;
             if (!state.ResolveParmComb(ref content, out errorMessage)) return false;
-            if (urlParams.Trim().Length > 0) url += (url.Contains("?") ? "&" : "?") + urlParams.Trim();
-            string method = state.actionItem.parameters.FindValue(prefix + "Method", "").Trim().ToUpper();
-            if (method.Length == 0) method = content.Trim().Length > 0 ? "POST" : "GET";
+            if (!state.ResolveParmComb(ref header, out errorMessage)) return false;
+            foreach (string line in urlParams.Replace("\r\n", "\n").Split('\n'))
+                if (line.Trim().Length > 0) url += (url.Contains("?") ? "&" : "?") + line.Trim();
+            // The method is an HTTP verb only where the editor stored one (a web page's is "" or ChromeHeadless).
+            string method = state.actionItem.parameters.FindValue(prefix + "Method", webhook ? "POST" : "").Trim().ToUpper();
+            if (Array.IndexOf(new[] { "GET", "POST", "PUT", "PATCH", "DELETE" }, method) < 0) method = content.Trim().Length > 0 ? "POST" : "GET";
+            AuthenticationTypes auth = null;
+            string authRef = state.actionItem.parameters.FindValue(prefix + "HeaderAuth", "").Trim();
+            if (authRef.Length > 0 && !_gateway.query.AuthenticationParseGet(state.userSessionID, _serviceCode, authRef, out auth, out errorMessage)) return false;
             try
             {
-                using (WebClient client = new WebClient())
-                {
-                    client.Encoding = Encoding.UTF8;
-                    string auth = state.actionItem.parameters.FindValue(prefix + "HeaderAuth", "").Trim();
-                    if (auth.Length > 0) client.Headers[HttpRequestHeader.Authorization] = auth;
-                    string contentType = state.actionItem.parameters.FindValue(prefix + "HeaderContentType", "").Trim();
-                    if (contentType.Length > 0) client.Headers[HttpRequestHeader.ContentType] = contentType;
-                    string user = state.actionItem.parameters.FindValue(prefix + "UserName", "");
-                    if (user.Length > 0) client.Credentials = new NetworkCredential(user, state.actionItem.parameters.FindValue(prefix + "UserPwd", ""));
-                    string response = method.Equals("GET") ? client.DownloadString(url) : client.UploadString(url, method, content);
-                    string saveAs = state.actionItem.parameters.FindValue(prefix + "SaveAsFile", "").Trim();
-                    if (saveAs.Length > 0)
-                    {
-                        if (!ResolveFilePath(state, "", ref saveAs, out errorMessage)) return false;
-                        File.WriteAllText(saveAs, response, Encoding.UTF8);
-                    }
-                    string paramName = state.actionItem.parameters.FindValue(prefix + "TaskParamName", "").Trim();
-                    if (paramName.Length > 0) state.taskParams.ValueSet(paramName, response);
-                }
+                if (saveAs.Trim().Length > 0 && !ResolveFilePath(state, "", ref saveAs, out errorMessage)) return false;
+                if (state.actionItem.parameters.FindValue(prefix + "Method", "").Equals("ChromeHeadless", StringComparison.OrdinalIgnoreCase))
+                    return _ExecuteChromeHeadless(state, url, saveAs.Trim(), out errorMessage);
+                string user = state.actionItem.parameters.FindValue(prefix + "UserName", "");
+                string authorization = user.Length > 0 ? "username=" + user + ";pwd=" + state.actionItem.parameters.FindValue(prefix + "UserPwd", "") : "";
+                string response = Misc.WebPageMethod(url, authorization, contentType.Trim(), header.Replace("\r\n", "\t").Replace("\n", "\t"), "", method == "GET" ? null : Encoding.UTF8.GetBytes(content), false, null, auth, method);
+                if (saveAs.Trim().Length > 0) File.WriteAllText(saveAs, response, Encoding.UTF8);
+                string paramName = state.actionItem.parameters.FindValue(prefix + "TaskParamName", "").Trim();
+                if (paramName.Length > 0) state.taskParams.ValueSet(paramName, response);
             }
             catch (Exception ex)
             {
@@ -396,6 +399,18 @@ namespace galrarix.Scheduler
             if (!state.ResolveParmComb(ref cc, out errorMessage)) return false;
             if (!state.ResolveParmComb(ref message, Data.IsYes(state.actionItem.parameters.FindValue("_EmailIsHTML", "N")), out errorMessage)) return false;
             if (!state.ResolveParmComb(ref attachments, out errorMessage)) return false;
+            string priority = state.actionItem.parameters.FindValue("_EmailPriority", "");
+            if (!state.ResolveParmComb(ref priority, out errorMessage)) return false;
+            string user = state.actionItem.parameters.FindValue("_EmailUserName", ""), password = state.actionItem.parameters.FindValue("_EmailUserPwd", "");
+            if (user.StartsWith("AuthRef:"))
+            {
+                AuthenticationTypes auth;
+                if (!_gateway.query.AuthenticationParseGet(state.userSessionID, _serviceCode, user, out auth, out errorMessage)) return false;
+                user = auth.userName;
+                password = auth.userPwd;
+            }
+            // With the ZIP option the attachments go as one zip, protected by the attachment password when set.
+            string zipFolder = Data.IsYes(state.actionItem.parameters.FindValue("_EmailAttachementsZIP", "N")) ? Path.Combine(Path.GetTempPath(), "SL_Email_" + Guid.NewGuid().ToString("N")) : null;
             try
             {
                 using (MailMessage mail = new MailMessage())
@@ -406,13 +421,20 @@ namespace galrarix.Scheduler
                     mail.Subject = subject;
                     mail.Body = message;
                     mail.IsBodyHtml = Data.IsYes(state.actionItem.parameters.FindValue("_EmailIsHTML", "N"));
-                    if (state.actionItem.parameters.FindValue("_EmailPriority", "").Trim().ToLower().StartsWith("h")) mail.Priority = MailPriority.High;
+                    priority = priority.Trim().ToLower();
+                    mail.Priority = priority.StartsWith("h") ? MailPriority.High : priority.StartsWith("l") ? MailPriority.Low : MailPriority.Normal;
                     foreach (string line in attachments.Replace("\r\n", "\n").Split('\n'))
                     {
                         string file = line.Trim();
                         if (file.Length == 0) continue;
                         if (!ResolveFilePath(state, "", ref file, out errorMessage)) return false;
-                        mail.Attachments.Add(new Attachment(file));
+                        if (zipFolder == null) mail.Attachments.Add(new Attachment(file));
+                        else File.Copy(file, Path.Combine(Directory.CreateDirectory(Path.Combine(zipFolder, "files")).FullName, Path.GetFileName(file)), true);
+                    }
+                    if (zipFolder != null && Directory.Exists(Path.Combine(zipFolder, "files")))
+                    {
+                        Zip.CompressFolder(Path.Combine(zipFolder, "files"), Path.Combine(zipFolder, "Attachments.zip"), state.actionItem.parameters.FindValue("_EmailAttachmentPwd", ""), "JalraNex");
+                        mail.Attachments.Add(new Attachment(Path.Combine(zipFolder, "Attachments.zip")));
                     }
                     int port = Data.ValInt(state.actionItem.parameters.FindValue("_EmailPort", "25"));
                     using (SmtpClient smtp = new SmtpClient(state.actionItem.parameters.FindValue("_EmailHost", "").Trim(), port > 0 ? port : 25))
@@ -420,8 +442,7 @@ namespace galrarix.Scheduler
                         smtp.EnableSsl = Data.IsYes(state.actionItem.parameters.FindValue("_EmailUseSSL", "N"));
                         int timeout = Data.ValInt(state.actionItem.parameters.FindValue("_EmailTimeout", "0"));
                         if (timeout > 0) smtp.Timeout = timeout * 1000;
-                        string user = state.actionItem.parameters.FindValue("_EmailUserName", "");
-                        if (user.Length > 0) smtp.Credentials = new NetworkCredential(user, state.actionItem.parameters.FindValue("_EmailUserPwd", ""));
+                        if (user.Length > 0) smtp.Credentials = new NetworkCredential(user, password);
                         smtp.Send(mail);
                     }
                 }
@@ -430,6 +451,10 @@ namespace galrarix.Scheduler
             {
                 errorMessage = "Email: " + ex.Message;
                 return false;
+            }
+            finally
+            {
+                if (zipFolder != null && Directory.Exists(zipFolder)) Directory.Delete(zipFolder, true);
             }
             return true;
         }
@@ -448,8 +473,9 @@ namespace galrarix.Scheduler
 
         /// <summary>
         /// Requests the publisher report (targetCode) from the REST service with the action's
-        /// filter arguments. The cache action only warms the cache; the save-as action writes the
-        /// page to the HTML/CSV/JSON files the media tags name.
+        /// filter arguments. The cache action only refreshes the cache (dfmt=cache, as /publishercache
+        /// does) in its run-as language, by its method and within its timeout seconds (other); the
+        /// save-as action writes the report to the HTML/CSV/JSON files the media tags name.
         /// </summary>
         bool _ExecutePublisherUrl(TaskExecuteState state, bool saveAs, out string errorMessage)
         {
@@ -464,30 +490,39 @@ namespace galrarix.Scheduler
                 errorMessage = "Publisher " + reportCode + ": no REST service URL";
                 return false;
             }
-            string url = baseURL + "report/" + Uri.EscapeDataString(reportCode) + "?usid=" + state.userSessionID.ToString();
+            string url = baseURL + "DataSource/?query=" + Uri.EscapeDataString(reportCode) + "&usid=" + state.userSessionID.ToString();
             foreach (string line in args.Replace("\r\n", "\n").Split('\n'))
             {
                 if (line.Trim().Length > 0) url += "&" + line.Trim();
             }
             string media = state.actionItem.media.ToLower();
-            string[,] outputs = { { "[html]", "_PublisherSaveAsHTML", "html", "" }, { "[csv]", "_PublisherSaveAsCSV", "csv", "&format=csv" }, { "[json]", "_PublisherSaveAsJSON", "json", "&format=json" } };
+            string[,] outputs = { { "[html]", "_PublisherSaveAsHTML", "html", "" }, { "[csv]", "_PublisherSaveAsCSV", "csv", "" }, { "[json]", "_PublisherSaveAsJSON", "json", "&dfmt=json" } };
             try
             {
+                if (!saveAs)
+                {
+                    string language = state.actionItem.parameters.FindValue("_LanguageRunAs", "").Trim();
+                    if (language.Length > 0) url += "&language=" + Uri.EscapeDataString(language);
+                    int timeout = Data.ValInt(state.actionItem.other);
+                    if (state.actionItem.parameters.FindValue("_Method", "").Equals("Headless", StringComparison.OrdinalIgnoreCase))
+                        return _ChromeHeadlessRun(url + "&dfmt=cache", "--dump-dom", timeout > 0 ? timeout : 600, out errorMessage);
+                    Misc.WebPageMethod(url + "&dfmt=cache", "", "", "", "", null, false, null, null, "GET", timeout * 1000);
+                    return true;
+                }
                 using (WebClient client = new WebClient())
                 {
                     client.Encoding = Encoding.UTF8;
-                    if (!saveAs)
-                    {
-                        client.DownloadString(url);
-                        return true;
-                    }
                     for (int i = 0; i < outputs.GetLength(0); i++)
                     {
                         if (!media.Contains(outputs[i, 0])) continue;
                         string file = state.actionItem.parameters.FindValue(outputs[i, 1], "");
                         if (!ResolveFilePath(state, outputs[i, 2], ref file, out errorMessage)) return false;
-                        // HTML is the basic table page of the published query's rows (ExecutePublisherTableBasic).
-                        File.WriteAllText(file, i == 0 ? _ExecutePublisherHtml(state, reportCode, args) : client.DownloadString(url + outputs[i, 3]), Encoding.UTF8);
+                        // HTML is the basic table page of the published query's rows (ExecutePublisherTableBasic),
+                        // CSV those rows with the action's header, quotes, delimiter and encoding.
+                        if (i == 1)
+                            File.WriteAllText(file, _ExecutePublisherCsv(state, reportCode, args), Strings.EncodingGet(state.actionItem.parameters.FindValue("_PublisherSaveAsCsvEncoding", "")));
+                        else
+                            File.WriteAllText(file, i == 0 ? _ExecutePublisherHtml(state, reportCode, args) : client.DownloadString(url + outputs[i, 3]), Encoding.UTF8);
                     }
                 }
             }
@@ -508,6 +543,24 @@ namespace galrarix.Scheduler
         string _ExecutePublisherHtml(TaskExecuteState state, string reportCode, string args)
         {
             galrarix.Query.Publish.Item publishItem;
+            galrarix.Query.Data.Results results = _ExecutePublisherResults(state, reportCode, args, out publishItem);
+            return ExecutePublisherTableBasic(state, publishItem, results);
+        }
+
+        /// The published report's rows as the CSV the action's options describe (delimiter by name, as the editor lists them).
+        string _ExecutePublisherCsv(TaskExecuteState state, string reportCode, string args)
+        {
+            galrarix.Query.Publish.Item publishItem;
+            galrarix.Query.Data.Results results = _ExecutePublisherResults(state, reportCode, args, out publishItem);
+            string delimiter = state.actionItem.parameters.FindValue("_PublisherSaveCsvDelimiter", "");
+            delimiter = delimiter.Length == 0 ? "Comma" : delimiter == "CRLF" ? "\r\n" : delimiter == "LF" ? "\n" : delimiter == "CR" ? "\r" : delimiter;
+            string quote = Data.IsYes(state.actionItem.parameters.FindValue("_PublisherSaveCsvQuotes", "Y")) ? "\"" : "";
+            return Render.ConvertDataSourceToText(results, delimiter, "\r\n", quote, ".", Data.IsYes(state.actionItem.parameters.FindValue("_PublisherSaveCsvHeader", "Y")), false, false, false, false);
+        }
+
+        /// The published report's query, run with the action's filter arguments.
+        galrarix.Query.Data.Results _ExecutePublisherResults(TaskExecuteState state, string reportCode, string args, out galrarix.Query.Publish.Item publishItem)
+        {
             if (!_gateway.query.PublishFind(state.userSessionID, _serviceCode, galrarix.Query.Library.Publish.GetGroup(reportCode), galrarix.Query.Library.Publish.GetCode(reportCode), out publishItem) || publishItem.queryItem == null)
                 throw new Exception("report not found");
             galrarix.Query.Command.Item queryItem = publishItem.queryItem;
@@ -517,7 +570,7 @@ namespace galrarix.Scheduler
             if (!_gateway.query.Validate(state.userSessionID, ref queryItem) || !_gateway.query.Execute(state.userSessionID, queryItem, true, out results))
                 throw new Exception("Query error " + (queryItem.status != null ? queryItem.status.message : ""));
             publishItem.queryItem = queryItem;
-            return ExecutePublisherTableBasic(state, publishItem, results);
+            return results;
         }
         #endregion
 
@@ -552,8 +605,16 @@ namespace galrarix.Scheduler
                         break;
                     case TaskActionItem.Type.FolderZip:
                         if (File.Exists(folderTo)) File.Delete(folderTo);
-                        // With the password the editor stores, as the file zip action does.
-                        Zip.CompressFolder(folder, folderTo, state.actionItem.parameters.FindValue("_FolderZipPwd", ""), "JalraNex");
+                        // With the password the editor stores, resolved from an AuthRef: as the file zip action does.
+                        string folderZipPwd = state.actionItem.parameters.FindValue("_FolderZipPwd", "");
+                        if (!state.ResolveParmComb(ref folderZipPwd, out errorMessage)) return false;
+                        if (folderZipPwd.StartsWith("AuthRef:"))
+                        {
+                            AuthenticationTypes authRef;
+                            if (!_gateway.query.AuthenticationParseGet(state.userSessionID, _serviceCode, folderZipPwd, out authRef, out errorMessage)) return false;
+                            folderZipPwd = authRef.userPwd;
+                        }
+                        Zip.CompressFolder(folder, folderTo, folderZipPwd, "JalraNex");
                         break;
                     case TaskActionItem.Type.FolderUnZip:
                         Directory.CreateDirectory(folderTo);
