@@ -391,4 +391,26 @@ namespace galrarix.Tests
             Assert.NotNull(editor);
         }
     }
+    public partial class RemoteServiceTests
+    {
+        /// <summary>
+        /// A Publisher Cache action on the client whose service is on this machine: the service writes the report's
+        /// cache, signed in by the run-as user's token as /publishercache signs in.
+        /// </summary>
+        [Fact]
+        public void PublisherCacheAction_RefreshesTheReportsCacheOnTheService()
+        {
+            var publish = new galrarix.Query.Publish.Item(galrarix.Query.Publish.Category.ProductOwner, "Sales", "Cached", "Cached", "") { queryItem = RemoteService.SalesQuery() };
+            publish.cache.enabled = true;
+            publish.cache.refreshHours = 1;
+            Assert.True(_remote.Gateway.query.PublishCommit(_remote.Session, "R1", publish, out string error), error);
+            var task = new TaskItem("Tests", "Cache", "Cache");
+            task.actions.items.Add(new TaskActionItem("C1", "C1") { type = TaskActionItem.Type.PublisherCache.ToString(), targetCode = "Sales.Cached", other = "30" });
+            var execute = new galrarix.Scheduler.TaskExecute(_remote.Gateway, "R1", null, RemoteService.User, RemoteService.Password, "", false);
+            var state = new galrarix.Scheduler.TaskExecuteState(execute, _remote.Session, task, execute._GetBaseURL()) { actionItem = task.actions.items[0] };
+            Assert.True(execute.ExecutePublisherCache(state, out error), error);
+            string cache = galrarix.Query.Library.Publish.CacheFileNameBase("Sales", "Cached");
+            Assert.Single(Directory.GetFiles(Path.GetDirectoryName(cache), Path.GetFileName(cache) + "*.bin"));
+        }
+    }
 }

@@ -490,7 +490,9 @@ namespace galrarix.Scheduler
                 errorMessage = "Publisher " + reportCode + ": no REST service URL";
                 return false;
             }
-            string url = baseURL + "DataSource/?query=" + Uri.EscapeDataString(reportCode) + "&usid=" + state.userSessionID.ToString();
+            string url = baseURL + "DataSource/?query=" + Uri.EscapeDataString(reportCode);
+            // Signed in as /publishercache signs in: the run-as user's token (or the UT= token it is) after "JalraNex:".
+            string authorization = "JalraNex:" + (_runAsUser.StartsWith("UT=") ? _runAsUser : galrarix.Server.User.List.UserTokenCreate(_runAsUser, "", _runAsPassword, 60));
             foreach (string line in args.Replace("\r\n", "\n").Split('\n'))
             {
                 if (line.Trim().Length > 0) url += "&" + line.Trim();
@@ -506,12 +508,13 @@ namespace galrarix.Scheduler
                     int timeout = Data.ValInt(state.actionItem.other);
                     if (state.actionItem.parameters.FindValue("_Method", "").Equals("Headless", StringComparison.OrdinalIgnoreCase))
                         return _ChromeHeadlessRun(url + "&dfmt=cache", "--dump-dom", timeout > 0 ? timeout : 600, out errorMessage);
-                    Misc.WebPageMethod(url + "&dfmt=cache", "", "", "", "", null, false, null, null, "GET", timeout * 1000);
+                    Misc.WebPageMethod(url + "&dfmt=cache", "", "", "Authorization: " + authorization, "", null, false, null, null, "GET", timeout * 1000);
                     return true;
                 }
                 using (WebClient client = new WebClient())
                 {
                     client.Encoding = Encoding.UTF8;
+                    client.Headers[HttpRequestHeader.Authorization] = authorization;
                     for (int i = 0; i < outputs.GetLength(0); i++)
                     {
                         if (!media.Contains(outputs[i, 0])) continue;
