@@ -136,6 +136,7 @@ namespace galrarix.Tests
                 Deploy(product, content, MqttServerTask());
                 Deploy(product, content, MqttClientTask());
                 DeployServiceTasks(product, content);
+                foreach (TaskItem task in new[] { HookTask(), PageTask(), MailTask(), ZipRefTask(), CsvTask() }) Deploy(product, content, task);
                 product.Save(metaData + "SALES.meta");
                 EngineHost.ConnectionLocalSet("SALES", "jalranex_task_data");
 
