@@ -163,38 +163,11 @@ namespace galrarix.Eval
                                 pageCnt = Conversions.ToInteger(NewLateBinding.LateGet(NewLateBinding.LateGet(doc, null, "pages", new object[0], null, null, null), null, "Count", new object[0], null, null, null));
                                 if (saveAsPdf.Equals(sF, StringComparison.OrdinalIgnoreCase))
                                 {
-                                    // The by-ref flags let the late-bound call write back to doc,
-                                    // the path, the range and the template. These locals are
-                                    // reread afterwards.
-                                    object[] mergeArgs = new object[] { doc, sF, pgStart, pgEnd, pageTemplate };
-                                    bool[] mergeCopyBack = new bool[] { true, true, true, true, true };
-                                    NewLateBinding.LateCall(doc, null, "PdfMergePage", mergeArgs, null, null, mergeCopyBack, IgnoreReturn: true);
-                                    if (mergeCopyBack[0])
-                                        doc = mergeArgs[0];
-                                    if (mergeCopyBack[1])
-                                        sF = Conversions.ToString(mergeArgs[1]);
-                                    if (mergeCopyBack[2])
-                                        pgStart = Conversions.ToInteger(mergeArgs[2]);
-                                    if (mergeCopyBack[3])
-                                        pgEnd = Conversions.ToInteger(mergeArgs[3]);
-                                    if (mergeCopyBack[4])
-                                        pageTemplate = Conversions.ToString(mergeArgs[4]);
+                                    PdfMergePage(doc, sF, pgStart, pgEnd, pageTemplate);
                                 }
                                 else
                                 {
-                                    object[] mergeArgs = new object[] { doc, sF, pgStart, pgEnd, pageTemplate };
-                                    bool[] mergeCopyBack = new bool[] { true, true, true, true, true };
-                                    NewLateBinding.LateCall(doc, null, "PdfMergePage", mergeArgs, null, null, mergeCopyBack, IgnoreReturn: true);
-                                    if (mergeCopyBack[0])
-                                        doc = mergeArgs[0];
-                                    if (mergeCopyBack[1])
-                                        sF = Conversions.ToString(mergeArgs[1]);
-                                    if (mergeCopyBack[2])
-                                        pgStart = Conversions.ToInteger(mergeArgs[2]);
-                                    if (mergeCopyBack[3])
-                                        pgEnd = Conversions.ToInteger(mergeArgs[3]);
-                                    if (mergeCopyBack[4])
-                                        pageTemplate = Conversions.ToString(mergeArgs[4]);
+                                    PdfMergePage(doc, sF, pgStart, pgEnd, pageTemplate);
                                 }
                                 // The bookmark is added only after the merge, so the page at index
                                 // pageCnt exists. The third argument to Add is true.
@@ -244,10 +217,10 @@ namespace galrarix.Eval
             }
 
             // With protect set, filling forms and modifying the document stay allowed, while
-            // printing, extraction, annotation and assembly are turned off.
+            // printing, extraction, annotation and assembly are turned off (PDFsharp 6 has no separate
+            // accessibility extraction flag).
             if (protect)
             {
-                NewLateBinding.LateSet(secOpt, null, "PermitAccessibilityExtractContent", new object[] { false }, null, null);
                 NewLateBinding.LateSet(secOpt, null, "PermitAnnotations", new object[] { false }, null, null);
                 NewLateBinding.LateSet(secOpt, null, "PermitAssembleDocument", new object[] { false }, null, null);
                 NewLateBinding.LateSet(secOpt, null, "PermitExtractContent", new object[] { false }, null, null);
@@ -260,6 +233,45 @@ namespace galrarix.Eval
             // The passwords and permissions above take effect when the document is written here.
             NewLateBinding.LateCall(doc, null, "Save", new object[] { saveAsPdf }, null, null, new bool[] { true }, IgnoreReturn: true);
             return "";
+        }
+
+        /// <summary>
+        /// Imports pages pgStart to pgEnd (1-based; 0 to 0 is every page, an end past the last page stops there) of the
+        /// PDF file into doc: PDFsharp's page import (PdfReader.Open in Import mode, then doc.AddPage). A pageTemplate
+        /// text is written as a footer at the foot of each imported page.
+        /// </summary>
+        private void PdfMergePage(object doc, string file, int pgStart, int pgEnd, string pageTemplate)
+        {
+            System.Reflection.Assembly pdfSharp = doc.GetType().Assembly;
+            Type modeType = pdfSharp.GetType("PdfSharp.Pdf.IO.PdfDocumentOpenMode");
+            object source = NewLateBinding.LateGet(null, pdfSharp.GetType("PdfSharp.Pdf.IO.PdfReader"), "Open", new object[] { file, Enum.Parse(modeType, "Import") }, null, null, null);
+            object pages = NewLateBinding.LateGet(source, null, "Pages", new object[0], null, null, null);
+            int count = Conversions.ToInteger(NewLateBinding.LateGet(pages, null, "Count", new object[0], null, null, null));
+            int last = pgEnd <= 0 || pgEnd > count ? count : pgEnd;
+            for (int i = Math.Max(pgStart, 1); i <= last; i++)
+            {
+                object page = NewLateBinding.LateGet(doc, null, "AddPage", new object[] { NewLateBinding.LateIndexGet(pages, new object[] { i - 1 }, null) }, null, null, null);
+                if ((pageTemplate + "").Trim().Length == 0)
+                    continue;
+                object font;
+                try
+                {
+                    font = Activator.CreateInstance(pdfSharp.GetType("PdfSharp.Drawing.XFont"), "Arial", 8.0);
+                }
+                catch (System.Reflection.TargetInvocationException)
+                {
+                    // No font found (off Windows PDFsharp has no platform fonts): its failsafe resolver, over the
+                    // Segoe WP fonts it ships, answers instead.
+                    System.Reflection.Assembly snippets = System.Reflection.Assembly.LoadFile(System.IO.Path.Combine(System.IO.Path.GetDirectoryName(pdfSharp.Location), "PdfSharp.Snippets.dll"));
+                    pdfSharp.GetType("PdfSharp.Fonts.GlobalFontSettings").GetProperty("FallbackFontResolver").SetValue(null, snippets.CreateInstance("PdfSharp.Snippets.Font.FailsafeFontResolver"));
+                    font = Activator.CreateInstance(pdfSharp.GetType("PdfSharp.Drawing.XFont"), "Arial", 8.0);
+                }
+                object gfx = NewLateBinding.LateGet(null, pdfSharp.GetType("PdfSharp.Drawing.XGraphics"), "FromPdfPage", new object[] { page }, null, null, null);
+                object brush = NewLateBinding.LateGet(null, pdfSharp.GetType("PdfSharp.Drawing.XBrushes"), "Black", new object[0], null, null, null);
+                double height = Conversions.ToDouble(NewLateBinding.LateGet(NewLateBinding.LateGet(page, null, "Height", new object[0], null, null, null), null, "Point", new object[0], null, null, null));
+                NewLateBinding.LateCall(gfx, null, "DrawString", new object[] { pageTemplate.Trim(), font, brush, 36.0, height - 20.0 }, null, null, null, IgnoreReturn: true);
+                NewLateBinding.LateCall(gfx, null, "Dispose", new object[0], null, null, null, IgnoreReturn: true);
+            }
         }
 
         /// <summary>

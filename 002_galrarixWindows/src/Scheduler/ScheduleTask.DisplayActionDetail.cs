@@ -75,7 +75,7 @@ namespace galrarix.Windows.Scheduler
                     // Stored encrypted; when decryption fails the empty catch leaves the stored
                     // cipher text in the box as is.
                     var pwd = _taskActionItem.parameters.FindValue("_QueryReportPwd", "");
-                    try { if (pwd.Length > 0) pwd = Data.DecryptTripleDES("REPLACE_WITH_QUERY_REPORT_PWD_KEY", pwd); }
+                    try { if (pwd.Length > 0) pwd = Data.DecryptTripleDES("QUERY_REPORT_PWD_KEY_PLACEHOLDER", pwd); }
                     catch { }
                     txActionQueryQueryReportPassword.Text = pwd;
                     ckActionQueryQueryCsvFileHeader.Checked = Data.IsYes(_taskActionItem.parameters.FindValue("_QueryCsvHeader", "Y"));
@@ -121,7 +121,7 @@ namespace galrarix.Windows.Scheduler
                     // stored value shown.
                     var publisherPwd = _taskActionItem.parameters.FindValue("_PublisherSaveAsPwd", "");
                     if (publisherPwd.Length > 0)
-                    { try { publisherPwd = Data.DecryptTripleDES("REPLACE_WITH_PUBLISHER_SAVE_AS_PWD_KEY", publisherPwd); } catch { } }
+                    { try { publisherPwd = Data.DecryptTripleDES("PUBLISHER_SAVE_AS_PWD_KEY_PLACEHOLDER", publisherPwd); } catch { } }
                     txActionPublisherQueryPwd.Text = publisherPwd;
                 }
                 if (_taskActionItem.TypeEnum == TaskActionItem.Type.PublisherCache)

@@ -110,24 +110,13 @@ namespace galrarix.Scheduler
                 if (!ResolveFilePath(state, "xlsx", ref file, out errorMessage)) return false;
                 bool append = Data.IsYes(state.actionItem.parameters.FindValue("_QueryXlsxAppendMode", "False"));
                 string sheetName = state.actionItem.parameters.FindValue("_QueryXlsxFileSheetName", "");
-                // The editor stores the report password encrypted under a placeholder key, so it
-                // cannot be read back here; a protected workbook is refused rather than written open.
-                if (state.actionItem.parameters.FindValue("_QueryReportPwd", "").Length > 0)
-                {
-                    errorMessage = "Query report password cannot be read (stored under a placeholder key)";
-                    return false;
-                }
-                if (!Render.ConvertDatasetToXlsx(results, file, append, sheetName, title, description, "", state.taskItem.author, true, _GetBaseURL(), state.userSessionID.ToString()))
+                if (!Render.ConvertDatasetToXlsx(results, file, append, sheetName, title, description, _ExecuteReportPassword(state, "_QueryReportPwd", "QUERY_REPORT_PWD_KEY_PLACEHOLDER"), state.taskItem.author, true, _GetBaseURL(), state.userSessionID.ToString()))
                 {
                     errorMessage = "Query could not be saved as " + file;
                     return false;
                 }
             }
-            if (media.Contains("[pdf]"))
-            {
-                errorMessage = "Query PDF output is not available in this build";
-                return false;
-            }
+            if (media.Contains("[pdf]") && !_ExecuteQueryReportPage(state, queryItem, title, description, out errorMessage)) return false;
             if (media.Contains("[taskp]") && results.row != null && results.row.items.Count > 0)
             {
                 for (int c = 0; c < results.column.items.Count; c++)
@@ -496,12 +485,7 @@ namespace galrarix.Scheduler
                 errorMessage = "Publisher " + reportCode + ": " + ex.Message;
                 return false;
             }
-            if (media.Contains("[pdf]") || media.Contains("[excel]") || media.Contains("[word]"))
-            {
-                errorMessage = "Publisher PDF, Excel and Word output is not available in this build";
-                return false;
-            }
-            return true;
+            return _ExecutePublisherDocuments(state, reportCode, args, media, out errorMessage);
         }
 
         /// The published report's query, run with the action's filter arguments, as a basic HTML table page.
@@ -702,7 +686,6 @@ namespace galrarix.Scheduler
         public bool ExecuteOfficeAsServer(TaskExecuteState state, out string errorMessage) { return _ExecuteNotAvailable(state, out errorMessage); }
         public bool ExecuteSellarenlisedDatabase(TaskExecuteState state, out string errorMessage) { return _ExecuteNotAvailable(state, out errorMessage); }
         public bool ExecuteSellarenlisedTable(TaskExecuteState state, out string errorMessage) { return _ExecuteNotAvailable(state, out errorMessage); }
-        public bool ExecutePdfMerge(TaskExecuteState state, out string errorMessage) { return _ExecuteNotAvailable(state, out errorMessage); }
         public bool ExecuteBackup(TaskExecuteState state, out string errorMessage) { return _ExecuteNotAvailable(state, out errorMessage); }
         public bool ExecuteOCR(TaskExecuteState state, out string errorMessage) { return _ExecuteNotAvailable(state, out errorMessage); }
         public bool ExecuteMqttServer(TaskExecuteState state, out string errorMessage) { return _ExecuteNotAvailable(state, out errorMessage); }
