@@ -653,6 +653,35 @@ namespace galrarix.Service.Contract
             }
         }
 
+        // Shrink a sellarenlised query database (the scheduler's [ShrinkDb])
+        [OperationContract()]
+        public bool SellarenlisedQueryDatabaseShrink(out string errorMessage, System.Guid userSessionID, System.Guid mqDbItemID)
+        {
+            errorMessage = "";
+            try
+            {
+                if (!_core.server.userSession.FindID(userSessionID))
+                {
+                    errorMessage = "MQ user session id is invalid ";
+                    return false;
+                }
+                var list = new galrarix.SellarenlisedQuery.Database.List(_core);
+                if (!list.SqlDatabaseListLoad(out errorMessage)) return false;
+                if (list.Find(mqDbItemID, out var item))
+                {
+                    item.Sync(_core, false);
+                    return item.DatabaseShrink(out errorMessage);
+                }
+                errorMessage = "Cannot shrink Sellarenlised Db as it does not exist\r\nID:" + mqDbItemID.ToString();
+                return false;
+            }
+            catch (Exception ex)
+            {
+                errorMessage = GetType().FullName + "." + MethodBase.GetCurrentMethod().Name + "\r\n" + ex.Message;
+                return false;
+            }
+        }
+
         [OperationContract()]
         public bool SellarenlisedQueryDatabaseUpdate(out string errorMessage, Guid userSessionID, byte[] updateDbItemStream)
         {

@@ -430,6 +430,9 @@ namespace galrarix.Gateway.HostClient {
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/Host/SellarenlisedQueryDatabaseTablesRefreshAllData", ReplyAction="http://tempuri.org/Host/SellarenlisedQueryDatabaseTablesRefreshAllDataResponse")]
         bool SellarenlisedQueryDatabaseTablesRefreshAllData(out string errorMessage, System.Guid userSessionID, System.Guid mqDbItemID);
         
+        [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/Host/SellarenlisedQueryDatabaseShrink", ReplyAction="http://tempuri.org/Host/SellarenlisedQueryDatabaseShrinkResponse")]
+        bool SellarenlisedQueryDatabaseShrink(out string errorMessage, System.Guid userSessionID, System.Guid mqDbItemID);
+        
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/Host/SellarenlisedQueryDatabaseUpdate", ReplyAction="http://tempuri.org/Host/SellarenlisedQueryDatabaseUpdateResponse")]
         bool SellarenlisedQueryDatabaseUpdate(out string errorMessage, System.Guid userSessionID, byte[] updateDbItemStream);
         

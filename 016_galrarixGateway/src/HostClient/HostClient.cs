@@ -509,6 +509,10 @@ namespace galrarix.Gateway.HostClient {
             return base.Channel.SellarenlisedQueryDatabaseTablesRefreshAllData(out errorMessage, userSessionID, mqDbItemID);
         }
         
+        public bool SellarenlisedQueryDatabaseShrink(out string errorMessage, System.Guid userSessionID, System.Guid mqDbItemID) {
+            return base.Channel.SellarenlisedQueryDatabaseShrink(out errorMessage, userSessionID, mqDbItemID);
+        }
+        
         public bool SellarenlisedQueryDatabaseUpdate(out string errorMessage, System.Guid userSessionID, byte[] updateDbItemStream) {
             return base.Channel.SellarenlisedQueryDatabaseUpdate(out errorMessage, userSessionID, updateDbItemStream);
         }

@@ -127,6 +127,44 @@ namespace galrarix.Gateway.SellarenlisedQuery
             }
         }
 
+        public bool DatabaseShrink(Guid userSessionID, string serviceCode, Guid mqDbItemID, out string errorMessage)
+        {
+            errorMessage = "";
+            try
+            {
+                int target = _gateway.getTarget(serviceCode);
+                if (target == -99)
+                {
+                    errorMessage = "Invalid Service Code:" + serviceCode + " on " + MethodInfo.GetCurrentMethod().Name;
+                    return false;
+                }
+                else if (target == -1)
+                {
+                    SellarenlisedQuery.Database.List mqDbList = new SellarenlisedQuery.Database.List(_gateway.coreLocal);
+                    if (!mqDbList.SqlDatabaseListLoad(out errorMessage)) return false;
+                    SellarenlisedQuery.Database.Item dbItem;
+                    if (mqDbList.Find(mqDbItemID, out dbItem))
+                    {
+                        dbItem.Sync(_gateway.coreLocal, false);
+                        return dbItem.DatabaseShrink(out errorMessage);
+                    }
+                    errorMessage = "Cannot shrink Sellarenlised Db as it does not exist\r\nID:" + mqDbItemID.ToString();
+                    return false;
+                }
+                else
+                {
+                    _gateway.coreRemote.items[target].ProxyAliveCheck();
+                    return _gateway.coreRemote.items[target].proxy.SellarenlisedQueryDatabaseShrink(out errorMessage, userSessionID, mqDbItemID);
+                }
+            }
+            catch (Exception ex)
+            {
+                errorMessage = ex.Message;
+                Log.ShowError(GetType().FullName + "." + MethodInfo.GetCurrentMethod().Name, errorMessage);
+                return false;
+            }
+        }
+
         public bool DatabaseLastModifiedSet(Guid userSessionID, string serviceCode, SellarenlisedQuery.Database.Item mqDbItem, Guid dbId, out string errorMessage)
         {
             errorMessage = "";

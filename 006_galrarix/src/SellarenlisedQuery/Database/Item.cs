@@ -392,6 +392,7 @@ namespace galrarix.SellarenlisedQuery.Database {
 			string buff = "";
 			try {
 				conn = _conDetails.CreateInstance();
+				if (conn.IsPostgreSQL) conn.DatabaseSet(_dbName);
 				Access.Open(conn);
 				string xml = settings.Find(settings.TableKey(mqTableId, "Meta"), "");
 				if (xml == null || xml.Length == 0) {
@@ -403,11 +404,16 @@ namespace galrarix.SellarenlisedQuery.Database {
 				tableMeta.refresh.timeStarted = System.DateTime.UtcNow;
 				tableMeta.refresh.timeFinished = tableMeta.refresh.timeStarted;
 				TableDetailsRefreshStarted(tableMeta);
+				// PostgreSQL connects straight to the MQ database (no USE), as TableDrop does.
+				if (conn.IsPostgreSQL) {
+					buff = "delete from " + library.SqlTableNameFullGet(tableMeta) + "\r\n";
+				}else{
                 buff = "USE " + library.SqlDatabaseNameGet(true) + "\r\n";
                 buff += "delete from " + library.SqlTableNameFullGet(tableMeta) + "\r\n";
                 buff += "GO\r\n";
                 buff += "USE MASTER\r\n";
                 buff += "GO\r\n";
+				}
                 try {
                     library.SqlScriptExecute(conn, buff, false);
                 } catch (Exception e) {
@@ -421,6 +427,27 @@ namespace galrarix.SellarenlisedQuery.Database {
 			}catch (Exception e) {
 				errorMessage = "Cannot cleardown data in Sellarenlised Query Table Id '" + mqTableId.ToString() + "'.\r\n" + e.Message + "\r\n" + errorMessage;
 				TableDetailsRefreshHistory(tableMeta, "ERR", errorMessage, 0, 0);
+				return false;
+			}finally {
+				Access.ConnectionClose(conn);
+			}
+		}
+
+		/// <summary>
+		/// Gives the MQ database's free space back to the server with the statement its type
+		/// takes: DBCC SHRINKDATABASE on SQL Server, VACUUM FULL inside the database on PostgreSQL.
+		/// </summary>
+		public bool DatabaseShrink(out string errorMessage) {
+			ItemInstance conn = null;
+			errorMessage = "";
+			try {
+				conn = _conDetails.CreateInstance();
+				conn.DatabaseSet(_dbName);
+				Access.Open(conn);
+				library.SqlScriptExecute(conn, conn.IsPostgreSQL ? "VACUUM FULL" : "DBCC SHRINKDATABASE (" + library.SqlDatabaseNameGet(true) + ")", false);
+				return true;
+			}catch (Exception e) {
+				errorMessage = "Cannot shrink Sellarenlised Query Database '" + code + "'.\r\n" + e.Message;
 				return false;
 			}finally {
 				Access.ConnectionClose(conn);
