@@ -133,6 +133,7 @@ namespace galrarix.Tests
                 content.nodes.Add(new galrarix.Schema.Hierarchy.Node(reportInclude));
                 Deploy(product, content, FileChainTask());
                 Deploy(product, content, LoopTask());
+                MaintenanceDeploy(product, content);
                 product.Save(metaData + "SALES.meta");
                 EngineHost.ConnectionLocalSet("SALES", "jalranex_task_data");
 

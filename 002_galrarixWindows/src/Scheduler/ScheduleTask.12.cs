@@ -219,6 +219,21 @@ namespace galrarix.Windows.Scheduler
             }
         }
 
+        private void txActionBackupSaveAs_TextChanged(object sender, EventArgs e)
+        {
+            if (_displayTaskActionItem || _taskActionItemView == null) return;
+
+            try
+            {
+                _taskActionItem.targetCode = txActionBackupSaveAs.Text.Trim();
+                DisplayActionRow(_taskActionItem, _taskActionItemView);
+            }
+            catch (Exception ex)
+            {
+                galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
+            }
+        }
+
         private void ckActionBackupZip_CheckedChanged(object sender, EventArgs e)
         {
             if (_displayTaskActionItem || _taskActionItemView == null) return;

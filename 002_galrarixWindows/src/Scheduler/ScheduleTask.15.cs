@@ -785,6 +785,7 @@ namespace galrarix.Windows.Scheduler
             this.txActionBackupSaveAs.Name = "txActionBackupSaveAs";
             this.txActionBackupSaveAs.Size = new System.Drawing.Size(381, 22);
             this.txActionBackupSaveAs.TabIndex = 0;
+            this.txActionBackupSaveAs.TextChanged += new System.EventHandler(this.txActionBackupSaveAs_TextChanged);
             this.tabActionLogMessage.Controls.Add(this.btActionLoggingDetails);
             this.tabActionLogMessage.Controls.Add(this.label75);
             this.tabActionLogMessage.Controls.Add(this.txActionLoggingDetails);

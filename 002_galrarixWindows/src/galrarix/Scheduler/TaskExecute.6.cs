@@ -700,15 +700,10 @@ namespace galrarix.Scheduler
         public bool ExecuteExcel(TaskExecuteState state, out string errorMessage) { return _ExecuteNotAvailable(state, out errorMessage); }
         public bool ExecuteWord(TaskExecuteState state, out string errorMessage) { return _ExecuteNotAvailable(state, out errorMessage); }
         public bool ExecuteOfficeAsServer(TaskExecuteState state, out string errorMessage) { return _ExecuteNotAvailable(state, out errorMessage); }
-        public bool ExecuteSellarenlisedDatabase(TaskExecuteState state, out string errorMessage) { return _ExecuteNotAvailable(state, out errorMessage); }
-        public bool ExecuteSellarenlisedTable(TaskExecuteState state, out string errorMessage) { return _ExecuteNotAvailable(state, out errorMessage); }
         public bool ExecutePdfMerge(TaskExecuteState state, out string errorMessage) { return _ExecuteNotAvailable(state, out errorMessage); }
-        public bool ExecuteBackup(TaskExecuteState state, out string errorMessage) { return _ExecuteNotAvailable(state, out errorMessage); }
         public bool ExecuteOCR(TaskExecuteState state, out string errorMessage) { return _ExecuteNotAvailable(state, out errorMessage); }
         public bool ExecuteMqttServer(TaskExecuteState state, out string errorMessage) { return _ExecuteNotAvailable(state, out errorMessage); }
         public bool ExecuteMqttClient(TaskExecuteState state, out string errorMessage) { return _ExecuteNotAvailable(state, out errorMessage); }
-        public bool ExecuteFileToTextSaveAs(TaskExecuteState state, out string errorMessage) { return _ExecuteNotAvailable(state, out errorMessage); }
-        public bool ExecuteUserSync(TaskExecuteState state, out string errorMessage) { return _ExecuteNotAvailable(state, out errorMessage); }
         #endregion
     }
 }
