@@ -69,8 +69,9 @@ namespace galrarix.Tests
             string file = Path.Combine(_folder, "params.txt").Replace('/', '\\').Replace("\\", "\\\\");
             task.actions.items.Add(Action("J1", TaskActionItem.Type.JavaScript, "", "lib_sys.io.file.WriteAllText('" + file + "', lib_task.ParamGet('Letter') + '|' + lib_task.ParamGet('Page'));"));
             Deploy(product, content, task);
-            task = new TaskItem("Tests", "Backup", "Backup") { folderDefault = _folder.Replace('/', '\\') };
-            var backup = Action("B1", TaskActionItem.Type.Backup, "backup", "");
+            // Save As as the main menu's Backup gives it: the folder Mono's dialog chose, a backslash and the name.
+            task = new TaskItem("Tests", "Backup", "Backup");
+            var backup = Action("B1", TaskActionItem.Type.Backup, _folder + "\\backup", "");
             backup.parameters.ValueSet("_BackupZIP", true.ToString());
             task.actions.items.Add(backup);
             Deploy(product, content, task);

@@ -146,6 +146,13 @@ namespace galrarix.Scheduler
                 {
                     return true; 
                 }
+
+                // A path rooted at "/" (on Mono, where the folder dialogs give one) is kept as
+                // it is, with its placeholders filled in: no default folder, and its "/" stay.
+                if (filePath.StartsWith("/") && Path.DirectorySeparatorChar == '/')
+                {
+                    return state.ResolveParmComb(ref filePath, out errorMessage);
+                }
                 
                 //Resolve default folder
                 string defaultFolder = state.taskItem.folderDefault;
