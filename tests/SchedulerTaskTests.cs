@@ -138,6 +138,7 @@ namespace galrarix.Tests
                 DeployServiceTasks(product, content);
                 foreach (TaskItem task in new[] { HookTask(), PageTask(), MailTask(), ZipRefTask(), CsvTask() }) Deploy(product, content, task);
                 DeployDocuments(product, content);
+                MaintenanceDeploy(product, content);
                 product.Save(metaData + "SALES.meta");
                 EngineHost.ConnectionLocalSet("SALES", "jalranex_task_data");
 

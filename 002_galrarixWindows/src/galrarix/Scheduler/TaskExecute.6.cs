@@ -746,11 +746,6 @@ namespace galrarix.Scheduler
         }
         public bool ExecuteExcel(TaskExecuteState state, out string errorMessage) { return _ExecuteNotAvailable(state, out errorMessage); }
         public bool ExecuteWord(TaskExecuteState state, out string errorMessage) { return _ExecuteNotAvailable(state, out errorMessage); }
-        public bool ExecuteSellarenlisedDatabase(TaskExecuteState state, out string errorMessage) { return _ExecuteNotAvailable(state, out errorMessage); }
-        public bool ExecuteSellarenlisedTable(TaskExecuteState state, out string errorMessage) { return _ExecuteNotAvailable(state, out errorMessage); }
-        public bool ExecuteBackup(TaskExecuteState state, out string errorMessage) { return _ExecuteNotAvailable(state, out errorMessage); }
-        public bool ExecuteFileToTextSaveAs(TaskExecuteState state, out string errorMessage) { return _ExecuteNotAvailable(state, out errorMessage); }
-        public bool ExecuteUserSync(TaskExecuteState state, out string errorMessage) { return _ExecuteNotAvailable(state, out errorMessage); }
         #endregion
     }
 }
