@@ -37,7 +37,7 @@ namespace galrarix.Tests
             Deploy(product, content, graph);
 
             // OCR: the PNG's text to a file and a parameter (a script writes it out), its URL's answer as JSON, then a
-            // text match the PNG does not hold.
+            // text match the PNG does not hold (passed over).
             var ocr = new TaskItem("Tests", "Ocr", "OCR") { folderDefault = folder };
             var text = Action("O1", TaskActionItem.Type.OCR, "words.png", "Words");
             text.other = "[File]";
@@ -113,13 +113,12 @@ namespace galrarix.Tests
             {
                 service.StandardOutput.ReadLine();   // listening
                 Assert.True(gateway.server.settings.GlobalValueUpdate(_session, "", "System.Settings.Ocr.Url", false, url));
-                Assert.False(Run("Tests.Ocr", out error));
+                Assert.True(Run("Tests.Ocr", out error), error);
             }
             finally
             {
                 service.Kill();
             }
-            Assert.Contains("'Bank Statement' is not in the text", error);
             Assert.False(File.Exists(Path.Combine(_folder, "statement.txt")));
             Assert.Contains("Invoice 4711 paid", File.ReadAllText(Path.Combine(_folder, "words.txt")));
             Assert.Contains("Invoice 4711 paid", File.ReadAllText(Path.Combine(_folder, "words-param.txt")));

@@ -72,8 +72,9 @@ namespace galrarix.Scheduler
         /// Reads the text of the file (targetCode) or of the URL's content (media, fetched with the header authentication
         /// of _OcrUrlAuth) through the OCR web service whose address is the global value System.Settings.Ocr.Url: a form
         /// post of the API key, language code, file type and the file as a base64 data URL (base64Image), answered in JSON
-        /// with ParsedResults[].ParsedText, IsErroredOnProcessing and ErrorMessage. Each text match set must be in the
-        /// text. The text (TEXT) or the whole answer (JSON) goes to the file in program and the task parameter in arguments.
+        /// with ParsedResults[].ParsedText, IsErroredOnProcessing and ErrorMessage. Text Match 1 and 2 pick the documents,
+        /// as File to Text's do: one whose text lacks a given match (case ignored) is passed over, with nothing saved.
+        /// The text (TEXT) or the whole answer (JSON) goes to the file in program and the task parameter in arguments.
         /// </summary>
         public bool ExecuteOCR(TaskExecuteState state, out string errorMessage)
         {
@@ -140,11 +141,7 @@ namespace galrarix.Scheduler
                     foreach (JToken result in json["ParsedResults"]) text += result.Value<string>("ParsedText");
                     foreach (string match in new string[] { state.actionItem.parameters.FindValue("_OcrTextMatch1", ""), state.actionItem.parameters.FindValue("_OcrTextMatch2", "") })
                     {
-                        if (match.Length > 0 && text.IndexOf(match, StringComparison.OrdinalIgnoreCase) < 0)
-                        {
-                            errorMessage = "OCR " + source + ": the text match '" + match + "' is not in the text";
-                            return false;
-                        }
+                        if (match.Length > 0 && text.IndexOf(match, StringComparison.OrdinalIgnoreCase) < 0) return true;
                     }
                     string saveText = state.actionItem.parameters.FindValue("_OcrSaveAsType", "TEXT").Equals("JSON", StringComparison.OrdinalIgnoreCase) ? answer : text;
                     if (saveAs.Length > 0) File.WriteAllText(saveAs, saveText, Encoding.UTF8);
