@@ -93,7 +93,8 @@ namespace galrarix.Cube
                     Member[] currentTuple = new Member[this._columns.Count+1];
                     // Set measure at the beginning of the tuple
                     currentTuple[0] = new Member(measureDim.Caption, measureDim);
-                    currentTuple[0].AggregationType = AggregationType.Auto;
+                    // Not Auto: Cube.GetValue filters by the Auto members and sums the measure's dimension.
+                    currentTuple[0].AggregationType = AggregationType.Sum;
                     currentTuple[0].MemberValue = measureDim.Caption;
                     
                     List<Dimension> fullAxis = new List<Dimension>();
@@ -113,7 +114,7 @@ namespace galrarix.Cube
                     // Set measure at the beginning of the tuple
 
                     tuple.Members[0] = new Member(measureDim.Caption, measureDim);
-                    tuple.Members[0].AggregationType = AggregationType.Auto; 
+                    tuple.Members[0].AggregationType = AggregationType.Sum;
                     result.Add(tuple);
                 }
             }
