@@ -14,7 +14,7 @@ namespace galrarix.Tests
     /// 002's query windows as 009's switches open them, on a started gateway with a signed-in user and a SALES data
     /// model over PostgreSQL (Xvfb).
     /// </summary>
-    public class QueryWindowsTests
+    public partial class QueryWindowsTests
     {
         static readonly object _lock = new object();
         static galrarix.Gateway.Main _gateway;

@@ -43,6 +43,7 @@ namespace galrarix.Windows.Query
                 if (window.ShowDialog(this) != DialogResult.OK) return;
                 _publishItem.queryItem = window._queryItem;
                 DisplaySplitFilter();
+                DisplayPivotDefaults();
                 HighlightButtonDisplay();
             }
             catch (Exception ex) { galrarix.Debug.Log.ShowError(GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name, ex.Message); }

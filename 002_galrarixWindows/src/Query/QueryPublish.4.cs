@@ -1344,6 +1344,7 @@ namespace galrarix.Windows.Query
 					}
 				}
 				gpPivotShowRowSubTotalUpTo.Enabled = ckPivotSubTotalsShow.Checked;
+				DisplayPivotDefaults();
 
 				// ========================== FEED =========================
 

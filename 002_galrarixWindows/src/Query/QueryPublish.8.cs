@@ -1,5 +1,6 @@
 using galrarix.Library;
 using System;
+using System.Linq;
 using System.Windows.Forms;
 
 namespace galrarix.Windows.Query
@@ -243,6 +244,29 @@ namespace galrarix.Windows.Query
         #endregion
 
         #region Pivot defaults
+
+        /// <summary>
+        /// One row per visible output, tagged with its mapping under the code SaveData matches: the one the list or the
+        /// report holds (in their order), else a new one on Slicer, which the pivot page leaves off its axes.
+        /// </summary>
+        private void DisplayPivotDefaults()
+        {
+            System.Collections.Generic.List<galrarix.Query.Publish.PivotMapItem> known = new System.Collections.Generic.List<galrarix.Query.Publish.PivotMapItem>();
+            foreach (ListViewItem lvItem in lvPivotDefaults.Items)
+                if (lvItem.Tag is galrarix.Query.Publish.PivotMapItem item) known.Add(item);
+            if (known.Count == 0) known.AddRange(_publishItem.pivot.items);
+            System.Collections.Generic.List<ListViewItem> rows = new System.Collections.Generic.List<ListViewItem>();
+            foreach (galrarix.Query.Command.OutputItem outputItem in _publishItem.queryItem.output.items)
+            {
+                if (outputItem.hidden) continue;
+                string codePath = galrarix.Query.Library.Output.GetUniqueCode(outputItem, _publishItem.queryItem.output, true);
+                galrarix.Query.Publish.PivotMapItem item = known.Find(i => i.codePath.Equals(codePath) || i.codePath.Equals(outputItem.codePath))
+                    ?? new galrarix.Query.Publish.PivotMapItem(galrarix.Query.Publish.PivotMapItem.PivotMapCat.Slicer, codePath);
+                rows.Add(new ListViewItem(new[] { galrarix.Query.Library.Output.GetCaption(_publishItem.queryItem, outputItem), LanguageTextGet(item.category.ToString()) }) { Tag = item });
+            }
+            lvPivotDefaults.Items.Clear();
+            lvPivotDefaults.Items.AddRange(rows.OrderBy(row => { int at = known.IndexOf((galrarix.Query.Publish.PivotMapItem)row.Tag); return at < 0 ? int.MaxValue : at; }).ToArray());
+        }
 
         private void lvPivotDefaults_ItemSelectionChanged(object sender, ListViewItemSelectionChangedEventArgs e)
         {
