@@ -52,12 +52,27 @@ namespace galrarix.Tests
             return task;
         }
 
+        static int _mqttScriptPort;
+
+        // A JavaScript action's own broker, its sign-on by Site Setup users set on the instance the script creates.
+        static TaskItem MqttScriptTask()
+        {
+            var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            probe.Start();
+            _mqttScriptPort = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            var task = new TaskItem("Tests", "MqttScript", "MQTT broker script") { preventDoubleRun = true };
+            task.actions.items.Add(Action("J1", TaskActionItem.Type.JavaScript, "", "var mqtt = lib_sys.io.mqtt, h = mqtt.server.Create('Script', 'tcp', "
+                + _mqttScriptPort + "); var i = mqtt.server.HandleGet(h); i.userSignOnRequired = true; i.signOnUsingSiteSetup = true; mqtt.server.Open(h);"));
+            return task;
+        }
+
         // A subscriber of plant/# on the broker, signed on as the given user; what it receives goes in as topic=message.
-        static IMqttClient MqttSubscriber(string user, string password, ConcurrentQueue<string> received)
+        static IMqttClient MqttSubscriber(string user, string password, ConcurrentQueue<string> received, int port = 0)
         {
             var client = new MqttFactory().CreateMqttClient();
             client.ApplicationMessageReceived += (sender, e) => received.Enqueue(e.ApplicationMessage.Topic + "=" + Encoding.UTF8.GetString(e.ApplicationMessage.Payload));
-            client.ConnectAsync(new MqttClientOptionsBuilder().WithTcpServer("127.0.0.1", _mqttPort).WithCredentials(user, password).Build()).Wait(5000);
+            client.ConnectAsync(new MqttClientOptionsBuilder().WithTcpServer("127.0.0.1", port == 0 ? _mqttPort : port).WithCredentials(user, password).Build()).Wait(5000);
             client.SubscribeAsync(new TopicFilterBuilder().WithTopic("plant/#").Build()).Wait(5000);
             return client;
         }
@@ -75,6 +90,22 @@ namespace galrarix.Tests
             finally
             {
                 ManagementPool.Kill("Tests.MqttServer", true);
+            }
+        }
+
+        [Fact]
+        public void DeployedScriptBroker_SignsOnSiteSetupUsersThroughTheScheduler_RefusesAWrongPassword()
+        {
+            Assert.True(Run("Tests.MqttScript", out string error), error);
+            try
+            {
+                var refused = Assert.ThrowsAny<Exception>(() => MqttSubscriber("ana", "wrong-Pass", new ConcurrentQueue<string>(), _mqttScriptPort));
+                Assert.Contains("BadUsernameOrPassword", refused.ToString());
+                Assert.True(MqttSubscriber("ana", "s3cret-Pass", new ConcurrentQueue<string>(), _mqttScriptPort).IsConnected);
+            }
+            finally
+            {
+                ManagementPool.Kill("Tests.MqttScript", true);
             }
         }
 

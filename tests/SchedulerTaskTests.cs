@@ -135,6 +135,7 @@ namespace galrarix.Tests
                 Deploy(product, content, LoopTask());
                 Deploy(product, content, MqttServerTask());
                 Deploy(product, content, MqttClientTask());
+                Deploy(product, content, MqttScriptTask());
                 DeployServiceTasks(product, content);
                 foreach (TaskItem task in new[] { HookTask(), PageTask(), MailTask(), ZipRefTask(), CsvTask() }) Deploy(product, content, task);
                 DeployDocuments(product, content);

@@ -527,6 +527,7 @@ namespace galrarix.Scheduler
                 jintEngine.SetValue("lib_app", lib_app);
 
                 Library.JintExtend.SetupCallbacks callbacks = new Library.JintExtend.SetupCallbacks();
+                callbacks.MqttServerUserValidaqteCallback(MqttServerUserValidate);
                 s = new Library.JintExtend.Setup(jintEngine, state.taskItem.folderDefault, _restrictServerSideToFolder, false, _sqlAccessDenied, testMode, _gateway.silentRunning, state.logConsoleTextBox, state.taskItem.resources, callbacks);
 
                 if ((testMode) || (state.taskItem.preventDoubleRun))
