@@ -44,5 +44,42 @@ namespace galrarix.Tests
                 }
             }
         }
+
+        /// <summary>/sellarenlisedquery's Delete (the gateway's DatabaseDelete) of a database whose table was just filled, so that the
+        /// engine's pool holds connections to it (PostgreSQL refused the drop: "being accessed by other users"); its code is then made again.</summary>
+        [Fact]
+        public void DatabaseDeleteDropsARefreshedDatabaseAndItsCodeIsMadeAgain()
+        {
+            EngineQueryTests.Core();
+            EngineHost.AppDirectorySet();
+            var gateway = new galrarix.Gateway.Main { silentRunning = true };
+            Assert.True(gateway.server.Startup(false, out string err), err);
+            Assert.True(gateway.server.user.SessionCreate("ana", "s3cret-Pass", 30, out Guid session));
+            string code = "MQ" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            foreach (int pass in new[] { 1, 2 })
+            {
+                var db = new galrarix.SellarenlisedQuery.Database.Item { code = code, title = code, isNew = true };
+                Assert.True(gateway.sellarenlisedQuery.DatabaseCreate(session, "", db, out err), err);
+                var table = new galrarix.SellarenlisedQuery.Table.Item("MQ00042", "");
+                table.dataModel.tableItem.ID = table.ID;
+                table.dataModel.tableItem.code = table.code;
+                table.seed.queryItem = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Detail, "", "SALES", "Sales");
+                foreach (string codePath in new[] { "/Region", "/Amount" }) table.seed.queryItem.output.Add(new galrarix.Query.Command.OutputItem(codePath));
+                Assert.True(gateway.sellarenlisedQuery.TableUpdate(session, "", db.ID, table, null, true, true, true, out err), err);
+                Assert.True(gateway.sellarenlisedQuery.TableListGet(session, "", db.ID, out db, out err), err);
+                using (var conn = new NpgsqlConnection(EngineHost.ConnectionString(db.DatabaseNameGet())))
+                {
+                    conn.Open();
+                    Assert.Equal(3L, new NpgsqlCommand("SELECT COUNT(*) FROM " + db.library.SqlTableNameGet(table, true, false, ""), conn).ExecuteScalar());
+                }
+                Assert.True(gateway.sellarenlisedQuery.DatabaseDelete(session, "", db.ID, db.code, out err), err);
+                using (var admin = new NpgsqlConnection(EngineHost.ConnectionString(null)))
+                {
+                    admin.Open();
+                    Assert.Equal(0L, new NpgsqlCommand("SELECT COUNT(*) FROM pg_database WHERE datname = @name", admin) { Parameters = { new NpgsqlParameter("name", db.DatabaseNameGet()) } }.ExecuteScalar());
+                }
+            }
+            gateway.server.Shutdown();
+        }
     }
 }
