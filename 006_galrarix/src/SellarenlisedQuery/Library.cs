@@ -3930,15 +3930,13 @@ namespace galrarix.SellarenlisedQuery
                 {
                     if (conn.IsPostgreSQL)
                     {
-                        // The engine's pooled connections to the database are closed first (the provider's ClearPool on one
-                        // to it), and WITH (FORCE) (PostgreSQL 13+) ends other sessions as ROLLBACK IMMEDIATE does below;
-                        // if it fails, the plain drop is tried next.
+                        // The engine's pooled connections to the database are closed first (the provider's ClearPool on one to it).
                         Connection.ItemInstance pooled = _mqDatabase._conDetails.CreateInstance();
                         pooled.DatabaseSet(SqlDatabaseNameGet(false));
                         IDbConnection poolKey = (IDbConnection)Activator.CreateInstance(conn.idbConnection.GetType());
                         poolKey.ConnectionString = pooled.connectionString;
                         poolKey.GetType().GetMethod("ClearPool").Invoke(null, new object[] { poolKey });
-                        sqlCmdDropDatabase = "DROP DATABASE " + SqlDatabaseNameGet(true).Replace("[", "\"").Replace("]", "\"") + " WITH (FORCE)";
+                        sqlCmdDropDatabase = "DROP DATABASE " + SqlDatabaseNameGet(true).Replace("[", "\"").Replace("]", "\"");
                     }
                     else
                     {
@@ -3954,7 +3952,6 @@ namespace galrarix.SellarenlisedQuery
                     {
                         sqlCmdDropDatabase = "USE master" + cmdSep + "USE master;\r\nDROP DATABASE " + SqlDatabaseNameGet(true) + cmdSep + "USE master" + cmdSep;
                     }
-                    else sqlCmdDropDatabase = sqlCmdDropDatabase.Replace(" WITH (FORCE)", "");
                     SqlScriptExecute(conn, sqlCmdDropDatabase);
                 }
                 return true;
