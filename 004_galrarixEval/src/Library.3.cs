@@ -108,6 +108,8 @@ namespace galrarix.Eval
                     wordapp.GetType().InvokeMember("ScreenUpdating", System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.SetProperty, null, wordapp, new object[] { visible });
                     DEBUGFUNCTION += "Document.Open,";
                     wordapp.GetType().InvokeMember("DisplayAlerts", System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.SetProperty, null, wordapp, new object[] { visible });
+                    // Open is looked up on the Documents object's own type (a COM object's type answers any member).
+                    object documents = wordapp.GetType().InvokeMember("Documents", System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.GetProperty, null, wordapp, new object[] { });
                     object[] Args;
                     bool[] CopyBack;
                     // With a password, the open call passes it as the fifth argument of
@@ -120,7 +122,7 @@ namespace galrarix.Eval
                         {
                             Args = new object[] { inFileName, Type.Missing, true, Type.Missing, inFilePassword };
                             CopyBack = new bool[] { true, false, false, false, true };
-                            wordDoc = wordapp.GetType().InvokeMember("Open", System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.InvokeMethod, null, wordapp.GetType().InvokeMember("Documents", System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.GetProperty, null, wordapp, new object[] { }), Args, null, null, null);
+                            wordDoc = documents.GetType().InvokeMember("Open", System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.InvokeMethod, null, documents, Args, null, null, null);
                             // The CopyBack arrays mark which arguments are copied back after a
                             // by-reference late-bound call. The value read back here is stored
                             // into inFileName.
@@ -133,7 +135,7 @@ namespace galrarix.Eval
                         {
                             Args = new object[] { inFileName, Type.Missing, true };
                             CopyBack = new bool[] { true, false, false };
-                            wordDoc = wordapp.GetType().InvokeMember("Open", System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.InvokeMethod, null, wordapp.GetType().InvokeMember("Documents", System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.GetProperty, null, wordapp, new object[] { }), Args, null, null, null);
+                            wordDoc = documents.GetType().InvokeMember("Open", System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.InvokeMethod, null, documents, Args, null, null, null);
                             if (CopyBack[0])
                                 inFileName = (string)Conversions.ChangeType(Args[0], typeof(string));
                         }
@@ -142,7 +144,7 @@ namespace galrarix.Eval
                     {
                         Args = new object[] { inFileName, Type.Missing, true };
                         CopyBack = new bool[] { true, false, false };
-                        wordDoc = wordapp.GetType().InvokeMember("Open", System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.InvokeMethod, null, wordapp.GetType().InvokeMember("Documents", System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.GetProperty, null, wordapp, new object[] { }), Args, null, null, null);
+                        wordDoc = documents.GetType().InvokeMember("Open", System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.InvokeMethod, null, documents, Args, null, null, null);
                         if (CopyBack[0])
                             inFileName = (string)Conversions.ChangeType(Args[0], typeof(string));
                     }
