@@ -133,6 +133,8 @@ namespace galrarix.Tests
                 content.nodes.Add(new galrarix.Schema.Hierarchy.Node(reportInclude));
                 Deploy(product, content, FileChainTask());
                 Deploy(product, content, LoopTask());
+                Deploy(product, content, ExcelTask());
+                Deploy(product, content, WordTask());
                 product.Save(metaData + "SALES.meta");
                 EngineHost.ConnectionLocalSet("SALES", "jalranex_task_data");
 

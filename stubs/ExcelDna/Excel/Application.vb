@@ -162,8 +162,9 @@ Namespace Excel
             End Get
         End Property
 
-        ''' <summary>Runs a macro of the add-in by name with its arguments.</summary>
+        ''' <summary>Runs a macro of the add-in by name with its arguments; one no add-in registered fails, as in Excel.</summary>
         Public Function Run(macro As Object, ParamArray args() As Object) As Object
+            If Not Loader.Registered.Contains(CStr(macro), StringComparer.OrdinalIgnoreCase) Then Throw New ArgumentException("Cannot run the macro '" & CStr(macro) & "'. The macro may not be available in this workbook.")
             _depth += 1
             Try
                 Return Loader.Call(CStr(macro), args)

@@ -2,7 +2,8 @@
 ' member names galrarix.XLAddin calls late-bound (Item/Add/_NewEnum as methods or properties as the add-in invokes them).
 ' Files: Open reads an .xlsx/.xlsm with EPPlus (sheets, visibility, values, formulas, number formats, defined names); SaveAs
 ' writes one from the sheets' cells (formulas with their last values), or the active sheet as CSV/Unicode text, or the
-' HTML export; ExportAsFixedFormat (PDF/XPS) writes the visible sheets as HTML tables, not laid out (no renderer).
+' HTML export; ExportAsFixedFormat (PDF/XPS) writes the visible sheets as HTML tables, not laid out (no renderer), and
+' PublishObjects publishes one sheet the same way.
 Imports System.Collections
 Imports System.Collections.Generic
 Imports System.Linq
@@ -75,6 +76,7 @@ Namespace Excel
         Public ReadOnly Property CustomDocumentProperties As New Props()
         Public ReadOnly Property BuiltinDocumentProperties As New Props()
         Public ReadOnly Property PivotCaches As New Props()
+        Public ReadOnly Property PublishObjects As New PublishObjects(Me)
         Public Property Saved As Boolean
 
         Public ReadOnly Property FullName As String
@@ -209,9 +211,10 @@ Namespace Excel
             Return Enumerable.Range(u.R1, u.R2 - u.R1 + 1).Select(Function(r) Enumerable.Range(u.C1, u.C2 - u.C1 + 1).Select(Function(c) CStr(ws.Cells(r, c).Text)).ToArray())
         End Function
 
-        Private Sub WriteHtml(file As String)
+        ''' <summary>The given sheets, or the visible ones, as HTML tables.</summary>
+        Friend Sub WriteHtml(file As String, Optional sheets As IEnumerable(Of Worksheet) = Nothing)
             Dim html As New Text.StringBuilder("<html><body>")
-            For Each ws In _worksheets.Items.Where(Function(s) CInt(s.Visible) = -1)
+            For Each ws In If(sheets, _worksheets.Items.Where(Function(s) CInt(s.Visible) = -1))
                 html.Append("<h2>" & Net.WebUtility.HtmlEncode(ws.Name) & "</h2><table>")
                 For Each row In Rows(ws)
                     html.Append("<tr>" & String.Concat(row.Select(Function(t) "<td>" & Net.WebUtility.HtmlEncode(t) & "</td>")) & "</tr>")
@@ -317,6 +320,37 @@ Namespace Excel
             _wb.App.Activated(ws)
             Return ws
         End Function
+    End Class
+
+    ''' <summary>Add(SourceType, Filename, Sheet, Source, HtmlType, ...): a sheet (xlSourceSheet 1) or its print area
+    ''' (xlSourcePrintArea 2: no print areas are kept, so the sheet's used range, as Excel prints a sheet without one).</summary>
+    Public Class PublishObjects
+        Private ReadOnly _wb As Workbook
+
+        Friend Sub New(wb As Workbook)
+            _wb = wb
+        End Sub
+
+        Public Function Add(sourceType As Object, filename As Object, sheet As Object, source As Object, htmlType As Object, ParamArray rest() As Object) As PublishObject
+            Return New PublishObject(_wb, _wb.Worksheets.Item(sheet), IO.Path.GetFullPath(CStr(filename)))
+        End Function
+    End Class
+
+    Public Class PublishObject
+        Private ReadOnly _wb As Workbook
+        Private ReadOnly _sheet As Worksheet
+        Private ReadOnly _file As String
+
+        Friend Sub New(wb As Workbook, sheet As Worksheet, file As String)
+            _wb = wb
+            _sheet = sheet
+            _file = file
+        End Sub
+
+        ''' <summary>Publish([Create]): writes the sheet as an HTML table.</summary>
+        Public Sub Publish(Optional create As Object = Nothing)
+            _wb.WriteHtml(_file, {_sheet})
+        End Sub
     End Class
 
     ''' <summary>Document properties (CustomDocumentProperties) and a sheet's CustomProperties.</summary>

@@ -689,7 +689,7 @@ namespace galrarix.Scheduler
         #endregion
 
         #region Actions that need programs this build does not have
-        // Office automation (Excel, Word, Office as a service), PDF merge and OCR, the MQTT
+        // Office as a service, PDF merge and OCR, the MQTT
         // broker and client, database backup, file-to-text, user sync and the cached-table
         // (sellarenlised) rebuild have no implementation here: each reports so and fails.
         bool _ExecuteNotAvailable(TaskExecuteState state, out string errorMessage)
@@ -697,8 +697,6 @@ namespace galrarix.Scheduler
             errorMessage = "Action type " + state.actionItem.type + " is not available in this build";
             return false;
         }
-        public bool ExecuteExcel(TaskExecuteState state, out string errorMessage) { return _ExecuteNotAvailable(state, out errorMessage); }
-        public bool ExecuteWord(TaskExecuteState state, out string errorMessage) { return _ExecuteNotAvailable(state, out errorMessage); }
         public bool ExecuteOfficeAsServer(TaskExecuteState state, out string errorMessage) { return _ExecuteNotAvailable(state, out errorMessage); }
         public bool ExecuteSellarenlisedDatabase(TaskExecuteState state, out string errorMessage) { return _ExecuteNotAvailable(state, out errorMessage); }
         public bool ExecuteSellarenlisedTable(TaskExecuteState state, out string errorMessage) { return _ExecuteNotAvailable(state, out errorMessage); }
