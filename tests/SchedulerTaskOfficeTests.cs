@@ -61,7 +61,7 @@ namespace galrarix.Tests
             {
                 var data = book.Workbook.Worksheets["Data"];
                 Assert.Equal("West", data.Cells["A2"].Value);
-                Assert.Equal("42", data.Cells["B2"].Value);
+                Assert.Equal(42.0, data.Cells["B2"].Value);
                 Assert.Equal(84.0, data.Cells["C2"].Value);
                 Assert.NotEqual(OfficeOpenXml.eWorkSheetHidden.Visible, book.Workbook.Worksheets["Notes"].Hidden);
             }

@@ -111,7 +111,12 @@ Namespace Excel
             c.Formula = Nothing
             c.ArrayArea = Nothing
             If TypeOf v Is String AndAlso CStr(v) = "" Then v = Nothing
-            If TypeOf v Is String AndAlso CStr(v).StartsWith("'") Then v = CStr(v).Substring(1)   ' Excel's text prefix: not part of the value
+            Dim d As Double
+            If TypeOf v Is String AndAlso CStr(v).StartsWith("'") Then
+                v = CStr(v).Substring(1)   ' Excel's text prefix: not part of the value
+            ElseIf TypeOf v Is String AndAlso Double.TryParse(CStr(v), Globalization.NumberStyles.Float, Globalization.CultureInfo.InvariantCulture, d) AndAlso Not Double.IsNaN(d) AndAlso Not Double.IsInfinity(d) Then
+                v = d   ' a number entered as text is taken as the number, as Excel takes a typed entry
+            End If
             c.Value = FromUdf(v)
         End Sub
 
