@@ -140,6 +140,8 @@ namespace galrarix.Tests
                 foreach (TaskItem task in new[] { HookTask(), PageTask(), MailTask(), ZipRefTask(), CsvTask() }) Deploy(product, content, task);
                 DeployDocuments(product, content);
                 MaintenanceDeploy(product, content);
+                Deploy(product, content, ExcelTask());
+                Deploy(product, content, WordTask());
                 product.Save(metaData + "SALES.meta");
                 EngineHost.ConnectionLocalSet("SALES", "jalranex_task_data");
 
