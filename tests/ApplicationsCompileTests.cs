@@ -44,7 +44,7 @@ namespace galrarix.Tests
         /// <summary>
         /// /compileall clears the image folder of an earlier build and parses the data models again; /compilecheck (as the
         /// service starts it) then builds the data model's Visual Studio project there, its server start in compile-check
-        /// mode running /compile as a child process.
+        /// mode running /compile as a child process, and keeps the rest of the image folder /compileall stamped.
         /// </summary>
         [Fact]
         public void CompileAllClearsTheImageFolder_CompileCheckBuildsTheDataModelProject()
@@ -66,7 +66,9 @@ namespace galrarix.Tests
             Assert.Equal(0, ApplicationsTests.Run("/compileall"));
             Assert.False(File.Exists(image + "VSP_Sales.dll"));
             Assert.True(File.Exists(image + "VSP_Image.bin"));
+            File.WriteAllText(image + "kept.txt", "");
             Assert.Equal(0, ApplicationsTests.Run("/compilecheck"));
+            Assert.True(File.Exists(image + "kept.txt"));   // the folder of the current version stamp stays (the service reads it meanwhile)
             Assert.Equal("Sales", System.Reflection.AssemblyName.GetAssemblyName(image + "VSP_Sales.dll").Name);
         }
     }

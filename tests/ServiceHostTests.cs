@@ -57,22 +57,6 @@ namespace galrarix.Tests
             return service;
         }
 
-        /// <summary>
-        /// The service's start runs galrarix.Applications.exe /CompileCheck (it rebuilds the data model images the engine
-        /// reads): a client that wakes the engine meanwhile races it, so the service's child is waited for.
-        /// </summary>
-        internal static void CompileCheckWait(Process service)
-        {
-            for (var watch = Stopwatch.StartNew(); watch.Elapsed < TimeSpan.FromSeconds(120) && Directory.GetDirectories("/proc").Any(d => IsChildOf(d, service.Id)); )
-                Thread.Sleep(500);
-        }
-
-        static bool IsChildOf(string procDir, int parent)
-        {
-            try { return File.ReadAllText(procDir + "/stat").Split(')')[1].Split(' ')[2] == parent.ToString(); }
-            catch { return false; }
-        }
-
         [Fact]
         public void ServiceOpensRestAndSoapHostsThatAnswerFromItsSettings()
         {
@@ -198,7 +182,6 @@ namespace galrarix.Tests
             client.client.settings.remoteServers.SerializeWrite();
 
             _service = start(Item);
-            ServiceHostTests.CompileCheckWait(_service);
             try
             {
                 Gateway = new galrarix.Gateway.Main();

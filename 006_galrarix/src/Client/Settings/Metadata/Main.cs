@@ -347,6 +347,8 @@ namespace galrarix.Client.Settings.Metadata
                 // Done after the writer is closed, so the file write itself does not change the
                 // stamp.
                 File.SetCreationTime(statusFileName, curDateTime);
+                // Mono on Unix reports the last write time as the creation time.
+                if (System.Environment.OSVersion.Platform == PlatformID.Unix) File.SetLastWriteTime(statusFileName, curDateTime);
 
                 return true;
             }
