@@ -146,6 +146,8 @@ namespace galrarix.Tests
                 }
                 finally
                 {
+                    // The service's /CompileCheck child would outlive it and rebuild the data model folders under the next tests.
+                    System.Diagnostics.Process.Start("pkill", "-P " + service.Id).WaitForExit();
                     if (!service.HasExited) service.Kill();
                     service.WaitForExit(10000);
                 }
