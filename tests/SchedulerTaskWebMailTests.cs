@@ -147,7 +147,8 @@ namespace galrarix.Tests
                 finally
                 {
                     // The service's /CompileCheck child would outlive it and rebuild the data model folders under the next tests.
-                    System.Diagnostics.Process.Start("pkill", "-P " + service.Id).WaitForExit();
+                    foreach (string proc in Directory.GetDirectories("/proc"))
+                        try { if (File.ReadAllText(proc + "/stat").Split(')')[1].Split(' ')[2] == service.Id.ToString()) System.Diagnostics.Process.GetProcessById(int.Parse(Path.GetFileName(proc))).Kill(); } catch { }
                     if (!service.HasExited) service.Kill();
                     service.WaitForExit(10000);
                 }
