@@ -31,8 +31,6 @@ namespace Word
     {
         internal readonly List<Document> Items = new List<Document>();
 
-        public int Count { get { return Items.Count; } }
-
         /// <summary>Open(FileName, ConfirmConversions, ReadOnly): a .docx/.docm read with Open XML.</summary>
         public Document Open(object FileName, object ConfirmConversions = null, object ReadOnly = null)
         {

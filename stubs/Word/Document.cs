@@ -33,8 +33,6 @@ namespace Word
 
         internal Body Body { get { return _package.MainDocumentPart.Document.Body; } }
 
-        public string FullName { get { return _path; } }
-
         public Fields Fields { get { return new Fields(this); } }
 
         public void Activate()
