@@ -10,6 +10,8 @@ namespace galrarix.Windows.Lookup
     {
         public delegate void XLDelegate(string serviceCode, string productCode);
 
-        public XLDelegate xlDelegate;
+        // Kept for every options object: a host sets it on one of its own before it opens the window
+        private static XLDelegate _xlDelegate;
+        public XLDelegate xlDelegate { get { return _xlDelegate; } set { _xlDelegate = value; } }
     }
 }

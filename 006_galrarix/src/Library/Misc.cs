@@ -918,8 +918,9 @@ namespace galrarix.Library
 			Process process = new Process();
 			process.StartInfo.FileName = apps;
 			//	The shell finds a bare program name in the working directory on Windows; Mono looks only in the current directory and PATH
-			if (!string.IsNullOrEmpty(appsDir) && !Path.IsPathRooted(apps) && File.Exists(Path.Combine(appsDir, apps + ".exe")))
-				process.StartInfo.FileName = Path.Combine(appsDir, apps + ".exe");
+			foreach (string bare in new string[] { apps, apps + ".exe" })
+				if (!string.IsNullOrEmpty(appsDir) && !Path.IsPathRooted(apps) && File.Exists(Path.Combine(appsDir, bare)))
+					process.StartInfo.FileName = Path.Combine(appsDir, bare);
 			process.StartInfo.WorkingDirectory = appsDir;
 			process.StartInfo.Arguments = arguments;
 			process.StartInfo.CreateNoWindow = !visible;

@@ -197,9 +197,7 @@ namespace galrarix.Library
                     {
                         return false;
                     }
-                    // The default is an int but the stored value is decimal; Equals only succeeds
-                    // if Find hands back the decimal 123456000.98765.
-                    if (!core.server.settings.Find(variCode + ".decimal", -1).Equals(123456000.98765M))
+                    if (!core.server.settings.Find(variCode + ".decimal", -1M).Equals(123456000.98765M))
                     {
                         return false;
                     }

@@ -375,8 +375,8 @@ namespace galrarix.Server.User
         private bool _ValidateUser(string code, Guid userID, string password, bool userCachedList, out Item xitem)
         {
             xitem = null;
-            /* no empty string logins */
-            if ((code == null) || (code.Length == 0))
+            /* no empty string logins (a user's ID stands in for its code) */
+            if (((code == null) || (code.Length == 0)) && userID == Guid.Empty)
                 return false;
 
             /* Secure Web Cookie Login */
