@@ -37,7 +37,7 @@ namespace galrarix.Tests
         internal static Process Start(galrarix.Client.Settings.Service.Item item, string token, out string page)
         {
             string exe = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(typeof(ServiceHostTests).Assembly.Location), "../../../bin/Release/galrarix.Service.exe"));
-            var start = new ProcessStartInfo("mono", "\"" + exe + "\" /code=" + item.code) { UseShellExecute = false, WorkingDirectory = Path.GetDirectoryName(exe) };
+            var start = new ProcessStartInfo("mono", "\"" + exe + "\" /code=" + item.code) { UseShellExecute = false, WorkingDirectory = Path.GetFullPath(exe + "/../../..") };
             return Start(start, item, token, out page);
         }
 
@@ -463,6 +463,33 @@ namespace galrarix.Tests
             Assert.Equal("orders", item.category);
             Assert.Equal("{\"order\":42}", Encoding.UTF8.GetString(Convert.FromBase64String(item.postData)));
             Assert.Contains("up", ServiceHostTests.Get(_remote.Item.restServiceURL + "Ping?buffer=up"));
+        }
+
+        /// <summary>ConvertToPDF runs PrinceXML, installed where the route looks for it under Mono (README), on a page of another host.</summary>
+        [Fact]
+        public void ConvertToPDF_AnswersWithThePageOfAnotherHostConverted()
+        {
+            Directory.CreateDirectory("/Prince/Engine/bin");
+            File.Copy(Path.GetFullPath(Path.Combine(Path.GetDirectoryName(typeof(ServiceHostTests).Assembly.Location), "../../../bin/Release/prince.exe")), "/Prince/Engine/bin/prince.exe", true);
+            var listener = new HttpListener();
+            string source = "http://127.0.0.1:" + ServiceHostTests.FreePort() + "/page/";
+            listener.Prefixes.Add(source);
+            listener.Start();
+            try
+            {
+                System.Threading.Tasks.Task.Run(() =>
+                {
+                    HttpListenerContext context = listener.GetContext();
+                    byte[] page = Encoding.UTF8.GetBytes("<html><body>Quarterly words</body></html>");
+                    context.Response.OutputStream.Write(page, 0, page.Length);
+                    context.Response.Close();
+                });
+                Assert.Contains("Quarterly words", PageSignedIn("ConvertToPDF/?sourceUrl=" + Uri.EscapeDataString(source + "a.html")));
+            }
+            finally
+            {
+                listener.Close();
+            }
         }
     }
 }
