@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Windows.Forms;
 using galrarix.Query;
 using galrarix.Query.Command;
 using galrarix.Schema.Field;
@@ -10,7 +11,7 @@ namespace galrarix.Tests
     /// <summary>
     /// The Excel add-in (005) in the stand-in host (stubs/ExcelDna): loaded with AutoOpen and its ribbon, a table formula over a
     /// product on PostgreSQL entered in a cell and recalculated, AfterCalculate writing the table, a menu macro run,
-    /// and a named writeback saving a sheet's rows.
+    /// a named writeback saving a sheet's rows, and the ribbon's Solutions opening the writeback window.
     /// </summary>
     public class XLAddinTests
     {
@@ -67,6 +68,7 @@ namespace galrarix.Tests
             shipments.field.Add(new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field, "Shipped", "Shipped", "shipped", CalDataType.Date, SqlDataType.Date));
             shipments.field.Add(new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field, "Boxes", "Boxes", "boxes", CalDataType.Integer, SqlDataType.Integer));
             shipments.field.Add(new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field, "Cost", "Cost", "cost", CalDataType.Currency, SqlDataType.Currency));
+            product.solution.Add(product.solution.CreateBlankTemplate());   // a solution module with Studio's blank solution
             product.Save(metaData + "SALES.meta");
             EngineHost.ConnectionLocalSet("SALES", "jalranex_" + name + "_sales");
 
@@ -113,6 +115,26 @@ namespace galrarix.Tests
                 conn.Open();
                 Assert.Equal("North=150,West=75", new Npgsql.NpgsqlCommand("SELECT string_agg(region || '=' || target, ',' ORDER BY region) FROM targets", conn).ExecuteScalar());
             }
+        }
+
+        // Issue 52: the ribbon's Solutions lists SALES's solution; Open with nothing chosen does nothing, Open on the solution hands
+        // it to the add-in, which opens its WriteBack window for SALES.
+        [Fact]
+        public void Solutions_OpenOnAProductsSolution_ShowsTheAddinsWriteBackWindowForTheProduct()
+        {
+            Host().Loader.ClickRibbon("mdSolutions");
+            var window = Application.OpenForms.OfType<galrarix.Windows.Lookup.Solutions>().Single();
+            var tree = window.Controls.OfType<TreeView>().Single();
+            var open = window.Controls.OfType<Panel>().Single().Controls.OfType<Button>().Single(b => b.Text == "Open");
+            tree.SelectedNode = null;   // the tree selects its first node (a product) when it is shown
+            open.PerformClick();
+            Assert.Empty(Application.OpenForms.OfType<galrarix.XLAddin.Forms.WriteBack>());
+            tree.SelectedNode = tree.Nodes.Cast<TreeNode>().Single(n => n.Text == "SALES").Nodes[0];
+            open.PerformClick();
+            var writeBack = Application.OpenForms.OfType<galrarix.XLAddin.Forms.WriteBack>().Single();
+            Assert.Equal("SALES / SALES", writeBack.Controls.Find("txtProduct", true)[0].Text);
+            writeBack.Close();
+            window.Close();
         }
 
         [Fact]

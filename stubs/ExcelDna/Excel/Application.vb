@@ -373,7 +373,16 @@ Namespace Excel
             _app = app
         End Sub
 
-        Public ReadOnly Property Hwnd As Integer = 0
+        Private _form As System.Windows.Forms.Form
+
+        ''' <summary>Excel's window: a form never shown, so that a form the add-in shows with Excel as its owner has one.</summary>
+        Public ReadOnly Property Hwnd As Integer
+            Get
+                If _form Is Nothing Then _form = New System.Windows.Forms.Form()
+                Return _form.Handle.ToInt32()
+            End Get
+        End Property
+
         Public ReadOnly Property Top As Double = 0
         Public ReadOnly Property Left As Double = 0
 
