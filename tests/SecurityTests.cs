@@ -130,6 +130,16 @@ namespace galrarix.Tests
             }
         }
 
+        /// <summary>A user validated by its ID through the server's user list, as /testall's Users step does (the empty code it passes was refused).</summary>
+        [Fact]
+        public void UserValidatedByItsIDSignsInAsThatUser()
+        {
+            var core = EngineQueryTests.Core();
+            var bo = User(core, "bo");
+            Assert.True(core.server.user.ValidateUser(bo.ID, "s3cret-Pass", false, out galrarix.Server.User.Item item));
+            Assert.Equal(bo.ID, item.ID);
+        }
+
         /// <summary>A table restricted in the user's product settings (as Site Setup stores them) gives the user no rows; other tables stay open.</summary>
         [Fact]
         public void TableRestrictedInTheUsersProductSettingsGivesNoRows()
