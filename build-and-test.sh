@@ -4,6 +4,8 @@ set -euo pipefail
 cd "$(dirname "$0")"
 export MONO_IOMAP=all
 dotnet build galrarix.sln -c Release -nologo -v q
+# PrinceXML where the REST ConvertToPDF route looks for it (README, stubs/Prince), before any service starts.
+install -D bin/Release/prince.exe /Prince/Engine/bin/prince.exe
 runner=$(ls -d "${NUGET_PACKAGES:-$HOME/.nuget/packages}"/xunit.runner.console/2.9.3/tools/net472/xunit.console.exe)
 set +e
 xvfb-run -a mono "$runner" tests/bin/Release/galrarix.Tests.dll -noappdomain -parallel none | tee /tmp/galrarix-tests.log

@@ -465,12 +465,10 @@ namespace galrarix.Tests
             Assert.Contains("up", ServiceHostTests.Get(_remote.Item.restServiceURL + "Ping?buffer=up"));
         }
 
-        /// <summary>ConvertToPDF runs PrinceXML, installed where the route looks for it under Mono (README), on a page of another host.</summary>
+        /// <summary>ConvertToPDF runs PrinceXML, which build-and-test.sh installs where the route looks for it under Mono (README), on a page of another host.</summary>
         [Fact]
         public void ConvertToPDF_AnswersWithThePageOfAnotherHostConverted()
         {
-            Directory.CreateDirectory("/Prince/Engine/bin");
-            File.Copy(Path.GetFullPath(Path.Combine(Path.GetDirectoryName(typeof(ServiceHostTests).Assembly.Location), "../../../bin/Release/prince.exe")), "/Prince/Engine/bin/prince.exe", true);
             var listener = new HttpListener();
             string source = "http://127.0.0.1:" + ServiceHostTests.FreePort() + "/page/";
             listener.Prefixes.Add(source);

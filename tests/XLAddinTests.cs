@@ -18,7 +18,7 @@ namespace galrarix.Tests
         static readonly object _lock = new object();
         static Excel.Application _app;
 
-        static Excel.Application Host()
+        internal static Excel.Application Host()
         {
             lock (_lock)
             {
@@ -84,12 +84,12 @@ namespace galrarix.Tests
         }
 
         // As the query builder leaves a named query: in the workbook's storage, for formulas that name it.
-        static void Store(Excel.Application app, string name, galrarix.Query.Command.Item query)
+        internal static void Store(Excel.Application app, string name, galrarix.Query.Command.Item query)
         {
             Assert.True(Book(app).Storage.SetValue(name, query.SerializeStringWrite(), false, galrarix.XLAddin.StorageType.QueryCommand));
         }
 
-        static galrarix.XLAddin.Workbook Book(Excel.Application app)
+        internal static galrarix.XLAddin.Workbook Book(Excel.Application app)
         {
             return (galrarix.XLAddin.Workbook)Activator.CreateInstance(typeof(galrarix.XLAddin.Workbook), System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance, null, new object[] { app.ActiveWorkbook }, null);
         }
