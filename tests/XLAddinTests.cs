@@ -51,11 +51,16 @@ namespace galrarix.Tests
             product.licenceType = galrarix.Schema.Product.Item.LicenceTypeInternal.Demo;
             var table = product.table.Add("Sales", "Sales", galrarix.Schema.Table.Category.Table, product.table);
             table.sql.name = "sales";
-            table.field.Add(new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field, "Region", "Region", "region", CalDataType.String, SqlDataType.Char));
-            table.field.Add(new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field, "Amount", "Amount", "amount", CalDataType.Decimal, SqlDataType.Decimal));
+            foreach (var f in new[] { new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field, "Region", "Region", "region", CalDataType.String, SqlDataType.Char),
+                new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field, "Amount", "Amount", "amount", CalDataType.Decimal, SqlDataType.Decimal) })
+            {
+                table.field.Add(f);
+                table.field.hierarchy.Add(f, table);
+            }
             // A writeback table, as in EngineQueryTests: its key field is unique.
             var targets = product.table.Add("Targets", "Targets", galrarix.Schema.Table.Category.Table, product.table);
             targets.sql.name = "targets";
+            targets.behaviour.allowWriteBack = true;   // as Foundry's tables have it
             foreach (var f in new[] { new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field, "Region", "Region", "region", CalDataType.String, SqlDataType.Char) { isUnique = true },
                 new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field, "Target", "Target", "target", CalDataType.Integer, SqlDataType.Integer) })
             {
@@ -68,6 +73,7 @@ namespace galrarix.Tests
             shipments.field.Add(new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field, "Shipped", "Shipped", "shipped", CalDataType.Date, SqlDataType.Date));
             shipments.field.Add(new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field, "Boxes", "Boxes", "boxes", CalDataType.Integer, SqlDataType.Integer));
             shipments.field.Add(new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field, "Cost", "Cost", "cost", CalDataType.Currency, SqlDataType.Currency));
+            foreach (var t in new[] { table, targets, shipments }) product.table.hierarchy.Add(t);   // in the product's table tree, as Studio adds them
             product.solution.Add(product.solution.CreateBlankTemplate());   // a solution module with Studio's blank solution
             product.Save(metaData + "SALES.meta");
             EngineHost.ConnectionLocalSet("SALES", "jalranex_" + name + "_sales");

@@ -1012,7 +1012,7 @@ namespace galrarix.XLAddin
                             hasSuperField = true;
                         }
 
-                        if (!g.query.Validate(StaticCore.UserSessionID, ref _querySelect, galrarix.Query.ValidLevel.Table)) //check schema is valid
+                        if (!g.query.Validate(StaticCore.UserSessionID, ref _querySelect, galrarix.Query.ValidLevel.Product)) //check schema is valid
                         {
                             //Validate failed to return a valid command with the right schema objects
                             return;
@@ -1394,7 +1394,7 @@ namespace galrarix.XLAddin
                             && (!(relItem.field.item.behaviour.filter.restrict == galrarix.Schema.Field.FilterRestrictions.Suppress))))
                         {
                             galrarix.Schema.Field.Item field = relItem.field.item;
-                            if ((!(field == null) && field.category == galrarix.Schema.Field.Category.Join))
+                            if ((!(field == null) && field.category == galrarix.Schema.Field.Category.Field))
                             {
                                 // Formula fields that carry a DriverField marker are skipped.
                                 if (!(field.dataType == galrarix.Schema.Field.CalDataType.String && field.comment.Contains("<[DriverField:")))

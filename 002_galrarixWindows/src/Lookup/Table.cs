@@ -226,10 +226,10 @@ namespace galrarix.Windows.Lookup
                     {
                         galrarix.Types.Table.HierarchyNode item = node.Tag as galrarix.Types.Table.HierarchyNode;
                         if (item == null || item.category != galrarix.Types.Table.HierarchyCategory.Table) return;
-                        tableTypeItem = new galrarix.Types.Table.Item(item.code, item.description);
-                        tableTypeItem.ID = item.ID;
-                        tableTypeItem.codeDisplay = item.codeDisplay;
-                        tableTypeItem.iconKey = item.iconKey;
+                        // The table's own item, with its behaviour (writeback allowed) that callers read.
+                        galrarix.Query.Command.Item tableQuery = _queryItem.Clone();
+                        tableQuery.tableCode = item.code;
+                        if (!_gateway.schema.table.GetItem(_userSessionID, tableQuery, out tableTypeItem)) return;
                         if (_adminSettingsMode && !AdminSettingsEdit()) return;
                     }
                 }

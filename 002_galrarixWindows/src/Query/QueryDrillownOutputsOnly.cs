@@ -105,8 +105,8 @@ namespace galrarix.Windows.Query {
                 }
             }
             else {
-                if (this._queryItem.mode != galrarix.Query.QueryMode.None) {
-                    this._queryItem.mode = galrarix.Query.QueryMode.None;
+                if (this._queryItem.mode != galrarix.Query.QueryMode.Summary) {
+                    this._queryItem.mode = galrarix.Query.QueryMode.Summary;
                 }
             }
 

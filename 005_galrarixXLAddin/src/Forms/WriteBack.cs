@@ -524,7 +524,7 @@ namespace galrarix.XLAddin.Forms
 
             Command.Item _query_new;
 
-            _query_new = new Command.Item(QueryMode.Lookup, _service_code, _productTypeItem.codeUnique);
+            _query_new = new Command.Item(QueryMode.Lookup, _service_code, _productTypeItem.codeUnique, "");
 
             if (_productTypeItem.superField.active)
             {
@@ -535,7 +535,7 @@ namespace galrarix.XLAddin.Forms
             }
 
 
-            if (!StaticCore.Gateway().query.Validate(StaticCore.UserSessionID, ref _query_new, galrarix.Query.ValidLevel.Table))
+            if (!StaticCore.Gateway().query.Validate(StaticCore.UserSessionID, ref _query_new, galrarix.Query.ValidLevel.Product))
             {
                 return;
             }

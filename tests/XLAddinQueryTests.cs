@@ -1,0 +1,166 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+using galrarix.Query;
+using galrarix.Query.Command;
+using Xunit;
+
+namespace galrarix.Tests
+{
+    /// <summary>
+    /// Add-in jobs that validate a query at the product's level before a table is chosen (the WriteBack window's Table
+    /// button, the Datamodel Table Export) and the cell drill in its summary form (Drilldown - Details), in the stand-in host.
+    /// </summary>
+    public class XLAddinQueryTests
+    {
+        // Runs open (which shows modal windows) while a timer hands each new modal window to the next step, as a user answers them.
+        static void Dialogs(Action open, params Action<Form>[] steps)
+        {
+            int step = 0, ticks = 0;
+            Form last = null;
+            Exception failed = null;
+            var timer = new Timer { Interval = 300 };
+            timer.Tick += (sender, e) =>
+            {
+                Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && f.Modal);
+                if (dialog == null) return;
+                if (dialog == last) { if (++ticks > 60) dialog.Close(); return; }
+                ticks = 0;
+                last = dialog;
+                if (step == steps.Length || failed != null) { dialog.Close(); return; }
+                try { steps[step++](dialog); }
+                catch (Exception ex) { failed = ex; dialog.Close(); }
+            };
+            timer.Start();
+            open();
+            timer.Stop();
+            if (failed != null) throw new Exception("step " + step, failed);
+        }
+
+        static T Find<T>(Control parent, string name) where T : Control
+        {
+            return (T)parent.Controls.Find(name, true)[0];
+        }
+
+        static void Click(Form form, string button)
+        {
+            var control = Find<Button>(form, button);
+            form.BeginInvoke((Action)control.PerformClick);
+        }
+
+        static void Pick(Form lookup, string tree, string text)
+        {
+            var view = Find<TreeView>(lookup, tree);
+            view.SelectedNode = Nodes(view.Nodes).First(n => n.Text.Contains(text));
+            Click(lookup, "btOK");
+        }
+
+        static IEnumerable<TreeNode> Nodes(TreeNodeCollection nodes)
+        {
+            foreach (TreeNode node in nodes) { yield return node; foreach (TreeNode child in Nodes(node.Nodes)) yield return child; }
+        }
+
+        // Issue 59: the Table button validates at the product's level (no table yet) and lists SALES's tables; Targets chosen,
+        // /Region and /Target bound to the sheet's two rows, Execute writes both rows.
+        [Fact]
+        public void WriteBack_TableButtonListsTheProductsTables_AndExecuteWritesTheBoundRows()
+        {
+            var app = XLAddinTests.Host();
+            var sheet = app.ActiveWorkbook.Worksheets.Add();
+            sheet.Activate();
+            sheet.get_Range("A1").Value = "Alpine"; sheet.get_Range("B1").Value = 400;
+            sheet.get_Range("A2").Value = "Fjord"; sheet.get_Range("B2").Value = 60;
+            app.Loader.ClickRibbon("mdWriteback");
+            var writeBack = Application.OpenForms.OfType<galrarix.XLAddin.Forms.WriteBack>().Single();
+            var tables = new List<string>();
+            Dialogs(Find<Button>(writeBack, "btnProduct").PerformClick, product => Pick(product, "tvProducts", "SALES"));
+            Dialogs(Find<Button>(writeBack, "btnTable").PerformClick, table =>
+            {
+                tables.AddRange(Nodes(Find<TreeView>(table, "tvTables").Nodes).Select(n => n.Text));
+                Pick(table, "tvTables", "Targets");
+            });
+            Assert.Equal(new[] { "Sales", "Shipments", "Targets" }, tables.OrderBy(t => t));
+
+            var fields = Find<PropertyGrid>(writeBack, "pgFields");
+            GridItem root = fields.SelectedGridItem;
+            while (root.Parent != null) root = root.Parent;
+            var items = new List<GridItem>();
+            Action<GridItem> walk = null;
+            walk = g => { items.Add(g); foreach (GridItem c in g.GridItems) walk(c); };
+            walk(root);
+            foreach (var bind in new[] { new[] { "Region", "A1:A2" }, new[] { "Target", "B1:B2" } })
+            {
+                fields.SelectedGridItem = items.First(g => g.PropertyDescriptor != null && g.PropertyDescriptor.Name.TrimStart('/') == bind[0]);
+                writeBack.ActiveControl = fields;
+                sheet.get_Range(bind[1]).Select();
+                Dialogs(((ToolStripMenuItem)fields.ContextMenuStrip.Items["useSelectRangeToolStripMenuItem"]).PerformClick);
+            }
+            Dialogs(Find<Button>(writeBack, "btnValidatePost").PerformClick);
+            // Closed unnamed: Yes to closing without saving.
+            Dialogs(writeBack.Close, box => box.BeginInvoke((Action)box.Controls.OfType<Button>().First(b => b.Text.Replace("&", "") == "Yes").PerformClick));
+            using (var conn = new Npgsql.NpgsqlConnection(EngineHost.ConnectionString("jalranex_xl_sales")))
+            {
+                conn.Open();
+                Assert.Equal("Alpine=400,Fjord=60", new Npgsql.NpgsqlCommand("SELECT string_agg(region || '=' || target, ',' ORDER BY region) FROM targets WHERE region IN ('Alpine', 'Fjord')", conn).ExecuteScalar());
+                new Npgsql.NpgsqlCommand("DELETE FROM targets WHERE region IN ('Alpine', 'Fjord')", conn).ExecuteNonQuery();
+            }
+        }
+
+        // Issue 59: Other > Datamodel Table Export, SALES chosen, then its Sales table: the table's rows on a sheet.
+        [Fact]
+        public void DatamodelTableExport_OfTheSalesTable_PutsItsRowsOnASheet()
+        {
+            var app = XLAddinTests.Host();
+            Dialogs(() => app.Loader.ClickRibbon("mdDatamodelTableExportUI"),
+                product => Pick(product, "tvProducts", "SALES"),
+                table =>
+                {
+                    Nodes(Find<TreeView>(table, "tvTables").Nodes).First(n => n.Text == "Sales").Checked = true;
+                    Click(table, "btOK");
+                });
+            var values = ((object[,])app.ActiveWorkbook.Worksheets.Item("Sales").UsedRange.Value).Cast<object>().Select(v => Convert.ToString(v).Trim()).ToList();
+            Assert.Equal("120.5", values[values.IndexOf("North") + 1]);
+            Assert.Equal("80", values[values.IndexOf("South") + 1]);
+        }
+
+        // Issue 59: Drilldown - Details on a value cell (the sum of two amounts) opens the drill window with the cell query's
+        // output; Region added from the tree, OK shows the rows behind the value, one a region.
+        [Fact]
+        public void DrilldownDetail_OnAValueCell_ShowsItsOutputs_AndOkTheRowsBehindTheValue()
+        {
+            var app = XLAddinTests.Host();
+            var query = new galrarix.Query.Command.Item(QueryMode.Summary, "", "SALES", "Sales");
+            query.output.Add(new OutputItem("/Amount", OutputFunction.Sum));
+            query.filter.Add(new FilterItem("/Amount", FilterOperator.Greater, "50"));
+            XLAddinTests.Store(app, "BigAmounts", query);
+            var sheet = app.ActiveWorkbook.Worksheets.Add();
+            sheet.Activate();
+            sheet.get_Range("A1").Formula = "=mdValue(\"BigAmounts\")";
+            Assert.Equal(200.5, Convert.ToDouble(sheet.get_Range("A1").Value));
+            sheet.get_Range("A1").Select();
+
+            int outputs = -1;
+            var rows = new List<string>();
+            Dialogs(() => app.Run("mdDrilldownDetail"),
+                drill =>
+                {
+                    outputs = Find<DataGridView>(drill, "gridOutput").Rows.Count;
+                    var tree = Find<TreeView>(drill, "tvSelection");
+                    var region = Nodes(tree.Nodes).First(n => n.Text == "Region");
+                    tree.SelectedNode = region;
+                    typeof(TreeView).GetMethod("OnNodeMouseDoubleClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                        .Invoke(tree, new object[] { new TreeNodeMouseClickEventArgs(region, MouseButtons.Left, 2, 0, 0) });
+                    Click(drill, "btFinish");
+                },
+                preview =>
+                {
+                    foreach (DataGridViewRow row in Find<DataGridView>(preview, "gridPreview").Rows)
+                        rows.Add(string.Join(" ", row.Cells.Cast<DataGridViewCell>().Select(c => Convert.ToString(c.Value).Trim())));
+                    preview.Close();
+                });
+            Assert.Equal(1, outputs);
+            Assert.Equal(new[] { "120.50 North", "80.00 South" }, rows.OrderBy(r => r));
+        }
+    }
+}
