@@ -10,7 +10,7 @@ namespace galrarix.Tests
 {
     /// <summary>
     /// Add-in jobs that validate a query at the product's level before a table is chosen (the WriteBack window's Table
-    /// button, the Datamodel Table Export) and the cell drill in its summary form (Drilldown - Details), in the stand-in host.
+    /// button, the Datamodel Table Export) and the drills on a value cell (Drilldown - Details and - Summary), in the stand-in host.
     /// </summary>
     public class XLAddinQueryTests
     {
@@ -124,10 +124,29 @@ namespace galrarix.Tests
             Assert.Equal("80", values[values.IndexOf("South") + 1]);
         }
 
-        // Issue 59: Drilldown - Details on a value cell (the sum of two amounts) opens the drill window with the cell query's
-        // output; Region added from the tree, OK shows the rows behind the value, one a region.
+        // Runs a drill macro on the active cell: the drill window's outputs counted, OK, the rows the explorer then shows.
+        static List<string> Drill(Excel.Application app, string macro)
+        {
+            var rows = new List<string>();
+            Dialogs(() => app.Run(macro),
+                drill =>
+                {
+                    rows.Add(Find<DataGridView>(drill, "gridOutput").Rows.Count + " outputs");
+                    Click(drill, "btFinish");
+                },
+                preview =>
+                {
+                    foreach (DataGridViewRow row in Find<DataGridView>(preview, "gridPreview").Rows)
+                        rows.Add(string.Join(" ", row.Cells.Cast<DataGridViewCell>().Select(c => Convert.ToString(c.Value).Trim())));
+                    preview.Close();
+                });
+            return rows;
+        }
+
+        // Issue 59: on a value cell (the sum of two amounts), Drilldown - Details opens the drill window with the cell query's
+        // output and OK shows the rows behind the value; Drilldown - Summary keeps the sum (the engine's summary mode): one row.
         [Fact]
-        public void DrilldownDetail_OnAValueCell_ShowsItsOutputs_AndOkTheRowsBehindTheValue()
+        public void Drilldown_OnAValueCell_DetailsShowsTheRowsBehindTheValue_SummaryItsSum()
         {
             var app = XLAddinTests.Host();
             var query = new galrarix.Query.Command.Item(QueryMode.Summary, "", "SALES", "Sales");
@@ -139,28 +158,8 @@ namespace galrarix.Tests
             sheet.get_Range("A1").Formula = "=mdValue(\"BigAmounts\")";
             Assert.Equal(200.5, Convert.ToDouble(sheet.get_Range("A1").Value));
             sheet.get_Range("A1").Select();
-
-            int outputs = -1;
-            var rows = new List<string>();
-            Dialogs(() => app.Run("mdDrilldownDetail"),
-                drill =>
-                {
-                    outputs = Find<DataGridView>(drill, "gridOutput").Rows.Count;
-                    var tree = Find<TreeView>(drill, "tvSelection");
-                    var region = Nodes(tree.Nodes).First(n => n.Text == "Region");
-                    tree.SelectedNode = region;
-                    typeof(TreeView).GetMethod("OnNodeMouseDoubleClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-                        .Invoke(tree, new object[] { new TreeNodeMouseClickEventArgs(region, MouseButtons.Left, 2, 0, 0) });
-                    Click(drill, "btFinish");
-                },
-                preview =>
-                {
-                    foreach (DataGridViewRow row in Find<DataGridView>(preview, "gridPreview").Rows)
-                        rows.Add(string.Join(" ", row.Cells.Cast<DataGridViewCell>().Select(c => Convert.ToString(c.Value).Trim())));
-                    preview.Close();
-                });
-            Assert.Equal(1, outputs);
-            Assert.Equal(new[] { "120.50 North", "80.00 South" }, rows.OrderBy(r => r));
+            Assert.Equal(new[] { "1 outputs", "120.50", "80.00" }, Drill(app, "mdDrilldownDetail").OrderBy(r => r));
+            Assert.Equal(new[] { "1 outputs", "200.50" }, Drill(app, "mdDrilldownSummary"));
         }
     }
 }

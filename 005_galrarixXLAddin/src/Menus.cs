@@ -925,13 +925,13 @@ namespace galrarix.XLAddin
                 {
                     if (drillCommand == null )
                     {
-                        new WQ.QueryDrillLaunch(StaticCore.Gateway(true), StaticCore.UserSessionID, null,galrarix.Query.QueryMode.Detail).Show(StaticCore.ExcelIWin32Window);
+                        new WQ.QueryDrillLaunch(StaticCore.Gateway(true), StaticCore.UserSessionID, null,galrarix.Query.QueryMode.Summary).Show(StaticCore.ExcelIWin32Window);
 
                     }
                     else
                     {
                         ExcelReferenceResolver.ResolveFilterExcelReferences(ref drillCommand);
-                        new WQ.QueryDrillLaunch(StaticCore.Gateway(true), StaticCore.UserSessionID, drillCommand,galrarix.Query.QueryMode.Detail).Show(StaticCore.ExcelIWin32Window);
+                        new WQ.QueryDrillLaunch(StaticCore.Gateway(true), StaticCore.UserSessionID, drillCommand,galrarix.Query.QueryMode.Summary).Show(StaticCore.ExcelIWin32Window);
                     }
                 }
             }
@@ -977,12 +977,12 @@ namespace galrarix.XLAddin
                 {
                     if (drillCommand == null )
                     {
-                        new WQ.QueryDrillLaunch(StaticCore.Gateway(true), StaticCore.UserSessionID, null,galrarix.Query.QueryMode.Summary).Show(StaticCore.ExcelIWin32Window);
+                        new WQ.QueryDrillLaunch(StaticCore.Gateway(true), StaticCore.UserSessionID, null,galrarix.Query.QueryMode.Detail).Show(StaticCore.ExcelIWin32Window);
                     }
                     else
                     {
                         ExcelReferenceResolver.ResolveFilterExcelReferences(ref drillCommand);
-                        new WQ.QueryDrillLaunch(StaticCore.Gateway(true), StaticCore.UserSessionID, drillCommand,galrarix.Query.QueryMode.Summary).Show(StaticCore.ExcelIWin32Window);
+                        new WQ.QueryDrillLaunch(StaticCore.Gateway(true), StaticCore.UserSessionID, drillCommand,galrarix.Query.QueryMode.Detail).Show(StaticCore.ExcelIWin32Window);
                     }
                 }
             }
