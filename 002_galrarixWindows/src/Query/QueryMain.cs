@@ -108,6 +108,8 @@ namespace galrarix.Windows.Query
                 btOK.Visible = !_modes.showOnlyCloseButton;
                 // Close is then the only way out: it keeps the query as OK does (009 stores it as the last query).
                 if (_modes.showOnlyCloseButton) btCancel.Click += new EventHandler(this.btOK_Click);
+                // Cancel closes the window itself: the Excel add-in shows it with Show, where DialogResult alone closes nothing.
+                else btCancel.Click += new EventHandler(this.btCancel_Click);
                 queryDefine1.DisplayStart(_gateway, _userSessionID, _queryItem, _modes, _localization);
             }
             catch (Exception ex)
@@ -140,6 +142,11 @@ namespace galrarix.Windows.Query
             if (!queryDefine1.QueryItemGet(out queryItem, false, false)) return;
             _queryItem = queryItem;
             this.DialogResult = DialogResult.OK;
+            this.Close();
+        }
+
+        private void btCancel_Click(object sender, EventArgs e)
+        {
             this.Close();
         }
 
