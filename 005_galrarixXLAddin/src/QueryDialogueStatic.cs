@@ -425,6 +425,17 @@ namespace galrarix.XLAddin
                                 }
                             }
 
+                            // QueryName becomes the possibly suffixed storage name. The hint (before
+                            // the query is stored) and the replacement formula are rebuilt because
+                            // the earlier versions were built without a name.
+                            QueryName = storageName;
+                            if (_formulaType == FormulaBuilder.FormulaType.mdLocalDataset
+                                || _formulaType == FormulaBuilder.FormulaType.mdLocalDatasetDL)
+                            {
+                                if (_command.options == null) { _command.options = new Query.Command.Options(); }
+                                _command.options.hints = "<LqDsName:" + QueryName + "/>";
+                            }
+
                             // SetValue is called with false as its third argument. On failure the
                             // handlers and form reference are dropped but e.Cancel is not set, so
                             // the form still closes without writing the formula.
@@ -435,17 +446,6 @@ namespace galrarix.XLAddin
                                 ParameterValuesChanged = null;
                                 _frm = null;
                                 return;
-                            }
-
-                            // QueryName becomes the possibly suffixed storage name. The hint and
-                            // the replacement formula are rebuilt afterwards because the earlier
-                            // versions were built without a name.
-                            QueryName = storageName;
-                            if (_formulaType == FormulaBuilder.FormulaType.mdLocalDataset
-                                || _formulaType == FormulaBuilder.FormulaType.mdLocalDatasetDL)
-                            {
-                                if (_command.options == null) { _command.options = new Query.Command.Options(); }
-                                _command.options.hints = "<LqDsName:" + QueryName + "/>";
                             }
 
                             if (

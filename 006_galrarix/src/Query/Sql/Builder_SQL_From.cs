@@ -452,9 +452,10 @@ namespace galrarix.Query.Sql
 						}
 					}
 
-					// Free filters and free-type filters add no joins. Every other filter makes
-					// sure its table is joined.
-					if (_queryItem.filter.items[filterIndex].op != FilterOperator.None)
+					// Free filters and free-type filters add no joins, nor does a system filter that
+					// validation leaves without details (/__sysFldRegQueryDatasetCode). Every other
+					// filter makes sure its table is joined.
+					if (_queryItem.filter.items[filterIndex].op != FilterOperator.None && _queryItem.filter.items[filterIndex].details != null)
 					{
 						if (_queryItem.filter.items[filterIndex].IsApplyToJoinOnly())
 						{
