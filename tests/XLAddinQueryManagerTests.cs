@@ -83,5 +83,76 @@ namespace galrarix.Tests
                 if (galrarix.XLAddin.MyRibbon.GetUseLocalDataset()) app.Loader.ClickRibbon("mdUseLocalDataset");
             }
         }
+    
+        // Issue 62: the ribbon's Query Manager shows the open workbooks and their queries; a query is renamed (an empty name
+        // refused), cloned, deleted and deployed into the active cell of the current worksheet.
+        [Fact]
+        public void QueryManager_RenamesClonesDeletesAndDeploysTheQueriesOfTheOpenWorkbooks()
+        {
+            var app = XLAddinTests.Host();
+            var region = new galrarix.Query.Command.Item(QueryMode.Detail, "", "SALES", "Sales");
+            region.output.Add(new OutputItem("/Region"));
+            region.filter.Add(new FilterItem("/Amount", FilterOperator.Equal, "80.00"));
+            XLAddinTests.Store(app, "RegionOf9", region);
+            var first = XLAddinTests.Book(app);
+            string firstName = app.ActiveWorkbook.Name;
+            var book = app.Workbooks.Add();
+            var all = new galrarix.Query.Command.Item(QueryMode.Detail, "", "SALES", "Sales");
+            all.output.Add(new OutputItem("/Region"));
+            all.output.Add(new OutputItem("/Amount"));
+            XLAddinTests.Store(app, "AllSales", all);
+            var second = XLAddinTests.Book(app);
+            var sheet = book.Worksheets.Add();
+            sheet.Activate();
+            try
+            {
+                app.Loader.ClickRibbon("mdQueryManager");
+                var manager = Application.OpenForms.OfType<galrarix.XLAddin.QueryManager>().Single();
+                var tree = (TreeView)manager.Controls.Find("tvQueries", true)[0];
+                Func<string, TreeNode> query = name => tree.Nodes.Cast<TreeNode>().SelectMany(b => b.Nodes.Cast<TreeNode>()).Single(n => n.Text == name);
+                Action<string> click = button => ((Button)manager.Controls.Find(button, true)[0]).PerformClick();
+                Func<galrarix.XLAddin.Workbook, System.Collections.Generic.List<string>> names = b => b.Storage.GetStorageNames(galrarix.XLAddin.StorageType.QueryCommand);
+                Assert.Equal(firstName, query("RegionOf9").Parent.Text);
+                Assert.Equal(book.Name, query("AllSales").Parent.Text);
+
+                tree.SelectedNode = query("RegionOf9");
+                manager.Controls.Find("txtName", true)[0].Text = " ";
+                click("btnRename");
+                Assert.Contains("RegionOf9", names(first));
+                manager.Controls.Find("txtName", true)[0].Text = "RegionNine";
+                click("btnRename");
+                Assert.Contains("RegionNine", names(first));
+                Assert.DoesNotContain("RegionOf9", names(first));
+
+                tree.SelectedNode = query("AllSales");
+                manager.Controls.Find("txtName", true)[0].Text = "AllSales2";
+                click("btnClone");
+                string original, clone;
+                Assert.True(second.Storage.TryGetValue("AllSales", galrarix.XLAddin.StorageType.QueryCommand, out original));
+                Assert.True(second.Storage.TryGetValue("AllSales2", galrarix.XLAddin.StorageType.QueryCommand, out clone));
+                Assert.Equal(original, clone);
+                tree.SelectedNode = query("AllSales2");
+                click("btnDelete");
+                Assert.DoesNotContain("AllSales2", names(second));
+
+                // RegionNine of the first workbook as a value formula, AllSales as a table, each in the active cell.
+                sheet.get_Range("A1").Select();
+                tree.SelectedNode = query("RegionNine");
+                click("btnDeploy");
+                Assert.Equal("=mdValue(\"RegionNine\")", sheet.get_Range("A1").Formula);
+                Assert.Equal("South", Convert.ToString(sheet.get_Range("A1").Value).Trim());
+                sheet.get_Range("C1").Select();
+                tree.SelectedNode = query("AllSales");
+                ((ComboBox)manager.Controls.Find("cmbFormulaType", true)[0]).SelectedIndex = 1;
+                click("btnDeploy");
+                var rows = (object[,])sheet.ListObjects.get_Item(1).DataBodyRange.Value;
+                Assert.Contains("North", Enumerable.Range(1, rows.GetLength(0)).Select(r => Convert.ToString(rows[r, 1]).Trim()));
+                manager.Close();
+            }
+            finally
+            {
+                book.Close(false);
+            }
+        }
     }
 }

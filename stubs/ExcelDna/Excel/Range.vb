@@ -230,6 +230,20 @@ Namespace Excel
             Next
         End Sub
 
+        ''' <summary>Delete(Shift): the cells go, and those below (xlShiftUp) or to the right (xlShiftToLeft) move into their
+        ''' place; formulas that refer to moved cells keep their text (no reference adjustment).</summary>
+        Public Sub Delete(Optional shift As Object = Nothing)
+            Dim up = shift Is Nothing OrElse TypeOf shift Is Missing OrElse CInt(shift) = -4162
+            Dim moved = Sheet.Store.Values.Where(Function(c) If(up, c.Col >= C1 AndAlso c.Col <= C2 AndAlso c.Row >= R1, c.Row >= R1 AndAlso c.Row <= R2 AndAlso c.Col >= C1)).ToList()
+            For Each c In moved
+                Sheet.Store.Remove(Sheet.Key(c.Row, c.Col))
+            Next
+            For Each c In moved.Where(Function(x) If(up, x.Row > R2, x.Col > C2))
+                If up Then c.Row -= R2 - R1 + 1 Else c.Col -= C2 - C1 + 1
+                Sheet.Store(Sheet.Key(c.Row, c.Col)) = c
+            Next
+        End Sub
+
         ''' <summary>Marks the formulas for recalculation: in automatic calculation they are recalculated at once.</summary>
         Public Sub Dirty()
             If CInt(Sheet.Parent.App.Calculation) = Application.xlCalculationAutomatic Then Sheet.Parent.App.Recalculate(Me)
