@@ -465,6 +465,41 @@ namespace galrarix.Tests
             Assert.Contains("up", ServiceHostTests.Get(_remote.Item.restServiceURL + "Ping?buffer=up"));
         }
 
+        /// <summary>
+        /// Issue 61: a workbook published as the add-in's Publish Excel stores it, reached from its link on the List page,
+        /// is shown in a browser as the page the spreadsheet view makes from the stored workbook: both sheets' values.
+        /// </summary>
+        [Fact]
+        public void ListedExcelItem_ShowsTheStoredWorkbooksSheetsInTheBrowser()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "Budget" + Guid.NewGuid().ToString("N") + ".xlsx");
+            using (var package = new OfficeOpenXml.ExcelPackage(new FileInfo(file)))
+            {
+                package.Workbook.Worksheets.Add("Q1").Cells["A1"].Value = "North";
+                package.Workbook.Worksheets["Q1"].Cells["B1"].Value = 120.5;
+                package.Workbook.Worksheets.Add("Targets").Cells["A1"].Value = "West";
+                package.Save();
+            }
+            var publish = new galrarix.Query.Publish.Item(galrarix.Query.Publish.Category.None, "Excel", "Budget", "Budget", "") { queryItem = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Aggregation, "System", "Company") };
+            publish.queryItem.output.Add(new galrarix.Query.Command.OutputItem("/Name"));
+            publish.report.DefaultTypeSet("Excel");
+            publish.excel = new galrarix.Query.Publish.Excel { enable = true, isLegacy = false };
+            publish.excel.OptionsAdd("ToolBar", false);
+            Assert.True(publish.excel.LoadFileIntoBuffer(file));
+            File.Delete(file);
+            Assert.True(_remote.Gateway.query.PublishCommit(_remote.Session, "R1", publish, out string err), err);
+
+            var link = System.Text.RegularExpressions.Regex.Match(TableRows(PageSignedIn("List/")), "Budget\\|([^\"]*)\"");
+            Assert.True(link.Success);
+            File.WriteAllText(file + ".html", ServiceHostTests.Get(link.Groups[1].Value));
+            var chromium = Process.Start(new ProcessStartInfo("chromium", "--headless --no-sandbox --disable-gpu --dump-dom file://" + file + ".html") { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true });
+            chromium.BeginErrorReadLine();
+            string dom = chromium.StandardOutput.ReadToEnd();
+            chromium.WaitForExit();
+            File.Delete(file + ".html");
+            foreach (string cell in new[] { "Q1", "North", "120.5", "Targets", "West" }) Assert.True(dom.Contains(">" + cell + "<"), dom);
+        }
+
         /// <summary>ConvertToPDF runs PrinceXML, which build-and-test.sh installs where the route looks for it under Mono (README), on a page of another host.</summary>
         [Fact]
         public void ConvertToPDF_AnswersWithThePageOfAnotherHostConverted()

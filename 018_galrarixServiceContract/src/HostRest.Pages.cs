@@ -323,10 +323,19 @@ namespace galrarix.Service.Contract
 			return new MemoryStream(Encoding.UTF8.GetBytes(html));
 		}
 
-		/// <summary>The spreadsheet view needs the Kendo spreadsheet, which cannot be had: the Excel download instead.</summary>
+		/// <summary>The spreadsheet view: the page the workbook's web view makes from the item's stored workbook (or its linked file).</summary>
 		private Stream _TableSpreadsheet(RestQueryDetails d)
 		{
-			return _TableExcelLegacy(d);
+			string fileName = d.publishItem.excel.importFileName;
+			if (d.publishItem.excel.buffer != null)
+			{
+				fileName = galrarix.Library.Files.TempPathGet(App.instance.idNo, true, "", ".xlsx");
+				File.WriteAllBytes(fileName, d.publishItem.excel.buffer);
+			}
+			galrarix.Library.KendoExcelLib kendo = new galrarix.Library.KendoExcelLib();
+			string html = kendo.ProcessWebPage(d.security.userDetails.userSessionID, d.security.userSessionId, _core, d.baseURL, fileName, kendo.ProcessHtmlMainGet(), d.publishItem.codeUnique, d.publishItem.title, d.publishItem.excel.options);
+			if (d.publishItem.excel.buffer != null) File.Delete(fileName);
+			return WebPageConvertToStream(html);
 		}
 
 		/// <summary>Signs the REST session out (engine session and sign-in) and goes to the sign-in page, which leads back to the page of the redirect.</summary>
