@@ -174,6 +174,21 @@ Namespace Excel
             End Try
         End Function
 
+        ''' <summary>A user's click on a shape: its sheet is the active one and its OnAction macro runs with Caller the shape's name.</summary>
+        Public Sub ClickShape(shape As Shape)
+            shape.Sheet.Activate()
+            Dim saved = Caller
+            Caller = shape.Name
+            _depth += 1
+            Try
+                Loader.Run(shape.OnAction)
+            Finally
+                _depth -= 1
+                Caller = saved
+                RunPending()
+            End Try
+        End Sub
+
         ''' <summary>Schedules a macro (EarliestTime, Procedure, LatestTime); it runs once the current macro or recalculation is done.</summary>
         Public Sub OnTime(earliestTime As Object, procedure As Object, latestTime As Object)
             _pending.Add(CStr(procedure))

@@ -127,6 +127,11 @@ Namespace Excel
             _c1 = r.C1 : _r2 = r.R2 : _c2 = r.C2
         End Sub
 
+        ''' <summary>The same table on a copy of its sheet, under a new name (Worksheet.Copy).</summary>
+        Friend Function CopyTo(sheet As Worksheet, name As String) As ListObject
+            Return New ListObject(sheet, New Range(sheet, _r1, _c1, _r2, _c2), name) With {.ShowAutoFilter = ShowAutoFilter, .ShowHeaders = ShowHeaders, ._showTotals = _showTotals}
+        End Function
+
         Public Sub Delete()
             Range.Clear()
             _sheet.ListObjects.Items.Remove(Me)

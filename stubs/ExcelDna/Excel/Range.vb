@@ -494,6 +494,27 @@ Namespace Excel
         Public Sub AutoFit()
         End Sub
 
+        ''' <summary>The comment of the top-left cell, or Nothing.</summary>
+        Public ReadOnly Property Comment As Comment
+            Get
+                Return If(First Is Nothing, Nothing, First.Comment)
+            End Get
+        End Property
+
+        ''' <summary>AddComment(): a new, empty comment on the top-left cell.</summary>
+        Public Function AddComment() As Comment
+            Dim c = Sheet.GetCell(R1, C1, True)
+            If c.Comment IsNot Nothing Then Throw New InvalidOperationException("The cell has a comment already")
+            c.Comment = New Comment(Sheet)
+            Return c.Comment
+        End Function
+
+        Public Sub ClearComments()
+            For Each r In AllCells()
+                If r.First IsNot Nothing Then r.First.Comment = Nothing
+            Next
+        End Sub
+
         ''' <summary>xlCellTypeFormulas (-4123), xlCellTypeConstants (2) or xlCellTypeBlanks (4) among these cells.</summary>
         Public Function SpecialCells(type As Object) As Range
             Dim t = CInt(type)
@@ -657,6 +678,15 @@ Namespace Excel
                 c.Validation._values("ErrorMessage") = ""
             Next
         End Sub
+
+        ''' <summary>The same validation on another cell (Worksheet.Copy).</summary>
+        Friend Function CopyTo(range As Range) As Validation
+            Dim v As New Validation(range)
+            For Each p In _values
+                v._values(p.Key) = p.Value
+            Next
+            Return v
+        End Function
 
         Public Sub Delete()
             For Each c In _range.CellsForFormat()

@@ -497,19 +497,6 @@ Namespace Excel
         End Property
     End Class
 
-    ''' <summary>A collection the add-in reads but never fills here (shapes, chart objects, pivot caches): Count and enumeration.</summary>
-    Public Class EmptyList
-        Public ReadOnly Property Count As Integer = 0
-
-        Public Function _NewEnum() As IEnumerator
-            Return New List(Of Object)().GetEnumerator()
-        End Function
-
-        Public Function Item(index As Object) As Object
-            Throw New ArgumentException("No item " & CStr(index))
-        End Function
-    End Class
-
     Public Class Tab
         Public Property Color As Object = False
     End Class

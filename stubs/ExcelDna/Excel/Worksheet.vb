@@ -15,6 +15,7 @@ Namespace Excel
         Public Formula As String
         Public ArrayArea As Range
         Public Validation As Validation
+        Public Comment As Comment
         Public ReadOnly Formats As New Dictionary(Of String, Object)
     End Class
 
@@ -32,6 +33,7 @@ Namespace Excel
             wb.App.SheetsById(Id) = Me
             Names = New Names(Nothing, Me)
             ListObjects = New ListObjects(Me)
+            Shapes = New Shapes(Me)
         End Sub
 
         Public Property Name As String
@@ -39,7 +41,7 @@ Namespace Excel
         Public ReadOnly Property Names As Names
         Public ReadOnly Property ListObjects As ListObjects
         Public ReadOnly Property CustomProperties As New Props()
-        Public ReadOnly Property Shapes As New EmptyList()
+        Public ReadOnly Property Shapes As Shapes
         Public ReadOnly Property Tab As New Tab()
         Public ReadOnly Property ProtectContents As Boolean
 
@@ -112,6 +114,45 @@ Namespace Excel
         Public Sub Delete()
             _wb.Worksheets.Items.Remove(Me)
             If _wb.App.ActiveSheet Is Me Then _wb.App.Selected = Nothing
+        End Sub
+
+        ''' <summary>Copy(Before, After): a copy of the sheet (cells and their comments, its names, tables and shapes, tab colour) before or after the
+        ''' given sheet, named "Name (2)" (or the next free number), made active. Custom properties stay with the source, as in Excel.</summary>
+        Public Sub Copy(Optional before As Object = Nothing, Optional after As Object = Nothing)
+            Dim items = _wb.Worksheets.Items
+            Dim n = 2
+            While items.Exists(Function(s) String.Equals(s.Name, Name & " (" & n & ")", StringComparison.OrdinalIgnoreCase))
+                n += 1
+            End While
+            Dim ws As New Worksheet(_wb, Name & " (" & n & ")") With {.Visible = Visible}
+            ws.Tab.Color = Tab.Color
+            For Each c In Store.Values
+                Dim x As New Cell With {.Row = c.Row, .Col = c.Col, .Value = c.Value, .Formula = c.Formula}
+                If c.Validation IsNot Nothing Then x.Validation = c.Validation.CopyTo(New Excel.Range(ws, c.Row, c.Col, c.Row, c.Col))
+                If c.Comment IsNot Nothing Then x.Comment = New Comment(ws) : x.Comment.Text(c.Comment.Text())
+                If c.ArrayArea IsNot Nothing Then x.ArrayArea = New Excel.Range(ws, c.ArrayArea.R1, c.ArrayArea.C1, c.ArrayArea.R2, c.ArrayArea.C2)
+                For Each f In c.Formats
+                    x.Formats(f.Key) = f.Value
+                Next
+                ws.Store(Key(c.Row, c.Col)) = x
+            Next
+            For Each nm In Names.Items
+                Dim r = nm.RefersToRange
+                ws.Names.Add(nm.Name, If(r IsNot Nothing AndAlso r.Sheet Is Me, New Excel.Range(ws, r.R1, r.C1, r.R2, r.C2), nm.RefersTo))
+            Next
+            For Each t In ListObjects.Items
+                n = 2
+                While _wb.Worksheets.Items.Any(Function(s) s.ListObjects.Items.Any(Function(x) x.Name = t.Name & n))
+                    n += 1
+                End While
+                ws.ListObjects.Items.Add(t.CopyTo(ws, t.Name & n))
+            Next
+            For Each s In Shapes.Items
+                ws.Shapes.Items.Add(s.CopyTo(ws))
+            Next
+            Dim at = If(TypeOf before Is Worksheet, items.IndexOf(DirectCast(before, Worksheet)), items.IndexOf(DirectCast(after, Worksheet)) + 1)
+            items.Insert(at, ws)
+            ws.Activate()
         End Sub
 
         Public Sub Protect(password As Object)
