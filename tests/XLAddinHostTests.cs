@@ -12,6 +12,33 @@ namespace galrarix.Tests
     /// </summary>
     public class XLAddinHostTests
     {
+        // Excel-DNA loads an add-in with its own configuration: the WriteBack window's designer resources name
+        // System.Resources.Extensions 4.0.0.0, and the add-in's folder holds 8.0.0.0. The host runs as the README's csharp
+        // host does: in a domain whose folder is the runtime's, without the tests' config and its redirects.
+        [Fact]
+        public void Writeback_InAHostOfAnotherFolderWithoutTheTestsConfig_ShowsTheWriteBackWindow()
+        {
+            var domain = AppDomain.CreateDomain("addinhost", null, new AppDomainSetup { ApplicationBase = System.Runtime.InteropServices.RuntimeEnvironment.GetRuntimeDirectory() });
+            var host = (Host)domain.CreateInstanceFromAndUnwrap(typeof(Host).Assembly.Location, typeof(Host).FullName);
+            Assert.Equal("Writeback", host.OpenWriteBack());
+        }
+
+        public class Host : MarshalByRefObject
+        {
+            public string OpenWriteBack()
+            {
+                var app = new Excel.Application { Interactive = false };
+                app.Workbooks.Add();
+                app.Loader.Load(typeof(galrarix.XLAddin.Functions).Assembly);
+                XLAddinTests.Product("xlhost");
+                app.Run("mdSetLogonDetails", "ana", "s3cret-Pass");
+                app.Loader.ClickRibbon("mdWriteback");
+                var window = Application.OpenForms.OfType<galrarix.XLAddin.Forms.WriteBack>().Single();
+                window.Dispose();   // Close would ask whether to save the empty writeback
+                return window.Text;
+            }
+        }
+
         // A Buttons menu item puts a shape that runs its macro when clicked; Run Tasks Make Table makes its task table, its
         // headers named and commented, and its Run Tasks button named as the table.
         [Fact]

@@ -2,9 +2,12 @@
 // (AutoOpen/AutoClose), registers the public static methods of the add-in's Functions, Commands and Menus classes
 // (Excel-DNA's default when ExplicitExports is off), calls them by name with Excel-DNA's argument marshalling, runs
 // macros by name (also the call form name("arg")), and drives the ribbon: onLoad, and a control's onAction callback.
+// As Excel-DNA loads an add-in with its own folder and configuration (its binding redirects), the add-in's assemblies
+// bind to the copies in its folder, by simple name, whatever version a reference asks.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Xml.Linq;
@@ -26,6 +29,17 @@ namespace ExcelDna.Integration
         /// <summary>Registers the add-in's exports, calls AutoOpen and loads its ribbon; macros then run through this loader.</summary>
         public void Load(Assembly addin)
         {
+            string folder = Path.GetDirectoryName(addin.Location);
+            AppDomain.CurrentDomain.AssemblyResolve += (s, e) =>
+            {
+                string file = Path.Combine(folder, new AssemblyName(e.Name).Name + ".dll");
+                return File.Exists(file) ? Assembly.LoadFrom(file) : null;
+            };
+            // A host started from another folder binds a name its own folder holds there first (the add-in's folder is its base).
+            if (Path.GetFullPath(AppDomain.CurrentDomain.BaseDirectory).TrimEnd('/', '\\') != folder)
+                foreach (string own in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory, "*.dll"))
+                    if (File.Exists(Path.Combine(folder, Path.GetFileName(own))))
+                        Assembly.LoadFrom(Path.Combine(folder, Path.GetFileName(own)));
             foreach (Type t in addin.GetTypes().Where(t => t.IsPublic && ExportedClasses.Contains(t.Name)))
                 foreach (MethodInfo m in t.GetMethods(BindingFlags.Public | BindingFlags.Static))
                 {
