@@ -1,6 +1,12 @@
 using System;
+using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading.Tasks;
 using System.Windows.Forms;
+using galrarix.Query;
+using galrarix.Query.Command;
 using Xunit;
 
 namespace galrarix.Tests
@@ -75,6 +81,51 @@ namespace galrarix.Tests
             Assert.Equal(new[] { "Alpine", "Coast", "Delta" }, Enumerable.Range(sheet.Index + 1, 3).Select(i => book.Item(i).Name));
             Assert.Equal(new object[] { "Alpine", "Coast", "Delta" }, Enumerable.Range(sheet.Index + 1, 3).Select(i => book.Item(i).get_Range("B1").Value));
             Assert.Equal("=mdSplitSheet(\"CopySplit\",A1:A3,\"\",B1,\"Green\",0)", book.Item(sheet.Index + 1).get_Range("C1").Formula);
+        }
+
+        // The Send Email pane sends an =mdEmail formula's range as the body: the range copied as Excel puts it on the
+        // clipboard, an HTML table.
+        [Fact]
+        public void EmailPane_SendsTheFormulasRangeAsAnHtmlTable()
+        {
+            var app = XLAddinTests.Host();
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var core = typeof(galrarix.XLAddin.Functions).Assembly.GetType("galrarix.XLAddin.StaticCore");
+            var mail = ((galrarix.Gateway.Main)core.GetMethod("Gateway", Type.EmptyTypes).Invoke(null, null)).client.settings.metadata.product.email;
+            mail.host = "127.0.0.1"; mail.port = ((IPEndPoint)listener.LocalEndpoint).Port.ToString(); mail.useSSL = false; mail.userName = "xl@example.com"; mail.password = "pw";
+            var received = Task.Run(() =>   // a small SMTP server: every command accepted, the message kept
+            {
+                using (TcpClient client = listener.AcceptTcpClient())
+                {
+                    var reader = new StreamReader(client.GetStream());
+                    var writer = new StreamWriter(client.GetStream()) { AutoFlush = true, NewLine = "\r\n" };
+                    string data = "";
+                    writer.WriteLine("220 localhost");
+                    for (string line; (line = reader.ReadLine()) != null && !line.StartsWith("QUIT"); )
+                        if (line.StartsWith("DATA"))
+                        {
+                            writer.WriteLine("354 go on");
+                            for (string l; (l = reader.ReadLine()) != "."; ) data += l;
+                            writer.WriteLine("250 queued");
+                        }
+                        else writer.WriteLine("250 ok");
+                    writer.WriteLine("221 bye");
+                    return data;
+                }
+            });
+            var sheet = app.ActiveWorkbook.Worksheets.Add();
+            sheet.Activate();
+            sheet.get_Range("A1:B2").Value = new object[,] { { "Region", "Amount" }, { "Alpine", 410 } };
+            sheet.get_Range("D1").Formula = "=mdEmail(TRUE,\"to@example.com\",\"\",\"Regions\",A1:B2)";
+            app.Loader.ClickRibbon("mdEmail");
+            var pane = (Control)((ExcelDna.Integration.CustomUI.CustomTaskPane)typeof(galrarix.XLAddin.Functions).Assembly.GetType("galrarix.XLAddin.CTPManager")
+                .GetField("ctpSend", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null)).ContentControl;
+            ((ListView)pane.Controls.Find("lvSend", true)[0]).Items.Cast<ListViewItem>().Single(i => i.SubItems[2].Text == "Regions").Checked = true;
+            ((Button)pane.Controls.Find("button1", true)[0]).PerformClick();
+            Assert.True(received.Wait(10000));
+            listener.Stop();
+            Assert.Contains("<tr><td>Region</td><td>Amount</td></tr><tr><td>Alpine</td><td>410</td></tr>", received.Result);
         }
     }
 }

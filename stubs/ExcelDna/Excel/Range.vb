@@ -494,6 +494,17 @@ Namespace Excel
         Public Sub AutoFit()
         End Sub
 
+        ''' <summary>Puts the range on the clipboard as Excel does for a reader of HTML: a table of the cells' text in the
+        ''' clipboard's HTML format (its header gives the byte offsets of the HTML); Application.CutCopyMode becomes xlCopy.</summary>
+        Public Sub Copy()
+            Dim rows = Enumerable.Range(R1, R2 - R1 + 1).Select(Function(r) "<tr>" & String.Concat(Enumerable.Range(C1, C2 - C1 + 1).Select(Function(c) "<td>" & Net.WebUtility.HtmlEncode(CStr(Sheet.Cells(r, c).Text)) & "</td>")) & "</tr>")
+            Dim html = "<html><body><table>" & String.Concat(rows) & "</table></body></html>"
+            Const header = "Version:0.9" & vbCrLf & "StartHTML:{0:D10}" & vbCrLf & "EndHTML:{1:D10}" & vbCrLf & "StartFragment:{0:D10}" & vbCrLf & "EndFragment:{1:D10}" & vbCrLf
+            Dim start = String.Format(header, 0, 0).Length
+            System.Windows.Forms.Clipboard.SetText(String.Format(header, start, start + System.Text.Encoding.UTF8.GetByteCount(html)) & html, System.Windows.Forms.TextDataFormat.Html)
+            Sheet.Parent.App.CutCopyMode = 1
+        End Sub
+
         ''' <summary>The comment of the top-left cell, or Nothing.</summary>
         Public ReadOnly Property Comment As Comment
             Get
