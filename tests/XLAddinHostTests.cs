@@ -127,5 +127,21 @@ namespace galrarix.Tests
             listener.Stop();
             Assert.Contains("<tr><td>Region</td><td>Amount</td></tr><tr><td>Alpine</td><td>410</td></tr>", received.Result);
         }
+
+        // The drill-through sheet's =mdSheet output heads its columns with the output names, which the add-in sets as a
+        // one-dimensional array: Excel spreads it along the row.
+        [Fact]
+        public void SheetQuery_HeadsItsColumnsWithTheOutputNames()
+        {
+            var app = XLAddinTests.Host();
+            var query = new galrarix.Query.Command.Item(QueryMode.Detail, "", "SALES", "Sales");
+            query.output.Add(new OutputItem("/Region"));
+            query.output.Add(new OutputItem("/Amount"));
+            var sheet = app.ActiveWorkbook.Worksheets.Add();
+            sheet.Activate();
+            sheet.CustomProperties.Add("mdSheetQuery", query.SerializeStringWrite());   // as mdDrillThroughSheet keeps the sheet's query
+            sheet.get_Range("B2").Formula = "=mdSheet()";
+            Assert.Equal(new object[] { "Region", "Amount" }, ((object[,])sheet.get_Range("B3:C3").Value).Cast<object>());
+        }
     }
 }

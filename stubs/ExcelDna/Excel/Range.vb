@@ -100,6 +100,13 @@ Namespace Excel
                         write(Sheet.GetCell(R1 + r, C1 + c, True), arr.GetValue(lr + r, lc + c))
                     Next
                 Next
+            ElseIf arr IsNot Nothing Then
+                ' A one-dimensional array is a row: Excel spreads it along each row of the range.
+                For r = R1 To R2
+                    For c = 0 To Math.Min(C2 - C1, arr.Length - 1)
+                        write(Sheet.GetCell(r, C1 + c, True), arr.GetValue(arr.GetLowerBound(0) + c))
+                    Next
+                Next
             Else
                 For Each r In AllCells()
                     write(Sheet.GetCell(r.R1, r.C1, True), value)
