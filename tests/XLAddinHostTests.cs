@@ -143,5 +143,21 @@ namespace galrarix.Tests
             sheet.get_Range("B2").Formula = "=mdSheet()";
             Assert.Equal(new object[] { "Region", "Amount" }, ((object[,])sheet.get_Range("B3:C3").Value).Cast<object>());
         }
+
+        // A user's double-click on a table formula's cell reaches the add-in's handler, which builds the table's query menu.
+        [Fact]
+        public void DoubleClickOnATableCell_BuildsTheTablesQueryMenu()
+        {
+            var app = XLAddinTests.Host();
+            var query = new galrarix.Query.Command.Item(QueryMode.Detail, "", "SALES", "Sales");
+            query.output.Add(new OutputItem("/Region"));
+            XLAddinTests.Store(app, "RegionQuery", query);
+            var sheet = app.ActiveWorkbook.Worksheets.Add();
+            sheet.Activate();
+            sheet.get_Range("B2").Formula = "=mdTable(\"RegionQuery\",\"RegionTable\")";
+            sheet.get_Range("B4").Select();
+            app.DoubleClick();
+            Assert.Equal("mdEditTableQuery", ExcelDna.Integration.CustomUI.ExcelCommandBarUtil.GetCommandBars()["TableQueryCommandBar"].Controls[1].OnAction);
+        }
     }
 }

@@ -189,6 +189,11 @@ Namespace Excel
             End Try
         End Sub
 
+        ''' <summary>A double-click on the active cell, as a user's: SheetBeforeDoubleClick(Sh, Target, Cancel) goes to the add-in's sinks.</summary>
+        Public Sub DoubleClick()
+            RaiseHostEvent("SheetBeforeDoubleClick", ActiveSheet, ActiveCell, False)
+        End Sub
+
         ''' <summary>Schedules a macro (EarliestTime, Procedure, LatestTime); it runs once the current macro or recalculation is done.</summary>
         Public Sub OnTime(earliestTime As Object, procedure As Object, latestTime As Object)
             _pending.Add(CStr(procedure))
