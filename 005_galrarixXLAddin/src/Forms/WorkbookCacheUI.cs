@@ -1,9 +1,10 @@
+using System.Linq;
 using System.Windows.Forms;
 
 namespace galrarix.XLAddin.Forms
 {
     /// <summary>
-    /// Lists the query results cached in the workbook (the recalc cache kept in workbook storage).
+    /// Lists the queries of the recalc cache (Functions._RecalcCache, restored from the sheets' mdRecalcCache properties) cached for the workbook's sheets.
     /// </summary>
     public class WorkbookCacheUI : Form
     {
@@ -15,8 +16,9 @@ namespace galrarix.XLAddin.Forms
             Controls.Add(lstCache);
             Name = "WorkbookCacheUI";
             Text = StaticCore.LanguageTextDefGet("QueryCache", "Query Cache") + " - " + workbook.Name;
-            foreach (string name in workbook.Storage.GetStorageNames(StorageType.RecalcCache))
-                lstCache.Items.Add(name);
+            var sheets = workbook.Worksheets.Select(o => o.RootGUID).ToList();
+            foreach (string key in Functions._RecalcCache.Where(o => sheets.Contains(o.Value.Worksheet)).Select(o => o.Key))
+                lstCache.Items.Add(key);
         }
     }
 }
