@@ -7,7 +7,8 @@ using Xunit;
 namespace galrarix.Tests
 {
     /// <summary>
-    /// The Excel add-in's ribbon in the stand-in host (issue 60): Query In Cache lists the queries of the recalc cache.
+    /// The Excel add-in in the stand-in host (issue 60): Query In Cache lists the queries of the recalc cache, Run Tasks runs a
+    /// task row on this workbook.
     /// </summary>
     public class XLAddinCacheTests
     {
@@ -39,6 +40,37 @@ namespace galrarix.Tests
             app.Run("mdCacheClearWorkbook");
             app.Loader.ClickRibbon("mdUseRecalcCache2");
             Assert.Single(listed, k => k.Contains(":CachedRegion:"));
+        }
+
+        [Fact]
+        public void RunTasks_OnAMadeTaskTableWithABlankFilename_RunsTheRowsWritebackOnThisWorkbook()
+        {
+            var app = XLAddinTests.Host();
+            var input = app.ActiveWorkbook.Worksheets.Add();
+            input.Name = "Input";
+            input.get_Range("A1").Value = "Alpine"; input.get_Range("B1").Value = 410;
+            input.get_Range("A2").Value = "Fjord"; input.get_Range("B2").Value = 65;
+            var wb = new galrarix.XLAddin.Types.Writeback { ProductCode = "SALES", Table = "Targets" };
+            wb.ColumnBindings.Add(new galrarix.XLAddin.Types.WriteBackColumnBinding { fieldCode = "/Region", bindingReference = new galrarix.XLAddin.Types.Reference("=$A$1:$A$2", true) });
+            wb.ColumnBindings.Add(new galrarix.XLAddin.Types.WriteBackColumnBinding { fieldCode = "/Target", bindingReference = new galrarix.XLAddin.Types.Reference("=$B$1:$B$2") });
+            typeof(galrarix.XLAddin.Functions).Assembly.GetType("galrarix.XLAddin.WritebackHelper").GetMethod("Serialise").Invoke(null, new object[] { XLAddinTests.Book(app).Storage, "Targets", wb });
+
+            // Run Tasks Make Table at D10: headers, one row (Filename left blank) and its Run Tasks button.
+            var tasks = app.ActiveWorkbook.Worksheets.Add();
+            tasks.Activate();
+            tasks.get_Range("D10").Select();
+            app.Loader.ClickRibbon("mdRunTasksMakeTable");
+            tasks.get_Range("E11").Value = "Input"; tasks.get_Range("F11").Value = "Targets"; tasks.get_Range("G11").Value = true;
+            app.ClickShape(tasks.Shapes.Item(tasks.ListObjects.get_Item(1).Name));
+
+            Assert.Equal(true, tasks.get_Range("I11").Value);
+            using (var conn = new Npgsql.NpgsqlConnection(EngineHost.ConnectionString("jalranex_xl_sales")))
+            {
+                conn.Open();
+                var saved = new Npgsql.NpgsqlCommand("SELECT string_agg(region || '=' || target, ',' ORDER BY region) FROM targets WHERE region IN ('Alpine', 'Fjord')", conn).ExecuteScalar();
+                new Npgsql.NpgsqlCommand("DELETE FROM targets WHERE region IN ('Alpine', 'Fjord')", conn).ExecuteNonQuery();   // the host's other tests share the table
+                Assert.Equal("Alpine=410,Fjord=65", saved);
+            }
         }
     }
 }

@@ -187,6 +187,14 @@ Namespace Excel
             End Get
         End Property
 
+        ''' <summary>The column's cell of the totals row (Nothing without one).</summary>
+        Public ReadOnly Property Total As Range
+            Get
+                Dim totals = _table.TotalsRowRange
+                Return If(totals Is Nothing, Nothing, totals.Cell(1, Index))
+            End Get
+        End Property
+
         Public Property Name As Object
             Get
                 Return _table.Range.Cell(1, Index).Value
