@@ -8,7 +8,7 @@ namespace galrarix.Tests
 {
     /// <summary>
     /// The Excel add-in in the stand-in host (issue 60): Query In Cache lists the queries of the recalc cache, Run Tasks runs a
-    /// task row on this workbook.
+    /// task row on this workbook, and the Splitter pane lists a split and remakes its sheets.
     /// </summary>
     public class XLAddinCacheTests
     {
@@ -71,6 +71,29 @@ namespace galrarix.Tests
                 new Npgsql.NpgsqlCommand("DELETE FROM targets WHERE region IN ('Alpine', 'Fjord')", conn).ExecuteNonQuery();   // the host's other tests share the table
                 Assert.Equal("Alpine=410,Fjord=65", saved);
             }
+        }
+
+        [Fact]
+        public void Splitter_AfterASplitSheetFormula_ListsTheSplit_AndRefreshRemakesItsSheets()
+        {
+            var app = XLAddinTests.Host();
+            var sheet = app.ActiveWorkbook.Worksheets.Add();
+            sheet.Activate();
+            sheet.get_Range("A1").Value = "Alpine"; sheet.get_Range("A2").Value = "Coast"; sheet.get_Range("A3").Value = "Delta";
+            sheet.get_Range("C1").Formula = "=mdSplitSheet(\"RegionSplit\",A1:A3,\"Alpine sheet,Coast sheet,Delta sheet\",B1,\"Green\",0)";
+            app.Loader.ClickRibbon("mdSlicer");
+            var panes = (System.Collections.IDictionary)typeof(galrarix.XLAddin.Functions).Assembly.GetType("galrarix.XLAddin.CTPManager").GetField("SlicerCPTs", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+            var pane = (Control)panes.Values.Cast<ExcelDna.Integration.CustomUI.CustomTaskPane>().Single().ContentControl;
+            Assert.Equal(new object[] { "RegionSplit" }, pane.Controls.OfType<ListBox>().Single().Items.Cast<object>());
+
+            // Refresh on the split sheet makes its sheets again: a changed one and a deleted one come back as split.
+            app.ActiveWorkbook.Worksheets.Item("Coast sheet").get_Range("B1").Value = "changed";
+            app.ActiveWorkbook.Worksheets.Item("Delta sheet").Delete();
+            sheet.Activate();
+            pane.Controls.OfType<Button>().Single().PerformClick();
+            Assert.Equal("Coast", app.ActiveWorkbook.Worksheets.Item("Coast sheet").get_Range("B1").Value);
+            Assert.Equal("Delta", app.ActiveWorkbook.Worksheets.Item("Delta sheet").get_Range("B1").Value);
+            Assert.Equal(new object[] { "RegionSplit" }, pane.Controls.OfType<ListBox>().Single().Items.Cast<object>());
         }
     }
 }

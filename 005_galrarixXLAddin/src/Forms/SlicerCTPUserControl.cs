@@ -1,10 +1,11 @@
+using System.Linq;
 using System.Windows.Forms;
 
 namespace galrarix.XLAddin.Forms
 {
     /// <summary>
-    /// The Splitter task pane: lists the sheet splits registered for the workbook and refreshes
-    /// them on request.
+    /// The Splitter task pane: lists the workbook's sheet splits (the split key its copies carry) and refreshes
+    /// the active sheet's on request.
     /// </summary>
     public class SlicerCTPUserControl : UserControl
     {
@@ -17,7 +18,8 @@ namespace galrarix.XLAddin.Forms
         {
             lstSplits = new ListBox { Dock = DockStyle.Fill };
             btnRefresh = new System.Windows.Forms.Button { Dock = DockStyle.Top, Text = StaticCore.LanguageTextDefGet("Refresh", "Refresh") };
-            btnRefresh.Click += (s, e) => RefreshSplits(new Worksheet(StaticCore.Excel.ActiveSheet));
+            // A run takes the sheet's splits off the register: its =mdSplitSheet cells, recalculated, register them again.
+            btnRefresh.Click += (s, e) => { var sheet = new Worksheet(StaticCore.Excel.ActiveSheet); sheet.UsedRange.Calculate(); RefreshSplits(sheet); };
             Controls.Add(lstSplits);
             Controls.Add(btnRefresh);
         }
@@ -32,13 +34,13 @@ namespace galrarix.XLAddin.Forms
         }
 
         /// <summary>
-        /// Lists the registered splits.
+        /// Lists the splits made in the workbook, by the split key of their sheets.
         /// </summary>
         internal void RefreshSlicers()
         {
             lstSplits.Items.Clear();
-            foreach (var split in StaticCore.SheetSplitRegister)
-                lstSplits.Items.Add(split.UniqueKey ?? "");
+            foreach (string key in _Workbook.Worksheets.Select(o => System.Convert.ToString(o.GetCustomProperty("mdSplitUniqueKey"))).Where(o => o != "").Distinct())
+                lstSplits.Items.Add(key);
         }
     }
 }
