@@ -16,9 +16,17 @@ namespace galrarix.XLAddin
         {
         }
 
+        /// <summary>Null where the runtime has no OLE picture conversion (Mono), so the control is left without a picture.</summary>
         public static stdole.IPictureDisp GettIPictureDispFromPicture(System.Drawing.Image image)
         {
-            return (stdole.IPictureDisp)GetIPictureDispFromPicture(image);
+            try
+            {
+                return (stdole.IPictureDisp)GetIPictureDispFromPicture(image);
+            }
+            catch (NotImplementedException)
+            {
+                return null;
+            }
         }
 
         /// <summary>
