@@ -100,6 +100,13 @@ Namespace Excel
                         write(Sheet.GetCell(R1 + r, C1 + c, True), arr.GetValue(lr + r, lc + c))
                     Next
                 Next
+            ElseIf arr IsNot Nothing Then
+                ' A one-dimensional array is a row: Excel spreads it along each row of the range.
+                For r = R1 To R2
+                    For c = 0 To Math.Min(C2 - C1, arr.Length - 1)
+                        write(Sheet.GetCell(r, C1 + c, True), arr.GetValue(arr.GetLowerBound(0) + c))
+                    Next
+                Next
             Else
                 For Each r In AllCells()
                     write(Sheet.GetCell(r.R1, r.C1, True), value)
@@ -494,6 +501,38 @@ Namespace Excel
         Public Sub AutoFit()
         End Sub
 
+        ''' <summary>Puts the range on the clipboard as Excel does for a reader of HTML: a table of the cells' text in the
+        ''' clipboard's HTML format (its header gives the byte offsets of the HTML); Application.CutCopyMode becomes xlCopy.</summary>
+        Public Sub Copy()
+            Dim rows = Enumerable.Range(R1, R2 - R1 + 1).Select(Function(r) "<tr>" & String.Concat(Enumerable.Range(C1, C2 - C1 + 1).Select(Function(c) "<td>" & Net.WebUtility.HtmlEncode(CStr(Sheet.Cells(r, c).Text)) & "</td>")) & "</tr>")
+            Dim html = "<html><body><table>" & String.Concat(rows) & "</table></body></html>"
+            Const header = "Version:0.9" & vbCrLf & "StartHTML:{0:D10}" & vbCrLf & "EndHTML:{1:D10}" & vbCrLf & "StartFragment:{0:D10}" & vbCrLf & "EndFragment:{1:D10}" & vbCrLf
+            Dim start = String.Format(header, 0, 0).Length
+            System.Windows.Forms.Clipboard.SetText(String.Format(header, start, start + System.Text.Encoding.UTF8.GetByteCount(html)) & html, System.Windows.Forms.TextDataFormat.Html)
+            Sheet.Parent.App.CutCopyMode = 1
+        End Sub
+
+        ''' <summary>The comment of the top-left cell, or Nothing.</summary>
+        Public ReadOnly Property Comment As Comment
+            Get
+                Return If(First Is Nothing, Nothing, First.Comment)
+            End Get
+        End Property
+
+        ''' <summary>AddComment(): a new, empty comment on the top-left cell.</summary>
+        Public Function AddComment() As Comment
+            Dim c = Sheet.GetCell(R1, C1, True)
+            If c.Comment IsNot Nothing Then Throw New InvalidOperationException("The cell has a comment already")
+            c.Comment = New Comment(Sheet)
+            Return c.Comment
+        End Function
+
+        Public Sub ClearComments()
+            For Each r In AllCells()
+                If r.First IsNot Nothing Then r.First.Comment = Nothing
+            Next
+        End Sub
+
         ''' <summary>xlCellTypeFormulas (-4123), xlCellTypeConstants (2) or xlCellTypeBlanks (4) among these cells.</summary>
         Public Function SpecialCells(type As Object) As Range
             Dim t = CInt(type)
@@ -657,6 +696,15 @@ Namespace Excel
                 c.Validation._values("ErrorMessage") = ""
             Next
         End Sub
+
+        ''' <summary>The same validation on another cell (Worksheet.Copy).</summary>
+        Friend Function CopyTo(range As Range) As Validation
+            Dim v As New Validation(range)
+            For Each p In _values
+                v._values(p.Key) = p.Value
+            Next
+            Return v
+        End Function
 
         Public Sub Delete()
             For Each c In _range.CellsForFormat()
