@@ -24,6 +24,7 @@ namespace galrarix.Tests
                 .GetField("ctpHier", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
             var tree = (TreeView)((Control)pane.ContentControl).Controls.Find("tvHier", true).Single();
             Assert.Contains("TreeSheet", tree.Nodes.Cast<TreeNode>().Select(n => n.Text));
+            pane.Visible = false;   // the user closes the pane
         }
 
         [Fact]

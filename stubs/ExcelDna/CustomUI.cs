@@ -44,7 +44,7 @@ namespace ExcelDna.Integration.CustomUI
     public delegate void CustomTaskPaneEvents_DockPositionStateChangeEventHandler(CustomTaskPane CustomTaskPaneInst);
     public delegate void CustomTaskPaneEvents_VisibleStateChangeEventHandler(CustomTaskPane CustomTaskPaneInst);
 
-    /// <summary>A task pane holding a user control; the host has no window frame for it, so it only keeps its state.</summary>
+    /// <summary>A task pane holding a user control; the host has no window frame for it, so it keeps its state and creates the control when shown.</summary>
     public class CustomTaskPane
     {
         bool _visible;
@@ -56,7 +56,14 @@ namespace ExcelDna.Integration.CustomUI
         public bool Visible
         {
             get { return _visible; }
-            set { if (_visible != value) { _visible = value; VisibleStateChange?.Invoke(this); } }
+            set
+            {
+                if (_visible == value) return;
+                _visible = value;
+                // Excel creates the pane's control when it first shows the pane: its Load runs.
+                if (value) (ContentControl as System.Windows.Forms.Control)?.CreateControl();
+                VisibleStateChange?.Invoke(this);
+            }
         }
         public MsoCTPDockPosition DockPosition
         {
