@@ -86,11 +86,11 @@ namespace galrarix.Tests
                 Until(() => drilled().Contains("310.75"));
                 Assert.Equal(new[] { "Alpine", "12", "Alpine", "310.75" }, drilled().Where(v => v == "Alpine" || char.IsDigit(v.FirstOrDefault())));
 
-                // The table menu of a table cell; its Detach, answered Yes, leaves the table's values without their formula.
+                // The table menu of a double-clicked table cell; its Detach, answered Yes, leaves the table's values without their formula.
                 sheet.Activate();
                 sheet.get_Range("D2").Formula = "=mdTable(\"AlpineRows\",\"AlpineTable\")";
                 sheet.get_Range("E4").Select();
-                Assert.True(galrarix.XLAddin.Commands.OnDoubleClick(sheet.get_Range("E4")));
+                app.DoubleClick();
                 Assert.Equal(new[] { "Edit Query", "Annotations", "Drilldown - Summary", "Drilldown - Detailed", "Detach Table Formula" }, Items("TableQueryCommandBar", out string[] tableActions));
                 var yes = new Timer { Interval = 300 };
                 yes.Tick += (s, e) =>
