@@ -39,14 +39,7 @@ namespace galrarix.Tests
         {
             galrarix.Debug.Log.mode = galrarix.Debug.Mode.Console;   // as a console host: errors are written, not shown
             string root = Path.Combine(Path.GetTempPath(), "galrarix_" + name + "_" + Guid.NewGuid().ToString("N")) + "/";
-            string app = Path.GetDirectoryName(typeof(galrarix.Core).Assembly.Location) + "/";
             foreach (string d in new[] { "ClientSettings", "MetaData", "Base" }) Directory.CreateDirectory(root + d);
-            const string key = @"Software\JalraNex";
-            WinRegistry.RegCommit(WinRegistry.RegCatetory.User, key, "ClientSettingsDirectory", root + "ClientSettings");
-            WinRegistry.RegCommit(WinRegistry.RegCatetory.User, key, "MetaDataDirectory", root + "MetaData");
-            WinRegistry.RegCommit(WinRegistry.RegCatetory.User, key, "BaseDirectory", root + "Base");
-            WinRegistry.RegCommit(WinRegistry.RegCatetory.User, key, "AppDirectory", app);
-            WinRegistry.RegCommit(WinRegistry.RegCatetory.User, key, "ResourcesDirectory", "");
             // The install layout the Npgsql lookup knows: <AppDirectory>\PostgreSQL\Npgsql.dll, AppDirectory under HKLM.
             Directory.CreateDirectory(root + "App/PostgreSQL");
             File.Copy(typeof(NpgsqlConnection).Assembly.Location, root + "App/PostgreSQL/Npgsql.dll");
@@ -62,10 +55,22 @@ namespace galrarix.Tests
             services.SerializeWrite(settings);
             // An earlier test's WCF client can leave an ambient transaction on the runner's thread, which Npgsql would join.
             System.Transactions.Transaction.Current = null;
-            galrarix.Core.environment.LoadSettings();
+            FoldersUse(root);
             new galrarix.Client.Settings.App.Branding().SerializeWrite();
             new galrarix.Client.Settings.App.General().SerializeWrite();
             return galrarix.Core.environment.directory.metaData;
+        }
+
+        /// <summary>Points the registry folder keys and the loaded environment at a root Folders made, as its host had them.</summary>
+        public static void FoldersUse(string root)
+        {
+            const string key = @"Software\JalraNex";
+            WinRegistry.RegCommit(WinRegistry.RegCatetory.User, key, "ClientSettingsDirectory", root + "ClientSettings");
+            WinRegistry.RegCommit(WinRegistry.RegCatetory.User, key, "MetaDataDirectory", root + "MetaData");
+            WinRegistry.RegCommit(WinRegistry.RegCatetory.User, key, "BaseDirectory", root + "Base");
+            WinRegistry.RegCommit(WinRegistry.RegCatetory.User, key, "AppDirectory", Path.GetDirectoryName(typeof(galrarix.Core).Assembly.Location) + "/");
+            WinRegistry.RegCommit(WinRegistry.RegCatetory.User, key, "ResourcesDirectory", "");
+            galrarix.Core.environment.LoadSettings();
         }
 
         /// <summary>HKLM AppDirectory as the installer writes it (shared by every test run on the machine: set just before use).</summary>

@@ -17,13 +17,16 @@ namespace galrarix.Tests
     {
         static readonly object _lock = new object();
         static Excel.Application _app;
+        static string _root;
 
+        // The one host of the process; each test taking it gets its folders back, which another class's Folders repoints.
         internal static Excel.Application Host()
         {
             lock (_lock)
             {
-                if (_app != null) return _app;
+                if (_app != null) { EngineHost.FoldersUse(_root); return _app; }
                 Product("xl");
+                _root = System.IO.Path.GetDirectoryName(galrarix.Core.environment.directory.metaData.TrimEnd('\\')) + "/";
 
                 // Excel with a new workbook loads the add-in; no one is at the screen, so the gateway runs silently.
                 var app = new Excel.Application { Interactive = false };
