@@ -104,6 +104,7 @@ namespace galrarix.XLAddin.Forms
 
         private void _sink__Workbook_BeforeClose(object sender, EventArgs e)
         {
+            if (!EventIsForThisWorkbook(new Workbook((e as Workbook_BeforeCloseArgs).Workbook))) return;
             Workbook wbk = this.Workbook;
             if (wbk == null) wbk = StaticCore.Excel.ActiveWorkbook;
             CTPManager.CloseTreePain(wbk);
