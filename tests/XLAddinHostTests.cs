@@ -24,6 +24,9 @@ namespace galrarix.Tests
         [Fact]
         public void Writeback_InAHostOfAnotherFolderWithoutTheTestsConfig_ShowsTheWriteBackWindow()
         {
+            // The add-in of this domain (or another test's domain) owns the X clipboard and can't answer, on this busy thread, the
+            // host's AutoOpen reading it: Mono waits 4 s a format. The clipboard is let go first (DoEvents sends the request).
+            Clipboard.Clear(); Application.DoEvents();
             var domain = AppDomain.CreateDomain("addinhost", null, new AppDomainSetup { ApplicationBase = System.Runtime.InteropServices.RuntimeEnvironment.GetRuntimeDirectory() });
             var host = (Host)domain.CreateInstanceFromAndUnwrap(typeof(Host).Assembly.Location, typeof(Host).FullName);
             Assert.Equal("Writeback", host.OpenWriteBack());

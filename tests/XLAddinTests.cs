@@ -248,6 +248,7 @@ namespace galrarix.Tests
         public void ExcelExport_SavesTheTemplateWithTheQueryValue_AndAMissingTemplateFails()
         {
             string tests = typeof(ExcelExportTests).Assembly.Location;
+            Clipboard.Clear(); Application.DoEvents();   // the X clipboard let go, as XLAddinHostTests.Writeback_InAHostOfAnotherFolder... does
             AppDomain domain = AppDomain.CreateDomain("excelexport", null, new AppDomainSetup { ApplicationBase = System.IO.Path.GetDirectoryName(tests), ConfigurationFile = tests + ".config" });
             domain.DoCallBack(Export);
             Assert.Equal(-1, (int)domain.GetData("missing"));
