@@ -64,9 +64,16 @@ Namespace Excel
             For Each bar In {"Cell", "List Range Popup", "Excel Control"}
                 If ExcelCommandBarUtil.GetCommandBars()(bar) Is Nothing Then ExcelCommandBarUtil.GetCommandBars().Add(bar)
             Next
+            _hostBefore = Host.Application
+            _xllBefore = Host.Xll
             Host.Application = Me
             Host.Xll = AddressOf Xll
         End Sub
+
+        ' The Excel that hosted the add-in before this one: a program's own Excel (CreateObject, as 004's export makes it) is
+        ' a process of its own, and when it quits the add-in's Excel is the host again.
+        Private ReadOnly _hostBefore As Object
+        Private ReadOnly _xllBefore As Func(Of Integer, Object(), Object)
 
         Public ReadOnly Property ActiveWorkbook As Workbook
             Get
@@ -129,6 +136,10 @@ Namespace Excel
                 wb.Close(False)
             Next
             Loader.Unload()
+            If Host.Application Is Me AndAlso _hostBefore IsNot Nothing Then
+                Host.Application = _hostBefore
+                Host.Xll = _xllBefore
+            End If
         End Sub
 
         Public ReadOnly Property CommandBars As OfficeBars
