@@ -20,8 +20,9 @@ namespace galrarix.Eval
             try
             {
                 // LoadFile throws when the file is missing, so the catch lets the search move on
-                // to the next folder.
-                objAsm = System.Reflection.Assembly.LoadFile(slBinDir + @"\" + pdfSharp);
+                // to the next folder. The path is joined with the platform's separator: under Mono a path spelled with
+                // '\' is another file name, and a second copy of PDFsharp loaded beside the one the process holds.
+                objAsm = System.Reflection.Assembly.LoadFile(System.IO.Path.Combine(slBinDir, pdfSharp));
                 if (objAsm is object)
                 {
                     functionReturnValue = objAsm;
