@@ -48,23 +48,35 @@ namespace galrarix.Tests
             }
         }
 
-        // A Buttons menu item puts a shape that runs its macro when clicked; Run Tasks Make Table makes its task table, its
-        // headers named and commented, and its Run Tasks button named as the table.
+        // A Buttons menu item puts a shape that runs its macro when clicked (issue 65: Recalculate Worksheet's shape brings a
+        // new SALES row into the sheet's table); Run Tasks Make Table makes its task table, its headers named and commented,
+        // and its Run Tasks button named as the table.
         [Fact]
         public void ButtonsMenuItemAndRunTasksMakeTable_PutShapesThatRunTheirMacros()
         {
             var app = XLAddinTests.Host();
+            var query = new galrarix.Query.Command.Item(QueryMode.Detail, "", "SALES", "Sales");
+            query.output.Add(new OutputItem("/Region"));
+            XLAddinTests.Store(app, "ButtonQuery", query);
             var sheet = app.ActiveWorkbook.Worksheets.Add();
             sheet.Activate();
+            sheet.get_Range("B12").Formula = "=mdTable(\"ButtonQuery\",\"ButtonTable\")";
             app.Loader.ClickRibbon("mdRecalcActiveWorksheet");   // Buttons > Recalculate > Recalculate Worksheet
             var button = sheet.Shapes.Item("Shape 1");
             Assert.Equal("Recalculate Worksheet", button.TextFrame.Characters().Text);
-            app.ClickShape(button);
+            using (var conn = new Npgsql.NpgsqlConnection(EngineHost.ConnectionString("jalranex_xl_sales")))
+            {
+                conn.Open();
+                new Npgsql.NpgsqlCommand("INSERT INTO sales VALUES ('Button', 1.00)", conn).ExecuteNonQuery();
+                app.ClickShape(button);
+                new Npgsql.NpgsqlCommand("DELETE FROM sales WHERE region = 'Button'", conn).ExecuteNonQuery();
+            }
             Assert.NotNull(sheet.CustomProperties.get_Item("mdSheetRecalcTimeSec").Value);
+            Assert.Contains("Button", ((object[,])sheet.UsedRange.Value).Cast<object>().Select(v => Convert.ToString(v).Trim()));
 
             sheet.get_Range("D10").Select();
             app.Loader.ClickRibbon("mdRunTasksMakeTable");
-            var table = sheet.ListObjects.get_Item(1);
+            var table = sheet.get_Range("D10").ListObject;
             Assert.Equal(new object[] { "Filename", "Worksheet", "Writeback", "Recalculate", "Save Workbook", "Success", "Message", "Elapsed Time" }, ((object[,])table.HeaderRowRange.Value).Cast<object>());
             Assert.StartsWith("The name of the worksheet", sheet.get_Range("E10").Comment.Text());
             Assert.Equal("mdRunTasks", sheet.Shapes.Item(table.Name).OnAction);

@@ -83,14 +83,15 @@ namespace galrarix.Tests
             Assert.Equal(new[] { "Sales", "Shipments", "Targets" }, tables.OrderBy(t => t));
 
             var fields = Find<PropertyGrid>(writeBack, "pgFields");
-            GridItem root = fields.SelectedGridItem;
-            while (root.Parent != null) root = root.Parent;
-            var items = new List<GridItem>();
-            Action<GridItem> walk = null;
-            walk = g => { items.Add(g); foreach (GridItem c in g.GridItems) walk(c); };
-            walk(root);
             foreach (var bind in new[] { new[] { "Region", "A1:A2" }, new[] { "Target", "B1:B2" } })
             {
+                // Issue 66: the grid's rows as they are now, after the binding before (a user's view of the grid).
+                GridItem root = fields.SelectedGridItem;
+                while (root.Parent != null) root = root.Parent;
+                var items = new List<GridItem>();
+                Action<GridItem> walk = null;
+                walk = g => { items.Add(g); foreach (GridItem c in g.GridItems) walk(c); };
+                walk(root);
                 fields.SelectedGridItem = items.First(g => g.PropertyDescriptor != null && g.PropertyDescriptor.Name.TrimStart('/') == bind[0]);
                 writeBack.ActiveControl = fields;
                 sheet.get_Range(bind[1]).Select();

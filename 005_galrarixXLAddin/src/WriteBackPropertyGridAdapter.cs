@@ -90,8 +90,9 @@ using galrarix.Windows;
 		}
 
 		public Object GetPropertyOwner(PropertyDescriptor pd) {
-			// The grid receives the binding list as the owner of every property, not this adapter.
-			return _list;
+			// A property's owner is this adapter, which the grid keeps as its selected object (Mono's grid selects the
+			// owner); asked without a property, the binding list.
+			return pd == null ? (object)_list : this;
 		}
 
 		public AttributeCollection GetAttributes() {
@@ -239,7 +240,7 @@ internal class WriteBackColumnBindingPropertyDescirptor : PropertyDescriptor
 
 	public override Type ComponentType
 	{
-		// No component type is given, because the owner is the binding list and not a typed
+		// No component type is given, because the owner is the grid adapter and not a typed
 		// component.
 		get { return null; }
 	}

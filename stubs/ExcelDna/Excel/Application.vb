@@ -23,6 +23,7 @@ Namespace Excel
         Private ReadOnly _events As New EventPoint(Me)
         Private ReadOnly _pending As New List(Of String)
         Private _depth As Integer
+        Private _calculating As Integer
         Friend ReadOnly SheetsById As New Dictionary(Of Integer, Worksheet)
         Friend Selected As Range
         Private ReadOnly _addIns As New AddIns(Me)
@@ -231,9 +232,11 @@ Namespace Excel
             Recalculate(Nothing)
         End Sub
 
-        ''' <summary>Evaluates the formula cells (all of them, or those of one range), then raises AfterCalculate.</summary>
+        ''' <summary>Evaluates the formula cells (all of them, or those of one range), then raises AfterCalculate, in a macro too, as Excel
+        ''' does once the calculation is done (the add-in's Recalculate Worksheet leaves its tables to it).</summary>
         Friend Sub Recalculate(only As Range)
             _depth += 1
+            _calculating += 1
             Try
                 For Each wb As Workbook In Workbooks.Items
                     For Each ws As Worksheet In wb.Worksheets.Items
@@ -245,11 +248,10 @@ Namespace Excel
                 Next
             Finally
                 _depth -= 1
+                _calculating -= 1
             End Try
-            If _depth = 0 Then
-                RaiseHostEvent("AfterCalculate")
-                RunPending()
-            End If
+            If _calculating = 0 Then RaiseHostEvent("AfterCalculate")
+            RunPending()
         End Sub
 
         ''' <summary>Calls the event method of that name on every advised sink; returns the arguments as the sinks left them (ref Cancel).</summary>
