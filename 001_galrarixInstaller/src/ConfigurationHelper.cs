@@ -70,8 +70,7 @@ namespace galrarix.Installer
                             string[] versionNumber = (instanceKey.GetValue("Version") as string).Split('.');
                             // The major version selects which extension build is used. Example:
                             // "10.50.1600.1" is treated as 2008 R2, and "10.0.x" as 2008. Any
-                            // other major version edits no config file but still reaches the copy
-                            // below.
+                            // other major version edits no config file and skips the copy below.
                             switch (versionNumber[0])
                             {
                                 case "9":
@@ -126,6 +125,8 @@ namespace galrarix.Installer
                                     rsConfig.Save(rsConfigPath + @"rssrvpolicy.config");
 
                                     break;
+                                default:
+                                    continue;
                             }
                             // Overwrites any earlier copy so that an upgrade replaces the
                             // extension. filename comes from the version switch above.
