@@ -33,6 +33,8 @@ namespace galrarix.Installer
                 catch (Exception ex)
                 {
                     MessageBox.Show(new WindowWrapper(this.Handle), ex.Message, this.Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                    this.DialogResult = DialogResult.None;
+                    return;
                 }
                 try
                 {
