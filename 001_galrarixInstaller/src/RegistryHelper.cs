@@ -281,7 +281,11 @@ namespace galrarix.Installer
                             if (count == 0)
                                 excelOptions.SetValue(@"OPEN", "\"" + path + filename + "\"");
                             else
+                            {
+                                while (excelOptions.GetValue(string.Format(@"OPEN{0}", count)) != null)
+                                    count += 1;
                                 excelOptions.SetValue(string.Format(@"OPEN{0}", count), "\"" + path + filename + "\"");
+                            }
                         }
                     }
                 }
