@@ -111,7 +111,8 @@ namespace galrarix.Windows {
                             if (!_core.client.Startup(out errorMessage)) {
                                 readIt = true;
                             }
-                        } else {
+                        }
+                        if (!readIt) {
                             bit = _core.client.app.branding;
                             if (!bit.initialized) {
                                 bit = bit.SerializeRead();
