@@ -181,7 +181,7 @@ namespace galrarix.Windows.CustomField
                 }
 
                 //Find the product and tables.
-                if (!_productItem.table.FindCode(_tableCode, true, out _customFieldItem.tableItem))
+                if (!_productItem.table.FindCode(refreshMode ? _customFieldItem.tableCode : _tableCode, true, out _customFieldItem.tableItem))
                 {
                     throw new Exception("Custom Field, cannot find Table Code " + _tableCode);
                 }
@@ -258,10 +258,10 @@ namespace galrarix.Windows.CustomField
                     btDelete.Visible = true;
 
                     //Find the current table item as it may have changed
-                    bool tableItemChanged = false;
+                    bool tableItemChanged = refreshMode;
                     // In edit mode the server's current copy of this item is preferred over the
                     // one passed in. It is matched by field ID.
-                    if (_gateway.schema.customTable.ListGetFields(_userSessionID, _serviceCode, _customFieldItem.productCode, _customFieldItem.tableCode, out Schema.CustomField.List fieldList, out string _) == true)
+                    if (!refreshMode && _gateway.schema.customTable.ListGetFields(_userSessionID, _serviceCode, _customFieldItem.productCode, _customFieldItem.tableCode, out Schema.CustomField.List fieldList, out string _) == true)
                     {
                         foreach (Schema.CustomField.Item item in fieldList.items)
                         {
