@@ -440,7 +440,7 @@ namespace galrarix.Windows
                     LookupRefAdd(customList, "{*Form.Field.Header}", "Field - Header");
                     LookupRefAdd(customList, "{*Form.Field.Comments}", "Field - Comments");
                     LookupRefAdd(customList, "{*Form.Field.Reference1}", "Field - Reference1");
-                    LookupRefAdd(customList, "{*Form.Field.Reference1}", "Field - Reference2");
+                    LookupRefAdd(customList, "{*Form.Field.Reference2}", "Field - Reference2");
                     LookupRefAdd(customList, "{*Form.Field.DataType}", "Field - Data Type");
                     LookupRefAdd(customList, "{*Form.Field.Length}", "Field - Max Length");
                     LookupRefAdd(customList, "{*Form.Field.Unique}", "Field - Is Unique");

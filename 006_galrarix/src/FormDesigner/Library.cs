@@ -484,7 +484,7 @@ namespace galrarix.FormDesigner
         ResolveReferenceReplace(ref buf, "{*Form.Field.Header}", field.header);
         ResolveReferenceReplace(ref buf, "{*Form.Field.Comments}", field.comments);
         ResolveReferenceReplace(ref buf, "{*Form.Field.Reference1}", field.reference1);
-        ResolveReferenceReplace(ref buf, "{*Form.Field.Reference1}", field.reference2);
+        ResolveReferenceReplace(ref buf, "{*Form.Field.Reference2}", field.reference2);
         ResolveReferenceReplace(ref buf, "{*Form.Field.DataType}", field.dataType);
         ResolveReferenceReplace(ref buf, "{*Form.Field.Length}", field.attr.maxLength.ToString().ToLower());
         ResolveReferenceReplace(ref buf, "{*Form.Field.Unique}", field.attr.isUnique.ToString().ToLower());
