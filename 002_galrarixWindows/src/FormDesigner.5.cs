@@ -1036,8 +1036,8 @@ namespace galrarix.Windows
           // Duplicate field check
           foreach (galrarix.FormDesigner.FieldItem _fi in _formItem.fields)
           {
-            // Duplicates are checked against every field's original code, not its current id.
-            if (_fi.idOriginal.Equals(valNewId, StringComparison.OrdinalIgnoreCase))
+            // Duplicates are checked against every field's original code and against the current id of every other field.
+            if (_fi.idOriginal.Equals(valNewId, StringComparison.OrdinalIgnoreCase) || (_fi != _fieldItem && _fi.id.Equals(valNewId, StringComparison.OrdinalIgnoreCase)))
             {
               MessageBox.Show(LanguageTextGet("ItemAlreadyExists", valNewId), LanguageTextGet("Error"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
               return;
