@@ -289,7 +289,7 @@ namespace galrarix.Windows {
 			try {
 				// This is an ordinal, case-insensitive comparison of the stored type with the
 				// trimmed combo text.
-				var changed = _fieldItem.dataType.Equals(cbFieldDataType.Text.Trim(), StringComparison.OrdinalIgnoreCase);
+				var changed = !_fieldItem.dataType.Equals(cbFieldDataType.Text.Trim(), StringComparison.OrdinalIgnoreCase);
 				_fieldItem.dataType = cbFieldDataType.Text.Trim();
 				if (changed) {
 					// Date, time and File* types force nullable on in both the model and the
