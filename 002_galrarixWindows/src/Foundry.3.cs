@@ -420,6 +420,8 @@ public partial class Foundry
 							// USE breaks them, so the batch is retried without the prefix.
 							if(ex.Message.Contains("must be the first statement in a query batch"))
 								Access.ExecuteCommand(_conn, batch);
+							else
+								throw;
 						}
 						catch
 						{
