@@ -510,7 +510,7 @@ namespace galrarix.Windows
                 if (fi.filter.lookupSortColumn != 0)
                 {
                   if (f.lookup.parmList.Length > 0) f.lookup.parmList += "|";
-                  f.lookup.parmList = "Sort[" + fi.filter.lookupSortColumn.ToString() + "]";
+                  f.lookup.parmList += "Sort[" + fi.filter.lookupSortColumn.ToString() + "]";
                 }
                 if (fi.filter.lookupWildCardSearch)
                   f.comment += "<LookupWildCard>";
@@ -750,7 +750,7 @@ namespace galrarix.Windows
                   // "{_Table.Alias}.[Qty]*{_Table.Alias}.[Price]".
                   if ((!f.sql.name.Contains("{_")) && f.sql.name.Contains("["))
                   {
-                    if (f.sql.name.Contains("{?")) f.sql.name = f.sql.name.Replace("[1]", "_$1$_").Replace("[1]", "_$1$_").Replace("[2]", "_$1$_").Replace("[2]", "_$1$_");/*protect functions*/
+                    if (f.sql.name.Contains("{?")) f.sql.name = f.sql.name.Replace("[1]", "_$1$_").Replace("[1]", "_$1$_").Replace("[2]", "_$2$_").Replace("[2]", "_$2$_");/*protect functions*/
                     // Existing alias, join-alias, schema and dotted references are swapped for
                     // markers first, so the blanket "[" replacement below cannot prefix them a
                     // second time. The next replacement then restores them.
@@ -1234,8 +1234,7 @@ namespace galrarix.Windows
                     if (fi.filter.lookupParams.Length > 0) driverField.lookup.parmList = fi.filter.lookupParams;
                     if (fi.filter.lookupSortColumn != 0)
                     {
-                      if (driverField.lookup.parmList.Length > 0) driverField.lookup.parmList += "|";
-                      driverField.lookup.parmList = "Sort[" + fi.filter.lookupSortColumn.ToString() + "]";
+                      driverField.lookup.parmList = (fi.filter.lookupParams.Length > 0 ? fi.filter.lookupParams + "|" : "") + "Sort[" + fi.filter.lookupSortColumn.ToString() + "]";
                     }
                   }
                 }
@@ -1277,8 +1276,7 @@ namespace galrarix.Windows
                           if (fi.filter.lookupParams.Length > 0) driverField.lookup.parmList = fi.filter.lookupParams;
                           if (fi.filter.lookupSortColumn != 0)
                           {
-                            if (driverField.lookup.parmList.Length > 0) driverField.lookup.parmList += "|";
-                            driverField.lookup.parmList = "Sort[" + fi.filter.lookupSortColumn.ToString() + "]";
+                            driverField.lookup.parmList = (fi.filter.lookupParams.Length > 0 ? fi.filter.lookupParams + "|" : "") + "Sort[" + fi.filter.lookupSortColumn.ToString() + "]";
                           }
                         }
                       }
