@@ -213,7 +213,8 @@ namespace galrarix.Windows
                                             {
                                                 if (Path.GetFileName(mergeFile).Equals(Path.GetFileName(targetFile), StringComparison.OrdinalIgnoreCase))
                                                 {
-                                                    if (targetPathEx.Length == 0 || targetFile.ToLower().Contains(targetPathEx.ToLower() + Path.GetFileName(targetFile).ToLower()))
+                                                    if ((targetPathEx.Length == 0 && Path.GetFullPath(Path.GetDirectoryName(targetFile)).TrimEnd('\\').Equals(Path.GetFullPath(ri.targetFolder).TrimEnd('\\'), StringComparison.OrdinalIgnoreCase))
+                                                        || (targetPathEx.Length > 0 && targetFile.ToLower().Contains(targetPathEx.ToLower() + Path.GetFileName(targetFile).ToLower())))
                                                     {
                                                         mergeExists = true;
                                                         var dt1 = ri.modifiedDate.ToLocalTime();
@@ -271,12 +272,12 @@ namespace galrarix.Windows
                         break;
                 }
 
-                if (folderExists)
+                if (folderExists && (ri.status.Length == 0 || ri.status.Equals("OK")))
                 {
                     DisplayLogAdd("Resources", ri.targetFolder, ri.type + " - Merged with existing folder", "Info", ri);
                     ri.status = "OK";
                 }
-                else if (updateRequired)
+                else if (updateRequired && (ri.status.Length == 0 || ri.status.Equals("OK")))
                 {
                     DisplayLogAdd("Resources", ri.targetFolder, ri.type + " - Deployed", "Info", ri);
                     ri.status = "OK";
