@@ -67,6 +67,10 @@ namespace galrarix.Windows
                     }
                     foreach (DataGridViewRow row2 in this.dgList.Rows)
                     {
+                        if (row2.IsNewRow)
+                        {
+                            continue;
+                        }
                         RowItem rowI = new RowItem();
                         for (int i = 0; i <= num; i++)
                         {
