@@ -389,7 +389,7 @@ namespace galrarix.Windows.Lookup
         else
         {
           gpDate.Enabled = true;
-          gpDate2.Enabled = true;
+          gpDate2.Enabled = gpDate2.Visible;
         }
         // This placeholder stays visible only if an exception stops the method before the resolved
         // date is written.
