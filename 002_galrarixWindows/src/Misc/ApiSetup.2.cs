@@ -149,6 +149,9 @@ namespace galrarix.Windows.Misc
                 // A row id of -1 marks the copy as a new record, so it is inserted rather than
                 // overwriting the source row.
                 son_item.rowID = -1;
+                btInstanceSave.BackColor = System.Drawing.Color.Cyan;
+                btInstanceSave.Enabled = true;
+                _instanceSaveData = true;
                 System.Windows.Forms.ListViewItem son_row = new System.Windows.Forms.ListViewItem();
                 lvInstances.Items.Add(son_row);
                 InstanceDisplayRowUpdate(son_item, son_row);
