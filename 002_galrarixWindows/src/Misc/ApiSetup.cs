@@ -622,6 +622,8 @@ namespace galrarix.Windows.Misc
             txInstanceClientSecret.Text = "";
             txInstanceUserName.Text = "";
             txInstanceUserPassword.Text = "";
+            txInstanceOther.Text = "";
+            txInstanceMetadata.Text = "";
             ckInstanceActive.Checked = true;
             ckInstanceSync.Checked = true;
             ckInstanceAsynchronous.Checked=false;
