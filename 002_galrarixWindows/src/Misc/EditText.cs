@@ -453,7 +453,7 @@ namespace galrarix.Windows.Misc
                                     colValue = "";
                                 }
                                 addQuotes = true;
-                                if (headerRow != null)
+                                if (headerRow != null && c < headerRow.cell.Count)
                                 {
                                     string buf1 = galrarix.Library.Strings.FormatObject(headerRow.cell[c].value).ToLower();
                                     // A header name containing ::int, ::num, ::dec or ::cur in any
