@@ -62,9 +62,9 @@ namespace galrarix.Windows.Property.Grid
 
                         if (frm.ShowDialog() == DialogResult.OK)
                         {
-                            // In gateway mode the token is stored without the "AuthRef:" prefix;
-                            // the local branch adds it back.
-                            p.buffer = frm._resultToken;
+                            // In gateway mode the token is stored with the "AuthRef:" prefix,
+                            // as in the local branch.
+                            p.buffer = "AuthRef:" + frm._resultToken;
                             return new TypeEditorUserMappingParms(p.buffer, p.gateway, p.userSessionID, p.serviceCode, p.productItemGateway, p.localization);
                         }
                         else
