@@ -251,7 +251,6 @@ namespace galrarix.Windows
 
         private void InputPrompt_Load(object sender, EventArgs e)
         {
-            this._publishItem.customHtmlTheme = "tmp2";
             this.Highlight();
         }
 
