@@ -217,9 +217,9 @@ namespace galrarix.Windows.Query {
 
 
 		/// <summary>
-		/// Deep copy through XML. Parent links are looked up by id in rootNode, so with the same
-		/// ids the copy's children point at the matching nodes in the existing tree, not at the
-		/// copy. With newID the ids are replaced afterwards, and only the first three levels.
+		/// Deep copy through XML. The copy's own parent is looked up by id in rootNode, and the
+		/// copy's children point at their parents within the copy. With newID the ids are
+		/// replaced afterwards, and only the first three levels.
 		/// </summary>
 		public MenuEditorNode Clone(MenuEditorNode rootNode, bool newID) {
 			string _xml = Serialize.XmlStringWrite(this);
@@ -232,13 +232,13 @@ namespace galrarix.Windows.Query {
 				_new.parent = FindNodeByID(rootNode, parent.id);
 			}
 			foreach (MenuEditorNode node in _new.nodes) {
-				node.parent = FindNodeByID(rootNode, node.id);
+				node.parent = _new;
 				if (node.nodes != null) {
 					foreach (MenuEditorNode node2 in node.nodes) {
-						node2.parent = FindNodeByID(rootNode, node2.id);
+						node2.parent = node;
 						if (node2.nodes != null) {
 							foreach (MenuEditorNode node3 in node2.nodes) {
-								node3.parent = FindNodeByID(rootNode, node3.id);
+								node3.parent = node2;
 							}
 						}
 					}
@@ -455,6 +455,7 @@ namespace galrarix.Windows.Query {
 								_new.parent = this;
 								_new.label = _text1;
 								_node1 = _new;
+								_node2 = null;
 								nodes.Add(_new);
 							}
 							if (_node2 == null || _node2.label.Equals(_text2, StringComparison.OrdinalIgnoreCase) == false) {
@@ -490,6 +491,8 @@ namespace galrarix.Windows.Query {
 							nodes.Add(_node);
 						}
 					}
+				} else {
+					return false;
 				}
 
 				return true;
