@@ -858,8 +858,8 @@ namespace galrarix.Windows.Query
                 f.forcePlainText = true;
                 galrarix.Windows.Property.Grid.TypeEditorSqlParms parm = new galrarix.Windows.Property.Grid.TypeEditorSqlParms(galrarix.Library.Strings.GroomCrLfForTextBox(txDetailsTextContent.Text));
 
-                // On OK the row is redrawn first. The text is then placed in the box, and its
-                // TextChanged or Leave handler stores it in the item.
+                // On OK the row is redrawn first. The text is then placed in the box and stored in
+                // the item through the Leave handler.
                 if (f.Display(LanguageTextGet("EditPopOut") +": " + _pubResourceItem.code, galrarix.Windows.UserControls.EditSql.Category.None, parm))
                 {
                     DispayRow(_pubResourceItem, _ItemView);
@@ -872,6 +872,7 @@ namespace galrarix.Windows.Query
                     {
                         txDetailsTextContent.Text = galrarix.Library.Strings.GroomCrLfForTextBox(parm.sqlCommand);
                     }
+                    txDetailsTextContent_Leave(txDetailsTextContent, EventArgs.Empty);
 
                 }
             }
