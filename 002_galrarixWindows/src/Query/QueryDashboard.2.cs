@@ -188,7 +188,9 @@ namespace galrarix.Windows.Query
 			if (!_shownDone) return;
 			try
 			{
+				Image oldImage = pcPreview.Image;
 				pcPreview.Image = null;
+				if (oldImage != null) oldImage.Dispose();
 				// The tile list is rebuilt from the list view rows first, so that list is what is
 				// drawn, packed and aligned.
 				SaveDataTilesGet();
@@ -205,6 +207,7 @@ namespace galrarix.Windows.Query
 
 				Bitmap bitmap = new Bitmap(pcPreview.Width, pcPreview.Height);
 				Graphics graph = Graphics.FromImage(bitmap);
+				graph.Dispose();
 				graph = Graphics.FromImage(bitmap);
 				graph.Clear(Color.DarkSlateGray);
 				graph.TextRenderingHint = TextRenderingHint.SingleBitPerPixel;
@@ -276,6 +279,15 @@ namespace galrarix.Windows.Query
 				}
 				graph.Flush();
 				pcPreview.Image = bitmap;
+				graph.Dispose();
+				fontAssist.Dispose();
+				PenWhite.Dispose();
+				PenYellow.Dispose();
+				PenBlue.Dispose();
+				PenRed.Dispose();
+				PenGray.Dispose();
+				PenYellowDash.Dispose();
+				PenGreenDash.Dispose();
 			}
 			catch { }
 		}
@@ -354,12 +366,12 @@ namespace galrarix.Windows.Query
 					}
 
 					// The right edge is snapped separately and the width is changed to fit it, so
-					// the left edge stays where it was just placed. A snapped edge below one
+					// the left edge stays where it was just placed. A snapped width below one
 					// spacing step is ignored so the tile is not given zero or negative width.
 					if ((tile.position.initLeft + tile.position.initWidth - offsetBorderLeft) % offsetSpacingWidth != 0)
 					{
 						int width = offsetBorderLeft + ((tile.position.initLeft + tile.position.initWidth - offsetBorderLeft) / offsetSpacingWidth) * offsetSpacingWidth;
-						if (width >= offsetSpacingWidth) tile.position.initWidth = width - tile.position.initLeft;
+						if (width - tile.position.initLeft >= offsetSpacingWidth) tile.position.initWidth = width - tile.position.initLeft;
 						afterMoved = true;
 					}
 				}
@@ -380,7 +392,7 @@ namespace galrarix.Windows.Query
 					if ((tile.position.initTop + tile.position.initHeight - offsetBorderTop) % offsetSpacingHeight != 0)
 					{
 						int height = offsetBorderTop + ((tile.position.initTop + tile.position.initHeight - offsetBorderTop) / offsetSpacingHeight) * offsetSpacingHeight;
-						if (height >= offsetSpacingHeight) tile.position.initHeight = height - tile.position.initTop;
+						if (height - tile.position.initTop >= offsetSpacingHeight) tile.position.initHeight = height - tile.position.initTop;
 						afterMoved = true;
 					}
 				}
