@@ -441,7 +441,7 @@ namespace galrarix.Windows.Query
 						galrarix.Types.Query.Resolver.Sender supersender = new galrarix.Types.Query.Resolver.Sender(galrarix.Types.Query.Resolver.Sender.Category.OutputExpression);
 						string superstr = "{_AssignFilterNameToSuperField}";
 						modesWin.resolverDelegate.valueDelegate(supersender, ref superstr); // evaluate the {_AssignFilterNameToSuperField} via the resolver
-						parentFilterItem.name = superstr;
+						if (parentFilterItem.name.Length == 0) parentFilterItem.name = superstr;
 					}
 				}
 
@@ -543,7 +543,7 @@ namespace galrarix.Windows.Query
 						galrarix.Types.Query.Resolver.Sender supersender = new galrarix.Types.Query.Resolver.Sender(galrarix.Types.Query.Resolver.Sender.Category.OutputExpression);
 						string superstr = "{_AssignFilterNameToSuperField}";
 						modesWin.resolverDelegate.valueDelegate(supersender, ref superstr); // evaluate the {_AssignFilterNameToSuperField} via the resolver
-						filterItem.name = superstr;
+						if (filterItem.name.Length == 0) filterItem.name = superstr;
 					}
 
 					if (filterItem.name.Length > 0)
