@@ -978,8 +978,9 @@ namespace galrarix.Windows.Query
                 _editItem.modifiedDate = DateTime.UtcNow;
                 _editItem.modifiedBy = _gateway.server.user.GetCurrentUserCode(_userSessionID);
 
-                // The new item's fields are still unset, so this call usually stops at validation.
-                // The item is added to the list either way.
+                // The details are cleared for the new item's unset fields, so this call usually
+                // stops at validation. The item is added to the list either way.
+                DisplayClear();
                 DisplayRowSave(true);
 
                 _list.items.Add(_editItem);
