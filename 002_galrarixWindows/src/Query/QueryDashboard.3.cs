@@ -118,11 +118,14 @@ namespace galrarix.Windows.Query
 					_pageItem.security.userToken = galrarix.Server.User.List.UserTokenCreate(vSessionItem.userDetails, "!!!", 14398560);
 
 				// A renamed page is saved under a new unique code, so the entry stored under the
-				// original group and code is deleted first. If that delete fails the user is told
-				// and the commit still goes ahead, which can leave both the old and the new page
-				// on the server.
-				if (!_newMode && !_pageItem.codeUnique.Equals(_orginalCodeUnique))
+				// original group and code is deleted once the commit succeeds; a change of letter
+				// case alone is deleted first, since a database that ignores case would then delete
+				// the new page. If that delete fails the user is told, which can leave both the old
+				// and the new page on the server.
+				bool deleteOriginal = !_newMode && !_pageItem.codeUnique.Equals(_orginalCodeUnique);
+				if (deleteOriginal && _pageItem.codeUnique.Equals(_orginalCodeUnique, StringComparison.OrdinalIgnoreCase))
 				{
+					deleteOriginal = false;
 					if (!_gateway.query.DashPageDelete(_userSessionID, _serviceCode, _orginalGroup, _orginalCode, out vMessage))
 					{
 						MessageBox.Show("Failed to delete old Dashboard page\r\nWill add new code\r\n" + vMessage, LanguageTextGet("Error"), MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -137,6 +140,10 @@ namespace galrarix.Windows.Query
 				{
 					MessageBox.Show("Failed to commit Dashboard page changes\r\n\r\n" + vMessage, LanguageTextGet("Error"), MessageBoxButtons.OK, MessageBoxIcon.Error);
 					return;
+				}//if
+				if (deleteOriginal && !_gateway.query.DashPageDelete(_userSessionID, _serviceCode, _orginalGroup, _orginalCode, out vMessage))
+				{
+					MessageBox.Show("Failed to delete old Dashboard page\r\nWill add new code\r\n" + vMessage, LanguageTextGet("Error"), MessageBoxButtons.OK, MessageBoxIcon.Error);
 				}//if
 
 				// The original code, group and unique code are only moved forward after a

@@ -1002,8 +1002,9 @@ namespace galrarix.Windows.Query
 				}
 				// A saved item whose unique code has changed is being renamed. Its annotations are
 				// moved, stored paths are rewritten, and the entry under the old group and code is
-				// deleted before the commit. New items skip all of this because nothing exists
+				// deleted once the commit succeeds. New items skip all of this because nothing exists
 				// under the old code yet.
+				bool deleteOriginal = false;
 				if (!_newMode && !_publishItem.codeUnique.Equals(_orginalCodeUnique))
 				{
 					try
@@ -1038,12 +1039,10 @@ namespace galrarix.Windows.Query
 					catch 
 					{
 					}
-					// A failed delete does not stop the save. The user is warned and the new code
-					// is still committed, so the old entry can remain alongside the new one.
-					if (!_gateway.query.PublishDelete(_userSessionID, _serviceCode, _orginalGroup, _orginalCode, out errText))
-					{
-						System.Windows.Forms.MessageBox.Show("Failed to delete old publish code\r\nWill add new code\r\n" + errText, LanguageTextGet("Error"), MessageBoxButtons.OK, MessageBoxIcon.Hand);
-					}
+					// A change of letter case alone is deleted before the commit, since a database that
+					// ignores case would then delete the entry just committed.
+					deleteOriginal = !_publishItem.codeUnique.Equals(_orginalCodeUnique, StringComparison.OrdinalIgnoreCase);
+					if (!deleteOriginal) _gateway.query.PublishDelete(_userSessionID, _serviceCode, _orginalGroup, _orginalCode, out errText);
 				}
 				// On a failed commit the method returns early, and the _orginal* fields still hold
 				// the previous identity. The next save will therefore attempt the rename and
@@ -1056,6 +1055,12 @@ namespace galrarix.Windows.Query
 					// every band the user defined.
 					_publishItem.chart.bands = tempBands;
 					return;
+				}
+				// A failed delete does not stop the save. The user is warned and the new code
+				// is already committed, so the old entry can remain alongside the new one.
+				if (deleteOriginal && !_gateway.query.PublishDelete(_userSessionID, _serviceCode, _orginalGroup, _orginalCode, out errText))
+				{
+					System.Windows.Forms.MessageBox.Show("Failed to delete old publish code\r\nWill add new code\r\n" + errText, LanguageTextGet("Error"), MessageBoxButtons.OK, MessageBoxIcon.Hand);
 				}
 				// After a successful commit, the current code and group become the new baseline. A
 				// later Apply then compares against what was actually stored.

@@ -1752,11 +1752,14 @@ namespace galrarix.Windows.Query
                 }
 
                 string error;
-                // A renamed layout is committed under its new code. The old code is deleted first.
-                // If that delete fails, the user is told and the save still goes ahead, so both
-                // codes can exist afterwards.
-                if (_newMode == false && _headerItem.code.Equals(_orginalCode) == false)
+                // A renamed layout is committed under its new code, and the old code is deleted once
+                // the commit succeeds; a change of letter case alone is deleted first, since a
+                // database that ignores case would then delete the new entry. If that delete fails,
+                // the user is told and the save still goes ahead, so both codes can exist afterwards.
+                bool deleteOriginal = _newMode == false && _headerItem.code.Equals(_orginalCode) == false;
+                if (deleteOriginal && _headerItem.code.Equals(_orginalCode, StringComparison.OrdinalIgnoreCase))
                 {
+                    deleteOriginal = false;
 
                     if (_gateway.query.ReportRowsDelete(_userSessionID, _serviceCode, _orginalCode, out error) == false)
                     {
@@ -1776,6 +1779,10 @@ namespace galrarix.Windows.Query
                 {
                     MessageBox.Show("Failed to update Report Row \r\n\r\n" + error, LanguageTextGet("Error"), MessageBoxButtons.OK, MessageBoxIcon.Error);
                     return;
+                }
+                if (deleteOriginal && _gateway.query.ReportRowsDelete(_userSessionID, _serviceCode, _orginalCode, out error) == false)
+                {
+                    MessageBox.Show("Failed to delete old Report Row code\r\nWill add new code\r\n" + error, LanguageTextGet("Error"), MessageBoxButtons.OK, MessageBoxIcon.Error);
                 }
 
 

@@ -592,8 +592,13 @@ namespace galrarix.Windows.Scheduler
                     }
                 }
 
-                if (!_newMode && !_taskItem.codeUnique.Equals(_orginalCodeUnique))
+                // A renamed task's old code is deleted once the commit succeeds; a change of letter
+                // case alone is deleted first, since a database that ignores case would then delete
+                // the new task.
+                bool deleteOriginal = !_newMode && !_taskItem.codeUnique.Equals(_orginalCodeUnique);
+                if (deleteOriginal && _taskItem.codeUnique.Equals(_orginalCodeUnique, StringComparison.OrdinalIgnoreCase))
                 {
+                    deleteOriginal = false;
                     if (!_gateway.server.scheduler.TaskDelete(_userSessionID, _serviceCode, _orginalCodeUnique, "", out string deleteMessage))
                     {
                         MessageBox.Show("Failed to delete old Schedule Task code\r\nWill add new code\r\n" + deleteMessage, LanguageTextGet("Error"), MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -1092,6 +1097,10 @@ namespace galrarix.Windows.Scheduler
                 else
                 {
                     _newMode = false;
+                    if (deleteOriginal && !_gateway.server.scheduler.TaskDelete(_userSessionID, _serviceCode, _orginalCodeUnique, "", out string deleteMessage))
+                    {
+                        MessageBox.Show("Failed to delete old Schedule Task code\r\nWill add new code\r\n" + deleteMessage, LanguageTextGet("Error"), MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    }
                 }
 
                 _orginalCodeUnique = _taskItem.codeUnique;
