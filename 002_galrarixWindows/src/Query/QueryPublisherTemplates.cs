@@ -934,7 +934,7 @@ namespace galrarix.Windows.Query
                             // each skipped code.
                             if (item.ownerLocked &&
                                 !_isAdmin &&
-                                !_currentUser.Equals(_editItem.modifiedBy, StringComparison.OrdinalIgnoreCase))
+                                !_currentUser.Equals(item.modifiedBy, StringComparison.OrdinalIgnoreCase))
                             {
                                 MessageBox.Show(LanguageTextGet("LockedByOwnerMessage") + "\r\n" + item.code, LanguageTextGet("DataImport"), MessageBoxButtons.OK, MessageBoxIcon.Information);
                                 continue;
@@ -1232,10 +1232,10 @@ namespace galrarix.Windows.Query
             try
             {
                 // The preview is cleared even while no item is being edited, but the item's image
-                // is set to null only when one is.
+                // is cleared only when one is.
                 pcDetailsHeaderImage.Image = null;
                 if (_displayingItem || _editItem == null) { return; }
-                _editItem.sectionHeader.image = null;
+                _editItem.sectionHeader.image.ImageSet(null);
                 DisplayRowRefresh();
             }
             catch
@@ -1554,7 +1554,7 @@ namespace galrarix.Windows.Query
             {
                 pcDetailsFooterImage.Image = null;
                 if (_displayingItem || _editItem == null) { return; }
-                _editItem.sectionFooter.image = null;
+                _editItem.sectionFooter.image.ImageSet(null);
                 DisplayRowRefresh();
             }
             catch
