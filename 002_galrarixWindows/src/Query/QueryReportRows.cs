@@ -2406,7 +2406,7 @@ namespace galrarix.Windows.Query
                     }
                     // startAtLine 0 searches every row. Otherwise rows up to that number are
                     // skipped, so find-next moves past the selected row.
-                    if (row.lineNo <= startAtLine)
+                    else if (row.lineNo <= startAtLine)
                         continue;
                 }
 
