@@ -827,7 +827,7 @@ namespace galrarix.Windows.Scheduler
                 {
                     DispayRow(_taskResourceItem, _ItemView);
                     // A result that is only whitespace becomes an empty text box. The content is
-                    // stored later, through the TextChanged or Leave handlers, not here.
+                    // then stored on the item here, whatever its length.
                     if (parms.sqlCommand.Trim().Length == 0)
                     {
                         txDetailsTextContent.Text = "";
@@ -836,6 +836,9 @@ namespace galrarix.Windows.Scheduler
                     {
                         txDetailsTextContent.Text = Strings.GroomCrLfForTextBox(parms.sqlCommand);
                     }
+                    _taskResourceItem.SetStringContent(txDetailsTextContent.Text);
+                    _taskResourceItem.fileLastModifiedUTC = DateTime.UtcNow;
+                    DispayRow(_taskResourceItem, _ItemView);
                 }
             }
             catch (Exception ex)
