@@ -201,8 +201,8 @@ namespace galrarix.Windows.Scheduler
             {
                 string asServiceAccount = "";
                 string asServicePwd = "";
-                // The stored account and password are read before the lookup. The password read
-                // here is what is written back at the save step below.
+                // The stored account and password are read before the lookup. The validated
+                // password is what is written back at the save step below.
                 _gateway.server.settings.OfficeAsServiceGet(_userSessionID, _serviceCode, "", out asServiceAccount, out asServicePwd);
 
                 // Throwaway controls are substituted for null arguments. AuthenticationLookup then
@@ -243,7 +243,7 @@ namespace galrarix.Windows.Scheduler
                     }
 
                     // textObj.Text at this point holds the user name written by the lookup.
-                    _gateway.server.settings.OfficeAsServiceSet(_userSessionID, _serviceCode, "", textObj.Text, asServicePwd);
+                    _gateway.server.settings.OfficeAsServiceSet(_userSessionID, _serviceCode, "", textObj.Text, authMsg.userPwd);
                     return true;
                 }
 
