@@ -777,6 +777,7 @@ namespace galrarix.Windows.Scheduler
                     catch
                     {
                     }
+                    var templateStart = cbActionSQLType.Items.Count;
                     foreach (var dbConnection in dbConnections.items)
                     {
                         // Templates containing "Trusted_Connection=" are never offered in this
@@ -795,13 +796,14 @@ namespace galrarix.Windows.Scheduler
                         }
                     }
                     // Second attempt matches the code and the stored media against the template
-                    // description; the index counts all templates, including those left out of the
-                    // list above.
+                    // description; the index counts only the templates listed above, after the
+                    // product entries.
                     if (!dbConnectionBound)
                     {
-                        var idx = 0;
+                        var idx = templateStart;
                         foreach (var dbConnection in dbConnections.items)
                         {
+                            if (dbConnection.connectionStringTemplate.ToLower().Contains("Trusted_Connection=".ToLower())) continue;
                             if (_taskActionItem.targetCode.Equals(dbConnection.code, StringComparison.OrdinalIgnoreCase) && (_taskActionItem.media.Equals(dbConnection.description.xntext, StringComparison.OrdinalIgnoreCase)))
                             {
                                 try
@@ -821,9 +823,10 @@ namespace galrarix.Windows.Scheduler
                     // Last attempt matches the code alone.
                     if (!dbConnectionBound)
                     {
-                        var idx = 0;
+                        var idx = templateStart;
                         foreach (var dbConnection in dbConnections.items)
                         {
+                            if (dbConnection.connectionStringTemplate.ToLower().Contains("Trusted_Connection=".ToLower())) continue;
                             if (_taskActionItem.targetCode.Equals(dbConnection.code, StringComparison.OrdinalIgnoreCase))
                             {
                                 try
@@ -835,6 +838,7 @@ namespace galrarix.Windows.Scheduler
                                 }
                                 catch { break; }
                             }
+                            idx++;
                         }
                     }
                     // An unbound connection is shown in orange with the stored target code and
@@ -1279,8 +1283,8 @@ namespace galrarix.Windows.Scheduler
                     txActionGotoActionCode.Text = _taskActionItem.targetCode;
                     // When both limits are empty or both parse to zero or less, defaults of 10 and
                     // 5 are shown; otherwise the stored program and media are shown as they are.
-                    if ((_taskActionItem.arguments.Trim().Length == 0 && _taskActionItem.media.Trim().Length == 0) ||
-                        ((galrarix.Library.Data.ValInt(_taskActionItem.arguments.Trim())) <= 0) && galrarix.Library.Data.ValInt(_taskActionItem.media.Trim()) <= 0)
+                    if ((_taskActionItem.program.Trim().Length == 0 && _taskActionItem.media.Trim().Length == 0) ||
+                        ((galrarix.Library.Data.ValInt(_taskActionItem.program.Trim())) <= 0) && galrarix.Library.Data.ValInt(_taskActionItem.media.Trim()) <= 0)
                     {
                         txActionGotoActionLimit.Text = "10";
                         txActionGotoActionLimitMin.Text = "5";
