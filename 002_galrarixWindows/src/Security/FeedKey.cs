@@ -21,6 +21,10 @@ namespace galrarix.Windows.Security
         private FeedKeyList _feedKeyList;
         public Localization _localization;
         private bool _displayMode;
+        private bool _originalSaved;
+        private bool _originalEnabled;
+        private string _originalDescription;
+        private DateTime _originalExpiresOnUtc;
 
         private IContainer components;
         private Button btCancell;
@@ -74,10 +78,15 @@ namespace galrarix.Windows.Security
         }
 
         /// <summary>
-        /// Nothing is written to the store here, but edits already made to the shared _feedKey
-        /// object are not undone.
+        /// Nothing is written to the store here, and edits already made to the shared _feedKey
+        /// object are undone.
         /// </summary>
         private void btCancell_Click(object sender, EventArgs e) {
+            if (_originalSaved) {
+                _feedKey.enabled = _originalEnabled;
+                _feedKey.description = _originalDescription;
+                _feedKey.expiresOnUtc = _originalExpiresOnUtc;
+            }
             DialogResult = DialogResult.Cancel;
             Close();
         }
@@ -159,6 +168,10 @@ namespace galrarix.Windows.Security
             // handlers do not write the values back or rebuild the token for each field.
             _displayMode = true;
             try {
+                _originalEnabled = _feedKey.enabled;
+                _originalDescription = _feedKey.description;
+                _originalExpiresOnUtc = _feedKey.expiresOnUtc;
+                _originalSaved = true;
                 ckEnabled.Checked = _feedKey.enabled;
                 txDescription.Text = _feedKey.description;
                 // Expiry is stored in UTC and shown in local time; dtExpiresOn_ValueChanged
