@@ -1140,6 +1140,11 @@ namespace galrarix.Windows.Security
 		{
 			if ( disposing )
 			{
+				if (!_gatewayMode && _gateway != null)
+				{
+					_gateway.server.Shutdown();
+					_gateway = null;
+				}
 				if(components != null)
 				{
 					components.Dispose();
