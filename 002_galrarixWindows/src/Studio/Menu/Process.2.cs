@@ -97,7 +97,7 @@ namespace galrarix.Windows.Studio.Menu
 				DatabaseSql.Db dbJson = new DatabaseSql.Db();
 
 				string outputDirectory = "";
-				bool compareToDatamodel = true;
+				bool compareToDatamodel = _productItem != null;
 				_mainWin.folderBrowserDialog.Description = "Select the Folder to save the Database documentation to";
 				_mainWin.folderBrowserDialog.RootFolder = Environment.SpecialFolder.MyComputer;
 				_mainWin.folderBrowserDialog.ShowNewFolderButton = true;
@@ -114,8 +114,8 @@ namespace galrarix.Windows.Studio.Menu
 				{
 					connection.Open();
 					// When no data model is loaded, no prompt is shown, compareToDatamodel stays
-					// true and the title stays empty. The model-dependent steps further down then
-					// need _productItem.
+					// false and the title stays empty. The model-dependent steps further down are
+					// then skipped.
 					string dbDescription = "";
 					if (_productItem != null)
 					{
