@@ -90,8 +90,8 @@ namespace galrarix.Windows.Studio.Menu
 				// and the line then has too few columns.
 				if (_tableImportFieldRemoveLists.Contains("\t") == false) _tableImportFieldRemoveLists = _tableImportFieldRemoveLists.Replace("\",\"", "\"\t\"").Replace("\" , \"", "\"\t\"").Replace("\" ,\"", "\"\t\"").Replace("\", \"", "\"\t\"");
 				DialogResult dialogResult = MessageBox.Show("Remove all fields in this list?", "Removel all Fields", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question);
-				// Only Cancel stops here; both Yes and No go on to remove the fields.
-				if (dialogResult == DialogResult.Cancel) return;
+				// Only Yes goes on to remove the fields; No and Cancel stop here.
+				if (dialogResult != DialogResult.Yes) return;
 				string[] lines = _tableImportFieldRemoveLists.Split('\n');
 				int count = 0;
 				int attempts = 0;
@@ -592,7 +592,7 @@ namespace galrarix.Windows.Studio.Menu
 						if (validApiUrl.Length > 0) tableItem.TagSet("<ApiUrl[", validApiUrl, "]>");
 						if (validApiSyncMode.Length > 0) tableItem.TagSet("<ApiSyncMode[", validApiSyncMode, "]>");
 						if (validApiSyncFilters.Length > 0) tableItem.TagSet("<ApiSyncFilters[", validApiSyncFilters, "]>");
-						if (validApiUrl.Length > 0) tableItem.TagSet("<ApiUrl[", validApiUrl, "]>");
+						if (validApiMethod.Length > 0) tableItem.TagSet("<ApiMethod[", validApiMethod, "]>");
 						count++;
 						buf.Append("\n");
 					}
