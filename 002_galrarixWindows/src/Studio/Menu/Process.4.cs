@@ -91,6 +91,7 @@ namespace galrarix.Windows.Studio.Menu
 			int count3 = 0;
 
 			string bypass = "";
+			Dictionary<string, galrarix.Schema.Table.Item> renamedTables = new Dictionary<string, galrarix.Schema.Table.Item>(StringComparer.Ordinal);
 			foreach (galrarix.Schema.GeneralList.Item i in list.items)
 			{
 				// Rows with neither a table map code nor a field map code change nothing and are
@@ -105,7 +106,7 @@ namespace galrarix.Windows.Studio.Menu
 					// The error markers are "T" for table not found, "J" for join field not found
 					// and "F" for field not found. Only rows marked this way are written back out
 					// for correction.
-					if (!_productItem.table.FindCode(i.other, out table))
+					if (!(i.other.Length > 0 ? _productItem.table.FindCode(i.other, out table) : renamedTables.TryGetValue(key, out table)))
 					{
 						i.other4 = "T";
 						count3++;
@@ -129,6 +130,7 @@ namespace galrarix.Windows.Studio.Menu
 						table.code = i.other;
 						key = "[" + i.code + "]";
 						bypass += key;
+						renamedTables[key] = table;
 						count1++;
 					}
 				}
@@ -710,16 +712,14 @@ namespace galrarix.Windows.Studio.Menu
 				//
 				// Single Table
 				galrarix.Schema.Hierarchy.Node tableNode = null;
-				// A table goes under the deepest folder created so far; because deeper nodes are
-				// reset to null whenever a higher level changes, this is the folder path named by
-				// the current row.
+				// A table goes under the deepest folder named by the current row's folder columns.
 				if (i.code.Length > 0)
 				{
-					if (node4 != null)
+					if ((i.other4.Length > 0) && (node4 != null))
 						tableNode = node4;
-					else if (node3 != null)
+					else if ((i.other3.Length > 0) && (node3 != null))
 						tableNode = node3;
-					else if (node2 != null)
+					else if ((i.other2.Length > 0) && (node2 != null))
 						tableNode = node2;
 					else if (node != null)
 						tableNode = node;
