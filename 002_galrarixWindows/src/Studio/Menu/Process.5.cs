@@ -482,7 +482,7 @@ namespace galrarix.Windows.Studio.Menu
 							}
 						}
 
-						if (tFromSQLHasSchemaName == false)
+						if (tToSQL.Contains(".") == false)
 						{
 							findname = Strings.CodeGroomForInvalidChars(findname.ToLower().Replace("[dbo].", "").Replace(" ", "").Replace("\"", ""));
 
@@ -508,7 +508,7 @@ namespace galrarix.Windows.Studio.Menu
 						{
 							if (includeWritebackTables == false && item.behaviour.allowWriteBack == true) { continue; }
 
-							if (tFromSQLHasSchemaName == false)
+							if (tToSQL.Contains(".") == false)
 							{
 								string itemName = Strings.CodeGroomForInvalidChars(item.sql.orginal.name.ToLower().Replace("[dbo].", "").Replace(" ", "").Replace("\"", ""));
 
