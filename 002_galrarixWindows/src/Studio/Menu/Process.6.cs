@@ -405,13 +405,18 @@ namespace galrarix.Windows.Studio.Menu
                 string groupCode = productItem.code;
 
                 InputPrompt inputPrompt = new InputPrompt();
-                if (inputPrompt.Display("Publisher Group Code", "Please enter the Publisher Group you want assigned to the reports. (10 characters)", ref groupCode) == false) return;
+                if (inputPrompt.Display("Publisher Group Code", "Please enter the Publisher Group you want assigned to the reports. (10 characters)", ref groupCode) == false)
+                {
+                    foreach (galrarix.Schema.Table.Item tableItem in productItem.table.items) tableItem.comment = tableItem.comment.Replace("<PubIgnor/>", "");
+                    return;
+                }
 
                 groupCode = galrarix.Library.Strings.CodeGroomForInvalidChars(groupCode);
                 // After invalid characters are removed, a code must be at least 2 characters long.
-                // Returning here leaves the <PubIgnor/> tags in the table comments.
+                // The <PubIgnor/> tags are removed from the table comments before returning here.
                 if (groupCode.Length <= 1)
                 {
+                    foreach (galrarix.Schema.Table.Item tableItem in productItem.table.items) tableItem.comment = tableItem.comment.Replace("<PubIgnor/>", "");
                     MessageBox.Show("Group code is too short", "Error");
                     return;
                 }
