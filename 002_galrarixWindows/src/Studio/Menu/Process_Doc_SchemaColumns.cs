@@ -110,6 +110,7 @@ namespace galrarix.Windows.Studio.Menu
                    CASE WHEN c.is_identity = 1 THEN 'Yes' ELSE 'No' END AS IsIdentity
             FROM sys.columns c
             INNER JOIN sys.types t ON c.system_type_id = t.system_type_id
+                                      AND t.user_type_id = CASE WHEN t.is_assembly_type = 1 THEN c.user_type_id ELSE t.system_type_id END
             LEFT JOIN sys.extended_properties ep ON c.object_id = ep.major_id AND c.column_id = ep.minor_id 
                                                     AND ep.name = 'MS_Description'
             LEFT JOIN (
