@@ -61,9 +61,9 @@ namespace galrarix.Windows.Studio
                         else
                         {
                             i2 = x.IndexOf(" ");
-                            if (x.IndexOf("\t") != -1 && x.IndexOf("\t") < i2) { i2 = x.IndexOf("\t") - 1; }
-                            if (x.IndexOf("\n") != -1 && x.IndexOf("\n") < i2) { i2 = x.IndexOf("\n") - 1; }
-                            if (x.IndexOf("\r") != -1 && x.IndexOf("\r") < i2) { i2 = x.IndexOf("\r") - 1; }
+                            if (x.IndexOf("\t") != -1 && x.IndexOf("\t") < i2) { i2 = x.IndexOf("\t"); }
+                            if (x.IndexOf("\n") != -1 && x.IndexOf("\n") < i2) { i2 = x.IndexOf("\n"); }
+                            if (x.IndexOf("\r") != -1 && x.IndexOf("\r") < i2) { i2 = x.IndexOf("\r"); }
                         }
                         string y = global::galrarix.Library.Strings.MidZ(x, 0, i2);
                         // The handled text is replaced in the whole join, so every other
