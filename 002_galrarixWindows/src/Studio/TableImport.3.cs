@@ -495,11 +495,11 @@ namespace galrarix.Windows.Studio
                                     // twice.
                                     if (parentNode.Path.EndsWith(".requestBody", StringComparison.OrdinalIgnoreCase))
                                     {
-                                        code = "__body_" + name;
+                                        code = "__body_" + name.Replace(" ", "_");
                                     }
                                     else if (tableUrlMethod.Length > 0 && !tableUrlMethod.Equals("get", StringComparison.OrdinalIgnoreCase))
                                     {
-                                        code = "__response_" + name;
+                                        code = "__response_" + name.Replace(" ", "_");
                                     }
                                 }
                                 // Nested fields join their codes with _pathSep. That separator is
