@@ -436,7 +436,7 @@ namespace galrarix.Windows.Studio
                 // Only one wrapper is unwrapped, and results takes precedence over data, which
                 // takes precedence over items. The first element of that array becomes the sample,
                 // and the path tag records where the rows come from.
-                if (jsonDataDir["results"] != null)
+                if (jsonDataDir["results"] != null && jsonDataDir["results"].Type == JTokenType.Array)
                 {
                     jsonData = jsonDataDir["results"].ToString();
                     JArray ja = JArray.Parse(jsonData);
@@ -444,7 +444,7 @@ namespace galrarix.Windows.Studio
                     jsonDataDir = JObject.Parse(jsonData);
                     jsonExtPath = ">$.results";
                 }
-                else if (jsonDataDir["data"] != null)
+                else if (jsonDataDir["data"] != null && jsonDataDir["data"].Type == JTokenType.Array)
                 {
                     jsonData = jsonDataDir["data"].ToString();
                     JArray ja = JArray.Parse(jsonData);
@@ -452,7 +452,7 @@ namespace galrarix.Windows.Studio
                     jsonDataDir = JObject.Parse(jsonData);
                     jsonExtPath = ">$.data";
                 }
-                else if (jsonDataDir["items"] != null)
+                else if (jsonDataDir["items"] != null && jsonDataDir["items"].Type == JTokenType.Array)
                 {
                     jsonData = jsonDataDir["items"].ToString();
                     JArray ja = JArray.Parse(jsonData);
