@@ -171,7 +171,7 @@ namespace galrarix.Windows.Studio
                                     {
                                         // With no operationId, one is built from the JSON path,
                                         // with slashes turned into underscores and braces removed.
-                                        strMethodOperationID = Operation.Path.Replace("paths./", "").Replace("/", "_").Replace("{", "").Replace("}", "");
+                                        strMethodOperationID = Operation.Path.Replace("paths['/", "").Replace("']", "").Replace("paths./", "").Replace("/", "_").Replace("{", "").Replace("}", "");
                                     }
 
 
@@ -182,7 +182,7 @@ namespace galrarix.Windows.Studio
 
                                     // This turns the JSON path of the path item into the API URL.
                                     // "paths['/pets/{id}']" gives "/pets/{id}".
-                                    strApiUrl = galrarix.Library.Strings.ReplaceFirst(Operation.Parent.Path, "paths.", "").Replace("['", "").Replace("']", "");
+                                    strApiUrl = galrarix.Library.Strings.ReplaceFirst(galrarix.Library.Strings.ReplaceFirst(Operation.Parent.Path, "paths['", ""), "paths.", "").Replace("['", "").Replace("']", "");
                                 }
                                 catch
                                 {
