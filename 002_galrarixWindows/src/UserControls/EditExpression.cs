@@ -187,11 +187,12 @@ namespace galrarix.Windows.UserControls
                                 int index = 0;
                                 // The search starts one past the current selection start, so
                                 // repeating it moves on instead of finding the same match. For
-                                // example, a selection at 10 searches from 11. At position 0 or
-                                // the last character it searches from the top. There is no
+                                // example, a selection at 10 searches from 11. At position 0 with
+                                // nothing selected, or at the last character, it searches from the
+                                // top. There is no
                                 // wrap-around: with no later match, the index is -1 and the
                                 // selection stays put.
-                                if (highLightContent.SelectionStart > 0 &&
+                                if ((highLightContent.SelectionStart > 0 || highLightContent.SelectionLength > 0) &&
                                   highLightContent.SelectionStart < text.Length - 1)
                                     index = text.IndexOf(_search, highLightContent.SelectionStart + 1);
                                 else
@@ -211,7 +212,7 @@ namespace galrarix.Windows.UserControls
                             int index = 0;
                             // This uses the same rule as Find, so it reuses the _search text from
                             // the last Find or Replace and does nothing while that is empty.
-                            if (highLightContent.SelectionStart > 0 &&
+                            if ((highLightContent.SelectionStart > 0 || highLightContent.SelectionLength > 0) &&
                               highLightContent.SelectionStart < text.Length - 1)
                                 index = text.IndexOf(_search, highLightContent.SelectionStart + 1);
                             else
