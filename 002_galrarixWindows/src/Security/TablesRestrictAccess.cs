@@ -608,6 +608,7 @@ namespace galrarix.Windows.Security
                     if (!_core.server.userSession.FindID(this._coreUserSessionID, out userSessionResult))
                     {
                         _gateway.server.Shutdown();
+                        _gateway = null;
                         this.lbError.Visible = true;
                         this.lbError.Text = "Admin Session is now invalid!";
                         return false;
@@ -617,6 +618,7 @@ namespace galrarix.Windows.Security
                     if (!_gateway.server.user.SessionCreate(clientToken, null, 0, out _userSessionID))
                     {
                         _gateway.server.Shutdown();
+                        _gateway = null;
                         this.lbError.Visible = true;
                         this.lbError.Text = "Admin Session is now invalid!";
                         return false;

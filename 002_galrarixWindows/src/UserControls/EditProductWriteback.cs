@@ -263,6 +263,7 @@ namespace galrarix.Windows.UserControls
 				if (!_core.server.userSession.FindID(_coreUserSessionID, out galrarix.Server.UserSession.Item connection))
 				{
 					_gateway.server.Shutdown();
+					_gateway = null;
 					lbError.Visible = true;
 					lbError.Text = "Admin Session is now invalid!";
 					return false;
@@ -273,6 +274,7 @@ namespace galrarix.Windows.UserControls
 				if (!_gateway.server.user.SessionCreate(token, null, _localization.languageCode, 0.0, out _userSessionID))
 				{
 					_gateway.server.Shutdown();
+					_gateway = null;
 					lbError.Visible = true;
 					lbError.Text = "Admin Session is now invalid!";
 					return false;
