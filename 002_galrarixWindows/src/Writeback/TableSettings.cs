@@ -309,6 +309,9 @@ namespace galrarix.Windows.Writeback
                 //  Display mode
                 _displayMode = true;
 
+                //  Enabled
+                ckEnabled.Checked = _tableSettings.enabled;
+
                 //  Custom Title
                 ckTitleCustomize.Checked = false;
                 // The customise checkbox handlers return early while _displayMode is true, so each
