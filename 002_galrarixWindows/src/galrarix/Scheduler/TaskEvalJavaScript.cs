@@ -23,7 +23,8 @@ public class TaskEvalJavaScript{
 			// The state is built around a placeholder task with fixed test parameters, not a
 			// stored task. Its TaskExecute has no gateway or localization, so a sub call from this
 			// script gets null for those.
-			TaskExecuteState state = new TaskExecuteState(new TaskExecute((galrarix.Gateway.Main)null, "", (galrarix.Windows.Localization)null, "", "", "", false), userSessionID, task, baseURL);
+			TaskExecute placeholderTask = new TaskExecute((galrarix.Gateway.Main)null, "", (galrarix.Windows.Localization)null, "", "", "", false);
+			TaskExecuteState state = new TaskExecuteState(placeholderTask, userSessionID, task, baseURL);
 			state.taskParams.items.Add(new galrarix.Types.Scheduler.TaskParametersItem("FilePath", "C:\\Temp\\"));
 			state.taskParams.items.Add(new galrarix.Types.Scheduler.TaskParametersItem("Mode", "Test"));
 
@@ -31,7 +32,7 @@ public class TaskEvalJavaScript{
 			Jint.Engine engine = new Jint.Engine(cfg =>
 				cfg.AllowClr(assemblies.ToArray()));
 			
-			TaskScript libRoot = new TaskScript(gateway, "", userSessionID, state, restrictToFolder, this, testMode);
+			TaskScript libRoot = new TaskScript(gateway, "", userSessionID, state, restrictToFolder, placeholderTask, testMode);
 			engine.SetValue("lib_task", libRoot);
 			galrarix.Gateway.JavaScript.AppLibrary libApp = new galrarix.Gateway.JavaScript.AppLibrary(engine, gateway, "", state.userSessionID, restrictToFolder);
 			engine.SetValue("lib_app", libApp);
@@ -46,7 +47,7 @@ public class TaskEvalJavaScript{
 			
 			// In test mode the console output is returned. If reading it fails, the engine is
 			// killed and "" is returned.
-			if (testMode){try { return stdLibrary.basics.console.ConsoleGet();} catch {} 
+			if (testMode){try { var consoleOutput = stdLibrary.basics.console.ConsoleGet(); galrarix.Library.JintExtend.ManagementPool.Kill(newClientId); return consoleOutput;} catch {} 
 			galrarix.Library.JintExtend.ManagementPool.Kill(newClientId, false);
 			return "";}
 
