@@ -89,7 +89,8 @@ namespace galrarix.Scheduler
 
             // lets see if the inital colours are empty
             string initialBackColor = "";
-            galrarix.Query.Publish.Item.GetColours(colorEnumName, out initialBackColor, out foreColor);
+            string initialForeColor = "";
+            galrarix.Query.Publish.Item.GetColours(colorEnumName, out initialBackColor, out initialForeColor);
 
             return true;
         }
