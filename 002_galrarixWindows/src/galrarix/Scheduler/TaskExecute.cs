@@ -597,8 +597,11 @@ namespace galrarix.Scheduler
                         _restrictServerSideToFolder = "";
                     }
                 }
-                catch
+                catch (Exception exServer)
                 {
+                    errorMessage = state.taskItem.codeUnique + ": Server permission check or server execution failed: " + exServer.Message;
+                    Environment.ExitCode = -3;
+                    return false;
                 }
 
 
@@ -1063,12 +1066,15 @@ namespace galrarix.Scheduler
                             ///
                             /// Ensure we add a new rsComb since this represents the next level nesting column names
                             /// 
-                            foreach (ColumnItem cum in queryCombination[qc].column.items)
+                            if (state.rsComb.column.items.Count == queryCombination[0].column.items.Count + queryCombination[1].column.items.Count)
                             {
-                                ColumnItem cum2 = new ColumnItem(cum.caption, cum.uniqueCode);
-                                cum2.dataType = cum.dataType;
-                                cum2.hidden = cum.hidden;
-                                state.rsComb.column.Add(cum2);
+                                foreach (ColumnItem cum in queryCombination[qc].column.items)
+                                {
+                                    ColumnItem cum2 = new ColumnItem(cum.caption, cum.uniqueCode);
+                                    cum2.dataType = cum.dataType;
+                                    cum2.hidden = cum.hidden;
+                                    state.rsComb.column.Add(cum2);
+                                }
                             }
                             foreach (RowItem sru in queryCombination[qc].row.items)
                             {
