@@ -144,7 +144,7 @@ namespace galrarix.Scheduler
                 // applies the trusted-folder check to them.
                 if (filePath.StartsWith(@"\\"))
                 {
-                    return true; 
+                    return state.ResolveParmComb(ref filePath, out errorMessage);
                 }
 
                 // A path rooted at "/" (on Mono, where the folder dialogs give one) is kept as
