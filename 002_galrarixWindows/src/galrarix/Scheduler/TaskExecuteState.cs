@@ -421,11 +421,8 @@ namespace galrarix.Scheduler {
         return true;
       }
 
-      // With no query combination result set, nothing is resolved at all, not even date or task
-      // tags, and the method still reports success.
-      if (thiss.rsComb == null) {
-        return true;
-      }
+      // With no query combination result set, the "{%" query column tags are skipped, but date,
+      // task and parameter tags are still resolved.
 
       string prefix, secureTag;
       bool quoteProtectSingle = false;
@@ -456,7 +453,7 @@ namespace galrarix.Scheduler {
       // In the future perhaps all prefixes could use {% }, but there are legacy issues...
       // I kind of search with a wide net with the "{%"  and "{_" strings
       // Query combinations...      
-      for (int i = 1; i < 300; i++) {
+      for (int i = 1; i < 300 && thiss.rsComb != null; i++) {
         // Query column tags "{%Code}" are resolved before the "{_" tags. Each pass replaces one
         // tag, and the limit of 299 passes guards against values that reintroduce tags.
         if (Strings.FindBlock("{%", "}", ref value, out prefix, out secureTag)) {
