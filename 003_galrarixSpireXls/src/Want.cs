@@ -209,7 +209,7 @@ namespace galrarix.SpireXls
     public class Library
     {
         /// <summary>
-        /// Loads a workbook file and saves an image of its first worksheet to the same path with a .pdf extension
+        /// Loads a workbook file and saves its first worksheet as a PDF document to the same path with a .pdf extension
         /// </summary>
         /// <param name="path">full file name path with extension</param>
         public void SaveToPDF(string path)
@@ -218,9 +218,9 @@ namespace galrarix.SpireXls
             workbook.LoadFromFile(path);
 
             Spire.Xls.Worksheet sheet = workbook.Worksheets[0];
-            // ".xlsx" is replaced before ".xls", so "a.xlsx" becomes "a.pdf" rather than "a.pdfx".
-            string path1 = path.Replace(".xlsx", ".pdf").Replace(".xls", ".pdf");
-            sheet.SaveToImage(path1);
+            // Whatever the workbook's extension, it is replaced by ".pdf", so "a.xlsx" becomes "a.pdf".
+            string path1 = System.IO.Path.ChangeExtension(path, ".pdf");
+            sheet.SaveToPdf(path1);
         }
 
         /// <summary>
@@ -502,8 +502,8 @@ namespace galrarix.SpireXls
 
             workbook.SaveToFile(path);
 
-            string path1 = path.Replace(".xlsx", ".pdf").Replace(".xls", ".pdf");
-            sheet.SaveToImage(path1);
+            string path1 = System.IO.Path.ChangeExtension(path, ".pdf");
+            sheet.SaveToPdf(path1);
         }
 
         public static string MidZ(string buffer, int start, int numberOfChars)

@@ -86,6 +86,21 @@ namespace Spire.Xls
             using (Bitmap bitmap = Workbook.Placeholder(cols * 64, rows * 20))
                 bitmap.Save(fileName, System.Drawing.Imaging.ImageFormat.Png);
         }
+
+        /// <summary>A one-page PDF (PDFsharp) holding the placeholder image of SaveToImage.</summary>
+        public void SaveToPdf(string fileName)
+        {
+            string png = Path.GetTempFileName();
+            SaveToImage(png);
+            using (PdfSharp.Pdf.PdfDocument pdf = new PdfSharp.Pdf.PdfDocument())
+            {
+                using (PdfSharp.Drawing.XImage image = PdfSharp.Drawing.XImage.FromFile(png))
+                using (PdfSharp.Drawing.XGraphics gfx = PdfSharp.Drawing.XGraphics.FromPdfPage(pdf.AddPage()))
+                    gfx.DrawImage(image, 0, 0);
+                pdf.Save(fileName);
+            }
+            File.Delete(png);
+        }
     }
 
     public class CellRange
