@@ -151,6 +151,7 @@ namespace galrarix.Eval
                     // After Activate, the ActiveWindow used for the bookmark step belongs to this
                     // document.
                     wordDoc.GetType().InvokeMember("Activate", System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.InvokeMethod, null, wordDoc, new object[] { });
+                    object _srcFormat = NewLateBinding.LateGet(wordDoc, null, "SaveFormat", new object[] { }, null, null, null);
                     wordapp.GetType().InvokeMember("DisplayAlerts", System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.SetProperty, null, wordapp, new object[] { visible });
                     if (setValues != null)
                     {
@@ -257,6 +258,7 @@ namespace galrarix.Eval
                             // repeat within the retry loop of the same target. They do not prevent
                             // writes across targets.
                             string _exportAsv = "";
+                            bool _exported = false;
                             // Up to 20 export attempts are made, each after a 500 ms pause. The
                             // loop breaks on the first pass that does not throw. After a failure
                             // it waits 1 s, or 2 s after attempt 15, so the worst case is roughly
@@ -361,13 +363,13 @@ namespace galrarix.Eval
                                     {
                                         if (!_exportAsv.Contains("[DOC]"))
                                         {
-                                            Args = new object[] { outFis, Type.Missing, inFilePassword };
-                                            CopyBack = new bool[] { true, false, true };
+                                            Args = new object[] { outFis, 0, Type.Missing, inFilePassword };
+                                            CopyBack = new bool[] { true, false, false, true };
                                             NewLateBinding.LateCall(wordDoc, null, "SaveAs2", Args, null, null, CopyBack, true);
                                             if (CopyBack[0])
                                                 outFis = (string)Conversions.ChangeType(Args[0], typeof(string));
-                                            if (CopyBack[2])
-                                                inFilePassword = (string)Conversions.ChangeType(Args[2], typeof(string));
+                                            if (CopyBack[3])
+                                                inFilePassword = (string)Conversions.ChangeType(Args[3], typeof(string));
                                             Thread.Sleep(500);
                                             _exportAsv += "[DOC]";
                                         }
@@ -396,6 +398,7 @@ namespace galrarix.Eval
                                         _exportAsv += "[HTML]";
                                     }
                                     Thread.Sleep(500);
+                                    _exported = true;
                                     break;
                                 }
                                 catch (Exception ex)
@@ -408,6 +411,8 @@ namespace galrarix.Eval
                                     DEBUGFUNCTION += "Failed,";
                                 }
                             }
+                            if (!_exported)
+                                throw new Exception("Error export failed: " + outFis);
                         }
                     }
 
@@ -423,8 +428,8 @@ namespace galrarix.Eval
                             System.IO.File.Delete(_saveOverFile);
                         // The format code matches the source extension, and the password is kept
                         // when one is present. For other extensions, only a password-protected
-                        // save passes an explicit format code; otherwise SaveAs2 gets the path
-                        // alone.
+                        // save passes a fixed format code; otherwise SaveAs2 gets the format the
+                        // source was opened in.
                         if (Path.GetExtension(inFileName).Equals(".docx", StringComparison.OrdinalIgnoreCase))
                         {
                             if (inFilePassword.Length > 0)
@@ -481,8 +486,8 @@ namespace galrarix.Eval
                             }
                             else
                             {
-                                Args = new object[] { _saveOverFile };
-                                CopyBack = new bool[] { true };
+                                Args = new object[] { _saveOverFile, _srcFormat };
+                                CopyBack = new bool[] { true, false };
                                 NewLateBinding.LateCall(wordDoc, null, "SaveAs2", Args, null, null, CopyBack, true);
                                 if (CopyBack[0])
                                     _saveOverFile = (string)Conversions.ChangeType(Args[0], typeof(string));

@@ -35,6 +35,9 @@ namespace Word
 
         public Fields Fields { get { return new Fields(this); } }
 
+        /// <summary>The format of the opened package: 13 (.docm) when it is macro-enabled, else 12 (.docx).</summary>
+        public int SaveFormat { get { return _package.DocumentType == WordprocessingDocumentType.MacroEnabledDocument ? 13 : 12; } }
+
         public void Activate()
         {
         }
