@@ -165,6 +165,7 @@ namespace galrarix.Eval
                     // here with the not-found message.
                     if ((!FoundAddIn))
                     {
+                        ExcelClose(ref p, ref objExcel, ref objWorkbook, ref objAddIn, loadAddIn, isWindowsService, ec);
                         return "Error Excel Jalranex addin not found. Sign in with the correct automation user account and re-install the addin";
                     }
 
@@ -190,7 +191,7 @@ namespace galrarix.Eval
 
 
                 // A logon failure is reported and returns before any workbook is created or saved.
-                // Nothing is closed on this path.
+                // Excel is closed on this path before returning.
                 try
                 {
                     if (userName.Length > 0)
@@ -215,6 +216,7 @@ namespace galrarix.Eval
                 }
                 catch (Exception ex)
                 {
+                    ExcelClose(ref p, ref objExcel, ref objWorkbook, ref objAddIn, loadAddIn, isWindowsService, ec);
                     return "Error Excel addin logon failed. Check the addin is installed correctly for the desired automation user account \r\n" + ex.Message;
                 }
 
@@ -242,13 +244,13 @@ namespace galrarix.Eval
                 {
 
                     step += "mdDatamodelTableExport,";
-                    // Errors from the export macro are swallowed, so a failed export still goes on
-                    // to save the workbook. The third argument is always "".
+                    // Errors from the export macro are passed on to the outer handler, so a failed
+                    // export does not save the workbook. The third argument is always "".
                     NewLateBinding.LateCall(objExcel, null, "Run", new object[] { "mdDatamodelTableExport", serviceCode, productCode, "", tableList }, null, null, new bool[] { false, true, true, false, true }, true);
                     // This pause runs before SaveAs, after the macro call returns.
                     System.Threading.Thread.Sleep(1500);
                 }
-                catch { }
+                catch { throw; }
 
                 // File format 51 is passed as the second argument. The remaining values fill
                 // SaveAs's positional slots, with Type.Missing leaving a slot at its default.
