@@ -37,8 +37,13 @@ namespace galrarix.Eval
             try
             {
                 // The gateway assembly is located by partial name first; the file load is used
-                // when that call throws.
+                // when that call returns null or throws.
                 AssType = Assembly.LoadWithPartialName("galrarix.Gateway");
+
+                if (AssType == null)
+                {
+                    AssType = Assembly.LoadFrom("galrarix.Gateway.dll");
+                }
             }
             catch (Exception ex)
             {
@@ -120,6 +125,11 @@ namespace galrarix.Eval
             try
             {
                 AssType = Assembly.LoadWithPartialName("galrarix.Windows");
+
+                if (AssType == null)
+                {
+                    AssType = Assembly.LoadFrom("galrarix.Windows.dll");
+                }
             }
             catch (Exception ex)
             {
@@ -469,9 +479,9 @@ namespace galrarix.Eval
 //--------------------------------------
         public string GetWindowsGacFolder()
         {
-            // The system folder path is lower-cased and a fixed suffix is appended, for example
-            // "c:\windows\system32\assembly\GAC_MSIL\".
-            return Environment.GetFolderPath(Environment.SpecialFolder.System).ToLower() + "\\assembly\\GAC_MSIL\\";
+            // The Windows folder path is lower-cased and a fixed suffix is appended, for example
+            // "c:\windows\assembly\GAC_MSIL\".
+            return Environment.GetFolderPath(Environment.SpecialFolder.Windows).ToLower() + "\\assembly\\GAC_MSIL\\";
         }
 //--------------------------------------
 
@@ -557,6 +567,7 @@ namespace galrarix.Eval
             }
             catch (Exception ex)
             {
+                throw;
             }
         }
         //---------------------------------------------------
