@@ -37,6 +37,7 @@ namespace galrarix.Eval
 			int b;
 			int a;
 			string slMacrosRes = "";
+			string exportErr = "";
 			if (outFileNameP.Contains(">>>"))
 			{
 				outFileNameP = outFileNameP.Replace(">>>", "\t");
@@ -295,6 +296,7 @@ namespace galrarix.Eval
 					if (!isLoaded)
 					{
 						ret = "Error Excel Jalranex addin not found. Sign in with the correct automation user account and re-install the addin";
+						ExcelClose(ref eProc, ref oTemp, ref oWbk, ref oAdi, loadAddIn, isWindowsService, calcMethod);
 						return ret;
 					}
 				}
@@ -352,6 +354,7 @@ namespace galrarix.Eval
 				catch (Exception ex)
 				{
 					ret = "Error Excel addin logon failed. Check the addin is installed correctly for the desired automation user account " + "\r\n" + ex.Message;
+					ExcelClose(ref eProc, ref oTemp, ref oWbk, ref oAdi, loadAddIn, isWindowsService, calcMethod);
 					return ret;
 				}
 
@@ -1258,8 +1261,8 @@ namespace galrarix.Eval
 						// Each output gets up to 20 attempts, with a 0.5 s wait before every
 						// attempt plus 1 s after a failure, or 2 s after a failure once past
 						// attempt 15. In the worst case that is about 20 × 0.5 + 15 × 1 + 5 × 2 =
-						// 35 s. If all attempts fail, nothing is reported except "Failed," entries
-						// in excelInfo.
+						// 35 s. If all attempts fail, "Failed," entries go to excelInfo and the
+						// output is reported as an error.
 						for (b = 1; b <= 20; b++)
 						{
 							System.Threading.Thread.Sleep(500);
@@ -1539,6 +1542,10 @@ namespace galrarix.Eval
 								excelInfo = excelInfo + "Failed,";
 							}
 						}
+						if (b > 20)
+						{
+							exportErr = exportErr + "Error Export failed: " + outFileNameA + "\r\n";
+						}
 					}
 				}
 				if (saveFile == true)
@@ -1619,6 +1626,12 @@ namespace galrarix.Eval
 				// calculation mode, so it can restore state and stop the instance this call
 				// created.
 				ExcelClose(ref eProc, ref oTemp, ref oWbk, ref oAdi, loadAddIn, isWindowsService, calcMethod);
+
+				if (exportErr.Length > 0)
+				{
+					ret = exportErr;
+					return ret;
+				}
 
 				// The writeback JSON takes precedence as the return value. An empty string signals
 				// success with nothing to report.
