@@ -289,10 +289,14 @@ namespace galrarix.XLAddin
                 test[i + 3, 0] = parameters[StaticCore.LanguageTextDefGet("DataParameter", "Parameter") + " " + string.Format("{0:D2}", i + 1)];
             }
 
-            (cmbButtonName.SelectedItem as Shape).OnAction = "mdButtonClick";
+            Shape selectedShape = cmbButtonName.SelectedItem as Shape;
+            if (selectedShape != null)
+            {
+                selectedShape.OnAction = "mdButtonClick";
+            }
             // Reading OnAction back detects shapes that did not accept the macro. The binding is
             // saved only when it did.
-            if ((cmbButtonName.SelectedItem as Shape).OnAction != "mdButtonClick")
+            if (selectedShape == null || selectedShape.OnAction != "mdButtonClick")
             {
                 MessageBox.Show(this, StaticCore.LanguageTextDefGet("ExcelButtonBindingUnableToBindObject", "Unable to bind to this Button or Shape.  Please choose another."), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                 return;
