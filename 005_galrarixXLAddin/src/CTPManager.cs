@@ -56,8 +56,8 @@ namespace galrarix.XLAddin
         }
 
         /// <summary>
-        /// Deleting an already closed pane can throw; errors are ignored, and the entry stays in
-        /// HierCPTs for ShowHierCTP's probe to clear.
+        /// Deleting an already closed pane can throw; errors are ignored, and the entry is removed
+        /// from HierCPTs before the delete.
         /// </summary>
         public static void CloseTreePain(Workbook wb)
         {
@@ -65,7 +65,10 @@ namespace galrarix.XLAddin
             {
                 CustomTaskPane ctp;
                 if (HierCPTs.TryGetValue(wb.GUID, out ctp))
+                {
+                    HierCPTs.Remove(wb.GUID);
                     ctp.Delete();
+                }
 
             }
             catch { }
@@ -88,8 +91,9 @@ namespace galrarix.XLAddin
                     }
                     catch (Exception)
                     {
-                        // The stale entry stays in SlicerCPTs, so the Add in the creation branch
-                        // throws a duplicate key error for this workbook.
+                        // The stale entry is dropped from SlicerCPTs, so the Add in the creation
+                        // branch can register the new pane for this workbook.
+                        SlicerCPTs.Remove(StaticCore.Excel.ActiveWorkbook.GUID);
                         ctpSlicer = null;
                     }
                 }
@@ -181,7 +185,7 @@ namespace galrarix.XLAddin
                     }
                     catch (Exception)
                     {
-                        // Unlike the splitter and send probes, the dead tree pane is also dropped
+                        // As in the splitter and send probes, the dead tree pane is also dropped
                         // from the map, so the Add further down does not hit a duplicate key.
                         HierCPTs.Remove(StaticCore.Excel.ActiveWorkbook.GUID);
                         ctpHier = null;
@@ -245,6 +249,7 @@ namespace galrarix.XLAddin
                     }
                     catch (Exception)
                     {
+                        SendCPTs.Remove(StaticCore.Excel.ActiveWorkbook.GUID);
                         ctpSend = null;
                     }
                 }
