@@ -56,7 +56,7 @@ namespace galrarix.XLAddin
                 if (list.Contains(ImageName))
                 {
                     Stream manifestResourceStream = executingAssembly.GetManifestResourceStream(ImageName);
-                    image = Image.FromStream(manifestResourceStream);
+                    image = new Bitmap(Image.FromStream(manifestResourceStream));
                     manifestResourceStream.Close();
                 }
                 else
@@ -66,7 +66,7 @@ namespace galrarix.XLAddin
                     if (list2.Contains(ImageName))
                     {
                         Stream manifestResourceStream = executingAssembly.GetManifestResourceStream(ImageName);
-                        image = Image.FromStream(manifestResourceStream);
+                        image = new Bitmap(Image.FromStream(manifestResourceStream));
                         manifestResourceStream.Close();
                     }
                 }

@@ -216,7 +216,7 @@ namespace galrarix.Library
                 System.Drawing.Image image = null;
                 using (manifestResourceStream = executingAssembly.GetManifestResourceStream(executingAssembly.GetName().Name + ".Resources." + filename))
                 {
-                    image = System.Drawing.Image.FromStream(manifestResourceStream);
+                    image = new System.Drawing.Bitmap(System.Drawing.Image.FromStream(manifestResourceStream));
                     // Setting the variable to null keeps the finally block from closing the stream
                     // a second time.
                     if (manifestResourceStream != null)
