@@ -121,8 +121,9 @@ namespace galrarix.XLAddin
         {
             get
             {
-                // Throws when the stored value is null or the key has been removed.
-                return _dictionary[_key].GetType();
+                // Throws when the key has been removed; a null value is typed as object.
+                Object value = _dictionary[_key];
+                return value == null ? typeof(Object) : value.GetType();
             }
         }
         public override void SetValue(object component, Object value)
