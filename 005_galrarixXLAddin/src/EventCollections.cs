@@ -721,7 +721,7 @@ namespace galrarix.XLAddin
                         backup.Formula = cell.Value.PreviousFormula;
                     }
                 }
-                if (WritebackHelper.CellWritebackPreview)
+                if (WritebackHelper.CellWritebackPreview && resultData != null)
                 {
                     galrarix.XLAddin.Forms.WritebackPreview wp = new galrarix.XLAddin.Forms.WritebackPreview(resultData, resultRecords);
                     wp.ShowDialog();
