@@ -282,7 +282,7 @@ namespace galrarix.XLAddin
 		{
 			try
 			{
-				object result = excelType.InvokeMember("Intersect", BindingFlags.GetProperty, null, excelApplicationObject, new object[] { rng1.COMObject, rng2.COMObject }, CultureInfo);
+				object result = excelType.InvokeMember("Intersect", BindingFlags.InvokeMethod | BindingFlags.GetProperty, null, excelApplicationObject, new object[] { rng1.COMObject, rng2.COMObject }, CultureInfo);
 				// Intersect gives null when the ranges do not overlap, so null here means "no
 				// overlap" as well as "failed".
 				if (result == null) return null;
