@@ -53,6 +53,7 @@ namespace galrarix.XLAddin.Forms
             bwt.CancelAsync();
             bwt.Dispose();
             DisposeSink();
+            base.Dispose();
         }
 
         private void DisposeSink()
@@ -357,8 +358,14 @@ namespace galrarix.XLAddin.Forms
                 return;
             }
             _alreadyRefreshing = true;
-            RefreshAnnotions();
-            _alreadyRefreshing = false;
+            try
+            {
+                RefreshAnnotions();
+            }
+            finally
+            {
+                _alreadyRefreshing = false;
+            }
         }
 
         private void Annotationstions_FormClosing(object sender, FormClosingEventArgs e)
