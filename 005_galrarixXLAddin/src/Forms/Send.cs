@@ -182,7 +182,7 @@ namespace galrarix.XLAddin.Forms
             public int Compare(object x, object y)
             {
                 int returnVal = -1;
-                returnVal = string.Compare(((ListViewItem)x).SubItems[col].Text, ((ListViewItem)y).SubItems[col].Text);
+                returnVal = string.Compare(CellText((ListViewItem)x), CellText((ListViewItem)y));
 
                 if (order == SortOrder.Descending)
                 {
@@ -190,6 +190,11 @@ namespace galrarix.XLAddin.Forms
                 }
 
                 return returnVal;
+            }
+
+            private string CellText(ListViewItem item)
+            {
+                return col < item.SubItems.Count ? item.SubItems[col].Text : string.Empty;
             }
         }
 
