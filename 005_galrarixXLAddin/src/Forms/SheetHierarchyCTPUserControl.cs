@@ -367,6 +367,7 @@ namespace galrarix.XLAddin.Forms
                 catch
                 {
                     Guid guid = new Guid(tvHier.SelectedNode.Parent.Name);
+                    if (tvHier.SelectedNode.Tag == null) return;
                     string mdSplitUniqueKey = tvHier.SelectedNode.Tag.ToString();
                     PruneTree(this.Workbook, guid, mdSplitUniqueKey);
                     UpdateTree();
