@@ -258,7 +258,7 @@ namespace galrarix.XLAddin.Forms
 
                 if (lstcomplexfunctions.Count() > 0)
                 {
-                    AuditTreeNodeAuto.AddChildren(AuditCheckRoot.Nodes, StaticCore.LanguageTextDefGet("FormulaComplex", "Complex Formula"),lstcomplexfunctions.GroupBy(o => o.Method.Name));
+                    AuditTreeNodeAuto.AddChildren(AuditCheckRoot.Nodes, StaticCore.LanguageTextDefGet("FormulaComplex", "Complex Formula"),lstcomplexfunctions.GroupBy(o => o.Method != null ? o.Method.Name : ExcelFormulaDeParse.BreakupFormulaIntoParts(o.formulaString).First()));
                 }
 
                var allhiddentSheetRanges = allformulas.Where(o => !string.IsNullOrEmpty(o.WorksheetName) && o.WorksheetHidden);
@@ -284,8 +284,9 @@ namespace galrarix.XLAddin.Forms
 
             }
 
-            catch (Exception)
+            catch (Exception ex)
             { 
+                MessageBox.Show(ex.Message, this.Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
             }
 
                 
