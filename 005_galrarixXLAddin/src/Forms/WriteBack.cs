@@ -1522,6 +1522,7 @@ namespace galrarix.XLAddin.Forms
 
         private void btnToggleMandatory_Click(object sender, EventArgs e)
         {
+            if (this._table == null) return;
             this._showMandatory = !this._showMandatory;
             this._hideunmapped = false;
             this.pgFields.SelectedObject = new WriteBackPropertyGridAdapter(this._writeback.ColumnBindings, this._table.description, StaticCore._localization, this._hideunmapped, this._showMandatory);
