@@ -29,8 +29,8 @@ namespace galrarix.XLAddin
         public static string buildTable(FormulaType formulaType, string QueryName, string NamedObject, string XMLBuffer, List<object> parameters, Worksheet wks, bool UseRegsionalSeparator)
         {
 
-            // With no table name given, one is generated from the query name; only this path
-            // passes the regional separator on.
+            // With no table name given, one is generated from the query name; both paths
+            // pass the regional separator on.
             if (NamedObject.Equals(""))
             {
 
@@ -47,7 +47,7 @@ namespace galrarix.XLAddin
             }
             else
             {
-                return build(formulaType, QueryName, NamedObject, XMLBuffer, parameters);
+                return build(formulaType, QueryName, NamedObject, XMLBuffer, parameters, UseRegsionalSeparator);
             }
 
         }
@@ -97,9 +97,9 @@ namespace galrarix.XLAddin
                     else if (parameters[i] is string)
                         extraparams += $"{Separator}\"{parameters[i].ToString()}\"";
                     else if (parameters[i] is DateTime)
-                        extraparams += $"{Separator}{parameters[i].ToString()}";
+                        extraparams += $"{Separator}\"{parameters[i].ToString()}\"";
                     else
-                        extraparams += $"{Separator}{parameters[i].ToString()}";
+                        extraparams += $"{Separator}{(UseRegsionalSeparator ? parameters[i].ToString() : Convert.ToString(parameters[i], CultureInfo.InvariantCulture))}";
                 }
             }
 
