@@ -446,7 +446,7 @@ namespace galrarix.XLAddin
                         //#### we are working from or what is happening upstream in the sheet (except refreshing)..
                         //#### Instead we will mark it as an array and store the refrence cell and pick it up later.
 
-                        Range R = AC.Parent.Range(CV2.RowFirst, CV2.ColumnFirst);
+                        Range R = StaticCore.Excel.ReferenceToRange(CV2);
                         // For a single cell, the formula text is checked for the galrarix query
                         // functions. If one is found, the split is marked dynamic and keeps the
                         // cell address, so the codes can be fetched again at extraction time.
