@@ -266,9 +266,9 @@ namespace galrarix.XLAddin
             {
                 if (command.options == null)
                 {
-                    // A freshly created options object gets no LqDsName hint on this call; the
-                    // hint is added only when options already existed.
+                    // A freshly created options object starts with the LqDsName hint alone.
                     command.options = new galrarix.Query.Command.Options();
+                    command.options.hints = "<LqDsName:" + QueryName + " />";
                 }
                 else
                 {
@@ -468,7 +468,7 @@ namespace galrarix.XLAddin
                         Logging.AddLogMessage(command.status, new RangeRefObject(caller));
                     }
                 }
-
+                return ExcelError.ExcelErrorValue;
             }
 
             byte[] image = null;
@@ -491,6 +491,7 @@ namespace galrarix.XLAddin
                     }
                 }
                 image = null;
+                return "";
             }
 
             // The picture is passed to Excel through a temporary file because the fill's
