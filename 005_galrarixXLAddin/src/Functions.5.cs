@@ -198,7 +198,7 @@ namespace galrarix.XLAddin
                         foreach (Range xlCell in xlCellRange.Cells())
                         {
                             // test cells in the range for a mdWorkbookWritebackSet with the workbook name
-                            if (xlCell.Formula != null && xlCell.Formula.ToString().Replace(" ", "").ToLower().StartsWith(@"=mdworkbookwritebackset(""" + i.ToLower() + @""""))
+                            if (xlCell.Formula != null && xlCell.Formula.ToString().Replace(" ", "").ToLower().StartsWith(@"=mdworkbookwritebackset(""" + i.Replace(" ", "").ToLower() + @""""))
                             {
                                 r = true;
                                 break;
@@ -383,9 +383,10 @@ namespace galrarix.XLAddin
 
                         galrarix.Types.Writeback.DataList plist;
                         Types.Writeback xw = WritebackHelper.Deserialise(StaticCore.Excel.ActiveWorkbook.Storage, s);
-                        // The boolean result is ignored. Each template's data list is added to the
-                        // batch even if preparation failed.
-                        _mdWriteBackNamedOrValidateGroup(xw, validate, out plist, out startRow);
+                        // A template whose preparation fails aborts the whole group before
+                        // anything is sent.
+                        if (!(bool)_mdWriteBackNamedOrValidateGroup(xw, validate, out plist, out startRow))
+                            return false;
 
                         // pullbatch, localwritebacklist and localwritebacklistStartRow are
                         // appended together, so one index addresses the same template in all
@@ -592,6 +593,7 @@ namespace galrarix.XLAddin
                         {
                             location = "Activate Sheet:" + sheetName;
                             ws.Activate();
+                            oWorksheet = ws;
                             f = true;
                             break;
                         }
