@@ -548,6 +548,7 @@ IsVolatile = false, IsMacroType = false)]
                         // against drill item codes.
                         if (!Int32.TryParse(index.ToString(), out ix))
                         {
+                            ix = -1;
                             for (int I = 0; I < command.drill.items.Count; I++)
                             {
                                 if (command.drill.items[I].code == index.ToString())
@@ -574,10 +575,9 @@ IsVolatile = false, IsMacroType = false)]
                         galrarix.Query.Command.Item drillQueryItem = galrarix.Query.Library.Filter.PrepareForDrillThrough(command, drillItem);
                         if (_ListObject == null)
                         {
-                            // Without a table, the sheets are built on a background thread, so
-                            // this method returns before they exist. The hierarchy pane refresh
-                            // below can run before them.
-                            var worker = new System.Threading.Thread(() =>
+                            // Without a table, the sheets are built by the action below before
+                            // the hierarchy pane refresh runs.
+                            Action worker = new Action(() =>
                             {
                                 if (drillItem._splitOnFilterName != "")
                                 {
@@ -594,7 +594,7 @@ IsVolatile = false, IsMacroType = false)]
                                     CreatemdSheetWorksheet(_wks, drillItem, drillQueryItem, "");
                                 }
                             });
-                            worker.Start();
+                            worker();
                         }
                         else
                         {
@@ -779,7 +779,10 @@ IsVolatile = false, IsMacroType = false)]
             catch
             {
             }
-            StaticCore.PreventMdCalc = OldVal;
+            finally
+            {
+                StaticCore.PreventMdCalc = OldVal;
+            }
         }
 
         private static void SetmdSheetParmeterBorder(Range rng, Range.XLBordersIndex borderType)
