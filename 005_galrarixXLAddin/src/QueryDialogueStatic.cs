@@ -109,7 +109,7 @@ namespace galrarix.XLAddin
                         // new non-modal dialogue box with value resolver
                         (QueryDialogueForm(new galrarix.Types.Query.Resolver.Delegate(new galrarix.Types.Query.Resolver.Delegate.ValueDelegate(ExcelReferenceResolver.ResolveValues), "=", "'=", "{=")
                             , Query.QueryMode.Detail)
-                        ).Show(StaticCore.ExcelIWin32Window);
+                        )?.Show(StaticCore.ExcelIWin32Window);
                         // The table register is cleared only after the dialogue has been shown or
                         // the named query handed off.
                         StaticCore.QueryTableRegister.Clear();
