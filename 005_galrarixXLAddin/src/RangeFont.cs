@@ -129,7 +129,7 @@ namespace galrarix.XLAddin
             {
                 try
                 {
-                    return ColorTranslator.FromOle((int)_fontType.InvokeMember("Color", System.Reflection.BindingFlags.GetProperty, null, _font, null, StaticCore.Excel.CultureInfo));
+                    return ColorTranslator.FromOle(Convert.ToInt32(_fontType.InvokeMember("Color", System.Reflection.BindingFlags.GetProperty, null, _font, null, StaticCore.Excel.CultureInfo)));
                 }
                 catch (Exception)
                 {
