@@ -220,7 +220,7 @@ namespace galrarix.XLAddin
                                 try
                                 {
                                     cmd = galrarix.XLAddin.Drilldown.GetCommandFromRange(cell);
-                                    userRange.Parent.Evaluate(cell.Formula);
+                                    cell.Parent.Evaluate(cell.Formula);
 
                                 }
                                 catch {}
@@ -500,6 +500,7 @@ namespace galrarix.XLAddin
             }
             catch (Exception ex)
             {
+                CTPManager.EnableHierarchyEvents(currentWorksheet.Parent, true);
                 throw ex;
             }
             CTPManager.EnableHierarchyEvents(currentWorksheet.Parent, true);
