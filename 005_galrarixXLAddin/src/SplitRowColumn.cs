@@ -103,9 +103,9 @@ namespace galrarix.XLAddin
                 switch (Direction)
                 {
                     case SplitDirection.Rows:
-                        // CopyRange is read here before the null check below, so a null CopyRange
-                        // throws at this point.
-                        CopyOffset = (Before ? CopyRange.Rows.Count : 0);
+                        // A null CopyRange counts as a single row here, matching the fallback to
+                        // Caller below.
+                        CopyOffset = (Before ? (CopyRange == null ? 1 : CopyRange.Rows.Count) : 0);
 
                         width = (CopyRange == null ? 1 : CopyRange.Rows.Count);
 
@@ -169,9 +169,9 @@ namespace galrarix.XLAddin
                         }
                         break;
                     case SplitDirection.Columns:
-                        // This mirrors the Rows branch, with width read from Columns.Count. The
-                        // same null-before-check order applies.
-                        CopyOffset = Before ? CopyRange.Columns.Count : 0;
+                        // This mirrors the Rows branch, with width read from Columns.Count. A
+                        // null CopyRange counts as a single column.
+                        CopyOffset = Before ? (CopyRange == null ? 1 : CopyRange.Columns.Count) : 0;
 
                         height = CopyRange == null ? 1 : CopyRange.Columns.Count;
 
