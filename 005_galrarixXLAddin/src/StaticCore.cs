@@ -240,7 +240,7 @@ namespace galrarix.XLAddin
         public static bool SellarenlisedQueryTableRefresh(string serviceCode, string databaseCode, string tableCode)
         {
             // Initialise may leave _gateway null after a cancelled or failed logon. In that case
-            // the gateway calls below would throw.
+            // the refresh fails before any gateway call.
             Initialise();
 
             string Message = "";
@@ -254,6 +254,11 @@ namespace galrarix.XLAddin
             if (databaseCode.Trim().Length == 0 || tableCode.Trim().Length == 0)
             {
                 return true;
+            }
+
+            if (_gateway == null)
+            {
+                return false;
             }
 
             galrarix.SellarenlisedQuery.Database.List sqlServerDatabases = null;
@@ -458,6 +463,11 @@ namespace galrarix.XLAddin
                             userCode = null;
                             password = null;
                             _alreadyStarted = true;
+                        }
+                        else
+                        {
+                            _gateway.server.Shutdown();
+                            _gateway = null;
                         }
                     }
                     else
