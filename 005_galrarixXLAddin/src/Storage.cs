@@ -117,7 +117,7 @@ namespace galrarix.XLAddin
                 {
                     if (allItems[x, COLUMN_KEY] != null && !string.IsNullOrEmpty(allItems[x, COLUMN_KEY].ToString()) && isStorageType(allItems[x, COLUMN_TYPE], sType))
                     {
-                        result.Add(allItems[x, COLUMN_KEY].ToString(), allItems[x, COLUMN_KEY].ToString());
+                        result[allItems[x, COLUMN_KEY].ToString()] = allItems[x, COLUMN_KEY].ToString();
                     }
                 }
             }
@@ -217,7 +217,7 @@ namespace galrarix.XLAddin
         /// Writes one row: the key as text, then the type, the lock flag, and one data part per
         /// cell from D. For an existing key, getIndex first blanks the old row, so leftover parts
         /// from a longer earlier value cannot remain. Calculation is set to manual during the
-        /// writes and then restored. Write errors are swallowed, and true is still returned.
+        /// writes and then restored. A write error returns false.
         /// </summary>
         private bool SetStringArray(string key, object[] storageValueParts, bool lockValue, StorageType sType)
         {
@@ -253,7 +253,7 @@ namespace galrarix.XLAddin
                     firstDataCell.Offset(null, x).Value = storageValueParts[x];
                 }
             }
-            catch { }
+            catch { return false; }
             finally
             {
                 StaticCore.Excel.Calculation = currentCalculationMode;
@@ -423,7 +423,7 @@ namespace galrarix.XLAddin
                     zx++;
                 }
             }
-            catch { }
+            catch { return false; }
             finally
             {
                 StaticCore.Excel.Calculation = currentCalculationMode;
@@ -490,6 +490,7 @@ namespace galrarix.XLAddin
 
 
                 StringBuilder sb = new StringBuilder();
+                bool found = false;
                 string v = "";
                 Result = "";
                 if (allItems != null)
@@ -514,11 +515,12 @@ namespace galrarix.XLAddin
                                 }
                                 sb.Append(v);
                             }
+                            found = true;
                             break;
                         }
                     }
                     Result = sb.ToString();
-                    return true;
+                    return found;
                 }
             }
             catch { }
@@ -543,7 +545,7 @@ namespace galrarix.XLAddin
 
                     int cols = allItems.GetLength(1);
 
-                    for (int x = 1; x <= r; x++)
+                    for (int x = r; x >= 1; x--)
                     {
                         if (allItems[x, COLUMN_KEY] != null && allItems[x, COLUMN_KEY].ToString() == key && isStorageType(allItems[x, COLUMN_TYPE], sType))
                         {
