@@ -525,7 +525,7 @@ class SuppressRowColumns
                 string[] headers = { "=mdtable(", "=mdtabledl(","=mdvolatile(mdtable(" };
                 // The enum hash code is its underlying integer, so the formula type is passed as a
                 // number in a string.
-                string[] tablequeryheaders = {"=mdParseFormula(true,\"" + FormulaBuilder.FormulaType.mdTableDL.GetHashCode().ToString() + "\",","=mdParseFormula(true,\"" + FormulaBuilder.FormulaType.mdTable.GetHashCode().ToString() + "\",", "=mdvolatile(mdParseFormula(true,\"" + FormulaBuilder.FormulaType.mdTable.GetHashCode().ToString() + "\"," };
+                string[] tablequeryheaders = {"=mdParseFormula(true,\"" + FormulaBuilder.FormulaType.mdTable.GetHashCode().ToString() + "\",","=mdParseFormula(true,\"" + FormulaBuilder.FormulaType.mdTableDL.GetHashCode().ToString() + "\",", "=mdvolatile(mdParseFormula(true,\"" + FormulaBuilder.FormulaType.mdTable.GetHashCode().ToString() + "\"," };
 
 
                 List<string> clickBindingKeys = storage.GetStorageNames(StorageType.ButtonClickBindings);
