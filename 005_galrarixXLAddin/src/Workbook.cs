@@ -110,11 +110,12 @@ namespace galrarix.XLAddin
             {
                 try
                 {
-                    // The property is read as text. Missing or "0" means false, any other value
+                    // The property is read as text. Missing, "0" or "False" means false, any other value
                     // means true, and a failed read also means true.
                     object o = GetCustomProperty("mdRecalcCacheShowUIonOPEN");
                     if (o == null) return false;
-                    if ((string)o == "0") return false;
+                    string s = o.ToString();
+                    if (s == "0" || s.Equals("False", StringComparison.OrdinalIgnoreCase)) return false;
                     return true;
                 }
                 catch { return true; }
