@@ -12,6 +12,7 @@ using System.Reflection;
 using galrarix.Types;
 using galrarix.Engine;
 using System.Runtime.Serialization.Formatters.Binary;
+using System.Runtime.Serialization;
 using System.IO;
 
 namespace galrarix.XLAddin
@@ -66,6 +67,23 @@ namespace galrarix.XLAddin
         {
             for (int i = 0; i < str.Length; i += chunkSize)
                 yield return str.Substring(i, Math.Min(chunkSize, str.Length - i));
+        }
+        private sealed class RecalcCacheBinder : SerializationBinder
+        {
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                var t = Type.GetType(typeName + ", " + assemblyName, false);
+                if (t != null && IsAllowed(t)) return t;
+                throw new SerializationException("Unexpected type in recalc cache: " + typeName);
+            }
+            private static bool IsAllowed(Type t)
+            {
+                while (t.IsArray) t = t.GetElementType();
+                return t.IsPrimitive || t == typeof(ExcelError) || t == typeof(string) || t == typeof(object)
+                    || t == typeof(DateTime) || t == typeof(TimeSpan) || t == typeof(DateTimeOffset) || t == typeof(decimal) || t == typeof(DBNull)
+                    || t == typeof(Dictionary<string, object[]>) || t == typeof(KeyValuePair<string, object[]>)
+                    || (typeof(EqualityComparer<string>).IsAssignableFrom(t) && t.Assembly == typeof(object).Assembly);
+            }
         }
         internal void RecalcCachePersist()
         {
@@ -166,7 +184,7 @@ namespace galrarix.XLAddin
                     if (txt.Length != 0)
                     {
                         stream = new MemoryStream(txt);
-                        var bf = new BinaryFormatter();
+                        var bf = new BinaryFormatter { Binder = new RecalcCacheBinder() };
                         var d = bf.Deserialize(stream) as Dictionary<string, object[]>;
                         foreach (var nv in d)
                         {
