@@ -33,7 +33,7 @@ namespace galrarix.XLAddin
 
         /// <summary>
         /// Keeps only the entries whose caller cell still holds an mdEmail formula; a caller whose
-        /// formula cannot be read throws here, and Add then throws the exception again.
+        /// formula cannot be read is dropped.
         /// </summary>
         private void PruneZombies()
         {
@@ -42,9 +42,15 @@ namespace galrarix.XLAddin
             List<mdEmail> emails = new List<mdEmail>();
             foreach (mdEmail em in this)
             {
-                if (em.Caller.Formula.ToString().ToLower().Contains("=mdemail"))
+                try
                 {
-                    emails.Add(em);
+                    if (em.Caller.Formula.ToString().ToLower().Contains("=mdemail"))
+                    {
+                        emails.Add(em);
+                    }
+                }
+                catch
+                {
                 }
             }
             this.Clear();
