@@ -522,16 +522,16 @@ namespace galrarix.Connection
                             {
                                 if (dynType.BaseType.Name.Equals("DbProviderFactory", StringComparison.OrdinalIgnoreCase))
                                 {
-                                    object obj = dynType.InvokeMember(dynType.Name, System.Reflection.BindingFlags.CreateInstance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance, null, null, new object[] { });
+                                    object obj = dynType.InvokeMember(dynType.Name, System.Reflection.BindingFlags.CreateInstance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance, null, null, new object[] { });
                                     this.dbFactory = (DbProviderFactory)obj;
                                     break;
                                 }
                             }
                         }
-                        // Add throws if the location is already a key. A null factory is also
+                        // An existing entry for the location is replaced. A null factory is also
                         // stored here, so later calls for that location find null in the cache and
                         // try this load again.
-                        ProviderLocationFactories.Add(this.providerLocation, this.dbFactory);
+                        ProviderLocationFactories[this.providerLocation] = this.dbFactory;
                         if (this.dbFactory != null)
                         {
                             if (!App.driverCache.Find(this.platform, this.providerName))
@@ -548,6 +548,10 @@ namespace galrarix.Connection
                     this.dbFactory = DbProviderFactories.GetFactory(this.providerName);
                 }
             }
+            conn.ID = this.ID;
+            conn.providerDLL = this.providerDLL;
+            conn.providerObjectName = this.providerObjectName;
+            conn.providerLocation = this.providerLocation;
             conn.dbFactory = dbFactory;
             return conn;
         }
