@@ -334,9 +334,9 @@ namespace galrarix.DataProvider
                                     }
                                 if (item.ParameterName.ToLower() == string.Format("{0}2", f.name.ToLower()) || item.ParameterName.ToLower() == string.Format("@{0}2", f.name.ToLower()))
                                     {
-                                    // Adds a second slot only when exactly one exists. With zero
-                                    // slots, the index below is out of range.
-                                    if (f.items.Count == 1)
+                                    // Slots are added until a second one exists, so the index
+                                    // below is always present.
+                                    while (f.items.Count < 2)
                                         f.items.Add(new galrarix.Query.Command.FilterValue(""));
                                     f.items[1].value = FormatObject(item.Value);
                                     }

@@ -275,9 +275,9 @@ namespace galrarix.DataProvider.Core
 								}
 								if (p.ParameterName.ToLower() == String.Format("{0}2", fi.name.ToLower()) || p.ParameterName.ToLower() == String.Format("@{0}2", fi.name.ToLower()))
 								{
-									// A second value slot is added only when exactly one exists;
-									// with zero items, items[1] does not exist.
-									if (fi.items.Count == 1)
+									// Value slots are added until a second one exists, so
+									// items[1] is always present.
+									while (fi.items.Count < 2)
 									{
 										fi.items.Add(new galrarix.Query.Command.FilterValue(""));
 									}
