@@ -51,6 +51,8 @@ namespace galrarix.DataProvider.Core
                 else
                 {
                     _core.server.user.SessionClose(_userSessionID);
+                    _userSessionID = Guid.Empty;
+                    _MyIdentity = null;
                 }
             }
         }
@@ -137,8 +139,9 @@ namespace galrarix.DataProvider.Core
             {
                 if (System.Web.HttpContext.Current != null)
                 {
-                    if (System.Web.HttpContext.Current.User.Identity != null)
-                        return (WindowsIdentity)System.Web.HttpContext.Current.User.Identity;
+                    WindowsIdentity webIdentity = System.Web.HttpContext.Current.User.Identity as WindowsIdentity;
+                    if (webIdentity != null)
+                        return webIdentity;
                 }
                     
 
