@@ -145,8 +145,8 @@ namespace galrarix.DataProvider
             }
 
         /// <summary>
-        /// The whole cell is copied into a stream for each call. Any error, including a non-byte
-        /// cell, returns 0 bytes read.
+        /// The whole cell is copied into a stream for each call. A null buffer returns the field
+        /// length; an error, including a non-byte cell, is thrown.
         /// </summary>
         public override long GetBytes(int ordinal, long dataOffset, byte[] buffer, int bufferOffset, int length)
             {
@@ -154,10 +154,12 @@ namespace galrarix.DataProvider
             try
                 {
                 c = new MemoryStream((Byte[])Rows.Current.cell[ordinal].value);
+                if (buffer == null)
+                    return c.Length;
                 c.Position = dataOffset;
                 return c.Read(buffer, bufferOffset, length);
                 }
-            catch { ; }
+            catch { throw; }
             finally
                 {
                 if (c != null)
@@ -172,8 +174,8 @@ namespace galrarix.DataProvider
             }
 
         /// <summary>
-        /// dataOffset sets a byte position before decoding, not a character position. Any error
-        /// returns 0.
+        /// A text cell is read from its characters. For a byte cell, dataOffset sets a byte
+        /// position before decoding, not a character position. Any error is thrown.
         /// </summary>
         public override long GetChars(int ordinal, long dataOffset, char[] buffer, int bufferOffset, int length)
             {
@@ -181,14 +183,26 @@ namespace galrarix.DataProvider
             StreamReader sr = null;
             try
                 {
+                string text = Rows.Current.cell[ordinal].value as string;
+                if (text != null)
+                    {
+                    if (buffer == null)
+                        return text.Length;
+                    int count = (int)Math.Min(length, Math.Max(0, text.Length - dataOffset));
+                    if (count > 0)
+                        text.CopyTo((int)dataOffset, buffer, bufferOffset, count);
+                    return count;
+                    }
                 ms = new MemoryStream((Byte[])Rows.Current.cell[ordinal].value);
                 sr = new StreamReader(ms);
+                if (buffer == null)
+                    return sr.ReadToEnd().Length;
                 ms.Position = dataOffset;
                 return (long)sr.Read(buffer, bufferOffset, length);
                 }
             catch (Exception)
                 {
-                return 0;
+                throw;
                 }
             finally
                 {

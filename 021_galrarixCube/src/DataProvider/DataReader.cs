@@ -58,8 +58,8 @@ namespace galrarix.Cube.DataProvider
         }
 
         /// <summary>
-        /// Copies bytes starting at dataOffset. Any error, including a non-byte value, gives 0
-        /// bytes read.
+        /// Copies bytes starting at dataOffset. A null buffer returns the field length; an error,
+        /// including a non-byte value, is thrown.
         /// </summary>
         public override long GetBytes(int ordinal, long dataOffset, byte[] buffer, int bufferOffset, int length)
         {
@@ -67,11 +67,14 @@ namespace galrarix.Cube.DataProvider
             try
             {
                 stream = new System.IO.MemoryStream((byte[])Rows.Current.cell[ordinal].value);
+                if (buffer == null)
+                    return stream.Length;
                 stream.Position = dataOffset;
                 return stream.Read(buffer, bufferOffset, length);
             }
             catch (System.Exception)
             {
+                throw;
             }
             finally
             {
@@ -87,7 +90,8 @@ namespace galrarix.Cube.DataProvider
         }
 
         /// <summary>
-        /// The offset is a byte position in the stream, not a character index. Errors give 0.
+        /// A text value is read from its characters. For bytes, the offset is a byte position in
+        /// the stream, not a character index. Errors are thrown.
         /// </summary>
         public override long GetChars(int ordinal, long dataOffset, char[] buffer, int bufferOffset, int length)
         {
@@ -95,13 +99,26 @@ namespace galrarix.Cube.DataProvider
             System.IO.StreamReader reader = null;
             try
             {
+                string text = Rows.Current.cell[ordinal].value as string;
+                if (text != null)
+                {
+                    if (buffer == null)
+                        return text.Length;
+                    int count = (int)Math.Min(length, Math.Max(0, text.Length - dataOffset));
+                    if (count > 0)
+                        text.CopyTo((int)dataOffset, buffer, bufferOffset, count);
+                    return count;
+                }
                 stream = new System.IO.MemoryStream((byte[])Rows.Current.cell[ordinal].value);
                 reader = new System.IO.StreamReader(stream);
+                if (buffer == null)
+                    return reader.ReadToEnd().Length;
                 stream.Position = dataOffset;
                 return reader.Read(buffer, bufferOffset, length);
             }
             catch (System.Exception)
             {
+                throw;
             }
             finally
             {

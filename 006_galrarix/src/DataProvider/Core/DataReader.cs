@@ -93,14 +93,17 @@ namespace galrarix.DataProvider.Core
 			MemoryStream memoryStream = null;
 			try
 			{
-				// The cell must hold a byte array; any failure, including a dataOffset beyond the
-				// end, is swallowed and 0 is returned.
+				// The cell must hold a byte array; a null buffer returns the field length, and a
+				// dataOffset beyond the end reads 0 bytes.
 				memoryStream  = new MemoryStream((byte[]) Rows.Current.cell[ordinal].value);
+				if(buffer == null)
+					return memoryStream.Length;
 				memoryStream.Position = dataOffset;
 				return memoryStream.Read(buffer, bufferOffset, length);
 			}
 			catch(Exception)
 			{
+				throw;
 			}
 			finally
 			{
@@ -121,8 +124,20 @@ namespace galrarix.DataProvider.Core
 			StreamReader streamReader = null;
 			try
 			{
+				string text = Rows.Current.cell[ordinal].value as string;
+				if(text != null)
+				{
+					if(buffer == null)
+						return text.Length;
+					int count = (int)Math.Min(length, Math.Max(0, text.Length - dataOffset));
+					if(count > 0)
+						text.CopyTo((int)dataOffset, buffer, bufferOffset, count);
+					return count;
+				}
 				memoryStream  = new MemoryStream((byte[]) Rows.Current.cell[ordinal].value);
 				streamReader  = new StreamReader(memoryStream);
+				if(buffer == null)
+					return streamReader.ReadToEnd().Length;
 				// The position is set in bytes before reading characters, so dataOffset counts
 				// bytes, not characters.
 				memoryStream.Position = dataOffset;
@@ -130,6 +145,7 @@ namespace galrarix.DataProvider.Core
 			}
 			catch(Exception)
 			{
+				throw;
 			}
 			finally
 			{
