@@ -14,8 +14,8 @@ namespace galrarix.DataProvider
         public override int Add(object value)
         {
             _list.Add((Parameter)value);
-            // Returns the new count, not the index of the added item as IList expects.
-            return _list.Count;
+            // Returns the index of the newly added item.
+            return _list.Count - 1;
         }
 
         public override void AddRange(Array values)

@@ -18,8 +18,8 @@ namespace galrarix.DataProvider.Core
         {
             // Only Parameter instances are accepted; any other type throws on the cast.
             _list.Add((Parameter)value);
-            // Returns the count after adding, which is one past the new item's index.
-            return _list.Count;
+            // Returns the index of the newly added item.
+            return _list.Count - 1;
         }
 
         public override void AddRange(Array values)
