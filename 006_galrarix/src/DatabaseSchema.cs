@@ -506,7 +506,7 @@ public bool CreateSchemaTableSqlGet(Schema.Table.Item ti, string indexPrefix, Co
 				else if (fi.sql.orginal.dataType.StartsWith("char", StringComparison.OrdinalIgnoreCase)) {
 					sqlType = "[char](" + fi.sql.length.ToString() + ")";
 					}
-				else if (fi.sql.orginal.dataType.StartsWith("varchar", StringComparison.OrdinalIgnoreCase)) {
+				else if (fi.sql.orginal.dataType.StartsWith("varchar", StringComparison.OrdinalIgnoreCase) && !fi.sql.orginal.dataType.Equals("varchar2", StringComparison.OrdinalIgnoreCase)) {
 					sqlType = "[varchar](" + fi.sql.length.ToString() + ")";
 					}
 				else if (fi.sql.orginal.dataType.StartsWith("nchar", StringComparison.OrdinalIgnoreCase)) {
@@ -791,7 +791,7 @@ public bool CreateSchemaTableSqlGet(Schema.Table.Item ti, string indexPrefix, Co
 
 		// Keys, identities, indexed fields, system, __prime and __path fields, and GUIDs are never
 		// made sparse.
-		if (sparseAllowed && (fi.isUnique==false) && (!fi.sql.isIdentity) && (!fi.comment.Contains("<SQL.Index")) && (!fi.sql.name.StartsWith("[__sys")) && (!fi.sql.name.StartsWith("[__prime")) && (!fi.sql.name.StartsWith("[__path")) && (!sqlType.ToLower().Contains("uniqueidentifier"))) {
+		if (sparseAllowed && fi.sql.isNullable && (fi.isUnique==false) && (!fi.sql.isIdentity) && (!fi.comment.Contains("<SQL.Index")) && (!fi.sql.name.StartsWith("[__sys")) && (!fi.sql.name.StartsWith("[__prime")) && (!fi.sql.name.StartsWith("[__path")) && (!sqlType.ToLower().Contains("uniqueidentifier"))) {
 			sqlType += " SPARSE ";
 			}
 		if (fi.sql.isNullable == false) {
