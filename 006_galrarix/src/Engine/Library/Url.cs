@@ -88,7 +88,7 @@ namespace galrarix.Engine.Library
                     catch { }
                 }
                 //These next two must be first -- dont remove seedquery -- for launches from cached 
-                if (commandLine.ToLower().IndexOf("seedquery=") > 0)
+                if (commandLine.ToLower().IndexOf("seedquery=") > -1)
                 {
                     // Each value runs from its key to the next "&", or up to 9000 characters when
                     // there is none. For example, "a&seedquery=X1&b" gives "X1".
