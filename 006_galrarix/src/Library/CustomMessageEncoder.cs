@@ -56,7 +56,11 @@ namespace galrarix.Library
             // The inner encoder serializes first and the result is then encrypted, the reverse of
             // the read order.
             ArraySegment<byte> encodedBuffer = innerEncoder.WriteMessage(message, maxMessageSize, bufferManager, messageOffset);
-            return new ArraySegment<byte>(EncryptBytes(encodedBuffer.Array, encodedBuffer.Offset, encodedBuffer.Count));
+            byte[] encryptedBytes = EncryptBytes(encodedBuffer.Array, encodedBuffer.Offset, encodedBuffer.Count);
+            bufferManager.ReturnBuffer(encodedBuffer.Array);
+            byte[] outputBuffer = bufferManager.TakeBuffer(messageOffset + encryptedBytes.Length);
+            Array.Copy(encryptedBytes, 0, outputBuffer, messageOffset, encryptedBytes.Length);
+            return new ArraySegment<byte>(outputBuffer, messageOffset, encryptedBytes.Length);
         }
 
         public override void WriteMessage(Message message, Stream stream)
