@@ -51,7 +51,11 @@ namespace galrarix.Library
                   _lastAuthenTokenTime.AddSeconds(60) > DateTime.Now)
             return _lastAuthenTokenValue;
 
-        string buffer = Misc.WebPageGet("https://www.google.com/accounts/ClientLogin?source=JalraNex&service=" + Strings.UrlEncode(app) + "&accountType=HOSTED_OR_GOOGLE&Email=" + Strings.UrlEncode(email) + "&Passwd=" + Strings.UrlEncode(password));
+        string buffer;
+        using (System.Net.WebClient wc = new System.Net.WebClient()) {
+          wc.Headers[System.Net.HttpRequestHeader.ContentType] = "application/x-www-form-urlencoded";
+          buffer = wc.UploadString("https://www.google.com/accounts/ClientLogin", "source=JalraNex&service=" + Strings.UrlEncode(app) + "&accountType=HOSTED_OR_GOOGLE&Email=" + Strings.UrlEncode(email) + "&Passwd=" + Strings.UrlEncode(password));
+        }
 
         int i = buffer.IndexOf("Auth=");
         // When "Auth=" is absent, i is -1 and Substring throws. The catch then returns "". The
@@ -331,13 +335,13 @@ namespace galrarix.Library
             numV = Strings.MidZ(dataX, iB + iE + 1, dataX.IndexOf("'", iB + iE + 1) - (iB + iE + 1));
           }
 
-          // A new row number flushes the row being built. lastCol is reset to col-1 so that no
-          // filler cells are added before the first cell of the new row.
+          // A new row number flushes the row being built. lastCol is reset to 0 so that filler
+          // cells are added before the first cell of the new row when it is not in column A.
           if (lastRow != row) {
             if (lastRow != -1)
               results.row.Add(r);
             r = new Query.Data.RowItem();
-            lastCol = col - 1;
+            lastCol = 0;
             lastRow = row;
           }
 
