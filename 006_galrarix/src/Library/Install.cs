@@ -146,10 +146,10 @@ namespace galrarix.Library
                 {
                     if (!updated)
                     {
-                        // A MEZ file whose creation time differs from the shipped one is left in
+                        // A MEZ file whose creation time matches the shipped one is left in
                         // place and the method still returns true.
                         if (System.IO.File.Exists(userMezExe))
-                            if (!System.IO.File.GetCreationTime(yourMezExe).Equals(System.IO.File.GetCreationTime(userMezExe)))
+                            if (System.IO.File.GetCreationTime(yourMezExe).Equals(System.IO.File.GetCreationTime(userMezExe)))
                                 return true;
 
                         if (hasPowerBi)
