@@ -662,7 +662,10 @@ namespace galrarix.Library.JintExtend
         public void CellCommentTextSet(object wsObj, int row, int col, int row2, int col2, string text)
         {
             ExcelWorksheet ws = wsObj as ExcelWorksheet;
-            ws.Cells[row, col, row2, col2].Comment.Text = text;
+            if (ws.Cells[row, col, row2, col2].Comment == null)
+                ws.Cells[row, col].AddComment(text, "");
+            else
+                ws.Cells[row, col, row2, col2].Comment.Text = text;
         }
 
         public string CellCommentTextGet(object wsObj, int row, int col, int row2, int col2)
