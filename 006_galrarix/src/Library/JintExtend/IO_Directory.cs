@@ -242,12 +242,17 @@ namespace galrarix.Library.JintExtend
         }
 
         /// <summary>
-        /// The parent returned can lie outside the checked path, and it is not checked itself.
+        /// The parent returned can lie outside the checked path, so it is checked as well.
         /// </summary>
         public System.IO.DirectoryInfo GetParent(string path)
         {
             AccessCheck(path);
-            return System.IO.Directory.GetParent(path);
+            System.IO.DirectoryInfo parent = System.IO.Directory.GetParent(path);
+            if (parent != null)
+            {
+                AccessCheck(parent.FullName);
+            }
+            return parent;
         }
 
         public void Move(string sourceDirName, string destDirName)
