@@ -67,7 +67,8 @@ namespace galrarix.Library.JintExtend
                     return "Error: host can't be blank";
                 }
 
-                MailMessage mailMessage = new MailMessage();
+                using (MailMessage mailMessage = new MailMessage())
+                {
                 mailMessage.From = new MailAddress(from.Trim());
 
                 // Recipients are separated by semicolons. Entries without "@" are skipped
@@ -115,7 +116,8 @@ namespace galrarix.Library.JintExtend
                 mailMessage.Body = message;
                 mailMessage.IsBodyHtml = isHtml;
 
-                SmtpClient smtpClient = new SmtpClient();
+                using (SmtpClient smtpClient = new SmtpClient())
+                {
                 smtpClient.UseDefaultCredentials = false;
                 smtpClient.DeliveryMethod = SmtpDeliveryMethod.Network;
                 smtpClient.Host = host;
@@ -172,6 +174,8 @@ namespace galrarix.Library.JintExtend
                 }
                 smtpClient.Send(mailMessage);
                 return "";
+                }
+                }
             }
             catch (Exception e)
             {
