@@ -79,7 +79,7 @@ namespace galrarix.Library.JintExtend
         public void SetFileAttributesEncrypted(string path)
         {
             AccessCheck(path);
-            System.IO.File.SetAttributes(path, System.IO.FileAttributes.Encrypted);
+            System.IO.File.Encrypt(path);
         }
 
         // copy a file
