@@ -203,6 +203,10 @@ namespace galrarix.Library.JintExtend
             {
                 this.PathChange(handle, ftpPath);
             }
+            else
+            {
+                item.Create();
+            }
             // Reads the request only after PathChange, because PathChange replaces item.request.
             FtpWebRequest request = item.request;
             request.Method = "RETR";
@@ -232,6 +236,7 @@ namespace galrarix.Library.JintExtend
                 }
                 return;
             }
+            item.Create();
             if (ftpPath != null && ftpPath.Length > 0)
             {
                 this.PathChange(handle, ftpPath);
@@ -271,6 +276,7 @@ namespace galrarix.Library.JintExtend
                 item.sftpClient.DeleteFile(ftpPath);
                 return;
             }
+            item.Create();
             if (ftpPath != null && ftpPath.Length > 0)
             {
                 this.PathChange(handle, ftpPath);
@@ -292,6 +298,7 @@ namespace galrarix.Library.JintExtend
                 item.sftpClient.DeleteDirectory(ftpPath);
                 return;
             }
+            item.Create();
             if (ftpPath != null && ftpPath.Length > 0)
             {
                 this.PathChange(handle, ftpPath);
@@ -313,6 +320,7 @@ namespace galrarix.Library.JintExtend
                 item.sftpClient.CreateDirectory(ftpPath);
                 return;
             }
+            item.Create();
             if (ftpPath != null && ftpPath.Length > 0)
             {
                 this.PathChange(handle, ftpPath);
@@ -341,6 +349,7 @@ namespace galrarix.Library.JintExtend
                 }
                 return (string[])names.ToArray(typeof(string));
             }
+            item.Create();
             if (ftpPath != null && ftpPath.Length > 0)
             {
                 this.PathChange(handle, ftpPath);
@@ -381,6 +390,7 @@ namespace galrarix.Library.JintExtend
                 }
                 return (string[])names.ToArray(typeof(string));
             }
+            item.Create();
             if (ftpPath != null && ftpPath.Length > 0)
             {
                 this.PathChange(handle, ftpPath);
@@ -414,6 +424,7 @@ namespace galrarix.Library.JintExtend
                 item.sftpClient.RenameFile(item.ftpPath, ftpRenamePath);
                 return;
             }
+            item.Create();
             FtpWebRequest request = item.request;
             // FtpWebRequest uses the method name "RENAME" and sends RNFR/RNTO itself, using
             // RenameTo as the target.
@@ -430,6 +441,7 @@ namespace galrarix.Library.JintExtend
                 item.sftpClient.RenameFile(ftpFromPath, ftpRenamePath);
                 return;
             }
+            item.Create();
             if (ftpFromPath != null && ftpFromPath.Length > 0)
             {
                 this.PathChange(handle, ftpFromPath);
@@ -451,6 +463,7 @@ namespace galrarix.Library.JintExtend
                 item.sftpClient.RenameFile(ftpFromPath, ftpToPath);
                 return;
             }
+            item.Create();
             if (ftpFromPath != null && ftpFromPath.Length > 0)
             {
                 this.PathChange(handle, ftpFromPath);
@@ -468,11 +481,10 @@ namespace galrarix.Library.JintExtend
             {
                 return item.sftpClient.GetAttributes(ftpPath).LastWriteTime;
             }
-            // The method is set on the old request, and PathChange then replaces item.request, so
-            // the request actually sent uses its default method.
+            // PathChange replaces item.request, so the request is read only after it.
+            this.PathChange(handle, ftpPath);
             FtpWebRequest request = item.request;
             request.Method = "MDTM";
-            this.PathChange(handle, ftpPath);
             FtpWebResponse ftpWebResponse = (FtpWebResponse)request.GetResponse();
             DateTime lastModified = ftpWebResponse.LastModified;
             ftpWebResponse.Close();
@@ -485,11 +497,11 @@ namespace galrarix.Library.JintExtend
             {
                 return item.sftpClient.GetAttributes(ftpPath).Size;
             }
-            FtpWebRequest request = item.request;
-            // SIZE has the same ordering as MDTM: the request that carries the method is replaced
-            // before GetResponse is called.
-            request.Method = "SIZE";
             this.PathChange(handle, ftpPath);
+            FtpWebRequest request = item.request;
+            // SIZE has the same ordering as MDTM: the path is changed before the request that
+            // carries the method is read.
+            request.Method = "SIZE";
             FtpWebResponse ftpWebResponse = (FtpWebResponse)request.GetResponse();
             long contentLength = ftpWebResponse.ContentLength;
             ftpWebResponse.Close();
