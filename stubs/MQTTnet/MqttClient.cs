@@ -1,6 +1,7 @@
 // Stand-in for the MQTTnet v3 library: an MQTT 3.1.1 client over TCP, or over a WebSocket (subprotocol "mqtt"),
-// with only the members galrarix.Library.JintExtend.IO_MqttClient calls.
+// with only the members galrarix.Library.JintExtend.IO_MqttClient calls; TLS over TCP when asked for.
 using System;
+using System.Collections.Generic;
 using System.Collections.Concurrent;
 using System.IO;
 using System.Net.Sockets;
@@ -23,6 +24,13 @@ namespace MQTTnet.Client
         TimeSpan CommunicationTimeout { get; }
         TimeSpan KeepAlivePeriod { get; }
         MqttApplicationMessage WillMessage { get; }
+        MqttClientOptionsBuilderTlsParameters TlsOptions { get; }
+    }
+
+    public class MqttClientOptionsBuilderTlsParameters
+    {
+        public bool UseTls { get; set; }
+        public IEnumerable<byte[]> Certificates { get; set; }
     }
 
     internal class MqttClientOptions : IMqttClientOptions
@@ -37,6 +45,7 @@ namespace MQTTnet.Client
         public TimeSpan CommunicationTimeout { get; set; } = TimeSpan.FromSeconds(10);
         public TimeSpan KeepAlivePeriod { get; set; } = TimeSpan.FromSeconds(15);
         public MqttApplicationMessage WillMessage { get; set; }
+        public MqttClientOptionsBuilderTlsParameters TlsOptions { get; set; } = new MqttClientOptionsBuilderTlsParameters();
     }
 
     public class MqttClientOptionsBuilder
@@ -50,6 +59,8 @@ namespace MQTTnet.Client
         public MqttClientOptionsBuilder WithClientId(string value) { _options.ClientId = value; return this; }
         public MqttClientOptionsBuilder WithCredentials(string username, string password) { _options.Username = username; _options.Password = password; return this; }
         public MqttClientOptionsBuilder WithWillMessage(MqttApplicationMessage message) { _options.WillMessage = message; return this; }
+        public MqttClientOptionsBuilder WithTls() { return WithTls(new MqttClientOptionsBuilderTlsParameters { UseTls = true }); }
+        public MqttClientOptionsBuilder WithTls(MqttClientOptionsBuilderTlsParameters parameters) { _options.TlsOptions = parameters; return this; }
 
         public IMqttClientOptions Build()
         {
@@ -102,7 +113,7 @@ namespace MQTTnet.Client
             _options = options;
             if (options.WebSocketUri != null)
             {
-                string uri = options.WebSocketUri.Contains("://") ? options.WebSocketUri : "ws://" + options.WebSocketUri;
+                string uri = options.WebSocketUri.Contains("://") ? options.WebSocketUri : (options.TlsOptions.UseTls ? "wss://" : "ws://") + options.WebSocketUri;
                 _webSocket = new ClientWebSocket();
                 _webSocket.Options.AddSubProtocol("mqtt");
                 await WithTimeout(_webSocket.ConnectAsync(new Uri(uri), CancellationToken.None));
@@ -113,6 +124,15 @@ namespace MQTTnet.Client
                 _tcp = new TcpClient();
                 await WithTimeout(_tcp.ConnectAsync(options.Server, options.Port));
                 _stream = _tcp.GetStream();
+                if (options.TlsOptions.UseTls)
+                {
+                    var certificates = new System.Security.Cryptography.X509Certificates.X509CertificateCollection();
+                    foreach (byte[] certificate in options.TlsOptions.Certificates ?? new byte[0][])
+                        certificates.Add(new System.Security.Cryptography.X509Certificates.X509Certificate2(certificate));
+                    var ssl = new System.Net.Security.SslStream(_stream, false);
+                    await WithTimeout(ssl.AuthenticateAsClientAsync(options.Server, certificates, System.Security.Authentication.SslProtocols.Tls12 | System.Security.Authentication.SslProtocols.Tls11 | System.Security.Authentication.SslProtocols.Tls, false));
+                    _stream = ssl;
+                }
             }
 
             var body = new MemoryStream();

@@ -1,5 +1,6 @@
 using System;
 using System.Text;
+using System.Collections.Generic;
 using System.Runtime.Remoting.Contexts;
 using Jint.Native;
 using MQTTnet;
@@ -12,6 +13,8 @@ namespace galrarix.Library.JintExtend {
     public class IO_MqttClient {
 
         Sys_Context context;
+
+        private static readonly System.Runtime.CompilerServices.ConditionalWeakTable<IO_MqttClientInstanceItem, object> handlersAttached = new System.Runtime.CompilerServices.ConditionalWeakTable<IO_MqttClientInstanceItem, object>();
 
         public IO_MqttClient(Sys_Context context) {
             this.context = context;
@@ -43,8 +46,8 @@ namespace galrarix.Library.JintExtend {
 
         /// <summary>
         /// Returns a handle string for the new client, or null if the context is aborted. Nothing
-        /// connects here; Open does that. useTLS and certBytes are accepted but not used by the
-        /// code shown.
+        /// connects here; Open does that. useTLS turns on TLS, and certBytes, when given, is passed
+        /// as a certificate.
         /// </summary>
         public string Create(string address, string topic, string clientId, string userName, string password, int timeoutMillisec, bool cleanSession, bool useTLS, byte[] certBytes) {
 
@@ -73,6 +76,13 @@ namespace galrarix.Library.JintExtend {
                 builderOptions.WithWebSocketServer(address);
             }
             builderOptions.WithCleanSession(cleanSession);
+            if (useTLS) {
+                if (certBytes != null && certBytes.Length > 0) {
+                    builderOptions.WithTls(new MqttClientOptionsBuilderTlsParameters() { UseTls = true, Certificates = new List<byte[]> { certBytes } });
+                } else {
+                    builderOptions.WithTls();
+                }
+            }
 
             // Zero or a negative timeout keeps the library default.
             if (timeoutMillisec > 0) {
@@ -171,11 +181,20 @@ namespace galrarix.Library.JintExtend {
                 return false;
             }
             // The options are built at open time, so a will message must be set before Open to
-            // take effect. The handlers below are added again on every Open call, so opening the
-            // same handle twice runs each callback twice.
+            // take effect. The handlers below are added only on the first Open call for a handle.
             instance.options = instance.builderOptions.Build();
             instance.connectionError = false;
 
+            bool attach = false;
+            lock (handlersAttached) {
+                object marker;
+                if (!handlersAttached.TryGetValue(instance, out marker)) {
+                    handlersAttached.Add(instance, new object());
+                    attach = true;
+                }
+            }
+
+            if (attach) {
             instance.client.Connected += async (s, e) => {
                 try {
                     if (this.context.Aborted()) {
@@ -242,6 +261,7 @@ namespace galrarix.Library.JintExtend {
                     }
                 }
             };
+            }
 
             IO_MqttClient.Connect(handle, instance);
 
