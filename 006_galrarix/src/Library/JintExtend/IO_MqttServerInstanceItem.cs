@@ -71,6 +71,7 @@ namespace galrarix.Library.JintExtend
 
                 if (userSignOnRequired)
                 {
+                    e.ReturnCode = MqttConnectReturnCode.ConnectionRefusedBadUsernameOrPassword;
 
                     if (signOnUsingSpecify && signOnUsingSpecifyUserName.Trim().Length > 0)
                     {
