@@ -257,7 +257,9 @@ namespace galrarix.Library.JintExtend
             }
 
             //Creates a new instance of the socket using the class structure.
-            socket = new Socket(ipAddress.AddressFamily, SocketType.Stream, prtocolType);
+            socket = new Socket(ipAddress.AddressFamily,
+                prtocolType == ProtocolType.Tcp ? SocketType.Stream : (prtocolType == ProtocolType.Udp ? SocketType.Dgram : SocketType.Raw),
+                prtocolType);
             // ReuseAddress is set before any connect, because it must be in place before the
             // socket is bound.
             socket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
@@ -283,8 +285,8 @@ namespace galrarix.Library.JintExtend
                 if (socketItem == null) return;
                 // onOpen and onMessage are read only here, so they must be registered before Open.
                 // Without onOpen the connect blocks and finishes before receiving starts. With
-                // onOpen it is asynchronous, and BeginReceive below is issued straight after
-                // BeginConnect.
+                // onOpen it is asynchronous, and receiving starts in CallbackOnOpen once the
+                // connect completes.
                 if (socketItem.onOpen == null)
                 {
                     socketItem.socket.Connect(socketItem.remoteEP);
@@ -295,7 +297,7 @@ namespace galrarix.Library.JintExtend
                 }
                 // The receive loop starts only when onMessage is set. onBinary alone does not
                 // start it.
-                if (socketItem.onMessage != null)
+                if (socketItem.onMessage != null && socketItem.onOpen == null)
                 {
                     socketItem.buffer = new byte[socketItem.bufferSize];
                     socketItem.socket.BeginReceive(socketItem.buffer, 0, socketItem.bufferSize, SocketFlags.None, new AsyncCallback(CallbackOnMessage), socketItem);
@@ -326,6 +328,11 @@ namespace galrarix.Library.JintExtend
             {
                 socketInstance = (IO_SocketInstanceItem)ar.AsyncState;
                 socketInstance.socket.EndConnect(ar);
+                if (socketInstance.onMessage != null)
+                {
+                    socketInstance.buffer = new byte[socketInstance.bufferSize];
+                    socketInstance.socket.BeginReceive(socketInstance.buffer, 0, socketInstance.bufferSize, SocketFlags.None, new AsyncCallback(CallbackOnMessage), socketInstance);
+                }
                 if (socketInstance.onOpen != null)
                 {
                     socketInstance.onOpen(socketInstance.handle, socketInstance);
