@@ -312,9 +312,8 @@ namespace galrarix.Library.JintExtend
         }
 
         /// <summary>
-        /// The next BeginAccept is issued only after the client is set up. Any exception on the way
-        /// leaves the listener accepting no further connections. A disposed server socket means the
-        /// listener was closed, so the call returns quietly.
+        /// The next BeginAccept is issued after the client is set up, even when that setup fails. A
+        /// disposed server socket means the listener was closed, so the call returns quietly.
         /// </summary>
         public void AcceptCallback(IAsyncResult AR)
         {
@@ -341,7 +340,6 @@ namespace galrarix.Library.JintExtend
                 }
 
                 socket.BeginReceive(client.buffer, 0, bufferSize, SocketFlags.None, new AsyncCallback(ReceiveCallback), socket);
-                serverSocket.BeginAccept(new AsyncCallback(AcceptCallback), null);
             }
             catch
             {
@@ -361,6 +359,12 @@ namespace galrarix.Library.JintExtend
                 }
                 catch { }
             }
+
+            try
+            {
+                serverSocket.BeginAccept(new AsyncCallback(AcceptCallback), null);
+            }
+            catch { }
         }
 
         /// <summary>
