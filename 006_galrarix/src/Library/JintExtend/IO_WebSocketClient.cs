@@ -190,7 +190,7 @@ namespace galrarix.Library.JintExtend
             {
                 // The certificate is attached before the item is registered and before Open, so it
                 // applies to the handshake.
-                wsChild.client.Security.Certificates.Add(X509Certificate.CreateFromCertFile(certificateFilePath));
+                wsChild.client.Security.Certificates.Add(certPwd != null ? new X509Certificate2(certificateFilePath, certPwd) : X509Certificate.CreateFromCertFile(certificateFilePath));
             }
             if (context.instances.webSocketClient == null)
             {
