@@ -162,7 +162,10 @@ namespace galrarix.Library.JintExtend
                         i.clients.Clear();
                         // The server is set to null after disposal, so a later Close on this item
                         // throws inside its try block and does nothing.
-                        i.server.Dispose();
+                        if (i.server != null)
+                        {
+                            i.server.Dispose();
+                        }
                         i.server = null;
                     }
                 }
