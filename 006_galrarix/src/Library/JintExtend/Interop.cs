@@ -262,11 +262,11 @@ namespace galrarix.Library.JintExtend
         }
 
         /// <summary>
-        /// Passes BindingFlags.Static with no arguments to CreateInstance.
+        /// Passes BindingFlags.Static, Public and Instance with no arguments to CreateInstance.
         /// </summary>
         public object CreateStaticObject( Assembly assembly, String className)
         {
-            return assembly.CreateInstance(className, false, BindingFlags.Static, null, null, null, null);
+            return assembly.CreateInstance(className, false, BindingFlags.Static | BindingFlags.Public | BindingFlags.Instance, null, null, null, null);
         }
 
         /// <summary>
