@@ -1239,7 +1239,17 @@ namespace galrarix.Library.JintExtend
         private void _responseCallback(IAsyncResult asynchronousResult)
         {
             HttpWebRequest request = (HttpWebRequest)asynchronousResult.AsyncState;
-            using (HttpWebResponse response = (HttpWebResponse)request.EndGetResponse(asynchronousResult))
+            HttpWebResponse received;
+            try
+            {
+                received = (HttpWebResponse)request.EndGetResponse(asynchronousResult);
+            }
+            catch (WebException ex)
+            {
+                received = ex.Response as HttpWebResponse;
+            }
+            if (received != null)
+            using (HttpWebResponse response = received)
             {
                 this._status = (int) response.StatusCode;
                 this._statusText = response.StatusDescription;
@@ -1268,7 +1278,7 @@ namespace galrarix.Library.JintExtend
             // onreadystatechange is called with null once the response has been read. readyState
             // always reports DONE (4), so scripts see a single state change and never the earlier
             // states.
-            this.onreadystatechange(null);
+            if (this.onreadystatechange != null) this.onreadystatechange(null);
         }
 
         public int readyState
@@ -1349,9 +1359,10 @@ namespace galrarix.Library.JintExtend
             {
                 foreach (string d in defaults.Keys)
                 {
-                    // Add throws on a key that open() already set, such as url or method. So
-                    // passing an options object after open() fails unless open() was skipped.
-                    requestOptions.Add(d, args.Get(d).AsString());
+                    // String values in the argument replace any value that open() set for the
+                    // same key. Missing or non-string values are skipped.
+                    JsValue argValue = args.Get(d);
+                    if (argValue.IsString()) requestOptions[d] = argValue.AsString();
                 }
             }
             foreach (KeyValuePair<string, string> pair in defaults)
