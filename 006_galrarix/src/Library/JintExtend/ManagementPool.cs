@@ -106,6 +106,7 @@ namespace galrarix.Library.JintExtend
                     ManagementPoolItem pi = items[i];
                     if (pi.deadWood)
                     {
+                        pi.id = id ?? "";
                         pi.deadWood = false;
                         pi.jsEngine = jsEngine;
 
