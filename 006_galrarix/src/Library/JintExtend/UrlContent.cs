@@ -712,7 +712,7 @@ namespace galrarix.Library.JintExtend
 				return "";
 			}
 
-			if (header != null && header.Equals("\"\""))
+			if (header == null || header.Equals("\"\""))
 			{
 				header = "";
 			}
