@@ -336,9 +336,9 @@ namespace galrarix.Library.JintExtend
         }
 
         /// <summary>
-        /// port 0 keeps the library's default port. When a certificate is given, the same port is
-        /// used for the encrypted endpoint as well. The server is only built here; nothing listens
-        /// until Open.
+        /// port 0 keeps the library's default port. When a certificate is given, the port is used
+        /// for the encrypted endpoint and the unencrypted endpoint keeps its default port. The
+        /// server is only built here; nothing listens until Open.
         /// </summary>
         public string Create(string serviceCode, string protocol, int port, int timeoutMillSec, int connectionBacklog, byte[] certificate, string password)
         {
@@ -353,7 +353,7 @@ namespace galrarix.Library.JintExtend
 
             //Set the options - confusingly these will be different for Windows 1.6.3, Windows dev 4.2.0, and Linux dev.  
             MqttServerOptionsBuilder options = new MqttServerOptionsBuilder();
-            if (port > 0)
+            if (port > 0 && (certificate == null || certificate.Length == 0))
             {
                 options.WithDefaultEndpointPort(port);
             }
