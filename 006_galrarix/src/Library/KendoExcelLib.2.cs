@@ -254,6 +254,7 @@ namespace galrarix.Library {
           excel = new ExcelPackage(fi);
         }
         _excel = excel;
+        _excel.Compatibility.IsWorksheets1Based = true;
         // Workbook access is retried after 1 second and again after 2 more seconds before the
         // failure is only logged.
         try {
@@ -505,7 +506,7 @@ namespace galrarix.Library {
       _storage = new ExcelKendoUiStorageList();
 
       SheetNameGet("mdStorage");
-      if (_ws == null) {
+      if (_ws == null || _ws.Dimension == null) {
         return;
       }
 
@@ -711,6 +712,9 @@ namespace galrarix.Library {
         for (int ix = 0; ix < _wb.Worksheets.Count; ix++) {
           if (!SheetSkip(ix)) {
             SheetIndexGet(ix);
+            if (_ws.Dimension == null) {
+              continue;
+            }
 
             // any hidden rows or columns then everything is locked down
             int rowMax = _ws.Dimension.Start.Row + _ws.Dimension.Rows;
@@ -760,6 +764,9 @@ namespace galrarix.Library {
         for (int ix = 0; ix < _wb.Worksheets.Count; ix++) {
           if (!SheetSkip(ix)) {
             SheetIndexGet(ix);
+            if (_ws.Dimension == null) {
+              continue;
+            }
 
             int rowMax = _ws.Dimension.Start.Row + _ws.Dimension.Rows;
             int colMax = _ws.Dimension.Start.Column + _ws.Dimension.Columns;
@@ -793,7 +800,8 @@ namespace galrarix.Library {
             }
           }
         }
-      } catch {
+      } catch (Exception ex) {
+        ErrorAdd("Error", "LockLoad", ex.Message);
       }
     }
 
