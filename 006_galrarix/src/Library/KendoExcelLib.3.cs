@@ -445,7 +445,10 @@ namespace galrarix.Library
                                 if (macro.Contains("_xll.md")) //Only want macros that are finding our efforts!
                                     macro = macro.Replace("_xll.", ""); // Name has to start with md... to pass the if (macro.StartsWith("md")) check
                                 else
+                                {
+                                    imgIndex++;
                                     continue;
+                                }
                             }
 
                             XmlNodeList cVNodeList = drawingsChild.GetElementsByTagName("xdr:txBody");
