@@ -573,10 +573,10 @@ namespace galrarix.Library
         {
           c2 = num5;
         }
-        // r is clamped to the Rows count of the dimension, not to its end row.
-        if (r > this._ws.Dimension.Rows)
+        // r is clamped to the end row of the dimension.
+        if (r > this._ws.Dimension.End.Row)
         {
-          r = this._ws.Dimension.Rows;
+          r = this._ws.Dimension.End.Row;
         }
         ExcelKendoUiTableItem item5 = new ExcelKendoUiTableItem(text, this._ws.Name, name, num3, num5, r, c2, false);
         this._tables.Add(item5);
