@@ -161,7 +161,7 @@ namespace galrarix.Library
                                     var ae = _ws.Cells[ar, ac];
                                     if (ae.Value != null || !string.IsNullOrEmpty(ae.Formula))
                                     {
-                                        maxRow = ar;
+                                        maxRow = ar + 1;
                                         adjust = true;
                                         break;
                                     }
