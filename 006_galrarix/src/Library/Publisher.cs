@@ -593,12 +593,10 @@ namespace galrarix.Library
                                                         // descriptive field from the linked table.
                                                         if (fid.lookup.category==Schema.Field.ItemLookupCategory.Lookup) {
                                                             // fidCount was already incremented for this node, so
-                                                            // ths[fidCount] is the next node and ths[fidCount +
-                                                            // 1] is the one after it. An index past the end
-                                                            // throws, and the surrounding catch swallows it.
+                                                            // ths[fidCount] is the next node.
                                                             if (fidCount < ths.Count) {
                                                                 try {
-                                                                    galrarix.Schema.Hierarchy.Node fidNext = ths[fidCount + 1];
+                                                                    galrarix.Schema.Hierarchy.Node fidNext = ths[fidCount];
                                                                     if (fidNext.category == Schema.Hierarchy.Category.Field) {
                                                                         if ((fidNext.field != null)) {
                                                                             if (fidNext.field.item != null) {
@@ -967,6 +965,7 @@ namespace galrarix.Library
                     {
                         // Supplied hierarchy nodes at level 0 are promoted to level 1, so they
                         // fall into the first menu column.
+                        Boolean wasLevel0 = (n.level == 0);
                         if (n.level == 0) { n.level = 1; }
                         if (n.category == galrarix.Schema.Hierarchy.Category.Folder) {
                             if (n.folder != null) { 
@@ -974,7 +973,7 @@ namespace galrarix.Library
                                 foreach (galrarix.Schema.Hierarchy.Node nodeT in n.nodes) {
                                     if (nodeT.category == Schema.Hierarchy.Category.Table) {
                                         if (nodeT.table != null) {
-                                            if (n.level == 0) { nodeT.level = 2; }
+                                            if (wasLevel0) { nodeT.level = 2; }
                                             // In publisher mode the node code is taken as
                                             // "code>>description", and a placeholder table item is
                                             // made from it. When the description part is blank,
@@ -1217,7 +1216,7 @@ namespace galrarix.Library
                             int foldLev = n.level - 1;
                             // A folder deeper than the title columns writes into the last-but-one
                             // column.
-                            if (foldLev > numLevels) { foldLev = numLevels - 1; }
+                            if (foldLev >= numLevels) { foldLev = numLevels - 1; }
                             menuTitles.items[foldLev].description = n.folder.description.getTextGroomed();
                             if (menuTitles.items[foldLev].description.Length == 0) { menuTitles.items[foldLev].description = "Folder"; }
                             for (int e = n.level; e < numLevels; e++)
@@ -1315,7 +1314,7 @@ namespace galrarix.Library
                         )
                     {
                         if (n.level != 1) {
-                            menuTitles.items[n.level - 1].description = n.table.item.description.getTextGroomed();
+                            menuTitles.items[Math.Min(n.level, numLevels) - 1].description = n.table.item.description.getTextGroomed();
                             for (int e = n.level; e < numLevels; e++)
                             {
                                 menuTitles.items[e].description = "";
