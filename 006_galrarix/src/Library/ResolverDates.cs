@@ -746,10 +746,10 @@ namespace galrarix.Library {
 			if (_useUtc)
 				why = DateTime.UtcNow;
 
-			// A base date that differs from today is written as an absolute date. With no offsets
-			// and no date option it is returned alone, keeping its time if one was parsed.
+			// A base date that differs from today is written as an absolute date. With no offsets,
+			// no date or time option and no "now" it is returned alone, keeping its time if one was parsed.
 			if (Data.DateCompareTo(offsetDate, why) != 0) {
-				if (offsetYears == 0 && offsetMonths == 0 && offsetWeeks == 0 && offsetDays == 0 && offsetHours == 0 && offsetMinutes == 0 && options == 0) {
+				if (offsetYears == 0 && offsetMonths == 0 && offsetWeeks == 0 && offsetDays == 0 && offsetHours == 0 && offsetMinutes == 0 && options == 0 && optionsTime == OptionsTime.None && !offsetNow) {
 					if (timePortion.Trim().Length > 0) {
 						return string.Format("{0:yyyy-MM-dd}", offsetDate) + " " + timePortion.Trim();
 					}
@@ -820,6 +820,12 @@ namespace galrarix.Library {
 					string gmtPostDate = Strings.MidZ(dateSyntaxBuffer, dateSyntaxBuffer.IndexOf(')') + 1, 100).Trim();
 					result = Data.ValDateTime(gmtPreDate, false, cultureCode);
 					if (gmtPostDate.Length == 0) {
+						isRelativeDate = false;
+						options = Options.None;
+						optionsTime = OptionsTime.None;
+						timePortion = "";
+						offsetNow = false;
+						offsetDate = Data.ValDate(result, false, cultureCode);
 						return true;
 					}
 					dateSyntaxBuffer = Strings.FormatObject(result) + " " + gmtPostDate;
@@ -843,6 +849,7 @@ namespace galrarix.Library {
 				if (Data.IsDate(dateSyntaxBuffer, true, cultureCode)) {
 					isRelativeDate = false;
 					result = Data.ValDateTime(dateSyntaxBuffer, true, cultureCode);
+					offsetDate = Data.ValDate(result, false, cultureCode);
 					if (result.Hour != 0 || result.Minute != 0 || result.Second != 0) {
 						if (result.Second == 0) {
 							timePortion = string.Format("{0:HH:mm}", result);
