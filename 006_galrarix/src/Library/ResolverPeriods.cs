@@ -262,6 +262,10 @@ namespace galrarix.Library
 
             this.productPeriodCurrent = 0;
 
+            this.productPeriodStartsAtZero = false;
+
+            this.productPeriodMax = 12;
+
             if (productPeriodCurrent > 1000000)
             {
                 this.productOverride = true;
@@ -290,6 +294,8 @@ namespace galrarix.Library
             this.productOverride = false;
 
             this.productPeriodCurrent = 0;
+
+            this.productPeriodStartsAtZero = false;
 
             if (productItem == null)
             {
@@ -559,6 +565,7 @@ namespace galrarix.Library
                 {
                     return false;
                 }
+                this.offsetDate = Data.ValDate(today, false, this.cultureCode);
                 // Fixed periods were already stored in result by DeparseSyntax.
                 if (isRelativePeriod == false)
                 {
@@ -868,9 +875,9 @@ namespace galrarix.Library
                     toReturn += " " + overridePeriodMax.ToString() + "m";
                 }
             }
-            if (overridePeriodStartMonth > 0)
+            if (overridePeriodStartMonth != _overridePeriodStartMonthFilterDefault)
             {
-                toReturn += " " + overridePeriodStartMonth.ToString() + "s";
+                toReturn += " " + (overridePeriodStartMonth - _overridePeriodStartMonthFilterDefault).ToString() + "s";
             }
             if (overridePeriodStartIsZero)
             {
