@@ -521,7 +521,7 @@ namespace galrarix
 				return text2;
 
 			galrarix.Schema.Dictionary.Item dictItem;
-			if (_dictList.FindText(text, out dictItem))
+			if (_dictList != null && _dictList.FindText(text, out dictItem))
 			{
 				if (ResolveCode(dictItem.code, null, out text2))
 					return text2;
@@ -535,7 +535,7 @@ namespace galrarix
 		public string GetTextBasedOnGUID (System.Guid id)
 		{
 			galrarix.Schema.Dictionary.Item dictItem;
-			if (_dictList.FindID(id, out dictItem))
+			if (_dictList != null && _dictList.FindID(id, out dictItem))
 			{
 				string text2 = "";
 				if (this.ResolveCode(dictItem.code, null, out text2))
