@@ -236,6 +236,8 @@ namespace galrarix
               }
               catch
               {
+                queryItem.status = new galrarix.Query.Status.Item(Status.Category.AccessDenied, "", queryMainDetails.LanguageTextGet("AuthenticationFailed"), "");
+                return false;
               }
             }
           }
@@ -859,7 +861,7 @@ namespace galrarix
                 {
                   if (Strings.FindBlock(true, "<coordinates>", "</coordinates>", ref bulkText, out valueTemp, out value))
                   {
-                    value = Strings.MidZ(value, 0, value.LastIndexOf(","));
+                    value = value.IndexOf(",") != value.LastIndexOf(",") ? Strings.MidZ(value, 0, value.LastIndexOf(",")) : value;
                     location = "{lat:" + Strings.MidZ(value, value.IndexOf(",") + 1, 100) + ",lng:" + Strings.MidZ(value, 0, value.IndexOf(",")) + "}";
                     location = location.Replace(" ", "").Replace("\n", "");
                   }
@@ -1042,7 +1044,7 @@ namespace galrarix
                     else if (value.Equals("Polyline", System.StringComparison.OrdinalIgnoreCase)
                       || value.Equals("Line", System.StringComparison.OrdinalIgnoreCase))
                     {
-                      type = "Ployline";
+                      type = "Polyline";
                     }
                     else if (value.Equals("Kml", System.StringComparison.OrdinalIgnoreCase)
                       || value.Equals("Kmz", System.StringComparison.OrdinalIgnoreCase))

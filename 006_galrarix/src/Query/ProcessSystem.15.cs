@@ -246,6 +246,8 @@ namespace galrarix.Query
                         }
                         catch
                         {
+                            queryItem.status = new Query.Status.Item(Query.Status.Category.AccessDenied, "", queryMainDetails.LanguageTextGet("AuthenticationFailed"), "");
+                            return false;
                         }
                     }
                 }

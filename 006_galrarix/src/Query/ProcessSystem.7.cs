@@ -368,7 +368,11 @@ namespace galrarix.Query
                                 }
                             }
                         }
-                        catch { }
+                        catch
+                        {
+                            queryItem.status = new Query.Status.Item(Status.Category.AccessDenied, "", queryMainDetails.LanguageTextGet("AuthenticationFailed"), "");
+                            return false;
+                        }
                     }
                 }
 
