@@ -195,7 +195,8 @@ namespace galrarix.Query.Command.Objects
                         if (galrarix.Library.Data.IsDate(value, false))
                         {
                             // need to convert to Canonical format otherwise the FilterItem constrcutor will create an iNCORRECT QSON script
-                            this.filterTitle += galrarix.Library.Strings.FormatObject(galrarix.Library.Data.ValDateTime(value, false), true);
+                            value = galrarix.Library.Strings.FormatObject(galrarix.Library.Data.ValDateTime(value, false), true);
+                            this.filterTitle += value;
                         }
                         else
                         {
