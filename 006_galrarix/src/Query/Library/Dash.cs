@@ -150,6 +150,7 @@ namespace galrarix.Query.Library
                 if (core.server.settings.Update(GetPropertyKey(dashItem.group, dashItem.code), serializedMdSetting) == false)
                 {
                     errorMessage = errorMessage + "failed to write to database";
+                    return false;
                 }
 
 
@@ -187,6 +188,7 @@ namespace galrarix.Query.Library
                 if (core.server.settings.Remove(GetPropertyKey(group, code)) == false)
                 {
                     errorMessage = errorMessage + "failed to write to database";
+                    return false;
                 }
 
                 errorMessage = "";
