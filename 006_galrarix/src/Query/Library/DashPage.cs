@@ -176,7 +176,7 @@ namespace galrarix.Query.Library
             if (syncMode == true && pageItem.author.Length > 0 && pageItem.author.ToLower().Contains("[hidden]"))
             { 
                if (!core.server.settings.Update(GetPropertyHiddenKey(pageItem.group, pageItem.code), value))
-               { errorMessage = errorMessage + "failed to write hidden page to database"; }
+               { errorMessage = errorMessage + "failed to write hidden page to database"; return false; }
             }
             else if(syncMode == true && pageItem.author.Length > 0 && pageItem.author.ToLower().Contains("[delete]"))
             {
@@ -185,10 +185,8 @@ namespace galrarix.Query.Library
                core.server.settings.Remove(GetPropertyHiddenKey(pageItem.group, pageItem.code));
             }
             else if (!core.server.settings.Update(GetPropertyKey(pageItem.group, pageItem.code), value))
-            { errorMessage = errorMessage + "failed to write to database"; }
+            { errorMessage = errorMessage + "failed to write to database"; return false; }
 
-            // The error text is cleared and true is returned even when a settings write above
-            // reported failure.
             errorMessage = "";
             return true;
          }
