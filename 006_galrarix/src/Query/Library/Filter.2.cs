@@ -34,8 +34,8 @@ namespace galrarix.Query.Library
                 // Set when a reference is parked as "[#@" for sub-query SQL; the markers are
                 // turned back into "{@" after the loop.
                 bool withinSubQuerySql = false;
-                // Set by a "{@@name}" reference and never cleared, so it stays true for every
-                // later reference in the same value.
+                // Set by a "{@@name}" reference and cleared again at the start of each
+                // reference.
                 bool withinCurrentSubQueryNameFilter = false;
                 int FilterNameIndex;
 
@@ -52,6 +52,7 @@ namespace galrarix.Query.Library
                     // in cref; the loop stops when no further block can be found.
                     if (!filterValue.Contains("{@") || !Strings.FindBlock("{@", "}", ref filterValue, out reference, out cref)) break;
                     xrefItem = null;
+                    withinCurrentSubQueryNameFilter = false;
                     // Each reference starts from the caller's choice of resolved or unresolved
                     // values. The branches below may change this for a single reference.
                     xrefUnresolvedValues = useResolvedValues;
@@ -103,8 +104,10 @@ namespace galrarix.Query.Library
                             {
                                 valueIndex -= 1;
                                 String crefTest = cref.MidZ(0, cref.Length - 1);
+                                FilterNameIndex = -1;
                                 foreach (FilterItem item in queryItem.filter.items)
                                 {
+                                    FilterNameIndex++;
 
                                     if (item.name.Equals(crefTest, StringComparison.OrdinalIgnoreCase) && item.items.Count > 0)
                                     {
@@ -773,10 +776,9 @@ namespace galrarix.Query.Library
                                 String postFormula = filterValue.MidZ(filterValue.IndexOf(reference) + reference.Length, 10000);
                                 if (postFormula.Length > 0)
                                 {
-                                    // The cut drops the last character before the closing ")"
-                                    // together with the ")" itself, then appends the post text and
+                                    // The cut drops the closing ")", then appends the post text and
                                     // a new ")".
-                                    outValue = outValue.MidZ(0, outValue.LastIndexOf(")") - 1) + "+ \"" + postFormula + "\" )";
+                                    outValue = outValue.MidZ(0, outValue.LastIndexOf(")")) + "+ \"" + postFormula + "\" )";
                                 }
 
                                 if (quoteProtect)
@@ -924,10 +926,9 @@ namespace galrarix.Query.Library
                         }
                         else if (withinCurrentSubQueryNameFilter)
                         {
-                            // A "{@@name}" reference becomes the position of the named filter. The
-                            // closing "]" is added to the end of the whole value, not in place of
-                            // the reference.
-                            filterValue = filterValue.Replace(reference, "[@FilterColumn=" + FilterNameIndex.ToString()) + "]";
+                            // A "{@@name}" reference becomes the position of the named filter, in
+                            // place of the reference.
+                            filterValue = filterValue.Replace(reference, "[@FilterColumn=" + FilterNameIndex.ToString() + "]");
                         }
                         else if (xrefItem.op == FilterOperator.In || xrefItem.op == FilterOperator.NotIn)
                         {
