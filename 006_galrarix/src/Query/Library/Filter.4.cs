@@ -981,7 +981,7 @@ namespace galrarix.Query.Library
                         {
                             retVal = "in (" + _InOperatorDisplay(filterItem) + ")";
                         }
-                        if (retVal.Contains("(<mask>"))
+                        if (localization != null && retVal.Contains("(<mask>"))
                         {
                             retVal = localization.GetText("FilterOperatorLabelMask") + " " + retVal.Replace("<mask>", "");
                         }
@@ -999,7 +999,7 @@ namespace galrarix.Query.Library
                         {
                             retVal = "not in (" + _InOperatorDisplay(filterItem) + ")";
                         }
-                        if (retVal.Contains("(<mask>"))
+                        if (localization != null && retVal.Contains("(<mask>"))
                         {
                             retVal = localization.GetText("FilterOperatorLabelMask") + " " + retVal.Replace("<mask>", "");
                         }
