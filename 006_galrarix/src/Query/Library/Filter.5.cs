@@ -767,12 +767,12 @@ namespace galrarix.Query.Library
                             }
                             catch
                             {
-                                _dateTime.ToString();
+                                return _dateTime.ToString();
                             }
                         }
                         else
                         {
-                            _dateTime.ToString();
+                            return _dateTime.ToString();
                         }
                     }
                 }
@@ -780,8 +780,8 @@ namespace galrarix.Query.Library
             catch
             {
             }
-            // Without a culture code, or when formatting fails, the original buffer is returned
-            // and not a formatted date.
+            // When no date is resolved, or an error occurs, the original buffer is returned and
+            // not a formatted date.
             return buffer;
         }
     }
