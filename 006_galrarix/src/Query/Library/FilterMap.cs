@@ -1409,7 +1409,6 @@ update ""mdReportRows"" SET ""LineCategory"" = {/Category}
                     if (!lastMod.Equals(_cacheLastModifiedUtc))
                     {
                         loadRequired = true;
-                        _cacheLastModifiedUtc = lastMod;
                     }
                     else
                     {
@@ -1433,7 +1432,7 @@ update ""mdReportRows"" SET ""LineCategory"" = {/Category}
                         {
                             // The change time is read again inside the lock so the value stored
                             // matches the data about to be loaded, not the earlier check.
-                            _cacheLastModifiedUtc = core.server.settings.Find("System.Settings.LastModified.FilterMap", new DateTime(1901, 01, 01 ));
+                            DateTime loadLastModifiedUtc = core.server.settings.Find("System.Settings.LastModified.FilterMap", new DateTime(1901, 01, 01 ));
 
                             galrarix.Query.FilterMap.List list = new galrarix.Query.FilterMap.List();
                             string errorMessage;
@@ -1444,6 +1443,7 @@ update ""mdReportRows"" SET ""LineCategory"" = {/Category}
                                 // The new list is swapped in whole, so readers holding the old
                                 // reference keep a consistent set of items.
                                 _cacheList = list;
+                                _cacheLastModifiedUtc = loadLastModifiedUtc;
                                 _cacheExpiresAt = DateTime.Now.AddSeconds(30);
                             }
                         }
