@@ -144,6 +144,7 @@ namespace galrarix.Query.Library {
 					}
 
 					// Apply the attributes to columns where they match
+					string fmtAll = fmt; int widthAll = width; string alignAll = align, backAll = backcolor, foreAll = forecolor;
 					int cols2 = 0;
 					// cols2 counts only visible columns, so range positions skip hidden outputs.
 					for (int ci = 0; ci < outputs.items.Count; ci++) {
@@ -162,6 +163,7 @@ namespace galrarix.Query.Library {
 						// Column matches - apply fmt / width / align
 						if (doit) {
 
+							fmt = fmtAll; width = widthAll; align = alignAll; backcolor = backAll; forecolor = foreAll;
 							OutputFormat f = outputItem.attributes.GetFormat();
 							if (fmt.Length > 0) {
 
@@ -1138,9 +1140,7 @@ namespace galrarix.Query.Library {
 			if (outputItem.function != OutputFunction.Expression) {
 
 				if (outputItem.details is galrarix.Query.Editor.ItemDetails) {
-					if ((outputItem.details as galrarix.Query.Editor.ItemDetails).field != null)
-						if ((outputItem.details as galrarix.Query.Editor.ItemDetails).field.attributes.isUnique)
-							return true;
+					// An editor field carries no identity flag, and unique is not identity.
 
 				} else if (outputItem.details is galrarix.Query.Command.Objects.ItemDetails) {
 					if ((outputItem.details as galrarix.Query.Command.Objects.ItemDetails).field != null)
