@@ -440,13 +440,13 @@ namespace galrarix.Query.Library
                 if (connection.IsPostgreSQL)
                 {
                     // This PostgreSQL LIKE pattern matches only normal keys. The hidden form below
-                    // uses a case-insensitive regex, in which "[^.]" and "\." stand for the "!" or
-                    // "." separator.
+                    // uses a case-insensitive regex, in which "[.!]" matches the "!" or "."
+                    // separator and "\." matches a literal dot.
                     string findRegex = " LIKE 'Publish.Query.%'";
                     if (showHiddenItems)
                     {
                         // Hidden or published items need case insensitive select.  % has different meaning and is with operator instead of _.   multiple lines for a non-escape backslashh then command
-                        findRegex = " ~* '^Publish[^.]Query\\..*'";
+                        findRegex = " ~* '^Publish[.!]Query\\..*'";
                     }
                     sql = "SELECT " +
                         "'COUNT:' || CAST(COUNT(\"Code\") AS TEXT) || " +
@@ -828,9 +828,9 @@ namespace galrarix.Query.Library
                 try
                 {
                     // Excel files are kept until they are 31 days old. Other cache files also pass
-                    // the test when they were last written before one hour from now.
+                    // the test when they were last written more than one hour ago.
                     DateTime lastModifiedMustBeOlderThan = DateTime.Now.AddDays(-31); //publish
-                    DateTime lastModifiedMustBeOlderThan2 = DateTime.Now.AddHours(1); //include Interactive
+                    DateTime lastModifiedMustBeOlderThan2 = DateTime.Now.AddHours(-1); //include Interactive
                     files = galrarix.Library.Files.FolderGetFiles(cacheFolder, "Cache_*");
                     if (files != null)
                     {
@@ -947,6 +947,7 @@ namespace galrarix.Query.Library
                                                      serializedMdSetting, true) == false)
                 {
                     errorMessage = errorMessage + "failed to write to database";
+                    return false;
                 }
 
                 if (publishItem.queryItem.annotate == null) { publishItem.queryItem.annotate = ""; }      //Added 2025-03
@@ -1021,6 +1022,7 @@ namespace galrarix.Query.Library
                 if (core.server.settings.Remove(GetPropertyKey(group, code)) == false)
                 {
                     errorMessage = errorMessage + "failed to write to database";
+                    return false;
                 }
                 core.server.settings.Remove(GetPropertyKeyHidden(group, code));
 
