@@ -155,11 +155,11 @@ namespace galrarix.Query.Library
                 else
                 {
                     if (!core.server.settings.Update(GetPropertyKey(templateItem.code), (object)serializedString))
-                    { errorMessage += "failed to write to database"; }
+                    { errorMessage += "failed to write to database"; return false; }
                 }
 
-                // A failed settings write only appends to the message and still returns true with
-                // the message cleared.
+                // A failed hidden settings write only appends to the message and still returns true
+                // with the message cleared.
                 errorMessage = ""; return true;
             }
             catch (Exception zip) { errorMessage += zip.Message; return false; }
@@ -172,9 +172,9 @@ namespace galrarix.Query.Library
             {
                 if (code.Trim().Length == 0) { errorMessage += "code is blank"; return false; }
 
-                // The result of Remove is not acted on, so a missing key still returns true.
+                // Remove succeeds for a missing key, so only a database failure returns false.
                 if (!core.server.settings.Remove(GetPropertyKey(code)))
-                { errorMessage += "failed to write to database"; }
+                { errorMessage += "failed to write to database"; return false; }
 
                 errorMessage = ""; return true;
             }
