@@ -290,11 +290,14 @@ update ""mdReportRows"" SET ""LineCategory"" = {/Category}
                     + @"
 " + (conn.IsPostgreSQL ? "end if;\r\nEND $$;" : " end") + "\r\n";
 
-                // A renamed item has its old row deleted before the save. If the save then fails,
-                // the old row is already gone.
-                if (!item.codeUnique.Equals(item.orginalCodeUnique) && item.orginalCodeUnique.Length > 0)
+                // A renamed item has its old row deleted after the save, so a failed save keeps it.
+                // A change of letter case only would match the old row in the save, so that row is
+                // deleted first.
+                bool renamed = !item.codeUnique.Equals(item.orginalCodeUnique) && item.orginalCodeUnique.Length > 0;
+                bool caseOnlyRename = renamed && item.codeUnique.Equals(item.orginalCodeUnique, StringComparison.OrdinalIgnoreCase);
+                if (caseOnlyRename && !Delete(core, item.orginalCodeUnique, out errorMessage))
                 {
-                    Delete(core, item.orginalCodeUnique, out errorMessage);
+                    return false;
                 }
                 sql = sql.Replace("{/ReportCode}", N + galrarix.Library.Data.QuoteProtect(item.codeUnique, "'", true));
                 sql = sql.Replace("{/Category}", N + galrarix.Library.Data.QuoteProtect(item.category, "'", true));
@@ -316,6 +319,10 @@ update ""mdReportRows"" SET ""LineCategory"" = {/Category}
                 core.server.settings.Update("System.Settings.LastModified.FilterMap", System.DateTime.UtcNow);
 
                 _cacheExpiresAt = System.DateTime.Now.AddSeconds(-1);
+                if (renamed && !caseOnlyRename && !Delete(core, item.orginalCodeUnique, out errorMessage))
+                {
+                    return false;
+                }
                 errorMessage = "";
                 return true;
             }

@@ -172,14 +172,12 @@ namespace galrarix.Query.Library
                     ",\"FilterCriteriaB\"={/Meta},\"FilterCriteriaC\"={/Other}, \"StyleDescription\" ={/ModifiedBy},\"StyleAmounts\"={/ModifiedDate}\r\n where \"Category\" = 90027 and Upper(\"ReportCode\")=Upper( {/ReportCode} )" +
                     (conInstances.IsPostgreSQL ? ";" : "") + "\r\n" + (conInstances.IsPostgreSQL ? "end if;\r\nEND $$;" : " end") + "\r\n";
 
-                // On a rename, the row under the old code is deleted before the upsert. A failed
-                // delete is overwritten by the later message reset and leaves the old row in
-                // place.
-                if (!item.codeUnique.Equals(item.orginalCodeUnique) && item.orginalCodeUnique.Length > 0)
-                {
-                    // Rename Code
-                    Delete(core, item.orginalCodeUnique, out errorMessage);
-                }
+                // On a rename, the row under the old code is deleted after the upsert, so a failed
+                // upsert keeps it. A change of letter case only would match the old row in the
+                // upsert, so that row is deleted first.
+                bool renamed = !item.codeUnique.Equals(item.orginalCodeUnique) && item.orginalCodeUnique.Length > 0;
+                bool caseOnlyRename = renamed && item.codeUnique.Equals(item.orginalCodeUnique, StringComparison.OrdinalIgnoreCase);
+                if (caseOnlyRename && !Delete(core, item.orginalCodeUnique, out errorMessage)) return false;
 
                 rawSQL = rawSQL.Replace("{/ReportCode}", sNVAR + galrarix.Library.Data.QuoteProtect(item.codeUnique, "'", true));
                 rawSQL = rawSQL.Replace("{/Group}", sNVAR + galrarix.Library.Data.QuoteProtect(item.group, "'", true));
@@ -205,6 +203,7 @@ namespace galrarix.Query.Library
                 // its next LoadCheck.
                 core.server.settings.Update("System.Settings.LastModified.Periods", (object)DateTime.UtcNow);
                 Query.Library.Periods._cacheExpiresAt = DateTime.Now.AddSeconds(-1.0d);
+                if (renamed && !caseOnlyRename && !Delete(core, item.orginalCodeUnique, out errorMessage)) return false;
                 errorMessage = ""; return true;
             }
             catch (Exception zip)

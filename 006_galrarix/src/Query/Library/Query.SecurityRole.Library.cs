@@ -194,7 +194,7 @@ namespace galrarix.Query.Library
 
                 try
                 {
-                    if (!ListGet(core, uniqueCode, out list, out errorMessage)) return false; if (list == null || list.items.Count == 0) return false;
+                    if (!ListGet(core, uniqueCode, out list, out errorMessage)) return false; if (list == null || list.items.Count == 0) { errorMessage = ""; return false; }
                     else item = list.items[0];
                 }
                 catch (Exception ex)
@@ -261,10 +261,13 @@ namespace galrarix.Query.Library
                     + (connection.IsPostgreSQL ? ";" : "") + "\r\n"
                     + (connection.IsPostgreSQL ? "end if;\r\nEND $$;" : " end") + "\r\n";
 
-                // When the code was changed, the row under the old code is deleted first, so the
-                // rename does not leave a second role behind.
-                if (!item.codeUnique.Equals(item.orginalCodeUnique) && item.orginalCodeUnique.Length > 0)
-                    Delete(core, item.orginalCodeUnique, out errorMessage);
+                // When the code was changed, the row under the old code is deleted, so the rename
+                // does not leave a second role behind. A change of letter case only would match the
+                // old row in the upsert, so that row is deleted first; otherwise it is deleted after
+                // the new row is written.
+                var renamed = !item.codeUnique.Equals(item.orginalCodeUnique) && item.orginalCodeUnique.Length > 0;
+                var caseOnlyRename = renamed && item.codeUnique.Equals(item.orginalCodeUnique, StringComparison.OrdinalIgnoreCase);
+                if (caseOnlyRename && !Delete(core, item.orginalCodeUnique, out var deleteError)) { errorMessage += deleteError; return false; }
 
                 // Inside every [...] block of the code paths, newlines, tabs, spaces and slashes
                 // are removed, e.g. "[ Sales, Orders ]" becomes "[Sales,Orders]". Text outside the
@@ -322,8 +325,9 @@ namespace galrarix.Query.Library
                 // through LoadCheck comparing it. Expiring the local cache one second in the past
                 // makes the LoadCheck call below reload at once.
                 core.server.settings.Update("System.Settings.LastModified.SecurityRole", DateTime.UtcNow);
-                _cache._cacheExpiresAt = System.DateTime.UtcNow.AddSeconds(-1);
+                _cache._cacheExpiresAt = System.DateTime.Now.AddSeconds(-1);
                 LoadCheck(core);
+                if (renamed && !caseOnlyRename && !Delete(core, item.orginalCodeUnique, out var deleteErrorAfter)) { errorMessage += deleteErrorAfter; return false; }
                 errorMessage = ""; return true;
 
             }
@@ -359,7 +363,7 @@ namespace galrarix.Query.Library
                 galrarix.Access.ExecuteCommand(connection, commandRetrieve);
 
                 core.server.settings.Update("System.Settings.LastModified.SecurityRole", DateTime.UtcNow);
-                _cache._cacheExpiresAt = System.DateTime.UtcNow.AddSeconds(-1);
+                _cache._cacheExpiresAt = System.DateTime.Now.AddSeconds(-1);
                 LoadCheck(core);
                 errorMessage = "";
                 return true;
@@ -433,7 +437,7 @@ namespace galrarix.Query.Library
                 if (update)
                 {
                     core.server.settings.Update("System.Settings.LastModified.SecurityRole", DateTime.UtcNow);
-                    _cache._cacheExpiresAt = System.DateTime.UtcNow.AddSeconds(-1);
+                    _cache._cacheExpiresAt = System.DateTime.Now.AddSeconds(-1);
                     LoadCheck(core);
                 }
 
