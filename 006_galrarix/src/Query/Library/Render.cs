@@ -1028,7 +1028,7 @@ namespace galrarix.Query.Library
                                                 dataEntry = Library.Strings.HtmlTextLabelGet(dataEntry, true);
                                             }
 
-                                            if (dataEntry.Contains(fieldDelim))
+                                            if (fieldDelim.Length > 0 && dataEntry.Contains(fieldDelim))
                                             {
                                                 dataEntry = dataEntry.Replace(fieldDelim, " ");
                                             }
