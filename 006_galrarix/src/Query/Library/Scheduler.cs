@@ -581,7 +581,7 @@ namespace galrarix.Query.Library
                         lastRunStartUtc = Data.ValDateTime(dr.GetValue(0));
                         // When the finish value is null, it is reported as the year 1899, which
                         // callers can use to tell that the run has not finished.
-                        if (dr.GetValue(1) == null)
+                        if (dr.IsDBNull(1) || dr.GetValue(1) == null)
                         {
                             lastRunFinishUtc = new System.DateTime(1899, 01, 01);
                         }else
