@@ -360,13 +360,13 @@ namespace galrarix.Query
                         xValue = xValue.Replace("<null>", "\"<null>\"").Replace("\"\"<null>\"\"", "\"<null>\"");
                         _evalResult = _evaluator.Parse(xValue);
                         result = Strings.FormatObject(_evalResult.value) + xRest;
+                        return true;
                     }
 
                     // For cast or String/Number errors, each "{@...}" placeholder is wrapped as
                     // Val("{@...}") so it is treated as a number, and the text is resolved again.
                     // If this retry throws, the outer handler reports it. If the error matches
-                    // neither the <null> branch nor this one, any result the <null> retry produced
-                    // is discarded.
+                    // neither the <null> branch nor this one, an error is reported.
                     if (e.Message.Contains("cast object") || e.Message.ToLower().Contains("String and Number".ToLower()))
                     {
                         var jMasterTemp = jOriginalValue.Replace("{@", "Val(\"{@").Replace("}", "}\")").Replace("\"Val(\"{", "Val(\"{").Replace("\"\"{", "\"{").Replace("}\"\")", "}\")").Replace("}\"\"", "}\"");
