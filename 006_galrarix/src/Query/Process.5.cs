@@ -168,6 +168,7 @@ namespace galrarix.Query
                         {
 
                             Command.FilterItem nsfilterItem = new Command.FilterItem();
+                            Command.FilterItem nsfilterLastAdded = null;
 
                             foreach (OutputItem outputItem in queryItem.output.items)
                             {
@@ -193,12 +194,13 @@ namespace galrarix.Query
                                             nsfilterItem.attributes.bracketOpen++;
                                         }
                                         queryItem.filter.Add(nsfilterItem);
+                                        nsfilterLastAdded = nsfilterItem;
                                     }
                                 }
 
                             }
-                            if (nsfilterItem != null)
-                                nsfilterItem.attributes.bracketClose++;
+                            if (nsfilterLastAdded != null)
+                                nsfilterLastAdded.attributes.bracketClose++;
 
 
                             if (innerBracketRequired)
