@@ -319,6 +319,7 @@ private void _ReadRowsOptions(Query.Command.Item queryItem, MainDetails queryMai
                             calculatedTotals = true;
                             break;
                         case Field.OutputShowTotal.Min:
+                            calculatedTotals = true;
                             try
                             {
                                 if (rowItem.cell[outputListIndex].value != null)
@@ -343,6 +344,7 @@ private void _ReadRowsOptions(Query.Command.Item queryItem, MainDetails queryMai
                             catch { }
                             break;
                         case Field.OutputShowTotal.Max:
+                            calculatedTotals = true;
                             try
                             {
                                 if (rowItem.cell[outputListIndex].value != null)
@@ -472,7 +474,7 @@ private void _ReadRowsOptions(Query.Command.Item queryItem, MainDetails queryMai
             // A row with no numeric columns at all is never suppressed.
             if (hasNumeric && !hasValue)
             {
-                if (!_evalSharedObjects._rowSkip)
+                if (!_evalSharedObjects._rowSkip && queryMainDetails.rowTotals != null)
                 {
                     // This undoes the increment made in the totals block earlier for this row.
                     // That block ran because _rowSkip was still false then.
@@ -838,14 +840,14 @@ private void _ReadRowsOptions(Query.Command.Item queryItem, MainDetails queryMai
                                             if (rowItem.cell[outputListIndex].value is decimal || rowItem.cell[outputListIndex].value is double || rowItem.cell[outputListIndex].value is float || rowItem.cell[outputListIndex].value is int || rowItem.cell[outputListIndex].value is long)
                                             {
                                                 var numValue = galrarix.Library.Data.ValDecimal(rowItem.cell[outputListIndex].value);
-                                                if (numValue < galrarix.Library.Data.ValDecimal(queryMainDetails.rowTotals.rowItem.cell[outputListIndex].value))
+                                                if (subTotalItem.rowCount == 1 || numValue < galrarix.Library.Data.ValDecimal(subTotalItem.rowItem.cell[outputListIndex].value))
                                                 {
-                                                    queryMainDetails.rowTotals.rowItem.cell[outputListIndex].value = numValue;
+                                                    subTotalItem.rowItem.cell[outputListIndex].value = numValue;
                                                 }
                                             }
-                                            else if (galrarix.Library.Strings.FormatObject(rowItem.cell[outputListIndex].value).CompareTo(galrarix.Library.Strings.FormatObject(queryMainDetails.rowTotals.rowItem.cell[outputListIndex].value)) == -1)
+                                            else if (subTotalItem.rowCount == 1 || galrarix.Library.Strings.FormatObject(rowItem.cell[outputListIndex].value).CompareTo(galrarix.Library.Strings.FormatObject(subTotalItem.rowItem.cell[outputListIndex].value)) == -1)
                                             {
-                                                queryMainDetails.rowTotals.rowItem.cell[outputListIndex].value = rowItem.cell[outputListIndex].value;
+                                                subTotalItem.rowItem.cell[outputListIndex].value = rowItem.cell[outputListIndex].value;
                                             }
                                         }
                                     }
@@ -860,15 +862,15 @@ private void _ReadRowsOptions(Query.Command.Item queryItem, MainDetails queryMai
                                             if (rowItem.cell[outputListIndex].value is decimal || rowItem.cell[outputListIndex].value is double || rowItem.cell[outputListIndex].value is float || rowItem.cell[outputListIndex].value is int || rowItem.cell[outputListIndex].value is long)
                                             {
                                                 var numValue = galrarix.Library.Data.ValDecimal(rowItem.cell[outputListIndex].value);
-                                                if (numValue > galrarix.Library.Data.ValDecimal(queryMainDetails.rowTotals.rowItem.cell[outputListIndex].value))
+                                                if (subTotalItem.rowCount == 1 || numValue > galrarix.Library.Data.ValDecimal(subTotalItem.rowItem.cell[outputListIndex].value))
                                                 {
-                                                    queryMainDetails.rowTotals.rowItem.cell[outputListIndex].value = numValue;
+                                                    subTotalItem.rowItem.cell[outputListIndex].value = numValue;
                                                 }
 
                                             }
-                                            else if (galrarix.Library.Strings.FormatObject(rowItem.cell[outputListIndex].value).CompareTo(galrarix.Library.Strings.FormatObject(queryMainDetails.rowTotals.rowItem.cell[outputListIndex].value)) == 1)
+                                            else if (subTotalItem.rowCount == 1 || galrarix.Library.Strings.FormatObject(rowItem.cell[outputListIndex].value).CompareTo(galrarix.Library.Strings.FormatObject(subTotalItem.rowItem.cell[outputListIndex].value)) == 1)
                                             {
-                                                queryMainDetails.rowTotals.rowItem.cell[outputListIndex].value = rowItem.cell[outputListIndex].value;
+                                                subTotalItem.rowItem.cell[outputListIndex].value = rowItem.cell[outputListIndex].value;
                                             }
                                         }
                                     }
