@@ -912,6 +912,7 @@ namespace galrarix.Query
 								value = parse;
 							}
 							details.successfulExecute = true;
+							evalExpression.details = null;
 							return true;
 						}
 						if (sourceBuffer.Contains("<ExpressStore:") && sourceBuffer.Contains("</ExpressStore>"))
