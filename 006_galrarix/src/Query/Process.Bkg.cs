@@ -680,12 +680,12 @@ public partial class Process
                         }
                         catch
                         {
-                            // ignored
+                            return false;
                         }
                         finally
                         {
                             // This runs in finally, so the grand-total row is appended even when
-                            // the read above threw and the exception was swallowed. It also runs
+                            // the read above threw. It also runs
                             // after the early returns from the try block.
                             if (lastRowRead)
                             {
@@ -803,7 +803,7 @@ public partial class Process
                                     // The grand-total row is appended only once, on the read that
                                     // sets lastRowRead, and always at the end of rowList after all
                                     // union rows.
-                                    rowList.items.Add(queryMainDetails.union.grandRowTotals.rowItem);
+                                    rowList?.items.Add(queryMainDetails.union.grandRowTotals.rowItem);
                                 }
                             }
                         }
@@ -848,6 +848,7 @@ public partial class Process
             return;
         }
 
+        var rowCountAdded = false;
         for (var cellNo = 0; cellNo < unionDetails.grandRowTotals.rowItem.cell.Count; cellNo++)
         {
             // The loop runs over the grand-total width and stops at the first cell the current
@@ -929,9 +930,13 @@ public partial class Process
                             unionDetails.rowTotals.rowItemBeforeAverage.cell[cellNo].value.ValDecimal();
                         unionDetails.grandRowTotals.rowItemBeforeAverage.cell[cellNo].value = total;
 
-                        // The row count is added once per Average column. With two Average columns
-                        // a union's row count is added twice.
-                        unionDetails.grandRowTotals.rowCount += unionDetails.rowTotals.rowCount;
+                        // The row count is added once per merge, however many Average columns
+                        // there are.
+                        if (!rowCountAdded)
+                        {
+                            unionDetails.grandRowTotals.rowCount += unionDetails.rowTotals.rowCount;
+                            rowCountAdded = true;
+                        }
                         
                         // The division is done only on the last merge. Earlier merges keep just
                         // the running sum and count in rowItemBeforeAverage.
