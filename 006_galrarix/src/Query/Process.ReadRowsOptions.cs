@@ -520,7 +520,7 @@ namespace galrarix.Query
 
                             // Columns left of the first deeper sorted column, or all columns when
                             // there is none, take the value of the last row already in the list.
-                            if (s < fourLevelBaseColumn || fourLevelBaseColumn == -1)
+                            if (uu - 1 < fourLevelBaseColumn || fourLevelBaseColumn == -1)
                             {
                                 //Higher level on
                                 object previous = rowList.items[rowList.items.Count - 1].cell[s].value;
