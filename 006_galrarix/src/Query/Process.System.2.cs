@@ -127,7 +127,11 @@ namespace galrarix.Query
 
 							//check for validation run... run with one data set only
 							if (queryItem.options != null && queryItem.options.hints.Contains("<ValidationRequiresExecute>"))
+							{
+								if (allRes != null)
+									queryMainDetails.dataResults = allRes;
 								return true;
+							}
 
                             // A validation run returns after the first pass that reaches here, so
                             // only one data set is fetched.
@@ -148,7 +152,10 @@ namespace galrarix.Query
                         }
                     }
                     else
-                        break;
+                    {
+                        queryItem.status = repeaterItem.status;
+                        return false;
+                    }
                 }
 
                 // If no pass returned rows, dataResults keeps whatever it held before.
