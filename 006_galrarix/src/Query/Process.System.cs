@@ -1027,6 +1027,8 @@ namespace galrarix.Query
                     System.Data.OleDb.OleDbConnection myConnection = null;
 
                     myConnection = new System.Data.OleDb.OleDbConnection();
+                    using (myConnection)
+                    {
 
                     string UrlExtended = ";Extended Properties='Excel 8.0;HDR=YES;IMEX=1;READONLY=TRUE'";
                     if (Url.ToLower().EndsWith(".xlsx") || Url.ToLower().EndsWith(".xlsm"))
@@ -1108,7 +1110,12 @@ namespace galrarix.Query
                     myCommand.CommandText = "Select * from [" + workSheetName + "]";
                     queryAllColumns = new DataTable();
                     queryAllColumns.TableName = galrarix.Library.Strings.CodeGroomForInvalidChars(workSheetName);
-                    new System.Data.OleDb.OleDbDataAdapter() { SelectCommand = myCommand }.Fill(queryAllColumns);
+                    using (myCommand)
+                    using (System.Data.OleDb.OleDbDataAdapter myAdapter = new System.Data.OleDb.OleDbDataAdapter() { SelectCommand = myCommand })
+                    {
+                        myAdapter.Fill(queryAllColumns);
+                    }
+                    }
                     #endregion
                 }
                 string mdUsdfColumnDef = "";
