@@ -415,10 +415,10 @@ namespace galrarix.Query
                                     {
                                         if (searchDataType == Schema.Field.CalDataType.DateTime || searchDataType == Schema.Field.CalDataType.DateTime)
                                         {
-                                            // The time is shown only when the hour, the minute and
-                                            // the second are all non-zero. A value such as
-                                            // 10:30:00 is therefore displayed as a date only.
-                                            if (_resolverDates.result.Hour != 0 && _resolverDates.result.Minute != 0 && _resolverDates.result.Second != 0)
+                                            // The time is shown when any of the hour, the minute
+                                            // or the second is non-zero. Only a value at exactly
+                                            // midnight is displayed as a date only.
+                                            if (_resolverDates.result.Hour != 0 || _resolverDates.result.Minute != 0 || _resolverDates.result.Second != 0)
                                             {
                                                 // Japanese cultures always use the ja-JP long date
                                                 // pattern, and the weekday goes after the date
@@ -429,7 +429,7 @@ namespace galrarix.Query
                                                 }
                                                 else
                                                 {
-                                                    fv2.value = _resolverDates.result.ToString("d MMMM yyyy hh:mm", new CultureInfo(userCultureCode));
+                                                    fv2.value = _resolverDates.result.ToString("d MMMM yyyy HH:mm", new CultureInfo(userCultureCode));
                                                 }
                                             }
                                             else
@@ -489,9 +489,9 @@ namespace galrarix.Query
                                     {
                                         if (searchDataType == Schema.Field.CalDataType.DateTime || searchDataType == Schema.Field.CalDataType.DateTime)
                                         {
-                                            if (_resolverDates.result.Hour != 0 && _resolverDates.result.Minute != 0 && _resolverDates.result.Second != 0)
+                                            if (_resolverDates.result.Hour != 0 || _resolverDates.result.Minute != 0 || _resolverDates.result.Second != 0)
                                             {
-                                                fv2.value = _resolverDates.result.ToString("d MMMM yyyy hh:mm");
+                                                fv2.value = _resolverDates.result.ToString("d MMMM yyyy HH:mm");
                                             }
                                             else
                                             {
