@@ -287,7 +287,8 @@ namespace galrarix.Query
                 if (!alreadyCached && buffer.Length == 0)
                 {
                     // Contact the WebSite
-                    urlLink = "http://api.exchangeratesapi.io/v1/@DATE@";
+                    string cacheKey = urlLink;
+                    urlLink = "https://api.exchangeratesapi.io/v1/@DATE@";
                     urlLink = urlLink + "?base=" + galrarix.Library.Strings.MidZ(tickerCodeDefault, 0, 3) +
                                     "&symbols=" + galrarix.Library.Strings.Right(tickerCodeDefault, 3);
                     urlLink = urlLink + "&access_key=" + webAccessKey;
@@ -310,6 +311,7 @@ namespace galrarix.Query
                         if (buf.Contains("https_access_restricted"))
                         {
                             urlLink = urlLink.Replace("https:", "http:");
+                            urlDate = urlDate.Replace("https:", "http:");
                             buf = galrarix.Library.Misc.WebPageGet(urlDate);
                         }
                         if (buf.Contains("base_currency_access_restricted"))
@@ -363,7 +365,7 @@ namespace galrarix.Query
                     var dWebCacheMin = 600.0;
                     if (dWebCacheMin >= 1)
                     {
-                        itemWeb = new galrarix.Schema.Cache.Item(urlLink, buffer, "", null, dWebCacheMin);
+                        itemWeb = new galrarix.Schema.Cache.Item(cacheKey, buffer, "", null, dWebCacheMin);
                         _core._webFinanceSpotCache.CleanExpired(false);
                         _core._webFinanceSpotCache.Add(itemWeb);
                     }
