@@ -35,12 +35,12 @@ namespace galrarix.Query
             xd.XmlResolver = null;
             try
             {
-                // The first attempt loads from a stream so the parser reads the bytes and their
-                // declared encoding. If that throws, the catch below parses the same text as a
+                // The first attempt loads from a stream of UTF-16 bytes that match the text as
+                // given. If that throws, the catch below parses the same text as a
                 // plain string.
                 using (MemoryStream stream = new MemoryStream())
                 {
-                    StreamWriter writer = new StreamWriter(stream);
+                    StreamWriter writer = new StreamWriter(stream, System.Text.Encoding.Unicode);
                     writer.Write(htmlPageBuf);
                     writer.Flush();
                     stream.Position = 0;
