@@ -790,10 +790,10 @@ namespace galrarix.Query
                                        #endregion
                                     }
                                  }
-                                 // This break leaves the foreach over the row's keys after the
-                                 // first array key has been expanded. Keys that come after it in
-                                 // the same row get no column from this row.
-                                 break;
+                                 // This continue moves on to the row's next key after the array
+                                 // key has been expanded, so keys that come after it in the same
+                                 // row still get columns.
+                                 continue;
                                  #endregion
                               }
                               else if (dictFirstItem2.Value is System.String && dictFirstItem2.Value.ToString().Contains("{") && dictFirstItem2.Value.ToString().Contains(":") && dictFirstItem2.Value.ToString().Contains("\"") && dictFirstItem2.Value.ToString().Contains("{"))
@@ -1063,6 +1063,7 @@ namespace galrarix.Query
             {
                rowCount++;
                flagNoData = false;
+               keyDictionaryExpand = new System.Collections.Generic.KeyValuePair<string, object>();
                // Anything on second level is ignored and what ever found from there is used on same level
 
                System.Collections.Generic.Dictionary<string, object> dict1 = item as System.Collections.Generic.Dictionary<string, object>;
@@ -1318,9 +1319,9 @@ namespace galrarix.Query
                      for (int x1 = 0; x1 < dictList2.Length; x1++)
                      {
                         RowItem row3 = new RowItem();
-                        // Empty cells are left out of row3 instead of being added as nulls, so
-                        // later values move to lower positions. Setting "[#]" values by column
-                        // index x2 assumes the cell positions still line up.
+                        // Empty cells are added to row3 as nulls, so values keep their positions.
+                        // Setting "[#]" values by column index x2 relies on the cell positions
+                        // lining up.
                         foreach (CellItem cellItem in row2.cell)
                         {
                            if (cellItem.value != null)
@@ -1333,6 +1334,10 @@ namespace galrarix.Query
                               {
                                  row3.Add(cellItem.value);
                               }
+                           }
+                           else
+                           {
+                              row3.Add(null);
                            }
                         }
 
