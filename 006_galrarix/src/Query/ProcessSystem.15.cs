@@ -183,9 +183,10 @@ namespace galrarix.Query
                     }
                     catch
                     {
-                        // A token that fails to parse is dropped silently, and the query continues
-                        // unauthenticated with the token text still in saveAuthToken.
+                        // A token that fails to parse stops the query with an authentication error.
                         authCustom = null;
+                        queryItem.status = new Query.Status.Item(Query.Status.Category.AccessDenied, "/AuthToken", queryMainDetails.LanguageTextGet("AuthenticationFailed"), this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
+                        return false;
                     }
                 }
 
@@ -687,7 +688,7 @@ namespace galrarix.Query
                 }
 
                 // Check Cache
-                if (_metaPublisherDashDependenciesInsertSql.Length > 0)
+                if (_metaPublisherDashDependenciesInsertSql.Length > 0 && needRelations && filterUniq.Length == 0 && !(queryItem.mode == Query.QueryMode.Lookup || (queryItem.mode == Query.QueryMode.Detail && _process._lookupCodePath.Length > 0)))
                 {
                     DateTime ct1 = DateTime.Now;
                     if (ct1.CompareTo(_metaPublisherDashDependenciesValidUntil) <= 0)
