@@ -409,7 +409,10 @@ namespace galrarix.Query
                         checkPasswordDESenc = galrarix.Library.Data.DecryptTripleDES("<TASK_PASSWORD_KEY>", taskItem.allowQueryPwd);
                     }
                     catch
-                    { }
+                    {
+                        queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.InvalidMode, "", "Permissions - Invalid Task Execute password on " + uniqueCode, "");
+                        return false;
+                    }
 
                     if (!checkPasswordDESenc.Equals(passwordDESenc))
                     {

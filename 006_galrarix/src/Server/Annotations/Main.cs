@@ -486,10 +486,10 @@ namespace galrarix.Server.Annotations
                             string taskKey = "";
                             try
                             {
-                                // A decryption failure is swallowed and leaves taskKey empty.
+                                // A decryption failure leaves no key, so no password matches.
                                 taskKey = galrarix.Library.Data.DecryptTripleDES("<TASK_PASSWORD_KEY>", taskItem.allowQueryPwd);
                             }
-                            catch { }
+                            catch { taskKey = null; }
                             if (!taskPassword.Equals(taskKey))
                             {
                                 errorMessage = "The annotation '" + annotationSchedulerItem.code +
