@@ -42,10 +42,11 @@ namespace galrarix.Query {
 					}
 				}
 
-				// The cache key covers only the two filter values that change the output, so every
-				// request with the same ShowHidden and cache period shares one entry. The MD5 hash
+				// The cache key covers the two filter values that change the output and the SQL
+				// dialect, so every request with the same ShowHidden, cache period and dialect
+				// shares one entry. The MD5 hash
 				// keeps the key a fixed length, for example "PubSec_" plus 32 hex characters.
-				tableCacheMainCode = "PubSec_" + galrarix.Library.Data.HashMD5(showHidden.ToString() + "_" + queryCacheMin);
+				tableCacheMainCode = "PubSec_" + galrarix.Library.Data.HashMD5(showHidden.ToString() + "_" + queryCacheMin + "_" + queryMainDetails.product.IsPostgreSQL.ToString());
 
 				//Try to return queryStatement from cache
 				try {
@@ -153,7 +154,7 @@ namespace galrarix.Query {
 											if (_core.server.userGroup.items[i].ID.Equals(restrictItem.ID)) {
 												found = true;
 
-												if (groups.Contains("; " + _core.server.userGroup.items[i].code)) {
+												if ((groups + ";").Contains("; " + _core.server.userGroup.items[i].code + ";")) {
 													break;
 												}
 
@@ -168,7 +169,7 @@ namespace galrarix.Query {
 												if (_core.server.user.items[i].ID.Equals(restrictItem.ID)) {
 													found = true;
 
-													if (users.Contains("; " + _core.server.user.items[i].code)) {
+													if ((users + ";").Contains("; " + _core.server.user.items[i].code + ";")) {
 														break;
 													}
 
@@ -293,7 +294,7 @@ namespace galrarix.Query {
 												groupMappings[gm] = groupMappings[gm].Trim();
 
 												if (groupMappings[gm].Length > 0) {
-													if (!groups.Contains("; " + groupMappings[gm])) {
+													if (!(groups + ";").Contains("; " + groupMappings[gm] + ";")) {
 														groups = groups + "; " + groupMappings[gm];
 													}
 												}
@@ -307,7 +308,7 @@ namespace galrarix.Query {
 												userMappings[um] = userMappings[um].Trim();
 
 												if (userMappings[um].Length > 0) {
-													if (!users.Contains("; " + userMappings[um])) {
+													if (!(users + ";").Contains("; " + userMappings[um] + ";")) {
 														users = users + "; " + userMappings[um];
 													}
 												}
