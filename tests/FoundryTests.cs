@@ -43,5 +43,27 @@ namespace galrarix.Tests
             // The permission tables are the build's own: the Foundry definition is left as it was.
             Assert.Single(item.tables);
         }
+
+        [Fact]
+        public void DataModelBuild_KeepsAFieldsLookupParametersBesideItsSortColumn()
+        {
+            EngineHost.Folders("foundry");
+            var customer = new Table { code = "Customer", sqlTableName = "Customer" };
+            customer.fields.Add(new Field("Row_ID", "Row_ID", "Row", galrarix.Schema.Field.CalDataType.Integer, 0, true, true));
+            var name = new Field("Name", "Name", "Name", galrarix.Schema.Field.CalDataType.String, 50);
+            name.filter.lookupParams = "[HintDescForWriteBack]";
+            name.filter.lookupSortColumn = 2;
+            customer.fields.Add(name);
+            var item = new Item { code = "SHOP", description = "Shop" };
+            item.tables.Add(customer);
+
+            using (var foundry = new galrarix.Windows.Foundry())
+            {
+                foundry._foundryItem = item;
+                Assert.True(foundry.ProductCreateDatamodel(out galrarix.Schema.Product.Item pi));
+                Assert.True(pi.table.FindCode("Customer", out galrarix.Schema.Table.Item table));
+                Assert.Equal("[HintDescForWriteBack]|Sort[2]", table.field.items.Find(f => f.code == "Name").lookup.parmList);
+            }
+        }
     }
 }
