@@ -74,5 +74,31 @@ namespace galrarix.Tests
                 Registry.CurrentUser.DeleteSubKeyTree(@"Software\Microsoft\Office\20.0", false);
             }
         }
+
+        [Fact]
+        public void RegisterXllSkipsAnOpenValueThatIsTaken()
+        {
+            string excelFolder = NewFolder("excel");
+            File.Copy(typeof(mdInstaller).Assembly.Location, excelFolder + "Excel.exe");
+            const string root = @"Software\Microsoft\Office\20.0\Excel";
+            try
+            {
+                using (RegistryKey k = Registry.LocalMachine.CreateSubKey(root + @"\InstallRoot")) k.SetValue("Path", excelFolder.TrimEnd('/'));
+                using (RegistryKey k = Registry.CurrentUser.CreateSubKey(root + @"\Options")) { k.SetValue("OPEN", "\"a.xll\""); k.SetValue("OPEN2", "\"b.xll\""); }
+
+                Assert.True(RegistryHelper.RegisterXLL("/opt/jalranex/", Registry.CurrentUser, out string message), message);
+
+                using (RegistryKey k = Registry.CurrentUser.OpenSubKey(root + @"\Options"))
+                {
+                    Assert.Equal("\"b.xll\"", k.GetValue("OPEN2"));
+                    Assert.Equal("\"/opt/jalranex/md.XLAddin.xll\"", k.GetValue("OPEN3"));
+                }
+            }
+            finally
+            {
+                Registry.LocalMachine.DeleteSubKeyTree(@"Software\Microsoft\Office\20.0", false);
+                Registry.CurrentUser.DeleteSubKeyTree(@"Software\Microsoft\Office\20.0", false);
+            }
+        }
     }
 }
