@@ -317,6 +317,31 @@ namespace galrarix.Tests
         }
 
         [Fact]
+        public void SchedulerWindow_ShowsAGotoActionsStoredJumpLimit_AndASqlActionsConnection()
+        {
+            // The Loop task's goto: a limit of 2 jumps, no minutes, an expression as its condition. A SQL step bound
+            // by its connection code alone, listed after the data models.
+            var gateway = Gateway();
+            var task = new TaskItem("Tests", "Jump", "Goto limit");
+            task.actions.items.Add(LoopTask().actions.items[1]);
+            task.actions.items.Add(Action("S1", TaskActionItem.Type.SQL, "Oracle", "SELECT 1 FROM dual"));
+            Assert.True(gateway.server.scheduler.TaskCommit(_session, "", task, "", out string error), error);
+            string limit = null, connection = null;
+            Editor("Tests.Jump", form =>
+            {
+                var rows = (System.Windows.Forms.ListView)form.Controls.Find("lvActions", true)[0];
+                rows.Items[0].Selected = true;
+                limit = form.Controls.Find("txActionGotoActionLimit", true)[0].Text;
+                rows.Items[0].Selected = false;
+                rows.Items[1].Selected = true;
+                connection = form.Controls.Find("cbActionSQLType", true)[0].Text;
+                Click(form.Controls.Find("btCancel", true)[0]);
+            });
+            Assert.Equal("2", limit);
+            Assert.StartsWith("Oracle - ", connection);
+        }
+
+        [Fact]
         public void TaskSavedByAUser_IsRefusedWithoutASchedulerLicence()
         {
             var gateway = Gateway();
