@@ -194,6 +194,20 @@ namespace galrarix.Tests
             Assert.DoesNotContain("{_tableContent}", html);
         }
 
+        /// <summary>The report's Yellow body colour overridden with a dark blue: the page's text turns white with it.</summary>
+        [Fact]
+        public void DeployedTask_ReportPageTakesTheTextColourOfItsOverriddenColour()
+        {
+            var gateway = Gateway();
+            var published = new galrarix.Query.Publish.Item(galrarix.Query.Publish.Category.None, "Sales", "Regions", "Sales by region", "") { customHtmlColors = "[Yellow=#000080]", customHtmlColorsEnabled = true };
+            published.table.backcolor = galrarix.Query.Publish.Color.Yellow;
+            published.queryItem = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Detail, "", "SALES", "Sales");
+            published.queryItem.output.Add(new OutputItem("/Region"));
+            Assert.True(gateway.query.PublishCommit(_session, "", published, out string error), error);
+            Assert.True(Run("Tests.Report", out error), error);
+            Assert.Contains("background-color:#000080; color:#FFFFFF;", File.ReadAllText(Path.Combine(_folder, "Regions.html")));
+        }
+
         [Fact]
         public void ServerLateBoundRun_ExecutesTheDeployedTask()
         {
