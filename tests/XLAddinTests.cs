@@ -126,6 +126,32 @@ namespace galrarix.Tests
             }
         }
 
+        // Given a sheet's name, the named writeback saves that sheet's rows, not the active sheet's.
+        [Fact]
+        public void WriteBackNamedWithStatus_OnANamedSheet_SavesThatSheetsRows()
+        {
+            var app = Host();
+            var input = app.ActiveWorkbook.Worksheets.Add();
+            input.Name = "TundraInput";
+            input.get_Range("A1").Value = "Tundra"; input.get_Range("B1").Value = 21;
+            input.get_Range("A2").Value = "Taiga"; input.get_Range("B2").Value = 34;
+            var wb = new galrarix.XLAddin.Types.Writeback { ProductCode = "SALES", Table = "Targets" };
+            wb.ColumnBindings.Add(new galrarix.XLAddin.Types.WriteBackColumnBinding { fieldCode = "/Region", bindingReference = new galrarix.XLAddin.Types.Reference("=$A$1:$A$2", true) });
+            wb.ColumnBindings.Add(new galrarix.XLAddin.Types.WriteBackColumnBinding { fieldCode = "/Target", bindingReference = new galrarix.XLAddin.Types.Reference("=$B$1:$B$2") });
+            typeof(galrarix.XLAddin.Functions).Assembly.GetType("galrarix.XLAddin.WritebackHelper").GetMethod("Serialise").Invoke(null, new object[] { Book(app).Storage, "Targets", wb });
+            app.ActiveWorkbook.Worksheets.Add().Activate();
+
+            var status = app.Run("mdWriteBackNamedWithStatus", "Targets", "TundraInput");
+            using (var conn = new Npgsql.NpgsqlConnection(EngineHost.ConnectionString("jalranex_xl_sales")))
+            {
+                conn.Open();
+                var saved = new Npgsql.NpgsqlCommand("SELECT string_agg(region || '=' || target, ',' ORDER BY region) FROM targets WHERE region IN ('Tundra', 'Taiga')", conn).ExecuteScalar();
+                new Npgsql.NpgsqlCommand("DELETE FROM targets WHERE region IN ('Tundra', 'Taiga')", conn).ExecuteNonQuery();   // the host's other tests share the table
+                Assert.Equal("", status);
+                Assert.Equal("Taiga=34,Tundra=21", saved);
+            }
+        }
+
         // Issue 52: the ribbon's Solutions lists SALES's solution; Open with nothing chosen does nothing, Open on the solution hands
         // it to the add-in, which opens its WriteBack window for SALES.
         [Fact]
