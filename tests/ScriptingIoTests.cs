@@ -115,6 +115,20 @@ namespace galrarix.Tests
             }
         }
 
+        [Fact]
+        public void ScriptSendsTextOverAUdpSocket()
+        {
+            using (var server = new System.Net.Sockets.UdpClient(new System.Net.IPEndPoint(System.Net.IPAddress.Loopback, 0)))
+            {
+                server.Client.ReceiveTimeout = 5000;
+                var engine = ScriptHost(Path.GetTempPath());
+                engine.SetValue("port", ((System.Net.IPEndPoint)server.Client.LocalEndPoint).Port);
+                engine.Execute("var s = lib_sys.io.socket, h = s.Create('127.0.0.1', port, 'udp'); s.Open(h); s.SendText(h, 'ping'); s.Close(h);");
+                var from = new System.Net.IPEndPoint(System.Net.IPAddress.Any, 0);
+                Assert.Equal("ping", System.Text.Encoding.UTF8.GetString(server.Receive(ref from)));
+            }
+        }
+
         static void Wait(Jint.Engine engine, string condition)
         {
             for (int i = 0; i < 100 && !engine.Execute(condition).GetCompletionValue().AsBoolean(); i++)
