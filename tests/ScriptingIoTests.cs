@@ -129,6 +129,17 @@ namespace galrarix.Tests
             }
         }
 
+        [Fact]
+        public void ScriptPutsACommentOnACellThatHadNone()
+        {
+            var engine = ScriptHost(Path.GetTempPath());
+            Assert.Equal("checked", engine.Execute(@"
+                var x = lib_sys.excel, ws = x.WorksheetAdd(x.Create(), 'Data');
+                x.CellValueSet(ws, 2, 3, 'total');
+                x.CellCommentTextSet(ws, 2, 3, 2, 3, 'checked');
+                x.CellCommentTextGet(ws, 2, 3, 2, 3);").GetCompletionValue().AsString());
+        }
+
         static void Wait(Jint.Engine engine, string condition)
         {
             for (int i = 0; i < 100 && !engine.Execute(condition).GetCompletionValue().AsBoolean(); i++)
