@@ -31,6 +31,21 @@ namespace galrarix.Tests
         }
 
         [Fact]
+        public void XMLHttpRequest_ServerAnswers404_ScriptSeesTheStatus()
+        {
+            var listener = new System.Net.HttpListener();
+            int port = new Random().Next(20000, 40000);
+            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            listener.Start();
+            listener.BeginGetContext(r => { var c = listener.EndGetContext(r); c.Response.StatusCode = 404; c.Response.Close(); }, null);
+            var engine = ScriptHost();
+            var xhr = (galrarix.Library.JintExtend.XMLHttpRequest)Run(engine, "var x = new XMLHttpRequest(); x.open('GET', 'http://127.0.0.1:" + port + "/missing', true); x.send(); x").ToObject();
+            for (int i = 0; i < 100 && xhr.status == 0; i++) System.Threading.Thread.Sleep(50);
+            listener.Close();
+            Assert.Equal(404, xhr.status);
+        }
+
+        [Fact]
         public void ManagementPool_Kill_AbortsTheScriptContext_ByIdOrIdPrefix()
         {
             string task = Guid.NewGuid().ToString("N");
