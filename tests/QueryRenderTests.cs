@@ -67,6 +67,29 @@ namespace galrarix.Tests
             finally { File.Delete(file); }
         }
 
+        // A book with an empty mdStorage sheet and a long sheet whose used range ends in formatted empty rows.
+        [Fact]
+        public void SpreadsheetViewer_EmptyStorageSheetAndLongSheet_OpensAndKeepsTheLastRow()
+        {
+            string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xlsx");
+            try
+            {
+                using (var package = new OfficeOpenXml.ExcelPackage(new FileInfo(file)))
+                {
+                    var sheet = package.Workbook.Worksheets.Add("Sales");
+                    sheet.Cells[1, 1].Value = "First";
+                    sheet.Cells[5001, 1].Value = "Last";
+                    sheet.Cells[5010, 1].Style.Font.Bold = true;
+                    package.Workbook.Worksheets.Add("mdStorage");
+                    package.Save();
+                }
+                var kendo = new galrarix.Library.KendoExcelLib();
+                Assert.True(kendo.BookOpen(file, "", "sales"), kendo._errors);
+                Assert.Contains("value:\"Last\"", kendo.SheetsToJson());
+            }
+            finally { File.Delete(file); }
+        }
+
         [Fact]
         public void ResolverFillsStateAndFilterValues_PeriodsShiftAcrossTheYear()
         {
