@@ -38,6 +38,10 @@ namespace galrarix.Tests
             Assert.Equal("North & East", (string)rows[0]["/Sales/Region"]);
             Assert.Equal(-30m, (decimal)rows[1]["/Sales/Amount"]);
 
+            // A text export with the 'blank' field delimiter and no quote character.
+            string text = galrarix.Query.Library.Render.ConvertDataSourceToText(Sales(), "blank", "\r\n", "", ".", false, false, false, false, false);
+            Assert.Contains("North & East", text);
+
             string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xlsx");
             try
             {
