@@ -160,6 +160,9 @@ namespace galrarix.Tests
             // SELECT SUM(amount) FROM orders
             Assert.Contains("<td class='Num Total'>88.50</td>", QueryExecute(QueryMode.Detail,
                 new[] { new OutputItem("/region"), new OutputItem("/amount") { showTotal = galrarix.Schema.Field.OutputShowTotal.Sum } }, new FilterItem[0], "totals.html"));
+            // SELECT MIN(amount) FROM orders
+            Assert.Contains("<td class='Num Total'>5.25</td>", QueryExecute(QueryMode.Detail,
+                new[] { new OutputItem("/region"), new OutputItem("/amount") { showTotal = galrarix.Schema.Field.OutputShowTotal.Min } }, new FilterItem[0], "mintotal.html"));
             // SELECT code, name FROM items ORDER BY code
             Assert.Equal(new[] { "Apple\tGreen apple", "Pear\tConference pear", "Plum\tRed plum" }, Rows(QueryExecute(QueryMode.Lookup,
                 new[] { new OutputItem("/item", OutputFunction.LookupCode), new OutputItem("/item", OutputFunction.LookupDesc) }, new[] { new FilterItem("/item", FilterOperator.All, "") }, "lookup.txt")));
