@@ -116,7 +116,7 @@ namespace galrarix.Query
                     }
                   }
 
-                _SystemFieldDescriptionStateSet("MqttSrv", userSessionID, queryItem, queryMainDetails, checkItem.buffer3);
+                _SystemFieldDescriptionStateSet("MqttSvr", userSessionID, queryItem, queryMainDetails, checkItem.buffer3);
                 queryItem.status.category = Query.Status.Category.OK;
                 return true;
                 }
