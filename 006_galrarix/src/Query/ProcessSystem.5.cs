@@ -306,7 +306,7 @@ namespace galrarix.Query
 
                 // The create text is part of the key, so two queries on the same mailbox with
                 // different column sets are cached separately.
-                hashCode = "email_" + HashSha256(sqlCreateFunction + "_" + emailHost + "_" + emailPort + "_" + emailSecMode + "_" + emailAccount + "_" + emailPassword + "_" + emailSearch + "_" + limit.ToString() + "_" + saveFolder + "_" + saveContains + "_" + subFolders.ToString() + "_" + forceUpdateMinStr);
+                hashCode = "email_" + HashSha256(sqlCreateFunction + "_" + emailHost + "_" + emailPort + "_" + emailSecMode + "_" + emailAccount + "_" + emailPassword + "_" + emailFolder + "_" + emailSearch + "_" + limit.ToString() + "_" + saveFolder + "_" + saveContains + "_" + subFolders.ToString() + "_" + forceUpdateMinStr);
                 try
                 {
                     foreach (galrarix.Schema.Cache.Item webPageCache in this._core._webPageTableCache.items)
