@@ -349,7 +349,7 @@ namespace galrarix.Query
                 {
                     foreach (galrarix.Schema.Cache.Item cacheItem in _core._webPageTableCache.items)
                     {
-                        if (cacheItem.code.Equals(cacheCode) && !cacheItem.deadWood && cacheItem.expiresAt.CompareTo(DateTime.Now) >= 0)
+                        if (!rawMode && cacheItem.code.Equals(cacheCode) && !cacheItem.deadWood && cacheItem.expiresAt.CompareTo(DateTime.Now) >= 0)
                         {
                             lock (cacheItem)
                             {
@@ -598,7 +598,7 @@ namespace galrarix.Query
                     if (fixedWidth)
                     {
                         int lineNo = 0;
-                        StreamReader reader = new StreamReader(filePath);
+                        StreamReader reader = new StreamReader(filePath, encoding);
                         galrarix.Schema.GeneralList.List fields = new galrarix.Schema.GeneralList.List();
                         bool hasSeparator = false;
                         string caption = "";
@@ -660,6 +660,11 @@ namespace galrarix.Query
                                             width++;
                                         }
                                     }
+                                }
+                                if (inCaption && caption.Length > 0)
+                                {
+                                    fieldNo++;
+                                    fields.Add(new galrarix.Schema.GeneralList.Item("F" + fieldNo.ToString(), caption.Trim(), line.Length - caption.Length, short.MaxValue));
                                 }
                                 for (int fieldIndex = 0; fieldIndex < fields.items.Count; fieldIndex++)
                                 {
@@ -904,7 +909,7 @@ namespace galrarix.Query
                     queryItem.status = new galrarix.Query.Status.Item(galrarix.Query.Status.Category.Error, "", message + "\r\n" + datasetText, GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
                     try
                     {
-                        if (deleteFile && File.Exists(filePath))
+                        if (deleteFile && includeFile.Length == 0 && File.Exists(filePath))
                         {
                             File.Delete(filePath);
                         }
