@@ -214,7 +214,7 @@ namespace galrarix.Query
 				                    "|General:Office=physicalDeliveryOfficeName|General:Telephone=telephoneNumber|General:Email=mail|General:Webpage=wWWHomePage" +
 				                    "|Phone:Home=homePhone|Phone:Mobile=mobile|Phone:Pager=pager|Phone:IpPhone=ipPhone|Phone:Fax=facsimileTelephoneNumber|Phone:Notes=info" +
 				                    "|Address:Street=streetAddress|Address:PoBox=postOfficeBox|Address:PostalCode=postalCode|Address:City=l|Address:State=st" +
-				                    "|Address:CountryCode=c|Address:Country=co|Address:CountryNo=countryCode" +
+				                    "|Address:CountryCode=c|Address:CountryNo=countryCode|Address:Country=co" +
 				                    "|User:Name=cn|User:DisplayName=displayName|User:DateCreated=whenCreated|User:DateChanged=whenChanged|User:CodePage=codePage" +
 				                    "|User:DistinguishedName=distinguishedName|User:SamAccountName=sAMAccountName|User:SamAccountType=sAMAccountType|User:PrincipalName=userPrincipalName" +
 				                    "|User:BadPasswordCount=badPwdCount|User:LastBadPasswordAttempt=LastBadPasswordAttempt|User:LockedOut=LockedOut|User:PasswordExpired=PasswordExpired|User:AccountLockoutTime=AccountLockoutTime" +
