@@ -833,9 +833,9 @@ namespace galrarix.Query
 
 						if (!process.Execute(userSessionID, repeaterItem, true, out rs))
 						{
-							// The first failing run stops the loop, but any rows gathered so far
-							// are still returned with a true result.
-							break;
+							// The first failing run's status is passed to the caller.
+							queryItem.status = repeaterItem.status;
+							return false;
 						}
 
 						// Until a non-empty result has been collected, every iteration goes

@@ -114,11 +114,12 @@ namespace galrarix.Query
                         galrarix.Query.Data.Results be_results;
                         new_RepaterFi.items[0].value = fv.value;
                         new_RepaterFi.op = Command.FilterOperator.Equal;
-                        // A failed run stops the loop, but rows merged so far are still stored and
-                        // the method still returns true.
+                        // A failed run stops the loop, its status is passed to the caller and
+                        // the method returns false.
                         if (!p.Execute(userSessionID, new_queryItem, true, out be_results))
                         {
-                            break;
+                            queryItem.status = new_queryItem.status;
+                            return false;
                         }
                         // Results stay null until some run returns rows, so an empty first run is
                         // dropped and the next non-empty one becomes the base.
