@@ -232,7 +232,7 @@ namespace galrarix.Query
                                         galrarix.Schema.Field.ValueList.Item item = list.items[ii];
                                         if (item.code.Length > 0)
                                         {
-                                            if (ii > 0) listStr += ", ";
+                                            if (listStr.Length > 0) listStr += ", ";
                                             listStr += "{\"code\":\"" + galrarix.Library.Strings.JavaScriptEncode(item.code, false) + "\", \"description\":\"" + galrarix.Library.Strings.JavaScriptEncode(item.description, false) + "\"}";
                                         }
                                     }
