@@ -210,6 +210,7 @@ namespace galrarix.Query.Split
                 }
 
                 fIDX += fIDXWillBeMoved;
+                fIDXWillBeMoved = 0; // fIDX already points into the full list
 
                 if (result.splitQueryItem.options == null)
                     result.splitQueryItem.options = new galrarix.Query.Command.Options();
@@ -308,6 +309,9 @@ namespace galrarix.Query.Split
                 }
             }
             catch { }
+
+            // Tab and total queries are cloned from the full queryItem, so fIDX must index that list.
+            fIDX += fIDXWillBeMoved;
 
             int rIDX = 0;
 
