@@ -921,7 +921,7 @@ namespace galrarix.Query.Sql
                                     tmpSyntax = tmpSyntax = "CONVERT(VARCHAR,{Sql.Column},8)";
                                     break;
                                 default:
-                                    tmpSyntax = "TIME{Sql.Column}";
+                                    tmpSyntax = "TIME({Sql.Column})";
                                     break;
                             }
                         }
