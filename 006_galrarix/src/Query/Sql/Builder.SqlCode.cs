@@ -414,7 +414,7 @@ namespace galrarix.Query.Sql {
             string compared = where.ToUpper().TrimStart();
 
             if (!compared.Contains("AND")) return false;
-            if (!compared.Contains("AND ") && !compared.Contains("AND(")) return false;
+            if (!compared.Contains("AND ") && !compared.Contains("AND(") && !compared.Contains("AND\r") && !compared.Contains("AND\n") && !compared.Contains("AND\t")) return false;
 
             if (compared.Contains("/*")) {
                 compared = Strings.RemoveComments(compared);
