@@ -14,7 +14,7 @@ namespace galrarix.Query.Sql
         /// <summary>
         /// Builds _sql.whereSecurityRole from the cached security roles that apply to this product,
         /// user and query options. It returns true when role handling is finished, whether or not a
-        /// clause was written, and false when no role filter was produced or an exception occurred.
+        /// clause was written, and false when no role filter was produced; an exception is passed on.
         /// appliedSecRoles is set only when at least one role filter was built.
         /// </summary>
         private bool BuildSqlSectionWhereSecurityRoles(bool useDefaultsMode, TableItem rootSqlTableItem, ref int joinIndex, out bool appliedSecRoles)
@@ -148,13 +148,12 @@ namespace galrarix.Query.Sql
                                     continue;
                                 // An item with an empty category or group fails any non-empty
                                 // category or group option, so it is excluded rather than treated
-                                // as a wildcard. Category spaces are stripped to match how the
-                                // option list was groomed, but group and unique code are only
-                                // lower-cased.
+                                // as a wildcard. Category, group and unique code spaces are
+                                // stripped to match how the option list was groomed.
                                 if ((settingsCategory.Length > 0 && (item.category.Length == 0 || !settingsCategory.Contains('\t' + item.category.Replace(" ", "").ToLower() + '\t'))) ||
-                                    (settingsGroup.Length > 0 && (item.group.Length == 0 || !settingsGroup.Contains('\t' + item.group.ToLower() + '\t'))))
+                                    (settingsGroup.Length > 0 && (item.group.Length == 0 || !settingsGroup.Contains('\t' + item.group.Replace(" ", "").ToLower() + '\t'))))
                                     continue;
-                                if (settingsUniqueCode.Length > 0 && !settingsUniqueCode.Contains('\t' + item.codeUnique.ToLower() + '\t'))
+                                if (settingsUniqueCode.Length > 0 && !settingsUniqueCode.Contains('\t' + item.codeUnique.Replace(" ", "").ToLower() + '\t'))
                                     continue;
                             }
                         }
@@ -514,6 +513,7 @@ namespace galrarix.Query.Sql
                                             }
                                             catch
                                             {
+                                                throw;
                                             }
                                         }
                                     }
@@ -521,6 +521,7 @@ namespace galrarix.Query.Sql
                             }
                             catch
                             {
+                                throw;
                             }
                         }
                     }
@@ -638,7 +639,7 @@ namespace galrarix.Query.Sql
             catch (Exception ex)
             {
                  _queryItem.status = new Query.Status.Item(Query.Status.Category.Error, "", ex.Message, this.GetType().FullName + "." + System.Reflection.MethodInfo.GetCurrentMethod().Name);
-                return false;
+                throw;
             }
         }
 
