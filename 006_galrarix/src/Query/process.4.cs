@@ -89,6 +89,7 @@ namespace galrarix.Query {
             tmpValidateOptions.details = ValidDetails.None;
             tmpValidateOptions.level = ValidLevel.All;
             if (!Validate(userSessionID, preProcessQueryItem, tmpValidateOptions)) {
+              galrarix.Access.ConnectionClose(queryMainDetails.sqlStatement.conn);
               return false;
             }
 
@@ -209,7 +210,7 @@ namespace galrarix.Query {
 
             // Comment markers are stripped from the value so it cannot end the label comment
             // early.
-            selectSql = "/* Super Field: " + tmpSuperFieldValue.value.Replace("/*", "").Replace("*/", "") + " */\r\n select * from (\r\n" + selectSql + "\r\n) XX\r\n";
+            selectSql = "/* Super Field: " + StripCommentMarkers(tmpSuperFieldValue.value) + " */\r\n select * from (\r\n" + selectSql + "\r\n) XX\r\n";
 
             if (allSuperFieldValuesSql.Length > 0) {
               allSuperFieldValuesSql = allSuperFieldValuesSql + "union all" + System.Environment.NewLine;
@@ -272,7 +273,7 @@ namespace galrarix.Query {
                   // The extra ")" closes the "in(" that was opened when "=" was replaced.
                   comboProcessSql = tmpSqlCombineProcessItem.other2.Replace(tmpSqlCombineProcessItem.other3, "( " + tmpSqlCombineProcessItem.other4 + ") )");
                 }
-                string comboSelectSql = "/* Super Fields: " + tmpSqlCombineProcessItem.description.Replace("/*", "").Replace("*/", "") + " */\r\n select * from (\r\n" + comboProcessSql + "\r\n) XX\r\n";
+                string comboSelectSql = "/* Super Fields: " + StripCommentMarkers(tmpSqlCombineProcessItem.description) + " */\r\n select * from (\r\n" + comboProcessSql + "\r\n) XX\r\n";
                 if (allSuperFieldValuesSql.Length > 0) {
                   allSuperFieldValuesSql = allSuperFieldValuesSql + "union all" + System.Environment.NewLine;
                 }
@@ -300,7 +301,7 @@ namespace galrarix.Query {
 
       // The inner queries already did the counting, so the outer level adds up their counts
       // instead of counting rows.
-      sql.select = sql.select.Replace("COUNT(", "SUM(").Replace("DISTINCT COUNT(", "SUM(");
+      sql.select = sql.select.Replace("DISTINCT COUNT(", "SUM(").Replace("COUNT(", "SUM(");
 
         int outputIndex = -1;
         foreach (Command.OutputItem tmpOutputItem in queryItem.output.items) {
@@ -346,6 +347,14 @@ namespace galrarix.Query {
         galrarix.Access.ConnectionClose(queryMainDetails.sqlStatement.conn);
         return false;
       }
+    }
+
+    private static string StripCommentMarkers(string value) {
+      string result = value;
+      while (result.Contains("/*") || result.Contains("*/")) {
+        result = result.Replace("/*", "").Replace("*/", "");
+      }
+      return result;
     }
 
   }
