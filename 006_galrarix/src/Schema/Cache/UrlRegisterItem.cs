@@ -239,17 +239,20 @@ namespace galrarix.Schema.Cache
 
 
                 // locate deadwood and cuts it off;
-                for (int j = items.Count - 1; j >= 0; j--)
+                lock (lockThis)
                 {
-                    if (items[j].deadWood)
+                    for (int j = items.Count - 1; j >= 0; j--)
                     {
-                        try
+                        if (items[j].deadWood)
                         {
-                            items.RemoveAt(j);
+                            try
+                            {
+                                items.RemoveAt(j);
 
-                        }
-                        catch
-                        {
+                            }
+                            catch
+                            {
+                            }
                         }
                     }
                 }
