@@ -149,9 +149,9 @@ namespace galrarix.Gateway
                             string metaPath = galrarix.Library.Files.TempFolderGet(App.instance.idNo) + "\\" + galrarix.Library.Strings.CodeGroomForInvalidChars(productCode) + "_" + galrarix.Library.Files.TempFileNameGet(".meta");
                             try
                             {
-                                productItem.password = "";
                                 productItem.Save(metaPath);
                                 productItem.Open(metaPath, out fishyProduct);
+                                fishyProduct.password = "";
                             }
                             catch { }
 

@@ -76,11 +76,11 @@ namespace galrarix.Schema.CustomTable
 						string metaTemp = Library.Files.TempFolderGet(App.instance.idNo, true) + @"\" + Library.Strings.CodeGroomForInvalidChars(productCode) + "_" + Library.Files.TempFileNameGet(".meta");
 						try
 						{
-							// The password is cleared on the shared product itself before saving,
-							// so the copy is written and reopened without it.
-							product.password = "";
+							// The password is cleared on the reopened copy only, so the shared
+							// product keeps its own.
 							product.Save(metaTemp);
 							product.Open(metaTemp,out itemProduct);
+							itemProduct.password = "";
 						}
 						catch{}
 						try
@@ -177,9 +177,9 @@ namespace galrarix.Schema.CustomTable
 						string metaTempDifferentBuild = Library.Files.TempFolderGet(App.instance.idNo, true) + @"\" + Library.Strings.CodeGroomForInvalidChars(productCode) + "_" + Library.Files.TempFileNameGet(".meta");
 						try
 						{
-							product.password = "";
 							product.Save(metaTempDifferentBuild);
 							product.Open(metaTempDifferentBuild, out itemProductDifferentBuild);
+							itemProductDifferentBuild.password = "";
 						}
 						catch { }
 						try
