@@ -217,7 +217,8 @@ namespace galrarix.Schema
                     if (iY == c)
                     {
                         item.y = galrarix.Library.Data.ValDouble(r.cell[c].value);
-                        Add(item);
+                        if (!getXOnly)
+                            Add(item);
                         break;
                     }
                 }
