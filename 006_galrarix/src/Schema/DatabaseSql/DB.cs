@@ -112,7 +112,7 @@ namespace galrarix.Schema.DatabaseSql
             // Ids are assigned first so that a join resolved by name never gets an empty id.
             foreach (var ti in this.tables)
             {
-                if (ti.id.Length == 0)
+                if (string.IsNullOrEmpty(ti.id))
                     ti.id = Guid.NewGuid().ToString();  // auto assigned
             }
             foreach (var ji in joins)
@@ -145,7 +145,7 @@ namespace galrarix.Schema.DatabaseSql
             // against the old id then no longer match this table.
             for (var i = 0; i < tables.Count; i++)
             {
-                if (ti.id.Equals(tables[i].id, StringComparison.OrdinalIgnoreCase))
+                if (string.Equals(ti.id, tables[i].id, StringComparison.OrdinalIgnoreCase))
                 {
                     // we have a duplicate, assign a new Id
                     ti.id = Guid.NewGuid().ToString();
@@ -154,7 +154,7 @@ namespace galrarix.Schema.DatabaseSql
             }
 
             // set if still not set
-            if (ti.id.Length == 0)
+            if (string.IsNullOrEmpty(ti.id))
                 ti.id = Guid.NewGuid().ToString();
 
             // add
