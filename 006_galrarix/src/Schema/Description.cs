@@ -54,9 +54,9 @@ namespace galrarix.Schema
                     dictionary = productItem.dictionary.items[index];
                 }
                 index = -1;
-                // A stale index is detected by comparing IDs; this throws if no entry was found
-                // and dictionary is still null.
-                if (dictionary.ID.Equals(dictionaryID))
+                // A stale index is detected by comparing IDs; if no entry was found, the lookup
+                // by ID below is used.
+                if (dictionary != null && dictionary.ID.Equals(dictionaryID))
                     return;
             }
 
