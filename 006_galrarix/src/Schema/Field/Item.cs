@@ -498,7 +498,7 @@ namespace galrarix.Schema.Field
                 // Text from the first "::" onward is reduced to the hint itself. The following
                 // lines then strip leftover separators before the type prefix is tested.
                 typeHint = galrarix.Library.Strings.MidZ(typeHint, typeHint.IndexOf("::"), 100).Replace(":", "").Trim();
-                typeHint = typeHint.Trim().Replace(typeHint, "").Trim().Replace("::", "");
+                typeHint = typeHint.Trim().Replace("::", "");
             }
             //
             // pan not otherwise used driver buffer will contain the SQL DataType at the beginning of the buffer
@@ -1471,23 +1471,24 @@ namespace galrarix.Schema.Field
                     if (galrarix.Library.Strings.FindBlock("<JoinToTableCode>", "<\\JoinToTableCode>", ref buffer, out fromTo, out temp))
                     {
                         buffer = buffer.Replace(fromTo, "");
+                        string tagText = temp.Trim();
                         temp = galrarix.Library.Strings.CodeGroomForInvalidChars(temp);
                         if (temp.Trim().Length > 0)
                         {
                             galrarix.Schema.Table.Item tt;
-                            // tableCode is this field's parent table code, not the tag text. The
-                            // prefix check decides whether the tag value is looked up as a SQL
-                            // table name. Both spellings of the prefix are accepted.
-                            if (tableCode.StartsWith("Sql.Orginal.Name:"))
+                            // The prefix is tested on the tag text before grooming, which strips
+                            // its '.' and ':'. It decides whether the tag value is looked up as a
+                            // SQL table name. Both spellings of the prefix are accepted.
+                            if (tagText.StartsWith("Sql.Orginal.Name:"))
                             {
                                 // orginal will be second condition, pare ot of it
-                                if (this.parent.parent.FindSqlTableName("!", temp.Replace("Sql.Orginal.Name:", ""), out tt)) this.linkID = tt.ID;
+                                if (this.parent.parent.FindSqlTableName("!", tagText.Replace("Sql.Orginal.Name:", ""), out tt)) this.linkID = tt.ID;
                                 else galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name,
                                      "Table: " + tableCode + " Field:=" + this.code + "\r\nCan not find Table Code '" + temp + "' to complete join in  " + fromTo + "\r\n\r\n" + this.behaviour.dynamic);
                             }
-                            else if (tableCode.StartsWith("Sql.Original.Name:"))
+                            else if (tagText.StartsWith("Sql.Original.Name:"))
                             {
-                                if (this.parent.parent.FindSqlTableName("!", temp.Replace("Sql.Original.Name:", ""), out tt)) this.linkID = tt.ID;
+                                if (this.parent.parent.FindSqlTableName("!", tagText.Replace("Sql.Original.Name:", ""), out tt)) this.linkID = tt.ID;
                                 else galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name,
                                      "Table: " + tableCode + " Field:=" + this.code + "\r\nCan not find Table Code '" + temp + "' to complete join in  " + fromTo + "\r\n\r\n" + this.behaviour.dynamic);
                             }
@@ -2150,7 +2151,7 @@ namespace galrarix.Schema.Field
                             // we can force in a driver that will allow for resolver to do nasty driven stuff
                             fieldTypeItem.behaviour.other += comment;
                             // be single pass on field level by level processing
-                            if (fieldTypeItem.behaviour.other.Contains("{?Filter") && resolver._queryItem != null)
+                            if (fieldTypeItem.behaviour.other.Contains("{?Filter") && resolver != null && resolver._queryItem != null)
                             {
                                 try
                                 {
@@ -2274,7 +2275,7 @@ namespace galrarix.Schema.Field
                                 // Comments containing {?Filter are parsed inside the try and then
                                 // parsed again at line 2129, so other can be parsed twice when a
                                 // query is present.
-                                if (fieldTypeItem.behaviour.other.Contains("{?Filter") && resolver._queryItem != null)
+                                if (fieldTypeItem.behaviour.other.Contains("{?Filter") && resolver != null && resolver._queryItem != null)
                                 {
                                     try
                                     {
