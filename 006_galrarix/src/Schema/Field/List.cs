@@ -404,7 +404,7 @@ namespace galrarix.Schema.Field
                 {
                 for (int x = 0; x < this.items.Count; x++)
                     {
-                    if (this.items[x].Equals(fieldCode))
+                    if (this.items[x].code.Equals(fieldCode))
                         {
                         this.items[x].Transfer(resolver, out fieldTypeItem);
                         return true;
