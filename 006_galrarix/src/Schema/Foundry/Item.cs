@@ -244,7 +244,7 @@ namespace galrarix.Schema.Foundry
 
             // locate field
             var current = tables.IndexOf(ti);
-            if (current >= tables.Count - 1)
+            if (current < 0 || current >= tables.Count - 1)
                 return;
 
             // swap order

@@ -53,7 +53,7 @@ namespace galrarix.Schema.Foundry
 
             // locate field
             int current = items.IndexOf(fi);
-            if (current >= items.Count - 1) return;
+            if (current < 0 || current >= items.Count - 1) return;
 
             // remove from list             
             items.RemoveAt(current);

@@ -416,7 +416,7 @@ namespace galrarix.Schema.Foundry
 
             // locate field
             var current = fields.IndexOf(fi);
-            if (current >= fields.Count - 1)
+            if (current < 0 || current >= fields.Count - 1)
                 return;
 
             // remove from list             

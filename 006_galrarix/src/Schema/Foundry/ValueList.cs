@@ -123,8 +123,8 @@ namespace galrarix.Schema.Foundry
 
             int cnt = items.IndexOf(fi);
 
-            // An item not in the list gives -1, which passes this check, so RemoveAt(-1) throws.
-            if (cnt >= items.Count - 1) {
+            // An item not in the list gives -1 and is ignored.
+            if (cnt < 0 || cnt >= items.Count - 1) {
                 return;
             }
 
