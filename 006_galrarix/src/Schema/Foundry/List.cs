@@ -21,15 +21,15 @@ namespace galrarix.Schema.Foundry {
         {
             return galrarix.Library.Serialize.XmlStringWrite(this);
         }
-        public Item SerializeStringRead(string buffer)
+        public List SerializeStringRead(string buffer)
         {
             if (buffer.Length == 0)
-                return new Item();
-            return (Item)galrarix.Library.Serialize.XmlStringRead(buffer, GetType());
+                return new List();
+            return (List)galrarix.Library.Serialize.XmlStringRead(buffer, GetType());
         }
-        public Item SerializeFileRead(string filename)
+        public List SerializeFileRead(string filename)
         {
-            // Unlike Item.SerializeFileRead, no table order is set after loading here.
+            // Unlike Item.SerializeFileRead, no table order is set on the loaded items here.
             if (filename.ToLower().StartsWith("http://") ||
                     filename.ToLower().StartsWith("https://"))
             {
@@ -39,7 +39,7 @@ namespace galrarix.Schema.Foundry {
                 return SerializeStringRead(buffer);
             }
 
-            return (Item)galrarix.Library.Serialize.XmlFileRead(filename, GetType());
+            return (List)galrarix.Library.Serialize.XmlFileRead(filename, GetType());
         }
     }
 }
