@@ -164,9 +164,9 @@ namespace galrarix.Schema.Foundry
             
             // load data codes
             var sb = new StringBuilder();
-            // _testDataCodes must be set here. Tabs on both sides let each code match only as a
+            // Unset _testDataCodes counts as no codes. Tabs on both sides let each code match only as a
             // whole "\tcode\t", so "\tA1\t" never hits "A10".
-            foreach (var buf in _testDataCodes)
+            foreach (var buf in _testDataCodes ?? new string[0])
             {
                 sb.Append("\t");
                 sb.Append(buf);
@@ -303,7 +303,7 @@ namespace galrarix.Schema.Foundry
             var max = TestDataMaxRows();
             var no = 1;
             if (customNo >= 0)
-                no = customNo;
+                no = Math.Max(customNo, 1);
             else
                 no = seedRandom.Next(1, max + 1);  // 1-base
             if (_testDataCodes != null && _testDataCodes.Length > 0)
