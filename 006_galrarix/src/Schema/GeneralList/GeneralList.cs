@@ -285,7 +285,7 @@ namespace galrarix.Schema.GeneralList
                 // with empty buf are not visited.
                 if (n.buf.Length > 0 && n.nodes != null && n.nodes.Count > 0) {
 					for (int i = 0; i < mapListValue.items.Count; i++) {
-                        n.buf += ", \"" + Strings.JavaScriptEncode(mapListValue.items[i].code, true) + "\":" + n.values[i];
+                        n.buf += ", \"" + Strings.JavaScriptEncode(mapListValue.items[i].code, true) + "\":" + n.values[i].ToString(System.Globalization.CultureInfo.InvariantCulture);
                     }
 
                     AddJsonTotalValuesToBufChild(n, mapListValue);
@@ -297,7 +297,7 @@ namespace galrarix.Schema.GeneralList
             foreach (HierarchyNode n in parent.nodes) {
                 if (n.buf.Length > 0 && n.nodes != null && n.nodes.Count > 0) {
                     for (int i = 0; i < mapListValue.items.Count; i++) {
-                        n.buf += ", \"" + Strings.JavaScriptEncode(mapListValue.items[i].code, true) + "\":" + n.values[i];
+                        n.buf += ", \"" + Strings.JavaScriptEncode(mapListValue.items[i].code, true) + "\":" + n.values[i].ToString(System.Globalization.CultureInfo.InvariantCulture);
                     }
 
                     AddJsonTotalValuesToBufChild(n, mapListValue);
@@ -418,18 +418,22 @@ namespace galrarix.Schema.GeneralList
                             for (int i = 0; i < n.values.Count; i++) {
                                 n.values[i] += leaf.values[i];
                             }
-
-                            //second-level sanity
-                            CalTotalsChild2(n, leafNodes);
                         }
                     }
+                }
+            }
+
+            //second-level sanity
+            foreach (HierarchyNode n in nodes) {
+                if (n.nodes != null && n.nodes.Count > 0) {
+                    CalTotalsChild2(n, leafNodes);
                 }
             }
         }
 
         /// <summary>
-        /// Does the same prefix roll-up for the parent's child nodes and recurses into the nodes
-        /// that match. Leaf nodes are never changed.
+        /// Does the same prefix roll-up for the parent's child nodes and recurses into the child
+        /// nodes that have children. Leaf nodes are never changed.
         /// </summary>
         public void CalTotalsChild2(HierarchyNode parent, HierarchyNode leafNodes) {
             foreach (HierarchyNode leaf in leafNodes.nodes) {
@@ -439,11 +443,15 @@ namespace galrarix.Schema.GeneralList
                             for (int i = 0; i < n.values.Count; i++) {
                                 n.values[i] += leaf.values[i];
                             }
-
-                            //second-level sanity
-                            CalTotalsChild2(n, leafNodes);
                         }
                     }
+                }
+            }
+
+            //second-level sanity
+            foreach (HierarchyNode n in parent.nodes) {
+                if (n.nodes != null && n.nodes.Count > 0) {
+                    CalTotalsChild2(n, leafNodes);
                 }
             }
         }
