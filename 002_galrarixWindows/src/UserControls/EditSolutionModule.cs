@@ -684,14 +684,13 @@ namespace galrarix.Windows.UserControls
 			    Schema.Solution.Item solutionItem = _solutionModule.CreateBlankTemplate();
 
 				Node hNode = _solutionModule.hierarchy.ObjectAdd(hID, Category.Solution, solutionItem);
-				// New nodes in an extension product are flagged as extensions. This flag is what
-				// later allows deleting them.
-				hNode.isExtension = _productItem.IsExtension(); 
-
 				if (hNode == null)
 				{
 					return;
 				}
+				// New nodes in an extension product are flagged as extensions. This flag is what
+				// later allows deleting them.
+				hNode.isExtension = _productItem.IsExtension(); 
 
 				DisplayStart(hNode.ID);
 			}
@@ -772,12 +771,11 @@ namespace galrarix.Windows.UserControls
 				Schema.Folder.Item tableItem = new galrarix.Schema.Folder.Item(_productItem, "", "New Folder");
 
 				Node hNode = _solutionModule.hierarchy.ObjectAdd(hID, Category.Folder, tableItem);
-				hNode.isExtension = _productItem.IsExtension(); 
-
 				if (hNode == null)
 				{
 					return;
 				}
+				hNode.isExtension = _productItem.IsExtension(); 
 
 				DisplayStart(hNode.ID);
 			}

@@ -644,6 +644,10 @@ namespace galrarix.Schema.Hierarchy {
         if (!FindID(toID, out toNode, out toParentNode)) {
           return false;
         }
+        // A node cannot be placed onto or beside one of its own descendants.
+        if (moveNode != null && _ContainsID(moveNode, toID, 1)) {
+          return false;
+        }
         // The node is taken out first, so it cannot be matched or reached while it is being
         // placed.
         if (moveParentNode == null) {
@@ -659,8 +663,8 @@ namespace galrarix.Schema.Hierarchy {
             toNode.Add(moveNode);
           }
           else {
-            // If toID lies inside the subtree being moved, it cannot be found once that subtree is
-            // removed. The insert then fails, and true is still returned.
+            // Targets inside the subtree being moved were ruled out above, so toID is still found
+            // here.
             Insert(toID, moveNode, afterNode);
           }
         }
@@ -676,6 +680,21 @@ namespace galrarix.Schema.Hierarchy {
       }
     }
     #endregion Move
+
+    /// <summary>
+    /// Returns true when a node with the ID lies anywhere below parent.
+    /// </summary>
+    private static bool _ContainsID(Node parent, Guid id, int level) {
+      if (level > 50 || parent.nodes == null) {
+        return false;
+      }
+      foreach (Node child in parent.nodes) {
+        if (child.ID.Equals(id) || _ContainsID(child, id, level + 1)) {
+          return true;
+        }
+      }
+      return false;
+    }
 
     #region Find...
     /// <summary>
@@ -1655,7 +1674,7 @@ namespace galrarix.Schema.Hierarchy {
           Add(result);
           return result;
         }
-        // If the anchor is not found, the new node is returned without being added to the tree.
+        // If the anchor is not found, nothing is added and null is returned.
         if (FindID(xID, out xnode, out xparentNode)) {
           if (xnode == null) {
             // FindID can report true with a null node after its depth guard or an error. In that
@@ -1711,6 +1730,9 @@ namespace galrarix.Schema.Hierarchy {
               // has already been built.
               return null;
           }
+        }
+        else {
+          return null;
         }
         return result;
       }
