@@ -38,7 +38,9 @@ namespace galrarix.Schema.IncludeFile
 					path = this.parent._folderLastSave + path;
 					// Joining a rooted save folder and a relative value leaves doubled or "\.\"
 					// separators, and this collapses them.
+					bool isShare = path.StartsWith("\\\\");
 					path = path.Replace("\\\\", "\\").Replace("\\.\\", "\\");
+					if (isShare) { path = "\\" + path; }
 				}
 			}
 			// A bare drive such as "C:" is left without a trailing slash.
