@@ -375,8 +375,8 @@ namespace galrarix.Schema.IncludeFile
 				switch(includeFileItem.category)
 				{
 					case galrarix.Schema.IncludeFile.Category.File:
-						// An existing internal copy is never overwritten here.
-						if (!System.IO.File.Exists(internalPath)) { System.IO.File.Copy(externalPath, internalPath); }
+						// An existing internal copy is overwritten with the external file.
+						System.IO.File.Copy(externalPath, internalPath, true);
 						break;
 
 					case galrarix.Schema.IncludeFile.Category.CSharpProject:
@@ -391,9 +391,8 @@ namespace galrarix.Schema.IncludeFile
 
 					case galrarix.Schema.IncludeFile.Category.DatabaseExcel:
 					case galrarix.Schema.IncludeFile.Category.DatabaseAccess:
-						// No existence check here, so an existing target makes Copy throw; the
-						// error is logged and false is returned.
-						System.IO.File.Copy(externalPath, internalPath);
+						// An existing target is overwritten with the external file.
+						System.IO.File.Copy(externalPath, internalPath, true);
 						break;
 
 					case galrarix.Schema.IncludeFile.Category.DatabaseMDF:
@@ -417,7 +416,7 @@ namespace galrarix.Schema.IncludeFile
 						}
 						else
 						{
-							System.IO.File.Copy(externalPath, internalPath);
+							System.IO.File.Copy(externalPath, internalPath, true);
 						}
 						break;
 				}
@@ -469,10 +468,10 @@ namespace galrarix.Schema.IncludeFile
 							{
 								if (extenalStatus == galrarix.Schema.IncludeFile.ExternalFileStatus.WillImportOnSave || extenalStatus == galrarix.Schema.IncludeFile.ExternalFileStatus.NewerVersion)
 								{
-									ImportExternalFile(includeFileItem, directory);
+									bool imported = ImportExternalFile(includeFileItem, directory);
 
 									// Ensure that the studio_file and the external_file always have the same date.
-									if (extenalStatus == galrarix.Schema.IncludeFile.ExternalFileStatus.NewerVersion) { includeFileItem.lastModified = externalFileDateTime; }
+									if (imported && extenalStatus == galrarix.Schema.IncludeFile.ExternalFileStatus.NewerVersion) { includeFileItem.lastModified = externalFileDateTime; }
 								}
 							}
 							//-------------------------------------------------------------------
@@ -483,9 +482,8 @@ namespace galrarix.Schema.IncludeFile
 							else if (extenalStatus == galrarix.Schema.IncludeFile.ExternalFileStatus.NewerVersion || extenalStatus == galrarix.Schema.IncludeFile.ExternalFileStatus.WillImportOnSave)
 							{
 								// Ensure that the studio_file and the external_file always have the same date.
-								includeFileItem.lastModified = externalFileDateTime;
 								// Whether or not it's a BrowserContentFolder.
-								ImportExternalFile(includeFileItem, directory);
+								if (ImportExternalFile(includeFileItem, directory)) { includeFileItem.lastModified = externalFileDateTime; }
 							}
 							// OR...
 							else if (extenalStatus == galrarix.Schema.IncludeFile.ExternalFileStatus.OK && includeFileItem.category == galrarix.Schema.IncludeFile.Category.BrowserContentFolder)
