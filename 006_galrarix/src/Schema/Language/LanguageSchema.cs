@@ -59,8 +59,8 @@ namespace galrarix.Schema.Language
         public override string ToString()
         {
             // A blank code stands for the default language.
-            if (this.code.Trim().Length == 0) { return "<Default>"; }
-            if (this.name.Length == 0)
+            if (this.code == null || this.code.Trim().Length == 0) { return "<Default>"; }
+            if (String.IsNullOrEmpty(this.name))
             {
                 // With no stored name, the table name is used. A code missing from the table gives
                 // FindName null and text like " / xx".
