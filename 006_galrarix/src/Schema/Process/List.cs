@@ -479,7 +479,7 @@ namespace galrarix.Schema.Process
         this.scripting.cSharp.present = false;
         foreach (galrarix.Schema.Process.Module module in this.modules)
         {
-          // Disabled modules are not written, so they are gone the next time the list is read.
+          // Only enabled modules count towards script presence. Every module is written.
           if (module.enabled)
           {
             //look for scripting items
@@ -496,10 +496,10 @@ namespace galrarix.Schema.Process
                   this.scripting.cSharp.present = true;
               }
             }
-
-            //save as file
-            Serialize.XmlFileWrite(this.fileName(tier, directory, module), module);
           }
+
+          //save as file
+          Serialize.XmlFileWrite(this.fileName(tier, directory, module), module);
         }
         this.scripting.present = this.scripting.vBasic.present || this.scripting.cSharp.present;
 
@@ -2355,7 +2355,7 @@ namespace galrarix.Schema.Process
           case "&tableadd":
           case "&tableupdate":
             returnFlag = true;
-              if (dr.FieldCount < 6 + offset)
+              if (dr.FieldCount < 5 + offset)
               {
                 Log.ShowError(this.GetType().FullName + "." + MethodInfo.GetCurrentMethod().Name + "\r\nProduct:" + productItem.codeUnique + " Module:" + processItem.parent.code + " Process:" + processItem.code + " Command:" + commandCode, "Invalid column count\r\n" + processItem.script + "\r\ne.g.\r\nselect SortOrder,'&TableAdd','AfterTableOrFolderCode','TableCode','TableDescription','TableSqlName','XML Table Attributes' ");
                 break;
@@ -2917,7 +2917,10 @@ namespace galrarix.Schema.Process
               {//not a join
                   // A blank code on a normal field is generated from its description.
                   if (fieldParentCode.Length == 0)
+                  {
                       fieldParentCode = SpecialCommandResolveFieldCode(tableItem, "@" + fieldDesc);
+                      fieldItem.code = fieldParentCode;
+                  }
               }
 
 
