@@ -324,9 +324,8 @@ namespace galrarix.Schema.Process
             if (row == null)
                 return 0;
 
-            // Returns the last cell index, not the count: a row with 3 cells gives 2 and an empty
-            // row gives -1.
-            return row.cell.Count - 1;
+            // Returns the number of cells in the row.
+            return row.cell.Count;
         }
 
         public Int32 RowValueAdd(RowItem row, Object value)
