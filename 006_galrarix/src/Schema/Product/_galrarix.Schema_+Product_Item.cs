@@ -937,12 +937,12 @@ namespace galrarix.Schema.Product
                         }
 
                         _ExtensionMergeHierarchy(extProductItem, extProductTableItem.field.hierarchy, masterProductTableItem.field.hierarchy);
-                        _ExtensionMergerProcessEvent(extProductTableItem.processEvents.onInitialiseGlobal, masterProductTableItem.processEvents.onInitialiseGlobal, studioMode);
-                        _ExtensionMergerProcessEvent(extProductTableItem.processEvents.onInitialiseUser, masterProductTableItem.processEvents.onInitialiseUser, studioMode);
-                        _ExtensionMergerProcessEvent(extProductTableItem.processEvents.onTablePostProcess, masterProductTableItem.processEvents.onTablePostProcess, studioMode);
-                        _ExtensionMergerProcessEvent(extProductTableItem.processEvents.onTablePreProcess, masterProductTableItem.processEvents.onTablePreProcess, studioMode);
-                        _ExtensionMergerProcessEvent(extProductTableItem.processEvents.reserved1, masterProductTableItem.processEvents.reserved1, studioMode);
-                        _ExtensionMergerProcessEvent(extProductTableItem.processEvents.reserved2, masterProductTableItem.processEvents.reserved2, studioMode);
+                        _ExtensionMergerProcessEvent(extProductTableItem.processEvents.onInitialiseGlobal, ref masterProductTableItem.processEvents.onInitialiseGlobal, studioMode);
+                        _ExtensionMergerProcessEvent(extProductTableItem.processEvents.onInitialiseUser, ref masterProductTableItem.processEvents.onInitialiseUser, studioMode);
+                        _ExtensionMergerProcessEvent(extProductTableItem.processEvents.onTablePostProcess, ref masterProductTableItem.processEvents.onTablePostProcess, studioMode);
+                        _ExtensionMergerProcessEvent(extProductTableItem.processEvents.onTablePreProcess, ref masterProductTableItem.processEvents.onTablePreProcess, studioMode);
+                        _ExtensionMergerProcessEvent(extProductTableItem.processEvents.reserved1, ref masterProductTableItem.processEvents.reserved1, studioMode);
+                        _ExtensionMergerProcessEvent(extProductTableItem.processEvents.reserved2, ref masterProductTableItem.processEvents.reserved2, studioMode);
                         if (studioMode)
                         {
                             masterProductTableItem.field.hierarchy.SyncTableFields(masterProductTableItem);
@@ -1046,7 +1046,7 @@ namespace galrarix.Schema.Product
             }
         }
 
-        public bool _ExtensionMergerProcessEvent(Schema.Process.Event extEvent, Schema.Process.Event masterEvent, bool studioMode)
+        public bool _ExtensionMergerProcessEvent(Schema.Process.Event extEvent, ref Schema.Process.Event masterEvent, bool studioMode)
         {
             try
             {
