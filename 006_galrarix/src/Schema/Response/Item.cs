@@ -55,12 +55,12 @@ namespace galrarix.Schema.Response
         }
 
         /// <summary>
-        /// Reuses an existing thread object if one is set; starting a thread that has already run
-        /// throws ThreadStateException.
+        /// Reuses an existing thread object only if it has not been started yet; a thread that has
+        /// already run is replaced with a new one.
         /// </summary>
         public void ThreadStart(ThreadStart Start)
         {
-            if (thread == null)
+            if (thread == null || (thread.ThreadState & ThreadState.Unstarted) == 0)
             {
                 thread = new Thread(Start);
             }
@@ -206,6 +206,8 @@ namespace galrarix.Schema.Response
                             if (items[c].state == Item.State.Free && items[c].category == category)
                             {
                                 Item item = items[c];
+                                item.state = Item.State.Allocated;
+                                item.errorMessage = null;
                                 item.deadWood = false;
                                 item.complete = false;
                                 item.tag = null;
@@ -235,7 +237,10 @@ namespace galrarix.Schema.Response
             // Any failure during reuse falls through to adding a new item, so this method never
             // returns null.
             Item xitem = new Item(id, category);
-            items.Add(xitem);
+            lock (items)
+            {
+                items.Add(xitem);
+            }
             return xitem;
         }
 
@@ -276,7 +281,10 @@ namespace galrarix.Schema.Response
             catch
             {
             }
-            items.Add(xitem);
+            lock (items)
+            {
+                items.Add(xitem);
+            }
         }
 
 
