@@ -575,6 +575,7 @@ namespace galrarix.Schema.Search
 						buffer = this.replaceWithBuffer + buffer;
 					}
 					this.replaceCount++;
+					return true;
 				}
 
 				// parse
@@ -1129,7 +1130,7 @@ namespace galrarix.Schema.Search
 					else
 					{
 						if (this.replaceWithBuffer.Trim().Length == 0) return false;
-						this.ReplaceObject(ref processItem.code);
+						return this.ReplaceObject(ref processItem.code);
 					}
 					break;
 
@@ -1143,7 +1144,7 @@ namespace galrarix.Schema.Search
 					}
 					else
 					{
-						this.ReplaceObject(ref processItem.description);
+						return this.ReplaceObject(ref processItem.description);
 					}
 					break;
 
@@ -1157,7 +1158,7 @@ namespace galrarix.Schema.Search
 					}
 					else
 					{
-						this.ReplaceObject(ref processItem.comment);
+						return this.ReplaceObject(ref processItem.comment);
 					}
 					break;
 
@@ -1194,7 +1195,7 @@ namespace galrarix.Schema.Search
 					}
 					else
 					{
-						this.ReplaceObject(ref processItem.script);
+						return this.ReplaceObject(ref processItem.script);
 					}
 					break;
 					
@@ -1432,7 +1433,7 @@ namespace galrarix.Schema.Search
 					// Description-constant mode lists only non-empty descriptions. In an extension
 					// product, a folder with a parent must belong to a hierarchy node flagged as
 					// an extension, and a folder not found in that hierarchy is skipped.
-					if (this.propDescriptionConstants)
+					if ((this.propDescriptionConstants) && (!replaceMode))
 					{
 						if (folderItem.description.xntext.Length == 0) return false;
 						if ((_productItem.IsExtension()) && (folderItem.parent != null))
@@ -1597,12 +1598,12 @@ namespace galrarix.Schema.Search
 					else
 					{
 						if (this.replaceWithBuffer.Trim().Length == 0) return false;
-						this.ReplaceObject(ref moduleItem.code);
+						return this.ReplaceObject(ref moduleItem.code);
 					}
 					break;
 
 				case FieldID.SolutionModuleDescription:
-					if (this.propDescriptionConstants)
+					if ((this.propDescriptionConstants) && (!replaceMode))
 					{
 						if (moduleItem.description.xntext.Length == 0) return false;
 						// Base modules are left out when the product is an extension.
@@ -1616,7 +1617,7 @@ namespace galrarix.Schema.Search
 					}
                     else
                     {
-						this.ReplaceObject(ref moduleItem.description.xntext);
+						return this.ReplaceObject(ref moduleItem.description.xntext);
 					}
 					break;
 
@@ -1638,7 +1639,7 @@ namespace galrarix.Schema.Search
 					break;
 
 				case FieldID.SolutionModuleDescriptionExt:
-					if (this.propDescriptionConstants)
+					if ((this.propDescriptionConstants) && (!replaceMode))
 					{
 						if (moduleItem.descriptionExt.xntext.Length == 0) return false;
 						if ((_productItem.IsExtension()) && (!moduleItem.isExtension)) return false;
@@ -1651,7 +1652,7 @@ namespace galrarix.Schema.Search
 					}
 					else
 					{
-						this.ReplaceObject(ref moduleItem.descriptionExt.xntext);
+						return this.ReplaceObject(ref moduleItem.descriptionExt.xntext);
 					}
 					break;
 
@@ -1680,7 +1681,7 @@ namespace galrarix.Schema.Search
 					}
 					else
 					{
-						this.ReplaceObject(ref moduleItem.comment);
+						return this.ReplaceObject(ref moduleItem.comment);
 					}
 					break;
 
@@ -1760,7 +1761,7 @@ namespace galrarix.Schema.Search
 					break;
 
 				case FieldID.SolutionProcessDescription:
-					if (this.propDescriptionConstants)
+					if ((this.propDescriptionConstants) && (!replaceMode))
 					{
 						if (solutionItem.description.xntext.Length == 0) return false;
 						if (_productItem.IsExtension()) return false;
@@ -1796,7 +1797,7 @@ namespace galrarix.Schema.Search
 					break;
 
 				case FieldID.SolutionProcessDescriptionExt:
-					if (this.propDescriptionConstants)
+					if ((this.propDescriptionConstants) && (!replaceMode))
 					{
 						if (solutionItem.descriptionExt.xntext.Length == 0) return false;
 						if (_productItem.IsExtension()) return false;
@@ -2108,7 +2109,7 @@ namespace galrarix.Schema.Search
 					break;
 
 				case FieldID.TableDescription:
-					if (this.propDescriptionConstants)
+					if ((this.propDescriptionConstants) && (!replaceMode))
 					{
 						if (tableItem.description.xntext.Length == 0) return false;
 						if ((_productItem.IsExtension()) && (!tableItem.isExtension)) return false;
@@ -2143,7 +2144,7 @@ namespace galrarix.Schema.Search
 					break;
 
 				case FieldID.TableDescriptionExt:
-					if (this.propDescriptionConstants)
+					if ((this.propDescriptionConstants) && (!replaceMode))
 					{
 						if (tableItem.descriptionExt.xntext.Length == 0) return false;
 						if ((_productItem.IsExtension()) && (!tableItem.isExtension)) return false;
@@ -2515,7 +2516,7 @@ namespace galrarix.Schema.Search
 					break;
 
 				case FieldID.FieldDescription:
-					if (this.propDescriptionConstants)
+					if ((this.propDescriptionConstants) && (!replaceMode))
 					{
 
 						if (fieldItem.description.xntext.Length == 0) return false;
@@ -2556,7 +2557,7 @@ namespace galrarix.Schema.Search
 					break;
 
 				case FieldID.FieldDescriptionExt:
-					if (this.propDescriptionConstants)
+					if ((this.propDescriptionConstants) && (!replaceMode))
 					{
 						if (fieldItem.descriptionExt.xntext.Length == 0) return false;
 						if (_productItem.IsExtension())
