@@ -625,6 +625,11 @@ namespace galrarix.Schema.Solution
                                     newHierarchyNode.process.processCode = TransferResolveURL(resolver, subItem.solution.item.UrlAddress);
                                 }
                             }
+                            else if (subItem.solution.item.UrlAddress != null && subItem.solution.item.UrlAddress.Length > 0)
+                            {
+                                newHierarchyNode.process.moduleCode = "[URL]";
+                                newHierarchyNode.process.processCode = TransferResolveURL(resolver, subItem.solution.item.UrlAddress);
+                            }
                             conditionExpression = subItem.solution.item.suppressCondition;
                             break;
                         default:
