@@ -1933,6 +1933,7 @@ namespace galrarix.Schema.Search
 
 						foreach (Schema.Solution.Item solutionItem in processList)
 						{
+							if (solutionItem == null) continue;
 							if ((this.optionExcludeDisabled) && (!solutionItem.enabled)) continue;
 							if ((this.optionOnlyDisabled) && (solutionItem.enabled)) continue;
 

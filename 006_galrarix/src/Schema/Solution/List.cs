@@ -172,7 +172,7 @@ namespace galrarix.Schema.Solution
                 {
                     foreach (galrarix.Schema.Hierarchy.Node item in module.hierarchy.nodes)
                     {
-                        if (item.category == Schema.Hierarchy.Category.Solution && item.solution.item.ID.Equals(ID))
+                        if (item.category == Schema.Hierarchy.Category.Solution && item.solution.item != null && item.solution.item.ID.Equals(ID))
                         {
                             xItem = item.solution.item;
                             return true;
@@ -215,7 +215,7 @@ namespace galrarix.Schema.Solution
                 }
                 foreach (galrarix.Schema.Hierarchy.Node item in hierarchyParentNode.nodes)
                 {
-                    if (item.category == Schema.Hierarchy.Category.Solution && item.solution.item.ID.Equals(ID))
+                    if (item.category == Schema.Hierarchy.Category.Solution && item.solution.item != null && item.solution.item.ID.Equals(ID))
                     {
                         xItem = item.solution.item;
                         return true;
@@ -448,7 +448,7 @@ namespace galrarix.Schema.Solution
                             break;
                         case Schema.Hierarchy.Category.Solution:
                             solutionItem = hierarchyItem.solution.item;
-                            if (solutionItem.visible == false && showHiddenItems == false)
+                            if (solutionItem == null || (solutionItem.visible == false && showHiddenItems == false))
                                 continue;
                             newHierarchyNode = new galrarix.Types.Solution.HierarchyNode(galrarix.Types.Solution.HierarchyCategory.Solution, solutionItem.ID, solutionItem.code, solutionItem.description.getText(resolver));
                             newHierarchyNode.visible = solutionItem.visible;
@@ -594,7 +594,7 @@ namespace galrarix.Schema.Solution
                             break;
                         case galrarix.Schema.Hierarchy.Category.Solution:
                             solutionItem = subItem.solution.item;
-                            if (solutionItem.visible == false && showHiddenItems == false)
+                            if (solutionItem == null || (solutionItem.visible == false && showHiddenItems == false))
                                 continue;
                             newHierarchyNode = new galrarix.Types.Solution.HierarchyNode(galrarix.Types.Solution.HierarchyCategory.Solution, solutionItem.ID, solutionItem.code, solutionItem.description.getText(resolver));
                             newHierarchyNode.visible = solutionItem.visible;

@@ -169,6 +169,10 @@ namespace galrarix.Schema.Solution
             {
                 foreach (Item item in solutionExecuteList)
                 {
+                    if (item == null)
+                    {
+                        continue;
+                    }
                     item.parent = this;
                     item.description.Sync(parent.parent);
                     item.descriptionExt.Sync(parent.parent);
