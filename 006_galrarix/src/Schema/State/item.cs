@@ -9,7 +9,7 @@ namespace galrarix.Schema.State
 	[XmlTypeAttribute(Namespace="Schema.State", TypeName="StateItemColumn")]
     public class ItemColumn
     {
-		[XmlAttribute] public object value;
+		public object value;
 		[XmlAttribute] public string subCode = "";
 
 		public ItemColumn()
@@ -37,6 +37,10 @@ namespace galrarix.Schema.State
 		[XmlElement("StateItemColumn")] public List<ItemColumn> itemColumn = new List<ItemColumn>();
 
 		public string code;
+
+		public Item()
+		{
+		}
 
 		public Item(string code)
         {
