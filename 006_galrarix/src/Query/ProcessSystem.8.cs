@@ -27,7 +27,7 @@ namespace galrarix.Query
                     {
                         if (queryMainDetails.userSessionProductItem.stateValues.items[i].code.StartsWith(stateValueNamePrefix))
                         {
-                            queryMainDetails.userSessionProductItem.stateValues.items.RemoveAt(i);
+                            queryMainDetails.userSessionProductItem.stateValues.RemoveAt(i);
                         }
                     }
                     catch

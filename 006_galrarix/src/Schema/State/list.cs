@@ -56,11 +56,17 @@ namespace galrarix.Schema.State
             {
 				if (items[c].code.Equals(code, StringComparison.OrdinalIgnoreCase))
                 {
-					items.RemoveAt(c);
+					RemoveAt(c);
 					return true;
 				}
 			}
 			return false;
+		}
+
+		public void RemoveAt(int index)
+        {
+			items.RemoveAt(index);
+			if (index < _sortedDoneAtCount) _sortedDoneAtCount--;
 		}
 
         public object FindValue(string codeBuffer)
