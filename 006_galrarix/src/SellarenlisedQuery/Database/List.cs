@@ -141,7 +141,7 @@ namespace galrarix.SellarenlisedQuery.Database
                     // but not ",AB,".
                     listToUse = "," + listToUse + ",";
                     if (isPostgreSQL)
-                        sql += " and STRPOS(','+upper(datname)+',',upper( " + Data.QuoteProtect(listToUse, "'", true) + " ))>0";
+                        sql += " and STRPOS(upper( " + Data.QuoteProtect(listToUse, "'", true) + " ),','||upper(datname)||',')>0";
                     else
                         sql += " and charindex(','+upper(name)+',',upper( N" + Data.QuoteProtect(listToUse, "'", true) + " ))>0";
                 }
