@@ -907,7 +907,7 @@ namespace galrarix.Query.Library
                 if (previousMinutes > 0)
                 {
                     var limitTime = DateTime.UtcNow.AddMinutes(-previousMinutes);
-                    sql = sql + " and \"FutureDate1\" <= '" + limitTime.ToString("yyyy-MM-dd HH:mm:ss") + "'";
+                    sql = sql + " and \"FutureDate1\" <= '" + limitTime.ToString("yyyyMMdd HH:mm:ss") + "'";
                 }
 
                 Access.ExecuteCommand(conn, sql);

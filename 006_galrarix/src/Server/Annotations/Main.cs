@@ -589,7 +589,7 @@ namespace galrarix.Server.Annotations
                     // because the read overwrites it.
                     if (annotationItem.action.Equals("viewed", StringComparison.OrdinalIgnoreCase) || annotationItem.action.Equals("status", StringComparison.OrdinalIgnoreCase))
                     {
-                        string sq = "SELECT [LineFormula] as 'ViewedBy',[StyleAmounts] as 'Author', [Description] as 'Comment', [ReverseSign] as 'Status' ,[FutureDate1]\r\n";
+                        string sq = "SELECT [LineFormula] as 'ViewedBy',[StyleDescription] as 'Author', [Description] as 'Comment', [ReverseSign] as 'Status' ,[FutureDate1]\r\n";
                         sq = sq + "FROM [dbo].[mdReportRows] WITH (NOLOCK) where [Category] = 95000 and [ReportCode]={/ReportCode} and [LineNo]={/LineNo}";
                         sq = SqlResolve(annotationItem, sq);
 
@@ -713,7 +713,7 @@ namespace galrarix.Server.Annotations
                 if (previousDays > 0)
                 {
                     DateTime previousYMD = DateTime.UtcNow.AddDays(-previousDays);
-                    c += " and [FutureDate1]<='" + previousYMD.ToString("yyyy-MM-dd HH:mm:ss") + "'";
+                    c += " and [FutureDate1]<='" + previousYMD.ToString("yyyyMMdd HH:mm:ss") + "'";
                 }
                 if (lineNo > 0)
                     c += " and [LineNo] = " + lineNo.ToString();
