@@ -246,13 +246,14 @@ namespace galrarix.Server
         //Let other threads know we are processing so we can do a thread waiting loop instead of returning failure
         if (this.alreadyStarting)
         {
-          // Waits in 500 ms steps, so 480 steps is 240 seconds, or 4 minutes. It returns true as
-          // soon as the other thread clears alreadyStarting, even when that thread's start failed,
-          // because the finally block below clears the flag on every exit.
+          // Waits in 500 ms steps, so 480 steps is 240 seconds, or 4 minutes. It returns true once
+          // the other thread's start has succeeded, and false when that thread clears
+          // alreadyStarting without a successful start.
           for (int i = 0; i < 480; i++)  //4 minutes max wait, auth servers can be slow
           {
             System.Threading.Thread.Sleep(500);
-            if (this.alreadyStarted || !this.alreadyStarting) { return true; }
+            if (this.alreadyStarted) { return true; }
+            if (!this.alreadyStarting) { errorMessage = serviceStartErr.Length > 0 ? serviceStartErr : "System Start up failed on another thread"; return false; }
           }
 
           errorMessage = "Timed out on thread wait for System Start up.  Please give the Service time to start before hitting it with multiple client requests";
@@ -1039,7 +1040,7 @@ namespace galrarix.Server
       finally
       {
         // Runs on every exit path, including each early "return false". Threads waiting in the
-        // loop above therefore always leave it, and they report success whether or not this start
+        // loop above therefore always leave it, and they report success only when this start
         // worked.
         this.alreadyStarting = false;
       }
@@ -2016,7 +2017,7 @@ namespace galrarix.Server
                       string prefix = tableItem.sql.orginal.schema.Trim().Replace("{_Product.Schema}", sqlSchemaDefault) + "_";
                       // A schema of "sales" gives prefix "sales_", and an empty schema gives no
                       // prefix.
-                      if (prefix.Equals("dbo") || prefix.Equals("_")) { prefix = ""; }
+                      if (prefix.Equals("dbo_") || prefix.Equals("_")) { prefix = ""; }
                       string sqlBefore;
                       string sqlMain;
                       string sqlAfter;
@@ -3817,7 +3818,7 @@ namespace galrarix.Server
               {
                 string source = productItem.includeFiles.GetInternalFilePath(nativeFiles[i]);
                 string target = compiledAppPath + nativeFiles[i].fileName;
-                System.IO.File.Copy(source, target);
+                System.IO.File.Copy(source, target, true);
               }
             }
 
@@ -4305,7 +4306,7 @@ namespace galrarix.Server
           catch { Access.DataReaderClose(conn, reader); }
           finally { Access.DataReaderClose(conn, reader); }
         }
-        else if (!anyMissing || !conn.IsPostgreSQL)
+        else if (!anyMissing)
         {
           // The script is chosen by platform before it is read: each platform ships only its own scripts.
           string sql = galrarix.Library.Resources.GetText(conn.IsPostgreSQL ? "InstallSystemTablesPostgreSQL.sql" : conn.IsSQLite ? "InstallSystemTablesSQLite.sql" : "InstallSystemTables.sql");
