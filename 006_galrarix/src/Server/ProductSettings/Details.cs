@@ -26,7 +26,7 @@ namespace galrarix.Server.ProductSettings
                     return false;
                 }
 
-                runtime.items = group.items;
+                runtime.items = group.items.ConvertAll(item => item.Clone());
                 for (int i = 0; i < user.items.Count; i++)
                 {
                     if (user.items[i].processStatus == Schema.ProcessStatus.Selected)

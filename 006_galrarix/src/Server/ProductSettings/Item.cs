@@ -376,5 +376,10 @@ namespace galrarix.Server.ProductSettings
         {
             return this.productIndex.CompareTo(other.productIndex);
         }
+
+        public Item Clone()
+        {
+            return (Item)this.MemberwiseClone();
+        }
     }
 }
