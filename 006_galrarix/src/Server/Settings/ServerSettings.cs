@@ -716,7 +716,7 @@ namespace galrarix.Server.Settings
                 "WHERE \"Code\"=@Code\r\n";
                 if (Access.ExecuteCommand(_ParametersSetAll(out connInstance, xitem), xsql) == 0)
                 {
-                    return Add(xitem);
+                    return autoAddIfNoRecord && Add(xitem);
                 }
                 else
                 {
@@ -791,7 +791,7 @@ namespace galrarix.Server.Settings
                 "WHERE \"Code\"=@Code\r\n";
                 if (Access.ExecuteCommand(dc, xsql) == 0)
                 {
-                    return Add(xitem);
+                    return autoAddIfNoRecord && Add(xitem);
                 }
                 else
                 {
