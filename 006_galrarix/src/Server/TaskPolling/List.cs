@@ -449,7 +449,16 @@ namespace galrarix.Server.TaskPolling
                     catch
                     {
                     }
-                    if (galrarix.Query.Library.Scheduler.ListGet(this._core, true, "", out tasks, out errorText))
+                    bool listLoaded = galrarix.Query.Library.Scheduler.ListGet(this._core, true, "", out tasks, out errorText);
+                    if (!listLoaded)
+                    {
+                        foreach (Item item in this.items)
+                        {
+                            item.processed = true;
+                        }
+                        this.schedulerLastUpdate = System.DateTime.MinValue;
+                    }
+                    if (listLoaded)
                     {
                         foreach (galrarix.Types.Scheduler.TaskItem task in tasks.tasks)
                         {
@@ -1320,7 +1329,7 @@ namespace galrarix.Server.TaskPolling
                                     // /instance argument.
                                     if (preArgs.Length > 0)
                                     {
-                                        if (cmd.Contains(" " + preArgs.ToLower() + " "))
+                                        if (cmd.Contains(" " + preArgs.ToLower()))
                                         {
                                             validKill = true;
                                         }
@@ -1338,7 +1347,7 @@ namespace galrarix.Server.TaskPolling
                             {
                                 if (preArgs.Length > 0)
                                 {
-                                    if (cmd.Contains(" " + preArgs.ToLower() + " "))
+                                    if (cmd.Contains(" " + preArgs.ToLower()))
                                     {
                                         validKill = true;
                                     }
