@@ -87,7 +87,7 @@ namespace galrarix.Server.User
             }
             else
             {
-                if (_cacheValidateWindowsUserBuffer.Contains("\t" + domain_userName + "\t"))
+                if (!_windowsSidCheck && _cacheValidateWindowsUserBuffer.Contains("\t" + domain_userName + "\t"))
                 {
                     if (_cacheValidateWindowsUserLastItem != null)
                     {
@@ -104,8 +104,8 @@ namespace galrarix.Server.User
                             Debug.Log.Information("ValidateWindowsUser", "User is disabled in Site Setup\r\n" + domain + "\\" + userName, 3331);
                             return false;
                         }
+                        return true;    /* windows authenticated user is in cache */
                     }
-                    return true;    /* windows authenticated user is in cache */
                 }
             }
             if (_windowsSidCheckRegGetDone == false)
@@ -626,8 +626,9 @@ namespace galrarix.Server.User
         /// </summary>
         public static string UserAccountExternalCustomCheck(string userAccountCode, string rawPassword){
             try{
+                string cacheKey = userAccountCode + "\t" + Data.HashSHA1(rawPassword ?? "");
                 lock (_userAccountExternalCustomLastLock){
-                    if (_userAccountExternalCustomLastTime.CompareTo(DateTime.Now) >=  0 && (_userAccountExternalCustomLastAuthorization.Length > 0) && _userAccountExternalCustomLastAuthorization.Equals(userAccountCode))
+                    if (_userAccountExternalCustomLastTime.CompareTo(DateTime.Now) >=  0 && (_userAccountExternalCustomLastAuthorization.Length > 0) && _userAccountExternalCustomLastAuthorization.Equals(cacheKey))
                         return _userAccountExternalCustomLastUserPwd;
                 }
                 object[] invokeParams = new object[]{userAccountCode, rawPassword};
@@ -635,9 +636,11 @@ namespace galrarix.Server.User
                 if (invokeResult == null || invokeResult.ToString().Trim().Equals("!ERRROR!", StringComparison.OrdinalIgnoreCase))
                     return "!ERRROR!";
                 string autResult = invokeResult.ToString().Trim();
-                _userAccountExternalCustomLastTime = DateTime.Now.AddSeconds(30);
-                _userAccountExternalCustomLastAuthorization = userAccountCode;
-                _userAccountExternalCustomLastUserPwd = autResult;
+                lock (_userAccountExternalCustomLastLock){
+                    _userAccountExternalCustomLastTime = DateTime.Now.AddSeconds(30);
+                    _userAccountExternalCustomLastAuthorization = cacheKey;
+                    _userAccountExternalCustomLastUserPwd = autResult;
+                }
                 return autResult;
             }
             catch{ return ""; }
