@@ -134,7 +134,7 @@ namespace galrarix.Server.User
                 return false;
             }
 
-            return true;
+            return false;
         }
 
         /// <remarks/>
