@@ -422,10 +422,10 @@ namespace galrarix.Server.User
             }
             catch
             {
-                // Any parse failure turns the whitelist off, which allows everyone. _whitelistBuf2
-                // is left as it was.
-                _whitelistBuf = "";
-                _whiteListActive = false;
+                // A parse failure keeps the previous whitelist and clears the recorded date, so the
+                // next check window loads the setting again.
+                lock (_whitelistLockThis)
+                    _whitelistLastModifiedGlobal = DateTime.MinValue;
                 return;
             } finally
             {
@@ -457,7 +457,7 @@ namespace galrarix.Server.User
             // full check.
             if (this._whitelistCacheMachineDetails.Length > 0)
             {
-                lock (this._whitelistCacheMachineDetails)
+                lock (_whitelistLockThis)
                 {
                     if (this._whitelistCacheMachineDetails.Equals(machine, StringComparison.CurrentCultureIgnoreCase))
                         return _whitelistCacheMachineResult;
@@ -470,7 +470,7 @@ namespace galrarix.Server.User
             // Names in the server's own machine list always pass.
             if (_whiteListThisServerNameList.Contains("\n" + machine + "\n"))
             {
-                lock (_whitelistCacheMachineDetails)
+                lock (_whitelistLockThis)
                 {
                     _whitelistCacheMachineDetails = machine;
                     _whitelistCacheMachineResult = true;
@@ -480,9 +480,9 @@ namespace galrarix.Server.User
             }
 
             blacklisted = false;
-            if (WhitelistLocationsUserAllowedProcess(machine, out blacklisted))
+            if (machine.Length > 0 && WhitelistLocationsUserAllowedProcess(machine, out blacklisted))
             {
-                lock (_whitelistCacheMachineDetails)
+                lock (_whitelistLockThis)
                 {
                     _whitelistCacheMachineDetails = machine;
                     _whitelistCacheMachineResult = true;
@@ -493,7 +493,7 @@ namespace galrarix.Server.User
             // secondary list check.
             if (blacklisted)
             {
-                lock (_whitelistCacheMachineDetails)
+                lock (_whitelistLockThis)
                 {
                     _whitelistCacheMachineDetails = machine;
                     _whitelistCacheMachineResult = false;
@@ -514,7 +514,7 @@ namespace galrarix.Server.User
                         string xmachine = galrarix.Library.Strings.MidZ(machine, 0, machine.LastIndexOf(":") + 1) + "*";
                         if (WhitelistLocationsUserAllowedProcess(xmachine, out blacklisted))
                         {
-                            lock (_whitelistCacheMachineDetails)
+                            lock (_whitelistLockThis)
                             {
                                 _whitelistCacheMachineDetails = machine;
                                 _whitelistCacheMachineResult = true;
@@ -528,7 +528,7 @@ namespace galrarix.Server.User
                         string xmachine = galrarix.Library.Strings.MidZ(machine, 0, machine.LastIndexOf("%") + 1) + "*";
                         if (WhitelistLocationsUserAllowedProcess(xmachine, out blacklisted))
                         {
-                            lock (_whitelistCacheMachineDetails)
+                            lock (_whitelistLockThis)
                             {
                                 _whitelistCacheMachineDetails = machine;
                                 _whitelistCacheMachineResult = true;
@@ -542,7 +542,7 @@ namespace galrarix.Server.User
                         string xmachine = galrarix.Library.Strings.MidZ(machine, 0, machine.LastIndexOf(".") + 1) + "*";
                         if (WhitelistLocationsUserAllowedProcess(xmachine, out blacklisted))
                         {
-                            lock (_whitelistCacheMachineDetails)
+                            lock (_whitelistLockThis)
                             {
                                 _whitelistCacheMachineDetails = machine;
                                 _whitelistCacheMachineResult = true;
@@ -561,7 +561,7 @@ namespace galrarix.Server.User
                         string xmachine = System.Net.IPAddress.Parse(machine).MapToIPv4().ToString();
                         if (WhitelistLocationsUserAllowedProcess(xmachine, out blacklisted))
                         {
-                            lock (_whitelistCacheMachineDetails)
+                            lock (_whitelistLockThis)
                             {
                                 _whitelistCacheMachineDetails = machine;
                                 _whitelistCacheMachineResult = true;
@@ -573,7 +573,7 @@ namespace galrarix.Server.User
                             xmachine = galrarix.Library.Strings.MidZ(xmachine, 0, xmachine.LastIndexOf(".") + 1) + "*";
                             if (WhitelistLocationsUserAllowedProcess(xmachine, out blacklisted))
                             {
-                                lock (_whitelistCacheMachineDetails)
+                                lock (_whitelistLockThis)
                                 {
                                     _whitelistCacheMachineDetails = machine;
                                     _whitelistCacheMachineResult = true;
@@ -588,7 +588,7 @@ namespace galrarix.Server.User
 
 
                 // With no machineList, reaching here is a cached denial.
-                lock (_whitelistCacheMachineDetails)
+                lock (_whitelistLockThis)
                 {
                     _whitelistCacheMachineDetails = machine;
                     _whitelistCacheMachineResult = false;
@@ -609,7 +609,7 @@ namespace galrarix.Server.User
 
                 if (_whiteListThisServerNameList.Contains("\n" + buf + "\n"))
                 {
-                    lock (_whitelistCacheMachineDetails)
+                    lock (_whitelistLockThis)
                     {
                         // When machine is empty, the matched entry becomes the cache key instead.
                         if (machine.Length > 0)
@@ -624,7 +624,7 @@ namespace galrarix.Server.User
 
                 if (WhitelistLocationsUserAllowedProcess(buf, out blacklisted))
                 {
-                    lock (_whitelistCacheMachineDetails)
+                    lock (_whitelistLockThis)
                     {
                         if (machine.Length > 0)
                             _whitelistCacheMachineDetails = machine;
@@ -636,7 +636,7 @@ namespace galrarix.Server.User
                 }
                 if (blacklisted)
                 {
-                    lock (_whitelistCacheMachineDetails)
+                    lock (_whitelistLockThis)
                     {
                         _whitelistCacheMachineDetails = machine;
                         _whitelistCacheMachineResult = false;
@@ -651,7 +651,7 @@ namespace galrarix.Server.User
                         string xmachine = galrarix.Library.Strings.MidZ(buf, 0, buf.LastIndexOf(":") + 1) + "*";
                         if (WhitelistLocationsUserAllowedProcess(xmachine, out blacklisted))
                         {
-                            lock (_whitelistCacheMachineDetails)
+                            lock (_whitelistLockThis)
                             {
                                 _whitelistCacheMachineDetails = machine;
                                 _whitelistCacheMachineResult = true;
@@ -665,7 +665,7 @@ namespace galrarix.Server.User
                         string xmachine = galrarix.Library.Strings.MidZ(buf, 0, buf.LastIndexOf("%") + 1) + "*";
                         if (WhitelistLocationsUserAllowedProcess(xmachine, out blacklisted))
                         {
-                            lock (_whitelistCacheMachineDetails)
+                            lock (_whitelistLockThis)
                             {
                                 _whitelistCacheMachineDetails = machine;
                                 _whitelistCacheMachineResult = true;
@@ -679,7 +679,7 @@ namespace galrarix.Server.User
                         string xmachine = galrarix.Library.Strings.MidZ(buf, 0, buf.LastIndexOf(".") + 1) + "*";
                         if (WhitelistLocationsUserAllowedProcess(xmachine, out blacklisted))
                         {
-                            lock (_whitelistCacheMachineDetails)
+                            lock (_whitelistLockThis)
                             {
                                 _whitelistCacheMachineDetails = machine;
                                 _whitelistCacheMachineResult = true;
@@ -705,7 +705,7 @@ namespace galrarix.Server.User
 
                     if (_whiteListThisServerNameList.Contains("\n" + buf + "\n"))
                     {
-                        lock (_whitelistCacheMachineDetails)
+                        lock (_whitelistLockThis)
                         {
                             if (machine.Length > 0)
                                 _whitelistCacheMachineDetails = machine;
@@ -719,7 +719,7 @@ namespace galrarix.Server.User
 
                     if (WhitelistLocationsUserAllowedProcess(buf, out blacklisted))
                     {
-                        lock (_whitelistCacheMachineDetails)
+                        lock (_whitelistLockThis)
                         {
                             if (machine.Length > 0)
                                 _whitelistCacheMachineDetails = machine;
@@ -731,7 +731,7 @@ namespace galrarix.Server.User
                     }
                     if (blacklisted)
                     {
-                        lock (_whitelistCacheMachineDetails)
+                        lock (_whitelistLockThis)
                         {
                             _whitelistCacheMachineDetails = machine;
                             _whitelistCacheMachineResult = false;
@@ -746,14 +746,14 @@ namespace galrarix.Server.User
             // denied and cached.
             if (machine.Equals(Environment.MachineName, StringComparison.OrdinalIgnoreCase))
             {
-                lock (_whitelistCacheMachineDetails)
+                lock (_whitelistLockThis)
                 {
                     _whitelistCacheMachineDetails = machine;
                     _whitelistCacheMachineResult = true;
                 }
                 return true;
             }
-            lock (_whitelistCacheMachineDetails)
+            lock (_whitelistLockThis)
             {
                 _whitelistCacheMachineDetails = machine;
                 _whitelistCacheMachineResult = false;
@@ -920,7 +920,7 @@ namespace galrarix.Server.User
                         _cachedDatabaseFindLastModified = dtModified;
                         for (int i = 0; i < list.Count; i++)
                         {
-                            _cachedDatabaseFindList.Add(list[i]);
+                            _cachedDatabaseFindList.Add(list[i].Clone(false));
                         }
                     }
 
