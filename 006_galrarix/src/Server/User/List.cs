@@ -210,7 +210,7 @@ where
 					return returnOk;
 				} // lock(lockThis)
 			} catch {
-				return returnOk;
+				return false;
 			} finally {
 				// This runs in finally, so the change alert is sent whenever notifyPwdChange is
 				// set, whether the update succeeded, failed or threw.
