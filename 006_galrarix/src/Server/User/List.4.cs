@@ -1039,7 +1039,10 @@ namespace galrarix.Server.User
                 }
             }
 
-            _core.server.user.Remove(xitem);
+            if (_core.server.user.Remove(xitem) == false)
+            {
+                return false;
+            }
 
             galrarix.Server.UserLog.Item log = new galrarix.Server.UserLog.Item(galrarix.Server.UserLog.Item.Category.UserDeleted);
             log.appID = App.ID;

@@ -340,7 +340,7 @@ namespace galrarix.Server.UserGroup
                     return false;
                 }
             }
-            _core.server.userGroup.Remove(xitem);
+            if (_core.server.userGroup.Remove(xitem) == false) { return false; }
             // The log entry puts the group ID in userID and the group code in account.
             new UserLog.Item(UserLog.Item.Category.UserGroupDeleted) { appID = App.ID, userID = xitem.ID, account = xitem.code }.WriteEntry(_core);
             return true;
@@ -437,7 +437,7 @@ namespace galrarix.Server.UserGroup
             catch (Exception e)
             {
                 Log.ShowError(this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, e.Message + "\r\nGroupCode=" + likeGroupCode + "\r\n" + sql);
-                return list;
+                throw;
             }
             finally
             {
