@@ -9,7 +9,7 @@ namespace galrarix.Server.UserSession
 {
     //---------------------------------------------------------------------------
     [System.Serializable]
-    [System.Xml.Serialization.XmlType(Namespace = "Schema.UserSession", TypeName = "ProductItemProcessEvents")]
+    [System.Xml.Serialization.XmlType(Namespace = "Schema.UserSession", TypeName = "ProductItemProcessEventsItem")]
 
     public class ProductItemProcessEventsItem
     {
