@@ -605,7 +605,7 @@ namespace galrarix.WriteBack
                                                             fieldItem.sqlFieldName += " /*" + xCommentText + "*/";
                                                         }
                                                     }
-                                                    else if (origField.comment.Contains("<WritebackEncrypt>"))
+                                                    if (origField.comment.Contains("<WritebackEncrypt>"))
                                                     {
                                                         fieldItem.sqlFieldName += " /*<WritebackEncrypt>*/";
                                                     }
@@ -1431,7 +1431,7 @@ namespace galrarix.WriteBack
                                                     {
                                                         if (groupDescriptionTab.Length > 0)
                                                         {
-                                                            item.sqlFieldName += " /*<WritebackTab:" + groupDescriptionTab + "/>";
+                                                            item.sqlFieldName += " /*<WritebackTab:" + groupDescriptionTab + "/>*/";
                                                             groupDescription = "";    //set to outer loop
                                                             break;
                                                         }
