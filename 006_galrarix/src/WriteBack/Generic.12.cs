@@ -165,19 +165,23 @@ namespace galrarix.WriteBack
             /**
              * WL-63477 - Field made UI only in WB column output mode 2.
              */
-            if ((displayItem.visible == false) && (displayItem.isIdentity==true) && (displayItem.defaultValue.Length == 0) && displayItem.dataTypeBase == galrarix.Schema.Field.CalDataTypeBase.Number)
+            bool identityPlaceholder = false;
+            if ((displayItem.visible == false) && (fieldItem.sql.isIdentity == true) && (transferItem.behaviour.filter.defaultValue1.Length == 0) && displayItem.dataTypeBase == galrarix.Schema.Field.CalDataTypeBase.Number)
             {
-                // This "-1" placeholder for hidden numeric identity fields is overwritten a few
-                // lines below, because the default value is always reassigned there. The test also
-                // reads isIdentity and defaultValue before this method has set them.
+                // This "-1" placeholder for hidden numeric identity fields is kept, and the
+                // default value assignment below is skipped for it.
                 displayItem.defaultValue = "-1";
+                identityPlaceholder = true;
             }
 
             /**
             * Bug fix: set the default value last to allow expressions __Platform **
             * Integration error
             */
-            displayItem.defaultValue = transferItem.behaviour.filter.defaultValue1;   
+            if (!identityPlaceholder)
+            {
+                displayItem.defaultValue = transferItem.behaviour.filter.defaultValue1;
+            }
 
             //code for processing the displayItem.defaultValue is in _DisplayFieldDefaltValueResolve()
             if (displayItem.defaultValue.Length > 0)
@@ -200,8 +204,8 @@ namespace galrarix.WriteBack
             displayItem.length = fieldItem.sql.length;
             displayItem.scale = fieldItem.sql.scale;
             // The scale is forced to 0 for DateTime. When the schema comment is exactly one
-            // character, that character's numeric code is used as the scale instead. For example,
-            // a comment of "3" gives a scale of 51, not 3.
+            // character, that digit's value is used as the scale instead. For example,
+            // a comment of "3" gives a scale of 3.
             if (displayItem.dataType == galrarix.Schema.Field.CalDataType.DateTime)
             {
                 //force scale to 0, times will cause overfetching of result set as the decimal point does not get tranferred to it (DateTime and Date columns alwasy have a scale of zero otherwise)
@@ -209,10 +213,10 @@ namespace galrarix.WriteBack
                 //enable use of scale to spectify thre date time format
                 if (fieldItem.comment.Length == 1)
                 {
-                    displayItem.scale = fieldItem.comment[0];
+                    displayItem.scale = fieldItem.comment[0] - '0';
                 }
             }
-            // isIdentity is assigned here, after the identity check above has already read it.
+            // isIdentity is assigned here. The identity check above reads fieldItem.sql directly.
             displayItem.isNullable = fieldItem.sql.isNullable;
             displayItem.isUnique = fieldItem.isUnique;
             displayItem.isIdentity = fieldItem.sql.isIdentity;
