@@ -200,7 +200,7 @@ namespace galrarix.WriteBack {
             if (str.StartsWith("_Expression(") && !this._ResolveExpression(ref str, resolver, userSessionItem, dataList, rowIndex, i, statusList, ref recursiveDepth)) {
               return false;
             }
-            this._ResolveExpressionValueDataTypeCheck(ref str, userSessionItem, dataList, colIndex);
+            this._ResolveExpressionValueDataTypeCheck(ref str, userSessionItem, dataList, i);
             if (str.Contains("\"")) {
               buffer = buffer.Replace(str2, str.Replace("\"", "\" + Chr(34) + \""));
             } else {
@@ -221,7 +221,7 @@ namespace galrarix.WriteBack {
             if (str.StartsWith("_Expression(") && !this._ResolveExpression(ref str, resolver, userSessionItem, dataList, rowIndex, i, statusList, ref recursiveDepth)) {
               return false;
             }
-            this._ResolveExpressionValueDataTypeCheck(ref str, userSessionItem, dataList, colIndex);
+            this._ResolveExpressionValueDataTypeCheck(ref str, userSessionItem, dataList, i);
             if (str.Contains("\"")) {
               buffer = buffer.Replace(str2, str.Replace("\"", "\" + Chr(34) + \""));
             } else {
@@ -246,7 +246,7 @@ namespace galrarix.WriteBack {
             if (str.StartsWith("_Expression(") && !this._ResolveExpression(ref str, resolver, userSessionItem, dataList, rowIndex, j, statusList, ref recursiveDepth)) {
               return false;
             }
-            this._ResolveExpressionValueDataTypeCheck(ref str, userSessionItem, dataList, colIndex);
+            this._ResolveExpressionValueDataTypeCheck(ref str, userSessionItem, dataList, j);
             if (str.Contains("\"")) {
               buffer = buffer.Replace(oldValue + "}", str.Replace("\"", "\" + Chr(34) + \""));
             } else {
@@ -266,7 +266,7 @@ namespace galrarix.WriteBack {
               if (str.StartsWith("_Expression(") && !this._ResolveExpression(ref str, resolver, userSessionItem, dataList, rowIndex, j, statusList, ref recursiveDepth)) {
                 return false;
               }
-              this._ResolveExpressionValueDataTypeCheck(ref str, userSessionItem, dataList, colIndex);
+              this._ResolveExpressionValueDataTypeCheck(ref str, userSessionItem, dataList, j);
               if (str.Contains("\"")) {
                 buffer = buffer.Replace(oldValue + ".Previous}", str.Replace("\"", "\" + Chr(34) + \""));
               } else {
@@ -279,7 +279,7 @@ namespace galrarix.WriteBack {
                 if (str.StartsWith("_Expression(") && !this._ResolveExpression(ref str, resolver, userSessionItem, dataList, rowIndex, j, statusList, ref recursiveDepth)) {
                   return false;
                 }
-                this._ResolveExpressionValueDataTypeCheck(ref str, userSessionItem, dataList, colIndex);
+                this._ResolveExpressionValueDataTypeCheck(ref str, userSessionItem, dataList, j);
                 if (str.Contains("\"")) {
                   buffer = buffer.Replace(oldValue + "}", str.Replace("\"", "\" + Chr(34) + \""));
                 } else {
@@ -295,7 +295,7 @@ namespace galrarix.WriteBack {
                 if (str.StartsWith("_Expression(") && !this._ResolveExpression(ref str, resolver, userSessionItem, dataList, rowIndex, j, statusList, ref recursiveDepth)) {
                   return false;
                 }
-                this._ResolveExpressionValueDataTypeCheck(ref str, userSessionItem, dataList, colIndex);
+                this._ResolveExpressionValueDataTypeCheck(ref str, userSessionItem, dataList, j);
                 if (str.Contains("\"")) {
                   buffer = buffer.Replace(oldValue + ".Previous}", str.Replace("\"", "\" + Chr(34) + \""));
                 } else {
@@ -320,7 +320,7 @@ namespace galrarix.WriteBack {
               if (str.StartsWith("_Expression(") && !this._ResolveExpression(ref str, resolver, userSessionItem, dataList, rowIndex, k, statusList, ref recursiveDepth)) {
                 return false;
               }
-              this._ResolveExpressionValueDataTypeCheck(ref str, userSessionItem, dataList, colIndex);
+              this._ResolveExpressionValueDataTypeCheck(ref str, userSessionItem, dataList, k);
               if (str.Contains("\"")) {
                 buffer = buffer.Replace(old + "}", str.Replace("\"", "\" + Chr(34) + \""));
               } else {
