@@ -684,7 +684,7 @@ namespace galrarix.WriteBack
                         {
                             if (isExcludeUpdateMode)
                             {
-                                sqlRowCommit += ";\r\nEND $$;";
+                                sqlRowCommit += ";\r\nend if;\r\nEND $$;";
                             }
                             else
                             {
@@ -696,7 +696,7 @@ namespace galrarix.WriteBack
                         {
                             if (isExcludeUpdateMode)
                             {
-                                sqlRowCommit += ";\r\nend if;";
+                                sqlRowCommit += ";\r\nend if;\r\nEND;";
                             }
                             else
                             {
@@ -778,7 +778,10 @@ namespace galrarix.WriteBack
             {
                 sqlRowCommit = galrarix.Library.Strings.RegExReplaceText(sqlRowCommit, "/*_declareP1_*/", variablesD + variablesP2);
                 sqlRowCommit = galrarix.Library.Strings.RegExReplaceText(sqlRowCommit, "/*_declareP2_*/", variablesP);
-                sqlRowCommit = variablesD + variablesP2 + sqlRowCommit;
+                if (!sqlRowCommit.StartsWith("DO $$"))
+                {
+                    sqlRowCommit = variablesD + variablesP2 + sqlRowCommit;
+                }
 
                 sqlDelete = "DO $$\n"
                     + variablesD + variablesP2
@@ -802,7 +805,7 @@ namespace galrarix.WriteBack
                 // exists.
                 if (displayList.platform == galrarix.Connection.Platform.Oracle || displayList.platform == galrarix.Connection.Platform.Oracle)
                 {
-                    sqlRowCommit += "End if;\nEnd;\n";
+                    sqlRowCommit += (sqlRowCommit.Contains("if v_keyExists>0 then") ? "End if;\n" : "") + "End;\n";
                     sqlDelete += ";\nEnd;\n";
                 }
             }
