@@ -333,7 +333,7 @@ namespace galrarix.WriteBack
                                     // The JavaScript check is a text match: the lower-cased script
                                     // must hold both the product and the table code in single or
                                     // double quotes.
-                                    if ((arg.Contains("'" + _scheduler.productCode + "'") || arg.Contains("\"" + _scheduler.productCode + "\"")) && (arg.Contains("'" + _scheduler.tableCode + "'") || arg.Contains("\"" + _scheduler.tableCode + "\"")))
+                                    if ((arg.Contains("'" + _scheduler.productCode.ToLower() + "'") || arg.Contains("\"" + _scheduler.productCode.ToLower() + "\"")) && (arg.Contains("'" + _scheduler.tableCode.ToLower() + "'") || arg.Contains("\"" + _scheduler.tableCode.ToLower() + "\"")))
                                     {
                                         string errorStr = "Calling Scheduler Task '" + codeAndArg + "' after JavaScript writeback on Table '" + _scheduler.tableCode + "' would cause endless recursion";
                                         StatusErrorAdd(dataList, statusList, galrarix.Types.Writeback.StatusItem.Category.InvalidValue, errorStr);
