@@ -707,7 +707,7 @@ namespace galrarix.WriteBack
 							    {
 								    if (displayItem.sqlValue.StartsWith("_FUID_"))
 								    {
-									    string text4 = Core.environment.directory.serviceResourcesPublish + "\\_fileUpload_" + displayItem.sqlValue + ".dat";
+									    string text4 = Core.environment.directory.serviceResourcesPublish + "\\_fileUpload_" + Path.GetFileName(displayItem.sqlValue) + ".dat";
 									    displayItem.sqlValue = "NuLL";
 									    try
 									    {
@@ -1288,6 +1288,10 @@ namespace galrarix.WriteBack
 					    BatchTransCommit(connt);
 					    Access.ConnectionClose(connt);
 				    }
+			    }
+			    else if (connt != _conn)
+			    {
+				    Access.ConnectionClose(connt);
 			    }
 		    }
 	    }
