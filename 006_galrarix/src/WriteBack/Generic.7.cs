@@ -285,6 +285,9 @@ namespace galrarix.WriteBack
 			}
 			catch
 			{
+				this.StatusErrorAdd(dataList, statusList, StatusItem.Category.Permissions, dataList.options.deleteMode ? this._LanguageTextGet(userSessionItem, "UserPermissionNoDeleteRecord", "This User does not have permissions to delete the record. ") : this._LanguageTextGet(userSessionItem, "UserPermissionNoUpdateRecord", "This User does not have permissions to update records related to this data."));
+				this._GeneralErrorMessageCheck(dataList.displayList, statusList, true);
+				return false;
 			}
 			return true;
 		}
