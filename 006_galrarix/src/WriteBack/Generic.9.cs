@@ -1272,7 +1272,7 @@ namespace galrarix.WriteBack
                                             {
                                                 if (sqlValue.Contains(" "))
                                                 {
-                                                    sqlValue = sqlValue.Replace(" , ", "").Replace(", ", "").Replace(", ", "").Replace(" ,", "").Replace(" ,", "").Trim();
+                                                    sqlValue = sqlValue.Replace(" , ", ",").Replace(", ", ",").Replace(", ", ",").Replace(" ,", ",").Replace(" ,", ",").Trim();
                                                 }
                                                 if (sqlValue.StartsWith(","))
                                                 {
@@ -1352,7 +1352,7 @@ namespace galrarix.WriteBack
                                                     DateTime dt = Data.ValDateTime(sqlValue, false, details.userSession.cultureCode);
                                                     if (dt.Millisecond > 0 && (dataList.displayList.platform == Platform.MsSQL || dataList.displayList.platform == Platform.MySQL))
                                                     {
-                                                        sqlCheck = displayItem.sqlValidValueCheck.Replace("{_fieldValue}", String.Format("{0:yyyy/MM/dd HH:mm:ss.fff}", dt));
+                                                        sqlCheck = displayItem.sqlValidValueCheck.Replace("{_fieldValue}", Data.QuoteProtect(String.Format("{0:yyyy/MM/dd HH:mm:ss.fff}", dt), "'"));
                                                     }
                                                     else
                                                     {
@@ -1364,7 +1364,6 @@ namespace galrarix.WriteBack
                                                     sqlCheck = displayItem.sqlValidValueCheck.Replace("{_fieldValue}", Data.QuoteProtect(Library.Strings.FormatObjectDate(Data.ValDateTime(sqlValue, false, details.userSession.cultureCode), false), "'"));
                                                     break;
                                             }
-                                            sqlCheck = displayItem.sqlValidValueCheck.Replace("{_fieldValue}", Data.QuoteProtect(sqlValue, "'"));
                                             break;
 
                                         default:
@@ -1777,7 +1776,7 @@ namespace galrarix.WriteBack
                                     }
                                     else
                                     {
-                                        recLockCond = recLockCond.Replace(lockItemCode, Data.QuoteProtect(value) + "\"");
+                                        recLockCond = recLockCond.Replace(lockItemCode, Data.QuoteProtect(value, "\""));
                                     }
                                 }
                             }
@@ -1808,7 +1807,7 @@ namespace galrarix.WriteBack
                                         }
                                         else
                                         {
-                                            recLockCond = recLockCond.Replace(lockItemCode, Data.QuoteProtect(value) + "\"");
+                                            recLockCond = recLockCond.Replace(lockItemCode, Data.QuoteProtect(value, "\""));
                                         }
                                     }
                                 }
