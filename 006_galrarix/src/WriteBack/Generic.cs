@@ -198,7 +198,7 @@ namespace galrarix.WriteBack
             foreach (StatusItem item in statusList.items)
             {
                 bool builGeneric = false;
-                if (item.colIndex <= 0 || item.colIndex > displayList.items.Count)
+                if (item.colIndex <= 0 || item.colIndex >= displayList.items.Count)
                     builGeneric = true;
                 else if (displayList.items[item.colIndex].visible == false)
                     builGeneric = true;
@@ -521,7 +521,7 @@ values ( 93001,{/ReportCode},{/LineCat},{/LineNo},{/LineName},{/LineFormula},{/R
                     foreach (DisplayItem item in displayList.items)
                     {
                         colOffset++;
-                        value = item.sqlValue;
+                        value = item.sqlValue ?? "NuLL";
 
 
                         // The SQL literal is converted back to plain text. "NuLL" becomes
