@@ -1005,12 +1005,12 @@ namespace galrarix.WriteBack
 				    }
 				    statusList.recordId = -1;
 				    int num10 = 0;
-				    if (platform == Platform.MsAccess && text.Contains("insert into") && text.Contains("else\n") && _CommitAccessExecute(ref text, ref num10, ref statusList, connt, flag2))
-				    {
-					    continue;
-				    }
 				    try
 				    {
+					    if (platform == Platform.MsAccess && text.Contains("insert into") && text.Contains("else\n") && _CommitAccessExecute(ref text, ref num10, ref statusList, connt, flag2))
+					    {
+						    continue;
+					    }
 					    if (flag2)
 					    {
 						    num10 = Access.ExecuteCommand(_connCmd, text);

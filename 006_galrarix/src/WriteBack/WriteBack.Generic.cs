@@ -613,6 +613,7 @@ namespace galrarix.WriteBack
 		}
 		public void BatchTransCommit( ItemInstance conn )
 		{
+		 Exception commitError = null;
 		 try
 		 {
 		  // _connCmd is set only by a start stage, so without a batch transaction this commits
@@ -623,8 +624,9 @@ namespace galrarix.WriteBack
 			  _connCmd = null;
 			 }
 		 }
-		 catch 
+		 catch (Exception e)
 		 {
+		  commitError = e;
 		 }
 		 try
 		 {
@@ -640,6 +642,11 @@ namespace galrarix.WriteBack
 		  {
 		  Access.ConnectionClose( _conn );
 		  _conn = null;
+		  }
+		 if( commitError != null )
+		  {
+		  _connCmd = null;
+		  throw commitError;
 		  }
 		}
 		public void BatchTransRollback( ItemInstance conn )
@@ -770,6 +777,7 @@ namespace galrarix.WriteBack
 				  }
 				 catch
 				  {
+				   throw;
 				  }
 			 return false;
 		  }
