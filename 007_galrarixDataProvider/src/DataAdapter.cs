@@ -46,6 +46,8 @@ namespace galrarix.DataProvider
         /// </summary>
         private void initialise()
             {
+            if (_command != null && _conn == null)
+                return;
             if (_conn == null)
                 {
                 _conn = new Connection(_connectionString);
