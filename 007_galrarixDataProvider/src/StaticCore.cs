@@ -108,6 +108,8 @@ namespace galrarix.DataProvider
                         throw new UnauthorizedAccessException("Windows authentication logon failed : " + AuthOCIdentity.Name);
                     }
                     _MyIdentity = AuthOCIdentity;
+                    _userid = null;
+                    _password = null;
                 }
             }
             else
@@ -124,6 +126,7 @@ namespace galrarix.DataProvider
                 }
                 _userid = username;
                 _password = password;
+                _MyIdentity = null;
 
             }
             return true;

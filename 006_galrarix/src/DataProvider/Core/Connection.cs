@@ -215,6 +215,8 @@ namespace galrarix.DataProvider.Core
                         throw new System.UnauthorizedAccessException("Windows authentication logon failed : " + windowsIdentity.Name);
                     
                     this._MyIdentity = windowsIdentity;
+                    this._userid = null;
+                    this._password = null;
                 }
             }
             else
@@ -245,6 +247,7 @@ namespace galrarix.DataProvider.Core
                     this._userSessionID = userDetails.userSessionID;
                     this._userid = username;
                     this._password = password;
+                    this._MyIdentity = null;
                 }
 
             }
