@@ -397,9 +397,8 @@ namespace galrarix.AR.Library
                         string xml = System.Text.Encoding.UTF8.GetString(ms.ToArray());
 
                         Render render = RenderGet();
-                        // _publishItem is dereferenced here without a check. When it is null, the
-                        // exception is caught and logged.
-                        render.ConvertToPdfAsFile(xml, _publishItem.title, _publishItem.author, "", "", saveFileDialog.FileName);
+                        // _publishItem may be null. Title and author are then left empty.
+                        render.ConvertToPdfAsFile(xml, _publishItem != null ? _publishItem.title : "", _publishItem != null ? _publishItem.author : "", "", "", saveFileDialog.FileName);
                     }
                 }
             }
@@ -418,7 +417,7 @@ namespace galrarix.AR.Library
                     saveFileDialog.Title = LanguageTextGet("DataExport");
                     // This only chooses which filter is listed first and the default extension.
                     // The format actually written follows the chosen file name.
-                    if (_publishItem.pageDesigner.useDocx)
+                    if (_publishItem != null && _publishItem.pageDesigner != null && _publishItem.pageDesigner.useDocx)
                     {
                         saveFileDialog.Filter = "docx |*.docx|doc |*.doc";
                         saveFileDialog.DefaultExt = ".docx";
@@ -444,7 +443,7 @@ namespace galrarix.AR.Library
                         // Any name not ending in ".doc" is written as docx. For example, "a.DOC"
                         // gives doc, while "a.txt" gives docx.
                         render._optionUseDocx = !saveFileDialog.FileName.ToLower().EndsWith(".doc");
-                        render.ConvertToWordAsFile(xml, _publishItem.title, _publishItem.author, saveFileDialog.FileName);
+                        render.ConvertToWordAsFile(xml, _publishItem != null ? _publishItem.title : "", _publishItem != null ? _publishItem.author : "", saveFileDialog.FileName);
                     }
                 }
             }
@@ -458,7 +457,7 @@ namespace galrarix.AR.Library
         {
             try
             {
-                bool multipleSheets = _publishItem.pageDesigner.multipleSheets;
+                bool multipleSheets = _publishItem != null && _publishItem.pageDesigner != null && _publishItem.pageDesigner.multipleSheets;
 
                 // The user is only asked when the publish item does not already request multiple
                 // sheets. Yes means multiple sheets, No means one sheet, and Cancel aborts the
@@ -485,7 +484,7 @@ namespace galrarix.AR.Library
                     Filter = "xlsx |*.xlsx|xls |*.xls"
                 })
                 {
-                    if (_publishItem.pageDesigner.useXlsx)
+                    if (_publishItem != null && _publishItem.pageDesigner != null && _publishItem.pageDesigner.useXlsx)
                     {
                         saveFileDialog.DefaultExt = ".xlsx";
                     }
@@ -508,7 +507,7 @@ namespace galrarix.AR.Library
                         // As with Word, only a name ending in ".xls" is written in the old format.
                         // Anything else is written as xlsx.
                         render._optionUseXlsx = !saveFileDialog.FileName.ToLower().EndsWith(".xls");
-                        render.ConvertToExcelAsFile(xml, _publishItem.title, _publishItem.author, multipleSheets, saveFileDialog.FileName);
+                        render.ConvertToExcelAsFile(xml, _publishItem != null ? _publishItem.title : "", _publishItem != null ? _publishItem.author : "", multipleSheets, saveFileDialog.FileName);
                     }
                 }
             }
