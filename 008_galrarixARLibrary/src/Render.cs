@@ -149,6 +149,9 @@ namespace galrarix.AR.Library {
 
 		public MemoryStream ConvertToWordAsMemoryStream(string rdlx, string title, string author, string tempFileName) {
 			ConvertToWordAsFile(rdlx, title, author, tempFileName);
+			if (_optionUseDocx && tempFileName.ToLower().EndsWith(".doc")) {
+				tempFileName = tempFileName.Replace(".doc", ".docx");
+			}
 			return (new MemoryStream(File.ReadAllBytes(tempFileName)));
 		}
 		public void ConvertToWordAsFile(string rdlx, string title, string author, string tempFileName) {
@@ -221,6 +224,9 @@ namespace galrarix.AR.Library {
 		}
 		public MemoryStream ConvertToExcelAsMemoryStream(string rdlx, string title, string author, bool multiSheet, string tempFileName) {
 			ConvertToExcelAsFile(rdlx, title, author, multiSheet, tempFileName);
+			if (_optionUseXlsx && tempFileName.ToLower().EndsWith(".xls")) {
+				tempFileName = tempFileName.Replace(".xls", ".xlsx");
+			}
 			return (new MemoryStream(File.ReadAllBytes(tempFileName)));
 		}
 		public void ConvertToExcelAsFile(string rdlx, string title, string author, bool multiSheet, string tempFileName) {
@@ -420,7 +426,7 @@ namespace galrarix.AR.Library {
 	public class RenderHtmlCustom : IOutputHtml {
 		HttpContext context = null;  // request context
 
-		DirectoryInfo dirToSave;  //where to save temporary files
+		DirectoryInfo dirToSave = new DirectoryInfo(Path.GetTempPath());  //where to save temporary files
 
 		string _mainPage = "";
 		public string MainPage {
@@ -445,10 +451,11 @@ namespace galrarix.AR.Library {
 					_mainPage = Path.GetFileName(fileToSend);
 					return _mainPage;
 				case HtmlOutputKind.HtmlPage:
-					FileStream fs = File.Create(fileToSend + ".html");
+					fileToSend = GenUniqueFileNameWithExtension(".html");
+					FileStream fs = File.Create(fileToSend);
 					this.WriteStreamToStream(info.OutputStream, fs);
 					fs.Close();
-					return Path.GetFileName(fileToSend + ".html");
+					return Path.GetFileName(fileToSend);
 				case HtmlOutputKind.ImageJpg:
 					fileToSend = GenUniqueFileNameWithExtension(".jpg");
 					FileStream fsImage = File.Create(fileToSend);
@@ -456,10 +463,11 @@ namespace galrarix.AR.Library {
 					fsImage.Close();
 					return Path.GetFileName(fileToSend);
 				case HtmlOutputKind.ImagePng:
-					FileStream fsWater = File.Create(fileToSend + ".png");
+					fileToSend = GenUniqueFileNameWithExtension(".png");
+					FileStream fsWater = File.Create(fileToSend);
 					this.WriteStreamToStream(info.OutputStream, fsWater);
 					fsWater.Close();
-					return Path.GetFileName(fileToSend + ".png");
+					return Path.GetFileName(fileToSend);
 				default:
 					fileToSend = GenUniqueFileNameWithExtension(".html");
 					FileStream fsDefault = File.Create(fileToSend);
