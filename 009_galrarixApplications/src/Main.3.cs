@@ -173,7 +173,7 @@ namespace galrarix.Applications
                         }
 
                         if (!isAdmin && existingItem != null && existingItem.security != null && existingItem.security.ownerLocked &&
-                            existingItem.security.userName.Equals(toSave.security.userName, StringComparison.OrdinalIgnoreCase))
+                            !existingItem.security.userName.Equals(toSave.security.userName, StringComparison.OrdinalIgnoreCase))
                         {
                             CmdLineLog(galrarix.Applications.Main.LogLevel.Error, func, "Can't commit because the owner has locked the publisher report:" + toSave.codeUnique + " (Run with admin account) / " + information);
                             Environment.ExitCode = -5;
@@ -231,7 +231,7 @@ namespace galrarix.Applications
                         }
 
                         if (!isAdmin && existingItem != null && existingItem.security != null && existingItem.security.ownerLocked &&
-                            existingItem.security.userName.Equals(toSave.security.userName, StringComparison.OrdinalIgnoreCase))
+                            !existingItem.security.userName.Equals(toSave.security.userName, StringComparison.OrdinalIgnoreCase))
                         {
                             CmdLineLog(galrarix.Applications.Main.LogLevel.Error, func, "Can't commit because the owner has locked the DashPage:" + toSave.codeUnique + " (Run with admin account) / " + information);
                             Environment.ExitCode = -5;
