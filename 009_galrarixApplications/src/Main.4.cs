@@ -92,9 +92,12 @@ namespace galrarix.Applications
 
 					taskExecute.ExecuteBackup(taskState, out errorsMessage);
 
-					// The message shows targetCode plus ".zip" and appears whatever errorsMessage
-					// holds.
-					MessageBox.Show(localization.GetText("TaskCompleted") + "\r\n\r\n" + taskActionItem.targetCode + ".zip", localization.GetText("Backup"), MessageBoxButtons.OK, MessageBoxIcon.Information);
+					// The message shows targetCode plus ".zip" and appears only when errorsMessage
+					// is empty; otherwise the errors are shown.
+					if (!string.IsNullOrEmpty(errorsMessage))
+						MessageBox.Show(errorsMessage, localization.GetText("Backup"), MessageBoxButtons.OK, MessageBoxIcon.Error);
+					else
+						MessageBox.Show(localization.GetText("TaskCompleted") + "\r\n\r\n" + taskActionItem.targetCode + ".zip", localization.GetText("Backup"), MessageBoxButtons.OK, MessageBoxIcon.Information);
 				}
 
 				return false;
