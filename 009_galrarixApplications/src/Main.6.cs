@@ -883,9 +883,9 @@ namespace galrarix.Applications
                     foreach (var parm in newParms)
                     {
                         // Only properties the template already has are written. A supplied
-                        // parameter with no matching property code is silently ignored here, even
-                        // if it matched by description in the second pass.
-                        if (prop.code.ToLower().Equals(parm.code.ToLower()))
+                        // parameter matches a property by code or by groomed description, as in
+                        // the second pass; any other parameter is silently ignored here.
+                        if (prop.code.ToLower().Equals(parm.code.ToLower()) || galrarix.Library.Strings.CodeGroomForInvalidChars(prop.description.getText()).Equals(galrarix.Library.Strings.CodeGroomForInvalidChars(parm.code), StringComparison.OrdinalIgnoreCase))
                         {
                             // The text value is converted to the property's declared type before
                             // storing. Unparseable input gets whatever the Val helpers return for
