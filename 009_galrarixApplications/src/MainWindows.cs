@@ -429,7 +429,7 @@ namespace galrarix.Applications
                         int running = 0;
                         string instanceInfo = "";
 
-                        if (App.instance.idNo.Length > 0) instanceInfo =  "/instance:" + App.instance.idNo + " ";
+                        if (App.instance.idNo.Length > 0) instanceInfo =  "/instance:" + App.instance.idNo;
 
                         System.Diagnostics.Process[] myProcesses = System.Diagnostics.Process.GetProcessesByName("galrarix.Applications");
 
