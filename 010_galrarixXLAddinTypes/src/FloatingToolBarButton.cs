@@ -50,8 +50,9 @@ namespace galrarix.XLAddin.Types
             set
             {
                 _ForeColorString = value;
-                // Color.FromName returns a zero-ARGB colour for unknown names instead of throwing.
-                _ForeColor = System.Drawing.Color.FromName(value);
+                // An ARGB hex name restores that colour; any other unknown name gives a zero-ARGB
+                // colour instead of throwing.
+                _ForeColor = ColorFromString(value);
             }
         }
         [NonSerialized(), System.ComponentModel.Browsable(false)]
@@ -76,8 +77,17 @@ namespace galrarix.XLAddin.Types
             set
             {
                 _BackColorString = value;
-                _BackColor = System.Drawing.Color.FromName(value);
+                _BackColor = ColorFromString(value);
             }
+        }
+
+        private static System.Drawing.Color ColorFromString(string value)
+        {
+            System.Drawing.Color color = System.Drawing.Color.FromName(value);
+            int argb;
+            if (!color.IsKnownColor && int.TryParse(value, System.Globalization.NumberStyles.HexNumber, System.Globalization.CultureInfo.InvariantCulture, out argb))
+                color = System.Drawing.Color.FromArgb(argb);
+            return color;
         }
         [NonSerialized, System.ComponentModel.Browsable(false)]
         private string _IconString = "";
