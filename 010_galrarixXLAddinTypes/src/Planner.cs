@@ -136,8 +136,13 @@ namespace galrarix.XLAddin.Types
             set
             {
                 _ColorString = value;
-                // An unknown name gives a colour with zero ARGB values rather than an exception.
-                _Color = System.Drawing.Color.FromName(value);
+                // An ARGB hex name restores that colour; any other unknown name gives a colour with
+                // zero ARGB values rather than an exception.
+                System.Drawing.Color c = System.Drawing.Color.FromName(value);
+                int argb;
+                if (!c.IsKnownColor && int.TryParse(value, System.Globalization.NumberStyles.HexNumber, System.Globalization.CultureInfo.InvariantCulture, out argb))
+                    c = System.Drawing.Color.FromArgb(argb);
+                _Color = c;
             }
         }
 
