@@ -165,6 +165,7 @@ namespace galrarix.FormDesigner
 			if (dataType.StartsWith("YesNo", StringComparison.OrdinalIgnoreCase)) { return true; }
 			if (dataType.StartsWith("Integer", StringComparison.OrdinalIgnoreCase)) { return true; }
 			if (dataType.StartsWith("Number", StringComparison.OrdinalIgnoreCase)) { return true; }
+			if (dataType.StartsWith("Decimal", StringComparison.OrdinalIgnoreCase)) { return true; }
 			if (dataType.StartsWith("Currency", StringComparison.OrdinalIgnoreCase)) { return true; }
 			if (dataType.StartsWith("Percentage", StringComparison.OrdinalIgnoreCase)) { return true; }
 			if (dataType.StartsWith("Boolean", StringComparison.OrdinalIgnoreCase)) { return true; }			
@@ -462,8 +463,8 @@ namespace galrarix.FormDesigner
 			if (dataType.StartsWith("DateTimeUTC", StringComparison.OrdinalIgnoreCase)) return galrarix.Schema.Field.CalDataType.DateTimeUtc;
 			if (dataType.StartsWith("DateTime", StringComparison.OrdinalIgnoreCase)) return galrarix.Schema.Field.CalDataType.DateTime;
 			if (dataType.StartsWith("Date", StringComparison.OrdinalIgnoreCase)) return galrarix.Schema.Field.CalDataType.Date;
-			if (dataType.StartsWith("Time", StringComparison.OrdinalIgnoreCase)) return galrarix.Schema.Field.CalDataType.Time;
 			if (dataType.StartsWith("TimeSec", StringComparison.OrdinalIgnoreCase)) return galrarix.Schema.Field.CalDataType.TimeSec;
+			if (dataType.StartsWith("Time", StringComparison.OrdinalIgnoreCase)) return galrarix.Schema.Field.CalDataType.Time;
 			if (dataType.StartsWith("String", StringComparison.OrdinalIgnoreCase)) return galrarix.Schema.Field.CalDataType.String;
 			if (dataType.StartsWith("Code", StringComparison.OrdinalIgnoreCase)) return galrarix.Schema.Field.CalDataType.String;
 			if (dataType.StartsWith("GUID", StringComparison.OrdinalIgnoreCase)) return galrarix.Schema.Field.CalDataType.GUID;
