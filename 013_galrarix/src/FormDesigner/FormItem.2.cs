@@ -924,9 +924,9 @@ namespace galrarix.FormDesigner
 			out string errorMessage)
 		{
 			sqlColumn=field.attr.calculated;
-			// The on-change script is used only when calculatedJavaScript is non-empty. Otherwise
+			// The on-change script is used when it is non-empty. Otherwise
 			// the SQL calculated expression is what gets resolved.
-			if(field.attr.calculatedJavaScript.Length>0) sqlColumn=field.attr.jsOnChange;
+			if(field.attr.jsOnChange.Length>0) sqlColumn=field.attr.jsOnChange;
 			errorMessage="";
 			if(sqlColumn.Length==0) return false;
 
