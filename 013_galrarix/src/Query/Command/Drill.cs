@@ -61,7 +61,7 @@ namespace galrarix.Query.Command {
 			if (searchSubQueries) {
 				foreach (var drill in items) {
 					DrillItem foundDrill;
-					if (drill.queryItem.drill != null) {
+					if (drill.queryItem != null && drill.queryItem.drill != null) {
 						if (FindRecursive(ID, drill, out foundDrill)) {
 							return foundDrill;
 						}
@@ -82,7 +82,7 @@ namespace galrarix.Query.Command {
 					foundDrillItem = drill;
 					return true;
 				}
-				if (drill.queryItem.drill != null && FindRecursive(ID, drill, out foundDrillItem)) return true;
+				if (drill.queryItem != null && drill.queryItem.drill != null && FindRecursive(ID, drill, out foundDrillItem)) return true;
 			} 
 			return false;
 		}
