@@ -331,19 +331,19 @@ namespace galrarix.Query.Command
         }
 
         /// <summary>
-        /// For wildcard patterns, every loop pass repeats the same first-match search, so the
-        /// result is 0 or the 100 cap, never the real number of matches.
+        /// For wildcard patterns, each pass takes the first match among the items not yet counted.
         /// </summary>
         public int FindCodePathCount(string codePath)
         {
             int count = 0;
             if (codePath.Contains("..."))
             {
+                FilterList rest = new FilterList();
+                rest.items.AddRange(items);
                 FilterItem fi;
-                for (int i = 0; i < 100; i++)
+                while (rest.FindCodePath(codePath, -1, out fi))
                 {
-                    if (!FindCodePath(codePath, -1, out fi))
-                        break;
+                    rest.items.Remove(fi);
                     count++;
                 }
             }
