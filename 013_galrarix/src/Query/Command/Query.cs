@@ -583,7 +583,7 @@ namespace galrarix.Query.Command {
 					}
 				}
 			}
-			return true;
+			return false;
 		}
 
 		/// <summary>Makes a separate clone (copy) of this item without the details attached</summary>
