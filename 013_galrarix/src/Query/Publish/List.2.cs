@@ -313,7 +313,7 @@ namespace galrarix.Query.Publish
 		}
 		else
 		{
-		  buffer = buffer.Replace("query=" + buf, "query=" + newUniqueCode);
+		  buffer = buffer.Substring(0, buffer.Length - buf.Length) + newUniqueCode;
 		  return true;
 		}
 	  }
@@ -412,16 +412,16 @@ namespace galrarix.Query.Publish
 			pi.pageDesigner.BufferGet();
 			if (pi.pageDesigner.details.rdlBuffer.Contains("<ReportName>" + targetUniqueCode + "</ReportName>"))
 			{
-			  pi.pageDesigner.details.rdlBuffer = pi.pageDesigner.details.rdlBuffer.Replace("<ReportName>" + targetUniqueCode + "</ReportName>", "<ReportName>" + newUniqueCode + "</ReportName>");
+			  if (newUniqueCode != null) pi.pageDesigner.details.rdlBuffer = pi.pageDesigner.details.rdlBuffer.Replace("<ReportName>" + targetUniqueCode + "</ReportName>", "<ReportName>" + newUniqueCode + "</ReportName>");
 			  this._RelatedItemAdd(clist, "Parent", "Page", pi);
-			  pi.pageDesigner.BufferSet();
+			  if (newUniqueCode != null) pi.pageDesigner.BufferSet();
 			}
 			// Pages can also refer to a report by file path ending in "\X.rdlx".
 			if (pi.pageDesigner.details.rdlBuffer.Contains("\\" + targetUniqueCode + ".rdlx</ReportName>"))
 			{
-			  pi.pageDesigner.details.rdlBuffer = pi.pageDesigner.details.rdlBuffer.Replace("\\" + targetUniqueCode + ".rdlx</ReportName>", "\\" + newUniqueCode + ".rdlx</ReportName>");
+			  if (newUniqueCode != null) pi.pageDesigner.details.rdlBuffer = pi.pageDesigner.details.rdlBuffer.Replace("\\" + targetUniqueCode + ".rdlx</ReportName>", "\\" + newUniqueCode + ".rdlx</ReportName>");
 			  this._RelatedItemAdd(clist, "Parent", "Page", pi);
-			  pi.pageDesigner.BufferSet();
+			  if (newUniqueCode != null) pi.pageDesigner.BufferSet();
 			}
 			if (pi.pageDesigner.details.templateItems != null && pi.pageDesigner.details.templateItems.Count > 0)
 			{
@@ -429,15 +429,15 @@ namespace galrarix.Query.Publish
 			  {
 			    if (tItem.rdlBuffer.Contains("<ReportName>" + targetUniqueCode + "</ReportName>"))
 			    {
-				  tItem.rdlBuffer = tItem.rdlBuffer.Replace("<ReportName>" + targetUniqueCode + "</ReportName>", "<ReportName>" + newUniqueCode + "</ReportName>");
+				  if (newUniqueCode != null) tItem.rdlBuffer = tItem.rdlBuffer.Replace("<ReportName>" + targetUniqueCode + "</ReportName>", "<ReportName>" + newUniqueCode + "</ReportName>");
 				  this._RelatedItemAdd(clist, "Parent", "Page", pi);
-				  pi.pageDesigner.BufferSet();
+				  if (newUniqueCode != null) pi.pageDesigner.BufferSet();
 			    }
 			    if (tItem.rdlBuffer.Contains("\\" + targetUniqueCode + ".rdlx</ReportName>"))
 			    {
-				  tItem.rdlBuffer = tItem.rdlBuffer.Replace("\\" + targetUniqueCode + ".rdlx</ReportName>", "\\" + newUniqueCode + ".rdlx</ReportName>");
+				  if (newUniqueCode != null) tItem.rdlBuffer = tItem.rdlBuffer.Replace("\\" + targetUniqueCode + ".rdlx</ReportName>", "\\" + newUniqueCode + ".rdlx</ReportName>");
 				  this._RelatedItemAdd(clist, "Parent", "Page", pi);
-				  pi.pageDesigner.BufferSet();
+				  if (newUniqueCode != null) pi.pageDesigner.BufferSet();
 			    }
 			  }
 			}
@@ -465,7 +465,7 @@ namespace galrarix.Query.Publish
 			    }
 			    else if (li.sourceType == LayoutItem.SourceType.Other)
 			    {
-				  if (li.source.Contains(targetUniqueCode) || li.args.Contains(targetUniqueCode))
+				  if (li.source.Contains(targetUniqueCode) || (li.args != null && li.args.Contains(targetUniqueCode)))
 				  {
 				    if (this.RelatedAdjustReportReference(ref li.source, targetUniqueCode, oldUniqueCode, newUniqueCode, false, false)) _RelatedItemAdd(clist, "Parent", "Layout", pi);
 				    if (this.RelatedAdjustReportReference(ref li.args, targetUniqueCode, oldUniqueCode, newUniqueCode, false, false)) _RelatedItemAdd(clist, "Parent", "Layout", pi);
@@ -488,7 +488,7 @@ namespace galrarix.Query.Publish
 				  {
 					// The rewritten text is stored in the first value of the DataSet_Text filter
 					// item.
-					fItem.items[0].value = dataSet;
+					if (newUniqueCode != null) fItem.items[0].value = dataSet;
 					this._RelatedItemAdd(clist, "Parent", "Dataset", pi);
 				  }
 				}
@@ -613,15 +613,15 @@ namespace galrarix.Query.Publish
 	        pi.pageDesigner.BufferGet();
 			if (pi.pageDesigner.details.rdlBuffer.Contains("<ReportName>" + targetUniqueCode + "</ReportName>"))
         	{
-	          pi.pageDesigner.details.rdlBuffer = pi.pageDesigner.details.rdlBuffer.Replace("<ReportName>" + targetUniqueCode + "</ReportName>", "<ReportName>" + newUniqueCode + "</ReportName>");
+	          if (newUniqueCode != null) pi.pageDesigner.details.rdlBuffer = pi.pageDesigner.details.rdlBuffer.Replace("<ReportName>" + targetUniqueCode + "</ReportName>", "<ReportName>" + newUniqueCode + "</ReportName>");
 			  this._RelatedItemAdd(clist, "Parent", "Page", pi);
-			  pi.pageDesigner.BufferSet();
+			  if (newUniqueCode != null) pi.pageDesigner.BufferSet();
 			}
 			if (pi.pageDesigner.details.rdlBuffer.Contains("\\" + targetUniqueCode + ".rdlx</ReportName>"))
 			{
-			  pi.pageDesigner.details.rdlBuffer = pi.pageDesigner.details.rdlBuffer.Replace("\\" + targetUniqueCode + ".rdlx</ReportName>", "\\" + newUniqueCode + ".rdlx</ReportName>");
+			  if (newUniqueCode != null) pi.pageDesigner.details.rdlBuffer = pi.pageDesigner.details.rdlBuffer.Replace("\\" + targetUniqueCode + ".rdlx</ReportName>", "\\" + newUniqueCode + ".rdlx</ReportName>");
 			  this._RelatedItemAdd(clist, "Parent", "Page", pi);
-			  pi.pageDesigner.BufferSet();
+			  if (newUniqueCode != null) pi.pageDesigner.BufferSet();
 			}
 			if (pi.pageDesigner.details.templateItems != null && pi.pageDesigner.details.templateItems.Count > 0)
 			{
@@ -629,15 +629,15 @@ namespace galrarix.Query.Publish
 		      {
 			    if (tItem.rdlBuffer.Contains("<ReportName>" + targetUniqueCode + "</ReportName>"))
 			    {
-				  tItem.rdlBuffer = tItem.rdlBuffer.Replace("<ReportName>" + targetUniqueCode + "</ReportName>", "<ReportName>" + newUniqueCode + "</ReportName>");
+				  if (newUniqueCode != null) tItem.rdlBuffer = tItem.rdlBuffer.Replace("<ReportName>" + targetUniqueCode + "</ReportName>", "<ReportName>" + newUniqueCode + "</ReportName>");
 				  this._RelatedItemAdd(clist, "Parent", "Page", pi);
-				  pi.pageDesigner.BufferSet();
+				  if (newUniqueCode != null) pi.pageDesigner.BufferSet();
 			    }
 			    if (tItem.rdlBuffer.Contains("\\" + targetUniqueCode + ".rdlx</ReportName>"))
 			    {
-				  tItem.rdlBuffer = tItem.rdlBuffer.Replace("\\" + targetUniqueCode + ".rdlx</ReportName>", "\\" + newUniqueCode + ".rdlx</ReportName>");
+				  if (newUniqueCode != null) tItem.rdlBuffer = tItem.rdlBuffer.Replace("\\" + targetUniqueCode + ".rdlx</ReportName>", "\\" + newUniqueCode + ".rdlx</ReportName>");
 				  this._RelatedItemAdd(clist, "Parent", "Page", pi);
-				  pi.pageDesigner.BufferSet();
+				  if (newUniqueCode != null) pi.pageDesigner.BufferSet();
 			    }
 			  }
 			}

@@ -276,7 +276,7 @@ namespace galrarix.Schema.Dash
                   }
                   else if ( litem.sourceType == galrarix.Query.Publish.LayoutItem.SourceType.Other )
                   {
-                     if ( litem.source.Contains( targetUniqueCode ) == true || litem.args.Contains( targetUniqueCode ) == true )
+                     if ( litem.source.Contains( targetUniqueCode ) == true || ( litem.args != null && litem.args.Contains( targetUniqueCode ) == true ) )
                      {
                         if ( RelatedAdjustReportReference(  ref litem.source, targetUniqueCode, oldUniqueCode, newUniqueCode ) == true ) 
                         {  RelatedItemAdd( rcolumnList, "Parent", "Layout", pitem ); }
@@ -614,7 +614,7 @@ namespace galrarix.Schema.Dash
             }
             else
             {
-               buffer   = buffer.Replace( "query=" + compVal, "query=" + newUniqueCode );
+               buffer   = buffer.Substring( 0, buffer.Length - compVal.Length ) + newUniqueCode;
                return(  true );
             }
          }
