@@ -105,10 +105,10 @@ namespace galrarix.Query.Publish
                 if (bookmark == null) bookmark = "";
                 pdfMergeTemplateCurrentBookmark = bookmark;
             }
-            // A null details returns 0 even when the main design was counted above. The out values
+            // A null details returns the main design count from above. The out values
             // set above stay in place.
             if (details == null)
-                return 0;
+                return ret;
             if (details.templateItems.Count > 0)
             {
                 foreach (var di in details.templateItems)
@@ -212,6 +212,16 @@ namespace galrarix.Query.Publish
         /// </summary>
         public bool RawModeDetect(Query.Command.Item qi, bool checkExistingDesignAsWell)
         {
+            if (Active() && details == null)
+            {
+                try
+                {
+                    BufferGet();
+                }
+                catch
+                {
+                }
+            }
             if (IsBlank() == false)
             {
                 try
