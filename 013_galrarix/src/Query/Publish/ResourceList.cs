@@ -103,9 +103,9 @@ namespace galrarix.Query.Publish
                 }
                 if (content.Contains("ResourceParam"))
                 {
-                    // The clean-up loop runs i from 1 to 19, so it clears placeholders ":2"
-                    // through ":20". A leftover ":1", or any number above 20, stays in the text.
-                    for (int i = 1; i < 20; i++)
+                    // The clean-up loop runs i from 0 to 19, so it clears placeholders ":1"
+                    // through ":20". Any number above 20 stays in the text.
+                    for (int i = 0; i < 20; i++)
                     {
                         string rt = ":" + (i + 1).ToString();
                         content = content.Replace("<ResourceParamDoubleQuote" + rt + "/>", "\"\"");
