@@ -302,15 +302,18 @@ namespace galrarix.Schema.Cache
                 {
                     // Walks backwards so that RemoveAt does not shift the entries still to be
                     // visited.
-                    for (int i = items.Count - 1; i >= 0; i--)
+                    lock (lockThis)
                     {
-                        if (items[i].deadWood)
+                        for (int i = items.Count - 1; i >= 0; i--)
                         {
-                            try
+                            if (items[i].deadWood)
                             {
-                                items.RemoveAt(i); 
+                                try
+                                {
+                                    items.RemoveAt(i); 
+                                }
+                                catch { } 
                             }
-                            catch { } 
                         }
                     }
                 }
