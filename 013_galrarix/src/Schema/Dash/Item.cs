@@ -18,7 +18,7 @@ namespace galrarix.Schema.Dash
    {
       /// <summary>
       /// Group and code have no initializer. They are set by the second constructor or by
-      /// deserialization, and codeUnique reads group.Length.
+      /// deserialization, and codeUnique treats a missing group as empty.
       /// </summary>
       [XmlAttribute] public   string   group  ;
       [XmlAttribute] public   string   code   ;
@@ -64,7 +64,7 @@ namespace galrarix.Schema.Dash
       {
          get
          {
-            if (group.Length == 0) { return (code); }
+            if (string.IsNullOrEmpty(group)) { return (code); }
             return (group + "." + code);
          }
       }
@@ -94,8 +94,8 @@ namespace galrarix.Schema.Dash
 
          if ( DoNewIDs == true )
          {
-            this.ID = Guid.NewGuid();
-            foreach ( PageLinkItem titem in this.pages ) { titem.ID = Guid.NewGuid(); }
+            ndasItem.ID = Guid.NewGuid();
+            foreach ( PageLinkItem titem in ndasItem.pages ) { titem.ID = Guid.NewGuid(); }
          }
 
          return ( ndasItem );
