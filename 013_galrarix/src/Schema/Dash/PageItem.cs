@@ -124,8 +124,8 @@ namespace galrarix.Schema.Dash
 
          if ( DoNewIDs == true )
          {
-            this.ID = Guid.NewGuid();
-            foreach ( TileItem titem in this.items ) { titem.ID = Guid.NewGuid(); }
+            ndasItem.ID = Guid.NewGuid();
+            foreach ( TileItem titem in ndasItem.items ) { titem.ID = Guid.NewGuid(); }
          }
 
          return ( ndasItem );
