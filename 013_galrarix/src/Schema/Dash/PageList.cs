@@ -220,6 +220,7 @@ namespace galrarix.Schema.Dash
          if ( Find( targetUniqueCode, out pageItem ) == false ) { return( rcolumnList ); }
          foreach ( TileItem titem in pageItem.items )
          {
+            if ( titem.content == null ) { continue ; }
             string   queryCode;
             queryCode = QueryCodeGet( titem.content.url );
             if ( queryCode.Length > 0 )
