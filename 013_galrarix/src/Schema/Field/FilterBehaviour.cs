@@ -10,7 +10,6 @@ namespace galrarix.Schema.Field
     /// </summary>
     [Serializable()]
     [XmlType(TypeName = "FieldFilterBehaviour", Namespace = "Schema.Field")]
-    [Newtonsoft.Json.JsonConverter(typeof(Newtonsoft.Json.Converters.StringEnumConverter))]
     public class FilterBehaviour
     {
         [XmlAttribute]

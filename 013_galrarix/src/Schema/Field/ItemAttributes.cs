@@ -9,7 +9,6 @@ namespace galrarix.Schema.Field
     /// </summary>
     [Serializable()]
     [XmlType(TypeName = "FieldItemAttributes", Namespace = "Schema.Field")]
-    [Newtonsoft.Json.JsonConverter(typeof(Newtonsoft.Json.Converters.StringEnumConverter))]
     public class ItemAttributes
     {
         [XmlAttribute]
