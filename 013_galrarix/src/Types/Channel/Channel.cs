@@ -191,7 +191,7 @@ namespace galrarix.Types.Channel {
 				}
 				switch (useProtocol) {
 				case Protocol.Tcp:
-					if (serverName.ToLower().StartsWith("tcp://") == false) {
+					if ((serverName.ToLower().StartsWith("tcp://") == false) && (serverName.ToLower().StartsWith("net.tcp://") == false)) {
 						serverName = ("net.tcp://" + serverName);
 					}
 					break;
