@@ -250,7 +250,7 @@ namespace galrarix.Types.Scheduler {
 				}
 				// clear all remaining parameters (e.g. param was not specified or were less than 20)
 				if(content.Contains("ResourceParam")) {
-					for(int n=1;n<20;n++) {
+					for(int n=0;n<20;n++) {
 						string sn = ":"+(n+1).ToString();
 						content = content.Replace("<ResourceParamDoubleQuote"+sn+"/>", "\"\"");
 						content = content.Replace("<ResourceParamSingleQuote"+sn+"/>", "''");
@@ -348,7 +348,7 @@ namespace galrarix.Types.Scheduler {
 										} else {
 											if(item.deploy) {
 												try {
-													File.Delete(fpath);
+													Directory.Delete(fpath, true);
 													item.Export(defaultFolderLocation, fpath);
 												} catch(Exception ex) {
 													item.status = ex.Message;
