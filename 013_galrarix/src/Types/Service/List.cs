@@ -45,7 +45,7 @@ public class List
             if (item.code.Equals(serviceCode, StringComparison.OrdinalIgnoreCase) ||
                 item.code.Length == 0 ||
                 item.code.ToLower().Equals("localhost") ||
-                (serviceCode.Equals(".") && serviceCode.Length == 0) ||
+                serviceCode.Equals(".") ||
                 serviceCode.ToLower().Equals("localhost"))
                 if (item.product.Find(productCode, out productItem))
                 {
