@@ -121,6 +121,9 @@ namespace galrarix.Types.Writeback
             this.userName = userName;
             this.mode = mode;
             this.statusMessage = statusMessage;
+            Status parsedStatus;
+            if (Enum.TryParse(status, true, out parsedStatus))
+                this.status = (int)parsedStatus;
             this.rowsAffected = rowsAffected;
             this.rowCount = rowCount;
             lineNo = App.WritebackHistoryLineNext();
