@@ -36,6 +36,9 @@ namespace galrarix.Types.Writeback
         public int dataCount = 0;
 
         public StatusList status = new StatusList();
+        public SchedulerItem()
+        {
+        }
         public SchedulerItem(string productCode, string tableCode, string superFieldValue, string batchId, string mode, StatusList status)
         {
             this.productCode = productCode;
