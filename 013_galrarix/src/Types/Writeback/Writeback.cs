@@ -122,7 +122,10 @@ namespace galrarix.Types.Writeback {
 		public int CompareTo(DataFieldItem other) {
 			if (this.value == null || other.value == null) {
 				//Null Compare
-				return 0;
+				if (this.value == null && other.value == null) {
+					return 0;
+				}
+				return this.value == null ? -1 : 1;
 			}
 			try {
 				if (this.value is string) {
