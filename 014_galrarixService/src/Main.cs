@@ -295,6 +295,7 @@ namespace galrarix.Service
 					lkRestURL.Text = _serviceItem.restServiceExternalURL + "Index";
 				}
 				// The link data holds the full URL, which lkRestURL_LinkClicked opens.
+				lkRestURL.Links.Clear();
 				lkRestURL.Links.Add(0, lkRestURL.Text.Length, lkRestURL.Text);
 
 
