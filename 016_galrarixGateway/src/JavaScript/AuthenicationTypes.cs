@@ -47,7 +47,7 @@ namespace galrarix.Gateway.JavaScript
         }
         if (!(auth.protectPwd.Length > 0 && auth.protectPwd.Equals(protectPassword)))
         {
-          if (auth.protectSource.Length > 0 && auth.IsProtectSourceValid("JavaScript"))
+          if (auth.protectSource.Length > 0 && !auth.IsProtectSourceValid("JavaScript"))
           {
             throw new Exception(
               "Authentication Permissions: " + trimmedName
@@ -134,9 +134,11 @@ namespace galrarix.Gateway.JavaScript
       }
       catch (Exception ex)
       {
-        if (ex.Message.Contains("Permissions") && !this.context.gateway.server.user.GetCurrentUserIsAdmin(this.context.userSessionID))
+        if ((ex.Message.Contains("Permissions") || ex.Message.Contains("Assigned Users")) && !this.context.gateway.server.user.GetCurrentUserIsAdmin(this.context.userSessionID))
           throw new Exception(ex.Message);
       }
+      if (existingItem != null)
+        existingItem.protectUser = this.ProtectUserGet(name);
 
       // if its a general user and the account is protected then only the source user can write and overwrite it - unless a password is supplied
       if (
@@ -177,6 +179,7 @@ namespace galrarix.Gateway.JavaScript
       try
       {
         galrarix.Library.AuthenticationTypes existingItem = this.Find(name, password);
+        existingItem.protectUser = this.ProtectUserGet(name);
         // if its a general user and the account is protected then only the source user can write and overwrite it - unless a password is supplied
         if (
           existingItem.protectUser.Length > 0
@@ -197,6 +200,16 @@ namespace galrarix.Gateway.JavaScript
         this.context.serviceCode, //
         "", //
         new galrarix.Library.AuthenticationTypes().SystemKey(name));
+    }
+
+    private string ProtectUserGet(string name)
+    {
+      Library.AuthenticationTypes raw;
+      string errorMessage;
+      string trimmedName = Library.Strings.ReplaceFirst(name.Trim(), "AuthRef:", "").Trim();
+      if (!context.gateway.query.AuthenticationParseGet(context.userSessionID, context.serviceCode, trimmedName, out raw, out errorMessage) || raw == null || raw.protectUser == null)
+        return "";
+      return raw.protectUser;
     }
 
 

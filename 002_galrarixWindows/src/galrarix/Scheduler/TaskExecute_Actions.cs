@@ -1169,7 +1169,7 @@ namespace galrarix.Scheduler
 
             // The context string is built as task unique code, a slash, then action code, and the
             // same string is shown as "Current" in the message below.
-            if ((auth.protectSource.Length > 0) && (auth.IsProtectSourceValid(state.taskItem.codeUnique + "/" + state.actionItem.code)))
+            if ((auth.protectSource.Length > 0) && (!auth.IsProtectSourceValid(state.taskItem.codeUnique + "/" + state.actionItem.code)))
             {
                 errorMessage = "Authentication Name Failed: " + authToken + "\r\nRestricted Context: " + auth.protectSource + "\r\nCurrent: " + (state.taskItem.codeUnique + "/" + state.actionItem.code) + "\r\n\r\nThe context restrictions do not allow it to be used here.";
                 return false;
