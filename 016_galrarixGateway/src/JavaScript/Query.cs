@@ -199,8 +199,9 @@ namespace galrarix.Gateway.JavaScript
 
 
         }
-        catch
+        catch (Exception ex)
         {
+          return this._ExecuteErrorReturn(returnXML, "Invalid filter parameters:" + ex.Message);
         }
       }
 
