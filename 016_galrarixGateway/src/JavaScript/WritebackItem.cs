@@ -96,7 +96,7 @@ namespace galrarix.Gateway.JavaScript
             _ = this.rows;
 
 
-            rows.OrderBy(i => i.cells[0].value);
+            rows = rows.OrderBy(i => i.cells[0].value).ToList();
 
         }
 
