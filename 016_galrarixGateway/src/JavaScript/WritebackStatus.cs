@@ -107,7 +107,7 @@ namespace galrarix.Gateway.JavaScript
                     // the next item fill it.
                     if (errorMessage.Length == 0)
                     {
-                        errorMessage = item.description;
+                        errorMessage = item.description ?? "";
                     }
                 }
             }
