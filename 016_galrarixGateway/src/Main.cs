@@ -257,7 +257,8 @@ namespace galrarix.Gateway
                         // The first filter item whose path is /__sysFldService pins the server.
                         // Only its first value is used, and empty or "<ALL>" means no pin.
                         if (qi.filter.items[fl].codePath.Equals("/__sysFldService")
-                            && qi.filter.items[fl].items != null)
+                            && qi.filter.items[fl].items != null
+                            && qi.filter.items[fl].items.Count > 0)
                         {
                             string fSrvCode = qi.filter.items[fl].items[0].value.Trim();
                             if (fSrvCode.Length > 0 && fSrvCode.Equals("<ALL>")==false)
