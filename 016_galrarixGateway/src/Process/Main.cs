@@ -31,7 +31,7 @@ namespace galrarix.Gateway.Process
                 String sService4 = " Service=\"002\" ";
                 String sService5 = " Service=\"003\" ";
                 using (StreamReader sr = File.OpenText(destinationFileName)) { fileBuffer = sr.ReadToEnd(); }
-                if (fileBuffer.Contains(sService1) || fileBuffer.Contains(sService3) || fileBuffer.Contains(sService4) || fileBuffer.Contains(sService5))
+                if (fileBuffer.Contains(sService1) || fileBuffer.Contains(sService2) || fileBuffer.Contains(sService3) || fileBuffer.Contains(sService4) || fileBuffer.Contains(sService5))
                 {
                     String sService6 = " Service=\"" + serviceCode + "\" ";
                     fileBuffer = fileBuffer.Replace(sService2, sService1);
