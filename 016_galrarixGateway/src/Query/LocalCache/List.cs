@@ -597,7 +597,7 @@ namespace galrarix.Gateway.Query.LocalCache
                         // column name.
                         if (outputCodePathList.Contains("[" + outputCodePath + "]"))
                             continue;
-                        outputCodePathList += "[" + outputItem.codePath + "]";
+                        outputCodePathList += "[" + outputCodePath + "]";
                         string fieldNameX = "[" + galrarix.Library.Strings.ReplaceFirst(outputItem.codePath, "/", "") + "]";
                         Field.CalDataType fieldDataType = galrarix.Query.Library.Output.GetDataType(outputItem);
                         fieldIndex++;
