@@ -322,7 +322,7 @@ namespace galrarix.Gateway.Query.Lookup
                             seedQueryItem.status.category = galrarix.Query.Status.Category.Error;
                             seedQueryItem.status.message = "query failed";
                         }
-                        return result;
+                        return false;
                     }
 
                     // Decompression has to run before BinaryArrayRead, which expects the raw
