@@ -1375,7 +1375,7 @@ namespace galrarix.Gateway.Query
 
 				}
 
-				if (doIt)
+				if (doIt && target != -99)
 				{
 
 
@@ -2185,6 +2185,7 @@ namespace galrarix.Gateway.Query
 							
 								for(int qn=1;qn<=10000000;qn++)
 								{
+									gotRows = false;
 
 									for( int ii=1 ;ii < 500 ;ii++ )
 									{
