@@ -27,6 +27,7 @@ namespace galrarix.Gateway.Server.Languages
                     if (localization == null || localization._dictList == null || localization._dictList.items == null || localization._dictList.items.Count == 0)
                     {
                         _localization = SandBoxModeGetSystemMetaBinaryImageFromService();
+                        _localization._languageCode = UserLanguageCodeGet();
                         return _localization;
                     }
 
@@ -41,6 +42,7 @@ namespace galrarix.Gateway.Server.Languages
                     if (localization == null || localization._dictList == null || localization._dictList.items == null || localization._dictList.items.Count == 0)
                     {
                         _localization = SandBoxModeGetSystemMetaBinaryImageFromService();
+                        _localization._languageCode = UserLanguageCodeGet();
                         return _localization;
                     }
 
@@ -56,6 +58,7 @@ namespace galrarix.Gateway.Server.Languages
                 if (this._localization._dictList == null || this._localization._dictList.items == null || this._localization._dictList.items.Count == 0)
                 {
                     _localization = SandBoxModeGetSystemMetaBinaryImageFromService();
+                    _localization._languageCode = UserLanguageCodeGet();
                     return _localization;
                 }
             }
