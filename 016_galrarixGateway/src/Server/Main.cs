@@ -815,7 +815,7 @@ namespace galrarix.Gateway.Server
                                  // Flag result found
                                  found = true;
                                  // If versions different update required
-                                 if (productDetailsCurrent.version.CompareTo(productDetailsCached.version) >= 0)
+                                 if (productDetailsCurrent.version.CompareTo(productDetailsCached.version) == 0)
                                  {
                                     // No updates required break out
                                     break;
