@@ -46,9 +46,12 @@ namespace galrarix.Gateway.Server.Resources
 
             try
             {
-                string resourceFile = Core.environment.directory.serviceResources + resourceRequest.code;
+                string resourceRoot = Path.GetFullPath(Core.environment.directory.serviceResources).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar) + Path.DirectorySeparatorChar;
+                string resourceFile = Path.GetFullPath(Core.environment.directory.serviceResources + resourceRequest.code);
+                bool insideResources = resourceFile.StartsWith(resourceRoot, StringComparison.OrdinalIgnoreCase)
+                    || resourceFile.Equals(Path.GetFullPath(Core.environment.directory.metaDataBinaryImage + "System_Image.bin"), StringComparison.OrdinalIgnoreCase);
 
-                if (File.Exists(resourceFile) == true)
+                if (insideResources == true && File.Exists(resourceFile) == true)
                 {
                     retVal.result.buffer = Serialize.BinaryFileReadAsByteArray(resourceFile);
                     return retVal;
