@@ -826,7 +826,7 @@ namespace galrarix.Gateway.Server.SiteSetup
 					}
 					catch
 					{
-						return true;
+						return false;
 					}
 				}
 			}
@@ -911,7 +911,7 @@ namespace galrarix.Gateway.Server.SiteSetup
 					}
 					catch
 					{
-						return true;
+						return false;
 					}
 				}
 			}
@@ -1240,7 +1240,7 @@ namespace galrarix.Gateway.Server.SiteSetup
 					}
 					catch
 					{
-						return true;
+						return false;
 					}
 				}
 			}
@@ -1439,7 +1439,7 @@ namespace galrarix.Gateway.Server.SiteSetup
 					}
 					catch
 					{
-						return true;
+						return false;
 					}
 				}
 			}
@@ -1491,7 +1491,7 @@ namespace galrarix.Gateway.Server.SiteSetup
 					}
 					catch
 					{
-						return true;
+						return false;
 					}
 				}
 			}
@@ -1542,7 +1542,7 @@ namespace galrarix.Gateway.Server.SiteSetup
 					}
 					catch
 					{
-						return true;
+						return false;
 					}
 				}
 			}
@@ -1584,12 +1584,10 @@ namespace galrarix.Gateway.Server.SiteSetup
 
 					if ( !_core.server.user.GetFullDetails( userItem.ID, out serverUserItem ) ) { return false; }
 
-					serverUserItem.TransferReverse( userItem );
-
 					#region Test for logs
 					try
 					{
-						if ( alreadyExists )
+						if ( !alreadyExists )
 						{
 							try
 							{
@@ -1654,6 +1652,7 @@ namespace galrarix.Gateway.Server.SiteSetup
 					catch { }
 					#endregion
 
+					serverUserItem.TransferReverse( userItem );
 					_core.server.user.Update( serverUserItem, true );
 
 					return true;
@@ -1677,7 +1676,7 @@ namespace galrarix.Gateway.Server.SiteSetup
 					}
 					catch
 					{
-						return true;
+						return false;
 					}
 				}
 			}
@@ -1809,7 +1808,7 @@ namespace galrarix.Gateway.Server.SiteSetup
 					}
 					catch
 					{
-						return true;
+						return false;
 					}
 				}
 			}
@@ -1880,7 +1879,7 @@ namespace galrarix.Gateway.Server.SiteSetup
 					}
 					catch
 					{
-						return true;
+						return false;
 					}
 				}
 			}
@@ -1906,7 +1905,7 @@ namespace galrarix.Gateway.Server.SiteSetup
 
 				if ( coreItem == -1 )
 				{
-					if ( _core.server.userGroup.items.Count == 0 ) { _core.server.user.Load(); }
+					if ( _core.server.userGroup.items.Count == 0 ) { _core.server.userGroup.Load(); }
 					if ( _core.server.userGroup.FindCode( userGroupCode, out galrarix.Server.UserGroup.Item serverUserGroupItem ) ) { return true; }
 
 					return false;
@@ -1976,7 +1975,7 @@ namespace galrarix.Gateway.Server.SiteSetup
 					}
 					catch
 					{
-						return true;
+						return false;
 					}
 				}
 			}
