@@ -2049,7 +2049,7 @@ namespace galrarix.Gateway.Server.User
 						}
 						else
 						{
-							_gateway.coreRemote.items[i].proxy.UserSessionCreateWithID(buffer);
+							details = galrarix.Types.Security.Library.UnwrapSecureUserPacketUserDetails(_gateway.coreRemote.items[i].proxy.UserSessionCreateWithID(buffer));
 							if(!details.successful || details.userSessionID.Equals(Guid.Empty)) return false;
 						}
 
