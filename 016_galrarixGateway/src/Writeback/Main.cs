@@ -258,6 +258,7 @@ namespace galrarix.Gateway.Writeback
                     galrarix.WriteBack.DataBatchRemoting tmp = new galrarix.WriteBack.DataBatchRemoting(batchList);
                     tmp.transactionActive = batchList.options.transactionActive;
                     tmp.transactionCustomID = batchList.options.transactionCustomID;
+                    bool replied = false;
                     try
                     {
                         byte[] bytes = galrarix.Library.Zip.NetZip(
@@ -277,6 +278,7 @@ namespace galrarix.Gateway.Writeback
                                 out byte[] inBytes,
                                 userSessionID,
                                 bytes);
+                        replied = true;
                         if (inBytes != null)
                         {
                             statusList = (StatusList)
@@ -290,8 +292,14 @@ namespace galrarix.Gateway.Writeback
                         return success;
 
                     }
+                    catch (TimeoutException)
+                    {
+                        throw;
+                    }
                     catch
                     {
+                        if (replied)
+                        { throw; }
                         byte[] bytes = galrarix.Library.Serialize.BinaryArrayWrite(tmp, true, true);
 
                         _gateway
@@ -487,9 +495,9 @@ namespace galrarix.Gateway.Writeback
                             }
                             catch
                             {
-                                // After this catch, control falls through to the synchronous
-                                // WritebackExecute2 call below with the same bytes, so one write
-                                // can be sent twice if the async job had already started.
+                                // If no async job was started, control falls through to the
+                                // synchronous WritebackExecute2 call below with the same bytes;
+                                // a started job is not sent again.
                                 _gateway.coreRemote.items[returnTarget].endpointCheck.writebackAyncOk = false;
                                 try
                                 {
@@ -501,12 +509,15 @@ namespace galrarix.Gateway.Writeback
                                 }
                                 catch
                                 { }
+                                if (jobID != Guid.Empty)
+                                { throw; }
                             }
                         }
                         }
 
                     // Synchronous path: reached when async is unavailable, under maintenance
-                    // keep-alive, or after async failed.
+                    // keep-alive, or after async failed before a job was started.
+                    bool replied = false;
                     try
                     {
                         _gateway
@@ -522,6 +533,7 @@ namespace galrarix.Gateway.Writeback
                                 out byte[] inBytes,
                                 userSessionID,
                                 bytes);
+                        replied = true;
                         if (inBytes != null)
                         {
                             statusList = (StatusList)
@@ -540,6 +552,8 @@ namespace galrarix.Gateway.Writeback
                     }
                     catch
                     {
+                        if (replied)
+                        { throw; }
                         // The older WritebackExecute endpoint takes a binary payload with no
                         // version tag, so the version is cleared before reserialising.
                         tmp.version = "";
