@@ -180,6 +180,8 @@ namespace galrarix.LateBindLib.Email
                     resolverDates.Calculate(searchArg.Trim());
                     resultSendBefore = resolverDates.result;
                 }
+
+                searchQuery = SearchQuery.SentBefore(resultSendBefore);
             }
             else if (searchMode.StartsWith("SENTAFTER:"))
             {
@@ -435,7 +437,7 @@ namespace galrarix.LateBindLib.Email
                     }
                     else if (securityMode.ToUpper().Contains("TLS"))
                     {
-                        socket = SecureSocketOptions.StartTlsWhenAvailable;
+                        socket = SecureSocketOptions.StartTls;
                     }
                     else if (securityMode.ToUpper().Contains("SSL"))
                     {
@@ -671,26 +673,31 @@ namespace galrarix.LateBindLib.Email
 
                                                 // check if the file already exists
                                                 attachementSchemaEmailItem.fileName = fileName2;  // this is required in case the file already exists
-                                                // Counts earlier attachments of this same message
-                                                // that already use this path. A second "report.pdf"
+                                                // Checks earlier attachments of this same message and
+                                                // takes the next free number while the path is in
+                                                // use. A second "report.pdf"
                                                 // becomes "report_2.pdf". Files left on disk by
                                                 // earlier runs are not checked and get overwritten.
                                                 int y1 = 0;
-                                                foreach (galrarix.Schema.Email.ItemAttachmentItem item3 in schemaEmailItem.attachments)
+                                                bool taken = true;
+                                                while (taken)
                                                 {
-                                                    if (item3.fileName.Equals(attachementSchemaEmailItem.fileName, System.StringComparison.OrdinalIgnoreCase))
+                                                    taken = false;
+                                                    foreach (galrarix.Schema.Email.ItemAttachmentItem item3 in schemaEmailItem.attachments)
+                                                    {
+                                                        if (item3.fileName.Equals(attachementSchemaEmailItem.fileName, System.StringComparison.OrdinalIgnoreCase))
+                                                        {
+                                                            taken = true;
+                                                        }
+                                                    }
+                                                    // if file name exists update it
+                                                    if (taken)
                                                     {
                                                         y1++;
+                                                        attachementSchemaEmailItem.fileName = (System.IO.Path.GetDirectoryName(fileName2) + "\\" + System.IO.Path.GetFileNameWithoutExtension(fileName2) + "_" + (y1 + 1).ToString() + System.IO.Path.GetExtension(fileName2));
                                                     }
                                                 }
-                                                // if file name exists update it
-
-
-                                                if (y1 > 0)
-                                                {
-                                                    attachementSchemaEmailItem.fileName = (System.IO.Path.GetDirectoryName(fileName2) + "\\" + System.IO.Path.GetFileNameWithoutExtension(fileName2) + "_" + (y1 + 1).ToString() + System.IO.Path.GetExtension(fileName2));
-                                                    fileName2 = attachementSchemaEmailItem.fileName;
-                                                }
+                                                fileName2 = attachementSchemaEmailItem.fileName;
 
 
                                                 // For Base64 parts the decoded bytes are written,
