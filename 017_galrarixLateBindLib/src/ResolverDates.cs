@@ -340,6 +340,7 @@ namespace galrarix.LateBindLib
                     // explicit time portion is applied again on top of the snapped date. Week
                     // snaps that already carry a non-midnight time are left as they are.
                     if (this.options != Options.None && 
+                        qqq.Equals(new DateTime(2300, 1, 2)) == false &&
                         this.timePortion.Length > 0 &&
                         qqq.Hour == 0 &&
                         qqq.Minute == 0 &&
@@ -794,7 +795,9 @@ namespace galrarix.LateBindLib
                         this.offsetDays == 0 &&
                         this.offsetHours == 0 &&
                         this.offsetMinutes == 0 &&
-                        this.options == Options.None)
+                        this.options == Options.None &&
+                        this.optionsTime == OptionsTime.None &&
+                        this.offsetNow == false)
                 {
                     if (this.timePortion.Trim().Length > 0)
                     {
@@ -1007,8 +1010,7 @@ namespace galrarix.LateBindLib
                 this.offsetYears = 0;
                 // A date string that carries a "GMT+" zone in parentheses is parsed up to the
                 // first ")". Up to 100 characters after it are kept as qualifiers. When no
-                // qualifiers follow, the method returns here, before options, timePortion and
-                // isRelativeDate below are reset.
+                // qualifiers follow, the method returns here as an absolute date.
                 if (dateSyntaxBuffer.Contains("GMT+") &&
                     dateSyntaxBuffer.Contains("(") &&
                     dateSyntaxBuffer.Contains(")"))
@@ -1018,6 +1020,12 @@ namespace galrarix.LateBindLib
                     this.result = Data.ValDateTime(dateSyntaxDateTime, false, this.cultureCode); // Convert to local DateTime
                     if (dateSyntaxRemainder.Length == 0)
                     {
+                        this.isRelativeDate = false;
+                        this.options = Options.None;
+                        this.optionsTime = OptionsTime.None;
+                        this.timePortion = "";
+                        this.offsetNow = false;
+                        this.offsetDate = Data.ValDate(this.result, false, this.cultureCode);
                         return true;
                     }
                     // The parsed zone date is turned back into text so the rest of the method
@@ -1045,6 +1053,7 @@ namespace galrarix.LateBindLib
                 {
                     this.isRelativeDate = false;
                     this.result = Data.ValDateTime(dateSyntaxBuffer, true, this.cultureCode);
+                    this.offsetDate = Data.ValDate(this.result, false, this.cultureCode);
                     if (this.result.Hour != 0 || this.result.Minute != 0 || this.result.Second != 0)
                     {
                         if (this.result.Second == 0)

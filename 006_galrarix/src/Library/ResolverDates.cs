@@ -418,7 +418,7 @@ namespace galrarix.Library {
 				}
 				// The phrase time is laid onto the snapped date only when that date sits at
 				// midnight, which every date built from year, month and day does.
-				if (options != Options.None && timePortion.Length > 0) {
+				if (options != Options.None && dateTime.Equals(new DateTime(2300, 01, 02)) == false && timePortion.Length > 0) {
 					if (dateTime.Hour == 0 && dateTime.Minute == 0 && dateTime.Second == 0) {
 						string syntax = string.Format("{0:yyyy-MM-dd}", Data.ValDate(dateTime, false, this.cultureCode)) + " " + timePortion;
 						if (Data.IsDate(syntax, false, this.cultureCode)) {
