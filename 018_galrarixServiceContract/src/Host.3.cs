@@ -642,10 +642,13 @@ namespace galrarix.Service.Contract
 					this._core.server.userSession.FindID(userSessionID, out userSessionItem);
 					if (!userSessionItem.tableEventsProcessedCache.Contains(tableSessionRef))
 					{
-						lock (userSessionItem.tableEventsProcessedCache) // Avoid any possibility of duplicate calls from two processess running at once with the same user session/table
+						lock (userSessionItem) // Avoid any possibility of duplicate calls from two processess running at once with the same user session/table
 						{
-							userSessionItem.tableEventsProcessedCache = userSessionItem.tableEventsProcessedCache + tableSessionRef;  // No need for ToLower
-							productItem.ProcessEventExecuteUserSession(tableItem.processEvents.onInitialiseUser, userSessionItem, queryItem, null, true);
+							if (!userSessionItem.tableEventsProcessedCache.Contains(tableSessionRef))
+							{
+								userSessionItem.tableEventsProcessedCache = userSessionItem.tableEventsProcessedCache + tableSessionRef;  // No need for ToLower
+								productItem.ProcessEventExecuteUserSession(tableItem.processEvents.onInitialiseUser, userSessionItem, queryItem, null, true);
+							}
 						}
 					}
 				}
@@ -696,11 +699,14 @@ namespace galrarix.Service.Contract
 						galrarix.Library.Resolver resolver = new galrarix.Library.Resolver(userSessionID, productItem, tableItem, queryItem);
 						if (!resolver._userSession.tableEventsProcessedCache.Contains(tableSessionRef))
 						{
-							lock (resolver._userSession.tableEventsProcessedCache) // Avoid any possibility of duplicate calls from two processess running at once with the same user session/table
+							lock (resolver._userSession) // Avoid any possibility of duplicate calls from two processess running at once with the same user session/table
 							{
-								resolver._userSession.tableEventsProcessedCache = resolver._userSession.tableEventsProcessedCache + tableSessionRef;  // No need for ToLower
-								resolver.processTestMode = true; // Server side
-								productItem.ProcessEventExecuteUserSession(tableItem.processEvents.onInitialiseUser, resolver._userSession, queryItem, resolver, true);
+								if (!resolver._userSession.tableEventsProcessedCache.Contains(tableSessionRef))
+								{
+									resolver._userSession.tableEventsProcessedCache = resolver._userSession.tableEventsProcessedCache + tableSessionRef;  // No need for ToLower
+									resolver.processTestMode = true; // Server side
+									productItem.ProcessEventExecuteUserSession(tableItem.processEvents.onInitialiseUser, resolver._userSession, queryItem, resolver, true);
+								}
 							}
 						}
 					}
@@ -754,7 +760,7 @@ namespace galrarix.Service.Contract
 					{
 						googleSheetQualifiedCode += "_" + googleSheetName;
 					}
-					if (!productItem.table.FindCode(queryItem.tableCode, out tableItem)) { return false; }
+					if (!productItem.table.FindCode(googleSheetQualifiedCode, out tableItem) && !productItem.table.FindCode(queryItem.tableCode, out tableItem)) { return false; }
 				}
 				//------------------
 				//------------------

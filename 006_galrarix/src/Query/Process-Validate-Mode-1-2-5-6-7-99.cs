@@ -574,7 +574,7 @@ namespace galrarix.Query {
                         // session.
                         string tableEventID = "[" + queryDetails.product.codeUnique + ":" + queryDetails.table.code + "]";
                         if (!queryDetails.userSession.tableEventsProcessedCache.Contains(tableEventID)) {
-                            lock (queryDetails.userSession.tableEventsProcessedCache) {
+                            lock (queryDetails.userSession) {
                                 if (!queryDetails.userSession.tableEventsProcessedCache.Contains(tableEventID)) {
                                     // The ID is written to the cache before the event runs, so a
                                     // failing event is not retried for this session.
@@ -1057,10 +1057,12 @@ namespace galrarix.Query {
                                         if (source.tableItem.processEvents.onInitialiseUser.Active()) {
                                             string tableEventID = "[" + queryDetails.product.codeUnique + ":" + source.tableItem.code + "]";
                                             if (!queryDetails.userSession.tableEventsProcessedCache.Contains(tableEventID)) {
-                                                lock (queryDetails.userSession.tableEventsProcessedCache) {
-                                                    queryDetails.userSession.tableEventsProcessedCache += tableEventID;
-                                                    if (_resolver != null) { _resolver.processTestMode = testMode; }
-                                                    queryDetails.product.ProcessEventExecuteUserSession(source.tableItem.processEvents.onInitialiseUser, queryDetails.userSession, queryItem, _resolver, true);
+                                                lock (queryDetails.userSession) {
+                                                    if (!queryDetails.userSession.tableEventsProcessedCache.Contains(tableEventID)) {
+                                                        queryDetails.userSession.tableEventsProcessedCache += tableEventID;
+                                                        if (_resolver != null) { _resolver.processTestMode = testMode; }
+                                                        queryDetails.product.ProcessEventExecuteUserSession(source.tableItem.processEvents.onInitialiseUser, queryDetails.userSession, queryItem, _resolver, true);
+                                                    }
                                                 }
                                             }
                                         }
@@ -1464,10 +1466,12 @@ namespace galrarix.Query {
                                         if (item.tableItem.processEvents.onInitialiseUser.Active()) {
                                             string tableEventID = "[" + queryDetails.product.codeUnique + ":" + item.tableItem.code + "]";
                                             if (!queryDetails.userSession.tableEventsProcessedCache.Contains(tableEventID)) {
-                                                lock (queryDetails.userSession.tableEventsProcessedCache) {
-                                                    queryDetails.userSession.tableEventsProcessedCache += tableEventID;
-                                                    if (_resolver != null) { _resolver.processTestMode = testMode; }
-                                                    queryDetails.product.ProcessEventExecuteUserSession(item.tableItem.processEvents.onInitialiseUser, queryDetails.userSession, queryItem, _resolver, true);
+                                                lock (queryDetails.userSession) {
+                                                    if (!queryDetails.userSession.tableEventsProcessedCache.Contains(tableEventID)) {
+                                                        queryDetails.userSession.tableEventsProcessedCache += tableEventID;
+                                                        if (_resolver != null) { _resolver.processTestMode = testMode; }
+                                                        queryDetails.product.ProcessEventExecuteUserSession(item.tableItem.processEvents.onInitialiseUser, queryDetails.userSession, queryItem, _resolver, true);
+                                                    }
                                                 }
                                             }
                                         }

@@ -113,16 +113,18 @@ namespace galrarix.WriteBack
                 {
                     // The user-initialise event runs at most once per session for each product and
                     // table. The key, "[product:table]", is appended to a session string that
-                    // serves as a cache. The first Contains test is made outside the lock, so two
-                    // concurrent requests can both pass it.
+                    // serves as a cache, tested again under the session lock.
                     string eventText = "[" + product.codeUnique + ":" + tableWB.code + "]";
                     if (!resolver._userSession.tableEventsProcessedCache.Contains(eventText))
                     {
-                        lock (resolver._userSession.tableEventsProcessedCache)
+                        lock (resolver._userSession)
                         {
-                            resolver._userSession.tableEventsProcessedCache += eventText;
-                            resolver.processTestMode = true;
-                            product.ProcessEventExecuteUserSession(tableWB.processEvents.onInitialiseUser, resolver._userSession, queryItem, resolver, true);
+                            if (!resolver._userSession.tableEventsProcessedCache.Contains(eventText))
+                            {
+                                resolver._userSession.tableEventsProcessedCache += eventText;
+                                resolver.processTestMode = true;
+                                product.ProcessEventExecuteUserSession(tableWB.processEvents.onInitialiseUser, resolver._userSession, queryItem, resolver, true);
+                            }
                         }
                     }
                 }

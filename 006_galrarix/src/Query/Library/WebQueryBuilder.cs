@@ -1597,11 +1597,14 @@ namespace galrarix.Query.Library
                 Resolver resolver2 = new Resolver(userSessionID, product, table, queryProcess);
                 if (!resolver2._userSession.tableEventsProcessedCache.Contains(key))
                 {
-                    lock (resolver2._userSession.tableEventsProcessedCache)
+                    lock (resolver2._userSession)
                     {
-                        resolver2.processTestMode = true;
-                        resolver2._userSession.tableEventsProcessedCache = resolver2._userSession.tableEventsProcessedCache + key;
-                        product.ProcessEventExecuteUserSession(table.processEvents.onInitialiseUser, resolver2._userSession, queryProcess, resolver2, true);
+                        if (!resolver2._userSession.tableEventsProcessedCache.Contains(key))
+                        {
+                            resolver2.processTestMode = true;
+                            resolver2._userSession.tableEventsProcessedCache = resolver2._userSession.tableEventsProcessedCache + key;
+                            product.ProcessEventExecuteUserSession(table.processEvents.onInitialiseUser, resolver2._userSession, queryProcess, resolver2, true);
+                        }
                     }
                 }
             }

@@ -57,19 +57,19 @@ namespace galrarix.Gateway.Schema.Field
                     {
                         // The key "[product:table]" is appended to a per-session string, so the
                         // user initialise runs at most once per session and table. The check is
-                        // done outside the lock, so two concurrent calls can both run it.
+                        // made again under the session lock.
                         string userSessionTableCache = "[" + thisProduct.codeUnique + ":" + thisTable.code + "]";
                         galrarix.Library.Resolver resolver = new galrarix.Library.Resolver(userSessionID, thisProduct, thisTable, queryItem);
                         if (!resolver._userSession.tableEventsProcessedCache.Contains(userSessionTableCache))
                         {
-                            // The lock is taken on the current string, but the next line replaces
-                            // the field with a new string, so later callers lock a different
-                            // object.
-                            lock (resolver._userSession.tableEventsProcessedCache)
+                            lock (resolver._userSession)
                             {
-                                resolver._userSession.tableEventsProcessedCache = resolver._userSession.tableEventsProcessedCache + userSessionTableCache;
-                                resolver.processTestMode = true;
-                                thisProduct.ProcessEventExecuteUserSession(thisTable.processEvents.onInitialiseUser, resolver._userSession, queryItem, resolver, true);
+                                if (!resolver._userSession.tableEventsProcessedCache.Contains(userSessionTableCache))
+                                {
+                                    resolver._userSession.tableEventsProcessedCache = resolver._userSession.tableEventsProcessedCache + userSessionTableCache;
+                                    resolver.processTestMode = true;
+                                    thisProduct.ProcessEventExecuteUserSession(thisTable.processEvents.onInitialiseUser, resolver._userSession, queryItem, resolver, true);
+                                }
                             }
                         }
                     }
@@ -154,11 +154,14 @@ namespace galrarix.Gateway.Schema.Field
 							galrarix.Library.Resolver resolver = new galrarix.Library.Resolver(userSessionID, productSchemaItem, tableSchemaItem, queryItem);
 							if (!resolver._userSession.tableEventsProcessedCache.Contains(userSessionTableCache))
 							{
-								lock (resolver._userSession.tableEventsProcessedCache)
+								lock (resolver._userSession)
 								{
-									resolver._userSession.tableEventsProcessedCache = resolver._userSession.tableEventsProcessedCache + userSessionTableCache;
-									resolver.processTestMode = true;
-									productSchemaItem.ProcessEventExecuteUserSession(tableSchemaItem.processEvents.onInitialiseUser, resolver._userSession, queryItem, resolver, true);
+									if (!resolver._userSession.tableEventsProcessedCache.Contains(userSessionTableCache))
+									{
+										resolver._userSession.tableEventsProcessedCache = resolver._userSession.tableEventsProcessedCache + userSessionTableCache;
+										resolver.processTestMode = true;
+										productSchemaItem.ProcessEventExecuteUserSession(tableSchemaItem.processEvents.onInitialiseUser, resolver._userSession, queryItem, resolver, true);
+									}
 								}
 							}
 						}
