@@ -643,6 +643,10 @@ namespace galrarix.Service.Contract
             listStream = null;
             try
             {
+                if (!_core.server.userSession.FindID(userSessionID))
+                {
+                    return (false);
+                }
                 galrarix.Types.User.List userList = _core.server.user.Transfer(false);
                 listStream = galrarix.Library.Serialize.XmlBinaryWrite(userList, true);
                 return (true);
@@ -660,6 +664,10 @@ namespace galrarix.Service.Contract
             listStream = null;
             try
             {
+                if (!_core.server.userSession.FindID(userSessionID))
+                {
+                    return (false);
+                }
                 galrarix.Types.UserGroup.List userList = new galrarix.Server.UserGroup.List(_core).Transfer();
                 listStream = galrarix.Library.Serialize.XmlBinaryWrite(userList, true);
                 return (true);
@@ -715,6 +723,12 @@ namespace galrarix.Service.Contract
             try
             {
                 galrarix.Types.User.SecurePacket packet = galrarix.Types.Security.Library.UnwrapSecureUserPacket(buffer);
+                try
+                {
+                    if(packet.client != null && !_core.server.user.WhitelistLocationsUserAllowed(packet.client.machineName, packet.other3))
+                        return galrarix.Types.Security.Library.PrepareSecurePacketUserDetails(details);
+                }
+                catch { }
                 if (packet.windows != null)
                 {
                     galrarix.Server.User.Item userItem;
@@ -900,19 +914,18 @@ namespace galrarix.Service.Contract
                 DataBatchRemoting dataListBatchRemoting = (DataBatchRemoting) galrarix.Library.Serialize.BinaryArrayRead(dataListStream, true, true);
                 Generic gp = new Generic(_core);
                 int totalRecordsAffected = 0;
+                string transID = dataListBatchRemoting.transactionCustomID;
+                if (dataListBatchRemoting.transactionActive) {
+                    if (transID.Length == 0) {
+                        transID = "SL" + System.Guid.NewGuid().ToString().Replace("-", "");
+                    }
+                }
+                else {
+                    transID = "";
+                }
                 for (int i = 0; i<dataListBatchRemoting.items.Count;i++) {
 
                     DataList dataList = dataListBatchRemoting.items[i].GetDataList();
-
-                    string transID = dataListBatchRemoting.transactionCustomID;
-                    if (dataListBatchRemoting.transactionActive) {
-                        if (transID.Length == 0) {
-                            transID = "SL" + System.Guid.NewGuid().ToString().Replace("-", "");
-                        }
-                    }
-                    else {
-                        transID = "";
-                    }
                     
                     if (dataListBatchRemoting.items.Count > 1) {
                         if (i == 0) {
