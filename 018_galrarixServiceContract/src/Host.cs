@@ -1078,6 +1078,7 @@ namespace galrarix.Service.Contract
         public bool SellarenlisedQueryTableDelete(out string errorMessage, Guid userSessionID, Guid mqDatabaseId, Guid mqTableId)
         {
             errorMessage = "";
+            bool sessionValid = false;
             try
             {
                 if (!_core.server.userSession.FindID(userSessionID))
@@ -1085,6 +1086,7 @@ namespace galrarix.Service.Contract
                     errorMessage = "MQ user session id is invalid ";
                     return false;
                 }
+                sessionValid = true;
                 var list = new galrarix.SellarenlisedQuery.Database.List(_core);
                 if (!list.SqlDatabaseListLoad(out errorMessage))
                 {
@@ -1111,12 +1113,13 @@ namespace galrarix.Service.Contract
             }
             finally
             {
+                if (sessionValid)
                 try
                 {
                     string url = Client.Settings.EnvironmentService.restUrl + "/CommandPacket";
                     // Only the two ids are replicated, wrapped in a SyncPacket, instead of a
-                    // serialised table. The packet is posted from finally, whatever the outcome
-                    // here.
+                    // serialised table. Once the session is accepted, the packet is posted from
+                    // finally, whatever the outcome after that.
                     var p = Serialize.XmlBinaryWrite(new SyncPacket { mqTableId = mqTableId, mqDatabaseId = mqDatabaseId }, true);
                     var cPacket = new Schema.CommandPacket.Item("MqTableDelete", 0, "", p);
                     Misc.WebPagePost(url, "", "", "", Serialize.XmlBinaryWrite(cPacket, true), true);
