@@ -350,7 +350,10 @@ namespace galrarix.Service.Contract
               }
               catch
               {
-                targetFolder = targetFile.Replace("_internalEncDir", "");
+                targetFolder = targetFile.Replace("_internalEncDir", "").Replace("/", "\\");
+
+                if (targetFolder.Contains("..") || !galrarix.Library.Files.FolderAccessAllowedServiceCheck(App.instance.idNo, ref targetFolder, App.allowServerSideFolder))
+                  return MessageError("Access denied to Folder", Path.GetFileName(targetFolder));
               }
             }
 
