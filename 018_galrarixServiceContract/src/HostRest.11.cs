@@ -277,7 +277,7 @@ namespace galrarix.Service.Contract
             string backColour = Library.UrlParamValueGet("backcolor", null, "");
             if (backColour.Length > 0)
             {
-                html = html.Replace("/*_bodyBackgroundColor*/", "background-color:" + backColour + ";");
+                html = html.Replace("/*_bodyBackgroundColor*/", "background-color:" + EncHtml(backColour) + ";");
             }
 
             html = html.Replace("{_refreshSeconds}", "");
@@ -721,8 +721,9 @@ namespace galrarix.Service.Contract
 
                     princeParms = princeParms + " --log=\"C:\\temp\\log.txt\"";
 
-                    // Read the authentication header
-                    if (Client.Settings.EnvironmentService.serviceItem.channel.authentication == galrarix.Types.Channel.Item.Authentication.Basic)
+                    // Read the authentication header, passed on only to this service's own pages
+                    if (Client.Settings.EnvironmentService.serviceItem.channel.authentication == galrarix.Types.Channel.Item.Authentication.Basic
+                        && sourceUrl.StartsWith(Library.UrlRootGet(), StringComparison.OrdinalIgnoreCase))
                     {
                         WebHeaderCollection myWebHeaderCollection = WebOperationContext.Current.IncomingRequest.Headers;
 
