@@ -217,7 +217,7 @@ namespace galrarix.Service.Contract
                 // not apply to them.
                 if ((restDetails.publishItem.table.rowLimit != 0) && !restDetails.publishItem.queryItem.filter.topPercent)
                 {
-                    if ((restDetails.publishItem.chart.rowLimit < restDetails.publishItem.queryItem.filter.top) || (restDetails.publishItem.queryItem.filter.top == 0))
+                    if ((restDetails.publishItem.table.rowLimit < restDetails.publishItem.queryItem.filter.top) || (restDetails.publishItem.queryItem.filter.top == 0))
                     {
                         restDetails.publishItem.queryItem.filter.top = restDetails.publishItem.table.rowLimit;
                     }
@@ -442,9 +442,12 @@ namespace galrarix.Service.Contract
                         // Lookups and the single-value checks use a clone, so lookup execution
                         // cannot change the query item being published.
                         Query.Command.Item queryItemMaster = restDetails.publishItem.queryItem.Clone();
-                        // This path reads userDetails without a null check, so it assumes a
-                        // signed-in session.
-                        Guid userSessionID = restDetails.security.userDetails.userSessionID;
+                        // An empty session id is used when there is no signed-in user.
+                        Guid userSessionID = Guid.Empty;
+                        if (restDetails.security.userDetails != null)
+                        {
+                            userSessionID = restDetails.security.userDetails.userSessionID;
+                        }
                         new RowItem();
                         int filterIndex = -1;
                         foreach (Query.Command.FilterItem filterItem in restDetails.publishItem.queryItem.filter.items)
@@ -464,13 +467,13 @@ namespace galrarix.Service.Contract
                                 filterPaneItem.header = Query.Library.Filter.GetDescription(filterItem);
                                 if (filterPaneItem.header.StartsWith("_Expression("))
                                 {
-                                    filterPaneItem.header = Query.Library.Filter.GetDescriptionResolveExpressions(_core, restDetails.publishItem.queryItem, restDetails.security.userDetails.userSessionID, filterPaneItem.header);
+                                    filterPaneItem.header = Query.Library.Filter.GetDescriptionResolveExpressions(_core, restDetails.publishItem.queryItem, userSessionID, filterPaneItem.header);
                                 }
                                 filterPaneItem.filterName = filterItem.name;
                                 filterPaneItem.comments = filterItem.CommentsGet();
                                 if (filterPaneItem.comments.StartsWith("_Expression("))
                                 {
-                                    filterPaneItem.comments = Query.Library.Filter.GetDescriptionResolveExpressions(_core, restDetails.publishItem.queryItem, restDetails.security.userDetails.userSessionID, filterPaneItem.comments);
+                                    filterPaneItem.comments = Query.Library.Filter.GetDescriptionResolveExpressions(_core, restDetails.publishItem.queryItem, userSessionID, filterPaneItem.comments);
                                 }
                                 filterPaneItem.state = filterItem.FilterPaneExpandCollapse().ToLower();
                                 if (filterPaneItem.state.Length > 0)
@@ -480,7 +483,7 @@ namespace galrarix.Service.Contract
                                 filterPaneItem.format = filterItem.CustomFormatGet();
                                 if (filterPaneItem.format.StartsWith("_Expression("))
                                 {
-                                    filterPaneItem.format = Query.Library.Filter.GetDescriptionResolveExpressions(_core, restDetails.publishItem.queryItem, restDetails.security.userDetails.userSessionID, filterPaneItem.format);
+                                    filterPaneItem.format = Query.Library.Filter.GetDescriptionResolveExpressions(_core, restDetails.publishItem.queryItem, userSessionID, filterPaneItem.format);
                                 }
                                 // A code path with no "/" marks a super filter. Its group is
                                 // tagged slIsSuper, and its lookup captions show the code.
@@ -509,7 +512,7 @@ namespace galrarix.Service.Contract
                                 foreach (Query.Command.FilterItem otherFilter in restDetails.publishItem.queryItem.filter.items)
                                 {
                                     otherIndex++;
-                                    if (((otherIndex > filterIndex) && otherFilter.attributes.SubQueryActive()) && otherFilter.attributes.subQuery.queryItem.filter.ToString().Contains("{@" + filterItem.name + "}"))
+                                    if (((otherIndex > filterIndex) && (otherFilter.attributes != null) && otherFilter.attributes.SubQueryActive()) && otherFilter.attributes.subQuery.queryItem.filter.ToString().Contains("{@" + filterItem.name + "}"))
                                     {
                                         isCascade = true;
                                         break;
@@ -1518,7 +1521,7 @@ namespace galrarix.Service.Contract
                                 string allId = "sl-fp-g" + groupIndex.ToString() + "-r0";
                                 builder.Append("<li class='sl-item" + lockedClass + "'>\n");
                                 builder.Append(string.Concat(new object[] { "<input type='", inputType, "' id='", allId, "' name='", mapHiddenCount, "'", allChecked, " slType=\"", inputType, "\" slFltName=\"", Strings.HtmlEncode(paneItem.filterName), "\" value=\"", Strings.HtmlEncode("<ALL>"), "\"", lockedAttributes, " onchange=\"FilterItemChecked(this)\">\n" }));
-                                builder.Append(string.Concat(new object[] { "<label for='", itemId, "'", paneItem.tooltip, ">", EncHtml(allCaption), "</label><br>\n" }));
+                                builder.Append(string.Concat(new object[] { "<label for='", allId, "'", paneItem.tooltip, ">", EncHtml(allCaption), "</label><br>\n" }));
                                 builder.Append("</li>\n");
                             }
                             string checkedAttribute = "";
