@@ -111,8 +111,8 @@ public Stream Table() {
 				    "<a class='k-icon k-i-close' style='cursor:pointer;' title=\""+EncJS(_core.localization.GetTextLang("DataClear",d.languageCode))+"\" onclick=\"LookupClearQB()\"></a>\r\n"+
 				   "</div>"+
 				   "<input class=\"lookupValue k-input k-textbox\" type=\"text\" id=\"lookupValueRefresh\" autocomplete='off' style=\"margin-right:0px;width:200px;\" value=\""+EncHtml(lookupFromCode)+"\" />\r\n"+
-				   "<a class='k-icon k-i-zoom' style='cursor:pointer;' title=\""+EncJS(_core.localization.GetTextLang("Find",d.languageCode))+"\" onclick=\"LookupDisplay('"+sBaseURL+"','"+d.lookupCode+"')\"></a>\r\n"+
-				   "<a class='k-icon k-i-close' style='cursor:pointer;'  title=\""+EncJS(_core.localization.GetTextLang("DataClear",d.languageCode))+"\" onclick=\"LookupClear('"+d.lookupCode+"')\"></a>\r\n"+
+				   "<a class='k-icon k-i-zoom' style='cursor:pointer;' title=\""+EncJS(_core.localization.GetTextLang("Find",d.languageCode))+"\" onclick=\"LookupDisplay('"+EncHtml(EncJS(sBaseURL))+"','"+EncHtml(EncJS(d.lookupCode))+"')\"></a>\r\n"+
+				   "<a class='k-icon k-i-close' style='cursor:pointer;'  title=\""+EncJS(_core.localization.GetTextLang("DataClear",d.languageCode))+"\" onclick=\"LookupClear('"+EncHtml(EncJS(d.lookupCode))+"')\"></a>\r\n"+
 				   "<span style='white-space:nowrap;'><input style='vertical-align:middle;' id='slUseWildcard' "+sLookupWildcard+" type=\"checkbox\" ><label for='slUseWildcard' style='font-size: 0.85em;'>"+EncHtml(_core.localization.GetTextLang("FilterUseLikeSearch",d.languageCode))+"</label></span>\r\n"+
 				   "</div>\r\n";
 				ret=ret.Replace("<!--lookupPromptArea-->",pv);
