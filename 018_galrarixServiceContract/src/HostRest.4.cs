@@ -134,6 +134,8 @@ public Stream Table() {
 					sPromptAreaFilter="1";
 				} else if(sPromptAreaFilter.StartsWith("N",StringComparison.OrdinalIgnoreCase) || sPromptAreaFilter.StartsWith("F",StringComparison.OrdinalIgnoreCase) || sPromptAreaFilter.StartsWith("0")) {
 					sPromptAreaFilter="0";
+				} else if(!int.TryParse(sPromptAreaFilter,out _)) {
+					sPromptAreaFilter=galrarix.Library.Data.IsYes(sPromptAreaFilter) ? "1" : "0";
 				}
 				ret=ret.Replace("{_rowSelectFilterOn}",sPromptAreaFilter);
 			} /*if table or lookup based query*/

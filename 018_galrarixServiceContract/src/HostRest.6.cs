@@ -211,6 +211,7 @@ namespace galrarix.Service.Contract
             rowSelectFilterOn = Library.UrlParamValueGet("rowSelectFilter", d.postCollection, "0");
             if (rowSelectFilterOn.StartsWith("Y", StringComparison.OrdinalIgnoreCase) || rowSelectFilterOn.StartsWith("T", StringComparison.OrdinalIgnoreCase)) rowSelectFilterOn = "1";
             else if (rowSelectFilterOn.StartsWith("N", StringComparison.OrdinalIgnoreCase) || rowSelectFilterOn.StartsWith("F", StringComparison.OrdinalIgnoreCase) || rowSelectFilterOn.StartsWith("0")) rowSelectFilterOn = "0";
+            else if (!int.TryParse(rowSelectFilterOn, out _)) rowSelectFilterOn = Data.IsYes(rowSelectFilterOn) ? "1" : "0";
             s = s.Replace("{_rowSelectFilterOn}", rowSelectFilterOn);
 
 
