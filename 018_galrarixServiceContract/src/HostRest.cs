@@ -89,6 +89,8 @@ namespace galrarix.Service.Contract
 								if (c.dataTypeBase != Schema.Field.CalDataTypeBase.Date)
 								{
 									// is it a calculated date, add it to the driver
+									if (output == null || output.attributes == null)
+										continue;
 									if (output != null && output.attributes != null)
 										switch(output.attributes.GetCalFunction())
 										{
@@ -239,9 +241,9 @@ namespace galrarix.Service.Contract
 											continue;
 										}
 										td = galrarix.Library.Data.ValDateTime(r.cell[cnt].value);
-										// Month is passed as is, so a value in month 3 is written
-										// as new Date(y,3,d); JavaScript counts months from zero.
-										tmpLine.Append("new Date(" + td.Year.ToString() + "," + td.Month.ToString() + "," + td.Day.ToString() + ")");
+										// Month is passed one lower, so a value in month 3 is written
+										// as new Date(y,2,d); JavaScript counts months from zero.
+										tmpLine.Append("new Date(" + td.Year.ToString() + "," + (td.Month - 1).ToString() + "," + td.Day.ToString() + ")");
 										continue;
 										if (tmpLine.Length > 0) tmpLine.Append(",");
 										// attr empty means a plain DateTime column rather than a
@@ -254,7 +256,7 @@ namespace galrarix.Service.Contract
 												continue;
 											}
 											td = galrarix.Library.Data.ValDateTime(r.cell[cnt].value);
-											tmpLine.Append("new Date(" + td.Year.ToString() + "," + td.Month.ToString() + "," + td.Day.ToString() + ")");
+											tmpLine.Append("new Date(" + td.Year.ToString() + "," + (td.Month - 1).ToString() + "," + td.Day.ToString() + ")");
 											continue;
 										}
 										// for calced dates, just make a string b/c the columns are not in an order appropriate for the driver
