@@ -1922,11 +1922,11 @@ namespace galrarix.Service.Contract
                                             link += "&lookupWild=1";
                                             }
 
-                                        string lookupJavaScript = "<input class=\"promptButton k-button\" type=\"button\" value=\"..\" onclick=\"LookupDisplay('" + link + "','" + EncJS(inputName) + "','" + lookupDataType + "')\">\r\n";
+                                        string lookupJavaScript = "<input class=\"promptButton k-button\" type=\"button\" value=\"..\" onclick=\"LookupDisplay('" + EncHtml(EncJS(link)) + "','" + EncJS(inputName) + "','" + lookupDataType + "')\">\r\n";
                                         if (lookupUseWin)
                                             {
                                             string windowTitle = EncJS(filterDesc.Replace("\r\n", " ").Replace("\n", " ").Replace("<br>", " ").Replace("</br>", " ").Replace("<br/>", " "));
-                                            lookupJavaScript = "<input class=\"promptButton k-button\" type=\"button\" value=\"..\" onclick=\"lookupUseWin('" + link + "','" + EncJS(inputName) + "','" + lookupDataType + "','" + windowTitle + "')\">\r\n";
+                                            lookupJavaScript = "<input class=\"promptButton k-button\" type=\"button\" value=\"..\" onclick=\"lookupUseWin('" + EncHtml(EncJS(link)) + "','" + EncJS(inputName) + "','" + lookupDataType + "','" + windowTitle + "')\">\r\n";
                                             }
 
                                         if (lookupDataType.StartsWith("Date"))
@@ -1948,7 +1948,7 @@ namespace galrarix.Service.Contract
 
                                             promptItemWidth = promptItemWidth.Replace("k-input k-textbox", "").Replace(":130px", ":147px");
                                             promptItemWidth = promptItemWidth.Replace(" style=\"\" ", " style=\"width:147px;\" ");
-                                            kendoInitializeObjects += "LookupAutoComplete('" + pi1 + "','" + link.Replace("/Table/", "/DataSource/") + "','" + EncJS(inputName) + "');\r\n";
+                                            kendoInitializeObjects += "LookupAutoComplete('" + pi1 + "','" + EncJS(link.Replace("/Table/", "/DataSource/")) + "','" + EncJS(inputName) + "');\r\n";
                                             }
                                         else if (filterItem.IsPickList())
                                             {
@@ -1957,7 +1957,7 @@ namespace galrarix.Service.Contract
                                             if (filterItem.IsPickListAllowAnyValues())
                                                 {
                                                 promptItemWidth = promptItemWidth.Replace("k-input k-textbox", "").Replace(":130px", ":147px").Replace("{_keyPress}", "");
-                                                kendoInitializeObjects += "LookupComboBox('" + pi1 + "','" + link.Replace("/Table/", "/DataSource/") + "','" + EncJS(inputName) + "','" + EncJS(filterValue) + "');\r\n";
+                                                kendoInitializeObjects += "LookupComboBox('" + pi1 + "','" + EncJS(link.Replace("/Table/", "/DataSource/")) + "','" + EncJS(inputName) + "','" + EncJS(filterValue) + "');\r\n";
                                                 }
                                             else if (filterItem.IsPickListMultiSelect())
                                                 {
@@ -1989,7 +1989,7 @@ namespace galrarix.Service.Contract
                                                     {
                                                     multiSelectValue = "<<" + filterValue2;
                                                     }
-                                                kendoInitializeObjects += "LookupMultiSelect('" + pi1 + "','" + link.Replace("/Table/", "/DataSource/") + "','" + EncJS(inputName) + "','" + EncJS(multiSelectValue) + "');\r\n";
+                                                kendoInitializeObjects += "LookupMultiSelect('" + pi1 + "','" + EncJS(link.Replace("/Table/", "/DataSource/")) + "','" + EncJS(inputName) + "','" + EncJS(multiSelectValue) + "');\r\n";
 
                                                 if (initializedValues.Length == 0 || initializedValues.Equals("\"\""))
                                                     {
@@ -2003,7 +2003,7 @@ namespace galrarix.Service.Contract
                                             else
                                                 {
                                                 promptItemWidth = promptItemWidth.Replace("k-input k-textbox", "").Replace(":130px", ":147px").Replace("{_keyPress}", "");
-                                                kendoInitializeObjects += "LookupDropDownList(\"" + pi1 + "\",\"" + link.Replace("/Table/", "/DataSource/") + "\",\"" + EncJS(inputName) + "\",\"" + EncJS(filterValue) + "\");\r\n";
+                                                kendoInitializeObjects += "LookupDropDownList(\"" + pi1 + "\",\"" + EncJS(link.Replace("/Table/", "/DataSource/")) + "\",\"" + EncJS(inputName) + "\",\"" + EncJS(filterValue) + "\");\r\n";
                                                 }
 
                                             }
@@ -2135,11 +2135,11 @@ namespace galrarix.Service.Contract
                                                 }
                                             promptItemWidth += secondInput;
 
-                                            string lookupJavaScript2 = "<input class=\"promptButton k-button\" type=\"button\" value=\"..\" onclick=\"LookupDisplay('" + link + "','" + EncHtml(inputName2) + "','" + lookupDataType + "')\">\r\n";
+                                            string lookupJavaScript2 = "<input class=\"promptButton k-button\" type=\"button\" value=\"..\" onclick=\"LookupDisplay('" + EncHtml(EncJS(link)) + "','" + EncHtml(inputName2) + "','" + lookupDataType + "')\">\r\n";
                                             if (lookupUseWin)
                                                 {
                                                 string windowTitle = EncJS(filterDesc.Replace("\r\n", " ").Replace("\n", " ").Replace("<br>", " ").Replace("</br>", " ").Replace("<br/>", " "));
-                                                lookupJavaScript2 = "<input class=\"promptButton k-button\" type=\"button\" value=\"..\" onclick=\"lookupUseWin('" + link + "','" + EncHtml(inputName2) + "','" + lookupDataType + "','" + windowTitle + "')\">\r\n";
+                                                lookupJavaScript2 = "<input class=\"promptButton k-button\" type=\"button\" value=\"..\" onclick=\"lookupUseWin('" + EncHtml(EncJS(link)) + "','" + EncHtml(inputName2) + "','" + lookupDataType + "','" + windowTitle + "')\">\r\n";
                                                 }
 
                                             if (lookupDataType.StartsWith("Date"))
@@ -2156,7 +2156,7 @@ namespace galrarix.Service.Contract
                                                 lookupJavaScript2 = "";
                                                 promptItemWidth = promptItemWidth.Replace("k-input k-textbox", "").Replace(":130px", ":147px");
                                                 promptItemWidth = promptItemWidth.Replace(" style=\"\" ", " style=\"width:147px;\" ");
-                                                kendoInitializeObjects += "LookupAutoComplete(\"" + pi2 + "\",\"" + link.Replace("/Table/", "/DataSource/") + "\",\"" + EncHtml(inputName2) + "\");\r\n";
+                                                kendoInitializeObjects += "LookupAutoComplete(\"" + pi2 + "\",\"" + EncJS(link.Replace("/Table/", "/DataSource/")) + "\",\"" + EncHtml(inputName2) + "\");\r\n";
                                                 }
                                             else if (filterItem.IsPickList())
                                                 {
@@ -2164,12 +2164,12 @@ namespace galrarix.Service.Contract
                                                 if (filterItem.IsPickListAllowAnyValues())
                                                     {
                                                     promptItemWidth = promptItemWidth.Replace("k-input k-textbox", "").Replace(":130px", ":147px").Replace("{_keyPress}", "");
-                                                    kendoInitializeObjects += "LookupComboBox(\"" + pi2 + "\",\"" + link.Replace("/Table/", "/DataSource/") + "\",\"" + EncJS(inputName2) + "\",\"" + EncJS(filterValue2) + "\");\r\n";
+                                                    kendoInitializeObjects += "LookupComboBox(\"" + pi2 + "\",\"" + EncJS(link.Replace("/Table/", "/DataSource/")) + "\",\"" + EncJS(inputName2) + "\",\"" + EncJS(filterValue2) + "\");\r\n";
                                                     }
                                                 else
                                                     {
                                                     promptItemWidth = promptItemWidth.Replace("k-input k-textbox", "").Replace(":130px", ":147px").Replace("{_keyPress}", "");
-                                                    kendoInitializeObjects += "LookupDropDownList(\"" + pi2 + "\",\"" + link.Replace("/Table/", "/DataSource/") + "\",\"" + EncJS(inputName2) + "\",\"" + EncJS(filterValue2) + "\");\r\n";
+                                                    kendoInitializeObjects += "LookupDropDownList(\"" + pi2 + "\",\"" + EncJS(link.Replace("/Table/", "/DataSource/")) + "\",\"" + EncJS(inputName2) + "\",\"" + EncJS(filterValue2) + "\");\r\n";
                                                     }
                                                 }
                                             promptItemWidth += lookupJavaScript2 + "</div>";
@@ -2319,15 +2319,15 @@ namespace galrarix.Service.Contract
 
 
 
-                                prompts += "<input class='k-button promptSubmitBut' id=\"promptSubmit\" type=\"button\" value=\"" + EncJS(submitLabel) + "\"";
+                                prompts += "<input class='k-button promptSubmitBut' id=\"promptSubmit\" type=\"button\" value=\"" + EncHtml(submitLabel) + "\"";
                                 if (promptLock)
                                     {
                                     // Hide this submit button as all values are locked/its to heavy as overkill but its needed to prevent all others options from blocking below code
-                                    prompts += " style='visibility:hidden;height:0px;width:0px;' onclick =\"ReportSubmit('" + reconnectURL  + "');\" />\r\n";
+                                    prompts += " style='visibility:hidden;height:0px;width:0px;' onclick =\"ReportSubmit('" + EncHtml(EncJS(reconnectURL))  + "');\" />\r\n";
                                     }
                                 else
                                     {
-                                    prompts += " onclick =\"ReportSubmit('" + reconnectURL + "');\" />\r\n";
+                                    prompts += " onclick =\"ReportSubmit('" + EncHtml(EncJS(reconnectURL)) + "');\" />\r\n";
                                     }
 
 
