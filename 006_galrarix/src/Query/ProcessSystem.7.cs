@@ -424,6 +424,8 @@ namespace galrarix.Query
                     }
                 }
 
+                cachedCode = "web_" + galrarix.Library.Data.HashMD5(cachedCode + "_" + headerAdditional + "_" + recordPostBody + "_" + recordScope);
+
                 //[24 SEE IF WE HAVE A CACHED RESULTSET]
                 try
                 {
@@ -1041,6 +1043,10 @@ namespace galrarix.Query
                     for (int count = 0; count < dataResults.column.items.Count; count++)
                     {
                         Data.ColumnItem column = dataResults.column.items[count];
+                        foreach (var rowx in dataResults.row.items)
+                        {
+                            if (rowx.cell.Count - 1 < count) rowx.cell.Add(new Data.CellItem(null));
+                        }
                         var caption = "\t" + column.caption.Replace(" ", "").ToLower() + "\t";
                         if (recordSetDataIsDate.Length > 0 && recordSetDataIsDate.Contains(caption))
                         {
@@ -1573,7 +1579,7 @@ namespace galrarix.Query
                                 else if (ix1 < 1500)
                                     ix1 = 1500;
                                 else if (ix1 < 2500)
-                                    ix1 = 2000;
+                                    ix1 = 2500;
                                 else if (ix1 < 3000)
                                     ix1 = 3000;
                                 else if (ix1 < 4000)
