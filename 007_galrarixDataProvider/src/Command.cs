@@ -82,7 +82,7 @@ namespace galrarix.DataProvider
                     string c = value;
                     int iStart = c.ToLower().IndexOf("<querycommanditem")-1;
                     int iEnd = c.ToLower().IndexOf("</querycommanditem>")+"</querycommanditem>".Length;
-                    c = c.Substring(1,iEnd);
+                    c = c.Substring(1,iEnd-1);
                     _commandText = c.Substring(iStart);
                     }
                 else
