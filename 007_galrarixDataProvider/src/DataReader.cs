@@ -244,6 +244,8 @@ namespace galrarix.DataProvider
         /// </summary>
         public override Type GetFieldType(int ordinal)
             {
+            if (_commandSetTypeDetails == null)
+                GetSchemaTable();
             galrarix.Schema.Field.CalDataType calDatatype = galrarix.Schema.Field.CalDataType.String;
             calDatatype = galrarix.Query.Library.Output.GetDataType(_commandSetTypeDetails.output.items[ordinal]);
             switch(calDatatype)
@@ -312,6 +314,8 @@ namespace galrarix.DataProvider
         /// </summary>
         public override string GetName(int ordinal)
             {
+            if (_commandSetTypeDetails == null)
+                GetSchemaTable();
             string s = _commandSetTypeDetails.output.items[ordinal].name;
             if (s.Equals(string.Empty))
                 {
@@ -328,6 +332,8 @@ namespace galrarix.DataProvider
         /// </summary>
         public override int GetOrdinal(string name)
             {
+            if (_commandSetTypeDetails == null)
+                GetSchemaTable();
             for (int i = 0; i < _commandSetTypeDetails.output.items.Count; i++)
                 { if (GetName(i).Equals(name)) { return i; } }
             for (int i = 0; i < _commandSetTypeDetails.output.items.Count; i++)
@@ -467,8 +473,8 @@ namespace galrarix.DataProvider
 
         public override bool IsDBNull(int ordinal)
             {
-            // A null cell value throws here instead of counting as DBNull.
-            return Rows.Current.cell[ordinal].value.Equals(DBNull.Value);
+            // A null cell value counts as DBNull.
+            return Rows.Current.cell[ordinal].value == null || Rows.Current.cell[ordinal].value.Equals(DBNull.Value);
             }
 
         /// <summary>

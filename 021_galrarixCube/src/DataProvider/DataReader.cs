@@ -245,11 +245,11 @@ namespace galrarix.Cube.DataProvider
         }
 
         /// <summary>
-        /// A null cell value throws here instead of returning true.
+        /// A null cell value counts as DBNull.
         /// </summary>
         public override bool IsDBNull(int ordinal)
         {
-            return Rows.Current.cell[ordinal].value.Equals(DBNull.Value);
+            return Rows.Current.cell[ordinal].value == null || Rows.Current.cell[ordinal].value.Equals(DBNull.Value);
         }
 
         /// <summary>

@@ -189,8 +189,8 @@ namespace galrarix.DataProvider.Core
 			// indexing the output items.
 			if(ordinal == -1)
 				return typeof(string);
-			// Relies on PopulateSchema having already set the type details; before that this field
-			// is null.
+			if(_commandSetTypeDetails == null)
+				GetSchemaTable();
 			calDataType = galrarix.Query.Library.Output.GetDataType(_commandSetTypeDetails.output.items[ordinal]);
 			switch(calDataType)
 			{
@@ -244,6 +244,8 @@ namespace galrarix.DataProvider.Core
 
 		public override string GetName(int ordinal)
 		{
+			if(_commandSetTypeDetails == null)
+				GetSchemaTable();
 			string datatype     = _commandSetTypeDetails.output.items[ordinal].name;
 			// An empty name falls back to the description; colons and slashes are removed and
 			// anything from the first '#' is dropped, so "a:b#2" becomes "ab".
@@ -258,6 +260,8 @@ namespace galrarix.DataProvider.Core
 		{
 			// Linear search on the cleaned names, with the first match winning, so duplicate names
 			// resolve to the lowest ordinal.
+			if(_commandSetTypeDetails == null)
+				GetSchemaTable();
 			for(int c = 0;c < _commandSetTypeDetails.output.items.Count;c++)
 			{
 				if(GetName(c).Equals(name) == true)
@@ -382,8 +386,8 @@ namespace galrarix.DataProvider.Core
 
 		public override bool IsDBNull(int ordinal)
 		{
-			// Only DBNull counts as null here; a null cell value throws on the Equals call.
-			return Rows.Current.cell[ordinal].value.Equals(DBNull.Value);
+			// A null cell value counts as DBNull too.
+			return Rows.Current.cell[ordinal].value == null || Rows.Current.cell[ordinal].value.Equals(DBNull.Value);
 		}
 
         public override bool NextResult()
