@@ -105,6 +105,37 @@ namespace galrarix.Tests
         }
 
         /// <summary>
+        /// A role applied only when a query asks for its group, the group's name with a space: a query asking for that
+        /// group limits the user's rows to the role's mapping (the group was compared with its space, so the role was skipped).
+        /// </summary>
+        [Fact]
+        public void RoleAskedForByItsGroupNameWithASpaceLimitsTheUsersRows()
+        {
+            var core = EngineQueryTests.Core();
+            var bo = User(core, "bo");
+            var gateway = Gateway(core);
+            var role = new galrarix.Query.SecurityRole.Item { group = "Sales Team", code = "North", codePaths = "[SALES,Sales,Region]", mapping = "North" };
+            role.security.applyBasedOnFilter = true;
+            role.security.restrictItems.Add(new galrarix.Query.SecurityRole.SecurityRestrictItem(galrarix.Query.SecurityRole.SecurityRestrictItem.Category.User, bo.ID));
+            Assert.True(gateway.query.SecurityRoleCommit(EngineQueryTests.Session, "", role, out string err), err);
+            try
+            {
+                string dir = galrarix.Core.environment.directory.metaData;
+                var query = new galrarix.Query.Command.Item(QueryMode.Detail, "", "SALES", "Sales");
+                query.output.Add(new OutputItem("/Region", OutputFunction.None, 1));
+                query.options = new Options { hints = "<SecurityRolesGroup:Sales Team/>" };
+                File.WriteAllText(dir + "group.qry", query.SerializeStringWrite());
+                EngineHost.AppDirectorySet();
+                Assert.Equal(0, ApplicationsTests.Run("/queryexecute", dir + "group.qry", dir + "group.txt", "user:bo", "password:s3cret-Pass"));
+                Assert.Equal(new[] { "North" }, File.ReadAllText(dir + "group.txt").Replace("\"", "").Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries).Skip(1).ToArray());
+            }
+            finally
+            {
+                gateway.query.SecurityRoleDelete(EngineQueryTests.Session, "", role.codeUnique, out err);
+            }
+        }
+
+        /// <summary>
         /// A filter mapping saved as the /filtermapping window saves it: the user's prompt given the mapping keeps the
         /// mapped values' rows, and a not-equal filter on it keeps the others (it had been turned into the list itself).
         /// </summary>
