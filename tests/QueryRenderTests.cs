@@ -71,6 +71,28 @@ namespace galrarix.Tests
             finally { File.Delete(file); }
         }
 
+        // A JSON tree map grouped by region and store, with totals: the top node holds the sum of all stores and each
+        // region the sum of its own stores, once.
+        [Fact]
+        public void JsonTreeMapTotals_CountEachStoreOnce()
+        {
+            var results = new Results { row = new RowList() };
+            results.column.Add(new ColumnItem("", "Region", CalDataType.String, CalDataTypeBase.String, "Region"));
+            results.column.Add(new ColumnItem("", "Store", CalDataType.String, CalDataTypeBase.String, "Store"));
+            results.column.Add(new ColumnItem("", "Amount", CalDataType.Decimal, CalDataTypeBase.Number, "Amount"));
+            foreach (var values in new[] { new object[] { "North", "A", 10m }, new object[] { "North", "B", 5.5m }, new object[] { "South", "C", 1m } })
+            {
+                var row = new RowItem();
+                foreach (var value in values) row.Add(value);
+                results.row.Add(row);
+            }
+            string json = galrarix.Query.Library.Render.ConvertDataSourceToJsonTreeMap(results, "Region,Store", "", "Amount", true, "items");
+            var top = Newtonsoft.Json.Linq.JArray.Parse("[" + json + "]")[0];
+            Assert.Equal(16.5m, (decimal)top["Amount"]);
+            Assert.Equal(15.5m, (decimal)top["items"][0]["Amount"]);
+            Assert.Equal(1m, (decimal)top["items"][1]["Amount"]);
+        }
+
         // A book with an empty mdStorage sheet and a long sheet whose used range ends in formatted empty rows.
         [Fact]
         public void SpreadsheetViewer_EmptyStorageSheetAndLongSheet_OpensAndKeepsTheLastRow()
