@@ -176,6 +176,27 @@ namespace galrarix.Tests
             }
         }
 
+        // Issue 71: on PostgreSQL a restrict list in the client settings keeps the reporting databases it names.
+        [Fact]
+        public void ReportingDatabase_NamedInTheRestrictList_IsListed()
+        {
+            var core = Core();
+            var db = new galrarix.SellarenlisedQuery.Database.Item("RPT" + Guid.NewGuid().ToString("N").Substring(0, 8), "Sales reporting");
+            db.Sync(core, true);
+            Assert.True(db.library.SqlDatabaseCreate(out string err), err);
+            Assert.True(db.DatabaseResyncCoreMemory(Session, true, false, false, out err), err);
+            var settings = core.client.settings.metadata.product;
+            string before = settings.mqDatabaseRestrictList;
+            settings.mqDatabaseRestrictList = "SLMQ_OTHER, " + db.DatabaseNameGet();
+            try
+            {
+                var list = new galrarix.SellarenlisedQuery.Database.List(core);
+                Assert.True(list.SqlDatabaseListLoad(out err), err);
+                Assert.True(list.Find(db.ID, out db));
+            }
+            finally { settings.mqDatabaseRestrictList = before; }
+        }
+
         // Issue 36: in a detail query a text output linked to a filter is refused with the hint for text (Count, Min or Max).
         [Fact]
         public void Query_WithATextOutputLinkedToAFilter_IsRejectedWithTheTextHint()
