@@ -64,5 +64,19 @@ namespace galrarix.Tests
             timer.Stop();
             Assert.Equal("PROC;server;PROC;", File.ReadAllText(log));
         }
+
+        // Issue 71: a module the user disabled is saved with the others, so it is there when the product is read again.
+        [Fact]
+        public void ADisabledModuleIsSavedAndReadBack()
+        {
+            var tier = galrarix.Schema.Process.Tier.ServerSide;
+            var list = new galrarix.Schema.Process.List(tier);
+            var module = list.CreateBlankTemplate();
+            module.enabled = false;
+            list.Add(module);
+            string dir = Path.Combine(Path.GetTempPath(), "galrarix_disabled_" + Guid.NewGuid().ToString("N")) + "/";
+            list.SerializeWrite(tier, dir);
+            Assert.Contains(list.SerializeRead(tier, dir).modules, m => m.ID == module.ID && !m.enabled);
+        }
     }
 }
