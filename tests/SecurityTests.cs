@@ -193,5 +193,32 @@ namespace galrarix.Tests
                 new galrarix.Server.ProductSettings.List(core).AddOrUpdate(settings, true);
             }
         }
+
+        /// <summary>With an IP whitelist set, a client that reports no machine name is judged by its address list: an
+        /// address off the list is refused (the empty name had let every client in), one on the list is let in.</summary>
+        [Fact]
+        public void WhitelistChecksTheAddressesOfAClientWithNoMachineName()
+        {
+            var core = EngineQueryTests.Core();
+            try
+            {
+                Whitelist(core, "10.1.2.3");
+                Assert.False(core.server.user.WhitelistLocationsUserAllowed("", "10.9.8.7"));
+                Assert.True(core.server.user.WhitelistLocationsUserAllowed("", "10.1.2.3"));
+            }
+            finally
+            {
+                Whitelist(core, "");
+            }
+        }
+
+        // Saves the whitelist as Site Setup does and has the user list load it now rather than at its next check window.
+        static void Whitelist(galrarix.Core core, string list)
+        {
+            core.server.settings.Update("System.Settings.Whitelist.IP", list);
+            core.server.settings.Update("System.Settings.LastModified.Whitelist", DateTime.UtcNow);
+            core.server.user._whitelistLastNextCheckWindow = DateTime.Now.AddSeconds(-1);
+            Assert.Equal(list.Length > 0, core.server.user.WhitelistLocationsActive());
+        }
     }
 }
