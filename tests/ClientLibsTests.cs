@@ -142,6 +142,22 @@ namespace galrarix.Tests
         }
 
         [Fact]
+        public void AdoNetCaller_DataAdapterOverACommandFillsItsRows()
+        {
+            ClientHost.Gateway(out Guid _);
+            DataRow row = DbProviderFactories.GetFactoryClasses().Rows.Add("JalraNex Data Provider", "JalraNex Data Provider", "galrarix.DataProvider", "galrarix.DataProvider.Factory, galrarix.DataProvider");
+            using (DbConnection connection = DbProviderFactories.GetFactory(row).CreateConnection())
+            {
+                connection.ConnectionString = "User ID=" + ClientHost.User + ";Password=" + ClientHost.Password;
+                connection.Open();
+                DbCommand command = connection.CreateCommand();
+                command.CommandText = ClientHost.SalesQuery().SerializeStringWrite();
+                // The adapter runs the command on the command's own connection (Mend DataAdapter.cs).
+                Assert.Equal(3, ((IDataAdapter)new galrarix.DataProvider.DataAdapter((galrarix.DataProvider.Command)command)).Fill(new DataSet()));
+            }
+        }
+
+        [Fact]
         public void CubeBuiltFromQueryRows_AnswersASumThroughTheCubeProvider()
         {
             var gateway = ClientHost.Gateway(out Guid session);
