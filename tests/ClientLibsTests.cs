@@ -158,6 +158,25 @@ namespace galrarix.Tests
         }
 
         [Fact]
+        public void AdoNetCaller_SelectWrappedQueryReadsItsRows()
+        {
+            ClientHost.Gateway(out Guid _);
+            DataRow row = DbProviderFactories.GetFactoryClasses().Rows.Add("JalraNex Data Provider", "JalraNex Data Provider", "galrarix.DataProvider", "galrarix.DataProvider.Factory, galrarix.DataProvider");
+            using (DbConnection connection = DbProviderFactories.GetFactory(row).CreateConnection())
+            {
+                connection.ConnectionString = "User ID=" + ClientHost.User + ";Password=" + ClientHost.Password;
+                connection.Open();
+                DbCommand command = connection.CreateCommand();
+                // A host that wraps the definition in SQL-looking text, its closing tag ending the text (Mend Command.cs).
+                command.CommandText = "select " + ClientHost.SalesQuery().SerializeStringWrite().TrimEnd();
+                int rows = 0;
+                using (DbDataReader reader = command.ExecuteReader())
+                    while (reader.Read()) rows++;
+                Assert.Equal(3, rows);
+            }
+        }
+
+        [Fact]
         public void CubeBuiltFromQueryRows_AnswersASumThroughTheCubeProvider()
         {
             var gateway = ClientHost.Gateway(out Guid session);
