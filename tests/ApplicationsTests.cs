@@ -255,6 +255,29 @@ namespace galrarix.Tests
             Assert.Contains("South", File.ReadAllText(dir + "report.txt"));
         }
 
+        /// <summary>/import by a user who is not an admin leaves another user's owner-locked publisher report as it is (exit -5).</summary>
+        [Fact]
+        public void ImportOverAnotherUsersLockedReportIsRefused()
+        {
+            var core = EngineQueryTests.Core();
+            string dir = galrarix.Core.environment.directory.metaData;
+            var ben = new galrarix.Server.User.Item("ben", "Ben", false);
+            ben.password = "s3cret-Pass";
+            Assert.True(core.server.user.Add(ben));
+            var report = new galrarix.Query.Publish.Item(galrarix.Query.Publish.Category.None, "Sales", "Locked", "Locked", "");
+            report.queryItem = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Detail, "", "SALES", "Sales");
+            report.queryItem.output.Add(new galrarix.Query.Command.OutputItem("/Region"));
+            report.security.ownerLocked = true;
+            var list = new galrarix.Query.Publish.List();
+            list.items.Add(report);
+            list.SerializeFileWrite(dir + "locked.pbqlist");
+            EngineHost.AppDirectorySet();
+            Assert.Equal(0, ApplicationsTests.Run("/import", "file:" + dir + "locked.pbqlist", "user:ana", "password:s3cret-Pass"));
+            report.version.major++;   // a newer version, which the compare mode would write
+            list.SerializeFileWrite(dir + "locked.pbqlist");
+            Assert.Equal(-5, ApplicationsTests.Run("/import", "file:" + dir + "locked.pbqlist", "user:ben", "password:s3cret-Pass"));
+        }
+
         /// <summary>/productsettingsset converts each value to its setting's data type: a decimal setting keeps its fraction (issue 31).</summary>
         [Fact]
         public void ProductSettingsSetStoresADecimalSettingWithItsFraction()
