@@ -378,6 +378,24 @@ namespace galrarix.Tests
             Assert.True(rows.Contains("\"Region\":\"North\"") && rows.Contains("\"Region\":\"South\""), rows);
         }
 
+        /// <summary>A drill of a drill-through, on a report whose drills begin with a web link, as its parent's page links it (drillid, drillpid), shows its rows.</summary>
+        [Fact]
+        public void ReportPage_DrillOfADrillThroughBesideALinkDrillShowsItsRows()
+        {
+            var deep = new galrarix.Query.Command.DrillItem(RemoteService.SalesQuery(), galrarix.Query.Command.DrillItem.Category.None, galrarix.Query.Command.DrillItem.ContentType.Query, "Deep", "Deep rows");
+            var first = new galrarix.Query.Command.DrillItem(RemoteService.SalesQuery(), galrarix.Query.Command.DrillItem.Category.None, galrarix.Query.Command.DrillItem.ContentType.Query, "Rows", "Region rows");
+            first.queryItem.drill = new galrarix.Query.Command.Drill();
+            first.queryItem.drill.Add(deep);
+            var query = RemoteService.SalesQuery();
+            query.drill = new galrarix.Query.Command.Drill();
+            query.drill.Add(new galrarix.Query.Command.DrillItem(null, galrarix.Query.Command.DrillItem.Category.None, galrarix.Query.Command.DrillItem.ContentType.Link, "Web", "Web page") { linkUrlBase = "http://127.0.0.1/" });
+            query.drill.Add(first);
+            var publish = new galrarix.Query.Publish.Item(galrarix.Query.Publish.Category.ProductOwner, "Sales", "Drills", "Drills", "") { queryItem = query };
+            Assert.True(_remote.Gateway.query.PublishCommit(_remote.Session, "R1", publish, out string err), err);
+            string rows = TableRows(PageSignedIn("Report/?query=Sales.Drills&drillid=" + deep.ID + "&drillpid=" + first.ID));
+            Assert.Contains("\"Region\":\"North\"", rows);
+        }
+
         [Fact]
         public void ListPage_KeepsTheSessionAndListsThePublishedReports()
         {
