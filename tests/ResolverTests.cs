@@ -21,5 +21,13 @@ namespace galrarix.Tests
             var error = Assert.ThrowsAny<Exception>(() => new Resolver().ParseIfBlock(ref buffer, false));
             Assert.Contains("no closing ##ENDIF", error.Message);
         }
+
+        [Fact]
+        public void DateWithATimeAndAnAfterOffsetSnapStaysInThisMonth()
+        {
+            var dates = new ResolverDates();
+            Assert.True(dates.Calculate("DATE 10:00 ams"), dates.errorMessage);
+            Assert.Equal(new DateTime(DateTime.Now.Year, DateTime.Now.Month, 1), dates.result.Date);
+        }
     }
 }
