@@ -126,7 +126,7 @@ namespace galrarix.Service.Contract
 						mto = "filterpaneleft";
 					}
 				}
-				if (fltMediaType.Contains("filterpaneright"))
+				else if (fltMediaType.Contains("filterpaneright"))
 				{
 					if (!currentLocation.Contains("filterpaneright"))
 					{
@@ -134,7 +134,7 @@ namespace galrarix.Service.Contract
 					}
 				}
 
-				if (fltMediaType.Contains("filterpane"))
+				else if (fltMediaType.Contains("filterpane"))
 				{
 					if (!currentLocation.Contains("filterpane"))
 					{
@@ -289,7 +289,7 @@ namespace galrarix.Service.Contract
 			{
 				if (splitOnFilterName.ToLower().StartsWith("<all>") || splitOnFilterName.ToLower().StartsWith("all"))
 				{
-					splitOnFilterName = galrarix.Library.Strings.CodeGroomForInvalidChars(galrarix.Library.Strings.MidZ(splitOnFilterName, 0, splitOnFilterName.IndexOf("+")));
+					splitOnFilterName = galrarix.Library.Strings.CodeGroomForInvalidChars(galrarix.Library.Strings.MidZ(splitOnFilterName, splitOnFilterName.IndexOf("+") + 1, splitOnFilterName.Length));
 					splitOnFilterName = splitOnFilterName + "[WithAll]";
 					return;
 				}
@@ -300,7 +300,7 @@ namespace galrarix.Service.Contract
 			{
 				if (splitOnFilterName.ToLower().StartsWith("<total>") || splitOnFilterName.ToLower().StartsWith("total"))
 				{
-					splitOnFilterName = galrarix.Library.Strings.CodeGroomForInvalidChars(galrarix.Library.Strings.MidZ(splitOnFilterName, 0, splitOnFilterName.IndexOf("+")));
+					splitOnFilterName = galrarix.Library.Strings.CodeGroomForInvalidChars(galrarix.Library.Strings.MidZ(splitOnFilterName, splitOnFilterName.IndexOf("+") + 1, splitOnFilterName.Length));
 					splitOnFilterName = splitOnFilterName + "[WithTotal]";
 					return;
 				}
@@ -718,18 +718,18 @@ namespace galrarix.Service.Contract
 			{
 				string machineName = System.Environment.MachineName.ToLower();
 
-				if (url.Contains("//localhost//"))
+				if (url.Contains("//localhost/"))
 				{
-					url = url.Replace("//localhost//", "//" + addressBaseURL + "//");
+					url = url.Replace("//localhost/", "//" + addressBaseURL + "/");
 				}
 				else if (url.Contains("//localhost:"))
 				{
 					url = url.Replace("//localhost:", "//" + addressBaseURL + ":");
 				}
-				else if (url.ToLower().Contains("//" + machineName + "//"))
+				else if (url.ToLower().Contains("//" + machineName + "/"))
 				{
-					url = url.Replace("//" + machineName + "//", "//" + addressBaseURL + "//");
-					url = url.Replace("//" + machineName.ToUpper() + "//", "//" + addressBaseURL + "//");
+					url = url.Replace("//" + machineName + "/", "//" + addressBaseURL + "/");
+					url = url.Replace("//" + machineName.ToUpper() + "/", "//" + addressBaseURL + "/");
 				}
 				else if (url.ToLower().Contains("//" + machineName + ":"))
 				{
@@ -786,7 +786,7 @@ namespace galrarix.Service.Contract
 			if (si1 <= 0) { si = si2; }
 			if (si2 > 0 && si2 < si) { si = si2; }
 
-			url = galrarix.Library.Strings.MidZ(url, 0, si - 1) + "?";
+			url = galrarix.Library.Strings.MidZ(url, 0, si) + "?";
 
 			return url;
 		}
