@@ -124,6 +124,7 @@ namespace galrarix.Service.Contract
                     buffer = buffer.Replace("{*Url.Current.MenuVerticalSlide}", baseURLClear + "&rtype=menuverticalslide" + pagerStuff);
                     buffer = buffer.Replace("{*Url.Current.MenuPanelSlide}", baseURLClear + "&rtype=menupanelslide" + pagerStuff);
                     buffer = buffer.Replace("{*Url.Current.Excel}", baseURLClear + "&rtype=tableexcel" + pagerStuff);
+                    buffer = buffer.Replace("{*Url.Current.TableExcel}", baseURLClear + "&rtype=tableexcel" + pagerStuff);
                     buffer = buffer.Replace("{*Url.Current.Pivot}", baseURLClear + "&rtype=pivot" + pagerStuff);
                     buffer = buffer.Replace("{*Url.Current.Page}", baseURLClear + "&rtype=Page" + pagerStuff);
                     buffer = buffer.Replace("{*Url.Current.PageHtml}", baseURLClear + "&rtype=PageHtml" + pagerStuff);
