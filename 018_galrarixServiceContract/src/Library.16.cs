@@ -300,9 +300,10 @@ namespace galrarix.Service.Contract
                         if (prepareAs.Length > 0)
                         {
                             sourceURL = ReportLayoutResolve(core, qdt, sourceURL);
-                            if (!sourceURL.Contains(prepareAs))
+                            string prepareAsSafe = prepareAs.Replace("\"", "%22").Replace("'", "%27").Replace("<", "%3C").Replace(">", "%3E");
+                            if (!sourceURL.Contains(prepareAsSafe))
                             {
-                                sourceURL += "&" + prepareAs;
+                                sourceURL += "&" + prepareAsSafe;
                             }
                             if (!sourceURL.Contains("&docH="))
                             {
