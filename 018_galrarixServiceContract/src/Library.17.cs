@@ -402,6 +402,11 @@ namespace galrarix.Service.Contract
           string tAttrib = "";
           string dAttrib = "";
 
+          if (qdt.publishItem.descReportFormat == null)
+          {
+            qdt.publishItem.descReportFormat = new galrarix.Query.Publish.FormatText();
+          }
+
           if (qdt.publishItem.titleReportFormat.fontName.Length > 0)
           {
             tAttrib += "font-family:" + CssDeclarationValue(qdt.publishItem.titleReportFormat.fontName) + ";\r\n";
@@ -471,11 +476,6 @@ namespace galrarix.Service.Contract
           }
 
           //Description
-          if (qdt.publishItem.descReportFormat == null)
-          {
-            qdt.publishItem.descReportFormat = new galrarix.Query.Publish.FormatText();
-          }
-
           if (qdt.publishItem.descReportFormat.fontName.Length > 0)
           {
             dAttrib += "font-family:" + CssDeclarationValue(qdt.publishItem.descReportFormat.fontName) + ";\r\n";
