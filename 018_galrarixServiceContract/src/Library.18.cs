@@ -274,6 +274,7 @@ namespace galrarix.Service.Contract {
               groupFunc += "\r\nfunction "+aggAverageBespokeJS+" {\r\n  try {\r\n    if( data."+f2Name+".sum==0 ) {return 0.0;}\r\n   return data."+f1Name+".sum / data."+f2Name+".sum;\r\n  } catch (err)  {}\r\n}\r\n";
               averageBespokeJS = aggAverageBespokeJS;
               aggf = aggf.Replace("average)", averageBespokeJS+")");
+              aggf = aggf.Replace("FormatNumCustom(average,", "FormatNumCustom("+averageBespokeJS+",");
             }
           }
           columnDefs = columnDefs+aggf;
