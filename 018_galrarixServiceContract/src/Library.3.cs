@@ -558,19 +558,21 @@ public partial class Library
                     if (idFindQry.filter.items.Count > 0 && process.Execute(edt.security.userDetails.userSessionID, idFindQry, true, out results) == true) {
                         // Update any missing values
                         int findCell = -1;
+                        int recordCell = -1;
                         foreach (galrarix.Types.Writeback.DisplayItem x in edt.displayList.items) {
+                            recordCell++;
                             if (x.visible == true) {
                                 findCell++;
-                                if (galrarix.Library.Strings.FormatObject(record.fields[findCell].value).Equals("<!!>") == true) {
+                                if (galrarix.Library.Strings.FormatObject(record.fields[recordCell].value).Equals("<!!>") == true) {
                                     if (results.row.items.Count >= 1) {
-                                        record.fields[findCell].value = galrarix.Library.Strings.FormatObject(results.row.items[0].cell[findCell].value);
+                                        record.fields[recordCell].value = galrarix.Library.Strings.FormatObject(results.row.items[0].cell[findCell].value);
                                     } else {
                                         // For new records set the default value
                                         string defaultValue = x.defaultValue;
                                         if (defaultValue.Length == 0 && x.isNullable == false && x.dataTypeBase == Schema.Field.CalDataTypeBase.Number) {
                                             defaultValue = "0";
                                         }
-                                        record.fields[findCell].value = defaultValue;
+                                        record.fields[recordCell].value = defaultValue;
                                     }
                                 }
                             }
