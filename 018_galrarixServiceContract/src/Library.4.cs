@@ -107,7 +107,6 @@ namespace galrarix.Service.Contract
                             {
                                 r += ":" + Strings.Right(String.Format("{0:X2}", property.Port),2);
                             }
-                            r = property.Address + ":" + Strings.Right(String.Format("{0:X2}", property.Port), 2);
                             r = r.Replace("%", "").Replace(":", "");
                         }
                     }
