@@ -1340,19 +1340,19 @@ namespace galrarix.Service.Contract
                 else if (chartType.Equals("area"))
                 {
                     qdt.chartType = galrarix.Query.Publish.ChartType.Area;
-                    qdt.chartTypeExtended = "area-stacked";
+                    qdt.chartTypeExtended = "area";
                     qdt.chartTypeSet = true;
                 }
                 else if (chartType.Equals("area-stacked"))
                 {
                     qdt.chartType = galrarix.Query.Publish.ChartType.Area;
-                    qdt.chartTypeExtended = "area";
+                    qdt.chartTypeExtended = "area-stacked";
                     qdt.chartTypeSet = true;
                 }
                 else if (chartType.Equals("areastacked"))
                 {
                     qdt.chartType = galrarix.Query.Publish.ChartType.Area;
-                    qdt.chartTypeExtended = "area";
+                    qdt.chartTypeExtended = "area-stacked";
                     qdt.chartTypeSet = true;
                 }
                 else if (chartType.Equals("treemap"))
