@@ -577,11 +577,14 @@ namespace galrarix.Service.Contract
                         //-  Added 26/09/2016
                         //---------------------------------------------
 
-                        qdt.publishItem.queryItem.options = new Query.Command.Options();
+                        if (qdt.publishItem.queryItem.options == null)
+                        {
+                            qdt.publishItem.queryItem.options = new Query.Command.Options();
+                        }
 
                         if (dispi.lookupParams != null && dispi.lookupParams.Length > 0)
                         {
-                            qdt.publishItem.queryItem.options.hints = "<LookupParams>" + dispi.lookupParams + "</LookupParams>";
+                            qdt.publishItem.queryItem.options.hints += "<LookupParams>" + dispi.lookupParams + "</LookupParams>";
                         }
 
                         if (!qdt.publishItem.queryItem.options.hints.Contains("<WritebackContext/>"))
@@ -1393,6 +1396,7 @@ namespace galrarix.Service.Contract
                                         }
                                     }
                                 }
+                                oiReal = qdt.publishItem.queryItem.output.items[dispCtr];
                             }
 
                             galrarix.Types.Writeback.DataGridOutputDetails dodg = new galrarix.Types.Writeback.DataGridOutputDetails(editDetails.displayList, dispi); //- The gift that keeps on giving
