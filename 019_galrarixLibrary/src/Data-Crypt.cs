@@ -79,7 +79,7 @@ public static partial class Data
     {
         if (bitmap is null)
             return "";
-        Bitmap target = new(bitmap.Size.Width, bitmap.Size.Height);
+        using Bitmap target = new(bitmap.Size.Width, bitmap.Size.Height);
         using (Graphics g = Graphics.FromImage(target))
         {
             g.Clear(Color.White);
@@ -91,7 +91,8 @@ public static partial class Data
     }
     public static string EncryptUrlDataImage(System.Drawing.Image image, System.Drawing.Imaging.ImageFormat format)
     {
-        return EncryptUrlDataImage(new Bitmap(image, image.Width, image.Height), format);
+        using Bitmap copy = new(image, image.Width, image.Height);
+        return EncryptUrlDataImage(copy, format);
     }
     public static string EncryptUrlDataImage(Bitmap bitMap, ImageFormat format)
     {
