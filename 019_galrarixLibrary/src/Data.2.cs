@@ -36,6 +36,7 @@ namespace galrarix.Library
             Font font = new Font(fontName, fontSize);
             if (fontBold)
             {
+                font.Dispose();
                 font = new Font(fontName, fontSize, FontStyle.Bold);
             }
 
@@ -186,6 +187,7 @@ namespace galrarix.Library
 
             // The Graphics is created again, because the old one was bound to the 1×1 bitmap that
             // has been replaced.
+            graphics.Dispose();
             graphics = Graphics.FromImage(bitmap);
             graphics.Clear(Color.Transparent);
 
@@ -209,13 +211,15 @@ namespace galrarix.Library
             }
 
             SolidBrush useBackBrush = new SolidBrush(useBackground);
+            SolidBrush borderBrush = new SolidBrush(borderColor);
+            SolidBrush textBrush = new SolidBrush(fColor);
             if (pinMode)
             {
                 // In pin mode the box covers only the label height (height). The area below is
                 // left for the triangular tail.
                 if (borderWidth > 0)
                 {
-                    graphics.FillRectangle(new SolidBrush(borderColor), new Rectangle(0, 0, width2, height));
+                    graphics.FillRectangle(borderBrush, new Rectangle(0, 0, width2, height));
                     graphics.FillRectangle(useBackBrush, new Rectangle(borderWidth, borderWidth, width2 - (borderWidth * 2), height - (borderWidth * 2)));
                 }
                 else
@@ -227,7 +231,7 @@ namespace galrarix.Library
             {
                 if (borderWidth > 0)
                 {
-                    graphics.FillRectangle(new SolidBrush(borderColor), new Rectangle(0, 0, width2, height2));
+                    graphics.FillRectangle(borderBrush, new Rectangle(0, 0, width2, height2));
                     graphics.FillRectangle(useBackBrush, new Rectangle(borderWidth, borderWidth, width2 - (borderWidth * 2), height2 - (borderWidth * 2)));
                 }
                 else
@@ -247,16 +251,16 @@ namespace galrarix.Library
                 // -90, so the text runs bottom to top within the canvas.
                 graphics.TranslateTransform(0f, height);
                 graphics.RotateTransform(-90.0f);
-                graphics.DrawString(buffer, font, new SolidBrush(fColor), padX, padY);
+                graphics.DrawString(buffer, font, textBrush, padX, padY);
             }
             else if (rotate == 270)
             {
                 StringFormat stringFormat = new StringFormat(StringFormatFlags.DirectionVertical);
-                graphics.DrawString(buffer, font, new SolidBrush(fColor), padX, padY, stringFormat);
+                graphics.DrawString(buffer, font, textBrush, padX, padY, stringFormat);
             }
             else
             {
-                graphics.DrawString(buffer, font, new SolidBrush(fColor), padX, padY);
+                graphics.DrawString(buffer, font, textBrush, padX, padY);
             }
 
             if (pinMode)
@@ -302,6 +306,12 @@ namespace galrarix.Library
                 // only the text, border and pin visible.
                 bitmap.MakeTransparent(useBackground);
             }
+
+            useBackBrush.Dispose();
+            borderBrush.Dispose();
+            textBrush.Dispose();
+            font.Dispose();
+            graphics.Dispose();
 
             return bitmap;
         }
@@ -574,6 +584,10 @@ namespace galrarix.Library
         {
             try
             {
+                if (value == null)
+                {
+                    return false;
+                }
                 if (value is decimal)
                 {
                     return true;
@@ -671,14 +685,15 @@ namespace galrarix.Library
                         return false;
                     }
                 }
-                // The culture-specific conversion runs first, and any error is ignored. The
-                // invariant-free Convert.ToDecimal below, using the current culture, still decides
-                // the result.
+                // The culture-specific conversion runs first, and a success returns true. On an
+                // error, the invariant-free Convert.ToDecimal below, using the current culture,
+                // decides the result.
                 if (!(string.IsNullOrEmpty(cultureCode)))
                 {
                     try
                     {
                         Convert.ToDecimal(tempCheck, new CultureInfo(Data.CultureAdjust(cultureCode)));
+                        return true;
                     }
                     catch
                     {
@@ -1121,20 +1136,20 @@ namespace galrarix.Library
                 }
                 else  if (value is double)
                 {
-                    // Convert.ToInt32 rounds rather than checks for a fraction, so 2.5 counts as
-                    // an integer. Only values beyond Int32 range fail, through OverflowException.
+                    // Values beyond Int32 range fail through OverflowException, and a value with
+                    // a fraction, such as 2.5, is not an integer.
                     Convert.ToInt32((double)value);
-                    return true;
+                    return (double)value == Math.Truncate((double)value);
                 }
                 else  if (value is decimal)
                 {
                     Convert.ToInt32((decimal)value);
-                    return  true;
+                    return (decimal)value == decimal.Truncate((decimal)value);
                 }
                 else  if (value is float)
                 {
                     Convert.ToInt32((float)value);
-                    return true;
+                    return (float)value == Math.Truncate((float)value);
                 }
                 string tempCheck = value.ToString();
                 if (tempCheck.Length <= 0)
