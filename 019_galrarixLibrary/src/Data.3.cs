@@ -60,7 +60,7 @@ namespace galrarix.Library
                     bool incFinYear = true;
                     // The double spaces are collapsed first so "cy  2021" also loses its prefix.
                     // Unlike fy, cy leaves incFinYear true.
-                    if (lvalue.StartsWith("cy")) lvalue = lvalue.Replace("  ", " ").Replace("cy ", "");
+                    if (lvalue.StartsWith("cy")) { lvalue = lvalue.Replace("  ", " ").Replace("cy ", ""); value = lvalue; }
                     if (lvalue.StartsWith("fy"))
                     {
                         // Clearing incFinYear is the only difference between an fy label and a
@@ -103,6 +103,7 @@ namespace galrarix.Library
                                 // "2020 mar".
                                 lvalue = lvalue.Replace("fy" + yy1, yy1).Trim();
                                 lvalue = lvalue.Replace("fy" + Strings.Right(yy1, 2), yy1).Trim();
+                                value = lvalue;
                             }
                         }
                     }
@@ -123,17 +124,17 @@ namespace galrarix.Library
                         if (lvalue.Contains("gen")) value = ValFinYearAdj(lvalue.Replace(" gen", "/gen").Replace("gennaio", ValFinMonthAdj(lvalue, 1, finYearStart)).Replace("gen", ValFinMonthAdj(lvalue, 1, finYearStart)), incFinYear, 1, finYearStart); // italian
                         else if (lvalue.Contains("ene")) value = ValFinYearAdj(lvalue.Replace(" ene", "/ene").Replace("enero", ValFinMonthAdj(lvalue, 1, finYearStart)).Replace("ene", ValFinMonthAdj(lvalue, 1, finYearStart)), incFinYear, 1, finYearStart); // spanish
                         else if (lvalue.Contains("janvier") || lvalue.Contains("janv.")) value = ValFinYearAdj(lvalue.Replace(" janv", "/janv").Replace("janv.", "janv").Replace("janvier", ValFinMonthAdj(lvalue, 1, finYearStart)).Replace("janv", ValFinMonthAdj(lvalue, 1, finYearStart)), incFinYear, 1, finYearStart); // french
-                        else if (lvalue.Contains("januar")) value = ValFinYearAdj(lvalue.Replace(" jan", "/jan").Replace("januar", ValFinMonthAdj(lvalue, 1, finYearStart)).Replace("jan", ValFinMonthAdj(lvalue, 1, finYearStart)), incFinYear, 1, finYearStart); // german
-                        else if (lvalue.Contains("янв")) value = ValFinYearAdj(lvalue.Replace(" янв", "/янв").Replace("Январь", ValFinMonthAdj(lvalue, 1, finYearStart)).Replace("янв", ValFinMonthAdj(lvalue, 1, finYearStart)), incFinYear, 1, finYearStart); // russian
+                        else if (lvalue.Contains("januar")) value = ValFinYearAdj(lvalue.Replace(" jan", "/jan").Replace("january", "januar").Replace("januar", ValFinMonthAdj(lvalue, 1, finYearStart)).Replace("jan", ValFinMonthAdj(lvalue, 1, finYearStart)), incFinYear, 1, finYearStart); // german
+                        else if (lvalue.Contains("янв")) value = ValFinYearAdj(lvalue.Replace(" янв", "/янв").Replace("январь", ValFinMonthAdj(lvalue, 1, finYearStart)).Replace("янв", ValFinMonthAdj(lvalue, 1, finYearStart)), incFinYear, 1, finYearStart); // russian
                         else if (lvalue.Contains("janeiro")) value = ValFinYearAdj(lvalue.Replace(" jan", "/jan").Replace("janeiro", ValFinMonthAdj(lvalue, 1, finYearStart)).Replace("jan", ValFinMonthAdj(lvalue, 1, finYearStart)), incFinYear, 1, finYearStart); // portuguese
                         else if (lvalue.Contains("tammi")) value = ValFinYearAdj(lvalue.Replace(" tammi", "/tammi").Replace("tammikuu", ValFinMonthAdj(lvalue, 1, finYearStart)).Replace("tammi", ValFinMonthAdj(lvalue, 1, finYearStart)), incFinYear, 1, finYearStart);  // finnish
                         else if (lvalue.Contains("febbraio")) value = ValFinYearAdj(lvalue.Replace(" feb", "/feb").Replace("febbraio", ValFinMonthAdj(lvalue, 2, finYearStart)).Replace("feb", ValFinMonthAdj(lvalue, 2, finYearStart)), incFinYear, 2, finYearStart); // italian
                         else if (lvalue.Contains("febrero")) value = ValFinYearAdj(lvalue.Replace(" feb", "/feb").Replace("febrero", ValFinMonthAdj(lvalue, 2, finYearStart)).Replace("feb", ValFinMonthAdj(lvalue, 2, finYearStart)), incFinYear, 2, finYearStart); // spanish
                         else if (lvalue.Contains("fevereiro")) value = ValFinYearAdj(lvalue.Replace(" fev", "/fev").Replace("fevereiro", ValFinMonthAdj(lvalue, 2, finYearStart)).Replace("fev", ValFinMonthAdj(lvalue, 2, finYearStart)), incFinYear, 2, finYearStart); // portuguese
-                        else if (lvalue.Contains("fèv")) value = ValFinYearAdj(lvalue.Replace(" fèvr", "/fèvr").Replace(" fèvr.", "fèvr").Replace("fèvrier", ValFinMonthAdj(lvalue, 2, finYearStart)).Replace("fèvr", ValFinMonthAdj(lvalue, 2, finYearStart)), incFinYear, 2, finYearStart); // french
-                        else if (lvalue.Contains("fev")) value = ValFinYearAdj(lvalue.Replace(" fev", "/fev").Replace("fevr", ValFinMonthAdj(lvalue, 2, finYearStart)).Replace("fevr", ValFinMonthAdj(lvalue, 2, finYearStart)), incFinYear, 2, finYearStart);
-                        else if (lvalue.Contains("februar")) value = ValFinYearAdj(lvalue.Replace(" feb", "/feb").Replace("februar", ValFinMonthAdj(lvalue, 2, finYearStart)).Replace("feb", ValFinMonthAdj(lvalue, 2, finYearStart)), incFinYear, 2, finYearStart); // german
-                        else if (lvalue.Contains("фев")) value = ValFinYearAdj(lvalue.Replace(" фев", "/фев").Replace("Февраль", ValFinMonthAdj(lvalue, 2, finYearStart)).Replace("фев", ValFinMonthAdj(lvalue, 2, finYearStart)), incFinYear, 2, finYearStart); // russian
+                        else if (lvalue.Contains("fév")) value = ValFinYearAdj(lvalue.Replace(" févr", "/févr").Replace("févr.", "févr").Replace("février", ValFinMonthAdj(lvalue, 2, finYearStart)).Replace("févr", ValFinMonthAdj(lvalue, 2, finYearStart)), incFinYear, 2, finYearStart); // french
+                        else if (lvalue.Contains("fev")) value = ValFinYearAdj(lvalue.Replace(" fev", "/fev").Replace("fevrier", ValFinMonthAdj(lvalue, 2, finYearStart)).Replace("fevr", ValFinMonthAdj(lvalue, 2, finYearStart)).Replace("fev", ValFinMonthAdj(lvalue, 2, finYearStart)), incFinYear, 2, finYearStart);
+                        else if (lvalue.Contains("februar")) value = ValFinYearAdj(lvalue.Replace(" feb", "/feb").Replace("february", "februar").Replace("februar", ValFinMonthAdj(lvalue, 2, finYearStart)).Replace("feb", ValFinMonthAdj(lvalue, 2, finYearStart)), incFinYear, 2, finYearStart); // german
+                        else if (lvalue.Contains("фев")) value = ValFinYearAdj(lvalue.Replace(" фев", "/фев").Replace("февраль", ValFinMonthAdj(lvalue, 2, finYearStart)).Replace("фев", ValFinMonthAdj(lvalue, 2, finYearStart)), incFinYear, 2, finYearStart); // russian
                         else if (lvalue.Contains("helmi")) value = ValFinYearAdj(lvalue.Replace(" helmi", "/helmi").Replace("helmikuu", ValFinMonthAdj(lvalue, 2, finYearStart)).Replace("helmi", ValFinMonthAdj(lvalue, 2, finYearStart)), incFinYear, 2, finYearStart); // finnish
                         else if (lvalue.Contains("marzo")) value = ValFinYearAdj(lvalue.Replace(" mar", "/mar").Replace("marzo", ValFinMonthAdj(lvalue, 3, finYearStart)).Replace("mar", ValFinMonthAdj(lvalue, 3, finYearStart)), incFinYear, 3, finYearStart); // italian
                         else if (lvalue.Contains("marcha")) value = ValFinYearAdj(lvalue.Replace(" mar", "/mar").Replace("marcha", ValFinMonthAdj(lvalue, 3, finYearStart)).Replace("mar", ValFinMonthAdj(lvalue, 3, finYearStart)), incFinYear, 3, finYearStart); // spanish
@@ -159,7 +160,7 @@ namespace galrarix.Library
                         else if (lvalue.Contains("lug")) value = ValFinYearAdj(lvalue.Replace(" lug", "/lug").Replace("luglio", ValFinMonthAdj(lvalue, 7, finYearStart)).Replace("lug", ValFinMonthAdj(lvalue, 7, finYearStart)), incFinYear, 7, finYearStart); // italian
                         else if (lvalue.Contains("julio")) value = ValFinYearAdj(lvalue.Replace(" jul", "/jul").Replace("julio", ValFinMonthAdj(lvalue, 7, finYearStart)).Replace("jul", ValFinMonthAdj(lvalue, 7, finYearStart)), incFinYear, 7, finYearStart); // spanish
                         else if (lvalue.Contains("juil")) value = ValFinYearAdj(lvalue.Replace(" juil", "/juil").Replace("juil.", "juil").Replace("juillet", ValFinMonthAdj(lvalue, 7, finYearStart)).Replace("juil", ValFinMonthAdj(lvalue, 7, finYearStart)), incFinYear, 7, finYearStart); // french
-                        else if (lvalue.Contains("juli")) value = ValFinYearAdj(lvalue.Replace(" jui", "/jui").Replace("juli", ValFinMonthAdj(lvalue, 7, finYearStart)).Replace("jui", ValFinMonthAdj(lvalue, 7, finYearStart)), incFinYear, 7, finYearStart); // german
+                        else if (lvalue.Contains("juli")) value = ValFinYearAdj(lvalue.Replace(" jul", "/jul").Replace("juli", ValFinMonthAdj(lvalue, 7, finYearStart)).Replace("jui", ValFinMonthAdj(lvalue, 7, finYearStart)), incFinYear, 7, finYearStart); // german
                         else if (lvalue.Contains("июл")) value = ValFinYearAdj(lvalue.Replace(" июл", "/июл").Replace("июль", ValFinMonthAdj(lvalue, 7, finYearStart)).Replace("июл", ValFinMonthAdj(lvalue, 7, finYearStart)), incFinYear, 7, finYearStart); // russian
                         else if (lvalue.Contains("julho")) value = ValFinYearAdj(lvalue.Replace(" jul", "/jul").Replace("julho", ValFinMonthAdj(lvalue, 7, finYearStart)).Replace("jul", ValFinMonthAdj(lvalue, 7, finYearStart)), incFinYear, 7, finYearStart); // portuguese
                         else if (lvalue.Contains("heinä")) value = ValFinYearAdj(lvalue.Replace(" heinä", "/heinä").Replace("heinäkuu", ValFinMonthAdj(lvalue, 7, finYearStart)).Replace("heinä", ValFinMonthAdj(lvalue, 7, finYearStart)), incFinYear, 7, finYearStart); // finnish
@@ -210,13 +211,11 @@ namespace galrarix.Library
                         else if (lvalue.Contains("joulu")) value = ValFinYearAdj(lvalue.Replace(" joulu", "/joulu").Replace("joulukuu", ValFinMonthAdj(lvalue, 12, finYearStart)).Replace("joulu", ValFinMonthAdj(lvalue, 12, finYearStart)), incFinYear, 12, finYearStart); // finnish
 
 
-                        // This is a separate if, not a continuation of the chain above, so it
-                        // always runs. It reads lvalue, not value, so an English abbreviation here
-                        // overwrites any result of the chain above. Words that contain one of
-                        // these keys, such as "marzo" (mar), "dicembre" (dec) or "febrero" (feb),
-                        // are parsed twice and this English result wins. Keep that in mind before
-                        // reordering or merging the two chains.
-                        if (lvalue.Contains("jan")) value = ValFinYearAdj(lvalue.Replace(" jan", "/jan").Replace("january", ValFinMonthAdj(lvalue, 1, finYearStart)).Replace("jan", ValFinMonthAdj(lvalue, 1, finYearStart)), incFinYear, 1, finYearStart); // english
+                        // This continues the chain above, so it runs only when no name above
+                        // matched. Words that contain one of these keys, such as "marzo" (mar)
+                        // or "febrero" (feb), are parsed once, by their own branch above. Keep
+                        // that in mind before reordering or splitting the two chains.
+                        else if (lvalue.Contains("jan")) value = ValFinYearAdj(lvalue.Replace(" jan", "/jan").Replace("january", ValFinMonthAdj(lvalue, 1, finYearStart)).Replace("jan", ValFinMonthAdj(lvalue, 1, finYearStart)), incFinYear, 1, finYearStart); // english
                         else if (lvalue.Contains("feb")) value = ValFinYearAdj(lvalue.Replace(" feb", "/feb").Replace("february", ValFinMonthAdj(lvalue, 2, finYearStart)).Replace("feb", ValFinMonthAdj(lvalue, 2, finYearStart)), incFinYear, 2, finYearStart); // english & german
                         else if (lvalue.Contains("mar")) value = ValFinYearAdj(lvalue.Replace(" mar", "/mar").Replace("march", ValFinMonthAdj(lvalue, 3, finYearStart)).Replace("mar", ValFinMonthAdj(lvalue, 3, finYearStart)), incFinYear, 3, finYearStart); // english & german
                         else if (lvalue.Contains("apr")) value = ValFinYearAdj(lvalue.Replace(" apr", "/apr").Replace("april", ValFinMonthAdj(lvalue, 4, finYearStart)).Replace("apr", ValFinMonthAdj(lvalue, 4, finYearStart)), incFinYear, 4, finYearStart); // english & german
