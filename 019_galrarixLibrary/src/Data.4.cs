@@ -569,11 +569,11 @@ namespace galrarix.Library
 							string dtxy = sdt.Substring( 0, sdt.IndexOf( " GMT" ) );
 							if ( !string.IsNullOrEmpty( cultureCode ) ) //  added v1.4.7556.43026, cultureCode
 							{
-								DateTime.TryParseExact( dtxy, "ddd MMM d yyyy hh:mm:ss", new CultureInfo( CultureAdjust( cultureCode ) ), DateTimeStyles.None, out dtx );
+								DateTime.TryParseExact( dtxy, "ddd MMM d yyyy HH:mm:ss", new CultureInfo( CultureAdjust( cultureCode ) ), DateTimeStyles.None, out dtx );
 							}
 							else
 							{
-								DateTime.TryParseExact( dtxy, "ddd MMM d yyyy hh:mm:ss", System.Globalization.CultureInfo.CurrentCulture, DateTimeStyles.None, out dtx );
+								DateTime.TryParseExact( dtxy, "ddd MMM d yyyy HH:mm:ss", System.Globalization.CultureInfo.CurrentCulture, DateTimeStyles.None, out dtx );
 							}
 							if ( dtx.TimeOfDay.Ticks == 0L ) return dtx;
 
@@ -772,11 +772,11 @@ namespace galrarix.Library
 						string dtxy = sdt.Substring( 0, sdt.IndexOf( " GMT" ) );
 						if ( !string.IsNullOrEmpty( cultureCode ) ) //  added v1.4.7556.43026, cultureCode
 						{
-							DateTime.TryParseExact( dtxy, "ddd MMM d yyyy hh:mm:ss", new CultureInfo( CultureAdjust( cultureCode ) ), DateTimeStyles.None, out dtx );
+							DateTime.TryParseExact( dtxy, "ddd MMM d yyyy HH:mm:ss", new CultureInfo( CultureAdjust( cultureCode ) ), DateTimeStyles.None, out dtx );
 						}
 						else
 						{
-							DateTime.TryParseExact( dtxy, "ddd MMM d yyyy hh:mm:ss", System.Globalization.CultureInfo.CurrentCulture, DateTimeStyles.None, out dtx );
+							DateTime.TryParseExact( dtxy, "ddd MMM d yyyy HH:mm:ss", System.Globalization.CultureInfo.CurrentCulture, DateTimeStyles.None, out dtx );
 						}
 						return dtx;
 					}
@@ -1290,7 +1290,7 @@ namespace galrarix.Library
 			}
 			catch
 			{
-				return buffer;
+				throw;
 			}
 		}
 
@@ -1333,6 +1333,8 @@ namespace galrarix.Library
 			}
 		}
 
+		private static readonly object _guidBasedOnSha256Lock = new object();
+
 		public static Guid GuidBasedOnSeedText( string hashSeed )
 		{
 			if (hashSeed == null || hashSeed.Length == 0) return Guid.Empty;
@@ -1343,7 +1345,10 @@ namespace galrarix.Library
 			}
 
 			byte[] hashKey =  System.Text.Encoding.Default.GetBytes( hashSeed );
-			return new Guid( _guidBasedOnSha256.ComputeHash( hashKey ).Take( 16 ).ToArray());
+			lock ( _guidBasedOnSha256Lock )
+			{
+				return new Guid( _guidBasedOnSha256.ComputeHash( hashKey ).Take( 16 ).ToArray());
+			}
 		}
 
 		public static string HMACSHA256( string buffer, string privateKey )
@@ -1462,7 +1467,7 @@ namespace galrarix.Library
 			}
 			catch
 			{
-				return buffer;
+				throw;
 			}
 		}
 
