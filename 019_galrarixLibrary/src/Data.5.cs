@@ -97,7 +97,7 @@ public static partial class Data
             return encoding.GetString(memoryStream.ToArray());
         }
     }
-    public static string? DecryptAES256(string secretKey, string buffer) => DecryptTripleDES(secretKey, buffer, null, false);
+    public static string? DecryptAES256(string secretKey, string buffer) => DecryptAES256(secretKey, buffer, null, false);
     public static byte[]? DecryptAES256asByteArray(string secretKey, byte[] buffer)
     {
         byte[] key = System.Text.Encoding.UTF8.GetBytes(_GenKey32(secretKey));
@@ -138,10 +138,7 @@ public static partial class Data
                 if (isHex)
                 {
                     string buf = encoding.GetString(memoryStream.ToArray());
-                    if (buf.EndsWith("\0\0\0\0"))
-                        return Strings.MidZ(buf, 0, buf.Length - 4);
-                    else
-                        return buf;
+                    return buf.TrimEnd('\0');
                 }
                 else
                     return encoding.GetString(memoryStream.ToArray());
@@ -229,8 +226,12 @@ public static partial class Data
         if (value.Length <= 9 || !value.Contains("_@xEncS1["))
             return value;
 
-        if (Strings.FindBlock("_@xEncS1[", "]@", ref value, out string block0, out string blockContent))
-            value = DecryptBase64(blockContent.Replace("_", ""));
+        for (int i = 0; i < 100; i++)
+        {
+            if (!Strings.FindBlock("_@xEncS1[", "]@", ref value, out string block0, out string blockContent))
+                break;
+            value = value.Replace(block0, DecryptBase64(blockContent.Replace("_", "")));
+        }
         return value;
     }
     public static string EncryptPrivate_xEncS1(object value, Guid id)
@@ -284,7 +285,7 @@ public static partial class Data
             return isHex ? ArrayToHex(msc.ToArray()) : Convert.ToBase64String(msc.ToArray());
         }
     }
-    public static byte[]? EncryptAES256asByteArray(string secretKey, byte[] buffer) => EncryptTripleDESasByteArray(secretKey, buffer, null);
+    public static byte[]? EncryptAES256asByteArray(string secretKey, byte[] buffer) => EncryptAES256asByteArray(secretKey, buffer, null);
     public static byte[]? EncryptAES256asByteArray(string secretKey, byte[] buffer, byte[]? IV)
     {
         if (IV is null)
@@ -310,7 +311,7 @@ public static partial class Data
             return msc.ToArray();
         }
     }
-    public static string? EncryptAES256(string secretKey, string buffer) => EncryptTripleDES(secretKey, buffer, null, false);
+    public static string? EncryptAES256(string secretKey, string buffer) => EncryptAES256(secretKey, buffer, null, false);
     public static string? EncryptAES256(string secretKey, string buffer, byte[]? IV, bool isHex)
     {
         if (IV is null)
@@ -390,6 +391,8 @@ public static partial class Data
 
         if (!pattern.Contains("["))
         {
+            if (pattern.Contains("%") && (pattern.Contains("_") || pattern.Trim('%').Contains("%")))
+                return System.Text.RegularExpressions.Regex.IsMatch(str, "^" + System.Text.RegularExpressions.Regex.Escape(pattern).Replace("%", ".*").Replace("_", ".") + "$", System.Text.RegularExpressions.RegexOptions.Singleline);
             if (pattern.StartsWith("%") &&
                 pattern.EndsWith("%"))
             {
