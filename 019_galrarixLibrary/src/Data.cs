@@ -101,7 +101,7 @@ namespace galrarix.Library
 						cr = cellRef.Substring(0, i);
 						break;
 					}
-					else if (cellRef[i] < 'A' && cellRef[i] > 'Z')
+					else if (cellRef[i] < 'A' || cellRef[i] > 'Z')
 					{
 						return false;
 					}
@@ -109,8 +109,8 @@ namespace galrarix.Library
 
 				int p = 0, x = 0;
 				// Reads the column letters right to left as base 26 with A=1, so "AB" gives 2 +
-				// 1*26 = 28. Each character has 64 subtracted, so lower-case letters give values
-				// above 26 and digits or symbols give values outside 1..26.
+				// 1*26 = 28. Only A to Z get here: any other character before the row digits
+				// was rejected above.
 				for (int i = cr.Length - 1; i >= 0; i -= 1)
 				{
 					p = cr[i] - 64;
@@ -144,7 +144,7 @@ namespace galrarix.Library
 						cr = r2.Substring(0, i);
 						break;
 					}
-					else if (r2[i] < 'A' && r2[i] > 'Z')
+					else if (r2[i] < 'A' || r2[i] > 'Z')
 					{
 						return false;
 					}
@@ -295,9 +295,13 @@ namespace galrarix.Library
 			else
 			{
 				// Before the birthday, months count back from the last birthday. For example, dob
-				// in October and present in March gives 11 - 7 = 4 full months, and the days below
-				// add the partial month.
+				// in October and present in March gives 11 - 7 = 4 full months, or 5 once the present
+				// day reaches the dob day, and the days below add the partial month.
 				div.months = 11 - Math.Abs(presentDate.Month - dob.Month);
+				if (presentDate.Day >= dob.Day)
+				{
+					div.months++;
+				}
 			}
 
 			// matchMonth is the month in which the last full month ended, wrapping past December,
@@ -312,7 +316,7 @@ namespace galrarix.Library
 			// present month.
 			if (matchMonth == presentDate.Month)
 			{
-				div.days = presentDate.Day - (dob.Day - allowance);
+				div.days = presentDate.Day - (dob.Day - (after ? allowance : 0));
 			}
 			else
 			{
