@@ -646,7 +646,7 @@ namespace galrarix.Library
                     // The checks below turn a hex-digit index into an index in the hyphenated text
                     // by skipping each hyphen already passed. Example: position 10 is past 8, so
                     // it becomes 11; 11 is not past 12, so it stays 11.
-                    if (position > "00000000".Length)
+                    if (position >= "00000000".Length)
                     {
                          position = position + 1;
                     }
@@ -654,11 +654,11 @@ namespace galrarix.Library
                     {
                          position = position + 1;
                     }
-                    if (position > "0000000000000000".Length)
+                    if (position > "00000000000000000".Length)
                     {
                          position = position + 1;
                     }
-                    if (position > "00000000000000000000".Length)
+                    if (position > "0000000000000000000000".Length)
                     {
                          position = position + 1;
                     }
@@ -698,7 +698,7 @@ namespace galrarix.Library
                     // Guid.ToString() gives the lowercase "D" form with hyphens at indexes 8, 13,
                     // 18 and 23, which the index shifts below depend on.
                     System.Text.StringBuilder bit = new System.Text.StringBuilder(value.ToString());
-                    if (position > "00000000".Length)
+                    if (position >= "00000000".Length)
                     {
                          position = position + 1;
                     }
@@ -706,11 +706,11 @@ namespace galrarix.Library
                     {
                          position = position + 1;
                     }
-                    if (position > "0000000000000000".Length)
+                    if (position > "00000000000000000".Length)
                     {
                          position = position + 1;
                     }
-                    if (position > "00000000000000000000".Length)
+                    if (position > "0000000000000000000000".Length)
                     {
                          position = position + 1;
                     }
@@ -952,15 +952,15 @@ namespace galrarix.Library
                          xCurrent = xCurrent + step;
                          g.DrawLine(pen, ptAX, ptAY, ptBX, ptBY);
 
-                         // Each fill region runs back to x=0, not to ptAX, so every segment fills
-                         // everything to its left again.
+                         // Each fill region runs down from the segment to the bottom edge between
+                         // ptAX and ptBX.
                          if (sType.Contains("fill"))
                          {
                               System.Drawing.Drawing2D.GraphicsPath objGP = new System.Drawing.Drawing2D.GraphicsPath();
                               objGP.AddLine(ptAX, ptAY, ptBX, ptBY);
                               objGP.AddLine(ptBX, ptBY, ptBX, height);
-                              objGP.AddLine(ptBX, height, 0, height);
-                              objGP.AddLine(0, height, ptAX, ptAY);
+                              objGP.AddLine(ptBX, height, ptAX, height);
+                              objGP.AddLine(ptAX, height, ptAX, ptAY);
 
                               System.Drawing.Region objRegion = new System.Drawing.Region(objGP);
                               g.FillRegion(objlgb2, objRegion);
