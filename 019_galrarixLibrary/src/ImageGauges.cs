@@ -177,9 +177,9 @@ namespace galrarix.Library {
 				} else if (max == 1) {
 					label = String.Format("{0:P0}", value);
 				} else {
-					// Divides by the span only and ignores min as an offset. min = 10, max = 20
-					// and value = 15 give 150%.
-					double percent = value / (max - min);
+					// Subtracts min as an offset and divides by the span. min = 10, max = 20
+					// and value = 15 give 50%.
+					double percent = (value - min) / (max - min);
 					label = String.Format("{0:P0}", percent);
 				}
 			} else if (label.Equals("N0") || label.Equals("N1") || label.Equals("N2") || label.Equals("N3") || label.Equals("N4") || label.Equals("P0") || label.Equals("P1") || label.Equals("P2")) {
@@ -210,7 +210,7 @@ namespace galrarix.Library {
 					value = value * 100;
 				} else {
 					// andere min en max dan hierboven
-					value = (value / (max - min)) * 100;
+					value = ((value - min) / (max - min)) * 100;
 				}
 			}
 
@@ -621,19 +621,19 @@ namespace galrarix.Library {
 					tx = 500;
 					ty = 500;
 
-					// Integer division: 180 / ticks is truncated before it is stored, so 7 ticks
-					// give a 25-degree step and the last tick falls at 355 rather than 360. Zero
-					// ticks never reach here because of the guard above.
-					double cos = 180 / ticks;
+					// Floating-point division, so any tick count spreads evenly over the arc and
+					// the last tick falls at 360. Zero ticks never reach here because of the
+					// guard above.
+					double cos = 180d / ticks;
 
 					double p = valueMax - valueMin;
 
 					double t = valueMin;
 					double i = p / ticks;
 
-					// Includes both ends, so ticks + 1 marks are drawn when 180 divides evenly.
+					// Includes both ends, so ticks + 1 marks are drawn.
 					// For example, ticks = 5 gives 180, 216, 252, 288, 324 and 360.
-					for (double alpha = 180d; alpha <= (360); alpha += cos) {
+					for (double alpha = 180d; alpha <= (360) + cos / 2; alpha += cos) {
 						cx = (int)(tx + borderCircleRadius * Math.Cos(alpha * Math.PI / 180));
 						cy = (int)(ty + borderCircleRadius * Math.Sin(alpha * Math.PI / 180));
 
@@ -649,7 +649,7 @@ namespace galrarix.Library {
 
 					float fontSize = labelSize * 0.8f;
 					if (fontSize < 8) fontSize = 8f;
-					for (double alpha = 180d; alpha <= (360); alpha += cos) {
+					for (double alpha = 180d; alpha <= (360) + cos / 2; alpha += cos) {
 						cx = (int)(tx + borderCircleRadius * .9 * Math.Cos(alpha * Math.PI / 180));
 						cy = (int)(ty + borderCircleRadius * .9 * Math.Sin(alpha * Math.PI / 180));
 
