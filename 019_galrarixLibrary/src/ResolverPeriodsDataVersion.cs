@@ -509,7 +509,7 @@ namespace galrarix.Library
                     buffer += " " + overridePeriodMax.ToString() + "m";
                 }
             }
-            if (overridePeriodStartMonth > 0) buffer += " " + overridePeriodStartMonth.ToString() + "s";
+            if (overridePeriodStartMonth != _overridePeriodStartMonthFilterDefault) buffer += " " + (overridePeriodStartMonth - _overridePeriodStartMonthFilterDefault).ToString() + "s";
             if (overridePeriodStartIsZero) buffer += " oze";
 
 
@@ -559,7 +559,7 @@ namespace galrarix.Library
                 overridePeriodStartIsZero = false;
                 currentPeriod = -1;
                 _periodMax = 12;
-                this.offsetDate = Data.ValDate(System.DateTime.Now, cultureCode: this.cultureCode);
+                this.offsetDate = Data.ValDate(this.offsetDate, cultureCode: this.cultureCode);
 
                 this.options = Options.None;
                 isRelativePeriod = false;
