@@ -277,11 +277,6 @@ namespace galrarix.Library
                         return result;
                     }
 
-                    if (userPwd.StartsWith("_AzureAD_:"))
-                    {
-                        result = true;
-                    }
-                    else
                     {
 
                         authResult = AzureAdClientAppPublicGet(graphClient)
@@ -302,11 +297,6 @@ namespace galrarix.Library
                     return result;
                 }
 
-                if (userPwd.StartsWith("_AzureAD_:"))
-                {
-                    result = true;
-                }
-                else
                 {
                     string[] scopes = new[] { "user.read" };
 
@@ -426,7 +416,6 @@ namespace galrarix.Library
                 {
                     if (azureAdAccessCache1.hash.Equals(inputHash) && azureAdAccessCache1.expiresOn.CompareTo(DateTime.Now) >= 0)
                     {
-                        azureAdAccessCache1.expiresOn = DateTime.Now.AddSeconds(60);
                         return azureAdAccessCache1.token;
                     }
                 }
@@ -437,7 +426,6 @@ namespace galrarix.Library
                 {
                     if (azureAdAccessCache2.hash.Equals(inputHash) && azureAdAccessCache2.expiresOn.CompareTo(DateTime.Now) >= 0)
                     {
-                        azureAdAccessCache2.expiresOn = DateTime.Now.AddSeconds(60);
                         return azureAdAccessCache2.token;
                     }
                 }
@@ -3561,17 +3549,17 @@ namespace galrarix.Library
                 }
                 else
                 {
-                    Int64 iVal = (Int32)(sidBytes[1]) +
-                        (Int32)(sidBytes[2] << 8) +
-                        (Int32)(sidBytes[3] << 16) +
-                        (Int32)(sidBytes[4] << 24);
+                    Int64 iVal = ((Int64)sidBytes[4] << 24) +
+                        ((Int64)sidBytes[5] << 16) +
+                        ((Int64)sidBytes[6] << 8) +
+                        (Int64)sidBytes[7];
 
                     strSid.Append("-");
                     strSid.Append(iVal.ToString());
                 }
 
                 // Get sub authority count...
-                Int32 iSubCount = Convert.ToInt32(sidBytes[7]);
+                Int32 iSubCount = Convert.ToInt32(sidBytes[1]);
 
                 // Loop through Sub Authorities...
                 Int32 iIndex = 0;
