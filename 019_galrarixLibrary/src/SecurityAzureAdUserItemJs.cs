@@ -32,7 +32,9 @@ namespace galrarix.Library
         {
             if (userPrincipalName.Contains("#EXT#"))
             {
-                return Library.Strings.ReplaceFirst(Library.Strings.MidZ(userPrincipalName, 0, userPrincipalName.IndexOf("#EXT#")), "_", "@");
+                string guest = Library.Strings.MidZ(userPrincipalName, 0, userPrincipalName.IndexOf("#EXT#"));
+                int at = guest.LastIndexOf('_');
+                return at < 0 ? guest : guest.Substring(0, at) + "@" + guest.Substring(at + 1);
             }
             else
             {
