@@ -1030,7 +1030,8 @@ namespace galrarix.Library
                     sbJSON.Append(" ], ");
                 }
             }
-            sbJSON.Remove(sbJSON.Length - 2, 2);
+            if (childNodeNames.Count > 0)
+                sbJSON.Remove(sbJSON.Length - 2, 2);
             sbJSON.Append(" }");
         }
 
@@ -1052,8 +1053,8 @@ namespace galrarix.Library
 
                     if (nl.Count == 0)
                         nodeValue = null;
-                    else if (nl.Count == 1 && nl[0] is XmlText)
-                        nodeValue = ((XmlText)(nl[0])).InnerText;
+                    else if (nl.Count == 1 && (nl[0] is XmlText || nl[0] is XmlCDataSection || nl[0] is XmlWhitespace || nl[0] is XmlSignificantWhitespace))
+                        nodeValue = nl[0].InnerText;
                 }
             }
 
