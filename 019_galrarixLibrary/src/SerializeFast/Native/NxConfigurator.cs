@@ -44,7 +44,9 @@ namespace galrarix.Library.SerializeFast.Native
       //
       //  Get access to XML section
       //
-      NxConfigurationSection section = ConfigurationManager.OpenExeConfiguration(fileName).GetSection(sectionName) as NxConfigurationSection;
+      ExeConfigurationFileMap fileMap = new ExeConfigurationFileMap();
+      fileMap.ExeConfigFilename = fileName;
+      NxConfigurationSection section = ConfigurationManager.OpenMappedExeConfiguration(fileMap, ConfigurationUserLevel.None).GetSection(sectionName) as NxConfigurationSection;
       if (section == null)
         return null;
       return Configure(section);
