@@ -30,7 +30,7 @@ namespace galrarix.Library
                 // Matching is by substring and in order, so "UTF16BE" returns little-endian
                 // Unicode before the BigEndian check is reached. "ANSI" maps to ASCII.
                 if (cp.Contains("ANSI")) return Encoding.ASCII;
-                if (cp.Contains("UNICODE")) return Encoding.Unicode;
+                if (cp.Contains("UNICODE")) return cp.Contains("BIGENDIAN") ? Encoding.BigEndianUnicode : Encoding.Unicode;
                 if (cp.Contains("UTF16")) return Encoding.Unicode;
                 if (cp.Contains("UTF7")) return Encoding.UTF7;
                 if (cp.Contains("UTF8")) return Encoding.UTF8;
@@ -509,10 +509,10 @@ namespace galrarix.Library
                                  .Replace(@"\u0026", "&").Replace(@"\u0027", "'").Replace(@"\u0022", "\"");
 
                     // if it is converting back to db no point in changing currency back to original unicode
-                    buffer = buffer.Replace(@"\u20ac", "€").Replace(@"\u20a3", "£").Replace(@"\u20a5", "¥");
+                    buffer = buffer.Replace(@"\u20ac", "€").Replace(@"\u00a3", "£").Replace(@"\u00a5", "¥");
                 }
                 // Decode the ones that are blocked for sql injection
-                buffer = buffer.Replace(@"\\", @"\").Replace(@"\n", "\n").Replace(@"\r", "\r").Replace(@"\t", "\t").Replace(@"\f", "\f").Replace(@"\b", "\b");
+                buffer = Regex.Replace(buffer, @"\\[\\nrtfb]", m => { switch (m.Value[1]) { case 'n': return "\n"; case 'r': return "\r"; case 't': return "\t"; case 'f': return "\f"; case 'b': return "\b"; default: return @"\"; } });
             }
 
             // Entity decoding is attempted only when a ";" appears, since every entity ends with
@@ -1467,15 +1467,15 @@ namespace galrarix.Library
                     {
                         DateTime dt = (DateTime)value;
                         if (dt.Hour == 0 && dt.Minute == 0 && dt.Second == 0)
-                            return String.Format("{0:yyyy/MM/dd}", value);
-                        return String.Format("{0:yyyy/MM/dd HH:mm:ss}", dt);
+                            return String.Format(CultureInfo.InvariantCulture, "{0:yyyy/MM/dd}", value);
+                        return String.Format(CultureInfo.InvariantCulture, "{0:yyyy/MM/dd HH:mm:ss}", dt);
                     }
                     if (value is DateTimeOffset)
                     {
                         DateTimeOffset dto = (DateTimeOffset)value;
                         if (dto.Hour == 0 && dto.Minute == 0 && dto.Second == 0)
-                            return String.Format("{0:yyyy/MM/dd}", value);
-                        return String.Format("{0:yyyy/MM/dd HH:mm:ss}", dto);
+                            return String.Format(CultureInfo.InvariantCulture, "{0:yyyy/MM/dd}", value);
+                        return String.Format(CultureInfo.InvariantCulture, "{0:yyyy/MM/dd HH:mm:ss}", dto);
                     }
                 }
             }
@@ -1560,14 +1560,14 @@ namespace galrarix.Library
                 {
                     if (caseInsenative)
                     {
-                        // Contains mode checks whether code contains an entry, but only when
-                        // matching without regard to case. With case, it needs an exact match.
+                        // Contains mode checks whether code contains an entry, with or without
+                        // regard to case.
                         if (code.ToLower().Contains(list[docIndex].ToLower()))
                             return true;
                     }
                     else
                     {
-                        if (code.Equals(list[docIndex]))
+                        if (code.Contains(list[docIndex]))
                             return true;
                     }
                 }
