@@ -389,8 +389,9 @@ namespace galrarix.Library
                                     }
                                 }
 
-                                // Later entries with the same name are not extracted.
-                                if (lbTargetOneFile)
+                                // Later entries with the same name are not extracted. "*" extracts every entry
+                                // unless targetSaveTo names the one file to write.
+                                if (lbTargetOneFile && (targetSaveTo.Length > 0 || !targetOneFile.Equals("*")))
                                 {
                                     return;
                                 }
