@@ -120,8 +120,7 @@ namespace galrarix.Cube
 
         /// <summary>
         /// Adds the members between two keys inclusive, in sorted key order. If either key is
-        /// absent its index stays -1: a missing end adds nothing, while a missing start makes
-        /// Values[-1] throw.
+        /// absent its index stays -1, and a missing start or end adds nothing.
         /// </summary>
         public void AddRange(string memberKeyfrom, string memberKeyTo, Dimension d)
         {
@@ -135,7 +134,7 @@ namespace galrarix.Cube
             {
                 i2 = d.Members.IndexOfKey(memberKeyTo);
             }
-            for (int i = i1; i <= i2; i++)
+            for (int i = i1; i1 >= 0 && i <= i2; i++)
             {
                 Members.Add(d.Members.Values[i]);
             }
