@@ -33,6 +33,7 @@ public class DataGridLibrary
         public Brush subTotalRowBackColor5 = new SolidColorBrush(Colors.Orange);
         public Brush subTotalRowForeColor5 = new SolidColorBrush(Colors.Black);
         private QueryDataList queryDataList;
+        private List<QueryDataColumnItem> iconLinkColumns = new List<QueryDataColumnItem>();
         DataGrid dg;
         public bool displayCustomFormattingPresent;
         public List<DataGridRow> displayRows = new List<DataGridRow>();
@@ -273,7 +274,7 @@ public class DataGridLibrary
                     dt.CanUserSort = false;
                     dg.Columns.Add(dt);
                 }
-                else if (n.dataType == QueryDataColumnItem.CalDataType.HTML)
+                else if (n.dataType == QueryDataColumnItem.CalDataType.HTML || iconLinkColumns.Contains(n))
                 {
                     if (n.isLink == true)
                     {
@@ -282,6 +283,10 @@ public class DataGridLibrary
                             // The column item is changed to Icon here, so later code sees it as an
                             // icon column.
                             n.dataType = QueryDataColumnItem.CalDataType.Icon;
+                            if (iconLinkColumns.Contains(n) == false)
+                            {
+                                iconLinkColumns.Add(n);
+                            }
                             DataGridTemplateColumn dt = new DataGridTemplateColumn();
                             dt.Header = n;
                             dt.CellTemplate = (System.Windows.DataTemplate)System.Windows.Markup.XamlReader.Load(this.CreateColumnTemplateIconLink(field, field.Replace("v", "i")));
