@@ -260,7 +260,7 @@ namespace galrarix.TableSilverLight
                 if (value != this._state)
                 {
                     this._state = value;
-                    this.Notify("_state");
+                    this.Notify("state");
                 }
             }
         }
