@@ -296,8 +296,8 @@ namespace galrarix.TableSilverLight
 			if (p1 < 0) return "";
 			v = MidZ(v, p1 + code.Length, 10000);
 			p1 = v.IndexOf("\t");
-			// When no tab is found p1 is -1 and MidZ returns "", so a value with no closing tab
-			// comes back empty.
+			// When no tab is found the rest of the text is returned.
+			if (p1 < 0) p1 = v.Length;
 			return MidZ(v, 0, p1);
 		}
 
@@ -417,7 +417,7 @@ namespace galrarix.TableSilverLight
 					// For identical brackets the first closer outside quotes, after the opener,
 					// ends the block.
 					if (cnt > p1 + bracketOpen.Length - 1 &&
-					    cnt < buffer.Length - bracketClose.Length - 1 &&
+					    cnt <= buffer.Length - bracketClose.Length &&
 					    !isDoubleQuote &&
 					    !isSingleQuote &&
 					    buffer.Substring(cnt, bracketClose.Length).Equals(bracketClose))
