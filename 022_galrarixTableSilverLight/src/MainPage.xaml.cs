@@ -1418,7 +1418,7 @@ namespace galrarix.TableSilverLight
                 QueryDataRowItem item = dgDetail.SelectedItem as QueryDataRowItem;
                 if (item == null) { return; }
                 if (dgDetail.CurrentColumn == null) { return; }
-                int columnNo = dgDetail.CurrentColumn.DisplayIndex;
+                int columnNo = dgDetail.Columns.IndexOf(dgDetail.CurrentColumn);
                 if (item.value[columnNo] == null) { return; }
 
                 bool action = false;
