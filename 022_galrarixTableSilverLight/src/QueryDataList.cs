@@ -46,7 +46,7 @@ namespace galrarix.TableSilverLight {
             // Header names may carry escaped control characters that would otherwise break the
             // line and field splits above.
             if (lines1[0] != null && lines1[0].Contains("[_Esc")) {
-                lines1[0] = lines1[0].ToString().Replace("[_EscNL]", "\n").Replace("[_EscRT]", "\r").Replace("[_EscTAB]", "\t");
+                lines1[0] = lines1[0].ToString().Replace("[_EscNL]", "\n").Replace("[_EscRT]", "\r");
             }
 
             string[] items = lines1[0].Split(new char[] { '\t' });
@@ -56,7 +56,7 @@ namespace galrarix.TableSilverLight {
             foreach (string i in items) {
                 ii = ii + 1;
                 if (ii != 0) {
-                    column = new QueryDataColumnItem(this, i);
+                    column = new QueryDataColumnItem(this, i.Replace("[_EscTAB]", "\t"));
                     column.index = ii - 1;
                     columns.Add(column);
                 }
@@ -81,9 +81,9 @@ namespace galrarix.TableSilverLight {
             for (Int32 i0 = 1; i0 < lines1.Length; i0++) {
                 row = new QueryDataRowItem(this);
                 string[] lines2 = lines1[i0].Split(new char[] { '\t' });
-                // Blank lines and lines with too few fields are dropped. A line with exactly
-                // columns.Count fields passes this check yet has no field for the last column.
-                if (lines2.Length >= columns.Count - 1 && lines1[i0].Length != 0) {
+                // Blank lines and lines with too few fields are dropped. A line needs the
+                // category field plus one field for each column.
+                if (lines2.Length >= columns.Count + 1 && lines1[i0].Length != 0) {
                     row.category = lines2[0];
                     for (Int32 i1 = 0; i1 < columns.Count; i1++) {
                         row.value[i1] = lines2[i1 + 1];
