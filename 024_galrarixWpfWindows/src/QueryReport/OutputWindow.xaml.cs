@@ -1189,7 +1189,7 @@ namespace galrarix.Wpf.Windows.QueryReport
                     {
                         // A drag starts only when the press was on a node's text, so dragging on
                         // the scroll bar or on empty space starts nothing.
-                        if (theTreeView.InputHitTest(point) is TextBlock)
+                        if (theTreeView.InputHitTest(e.GetPosition(theTreeView)) is TextBlock)
                         {
                             _dragItem = theTreeView.SelectedItem;
                             System.Windows.Forms.Application.DoEvents();
