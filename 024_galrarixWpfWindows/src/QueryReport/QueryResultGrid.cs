@@ -35,6 +35,8 @@ namespace galrarix.Wpf.Windows.QueryReport
         ObservableCollection<QueryResultGridRow> _observeCollection = new ObservableCollection<QueryResultGridRow>();
 
         public System.Windows.Application _applicationCurrent;
+        // The stat dictionary last merged into the application resources, taken out when the next grid merges its own.
+        static ResourceDictionary _resDictionaryMerged;
 
         /// <summary>
         /// Every step runs inside one try block, so a failure part way leaves the grid half
@@ -546,13 +548,15 @@ namespace galrarix.Wpf.Windows.QueryReport
                 MemoryStream stream = new MemoryStream(UTF8Encoding.UTF8.GetBytes(xaml));
                 ResourceDictionary resDictionary = (ResourceDictionary)System.Windows.Markup.XamlReader.Load(stream);
 
-                // Checks the library's application object before its Resources are replaced below.
+                // Checks the library's application object before the dictionary is merged into its Resources below.
                 galrarix.Wpf.Windows.Library.Application.Check();
                 try
                 {
-                    // Replaces the whole application resource dictionary, not merges into it, so
-                    // resources already there are lost and the last grid built wins.
-                    galrarix.Wpf.Windows.Library.Application._current.Resources = resDictionary;
+                    // Merged into the application resources, keeping resources already there; the
+                    // previous grid's dictionary is taken out, so the last grid built wins.
+                    galrarix.Wpf.Windows.Library.Application._current.Resources.MergedDictionaries.Remove(_resDictionaryMerged);
+                    _resDictionaryMerged = resDictionary;
+                    galrarix.Wpf.Windows.Library.Application._current.Resources.MergedDictionaries.Add(resDictionary);
                     dg.View.FixedFooters.Add((DataTemplate)galrarix.Wpf.Windows.Library.Application._current.FindResource("tableViewFixedFooter1"));
                     dg.DefaultGroupConfiguration = (GroupConfiguration)galrarix.Wpf.Windows.Library.Application._current.FindResource("tableViewGroupConfiguration1");
                 }
