@@ -361,6 +361,8 @@ namespace galrarix.Wpf.Windows.QueryReport
                 // produce brushes. txTitle_TextChanged casts them back to SolidColorBrush.
                 txTitle.FontSize = _titleItem.title.font.size;
                 txTitle.FontFamily = new FontFamily(_titleItem.title.font.name);
+                txTitle.FontWeight = _titleItem.title.font.bold ? FontWeights.Bold : FontWeights.Normal;
+                txTitle.FontStyle = _titleItem.title.font.italic ? FontStyles.Italic : FontStyles.Normal;
                 txTitle.Foreground = _titleItem.title.font.foreGround.colorBrush;
                 txTitle.Background = _titleItem.title.font.backGround.colorBrush;
 
