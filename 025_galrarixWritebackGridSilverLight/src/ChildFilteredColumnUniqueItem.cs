@@ -80,7 +80,7 @@ namespace galrarix.WritebackGridSilverLight
                 if(value!=_state)
                 {
                     _state = value;
-                    this.Notify("_state");
+                    this.Notify("state");
                 }
             } 
 
