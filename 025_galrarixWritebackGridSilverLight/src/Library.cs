@@ -126,12 +126,13 @@ namespace galrarix.WritebackGridSilverLight
                 String baseUrl = GetParamString(initParameters, "UrlBase", "");
                 if (baseUrl.Length == 0)
                 {
-                    // The relative "/" resolves against the host's root, so the path of the
-                    // hosting page is dropped.
-                    Uri uri = new Uri(Application.Current.Host.Source, "/");
-                    if (uri.ToString().Contains("Rest/"))
+                    // The hosting address is cut just after its "Rest/" segment, so the service
+                    // root is kept and the rest of the path is dropped.
+                    String source = Application.Current.Host.Source.ToString();
+                    int restIndex = source.IndexOf("Rest/");
+                    if (restIndex >= 0)
                     {
-                        baseUrl = uri.ToString();
+                        baseUrl = source.Substring(0, restIndex + "Rest/".Length);
                     }
                     else
                     {
@@ -505,7 +506,7 @@ namespace galrarix.WritebackGridSilverLight
                 // by the bound here, so that case is left to the tail handling after the loop.
                 if (sameBraces)
                 {
-                    if (p > indexStart + bracketOpen.Length - 1 && p < buffer.Length - bracketClose.Length - 1
+                    if (p > indexStart + bracketOpen.Length - 1 && p < buffer.Length - bracketClose.Length
                         && indQuote1 == false && indQuote2 == false
                         && buffer.Substring(p, bracketClose.Length).Equals(bracketClose))
                     {
