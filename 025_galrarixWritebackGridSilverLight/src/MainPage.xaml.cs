@@ -227,6 +227,7 @@ namespace galrarix.WritebackGridSilverLight
 
             try
             {
+                _dispatcherTimer.Start();
                 if (e != null)
                 {
                     if (!e.Cancelled && e.Error == null)
@@ -954,6 +955,7 @@ namespace galrarix.WritebackGridSilverLight
                 _dataGridLibrary.displayCustomFormattingPresent = false;
 
                 DataGridViewModel dgvm = new DataGridViewModel(_dataGridLibrary);
+                dgvm.PropertyChanged += dgvm_PropertyChanged;
                 layoutRoot.DataContext = dgvm;
 
                 // The pager size is set before Source is assigned, so the first page already shows
@@ -1166,6 +1168,20 @@ namespace galrarix.WritebackGridSilverLight
                 System.Windows.MessageBox.Show(GetType().FullName + "." + MethodInfo.GetCurrentMethod().Name
                     + "\r\n" + ex.Message, "Error", MessageBoxButton.OK);
             }
+        }
+
+        /// <summary>
+        /// A find or filter replaces the view model's view, so the pager and grid are pointed at
+        /// the new one.
+        /// </summary>
+        private void dgvm_PropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            DataGridViewModel dgvm = sender as DataGridViewModel;
+            if (dgvm == null || e.PropertyName != "queryDataCollectView") { return; }
+
+            dataPager1.PageIndex = 0;  // make sure existing data pages wont crash
+            dataPager1.Source = dgvm.queryDataCollectView;
+            dgDetail.ItemsSource = dgvm.queryDataCollectView;
         }
         #endregion COLUMN FILTERS
 
@@ -1874,7 +1890,7 @@ namespace galrarix.WritebackGridSilverLight
         {
             try
             {
-                dgDetail.SelectionMode = DataGridSelectionMode.None;
+                dgDetail.SelectionMode = DataGridSelectionMode.Single;
                 if (dgDetail.SelectedItem == null)
                 {
                     return;
@@ -2205,6 +2221,7 @@ namespace galrarix.WritebackGridSilverLight
 
 
                 DataGridViewModel dgvm = new DataGridViewModel(_dataGridLibrary);
+                dgvm.PropertyChanged += dgvm_PropertyChanged;
                 layoutRoot.DataContext = dgvm;
                 dataPager1.Source = dgvm.queryDataCollectView;
 
@@ -2336,6 +2353,7 @@ namespace galrarix.WritebackGridSilverLight
 
             dgDetail.SelectedItem = deleteRow;
             DataGridViewModel dgvm = new DataGridViewModel(_dataGridLibrary);
+            dgvm.PropertyChanged += dgvm_PropertyChanged;
             layoutRoot.DataContext = dgvm;
 
             dataPager1.PageIndex = 0;  // make sure existing data pages wont crash
@@ -2502,7 +2520,7 @@ namespace galrarix.WritebackGridSilverLight
             set
             {
                 _queryDataCollectView = value;
-                onPropertyChanged("QueryDataQueryableCollection");
+                onPropertyChanged("queryDataCollectView");
             }
         }
 
@@ -2585,6 +2603,7 @@ namespace galrarix.WritebackGridSilverLight
             foreach (QueryDataRowItem data in queryDataCollection)
             {
                 queryData = data as QueryDataRowItem;
+                bool keepRow = true;
 
                 foreach (var expressionItem in filterModel.Expressions)
                 {
@@ -2710,12 +2729,17 @@ namespace galrarix.WritebackGridSilverLight
                             }
                         }
 
-                        if (matched == false)
+                        if (matched == true)
                         {
-                            queryDataCollectionFiltered.Add(queryData);
+                            keepRow = false;
                         }
                     }
-                    catch (Exception) { ; }
+                    catch (Exception) { keepRow = false; }
+                }
+
+                if (keepRow)
+                {
+                    queryDataCollectionFiltered.Add(queryData);
                 }
             }
 
