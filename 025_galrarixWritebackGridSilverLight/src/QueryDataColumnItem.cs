@@ -270,9 +270,9 @@ namespace galrarix.WritebackGridSilverLight
             hasLookup = attributes.Contains("<hasLookup xmlns=\"Types.WriteBack\">true</hasLookup>");
             lookupDataSource = Library.FindBlockXML("<lookupDataSource xmlns=\"Types.WriteBack\">", "</lookupDataSource>", attributes); 
 
-            // The final read-only state comes only from this attribute. A missing tag leaves the
-            // column editable.
-            isReadyOnly = attributes.Contains("<isReadyOnly xmlns=\"Types.WriteBack\">true</isReadyOnly>");
+            // This attribute can also mark the column read-only. A missing tag keeps the state
+            // derived from the table permissions.
+            isReadyOnly = isReadyOnly || attributes.Contains("<isReadyOnly xmlns=\"Types.WriteBack\">true</isReadyOnly>");
 
             isIdentity = attributes.Contains("<isIdentity xmlns=\"Types.WriteBack\">true</isIdentity>");
             isHidden = attributes.Contains("<isHidden xmlns=\"Types.WriteBack\">true</isHidden>");
