@@ -295,7 +295,7 @@ namespace galrarix.Service.Contract
                         if (paramVal.Length > 0)
                         {
                             res = UrlParamRemove(res, "prepareAs");
-                            res = res + "&prepareAs=" + paramVal;
+                            res = res + "&prepareAs=" + paramVal.Replace("\"", "%22").Replace("'", "%27").Replace("<", "%3C").Replace(">", "%3E");
                         }
 
                         buffer = buffer.Replace(code, res);
