@@ -451,6 +451,19 @@ namespace galrarix.Tests
             using (var response = request.GetResponse()) Assert.Equal("image/png", response.ContentType);
         }
 
+        /// <summary>A report whose layout shows the report itself as Excel: the layout's frame loads the report's table-excel view.</summary>
+        [Fact]
+        public void ReportLayout_ExcelItemOfTheReportItselfLoadsItsTableExcelView()
+        {
+            var publish = new galrarix.Query.Publish.Item(galrarix.Query.Publish.Category.ProductOwner, "Sales", "Sheet", "Sheet", "") { queryItem = RemoteService.SalesQuery() };
+            publish.layout.enable = true;
+            publish.layout.items.Add(new galrarix.Query.Publish.LayoutItem(galrarix.Query.Publish.LayoutItem.SourceType.Report, galrarix.Query.Publish.LayoutItem.ReportType.Excel, publish.codeUnique));
+            Assert.True(_remote.Gateway.query.PublishCommit(_remote.Session, "R1", publish, out string err), err);
+            string html = PageSignedIn("Report/?query=Sales.Sheet");
+            var frame = System.Text.RegularExpressions.Regex.Match(html, "<iframe id=\"dash[^>]* src=\"([^\"]*)\"");
+            Assert.True(frame.Success && frame.Groups[1].Value.Contains("&rtype=tableexcel") && !frame.Groups[1].Value.Contains("{"), html);
+        }
+
         /// <summary>A browser's post of the entry form (its form body) inserts the row it holds.</summary>
         [Fact]
         public void EntryFormPost_InsertsThePostedValues()
