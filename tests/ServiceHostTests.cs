@@ -130,7 +130,8 @@ namespace galrarix.Tests
             EngineHost.SystemProductShipped(metaData);   // its Company table: the REST lists check the user's access with a query on it
             File.Copy(Path.GetDirectoryName(typeof(galrarix.Core).Assembly.Location) + "/Resources/System_Dictionary.xml", metaData + "System_Dictionary.xml");
             EngineHost.ConnectionLocalSet("System", "jalranex_" + name + "_sys");
-            EngineHost.CreateDatabase("jalranex_" + name, "CREATE TABLE sales (region varchar(20), amount numeric(12,2))", "INSERT INTO sales VALUES ('North', 120.50), ('South', 80.00)", "CREATE TABLE targets (region varchar(20), target integer)");
+            EngineHost.CreateDatabase("jalranex_" + name, "CREATE TABLE sales (region varchar(20), amount numeric(12,2))", "INSERT INTO sales VALUES ('North', 120.50), ('South', 80.00)", "CREATE TABLE targets (region varchar(20), target integer)",
+                "CREATE TABLE managers (note varchar(20), manager varchar(20), region varchar(20))", "INSERT INTO managers VALUES ('kept', 'Ann', 'North')");
             var product = new galrarix.Schema.Product.Item("SALES", "SALES");
             product.licenceType = galrarix.Schema.Product.Item.LicenceTypeInternal.Demo;
             var table = product.table.Add("Sales", "Sales", galrarix.Schema.Table.Category.Table, product.table);
@@ -149,6 +150,20 @@ namespace galrarix.Tests
             }
             product.Save(metaData + "SALES.meta");
             EngineHost.ConnectionLocalSet("SALES", "jalranex_" + name);
+            // A message-queue product (code MQ...) whose entry table has a hidden field before its visible ones.
+            var mq = EngineHost.ProductSave(metaData, "MQSALES", galrarix.Schema.Product.Item.LicenceTypeInternal.Demo);
+            var managers = mq.table.Add("Managers", "Managers", galrarix.Schema.Table.Category.Table, mq.table);
+            managers.sql.name = "managers";
+            managers.behaviour.allowWriteBack = true;
+            foreach (var f in new[] { new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field, "Note", "Note", "note", galrarix.Schema.Field.CalDataType.String, galrarix.Schema.Field.SqlDataType.Char) { visible = false },
+                new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field, "Manager", "Manager", "manager", galrarix.Schema.Field.CalDataType.String, galrarix.Schema.Field.SqlDataType.Char),
+                new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field, "Region", "Region", "region", galrarix.Schema.Field.CalDataType.String, galrarix.Schema.Field.SqlDataType.Char) { isUnique = true } })
+            {
+                managers.field.Add(f);
+                managers.field.hierarchy.Add(f, managers);
+            }
+            mq.Save(metaData + "MQSALES.meta");
+            EngineHost.ConnectionLocalSet("MQSALES", "jalranex_" + name);
 
             // Site Setup on the server machine: the System Database and a user.
             Site = new galrarix.Core();
@@ -480,6 +495,22 @@ namespace galrarix.Tests
                 var select = new Npgsql.NpgsqlCommand("SELECT target FROM targets WHERE region = @region", conn);
                 select.Parameters.AddWithValue("region", region);
                 Assert.Equal(75, Convert.ToInt32(select.ExecuteScalar()));
+            }
+        }
+
+        /// <summary>A post of a message-queue product's entry form keeps the stored value of a field it did not post, past the hidden field before it.</summary>
+        [Fact]
+        public void EntryFormPost_AFieldNotPostedKeepsItsStoredValue()
+        {
+            string form = PageSignedIn("EntryForm/?productcode=MQSALES&tablecode=Managers");
+            var action = System.Text.RegularExpressions.Regex.Match(form, "<form method=\"post\" action=\"([^\"]*)\"");
+            Assert.True(action.Success, form);
+            string answer = Post(System.Net.WebUtility.HtmlDecode(action.Groups[1].Value), "application/x-www-form-urlencoded", "ipc%3A%2FRegion=North&writebackMode=Single");
+            Assert.Contains("\"recordsAffected\":1", answer);
+            using (var conn = new Npgsql.NpgsqlConnection(EngineHost.ConnectionString("jalranex_remote")))
+            {
+                conn.Open();
+                Assert.Equal("Ann", new Npgsql.NpgsqlCommand("SELECT manager FROM managers WHERE region = 'North'", conn).ExecuteScalar());
             }
         }
 
