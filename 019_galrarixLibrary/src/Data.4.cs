@@ -1212,7 +1212,7 @@ namespace galrarix.Library
 			}
 			catch
 			{
-				return buffer;
+				throw;
 			}
 		}
 
@@ -1251,7 +1251,7 @@ namespace galrarix.Library
 			}
 			catch
 			{
-				return buffer;
+				throw;
 			}
 		}
 
@@ -1329,7 +1329,7 @@ namespace galrarix.Library
 			}
 			catch
 			{
-				return buffer;
+				throw;
 			}
 		}
 
@@ -1386,7 +1386,7 @@ namespace galrarix.Library
 			}
 			catch
 			{
-				return buffer;
+				throw;
 			}
 		}
 
@@ -1425,7 +1425,7 @@ namespace galrarix.Library
 			}
 			catch
 			{
-				return buffer;
+				throw;
 			}
 		}
 
@@ -1522,7 +1522,7 @@ namespace galrarix.Library
 			}
 			catch
 			{
-				return buffer;
+				throw;
 			}
 		}
 
