@@ -656,7 +656,7 @@ namespace galrarix.SpireXls
                         break;
                     }
 
-                    if (cellRef[i] < 'A' && cellRef[i] > 'Z') // these should just be Upper and lower A-Z as capa letters
+                    if (cellRef[i] < 'A' || cellRef[i] > 'Z') // only the capital letters A to Z are column letters
                     {
                         return false;
                     }
@@ -706,7 +706,7 @@ namespace galrarix.SpireXls
                         break;
                     }
 
-                    if (cellRef[i] < 'A' && cellRef[i] > 'Z') // these should just be Upper and lower A-Z as capa letters
+                    if (cellRef[i] < 'A' || cellRef[i] > 'Z') // only the capital letters A to Z are column letters
                     {
                         return false;
                     }
