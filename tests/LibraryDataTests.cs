@@ -66,6 +66,13 @@ namespace galrarix.Tests
         }
 
         [Fact]
+        public void ValPeriodReadsCyPrefixAndForeignMonthNames()
+        {
+            Assert.Equal(2021003, Data.ValPeriod("cy 2021/03"));
+            Assert.Equal(2021003, Data.ValPeriod("2021 marzo"));
+        }
+
+        [Fact]
         public void IsPeriodReturnsTheTextAfterThePeriod()
         {
             Assert.True(Data.IsPeriod("2021/03 ytd", out string options));
