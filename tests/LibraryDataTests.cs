@@ -88,6 +88,13 @@ namespace galrarix.Tests
         }
 
         [Fact]
+        public void SqlLikeMatchesWildcardsInsideThePattern()
+        {
+            Assert.True(Data.SqlLike("%ab%cd%", "xxabyycdzz"));
+            Assert.True(Data.SqlLike("%_svc%", "app_svc"));
+        }
+
+        [Fact]
         public void DatePartsReadNumbersNamesAndDates()
         {
             Assert.Equal(3, Data.ValMonth("March", "en-US"));
