@@ -179,6 +179,7 @@ namespace galrarix.Library
                 height2 = height2 + pinSize;
             }
 
+            Bitmap measureBitmap = bitmap;
             bitmap = new Bitmap(bitmap, new Size(width2, height2));
             if (bColor == Color.Transparent)
             {
@@ -188,6 +189,7 @@ namespace galrarix.Library
             // The Graphics is created again, because the old one was bound to the 1×1 bitmap that
             // has been replaced.
             graphics.Dispose();
+            measureBitmap.Dispose();
             graphics = Graphics.FromImage(bitmap);
             graphics.Clear(Color.Transparent);
 
@@ -257,6 +259,7 @@ namespace galrarix.Library
             {
                 StringFormat stringFormat = new StringFormat(StringFormatFlags.DirectionVertical);
                 graphics.DrawString(buffer, font, textBrush, padX, padY, stringFormat);
+                stringFormat.Dispose();
             }
             else
             {
