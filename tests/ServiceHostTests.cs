@@ -479,6 +479,22 @@ namespace galrarix.Tests
             Assert.True(frame.Success && frame.Groups[1].Value.Contains("&rtype=tableexcel") && !frame.Groups[1].Value.Contains("{"), html);
         }
 
+        /// <summary>A ring gauge fills the value's share of its range above min: 15 in 10..20 fills the right half only.</summary>
+        [Fact]
+        public void Dashboard_RingGaugeFillsTheShareOfTheRangeAboveMin()
+        {
+            var request = WebRequest.Create(_remote.Item.restServiceURL + "Dashboard/?type=gauge9&value=15&min=10&max=20");
+            using (var response = request.GetResponse())
+            using (var png = new System.Drawing.Bitmap(response.GetResponseStream()))
+            {
+                int left = 0, right = 0;
+                for (int x = 0; x < png.Width; x++)
+                    for (int y = 0; y < png.Height; y++)
+                        if (png.GetPixel(x, y).ToArgb() == System.Drawing.Color.LightSkyBlue.ToArgb()) { if (x < png.Width / 4) left++; else if (x >= png.Width * 3 / 4) right++; }
+                Assert.True(left == 0 && right > 0, left + " filled pixels on the left, " + right + " on the right");
+            }
+        }
+
         /// <summary>A browser's post of the entry form (its form body) inserts the row it holds.</summary>
         [Fact]
         public void EntryFormPost_InsertsThePostedValues()
