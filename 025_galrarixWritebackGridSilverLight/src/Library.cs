@@ -232,15 +232,12 @@ namespace galrarix.WritebackGridSilverLight
                     buffer = buffer.Replace(@"\u0027", @"'");
                     buffer = buffer.Replace(@"\u0022", @"""");
                     buffer = buffer.Replace(@"\u20ac", @"€");
-                    buffer = buffer.Replace(@"\u20a3", @"£");
-                    buffer = buffer.Replace(@"\u20a5", @"¥");
+                    buffer = buffer.Replace(@"\u00a3", @"£");
+                    buffer = buffer.Replace(@"\u00a5", @"¥");
                 }
-                // This runs before \n, \r and \t, so an escaped backslash followed by 'n' ("\\n")
-                // ends up as a newline instead of a backslash and 'n'.
-                buffer = buffer.Replace(@"\\", @"\");
-                buffer = buffer.Replace(@"\n", "\n");
-                buffer = buffer.Replace(@"\r", "\r");
-                buffer = buffer.Replace(@"\t", "\t");
+                // Each escape is read once, left to right, so an escaped backslash followed by 'n'
+                // ("\\n") stays a backslash and 'n'.
+                buffer = System.Text.RegularExpressions.Regex.Replace(buffer, @"\\[\\nrt]", m => m.Value == @"\n" ? "\n" : m.Value == @"\r" ? "\r" : m.Value == @"\t" ? "\t" : @"\");
             }
             if (buffer.Contains(";"))
             {
