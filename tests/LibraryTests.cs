@@ -20,5 +20,12 @@ namespace galrarix.Tests
             string buffer = "a {b";
             Assert.False(Strings.FindBlock("{", "}", ref buffer, out _, out _));
         }
+
+        [Fact]
+        public void JavaScriptDecodeRestoresAnEncodedPathAndPoundSign()
+        {
+            string text = "C:\\new\\table \u00a35";
+            Assert.Equal(text, Strings.JavaScriptDecode(Strings.JavaScriptEncode(text, false)));
+        }
     }
 }
