@@ -28,4 +28,14 @@ namespace galrarix.Tests
             Assert.Equal(text, Strings.JavaScriptDecode(Strings.JavaScriptEncode(text, false)));
         }
     }
+
+    public class SerializeTests
+    {
+        [Fact]
+        public void XmlStringToJsonGivesACDataElementAsItsText()
+        {
+            var json = Newtonsoft.Json.Linq.JObject.Parse(Data.XmlStringToJson("<item><title><![CDATA[Sales & costs]]></title></item>"));
+            Assert.Equal("Sales & costs", (string)json["item"]["title"]);
+        }
+    }
 }
