@@ -433,7 +433,7 @@ namespace galrarix.WritebackGridSilverLight
                     drillColumn.IsReadOnly = cArr.isReadyOnly;
                     dg.Columns.Add(drillColumn);
                 }
-                else if (cArr.dataType == QueryDataColumnItem.CalDataType.HTML)
+                else if (cArr.dataType == QueryDataColumnItem.CalDataType.HTML || (cArr.dataType == QueryDataColumnItem.CalDataType.Icon && cArr.isLink))
                 {
                     if (cArr.isLink)
                     {
