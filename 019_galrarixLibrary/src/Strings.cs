@@ -1317,9 +1317,8 @@ namespace galrarix.Library
                 if (bracketsSame)
                 {
                     // Same-token brackets cannot be counted. The first unquoted token after the
-                    // opening token closes the block, but only if it starts at least two
-                    // characters before the end of the buffer.
-                    if (i > posOpenBracket + bracketOpen.Length - 1 && i < buffer.Length - bracketClose.Length - 1 && !doubleQuote && !singleQuote &&
+                    // opening token closes the block.
+                    if (i > posOpenBracket + bracketOpen.Length - 1 && i <= buffer.Length - bracketClose.Length && !doubleQuote && !singleQuote &&
                         buffer.Substring(i, bracketClose.Length).Equals(bracketClose))
                     {
                         resultWithTags = buffer.Substring(posOpenBracket, (i - posOpenBracket) + bracketClose.Length);
