@@ -23,6 +23,14 @@ namespace galrarix.Tests
         }
 
         [Fact]
+        public void SwitchCaseWithAQuotedValueAndAnEmptyResultIsChosen()
+        {
+            string buffer = "x##SWITCH('a')##CASE 'a':##CASE 'b':B##DEFAULT:D##ENDSWITCHy";
+            new Resolver().Parse(ref buffer, false);
+            Assert.Equal("xy", buffer);
+        }
+
+        [Fact]
         public void DateWithATimeAndAnAfterOffsetSnapStaysInThisMonth()
         {
             var dates = new ResolverDates();
