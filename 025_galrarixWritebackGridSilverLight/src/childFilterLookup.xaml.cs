@@ -468,6 +468,7 @@ namespace galrarix.WritebackGridSilverLight
                 // the current value instead of closing the dialog.
                 _displayingData = true;
                 _dataGridViewModel.FilterDataBySearchKey(searchText);
+                dgDetail.ItemsSource = _dataGridViewModel.queryDataCollectView;
             }
             catch (Exception ex)
             {
