@@ -65,7 +65,7 @@ namespace galrarix.Tests
             Assert.Equal("PROC;server;PROC;", File.ReadAllText(log));
         }
 
-        // Issue 71: a module the user disabled is saved with the others, so it is there when the product is read again.
+        // A module the user disabled is saved with the others, so it is there when the product is read again.
         [Fact]
         public void ADisabledModuleIsSavedAndReadBack()
         {

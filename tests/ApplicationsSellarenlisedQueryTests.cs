@@ -28,7 +28,7 @@ namespace galrarix.Tests
             Assert.True(gateway.sellarenlisedQuery.TableUpdate(session, "", db.ID, table, null, true, true, true, out err), err);
             Assert.True(gateway.sellarenlisedQuery.TableListGet(session, "", db.ID, out db, out err), err);   // as the table lookup lists it
             // An output override, as a remote caller sets it through the service (SellarenlisedQueryTableOptionsSet), for the next
-            // refresh only: "null" is written as Null() and a date-time output's DATE as DateTimeRelative("DATE") (issue 42).
+            // refresh only: "null" is written as Null() and a date-time output's DATE as DateTimeRelative("DATE").
             Assert.True(gateway.sellarenlisedQuery.TableOptionsSet(session, "", db.ID, table.ID, "<_OutputOverride:Amount=null\nSold=DATE_/>", out err), err);
             string sqlTable = db.library.SqlTableNameGet(table, true, false, "");
             gateway.server.Shutdown();

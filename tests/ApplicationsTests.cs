@@ -135,7 +135,7 @@ namespace galrarix.Tests
         static string[] Rows(string text) => System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Skip(text.Replace("\"", "").Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries), 1));
 
         /// <summary>
-        /// Issue 37: a summary report groups by its text column; a Between range keeps both values, NotIsLike is NOT LIKE, a prompt
+        /// A summary report groups by its text column; a Between range keeps both values, NotIsLike is NOT LIKE, a prompt
         /// given &lt;ALL&gt; drops its filter and IsNull tests for null (the rows of the SQL in each comment).
         /// </summary>
         [Fact]
@@ -153,7 +153,7 @@ namespace galrarix.Tests
                 new FilterItem("/note", FilterOperator.IsNull, "<null>") }, "nulls.txt", "filter:@Region=North")));
         }
 
-        /// <summary>Issue 37: the total row of an .html export holds each Sum column's total, and a lookup query lists an order item's codes with their Items names.</summary>
+        /// <summary>The total row of an .html export holds each Sum column's total, and a lookup query lists an order item's codes with their Items names.</summary>
         [Fact]
         public void QueryExecuteTotalRowAndLookupCodesWithDescriptions()
         {
@@ -278,7 +278,7 @@ namespace galrarix.Tests
             Assert.Equal(-5, ApplicationsTests.Run("/import", "file:" + dir + "locked.pbqlist", "user:ben", "password:s3cret-Pass"));
         }
 
-        /// <summary>/productsettingsset converts each value to its setting's data type: a decimal setting keeps its fraction (issue 31).</summary>
+        /// <summary>/productsettingsset converts each value to its setting's data type: a decimal setting keeps its fraction.</summary>
         [Fact]
         public void ProductSettingsSetStoresADecimalSettingWithItsFraction()
         {

@@ -12,7 +12,7 @@ namespace galrarix.Tests
 {
     /// <summary>
     /// The client libraries over one local engine: a SALES product whose table is on PostgreSQL, read through the
-    /// gateway (016), its ADO.NET provider (007), a cube (021) and a page report (008 with 012) (issues 10 and 17).
+    /// gateway (016), its ADO.NET provider (007), a cube (021) and a page report (008 with 012).
     /// </summary>
     static class ClientHost
     {

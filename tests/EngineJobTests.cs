@@ -165,7 +165,7 @@ namespace galrarix.Tests
 
 namespace galrarix.Tests
 {
-    /// <summary>A product's .meta file written and read back (issue 8).</summary>
+    /// <summary>A product's .meta file written and read back.</summary>
     public class EngineProductMetaTests
     {
         [Fact]
@@ -186,7 +186,7 @@ namespace galrarix.Tests
 
 namespace galrarix.Tests
 {
-    /// <summary>The shipped System dictionary beside System.meta gives the windows their texts (issue 30).</summary>
+    /// <summary>The shipped System dictionary beside System.meta gives the windows their texts.</summary>
     public class EngineSystemDictionaryTests
     {
         [Fact]

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace galrarix.Tests
 {
-    /// <summary>A product with a table in its .meta, its data in a PostgreSQL database: a query validated and run as the gateway's local mode does (issue 6).</summary>
+    /// <summary>A product with a table in its .meta, its data in a PostgreSQL database: a query validated and run as the gateway's local mode does.</summary>
     [Collection("SALES engine")]   // with EngineWriteBackTests: no other class repoints the folders between them
     public class EngineQueryTests
     {
@@ -42,12 +42,12 @@ namespace galrarix.Tests
                 table.field.Add(new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field, "Amount", "Amount", "amount", CalDataType.Decimal, SqlDataType.Decimal));
                 table.field.Add(new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field, "Units", "Units", "units", CalDataType.Integer, SqlDataType.Integer));
                 table.field.Add(new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field, "Sold", "Sold", "sold", CalDataType.DateTimeUtc, SqlDataType.DateTimeUTC));
-                // A writeback table: its key field is unique (issue 9, EngineWriteBackTests).
+                // A writeback table: its key field is unique (EngineWriteBackTests).
                 var targets = product.table.Add("Targets", "Targets", galrarix.Schema.Table.Category.Table, product.table);
                 targets.sql.name = "targets";
                 foreach (var f in new[] { new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field, "Region", "Region", "region", CalDataType.String, SqlDataType.Char) { isUnique = true },
                     new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field, "Target", "Target", "target", CalDataType.Integer, SqlDataType.Integer)
-                        // the Studio's validation expression: writeback puts a field's quotes in as Chr(34) (issue 42)
+                        // the Studio's validation expression: writeback puts a field's quotes in as Chr(34)
                         { behaviour = { filter = { validationMethod = FilterValidationMethod.Expression, validationBuffer = "IIF( Len(\"{/Region}\") > 12, \"A target needs a short region\", \"\" )" } } } })
                 {
                     targets.field.Add(f);
@@ -134,7 +134,7 @@ namespace galrarix.Tests
             Assert.Equal(new[] { "East", "South", "North" }, results.row.items.Select(r => Convert.ToString(r.cell[0].value).Trim()));
         }
 
-        // Issue 31: an expression output is evaluated for each row (Execute as the gateway's local mode runs it for /queryexecute).
+        // An expression output is evaluated for each row (Execute as the gateway's local mode runs it for /queryexecute).
         [Fact]
         public void Query_WithAnExpressionOutput_EvaluatesItOnEachRow()
         {
@@ -142,14 +142,14 @@ namespace galrarix.Tests
             var query = SalesQuery("/Region");
             query.output.Add(new OutputItem("/Amount", "Amount"));   // named as the output attributes window names it
             query.output.Add(new OutputItem("Double", CalDataType.Decimal, "{%Amount}*2", "", "Double") { name = "Double" });
-            query.output.Add(new OutputItem("Share", CalDataType.Percentage, "\"0.25\"", "", "Share") { name = "Share" });   // issue 36: a percentage is a number
+            query.output.Add(new OutputItem("Share", CalDataType.Percentage, "\"0.25\"", "", "Share") { name = "Share" });   // a percentage is a number
             Assert.True(new Process(core).Execute(Session, query, true, out galrarix.Query.Data.Results results), query.status.message + " " + query.status.details);
             var doubled = results.row.items.OrderBy(r => Convert.ToString(r.cell[0].value).Trim()).Select(r => Convert.ToDecimal(r.cell[2].value));
             Assert.Equal(new[] { 84.5m, 241m, 160m }, doubled);
             Assert.Equal(0.25, results.row.items[0].cell[3].value);
         }
 
-        // Issue 9: a reporting database made as the gateway's local DatabaseCreate and TableUpdate (new table) make it.
+        // A reporting database made as the gateway's local DatabaseCreate and TableUpdate (new table) make it.
         [Fact]
         public void ReportingDatabase_BuiltFromAQuery_HoldsItsRows()
         {
@@ -176,7 +176,7 @@ namespace galrarix.Tests
             }
         }
 
-        // Issue 71: on PostgreSQL a restrict list in the client settings keeps the reporting databases it names.
+        // On PostgreSQL a restrict list in the client settings keeps the reporting databases it names.
         [Fact]
         public void ReportingDatabase_NamedInTheRestrictList_IsListed()
         {
@@ -197,7 +197,7 @@ namespace galrarix.Tests
             finally { settings.mqDatabaseRestrictList = before; }
         }
 
-        // Issue 36: in a detail query a text output linked to a filter is refused with the hint for text (Count, Min or Max).
+        // In a detail query a text output linked to a filter is refused with the hint for text (Count, Min or Max).
         [Fact]
         public void Query_WithATextOutputLinkedToAFilter_IsRejectedWithTheTextHint()
         {
@@ -211,7 +211,7 @@ namespace galrarix.Tests
             Assert.Contains("'North' to a text output ensure it also has an Aggregation applied, such as Count, Min or Max", query.status.message + " " + query.status.details);
         }
 
-        // Issue 36: a filter on a UTC date-time field is checked as a date filter: relative date syntax it cannot read is refused.
+        // A filter on a UTC date-time field is checked as a date filter: relative date syntax it cannot read is refused.
         [Fact]
         public void Query_FilteredOnAUtcDateTimeFieldWithUnreadableRelativeDate_IsRejected()
         {
@@ -224,7 +224,7 @@ namespace galrarix.Tests
 
         /// <summary>
         /// Foundry's report pack step (Publisher.ProductCreateReportPack) over SALES with writeback on Targets and a file column on
-        /// Orders, its grids run as the REST report pages run them (issue 42): Targets' edit column fills its stored link template
+        /// Orders, its grids run as the REST report pages run them: Targets' edit column fills its stored link template
         /// with the row's key (Replace, UrlEncode, JSONEncode) and Orders' view column registers the row's file for the Content
         /// page (UrlRegisterId), named by its field code in quotes. The fields are the grids' columns again (their output
         /// restriction had settled on None).

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace galrarix.Tests
 {
-    /// <summary>Edited rows written back to the product's PostgreSQL table through WriteBack.Generic, as List.Sync does it (issue 9).</summary>
+    /// <summary>Edited rows written back to the product's PostgreSQL table through WriteBack.Generic, as List.Sync does it.</summary>
     [Collection("SALES engine")]   // shares EngineQueryTests.Core()
     public class EngineWriteBackTests
     {

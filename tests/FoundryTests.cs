@@ -4,7 +4,7 @@ using Xunit;
 
 namespace galrarix.Tests
 {
-    /// <summary>The Foundry's data model build (issue 13), through the window's own build step.</summary>
+    /// <summary>The Foundry's data model build, through the window's own build step.</summary>
     public class FoundryTests
     {
         [Fact]

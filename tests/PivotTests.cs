@@ -5,7 +5,7 @@ using Xunit;
 
 namespace galrarix.Tests
 {
-    /// <summary>Issue 47: the REST pivot of a published report (Report/?rtype=Pivot), over the mapping of its Pivot tab.</summary>
+    /// <summary>The REST pivot of a published report (Report/?rtype=Pivot), over the mapping of its Pivot tab.</summary>
     public partial class RemoteServiceTests
     {
         /// <summary>The cells of a pivot page's DataSource: each row's header and its measure.</summary>

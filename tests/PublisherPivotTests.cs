@@ -6,7 +6,7 @@ using Xunit;
 
 namespace galrarix.Tests
 {
-    /// <summary>Issue 47: the Pivot tab of /publisher's report window.</summary>
+    /// <summary>The Pivot tab of /publisher's report window.</summary>
     public partial class QueryWindowsTests
     {
         [Fact]

@@ -8,7 +8,7 @@ using Xunit;
 namespace galrarix.Tests
 {
     /// <summary>
-    /// Documents of deployed tasks run through /task's path (issue 44): a query's and a published report's PDF and
+    /// Documents of deployed tasks run through /task's path: a query's and a published report's PDF and
     /// Word files (the page-report stand-in writes the rows as an HTML table), the publisher's workbook, a PDF merge.
     /// </summary>
     public partial class SchedulerTaskTests

@@ -285,7 +285,7 @@ namespace galrarix.Tests
         [Fact]
         public void SchedulerWindow_ReopensSavedFolderCopyAndFileDecompressActions_WithTheirPaths()
         {
-            // Issue 34: the editor shows a saved folder action's folder (and the folder it copies to) again; so it does
+            // The editor shows a saved folder action's folder (and the folder it copies to) again; so it does
             // a file decompress action's file, archive and entry.
             var gateway = Gateway();
             var task = new TaskItem("Tests", "Folders", "Folder copy");

@@ -14,7 +14,7 @@ using Xunit;
 namespace galrarix.Tests
 {
     /// <summary>
-    /// Issue 46: the webhook, web page, email, folder zip and publisher CSV actions read their fields where the editor
+    /// The webhook, web page, email, folder zip and publisher CSV actions read their fields where the editor
     /// stores them. The deployed tasks run through /task's path; the same actions typed in the /scheduler editor are
     /// saved as deployed and shown again.
     /// </summary>

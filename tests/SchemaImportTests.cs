@@ -7,7 +7,7 @@ using Xunit;
 
 namespace galrarix.Tests
 {
-    /// <summary>Table import from a PostgreSQL database through the shipped catalogue scripts (issue 8).</summary>
+    /// <summary>Table import from a PostgreSQL database through the shipped catalogue scripts.</summary>
     public class SchemaImportTests
     {
         [Fact]
@@ -41,7 +41,7 @@ namespace galrarix.Tests
         }
 
         /// <summary>
-        /// Studio (issue 25): a new product's PostgreSQL connection entered in the property grid's connection template,
+        /// Studio: a new product's PostgreSQL connection entered in the property grid's connection template,
         /// then Product > Import Tables: Get Tables lists the database's table and OK adds it with its fields (Xvfb).
         /// </summary>
         [Fact]
@@ -103,7 +103,7 @@ namespace galrarix.Tests
         }
 
         /// <summary>
-        /// Studio's Process > Create SQL Script from CSV Files (issue 36): a text column of the file is a sized nvarchar
+        /// Studio's Process > Create SQL Script from CSV Files: a text column of the file is a sized nvarchar
         /// column of the table's script, not one of unknown type (Xvfb).
         /// </summary>
         [Fact]

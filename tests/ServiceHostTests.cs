@@ -264,7 +264,7 @@ namespace galrarix.Tests
         }
 
         /// <summary>
-        /// Issue 36: the product image the custom field window and the add-in load from the service. A client of another
+        /// The product image the custom field window and the add-in load from the service. A client of another
         /// build still gets the service's product; over a high keep-alive channel (no polling) a product the service does
         /// not hold is refused.
         /// </summary>
@@ -296,7 +296,7 @@ namespace galrarix.Tests
         }
 
         /// <summary>
-        /// Issue 40: a client whose window texts are still empty pulls the service's System image (its
+        /// A client whose window texts are still empty pulls the service's System image (its
         /// Metadata\Image\System_Image.bin, through ResourceFileGet) and reads it in the format the service wrote it.
         /// </summary>
         [Fact]
@@ -432,7 +432,7 @@ namespace galrarix.Tests
         }
 
         /// <summary>
-        /// Issue 38: a page saved as the page editor saves it (a tile whose content is a report link) asks for a sign-in,
+        /// A page saved as the page editor saves it (a tile whose content is a report link) asks for a sign-in,
         /// then shows its title and the tile's report, signed in, in a frame at the tile's position and size.
         /// </summary>
         [Fact]
@@ -456,7 +456,7 @@ namespace galrarix.Tests
             Assert.Contains("\"Region\":\"North\"", TableRows(ServiceHostTests.Get(src)));
         }
 
-        /// <summary>Issue 38: a gauge of the Dashboard page shows its value within its range and its title; the dial gauge is drawn as an image.</summary>
+        /// <summary>A gauge of the Dashboard page shows its value within its range and its title; the dial gauge is drawn as an image.</summary>
         [Fact]
         public void Dashboard_GaugeShowsTheValueWithinItsRangeAndItsTitle()
         {
@@ -544,7 +544,7 @@ namespace galrarix.Tests
         }
 
         /// <summary>
-        /// Issue 61: a workbook published as the add-in's Publish Excel stores it, reached from its link on the List page,
+        /// A workbook published as the add-in's Publish Excel stores it, reached from its link on the List page,
         /// is shown in a browser as the page the spreadsheet view makes from the stored workbook: both sheets' values.
         /// </summary>
         [Fact]

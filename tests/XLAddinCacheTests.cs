@@ -7,7 +7,7 @@ using Xunit;
 namespace galrarix.Tests
 {
     /// <summary>
-    /// The Excel add-in in the stand-in host (issue 60): Query In Cache lists the queries of the recalc cache, Run Tasks runs a
+    /// The Excel add-in in the stand-in host: Query In Cache lists the queries of the recalc cache, Run Tasks runs a
     /// task row on this workbook, and the Splitter pane lists a split and remakes its sheets.
     /// </summary>
     public class XLAddinCacheTests

@@ -12,7 +12,7 @@ using Xunit;
 namespace galrarix.Tests
 {
     /// <summary>
-    /// Issue 56: what the stand-in Excel host (stubs/ExcelDna) gives the add-in as Excel and Excel-DNA do: the add-in's own
+    /// What the stand-in Excel host (stubs/ExcelDna) gives the add-in as Excel and Excel-DNA do: the add-in's own
     /// binding of its folder's assemblies, shapes that run their macros, sheet copies, the range copied as HTML, row arrays
     /// and a user's double-click on a cell.
     /// </summary>
@@ -48,7 +48,7 @@ namespace galrarix.Tests
             }
         }
 
-        // A Buttons menu item puts a shape that runs its macro when clicked (issue 65: Recalculate Worksheet's shape brings a
+        // A Buttons menu item puts a shape that runs its macro when clicked (Recalculate Worksheet's shape brings a
         // new SALES row into the sheet's table); Run Tasks Make Table makes its task table, its headers named and commented,
         // and its Run Tasks button named as the table.
         [Fact]

@@ -8,7 +8,7 @@ using Xunit;
 namespace galrarix.Tests
 {
     /// <summary>
-    /// The add-in's pop-up menus (issue 58): the drilldown menu of a value cell and the table menu of a table cell hold all their
+    /// The add-in's pop-up menus: the drilldown menu of a value cell and the table menu of a table cell hold all their
     /// items under Mono, and their items run as the host runs an item's OnAction.
     /// </summary>
     public class XLAddinMenusTests

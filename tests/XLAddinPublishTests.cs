@@ -7,7 +7,7 @@ using Xunit;
 
 namespace galrarix.Tests
 {
-    /// <summary>The add-in's Publish Excel (issue 61).</summary>
+    /// <summary>The add-in's Publish Excel.</summary>
     public class XLAddinPublishTests
     {
         // A saved workbook of two sheets, published from the ribbon: the publish window's OK stores it, and the page the

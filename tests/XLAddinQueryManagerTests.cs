@@ -8,11 +8,11 @@ using Xunit;
 namespace galrarix.Tests
 {
     /// <summary>
-    /// The Excel add-in's query builder, Query Manager and local dataset formula (issue 62), in the stand-in host.
+    /// The Excel add-in's query builder, Query Manager and local dataset formula, in the stand-in host.
     /// </summary>
     public class XLAddinQueryManagerTests
     {
-        // Issue 62: the builder is shown modeless, so Cancel (Esc) must close it itself; nothing is written or stored.
+        // The builder is shown modeless, so Cancel (Esc) must close it itself; nothing is written or stored.
         [Fact]
         public void FormulaBuilder_Cancel_ClosesIt_WritesNothing_AndTheNextBuilderOpensFresh()
         {
@@ -32,7 +32,7 @@ namespace galrarix.Tests
             next.Close();
         }
     
-        // Issue 62: a dataset query named in the builder is stored with its name in the hint; with Local Dataset on, its
+        // A dataset query named in the builder is stored with its name in the hint; with Local Dataset on, its
         // formula loads SALES's rows into the local dataset (the cell: the load's time and seconds), and a table formula over
         // the same fields is answered from it.
         [Fact]
@@ -84,7 +84,7 @@ namespace galrarix.Tests
             }
         }
     
-        // Issue 62: the ribbon's Query Manager shows the open workbooks and their queries; a query is renamed (an empty name
+        // The ribbon's Query Manager shows the open workbooks and their queries; a query is renamed (an empty name
         // refused), cloned, deleted and deployed into the active cell of the current worksheet.
         [Fact]
         public void QueryManager_RenamesClonesDeletesAndDeploysTheQueriesOfTheOpenWorkbooks()

@@ -61,7 +61,7 @@ namespace galrarix.Tests
             foreach (TreeNode node in nodes) { yield return node; foreach (TreeNode child in Nodes(node.Nodes)) yield return child; }
         }
 
-        // Issue 59: the Table button validates at the product's level (no table yet) and lists SALES's tables; Targets chosen,
+        // The Table button validates at the product's level (no table yet) and lists SALES's tables; Targets chosen,
         // /Region and /Target bound to the sheet's two rows, Execute writes both rows.
         [Fact]
         public void WriteBack_TableButtonListsTheProductsTables_AndExecuteWritesTheBoundRows()
@@ -85,7 +85,7 @@ namespace galrarix.Tests
             var fields = Find<PropertyGrid>(writeBack, "pgFields");
             foreach (var bind in new[] { new[] { "Region", "A1:A2" }, new[] { "Target", "B1:B2" } })
             {
-                // Issue 66: the grid's rows as they are now, after the binding before (a user's view of the grid).
+                // The grid's rows as they are now, after the binding before (a user's view of the grid).
                 GridItem root = fields.SelectedGridItem;
                 while (root.Parent != null) root = root.Parent;
                 var items = new List<GridItem>();
@@ -108,7 +108,7 @@ namespace galrarix.Tests
             }
         }
 
-        // Issue 59: Other > Datamodel Table Export, SALES chosen, then its Sales table: the table's rows on a sheet.
+        // Other > Datamodel Table Export, SALES chosen, then its Sales table: the table's rows on a sheet.
         [Fact]
         public void DatamodelTableExport_OfTheSalesTable_PutsItsRowsOnASheet()
         {
@@ -144,7 +144,7 @@ namespace galrarix.Tests
             return rows;
         }
 
-        // Issue 59: on a value cell (the sum of two amounts), Drilldown - Details opens the drill window with the cell query's
+        // On a value cell (the sum of two amounts), Drilldown - Details opens the drill window with the cell query's
         // output and OK shows the rows behind the value; Drilldown - Summary keeps the sum (the engine's summary mode): one row.
         [Fact]
         public void Drilldown_OnAValueCell_DetailsShowsTheRowsBehindTheValue_SummaryItsSum()

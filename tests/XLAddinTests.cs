@@ -152,7 +152,7 @@ namespace galrarix.Tests
             }
         }
 
-        // Issue 52: the ribbon's Solutions lists SALES's solution; Open with nothing chosen does nothing, Open on the solution hands
+        // The ribbon's Solutions lists SALES's solution; Open with nothing chosen does nothing, Open on the solution hands
         // it to the add-in, which opens its WriteBack window for SALES.
         [Fact]
         public void Solutions_OpenOnAProductsSolution_ShowsTheAddinsWriteBackWindowForTheProduct()
@@ -209,7 +209,7 @@ namespace galrarix.Tests
             Assert.Equal("$B$3:$C$8", sheet.ListObjects.get_Item("SalesTable").Range.Address);
         }
 
-        // Issue 36: a list formula gives a date column a date format and a currency column its output's currency format,
+        // A list formula gives a date column a date format and a currency column its output's currency format,
         // and applies the format instructions an expression output gives a row (font weight, replacement text, cleared
         // text); a table formula leaves an integer column a number.
         [Fact]

@@ -8,7 +8,7 @@ using Xunit;
 namespace galrarix.Tests
 {
     /// <summary>
-    /// The add-in's windows with designer resources (issue 57), opened as the user opens them in the stand-in Excel host.
+    /// The add-in's windows with designer resources, opened as the user opens them in the stand-in Excel host.
     /// </summary>
     public class XLAddinWindowsTests
     {
