@@ -191,7 +191,7 @@ namespace galrarix.Windows.Scheduler {
 				// The process limit is kept as text in "program". Zero, negative or non-numeric
 				// input stores an empty string, not "0". For example, "5" stores "5" and "-2"
 				// stores "".
-				int processLimit = galrarix.Library.Data.ValInt((object)this.txActionGotoActionLimit.Text.Trim());
+				int processLimit = galrarix.Library.Data.ValInt(this.txActionGotoActionLimit.Text.Trim());
 				if (processLimit > 0) {
 					_taskActionItem.program	= processLimit.ToString();
 				} else {
@@ -250,7 +250,7 @@ namespace galrarix.Windows.Scheduler {
 			try {
 				// The duration limit is kept as text in "media", with the same rule as the process
 				// limit: only positive numbers are kept, anything else stores "".
-				int durationLimit = galrarix.Library.Data.ValInt((object)this.txActionGotoActionLimitMin.Text.Trim());
+				int durationLimit = galrarix.Library.Data.ValInt(this.txActionGotoActionLimitMin.Text.Trim());
 				if (durationLimit > 0) {
 					_taskActionItem.media	= durationLimit.ToString();
 				} else {
@@ -365,7 +365,7 @@ namespace galrarix.Windows.Scheduler {
 			try {
 				// Not trimmed. Whatever ValInt returns for empty or non-numeric text is stored as
 				// the process maximum.
-				_taskTriggerItem.processMax = galrarix.Library.Data.ValInt((object)this.txTriggerServiceTimerMaxProcesses.Text);
+				_taskTriggerItem.processMax = galrarix.Library.Data.ValInt(this.txTriggerServiceTimerMaxProcesses.Text);
 				DisplayTriggerRow(_taskTriggerItem, _taskTriggerItemView);
 			} catch (Exception ex) {
 				galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name, ex.Message);
@@ -475,8 +475,8 @@ namespace galrarix.Windows.Scheduler {
 				// Only the time of day from the picker is kept. It is joined to today's local
 				// date. For example, a picker showing 14:30:00 gives startOn = today at 14:30:00.
 				DateTime dtStart = System.DateTime.Now; //	Today
-				DateTime dtTime  = galrarix.Library.Data.ValDateTime((object)this.pkTriggerServiceTimerIntervalTimeRangeStart.Value);
-				_taskTriggerItem.startOn = galrarix.Library.Data.ValDateTime((object)(dtStart.ToString("yyyy-MM-dd") + " " + dtTime.ToString("HH:mm:ss")));
+				DateTime dtTime  = galrarix.Library.Data.ValDateTime(this.pkTriggerServiceTimerIntervalTimeRangeStart.Value);
+				_taskTriggerItem.startOn = galrarix.Library.Data.ValDateTime(dtStart.ToString("yyyy-MM-dd") + " " + dtTime.ToString("HH:mm:ss"));
 				DisplayTriggerRow(_taskTriggerItem, _taskTriggerItemView);
 			} catch (Exception ex) {
 				galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name, ex.Message);
@@ -493,7 +493,7 @@ namespace galrarix.Windows.Scheduler {
 			if (_taskTriggerItemView == null)  return;
 			try {
 				DateTime dtStart	= System.DateTime.Now; //	Today
-				DateTime dtTime		= galrarix.Library.Data.ValDateTime((object)this.pkTriggerServiceTimerIntervalTimeRangeFinish.Value);
+				DateTime dtTime		= galrarix.Library.Data.ValDateTime(this.pkTriggerServiceTimerIntervalTimeRangeFinish.Value);
 				// Unlike the start, the finish time is kept as a "yyyy-MM-dd HH:mm:ss" string in
 				// the parameters, not as a DateTime.
 				_taskTriggerItem.parameters.ValueSet("_TriggerServiceTimerFinishTime", dtStart.ToString("yyyy-MM-dd") + " " + dtTime.ToString("HH:mm:ss"));
@@ -765,8 +765,8 @@ namespace galrarix.Windows.Scheduler {
 			if (_taskTriggerItemView == null)  return;
 			try {
 				DateTime dtStart = System.DateTime.Now; //	Today
-				DateTime dtTime	= galrarix.Library.Data.ValDateTime((object)this.pkTriggerServiceTimerDailyStartTime.Value);
-				_taskTriggerItem.startOn = galrarix.Library.Data.ValDateTime((object)(dtStart.ToString("yyyy-MM-dd") + " " + dtTime.ToString("HH:mm:ss")));
+				DateTime dtTime	= galrarix.Library.Data.ValDateTime(this.pkTriggerServiceTimerDailyStartTime.Value);
+				_taskTriggerItem.startOn = galrarix.Library.Data.ValDateTime(dtStart.ToString("yyyy-MM-dd") + " " + dtTime.ToString("HH:mm:ss"));
 				DisplayTriggerRow(_taskTriggerItem, _taskTriggerItemView);
 			} catch (Exception ex) {
 				galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name, ex.Message);

@@ -281,7 +281,7 @@ namespace galrarix.Windows.Scheduler {
                 return;
             }
             _displayDone = true;
-            galrarix.Library.DpiScaling.WindowsDPIScaleFix((System.Windows.Forms.Control)this, btCancel, (object)tbSection);
+            galrarix.Library.DpiScaling.WindowsDPIScaleFix(this, btCancel, tbSection);
 
             // These Checked assignments raise CheckedChanged. That handler writes the value
             // straight back to the parameters, which is harmless because it is the value just

@@ -670,7 +670,7 @@ namespace galrarix.Windows.UserControls
                 if (this._handlerBag.SaveValues == null) { return; }
                 if (!this._handlerBag.saveRequired) { return; }
                 // The inner grid is passed as sender, not this user control.
-                this._handlerBag.SaveValues.Invoke((object)sender, e);
+                this._handlerBag.SaveValues.Invoke(sender, e);
             }
             catch (Exception ex)
             {
@@ -702,8 +702,8 @@ namespace galrarix.Windows.UserControls
                         // GetField with NonPublic and Instance does not return private fields
                         // declared on a base class, so userSized is looked up on BaseType. It
                         // marks the pane as sized by hand before the new line count is applied.
-                        type.BaseType.GetField("userSized", BindingFlags.NonPublic | BindingFlags.Instance).SetValue((object)control, (object)true);
-                        type.GetProperty("Lines").SetValue((object)control, (object)lines, (object[])null);
+                        type.BaseType.GetField("userSized", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(control, true);
+                        type.GetProperty("Lines").SetValue(control, lines, (object[])null);
                         break;
                     }
                 }
