@@ -20,7 +20,7 @@ namespace galrarix.Windows.Studio.Menu
 		/// Reads the object-level MS_Description extended property (minor_id 0, so not a column);
 		/// when no row exists the fallback text is returned.
 		/// </summary>
-		private string XXDocSchemaDescriptionGet(SqlConnection connection, string name, string objectType)
+		private string DocSchemaDescriptionGet(SqlConnection connection, string name, string objectType)
 		{
 			using (SqlCommand cmd = new SqlCommand(@"
             SELECT CAST(value AS NVARCHAR(MAX)) 
