@@ -179,29 +179,29 @@ namespace galrarix.Windows.Studio
                   // The ordinal is zero-based and counts only named element children, in document
                   // order.
                   short iFieldOrdinal = 0;
-                  foreach (XmlElement XXField in xeXsdSequence.ChildNodes)
+                  foreach (XmlElement xeField in xeXsdSequence.ChildNodes)
                   {
-                    if ((XXField.Name == xPathPrefix + ":" + "element") && (XXField.Attributes.GetNamedItem("name") != null))
+                    if ((xeField.Name == xPathPrefix + ":" + "element") && (xeField.Attributes.GetNamedItem("name") != null))
                     {
-                      string ts_Name = XXField.Attributes.GetNamedItem("name").Value;
+                      string ts_Name = xeField.Attributes.GetNamedItem("name").Value;
                       string ts_ObjectType = "";
-                      if (XXField.Attributes.GetNamedItem("type") != null)
+                      if (xeField.Attributes.GetNamedItem("type") != null)
                       {
-                        ts_ObjectType = XXField.Attributes.GetNamedItem("type").Value;
+                        ts_ObjectType = xeField.Attributes.GetNamedItem("type").Value;
                       }
                       string ts_Nullable = "Y";
-                      if (XXField.Attributes.GetNamedItem("nullable") != null)
+                      if (xeField.Attributes.GetNamedItem("nullable") != null)
                       {
-                        ts_Nullable = XXField.Attributes.GetNamedItem("nullable").Value;
+                        ts_Nullable = xeField.Attributes.GetNamedItem("nullable").Value;
                       }
                       // The default description is built from the field name and the abbreviation
                       // list. Documentation found below replaces it.
                       string ts_description = Strings.TranformObjectNameIntoDescription(ts_Name, sAbbrs);
-                      if (XXField.ChildNodes.Count > 0)
+                      if (xeField.ChildNodes.Count > 0)
                       {
                         try
                         {
-                          XmlNode xeFieldDescription = XXField.SelectSingleNode("descendant::" + xPathPrefix + ":" + "annotation/" + xPathPrefix + ":documentation", oNSM);
+                          XmlNode xeFieldDescription = xeField.SelectSingleNode("descendant::" + xPathPrefix + ":" + "annotation/" + xPathPrefix + ":documentation", oNSM);
                           if (xeFieldDescription.InnerText.Trim().Length > 0)
                           {
                             ts_description = xeFieldDescription.InnerText.Trim().Replace("\r", " ").Replace("\n", " ").Replace("  ", " ");
