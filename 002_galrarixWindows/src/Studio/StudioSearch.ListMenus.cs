@@ -89,8 +89,8 @@ namespace galrarix.Windows.Studio
                     if (v == DialogResult.No) { c = 0; }
 
                 }
-                int s1 = 0;
-                int f1 = 0;
+                int joinsAdded = 0;
+                int tablesMissingColumns = 0;
 
                 foreach (Schema.Search.Item l1 in _list.items)
                 {
@@ -196,16 +196,16 @@ namespace galrarix.Windows.Studio
                                                 }
                                                 if (correctColumn != c)
                                                 {
-                                                    // f1 counts tables rejected for missing columns and
+                                                    // tablesMissingColumns counts tables rejected for missing columns and
                                                     // is reported in the summary. The continue moves on
                                                     // to the next search item.
-                                                    f1++;
+                                                    tablesMissingColumns++;
                                                     continue;
                                                 }
                                             }
 
                                             //OK to create Field
-                                            s1++;
+                                            joinsAdded++;
                                             // Each table gets its own clone, so later edits to one
                                             // join do not touch the clipboard copy. A new code, if
                                             // one was needed, is set on the clone only.
@@ -237,17 +237,17 @@ namespace galrarix.Windows.Studio
                 }
                 // No changes means no refresh is needed, so the prompt to refresh appears only
                 // when joins were added.
-                if (s1 == 0)
+                if (joinsAdded == 0)
                 {
                     MessageBox.Show("No Join locations were found", "Add Joins", MessageBoxButtons.OK, MessageBoxIcon.Information);
                 }
                 else if (c > 0)
                 {
-                    MessageBox.Show(s1.ToString() + " Join locations were found while " + f1.ToString() + " Tables did not have matching columns\r\n\r\n" + newJoinFields + "\r\n\r\nPlease refresh all lists and Table contents to reflect the changes", "Joins Added", MessageBoxButtons.OK, MessageBoxIcon.Information);
+                    MessageBox.Show(joinsAdded.ToString() + " Join locations were found while " + tablesMissingColumns.ToString() + " Tables did not have matching columns\r\n\r\n" + newJoinFields + "\r\n\r\nPlease refresh all lists and Table contents to reflect the changes", "Joins Added", MessageBoxButtons.OK, MessageBoxIcon.Information);
                 }
                 else
                 {
-                    MessageBox.Show(s1.ToString() + " Join locations were found.  Please refresh all lists and Table contents to reflect the changes", "Joins Added", MessageBoxButtons.OK, MessageBoxIcon.Information);
+                    MessageBox.Show(joinsAdded.ToString() + " Join locations were found.  Please refresh all lists and Table contents to reflect the changes", "Joins Added", MessageBoxButtons.OK, MessageBoxIcon.Information);
                 }
             }
             catch (Exception ex1)
