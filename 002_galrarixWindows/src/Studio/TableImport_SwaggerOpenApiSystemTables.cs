@@ -619,8 +619,7 @@ namespace galrarix.Windows.Studio
                 tempField.category = Field.Category.Field;
                 tempField.behaviour.allowWriteBack = true;
                 tempField.description.xntext = "{_Join.Table.Description}";
-                var tempString235 = "LEFT OUTER JOIN {_Join.Table.SQL.Name} {_Join.Alias} ON {_Join.Alias}.[Row_ID] = {_Table.Alias}.[InstanceID]" + "\r\n";
-                tempField.sql.join = tempString235;
+                tempField.sql.join = "LEFT OUTER JOIN {_Join.Table.SQL.Name} {_Join.Alias} ON {_Join.Alias}.[Row_ID] = {_Table.Alias}.[InstanceID]" + "\r\n";
                 if (tempTable3 != null)
                 {
                     tempField.linkID = tempTable3.ID;
@@ -686,8 +685,7 @@ namespace galrarix.Windows.Studio
                     tempField.description.xntext = "{_Join.Table.Description}";
                     // The join matches on table name and on the column named in ApiSyncDeltaField,
                     // giving the metadata of the chosen delta column.
-                    var tempString236 = "LEFT OUTER JOIN {_Join.Table.SQL.Name} {_Join.Alias} ON {_Join.Alias}.[SqlTableName] = {_Table.Alias}.[SqlTableName] AND {_Join.Alias}.[SqlColumnName] = {_Table.Alias}.[ApiSyncDeltaField]" + "\r\n";
-                    tempField.sql.join = tempString236;
+                    tempField.sql.join = "LEFT OUTER JOIN {_Join.Table.SQL.Name} {_Join.Alias} ON {_Join.Alias}.[SqlTableName] = {_Table.Alias}.[SqlTableName] AND {_Join.Alias}.[SqlColumnName] = {_Table.Alias}.[ApiSyncDeltaField]" + "\r\n";
                     tempField.linkID = tempTable.ID;
                     table4.field.Add(tempField);
                 }
@@ -730,8 +728,7 @@ namespace galrarix.Windows.Studio
                     tempField.description.xntext = "{_Join.Table.Description}";
                     // This joins the column metadata of the column named in ApiSyncPreserveField,
                     // within the same table.
-                    var tempString237 = "LEFT OUTER JOIN {_Join.Table.SQL.Name} {_Join.Alias} ON {_Join.Alias}.[SqlTableName] = {_Table.Alias}.[SqlTableName] AND {_Join.Alias}.[SqlColumnName] = {_Table.Alias}.[ApiSyncPreserveField]" + "\r\n";
-                    tempField.sql.join = tempString237;
+                    tempField.sql.join = "LEFT OUTER JOIN {_Join.Table.SQL.Name} {_Join.Alias} ON {_Join.Alias}.[SqlTableName] = {_Table.Alias}.[SqlTableName] AND {_Join.Alias}.[SqlColumnName] = {_Table.Alias}.[ApiSyncPreserveField]" + "\r\n";
                     tempField.linkID = tempTable.ID;
                     table4.field.Add(tempField);
                 }
@@ -920,8 +917,7 @@ namespace galrarix.Windows.Studio
                 tempField.category = Field.Category.Field;
                 tempField.behaviour.allowWriteBack = false;
                 tempField.description.xntext = "{_Join.Table.Description}";
-                var tempString238 = "LEFT OUTER JOIN {_Join.Table.SQL.Name} {_Join.Alias} ON {_Join.Alias}.[Row_ID] = {_Table.Alias}.[InstanceID]" + "\r\n";
-                tempField.sql.join = tempString238;
+                tempField.sql.join = "LEFT OUTER JOIN {_Join.Table.SQL.Name} {_Join.Alias} ON {_Join.Alias}.[Row_ID] = {_Table.Alias}.[InstanceID]" + "\r\n";
                 if (tempTable3 != null)
                 {
                     tempField.linkID = tempTable3.ID;
@@ -1052,8 +1048,7 @@ namespace galrarix.Windows.Studio
                 tempField.category = Field.Category.Field;
                 tempField.behaviour.allowWriteBack = false;
                 tempField.description.xntext = "{_Join.Table.Description}";
-                var tempString239 = "LEFT OUTER JOIN {_Join.Table.SQL.Name} {_Join.Alias} ON {_Join.Alias}.[BatchID] = {_Table.Alias}.[BatchID]" + "\r\n";
-                tempField.sql.join = tempString239;
+                tempField.sql.join = "LEFT OUTER JOIN {_Join.Table.SQL.Name} {_Join.Alias} ON {_Join.Alias}.[BatchID] = {_Table.Alias}.[BatchID]" + "\r\n";
                 // The batch join is linked only when the batch table is known, either existing or
                 // just created.
                 if (tempTable6 != null)
@@ -1081,8 +1076,7 @@ namespace galrarix.Windows.Studio
                 tempField.category = Field.Category.Field;
                 tempField.behaviour.allowWriteBack = false;
                 tempField.description.xntext = "{_Join.Table.Description}";
-                var tempString240 = "LEFT OUTER JOIN {_Join.Table.SQL.Name} {_Join.Alias} ON {_Join.Alias}.[SqlTableName] = {_Table.Alias}.[TableSqlName]" + "\r\n";
-                tempField.sql.join = tempString240;
+                tempField.sql.join = "LEFT OUTER JOIN {_Join.Table.SQL.Name} {_Join.Alias} ON {_Join.Alias}.[SqlTableName] = {_Table.Alias}.[TableSqlName]" + "\r\n";
                 // This links to the table metadata on its SqlTableName.
                 if (tempTable2 != null)
                 {
@@ -1255,8 +1249,7 @@ namespace galrarix.Windows.Studio
                 tempField.category = Field.Category.Field;
                 tempField.behaviour.allowWriteBack = false;
                 tempField.description.xntext = "{_Join.Table.Description}";
-                var tempString241 = "LEFT OUTER JOIN {_Join.Table.SQL.Name} {_Join.Alias} ON {_Join.Alias}.[BatchID] = {_Table.Alias}.[BatchID]" + "\r\n";
-                tempField.sql.join = tempString241;
+                tempField.sql.join = "LEFT OUTER JOIN {_Join.Table.SQL.Name} {_Join.Alias} ON {_Join.Alias}.[BatchID] = {_Table.Alias}.[BatchID]" + "\r\n";
                 if (tempTable6 != null)
                 {
                     tempField.linkID = tempTable6.ID;
@@ -1277,8 +1270,7 @@ namespace galrarix.Windows.Studio
                 tempField.category = Field.Category.Field;
                 tempField.behaviour.allowWriteBack = false;
                 tempField.description.xntext = "{_Join.Table.Description}";
-                var tempString242 = "LEFT OUTER JOIN {_Join.Table.SQL.Name} {_Join.Alias} ON {_Join.Alias}.[SqlTableName] = {_Table.Alias}.[TableSqlName]" + "\r\n";
-                tempField.sql.join = tempString242;
+                tempField.sql.join = "LEFT OUTER JOIN {_Join.Table.SQL.Name} {_Join.Alias} ON {_Join.Alias}.[SqlTableName] = {_Table.Alias}.[TableSqlName]" + "\r\n";
                 if (tempTable2 != null)
                 {
                     tempField.linkID = tempTable2.ID;
@@ -1706,18 +1698,15 @@ namespace galrarix.Windows.Studio
             // restriction.
             if (!_productItem.properties.global.FindCode("InstanceDefault"))
             {
-                Schema.Property.Item tempProp22 = new Schema.Property.Item("InstanceDefault", "Default Instance", "", "Define the Instance which will be mapped to <DEFAULT>  e.g. PRIME  " + "Will select the first active Instance when left blank.");
-                _productItem.properties.global.Add(tempProp22);
+                _productItem.properties.global.Add(new Schema.Property.Item("InstanceDefault", "Default Instance", "", "Define the Instance which will be mapped to <DEFAULT>  e.g. PRIME  " + "Will select the first active Instance when left blank."));
             }
             if (!_productItem.properties.user.FindCode("InstanceDefault"))
             {
-                Schema.Property.Item tempProp22 = new Schema.Property.Item("InstanceDefault", "Default Instance", "", "Define the Instance which will be mapped to <DEFAULT> at the user level  e.g. PRIME  " + "Will select the first active Instance when left blank.");
-                _productItem.properties.user.Add(tempProp22);
+                _productItem.properties.user.Add(new Schema.Property.Item("InstanceDefault", "Default Instance", "", "Define the Instance which will be mapped to <DEFAULT> at the user level  e.g. PRIME  " + "Will select the first active Instance when left blank."));
             }
             if (!_productItem.properties.user.FindCode("InstanceRestrict"))
             {
-                Schema.Property.Item tempProp23 = new Schema.Property.Item("InstanceRestrict", "Restrict access to Instances at the user level", "", "Restrict access to the list of Instances or single Instance e.g. PRIME, HRTEST " + "Leave blank to give access to all active Instances");
-                _productItem.properties.user.Add(tempProp23);
+                _productItem.properties.user.Add(new Schema.Property.Item("InstanceRestrict", "Restrict access to Instances at the user level", "", "Restrict access to the list of Instances or single Instance e.g. PRIME, HRTEST " + "Leave blank to give access to all active Instances"));
             }
 
 
