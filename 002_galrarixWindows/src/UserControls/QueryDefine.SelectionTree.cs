@@ -938,8 +938,7 @@ namespace galrarix.Windows.UserControls
                 {
                     if (e.Node.Nodes[0].Name.Equals("_dummy"))
                     {
-                        System.Windows.Forms.TreeNode nodeParent = (System.Windows.Forms.TreeNode)e.Node;
-                        this.SelectionTreeDisplayTableChildNodes(nodeParent);
+                        this.SelectionTreeDisplayTableChildNodes(e.Node);
                     }
 
                     galrarix.Windows.Library.TreeView._AfterExpand(sender, e);

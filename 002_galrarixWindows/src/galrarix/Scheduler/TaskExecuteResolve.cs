@@ -107,16 +107,14 @@ namespace galrarix.Scheduler
                     {
                         string firstPart = Strings.MidZ(expression, 0, expression.LastIndexOf(")"));
                         string secondPart = Strings.MidZ(expression, expression.LastIndexOf(")") + 1, expression.Length);
-                        object o1 = ExpressionEval(state, firstPart, state.actionItem.queryItem);
-                        filePath = Strings.FormatObject(o1) + secondPart;
+                        filePath = Strings.FormatObject(ExpressionEval(state, firstPart, state.actionItem.queryItem)) + secondPart;
                     }
                     else
                     {
                         // Here the final character is taken to be the closing ")" and is dropped
                         // before evaluation.
                         expression = Strings.MidZ(expression.Trim(), 0, expression.Trim().Length - 1);
-                        object o2 = ExpressionEval(state, expression, state.actionItem.queryItem);
-                        filePath = Strings.FormatObject(o2);
+                        filePath = Strings.FormatObject(ExpressionEval(state, expression, state.actionItem.queryItem));
                     }
 
                     if (filePath == null)
