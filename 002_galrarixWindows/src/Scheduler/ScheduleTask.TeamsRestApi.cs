@@ -355,7 +355,7 @@ namespace galrarix.Windows.Scheduler
         /// header, HTML button) from the current task code, group, password option, parameters and
         /// chosen key. Call it again after any of these change.
         /// </summary>
-        private void DisplaySecruityWebhookUrl()
+        private void DisplaySecurityWebhookUrl()
         {
             try
             {
@@ -682,7 +682,7 @@ namespace galrarix.Windows.Scheduler
                     _secretClientUseToken = itemSend.TokenGet();
                 }
 
-                DisplaySecruityWebhookUrl();
+                DisplaySecurityWebhookUrl();
             }
             catch (Exception ex)
             {
