@@ -115,7 +115,7 @@ namespace galrarix.Windows.Scheduler
             }
         }
 
-        void DispayRow(TaskResourceItem i, ListViewItem row)
+        void DisplayRow(TaskResourceItem i, ListViewItem row)
         {
             row.SubItems.Clear();
             row.Text = i.code;
@@ -360,7 +360,7 @@ namespace galrarix.Windows.Scheduler
                 foreach (TaskResourceItem i in _taskItem.resources.items)
                 {
                     ListViewItem row = lvDetails.Items.Add(i.code);
-                    DispayRow(i, row);
+                    DisplayRow(i, row);
                     // An empty or null code selects nothing, so no row is chosen after a delete or
                     // a sync.
                     if (currentCode != null && currentCode.Length > 0 && currentCode.Equals(i.code))
@@ -441,7 +441,7 @@ namespace galrarix.Windows.Scheduler
             try
             {
                 // All edit handlers need a selected row (_ItemView) and its item. Without one
-                // there is nothing to write to, and DispayRow would get a null row.
+                // there is nothing to write to, and DisplayRow would get a null row.
                 if (_displayMode || _ItemView == null || _taskResourceItem == null) return;
                 // The code is trimmed and cleaned of characters it may not contain before it is
                 // stored. Writing the cleaned value back to the box does not loop: once cleaned,
@@ -450,7 +450,7 @@ namespace galrarix.Windows.Scheduler
                 txDetailsCode.Text = _taskResourceItem.code;
 
                 lbDetailLink.Text = "<ResourceImport=" + _taskResourceItem.code + "/>";
-                DispayRow(_taskResourceItem, _ItemView);
+                DisplayRow(_taskResourceItem, _ItemView);
             }
             catch (Exception ex)
             {
@@ -464,7 +464,7 @@ namespace galrarix.Windows.Scheduler
             {
                 if (_displayMode || _ItemView == null || _taskResourceItem == null) return;
                 _taskResourceItem.description = txDetailsDescription.Text;
-                DispayRow(_taskResourceItem, _ItemView);
+                DisplayRow(_taskResourceItem, _ItemView);
             }
             catch (Exception ex)
             {
@@ -478,7 +478,7 @@ namespace galrarix.Windows.Scheduler
             {
                 if (_displayMode || _ItemView == null || _taskResourceItem == null) return;
                 _taskResourceItem.path = txDetailsPath.Text;
-                DispayRow(_taskResourceItem, _ItemView);
+                DisplayRow(_taskResourceItem, _ItemView);
             }
             catch (Exception ex)
             {
@@ -492,7 +492,7 @@ namespace galrarix.Windows.Scheduler
             {
                 if (_displayMode || _ItemView == null || _taskResourceItem == null) return;
                 _taskResourceItem.deploy = ckDetailsDeploy.Checked;
-                DispayRow(_taskResourceItem, _ItemView);
+                DisplayRow(_taskResourceItem, _ItemView);
             }
             catch (Exception ex)
             {
@@ -597,7 +597,7 @@ namespace galrarix.Windows.Scheduler
 
                     txDetailsPath.Text = FilterPathAdjustForFolderDefault(openFileDialog.FileName);
                 }
-                DispayRow(_taskResourceItem, _ItemView);
+                DisplayRow(_taskResourceItem, _ItemView);
             }
             catch (Exception ex)
             {
@@ -615,7 +615,7 @@ namespace galrarix.Windows.Scheduler
                 _taskResourceItem.version.major = Data.ValInt(txVersionMajor.Text);
                 _taskResourceItem.version.minor = Data.ValInt(txVersionMinor.Text);
                 _taskResourceItem.version.build = Data.ValInt(txVersionRev.Text);
-                DispayRow(_taskResourceItem, _ItemView);
+                DisplayRow(_taskResourceItem, _ItemView);
             }
             catch
             {
@@ -758,7 +758,7 @@ namespace galrarix.Windows.Scheduler
                 _taskResourceItem.category = "";
             }
 
-            DispayRow(_taskResourceItem, _ItemView);
+            DisplayRow(_taskResourceItem, _ItemView);
         }
 
         private void opDetailCatgoryFile_CheckedChanged(object sender, EventArgs e)
@@ -801,7 +801,7 @@ namespace galrarix.Windows.Scheduler
                     // Editing text content counts as a modification, so the last-modified time
                     // moves to now, stored in UTC and shown in local time.
                     _taskResourceItem.fileLastModifiedUTC = DateTime.UtcNow;
-                    DispayRow(_taskResourceItem, _ItemView);
+                    DisplayRow(_taskResourceItem, _ItemView);
                 }
             }
             catch (Exception ex)
@@ -825,7 +825,7 @@ namespace galrarix.Windows.Scheduler
 
                 if (editSql.Display(LanguageTextGet("EditPopOut") + ": " + _taskResourceItem.code, galrarix.Windows.UserControls.EditSql.Category.None, parms))
                 {
-                    DispayRow(_taskResourceItem, _ItemView);
+                    DisplayRow(_taskResourceItem, _ItemView);
                     // A result that is only whitespace becomes an empty text box. The content is
                     // then stored on the item here, whatever its length.
                     if (parms.sqlCommand.Trim().Length == 0)
@@ -838,7 +838,7 @@ namespace galrarix.Windows.Scheduler
                     }
                     _taskResourceItem.SetStringContent(txDetailsTextContent.Text);
                     _taskResourceItem.fileLastModifiedUTC = DateTime.UtcNow;
-                    DispayRow(_taskResourceItem, _ItemView);
+                    DisplayRow(_taskResourceItem, _ItemView);
                 }
             }
             catch (Exception ex)
@@ -854,7 +854,7 @@ namespace galrarix.Windows.Scheduler
                 if (_displayMode || _ItemView == null || _taskResourceItem == null) return;
                 _taskResourceItem.SetStringContent(txDetailsTextContent.Text);
                 _taskResourceItem.fileLastModifiedUTC = DateTime.UtcNow;
-                DispayRow(_taskResourceItem, _ItemView);
+                DisplayRow(_taskResourceItem, _ItemView);
             }
             catch (Exception ex)
             {

@@ -70,7 +70,7 @@ namespace galrarix.Windows.Scheduler {
                     }
                 }
                 catch { }
-                DispayAll("");
+                DisplayAll("");
                 
             } catch (System.Exception Ex) {
                 galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + System.Reflection.MethodInfo.GetCurrentMethod().Name, Ex.Message);
@@ -86,12 +86,12 @@ namespace galrarix.Windows.Scheduler {
         /// a row, and rows are numbered 1..n in that filtered order. OK and Cancel stay disabled
         /// while the list is filled and are always enabled again in the finally block.
         /// </summary>
-        void DispayAll(string currentCode) {
+        void DisplayAll(string currentCode) {
             try {
                 _displayMode = true;
                 btOK.Enabled = false;
                 btCancel.Enabled = false;
-                // SubItems are filled by index in DispayRow and DisplayMapColumn, so column 3 is
+                // SubItems are filled by index in DisplayRow and DisplayMapColumn, so column 3 is
                 // Map To and column 4 is Fixed Width. Changing the column order here means
                 // changing those indexes too.
                 lvDetails.Columns.Clear(); // These get cleared so that we can define the Column Text after localization has been initialized.
@@ -116,7 +116,7 @@ namespace galrarix.Windows.Scheduler {
                     if (i.visible && !i.isHidden) { 
                         counter++;
                         System.Windows.Forms.ListViewItem row = lvDetails.Items.Add(counter.ToString());
-                        DispayRow(i, row, counter);
+                        DisplayRow(i, row, counter);
                     }
                 }
             } catch (System.Exception Ex) {
@@ -202,7 +202,7 @@ namespace galrarix.Windows.Scheduler {
             }
         }
 
-        void DispayRow(galrarix.Types.Writeback.DisplayItem i, System.Windows.Forms.ListViewItem row, int lineNo) {
+        void DisplayRow(galrarix.Types.Writeback.DisplayItem i, System.Windows.Forms.ListViewItem row, int lineNo) {
             row.Text = lineNo.ToString();
             row.SubItems.Add(galrarix.Library.Strings.FormatObject(i.codePath));
             row.SubItems.Add(galrarix.Library.Strings.FormatObject(i.description));
