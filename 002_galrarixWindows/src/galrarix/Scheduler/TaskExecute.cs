@@ -933,12 +933,12 @@ namespace galrarix.Scheduler
                         ///
                         /// NEW rsComb needs ALL columns even available ones!
                         /// 
-                        foreach (ColumnItem cum in queryCombination[qc].column.items)
+                        foreach (ColumnItem sourceColumn in queryCombination[qc].column.items)
                         {
-                            ColumnItem cum2 = new ColumnItem(cum.caption, cum.uniqueCode);
-                            cum2.dataType = cum.dataType;
-                            cum2.hidden = cum.hidden;
-                            state.rsComb.column.Add(cum2);
+                            ColumnItem columnCopy = new ColumnItem(sourceColumn.caption, sourceColumn.uniqueCode);
+                            columnCopy.dataType = sourceColumn.dataType;
+                            columnCopy.hidden = sourceColumn.hidden;
+                            state.rsComb.column.Add(columnCopy);
                         }
 
                         foreach (CellItem c in rt.cell)
@@ -988,12 +988,12 @@ namespace galrarix.Scheduler
                         ///
                         /// Ensure we add a new rsComb since this represents the next level nesting column names
                         /// 
-                        foreach (ColumnItem cum in queryCombination[qc].column.items)
+                        foreach (ColumnItem sourceColumn in queryCombination[qc].column.items)
                         {
-                            ColumnItem cum2 = new ColumnItem(cum.caption, cum.uniqueCode);
-                            cum2.dataType = cum.dataType;
-                            cum2.hidden = cum.hidden;
-                            state.rsComb.column.Add(cum2);
+                            ColumnItem columnCopy = new ColumnItem(sourceColumn.caption, sourceColumn.uniqueCode);
+                            columnCopy.dataType = sourceColumn.dataType;
+                            columnCopy.hidden = sourceColumn.hidden;
+                            state.rsComb.column.Add(columnCopy);
                         }
 
 
@@ -1068,12 +1068,12 @@ namespace galrarix.Scheduler
                             /// 
                             if (state.rsComb.column.items.Count == queryCombination[0].column.items.Count + queryCombination[1].column.items.Count)
                             {
-                                foreach (ColumnItem cum in queryCombination[qc].column.items)
+                                foreach (ColumnItem sourceColumn in queryCombination[qc].column.items)
                                 {
-                                    ColumnItem cum2 = new ColumnItem(cum.caption, cum.uniqueCode);
-                                    cum2.dataType = cum.dataType;
-                                    cum2.hidden = cum.hidden;
-                                    state.rsComb.column.Add(cum2);
+                                    ColumnItem columnCopy = new ColumnItem(sourceColumn.caption, sourceColumn.uniqueCode);
+                                    columnCopy.dataType = sourceColumn.dataType;
+                                    columnCopy.hidden = sourceColumn.hidden;
+                                    state.rsComb.column.Add(columnCopy);
                                 }
                             }
                             foreach (RowItem sru in queryCombination[qc].row.items)
