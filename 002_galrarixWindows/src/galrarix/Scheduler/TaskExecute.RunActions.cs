@@ -1049,14 +1049,14 @@ namespace galrarix.Scheduler
             }
             catch (Exception ex)
             {
-                string str1 = ex.Message;
+                string exceptionText = ex.Message;
                 // Expression evaluation errors get a hint added about quoting references.
                 // traceString adds the index and scope of the last action that was entered.
-                if (str1.StartsWith("Evaluation ", StringComparison.OrdinalIgnoreCase))
+                if (exceptionText.StartsWith("Evaluation ", StringComparison.OrdinalIgnoreCase))
                 {
-                    str1 = str1 + " You may need quotes around some of the references e.g \"{%Value}\"";
+                    exceptionText = exceptionText + " You may need quotes around some of the references e.g \"{%Value}\"";
                 }
-                errorMessage = state.taskItem.codeUnique + ": " + str1 + "\r\n" + traceString;
+                errorMessage = state.taskItem.codeUnique + ": " + exceptionText + "\r\n" + traceString;
                 state.errorMessage = errorMessage;
                 return false;
             }
