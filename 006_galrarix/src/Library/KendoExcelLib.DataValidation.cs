@@ -393,7 +393,7 @@ namespace galrarix.Library
     {
       try
       {
-        string text = "";
+        string formulaKind = "";
         const string prefix = "Query_";
         // The name numbers depend on how many tables already exist, e.g. with 4 tables the name is
         // Query_005. The order in which cells are processed fixes these names.
@@ -401,7 +401,7 @@ namespace galrarix.Library
         string name = prefix + count.ToString("000");
         galrarix.Query.Command.Item item = new galrarix.Query.Command.Item();
         string v;
-        string text2;
+        string quotedName;
         string xmlInnerText;
         ExcelKendoUiStorageItem excelKendoUiStorageItem;
         if (cellFormula.StartsWith("mdList", StringComparison.OrdinalIgnoreCase))
@@ -409,25 +409,25 @@ namespace galrarix.Library
           // Kendo notes:
           // Validation is not supported in display mode.
           // List control is editable, need to lock. Workbook.protection.lockedcells will not work.
-          text = "mdList";
+          formulaKind = "mdList";
           // The query name is the first quoted text in the formula, e.g. mdList("Sales") looks up
           // "Sales".
-          if (Strings.FindBlock("\"", "\"", ref cellFormula, out v, out text2))
+          if (Strings.FindBlock("\"", "\"", ref cellFormula, out v, out quotedName))
           {
-            string queryName = text2.Trim();
-            ExcelKendoUiStorageItem excelKendoUiStorageItem2 = _storage.Find(queryName, nameof(Query));
-            if (excelKendoUiStorageItem2 != null)
+            string queryName = quotedName.Trim();
+            ExcelKendoUiStorageItem storedQuery = _storage.Find(queryName, nameof(Query));
+            if (storedQuery != null)
             {
-              item = excelKendoUiStorageItem2.tag as galrarix.Query.Command.Item;
+              item = storedQuery.tag as galrarix.Query.Command.Item;
               // Stored data may carry the _Base64Zip prefix, and such data is unzipped before it
               // is deserialized.
-              item = ((!excelKendoUiStorageItem2.data.StartsWith("_Base64Zip")) ? item.SerializeStringRead(excelKendoUiStorageItem2.data) : item.SerializeStringRead(Strings.Base64ZipDecode(excelKendoUiStorageItem2.data)));
+              item = ((!storedQuery.data.StartsWith("_Base64Zip")) ? item.SerializeStringRead(storedQuery.data) : item.SerializeStringRead(Strings.Base64ZipDecode(storedQuery.data)));
             }
           }
         }
         else if (cellFormula.StartsWith("mdSheet", StringComparison.OrdinalIgnoreCase))
         {
-          text = "mdSheet";
+          formulaKind = "mdSheet";
           string code = Strings.CodeGroomForInvalidChars(name);
           // mdSheet formulas take their query from the sheet's mdSheetQuery custom property, not
           // from the formula text.
@@ -448,14 +448,14 @@ namespace galrarix.Library
             if (item.drill != null && item.drill.items.Count > 0)
             {
               excelKendoUiStorageItem.meta += ",drill:[ ";
-              foreach (galrarix.Query.Command.DrillItem item2 in item.drill.items)
+              foreach (galrarix.Query.Command.DrillItem drillItem in item.drill.items)
               {
-                if (item.drill.items.IndexOf(item2) > 0)
+                if (item.drill.items.IndexOf(drillItem) > 0)
                 {
                   excelKendoUiStorageItem.meta += ",";
                 }
                 ExcelKendoUiStorageItem excelKendoUiStorageItem3 = excelKendoUiStorageItem;
-                excelKendoUiStorageItem3.meta = excelKendoUiStorageItem3.meta + "{code:\"" + Strings.JSONEncode(item2.code) + "\",title:\"" + Strings.JSONEncode(item2.title) + "\",contentType:\"" + Strings.JSONEncode(item2.contentType.ToString()) + "\"}";
+                excelKendoUiStorageItem3.meta = excelKendoUiStorageItem3.meta + "{code:\"" + Strings.JSONEncode(drillItem.code) + "\",title:\"" + Strings.JSONEncode(drillItem.title) + "\",contentType:\"" + Strings.JSONEncode(drillItem.contentType.ToString()) + "\"}";
               }
               excelKendoUiStorageItem.meta += "]";
             }
@@ -468,22 +468,22 @@ namespace galrarix.Library
             // pipe-separated cellRefList, e.g. "B3|C4". The pipes around the list make the
             // duplicate check exact, so B3 does not match B30. Values shorter than 3 characters
             // are skipped.
-            foreach (galrarix.Query.Command.FilterItem item3 in item.filter.items)
+            foreach (galrarix.Query.Command.FilterItem filterItem in item.filter.items)
             {
-              foreach (galrarix.Query.Command.FilterValue item4 in item3.items)
+              foreach (galrarix.Query.Command.FilterValue filterValue in filterItem.items)
               {
-                if (!item4.value.StartsWith("=") || item4.value.Length < 3)
+                if (!filterValue.value.StartsWith("=") || filterValue.value.Length < 3)
                 {
                   continue;
                 }
-                string text4 = item4.value.Replace("=", "").TrimEnd();
-                if (!("|" + excelKendoUiStorageItem.cellRefList + "|").Contains("|" + text4 + "|"))
+                string cellRef = filterValue.value.Replace("=", "").TrimEnd();
+                if (!("|" + excelKendoUiStorageItem.cellRefList + "|").Contains("|" + cellRef + "|"))
                 {
                   if (excelKendoUiStorageItem.cellRefList.Length > 0)
                   {
                     excelKendoUiStorageItem.cellRefList += "|";
                   }
-                  excelKendoUiStorageItem.cellRefList += text4;
+                  excelKendoUiStorageItem.cellRefList += cellRef;
                 }
               }
             }
@@ -498,16 +498,16 @@ namespace galrarix.Library
           {
             return cellFormula;
           }
-          int num2 = cellFormula.IndexOf("(");
+          int openParen = cellFormula.IndexOf("(");
           // The code is added as the first argument, e.g. mdSheet(x) becomes
           // mdSheet("Query_001",x).
-          cellFormula = Strings.MidZ(cellFormula, 0, num2) + "(\"" + code + "\"," + Strings.MidZ(cellFormula, (num2 + 1), cellFormula.Length);
+          cellFormula = Strings.MidZ(cellFormula, 0, openParen) + "(\"" + code + "\"," + Strings.MidZ(cellFormula, (openParen + 1), cellFormula.Length);
         }
-        // Layout: the formula sits on formulaRowIndex. num3 is the header row below it, num4 is
-        // the first data row, and num5 is the first column.
-        int num3 = (formulaRowIndex + 1);
-        int num4 = (num3 + 1);
-        int num5 = formulaColIndex;
+        // Layout: the formula sits on formulaRowIndex. The header row (headerRow) is below it, firstDataRow is
+        // the first data row, and firstCol is the first column.
+        int headerRow = (formulaRowIndex + 1);
+        int firstDataRow = (headerRow + 1);
+        int firstCol = formulaColIndex;
         // An explicit size in validation metadata takes priority over scanning the cells.
         if (!SheetListAndSheetRowColCountGet(formulaRowIndex, formulaColIndex, out var rowCount, out var colCount))
         {
@@ -517,15 +517,15 @@ namespace galrarix.Library
           int endRow = (this._ws.Dimension.Start.Row + this._ws.Dimension.Rows);
           int endCol = (this._ws.Dimension.Start.Column + this._ws.Dimension.Columns);
           OfficeOpenXml.ExcelRange c;
-          int num7;
+          int scanCol;
           // Columns are counted rightwards while the header or the first data cell is non-empty.
           // The first column where both are blank ends the count.
-          for (num7 = num5; num7 <= endCol; num7++)
+          for (scanCol = firstCol; scanCol <= endCol; scanCol++)
           {
-            c = this._ws.Cells[num3, num7];
+            c = this._ws.Cells[headerRow, scanCol];
             if (c.Value == null || string.IsNullOrEmpty(Strings.FormatObject(c.Value)))
             {
-              c = this._ws.Cells[num4, num7];
+              c = this._ws.Cells[firstDataRow, scanCol];
               if (c.Value == null || string.IsNullOrEmpty(Strings.FormatObject(c.Value)))
               {
                 break;
@@ -536,14 +536,14 @@ namespace galrarix.Library
           // Rows are scanned bottom-up for the last non-empty row within the used dimension.
           // rowCount is measured from the first data row, e.g. header 5 with the last value on row
           // 9 gives 3.
-          for (int num8 = endRow; num8 >= num4; num8--)
+          for (int scanRow = endRow; scanRow >= firstDataRow; scanRow--)
           {
-            for (int num9 = num5; num9 <= endCol; num9++)
+            for (int rowCol = firstCol; rowCol <= endCol; rowCol++)
             {
-              c = this._ws.Cells[num8, num9];
+              c = this._ws.Cells[scanRow, rowCol];
               if (c.Value != null && !string.IsNullOrEmpty(Strings.FormatObject(c.Value)))
               {
-                rowCount = (num8 - num3 - 1);
+                rowCount = (scanRow - headerRow - 1);
                 break;
               }
             }
@@ -562,36 +562,36 @@ namespace galrarix.Library
         {
           colCount = 1;
         }
-        // r is the last row: header plus rowCount plus one. With header 5 and rowCount 3, r is 9.
-        int r = (num3 + rowCount + 1);
-        if (r <= num3)
+        // lastRow is header plus rowCount plus one. With header 5 and rowCount 3, lastRow is 9.
+        int lastRow = (headerRow + rowCount + 1);
+        if (lastRow <= headerRow)
         {
-          num3 = num4;
+          headerRow = firstDataRow;
         }
-        int c2 = (num5 + colCount - 1);
-        if (c2 < num5)
+        int lastCol = (firstCol + colCount - 1);
+        if (lastCol < firstCol)
         {
-          c2 = num5;
+          lastCol = firstCol;
         }
-        // r is clamped to the end row of the dimension.
-        if (r > this._ws.Dimension.End.Row)
+        // lastRow is clamped to the end row of the dimension.
+        if (lastRow > this._ws.Dimension.End.Row)
         {
-          r = this._ws.Dimension.End.Row;
+          lastRow = this._ws.Dimension.End.Row;
         }
-        ExcelKendoUiTableItem item5 = new ExcelKendoUiTableItem(text, this._ws.Name, name, num3, num5, r, c2, false);
-        this._tables.Add(item5);
-        string text5 = Data.ExcelRange(num3, num5, r, c2, isAbsolute: true);
-        this._namedRanges.Add(new ExcelKendoUiNamedRangeItem(name, this._ws.Name + "!" + text5, isTableDataArea: true));
+        ExcelKendoUiTableItem tableItem = new ExcelKendoUiTableItem(formulaKind, this._ws.Name, name, headerRow, firstCol, lastRow, lastCol, false);
+        this._tables.Add(tableItem);
+        string dataRange = Data.ExcelRange(headerRow, firstCol, lastRow, lastCol, isAbsolute: true);
+        this._namedRanges.Add(new ExcelKendoUiNamedRangeItem(name, this._ws.Name + "!" + dataRange, isTableDataArea: true));
         // For list filters, bold text in the first column becomes an OR "contains" filter on that
         // column. Duplicate values are added only once.
         if (_options.listFilters)
         {
-          string filterRange = Data.ExcelRange(num3, num5, r, c2);
-          item5.filterRange = filterRange;
-          string text6 = "";
-          for (int num10 = num4; num10 <= r; num10++)
+          string filterRange = Data.ExcelRange(headerRow, firstCol, lastRow, lastCol);
+          tableItem.filterRange = filterRange;
+          string filterCriteria = "";
+          for (int dataRow = firstDataRow; dataRow <= lastRow; dataRow++)
           {
-            OfficeOpenXml.ExcelRange excelRange = this._ws.Cells[num10, num5];
+            OfficeOpenXml.ExcelRange excelRange = this._ws.Cells[dataRow, firstCol];
             if (!excelRange.Style.Font.Bold)
             {
               continue;
@@ -599,55 +599,55 @@ namespace galrarix.Library
             object obj;
             if ((obj = excelRange.Value) != null && obj is string text7 && text7.Trim().Length != 0)
             {
-              string text8 = "\"" + Strings.JSONEncode(Strings.FormatObject(obj)) + "\"";
-              if (!text6.Contains(text8))
+              string quotedValue = "\"" + Strings.JSONEncode(Strings.FormatObject(obj)) + "\"";
+              if (!filterCriteria.Contains(quotedValue))
               {
-                if (text6.Length > 0)
+                if (filterCriteria.Length > 0)
                 {
-                  text6 += ",";
+                  filterCriteria += ",";
                 }
-                text6 = text6 + "{ operator: \"contains\", value: " + text8 + "}\n";
+                filterCriteria = filterCriteria + "{ operator: \"contains\", value: " + quotedValue + "}\n";
               }
             }
           }
-          if (text6.Length > 0)
+          if (filterCriteria.Length > 0)
           {
             // The script swallows its own errors so that one bad filter does not stop the
             // remaining script on the page.
-            item5.filterIncludeScript = "try { let fRange = _sd.sheetByName(\"" + Strings.JSONEncode(this._ws.Name) + "\").range(\"" + item5.filterRange + "\");\nfRange.filter(true);\nfRange.filter([ { column: 0, filter: new kendo.spreadsheet.CustomFilter({ logic: \"or\", criteria:[" + text6 + "]\n}) } ]);\n} catch(err) { console.error('ERROR table filter ' + err);}\n\n";
+            tableItem.filterIncludeScript = "try { let fRange = _sd.sheetByName(\"" + Strings.JSONEncode(this._ws.Name) + "\").range(\"" + tableItem.filterRange + "\");\nfRange.filter(true);\nfRange.filter([ { column: 0, filter: new kendo.spreadsheet.CustomFilter({ logic: \"or\", criteria:[" + filterCriteria + "]\n}) } ]);\n} catch(err) { console.error('ERROR table filter ' + err);}\n\n";
           }
         }
-        for (int num11 = num5; num11 <= c2; num11++)
+        for (int colIndex = firstCol; colIndex <= lastCol; colIndex++)
         {
-          ExcelKendoUiTableItemColumnItem excelKendoUiTableItemColumnItem = new ExcelKendoUiTableItemColumnItem("", num11);
-          item5.columns.Add(excelKendoUiTableItemColumnItem);
-          int column = num11;
-          OfficeOpenXml.ExcelRange c3 = this._ws.Cells[num4, column];
-          string text9 = Data.ExcelCellRef(num4, column);
-          string valueOnly = Data.ExcelCellRef((num4 - 1), column);
+          ExcelKendoUiTableItemColumnItem excelKendoUiTableItemColumnItem = new ExcelKendoUiTableItemColumnItem("", colIndex);
+          tableItem.columns.Add(excelKendoUiTableItemColumnItem);
+          int column = colIndex;
+          OfficeOpenXml.ExcelRange dataCell = this._ws.Cells[firstDataRow, column];
+          string dataCellRef = Data.ExcelCellRef(firstDataRow, column);
+          string valueOnly = Data.ExcelCellRef((firstDataRow - 1), column);
           // A column's output mapping comes from the error text of a validation on its header or
           // first data cell.
-          string text10 = SheetValidationDataColumnMapToOutputName(valueOnly, text9);
-          excelKendoUiTableItemColumnItem.dataFormat = _commonFormat.GroomFormat(c3.Style.Numberformat.Format);
-          if (c3.Style.HorizontalAlignment == OfficeOpenXml.Style.ExcelHorizontalAlignment.Left || c3.Style.HorizontalAlignment == OfficeOpenXml.Style.ExcelHorizontalAlignment.Right || c3.Style.HorizontalAlignment == OfficeOpenXml.Style.ExcelHorizontalAlignment.Center)
+          string columnMap = SheetValidationDataColumnMapToOutputName(valueOnly, dataCellRef);
+          excelKendoUiTableItemColumnItem.dataFormat = _commonFormat.GroomFormat(dataCell.Style.Numberformat.Format);
+          if (dataCell.Style.HorizontalAlignment == OfficeOpenXml.Style.ExcelHorizontalAlignment.Left || dataCell.Style.HorizontalAlignment == OfficeOpenXml.Style.ExcelHorizontalAlignment.Right || dataCell.Style.HorizontalAlignment == OfficeOpenXml.Style.ExcelHorizontalAlignment.Center)
           {
-            excelKendoUiTableItemColumnItem.dataAlign = c3.Style.HorizontalAlignment.ToString().ToLower();
+            excelKendoUiTableItemColumnItem.dataAlign = dataCell.Style.HorizontalAlignment.ToString().ToLower();
           }
-          if (text10.Length <= 0)
+          if (columnMap.Length <= 0)
           {
             continue;
           }
           // Text after ":#" in a mapping is dropped, leaving only the output name.
-          if (text10.Contains(":#"))
+          if (columnMap.Contains(":#"))
           {
-            text10 = Strings.MidZ(text10, 0, text10.IndexOf(":#"));
-            excelKendoUiTableItemColumnItem.code = Strings.ExcelGroomNamedRange(text10, true);
-            excelKendoUiTableItemColumnItem.map = text10;
+            columnMap = Strings.MidZ(columnMap, 0, columnMap.IndexOf(":#"));
+            excelKendoUiTableItemColumnItem.code = Strings.ExcelGroomNamedRange(columnMap, true);
+            excelKendoUiTableItemColumnItem.map = columnMap;
           }
           else
           {
-            excelKendoUiTableItemColumnItem.code = Strings.ExcelGroomNamedRange(text10, true);
-            excelKendoUiTableItemColumnItem.map = text10;
+            excelKendoUiTableItemColumnItem.code = Strings.ExcelGroomNamedRange(columnMap, true);
+            excelKendoUiTableItemColumnItem.map = columnMap;
           }
         }
         // Columns still without a map are matched to query outputs. The matching runs only when
@@ -657,44 +657,44 @@ namespace galrarix.Library
                     try
                     {
                         bool
-                            flag = false;
-                        foreach (ExcelKendoUiTableItemColumnItem item9 in item5.columns)
+                            anyUnmapped = false;
+                        foreach (ExcelKendoUiTableItemColumnItem columnItem in tableItem.columns)
                         {
-                            if (item9.map.Length == 0)
+                            if (columnItem.map.Length == 0)
                             {
-                                flag = true;
+                                anyUnmapped = true;
                                 break;
                             }
                         }
-                        if (flag)
+                        if (anyUnmapped)
                         {
                             galrarix.Query.Process process = new galrarix.Query.Process(_core);
                             process._suppressAllErrorLogic = true;
-                            galrarix.Query.Command.Item item10 = item.Clone();
+                            galrarix.Query.Command.Item queryClone = item.Clone();
                             galrarix.Schema.Product.Item ptSuperItem;
                             galrarix.Schema.Table.Item ptTableItem;
-                            if (_core.product.FindCode(item10.productCode, out ptSuperItem) && ptSuperItem.table.FindCode(item10.tableCode, true, out ptTableItem))
+                            if (_core.product.FindCode(queryClone.productCode, out ptSuperItem) && ptSuperItem.table.FindCode(queryClone.tableCode, true, out ptTableItem))
                             {
-                                Resolver parser = new Resolver(this._userSessionId, ptSuperItem, ptTableItem, item10);
-                                foreach (galrarix.Query.Command.FilterItem item11 in item10.filter.items)
+                                Resolver parser = new Resolver(this._userSessionId, ptSuperItem, ptTableItem, queryClone);
+                                foreach (galrarix.Query.Command.FilterItem filterItem in queryClone.filter.items)
                                 {
                                     // Filters that take cell references cannot be resolved here. A
                                     // top-level filter is replaced by the product's default value,
                                     // and remaining references become <ALL>, so the query can be
                                     // validated on its own.
-                                    if (!item11.codePath.Contains("/") && item11.items.Count >= 1 && (item11.items[0].value.StartsWith("=") || item11.items[0].value.StartsWith("{=")))
+                                    if (!filterItem.codePath.Contains("/") && filterItem.items.Count >= 1 && (filterItem.items[0].value.StartsWith("=") || filterItem.items[0].value.StartsWith("{=")))
                                     {
-                                        item11.items.Clear();
+                                        filterItem.items.Clear();
                                         string filter1 = ptSuperItem.superField.item.behaviour.filter.defaultValue1;
                                         parser.Parse(ref filter1);
-                                        item11.items.Add(new galrarix.Query.Command.FilterValue(filter1));
+                                        filterItem.items.Add(new galrarix.Query.Command.FilterValue(filter1));
                                     }
-                                    foreach (galrarix.Query.Command.FilterValue item12 in item11.items)
+                                    foreach (galrarix.Query.Command.FilterValue filterValue in filterItem.items)
                                     {
-                                        if (item12.value.StartsWith("=") || item12.value.Contains("{=") || item12.value.Contains(" {@") || (item12.value.Contains("{@") && item12.value.Contains("} ")))
+                                        if (filterValue.value.StartsWith("=") || filterValue.value.Contains("{=") || filterValue.value.Contains(" {@") || (filterValue.value.Contains("{@") && filterValue.value.Contains("} ")))
                                         {
-                                            item12.value = "<ALL>";
-                                            item11.op = galrarix.Query.Command.FilterOperator.Equal;
+                                            filterValue.value = "<ALL>";
+                                            filterItem.op = galrarix.Query.Command.FilterOperator.Equal;
                                         }
                                     }
                                 }
@@ -705,43 +705,43 @@ namespace galrarix.Library
                             options.level = galrarix.Query.ValidLevel.Resolve;
                             // Validation fills in meta defaults on the clone, while the original
                             // item stays unchanged.
-                            process.Validate(this._userSessionId, item10, options);
-                            int num12 = -1;
-                            foreach (ExcelKendoUiTableItemColumnItem item13 in item5.columns)
+                            process.Validate(this._userSessionId, queryClone, options);
+                            int columnIndex = -1;
+                            foreach (ExcelKendoUiTableItemColumnItem columnItem in tableItem.columns)
                             {
-                                num12++;
-                                if (item13.map.Length <= 0)
+                                columnIndex++;
+                                if (columnItem.map.Length <= 0)
                                 {
-                                    int num13 = -1;
-                                    foreach (galrarix.Query.Command.OutputItem item14 in item.output.items)
+                                    int outputIndex = -1;
+                                    foreach (galrarix.Query.Command.OutputItem outputItem in item.output.items)
                                     {
-                                        if (!item14.hidden)
+                                        if (!outputItem.hidden)
                                         {
-                                            num13++;
-                                            string description = galrarix.Query.Library.Output.GetDescription(item, item14);
-                                            string text11 = Strings.CodeGroomForInvalidChars(description, true, true).Replace("_", "").Replace("'", "");
+                                            outputIndex++;
+                                            string description = galrarix.Query.Library.Output.GetDescription(item, outputItem);
+                                            string groomedDescription = Strings.CodeGroomForInvalidChars(description, true, true).Replace("_", "").Replace("'", "");
                                             // An unmapped column is matched either by position
                                             // among visible outputs (when it has no code) or by
                                             // groomed name. Underscores and quotes are ignored, so
                                             // "Total_Sales" matches "TotalSales".
-                                            if ((item13.code.Length == 0 && num13 == num12) || (text11.Length > 0 && (text11.Equals(item13.code.Replace("_", "").Replace("'", ""), StringComparison.OrdinalIgnoreCase) || text11.Equals(Strings.CodeGroomForInvalidChars(item13.headerText, true, true).Replace("_", "").Replace("'", ""), StringComparison.OrdinalIgnoreCase))))
+                                            if ((columnItem.code.Length == 0 && outputIndex == columnIndex) || (groomedDescription.Length > 0 && (groomedDescription.Equals(columnItem.code.Replace("_", "").Replace("'", ""), StringComparison.OrdinalIgnoreCase) || groomedDescription.Equals(Strings.CodeGroomForInvalidChars(columnItem.headerText, true, true).Replace("_", "").Replace("'", ""), StringComparison.OrdinalIgnoreCase))))
                                             {
-                                                if (item13.code.Length == 0)
+                                                if (columnItem.code.Length == 0)
                                                 {
-                                                    item13.code = Strings.ExcelGroomNamedRange(item14.name, true);
-                                                    if (item13.code.Contains(":#"))
+                                                    columnItem.code = Strings.ExcelGroomNamedRange(outputItem.name, true);
+                                                    if (columnItem.code.Contains(":#"))
                                                     {
-                                                        item13.code = Strings.MidZ(item13.code, 0, item13.code.IndexOf(":#"));
+                                                        columnItem.code = Strings.MidZ(columnItem.code, 0, columnItem.code.IndexOf(":#"));
                                                     }
                                                 }
-                                                item13.map = item14.name;
-                                                if (item13.headerText.Length != 0)
+                                                columnItem.map = outputItem.name;
+                                                if (columnItem.headerText.Length != 0)
                                                 {
                                                     // Header text already present is kept and not
                                                     // overwritten.
                                                     break;
                                                 }
-                                                item13.headerText = description;
+                                                columnItem.headerText = description;
                                                 break;
                                             }
                                         }
@@ -753,60 +753,60 @@ namespace galrarix.Library
                         // Header colours, alignment and width come from output attributes. A
                         // number or date format is used only when the cell had no format of its
                         // own.
-                        foreach (galrarix.Query.Command.OutputItem item15 in item.output.items)
+                        foreach (galrarix.Query.Command.OutputItem outputItem in item.output.items)
                         {
-                            foreach (ExcelKendoUiTableItemColumnItem item16 in item5.columns)
+                            foreach (ExcelKendoUiTableItemColumnItem columnItem in tableItem.columns)
                             {
-                                if (item15.name.Length == 0 || !item15.name.Replace("_", "").Equals(item16.code.Replace("_", "").Replace("'", ""), StringComparison.OrdinalIgnoreCase))
+                                if (outputItem.name.Length == 0 || !outputItem.name.Replace("_", "").Equals(columnItem.code.Replace("_", "").Replace("'", ""), StringComparison.OrdinalIgnoreCase))
                                 {
                                     continue;
                                 }
-                                galrarix.Schema.Field.CalDataType dataType = galrarix.Query.Library.Output.GetDataType(item15);
+                                galrarix.Schema.Field.CalDataType dataType = galrarix.Query.Library.Output.GetDataType(outputItem);
                                 if (dataType == galrarix.Schema.Field.CalDataType.HTML || dataType == galrarix.Schema.Field.CalDataType.HTML)
                                 {
-                                    item16.dataIsHtml = true;
+                                    columnItem.dataIsHtml = true;
                                 }
-                                string formatBackColor = item15.attributes.GetFormatBackColor().ToLower();
+                                string formatBackColor = outputItem.attributes.GetFormatBackColor().ToLower();
                                 if (formatBackColor.Length > 0)
                                 {
                                     // A dark or black background gets white header text, unless an
                                     // explicit fore colour set just below overrides it.
                                     if (formatBackColor.StartsWith("dark", StringComparison.OrdinalIgnoreCase) || formatBackColor.Equals("black"))
                                     {
-                                        item16.headerFC = "#ffffff";
+                                        columnItem.headerFC = "#ffffff";
                                     }
-                                    item16.headerBC = Data.ColorConvertDrawingToHtlm(formatItem.ConvertToDrawingColor(formatBackColor, true));
-                                    if (item16.headerBC.Equals("#fffff"))
+                                    columnItem.headerBC = Data.ColorConvertDrawingToHtlm(formatItem.ConvertToDrawingColor(formatBackColor, true));
+                                    if (columnItem.headerBC.Equals("#fffff"))
                                     {
-                                        item16.headerFC = "#000000";
+                                        columnItem.headerFC = "#000000";
                                     }
                                 }
-                                formatBackColor = item15.attributes.GetFormatForeColor();
+                                formatBackColor = outputItem.attributes.GetFormatForeColor();
                                 if (formatBackColor.Length > 0)
                                 {
-                                    item16.headerFC = Data.ColorConvertDrawingToHtlm(formatItem.ConvertToDrawingColor(formatBackColor, true));
+                                    columnItem.headerFC = Data.ColorConvertDrawingToHtlm(formatItem.ConvertToDrawingColor(formatBackColor, true));
                                 }
-                                formatBackColor = item15.attributes.GetFormatColumnHeaderAlign();
+                                formatBackColor = outputItem.attributes.GetFormatColumnHeaderAlign();
                                 if (formatBackColor.Length > 0)
                                 {
-                                    item16.headerAlign = formatBackColor;
+                                    columnItem.headerAlign = formatBackColor;
                                 }
-                                if (item15.attributes.GetFormatWidth() > 0)
+                                if (outputItem.attributes.GetFormatWidth() > 0)
                                 {
-                                    item16.headerWidth = item15.attributes.GetFormatWidth();
+                                    columnItem.headerWidth = outputItem.attributes.GetFormatWidth();
                                 }
-                                if (item16.dataFormat.Length != 0)
+                                if (columnItem.dataFormat.Length != 0)
                                 {
                                     continue;
                                 }
-                                galrarix.Query.Command.OutputFormat format = item15.attributes.GetFormat();
+                                galrarix.Query.Command.OutputFormat format = outputItem.attributes.GetFormat();
                                 if (format.fNumber != null && format.fNumber.Active())
                                 {
-                                    item16.dataFormat = format.fNumber.GetFormatBuffer(addInsertStringParm: false, useExcelFormat: true);
+                                    columnItem.dataFormat = format.fNumber.GetFormatBuffer(addInsertStringParm: false, useExcelFormat: true);
                                 }
                                 else if (format.fDate != null && format.fDate.Active())
                                 {
-                                    item16.dataFormat = format.fDate.format;
+                                    columnItem.dataFormat = format.fDate.format;
                                 }
                             }
                         }
@@ -818,13 +818,13 @@ namespace galrarix.Library
         // For recalc-on-load, data rows after the first are cleared and the first data row keeps
         // only a typed placeholder ("" or 0). The widget refills the table, and the placeholder
         // keeps each column's type.
-        if (this._options.recalcOnLoad && num4 + 1 <= r)
+        if (this._options.recalcOnLoad && firstDataRow + 1 <= lastRow)
         {
           // clear the first data row, now that kendo forces them back in
-          this._ws.Cells[(num4 + 1), num5, r, c2].Clear();
-          for (int num14 = num5; num14 <= c2; num14++)
+          this._ws.Cells[(firstDataRow + 1), firstCol, lastRow, lastCol].Clear();
+          for (int clearCol = firstCol; clearCol <= lastCol; clearCol++)
           {
-            OfficeOpenXml.ExcelRange excelRange2 = this._ws.Cells[num4, num14];
+            OfficeOpenXml.ExcelRange excelRange2 = this._ws.Cells[firstDataRow, clearCol];
             if (excelRange2.Value is string)
             {
               excelRange2.Value = "";
@@ -839,18 +839,18 @@ namespace galrarix.Library
         // on load.
         if (!this._options.recalcOnLoad)
         {
-        for (int num15 = num5; num15 <= c2; num15++)
+        for (int headerCol = firstCol; headerCol <= lastCol; headerCol++)
         {
-            OfficeOpenXml.ExcelRange excelRange3 = this._ws.Cells[num3, num15];
+            OfficeOpenXml.ExcelRange excelRange3 = this._ws.Cells[headerRow, headerCol];
           if (excelRange3.Value != null && Strings.FormatObject(excelRange3.Value).StartsWith("Group="))
           {
             excelRange3.Value = Strings.ReplaceFirst(Strings.FormatObject(excelRange3.Value), "Group=", "");
           }
         }
         }
-        item5.formula = cellFormula;
-        item5.mode = text.Replace("galrarix", "").ToLower();
-        string comment = item5.FormulaMetaGet(false);
+        tableItem.formula = cellFormula;
+        tableItem.mode = formulaKind.Replace("galrarix", "").ToLower();
+        string comment = tableItem.FormulaMetaGet(false);
         listCell.AddComment(comment, "Jalranex");
         // Tables are re-sorted after each add, so the list stays ordered for later use.
         _tables.Sort();
