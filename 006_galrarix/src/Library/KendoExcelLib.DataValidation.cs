@@ -454,8 +454,7 @@ namespace galrarix.Library
                 {
                   excelKendoUiStorageItem.meta += ",";
                 }
-                ExcelKendoUiStorageItem excelKendoUiStorageItem3 = excelKendoUiStorageItem;
-                excelKendoUiStorageItem3.meta = excelKendoUiStorageItem3.meta + "{code:\"" + Strings.JSONEncode(drillItem.code) + "\",title:\"" + Strings.JSONEncode(drillItem.title) + "\",contentType:\"" + Strings.JSONEncode(drillItem.contentType.ToString()) + "\"}";
+                excelKendoUiStorageItem.meta = excelKendoUiStorageItem.meta + "{code:\"" + Strings.JSONEncode(drillItem.code) + "\",title:\"" + Strings.JSONEncode(drillItem.title) + "\",contentType:\"" + Strings.JSONEncode(drillItem.contentType.ToString()) + "\"}";
               }
               excelKendoUiStorageItem.meta += "]";
             }
