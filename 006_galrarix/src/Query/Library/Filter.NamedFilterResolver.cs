@@ -418,17 +418,17 @@ namespace galrarix.Query.Library
                                     // below.
                                     if (quoteProtect & isExpression)
                                     {
-                                        for (int vii4 = valueIndex; vii4 < xrefItem.items.Count; vii4++)
+                                        for (int xrefIndex = valueIndex; xrefIndex < xrefItem.items.Count; xrefIndex++)
                                         {
-                                            var temp5 = xrefItem.items[vii4].value;
+                                            var itemValue = xrefItem.items[xrefIndex].value;
 
                                             if (tabulatedSetToUse.Length == 0)
                                             {
-                                                tabulatedSetToUse = temp5;
+                                                tabulatedSetToUse = itemValue;
                                             }
                                             else
                                             {
-                                                tabulatedSetToUse += "\t" + temp5;
+                                                tabulatedSetToUse += "\t" + itemValue;
                                             }
                                         }
 
@@ -453,19 +453,19 @@ namespace galrarix.Query.Library
                                         // Here each value is substituted into the whole
                                         // filterValue, and the resulting copies are joined. For
                                         // example, "x{@n}" with values a and b gives "xa,xb".
-                                        for (int vii4 = valueIndex; vii4 < xrefItem.items.Count; vii4++)
+                                        for (int xrefIndex = valueIndex; xrefIndex < xrefItem.items.Count; xrefIndex++)
                                         {
                                             // Quote protection is turned off for each piece so
                                             // that the joined result is quoted only once, below.
-                                            var temp5 = ReplaceFilterValRef(queryItem, filterValue, reference, xrefItem.items[vii4].value, false, isExpression, ref depthProtection);
+                                            var itemValue = ReplaceFilterValRef(queryItem, filterValue, reference, xrefItem.items[xrefIndex].value, false, isExpression, ref depthProtection);
 
                                             if (tabulatedSetToUse.Length == 0)
                                             {
-                                                tabulatedSetToUse = temp5;
+                                                tabulatedSetToUse = itemValue;
                                             }
                                             else
                                             {
-                                                tabulatedSetToUse += "\t" + temp5;
+                                                tabulatedSetToUse += "\t" + itemValue;
                                             }
                                         }
 
@@ -798,17 +798,17 @@ namespace galrarix.Query.Library
 
                                 if (quoteProtect & isExpression)
                                 {
-                                    for (int vii4 = valueIndex; vii4 < xrefItem.items.Count; vii4++)
+                                    for (int xrefIndex = valueIndex; xrefIndex < xrefItem.items.Count; xrefIndex++)
                                     {
-                                        var temp5 = xrefItem.items[vii4].value;
+                                        var itemValue = xrefItem.items[xrefIndex].value;
 
                                         if (tabulatedSetToUse.Length == 0)
                                         {
-                                            tabulatedSetToUse = temp5;
+                                            tabulatedSetToUse = itemValue;
                                         }
                                         else
                                         {
-                                            tabulatedSetToUse += "\t" + temp5;
+                                            tabulatedSetToUse += "\t" + itemValue;
                                         }
                                     }
 
@@ -826,17 +826,17 @@ namespace galrarix.Query.Library
                                 }
                                 else
                                 {
-                                    for (int vii4 = valueIndex; vii4 < xrefItem.items.Count; vii4++)
+                                    for (int xrefIndex = valueIndex; xrefIndex < xrefItem.items.Count; xrefIndex++)
                                     {
-                                        var temp5 = ReplaceFilterValRef(queryItem, filterValue, reference, xrefItem.items[vii4].value, false, isExpression, ref depthProtection);
+                                        var itemValue = ReplaceFilterValRef(queryItem, filterValue, reference, xrefItem.items[xrefIndex].value, false, isExpression, ref depthProtection);
 
                                         if (tabulatedSetToUse.Length == 0)
                                         {
-                                            tabulatedSetToUse = temp5;
+                                            tabulatedSetToUse = itemValue;
                                         }
                                         else
                                         {
-                                            tabulatedSetToUse += "\t" + temp5;
+                                            tabulatedSetToUse += "\t" + itemValue;
                                         }
                                     }
 
