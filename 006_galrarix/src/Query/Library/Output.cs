@@ -451,34 +451,34 @@ namespace galrarix.Query.Library {
 			// Captions beginning with "Group=" carry a group heading on their first line. "\r\n"
 			// is tried first; otherwise the earlier of a lone '\n' or '\r' ends the line.
 			if (c.StartsWith("Group=")) {
-				int a1 = c.IndexOf("\r\n");
-				int a3 = c.IndexOf("\n");
-				int a4 = c.IndexOf("\r");
+				int crlfPos = c.IndexOf("\r\n");
+				int lfPos = c.IndexOf("\n");
+				int crPos = c.IndexOf("\r");
 
 				// For preview the group is kept as the first line with any "|Style=" part removed.
 				// Otherwise only the caption after the group line is returned.
 				if (previewHeaerGroup) {
 
 					string group = c;
-					if (a1 > 0) {
+					if (crlfPos > 0) {
 
-						group = Strings.ReplaceFirst(Strings.MidZ(c, 0, a1), "Group=", "");
-						c = Strings.MidZ(c, a1 + 2, 10000);
+						group = Strings.ReplaceFirst(Strings.MidZ(c, 0, crlfPos), "Group=", "");
+						c = Strings.MidZ(c, crlfPos + 2, 10000);
 
 					} else {
 
-						if (a3 > 0) {
-							if (a3 < a4 || a4 <= 0) {
+						if (lfPos > 0) {
+							if (lfPos < crPos || crPos <= 0) {
 
-								group = Strings.ReplaceFirst(Strings.MidZ(c, 0, a3), "Group=", "");
-								c = Strings.MidZ(c, a3 + 1, 10000);
+								group = Strings.ReplaceFirst(Strings.MidZ(c, 0, lfPos), "Group=", "");
+								c = Strings.MidZ(c, lfPos + 1, 10000);
 							}
 						}
-						if (a4 > 0) {
-							if (a4 < a3 || a3 <= 0) {
+						if (crPos > 0) {
+							if (crPos < lfPos || lfPos <= 0) {
 
-								group = Strings.ReplaceFirst(Strings.MidZ(c, 0, a4), "Group=", "");
-								c = Strings.MidZ(c, a4 + 1, 10000);
+								group = Strings.ReplaceFirst(Strings.MidZ(c, 0, crPos), "Group=", "");
+								c = Strings.MidZ(c, crPos + 1, 10000);
 							}
 						}
 
@@ -496,16 +496,16 @@ namespace galrarix.Query.Library {
 
 					c = group + "\r\n" + c;
 
-				} else if (a1 > 0) c = Strings.MidZ(c, a1 + 2, 10000);
+				} else if (crlfPos > 0) c = Strings.MidZ(c, crlfPos + 2, 10000);
 				else {
-					if (a3 > 0) {
-						if (a3 < a4 || a4 <= 0) {
-							c = Strings.MidZ(c, a3 + 1, 10000);
+					if (lfPos > 0) {
+						if (lfPos < crPos || crPos <= 0) {
+							c = Strings.MidZ(c, lfPos + 1, 10000);
 						}
 					}
-					if (a4 > 0) {
-						if (a4 < a3 || a3 <= 0) {
-							c = Strings.MidZ(c, a4 + 1, 10000);
+					if (crPos > 0) {
+						if (crPos < lfPos || lfPos <= 0) {
+							c = Strings.MidZ(c, crPos + 1, 10000);
 						}
 					}
 				}
@@ -858,19 +858,19 @@ namespace galrarix.Query.Library {
 			// Returns the caption with any leading "Group=" line removed. The line-break rules are
 			// the same as in CaptionGroom.
 			if (c.StartsWith("Group=")) {
-				int a1 = c.IndexOf("\r\n");
-				int a3 = c.IndexOf("\n");
-				int a4 = c.IndexOf("\r");
-				if (a1 > 0) c = Strings.MidZ(c, a1 + 2, 10000);
+				int crlfPos = c.IndexOf("\r\n");
+				int lfPos = c.IndexOf("\n");
+				int crPos = c.IndexOf("\r");
+				if (crlfPos > 0) c = Strings.MidZ(c, crlfPos + 2, 10000);
 				else {
-					if (a3 > 0) {
-						if (a3 < a4 || a4 <= 0) {
-							c = Strings.MidZ(c, a3 + 1, 10000);
+					if (lfPos > 0) {
+						if (lfPos < crPos || crPos <= 0) {
+							c = Strings.MidZ(c, lfPos + 1, 10000);
 						}
 					}
-					if (a4 > 0) {
-						if (a4 < a3 || a3 <= 0) {
-							c = Strings.MidZ(c, a4 + 1, 10000);
+					if (crPos > 0) {
+						if (crPos < lfPos || lfPos <= 0) {
+							c = Strings.MidZ(c, crPos + 1, 10000);
 						}
 					}
 				}
@@ -898,30 +898,30 @@ namespace galrarix.Query.Library {
 				if (c == null) c = "";
 
 				if (c.StartsWith("Group=")) {
-					int a1 = c.IndexOf("\r\n");
-					int a3 = c.IndexOf("\n");
-					int a4 = c.IndexOf("\r");
+					int crlfPos = c.IndexOf("\r\n");
+					int lfPos = c.IndexOf("\n");
+					int crPos = c.IndexOf("\r");
 
 					group = c;
-					if (a1 > 0) {
+					if (crlfPos > 0) {
 
-						group = Strings.ReplaceFirst(Strings.MidZ(c, 0, a1), "Group=", "");
-						c = Strings.MidZ(c, a1 + 2, 10000);
+						group = Strings.ReplaceFirst(Strings.MidZ(c, 0, crlfPos), "Group=", "");
+						c = Strings.MidZ(c, crlfPos + 2, 10000);
 
 					} else {
 
-						if (a3 > 0) {
-							if (a3 < a4 || a4 <= 0) {
+						if (lfPos > 0) {
+							if (lfPos < crPos || crPos <= 0) {
 
-								group = Strings.ReplaceFirst(Strings.MidZ(c, 0, a3), "Group=", "");
-								c = Strings.MidZ(c, a3 + 1, 10000);
+								group = Strings.ReplaceFirst(Strings.MidZ(c, 0, lfPos), "Group=", "");
+								c = Strings.MidZ(c, lfPos + 1, 10000);
 							}
 						}
-						if (a4 > 0) {
-							if (a4 < a3 || a3 <= 0) {
+						if (crPos > 0) {
+							if (crPos < lfPos || lfPos <= 0) {
 
-								group = Strings.ReplaceFirst(Strings.MidZ(c, 0, a4), "Group=", "");
-								c = Strings.MidZ(c, a4 + 1, 10000);
+								group = Strings.ReplaceFirst(Strings.MidZ(c, 0, crPos), "Group=", "");
+								c = Strings.MidZ(c, crPos + 1, 10000);
 							}
 						}
 
