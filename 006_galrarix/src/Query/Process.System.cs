@@ -778,7 +778,7 @@ namespace galrarix.Query
                             }
                             else if (cell is string)
                             {
-                                addRows.Add((object)cell);
+                                addRows.Add(cell);
                                 if (addRows.Count <= queryResults2.column.items.Count && queryResults2.column.items[addRows.Count - 1].dataType == CalDataType.None && cell.ToString().Length > 0)
                                 {
                                     queryResults2.column.items[addRows.Count - 1].dataType = CalDataType.String;
@@ -801,7 +801,7 @@ namespace galrarix.Query
                             }
                             else if (cell is DateTime)
                             {
-                                addRows.Add((object)cell);
+                                addRows.Add(cell);
                                 if (addRows.Count <= queryResults2.column.items.Count && queryResults2.column.items[addRows.Count - 1].dataType == CalDataType.None)
                                 {
                                     queryResults2.column.items[addRows.Count - 1].dataType = CalDataType.DateTime;

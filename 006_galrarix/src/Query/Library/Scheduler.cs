@@ -245,7 +245,7 @@ namespace galrarix.Query.Library
                                         // When the detail XML deserializes, it replaces the item
                                         // built from the columns above. If parsing fails, the
                                         // column-based item is kept.
-                                        item = item.SerializeStringRead((string)sDetail);
+                                        item = item.SerializeStringRead(sDetail);
                                     }
                                     catch { }
                                 }
