@@ -144,79 +144,79 @@ namespace galrarix.Library
           {
             continue;
           }
-          string text = x14_dataValidationsXmlElement.Attributes["type"].Value.Trim().ToLower();
-          if (text.Length == 0)
+          string validationType = x14_dataValidationsXmlElement.Attributes["type"].Value.Trim().ToLower();
+          if (validationType.Length == 0)
           {
             continue;
           }
           // The widget has no textLength type, so it is treated as text.
-          if (text.Equals("textlength"))
+          if (validationType.Equals("textlength"))
           {
-            text = "text";
+            validationType = "text";
           }
           // This is a substring test against the list, not an exact match. Types outside it, such
           // as "any", are skipped.
-          if (!"list,whole,date,time,custom,decimal,text".Contains(text))
+          if (!"list,whole,date,time,custom,decimal,text".Contains(validationType))
           {
             continue;
           }
-          string text2 = XmlTextSectionGet(x14_dataValidationsXmlElement.InnerXml, "<xm:f ", "<xm:f>", "</xm:f>");
-          // text3 is always empty here, so formula2 is always read.
-          string text3 = "";
-          if (text2.Length == 0)
+          string formula1 = XmlTextSectionGet(x14_dataValidationsXmlElement.InnerXml, "<xm:f ", "<xm:f>", "</xm:f>");
+          // formula2 starts empty here, so it is always read.
+          string formula2 = "";
+          if (formula1.Length == 0)
           {
-            text2 = XmlTextSectionGet(x14_dataValidationsXmlElement.InnerXml, "<formula1 ", "<formula1>", "</formula1>");
+            formula1 = XmlTextSectionGet(x14_dataValidationsXmlElement.InnerXml, "<formula1 ", "<formula1>", "</formula1>");
           }
-          if (text3.Length == 0)
+          if (formula2.Length == 0)
           {
-            text3 = XmlTextSectionGet(x14_dataValidationsXmlElement.InnerXml, "<formula2 ", "<formula2>", "</formula2>");
+            formula2 = XmlTextSectionGet(x14_dataValidationsXmlElement.InnerXml, "<formula2 ", "<formula2>", "</formula2>");
           }
           // A list or custom rule with no formula has nothing to check, so it is dropped.
-          if ("list,custom".Contains(text) && text2.Length == 0)
+          if ("list,custom".Contains(validationType) && formula1.Length == 0)
           {
             continue;
           }
-          string text4 = "";
+          string comparer = "";
           if (x14_dataValidationsXmlElement.HasAttribute("operator"))
           {
-            text4 = x14_dataValidationsXmlElement.Attributes["operator"].Value;
+            comparer = x14_dataValidationsXmlElement.Attributes["operator"].Value;
             // Excel operators such as greaterThanOrEqual become greaterThanOrEqualTo, and equal
             // becomes equalTo, to match the widget's comparer names. The capital case is checked
             // first so "notEqual" becomes "notEqualTo" and not "notequalTo".
-            if (text4.Contains("Equal"))
+            if (comparer.Contains("Equal"))
             {
-              text4 = text4.Replace("Equal", "EqualTo");
+              comparer = comparer.Replace("Equal", "EqualTo");
             }
-            else if (text4.Contains("equal"))
+            else if (comparer.Contains("equal"))
             {
-              text4 = text4.Replace("equal", "equalTo");
+              comparer = comparer.Replace("equal", "equalTo");
             }
           }
-          string text5 = XmlTextSectionGet(x14_dataValidationsXmlElement.InnerXml, "<xm:sqref ", "<xm:sqref>", "</xm:sqref>").Trim();
-          if (text5.Length == 0 && x14_dataValidationsXmlElement.HasAttribute("sqref"))
+          string sqref = XmlTextSectionGet(x14_dataValidationsXmlElement.InnerXml, "<xm:sqref ", "<xm:sqref>", "</xm:sqref>").Trim();
+          if (sqref.Length == 0 && x14_dataValidationsXmlElement.HasAttribute("sqref"))
           {
-            text5 = x14_dataValidationsXmlElement.Attributes["sqref"].Value.Trim();
+            sqref = x14_dataValidationsXmlElement.Attributes["sqref"].Value.Trim();
           }
-          if (text5.Length == 0)
+          if (sqref.Length == 0)
           {
             continue;
           }
-          string[] array = text5.Split(' ');
-          foreach (string text6 in array)
+          string[] array = sqref.Split(' ');
+          foreach (string address in array)
           {
-            if (text6.Length == 0)
+            if (address.Length == 0)
             {
               continue;
             }
             // ExcelAddress also accepts single cells, so A1 gives a 1x1 item.
-            OfficeOpenXml.ExcelAddress excelAddress = new OfficeOpenXml.ExcelAddress(text6);
-            ExcelKendoUiDataValidationItem excelKendoUiDataValidationItem = new ExcelKendoUiDataValidationItem(excelAddress.Start.Row, excelAddress.Start.Column, excelAddress.End.Row, excelAddress.End.Column, text);
-            if (text4.Length > 0)
+            OfficeOpenXml.ExcelAddress excelAddress = new OfficeOpenXml.ExcelAddress(address);
+            ExcelKendoUiDataValidationItem excelKendoUiDataValidationItem = new ExcelKendoUiDataValidationItem(excelAddress.Start.Row, excelAddress.Start.Column, excelAddress.End.Row, excelAddress.End.Column, validationType);
+            if (comparer.Length > 0)
             {
-              excelKendoUiDataValidationItem.comparerType = text4;
+              excelKendoUiDataValidationItem.comparerType = comparer;
             }
             excelKendoUiDataValidationItem.allowNulls = x14_dataValidationsXmlElement.HasAttribute("allowBlank") && x14_dataValidationsXmlElement.Attributes["allowBlank"].Value.Equals("1");
-            if (text.Equals("list"))
+            if (validationType.Equals("list"))
             {
               // The dropdown button is on by default. Excel's showDropDown="1" means hide the
               // arrow, so the value is inverted.
@@ -225,19 +225,19 @@ namespace galrarix.Library
               {
                 excelKendoUiDataValidationItem.showButton = !x14_dataValidationsXmlElement.Attributes["showDropDown"].Value.Equals("1");
               }
-              excelKendoUiDataValidationItem.from = text2;
+              excelKendoUiDataValidationItem.from = formula1;
             }
             else
             {
               // A COUNTIF formula stored as a quoted string is unquoted. Doubled quotes are parked
               // as ^ while single quotes are removed, then put back as single quotes. For example
               // "COUNTIF(A:A,""x"")" becomes COUNTIF(A:A,"x").
-              if (text2.StartsWith("\"COUNTIF(") && text2.Contains(")") && text2.EndsWith("\""))
+              if (formula1.StartsWith("\"COUNTIF(") && formula1.Contains(")") && formula1.EndsWith("\""))
               {
-                text2 = text2.Replace("\"\"", "^").Replace("\"", "").Replace("^", "\"");
+                formula1 = formula1.Replace("\"\"", "^").Replace("\"", "").Replace("^", "\"");
               }
-              excelKendoUiDataValidationItem.from = text2;
-              excelKendoUiDataValidationItem.to = text3;
+              excelKendoUiDataValidationItem.from = formula1;
+              excelKendoUiDataValidationItem.to = formula2;
             }
             if (x14_dataValidationsXmlElement.HasAttribute("showErrorMessage") && x14_dataValidationsXmlElement.Attributes["showErrorMessage"].Value.Equals("1"))
             {
@@ -274,8 +274,8 @@ namespace galrarix.Library
             excelKendoUiDataValidationItem.type = "reject";
             if (x14_dataValidationsXmlElement.HasAttribute("errorStyle"))
             {
-              string text7 = x14_dataValidationsXmlElement.Attributes["errorStyle"].Value.ToLower();
-              if (text7.StartsWith("warn") || text7.StartsWith("info"))
+              string errorStyle = x14_dataValidationsXmlElement.Attributes["errorStyle"].Value.ToLower();
+              if (errorStyle.StartsWith("warn") || errorStyle.StartsWith("info"))
               {
                 excelKendoUiDataValidationItem.type = "warn";
               }
@@ -343,7 +343,7 @@ namespace galrarix.Library
       {
         return null;
       }
-      string text = null;
+      string relId = null;
       foreach (XmlElement childNode in ((XmlElement)elementsByTagName[0]).ChildNodes)
       {
         if (childNode.HasAttribute("name") && childNode.Attributes["name"].Value != null && childNode.Attributes["name"].Value.Equals(code, StringComparison.OrdinalIgnoreCase))
@@ -353,34 +353,34 @@ namespace galrarix.Library
           {
             break;
           }
-          text = childNode.Attributes["r:id"].Value;
+          relId = childNode.Attributes["r:id"].Value;
           break;
         }
       }
-      if (string.IsNullOrEmpty(text))
+      if (string.IsNullOrEmpty(relId))
       {
         return null;
       }
       // The rels file is named after the sheet index, e.g. sheet3.xml.rels. The target path is
       // relative to xl/worksheets, so "../" is removed and the path is rooted at \xl\.
-      string text2 = XmlFileGet("\\xl\\worksheets\\_rels\\sheet" + _ws.Index.ToString() + ".xml.rels", Encoding.Default);
-      string text3 = null;
+      string relsXml = XmlFileGet("\\xl\\worksheets\\_rels\\sheet" + _ws.Index.ToString() + ".xml.rels", Encoding.Default);
+      string partPath = null;
       string v;
-      string text4;
+      string target;
       string v2;
-      if (Strings.FindBlock("<Relationship Id=\"" + text + "\"", "/>", ref text2, out v, out text4))
+      if (Strings.FindBlock("<Relationship Id=\"" + relId + "\"", "/>", ref relsXml, out v, out target))
       {
-        if (Strings.FindBlock("Target=", "/>", ref v, out v2, out text4))
+        if (Strings.FindBlock("Target=", "/>", ref v, out v2, out target))
         {
-          text3 = "\\xl\\" + text4.Replace("\"", "").Replace("../", "");
+          partPath = "\\xl\\" + target.Replace("\"", "").Replace("../", "");
         }
       }
-      if (text3 == null)
+      if (partPath == null)
       {
         return null;
       }
       // Custom property parts are read as UTF-16.
-      return XmlFileGet(text3, Encoding.Unicode);
+      return XmlFileGet(partPath, Encoding.Unicode);
     }
 
     /// <summary>
