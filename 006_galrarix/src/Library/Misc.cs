@@ -1934,56 +1934,56 @@ namespace galrarix.Library
 						}
 					}
 				}
-				string item1 = Strings.MidZ(itemParsed, 0, itemParsed.IndexOf(":"));
-				string item2 = Strings.MidZ(itemParsed, itemParsed.IndexOf(":") + 1, itemParsed.Length);
-				if (item1.Equals("Accept", StringComparison.OrdinalIgnoreCase))
-					request.Accept = item2;
-				else if (item1.Equals("If-Modified-Since", StringComparison.OrdinalIgnoreCase))
+				string headerName = Strings.MidZ(itemParsed, 0, itemParsed.IndexOf(":"));
+				string headerValue = Strings.MidZ(itemParsed, itemParsed.IndexOf(":") + 1, itemParsed.Length);
+				if (headerName.Equals("Accept", StringComparison.OrdinalIgnoreCase))
+					request.Accept = headerValue;
+				else if (headerName.Equals("If-Modified-Since", StringComparison.OrdinalIgnoreCase))
 				{
 					try
 					{
 						MethodInfo method = request.Headers.GetType().GetMethod("AddWithoutValidate", BindingFlags.NonPublic | BindingFlags.Instance);
-						method.Invoke(request.Headers, new object[] { "If-Modified-Since", item2 });
+						method.Invoke(request.Headers, new object[] { "If-Modified-Since", headerValue });
 					}
 					catch
 					{
-						request.IfModifiedSince = galrarix.Library.Data.ValDateTime(item2).ToUniversalTime();
+						request.IfModifiedSince = galrarix.Library.Data.ValDateTime(headerValue).ToUniversalTime();
 					}
 				}
-				else if (item1.Equals("Content-Type", StringComparison.OrdinalIgnoreCase))
-					request.ContentType = item2;
-				else if (item1.Equals("Connection", StringComparison.OrdinalIgnoreCase))
-					request.Connection = item2;
-				else if (item1.Equals("Content-Length", StringComparison.OrdinalIgnoreCase))
-					request.ContentLength = galrarix.Library.Data.ValLong(item2);
-				else if (item1.Equals("Date", StringComparison.OrdinalIgnoreCase))
+				else if (headerName.Equals("Content-Type", StringComparison.OrdinalIgnoreCase))
+					request.ContentType = headerValue;
+				else if (headerName.Equals("Connection", StringComparison.OrdinalIgnoreCase))
+					request.Connection = headerValue;
+				else if (headerName.Equals("Content-Length", StringComparison.OrdinalIgnoreCase))
+					request.ContentLength = galrarix.Library.Data.ValLong(headerValue);
+				else if (headerName.Equals("Date", StringComparison.OrdinalIgnoreCase))
 				{
 					try
 					{
 						
 						MethodInfo method = request.Headers.GetType().GetMethod("AddWithoutValidate", BindingFlags.NonPublic | BindingFlags.Instance);
-						method.Invoke(request.Headers, new object[] { "Date", item2 });
+						method.Invoke(request.Headers, new object[] { "Date", headerValue });
 					}
 					catch
 					{
-						request.Date = galrarix.Library.Data.ValDateTime(item2).ToUniversalTime();
+						request.Date = galrarix.Library.Data.ValDateTime(headerValue).ToUniversalTime();
 					}
 				}
-				else if (item1.Equals("Expect", StringComparison.OrdinalIgnoreCase))
-					request.Expect = item2;
-				else if (item1.Equals("Host", StringComparison.OrdinalIgnoreCase))
-					request.Host = item2;
-				else if (item1.Equals("Referer", StringComparison.OrdinalIgnoreCase))
-					request.Referer = item2;
-				else if (item1.Equals("Transfer-Encoding", StringComparison.OrdinalIgnoreCase))
-					request.TransferEncoding = item2;
-				else if (item1.Equals("User-Agent", StringComparison.OrdinalIgnoreCase))
-					request.UserAgent = item2;
-				else if (item1.Equals("Proxy-Connection", StringComparison.OrdinalIgnoreCase))
+				else if (headerName.Equals("Expect", StringComparison.OrdinalIgnoreCase))
+					request.Expect = headerValue;
+				else if (headerName.Equals("Host", StringComparison.OrdinalIgnoreCase))
+					request.Host = headerValue;
+				else if (headerName.Equals("Referer", StringComparison.OrdinalIgnoreCase))
+					request.Referer = headerValue;
+				else if (headerName.Equals("Transfer-Encoding", StringComparison.OrdinalIgnoreCase))
+					request.TransferEncoding = headerValue;
+				else if (headerName.Equals("User-Agent", StringComparison.OrdinalIgnoreCase))
+					request.UserAgent = headerValue;
+				else if (headerName.Equals("Proxy-Connection", StringComparison.OrdinalIgnoreCase))
 				{
 					try
 					{
-						WebProxy p = new WebProxy(item2);
+						WebProxy p = new WebProxy(headerValue);
 						p.BypassProxyOnLocal = false;
 						request.Proxy = p;
 					}
