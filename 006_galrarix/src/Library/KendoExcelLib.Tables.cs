@@ -355,14 +355,14 @@ namespace galrarix.Library
                             row.Style.Fill.PatternType = ExcelFillStyle.Solid;
                             row.Style.Fill.BackgroundColor.SetColor(row1_BC);
                             row.Style.Font.Color.SetColor(row1_FC);
-                            bool flag1 = true;
+                            bool alternateRow = true;
                             for (int i2 = tableDataStartRow; i2 <= tableDataEndRow; i2++)
                             {
                                 // The flag starts true and is flipped before it is tested, so the
                                 // first data row keeps the row1 colours. For data rows 6 to 9,
                                 // rows 7 and 9 get row2 and rows 6 and 8 keep row1.
-                                flag1 = !flag1;
-                                if (flag1)
+                                alternateRow = !alternateRow;
+                                if (alternateRow)
                                 {
                                     row = _ws.Cells[i2, tableCol1, i2, tableCol2];
                                     row.Style.Fill.PatternType = ExcelFillStyle.Solid;
