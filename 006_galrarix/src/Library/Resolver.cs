@@ -1089,12 +1089,12 @@ namespace galrarix.Library
 								throw new Exception("User Product Property Settings is null! " + code + "r\n");
 							}
 							string propertyCode = Strings.MidZ(code, "User.Property.".Length, 1000);
-							galrarix.Schema.Property.Item item1;
-							if (!settingItem.property.FindCode(propertyCode, out item1))
+							galrarix.Schema.Property.Item propertyItem;
+							if (!settingItem.property.FindCode(propertyCode, out propertyItem))
 							{
 								return false;
 							}
-							value = item1.value;
+							value = propertyItem.value;
 							return true;
 						}
 						break;
