@@ -3765,7 +3765,7 @@ namespace galrarix.Server
           {
             System.DateTime LMDSource = System.IO.File.GetCreationTime(targetFile);
             // A project is recompiled only when its DLL's creation time differs from the product's
-            // version date. Step 3645 stamps that date after each build.
+            // version date. The copy after each build below stamps that date.
             if (LMDSource.Equals(productItem.version.lastModified)) { compile = false; }
           }
 

@@ -981,7 +981,7 @@ namespace galrarix.WriteBack
                         {
                             return true; /* 04-Jan-13: WL-11614 Need to be able to delete a single item from a list where the list isn't complete yet */
                         }
-                        StatusErrorAdd(dataList, statusList, galrarix.Types.Writeback.StatusItem.Category.InvalidValue, errorText, rowIndex, colIndex, writebackTag); /* 23-Jul-12 bug 22087 added ,rowIndex,colIndex */
+                        StatusErrorAdd(dataList, statusList, galrarix.Types.Writeback.StatusItem.Category.InvalidValue, errorText, rowIndex, colIndex, writebackTag); /* 23-Jul-12 added ,rowIndex,colIndex */
                     }
 
                     bool codeValue = false;

@@ -1313,7 +1313,7 @@ namespace galrarix.Schema.Field
                 string temp = "";
                 string fromTo = "";
                 //
-                // 2022-08 issue #1101  for the dynamic query driver which overrides fields on db table object,
+                // 2022-08 for the dynamic query driver which overrides fields on db table object,
                 //         the main driver is needed to setup the  field configuration.   the dynamic driver
                 //         can then run as worker to query the prior query.  by calling parse below, it iterates
                 //         the server side table object a second time, so if the dynamic driver does its
@@ -1640,7 +1640,7 @@ namespace galrarix.Schema.Field
                                             // does not match an enum name exactly.
                                             if (temp.ToLower().Equals("yesno"))
                                             {
-                                                /// issue #177 1.1.21
+                                                /// 1.1.21
                                                 this.behaviour.filter.validationMethod = FilterValidationMethod.BooleanYesNo;
                                             }
                                             else
@@ -2157,7 +2157,7 @@ namespace galrarix.Schema.Field
                                 {
                                     ///---------------------------------------------------------------------------
                                     /// 2020-06-12
-                                    /// issues #903 with Super Field enabled the filter value becomes delimited and
+                                    /// with Super Field enabled the filter value becomes delimited and
                                     /// contains a line like '2020.Q2.DN840041'; this is required now for any SYNC 
                                     /// work that filters by the Super Field Parent.  However, the <PeriodCurrent> 
                                     /// driver will read the unclean value and set a resultant of 0 since no matches
@@ -2398,7 +2398,7 @@ namespace galrarix.Schema.Field
                 }
                 //
                 //
-                // 2022-08  issue #1101   hide field based on condition, i.e. non super field with super mapping
+                // 2022-08  hide field based on condition, i.e. non super field with super mapping
                 //                        or super field emulation driver does not want this column available
                 //                        as he adds it in.   we just want to make sure the column is hidden
                 //                        in such case.

@@ -135,7 +135,7 @@ namespace galrarix.Schema.Solution
                         // extensions keep the ID because the target may live elsewhere.
                         if (product.IsExtension() == false)
                         {
-                            solutionEvent.ID = System.Guid.Empty; //mantis #2804, #2803
+                            solutionEvent.ID = System.Guid.Empty;
                         }
                     }
                 }
