@@ -8,9 +8,9 @@ namespace galrarix.WriteBack
     /// Replaces {_Writeback.*} placeholders in sql with 1/0 flags or values from the list settings;
     /// sql is rewritten in place, and tokens not listed here stay as they are.
     /// </summary>
-    public void WritebackOptionsResolve(galrarix.Types.Writeback.DataList dataList, galrarix.Types.Writeback.DisplayList displayList, ref string sql) {   //#1286
+    public void WritebackOptionsResolve(galrarix.Types.Writeback.DataList dataList, galrarix.Types.Writeback.DisplayList displayList, ref string sql) {
 
-      if (!sql.Contains("{_Writeback.")) { //#354
+      if (!sql.Contains("{_Writeback.")) {
         return;
       }
 
@@ -41,18 +41,17 @@ namespace galrarix.WriteBack
         }
         else {
           // With no dataList, every delete flag resolves to 0, so the template sees delete as off.
-          if (dataList != null) { //#25404
+          if (dataList != null) {
 
             sql = galrarix.Library.Strings.RegExReplaceText(sql, @"{_Writeback.DeleteMode}", (dataList.options.deleteMode == true ? "1" : "0"));
-            sql = galrarix.Library.Strings.RegExReplaceText(sql, @"{_Writeback.DeleteBasedOnKeys}", (dataList.options.deleteBasedUniqueKeysOnly == true ? "1" : "0")); //#904
+            sql = galrarix.Library.Strings.RegExReplaceText(sql, @"{_Writeback.DeleteBasedOnKeys}", (dataList.options.deleteBasedUniqueKeysOnly == true ? "1" : "0"));
             // The misspelled "Indentity" token is filled too, so templates using either spelling
             // get the identity-only flag.
-            sql = galrarix.Library.Strings.RegExReplaceText(sql, @"{_Writeback.DeleteBasedOnIndentity}", (dataList.options.deleteBasedIdentityOnly == true ? "1" : "0")); //#905
+            sql = galrarix.Library.Strings.RegExReplaceText(sql, @"{_Writeback.DeleteBasedOnIndentity}", (dataList.options.deleteBasedIdentityOnly == true ? "1" : "0"));
             sql = galrarix.Library.Strings.RegExReplaceText(sql, @"{_Writeback.DeleteBasedOnIdentity}", (dataList.options.deleteBasedIdentityOnly == true ? "1" : "0"));
 
           }
           else {
-            //#25404
             sql = sql.Replace("{_Writeback.DeleteBasedOnIdentity}", "0");
             sql = sql.Replace("{_Writeback.DeleteBasedOnKeys}", "0");
             sql = sql.Replace("{_Writeback.DeleteMode}", "0");
@@ -78,7 +77,7 @@ namespace galrarix.WriteBack
 
         bool hasExcludeFromUpdateOrUnmapped = false;
 
-        //24421 - Although it sounds like an edge case, if there is nothing to update (if there is a configuration error for instance)
+        // Although it sounds like an edge case, if there is nothing to update (if there is a configuration error for instance)
         //We do not want to update every single column even if ExcludeFromUpdate is checked 
         foreach (galrarix.Types.Writeback.DisplayItem column in displayList.items) {
           // One excluded or unmapped column is enough to turn on mapped-only updating; otherwise 0
@@ -110,12 +109,10 @@ namespace galrarix.WriteBack
       // Error handling and validate-only flags need dataList, so without it these tokens stay in
       // the sql unreplaced.
       if (sql.Contains("{_Writeback.") && dataList != null) {
-        //#35592
         if (sql.Contains("{_Writeback.BreakOnFirstRowError}")) {
 
           sql = galrarix.Library.Strings.RegExReplaceText(sql, @"{_Writeback.BreakOnFirstRowError}", (dataList.options.breakOnFirstRowError == true ? "1" : "0"));
         }
-        //#33012  
         if (sql.Contains("{_Writeback.ValidateOnly}")) {
           sql = galrarix.Library.Strings.RegExReplaceText(sql, @"{_Writeback.ValidateOnly}", (dataList.options.validateOnly == true ? "1" : "0"));
 

@@ -13,7 +13,7 @@ namespace galrarix.Query.Sql
     public partial class Builder
     {
         public bool BuildSqlFieldAlais(ref string fieldSQL,galrarix.Query.Command.Objects.ItemDetails itemDetails)
-        {//4961 Free the code from {_Table.Alias} and {_Join.Alias} dependancies
+        {// Free the code from {_Table.Alias} and {_Join.Alias} dependancies
             try
             {
                 bool _linkFields = false;
@@ -157,11 +157,11 @@ namespace galrarix.Query.Sql
                 case galrarix.Schema.Field.FilterValidationMethod.BooleanYesNo:
                     // Default for platforms not handled below: stored 0/1 become No/Yes and
                     // anything else becomes null.
-                    _confirmSQL = "case " + fieldSQL + " when 0 then 'No' when 1 then 'Yes' else null end"; //4678
+                    _confirmSQL = "case " + fieldSQL + " when 0 then 'No' when 1 then 'Yes' else null end";
                     if (_platform!=galrarix.Connection.Platform.MsSQL)
                     {
                         if (_platform==galrarix.Connection.Platform.MsAccess)
-                        {//4937
+                        {
                             // The SGCloud platform uses a switch() expression instead of CASE,
                             // with true as the catch-all condition.
                             _confirmSQL = "switch( " + fieldSQL + " = 0,  'No' , " + fieldSQL + " = 1, 'Yes' ,true,null )";
@@ -175,15 +175,15 @@ namespace galrarix.Query.Sql
                                 // other types keep the 0/1 default.
                                 if (itemDetails.field.sql.orginal.dataType.Length == 0 || itemDetails.field.sql.orginal.dataType.ToLower().Contains("boolean"))
                                 {
-                                    _confirmSQL = "case " + fieldSQL + " when False then 'No' when True then 'Yes' else null end"; //4678
+                                    _confirmSQL = "case " + fieldSQL + " when False then 'No' when True then 'Yes' else null end";
                                 }
                                 else if (itemDetails.field.sql.orginal.dataType.StartsWith("bit",StringComparison.OrdinalIgnoreCase))
                                 {
-                                    _confirmSQL = "case " + fieldSQL + " when B'0' then 'No' when B'1' then 'Yes' else null end"; //4678
+                                    _confirmSQL = "case " + fieldSQL + " when B'0' then 'No' when B'1' then 'Yes' else null end";
                                 }
                             }
                             else if (IsPlatformCode("CDataOData") || IsPlatformCode("ApacheDrill"))
-                            {//4910
+                            {
                                 _confirmSQL = "case " + fieldSQL + " when false then 'No' when true then 'Yes' else null end";
                             }
                         }
@@ -196,39 +196,39 @@ namespace galrarix.Query.Sql
                         if (!_queryMainDetails.LanguageCode().Equals("en") && _queryMainDetails.LanguageCode().Length > 0)
                         {
                             if (_platform==galrarix.Connection.Platform.MsSQL || _platform==galrarix.Connection.Platform.MsSQL)
-                            {//4927
+                            {
                                 // N-prefixed literals keep non-Latin translated text intact on SQL
                                 // Server and Azure SQL.
-                                _confirmSQL = "case " + fieldSQL + " when 0 then N'" + galrarix.Library.Data.QuoteProtect(_queryMainDetails.LanguageTextGet("ConfirmNo").Trim()) + "' when 1 then N'" + galrarix.Library.Data.QuoteProtect(_queryMainDetails.LanguageTextGet("ConfirmYes").Trim()) + "' else null end"; //4678
+                                _confirmSQL = "case " + fieldSQL + " when 0 then N'" + galrarix.Library.Data.QuoteProtect(_queryMainDetails.LanguageTextGet("ConfirmNo").Trim()) + "' when 1 then N'" + galrarix.Library.Data.QuoteProtect(_queryMainDetails.LanguageTextGet("ConfirmYes").Trim()) + "' else null end";
                             }
                             else if (_platform==galrarix.Connection.Platform.Other && IsPlatformCode("PostgreSQL"))
                             {
                                 if (itemDetails.field.sql.orginal.dataType.Length == 0 || itemDetails.field.sql.orginal.dataType.ToLower().Contains("boolean"))
                                 {
-                                    _confirmSQL = "case " + fieldSQL + " when False then '" + galrarix.Library.Data.QuoteProtect(_queryMainDetails.LanguageTextGet("ConfirmNo").Trim()) + "' when True then '" + galrarix.Library.Data.QuoteProtect(_queryMainDetails.LanguageTextGet("ConfirmYes").Trim()) + "' else null end"; //4678
+                                    _confirmSQL = "case " + fieldSQL + " when False then '" + galrarix.Library.Data.QuoteProtect(_queryMainDetails.LanguageTextGet("ConfirmNo").Trim()) + "' when True then '" + galrarix.Library.Data.QuoteProtect(_queryMainDetails.LanguageTextGet("ConfirmYes").Trim()) + "' else null end";
                                 }
                                 else if (itemDetails.field.sql.orginal.dataType.StartsWith("bit",StringComparison.OrdinalIgnoreCase))
                                 {
-                                    _confirmSQL = "case " + fieldSQL + " when B'0' then '" + galrarix.Library.Data.QuoteProtect(_queryMainDetails.LanguageTextGet("ConfirmNo").Trim()) + "' when B'1' then '" + galrarix.Library.Data.QuoteProtect(_queryMainDetails.LanguageTextGet("ConfirmYes").Trim()) + "' else null end"; //4678
+                                    _confirmSQL = "case " + fieldSQL + " when B'0' then '" + galrarix.Library.Data.QuoteProtect(_queryMainDetails.LanguageTextGet("ConfirmNo").Trim()) + "' when B'1' then '" + galrarix.Library.Data.QuoteProtect(_queryMainDetails.LanguageTextGet("ConfirmYes").Trim()) + "' else null end";
                                 }
                                 else
                                 {
-                                    _confirmSQL = "case " + fieldSQL + " when 0 then '" + galrarix.Library.Data.QuoteProtect(_queryMainDetails.LanguageTextGet("ConfirmNo").Trim()) + "' when 1 then '" + galrarix.Library.Data.QuoteProtect(_queryMainDetails.LanguageTextGet("ConfirmYes").Trim()) + "' else null end"; //4678
+                                    _confirmSQL = "case " + fieldSQL + " when 0 then '" + galrarix.Library.Data.QuoteProtect(_queryMainDetails.LanguageTextGet("ConfirmNo").Trim()) + "' when 1 then '" + galrarix.Library.Data.QuoteProtect(_queryMainDetails.LanguageTextGet("ConfirmYes").Trim()) + "' else null end";
                                 }
                             }
                             else if (_platform==galrarix.Connection.Platform.MsAccess)
-                            {//4937
+                            {
                                 // Swaps only the quoted words inside the switch() already built,
                                 // so the SGCloud structure is kept.
                                 _confirmSQL = _confirmSQL.Replace("'No'", "'" + galrarix.Library.Data.QuoteProtect(_queryMainDetails.LanguageTextGet("ConfirmNo").Trim()) + "'").Replace("'Yes'", "'" + galrarix.Library.Data.QuoteProtect(_queryMainDetails.LanguageTextGet("ConfirmYes").Trim()) + "'");
                             }
                             else if (_platform==galrarix.Connection.Platform.Other && (IsPlatformCode("CDataOData") || IsPlatformCode("ApacheDrill")))
-                            {//4910
+                            {
                                 _confirmSQL = "case " + fieldSQL + " when false then '" + galrarix.Library.Data.QuoteProtect(_queryMainDetails.LanguageTextGet("ConfirmNo").Trim()) + "' when true then '" + galrarix.Library.Data.QuoteProtect(_queryMainDetails.LanguageTextGet("ConfirmYes").Trim()) + "' else null end";
                             }
                             else
                             {
-                                _confirmSQL = "case " + fieldSQL + " when 0 then '" + galrarix.Library.Data.QuoteProtect(_queryMainDetails.LanguageTextGet("ConfirmNo").Trim()) + "' when 1 then '" + galrarix.Library.Data.QuoteProtect(_queryMainDetails.LanguageTextGet("ConfirmYes").Trim()) + "' else null end"; //4678
+                                _confirmSQL = "case " + fieldSQL + " when 0 then '" + galrarix.Library.Data.QuoteProtect(_queryMainDetails.LanguageTextGet("ConfirmNo").Trim()) + "' when 1 then '" + galrarix.Library.Data.QuoteProtect(_queryMainDetails.LanguageTextGet("ConfirmYes").Trim()) + "' else null end";
                             }
                         }
                     }
@@ -251,7 +251,7 @@ namespace galrarix.Query.Sql
                     // The output item's calc attribute can force codes or descriptions over the
                     // list's own setting; any other value keeps the setting from the list.
                     if (outputItem !=null && outputItem.attributes !=null && outputItem.attributes.calc.Length > 0)
-                    {//4498
+                    {
                         if (outputItem.attributes.calc.Equals("ValueListCode"))
                         {
                             _valueItems.outputCodes = true;
@@ -291,7 +291,7 @@ namespace galrarix.Query.Sql
                                     {
                                         _ruleSQL = _sqlUnicodeN + "'" + _ruleSQL + "'";
                                     }
-                                    if (_valueItems.outputCodes) //4498
+                                    if (_valueItems.outputCodes)
                                     {
                                         _ruleCaseSQL = _ruleCaseSQL + " when " + _ruleSQL + " then " + _sqlUnicodeN + "'" + galrarix.Library.Data.QuoteProtect(_valueItems.items[k].code) + "'";
                                     }
@@ -320,7 +320,7 @@ namespace galrarix.Query.Sql
                                         _ruleSQL = _sqlUnicodeN + "'" + _ruleSQL + "'";
                                     }
                                 }
-                                if (_valueItems.outputCodes) //4498
+                                if (_valueItems.outputCodes)
                                 {
                                     _ruleCaseSQL = _ruleCaseSQL + " when " + _ruleSQL + " then " + _sqlUnicodeN + "'" + galrarix.Library.Data.QuoteProtect(_valueItems.items[k].code) + "'";
                                 }
@@ -383,7 +383,7 @@ namespace galrarix.Query.Sql
                                 }
                                 else
                                 {
-                                    fieldSQL = fieldSQL.Replace(" as char", " as nchar"); //4708
+                                    fieldSQL = fieldSQL.Replace(" as char", " as nchar");
                                 }
                             }
                         }
@@ -392,7 +392,7 @@ namespace galrarix.Query.Sql
                     // there is no "case " to rewrite and the field is changed only where the
                     // original expression text is found.
                     if (_platform==galrarix.Connection.Platform.MsAccess)
-                    {//4933
+                    {
                         fieldSQL=galrarix.Library.Strings.ReplaceFirst(fieldSQL, "case ", "switch( ");
                         // Strips the first occurrence of the original column expression, which at
                         // this point is the one right after "switch( "; later occurrences stay
@@ -405,11 +405,11 @@ namespace galrarix.Query.Sql
                         fieldSQL=fieldSQL.Replace(" else ",", true, ");
                         // Only the last " end" closes the switch, so an "end" inside a value
                         // description is left alone.
-                        fieldSQL=galrarix.Library.Strings.ReplaceLast(fieldSQL," end"," )"); //4790
+                        fieldSQL=galrarix.Library.Strings.ReplaceLast(fieldSQL," end"," )");
                         // The first comma is the one left after "switch(" by the pair rewrite, so
                         // this must run after the when/then replacement or it would remove a real
                         // separator.
-                        fieldSQL=galrarix.Library.Strings.ReplaceFirst(fieldSQL, ",", " "); //4880 removed leading comma
+                        fieldSQL=galrarix.Library.Strings.ReplaceFirst(fieldSQL, ",", " "); // removed leading comma
                     }
                     return true;
                 default:
@@ -421,12 +421,12 @@ namespace galrarix.Query.Sql
                         if (_platform==galrarix.Connection.Platform.MsSQL || _platform==galrarix.Connection.Platform.MsSQL)
                         {
                             if (_queryItem.mode ==galrarix.Query.QueryMode.Detail || _queryItem.mode ==galrarix.Query.QueryMode.Detail || _queryItem.filter.distinct == true)
-                            {//4631
+                            {
                                 if (itemDetails.field.sql.orginal.dataType.Equals("geography",StringComparison.OrdinalIgnoreCase) || itemDetails.field.sql.orginal.dataType.Equals("geometry",StringComparison.OrdinalIgnoreCase))
-                                {//4436
+                                {
                                     if (fieldSQL.Contains("cast(") == false)
-                                    {//4342
-                                        fieldSQL="cast( " + fieldSQL + " as varchar(max) )\r\n"; //4418
+                                    {
+                                        fieldSQL="cast( " + fieldSQL + " as varchar(max) )\r\n";
                                     }
                                 }
                             }
