@@ -28,11 +28,11 @@ namespace galrarix.WriteBack
 		    string transPrefix = "SL";
 		    string transName = transPrefix + Guid.NewGuid().ToString().Replace("-", "").Substring(0, 8).ToUpper();
 		    bool session = false;
-		    bool flag = false;
-		    bool flag2 = false;
-		    bool flag3 = false;
+		    bool transSuppressClose = false;
+		    bool batchTransMode = false;
+		    bool transStartMode = false;
 		    Platform platform = dataList.displayList.platform;
-		    bool flag4 = false;
+		    bool transactionEnded = false;
 		    string aliasBlock = null;
 		    string aliasContent = null;
 		    try
@@ -48,11 +48,11 @@ namespace galrarix.WriteBack
 			    string value = "";
 			    MainDetails mainDetails = queryItem.details as MainDetails;
 			    mainDetails.connDetails = mainDetails.product.connection.GetPrimaryConnection(mainDetails.product.connectionTemplate);
-			    string forceTransactionCode = BatchCustomTransID(dataList, platform, mainDetails, connt, out flag3, out flag);
+			    string forceTransactionCode = BatchCustomTransID(dataList, platform, mainDetails, connt, out transStartMode, out transSuppressClose);
 			    if (forceTransactionCode.Length > 0)
 			    {
 				    transName = forceTransactionCode;
-				    flag2 = true;
+				    batchTransMode = true;
 				    connt = _conn;
 				    if (_conn.idbConnection.State != ConnectionState.Open)
 				    {
@@ -100,16 +100,16 @@ namespace galrarix.WriteBack
 				    {
 				    }
 			    }
-			    string text2 ="";
+			    string unicodePrefix ="";
 			    switch (platform)
 			    {
 			    case Platform.MsSQL:
-				    if (!sqlTransCommitSuppress && !flag2)
+				    if (!sqlTransCommitSuppress && !batchTransMode)
 				    {
 					    session = true;
 					    Access.ExecuteCommand(connt, "begin transaction " + transName);
 				    }
-				    text2 = "N";
+				    unicodePrefix = "N";
 				    break;
 			    case Platform.Oracle:
 			    case Platform.Other:
@@ -152,7 +152,7 @@ namespace galrarix.WriteBack
 								    break;
 							    }
 							    num = -1;
-							    int num2 = 0;
+							    int uniqueFieldCount = 0;
 							    string text3 = "";
 							    for (int k = 0; k < displayList.items.Count; k++)
 							    {
@@ -163,7 +163,7 @@ namespace galrarix.WriteBack
 								    }
 								    else if (displayList.items[k].isUnique && displayList.items[k].visible && !displayList.items[k].isIdentity)
 								    {
-									    num2++;
+									    uniqueFieldCount++;
 									    if (num == -1)
 									    {
 										    text3 = dataList.options.deleteKeyOrId;
@@ -192,9 +192,9 @@ namespace galrarix.WriteBack
 								    StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, "Cannot delete based on unique key as there are none in the table " + displayList.tableCode, index, -1, record);
 								    return false;
 							    }
-							    if (num2 > 1)
+							    if (uniqueFieldCount > 1)
 							    {
-								    StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, "Cannot delete based on unique key when there are multiple unique fields.  There are " + num2 + " unique fields in the table " + displayList.tableCode, index, -1, record);
+								    StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, "Cannot delete based on unique key when there are multiple unique fields.  There are " + uniqueFieldCount + " unique fields in the table " + displayList.tableCode, index, -1, record);
 								    return false;
 							    }
 							    dataFieldItem.value = dataList.options.deleteKeyOrId;
@@ -615,7 +615,7 @@ namespace galrarix.WriteBack
 							    }
 							    else
 							    {
-								    displayItem.sqlValue = text2 + Data.QuoteProtect(displayItem.sqlValue, "'");
+								    displayItem.sqlValue = unicodePrefix + Data.QuoteProtect(displayItem.sqlValue, "'");
 							    }
 							    if ((platform == Platform.Oracle || platform == Platform.Other) && displayItem.sqlValue.Equals("''") && !displayItem.isNullable)
 							    {
@@ -638,7 +638,7 @@ namespace galrarix.WriteBack
 									    displayItem.sqlValue = displayItem.sqlValue.Replace("\n", " ");
 									    displayItem.sqlValue = displayItem.sqlValue.Replace("\r", " ");
 								    }
-								    displayItem.sqlValue = text2 + Data.QuoteProtect(displayItem.sqlValue, "'");
+								    displayItem.sqlValue = unicodePrefix + Data.QuoteProtect(displayItem.sqlValue, "'");
 								    if ((platform == Platform.Oracle || platform == Platform.Other) && displayItem.sqlValue.Equals("''") && !displayItem.isNullable)
 								    {
 									    displayItem.sqlValue = "' '";
@@ -707,22 +707,22 @@ namespace galrarix.WriteBack
 							    {
 								    if (displayItem.sqlValue.StartsWith("_FUID_"))
 								    {
-									    string text4 = Core.environment.directory.serviceResourcesPublish + "\\_fileUpload_" + Path.GetFileName(displayItem.sqlValue) + ".dat";
+									    string uploadFile = Core.environment.directory.serviceResourcesPublish + "\\_fileUpload_" + Path.GetFileName(displayItem.sqlValue) + ".dat";
 									    displayItem.sqlValue = "NuLL";
 									    try
 									    {
-										    if (File.Exists(text4))
+										    if (File.Exists(uploadFile))
 										    {
-											    byte[] array2 = File.ReadAllBytes(text4);
-											    if (array2.Length == 0)
+											    byte[] uploadBytes = File.ReadAllBytes(uploadFile);
+											    if (uploadBytes.Length == 0)
 											    {
 												    displayItem.sqlValue = "NuLL";
 											    }
 											    else
 											    {
-												    displayItem.sqlValue = "0x" + Data.ArrayToHex(array2);
+												    displayItem.sqlValue = "0x" + Data.ArrayToHex(uploadBytes);
 											    }
-											    File.Delete(text4);
+											    File.Delete(uploadFile);
 										    }
 										    else
 										    {
@@ -739,16 +739,16 @@ namespace galrarix.WriteBack
 									    {
 										    if (File.Exists(displayItem.sqlValue))
 										    {
-											    string text5 = displayItem.sqlValue;
-											    byte[] array3 = File.ReadAllBytes(text5);
-											    if (array3.Length == 0)
+											    string filePath = displayItem.sqlValue;
+											    byte[] fileBytes = File.ReadAllBytes(filePath);
+											    if (fileBytes.Length == 0)
 											    {
 												    displayItem.sqlValue = "NuLL";
 											    }
 											    else
 											    {
-												    displayItem.sqlValue = "0x" + Data.ArrayToHex(array3);
-												    int num4 = j + 1;
+												    displayItem.sqlValue = "0x" + Data.ArrayToHex(fileBytes);
+												    int fileFieldIndex = j + 1;
 												    for (int k = displayList.items.IndexOf(displayItem) + 1; k < displayList.items.Count; k++)
 												    {
 													    if (displayList.items[k].sqlFieldName.Contains("<WritebackFileImage>"))
@@ -757,24 +757,24 @@ namespace galrarix.WriteBack
 													    }
 													    if (displayList.items[k].sqlFieldName.Contains("<WritebackFileName>"))
 													    {
-														    record.fields[num4].value = Path.GetFileName(text5);
+														    record.fields[fileFieldIndex].value = Path.GetFileName(filePath);
 													    }
 													    else if (displayList.items[k].sqlFieldName.Contains("<WritebackFileType>"))
 													    {
-														    record.fields[num4].value = Path.GetExtension(text5);
+														    record.fields[fileFieldIndex].value = Path.GetExtension(filePath);
 													    }
 													    else if (displayList.items[k].sqlFieldName.Contains("<WritebackFileSize>"))
 													    {
-														    if (array3 == null)
+														    if (fileBytes == null)
 														    {
-															    record.fields[k + num4].value = 0;
+															    record.fields[k + fileFieldIndex].value = 0;
 														    }
 														    else
 														    {
-															    record.fields[num4].value = array3.Length;
+															    record.fields[fileFieldIndex].value = fileBytes.Length;
 														    }
 													    }
-													    num4++;
+													    fileFieldIndex++;
 												    }
 											    }
 										    }
@@ -949,8 +949,8 @@ namespace galrarix.WriteBack
 						    }
 						    if (text.Contains("/*MoveSQLBlockExecuteBegin*/"))
 						    {
-							    string text6 = "";
-							    string text7 = "";
+							    string executeBlock = "";
+							    string executedBlocks = "";
 							    for (int num8 = 0; num8 < 1000; num8++)
 							    {
 								    if (!Strings.FindBlock("/*MoveSQLBlockExecuteBegin*/", "/*MoveSQLBlockExecuteEnd*/", ref text, out var block6, out var block7))
@@ -958,27 +958,27 @@ namespace galrarix.WriteBack
 									    break;
 								    }
 								    text = Strings.RegExReplaceText(text, block6, "");
-								    string text12 = "[" + Strings.GroomWhiteSpace(block7).ToLower() + "]";
-								    if (text7.Contains(text12))
+								    string blockKey = "[" + Strings.GroomWhiteSpace(block7).ToLower() + "]";
+								    if (executedBlocks.Contains(blockKey))
 								    {
 									    continue;
 								    }
-								    text7 += text12;
-								    text6 = block7;
-								    resolver.Parse(ref text6);
-								    ArrayList arrayList = Strings.SqlSplit(text6, "GO");
+								    executedBlocks += blockKey;
+								    executeBlock = block7;
+								    resolver.Parse(ref executeBlock);
+								    ArrayList arrayList = Strings.SqlSplit(executeBlock, "GO");
 								    for (int num9 = 0; num9 < arrayList.Count; num9++)
 								    {
-									    string text13 = arrayList[num9].ToString().Trim();
-									    if (Strings.GroomWhiteSpace(text13).Length != 0)
+									    string batchStatement = arrayList[num9].ToString().Trim();
+									    if (Strings.GroomWhiteSpace(batchStatement).Length != 0)
 									    {
-										    if (flag2)
+										    if (batchTransMode)
 										    {
-											    Access.ExecuteCommand(_connCmd, text13);
+											    Access.ExecuteCommand(_connCmd, batchStatement);
 										    }
 										    else
 										    {
-											    Access.ExecuteCommand(connt, text13);
+											    Access.ExecuteCommand(connt, batchStatement);
 										    }
 									    }
 								    }
@@ -1004,16 +1004,16 @@ namespace galrarix.WriteBack
 					    text = text.Replace("[^#", "##");
 				    }
 				    statusList.recordId = -1;
-				    int num10 = 0;
+				    int rowsAffected = 0;
 				    try
 				    {
-					    if (platform == Platform.MsAccess && text.Contains("insert into") && text.Contains("else\n") && _CommitAccessExecute(ref text, ref num10, ref statusList, connt, flag2))
+					    if (platform == Platform.MsAccess && text.Contains("insert into") && text.Contains("else\n") && _CommitAccessExecute(ref text, ref rowsAffected, ref statusList, connt, batchTransMode))
 					    {
 						    continue;
 					    }
-					    if (flag2)
+					    if (batchTransMode)
 					    {
-						    num10 = Access.ExecuteCommand(_connCmd, text);
+						    rowsAffected = Access.ExecuteCommand(_connCmd, text);
 					    }
 					    else if (_useExecuteScalar)
 					    {
@@ -1065,26 +1065,26 @@ namespace galrarix.WriteBack
 								    statusList.recordsAffected = recordsAffected;
 							    }
 						    }
-						    num10 = 1;
+						    rowsAffected = 1;
 					    }
 					    else if (ignoreRowsErrorsAndCommit)
 					    {
 						    try
 						    {
-							    num10 = Access.ExecuteCommand(connt, text);
+							    rowsAffected = Access.ExecuteCommand(connt, text);
 						    }
 						    catch
 						    {
-							    num10 = -77;
+							    rowsAffected = -77;
 						    }
 					    }
 					    else
 					    {
-						    num10 = Access.ExecuteCommand(connt, text);
+						    rowsAffected = Access.ExecuteCommand(connt, text);
 					    }
-					    if (num10 == -77)
+					    if (rowsAffected == -77)
 					    {
-						    num10 = 0;
+						    rowsAffected = 0;
 					    }
 					    else if (_scheduler != null && !dataList.displayList.settings.formActive)
 					    {
@@ -1095,7 +1095,7 @@ namespace galrarix.WriteBack
 				    {
 					    if (!ignoreRowsErrorsAndCommit)
 					    {
-						    bool flag5 = true;
+						    bool errorNotHandled = true;
 						    if (text.ToUpper().Contains("RAISERROR(") || text.ToUpper().Contains("HINT_CUSTOMERROR"))
 						    {
 							    if (!dataList.options.breakOnFirstRowError)
@@ -1112,18 +1112,18 @@ namespace galrarix.WriteBack
 									    {
 									    }
 									    StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, text3, index, 0, ptrData);
-									    flag5 = false;
+									    errorNotHandled = false;
 								    }
 							    }
 						    }
-						    if (flag5)
+						    if (errorNotHandled)
 						    {
 							    string text3 = ex.Message;
 							    if (text3.Contains("_WARNING:") || text3.Contains("_INFO:") || text3.Contains("_ERROR:"))
 							    {
 								    if (text3.ToLower().Contains("transaction ended") || text3.ToLower().Contains("batch has been aborted"))
 								    {
-									    flag4 = true;
+									    transactionEnded = true;
 								    }
 								    object ptrData2 = null;
 								    try
@@ -1146,7 +1146,7 @@ namespace galrarix.WriteBack
 									    text3 = Strings.MidZ(text3, text3.IndexOf("_ERROR:"), 10000);
 								    }
 								    StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, text3, index, -1, ptrData2);
-								    flag5 = false;
+								    errorNotHandled = false;
 							    }
 							    else if (text3.ToLower().Contains("Microsoft.SqlServer.Types.SqlGeography.GeographyFromText(".ToLower()))
 							    {
@@ -1179,18 +1179,18 @@ namespace galrarix.WriteBack
 						    }
 					    }
 				    }
-				    if (num10 < 0)
+				    if (rowsAffected < 0)
 				    {
-					    num10 = 1;
+					    rowsAffected = 1;
 				    }
-				    statusList.recordsAffected += num10;
+				    statusList.recordsAffected += rowsAffected;
 			    }
 			    if (session)
 			    {
 				    switch (platform)
 				    {
 				    case Platform.MsSQL:
-					    if (!(flag | flag4))
+					    if (!(transSuppressClose | transactionEnded))
 					    {
 						    Access.ExecuteCommand(connt, "commit transaction " + transName);
 					    }
@@ -1227,30 +1227,30 @@ namespace galrarix.WriteBack
 			    {
 				    return true;
 			    }
-			    string text2 = "";
+			    string errorMessage = "";
 			    if (text.ToUpper().Contains("RAISERROR(") || text.ToUpper().Contains("HINT_CUSTOMERROR"))
 			    {
-				    text2 = ex2.Message;
+				    errorMessage = ex2.Message;
 			    }
 			    else
 			    {
-				    text2 = ex2.Message + "\r\nRecord Index " + (index + 1);
+				    errorMessage = ex2.Message + "\r\nRecord Index " + (index + 1);
 				    if (!text.ToUpper().Contains("HINT_HIDESQL"))
 				    {
-					    text2 = text2 + "\r\n\r\n" + text;
+					    errorMessage = errorMessage + "\r\n\r\n" + text;
 				    }
 			    }
-			    if (text2.StartsWith("Cannot insert duplicate key row in object", StringComparison.OrdinalIgnoreCase) || text2.ToLower().Contains("ORA-00001: unique constraint"))
+			    if (errorMessage.StartsWith("Cannot insert duplicate key row in object", StringComparison.OrdinalIgnoreCase) || errorMessage.ToLower().Contains("ORA-00001: unique constraint"))
 			    {
-				    text2 = LanguageTextGet("DuplicateRecordCannotAdd");
+				    errorMessage = LanguageTextGet("DuplicateRecordCannotAdd");
 			    }
-			    else if (text2.ToLower().Contains("violated integrity") || text2.Contains("ORA-02290") || text2.Contains("ORA-02291") || text2.Contains("ORA-02292"))
+			    else if (errorMessage.ToLower().Contains("violated integrity") || errorMessage.Contains("ORA-02290") || errorMessage.Contains("ORA-02291") || errorMessage.Contains("ORA-02292"))
 			    {
-				    text2 = LanguageTextGet("RecordCannotBeDeleteRefByOtherRecords");
+				    errorMessage = LanguageTextGet("RecordCannotBeDeleteRefByOtherRecords");
 			    }
-			    else if (text2.StartsWith("The DELETE statement conflicted with the REFERENCE constraint", StringComparison.OrdinalIgnoreCase))
+			    else if (errorMessage.StartsWith("The DELETE statement conflicted with the REFERENCE constraint", StringComparison.OrdinalIgnoreCase))
 			    {
-				    text2 = LanguageTextGet("RecordCannotBeDeleteRefByOtherRecords");
+				    errorMessage = LanguageTextGet("RecordCannotBeDeleteRefByOtherRecords");
 			    }
 			    try
 			    {
@@ -1271,13 +1271,13 @@ namespace galrarix.WriteBack
 			    catch
 			    {
 			    }
-			    StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, text2);
+			    StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, errorMessage);
 			    BatchTransRollback(connt);
 			    return false;
 		    }
 		    finally
 		    {
-			    if (!flag2)
+			    if (!batchTransMode)
 			    {
 				    if (sqlTransCommitSuppress)
 				    {
