@@ -875,23 +875,23 @@ namespace galrarix.Query.Sql
                             // query's own filter is left unchanged.
                             if (foundOutputFilter && filterItem.op == Command.FilterOperator.In && outputFilter.dynamicColumnCurrentFilterValueIndex != -1)
                             {
-                                string xxx = "";
+                                string currentFilterValue = "";
                                 if (outputFilter.dynamicColumnCurrentFilterValueIndex < filterItem.items.Count)
-                                    xxx = filterItem.items[outputFilter.dynamicColumnCurrentFilterValueIndex].value;
+                                    currentFilterValue = filterItem.items[outputFilter.dynamicColumnCurrentFilterValueIndex].value;
                                 else
-                                    xxx = "<null>";
+                                    currentFilterValue = "<null>";
 
                                 filterItem = filterItem.Clone(true);
                                 filterItem.items.Clear();
-                                if (filterItem.op == galrarix.Query.Command.FilterOperator.In && xxx.Contains(".."))
+                                if (filterItem.op == galrarix.Query.Command.FilterOperator.In && currentFilterValue.Contains(".."))
                                 {
                                     filterItem.op = galrarix.Query.Command.FilterOperator.In;
-                                    filterItem.items.Add(new Command.FilterValue(xxx));
+                                    filterItem.items.Add(new Command.FilterValue(currentFilterValue));
                                 }
                                 else
                                 {
                                     filterItem.op = galrarix.Query.Command.FilterOperator.Equal;
-                                    filterItem.items.Add(new Command.FilterValue(xxx));
+                                    filterItem.items.Add(new Command.FilterValue(currentFilterValue));
                                 }
                             }
                             if (_seriesMode)

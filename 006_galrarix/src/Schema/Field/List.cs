@@ -208,8 +208,8 @@ namespace galrarix.Schema.Field
             }
         public bool FindCode(string code)
             {
-            Item xxx;
-            return this.FindCode(code, out xxx);
+            Item item;
+            return this.FindCode(code, out item);
             }
         public bool FindCode(string code, out Item xitem)
             {
@@ -677,29 +677,29 @@ namespace galrarix.Schema.Field
 
                         if (fieldTechInfoItem.securityRolesCodePaths.Contains("{"))
                             {
-                            string blockX;
-                            string blockXX;
-                            string blockXXX;
-                            string blockXXXX;
+                            string commentText;
+                            string placeholderName;
+                            string commentBlock;
+                            string placeholder;
                             for (int x = 0; x < 2000; x++)
                                 {
-                                if (!Library.Strings.FindBlock("/*", "*/", ref fieldTechInfoItem.securityRolesCodePaths, out blockXXX, out blockX))
+                                if (!Library.Strings.FindBlock("/*", "*/", ref fieldTechInfoItem.securityRolesCodePaths, out commentBlock, out commentText))
                                     {
                                     break;
                                     }
-                                string block = blockXXX;
+                                string block = commentBlock;
                                 // Each "{...}" placeholder inside one comment block is replaced by
                                 // its groomed inner text, up to 20 per block, so comments keep
                                 // readable names while the braces are removed.
                                 for (int y = 0; y < 20; y++)
                                     {
-                                    if (!Library.Strings.FindBlock("{", "}", ref block, out blockXXXX, out blockXX))
+                                    if (!Library.Strings.FindBlock("{", "}", ref block, out placeholder, out placeholderName))
                                         {
                                         break;
                                         }
-                                    block = block.Replace(blockXXXX, Library.Strings.CodeGroomForInvalidChars(blockXX));
+                                    block = block.Replace(placeholder, Library.Strings.CodeGroomForInvalidChars(placeholderName));
                                     }
-                                fieldTechInfoItem.securityRolesCodePaths = fieldTechInfoItem.securityRolesCodePaths.Replace(blockXXX, block.Replace("/*", "@!*"));
+                                fieldTechInfoItem.securityRolesCodePaths = fieldTechInfoItem.securityRolesCodePaths.Replace(commentBlock, block.Replace("/*", "@!*"));
                                 }
                             fieldTechInfoItem.securityRolesCodePaths = fieldTechInfoItem.securityRolesCodePaths.Replace("@!*", "/*");
                             }

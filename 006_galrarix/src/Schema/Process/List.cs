@@ -2996,9 +2996,9 @@ namespace galrarix.Schema.Process
 
                   bool matchFound = false;
                   galrarix.Schema.Field.Item checkFieldItem;
-                  foreach (galrarix.Schema.Field.Item iii in tableItem.field.items)
+                  foreach (galrarix.Schema.Field.Item tableFieldItem in tableItem.field.items)
                   {
-                      checkFieldItem = iii;
+                      checkFieldItem = tableFieldItem;
                       if (checkFieldItem.ID.Equals(fieldItem.ID))
                       {
                           matchFound = true;

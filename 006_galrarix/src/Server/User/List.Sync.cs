@@ -206,22 +206,22 @@ namespace galrarix.Server.User {
                 return false;
             }
 
-            int ixx = 0;
+            int columnIndex = 0;
             foreach (ColumnItem column in dataResults.column.items) {
                 if (column.caption.ToLower().Contains("password") || (column.uniqueCode.ToLower().Contains("pass")) || (column.uniqueCode.ToLower().Contains("pwd"))) {
-                    passwordIndex = ixx;
+                    passwordIndex = columnIndex;
                 } else if (column.caption.ToLower().Contains("group")) {
-                    userGroup = ixx;
+                    userGroup = columnIndex;
                 } else if (column.caption.ToLower().Contains("mail") || (column.uniqueCode.ToLower().Contains("mail"))) {
-                    emailIndex = ixx;
+                    emailIndex = columnIndex;
                 } else if ((column.uniqueCode.ToLower().Contains("twofactor")) || (column.uniqueCode.ToLower().Contains("2fa")) || (column.uniqueCode.ToLower().Contains("two-factor"))) {
-                    twoFactorIndex = ixx;
+                    twoFactorIndex = columnIndex;
                 } else {
-                    if ((ixx > 0) && (!column.uniqueCode.ToLower().Contains("attr"))) {
-                        descriptionIndex = ixx;
+                    if ((columnIndex > 0) && (!column.uniqueCode.ToLower().Contains("attr"))) {
+                        descriptionIndex = columnIndex;
                     }
                 }
-                ixx++;
+                columnIndex++;
             }
             return true;
         }
