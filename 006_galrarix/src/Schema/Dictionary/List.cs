@@ -227,42 +227,42 @@ public class List : galrarix.Library.SerializeFast.INxSerializable
 			xitem = null;
 			return false;
 		}
-		int num = _lastFindIndex;
-		if (num >= 0 && num < items.Count && items[num].code.Equals(code))
+		int lastIndex = _lastFindIndex;
+		if (lastIndex >= 0 && lastIndex < items.Count && items[lastIndex].code.Equals(code))
 		{
-			xitem = items[num];
+			xitem = items[lastIndex];
 			return true;
 		}
 		if (items.Count > 200)
 		{
-			int num2 = items.Count / 2;
-			int num3 = code.CompareTo(items[num2].code);
-			if (num3 == 0)
+			int probeIndex = items.Count / 2;
+			int comparison = code.CompareTo(items[probeIndex].code);
+			if (comparison == 0)
 			{
-				xitem = items[num2];
+				xitem = items[probeIndex];
 				return true;
 			}
-			int num4 = num2 / 30;
-			if (num4 < 20)
+			int step = probeIndex / 30;
+			if (step < 20)
 			{
-				num4 = 20;
+				step = 20;
 			}
-			if (num3 < 0)
+			if (comparison < 0)
 			{
 				for (int i = 1; i < 31; i++)
 				{
-					num2 -= num4;
-					if (num2 < 0)
+					probeIndex -= step;
+					if (probeIndex < 0)
 					{
-						num2 = 0;
+						probeIndex = 0;
 					}
-					num3 = code.CompareTo(items[num2].code);
-					if (num3 == 0)
+					comparison = code.CompareTo(items[probeIndex].code);
+					if (comparison == 0)
 					{
-						xitem = items[num2];
+						xitem = items[probeIndex];
 						return true;
 					}
-					if (num3 > 0 || num2 == 0)
+					if (comparison > 0 || probeIndex == 0)
 					{
 						break;
 					}
@@ -272,32 +272,32 @@ public class List : galrarix.Library.SerializeFast.INxSerializable
 			{
 				for (int j = 1; j < 31; j++)
 				{
-					num2 += num4;
-					if (num2 > items.Count - 1)
+					probeIndex += step;
+					if (probeIndex > items.Count - 1)
 					{
-						num2 = items.Count - 1;
+						probeIndex = items.Count - 1;
 					}
-					num3 = code.CompareTo(items[num2].code);
-					if (num3 == 0)
+					comparison = code.CompareTo(items[probeIndex].code);
+					if (comparison == 0)
 					{
-						xitem = items[num2];
+						xitem = items[probeIndex];
 						return true;
 					}
-					if (num3 < 0 || num2 == items.Count - 1)
+					if (comparison < 0 || probeIndex == items.Count - 1)
 					{
-						num2 -= num4;
-						if (num2 >= 0)
+						probeIndex -= step;
+						if (probeIndex >= 0)
 						{
 							break;
 						}
-						num2 = 0;
+						probeIndex = 0;
 						break;
 					}
 				}
 			}
-			if (num2 >= 0 && num2 < items.Count)
+			if (probeIndex >= 0 && probeIndex < items.Count)
 			{
-				for (int k = num2; k < items.Count; k++)
+				for (int k = probeIndex; k < items.Count; k++)
 				{
 					if (items[k].code.Equals(code))
 					{
