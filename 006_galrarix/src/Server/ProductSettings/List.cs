@@ -110,40 +110,40 @@ namespace galrarix.Server.ProductSettings
 				{
 					items[c].processStatus = ProcessStatus.None;
 				}
-				bool flag = true;
-				while (flag)
+				bool rescan = true;
+				while (rescan)
 				{
-					flag = false;
+					rescan = false;
 					for (int num = 0; num < items.Count; num++)
 					{
-						bool flag2 = false;
+						bool productFound = false;
 						for (int i = 0; i < _core.product.items.Count; i++)
 						{
 							// A match needs both the product ID and the codeSub; the same ID with
 							// another codeSub counts as missing.
 							if (_core.product.items[i].ID.Equals(items[num].productID) && _core.product.items[i].codeSub.Equals(items[num].codeSub))
 							{
-								flag2 = true;
+								productFound = true;
 								items[num].productIndex = i;
 								break;
 							}
 						}
-						if (!flag2)
+						if (!productFound)
 						{
 							Item item = items[num];
 							items.Remove(item);
-							flag = true;
+							rescan = true;
 							break;
 						}
 					}
 				}
-				flag = true;
-				while (flag)
+				rescan = true;
+				while (rescan)
 				{
-					flag = false;
+					rescan = false;
 					for (int j = 0; j < _core.product.items.Count; j++)
 					{
-						bool flag3 = false;
+						bool itemFound = false;
 						for (int k = 0; k < items.Count; k++)
 						{
 							if (!_core.product.items[j].ID.Equals(items[k].productID) || !_core.product.items[j].codeSub.Equals(items[k].codeSub))
@@ -154,20 +154,20 @@ namespace galrarix.Server.ProductSettings
 							{
 								items[k].processStatus = ProcessStatus.Selected;
 							}
-							flag3 = true;
-							Schema.Product.Item item2 = _core.product.items[j];
+							itemFound = true;
+							Schema.Product.Item matchedProduct = _core.product.items[j];
 							// User and Group both take the catalogue's user property set.
 							switch (category)
 							{
 							case Category.User:
 							case Category.Group:
-								items[k].SyncProperties(item2, item2.properties.user);
+								items[k].SyncProperties(matchedProduct, matchedProduct.properties.user);
 								break;
 							case Category.Global:
-								items[k].SyncProperties(item2, item2.properties.global);
+								items[k].SyncProperties(matchedProduct, matchedProduct.properties.global);
 								break;
 							case Category.Other:
-								items[k].SyncProperties(item2, item2.properties.other);
+								items[k].SyncProperties(matchedProduct, matchedProduct.properties.other);
 								break;
 							default:
 								Log.ShowError(typeof(List).FullName + "." + MethodBase.GetCurrentMethod().Name, "unhandled category " + category.ToString());
@@ -176,34 +176,34 @@ namespace galrarix.Server.ProductSettings
 							// Only the first item matching a product is synced.
 							break;
 						}
-						if (flag3)
+						if (itemFound)
 						{
 							continue;
 						}
-						Schema.Product.Item item3 = _core.product.items[j];
-						Item item4 = new Item(category, parentID, item3);
+						Schema.Product.Item newProductItem = _core.product.items[j];
+						Item newItem = new Item(category, parentID, newProductItem);
 						switch (category)
 						{
 						case Category.User:
 						case Category.Group:
-							item4.SyncProperties(item3, item3.properties.user);
+							newItem.SyncProperties(newProductItem, newProductItem.properties.user);
 							break;
 						case Category.Global:
-							item4.SyncProperties(item3, item3.properties.global);
+							newItem.SyncProperties(newProductItem, newProductItem.properties.global);
 							break;
 						case Category.Other:
-							item4.SyncProperties(item3, item3.properties.other);
+							newItem.SyncProperties(newProductItem, newProductItem.properties.other);
 							break;
 						default:
 							Log.ShowError(typeof(List).FullName + "." + MethodBase.GetCurrentMethod().Name, "unhandled category " + category.ToString());
 							break;
 						}
-						item4.processStatus = ProcessStatus.New;
-						item4.productIndex = j;
-						items.Add(item4);
+						newItem.processStatus = ProcessStatus.New;
+						newItem.productIndex = j;
+						items.Add(newItem);
 						// The added item matches on the next scan, so the loop ends once every
 						// catalogue product has an item.
-						flag = true;
+						rescan = true;
 						break;
 					}
 				}
