@@ -242,7 +242,7 @@ namespace galrarix
 		{
 			string langText = "";
 			string text = "";
-			string text2 = "";
+			string hintCode = "";
 
 			// Each branch handles one control type. Every control, whatever its type, is then
 			// descended into through the call at the end of the loop.
@@ -281,25 +281,25 @@ namespace galrarix
 							// "&Save" gives key "S", so "Speichern" becomes "&Speichern".
 							if (ctrlbutton.Text.Contains("&") && !ctrlbutton.Text.Contains("& ") & !langText.Contains("&")){
 								int index = ctrlbutton.Text.IndexOf("&");
-								string text3 = Strings.MidZ(ctrlbutton.Text, index + 1, 1);
+								string accessKey = Strings.MidZ(ctrlbutton.Text, index + 1, 1);
 								// Japanese and Chinese text rarely contains the Latin key letter,
 								// so it is appended in brackets. For example, "&Save" with a
 								// translation of "保存" becomes "保存(&S)".
 								if (_languageCode.Equals("ja") || _languageCode.StartsWith("zh") ){
-									if (langText.Contains(text3))
-										langText = Strings.ReplaceFirst(langText, text3, "&" + text3);
+									if (langText.Contains(accessKey))
+										langText = Strings.ReplaceFirst(langText, accessKey, "&" + accessKey);
 									else
-										langText = langText + "(" + "&" + text3 + ")";
+										langText = langText + "(" + "&" + accessKey + ")";
 								}else{
 									// Other languages mark the first occurrence of the key letter,
 									// trying it as is, then lower case, then upper case. If none
 									// is found, the translation keeps no mnemonic.
-									if (langText.Contains(text3))
-										langText = Strings.ReplaceFirst(langText, text3, "&" + text3);
-									else if (langText.Contains(text3.ToLower()))
-										langText = Strings.ReplaceFirst(langText, text3.ToLower(), "&" + text3.ToLower());
-									else if (langText.Contains(text3.ToUpper()))
-										langText = Strings.ReplaceFirst(langText, text3.ToUpper(), "&" + text3.ToUpper());
+									if (langText.Contains(accessKey))
+										langText = Strings.ReplaceFirst(langText, accessKey, "&" + accessKey);
+									else if (langText.Contains(accessKey.ToLower()))
+										langText = Strings.ReplaceFirst(langText, accessKey.ToLower(), "&" + accessKey.ToLower());
+									else if (langText.Contains(accessKey.ToUpper()))
+										langText = Strings.ReplaceFirst(langText, accessKey.ToUpper(), "&" + accessKey.ToUpper());
 								}
 							}
 							ctrlbutton.Text = langText;
@@ -309,8 +309,8 @@ namespace galrarix
 						
 						if (_toolTipObject != null){
 							if (ctrlbutton.AccessibleDescription != null && ctrlbutton.AccessibleDescription.Length > 0 && ctrlbutton.AccessibleDescription.Contains("|")){
-								text2 = GetDinctHintCode(ctrlbutton.AccessibleDescription);
-								if (text2.Length > 0 && ResolveCode(text2, null, out langText)){
+								hintCode = GetDinctHintCode(ctrlbutton.AccessibleDescription);
+								if (hintCode.Length > 0 && ResolveCode(hintCode, null, out langText)){
 									_toolTipObject.SetToolTip(ctrl, langText);
 								}
 							}else if (_languageCode != null && _languageCode.Length > 0 && !_languageCode.StartsWith("en")){
@@ -515,16 +515,16 @@ namespace galrarix
 		/// </summary>
 		public string GetTextBasedOnText (string text)
 		{
-			string text2;
+			string resolvedText;
 
-			if (ResolveCode(text, null, out text2))
-				return text2;
+			if (ResolveCode(text, null, out resolvedText))
+				return resolvedText;
 
 			galrarix.Schema.Dictionary.Item dictItem;
 			if (_dictList != null && _dictList.FindText(text, out dictItem))
 			{
-				if (ResolveCode(dictItem.code, null, out text2))
-					return text2;
+				if (ResolveCode(dictItem.code, null, out resolvedText))
+					return resolvedText;
 			}
 			return text;
 		}
@@ -537,9 +537,9 @@ namespace galrarix
 			galrarix.Schema.Dictionary.Item dictItem;
 			if (_dictList != null && _dictList.FindID(id, out dictItem))
 			{
-				string text2 = "";
-				if (this.ResolveCode(dictItem.code, null, out text2))
-					return text2;
+				string resolvedText = "";
+				if (this.ResolveCode(dictItem.code, null, out resolvedText))
+					return resolvedText;
 			}
 			return "";
 			
