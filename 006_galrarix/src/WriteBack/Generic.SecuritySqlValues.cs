@@ -732,7 +732,7 @@ namespace galrarix.WriteBack
 						default:
 							break;
 					}
-					if (fieldItem.value == null || ((object)fieldItem.value).Equals("<null>"))
+					if (fieldItem.value == null || fieldItem.value.Equals("<null>"))
 					{
 						item.sqlValue = "NuLL";
 					}

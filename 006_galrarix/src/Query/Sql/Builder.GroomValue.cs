@@ -1844,7 +1844,7 @@ namespace galrarix.Query.Sql
                         }
                         else
                         {
-                            byte[] rowByteShortIndex = BitConverter.GetBytes((long)galrarix.Library.Data.ValLong(value));
+                            byte[] rowByteShortIndex = BitConverter.GetBytes(galrarix.Library.Data.ValLong(value));
                             byte[] rowByte = new byte[8] { rowByteShortIndex[7], rowByteShortIndex[6], rowByteShortIndex[5], rowByteShortIndex[4], rowByteShortIndex[3], rowByteShortIndex[2], rowByteShortIndex[1], rowByteShortIndex[0] };
                             if (iDetails1.field.sql.length > 0)
                             {

@@ -614,7 +614,7 @@ namespace galrarix.Schema.CustomTable
 
                     for (int columnIndex = 0; columnIndex < dataReader.FieldCount; columnIndex++)
                     {        
-                        string columnName =dataReader.GetName((int)columnIndex).Trim();
+                        string columnName =dataReader.GetName(columnIndex).Trim();
                         if (columnName.Length == 0)
                         {
                             errorMessage = "All columns of the SELECT statement must have names e.g  Select X+B as CostOfSales";
@@ -794,7 +794,7 @@ namespace galrarix.Schema.CustomTable
 
                     for (int columnIndex = 0; columnIndex < dataReader.FieldCount; columnIndex++)
                     {
-                        string columnName = dataReader.GetName((int)columnIndex).Trim();
+                        string columnName = dataReader.GetName(columnIndex).Trim();
                         if (columnName.Length == 0)
                         {
                             errorMessage = "All columns of the MDX statement must have names";

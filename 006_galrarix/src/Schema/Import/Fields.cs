@@ -466,7 +466,7 @@ namespace galrarix.Schema.Import
 
                 if (tableName.Length == 0)
                 {
-                    ss = (System.Data.DataTable)conn.GetSchema("columns");
+                    ss = conn.GetSchema("columns");
                 }
                 else
                 {
@@ -474,7 +474,7 @@ namespace galrarix.Schema.Import
                     // other catalogs or schemas can all match. The row filter below compares the
                     // table name again.
                     string[] restrictions = new string[] { null, null, tableName, null };
-                    ss = (System.Data.DataTable)conn.GetSchema("columns", restrictions);
+                    ss = conn.GetSchema("columns", restrictions);
                 }
 
                 string[] abbs = galrarix.Library.Strings.AbbrevationsGet();
@@ -615,12 +615,12 @@ namespace galrarix.Schema.Import
                 {
                     if (tableName.Length == 0)
                     {
-                        ss = (System.Data.DataTable)conn.GetSchema("columns");
+                        ss = conn.GetSchema("columns");
                     }
                     else
                     {
                         string[] restrictions = new string[] { null, null, tableName, null };
-                        ss = (System.Data.DataTable)conn.GetSchema("columns", restrictions);
+                        ss = conn.GetSchema("columns", restrictions);
                     }
                 }
                 catch
@@ -795,7 +795,7 @@ namespace galrarix.Schema.Import
                 else
                 {
                     string[] restrictions = new string[] { null, null, tableName, null };
-                    ss = (System.Data.DataTable)evalLibrary.AdoNetConnectionGetSchema(instance, "COLUMNS", restrictions) as System.Data.DataTable;
+                    ss = (System.Data.DataTable)evalLibrary.AdoNetConnectionGetSchema(instance, "COLUMNS", restrictions);
                 }
 
 

@@ -156,13 +156,13 @@ namespace galrarix.Schema.Import
             Schema.ForeignKey.ItemColumn newChild1 = new Schema.ForeignKey.ItemColumn();
             newChild1.name = column1name;
             newChild1.nameProtected = column1queryText;
-            newChild1.ordinal = (short)column1ordinal;
+            newChild1.ordinal = column1ordinal;
             newItem.table1.Add(newChild1);
 
             Schema.ForeignKey.ItemColumn newChild2 = new Schema.ForeignKey.ItemColumn();
             newChild2.name = column2name;
             newChild2.nameProtected = column2queryText;
-            newChild2.ordinal = (short)column2ordinal;
+            newChild2.ordinal = column2ordinal;
             newItem.table2.Add(newChild2);
           }
         }

@@ -1484,7 +1484,7 @@ namespace galrarix.Schema.Process
                                 galrarix.Query.Command.Item QueryItem = new galrarix.Query.Command.Item();
                                 // The utf-8 declaration is put back before deserializing the query
                                 // XML.
-                                QueryItem = (galrarix.Query.Command.Item)QueryItem.SerializeStringRead("<?xml version=\"1.0\" encoding=\"utf-8\"?>\r\n" + blockTag);
+                                QueryItem = QueryItem.SerializeStringRead("<?xml version=\"1.0\" encoding=\"utf-8\"?>\r\n" + blockTag);
 
                                 //if we dont have a valid user session then create the admin one
                                 if (context.userSessionID.Equals(Guid.Empty))

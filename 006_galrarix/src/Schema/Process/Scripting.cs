@@ -79,7 +79,7 @@ namespace galrarix.Schema.Process
             try
             {
                 //Get the revision info
-                galrarix.Schema.Product.Item prod = (galrarix.Schema.Product.Item)this.parent.parent;
+                galrarix.Schema.Product.Item prod = this.parent.parent;
 
                 string productFileName = galrarix.Core.environment.directory.metaDataBinaryImage + galrarix.Library.Files.GroomInvalidFileNameChars(prod.code);
 
@@ -114,7 +114,7 @@ namespace galrarix.Schema.Process
         {
             try
             {   //Get the revision info
-                galrarix.Schema.Product.Item prod = (galrarix.Schema.Product.Item)this.parent.parent;
+                galrarix.Schema.Product.Item prod = this.parent.parent;
                 
                 //Set the relative string once per session for this instance
                 if (this.dllTempAppMetaDataSessionFolderRelative == null)

@@ -341,7 +341,7 @@ namespace galrarix.Schema.Solution
                 thisModule.parent = this;
                 foreach (string filePath in fileList)
                 {
-                    xTempModule = thisModule.SerializeRead(filePath) as galrarix.Schema.Solution.Module;
+                    xTempModule = thisModule.SerializeRead(filePath);
                     if (xTempModule != null)
                     {
                         xModuleList.Add(xTempModule);

@@ -469,7 +469,7 @@ namespace galrarix.Server.UserSession
                 {
                     //-- Lets just check through the last 50 as this should cut the time down for
                     //-- the routines that essentially ask for a user using FindID very regularly.
-                    int startpos = (int)items.Count - 50;
+                    int startpos = items.Count - 50;
                     if (startpos < 0)
                     {
                         startpos = 0;

@@ -134,10 +134,10 @@ namespace galrarix.Query.Data
                 row.cell.Add(cell.value.ToString().Replace(",", "."));
                 break;
               case galrarix.Schema.Field.CalDataTypeBase.Date:
-                row.cell.Add((string) galrarix.Library.Strings.FormatObject(cell.value));
+                row.cell.Add(galrarix.Library.Strings.FormatObject(cell.value));
                 break;
               case galrarix.Schema.Field.CalDataTypeBase.Time:
-                row.cell.Add((string) galrarix.Library.Strings.FormatObject(cell.value));
+                row.cell.Add(galrarix.Library.Strings.FormatObject(cell.value));
                 break;
               case galrarix.Schema.Field.CalDataTypeBase.Binary:
                 if (cell.value is byte[])
@@ -145,13 +145,13 @@ namespace galrarix.Query.Data
                   row.cell.Add(Convert.ToBase64String((byte[]) cell.value));
                   break;
                 }
-                row.cell.Add((string) galrarix.Library.Strings.FormatObject(cell.value));
+                row.cell.Add(galrarix.Library.Strings.FormatObject(cell.value));
                 break;
               case galrarix.Schema.Field.CalDataTypeBase.Other:
-                row.cell.Add((string) galrarix.Library.Strings.FormatObject(cell.value));
+                row.cell.Add(galrarix.Library.Strings.FormatObject(cell.value));
                 break;
               default:
-                row.cell.Add((string) galrarix.Library.Strings.FormatObject(cell.value));
+                row.cell.Add(galrarix.Library.Strings.FormatObject(cell.value));
                 break;
             }
             ++index;

@@ -379,7 +379,7 @@ namespace galrarix.Query.Publish
                         }
                         for (int j = i; j <= last; j++)
                         {
-                            items[j].spanFactor = (int)spanFactor;
+                            items[j].spanFactor = spanFactor;
                             items[j].spanGroup = spanGroup;
                         }
                         // Jumps past the row just filled. The loop's i++ then moves on to the
