@@ -7,7 +7,7 @@ namespace galrarix.Service.Contract
 	/// <summary>
 	/// Service management a remote Gateway calls (client-side product files, branding, data model upload, restart),
 	/// resource and include files, two-factor capability, the Site Setup access checks the service's settings allow,
-	/// and the writeback and Sellarenlised Query operations beside those in Host.4 and Host.cs.
+	/// and the writeback and Sellarenlised Query operations beside those in Host.Users.cs and Host.cs.
 	/// </summary>
 	public partial class Host : IDisposable
 	{
