@@ -81,7 +81,7 @@ namespace galrarix.Service.Contract
                         // was set.
                         output = output.Replace("{_licenseMessage}", "");
 
-                        // NOTE(#7413): replacing the script here instead of in the HTML, because the
+                        // NOTE: replacing the script here instead of in the HTML, because the
                         // scrollto() function was not found when inlining the script, even after using
                         // declare "var scrollto = function" -> "window.scrollto = function"
                         string childJs = Library.ResourceGetText("iFrameResizeChild.js");
@@ -495,7 +495,7 @@ namespace galrarix.Service.Contract
                                         case DrillItem.ContentType.Link:
                                             string urlData = galrarix.Query.Library.Filter.PrepareForDrillThroughLink(restQueryDetails.publishItem.queryItem, di, linkBase, true);
 
-                                            // #7388: use backend, like any other url building
+                                            // use backend, like any other url building
                                             initp = initp + ",DrillUrl" + drillMenus.ToString() + "=" + EncUrl(urlData);
                                             break;
                                     }

@@ -34,7 +34,7 @@ namespace galrarix.Service.Contract
                 { // there are more batch entries to be serviced, process them. postBufferBatchOther
 
                     edt.dataBatch = new DataBatch();
-                    if (edt.dataList.displayList.options == null) edt.dataList.displayList.options = new List<DisplayItem>(); // need an activity container, bug 3137
+                    if (edt.dataList.displayList.options == null) edt.dataList.displayList.options = new List<DisplayItem>(); // need an activity container
 
                     String postBuffer = edt.postBufferBatchOther;
 
@@ -56,7 +56,7 @@ namespace galrarix.Service.Contract
 
                         Int32 transPos = edt_batch.postBuffer.IndexOf("&wbBatchTrans=");
                         if (transPos > 0)
-                        { // bug 4463
+                        {
                             // The transaction id is read only when the first block end found after
                             // offset 12 (batch marker, then "&ipf", then "&tablecode") lies after
                             // "&wbBatchTrans=", so a marker belonging to a later block is ignored.
@@ -87,7 +87,7 @@ namespace galrarix.Service.Contract
                         // in order.
                         postBuffer = edt_batch.postBufferBatchOther;
 
-                        edt_batch.dataList.displayList.descriptionExt = ""; // bug 4463
+                        edt_batch.dataList.displayList.descriptionExt = "";
                         // The tag "_TRANSID_" plus the id marks which transaction produced this
                         // item; it is cleared first so entries without an id carry no tag.
                         if ((edt_batch.postBufferTransPresent) && (edt_batch.postBufferTransID.Length > 0)) edt_batch.dataList.displayList.descriptionExt= "_TRANSID_" + edt_batch.postBufferTransID;
