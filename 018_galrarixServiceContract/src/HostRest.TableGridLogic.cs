@@ -1194,20 +1194,20 @@ namespace galrarix.Service.Contract
                       string css2 = "";
                       if (outputItem.attributes.GetFormatBackColor().Length > 0 || outputItem.attributes.GetFormatForeColor().Length > 0)
                       {
-                        string qqClr = outputItem.attributes.GetFormatBackColor();
-                        Library.ColoursGet(d, qqClr, out qqClr, out string qqClrBackTest);
+                        string headerColor = outputItem.attributes.GetFormatBackColor();
+                        Library.ColoursGet(d, headerColor, out headerColor, out string headerForeColor);
                         if (queryCodeSub.Length > 0) css = " table" + css;
 
-                        if (outputItem.attributes.GetFormatBackColor().Length > 0 && qqClr.Length > 0)
+                        if (outputItem.attributes.GetFormatBackColor().Length > 0 && headerColor.Length > 0)
                         {
-                          css2 = css + " { background-color:" + qqClr + ";}\r\n";
+                          css2 = css + " { background-color:" + headerColor + ";}\r\n";
                           css2 = css2 + css2.Replace("]", "] > a.k-link");
 
                           columnResizeFuncHTML = columnResizeFuncHTML + css2;
 
                           if (d.publishItem.table.detailsSubReport.Length > 0)
                           {
-                            css2 = " table " + css2.Replace(qqClr, "inherit");
+                            css2 = " table " + css2.Replace(headerColor, "inherit");
                             columnResizeFuncHTML = columnResizeFuncHTML + css2;
                           }
 
@@ -1215,24 +1215,24 @@ namespace galrarix.Service.Contract
 
                         if (outputItem.attributes.GetFormatForeColor().Length > 0)
                         {
-                          Library.ColoursGet(d, outputItem.attributes.GetFormatForeColor(), out qqClr,out string qqClrBack);
-                          css2 = css + " > a.k-link { color:" + qqClr + ";}\r\n";
+                          Library.ColoursGet(d, outputItem.attributes.GetFormatForeColor(), out headerColor,out _);
+                          css2 = css + " > a.k-link { color:" + headerColor + ";}\r\n";
                           columnResizeFuncHTML = columnResizeFuncHTML + css2;
 
                           if (d.publishItem.table.detailsSubReport.Length > 0)
                           {
-                            css2 = " table " + css2.Replace(qqClr, "inherit");
+                            css2 = " table " + css2.Replace(headerColor, "inherit");
                             columnResizeFuncHTML = columnResizeFuncHTML + css2;
                           }
 
                         }
-                        else if (qqClrBackTest.Equals("#FFFFFF",StringComparison.OrdinalIgnoreCase))
+                        else if (headerForeColor.Equals("#FFFFFF",StringComparison.OrdinalIgnoreCase))
                         {
-                          css2 = css + " > a.k-link { color:" + qqClrBackTest + ";}\r\n";
+                          css2 = css + " > a.k-link { color:" + headerForeColor + ";}\r\n";
                           columnResizeFuncHTML = columnResizeFuncHTML + css2;
                           if (d.publishItem.table.detailsSubReport.Length > 0)
                           {
-                            css2 = " table " + css2.Replace(qqClrBackTest, "inherit");
+                            css2 = " table " + css2.Replace(headerForeColor, "inherit");
                             columnResizeFuncHTML = columnResizeFuncHTML + css2;
                           }
                         }
@@ -1449,9 +1449,9 @@ namespace galrarix.Service.Contract
 
                     if (sOnCalc.Length > 0)
                     {
-                      string zzString = Strings.MidZ(allColumns, allColumns.LastIndexOf("field:\"" + showTotalDone + "\""), 100000);
-                      string zzString2 = zzString.Replace("attributes:{", "attributes:{" + sOnCalc.Replace("#", "\\\\#") + ", ");
-                      allColumns = allColumns.Replace(zzString, zzString2);
+                      string lastColumnDef = Strings.MidZ(allColumns, allColumns.LastIndexOf("field:\"" + showTotalDone + "\""), 100000);
+                      string styledColumnDef = lastColumnDef.Replace("attributes:{", "attributes:{" + sOnCalc.Replace("#", "\\\\#") + ", ");
+                      allColumns = allColumns.Replace(lastColumnDef, styledColumnDef);
                     }
                   }
 
@@ -1538,11 +1538,11 @@ namespace galrarix.Service.Contract
                       sOnCalc = sOnCalcJsFunc + "(e);\r\n";
 
                       // modify the save ...
-                      string zzString = Strings.MidZ(allColumns, allColumns.LastIndexOf("field:\"" + showTotalDone + "\""), 100000);
+                      string lastColumnDef = Strings.MidZ(allColumns, allColumns.LastIndexOf("field:\"" + showTotalDone + "\""), 100000);
 
-                      string zzString2, showFormat;
+                      string remainder, showFormat;
                       string showFormat2 = showTotalDone;
-                      if (Strings.FindBlock("format: \"", "\"", ref zzString, out zzString2, out showFormat))
+                      if (Strings.FindBlock("format: \"", "\"", ref lastColumnDef, out remainder, out showFormat))
                       {
                         showFormat2 = "kendo.format('" + Strings.JavaScriptEncode(showFormat, false).Replace("#", "\\\\#") + "'," + showTotalDone + ")";
 

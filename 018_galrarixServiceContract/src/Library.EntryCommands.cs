@@ -451,10 +451,10 @@ namespace galrarix.Service.Contract
 							string xUserTokenAux = whc.Get("Cookie");
 							if (xUserTokenAux != null && xUserTokenAux.Contains("JalraNex.Logon="))
 							{
-								string xStrAux2;
-								if (galrarix.Library.Strings.FindBlock("userToken=", ";", ref xUserTokenAux, out _, out xStrAux2))
+								string userTokenValue;
+								if (galrarix.Library.Strings.FindBlock("userToken=", ";", ref xUserTokenAux, out _, out userTokenValue))
 								{
-									edt.security.userToken = HttpUtility.UrlDecode(xStrAux2);
+									edt.security.userToken = HttpUtility.UrlDecode(userTokenValue);
 								}
 								else
 								{

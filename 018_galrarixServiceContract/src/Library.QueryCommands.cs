@@ -53,10 +53,10 @@ namespace galrarix.Service.Contract
                     }
                 }
                 Uri urix = WebOperationContext.Current.IncomingRequest.UriTemplateMatch.BaseUri;
-                string prixx = WebOperationContext.Current.IncomingRequest.UriTemplateMatch.Data.ToString();
+                string templateData = WebOperationContext.Current.IncomingRequest.UriTemplateMatch.Data.ToString();
                 // A null base URI adds nothing to the string, so the rebuilt URL then starts with
                 // the template data.
-                qdt.baseURL = (urix == null ? null : urix.ToString()) + prixx + "?" + bufx;
+                qdt.baseURL = (urix == null ? null : urix.ToString()) + templateData + "?" + bufx;
             }
 
             // These query fields are reset on every call so that values from an earlier request on
@@ -92,62 +92,62 @@ namespace galrarix.Service.Contract
                 headersx = WebOperationContext.Current.IncomingRequest.Headers;
                 if (headersx != null)
                 {
-                    string headxxa;
+                    string authorizationHeader;
 
                     // Authorization schemes are checked in a fixed order. The configured custom
                     // marker goes first, so a header that contains it is never treated as Basic,
                     // Negotiate or NTLM, even if it also starts with one of those prefixes.
-                    headxxa = headersx.Get("Authorization");
+                    authorizationHeader = headersx.Get("Authorization");
 
                     //begins to try to authorize using a user token which is useackeep
 
-                    if (headxxa != null)
+                    if (authorizationHeader != null)
                     {
-                        headxxa = headxxa.Trim();
+                        authorizationHeader = authorizationHeader.Trim();
                         // 3.12.2018. one undocumented way of accessing REST APIs is to go through a proxy, passing in 
                         //  along with Authorization: JalraNex:username:password
 
                         if (_webHeaderAuthorizationContains.Length > 0
-                            &&  headxxa.Contains ( _webHeaderAuthorizationContains ) )
+                            &&  authorizationHeader.Contains ( _webHeaderAuthorizationContains ) )
                         {
                             // The custom check returns an empty string when the header is not
                             // accepted. In that case no authorization is set, and the parameter
                             // and cookie fallbacks below may still fill it.
-                            string userNamePassword = WebHeaderAuthorizationCustomCheck(headxxa);
+                            string userNamePassword = WebHeaderAuthorizationCustomCheck(authorizationHeader);
                             if (userNamePassword.Length > 0)
                                 qdt.security.headerAuthorization = galrarix.Server.User.List.UserTokenCreate(
                                     userNamePassword, "", "!!!", 14398560
                                 );
                         }
-                        else if (headxxa.StartsWith("JalraNex:"))
+                        else if (authorizationHeader.StartsWith("JalraNex:"))
                         {
                             // With the custom-prefix form, only the prefix is removed. The
                             // remaining credential text is passed on as it is, after trimming.
-                            qdt.security.headerAuthorization = headxxa.Replace("JalraNex:", "").Trim();
+                            qdt.security.headerAuthorization = authorizationHeader.Replace("JalraNex:", "").Trim();
                         }
-                        else if (headxxa.StartsWith("Basic ", StringComparison.OrdinalIgnoreCase) == true)
+                        else if (authorizationHeader.StartsWith("Basic ", StringComparison.OrdinalIgnoreCase) == true)
                         {
                             // Basic, Negotiate and NTLM headers are passed through unchanged, so
                             // the security layer sees the original scheme and payload.
-                            qdt.security.headerAuthorization = headxxa;
+                            qdt.security.headerAuthorization = authorizationHeader;
                         }
-                        else if (headxxa.StartsWith("Negotiate ", StringComparison.OrdinalIgnoreCase) == true)
+                        else if (authorizationHeader.StartsWith("Negotiate ", StringComparison.OrdinalIgnoreCase) == true)
                         {
-                            qdt.security.headerAuthorization = headxxa;
+                            qdt.security.headerAuthorization = authorizationHeader;
                         }
-                        else if (headxxa.StartsWith("NTLM ", StringComparison.OrdinalIgnoreCase) == true)
+                        else if (authorizationHeader.StartsWith("NTLM ", StringComparison.OrdinalIgnoreCase) == true)
                         {
-                            qdt.security.headerAuthorization = headxxa;
+                            qdt.security.headerAuthorization = authorizationHeader;
                         }
-                        else if (headxxa.StartsWith("SLCS_")) //expired tokens are okay
+                        else if (authorizationHeader.StartsWith("SLCS_")) //expired tokens are okay
                         {
                             //when token is expired, client must reauthenticate
 
                             //since the 1st 6 characters are galrarix.Globals.Consts.UserLogonTokenPrefix än for the surface portal with galrarix.Server.User.List.UserTokenCreate(" 
                             //we can detect on the server OnAuthorizationDeterminPrivilege
 
-                            qdt.security.userToken = headxxa;
-                            qdt.security.headerAuthorization = "Basic " + galrarix.Library.Data.EncryptBase64("FeedKey:" + headxxa);
+                            qdt.security.userToken = authorizationHeader;
+                            qdt.security.headerAuthorization = "Basic " + galrarix.Library.Data.EncryptBase64("FeedKey:" + authorizationHeader);
                         }
                     }
 
@@ -244,14 +244,14 @@ namespace galrarix.Service.Contract
                         string cook = headersx.Get("Cookie");
                         if (cook != null && cook.Length > 0)
                         {
-                            string aaa, bbb;
+                            string remainder, value;
 
                             // A trailing ";" is added so that the last cookie in the header still
                             // has a terminator for FindBlock.
                             string tmp = cook + ";";
-                            if (galrarix.Library.Strings.FindBlock(_webAspAuthorizationCookieCode + "=", ";", ref tmp, out bbb, out aaa))
+                            if (galrarix.Library.Strings.FindBlock(_webAspAuthorizationCookieCode + "=", ";", ref tmp, out remainder, out value))
                             {
-                                cook = aaa;
+                                cook = value;
                                 if (cook.Length > 0)
                                 {
                                     // An empty user name means the cookie did not authenticate,
@@ -281,9 +281,9 @@ namespace galrarix.Service.Contract
                             if (_webHeaderAuthorizationContains.StartsWith("Cookies_"))
                             {
                                 string key = _webHeaderAuthorizationContains.Replace("Cookies_", "").Trim();
-                                string ttt = cook + ";";
+                                string cookies = cook + ";";
                                 string block, block2;
-                                if (galrarix.Library.Strings.FindBlock(key + "=", ";", ref ttt, out block2, out block))
+                                if (galrarix.Library.Strings.FindBlock(key + "=", ";", ref cookies, out block2, out block))
                                 {
                                     cook = block;
                                 }
@@ -337,13 +337,13 @@ namespace galrarix.Service.Contract
                                 if (!cooka.EndsWith(";"))
                                     cooka = cooka + ";";
 
-                                string aaa, bbb;
+                                string remainder, value;
                                 // FindBlock handles a value that ends in ";". If that fails, the
                                 // text from the last "userToken=" onward is taken, up to 1000
                                 // characters, then URL-decoded.
-                                if (galrarix.Library.Strings.FindBlock("userToken=", ";", ref cooka, out bbb, out aaa))
+                                if (galrarix.Library.Strings.FindBlock("userToken=", ";", ref cooka, out remainder, out value))
                                 {
-                                    qdt.security.userToken = System.Web.HttpUtility.UrlDecode(aaa);
+                                    qdt.security.userToken = System.Web.HttpUtility.UrlDecode(value);
                                 }
                                 else
                                 {
@@ -358,9 +358,9 @@ namespace galrarix.Service.Contract
 
                                 // A userLanguage value found in the logon cookie sets both the
                                 // user language and the culture.
-                                if (galrarix.Library.Strings.FindBlock("userLanguage=", ";", ref cooka, out bbb, out aaa))
+                                if (galrarix.Library.Strings.FindBlock("userLanguage=", ";", ref cooka, out remainder, out value))
                                 {
-                                    qdt.security.userLanguageCode = System.Web.HttpUtility.UrlDecode(aaa);
+                                    qdt.security.userLanguageCode = System.Web.HttpUtility.UrlDecode(value);
                                     qdt.security.cultureCode = Library.LanguageCultureDefaultGet("", qdt.security.userLanguageCode);
                                 }
                                 else

@@ -2233,10 +2233,10 @@ namespace galrarix.Service.Contract
                                 {
                                     for (int i = 0; i < parentItem.output.items.Count; i++)
                                     {
-                                        string jjvv = UrlParamValueGet("outf" + (i + 1).ToString(), qdt.postCollection, "<!>");
-                                        if (!jjvv.Equals("<!>"))
+                                        string outputTag = UrlParamValueGet("outf" + (i + 1).ToString(), qdt.postCollection, "<!>");
+                                        if (!outputTag.Equals("<!>"))
                                         {
-                                            parentItem.output.items[i].tag = galrarix.Library.Strings.UrlDecode(jjvv);
+                                            parentItem.output.items[i].tag = galrarix.Library.Strings.UrlDecode(outputTag);
                                         }
                                     }
                                 }

@@ -5032,27 +5032,27 @@ namespace galrarix.Gateway.Query
 					if ( value != null && value is string )
 					{
 
-						string gg = value.ToString();
+						string globalValue = value.ToString();
 
 						string[] parts = bufferSub.Split('|');
 
-						if ( gg.Contains( "%%10" ) )
+						if ( globalValue.Contains( "%%10" ) )
 						{
 
 							for (int ii=100;ii>=0;ii--)
 							{
-								if ( ! gg.Contains( "%%" ) )
+								if ( ! globalValue.Contains( "%%" ) )
 								{
 									break;
 								}
 
 								if ( ii < parts.Length  )
 								{
-									gg = gg.Replace( "%%"+ (ii+1).ToString(), parts[ii] );
+									globalValue = globalValue.Replace( "%%"+ (ii+1).ToString(), parts[ii] );
 								}
 								else
 								{
-									gg = gg.Replace( "%%"+ (ii+1).ToString(), "" );
+									globalValue = globalValue.Replace( "%%"+ (ii+1).ToString(), "" );
 								}
 
 							}
@@ -5064,25 +5064,25 @@ namespace galrarix.Gateway.Query
 
 							for (int ii=0;ii<=100;ii++)
 							{
-								if ( ! gg.Contains( "%%" ) )
+								if ( ! globalValue.Contains( "%%" ) )
 								{
 									break;
 								}
 
 								if ( ii < parts.Length  )
 								{
-									gg = gg.Replace( "%%"+ (ii+1).ToString(), parts[ii] );
+									globalValue = globalValue.Replace( "%%"+ (ii+1).ToString(), parts[ii] );
 								}
 								else
 								{
-									gg = gg.Replace( "%%"+ (ii+1).ToString(), "" );
+									globalValue = globalValue.Replace( "%%"+ (ii+1).ToString(), "" );
 								}
 
 							}
 
 						}
 
-						value = gg;
+						value = globalValue;
 
 					}
 
