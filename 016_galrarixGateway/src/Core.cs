@@ -215,12 +215,12 @@ namespace galrarix.Gateway
                 if (this.channel.timeOutSeconds>=0 
                     || this.channel.timeOutSeconds<=-2)
                 {
-                    binding.SendTimeout = new System.TimeSpan(0, 0, (int)timeOutSeconds);
-                    binding.ReceiveTimeout = new System.TimeSpan(0, 0, (int)timeOutSeconds);
+                    binding.SendTimeout = new System.TimeSpan(0, 0, timeOutSeconds);
+                    binding.ReceiveTimeout = new System.TimeSpan(0, 0, timeOutSeconds);
                     if (this.channel.timeOutSeconds < 0)
                     {
-                        binding.OpenTimeout = new System.TimeSpan(0, 0, (int)timeOutSeconds);
-                        binding.CloseTimeout = new System.TimeSpan(0, 0, (int)timeOutSeconds);
+                        binding.OpenTimeout = new System.TimeSpan(0, 0, timeOutSeconds);
+                        binding.CloseTimeout = new System.TimeSpan(0, 0, timeOutSeconds);
                     }
                 }
                 // introduced for child app pool mure with wrong process id chatter
@@ -248,12 +248,12 @@ namespace galrarix.Gateway
                 if (this.channel.timeOutSeconds >= 0
                     || this.channel.timeOutSeconds <= -2)
                 {
-                    binding.SendTimeout = new System.TimeSpan(0, 0, (int)timeOutSeconds);
-                    binding.ReceiveTimeout = new System.TimeSpan(0, 0, (int)timeOutSeconds);
+                    binding.SendTimeout = new System.TimeSpan(0, 0, timeOutSeconds);
+                    binding.ReceiveTimeout = new System.TimeSpan(0, 0, timeOutSeconds);
                     if (this.channel.timeOutSeconds < 0)
                     {
-                        binding.OpenTimeout = new System.TimeSpan(0, 0, (int)timeOutSeconds);
-                        binding.CloseTimeout = new System.TimeSpan(0, 0, (int)timeOutSeconds);
+                        binding.OpenTimeout = new System.TimeSpan(0, 0, timeOutSeconds);
+                        binding.CloseTimeout = new System.TimeSpan(0, 0, timeOutSeconds);
                     }
                 }
                 // HTTP endpoints use url + "/MetadataService", while TCP uses the url unchanged.
@@ -274,12 +274,12 @@ namespace galrarix.Gateway
                 if (this.channel.timeOutSeconds >= 0
                     || this.channel.timeOutSeconds <= -2)
                 {
-                    binding.SendTimeout = new System.TimeSpan(0, 0, (int)timeOutSeconds);
-                    binding.ReceiveTimeout = new System.TimeSpan(0, 0, (int)timeOutSeconds);
+                    binding.SendTimeout = new System.TimeSpan(0, 0, timeOutSeconds);
+                    binding.ReceiveTimeout = new System.TimeSpan(0, 0, timeOutSeconds);
                     if (this.channel.timeOutSeconds < 0)
                     {
-                        binding.OpenTimeout = new System.TimeSpan(0, 0, (int)timeOutSeconds);
-                        binding.CloseTimeout = new System.TimeSpan(0, 0, (int)timeOutSeconds);
+                        binding.OpenTimeout = new System.TimeSpan(0, 0, timeOutSeconds);
+                        binding.CloseTimeout = new System.TimeSpan(0, 0, timeOutSeconds);
                     }
                 }
                 System.Net.ServicePointManager.ServerCertificateValidationCallback +=

@@ -228,7 +228,7 @@ namespace galrarix.Gateway.Server.Settings
                     if (_gateway.coreRemote.items[iService].proxy.ServerSettingsFind(out retVal, userSessionID, "Def.Global." + code) == true)
                     {
                         galrarix.Server.Settings.Item settingItem = (galrarix.Server.Settings.Item)Serialize.XmlBinaryRead(retVal, typeof(galrarix.Server.Settings.Item), true);
-                        return (object)settingItem.value;
+                        return settingItem.value;
                     }
                     return defaultValue;
                 }
@@ -274,7 +274,7 @@ namespace galrarix.Gateway.Server.Settings
                     if (_gateway.coreRemote.items[iService].proxy.ServerSettingsFind(out retVal, userSessionID, GetCode(productCode, code)) == true)
                     {
                         galrarix.Server.Settings.Item settingItem = (galrarix.Server.Settings.Item)Serialize.XmlBinaryRead(retVal, typeof(galrarix.Server.Settings.Item), true);
-                        return (object)settingItem.value;
+                        return settingItem.value;
                     }
                     return defaultValue;
                 }
