@@ -45,8 +45,7 @@ namespace galrarix.Gateway.Server.SiteSetup
 					byte[] results;
 					if ( _gateway.coreRemote.items[coreItem].proxy.SiteSetupProductUserMappingListGet( out results, out errMessage, userSessionID, productCode, "" ) )
 					{
-						object temp = galrarix.Library.Serialize.XmlBinaryRead( results, typeof( galrarix.Query.Data.Results ), true );
-						dataResults = (galrarix.Query.Data.Results)temp;
+						dataResults = (galrarix.Query.Data.Results)galrarix.Library.Serialize.XmlBinaryRead( results, typeof( galrarix.Query.Data.Results ), true );
 
 						return true;
 					}
@@ -170,8 +169,7 @@ namespace galrarix.Gateway.Server.SiteSetup
 
 					if ( _gateway.coreRemote.items[coreItem].proxy.SiteSetupProductSettingsGet( out errMessage, out results, userSessionID, productCode, mode, "" ) )
 					{
-						object temp = galrarix.Library.Serialize.XmlBinaryRead( results, typeof( galrarix.Server.ProductSettings.Item ), true );
-						productSettings = (galrarix.Server.ProductSettings.Item)temp;
+						productSettings = (galrarix.Server.ProductSettings.Item)galrarix.Library.Serialize.XmlBinaryRead( results, typeof( galrarix.Server.ProductSettings.Item ), true );
 
 						return true;
 					}
@@ -774,8 +772,7 @@ namespace galrarix.Gateway.Server.SiteSetup
 						byte[] results;
 						if ( _gateway.coreRemote.items[coreItem].proxy.SiteSetupSyncUserProductGet( out results, userSessionID, "" ) )
 						{
-							object temp = galrarix.Library.Serialize.XmlBinaryRead( results, typeof( galrarix.Types.SiteSetup.UserSyncProductItem ), true );
-							item = (galrarix.Types.SiteSetup.UserSyncProductItem)temp; ;
+							item = (galrarix.Types.SiteSetup.UserSyncProductItem)galrarix.Library.Serialize.XmlBinaryRead( results, typeof( galrarix.Types.SiteSetup.UserSyncProductItem ), true ); ;
 
 							return true;
 						}
@@ -864,8 +861,7 @@ namespace galrarix.Gateway.Server.SiteSetup
 						byte[] results;
 						if ( _gateway.coreRemote.items[coreItem].proxy.SiteSetupCompanyDetailsGet( out results, userSessionID, "" ) )
 						{
-							object temp = galrarix.Library.Serialize.XmlBinaryRead( results, typeof( galrarix.Schema.Company.Item ), true );
-							companyItem = (galrarix.Schema.Company.Item)temp; ;
+							companyItem = (galrarix.Schema.Company.Item)galrarix.Library.Serialize.XmlBinaryRead( results, typeof( galrarix.Schema.Company.Item ), true ); ;
 
 							return true;
 						}
@@ -1096,8 +1092,7 @@ namespace galrarix.Gateway.Server.SiteSetup
 						string errMessage = "";
 						if ( _gateway.coreRemote.items[coreItem].proxy.SiteSetupUserListGet( out results, out errMessage, userSessionID, "" ) )
 						{
-							object temp = galrarix.Library.Serialize.XmlBinaryRead( results, typeof( galrarix.Types.User.List ), true );
-							userList = (galrarix.Types.User.List)temp;
+							userList = (galrarix.Types.User.List)galrarix.Library.Serialize.XmlBinaryRead( results, typeof( galrarix.Types.User.List ), true );
 
 							return true;
 						}
@@ -1291,8 +1286,7 @@ namespace galrarix.Gateway.Server.SiteSetup
 						string errMessage = "";
 						if ( _gateway.coreRemote.items[coreItem].proxy.SiteSetupProductListGet( out results, out errMessage, userSessionID, serviceCode, true, "" ) )
 						{
-							object temp = galrarix.Library.Serialize.XmlBinaryRead( results, typeof( galrarix.Types.Product.List ), true );
-							productList = (galrarix.Types.Product.List)temp;
+							productList = (galrarix.Types.Product.List)galrarix.Library.Serialize.XmlBinaryRead( results, typeof( galrarix.Types.Product.List ), true );
 
 							return true;
 						}
@@ -1364,11 +1358,9 @@ namespace galrarix.Gateway.Server.SiteSetup
 						string errMessage = "";
 						if ( _gateway.coreRemote.items[coreItem].proxy.SiteSetupUserOrGroupProductSettingsGet( out results, out iresults, out errMessage, userSessionID, userOrGroupID, isUser, "" ) )
 						{
-							object temp = galrarix.Library.Serialize.XmlBinaryRead( results, typeof( galrarix.Server.ProductSettings.Details ), true );
-							productSettings = (galrarix.Server.ProductSettings.Details)temp;
+							productSettings = (galrarix.Server.ProductSettings.Details)galrarix.Library.Serialize.XmlBinaryRead( results, typeof( galrarix.Server.ProductSettings.Details ), true );
 
-							object temp2 = galrarix.Library.Serialize.XmlBinaryRead( iresults, typeof( galrarix.Types.UserGroup.Item ), true );
-							userGroup = (galrarix.Types.UserGroup.Item)temp2;
+							userGroup = (galrarix.Types.UserGroup.Item)galrarix.Library.Serialize.XmlBinaryRead( iresults, typeof( galrarix.Types.UserGroup.Item ), true );
 
 							return true;
 						}
@@ -1428,8 +1420,7 @@ namespace galrarix.Gateway.Server.SiteSetup
 						string errMessage = "";
 						if ( _gateway.coreRemote.items[coreItem].proxy.SiteSetupUserGet( out results, out errMessage, userSessionID, userID, "" ) )
 						{
-							object temp = galrarix.Library.Serialize.XmlBinaryRead( results, typeof( galrarix.Types.User.Item ), true );
-							userItem = (galrarix.Types.User.Item)temp;
+							userItem = (galrarix.Types.User.Item)galrarix.Library.Serialize.XmlBinaryRead( results, typeof( galrarix.Types.User.Item ), true );
 
 							return true;
 						}
@@ -1728,8 +1719,7 @@ namespace galrarix.Gateway.Server.SiteSetup
 						string errMessage = "";
 						if ( _gateway.coreRemote.items[coreItem].proxy.SiteSetupUserGroupGet( out results, out errMessage, userSessionID, userGroupID, "" ) )
 						{
-							object temp = galrarix.Library.Serialize.XmlBinaryRead( results, typeof( galrarix.Types.UserGroup.Item ), true );
-							userGroupItem = (galrarix.Types.UserGroup.Item)temp;
+							userGroupItem = (galrarix.Types.UserGroup.Item)galrarix.Library.Serialize.XmlBinaryRead( results, typeof( galrarix.Types.UserGroup.Item ), true );
 
 							return true;
 						}
