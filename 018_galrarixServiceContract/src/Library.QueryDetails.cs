@@ -1812,17 +1812,17 @@ namespace galrarix.Service.Contract
                             {
                                 try
                                 {
-                                    galrarix.Query.Command.Item unN = exportDataForValidation.union.items[i].queryItem;
-                                    if (unN == null)
+                                    galrarix.Query.Command.Item exportUnionQuery = exportDataForValidation.union.items[i].queryItem;
+                                    if (exportUnionQuery == null)
                                     {
                                         continue;
                                     }
-                                    galrarix.Query.Command.Item unNv = qdt.publishItem.queryItem.union.items[i].queryItem;
-                                    for (int x = 0; x < unN.filter.items.Count; x++)
+                                    galrarix.Query.Command.Item publishUnionQuery = qdt.publishItem.queryItem.union.items[i].queryItem;
+                                    for (int x = 0; x < exportUnionQuery.filter.items.Count; x++)
                                     {
-                                        object d = unNv.filter.items[x].details;
-                                        unNv.filter.items[x] = unN.filter.items[x].Clone(false);
-                                        unNv.filter.items[x].details = d;
+                                        object d = publishUnionQuery.filter.items[x].details;
+                                        publishUnionQuery.filter.items[x] = exportUnionQuery.filter.items[x].Clone(false);
+                                        publishUnionQuery.filter.items[x].details = d;
                                     }
                                 }
                                 catch
@@ -2246,22 +2246,22 @@ namespace galrarix.Service.Contract
                                 }
 
                                 // Parent item holds the other perspective stereo filters
-                                galrarix.Query.Split.List vvS = galrarix.Query.Split.Process.GetList(core, qdt.security.userDetails.userSessionID, parentItem, drillThroughDrillItem, qdt.publishItem.title, _specialLogic);
-                                if (vvS.errorMessage.Length > 0)
+                                galrarix.Query.Split.List splitList = galrarix.Query.Split.Process.GetList(core, qdt.security.userDetails.userSessionID, parentItem, drillThroughDrillItem, qdt.publishItem.title, _specialLogic);
+                                if (splitList.errorMessage.Length > 0)
                                 {
-                                    qdt.errorMessage = "Invalid Split Query. Please check query is valid\r\n" + vvS.errorMessage;
+                                    qdt.errorMessage = "Invalid Split Query. Please check query is valid\r\n" + splitList.errorMessage;
                                     return QueryDetailsStatus.InvalidQuery;
                                 }
-                                foreach (galrarix.Query.Split.Item _vvSI in vvS.items)
+                                foreach (galrarix.Query.Split.Item splitItem in splitList.items)
                                 {
                                     galrarix.Query.Publish.LayoutItem layoutItem = new galrarix.Query.Publish.LayoutItem(galrarix.Query.Publish.LayoutItem.SourceType.Report, galrarix.Query.Publish.LayoutItem.ReportType.Default, "");
-                                    layoutItem.title = _vvSI.header;
+                                    layoutItem.title = splitItem.header;
                                     string src = qdt.baseURL;
                                     src = UrlParamRemove(src, "flt" + drillThroughDrillItem.SplitOnFilterNameGet());
                                     src = UrlParamRemove(src, "flt" + drillThroughDrillItem.SplitOnFilterNameGet() + "_2");
                                     src = UrlParamRemove(src, "splitDr" + drillThroughDrillItem.SplitOnFilterNameGet());
-                                    src += "&flt" + drillThroughDrillItem.SplitOnFilterNameGet() + "=" + (_vvSI.value.UrlEncode());
-                                    src += "&flt" + drillThroughDrillItem.SplitOnFilterNameGet() + "_2=" + (_vvSI.value.UrlEncode());
+                                    src += "&flt" + drillThroughDrillItem.SplitOnFilterNameGet() + "=" + (splitItem.value.UrlEncode());
+                                    src += "&flt" + drillThroughDrillItem.SplitOnFilterNameGet() + "_2=" + (splitItem.value.UrlEncode());
                                     layoutItem.source = src + "&splitDr=1";
                                     layoutItem.sourceType = galrarix.Query.Publish.LayoutItem.SourceType.Other;
                                     qdt.publishItem.layout.items.Add(layoutItem);
