@@ -389,8 +389,7 @@ namespace galrarix.Service
                     try
                     {
                         addressWebhook = hostDescription.Replace("Rest/", "Webhook/");
-                        Type typeWebhook = typeof(galrarix.Service.Contract.HostRestWebhook);
-                        ServiceHost srvWebhook = new ServiceHost(typeWebhook, new Uri(addressWebhook));
+                        ServiceHost srvWebhook = new ServiceHost(typeof(galrarix.Service.Contract.HostRestWebhook), new Uri(addressWebhook));
 
                         var restBindingWebhook = new WebHttpBinding();
                         restBindingWebhook.MaxReceivedMessageSize = 2147483647;

@@ -983,8 +983,7 @@ namespace galrarix.Service.Contract
             {
                 // No session check is made here. If the settings cannot be read, an empty
                 // restriction list is returned.
-                var l = _core.client.settings.metadata.product.mqDatabaseRestrictList; 
-                return l;
+                return _core.client.settings.metadata.product.mqDatabaseRestrictList;
             }
             catch
             {

@@ -663,8 +663,7 @@ namespace galrarix.WS.Service
                         // startup.
                         webhookServiceEndpointURL = restServiceEndpointURL.Replace("Rest/", "Webhook/");
 
-                        Type t3 = typeof(HostRestWebhook);
-                        ServiceHost host2 = new ServiceHost(t3, new Uri(webhookServiceEndpointURL));
+                        ServiceHost host2 = new ServiceHost(typeof(HostRestWebhook), new Uri(webhookServiceEndpointURL));
 
                         WebHttpBinding binding2 = new WebHttpBinding();
                         binding2.MaxReceivedMessageSize = int.MaxValue;

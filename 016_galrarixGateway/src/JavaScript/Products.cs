@@ -52,8 +52,7 @@ namespace galrarix.Gateway.JavaScript
       {
         if (item.code.Equals(productCode, StringComparison.OrdinalIgnoreCase))
         {
-          Product.Item clone = item.Clone();
-          return clone;
+          return item.Clone();
         }
       }
       return null;

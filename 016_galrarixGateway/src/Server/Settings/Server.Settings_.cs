@@ -318,8 +318,7 @@ namespace galrarix.Gateway.Server.Settings
                     byte[] retVal;
                     if (_gateway.coreRemote.items[iService].proxy.ServerSettingsFindLike(out retVal, userSessionID, targetCode) == true)
                     {
-                        galrarix.Server.Settings.List settingsList = (galrarix.Server.Settings.List)Serialize.XmlBinaryRead(retVal, typeof(galrarix.Server.Settings.List), true);
-                        return settingsList;
+                        return (galrarix.Server.Settings.List)Serialize.XmlBinaryRead(retVal, typeof(galrarix.Server.Settings.List), true);
                     }
                     return new galrarix.Server.Settings.List();
                 }
