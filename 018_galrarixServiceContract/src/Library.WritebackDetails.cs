@@ -478,9 +478,9 @@ namespace galrarix.Service.Contract
 
                         if (dispi.SqlAttributeHas("<WritebackDisplayFormat:", true))
                         {
-                            string obf = dispi.SqlAttributeGet("<WritebackDisplayFormat:", "/>", true);
+                            string displayFormat = dispi.SqlAttributeGet("<WritebackDisplayFormat:", "/>", true);
 
-                            if (obf.Length > 0)
+                            if (displayFormat.Length > 0)
                             {
                                 if (dispi.dataType == Field.CalDataType.Period)
                                 {
@@ -488,25 +488,25 @@ namespace galrarix.Service.Contract
 
                                     string blockX, blockY;
 
-                                    if (obf.Contains("[") && galrarix.Library.Strings.FindBlock("[", "]", ref obf, out blockX, out blockY))
+                                    if (displayFormat.Contains("[") && galrarix.Library.Strings.FindBlock("[", "]", ref displayFormat, out blockX, out blockY))
                                     {
                                         oif.fPeriod.yearStart = galrarix.Library.Data.ValInt(blockY);
-                                        obf = obf.Replace(blockX, "").Trim();
+                                        displayFormat = displayFormat.Replace(blockX, "").Trim();
                                     }
 
-                                    oif.fPeriod.format = obf;
+                                    oif.fPeriod.format = displayFormat;
                                     oi.attributes.SetFormat(oif, oiWidth, "", false, "", "", "");
                                 }
                                 else if (dispi.dataTypeBase == Field.CalDataTypeBase.Number)
                                 {
                                     galrarix.Query.Command.OutputFormat oif = new Query.Command.OutputFormat();
-                                    oif.fNumber.SetFormatBasedOnTemplate(obf);
+                                    oif.fNumber.SetFormatBasedOnTemplate(displayFormat);
                                     oi.attributes.SetFormat(oif, oiWidth, "", false, "", "", "");
                                 }
                                 else if (dispi.dataTypeBase == Field.CalDataTypeBase.Date)
                                 {
                                     galrarix.Query.Command.OutputFormat oif = new Query.Command.OutputFormat();
-                                    oif.fDate.format = obf;
+                                    oif.fDate.format = displayFormat;
                                     oi.attributes.SetFormat(oif, oiWidth, "", false, "", "", "");
                                 }
 
