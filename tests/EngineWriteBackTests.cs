@@ -23,7 +23,7 @@ namespace galrarix.Tests
             var writeBack = new galrarix.WriteBack.Generic(EngineQueryTests.Core());
             Assert.True(writeBack.GetDisplayList(EngineQueryTests.Session, new galrarix.Query.Command.Item(galrarix.Query.QueryMode.Detail, "SALES", "Targets"), out DisplayList display));
             var data = new DataList(display);
-            data.records.Add(Row("North", "<!!>"));   // "<!!>": a field the entry form did not post (018 Library.3.cs), so update only
+            data.records.Add(Row("North", "<!!>"));   // "<!!>": a field the entry form did not post (018 Library.EntryDetails.cs), so update only
             Assert.True(writeBack.Execute(EngineQueryTests.Session, data, out StatusList status), status.errorMessageGeneral);
         }
 
