@@ -181,9 +181,9 @@ namespace galrarix.LateBindLib
                     }
                     // Marker value meaning "no plain date snap was computed". The check further
                     // down compares against the same value, so a snap result can never equal it in
-                    // practice. The "After" options leave qqq at this value, and so do the plain
+                    // practice. The "After" options leave snapDate at this value, and so do the plain
                     // ones when no case below matches.
-                    DateTime qqq = new DateTime(2300, 1, 2);
+                    DateTime snapDate = new DateTime(2300, 1, 2);
                     switch (this.options)
                     {
                         // Weeks run Monday to Sunday. For a Thursday the offset is 3, so the start
@@ -216,7 +216,7 @@ namespace galrarix.LateBindLib
                             }
                             // AddDays keeps the time of day, unlike the month, quarter and year
                             // branches, which build a midnight date.
-                            qqq = this.result.AddDays(-offsetWeek);
+                            snapDate = this.result.AddDays(-offsetWeek);
                             break;
                         // Counts forward to the Sunday that ends the week. A Sunday stays on the
                         // same day, and a Monday moves 6 days ahead.
@@ -246,37 +246,37 @@ namespace galrarix.LateBindLib
                                     offsetWeekEnd = 0;
                                     break;
                             }
-                            qqq = this.result.AddDays(offsetWeekEnd);
+                            snapDate = this.result.AddDays(offsetWeekEnd);
                             break;
                         case Options.MonthStart:
-                            qqq = new DateTime(this.result.Year, this.result.Month, 1);
+                            snapDate = new DateTime(this.result.Year, this.result.Month, 1);
                             break;
                         // Goes to the first of the month, adds a month and steps back one day, so
                         // month length and leap years are handled. Example: 2024-02-10 gives
                         // 2024-02-29.
                         case Options.MonthEnd:
-                            qqq = new DateTime(this.result.Year, this.result.Month, 1);
-                            qqq = qqq.AddMonths(1);
-                            qqq = qqq.AddDays(-1);
+                            snapDate = new DateTime(this.result.Year, this.result.Month, 1);
+                            snapDate = snapDate.AddMonths(1);
+                            snapDate = snapDate.AddDays(-1);
                             break;
                         // Quarters are calendar quarters starting in January, April, July and
                         // October.
                         case Options.QuarterStart:
                             if (this.result.Month <= 3)
                             {
-                                qqq = new DateTime(this.result.Year, 1, 1);
+                                snapDate = new DateTime(this.result.Year, 1, 1);
                             }
                             else if (this.result.Month >= 4 && this.result.Month <= 6)
                             {
-                                qqq = new DateTime(this.result.Year, 4, 1);
+                                snapDate = new DateTime(this.result.Year, 4, 1);
                             }
                             else if (this.result.Month >= 7 && this.result.Month <= 9)
                             {
-                                qqq = new DateTime(this.result.Year, 7, 1);
+                                snapDate = new DateTime(this.result.Year, 7, 1);
                             }
                             else if (this.result.Month >= 10)
                             {
-                                qqq = new DateTime(this.result.Year, 10, 1);
+                                snapDate = new DateTime(this.result.Year, 10, 1);
                             }
                             break;
                         // Each quarter end is the day before the next quarter starts. The fourth
@@ -285,29 +285,29 @@ namespace galrarix.LateBindLib
                         case Options.QuarterEnd:
                             if (this.result.Month <= 3)
                             {
-                                qqq = new DateTime(this.result.Year, 4, 1);
-                                qqq = qqq.AddDays(-1);
+                                snapDate = new DateTime(this.result.Year, 4, 1);
+                                snapDate = snapDate.AddDays(-1);
                             }
                             else if (this.result.Month >= 4 && this.result.Month <= 6)
                             {
-                                qqq = new DateTime(this.result.Year, 7, 1);
-                                qqq = qqq.AddDays(-1);
+                                snapDate = new DateTime(this.result.Year, 7, 1);
+                                snapDate = snapDate.AddDays(-1);
                             }
                             else if (this.result.Month >= 7 && this.result.Month <= 9)
                             {
-                                qqq = new DateTime(this.result.Year, 10, 1);
-                                qqq = qqq.AddDays(-1);
+                                snapDate = new DateTime(this.result.Year, 10, 1);
+                                snapDate = snapDate.AddDays(-1);
                             }
                             else if (this.result.Month >= 10)
                             {
-                                qqq = new DateTime(this.result.Year, 12, 31);
+                                snapDate = new DateTime(this.result.Year, 12, 31);
                             }
                             break;
                         case Options.YearStart:
-                            qqq = new DateTime(this.result.Year, 1, 1);
+                            snapDate = new DateTime(this.result.Year, 1, 1);
                             break;
                         case Options.YearEnd:
-                            qqq = new DateTime(this.result.Year, 12, 31);
+                            snapDate = new DateTime(this.result.Year, 12, 31);
                             break;
                         // The month is compared with offsetMonths, the parsed month offset, and
                         // not with a fixed month. Example: "DATE 6m ofs" on 2024-03-10: 3 <= 6, so
@@ -316,11 +316,11 @@ namespace galrarix.LateBindLib
                         case Options.YearFinStart:
                             if (this.result.Month <= this.offsetMonths)
                             {
-                                qqq = new DateTime(this.result.Year - 1, 1, 1);
+                                snapDate = new DateTime(this.result.Year - 1, 1, 1);
                             }
                             else
                             {
-                                qqq = new DateTime(this.result.Year, 1, 1);
+                                snapDate = new DateTime(this.result.Year, 1, 1);
                             }
                             break;
                         // Same month test as YearFinStart. With offsetMonths 6 on 2024-03-10 the
@@ -328,11 +328,11 @@ namespace galrarix.LateBindLib
                         case Options.YearFinEnd:
                             if (this.result.Month <= this.offsetMonths)
                             {
-                                qqq = new DateTime(this.result.Year - 1, 12, 31);
+                                snapDate = new DateTime(this.result.Year - 1, 12, 31);
                             }
                             else
                             {
-                                qqq = new DateTime(this.result.Year, 12, 31);
+                                snapDate = new DateTime(this.result.Year, 12, 31);
                             }
                             break;
                     }
@@ -340,27 +340,27 @@ namespace galrarix.LateBindLib
                     // explicit time portion is applied again on top of the snapped date. Week
                     // snaps that already carry a non-midnight time are left as they are.
                     if (this.options != Options.None && 
-                        qqq.Equals(new DateTime(2300, 1, 2)) == false &&
+                        snapDate.Equals(new DateTime(2300, 1, 2)) == false &&
                         this.timePortion.Length > 0 &&
-                        qqq.Hour == 0 &&
-                        qqq.Minute == 0 &&
-                        qqq.Second == 0)
+                        snapDate.Hour == 0 &&
+                        snapDate.Minute == 0 &&
+                        snapDate.Second == 0)
                     {
-                        bufferValue = String.Format("{0:yyyy-MM-dd}", Data.ValDate(qqq, false, this.cultureCode)) + " " + this.timePortion;
+                        bufferValue = String.Format("{0:yyyy-MM-dd}", Data.ValDate(snapDate, false, this.cultureCode)) + " " + this.timePortion;
                         if (Data.IsDate(bufferValue, false, this.cultureCode) == true)
                         {
-                            qqq = Data.ValDateTime(bufferValue, false, this.cultureCode);
+                            snapDate = Data.ValDateTime(bufferValue, false, this.cultureCode);
                         }
                     }
                     // The result is replaced only when a plain snap actually produced a date. The
                     // "After" options fall through here unchanged.
-                    if (this.options != Options.None && qqq.Equals (new DateTime(2300, 1, 2)) == false)
+                    if (this.options != Options.None && snapDate.Equals (new DateTime(2300, 1, 2)) == false)
                     {
-                        qqq.AddHours(this.result.Hour);
-                        qqq.AddMinutes(this.result.Minute);
-                        qqq.AddSeconds(this.result.Second);
-                        qqq.AddMilliseconds(this.result.Millisecond);
-                        this.result = qqq;
+                        snapDate.AddHours(this.result.Hour);
+                        snapDate.AddMinutes(this.result.Minute);
+                        snapDate.AddSeconds(this.result.Second);
+                        snapDate.AddMilliseconds(this.result.Millisecond);
+                        this.result = snapDate;
                     }
                     // Offsets are applied in the order days, weeks, months, years. Days and weeks
                     // are doubles, so fractional values move the time of day as well: "0.5d" adds
