@@ -118,7 +118,7 @@ namespace galrarix.Scheduler
         }
 
         /// <summary>
-        /// Writes the report to the file as /queryexecute writes .pdf, .doc(x) and .xls(x) (009 Main.2.cs): the report's
+        /// Writes the report to the file as /queryexecute writes .pdf, .doc(x) and .xls(x) (009 Main.QueryAndSetup.cs): the report's
         /// page (its page design, or a new page over its query) rendered by 008 Render by the file's extension, with
         /// the page design's options and the given password (else the design's). Append on a PDF merges the new pages
         /// after those of the existing file (PdfDocMerge) where both are PDFs; otherwise the new file replaces it.
