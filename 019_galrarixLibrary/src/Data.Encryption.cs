@@ -426,7 +426,7 @@ public static partial class Data
 
         bool match = true;
         bool percentFound = false;
-        bool slipFound = false;
+        bool underscoreFound = false;
         bool rangeFound = false;
         bool rangeNot = false;
         bool exit = false;
@@ -463,7 +463,7 @@ public static partial class Data
                 }
                 else if (charRef == '_')
                 {
-                    slipFound = true;
+                    underscoreFound = true;
                     pos++;
                 }
                 else if (charRef == '[')
@@ -512,8 +512,8 @@ public static partial class Data
                     pos++;
                 }
             }
-            else if (slipFound)
-                slipFound = false;
+            else if (underscoreFound)
+                underscoreFound = false;
             else if (rangeFound | rangeNot)
             {
                 bool exists = range.Contains(char.ToUpper(charTest));
@@ -544,16 +544,16 @@ public static partial class Data
 
         if (match && !exit)
         {
-            bool pctrest = true;
+            bool onlyPercentLeft = true;
             for (int i = pos; i < pattern.Length; i++)
             {
                 if (pattern[i] != '%')
                 {
-                    pctrest = false;
+                    onlyPercentLeft = false;
                     break;
                 }
             }
-            if (pctrest)
+            if (onlyPercentLeft)
                 exit = true;
         }
 

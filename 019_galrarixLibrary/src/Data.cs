@@ -1506,14 +1506,14 @@ namespace galrarix.Library
 				// current text and only on the exact casings listed.
 				string sqlLower = sql.ToLower();
 
-				bool hasStaticParmated = sql.Contains("{?");
+				bool hasStaticParameters = sql.Contains("{?");
 
 				if (sql.Contains("["))
 				{
 					// When "{?" tokens are present, CodePath and index brackets are protected so
 					// the bracket-to-quote step leaves them alone. Unlike
 					// SqlConvertSquareBracketToDoubleQuotes, only [0] to [2] are protected here.
-					if (hasStaticParmated)
+					if (hasStaticParameters)
 					{
 						//preserve special 
 						if (sql.Contains("{?CodePath["))
@@ -1548,7 +1548,7 @@ namespace galrarix.Library
 										 .Replace("^<<", "[[")
 										 .Replace("^>>", "]]");
 					}
-					if (hasStaticParmated)
+					if (hasStaticParameters)
 					{
 						sql = sql.Replace("^<", "[").Replace("^>", "]");
 					}

@@ -548,11 +548,11 @@ namespace galrarix.Library
 
         public static string FilenameChangeExtension(string fileName, string changeExtention, string toExtention)
         {
-            int xx = fileName.ToLower().LastIndexOf(changeExtention.ToLower());
+            int extensionPos = fileName.ToLower().LastIndexOf(changeExtention.ToLower());
 
 
-            if (xx > 0)
-                return Strings.MidZ(fileName, 0, xx) + toExtention;
+            if (extensionPos > 0)
+                return Strings.MidZ(fileName, 0, extensionPos) + toExtention;
             else
                 return Strings.MidZ(fileName, 0, fileName.Length - changeExtention.Length) + toExtention;
         }

@@ -41,11 +41,11 @@ namespace galrarix.Library
 
                 try
                 {
-                    object oSettingxxx;
+                    object protocolSetting;
 
-                    if (WinRegistry.RegFind(WinRegistry.RegCatetory.LocalMachine, @"Software\JalraNex", "SecurityProtocolType", out oSettingxxx, ""))
+                    if (WinRegistry.RegFind(WinRegistry.RegCatetory.LocalMachine, @"Software\JalraNex", "SecurityProtocolType", out protocolSetting, ""))
                     {
-                        string sSetting = Data.Format(oSettingxxx).Replace(" ", "").ToLower();
+                        string sSetting = Data.Format(protocolSetting).Replace(" ", "").ToLower();
 
                         if (sSetting.Equals("all"))
                         {
@@ -789,7 +789,7 @@ namespace galrarix.Library
                     }
 
 
-                    SecurityAzureAdUserListJs itemx = new SecurityAzureAdUserListJs();
+                    SecurityAzureAdUserListJs userList = new SecurityAzureAdUserListJs();
                     bool skip = false;
                     foreach (SecurityAzureAdUserItemJs item in items.value)
                     {
@@ -828,10 +828,10 @@ namespace galrarix.Library
                             }
                         }
 
-                        itemx.value.Add(item);
+                        userList.value.Add(item);
                     }
 
-                    items = itemx;
+                    items = userList;
                 }
                 catch
                 {
@@ -1534,11 +1534,11 @@ namespace galrarix.Library
 
                                 sAdsPath = LdapListGetAttributeString(theItem, entry.Attributes);
 
-                                int xx = sAdsPath.LastIndexOf("/");
+                                int slashPos = sAdsPath.LastIndexOf("/");
 
-                                if (xx > 0)
+                                if (slashPos > 0)
                                 {
-                                    sAdsPath = Strings.MidZ(sAdsPath, xx + 1, 1000);
+                                    sAdsPath = Strings.MidZ(sAdsPath, slashPos + 1, 1000);
                                 }
 
                                 if (!catRaw)
@@ -1788,11 +1788,11 @@ namespace galrarix.Library
                                             {
                                                 sAdsPath = Value;
 
-                                                int xx = sAdsPath.LastIndexOf("/");
+                                                int slashPos = sAdsPath.LastIndexOf("/");
 
-                                                if (xx > 0)
+                                                if (slashPos > 0)
                                                 {
-                                                    sAdsPath = Strings.MidZ(sAdsPath, xx + 1, 1000);
+                                                    sAdsPath = Strings.MidZ(sAdsPath, slashPos + 1, 1000);
                                                 }
 
                                                 if (!catRaw)
@@ -1863,11 +1863,11 @@ namespace galrarix.Library
                                     {
                                         sAdsPath = Value;
 
-                                        int xx = sAdsPath.LastIndexOf("/");
+                                        int slashPos = sAdsPath.LastIndexOf("/");
 
-                                        if (xx > 0)
+                                        if (slashPos > 0)
                                         {
-                                            sAdsPath = Strings.MidZ(sAdsPath, xx + 1, 1000);
+                                            sAdsPath = Strings.MidZ(sAdsPath, slashPos + 1, 1000);
                                         }
 
                                         if (!catRaw)

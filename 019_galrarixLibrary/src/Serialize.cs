@@ -77,9 +77,9 @@ namespace galrarix.Library
 
         #region Serialize (SERIALIZE FAST)
 
-        public static void Register(Type xx, short fixedID)
+        public static void Register(Type type, short fixedID)
         {
-            galrarix.Library.SerializeFast.Native.NxFormatterServices.Default.RegisterKnownType(xx, fixedID);
+            galrarix.Library.SerializeFast.Native.NxFormatterServices.Default.RegisterKnownType(type, fixedID);
         }
 
         #endregion

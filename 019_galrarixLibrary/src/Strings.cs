@@ -550,7 +550,7 @@ namespace galrarix.Library
 
         // ===================================================================================================
         private static XmlReaderSettings xmlReaderSettings = null;
-        private static XmlWriterSettings xmlWritterSettings = null;
+        private static XmlWriterSettings xmlWriterSettings = null;
         /// <summary>
         /// Encode value as XML text fragment
         /// </summary>
@@ -561,11 +561,11 @@ namespace galrarix.Library
             if (value == null || value.Length == 0) return "";
             // Settings are created lazily once and shared. Fragment conformance allows bare text
             // without a root element.
-            if (xmlWritterSettings == null)
-                xmlWritterSettings = new XmlWriterSettings() { ConformanceLevel = ConformanceLevel.Fragment };
+            if (xmlWriterSettings == null)
+                xmlWriterSettings = new XmlWriterSettings() { ConformanceLevel = ConformanceLevel.Fragment };
 
             StringBuilder sb = new StringBuilder();
-            using (XmlWriter writer = XmlWriter.Create(sb, xmlWritterSettings))
+            using (XmlWriter writer = XmlWriter.Create(sb, xmlWriterSettings))
             {
                 writer.WriteString(value);
             }

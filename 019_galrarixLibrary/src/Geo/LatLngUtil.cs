@@ -46,7 +46,7 @@ namespace galrarix.Library.Geo
 				double north = 0d;
 				double south = 0d;
 				double east = 0d;
-				double wast = 0d;
+				double west = 0d;
 
 				string[] positions = geoJson.Split(new[] { '}' }); //Split into pairs of positions
 
@@ -74,7 +74,7 @@ namespace galrarix.Library.Geo
 					east = Data.ValDouble(strStart);
 
 				if (Strings.FindBlock("west:", ",", ref positions[aryPos], out getResult, out strStart) == true)
-					wast = Data.ValDouble(strStart);
+					west = Data.ValDouble(strStart);
 
 				//if even then get north and east
 				if (index % 2 == 0)
@@ -84,7 +84,7 @@ namespace galrarix.Library.Geo
 				else
 				{
 					// If odd then get south and west
-					return new GeoPoint(south, wast);
+					return new GeoPoint(south, west);
 				}
 			}
 

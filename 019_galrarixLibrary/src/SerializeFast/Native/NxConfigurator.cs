@@ -105,13 +105,13 @@ namespace galrarix.Library.SerializeFast.Native
       for (int i = 0; i < configSection.KnownTypes.Count; i++)
       {
         NxKnownTypeElement element = configSection.KnownTypes[i];
-        Type tt = (Type)converter.ConvertFrom(element.TypeName) ;
+        Type knownType = (Type)converter.ConvertFrom(element.TypeName) ;
 				if (element.TypeHandle != 0)
 				{
-					goldenServices.RegisterKnownType(tt, (short)element.TypeHandle);
+					goldenServices.RegisterKnownType(knownType, (short)element.TypeHandle);
 				}
 				else {
-					goldenServices.RegisterKnownType(tt);
+					goldenServices.RegisterKnownType(knownType);
 				}
       };
 
