@@ -30,7 +30,7 @@ namespace galrarix.XLAddin
 
         }
 
-        public static void RefresSlicerCTP(Workbook wb)
+        public static void RefreshSlicerCTP(Workbook wb)
         {
             CustomTaskPane ctp;
             if (SlicerCPTs.TryGetValue(wb.GUID, out ctp))
@@ -59,7 +59,7 @@ namespace galrarix.XLAddin
         /// Deleting an already closed pane can throw; errors are ignored, and the entry is removed
         /// from HierCPTs before the delete.
         /// </summary>
-        public static void CloseTreePain(Workbook wb)
+        public static void CloseTreePane(Workbook wb)
         {
             try
             {

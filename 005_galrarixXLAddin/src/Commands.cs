@@ -1324,12 +1324,12 @@ namespace galrarix.XLAddin
                         rngNew.HorizontalAlignment = Range.xlAlign.xlLeft;
                         loggingCell.bindingReference.ReferenceValue = "=" + wks.NewRange(1, 15).Address(true, true, false);
                     }
-                    WriteBackColumnBinding TotalRowsAffedted = wb.ProcessOptions.Where(o => (o.fieldCode == "wboRowsAffectedCell")).FirstOrDefault();
-                    if (TotalRowsAffedted != null)
+                    WriteBackColumnBinding TotalRowsAffected = wb.ProcessOptions.Where(o => (o.fieldCode == "wboRowsAffectedCell")).FirstOrDefault();
+                    if (TotalRowsAffected != null)
                     {
                         // The rows-affected value goes to (1,14), with its label at (1,13); the
                         // success flag goes to (2,14), with its label at (2,13).
-                        TotalRowsAffedted.bindingReference.ReferenceValue = "=" + wks.NewRange(1, 14).Address(true, true, false);
+                        TotalRowsAffected.bindingReference.ReferenceValue = "=" + wks.NewRange(1, 14).Address(true, true, false);
                         wks.NewRange(1, 13).Value = StaticCore.LanguageTextDefGet("RowsAffected", "Rows Affected");
                     }
                     WriteBackColumnBinding success = wb.ProcessOptions.Where(o => (o.fieldCode == "wboSuccessCell")).FirstOrDefault();
@@ -1379,11 +1379,11 @@ namespace galrarix.XLAddin
         private static Worksheet BuildDumpTable(Worksheet wks, string tblstr, string superFieldValue, galrarix.Query.Command.Item _newQuery, galrarix.Schema.Table.Item table)
         {
             {
-                List<galrarix.Schema.Hierarchy.Node> descHeirarchy = table.field.hierarchy.GetFlatList();
+                List<galrarix.Schema.Hierarchy.Node> descHierarchy = table.field.hierarchy.GetFlatList();
 
                 galrarix.Query.Command.OutputItem output = null;
                 int uniqueCount = 0;
-                foreach (galrarix.Schema.Hierarchy.Node relItem in descHeirarchy)
+                foreach (galrarix.Schema.Hierarchy.Node relItem in descHierarchy)
                 {
                     if (relItem.category == galrarix.Schema.Hierarchy.Category.Field)
                     {
@@ -1484,14 +1484,14 @@ namespace galrarix.XLAddin
                     table_ext = table_ext.Substring(0, 8);
                 }
 
-                string shortGguid = GuidToShortGuidOneWay(Guid.NewGuid());
+                string shortGuid = GuidToShortGuidOneWay(Guid.NewGuid());
 
                 // The serialised query is stored under the same key that the mdTableDL formula
                 // below is built with, so the formula can find its command in workbook storage.
-                wks.Parent.Storage.SetValue(table_ext + shortGguid, _newQuery.SerializeStringWrite(), false, galrarix.XLAddin.StorageType.QueryCommand);
+                wks.Parent.Storage.SetValue(table_ext + shortGuid, _newQuery.SerializeStringWrite(), false, galrarix.XLAddin.StorageType.QueryCommand);
 
 
-                string strFormula = FormulaBuilder.build(FormulaBuilder.FormulaType.mdTableDL, table_ext + shortGguid, table_ext + shortGguid, _newQuery.ToString(), null);
+                string strFormula = FormulaBuilder.build(FormulaBuilder.FormulaType.mdTableDL, table_ext + shortGuid, table_ext + shortGuid, _newQuery.ToString(), null);
                 string sheetCaption = table.description.ToString();
                 if (!String.IsNullOrEmpty(superFieldValue))
                     sheetCaption = superFieldValue + " "+ sheetCaption;
@@ -1508,13 +1508,13 @@ namespace galrarix.XLAddin
             }
         }
 
-        private static string GuidToShortGuidOneWay(Guid gooid)
+        private static string GuidToShortGuidOneWay(Guid guid)
         {
             // Base64 of the 16 GUID bytes is 24 characters ending in "==". Dropping '/', '+' and
             // '=' leaves at most 22 characters, and fewer when '/' or '+' occur. The removed
             // characters cannot be restored, so the result only works as a unique-ish key, never
             // as a way back to the GUID.
-            return (Convert.ToBase64String(gooid.ToByteArray())).Replace("/", "").Replace("+", "").Replace("=", "");
+            return (Convert.ToBase64String(guid.ToByteArray())).Replace("/", "").Replace("+", "").Replace("=", "");
         }
 
         #region "print preview"

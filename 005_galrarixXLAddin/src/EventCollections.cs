@@ -783,9 +783,9 @@ namespace galrarix.XLAddin
         private List<T> _list = new List<T>();
         private bool disposed = false;
 
-        public ExcelCollection(object baseColleciton)
+        public ExcelCollection(object baseCollection)
         {
-            _baseCollection = baseColleciton;
+            _baseCollection = baseCollection;
             _tType = typeof(T);
         }
 

@@ -72,7 +72,7 @@ namespace galrarix.XLAddin
             return GetReferenceMatches(expression, false);
         }
 
-        internal static MatchCollection GetReferenceMatches(string expression, bool extented) {
+        internal static MatchCollection GetReferenceMatches(string expression, bool extended) {
             // The extended pattern also accepts a quoted sheet or workbook prefix and a range,
             // e.g. {='Data 1'!$B$2:$B$9}. The text inside the braces must end in a cell address,
             // so a bare name like {=ContactID} matches only the normal pattern.
@@ -80,7 +80,7 @@ namespace galrarix.XLAddin
 
             Regex r = null;
 
-            if (extented)
+            if (extended)
             {
                 r = new Regex(pattern);
             }

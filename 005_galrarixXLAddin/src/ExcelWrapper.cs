@@ -716,7 +716,7 @@ namespace galrarix.XLAddin
 			return new System.IntPtr(lastValidHwnd);
 		}
 
-		internal ExcelCollection<Worksheet> SelectedActiveWorsheets()
+		internal ExcelCollection<Worksheet> SelectedActiveWorksheets()
 		{
 			try
 			{

@@ -704,9 +704,9 @@ IsVolatile = false, IsMacroType = false)]
                         _mdSheet.NewRange(GPosR, GPosC + 1).Formula = "'" + itemValue;
                         _mdSheet.NewRange(GPosR, GPosC + 1).BackColor = Color.LightGray;
                         Range rng = _mdSheet.NewRange(GPosR, GPosC + 1);
-                        foreach (Range.XLBordersIndex xx in x)
+                        foreach (Range.XLBordersIndex borderIndex in x)
                         {
-                            SetmdSheetParmeterBorder(rng, xx);
+                            SetmdSheetParameterBorder(rng, borderIndex);
                         }
                         String r = _mdSheet.NewRange(GPosR, GPosC + 1)._Address;
                         // The filter now refers to its sheet cell instead of a fixed value. Adds
@@ -730,9 +730,9 @@ IsVolatile = false, IsMacroType = false)]
                             _mdSheet.NewRange(GPosR, GPosC + 1).Formula = "'" + itemValue;
                             _mdSheet.NewRange(GPosR, GPosC + 1).BackColor = Color.LightGray;
                             rng = _mdSheet.NewRange(GPosR, GPosC + 1);
-                            foreach (Range.XLBordersIndex xx in x)
+                            foreach (Range.XLBordersIndex borderIndex in x)
                             {
-                                SetmdSheetParmeterBorder(rng, xx);
+                                SetmdSheetParameterBorder(rng, borderIndex);
                             }
                             r = _mdSheet.NewRange(GPosR, GPosC + 1)._Address;
                             Adds.Add(r);
@@ -744,9 +744,9 @@ IsVolatile = false, IsMacroType = false)]
                 // The outer border spans every parameter row written. For two filters, one of them
                 // a range, rows 2 to 4 are used, GPosR ends at 5, and the block is 3 rows high.
                 Range rn = _mdSheet.NewRange(2, 2).Resize(GPosR - 2, null);
-                foreach (Range.XLBordersIndex xx in x)
+                foreach (Range.XLBordersIndex borderIndex in x)
                 {
-                    SetmdSheetParmeterBorder(rn, xx);
+                    SetmdSheetParameterBorder(rn, borderIndex);
                 }
                 // Continuing that example, GPosR becomes 6 here and 8 after the two increments
                 // below. The mdsheet formula goes in row 8, and the two titles go in rows 5 and 6
@@ -785,7 +785,7 @@ IsVolatile = false, IsMacroType = false)]
             }
         }
 
-        private static void SetmdSheetParmeterBorder(Range rng, Range.XLBordersIndex borderType)
+        private static void SetmdSheetParameterBorder(Range rng, Range.XLBordersIndex borderType)
         {
         }
 

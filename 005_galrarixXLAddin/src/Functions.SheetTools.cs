@@ -722,7 +722,7 @@ namespace galrarix.XLAddin
         internal static bool _UseLocalDataset = false;
 
 
-        private static int recalcuationCount = 0;
+        private static int recalculationCount = 0;
 
         private static Dictionary<string, ProductLicensed> _LicensedProduct = new Dictionary<string, ProductLicensed>();
 

@@ -54,7 +54,7 @@ namespace galrarix.XLAddin
             object arg27
         )
         {
-            recalcuationCount++;
+            recalculationCount++;
             string key = "";
             object result = null;
             Guid worksheetrootGuid = Guid.Empty;
@@ -232,7 +232,7 @@ namespace galrarix.XLAddin
             object arg27
         )
         {
-            recalcuationCount++;
+            recalculationCount++;
             object result = null;
 
             object Formula = "";
@@ -349,7 +349,7 @@ namespace galrarix.XLAddin
                         // The nag appears only when a random draw from 0 to 99 equals the call
                         // counter modulo 100, so an unlicensed product shows the box about once
                         // per hundred recalculations, not on every cell.
-                        if (rnd.Next(0, 100) == recalcuationCount % 100)
+                        if (rnd.Next(0, 100) == recalculationCount % 100)
                         {
 
                             var message = info.Message + "\r\n";

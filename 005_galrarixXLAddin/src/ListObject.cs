@@ -52,7 +52,7 @@ namespace galrarix.XLAddin
                 int startListObjectColumnPlusWidth = startListObjectColumn + (int)startListObject.Range.Columns.Count;
 
                 int startListObjectRow = (int)startListObject.Range.Row;
-                int startListObjectRowPlusHeigth = startListObjectRow + (int)startListObject.Range.Rows.Count;
+                int startListObjectRowPlusHeight = startListObjectRow + (int)startListObject.Range.Rows.Count;
 
                 bool criteria = false;
 
@@ -83,7 +83,7 @@ namespace galrarix.XLAddin
                         case GetAllTableDirection.Left:
 
                             criteria = (Listrange.Column < startListObjectColumn)
-                                        && ((startListObjectRow <= (Listrange.Row + (int)Listrange.Rows.Count)) && !(startListObjectRowPlusHeigth < Listrange.Row));
+                                        && ((startListObjectRow <= (Listrange.Row + (int)Listrange.Rows.Count)) && !(startListObjectRowPlusHeight < Listrange.Row));
 
 
                             break;
@@ -91,7 +91,7 @@ namespace galrarix.XLAddin
                         case GetAllTableDirection.Right:
 
                             criteria = (Listrange.Column > startListObjectColumn)
-                                        && ((startListObjectRow <= (Listrange.Row + (int)Listrange.Rows.Count)) && !(startListObjectRowPlusHeigth < Listrange.Row));
+                                        && ((startListObjectRow <= (Listrange.Row + (int)Listrange.Rows.Count)) && !(startListObjectRowPlusHeight < Listrange.Row));
 
                             break;
 

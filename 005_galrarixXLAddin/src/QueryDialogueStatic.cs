@@ -17,7 +17,7 @@ namespace galrarix.XLAddin
     internal class QueryDialogueStatic
     {
         private static galrarix.Windows.UserControls.QueryDefineReferenceObjectsPushEvent _referenceObjectPushEvent;
-        internal delegate void CommandChangeHandler(galrarix.Query.Command.Item command, string StoreageName);
+        internal delegate void CommandChangeHandler(galrarix.Query.Command.Item command, string StorageName);
         internal static event CommandChangeHandler CommandChanged;
         protected static void OnCommandChanged(galrarix.Query.Command.Item command, string StorageName)
         {

@@ -1743,7 +1743,7 @@ namespace galrarix.XLAddin
         internal void Insert(ExcelInsertShiftDirection shift, bool CopyOrig, bool PreventmdValue)
         {
             //kill background processing temp
-            bool preventValuePerv = StaticCore.PreventMdCalc;
+            bool preventValuePrev = StaticCore.PreventMdCalc;
             try
             {
                 StaticCore.PreventMdCalc = PreventmdValue;
@@ -1755,7 +1755,7 @@ namespace galrarix.XLAddin
             catch { }
             finally
             {
-                StaticCore.PreventMdCalc = preventValuePerv;
+                StaticCore.PreventMdCalc = preventValuePrev;
             }
 
         }

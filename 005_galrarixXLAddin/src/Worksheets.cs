@@ -49,11 +49,11 @@ namespace galrarix.XLAddin
 		{
 			try
 			{
-				object[] paramaters = { index };
+				object[] parameters = { index };
 				// Item is invoked late-bound through reflection, so any COM failure (unknown sheet
 				// name, bad index) surfaces as an exception and is turned into a null return;
 				// callers must check for null.
-				return new Name(_worksheetsType.InvokeMember("Item", BindingFlags.InvokeMethod, null, _worksheets, paramaters, StaticCore.Excel.CultureInfo));
+				return new Name(_worksheetsType.InvokeMember("Item", BindingFlags.InvokeMethod, null, _worksheets, parameters, StaticCore.Excel.CultureInfo));
 			}
 			catch (Exception)
 			{

@@ -55,12 +55,12 @@ using galrarix.Windows;
 			string defaultGroup,
 			Localization localization,
 			bool hideUnmapped,
-			bool showMandaory) {
+			bool showMandatory) {
 			_list = l;
 			_defaultGroup = defaultGroup;
 			_localization = localization;
 			_hideUnmapped = hideUnmapped;
-			_showMandatory = showMandaory;
+			_showMandatory = showMandatory;
 		}
 
 		// Implementation of ICustomTypeDescriptor

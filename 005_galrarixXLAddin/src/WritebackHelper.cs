@@ -1413,7 +1413,7 @@ namespace galrarix.XLAddin
             dataList = new galrarix.Types.Writeback.DataList();
             skippedRecordCount = 0;
             object loggingCell = null;
-            Range RowsAffectessCell = null;
+            Range rowsAffectedRange = null;
             Range ValidationFlagCell = null;
             Range SuccessCell = null;
             startRow=-1;
@@ -1897,7 +1897,7 @@ namespace galrarix.XLAddin
                 }
                 if (rowsAffectedCell != "")
                 {
-                    RowsAffectessCell = context.Range(rowsAffectedCell.Substring(1));
+                    rowsAffectedRange = context.Range(rowsAffectedCell.Substring(1));
                 }
                 if (validationCell != "")
                 {
@@ -2034,9 +2034,9 @@ namespace galrarix.XLAddin
                     }
 
                     double _rowsPerSec = 0;
-                    if (RowsAffectessCell != null)
+                    if (rowsAffectedRange != null)
                     {
-                        RowsAffectessCell.Cells(0, 0).Formula = statusList.recordsAffected;
+                        rowsAffectedRange.Cells(0, 0).Formula = statusList.recordsAffected;
                     }
 
                     if (SuccessCell != null)
@@ -2477,15 +2477,15 @@ namespace galrarix.XLAddin
             #endregion
         }
 
-        public static event EventHandler<LogMessage> LogEventListner;
+        public static event EventHandler<LogMessage> LogEventListener;
         protected static void OnLogMessage(LogMessage e)
         {
-            var handler = LogEventListner;
+            var handler = LogEventListener;
             if (null != handler) handler(null, e);
         }
 
         /// <summary>
-        /// Raises LogEventListner, then writes the message to the logging cell or shape when one is
+        /// Raises LogEventListener, then writes the message to the logging cell or shape when one is
         /// set. Otherwise it goes to the add-in log. Cell and shape text is appended with one line
         /// per message.
         /// </summary>

@@ -107,7 +107,7 @@ namespace galrarix.XLAddin.Forms
             if (!EventIsForThisWorkbook(new Workbook((e as Workbook_BeforeCloseArgs).Workbook))) return;
             Workbook wbk = this.Workbook;
             if (wbk == null) wbk = StaticCore.Excel.ActiveWorkbook;
-            CTPManager.CloseTreePain(wbk);
+            CTPManager.CloseTreePane(wbk);
         }
 
         private bool EventIsForThisWorkbook(Workbook wb)

@@ -27,14 +27,14 @@ namespace galrarix.XLAddin.Forms
         {
             InitializeComponent();
 
-            CreateDeleteunsedQueriesMenu();
+            CreateDeleteUnusedQueriesMenu();
 
             _currentWorkbook = StaticCore.Excel.ActiveWorkbook;
             _workbookstats = new WorkbookStats(_currentWorkbook);
             Refresh_Click(null, null);
         }
 
-        private void CreateDeleteunsedQueriesMenu()
+        private void CreateDeleteUnusedQueriesMenu()
         {
             mnuDeleteUnused = new ContextMenuStrip();
             ToolStripMenuItem mnuDeleteLabel = new ToolStripMenuItem();
@@ -261,9 +261,9 @@ namespace galrarix.XLAddin.Forms
                     AuditTreeNodeAuto.AddChildren(AuditCheckRoot.Nodes, StaticCore.LanguageTextDefGet("FormulaComplex", "Complex Formula"),lstcomplexfunctions.GroupBy(o => o.Method != null ? o.Method.Name : ExcelFormulaDeParse.BreakupFormulaIntoParts(o.formulaString).First()));
                 }
 
-               var allhiddentSheetRanges = allformulas.Where(o => !string.IsNullOrEmpty(o.WorksheetName) && o.WorksheetHidden);
+               var allHiddenSheetRanges = allformulas.Where(o => !string.IsNullOrEmpty(o.WorksheetName) && o.WorksheetHidden);
 
-                var hiddenworksheets = allhiddentSheetRanges.GroupBy(o => o.WorksheetName);
+                var hiddenworksheets = allHiddenSheetRanges.GroupBy(o => o.WorksheetName);
 
                 if (hiddenworksheets.Count() > 0)
                 {

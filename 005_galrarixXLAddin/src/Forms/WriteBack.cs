@@ -885,8 +885,8 @@ namespace galrarix.XLAddin.Forms
 
                 if (_lookupListView.Display(StaticCore.UserSessionID, _querytemp, _filteridialog, Generic.DisplayMode.Value, false))
                 {
-                    string _uidialog, _groupidaialog, _valuedialog, _valuedisplaydialog;
-                    galrarix.Query.Library.Filter.GetDisplayWindowValues(_querytemp.filter.items[_filteridialog], _querytemp.mode, out _uidialog, out _groupidaialog, out _valuedialog, out _valuedisplaydialog);
+                    string _uidialog, _groupiddialog, _valuedialog, _valuedisplaydialog;
+                    galrarix.Query.Library.Filter.GetDisplayWindowValues(_querytemp.filter.items[_filteridialog], _querytemp.mode, out _uidialog, out _groupiddialog, out _valuedialog, out _valuedisplaydialog);
 
                   // Only the fields grid is refreshed, even when the binding came from the options
                   // tab.
