@@ -157,14 +157,14 @@ namespace galrarix.Eval
                     {
                         try
                         {
-                            object wordv1 = wordapp.GetType().InvokeMember("ActiveWindow", System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.GetProperty, null, wordapp, new object[] { });
-                            object wordv2 = wordv1.GetType().InvokeMember("View", System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.GetProperty, null, wordv1, new object[] { });
+                            object activeWindow = wordapp.GetType().InvokeMember("ActiveWindow", System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.GetProperty, null, wordapp, new object[] { });
+                            object view = activeWindow.GetType().InvokeMember("View", System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.GetProperty, null, activeWindow, new object[] { });
                             // The current ReadingLayout is saved and reading layout is switched
                             // off while bookmarks are written. The saved value is put back after
                             // the loop. If any call in this block throws, the outer catch skips
                             // the whole bookmark step silently.
-                            bool _knopReadingMode = Conversions.ToBoolean(wordv2.GetType().InvokeMember("ReadingLayout", System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.GetProperty, null, wordv2, new object[] { }));
-                            wordv2.GetType().InvokeMember("ReadingLayout", System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.SetProperty, null, wordv2, new object[] { false });
+                            bool savedReadingLayout = Conversions.ToBoolean(view.GetType().InvokeMember("ReadingLayout", System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.GetProperty, null, view, new object[] { }));
+                            view.GetType().InvokeMember("ReadingLayout", System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.SetProperty, null, view, new object[] { false });
                             foreach (string s in setValues)
                             {
                                 try
@@ -185,8 +185,8 @@ namespace galrarix.Eval
                                     // = " Bob". Only the key is trimmed, and the text starts one
                                     // character after "=".
                                     string _key = Strings.Mid(s, 1, loc).Trim();
-                                    string _strS = Strings.Mid(s, loc + 2, s.Length);
-                                    DEBUGFUNCTION += "SetV=" + _key + "=" + _strS + ",";
+                                    string _value = Strings.Mid(s, loc + 2, s.Length);
+                                    DEBUGFUNCTION += "SetV=" + _key + "=" + _value + ",";
                                     Args = new object[] { _key };
                                     CopyBack = new bool[] { true };
                                     object bookmark = NewLateBinding.LateGet(wordDoc, null, "Bookmarks", Args, null, null, CopyBack);
@@ -194,14 +194,14 @@ namespace galrarix.Eval
                                         _key = (string)Conversions.ChangeType(Args[0], typeof(string));
                                     // Setting Range.Text replaces the bookmark's contents with the
                                     // value. Each "</br>" in the value becomes a CRLF line break.
-                                    NewLateBinding.LateSet(NewLateBinding.LateGet(bookmark, null, "Range", new object[] { }, null, null, null), null, "Text", new object[] { _strS.Replace("</br>", "\r\n") }, null, null);
+                                    NewLateBinding.LateSet(NewLateBinding.LateGet(bookmark, null, "Range", new object[] { }, null, null, null), null, "Text", new object[] { _value.Replace("</br>", "\r\n") }, null, null);
                                 }
                                 catch (Exception ex)
                                 {
                                     string _mm = ex.Message;
                                 }
                             }
-                            wordv2.GetType().InvokeMember("ReadingLayout", System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.SetProperty, null, wordv2, new object[] { _knopReadingMode });
+                            view.GetType().InvokeMember("ReadingLayout", System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.SetProperty, null, view, new object[] { savedReadingLayout });
                         }
                         catch (Exception ex)
                         {
@@ -211,8 +211,8 @@ namespace galrarix.Eval
                     {
                         // Fields are updated after the bookmarks are written, so fields that
                         // depend on bookmark text show the new values. A failure here is ignored.
-                        object wordvv1 = wordDoc.GetType().InvokeMember("Fields", System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.GetProperty, null, wordDoc, new object[] { });
-                        wordvv1.GetType().InvokeMember("Update", System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.InvokeMethod, null, wordvv1, new object[] { }, null, null, null);
+                        object fields = wordDoc.GetType().InvokeMember("Fields", System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.GetProperty, null, wordDoc, new object[] { });
+                        fields.GetType().InvokeMember("Update", System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.InvokeMethod, null, fields, new object[] { }, null, null, null);
                     }
                     catch (Exception ex)
                     {
