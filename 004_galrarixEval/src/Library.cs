@@ -557,7 +557,7 @@ namespace galrarix.Eval
                         // The cell is taken from the sheet's two-index indexer as (row, column).
                         obj = RuntimeHelpers.GetObjectValue(NewLateBinding.LateIndexGet(sheetObj, new Object[2] { r, c }, null));
                         // The value is written to the cell's Value property by name.
-                        NewLateBinding.LateSetComplex(obj, null, "Value", (Object[])new Object[1] { values[valRow][valCol] }, null, null, false, true);
+                        NewLateBinding.LateSetComplex(obj, null, "Value", new Object[1] { values[valRow][valCol] }, null, null, false, true);
                         valCol++;
                     }
 

@@ -612,7 +612,7 @@ namespace galrarix.XLAddin
                                 // The binder limits deserialisation to List<string> and string.
                                 serializer.Binder = new StringListBinder();
 
-                                bool gotdata = ((Storage)storage).TryGetBinaryData(storageName, StorageType.ButtonClickBindings, buffer);
+                                bool gotdata = storage.TryGetBinaryData(storageName, StorageType.ButtonClickBindings, buffer);
                                 if (gotdata && buffer.Length != 0)
                                 {
                                     buffer.Position = 0;

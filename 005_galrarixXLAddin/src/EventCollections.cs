@@ -688,7 +688,7 @@ namespace galrarix.XLAddin
                     Range backup = null;
 
                     Range selRange = new Range(StaticCore.Excel.Selection);
-                    Range activeCell = (Range)StaticCore.Excel.ActiveCell;
+                    Range activeCell = StaticCore.Excel.ActiveCell;
                     // Two passes: cache entries are cleared before formulas are rewritten, so a
                     // recalculation caused by the rewrite cannot read the stale entry.
                     foreach (KeyValuePair<string, SelectedCell> cell in SelectedCells)

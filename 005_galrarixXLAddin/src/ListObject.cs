@@ -48,11 +48,11 @@ namespace galrarix.XLAddin
 
                 // The end values are one past the last row or column, so the checks below count
                 // tables that only touch an edge as overlapping.
-                int startListObjectColumn = (int)startListObject.Range.Column;
-                int startListObjectColumnPlusWidth = startListObjectColumn + (int)startListObject.Range.Columns.Count;
+                int startListObjectColumn = startListObject.Range.Column;
+                int startListObjectColumnPlusWidth = startListObjectColumn + startListObject.Range.Columns.Count;
 
-                int startListObjectRow = (int)startListObject.Range.Row;
-                int startListObjectRowPlusHeight = startListObjectRow + (int)startListObject.Range.Rows.Count;
+                int startListObjectRow = startListObject.Range.Row;
+                int startListObjectRowPlusHeight = startListObjectRow + startListObject.Range.Rows.Count;
 
                 bool criteria = false;
 
@@ -67,7 +67,7 @@ namespace galrarix.XLAddin
                             // A table is taken when its top row is above the start table and its
                             // column span overlaps or touches the start table's span.
                             criteria = (Listrange.Row < startListObjectRow)
-                                        && ((startListObjectColumn <= (Listrange.Column + (int)Listrange.Columns.Count)) && !(startListObjectColumnPlusWidth < Listrange.Column));
+                                        && ((startListObjectColumn <= (Listrange.Column + Listrange.Columns.Count)) && !(startListObjectColumnPlusWidth < Listrange.Column));
 
                             break;
 
@@ -76,14 +76,14 @@ namespace galrarix.XLAddin
                             // Only the top rows are compared, so a table starting lower but
                             // overlapping vertically still counts as below.
                             criteria = (Listrange.Row > startListObjectRow) 
-                                        && ((startListObjectColumn <= (Listrange.Column + (int)Listrange.Columns.Count)) && !(startListObjectColumnPlusWidth < Listrange.Column));
+                                        && ((startListObjectColumn <= (Listrange.Column + Listrange.Columns.Count)) && !(startListObjectColumnPlusWidth < Listrange.Column));
 
                             break;
 
                         case GetAllTableDirection.Left:
 
                             criteria = (Listrange.Column < startListObjectColumn)
-                                        && ((startListObjectRow <= (Listrange.Row + (int)Listrange.Rows.Count)) && !(startListObjectRowPlusHeight < Listrange.Row));
+                                        && ((startListObjectRow <= (Listrange.Row + Listrange.Rows.Count)) && !(startListObjectRowPlusHeight < Listrange.Row));
 
 
                             break;
@@ -91,7 +91,7 @@ namespace galrarix.XLAddin
                         case GetAllTableDirection.Right:
 
                             criteria = (Listrange.Column > startListObjectColumn)
-                                        && ((startListObjectRow <= (Listrange.Row + (int)Listrange.Rows.Count)) && !(startListObjectRowPlusHeight < Listrange.Row));
+                                        && ((startListObjectRow <= (Listrange.Row + Listrange.Rows.Count)) && !(startListObjectRowPlusHeight < Listrange.Row));
 
                             break;
 

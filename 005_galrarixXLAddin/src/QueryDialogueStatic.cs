@@ -580,7 +580,7 @@ namespace galrarix.XLAddin
                         }
                     }
                     _modes.localQueryDatasetList = string.Join("\t", localQueryDataset);
-                    Names namesMain = (Names)StaticCore.Excel.ActiveWorkbook.Names;
+                    Names namesMain = StaticCore.Excel.ActiveWorkbook.Names;
                     int Count = namesMain.Count;
 
                     System.Collections.IEnumerator enumerator = namesMain.GetEnumerator();

@@ -983,7 +983,7 @@ namespace galrarix.XLAddin
                     {
                         //[md_controls2][ms_DataID]
 
-                        var dd = CellRef.Split((new char[] { (char)'[', (char)']' }));
+                        var dd = CellRef.Split((new char[] { '[', ']' }));
                         var listname = dd[0];
                         var column = dd[1];
                         var lo = this.ListObjects.Item(listname);

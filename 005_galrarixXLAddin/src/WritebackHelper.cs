@@ -1742,11 +1742,11 @@ namespace galrarix.XLAddin
                             // With 1-based arrays the upper bound equals the column count. When
                             // there is no horizontal range the value falls back to 1, so each row
                             // gives one record.
-                            _defaultWriteBackHorizontalRange = ((object[,])cwb.values).GetUpperBound(1);
+                            _defaultWriteBackHorizontalRange = cwb.values.GetUpperBound(1);
                         }
                         else
                         {
-                            if (((object[,])cwb.values).GetUpperBound(1) != _defaultWriteBackHorizontalRange)
+                            if (cwb.values.GetUpperBound(1) != _defaultWriteBackHorizontalRange)
                             {
                                 statusList.errorMessageGeneral = StaticCore.LanguageTextDefGet("WritebackHorizontalRangeSameNoCol", "Horizontal Range references must have the same number of columns.");
                                 galrarix.XLAddin.Logging.AddLogMessage(statusList.errorMessageGeneral, "", new RangeRefObject(context.Range(cwb.bindingReference.ReferenceValue.Substring(1))));
@@ -1772,8 +1772,8 @@ namespace galrarix.XLAddin
 
                         // A row whose driver cell is null or empty produces no record. It is also
                         // not counted as skipped.
-                        if (((object[,])driver.values)[index + 1, 1] != null
-                            && ((object[,])driver.values)[index + 1, 1].ToString() != string.Empty)
+                        if (driver.values[index + 1, 1] != null
+                            && driver.values[index + 1, 1].ToString() != string.Empty)
                         {
                             bool skipAsNull = false;
                             //ColumnBindings - the mapping between columns and datasource.
@@ -1793,15 +1793,15 @@ namespace galrarix.XLAddin
                                     else if (cb.AbsoluteReference)
                                     {
                                         if (cb.HorizontalRange)
-                                            _value = ((object[,])cb.values)[1, _column];
+                                            _value = cb.values[1, _column];
                                         else
-                                            _value = ((object[,])cb.values)[1, 1];
+                                            _value = cb.values[1, 1];
                                     }
                                     else
                                         if (cb.HorizontalRange)
-                                            _value = ((object[,])cb.values)[index + 1, _column];
+                                            _value = cb.values[index + 1, _column];
                                         else
-                                            _value = ((object[,])cb.values)[index + 1, 1];
+                                            _value = cb.values[index + 1, 1];
 
                                     if (_skipZeroValuesForMatrix && cb.HorizontalRange)
                                     {

@@ -282,7 +282,7 @@ namespace galrarix.Library
                     // Unzip the buffer for serialization
                     buf = galrarix.Library.Zip.NetUnzip(Convert.FromBase64String(buf));
 
-                    result = (AuthenticationTypes)SerializeReadString(buf);
+                    result = SerializeReadString(buf);
                 }
                 catch
                 {

@@ -262,7 +262,7 @@ namespace galrarix.Library {
 
 					if (title.Length > 0) {
 						sMarginTop = sMarginTop + (int)titleSizeF.Height + sMarginTop / 2; 
-						if (half) sHeight = (int)(sHeight - (int)titleSizeF.Height) + 1;
+						if (half) sHeight = (sHeight - (int)titleSizeF.Height) + 1;
 					}
 
 					int sMarginLeft = (int)Math.Round(sWidth * 0.03, 0);
@@ -277,7 +277,7 @@ namespace galrarix.Library {
 					if (xSize < xMarginRight + 1) {
 						xMarginRight = xSize;
 
-						sMarginLeft = (int)((sWidth - xMarginRight) / 2);
+						sMarginLeft = (sWidth - xMarginRight) / 2;
 						xMarginLeft = sMarginLeft;
 					} else if (xSize > xMarginRight + 1) {
 						xSize = xMarginRight;
@@ -498,14 +498,14 @@ namespace galrarix.Library {
 
 				if (title.Length > 0) {
 					marginTop += (int)titleSizeF.Height;
-					sHeight = (int)(sHeight - (int)titleSizeF.Height) + 1;
+					sHeight = (sHeight - (int)titleSizeF.Height) + 1;
 				}
 
 				if (label.Length > 0) {
 					// The label needs room under the dial, so the bottom margin grows by the text
 					// height and the circle height shrinks to match.
 					marginBottom = marginBottom + (int)valueSize.Height + marginBottom / 1;
-					sHeight = (int)(sHeight - (int)valueSize.Height) + 1;
+					sHeight = (sHeight - (int)valueSize.Height) + 1;
 				} else if (ticks > 0) {
 					marginBottom = marginBottom + (int)valueSize.Height + marginBottom / 2;
 				} else {
@@ -525,7 +525,7 @@ namespace galrarix.Library {
 				if (xSize < xMarginRight - 1) {
 					xMarginRight = xSize;
 
-					sMarginLeft = (int)((sWidth - xMarginRight) / 2);
+					sMarginLeft = (sWidth - xMarginRight) / 2;
 					xMarginLeft = sMarginLeft;
 				} else if (xSize > xMarginRight + 1) {
 					xSize = xMarginRight;

@@ -159,7 +159,7 @@ namespace galrarix.Cube
             {
                 // Each query member adds its dimension's bit. A record matches once the bits it
                 // gathers equal this union, i.e. it holds one query member per queried dimension.
-                queryBitMask = queryBitMask | (uint)member.Dimension.BitMask;
+                queryBitMask = queryBitMask | member.Dimension.BitMask;
                 if (member.Values.Count > 0)
                 {
                     if (memberSubset == null)
@@ -248,7 +248,7 @@ namespace galrarix.Cube
                         {
                             // Only Auto members filter; the others, and null entries such as unset
                             // axis slots, are skipped.
-                            queryBitMask = queryBitMask | (uint)member.Dimension.BitMask;
+                            queryBitMask = queryBitMask | member.Dimension.BitMask;
                             if (member.Values.Count > 0)
                             {
                                 if (memberSubset == null)
@@ -337,7 +337,7 @@ namespace galrarix.Cube
 
                                         // A null or non-numeric value that is not a string, date
                                         // or Guid throws here.
-                                        Value = Value + (decimal)Convert.ToDecimal(record.Members[AggregationDimension].MemberValue);
+                                        Value = Value + Convert.ToDecimal(record.Members[AggregationDimension].MemberValue);
                                     }
                                     break;
                                 }

@@ -52,7 +52,7 @@ namespace galrarix.Library.Geo
 
 				// Each bounds object gives two points, so index 0 and 1 read the first object and
 				// 2 and 3 the second.
-				int aryPos = (int)index / 2;
+				int aryPos = index / 2;
 
 				if (aryPos > positions.Length - 1)
 					return new GeoPoint(0, 0);
