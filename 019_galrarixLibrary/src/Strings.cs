@@ -1710,28 +1710,28 @@ namespace galrarix.Library
                 sDesc = " " + sDesc + " ";
 
                 // Put words on capitals
-                string sTmp1 = "";
+                string sResult = "";
                 bool bFlag = false;
                 for (int i = 0; i < sDesc.Length; i++)
                 {
-                    string sTmp2 = sDesc.Substring(i, 1);
+                    string sChar = sDesc.Substring(i, 1);
                     if (i == 0)
-                        sTmp2 = sTmp2.ToUpper();
+                        sChar = sChar.ToUpper();
                     // Runs of capitals keep only the first one upper case. For example, "ID"
                     // becomes "Id", so abbreviations like "Gl" match.
-                    if (string.CompareOrdinal(sTmp2, "A") >= 0 && string.CompareOrdinal(sTmp2, "Z") <= 0)
+                    if (string.CompareOrdinal(sChar, "A") >= 0 && string.CompareOrdinal(sChar, "Z") <= 0)
                     {
                         if (bFlag)
-                            sTmp2 = sTmp2.ToLower();
+                            sChar = sChar.ToLower();
                         bFlag = true;
                     }
-                    if (string.CompareOrdinal(sTmp2, " ") == 0)
+                    if (string.CompareOrdinal(sChar, " ") == 0)
                         bFlag = false;
-                    sTmp1 = sTmp1 + sTmp2;
+                    sResult = sResult + sChar;
                 }
                 // Upcase letter it first of word
-                StringBuilder sb = new StringBuilder(sTmp1);
-                for (int i = 0; i < sTmp1.Length; i++)
+                StringBuilder sb = new StringBuilder(sResult);
+                for (int i = 0; i < sResult.Length; i++)
                 {
                     if (i == 0)
                     {
@@ -1746,10 +1746,10 @@ namespace galrarix.Library
                                 sb[i] = Convert.ToChar(sb[i].ToString().ToUpper());
                     }
                 }
-                sTmp1 = sb.ToString();
+                sResult = sb.ToString();
                 // Abbreviations are applied after casing, so the list entries must use Title case.
-                if (abbrList != null) Strings.AbbrevationsResolve(ref sTmp1, abbrList); // abbreviations
-                return sTmp1.Trim();
+                if (abbrList != null) Strings.AbbrevationsResolve(ref sResult, abbrList); // abbreviations
+                return sResult.Trim();
             }
             catch (Exception err) { return objectName + "  " + err.Message; }
         } // end TranformObjectNameIntoDescription
