@@ -370,12 +370,12 @@ namespace galrarix.Cube
         public void Load(galrarix.Query.Command.Item command, galrarix.Query.Data.Results dataResults)
 
         {
-            IEnumerator<galrarix.Query.Data.RowItem> enumer = dataResults.row.items.GetEnumerator();
+            IEnumerator<galrarix.Query.Data.RowItem> enumerator = dataResults.row.items.GetEnumerator();
             Member member = null;
             bool flag = true;
             while (flag)
             {
-                flag = enumer.MoveNext();
+                flag = enumerator.MoveNext();
                 int i = 0;
                 if (flag)
                 {
@@ -390,7 +390,7 @@ namespace galrarix.Cube
                                 {
                                     // Values are normalised to the dimension's type before lookup,
                                     // so equal values from different sources share one member key.
-                                    object v = Member.PrepareObjectValue(enumer.Current.cell[x].value, DimensionList[i]);
+                                    object v = Member.PrepareObjectValue(enumerator.Current.cell[x].value, DimensionList[i]);
                                     if (!DimensionList[i].Members.TryGetValue(v, out member))
                                     {
                                         member = new Member(v, DimensionList[i]);
