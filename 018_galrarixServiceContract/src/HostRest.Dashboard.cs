@@ -239,7 +239,7 @@ namespace galrarix.Service.Contract
 					int _width2 = galrarix.Library.Data.ValInt(_width);
 					int _height2 = galrarix.Library.Data.ValInt(_height);
 
-					MemoryStream _m = _ig.DailGauge(_valueD, _minD, _maxD, _ticksD, _tickFormat, _width2, _height2, _title2, _title2Color, _title2Size,
+					MemoryStream _m = _ig.DialGauge(_valueD, _minD, _maxD, _ticksD, _tickFormat, _width2, _height2, _title2, _title2Color, _title2Size,
 						_title, _titleColor, _titleSize, _pointerColor, _backColor, _size, _greyZoneColor, _yellowZoneD, _yellowZoneColor, _redZoneD, _redZoneColor);
 
 					WebOperationContext.Current.OutgoingResponse.ContentType = "image/png";

@@ -425,7 +425,7 @@ namespace galrarix.Library {
 		/// carry labels from valueMin upward. The PNG is returned in a stream positioned at its
 		/// end.
 		/// </summary>
-		public MemoryStream DailGauge(
+		public MemoryStream DialGauge(
 				double value = 50, double valueMin = 0, double valueMax = 100, int ticks = 5, string tickFormat = "",
 				int sWidth = 500, int sHeight = 300, string label = "", string labelColor = "", float labelSize = 0,
 				string title = "", string titleColor = "", float titleSize = 0, string pointerColor = "", string bColor = "",
