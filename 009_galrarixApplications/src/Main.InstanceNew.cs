@@ -160,14 +160,14 @@ namespace galrarix.Applications
                 }
 
                 //instance
-                var i3 = "Error in Parm File: ";
+                var parmFileError = "Error in Parm File: ";
                 // The code is cleaned of whitespace and invalid characters before the length
                 // check. The 40-character limit therefore applies to the cleaned value.
                 var s = stringsClass.CodeGroomForInvalidChars(stringsClass.GroomWhiteSpace(parms.FindCodeAndOtherDefault("Instance.Code", ""))).Trim();
                 if (s.Length == 0)
-                    return InstanceNewError(instanceID, -901, i3 + "missing Instance.Code");
+                    return InstanceNewError(instanceID, -901, parmFileError + "missing Instance.Code");
                 if (s.Length > 40)
-                    return InstanceNewError(instanceID, -901, i3 + "Instance.Code is too long max is 40 chars " + s);
+                    return InstanceNewError(instanceID, -901, parmFileError + "Instance.Code is too long max is 40 chars " + s);
                 newInstItem.code = s;
                 foreach (var item in fileInstList.items)
                 {
@@ -225,7 +225,7 @@ namespace galrarix.Applications
                         newInstItem.clientSettingsDirectory = serviceFileFolder;
                     }
                     else
-                        return InstanceNewError(instanceID, -912, i3 + "Instance.Client.Settings.Folder.Override= folder does not exit " + serviceFileFolder);
+                        return InstanceNewError(instanceID, -912, parmFileError + "Instance.Client.Settings.Folder.Override= folder does not exit " + serviceFileFolder);
                 }
                 else
                     serviceFileFolder = fileInstList.GetInstanceProgramDataIdFolder(newInstItem.IdNo) + "ClientSettings";
@@ -273,7 +273,7 @@ namespace galrarix.Applications
                     if (svcList.FindCode(servCode, out svcOverWrite))
                         svcOverWrite.enabled = true;
                     else
-                        return InstanceNewError(instanceID, -915, i3 + "Service.Code not found " + servCode);
+                        return InstanceNewError(instanceID, -915, parmFileError + "Service.Code not found " + servCode);
                 }
 
                 //Service.Description
@@ -283,7 +283,7 @@ namespace galrarix.Applications
                     // All Service.* keys change the service chosen by Service.Code. Any of them
                     // without Service.Code stops the run with -915.
                     if (svcOverWrite == null)
-                        return InstanceNewError(instanceID, -915, i3 + "Service.Code not set");
+                        return InstanceNewError(instanceID, -915, parmFileError + "Service.Code not set");
                     svcOverWrite.description = servDesc;
                 }
 
@@ -292,7 +292,7 @@ namespace galrarix.Applications
                 if (!servPassword.Equals("!!!"))
                 {
                     if (svcOverWrite == null)
-                        return InstanceNewError(instanceID, -915, i3 + "Service.Code not set");
+                        return InstanceNewError(instanceID, -915, parmFileError + "Service.Code not set");
                     svcOverWrite.channel.password = servPassword;
                 }
 
@@ -301,7 +301,7 @@ namespace galrarix.Applications
                 if (servRemoteSiteSetup.Length > 0)
                 {
                     if (svcOverWrite == null)
-                        return InstanceNewError(instanceID, -915, i3 + "Service.Code not set");
+                        return InstanceNewError(instanceID, -915, parmFileError + "Service.Code not set");
                     svcOverWrite.allowRemoteSiteSetup = Data.IsYes(servRemoteSiteSetup);
                 }
 
@@ -310,7 +310,7 @@ namespace galrarix.Applications
                 if (servRemoteSiteSetupSettings.Length > 0)
                 {
                     if (svcOverWrite == null)
-                        return InstanceNewError(instanceID, -915, i3 + "Service.Code not set");
+                        return InstanceNewError(instanceID, -915, parmFileError + "Service.Code not set");
                     svcOverWrite.allowRemoteSiteSetupSettings = Data.IsYes(servRemoteSiteSetupSettings);
                 }
 
@@ -319,7 +319,7 @@ namespace galrarix.Applications
                 if (servRemoteSiteSetupProtectUsers.Length > 0)
                 {
                     if (svcOverWrite == null)
-                        return InstanceNewError(instanceID, -915, i3 + "Service.Code not set");
+                        return InstanceNewError(instanceID, -915, parmFileError + "Service.Code not set");
                     svcOverWrite.allowRemoteSiteSetupProtectUsers = servRemoteSiteSetupProtectUsers.Trim();
                 }
 
@@ -328,7 +328,7 @@ namespace galrarix.Applications
                 if (servAllowTwoFactorAuth.Length > 0)
                 {
                     if (svcOverWrite == null)
-                        return InstanceNewError(instanceID, -915, i3 + "Service.Code not set");
+                        return InstanceNewError(instanceID, -915, parmFileError + "Service.Code not set");
                     svcOverWrite.allowTwoFactorAuth = Data.IsYes(servAllowTwoFactorAuth);
                 }
                 
@@ -337,12 +337,12 @@ namespace galrarix.Applications
                 if (!servConnectServiceCode.Equals("!!!"))
                 {
                     if (svcOverWrite == null)
-                        return InstanceNewError(instanceID, -915, i3 + "Service.Code not set");
+                        return InstanceNewError(instanceID, -915, parmFileError + "Service.Code not set");
                     svcOverWrite.channel.serviceCode = servConnectServiceCode;
                     // The cleaned code is stored before the length check. If the check fails, the
                     // run returns before the service file is written at the save below.
                     if (servConnectServiceCode.Length > 40)
-                        return InstanceNewError(instanceID, -977, i3 + "Service.Connect.Service.Code is too long max is 40 chars " + servConnectServiceCode);
+                        return InstanceNewError(instanceID, -977, parmFileError + "Service.Connect.Service.Code is too long max is 40 chars " + servConnectServiceCode);
                 }
 
                 //Service.Connect.External.Base.Address
@@ -350,7 +350,7 @@ namespace galrarix.Applications
                 if (!servConnectExternalBaseAddress.Equals("!!!"))
                 {
                     if (svcOverWrite == null)
-                        return InstanceNewError(instanceID, -915, i3 + "Service.Code not set");
+                        return InstanceNewError(instanceID, -915, parmFileError + "Service.Code not set");
                     svcOverWrite.addressBaseURL = servConnectExternalBaseAddress;
                 }
 
@@ -359,7 +359,7 @@ namespace galrarix.Applications
                 if (!servConnectAppServiceAddress.Equals("!!!"))
                 {
                     if (svcOverWrite == null)
-                        return InstanceNewError(instanceID, -915, i3 + "Service.Code not set");
+                        return InstanceNewError(instanceID, -915, parmFileError + "Service.Code not set");
                     svcOverWrite.applicationServiceURL = servConnectAppServiceAddress;
                 }
 
@@ -368,7 +368,7 @@ namespace galrarix.Applications
                 if (servConnectProtocol.Length > 0)
                 {
                     if (svcOverWrite == null)
-                        return InstanceNewError(instanceID, -915, i3 + "Service.Code not set");
+                        return InstanceNewError(instanceID, -915, parmFileError + "Service.Code not set");
                     if (servConnectProtocol.Equals("http"))
                         svcOverWrite.channel.protocol = galrarix.Types.Channel.Protocol.Http;
                     else if (servConnectProtocol.Equals("https"))
@@ -376,7 +376,7 @@ namespace galrarix.Applications
                     else if (servConnectProtocol.Equals("tcp"))
                         svcOverWrite.channel.protocol = galrarix.Types.Channel.Protocol.Tcp;
                     else
-                        return InstanceNewError(instanceID, -915, i3 + "Service.Connect.Protocol invalid " + servConnectProtocol);
+                        return InstanceNewError(instanceID, -915, parmFileError + "Service.Connect.Protocol invalid " + servConnectProtocol);
                 }
 
                 //Service.Connect.Port
@@ -386,7 +386,7 @@ namespace galrarix.Applications
                 if (!servConnectPort.Equals("!"))
                 {
                     if (svcOverWrite == null)
-                        return InstanceNewError(instanceID, -915, i3 + "Service.Code not set");
+                        return InstanceNewError(instanceID, -915, parmFileError + "Service.Code not set");
                     svcOverWrite.channel.port = servConnectPort;
                 }
                 
@@ -395,7 +395,7 @@ namespace galrarix.Applications
                 if (servConnectTimeout.Length > 0)
                 {
                     if (svcOverWrite == null)
-                        return InstanceNewError(instanceID, -915, i3 + "Service.Code not set");
+                        return InstanceNewError(instanceID, -915, parmFileError + "Service.Code not set");
                     // The timeout is converted with Data.ValInt.
                     svcOverWrite.channel.timeOutSeconds = Data.ValInt(servConnectTimeout);
                 }
@@ -405,7 +405,7 @@ namespace galrarix.Applications
                 if (!servEmailServer.Equals("!!!"))
                 {
                     if (svcOverWrite == null)
-                        return InstanceNewError(instanceID, -915, i3 + "Service.Code not set");
+                        return InstanceNewError(instanceID, -915, parmFileError + "Service.Code not set");
                     svcOverWrite.email.host = servEmailServer;
                 }
                 
@@ -414,7 +414,7 @@ namespace galrarix.Applications
                 if (!servEmailPort.Equals("!!!"))
                 {
                     if (svcOverWrite == null)
-                        return InstanceNewError(instanceID, -915, i3 + "Service.Code not set");
+                        return InstanceNewError(instanceID, -915, parmFileError + "Service.Code not set");
                     svcOverWrite.email.port = servEmailPort;
                 }
                 
@@ -423,7 +423,7 @@ namespace galrarix.Applications
                 if (!servEmailUserName.Equals("!!!"))
                 {
                     if (svcOverWrite == null)
-                        return InstanceNewError(instanceID, -915, i3 + "Service.Code not set");
+                        return InstanceNewError(instanceID, -915, parmFileError + "Service.Code not set");
                     svcOverWrite.email.userName = servEmailUserName;
                 }
                 
@@ -432,7 +432,7 @@ namespace galrarix.Applications
                 if (!servEmailPassword.Equals("!!!"))
                 {
                     if (svcOverWrite == null)
-                        return InstanceNewError(instanceID, -915, i3 + "Service.Code not set");
+                        return InstanceNewError(instanceID, -915, parmFileError + "Service.Code not set");
                     svcOverWrite.email.password = servEmailPassword;
                 }
                 
@@ -441,7 +441,7 @@ namespace galrarix.Applications
                 if (servEmailUseSSL.Length > 0)
                 {
                     if (svcOverWrite == null)
-                        return InstanceNewError(instanceID, -915, i3 + "Service.Code not set");
+                        return InstanceNewError(instanceID, -915, parmFileError + "Service.Code not set");
                     svcOverWrite.email.useSSL = Data.IsYes(servEmailUseSSL);
                 }
                                     
@@ -450,7 +450,7 @@ namespace galrarix.Applications
                 if (servEmailUseAsync.Length > 0)
                 {
                     if (svcOverWrite == null)
-                        return InstanceNewError(instanceID, -915, i3 + "Service.Code not set");
+                        return InstanceNewError(instanceID, -915, parmFileError + "Service.Code not set");
                     svcOverWrite.email.sendAsync = Data.IsYes(servEmailUseAsync);
                 }
                                         
@@ -459,7 +459,7 @@ namespace galrarix.Applications
                 if (!servWebChannelPort.Equals("!"))
                 {
                     if (svcOverWrite == null)
-                        return InstanceNewError(instanceID, -915, i3 + "Service.Code not set");
+                        return InstanceNewError(instanceID, -915, parmFileError + "Service.Code not set");
                     svcOverWrite.channel.port2 = servWebChannelPort;
                 }
 
@@ -468,7 +468,7 @@ namespace galrarix.Applications
                 if (servWebChannelAuth.Length > 0)
                 {
                     if (svcOverWrite == null)
-                        return InstanceNewError(instanceID, -915, i3 + "Service.Code not set");
+                        return InstanceNewError(instanceID, -915, parmFileError + "Service.Code not set");
                     if (servWebChannelAuth.Equals("default"))
                         svcOverWrite.channel.authentication = galrarix.Types.Channel.Item.Authentication.Default;
                     else if (servWebChannelAuth.Equals("ntlm"))
@@ -480,7 +480,7 @@ namespace galrarix.Applications
                     else if (servWebChannelAuth.Equals("kerberos"))
                         svcOverWrite.channel.authentication = galrarix.Types.Channel.Item.Authentication.Kerberos;
                     else
-                        return InstanceNewError(instanceID, -915, i3 + "Service.Web.Channel.Authentication invalid " + servWebChannelAuth);
+                        return InstanceNewError(instanceID, -915, parmFileError + "Service.Web.Channel.Authentication invalid " + servWebChannelAuth);
                 }
                 
                 //Service.Web.Channel.Security.Level
@@ -488,7 +488,7 @@ namespace galrarix.Applications
                 if (servWebSecLevel.Length > 0)
                 {
                     if (svcOverWrite == null)
-                        return InstanceNewError(instanceID, -915, i3 + "Service.Code not set");
+                        return InstanceNewError(instanceID, -915, parmFileError + "Service.Code not set");
                     // Spaces are removed only for VeryStrict, so "Very Strict" matches but "Hig h"
                     // does not. Any unrecognised text, including a misspelling, sets level 0
                     // rather than raising an error.
@@ -507,7 +507,7 @@ namespace galrarix.Applications
                 if (servWebChannelChangePassword.Length > 0)
                 {
                     if (svcOverWrite == null)
-                        return InstanceNewError(instanceID, -915, i3 + "Service.Code not set");
+                        return InstanceNewError(instanceID, -915, parmFileError + "Service.Code not set");
                     svcOverWrite.channel.allowUserPasswordChange = Data.IsYes(servWebChannelChangePassword);
                 }
                 
@@ -516,7 +516,7 @@ namespace galrarix.Applications
                 if (servWebChannelPasswordReset.Length > 0)
                 {
                     if (svcOverWrite == null)
-                        return InstanceNewError(instanceID, -915, i3 + "Service.Code not set");
+                        return InstanceNewError(instanceID, -915, parmFileError + "Service.Code not set");
                     svcOverWrite.channel.allowUserPasswordReset = Data.IsYes(servWebChannelPasswordReset);
                 }
                 
@@ -525,7 +525,7 @@ namespace galrarix.Applications
                 if (servWebChannelUserCreate.Length > 0)
                 {
                     if (svcOverWrite == null)
-                        return InstanceNewError(instanceID, -915, i3 + "Service.Code not set");
+                        return InstanceNewError(instanceID, -915, parmFileError + "Service.Code not set");
                     svcOverWrite.channel.allowUserCreation = Data.IsYes(servWebChannelUserCreate);
                 }
                 
@@ -534,7 +534,7 @@ namespace galrarix.Applications
                 if (servWebChannelUserCreateAnyone.Length > 0)
                 {
                     if (svcOverWrite == null)
-                        return InstanceNewError(instanceID, -915, i3 + "Service.Code not set");
+                        return InstanceNewError(instanceID, -915, parmFileError + "Service.Code not set");
                     svcOverWrite.channel.allowUserCreationAnyone = Data.IsYes(servWebChannelUserCreateAnyone);
                 }
                 
@@ -543,7 +543,7 @@ namespace galrarix.Applications
                 if (servWebChannelUserDelete.Length > 0)
                 {
                     if (svcOverWrite == null)
-                        return InstanceNewError(instanceID, -915, i3 + "Service.Code not set");
+                        return InstanceNewError(instanceID, -915, parmFileError + "Service.Code not set");
                     svcOverWrite.channel.allowUserDelete = Data.IsYes(servWebChannelUserDelete);
                 }
                 
@@ -575,7 +575,7 @@ namespace galrarix.Applications
                         // Only the upper bound is checked here. Negative positions are allowed
                         // through on purpose and are skipped by the >= 0 test below.
                         if (idxAskingForZeroBase > metaDataDef.connectionTemplate.items.Count - 1)
-                            return InstanceNewError(instanceID, -915, i3 + varPrefix + "Index is out of bounds");
+                            return InstanceNewError(instanceID, -915, parmFileError + varPrefix + "Index is out of bounds");
 
                         galrarix.Connection.Template.Item i2 = null;
                         if (idxAskingForZeroBase >= 0)
