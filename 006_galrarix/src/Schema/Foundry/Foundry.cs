@@ -635,7 +635,7 @@ namespace galrarix.Schema.Foundry
             SumDistinct,
             CountDistinct,
             AverageDistinct,
-            // Chart kinds the Foundry offers as a field's default output (002 Foundry.5.cs).
+            // Chart kinds the Foundry offers as a field's default output (002 Foundry.Datamodel.cs).
             Bar,
             Bubble,
             Donut,
