@@ -6,7 +6,7 @@ using System.Windows.Forms;
 namespace galrarix.Windows.Query
 {
     /// <summary>
-    /// Handlers wired by InitializeComponentPart5 (Program.cs): the page designer's template and
+    /// Handlers wired by InitializeComponentPart5 (QueryPublish.Designer.PagePivot.cs): the page designer's template and
     /// sub-query lists with their media tags, and the pivot defaults list.
     /// </summary>
     public partial class QueryPublish : Form

@@ -6,7 +6,7 @@ namespace galrarix.Windows.Query
 {
     /// <summary>
     /// Designer-wired handlers of the general, custom HTML, table, prompt, Excel, SilverLight and
-    /// feed tabs that DisplayAll (QueryPublish.4.cs) and SaveData (QueryPublish.3.cs) rely on.
+    /// feed tabs that DisplayAll (QueryPublish.Display.cs) and SaveData (QueryPublish.Save.cs) rely on.
     /// </summary>
     public partial class QueryPublish : Form
     {
