@@ -1627,11 +1627,11 @@ namespace galrarix.Windows
                         // The description field for a join shares the field's ID from the ninth
                         // character on, with the first eight characters replaced by "ffeeffee".
                         // That field is added after the join when descriptions are shown.
-                        Guid tmp1 = dat.ValGuid("ffeeffee"+mdl.Strings.MidZ(fi.ID.ToString(),8,100));
-                        Schema.Field.Item tmp2;
-                        if (ferTable.field.FindID(tmp1, out tmp2))
-                          if (!ferTable.field.hierarchy.FindAnyObjectID(tmp1))
-                            ferTable.field.hierarchy.Add(new Schema.Hierarchy.Node(tmp2, ferTable));
+                        Guid descriptionFieldID = dat.ValGuid("ffeeffee"+mdl.Strings.MidZ(fi.ID.ToString(),8,100));
+                        Schema.Field.Item descriptionField;
+                        if (ferTable.field.FindID(descriptionFieldID, out descriptionField))
+                          if (!ferTable.field.hierarchy.FindAnyObjectID(descriptionFieldID))
+                            ferTable.field.hierarchy.Add(new Schema.Hierarchy.Node(descriptionField, ferTable));
                       }
                     }
                   }
@@ -1658,14 +1658,14 @@ namespace galrarix.Windows
                   if (!ferTable.field.hierarchy.FindFirstNodeIDWithExists(ferTable.field.items[repairCounter].ID))
                   {
                     Guid topIdToInsertBefore = Guid.Empty;
-                    for (int x7 = 0; x7 < ferTable.field.items.Count; x7++)
+                    for (int fieldIndex = 0; fieldIndex < ferTable.field.items.Count; fieldIndex++)
                     {
-                      if (ferTable.field.items[x7].category != Schema.Field.Category.Join)
+                      if (ferTable.field.items[fieldIndex].category != Schema.Field.Category.Join)
                       {
-                        Guid t9 = ProductFieldIdBuddyJoin(ferTable.field.items[x7].ID);
-                        if (t9.Equals(ferTable.field.items[repairCounter].ID))
+                        Guid buddyJoinID = ProductFieldIdBuddyJoin(ferTable.field.items[fieldIndex].ID);
+                        if (buddyJoinID.Equals(ferTable.field.items[repairCounter].ID))
                         {
-                          topIdToInsertBefore = ferTable.field.items[x7].ID;
+                          topIdToInsertBefore = ferTable.field.items[fieldIndex].ID;
                           break;
                         }
                       }
@@ -2748,7 +2748,7 @@ namespace galrarix.Windows
             {
               Schema.Process.Item tmpValL1 = new Schema.Process.Item(Schema.Process.Item.Category.StateValue, f.code, "Value List", pi.processEvents.onStartUp.module); /*init the root permission value */
               tmpValL1.description = f.description;
-              String tmp1 = "";
+              String valueListXml = "";
               foreach (var x in f.items)
               {
                 if (x.code.Trim().Length == 0) continue;
@@ -2756,13 +2756,13 @@ namespace galrarix.Windows
                 // An item without a raw value uses its code as the value.
                 if (v.Length == 0) v = x.code;
                 String tmp = "<item>\r\n  <code>" + x.code + "</code>\r\n  <description>" + x.description + "</description>\r\n  <value>" + v + "</value>\r\n</item>\r\n";
-                tmp1 += tmp;
+                valueListXml += tmp;
               }
               // Unless a list defines its own "<ALL>" entry, an "All" entry is added that appears
               // outside writeback mode only.
-              if (!tmp1.Contains( "<ALL>"))
-                tmp1 = "##IF( {?Filter.Mode}<>\"Writeback\")\r\n<item>\r\n  <code><ALL></code>\r\n  <description>All</description>\r\n</item>\r\n##ENDIF\r\n" + tmp1;
-              tmpValL1.script = tmp1;
+              if (!valueListXml.Contains( "<ALL>"))
+                valueListXml = "##IF( {?Filter.Mode}<>\"Writeback\")\r\n<item>\r\n  <code><ALL></code>\r\n  <description>All</description>\r\n</item>\r\n##ENDIF\r\n" + valueListXml;
+              tmpValL1.script = valueListXml;
               pi.processEvents.onStartUp.module.hierarchy.Add(tmpValL1, Guid.Empty);/*this is a root object*/
               pi.processEvents.onStartUp.module.hierarchy.Sync(pi);
             }
