@@ -2755,8 +2755,7 @@ namespace galrarix.Windows
                 String v = x.rawValue;
                 // An item without a raw value uses its code as the value.
                 if (v.Length == 0) v = x.code;
-                String tmp = "<item>\r\n  <code>" + x.code + "</code>\r\n  <description>" + x.description + "</description>\r\n  <value>" + v + "</value>\r\n</item>\r\n";
-                valueListXml += tmp;
+                valueListXml += "<item>\r\n  <code>" + x.code + "</code>\r\n  <description>" + x.description + "</description>\r\n  <value>" + v + "</value>\r\n</item>\r\n";
               }
               // Unless a list defines its own "<ALL>" entry, an "All" entry is added that appears
               // outside writeback mode only.
