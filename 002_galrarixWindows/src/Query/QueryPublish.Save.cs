@@ -78,7 +78,7 @@ namespace galrarix.Windows.Query
 				_publishItem.zoom = 1;
 				if (this.ckZoomAll.Checked && this.spZoomAll.Value >= (decimal)0.3)
 				{
-					_publishItem.zoom = (float)Data.ValFloat(this.spZoomAll.Value);
+					_publishItem.zoom = Data.ValFloat(this.spZoomAll.Value);
 				}
 				_publishItem.stats = this.ckStatistics.Checked;
 				_publishItem.link = this.txLink.Text.Trim();

@@ -1496,7 +1496,7 @@ namespace galrarix.Windows.SellarenlisedQuery
                     {
                         // Codes are matched case-sensitively against the first output cell. Ticked
                         // codes with no matching table are skipped without notice.
-                        if (item.code.Equals(((object)rowItem.cell[0].value).ToString()))
+                        if (item.code.Equals(rowItem.cell[0].value.ToString()))
                         {
                             mqTableItemList.Add(item);
                             break;
