@@ -508,7 +508,7 @@ namespace galrarix.Windows {
         /// Builds the user group and user tree once. Later calls return at once while the tree has
         /// nodes, so clearing tvSecurityList is what forces a reload.
         /// </summary>
-        private void DisplaySecruityUserDetails() {
+        private void DisplaySecurityUserDetails() {
             // Check already displayed
             if (this.tvSecurityList.Nodes.Count > 0) {
                 return;
@@ -568,12 +568,12 @@ namespace galrarix.Windows {
         /// Shows the restriction entries of the current security group for the selected stage. The
         /// list view's Tag records which stage is shown.
         /// </summary>
-        private void DisplaySecruityRestrictDetails() {
+        private void DisplaySecurityRestrictDetails() {
             try {
                 // The flag is held for the whole refresh. The finally block always clears it,
                 // including on an early return.
                 _displaySecurtityMode = true;
-                DisplaySecruityUserDetails();
+                DisplaySecurityUserDetails();
                 // The admin-exclude box is unticked when no group is selected.
                 this.ckSecurityAdminExclude.Checked = this._securityGroup != null && this._securityGroup.adminExclude;
 

@@ -220,7 +220,7 @@ namespace galrarix.Windows
 
                 // The unique-field snapshot is taken before DisplayAll, so it reflects the fields
                 // as passed in and can serve as a baseline for later comparison.
-                _uniqueFieldListOriginal = UninqueFieldListGet();
+                _uniqueFieldListOriginal = UniqueFieldListGet();
 
                 DisplayAll();
 
@@ -305,7 +305,7 @@ namespace galrarix.Windows
         /// Builds a comma-separated list of ids of enabled fields that are unique and have no
         /// active array, for example "Code, Email". Returns "" when no field qualifies.
         /// </summary>
-        private string UninqueFieldListGet()
+        private string UniqueFieldListGet()
         {
             string ret = "";
             foreach (galrarix.FormDesigner.FieldItem item in _formItem.fields)

@@ -84,7 +84,7 @@ namespace galrarix.Windows
                 // The unique-field signature is compared case-insensitively against the one
                 // captured at the last load or successful save. Any change asks the user to
                 // confirm, because the server must then rebuild keys for existing data.
-                if (!_uniqueFieldListOriginal.Equals(UninqueFieldListGet(), StringComparison.OrdinalIgnoreCase))
+                if (!_uniqueFieldListOriginal.Equals(UniqueFieldListGet(), StringComparison.OrdinalIgnoreCase))
                 {
                     // Cancelling here returns before any form property is overwritten, so the
                     // in-memory item still holds its previous values.
@@ -464,7 +464,7 @@ namespace galrarix.Windows
                 _idOriginal = _formItem.id; _formItem.idOriginal = _formItem.id;
                 // The signature is re-read after the commit so that the next save only prompts for
                 // changes made after this one.
-                _uniqueFieldListOriginal = UninqueFieldListGet();
+                _uniqueFieldListOriginal = UniqueFieldListGet();
                 foreach (galrarix.FormDesigner.FieldItem item in _formItem.fields) { item.idOriginal = item.id; }
                 DisplayVersion();
                 // Apply mode keeps the dialog open. Save sets OK and closes it, and that only

@@ -203,7 +203,7 @@ namespace galrarix.Windows
 
     private void tabSecurity_Click(object sender, EventArgs e)
     {
-      DisplaySecruityUserDetails();
+      DisplaySecurityUserDetails();
     }
 
     private void opFormSecurityStageCreate_CheckedChanged(object sender, EventArgs e)
@@ -269,7 +269,7 @@ namespace galrarix.Windows
           _securityGroup = _formItem.security.restrictApprove3.Clone();
         }
 
-        DisplaySecruityRestrictDetails();
+        DisplaySecurityRestrictDetails();
       }
       catch (Exception err)
       {
@@ -580,7 +580,7 @@ namespace galrarix.Windows
 
         // Refresh details before updating
         lvSecurityRestrict.Tag = "REFRESH";
-        DisplaySecruityRestrictDetails();
+        DisplaySecurityRestrictDetails();
 
         // Save
         DisplaySecurityGroupSaveChanges();
