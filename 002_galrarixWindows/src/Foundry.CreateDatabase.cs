@@ -171,10 +171,10 @@ public partial class Foundry
 		try
 		{
 			int orderChanges = 0;
-			var oi = _foundryItem.dependancyOrder;
+			var dependencyOrder = _foundryItem.dependancyOrder;
 			// The order list is rebuilt from scratch. It holds only enabled tables that have at
 			// least one field.
-			oi.tables.Clear();
+			dependencyOrder.tables.Clear();
 			
 			foreach(var fti in _foundryItem.tables)
 			{
@@ -184,7 +184,7 @@ public partial class Foundry
 				if(fti.fields.Count == 0)
 					continue;
 
-				oi.tables.Add(fti);
+				dependencyOrder.tables.Add(fti);
 			}
 
 			// Bubble pass: whenever a table links to a later table, the later one is moved in
@@ -194,21 +194,21 @@ public partial class Foundry
 			{
 				bool changeMade = false;
 
-				for(int i = 0; i < oi.tables.Count; i++)
+				for(int i = 0; i < dependencyOrder.tables.Count; i++)
 				{
-					galrarix.Schema.Foundry.Table mti = oi.tables[i];
+					galrarix.Schema.Foundry.Table mti = dependencyOrder.tables[i];
 
 					for(int fi = 0; fi < mti.fields.Count; fi++)
 					{
 						if(!mti.fields[fi].join.TableID.Equals(Guid.Empty))
 						{
-							for(int ii = i + 1; ii < oi.tables.Count; ii++)
+							for(int ii = i + 1; ii < dependencyOrder.tables.Count; ii++)
 							{
-								if(mti.fields[fi].join.TableID.Equals(oi.tables[ii].ID))
+								if(mti.fields[fi].join.TableID.Equals(dependencyOrder.tables[ii].ID))
 								{
 									// The target table iti currently sits after mti. The checks
 									// below decide whether mti may stay in front.
-									var iti = oi.tables[ii];
+									var iti = dependencyOrder.tables[ii];
 									
 									// Check if table could be irrelevant
 									
@@ -251,8 +251,8 @@ public partial class Foundry
 									{
 										// Removing at ii, which is greater than i, leaves index i
 										// unchanged, so Insert(i) puts iti directly before mti.
-										oi.tables.RemoveAt(ii);
-										oi.tables.Insert(i, iti);
+										dependencyOrder.tables.RemoveAt(ii);
+										dependencyOrder.tables.Insert(i, iti);
 
 										changeMade = true;
 										orderChanges++;
@@ -275,16 +275,16 @@ public partial class Foundry
 			{
 				bool changeMade = false;
 
-				for(int i = 0; i < oi.tables.Count; i++)
+				for(int i = 0; i < dependencyOrder.tables.Count; i++)
 				{
-					var mti = oi.tables[i];
+					var mti = dependencyOrder.tables[i];
 					
 					if(mti.order.Length == 0)
 						continue;
 
-					for(int ii = i + 1; ii < oi.tables.Count; ii++)
+					for(int ii = i + 1; ii < dependencyOrder.tables.Count; ii++)
 					{
-						var iti = oi.tables[ii];
+						var iti = dependencyOrder.tables[ii];
 
 						if(iti.order.Length == 0)
 							continue;
@@ -293,8 +293,8 @@ public partial class Foundry
 						{
 							// mti is moved to the slot of the first later table that sorts before
 							// it. For example, orders "B","A" become "A","B" after one move.
-							oi.tables.RemoveAt(i);
-							oi.tables.Insert(ii, mti);
+							dependencyOrder.tables.RemoveAt(i);
+							dependencyOrder.tables.Insert(ii, mti);
 							
 							changeMade = true;
 							break;
