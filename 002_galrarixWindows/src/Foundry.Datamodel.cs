@@ -1572,17 +1572,17 @@ namespace galrarix.Windows
                     if (node != null)
                     {
                       saveToRoot = false;
-                      Schema.Field.Item f11 = fi.FindDataModelField(ferTable);
-                      if (f11 == null) break;
+                      Schema.Field.Item dataModelField = fi.FindDataModelField(ferTable);
+                      if (dataModelField == null) break;
                       // The field is added together with its buddy ID field and buddy join field,
                       // so all three stay together in one folder.
-                      node.Add(new Schema.Hierarchy.Node(f11, ferTable));
-                      Schema.Field.Item f12;
-                      if (ferTable.field.FindID(ProductFieldIdBuddyId(fi.ID), out f12))
-                        node.Add(new Schema.Hierarchy.Node(f12, ferTable));
-                      Schema.Field.Item f13;
-                      if (ferTable.field.FindID(ProductFieldIdBuddyJoin(fi.ID), out f13))
-                        node.Add(new Schema.Hierarchy.Node(f13, ferTable));
+                      node.Add(new Schema.Hierarchy.Node(dataModelField, ferTable));
+                      Schema.Field.Item buddyIdField;
+                      if (ferTable.field.FindID(ProductFieldIdBuddyId(fi.ID), out buddyIdField))
+                        node.Add(new Schema.Hierarchy.Node(buddyIdField, ferTable));
+                      Schema.Field.Item buddyJoinField;
+                      if (ferTable.field.FindID(ProductFieldIdBuddyJoin(fi.ID), out buddyJoinField))
+                        node.Add(new Schema.Hierarchy.Node(buddyJoinField, ferTable));
                       break;
                     }
                   }
@@ -1597,16 +1597,16 @@ namespace galrarix.Windows
                 node.code = mdl.Strings.CodeGroomForInvalidChars(fi.folderName);
                 folderList.Add(new Schema.GeneralList.Item(fi.folderName, "", node));
                 ferTable.field.hierarchy.Add(node);
-                Schema.Field.Item f11 = fi.FindDataModelField(ferTable);
-                if (f11 != null)
+                Schema.Field.Item dataModelField = fi.FindDataModelField(ferTable);
+                if (dataModelField != null)
                 {
-                  node.Add(new Schema.Hierarchy.Node(f11, ferTable));
-                  Schema.Field.Item f12;
-                  if (ferTable.field.FindID(ProductFieldIdBuddyId(fi.ID), out f12))
-                    node.Add(new Schema.Hierarchy.Node(f12, ferTable));
-                  Schema.Field.Item f13;
-                  if (ferTable.field.FindID(ProductFieldIdBuddyJoin(fi.ID), out f13))
-                    node.Add(new Schema.Hierarchy.Node(f13, ferTable));
+                  node.Add(new Schema.Hierarchy.Node(dataModelField, ferTable));
+                  Schema.Field.Item buddyIdField;
+                  if (ferTable.field.FindID(ProductFieldIdBuddyId(fi.ID), out buddyIdField))
+                    node.Add(new Schema.Hierarchy.Node(buddyIdField, ferTable));
+                  Schema.Field.Item buddyJoinField;
+                  if (ferTable.field.FindID(ProductFieldIdBuddyJoin(fi.ID), out buddyJoinField))
+                    node.Add(new Schema.Hierarchy.Node(buddyJoinField, ferTable));
                 }
               }
             }
@@ -3162,9 +3162,9 @@ namespace galrarix.Windows
           if (File.Exists(fileTarget))
           {
             DisplayLogAdd("Datamodel", _foundryItem.code, "Confirm Datamodel Overwrite");
-            DialogResult tmp5 = MessageBox.Show(LanguageTextGet("ItemOverwriteExistingConfirm") + "\r\n\r\n" + fileTarget, LanguageTextGet("DataModel") + ": " + _foundryItem.code + ".meta", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question);
+            DialogResult overwriteAnswer = MessageBox.Show(LanguageTextGet("ItemOverwriteExistingConfirm") + "\r\n\r\n" + fileTarget, LanguageTextGet("DataModel") + ": " + _foundryItem.code + ".meta", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question);
             // Declining the overwrite aborts the save entirely.
-            if ((tmp5 == DialogResult.No) || (tmp5 == DialogResult.Cancel)) { processed = false; return processed; }
+            if ((overwriteAnswer == DialogResult.No) || (overwriteAnswer == DialogResult.Cancel)) { processed = false; return processed; }
           }
           // Cached temp and publish folders for this model ID are removed before saving, so they
           // are not reused with the new file. Delete failures are ignored.
