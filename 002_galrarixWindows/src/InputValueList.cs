@@ -50,20 +50,20 @@ namespace galrarix.Windows
                 this._rs.row.items.Clear();
                 if (this._allowAdd)
                 {
-                    int num = -1;
+                    int lastUsedColumn = -1;
                     foreach (DataGridViewRow row in this.dgList.Rows)
                     {
-                        for (int num2 = 0; num2 < row.Cells.Count; num2++)
+                        for (int cellIndex = 0; cellIndex < row.Cells.Count; cellIndex++)
                         {
-                            if ((row.Cells[num2].Value != null) && (num2 > num))
+                            if ((row.Cells[cellIndex].Value != null) && (cellIndex > lastUsedColumn))
                             {
-                                num = num2;
+                                lastUsedColumn = cellIndex;
                             }
                         }
                     }
-                    if (num < 0)
+                    if (lastUsedColumn < 0)
                     {
-                        num = 0;
+                        lastUsedColumn = 0;
                     }
                     foreach (DataGridViewRow row2 in this.dgList.Rows)
                     {
@@ -72,7 +72,7 @@ namespace galrarix.Windows
                             continue;
                         }
                         RowItem rowI = new RowItem();
-                        for (int i = 0; i <= num; i++)
+                        for (int i = 0; i <= lastUsedColumn; i++)
                         {
                             rowI.cell.Add(new CellItem(row2.Cells[i].Value));
                         }
@@ -137,19 +137,19 @@ namespace galrarix.Windows
                             string text = dataObject.GetData(DataFormats.Text).ToString();
                             if (text.Contains("\t") || text.Contains("\r\n"))
                             {
-                                string[] strArray = Regex.Split(dataObject.GetData(DataFormats.Text).ToString().TrimEnd(new char[] { '\r', '\n' }), "\r\n");
-                                int num3 = 0;
+                                string[] lines = Regex.Split(dataObject.GetData(DataFormats.Text).ToString().TrimEnd(new char[] { '\r', '\n' }), "\r\n");
+                                int lineNumber = 0;
                                 e.SuppressKeyPress = true;
                                 Application.DoEvents();
-                                foreach (string str2 in strArray)
+                                foreach (string line in lines)
                                 {
-                                    string[] strArray2 = str2.Split(new char[] { '\t' });
-                                    if ((columnIndex + strArray2.Length) >= this.dgList.ColumnCount)
+                                    string[] cells = line.Split(new char[] { '\t' });
+                                    if ((columnIndex + cells.Length) >= this.dgList.ColumnCount)
                                     {
-                                        int num4 = (columnIndex + strArray2.Length) - this.dgList.ColumnCount;
+                                        int missingColumns = (columnIndex + cells.Length) - this.dgList.ColumnCount;
                                         try
                                         {
-                                            for (int k = 1; k <= num4; k++)
+                                            for (int k = 1; k <= missingColumns; k++)
                                             {
                                                 this.dgList.Columns.Add("col " + (this.dgList.ColumnCount + 1).ToString(), "col " + (this.dgList.ColumnCount + 1).ToString());
                                             }
@@ -158,35 +158,35 @@ namespace galrarix.Windows
                                         {
                                         }
                                     }
-                                    int num6 = rowIndex + num3;
-                                    if (num6 >= (this.dgList.RowCount - 1))
+                                    int targetRow = rowIndex + lineNumber;
+                                    if (targetRow >= (this.dgList.RowCount - 1))
                                     {
                                         this.dgList.Rows.Add();
-                                        if (num6 == 0)
+                                        if (targetRow == 0)
                                         {
-                                            this.dgList.Rows[num6].Tag = "HEADER";
+                                            this.dgList.Rows[targetRow].Tag = "HEADER";
                                         }
                                         Application.DoEvents();
                                     }
                                     try
                                     {
-                                        for (int m = 0; m < strArray2.Length; m++)
+                                        for (int m = 0; m < cells.Length; m++)
                                         {
-                                            this.dgList.Rows[num6].Cells[m + columnIndex].Value = strArray2[m];
+                                            this.dgList.Rows[targetRow].Cells[m + columnIndex].Value = cells[m];
                                         }
-                                        if (this.dgList.Rows[num6].Tag != null)
+                                        if (this.dgList.Rows[targetRow].Tag != null)
                                         {
-                                            this.dgList.Rows[num6].Tag = null;
-                                            if (num6 == 0)
+                                            this.dgList.Rows[targetRow].Tag = null;
+                                            if (targetRow == 0)
                                             {
-                                                this.dgList.Rows[num6].Tag = "HEADER";
+                                                this.dgList.Rows[targetRow].Tag = "HEADER";
                                             }
                                         }
                                     }
                                     catch
                                     {
                                     }
-                                    num3++;
+                                    lineNumber++;
                                 }
                             }
                             else
