@@ -187,9 +187,9 @@ namespace galrarix.Windows
         {
             try
             {
-                string item1;
-                item1 = (sender as ToolStripDropDownItem).Name;
-                this.ContextMenu_ItemClicked(item1, null);
+                string itemName;
+                itemName = (sender as ToolStripDropDownItem).Name;
+                this.ContextMenu_ItemClicked(itemName, null);
             }
             catch (Exception ex)
             {
@@ -724,21 +724,21 @@ namespace galrarix.Windows
                     // ----------------------------------
                     // Create a dummy record
                     // ----------------------------------
-                    galrarix.Schema.Product.Item item2;
+                    galrarix.Schema.Product.Item product;
                     // Log output is silenced only while the sample product is built for the SQL
                     // editor. The finally below clears the flag again even if the build throws.
                     this._logSilentMode = true;
-                    this.ProductCreateDatamodel(out item2);
+                    this.ProductCreateDatamodel(out product);
                     this._logSilentMode = false;
                     // If no product could be built, an empty Item is used so the editor always
                     // receives a record.
-                    if (item2 == null)
+                    if (product == null)
                     {
-                        item2 = new galrarix.Schema.Product.Item();
+                        product = new galrarix.Schema.Product.Item();
                     }
 
                     editSql._showReferenceButton = true;
-                    galrarix.Windows.Property.Grid.TypeEditorSqlParms parm = new Windows.Property.Grid.TypeEditorSqlParms(buf, item2, true);
+                    galrarix.Windows.Property.Grid.TypeEditorSqlParms parm = new Windows.Property.Grid.TypeEditorSqlParms(buf, product, true);
                     if (editSql.Display(this.btTableDesignSqlWhere.Text, galrarix.Windows.UserControls.EditSql.Category.Sql, parm))
                     {
                         // Whitespace-only input is stored as empty and the button goes back to

@@ -87,12 +87,12 @@ namespace galrarix.Windows
                 {
                     foreach (DataGridViewRow row3 in this.dgList.Rows)
                     {
-                        RowItem item2 = new RowItem();
+                        RowItem rowItem = new RowItem();
                         for (int j = 0; j < row3.Cells.Count; j++)
                         {
-                            item2.cell.Add(new CellItem(row3.Cells[j].Value));
+                            rowItem.cell.Add(new CellItem(row3.Cells[j].Value));
                         }
-                        this._rs.row.Add(item2);
+                        this._rs.row.Add(rowItem);
                     }
                 }
                 this.DialogResult = DialogResult.OK;
@@ -317,22 +317,22 @@ namespace galrarix.Windows
                         }
                     }
                 }
-                foreach (RowItem item2 in this._rs.row.items)
+                foreach (RowItem rowItem in this._rs.row.items)
                 {
                     object[] values = new object[this._rs.column.items.Count];
-                    for (int i = 0; i < item2.cell.Count; i++)
+                    for (int i = 0; i < rowItem.cell.Count; i++)
                     {
                         try
                         {
-                            values[i] = item2.cell[i].value;
+                            values[i] = rowItem.cell[i].value;
                         }
                         catch
                         {
                         }
                     }
-                    if (item2.cell.Count < this._rs.column.items.Count)
+                    if (rowItem.cell.Count < this._rs.column.items.Count)
                     {
-                        for (int j = item2.cell.Count; j < this._rs.column.items.Count; j++)
+                        for (int j = rowItem.cell.Count; j < this._rs.column.items.Count; j++)
                         {
                             values[j] = "";
                         }
