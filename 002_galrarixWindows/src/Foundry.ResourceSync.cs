@@ -162,8 +162,7 @@ namespace galrarix.Windows
                             var tempGuid = Guid.NewGuid().ToString();
                             var tempFolder = galrarix.Library.Files.TempFolderGet(App.instance.idNo, true, "Foundry") + tempGuid + ".zip";
                             galrarix.Library.Files.FolderEnsureExists(Path.GetDirectoryName(tempFolder));
-                            var buf = Convert.FromBase64String(ri.buf);
-                            File.WriteAllBytes(tempFolder, buf);
+                            File.WriteAllBytes(tempFolder, Convert.FromBase64String(ri.buf));
 
                             if (updateRequired)
                             {
@@ -499,8 +498,7 @@ namespace galrarix.Windows
                                 ri.modifiedDate = File.GetLastWriteTime(ri.code);
                                 ri.size = 0;
                                 ri.buf = "";
-                                var fi = new FileInfo(ri.code);
-                                ri.size = fi.Length;
+                                ri.size = new FileInfo(ri.code).Length;
                                 ri.status = "OK";
                             }
                             else
@@ -529,8 +527,7 @@ namespace galrarix.Windows
                                     var tempFolder = galrarix.Library.Files.TempFolderGet(App.instance.idNo, true, "Foundry") + Guid.NewGuid().ToString() + ".zip";
                                     galrarix.Library.Files.FolderExists(tempFolder);
                                     galrarix.Library.Zip.CompressFolder(ri.code, tempFolder, "", "");
-                                    var buf = File.ReadAllBytes(tempFolder);
-                                    ri.buf = Convert.ToBase64String(buf);
+                                    ri.buf = Convert.ToBase64String(File.ReadAllBytes(tempFolder));
                                     ri.size = ri.buf.Length;
                                     ri.status = "OK";
                                     try { File.Delete(tempFolder); } catch { }

@@ -240,8 +240,7 @@ namespace galrarix.Windows.Misc
                     {
                         // ReadAllText still honours a UTF byte order mark. Otherwise the system
                         // ANSI code page is used, and the file replaces the whole buffer.
-                        string buf1 = File.ReadAllText(fileName, System.Text.Encoding.Default);
-                        txBuffer.Text = buf1;
+                        txBuffer.Text = File.ReadAllText(fileName, System.Text.Encoding.Default);
                     }
                 }
                 else //Resource

@@ -735,8 +735,7 @@ namespace galrarix.Windows.Query
 
                 if (saveFileDialog1.ShowDialog() != DialogResult.OK) { return; }
 
-                string sFile = saveFileDialog1.FileName;
-                _pubResourceItem.FileExport(_folderDefault, sFile);
+                _pubResourceItem.FileExport(_folderDefault, saveFileDialog1.FileName);
             }
             catch (Exception ex)
             {
@@ -753,8 +752,7 @@ namespace galrarix.Windows.Query
                 Application.DoEvents();
                 if (_pubResourceItem.rawBuf == null || _pubResourceItem.rawBuf.Length == 0) { return; }
 
-                string puffer = _pubResourceItem.GetStringContent();
-                galrarix.Windows.Misc.EditText eform = new galrarix.Windows.Misc.EditText(_pubResourceItem.code, puffer, _localization);
+                galrarix.Windows.Misc.EditText eform = new galrarix.Windows.Misc.EditText(_pubResourceItem.code, _pubResourceItem.GetStringContent(), _localization);
                 eform.ShowDialog();
             }
             catch (Exception ex)

@@ -814,8 +814,7 @@ namespace galrarix.Windows.Query
                         {
                             if (_splitList.items.IndexOf(_splitItem) < _splitList.items.Count-1)
                             {
-                                int i = _splitList.items.IndexOf(_splitItem);
-                                _splitList.items.RemoveAt(i);
+                                _splitList.items.RemoveAt(_splitList.items.IndexOf(_splitItem));
                                 // After RemoveAt, Count is one less, so inserting at Count puts
                                 // the item last.
                                 _splitList.items.Insert(_splitList.items.Count, _splitItem);

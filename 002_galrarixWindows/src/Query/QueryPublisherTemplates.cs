@@ -1215,8 +1215,7 @@ namespace galrarix.Windows.Query
                 {
                     return;
                 }
-                string fileName = this.openFileDialog1.FileName;
-                pcDetailsHeaderImage.Image = Image.FromFile(fileName);
+                pcDetailsHeaderImage.Image = Image.FromFile(this.openFileDialog1.FileName);
                 pcDetailsHeaderImage.SizeMode = PictureBoxSizeMode.AutoSize;
                 _editItem.sectionHeader.image.ImageSet(pcDetailsHeaderImage.Image);
                 DisplayRowRefresh();
@@ -1536,8 +1535,7 @@ namespace galrarix.Windows.Query
                 {
                     return;
                 }
-                string fileName = this.openFileDialog1.FileName;
-                pcDetailsFooterImage.Image = Image.FromFile(fileName);
+                pcDetailsFooterImage.Image = Image.FromFile(this.openFileDialog1.FileName);
                 pcDetailsFooterImage.SizeMode = PictureBoxSizeMode.AutoSize;
                 _editItem.sectionFooter.image.ImageSet(pcDetailsFooterImage.Image);
                 DisplayRowRefresh();

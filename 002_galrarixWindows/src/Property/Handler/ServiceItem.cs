@@ -326,8 +326,7 @@ namespace galrarix.Windows.Property.Handler
 
             // The result goes into the key fields as it is. Any text GetText returns becomes both
             // the row label and its match name.
-            string tt = _localization.GetText(text);
-            return tt;
+            return _localization.GetText(text);
         }
 
         /// <summary>
