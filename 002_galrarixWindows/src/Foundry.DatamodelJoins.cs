@@ -502,7 +502,7 @@ namespace galrarix.Windows
 
 
                     // perform the join as usual for non-guid varchar links and complicated logics.
-                    // 20724 long-field joining in the join table.
+                    // long-field joining in the join table.
                     foreach (galrarix.Schema.Foundry.FieldJoinMatching fdjm in fdji.runtime.fieldCds)
                     {
                         // The key pairs are joined with AND in the order of fieldCds, then wrapped
@@ -537,7 +537,7 @@ namespace galrarix.Windows
                 // table do not share a code.
                 if (codeNo > 0) { fi_joinBuddy.code = codeNo.ToString(); };
 
-                // 20862 when there is a code field, if we have multiple fields differentiate the buddy
+                // when there is a code field, if we have multiple fields differentiate the buddy
                 // and this is the new requirement to show multiple fields in join.
                 if ( fieldNo > 1 && !alreadyInPlay.Contains("["+fi.code+"]"))
                 {
@@ -658,7 +658,7 @@ namespace galrarix.Windows
             // normally in an SQL Permissions_UserSiteSetup table
             galrarix.Schema.Foundry.Table fdtiUserSiteSetup = FoundryPermissionsTablesUserSiteSetupAdd();
 
-            // - improved this table for the checklist - 19279 64v
+            // - improved this table for the checklist
             // v6.4.0 username is the primary key and we will join to the permissions_UserDetails table
             // v7.7.2 Note: foundry cannot have equal char in sql join because we split the job up.
             galrarix.Schema.Foundry.Field fdfi_join = new galrarix.Schema.Foundry.Field("", "", "{_Join.Table.Description}", galrarix.Schema.Field.CalDataType.None, 0);
