@@ -673,69 +673,69 @@ namespace galrarix.Windows
 
 
             // each of the fields that is needed beyond the product defaults eg size and islevelled etc
-            galrarix.Schema.Foundry.Field fdfi2 = new galrarix.Schema.Foundry.Field("Perm_AdminRights", "", LanguageTextGet("AdminRights"), galrarix.Schema.Field.CalDataType.String, 1);
-            fdfi2.sql.isNullable = false;
-            fdfi2.sql.dataIsYesNo = true;
-            fdfi2.filter.defaultValue1 = "##IF( {?Filter.Mode}=\"Writeback\" )N##ELSE<ALL>##ENDIF";
-            fdti.fields.Add(fdfi2);
+            galrarix.Schema.Foundry.Field adminRightsField = new galrarix.Schema.Foundry.Field("Perm_AdminRights", "", LanguageTextGet("AdminRights"), galrarix.Schema.Field.CalDataType.String, 1);
+            adminRightsField.sql.isNullable = false;
+            adminRightsField.sql.dataIsYesNo = true;
+            adminRightsField.filter.defaultValue1 = "##IF( {?Filter.Mode}=\"Writeback\" )N##ELSE<ALL>##ENDIF";
+            fdti.fields.Add(adminRightsField);
 
             // this is a 3 part list which is maintained in here to make sure it is shared
             Guid plid = FoundryPermissionsValueListAddGet();
 
             // example of writeback
-            galrarix.Schema.Foundry.Field fdfi3 = new galrarix.Schema.Foundry.Field("Perm_AccessRead", "", LanguageTextGet("ItemRead"), galrarix.Schema.Field.CalDataType.String, 1);
-            fdfi3.comments = "<WritebackRadioList>";
-            fdfi3.sql.isNullable = false;
-            fdfi3.sql.sqlDataType = galrarix.Schema.Field.SqlDataType.Integer;
-            fdfi3.filter.isDropdown = true;
-            fdfi3.filter.isReportFilter = true;
-            fdfi3.filter.isSingleValuesOnly = true;
+            galrarix.Schema.Foundry.Field accessReadField = new galrarix.Schema.Foundry.Field("Perm_AccessRead", "", LanguageTextGet("ItemRead"), galrarix.Schema.Field.CalDataType.String, 1);
+            accessReadField.comments = "<WritebackRadioList>";
+            accessReadField.sql.isNullable = false;
+            accessReadField.sql.sqlDataType = galrarix.Schema.Field.SqlDataType.Integer;
+            accessReadField.filter.isDropdown = true;
+            accessReadField.filter.isReportFilter = true;
+            accessReadField.filter.isSingleValuesOnly = true;
             // New rows default to read Y; create, update and delete default to D.
-            fdfi3.filter.defaultValue1 = "##IF( {?Filter.Mode}=\"Writeback\" )Y##ELSE<ALL>##ENDIF";
-            fdfi3.filter.valueListID = plid;
-            fdti.fields.Add(fdfi3);
+            accessReadField.filter.defaultValue1 = "##IF( {?Filter.Mode}=\"Writeback\" )Y##ELSE<ALL>##ENDIF";
+            accessReadField.filter.valueListID = plid;
+            fdti.fields.Add(accessReadField);
 
-            galrarix.Schema.Foundry.Field fdfi4 = new galrarix.Schema.Foundry.Field("Perm_AccessCreate", "", LanguageTextGet("ItemCreate"), galrarix.Schema.Field.CalDataType.String, 1);
-            fdfi4.comments = "<WritebackRadioList>";
-            fdfi4.sql.isNullable = false;
-            fdfi4.sql.sqlDataType = galrarix.Schema.Field.SqlDataType.Integer;
-            fdfi4.filter.isDropdown = true;
-            fdfi4.filter.isReportFilter = true;
-            fdfi4.filter.isSingleValuesOnly = true;
-            fdfi4.filter.defaultValue1 = "##IF( {?Filter.Mode}=\"Writeback\" )D##ELSE<ALL>##ENDIF";
-            fdfi4.filter.valueListID = plid;
-            fdti.fields.Add(fdfi4);
+            galrarix.Schema.Foundry.Field accessCreateField = new galrarix.Schema.Foundry.Field("Perm_AccessCreate", "", LanguageTextGet("ItemCreate"), galrarix.Schema.Field.CalDataType.String, 1);
+            accessCreateField.comments = "<WritebackRadioList>";
+            accessCreateField.sql.isNullable = false;
+            accessCreateField.sql.sqlDataType = galrarix.Schema.Field.SqlDataType.Integer;
+            accessCreateField.filter.isDropdown = true;
+            accessCreateField.filter.isReportFilter = true;
+            accessCreateField.filter.isSingleValuesOnly = true;
+            accessCreateField.filter.defaultValue1 = "##IF( {?Filter.Mode}=\"Writeback\" )D##ELSE<ALL>##ENDIF";
+            accessCreateField.filter.valueListID = plid;
+            fdti.fields.Add(accessCreateField);
 
-            galrarix.Schema.Foundry.Field fdfi5 = new galrarix.Schema.Foundry.Field("Perm_AccessUpdate", "", LanguageTextGet("DataUpdate"), galrarix.Schema.Field.CalDataType.String, 1);
-            fdfi5.comments = "<WritebackRadioList>";
-            fdfi5.sql.isNullable = false;
-            fdfi5.sql.sqlDataType = galrarix.Schema.Field.SqlDataType.Integer;
-            fdfi5.filter.isDropdown = true;
-            fdfi5.filter.isReportFilter = true;
-            fdfi5.filter.isSingleValuesOnly = true;
-            fdfi5.filter.defaultValue1 = "##IF( {?Filter.Mode}=\"Writeback\" )D##ELSE<ALL>##ENDIF";
-            fdfi5.filter.valueListID = plid;
-            fdti.fields.Add(fdfi5);
+            galrarix.Schema.Foundry.Field accessUpdateField = new galrarix.Schema.Foundry.Field("Perm_AccessUpdate", "", LanguageTextGet("DataUpdate"), galrarix.Schema.Field.CalDataType.String, 1);
+            accessUpdateField.comments = "<WritebackRadioList>";
+            accessUpdateField.sql.isNullable = false;
+            accessUpdateField.sql.sqlDataType = galrarix.Schema.Field.SqlDataType.Integer;
+            accessUpdateField.filter.isDropdown = true;
+            accessUpdateField.filter.isReportFilter = true;
+            accessUpdateField.filter.isSingleValuesOnly = true;
+            accessUpdateField.filter.defaultValue1 = "##IF( {?Filter.Mode}=\"Writeback\" )D##ELSE<ALL>##ENDIF";
+            accessUpdateField.filter.valueListID = plid;
+            fdti.fields.Add(accessUpdateField);
 
-            galrarix.Schema.Foundry.Field fdfi6 = new galrarix.Schema.Foundry.Field("Perm_AccessDelete", "", LanguageTextGet("Delete"), galrarix.Schema.Field.CalDataType.String, 1);
-            fdfi6.comments = "<WritebackRadioList>";
-            fdfi6.sql.isNullable = false;
-            fdfi6.sql.sqlDataType = galrarix.Schema.Field.SqlDataType.Integer;
-            fdfi6.filter.isDropdown = true;
-            fdfi6.filter.isReportFilter = true;
-            fdfi6.filter.isSingleValuesOnly = true;
-            fdfi6.filter.defaultValue1 = "##IF( {?Filter.Mode}=\"Writeback\" )D##ELSE<ALL>##ENDIF";
-            fdfi6.filter.valueListID = plid;
-            fdti.fields.Add(fdfi6);
+            galrarix.Schema.Foundry.Field accessDeleteField = new galrarix.Schema.Foundry.Field("Perm_AccessDelete", "", LanguageTextGet("Delete"), galrarix.Schema.Field.CalDataType.String, 1);
+            accessDeleteField.comments = "<WritebackRadioList>";
+            accessDeleteField.sql.isNullable = false;
+            accessDeleteField.sql.sqlDataType = galrarix.Schema.Field.SqlDataType.Integer;
+            accessDeleteField.filter.isDropdown = true;
+            accessDeleteField.filter.isReportFilter = true;
+            accessDeleteField.filter.isSingleValuesOnly = true;
+            accessDeleteField.filter.defaultValue1 = "##IF( {?Filter.Mode}=\"Writeback\" )D##ELSE<ALL>##ENDIF";
+            accessDeleteField.filter.valueListID = plid;
+            fdti.fields.Add(accessDeleteField);
 
-            galrarix.Schema.Foundry.Field fdfi7 = new galrarix.Schema.Foundry.Field("Perm_Active", "", LanguageTextGet("Active"), galrarix.Schema.Field.CalDataType.String, 1);
-            fdfi7.sql.isNullable = false;
-            fdfi7.sql.dataIsYesNo = true; 
-            fdfi7.filter.defaultValue1 = "##IF( {?Filter.Mode}=\"Writeback\" )Y##ELSE<ALL>##ENDIF";
-            fdfi7.filter.isDropdown = true;
-            fdfi7.filter.isReportFilter = true;
-            fdfi7.filter.isSingleValuesOnly = true;
-            fdti.fields.Add(fdfi7);
+            galrarix.Schema.Foundry.Field activeField = new galrarix.Schema.Foundry.Field("Perm_Active", "", LanguageTextGet("Active"), galrarix.Schema.Field.CalDataType.String, 1);
+            activeField.sql.isNullable = false;
+            activeField.sql.dataIsYesNo = true; 
+            activeField.filter.defaultValue1 = "##IF( {?Filter.Mode}=\"Writeback\" )Y##ELSE<ALL>##ENDIF";
+            activeField.filter.isDropdown = true;
+            activeField.filter.isReportFilter = true;
+            activeField.filter.isSingleValuesOnly = true;
+            fdti.fields.Add(activeField);
             
             _foundryItem.tables.Add(fdti);
             return fdti;
