@@ -53,46 +53,46 @@ namespace galrarix.Windows.Query
                 string pref = GetCode();
                 if (GetGroup().Length > 0) { pref = GetGroup() + "." + GetCode(); }
 
-                string t1 = LanguageTextGet("DataRestore") + " / " + LanguageTextGet("TwoFactorAuthentication") + ": " + pref;
-                InputPrompt s = new InputPrompt(_localization);
+                string title = LanguageTextGet("DataRestore") + " / " + LanguageTextGet("TwoFactorAuthentication") + ": " + pref;
+                InputPrompt prompt = new InputPrompt(_localization);
                 string result = "";
                 // The second argument is prompt text only; the sample key it shows is rejected
                 // further down, so pasting it back does not store it.
-                if (s.Display(t1, LanguageTextGet("SecretKey") + ":\r\n\r\nSLXXXXXXXX5C3Y4Y", ref result, false))
+                if (prompt.Display(title, LanguageTextGet("SecretKey") + ":\r\n\r\nSLXXXXXXXX5C3Y4Y", ref result, false))
                 {
                     result = result.Trim();
                     // Input is trimmed before the length test, so surrounding spaces neither pad a
                     // short key past 16 nor count against a valid one.
                     if (result.Length < 16)
                     {
-                        MessageBox.Show(LanguageTextGet("DataInvalid") + "\r\n\r\n" + result, t1, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                        MessageBox.Show(LanguageTextGet("DataInvalid") + "\r\n\r\n" + result, title, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                         return;
                     }
                     // The comparison ignores case, so the sample key typed in lower case is
                     // rejected as well.
                     if (result.Equals("SLXXXXXXXX5C3Y4Y", StringComparison.OrdinalIgnoreCase))
                     {
-                        MessageBox.Show(LanguageTextGet("DataInvalid") + "\r\n\r\n" + "This Secret Key is just an example" + "\r\n" + result, t1, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                        MessageBox.Show(LanguageTextGet("DataInvalid") + "\r\n\r\n" + "This Secret Key is just an example" + "\r\n" + result, title, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                         return;
                     }
                     // A current code is worked out from the secret itself and then passed back
                     // with the same secret to IsValidSecret. A secret the library cannot use then
                     // fails here or throws into the catch below, and nothing is stored.
-                    int a = new galrarix.Library.Security2FA.Calculate(result).GetCode();
+                    int currentCode = new galrarix.Library.Security2FA.Calculate(result).GetCode();
                     // The code is zero-padded to six digits, so 4821 becomes "004821" before the
                     // check.
-                    string code = a.ToString("000000");
+                    string code = currentCode.ToString("000000");
 
                     // The Length > 0 test cannot fail at this point because shorter input has
                     // already returned.
                     if (result.Length > 0 && galrarix.Library.Security2FA.Util.IsValidSecret(result, code))
                     {
                         _publishItem.security.twoFactorSecretKey = result;
-                        MessageBox.Show(LanguageTextGet("Success"), t1, MessageBoxButtons.OK, MessageBoxIcon.Information);
+                        MessageBox.Show(LanguageTextGet("Success"), title, MessageBoxButtons.OK, MessageBoxIcon.Information);
                     }
                     else
                     {
-                        MessageBox.Show(LanguageTextGet("DataInvalid") + "\r\n\r\n" + result, t1, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                        MessageBox.Show(LanguageTextGet("DataInvalid") + "\r\n\r\n" + result, title, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                         return;
                     }
                 }
