@@ -720,15 +720,15 @@ namespace galrarix.Windows
                                                                             { //ie Some table:Field:JoinTable:=
                                                                                 string selectedTableCode = selectedBlockTables[0];
                                                                                 galrarix.Schema.Foundry.Table twSelected = _foundryItem.TableFindCode(selectedTableCode);
-                                                                                int todoTableTDO = -1;
+                                                                                int writebackCellIndex = -1;
                                                                                 foreach (galrarix.Schema.Foundry.Field fwx in tw.fields)
                                                                                 { //Check all fields in source
                                                                                     if (!fwx.isDisabled && fwx.writeback.enabled && !fwx.isCalculated && !fwx.sql.isIdentity && fwx.code.Length != 0)
                                                                                     {
-                                                                                        todoTableTDO++;
+                                                                                        writebackCellIndex++;
                                                                                         if (fwx.join.TableID.Equals(twSelected.ID))
                                                                                         {
-                                                                                            rw.cell[todoTableTDO].value = header.Replace("\t", "");
+                                                                                            rw.cell[writebackCellIndex].value = header.Replace("\t", "");
                                                                                             rw.cell[rw.cell.Count - 1].value = selectedValue;
                                                                                             blockFound = true;
                                                                                             break;
@@ -785,18 +785,18 @@ namespace galrarix.Windows
                                                 // parent key values, separated by tabs.
                                                 galrarix.Library.Strings.FindBlock("=", "\n", ref chosenValue, out _, out string chosenValue2);
                                                 string[] chosenValues2 = chosenValue2.Split('\t');
-                                                int todoTableTDO = -1;
+                                                int writebackCellIndex = -1;
                                                 int joinDone = -1;
                                                 uniqueValues = "";
                                                 foreach (galrarix.Schema.Foundry.Field fw in tw.fields)
                                                 {
                                                     if (!fw.isDisabled && fw.writeback.enabled && !fw.isCalculated && !fw.sql.isIdentity && fw.code.Length != 0)
                                                     {
-                                                        todoTableTDO++;
+                                                        writebackCellIndex++;
                                                         if (fw.sql.isUnique)
                                                         {
 
-                                                            galrarix.Query.Data.CellItem cell = rw.cell[todoTableTDO];
+                                                            galrarix.Query.Data.CellItem cell = rw.cell[writebackCellIndex];
                                                             if (!fw.join.TableID.Equals(Guid.Empty))
                                                             {
                                                                 joinDone++;
@@ -837,24 +837,24 @@ namespace galrarix.Windows
                                                 // This branch runs when no parent block was found.
                                                 // Each joined unique field then gets a code taken
                                                 // from its parent table.
-                                                int todoTableTDO_Done = -1;
+                                                int writebackCellIndex = -1;
                                                 foreach (galrarix.Schema.Foundry.Field fw in tw.fields)
                                                 {
                                                     if (!fw.isDisabled && fw.writeback.enabled && !fw.isCalculated && !fw.sql.isIdentity && fw.code.Length != 0)
                                                     {
-                                                        todoTableTDO_Done++;
+                                                        writebackCellIndex++;
                                                         if (fw.sql.isUnique)
                                                         {
                                                             if (!fw.join.TableID.Equals(Guid.Empty))
                                                             {
                                                                 galrarix.Schema.Foundry.Table twJoin = _foundryItem.TableFindId(fw.join.TableID);
                                                                 string joinCellValue = twJoin.TestDataCodeGet(twJoin.TestDataCodePrefix(), rnd, -1);
-                                                                rw.cell[todoTableTDO_Done].value = joinCellValue;
-                                                                uniqueValues += galrarix.Library.Strings.FormatObject(rw.cell[todoTableTDO_Done].value) + "\t";
+                                                                rw.cell[writebackCellIndex].value = joinCellValue;
+                                                                uniqueValues += galrarix.Library.Strings.FormatObject(rw.cell[writebackCellIndex].value) + "\t";
                                                             }
                                                             else
                                                             {
-                                                                uniqueValues += galrarix.Library.Strings.FormatObject(rw.cell[todoTableTDO_Done].value) + "\t";
+                                                                uniqueValues += galrarix.Library.Strings.FormatObject(rw.cell[writebackCellIndex].value) + "\t";
                                                             }
                                                         }
                                                     }
@@ -881,14 +881,14 @@ namespace galrarix.Windows
 
                                         if (testDeals.Length > 0) 
                                         { 
-                                            int todoTableTDO_Done = -1;
+                                            int writebackCellIndex = -1;
                                             uniqueValues = "";
 
                                             foreach (galrarix.Schema.Foundry.Field fw in tw.fields)
                                             {
                                                 if (!fw.isDisabled && fw.writeback.enabled && !fw.isCalculated && !fw.sql.isIdentity && fw.code.Length != 0)
                                                 {
-                                                    todoTableTDO_Done++;
+                                                    writebackCellIndex++;
                                                     if (!fw.join.TableID.Equals(Guid.Empty))
                                                     {
                                                         if (!fw.sql.isNullable && rw.cell[rw.cell.Count - 1].value != null && rw.cell[rw.cell.Count - 1].value.ToString().Length == 0)
