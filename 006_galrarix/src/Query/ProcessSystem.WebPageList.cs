@@ -756,29 +756,29 @@ namespace galrarix.Query
                 string mysection = "";
                 value = "";
                 jsonOutputFeedRegEx = "";
-                int p1 = -1;
+                int sectionStart = -1;
                 if (recordStartPosition.Length > 0)
                 {
-                    p1 = contentHttp.IndexOf(recordStartPosition);
-                    if (p1 < 0)
+                    sectionStart = contentHttp.IndexOf(recordStartPosition);
+                    if (sectionStart < 0)
                     {
-                        p1 = contentHttp.ToLower().IndexOf(recordStartPosition.ToLower());
+                        sectionStart = contentHttp.ToLower().IndexOf(recordStartPosition.ToLower());
                     }
 
-                    if (p1 <= 0 && recordStartPosition.Equals(galrarix.Library.Strings.HtmlEncode(recordStartPosition)) == false)
+                    if (sectionStart <= 0 && recordStartPosition.Equals(galrarix.Library.Strings.HtmlEncode(recordStartPosition)) == false)
                     {
-                        p1 = contentHttp.IndexOf(galrarix.Library.Strings.HtmlEncode(recordStartPosition));
+                        sectionStart = contentHttp.IndexOf(galrarix.Library.Strings.HtmlEncode(recordStartPosition));
                     }
 
-                    if (p1 >= 0)
+                    if (sectionStart >= 0)
                     {
-                        int p2 = contentHttp.IndexOf(string.Concat("</", mytable, ">"), p1);
-                        if (p2 <= p1)
+                        int sectionEnd = contentHttp.IndexOf(string.Concat("</", mytable, ">"), sectionStart);
+                        if (sectionEnd <= sectionStart)
                         {
-                            p2 = contentHttp.IndexOf(string.Concat("</", mytable.ToUpper(), ">"), p1);
+                            sectionEnd = contentHttp.IndexOf(string.Concat("</", mytable.ToUpper(), ">"), sectionStart);
                         }
 
-                        mysection = galrarix.Library.Strings.MidZ(contentHttp, p1, p2 - p1 + string.Concat("</", mytable, ">").Length);
+                        mysection = galrarix.Library.Strings.MidZ(contentHttp, sectionStart, sectionEnd - sectionStart + string.Concat("</", mytable, ">").Length);
                     }
 
                 }
@@ -796,26 +796,26 @@ namespace galrarix.Query
                     {
                         mytable = "UL"; mytableEnd = "</UL>";
                     }
-                    p1 = contentHttp.IndexOf(recordStartPosition);
-                    if (p1 < 0)
+                    sectionStart = contentHttp.IndexOf(recordStartPosition);
+                    if (sectionStart < 0)
                     {
-                        p1 = contentHttp.ToLower().IndexOf(recordStartPosition.ToLower());
+                        sectionStart = contentHttp.ToLower().IndexOf(recordStartPosition.ToLower());
                     }
 
-                    if (p1 <= 0 && recordStartPosition.Equals(galrarix.Library.Strings.HtmlEncode(recordStartPosition)) == false)
+                    if (sectionStart <= 0 && recordStartPosition.Equals(galrarix.Library.Strings.HtmlEncode(recordStartPosition)) == false)
                     {
-                        p1 = contentHttp.IndexOf(galrarix.Library.Strings.HtmlEncode(recordStartPosition));
+                        sectionStart = contentHttp.IndexOf(galrarix.Library.Strings.HtmlEncode(recordStartPosition));
                     }
 
-                    if (p1 >= 0)
+                    if (sectionStart >= 0)
                     {
-                        int p2 = contentHttp.IndexOf(string.Concat("</", mytable, ">"), p1);
-                        if (p2 <= p1)
+                        int sectionEnd = contentHttp.IndexOf(string.Concat("</", mytable, ">"), sectionStart);
+                        if (sectionEnd <= sectionStart)
                         {
-                            p2 = contentHttp.IndexOf(string.Concat("</", mytable.ToUpper(), ">"), p1);
+                            sectionEnd = contentHttp.IndexOf(string.Concat("</", mytable.ToUpper(), ">"), sectionStart);
                         }
 
-                        mysection = galrarix.Library.Strings.MidZ(contentHttp, p1, p2 - p1 + string.Concat("</", mytable, ">").Length);
+                        mysection = galrarix.Library.Strings.MidZ(contentHttp, sectionStart, sectionEnd - sectionStart + string.Concat("</", mytable, ">").Length);
                     }
 
                     if (mysection.Length == 0)
@@ -1033,9 +1033,9 @@ namespace galrarix.Query
             DataTypeReview:;
 
                 //[32.Default Code]
-                int c1 = 0;
-                int c2 = 0;
-                int c3 = 0;
+                int textCount = 0;
+                int numberCount = 0;
+                int dateCount = 0;
                 if (useAzureADSettingsForSource)
                 {
                     if (recordSetDataIsNumber.Length > 0) recordSetDataIsNumber = "\t" + recordSetDataIsNumber + "\t";
@@ -1050,22 +1050,22 @@ namespace galrarix.Query
                         var caption = "\t" + column.caption.Replace(" ", "").ToLower() + "\t";
                         if (recordSetDataIsDate.Length > 0 && recordSetDataIsDate.Contains(caption))
                         {
-                            c3++;
-                            column.uniqueCode = "D" + c3;
+                            dateCount++;
+                            column.uniqueCode = "D" + dateCount;
                             column.dataTypeBase = Schema.Field.CalDataTypeBase.Date;
                             column.dataType = Schema.Field.CalDataType.Date;
                         }
                         else if (recordSetDataIsNumber.Length > 0 && recordSetDataIsNumber.Contains(caption))
                         {
-                            c2++;
-                            column.uniqueCode = "N" + c2;
+                            numberCount++;
+                            column.uniqueCode = "N" + numberCount;
                             column.dataTypeBase = Schema.Field.CalDataTypeBase.Number; //Decimal will be set below later on but integer is default for publishing
                             column.dataType = Schema.Field.CalDataType.Decimal;
                         }
                         else
                         {
-                            c1++;
-                            column.uniqueCode = "T" + c1;
+                            textCount++;
+                            column.uniqueCode = "T" + textCount;
                             column.dataTypeBase = Schema.Field.CalDataTypeBase.String;
                             column.dataType = Schema.Field.CalDataType.String;
                             column.attr = "9000"; //Adjusted below pending contents 
@@ -1143,8 +1143,8 @@ namespace galrarix.Query
                         //[32.1.Text Default but Check for Numeric or Date]
                         if (isDate > 0 && isNumber == 0 && isText == 0)
                         {
-                            c3++;
-                            dataResults.column.items[ix].uniqueCode = "D" + c3;
+                            dateCount++;
+                            dataResults.column.items[ix].uniqueCode = "D" + dateCount;
                             dataResults.column.items[ix].dataTypeBase = Schema.Field.CalDataTypeBase.Date;
                             dataResults.column.items[ix].dataType = Schema.Field.CalDataType.Date;
 
@@ -1152,15 +1152,15 @@ namespace galrarix.Query
                         else if (isNumber > 0 && isDate == 0 && isText == 0)
                         {
 
-                            c2++;
-                            dataResults.column.items[ix].uniqueCode = "N" + c2;
+                            numberCount++;
+                            dataResults.column.items[ix].uniqueCode = "N" + numberCount;
                             dataResults.column.items[ix].dataTypeBase = Schema.Field.CalDataTypeBase.Number; //Decimal will be set below later on but integer is default for publishing
                             dataResults.column.items[ix].dataType = Schema.Field.CalDataType.Decimal;
                         }
                         else
                         {
-                            c1++;
-                            dataResults.column.items[ix].uniqueCode = "T" + c1;
+                            textCount++;
+                            dataResults.column.items[ix].uniqueCode = "T" + textCount;
                             dataResults.column.items[ix].dataTypeBase = Schema.Field.CalDataTypeBase.String;
                             dataResults.column.items[ix].dataType = Schema.Field.CalDataType.String;
                             if (maxv < 1)
@@ -1262,29 +1262,29 @@ namespace galrarix.Query
                                                 row.cell[c].value = value;
                                             }
                                         }
-                                        c2++;
+                                        numberCount++;
 
                                         if (dataResults.column.items[c].uniqueCode.StartsWith("T"))
                                         {
-                                            c1--;
-                                            for (int c6 = c + 1; c6 < dataResults.column.items.Count; c6++)
+                                            textCount--;
+                                            for (int laterColumn = c + 1; laterColumn < dataResults.column.items.Count; laterColumn++)
                                             {
-                                                if (dataResults.column.items[c6].dataTypeBase == Schema.Field.CalDataTypeBase.String)
+                                                if (dataResults.column.items[laterColumn].dataTypeBase == Schema.Field.CalDataTypeBase.String)
                                                 {
-                                                    var c7 = galrarix.Library.Data.ValInt(dataResults.column.items[c6].uniqueCode.Replace("T", ""));
-                                                    dataResults.column.items[c6].uniqueCode = "T" + --c7;
+                                                    var codeNumber = galrarix.Library.Data.ValInt(dataResults.column.items[laterColumn].uniqueCode.Replace("T", ""));
+                                                    dataResults.column.items[laterColumn].uniqueCode = "T" + --codeNumber;
                                                 }
                                             }
                                         }
                                         else if (dataResults.column.items[c].uniqueCode.StartsWith("D"))
                                         {
-                                            c3--;
-                                            for (int c6 = c + 1; c6 < dataResults.column.items.Count; c6++)
+                                            dateCount--;
+                                            for (int laterColumn = c + 1; laterColumn < dataResults.column.items.Count; laterColumn++)
                                             {
-                                                if (dataResults.column.items[c6].dataTypeBase == Schema.Field.CalDataTypeBase.Date)
+                                                if (dataResults.column.items[laterColumn].dataTypeBase == Schema.Field.CalDataTypeBase.Date)
                                                 {
-                                                    var c7 = galrarix.Library.Data.ValInt(dataResults.column.items[c6].uniqueCode.Replace("D", ""));
-                                                    dataResults.column.items[c6].uniqueCode = "D" + --c7;
+                                                    var codeNumber = galrarix.Library.Data.ValInt(dataResults.column.items[laterColumn].uniqueCode.Replace("D", ""));
+                                                    dataResults.column.items[laterColumn].uniqueCode = "D" + --codeNumber;
                                                 }
                                             }
                                         }
@@ -1293,7 +1293,7 @@ namespace galrarix.Query
 
 
 
-                                        dataResults.column.items[c].uniqueCode = "N" + c2.ToString();
+                                        dataResults.column.items[c].uniqueCode = "N" + numberCount.ToString();
                                         dataResults.column.items[c].dataTypeBase = Schema.Field.CalDataTypeBase.Number;
                                         dataResults.column.items[c].dataType = Schema.Field.CalDataType.Decimal;
                                     }
@@ -1351,34 +1351,34 @@ namespace galrarix.Query
                 }
 
                 //[35.BUILD TABLE CREATION NON-PHYSICAL]
-                string bck1 = "";
-                string bck2 = "";
-                string bck3 = "";
+                string textColumns = "";
+                string numberColumns = "";
+                string dateColumns = "";
                 if (dataResults.column.items.Count < recordCleanedMaxColumns)
                 {
                     recordCleanedMaxColumns = dataResults.column.items.Count;
                 }
-                int c4 = 0;
-                int c5 = 0;
-                int c6a = 0;
-                for (int p2 = 1; p2 <= recordCleanedMaxColumns; p2++)
+                int textColumnCount = 0;
+                int numberColumnCount = 0;
+                int dateColumnCount = 0;
+                for (int columnNumber = 1; columnNumber <= recordCleanedMaxColumns; columnNumber++)
                 {
                     for (int count = 0; count < dataResults.column.items.Count; count++)
                     {
-                        if (galrarix.Library.Data.ValInt(galrarix.Library.Strings.MidZ(dataResults.column.items[count].uniqueCode, 1, 100)) == p2)
+                        if (galrarix.Library.Data.ValInt(galrarix.Library.Strings.MidZ(dataResults.column.items[count].uniqueCode, 1, 100)) == columnNumber)
                         {
                             var column = dataResults.column.items[count];
                             if (column.dataTypeBase == Schema.Field.CalDataTypeBase.Date)
                             {
-                                c6a++;
+                                dateColumnCount++;
                             }
                             else if (column.dataTypeBase == Schema.Field.CalDataTypeBase.Number)
                             {
-                                c5++;
+                                numberColumnCount++;
                             }
                             else
                             {
-                                c4++;
+                                textColumnCount++;
                             }
                         }
                     }
@@ -1389,42 +1389,42 @@ namespace galrarix.Query
                     //Note default value must existing as 1 character as an mcsqlset type function may be needed to simplify SQL scripting
                     if (isPostgreSQL)
                     {
-                        if (pto <= c4) bck1 += ",\"T" + pto + "\" varchar(" + "_T" + pto + "Length) /*T" + pto + "*/\r\n";
-                        if (pto <= c5) bck2 += ",\"N" + pto + "\" integer /*N" + pto + "*/\r\n";
-                        if (pto <= c6a) bck3 += ",\"D" + pto + "\" timestamp /*D" + pto + "*/\r\n";
+                        if (pto <= textColumnCount) textColumns += ",\"T" + pto + "\" varchar(" + "_T" + pto + "Length) /*T" + pto + "*/\r\n";
+                        if (pto <= numberColumnCount) numberColumns += ",\"N" + pto + "\" integer /*N" + pto + "*/\r\n";
+                        if (pto <= dateColumnCount) dateColumns += ",\"D" + pto + "\" timestamp /*D" + pto + "*/\r\n";
                     }
                     else
                     {
-                        if (pto <= c4) bck1 += ",[T" + pto + "] nvarchar(" + "_T" + pto + "Length) /*T" + pto + "*/\r\n";
-                        if (pto <= c5) bck2 += ",[N" + pto + "] integer /*N" + pto + "*/\r\n";
-                        if (pto <= c6a) bck3 += ",[D" + pto + "] datetime /*D" + pto + "*/\r\n";
+                        if (pto <= textColumnCount) textColumns += ",[T" + pto + "] nvarchar(" + "_T" + pto + "Length) /*T" + pto + "*/\r\n";
+                        if (pto <= numberColumnCount) numberColumns += ",[N" + pto + "] integer /*N" + pto + "*/\r\n";
+                        if (pto <= dateColumnCount) dateColumns += ",[D" + pto + "] datetime /*D" + pto + "*/\r\n";
                     }
                 }
 
                 //CONFIRM COLUMN CAPTION
-                for (int p3 = 1; p3 <= recordCleanedMaxColumns; p3++)
+                for (int columnNumber = 1; columnNumber <= recordCleanedMaxColumns; columnNumber++)
                 {
                     for (int count = 0; count < dataResults.column.items.Count; count++)
                     {
-                        if (galrarix.Library.Data.ValInt(galrarix.Library.Strings.MidZ(dataResults.column.items[count].uniqueCode, 1, 100)) == p3)
+                        if (galrarix.Library.Data.ValInt(galrarix.Library.Strings.MidZ(dataResults.column.items[count].uniqueCode, 1, 100)) == columnNumber)
                         {
                             var column = dataResults.column.items[count];
                             if (column.dataTypeBase == Schema.Field.CalDataTypeBase.Date)
                             {
                                 //[35.1.Date Column Get Clean Caption]
                                 var s = galrarix.Library.Strings.CodeGroomForInvalidChars(column.caption);
-                                bck3 = bck3.Replace("/*" + column.uniqueCode + "*/", "/*" + s + "*/");
+                                dateColumns = dateColumns.Replace("/*" + column.uniqueCode + "*/", "/*" + s + "*/");
                             }
                             else if (column.dataTypeBase == Schema.Field.CalDataTypeBase.Number)
                             {
                                 //[35.2.Number Column Get Clean Caption]
                                 if (isPostgreSQL)
                                 {
-                                    bck2 = bck2.Replace("integer /*" + column.uniqueCode + "*/", "double precision /*" + galrarix.Library.Strings.CodeGroomForInvalidChars(column.caption) + "*/");
+                                    numberColumns = numberColumns.Replace("integer /*" + column.uniqueCode + "*/", "double precision /*" + galrarix.Library.Strings.CodeGroomForInvalidChars(column.caption) + "*/");
                                 }
                                 else
                                 {
-                                    bck2 = bck2.Replace("integer /*" + column.uniqueCode + "*/", "numeric(25,7) /*" + galrarix.Library.Strings.CodeGroomForInvalidChars(column.caption) + "*/");
+                                    numberColumns = numberColumns.Replace("integer /*" + column.uniqueCode + "*/", "numeric(25,7) /*" + galrarix.Library.Strings.CodeGroomForInvalidChars(column.caption) + "*/");
                                 }
                             }
                             else
@@ -1437,19 +1437,19 @@ namespace galrarix.Query
                                 {
                                     if (c > 1000)
                                     {
-                                        bck1 = bck1.Replace("varchar(_" + column.uniqueCode + "Length)", "text");
+                                        textColumns = textColumns.Replace("varchar(_" + column.uniqueCode + "Length)", "text");
                                     }
                                     else
                                     {
-                                        bck1 = bck1.Replace("_" + column.uniqueCode + "Length", c.ToString());
+                                        textColumns = textColumns.Replace("_" + column.uniqueCode + "Length", c.ToString());
                                     }
                                 }
                                 else
                                 {
-                                    bck1 = bck1.Replace("_" + column.uniqueCode + "Length", "max");
+                                    textColumns = textColumns.Replace("_" + column.uniqueCode + "Length", "max");
                                 }
 
-                                bck1 = bck1.Replace("/*" + column.uniqueCode + "*/", "/*" + galrarix.Library.Strings.CodeGroomForInvalidChars(column.caption) + "*/");
+                                textColumns = textColumns.Replace("/*" + column.uniqueCode + "*/", "/*" + galrarix.Library.Strings.CodeGroomForInvalidChars(column.caption) + "*/");
                             }
                         }
                     }
@@ -1513,17 +1513,17 @@ namespace galrarix.Query
 
                 for (int i = 1; i <= recordCleanedMaxColumns; i++)
                 {
-                    bck1 = bck1.Replace("_T" + i + "Length", "1");
+                    textColumns = textColumns.Replace("_T" + i + "Length", "1");
                 }
 
                 string bck = "";
                 if (isPostgreSQL)
                 {
-                    bck = "CREATE TEMPORARY TABLE Twt (\r\n \"LineNo\" integer\r\n " + bck1 + bck2 + bck3 + ") ON COMMIT DROP;\r\n";
+                    bck = "CREATE TEMPORARY TABLE Twt (\r\n \"LineNo\" integer\r\n " + textColumns + numberColumns + dateColumns + ") ON COMMIT DROP;\r\n";
                 }
                 else
                 {
-                    bck = "DECLARE @twt TABLE (\r\n [LineNo] integer\r\n " + bck1 + bck2 + bck3 + ")\r\n";
+                    bck = "DECLARE @twt TABLE (\r\n [LineNo] integer\r\n " + textColumns + numberColumns + dateColumns + ")\r\n";
                 }
 
                 if (queryMainDetails.sqlStatement == null) queryMainDetails.sqlStatement = new galrarix.Query.Sql.Statement();
@@ -1539,63 +1539,63 @@ namespace galrarix.Query
                         {
                             if (dataResults.column.items[J].uniqueCode.StartsWith("T"))
                             {
-                                int ix1 = 0;
+                                int maxLength = 0;
                                 foreach (var row in dataResults.row.items)
                                 {
-                                    if (row.cell[J].value != null && row.cell[J].value.ToString().Length > ix1)
+                                    if (row.cell[J].value != null && row.cell[J].value.ToString().Length > maxLength)
                                     {
-                                        ix1 = row.cell[J].value.ToString().Length;
+                                        maxLength = row.cell[J].value.ToString().Length;
                                     }
                                 }
 
-                                if (ix1 < 1)
-                                    ix1 = 1;
-                                else if (ix1 < 5)
-                                    ix1 = 5;
-                                else if (ix1 < 10)
-                                    ix1 = 10;
-                                else if (ix1 < 20)
-                                    ix1 = 20;
-                                else if (ix1 < 30)
-                                    ix1 = 30;
-                                else if (ix1 < 40)
-                                    ix1 = 40;
-                                else if (ix1 < 50)
-                                    ix1 = 50;
-                                else if (ix1 < 75)
-                                    ix1 = 75;
-                                else if (ix1 < 100)
-                                    ix1 = 100;
-                                else if (ix1 < 150)
-                                    ix1 = 150;
-                                else if (ix1 < 200)
-                                    ix1 = 200;
-                                else if (ix1 < 300)
-                                    ix1 = 300;
-                                else if (ix1 < 500)
-                                    ix1 = 500;
-                                else if (ix1 < 1000)
-                                    ix1 = 1000;
-                                else if (ix1 < 1500)
-                                    ix1 = 1500;
-                                else if (ix1 < 2500)
-                                    ix1 = 2500;
-                                else if (ix1 < 3000)
-                                    ix1 = 3000;
-                                else if (ix1 < 4000)
-                                    ix1 = 4000;
+                                if (maxLength < 1)
+                                    maxLength = 1;
+                                else if (maxLength < 5)
+                                    maxLength = 5;
+                                else if (maxLength < 10)
+                                    maxLength = 10;
+                                else if (maxLength < 20)
+                                    maxLength = 20;
+                                else if (maxLength < 30)
+                                    maxLength = 30;
+                                else if (maxLength < 40)
+                                    maxLength = 40;
+                                else if (maxLength < 50)
+                                    maxLength = 50;
+                                else if (maxLength < 75)
+                                    maxLength = 75;
+                                else if (maxLength < 100)
+                                    maxLength = 100;
+                                else if (maxLength < 150)
+                                    maxLength = 150;
+                                else if (maxLength < 200)
+                                    maxLength = 200;
+                                else if (maxLength < 300)
+                                    maxLength = 300;
+                                else if (maxLength < 500)
+                                    maxLength = 500;
+                                else if (maxLength < 1000)
+                                    maxLength = 1000;
+                                else if (maxLength < 1500)
+                                    maxLength = 1500;
+                                else if (maxLength < 2500)
+                                    maxLength = 2500;
+                                else if (maxLength < 3000)
+                                    maxLength = 3000;
+                                else if (maxLength < 4000)
+                                    maxLength = 4000;
                                 else
-                                    ix1 = -1;
+                                    maxLength = -1;
 
-                                if (ix1 > 0)
+                                if (maxLength > 0)
                                 {
                                     if (isPostgreSQL)
                                     {
-                                        bck = bck.Replace("\"" + dataResults.column.items[J].uniqueCode + "\" text", "\"" + dataResults.column.items[J].uniqueCode + "\"" + " varchar(" + ix1 + ")");
+                                        bck = bck.Replace("\"" + dataResults.column.items[J].uniqueCode + "\" text", "\"" + dataResults.column.items[J].uniqueCode + "\"" + " varchar(" + maxLength + ")");
                                     }
                                     else
                                     {
-                                        bck = bck.Replace("[" + dataResults.column.items[J].uniqueCode + "] nvarchar(max)", "[" + dataResults.column.items[J].uniqueCode + "]" + " nvarchar(" + ix1 + ")");
+                                        bck = bck.Replace("[" + dataResults.column.items[J].uniqueCode + "] nvarchar(max)", "[" + dataResults.column.items[J].uniqueCode + "]" + " nvarchar(" + maxLength + ")");
                                     }
                                 }
                             }
@@ -1618,154 +1618,154 @@ namespace galrarix.Query
                 }
 
                 System.Text.StringBuilder idx = new System.Text.StringBuilder(z);
-                System.Text.StringBuilder z1 = new System.Text.StringBuilder(2000);
-                int x44 = 0;
-                int x55 = 0;
-                string x4 = "";
+                System.Text.StringBuilder rowInsert = new System.Text.StringBuilder(2000);
+                int rowNumber = 0;
+                int rowsInBatch = 0;
+                string cellText = "";
 
                 foreach (var row in dataResults.row.items)
                 {
-                    x44++;
-                    x55++;
-                    z1 = new System.Text.StringBuilder(2000);
-                    if (x44 == 1 || x55 > 100)
+                    rowNumber++;
+                    rowsInBatch++;
+                    rowInsert = new System.Text.StringBuilder(2000);
+                    if (rowNumber == 1 || rowsInBatch > 100)
                     {
-                        x55 = 1;
+                        rowsInBatch = 1;
                         if (isPostgreSQL)
                         {
-                            z1.Append(";insert into Twt values(\r\n");
+                            rowInsert.Append(";insert into Twt values(\r\n");
                         }
                         else
                         {
-                            z1.Append("insert into @Twt values\r\n (");
+                            rowInsert.Append("insert into @Twt values\r\n (");
                         }
                     }
                     else
                     {
-                        z1.Append(",(");
+                        rowInsert.Append(",(");
                     }
 
-                    z1.Append(x44.ToString());
+                    rowInsert.Append(rowNumber.ToString());
 
 
-                    for (int v1 = 1; v1 <= recordCleanedMaxColumns; v1++)
+                    for (int columnNumber = 1; columnNumber <= recordCleanedMaxColumns; columnNumber++)
                     {
                         bool foundColumn = false;
                         for (int count = 0; count < dataResults.column.items.Count; count++)
                         {
-                            if (dataResults.column.items[count].uniqueCode.Equals("T" + v1))
+                            if (dataResults.column.items[count].uniqueCode.Equals("T" + columnNumber))
                             {
                                 foundColumn = true;
 
-                                z1.Append(",");
+                                rowInsert.Append(",");
 
                                 if (row.cell[count].value == null)
                                 {
-                                    z1.Append("null");
+                                    rowInsert.Append("null");
                                 }
                                 else
                                 {
-                                    x4 = row.cell[count].value.ToString();
-                                    if (x4.Length == 0)
+                                    cellText = row.cell[count].value.ToString();
+                                    if (cellText.Length == 0)
                                     {
-                                        z1.Append("''"); 
+                                        rowInsert.Append("''"); 
                                     }
                                     else
                                     {
-                                        z1.Append(PSQLLit + galrarix.Library.Data.QuoteProtect(x4, "'", true));
+                                        rowInsert.Append(PSQLLit + galrarix.Library.Data.QuoteProtect(cellText, "'", true));
                                     }
                                 }
                                 break;
                             }
                         }
                     }
-                    for (int v1 = 1; v1 <= recordCleanedMaxColumns; v1++)
+                    for (int columnNumber = 1; columnNumber <= recordCleanedMaxColumns; columnNumber++)
                     {
                         bool foundColumn = false;
                         for (int count = 0; count < dataResults.column.items.Count; count++)
                         {
-                            if (dataResults.column.items[count].uniqueCode.Equals("N" + v1))
+                            if (dataResults.column.items[count].uniqueCode.Equals("N" + columnNumber))
                             {
                                 foundColumn = true;
 
-                                z1.Append(",");
+                                rowInsert.Append(",");
 
                                 if (row.cell[count].value == null)
                                 {
-                                    z1.Append("null");
+                                    rowInsert.Append("null");
                                 }
                                 else
                                 {
-                                    x4 = row.cell[count].value.ToString();
-                                    if (x4 == null || x4.Length == 0)
+                                    cellText = row.cell[count].value.ToString();
+                                    if (cellText == null || cellText.Length == 0)
                                     {
-                                        z1.Append("null");
+                                        rowInsert.Append("null");
                                     }
-                                    else if (x4.ToLower().Equals("false"))
+                                    else if (cellText.ToLower().Equals("false"))
                                     {
-                                        x4 = "0";
+                                        cellText = "0";
                                     }
-                                    else if (x4.ToLower().Equals("true"))
+                                    else if (cellText.ToLower().Equals("true"))
                                     {
-                                        x4 = "1";
+                                        cellText = "1";
                                     }
                                     else
                                     {
-                                        x4 = galrarix.Library.Strings.SqlNumberGroom(galrarix.Library.Data.ValDecimal(x4).ToString());
+                                        cellText = galrarix.Library.Strings.SqlNumberGroom(galrarix.Library.Data.ValDecimal(cellText).ToString());
                                     }
-                                    z1.Append(x4);
+                                    rowInsert.Append(cellText);
                                 }
                                 break;
                             }
                         }
                     }
 
-                    for (int v1 = 1; v1 <= recordCleanedMaxColumns; v1++)
+                    for (int columnNumber = 1; columnNumber <= recordCleanedMaxColumns; columnNumber++)
                     {
                         bool foundColumn = false;
                         for (int count = 0; count < dataResults.column.items.Count; count++)
                         {
-                            if (dataResults.column.items[count].uniqueCode.Equals("D" + v1))
+                            if (dataResults.column.items[count].uniqueCode.Equals("D" + columnNumber))
                             {
                                 foundColumn = true;
 
-                                z1.Append(",");
+                                rowInsert.Append(",");
 
                                 if (row.cell[count].value == null)
                                 {
-                                    z1.Append("null");
+                                    rowInsert.Append("null");
                                 }
                                 else
                                 {
-                                    x4 = galrarix.Library.Strings.FormatObject(row.cell[count].value);
-                                    if (x4.Length == 0)
+                                    cellText = galrarix.Library.Strings.FormatObject(row.cell[count].value);
+                                    if (cellText.Length == 0)
                                     {
-                                        z1.Append("null");
+                                        rowInsert.Append("null");
                                     }
                                     else
                                     {
-                                        DateTime dt1 = galrarix.Library.Data.ValDateTime(x4);
+                                        DateTime cellDate = galrarix.Library.Data.ValDateTime(cellText);
 
-                                        if (dt1.Year < 1753)
+                                        if (cellDate.Year < 1753)
                                         {
-                                            if (dt1.Hour == 0 && dt1.Minute == 0 && dt1.Second == 0)
+                                            if (cellDate.Hour == 0 && cellDate.Minute == 0 && cellDate.Second == 0)
                                             {
-                                                z1.Append("'" + string.Format("{0:1900-MM-dd}", dt1) + "'");
+                                                rowInsert.Append("'" + string.Format("{0:1900-MM-dd}", cellDate) + "'");
                                             }
                                             else
                                             {
-                                                z1.Append("'" + string.Format("{0:1900-MM-dd HH:mm:ss}", dt1) + "'");
+                                                rowInsert.Append("'" + string.Format("{0:1900-MM-dd HH:mm:ss}", cellDate) + "'");
                                             }
                                         }
                                         else
                                         {
-                                            if (dt1.Hour == 0 && dt1.Minute == 0 && dt1.Second == 0)
+                                            if (cellDate.Hour == 0 && cellDate.Minute == 0 && cellDate.Second == 0)
                                             {
-                                                z1.Append("'" + string.Format("{0:yyyy-MM-dd}", dt1) + "'");
+                                                rowInsert.Append("'" + string.Format("{0:yyyy-MM-dd}", cellDate) + "'");
                                             }
                                             else
                                             {
-                                                z1.Append("'" + string.Format("{0:yyyy-MM-dd HH:mm:ss}", dt1) + "'");
+                                                rowInsert.Append("'" + string.Format("{0:yyyy-MM-dd HH:mm:ss}", cellDate) + "'");
                                             }
                                         }
                                     }
@@ -1775,8 +1775,8 @@ namespace galrarix.Query
                         }
                     }
 
-                    z1.Append(")\r\n");
-                    idx.Append((object)z1);
+                    rowInsert.Append(")\r\n");
+                    idx.Append((object)rowInsert);
                 }
                 if (isPostgreSQL) idx.Append(";\r\n");
                 queryMainDetails.sqlStatement.command = queryMainDetails.sqlStatement.command.Replace("[_sqlInsertBlock]", idx.ToString());
