@@ -749,10 +749,10 @@ namespace galrarix.Query
                                        if (!listNames.Contains("[" + nestedFields + "]"))
                                        {
                                           listNames = listNames + "[" + nestedFields + "]";
-                                          Schema.GeneralList.Item item2 = new Schema.GeneralList.Item(nestedFields, "", "");
-                                          item2.other = foundNestedField;
-                                          item2.other2 = item.other2;
-                                          structureList.Add(item2);
+                                          Schema.GeneralList.Item subColumn = new Schema.GeneralList.Item(nestedFields, "", "");
+                                          subColumn.other = foundNestedField;
+                                          subColumn.other2 = item.other2;
+                                          structureList.Add(subColumn);
 
                                           foundNestedField = foundNestedField + "[" + nestedFields + "]";
                                        }
@@ -778,10 +778,10 @@ namespace galrarix.Query
                                           if (!listNames.Contains("[" + nestedFields + "]"))
                                           {
                                              listNames = listNames + "[" + nestedFields + "]";
-                                             Schema.GeneralList.Item item2 = new Schema.GeneralList.Item(nestedFields, "", "");
-                                             item2.other = foundNestedField;
-                                             item2.other2 = item.other2;
-                                             structureList.Add(item2);
+                                             Schema.GeneralList.Item subColumn = new Schema.GeneralList.Item(nestedFields, "", "");
+                                             subColumn.other = foundNestedField;
+                                             subColumn.other2 = item.other2;
+                                             structureList.Add(subColumn);
 
                                              foundNestedField = foundNestedField + "[" + nestedFields + "]";
                                           }
@@ -810,10 +810,10 @@ namespace galrarix.Query
 
                                        #region" Found - now try to add - CAN HAVE DUPLICATES"
 
-                                       Schema.GeneralList.Item item2 = new Schema.GeneralList.Item(nestedFields, "", "");
-                                       item2.other = foundNestedField;
-                                       item2.other2 = item.other2;
-                                       structureList.Add(item2);
+                                       Schema.GeneralList.Item subColumn = new Schema.GeneralList.Item(nestedFields, "", "");
+                                       subColumn.other = foundNestedField;
+                                       subColumn.other2 = item.other2;
+                                       structureList.Add(subColumn);
 
                                        foundNestedField = foundNestedField + "[" + nestedFields + "]";
                                        #endregion
@@ -860,10 +860,10 @@ namespace galrarix.Query
 
                                  #region" Found - now try to add - CAN HAVE DUPLICATES"
 
-                                 Schema.GeneralList.Item item2 = new Schema.GeneralList.Item(nestedFields, "", "");
-                                 item2.other = foundNestedField;
-                                 item2.other2 = item.other2;
-                                 structureList.Add(item2);
+                                 Schema.GeneralList.Item subColumn = new Schema.GeneralList.Item(nestedFields, "", "");
+                                 subColumn.other = foundNestedField;
+                                 subColumn.other2 = item.other2;
+                                 structureList.Add(subColumn);
 
                                  foundNestedField = foundNestedField + "[" + nestedFields + "]";
 
@@ -885,10 +885,10 @@ namespace galrarix.Query
                                     if (fieldSelectionList2_Item.Trim().Length > 0 && fieldSelectionList2_Item.StartsWith(dictFirstItem2.Key.ToLower() + "::"))
                                     {
                                        string nestedFields = dictFirstItem2.Key + "::" + fieldSelectionList2_Item.Replace(expandSelectionList2, "");
-                                       Schema.GeneralList.Item item2 = new Schema.GeneralList.Item(nestedFields, "", "");
-                                       item2.other = foundNestedField;
-                                       item2.other2 = item.other2;
-                                       structureList.Add(item2);
+                                       Schema.GeneralList.Item subColumn = new Schema.GeneralList.Item(nestedFields, "", "");
+                                       subColumn.other = foundNestedField;
+                                       subColumn.other2 = item.other2;
+                                       structureList.Add(subColumn);
 
                                        foundNestedField = foundNestedField + "[" + nestedFields + "]";
 
@@ -950,15 +950,15 @@ namespace galrarix.Query
                // Every selected name that has no matching column gets an empty column. A selected
                // field therefore always shows up, even if no row has it.
                Boolean flagFound = false;
-               for (int x1 = 0; x1 < fieldSelectionList_Str.Length; x1++)
+               for (int fieldIndex = 0; fieldIndex < fieldSelectionList_Str.Length; fieldIndex++)
                {
-                  string fieldNotFound = fieldSelectionList_Str[x1].Trim();
+                  string fieldNotFound = fieldSelectionList_Str[fieldIndex].Trim();
                   if (fieldNotFound.Length == 0) continue;
 
                   flagFound = false;
-                  for (int x2 = 0; x2 < structureList.items.Count; x2++)
+                  for (int structureIndex = 0; structureIndex < structureList.items.Count; structureIndex++)
                   {
-                     if (structureList.items[x2].code.Equals(fieldNotFound, StringComparison.OrdinalIgnoreCase))
+                     if (structureList.items[structureIndex].code.Equals(fieldNotFound, StringComparison.OrdinalIgnoreCase))
                      {
                         flagFound = true;
                         break;
@@ -976,9 +976,9 @@ namespace galrarix.Query
                // Each column's neighbour lists are rewritten from the selection order. "other"
                // holds the names selected before it and "other2" the names selected after it, so
                // sorting on "other" then follows the selection order.
-               for (int x1 = 0; x1 < fieldSelectionList_Str.Length; x1++)
+               for (int fieldIndex = 0; fieldIndex < fieldSelectionList_Str.Length; fieldIndex++)
                {
-                  string fieldNotFound = fieldSelectionList_Str[x1].Trim();
+                  string fieldNotFound = fieldSelectionList_Str[fieldIndex].Trim();
                   if (fieldNotFound.Length == 0) continue;
 
                   foreach (Schema.GeneralList.Item structureItem in structureList.items)
@@ -990,10 +990,10 @@ namespace galrarix.Query
                         || structureItem.code.StartsWith(fieldNotFound, StringComparison.OrdinalIgnoreCase))
                      {
                         foundNestedField2 = "";
-                        for (int x2 = x1 + 1; x2 < fieldSelectionList_Str.Length; x2++)
+                        for (int laterFieldIndex = fieldIndex + 1; laterFieldIndex < fieldSelectionList_Str.Length; laterFieldIndex++)
                         {
-                           if (fieldSelectionList_Str[x2].Trim().Length == 0) continue;
-                           foundNestedField2 = foundNestedField2 + "[" + fieldSelectionList_Str[x2].Trim() + "]";
+                           if (fieldSelectionList_Str[laterFieldIndex].Trim().Length == 0) continue;
+                           foundNestedField2 = foundNestedField2 + "[" + fieldSelectionList_Str[laterFieldIndex].Trim() + "]";
                         }
                         structureItem.other = foundNestedField;
                         structureItem.other2 = foundNestedField2;
@@ -1015,24 +1015,24 @@ namespace galrarix.Query
             // This is an exchange sort on "other", using culture-sensitive string comparison,
             // capped at 100000 passes. It stops early on a pass with no swaps. A column with fewer
             // preceding neighbours, which is a shorter string, tends to sort first.
-            for (int z1 = 0; z1 < 100000; z1++)
+            for (int sortPass = 0; sortPass < 100000; sortPass++)
             {
                Boolean flagFound = false;
-               for (int z2 = 0; z2 < structureList.items.Count - 1; z2++)
+               for (int i = 0; i < structureList.items.Count - 1; i++)
                {
-                  for (int z3 = z2 + 1; z3 < structureList.items.Count; z3++)
+                  for (int j = i + 1; j < structureList.items.Count; j++)
                   {
-                     if (structureList.items[z2].other.CompareTo(structureList.items[z3].other) == 1)
+                     if (structureList.items[i].other.CompareTo(structureList.items[j].other) == 1)
                      {
-                        // The swap puts a copy of item z3 at z2 and moves item z2 itself to z3.
+                        // The swap puts a copy of item j at i and moves item i itself to j.
                         // Only code, other and other2 are carried over.
-                        Schema.GeneralList.Item move = new Schema.GeneralList.Item(structureList.items[z3].code, "", "");
-                        move.other = structureList.items[z3].other;
-                        move.other2 = structureList.items[z3].other2;
+                        Schema.GeneralList.Item move = new Schema.GeneralList.Item(structureList.items[j].code, "", "");
+                        move.other = structureList.items[j].other;
+                        move.other2 = structureList.items[j].other2;
 
-                        structureList.items[z3] = structureList.items[z2];
+                        structureList.items[j] = structureList.items[i];
 
-                        structureList.items[z2] = move;
+                        structureList.items[i] = move;
                         flagFound = true;
                      }
                   }
@@ -1044,17 +1044,17 @@ namespace galrarix.Query
             #endregion
 
             cc = 0;
-            for (int z2 = 0; z2 < structureList.items.Count; z2++)
+            for (int i = 0; i < structureList.items.Count; i++)
             {
                // Columns are given the internal names T1, T2 and so on, in their sorted order. The
                // caption is the field path that is matched against keys below.
-               rs.column.Add(new ColumnItem(structureList.items[z2].code, "T" + (++cc)));
+               rs.column.Add(new ColumnItem(structureList.items[i].code, "T" + (++cc)));
             }
             Boolean flagExpandFound = false;
             Boolean flagExpandFound3 = false;
             System.Collections.Generic.KeyValuePair<string, object> keyDictionary = new System.Collections.Generic.KeyValuePair<string, object>();
             System.Collections.Generic.KeyValuePair<string, object> keyDictionaryExpand = new System.Collections.Generic.KeyValuePair<string, object>();
-            RowItem row2 = null;
+            RowItem baseRow = null;
             Boolean flagNoData = false;
             // The second pass builds one row per item, normalizing bare arrays and KeyValuePairs
             // the same way as the first pass, so that C0, C1 and other key names line up with the
@@ -1098,10 +1098,10 @@ namespace galrarix.Query
 
                // The row is padded with one empty cell per column first, so that cells can be set
                // by column index cc.
-               row2 = new RowItem();
+               baseRow = new RowItem();
                foreach (galrarix.Query.Data.ColumnItem columnItem in rs.column.items)
                {
-                  row2.Add(null);
+                  baseRow.Add(null);
                }
 
                cc = -1;
@@ -1146,7 +1146,7 @@ namespace galrarix.Query
                                  if (columnItem.caption.Contains("[#]"))
                                  {
                                     // Insert All Headers
-                                    row2.cell[cc].value = columnItem.caption;
+                                    baseRow.cell[cc].value = columnItem.caption;
 
                                     if (!flagNoData)
                                     {
@@ -1164,14 +1164,14 @@ namespace galrarix.Query
                                  indexItem2 = galrarix.Library.Data.ValInt(Strings.MidZ(columnItem.caption, posIndex, columnItem.caption.IndexOf("]::") - posIndex));
                               }
 
-                              System.Collections.Generic.Dictionary<String, Object> value2 = dict1_item.Value as System.Collections.Generic.Dictionary<String, Object>;
-                              if (value2 == null)
+                              System.Collections.Generic.Dictionary<String, Object> dictionaryValue = dict1_item.Value as System.Collections.Generic.Dictionary<String, Object>;
+                              if (dictionaryValue == null)
                               {
-                                 System.Array value3 = dict1_item.Value as System.Array;
+                                 System.Array arrayValue = dict1_item.Value as System.Array;
                                  try
                                  {
                                     int cd = 0;
-                                    if (value3 == null)
+                                    if (arrayValue == null)
                                     {
 
                                        // A string value is parsed as an object to fill key::sub
@@ -1195,13 +1195,13 @@ namespace galrarix.Query
                                     {
                                        // cd counts array elements from 1, so it lines up with the
                                        // [n] in captions.
-                                       foreach (object item2 in value3)
+                                       foreach (object arrayElement in arrayValue)
                                        {
                                           cd++;
-                                          System.Collections.Generic.Dictionary<String, Object> dict4 = item2 as System.Collections.Generic.Dictionary<String, Object>;
+                                          System.Collections.Generic.Dictionary<String, Object> dict4 = arrayElement as System.Collections.Generic.Dictionary<String, Object>;
                                           if (dict4 == null)
                                           {
-                                             object[] dict2_ = item2 as object[];
+                                             object[] dict2_ = arrayElement as object[];
                                              if (dict2_ == null)
                                              {
                                                 // is also checked as is it not a normal value
@@ -1210,7 +1210,7 @@ namespace galrarix.Query
                                                    // For a scalar element, the pair's key is always
                                                    // "::1", whatever cd is. The value is the element
                                                    // itself.
-                                                   keyDictionary = new System.Collections.Generic.KeyValuePair<string, object>(dict1_item.Key + "::1", item2);
+                                                   keyDictionary = new System.Collections.Generic.KeyValuePair<string, object>(dict1_item.Key + "::1", arrayElement);
                                                    flagExpandFound = true;
                                                    break;
                                                 }
@@ -1218,12 +1218,12 @@ namespace galrarix.Query
                                              else
                                              {
                                                 int cd2 = 0;
-                                                foreach (object item3 in dict2_)
+                                                foreach (object subElement in dict2_)
                                                 {
                                                    cd2++;
                                                    if (indexItem2 == cd2 || columnItem.caption.Equals(dict1_item.Key + "::" + cd2, StringComparison.OrdinalIgnoreCase))
                                                    {
-                                                      keyDictionary = new System.Collections.Generic.KeyValuePair<string, object>(dict1_item.Key + "::" + cd2, item3);
+                                                      keyDictionary = new System.Collections.Generic.KeyValuePair<string, object>(dict1_item.Key + "::" + cd2, subElement);
                                                       flagExpandFound = true;
                                                       break;
                                                    }
@@ -1278,7 +1278,7 @@ namespace galrarix.Query
                               }
                               else
                               {
-                                 foreach (System.Collections.Generic.KeyValuePair<string, object> dict3 in value2)
+                                 foreach (System.Collections.Generic.KeyValuePair<string, object> dict3 in dictionaryValue)
                                  {
                                     if (columnItem.caption.Equals(dict1_item.Key + "::" + dict3.Key, StringComparison.OrdinalIgnoreCase))
                                     {
@@ -1301,7 +1301,7 @@ namespace galrarix.Query
                   {
                      if (flagExpandFound)
                      {
-                        _SystemWebPageListExecuteJsonCellSetValue(keyDictionary, cc, rs, row2, jsonData);
+                        _SystemWebPageListExecuteJsonCellSetValue(keyDictionary, cc, rs, baseRow, jsonData);
                      }
                   }
                }
@@ -1316,48 +1316,48 @@ namespace galrarix.Query
                   if (keyDictionaryExpand.Value is object[])
                   {
                      object[] dictList2 = (object[])keyDictionaryExpand.Value;
-                     for (int x1 = 0; x1 < dictList2.Length; x1++)
+                     for (int elementIndex = 0; elementIndex < dictList2.Length; elementIndex++)
                      {
-                        RowItem row3 = new RowItem();
-                        // Empty cells are added to row3 as nulls, so values keep their positions.
-                        // Setting "[#]" values by column index x2 relies on the cell positions
+                        RowItem expandedRow = new RowItem();
+                        // Empty cells are added to expandedRow as nulls, so values keep their positions.
+                        // Setting "[#]" values by columnIndex relies on the cell positions
                         // lining up.
-                        foreach (CellItem cellItem in row2.cell)
+                        foreach (CellItem cellItem in baseRow.cell)
                         {
                            if (cellItem.value != null)
                            {
                               if (cellItem.value.ToString().Contains("[#]"))
                               {
-                                 row3.Add(null);
+                                 expandedRow.Add(null);
                               }
                               else
                               {
-                                 row3.Add(cellItem.value);
+                                 expandedRow.Add(cellItem.value);
                               }
                            }
                            else
                            {
-                              row3.Add(null);
+                              expandedRow.Add(null);
                            }
                         }
 
-                        for (int x2 = 0; x2 < rs.column.items.Count; x2++)
+                        for (int columnIndex = 0; columnIndex < rs.column.items.Count; columnIndex++)
                         {
-                           if (rs.column.items[x2].caption.Contains("[#]"))
+                           if (rs.column.items[columnIndex].caption.Contains("[#]"))
                            {
                               // An object element fills each key[#]::sub column from its matching
                               // key. A scalar element is written into every "[#]" column.
-                              if (dictList2[x1] is System.Collections.Generic.Dictionary<String, Object>)
+                              if (dictList2[elementIndex] is System.Collections.Generic.Dictionary<String, Object>)
                               {
                                  try
                                  {
-                                    foreach (System.Collections.Generic.KeyValuePair<string, object> dictListItem in (System.Collections.Generic.Dictionary<String, Object>)dictList2[x1])
+                                    foreach (System.Collections.Generic.KeyValuePair<string, object> dictListItem in (System.Collections.Generic.Dictionary<String, Object>)dictList2[elementIndex])
                                     {
-                                       if (rs.column.items[x2].caption.EndsWith("[#]::" + dictListItem.Key))
+                                       if (rs.column.items[columnIndex].caption.EndsWith("[#]::" + dictListItem.Key))
                                        {
                                           keyDictionary = dictListItem;
-                                          cc = x2;
-                                          _SystemWebPageListExecuteJsonCellSetValue(keyDictionary, cc, rs, row3, jsonData);
+                                          cc = columnIndex;
+                                          _SystemWebPageListExecuteJsonCellSetValue(keyDictionary, cc, rs, expandedRow, jsonData);
                                           break;
                                        }
                                     }
@@ -1369,19 +1369,19 @@ namespace galrarix.Query
                               }
                               else
                               {
-                                 keyDictionary = new System.Collections.Generic.KeyValuePair<string, object>(rs.column.items[x2].caption, dictList2[x1]);
-                                 cc = x2;
-                                 _SystemWebPageListExecuteJsonCellSetValue(keyDictionary, cc, rs, row3, jsonData);
+                                 keyDictionary = new System.Collections.Generic.KeyValuePair<string, object>(rs.column.items[columnIndex].caption, dictList2[elementIndex]);
+                                 cc = columnIndex;
+                                 _SystemWebPageListExecuteJsonCellSetValue(keyDictionary, cc, rs, expandedRow, jsonData);
                               }
                            }
                         }
-                        rs.row.Add(row3);
+                        rs.row.Add(expandedRow);
                      }
                   }
                }
                else
                {
-                  rs.row.Add(row2);
+                  rs.row.Add(baseRow);
                }
 
                #endregion
