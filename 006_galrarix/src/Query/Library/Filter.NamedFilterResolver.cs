@@ -343,15 +343,15 @@ namespace galrarix.Query.Library
                                             // Joins all list values with "|". For example, values
                                             // A, B and C become "A|B|C".
                                             StringBuilder sb = new StringBuilder(1000);
-                                            for (int i3 = 0; i3 < xrefItem.items.Count; i3++)
+                                            for (int xrefIndex = 0; xrefIndex < xrefItem.items.Count; xrefIndex++)
                                             {
-                                                if (i3 < xrefItem.items.Count - 1)
+                                                if (xrefIndex < xrefItem.items.Count - 1)
                                                 {
-                                                    sb.Append(xrefItem.items[i3].value + "|");
+                                                    sb.Append(xrefItem.items[xrefIndex].value + "|");
                                                 }
                                                 else
                                                 {
-                                                    sb.Append(xrefItem.items[i3].value);
+                                                    sb.Append(xrefItem.items[xrefIndex].value);
                                                 }
                                             }
 
@@ -369,15 +369,15 @@ namespace galrarix.Query.Library
                                     else
                                     {
                                         StringBuilder sb = new StringBuilder(1000);
-                                        for (int i3 = 0; i3 < xrefItem.items.Count; i3++)
+                                        for (int xrefIndex = 0; xrefIndex < xrefItem.items.Count; xrefIndex++)
                                         {
-                                            if (i3 < xrefItem.items.Count - 1)
+                                            if (xrefIndex < xrefItem.items.Count - 1)
                                             {
-                                                sb.Append(xrefItem.items[i3].value + "|");
+                                                sb.Append(xrefItem.items[xrefIndex].value + "|");
                                             }
                                             else
                                             {
-                                                sb.Append(xrefItem.items[i3].value);
+                                                sb.Append(xrefItem.items[xrefIndex].value);
                                             }
                                         }
 
@@ -493,19 +493,19 @@ namespace galrarix.Query.Library
                                     {
                                         //ok to return Sql String Quote protected with all the necessary curly bracket and a true sql filter in place - need to explore the resolver within sub query to see what these stack up to there.
                                         String tabulatedSetToUse = "";
-                                        for (int vii5 = valueIndex; vii5 < xrefItem.items.Count; vii5++)
+                                        for (int xrefIndex = valueIndex; xrefIndex < xrefItem.items.Count; xrefIndex++)
                                         {
-                                            var temp6 = xrefItem.items[vii5].value;
+                                            var itemValue = xrefItem.items[xrefIndex].value;
 
-                                            if (!temp6.Equals("<in>"))
+                                            if (!itemValue.Equals("<in>"))
                                             {
                                                 if (tabulatedSetToUse.Length == 0)
                                                 {
-                                                    tabulatedSetToUse = temp6;
+                                                    tabulatedSetToUse = itemValue;
                                                 }
                                                 else
                                                 {
-                                                    tabulatedSetToUse += "\t" + temp6;
+                                                    tabulatedSetToUse += "\t" + itemValue;
                                                 }
                                             }
 
@@ -544,15 +544,15 @@ namespace galrarix.Query.Library
                                         {
                                             StringBuilder sb = new StringBuilder(1000);
                                             String tabulatedSetToUse;
-                                            for (int i3 = 0; i3 < xrefItem.items.Count; i3++)
+                                            for (int xrefIndex = 0; xrefIndex < xrefItem.items.Count; xrefIndex++)
                                             {
-                                                if (i3 < xrefItem.items.Count - 1)
+                                                if (xrefIndex < xrefItem.items.Count - 1)
                                                 {
-                                                    sb.Append(xrefItem.items[i3].unresolvedValue + "|");
+                                                    sb.Append(xrefItem.items[xrefIndex].unresolvedValue + "|");
                                                 }
                                                 else
                                                 {
-                                                    sb.Append(xrefItem.items[i3].unresolvedValue);
+                                                    sb.Append(xrefItem.items[xrefIndex].unresolvedValue);
                                                 }
                                             }
                                             tabulatedSetToUse = sb.ToString();
@@ -590,15 +590,15 @@ namespace galrarix.Query.Library
                                         {
                                             StringBuilder sb = new StringBuilder(1000);
                                             String tabulatedSetToUse;
-                                            for (int i3 = 0; i3 < xrefItem.items.Count; i3++)
+                                            for (int xrefIndex = 0; xrefIndex < xrefItem.items.Count; xrefIndex++)
                                             {
-                                                if (i3 < xrefItem.items.Count - 1)
+                                                if (xrefIndex < xrefItem.items.Count - 1)
                                                 {
-                                                    sb.Append(xrefItem.items[i3].unresolvedValue + "|");
+                                                    sb.Append(xrefItem.items[xrefIndex].unresolvedValue + "|");
                                                 }
                                                 else
                                                 {
-                                                    sb.Append(xrefItem.items[i3].unresolvedValue);
+                                                    sb.Append(xrefItem.items[xrefIndex].unresolvedValue);
                                                 }
                                             }
                                             tabulatedSetToUse = sb.ToString();
@@ -702,27 +702,27 @@ namespace galrarix.Query.Library
                                 else
                                 {
                                     StringBuilder sb = new StringBuilder(1000);
-                                    for (int i3 = 0; i3 < xrefItem.items.Count; i3++)
+                                    for (int xrefIndex = 0; xrefIndex < xrefItem.items.Count; xrefIndex++)
                                     {
-                                        if (i3 < xrefItem.items.Count - 1)
+                                        if (xrefIndex < xrefItem.items.Count - 1)
                                         {
                                             // Two values where the first is already a comma list
                                             // without "!" and the second is empty are treated as
                                             // one ready-made list. For example, "a,b" and "" give
                                             // "a,b" instead of "a,b|".
-                                            if (i3 == 0 && xrefItem.items.Count == 2 && xrefItem.items[0].value.Contains(",") && !xrefItem.items[0].value.Contains("!") && xrefItem.items[1].value.Length == 0)
+                                            if (xrefIndex == 0 && xrefItem.items.Count == 2 && xrefItem.items[0].value.Contains(",") && !xrefItem.items[0].value.Contains("!") && xrefItem.items[1].value.Length == 0)
                                             {
-                                                sb.Append(xrefItem.items[i3].value); //treat the items set as a pre-existing inList
+                                                sb.Append(xrefItem.items[xrefIndex].value); //treat the items set as a pre-existing inList
                                                 break;
                                             }
                                             else
                                             {
-                                                sb.Append(xrefItem.items[i3].value + "|");
+                                                sb.Append(xrefItem.items[xrefIndex].value + "|");
                                             }
                                         }
                                         else
                                         {
-                                            sb.Append(xrefItem.items[i3].value);
+                                            sb.Append(xrefItem.items[xrefIndex].value);
                                         }
                                     }
 
@@ -733,15 +733,15 @@ namespace galrarix.Query.Library
                             else if (reffilterValueIndex >= 0 && xrefItem.items.Count >= 2 && filterItem != null && filterItem.items.Count == 1 && (xrefItem.op == FilterOperator.In || xrefItem.op == FilterOperator.NotIn))
                             {
                                 StringBuilder sb = new StringBuilder(1000);
-                                for (int i3 = 0; i3 < xrefItem.items.Count; i3++)
+                                for (int xrefIndex = 0; xrefIndex < xrefItem.items.Count; xrefIndex++)
                                 {
-                                    if (i3 < xrefItem.items.Count - 1)
+                                    if (xrefIndex < xrefItem.items.Count - 1)
                                     {
-                                        sb.Append(xrefItem.items[i3].value + "|");
+                                        sb.Append(xrefItem.items[xrefIndex].value + "|");
                                     }
                                     else
                                     {
-                                        sb.Append(xrefItem.items[i3].value);
+                                        sb.Append(xrefItem.items[xrefIndex].value);
                                     }
                                 }
 
@@ -860,19 +860,19 @@ namespace galrarix.Query.Library
                                 if (quoteProtect & isExpression)
                                 {
                                     String tabulatedSetToUse = "";
-                                    for (int vii5 = valueIndex; vii5 < xrefItem.items.Count; vii5++)
+                                    for (int xrefIndex = valueIndex; xrefIndex < xrefItem.items.Count; xrefIndex++)
                                     {
-                                        var temp6 = xrefItem.items[vii5].value;
+                                        var itemValue = xrefItem.items[xrefIndex].value;
 
-                                        if (!temp6.Equals("<in>"))
+                                        if (!itemValue.Equals("<in>"))
                                         {
                                             if (tabulatedSetToUse.Length == 0)
                                             {
-                                                tabulatedSetToUse = temp6;
+                                                tabulatedSetToUse = itemValue;
                                             }
                                             else
                                             {
-                                                tabulatedSetToUse += "\t" + temp6;
+                                                tabulatedSetToUse += "\t" + itemValue;
                                             }
                                         }
 
