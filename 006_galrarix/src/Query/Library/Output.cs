@@ -59,18 +59,18 @@ namespace galrarix.Query.Library {
 					} else col = col.Replace(".", "").Replace("-", "").Replace("/", "").Replace("\\", "").Replace("+", "").Replace(" ", "");
 
 					// Pull sub sections of the column attributes - clear out after so the bits don't get parsed
-					string t1, b1;
+					string textInner, textBlock;
 					// text{} and fmt{} are cut out before the lower-casing below, so their
 					// contents keep their case and spaces and are not read as alignment, width or
 					// colour.
-					if (attr.Contains("text{") && Strings.FindBlock("text{", "}", ref attr, out b1, out t1)) {
-						text = t1;
-						attr = attr.Replace(b1, "").Trim();
+					if (attr.Contains("text{") && Strings.FindBlock("text{", "}", ref attr, out textBlock, out textInner)) {
+						text = textInner;
+						attr = attr.Replace(textBlock, "").Trim();
 					}
-					string t2, b2;
-					if (attr.Contains("fmt{") && Strings.FindBlock("fmt{", "}", ref attr, out b2, out t2)) {
-						fmt = t2;
-						attr = attr.Replace(b2, "").Trim();
+					string fmtInner, fmtBlock;
+					if (attr.Contains("fmt{") && Strings.FindBlock("fmt{", "}", ref attr, out fmtBlock, out fmtInner)) {
+						fmt = fmtInner;
+						attr = attr.Replace(fmtBlock, "").Trim();
 					}
 
 					// Pull out alignment
@@ -145,18 +145,18 @@ namespace galrarix.Query.Library {
 
 					// Apply the attributes to columns where they match
 					string fmtAll = fmt; int widthAll = width; string alignAll = align, backAll = backcolor, foreAll = forecolor;
-					int cols2 = 0;
-					// cols2 counts only visible columns, so range positions skip hidden outputs.
+					int visibleCount = 0;
+					// visibleCount counts only visible columns, so range positions skip hidden outputs.
 					for (int ci = 0; ci < outputs.items.Count; ci++) {
 						OutputItem outputItem = outputs.items[ci];
-						if (!outputItem.hidden) cols2++;
+						if (!outputItem.hidden) visibleCount++;
 
 						// Check if matching
 						bool doit = false;
 						string colclean = outputItem.attributes.caption.ToLower().Replace(" ", "").Replace("\r", "").Replace("\n", "").Replace("\t", "").Replace(".", "").Replace("-", "").Replace("/", "").Replace("\\", "").Replace("+", "");
 						// Range matching takes precedence. Outside a range, the output name or the
 						// cleaned caption must equal the column key.
-						if (setrange > 0 && cols2 >= setrange && cols2 <= setrange2) doit = true;
+						if (setrange > 0 && visibleCount >= setrange && visibleCount <= setrange2) doit = true;
 						else if (outputItem.name.Equals(col, System.StringComparison.OrdinalIgnoreCase) || colclean.Equals(col, System.StringComparison.OrdinalIgnoreCase)) doit = true;
 
 
@@ -683,12 +683,12 @@ namespace galrarix.Query.Library {
 
 				if (outputItem.attributes.format != null && outputItem.attributes.format.Contains("prdS=")) {
 
-					string b1; string d;
+					string periodValue; string d;
 					// A trailing '|' is added so the last prdS= value still has a terminator for
 					// FindBlock.
 					string buff = outputItem.attributes.format + "|";
-					if (Strings.FindBlock("prdS=", "|", ref buff, out d, out b1)) {
-						c = c.Trim() + " (FY:" + b1 + ")";
+					if (Strings.FindBlock("prdS=", "|", ref buff, out d, out periodValue)) {
+						c = c.Trim() + " (FY:" + periodValue + ")";
 						if (c.Length > 0) c = c.Trim() + " ";
 					}
 				}
@@ -699,9 +699,9 @@ namespace galrarix.Query.Library {
 					if (outputItem.attributes != null &&
                         outputItem.attributes.subQuery != null) {
 					bool found = false;
-					foreach (OutputItem o3 in outputItem.attributes.subQuery.queryItem.output.items)
-						if (o3.name.Length > 0) {
-							c = c.Trim() + " %" + outputItem.name + "." + o3.name;
+					foreach (OutputItem subOutput in outputItem.attributes.subQuery.queryItem.output.items)
+						if (subOutput.name.Length > 0) {
+							c = c.Trim() + " %" + outputItem.name + "." + subOutput.name;
 							found = true;
 						}
 					if (!found) c = c.Trim() + " %" + outputItem.name;
@@ -805,32 +805,32 @@ namespace galrarix.Query.Library {
 				// The hints are read from the original caption because d has already been reduced
 				// to its text.
 				string preHintCheck = d;
-				string separator, b2;
-				if (Strings.FindBlock("text=", ">", ref d, out separator, out b2)) {
-					if (b2.Contains("&")) b2 = Strings.MidZ(b2, 0, b2.IndexOf("&"));
-					else if (b2.Contains("'")) b2 = Strings.MidZ(b2, 0, b2.IndexOf("'"));
-					else if (b2.Contains("\"")) b2 = Strings.MidZ(b2, 0, b2.IndexOf("\""));
+				string separator, blockValue;
+				if (Strings.FindBlock("text=", ">", ref d, out separator, out blockValue)) {
+					if (blockValue.Contains("&")) blockValue = Strings.MidZ(blockValue, 0, blockValue.IndexOf("&"));
+					else if (blockValue.Contains("'")) blockValue = Strings.MidZ(blockValue, 0, blockValue.IndexOf("'"));
+					else if (blockValue.Contains("\"")) blockValue = Strings.MidZ(blockValue, 0, blockValue.IndexOf("\""));
 
-					d = Strings.UrlDecode(b2);
+					d = Strings.UrlDecode(blockValue);
 
 					// Carry the hints over to the output format
 					if (tagWithHints) {
-						if (Strings.FindBlock("fRotate=", ">", ref preHintCheck, out separator, out b2)) {
-							if (b2.Contains("&")) b2 = Strings.MidZ(b2, 0, b2.IndexOf("&"));
-							if (b2.Contains("'")) b2 = Strings.MidZ(b2, 0, b2.IndexOf("'"));
-							outputItem.attributes.format += "|fRotate=" + b2;
+						if (Strings.FindBlock("fRotate=", ">", ref preHintCheck, out separator, out blockValue)) {
+							if (blockValue.Contains("&")) blockValue = Strings.MidZ(blockValue, 0, blockValue.IndexOf("&"));
+							if (blockValue.Contains("'")) blockValue = Strings.MidZ(blockValue, 0, blockValue.IndexOf("'"));
+							outputItem.attributes.format += "|fRotate=" + blockValue;
 						}
-						if (Strings.FindBlock("fColor=", ">", ref preHintCheck, out separator, out b2)) {
-							if (b2.Contains("&")) b2 = Strings.MidZ(b2, 0, b2.IndexOf("&"));
-							if (b2.Contains("'")) b2 = Strings.MidZ(b2, 0, b2.IndexOf("'"));
-							if (b2.Length > 0 && !outputItem.attributes.format.Contains("fcolor"))
-								outputItem.attributes.format += "|fcolor=" + b2;
+						if (Strings.FindBlock("fColor=", ">", ref preHintCheck, out separator, out blockValue)) {
+							if (blockValue.Contains("&")) blockValue = Strings.MidZ(blockValue, 0, blockValue.IndexOf("&"));
+							if (blockValue.Contains("'")) blockValue = Strings.MidZ(blockValue, 0, blockValue.IndexOf("'"));
+							if (blockValue.Length > 0 && !outputItem.attributes.format.Contains("fcolor"))
+								outputItem.attributes.format += "|fcolor=" + blockValue;
 						}
-						if (Strings.FindBlock("bColor=", ">", ref preHintCheck, out separator, out b2)) {
-							if (b2.Contains("&")) b2 = Strings.MidZ(b2, 0, b2.IndexOf("&"));
-							if (b2.Contains("'")) b2 = Strings.MidZ(b2, 0, b2.IndexOf("'"));
-							if (b2.Length > 0 && !outputItem.attributes.format.Contains("bcolor"))
-								outputItem.attributes.format += "|bcolor=" + b2;
+						if (Strings.FindBlock("bColor=", ">", ref preHintCheck, out separator, out blockValue)) {
+							if (blockValue.Contains("&")) blockValue = Strings.MidZ(blockValue, 0, blockValue.IndexOf("&"));
+							if (blockValue.Contains("'")) blockValue = Strings.MidZ(blockValue, 0, blockValue.IndexOf("'"));
+							if (blockValue.Length > 0 && !outputItem.attributes.format.Contains("bcolor"))
+								outputItem.attributes.format += "|bcolor=" + blockValue;
 						}
 					}
 				}
@@ -1272,39 +1272,39 @@ namespace galrarix.Query.Library {
                                 // filter value, searching nearest columns first.
                                 if (filterLink) { // Filtered - find the matching dynamic column and use its value in the current row
 
-									for (int i2 = outputIndex - 1; i2 >= 0; i2--) { // Search the previous items
+									for (int otherIndex = outputIndex - 1; otherIndex >= 0; otherIndex--) { // Search the previous items
 
-                                        OutputItem ol2 = queryItem.output.items[i2];
+                                        OutputItem otherOutput = queryItem.output.items[otherIndex];
 
-                                        if (ol2.details != null && ol2.details is Command.Objects.ItemDetails) {
+                                        if (otherOutput.details != null && otherOutput.details is Command.Objects.ItemDetails) {
                                             try {
-                                                Command.Objects.ItemDetails deets = (ol2.details as Command.Objects.ItemDetails);
+                                                Command.Objects.ItemDetails deets = (otherOutput.details as Command.Objects.ItemDetails);
                                                 // A previous column that is not an unset-driver
                                                 // column, or that carries a different dynamic filter
                                                 // value, marks the edge of this dynamic group, so
                                                 // the search stops there.
                                                 if (deets.outputFilter == null) break;
                                                 else if (deets.outputFilter.dynamicColumnDriverFilterIndex != 0) break;
-                                                else if (ol2.attributes.GetDynamicFilterValue() != queryItem.output.items[outputIndex].attributes.GetDynamicFilterValue()) break;
+                                                else if (otherOutput.attributes.GetDynamicFilterValue() != queryItem.output.items[outputIndex].attributes.GetDynamicFilterValue()) break;
                                             } catch { }
                                         }
 
 										// Reaching another copy of the current output's own code
 										// path also ends the group.
-										if (ol2.codePath.Equals(queryItem.output.items[outputIndex].codePath))
+										if (otherOutput.codePath.Equals(queryItem.output.items[outputIndex].codePath))
 											break;
 
                                         // A MetaTableColumnsOutputs column whose code path starts
                                         // with the target's path also counts as a match, so
                                         // sub-query columns under it can be referenced.
-                                        if (ol2.codePath.Equals(outputItem.codePath)) { // Match 
+                                        if (otherOutput.codePath.Equals(outputItem.codePath)) { // Match 
 											if (!buffer.Contains(outputExpBlock)) break;
-											buffer = buffer.Replace(outputExpBlock, "(CurrentRow.cell(" + i2 + ").value)");
+											buffer = buffer.Replace(outputExpBlock, "(CurrentRow.cell(" + otherIndex + ").value)");
 											break;
-										} else if (ol2.codePath.StartsWith(outputItem.codePath)
-										 && ol2.function == OutputFunction.DrillLink) {
+										} else if (otherOutput.codePath.StartsWith(outputItem.codePath)
+										 && otherOutput.function == OutputFunction.DrillLink) {
                                             if (!buffer.Contains(outputExpBlock)) break;
-											buffer = buffer.Replace(outputExpBlock, "(CurrentRow.cell(" + i2 + ").value)");
+											buffer = buffer.Replace(outputExpBlock, "(CurrentRow.cell(" + otherIndex + ").value)");
 											break;
 										}
 									}
@@ -1313,30 +1313,30 @@ namespace galrarix.Query.Library {
 									// buffer. A different unresolved block elsewhere still
 									// triggers this pass.
 									if (buffer.Contains("{%")) {
-										for (int i2 = outputIndex + 1; i2 < queryItem.output.items.Count; i2++) { // Search the following items
+										for (int otherIndex = outputIndex + 1; otherIndex < queryItem.output.items.Count; otherIndex++) { // Search the following items
 
-                                            OutputItem ol2 = queryItem.output.items[i2];
+                                            OutputItem otherOutput = queryItem.output.items[otherIndex];
 
-                                            if (ol2.details != null && ol2.details is Command.Objects.ItemDetails) {
+                                            if (otherOutput.details != null && otherOutput.details is Command.Objects.ItemDetails) {
                                                 try {
-                                                    Command.Objects.ItemDetails deets = (ol2.details as Command.Objects.ItemDetails);
+                                                    Command.Objects.ItemDetails deets = (otherOutput.details as Command.Objects.ItemDetails);
                                                     if (deets.outputFilter == null) break;
                                                     else if (deets.outputFilter.dynamicColumnDriverFilterIndex != 0) break;
-                                                    else if (ol2.attributes.GetDynamicFilterValue() != queryItem.output.items[outputIndex].attributes.GetDynamicFilterValue()) break;
+                                                    else if (otherOutput.attributes.GetDynamicFilterValue() != queryItem.output.items[outputIndex].attributes.GetDynamicFilterValue()) break;
                                                 } catch { }
                                             }
 
-                                            if (ol2.codePath.Equals(queryItem.output.items[outputIndex].codePath))
+                                            if (otherOutput.codePath.Equals(queryItem.output.items[outputIndex].codePath))
 												break;
 
-                                            if (ol2.codePath.Equals(outputItem.codePath))  { // Match 
+                                            if (otherOutput.codePath.Equals(outputItem.codePath))  { // Match 
 												if (!buffer.Contains(outputExpBlock)) break;
-												buffer = buffer.Replace(outputExpBlock, "(CurrentRow.cell(" + i2 + ").value)");
+												buffer = buffer.Replace(outputExpBlock, "(CurrentRow.cell(" + otherIndex + ").value)");
 												break;
-											} else if (ol2.codePath.StartsWith(outputItem.codePath)
-											 && ol2.function == OutputFunction.DrillLink) {
+											} else if (otherOutput.codePath.StartsWith(outputItem.codePath)
+											 && otherOutput.function == OutputFunction.DrillLink) {
                                                 if (!buffer.Contains(outputExpBlock)) break;
-												buffer = buffer.Replace(outputExpBlock, "(CurrentRow.cell(" + i2 + ").value)");
+												buffer = buffer.Replace(outputExpBlock, "(CurrentRow.cell(" + otherIndex + ").value)");
 												break;
 											}
 										}
@@ -1347,22 +1347,22 @@ namespace galrarix.Query.Library {
 									// that check as a last resort.
 									if (buffer.Contains(outputExpBlock)) { // No rightwards match found - search leftwards
 
-										for (int i2 = outputIndex - 1; i2 >= 0; i2--) {
+										for (int otherIndex = outputIndex - 1; otherIndex >= 0; otherIndex--) {
 
-                                            OutputItem ol2 = queryItem.output.items[i2];
-											if (ol2.codePath.Equals(queryItem.output.items[outputIndex].codePath))
+                                            OutputItem otherOutput = queryItem.output.items[otherIndex];
+											if (otherOutput.codePath.Equals(queryItem.output.items[outputIndex].codePath))
 												break;
 
-                                            if (ol2.codePath.Equals(outputItem.codePath) && buffer.Contains(outputExpBlock)
-												&& ol2.attributes.filterLink.Equals(outputItem.attributes.filterLink)) { // Match 
-												buffer = buffer.Replace(outputExpBlock, "(CurrentRow.cell(" + i2 + ").value)");
+                                            if (otherOutput.codePath.Equals(outputItem.codePath) && buffer.Contains(outputExpBlock)
+												&& otherOutput.attributes.filterLink.Equals(outputItem.attributes.filterLink)) { // Match 
+												buffer = buffer.Replace(outputExpBlock, "(CurrentRow.cell(" + otherIndex + ").value)");
 												break;
-											} else if (ol2.codePath.StartsWith(outputItem.codePath)
-											 && ol2.function == OutputFunction.DrillLink) {
+											} else if (otherOutput.codePath.StartsWith(outputItem.codePath)
+											 && otherOutput.function == OutputFunction.DrillLink) {
                                                 if (!buffer.Contains(outputExpBlock) ||
-												 !ol2.attributes.filterLink.Equals(outputItem.attributes.filterLink))
+												 !otherOutput.attributes.filterLink.Equals(outputItem.attributes.filterLink))
 													break;
-												buffer = buffer.Replace(outputExpBlock, "(CurrentRow.cell(" + i2 + ").value)");
+												buffer = buffer.Replace(outputExpBlock, "(CurrentRow.cell(" + otherIndex + ").value)");
 												break;
 											}
 										}
@@ -1370,19 +1370,19 @@ namespace galrarix.Query.Library {
 
 									if (buffer.Contains(outputExpBlock)) {  // Still no match - search leftwards without the filter link check
 
-										for (int i2 = outputIndex - 1; i2 >= 0; i2--) {
+										for (int otherIndex = outputIndex - 1; otherIndex >= 0; otherIndex--) {
 
-                                            OutputItem ol2 = queryItem.output.items[i2];
-											if (ol2.codePath.Equals(queryItem.output.items[outputIndex].codePath))
+                                            OutputItem otherOutput = queryItem.output.items[otherIndex];
+											if (otherOutput.codePath.Equals(queryItem.output.items[outputIndex].codePath))
 												break;
 
-                                            if (ol2.codePath.Equals(outputItem.codePath) && buffer.Contains(outputExpBlock)) { // Match 
-												buffer = buffer.Replace(outputExpBlock, "(CurrentRow.cell(" + i2 + ").value)");
+                                            if (otherOutput.codePath.Equals(outputItem.codePath) && buffer.Contains(outputExpBlock)) { // Match 
+												buffer = buffer.Replace(outputExpBlock, "(CurrentRow.cell(" + otherIndex + ").value)");
 												break;
-											} else if (ol2.codePath.StartsWith(outputItem.codePath)
-											 && ol2.function == OutputFunction.DrillLink) {
+											} else if (otherOutput.codePath.StartsWith(outputItem.codePath)
+											 && otherOutput.function == OutputFunction.DrillLink) {
                                                 if (!buffer.Contains(outputExpBlock)) break;
-												buffer = buffer.Replace(outputExpBlock, "(CurrentRow.cell(" + i2 + ").value)");
+												buffer = buffer.Replace(outputExpBlock, "(CurrentRow.cell(" + otherIndex + ").value)");
 												break;
 											}
 										}
@@ -1436,11 +1436,11 @@ namespace galrarix.Query.Library {
 							&& outputItem.attributes.subQuery != null && outputExpCall.Contains(".")) {
 
 							int cellIndex = -1;
-							foreach (OutputItem o2 in outputItem.attributes.subQuery.queryItem.output.items) {
+							foreach (OutputItem subOutput in outputItem.attributes.subQuery.queryItem.output.items) {
 								cellIndex++;
 
-								if ((outputItem.name + "." + o2.name).Equals(outputExpCall, StringComparison.OrdinalIgnoreCase) ||
-									(outputItem.name + "." + o2.name).Equals(outputExpCall2, StringComparison.OrdinalIgnoreCase)) {
+								if ((outputItem.name + "." + subOutput.name).Equals(outputExpCall, StringComparison.OrdinalIgnoreCase) ||
+									(outputItem.name + "." + subOutput.name).Equals(outputExpCall2, StringComparison.OrdinalIgnoreCase)) {
 
                                     // Without sub-query details there is no row to read, so the
                                     // reference evaluates to 0.
@@ -1455,7 +1455,7 @@ namespace galrarix.Query.Library {
 									}
 									found = true;
 									break;
-								} else if (("Previous:" + outputItem.name + "." + o2.name).Equals(outputExpCall, StringComparison.OrdinalIgnoreCase)) {
+								} else if (("Previous:" + outputItem.name + "." + subOutput.name).Equals(outputExpCall, StringComparison.OrdinalIgnoreCase)) {
 
                                     if (outputItem.attributes.subQuery.details == null)
                                         buffer = buffer.Replace(outputExpBlock, "0");
@@ -2026,19 +2026,19 @@ namespace galrarix.Query.Library {
                 if (outputItem.details is Editor.ItemDetails) {
 					if ((outputItem.details as Editor.ItemDetails).field != null) {
 						Types.Field.Item f = (outputItem.details as Editor.ItemDetails).field;
-						string x1, wHintEnter;
+						string tagBlock, wHintEnter;
 						// The hint text is read from the <WritebackHintEnter:.../> tag in the
 						// field metadata.
-						if (Strings.FindBlock("<WritebackHintEnter:", "/>", ref f.behaviour.other, out x1, out wHintEnter))
+						if (Strings.FindBlock("<WritebackHintEnter:", "/>", ref f.behaviour.other, out tagBlock, out wHintEnter))
 							return wHintEnter;
 					}
 					return "";
 				} else if (outputItem.details is Command.Objects.ItemDetails) {
 					if ((outputItem.details as Command.Objects.ItemDetails).field != null) {
 						Schema.Field.Item f = (outputItem.details as Command.Objects.ItemDetails).field;
-						string x1, wHintEnter;
+						string tagBlock, wHintEnter;
 						if (f.comment.Contains("<WritebackHintEnter:"))
-							if (Strings.FindBlock("<WritebackHintEnter:", "/>", ref f.comment, out x1, out wHintEnter))
+							if (Strings.FindBlock("<WritebackHintEnter:", "/>", ref f.comment, out tagBlock, out wHintEnter))
 								return wHintEnter;
 					}
 				}
