@@ -541,19 +541,19 @@ namespace galrarix.Query.Library
                 {
                     // Blocks are searched in a copy and replaced in buf, so a value substituted
                     // into buf is not scanned again as a block.
-                    var text1 = buf;
-                    var text2 = (string)null;
+                    var searchCopy = buf;
+                    var foundBlock = (string)null;
                     var filter = (string)null;
                     for (var i = 0; i < 200; i++)
                     {
-                        if (!galrarix.Library.Strings.FindBlock("{_SysProp:", "}", ref text1, out text2, out filter)) break;
-                        text1 = text1.Replace(text2, "");
+                        if (!galrarix.Library.Strings.FindBlock("{_SysProp:", "}", ref searchCopy, out foundBlock, out filter)) break;
+                        searchCopy = searchCopy.Replace(foundBlock, "");
 
                         filter = galrarix.Library.Strings.GroomWhiteSpace(filter);
                         if (filter.Length == 0) continue;
                         var queryResult = core.server.settings.GlobalValueFind(filter, "!!!");
-                        if (queryResult.Equals("!!!")) buf = buf.Replace(text2, "!!SysProp:" + filter + "!!");
-                        else buf = buf.Replace(text2, galrarix.Library.Strings.FormatObject(queryResult).TrimEnd());
+                        if (queryResult.Equals("!!!")) buf = buf.Replace(foundBlock, "!!SysProp:" + filter + "!!");
+                        else buf = buf.Replace(foundBlock, galrarix.Library.Strings.FormatObject(queryResult).TrimEnd());
                     }
 
                     if (buf.Contains("/*")) buf = galrarix.Library.Strings.RemoveComments(buf);
@@ -595,49 +595,49 @@ namespace galrarix.Query.Library
                 var codePathMatch6 = "|" + codePath.Replace(" ", "").ToLower() + ">>";
      
 
-                var text2 = (string)null;
+                var foundBlock = (string)null;
                 
                 var filter = (string)null;
                 var matched = false;
                 // buf is cleared so that it holds only the chosen values.
-                var buf2 = buf;
+                var remaining = buf;
                 buf = "";
                 
                
                 for (var m = 0; m< 1000; m++)
                 {
-                    if (!galrarix.Library.Strings.FindBlock("[", "]", ref buf2, out text2, out filter)) break;
-                    buf2 = buf2.Replace(text2, "");
-                    var buf3 = filter;
+                    if (!galrarix.Library.Strings.FindBlock("[", "]", ref remaining, out foundBlock, out filter)) break;
+                    remaining = remaining.Replace(foundBlock, "");
+                    var blockKey = filter;
                     
                     // Keeps only the key part up to and including ">>" for matching. The values
                     // keep their original case and spaces.
-                    buf3 = galrarix.Library.Strings.MidZ(buf3, 0, buf3.IndexOf(">>") + 2).Replace(" ", "").ToLower();
+                    blockKey = galrarix.Library.Strings.MidZ(blockKey, 0, blockKey.IndexOf(">>") + 2).Replace(" ", "").ToLower();
                     // A block whose key is empty is the default. The last such block seen before a
                     // match is used.
-                    if (buf3.Trim().StartsWith(">>")) 
+                    if (blockKey.Trim().StartsWith(">>")) 
                         defaultMappings = galrarix.Library.Strings.MidZ(filter, filter.IndexOf(">>") + 2, filter.Length);
 
 
-                    if (buf3.StartsWith(codePathMatch1) || buf3.StartsWith(codePathMatch2))
+                    if (blockKey.StartsWith(codePathMatch1) || blockKey.StartsWith(codePathMatch2))
                     {
                         buf = galrarix.Library.Strings.MidZ(filter, filter.IndexOf(">>") + 2, filter.Length);
                         matched = true;
                         break;
                     }
-                    else if (buf3.Contains(codePathMatch5) || buf3.Contains(codePathMatch6))
+                    else if (blockKey.Contains(codePathMatch5) || blockKey.Contains(codePathMatch6))
                     {
                         buf = galrarix.Library.Strings.MidZ(filter, filter.IndexOf(">>") + 2, filter.Length);
                         matched = true;
                         break;
                     }
-                    else if (buf3.Contains(codePathMatch5.Replace("|", ",")) || buf3.Contains(codePathMatch6.Replace("|", ",")))
+                    else if (blockKey.Contains(codePathMatch5.Replace("|", ",")) || blockKey.Contains(codePathMatch6.Replace("|", ",")))
                     {
                         buf = galrarix.Library.Strings.MidZ(filter, filter.IndexOf(">>") + 2, filter.Length);
                         matched = true;
                         break;
                     }
-                    if (buf3.StartsWith(codePathMatch2.Replace("|", ",")))
+                    if (blockKey.StartsWith(codePathMatch2.Replace("|", ",")))
                     {
                         buf = galrarix.Library.Strings.MidZ(filter, filter.IndexOf(">>") + 2, filter.Length);
                         matched = true;
@@ -844,20 +844,20 @@ namespace galrarix.Query.Library
                             {
                                 try
                                 {
-                                    var text1 = rs.items[i].codePaths;
-                                    var buf = text1;
-                                    var text2 = (string)null;
+                                    var searchCopy = rs.items[i].codePaths;
+                                    var buf = searchCopy;
+                                    var foundBlock = (string)null;
                                     var filter = (string)null;
                                     for (var j = 0; j < 200; j++)
                                     {
-                                        if (!galrarix.Library.Strings.FindBlock("{_SysProp:", "}", ref text1, out text2, out filter)) break;
-                                        text1 = text1.Replace(text2, "");
+                                        if (!galrarix.Library.Strings.FindBlock("{_SysProp:", "}", ref searchCopy, out foundBlock, out filter)) break;
+                                        searchCopy = searchCopy.Replace(foundBlock, "");
 
                                         filter = galrarix.Library.Strings.GroomWhiteSpace(filter);
                                         if (filter.Length == 0) continue;
                                         var queryResult = core.server.settings.GlobalValueFind(filter, "!!!");
-                                        if (queryResult.Equals("!!!")) buf = buf.Replace(text2, "!!SysProp:" + filter + "!!");
-                                        else buf = buf.Replace(text2, galrarix.Library.Strings.FormatObject(queryResult).TrimEnd());
+                                        if (queryResult.Equals("!!!")) buf = buf.Replace(foundBlock, "!!SysProp:" + filter + "!!");
+                                        else buf = buf.Replace(foundBlock, galrarix.Library.Strings.FormatObject(queryResult).TrimEnd());
                                     }
 
                                     if (buf.Contains("/*")) buf = galrarix.Library.Strings.RemoveComments(buf);
@@ -872,13 +872,13 @@ namespace galrarix.Query.Library
                             if (!rs.items[i].codePaths.Contains("[") || !rs.items[i].codePaths.Contains("]") || !rs.items[i].codePaths.Contains(",")) { rs.items[i].isValid = false; continue; }
 
                             rs.items[i].codePaths = rs.items[i].codePaths.Replace("\n", "").Replace("\r", "").Replace("\t", "").Replace(" ", "");
-                            var buf2 = rs.items[i].codePaths;
+                            var remaining = rs.items[i].codePaths;
                             var text = (string)null;
-                            var filter2 = (string)null;
+                            var blockInner = (string)null;
                             for (var k = 0; k < 5000; k++)
                             {
-                                if (!galrarix.Library.Strings.FindBlock("[", "]", ref buf2, out text, out filter2)) break;
-                                buf2 = buf2.Replace(text, "");
+                                if (!galrarix.Library.Strings.FindBlock("[", "]", ref remaining, out text, out blockInner)) break;
+                                remaining = remaining.Replace(text, "");
                                 if (text.Contains(" ")) text = text.Replace(" ", "");
 
                                 if (!matchCodePathList.Contains(text) && text.Contains(","))
@@ -887,11 +887,11 @@ namespace galrarix.Query.Library
 
                                     // The product key is the first part of the block, e.g.
                                     // "[Sales,Orders,Region]" gives "[Sales]".
-                                    var buf3 = galrarix.Library.Strings.MidZ(text, 0, text.IndexOf(",")).Trim() + "]";
-                                    if (!matchProductList.Contains(buf3)) matchProductList += buf3;
+                                    var productKey = galrarix.Library.Strings.MidZ(text, 0, text.IndexOf(",")).Trim() + "]";
+                                    if (!matchProductList.Contains(productKey)) matchProductList += productKey;
                                     // A block with only a product and commas, such as "[Sales,]",
                                     // goes on the product super list.
-                                    if (text.Replace(",", "").Equals(buf3)) if (!matchProductSuperList.Contains(buf3)) matchProductSuperList += buf3;
+                                    if (text.Replace(",", "").Equals(productKey)) if (!matchProductSuperList.Contains(productKey)) matchProductSuperList += productKey;
                                 }
                             }
 
