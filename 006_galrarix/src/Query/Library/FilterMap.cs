@@ -51,11 +51,11 @@ namespace galrarix.Query.Library
                     {
                         if (!prod.processEvents.onStartUp.initializeDone)
                         {
-                            galrarix.Query.Command.Item qi1 = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.None, "System", "FilterMapping");
-                            galrarix.Library.Resolver resolver1 = new galrarix.Library.Resolver(qi1);
-                            resolver1._productItem = prod;
-                            resolver1._queryItem = qi1;
-                            prod.ProcessEventExecute(galrarix.Schema.Process.Module.ModCategory.SystemOnStartup, prod.processEvents.onStartUp, qi1, resolver1);
+                            galrarix.Query.Command.Item mappingQuery = new galrarix.Query.Command.Item(galrarix.Query.QueryMode.None, "System", "FilterMapping");
+                            galrarix.Library.Resolver mappingResolver = new galrarix.Library.Resolver(mappingQuery);
+                            mappingResolver._productItem = prod;
+                            mappingResolver._queryItem = mappingQuery;
+                            prod.ProcessEventExecute(galrarix.Schema.Process.Module.ModCategory.SystemOnStartup, prod.processEvents.onStartUp, mappingQuery, mappingResolver);
                         }
                     }
                 }
@@ -629,21 +629,21 @@ update ""mdReportRows"" SET ""LineCategory"" = {/Category}
                                             if (str.StartsWith(subCode + "\t", StringComparison.OrdinalIgnoreCase))
                                             {
                                                 string[] val = str.Split('\t');
-                                                for (int i2 = 1; i2 < val.Length; i2++)
+                                                for (int valueIndex = 1; valueIndex < val.Length; valueIndex++)
                                                 {
                                                     // A value starting "!#[" is the header of the next
                                                     // entry, so collecting stops there.
-                                                    if (val[i2].StartsWith("!#["))
+                                                    if (val[valueIndex].StartsWith("!#["))
                                                     {
                                                         break;
                                                     }
                                                     if (FilterMappedValue.Length == 0)
                                                     {
-                                                        FilterMappedValue = val[i2];
+                                                        FilterMappedValue = val[valueIndex];
                                                     }
                                                     else
                                                     {
-                                                        FilterMappedValue = FilterMappedValue + "|" + val[i2];
+                                                        FilterMappedValue = FilterMappedValue + "|" + val[valueIndex];
                                                     }
                                                 }
                                                 continue;
@@ -700,7 +700,7 @@ update ""mdReportRows"" SET ""LineCategory"" = {/Category}
                                 {
                                     string codePathValue = "";
                                     string match;
-                                    string match2;
+                                    string matchBlock;
                                     bool matchFound;
 
                                     string defValue;
@@ -713,10 +713,10 @@ update ""mdReportRows"" SET ""LineCategory"" = {/Category}
                                             break;
                                         }
                                     }
-                                    string test1 = codePathValue.Replace(" ", "").ToLower() + ">>";
-                                    string test2 = codePathValue.Replace(" ", "").ToLower() + "|";
-                                    string test3 = "|" + codePathValue.Replace(" ", "").ToLower() + "|";
-                                    string test4 = "|" + codePathValue.Replace(" ", "").ToLower() + ">>";
+                                    string matchStartKey = codePathValue.Replace(" ", "").ToLower() + ">>";
+                                    string matchStartList = codePathValue.Replace(" ", "").ToLower() + "|";
+                                    string matchInList = "|" + codePathValue.Replace(" ", "").ToLower() + "|";
+                                    string matchEndList = "|" + codePathValue.Replace(" ", "").ToLower() + ">>";
                                     matchFound = false;
                                     defValue = "";
                                     string FilterMappedValueWorking = FilterMappedValue;
@@ -726,36 +726,36 @@ update ""mdReportRows"" SET ""LineCategory"" = {/Category}
                                     // finding the same one again.
                                     for (int i4 = 0; i4 < 1000; i4++)
                                     {
-                                        if (!galrarix.Library.Strings.FindBlock("[", "]", ref FilterMappedValueWorking, out match2, out match))
+                                        if (!galrarix.Library.Strings.FindBlock("[", "]", ref FilterMappedValueWorking, out matchBlock, out match))
                                         {
                                             break;
                                         }
-                                        FilterMappedValueWorking = FilterMappedValueWorking.Replace(match2, "");
+                                        FilterMappedValueWorking = FilterMappedValueWorking.Replace(matchBlock, "");
                                         string matching = match;
                                         matching = galrarix.Library.Strings.MidZ(matching, 0, matching.IndexOf(">>") + 2).Replace(" ", "").ToLower();
                                         if (matching.Trim().StartsWith(">>"))
                                         {
                                             defValue = galrarix.Library.Strings.MidZ(match, match.IndexOf(">>") + 2, match.Length);
                                         }
-                                        if (matching.StartsWith(test1) || matching.StartsWith(test2))
+                                        if (matching.StartsWith(matchStartKey) || matching.StartsWith(matchStartList))
                                         {
                                             FilterMappedValue = galrarix.Library.Strings.MidZ(match, match.IndexOf(">>") + 2, match.Length);
                                             matchFound = true;
                                             break;
                                         }
-                                        if (matching.Contains(test3) || matching.Contains(test4))
+                                        if (matching.Contains(matchInList) || matching.Contains(matchEndList))
                                         {
                                             FilterMappedValue = galrarix.Library.Strings.MidZ(match, match.IndexOf(">>") + 2, match.Length);
                                             matchFound = true;
                                             break;
                                         }
-                                        if (matching.Contains(test3.Replace("|", ",")) || matching.Contains(test4.Replace("|", ",")))
+                                        if (matching.Contains(matchInList.Replace("|", ",")) || matching.Contains(matchEndList.Replace("|", ",")))
                                         {
                                             FilterMappedValue = galrarix.Library.Strings.MidZ(match, match.IndexOf(">>") + 2, match.Length);
                                             matchFound = true;
                                             break;
                                         }
-                                        if (matching.StartsWith(test2.Replace("|", ",")))
+                                        if (matching.StartsWith(matchStartList.Replace("|", ",")))
                                         {
                                             FilterMappedValue = galrarix.Library.Strings.MidZ(match, match.IndexOf(">>") + 2, match.Length);
                                             matchFound = true;
@@ -906,9 +906,9 @@ update ""mdReportRows"" SET ""LineCategory"" = {/Category}
                     if (idx3 > 0)
                     {
                         alreadyAdded = false;
-                        for (int i5 = idx3 - 1; i5 >= 0; i5--)
+                        for (int earlierIndex = idx3 - 1; earlierIndex >= 0; earlierIndex--)
                         {
-                            if (fi.items[idx3].value.Equals(fi.items[i5].value))
+                            if (fi.items[idx3].value.Equals(fi.items[earlierIndex].value))
                             {
                                 alreadyAdded = true;
                                 break;
@@ -1056,13 +1056,13 @@ update ""mdReportRows"" SET ""LineCategory"" = {/Category}
                                             }
                                         }
 
-                                        string test1 = codePathValue.Replace(" ", "").ToLower() + ">>";
-                                        string test2 = codePathValue.Replace(" ", "").ToLower() + "|";
-                                        string test3 = "|" + codePathValue.Replace(" ", "").ToLower() + "|";
-                                        string test4 = "|" + codePathValue.Replace(" ", "").ToLower() + ">>";
+                                        string matchStartKey = codePathValue.Replace(" ", "").ToLower() + ">>";
+                                        string matchStartList = codePathValue.Replace(" ", "").ToLower() + "|";
+                                        string matchInList = "|" + codePathValue.Replace(" ", "").ToLower() + "|";
+                                        string matchEndList = "|" + codePathValue.Replace(" ", "").ToLower() + ">>";
 
                                         string match;
-                                        string match2;
+                                        string matchContent;
 
                                         bool matchFound = false;
                                         string defValue = "";
@@ -1074,14 +1074,14 @@ update ""mdReportRows"" SET ""LineCategory"" = {/Category}
                                             // stored as "key>>_base64_..." so that brackets inside
                                             // the formula are not read as block edges. Plain
                                             // "[...]" blocks are tried after that.
-                                            if (galrarix.Library.Strings.FindBlock(">>]", "[<<]", ref basedOnMappingWorking, out match, out match2) || galrarix.Library.Strings.FindBlock("[", "]", ref basedOnMappingWorking, out match, out match2))
+                                            if (galrarix.Library.Strings.FindBlock(">>]", "[<<]", ref basedOnMappingWorking, out match, out matchContent) || galrarix.Library.Strings.FindBlock("[", "]", ref basedOnMappingWorking, out match, out matchContent))
                                             {
                                                 if (match.StartsWith(">>]"))
                                                 {
                                                     string fistPart = galrarix.Library.Strings.MidZ(basedOnMappingWorking, 0, basedOnMappingWorking.IndexOf(">>]"));
                                                     match = fistPart + match;
-                                                    string encryptedFormula = galrarix.Library.Data.EncryptBase64(match2);
-                                                    match2 = galrarix.Library.Strings.ReplaceFirst(fistPart, "[", "").Trim() + ">>_base64_" + encryptedFormula;
+                                                    string encryptedFormula = galrarix.Library.Data.EncryptBase64(matchContent);
+                                                    matchContent = galrarix.Library.Strings.ReplaceFirst(fistPart, "[", "").Trim() + ">>_base64_" + encryptedFormula;
                                                 }
                                                 else if (match.StartsWith("[") && match.EndsWith(">>]"))
                                                 {
@@ -1095,33 +1095,33 @@ update ""mdReportRows"" SET ""LineCategory"" = {/Category}
                                                     }
                                                 }
                                                 basedOnMappingWorking = basedOnMappingWorking.Replace(match, "");
-                                                string matching = match2;
+                                                string matching = matchContent;
                                                 matching = galrarix.Library.Strings.MidZ(matching, 0, matching.IndexOf(">>") + 2).Replace(" ", "").ToLower();
                                                 if (matching.Trim().StartsWith(">>"))
                                                 {
-                                                    defValue = galrarix.Library.Strings.MidZ(match2, match2.IndexOf(">>") + 2, match2.Length);
+                                                    defValue = galrarix.Library.Strings.MidZ(matchContent, matchContent.IndexOf(">>") + 2, matchContent.Length);
                                                 }
-                                                if (matching.StartsWith(test1) || matching.StartsWith(test2))
+                                                if (matching.StartsWith(matchStartKey) || matching.StartsWith(matchStartList))
                                                 {
-                                                    basedOnMapping = galrarix.Library.Strings.MidZ(match2, match2.IndexOf(">>") + 2, match2.Length);
+                                                    basedOnMapping = galrarix.Library.Strings.MidZ(matchContent, matchContent.IndexOf(">>") + 2, matchContent.Length);
                                                     matchFound = true;
                                                     break;
                                                 }
-                                                if (matching.Contains(test3) || matching.Contains(test4))
+                                                if (matching.Contains(matchInList) || matching.Contains(matchEndList))
                                                 {
-                                                    basedOnMapping = galrarix.Library.Strings.MidZ(match2, match2.IndexOf(">>") + 2, match2.Length);
+                                                    basedOnMapping = galrarix.Library.Strings.MidZ(matchContent, matchContent.IndexOf(">>") + 2, matchContent.Length);
                                                     matchFound = true;
                                                     break;
                                                 }
-                                                if (matching.Contains(test3.Replace("|", ",")) || matching.Contains(test4.Replace("|", ",")))
+                                                if (matching.Contains(matchInList.Replace("|", ",")) || matching.Contains(matchEndList.Replace("|", ",")))
                                                 {
-                                                    basedOnMapping = galrarix.Library.Strings.MidZ(match2, match2.IndexOf(">>") + 2, match2.Length);
+                                                    basedOnMapping = galrarix.Library.Strings.MidZ(matchContent, matchContent.IndexOf(">>") + 2, matchContent.Length);
                                                     matchFound = true;
                                                     break;
                                                 }
-                                                if (matching.StartsWith(test2.Replace("|", ",")))
+                                                if (matching.StartsWith(matchStartList.Replace("|", ",")))
                                                 {
-                                                    basedOnMapping = galrarix.Library.Strings.MidZ(match2, match2.IndexOf(">>") + 2, match2.Length);
+                                                    basedOnMapping = galrarix.Library.Strings.MidZ(matchContent, matchContent.IndexOf(">>") + 2, matchContent.Length);
                                                     matchFound = true;
                                                     break;
                                                 }
