@@ -803,9 +803,9 @@ namespace galrarix.Query
                             }
                             for (int i = iStart; i <= iEnd; i++)
                             {
-                                for (int i2 = 1; i2 <= 4; i2++)
+                                for (int quarter = 1; quarter <= 4; quarter++)
                                 {
-                                    String valNext = i.ToString() + "/" + i2.ToString();
+                                    String valNext = i.ToString() + "/" + quarter.ToString();
                                     if (galrarix.Query.Library.Filter.CompareValues(lookupTargetFilterItem.op, valueStart, valueEnd, valNext, false))
                                     {
                                         Query.Data.RowItem rowItem = new Query.Data.RowItem();
@@ -819,10 +819,10 @@ namespace galrarix.Query
 
                         for (int i = iEnd; i >= iStart; i = i + iStep)
                         {
-                            for (int i2 = 1; i2 <= 4; i2++)
+                            for (int quarter = 1; quarter <= 4; quarter++)
                             {
                                 Query.Data.RowItem rowItem = new Query.Data.RowItem();
-                                rowItem.Add(i.ToString() + "/" + i2.ToString());
+                                rowItem.Add(i.ToString() + "/" + quarter.ToString());
                                 lookupQueryItemMainDetails.dataResults.row.Add(rowItem);
                             }
                         }
@@ -843,10 +843,10 @@ namespace galrarix.Query
                             }
                             for (int i = iStart; i <= iEnd; i++)
                             {
-                                for (int i2 = 1; i2 <= 12; i2++)
+                                for (int month = 1; month <= 12; month++)
                                 {
 
-                                    String valNext = i.ToString() + "/" + galrarix.Library.Strings.Right("0" + i2.ToString(), 2);
+                                    String valNext = i.ToString() + "/" + galrarix.Library.Strings.Right("0" + month.ToString(), 2);
                                     if (galrarix.Query.Library.Filter.CompareValues(lookupTargetFilterItem.op, valueStart, valueEnd, valNext, false))
                                     {
                                         Query.Data.RowItem rowItem = new Query.Data.RowItem();
@@ -859,9 +859,9 @@ namespace galrarix.Query
                         else
                         for (int i = iEnd; i >= iStart; i = i + iStep)
                         {
-                            for (int i2 = 1; i2 <= 12; i2++)
+                            for (int month = 1; month <= 12; month++)
                             {
-                                String val = i.ToString() + "/" + galrarix.Library.Strings.Right("0" + i2.ToString(), 2);
+                                String val = i.ToString() + "/" + galrarix.Library.Strings.Right("0" + month.ToString(), 2);
                                 Query.Data.RowItem rowItem = new Query.Data.RowItem();
                                 rowItem.Add(val);
                                 lookupQueryItemMainDetails.dataResults.row.Add(rowItem);
@@ -1296,10 +1296,10 @@ namespace galrarix.Query
                                             if (_lookupUrl.Contains(srchUrl))
                                             {
                                                 string srch = _lookupUrl + "&";
-                                                string r2, p2;
-                                                if (galrarix.Library.Strings.FindBlock(srchUrl, "&", ref srch, out p2, out r2))
+                                                string paramValue, paramBlock;
+                                                if (galrarix.Library.Strings.FindBlock(srchUrl, "&", ref srch, out paramBlock, out paramValue))
                                                 {
-                                                    lookupParmList = lookupParmList.Replace(parmBuffer, galrarix.Library.Data.UrlDecode(r2));
+                                                    lookupParmList = lookupParmList.Replace(parmBuffer, galrarix.Library.Data.UrlDecode(paramValue));
                                                 }
 
                                             }
@@ -1341,9 +1341,9 @@ namespace galrarix.Query
                     //but no lookup actually executes as its called in validate step, directly.
                     Query.Data.Results r = new Query.Data.Results();
                     r.row = new Query.Data.RowList();
-                    Query.Command.Objects.MainDetails q2 = new Command.Objects.MainDetails();
-                    q2.dataResults = r;
-                    lookupQueryItem.details = q2;
+                    Query.Command.Objects.MainDetails mainDetails = new Command.Objects.MainDetails();
+                    mainDetails.dataResults = r;
+                    lookupQueryItem.details = mainDetails;
                     return true;
                 }
 
@@ -3034,11 +3034,11 @@ namespace galrarix.Query
                                 fi.codePath = lookupQueryItem.output.items[0].codePath;
                                 fi.op = galrarix.Query.Command.FilterOperator.IsLike;
                                 fi.items.Add(new galrarix.Query.Command.FilterValue(nResultBuffer + "%"));
-                                galrarix.Query.Command.FilterItem fi2 = new galrarix.Query.Command.FilterItem();
-                                fi2.codePath = lookupQueryItem.output.items[2].codePath;
-                                fi2.op = galrarix.Query.Command.FilterOperator.Equal;
-                                fi2.items.Add(new galrarix.Query.Command.FilterValue((object)galrarix.Query.Library.Hierarchy.GetLevel(nResultBuffer)));
-                                lookupQueryItem.filter.Add(fi2);
+                                galrarix.Query.Command.FilterItem levelFilter = new galrarix.Query.Command.FilterItem();
+                                levelFilter.codePath = lookupQueryItem.output.items[2].codePath;
+                                levelFilter.op = galrarix.Query.Command.FilterOperator.Equal;
+                                levelFilter.items.Add(new galrarix.Query.Command.FilterValue((object)galrarix.Query.Library.Hierarchy.GetLevel(nResultBuffer)));
+                                lookupQueryItem.filter.Add(levelFilter);
                                 Query.Process fr = new Process(_core);
                                 string filterResults;
                                 fr.ValidateFilterValueHierarchy(userSessionID, lookupQueryItem, hierarchyColumnsStartAtIndex, hierarchyColumnCount, fi, "", true, out filterResults);
@@ -3046,11 +3046,11 @@ namespace galrarix.Query
                             if (q.options.hints.Contains("<LookupLazyLoadRootNodes>true"))
                             {
 
-                                galrarix.Query.Command.FilterItem fi2 = new galrarix.Query.Command.FilterItem();
-                                fi2.codePath = lookupQueryItem.output.items[2].codePath;
-                                fi2.op = galrarix.Query.Command.FilterOperator.Equal;
-                                fi2.items.Add(new galrarix.Query.Command.FilterValue("1"));
-                                lookupQueryItem.filter.Add(fi2);
+                                galrarix.Query.Command.FilterItem levelFilter = new galrarix.Query.Command.FilterItem();
+                                levelFilter.codePath = lookupQueryItem.output.items[2].codePath;
+                                levelFilter.op = galrarix.Query.Command.FilterOperator.Equal;
+                                levelFilter.items.Add(new galrarix.Query.Command.FilterValue("1"));
+                                lookupQueryItem.filter.Add(levelFilter);
 
                             }
                         }
