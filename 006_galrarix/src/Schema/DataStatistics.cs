@@ -238,39 +238,39 @@ namespace galrarix.Schema
         /// </summary>
         public double Forecast(double x)
         {
-            double avarX = 0;
-            double avarY = 0;
+            double averageX = 0;
+            double averageY = 0;
             double a = 0, b = 0, numerator = 0, denominator = 0;
 
-            int iX = 0;
-            int iY = 0;
+            int countX = 0;
+            int countY = 0;
 
             for (int c = 0; c < items.Count; c++)
             {
-                avarX += items[c].x;
-                iX++;
-                avarY += items[c].y;
-                iY++;
+                averageX += items[c].x;
+                countX++;
+                averageY += items[c].y;
+                countY++;
             }
-            if (iX == 0)
-                avarX = 0;
+            if (countX == 0)
+                averageX = 0;
             else
-                avarX /= iX;
-            if (iY == 0)
-                avarY = 0;
+                averageX /= countX;
+            if (countY == 0)
+                averageY = 0;
             else
-                avarY /= iY;
+                averageY /= countY;
 
             for (int i = 0; i < items.Count; i++)
             {
-                denominator += Math.Pow(items[i].x - avarX, 2);
-                numerator += ((items[i].x - avarX) * (items[i].y - avarY));
+                denominator += Math.Pow(items[i].x - averageX, 2);
+                numerator += ((items[i].x - averageX) * (items[i].y - averageY));
             }
             if (denominator == 0)
                 a = 0;
             else
                 a = numerator / denominator;
-            b = avarY - a * avarX;
+            b = averageY - a * averageX;
             return b + a * x;
         }
 
