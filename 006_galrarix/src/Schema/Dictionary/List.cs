@@ -182,11 +182,11 @@ public class List : galrarix.Library.SerializeFast.INxSerializable
 		if (text.EndsWith("\n") || text.EndsWith("\r") || text.EndsWith("\t"))
 		{
 			text = galrarix.Library.Strings.MidZ(text, 0, text.Length - 1).Trim();
-			foreach (Item item2 in items)
+			foreach (Item item in items)
 			{
-				if (item2.text.Trim().Equals(text, StringComparison.OrdinalIgnoreCase))
+				if (item.text.Trim().Equals(text, StringComparison.OrdinalIgnoreCase))
 				{
-					code = item2.code;
+					code = item.code;
 					return true;
 				}
 			}
@@ -208,11 +208,11 @@ public class List : galrarix.Library.SerializeFast.INxSerializable
 		if (text.EndsWith("\n") || text.EndsWith("\r") || text.EndsWith("\t"))
 		{
 			text = galrarix.Library.Strings.MidZ(text, 0, text.Length - 1).Trim();
-			foreach (Item item2 in items)
+			foreach (Item item in items)
 			{
-				if (item2.text.Trim().Equals(text, StringComparison.OrdinalIgnoreCase))
+				if (item.text.Trim().Equals(text, StringComparison.OrdinalIgnoreCase))
 				{
-					xItem = item2;
+					xItem = item;
 					return true;
 				}
 			}
@@ -375,26 +375,26 @@ public class List : galrarix.Library.SerializeFast.INxSerializable
 			{
 				continue;
 			}
-			Item item2 = new Item();
-			item2.code = item.code;
-			item2.ID = item.ID;
-			item2.text = item.text;
+			Item copy = new Item();
+			copy.code = item.code;
+			copy.ID = item.ID;
+			copy.text = item.text;
 			foreach (ItemTranslations translation in item.translations)
 			{
-				foreach (LanguageItem language2 in list.languages)
+				foreach (LanguageItem listLanguage in list.languages)
 				{
-					if (translation.languageCode.Equals(language2.code, StringComparison.OrdinalIgnoreCase))
+					if (translation.languageCode.Equals(listLanguage.code, StringComparison.OrdinalIgnoreCase))
 					{
-						if (item2.translations == null)
+						if (copy.translations == null)
 						{
-							item2.translations = new List<ItemTranslations>();
+							copy.translations = new List<ItemTranslations>();
 						}
-						item2.translations.Add(new ItemTranslations(language2.code, translation.text));
+						copy.translations.Add(new ItemTranslations(listLanguage.code, translation.text));
 						break;
 					}
 				}
 			}
-			list.Add(item2);
+			list.Add(copy);
 		}
 		return list;
 	}
@@ -590,15 +590,15 @@ public class List : galrarix.Library.SerializeFast.INxSerializable
 			return true;
 		}
 		xitem = new Item();
-		string text2 = text;
-		text2 = text2.Replace(" a ", "");
-		text2 = text2.Replace(" an ", "");
-		text2 = text2.Replace(" of ", "");
-		text2 = text2.Replace(" or ", "");
-		text2 = text2.Replace(" and ", "");
-		text2 = text2.Replace(" the ", "");
-		text2 = text2.Replace("The ", "");
-		xitem.code = galrarix.Library.Strings.CodeCreateUnique("", text2, 15);
+		string codeText = text;
+		codeText = codeText.Replace(" a ", "");
+		codeText = codeText.Replace(" an ", "");
+		codeText = codeText.Replace(" of ", "");
+		codeText = codeText.Replace(" or ", "");
+		codeText = codeText.Replace(" and ", "");
+		codeText = codeText.Replace(" the ", "");
+		codeText = codeText.Replace("The ", "");
+		xitem.code = galrarix.Library.Strings.CodeCreateUnique("", codeText, 15);
 		if (FindCode(xitem.code, out var _))
 		{
 			string suppliedList = "";
@@ -606,7 +606,7 @@ public class List : galrarix.Library.SerializeFast.INxSerializable
 			{
 				suppliedList = suppliedList + "[" + item.code + "]";
 			}
-			xitem.code = galrarix.Library.Strings.CodeCreateUnique(suppliedList, text2, 15);
+			xitem.code = galrarix.Library.Strings.CodeCreateUnique(suppliedList, codeText, 15);
 		}
 		xitem.isExtension = parent.IsExtension();
 		xitem.text = text;
