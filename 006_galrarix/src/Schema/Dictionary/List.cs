@@ -48,16 +48,16 @@ public class List : galrarix.Library.SerializeFast.INxSerializable
 
 	public string ActiveLanguageCodeListGet()
 	{
-		string text = "";
+		string codeList = "";
 		foreach (LanguageItem language in languages)
 		{
-			if (text.Length > 0)
+			if (codeList.Length > 0)
 			{
-				text += ",";
+				codeList += ",";
 			}
-			text += language.code;
+			codeList += language.code;
 		}
-		return text;
+		return codeList;
 	}
 
 	public LanguageItem ActiveLanguageFind(string code)
@@ -110,15 +110,15 @@ public class List : galrarix.Library.SerializeFast.INxSerializable
 	void galrarix.Library.SerializeFast.INxSerializable.Deserialize(galrarix.Library.SerializeFast.IO.INxBinaryReader r)
 	{
 		ID = (Guid)r.ReadObject();
-		int num = (int)r.ReadObject();
+		int count = (int)r.ReadObject();
 		languages = new List<LanguageItem>();
-		for (int i = 0; i < num; i++)
+		for (int i = 0; i < count; i++)
 		{
 			languages.Add((LanguageItem)r.ReadObject());
 		}
-		num = (int)r.ReadObject();
+		count = (int)r.ReadObject();
 		items = new List<Item>();
-		for (int j = 0; j < num; j++)
+		for (int j = 0; j < count; j++)
 		{
 			items.Add((Item)r.ReadObject());
 		}
@@ -157,15 +157,15 @@ public class List : galrarix.Library.SerializeFast.INxSerializable
 
 	public int FindCodeExistsCount(string code)
 	{
-		int num = 0;
+		int count = 0;
 		foreach (Item item in items)
 		{
 			if (item.code.Equals(code, StringComparison.OrdinalIgnoreCase))
 			{
-				num++;
+				count++;
 			}
 		}
-		return num;
+		return count;
 	}
 
 	public bool FindTextExists(string text, out string code)
@@ -357,12 +357,12 @@ public class List : galrarix.Library.SerializeFast.INxSerializable
 	public List CreateDictionaryExportObject(string saveList)
 	{
 		List list = new List();
-		string[] array = saveList.Split(new char[1] { ',' });
-		foreach (string text in array)
+		string[] languageCodes = saveList.Split(new char[1] { ',' });
+		foreach (string languageCode in languageCodes)
 		{
 			foreach (LanguageItem language in languages)
 			{
-				if (language.code.Equals(text, StringComparison.OrdinalIgnoreCase))
+				if (language.code.Equals(languageCode, StringComparison.OrdinalIgnoreCase))
 				{
 					list.languages.Add(new LanguageItem(language.code, language.text));
 					break;
@@ -403,7 +403,7 @@ public class List : galrarix.Library.SerializeFast.INxSerializable
 	{
 		try
 		{
-			int num = 0;
+			int changeCount = 0;
 			if (newDictList == null)
 			{
 				return 0;
@@ -418,16 +418,16 @@ public class List : galrarix.Library.SerializeFast.INxSerializable
 			}
 			foreach (LanguageItem language in newDictList.languages)
 			{
-				bool flag = false;
-				foreach (LanguageItem language2 in languages)
+				bool known = false;
+				foreach (LanguageItem existing in languages)
 				{
-					if (language.code.Equals(language2.code, StringComparison.OrdinalIgnoreCase))
+					if (language.code.Equals(existing.code, StringComparison.OrdinalIgnoreCase))
 					{
-						flag = true;
+						known = true;
 						break;
 					}
 				}
-				if (!flag)
+				if (!known)
 				{
 					languages.Add(new LanguageItem(language.code, language.text));
 				}
@@ -453,28 +453,28 @@ public class List : galrarix.Library.SerializeFast.INxSerializable
 					{
 						// A key the model does not hold yet comes in whole, with its text and translations.
 						Add(item);
-						num++;
+						changeCount++;
 						continue;
 					}
-					foreach (LanguageItem language3 in newDictList.languages)
+					foreach (LanguageItem dictLanguage in newDictList.languages)
 					{
-						ItemTranslations itemTranslations = xitem.Find(language3.code);
-						ItemTranslations itemTranslations2 = item.Find(language3.code);
-						if (itemTranslations2 != null)
+						ItemTranslations existingTranslation = xitem.Find(dictLanguage.code);
+						ItemTranslations newTranslation = item.Find(dictLanguage.code);
+						if (newTranslation != null)
 						{
-							if (itemTranslations == null)
+							if (existingTranslation == null)
 							{
 								if (xitem.translations == null)
 								{
 									xitem.translations = new List<ItemTranslations>();
 								}
-								xitem.translations.Add(new ItemTranslations(language3.code, itemTranslations2.text));
-								num++;
+								xitem.translations.Add(new ItemTranslations(dictLanguage.code, newTranslation.text));
+								changeCount++;
 							}
-							else if (!itemTranslations.text.Equals(itemTranslations2.text))
+							else if (!existingTranslation.text.Equals(newTranslation.text))
 							{
-								num++;
-								itemTranslations.text = itemTranslations2.text;
+								changeCount++;
+								existingTranslation.text = newTranslation.text;
 							}
 						}
 					}
@@ -483,7 +483,7 @@ public class List : galrarix.Library.SerializeFast.INxSerializable
 				{
 				}
 			}
-			if (num > 0)
+			if (changeCount > 0)
 			{
 				Sync(parent);
 				if (parent.table != null)
@@ -491,7 +491,7 @@ public class List : galrarix.Library.SerializeFast.INxSerializable
 					parent.table.Sync(parent, true);
 				}
 			}
-			return num;
+			return changeCount;
 		}
 		catch
 		{
