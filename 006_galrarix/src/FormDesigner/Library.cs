@@ -873,15 +873,15 @@ namespace galrarix.FormDesigner
             fi.description.xntext = tix.description.xntext; //change the join table name to match the table name.  This is specifically for table based joins where a table directly joins a table.
           }
         }
-        string k2 = "";
-        string k3 = "";
-        string k4 = "";
-        string k4Trg = "";
-        string k4Src = "";
-        string k2sel = "";
-        string k2and = "";
-        string k2s = "";
-        string k2w = "";
+        string joinCondition = "";
+        string sourceJoins = "";
+        string driverFieldCode = "";
+        string targetField = "";
+        string sourceValue = "";
+        string firstSubmissionColumn = "";
+        string submissionCondition = "";
+        string checkJoins = "";
+        string checkWhere = "";
         string sqlJoinType = field.join.sqlJoinType;
         if (sqlJoinType.Length == 0) sqlJoinType = "INNER JOIN ";
         else sqlJoinType = sqlJoinType + " ";
@@ -909,134 +909,134 @@ namespace galrarix.FormDesigner
                   continue;
                 }
               }
-              string k2f = "{_Table.Alias}" + c.source.code + "_JS" + formItem.fields.IndexOf(field).ToString();
-              k4Src = k2f + ".[Value]";
-              if (fiSrc.DataTypeTableGet().Contains("Binary")) k4Src = k2f + ".[Meta]";
-              k4 = c.source.code;
-              string k3f = "{_Join.Alias}";
+              string sourceAlias = "{_Table.Alias}" + c.source.code + "_JS" + formItem.fields.IndexOf(field).ToString();
+              sourceValue = sourceAlias + ".[Value]";
+              if (fiSrc.DataTypeTableGet().Contains("Binary")) sourceValue = sourceAlias + ".[Meta]";
+              driverFieldCode = c.source.code;
+              string targetAlias = "{_Join.Alias}";
               if (isIncluded)
               {
-                k3f = "{_Join.Alias}" + c.target.code + "_JT" + formItem.fields.IndexOf(field).ToString();
+                targetAlias = "{_Join.Alias}" + c.target.code + "_JT" + formItem.fields.IndexOf(field).ToString();
               }
-              string k3fc = "";
+              string targetColumn = "";
               if (fiTix != null)
               {
-                k3fc = fiTix.sql.name;
+                targetColumn = fiTix.sql.name;
               }
               if (isIncluded)
               {
-                if (k2and.Length > 0) k2and += " and ";
+                if (submissionCondition.Length > 0) submissionCondition += " and ";
                 if (isPostgreSQL)
                 {
-                  k3fc = "\"Value\"";
-                  k2and += "{_Join.Alias}.\"Row_ID\" = " + k3f + ".\"FormSubmission_ID\"";
+                  targetColumn = "\"Value\"";
+                  submissionCondition += "{_Join.Alias}.\"Row_ID\" = " + targetAlias + ".\"FormSubmission_ID\"";
                 }
                 else
                 {
-                  k3fc = "[Value]";
-                  k2and += "{_Join.Alias}.[Row_ID] = " + k3f + ".[FormSubmission_ID]";
+                  targetColumn = "[Value]";
+                  submissionCondition += "{_Join.Alias}.[Row_ID] = " + targetAlias + ".[FormSubmission_ID]";
                 }
               }
-              k4Trg = k3f + "." + k3fc;
+              targetField = targetAlias + "." + targetColumn;
               if (c.op.Length == 0) c.op = "=";
-              if (k2w.Contains(k3f + "." + k3fc) == false) k2w += " and " + k3f + "." + k3fc + " " + c.op + " {/" + c.source.code + "} \r\n";
+              if (checkWhere.Contains(targetAlias + "." + targetColumn) == false) checkWhere += " and " + targetAlias + "." + targetColumn + " " + c.op + " {/" + c.source.code + "} \r\n";
 
-              string k2a = "";
-              string joinSql = k3f + "." + k3fc + " " + c.op + " " + k4Src;
-              if (k2.Contains(joinSql) == false)
+              string joinClause = "";
+              string joinSql = targetAlias + "." + targetColumn + " " + c.op + " " + sourceValue;
+              if (joinCondition.Contains(joinSql) == false)
               {
-                if (k2.Length > 0) k2 += " and ";
-                k2 += joinSql;
+                if (joinCondition.Length > 0) joinCondition += " and ";
+                joinCondition += joinSql;
               }
 
               if (isPostgreSQL)
               {
-                k2a = sqlJoinType + "\"public\".\"" + fiSrc.DataTypeTableGet() + "\" " + k2f + " ON " + k2f + ".\"Form_ID\" = " + formItem.row_ID.ToString() + " AND " + k2f + ".\"FormField_ID\" = " + fiSrc.row_ID.ToString() + " AND " + k2f + ".\"FormSubmission_ID\" =  {_Table.Alias}.\"Row_ID\"\r\n";
+                joinClause = sqlJoinType + "\"public\".\"" + fiSrc.DataTypeTableGet() + "\" " + sourceAlias + " ON " + sourceAlias + ".\"Form_ID\" = " + formItem.row_ID.ToString() + " AND " + sourceAlias + ".\"FormField_ID\" = " + fiSrc.row_ID.ToString() + " AND " + sourceAlias + ".\"FormSubmission_ID\" =  {_Table.Alias}.\"Row_ID\"\r\n";
               }
               else
               {
-                k2a = sqlJoinType + "[dbo].[" + fiSrc.DataTypeTableGet() + "] " + k2f + " ON " + k2f + ".[Form_ID] = " + formItem.row_ID.ToString() + " AND " + k2f + ".[FormField_ID] = " + fiSrc.row_ID.ToString() + " AND " + k2f + ".[FormSubmission_ID] =  {_Table.Alias}.[Row_ID]\r\n";
+                joinClause = sqlJoinType + "[dbo].[" + fiSrc.DataTypeTableGet() + "] " + sourceAlias + " ON " + sourceAlias + ".[Form_ID] = " + formItem.row_ID.ToString() + " AND " + sourceAlias + ".[FormField_ID] = " + fiSrc.row_ID.ToString() + " AND " + sourceAlias + ".[FormSubmission_ID] =  {_Table.Alias}.[Row_ID]\r\n";
               }
-              if (k3.Contains(k2a) == false) k3 += "/*" + c.target.code + " - " + c.target.description + "*/\n" + k2a;
+              if (sourceJoins.Contains(joinClause) == false) sourceJoins += "/*" + c.target.code + " - " + c.target.description + "*/\n" + joinClause;
 
               if (isIncluded)
               {
                 if (isPostgreSQL)
                 {
-                  k2a = sqlJoinType + "\"public\"." + c.target.sqlTable + " " + k3f + " ON " + k3f + ".\"Form_ID\"= SBM.\"Form_ID\" and " + k3f + ".\"FormField_ID\" = (select FLD.\"Row_ID\" from \"public\".\"mdFormField\" FLD where FLD.\"DataCat\" = 30000 and FLD.\"Form_ID\" = SBM.\"Form_ID\" and FLD.\"ID\"=" + Data.SqlChar(c.target.code.Replace("Q", "")) + ")\r\n";
-                  if (k2s.Contains(k2a) == false) k2s += k2a;
+                  joinClause = sqlJoinType + "\"public\"." + c.target.sqlTable + " " + targetAlias + " ON " + targetAlias + ".\"Form_ID\"= SBM.\"Form_ID\" and " + targetAlias + ".\"FormField_ID\" = (select FLD.\"Row_ID\" from \"public\".\"mdFormField\" FLD where FLD.\"DataCat\" = 30000 and FLD.\"Form_ID\" = SBM.\"Form_ID\" and FLD.\"ID\"=" + Data.SqlChar(c.target.code.Replace("Q", "")) + ")\r\n";
+                  if (checkJoins.Contains(joinClause) == false) checkJoins += joinClause;
 
-                  k2a = sqlJoinType + "\"public\"." + c.target.sqlTable + " " + k3f + " ON " + k3f + ".\"Form_ID\" = (select \"Row_ID\" from \"public\".\"mdFormList\" where \"DataCat\" = 30000 and \"ID\"=" + Data.SqlChar(tix.code.Replace("FM", "")) + ") AND " + k3f + ".\"FormField_ID\" = (select \"Row_ID\" from \"public\".\"mdFormField\" where \"DataCat\" = 30000 and \"Form_ID\" = (select \"Row_ID\" from \"public\".\"mdFormList\" where \"DataCat\" = 30000 and \"ID\"=" + Data.SqlChar(tix.code.Replace("FM", "")) + ") and \"ID\"=" + Data.SqlChar(c.target.code.Replace("Q", "")) + ")\r\n and " + joinSql + "\r\n";
+                  joinClause = sqlJoinType + "\"public\"." + c.target.sqlTable + " " + targetAlias + " ON " + targetAlias + ".\"Form_ID\" = (select \"Row_ID\" from \"public\".\"mdFormList\" where \"DataCat\" = 30000 and \"ID\"=" + Data.SqlChar(tix.code.Replace("FM", "")) + ") AND " + targetAlias + ".\"FormField_ID\" = (select \"Row_ID\" from \"public\".\"mdFormField\" where \"DataCat\" = 30000 and \"Form_ID\" = (select \"Row_ID\" from \"public\".\"mdFormList\" where \"DataCat\" = 30000 and \"ID\"=" + Data.SqlChar(tix.code.Replace("FM", "")) + ") and \"ID\"=" + Data.SqlChar(c.target.code.Replace("Q", "")) + ")\r\n and " + joinSql + "\r\n";
                 }
                 else
                 {
-                  k2a = sqlJoinType + "[dbo]." + c.target.sqlTable + " " + k3f + " ON " + k3f + ".[Form_ID]= SBM.[Form_ID] and " + k3f + ".[FormField_ID] = (select FLD.[Row_ID] from [dbo].[mdFormField] FLD WITH (NOLOCK) where FLD.[DataCat] = 30000 and FLD.[Form_ID] = SBM.[Form_ID] and FLD.[ID]=" + Data.SqlNChar(c.target.code.Replace("Q", "")) + ")\r\n";
-                  if (k2s.Contains(k2a) == false) k2s += k2a;
+                  joinClause = sqlJoinType + "[dbo]." + c.target.sqlTable + " " + targetAlias + " ON " + targetAlias + ".[Form_ID]= SBM.[Form_ID] and " + targetAlias + ".[FormField_ID] = (select FLD.[Row_ID] from [dbo].[mdFormField] FLD WITH (NOLOCK) where FLD.[DataCat] = 30000 and FLD.[Form_ID] = SBM.[Form_ID] and FLD.[ID]=" + Data.SqlNChar(c.target.code.Replace("Q", "")) + ")\r\n";
+                  if (checkJoins.Contains(joinClause) == false) checkJoins += joinClause;
 
-                  k2a = sqlJoinType + "[dbo]." + c.target.sqlTable + " " + k3f + " ON " + k3f + ".[Form_ID] = (select [Row_ID] from [dbo].[mdFormList] WITH (NOLOCK) where [DataCat] = 30000 and [ID]=" + Data.SqlNChar(tix.code.Replace("FM", "")) + ") AND " + k3f + ".[FormField_ID] = (select [Row_ID] from [dbo].[mdFormField] WITH (NOLOCK) where [DataCat] = 30000 and [Form_ID] = (select [Row_ID] from [dbo].[mdFormList] WITH (NOLOCK) where [DataCat] = 30000 and [ID]=" + Data.SqlNChar(tix.code.Replace("FM", "")) + ") and [ID]=" + Data.SqlNChar(c.target.code.Replace("Q", "")) + ")\r\n and " + joinSql + "\r\n";
+                  joinClause = sqlJoinType + "[dbo]." + c.target.sqlTable + " " + targetAlias + " ON " + targetAlias + ".[Form_ID] = (select [Row_ID] from [dbo].[mdFormList] WITH (NOLOCK) where [DataCat] = 30000 and [ID]=" + Data.SqlNChar(tix.code.Replace("FM", "")) + ") AND " + targetAlias + ".[FormField_ID] = (select [Row_ID] from [dbo].[mdFormField] WITH (NOLOCK) where [DataCat] = 30000 and [Form_ID] = (select [Row_ID] from [dbo].[mdFormList] WITH (NOLOCK) where [DataCat] = 30000 and [ID]=" + Data.SqlNChar(tix.code.Replace("FM", "")) + ") and [ID]=" + Data.SqlNChar(c.target.code.Replace("Q", "")) + ")\r\n and " + joinSql + "\r\n";
                 }
-                if (k3.Contains(k2a) == false)
+                if (sourceJoins.Contains(joinClause) == false)
                 {
-                  if (k3.Contains(k3f))
+                  if (sourceJoins.Contains(targetAlias))
                   {
-                    k3 = k3 + " and " + joinSql + "\r\n";
+                    sourceJoins = sourceJoins + " and " + joinSql + "\r\n";
                   }
                   else
                   {
-                    if (k2sel.Length > 0)
+                    if (firstSubmissionColumn.Length > 0)
                     {
                       if (isPostgreSQL)
-                        k2a = k2a + " and " + k3f + ".\"FormSubmission_ID\" = " + k2sel + "\r\n";
+                        joinClause = joinClause + " and " + targetAlias + ".\"FormSubmission_ID\" = " + firstSubmissionColumn + "\r\n";
                       else
-                        k2a = k2a + " and " + k3f + ".[FormSubmission_ID] = " + k2sel + "\r\n";
+                        joinClause = joinClause + " and " + targetAlias + ".[FormSubmission_ID] = " + firstSubmissionColumn + "\r\n";
                     }
-                    k3 += k2a;
+                    sourceJoins += joinClause;
                   }
                 }
-                if (k2sel.Length == 0)
+                if (firstSubmissionColumn.Length == 0)
                 {
                   if (isPostgreSQL)
-                    k2sel = k3f + ".\"FormSubmission_ID\" ";
+                    firstSubmissionColumn = targetAlias + ".\"FormSubmission_ID\" ";
                   else
-                    k2sel = k3f + ".[FormSubmission_ID] ";
+                    firstSubmissionColumn = targetAlias + ".[FormSubmission_ID] ";
                 }
               }
 
             }
           }
         }
-        if (k2.Length == 0) return true;
+        if (joinCondition.Length == 0) return true;
 
-        string k1q = "";
-        string k3q = "";
-        k1q = k3;
+        string fullJoin = "";
+        string checkQuery = "";
+        fullJoin = sourceJoins;
         if (isIncluded)
         {
           if (isPostgreSQL)
           {
-            k3q = "select " + k4Trg + "\r\nfrom \"public\".\"mdFormSubmission\" {_Join.Alias} \r\n" + k2s + "\r\nwhere \r\n {_Join.Alias}.\"DataCat\" = 30000 AND {_Join.Alias}.\"Form_ID\" = (select \"Row_ID\" from \"public\".\"mdFormList\" where \"DataCat\" = 30000 and \"ID\"=" + Data.SqlChar(tix.code.Replace("FM", "")) + ")\r\nand (" + k2and + ")\r\n and " + k4Trg + " = {_fieldValue} \r\n";
-            k3q = k3q.Replace("{_Join.Alias}", "SBM");
-            k1q += sqlJoinType + "\"public\".\"mdFormSubmission\" {_Join.Alias} ON {_Join.Alias}.\"DataCat\" = 30000 AND {_Join.Alias}.\"Form_ID\" = (select \"Row_ID\" from \"public\".\"mdFormList\" where \"DataCat\" = 30000 and \"ID\"=" + Data.SqlChar(tix.code.Replace("FM", "")) + ") \r\nand (" + k2and + ")\r\n";
+            checkQuery = "select " + targetField + "\r\nfrom \"public\".\"mdFormSubmission\" {_Join.Alias} \r\n" + checkJoins + "\r\nwhere \r\n {_Join.Alias}.\"DataCat\" = 30000 AND {_Join.Alias}.\"Form_ID\" = (select \"Row_ID\" from \"public\".\"mdFormList\" where \"DataCat\" = 30000 and \"ID\"=" + Data.SqlChar(tix.code.Replace("FM", "")) + ")\r\nand (" + submissionCondition + ")\r\n and " + targetField + " = {_fieldValue} \r\n";
+            checkQuery = checkQuery.Replace("{_Join.Alias}", "SBM");
+            fullJoin += sqlJoinType + "\"public\".\"mdFormSubmission\" {_Join.Alias} ON {_Join.Alias}.\"DataCat\" = 30000 AND {_Join.Alias}.\"Form_ID\" = (select \"Row_ID\" from \"public\".\"mdFormList\" where \"DataCat\" = 30000 and \"ID\"=" + Data.SqlChar(tix.code.Replace("FM", "")) + ") \r\nand (" + submissionCondition + ")\r\n";
           }
           else
           {
-            k3q = "select " + k4Trg + "\r\nfrom [dbo].[mdFormSubmission] {_Join.Alias} WITH (NOLOCK) \r\n" + k2s + "\r\nwhere \r\n {_Join.Alias}.[DataCat] = 30000 AND {_Join.Alias}.[Form_ID] = (select [Row_ID] from [dbo].[mdFormList] WITH (NOLOCK) where [DataCat] = 30000 and [ID]=" + Data.SqlNChar(tix.code.Replace("FM", "")) + ")\r\nand (" + k2and + ")\r\n and " + k4Trg + " = {_fieldValue} \r\n";
-            k3q = k3q.Replace("{_Join.Alias}", "SBM");
-            k1q += sqlJoinType + "[dbo].[mdFormSubmission] {_Join.Alias} ON {_Join.Alias}.[DataCat] = 30000 AND {_Join.Alias}.[Form_ID] = (select [Row_ID] from [dbo].[mdFormList] WITH (NOLOCK) where [DataCat] = 30000 and [ID]=" + Data.SqlNChar(tix.code.Replace("FM", "")) + ") \r\nand (" + k2and + ")\r\n";
+            checkQuery = "select " + targetField + "\r\nfrom [dbo].[mdFormSubmission] {_Join.Alias} WITH (NOLOCK) \r\n" + checkJoins + "\r\nwhere \r\n {_Join.Alias}.[DataCat] = 30000 AND {_Join.Alias}.[Form_ID] = (select [Row_ID] from [dbo].[mdFormList] WITH (NOLOCK) where [DataCat] = 30000 and [ID]=" + Data.SqlNChar(tix.code.Replace("FM", "")) + ")\r\nand (" + submissionCondition + ")\r\n and " + targetField + " = {_fieldValue} \r\n";
+            checkQuery = checkQuery.Replace("{_Join.Alias}", "SBM");
+            fullJoin += sqlJoinType + "[dbo].[mdFormSubmission] {_Join.Alias} ON {_Join.Alias}.[DataCat] = 30000 AND {_Join.Alias}.[Form_ID] = (select [Row_ID] from [dbo].[mdFormList] WITH (NOLOCK) where [DataCat] = 30000 and [ID]=" + Data.SqlNChar(tix.code.Replace("FM", "")) + ") \r\nand (" + submissionCondition + ")\r\n";
           }
         }
         else
         {
-          k3q = "select " + k4Trg + "\r\nfrom " + tix.sql.name + " {_Join.Alias}\r\nwhere 1=1\r\n" + k2w + "\r\nand " + k4Trg + " = {_fieldValue} \r\n";
-          k3q = k3q.Replace("{_Join.Alias}", "JCHK");
-          k1q += sqlJoinType + "{_Join.Table.SQL.Name} {_Join.Alias} ON " + k2;
+          checkQuery = "select " + targetField + "\r\nfrom " + tix.sql.name + " {_Join.Alias}\r\nwhere 1=1\r\n" + checkWhere + "\r\nand " + targetField + " = {_fieldValue} \r\n";
+          checkQuery = checkQuery.Replace("{_Join.Alias}", "JCHK");
+          fullJoin += sqlJoinType + "{_Join.Table.SQL.Name} {_Join.Alias} ON " + joinCondition;
         }
-        fi.comment = "<FDJ>" + "<[DriverField:" + k4 + "]>";
-        fi.sql.join = k1q;
+        fi.comment = "<FDJ>" + "<[DriverField:" + driverFieldCode + "]>";
+        fi.sql.join = fullJoin;
         fi.linkID = tix.ID;
-        if (field.join.writebackValidation && ti.field.FindCode(k4, out Schema.Field.Item fiDrv))
+        if (field.join.writebackValidation && ti.field.FindCode(driverFieldCode, out Schema.Field.Item fiDrv))
         {
-          fiDrv.comment += "[<WritebackFieldValidate:" + k3q + ">]";
+          fiDrv.comment += "[<WritebackFieldValidate:" + checkQuery + ">]";
         }
         fi.behaviour.allowWriteBack = false;
         ti.field.Add(fi);
@@ -1073,8 +1073,8 @@ namespace galrarix.FormDesigner
         }
       }
 
-      string k1 = "{_Table.Alias}" + name;
-      string k2 = k1 + ".\"Value\" /*" + Strings.MidZ(caption.Replace("/", "").Replace("  ", " ").Replace("  ", " ").Replace("\r", " ").Replace("\n", " ").Replace("\t", " "), 0, 30) + "..*/";
+      string fieldAlias = "{_Table.Alias}" + name;
+      string valueSql = fieldAlias + ".\"Value\" /*" + Strings.MidZ(caption.Replace("/", "").Replace("  ", " ").Replace("  ", " ").Replace("\r", " ").Replace("\n", " ").Replace("\t", " "), 0, 30) + "..*/";
 
       if (!field.enabled)
       {
@@ -1087,7 +1087,7 @@ namespace galrarix.FormDesigner
 
       CalDataType cdt = field.DataTypeGet();
       ordinal++;
-      Schema.Field.Item fi = new Schema.Field.Item(Schema.Field.Category.Field, name, caption, k2, cdt, Schema.Field.SqlDataType.VarChar, ordinal);
+      Schema.Field.Item fi = new Schema.Field.Item(Schema.Field.Category.Field, name, caption, valueSql, cdt, Schema.Field.SqlDataType.VarChar, ordinal);
       fi.ID = Data.GuidBasedOnSeedText(name);
       fi.comment = "<WritebackUseThisDescription>" + "<FormCode:" + formItem.code + "/>";
       if (field.parentId != null && field.parentId.Length >= 0)
@@ -1679,7 +1679,7 @@ namespace galrarix.FormDesigner
       if (!fi.code.StartsWith("_Sub"))
       {
         fi.sql.join = "LEFT OUTER JOIN \"" + field.DataTypeTableGet() + "\" XXX ON XXX.\"Form_ID\" = " + formItem.row_ID.ToString() + " and XXX.\"FormField_ID\" = " + field.row_ID.ToString() + " and XXX.\"FormSubmission_ID\" = {_Table.Alias}.\"Row_ID\"\r\n";
-        fi.sql.join = fi.sql.join.Replace("XXX", k1);
+        fi.sql.join = fi.sql.join.Replace("XXX", fieldAlias);
       }
       if (field.IsCalculated())
       {
@@ -1749,7 +1749,7 @@ namespace galrarix.FormDesigner
           //add in the additional metadata fields
           string join = fi.sql.join;
           ordinal++;
-          fi = new Schema.Field.Item(Schema.Field.Category.Field, name + "_FileName", caption + " - {_Dictionary.Code.FileName}", k2.Replace("\"Value\"", "\"Meta\""), Schema.Field.CalDataType.String, SqlDataType.VarChar, ordinal);
+          fi = new Schema.Field.Item(Schema.Field.Category.Field, name + "_FileName", caption + " - {_Dictionary.Code.FileName}", valueSql.Replace("\"Value\"", "\"Meta\""), Schema.Field.CalDataType.String, SqlDataType.VarChar, ordinal);
           fi.sql.join = join;
           fi.sql.isNullable = true;
           fi.comment = "<WritebackFileName>";
@@ -1757,7 +1757,7 @@ namespace galrarix.FormDesigner
           ti.field.Add(fi);
 
           ordinal++;
-          fi = new Schema.Field.Item(Schema.Field.Category.Field, name + "_FileType", caption + " - {_Dictionary.Code.FileExtension}", k2.Replace("\"Value\"", "\"Type\""), Schema.Field.CalDataType.String, SqlDataType.VarChar, ordinal);
+          fi = new Schema.Field.Item(Schema.Field.Category.Field, name + "_FileType", caption + " - {_Dictionary.Code.FileExtension}", valueSql.Replace("\"Value\"", "\"Type\""), Schema.Field.CalDataType.String, SqlDataType.VarChar, ordinal);
           fi.sql.join = join;
           fi.sql.isNullable = true;
           fi.comment = "<WritebackFileType>";
@@ -1765,7 +1765,7 @@ namespace galrarix.FormDesigner
           ti.field.Add(fi);
 
           ordinal++;
-          fi = new Schema.Field.Item(Schema.Field.Category.Field, name + "_FileSize", caption + " - {_Dictionary.Code.FileSize}", k2.Replace("\"Value\"", "\"Size\""), Schema.Field.CalDataType.Decimal, SqlDataType.Decimal, ordinal);
+          fi = new Schema.Field.Item(Schema.Field.Category.Field, name + "_FileSize", caption + " - {_Dictionary.Code.FileSize}", valueSql.Replace("\"Value\"", "\"Size\""), Schema.Field.CalDataType.Decimal, SqlDataType.Decimal, ordinal);
           fi.sql.join = join;
           fi.sql.isNullable = true;
           fi.comment = "<WritebackFileSize>";
@@ -2439,9 +2439,9 @@ namespace galrarix.FormDesigner
 
         return true;
       }
-      catch (Exception e1)
+      catch (Exception ex)
       {
-        errorMessage = "DatamodelTableSync:" + e1.Message + "\r\n Form: " + formItem.id;
+        errorMessage = "DatamodelTableSync:" + ex.Message + "\r\n Form: " + formItem.id;
         Debug.Log.Error("DatamodelTableSync", errorMessage);
         return false;
       }
