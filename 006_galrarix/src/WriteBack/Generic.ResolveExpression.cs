@@ -152,80 +152,80 @@ namespace galrarix.WriteBack {
       }
     }
     private bool _ResolveExpressionBuffer(ref string buffer, ref string sValue, Resolver resolver, UserSession.Item userSessionItem, DataList dataList, int rowIndex, int colIndex, StatusList statusList, ref int recursiveDepth) {
-      string str;
+      string fieldValue;
       if (dataList == null) {
         return true;
       }
       if (buffer.Contains("{Value")) {
         if (buffer.Contains("{Value}")) {
-          str = Strings.FormatObject(dataList.records[rowIndex].fields[colIndex].value);
-          this._ResolveExpressionValueDataTypeCheck(ref str, userSessionItem, dataList, colIndex);
-          buffer = buffer.Replace("\"{Value}\"", Data.QuoteProtect(str, "\"", true));
+          fieldValue = Strings.FormatObject(dataList.records[rowIndex].fields[colIndex].value);
+          this._ResolveExpressionValueDataTypeCheck(ref fieldValue, userSessionItem, dataList, colIndex);
+          buffer = buffer.Replace("\"{Value}\"", Data.QuoteProtect(fieldValue, "\"", true));
           if (buffer.Contains("{Value}")) {
-            if (Data.IsNumeric(str)) {
-              buffer = buffer.Replace("{Value}", Data.QuoteProtect(str, "\"", false));
+            if (Data.IsNumeric(fieldValue)) {
+              buffer = buffer.Replace("{Value}", Data.QuoteProtect(fieldValue, "\"", false));
             } else {
-              buffer = buffer.Replace("{Value}", Data.QuoteProtect(str, "\"", true));
+              buffer = buffer.Replace("{Value}", Data.QuoteProtect(fieldValue, "\"", true));
             }
           }
         }
         if (buffer.Contains("{Value.Previous}")) {
           if (rowIndex != 0) {
-            str = Strings.FormatObject(dataList.records[rowIndex - 1].fields[colIndex].value);
+            fieldValue = Strings.FormatObject(dataList.records[rowIndex - 1].fields[colIndex].value);
           } else {
-            str = Strings.FormatObject(galrarix.Library.Types.GetNullDefaultValue(dataList.displayList.items[colIndex].dataType));
+            fieldValue = Strings.FormatObject(galrarix.Library.Types.GetNullDefaultValue(dataList.displayList.items[colIndex].dataType));
           }
-          this._ResolveExpressionValueDataTypeCheck(ref str, userSessionItem, dataList, colIndex);
-          buffer = buffer.Replace("\"{Value.Previous}\"", Data.QuoteProtect(str, "\"", true));
+          this._ResolveExpressionValueDataTypeCheck(ref fieldValue, userSessionItem, dataList, colIndex);
+          buffer = buffer.Replace("\"{Value.Previous}\"", Data.QuoteProtect(fieldValue, "\"", true));
           if (buffer.Contains("{Value.Previous}")) {
-            if (Data.IsNumeric(str)) {
-              buffer = buffer.Replace("{Value.Previous}", Data.QuoteProtect(str, "\"", false));
+            if (Data.IsNumeric(fieldValue)) {
+              buffer = buffer.Replace("{Value.Previous}", Data.QuoteProtect(fieldValue, "\"", false));
             } else {
-              buffer = buffer.Replace("{Value.Previous}", Data.QuoteProtect(str, "\"", true));
+              buffer = buffer.Replace("{Value.Previous}", Data.QuoteProtect(fieldValue, "\"", true));
             }
           }
         }
         buffer = buffer.Replace("<null>", "null");
       }
-      string str2 = "";
+      string fieldToken = "";
       if (buffer.Contains("{_f")) {
         for (int i = 0; i < dataList.records[rowIndex].fields.Count; i++) {
-          str2 = "{_f" + (i + 1) + "}";
-          if (buffer.Contains(str2)) {
-            str = Strings.FormatObject(dataList.records[rowIndex].fields[i].value);
-            if (str.Contains(str2)) {
+          fieldToken = "{_f" + (i + 1) + "}";
+          if (buffer.Contains(fieldToken)) {
+            fieldValue = Strings.FormatObject(dataList.records[rowIndex].fields[i].value);
+            if (fieldValue.Contains(fieldToken)) {
               this.StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, "Expression is recursive referencing itself '" + sValue + "'", rowIndex, colIndex, dataList.records[rowIndex].tag);
               return false;
             }
-            if (str.StartsWith("_Expression(") && !this._ResolveExpression(ref str, resolver, userSessionItem, dataList, rowIndex, i, statusList, ref recursiveDepth)) {
+            if (fieldValue.StartsWith("_Expression(") && !this._ResolveExpression(ref fieldValue, resolver, userSessionItem, dataList, rowIndex, i, statusList, ref recursiveDepth)) {
               return false;
             }
-            this._ResolveExpressionValueDataTypeCheck(ref str, userSessionItem, dataList, i);
-            if (str.Contains("\"")) {
-              buffer = buffer.Replace(str2, str.Replace("\"", "\" + Chr(34) + \""));
+            this._ResolveExpressionValueDataTypeCheck(ref fieldValue, userSessionItem, dataList, i);
+            if (fieldValue.Contains("\"")) {
+              buffer = buffer.Replace(fieldToken, fieldValue.Replace("\"", "\" + Chr(34) + \""));
             } else {
-              buffer = buffer.Replace(str2, str);
+              buffer = buffer.Replace(fieldToken, fieldValue);
             }
           }
-          str2 = "{_f" + (i + 1) + ".Previous}";
-          if (buffer.Contains(str2)) {
+          fieldToken = "{_f" + (i + 1) + ".Previous}";
+          if (buffer.Contains(fieldToken)) {
             if (rowIndex != 0) {
-              str = Strings.FormatObject(dataList.records[rowIndex - 1].fields[i].value);
+              fieldValue = Strings.FormatObject(dataList.records[rowIndex - 1].fields[i].value);
             } else {
-              str = Strings.FormatObject(galrarix.Library.Types.GetNullDefaultValue(dataList.displayList.items[i].dataType));
+              fieldValue = Strings.FormatObject(galrarix.Library.Types.GetNullDefaultValue(dataList.displayList.items[i].dataType));
             }
-            if (str.Contains(str2)) {
+            if (fieldValue.Contains(fieldToken)) {
               this.StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, "Expression is recursive referencing itself '" + sValue + "'", rowIndex, colIndex, dataList.records[rowIndex].tag);
               return false;
             }
-            if (str.StartsWith("_Expression(") && !this._ResolveExpression(ref str, resolver, userSessionItem, dataList, rowIndex, i, statusList, ref recursiveDepth)) {
+            if (fieldValue.StartsWith("_Expression(") && !this._ResolveExpression(ref fieldValue, resolver, userSessionItem, dataList, rowIndex, i, statusList, ref recursiveDepth)) {
               return false;
             }
-            this._ResolveExpressionValueDataTypeCheck(ref str, userSessionItem, dataList, i);
-            if (str.Contains("\"")) {
-              buffer = buffer.Replace(str2, str.Replace("\"", "\" + Chr(34) + \""));
+            this._ResolveExpressionValueDataTypeCheck(ref fieldValue, userSessionItem, dataList, i);
+            if (fieldValue.Contains("\"")) {
+              buffer = buffer.Replace(fieldToken, fieldValue.Replace("\"", "\" + Chr(34) + \""));
             } else {
-              buffer = buffer.Replace(str2, str);
+              buffer = buffer.Replace(fieldToken, fieldValue);
             }
           }
           if (!buffer.Contains("{_f")) {
@@ -236,70 +236,70 @@ namespace galrarix.WriteBack {
       }
       if (buffer.Contains("{/")) {
         for (int j = 0; j < dataList.records[rowIndex].fields.Count; j++) {
-          string oldValue = "{" + dataList.displayList.items[j].codePath;
-          if (buffer.Contains(oldValue + "}")) {
-            str = Strings.FormatObject(dataList.records[rowIndex].fields[j].value);
-            if (str.Contains(oldValue + "}")) {
+          string codePathToken = "{" + dataList.displayList.items[j].codePath;
+          if (buffer.Contains(codePathToken + "}")) {
+            fieldValue = Strings.FormatObject(dataList.records[rowIndex].fields[j].value);
+            if (fieldValue.Contains(codePathToken + "}")) {
               this.StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, "Expression is recursive referencing itself '" + sValue + "'", rowIndex, colIndex, dataList.records[rowIndex].tag);
               return false;
             }
-            if (str.StartsWith("_Expression(") && !this._ResolveExpression(ref str, resolver, userSessionItem, dataList, rowIndex, j, statusList, ref recursiveDepth)) {
+            if (fieldValue.StartsWith("_Expression(") && !this._ResolveExpression(ref fieldValue, resolver, userSessionItem, dataList, rowIndex, j, statusList, ref recursiveDepth)) {
               return false;
             }
-            this._ResolveExpressionValueDataTypeCheck(ref str, userSessionItem, dataList, j);
-            if (str.Contains("\"")) {
-              buffer = buffer.Replace(oldValue + "}", str.Replace("\"", "\" + Chr(34) + \""));
+            this._ResolveExpressionValueDataTypeCheck(ref fieldValue, userSessionItem, dataList, j);
+            if (fieldValue.Contains("\"")) {
+              buffer = buffer.Replace(codePathToken + "}", fieldValue.Replace("\"", "\" + Chr(34) + \""));
             } else {
-              buffer = buffer.Replace(oldValue + "}", str);
+              buffer = buffer.Replace(codePathToken + "}", fieldValue);
             }
           } else {
-            if (buffer.Contains(oldValue + ".Previous}")) {
+            if (buffer.Contains(codePathToken + ".Previous}")) {
               if (rowIndex != 0) {
-                str = Strings.FormatObject(dataList.records[rowIndex - 1].fields[j].value);
+                fieldValue = Strings.FormatObject(dataList.records[rowIndex - 1].fields[j].value);
               } else {
-                str = Strings.FormatObject(galrarix.Library.Types.GetNullDefaultValue(dataList.displayList.items[j].dataType));
+                fieldValue = Strings.FormatObject(galrarix.Library.Types.GetNullDefaultValue(dataList.displayList.items[j].dataType));
               }
-              if (str.Contains(oldValue + ".Previous}")) {
+              if (fieldValue.Contains(codePathToken + ".Previous}")) {
                 this.StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, "Expression is recursive referencing itself '" + sValue + "'", rowIndex, colIndex, dataList.records[rowIndex].tag);
                 return false;
               }
-              if (str.StartsWith("_Expression(") && !this._ResolveExpression(ref str, resolver, userSessionItem, dataList, rowIndex, j, statusList, ref recursiveDepth)) {
+              if (fieldValue.StartsWith("_Expression(") && !this._ResolveExpression(ref fieldValue, resolver, userSessionItem, dataList, rowIndex, j, statusList, ref recursiveDepth)) {
                 return false;
               }
-              this._ResolveExpressionValueDataTypeCheck(ref str, userSessionItem, dataList, j);
-              if (str.Contains("\"")) {
-                buffer = buffer.Replace(oldValue + ".Previous}", str.Replace("\"", "\" + Chr(34) + \""));
+              this._ResolveExpressionValueDataTypeCheck(ref fieldValue, userSessionItem, dataList, j);
+              if (fieldValue.Contains("\"")) {
+                buffer = buffer.Replace(codePathToken + ".Previous}", fieldValue.Replace("\"", "\" + Chr(34) + \""));
               } else {
-                buffer = buffer.Replace(oldValue + ".Previous}", str);
+                buffer = buffer.Replace(codePathToken + ".Previous}", fieldValue);
               }
             } else if (dataList.displayList.items[j].realFieldItem != null) {
-              oldValue = "{" + dataList.displayList.items[j].realFieldItem.codePath;
-              if (buffer.Contains(oldValue)) {
-                str = Strings.FormatObject(dataList.records[rowIndex].fields[j].value);
-                if (str.StartsWith("_Expression(") && !this._ResolveExpression(ref str, resolver, userSessionItem, dataList, rowIndex, j, statusList, ref recursiveDepth)) {
+              codePathToken = "{" + dataList.displayList.items[j].realFieldItem.codePath;
+              if (buffer.Contains(codePathToken)) {
+                fieldValue = Strings.FormatObject(dataList.records[rowIndex].fields[j].value);
+                if (fieldValue.StartsWith("_Expression(") && !this._ResolveExpression(ref fieldValue, resolver, userSessionItem, dataList, rowIndex, j, statusList, ref recursiveDepth)) {
                   return false;
                 }
-                this._ResolveExpressionValueDataTypeCheck(ref str, userSessionItem, dataList, j);
-                if (str.Contains("\"")) {
-                  buffer = buffer.Replace(oldValue + "}", str.Replace("\"", "\" + Chr(34) + \""));
+                this._ResolveExpressionValueDataTypeCheck(ref fieldValue, userSessionItem, dataList, j);
+                if (fieldValue.Contains("\"")) {
+                  buffer = buffer.Replace(codePathToken + "}", fieldValue.Replace("\"", "\" + Chr(34) + \""));
                 } else {
-                  buffer = buffer.Replace(oldValue + "}", str);
+                  buffer = buffer.Replace(codePathToken + "}", fieldValue);
                 }
               }
-              if (buffer.Contains(oldValue + ".Previous}")) {
+              if (buffer.Contains(codePathToken + ".Previous}")) {
                 if (rowIndex != 0) {
-                  str = Strings.FormatObject(dataList.records[rowIndex - 1].fields[j].value);
+                  fieldValue = Strings.FormatObject(dataList.records[rowIndex - 1].fields[j].value);
                 } else {
-                  str = Strings.FormatObject(galrarix.Library.Types.GetNullDefaultValue(dataList.displayList.items[j].dataType));
+                  fieldValue = Strings.FormatObject(galrarix.Library.Types.GetNullDefaultValue(dataList.displayList.items[j].dataType));
                 }
-                if (str.StartsWith("_Expression(") && !this._ResolveExpression(ref str, resolver, userSessionItem, dataList, rowIndex, j, statusList, ref recursiveDepth)) {
+                if (fieldValue.StartsWith("_Expression(") && !this._ResolveExpression(ref fieldValue, resolver, userSessionItem, dataList, rowIndex, j, statusList, ref recursiveDepth)) {
                   return false;
                 }
-                this._ResolveExpressionValueDataTypeCheck(ref str, userSessionItem, dataList, j);
-                if (str.Contains("\"")) {
-                  buffer = buffer.Replace(oldValue + ".Previous}", str.Replace("\"", "\" + Chr(34) + \""));
+                this._ResolveExpressionValueDataTypeCheck(ref fieldValue, userSessionItem, dataList, j);
+                if (fieldValue.Contains("\"")) {
+                  buffer = buffer.Replace(codePathToken + ".Previous}", fieldValue.Replace("\"", "\" + Chr(34) + \""));
                 } else {
-                  buffer = buffer.Replace(oldValue + ".Previous}", str);
+                  buffer = buffer.Replace(codePathToken + ".Previous}", fieldValue);
                 }
               }
             }
@@ -310,21 +310,21 @@ namespace galrarix.WriteBack {
         }
         if (buffer.Contains("{/")) {
           for (int k = 0; k < dataList.records[rowIndex].fields.Count; k++) {
-            string old = "{/" + Strings.CodeGroomForInvalidChars(dataList.displayList.items[k].description.Trim());
-            if (buffer.Contains(old + "}")) {
-              str = Strings.FormatObject(dataList.records[rowIndex].fields[k].value);
-              if (str.Contains(old + "}")) {
+            string descriptionToken = "{/" + Strings.CodeGroomForInvalidChars(dataList.displayList.items[k].description.Trim());
+            if (buffer.Contains(descriptionToken + "}")) {
+              fieldValue = Strings.FormatObject(dataList.records[rowIndex].fields[k].value);
+              if (fieldValue.Contains(descriptionToken + "}")) {
                 this.StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, "Expression is recursive referencing itself '" + sValue + "'", rowIndex, colIndex, dataList.records[rowIndex].tag);
                 return false;
               }
-              if (str.StartsWith("_Expression(") && !this._ResolveExpression(ref str, resolver, userSessionItem, dataList, rowIndex, k, statusList, ref recursiveDepth)) {
+              if (fieldValue.StartsWith("_Expression(") && !this._ResolveExpression(ref fieldValue, resolver, userSessionItem, dataList, rowIndex, k, statusList, ref recursiveDepth)) {
                 return false;
               }
-              this._ResolveExpressionValueDataTypeCheck(ref str, userSessionItem, dataList, k);
-              if (str.Contains("\"")) {
-                buffer = buffer.Replace(old + "}", str.Replace("\"", "\" + Chr(34) + \""));
+              this._ResolveExpressionValueDataTypeCheck(ref fieldValue, userSessionItem, dataList, k);
+              if (fieldValue.Contains("\"")) {
+                buffer = buffer.Replace(descriptionToken + "}", fieldValue.Replace("\"", "\" + Chr(34) + \""));
               } else {
-                buffer = buffer.Replace(old + "}", str);
+                buffer = buffer.Replace(descriptionToken + "}", fieldValue);
               }
             }
           }
@@ -347,15 +347,15 @@ namespace galrarix.WriteBack {
         recursiveDepth--;
         return false;
       }
-      string str = Strings.MidZ(sValue, "_Expression(".Length, sValue.Length).TrimEnd(new char[0]);
-      string str2 = "";
-      if (str.EndsWith(")")) {
-        str = Strings.MidZ(str, 0, str.Length - 1);
+      string expression = Strings.MidZ(sValue, "_Expression(".Length, sValue.Length).TrimEnd(new char[0]);
+      string trailingText = "";
+      if (expression.EndsWith(")")) {
+        expression = Strings.MidZ(expression, 0, expression.Length - 1);
       } else {
-        int length = str.LastIndexOf(")");
-        if (length > 0) {
-          str2 = Strings.MidZ(str, length + 1, str.Length);
-          str = Strings.MidZ(str, 0, length);
+        int closeIndex = expression.LastIndexOf(")");
+        if (closeIndex > 0) {
+          trailingText = Strings.MidZ(expression, closeIndex + 1, expression.Length);
+          expression = Strings.MidZ(expression, 0, closeIndex);
         } else {
           if (statusList != null) {
             StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, "Invalid Expression missing closing bracket '" + sValue + "'", rowIndex, colIndex, dataList.records[rowIndex].tag);
@@ -365,17 +365,17 @@ namespace galrarix.WriteBack {
           return false;
         }
       }
-      if (str.Contains("{") && !this._ResolveExpressionBuffer(ref str, ref sValue, resolver, userSessionItem, dataList, rowIndex, colIndex, statusList, ref recursiveDepth)) {
+      if (expression.Contains("{") && !this._ResolveExpressionBuffer(ref expression, ref sValue, resolver, userSessionItem, dataList, rowIndex, colIndex, statusList, ref recursiveDepth)) {
         return false;
       }
-      if (!Filter.ExpressionAccessIsSafe(str)) {
+      if (!Filter.ExpressionAccessIsSafe(expression)) {
         sValue = "ERROR: Access denied to Expression function";
       } else {
-        resolver.Parse(ref str);
+        resolver.Parse(ref expression);
         this._evalSharedObjects.queryItem = resolver._queryItem;
         this._evalSharedObjects.result = null;
         try {
-          this._evalResult = this._evaluator.Parse(str);
+          this._evalResult = this._evaluator.Parse(expression);
         } catch (Exception exception) {
           if (statusList != null) {
             StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, "Invalid Expression '" + sValue + "' " + exception.Message, rowIndex, colIndex, dataList.records[rowIndex].tag);
@@ -385,7 +385,7 @@ namespace galrarix.WriteBack {
           recursiveDepth--;
           return false;
         }
-        sValue = Strings.FormatObject(this._evalResult.value) + str2;
+        sValue = Strings.FormatObject(this._evalResult.value) + trailingText;
       }
       if (dataList != null) {
         dataList.records[rowIndex].fields[colIndex].value = sValue;
