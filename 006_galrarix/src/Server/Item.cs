@@ -550,25 +550,25 @@ namespace galrarix.Server
               if (item.providerName.Equals("Microsoft.Data.SqlClient", StringComparison.OrdinalIgnoreCase))
               {
                 //Microsoft.Data.SqlClient
-                IDataReader reader2 = null;
+                IDataReader versionReader = null;
                 try
                 {
-                  reader2 = Access.DataReaderOpen(conn, "select @@VERSION");
-                  if (reader2 != null && reader2.FieldCount >= 1)
-                    while (reader2.Read())
+                  versionReader = Access.DataReaderOpen(conn, "select @@VERSION");
+                  if (versionReader != null && versionReader.FieldCount >= 1)
+                    while (versionReader.Read())
                     {
-                      string ver = reader2.GetString(0);
+                      string ver = versionReader.GetString(0);
                       // Only a version string containing both "Azure" and "Warehouse" changes the
                       // connection template code.
                       if (!ver.Contains("Azure") || !ver.Contains("Warehouse")) { break; }
                       item.code = "FabricWarehouse";
                       break;
                     }
-                  Access.DataReaderClose(conn, reader2);
+                  Access.DataReaderClose(conn, versionReader);
                 }
                 catch
                 {
-                  Access.DataReaderClose(conn, reader2);
+                  Access.DataReaderClose(conn, versionReader);
                   Access.ConnectionClose(conn);
                 }
               }
@@ -3612,10 +3612,10 @@ namespace galrarix.Server
 
     public bool _StartupScriptObjects(Schema.Product.Item productItem)
     {
-      bool r1 = true;
-      bool r2 = true;
-      bool r3 = true;
-      bool r4 = true;
+      bool serverCSharpCompiled = true;
+      bool serverVBasicCompiled = true;
+      bool clientCSharpCompiled = true;
+      bool clientVBasicCompiled = true;
 
       try
       {
@@ -3625,18 +3625,18 @@ namespace galrarix.Server
         {
           // Each present script language is compiled separately. The method returns false if any
           // one fails, but the product still loads.
-          if (productItem.processServerSide.scripting.cSharp.present) { r1 = this.StartupCompileProcessScript(productItem.processServerSide, galrarix.Types.Scripting.Language.CSharp); }
-          if (productItem.processServerSide.scripting.vBasic.present) { r2 = this.StartupCompileProcessScript(productItem.processServerSide, galrarix.Types.Scripting.Language.VBasic); }
+          if (productItem.processServerSide.scripting.cSharp.present) { serverCSharpCompiled = this.StartupCompileProcessScript(productItem.processServerSide, galrarix.Types.Scripting.Language.CSharp); }
+          if (productItem.processServerSide.scripting.vBasic.present) { serverVBasicCompiled = this.StartupCompileProcessScript(productItem.processServerSide, galrarix.Types.Scripting.Language.VBasic); }
         }
 
         //Client side scripts are not needed when running as a service
         if (productItem.processClientSide.scripting.present && !this.runAsService)
         {
-          if (productItem.processClientSide.scripting.cSharp.present) { r3 = this.StartupCompileProcessScript(productItem.processClientSide, galrarix.Types.Scripting.Language.CSharp); }
-          if (productItem.processClientSide.scripting.vBasic.present) { r4 = this.StartupCompileProcessScript(productItem.processClientSide, galrarix.Types.Scripting.Language.VBasic); }
+          if (productItem.processClientSide.scripting.cSharp.present) { clientCSharpCompiled = this.StartupCompileProcessScript(productItem.processClientSide, galrarix.Types.Scripting.Language.CSharp); }
+          if (productItem.processClientSide.scripting.vBasic.present) { clientVBasicCompiled = this.StartupCompileProcessScript(productItem.processClientSide, galrarix.Types.Scripting.Language.VBasic); }
         }
 
-        if (r1 && r2 && r3 && r4) { return true; }
+        if (serverCSharpCompiled && serverVBasicCompiled && clientCSharpCompiled && clientVBasicCompiled) { return true; }
         return false;
       }
       catch (Exception ex)
@@ -3648,7 +3648,7 @@ namespace galrarix.Server
 
     private bool StartupCompileVisualStudioProjects(galrarix.Schema.Product.Item productItem)
     {
-      string cur1 = "";
+      string projectFileName = "";
       string targetFile = "";
       string comment = "";
       string loadMethod = "";
@@ -3753,8 +3753,8 @@ namespace galrarix.Server
 
         foreach (Schema.IncludeFile.Item projectItem in projectFiles)
         {
-          cur1 = projectItem.fileName;
-          string objDllName = galrarix.Library.Strings.MidZ(cur1, 0, cur1.LastIndexOf(".")) + ".dll";
+          projectFileName = projectItem.fileName;
+          string objDllName = galrarix.Library.Strings.MidZ(projectFileName, 0, projectFileName.LastIndexOf(".")) + ".dll";
           targetFile = Core.environment.directory.metaDataBinaryImage + productItem.code + "_" + objDllName;
 
           //Store native to list for server side operations
@@ -3862,7 +3862,7 @@ namespace galrarix.Server
                     "3) Check that the Visual Studio Project output type is Class Library and not Windows Applicaton or something else\r\n" +
                     "4) Check that your Windows Account has sufficient permissions\r\n\r\n" +
                     "Also check these items even though they are more unlikely\r\n\r\n" +
-                    vsTroubleShootingMessage + "\r\nProject file is " + cur1 + "\r\n\r\n" + compiledAppPath2 + "\r\n" + compiledAppPath);
+                    vsTroubleShootingMessage + "\r\nProject file is " + projectFileName + "\r\n\r\n" + compiledAppPath2 + "\r\n" + compiledAppPath);
                   continue;
                 }
               }
@@ -3871,10 +3871,10 @@ namespace galrarix.Server
               System.Collections.ArrayList otherFilesToSource = galrarix.Library.Files.FolderGetFiles(compiledAppPathToUse, galrarix.Library.Files.FilenameChangeExtension(objDllName, ".dll", ".*"));
               for (int i = 0; i < otherFilesToSource.Count; i++)
               {
-                string target2 = Core.environment.directory.metaDataBinaryImage + productItem.code + "_" + System.IO.Path.GetFileName(otherFilesToSource[i].ToString());
-                if (System.IO.File.Exists(target2)) { System.IO.File.Delete(target2); }
-                System.IO.File.Copy(otherFilesToSource[i].ToString(), target2);
-                System.IO.File.SetCreationTime(target2, productItem.version.lastModified);
+                string copyTarget = Core.environment.directory.metaDataBinaryImage + productItem.code + "_" + System.IO.Path.GetFileName(otherFilesToSource[i].ToString());
+                if (System.IO.File.Exists(copyTarget)) { System.IO.File.Delete(copyTarget); }
+                System.IO.File.Copy(otherFilesToSource[i].ToString(), copyTarget);
+                System.IO.File.SetCreationTime(copyTarget, productItem.version.lastModified);
               }
 
               //Remove the build output folders so local changes that were not saved in source control are not loaded
@@ -3910,7 +3910,7 @@ namespace galrarix.Server
           more = "Please close all Applications and Services related to this Application because they are locking files that require recompiling.\r\nAlso check that your Windows Account has sufficient permissions.\r\n";
         }
         if (ex.InnerException != null) { more += ex.InnerException.Message + "\r\n" + ex.InnerException.StackTrace; }
-        galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name, vsTroubleShootingMessage + "\r\n" + ex.Message + "\r\n\r\n" + more + "\n\r" + productItem.descriptionUnique + "\n\rProject file:" + cur1 + "\r\nTarget File:" + targetFile + "\r\nLoad Options:" + comment + "\r\nStage:" + loadMethod);
+        galrarix.Debug.Log.ShowError(this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name, vsTroubleShootingMessage + "\r\n" + ex.Message + "\r\n\r\n" + more + "\n\r" + productItem.descriptionUnique + "\n\rProject file:" + projectFileName + "\r\nTarget File:" + targetFile + "\r\nLoad Options:" + comment + "\r\nStage:" + loadMethod);
         return false;
       }
     }
