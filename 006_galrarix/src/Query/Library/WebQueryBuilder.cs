@@ -2522,15 +2522,15 @@ namespace galrarix.Query.Library
 
             if (fi.attributes.SubQueryActive() == false)
             {
-                Command.Item r1 = qb.query.Clone(true);
-                r1.mode = galrarix.Query.QueryMode.Detail;
-                r1.filter.distinct = true;
-                r1.filter.topPercent = false;
-                r1.filter.top = 0;
-                r1.output.items.Clear();
-                for (int ii = r1.filter.items.Count - 1; ii >= 0; ii--)
+                Command.Item subQueryItem = qb.query.Clone(true);
+                subQueryItem.mode = galrarix.Query.QueryMode.Detail;
+                subQueryItem.filter.distinct = true;
+                subQueryItem.filter.topPercent = false;
+                subQueryItem.filter.top = 0;
+                subQueryItem.output.items.Clear();
+                for (int ii = subQueryItem.filter.items.Count - 1; ii >= 0; ii--)
                 {
-                    Command.FilterItem fiq = r1.filter.items[ii];
+                    Command.FilterItem fiq = subQueryItem.filter.items[ii];
                     if (fiq.codePath.Contains("/") == false)
                     {
                         foreach (Command.FilterValue fiv in fiq.items)
@@ -2558,7 +2558,7 @@ namespace galrarix.Query.Library
                                 fiq.attributes.subQuery = null;
                                 break;
                             default:
-                                r1.filter.items.RemoveAt(ii);
+                                subQueryItem.filter.items.RemoveAt(ii);
                                 break;
                         }
 
@@ -2566,7 +2566,7 @@ namespace galrarix.Query.Library
                 }
                 fi.attributes.subQuery = new galrarix.Query.Command.FilterSubQuery();
 
-                fi.attributes.subQuery.queryItem = r1;
+                fi.attributes.subQuery.queryItem = subQueryItem;
             }
 
             qbSubQuery.query = fi.attributes.subQuery.queryItem.Clone();
@@ -2694,8 +2694,8 @@ namespace galrarix.Query.Library
             if (am.move.category.Equals("AddExpression"))
             {
                 WebApp.QueryBuilder.DisplayOutputItem doi = new WebApp.QueryBuilder.DisplayOutputItem();
-                System.Random r1 = new System.Random();
-                doi.name = "E" + galrarix.Library.Strings.MidZ(r1.Next().ToString(), 0, 4);
+                System.Random random = new System.Random();
+                doi.name = "E" + galrarix.Library.Strings.MidZ(random.Next().ToString(), 0, 4);
 
                 doi.attr.outputFunc = galrarix.Query.Command.OutputFunction.Expression;
                 doi.attr.descriptionCustom = true;
@@ -2730,8 +2730,8 @@ namespace galrarix.Query.Library
                 ValidateQuery(core, userSessionID, qb, galrarix.Query.ValidLevel.All, true);
 
                 WebApp.QueryBuilder.DisplayOutputItem doi = new WebApp.QueryBuilder.DisplayOutputItem();
-                System.Random r1 = new System.Random();
-                doi.name = "S" + galrarix.Library.Strings.MidZ(r1.Next().ToString(), 0, 4);
+                System.Random random = new System.Random();
+                doi.name = "S" + galrarix.Library.Strings.MidZ(random.Next().ToString(), 0, 4);
 
                 doi.attr.outputFunc = Command.OutputFunction.SubQuery;
                 doi.attr.descriptionCustom = true;
@@ -2811,13 +2811,13 @@ namespace galrarix.Query.Library
 
             oiq.function = oi.attr.outputFunc;
 
-            string a1 = Strings.CodeGroomForInvalidChars(oi.name);
-            string b1 = oiq.name;
-            oiq.name = a1;
-            if (!b1.Equals(a1) && (b1.Length > 0))
+            string newName = Strings.CodeGroomForInvalidChars(oi.name);
+            string oldName = oiq.name;
+            oiq.name = newName;
+            if (!oldName.Equals(newName) && (oldName.Length > 0))
             {
-                oiq.name = a1;
-                OutputChangeName(qb, oiq, b1);
+                oiq.name = newName;
+                OutputChangeName(qb, oiq, oldName);
             }
 
             if (oi.attr.descriptionCustom)
@@ -3423,12 +3423,12 @@ namespace galrarix.Query.Library
                                                         galrarix.WebApp.QueryBuilder.DisplayFilterItem disFi,
                                                         string langCode)
         {
-            string a1 = targetFi.name;
-            string b1 = disFi.name;
-            string c1 = "{@" + a1 + "}";
-            string c2 = "{@" + a1 + "2}";
-            string d1 = "{@" + b1 + "}";
-            string d2 = "{@" + b1 + "2}";
+            string oldName = targetFi.name;
+            string newName = disFi.name;
+            string oldRef = "{@" + oldName + "}";
+            string oldRangeRef = "{@" + oldName + "2}";
+            string newRef = "{@" + newName + "}";
+            string newRangeRef = "{@" + newName + "2}";
             #region FILTER
             try
             {
@@ -3439,9 +3439,9 @@ namespace galrarix.Query.Library
                     {
                         if (fi1.items[i].value != null && fi1.items[i].value.Length > 0)
                         {
-                            if (fi1.items[i].value.Contains(c1) || fi1.items[i].value.Contains(c2))
+                            if (fi1.items[i].value.Contains(oldRef) || fi1.items[i].value.Contains(oldRangeRef))
                             {
-                                fi1.items[i].value = fi1.items[i].value.Replace(c1, d1).Replace(c2, d2);
+                                fi1.items[i].value = fi1.items[i].value.Replace(oldRef, newRef).Replace(oldRangeRef, newRangeRef);
                                 fi1.items[i].unresolvedValue = "";
                             }
                         }
@@ -3450,7 +3450,7 @@ namespace galrarix.Query.Library
                     if (fi1.attributes.SubQueryActive())
                     {
                         string buff =  fi1.attributes.subQuery.queryItem.ToString();
-                        if (buff.Contains(c1) || buff.Contains(c2))
+                        if (buff.Contains(oldRef) || buff.Contains(oldRangeRef))
                         {
                             for (int qi = 0; qi < fi1.attributes.subQuery.queryItem.filter.items.Count; qi++)
                             {
@@ -3459,9 +3459,9 @@ namespace galrarix.Query.Library
                                 {
                                     if (fiQ.items[i].value != null && fiQ.items[i].value.Length > 0)
                                     {
-                                        if (fiQ.items[i].value.Contains(c1) || fiQ.items[i].value.Contains(c2))
+                                        if (fiQ.items[i].value.Contains(oldRef) || fiQ.items[i].value.Contains(oldRangeRef))
                                         {
-                                            fiQ.items[i].value = fiQ.items[i].value.Replace(c1, d1).Replace(c2, d2);
+                                            fiQ.items[i].value = fiQ.items[i].value.Replace(oldRef, newRef).Replace(oldRangeRef, newRangeRef);
                                             fiQ.items[i].unresolvedValue = "";
                                         }
                                     }
@@ -3486,10 +3486,10 @@ namespace galrarix.Query.Library
                     if (oi == null) continue;
                     if (oi.function == galrarix.Query.Command.OutputFunction.Expression)
                     {
-                        if (oi.expression.buffer.Contains(c1 ) || oi.expression.buffer.Contains(c2))
+                        if (oi.expression.buffer.Contains(oldRef ) || oi.expression.buffer.Contains(oldRangeRef))
                         {
-                            oi.expression.buffer = oi.expression.buffer.Replace(c1, d1);
-                            oi.expression.buffer = oi.expression.buffer.Replace(c2, d2);
+                            oi.expression.buffer = oi.expression.buffer.Replace(oldRef, newRef);
+                            oi.expression.buffer = oi.expression.buffer.Replace(oldRangeRef, newRangeRef);
 
                         }
                     } else
@@ -3503,9 +3503,9 @@ namespace galrarix.Query.Library
                                 {
                                     if (fi.items[ii2].value != null && fi.items[ii2].value.Length > 0)
                                     {
-                                        if (fi.items[ii2].value.Contains(c1) || fi.items[ii2].value.Contains(c2))
+                                        if (fi.items[ii2].value.Contains(oldRef) || fi.items[ii2].value.Contains(oldRangeRef))
                                         {
-                                            fi.items[ii2].value = fi.items[ii2].value.Replace(c1, d1).Replace(c2, d2);
+                                            fi.items[ii2].value = fi.items[ii2].value.Replace(oldRef, newRef).Replace(oldRangeRef, newRangeRef);
                                         }
                                     }
 
@@ -3528,21 +3528,21 @@ namespace galrarix.Query.Library
                     galrarix.Query.Command.DrillItem di = qb.query.drill.items[i];
                     if (di.queryItem != null)
                     {
-                        if (di.title.Contains(c1))
+                        if (di.title.Contains(oldRef))
                         {
-                            di.title = di.title.Replace(c1, d1);
+                            di.title = di.title.Replace(oldRef, newRef);
                         }
-                        if (di.titleReport.Contains(c1))
+                        if (di.titleReport.Contains(oldRef))
                         {
-                            di.titleReport = di.titleReport.Replace(c1, d1);
+                            di.titleReport = di.titleReport.Replace(oldRef, newRef);
                         }
-                        if (di.linkUrlParams.Contains(c1))
+                        if (di.linkUrlParams.Contains(oldRef))
                         {
-                            di.linkUrlParams = di.linkUrlParams.Replace(c1, d1);
+                            di.linkUrlParams = di.linkUrlParams.Replace(oldRef, newRef);
                         }
-                        if (di.linkUrlBase.Contains(c1))
+                        if (di.linkUrlBase.Contains(oldRef))
                         {
-                            di.linkUrlBase = di.linkUrlBase.Replace(c1, d1);
+                            di.linkUrlBase = di.linkUrlBase.Replace(oldRef, newRef);
                         }
                         for (int ii = 0; ii < di.queryItem.filter.items.Count; ii++)
                         {
@@ -3551,13 +3551,13 @@ namespace galrarix.Query.Library
                             {
                                 if (fi.items[ii2].value != null && fi.items[ii2].value.Length > 0)
                                 {
-                                    if (fi.items[ii2].value.Contains(c1))
+                                    if (fi.items[ii2].value.Contains(oldRef))
                                     {
-                                        fi.items[ii2].value = fi.items[ii2].value.Replace(c1, d1);
+                                        fi.items[ii2].value = fi.items[ii2].value.Replace(oldRef, newRef);
                                     }
-                                    if (fi.items[ii2].value.Contains(c2))
+                                    if (fi.items[ii2].value.Contains(oldRangeRef))
                                     {
-                                        fi.items[ii2].value = fi.items[ii2].value.Replace(c2, d2);
+                                        fi.items[ii2].value = fi.items[ii2].value.Replace(oldRangeRef, newRangeRef);
                                     }
 
                                 }
@@ -3590,13 +3590,13 @@ namespace galrarix.Query.Library
                                     {
                                         if (fiq.items[i].value != null && fiq.items[i].value.Length > 0)
                                         {
-                                            if (fiq.items[i].value.Contains(c1))
+                                            if (fiq.items[i].value.Contains(oldRef))
                                             {
-                                                fiq.items[i].value = fiq.items[i].value.Replace(c1, d1);
+                                                fiq.items[i].value = fiq.items[i].value.Replace(oldRef, newRef);
                                             }
-                                            if (fiq.items[i].value.Contains(c2))
+                                            if (fiq.items[i].value.Contains(oldRangeRef))
                                             {
-                                                fiq.items[i].value = fiq.items[i].value.Replace(c2, d2);
+                                                fiq.items[i].value = fiq.items[i].value.Replace(oldRangeRef, newRangeRef);
                                             }
                                         }
                                     }
