@@ -1593,15 +1593,15 @@ namespace galrarix.Query.Library
                                 if (includedFieldCols == 1)
                                 {
                                     lookupLastRowData = false;
-                                    string colVal1 = Library.Strings.FormatObject(row.cell[colIndex].value, false);
-                                    if (lookupLastCol1.Equals(colVal1, StringComparison.OrdinalIgnoreCase))
+                                    string colValue = Library.Strings.FormatObject(row.cell[colIndex].value, false);
+                                    if (lookupLastCol1.Equals(colValue, StringComparison.OrdinalIgnoreCase))
                                     {
                                         lookupLastRowData = true;
                                         break;
                                     }
                                     else
                                     {
-                                        lookupLastCol1 = colVal1;
+                                        lookupLastCol1 = colValue;
                                         if (!(column.format == null) && column.dataTypeBase == Schema.Field.CalDataTypeBase.Date && !(column.format.fDate == null))
                                         {
                                             try
@@ -2145,18 +2145,18 @@ namespace galrarix.Query.Library
                     if (lookupMode)
                     {
                         string jsonData1 = value.ToString();
-                        string jsonD1 = lookupDefault.Replace("<!>", "");
-                        if (jsonD1.StartsWith("<<"))
+                        string defaultValues = lookupDefault.Replace("<!>", "");
+                        if (defaultValues.StartsWith("<<"))
                         {
-                            jsonD1 = Library.Strings.ReplaceFirst(jsonD1, "<<", "");
-                            if (!(jsonD1.Contains("|")))
+                            defaultValues = Library.Strings.ReplaceFirst(defaultValues, "<<", "");
+                            if (!(defaultValues.Contains("|")))
                             {
-                                jsonD1 = jsonD1.Replace(",", "|");
+                                defaultValues = defaultValues.Replace(",", "|");
                             }
 
-                            string[] jd1 = jsonD1.Split(('|'));
+                            string[] defaultParts = defaultValues.Split(('|'));
                             string jsonFile1 = "";
-                            foreach (string jd in jd1)
+                            foreach (string jd in defaultParts)
                             {
                                 string jdm = "{\"f1\":\"" + Library.Strings.JSONEncode(jd.Replace("<!>", "")) + "\"";
                                 if (!(jsonData1.Contains(jdm)))
@@ -2187,9 +2187,9 @@ namespace galrarix.Query.Library
                                 return "[" + jsonFile1 + "]";
                             }
                         }
-                        else if (!(jsonD1.Equals("!!")))
+                        else if (!(defaultValues.Equals("!!")))
                         {
-                            string jdm = "{\"f1\":\"" + Library.Strings.JSONEncode(jsonD1) + "\"";
+                            string jdm = "{\"f1\":\"" + Library.Strings.JSONEncode(defaultValues) + "\"";
                             if (!(jsonData1.Contains(jdm)))
                             {
                                 jdm = jdm + ",\"f2\":\"\"}\r\n";
@@ -2713,18 +2713,18 @@ namespace galrarix.Query.Library
                     for (int i = 1; i < 1000; i++)
                     {
                         sheetName = ("Sheet" + i.ToString());
-                        bool found4 = false;
+                        bool sheetExists = false;
 
                         foreach (ExcelWorksheet worksheet in pk.Workbook.Worksheets)
                         {
                             if (worksheet.Name.Equals(sheetName, StringComparison.OrdinalIgnoreCase))
                             {
-                                found4 = true;
+                                sheetExists = true;
                                 break;
                             }
                         }
 
-                        if (found4 == false)
+                        if (sheetExists == false)
                         {
                             break;
                         }
@@ -4037,15 +4037,15 @@ namespace galrarix.Query.Library
                         if (keyValue.Length > 0)
                         {
                             string key = keyValue;
-                            string value2 = "";
+                            string pairValue = "";
                             if (key.Contains(": "))
                             {
-                                value2 = Library.Strings.MidZ(key, key.IndexOf(": ") + 2, 10000).TrimEnd();
+                                pairValue = Library.Strings.MidZ(key, key.IndexOf(": ") + 2, 10000).TrimEnd();
                                 key = Library.Strings.MidZ(key, 0, key.IndexOf(": ")).Trim();
                             }
 
                             ws.SetValue(currentRowIndex, 1, key);
-                            ws.SetValue(currentRowIndex, 2, value2);
+                            ws.SetValue(currentRowIndex, 2, pairValue);
 
                             currentRowIndex = currentRowIndex + 1;
                         }
@@ -4295,17 +4295,17 @@ namespace galrarix.Query.Library
                                 }
 
                                 string buffer;
-                                string buffer2;
+                                string attrValue;
 
-                                if (column.attr.Contains("<cWidth:") && Library.Strings.FindBlock("<cWidth:", "/>", ref column.attr, out buffer, out buffer2))
+                                if (column.attr.Contains("<cWidth:") && Library.Strings.FindBlock("<cWidth:", "/>", ref column.attr, out buffer, out attrValue))
                                 {
-                                    charAttr += "width:" + buffer2 + "px;";
+                                    charAttr += "width:" + attrValue + "px;";
                                 }
 
 
-                                if (column.attr.Contains("<cAlign:") && Library.Strings.FindBlock("<cAlign:", "/>", ref column.attr, out buffer, out buffer2))
+                                if (column.attr.Contains("<cAlign:") && Library.Strings.FindBlock("<cAlign:", "/>", ref column.attr, out buffer, out attrValue))
                                 {
-                                    charAttr += "text-align:" + buffer2 + ";";
+                                    charAttr += "text-align:" + attrValue + ";";
                                 }
 
                                 if (column.attr.Contains("Color:"))
@@ -4313,9 +4313,9 @@ namespace galrarix.Query.Library
                                     string backColor = "";
                                     string fontColor = "";
 
-                                    if (column.attr.Contains("<cBColor:") && Library.Strings.FindBlock("<cBColor:", "/>", ref column.attr, out buffer, out buffer2))
+                                    if (column.attr.Contains("<cBColor:") && Library.Strings.FindBlock("<cBColor:", "/>", ref column.attr, out buffer, out attrValue))
                                     {
-                                        Query.Publish.Item.GetColours(buffer2, false, out backColor, out fontColor);
+                                        Query.Publish.Item.GetColours(attrValue, false, out backColor, out fontColor);
                                         if (backColor.Length > 0)
                                         {
                                             charAttr += "background-color:" + backColor + ";";
@@ -4324,9 +4324,9 @@ namespace galrarix.Query.Library
 
                                     if (column.attr.Contains("<cFColor:"))
                                     {
-                                        if (Library.Strings.FindBlock("<cFColor:", "/>", ref column.attr, out buffer, out buffer2))
+                                        if (Library.Strings.FindBlock("<cFColor:", "/>", ref column.attr, out buffer, out attrValue))
                                         {
-                                            Query.Publish.Item.GetColours(buffer2, false, out backColor, out fontColor);
+                                            Query.Publish.Item.GetColours(attrValue, false, out backColor, out fontColor);
                                             charAttr += "color:" + backColor + ";";
                                         }
                                     }
