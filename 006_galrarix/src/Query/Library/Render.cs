@@ -1208,7 +1208,7 @@ namespace galrarix.Query.Library
                     rootNode.Add(currentNode);
                     for (int n = 0; n < levels.items.Count; n++)
                     {
-                        Schema.GeneralList.Item currLvl = (Schema.GeneralList.Item)levels.items[n];
+                        Schema.GeneralList.Item currLvl = levels.items[n];
                         foreach (RowItem row in dataResults.row.items)
                         {
                             int rowCount = dataResults.row.items.Count;
@@ -1220,7 +1220,7 @@ namespace galrarix.Query.Library
                             currLvl.other2 = "";
                             for (int x = 0; x <= n; x++)
                             {
-                                currLvl.other2 = currLvl.other2 + "\\" + Library.Strings.FormatObject(row.cell[((Schema.GeneralList.Item)levels.items[x]).index].value);
+                                currLvl.other2 = currLvl.other2 + "\\" + Library.Strings.FormatObject(row.cell[levels.items[x].index].value);
                                 if (x < n)
                                 {
                                     currLvl.other3 = currLvl.other2;
@@ -1252,9 +1252,9 @@ namespace galrarix.Query.Library
                                         addAllChildDataCols = true;
                                         for (int j = n + 1; j < levels.items.Count; j++)
                                         {
-                                            if (!(row.cell[((Schema.GeneralList.Item)levels.items[j]).index].value == null))
+                                            if (!(row.cell[levels.items[j].index].value == null))
                                             {
-                                                if (Library.Strings.FormatObject((row.cell[((Schema.GeneralList.Item)levels.items[j]).index].value)).Length > 0)
+                                                if (Library.Strings.FormatObject((row.cell[levels.items[j].index].value)).Length > 0)
                                                 {
                                                     addAllChildDataCols = false;
                                                     break;
@@ -1272,7 +1272,7 @@ namespace galrarix.Query.Library
                                 {
                                     for (int d = 0; d < data.items.Count; d++)
                                     {
-                                        Schema.GeneralList.Item currData = (Schema.GeneralList.Item)data.items[d];
+                                        Schema.GeneralList.Item currData = data.items[d];
                                         parentNode.buf = parentNode.buf + ", \"" + Library.Strings.JavaScriptEncode(currData.code, true) + "\":";
 
                                         if ((((ColumnItem)(currData.tag)).dataTypeBase == Schema.Field.CalDataTypeBase.Number))
@@ -1385,7 +1385,7 @@ namespace galrarix.Query.Library
 
                 for (int n = 0; n < groupItems.items.Count; n++)
                 {
-                    Schema.GeneralList.Item currLvl = (Schema.GeneralList.Item)groupItems.items[n];
+                    Schema.GeneralList.Item currLvl = groupItems.items[n];
                     foreach (RowItem row in dataResults.row.items)
                     {
                         int rowCount = dataResults.row.items.Count;
@@ -1397,7 +1397,7 @@ namespace galrarix.Query.Library
                         currLvl.other2 = "";
                         for (int x = 0; x <= n; x++)
                         {
-                            currLvl.other2 = currLvl.other2 + "\\" + Library.Strings.FormatObject(row.cell[((Schema.GeneralList.Item)groupItems.items[x]).index].value);
+                            currLvl.other2 = currLvl.other2 + "\\" + Library.Strings.FormatObject(row.cell[groupItems.items[x].index].value);
                             if (x < n)
                             {
                                 currLvl.other3 = currLvl.other2;
@@ -1418,7 +1418,7 @@ namespace galrarix.Query.Library
                             currGroup.buf = "\"" + Library.Strings.JavaScriptEncode(currLvl.code, false) + "\":\"" + Library.Strings.JavaScriptEncode(currLvl.description, false) + "\"";
                             for (int d = 0; d < attrItems.items.Count; d++)
                             {
-                                Schema.GeneralList.Item currAttr = (Schema.GeneralList.Item)attrItems.items[d];
+                                Schema.GeneralList.Item currAttr = attrItems.items[d];
                                 currGroup.buf = currGroup.buf + ", \"" + Library.Strings.JavaScriptEncode(currAttr.code, true) + "\":";
 
                                 if ((((ColumnItem)(currAttr.tag)).dataTypeBase == Schema.Field.CalDataTypeBase.Number))
@@ -1437,12 +1437,12 @@ namespace galrarix.Query.Library
                         {
                             for (int d = 0; d < valueItems.items.Count; d++)
                             {
-                                currGroup.values[d] = Library.Data.ValDecimal(row.cell[((Schema.GeneralList.Item)valueItems.items[d]).index].value);
+                                currGroup.values[d] = Library.Data.ValDecimal(row.cell[valueItems.items[d].index].value);
                             }
 
                             for (int d = 0; d < valueItems.items.Count; d++)
                             {
-                                currGroup.buf = currGroup.buf + ", \"" + Library.Strings.JavaScriptEncode(((Schema.GeneralList.Item)valueItems.items[d]).code, false) + "\":" + Library.Strings.FormatObject(currGroup.values[d]);
+                                currGroup.buf = currGroup.buf + ", \"" + Library.Strings.JavaScriptEncode(valueItems.items[d].code, false) + "\":" + Library.Strings.FormatObject(currGroup.values[d]);
                             }
                         }
                     }
