@@ -3214,8 +3214,8 @@ namespace galrarix.Query
                                                         continue;
                                                     }
                                                     galrarix.Query.Data.RowItem rowItem = new galrarix.Query.Data.RowItem();
-                                                    rowItem.cell.Add(new galrarix.Query.Data.CellItem((object)otherTable.code));
-                                                    rowItem.cell.Add(new galrarix.Query.Data.CellItem((object)otherTable.description.getText()));
+                                                    rowItem.cell.Add(new galrarix.Query.Data.CellItem(otherTable.code));
+                                                    rowItem.cell.Add(new galrarix.Query.Data.CellItem(otherTable.description.getText()));
                                                     rows.Add(rowItem);
                                                 }
                                                 catch
@@ -3238,8 +3238,8 @@ namespace galrarix.Query
                                                 try
                                                 {
                                                     galrarix.Query.Data.RowItem rowItem = new galrarix.Query.Data.RowItem();
-                                                    rowItem.cell.Add(new galrarix.Query.Data.CellItem((object)otherTable.code));
-                                                    rowItem.cell.Add(new galrarix.Query.Data.CellItem((object)otherTable.description.getText()));
+                                                    rowItem.cell.Add(new galrarix.Query.Data.CellItem(otherTable.code));
+                                                    rowItem.cell.Add(new galrarix.Query.Data.CellItem(otherTable.description.getText()));
                                                     rows.Add(rowItem);
                                                 }
                                                 catch
