@@ -1436,7 +1436,7 @@ namespace galrarix.Query
                             obscuredVisibleCount++;
                         }
                     }
-                    // Validation at step18 is needed so the output items carry the details that
+                    // Validation at the Lookup level is needed so the output items carry the details that
                     // the caption and type helpers below read.
                     _queryProcess.Validate(userSessionID, queryItem, ValidLevel.Lookup, filterIndex, ValidDetails.None);
 
