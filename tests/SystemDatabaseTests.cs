@@ -37,9 +37,9 @@ namespace galrarix.Tests
         static string DatabaseTemplate(string file)
         {
             string dir = Path.GetDirectoryName(typeof(SystemDatabaseTests).Assembly.Location);
-            while (!Directory.Exists(Path.Combine(dir, "006_galrarix")))
+            while (!Directory.Exists(Path.Combine(dir, "galrarix")))
                 dir = Path.GetDirectoryName(dir);
-            return File.ReadAllText(Path.Combine(dir, "006_galrarix", "Resources", "templates", "database", file));
+            return File.ReadAllText(Path.Combine(dir, "galrarix", "Resources", "templates", "database", file));
         }
 
         static void Batches(NpgsqlConnection conn, string sql)

@@ -1,4 +1,4 @@
-// Stand-in for the ActiveReports WinForms controls that 008_galrarixARLibrary's ReportViewer and DesignerForm place:
+// Stand-in for the ActiveReports WinForms controls that galrarix.AR.Library's ReportViewer and DesignerForm place:
 // the report viewer, the end-user designer, its toolbox and report explorer. They are plain Controls with the members
 // those forms call: the viewer shows the loaded document's rows as text, the designer edits the report definition
 // (RDLX XML) as text and loads/saves it. No report layout or design surface is rebuilt.

@@ -1,4 +1,4 @@
-// Stand-in for the ActiveReports export filters and page rendering extensions that 008_galrarixARLibrary's Render
+// Stand-in for the ActiveReports export filters and page rendering extensions that galrarix.AR.Library's Render
 // calls (PDF, Word, Excel, TIFF image, HTML), and the file stream provider the page extensions write through.
 // Content is not laid out: every export writes the report's data set rows as an HTML table (title, column headers,
 // one row per record), whatever the format named; options and security settings are kept but not applied.

@@ -1,4 +1,4 @@
-// Stand-in for the ActiveReports data-extension contract that 012_galrarixARDataProvider implements: a data provider
+// Stand-in for the ActiveReports data-extension contract that galrarix.AR.DataProvider implements: a data provider
 // factory hands the page-report engine connections and commands, and the engine reads data set rows through the
 // command's reader (FieldCount, GetName, GetOrdinal, GetValue, Read). Written from 012's implementations.
 using System;

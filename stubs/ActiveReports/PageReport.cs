@@ -1,4 +1,4 @@
-// Stand-in for the ActiveReports page report and page document that 008_galrarixARLibrary creates. A page report
+// Stand-in for the ActiveReports page report and page document that galrarix.AR.Library creates. A page report
 // loads its RDLX definition (report definition XML); its document pulls each data set (DataSets/DataSet: Query
 // DataSourceName and CommandText, Fields) through the data provider that the report's configuration provider registers
 // for the data source's DataProvider name, and keeps the rows of the fields the report body shows (=Fields!X.Value).

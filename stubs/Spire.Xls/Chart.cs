@@ -1,4 +1,4 @@
-// Stand-in for the Spire.Xls chart model that 003_galrarixSpireXls calls: a chart's data range and
+// Stand-in for the Spire.Xls chart model that galrarix.SpireXls calls: a chart's data range and
 // series come from EPPlus; series formats and labels are plain settings kept with each series.
 using System;
 using System.Drawing;

@@ -1,4 +1,4 @@
-// Stand-in for the Spire.Xls workbook, worksheet and cell types that 003_galrarixSpireXls calls.
+// Stand-in for the Spire.Xls workbook, worksheet and cell types that galrarix.SpireXls calls.
 // Values, sheets and chart ranges are kept by EPPlus; no rendering engine is rebuilt.
 using System;
 using System.Collections.Generic;
