@@ -61,9 +61,9 @@ namespace galrarix.Eval
             arrParameters[0] = core;
             // The true flag lets the callee write back into arrParameters[0], so the value read
             // back afterwards is whatever ShareStartupLocalCore left there.
-            var obj1 = NewLateBinding.LateGet(serverObject, null, "ShareStartupLocalCore", arrParameters, null, null, new bool[] { true });
+            var result = NewLateBinding.LateGet(serverObject, null, "ShareStartupLocalCore", arrParameters, null, null, new bool[] { true });
             core = RuntimeHelpers.GetObjectValue(arrParameters[0]);
-            return RuntimeHelpers.GetObjectValue(obj1);
+            return RuntimeHelpers.GetObjectValue(result);
         }
 
         //-------------------------------------------
@@ -81,19 +81,19 @@ namespace galrarix.Eval
             arrParameters[0] = userName;
             arrParameters[1] = password;
 
-            var obj1 = NewLateBinding.LateGet(userProcObject, null, "SessionCreateSharedCore", arrParameters, null, null, new bool[] { true, true });
+            var result = NewLateBinding.LateGet(userProcObject, null, "SessionCreateSharedCore", arrParameters, null, null, new bool[] { true, true });
             userName = (string)(Conversions.ChangeType(RuntimeHelpers.GetObjectValue(arrParameters[0]), typeof(string)));
             password = (string)(Conversions.ChangeType(RuntimeHelpers.GetObjectValue(arrParameters[1]), typeof(string)));
 
             // A null result becomes Guid.Empty, so callers test against the empty Guid rather than
             // null.
-            if (obj1 == null)
+            if (result == null)
             {
                 return new Guid();
             }
             else
             {
-                return (Guid)obj1;
+                return (Guid)result;
             }
         }
         //---------------------------------
@@ -109,12 +109,12 @@ namespace galrarix.Eval
 
             // Both arguments are passed so the callee can update them; the returned flag is the
             // sync result.
-            var obj1 = NewLateBinding.LateGet(userProcObject, null, "SessionCreateBasedOnSync", arrParameters, null, null, new bool[] { true, true });
+            var result = NewLateBinding.LateGet(userProcObject, null, "SessionCreateBasedOnSync", arrParameters, null, null, new bool[] { true, true });
             userSessionId = (Guid)(Conversions.ChangeType(RuntimeHelpers.GetObjectValue(arrParameters[0]), typeof(Guid)));
             userSessionObj = RuntimeHelpers.GetObjectValue(arrParameters[1]);
             // Conversions.ToBoolean turns a null result into false, so a missing return value
             // reads as a failed sync.
-            return Conversions.ToBoolean(obj1);
+            return Conversions.ToBoolean(result);
         }
         //-------------------------------------------------
 
@@ -200,7 +200,7 @@ namespace galrarix.Eval
             // error text reaches the caller.
             arrParameters[11] = errorMessage;
 
-            var obj1 = NewLateBinding.LateGet(emailProcess, null, "Read", arrParameters, null, null,
+            var result = NewLateBinding.LateGet(emailProcess, null, "Read", arrParameters, null, null,
                 new bool[] { true, true, true, true, true, true, true, true, true, true, true, true });
             host = (string)(Conversions.ChangeType(RuntimeHelpers.GetObjectValue(arrParameters[0]), typeof(string)));
             port = (string)(Conversions.ChangeType(RuntimeHelpers.GetObjectValue(arrParameters[1]), typeof(string)));
@@ -214,7 +214,7 @@ namespace galrarix.Eval
             attachementsContain = (string)(Conversions.ChangeType(RuntimeHelpers.GetObjectValue(arrParameters[9]), typeof(string)));
             saveAttachmentsSubFolders = (bool)(Conversions.ChangeType(RuntimeHelpers.GetObjectValue(arrParameters[10]), typeof(bool)));
             errorMessage = (string)(Conversions.ChangeType(RuntimeHelpers.GetObjectValue(arrParameters[11]), typeof(string)));
-            return RuntimeHelpers.GetObjectValue(obj1);
+            return RuntimeHelpers.GetObjectValue(result);
         }
         //--------------------------------------
 
@@ -239,14 +239,14 @@ namespace galrarix.Eval
             arrParameters[4] = restrictToFolder;
             arrParameters[5] = testMode;
 
-            var obj1 = NewLateBinding.LateGet(taskObj, null, "Execute", arrParameters, null, null, new bool[] { true, true, true, true, true, true });
+            var result = NewLateBinding.LateGet(taskObj, null, "Execute", arrParameters, null, null, new bool[] { true, true, true, true, true, true });
             core = RuntimeHelpers.GetObjectValue(arrParameters[0]);
             userSessionId = (Guid)(Conversions.ChangeType(RuntimeHelpers.GetObjectValue(arrParameters[1]), typeof(Guid)));
             jsBuf = (string)(Conversions.ChangeType(RuntimeHelpers.GetObjectValue(arrParameters[2]), typeof(string)));
             baseURL = (string)(Conversions.ChangeType(RuntimeHelpers.GetObjectValue(arrParameters[3]), typeof(string)));
             restrictToFolder = (string)(Conversions.ChangeType(RuntimeHelpers.GetObjectValue(arrParameters[4]), typeof(string)));
             testMode = (bool)(Conversions.ChangeType(RuntimeHelpers.GetObjectValue(arrParameters[5]), typeof(bool)));
-            return Conversions.ToString(obj1);
+            return Conversions.ToString(result);
         }
         //-------------------------------------------
 
@@ -268,9 +268,9 @@ namespace galrarix.Eval
                 arrParameters = new object[1];
                 arrParameters[0] = target;
 
-                var obj1 = NewLateBinding.LateGet(connObj, null, "GetSchema", arrParameters, null, null, new bool[] { true });
+                var result = NewLateBinding.LateGet(connObj, null, "GetSchema", arrParameters, null, null, new bool[] { true });
                 target = (string)(Conversions.ChangeType(RuntimeHelpers.GetObjectValue(arrParameters[0]), typeof(string)));
-                return obj1;
+                return result;
             }
             else
             {
@@ -278,10 +278,10 @@ namespace galrarix.Eval
                 arrParameters[0] = target;
                 arrParameters[1] = restrictions;
 
-                var obj1 = NewLateBinding.LateGet(connObj, null, "GetSchema", arrParameters, null, null, new bool[] { true, true });
+                var result = NewLateBinding.LateGet(connObj, null, "GetSchema", arrParameters, null, null, new bool[] { true, true });
                 target = (string)(Conversions.ChangeType(RuntimeHelpers.GetObjectValue(arrParameters[0]), typeof(string)));
                 restrictions = (string[])(Conversions.ChangeType(RuntimeHelpers.GetObjectValue(arrParameters[1]), typeof(string[])));
-                return obj1;
+                return result;
             }
         }
         //-------------------------------------------
@@ -315,11 +315,11 @@ namespace galrarix.Eval
                 arrParameters[1] = taskItem;
                 arrParameters[2] = manualMode;
 
-                var obj1 = NewLateBinding.LateGet(taskObj, null, "Execute", arrParameters, null, null, new bool[] { true, true, true });
+                var result = NewLateBinding.LateGet(taskObj, null, "Execute", arrParameters, null, null, new bool[] { true, true, true });
                 userSessionId = (Guid)(Conversions.ChangeType(RuntimeHelpers.GetObjectValue(arrParameters[0]), typeof(Guid)));
                 taskItem = RuntimeHelpers.GetObjectValue(arrParameters[1]);
                 manualMode = (bool)(Conversions.ChangeType(RuntimeHelpers.GetObjectValue(arrParameters[2]), typeof(bool)));
-                return Conversions.ToBoolean(obj1);
+                return Conversions.ToBoolean(result);
             }
             else
             {
@@ -329,12 +329,12 @@ namespace galrarix.Eval
                 arrParameters[2] = manualMode;
                 arrParameters[3] = paramList;
 
-                var obj1 = NewLateBinding.LateGet(taskObj, null, "ExecuteWithParams", arrParameters, null, null, new bool[] { true, true, true, true });
+                var result = NewLateBinding.LateGet(taskObj, null, "ExecuteWithParams", arrParameters, null, null, new bool[] { true, true, true, true });
                 userSessionId = (Guid)(Conversions.ChangeType(RuntimeHelpers.GetObjectValue(arrParameters[0]), typeof(Guid)));
                 taskItem = RuntimeHelpers.GetObjectValue(arrParameters[1]);
                 manualMode = (bool)(Conversions.ChangeType(RuntimeHelpers.GetObjectValue(arrParameters[2]), typeof(bool)));
                 paramList = (string)(Conversions.ChangeType(RuntimeHelpers.GetObjectValue(arrParameters[3]), typeof(string)));
-                return Conversions.ToBoolean(obj1);
+                return Conversions.ToBoolean(result);
             }
         }
         //-------------------------------------------
@@ -363,7 +363,7 @@ namespace galrarix.Eval
             arrParameters[3] = userDesc;
             arrParameters[4] = userSessionID;
 
-            var obj1 = NewLateBinding.LateGet(arg1, null, name1, arrParameters, null, null, new bool[] { true, true, true, true, true });
+            var result = NewLateBinding.LateGet(arg1, null, name1, arrParameters, null, null, new bool[] { true, true, true, true, true });
             userCode = (string)(Conversions.ChangeType(RuntimeHelpers.GetObjectValue(arrParameters[0]), typeof(string)));
             password = (string)(Conversions.ChangeType(RuntimeHelpers.GetObjectValue(arrParameters[1]), typeof(string)));
             languageCode = (string)(Conversions.ChangeType(RuntimeHelpers.GetObjectValue(arrParameters[2]), typeof(string)));
@@ -371,13 +371,13 @@ namespace galrarix.Eval
             userSessionID = (Guid)(Conversions.ChangeType(RuntimeHelpers.GetObjectValue(arrParameters[4]), typeof(Guid)));
 
             // As with session creation, a null reply is mapped to Guid.Empty.
-            if (obj1 == null)
+            if (result == null)
             {
                 return new Guid();
             }
             else
             {
-                return (Guid)obj1;
+                return (Guid)result;
             }
         }
 
@@ -395,7 +395,7 @@ namespace galrarix.Eval
         {
             // Queries run through the gateway's "query" member; the four arguments follow the
             // order of its Execute method.
-            var obj1 = NewLateBinding.LateGet(gateway, null, "query", new object[0], null, null, null);
+            var queryObject = NewLateBinding.LateGet(gateway, null, "query", new object[0], null, null, null);
             object[] arrParameters;
             arrParameters = new object[4];
             arrParameters[0] = userSessionID;
@@ -403,7 +403,7 @@ namespace galrarix.Eval
             arrParameters[2] = preloadResults;
             arrParameters[3] = dataResults;
 
-            var obj = NewLateBinding.LateGet(obj1, null, "Execute", arrParameters, null, null, new bool[] { true, true, true, true });
+            var obj = NewLateBinding.LateGet(queryObject, null, "Execute", arrParameters, null, null, new bool[] { true, true, true, true });
             userSessionID = (Guid)(Conversions.ChangeType(RuntimeHelpers.GetObjectValue(arrParameters[0]), typeof(Guid)));
             // queryItem and dataResults are ref parameters, so copying them back lets the caller
             // see the updated query and the results object.
