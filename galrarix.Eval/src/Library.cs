@@ -353,8 +353,6 @@ namespace galrarix.Eval
         string userDesc,
         Guid userSessionID)
         {
-            object arg1 = gateway;
-            string name1 = "GatewayAsServiceUserSessionCheck";
             object[] arrParameters;
             arrParameters = new object[5];
             arrParameters[0] = userCode;
@@ -363,7 +361,7 @@ namespace galrarix.Eval
             arrParameters[3] = userDesc;
             arrParameters[4] = userSessionID;
 
-            var result = NewLateBinding.LateGet(arg1, null, name1, arrParameters, null, null, new bool[] { true, true, true, true, true });
+            var result = NewLateBinding.LateGet(gateway, null, "GatewayAsServiceUserSessionCheck", arrParameters, null, null, new bool[] { true, true, true, true, true });
             userCode = (string)(Conversions.ChangeType(RuntimeHelpers.GetObjectValue(arrParameters[0]), typeof(string)));
             password = (string)(Conversions.ChangeType(RuntimeHelpers.GetObjectValue(arrParameters[1]), typeof(string)));
             languageCode = (string)(Conversions.ChangeType(RuntimeHelpers.GetObjectValue(arrParameters[2]), typeof(string)));
@@ -499,15 +497,13 @@ namespace galrarix.Eval
 
                 //CREATE Spire WorkBook Object
                 object wbObj = RuntimeHelpers.GetObjectValue(LateBind("Spire.XLS.dll", "Spire.Xls.Workbook"));
-                object arg1 = wbObj;
-                string name1 = "LoadFromStream";
                 object[] arrParameters;
                 arrParameters = new object[1];
                 arrParameters[0] = fs;
 
                 // LateCall is given ignoreReturn true because only the workbook's loaded state
                 // matters here.
-                NewLateBinding.LateCall(arg1, null, name1, arrParameters, null, null, new bool[] { true }, true);
+                NewLateBinding.LateCall(wbObj, null, "LoadFromStream", arrParameters, null, null, new bool[] { true }, true);
                 fs = (System.IO.FileStream)(Conversions.ChangeType(RuntimeHelpers.GetObjectValue(arrParameters[0]), typeof(System.IO.FileStream)));
                 return wbObj;
             }
@@ -530,14 +526,12 @@ namespace galrarix.Eval
         {
             try
             {
-                object arg1 = wb;
-                string name2 = "Worksheets";
                 Object[] arrParameters;
                 arrParameters = new Object[1];
                 arrParameters[0] = sheetName;
 
                 // The sheet is looked up by name through the workbook's Worksheets indexer.
-                var sheetObj = RuntimeHelpers.GetObjectValue(NewLateBinding.LateGet(arg1, null, name2, arrParameters, null, null, new bool[] { true }));
+                var sheetObj = RuntimeHelpers.GetObjectValue(NewLateBinding.LateGet(wb, null, "Worksheets", arrParameters, null, null, new bool[] { true }));
                 sheetName = (string)(Conversions.ChangeType(RuntimeHelpers.GetObjectValue(arrParameters[0]), typeof(string)));
                 object obj;
 
