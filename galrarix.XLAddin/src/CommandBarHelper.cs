@@ -144,8 +144,8 @@ namespace galrarix.XLAddin
         /// </summary>
         public static void DeleteFromContextMenu(string HostCommandBarName)
         {
-            object obj2 = StaticCore.Excel.CommandBar(HostCommandBarName);
-            obj2.GetType().InvokeMember("Controls", BindingFlags.GetProperty, null, obj2, null, StaticCore.Excel.CultureInfo);
+            object commandBar = StaticCore.Excel.CommandBar(HostCommandBarName);
+            commandBar.GetType().InvokeMember("Controls", BindingFlags.GetProperty, null, commandBar, null, StaticCore.Excel.CultureInfo);
             // The count is read once before deleting, and the loop never grows past it.
             int commandBarControlCount = GetCommandBarControlCount(HostCommandBarName);
             List<string> defaultRecords = new List<string>() { "Recalculate Workbook", "Recalculate Range" };
@@ -153,7 +153,7 @@ namespace galrarix.XLAddin
             // items left; a forward walk would skip the item after each deleted one.
             for (int i = commandBarControlCount; i >= 1; i--)
             {
-                object commandControl = GetCommandControl(obj2, i);
+                object commandControl = GetCommandControl(commandBar, i);
                 if (commandControl != null)
                 {
                     // Tag and Caption are read through ToString, so a control whose Tag returns
@@ -177,8 +177,8 @@ namespace galrarix.XLAddin
         /// </summary>
         public static void CreateMenuReCalculate(string HostCommandBarName)
         {
-            object obj2 = StaticCore.Excel.CommandBar(HostCommandBarName);
-            object obj3 = obj2.GetType().InvokeMember("Controls", BindingFlags.GetProperty, null, obj2, null, StaticCore.Excel.CultureInfo);
+            object commandBar = StaticCore.Excel.CommandBar(HostCommandBarName);
+            object controls = commandBar.GetType().InvokeMember("Controls", BindingFlags.GetProperty, null, commandBar, null, StaticCore.Excel.CultureInfo);
             int commandBarControlCount = GetCommandBarControlCount(HostCommandBarName);
             // Walks backwards so that deleting an item does not shift the index of the next item
             // visited.
@@ -186,7 +186,7 @@ namespace galrarix.XLAddin
             {
                 try
                 {
-                    object commandControl = GetCommandControl(obj2, i);
+                    object commandControl = GetCommandControl(commandBar, i);
                     if (commandControl != null)
                     {
                         commandControl.GetType().InvokeMember("Caption", BindingFlags.GetProperty, null, commandControl, null, StaticCore.Excel.CultureInfo).ToString();
@@ -213,24 +213,24 @@ namespace galrarix.XLAddin
             }
             // Each Add without a position appends at the end, so the items appear in the order
             // added: Workbook, Worksheet, Range. Control type 1 is passed to every Add.
-            object obj4 = obj3.GetType().InvokeMember("Add", BindingFlags.InvokeMethod, null, obj3, new object[] { 1 }, StaticCore.Excel.CultureInfo);
-            obj4.GetType().InvokeMember("Caption", BindingFlags.SetProperty, null, obj4, new object[] { StaticCore.LanguageTextDefGet("ExcelWorkbookRecalculate", "Recalculate Workbook") }, StaticCore.Excel.CultureInfo);
-            obj4.GetType().InvokeMember("OnAction", BindingFlags.SetProperty, null, obj4, new object[] { "mdRecalcActiveWorkbook" }, StaticCore.Excel.CultureInfo);
+            object control = controls.GetType().InvokeMember("Add", BindingFlags.InvokeMethod, null, controls, new object[] { 1 }, StaticCore.Excel.CultureInfo);
+            control.GetType().InvokeMember("Caption", BindingFlags.SetProperty, null, control, new object[] { StaticCore.LanguageTextDefGet("ExcelWorkbookRecalculate", "Recalculate Workbook") }, StaticCore.Excel.CultureInfo);
+            control.GetType().InvokeMember("OnAction", BindingFlags.SetProperty, null, control, new object[] { "mdRecalcActiveWorkbook" }, StaticCore.Excel.CultureInfo);
             // The tag marks the item as the add-in's own, which is what the delete loops above
             // match on.
-            obj4.GetType().InvokeMember("Tag", BindingFlags.SetProperty, null, obj4, new object[] { "JALRANEX" }, StaticCore.Excel.CultureInfo);
+            control.GetType().InvokeMember("Tag", BindingFlags.SetProperty, null, control, new object[] { "JALRANEX" }, StaticCore.Excel.CultureInfo);
             // This icon has no mask image, so it is drawn without transparency.
-            SetPicture("galrarix.Library.Resources.Refresh2.ico", null, obj4);
-            obj4 = obj3.GetType().InvokeMember("Add", BindingFlags.InvokeMethod, null, obj3, new object[] { 1 }, StaticCore.Excel.CultureInfo);
-            obj4.GetType().InvokeMember("Caption", BindingFlags.SetProperty, null, obj4, new object[] { StaticCore.LanguageTextDefGet("ExcelRecalcWorksheet", "Recalculate Worksheet") }, StaticCore.Excel.CultureInfo);
-            obj4.GetType().InvokeMember("OnAction", BindingFlags.SetProperty, null, obj4, new object[] { "mdRecalcActiveWorksheet" }, StaticCore.Excel.CultureInfo);
-            obj4.GetType().InvokeMember("Tag", BindingFlags.SetProperty, null, obj4, new object[] { "JALRANEX" }, StaticCore.Excel.CultureInfo);
-            SetPicture("galrarix.XLAddin.Resources.RefreshTable.ico", "galrarix.XLAddin.Resources.RefreshTableMask.ico", obj4);
-            obj4 = obj3.GetType().InvokeMember("Add", BindingFlags.InvokeMethod, null, obj3, new object[] { 1 }, StaticCore.Excel.CultureInfo);
-            obj4.GetType().InvokeMember("Caption", BindingFlags.SetProperty, null, obj4, new object[] { StaticCore.LanguageTextDefGet("ExcelRecalcRange", "Recalculate Range") }, StaticCore.Excel.CultureInfo);
-            obj4.GetType().InvokeMember("OnAction", BindingFlags.SetProperty, null, obj4, new object[] { "mdRecalcSelectionRange" }, StaticCore.Excel.CultureInfo);
-            obj4.GetType().InvokeMember("Tag", BindingFlags.SetProperty, null, obj4, new object[] { "JALRANEX" }, StaticCore.Excel.CultureInfo);
-            SetPicture("galrarix.XLAddin.Resources.table_replace.ico", "galrarix.XLAddin.Resources.table_replaceMask.ico", obj4);
+            SetPicture("galrarix.Library.Resources.Refresh2.ico", null, control);
+            control = controls.GetType().InvokeMember("Add", BindingFlags.InvokeMethod, null, controls, new object[] { 1 }, StaticCore.Excel.CultureInfo);
+            control.GetType().InvokeMember("Caption", BindingFlags.SetProperty, null, control, new object[] { StaticCore.LanguageTextDefGet("ExcelRecalcWorksheet", "Recalculate Worksheet") }, StaticCore.Excel.CultureInfo);
+            control.GetType().InvokeMember("OnAction", BindingFlags.SetProperty, null, control, new object[] { "mdRecalcActiveWorksheet" }, StaticCore.Excel.CultureInfo);
+            control.GetType().InvokeMember("Tag", BindingFlags.SetProperty, null, control, new object[] { "JALRANEX" }, StaticCore.Excel.CultureInfo);
+            SetPicture("galrarix.XLAddin.Resources.RefreshTable.ico", "galrarix.XLAddin.Resources.RefreshTableMask.ico", control);
+            control = controls.GetType().InvokeMember("Add", BindingFlags.InvokeMethod, null, controls, new object[] { 1 }, StaticCore.Excel.CultureInfo);
+            control.GetType().InvokeMember("Caption", BindingFlags.SetProperty, null, control, new object[] { StaticCore.LanguageTextDefGet("ExcelRecalcRange", "Recalculate Range") }, StaticCore.Excel.CultureInfo);
+            control.GetType().InvokeMember("OnAction", BindingFlags.SetProperty, null, control, new object[] { "mdRecalcSelectionRange" }, StaticCore.Excel.CultureInfo);
+            control.GetType().InvokeMember("Tag", BindingFlags.SetProperty, null, control, new object[] { "JALRANEX" }, StaticCore.Excel.CultureInfo);
+            SetPicture("galrarix.XLAddin.Resources.table_replace.ico", "galrarix.XLAddin.Resources.table_replaceMask.ico", control);
         }
 
         /// <summary>
@@ -239,8 +239,8 @@ namespace galrarix.XLAddin
         /// </summary>
         public static object GetOrCreateContextMenu(string HostCommandBarName)
         {
-            object obj2 = StaticCore.Excel.CommandBar(HostCommandBarName);
-            object obj3 = obj2.GetType().InvokeMember("Controls", BindingFlags.GetProperty, null, obj2, null, StaticCore.Excel.CultureInfo);
+            object commandBar = StaticCore.Excel.CommandBar(HostCommandBarName);
+            object controls = commandBar.GetType().InvokeMember("Controls", BindingFlags.GetProperty, null, commandBar, null, StaticCore.Excel.CultureInfo);
             int commandBarControlCount = GetCommandBarControlCount(HostCommandBarName);
             // The outer while(true) runs once: the inner loop either returns on a match or falls
             // through to the add-and-return below.
@@ -251,18 +251,18 @@ namespace galrarix.XLAddin
                 {
                     // Unlike the other loops, this call is not null-checked; an index that
                     // GetCommandControl cannot resolve makes the Tag read throw.
-                    object obj5 = GetCommandControl(obj2, num2);
+                    object control = GetCommandControl(commandBar, num2);
                     // A null Tag casts to null and compares unequal, so that control is skipped
                     // without error.
-                    if ((string)obj5.GetType().InvokeMember("Tag", BindingFlags.GetProperty, null, obj5, null, StaticCore.Excel.CultureInfo) == "JALRANEXCONTEXTMENU")
+                    if ((string)control.GetType().InvokeMember("Tag", BindingFlags.GetProperty, null, control, null, StaticCore.Excel.CultureInfo) == "JALRANEXCONTEXTMENU")
                     {
-                        obj5.GetType().InvokeMember("Delete", BindingFlags.InvokeMethod, null, obj5, null, StaticCore.Excel.CultureInfo);
+                        control.GetType().InvokeMember("Delete", BindingFlags.InvokeMethod, null, control, null, StaticCore.Excel.CultureInfo);
                         // Only the first matching control is replaced; the method returns at once,
                         // so later duplicates stay in place.
-                        object obj4 = obj3.GetType().InvokeMember("Add", BindingFlags.InvokeMethod, null, obj3, new object[] { 10 }, StaticCore.Excel.CultureInfo);
-                        obj4.GetType().InvokeMember("Caption", BindingFlags.SetProperty, null, obj4, new object[] { DnaLibrary.CurrentLibrary.Name }, StaticCore.Excel.CultureInfo);
-                        obj4.GetType().InvokeMember("Tag", BindingFlags.SetProperty, null, obj4, new object[] { "JALRANEXCONTEXTMENU" }, StaticCore.Excel.CultureInfo);
-                        return obj4;
+                        object recreatedMenu = controls.GetType().InvokeMember("Add", BindingFlags.InvokeMethod, null, controls, new object[] { 10 }, StaticCore.Excel.CultureInfo);
+                        recreatedMenu.GetType().InvokeMember("Caption", BindingFlags.SetProperty, null, recreatedMenu, new object[] { DnaLibrary.CurrentLibrary.Name }, StaticCore.Excel.CultureInfo);
+                        recreatedMenu.GetType().InvokeMember("Tag", BindingFlags.SetProperty, null, recreatedMenu, new object[] { "JALRANEXCONTEXTMENU" }, StaticCore.Excel.CultureInfo);
+                        return recreatedMenu;
                     }
                     else
                     {
@@ -271,10 +271,10 @@ namespace galrarix.XLAddin
                 }
                 // Reached only when no control carries the tag, including when the count lookup
                 // failed and returned 0.
-                object obj6 = obj3.GetType().InvokeMember("Add", BindingFlags.InvokeMethod, null, obj3, new object[] { 10 }, StaticCore.Excel.CultureInfo);
-                obj6.GetType().InvokeMember("Caption", BindingFlags.SetProperty, null, obj6, new object[] { DnaLibrary.CurrentLibrary.Name }, StaticCore.Excel.CultureInfo);
-                obj6.GetType().InvokeMember("Tag", BindingFlags.SetProperty, null, obj6, new object[] { "JALRANEXCONTEXTMENU" }, StaticCore.Excel.CultureInfo);
-                return obj6;
+                object newMenu = controls.GetType().InvokeMember("Add", BindingFlags.InvokeMethod, null, controls, new object[] { 10 }, StaticCore.Excel.CultureInfo);
+                newMenu.GetType().InvokeMember("Caption", BindingFlags.SetProperty, null, newMenu, new object[] { DnaLibrary.CurrentLibrary.Name }, StaticCore.Excel.CultureInfo);
+                newMenu.GetType().InvokeMember("Tag", BindingFlags.SetProperty, null, newMenu, new object[] { "JALRANEXCONTEXTMENU" }, StaticCore.Excel.CultureInfo);
+                return newMenu;
             }
         }
 
@@ -288,52 +288,52 @@ namespace galrarix.XLAddin
             // A full collection runs first; this can free runtime callable wrappers left by
             // earlier builds before the bar is deleted and recreated.
             GC.Collect();
-            object obj2 = StaticCore.Excel.CommandBar("TableQueryCommandBar");
-            if (obj2 != null)
+            object commandBar = StaticCore.Excel.CommandBar("TableQueryCommandBar");
+            if (commandBar != null)
             {
                 // The old bar is deleted before adding one with the same name, so the add does not
                 // collide with it.
-                obj2.GetType().InvokeMember("Delete", BindingFlags.InvokeMethod, null, obj2, null, StaticCore.Excel.CultureInfo);
+                commandBar.GetType().InvokeMember("Delete", BindingFlags.InvokeMethod, null, commandBar, null, StaticCore.Excel.CultureInfo);
             }
             // Position 5 is passed when the bar is created.
-            obj2 = StaticCore.Excel.CommandBarAdd("TableQueryCommandBar", 5);
-            object obj3 = obj2.GetType().InvokeMember("Controls", BindingFlags.GetProperty, null, obj2, null, StaticCore.Excel.CultureInfo);
-            object obj5 = null;
+            commandBar = StaticCore.Excel.CommandBarAdd("TableQueryCommandBar", 5);
+            object controls = commandBar.GetType().InvokeMember("Controls", BindingFlags.GetProperty, null, commandBar, null, StaticCore.Excel.CultureInfo);
+            object control = null;
             if (EditQuery)
             {
-                obj5 = obj3.GetType().InvokeMember("Add", BindingFlags.InvokeMethod, null, obj3, new object[] { 1 }, StaticCore.Excel.CultureInfo);
-                obj5.GetType().InvokeMember("Caption", BindingFlags.SetProperty, null, obj5, new object[] { StaticCore.LanguageTextDefGet("QueryEdit", "Edit Query") }, StaticCore.Excel.CultureInfo);
-                obj5.GetType().InvokeMember("OnAction", BindingFlags.SetProperty, null, obj5, new object[] { "mdEditTableQuery" }, StaticCore.Excel.CultureInfo);
+                control = controls.GetType().InvokeMember("Add", BindingFlags.InvokeMethod, null, controls, new object[] { 1 }, StaticCore.Excel.CultureInfo);
+                control.GetType().InvokeMember("Caption", BindingFlags.SetProperty, null, control, new object[] { StaticCore.LanguageTextDefGet("QueryEdit", "Edit Query") }, StaticCore.Excel.CultureInfo);
+                control.GetType().InvokeMember("OnAction", BindingFlags.SetProperty, null, control, new object[] { "mdEditTableQuery" }, StaticCore.Excel.CultureInfo);
                 // An empty tag keeps these items out of the prefix-based delete loops, which match
                 // on the tag text only.
-                obj5.GetType().InvokeMember("Tag", BindingFlags.SetProperty, null, obj5, new object[] { "" }, StaticCore.Excel.CultureInfo);
+                control.GetType().InvokeMember("Tag", BindingFlags.SetProperty, null, control, new object[] { "" }, StaticCore.Excel.CultureInfo);
                 // A mode with no case leaves the Edit Query item without a picture.
                 switch (command.mode)
                 {
                     case QueryMode.Detail:
-                        SetCommandControlPicture("QueryModeDetailedReport", obj5);
+                        SetCommandControlPicture("QueryModeDetailedReport", control);
                         break;
 
                     case QueryMode.Summary:
-                        SetCommandControlPicture("QueryModeSummaryReport", obj5);
+                        SetCommandControlPicture("QueryModeSummaryReport", control);
                         break;
 
                     case QueryMode.Aggregation:
-                        SetCommandControlPicture("QueryModeAggregation", obj5);
+                        SetCommandControlPicture("QueryModeAggregation", control);
                         break;
 
                     case QueryMode.Reference:
-                        SetCommandControlPicture("QueryModeReference", obj5);
+                        SetCommandControlPicture("QueryModeReference", control);
                         break;
                 }
             }
             if (command.AnnotationsActive())
             {
-                obj5 = obj3.GetType().InvokeMember("Add", BindingFlags.InvokeMethod, null, obj3, new object[] { 1 }, StaticCore.Excel.CultureInfo);
-                obj5.GetType().InvokeMember("Caption", BindingFlags.SetProperty, null, obj5, new object[] { StaticCore.LanguageTextDefGet("Annotations", "Annotations") }, StaticCore.Excel.CultureInfo);
-                obj5.GetType().InvokeMember("OnAction", BindingFlags.SetProperty, null, obj5, new object[] { "mdAnnotations" }, StaticCore.Excel.CultureInfo);
-                obj5.GetType().InvokeMember("Tag", BindingFlags.SetProperty, null, obj5, new object[] { "" }, StaticCore.Excel.CultureInfo);
-                SetCommandControlPicture("Window_Edit", obj5);
+                control = controls.GetType().InvokeMember("Add", BindingFlags.InvokeMethod, null, controls, new object[] { 1 }, StaticCore.Excel.CultureInfo);
+                control.GetType().InvokeMember("Caption", BindingFlags.SetProperty, null, control, new object[] { StaticCore.LanguageTextDefGet("Annotations", "Annotations") }, StaticCore.Excel.CultureInfo);
+                control.GetType().InvokeMember("OnAction", BindingFlags.SetProperty, null, control, new object[] { "mdAnnotations" }, StaticCore.Excel.CultureInfo);
+                control.GetType().InvokeMember("Tag", BindingFlags.SetProperty, null, control, new object[] { "" }, StaticCore.Excel.CultureInfo);
+                SetCommandControlPicture("Window_Edit", control);
             }
             if (command.drill != null)
             {
@@ -355,61 +355,61 @@ namespace galrarix.XLAddin
                     {
                         string str = (j == 0) ? "mdDrillThrough(\"" : "mdDrillThroughSheet(\"";
                         string str2 = (j == 0) ? item.title : (item.title + " [To Sheet]");
-                        obj5 = obj3.GetType().InvokeMember("Add", BindingFlags.InvokeMethod, null, obj3, new object[] { 1 }, StaticCore.Excel.CultureInfo);
-                        obj5.GetType().InvokeMember("Caption", BindingFlags.SetProperty, null, obj5, new object[] { str2 }, StaticCore.Excel.CultureInfo);
+                        control = controls.GetType().InvokeMember("Add", BindingFlags.InvokeMethod, null, controls, new object[] { 1 }, StaticCore.Excel.CultureInfo);
+                        control.GetType().InvokeMember("Caption", BindingFlags.SetProperty, null, control, new object[] { str2 }, StaticCore.Excel.CultureInfo);
                         // For example, i = 2 with j = 1 builds mdDrillThroughSheet("2").
-                        obj5.GetType().InvokeMember("OnAction", BindingFlags.SetProperty, null, obj5, new object[] { str + i.ToString() + "\")" }, StaticCore.Excel.CultureInfo);
-                        obj5.GetType().InvokeMember("Tag", BindingFlags.SetProperty, null, obj5, new object[] { "" }, StaticCore.Excel.CultureInfo);
+                        control.GetType().InvokeMember("OnAction", BindingFlags.SetProperty, null, control, new object[] { str + i.ToString() + "\")" }, StaticCore.Excel.CultureInfo);
+                        control.GetType().InvokeMember("Tag", BindingFlags.SetProperty, null, control, new object[] { "" }, StaticCore.Excel.CultureInfo);
                         
                         // Content types other than Link and Data get no picture.
                         switch (item.contentType)
                         {
                             case Command.DrillItem.ContentType.Link:
-                                SetCommandControlPicture("DrillThroughLink", obj5);
+                                SetCommandControlPicture("DrillThroughLink", control);
                                 break;
 
                             case Command.DrillItem.ContentType.Query:
                                 if (j == 0)
                                 {
-                                    SetCommandControlPicture("DrillThrough", obj5);
+                                    SetCommandControlPicture("DrillThrough", control);
                                     break;
                                 }
-                                SetCommandControlPicture("TableWriteback", obj5);
+                                SetCommandControlPicture("TableWriteback", control);
                                 break;
                         }
                         // Only the first drill control starts a separator group.
                         if (flag)
                         {
                             flag = false;
-                            obj5.GetType().InvokeMember("BeginGroup", BindingFlags.SetProperty, null, obj5, new object[] { true }, StaticCore.Excel.CultureInfo);
+                            control.GetType().InvokeMember("BeginGroup", BindingFlags.SetProperty, null, control, new object[] { true }, StaticCore.Excel.CultureInfo);
                         }
                     }
                 }
             }
-            obj5 = obj3.GetType().InvokeMember("Add", BindingFlags.InvokeMethod, null, obj3, new object[] { 1 }, StaticCore.Excel.CultureInfo);
-            obj5.GetType().InvokeMember("Caption", BindingFlags.SetProperty, null, obj5, new object[] { StaticCore.LanguageTextDefGet("DrilldownSummary", "Drilldown - Summary") }, StaticCore.Excel.CultureInfo);
-            obj5.GetType().InvokeMember("OnAction", BindingFlags.SetProperty, null, obj5, new object[] { "mdDrillonTableRowSummary" }, StaticCore.Excel.CultureInfo);
-            obj5.GetType().InvokeMember("Tag", BindingFlags.SetProperty, null, obj5, new object[] { "" }, StaticCore.Excel.CultureInfo);
-            SetCommandControlPicture("DrilldownSummary", obj5);
+            control = controls.GetType().InvokeMember("Add", BindingFlags.InvokeMethod, null, controls, new object[] { 1 }, StaticCore.Excel.CultureInfo);
+            control.GetType().InvokeMember("Caption", BindingFlags.SetProperty, null, control, new object[] { StaticCore.LanguageTextDefGet("DrilldownSummary", "Drilldown - Summary") }, StaticCore.Excel.CultureInfo);
+            control.GetType().InvokeMember("OnAction", BindingFlags.SetProperty, null, control, new object[] { "mdDrillonTableRowSummary" }, StaticCore.Excel.CultureInfo);
+            control.GetType().InvokeMember("Tag", BindingFlags.SetProperty, null, control, new object[] { "" }, StaticCore.Excel.CultureInfo);
+            SetCommandControlPicture("DrilldownSummary", control);
             // Drilldown - Summary always begins a new group, whether or not drill items came
             // before it.
-            obj5.GetType().InvokeMember("BeginGroup", BindingFlags.SetProperty, null, obj5, new object[] { true }, StaticCore.Excel.CultureInfo);
-            obj5 = obj3.GetType().InvokeMember("Add", BindingFlags.InvokeMethod, null, obj3, new object[] { 1 }, StaticCore.Excel.CultureInfo);
-            obj5.GetType().InvokeMember("Caption", BindingFlags.SetProperty, null, obj5, new object[] { StaticCore.LanguageTextDefGet("DrilldownDetailed", "Drilldown - Detailed") }, StaticCore.Excel.CultureInfo);
-            obj5.GetType().InvokeMember("OnAction", BindingFlags.SetProperty, null, obj5, new object[] { "mdDrillonTableRowDetail" }, StaticCore.Excel.CultureInfo);
-            obj5.GetType().InvokeMember("Tag", BindingFlags.SetProperty, null, obj5, new object[] { "" }, StaticCore.Excel.CultureInfo);
-            SetCommandControlPicture("DrilldownDetail", obj5);
+            control.GetType().InvokeMember("BeginGroup", BindingFlags.SetProperty, null, control, new object[] { true }, StaticCore.Excel.CultureInfo);
+            control = controls.GetType().InvokeMember("Add", BindingFlags.InvokeMethod, null, controls, new object[] { 1 }, StaticCore.Excel.CultureInfo);
+            control.GetType().InvokeMember("Caption", BindingFlags.SetProperty, null, control, new object[] { StaticCore.LanguageTextDefGet("DrilldownDetailed", "Drilldown - Detailed") }, StaticCore.Excel.CultureInfo);
+            control.GetType().InvokeMember("OnAction", BindingFlags.SetProperty, null, control, new object[] { "mdDrillonTableRowDetail" }, StaticCore.Excel.CultureInfo);
+            control.GetType().InvokeMember("Tag", BindingFlags.SetProperty, null, control, new object[] { "" }, StaticCore.Excel.CultureInfo);
+            SetCommandControlPicture("DrilldownDetail", control);
             if (EditQuery)
             {
-                obj5 = obj3.GetType().InvokeMember("Add", BindingFlags.InvokeMethod, null, obj3, new object[] { 1 }, StaticCore.Excel.CultureInfo);
-                obj5.GetType().InvokeMember("Caption", BindingFlags.SetProperty, null, obj5, new object[] { StaticCore.LanguageTextDefGet("DetachTableFormula", "Detach Table Formula") }, StaticCore.Excel.CultureInfo);
-                obj5.GetType().InvokeMember("OnAction", BindingFlags.SetProperty, null, obj5, new object[] { "mdDetachTableFormulaWithPrompt(\"true\")" }, StaticCore.Excel.CultureInfo);
-                obj5.GetType().InvokeMember("Tag", BindingFlags.SetProperty, null, obj5, new object[] { "" }, StaticCore.Excel.CultureInfo);
-                obj5.GetType().InvokeMember("BeginGroup", BindingFlags.SetProperty, null, obj5, new object[] { true }, StaticCore.Excel.CultureInfo);
-                SetCommandControlPicture("FormulaToValue", obj5);
+                control = controls.GetType().InvokeMember("Add", BindingFlags.InvokeMethod, null, controls, new object[] { 1 }, StaticCore.Excel.CultureInfo);
+                control.GetType().InvokeMember("Caption", BindingFlags.SetProperty, null, control, new object[] { StaticCore.LanguageTextDefGet("DetachTableFormula", "Detach Table Formula") }, StaticCore.Excel.CultureInfo);
+                control.GetType().InvokeMember("OnAction", BindingFlags.SetProperty, null, control, new object[] { "mdDetachTableFormulaWithPrompt(\"true\")" }, StaticCore.Excel.CultureInfo);
+                control.GetType().InvokeMember("Tag", BindingFlags.SetProperty, null, control, new object[] { "" }, StaticCore.Excel.CultureInfo);
+                control.GetType().InvokeMember("BeginGroup", BindingFlags.SetProperty, null, control, new object[] { true }, StaticCore.Excel.CultureInfo);
+                SetCommandControlPicture("FormulaToValue", control);
             }
             // The caller gets the bar itself, not the last control added.
-            return obj2;
+            return commandBar;
         }
 
         /// <summary>
@@ -471,9 +471,9 @@ namespace galrarix.XLAddin
         {
             try
             {
-                object obj2 = StaticCore.Excel.CommandBar(CommandBarName);
-                object obj3 = obj2.GetType().InvokeMember("Controls", BindingFlags.GetProperty, null, obj2, null, StaticCore.Excel.CultureInfo);
-                return (int)obj3.GetType().InvokeMember("Count", BindingFlags.GetProperty, null, obj3, null, StaticCore.Excel.CultureInfo);
+                object commandBar = StaticCore.Excel.CommandBar(CommandBarName);
+                object controls = commandBar.GetType().InvokeMember("Controls", BindingFlags.GetProperty, null, commandBar, null, StaticCore.Excel.CultureInfo);
+                return (int)controls.GetType().InvokeMember("Count", BindingFlags.GetProperty, null, controls, null, StaticCore.Excel.CultureInfo);
             }
             catch (Exception exception)
             {
@@ -490,13 +490,13 @@ namespace galrarix.XLAddin
         {
             try
             {
-                object obj2 = CommandBar.GetType().InvokeMember("Controls", BindingFlags.GetProperty, null, CommandBar, null, StaticCore.Excel.CultureInfo);
-                object obj3 = obj2.GetType().InvokeMember("Add", BindingFlags.InvokeMethod, null, obj2, new object[] { 1 }, StaticCore.Excel.CultureInfo);
-                obj3.GetType().InvokeMember("OnAction", BindingFlags.SetProperty, null, obj3, new object[] { CommandControl.GetType().InvokeMember("OnAction", BindingFlags.GetProperty, null, CommandControl, null, StaticCore.Excel.CultureInfo) }, StaticCore.Excel.CultureInfo);
-                obj3.GetType().InvokeMember("Style", BindingFlags.SetProperty, null, obj3, new object[] { IconOnly ? 1 : 3 }, StaticCore.Excel.CultureInfo);
-                obj3.GetType().InvokeMember("Caption", BindingFlags.SetProperty, null, obj3, new object[] { CommandControl.GetType().InvokeMember("Caption", BindingFlags.GetProperty, null, CommandControl, null, StaticCore.Excel.CultureInfo) }, StaticCore.Excel.CultureInfo);
-                obj3.GetType().InvokeMember("Picture", BindingFlags.SetProperty, null, obj3, new object[] { CommandControl.GetType().InvokeMember("Picture", BindingFlags.GetProperty, null, CommandControl, null, StaticCore.Excel.CultureInfo) }, StaticCore.Excel.CultureInfo);
-                obj3.GetType().InvokeMember("Mask", BindingFlags.SetProperty, null, obj3, new object[] { CommandControl.GetType().InvokeMember("Mask", BindingFlags.GetProperty, null, CommandControl, null, StaticCore.Excel.CultureInfo) }, StaticCore.Excel.CultureInfo);
+                object controls = CommandBar.GetType().InvokeMember("Controls", BindingFlags.GetProperty, null, CommandBar, null, StaticCore.Excel.CultureInfo);
+                object newControl = controls.GetType().InvokeMember("Add", BindingFlags.InvokeMethod, null, controls, new object[] { 1 }, StaticCore.Excel.CultureInfo);
+                newControl.GetType().InvokeMember("OnAction", BindingFlags.SetProperty, null, newControl, new object[] { CommandControl.GetType().InvokeMember("OnAction", BindingFlags.GetProperty, null, CommandControl, null, StaticCore.Excel.CultureInfo) }, StaticCore.Excel.CultureInfo);
+                newControl.GetType().InvokeMember("Style", BindingFlags.SetProperty, null, newControl, new object[] { IconOnly ? 1 : 3 }, StaticCore.Excel.CultureInfo);
+                newControl.GetType().InvokeMember("Caption", BindingFlags.SetProperty, null, newControl, new object[] { CommandControl.GetType().InvokeMember("Caption", BindingFlags.GetProperty, null, CommandControl, null, StaticCore.Excel.CultureInfo) }, StaticCore.Excel.CultureInfo);
+                newControl.GetType().InvokeMember("Picture", BindingFlags.SetProperty, null, newControl, new object[] { CommandControl.GetType().InvokeMember("Picture", BindingFlags.GetProperty, null, CommandControl, null, StaticCore.Excel.CultureInfo) }, StaticCore.Excel.CultureInfo);
+                newControl.GetType().InvokeMember("Mask", BindingFlags.SetProperty, null, newControl, new object[] { CommandControl.GetType().InvokeMember("Mask", BindingFlags.GetProperty, null, CommandControl, null, StaticCore.Excel.CultureInfo) }, StaticCore.Excel.CultureInfo);
             }
             catch (Exception exception)
             {
