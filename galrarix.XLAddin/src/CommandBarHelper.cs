@@ -20,8 +20,8 @@ namespace galrarix.XLAddin
             {
                 Assembly executingAssembly = Assembly.GetExecutingAssembly();
                 IPictureDisp gettIPictureDisp = null;
-                List<string> list = new List<string>(executingAssembly.GetManifestResourceNames());
-                if (list.Contains(ImageName))
+                List<string> resourceNames = new List<string>(executingAssembly.GetManifestResourceNames());
+                if (resourceNames.Contains(ImageName))
                 {
                     Stream manifestResourceStream = executingAssembly.GetManifestResourceStream(ImageName);
                     gettIPictureDisp = PictureAxHost.GettIPictureDispFromPicture(Image.FromStream(manifestResourceStream));
@@ -30,8 +30,8 @@ namespace galrarix.XLAddin
                 else
                 {
                     executingAssembly = typeof(galrarix.Library.Resources).Assembly;
-                    List<string> list2 = new List<string>(executingAssembly.GetManifestResourceNames());
-                    if (list2.Contains(ImageName))
+                    List<string> libraryResourceNames = new List<string>(executingAssembly.GetManifestResourceNames());
+                    if (libraryResourceNames.Contains(ImageName))
                     {
                         Stream manifestResourceStream = executingAssembly.GetManifestResourceStream(ImageName);
                         gettIPictureDisp = PictureAxHost.GettIPictureDispFromPicture(Image.FromStream(manifestResourceStream));
@@ -52,8 +52,8 @@ namespace galrarix.XLAddin
             {
                 Image image = null;
                 Assembly executingAssembly = Assembly.GetExecutingAssembly();
-                List<string> list = new List<string>(executingAssembly.GetManifestResourceNames());
-                if (list.Contains(ImageName))
+                List<string> resourceNames = new List<string>(executingAssembly.GetManifestResourceNames());
+                if (resourceNames.Contains(ImageName))
                 {
                     Stream manifestResourceStream = executingAssembly.GetManifestResourceStream(ImageName);
                     image = new Bitmap(Image.FromStream(manifestResourceStream));
@@ -62,8 +62,8 @@ namespace galrarix.XLAddin
                 else
                 {
                     executingAssembly = typeof(galrarix.Library.Resources).Assembly;
-                    List<string> list2 = new List<string>(executingAssembly.GetManifestResourceNames());
-                    if (list2.Contains(ImageName))
+                    List<string> libraryResourceNames = new List<string>(executingAssembly.GetManifestResourceNames());
+                    if (libraryResourceNames.Contains(ImageName))
                     {
                         Stream manifestResourceStream = executingAssembly.GetManifestResourceStream(ImageName);
                         image = new Bitmap(Image.FromStream(manifestResourceStream));
@@ -158,12 +158,12 @@ namespace galrarix.XLAddin
                 {
                     // Tag and Caption are read through ToString, so a control whose Tag returns
                     // null throws here and ends the whole method, since this loop has no try.
-                    string text1 = commandControl.GetType().InvokeMember("Tag", BindingFlags.GetProperty, null, commandControl, null, StaticCore.Excel.CultureInfo).ToString();
-                    string str = commandControl.GetType().InvokeMember("Caption", BindingFlags.GetProperty, null, commandControl, null, StaticCore.Excel.CultureInfo).ToString();
+                    string tag = commandControl.GetType().InvokeMember("Tag", BindingFlags.GetProperty, null, commandControl, null, StaticCore.Excel.CultureInfo).ToString();
+                    string caption = commandControl.GetType().InvokeMember("Caption", BindingFlags.GetProperty, null, commandControl, null, StaticCore.Excel.CultureInfo).ToString();
                     // Tagged controls are always removed; untagged or recalc-tagged controls are
                     // removed only when their caption is one of the two default English captions,
                     // so a localized caption added earlier survives here.
-                    if ((text1.StartsWith("JALRANEX") || ((((text1 == "") || (text1 == "JALRANEXRECALC")) && defaultRecords.Contains(str)))))
+                    if ((tag.StartsWith("JALRANEX") || ((((tag == "") || (tag == "JALRANEXRECALC")) && defaultRecords.Contains(caption)))))
                     {
                         commandControl.GetType().InvokeMember("Delete", BindingFlags.InvokeMethod, null, commandControl, null, StaticCore.Excel.CultureInfo);
                     }
@@ -204,11 +204,11 @@ namespace galrarix.XLAddin
                         }
                     }
                 }
-                catch (Exception exception2)
+                catch (Exception exception)
                 {
                     // Any other failure is rethrown, which aborts the rebuild before the new items
                     // are added.
-                    throw exception2;
+                    throw exception;
                 }
             }
             // Each Add without a position appends at the end, so the items appear in the order
@@ -244,14 +244,14 @@ namespace galrarix.XLAddin
             int commandBarControlCount = GetCommandBarControlCount(HostCommandBarName);
             // The outer while(true) runs once: the inner loop either returns on a match or falls
             // through to the add-and-return below.
-            int num2 = 1;
+            int index = 1;
             while (true)
             {
-                while (num2 <= commandBarControlCount)
+                while (index <= commandBarControlCount)
                 {
                     // Unlike the other loops, this call is not null-checked; an index that
                     // GetCommandControl cannot resolve makes the Tag read throw.
-                    object control = GetCommandControl(commandBar, num2);
+                    object control = GetCommandControl(commandBar, index);
                     // A null Tag casts to null and compares unequal, so that control is skipped
                     // without error.
                     if ((string)control.GetType().InvokeMember("Tag", BindingFlags.GetProperty, null, control, null, StaticCore.Excel.CultureInfo) == "JALRANEXCONTEXTMENU")
@@ -266,7 +266,7 @@ namespace galrarix.XLAddin
                     }
                     else
                     {
-                        num2++;
+                        index++;
                     }
                 }
                 // Reached only when no control carries the tag, including when the count lookup
@@ -337,7 +337,7 @@ namespace galrarix.XLAddin
             }
             if (command.drill != null)
             {
-                bool flag = true;
+                bool firstDrillControl = true;
                 // The index i is embedded in the macro call, so it must match the item's position
                 // in command.drill.items when the macro runs.
                 for (int i = 0; i < command.drill.items.Count; i++)
@@ -346,19 +346,19 @@ namespace galrarix.XLAddin
                     // Data items get two entries (in place, then "[To Sheet]"); Link items get
                     // only the first. For example, items [Data, Link] make three controls with
                     // OnAction indices 0, 0 and 1.
-                    int num3 = 2;
+                    int entryCount = 2;
                     if (item.contentType == Command.DrillItem.ContentType.Link)
                     {
-                        num3 = 1;
+                        entryCount = 1;
                     }
-                    for (int j = 0; j < num3; j++)
+                    for (int j = 0; j < entryCount; j++)
                     {
-                        string str = (j == 0) ? "mdDrillThrough(\"" : "mdDrillThroughSheet(\"";
-                        string str2 = (j == 0) ? item.title : (item.title + " [To Sheet]");
+                        string macroPrefix = (j == 0) ? "mdDrillThrough(\"" : "mdDrillThroughSheet(\"";
+                        string caption = (j == 0) ? item.title : (item.title + " [To Sheet]");
                         control = controls.GetType().InvokeMember("Add", BindingFlags.InvokeMethod, null, controls, new object[] { 1 }, StaticCore.Excel.CultureInfo);
-                        control.GetType().InvokeMember("Caption", BindingFlags.SetProperty, null, control, new object[] { str2 }, StaticCore.Excel.CultureInfo);
+                        control.GetType().InvokeMember("Caption", BindingFlags.SetProperty, null, control, new object[] { caption }, StaticCore.Excel.CultureInfo);
                         // For example, i = 2 with j = 1 builds mdDrillThroughSheet("2").
-                        control.GetType().InvokeMember("OnAction", BindingFlags.SetProperty, null, control, new object[] { str + i.ToString() + "\")" }, StaticCore.Excel.CultureInfo);
+                        control.GetType().InvokeMember("OnAction", BindingFlags.SetProperty, null, control, new object[] { macroPrefix + i.ToString() + "\")" }, StaticCore.Excel.CultureInfo);
                         control.GetType().InvokeMember("Tag", BindingFlags.SetProperty, null, control, new object[] { "" }, StaticCore.Excel.CultureInfo);
                         
                         // Content types other than Link and Data get no picture.
@@ -378,9 +378,9 @@ namespace galrarix.XLAddin
                                 break;
                         }
                         // Only the first drill control starts a separator group.
-                        if (flag)
+                        if (firstDrillControl)
                         {
-                            flag = false;
+                            firstDrillControl = false;
                             control.GetType().InvokeMember("BeginGroup", BindingFlags.SetProperty, null, control, new object[] { true }, StaticCore.Excel.CultureInfo);
                         }
                     }
