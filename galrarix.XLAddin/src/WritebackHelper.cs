@@ -2094,10 +2094,10 @@ namespace galrarix.XLAddin
                             WritebackAddLogging(loggingCell, statusList.errorMessageGeneral, "", new NullQueryRefObject());
                             return false;
                         }
-                        catch (IOException ex2)
+                        catch (IOException ioException)
                         {
-                            statusList.errorMessageGeneral = "IO error: " + ex2.Message;
-                            WritebackAddLogging(loggingCell, ex2.Message, "", new NullQueryRefObject());
+                            statusList.errorMessageGeneral = "IO error: " + ioException.Message;
+                            WritebackAddLogging(loggingCell, ioException.Message, "", new NullQueryRefObject());
                             return false;
                         }
                     }
@@ -2190,10 +2190,10 @@ namespace galrarix.XLAddin
                             WritebackAddLogging(loggingCell, statusList.errorMessageGeneral, "", new NullQueryRefObject());
                             return false;
                         }
-                        catch (IOException ex2)
+                        catch (IOException ioException)
                         {
-                            statusList.errorMessageGeneral = "IO error: " + ex2.Message;
-                            WritebackAddLogging(loggingCell, ex2.Message, "", new NullQueryRefObject());
+                            statusList.errorMessageGeneral = "IO error: " + ioException.Message;
+                            WritebackAddLogging(loggingCell, ioException.Message, "", new NullQueryRefObject());
                             return false;
                         }
                     }
