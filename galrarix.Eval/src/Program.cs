@@ -102,11 +102,11 @@ namespace galrarix.Eval
 				{
 				}
 			}
-			catch (Exception ex1)
+			catch (Exception ex)
 			{
 				// Failure to create the COM object is reported as a setup problem. No process or
 				// workbook exists yet at this point.
-				string excelCreateErr = "Error Excel may not be installed or there is a setup issue " + "\r\n" + ex1.Message;
+				string excelCreateErr = "Error Excel may not be installed or there is a setup issue " + "\r\n" + ex.Message;
 				ret = excelCreateErr;
 				return ret;
 			}
