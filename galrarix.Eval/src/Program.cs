@@ -106,8 +106,7 @@ namespace galrarix.Eval
 			{
 				// Failure to create the COM object is reported as a setup problem. No process or
 				// workbook exists yet at this point.
-				string excelCreateErr = "Error Excel may not be installed or there is a setup issue " + "\r\n" + ex.Message;
-				ret = excelCreateErr;
+				ret = "Error Excel may not be installed or there is a setup issue " + "\r\n" + ex.Message;
 				return ret;
 			}
 			try
@@ -1529,8 +1528,7 @@ namespace galrarix.Eval
 							}
 							catch (Exception ex)
 							{
-								System.Exception ex1 = ex;
-								string ex1Mess = ex1.Message;
+								string exMessage = ex.Message;
 								if (b > 15)
 								{
 									System.Threading.Thread.Sleep(2000);
@@ -1646,11 +1644,10 @@ namespace galrarix.Eval
 			}
 			catch (Exception ex)
 			{
-				Exception ex1 = ex;
 				// Any unhandled failure still closes Excel. It then returns the error together
 				// with setup guidance and the excelInfo trail of the steps reached.
 				ExcelClose(ref eProc, ref oTemp, ref oWbk, ref oAdi, loadAddIn, isWindowsService, calcMethod);
-				ret = ex1.Message + "\r\n" + "When using Scheduler ensure that Excel has been setup correctly and permissions are correct." + "\r\n" + "For example use the Service User Account at least once to sign-in, start Excel and add the Folder and Sub-Folders to the Trusted Locations under Options/Trust Center." + "\r\n" + "In Scheduler set up the 'Run Office as a Service' using the same Service Account." + "\r\n" + "If these is still permissions issues with accessing the folder try switch from a Service Timer to a Daily Timer Trigger or visa versa." + "\r\n" + excelInfo;
+				ret = ex.Message + "\r\n" + "When using Scheduler ensure that Excel has been setup correctly and permissions are correct." + "\r\n" + "For example use the Service User Account at least once to sign-in, start Excel and add the Folder and Sub-Folders to the Trusted Locations under Options/Trust Center." + "\r\n" + "In Scheduler set up the 'Run Office as a Service' using the same Service Account." + "\r\n" + "If these is still permissions issues with accessing the folder try switch from a Service Timer to a Daily Timer Trigger or visa versa." + "\r\n" + excelInfo;
 				return ret;
 			}
 		}
