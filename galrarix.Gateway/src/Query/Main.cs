@@ -1118,9 +1118,9 @@ namespace galrarix.Gateway.Query
 
                             }
                         }
-						catch( Exception ex1 )
+						catch( Exception ex )
 						{
-							if ( ex1.Message.Contains( "channel timed out" ) )
+							if ( ex.Message.Contains( "channel timed out" ) )
                             {
 
 
@@ -1156,7 +1156,7 @@ namespace galrarix.Gateway.Query
 							}
 							else
 							{
-								throw ex1;
+								throw ex;
 							}
 
 						}
@@ -1712,7 +1712,7 @@ namespace galrarix.Gateway.Query
 						}
 
 					}
-					catch( Exception ex2 )
+					catch( Exception ex )
 					{
 
 						for (int ii=0;ii<queryListTarget[target2].items.Count;ii++)
