@@ -2998,7 +2998,7 @@ namespace galrarix.Library
             }
 
 
-            SecurityWindowsItem item2 = new SecurityWindowsItem();
+            SecurityWindowsItem item = new SecurityWindowsItem();
 
             PrincipalContext context = null;
             UserPrincipal user = null;
@@ -3027,27 +3027,27 @@ namespace galrarix.Library
                     }
                     if (key == 0) continue;
 
-                    item2 = new SecurityWindowsItem();
-                    item2.name = entry.Name;
-                    item2.domain = domain;
-                    item2.account = domain + @"\" + item2.name;
+                    item = new SecurityWindowsItem();
+                    item.name = entry.Name;
+                    item.domain = domain;
+                    item.account = domain + @"\" + item.name;
                     if (key == 1)
                     {
-                        item2.category = "USER";
+                        item.category = "USER";
                         if (getMemeberOf)
                         {
                             try
                             {
-                                List<string> strArray2 = Security.WindowsUserGroupsGetCached(item2.name, item2.domain, ref context);
-                                for (int j = 0; j < strArray2.Count; j++)
+                                List<string> memberGroups = Security.WindowsUserGroupsGetCached(item.name, item.domain, ref context);
+                                for (int j = 0; j < memberGroups.Count; j++)
                                 {
-                                    if (item2.memberOf.Length > 0)
+                                    if (item.memberOf.Length > 0)
                                     {
-                                        item2.memberOf = item2.memberOf + ";" + strArray2[j];
+                                        item.memberOf = item.memberOf + ";" + memberGroups[j];
                                     }
                                     else
                                     {
-                                        item2.memberOf = strArray2[j];
+                                        item.memberOf = memberGroups[j];
                                     }
                                 }
                             }
@@ -3058,7 +3058,7 @@ namespace galrarix.Library
                     }
                     else
                     {
-                        item2.category = "GROUP";
+                        item.category = "GROUP";
                     }
 
                     try
@@ -3072,7 +3072,7 @@ namespace galrarix.Library
 
                             if (dirContext != null)
                             {
-                                user = UserPrincipal.FindByIdentity(dirContext, item2.name);
+                                user = UserPrincipal.FindByIdentity(dirContext, item.name);
                             }
                             else
                             {
@@ -3106,24 +3106,24 @@ namespace galrarix.Library
 
                             if (entryPops.PropertyName.Equals("FullName", StringComparison.OrdinalIgnoreCase))
                             {
-                                item2.fullName = sx;
+                                item.fullName = sx;
                             }
                             else if (entryPops.PropertyName.Equals("Description", StringComparison.OrdinalIgnoreCase))
                             {
-                                item2.description = sx;
+                                item.description = sx;
                             }
                             else if (entryPops.PropertyName.ToLower().Contains("mail"))
                             {
-                                if (item2.email.Length == 0)
+                                if (item.email.Length == 0)
                                 {
-                                    item2.email = sx;
+                                    item.email = sx;
                                 }
                             }
                             else if (entryPops.PropertyName.ToLower().Contains("phone"))
                             {
-                                if (item2.phone.Length == 0)
+                                if (item.phone.Length == 0)
                                 {
-                                    item2.phone = sx;
+                                    item.phone = sx;
                                 }
                             }
 
@@ -3137,123 +3137,123 @@ namespace galrarix.Library
                                         {
                                             if (i == 1)
                                             {
-                                                item2.other1 = sx;
+                                                item.other1 = sx;
                                             }
                                             else if (i == 2)
                                             {
-                                                item2.other2 = sx;
+                                                item.other2 = sx;
                                             }
                                             else if (i == 3)
                                             {
-                                                item2.other3 = sx;
+                                                item.other3 = sx;
                                             }
                                             else if (i == 4)
                                             {
-                                                item2.other4 = sx;
+                                                item.other4 = sx;
                                             }
                                             else if (i == 5)
                                             {
-                                                item2.other5 = sx;
+                                                item.other5 = sx;
                                             }
                                             else if (i == 6)
                                             {
-                                                item2.other6 = sx;
+                                                item.other6 = sx;
                                             }
                                             else if (i == 7)
                                             {
-                                                item2.other7 = sx;
+                                                item.other7 = sx;
                                             }
                                             else if (i == 8)
                                             {
-                                                item2.other8 = sx;
+                                                item.other8 = sx;
                                             }
                                             else if (i == 9)
                                             {
-                                                item2.other9 = sx;
+                                                item.other9 = sx;
                                             }
                                             else if (i == 10)
                                             {
-                                                item2.other10 = sx;
+                                                item.other10 = sx;
                                             }
                                             else if (i == 11)
                                             {
-                                                item2.other11 = sx;
+                                                item.other11 = sx;
                                             }
                                             else if (i == 12)
                                             {
-                                                item2.other12 = sx;
+                                                item.other12 = sx;
                                             }
                                             else if (i == 13)
                                             {
-                                                item2.other13 = sx;
+                                                item.other13 = sx;
                                             }
                                             else if (i == 14)
                                             {
-                                                item2.other14 = sx;
+                                                item.other14 = sx;
                                             }
                                             else if (i == 15)
                                             {
-                                                item2.other15 = sx;
+                                                item.other15 = sx;
                                             }
                                             else if (i == 16)
                                             {
-                                                item2.other16 = sx;
+                                                item.other16 = sx;
                                             }
                                             else if (i == 17)
                                             {
-                                                item2.other17 = sx;
+                                                item.other17 = sx;
                                             }
                                             else if (i == 18)
                                             {
-                                                item2.other18 = sx;
+                                                item.other18 = sx;
                                             }
                                             else if (i == 19)
                                             {
-                                                item2.other19 = sx;
+                                                item.other19 = sx;
                                             }
                                             else if (i == 20)
                                             {
-                                                item2.other20 = sx;
+                                                item.other20 = sx;
                                             }
                                             else if (i == 21)
                                             {
-                                                item2.other21 = sx;
+                                                item.other21 = sx;
                                             }
                                             else if (i == 22)
                                             {
-                                                item2.other22 = sx;
+                                                item.other22 = sx;
                                             }
                                             else if (i == 23)
                                             {
-                                                item2.other23 = sx;
+                                                item.other23 = sx;
                                             }
                                             else if (i == 24)
                                             {
-                                                item2.other24 = sx;
+                                                item.other24 = sx;
                                             }
                                             else if (i == 25)
                                             {
-                                                item2.other25 = sx;
+                                                item.other25 = sx;
                                             }
                                             else if (i == 26)
                                             {
-                                                item2.other26 = sx;
+                                                item.other26 = sx;
                                             }
                                             else if (i == 27)
                                             {
-                                                item2.other27 = sx;
+                                                item.other27 = sx;
                                             }
                                             else if (i == 28)
                                             {
-                                                item2.other28 = sx;
+                                                item.other28 = sx;
                                             }
                                             else if (i == 29)
                                             {
-                                                item2.other29 = sx;
+                                                item.other29 = sx;
                                             }
                                             else if (i == 30)
                                             {
-                                                item2.other30 = sx;
+                                                item.other30 = sx;
                                             }
                                         }
                                     }
@@ -3275,123 +3275,123 @@ namespace galrarix.Library
                                 {
                                     if (i == 1)
                                     {
-                                        item2.other1 = value;
+                                        item.other1 = value;
                                     }
                                     else if (i == 2)
                                     {
-                                        item2.other2 = value;
+                                        item.other2 = value;
                                     }
                                     else if (i == 3)
                                     {
-                                        item2.other3 = value;
+                                        item.other3 = value;
                                     }
                                     else if (i == 4)
                                     {
-                                        item2.other4 = value;
+                                        item.other4 = value;
                                     }
                                     else if (i == 5)
                                     {
-                                        item2.other5 = value;
+                                        item.other5 = value;
                                     }
                                     else if (i == 6)
                                     {
-                                        item2.other6 = value;
+                                        item.other6 = value;
                                     }
                                     else if (i == 7)
                                     {
-                                        item2.other7 = value;
+                                        item.other7 = value;
                                     }
                                     else if (i == 8)
                                     {
-                                        item2.other8 = value;
+                                        item.other8 = value;
                                     }
                                     else if (i == 9)
                                     {
-                                        item2.other9 = value;
+                                        item.other9 = value;
                                     }
                                     else if (i == 10)
                                     {
-                                        item2.other10 = value;
+                                        item.other10 = value;
                                     }
                                     else if (i == 11)
                                     {
-                                        item2.other11 = value;
+                                        item.other11 = value;
                                     }
                                     else if (i == 12)
                                     {
-                                        item2.other12 = value;
+                                        item.other12 = value;
                                     }
                                     else if (i == 13)
                                     {
-                                        item2.other13 = value;
+                                        item.other13 = value;
                                     }
                                     else if (i == 14)
                                     {
-                                        item2.other14 = value;
+                                        item.other14 = value;
                                     }
                                     else if (i == 15)
                                     {
-                                        item2.other15 = value;
+                                        item.other15 = value;
                                     }
                                     else if (i == 16)
                                     {
-                                        item2.other16 = value;
+                                        item.other16 = value;
                                     }
                                     else if (i == 17)
                                     {
-                                        item2.other17 = value;
+                                        item.other17 = value;
                                     }
                                     else if (i == 18)
                                     {
-                                        item2.other18 = value;
+                                        item.other18 = value;
                                     }
                                     else if (i == 19)
                                     {
-                                        item2.other19 = value;
+                                        item.other19 = value;
                                     }
                                     else if (i == 20)
                                     {
-                                        item2.other20 = value;
+                                        item.other20 = value;
                                     }
                                     else if (i == 21)
                                     {
-                                        item2.other21 = value;
+                                        item.other21 = value;
                                     }
                                     else if (i == 22)
                                     {
-                                        item2.other22 = value;
+                                        item.other22 = value;
                                     }
                                     else if (i == 23)
                                     {
-                                        item2.other23 = value;
+                                        item.other23 = value;
                                     }
                                     else if (i == 24)
                                     {
-                                        item2.other24 = value;
+                                        item.other24 = value;
                                     }
                                     else if (i == 25)
                                     {
-                                        item2.other25 = value;
+                                        item.other25 = value;
                                     }
                                     else if (i == 26)
                                     {
-                                        item2.other26 = value;
+                                        item.other26 = value;
                                     }
                                     else if (i == 27)
                                     {
-                                        item2.other27 = value;
+                                        item.other27 = value;
                                     }
                                     else if (i == 28)
                                     {
-                                        item2.other28 = value;
+                                        item.other28 = value;
                                     }
                                     else if (i == 29)
                                     {
-                                        item2.other29 = value;
+                                        item.other29 = value;
                                     }
                                     else if (i == 30)
                                     {
-                                        item2.other30 = value;
+                                        item.other30 = value;
                                     }
                                 }
                             }
@@ -3400,21 +3400,21 @@ namespace galrarix.Library
 
                     if (user != null)
                     {
-                        if (item2.email.Length == 0)
-                            item2.email = PrincipalGetProperty(user, "mail");
+                        if (item.email.Length == 0)
+                            item.email = PrincipalGetProperty(user, "mail");
 
-                        if (item2.phone.Length == 0)
+                        if (item.phone.Length == 0)
                         {
-                            item2.phone = PrincipalGetProperty(user, "homePhone");
-                            if (item2.phone.Length == 0)
+                            item.phone = PrincipalGetProperty(user, "homePhone");
+                            if (item.phone.Length == 0)
                             {
-                                item2.phone = PrincipalGetProperty(user, "mobile");
+                                item.phone = PrincipalGetProperty(user, "mobile");
                             }
                         }
 
                     }
 
-                    userAndGroups.items.Add(item2);
+                    userAndGroups.items.Add(item);
                 }
                 catch
                 {
