@@ -140,13 +140,13 @@ namespace galrarix.Service.Contract
                             }
                             else if (qdt.code.StartsWith("_QB_"))
                             {
-                                galrarix.WebApp.QueryBuilder.Main item1 = null;
-                                if (galrarix.Query.Library.WebQueryBuilder.CacheGet(qdt.code.MidZ("_QB_".Length, qdt.code.Length).ValGuid(), out item1, null))
+                                galrarix.WebApp.QueryBuilder.Main builder = null;
+                                if (galrarix.Query.Library.WebQueryBuilder.CacheGet(qdt.code.MidZ("_QB_".Length, qdt.code.Length).ValGuid(), out builder, null))
                                 {
-                                    qdt.publishItem.queryItem = item1.query;
-                                    if (item1.session != null && item1.session.title.Length > 0)
+                                    qdt.publishItem.queryItem = builder.query;
+                                    if (builder.session != null && builder.session.title.Length > 0)
                                     {
-                                        qdt.publishItem.title = item1.session.title;
+                                        qdt.publishItem.title = builder.session.title;
                                     }
                                     qdt.publishItem.report.promptRemovePadding = true;
                                     qdt.publishItem.table.showTitle = false;
@@ -155,7 +155,7 @@ namespace galrarix.Service.Contract
                                     qdt.publishItem.report.submitByDefault = true;
                                     qdt.publishItem.report.promptMultiLine = true;
                                     qdt.publishItem.report.promptItemsPerRow = 2;
-                                    qdt.publishItem.urlParameters = item1.session.addParams;
+                                    qdt.publishItem.urlParameters = builder.session.addParams;
                                 }
                                 else
                                 {
@@ -213,34 +213,34 @@ namespace galrarix.Service.Contract
                             if (!qdt.dashPageItem.security.requiresLogon)
                             {
                                 galrarix.Schema.GeneralList.List qurList = new galrarix.Schema.GeneralList.List();
-                                foreach (galrarix.Schema.Dash.TileItem item2 in qdt.dashPageItem.items)
+                                foreach (galrarix.Schema.Dash.TileItem tile in qdt.dashPageItem.items)
                                 {
-                                    if (item2.content.url.StartsWith("/") || item2.content.url.Contains("/" + App.serviceCode + "Rest/"))
+                                    if (tile.content.url.StartsWith("/") || tile.content.url.Contains("/" + App.serviceCode + "Rest/"))
                                     {
-                                        qurList.Add(new galrarix.Schema.GeneralList.Item(item2.content.url));
+                                        qurList.Add(new galrarix.Schema.GeneralList.Item(tile.content.url));
                                     }
 
-                                    if (item2.content.urlExpanded.StartsWith("/") || item2.content.urlExpanded.Contains("/" + App.serviceCode + "Rest/"))
+                                    if (tile.content.urlExpanded.StartsWith("/") || tile.content.urlExpanded.Contains("/" + App.serviceCode + "Rest/"))
                                     {
-                                        qurList.Add(new galrarix.Schema.GeneralList.Item(item2.content.url));
+                                        qurList.Add(new galrarix.Schema.GeneralList.Item(tile.content.url));
                                     }
                                 }
 
                                 bool requiresSignon = false;
-                                foreach (galrarix.Schema.GeneralList.Item item3 in qurList.items)
+                                foreach (galrarix.Schema.GeneralList.Item tileUrl in qurList.items)
                                 {
-                                    if (item3.code.Contains("query=") && !item3.code.Contains("/DashPage/") && !item3.code.Contains("/DashPage?"))
+                                    if (tileUrl.code.Contains("query=") && !tileUrl.code.Contains("/DashPage/") && !tileUrl.code.Contains("/DashPage?"))
                                     {
-                                        string pk = (item3.code.Replace("?", "&")) + "&";
+                                        string pk = (tileUrl.code.Replace("?", "&")) + "&";
                                         string pv;
                                         string pu;
                                         if (galrarix.Library.Strings.FindBlock("&query=", "&", ref pk, out pu, out pv))
                                         {
-                                            galrarix.Query.Publish.Item item4;
+                                            galrarix.Query.Publish.Item linkedQuery;
                                             string tempError;
-                                            if (galrarix.Query.Library.Publish.Find(core, pv, out item4, out tempError))
+                                            if (galrarix.Query.Library.Publish.Find(core, pv, out linkedQuery, out tempError))
                                             {
-                                                if (item4.security.requiresLogon)
+                                                if (linkedQuery.security.requiresLogon)
                                                 {
                                                     requiresSignon = true;
                                                     break;
@@ -275,18 +275,18 @@ namespace galrarix.Service.Contract
                             }
                             username = "guest";
                             password = "";
-                            foreach (Server.User.Item item5 in core.server.user.items)
+                            foreach (Server.User.Item user in core.server.user.items)
                             {
-                                if (item5.disabled == false)
+                                if (user.disabled == false)
                                 {
-                                    username = item5.code;
+                                    username = user.code;
                                     break;
                                 }
                             }
 
                             qdt.publishItem.security.userName = username;
-                            Server.User.Item item6;
-                            if (core.server.user.GetFullDetails(username, out item6))
+                            Server.User.Item userDetails;
+                            if (core.server.user.GetFullDetails(username, out userDetails))
                             {
                                 qdt.publishItem.security.userToken = Server.User.List.UserTokenCreate(qdt.publishItem.security.userName, "", "!!!", 14398560);
                                 username = qdt.publishItem.security.userToken;
@@ -1693,49 +1693,49 @@ namespace galrarix.Service.Contract
                         {
                             formatOutputsParam = ("+" + formatOutputsParam.Replace(" ", "+").Replace(" {", "{") + "+");
                         }
-                        foreach (galrarix.Query.Command.OutputItem item1 in qdt.publishItem.queryItem.output.items)
+                        foreach (galrarix.Query.Command.OutputItem output in qdt.publishItem.queryItem.output.items)
                         {
                             if (hideOutputsParam.Length > 0)
                             {
                                 if (
-                                    (item1.codePath.Length > 0 && hideOutputsParam.Contains("+" + item1.codePath.ToLower() + "+"))
-                                    || (item1.codePath.Length > 0 && hideOutputsParam.Contains("+" + item1.codePath.ToLower().Replace("/", "") + "+"))
-                                    || (item1.name.Length > 0 && hideOutputsParam.Contains("+" + item1.name.ToLower() + "+"))
-                                    || (item1.attributes.caption.Length > 0 && hideOutputsParam.Contains("+" + item1.attributes.caption.ToLower() + "+"))
-                                    || (item1.attributes.caption.Length > 0 && hideOutputsParam.Contains("+" + item1.attributes.caption.ToLower().Replace(" ", "+") + "+"))
+                                    (output.codePath.Length > 0 && hideOutputsParam.Contains("+" + output.codePath.ToLower() + "+"))
+                                    || (output.codePath.Length > 0 && hideOutputsParam.Contains("+" + output.codePath.ToLower().Replace("/", "") + "+"))
+                                    || (output.name.Length > 0 && hideOutputsParam.Contains("+" + output.name.ToLower() + "+"))
+                                    || (output.attributes.caption.Length > 0 && hideOutputsParam.Contains("+" + output.attributes.caption.ToLower() + "+"))
+                                    || (output.attributes.caption.Length > 0 && hideOutputsParam.Contains("+" + output.attributes.caption.ToLower().Replace(" ", "+") + "+"))
                                     )
                                 {
-                                    if (item1.attributes.format.Length > 0)
+                                    if (output.attributes.format.Length > 0)
                                     {
-                                        item1.attributes.format = item1.attributes.format + "|";
+                                        output.attributes.format = output.attributes.format + "|";
                                     }
-                                    item1.attributes.format = item1.attributes.format + "obscured=1";
-                                    item1.hidden = false;
+                                    output.attributes.format = output.attributes.format + "obscured=1";
+                                    output.hidden = false;
                                 }
                             }
                             if (showOutputsParam.Length > 0)
                             {
                                 if (
-                                    (item1.codePath.Length > 0 && showOutputsParam.Contains("+" + item1.codePath.ToLower() + "+"))
-                                    || (item1.codePath.Length > 0 && showOutputsParam.Contains("+" + item1.codePath.ToLower().Replace("/", "") + "+"))
-                                    || (item1.name.Length > 0 && showOutputsParam.Contains("+" + item1.name.ToLower() + "+"))
-                                    || (item1.attributes.caption.Length > 0 && showOutputsParam.Contains("+" + item1.attributes.caption.ToLower() + "+"))
-                                    || (item1.attributes.caption.Length > 0 && showOutputsParam.Contains("+" + item1.attributes.caption.ToLower().Replace(" ", "+") + "+"))
+                                    (output.codePath.Length > 0 && showOutputsParam.Contains("+" + output.codePath.ToLower() + "+"))
+                                    || (output.codePath.Length > 0 && showOutputsParam.Contains("+" + output.codePath.ToLower().Replace("/", "") + "+"))
+                                    || (output.name.Length > 0 && showOutputsParam.Contains("+" + output.name.ToLower() + "+"))
+                                    || (output.attributes.caption.Length > 0 && showOutputsParam.Contains("+" + output.attributes.caption.ToLower() + "+"))
+                                    || (output.attributes.caption.Length > 0 && showOutputsParam.Contains("+" + output.attributes.caption.ToLower().Replace(" ", "+") + "+"))
                                     )
                                 {
-                                    item1.hidden = false;
-                                    if (item1.IsObscured())
+                                    output.hidden = false;
+                                    if (output.IsObscured())
                                     {
-                                        item1.attributes.format = item1.attributes.format.Replace("|obscured=1", "").Replace("obscured=1", "");
+                                        output.attributes.format = output.attributes.format.Replace("|obscured=1", "").Replace("obscured=1", "");
                                     }
                                 }
                             }
 
                             if (!namesConditionFound
-                            && item1.details != null
-                            && item1.details is galrarix.Query.Editor.ItemDetails)
+                            && output.details != null
+                            && output.details is galrarix.Query.Editor.ItemDetails)
                             {
-                                galrarix.Query.Editor.ItemDetails _det = item1.details as galrarix.Query.Editor.ItemDetails;
+                                galrarix.Query.Editor.ItemDetails _det = output.details as galrarix.Query.Editor.ItemDetails;
                                 if (_det.field != null
                                     && !string.IsNullOrEmpty(_det.field.behaviour.suppressCondition)
                                     && _det.field.visible)
@@ -1747,26 +1747,26 @@ namespace galrarix.Service.Contract
                             if (formatOutputsParam.Length > 0)
                             {
                                 if (
-                                    (item1.codePath.Length > 0 && formatOutputsParam.Contains("+" + item1.codePath.ToLower() + "+"))
-                                    || (item1.codePath.Length > 0 && formatOutputsParam.Contains("+" + item1.codePath.ToLower().Replace("/", "") + "+"))
-                                    || (item1.name.Length > 0 && formatOutputsParam.ToLower().Contains("+" + item1.name.ToLower() + "{"))
-                                    || (item1.attributes.caption.Length > 0 && formatOutputsParam.ToLower().Contains("+" + item1.attributes.caption.ToLower() + "{"))
-                                    || (item1.attributes.caption.Length > 0 && formatOutputsParam.ToLower().Contains("+" + item1.attributes.caption.ToLower().Replace(" ", "") + "{"))
-                                    || (item1.attributes.caption.Length > 0 && formatOutputsParam.ToLower().Contains("+" + item1.attributes.caption.ToLower().Replace(" ", "+") + "{"))
+                                    (output.codePath.Length > 0 && formatOutputsParam.Contains("+" + output.codePath.ToLower() + "+"))
+                                    || (output.codePath.Length > 0 && formatOutputsParam.Contains("+" + output.codePath.ToLower().Replace("/", "") + "+"))
+                                    || (output.name.Length > 0 && formatOutputsParam.ToLower().Contains("+" + output.name.ToLower() + "{"))
+                                    || (output.attributes.caption.Length > 0 && formatOutputsParam.ToLower().Contains("+" + output.attributes.caption.ToLower() + "{"))
+                                    || (output.attributes.caption.Length > 0 && formatOutputsParam.ToLower().Contains("+" + output.attributes.caption.ToLower().Replace(" ", "") + "{"))
+                                    || (output.attributes.caption.Length > 0 && formatOutputsParam.ToLower().Contains("+" + output.attributes.caption.ToLower().Replace(" ", "+") + "{"))
                                     )
                                 {
                                     string x = "";
                                     string formatValues;
                                     
-                                    int pos = formatOutputsParam.ToLower().IndexOf("+" + item1.name.ToLower() + "{");
+                                    int pos = formatOutputsParam.ToLower().IndexOf("+" + output.name.ToLower() + "{");
                                     if(pos < 0) {
-                                        pos = formatOutputsParam.ToLower().IndexOf("+" + item1.attributes.caption.ToLower() + "{");
+                                        pos = formatOutputsParam.ToLower().IndexOf("+" + output.attributes.caption.ToLower() + "{");
                                         if (pos < 0)
                                         {
-                                            pos = formatOutputsParam.ToLower().IndexOf("+" + item1.attributes.caption.ToLower().Replace(" ", "+") + "{");
+                                            pos = formatOutputsParam.ToLower().IndexOf("+" + output.attributes.caption.ToLower().Replace(" ", "+") + "{");
                                             if (pos < 0)
                                             {
-                                                pos = formatOutputsParam.ToLower().IndexOf("+" + item1.attributes.caption.ToLower().Replace(" ", "") + "{");
+                                                pos = formatOutputsParam.ToLower().IndexOf("+" + output.attributes.caption.ToLower().Replace(" ", "") + "{");
                                             }
                                         }
                                     }                                  
@@ -1776,26 +1776,26 @@ namespace galrarix.Service.Contract
                                         {
                                             x = x.Replace("+", " ");
                                             x = x.Replace(":", "=").Replace("[_colon]", ":").Replace("[_semicolon]", ":").Replace("[_space]", " ").Replace("[_equal]", "=").Replace("[_pipe]", "|").Replace("[_plus]", "+");
-                                            if (item1.attributes.format.Length > 0)
+                                            if (output.attributes.format.Length > 0)
                                             {
-                                                item1.attributes.format += "|";
+                                                output.attributes.format += "|";
                                                 string beforex; string restx;
-                                                if (x.StartsWith("width=") && item1.attributes.format.Contains("width=") && galrarix.Library.Strings.FindBlock("width=", "|", ref item1.attributes.format, out beforex, out restx))
+                                                if (x.StartsWith("width=") && output.attributes.format.Contains("width=") && galrarix.Library.Strings.FindBlock("width=", "|", ref output.attributes.format, out beforex, out restx))
                                                 {
-                                                    item1.attributes.format = item1.attributes.format.Replace(beforex, x + "|");
+                                                    output.attributes.format = output.attributes.format.Replace(beforex, x + "|");
                                                 }
                                             }
-                                            if (!item1.attributes.format.Contains(x + "|"))
+                                            if (!output.attributes.format.Contains(x + "|"))
                                             {
-                                                item1.attributes.format = item1.attributes.format + x;
+                                                output.attributes.format = output.attributes.format + x;
                                             }
                                         }
                                     }
                                 }
                             }
-                            if (item1.attributes.caption.Contains("{_System.Rest.URL}"))
+                            if (output.attributes.caption.Contains("{_System.Rest.URL}"))
                             {
-                                item1.attributes.caption = item1.attributes.caption.Replace("{_System.Rest.URL}", UrlRootGet());
+                                output.attributes.caption = output.attributes.caption.Replace("{_System.Rest.URL}", UrlRootGet());
                             }
                         }
                     }
@@ -1903,13 +1903,13 @@ namespace galrarix.Service.Contract
                                 {
                                     if (resolve._productItem.table.FindCode(qdt.publishItem.queryItem.tableCode, out resolve._tableItem))
                                     {
-                                        foreach (galrarix.Query.Command.OutputItem item1 in qdt.publishItem.queryItem.output.items)
+                                        foreach (galrarix.Query.Command.OutputItem output in qdt.publishItem.queryItem.output.items)
                                         {
-                                            if (!item1.hidden && !item1.IsObscured()
-                                            && item1.details != null
-                                            && item1.details is galrarix.Query.Editor.ItemDetails)
+                                            if (!output.hidden && !output.IsObscured()
+                                            && output.details != null
+                                            && output.details is galrarix.Query.Editor.ItemDetails)
                                             {
-                                                galrarix.Query.Editor.ItemDetails _det = item1.details as galrarix.Query.Editor.ItemDetails;
+                                                galrarix.Query.Editor.ItemDetails _det = output.details as galrarix.Query.Editor.ItemDetails;
                                                 if (_det.field != null
                                                     && !string.IsNullOrEmpty(_det.field.behaviour.suppressCondition)
                                                     && _det.field.visible)
@@ -1919,12 +1919,12 @@ namespace galrarix.Service.Contract
                                                     {
                                                         if (resolve.ParseCondition(_det.field.behaviour.suppressCondition))
                                                         {
-                                                            if (item1.attributes.format.Length > 0)
+                                                            if (output.attributes.format.Length > 0)
                                                             {
-                                                                item1.attributes.format = item1.attributes.format + "|";
+                                                                output.attributes.format = output.attributes.format + "|";
                                                             }
-                                                            item1.attributes.format = item1.attributes.format + "obscured=1";
-                                                            item1.hidden = false;
+                                                            output.attributes.format = output.attributes.format + "obscured=1";
+                                                            output.hidden = false;
                                                         }
                                                     }
                                                     catch
