@@ -1422,31 +1422,31 @@ namespace galrarix.Service.Contract
                                                     {
                                                     foreach (string item in range_Out.Split(delimChar))
                                                         {
-                                                        string item2 = item.Trim();
+                                                        string entry = item.Trim();
                                                         if (item.Length == 0)
                                                             {
-                                                            item2 = item;
+                                                            entry = item;
                                                             }
 
                                                         // Detect the Description Seperator
                                                         string descSep = filterItem.IsPickListShowDescriptionSep();
-                                                        if (item2.Contains(descSep))
+                                                        if (entry.Contains(descSep))
                                                             {
-                                                            string item2Desc = galrarix.Library.Strings.MidZ(item2, item2.IndexOf(descSep) + descSep.Length, 1000).Trim();
-                                                            item2 = galrarix.Library.Strings.MidZ(item2, 0, item2.IndexOf(descSep));
-                                                            if (item2Desc.Length > 0)
+                                                            string entryDesc = galrarix.Library.Strings.MidZ(entry, entry.IndexOf(descSep) + descSep.Length, 1000).Trim();
+                                                            entry = galrarix.Library.Strings.MidZ(entry, 0, entry.IndexOf(descSep));
+                                                            if (entryDesc.Length > 0)
                                                                 {
                                                                 if (!pickListStyle.Contains("slOption=\""))
                                                                     {
                                                                     pickListStyle = pickListStyle.Replace("<select ", "<select slOption=\"" + filterItem.IsPickListShowDescriptionSep() + "\" ");
                                                                     }
 
-                                                                // Add the > - since item1Desc has a value we know we must add it
-                                                                item2 = item2 + descSep + item2Desc;
+                                                                // Add the > - since entryDesc has a value we know we must add it
+                                                                entry = entry + descSep + entryDesc;
                                                                 }
                                                             }
 
-                                                        pickListEntries += "<option>" + EncHtml(item2) + "</option>\r\n";
+                                                        pickListEntries += "<option>" + EncHtml(entry) + "</option>\r\n";
                                                         }
                                                     }
                                         
@@ -1454,31 +1454,31 @@ namespace galrarix.Service.Contract
                                                     {
                                                         foreach (string item in range_Out.Split(delimChar))
                                                             {
-                                                            string item2 = item.Trim();
+                                                            string entry = item.Trim();
                                                             if (item.Length == 0)
                                                                 {
-                                                                item2 = item;
+                                                                entry = item;
                                                                 }
 
                                                             // Detect the Description Seperator
                                                             string descSep = filterItem.IsPickListShowDescriptionSep();
-                                                            if (item2.Contains(descSep))
+                                                            if (entry.Contains(descSep))
                                                                 {
-                                                                string item2Desc = galrarix.Library.Strings.MidZ(item2, item2.IndexOf(descSep) + descSep.Length, 1000).Trim();
-                                                                item2 = galrarix.Library.Strings.MidZ(item2, 0, item2.IndexOf(descSep));
-                                                                if (item2Desc.Length > 0)
+                                                                string entryDesc = galrarix.Library.Strings.MidZ(entry, entry.IndexOf(descSep) + descSep.Length, 1000).Trim();
+                                                                entry = galrarix.Library.Strings.MidZ(entry, 0, entry.IndexOf(descSep));
+                                                                if (entryDesc.Length > 0)
                                                                     {
                                                                     if (!pickListStyle.Contains("slOption=\""))
                                                                         {
                                                                         pickListStyle = pickListStyle.Replace("<select ", "<select slOption=\"" + filterItem.IsPickListShowDescriptionSep() + "\" ");
                                                                         }
 
-                                                                    // Add the > - since item1Desc has a value we know we must add it
-                                                                    item2 = item2 + descSep + item2Desc;
+                                                                    // Add the > - since entryDesc has a value we know we must add it
+                                                                    entry = entry + descSep + entryDesc;
                                                                     }
                                                                 }
 
-                                                            pickListEntries2 += "<option>" + EncHtml(item2) + "</option>\r\n";
+                                                            pickListEntries2 += "<option>" + EncHtml(entry) + "</option>\r\n";
                                                         }
                                                     }
                                                 }
@@ -1486,19 +1486,19 @@ namespace galrarix.Service.Contract
                                                 {
                                                 foreach (string item in filterPickList.Split(delimChar))
                                                     {
-                                                    string item2 = item.Trim();
+                                                    string entry = item.Trim();
                                                     if (item.Length == 0)
                                                         {
-                                                        item2 = item;
+                                                        entry = item;
                                                         }
 
                                                     // Detect the Description Seperator
                                                     string descSep = filterItem.IsPickListShowDescriptionSep();
-                                                    if (item2.Contains(descSep))
+                                                    if (entry.Contains(descSep))
                                                         {
-                                                        string item2Desc = galrarix.Library.Strings.MidZ(item2, item2.IndexOf(descSep) + descSep.Length, 1000).Trim();
-                                                        item2 = galrarix.Library.Strings.MidZ(item2, 0, item2.IndexOf(descSep));
-                                                        if (item2Desc.Length > 0)
+                                                        string entryDesc = galrarix.Library.Strings.MidZ(entry, entry.IndexOf(descSep) + descSep.Length, 1000).Trim();
+                                                        entry = galrarix.Library.Strings.MidZ(entry, 0, entry.IndexOf(descSep));
+                                                        if (entryDesc.Length > 0)
                                                             {
                                                             if (!pickListStyle.Contains("slOption=\""))
                                                                 {
@@ -1506,11 +1506,11 @@ namespace galrarix.Service.Contract
                                                                 }
 
                                                             // Add the description
-                                                            item2 = item2 + descSep + item2Desc;
+                                                            entry = entry + descSep + entryDesc;
                                                             }
                                                         }
 
-                                                    pickListEntries += "<option>" + EncHtml(item2) + "</option>\r\n";
+                                                    pickListEntries += "<option>" + EncHtml(entry) + "</option>\r\n";
                                                     }
                                                 }
                                             }
