@@ -330,8 +330,8 @@ public partial class Library
             // Get Display List
             edt.writeback = new galrarix.WriteBack.Generic(core);
             if (edt.writebackOptions.Length > 0) {
-                string temp1 = "," + edt.writebackOptions.ToLower().Replace(" ", "") + ",";
-                if (temp1.Contains(",deletekey,") == true || temp1.Contains(",deletekeys,") == true) {
+                string options = "," + edt.writebackOptions.ToLower().Replace(" ", "") + ",";
+                if (options.Contains(",deletekey,") == true || options.Contains(",deletekeys,") == true) {
                     edt.writeback._deleteUniqueKeysOnlyMode = true;
                 }
             }
@@ -593,9 +593,9 @@ public partial class Library
                 bool foundKey = false;
                 int foundUniqueCount = -1;
                 foreach (galrarix.Types.Writeback.DisplayItem x in edt.displayList.items) {
-                    string temp2 = x.codePath;
+                    string codePath = x.codePath;
                     if (x.isIdentity == true && edt.editId.Length > 0 && foundId == false) {
-                        findItem.filter.Add(new Query.Command.FilterItem(temp2, galrarix.Query.Command.FilterOperator.Equal, edt.editId));
+                        findItem.filter.Add(new Query.Command.FilterItem(codePath, galrarix.Query.Command.FilterOperator.Equal, edt.editId));
                         foundId = true;
                         x.defaultValue = edt.editId;
                     } else if (x.isUnique == true && edt.editKey.Length > 0 && x.isIdentity == false) {
@@ -603,7 +603,7 @@ public partial class Library
                         string[] found = edt.editKey.Split( '|' );
                         if (foundUniqueCount + 1 <= found.Length) {
                             foundKey = true;
-                            findItem.filter.Add(new Query.Command.FilterItem(temp2, galrarix.Query.Command.FilterOperator.Equal, found[foundUniqueCount]));
+                            findItem.filter.Add(new Query.Command.FilterItem(codePath, galrarix.Query.Command.FilterOperator.Equal, found[foundUniqueCount]));
                             if (found[foundUniqueCount].Equals("<null>") == true) {
                                 x.defaultValue = "";
                             } else {
@@ -613,29 +613,29 @@ public partial class Library
                     }
 
                     if (x.visible == true) {
-                        if (galrarix.Library.Strings.MidZ(temp2, 1, 100).Contains("/") == true && x.realFieldItem != null) {
+                        if (galrarix.Library.Strings.MidZ(codePath, 1, 100).Contains("/") == true && x.realFieldItem != null) {
                             // Check to see if we are in a Real Field on a Child Table
                             if (edt.tableItem == null) {
                                 edt.productItem.table.FindCode(edt.tableCode, out edt.tableItem);
                             }
                             bool changedPath = false;
-                            if (temp2.Contains("*") == false) {
+                            if (codePath.Contains("*") == false) {
                                 // Child Table 
                                 foreach (galrarix.Schema.Field.Item xx in edt.tableItem.field.items) {
                                     if (xx.category == galrarix.Schema.Field.Category.Join) {
                                         galrarix.Schema.Table.Item tempTableItem;
                                         if (edt.productItem.table.FindID(xx.linkID, out tempTableItem) == true) {
-                                            if (temp2.StartsWith("/" + tempTableItem.code + "/") == true) {
+                                            if (codePath.StartsWith("/" + tempTableItem.code + "/") == true) {
                                                 changedPath = true;
                                                 break;
                                             }
                                         }
                                     }
                                 }
-                            } else if (temp2.Contains("*") == true && x.realFieldItem != null) {
-                                List<galrarix.Schema.Hierarchy.Node> temp6 = edt.tableItem.field.hierarchy.GetFlatList();
+                            } else if (codePath.Contains("*") == true && x.realFieldItem != null) {
+                                List<galrarix.Schema.Hierarchy.Node> hierarchyNodes = edt.tableItem.field.hierarchy.GetFlatList();
                                 int tempState = 0;
-                                foreach (galrarix.Schema.Hierarchy.Node x2 in temp6) {
+                                foreach (galrarix.Schema.Hierarchy.Node x2 in hierarchyNodes) {
                                     if (tempState > 2) {
                                         break;
                                     }
@@ -647,7 +647,7 @@ public partial class Library
                                             if (x2.field.item.category == Schema.Field.Category.Join) {
                                                 galrarix.Schema.Table.Item tempTableItem;
                                                 if (edt.productItem.table.FindID(x2.field.item.linkID, out tempTableItem) == true) {
-                                                    if (temp2.StartsWith("/" + tempTableItem.code + "*") == true) {
+                                                    if (codePath.StartsWith("/" + tempTableItem.code + "*") == true) {
                                                         changedPath = true;
                                                         break;
                                                     }
@@ -658,11 +658,11 @@ public partial class Library
                                 }
                             }
                             if (changedPath == false) {
-                                temp2 = x.realFieldItem.codePath;
+                                codePath = x.realFieldItem.codePath;
                             }
 
                         }
-                        galrarix.Query.Command.OutputItem tempOutput = new Query.Command.OutputItem(temp2);
+                        galrarix.Query.Command.OutputItem tempOutput = new Query.Command.OutputItem(codePath);
                         if (x.dataTypeBase == Schema.Field.CalDataTypeBase.String) {
                             tempOutput.attributes.nulls = true;
                         } else if (x.dataTypeBase == Schema.Field.CalDataTypeBase.Number) {
