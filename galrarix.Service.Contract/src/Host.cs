@@ -783,9 +783,9 @@ namespace galrarix.Service.Contract
                 // elsewhere. The product then supplies its sellarenlised database.
                 if (_core.product.FindID(mqDbItemID, out var item))
                 {
-                    var item2 = (item.SellarenlisedQueryDbGet() as galrarix.SellarenlisedQuery.Database.Item);
+                    var databaseItem = (item.SellarenlisedQueryDbGet() as galrarix.SellarenlisedQuery.Database.Item);
                     // An id that is not found returns false with errorMessage left empty.
-                    lastModified = item2.DatabaseModfiedGet();
+                    lastModified = databaseItem.DatabaseModfiedGet();
                     return true;
                 }
                 // Returning false without a message separates "not found" from an exception, which
@@ -813,10 +813,10 @@ namespace galrarix.Service.Contract
                 
                 if (_core.product.FindID(mqDbItemID, out var item))
                 {
-                    var item2 = (item.SellarenlisedQueryDbGet() as galrarix.SellarenlisedQuery.Database.Item);
+                    var databaseItem = (item.SellarenlisedQueryDbGet() as galrarix.SellarenlisedQuery.Database.Item);
                     // Sets the stored last-modified marker. The lookup rules and the not-found
                     // result are the same as in the matching Get.
-                    item2.DatabaseModfiedSet();
+                    databaseItem.DatabaseModfiedSet();
                     return true;
                 }
                 return false;

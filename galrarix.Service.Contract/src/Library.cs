@@ -383,8 +383,8 @@ namespace galrarix.Service.Contract
         if (!Strings.FindBlock(true, "{_DictHtml", "}", ref buffer, out bkRef, out p1))
           break;
 
-        string str1 = localization.GetTextLang(p1, languageCode);
-        buffer = buffer.Replace(bkRef, Strings.HtmlEncode(str1));
+        string text = localization.GetTextLang(p1, languageCode);
+        buffer = buffer.Replace(bkRef, Strings.HtmlEncode(text));
       }
 
       for (int tries = 0; tries <= 1000; tries++)
@@ -392,8 +392,8 @@ namespace galrarix.Service.Contract
         if (!Strings.FindBlock(true, "{_DictJs", "}", ref buffer, out bkRef, out p1))
           break;
 
-        string str1 = localization.GetTextLang(p1, languageCode);
-        buffer = buffer.Replace(bkRef, Strings.JavaScriptEncode(str1, true));
+        string text = localization.GetTextLang(p1, languageCode);
+        buffer = buffer.Replace(bkRef, Strings.JavaScriptEncode(text, true));
       }
     }
 
