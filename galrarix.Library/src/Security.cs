@@ -1455,7 +1455,7 @@ namespace galrarix.Library
 
         public static SecurityLdapList LdapListGet(string host, string baseSettings, string accessAccount, string accessPassword, string fields, string options)
         {
-            SecurityLdapList itemst = new SecurityLdapList();
+            SecurityLdapList foundItems = new SecurityLdapList();
             string path = LdapPathGet(host, baseSettings);
             bool catRaw = options.Contains("[RAW]");
 
@@ -1466,20 +1466,20 @@ namespace galrarix.Library
 
                 LdapConnection connection = SecurityLdapConnectionWithCert(host, baseSettings, accessAccount, accessPassword, fields, options);
 
-                string fj, fjv;
-                Strings.FindBlock("[Filter<", ">]", ref options, out fj, out fjv);
-                fjv = fjv.Trim();
+                string optionBlock, filter;
+                Strings.FindBlock("[Filter<", ">]", ref options, out optionBlock, out filter);
+                filter = filter.Trim();
 
-                if (fjv.Length == 0)
+                if (filter.Length == 0)
                 {
-                    fjv = "(objectclass=*)";
+                    filter = "(objectclass=*)";
                 }
 
-                SearchResponse searchResponse = (SearchResponse)connection.SendRequest(new SearchRequest(baseSettings, fjv, System.DirectoryServices.Protocols.SearchScope.Subtree, null));
+                SearchResponse searchResponse = (SearchResponse)connection.SendRequest(new SearchRequest(baseSettings, filter, System.DirectoryServices.Protocols.SearchScope.Subtree, null));
 
 
                 string sExt = "";
-                Strings.FindBlock("[FieldsExt<", ">]", ref options, out fj, out sExt);
+                Strings.FindBlock("[FieldsExt<", ">]", ref options, out optionBlock, out sExt);
                 if (sExt.Length > 0)
                 {
                     sExt = sExt.Replace(" ", "");
@@ -1633,7 +1633,7 @@ namespace galrarix.Library
                             item.adspath = entry.DistinguishedName; // googles certificates has long asp path
                         }
                         catch { }
-                        itemst.items.Add(item);
+                        foundItems.items.Add(item);
                     }
                 }
 
@@ -1663,16 +1663,16 @@ namespace galrarix.Library
 
                 ds.SearchScope = System.DirectoryServices.SearchScope.Subtree;
 
-                string fj, fjv;
-                Strings.FindBlock("[Filter<", ">]", ref options, out fj, out fjv);
+                string optionBlock, filter;
+                Strings.FindBlock("[Filter<", ">]", ref options, out optionBlock, out filter);
 
-                if (fjv.Length > 0)
+                if (filter.Length > 0)
                 {
-                    ds.Filter = fjv;
+                    ds.Filter = filter;
                 }
 
                 string sExt = "";
-                Strings.FindBlock("[FieldsExt<", ">]", ref options, out fj, out sExt);
+                Strings.FindBlock("[FieldsExt<", ">]", ref options, out optionBlock, out sExt);
                 if (sExt.Length > 0)
                 {
                     sExt = sExt.Replace(" ", "");
@@ -1974,14 +1974,14 @@ namespace galrarix.Library
                         }
                     }
 
-                    itemst.items.Add(item);
+                    foundItems.items.Add(item);
                 }
             }
 
             // Now remove select items 
 
             bool keepItem = false;
-            foreach (SecurityLdapItem item in itemst.items)
+            foreach (SecurityLdapItem item in foundItems.items)
             {
                 if (item.uid.Length > 0)
                 {
@@ -1990,9 +1990,9 @@ namespace galrarix.Library
                 }
             }
 
-            SecurityLdapList itemst3 = new SecurityLdapList();
+            SecurityLdapList keptItems = new SecurityLdapList();
 
-            foreach (SecurityLdapItem item in itemst.items)
+            foreach (SecurityLdapItem item in foundItems.items)
             {
                 if (!catRaw)
                 {
@@ -2018,10 +2018,10 @@ namespace galrarix.Library
                     }
                 }
 
-                itemst3.items.Add(item);
+                keptItems.items.Add(item);
             }
 
-            return itemst3;
+            return keptItems;
         }
 
         static string LdapFilterEscape(string value)
