@@ -1088,8 +1088,7 @@ namespace galrarix.Library
             {
                 //The AppendChar method adds a character to 
                 //a SecureString object
-                Char c1 = sIn[i];
-                SecString.AppendChar(c1);
+                SecString.AppendChar(sIn[i]);
             }
 
             return SecString;
