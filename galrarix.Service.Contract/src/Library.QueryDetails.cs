@@ -1527,7 +1527,7 @@ namespace galrarix.Service.Contract
                 {
                     bSecRoleApplicationActive = true;
                     SessionItem si = qdt.security.sessionItem;
-                    if ((object)qdt.publishItem == null)
+                    if (qdt.publishItem == null)
                     {
                         qdt.publishItem = new galrarix.Query.Publish.Item(galrarix.Query.Publish.Category.None, qdt.group, qdt.code, "", "");
                     }
