@@ -69,9 +69,9 @@ namespace galrarix.Library
 				// removed, so "'My Sheet'!$B$5" gives sheet "My Sheet" and leaves "B5".
 				if (cellRef.Contains("!"))
 				{
-					int loc9 = cellRef.IndexOf("!");
-					sheet = Strings.MidZ(cellRef, 0, loc9).Replace("'", "");
-					cellRef = Strings.MidZ(cellRef, loc9 + 1, cellRef.Length);
+					int sheetEnd = cellRef.IndexOf("!");
+					sheet = Strings.MidZ(cellRef, 0, sheetEnd).Replace("'", "");
+					cellRef = Strings.MidZ(cellRef, sheetEnd + 1, cellRef.Length);
 				}
 				cellRef = cellRef.Replace("$", "");
 				// A reference that starts with a digit after the sheet name and "$" are stripped
