@@ -1578,17 +1578,17 @@ namespace galrarix.Service.Contract
                                                                 {
                                                                 }
 
-                                                            string val2 = rowFormatted;
+                                                            string optionValue = rowFormatted;
 
                                                             // Detect the Description Seperator
                                                             string descSep = filterItem.IsPickListShowDescriptionSep();
                                                             if (filterItem.IsPickListShowDescription() && row.cell.Count > 1)
                                                                 {
-                                                                string val3 = galrarix.Library.Strings.FormatObject(row.cell[1].value);
-                                                                if (val3.Trim().Length > 0)
+                                                                string optionDesc = galrarix.Library.Strings.FormatObject(row.cell[1].value);
+                                                                if (optionDesc.Trim().Length > 0)
                                                                     {
                                                                     // Add the description
-                                                                    rowFormatted = val2 + descSep + galrarix.Library.Strings.FormatObject(row.cell[1].value);
+                                                                    rowFormatted = optionValue + descSep + galrarix.Library.Strings.FormatObject(row.cell[1].value);
                                                                     }
                                                                 // Descsep is used up above
                                                                 pickListStyle = pickListStyle.Replace("<select class=", "<select slOption=\"" + descSep +  "\" class=");
@@ -1604,10 +1604,10 @@ namespace galrarix.Service.Contract
                                                                 {
                                                                 if ((pickListEntries.Length == 0) && filterItem.attributes.SubQueryUseFirstValueAsDefault()  && inputAPITokenPresent == false)
                                                                     {
-                                                                    pickListEntries = "<option selected value=\"" + galrarix.Library.Strings .HtmlEncode(val2) + "\">" + EncHtml(rowFormatted) + "</option>\r\n";
+                                                                    pickListEntries = "<option selected value=\"" + galrarix.Library.Strings .HtmlEncode(optionValue) + "\">" + EncHtml(rowFormatted) + "</option>\r\n";
                                                                     }
                                                                             
-                                                                pickListEntries = pickListEntries + "<option value=\"" + galrarix.Library.Strings.HtmlEncode(val2) + "\">" + EncHtml(rowFormatted) + "</option>\r\n";
+                                                                pickListEntries = pickListEntries + "<option value=\"" + galrarix.Library.Strings.HtmlEncode(optionValue) + "\">" + EncHtml(rowFormatted) + "</option>\r\n";
                                                                 }
                                                             }
                                                         }
@@ -1656,17 +1656,17 @@ namespace galrarix.Service.Contract
                                                                 initializedValues += ",";
                                                                 }
 
-                                                            string val1 = filterItem.items[vals].value;
-                                                            string val1Html = EncHtml(val1);
+                                                            string itemValue = filterItem.items[vals].value;
+                                                            string itemValueHtml = EncHtml(itemValue);
                                                             string optionBlock;
                                                             string optionText;
-                                                            if (!pickListEntries.Contains("<option>" + val1Html + "</") && galrarix.Library.Strings.FindBlock("<option>" + val1Html + " - ", "</", ref pickListEntries, out optionBlock, out optionText) &&
+                                                            if (!pickListEntries.Contains("<option>" + itemValueHtml + "</") && galrarix.Library.Strings.FindBlock("<option>" + itemValueHtml + " - ", "</", ref pickListEntries, out optionBlock, out optionText) &&
                                                                     !optionText.Contains("<option"))
                                                                 {
-                                                                val1 = val1 + " - " + galrarix.Library.Strings.HtmlDecode(optionText);
+                                                                itemValue = itemValue + " - " + galrarix.Library.Strings.HtmlDecode(optionText);
                                                                 }
 
-                                                            initializedValues += "\"" + EncJS(val1) + "\"";
+                                                            initializedValues += "\"" + EncJS(itemValue) + "\"";
                                                             }
                                                         kendoInitializeObjects += "$(\"#" + pi1 + "\").data(\"kendoMultiSelect\").value([" + initializedValues + "]);\r\n";
                                                         }
@@ -1696,17 +1696,17 @@ namespace galrarix.Service.Contract
                                                             initializedValues += ",";
                                                             }
 
-                                                        string val1 = filterItem.items[vals].value;
-                                                        string val1Html = EncHtml(val1);
+                                                        string itemValue = filterItem.items[vals].value;
+                                                        string itemValueHtml = EncHtml(itemValue);
                                                         string optionBlock;
                                                         string optionText;
-                                                        if (!pickListEntries.Contains("<option>" + val1Html + "</") && galrarix.Library.Strings.FindBlock("<option>" + val1Html + " - ", "</", ref pickListEntries, out optionBlock, out optionText) &&
+                                                        if (!pickListEntries.Contains("<option>" + itemValueHtml + "</") && galrarix.Library.Strings.FindBlock("<option>" + itemValueHtml + " - ", "</", ref pickListEntries, out optionBlock, out optionText) &&
                                                             !optionText.Contains ("<option"))
                                                             { 
-                                                            val1 = val1 + " - " + galrarix.Library.Strings.HtmlDecode(optionText);
+                                                            itemValue = itemValue + " - " + galrarix.Library.Strings.HtmlDecode(optionText);
                                                             }
 
-                                                            initializedValues += "\"" + EncJS(val1) + "\"";
+                                                            initializedValues += "\"" + EncJS(itemValue) + "\"";
                                                         }
 
                                                     kendoInitializeObjects += "LookupMultiSelectSetValuesOrText(\"#" + pi1 + "\",[" + initializedValues + "]);\r\n";
