@@ -88,7 +88,7 @@ namespace galrarix.WriteBack
 				    try
 				    {
 					    string tableName = displayList.sqlTableName;
-					    if (galrarix.Query.Library.Product.ConnectionSwitch(_core, ref tableName, out string text3) && mainDetails.product.core.product.FindCodeFuzzy(text3, out var prd))
+					    if (galrarix.Query.Library.Product.ConnectionSwitch(_core, ref tableName, out string productCode) && mainDetails.product.core.product.FindCodeFuzzy(productCode, out var prd))
 					    {
 						    Access.ConnectionClose(connt);
 						    mainDetails.connDetails = prd.connection.GetPrimaryConnection(prd.connectionTemplate);
@@ -153,20 +153,20 @@ namespace galrarix.WriteBack
 							    }
 							    num = -1;
 							    int uniqueFieldCount = 0;
-							    string text3 = "";
+							    string keyValue = "";
 							    for (int k = 0; k < displayList.items.Count; k++)
 							    {
-								    text3 = "NuLL";
+								    keyValue = "NuLL";
 								    if (displayList.items[k].isIdentity)
 								    {
-									    text3 = "-1";
+									    keyValue = "-1";
 								    }
 								    else if (displayList.items[k].isUnique && displayList.items[k].visible && !displayList.items[k].isIdentity)
 								    {
 									    uniqueFieldCount++;
 									    if (num == -1)
 									    {
-										    text3 = dataList.options.deleteKeyOrId;
+										    keyValue = dataList.options.deleteKeyOrId;
 										    num = k;
 										    continue;
 									    }
@@ -175,15 +175,15 @@ namespace galrarix.WriteBack
 								    {
 									    if (text.Contains("{_f" + (k + 1) + "}"))
 									    {
-										    text = Strings.RegExReplaceText(text, "{_f" + (k + 1) + "}", text3);
+										    text = Strings.RegExReplaceText(text, "{_f" + (k + 1) + "}", keyValue);
 									    }
 									    if (displayList.items[k].realFieldItem != null && displayList.items[k].realFieldItem.codePath.Length > 0)
 									    {
-										    text = Strings.RegExReplaceText(text, "{" + displayList.items[k].realFieldItem.codePath + "}", text3);
+										    text = Strings.RegExReplaceText(text, "{" + displayList.items[k].realFieldItem.codePath + "}", keyValue);
 									    }
 									    else if (displayList.items[k].codePath.Length > 0)
 									    {
-										    text = Strings.RegExReplaceText(text, "{" + displayList.items[k].codePath + "}", text3);
+										    text = Strings.RegExReplaceText(text, "{" + displayList.items[k].codePath + "}", keyValue);
 									    }
 								    }
 							    }
@@ -202,13 +202,13 @@ namespace galrarix.WriteBack
 						    else if (dataList.options.deleteBasedUniqueKeysOnly && record.fields.Count != displayList.items.Count)
 						    {
 							    num = -1;
-							    int num3 = -1;
+							    int uniqueIndex = -1;
 							    for (int l = 0; l < displayList.items.Count; l++)
 							    {
 								    if (displayList.items[l].isUnique && displayList.items[l].visible)
 								    {
-									    num3++;
-									    if (num3 == j)
+									    uniqueIndex++;
+									    if (uniqueIndex == j)
 									    {
 										    num = l;
 										    break;
@@ -920,29 +920,29 @@ namespace galrarix.WriteBack
 					    {
 						    if (text.Contains("/*MoveSQLBlockToTopBegin*/"))
 						    {
-							    for (int num5 = 0; num5 < 1000; num5++)
+							    for (int pass = 0; pass < 1000; pass++)
 							    {
-								    if (!Strings.FindBlock("/*MoveSQLBlockToTopBegin*/", "/*MoveSQLBlockToTopEnd*/", ref text, out var block2, out var block3))
+								    if (!Strings.FindBlock("/*MoveSQLBlockToTopBegin*/", "/*MoveSQLBlockToTopEnd*/", ref text, out var blockWithTags, out var blockContent))
 								    {
 									    break;
 								    }
-								    text = block3 + "\r\n" + Strings.RegExReplaceText(text, block2, "");
+								    text = blockContent + "\r\n" + Strings.RegExReplaceText(text, blockWithTags, "");
 							    }
 						    }
 						    if (text.Contains("/*MoveSQLBlockToBottomBegin*/"))
 						    {
-							    for (int num6 = 0; num6 < 1000; num6++)
+							    for (int pass = 0; pass < 1000; pass++)
 							    {
-								    if (!Strings.FindBlock("/*MoveSQLBlockToBottomBegin*/", "/*MoveSQLBlockToBottomEnd*/", ref text, out var block4, out var block5))
+								    if (!Strings.FindBlock("/*MoveSQLBlockToBottomBegin*/", "/*MoveSQLBlockToBottomEnd*/", ref text, out var blockWithTags, out var blockContent))
 								    {
 									    break;
 								    }
-								    text = Strings.RegExReplaceText(text, block4, "") + "\r\n" + block5;
+								    text = Strings.RegExReplaceText(text, blockWithTags, "") + "\r\n" + blockContent;
 							    }
 						    }
 						    if (text.Contains("/*MoveSQLBlockAfterTableAliasBegin*/"))
 						    {
-							    for (int num7 = 0; num7 < 1000 && Strings.FindBlock(true, "/*MoveSQLBlockAfterTableAliasBegin*/", "/*MoveSQLBlockAfterTableAliasEnd*/", ref text, out aliasBlock, out aliasContent); num7++)
+							    for (int pass = 0; pass < 1000 && Strings.FindBlock(true, "/*MoveSQLBlockAfterTableAliasBegin*/", "/*MoveSQLBlockAfterTableAliasEnd*/", ref text, out aliasBlock, out aliasContent); pass++)
 							    {
 								    text = Strings.RegExReplaceText(text, aliasBlock, "");
 							    }
@@ -951,25 +951,25 @@ namespace galrarix.WriteBack
 						    {
 							    string executeBlock = "";
 							    string executedBlocks = "";
-							    for (int num8 = 0; num8 < 1000; num8++)
+							    for (int pass = 0; pass < 1000; pass++)
 							    {
-								    if (!Strings.FindBlock("/*MoveSQLBlockExecuteBegin*/", "/*MoveSQLBlockExecuteEnd*/", ref text, out var block6, out var block7))
+								    if (!Strings.FindBlock("/*MoveSQLBlockExecuteBegin*/", "/*MoveSQLBlockExecuteEnd*/", ref text, out var blockWithTags, out var blockContent))
 								    {
 									    break;
 								    }
-								    text = Strings.RegExReplaceText(text, block6, "");
-								    string blockKey = "[" + Strings.GroomWhiteSpace(block7).ToLower() + "]";
+								    text = Strings.RegExReplaceText(text, blockWithTags, "");
+								    string blockKey = "[" + Strings.GroomWhiteSpace(blockContent).ToLower() + "]";
 								    if (executedBlocks.Contains(blockKey))
 								    {
 									    continue;
 								    }
 								    executedBlocks += blockKey;
-								    executeBlock = block7;
+								    executeBlock = blockContent;
 								    resolver.Parse(ref executeBlock);
 								    ArrayList arrayList = Strings.SqlSplit(executeBlock, "GO");
-								    for (int num9 = 0; num9 < arrayList.Count; num9++)
+								    for (int batchIndex = 0; batchIndex < arrayList.Count; batchIndex++)
 								    {
-									    string batchStatement = arrayList[num9].ToString().Trim();
+									    string batchStatement = arrayList[batchIndex].ToString().Trim();
 									    if (Strings.GroomWhiteSpace(batchStatement).Length != 0)
 									    {
 										    if (batchTransMode)
@@ -1100,8 +1100,8 @@ namespace galrarix.WriteBack
 						    {
 							    if (!dataList.options.breakOnFirstRowError)
 							    {
-								    string text3 = ex.Message;
-								    if (text3.ToUpper().StartsWith("WARNING:") || text3.ToUpper().StartsWith("INFO:") || text3.StartsWith("::"))
+								    string message = ex.Message;
+								    if (message.ToUpper().StartsWith("WARNING:") || message.ToUpper().StartsWith("INFO:") || message.StartsWith("::"))
 								    {
 									    object ptrData = null;
 									    try
@@ -1111,66 +1111,66 @@ namespace galrarix.WriteBack
 									    catch
 									    {
 									    }
-									    StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, text3, index, 0, ptrData);
+									    StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, message, index, 0, ptrData);
 									    errorNotHandled = false;
 								    }
 							    }
 						    }
 						    if (errorNotHandled)
 						    {
-							    string text3 = ex.Message;
-							    if (text3.Contains("_WARNING:") || text3.Contains("_INFO:") || text3.Contains("_ERROR:"))
+							    string message = ex.Message;
+							    if (message.Contains("_WARNING:") || message.Contains("_INFO:") || message.Contains("_ERROR:"))
 							    {
-								    if (text3.ToLower().Contains("transaction ended") || text3.ToLower().Contains("batch has been aborted"))
+								    if (message.ToLower().Contains("transaction ended") || message.ToLower().Contains("batch has been aborted"))
 								    {
 									    transactionEnded = true;
 								    }
-								    object ptrData2 = null;
+								    object ptrData = null;
 								    try
 								    {
-									    ptrData2 = dataList.records[index];
+									    ptrData = dataList.records[index];
 								    }
 								    catch
 								    {
 								    }
-								    if (text3.Contains("_WARNING:"))
+								    if (message.Contains("_WARNING:"))
 								    {
-									    text3 = Strings.MidZ(text3, text3.IndexOf("_WARNING:"), 10000);
+									    message = Strings.MidZ(message, message.IndexOf("_WARNING:"), 10000);
 								    }
-								    else if (text3.Contains("_INFO:"))
+								    else if (message.Contains("_INFO:"))
 								    {
-									    text3 = Strings.MidZ(text3, text3.IndexOf("_INFO:"), 10000);
+									    message = Strings.MidZ(message, message.IndexOf("_INFO:"), 10000);
 								    }
-								    else if (text3.Contains("_ERROR:"))
+								    else if (message.Contains("_ERROR:"))
 								    {
-									    text3 = Strings.MidZ(text3, text3.IndexOf("_ERROR:"), 10000);
+									    message = Strings.MidZ(message, message.IndexOf("_ERROR:"), 10000);
 								    }
-								    StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, text3, index, -1, ptrData2);
+								    StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, message, index, -1, ptrData);
 								    errorNotHandled = false;
 							    }
-							    else if (text3.ToLower().Contains("Microsoft.SqlServer.Types.SqlGeography.GeographyFromText(".ToLower()))
+							    else if (message.ToLower().Contains("Microsoft.SqlServer.Types.SqlGeography.GeographyFromText(".ToLower()))
 							    {
-								    object ptrData3 = null;
+								    object ptrData = null;
 								    try
 								    {
-									    ptrData3 = dataList.records[index];
+									    ptrData = dataList.records[index];
 								    }
 								    catch
 								    {
 								    }
-								    StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, "Invalid geography values", index, -1, ptrData3);
+								    StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, "Invalid geography values", index, -1, ptrData);
 							    }
-							    else if (text3.ToLower().Contains("Microsoft.SqlServer.Types.SqlGeometry.GeometryFromText(".ToLower()))
+							    else if (message.ToLower().Contains("Microsoft.SqlServer.Types.SqlGeometry.GeometryFromText(".ToLower()))
 							    {
-								    object ptrData4 = null;
+								    object ptrData = null;
 								    try
 								    {
-									    ptrData4 = dataList.records[index];
+									    ptrData = dataList.records[index];
 								    }
 								    catch
 								    {
 								    }
-								    StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, "Invalid geometry values", index, -1, ptrData4);
+								    StatusErrorAdd(dataList, statusList, StatusItem.Category.InvalidValue, "Invalid geometry values", index, -1, ptrData);
 							    }
 							    else
 							    {
@@ -1221,7 +1221,7 @@ namespace galrarix.WriteBack
 			    }
 			    return true;
 		    }
-		    catch (Exception ex2)
+		    catch (Exception ex)
 		    {
 			    if (text.Contains("/*JalraNex:SuppressErrors*/"))
 			    {
@@ -1230,11 +1230,11 @@ namespace galrarix.WriteBack
 			    string errorMessage = "";
 			    if (text.ToUpper().Contains("RAISERROR(") || text.ToUpper().Contains("HINT_CUSTOMERROR"))
 			    {
-				    errorMessage = ex2.Message;
+				    errorMessage = ex.Message;
 			    }
 			    else
 			    {
-				    errorMessage = ex2.Message + "\r\nRecord Index " + (index + 1);
+				    errorMessage = ex.Message + "\r\nRecord Index " + (index + 1);
 				    if (!text.ToUpper().Contains("HINT_HIDESQL"))
 				    {
 					    errorMessage = errorMessage + "\r\n\r\n" + text;
