@@ -4247,7 +4247,7 @@ namespace galrarix.Server
         string byPlatform = "System Database";
 
         //Need to split this up as they can't be in the same exec block
-        string errorMessage1 = "The " + byPlatform + " is missing Tables and requires them to be installed before the application can be used.\r\n\r\n";
+        string missingTablesMessage = "The " + byPlatform + " is missing Tables and requires them to be installed before the application can be used.\r\n\r\n";
 
         try
         {
@@ -4275,7 +4275,7 @@ namespace galrarix.Server
           }
           if (!autoInstallSystemTablesIfMissing)
           {
-            errorMessage = errorMessage1 + ex.Message;
+            errorMessage = missingTablesMessage + ex.Message;
             return SystemDatabaseStatus.RequiresInstall;
           }
           // Despite its name, false here means the check script failed and the full install below
@@ -4313,9 +4313,9 @@ namespace galrarix.Server
 
           // Interactive runs ask before installing. When running silently the install goes ahead
           // without asking.
-          if (!this._core.silentRunning && System.Windows.Forms.MessageBox.Show(errorMessage1 + "Install missing items in System Database?", "Installation Required", System.Windows.Forms.MessageBoxButtons.YesNoCancel, System.Windows.Forms.MessageBoxIcon.Exclamation) != System.Windows.Forms.DialogResult.Yes)
+          if (!this._core.silentRunning && System.Windows.Forms.MessageBox.Show(missingTablesMessage + "Install missing items in System Database?", "Installation Required", System.Windows.Forms.MessageBoxButtons.YesNoCancel, System.Windows.Forms.MessageBoxIcon.Exclamation) != System.Windows.Forms.DialogResult.Yes)
           {
-            errorMessage = errorMessage1;
+            errorMessage = missingTablesMessage;
             return SystemDatabaseStatus.RequiresInstall;
           }
 
@@ -4334,7 +4334,7 @@ namespace galrarix.Server
           }
           catch (System.Exception ex2)
           {
-            errorMessage = "Failed to install System core Tables\r\n\r\n" + ex2.Message + "\r\n\r\n" + errorMessage1 + sqle;
+            errorMessage = "Failed to install System core Tables\r\n\r\n" + ex2.Message + "\r\n\r\n" + missingTablesMessage + sqle;
             return SystemDatabaseStatus.InstallFailed;
           }
         }
@@ -4418,9 +4418,9 @@ namespace galrarix.Server
               Access.ExecuteCommand(conn, sqle);
             }
           }
-          catch (System.Exception ex2)
+          catch (System.Exception ex)
           {
-            errorMessage = "Failed to install additional System Tables Version: " + installTables.ToString() + "\r\n\r\n" + ex2.Message + "\r\n\r\n" + errorMessage1 + sqle;
+            errorMessage = "Failed to install additional System Tables Version: " + installTables.ToString() + "\r\n\r\n" + ex.Message + "\r\n\r\n" + missingTablesMessage + sqle;
             return SystemDatabaseStatus.InstallFailed;
           }
         }
@@ -4464,9 +4464,9 @@ namespace galrarix.Server
               Access.ExecuteCommand(conn, sqle);
             }
           }
-          catch (System.Exception ex2)
+          catch (System.Exception ex)
           {
-            errorMessage = "Failed to install additional System Functions version: " + installFunctions.ToString() + "\r\n\r\n" + ex2.Message + "\r\n\r\n" + errorMessage1 + sqle;
+            errorMessage = "Failed to install additional System Functions version: " + installFunctions.ToString() + "\r\n\r\n" + ex.Message + "\r\n\r\n" + missingTablesMessage + sqle;
             return SystemDatabaseStatus.InstallFailed;
           }
         }
@@ -4514,9 +4514,9 @@ namespace galrarix.Server
         {
           Access.ExecuteCommand(connLLC, "CREATE TABLE  " + testTable + " ( \"Code\" varchar(60) )");
         }
-        catch (System.Exception ex2)
+        catch (System.Exception ex)
         {
-          errorMessage = "Check that the connection has write/creation permissions to the System Database.\r\n\r\nFailed on Create Table\r\n" + ex2.Message;
+          errorMessage = "Check that the connection has write/creation permissions to the System Database.\r\n\r\nFailed on Create Table\r\n" + ex.Message;
           return Item.SystemDatabaseStatus.ErrorPermissions;
         }
         #endregion
@@ -4526,9 +4526,9 @@ namespace galrarix.Server
         {
           Access.ExecuteCommand(connLLC, "INSERT INTO " + testTable + " VALUES ('AAAAA')");
         }
-        catch (System.Exception ex2)
+        catch (System.Exception ex)
         {
-          errorMessage = "Check that the connection has write/creation permissions to the System Database.\r\n\r\nFailed to insert values into Table\r\n" + ex2.Message;
+          errorMessage = "Check that the connection has write/creation permissions to the System Database.\r\n\r\nFailed to insert values into Table\r\n" + ex.Message;
           return Item.SystemDatabaseStatus.ErrorPermissions;
         }
         #endregion
@@ -4538,9 +4538,9 @@ namespace galrarix.Server
         {
           Access.ExecuteCommand(connLLC, "SELECT * FROM " + testTable);
         }
-        catch (System.Exception ex2)
+        catch (System.Exception ex)
         {
-          errorMessage = "Check that the connection has read/write/creation permissions to the System Database.\r\n\r\nFailed to select values from Table\r\n" + ex2.Message;
+          errorMessage = "Check that the connection has read/write/creation permissions to the System Database.\r\n\r\nFailed to select values from Table\r\n" + ex.Message;
           return Item.SystemDatabaseStatus.ErrorPermissions;
         }
         #endregion
@@ -4551,9 +4551,9 @@ namespace galrarix.Server
         {
           Access.ExecuteCommand(connLLC, "DROP TABLE " + testTable);
         }
-        catch (System.Exception ex2)
+        catch (System.Exception ex)
         {
-          errorMessage = "Check that the connection has read/write/drop/creation permissions to the System Database.\r\n\r\nFailed to drop testTable\r\n" + ex2.Message;
+          errorMessage = "Check that the connection has read/write/drop/creation permissions to the System Database.\r\n\r\nFailed to drop testTable\r\n" + ex.Message;
           return Item.SystemDatabaseStatus.ErrorPermissions;
         }
         #endregion
