@@ -271,8 +271,7 @@ namespace galrarix.Query.Sql
                                                     // the column stores.
                                                     if (_seriesFieldItemDetails.field.sql.length == 6)
                                                     {
-                                                        int temp1 = sqlRowLine.ValPeriod();
-                                                        sqlRowLine = temp1.ToString();
+                                                        sqlRowLine = sqlRowLine.ValPeriod().ToString();
                                                         sqlRow1 += sqlRowLine.MidZ(0, 4) + sqlRowLine.MidZ(5, 2);
                                                     }
                                                     else
@@ -286,8 +285,7 @@ namespace galrarix.Query.Sql
                                                 {
                                                     if (_seriesFieldItemDetails.field.sql.length == 6)
                                                     {
-                                                        int temp1 = sqlRowLine.ValPeriod();
-                                                        sqlRowLine = temp1.ToString();
+                                                        sqlRowLine = sqlRowLine.ValPeriod().ToString();
                                                         sqlRow1 += (sqlRowLine.MidZ(0, 4) + sqlRowLine.MidZ(5, 2)).SqlChar();
                                                     }
                                                     else
