@@ -137,8 +137,8 @@ namespace galrarix.Query.Sql
 													foreach (RowItem row in dataResults.row.items)
 													{
 														tempValue = row.cell[0].value.FormatObject();
-														int temp1 = galrarix.Library.Data.ValInt(tempValue.MidZ(0, 2)) + 1;
-														tempValue =  temp1.ToString("00") + ":00";  //factor for midnight behind by an hour!!
+														int endHour = galrarix.Library.Data.ValInt(tempValue.MidZ(0, 2)) + 1;
+														tempValue =  endHour.ToString("00") + ":00";  //factor for midnight behind by an hour!!
 														row.cell.Add(new CellItem(tempValue));
 													}
 													dataResults.column.Add(new ColumnItem("EndTime", "EndTime"));
