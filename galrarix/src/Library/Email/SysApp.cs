@@ -76,10 +76,10 @@ namespace galrarix.Library.Email
                     array = cc.Trim().Split(new char[]{';'});
                     for (int j = 0; j < array.Length; j++)
                     {
-                        string text2 = Data.ValEmail(array[j]);
-                        if (!string.IsNullOrEmpty(text2))
+                        string ccAddress = Data.ValEmail(array[j]);
+                        if (!string.IsNullOrEmpty(ccAddress))
                         {
-                            mailMessage.CC.Add(text2);
+                            mailMessage.CC.Add(ccAddress);
                         }
                     }
                 }
@@ -88,10 +88,10 @@ namespace galrarix.Library.Email
                     array = bcc.Trim().Split(new char[]{';'});
                     for (int k = 0; k < array.Length; k++)
                     {
-                        string text3 = Data.ValEmail(array[k]);
-                        if (!string.IsNullOrEmpty(text3))
+                        string bccAddress = Data.ValEmail(array[k]);
+                        if (!string.IsNullOrEmpty(bccAddress))
                         {
-                            mailMessage.Bcc.Add(text3);
+                            mailMessage.Bcc.Add(bccAddress);
                         }
                     }
                 }
