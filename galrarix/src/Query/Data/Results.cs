@@ -393,8 +393,8 @@ namespace galrarix.Query.Data
           string str = galrarix.Library.Strings.MidZ(this.attr, startIndex, 10000);
           // If "group=" is absent, IndexOf gives -1, and the read then starts a few characters
           // into the text after "index=".
-          int num1 = str.IndexOf("group=");
-          string s = galrarix.Library.Strings.MidZ(str, num1 + "group=".Length, 10000);
+          int groupIndex = str.IndexOf("group=");
+          string s = galrarix.Library.Strings.MidZ(str, groupIndex + "group=".Length, 10000);
           if (s.Contains("|"))
             s = galrarix.Library.Strings.MidZ(s, 0, s.IndexOf("|"));
           if (s.Contains("<"))
@@ -415,8 +415,8 @@ namespace galrarix.Query.Data
         case galrarix.Query.Data.ColumnItem.DynamicType.IsChild:
           int startIndex = this.attr.IndexOf("<dynamic>index=") + "<dynamic>index=".Length;
           string str = galrarix.Library.Strings.MidZ(this.attr, startIndex, 10000);
-          int num1 = str.IndexOf("value=");
-          string s = galrarix.Library.Strings.MidZ(str, num1 + "value=".Length, 10000);
+          int valueIndex = str.IndexOf("value=");
+          string s = galrarix.Library.Strings.MidZ(str, valueIndex + "value=".Length, 10000);
           if (s.Contains("|"))
             s = galrarix.Library.Strings.MidZ(s, 0, s.IndexOf("|"));
           if (s.Contains("<"))
