@@ -49,9 +49,9 @@ namespace galrarix.Query.Data
     {
     }
 
-    public void SerializeWriteFile(string filename) => galrarix.Library.Serialize.XmlFileWrite(filename, (object) this);
+    public void SerializeWriteFile(string filename) => galrarix.Library.Serialize.XmlFileWrite(filename, this);
 
-    public string SerializeWriteString() => galrarix.Library.Serialize.XmlStringWrite((object) this);
+    public string SerializeWriteString() => galrarix.Library.Serialize.XmlStringWrite(this);
 
     public galrarix.Query.Data.Results SerializeFileRead(string filename) => (galrarix.Query.Data.Results) galrarix.Library.Serialize.XmlFileRead(filename, this.GetType());
 
@@ -68,7 +68,7 @@ namespace galrarix.Query.Data
     {
       // A null column or row list gives null. The row argument itself is not checked.
       if (this.column == null || this.row == null)
-        return (object) null;
+        return null;
       for (int index = 0; index < this.column.items.Count; ++index)
       {
         if (this.column.items[index].uniqueCode.Equals(name))
@@ -76,7 +76,7 @@ namespace galrarix.Query.Data
           // A row can be shorter than the column list. A missing cell reads as null instead of
           // throwing.
           if (index >= row.cell.Count)
-            return (object) null;
+            return null;
           return row.cell[index].value;
         }
         // A code of the form "name:suffix" also matches, so "Amount" finds "Amount:1". The loop
@@ -84,11 +84,11 @@ namespace galrarix.Query.Data
         if (this.column.items[index].uniqueCode.StartsWith(name + ":"))
         {
           if (index >= row.cell.Count)
-            return (object) null;
+            return null;
           return row.cell[index].value;
         }
       }
-      return (object) null;
+      return null;
     }
 
     public galrarix.Query.DataSimple.Results Transfer()
@@ -240,7 +240,7 @@ namespace galrarix.Query.Data
       string str;
       // The text between "<cWidth:" and "/>" is read as an integer, and 0 is returned when the
       // block is not found. For example, "<cWidth:120/>" gives 120.
-      return galrarix.Library.Strings.FindBlock("<cWidth:", "/>", ref this.attr, out string _, out str) ? galrarix.Library.Data.ValInt((object) str) : 0;
+      return galrarix.Library.Strings.FindBlock("<cWidth:", "/>", ref this.attr, out string _, out str) ? galrarix.Library.Data.ValInt(str) : 0;
     }
 
     public string CaptionGroom() => this.CaptionGroom(false, false, false);
@@ -375,7 +375,7 @@ namespace galrarix.Query.Data
             str = galrarix.Library.Strings.MidZ(str, 0, str.IndexOf("|"));
           if (str.Contains("<"))
             str = galrarix.Library.Strings.MidZ(str, 0, str.IndexOf("<"));
-          return galrarix.Library.Data.ValInt((object) str);
+          return galrarix.Library.Data.ValInt(str);
         default:
           return -1;
       }
@@ -399,7 +399,7 @@ namespace galrarix.Query.Data
             s = galrarix.Library.Strings.MidZ(s, 0, s.IndexOf("|"));
           if (s.Contains("<"))
             s = galrarix.Library.Strings.MidZ(s, 0, s.IndexOf("<"));
-          return galrarix.Library.Data.ValInt((object) s);
+          return galrarix.Library.Data.ValInt(s);
         default:
           return -1;
       }
@@ -453,7 +453,7 @@ namespace galrarix.Query.Data
           // plain text.
           if (value is DateTime || value is DateTimeOffset)
             return string.Format("{0:d}", value);
-          return galrarix.Library.Data.IsDate(value, false) ? string.Format("{0:d}", (object) galrarix.Library.Data.ValDate(value, false)) : value.ToString();
+          return galrarix.Library.Data.IsDate(value, false) ? string.Format("{0:d}", galrarix.Library.Data.ValDate(value, false)) : value.ToString();
         case galrarix.Schema.Field.CalDataType.BinaryPicture:
         case galrarix.Schema.Field.CalDataType.BinaryDocument:
         case galrarix.Schema.Field.CalDataType.BinarySound:
