@@ -401,38 +401,38 @@ namespace galrarix.Windows.UserControls
 				// half-loaded values back. It is cleared in finally, so an exception cannot leave
 				// saving switched off.
 				_historyDisplayMode = true;
-				string text = "None";
-				int num = 0;
-				int num2 = 0;
-				int num3 = 0;
+				string historyMode = "None";
+				int olderThanMins = 0;
+				int clearSuccess = 0;
+				int fullDetails = 0;
 				if (_gatewayMode)
 				{
 					// Both modes use the same keys, for example product code SALES gives
 					// "Writeback.History.SALES.Mode", ".Clear.Mins", ".Clear.Success" and
 					// ".Full.Details".
-					string text2 = "Writeback.History." + _productItemGateway.code;
-					text = _gateway.server.settings.Find(_userSessionID, _productItemGateway.serviceCode, "", text2 + ".Mode", "None").ToString();
-					num = galrarix.Library.Data.ValInt(_gateway.server.settings.Find(_userSessionID, _productItemGateway.serviceCode, "", text2 + ".Clear.Mins", 0));
-					num2 = galrarix.Library.Data.ValInt(_gateway.server.settings.Find(_userSessionID, _productItemGateway.serviceCode, "", text2 + ".Clear.Success", 0));
-					num3 = galrarix.Library.Data.ValInt(_gateway.server.settings.Find(_userSessionID, _productItemGateway.serviceCode, "", text2 + ".Full.Details", 0));
+					string key = "Writeback.History." + _productItemGateway.code;
+					historyMode = _gateway.server.settings.Find(_userSessionID, _productItemGateway.serviceCode, "", key + ".Mode", "None").ToString();
+					olderThanMins = galrarix.Library.Data.ValInt(_gateway.server.settings.Find(_userSessionID, _productItemGateway.serviceCode, "", key + ".Clear.Mins", 0));
+					clearSuccess = galrarix.Library.Data.ValInt(_gateway.server.settings.Find(_userSessionID, _productItemGateway.serviceCode, "", key + ".Clear.Success", 0));
+					fullDetails = galrarix.Library.Data.ValInt(_gateway.server.settings.Find(_userSessionID, _productItemGateway.serviceCode, "", key + ".Full.Details", 0));
 				}
 				else
 				{
 					string key = "Writeback.History." + _productItem.code;
-					text = _core.server.settings.Find(key + ".Mode", "None");
-					num = galrarix.Library.Data.ValInt(_core.server.settings.Find(key + ".Clear.Mins", 0));
-					num2 = galrarix.Library.Data.ValInt(_core.server.settings.Find(key + ".Clear.Success", 0));
-					num3 = galrarix.Library.Data.ValInt(_core.server.settings.Find(key + ".Full.Details", 0));
+					historyMode = _core.server.settings.Find(key + ".Mode", "None");
+					olderThanMins = galrarix.Library.Data.ValInt(_core.server.settings.Find(key + ".Clear.Mins", 0));
+					clearSuccess = galrarix.Library.Data.ValInt(_core.server.settings.Find(key + ".Clear.Success", 0));
+					fullDetails = galrarix.Library.Data.ValInt(_core.server.settings.Find(key + ".Full.Details", 0));
 				}
-				if (text.Equals("None"))
+				if (historyMode.Equals("None"))
 				{
 					opHistoryLevelNone.Checked = true;
 				}
-				else if (text.Equals("Everything"))
+				else if (historyMode.Equals("Everything"))
 				{
 					opHistoryLevelEverything.Checked = true;
 				}
-				else if (text.Equals("BatchOnly"))
+				else if (historyMode.Equals("BatchOnly"))
 				{
 					opHistoryLevelBatchJobs.Checked = true;
 				}
@@ -441,18 +441,18 @@ namespace galrarix.Windows.UserControls
 					// Any stored mode other than the three known values is shown as None.
 					opHistoryLevelNone.Checked = true;
 				}
-				if (num <= 0)
+				if (olderThanMins <= 0)
 				{
 					txHistoryOlderThan.Text = "";
 				}
 				else
 				{
-					txHistoryOlderThan.Text = num.ToString();
+					txHistoryOlderThan.Text = olderThanMins.ToString();
 				}
 				// Any positive stored value ticks the box, and HistoryLevelUpdate writes it back
 				// as exactly 1 or 0.
-				ckHistoryClearSuccess.Checked = num2 > 0;
-				ckHistoryDetailsFull.Checked = num3 > 0;
+				ckHistoryClearSuccess.Checked = clearSuccess > 0;
+				ckHistoryDetailsFull.Checked = fullDetails > 0;
 			}
 			catch (Exception ex)
 			{
@@ -474,51 +474,51 @@ namespace galrarix.Windows.UserControls
 				{
 					return;
 				}
-				string text = "None";
+				string historyMode = "None";
 				if (opHistoryLevelNone.Checked)
 				{
-					text = "None";
+					historyMode = "None";
 				}
 				else if (opHistoryLevelEverything.Checked)
 				{
-					text = "Everything";
+					historyMode = "Everything";
 				}
 				else if (opHistoryLevelBatchJobs.Checked)
 				{
-					text = "BatchOnly";
+					historyMode = "BatchOnly";
 				}
 				// A negative number of minutes is stored as 0, and HistoryDisplay shows 0 or less
 				// as an empty box.
-				int num = galrarix.Library.Data.ValInt(txHistoryOlderThan.Text);
-				if (num < 0)
+				int olderThanMins = galrarix.Library.Data.ValInt(txHistoryOlderThan.Text);
+				if (olderThanMins < 0)
 				{
-					num = 0;
+					olderThanMins = 0;
 				}
-				int num2 = 0;
+				int clearSuccess = 0;
 				if (ckHistoryClearSuccess.Checked)
 				{
-					num2 = 1;
+					clearSuccess = 1;
 				}
-				int num3 = 0;
+				int fullDetails = 0;
 				if (ckHistoryDetailsFull.Checked)
 				{
-					num3 = 1;
+					fullDetails = 1;
 				}
 				if (_gatewayMode)
 				{
-					string text2 = "Writeback.History." + _productItemGateway.code;
-					_gateway.server.settings.Update(_userSessionID, _productItemGateway.serviceCode, "", text2 + ".Mode", false, text);
-					_gateway.server.settings.Update(_userSessionID, _productItemGateway.serviceCode, "", text2 + ".Clear.Mins", false, num);
-					_gateway.server.settings.Update(_userSessionID, _productItemGateway.serviceCode, "", text2 + ".Clear.Success", false, num2);
-					_gateway.server.settings.Update(_userSessionID, _productItemGateway.serviceCode, "", text2 + ".Full.Details", false, num3);
+					string key = "Writeback.History." + _productItemGateway.code;
+					_gateway.server.settings.Update(_userSessionID, _productItemGateway.serviceCode, "", key + ".Mode", false, historyMode);
+					_gateway.server.settings.Update(_userSessionID, _productItemGateway.serviceCode, "", key + ".Clear.Mins", false, olderThanMins);
+					_gateway.server.settings.Update(_userSessionID, _productItemGateway.serviceCode, "", key + ".Clear.Success", false, clearSuccess);
+					_gateway.server.settings.Update(_userSessionID, _productItemGateway.serviceCode, "", key + ".Full.Details", false, fullDetails);
 				}
 				else
 				{
 					string key = "Writeback.History." + _productItem.code;
-					_core.server.settings.Update(key + ".Mode", text, false, true);
-					_core.server.settings.Update(key + ".Clear.Mins", num, false, true);
-					_core.server.settings.Update(key + ".Clear.Success", num2, false, true);
-					_core.server.settings.Update(key + ".Full.Details", num3, false, true);
+					_core.server.settings.Update(key + ".Mode", historyMode, false, true);
+					_core.server.settings.Update(key + ".Clear.Mins", olderThanMins, false, true);
+					_core.server.settings.Update(key + ".Clear.Success", clearSuccess, false, true);
+					_core.server.settings.Update(key + ".Full.Details", fullDetails, false, true);
 				}
 			}
 			catch (Exception ex)
@@ -597,9 +597,9 @@ namespace galrarix.Windows.UserControls
 						connectionInstance = _core.server.connDetails.CreateInstance();
 						Access.ExecuteCommand(Access.ParameterStart(connectionInstance), text);
 					}
-					catch (Exception ex2)
+					catch (Exception ex)
 					{
-						galrarix.Debug.Log.ShowError(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex2.Message);
+						galrarix.Debug.Log.ShowError(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
 					}
 					finally
 					{
