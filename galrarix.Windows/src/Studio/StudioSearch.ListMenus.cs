@@ -250,11 +250,11 @@ namespace galrarix.Windows.Studio
                     MessageBox.Show(joinsAdded.ToString() + " Join locations were found.  Please refresh all lists and Table contents to reflect the changes", "Joins Added", MessageBoxButtons.OK, MessageBoxIcon.Information);
                 }
             }
-            catch (Exception ex1)
+            catch (Exception ex)
             {
                 // Any failure is reported with the class and method name. Changes already made to
                 // earlier items are kept, because nothing is rolled back.
-                Debug.Log.ShowError(this.GetType().FullName + "." + System.Reflection.MethodInfo.GetCurrentMethod().Name, ex1.Message);
+                Debug.Log.ShowError(this.GetType().FullName + "." + System.Reflection.MethodInfo.GetCurrentMethod().Name, ex.Message);
             }
         }
         /// <summary>
@@ -305,9 +305,9 @@ namespace galrarix.Windows.Studio
                 }
                 MessageBox.Show("Deleted Fields.  Please refresh all lists and Table contents to reflect the changes", "Deleted Fields", MessageBoxButtons.OK, MessageBoxIcon.Information);
             }
-            catch (Exception ex1)
+            catch (Exception ex)
             {
-                Debug.Log.ShowError(this.GetType().FullName + "." + System.Reflection.MethodInfo.GetCurrentMethod().Name, ex1.Message);
+                Debug.Log.ShowError(this.GetType().FullName + "." + System.Reflection.MethodInfo.GetCurrentMethod().Name, ex.Message);
             }
         }
         /// <summary>
@@ -373,9 +373,9 @@ namespace galrarix.Windows.Studio
                 }
                 MessageBox.Show("The Fields are now hidden.  Please refresh all lists and Table contents to reflect the changes", "Hidden Fields", MessageBoxButtons.OK, MessageBoxIcon.Information);
             }
-            catch (Exception ex1)
+            catch (Exception ex)
             {
-                Debug.Log.ShowError(this.GetType().FullName + "." + System.Reflection.MethodInfo.GetCurrentMethod().Name, ex1.Message);
+                Debug.Log.ShowError(this.GetType().FullName + "." + System.Reflection.MethodInfo.GetCurrentMethod().Name, ex.Message);
             }
         }
         /// <summary>
@@ -414,9 +414,9 @@ namespace galrarix.Windows.Studio
                     }
                 }
             }
-            catch (Exception ex1)
+            catch (Exception ex)
             {
-                Debug.Log.ShowError(this.GetType().FullName + "." + System.Reflection.MethodInfo.GetCurrentMethod().Name, ex1.Message);
+                Debug.Log.ShowError(this.GetType().FullName + "." + System.Reflection.MethodInfo.GetCurrentMethod().Name, ex.Message);
             }
         }
         /// <summary>
@@ -480,9 +480,9 @@ namespace galrarix.Windows.Studio
                 }
                 MessageBox.Show("The Fields are now visible.  Please refresh all lists and Table contents to reflect the changes", "Fields set to visible", MessageBoxButtons.OK, MessageBoxIcon.Information);
             }
-            catch (Exception ex1)
+            catch (Exception ex)
             {
-                Debug.Log.ShowError(this.GetType().FullName + "." + System.Reflection.MethodInfo.GetCurrentMethod().Name, ex1.Message);
+                Debug.Log.ShowError(this.GetType().FullName + "." + System.Reflection.MethodInfo.GetCurrentMethod().Name, ex.Message);
             }
         }
         /// <summary>
@@ -529,9 +529,9 @@ namespace galrarix.Windows.Studio
                 }
                 MessageBox.Show("The Tables are now visible.  Please refresh all lists and Table contents to reflect the changes", "Hidden Tables", MessageBoxButtons.OK, MessageBoxIcon.Information);
             }
-            catch (Exception ex1)
+            catch (Exception ex)
             {
-                Debug.Log.ShowError(this.GetType().FullName + "." + System.Reflection.MethodInfo.GetCurrentMethod().Name, ex1.Message);
+                Debug.Log.ShowError(this.GetType().FullName + "." + System.Reflection.MethodInfo.GetCurrentMethod().Name, ex.Message);
             }
         }
         /// <summary>
@@ -566,9 +566,9 @@ namespace galrarix.Windows.Studio
                     }
                 }
             }
-            catch (Exception ex1)
+            catch (Exception ex)
             {
-                Debug.Log.ShowError(this.GetType().FullName + "." + System.Reflection.MethodInfo.GetCurrentMethod().Name, ex1.Message);
+                Debug.Log.ShowError(this.GetType().FullName + "." + System.Reflection.MethodInfo.GetCurrentMethod().Name, ex.Message);
             }
         }
         /// <summary>
@@ -631,9 +631,9 @@ namespace galrarix.Windows.Studio
                 }
                 MessageBox.Show("Append " + count.ToString() + " locations");
             }
-            catch (Exception ex1)
+            catch (Exception ex)
             {
-                Debug.Log.ShowError(this.GetType().FullName + "." + System.Reflection.MethodInfo.GetCurrentMethod().Name, ex1.Message);
+                Debug.Log.ShowError(this.GetType().FullName + "." + System.Reflection.MethodInfo.GetCurrentMethod().Name, ex.Message);
             }
         }
         /// <summary>
@@ -685,9 +685,9 @@ namespace galrarix.Windows.Studio
                 }
                 MessageBox.Show("Append " + count.ToString() + " locations");
             }
-            catch (Exception ex1)
+            catch (Exception ex)
             {
-                Debug.Log.ShowError(this.GetType().FullName + "." + System.Reflection.MethodInfo.GetCurrentMethod().Name, ex1.Message);
+                Debug.Log.ShowError(this.GetType().FullName + "." + System.Reflection.MethodInfo.GetCurrentMethod().Name, ex.Message);
             }
         }
         /// <summary>
@@ -734,9 +734,9 @@ namespace galrarix.Windows.Studio
                 }
                 MessageBox.Show("The Tables are now hidden.  Please refresh all lists and Table contents to reflect the changes", "Hidden Tables", MessageBoxButtons.OK, MessageBoxIcon.Information);
             }
-            catch (Exception ex1)
+            catch (Exception ex)
             {
-                Debug.Log.ShowError(this.GetType().FullName + "." + System.Reflection.MethodInfo.GetCurrentMethod().Name, ex1.Message);
+                Debug.Log.ShowError(this.GetType().FullName + "." + System.Reflection.MethodInfo.GetCurrentMethod().Name, ex.Message);
             }
         }
         /// <summary>
@@ -802,9 +802,9 @@ namespace galrarix.Windows.Studio
                     MessageBox.Show(i.ToString() + " Field Lookup locations now have these details.  Please refresh all lists and Table contents to reflect the changes", "Apply Lookup", MessageBoxButtons.OK, MessageBoxIcon.Information);
                 }
             }
-            catch (Exception ex1)
+            catch (Exception ex)
             {
-                Debug.Log.ShowError(this.GetType().FullName + "." + System.Reflection.MethodInfo.GetCurrentMethod().Name, ex1.Message);
+                Debug.Log.ShowError(this.GetType().FullName + "." + System.Reflection.MethodInfo.GetCurrentMethod().Name, ex.Message);
             }
         }
         /// <summary>
@@ -857,9 +857,9 @@ namespace galrarix.Windows.Studio
                     MessageBox.Show(i.ToString() + " Field locations now have these details.  Please refresh all lists and Table contents to reflect the changes", "Apply Display Data Type", MessageBoxButtons.OK, MessageBoxIcon.Information);
                 }
             }
-            catch (Exception ex1)
+            catch (Exception ex)
             {
-                Debug.Log.ShowError(this.GetType().FullName + "." + System.Reflection.MethodInfo.GetCurrentMethod().Name, ex1.Message);
+                Debug.Log.ShowError(this.GetType().FullName + "." + System.Reflection.MethodInfo.GetCurrentMethod().Name, ex.Message);
             }
         }
     }
