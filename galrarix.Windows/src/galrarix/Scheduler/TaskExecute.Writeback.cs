@@ -405,7 +405,7 @@ public partial class TaskExecute
         if (_SourceJson)
         {
             var sr = new galrarix.Query.Process(null);
-            var queryItem2 = new QueryItem();
+            var jsonQueryItem = new QueryItem();
 
             // Quick shape check on the first and last 300 characters before the full parse.
             // Content without a brace and colon at the start, or without a closing brace at the
@@ -421,7 +421,7 @@ public partial class TaskExecute
 
             _queryResult = new galrarix.Query.Data.Results();
             _queryResult.row = new galrarix.Query.Data.RowList();
-            if (!new ProcessSystem(sr)._SystemWebPageListExecuteJSON(jsonFileContent, queryItem2, _WritebackJsonStartPos, _checkHeader, _checkTrailer, _WritebackJsonSelectFields, _WritebackJsonExpandFields, _queryResult, out errorMessage))
+            if (!new ProcessSystem(sr)._SystemWebPageListExecuteJSON(jsonFileContent, jsonQueryItem, _WritebackJsonStartPos, _checkHeader, _checkTrailer, _WritebackJsonSelectFields, _WritebackJsonExpandFields, _queryResult, out errorMessage))
             {
                 errorMessage = "JSON format error: " + errorMessage;
                 _ExecuteWritebackStatusGeneralError(state, WritebackFileStatus, WritebackFileStatusAppend, WritebackStatusToTaskParam, errorMessage);
@@ -555,40 +555,40 @@ public partial class TaskExecute
                 // that property. The value is converted to the property's type. Text values also
                 // go through authentication reference resolution, and a failure there stops the
                 // step.
-                foreach (var item in state.actionItem.parameters.items)
+                foreach (var parameter in state.actionItem.parameters.items)
                 {
-                    foreach (var item2 in sqlCT.property.items)
+                    foreach (var connProperty in sqlCT.property.items)
                     {
-                        if (item.other.Equals(item2.code, StringComparison.OrdinalIgnoreCase))
+                        if (parameter.other.Equals(connProperty.code, StringComparison.OrdinalIgnoreCase))
                         {
-                            if (item2.dataType == galrarix.Schema.Property.DataType.Boolean)
+                            if (connProperty.dataType == galrarix.Schema.Property.DataType.Boolean)
                             {
-                                item2.value = Data.IsYes(item.value);
+                                connProperty.value = Data.IsYes(parameter.value);
                                 break;
                             }
-                            if (item2.dataType == galrarix.Schema.Property.DataType.Integer)
+                            if (connProperty.dataType == galrarix.Schema.Property.DataType.Integer)
                             {
-                                item2.value = Data.ValInt(item.value);
+                                connProperty.value = Data.ValInt(parameter.value);
                                 break;
                             }
-                            if (item2.dataType == galrarix.Schema.Property.DataType.Decimal)
+                            if (connProperty.dataType == galrarix.Schema.Property.DataType.Decimal)
                             {
-                                item2.value = Data.ValDecimal(item.value);
+                                connProperty.value = Data.ValDecimal(parameter.value);
                                 break;
                             }
-                            if (item2.dataType == galrarix.Schema.Property.DataType.Date)
+                            if (connProperty.dataType == galrarix.Schema.Property.DataType.Date)
                             {
-                                item2.value = Data.ValDate(item.value);
+                                connProperty.value = Data.ValDate(parameter.value);
                                 break;
                             }
-                            if (item2.dataType == galrarix.Schema.Property.DataType.DateTime)
+                            if (connProperty.dataType == galrarix.Schema.Property.DataType.DateTime)
                             {
-                                item2.value = Data.ValDateTime(item.value);
+                                connProperty.value = Data.ValDateTime(parameter.value);
                                 break;
                             }
 
-                            item2.value = Strings.FormatObject(item.value);
-                            if (_ExecuteAuthenticationSqlPropAuthRef(state, item2, item, out errorMessage))
+                            connProperty.value = Strings.FormatObject(parameter.value);
+                            if (_ExecuteAuthenticationSqlPropAuthRef(state, connProperty, parameter, out errorMessage))
                             {
                                 break;
                             }
@@ -621,7 +621,7 @@ public partial class TaskExecute
             {
                 string _fileBlock;
                 string _fileOrg;
-                string _file2;
+                string _filePath;
                 for (int i = 0; i < 100; i++)
                 {
                     if (!Strings.FindBlock("<file=", ">", ref _WritebackSqlStatement, out _fileBlock, out _fileOrg))
@@ -629,14 +629,14 @@ public partial class TaskExecute
                         break;
                     }
 
-                    _file2 = _fileOrg.Trim();
-                    if (!ResolveFilePath(state, "", ref _file2, out errorMessage))
+                    _filePath = _fileOrg.Trim();
+                    if (!ResolveFilePath(state, "", ref _filePath, out errorMessage))
                     {
-                        errorMessage = "Invalid file path reference in SQL body " + _file2 + "\r\n" + errorMessage;
+                        errorMessage = "Invalid file path reference in SQL body " + _filePath + "\r\n" + errorMessage;
                         _ExecuteWritebackStatusGeneralError(state, WritebackFileStatus, WritebackFileStatusAppend, WritebackStatusToTaskParam, errorMessage);
                         return false;
                     }
-                    if (_file2.Trim().Length == 0)
+                    if (_filePath.Trim().Length == 0)
                     {
                         _WritebackSqlStatement = _WritebackSqlStatement.Replace(_fileBlock, "");
                         continue;
@@ -644,17 +644,17 @@ public partial class TaskExecute
 
                     try
                     {
-                        if (!File.Exists(_file2))
+                        if (!File.Exists(_filePath))
                         {
-                            errorMessage = "SQL body file path not found " + _file2;
+                            errorMessage = "SQL body file path not found " + _filePath;
                             _ExecuteWritebackStatusGeneralError(state, WritebackFileStatus, WritebackFileStatusAppend, WritebackStatusToTaskParam, errorMessage);
                             return false;
                         }
 
-                        var _fileContent = File.ReadAllText(_file2);
+                        var _fileContent = File.ReadAllText(_filePath);
                         if (!state.ResolveParmComb(ref _fileContent, false, out errorMessage))
                         {
-                            errorMessage = "Invalid parameter in SQL body in file " + _file2 + "\r\n" + errorMessage;
+                            errorMessage = "Invalid parameter in SQL body in file " + _filePath + "\r\n" + errorMessage;
                             _ExecuteWritebackStatusGeneralError(state, WritebackFileStatus, WritebackFileStatusAppend, WritebackStatusToTaskParam, errorMessage);
                             return false;
                         }
@@ -664,7 +664,7 @@ public partial class TaskExecute
                     }
                     catch (Exception ex)
                     {
-                        errorMessage = "Failed to read SQL body external file " + _file2 + " Error:" + ex.Message;
+                        errorMessage = "Failed to read SQL body external file " + _filePath + " Error:" + ex.Message;
                         _ExecuteWritebackStatusGeneralError(state, WritebackFileStatus, WritebackFileStatusAppend, WritebackStatusToTaskParam, errorMessage);
                         return false;
                     }
