@@ -786,10 +786,10 @@ namespace galrarix.Scheduler
                     // Other targets pick a standard connection template. Matching tries code plus
                     // connection-string template first, then code plus description, then code
                     // alone, so the most specific match wins.
-                    galrarix.Connection.Template.List list2 = new galrarix.Connection.Template.List();
-                    list2.CreateStandardDefaults();
+                    galrarix.Connection.Template.List standardTemplates = new galrarix.Connection.Template.List();
+                    standardTemplates.CreateStandardDefaults();
                     bool found = false;
-                    foreach (galrarix.Connection.Template.Item item in list2.items)
+                    foreach (galrarix.Connection.Template.Item item in standardTemplates.items)
                     {
                         if (state.actionItem.targetCode.Equals(item.code, StringComparison.OrdinalIgnoreCase) && state.actionItem.other.Equals(item.connectionStringTemplate, StringComparison.OrdinalIgnoreCase))
                         {
@@ -801,7 +801,7 @@ namespace galrarix.Scheduler
                     }
                     if (!found)
                     {
-                        foreach (galrarix.Connection.Template.Item item in list2.items)
+                        foreach (galrarix.Connection.Template.Item item in standardTemplates.items)
                         {
                             if (state.actionItem.targetCode.Equals(item.code, StringComparison.OrdinalIgnoreCase) && state.actionItem.media.Equals(item.description.xntext, StringComparison.OrdinalIgnoreCase))
                             {
@@ -814,7 +814,7 @@ namespace galrarix.Scheduler
                     }
                     if (!found)
                     {
-                        foreach (galrarix.Connection.Template.Item item in list2.items)
+                        foreach (galrarix.Connection.Template.Item item in standardTemplates.items)
                         {
                             if (state.actionItem.targetCode.Equals(item.code, StringComparison.OrdinalIgnoreCase))
                             {
