@@ -231,25 +231,25 @@ namespace galrarix.Windows.Query
                 galrarix.Library.DpiScaling.ResizeListViewColumns(this, this.lvList);
                 lvList.Items.Clear();
 
-                ListViewItem item1 = new ListViewItem();
+                ListViewItem row = new ListViewItem();
                 ListViewItem rowToSelect = null;
                 foreach (TemplateItem item in _list.items)
                 {
-                    item1 = new ListViewItem(item.code);
-                    item1.SubItems.Add(item.description);
-                    item1.SubItems.Add(item.scope);
-                    item1.SubItems.Add(item.version.ToString(false));
+                    row = new ListViewItem(item.code);
+                    row.SubItems.Add(item.description);
+                    row.SubItems.Add(item.scope);
+                    row.SubItems.Add(item.version.ToString(false));
                     if (!item.enabled)
                     {
-                        item1.ForeColor = System.Drawing.Color.Gray;
+                        row.ForeColor = System.Drawing.Color.Gray;
                     }
-                    item1.Tag = item;
-                    lvList.Items.Add(item1);
+                    row.Tag = item;
+                    lvList.Items.Add(row);
                     // Codes are matched without regard to case, the same way as in Display(bool,
                     // bool) and the owner check.
                     if (_editItem != null && _editItem.code.Equals(item.code, StringComparison.OrdinalIgnoreCase))
                     {
-                        rowToSelect = item1;
+                        rowToSelect = row;
                     }
                 }
                 lvList.EndUpdate();
