@@ -2052,7 +2052,7 @@ namespace galrarix.Windows
               if (foreignKeyDelete.Length > 0)
               {
                 foreignKeyDelete += "\r\ndelete from " + ferTable.sql.name + "  where " + ProductCreateSQLGroom("Row_ID") + " = @RowID\r\n";
-                String temp1, temp2;
+                String validateQuery, validateBlock;
                 String whereClause = "", joinClause = "", joinCount = "", parentJoinedCode = "", parentJoinedCodeErr = "";
                 int uniqueCount = 0;
                 for (int fieldX = 0; fieldX < ferTable.field.items.Count; fieldX++)
@@ -2061,7 +2061,7 @@ namespace galrarix.Windows
                   // Unique fields without a validation block identify the row directly. A
                   // validation block on a field means that field resolves through a join set up by
                   // the field before it.
-                  if (!mdl.Strings.FindBlock("[<WritebackFieldValidate:", ">]", ref fi.comment, out temp2, out temp1))
+                  if (!mdl.Strings.FindBlock("[<WritebackFieldValidate:", ">]", ref fi.comment, out validateBlock, out validateQuery))
                   {
                     if (fi.isUnique && !fi.sql.isIdentity && (fi.lookup.category != Schema.Field.ItemLookupCategory.Lookup))
                     {
@@ -2092,7 +2092,7 @@ namespace galrarix.Windows
                               // The joined value is resolved to a Row_ID first. Example: declare
                               // @Region_Code_ID int = -1, followed by set @Region_Code_ID =
                               // (select [Row_ID] from [Region] where [Code] = {/Region/Code}).
-                              String joinDeclare = "declare " + totalRowId + " int = -1\r\nset " + totalRowId + " = (" + temp1.Replace("{_fieldValue}", totalJoin).Replace("\r\n", " ") + " )";
+                              String joinDeclare = "declare " + totalRowId + " int = -1\r\nset " + totalRowId + " = (" + validateQuery.Replace("{_fieldValue}", totalJoin).Replace("\r\n", " ") + " )";
                               if (joinClause.Length > 0) joinClause += " and ";
                               joinClause += fi.sql.name + " = " + totalRowId;
                               joinCount += joinDeclare + "\r\n\r\n";
@@ -2895,12 +2895,12 @@ namespace galrarix.Windows
                 }
                 else if (tmpSql.ToUpper().Contains("/*ONSTARTUP="))
                 {
-                  String temp1, temp2;
-                  if (mdl.Strings.FindBlock("/*", "*/", ref tmpSql, out temp1, out temp2))
+                  String commentBlock, commentText;
+                  if (mdl.Strings.FindBlock("/*", "*/", ref tmpSql, out commentBlock, out commentText))
                   {
-                    tmpSql = tmpSql.Replace(temp1, "");
+                    tmpSql = tmpSql.Replace(commentBlock, "");
                     if (tmpSql.StartsWith("\r\n")) tmpSql = mdl.Strings.ReplaceFirst(tmpSql,"\r\n","");
-                    String procName = mdl.Strings.GroomWhiteSpace(mdl.Strings.MidZ(temp2, temp2.IndexOf("="), 100).Replace("=", ""));
+                    String procName = mdl.Strings.GroomWhiteSpace(mdl.Strings.MidZ(commentText, commentText.IndexOf("="), 100).Replace("=", ""));
                     if (procName.Length == 0) procName = "P" + ix.ToString();
                     Schema.Process.Item tmpPermCli = new Schema.Process.Item(Schema.Process.Item.Category.StateValue, procName, "", pi.processEvents.onStartUp.module); /*init the root permission value */
                     tmpPermCli.script = tmpSql;
