@@ -94,14 +94,14 @@ namespace galrarix.Query.Data
     public galrarix.Query.DataSimple.Results Transfer()
     {
       galrarix.Query.DataSimple.Results results = new galrarix.Query.DataSimple.Results();
-      foreach (galrarix.Query.Data.ColumnItem columnItem1 in this.column.items)
+      foreach (galrarix.Query.Data.ColumnItem sourceColumn in this.column.items)
       {
-        galrarix.Query.DataSimple.ColumnItem columnItem2 = new galrarix.Query.DataSimple.ColumnItem(columnItem1.header, columnItem1.caption, columnItem1.dataType, columnItem1.dataTypeBase, columnItem1.uniqueCode);
-        columnItem2.format = columnItem1.format;
-        columnItem2.hidden = columnItem1.hidden;
-        columnItem2.showTotal = columnItem1.showTotal;
-        columnItem2.attr = columnItem1.attr;
-        results.column.Add(columnItem2);
+        galrarix.Query.DataSimple.ColumnItem simpleColumn = new galrarix.Query.DataSimple.ColumnItem(sourceColumn.header, sourceColumn.caption, sourceColumn.dataType, sourceColumn.dataTypeBase, sourceColumn.uniqueCode);
+        simpleColumn.format = sourceColumn.format;
+        simpleColumn.hidden = sourceColumn.hidden;
+        simpleColumn.showTotal = sourceColumn.showTotal;
+        simpleColumn.attr = sourceColumn.attr;
+        results.column.Add(simpleColumn);
       }
       if (this.row != null)
       {
@@ -261,56 +261,56 @@ namespace galrarix.Query.Data
       // or "\r".
       if (str.StartsWith("Group="))
       {
-        int length1 = str.IndexOf("\r\n");
-        int length2 = str.IndexOf("\n");
-        int length3 = str.IndexOf("\r");
+        int crlfIndex = str.IndexOf("\r\n");
+        int lfIndex = str.IndexOf("\n");
+        int crIndex = str.IndexOf("\r");
         if (previewHeaerGroup)
         {
           string res = str;
           // A break at position 0 is not treated as a separator. In that case the header text
           // stays in place.
-          if (length1 > 0)
+          if (crlfIndex > 0)
           {
-            res = galrarix.Library.Strings.ReplaceFirst(galrarix.Library.Strings.MidZ(str, 0, length1), "Group=", "");
-            str = galrarix.Library.Strings.MidZ(str, length1 + 2, 10000);
+            res = galrarix.Library.Strings.ReplaceFirst(galrarix.Library.Strings.MidZ(str, 0, crlfIndex), "Group=", "");
+            str = galrarix.Library.Strings.MidZ(str, crlfIndex + 2, 10000);
           }
-          else if (length2 > 0 && (length2 < length3 || length3 <= 0))
+          else if (lfIndex > 0 && (lfIndex < crIndex || crIndex <= 0))
           {
-            res = galrarix.Library.Strings.ReplaceFirst(galrarix.Library.Strings.MidZ(str, 0, length2), "Group=", "");
-            str = galrarix.Library.Strings.MidZ(str, length2 + 1, 10000);
+            res = galrarix.Library.Strings.ReplaceFirst(galrarix.Library.Strings.MidZ(str, 0, lfIndex), "Group=", "");
+            str = galrarix.Library.Strings.MidZ(str, lfIndex + 1, 10000);
           }
-          else if (length3 > 0 && (length3 < length2 || length2 <= 0))
+          else if (crIndex > 0 && (crIndex < lfIndex || lfIndex <= 0))
           {
-            res = galrarix.Library.Strings.ReplaceFirst(galrarix.Library.Strings.MidZ(str, 0, length3), "Group=", "");
-            str = galrarix.Library.Strings.MidZ(str, length3 + 1, 10000);
+            res = galrarix.Library.Strings.ReplaceFirst(galrarix.Library.Strings.MidZ(str, 0, crIndex), "Group=", "");
+            str = galrarix.Library.Strings.MidZ(str, crIndex + 1, 10000);
           }
           // The style part is found without regard to case. The text after "|Style=" or "| Style="
           // is cut off, and the header is trimmed at its end.
           if (res.ToLower().Contains("|Style=".ToLower()))
           {
-            int length4 = res.ToLower().IndexOf("|Style=".ToLower());
-            galrarix.Library.Strings.MidZ(res, length4 + "|Style=".Length, 10000);
-            res = galrarix.Library.Strings.MidZ(res, 0, length4).TrimEnd();
+            int styleIndex = res.ToLower().IndexOf("|Style=".ToLower());
+            galrarix.Library.Strings.MidZ(res, styleIndex + "|Style=".Length, 10000);
+            res = galrarix.Library.Strings.MidZ(res, 0, styleIndex).TrimEnd();
           }
           else if (res.ToLower().Contains("| Style=".ToLower()))
           {
-            int length5 = res.ToLower().IndexOf("| Style=".ToLower());
-            galrarix.Library.Strings.MidZ(res, length5 + "| Style=".Length, 10000);
-            res = galrarix.Library.Strings.MidZ(res, 0, length5).TrimEnd();
+            int styleIndex = res.ToLower().IndexOf("| Style=".ToLower());
+            galrarix.Library.Strings.MidZ(res, styleIndex + "| Style=".Length, 10000);
+            res = galrarix.Library.Strings.MidZ(res, 0, styleIndex).TrimEnd();
           }
           str = res + "\r\n" + str;
         }
-        else if (length1 > 0)
+        else if (crlfIndex > 0)
         {
-          str = galrarix.Library.Strings.MidZ(str, length1 + 2, 10000);
+          str = galrarix.Library.Strings.MidZ(str, crlfIndex + 2, 10000);
         }
-        else if (length2 > 0 && (length2 < length3 || length3 <= 0))
+        else if (lfIndex > 0 && (lfIndex < crIndex || crIndex <= 0))
         {
-          str = galrarix.Library.Strings.MidZ(str, length2 + 1, 10000);
+          str = galrarix.Library.Strings.MidZ(str, lfIndex + 1, 10000);
         }
-        else if (length3 > 0 && (length3 < length2 || length2 <= 0))
+        else if (crIndex > 0 && (crIndex < lfIndex || lfIndex <= 0))
         {
-          str = galrarix.Library.Strings.MidZ(str, length3 + 1, 10000);
+          str = galrarix.Library.Strings.MidZ(str, crIndex + 1, 10000);
         }
       }
       if (!allowWhiteSpace)
@@ -563,11 +563,11 @@ namespace galrarix.Query.Data
     public int ConvertIndexToVisibleIndex(int index)
     {
       int startIndex = 0;
-      for (int index1 = 0; index1 < this.items.Count; ++index1)
+      for (int columnIndex = 0; columnIndex < this.items.Count; ++columnIndex)
       {
-        if (!this.items[index1].hidden)
+        if (!this.items[columnIndex].hidden)
         {
-          if (index1 == index)
+          if (columnIndex == index)
             return startIndex;
           ++startIndex;
         }
