@@ -363,8 +363,8 @@ namespace galrarix.WriteBack
 							    }
 							    else if (dataFieldItem.value != null)
 							    {
-								    DateTime value2 = Data.ValDateTime(Data.ValTime(displayItem.sqlValue, true, mainDetails.userSession.cultureCode));
-								    displayItem.sqlValue = Strings.FormatObject(value2);
+								    DateTime timeValue = Data.ValDateTime(Data.ValTime(displayItem.sqlValue, true, mainDetails.userSession.cultureCode));
+								    displayItem.sqlValue = Strings.FormatObject(timeValue);
 							    }
 							    break;
 						    case CalDataType.Period:
@@ -382,12 +382,12 @@ namespace galrarix.WriteBack
 								    displayItem.sqlValue = $"{resolverPeriods.result:0000000}";
 								    try
 								    {
-									    string scaleParam2 = "";
+									    string scaleParam = "";
 									    if (displayItem.scale != 0)
 									    {
 										    try
 										    {
-											    scaleParam2 = ((char)displayItem.scale).ToString();
+											    scaleParam = ((char)displayItem.scale).ToString();
 										    }
 										    catch
 										    {
@@ -397,10 +397,10 @@ namespace galrarix.WriteBack
 									    {
 									    case SqlDataType.Integer:
 									    case SqlDataType.Decimal:
-										    displayItem.sqlValue = Data.ValPeriodSQL(isChar: false, Data.ValPeriod(displayItem.sqlValue).ToString(), displayItem.length, scaleParam2);
+										    displayItem.sqlValue = Data.ValPeriodSQL(isChar: false, Data.ValPeriod(displayItem.sqlValue).ToString(), displayItem.length, scaleParam);
 										    break;
 									    default:
-										    displayItem.sqlValue = Data.ValPeriodSQL(isChar: true, displayItem.sqlValue, displayItem.length, scaleParam2).Replace("'", "");
+										    displayItem.sqlValue = Data.ValPeriodSQL(isChar: true, displayItem.sqlValue, displayItem.length, scaleParam).Replace("'", "");
 										    break;
 									    }
 								    }
@@ -411,12 +411,12 @@ namespace galrarix.WriteBack
 							    }
 							    try
 							    {
-								    string scaleParam3 = "";
+								    string scaleParam = "";
 								    if (displayItem.scale != 0)
 								    {
 									    try
 									    {
-										    scaleParam3 = ((char)displayItem.scale).ToString();
+										    scaleParam = ((char)displayItem.scale).ToString();
 									    }
 									    catch
 									    {
@@ -426,10 +426,10 @@ namespace galrarix.WriteBack
 								    {
 								    case SqlDataType.Integer:
 								    case SqlDataType.Decimal:
-									    displayItem.sqlValue = Data.ValPeriodSQL(isChar: false, Data.ValPeriod(displayItem.sqlValue).ToString(), displayItem.length, scaleParam3);
+									    displayItem.sqlValue = Data.ValPeriodSQL(isChar: false, Data.ValPeriod(displayItem.sqlValue).ToString(), displayItem.length, scaleParam);
 									    break;
 								    default:
-									    displayItem.sqlValue = Data.ValPeriodSQL(isChar: true, displayItem.sqlValue, displayItem.length, scaleParam3).Replace("'", "");
+									    displayItem.sqlValue = Data.ValPeriodSQL(isChar: true, displayItem.sqlValue, displayItem.length, scaleParam).Replace("'", "");
 									    break;
 								    }
 							    }
@@ -475,21 +475,21 @@ namespace galrarix.WriteBack
 							    }
 							    else
 							    {
-								    DateTime value3 = Data.ValDateTime(displayItem.sqlValue, false, mainDetails.userSession.cultureCode);
+								    DateTime dateValue = Data.ValDateTime(displayItem.sqlValue, false, mainDetails.userSession.cultureCode);
 								    if (displayItem.sqlDataType == SqlDataType.DateTimeUTC)
 								    {
 									    if (displayItem.dataType == CalDataType.DateTime && !displayItem.sqlFieldName.Contains("<WritebackModifiedDateTimeUTC>") && !displayItem.sqlFieldName.Contains("<WritebackCreatedDateTimeUTC>"))
 									    {
-										    value3 = value3.ToUniversalTime();
+										    dateValue = dateValue.ToUniversalTime();
 									    }
 								    }
-								    if (value3.Millisecond > 0 && (platform == Platform.MsSQL || platform == Platform.MsSQL))
+								    if (dateValue.Millisecond > 0 && (platform == Platform.MsSQL || platform == Platform.MsSQL))
 								    {
-									    displayItem.sqlValue = $"{value3:yyyy-MM-dd HH:mm:ss.fff}";
+									    displayItem.sqlValue = $"{dateValue:yyyy-MM-dd HH:mm:ss.fff}";
 								    }
 								    else
 								    {
-									    displayItem.sqlValue = Strings.FormatObject(value3);
+									    displayItem.sqlValue = Strings.FormatObject(dateValue);
 								    }
 							    }
 							    if (platform == Platform.MsSQL || platform == Platform.MsSQL)
@@ -540,12 +540,12 @@ namespace galrarix.WriteBack
 							    {
 								    try
 								    {
-									    string scaleParam4 = "";
+									    string scaleParam = "";
 									    if (displayItem.realFieldItem.scale != 0)
 									    {
 										    try
 										    {
-											    scaleParam4 = ((char)displayItem.realFieldItem.scale).ToString();
+											    scaleParam = ((char)displayItem.realFieldItem.scale).ToString();
 										    }
 										    catch
 										    {
@@ -555,10 +555,10 @@ namespace galrarix.WriteBack
 									    {
 									    case SqlDataType.Integer:
 									    case SqlDataType.Decimal:
-										    displayItem.sqlValue = Data.ValPeriodSQL(isChar: false, Data.ValPeriod(displayItem.sqlValue).ToString(), displayItem.realFieldItem.length, scaleParam4);
+										    displayItem.sqlValue = Data.ValPeriodSQL(isChar: false, Data.ValPeriod(displayItem.sqlValue).ToString(), displayItem.realFieldItem.length, scaleParam);
 										    break;
 									    default:
-										    displayItem.sqlValue = Data.ValPeriodSQL(isChar: true, displayItem.sqlValue, displayItem.realFieldItem.length, scaleParam4).Replace("'", "");
+										    displayItem.sqlValue = Data.ValPeriodSQL(isChar: true, displayItem.sqlValue, displayItem.realFieldItem.length, scaleParam).Replace("'", "");
 										    break;
 									    }
 								    }
@@ -1199,10 +1199,10 @@ namespace galrarix.WriteBack
 						    IDataReader iDataReader = Access.DataReaderOpen(connt, "SELECT SCOPE_IDENTITY()");
 						    if (iDataReader.Read())
 						    {
-							    object value4 = iDataReader.GetValue(0);
-							    if (value4 != null && Data.IsInteger(value4))
+							    object identityValue = iDataReader.GetValue(0);
+							    if (identityValue != null && Data.IsInteger(identityValue))
 							    {
-								    statusList.recordId = Data.ValInt(value4);
+								    statusList.recordId = Data.ValInt(identityValue);
 							    }
 						    }
 						    Access.DataReaderClose(connt, iDataReader);
