@@ -999,11 +999,11 @@ namespace galrarix.Server
          */
         if (!this._core.localCacheMode)
         {
-          string errorMessage2;
+          string customTablesError;
           // A custom table failure is recorded in serviceStartErr but does not stop the start.
-          if (!this.StartupLoadCustomTables(out errorMessage2))
+          if (!this.StartupLoadCustomTables(out customTablesError))
           {
-            if (errorMessage.Length > 0) { errorMessage = errorMessage + "\r\n" + errorMessage2; } else { errorMessage = errorMessage2; }
+            if (errorMessage.Length > 0) { errorMessage = errorMessage + "\r\n" + customTablesError; } else { errorMessage = customTablesError; }
             serviceStartErr = errorMessage;
           }
 
@@ -3790,8 +3790,8 @@ namespace galrarix.Server
             string commandLineStdOutput = compileFolder + "compile.log";
             string compiledAppPath = compileFolder + "bin\\Debug\\";
             galrarix.Library.Files.FolderEnsureExists(compiledAppPath);
-            string compiledAppPath2 = compileFolder + "\\bin\\Release\\";
-            galrarix.Library.Files.FolderEnsureExists(compiledAppPath2);
+            string compiledReleasePath = compileFolder + "\\bin\\Release\\";
+            galrarix.Library.Files.FolderEnsureExists(compiledReleasePath);
 
             //Copy dependencies up to the project location
             foreach (System.Reflection.Assembly tAssembly in AppDomain.CurrentDomain.GetAssemblies())
@@ -3805,7 +3805,7 @@ namespace galrarix.Server
                 {
                   string ziz = compiledAppPath + System.IO.Path.GetFileName(tAssembly.Location);
                   System.IO.File.Copy(tAssembly.Location, ziz);
-                  ziz = compiledAppPath2 + System.IO.Path.GetFileName(tAssembly.Location);
+                  ziz = compiledReleasePath + System.IO.Path.GetFileName(tAssembly.Location);
                   System.IO.File.Copy(tAssembly.Location, ziz);
                 }
               }
@@ -3844,8 +3844,8 @@ namespace galrarix.Server
             else
             {
               //Find the built dll in the Release folder, else in the Debug folder
-              string fileAndPath = compiledAppPath2 + objDllName;
-              string compiledAppPathToUse = compiledAppPath2;
+              string fileAndPath = compiledReleasePath + objDllName;
+              string compiledAppPathToUse = compiledReleasePath;
               if (!System.IO.File.Exists(fileAndPath))
               {
                 fileAndPath = compiledAppPath + objDllName;
@@ -3862,7 +3862,7 @@ namespace galrarix.Server
                     "3) Check that the Visual Studio Project output type is Class Library and not Windows Applicaton or something else\r\n" +
                     "4) Check that your Windows Account has sufficient permissions\r\n\r\n" +
                     "Also check these items even though they are more unlikely\r\n\r\n" +
-                    vsTroubleShootingMessage + "\r\nProject file is " + projectFileName + "\r\n\r\n" + compiledAppPath2 + "\r\n" + compiledAppPath);
+                    vsTroubleShootingMessage + "\r\nProject file is " + projectFileName + "\r\n\r\n" + compiledReleasePath + "\r\n" + compiledAppPath);
                   continue;
                 }
               }
