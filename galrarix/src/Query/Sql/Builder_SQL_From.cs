@@ -156,43 +156,43 @@ namespace galrarix.Query.Sql
 												tempValue = dataResults.row.items[0].cell[0].value.FormatObject();
 												if (tempValue.Contains(":") == false)
 												{
-													DateTime date1;
-													DateTime date2;
+													DateTime startDate;
+													DateTime nextStartDate;
 
 													int rowIndex = -1;
 													double days = 1;
-													bool blnDate2 = false;
+													bool nextStartFound = false;
 
 													foreach (RowItem row in dataResults.row.items)
 													{
 														rowIndex++;
-														blnDate2 = false;
+														nextStartFound = false;
 
-														date1 = row.cell[0].value.FormatObject().ValDate();
+														startDate = row.cell[0].value.FormatObject().ValDate();
 
 														try
 														{
 															if (rowIndex < (dataResults.row.items.Count - 1))
 															{
-																date2 = dataResults.row.items[rowIndex + 1].cell[0].value.ValDate();
-																if (date2.CompareTo(date1) >= 0)
+																nextStartDate = dataResults.row.items[rowIndex + 1].cell[0].value.ValDate();
+																if (nextStartDate.CompareTo(startDate) >= 0)
 																{
-																	TimeSpan timeSpan1 = date2.Subtract(date1);
-																	if (timeSpan1.TotalDays > 0)
+																	TimeSpan gap = nextStartDate.Subtract(startDate);
+																	if (gap.TotalDays > 0)
 																	{
-																		days = timeSpan1.TotalDays;
+																		days = gap.TotalDays;
 																	}
-																	blnDate2 = true;
-																	tempValue = date2.ToString("yyyy-MM-dd");  //factor for midnight behind by an hour!!
+																	nextStartFound = true;
+																	tempValue = nextStartDate.ToString("yyyy-MM-dd");  //factor for midnight behind by an hour!!
 																	row.cell.Add(new CellItem(tempValue));
 																}
 															}
 														}
 														catch	{}
-														if (blnDate2 == false)
+														if (nextStartFound == false)
 														{
-															DateTime date2A = date1.AddDays(days);
-															tempValue = date2A.ToString("yyyy-MM-dd");  //factor for midnight behind by an hour!!
+															DateTime endDate = startDate.AddDays(days);
+															tempValue = endDate.ToString("yyyy-MM-dd");  //factor for midnight behind by an hour!!
 															row.cell.Add(new CellItem(tempValue));
 														}
 													}
@@ -475,9 +475,9 @@ namespace galrarix.Query.Sql
 									{
 										string codePath = Filter.FilterFieldComparisonGetCodePath(_queryItem.filter.items[filterIndex].items[0].value);
 
-										if (_queryMainDetails.FindCodePath(codePath, out ItemDetails itemDetails1, _queryItem, _queryMainDetails, _queryItem.status, _resolver))
+										if (_queryMainDetails.FindCodePath(codePath, out ItemDetails itemDetails, _queryItem, _queryMainDetails, _queryItem.status, _resolver))
 										{
-											BuildSqlSectionFromJoinListCheck(itemDetails1, tableItemSeed, ref tableCount);
+											BuildSqlSectionFromJoinListCheck(itemDetails, tableItemSeed, ref tableCount);
 										}
 										else
 										{
@@ -510,9 +510,9 @@ namespace galrarix.Query.Sql
 									{
 										string codePath = Filter.FilterFieldComparisonGetCodePath(_queryItem.filter.items[filterIndex].items[1].value);
 
-										if (_queryMainDetails.FindCodePath(codePath, out ItemDetails itemDetails1, _queryItem, _queryMainDetails, _queryItem.status, _resolver))
+										if (_queryMainDetails.FindCodePath(codePath, out ItemDetails itemDetails, _queryItem, _queryMainDetails, _queryItem.status, _resolver))
 										{
-											BuildSqlSectionFromJoinListCheck(itemDetails1, tableItemSeed, ref tableCount);
+											BuildSqlSectionFromJoinListCheck(itemDetails, tableItemSeed, ref tableCount);
 										}
 										else
 										{
