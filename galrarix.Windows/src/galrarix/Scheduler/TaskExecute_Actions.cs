@@ -170,43 +170,43 @@ namespace galrarix.Scheduler
                     if (System.IO.File.Exists(folder + "App.js"))
                     {
                         System.IO.File.WriteAllText(folder + "TaskConfig.js", script);
-                        string script2 = System.IO.File.ReadAllText(folder + "App.js");
+                        string appScript = System.IO.File.ReadAllText(folder + "App.js");
                         // Spaces are removed and the text lowercased only for detection, so
                         // "require( './TaskConfig' )" still counts as already present. The edits
                         // below are made to the original text.
-                        string script2ReqCheck = script2.Replace(" ", "").ToLower();
+                        string appScriptCheck = appScript.Replace(" ", "").ToLower();
 
-                        if (!(script2ReqCheck.Contains("require(") && (script2ReqCheck.Contains("/taskconfig')") || script2ReqCheck.Contains("/taskconfig.js')"))))
+                        if (!(appScriptCheck.Contains("require(") && (appScriptCheck.Contains("/taskconfig')") || appScriptCheck.Contains("/taskconfig.js')"))))
                         {
                             // An existing "var taskConfig = require(...)" that points somewhere
                             // else is rewritten to point at ./TaskConfig. The word is matched in
                             // the casing the file actually uses.
-                            if (script2ReqCheck.Contains("vartaskconfig=require("))
+                            if (appScriptCheck.Contains("vartaskconfig=require("))
                             {
-                                string BlockResult1, Block1;
+                                string requireBlockText, requireBlock;
                                 string taskconfigWord = "taskConfig";
-                                if (!script2.Contains(taskconfigWord))
+                                if (!appScript.Contains(taskconfigWord))
                                 {
-                                    if (script2.Contains("taskconfig"))
+                                    if (appScript.Contains("taskconfig"))
                                     {
                                         taskconfigWord = "taskconfig";
                                     }
-                                    else if (script2.Contains("TaskConfig"))
+                                    else if (appScript.Contains("TaskConfig"))
                                     {
                                         taskconfigWord = "TaskConfig";
                                     }
                                 }
-                                if (Strings.FindBlock(taskconfigWord, ")", ref script2, out Block1, out BlockResult1))
+                                if (Strings.FindBlock(taskconfigWord, ")", ref appScript, out requireBlock, out requireBlockText))
                                 {
-                                    script2 = script2.Replace(Block1, taskconfigWord + " = require('./TaskConfig')");
-                                    System.IO.File.WriteAllText(folder + "App.js", script2);
+                                    appScript = appScript.Replace(requireBlock, taskconfigWord + " = require('./TaskConfig')");
+                                    System.IO.File.WriteAllText(folder + "App.js", appScript);
                                 }
                             }
                             else
                             {
                                 // With no taskConfig require at all, one is put on the first line
                                 // so the rest of App.js can use taskConfig.
-                                System.IO.File.WriteAllText(folder + "App.js", "var taskConfig = require('./TaskConfig');\r\n" + script2);
+                                System.IO.File.WriteAllText(folder + "App.js", "var taskConfig = require('./TaskConfig');\r\n" + appScript);
                             }
                         }
                     }
