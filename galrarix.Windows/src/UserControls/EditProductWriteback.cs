@@ -659,16 +659,16 @@ namespace galrarix.Windows.UserControls
 				{
 					// The report is also filtered to rows for this product's code only.
 					queryCommandItem.filter.Add(new galrarix.Query.Command.FilterItem("/ProductCode", galrarix.Query.Command.FilterOperator.Equal, _productItem.code, _productItem.code));
-					if (new galrarix.Query.Process(_core).Execute(_coreUserSessionID, queryCommandItem, true, out galrarix.Query.Data.Results dataResults2))
+					if (new galrarix.Query.Process(_core).Execute(_coreUserSessionID, queryCommandItem, true, out galrarix.Query.Data.Results dataResults))
 					{
 						// In core mode the preview gets a new gateway wrapped around the local
 						// core, because no gateway has been passed in.
-						galrarix.Windows.Query.QueryPreview queryPreview2 = new galrarix.Windows.Query.QueryPreview(new galrarix.Gateway.Main
+						galrarix.Windows.Query.QueryPreview queryPreview = new galrarix.Windows.Query.QueryPreview(new galrarix.Gateway.Main
 						{
 							coreLocal = _core,
 							localIsActive = true
-						}, _userSessionID, dataResults2, LanguageTextGet("WritebackHistory"));
-						queryPreview2.ShowDialog();
+						}, _userSessionID, dataResults, LanguageTextGet("WritebackHistory"));
+						queryPreview.ShowDialog();
 					}
 				}
 			}
