@@ -112,7 +112,7 @@ namespace galrarix.Windows.Query
         /// Rewrites every cell of a row from the item. Tag keeps the item so the selection handler
         /// can read it back.
         /// </summary>
-        private void DispayRow(ResourceItem i, ListViewItem row)
+        private void DisplayRow(ResourceItem i, ListViewItem row)
         {
             row.SubItems.Clear();
             row.Text = i.code;
@@ -288,7 +288,7 @@ namespace galrarix.Windows.Query
 
                 if (lvDetails.SelectedItems.Count >= 1)
                 {
-                    // The item comes from the row Tag that DispayRow set, not from a position in
+                    // The item comes from the row Tag that DisplayRow set, not from a position in
                     // the list.
                     _pubResourceItem = lvDetails.SelectedItems[0].Tag as galrarix.Query.Publish.ResourceItem;
                     _ItemView = lvDetails.SelectedItems[0];
@@ -350,7 +350,7 @@ namespace galrarix.Windows.Query
                 foreach (galrarix.Query.Publish.ResourceItem i in _publisherItem.resources.items)
                 {
                     ListViewItem row = lvDetails.Items.Add(i.code);
-                    DispayRow(i, row);
+                    DisplayRow(i, row);
                     if (currentCode!=null && currentCode.Length > 0 && currentCode.Equals(i.code))
                     {
                         showItem = row;
@@ -527,7 +527,7 @@ namespace galrarix.Windows.Query
                 txDetailsCode.Text = _pubResourceItem.code;
                 // The link texts include the code, so they are rebuilt on every change.
                 DisplayResourceLink();
-                DispayRow(_pubResourceItem, _ItemView);
+                DisplayRow(_pubResourceItem, _ItemView);
             }
 
             catch (Exception ex)
@@ -543,7 +543,7 @@ namespace galrarix.Windows.Query
                 if (_displayMode || _ItemView == null || _pubResourceItem == null) { return; }
                 _pubResourceItem.description  = txDetailsDescription.Text;
 
-                DispayRow(_pubResourceItem, _ItemView);
+                DisplayRow(_pubResourceItem, _ItemView);
             }
 
             catch (Exception ex)
@@ -561,7 +561,7 @@ namespace galrarix.Windows.Query
                 // The path is stored trimmed, while the box keeps what the user typed.
                 _pubResourceItem.path = txDetailsPath.Text.Trim();
                 DisplayResourceLink();
-                DispayRow(_pubResourceItem, _ItemView);
+                DisplayRow(_pubResourceItem, _ItemView);
             }
 
             catch (Exception ex)
@@ -582,7 +582,7 @@ namespace galrarix.Windows.Query
                 lbDetailsDeploySubFolders.Enabled = ckDetailsDeploy.Checked;
                 txDetailsDeploySubFolders.Enabled = ckDetailsDeploy.Checked;
                 DisplayResourceLink();
-                DispayRow(_pubResourceItem, _ItemView);
+                DisplayRow(_pubResourceItem, _ItemView);
             }
 
             catch (Exception ex)
@@ -642,7 +642,7 @@ namespace galrarix.Windows.Query
                 // Setting the path raises TextChanged, which stores it in the item and rebuilds
                 // the links.
                 txDetailsPath.Text = FilterPathAdjustForFolderDefault(openFileDialog.FileName);
-                DispayRow(_pubResourceItem, _ItemView);
+                DisplayRow(_pubResourceItem, _ItemView);
             }
             catch (Exception ex)
             {
@@ -662,7 +662,7 @@ namespace galrarix.Windows.Query
                 _pubResourceItem.version.major = Data.ValInt( txVersionMajor.Text);
                 _pubResourceItem.version.minor = Data.ValInt( txVersionMinor.Text);
                 _pubResourceItem.version.build = Data.ValInt( txVersionRev.Text);
-                DispayRow(_pubResourceItem, _ItemView);
+                DisplayRow(_pubResourceItem, _ItemView);
             }
 
             catch
@@ -787,7 +787,7 @@ namespace galrarix.Windows.Query
                 _pubResourceItem.category = "Text";
             }
 
-            DispayRow(_pubResourceItem, _ItemView);
+            DisplayRow(_pubResourceItem, _ItemView);
 
         }
 
@@ -833,7 +833,7 @@ namespace galrarix.Windows.Query
                 {
                     _pubResourceItem.SetStringContent(txDetailsTextContent.Text);
                     _pubResourceItem.fileLastModifiedUTC = System.DateTime.UtcNow;
-                    DispayRow(_pubResourceItem, _ItemView);
+                    DisplayRow(_pubResourceItem, _ItemView);
                 }
             }
             catch (Exception ex)
@@ -860,7 +860,7 @@ namespace galrarix.Windows.Query
                 // the item through the Leave handler.
                 if (f.Display(LanguageTextGet("EditPopOut") +": " + _pubResourceItem.code, galrarix.Windows.UserControls.EditSql.Category.None, parm))
                 {
-                    DispayRow(_pubResourceItem, _ItemView);
+                    DisplayRow(_pubResourceItem, _ItemView);
                     // Whitespace-only results clear the box completely.
                     if (parm.sqlCommand.Trim().Length == 0)
                     {
@@ -893,7 +893,7 @@ namespace galrarix.Windows.Query
 
                 _pubResourceItem.SetStringContent(txDetailsTextContent.Text);
                 _pubResourceItem.fileLastModifiedUTC = System.DateTime.UtcNow;
-                DispayRow(_pubResourceItem, _ItemView);
+                DisplayRow(_pubResourceItem, _ItemView);
             }
             catch (Exception ex)
             {
@@ -946,7 +946,7 @@ namespace galrarix.Windows.Query
                 if (_displayMode || _ItemView == null || _pubResourceItem == null) { return; }
                 _pubResourceItem.subFolder = txDetailsDeploySubFolders.Text.Trim();
                 DisplayResourceLink();
-                DispayRow(_pubResourceItem, _ItemView);
+                DisplayRow(_pubResourceItem, _ItemView);
             }
 
             catch (Exception ex)

@@ -82,13 +82,13 @@ namespace galrarix.Windows.Query
 				galrarix.Windows.Library.ImageList.Load(imageListMain);
 				lvDrillList.SmallImageList = imageListMain;
 
-				// This must come before DispayAll, which builds its detail text through
+				// This must come before DisplayAll, which builds its detail text through
 				// LanguageTextGet. Before this, the keys themselves are shown.
 				_localization = new Localization(_gateway.server.languages.LocalizationCreate()); // Derive a client language object from the global one
 																								  // Call recursive method to translate as much as possible
 				_localization.TranslateWinForm(this, toolTip1);
 
-				DispayAll("");
+				DisplayAll("");
 			}
 			catch (Exception ex)
 			{
@@ -126,7 +126,7 @@ namespace galrarix.Windows.Query
 		/// currentCode, with a case-sensitive match. An empty currentCode leaves nothing selected.
 		/// Each row's Tag is the DrillItem itself.
 		/// </summary>
-		private void DispayAll(string currentCode)
+		private void DisplayAll(string currentCode)
 		{
 			try
 			{
@@ -355,7 +355,7 @@ namespace galrarix.Windows.Query
 				_drillItemEdit.title = _drillItemEdit.title + "(" + LanguageTextGet("DataCopy") + ")";
 
 				_parentQueryItem.drill.Add(_drillItemEdit);
-				DispayAll(_drillItemEdit.code);
+				DisplayAll(_drillItemEdit.code);
 
 				// Edit it straight away
 				ItemEdit(_drillItemEdit);
@@ -459,7 +459,7 @@ namespace galrarix.Windows.Query
 					newfilteritemClone.name = superFilterItem.name;
 				}
 
-				DispayAll(dItem.code);
+				DisplayAll(dItem.code);
 			}
 			catch (Exception ex)
 			{
@@ -876,7 +876,7 @@ namespace galrarix.Windows.Query
 				var cloneItemb = _parentQueryItem.drill.items[sel].Clone();
 				_parentQueryItem.drill.items[sel - 1] = cloneItemb;
 				_parentQueryItem.drill.items[sel] = cloneItema;
-				DispayAll(cloneItemb.code);
+				DisplayAll(cloneItemb.code);
 			}
 		}
 
@@ -892,7 +892,7 @@ namespace galrarix.Windows.Query
 				var cloneItemb = _parentQueryItem.drill.items[sel].Clone();
 				_parentQueryItem.drill.items[sel + 1] = cloneItemb;
 				_parentQueryItem.drill.items[sel] = cloneItema;
-				DispayAll(cloneItemb.code);
+				DisplayAll(cloneItemb.code);
 			}
 		}
 
@@ -920,7 +920,7 @@ namespace galrarix.Windows.Query
 				_parentQueryItem.drill.Remove(drillItem);
 				_drillItemEdit = null;
 				DetailsClear();
-				DispayAll("");
+				DisplayAll("");
 
 			}
 			catch (Exception ex)
@@ -986,7 +986,7 @@ namespace galrarix.Windows.Query
 						cloneItem.code = code;
 						cloneItem.title = cloneItem.title + " (" + LanguageTextGet("DataCopy") + ")";
 						_parentQueryItem.drill.Add(cloneItem);
-						DispayAll(cloneItem.code);
+						DisplayAll(cloneItem.code);
 						break;
 					case "ItemMoveUp":
 						ItemMoveUp();
