@@ -171,6 +171,23 @@ namespace galrarix.Tests
             Assert.Equal(bo.ID, item.ID);
         }
 
+        /// <summary>A user with a password whose encrypted form is over 100 characters, cloned as Site Setup clones it, keeps it encrypted in the clone's record, and the clone signs in with it.</summary>
+        [Fact]
+        public void ClonedUserWithALongPasswordKeepsItEncryptedAndSignsIn()
+        {
+            var core = EngineQueryTests.Core();
+            string password = "s3cret-Pass" + new string('x', 70);
+            EngineHost.AppDirectorySet();
+            Assert.Equal(0, ApplicationsTests.Run("/user", "mode:add", "user:lu", "password:" + password, "adminuser:ana", "adminpassword:s3cret-Pass"));
+            core.server.user.Load();
+            Assert.True(core.server.user.FindCode("lu", out galrarix.Server.User.Item lu));
+            Assert.True(core.server.user.CloneUser(lu.ID, out Guid cloneID));
+            core.server.user.Load();
+            Assert.True(core.server.user.FindID(cloneID, out galrarix.Server.User.Item clone));
+            Assert.DoesNotContain(password, clone.passwordDetails.bufferRaw);
+            Assert.True(core.server.user.ValidateUser(cloneID, password, false, out galrarix.Server.User.Item item));
+        }
+
         /// <summary>A table restricted in the user's product settings (as Site Setup stores them) gives the user no rows; other tables stay open.</summary>
         [Fact]
         public void TableRestrictedInTheUsersProductSettingsGivesNoRows()

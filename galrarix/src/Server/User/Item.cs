@@ -290,11 +290,6 @@ namespace galrarix.Server.User
             else
             {
                 rawOut = Library.Data.EncryptTripleDES(this.ID.ToString(), password);
-                if (rawOut.Length > 100)
-                {
-                    //This TRANSFORMS AD password into string that length more than 100 without changing the default data encryption
-                    rawOut = "<^" + password;
-                }
             }
             return rawOut;
         }
