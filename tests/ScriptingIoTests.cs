@@ -140,6 +140,14 @@ namespace galrarix.Tests
                 x.CellCommentTextGet(ws, 2, 3, 2, 3);").GetCompletionValue().AsString());
         }
 
+        [Fact]
+        public void ScriptWithNoFolderSetIsRefusedTheWindowsFolderWrittenWithoutItsLastBackslashOrWithSlashes()
+        {
+            var engine = ScriptHost("");
+            foreach (string path in new[] { @"C:\\Windows", "C:/Windows/win.ini" })
+                Assert.Contains("Access denied", Assert.ThrowsAny<Exception>(() => engine.Execute("lib_sys.io.file.Exists('" + path + "')")).GetBaseException().Message);
+        }
+
         static void Wait(Jint.Engine engine, string condition)
         {
             for (int i = 0; i < 100 && !engine.Execute(condition).GetCompletionValue().AsBoolean(); i++)

@@ -9,9 +9,9 @@ namespace galrarix.Library
     {
         public static bool FolderAccessAllowedCoreCheck(string path)
         {
-            path = path.ToLower();
+            path = path.ToLower().Replace('/', '\\');
 
-            if (path.Contains(@":\windows\"))
+            if ((path + @"\").Contains(@":\windows\"))
             {
                 if (path.Contains(@"\sl_temp\"))
                     return true;
