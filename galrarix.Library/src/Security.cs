@@ -2232,7 +2232,7 @@ namespace galrarix.Library
             }
 
 
-            string cacheString = "\t" + userName + "_" + domain + "_" + password + "\t";
+            string cacheString = "\t" + userName.Length + "_" + domain.Length + "_" + userName + "_" + domain + "_" + password + "\t";
 
             if (DateTime.Now > _cacheWindowsUserValidExpires)
             {
