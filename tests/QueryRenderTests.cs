@@ -71,6 +71,22 @@ namespace galrarix.Tests
             finally { File.Delete(file); }
         }
 
+        // Text that starts with a tag is shown as text in the HTML table; only an HTML column's markup goes in as it is.
+        [Fact]
+        public void HtmlTable_MarkupInATextColumnIsEncoded_AnHtmlColumnKeepsIt()
+        {
+            var results = new Results { row = new RowList() };
+            results.column.Add(new ColumnItem("", "Note", CalDataType.String, CalDataTypeBase.String, "/Sales/Note"));
+            results.column.Add(new ColumnItem("", "Swatch", CalDataType.HTML, CalDataTypeBase.String, "Swatch"));
+            var row = new RowItem();
+            row.Add("<div>North</div>");
+            row.Add("<div style='color:red'>South</div>");
+            results.row.Add(row);
+            string html = galrarix.Query.Library.Render.ConvertDatasetToHtmlTableView(results, false);
+            Assert.Contains("&lt;div&gt;North", html);
+            Assert.Contains("<div style='color:red'>South</div>", html);
+        }
+
         // A JSON tree map grouped by region and store, with totals: the top node holds the sum of all stores and each
         // region the sum of its own stores, once.
         [Fact]

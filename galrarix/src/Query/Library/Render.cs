@@ -4926,7 +4926,7 @@ namespace galrarix.Query.Library
                                             }
                                         }
                                     }
-                                    else if (valueParsed.StartsWith("<"))
+                                    else if (valueParsed.StartsWith("<") && (column.dataType == Schema.Field.CalDataType.HTML || column.dataType == Schema.Field.CalDataType.URL))
                                     {
                                         if (!(valueParsed.Contains("<table")) && !(valueParsed.Contains("<img")) && !(valueParsed.StartsWith("<div")) && !(valueParsed.Contains("style=")) && !(valueParsed.Contains("<a ")))
                                         {
