@@ -30,6 +30,15 @@ namespace galrarix.Tests
             Assert.Equal("xy", buffer);
         }
 
+        // An entry form's URL value (sval:) goes into the template's quoted {+'..!'} tag in quotes.
+        [Fact]
+        public void UrlValueFillsTheQuotedPlusTag()
+        {
+            string buffer = "WHERE region = {+'Region!'}";
+            new Resolver { webChannelUrl = "http://host/Entry/?form=Targets&sval:Region=North" }.Parse(ref buffer, false);
+            Assert.Equal("WHERE region = 'North'", buffer);
+        }
+
         [Fact]
         public void DateWithATimeAndAnAfterOffsetSnapStaysInThisMonth()
         {

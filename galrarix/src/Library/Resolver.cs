@@ -4083,11 +4083,11 @@ namespace galrarix.Library
 							}
 							if (resolvedBuffer.Contains("{+'" + tagValueUrlEncoded + "!'}"))
 							{
-								resolvedBuffer = resolvedBuffer.Replace("{" + tagValueUrlEncoded + "}", Data.QuoteProtect(tagCodeEncoded, "'", true));
+								resolvedBuffer = resolvedBuffer.Replace("{+'" + tagValueUrlEncoded + "!'}", Data.QuoteProtect(tagCodeEncoded, "'", true));
 							}
 							if (resolvedBuffer.Contains("{+" + tagValueUrlEncoded + "!}"))
 							{
-								resolvedBuffer = resolvedBuffer.Replace("{" + tagValueUrlEncoded + "}", tagCodeEncoded);
+								resolvedBuffer = resolvedBuffer.Replace("{+" + tagValueUrlEncoded + "!}", tagCodeEncoded);
 							}
 							if (resolvedBuffer.Contains("{+" + tagValueUrlEncoded + "}"))
 							{
