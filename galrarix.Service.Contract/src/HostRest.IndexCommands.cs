@@ -704,7 +704,9 @@ namespace galrarix.Service.Contract
 
                     if (profile.Length > 0)
                     {
-                        princeParms = princeParms + " " + profile;
+                        // Only the style sheets (-s) the options name go on to Prince, each as one argument
+                        foreach (Match style in Regex.Matches(" " + profile, " -s +(\"[^\"]*\"|\\S+)"))
+                            princeParms = princeParms + " -s \"" + QuotedArgumentEscape(style.Groups[1].Value.Trim('"')) + "\"";
                     }
 
                     // Add the default --style to the parameters
