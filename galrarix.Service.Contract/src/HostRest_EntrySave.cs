@@ -413,9 +413,9 @@ namespace galrarix.Service.Contract
 					}
 					else if (statusError.Length == 0)
 					{
-						return Strings.ConvertToStream("Error: " + errorMessage);
+						return Strings.ConvertToStream("Error: " + System.Net.WebUtility.HtmlEncode(errorMessage));
 					}
-					return Strings.ConvertToStream(statusError.Replace("{errorMessage}", errorMessage));
+					return Strings.ConvertToStream(System.Net.WebUtility.HtmlEncode(statusError.Replace("{errorMessage}", errorMessage)));
 				}
 			}
 			//no errors
@@ -440,7 +440,7 @@ namespace galrarix.Service.Contract
 			}
 			else
 			{
-				return Strings.ConvertToStream(statusOK.Replace("{recordsAffected}", recordsAffected));
+				return Strings.ConvertToStream(System.Net.WebUtility.HtmlEncode(statusOK.Replace("{recordsAffected}", recordsAffected)));
 			}
 		}
 		#endregion
@@ -576,9 +576,9 @@ namespace galrarix.Service.Contract
 					}
 					else if (statusError.Length == 0)
 					{
-						return Strings.ConvertToStream("Error: " + errorMessage);
+						return Strings.ConvertToStream("Error: " + System.Net.WebUtility.HtmlEncode(errorMessage));
 					}
-					return Strings.ConvertToStream(statusError.Replace("{errorMessage}", errorMessage));
+					return Strings.ConvertToStream(System.Net.WebUtility.HtmlEncode(statusError.Replace("{errorMessage}", errorMessage)));
 				}
 			}
 			//no errors
@@ -602,7 +602,7 @@ namespace galrarix.Service.Contract
 			}
 			else
 			{
-				return Strings.ConvertToStream(statusOK.Replace("{recordsAffected}", recordsAffected));
+				return Strings.ConvertToStream(System.Net.WebUtility.HtmlEncode(statusOK.Replace("{recordsAffected}", recordsAffected)));
 			}
 		}
 		#endregion
