@@ -181,7 +181,7 @@ namespace galrarix.Service.Contract
                     errorMessage = "";
                     return true;
                 }
-                if (!packet.userSessionID.Equals(System.Guid.Empty) && !_core.server.userSession.FindID(packet.userSessionID))
+                if (!_core.server.userSession.FindID(packet.userSessionID))
                 {
                     errorMessage = "Invalid User Session Id";
                     return false;
