@@ -372,7 +372,8 @@ namespace galrarix.Tests
                         step++;
                         break;
                     case 5:
-                        if (editor == null) return;
+                        // The editor fills the first tile's boxes once it has selected it: wait for that.
+                        if (editor == null || find("txRowContentUrl").Text.Length == 0) return;
                         reopened.Add(find("txPageCode").Text + " " + find("txPageTitle").Text + " " + rows.Items.Count);
                         ((TabControl)find("tcMain")).SelectedIndex = 1;
                         for (int i = 0; i < rows.Items.Count; i++)
