@@ -737,7 +737,7 @@ namespace galrarix.WriteBack
 								    {
 									    try
 									    {
-										    if (Path.GetFullPath(displayItem.sqlValue).StartsWith(Path.GetFullPath(Core.environment.directory.serviceResourcesPublish), StringComparison.OrdinalIgnoreCase) && File.Exists(displayItem.sqlValue))
+										    if (File.Exists(displayItem.sqlValue) && Path.GetFullPath(displayItem.sqlValue).StartsWith(Path.GetFullPath(Core.environment.directory.serviceResourcesPublish), StringComparison.OrdinalIgnoreCase))
 										    {
 											    string filePath = displayItem.sqlValue;
 											    byte[] fileBytes = File.ReadAllBytes(filePath);
