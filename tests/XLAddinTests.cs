@@ -264,6 +264,18 @@ namespace galrarix.Tests
             sheet.get_Range("A2").Formula = "=mdValue(\"NoSuchQuery\")";
             Assert.Equal(ExcelDna.Integration.ExcelErrorUtil.ToComError(ExcelDna.Integration.ExcelError.ExcelErrorValue), sheet.get_Range("A2").Value);
         }
+
+        [Fact]
+        public void SumFormula_WithNullOrZeroCriteriaOverNumbers_SumsTheRowsWhoseCriteriaCellIsZero()
+        {
+            var app = Host();
+            var sheet = app.ActiveWorkbook.Worksheets.Add();
+            sheet.Activate();
+            sheet.get_Range("A1").Value = 0.0; sheet.get_Range("A2").Value = 5.0; sheet.get_Range("A3").Value = 0.0;
+            sheet.get_Range("B1").Value = 1.0; sheet.get_Range("B2").Value = 2.0; sheet.get_Range("B3").Value = 4.0;
+            sheet.get_Range("C1").Formula = "=mdSum(B1:B3,A1:A3,\"<null_or_zero>\")";
+            Assert.Equal(5.0, Convert.ToDouble(sheet.get_Range("C1").Value));
+        }
     }
 
     /// <summary>

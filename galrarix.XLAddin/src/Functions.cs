@@ -337,9 +337,9 @@ namespace galrarix.XLAddin
                         }
                         break;
                     case criteriaOperator.isNullOrZero:
-                        // A null value never reaches CompareTo because || short-circuits; a string
-                        // value compared to the integer 0 throws.
-                        if (value == null || (value as IComparable).CompareTo(0) == 0)
+                        // A null value never reaches CompareTo because || short-circuits; numeric
+                        // cells are doubles, and a string value compared to the double 0 throws.
+                        if (value == null || (value as IComparable).CompareTo(0d) == 0)
                         {
                             isMatch = true;
                         }
