@@ -232,6 +232,7 @@ namespace galrarix.Windows.Studio
                         tsiAsset.sql.orginal.dataType = "nvarchar";
                         tsiAsset.sql.dataType = SqlDataType.VarChar;
                         tsiAsset.dataType = CalDataType.String;
+                        tItem.field.Add(tsiAsset);
                       }
                       else
                       {
