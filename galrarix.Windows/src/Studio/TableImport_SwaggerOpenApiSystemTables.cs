@@ -1188,7 +1188,7 @@ namespace galrarix.Windows.Studio
                 tempField = new Schema.Field.Item(Field.Category.Field, "Data Key", "Data Key", "[DataKey]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.sql.length = 0;
                 tempField.sql.isNullable = true;
-                tempField.sql.orginal.name = "Data";
+                tempField.sql.orginal.name = "DataKey";
                 tempField.sql.orginal.dataType = "nvarchar";
                 table7.field.Add(tempField);
 
@@ -1196,7 +1196,7 @@ namespace galrarix.Windows.Studio
                 tempField = new Schema.Field.Item(Field.Category.Field, "Data", "Data", "[Data]", Field.CalDataType.String, Field.SqlDataType.Text, interID);
                 tempField.sql.length = 0;
                 tempField.sql.isNullable = true;
-                tempField.sql.orginal.name = "DataKey";
+                tempField.sql.orginal.name = "Data";
                 tempField.sql.orginal.dataType = "nvarchar";
                 table7.field.Add(tempField);
 
