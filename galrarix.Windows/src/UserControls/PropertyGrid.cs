@@ -217,7 +217,7 @@ namespace galrarix.Windows.UserControls
                         this.Display(LanguageTitleGet(localization, "DataModelProductInfo", "Product Information") + ": " + productInfoItem.descriptionUnique, productInfo._bag, nodeList);
                         break;
                     case Category.ProductStats:
-                        galrarix.Schema.Product.Item productStatsItem = (galrarix.Schema.Product.Item)item;
+                        galrarix.Types.Product.Stats productStatsItem = (galrarix.Types.Product.Stats)item;
                         galrarix.Windows.Property.Handler.ProductStats productStats = new galrarix.Windows.Property.Handler.ProductStats(productStatsItem, nodeList);
                         this.ID = productStatsItem.ID;
                         this.Display("Product Stats", productStats._bag, nodeList);
