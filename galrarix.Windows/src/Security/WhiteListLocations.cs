@@ -142,7 +142,7 @@ namespace galrarix.Windows.Security
                 // On failure the dialog stays open with the text intact so the user can correct
                 // it; DialogResult is not set, so Display still returns false if the user then
                 // cancels.
-                if (!_gateway.server.user.WhitelistLoctionsUpdate("SL_WLL_#@#", _userSessionID, _serviceCode, list, _localization.languageCode, "", out error))
+                if (!_gateway.server.user.WhitelistLoctionsUpdate("SL_WLL_#@#", _userSessionID, _serviceCode, list, _localization == null ? "" : _localization.languageCode, "", out error))
                 {
                     MessageBox.Show(error, this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
                     return;
@@ -189,7 +189,7 @@ namespace galrarix.Windows.Security
              
                 //load whitelist
                 string list = "";
-                if (!_gateway.server.user.WhitelistLoctionsGet("SL_WLL_#@#", _userSessionID, _serviceCode, _localization.languageCode, "", out list, out error))
+                if (!_gateway.server.user.WhitelistLoctionsGet("SL_WLL_#@#", _userSessionID, _serviceCode, _localization == null ? "" : _localization.languageCode, "", out list, out error))
                 {
                     MessageBox.Show(error, this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
                     return;
