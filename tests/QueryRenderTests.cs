@@ -87,6 +87,19 @@ namespace galrarix.Tests
             Assert.Contains("<div style='color:red'>South</div>", html);
         }
 
+        // Text in a text column that holds the bracket tokens a caption's markup is carried in is shown as it is written.
+        [Fact]
+        public void HtmlTable_BracketTokensInATextColumnStayText()
+        {
+            var results = new Results { row = new RowList() };
+            results.column.Add(new ColumnItem("", "Note", CalDataType.String, CalDataTypeBase.String, "/Sales/Note"));
+            var row = new RowItem();
+            row.Add("Lot _[(7)]_ North");
+            results.row.Add(row);
+            string html = galrarix.Query.Library.Render.ConvertDatasetToHtmlTableView(results, false);
+            Assert.Contains("Lot _[(7)]_ North", html);
+        }
+
         // A JSON tree map grouped by region and store, with totals: the top node holds the sum of all stores and each
         // region the sum of its own stores, once.
         [Fact]

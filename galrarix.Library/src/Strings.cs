@@ -838,12 +838,12 @@ namespace galrarix.Library
                 result = result.Replace("\r", "\n");
                 result = result.Replace("\n", "<br />");
             }
-            // "_[(" style tokens are turned back into markup after encoding, so callers can pass
-            // allowed tags through the encoder.
+            // The bold and non-breaking space tokens that captions carry ("_[(b)]_", "_[+b)]_", "_[_ampnbsp_[_cln")
+            // are turned back into markup after encoding, so callers can pass them through the encoder.
             if (result.Contains("_["))
             {
                 // restore protected markup
-                result = result.Replace("_[(", "<").Replace("_[+", "</").Replace(")]_", ">").Replace("_+]", "/").Replace("_[_amp", "&").Replace("_[_cln", ";");
+                result = result.Replace("_[(b)]_", "<b>").Replace("_[+b)]_", "</b>").Replace("_[_ampnbsp_[_cln", "&nbsp;");
             }
             return result;
         } // end HtmlEncode
