@@ -137,7 +137,7 @@ namespace galrarix.Tests
                 Deploy(product, content, MqttClientTask());
                 Deploy(product, content, MqttScriptTask());
                 DeployServiceTasks(product, content);
-                foreach (TaskItem task in new[] { HookTask(), PageTask(), MailTask(), ZipRefTask(), CsvTask() }) Deploy(product, content, task);
+                foreach (TaskItem task in new[] { HookTask(), PageTask(), MailTask(), ZipRefTask(), CsvTask(), CmdTask() }) Deploy(product, content, task);
                 DeployDocuments(product, content);
                 MaintenanceDeploy(product, content);
                 Deploy(product, content, ExcelTask());

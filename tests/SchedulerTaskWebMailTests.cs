@@ -87,6 +87,12 @@ namespace galrarix.Tests
             return WebTask("Csv", "csv", csv);
         }
 
+        // A command line, started in the task's folder, whose program writes far more to its output than a pipe holds, then exits.
+        static TaskItem CmdTask()
+        {
+            return WebTask("Cmd", "cmd", With(Action("X1", TaskActionItem.Type.CommandLine, "sh", "-c \"seq 1 200000\""), "_CmdLineStartIn", Path.Combine(_folder, "cmd"), "_CmdLineTimeout", "60"));
+        }
+
         // A shared (named) authentication of the server, as the scripting API's authentication Set stores one.
         static void NamedAuthentication(string name, string user, string password)
         {
@@ -252,6 +258,16 @@ namespace galrarix.Tests
             Assert.Equal(2, lines.Length);
             Assert.StartsWith("North;120", lines[0]);
             Assert.StartsWith("South;80", lines[1]);
+        }
+
+        [Fact]
+        public void DeployedCommandLine_AProgramWritingMuchOutputRunsToItsEnd()
+        {
+            Folder("cmd");
+            string error = null;
+            var run = Task.Run(() => Run("Tests.Cmd", out error));
+            Assert.True(run.Wait(60000), "the command line action still runs");
+            Assert.True(run.Result, error);
         }
 
         // The typing of each action in the editor: its type in the action type window, then each control and its

@@ -967,6 +967,7 @@ namespace galrarix.Library
 			if (!visible)
 				process.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
 			process.Start();
+			process.BeginOutputReadLine();
 			try
 			{
 				using (StreamReader reader = process.StandardError)
