@@ -71,6 +71,21 @@ namespace galrarix.Tests
             finally { File.Delete(file); }
         }
 
+        // A report asked with a number format on its Amount column (tableColAttr Amount:fmt{#,##0}, thousands commas and
+        // no decimals), as the REST pages apply it to the query's outputs; the engine gives the column its output's format.
+        [Fact]
+        public void UrlNumberFormat_WithThousandsCommasAndNoDecimals_GroupsDigitsWithTheComma()
+        {
+            var outputs = new galrarix.Query.Command.OutputList();
+            var amount = new galrarix.Query.Command.OutputItem("/Amount", galrarix.Query.Command.OutputFunction.Sum, 0, "", "Amount");
+            outputs.Add(amount);
+            galrarix.Query.Library.Output.UrlAttrSet(outputs, "Amount:fmt{#,##0}");
+            var results = Sales();
+            results.column.items[1].format = amount.attributes.GetFormat();
+            string html = galrarix.Query.Library.Render.ConvertDatasetToHtmlTableView(results, false);
+            Assert.True(html.Contains(">1,251<") && !html.Contains("1.251"), html);
+        }
+
         // Text that starts with a tag is shown as text in the HTML table; only an HTML column's markup goes in as it is.
         [Fact]
         public void HtmlTable_MarkupInATextColumnIsEncoded_AnHtmlColumnKeepsIt()

@@ -207,7 +207,7 @@ namespace galrarix.Query.Library {
 										commaSep = ".";
 										decSep = ",";
 									}
-									if (fmt.Contains(commaSep)) f.fNumber.decSep = commaSep;
+									if (fmt.Contains(commaSep)) f.fNumber.thoSep = commaSep;
 									if (fmt.Contains(decSep)) {
 										f.fNumber.decSep = decSep;
 
