@@ -504,7 +504,7 @@ namespace galrarix.Windows
                                                     else if (daType == galrarix.Schema.Field.CalDataTypeBase.Number)
                                                     {
                                                         if (!fw.visible && fw.sql.isNullable)
-                                                            rw.cell.Add(null);
+                                                            rw.cell.Add(new global::galrarix.Query.Data.CellItem(null));
                                                         else if (fw.filter.validWritebackOnly)
                                                         {
                                                             //IIF([Status]=1, -1, Null)
@@ -534,7 +534,7 @@ namespace galrarix.Windows
                                                     else if (daType == galrarix.Schema.Field.CalDataTypeBase.Date)
                                                     {
                                                         if (!fw.visible && fw.sql.isNullable)
-                                                            rw.cell.Add(null);
+                                                            rw.cell.Add(new global::galrarix.Query.Data.CellItem(null));
                                                         else
                                                         {
                                                             // Birth dates count back from 2001-01-01. With
