@@ -358,7 +358,7 @@ namespace galrarix.Windows.Lookup
             InitializeComponent();
         }
 
-        public bool Display(string title, string buffer)
+        public bool Display(string title, ref string buffer)
         {
             new galrarix.Windows.Property.Grid.TypeEditorExpressionParms(buffer);
 
@@ -402,7 +402,7 @@ namespace galrarix.Windows.Lookup
 
             _buffer = buffer;
 
-            if (ShowDialog() != DialogResult.OK)
+            if (ShowDialog() == DialogResult.OK)
             {
                 buffer = _buffer;
 
