@@ -28,6 +28,9 @@ namespace galrarix.Windows.Lookup
                 InitializeComponent();
                 System.Windows.Forms.Application.EnableVisualStyles();
                 _core = core;
+                _gateway = new galrarix.Gateway.Main();
+                _gateway.coreLocal = core;
+                _gateway.localIsActive = true;
             }
             catch (Exception e)
             {
@@ -64,8 +67,9 @@ namespace galrarix.Windows.Lookup
         {
             if (_localization == null)
             {
-                // The localization comes from the gateway given to the gateway constructor. It is
-                // built only once, so a repeated Load keeps the first translation.
+                // The localization comes from the gateway, the one given to the gateway constructor or
+                // the one the core constructor builds over its core. It is built only once, so a
+                // repeated Load keeps the first translation.
                 _localization = new Windows.Localization(_gateway.server.languages.LocalizationCreate());
                 _localization.TranslateWinForm(this, null);
             }
