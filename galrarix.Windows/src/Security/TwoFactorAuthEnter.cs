@@ -37,6 +37,9 @@ namespace galrarix.Windows.Security
         {
             InitializeComponent();
             _core = core;
+            _gateway = new galrarix.Gateway.Main();
+            _gateway.coreLocal = core;
+            _gateway.localIsActive = true;
             _userSessionID = userSessionID;
             _userName = userName;
             _userPwd = userPwd;
@@ -44,8 +47,8 @@ namespace galrarix.Windows.Security
             _attemptCount = 0;
         }
         /// <summary>
-        /// Either this or the Core constructor sets up the dialog, yet the OK, Cancel and
-        /// localization paths use only _gateway.
+        /// Either this or the Core constructor sets up the dialog; the OK, Cancel and localization
+        /// paths use only _gateway, which the Core constructor builds over its core.
         /// </summary>
         public TwoFactorAuthEnter(galrarix.Gateway.Main gateway, Localization localization, Guid userSessionID, string userName, string userPwd)
         {
@@ -62,8 +65,8 @@ namespace galrarix.Windows.Security
             #region ...
             try
             {
-                // Only the gateway constructor can reach this, building localization on first use;
-                // if that fails, keys come back as given.
+                // Builds localization on first use when none was given; if that fails, keys come back
+                // as given.
                 if (_gateway != null && _localization == null)
                 {
                     try
