@@ -765,5 +765,63 @@ namespace galrarix.Tests
             });
             Assert.Equal(new[] { "North 120.50", "South 80.00" }, rows);
         }
+
+        // Shows the dialog, hands it to step on each tick until step returns true, and closes what is still open after
+        // twenty ticks.
+        static void DialogRun(Form dialog, Func<bool> step, Action show)
+        {
+            galrarix.Debug.Log.mode = galrarix.Debug.Mode.Console;
+            int ticks = 0;
+            bool done = false;
+            var timer = new Timer { Interval = 500 };
+            timer.Tick += (sender, e) =>
+            {
+                if (++ticks > 20) { timer.Stop(); for (int i = Application.OpenForms.Count - 1; i >= 0; i--) Application.OpenForms[i].Close(); }
+                else if (dialog.Visible && !done) done = step();
+            };
+            timer.Start();
+            try { show(); }
+            finally { timer.Stop(); }
+        }
+
+        [Fact]
+        public void XmlDisplay_TextEditedAndOK_HandsTheEditedTextBack()
+        {
+            // Lookup.XmlDisplay shows the XML for editing; the text edited and OK returns true with the edited text.
+            string buffer = "<a>1</a>";
+            bool ok = false;
+            using (var display = new galrarix.Windows.Lookup.XmlDisplay())
+                DialogRun(display, () =>
+                {
+                    ((galrarix.Windows.UserControls.EditExpression)display.Controls.Find("editXML", true)[0]).buffer = "<a>2</a>";
+                    Click(display, "btOK");
+                    return true;
+                }, () => ok = display.Display("Xml", ref buffer));
+            Assert.True(ok);
+            Assert.Equal("<a>2</a>", buffer);
+        }
+
+        [Fact]
+        public void QueryModeDialog_BuiltOnTheCore_ShowsTheModesHintAsOnTheGateway()
+        {
+            // Lookup.QueryMode built with the core constructor takes its texts from the core: the preselected mode's hint
+            // reads as in the dialog built with the gateway constructor.
+            var gateway = Gateway();
+            Func<galrarix.Windows.Lookup.QueryMode, string> hint = dialog =>
+            {
+                string text = null;
+                using (dialog)
+                    DialogRun(dialog, () =>
+                    {
+                        text = dialog.Controls.Find("LbComments", true)[0].Text;
+                        Click(dialog, "btCancel");
+                        return true;
+                    }, () => dialog.ShowDialog());
+                return text;
+            };
+            string onGateway = hint(new galrarix.Windows.Lookup.QueryMode(gateway));
+            Assert.False(string.IsNullOrEmpty(onGateway));
+            Assert.Equal(onGateway, hint(new galrarix.Windows.Lookup.QueryMode(gateway.coreLocal)));
+        }
     }
 }
