@@ -276,6 +276,20 @@ namespace galrarix.Tests
             sheet.get_Range("C1").Formula = "=mdSum(B1:B3,A1:A3,\"<null_or_zero>\")";
             Assert.Equal(5.0, Convert.ToDouble(sheet.get_Range("C1").Value));
         }
+
+        // The worksheets collection's wrapper gives a sheet asked for by name as a worksheet.
+        [Fact]
+        public void WorksheetsItem_ByName_GivesTheSheetAsAWorksheet()
+        {
+            var app = Host();
+            var sheet = app.ActiveWorkbook.Worksheets.Add();
+            sheet.Name = "FjordSheet";
+            var type = typeof(galrarix.XLAddin.Functions).Assembly.GetType("galrarix.XLAddin.Worksheets");
+            var flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+            var sheets = Activator.CreateInstance(type, flags, null, new object[] { app.ActiveWorkbook.Worksheets }, null);
+            var item = type.GetMethod("Item", flags).Invoke(sheets, new object[] { "FjordSheet" });
+            Assert.Equal("FjordSheet", Assert.IsType<galrarix.XLAddin.Worksheet>(item).ToString());
+        }
     }
 
     /// <summary>

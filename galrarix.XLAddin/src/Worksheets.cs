@@ -44,8 +44,8 @@ namespace galrarix.XLAddin
 		/// Method to Get a Specific Worksheet
 		/// </summary>
 		/// <param name="index"></param>
-		/// <returns>A Strongly Typed Name wrapper, or Null upon Error</returns>
-		internal galrarix.XLAddin.Name Item(string index)
+		/// <returns>A Strongly Typed Worksheet wrapper, or Null upon Error</returns>
+		internal galrarix.XLAddin.Worksheet Item(string index)
 		{
 			try
 			{
@@ -53,7 +53,7 @@ namespace galrarix.XLAddin
 				// Item is invoked late-bound through reflection, so any COM failure (unknown sheet
 				// name, bad index) surfaces as an exception and is turned into a null return;
 				// callers must check for null.
-				return new Name(_worksheetsType.InvokeMember("Item", BindingFlags.InvokeMethod, null, _worksheets, parameters, StaticCore.Excel.CultureInfo));
+				return new Worksheet(_worksheetsType.InvokeMember("Item", BindingFlags.InvokeMethod, null, _worksheets, parameters, StaticCore.Excel.CultureInfo));
 			}
 			catch (Exception)
 			{
