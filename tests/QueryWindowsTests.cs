@@ -328,6 +328,10 @@ namespace galrarix.Tests
                 var list = Open<galrarix.Windows.Lookup.DashPage>();
                 var editor = Open<galrarix.Windows.Query.QueryDashboard>();
                 if (++ticks > 240 || step == 9) { timer.Stop(); for (int i = Application.OpenForms.Count - 1; i >= 0; i--) Application.OpenForms[i].Close(); return; }
+                // Mono can run this tick inside the editor while it fills or clears its tile boxes, when no user could type:
+                // what is typed then is overwritten, so wait until the fill is over.
+                foreach (string flag in new[] { "_displayRow", "_clearRow" })
+                    if (editor != null && (bool)typeof(galrarix.Windows.Query.QueryDashboard).GetField(flag, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(editor)) return;
                 if (logon != null)
                 {
                     var boxes = new List<TextBox>();
