@@ -137,9 +137,18 @@ namespace galrarix.Tests
                 },
                 preview =>
                 {
-                    foreach (DataGridViewRow row in Find<DataGridView>(preview, "gridPreview").Rows)
-                        rows.Add(string.Join(" ", row.Cells.Cast<DataGridViewCell>().Select(c => Convert.ToString(c.Value).Trim())));
-                    preview.Close();
+                    // The explorer fills its grid in Shown after a DoEvents, inside which Mono can run this tick (its preview
+                    // is disabled until then): the rows are read once the fill is over, as a user sees them.
+                    var wait = new Timer { Interval = 100 };
+                    wait.Tick += (sender, e) =>
+                    {
+                        if (!Find<Control>(preview, "queryPreview1").Enabled) return;
+                        wait.Stop();
+                        foreach (DataGridViewRow row in Find<DataGridView>(preview, "gridPreview").Rows)
+                            rows.Add(string.Join(" ", row.Cells.Cast<DataGridViewCell>().Select(c => Convert.ToString(c.Value).Trim())));
+                        preview.Close();
+                    };
+                    wait.Start();
                 });
             return rows;
         }
