@@ -255,6 +255,17 @@ namespace galrarix.Tests
             Assert.Equal(new byte[] { 0x25, 0x50, 0x44, 0x46 }, file.bufBinary ?? Convert.FromBase64String(file.buffer));   // what the Content page serves
         }
 
+        // A number field's filter value that is no number is refused by validation, not written into the SQL.
+        [Fact]
+        public void Query_FilteredOnANumberFieldWithText_IsRejected()
+        {
+            var core = Core();
+            var query = SalesQuery("/Region");
+            query.filter.Add(new FilterItem("/Units", FilterOperator.Equal, "abc"));
+            Assert.False(new Process(core).Validate(Session, query, ValidLevel.All));
+            Assert.Contains("abc", query.status.message);
+        }
+
         [Fact]
         public void Query_WithAnOutputOnAMissingField_IsRejected()
         {

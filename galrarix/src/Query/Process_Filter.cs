@@ -352,7 +352,8 @@ namespace galrarix.Query
         /// <summary>
         /// Number filter check. An operator token in the first value and a field comparison both
         /// pass. LIKE and NOT LIKE values must be integers once "%" is removed. Any other value
-        /// passes only if it is "&lt;ALL&gt;" or the method is StrictDateTimeAssessment.
+        /// passes only if it is "&lt;ALL&gt;", as the callers send only values that failed their
+        /// number test.
         /// </summary>
         public bool ValidateFilterValueNumber(galrarix.Query.Command.Objects.MainDetails queryMainDetails, galrarix.Query.Command.FilterItem filterItem, int valueIndex, string value, galrarix.Schema.Field.FilterValidationMethod validationMethod, string expectingType, ref string errorMessage)
         {
@@ -384,7 +385,7 @@ namespace galrarix.Query
                 }
 
 
-                if (!value.Equals("<ALL>") && validationMethod != galrarix.Schema.Field.FilterValidationMethod.Auto)
+                if (!value.Equals("<ALL>"))
                 {
                     errorMessage = ValidateFilterError(queryMainDetails, value, expectingType, true);
                     return false;
