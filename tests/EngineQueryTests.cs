@@ -266,6 +266,27 @@ namespace galrarix.Tests
             Assert.Contains("abc", query.status.message);
         }
 
+        // A System MsTeams query with a repeater over a sub-query runs once per value, each value put into its Teams channel link.
+        [Fact]
+        public void MsTeamsQuery_WithARepeater_PutsEachValueInTheTeamsLink()
+        {
+            var core = Core();
+            Assert.True(core.product.FindCode("System", out galrarix.Schema.Product.Item system));
+            if (!system.table.FindCode("MsTeams", out var teams))
+            {
+                teams = system.table.Add("MsTeams", "MsTeams", galrarix.Schema.Table.Category.Table, system.table);
+                foreach (string code in new[] { "UrlLinkTeams", "Repeater" })
+                    teams.field.Add(new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field, code, code, code, CalDataType.String, SqlDataType.Char));
+            }
+            var query = new galrarix.Query.Command.Item(QueryMode.Detail, "", "System", "MsTeams");
+            query.filter.Add(new FilterItem("/UrlLinkTeams", FilterOperator.Equal, "https://teams.example/l/channel/<in>/"));
+            var repeater = new FilterItem("/Repeater", FilterOperator.In, "") { name = "Region" };
+            repeater.attributes.subQuery = new FilterSubQuery { queryItem = SalesQuery("/Region") };
+            query.filter.Add(repeater);
+            Assert.False(new Process(core).Execute(Session, query, true, out galrarix.Query.Data.Results results));
+            Assert.Contains("https://teams.example/l/channel/East/", query.status.message);   // the link is no channel link: the first run stops there
+        }
+
         [Fact]
         public void Query_WithAnOutputOnAMissingField_IsRejected()
         {

@@ -777,7 +777,7 @@ namespace galrarix.Query
 
 					galrarix.Query.Command.Item repeaterItem = queryItem.Clone(false);
 
-					repeaterItem.filter.FindCodePath("/UrlLink", out lookupLink);
+					repeaterItem.filter.FindCodePath("/UrlLinkTeams", out lookupLink);
 
 					string unencodedUrl = lookupLink.items[0].value.ToString();
 					string codePath = lookup.items[0].value.ToString();
@@ -822,7 +822,7 @@ namespace galrarix.Query
 						{
 							url += galrarix.Library.Strings.UrlEncode(fv.value.ToString());
 						}
-						// lookupLink was re-pointed at the clone's /UrlLink, so this sets the URL
+						// lookupLink was re-pointed at the clone's /UrlLinkTeams, so this sets the URL
 						// the clone runs with.
 						lookupLink.items[0].value = url;
 						galrarix.Query.Data.Results rs = null;
