@@ -255,6 +255,17 @@ namespace galrarix.Tests
             Assert.Equal(new byte[] { 0x25, 0x50, 0x44, 0x46 }, file.bufBinary ?? Convert.FromBase64String(file.buffer));   // what the Content page serves
         }
 
+        // A table redirect filter left at all values (or DEFAULT) keeps the query on its own table.
+        [Fact]
+        public void Query_WithATableRedirectOfAllValues_StaysOnItsTable()
+        {
+            var core = Core();
+            var query = SalesQuery("/Region");
+            query.filter.Add(new FilterItem("/__sysFldTableRedirect", FilterOperator.Equal, "<ALL>"));
+            Assert.True(new Process(core).Validate(Session, query, ValidLevel.All), query.status.message);
+            Assert.Equal("Sales", query.tableCode);
+        }
+
         // A number field's filter value that is no number is refused by validation, not written into the SQL.
         [Fact]
         public void Query_FilteredOnANumberFieldWithText_IsRejected()

@@ -976,7 +976,7 @@ namespace galrarix.Query {
                                         isOutputFilter = true;
                                         try {
                                             string redirectSysTable = galrarix.Library.Strings.FormatObject(sysFieldValue).Trim();
-                                            if (filterItem.op != FilterOperator.None || redirectSysTable.Length > 0 || redirectSysTable.Equals("<ALL>") || redirectSysTable.Equals("DEFAULT", StringComparison.OrdinalIgnoreCase)) {
+                                            if (filterItem.op != FilterOperator.None && redirectSysTable.Length > 0 && !redirectSysTable.Equals("<ALL>") && !redirectSysTable.Equals("DEFAULT", StringComparison.OrdinalIgnoreCase)) {
                                                 queryItem.tableCode = redirectSysTable; // Restart to solve issue of filters being lost due to redirect edit types
                                                 tableRedirectRestart = true;
                                                 // Leaving the filter loop here skips the bracket
