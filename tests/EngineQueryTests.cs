@@ -277,6 +277,17 @@ namespace galrarix.Tests
             Assert.Contains("abc", query.status.message);
         }
 
+        // The web query builder's import of a query that reads as null keeps the builder's query.
+        [Fact]
+        public void WebQueryBuilderImport_OfANullQuery_KeepsTheBuildersQuery()
+        {
+            var core = Core();
+            var qb = new galrarix.WebApp.QueryBuilder.Main { action = new galrarix.WebApp.QueryBuilder.Action { move = new galrarix.WebApp.QueryBuilder.ActionMove() }, query = SalesQuery("/Region") };
+            qb.action.move.move.source = "<QueryCommandItem xsi:nil=\"true\" xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\" />";
+            Assert.True(galrarix.Query.Library.WebQueryBuilder.ImportQuery(core, Session, qb));
+            Assert.Equal("Sales", qb.query.tableCode);
+        }
+
         // A System MsTeams query with a repeater over a sub-query runs once per value, each value put into its Teams channel link.
         [Fact]
         public void MsTeamsQuery_WithARepeater_PutsEachValueInTheTeamsLink()

@@ -3816,7 +3816,7 @@ namespace galrarix.Query.Library
                 qb.response.message = ex.Message;
                 return false;
             }
-            if (tQuery != null || tQuery.productCode.Length > 0)
+            if (tQuery != null && tQuery.productCode.Length > 0)
             {
                 qb.query = tQuery;
             }
