@@ -255,6 +255,19 @@ namespace galrarix.Tests
             Assert.Equal(new byte[] { 0x25, 0x50, 0x44, 0x46 }, file.bufBinary ?? Convert.FromBase64String(file.buffer));   // what the Content page serves
         }
 
+        // A web spreadsheet's table cell (QueryBlock, mdTable) whose saved meta has no table value yet runs its query.
+        [Fact]
+        public void QueryBlock_TableCellWithMetaButNoValue_RunsItsQuery()
+        {
+            var core = Core();
+            string data = galrarix.Library.Strings.Base64ZipEncode(SalesQuery("/Region", "/Units").SerializeStringWrite(), false);
+            var block = new galrarix.WebApp.QueryBlock.Main().SerializeStringReadJson("{\"storage\":[{\"code\":\"q1\",\"data\":\"" + data + "\"}],"
+                + "\"queries\":[{\"code\":\"q1\",\"mode\":\"mdTable\",\"sheet\":\"Sheet1\",\"row\":0,\"col\":0,\"meta\":{\"formula\":\"=mdTable(q1)\"}}]}");
+            block.Prepare(core, new Process(core), Session, "http://localhost/");
+            var response = block.Process(core, new Process(core), Session, "", "http://localhost/", "Total");
+            Assert.Equal(3, response.items.Single().result.meta.recordCount);
+        }
+
         [Fact]
         public void Query_WithAnOutputOnAMissingField_IsRejected()
         {

@@ -686,17 +686,16 @@ namespace galrarix.WebApp.QueryBlock
                       sb.Append("]\n");
 
                       ri.result.valueStr = sb.ToString();
-                      // A meta created here gets a value object before it is read on the next
-                      // line. An existing meta with a null value is not covered until the check
-                      // after that line.
+                      // A meta created here, or an existing meta with a null value, gets a value
+                      // object before it is read.
                       if (qi.meta == null) {
                         qi.meta = new galrarix.WebApp.QueryBlock.QueryItemKendoCellMeta();
                         qi.meta.value = new galrarix.WebApp.QueryBlock.QueryItemKendoCellMetaTableValue();
                       }
-                      ri.result.meta.code = qi.meta.value.code;
 
                       if (qi.meta.value == null)
                         qi.meta.value = new galrarix.WebApp.QueryBlock.QueryItemKendoCellMetaTableValue();
+                      ri.result.meta.code = qi.meta.value.code;
                       int tableRowCount = qi.meta.value.rowCount;
                       // The row count difference from the previous run tells the client how many
                       // sheet rows to insert or remove at rowAdjAt.
