@@ -255,6 +255,19 @@ namespace galrarix.Tests
             Assert.Equal(new byte[] { 0x25, 0x50, 0x44, 0x46 }, file.bufBinary ?? Convert.FromBase64String(file.buffer));   // what the Content page serves
         }
 
+        // On an Access product a field whose value list only filters (where clauses, no output values) is output as its column.
+        [Fact]
+        public void ValueListField_WithNoOutputValuesOnAccess_KeepsItsColumn()
+        {
+            var grade = new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field, "Grade", "Grade", "grade", CalDataType.String, SqlDataType.VarChar);
+            grade.behaviour.filter.validationMethod = FilterValidationMethod.ValueList;
+            grade.behaviour.filter.validationBuffer = "<item><code>A</code><description>Top</description><where>grade = 'A'</where></item>";
+            var builder = new galrarix.Query.Sql.Builder(null, SalesQuery("/Grade")) { _platform = galrarix.Connection.Platform.MsAccess };
+            string column = "J001.grade";
+            Assert.True(builder.BuildSqlFieldWrappers(ref column, new galrarix.Query.Command.Objects.ItemDetails { field = grade }, null));
+            Assert.Equal("J001.grade", column);
+        }
+
         // A web spreadsheet's table cell (QueryBlock, mdTable) whose saved meta has no table value yet runs its query.
         [Fact]
         public void QueryBlock_TableCellWithMetaButNoValue_RunsItsQuery()

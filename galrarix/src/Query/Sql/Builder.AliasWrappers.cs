@@ -388,10 +388,9 @@ namespace galrarix.Query.Sql
                             }
                         }
                     }
-                    // Runs on whatever CASE text was built above; if no rule produced CASE text
-                    // there is no "case " to rewrite and the field is changed only where the
-                    // original expression text is found.
-                    if (_platform==galrarix.Connection.Platform.MsAccess)
+                    // Runs only on the CASE text built above; when no rule produced one the
+                    // bare column is kept as it is.
+                    if (_platform==galrarix.Connection.Platform.MsAccess && _ruleCaseSQL.Length>0)
                     {
                         fieldSQL=galrarix.Library.Strings.ReplaceFirst(fieldSQL, "case ", "switch( ");
                         // Strips the first occurrence of the original column expression, which at
