@@ -255,6 +255,21 @@ namespace galrarix.Tests
             Assert.Equal(new byte[] { 0x25, 0x50, 0x44, 0x46 }, file.bufBinary ?? Convert.FromBase64String(file.buffer));   // what the Content page serves
         }
 
+        // A cube set in an openrowset MDX query marked MDX_FILTER_AUTO=TRUE is wrapped in filter() from the report's filters,
+        // as SQL Server queries are built: Greater keeps the members above the value, Less those below it.
+        [Fact]
+        public void MdxFilterHints_ComparisonFilters_KeepTheMembersTheFilterAsksFor()
+        {
+            var year = new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field, "Year", "Year", "Year", CalDataType.String, SqlDataType.VarChar);
+            year.sql.orginal.name = "[Date].[Year].[Year].[MEMBER_CAPTION]";   // as a cube column comes from the openrowset
+            var query = SalesQuery("/Year");
+            query.filter.Add(new FilterItem("/Year", FilterOperator.Greater, "2020") { attributes = { logic = Logic.And }, details = new galrarix.Query.Command.Objects.ItemDetails { field = year } });
+            string sql = "SELECT * FROM openrowset('MSOLAP', 'Data Source=cube', 'SELECT {[Date].[Year].[Year].members} ON 1 FROM [Sales]') /*MDX_FILTER_AUTO=TRUE*/";
+            Assert.Contains("filter( [Date].[Year].[Year].members,[Date].[Year].currentmember.Name > \"2020\")", new galrarix.Query.Sql.Builder(null, query).BuildMdxFilterHints(sql));
+            query.filter.items[0].op = FilterOperator.Less;
+            Assert.Contains("[Date].[Year].currentmember.Name < \"2020\")", new galrarix.Query.Sql.Builder(null, query).BuildMdxFilterHints(sql));
+        }
+
         // On an Access product a field whose value list only filters (where clauses, no output values) is output as its column.
         [Fact]
         public void ValueListField_WithNoOutputValuesOnAccess_KeepsItsColumn()

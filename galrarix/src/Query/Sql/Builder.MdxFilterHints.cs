@@ -329,7 +329,7 @@ namespace galrarix.Query.Sql
                             }
                             break;
                         case Query.Command.FilterOperator.Greater:
-                            hintFilter = hintFilter + " < " + hintColumn + ")";
+                            hintFilter = hintFilter + " > " + hintColumn + ")";
                             break;
                         case Query.Command.FilterOperator.GreaterEqual:
                             hintFilter = hintFilter + " >= " + hintColumn + ")";
@@ -338,7 +338,7 @@ namespace galrarix.Query.Sql
                             hintFilter = hintFilter + " <= " + hintColumn + ")";
                             break;
                         case Query.Command.FilterOperator.Less:
-                            hintFilter = hintFilter + " > " + hintColumn + ")";
+                            hintFilter = hintFilter + " < " + hintColumn + ")";
                             break;
                         case Query.Command.FilterOperator.IsLike:
                             // A bare "%" matches everything, so no hint is added.
