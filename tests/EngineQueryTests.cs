@@ -256,7 +256,8 @@ namespace galrarix.Tests
         }
 
         // A cube set in an openrowset MDX query marked MDX_FILTER_AUTO=TRUE is wrapped in filter() from the report's filters,
-        // as SQL Server queries are built: Greater keeps the members above the value, Less those below it.
+        // as SQL Server queries are built: Greater keeps the members above the value, Less those below it, NotBetween those
+        // outside the range.
         [Fact]
         public void MdxFilterHints_ComparisonFilters_KeepTheMembersTheFilterAsksFor()
         {
@@ -268,6 +269,9 @@ namespace galrarix.Tests
             Assert.Contains("filter( [Date].[Year].[Year].members,[Date].[Year].currentmember.Name > \"2020\")", new galrarix.Query.Sql.Builder(null, query).BuildMdxFilterHints(sql));
             query.filter.items[0].op = FilterOperator.Less;
             Assert.Contains("[Date].[Year].currentmember.Name < \"2020\")", new galrarix.Query.Sql.Builder(null, query).BuildMdxFilterHints(sql));
+            query.filter.items[0].op = FilterOperator.NotBetween;   // outside 2020..2022: below or above
+            query.filter.items[0].items.Add(new FilterValue("2022"));
+            Assert.Contains("Name < \"2020\" or [Date].[Year].currentmember.Name > \"2022\")", new galrarix.Query.Sql.Builder(null, query).BuildMdxFilterHints(sql));
         }
 
         // On an Access product a field whose value list only filters (where clauses, no output values) is output as its column.

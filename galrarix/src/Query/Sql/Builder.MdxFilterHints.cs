@@ -208,7 +208,7 @@ namespace galrarix.Query.Sql
                             }
                             else
                             {
-                                hintFilter = hintFilter + " < " + hintColumn + " and " + filterMdxColumnBase + " > " + hintColumn2 + ")";
+                                hintFilter = hintFilter + " < " + hintColumn + " or " + filterMdxColumnBase + " > " + hintColumn2 + ")";
                             }
                             break;
                         case Query.Command.FilterOperator.In:
