@@ -86,6 +86,20 @@ namespace galrarix.Tests
             Assert.True(html.Contains(">1,251<") && !html.Contains("1.251"), html);
         }
 
+        // A number format that hides zeros (fmt{#,##0;0}) with no bracket or red marker: the format the engine hands its
+        // clients shows a negative number with its minus and leaves a zero blank.
+        [Fact]
+        public void NumberFormat_HidingZeros_ShowsNegativesAndBlanksZeros()
+        {
+            var outputs = new galrarix.Query.Command.OutputList();
+            var amount = new galrarix.Query.Command.OutputItem("/Amount", galrarix.Query.Command.OutputFunction.Sum, 0, "", "Amount");
+            outputs.Add(amount);
+            galrarix.Query.Library.Output.UrlAttrSet(outputs, "Amount:fmt{#,##0;0}");
+            string format = amount.attributes.GetFormat().fNumber.GetFormatBuffer(true);
+            Assert.Equal("-1,250", string.Format(System.Globalization.CultureInfo.InvariantCulture, format, -1250m));
+            Assert.Equal("", string.Format(System.Globalization.CultureInfo.InvariantCulture, format, 0m).Trim());
+        }
+
         // Text that starts with a tag is shown as text in the HTML table; only an HTML column's markup goes in as it is.
         [Fact]
         public void HtmlTable_MarkupInATextColumnIsEncoded_AnHtmlColumnKeepsIt()

@@ -278,7 +278,13 @@ namespace galrarix.Query.Command
             }
 
             if (!showZeros)
+            {
+                // Without a bracket or red section the negative section is added first, so the
+                // space lands in the zero section rather than the negative one.
+                if (!buffer.Contains(";"))
+                    buffer += ";-" + buffer;
                 buffer += "; ";  //a space as the zero section hides zero values
+            }
 
             if (addInsertStringParm)
                 return "{0:" + buffer + "}";
