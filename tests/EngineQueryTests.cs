@@ -309,6 +309,51 @@ namespace galrarix.Tests
             Assert.Contains("https://teams.example/l/channel/East/", query.status.message);   // the link is no channel link: the first run stops there
         }
 
+        // A cube set in an openrowset MDX query marked MDX_FILTER_AUTO=TRUE is wrapped in filter() from the report's filters,
+        // as SQL Server queries are built: Greater keeps the members above the value, Less those below it, NotBetween those
+        // outside the range.
+        [Fact]
+        public void MdxFilterHints_ComparisonFilters_KeepTheMembersTheFilterAsksFor()
+        {
+            var year = new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field, "Year", "Year", "Year", CalDataType.String, SqlDataType.VarChar);
+            year.sql.orginal.name = "[Date].[Year].[Year].[MEMBER_CAPTION]";   // as a cube column comes from the openrowset
+            var query = SalesQuery("/Year");
+            query.filter.Add(new FilterItem("/Year", FilterOperator.Greater, "2020") { attributes = { logic = Logic.And }, details = new galrarix.Query.Command.Objects.ItemDetails { field = year } });
+            string sql = "SELECT * FROM openrowset('MSOLAP', 'Data Source=cube', 'SELECT {[Date].[Year].[Year].members} ON 1 FROM [Sales]') /*MDX_FILTER_AUTO=TRUE*/";
+            Assert.Contains("filter( [Date].[Year].[Year].members,[Date].[Year].currentmember.Name > \"2020\")", new galrarix.Query.Sql.Builder(null, query).BuildMdxFilterHints(sql));
+            query.filter.items[0].op = FilterOperator.Less;
+            Assert.Contains("[Date].[Year].currentmember.Name < \"2020\")", new galrarix.Query.Sql.Builder(null, query).BuildMdxFilterHints(sql));
+            query.filter.items[0].op = FilterOperator.NotBetween;   // outside 2020..2022: below or above
+            query.filter.items[0].items.Add(new FilterValue("2022"));
+            Assert.Contains("Name < \"2020\" or [Date].[Year].currentmember.Name > \"2022\")", new galrarix.Query.Sql.Builder(null, query).BuildMdxFilterHints(sql));
+        }
+
+        // On an Access product a field whose value list only filters (where clauses, no output values) is output as its column.
+        [Fact]
+        public void ValueListField_WithNoOutputValuesOnAccess_KeepsItsColumn()
+        {
+            var grade = new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field, "Grade", "Grade", "grade", CalDataType.String, SqlDataType.VarChar);
+            grade.behaviour.filter.validationMethod = FilterValidationMethod.ValueList;
+            grade.behaviour.filter.validationBuffer = "<item><code>A</code><description>Top</description><where>grade = 'A'</where></item>";
+            var builder = new galrarix.Query.Sql.Builder(null, SalesQuery("/Grade")) { _platform = galrarix.Connection.Platform.MsAccess };
+            string column = "J001.grade";
+            Assert.True(builder.BuildSqlFieldWrappers(ref column, new galrarix.Query.Command.Objects.ItemDetails { field = grade }, null));
+            Assert.Equal("J001.grade", column);
+        }
+
+        // A web spreadsheet's table cell (QueryBlock, mdTable) whose saved meta has no table value yet runs its query.
+        [Fact]
+        public void QueryBlock_TableCellWithMetaButNoValue_RunsItsQuery()
+        {
+            var core = Core();
+            string data = galrarix.Library.Strings.Base64ZipEncode(SalesQuery("/Region", "/Units").SerializeStringWrite(), false);
+            var block = new galrarix.WebApp.QueryBlock.Main().SerializeStringReadJson("{\"storage\":[{\"code\":\"q1\",\"data\":\"" + data + "\"}],"
+                + "\"queries\":[{\"code\":\"q1\",\"mode\":\"mdTable\",\"sheet\":\"Sheet1\",\"row\":0,\"col\":0,\"meta\":{\"formula\":\"=mdTable(q1)\"}}]}");
+            block.Prepare(core, new Process(core), Session, "http://localhost/");
+            var response = block.Process(core, new Process(core), Session, "", "http://localhost/", "Total");
+            Assert.Equal(3, response.items.Single().result.meta.recordCount);
+        }
+
         [Fact]
         public void Query_WithAnOutputOnAMissingField_IsRejected()
         {
