@@ -420,6 +420,16 @@ namespace galrarix.Tests
             Assert.True(rows.Contains("Listed report") && rows.Contains("Report/?query=Sales.Listed&usid="), rows);
         }
 
+        /// <summary>The List page gives a report's CSV link in its Excel column and its basic HTML link in its HTML column.</summary>
+        [Fact]
+        public void ListPage_PutsTheCsvLinkUnderExcelAndTheBasicHtmlLinkUnderHtml()
+        {
+            var publish = new galrarix.Query.Publish.Item(galrarix.Query.Publish.Category.ProductOwner, "Sales", "Formats", "Formats", "") { queryItem = RemoteService.SalesQuery() };
+            Assert.True(_remote.Gateway.query.PublishCommit(_remote.Session, "R1", publish, out string err), err);
+            string rows = TableRows(PageSignedIn("List/"));
+            Assert.True(rows.Contains("\"HTML\":\"Basic Html|") && rows.Contains("\"Excel\":\"Excel CSV|"), rows);
+        }
+
         /// <summary>A dashboard page committed as the page editor commits it (/dashboardpage) is listed on the ListDashPage page.</summary>
         [Fact]
         public void ListDashPage_ListsACommittedDashboardPage()

@@ -44,8 +44,8 @@ namespace galrarix.Service.Contract
             dataResults.column.Add(new Query.Data.ColumnItem("", core.localization.GetTextLang("SilverLight", qdt.languageCode), Schema.Field.CalDataType.URL, Schema.Field.CalDataTypeBase.String, "fSilverlight"));
             dataResults.column.Add(new Query.Data.ColumnItem("", core.localization.GetTextLang("Chart", qdt.languageCode), Schema.Field.CalDataType.URL, Schema.Field.CalDataTypeBase.String, "fChart"));
             dataResults.column.Add(new Query.Data.ColumnItem("", core.localization.GetTextLang("Pivot", qdt.languageCode), Schema.Field.CalDataType.URL, Schema.Field.CalDataTypeBase.String, "fPivot"));
-            dataResults.column.Add(new Query.Data.ColumnItem("", core.localization.GetTextLang("FormatHTML", qdt.languageCode), Schema.Field.CalDataType.URL, Schema.Field.CalDataTypeBase.String, "fHtml"));
             dataResults.column.Add(new Query.Data.ColumnItem("", core.localization.GetTextLang("Excel", qdt.languageCode), Schema.Field.CalDataType.URL, Schema.Field.CalDataTypeBase.String, "fExcel"));
+            dataResults.column.Add(new Query.Data.ColumnItem("", core.localization.GetTextLang("FormatHTML", qdt.languageCode), Schema.Field.CalDataType.URL, Schema.Field.CalDataTypeBase.String, "fHtml"));
             dataResults.column.Add(new Query.Data.ColumnItem("", "RSS", Schema.Field.CalDataType.URL, Schema.Field.CalDataTypeBase.String, "fRss"));
             dataResults.column.Add(new Query.Data.ColumnItem("", "Atom", Schema.Field.CalDataType.URL, Schema.Field.CalDataTypeBase.String, "fAtom"));
 
