@@ -205,6 +205,33 @@ namespace galrarix.Tests
         }
 
         [Fact]
+        public void CubeProvider_SumsTheMeasureOfAQueryGroupedByAnotherField()
+        {
+            var gateway = ClientHost.Gateway(out Guid session);
+            var query = ClientHost.SalesQuery();
+            Assert.True(gateway.query.Execute(session, query, out galrarix.Query.Data.Results results), query.status.message);
+            var cube = new galrarix.Cube.Cube("SalesByRegion");
+            cube.Initialise(query, results);
+            cube.Load(query, results);
+            galrarix.Cube.Server.CubeServer.Cubes.Add(new galrarix.Cube.Server.CacheInstance("SalesByRegion", cube, session));
+
+            var total = new Item(galrarix.Query.QueryMode.Detail, "", "SALES", "SalesByRegion");
+            total.output.Add(new OutputItem("/Region", "Region"));
+            total.output.Add(new OutputItem("/Amount", "Amount") { function = OutputFunction.Sum });
+            using (DbConnection connection = galrarix.Cube.DataProvider.Factory.Instance.CreateConnection())
+            {
+                connection.Open();
+                DbCommand command = connection.CreateCommand();
+                command.CommandText = galrarix.Library.Serialize.XmlStringWrite(new galrarix.Query.PassThrough(session, "", total));
+                using (DbDataReader reader = command.ExecuteReader())
+                {
+                    Assert.True(reader.Read());
+                    Assert.Equal(242.75m, Convert.ToDecimal(reader.GetValue(0)));
+                }
+            }
+        }
+
+        [Fact]
         public void ReportRenderedToPdf_HoldsTheRowsOfItsQuery()
         {
             ClientHost.Gateway(out Guid _);

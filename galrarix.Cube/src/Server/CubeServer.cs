@@ -55,8 +55,8 @@ namespace galrarix.Cube.Server
         }
         /// <summary>
         /// Answers a pass-through query from the cached cube whose name equals the query's table
-        /// code. The result is one row holding one summed decimal. Aggregate items add no
-        /// dimension, so the first grouping item, Dimensions[0], is the column summed. With none,
+        /// code. The result is one row holding one summed decimal. The column summed is the Sum
+        /// item's dimension, or without one the first grouping item, Dimensions[0]. With neither,
         /// Dimensions[0] throws.
         /// </summary>
         public static bool ExecuteQuery(galrarix.Query.PassThrough PassThrough, out List<Dimension> Dimensions, out galrarix.Query.Data.Results dataResults)
@@ -65,6 +65,7 @@ namespace galrarix.Cube.Server
             dataResults = new galrarix.Query.Data.Results();
             dataResults.row = new galrarix.Query.Data.RowList();
             Cube cube = null;
+            Dimension measure = null;
             foreach (CacheInstance lCube in Cubes)
             {
                 if (lCube.Name.Equals(PassThrough.queryItem.tableCode))
@@ -94,6 +95,7 @@ namespace galrarix.Cube.Server
                             }
                             break;
                         case galrarix.Query.Command.OutputFunction.Sum:
+                            cube.Dimensions.TryGetValue(code, out measure);
                             break;
                         case galrarix.Query.Command.OutputFunction.Average:
                             break;
@@ -124,7 +126,7 @@ namespace galrarix.Cube.Server
                     // the cast holds.
                     foreach (Member m in cube.DimensionList[0].Members.Values)
                     {
-                        result += (decimal)cube.GetValue(Dimensions[0].Index, new Member[] { m }, false);
+                        result += (decimal)cube.GetValue((measure ?? Dimensions[0]).Index, new Member[] { m }, false);
                     }
                 }
                 else
@@ -169,7 +171,7 @@ namespace galrarix.Cube.Server
                     }
                     if (found)
                     {
-                        object value = cube.GetValue(Dimensions[0].Index, QueryTuple.Members.ToArray(), false);
+                        object value = cube.GetValue((measure ?? Dimensions[0]).Index, QueryTuple.Members.ToArray(), false);
                         if (value != null)
                         {
                             result += (decimal)value;
