@@ -593,11 +593,11 @@ namespace galrarix.Cube
         }
 
         /// <summary>
-        /// Compares this member's value with the other Member object itself, not with its value.
+        /// Compares this member's value with the other member's value.
         /// </summary>
         public int CompareTo(Member other)
         {
-            return (this.MemberValue as IComparable).CompareTo(other);
+            return (this.MemberValue as IComparable).CompareTo(other.MemberValue);
         }
 
         /// <summary>
