@@ -1050,7 +1050,7 @@ namespace galrarix.Library
                     ix = mainColonPos;
 
                 if (uncDoubleSlash >= 0 && mainColonPos < 0)
-                    ix = mainColonPos;
+                    ix = uncDoubleSlash;
 
                 if (mainColonPos >= 0 && uncDoubleSlash >= 0 && mainColonPos < uncDoubleSlash)
                     ix = mainColonPos;
