@@ -245,10 +245,9 @@ namespace galrarix.Schema.Cache
 
                 _lastCleanUpDateTime = DateTime.Now; 
 
-                // Up to 1000 entries, alarmExpires lies in the future, so every entry counts as
-                // idle-expired. Above 1000 the idle limit is 1 hour, above 5000 it is 30 minutes,
-                // and above 10000 it is 10 minutes.
-                System.DateTime alarmExpires = DateTime.Now.AddMinutes(150); 
+                // Up to 1000 entries the idle limit is 150 minutes. Above 1000 it is 1 hour, above
+                // 5000 it is 30 minutes, and above 10000 it is 10 minutes.
+                System.DateTime alarmExpires = DateTime.Now.AddMinutes(-150); 
                 System.DateTime checkForNonUrlExpiry = DateTime.Now.AddMinutes( -15); 
                 if (items.Count > 500)
                 {
@@ -276,14 +275,15 @@ namespace galrarix.Schema.Cache
                 {
                     for (int i = 0; i < items.Count; i++)
                     {
-                        // The first two branches only set cleared. An entry that is not already
-                        // deadWood is therefore kept, even when it has expired.
+                        // An entry idle past the limit is marked deadWood, so the second pass
+                        // removes it.
                         if (items[i].deadWood && items[i].useOnlyOnce)
                         {
                             cleared = true; 
                         }
                         else if (items[i].lastAccessed < alarmExpires)
                         {
+                            items[i].deadWood = true;
                             cleared = true;
                         }
                         else if (items[i].buffer.Length > fatBarstardSize || items[i].size > fatBarstardSize)
