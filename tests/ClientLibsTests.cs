@@ -232,6 +232,35 @@ namespace galrarix.Tests
         }
 
         [Fact]
+        public void CubeProvider_SumsTheRowsOfAFilterWithOneValue()
+        {
+            var gateway = ClientHost.Gateway(out Guid session);
+            var query = new Item(galrarix.Query.QueryMode.Detail, "", "SALES", "Sales");
+            query.output.Add(new OutputItem("/Region"));
+            query.output.Add(new OutputItem("/Amount"));
+            Assert.True(gateway.query.Execute(session, query, out galrarix.Query.Data.Results results), query.status.message);
+            var cube = new galrarix.Cube.Cube("SalesByPath");
+            cube.Initialise(query, results);
+            cube.Load(query, results);
+            galrarix.Cube.Server.CubeServer.Cubes.Add(new galrarix.Cube.Server.CacheInstance("SalesByPath", cube, session));
+
+            var north = new Item(galrarix.Query.QueryMode.Detail, "", "SALES", "SalesByPath");
+            north.output.Add(new OutputItem("/Amount"));
+            north.filter.Add(new FilterItem("/Region", FilterOperator.Equal, "North"));
+            using (DbConnection connection = galrarix.Cube.DataProvider.Factory.Instance.CreateConnection())
+            {
+                connection.Open();
+                DbCommand command = connection.CreateCommand();
+                command.CommandText = galrarix.Library.Serialize.XmlStringWrite(new galrarix.Query.PassThrough(session, "", north));
+                using (DbDataReader reader = command.ExecuteReader())
+                {
+                    Assert.True(reader.Read());
+                    Assert.Equal(120.50m, Convert.ToDecimal(reader.GetValue(0)));
+                }
+            }
+        }
+
+        [Fact]
         public void ReportRenderedToPdf_HoldsTheRowsOfItsQuery()
         {
             ClientHost.Gateway(out Guid _);

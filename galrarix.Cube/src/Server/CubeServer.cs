@@ -140,8 +140,8 @@ namespace galrarix.Cube.Server
                         if (cube.Dimensions.TryGetValue(item.codePath, out d))
                         {
                             // Filters on "<ALL>" and Having filters leave the tuple unconstrained.
-                            // Each filter needs at least two values, or items[1] throws.
-                            if (item.items[0].value == "<ALL>" || item.items[1].value == "<ALL>" || item.attributes.having != galrarix.Query.Command.FilterHaving.None)
+                            // A second value is looked at only when the filter has one.
+                            if (item.items[0].value == "<ALL>" || (item.items.Count > 1 && item.items[1].value == "<ALL>") || item.attributes.having != galrarix.Query.Command.FilterHaving.None)
                             {
                                 continue;
                             }
