@@ -263,7 +263,7 @@ namespace galrarix.Wpf.Windows.QueryReport {
 
 				}
 				this.dgx.Cursor = Cursors.Arrow;
-				Mouse.OverrideCursor = Cursors.Arrow;
+				Mouse.OverrideCursor = null;
 				splitMain.Show();
 				splitMain.SplitDisplayFirstTab();
 				// In dialog mode the window is first shown so SplitDisplayFirstTab can lay out
@@ -274,7 +274,7 @@ namespace galrarix.Wpf.Windows.QueryReport {
 				}
 			} catch(Exception ex) {
 				this.dgx.Cursor = Cursors.Arrow;
-				Mouse.OverrideCursor = Cursors.Arrow;
+				Mouse.OverrideCursor = null;
 				Debug.Log.ShowError(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message);
 			}
 		}
@@ -388,9 +388,9 @@ namespace galrarix.Wpf.Windows.QueryReport {
 				Debug.Log.ShowError(GetType().FullName + "." + MethodBase.GetCurrentMethod().Name, ex.Message + "\r\nStage=" + stage);
 				return false;
 			} finally {
-				// Restores the arrow cursor on every return path, including the early returns
-				// inside the try.
-				Mouse.OverrideCursor = Cursors.Arrow;
+				// Clears the wait cursor override on every return path, including the early
+				// returns inside the try.
+				Mouse.OverrideCursor = null;
 			}
 		}
 		public void TitleRefresh() {
