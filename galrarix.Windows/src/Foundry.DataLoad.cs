@@ -485,6 +485,8 @@ namespace galrarix.Windows
                                                         string value = vl.items[valIndex].code;
                                                         rw.cell.Add(new galrarix.Query.Data.CellItem(value));
                                                     }
+                                                    else
+                                                        rw.cell.Add(new global::galrarix.Query.Data.CellItem(null));
                                                 }
                                                 else if (fw.sql.isNullable && !fw.writeback.required)
                                                 {
@@ -582,11 +584,13 @@ namespace galrarix.Windows
                                                 #endregion
                                                 else
                                                 { //Is not required so could be any junk
-                                                    // For these fields no cell is added at all, and the
-                                                    // loop goes on to the next field.
+                                                    // For these fields a null cell keeps the cell
+                                                    // positions in line with the columns, and the loop
+                                                    // goes on to the next field.
                                                     if (fw.sql.dataIsOther.StartsWith("DateTime") || fw.sql.dataIsOther.StartsWith("User"))
                                                     { 
                                                         //Rem as will be generated server side
+                                                        rw.cell.Add(new global::galrarix.Query.Data.CellItem(null));
                                                         continue;
                                                     }
                                                     else if (fw.dataType == Schema.Field.CalDataType.Boolean)
