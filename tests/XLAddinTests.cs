@@ -277,6 +277,20 @@ namespace galrarix.Tests
             Assert.Equal(5.0, Convert.ToDouble(sheet.get_Range("C1").Value));
         }
 
+        // Stepping a reference through its $ forms ends on a lower-case reference too (it looped for ever), taking it as relative.
+        [Fact]
+        public void CycleAbsoluteCellRef_OfALowerCaseReference_GivesItsNextForm()
+        {
+            var app = Host();
+            app.ActiveWorkbook.Worksheets.Add().Activate();
+            var cycle = typeof(galrarix.XLAddin.Functions).Assembly.GetType("galrarix.XLAddin.Range").GetMethod("CycleAbsoluteCellRef");
+            object next = null;
+            var run = new System.Threading.Thread(() => { try { next = cycle.Invoke(null, new object[] { "a1" }); } catch (Exception e) { next = e; } }) { IsBackground = true };
+            run.Start();
+            Assert.True(run.Join(10000), "the reference's forms are stepped through for ever");
+            Assert.Equal(cycle.Invoke(null, new object[] { "A1" }), next);
+        }
+
         // The worksheets collection's wrapper gives a sheet asked for by name as a worksheet.
         [Fact]
         public void WorksheetsItem_ByName_GivesTheSheetAsAWorksheet()

@@ -1492,7 +1492,9 @@ namespace galrarix.XLAddin
             if (r == null)
                 return cellref;
             // The loop steps the state first and then compares, so the starting state (both false)
-            // is the last one tested. The loop ends on the form that matches the input text.
+            // is the last one tested. The loop ends on the form that matches the input text, in
+            // any case; text that matches none of the four is taken as the starting form.
+            int forms = 0;
             do
             {
                 if (abscol == true && absrow == true)
@@ -1516,7 +1518,7 @@ namespace galrarix.XLAddin
                     absrow = true;
                 }
 
-            } while (targetRef != r.Address(abscol, absrow, false));
+            } while (!string.Equals(targetRef, r.Address(abscol, absrow, false), StringComparison.OrdinalIgnoreCase) && ++forms < 4);
 
             //enter back in the real
             if (abscol == true && absrow == true)
