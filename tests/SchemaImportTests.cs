@@ -195,6 +195,24 @@ namespace galrarix.Tests
         }
 
         /// <summary>
+        /// Studio: Product > Import Tables from an XSD file whose field sequence holds an XML comment: the table is
+        /// listed with its fields (the comment was cast to an element, and the import failed).
+        /// </summary>
+        [Fact]
+        public void StudioImportTablesFromXsd_PassesOverACommentInTheFieldSequence()
+        {
+            string xsd = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "jalranex-xsd-" + Guid.NewGuid().ToString("N") + ".xsd");
+            System.IO.File.WriteAllText(xsd, "<?xml version=\"1.0\"?>\r\n<xsd:schema xmlns:xsd=\"http://www.w3.org/2001/XMLSchema\">\r\n"
+                + "  <xsd:element name=\"Orders\">\r\n    <xsd:complexType>\r\n      <xsd:sequence>\r\n"
+                + "        <!-- the order's own code -->\r\n"
+                + "        <xsd:element name=\"Code\" type=\"xsd:string\"/>\r\n"
+                + "      </xsd:sequence>\r\n    </xsd:complexType>\r\n  </xsd:element>\r\n</xsd:schema>\r\n");
+            var studio = StudioProductNew("studioxsdcomment", out var product);
+            var table = StudioImportFrom(studio, "XSD File", xsd, "/xsd:schema", false, false).Single(t => t.sql.orginal.name == "Orders");
+            Assert.Equal(new[] { "Code" }, table.field.items.Where(f => f.category == galrarix.Schema.Field.Category.Field).Select(f => f.sql.orginal.name).ToArray());
+        }
+
+        /// <summary>
         /// Studio: Product > Import Tables from a JSON folder with the API system objects: the sync load JSON table's
         /// Data and DataKey fields carry their own columns as original names (they carried each other's).
         /// </summary>

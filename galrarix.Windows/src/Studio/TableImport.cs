@@ -179,7 +179,7 @@ namespace galrarix.Windows.Studio
                   // The ordinal is zero-based and counts only named element children, in document
                   // order.
                   short iFieldOrdinal = 0;
-                  foreach (XmlElement xeField in xeXsdSequence.ChildNodes)
+                  foreach (XmlNode xeField in xeXsdSequence.ChildNodes)
                   {
                     if ((xeField.Name == xPathPrefix + ":" + "element") && (xeField.Attributes.GetNamedItem("name") != null))
                     {
