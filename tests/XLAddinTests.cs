@@ -277,6 +277,18 @@ namespace galrarix.Tests
             Assert.Equal(5.0, Convert.ToDouble(sheet.get_Range("C1").Value));
         }
 
+        [Fact]
+        public void SumFormula_WithANegatedList_SumsOnlyTheRowsOutsideTheList()
+        {
+            var app = Host();
+            var sheet = app.ActiveWorkbook.Worksheets.Add();
+            sheet.Activate();
+            sheet.get_Range("A1").Value = "North"; sheet.get_Range("A2").Value = "South"; sheet.get_Range("A3").Value = "East";
+            sheet.get_Range("B1").Value = 1.0; sheet.get_Range("B2").Value = 2.0; sheet.get_Range("B3").Value = 4.0;
+            sheet.get_Range("C1").Formula = "=mdSum(B1:B3,A1:A3,\"<<!North,South\")";
+            Assert.Equal(4.0, Convert.ToDouble(sheet.get_Range("C1").Value));
+        }
+
         // Stepping a reference through its $ forms ends on a lower-case reference too (it looped for ever), taking it as relative.
         [Fact]
         public void CycleAbsoluteCellRef_OfALowerCaseReference_GivesItsNextForm()

@@ -310,8 +310,9 @@ namespace galrarix.XLAddin
 
         /// <summary>
         /// A value matches if any token matches (OR); later tokens never clear an earlier match,
-        /// except the inList and notInList cases, which assign rather than set true. No tokens
-        /// means no match.
+        /// except the inList and notInList cases, which assign rather than set true, and a negated
+        /// token (not equal, not between, not like) that the value fails, which rules it out, so a
+        /// negated list excludes every item. No tokens means no match.
         /// </summary>
         static bool compareTokens(object value, List<criteriaToken> tokens)
         {
@@ -357,6 +358,10 @@ namespace galrarix.XLAddin
                         {
                             isMatch = true;
                         }
+                        else
+                        {
+                            return false;
+                        }
                         break;
                     case criteriaOperator.greaterThan:
                         if ((value as IComparable).CompareTo(token.value) > 0)
@@ -393,6 +398,10 @@ namespace galrarix.XLAddin
                         {
                             isMatch = true;
                         }
+                        else
+                        {
+                            return false;
+                        }
                         break;
                     case criteriaOperator.like:
                         // Like needs a string cell; a numeric cell becomes null here, so like
@@ -406,6 +415,10 @@ namespace galrarix.XLAddin
                         if (Like(value as string, token.value.ToString()) == false)
                         {
                             isMatch = true;
+                        }
+                        else
+                        {
+                            return false;
                         }
                         break;
                     case criteriaOperator.inList:
