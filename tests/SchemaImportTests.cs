@@ -287,5 +287,31 @@ namespace galrarix.Tests
             Assert.Matches(@"\[Code\] \[nvarchar\]\(\d+\)", sql);
             Assert.DoesNotContain("unknown", sql);
         }
+
+        /// <summary>
+        /// Studio's Process > Create SQL Script from CSV Files with INSERT SQL: a column of dates with a time part is
+        /// a datetime column whose rows are inserted with their time (it was cut to the date).
+        /// </summary>
+        [Fact]
+        public void StudioCsvToSqlScript_InsertsDateTimeValuesWithTheirTime()
+        {
+            string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "jalranex-csv-" + Guid.NewGuid().ToString("N"));
+            System.IO.Directory.CreateDirectory(folder);
+            System.IO.File.WriteAllText(System.IO.Path.Combine(folder, "orders.CSV"), "Code,Placed\r\nA1,2024-03-05 14:30:00\r\nB2,2024-03-06 09:15:00\r\n");
+            using (var dlg = new galrarix.Windows.Studio.StudioCsvConvertToSqlSchema())
+            {
+                dlg.Shown += (s, e) =>
+                {
+                    dlg.Controls.Find("txCsvFolder", true)[0].Text = folder;
+                    dlg.Controls.Find("cbCsvDelimiter", true)[0].Text = "Comma";
+                    ((Button)dlg.Controls.Find("bExecute", true)[0]).PerformClick();
+                    dlg.Close();
+                };
+                dlg.ShowDialog();
+            }
+            string sql = System.IO.File.ReadAllText(System.IO.Path.Combine(folder, "orders.sql"));
+            Assert.Contains("[Placed] [datetime]", sql);
+            Assert.Contains("VALUES(N'A1','2024-03-05 14:30:00')", sql);
+        }
     }
 }

@@ -606,9 +606,10 @@ namespace galrarix.Windows.Studio {
                                 fi.sql.dataType = Schema.Field.SqlDataType.Date;
                                 fi.sql.orginal.dataType = "date";
                             } else {
-                                // Date-time columns keep CalDataType.Date. The SQL type and the
-                                // datetime or datetime2 name carry the time part.
-                                fi.dataType = Schema.Field.CalDataType.Date;
+                                // Date-time columns take CalDataType.DateTime, so the insert
+                                // writer keeps the time part. The SQL type and the datetime or
+                                // datetime2 name carry it too.
+                                fi.dataType = Schema.Field.CalDataType.DateTime;
                                 fi.sql.dataType = Schema.Field.SqlDataType.DateTime;
                                 if (ckOptionUseDatetime2.Checked) {
                                     fi.sql.orginal.dataType = "datetime2";
