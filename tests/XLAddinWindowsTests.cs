@@ -73,6 +73,29 @@ namespace galrarix.Tests
             window.Close();
         }
 
+        // With all the query's filters as criteria, the fourth goes into the last criterion with its whole name (its first letter was cut).
+        [Fact]
+        public void Annotations_OfAllFilters_NamesTheFourthFilterWholeInTheLastCriterion()
+        {
+            var app = XLAddinTests.Host();
+            var query = new galrarix.Query.Command.Item(QueryMode.Detail, "", "SALES", "Sales");
+            query.output.Add(new OutputItem("/Region"));
+            foreach (var name in new[] { "Zone", "Area", "Patch", "Channel" })
+                query.filter.Add(new FilterItem("/Region", FilterOperator.NotEqual, name + "X") { name = name });
+            query.annotate = "<Mode>AllFilters</Mode><UCode>SALESNOTES</UCode>";
+            XLAddinTests.Store(app, "AllFiltersQuery", query);
+            var sheet = app.ActiveWorkbook.Worksheets.Add();
+            sheet.Activate();
+            sheet.get_Range("B2").Formula = "=mdTable(\"AllFiltersQuery\",\"AllFiltersTable\")";
+            sheet.get_Range("B4").Select();
+            app.Run("mdAnnotations");
+            var window = Application.OpenForms.OfType<galrarix.XLAddin.Forms.Annotationstions>().Single();
+            var note = (galrarix.Types.JSON.AnnotationAction)typeof(galrarix.XLAddin.Forms.Annotationstions).GetField("_newAnnotationAction", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(window);
+            window.Close();
+            Assert.Equal("ZoneX", note.criteria1);
+            Assert.Equal("outChannel=ChannelX", note.criteriaX);
+        }
+
         [Fact]
         public void EditButtonTableBindings_OpensOnTheSelectedCell()
         {

@@ -176,12 +176,12 @@ namespace galrarix.XLAddin.Forms
                         if (xv != "")
                         {
                             // From the fourth entry on, every value goes into /FilterCritX and
-                            // carries its name. For example "%Region" with "North" gives
-                            // "outRegion=North", and a second such value is joined as
-                            // "outRegion=North|outYear=2020".
+                            // carries its name without its "%" or "@" prefix. For example
+                            // "%Region" with "North" gives "outRegion=North", and a second such
+                            // value is joined as "outRegion=North|outYear=2020".
                             if (critU >= 3)
                             {
-                                xv = "out" + i.Substring(1) + "=" + xv;
+                                xv = "out" + i.TrimStart('%', '@') + "=" + xv;
                             }
 
                             galrarix.Query.Command.FilterItem existing;
