@@ -195,6 +195,24 @@ namespace galrarix.Tests
         }
 
         /// <summary>
+        /// Studio: Product > Import Tables from an XSD file whose field sequence holds an XML comment: the table is
+        /// listed with its fields (the comment was cast to an element, and the import failed).
+        /// </summary>
+        [Fact]
+        public void StudioImportTablesFromXsd_PassesOverACommentInTheFieldSequence()
+        {
+            string xsd = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "jalranex-xsd-" + Guid.NewGuid().ToString("N") + ".xsd");
+            System.IO.File.WriteAllText(xsd, "<?xml version=\"1.0\"?>\r\n<xsd:schema xmlns:xsd=\"http://www.w3.org/2001/XMLSchema\">\r\n"
+                + "  <xsd:element name=\"Orders\">\r\n    <xsd:complexType>\r\n      <xsd:sequence>\r\n"
+                + "        <!-- the order's own code -->\r\n"
+                + "        <xsd:element name=\"Code\" type=\"xsd:string\"/>\r\n"
+                + "      </xsd:sequence>\r\n    </xsd:complexType>\r\n  </xsd:element>\r\n</xsd:schema>\r\n");
+            var studio = StudioProductNew("studioxsdcomment", out var product);
+            var table = StudioImportFrom(studio, "XSD File", xsd, "/xsd:schema", false, false).Single(t => t.sql.orginal.name == "Orders");
+            Assert.Equal(new[] { "Code" }, table.field.items.Where(f => f.category == galrarix.Schema.Field.Category.Field).Select(f => f.sql.orginal.name).ToArray());
+        }
+
+        /// <summary>
         /// Studio: Product > Import Tables from a JSON folder with the API system objects: the sync load JSON table's
         /// Data and DataKey fields carry their own columns as original names (they carried each other's).
         /// </summary>
@@ -268,6 +286,32 @@ namespace galrarix.Tests
             string sql = System.IO.File.ReadAllText(System.IO.Path.Combine(folder, "orders.sql"));
             Assert.Matches(@"\[Code\] \[nvarchar\]\(\d+\)", sql);
             Assert.DoesNotContain("unknown", sql);
+        }
+
+        /// <summary>
+        /// Studio's Process > Create SQL Script from CSV Files with INSERT SQL: a column of dates with a time part is
+        /// a datetime column whose rows are inserted with their time (it was cut to the date).
+        /// </summary>
+        [Fact]
+        public void StudioCsvToSqlScript_InsertsDateTimeValuesWithTheirTime()
+        {
+            string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "jalranex-csv-" + Guid.NewGuid().ToString("N"));
+            System.IO.Directory.CreateDirectory(folder);
+            System.IO.File.WriteAllText(System.IO.Path.Combine(folder, "orders.CSV"), "Code,Placed\r\nA1,2024-03-05 14:30:00\r\nB2,2024-03-06 09:15:00\r\n");
+            using (var dlg = new galrarix.Windows.Studio.StudioCsvConvertToSqlSchema())
+            {
+                dlg.Shown += (s, e) =>
+                {
+                    dlg.Controls.Find("txCsvFolder", true)[0].Text = folder;
+                    dlg.Controls.Find("cbCsvDelimiter", true)[0].Text = "Comma";
+                    ((Button)dlg.Controls.Find("bExecute", true)[0]).PerformClick();
+                    dlg.Close();
+                };
+                dlg.ShowDialog();
+            }
+            string sql = System.IO.File.ReadAllText(System.IO.Path.Combine(folder, "orders.sql"));
+            Assert.Contains("[Placed] [datetime]", sql);
+            Assert.Contains("VALUES(N'A1','2024-03-05 14:30:00')", sql);
         }
     }
 }

@@ -277,6 +277,32 @@ namespace galrarix.Tests
             Assert.Equal(5.0, Convert.ToDouble(sheet.get_Range("C1").Value));
         }
 
+        [Fact]
+        public void SumFormula_WithANegatedList_SumsOnlyTheRowsOutsideTheList()
+        {
+            var app = Host();
+            var sheet = app.ActiveWorkbook.Worksheets.Add();
+            sheet.Activate();
+            sheet.get_Range("A1").Value = "North"; sheet.get_Range("A2").Value = "South"; sheet.get_Range("A3").Value = "East";
+            sheet.get_Range("B1").Value = 1.0; sheet.get_Range("B2").Value = 2.0; sheet.get_Range("B3").Value = 4.0;
+            sheet.get_Range("C1").Formula = "=mdSum(B1:B3,A1:A3,\"<<!North,South\")";
+            Assert.Equal(4.0, Convert.ToDouble(sheet.get_Range("C1").Value));
+        }
+
+        // Stepping a reference through its $ forms ends on a lower-case reference too (it looped for ever), taking it as relative.
+        [Fact]
+        public void CycleAbsoluteCellRef_OfALowerCaseReference_GivesItsNextForm()
+        {
+            var app = Host();
+            app.ActiveWorkbook.Worksheets.Add().Activate();
+            var cycle = typeof(galrarix.XLAddin.Functions).Assembly.GetType("galrarix.XLAddin.Range").GetMethod("CycleAbsoluteCellRef");
+            object next = null;
+            var run = new System.Threading.Thread(() => { try { next = cycle.Invoke(null, new object[] { "a1" }); } catch (Exception e) { next = e; } }) { IsBackground = true };
+            run.Start();
+            Assert.True(run.Join(10000), "the reference's forms are stepped through for ever");
+            Assert.Equal(cycle.Invoke(null, new object[] { "A1" }), next);
+        }
+
         // The worksheets collection's wrapper gives a sheet asked for by name as a worksheet.
         [Fact]
         public void WorksheetsItem_ByName_GivesTheSheetAsAWorksheet()
