@@ -289,6 +289,17 @@ namespace galrarix.Tests
             Assert.Equal(4.0, Convert.ToDouble(sheet.get_Range("C1").Value));
         }
 
+        [Fact]
+        public void SumFormula_OverSingleCells_SumsTheCellWhoseCriteriaCellMatches()
+        {
+            var app = Host();
+            var sheet = app.ActiveWorkbook.Worksheets.Add();
+            sheet.Activate();
+            sheet.get_Range("A1").Value = "West"; sheet.get_Range("B1").Value = 3.0;
+            sheet.get_Range("C1").Formula = "=mdSum(B1,A1,\"West\")";
+            Assert.Equal(3.0, Convert.ToDouble(sheet.get_Range("C1").Value));
+        }
+
         // Stepping a reference through its $ forms ends on a lower-case reference too (it looped for ever), taking it as relative.
         [Fact]
         public void CycleAbsoluteCellRef_OfALowerCaseReference_GivesItsNextForm()

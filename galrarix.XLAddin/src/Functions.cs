@@ -72,7 +72,7 @@ namespace galrarix.XLAddin
                 if (mdSum_ReusableCriteriaTokens.TryGetValue(criteria, out tokens) == false)
                 {
                     //Get any value from the critria range to determin the types
-                    object firstValue = ((criteriaRange as ExcelReference).GetValue() as object[,])[0, 0];
+                    object firstValue = getCachedExcelReferenceData(criteriaRange)[0, 0];
 
                     tokens = new List<criteriaToken>();
                     string keyValueIn = criteria.ToString();
@@ -296,7 +296,8 @@ namespace galrarix.XLAddin
                 {
                     if (mdSum_CriteriaRangeCache.TryGetValue((criteriaRange as ExcelReference).GetHashCode(), out Values) == false)
                     {
-                        Values = (criteriaRange as ExcelReference).GetValue() as object[,];
+                        object value = (criteriaRange as ExcelReference).GetValue();
+                        Values = value as object[,] ?? new object[,] { { value } };
                         mdSum_CriteriaRangeCache.Add((criteriaRange as ExcelReference).GetHashCode(), Values);
                     }
                 }
