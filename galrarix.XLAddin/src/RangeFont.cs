@@ -75,9 +75,9 @@ namespace galrarix.XLAddin
             {
                 try
                 {
-                    // If the returned value is not a boxed bool, the cast throws and false is
-                    // returned.
-                    return (bool)_fontType.InvokeMember("Underline", System.Reflection.BindingFlags.GetProperty, null, _font, null, StaticCore.Excel.CultureInfo);
+                    // Excel returns an underline style code, xlUnderlineStyleNone (-4142) for no
+                    // underline.
+                    return Convert.ToInt32(_fontType.InvokeMember("Underline", System.Reflection.BindingFlags.GetProperty, null, _font, null, StaticCore.Excel.CultureInfo)) != -4142;
                 }
                 catch (Exception)
                 {
