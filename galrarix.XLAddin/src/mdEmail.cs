@@ -193,8 +193,8 @@ namespace galrarix.XLAddin
 
                     htmlRange = System.Windows.Forms.Clipboard.GetText(System.Windows.Forms.TextDataFormat.Html);
                     // Drops the clipboard HTML header that comes before the "<html" tag; if no tag
-                    // is found, IndexOf gives -1, Substring throws, and the catch leaves htmlRange
-                    // empty.
+                    // is found, IndexOf gives -1, Substring throws, and the catch passes the error
+                    // on, so no email is sent.
                     htmlRange = htmlRange.Substring(htmlRange.ToLower().IndexOf("<html"));
 
                     System.Windows.Forms.Clipboard.Clear();
@@ -204,6 +204,7 @@ namespace galrarix.XLAddin
 
                 catch
                 {
+                    throw;
                 }
 
                 StaticCore.Excel.CutCopyMode = 0;
