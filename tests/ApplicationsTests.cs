@@ -96,6 +96,15 @@ namespace galrarix.Tests
             Assert.Equal(0, Run("/user", "mode:add", "user:jo", "password:Secret-1", "adminuser:admin", "adminpassword:"));
             Assert.Equal(-5, Run("/user", "mode:none", "user:jo", "adminuser:jo", "adminpassword:Secret-1"));   // signed in, then the mode is refused
         }
+
+        /// <summary>/studio's start check (WindowStudio) on a metadata folder that holds no System.meta yet, as a first install has it.</summary>
+        [Fact]
+        public void StudioStart_WithNoSystemMetaYet_PassesItsPermissionsCheck()
+        {
+            EngineHost.Folders("studio");
+            var core = new galrarix.Core();
+            Assert.True(core.client.PermissionsCheck(out string errorMessage, true), errorMessage);
+        }
     }
 
     /// <summary>/queryexecute from the program's start: a query saved as the query builder saves it, run on the SALES product's PostgreSQL table into a text file.</summary>

@@ -410,7 +410,8 @@ namespace galrarix.Library
                         if (FileToDelete.Length > 0)
                         {
                             dt = File.GetCreationTime(FileToDelete);
-                            File.SetCreationTime(FileToDelete, dt);
+                            if (File.Exists(FileToDelete))
+                                File.SetCreationTime(FileToDelete, dt);
 
 
                             if (!File.Exists(FileToDelete))
