@@ -261,6 +261,36 @@ namespace galrarix.Tests
         }
 
         [Fact]
+        public void CubeLoadedFromAReader_WithANullInAColumn_AnswersTheTotalOfItsValues()
+        {
+            ClientHost.Gateway(out Guid session);
+            var table = new DataTable();
+            table.Columns.Add("Region", typeof(string));
+            table.Columns.Add("Amount", typeof(decimal));
+            table.Rows.Add("North", 120.50m);
+            table.Rows.Add("South", DBNull.Value);
+            table.Rows.Add("East", 42.25m);
+            var cube = new galrarix.Cube.Cube("SalesFromReader");
+            cube.Initialise(table.CreateDataReader());
+            cube.Load(table.CreateDataReader());
+            galrarix.Cube.Server.CubeServer.Cubes.Add(new galrarix.Cube.Server.CacheInstance("SalesFromReader", cube, session));
+
+            var total = new Item(galrarix.Query.QueryMode.Detail, "", "SALES", "SalesFromReader");
+            total.output.Add(new OutputItem("/Amount", "Amount") { function = OutputFunction.Sum });
+            using (DbConnection connection = galrarix.Cube.DataProvider.Factory.Instance.CreateConnection())
+            {
+                connection.Open();
+                DbCommand command = connection.CreateCommand();
+                command.CommandText = galrarix.Library.Serialize.XmlStringWrite(new galrarix.Query.PassThrough(session, "", total));
+                using (DbDataReader reader = command.ExecuteReader())
+                {
+                    Assert.True(reader.Read());
+                    Assert.Equal(162.75m, Convert.ToDecimal(reader.GetValue(0)));
+                }
+            }
+        }
+
+        [Fact]
         public void ReportRenderedToPdf_HoldsTheRowsOfItsQuery()
         {
             ClientHost.Gateway(out Guid _);

@@ -443,6 +443,10 @@ namespace galrarix.Cube
                     // The dimension type is overwritten from every row, so it ends up as the
                     // reader's last-reported field type.
                     d.DataType = pDataReader.GetFieldType(i);
+                    // A null becomes its type's default (0, false, "" for text), as PrepareObjectValue
+                    // makes it for query rows, so nulls group as one member the sorted keys can compare.
+                    if (v is DBNull)
+                        v = d.DataType.IsValueType ? Activator.CreateInstance(d.DataType) : "";
                     if (!d.Members.ContainsKey(v))
                     {
                         member = new Member(v, Dimensions[pDataReader.GetName(i)]);
