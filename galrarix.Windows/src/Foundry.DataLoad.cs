@@ -1093,13 +1093,12 @@ namespace galrarix.Windows
                                     {
                                         currFieldnTW++;
                                         // The generic key is the first field with a unique, plain,
-                                        // unjoined String50 key and no value list. Its position
-                                        // counts only fields that are neither disabled nor
-                                        // calculated, and that position is taken to be its index
-                                        // in the result cells.
+                                        // unjoined String50 key and no value list. Its index in the
+                                        // result cells is the result column matched to it above
+                                        // (negative when no column holds it).
                                         if (fw.sql.isUnique && !fw.sql.isJoin && fw.sql.joinCustomSql.Length ==0 && fw.join.TableID.Equals(Guid.Empty) && fw.dataType == Schema.Field.CalDataType.String && fw.filter.valueListID.Equals(Guid.Empty))
                                         {
-                                            tableGenericKey = currFieldnTW;
+                                            tableGenericKey = matching.FindCodeGetIndex(fw.code, -1);
                                             break;
                                         }
                                     }
@@ -1107,7 +1106,7 @@ namespace galrarix.Windows
                                 #endregion
 
                                 #region Used as reference for dependant data ie join lines in other tables
-                                if (tableGenericKey == -1)
+                                if (tableGenericKey < 0)
                                     tw.TestDataSetCodesSet("");
                                 else
                                 {
