@@ -363,5 +363,47 @@ namespace galrarix.Tests
             Assert.NotEqual(galrarix.Query.Status.Category.OK, query.status.category);
             Assert.Contains("Discount", query.status.message + query.status.details);
         }
+
+        // The periods cache loads again once the System Database can be read after a first load that failed.
+        [Fact]
+        public void PeriodsCache_AfterAFailedFirstLoad_LoadsThePeriodsLater()
+        {
+            var core = Core();
+            Assert.True(galrarix.Query.Library.Periods.Update(core, new galrarix.Query.Periods.Item { group = "GL", periodYear = 2024, periodNo = 1, label = "Jan" }, out string error), error);
+            galrarix.Query.Library.Periods._cacheList = null;   // a process that has not loaded them yet
+            using (var db = new Npgsql.NpgsqlConnection(EngineHost.ConnectionString("jalranex_engine_qsys")))
+            {
+                db.Open();
+                new Npgsql.NpgsqlCommand("ALTER TABLE \"mdReportRows\" RENAME TO \"mdReportRowsAway\"", db).ExecuteNonQuery();
+                try { Assert.Empty(galrarix.Query.Library.Periods.LoadCheck(core).items); }
+                finally { new Npgsql.NpgsqlCommand("ALTER TABLE \"mdReportRowsAway\" RENAME TO \"mdReportRows\"", db).ExecuteNonQuery(); }
+            }
+            galrarix.Query.Library.Periods._cacheExpiresAt = DateTime.Now.AddSeconds(-1);   // its minute is over
+            Assert.Contains(galrarix.Query.Library.Periods.LoadCheck(core).items, p => p.label == "Jan");
+        }
+
+        // A caller asking for the periods while the first load still reads them waits for that load, not takes an empty list.
+        [Fact]
+        public void PeriodsCache_AskedDuringTheFirstLoad_GivesTheLoadedPeriods()
+        {
+            var core = Core();
+            Assert.True(galrarix.Query.Library.Periods.Update(core, new galrarix.Query.Periods.Item { group = "GL", periodYear = 2024, periodNo = 2, label = "Feb" }, out string error), error);
+            galrarix.Query.Library.Periods._cacheList = null;
+            galrarix.Query.Library.Periods._cacheExpiresAt = DateTime.Now.AddSeconds(-1);
+            using (var db = new Npgsql.NpgsqlConnection(EngineHost.ConnectionString("jalranex_engine_qsys")))
+            {
+                db.Open();
+                var hold = db.BeginTransaction();   // the first load's read waits while the table is held
+                new Npgsql.NpgsqlCommand("LOCK TABLE \"mdReportRows\"", db, hold).ExecuteNonQuery();
+                var first = System.Threading.Tasks.Task.Run(() => galrarix.Query.Library.Periods.LoadCheck(core));
+                var waiting = new Npgsql.NpgsqlCommand("SELECT count(*) FROM pg_locks WHERE NOT granted", db, hold);
+                Assert.True(System.Threading.SpinWait.SpinUntil(() => (long)waiting.ExecuteScalar() > 0, 10000));
+                var second = System.Threading.Tasks.Task.Run(() => galrarix.Query.Library.Periods.LoadCheck(core));
+                second.Wait(2000);
+                hold.Commit();
+                Assert.Contains(first.Result.items, p => p.label == "Feb");
+                Assert.Contains(second.Result.items, p => p.label == "Feb");
+            }
+        }
     }
 }

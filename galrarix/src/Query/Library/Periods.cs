@@ -281,7 +281,6 @@ namespace galrarix.Query.Library
                         if (!lastModified.Equals(_cacheLastModifiedUtc))
                         {
                             reload = true;
-                            _cacheLastModifiedUtc = lastModified;
                         }
                         else
                         {
@@ -299,15 +298,16 @@ namespace galrarix.Query.Library
                 {
                     // The lock is on the old list object, and _cacheList is replaced inside it.
                     // Callers that arrive later lock the new object, so the lock does not
-                    // serialize every reload. A failed ListGet keeps the previous list and the old
-                    // expiry.
+                    // serialize every reload. A failed ListGet keeps the previous list, the old
+                    // expiry and the old stamp, so the next check loads again.
                     lock (_cacheList)
                     {
-                        _cacheLastModifiedUtc = core.server.settings.Find("System.Settings.LastModified.Periods", new DateTime(1901, 1, 1));
+                        DateTime loadLastModifiedUtc = core.server.settings.Find("System.Settings.LastModified.Periods", new DateTime(1901, 1, 1));
                         Query.Periods.List newLoad; string errorMessage;
                         if (ListGet(core, "", out newLoad, out errorMessage))
                         {
                             _cacheList = newLoad;
+                            _cacheLastModifiedUtc = loadLastModifiedUtc;
                             _cacheExpiresAt = DateTime.Now.AddSeconds(60.0d);
                         }
                     }
