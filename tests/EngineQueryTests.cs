@@ -364,6 +364,22 @@ namespace galrarix.Tests
             Assert.Contains("Discount", query.status.message + query.status.details);
         }
 
+        // Unticking the web query builder's suppress-zero-rows option (its Options move) takes the hint off the query, so the option stays unticked.
+        [Fact]
+        public void WebQueryBuilderOptions_WithSuppressZeroRowsUnticked_DropTheHint()
+        {
+            var core = Core();
+            var qb = new galrarix.WebApp.QueryBuilder.Main { action = new galrarix.WebApp.QueryBuilder.Action { move = new galrarix.WebApp.QueryBuilder.ActionMove() }, query = SalesQuery("/Region") };
+            qb.query.options = new Options { hints = "<SupZeroRows>" };
+            qb.display.filter.items.Add(new galrarix.WebApp.QueryBuilder.DisplayFilterItem(0));
+            qb.action.move.move.displayIndex = 0;
+            qb.action.move.move.category = "Table";
+            qb.action.move.move.source = "Options";
+            Assert.True(galrarix.Query.Library.WebQueryBuilder.FilterChange(core, Session, qb));
+            Assert.DoesNotContain("<SupZeroRows>", qb.query.options.hints);
+            Assert.False(qb.display.filter.options.suppressZeroRows);
+        }
+
         // The periods cache loads again once the System Database can be read after a first load that failed.
         [Fact]
         public void PeriodsCache_AfterAFailedFirstLoad_LoadsThePeriodsLater()

@@ -3405,6 +3405,10 @@ namespace galrarix.Query.Library
                 }
                 qb.query.options.hints = qb.query.options.hints.Replace("<SupZeroRows>", "") + "<SupZeroRows>";
             }
+            else if (qb.query.options.hints != null)
+            {
+                qb.query.options.hints = qb.query.options.hints.Replace("<SupZeroRows>", "");
+            }
 
             // SUPPRESS REPEATING VALUES 
             qb.query.options.clearRepeatingUpTo =
