@@ -380,6 +380,17 @@ namespace galrarix.Tests
             Assert.False(qb.display.filter.options.suppressZeroRows);
         }
 
+        // A filter value given as an expression with text after its closing bracket keeps that text: _Expression("Nor")th filters on North.
+        [Fact]
+        public void Query_FilteredOnAnExpressionWithTextAfterIt_KeepsTheText()
+        {
+            var core = Core();
+            var query = SalesQuery("/Region", "/Units");
+            query.filter.Add(new FilterItem("/Region", FilterOperator.Equal, "_Expression(\"Nor\")th"));
+            Assert.True(new Process(core).Execute(Session, query, true, out galrarix.Query.Data.Results results), query.status.message + " " + query.status.details);
+            Assert.Equal(3, Convert.ToInt32(results.row.items.Single().cell[1].value));
+        }
+
         // The periods cache loads again once the System Database can be read after a first load that failed.
         [Fact]
         public void PeriodsCache_AfterAFailedFirstLoad_LoadsThePeriodsLater()

@@ -349,12 +349,12 @@ namespace galrarix.Query
                 try
                 {
                     _evalResult = _evaluator.Parse(xValue);
-                    result = Strings.FormatObject(_evalResult.value);
+                    result = Strings.FormatObject(_evalResult.value) + xRest;
                 }
                 catch (Exception e)
                 {
                     // A literal <null> is quoted and parsed again. Any doubled quotes created by
-                    // the replace are collapsed first. Only this path appends xRest to the result.
+                    // the replace are collapsed first.
                     if (xValue.Contains("<null>"))
                     {
                         xValue = xValue.Replace("<null>", "\"<null>\"").Replace("\"\"<null>\"\"", "\"<null>\"");
@@ -383,7 +383,7 @@ namespace galrarix.Query
                         var jTemp = Strings.FormatObject(_evalResult.value);
 
                         xValue = jMasterTemp;
-                        result = jTemp;
+                        result = jTemp + xRest;
                     }
                     else
                     {
