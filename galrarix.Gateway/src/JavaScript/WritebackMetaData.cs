@@ -93,9 +93,9 @@ namespace galrarix.Gateway.JavaScript
         //-------------------
         //UTILITIES
         //-------------------
-        public WritebackItem ConvertToObject(String xmlOrJson)
+        public WritebackMetaData ConvertToObject(String xmlOrJson)
         {
-            return galrarix.Library.Serialize.XmlOrJsonStringRead(xmlOrJson, typeof(WritebackItem)) as WritebackItem;
+            return galrarix.Library.Serialize.XmlOrJsonStringRead(xmlOrJson, typeof(WritebackMetaData)) as WritebackMetaData;
         }
         
 
