@@ -299,10 +299,12 @@ namespace galrarix.Query.Library
                     // The lock is on the old list object, and _cacheList is replaced inside it.
                     // Callers that arrive later lock the new object, so the lock does not
                     // serialize every reload. A failed ListGet keeps the previous list, the old
-                    // expiry and the old stamp, so the next check loads again.
+                    // expiry and the old stamp, so the next check loads again. A caller that waited
+                    // here while another loaded the same stamp takes that list.
                     lock (_cacheList)
                     {
                         DateTime loadLastModifiedUtc = core.server.settings.Find("System.Settings.LastModified.Periods", new DateTime(1901, 1, 1));
+                        if (loadLastModifiedUtc.Equals(_cacheLastModifiedUtc)) { return _cacheList; }
                         Query.Periods.List newLoad; string errorMessage;
                         if (ListGet(core, "", out newLoad, out errorMessage))
                         {
