@@ -354,6 +354,34 @@ namespace galrarix.Tests
             Assert.Equal(3, response.items.Single().result.meta.recordCount);
         }
 
+        // A value list with a <null> entry (Studio's value list of a text or number field) shows the column's NULLs as its description.
+        [Fact]
+        public void ValueListFields_WithANullEntry_ShowTheNullsAsItsDescription()
+        {
+            var core = Core();
+            Assert.True(core.product.FindCode("SALES", out galrarix.Schema.Product.Item sales));
+            Assert.True(sales.table.FindCode("Orders", out var orders));
+            Assert.True(orders.field.FindCode("note", out var note));
+            Assert.True(orders.field.FindCode("id", out var id));
+            var saved = new[] { note, id }.Select(f => Tuple.Create(f.behaviour.filter.validationMethod, f.behaviour.filter.validationBuffer)).ToArray();
+            note.behaviour.filter.validationMethod = id.behaviour.filter.validationMethod = FilterValidationMethod.ValueList;
+            note.behaviour.filter.validationBuffer = "<item><code>none</code><description>No note</description><value><null></value></item>";
+            id.behaviour.filter.validationBuffer = "<item><code>1</code><description>First</description><value>1</value></item><item><code>0</code><description>Unset</description><value><null></value></item>";
+            try
+            {
+                var query = new galrarix.Query.Command.Item(QueryMode.Detail, "", "SALES", "Orders");
+                query.output.Add(new OutputItem("/id"));
+                query.output.Add(new OutputItem("/note"));
+                Assert.True(new Process(core).Execute(Session, query, true, out galrarix.Query.Data.Results results), query.status.message);
+                Assert.Equal(new[] { "2 No note", "3 b", "4 No note", "5 c", "6 d", "First a" }, results.row.items.Select(r => Convert.ToString(r.cell[0].value).Trim() + " " + Convert.ToString(r.cell[1].value).Trim()).OrderBy(s => s));
+            }
+            finally
+            {
+                note.behaviour.filter.validationMethod = saved[0].Item1; note.behaviour.filter.validationBuffer = saved[0].Item2;
+                id.behaviour.filter.validationMethod = saved[1].Item1; id.behaviour.filter.validationBuffer = saved[1].Item2;
+            }
+        }
+
         [Fact]
         public void Query_WithAnOutputOnAMissingField_IsRejected()
         {

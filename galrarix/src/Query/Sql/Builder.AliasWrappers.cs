@@ -284,10 +284,10 @@ namespace galrarix.Query.Sql
                                     {
                                         _ruleSQL = "";
                                     }
-                                    // Text columns need the stored value quoted unless it is null
-                                    // or already a literal; a piece with a comma cannot itself be
-                                    // quoted here since the split happened first.
-                                    if (_ruleSQL.ToLower().Equals("null") == false && itemDetails.field.sql.dataType == galrarix.Schema.Field.SqlDataType.VarChar && _ruleSQL.StartsWith("'") == false && _ruleSQL.StartsWith(_sqlUnicodeN + "'") == false)
+                                    // Text columns need the stored value quoted unless it is null,
+                                    // the <null> marker or already a literal; a piece with a comma
+                                    // cannot itself be quoted here since the split happened first.
+                                    if (_ruleSQL.ToLower().Equals("null") == false && _ruleSQL.Equals("<null>") == false && itemDetails.field.sql.dataType == galrarix.Schema.Field.SqlDataType.VarChar && _ruleSQL.StartsWith("'") == false && _ruleSQL.StartsWith(_sqlUnicodeN + "'") == false)
                                     {
                                         _ruleSQL = _sqlUnicodeN + "'" + _ruleSQL + "'";
                                     }
@@ -308,8 +308,9 @@ namespace galrarix.Query.Sql
                                     continue;
                                 }
                                 // A null entry is passed through unquoted, so it yields "when
-                                // null", which never matches in a CASE.
-                                if (_ruleSQL.ToLower().Equals("null") == false)
+                                // null", which never matches in a CASE; the <null> marker stays
+                                // unquoted for the NULL mapping below.
+                                if (_ruleSQL.ToLower().Equals("null") == false && _ruleSQL.Equals("<null>") == false)
                                 {
                                     if (_ruleSQL.Equals("<blank>"))
                                     {
@@ -341,7 +342,7 @@ namespace galrarix.Query.Sql
                                 // marker string and the column is wrapped to produce the same
                                 // marker.
                                 _ruleCaseSQL=_ruleCaseSQL.Replace(" when <null>"," when '<_is_null_>'");
-                                fieldSQL="IsNull(" + fieldSQL + ",'<_is_null_>')";
+                                fieldSQL="coalesce(" + fieldSQL + ",'<_is_null_>')";
                             }
                             if (_platform==galrarix.Connection.Platform.MsSQL)
                             {
@@ -369,7 +370,7 @@ namespace galrarix.Query.Sql
                                 // real stored value equal to the marker would also match the
                                 // <null> rule.
                                 _ruleCaseSQL=_ruleCaseSQL.Replace(" when <null>"," when -77077");
-                                fieldSQL="IsNull(" + fieldSQL + ",-77077)";
+                                fieldSQL="coalesce(" + fieldSQL + ",-77077)";
                             }
                             fieldSQL="case " + fieldSQL + _ruleCaseSQL + " else cast(" + fieldSQL + " as char) end";
                             if (_platform==galrarix.Connection.Platform.MsSQL)
