@@ -429,7 +429,7 @@ namespace galrarix.Query.Sql
 																}
 															}
 
-															if (_seriesOutput3Index == -1 && itemDetails3.field.sql.name.Replace("{_Table.Alias}", "").Equals(outputItemDetails.field.sql.name.Replace("{_Table.Alias}", ""), StringComparison.OrdinalIgnoreCase))
+															if (_seriesOutput3Index == -1 && itemDetails3 != null && itemDetails3.field.sql.name.Replace("{_Table.Alias}", "").Equals(outputItemDetails.field.sql.name.Replace("{_Table.Alias}", ""), StringComparison.OrdinalIgnoreCase))
 															{
 																if (Library.Output.GetDataTypeBase(outputItem) == Field.CalDataTypeBase.Number && (outputItemDetails == null || outputItemDetails.field.behaviour.filter.validationMethod != Field.FilterValidationMethod.Contains))
 																{ 
