@@ -382,6 +382,31 @@ namespace galrarix.Tests
             }
         }
 
+        // A query cascaded from a report (System's _QueryCascade, a SQL Server table variable) holds the report's rows and its total
+        // row in its table; the total row's Units cell is blank (total caption <blank>) and goes in as null.
+        [Fact]
+        public void CascadeQuery_OverAReportWithATotalRow_HoldsTheTotalRowInItsTable()
+        {
+            var core = Core();
+            Assert.True(core.product.FindCode("System", out galrarix.Schema.Product.Item system));
+            if (!system.table.FindCode("_QueryCascade", out var cascade))
+            {
+                cascade = system.table.Add("_QueryCascade", "_QueryCascade", galrarix.Schema.Table.Category.Table, system.table);
+                cascade.field.Add(new galrarix.Schema.Field.Item(galrarix.Schema.Field.Category.Field, "RowTotalLevel", "RowTotalLevel", "[RowTotalLevel]", CalDataType.Integer, SqlDataType.Integer));
+            }
+            var report = new galrarix.Query.Command.Item(QueryMode.Detail, "", "SALES", "Sales") { options = new Options { totalCaption = "<blank>" } };
+            report.output.Add(new OutputItem("/Units") { name = "Units" });
+            report.output.Add(new OutputItem("/Amount") { name = "Amount", showTotal = OutputShowTotal.Sum });
+            var query = new galrarix.Query.Command.Item(QueryMode.Detail, "", "System", "_QueryCascade");
+            query.output.Add(new OutputItem("/Units"));
+            query.output.Add(new OutputItem("/RowTotalLevel"));
+            query.OptionsQueryCascadeSet(report);
+            new Process(core).Execute(Session, query, true, out galrarix.Query.Data.Results results);   // the table variable's SQL runs on SQL Server only
+            var table = core._webPageTableCache.items.LastOrDefault(c => c.code.StartsWith("QueryCascade_"));
+            Assert.True(table != null, query.status.message);
+            Assert.Contains("(1,null,242.75)", table.buffer2);
+        }
+
         [Fact]
         public void Query_WithAnOutputOnAMissingField_IsRejected()
         {

@@ -562,17 +562,13 @@ namespace galrarix.Query
 									{
 										// remove slash
 										lcalNum = rowItem.cell[ti].value.ToString().Replace("/", "");
-										// On total or category rows, a value that does not start
-										// with a digit, such as a label, is stored as null so it
-										// cannot break the typed column. This assumes the text is
-										// non-empty, because Substring(0, 1) throws on an empty
-										// string.
+										// On total or category rows, a value that is empty or
+										// does not start with a digit, such as a label, is stored
+										// as null so it cannot break the typed column. The Time
+										// and Number checks below do the same.
 										if (rowCategoryLevel > 0)
 										{
-											// This also applies to the Time and Number checks
-											// below, where an empty value would throw and end up
-											// in the outer catch.
-											if ((lcalNum.ToString().Substring(0, 1).CompareTo("0") < 0) || (lcalNum.Substring(0, 1).CompareTo("9") > 0))
+											if (lcalNum.Length == 0 || (lcalNum.ToString().Substring(0, 1).CompareTo("0") < 0) || (lcalNum.Substring(0, 1).CompareTo("9") > 0))
 											{
 												insertSql.Append("null");
 												continue;
@@ -610,7 +606,7 @@ namespace galrarix.Query
 								case galrarix.Schema.Field.CalDataTypeBase.Time:
 									if (rowCategoryLevel > 0)
 									{
-										if ((rowItem.cell[ti].value.ToString().Substring(0, 1).CompareTo("0") < 0) || (rowItem.cell[ti].value.ToString().Substring(0, 1).CompareTo("9") > 0))
+										if (rowItem.cell[ti].value.ToString().Length == 0 || (rowItem.cell[ti].value.ToString().Substring(0, 1).CompareTo("0") < 0) || (rowItem.cell[ti].value.ToString().Substring(0, 1).CompareTo("9") > 0))
 										{
 											insertSql.Append("null");
 											continue;
@@ -627,7 +623,7 @@ namespace galrarix.Query
 								case galrarix.Schema.Field.CalDataTypeBase.Number:
 									if (rowCategoryLevel > 0)
 									{
-										if ((rowItem.cell[ti].value.ToString().Substring(0, 1).CompareTo("0") < 0) || (rowItem.cell[ti].value.ToString().Substring(0, 1).CompareTo("9") > 0))
+										if (rowItem.cell[ti].value.ToString().Length == 0 || (rowItem.cell[ti].value.ToString().Substring(0, 1).CompareTo("0") < 0) || (rowItem.cell[ti].value.ToString().Substring(0, 1).CompareTo("9") > 0))
 										{
 											insertSql.Append("null");
 											continue;
