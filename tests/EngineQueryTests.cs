@@ -383,7 +383,7 @@ namespace galrarix.Tests
         }
 
         // A query cascaded from a report (System's _QueryCascade, a SQL Server table variable) holds the report's rows and its total
-        // row in its table; the total row's Units cell is blank (total caption <blank>) and goes in as null.
+        // row in its table; the total row's Units cell is blank (total caption <blank>) and goes in as null, a negative total as it is.
         [Fact]
         public void CascadeQuery_OverAReportWithATotalRow_HoldsTheTotalRowInItsTable()
         {
@@ -396,6 +396,7 @@ namespace galrarix.Tests
             }
             var report = new galrarix.Query.Command.Item(QueryMode.Detail, "", "SALES", "Sales") { options = new Options { totalCaption = "<blank>" } };
             report.output.Add(new OutputItem("/Units") { name = "Units" });
+            report.output.Add(new OutputItem("Refund", CalDataType.Decimal, "{%Amount}*-1", "", "Refund") { name = "Refund", showTotal = OutputShowTotal.Sum });
             report.output.Add(new OutputItem("/Amount") { name = "Amount", showTotal = OutputShowTotal.Sum });
             var query = new galrarix.Query.Command.Item(QueryMode.Detail, "", "System", "_QueryCascade");
             query.output.Add(new OutputItem("/Units"));
@@ -404,7 +405,7 @@ namespace galrarix.Tests
             new Process(core).Execute(Session, query, true, out galrarix.Query.Data.Results results);   // the table variable's SQL runs on SQL Server only
             var table = core._webPageTableCache.items.LastOrDefault(c => c.code.StartsWith("QueryCascade_"));
             Assert.True(table != null, query.status.message);
-            Assert.Contains("(1,null,242.75)", table.buffer2);
+            Assert.Contains("(1,null,-242.75,242.75)", table.buffer2);
         }
 
         [Fact]

@@ -565,7 +565,8 @@ namespace galrarix.Query
 										// On total or category rows, a value that is empty or
 										// does not start with a digit, such as a label, is stored
 										// as null so it cannot break the typed column. The Time
-										// and Number checks below do the same.
+										// and Number checks below do the same, a number after its
+										// minus sign.
 										if (rowCategoryLevel > 0)
 										{
 											if (lcalNum.Length == 0 || (lcalNum.ToString().Substring(0, 1).CompareTo("0") < 0) || (lcalNum.Substring(0, 1).CompareTo("9") > 0))
@@ -623,7 +624,7 @@ namespace galrarix.Query
 								case galrarix.Schema.Field.CalDataTypeBase.Number:
 									if (rowCategoryLevel > 0)
 									{
-										if (rowItem.cell[ti].value.ToString().Length == 0 || (rowItem.cell[ti].value.ToString().Substring(0, 1).CompareTo("0") < 0) || (rowItem.cell[ti].value.ToString().Substring(0, 1).CompareTo("9") > 0))
+										if (rowItem.cell[ti].value.ToString().TrimStart('-').Length == 0 || (rowItem.cell[ti].value.ToString().TrimStart('-').Substring(0, 1).CompareTo("0") < 0) || (rowItem.cell[ti].value.ToString().TrimStart('-').Substring(0, 1).CompareTo("9") > 0))
 										{
 											insertSql.Append("null");
 											continue;
