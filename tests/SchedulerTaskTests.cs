@@ -94,6 +94,16 @@ namespace galrarix.Tests
             return task;
         }
 
+        // A script whose timeout falls due while it still runs; it then waits with sleep, and writes the order seen.
+        static TaskItem TimerTask()
+        {
+            var task = new TaskItem("Tests", "Timer", "Timeout while running") { folderDefault = _folder.Replace('/', '\\') };
+            string file = Path.Combine(_folder, "timer.txt").Replace('/', '\\').Replace("\\", "\\\\");
+            task.actions.items.Add(Action("J1", TaskActionItem.Type.JavaScript, "", "var order = ''; setTimeout(function () { order += 't'; }, 10);"
+                + " var end = Date.now() + 500; while (Date.now() < end) {} order += 'm'; sleep(300); lib_sys.io.file.WriteAllText('" + file + "', order);"));
+            return task;
+        }
+
         // The System Database, a SALES data model whose include files ship the Export task, and a started gateway (009 StartUp).
         static galrarix.Gateway.Main Gateway()
         {
@@ -133,6 +143,7 @@ namespace galrarix.Tests
                 content.nodes.Add(new galrarix.Schema.Hierarchy.Node(reportInclude));
                 Deploy(product, content, FileChainTask());
                 Deploy(product, content, LoopTask());
+                Deploy(product, content, TimerTask());
                 Deploy(product, content, MqttServerTask());
                 Deploy(product, content, MqttClientTask());
                 Deploy(product, content, MqttScriptTask());
@@ -241,6 +252,13 @@ namespace galrarix.Tests
             Assert.False(Run("Tests.Loop", out string error));
             Assert.Contains("limit of 2 jumps", error);
             Assert.Equal("xxx", File.ReadAllText(Path.Combine(_folder, "loop.txt")));
+        }
+
+        [Fact]
+        public void DeployedScript_RunsATimeoutThatFallsDueWhileItRuns_OnlyOnceItSleeps()
+        {
+            Assert.True(Run("Tests.Timer", out string error), error);
+            Assert.Equal("mt", File.ReadAllText(Path.Combine(_folder, "timer.txt")));
         }
 
         [Fact]

@@ -43,7 +43,7 @@ public class TaskEvalJavaScript{
 			// kills that id so engines do not accumulate.
 			galrarix.Library.JintExtend.ManagementPool.Add(newClientId, engine, 0);
 
-			engine.Execute(jsBuf);
+			lock (engine) { engine.Execute(jsBuf); }
 			
 			// In test mode the console output is returned. If reading it fails, the engine is
 			// killed and "" is returned.

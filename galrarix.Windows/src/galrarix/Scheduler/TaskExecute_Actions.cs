@@ -547,7 +547,10 @@ namespace galrarix.Scheduler
                 ManagementPool.Add(managementPoolID, jintEngine, 0);
                 // Set before Execute, so it stays true even if the script throws.
                 javaScriptExecuted = true;
-                jintEngine.Execute(script);
+                lock (jintEngine)
+                {
+                    jintEngine.Execute(script);
+                }
                 if ((testMode))
                 {
                     try

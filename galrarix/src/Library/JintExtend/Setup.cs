@@ -57,7 +57,10 @@ namespace galrarix.Library.JintExtend
             rc.timer.AutoReset = false;
             rc.timer.Elapsed += (_, args) =>
             {
-                fn.As<ScriptFunctionInstance>().Call(JsValue.Undefined, new JsValue[] { });
+                lock (context.jsEngine)
+                {
+                    fn.As<ScriptFunctionInstance>().Call(JsValue.Undefined, new JsValue[] { });
+                }
             };
             rc.timer.Enabled = true;
             return rc;
@@ -84,7 +87,10 @@ namespace galrarix.Library.JintExtend
             {
                 rc.timer.Elapsed += (_, args) =>
                 {
-                    fn.As<ScriptFunctionInstance>().Call(JsValue.Undefined, new JsValue[] { });
+                    lock (context.jsEngine)
+                    {
+                        fn.As<ScriptFunctionInstance>().Call(JsValue.Undefined, new JsValue[] { });
+                    }
                 };
                 rc.timer.Enabled = true;
             }
@@ -112,7 +118,10 @@ namespace galrarix.Library.JintExtend
             {
                 return;
             }
+            bool entered = System.Threading.Monitor.IsEntered(context.jsEngine);
+            if (entered) System.Threading.Monitor.Exit(context.jsEngine);
             System.Threading.Thread.Sleep(timeout);
+            if (entered) System.Threading.Monitor.Enter(context.jsEngine);
         }
 
         #region ConvertToString

@@ -1282,7 +1282,10 @@ namespace galrarix.Schema.Process
                               // context is set again before every script, so each script sees the
                               // current object.
                               jsEngine.SetValue("context", context);
-                              jsEngine.Execute(sql); //https://github.com/sebastienros/jint
+                              lock (jsEngine)
+                              {
+                                  jsEngine.Execute(sql); //https://github.com/sebastienros/jint
+                              }
                           }
                           else
                           {
