@@ -148,6 +148,37 @@ namespace galrarix.Tests
                 Assert.Contains("Access denied", Assert.ThrowsAny<Exception>(() => engine.Execute("lib_sys.io.file.Exists('" + path + "')")).GetBaseException().Message);
         }
 
+        [Fact]
+        public void ScriptBrokerOpensItsTlsEndpointWithAPasswordProtectedCertificate()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "tls" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            // A self-signed certificate with its key, in a PFX file protected by the password pfx-pw.
+            foreach (string args in new[] { "req -x509 -newkey rsa:2048 -nodes -keyout key.pem -out cert.pem -subj /CN=localhost -days 1",
+                "pkcs12 -export -in cert.pem -inkey key.pem -out broker.pfx -passout pass:pfx-pw -keypbe PBE-SHA1-3DES -certpbe PBE-SHA1-3DES -macalg sha1" })
+                System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("openssl", args) { WorkingDirectory = folder, UseShellExecute = false }).WaitForExit();
+            int port = ServiceHostTests.FreePort();
+            var engine = ScriptHost(folder);
+            engine.SetValue("folder", folder);
+            engine.SetValue("port", port);
+            try
+            {
+                Assert.True(engine.Execute(@"var mqtt = lib_sys.io.mqtt, pfx = lib_sys.io.file.ReadAllBytes(folder + '\\broker.pfx');
+                    mqtt.server.Open(mqtt.server.Create('tls', 'tcp', port, 0, 0, pfx, 'pfx-pw'));").GetCompletionValue().AsBoolean());
+                using (var tcp = new System.Net.Sockets.TcpClient("127.0.0.1", port))
+                using (var tls = new System.Net.Security.SslStream(tcp.GetStream(), false, (sender, certificate, chain, errors) => true))
+                {
+                    tls.AuthenticateAsClient("localhost");
+                    Assert.True(tls.IsAuthenticated);
+                }
+            }
+            finally
+            {
+                engine.Execute("lib_sys.io.mqtt.server.Close();");
+                Directory.Delete(folder, true);
+            }
+        }
+
         static void Wait(Jint.Engine engine, string condition)
         {
             for (int i = 0; i < 100 && !engine.Execute(condition).GetCompletionValue().AsBoolean(); i++)

@@ -45,7 +45,18 @@ namespace MQTTnet.Server
     {
         public bool IsEnabled { get; internal set; }
         public byte[] Certificate { get; internal set; }
+        public IMqttServerCertificateCredentials CertificateCredentials { get; internal set; }
         public int Port { get; internal set; } = 8883;
+    }
+
+    public interface IMqttServerCertificateCredentials
+    {
+        string Password { get; }
+    }
+
+    public class MqttServerCertificateCredentials : IMqttServerCertificateCredentials
+    {
+        public string Password { get; set; }
     }
 
     public interface IMqttServerOptions
@@ -76,7 +87,7 @@ namespace MQTTnet.Server
         public MqttServerOptionsBuilder WithConnectionBacklog(int backlog) { _options.ConnectionBacklog = backlog; return this; }
         public MqttServerOptionsBuilder WithEncryptedEndpoint() { _options.TlsEndpointOptions.IsEnabled = true; return this; }
         public MqttServerOptionsBuilder WithEncryptedEndpointPort(int port) { _options.TlsEndpointOptions.Port = port; return this; }
-        public MqttServerOptionsBuilder WithEncryptionCertificate(byte[] certificate) { _options.TlsEndpointOptions.Certificate = certificate; return this; }
+        public MqttServerOptionsBuilder WithEncryptionCertificate(byte[] certificate, IMqttServerCertificateCredentials credentials = null) { _options.TlsEndpointOptions.Certificate = certificate; _options.TlsEndpointOptions.CertificateCredentials = credentials; return this; }
         public MqttServerOptionsBuilder WithStorage(IMqttServerStorage storage) { _options.Storage = storage; return this; }
         public MqttServerOptionsBuilder WithConnectionValidator(Action<MqttConnectionValidatorContext> validator) { _options.ConnectionValidator = validator; return this; }
         public MqttServerOptionsBuilder WithApplicationMessageInterceptor(Action<MqttApplicationMessageInterceptorContext> interceptor) { _options.ApplicationMessageInterceptor = interceptor; return this; }
@@ -157,7 +168,7 @@ namespace MQTTnet.Server
             var tls = options.TlsEndpointOptions;
             if (tls.IsEnabled)
             {
-                _certificate = new X509Certificate2(tls.Certificate);
+                _certificate = new X509Certificate2(tls.Certificate, tls.CertificateCredentials?.Password);
                 Listen(tls.Port, true);
             }
             if (!tls.IsEnabled || tls.Port != options.DefaultEndpointPort) Listen(options.DefaultEndpointPort, false);

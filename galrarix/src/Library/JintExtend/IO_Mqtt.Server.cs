@@ -365,7 +365,7 @@ namespace galrarix.Library.JintExtend
             if (certificate != null && certificate.Length != 0)
             {
                 options.WithEncryptedEndpoint();
-                options.WithEncryptionCertificate(certificate);
+                options.WithEncryptionCertificate(certificate, new MqttServerCertificateCredentials { Password = password });
                 if (port > 0)
                 {
                     options.WithEncryptedEndpointPort(port);
@@ -430,7 +430,7 @@ namespace galrarix.Library.JintExtend
                     throw new ArgumentException("TLS certificate is not set.");
                 }
 
-                var serverCertificate = new System.Security.Cryptography.X509Certificates.X509Certificate2(instance.options.TlsEndpointOptions.Certificate);
+                var serverCertificate = new System.Security.Cryptography.X509Certificates.X509Certificate2(instance.options.TlsEndpointOptions.Certificate, instance.options.TlsEndpointOptions.CertificateCredentials?.Password);
                 if (!serverCertificate.HasPrivateKey)
                 {
                     throw new InvalidOperationException("The certificate for TLS encryption must contain the private key.");
