@@ -179,6 +179,42 @@ namespace galrarix.Tests
             }
         }
 
+        // A web server on this machine answering its requests with the body and its content type, or, where sign-in is
+        // asked, first with a Basic challenge and then with the user name and password the request signed in with.
+        static System.Net.Sockets.TcpListener WebServer(string contentType, byte[] body, bool signIn)
+        {
+            var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            listener.Start();
+            System.Threading.Tasks.Task.Run(() =>
+            {
+                for (int i = 0; i < 2; i++)
+                    using (var client = listener.AcceptTcpClient())
+                    {
+                        var reader = new StreamReader(client.GetStream(), System.Text.Encoding.ASCII);
+                        string auth = null;
+                        for (string line; (line = reader.ReadLine()) != null && line.Length > 0; )
+                            if (line.StartsWith("Authorization: Basic ")) auth = System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(line.Substring(21)));
+                        byte[] answer = signIn ? System.Text.Encoding.UTF8.GetBytes(auth ?? "") : body;
+                        string head = signIn && auth == null ? "HTTP/1.1 401 Unauthorized\r\nWWW-Authenticate: Basic realm=\"w\"\r\n" : "HTTP/1.1 200 OK\r\n";
+                        byte[] headBytes = System.Text.Encoding.ASCII.GetBytes(head + "Content-Type: " + contentType + "\r\nContent-Length: " + answer.Length + "\r\nConnection: close\r\n\r\n");
+                        client.GetStream().Write(headBytes, 0, headBytes.Length);
+                        client.GetStream().Write(answer, 0, answer.Length);
+                    }
+            });
+            return listener;
+        }
+
+        [Fact]
+        public void ScriptGetOfAPdfFile_GivesItsBytesInBase64()
+        {
+            byte[] pdf = { 0x25, 0x50, 0x44, 0x46, 0x2d, 0x0a, 0xe2, 0xe3, 0xcf, 0xd3, 0x00, 0xff };
+            var server = WebServer("application/pdf", pdf, false);
+            var engine = ScriptHost(Path.GetTempPath());
+            engine.SetValue("url", "http://127.0.0.1:" + ((System.Net.IPEndPoint)server.LocalEndpoint).Port + "/doc.pdf");
+            Assert.Equal(Convert.ToBase64String(pdf), engine.Execute("lib_sys.urlContent.Get(url)").GetCompletionValue().AsString());
+            server.Stop();
+        }
+
         static void Wait(Jint.Engine engine, string condition)
         {
             for (int i = 0; i < 100 && !engine.Execute(condition).GetCompletionValue().AsBoolean(); i++)

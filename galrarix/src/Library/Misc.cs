@@ -2287,6 +2287,8 @@ namespace galrarix.Library
 					string contentType = "";
 					if (request.ContentType != null)
 						contentType = request.ContentType.ToLower();
+					if (contentType.Length == 0 && response.ContentType != null)
+						contentType = response.ContentType.ToLower();
 					if (contentType.Length > 0)
 					{
 						if (contentType.Contains("/octet-stream") || contentType.Contains("/pdf") || contentType.StartsWith("image")
