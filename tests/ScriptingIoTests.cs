@@ -215,6 +215,17 @@ namespace galrarix.Tests
             server.Stop();
         }
 
+        [Fact]
+        public void ScriptGetWithWindowsSignInAsDomainBackslashUser_SignsInAsThatUserOfThatDomain()
+        {
+            var server = WebServer("text/plain", null, true);
+            var engine = ScriptHost(Path.GetTempPath());
+            engine.SetValue("url", "http://127.0.0.1:" + ((System.Net.IPEndPoint)server.LocalEndpoint).Port + "/");
+            Assert.Equal(@"CORP\jo:pw", engine.Execute(@"var u = lib_sys.urlContent, a = u.AuthenticationTypesCreate();
+                a.authType = 'Windows'; a.userName = 'CORP\\jo'; a.userPwd = 'pw'; u.Get(url, a);").GetCompletionValue().AsString());
+            server.Stop();
+        }
+
         static void Wait(Jint.Engine engine, string condition)
         {
             for (int i = 0; i < 100 && !engine.Execute(condition).GetCompletionValue().AsBoolean(); i++)

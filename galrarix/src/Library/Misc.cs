@@ -1320,8 +1320,8 @@ namespace galrarix.Library
 								string domain = "";
 								if (auth.userName.Contains("\\"))
 								{
-									username = Strings.MidZ(auth.userName, 0, auth.userName.IndexOf("\\"));
-									domain = Strings.MidZ(auth.userName, auth.userName.IndexOf("\\") + 1, 1000);
+									domain = Strings.MidZ(auth.userName, 0, auth.userName.IndexOf("\\"));
+									username = Strings.MidZ(auth.userName, auth.userName.IndexOf("\\") + 1, 1000);
 								}
 								request.Credentials = new NetworkCredential(username, auth.userPwd, domain);
 							}
@@ -2091,8 +2091,8 @@ namespace galrarix.Library
 								string domain = "";
 								if (auth.userName.Contains("\\"))
 								{
-									username = Strings.MidZ(auth.userName, 0, auth.userName.IndexOf("\\"));
-									domain = Strings.MidZ(auth.userName, auth.userName.IndexOf("\\") + 1, 1000);
+									domain = Strings.MidZ(auth.userName, 0, auth.userName.IndexOf("\\"));
+									username = Strings.MidZ(auth.userName, auth.userName.IndexOf("\\") + 1, 1000);
 								}
 								request.Credentials = new NetworkCredential(username, auth.userPwd, domain);
 							}
