@@ -1320,8 +1320,8 @@ namespace galrarix.Library
 								string domain = "";
 								if (auth.userName.Contains("\\"))
 								{
-									username = Strings.MidZ(auth.userName, 0, auth.userName.IndexOf("\\"));
-									domain = Strings.MidZ(auth.userName, auth.userName.IndexOf("\\") + 1, 1000);
+									domain = Strings.MidZ(auth.userName, 0, auth.userName.IndexOf("\\"));
+									username = Strings.MidZ(auth.userName, auth.userName.IndexOf("\\") + 1, 1000);
 								}
 								request.Credentials = new NetworkCredential(username, auth.userPwd, domain);
 							}
@@ -2091,8 +2091,8 @@ namespace galrarix.Library
 								string domain = "";
 								if (auth.userName.Contains("\\"))
 								{
-									username = Strings.MidZ(auth.userName, 0, auth.userName.IndexOf("\\"));
-									domain = Strings.MidZ(auth.userName, auth.userName.IndexOf("\\") + 1, 1000);
+									domain = Strings.MidZ(auth.userName, 0, auth.userName.IndexOf("\\"));
+									username = Strings.MidZ(auth.userName, auth.userName.IndexOf("\\") + 1, 1000);
 								}
 								request.Credentials = new NetworkCredential(username, auth.userPwd, domain);
 							}
@@ -2287,6 +2287,8 @@ namespace galrarix.Library
 					string contentType = "";
 					if (request.ContentType != null)
 						contentType = request.ContentType.ToLower();
+					if (contentType.Length == 0 && response.ContentType != null)
+						contentType = response.ContentType.ToLower();
 					if (contentType.Length > 0)
 					{
 						if (contentType.Contains("/octet-stream") || contentType.Contains("/pdf") || contentType.StartsWith("image")
