@@ -196,11 +196,14 @@ namespace galrarix.Tests
             client.client.settings.metadata.SerializeWrite();
             client.client.settings.remoteServers.SerializeWrite();
 
+            // The client reads its settings before the service starts, as on a machine of its own: the service's start
+            // unpacks the same models in these folders, and a settings load beside it can fail.
+            Gateway = new galrarix.Gateway.Main();
+            Gateway.silentRunning = true;
+            Assert.True(Gateway.coreLocal.client.Startup(out err), err);
             _service = start(Item);
             try
             {
-                Gateway = new galrarix.Gateway.Main();
-                Gateway.silentRunning = true;
                 Assert.True(Gateway.server.Startup(false, out err), err);
                 Assert.True(Gateway.remoteIsActive && !Gateway.localIsActive);
                 Assert.True(Gateway.server.user.SessionCreate(User, Password, 30, out Session));
